@@ -1,0 +1,195 @@
+using Core;
+using Core.Lib.Interface;
+using Core.Lib.Utils.Helpers;
+using Core.Modules.ApplicationParameter;
+using Core.Modules.CustomParameterBrowser;
+using Core.Modules.DriveControlPanel;
+using Core.Modules.DriveControlToolbar;
+using Core.Modules.FaultLogger;
+using Core.Modules.HelpAbout;
+using Core.Modules.Menubar;
+using Core.Modules.Monitor;
+using Core.Modules.OfflineModules;
+using Core.Modules.OpcServer;
+using Core.Modules.ParameterBrowser;
+using Core.Modules.PSL2Logger;
+using Core.Modules.Repository;
+using Core.Modules.StartupSenderService;
+using Core.Modules.StatusWindow;
+using Core.Modules.WindowManager;
+using Core.Modules.WorkSpace;
+using Core.Services;
+using Core.Utils;
+using Core.Utils.Modularity;
+using CorePro.Modules.BackupRestore;
+using CorePro.Modules.DriveNavigation;
+using CorePro.Modules.WorkSpace;
+using ExternalApi;
+using Microsoft.Practices.Unity;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+
+namespace Apps.ProLevel
+{
+    class Bootstrapper : BaseBootstrapper
+    {
+        protected override void ConfigureContainer()
+        {
+            // Set before the container is configured, so anything resolved during setup already
+            // sees the pro-level global info.
+            GlobalInfo.Info = new ProGlobalInfo();
+
+            // A failed registration is logged and then skipped, so base.ConfigureContainer still
+            // runs and startup carries on without that service.
+            try
+            {
+                // ContainerControlledLifetimeManager makes each of these one shared instance per
+                // container.
+                Container.RegisterType<IMacroRun, MacroRun>(new ContainerControlledLifetimeManager());
+                Container.RegisterType<IConnectionTypeSelector, ConnectionTypeSelector>(new ContainerControlledLifetimeManager());
+                Container.RegisterType<IMacroCompiler, MacroCompiler>(new ContainerControlledLifetimeManager());
+
+                Container.AddNewExtension<ExternalApiBootstrapperExtension>();
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex.Message + "\n" + ex.ToString());
+            }
+            // Called after the pro-level registrations, so they are already in the container when
+            // the base setup runs.
+            base.ConfigureContainer();
+        }
+
+        protected override string AdobeReaderInstallPath
+        {
+            get
+            {
+                return Properties.Settings.Default.AdobeReaderInstallPath;
+            }
+        }
+
+        protected override string AppTitle
+        {
+            get
+            {
+                return "Drive Composer pro";
+            }
+        }
+
+        protected override ApplicationDeployType DeployType
+        {
+            get
+            {
+                return ApplicationDeployType.AssemblyInformational;
+            }
+        }
+
+        protected override ApplicationDeployTypeDisplayFormat DisplayFormat
+        {
+            get
+            {
+                return ApplicationDeployTypeDisplayFormat.Full;
+            }
+        }
+
+        protected override string RCVersion
+        {
+            get
+            {
+                // An empty RC version is returned for this application.
+                return string.Empty;
+            }
+        }
+
+        protected override int PollingInterval
+        {
+            get
+            {
+                // Taken from the application settings, so the polling interval can change without
+                // a rebuild.
+                return global::Apps.ProLevel.Properties.Settings.Default.PollingIntervall;
+            }
+        }
+
+        protected override Microsoft.Practices.Prism.Modularity.IModuleCatalog CreateModuleCatalog()
+        {
+            Microsoft.Practices.Prism.Modularity.ModuleCatalog catalog = default(Microsoft.Practices.Prism.Modularity.ModuleCatalog);
+            List<string> deployedModules = default(List<string>);
+            catalog = new Microsoft.Practices.Prism.Modularity.ModuleCatalog();
+            deployedModules = new List<string>();
+            catalog.AddModule(typeof(Core.Modules.OpcServer.OpcServerModule));
+            // The name list is built alongside the catalog and only feeds the dependencies of the
+            // workspace loader. An entry here adds no module by itself.
+            deployedModules.Add("drives installed");
+            // Dependencies are given as module name strings rather than types. Prism sorts the
+            // modules so that each loads after the ones it names, whatever order they are added in
+            // here.
+            catalog.AddModule(typeof(CorePro.Modules.DriveNavigation.DriveNavigationProModule), "workSpace", "window manager", "windowManager");
+            deployedModules.Add("drivecontrolpanel");
+            catalog.AddModule(typeof(Core.Modules.Menubar.MenubarModule), "drives installed");
+            deployedModules.Add("window manager");
+            catalog.AddModule(typeof(Core.Modules.DriveControlPanel.DriveControlPanelModule));
+            deployedModules.Add("DriveControlToolbar.dll");
+            catalog.AddModule(typeof(Core.Modules.DriveControlToolbar.DriveControlToolbarModule), "DriveControlToolbar.dll");
+            deployedModules.Add("WindowManager.dll");
+            catalog.AddModule(typeof(WindowManagerModule), "window manager");
+            deployedModules.Add("workspace");
+            catalog.AddModule(typeof(Core.Modules.WorkSpace.WorkSpaceModule), "workspace", "window manager");
+            catalog.AddModule(typeof(Core.Modules.StatusWindow.DriveStatusModule), "drivecontrolpanel");
+            deployedModules.Add("CustomParameterBrowser.dll");
+            catalog.AddModule(typeof(Core.Modules.CustomParameterBrowser.CustomParameterBrowserModule));
+            deployedModules.Add("Monitor.dll");
+            catalog.AddModule(typeof(Core.Modules.Monitor.MonitorModule), "drives installed", "workSpace", "window manager");
+            deployedModules.Add("HelpAbout.dll");
+            catalog.AddModule(typeof(Core.Modules.HelpAbout.HelpAboutModule));
+            deployedModules.Add("FaultLogger.dll");
+            catalog.AddModule(typeof(Core.Modules.FaultLogger.FaultLoggerModule), "window manager", "workspace", "drivecontrolpanel");
+            deployedModules.Add("repository.dll");
+            catalog.AddModule(typeof(Core.Modules.Repository.RepositoryModule), "drives installed");
+            deployedModules.Add("windowManager");
+            catalog.AddModule(typeof(Core.Modules.ParameterBrowser.ParameterBrowserModuleV2), "drivecontrolpanel");
+            deployedModules.Add("BackupRestore.dll");
+            catalog.AddModule(typeof(CorePro.Modules.BackupRestore.BackupRestoreModule), "drivecontrolpanel");
+            deployedModules.Add("ApplicationParameter.dll");
+            catalog.AddModule(typeof(Core.Modules.ApplicationParameter.ApplicationParameterModule), "HelpAbout.dll");
+            deployedModules.Add("PSL2Logger.dll");
+            catalog.AddModule(typeof(Core.Modules.PSL2Logger.PSL2LoggerModule));
+            deployedModules.Add("OfflineModules.dll");
+            catalog.AddModule(typeof(Core.Modules.OfflineModules.SupportPackageModule));
+            deployedModules.Add("DriveQualification.dll");
+            catalog.AddModule(typeof(Core.Modules.DrivesInstalledBase.DrivesInstalledBaseModule), "drivecontrolpanel", "workspace", "window manager");
+            deployedModules.Add("StartupSenderService.dll");
+            catalog.AddModule(typeof(Core.Modules.StartupSenderService.StartupSenderServiceModule));
+            deployedModules.Add("MacroEditor.dll");
+            // The executing assembly's location is used rather than the working directory, so
+            // ModulesPath resolves next to the installed binaries wherever the tool is started
+            // from.
+            FileInfo dllFileInfo = new FileInfo(Assembly.GetExecutingAssembly().Location);
+            // Catalog and name list go by ref so the base loader can add the modules it finds and
+            // their names. The install folder is scanned before any registered path, and both
+            // scans run before the workspace loader is added.
+            base.LoadExternalModules(ref catalog, ref deployedModules, Path.Combine(dllFileInfo.Directory.FullName, ModulesPath), "driveControlPanel");
+            // Each registered path is scanned the same way as the install folder, in the order the
+            // registry helper returns them. With no paths registered, only the install folder is
+            // used.
+            foreach (string moduleFile in Core.Lib.Utils.RegistryUtils.GetModulesPaths())
+            {
+                base.LoadExternalModules(ref catalog, ref deployedModules, moduleFile, "driveControlPanel");
+            }
+            // Added last, with every name gathered in deployedModules as a dependency, so the
+            // workspace loader starts only after all those modules. Each name must match a module
+            // name held in the catalog; Prism rejects a dependency on a name it cannot find when
+            // the catalog is validated.
+            catalog.AddModule(typeof(CorePro.Modules.WorkSpace.WorkSpaceLoaderModulePro), deployedModules.ToArray());
+            return catalog;
+        }
+
+        public Bootstrapper()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace DRAVEVIO.DriveStartup.Services.Parameters.StepsDefinition
+{
+    /// <summary>
+    /// Kinds of parameter: plain value, enumerated choice or single bit.
+    /// </summary>
+    internal enum ParameterType
+    {
+        Normal,
+        Enum,
+        Bit
+    }
+}

@@ -1,0 +1,10 @@
+namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
+{
+    using System.Diagnostics.CodeAnalysis;
+    using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+
+    public class ChannelNotFoundException : ConnectionException
+    {
+        public virtual string ChannelType { get; private set; }
+    }
+}

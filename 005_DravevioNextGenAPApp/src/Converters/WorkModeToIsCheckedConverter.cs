@@ -1,0 +1,44 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Dravevio.NextGenAP.Controls.Models.Converters;
+
+namespace Dravevio.NextGenAP.App.Converters
+{
+    /// <summary>
+    /// Converter to check radio-button groups using the current work mode.
+    /// </summary>
+    public class WorkModeToIsCheckedConverter : IValueConverter
+    {
+        /// <summary>
+        /// Convert the work mode to IsChecked for EditMode.
+        /// </summary>
+        /// <param name="value">The work mode.</param>
+        /// <param name="targetType">(ignored)</param>
+        /// <param name="parameter">(ignored)</param>
+        /// <param name="culture">(ignored)</param>
+        /// <returns>A boolean whether the radiobutton is checked or not.</returns>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // The result is the helper's boolean as it stands, so the button is checked exactly
+            // when the edit tab can be used. Pair it with the negative converter for the run
+            // button of the same group.
+            return WorkModeConverterHelper.EditTabCanBeUsed(value);
+        }
+
+        /// <summary>
+        /// No functionality.
+        /// </summary>
+        /// <param name="value">(ignored)</param>
+        /// <param name="targetType">(ignored)</param>
+        /// <param name="parameter">(ignored)</param>
+        /// <param name="culture">(ignored)</param>
+        /// <returns>(ignored)</returns>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // When a radio button becomes checked, this passes the bool back to the source as it
+            // is, not a work mode.
+            return value;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using Dravevio.NextGenAP.Controls.Models.Converters;
+
+namespace Dravevio.NextGenAP.App.Converters
+{
+    /// <summary>
+    /// Convert work mode to toolbar widths.
+    /// </summary>
+    public class WorkModeToToolbarWidthConverter : IValueConverter
+    {
+        /// <summary>
+        /// Convert the current work mode into toolbar width.
+        /// </summary>
+        /// <param name="value">'EditModeView' or 'RunMode'</param>
+        /// <param name="targetType">(ignored)</param>
+        /// <param name="parameter">WorkModes.EditMode</param>
+        /// <param name="culture">(ignored)</param>
+        /// <returns>Toolbar width for the corresponding value.</returns>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // In edit mode the width comes from the converter parameter, which arrives from XAML
+            // as given, often as a string. Every other mode uses a fixed width of 215, returned as
+            // a boxed int.
+            return WorkModeConverterHelper.EditTabCanBeUsed(value)
+                ? parameter
+                : 215;
+        }
+
+        /// <summary>
+        /// No convert back functionality.
+        /// </summary>
+        /// <param name="value">(ignored)</param>
+        /// <param name="targetType">(ignored)</param>
+        /// <param name="parameter">(ignored)</param>
+        /// <param name="culture">(ignored)</param>
+        /// <returns>(ignored)</returns>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Hands the width back as it is, with no work mode recovered.
+            return value;
+        }
+    }
+}

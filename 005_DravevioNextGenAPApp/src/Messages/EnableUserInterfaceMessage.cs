@@ -1,0 +1,11 @@
+using Dravevio.NextGenAP.Core.Messages;
+
+namespace Dravevio.NextGenAP.App.Messages
+{
+    /// <summary>
+    /// Carries no data; receiving the message is itself the signal.
+    /// </summary>
+    public class EnableUserInterfaceMessage : BaseDriveConnectionMessage
+    {
+    }
+}

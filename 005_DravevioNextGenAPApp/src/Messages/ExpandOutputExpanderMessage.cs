@@ -1,0 +1,16 @@
+using Dravevio.NextGenAP.Core.Messages;
+
+namespace Dravevio.NextGenAP.App.Messages
+{
+    /// <summary>
+    /// Carries the name of the output group whose expander should be opened.
+    /// </summary>
+    public class ExpandOutputExpanderMessage : BaseDriveConnectionMessage
+    {
+        public string OutputGroupName
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Linq;
+using System.Windows.Forms;
+using Core.Lib.Extensions;
+using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
+
+namespace DRAVEVIO.DriveStartup.Modes.Production
+{
+    public class ProductionDriveStartupShell : DriveStartupShellBase
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.Text = "DRAVEVIO Drive Startup";
+        }
+
+        protected override void SetTitleBar()
+        {
+            var text = DRAVEVIO.DriveStartup.Utils.Branding.ProductName + " " + Translator.Translate("R_VERSION_LABEL");
+            this.BeginInvokeOnGui(() => this.Text = text);
+        }
+
+        private void AddReportToolStripMenuItem()
+        {
+            this.fileToolStripMenuItem.DropDownItems.OfType<ToolStripItem>().ForEach(mi => mi.Visible = false);
+
+            this.exitToolStripMenuItem.Visible = true;
+
+            reportsToolStripMenuItem.Visible = false;
+
+            var reportToolStripMenuItem = new ToolStripMenuItem(Translator.Translate("M_REPORTS"));
+
+            this.CommandExtender.SetCommandId(reportToolStripMenuItem, "cmdPackageRelated.CreateDocumentView");
+
+            this.fileToolStripMenuItem.DropDownItems.Insert(this.fileToolStripMenuItem.DropDownItems.Count - 1, reportToolStripMenuItem);
+        }
+
+        /// <summary>
+        /// Hides the new, open and download-all toolbar buttons.
+        /// </summary>
+        private void  ShowOnlyReportAndAddPramters() {
+            newToolStripButton.Visible = false;
+            openToolStripButton.Visible = false;
+            downloadAllToolStripButton.Visible = false;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace DRAVEVIO.CommonUtils
+{
+    using System.Text.RegularExpressions;
+
+    /// <summary>
+    /// Patterns for channel, drive and data-binding paths. Every pattern is anchored with ^ and $,
+    /// so a match must cover the whole string.
+    /// </summary>
+    public static class DriveConnectivityRegexes
+    {
+        public static readonly Regex ChannelNodeRegex;
+
+        public static readonly Regex DriveChannelNodeRegex;
+
+        public static readonly Regex ProjectConfigurationRelativeChannelNodeRegex;
+
+        public static readonly Regex RelativeOpcDataBindingRegex;
+
+        static DriveConnectivityRegexes()
+        {
+            ProjectConfigurationRelativeChannelNodeRegex = new Regex(@"^~\\(?<channelName>[^\\]+)$");
+            ChannelNodeRegex = new Regex(@"^\\Channels\\(?<channelName>[^\\]+)$");
+            // The channel identifier is the prefix with a digit from 1 to 4 and an alphanumeric
+            // name. The device path is zero or more backslash segments, so a bare identifier also
+            // matches.
+            DriveChannelNodeRegex = new Regex(@"^(?<channelIdentifier>DRAVEVIO\.DriveOpcDa\.[1-4]\.[a-zA-Z0-9]+)(?<devicePath>(\\[^\\]+)*)$");
+
+            // Two or three dot-free parts separated by dots. The member name is optional, and a
+            // fourth part makes the match fail.
+            RelativeOpcDataBindingRegex = new Regex(@"^(?<equipmentIdentifier>[^\.]+)\.(?<dataStructureName>[^\.]+)(\.(?<memberName>[^\.]+))?$");
+        }
+    }
+}

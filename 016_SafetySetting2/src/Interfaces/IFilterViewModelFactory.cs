@@ -1,0 +1,10 @@
+using SafetySetting2.ViewModel;
+using System.Collections.Generic;
+
+namespace SafetySetting2.Interfaces
+{
+    public interface IFilterViewModelFactory
+    {
+        List<FilterViewModel> Create();
+    }
+}

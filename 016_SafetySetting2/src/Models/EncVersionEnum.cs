@@ -1,0 +1,9 @@
+namespace SafetySetting2.Models
+{
+    public static class EncVersionEnum
+    {
+        public const int Disabled = 0;
+
+        public const int Version1 = 1;
+    }
+}

@@ -1,0 +1,8 @@
+namespace SafetySetting2.Models;
+
+public static class SAR_51_Values
+{
+	public const int Disabled = 0;
+
+	public const int Version1 = 1;
+}

@@ -1,0 +1,8 @@
+namespace SafetySetting2.Models
+{
+    public enum SafetyParameterTarget
+    {
+        Common,
+        FSO
+    }
+}

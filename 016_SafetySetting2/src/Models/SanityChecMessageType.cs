@@ -1,0 +1,9 @@
+namespace SafetySetting2.Models
+{
+    public enum SanityChecMessageType
+    {
+        Error,
+        Value,
+        Generic
+    }
+}

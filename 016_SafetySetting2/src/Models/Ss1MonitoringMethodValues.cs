@@ -1,0 +1,8 @@
+namespace SafetySetting2.Models
+{
+    public enum Ss1MonitoringMethodValues
+    {
+        Ramp,
+        Time
+    }
+}

@@ -1,0 +1,9 @@
+namespace SafetySetting2.View {
+    
+    
+    /// <summary>
+    /// ProfiSafeVariableSlsCardView
+    /// </summary>
+    public partial class ProfiSafeVariableSlsCardView : SafetySetting2.View.BaseCardView {
+    }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Practices.Prism.PubSubEvents;
+using SafetySetting2.Helpers;
+using SafetySetting2.Manager;
+using SafetySetting2.Properties;
+using UffTool.Event;
+using Core.Lib.Interface;
+
+namespace SafetySetting2.View
+{
+    /// <summary>
+    /// Ss1CardView.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class Ss1CardView : BaseCardView
+    {
+        /// <summary>
+        /// Only builds the XAML content; the view model and event aggregator are handed to
+        /// BaseCardView unchanged.
+        /// </summary>
+        public Ss1CardView(CardViewModel viewModel, IEventAggregator eventAggregator) : base(viewModel, eventAggregator)
+        {
+            InitializeComponent();
+        }
+    }
+}

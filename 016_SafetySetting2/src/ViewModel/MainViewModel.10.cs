@@ -1,0 +1,31 @@
+namespace SafetySetting2.ViewModel
+{
+    using SafetySetting2.Interfaces;
+    using System;
+    using System.ComponentModel;
+    using System.Threading.Tasks;
+    using System.Windows;
+
+    internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+    {
+        #region [Commands]
+
+        /// <summary>
+        /// Shows the change-password dialog for the given owner and, only when the user confirms,
+        /// changes the password asynchronously with the old and new values entered.
+        /// </summary>
+        private async Task ExecuteChangePasswordCommand(object owner)
+        {
+            // A non-Window owner becomes null through the cast and is still passed on.
+            if (this.changePasswordWindowProvider.ShowDialog(owner as Window))
+            {
+                string oldPassword = this.changePasswordWindowProvider.OldPassword;
+                string newPassword = this.changePasswordWindowProvider.NewPassword;
+
+                await this.ChangePasswordAsync(oldPassword, newPassword);
+            }
+        }
+
+        #endregion [Commands]
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Threading.Tasks;
+using System.Windows;
+using SafetySetting2.Interfaces;
+
+namespace SafetySetting2.ViewModel
+{
+    internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+    {
+        private void UpdateWindowTitle(bool loadFromFile, string filePath)
+        {
+            string toolTip = null;
+            // The first non-blank title is cached, so later calls without a file fall back to it
+            // instead of a file-based title.
+            eOQtkgZIit = string.IsNullOrWhiteSpace(eOQtkgZIit) ? (string)xJbEHs6iyi.ActiveWindowTitle : eOQtkgZIit;
+            string text = eOQtkgZIit;
+            if (loadFromFile && filePath != null)
+            {
+                text = Path.GetFileName(filePath) + " - " + uYhEQXfmVG?.Name;
+                toolTip = filePath;
+            }
+            xJbEHs6iyi.SetTitle(text, CurrentActiveWindowId, null);
+            xJbEHs6iyi.SetTabToolTip(toolTip, CurrentActiveWindowId);
+        }
+
+        /// <summary>
+        /// Shows a progress dialog, runs the change off the UI thread, then reports the outcome.
+        /// Returns true only when no error message came back.
+        /// </summary>
+        private async Task<bool> ModifyPasswordAsync(string oldPassword, string newPassword)
+        {
+            EOrE9L6r9k.CreateDialog(X03EzREAjC.GetTranslation("WaitingSwitchingTips"), Visibility.Hidden, Visibility.Visible, false);
+            EOrE9L6r9k.Show();
+            string errorMessage = string.Empty;
+            try
+            {
+                errorMessage = await ChangePasswordAsync(oldPassword, newPassword);
+            }
+            catch (Exception ex)
+            {
+                BSJE2prulc.Error(string.Format("{0}", ex));
+                // errorMessage is still empty here unless an earlier step set it, so an exception
+                // always ends up as the generic failure text rather than an empty message that
+                // would count as success.
+                if (string.IsNullOrWhiteSpace(errorMessage))
+                {
+                    errorMessage = X03EzREAjC.GetTranslation("PasswordSwitchingFail");
+                }
+            }
+            finally
+            {
+                // Closed in finally so the progress dialog never stays open after a failure.
+                EOrE9L6r9k.Close();
+            }
+            if (string.IsNullOrWhiteSpace(errorMessage))
+            {
+                x21tFOvnYt.ShowDialog(X03EzREAjC.GetTranslation("PasswordSwitchSuccess"), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return true;
+            }
+            else
+            {
+                x21tFOvnYt.ShowDialog(errorMessage, X03EzREAjC.GetTranslation("AnotherProcedureAlreadyRunning"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Returns an empty string on success, otherwise the first non-blank message. The new
+        /// password is only attempted when the old-password step returns blank.
+        /// </summary>
+        private async Task<string> ChangePasswordAsync(string oldPassword, string newPassword)
+        {
+            string result = await Task.Run(() => LEAkktXdSD(oldPassword));
+            if (!string.IsNullOrWhiteSpace(result))
+            {
+                return result;
+            }
+            result = await Task.Run(() => QOlkRI5dJA(newPassword));
+            if (!string.IsNullOrWhiteSpace(result))
+            {
+                return result;
+            }
+            return string.Empty;
+        }
+
+        private async Task<bool> CheckAutoSafetyConfigAsync()
+        {
+            bool doCancel = false;
+            EOrE9L6r9k.CreateDialog(X03EzREAjC.GetTranslation("CheckAutoConfigFileText"), Visibility.Visible, false);
+            // The cancel handler flips a captured local that the background check reads by
+            // reference, so a cancel is seen while it runs.
+            EOrE9L6r9k.CancelProcedure = () => doCancel = true;
+            EOrE9L6r9k.Show();
+            bool isSuccess = false;
+            try
+            {
+                isSuccess = await Task.Run(() => Burg7Rj0K2(ref doCancel));
+            }
+            catch (Exception ex)
+            {
+                BSJE2prulc.Error(string.Format("{0}", ex));
+                isSuccess = false;
+            }
+            finally
+            {
+                EOrE9L6r9k.Close();
+            }
+            // A cancel takes precedence over the result: a check that succeeded but was cancelled
+            // is reported as cancelled, and isSuccess is still returned unchanged.
+            if (!doCancel && isSuccess)
+            {
+                string translation = X03EzREAjC.GetTranslation("CheckAutoConfigFileSuccess");
+                x21tFOvnYt.ShowDialog(translation, "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            }
+            else if (doCancel)
+            {
+                string translation2 = X03EzREAjC.GetTranslation("ConfigFileCheckCanceled");
+                x21tFOvnYt.ShowDialog(translation2, "", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+            else
+            {
+                string translation3 = X03EzREAjC.GetTranslation("ConfigFileCheckFailed");
+                x21tFOvnYt.ShowDialog(translation3, "", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+            UDyk6MNm18(true);
+            PA8kXx1Cts();
+            return isSuccess;
+        }
+    }
+}

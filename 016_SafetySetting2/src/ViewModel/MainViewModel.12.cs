@@ -1,0 +1,113 @@
+using Core.Lib.Interface;
+using Core.Utils;
+using Microsoft.Practices.Prism.Mvvm;
+using Microsoft.Practices.Prism.Regions;
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows;
+
+
+namespace SafetySetting2.ViewModel
+{
+    partial class MainViewModel : SafetySetting2.Interfaces.ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Saves only after the monitoring warning is declined and a password is accepted; on
+        /// either early return nothing is reset or written.
+        /// </summary>
+        private async Task OnSaveParameters(object owner)
+        {
+            try
+            {
+                if (InstanceContainer.MonitorModuleInstance.IsMonitorRunning)
+                {
+                    var result = MessageWindow.ShowDialog(Translation?.GetTranslation("85005"), Translation.GetTranslation("85011"),
+                        MessageBoxButton.YesNo, MessageBoxImage.Warning);
+
+                    // Answering Yes cancels the save, so the warning works as a stop prompt rather
+                    // than a confirmation.
+                    if (result == MessageBoxResult.Yes)
+                    {
+                        return;
+                    }
+                }
+
+                //Set custom messages in view
+                PasswordWindow.NotificationMessage = Translation.GetTranslation("85014");
+
+                if (!ShowPasswordWindow(owner))
+                {
+                    return;
+                }
+            }
+            finally
+            {
+                //Reset custom messages in view
+                PasswordWindow.NotificationMessage = string.Empty;
+            }
+
+            // Runs only after the finally block has cleared the notification message, so the write
+            // never happens with the save prompt text still set.
+            ResetParameterState();
+            //Write safety settings to file
+            await WriteSafetySettingsToFileAsync(owner);
+        }
+
+        private async Task ReloadParametersAsync()
+        {
+            ResetParameterState();
+            // Loading runs on a worker thread; the mode and command updates below run only after
+            // it completes.
+            await Task.Run(new Action(LoadParameters));
+            ParametersInReadOnlyMode = false;
+            if (!CanConfigure)
+            {
+                ApplyRestrictedMode();
+            }
+            else
+            {
+                ApplyConfigurationMode();
+            }
+            RefreshCommands();
+        }
+
+        private async Task ExecuteSynchronizedTaskAsync(object sender, Func<object, Task> actionToExecute)
+        {
+            try
+            {
+                // The finally block clears the flag even when the action throws, so a failed
+                // operation cannot leave the interface blocked.
+                IsUiBlockingOperationOngoing = true;
+                await actionToExecute(sender);
+            }
+            finally
+            {
+                IsUiBlockingOperationOngoing = false;
+            }
+        }
+
+        private bool ShowPasswordWindow(object owner)
+        {
+            var result = PasswordWindow.ShowDialog(owner as Window);
+            // A null dialog result is not false, so only an explicit false counts as cancelled
+            // here.
+            if (result == false)
+            {
+                return false;
+            }
+            var password = PasswordWindow.Password;
+            var message = ValidatePassword(password);
+            // An empty or whitespace validation message means the password was accepted.
+            if (string.IsNullOrWhiteSpace(message))
+            {
+                return true;
+            }
+            var caption = Translation.GetTranslation("85004");
+            MessageWindow.ShowDialog(message, caption,
+                MessageBoxButton.OK, MessageBoxImage.Stop);
+            return false;
+        }
+    }
+}

@@ -1,0 +1,537 @@
+using ActiproSoftware.Wizard.Wpf;
+using Core.Lib.Documentation;
+using Core.Lib.Enum;
+using Core.Lib.Extensions;
+using Core.Lib.FileStructures;
+using Core.Lib.Helpers;
+using Core.Lib.Interface;
+using Core.Modules.StatusWindow;
+using Core.UserControls;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.PubSubEvents;
+using SafetySetting2.Dtos;
+using SafetySetting2.Events;
+using SafetySetting2.Interfaces;
+using SafetySetting2.Managers;
+using SafetySetting2.Models;
+using SafetySetting2.UserControls;
+using SafetySetting2.ViewModel.LedIndicator;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO.Abstractions;
+using System.Runtime.CompilerServices;
+using System.Security;
+using System.Windows;
+using System.Windows.Threading;
+using UffTool.Dtos;
+using UffTool.Enums;
+using UffTool.Extensions;
+using UffTool.Modules;
+using UffTool.Services;
+
+namespace SafetySetting2.ViewModel
+{
+    internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+    {
+        #region properties
+        public string ChangePasswordTooltip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => B9jtIx4or1;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Tooltips are compared ordinally, so a change only in case or culture still
+                // raises PropertyChanged, and null equals only null.
+                if (string.Equals(B9jtIx4or1, value, StringComparison.Ordinal))
+                    return;
+
+                B9jtIx4or1 = value;
+
+                OnPropertyChanged(nameof(ChangePasswordTooltip));
+            }
+        }
+
+        /// <summary>
+        /// Channel is the Id of the drive's parent, while Node is the drive's own Id; both read
+        /// uYhEQXfmVG on every access.
+        /// </summary>
+        public int Channel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => uYhEQXfmVG.GetDriveParent().Id;
+        }
+
+        public Guid CurrentActiveWindowId
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => PS3t1rRWnt;
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (PS3t1rRWnt == value)
+                    return;
+
+                PS3t1rRWnt = value;
+
+                OnPropertyChanged(nameof(CurrentActiveWindowId));
+            }
+        }
+
+        public Core.Lib.Interface.IDriveParameterSource DriveParameterSource
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return usbESKobXN; }
+        }
+        public TileFilterTypes Filter
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => RTSEjjTyta;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (RTSEjjTyta == value)
+                    return;
+
+                // Filtering runs before the change is raised, so a view that reacts to Filter
+                // already sees the refiltered tiles; SelectedFilter runs last, after listeners
+                // have the new value.
+                RTSEjjTyta = value;
+                FilterTiles();
+
+                OnPropertyChanged(nameof(Filter));
+                SelectedFilter();
+            }
+        }
+
+        public ObservableCollection<FilterViewModel> Filters
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => oDJEhtuO6M;
+        }
+
+
+        public IGridViewEditionHandler GridViewEditionHandler
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => S2Etxk90Yu;
+        }
+
+        public IoDisplayStatusViewModel IoDisplayStatusViewModel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => pS6tbaFNhq;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (pS6tbaFNhq == value)
+                    return;
+
+                pS6tbaFNhq = value;
+
+                OnPropertyChanged(nameof(IoDisplayStatusViewModel));
+            }
+        }
+
+        /// <summary>
+        /// Grid view is on exactly when ViewTypeSelector equals 1; any other value, including one
+        /// outside 0 and 1, counts as tile view.
+        /// </summary>
+        public bool IsGridViewSwitchChecked
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => ViewTypeSelector == 1;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Returning early when nothing changes keeps a two-way binding from writing
+                // ViewTypeSelector again and looping on its own notification.
+                if (IsGridViewSwitchChecked == value)
+                    return;
+
+                // Only the grid switch's change is raised here, although ViewTypeSelector also
+                // decides IsTilesViewSwitchChecked, so a bound tile switch learns of the change
+                // only if something else raises it.
+                ViewTypeSelector = value ? 1 : 0;
+                OnPropertyChanged(nameof(IsGridViewSwitchChecked));
+            }
+        }
+
+        public bool IsGridViewSwitchEnabled
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => hwxtnEmWal;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (hwxtnEmWal == value)
+                    return;
+
+                hwxtnEmWal = value;
+
+                OnPropertyChanged(nameof(IsGridViewSwitchEnabled));
+            }
+        }
+
+        /// <summary>
+        /// This is always the negation of IsGridViewSwitchChecked, since both read the same
+        /// ViewTypeSelector, so the two switches can never be checked together.
+        /// </summary>
+        public bool IsTilesViewSwitchChecked
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => ViewTypeSelector != 1;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (IsTilesViewSwitchChecked == value)
+                    return;
+
+                // Setting false selects grid view (1), so unchecking the tile switch checks the
+                // grid switch.
+                ViewTypeSelector = value ? 0 : 1;
+                OnPropertyChanged(nameof(IsTilesViewSwitchChecked));
+            }
+        }
+
+        public bool IsTilesViewSwitchEnabled
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => qibtyo574j;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (qibtyo574j == value)
+                    return;
+
+                qibtyo574j = value;
+
+                OnPropertyChanged(nameof(IsTilesViewSwitchEnabled));
+            }
+        }
+        /// <summary>
+        /// Command setters are private, so each command can only be replaced from inside this
+        /// class, and every replacement is raised so buttons rebind to the new command.
+        /// </summary>
+        public DelegateCommand<object> LoadSettingsCommand
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => OHWtf4DSpt;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                if (OHWtf4DSpt == value)
+                    return;
+
+                OHWtf4DSpt = value;
+
+                OnPropertyChanged(nameof(LoadSettingsCommand));
+            }
+        }
+
+        public string LoadSettingsTooltip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => L9utpGT54v;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (string.Equals(L9utpGT54v, value, StringComparison.Ordinal))
+                    return;
+
+                L9utpGT54v = value;
+
+                OnPropertyChanged(nameof(LoadSettingsTooltip));
+            }
+        }
+
+        public int Node
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => uYhEQXfmVG.Id;
+        }
+        public ParameterPropertiesReader ParameterPropertiesReader { [MethodImpl(MethodImplOptions.NoInlining)] get => uLetCkjLbY; }
+
+        public List<SafetyParameter> Parameters
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => HsNtuY9H6T;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Lists are compared by reference, so changing items inside the same list raises
+                // no notification; only assigning a different list instance does.
+                if (HsNtuY9H6T == value)
+                    return;
+
+                HsNtuY9H6T = value;
+
+                OnPropertyChanged(nameof(Parameters));
+            }
+        }
+
+        /// <summary>
+        /// The setter is private, so this class alone decides when parameters are read-only, and
+        /// views may only read it.
+        /// </summary>
+        public bool ParametersInReadOnlyMode
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => eq1tT8NXW1;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                if (eq1tT8NXW1 == value)
+                    return;
+
+                eq1tT8NXW1 = value;
+
+                OnPropertyChanged(nameof(ParametersInReadOnlyMode));
+            }
+        }
+
+        public DelegateCommand<object> PrintReportCommand
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => aAltDunseK;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                if (aAltDunseK == value)
+                    return;
+
+                aAltDunseK = value;
+
+                OnPropertyChanged(nameof(PrintReportCommand));
+            }
+        }
+
+        public string PrintTooltip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => VTItlJLwcn;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (string.Equals(VTItlJLwcn, value, StringComparison.Ordinal))
+                    return;
+
+                VTItlJLwcn = value;
+
+                OnPropertyChanged(nameof(PrintTooltip));
+            }
+        }
+        public DelegateCommand<object> ReadSettingsFromDriveCommand
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => JnstXVELVu;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                if (JnstXVELVu == value)
+                    return;
+
+                JnstXVELVu = value;
+
+                OnPropertyChanged(nameof(ReadSettingsFromDriveCommand));
+            }
+        }
+
+        public string ReadSettingsTooltip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => tdBtd97KQ1;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (string.Equals(tdBtd97KQ1, value, StringComparison.Ordinal))
+                    return;
+
+                tdBtd97KQ1 = value;
+
+                OnPropertyChanged(nameof(ReadSettingsTooltip));
+            }
+        }
+
+        public DelegateCommand<object> RebootFsoCommand
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => uA9taA6Gds;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                if (uA9taA6Gds == value)
+                    return;
+
+                uA9taA6Gds = value;
+
+                OnPropertyChanged(nameof(RebootFsoCommand));
+            }
+        }
+
+        public string RebootTooltip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => rZltBf0Q8s;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (string.Equals(rZltBf0Q8s, value, StringComparison.Ordinal))
+                    return;
+
+                rZltBf0Q8s = value;
+
+                OnPropertyChanged(nameof(RebootTooltip));
+            }
+        }
+
+        public DateTime SafetyFileDateTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => JcjtUveV2k;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // DateTime equality compares ticks only, so a value that differs only in Kind
+                // counts as unchanged and raises nothing.
+                if (JcjtUveV2k == value)
+                    return;
+
+                JcjtUveV2k = value;
+
+                OnPropertyChanged(nameof(SafetyFileDateTime));
+            }
+        }
+
+        public int SafetyFileVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => KJftRESviI;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (KJftRESviI == value)
+                    return;
+
+                KJftRESviI = value;
+
+                OnPropertyChanged(nameof(SafetyFileVersion));
+            }
+        }
+        public SafetyFunctionsManager SafetyFunctionsManager { [MethodImpl(MethodImplOptions.NoInlining)] get => QKmtgswqO5; }
+
+        public List<SafetyFunctionGrpIndex> SafetyOrder
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => l0Zt66jjic;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (l0Zt66jjic == value)
+                    return;
+
+                l0Zt66jjic = value;
+
+                OnPropertyChanged(nameof(SafetyOrder));
+            }
+        }
+        public DelegateCommand<object> SaveSettingsCommand
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => kbetZrMwXB;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                if (kbetZrMwXB == value)
+                    return;
+
+                kbetZrMwXB = value;
+
+                OnPropertyChanged(nameof(SaveSettingsCommand));
+            }
+        }
+
+        public string SaveSettingsTooltip
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => S7pt8cklTA;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (string.Equals(S7pt8cklTA, value, StringComparison.Ordinal))
+                    return;
+
+                S7pt8cklTA = value;
+                OnPropertyChanged(nameof(SaveSettingsTooltip));
+            }
+        }
+
+        /// <summary>
+        /// A new DTO is built on every read, so the string always reflects the current Channel and
+        /// Node and nothing is cached between reads.
+        /// </summary>
+        public string SerializedState
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                var statusDriveInfo = new StatusDriveDTO();
+                statusDriveInfo.Channel = Channel;
+                statusDriveInfo.Node = Node;
+                return statusDriveInfo.Serialize();
+            }
+        }
+
+        public IServer Server { [MethodImpl(MethodImplOptions.NoInlining)] get => pUltEmGH2B; }
+
+        public ObservableCollection<TileViewModel> Tiles
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => tiles;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (tiles == value)
+                    return;
+
+                // FilterTiles and SortTiles run while the backing field still holds the previous
+                // collection, so they act on the old tiles rather than on the incoming value,
+                // which is stored afterwards without being filtered or sorted here.
+                FilterTiles();
+                SortTiles();
+                tiles = value;
+
+                // AutoSize works on the collection just stored, before PropertyChanged fires, so
+                // bound views receive a collection that has already been sized.
+                AutoSize(tiles, true);
+                OnPropertyChanged(nameof(Tiles));
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,424 @@
+using ActiproSoftware.Windows.Controls.Wizard;
+using Core.Lib;
+using Core.Lib.Events;
+using Core.Lib.Interface;
+using Core.Lib.Resources;
+using Core.Lib.SysParam;
+using Core.Lib.Threading;
+using Core.Lib.Types;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Mvvm;
+using Microsoft.Practices.Prism.PubSubEvents;
+using SafetySetting2.Interfaces;
+using SafetySetting2.LedModel;
+using SafetySetting2.Managers;
+using SafetySetting2.Managers.ViewModelHandlers;
+using SafetySetting2.Models;
+using SafetySetting2.Types;
+using SafetySetting2.View;
+using SafetySetting2.ViewModel.LedIndicator;
+using SafetySetting2.ViewModel.Printing;
+using SafetySetting2.ViewModel.StatusBar;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+namespace SafetySetting2.ViewModel
+{
+	internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+	{
+		/// <summary>
+		/// Enables or disables the apply command; only a real change of value raises
+		/// PropertyChanged and asks the bound command to re-query CanExecute, so repeated
+		/// assignments of the same value cost nothing.
+		/// </summary>
+		private bool IsApplySettingsToDriveCommandEnabled
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return ssTE7bLP8E;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (value != ssTE7bLP8E)
+				{
+					ssTE7bLP8E = value;
+					OnPropertyChanged("IsApplySettingsToDriveCommandEnabled");
+					ApplySettingsToDriveCommand?.RaiseCanExecuteChanged();
+				}
+			}
+		}
+
+		private bool IsReadSettingsFromDriveCommandEnabled
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return lUSELdMbX5;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (value != lUSELdMbX5)
+				{
+					lUSELdMbX5 = value;
+					OnPropertyChanged("IsReadSettingsFromDriveCommandEnabled");
+					ReadSettingsFromDriveCommand?.RaiseCanExecuteChanged();
+				}
+			}
+		}
+
+		private bool IsPrintReportCommandEnabled
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return zxFEVKr06R;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (value != zxFEVKr06R)
+				{
+					zxFEVKr06R = value;
+					OnPropertyChanged("IsPrintReportCommandEnabled");
+					PrintReportCommand?.RaiseCanExecuteChanged();
+				}
+			}
+		}
+
+		private bool IsRebootFsoCommandEnabled
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return Ug5E0vgbpZ;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (value != Ug5E0vgbpZ)
+				{
+					Ug5E0vgbpZ = value;
+					OnPropertyChanged("IsRebootFsoCommandEnabled");
+					RebootFsoCommand?.RaiseCanExecuteChanged();
+				}
+			}
+		}
+
+		private bool IsChangePasswordCommandEnabled
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return TKoEGnZDou;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (value != TKoEGnZDou)
+				{
+					TKoEGnZDou = value;
+					OnPropertyChanged("IsChangePasswordCommandEnabled");
+					ChangePasswordCommand?.RaiseCanExecuteChanged();
+				}
+			}
+		}
+
+		public string User
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return PphtJm04HE;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (!(PphtJm04HE == value))
+				{
+					PphtJm04HE = value;
+					OnPropertyChanged("User");
+				}
+			}
+		}
+
+		public IView View
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return aF6ttSJQqu;
+			}
+		}
+
+		public int ViewTypeSelector
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return NyAt2wcEnn;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (NyAt2wcEnn != value)
+				{
+					NyAt2wcEnn = value;
+					OnPropertyChanged("ViewTypeSelector");
+					OnPropertyChanged("IsTileViewSelected");
+					OnPropertyChanged("IsGridViewSelected");
+				}
+			}
+		}
+
+		public ObservableCollection<SafetyParameter> VisibleParameters
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return plIt98Wbn7;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (!(plIt98Wbn7 == value))
+				{
+					plIt98Wbn7 = value;
+					OnPropertyChanged("VisibleParameters");
+				}
+			}
+		}
+
+		/// <summary>
+		/// Every drive and file command re-queries CanExecute when this flips, so buttons grey out
+		/// while a blocking operation runs and come back when it ends.
+		/// </summary>
+		internal bool IsUiBlockingOperationOngoing
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return QUoEqJnDdI;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (value != QUoEqJnDdI)
+				{
+					QUoEqJnDdI = value;
+					OnPropertyChanged("IsUiBlockingOperationOngoing");
+					ReadSettingsFromDriveCommand?.RaiseCanExecuteChanged();
+					ApplySettingsToDriveCommand?.RaiseCanExecuteChanged();
+					PrintReportCommand?.RaiseCanExecuteChanged();
+					ChangePasswordCommand?.RaiseCanExecuteChanged();
+					RebootFsoCommand?.RaiseCanExecuteChanged();
+					LoadSettingsCommand?.RaiseCanExecuteChanged();
+					SaveSettingsCommand?.RaiseCanExecuteChanged();
+				}
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void AttachToDrive(int channel, int drivenode)
+		{
+			// Once this flag is set, further attach requests are ignored and the previous drive
+			// subscriptions stay in place.
+			if (EQDE6JTv1g)
+			{
+				return;
+			}
+			// Unsubscribe from the old drive before replacing it; otherwise its notifications
+			// would keep reaching this view model after a switch.
+			if (uYhEQXfmVG != null)
+			{
+				uYhEQXfmVG.DriveNotification -= UiDrivePropertyChanged;
+			}
+			uYhEQXfmVG = uEfEYF0LJy.GetUiDrive(channel, drivenode);
+			if (uYhEQXfmVG != null)
+			{
+				uYhEQXfmVG.DriveNotification += UiDrivePropertyChanged;
+			}
+			// Drive state must be refreshed before command states, since command availability
+			// depends on it.
+			UpdateDriveState();
+			UpdateCommandStates();
+			// The USB parameter source gets the same swap: drop the old handlers, look up the new
+			// source, and subscribe only when it is not null.
+			if (usbESKobXN != null)
+			{
+				usbESKobXN.ConnectionChanged -= UsbDriveConnectionStateChanged;
+				((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged -= UsbDriveAuthenticationStateChanged;
+			}
+			usbESKobXN = JOitM2cthm.GetUsbDriveParameterSource(channel, drivenode);
+			if (usbESKobXN != null)
+			{
+				usbESKobXN.ConnectionChanged += UsbDriveConnectionStateChanged;
+				((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged += UsbDriveAuthenticationStateChanged;
+			}
+			// The IO status display receives the new drive and source even when either is null.
+			IoDisplayStatusViewModel.InitializeIUiDrive(uYhEQXfmVG);
+			IoDisplayStatusViewModel.InitializeDriveParameterSource(usbESKobXN);
+			if (aF6ttSJQqu != null)
+			{
+				View.Title = pUltEmGH2B.GetDriveName(channel, drivenode);
+				View.Dispose = () => this;
+			}
+			GeMEOmik7H.AttachToDrive(channel, drivenode);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Dispose()
+		{
+			Dispose(disposing: true);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void ExecuteSanityCheck(bool execute)
+		{
+			kSJE5hcRXR.ExecuteSanityCheck(execute);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool ExportToFile()
+		{
+			return WDIE4Y8w1u.ExportToFile(this);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SanityChecker GetSanityChecker()
+		{
+			return kSJE5hcRXR;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void HandleGridViewParametersChanged(object sender)
+		{
+			// Re-entrancy guard: refreshing the tiles can raise grid change notifications again,
+			// which return here and stop.
+			if (AyftoskY9N)
+			{
+				return;
+			}
+			// Runs before the guard is set, so only the tile refresh below is shielded from
+			// recursion.
+			SyncParameters();
+			try
+			{
+				AyftoskY9N = true;
+				if (tiles != null)
+				{
+					// Iterates over a snapshot copy of the tiles.
+					tiles.ToList().ForEach(delegate(TileViewModel t)
+					{
+						t.OnTimePropertyChanged();
+					});
+				}
+			}
+			finally
+			{
+				AyftoskY9N = false;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool ImportSanityCheck(MemoryStream stream)
+		{
+			// A null stream is passed on as a null byte array rather than as an empty one.
+			return kSJE5hcRXR.ImportSanityCheck((stream != null) ? stream.ToArray() : null);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool IsSlsXGeneralSettingEnabled()
+		{
+			// True when at least one SLS tile is active; with no tiles it is false.
+			if (tiles != null)
+			{
+				foreach (TileViewModel tile in tiles)
+				{
+					if (tile is ISlsTileViewmodel && tile.IsTileActive)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void ReadSafetyView()
+		{
+			try
+			{
+				// The progress dialog is shown before any early return, so the finally block
+				// always has a dialog to close.
+				EOrE9L6r9k.Setup(X03EzREAjC.GetString("SafetySetting.MessageBox.ReadingParametersFromFso"), Visibility.Hidden, Visibility.Visible, false);
+				EOrE9L6r9k.SetButtonShowType(Core.Lib.Interface.DialogEnums.ButtonShowType.None);
+				EOrE9L6r9k.Show();
+				// If parameters are already visible, the view is not read again.
+				if (VisibleParameters.Count > 0)
+				{
+					return;
+				}
+				var (flag, list) = yRNEivQGIn.ReadSafetyView(Channel, Node);
+				// On a failed read the current parameters are left untouched.
+				if (!flag)
+				{
+					return;
+				}
+				if (Parameters.Count > 0)
+				{
+					Parameters.Clear();
+				}
+				// Parameters is replaced by the read list; each item is also appended to
+				// VisibleParameters, which is known to be empty at this point.
+				Parameters = list;
+				foreach (SafetyParameter item in list)
+				{
+					VisibleParameters.Add(item);
+				}
+				// Parameters read from the safety view are shown read-only.
+				ParametersInReadOnlyMode = true;
+				UpdateParameterViews();
+			}
+			finally
+			{
+				EOrE9L6r9k.Close();
+				// Runs on every exit path, including the early returns, so the command states
+				// match the state after the read.
+				UpdateCommandStates();
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool ReadSettingsFromDriveWithoutLogging(object owner)
+		{
+			SyncParameters();
+			SetLogging(false);
+			// Blocks the calling thread on the async read; if that task needs this same thread to
+			// finish, it will not complete.
+			return ReadSettingsFromDriveAsync(owner).Result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void SelectVisibleParameters()
+		{
+			// Invoked through pn6ERpAunv so that UpdateVisibleParameters runs wherever that object
+			// dispatches it.
+			pn6ERpAunv.Invoke(new Action(UpdateVisibleParameters));
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void UpdateSafetyLed(List<SafetyParameter> parameters)
+		{
+			IoDisplayStatusViewModel.UpdateBySafetyParameters(parameters);
+		}
+	}
+}

@@ -1,0 +1,306 @@
+using Core.Lib.Interface;
+using SafetySetting2.Interfaces;
+using SafetySetting2.Models;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace SafetySetting2.ViewModel
+{
+    internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+    {
+        #region Methods
+
+        public void UpdateSafetyParametersOrder(string uffFilepath)
+        {
+            d08EsBmbrt.UpdateParametersOrder(uffFilepath, this);
+        }
+
+        public void UpdateSafetySettingsTabTitle(bool loadFromFile, string filePath = null)
+        {
+            string toolTip = string.Empty;
+            this.pn6ERpAunv.Invoke(() => SetSafetySettingsTabTitle(loadFromFile, filePath, toolTip));
+        }
+
+        internal bool CanCloseView() => !QUoEqJnDdI;
+
+        protected virtual void Dispose(bool disposing)
+        {
+            // Repeated Dispose calls return here; finalizer calls (disposing false) release
+            // nothing, because every field touched below is a managed object.
+            if (EQDE6JTv1g)
+                return;
+
+            if (!disposing)
+                return;
+
+            EOrE9L6r9k.Dispose();
+            UnloadTiles();
+            // Handlers are detached before the filters are disposed; ToList copies the collection
+            // so the Clear afterwards does not affect the iteration.
+            oDJEhtuO6M.ToList().ForEach(fZJEFG3rwt);
+            oDJEhtuO6M.ToList().ForEach(filter => filter.Dispose());
+            oDJEhtuO6M.Clear();
+            if (IoDisplayStatusViewModel != null)
+            {
+                IoDisplayStatusViewModel.Dispose();
+                IoDisplayStatusViewModel = null;
+            }
+
+            if (aF6ttSJQqu != null)
+            {
+                // The view's DataContext and close callback are cleared so the view no longer
+                // holds references back into this view model.
+                aF6ttSJQqu.DataContext = null;
+                ((IViewWithClosing)aF6ttSJQqu).CanClose = null;
+                aF6ttSJQqu = null;
+            }
+
+            DsDE8C5575.Clear();
+            if (X03EzREAjC != null)
+            {
+                X03EzREAjC.LanguageChanging -= MGpkNWvQiA;
+                X03EzREAjC = null;
+            }
+
+            if (usbESKobXN != null)
+            {
+                usbESKobXN.ConnectionChanged -= aIfkm4tB2s;
+                ((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged -= TK2kcgYBcA;
+                usbESKobXN = null;
+            }
+
+            if (kSJE5hcRXR != null)
+            {
+                kSJE5hcRXR.SanityCheckCompleted -= z5WkyVtmv7;
+                kSJE5hcRXR.Dispose();
+                kSJE5hcRXR = null;
+            }
+
+            if (uYhEQXfmVG != null)
+            {
+                uYhEQXfmVG.DriveNotification -= eIrkt3kNrh;
+                uYhEQXfmVG = null;
+            }
+
+            F0StWQXI0H?.Dispose();
+            F0StWQXI0H = null;
+            if (x21tFOvnYt != null)
+            {
+                x21tFOvnYt.Dispose();
+                x21tFOvnYt = null;
+            }
+
+            if (QaWEeI3N4y != null)
+            {
+                QaWEeI3N4y.Dispose();
+                QaWEeI3N4y = null;
+            }
+
+            if (bpJtmoDhYc != null)
+            {
+                bpJtmoDhYc.Dispose();
+                bpJtmoDhYc = null;
+            }
+
+            if (QKmtgswqO5 != null)
+            {
+                QKmtgswqO5.Dispose();
+                QKmtgswqO5 = null;
+            }
+
+            uEfEYF0LJy = null;
+            pUltEmGH2B = null;
+            JOitM2cthm = null;
+            fc = null;
+            uLetCkjLbY = null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static T ParseEnum<T>(object value, T defaultValue)
+        {
+            try
+            {
+                // IsDefined accepts a name string or an underlying-type value; a value of another
+                // type throws and is swallowed, returning the default. Example: "3" is not a name,
+                // so it is tried as the number 3.
+                if (System.Enum.IsDefined(typeof(T), value))
+                {
+                    // The cast to string throws for non-string values that passed IsDefined; the
+                    // catch turns that into the default value.
+                    return (T)System.Enum.Parse(typeof(T), (string)value);
+                }
+                if (int.TryParse((string)value, out var number) && System.Enum.IsDefined(typeof(T), number))
+                {
+                    return (T)System.Enum.ToObject(typeof(T), number);
+                }
+            }
+            catch
+            {
+            }
+            return defaultValue;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SortParametersByGroup()
+        {
+            var sanityChecker = kSJE5hcRXR;
+            Dictionary<int, string> dictionary = sanityChecker?.GroupsAndNames;
+            if (dictionary != null)
+            {
+                // The group names are rebuilt from scratch below; without clearing, Add would
+                // throw on a group already present from an earlier run.
+                kSJE5hcRXR.GroupsAndNames.Clear();
+            }
+
+            // The stable ordering that the header insertion below relies on comes from this sort:
+            // List.Sort is unstable, so members of one group keep no particular order, but all
+            // members of a group end up adjacent.
+            Parameters.Sort((SafetyParameter a, SafetyParameter b) => a.Group.CompareTo(b.Group));
+            var list = new List<int>();
+            var text = string.Empty;
+            SafetyParameter safetyParameter = null;
+            for (int i = 0; i < Parameters.Count; i++)
+            {
+                safetyParameter = Parameters[i];
+                if (list.Contains(safetyParameter.Group))
+                {
+                    continue;
+                }
+
+                list.Add(safetyParameter.Group);
+                text = (string)uLetCkjLbY.GetGroupName(safetyParameter.Target, safetyParameter.Group);
+                // Only FSO-target groups are registered with the sanity checker; other targets
+                // still get header rows. Add throws if two FSO parameters somehow produce the same
+                // group twice, which the list check prevents.
+                if (safetyParameter.Target == SafetyParameterTarget.FSO)
+                {
+                    kSJE5hcRXR.GroupsAndNames.Add(safetyParameter.Group, text);
+                }
+
+                // Insertion at i shifts the current parameter to i+1; the loop then reaches it
+                // again and skips it because its group is already listed. Each new group therefore
+                // gets exactly one header row placed in front of its first member. The header's Id
+                // is the group number, so after the later Id sort it lands wherever that number
+                // falls among its members' Ids.
+                Parameters.Insert(i, new SafetyParameter
+                {
+                    Id = safetyParameter.Group,
+                    Parameter = true,
+                    Name = text,
+                    Target = safetyParameter.Target,
+                    Type = SafetyParameterType.UInt16
+                });
+            }
+
+            list.Sort();
+            // Group 200 is always moved to the front, even if absent; if no parameter has group
+            // 200 the loop below simply adds nothing for it. Example: groups {5, 200, 12} become
+            // 200, 5, 12.
+            list.Remove(200);
+            list.Insert(0, 200);
+            // The snapshot is needed because Parameters is cleared and refilled from it; iterating
+            // Parameters itself would see an empty list.
+            var list2 = new List<SafetyParameter>(Parameters);
+            List<SafetyParameter> list3 = new List<SafetyParameter>();
+            Parameters.Clear();
+            foreach (int item in list)
+            {
+                foreach (SafetyParameter item2 in list2)
+                {
+                    if (item2.Group != item)
+                    {
+                        continue;
+                    }
+
+                    list3.Add(item2);
+                }
+
+                // Within one group the rows, including the header, are ordered by Id ascending.
+                list3.Sort((SafetyParameter a, SafetyParameter b) => a.Id.CompareTo(b.Id));
+                foreach (SafetyParameter item3 in list3)
+                {
+                    Parameters.Add(item3);
+                }
+
+                list3.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Apply also requires editable parameters and at least one tile, beyond the conditions
+        /// shared with the other drive commands.
+        /// </summary>
+        private bool CanApplySettingsToDrive(object parameter) => IsApplySettingsToDriveCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible && !ParametersInReadOnlyMode && tiles.Count > 0;
+
+        private bool CanChangePassword(object parameter) => IsChangePasswordCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+
+        /// <summary>
+        /// Wraps any command predicate so all commands are disabled while a UI-blocking operation
+        /// runs.
+        /// </summary>
+        private bool CanExecuteWhenNotBlocked(object parameter, Func<object, bool> canExecute) => !IsUiBlockingOperationOngoing && canExecute(parameter);
+
+        private bool IsCardViewClosed(object parameter) => CardView == null;
+
+        private bool CanPrintReport(object parameter) => IsPrintReportCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+
+        private bool CanReadSettingsFromDrive(object parameter) => IsReadSettingsFromDriveCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+
+        private bool CanRebootFso(object parameter) => IsRebootFsoCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+
+        private bool CanConfigureSettings(object parameter) => CanConfigure && CardView == null;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UnloadTiles()
+        {
+            // Unloading is marshalled through the invoker because tiles are UI-bound objects.
+            if (tiles != null)
+                this.pn6ERpAunv.Invoke(Wn0ECRvXFC);
+        }
+        #endregion Methods
+
+        #region Event Handling
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateFilterSubscription(FilterViewModel filter, bool subscribe)
+        {
+            if (filter != null)
+            {
+                // Subscribe and unsubscribe use the same handler, so pairing true and false calls
+                // leaves no handler attached; repeated true calls attach it more than once.
+                if (subscribe)
+                {
+                    filter.PropertyChanged += MEmgz95p0i;
+                }
+
+                if (!subscribe)
+                {
+                    filter.PropertyChanged -= MEmgz95p0i;
+                }
+            }
+        }
+
+        private void UpdateTilesSubscription(ObservableCollection<TileViewModel> tileCollection, bool subscribe)
+        {
+            if (tileCollection == null)
+                return;
+
+            if (subscribe)
+            {
+                tileCollection.ToList().ForEach(np5EWHZYDY);
+                return;
+            }
+
+            tileCollection.ToList().ForEach(vyqEoLPAw5);
+        }
+        #endregion Event Handling
+
+        #region Invocation Helpers
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool SaveParametersOrder() => d08EsBmbrt.Save(this);
+        #endregion Invocation Helpers
+    }
+}

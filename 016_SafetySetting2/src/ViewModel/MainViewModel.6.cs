@@ -1,0 +1,255 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using Core.Lib.Events;
+using Core.Lib.Interface;
+using Core.Lib.Services;
+using Core.Lib.Threading;
+using Core.Modules.OpcServer.Wrapper;
+using SafetySetting2.Interfaces;
+using SafetySetting2.Managers;
+using SafetySetting2.Models;
+using SafetySetting2.View;
+using SafetySetting2.ViewModel.Cards;
+
+namespace SafetySetting2.ViewModel
+{
+    internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+    {
+        #region Private Methods
+
+        private void ImportFromUffFile(string uffFileName)
+        {
+            try
+            {
+                var values = d08EsBmbrt.ImportValuesFromUff(uffFileName);
+                // A null result means nothing was imported, and the current values stay as they
+                // were.
+                if (values == null)
+                {
+                    return;
+                }
+                if (values.Item1 != null)
+                {
+                    User = values.Item1.User;
+                    SafetyFileVersion = CurrentVersionReader.GetCurrentVersion(values.Item1);
+                    SafetyFileDateTime = values.Item1.DateTime;
+                }
+                if (values.Item2 != null)
+                {
+                    // The parameters are copied into a new list, so later changes to the imported
+                    // sequence do not affect Parameters.
+                    Parameters = new List<SafetyParameter>(values.Item2);
+                }
+            }
+            catch
+            {
+                BSJE2prulc.Error($@"{X03EzREAjC[LocalizationKeys.PartView]} {X03EzREAjC[LocalizationKeys.Import]}");
+                x21tFOvnYt.Show(X03EzREAjC[LocalizationKeys.Import]);
+            }
+        }
+
+        private void RefreshCanExecutes()
+        {
+            // The drive commands are enabled only against a real server. Both fake server types
+            // disable them.
+            var isRealServer = !(pUltEmGH2B.GetType() == typeof(FakeOpcServer) || pUltEmGH2B.GetType() == typeof(FakeOpcServerFromFile));
+            UDyk6MNm18(false);
+            IsRebootFsoCommandEnabled = IsChangePasswordCommandEnabled = IsApplySettingsToDriveCommandEnabled = IsReadSettingsFromDriveCommandEnabled = isRealServer;
+        }
+
+        private string RebootFso(string password)
+        {
+            // Only a real OpcServer can send the reboot command. Any other server implementation
+            // gets the CannotReboot message.
+            var opcServer = pUltEmGH2B as OpcServer;
+            if (opcServer == null)
+            {
+                return X03EzREAjC[LocalizationKeys.CannotReboot];
+            }
+            // The cached files for this drive sit in the temp folder under Channel\Node. They are
+            // removed before the reboot so stale parameter files are not reused afterwards. A
+            // failed delete is ignored so it cannot block the reboot.
+            var driveFolder = string.Concat(Path.GetTempPath(), Channel.ToString(), @"\", Node.ToString(), @"\");
+            if (Directory.Exists(driveFolder))
+            {
+                try
+                {
+                    Directory.Delete(driveFolder, true);
+                }
+                catch
+                {
+                }
+            }
+            // The command item is addressed per drive as [Channel:Node], so the password write
+            // reaches only the drive this screen is bound to.
+            var item = $@"{OpcPermissions.OPC_Tucso_Cmd}[{Channel}:{Node}]";
+            if (opcServer.WriteVarStringValue(item, password) != 0)
+            {
+                return X03EzREAjC[LocalizationKeys.CannotReboot];
+            }
+            // The three acknowledgements are awaited in protocol order: password accepted, request
+            // accepted, command acknowledged. Each failure returns its own message, and the first
+            // failure stops the sequence.
+            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
+            {
+                return X03EzREAjC[LocalizationKeys.RebootFailedPassword];
+            }
+            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_REQ_OK, SapMsg.SAP_TUCSO_REQ_OK))
+            {
+                return X03EzREAjC[LocalizationKeys.RebootFailedRequest];
+            }
+            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_CMD_OK, SapMsg.SAP_TUCSO_CMD_OK))
+            {
+                return X03EzREAjC[LocalizationKeys.RebootFailedAckCommand];
+            }
+            // An empty string means success. Every failure path returns a localized message
+            // instead.
+            return string.Empty;
+        }
+
+        private bool SafetyDialogInvoke(object owner)
+        {
+            // The authentication dialog is shown through the dispatcher because this may be called
+            // off the UI thread.
+            return pn6ERpAunv.Invoke<bool>(() => _safetyUserAuthentication.AuthenticateUserAndShowCardIfRequired(owner));
+        }
+
+        private void UiDrive_DriveNotificationEvent(object sender, DriveNotificationEventArgs e)
+        {
+            // Notifications from any drive other than the one this screen is bound to are ignored.
+            if (e?.Notification == null || !ReferenceEquals(uYhEQXfmVG, sender))
+            {
+                return;
+            }
+            if (!DriveNotificationTypes.RequiresReauthentication(e.NotificationType))
+            {
+                return;
+            }
+            pVskBHD8Ug();
+            xFskD5CRIf();
+        }
+
+        private void UiDrive_ConnectionChangedEvent(object sender, ConnectionChangedEventArgs args)
+        {
+            try
+            {
+                switch (args.Type)
+                {
+                    case ConnectionEventType.Connected:
+                        pVskBHD8Ug();
+                        break;
+
+                    case ConnectionEventType.Disconnected:
+                        // On disconnect, configuring mode follows the connection flag, which
+                        // normally clears it.
+                        View.IsConfiguring = args.IsConnected;
+                        break;
+                }
+            }
+            finally
+            {
+                // The command state is refreshed in finally, so it runs for every event type and
+                // even if a handler throws.
+                xFskD5CRIf();
+            }
+        }
+
+        private void UiDrive_UserAuthenticationStateChanged(object sender, UserAuthenticationStateChangedEventArgs args)
+        {
+            // Configuring mode is left when the event arrives without arguments or when
+            // configuration is no longer allowed.
+            if (args == null || !args.IsConfigurationEnabled)
+            {
+                View.IsConfiguring = false;
+            }
+            xFskD5CRIf();
+        }
+
+        private void LocalizationProvider_LanguageChanged(object sender, LanguageChangedEventArgs e)
+        {
+        }
+
+        private void UiDrive_StateChanged(object sender, EventArgs e)
+        {
+            xFskD5CRIf();
+        }
+
+        private void LocalizationProvider_CultureChanged(object sender, EventArgs e)
+        {
+            RefreshLocalizationOnDispatcher();
+        }
+
+        private void RefreshLocalizationOnDispatcher()
+        {
+            pn6ERpAunv.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
+        }
+
+        private async Task PrintReport(Window owner)
+        {
+            var settingsReport = new SafetyReport();
+            settingsReport.Load(Channel, Node, Parameters);
+            await ReportPreview.Preview(owner, settingsReport);
+        }
+
+        private void RaisePropertyChanged(string propertyName)
+        {
+            fc?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        private void UpdateViewTypeSelector(TileViewModel selectedTile, BaseCardView cardView, bool gridView)
+        {
+            if (gridView)
+            {
+                CardView = cardView;
+                IsGridViewSwitchEnabled = false;
+                IsTilesViewSwitchEnabled = false;
+                // The grid (card) view uses selector value 2 and the tile view uses 0. Both view
+                // switches are locked while a card is open.
+                ViewTypeSelector = 2;
+            }
+            else
+            {
+                ViewTypeSelector = 0;
+                IsGridViewSwitchEnabled = true;
+                IsTilesViewSwitchEnabled = true;
+                CardView = null;
+                // Tile selection is cleared when returning to the tile view, so no tile stays
+                // highlighted.
+                tiles?.ToList().ForEach(t => t.IsSelected = false);
+            }
+            xFskD5CRIf();
+        }
+
+        private void ViewTypeChanged_OnPropertyChanged(object owner, PropertyChangedEventArgs e)
+        {
+            // AyftoskY9N guards against re-entry. SelectVisibleParameters and RefreshVisibility
+            // can raise the same property changes again, and the flag stops that from recursing.
+            if (ParametersInReadOnlyMode || AyftoskY9N)
+            {
+                return;
+            }
+            if (e.PropertyName != nameof(ViewTypeSelector) && e.PropertyName != PropertyNames.IsGridView)
+            {
+                return;
+            }
+            IZJkUF9kIJ();
+            try
+            {
+                AyftoskY9N = true;
+                SelectVisibleParameters();
+                tiles?.ToList().ForEach(t => t.RefreshVisibility());
+            }
+            finally
+            {
+                AyftoskY9N = false;
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Win32;
+using Core.Lib.BaseClass;
+using Core.Lib.DriveHighMemory;
+using Core.Lib.Interface;
+using Core.Lib.PropertyInfoCommon;
+using Core.Lib.Repository;
+using Core.Lib.Threading;
+using Core.Lib.Utils;
+using Core.Lib.Visitor;
+using Core.Modules.DriveRecorder;
+using Core.Modules.OpcServer.Wrapper;
+using Core.Modules.StatusWindow;
+using FirmwareManager;
+using Microsoft.Practices.Prism.Commands;
+using PropertyGrid;
+using PropertyGrid.EditorControls.ValueEditors;
+using SafetySetting2.Interfaces;
+using SafetySetting2.Managers;
+using SafetySetting2.Models;
+using SafetySetting2.Models.XStudioEntities;
+using SafetySetting2.Models.XStudioEntities.Implementation;
+using SafetySetting2.ViewModel.ExportSafetySettingsPrintManager;
+using SafetySetting2.ViewModel.LedIndicator;
+using SafetySetting2.ViewModel.Printing;
+using SafetySetting2.View;
+using SafetySetting2.View.Collectors;
+using SafetySetting2.ViewModel.Tiles;
+namespace SafetySetting2.ViewModel
+{
+    internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged
+	{	
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnPrimaryAction()
+        {
+            IZJkUF9kIJ();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CheckSanity()
+		{
+			try
+			{
+				mY3k9ZpPIn();
+				d5Ig4cr0Yc();
+				vKOOpE0In8uluiyx5pH(QKmtgswqO5, this);
+				// Runs after the preparation calls above, so the visible parameters are chosen
+				// from state those calls have prepared.
+				SelectVisibleParameters();
+			}
+			catch (Exception ex)
+			{
+				// The log entry holds the message plus the full exception text, stack trace
+				// included, and the exception does not propagate to the caller.
+				BSJE2prulc.Error(ex.Message + Environment.NewLine + ex);
+				return;
+			}
+			// Reached only when every preparation step above succeeded; after any exception the
+			// method returns early, so CanConfigure is never set and the sanity check is skipped.
+			CanConfigure = true;
+			ExecuteSanityCheck(true);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSecondaryAction()
+		{
+			e17kZRffG5();
+		}
+	}
+}

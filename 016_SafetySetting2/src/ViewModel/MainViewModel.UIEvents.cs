@@ -1,0 +1,62 @@
+using System.Threading.Tasks;
+using System.Windows;
+using Core.Utils;
+using SafetySetting2.Interfaces;
+using Task = System.Threading.Tasks.Task;
+
+namespace SafetySetting2.ViewModel;
+
+partial class MainViewModel : ISafetySettingsViewModel
+{
+    private async Task PrintSafetySettings(object owner)
+    {
+        BeginOperation();
+        await PrintReport(owner as Window);
+    }
+
+    private async Task UploadSafetySettingsAsync(object owner)
+    {
+        // A declined confirmation returns before BeginOperation, so nothing is started or cleared.
+        if (!ConfirmUpload(owner))
+        {
+            return;
+        }
+
+        BeginOperation();
+        ClearSerialOrSkiPageContent(false);
+        await WriteSettingsToDriveAsync(owner);
+        // The safety module type and version are re-read only after the write completes, because
+        // the upload can change them; the report printer uses these values.
+        await IoDisplayStatusViewModel.UpdateFsoTypeAndVersionAsync(true);
+        UpdateSafetySettingsTabTitle(false, null);
+    }
+
+    private async Task DownloadSafetySettingsAsync(object owner)
+    {
+        BeginOperation();
+        // Runs on a worker thread so the UI stays responsive during the download.
+        await Task.Run(() => DownloadSafetySettings(owner));
+    }
+
+    private async Task ReloadSafetySettingsAsync()
+    {
+        BeginOperation();
+        await Task.Run<bool>(LoadSafetySerialSettings);
+    }
+
+    private async Task PrintReport(Window owner)
+    {
+        // A running long operation on the active drive makes printing silently do nothing.
+        if (InstanceContainer.ActiveDriveService.ActiveDrive.LongOperationPrevented())
+        {
+            return;
+        }
+
+        await safetyPrinter.PrintReportOnlineAsync(
+            owner,
+            Channel,
+            Node,
+            IoDisplayStatusViewModel.FsoType,
+            IoDisplayStatusViewModel.FsoRevision);
+    }
+}

@@ -1,0 +1,6 @@
+namespace SafetySetting2.ViewModel.Printing;
+
+public interface ISafetyWizardParametersFactory
+{
+	SafetyWizardParameters Create();
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Markup;
+
+namespace Dravevio.Tools.Common.Localization.Models
+{
+    /// <summary>
+    /// Names the application's root view type; one per assembly.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]
+    public class RootViewTypeAttribute : Attribute
+    {
+        public Type RootViewType { get; private set; }
+
+        public RootViewTypeAttribute(Type rootViewtype)
+        {
+            RootViewType = rootViewtype;
+        }
+    }
+
+    public abstract class UpdatableMarkupExtension : MarkupExtension
+    {
+        protected abstract object ProvideValueInternal(IServiceProvider serviceProvider);
+
+        protected object TargetObject { get; private set; }
+        protected object TargetProperty { get; private set; }
+
+        /// <summary>
+        /// Sealed so every value is produced after the target is recorded.
+        /// </summary>
+        public sealed override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            var pvt = serviceProvider.GetService(typeof(IProvideValueTarget)) as IProvideValueTarget;
+
+            // Without an IProvideValueTarget service the previous target is kept, so later updates
+            // go to the last captured object and property.
+            if (pvt != null)
+            {
+                TargetObject = pvt.TargetObject;
+                TargetProperty = pvt.TargetProperty;
+            }
+
+            return ProvideValueInternal(serviceProvider);
+        }
+
+        protected void UpdateValue(object value)
+        {
+            var flop = new UpdateContext();
+            flop.value = value;
+
+            // Nothing is written until ProvideValue has captured a target; a target captured as
+            // null also makes this a no-op.
+            if (TargetObject == null)
+                return;
+
+            if (TargetProperty is DependencyProperty)
+            {
+                flop.obj = TargetObject as DependencyObject;
+                flop.prop = TargetProperty as DependencyProperty;
+
+                Action writeback = flop.Apply;
+
+                // CheckAccess is true only on the thread that owns the object, so off that thread
+                // the write is marshalled with a synchronous Dispatcher.Invoke and UpdateValue
+                // returns only after the value is set.
+                if (flop.obj.CheckAccess())
+                    writeback();
+                else
+                    flop.obj.Dispatcher.Invoke(writeback);
+            }
+            else
+            {
+                (TargetProperty as PropertyInfo).SetValue(TargetObject, flop.value, null);
+            }
+        }
+
+        private sealed class UpdateContext
+        {
+            public object value;
+            public DependencyObject obj;
+            public DependencyProperty prop;
+
+            internal void Apply()
+            {
+                obj.SetValue(prop, value);
+            }
+        }
+    }
+}

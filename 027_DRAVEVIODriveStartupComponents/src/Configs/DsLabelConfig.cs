@@ -1,0 +1,20 @@
+using DRAVEVIO.DriveStartup.Controls;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+
+namespace DRAVEVIO.DriveStartup.Components.Configs
+{
+    public class DsLabelConfig : ComponentConfig
+    {
+        protected static class DsLabelConfigDefaults
+        {
+            public const ControlMode Mode = ControlMode.Both;
+        }
+
+        protected internal override bool ShouldSerializeMode()
+        {
+            // Mode is saved only when it differs from Both, the value DsLabelConfigDefaults.Mode
+            // gives for labels.
+            return Mode != ControlMode.Both;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace EDSExporter
+{
+    public interface IExporterFactory
+    {
+        /// <summary>
+        /// Returns the exporter for the requested type.
+        /// </summary>
+        IExporter GetExporter(ExporterType requestedExporter);
+    }
+}

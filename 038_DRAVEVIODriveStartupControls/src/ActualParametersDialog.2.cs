@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Reactive;
+using System.Reactive.Linq;
+using DRAVEVIO.DriveStartup.CommonUtils.IoC;
+using DRAVEVIO.DriveStartup.Controls.Api.Common;
+using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
+using DRAVEVIO.DriveStartup.Controls.Common;
+using DRAVEVIO.DriveStartup.Controls.Extensions;
+using DRAVEVIO.DriveStartup.Controls.Helpers;
+using DRAVEVIO.DriveStartup.Controls.Ids;
+using DRAVEVIO.DriveStartup.Controls.Views.ActualParameters;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
+using DRAVEVIO.DriveStartup.Forms;
+using DRAVEVIO.DriveStartup.Parameters;
+using DRAVEVIO.DriveStartup.Resources;
+using DRAVEVIO.DriveStartup.Services;
+using DRAVEVIO.DriveStartup.Services.Api.Device;
+using DRAVEVIO.DriveStartup.Services.Api.Drive;
+using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.Utils.Scheduling;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using Core.Lib.Extensions;
+using DRAVEVIO.DataStructures;
+
+namespace DRAVEVIO.DriveStartup.Controls
+{
+    public partial class ActualParametersDialog : ScalableForm, IWizardView, IActualParametersDialogView, IComponentTextInitialization
+    {
+        /// <summary>
+        /// Unhooks every handler this dialog attached to longer-lived sources, so they stop calling
+        /// back into a disposed form and no longer hold a reference to it.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            var dropDownEditor = rIQmRD1noX?.DropDown as ToolStripDropDownEditor<ActualParametersFilter>;
+
+            if (dropDownEditor != null)
+                dropDownEditor.ValueChanged -= OnActualParametersFilter;
+
+            if (OobmEnTrvp != null)
+                OobmEnTrvp.ConfigurationChanged -= OnConfigChanged;
+
+            if (EQCmUXyCgN != null)
+                EQCmUXyCgN.NavigationFinishedEvent -= OnContinueButtonClicked;
+
+            if (RX4matNJ84 != null)
+                RX4matNJ84.Disconnecting -= OnDisconnect;
+
+            if (Xhim8MkEtu != null)
+            {
+                Xhim8MkEtu.Changed -= OnParameterValueChanged;
+                Xhim8MkEtu.Dispose();
+            }
+
+            if (DIemh9Rq7A != null)
+                DIemh9Rq7A.CellFormatting -= OnCellFormatting_Handler;
+
+            if (Lq7mcqjpUb != null)
+            {
+                Lq7mcqjpUb.Dispose();
+                // Cleared so a second Dispose call skips it.
+                Lq7mcqjpUb = null;
+            }
+
+            // Released only on an explicit Dispose; the unsubscriptions above run on both paths.
+            if (disposing && VSKmIWwan8 != null)
+                VSKmIWwan8.Dispose();
+
+            base.Dispose(disposing);
+        }
+
+        protected virtual void OnSelectedParameterChanged(ReadWriteEventArgs e)
+        {
+            // Copied to a local first, so a handler removed between the null check and the call
+            // cannot cause a null invocation.
+            var handler = u6ZmsOunp5;
+            if (handler != null)
+                handler(this, e);
+        }
+
+        private void OnActualParameterClick(object o, EventArgs eventargs)
+        {
+            var dialog = VPsmmKLtmS as ScalableForm;
+
+            // Any result other than OK, or a selector that is not a ScalableForm, leaves the list
+            // unchanged.
+            if (dialog == null || dialog.ShowDialog() != DialogResult.OK)
+                return;
+
+            try
+            {
+                Cursor.Current = Cursors.WaitCursor;
+
+                FcbmkbdFGf.Enabled = false;
+                UC9mO1Ya96.Enabled = false;
+
+                var alreadyAddedParameters = new List<IParameter>();
+                var existingItems = GtJm439ZUu.ToArray();
+                var newItems = new List<BaseParameterItem>();
+
+                var actualParameters = VPsmmKLtmS.GetSelectedParameters();
+
+                foreach (var par in actualParameters)
+                {
+                    // Checked against the snapshot taken before the loop, keyed by address.
+                    var foundExisting = existingItems.Any(p => p.Parameter.Address.Equals(par.Address));
+                    if (foundExisting)
+                    {
+                        alreadyAddedParameters.Add(par);
+                        continue;
+                    }
+
+                    var dp = eOLm24tQoT.GetParameterForAddress(par.Address);
+
+                    // Addresses the drive cannot resolve are skipped and are not listed in the
+                    // message below.
+                    if (dp == null) continue;
+
+                    var item = new ParameterItem(dp, m_loggerManager);
+                    item.SetValueAndDisplayFormat(dp.DisplayFormat);
+
+                    newItems.Add(item);
+                }
+
+                // All new rows go in with one AddRange and one ResetBindings, so the grid rebuilds
+                // once rather than once per parameter.
+                DIemh9Rq7A.SuspendLayout();
+
+                GtJm439ZUu.AddRange(newItems);
+                GtJm439ZUu.ResetBindings();
+
+                DIemh9Rq7A.ResumeLayout();
+
+                // Names are reported only after the grid is updated, so the new rows already show
+                // while the message box is open.
+                if (alreadyAddedParameters.Count > 0)
+                {
+                    var names = StringExtensions.Concat(alreadyAddedParameters.Select(p => p.Name), "");
+
+                    MessageBox.Show(string.Format(Properties.Resources.ResourceManager.GetString(""), names),
+                        Properties.Resources.ResourceManager.GetString(""),
+                        MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                }
+            }
+            finally
+            {
+                // In the finally block, so the buttons and cursor are restored even if adding
+                // throws.
+                FcbmkbdFGf.Enabled = true;
+                UC9mO1Ya96.Enabled = true;
+
+                Cursor.Current = Cursors.Default;
+            }
+        }
+
+        private void OnDisplayFormatClick(object sender, EventArgs e)
+        {
+            // Reads only the first selected row; the enabling logic in OnDeleteSelectedParameters
+            // enables one action only when exactly one row is selected.
+            var item = (ParameterItem)DIemh9Rq7A.SelectedRows[0].DataBoundItem;
+
+            Ys7muYenOp.DisplayFormat = item.DisplayFormat;
+
+            if (Ys7muYenOp.ShowDialog() != DialogResult.OK)
+                return;
+
+            // An unchanged format skips the row redraw.
+            if (item.DisplayFormat == Ys7muYenOp.DisplayFormat)
+                return;
+
+            item.DisplayFormat = Ys7muYenOp.DisplayFormat;
+
+            DIemh9Rq7A.InvalidateRow(DIemh9Rq7A.SelectedRows[0].Index);
+        }
+
+        private void OnChannelStatusChanged(IList<EventPattern<ChannelStatusChangedEventArgs>> chs)
+        {
+            // A batch is ignored only when every change is on the Control channel or every change
+            // is on the Unknown channel; a mixed batch is passed on in full.
+            if ((chs == null) || (chs.All(p => p.EventArgs.ChannelId == DriveChannel.Control)) || (chs.All(p => p.EventArgs.ChannelId == DriveChannel.Unknown)))
+                return;
+
+            UpdateChannelsInfo(chs.Select(p => p.EventArgs.ChannelInfo).ToList());
+        }
+
+        private void OnConfigChanged(ConfigurationChangedEventArgs args)
+        {
+            var internalParameter = GtJm439ZUu.FirstOrDefault(p => p.ID == args.Key);
+
+            if (internalParameter != null)
+            {
+                internalParameter.Configuration = args.Value;
+
+                // The whole grid is redrawn because the row index of the changed item is not
+                // looked up.
+                DIemh9Rq7A.Invalidate();
+            }
+        }
+
+        private void OnDeleteSelectedParameters(object sender, CancelEventArgs e)
+        {
+            aHomGDepP8.Enabled = DIemh9Rq7A.SelectedRows.Count == 1;
+            fl8m3OGylk.Enabled = GetSelectedParameterItems().Any();
+        }
+
+        /// <summary>
+        /// Each call installs a new drop-down editor and subscribes to it; Dispose removes only the
+        /// handler on the editor installed last.
+        /// </summary>
+        private ActualParametersFilter GetParameters()
+        {
+            var editor = new ToolStripDropDownEditor<ActualParametersFilter>();
+
+            rIQmRD1noX.DropDown = editor;
+            editor.ValueChanged += OnActualParametersFilter;
+
+            return editor.Editor;
+        }
+
+        private List<BaseParameterItem> GetParametersList(bool showOnlyValuesChanged, CancellationToken ct)
+        {
+            var value = new List<BaseParameterItem>();
+
+            try
+            {
+                // Step parameters are collected first so the Unknown pass below can exclude their
+                // addresses.
+                if ((aNVmNOGopf.Filter & ActualParametersFilter.EnumActualDialogParameterFilter.Step) != 0)
+                {
+                    var stepParameters = H2HmvtZHgR.GetStepParameters(eOLm24tQoT);
+                    value.AddRange(zQomjiP4V8.GetStepParameters(stepParameters, H2HmvtZHgR, C6tm05PA2y));
+                }
+
+                if ((aNVmNOGopf.Filter & ActualParametersFilter.EnumActualDialogParameterFilter.Unknown) != 0)
+                {
+                    // Address lookups here stay lazy, so they always reflect the current contents
+                    // of value.
+                    var alreadyAddedParameters = value.Select(p => p.Parameter.Address);
+                    // Unknown parameters whose address is already listed by the step filter are
+                    // left out, so no address appears twice.
+                    var unrecognized = C6tm05PA2y.Select(p => p.Value).Where(z => !alreadyAddedParameters.Contains(z.Parameter.Address));
+
+                    zQomjiP4V8.UpdateUnknownDriveValues(unrecognized, showOnlyValuesChanged, ct);
+
+                    value.AddRange(unrecognized);
+                }
+
+                PrepareParametersList(value);
+            }
+            catch (Exception ex)
+            {
+                m_loggerManager.LogError(ex, LogIds.AC_ACTUALPARAMDIALOG_GETPARAMETERSLIST);
+            }
+            return value;
+        }
+    }
+}

@@ -1,0 +1,344 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using DRAVEVIO.DataStructures;
+using DRAVEVIO.DriveStartup.Controls.Api.Common;
+using DRAVEVIO.DriveStartup.Controls.Api.Preferences.Dialogs;
+using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
+using DRAVEVIO.DriveStartup.Controls.Views.ActualParameters;
+
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
+using DRAVEVIO.DriveStartup.Forms;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Services.Api.Components;
+using DRAVEVIO.DriveStartup.Services.Api.Events;
+using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.Utils.DriveConnectivityUtils;
+using DRAVEVIO.DriveStartup.Utils.Scheduling;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
+using DRAVEVIO.DriveStartup.WizardEngine.Errors;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using DRAVEVIO.WizardEngine.Api.Configuration;
+using Autofac;
+
+namespace DRAVEVIO.DriveStartup.Controls
+{
+  public partial class ActualParametersDialog : ScalableForm, IWizardView, IActualParametersDialogView, IComponentTextInitialization
+  {
+    private void InitializeReadWriteView()
+    {
+      DIemh9Rq7A.DefaultCellStyle.Font = DefaultFont;
+      DIemh9Rq7A.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+      DIemh9Rq7A.BorderStyle = BorderStyle.None;
+      DIemh9Rq7A.CellBorderStyle = DataGridViewCellBorderStyle.None;
+      DIemh9Rq7A.DataSource = GtJm439ZUu;
+
+      DIemh9Rq7A.Columns[""].Width = 20;
+      DIemh9Rq7A.Columns[""].Resizable = DataGridViewTriState.False;
+      DIemh9Rq7A.Columns[""].Width = 160;
+      DIemh9Rq7A.Columns[""].AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
+      DIemh9Rq7A.Columns[""].Width = 100;
+      DIemh9Rq7A.Columns[""].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+      DIemh9Rq7A.Columns[""].CellTemplate = new DataGridViewPinCell();
+      DIemh9Rq7A.Columns[""].Width = 20;
+      DIemh9Rq7A.Columns[""].Resizable = DataGridViewTriState.False;
+
+      DIemh9Rq7A.Columns[""].DisplayIndex = 0;
+      DIemh9Rq7A.Columns[""].DisplayIndex = 1;
+      DIemh9Rq7A.Columns[""].DisplayIndex = 2;
+    }
+
+    private void InitializeDataView()
+    {
+      DJ72n4bpJy();
+      Invoke(new Action(tuNmKAuiy2));
+    }
+
+    private void ActualParametersDialog_Activated(object sender, EventArgs e)
+    {
+      DJ72n4bpJy();
+    }
+
+    private void DongleServices_DongleIdSet(DongleIdSetEventArgument e)
+    {
+      ReloadData(false);
+    }
+
+    private void ActualParametersDialog_VisibleChanged(object sender, EventArgs e)
+    {
+      ReloadData(false);
+    }
+
+    private void WizardStateManager_CurrentStepChanged(IWizardStep newStep)
+    {
+      BeginInvoke(new Action(rW2m5kVRrl));
+    }
+
+    private void NavigationService_SelectedItemChanged(object sender, EventArgs e)
+    {
+      Lq7mcqjpUb.Stop();
+      DJ72n4bpJy();
+
+      // The handler is detached from the previous configuration first, so that configuration stops
+      // calling this dialog once another item is selected.
+      if (OobmEnTrvp != null)
+      {
+        OobmEnTrvp.ConfigurationChanged -= K9G2oyArpk;
+      }
+
+      // When nothing is selected or the selection is the project itself, the handler stays
+      // detached from every configuration and the stored configuration reference is left
+      // unchanged.
+      if (EQCmUXyCgN.SelectedItem == null || EQCmUXyCgN.SelectedItem.IsProject)
+      {
+        return;
+      }
+
+      OobmEnTrvp = (IConfiguration)EQCmUXyCgN.SelectedItem.Item;
+      // Detaching before attaching keeps exactly one subscription, even when the same
+      // configuration is selected again.
+      OobmEnTrvp.ConfigurationChanged -= K9G2oyArpk;
+      OobmEnTrvp.ConfigurationChanged += K9G2oyArpk;
+    }
+
+    private void CurrentStepChanged(IWizardStep step)
+    {
+      H2HmvtZHgR = step;
+
+      // Work pending on the scheduler is stopped before reloading, so reads that belong to the
+      // previous step do not run against the new data.
+      Lq7mcqjpUb.Stop();
+      ReloadData(false);
+    }
+
+    private void Read(ReadWriteEventArgs e)
+    {
+      Lq7mcqjpUb.Invoke(token => ProcessRead(e, token), null);
+    }
+
+    private void Read(List<IChannelInfo> channels)
+    {
+      // While a select or deselect pass is running, channel reads are skipped rather than queued.
+      if (Hcdmy8rLwd)
+      {
+        return;
+      }
+
+      Lq7mcqjpUb.Invoke(token => ProcessRead(channels, token), null);
+    }
+
+    private void CloseButton_Click(object sender, EventArgs e)
+    {
+      Close();
+    }
+
+    private void UpdateHeaderText(object sender, EventArgs e)
+    {
+      var text = string.Format("",
+        DrivestartupResourceManager.GetString(""), (object)DrivesCommonManager.MenuTitleResourceManager);
+      DIemh9Rq7A.Text = text;
+    }
+
+    /// <summary>
+    /// Only a single selected row with a drive value that is not pinned enables the button; a
+    /// multi-row selection, an empty value or a pinned item all disable it.
+    /// </summary>
+    private void ReadWriteView_SelectionChanged(object sender, EventArgs e)
+    {
+      BaseParameterItem[] items = GtJm439ZUu.ToArray();
+
+      if (DIemh9Rq7A.SelectedRows.Count != 1
+          || items[DIemh9Rq7A.SelectedRows[0].Index].DriveValue == null
+          || items[DIemh9Rq7A.SelectedRows[0].Index].IsPinned)
+      {
+        qSlmlpIXcN.Enabled = false;
+      }
+      else
+      {
+        qSlmlpIXcN.Enabled = true;
+      }
+
+      // The read below needs exactly one row, so with zero or several rows selected there is
+      // nothing to read and the handler stops here.
+      if (DIemh9Rq7A.SelectedRows.Count != 1)
+      {
+        return;
+      }
+
+      var item = (ParameterItem)DIemh9Rq7A.SelectedRows[0].DataBoundItem;
+      var address = (ParameterAddress)item.Address;
+      try
+      {
+        if (item.DriveValue != null)
+        {
+          OpcAddress oAddress;
+          // A read is raised only when the address text also parses as an OPC address; otherwise
+          // the selection change passes without a read and without an error.
+          if (OpcAddress.TryParse(item.Address.ToString(), out oAddress))
+          {
+            OnReadDriveParameter(
+              new ReadWriteEventArgs((FormattedValue)item.DriveValue, address, oAddress, item.DriveValue.ToString()));
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        string[] messageParts = new string[5];
+        messageParts[0] = "e.Address:  ";
+        messageParts[1] = address == null ? null : address.ToString();
+        messageParts[2] = "e.DriveValue:  ";
+        messageParts[3] = item.DriveValueText;
+        messageParts[4] = ex.ToString();
+
+        m_loggerManager.Exception(ex, string.Concat(messageParts));
+        throw;
+      }
+    }
+
+    /// <summary>
+    /// With no current configuration, items keep their existing project link. Otherwise every item
+    /// is relinked, and an item with no matching address gets null.
+    /// </summary>
+    private void ApplyChangesToConfiguration(IEnumerable<BaseParameterItem> items)
+    {
+      if (OobmEnTrvp == null)
+      {
+        return;
+      }
+      foreach (BaseParameterItem item in items)
+      {
+        var i = item;
+        var projectParamter =
+          OobmEnTrvp.SingleOrDefault(h => ParameterItemComparer.CompareParameterAddress(h, i));
+
+        item.ProjectItem = projectParamter;
+      }
+    }
+
+    private IEnumerable<ParameterItem> GetSelectedItems()
+    {
+      return DIemh9Rq7A.SelectedRows.OfType<DataGridViewRow>().Select(i => i.DataBoundItem as ParameterItem).Where(j => j != null);
+    }
+
+    private void deselect_Click(object sender, EventArgs e)
+    {
+      try
+      {
+        Y86mT2shG6.Enabled = false;
+        B4MmSHR7Fq.Enabled = false;
+
+        ToggleSelect(false);
+      }
+      finally
+      {
+        Y86mT2shG6.Enabled = true;
+        B4MmSHR7Fq.Enabled = true;
+      }
+    }
+
+    /// <summary>
+    /// The flag guards against reentry, so a second call made during a running pass returns without
+    /// doing anything.
+    /// </summary>
+    private void ToggleSelect(bool select)
+    {
+      if (Hcdmy8rLwd)
+      {
+        return;
+      }
+      try
+      {
+        Hcdmy8rLwd = true;
+        Cursor.Current = Cursors.WaitCursor;
+        DJ72n4bpJy();
+
+        foreach (DataGridViewRow row in DIemh9Rq7A.SelectedRows)
+        {
+          // Rows without a bound index (-1) and items that have no drive value yet are skipped,
+          // and their selection state stays as it was.
+          int index = row.Index;
+          if (index == -1) continue;
+          BaseParameterItem item = GtJm439ZUu[index];
+          if (item == null) continue;
+          if (item.DriveValue == null) continue;
+          item.IsSelected = select;
+          oIR2VA20eL(DIemh9Rq7A, item, index);
+        }
+        // Clearing the selection afterwards stops an immediate second click from toggling the same
+        // rows again.
+        DIemh9Rq7A.ClearSelection();
+        flF2Dt0J04(GtJm439ZUu.ToArray());
+      }
+      finally
+      {
+        // The flag and cursor are reset in finally, so an exception during the pass cannot leave
+        // the dialog locked or the cursor showing busy.
+        Hcdmy8rLwd = false;
+        Cursor.Current = Cursors.Default;
+      }
+    }
+
+    private void select_Click(object sender, EventArgs e)
+    {
+      try
+      {
+        uPUmXA7WT8.Enabled = false;
+        hWvm7XhIq0.Enabled = false;
+
+        ToggleSelect(true);
+      }
+      finally
+      {
+        uPUmXA7WT8.Enabled = true;
+        hWvm7XhIq0.Enabled = true;
+      }
+    }
+
+    private void RemoveSelectedItems()
+    {
+      foreach (ParameterItem selectedItem in GetSelectedItems())
+      {
+        // Each item is unpinned before it is removed from the list, so the pin table does not keep
+        // items that are no longer shown.
+        Unpin(selectedItem);
+        GtJm439ZUu.Remove(selectedItem);
+      }
+    }
+
+    private void _removeToolStripMenuItem_Click(object sender, EventArgs e)
+    {
+      RemoveSelectedItems();
+    }
+
+    #region Public and protected methods
+
+    /// <summary>
+    /// Items with no drive value cannot be pinned. Pinning the same address a second time keeps the
+    /// item registered first.
+    /// </summary>
+    public virtual void Pin(BaseParameterItem item)
+    {
+      if (item.DriveValue == null)
+      {
+        return;
+      }
+
+      item.IsPinned = true;
+      if (C6tm05PA2y.ContainsKey((ParameterAddress)item.Address) == false)
+      {
+        C6tm05PA2y.Add((ParameterAddress)item.Address, item);
+      }
+    }
+
+    #endregion Public and protected methods
+  }
+}

@@ -1,0 +1,105 @@
+using DRAVEVIO.DriveStartup.Controls.Api.Common;
+using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
+using DRAVEVIO.DriveStartup.Forms;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using System;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace DRAVEVIO.DriveStartup.Controls
+{
+    public partial class ActualParametersDialog : ScalableForm, IWizardView, IActualParametersDialogView, IComponentTextInitialization
+    {
+        private void OnConnectionStatusChanged(ConnectionStatus obj)
+        {
+            TXA2IYcqZY();
+        }
+
+        private void OnDeviceDisconnected(EventPattern<EventArgs> eventPattern)
+        {
+            // Events can still arrive after the dialog is disposed, so they are ignored here.
+            if (IsDisposed)
+            {
+                return;
+            }
+
+            if (Lq7mcqjpUb != null) Lq7mcqjpUb.Clear();
+
+            DJ72n4bpJy();
+        }
+
+        private void OnReloadRequested(EventPattern<EventArgs> eventPattern)
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+
+            ReloadData(true);
+        }
+
+        private void ApplicationLanguageChangedHandler(ApplicationLanguageChangedEventArgument argument)
+        {
+            InitializeComponentText();
+
+            // Child controls with their own text also have to be re-initialized for the new
+            // language.
+            foreach (IComponentTextInitialization component in this.GetAllSubControls<IComponentTextInitialization>())
+            {
+                component.InitializeComponentText();
+            }
+        }
+
+        /// <summary>
+        /// Does nothing when the Hcdmy8rLwd flag is set; otherwise every channel of RX4matNJ84 gets
+        /// its offline values updated before the grid is refreshed.
+        /// </summary>
+        private void UpdateOfflineItemsValues(CancellationToken cancellationToken)
+        {
+            if (Hcdmy8rLwd)
+            {
+                return;
+            }
+
+            foreach (var channel in RX4matNJ84.Channels)
+            {
+                // A fresh list is copied from GtJm439ZUu for each channel, so each update call
+                // gets its own snapshot of the items.
+                zQomjiP4V8.UpdateOfflineItemsValues(GtJm439ZUu.ToList(), 
+                    channel, 
+                    cancellationToken);
+            }
+
+            // This can run off the UI thread, so the grid refresh is marshalled onto the GUI
+            // thread.
+            this.InvokeOnGui(RefreshParameters);
+        }
+
+        private void RefreshParameters()
+        {
+            DIemh9Rq7A.Refresh();
+        }
+
+        private void ClearParameters()
+        {
+            // Layout is suspended so that clearing both collections causes only one relayout, when
+            // it resumes.
+            DIemh9Rq7A.SuspendLayout();
+
+            GtJm439ZUu.Clear();
+            C6tm05PA2y.Clear();
+            DIemh9Rq7A.ResumeLayout();
+        }
+
+        private void RunViewAction()
+        {
+            Bunv6swkpNEQS4CkmdC(this);
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms.VisualStyles;
+#nullable disable
+namespace DRAVEVIO.DriveStartup.Controls.Common;
+
+/// <summary>
+/// Draws tree expand and collapse markers with the themed glyphs, falling back to a hand-drawn
+/// boxed plus or minus when no renderer exists.
+/// </summary>
+internal class SystemTreeGlyphsPainter : TreeGlyphsPainter
+{
+    private static readonly VisualStyleRenderer ExpandedGlyphRenderer;
+
+    private static readonly VisualStyleRenderer CollapsedGlyphRenderer;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override void DrawPlusMinus(Rectangle rect)
+    {
+        TreeGridViewNode node = (TreeGridViewNode)Node;
+        // Every state other than Collapsed gets the expanded glyph.
+        if (node.State != ExpandedState.Collapsed)
+        {
+            DrawExpandedGlyph(rect);
+        }
+        else
+        {
+            DrawCollapsedGlyph(rect);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected override int GetPlusMinusGlyphPreferedSize()
+    {
+        // Marker size is two thirds of the indent, rounded to nearest; an indent of 20 gives 13.33
+        // + 0.5, truncated to 13.
+        return (int)((double)((TreeGridView)Grid).Indent / 1.5 + 0.5);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void DrawPlusMinusGlyph(Rectangle rect, bool expanded)
+    {
+        float centerY = (float)rect.Y + (float)rect.Height / 2f + 0.5f;
+        float centerX = (float)rect.X + (float)rect.Width / 2f + 0.5f;
+        Pen pen = new Pen(Color.Black, 1.5f);
+        // The box is inset 1.5 and shrunk by 2, so a 13x13 rect gives an 11x11 box.
+        RectangleF box = new RectangleF((float)rect.X + 1.5f, (float)rect.Y + 1.5f, (float)rect.Width - 2f, (float)rect.Height - 2f);
+        Graphics.FillRectangle(Brushes.WhiteSmoke, box);
+        Graphics.DrawRectangles(pen, new RectangleF[1] { box });
+        Graphics.DrawLine(pen, box.X + 1.5f, centerY, box.Right - 1.5f, centerY);
+        // Only the collapsed marker gets the vertical stroke, turning the minus into a plus.
+        if (!expanded)
+        {
+            Graphics.DrawLine(Pens.Black, centerX, box.Y + 1.5f, centerX, box.Bottom - 1.5f);
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void DrawCollapsedGlyph(Rectangle rect)
+    {
+        // A null renderer means visual styles were unsupported when the type was initialized.
+        if (CollapsedGlyphRenderer == null)
+        {
+            DrawPlusMinusGlyph(rect, false);
+            return;
+        }
+        CollapsedGlyphRenderer.DrawBackground(Graphics, rect);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void DrawExpandedGlyph(Rectangle rect)
+    {
+        if (ExpandedGlyphRenderer == null)
+        {
+            DrawPlusMinusGlyph(rect, true);
+            return;
+        }
+        ExpandedGlyphRenderer.DrawBackground(Graphics, rect);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    static SystemTreeGlyphsPainter()
+    {
+        VisualStyleRenderer value;
+        if (VisualStyleRenderer.IsSupported)
+        {
+            value = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Opened);
+        }
+        else
+        {
+            value = null;
+        }
+        ExpandedGlyphRenderer = value;
+        VisualStyleRenderer value2;
+        if (VisualStyleRenderer.IsSupported)
+        {
+            value2 = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Closed);
+        }
+        else
+        {
+            value2 = null;
+        }
+        CollapsedGlyphRenderer = value2;
+    }
+}

@@ -1,0 +1,34 @@
+namespace DRAVEVIO.DriveStartup.Controls.Parameters
+{
+    using DRAVEVIO.DriveStartup.Commands;
+    using DRAVEVIO.DriveStartup.Controls.Api.Parameters;
+    using DRAVEVIO.DriveStartup.Controls.Commands;
+    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
+    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Services;
+    using DRAVEVIO.DriveStartup.Services.Api.Parameters;
+    using DRAVEVIO.WizardEngine.Api;
+
+    /// <summary>
+    /// Extends the base browser so a double-click also shows the parameter's linked text, and a
+    /// read or write event refreshes the displayed parameter.
+    /// </summary>
+    public class RichParameterBrowserPresenter : ParameterBrowserPresenter
+    {
+        private readonly ICommandRepository _commandRepository;
+
+        public override void OnParameterDoubleClick(ParameterEventArgs args)
+        {
+            base.OnParameterDoubleClick(args);
+            // Runs after the base handling, passing the parameter's address to the stored
+            // show-linked-text command.
+            _commandRepository.GetCommand(Commands.ShowLinkedTextId).Execute(args.Parameter.Address);
+        }
+
+        private void OnParameterReadWrite(ReadWriteEventArgs a)
+        {
+            // Keeps the shown value current after any read or write.
+            RefreshParameterHandler(a);
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
+
+namespace DRAVEVIO.DriveStartup.Controls.Ploting
+{
+    public abstract class BaseValueToPlotDecoder<T>
+    {
+        protected readonly global::DRAVEVIO.DriveStartup.Utils.IDSLoggerManager m_loggerManager;
+
+        protected Dictionary<T, Func<FormattedValue, double>> converters;
+
+        protected abstract void RegisterConverters();
+
+        protected virtual double CommonDecoder(FormattedValue value)
+        {
+            if (value == null)
+            {
+                return 0d;
+            }
+
+            object rawValue = value.RawValue;
+            if (rawValue == null)
+            {
+                return 0d;
+            }
+
+            double result;
+            try
+            {
+                Type rawType = rawValue.GetType();
+                if (rawType == typeof(double) || rawType == typeof(float))
+                {
+                    result = Convert.ToDouble(rawValue);
+                }
+                else
+                {
+                    result = Convert.ToDouble(value.Value);
+                }
+            }
+            catch (FormatException ex)
+            {
+                m_loggerManager.LogError(ex);
+                result = 0d;
+            }
+            return result;
+        }
+
+        protected virtual bool IsRegistered(T key)
+        {
+            return converters.ContainsKey(key);
+        }
+
+        protected virtual double RawValueDecoder(FormattedValue value)
+        {
+            if (value == null)
+            {
+                return 0d;
+            }
+
+            object rawValue = value.RawValue;
+            if (rawValue == null)
+            {
+                return 0d;
+            }
+
+            try
+            {
+                return Convert.ToDouble(rawValue);
+            }
+            catch (FormatException ex)
+            {
+                m_loggerManager.LogError(ex);
+                return 0d;
+            }
+        }
+
+        protected virtual void RegisterConverter(T type, Func<FormattedValue, double> converter)
+        {
+            converters.Add(type, converter);
+        }
+    }
+}

@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using DRAVEVIO.DriveStartup.Controls.Api.FaultDiagram;
+using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
+using Cursor = System.Windows.Forms.DataVisualization.Charting.Cursor;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+using Point = System.Drawing.Point;
+
+namespace DRAVEVIO.DriveStartup.Controls.Ploting
+{
+    public partial class Plot
+    {
+
+        /// <summary>
+        /// Builds the context menu, chart area, legend and title and the axis switch button; the
+        /// chart is added after the button so the docked chart fills the rest while the button
+        /// stays in the corner.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(Plot));
+            ChartArea chartArea1 = new ChartArea();
+            Legend legend1 = new Legend();
+            Title title1 = new Title();
+            this.toolTip1 = new DRAVEVIO.DriveStartup.Forms.ToolTip(this.components);
+            this.contextMenuStripGraph = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.xValsMenu = new ToolStripMenuItem();
+            this.yValsMenu = new ToolStripMenuItem();
+            this.toolStripMenuItemSeparator2 = new ToolStripSeparator();
+            this.addCursorToolStripMenuItem = new ToolStripMenuItem();
+            this.removeCursorStripMenuItem = new ToolStripMenuItem();
+            this.toolStripMenuItemSeparator = new ToolStripSeparator();
+            this.toolStripMenuItemExportToClipboard = new ToolStripMenuItem();
+            this.chart = new ChartStub();
+            this.btnControlSwitch = new DRAVEVIO.DriveStartup.Forms.Button();
+            this.bgWorker = new BackgroundWorker();
+            this.bgWorker2 = new BackgroundWorker();
+            this.contextMenuStripGraph.SuspendLayout();
+            ((ISupportInitialize)(this.chart)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // contextMenuStripGraph
+            // 
+            this.contextMenuStripGraph.Items.AddRange(new ToolStripItem[] {
+            xValsMenu,
+            yValsMenu,
+            toolStripMenuItemSeparator2,
+            addCursorToolStripMenuItem,
+            removeCursorStripMenuItem,
+            toolStripMenuItemSeparator,
+            toolStripMenuItemExportToClipboard});
+            this.contextMenuStripGraph.Name = "ContextMenuStripGraph";
+            this.contextMenuStripGraph.Size = new Size(161, 126);
+            // 
+            // xValsMenu
+            // 
+            this.xValsMenu.Image = Properties.Resources.XValues;
+            this.xValsMenu.Name = "toolStripMenuItem1";
+            this.xValsMenu.Size = new Size(160, 22);
+            this.xValsMenu.Text = "X Values";
+            this.xValsMenu.Click += new EventHandler(this.xValsMenu_Click);
+            // 
+            // yValsMenu
+            // 
+            this.yValsMenu.Image = Properties.Resources.YValues;
+            this.yValsMenu.Name = "yValsMenu";
+            this.yValsMenu.Size = new Size(160, 22);
+            this.yValsMenu.Text = "Y Values";
+            this.yValsMenu.Click += new EventHandler(this.yValsMenu_Click);
+            // 
+            // toolStripMenuItemSeparator2
+            // 
+            toolStripMenuItemSeparator2.Name = "SeparatorBeforeAddCursor";
+            toolStripMenuItemSeparator2.Size = new System.Drawing.Size(157, 6);
+            // 
+            // addCursorToolStripMenuItem
+            // 
+            this.addCursorToolStripMenuItem.Image = ((Image)(resources.GetObject("addCursorToolStripMenuItem.Image")));
+            this.addCursorToolStripMenuItem.Name = "addCursorToolStripMenuItem";
+            this.addCursorToolStripMenuItem.Size = new Size(160, 22);
+            this.addCursorToolStripMenuItem.Text = "Add Cursor";
+            this.addCursorToolStripMenuItem.Click += new EventHandler(this.addCursorToolStripMenuItem_Click);
+            // 
+            // removeCursorStripMenuItem
+            // 
+            this.removeCursorStripMenuItem.Image = ((Image)(resources.GetObject("removeCursorStripMenuItem.Image")));
+            this.removeCursorStripMenuItem.Name = "removeCursorStripMenuItem";
+            this.removeCursorStripMenuItem.Size = new Size(160, 22);
+            this.removeCursorStripMenuItem.Text = "Remove Cursor";
+            this.removeCursorStripMenuItem.Click += new EventHandler(this.removeCursorStripMenuItem_Click);
+            // 
+            // toolStripMenuItemSeparator
+            // 
+            this.toolStripMenuItemSeparator.Name = "SeparatorBeforeExportToClipboard";
+            this.toolStripMenuItemSeparator.Size = new Size(157, 6);
+            // 
+            // toolStripMenuItemExportToClipboard
+            // 
+            this.toolStripMenuItemExportToClipboard.Image = ((Image)(resources.GetObject("toolStripMenuItemExportToClipboard.Image")));
+            this.toolStripMenuItemExportToClipboard.Name = "ExportToClipboard";
+            this.toolStripMenuItemExportToClipboard.Size = new Size(160, 22);
+            this.toolStripMenuItemExportToClipboard.Text = exportToClipboardMenuItemCaption;
+            this.toolStripMenuItemExportToClipboard.Click += new EventHandler(this.ExportToClipboard);
+            // 
+            // chart
+            // 
+            this.chart.BackColor = Color.WhiteSmoke;
+            this.chart.BackGradientStyle = GradientStyle.TopBottom;
+            this.chart.BorderlineColor = Color.FromArgb(26, 59, 105);
+            this.chart.BorderlineDashStyle = ChartDashStyle.Solid;
+            this.chart.BorderlineWidth = 2;
+            chartArea1.AxisX.LabelStyle.Format = "N3";
+            chartArea1.AxisX.LineColor = Color.FromArgb(64, 64, 64, 64);
+            chartArea1.AxisX.MajorGrid.LineColor = Color.FromArgb(64, 64, 64, 64);
+            chartArea1.AxisX.Title = "Time";
+            chartArea1.AxisX.TitleForeColor = Color.FromArgb(26, 59, 105);
+            chartArea1.AxisY.LabelStyle.Format = "N3";
+            chartArea1.AxisY.LineColor = Color.FromArgb(64, 64, 64, 64);
+            chartArea1.AxisY.MajorGrid.LineColor = Color.FromArgb(64, 64, 64, 64);
+            chartArea1.BackColor = Color.Transparent;
+            chartArea1.CursorX.Interval = 0.001;
+            chartArea1.CursorX.IntervalType = DateTimeIntervalType.Number;
+            chartArea1.CursorX.IsUserEnabled = true;
+            chartArea1.CursorY.Interval = 0.0001;
+            chartArea1.CursorY.IntervalType = DateTimeIntervalType.Number;
+            chartArea1.CursorY.IsUserEnabled = true;
+            chartArea1.Name = "ChartArea1";
+            this.chart.ChartAreas.Add(chartArea1);
+            this.chart.ContextMenuStrip = this.contextMenuStripGraph;
+            this.chart.Dock = DockStyle.Fill;
+            legend1.Alignment = StringAlignment.Center;
+            legend1.BackColor = Color.White;
+            legend1.Docking = Docking.Bottom;
+            legend1.IsTextAutoFit = false;
+            legend1.MaximumAutoSize = 3F;
+            legend1.Name = "ChartArea1";
+            legend1.TableStyle = LegendTableStyle.Tall;
+            this.chart.Legends.Add(legend1);
+            this.chart.Location = new Point(0, 0);
+            this.chart.Name = "chart";
+            this.chart.Size = new Size(507, 316);
+            this.chart.TabIndex = 0;
+            this.chart.Text = "chart";
+            title1.Font = new Font("Verdana,Arial,Helvetica,sans-serif",
+                12F, FontStyle.Bold);
+            title1.ForeColor = Color.FromArgb(26, 59, 105);
+            title1.Name = "ChartArea1";
+            title1.ShadowColor = Color.FromArgb(32, 0, 0, 0);
+            title1.ShadowOffset = 1;
+            title1.Text = "Plot";
+            this.chart.Titles.Add(title1);
+            this.chart.Click += new EventHandler(this.chart_Click);
+            this.chart.MouseDown += new MouseEventHandler(this.chart_MouseDown);
+            this.chart.MouseMove += new MouseEventHandler(this.chart_MouseMove);
+            chartArea1.IsSameFontSizeForAllAxes = true;
+            // 
+            // btnControlSwitch
+            // 
+            btnControlSwitch.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            btnControlSwitch.BackColor = Color.Transparent;
+            btnControlSwitch.FlatStyle = FlatStyle.Flat;
+            btnControlSwitch.Image = Properties.Resources.Y2Axis;
+            btnControlSwitch.Location = new Point(487, 296);
+            btnControlSwitch.Name = "btnControlSwitch";
+            btnControlSwitch.Size = new Size(16, 16);
+            btnControlSwitch.TabIndex = 6;
+            btnControlSwitch.TabStop = false;
+            btnControlSwitch.Click += new EventHandler(this.btnControlSwitch_Click);
+            // 
+            // bgWorker
+            // 
+            this.bgWorker.DoWork += new DoWorkEventHandler(this.DuBgWorker);
+            // 
+            // bgWorker2
+            // 
+            this.bgWorker2.DoWork += new DoWorkEventHandler(this.DuBgWorker2);
+            // 
+            // Plot
+            // 
+            this.Controls.Add(btnControlSwitch);
+            this.Controls.Add(chart);
+            this.Name = "Plot";
+            this.Size = new Size(507, 316);
+            this.contextMenuStripGraph.ResumeLayout(false);
+            ((ISupportInitialize)(this.chart)).EndInit();
+            this.ResumeLayout(false);
+        }
+    }
+}

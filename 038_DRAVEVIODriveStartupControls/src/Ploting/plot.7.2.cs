@@ -1,0 +1,17 @@
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using System.Windows.Forms.DataVisualization.Charting;
+using DRAVEVIO.DriveStartup.Controls.Api.Common;
+using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
+using DRAVEVIO.DriveStartup.Forms;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.Utils;
+
+namespace DRAVEVIO.DriveStartup.Controls.Ploting
+{
+    [AlwaysEnabled]
+    [global::System.Drawing.ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
+    public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
+    {
+    }
+}

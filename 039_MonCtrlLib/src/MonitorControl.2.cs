@@ -1,0 +1,543 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControl : UserControl, IMonitorControl
+    {
+        #region Properties
+
+        /// <summary>
+        /// Each getter returns the designer-created field itself, not a copy, so callers that
+        /// change the returned control change what this control shows. NoInlining keeps each getter
+        /// as its own call frame, so it appears in stack traces and is never folded into the
+        /// caller.
+        /// </summary>
+        public System.Windows.Forms.Timer PaintTimer { [MethodImpl(MethodImplOptions.NoInlining)] get { return paintTimer; } }
+
+        /// <summary>
+        /// The horizontal scale is exposed as a PictureBox so outside code can hook its painting
+        /// and mouse events directly.
+        /// </summary>
+        public System.Windows.Forms.PictureBox HorzScale
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return horzScale; }
+        }
+
+        public System.Windows.Forms.PictureBox CursorCtrl
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return cursorCtrl; }
+        }
+
+        public System.Windows.Forms.TextBox TextBoxMaxValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return textBoxMaxValue; }
+        }
+
+        public System.Windows.Forms.TextBox TextBoxMinValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return textBoxMinValue; }
+        }
+
+        public System.Windows.Forms.PictureBox VertScaleLeft
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return vertScaleLeft; }
+        }
+
+        public System.Windows.Forms.TextBox TextBoxAlarmLow
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return textBoxAlarmLow; }
+        }
+
+        public System.Windows.Forms.TextBox TextBoxAlarmHigh
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return textBoxAlarmHigh; }
+        }
+
+        /// <summary>
+        /// The legend is exposed as a ListView; its header and sub-item drawing are forwarded
+        /// through OnLegendDrawColumnHeader_ and OnLegendDrawSubItem_ below.
+        /// </summary>
+        public System.Windows.Forms.ListView ListViewLegend
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return listViewLegend; }
+        }
+
+        /// <summary>
+        /// SplitCtrl is a PictureBox used as a drag handle; its mouse down, move and leave events
+        /// are forwarded by the OnSplit*_ wrappers below.
+        /// </summary>
+        public System.Windows.Forms.PictureBox SplitCtrl
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return splitCtrl; }
+        }
+
+        public System.Windows.Forms.Panel PanelToolbox
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return panelToolbox; }
+        }
+
+        /// <summary>
+        /// All toolbar buttons share the ToolboxButton type, and each one has a matching click
+        /// wrapper in the Events region.
+        /// </summary>
+        public ToolboxButton ToolboxButtonOpenFile
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonOpenFile; }
+        }
+
+        public ToolboxButton ToolboxButtonSaveFile
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonSaveFile; }
+        }
+
+        public ToolboxButton ToolboxButtonChartConfiguration
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonChartConfiguration; }
+        }
+
+        public ToolboxButton ToolboxButtonMonitorConfiguration
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonMonitorConfiguration; }
+        }
+
+        public ToolboxButton ToolboxButtonArithmeticSignals
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonArithmeticSignals; }
+        }
+
+        public ToolboxButton ToolboxButtonStartMonitor
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonStartMonitor; }
+        }
+
+        public ToolboxButton ToolboxButtonPauseMonitor
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonPauseMonitor; }
+        }
+
+        public ToolboxButton ToolboxButtonStopMonitor
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonStopMonitor; }
+        }
+
+        public ToolboxButton ToolboxButtonShowMeasuringPoints
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonShowMeasuringPoints; }
+        }
+
+        public ToolboxButton ToolboxButtonShowValues
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonShowValues; }
+        }
+
+        public ToolboxButton ToolboxButtonResetZoom
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonResetZoom; }
+        }
+
+        public ToolboxButton ToolboxButtonCopyToClipboard
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonCopyToClipboard; }
+        }
+
+        public ToolboxButton ToolboxButtonOpenLegend
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonOpenLegend; }
+        }
+
+        public ToolboxButton ToolboxButtonCloseLegend
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonCloseLegend; }
+        }
+
+        /// <summary>
+        /// The owner-drawn items of this combo are forwarded through OnActiveSignalDrawItem_, and
+        /// selection changes through OnActiveSignalChange_.
+        /// </summary>
+        public System.Windows.Forms.ComboBox ComboActiveSignal
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return comboActiveSignal; }
+        }
+
+        public System.Windows.Forms.PictureBox VertScaleRight
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return vertScaleRight; }
+        }
+
+        public ToolboxButton ToolboxButtonAutoScale
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonAutoScale; }
+        }
+
+        public System.Windows.Forms.Label LabelLeftCursor
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return labelLeftCursor; }
+        }
+
+        public System.Windows.Forms.Label LabelRightCursor
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return labelRightCursor; }
+        }
+
+        public System.Windows.Forms.Panel PanelMonitorControls
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return panelMonitorControls; }
+        }
+
+        public System.Windows.Forms.Panel PanelActiveSignal
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return panelActiveSignal; }
+        }
+
+        public ToolboxButton ToolboxButtonSearchForwards
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonSearchForwards; }
+        }
+
+        public ToolboxButton ToolboxButtonSearchBackwards
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return toolboxButtonSearchBackwards; }
+        }
+
+        public System.Windows.Forms.ComboBox ComboBoxSearch
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return comboBoxSearch; }
+        }
+
+        /// <summary>
+        /// Key presses, key-ups, text changes and focus changes of this box are each forwarded by
+        /// separate wrappers below.
+        /// </summary>
+        public System.Windows.Forms.TextBox TextBoxLevel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return textBoxLevel; }
+        }
+        #endregion
+
+        #region Events
+
+        /// <summary>
+        /// Every wrapper in this region has the (object, EventArgs-type) signature that event
+        /// subscription needs, and forwards the call with the controller field added as the first
+        /// argument. The field is read when the event fires, not when the handler is attached, so
+        /// replacing controller later redirects all events without resubscribing. If controller is
+        /// still null at that moment, null is what gets passed on.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnStartAcquisitionSelected_(object c, MouseEventArgs e) { OnStartAcquisitionSelected(controller, c, e); }
+
+        /// <summary>
+        /// The name OnCursorPain_ is used as written. Renaming it here means renaming the matching
+        /// subscription as well, or the handler will no longer be found.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCursorPain_(object c, PaintEventArgs e) { OnCursorPain(controller, c, e); }
+
+        /// <summary>
+        /// Mouse down, up and move on the control itself are forwarded separately from the cursor,
+        /// scale and split mouse events further down.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMouseDown_(object c, MouseEventArgs e) { OnMouseDown(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMouseUp_(object c, MouseEventArgs e) { OnMouseUp(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSizeChanged_(object c, EventArgs e) { OnSizeChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMouseMove_(object c, MouseEventArgs e) { OnMouseMove(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnPicControlPaint_(object c, PaintEventArgs e) { OnPicControlPaint(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCursorMouseDown_(object c, MouseEventArgs e) { OnCursorMouseDown(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCursorMouseMove_(object c, MouseEventArgs e) { OnCursorMouseMove(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCursorMouseLeave_(object c, EventArgs e) { OnCursorMouseLeave(controller, c, e); }
+
+        /// <summary>
+        /// This runs on every tick of PaintTimer. A WinForms Timer raises Tick on the UI thread, so
+        /// the forwarded call may touch the controls directly.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnPaintTimerTick_(object c, EventArgs e) { OnPaintTimerTick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnPaintHorzScale_(object c, PaintEventArgs e) { OnPaintHorzScale(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnHorzScaleMouseMove_(object c, MouseEventArgs e) { OnHorzScaleMouseMove(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnPaintVertScale_(object c, PaintEventArgs e) { OnPaintVertScale(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnOpenFileButtonClick_(object c, EventArgs e) { OnOpenFileButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnChartConfigButtonClick_(object c, EventArgs e) { OnChartConfigButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMonitorConfigButtonClick_(object c, EventArgs e) { OnMonitorConfigButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnArithmeticSignalsButtonClick_(object c, EventArgs e) { OnArithmeticSignalsButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSaveFileButtonClick_(object c, EventArgs e) { OnSaveFileButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnStartButtonClick_(object c, EventArgs e) { OnStartButtonClick(controller, c, e); }
+
+        /// <summary>
+        /// Both KeyPress and KeyUp are forwarded for the level box. KeyPress lets the receiver set
+        /// e.Handled to drop a character, and KeyUp fires after the key has been processed.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLevelTextBoxKeyPress_(object c, KeyPressEventArgs e) { OnLevelTextBoxKeyPress(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLevelTextBoxKeyUp_(object c, KeyEventArgs e) { OnLevelTextBoxKeyUp(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnPauseButtonClick_(object c, EventArgs e) { OnPauseButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnStopButtonClick_(object c, EventArgs e) { OnStopButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnShowMeasuringPointsButtonClick_(object c, EventArgs e) { OnShowMeasuringPointsButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnActiveSignalDrawItem_(object c, DrawItemEventArgs e) { OnActiveSignalDrawItem(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnShowValuesButtonClick_(object c, EventArgs e) { OnShowValuesButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnResetZoomButtonClick_(object c, EventArgs e) { OnResetZoomButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCopyToClipboardButtonClick_(object c, EventArgs e) { OnCopyToClipboardButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnOpenLegendButtonClick_(object c, EventArgs e) { OnOpenLegendButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnCloseLegendButtonClick_(object c, EventArgs e) { OnCloseLegendButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnActiveSignalChange_(object c, EventArgs e) { OnActiveSignalChange(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAutoScaleButtonClick_(object c, EventArgs e) { OnAutoScaleButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSearchForwardsButtonClick_(object c, EventArgs e) { OnSearchForwardsButtonClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSearchBackwardsButtonClick_(object c, EventArgs e) { OnSearchBackwardsButtonClick(controller, c, e); }
+
+        /// <summary>
+        /// These two forward events not tied to the search buttons, separate from
+        /// OnSearchForwardsButtonClick_ and OnSearchBackwardsButtonClick_ above. Keep both pairs if
+        /// either is resubscribed.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSearchForwards_(object c, EventArgs e) { OnSearchForwards(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSearchBackwards_(object c, EventArgs e) { OnSearchBackwards(controller, c, e); }
+
+        /// <summary>
+        /// Each of the max, min, alarm and level boxes has its Enter and Leave events forwarded as
+        /// a pair, so the receiver can see when editing of that field begins and ends.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMaxValueEnter_(object c, EventArgs e) { OnMaxValueEnter(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMaxValueLeave_(object c, EventArgs e) { OnMaxValueLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMinValueEnter_(object c, EventArgs e) { OnMinValueEnter(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMinValueLeave_(object c, EventArgs e) { OnMinValueLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmLowEnter_(object c, EventArgs e) { OnAlarmLowEnter(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmLowLeave_(object c, EventArgs e) { OnAlarmLowLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmHighEnter_(object c, EventArgs e) { OnAlarmHighEnter(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmHighLeave_(object c, EventArgs e) { OnAlarmHighLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLevelTextBoxEnter_(object c, EventArgs e) { OnLevelTextBoxEnter(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLevelTextBoxLeave_(object c, EventArgs e) { OnLevelTextBoxLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnVertScaleRightMouseLeave_(object c, EventArgs e) { OnVertScaleRightMouseLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnVertScaleRightPaint_(object c, PaintEventArgs e) { OnVertScaleRightPaint(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnVertScaleLeftMouseLeave_(object c, EventArgs e) { OnVertScaleLeftMouseLeave(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnHorzScroll_(object c, ScrollEventArgs e) { OnHorzScroll(controller, c, e); }
+
+        /// <summary>
+        /// TextChanged fires on every edit, including text set in code, so the receiver gets each
+        /// intermediate value and not only the final one.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMaxValueTextChanged_(object c, EventArgs e) { OnMaxValueTextChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMaxValueKeyPress_(object c, KeyPressEventArgs e) { OnMaxValueKeyPress(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMinValueTextChanged_(object c, EventArgs e) { OnMinValueTextChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMinValueKeyPress_(object c, KeyPressEventArgs e) { OnMinValueKeyPress(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmLowTextChanged_(object c, EventArgs e) { OnAlarmLowTextChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmHighTextChanged_(object c, EventArgs e) { OnAlarmHighTextChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmLowKeyPress_(object c, KeyPressEventArgs e) { OnAlarmLowKeyPress(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLevelTextChanged_(object c, EventArgs e) { OnLevelTextChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnAlarmHighKeyPress_(object c, KeyPressEventArgs e) { OnAlarmHighKeyPress(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSearchTextChanged_(object c, EventArgs e) { OnSearchTextChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLegendDrawColumnHeader_(object c, DrawListViewColumnHeaderEventArgs e) { OnLegendDrawColumnHeader(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLegendDrawSubItem_(object c, DrawListViewSubItemEventArgs e) { OnLegendDrawSubItem(controller, c, e); }
+
+        /// <summary>
+        /// The selection-changed event is raised once for each item whose state changes, so a
+        /// single click that moves the selection can produce two calls.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLegendItemSelectionChanged_(object c, ListViewItemSelectionChangedEventArgs e) { OnLegendItemSelectionChanged(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSplitMouseDown_(object c, MouseEventArgs e) { OnSplitMouseDown(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSplitMouseMove_(object c, MouseEventArgs e) { OnSplitMouseMove(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSplitMouseLeave_(object c, EventArgs e) { OnSplitMouseLeave(controller, c, e); }
+
+        /// <summary>
+        /// Resize of the legend, toolbox, monitor-controls and active-signal panels is each
+        /// forwarded separately, so each panel can be laid out when its own size changes.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLegendResize_(object c, EventArgs e) { OnLegendResize(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnToolboxResize_(object c, EventArgs e) { OnToolboxResize(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnMonitorControlsResize_(object c, EventArgs e) { OnMonitorControlsResize(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnActiveSignalPanelResize_(object c, EventArgs e) { OnActiveSignalPanelResize(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLeftCursorLabelClick_(object c, EventArgs e) { OnLeftCursorLabelClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnRightCursorLabelClick_(object c, EventArgs e) { OnRightCursorLabelClick(controller, c, e); }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnSearchComboSelectedIndexChanged_(object c, EventArgs e) { OnSearchComboSelectedIndexChanged(controller, c, e); }
+
+        /// <summary>
+        /// The load event is forwarded like all the others, so setup that depends on the controller
+        /// runs only when the control loads, not in the constructor.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnControlLoad_(object c, EventArgs e) { OnControlLoad(controller, c, e); }
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// This public method has the same signature as the protected Control.SetStyle and hides
+        /// it, which lets outside code change the style flags. It passes this as the target to a
+        /// three-argument SetStyle. The parameter named userPaint takes any ControlStyles value,
+        /// including combined flags, not only UserPaint.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetStyle(ControlStyles userPaint, bool value) { SetStyle(this, userPaint, value); }
+        #endregion
+    }
+
+}

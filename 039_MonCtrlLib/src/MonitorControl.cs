@@ -1,0 +1,679 @@
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Extensions;
+using Core.Lib.Interface;
+using Core.Lib.Utils;
+using MccDevicesScreen.Extensions;
+using MonCtrlLib.Extensions;
+using MonCtrlLib.Interface;
+using MonCtrlLib.PresentationModels;
+using MonCtrlLib.Presenters;
+using MonCtrlLib.Services;
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControl : UserControl, IMonitorControl
+    {
+        private IMonitorControlPresenter monitorControlPresenter;
+        private System.ComponentModel.IContainer components;
+        internal PictureBox chartCtrl;
+        internal Timer paintTimer;
+        internal HScrollBar hScrollBar;
+        internal PictureBox horzScale;
+        internal PictureBox cursorCtrl;
+        internal TextBox textBoxMaxValue;
+        internal TextBox textBoxMinValue;
+        internal VScrollBar vScrollBar;
+        internal PictureBox vertScaleLeft;
+        internal TextBox textBoxAlarmLow;
+        internal TextBox textBoxAlarmHigh;
+        internal ListView listViewLegend;
+        internal PictureBox splitCtrl;
+        internal Panel panelToolbox;
+        internal ToolboxButton toolboxButtonOpenFile;
+        internal ToolboxButton toolboxButtonSaveFile;
+        internal ToolboxButton toolboxButtonChartConfiguration;
+        internal ToolboxButton toolboxButtonMonitorConfiguration;
+        internal ToolboxButton toolboxButtonArithmeticSignals;
+        internal ToolboxButton toolboxButtonStartMonitor;
+        internal ToolboxButton toolboxButtonPauseMonitor;
+        internal ToolboxButton toolboxButtonStopMonitor;
+        internal ToolboxButton toolboxButtonShowMeasuringPoints;
+        internal ToolboxButton toolboxButtonShowValues;
+        internal ToolboxButton toolboxButtonResetZoom;
+        internal ToolboxButton toolboxButtonCopyToClipboard;
+        internal ToolboxButton toolboxButtonOpenLegend;
+        internal ToolboxButton toolboxButtonCloseLegend;
+        internal ComboBox comboActiveSignal;
+        internal Label labelActiveSignal;
+        internal PictureBox vertScaleRight;
+        internal ToolboxButton toolboxButtonAutoScale;
+        internal Label labelLeftCursor;
+        internal Label labelRightCursor;
+        internal Panel panelMonitorControls;
+        internal Panel panelActiveSignal;
+        internal Label labelSearch;
+        internal ToolboxButton toolboxButtonSearchForwards;
+        internal ToolboxButton toolboxButtonSearchBackwards;
+        internal ComboBox comboBoxSearch;
+        internal TextBox textBoxLevel;
+        internal Label labelScaleX;
+        internal ComboBox comboSignal;
+        internal ComboBox comboLineStyle;
+        internal ComboBox comboLineWidth;
+        internal Panel signalPanel;
+        internal CheckBox checkBoxSignalVisible;
+        internal Label labelSignalY2Y1;
+        internal Label labelSignalY2;
+        internal Label labelSignalY1;
+        internal Label labelSignalAlarmHigh;
+        internal Label labelSignalAlarmLow;
+        internal Label labelSignalMax;
+        internal Label labelSignalMin;
+        internal ComboBox comboColor;
+        internal Label labelLeftCursor2;
+        internal Label labelRightCursor2;
+        internal ToolboxButton toolboxButtonSignalList;
+        internal Label labelScaleXUnit;
+        internal ToolboxButton toolboxButtonAddSignal;
+        internal Label labelTitle;
+        internal ToolboxButton toolboxButtonExport;
+        internal ToolboxButton toolboxButtonHideControls;
+        internal ToolboxButton toolboxButtonShowControls;
+        internal Panel panelScaleX;
+        internal Panel panelMiniToolbox;
+        internal ToolboxButton miniToolboxButtonStopMonitor;
+        internal ToolboxButton miniToolboxButtonPauseMonitor;
+        internal ToolboxButton miniToolboxButtonStartMonitor;
+        internal ToolboxButton miniToolboxButtonResetZoom;
+        internal Label labelSignalX2X1;
+        internal ToolboxButton toolboxAlignSignals;
+        internal CheckBox checkBoxDisablePolling;
+        internal ToolboxButton toolboxButtonZoom;
+        internal ToolboxButton toolboxButtonChangeDrive;
+        internal TextBox textBoxScaleX;
+        /// <summary>
+        /// The presenter is updated before the static configuration provider. The provider is
+        /// shared across all instances, so calling this on one control also changes translations
+        /// for every other monitor control.
+        /// </summary>
+        public void ChangeTranslations(Dictionary<string, string> translations)
+        {
+            monitorControlPresenter.ChangeTranslations(translations);
+            MonitorControlConfigurationProvider.ChangeTranslations(translations);
+        }
+        /// <summary>
+        /// The lookup goes through the process-wide Language singleton, not through the
+        /// translations passed to ChangeTranslations.
+        /// </summary>
+        internal static string GetLangString(string sKey)
+        {
+            return Language.GetInstance().getString(sKey);
+        }
+        public ComposerVersion ComposerVersion { get => monitorControlPresenter.ComposerVersion; set => monitorControlPresenter.ComposerVersion = value; }
+        public event EventHandler<MonitorUpdatedEventArgs> MonitorUpdated;
+        public bool IsDemoOrOffline { get => monitorControlPresenter.IsDemoOrOffline; set => monitorControlPresenter.IsDemoOrOffline = value; }
+        /// <summary>
+        /// The presenter stores the server untyped. The cast throws InvalidCastException if
+        /// something other than an IServer was assigned through the presenter.
+        /// </summary>
+        public IServer OPCServer { get => (IServer) monitorControlPresenter.OPCServer; set => monitorControlPresenter.OPCServer = value; }
+        /// <summary>
+        /// The presenter stores the dialog untyped. The hard cast throws if another type was
+        /// assigned, and yields null when nothing was assigned.
+        /// </summary>
+        public LaunchSelectionDialog LaunchDialog { get => (LaunchSelectionDialog) monitorControlPresenter.LaunchDialog; set => monitorControlPresenter.LaunchDialog = value; }
+
+        public bool CanClose()
+        {
+            return monitorControlPresenter.CanClose();
+        }
+
+        /// <summary>
+        /// This is the only presenter-backed member that tolerates a missing presenter. The getter
+        /// then returns null and the setter does nothing, which is why the type is a nullable bool.
+        /// </summary>
+        public bool? PauseDataReading
+        {
+            get
+            {
+                return monitorControlPresenter?.PauseDataReading;
+            }
+            set
+            {
+                if (monitorControlPresenter != null)
+                    monitorControlPresenter.PauseDataReading = value;
+            }
+        }
+        /// <summary>
+        /// ShutDown is expected before disposal so the presenter can stop monitoring. CanClose lets
+        /// the host ask first whether closing is allowed.
+        /// </summary>
+        public void ShutDown()
+        {
+            monitorControlPresenter.ShutDown();
+        }
+        /// <summary>
+        /// A hosting window should call this when its size changes, in addition to the Resize
+        /// handler of this control.
+        /// </summary>
+        public void HostSizeChanged()
+        {
+            monitorControlPresenter.HostSizeChanged();
+        }
+        public bool InitialiseMonitor()
+        {
+            return monitorControlPresenter.InitialiseMonitor();
+        }
+        public void OpenMonitorFile()
+        {
+            monitorControlPresenter.OpenMonitorFile();
+        }
+        /// <summary>
+        /// The return value comes from the presenter and reports whether the requested lock state
+        /// was applied.
+        /// </summary>
+        public bool LockMonitor(bool lockState)
+        {
+            return monitorControlPresenter.LockMonitor(lockState);
+        }
+        /// <summary>
+        /// Hosts call this after the drive connection is restored, so the presenter can resume
+        /// reading from the drives.
+        /// </summary>
+        public void DrivesReconnected()
+        {
+            monitorControlPresenter.DrivesReconnected();
+        }
+        /// <summary>
+        /// This property is read-only here because the buffer length is owned and sized by the
+        /// presenter.
+        /// </summary>
+        public int DataBufferLength
+        {
+            get
+            {
+                return monitorControlPresenter.DataBufferLength;
+            }
+        }
+        /// <summary>
+        /// signal is passed through unchanged. Its valid range is whatever the presenter's signal
+        /// list allows.
+        /// </summary>
+        public void FetchDataIntoDisplayBuffer(int signal)
+        {
+            monitorControlPresenter.FetchDataIntoDisplayBuffer(signal);
+        }
+        public double GetMeasurementTimeInSeconds()
+        {
+            return monitorControlPresenter.GetMeasurementTimeInSeconds();
+        }
+        public double GetTemporaryFileSizeMB()
+        {
+            return monitorControlPresenter.GetTemporaryFileSizeMB();
+        }
+        /// <summary>
+        /// These arrays are the presenter's own storage. Assigning a new array replaces it, and the
+        /// getter returns the same array the presenter keeps, not a copy.
+        /// </summary>
+        public double[] ActualMin
+        {
+            get => monitorControlPresenter.ActualMin;
+            set => monitorControlPresenter.ActualMin = value;
+        }
+        public double[] ActualMax
+        {
+            get => monitorControlPresenter.ActualMax;
+            set => monitorControlPresenter.ActualMax = value;
+        }
+        public bool ShowMeasuringPoints
+        {
+            get =>monitorControlPresenter.ShowMeasuringPoints;
+            set => monitorControlPresenter.ShowMeasuringPoints = value;
+        }
+        public bool ShowMeasuringPointValues
+        {
+            get => monitorControlPresenter.ShowMeasuringPointValues;
+            set => monitorControlPresenter.ShowMeasuringPointValues = value;
+        }
+        public MonitorState MonitorState
+        {
+            get => monitorControlPresenter.MonitorState;
+            set => monitorControlPresenter.MonitorState = value;
+        }
+        public MonitorMode MonitorMode
+        {
+            get =>monitorControlPresenter.MonitorMode;
+            set => monitorControlPresenter.MonitorMode = value;
+        }
+        public int MaxNumberOfSignals => monitorControlPresenter.MaxNumberOfSignals;
+
+        /// <summary>
+        /// The list instance is shared with the presenter, so adding to or removing from it changes
+        /// the monitor's signals directly.
+        /// </summary>
+        public List<ISignal> Signals { get => monitorControlPresenter.Signals; set => monitorControlPresenter.Signals = value; }
+        public List<IArithmeticSignal> ArithmeticSignals { get => monitorControlPresenter.ArithmeticSignals; set => monitorControlPresenter.ArithmeticSignals = value; }
+
+        /// <summary>
+        /// The scroll bars are exposed directly so callers can read or adjust position. Value
+        /// changes still go through the ValueChanged handlers to the presenter.
+        /// </summary>
+        public HScrollBar HScrollBar => hScrollBar;
+
+        public VScrollBar VScrollBar => vScrollBar;
+
+        /// <summary>
+        /// The presenter may be null here, but every other member except PauseDataReading
+        /// dereferences it without a check and throws NullReferenceException when it is missing.
+        /// </summary>
+        public MonitorControl(IMonitorControlPresenter presenter)
+        {
+            // Subscribing before InitializeComponent means MonitorUpdated events raised while the
+            // controls are being built or injected are already forwarded to this control's
+            // listeners.
+            monitorControlPresenter = presenter;
+            if (presenter != null)
+            {
+                presenter.MonitorUpdated += Presenter_MonitorUpdated;
+            }
+            // InjectView below must come after both of these calls, because the presenter receives
+            // this view and relies on the fields that InitializeComponent creates and
+            // InitialiseUiElements prepares.
+            InitializeComponent();
+            InitialiseUiElements();
+            if (presenter != null)
+            {
+                presenter.InjectView(this);
+            }
+            // The two combo boxes use different presenter key handlers, so keyboard behaviour for
+            // the active-signal combo and the signal combo can differ.
+            comboActiveSignal.KeyDown += Control_KeyDown;
+            comboSignal.KeyDown += Control_KeyDown2;
+            // Setting KeyChar to '\0' swallows every typed character, so the active signal can
+            // only be changed by selection, not by typing text into the combo.
+            comboActiveSignal.KeyPress += (c, e) =>
+            {
+                e.KeyChar = '\0';
+            };
+        }
+        /// <summary>
+        /// The second argument is always true for external callers. Internal saves made through the
+        /// toolbox buttons go through the presenter's own handlers instead.
+        /// </summary>
+        public void SaveConfiguration(string fileName)
+        {
+            monitorControlPresenter.SaveMonitorConfiguration(fileName, true);
+        }
+        /// <summary>
+        /// The event is raised again with the presenter's sender, not with this control, so
+        /// subscribers see the original source of the update.
+        /// </summary>
+        private void Presenter_MonitorUpdated(object c, MonitorUpdatedEventArgs e)
+        {
+            MonitorUpdated?.Invoke(c, e);
+        }
+
+        /// <summary>
+        /// This is the only member that keeps its own state instead of forwarding to the presenter,
+        /// so assigning it does not reach the presenter.
+        /// </summary>
+        public ICustomLogger Logger { get; set; }
+        public int XAxisLength
+        {
+            get => monitorControlPresenter.XAxisLength;
+            set => monitorControlPresenter.XAxisLength = value;
+        }
+        public IDeviceDrive DriveOfSignals
+        {
+            // This hard cast throws if the presenter holds a drive that is not an IDeviceDrive.
+            get => (IDeviceDrive)monitorControlPresenter.DriveOfSignals;
+            set => monitorControlPresenter.DriveOfSignals = value;
+        }
+        public void ProcessConfiguration(string monitorConfiguration)
+        {
+            monitorControlPresenter.ProcessConfiguration(monitorConfiguration);
+        }
+        /// <summary>
+        /// This hard cast throws if the presenter's settings object does not implement
+        /// IMonitorSetting.
+        /// </summary>
+        public IMonitorSetting MonitorSettings { get => (IMonitorSetting)monitorControlPresenter.MonitorSettings; set => monitorControlPresenter.MonitorSettings = value; }
+        public bool AbortSearching
+        {
+            get => monitorControlPresenter.AbortSearching;
+            set => monitorControlPresenter.AbortSearching = value;
+        }
+        public void AddParameters(List<ParameterBaseDTO> parameterDtoList)
+        {
+            monitorControlPresenter.AddParameters(parameterDtoList);
+        }
+        /// <summary>
+        /// parSource is optional and is forwarded as null when it is omitted. saveConfiguration
+        /// decides whether the presenter persists the change.
+        /// </summary>
+        public ISignal AddParameter(ParameterBaseDTO parameterBaseDTO,bool saveConfiguration, IDriveParameterSource parSource = null)
+        {
+            return monitorControlPresenter.AddParameter(parameterBaseDTO, saveConfiguration, parSource);
+        }
+        public void SetSignals(List<ISignal> signalList)
+        {
+            monitorControlPresenter.SetSignals(signalList);
+        }
+        public void AlignCancelled()
+        {
+            monitorControlPresenter.AlignCancelled();
+        }
+        public void SelectAlignmentPosition1()
+        {
+            monitorControlPresenter.SelectAlignmentPosition1();
+        }
+        public void SelectAlignmentPosition2()
+        {
+            monitorControlPresenter.SelectAlignmentPosition2();
+        }
+        /// <summary>
+        /// Both the configuration and the sample sets are passed by ref, so the presenter may
+        /// replace the caller's objects. Callers should reread them after the call.
+        /// </summary>
+        public bool ShowDataloggerData(uint sampleInterval_us, ref DataloggerConfiguration conf, ref DataloggerSampleSets samplesets, DateTime startTime)
+        {
+           return monitorControlPresenter.ShowDataloggerData(sampleInterval_us, ref conf, ref samplesets, startTime);
+        }
+        public void Align()
+        {
+            monitorControlPresenter.Align();
+        }
+        /// <summary>
+        /// This lets code outside the toolbar stop monitoring through the presenter, the same as
+        /// the stop buttons do.
+        /// </summary>
+        public void StopMonitorExternal()
+        {
+            monitorControlPresenter.StopMonitorExternal();
+        }
+        /// <summary>
+        /// Drag and drop on the chart is handled completely by the presenter, including deciding
+        /// which dropped data is accepted.
+        /// </summary>
+        private void pictureBoxSeries_DragEnter(object sender, DragEventArgs e)
+        {
+            monitorControlPresenter.PictureBoxSeries_DragEnter(sender, e);
+        }
+        private void pictureBoxSeries_DragDrop(object sender, DragEventArgs e)
+        {
+            monitorControlPresenter.PictureBoxSeries_DragDrop(sender, e);
+        }
+        private void MonitorControl_Load(object sender, EventArgs e)
+        {
+            monitorControlPresenter.MonitorControl_Load(sender, e);
+        }
+        private void chartCtrl_Paint(object sender, PaintEventArgs e)
+        {
+            monitorControlPresenter.ChartCtrl_Paint(sender, e);
+        }
+        private void chartCtrl_MouseDown(object sender, MouseEventArgs e)
+        {
+            monitorControlPresenter.ChartCtrl_MouseDown(sender, e);
+        }
+        private void hScrollBar_ValueChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.HScrollBar_ValueChanged(sender, e);
+        }
+        private void PanelMiniToolbox_VisibleChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.PanelMiniToolbox_VisibleChanged(sender, e);
+        }
+        private void PanelToolbox_VisibleChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.PanelToolbox_VisibleChanged(sender, e);
+        }
+        private void UserControlMain_Resize(object sender, EventArgs e)
+        {
+            monitorControlPresenter.UserControlMain_Resize(sender, e);
+        }
+        private void LegendCtrl_MouseMove(object sender, MouseEventArgs e)
+        {
+            monitorControlPresenter.LegendCtrl_MouseMove(sender, e);
+        }
+        private void LegendCtrl_MouseUp(object sender, MouseEventArgs e)
+        {
+            monitorControlPresenter.LegendCtrl_MouseUp(sender, e);
+        }
+        private void VertScaleLeft_Paint(object sender, PaintEventArgs e)
+        {
+            monitorControlPresenter.VertScaleLeft_Paint(sender, e);
+        }
+        /// <summary>
+        /// The callback lets the presenter run this view's hSync_CheckedChanged after it has
+        /// handled the key.
+        /// </summary>
+        private void Control_KeyDown(object sender, KeyEventArgs e)
+        {
+            monitorControlPresenter.Control_KeyDown(sender, e, ()=>hSync_CheckedChanged());
+        }
+        /// <summary>
+        /// This has the same callback contract as Control_KeyDown, but goes to the presenter's
+        /// separate handler for the signal combo.
+        /// </summary>
+        private void Control_KeyDown2(object sender, KeyEventArgs e)
+        {
+            monitorControlPresenter.Control_KeyDown2(sender, e, () => hSync_CheckedChanged());
+        }
+        private void HorzScale_Paint(object sender, PaintEventArgs e)
+        {
+            monitorControlPresenter.HorzScale_Paint(sender, e);
+        }
+        private void VScrollBar_ValueChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.VScrollBar_ValueChanged(sender, e);
+        }
+        /// <summary>
+        /// The paint timer is one of the hosted components. Its ticks drive repainting through the
+        /// presenter while monitoring runs.
+        /// </summary>
+        private void PaintTimer_Tick(object sender, EventArgs e)
+        {
+            monitorControlPresenter.PaintTimer_Tick(sender, e);
+        }
+        private void CursorCtrl_MouseDown(object sender, MouseEventArgs e)
+        {
+            monitorControlPresenter.CursorCtrl_MouseDown(sender, e);
+        }
+        private void CursorCtrl_MouseMove(object sender, MouseEventArgs e)
+        {
+            monitorControlPresenter.CursorCtrl_MouseMove(sender, e);
+        }
+        private void CursorCtrl_MouseUp(object sender, MouseEventArgs e)
+        {
+            monitorControlPresenter.CursorCtrl_MouseUp(sender, e);
+        }
+        private void TextBoxMinValue_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            monitorControlPresenter.TextBoxMinValue_KeyPress(sender, e);
+        }
+        private void TextBoxMaxValue_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            monitorControlPresenter.TextBoxMaxValue_KeyPress(sender, e);
+        }
+        private void TextBoxMinValue_TextChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.TextBoxMinValue_TextChanged(sender, e);
+        }
+        private void TextBoxMaxValue_TextChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.TextBoxMaxValue_TextChanged(sender, e);
+        }
+        private void VertScaleRight_Paint(object sender, PaintEventArgs e)
+        {
+            monitorControlPresenter.VertScaleRight_Paint(sender, e);
+        }
+        private void TextBoxAlarmLow_TextChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.TextBoxAlarmLow_TextChanged(sender, e);
+        }
+        private void TextBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            monitorControlPresenter.TextBoxAlarmLow_KeyPress(sender, e);
+        }
+        private void TextBoxAlarmHigh_TextChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.TextBoxAlarmHigh_TextChanged(sender, e);
+        }
+        private void TextBoxAlarmHigh_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            monitorControlPresenter.TextBoxAlarmHigh_KeyPress(sender, e);
+        }
+        private void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            monitorControlPresenter.ComboActiveSignal_KeyPress(sender, e);
+        }
+        private void ComboActiveSignal_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ComboActiveSignal_SelectedIndexChanged(sender, e);
+        }
+        private void ToolboxButtonStartMonitor_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonStartMonitor_Click(sender, e);
+        }
+        private void ToolboxButtonPauseMonitor_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonPauseMonitor_Click(sender, e);
+        }
+        private void ToolboxButtonStopMonitor_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonStopMonitor_Click(sender, e);
+        }
+        private void ToolboxButtonShowMeasuringPoints_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonShowMeasuringPoints_Click(sender, e);
+        }
+        private void ToolboxButtonShowValues_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonShowValues_Click(sender, e);
+        }
+        private void ToolboxButtonResetZoom_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonResetZoom_Click(sender, e);
+        }
+        private void ToolboxButtonCopyToClipboard_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonCopyToClipboard_Click(sender, e);
+        }
+        private void ToolboxButtonOpenLegend_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonOpenLegend_Click(sender, e);
+        }
+        private void ToolboxButtonCloseLegend_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonCloseLegend_Click(sender, e);
+        }
+        private void ComboSignal_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ComboSignal_SelectedIndexChanged(sender, e);
+        }
+        private void ToolboxButtonAutoScale_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonAutoScale_Click(sender, e);
+        }
+        /// <summary>
+        /// The presenter's search handlers take no arguments, so sender and event data are dropped
+        /// here. AbortSearching is the way to stop a search that is running.
+        /// </summary>
+        private void ToolboxButtonSearchForwards_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonSearchForwards_Click();
+        }
+        private void ToolboxButtonSearchBackwards_Click(object sender, EventArgs e)
+        {
+           monitorControlPresenter.ToolboxButtonSearchBackwards_Click();
+        }
+        private void TextBoxLevel_TextChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.TextBoxLevel_TextChanged(sender, e);
+        }
+        private void BtnSave_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.BtnSave_Click(sender, e);
+        }
+        private void comboLineStyle_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ComboLineStyle_SelectedIndexChanged(sender, e);
+        }
+        private void comboLineWidth_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ComboLineWidth_SelectedIndexChanged(sender, e);
+        }
+        private void checkBoxSignalVisible_CheckedChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.CheckBoxSignalVisible_CheckedChanged(sender, e);
+        }
+        private void comboColor_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ComboColor_SelectedIndexChanged(sender, e);
+        }
+        private void ToolboxButtonSignalList_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonSignalList_Click(sender, e);
+        }
+        private void ToolboxButtonAddSignal_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonAddSignal_Click(sender, e);
+        }
+        private void ToolboxButtonSaveAs_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonSaveAs_Click(sender, e);
+        }
+        private void ToolboxButtonExport_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonExport_Click(sender, e);
+        }
+        private void ToolboxButtonChartConfiguration_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonChartConfiguration_Click(sender, e);
+        }
+        private void ToolboxButtonMonitorConfiguration_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonMonitorConfiguration_Click(sender, e);
+        }
+        private void ToolboxButtonArithmeticSignals_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonArithmeticSignals_Click(sender, e);
+        }
+        private void ToolboxButtonHideControls_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonHideControls_Click(sender, e);
+        }
+        private void ToolboxButtonShowControls_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonShowControls_Click(sender, e);
+        }
+        private void toolboxButtonOpenFile_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonOpenFile_Click(sender, e);
+        }
+        private void ToolboxButtonSaveFile_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonSaveFile_Click(sender, e);
+        }
+        private void ToolboxAlignSignals_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxAlignSignals_Click(sender, e);
+        }
+        private void ToolboxButtonZoom_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonZoom_Click(sender, e);
+        }
+        private void ToolboxButtonChangeDrive_Click(object sender, EventArgs e)
+        {
+            monitorControlPresenter.ToolboxButtonChangeDrive_Click(sender, e);
+        }
+        private void textBoxScaleX_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            monitorControlPresenter.TextBoxScaleX_KeyPress(sender, e);
+        }
+    }
+}

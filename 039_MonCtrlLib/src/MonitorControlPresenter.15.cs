@@ -1,0 +1,440 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Core.Lib.BaseClass;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter 
+        : IMonitorControlPresenter, IDisposable
+    {
+        #region Private Methods
+
+        /// <summary>
+        /// Zyklisches Einlesen und Ausgeben der Messwerte aller Signale
+        /// im Takt der Abtastperiode (bis ein Stopp angefordert wird)
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private unsafe void RunMonitoringLoop()
+        {
+            // Written for every signal and period without a real measurement, so consumers can
+            // tell gaps from values.
+            const double noDataValue = 9.87654321e+09;
+
+            Thread.Sleep(1000);
+
+            NativeMethods.TimeCaps timeCaps = default(NativeMethods.TimeCaps);
+            uint timeCapsSize = 0u;
+            timeCapsSize = (uint)sizeof(NativeMethods.TimeCaps);
+            NativeMethods.timeGetDevCaps(ref timeCaps, timeCapsSize);
+            // Raise the system timer resolution to its minimum so the 1 ms waits below stay close
+            // to 1 ms. It must be undone with the same value by timeEndPeriod at the end of the
+            // method.
+            NativeMethods.timeBeginPeriod(timeCaps.wPeriodMin);
+
+            IntPtr waitEvent = NativeMethods.CreateEvent(new IntPtr(0), true, false, null);
+            PerformanceMeasure stopwatch = new PerformanceMeasure();
+            int lastPeriod = Convert.ToInt32(monitor.SamplePeriod);
+            long tick = 0L;
+            ushort[] addresses = new ushort[monitor.MaxSignalCount];
+            uint[] rawValues = new uint[monitor.MaxSignalCount];
+            double[] values = new double[monitor.MaxSignalCount];
+
+            // With no composer version set, nothing is read and the method goes straight to
+            // cleanup.
+            if (ComposerVersion == default(ComposerVersion))
+            {
+                Thread.Sleep(100);
+            }
+            else if (ComposerVersion == ComposerVersion.Entry)
+            {
+                // Zeitgesteuertes Abfragen der Geräte
+                while (!IsStopRequested())
+                {
+                    // Wait until the deadline of the next tick. The product is divided by 1000
+                    // before comparing with milliseconds, so SamplePeriod 5000 gives deadlines at
+                    // 5, 10, 15 ms and so on after the stopwatch start.
+                    while (stopwatch.ElapsedMilliseconds < (tick + 1L) * Convert.ToInt32(monitor.SamplePeriod) / 1000L)
+                    {
+                        if (IsStopRequested())
+                        {
+                            break;
+                        }
+                        // A changed sample period restarts the schedule at tick 0, so deadlines
+                        // are not computed from ticks counted under the old period.
+                        if (lastPeriod != Convert.ToInt32(monitor.SamplePeriod))
+                        {
+                            lastPeriod = Convert.ToInt32(monitor.SamplePeriod);
+                            stopwatch.Restart();
+                            tick = 0L;
+                        }
+                        // Nothing here sets this event, so the wait always times out and acts as a
+                        // 1 ms sleep that can be woken more precisely than Thread.Sleep.
+                        NativeMethods.WaitForSingleObject(waitEvent, 1u);
+                    }
+                    tick++;
+
+                    // verpasste Takte ohne Daten ausgeben
+                    while (stopwatch.ElapsedMilliseconds > (tick + 1L) * Convert.ToInt32(monitor.SamplePeriod) / 1000L)
+                    {
+                        if (IsStopRequested())
+                        {
+                            break;
+                        }
+                        tick++;
+                        for (int k = 0; k < monitor.Signals.Length; k++)
+                        {
+                            values[k] = noDataValue;
+                        }
+                        if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                        {
+                            PublishValues(values, monitor.Signals.Length, false);
+                            StoreValues(values, monitor.Signals.Length);
+                        }
+                    }
+                    if (IsStopRequested())
+                    {
+                        break;
+                    }
+                    if (monitor.Signals.Length <= 0)
+                    {
+                        continue;
+                    }
+
+                    if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                    {
+                        for (int k = 0; k < monitor.Signals.Length; k++)
+                        {
+                            values[k] = noDataValue;
+                        }
+
+                        List<bool> handled = new List<bool>();
+                        bool allHandled = true;
+                        for (int k = 0; k < monitor.Signals.Length; k++)
+                        {
+                            handled.Add(false);
+                            allHandled = false;
+                        }
+
+                        while (!allHandled)
+                        {
+                            for (int k = 0; k < monitor.MaxSignalCount; k++)
+                            {
+                                addresses[k] = 0;
+                            }
+
+                            int groupCount = 0;
+                            int leader = -1;
+                            // The first signal not yet handled leads the group. Every unhandled
+                            // signal with the same channel name joins it, and their addresses are
+                            // packed in signal order so one read call serves the whole group.
+                            for (int k = 0; k < handled.Count; k++)
+                            {
+                                if (handled[k])
+                                {
+                                    continue;
+                                }
+                                if (leader == -1)
+                                {
+                                    leader = k;
+                                }
+                                if (Equals(monitor.Signals[leader].Channel.Name, monitor.Signals[k].Channel.Name))
+                                {
+                                    handled[k] = true;
+                                    // The address is built from two bytes, for example high 0x12
+                                    // and low 0x34 give 0x1234 (4660).
+                                    addresses[groupCount] = (ushort)(monitor.Signals[k].AddressHigh * 256 + monitor.Signals[k].AddressLow);
+                                    groupCount++;
+                                }
+                            }
+
+                            int result = -1;
+                            var leaderChannel = monitor.Signals[leader].Channel;
+                            // The first signal's channel decides the read path for every group,
+                            // not the leader's channel.
+                            if (monitor.Signals.FirstOrDefault().Channel.IsLocal)
+                            {
+                                result = connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
+                            }
+                            else if (connection.Session == null)
+                            {
+                                result = OPCServer.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
+                            }
+                            else
+                            {
+                                result = connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
+                            }
+
+                            // On a nonzero result the group's values stay at the placeholder set
+                            // above.
+                            if (result == 0)
+                            {
+                                int read = 0;
+                                // Results are mapped back by walking the signals in the same order
+                                // the addresses were packed, so rawValues[read] belongs to the
+                                // read-th member of the group.
+                                for (int k = 0; k < monitor.Signals.Length && read < groupCount; k++)
+                                {
+                                    if (Equals(monitor.Signals[k].Channel.Name, monitor.Signals[leader].Channel.Name))
+                                    {
+                                        values[k] = monitor.Signals[k].ScaleRawValue(rawValues[read]);
+                                        read++;
+                                    }
+                                }
+                            }
+
+                            // The loop ends only when every signal has been assigned to some
+                            // group. Each pass marks at least its leader, so it always terminates.
+                            allHandled = true;
+                            for (int k = 0; k < handled.Count; k++)
+                            {
+                                if (!handled[k])
+                                {
+                                    allHandled = false;
+                                }
+                            }
+                        }
+                    }
+
+                    NativeMethods.SwitchToThread();
+
+                    // Values are published here only in the default output mode.
+                    if (monitor.OutputMode != default)
+                    {
+                        continue;
+                    }
+                    if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                    {
+                        PublishValues(values, monitor.Signals.Length, false);
+                        StoreValues(values, monitor.Signals.Length);
+                    }
+                }
+            }
+            else
+            {
+                // Einlesen der vom Server gelieferten Monitoring-Samples
+                long frameIndex = 0L;
+                while (!IsStopRequested())
+                {
+                    // While reading is paused, the loop only polls every 100 ms. In simulation the
+                    // pause is ignored.
+                    if (PauseDataReading == true && !IsSimulation)
+                    {
+                        Thread.Sleep(100);
+                        continue;
+                    }
+                    // A lost connection is retried every 100 ms until it succeeds or a stop is
+                    // requested.
+                    if (!monitor.IsConnected && !IsSimulation)
+                    {
+                        Thread.Sleep(100);
+                        monitor.Connect(GetConnectionSettings());
+                        continue;
+                    }
+                    if (IsStopRequested())
+                    {
+                        break;
+                    }
+
+                    if (monitor.Signals.Length > 0
+                        && (monitor.State == MonitorState.running || monitor.State == MonitorState.paused))
+                    {
+                        MonitorSampleList sampleList = new MonitorSampleList();
+                        OPCServer.GetMonitoringSamples(ref sampleList);
+                        monitor.AddSamples(sampleList);
+                        List<MonitoringSamplesContainer> containers = sampleList.Items;
+
+                        // Only when the server delivered no samples and every signal can be read
+                        // directly are the devices read in groups, the same way as in the timed
+                        // mode.
+                        if (containers.Count == 0 && monitor.Signals.All(IsDirectlyReadable))
+                        {
+                            for (int k = 0; k < monitor.Signals.Length; k++)
+                            {
+                                values[k] = noDataValue;
+                            }
+
+                            List<bool> handled = new List<bool>();
+                            bool allHandled = true;
+                            for (int k = 0; k < monitor.Signals.Length; k++)
+                            {
+                                handled.Add(false);
+                                allHandled = false;
+                            }
+
+                            while (!allHandled)
+                            {
+                                for (int k = 0; k < monitor.MaxSignalCount; k++)
+                                {
+                                    addresses[k] = 0;
+                                }
+
+                                int groupCount = 0;
+                                int leader = -1;
+                                for (int k = 0; k < handled.Count; k++)
+                                {
+                                    if (handled[k])
+                                    {
+                                        continue;
+                                    }
+                                    if (leader == -1)
+                                    {
+                                        leader = k;
+                                    }
+                                    if (Equals(monitor.Signals[leader].Channel.Name, monitor.Signals[k].Channel.Name))
+                                    {
+                                        handled[k] = true;
+                                        addresses[groupCount] = (ushort)(monitor.Signals[k].AddressHigh * 256 + monitor.Signals[k].AddressLow);
+                                        groupCount++;
+                                    }
+                                }
+
+                                var leaderChannel = monitor.Signals[leader].Channel;
+                                if (connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues) == 0)
+                                {
+                                    int read = 0;
+                                    for (int k = 0; k < monitor.Signals.Length && read < groupCount; k++)
+                                    {
+                                        if (Equals(monitor.Signals[k].Channel.Name, monitor.Signals[leader].Channel.Name))
+                                        {
+                                            values[k] = monitor.Signals[k].ScaleRawValue(rawValues[read]);
+                                            read++;
+                                        }
+                                    }
+                                }
+
+                                allHandled = true;
+                                for (int k = 0; k < handled.Count; k++)
+                                {
+                                    if (!handled[k])
+                                    {
+                                        allHandled = false;
+                                    }
+                                }
+                            }
+
+                            NativeMethods.SwitchToThread();
+
+                            if (monitor.OutputMode == default
+                                && (monitor.State == MonitorState.running || monitor.State == MonitorState.paused))
+                            {
+                                PublishValues(values, monitor.Signals.Length, false);
+                                StoreValues(values, monitor.Signals.Length);
+                            }
+                        }
+                        else
+                        {
+                            foreach (MonitoringSamplesContainer container in containers)
+                            {
+                                if (!container.HasSamples)
+                                {
+                                    continue;
+                                }
+
+                                // The newest timestamp among the valid samples of this container
+                                // decides which frame it belongs to. A container with no valid
+                                // timestamp is skipped.
+                                long lastTimeStamp = 0L;
+                                for (int k = 0; k < container.SampleSet.Length && k < monitor.Signals.Length; k++)
+                                {
+                                    if (!container.SampleSet[k].NoData && container.SampleSet[k].TimeStamps > lastTimeStamp)
+                                    {
+                                        lastTimeStamp = container.SampleSet[k].TimeStamps;
+                                    }
+                                }
+                                if (lastTimeStamp <= 0L)
+                                {
+                                    continue;
+                                }
+
+                                // On the first output after a reset, the frame counter is aligned
+                                // to the current timestamp so no gaps are filled from time zero.
+                                if (tick == 0L)
+                                {
+                                    // A timestamp is turned into a frame number by dividing by 10
+                                    // times the sample period. For example, period 1000 and
+                                    // timestamp 250000 give frame 25.
+                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(monitor.SamplePeriod));
+                                }
+                                long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(monitor.SamplePeriod));
+
+                                for (int k = 0; k < container.SampleSet.Length && k < monitor.Signals.Length; k++)
+                                {
+                                    values[k] = noDataValue;
+                                }
+
+                                // Lücken bis zum aktuellen Takt ohne Daten ausgeben
+                                while (frameIndex < targetFrame - 1L)
+                                {
+                                    frameIndex++;
+                                    if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                                    {
+                                        PublishValues(values, monitor.Signals.Length, false);
+                                        StoreValues(values, monitor.Signals.Length);
+                                        tick++;
+                                    }
+                                }
+                                // Advance to the frame that this container's data fills.
+                                frameIndex++;
+
+                                bool hasNewData = false;
+                                for (int k = 0; k < container.SampleSet.Length && k < monitor.Signals.Length; k++)
+                                {
+                                    if (container.SampleSet[k].NoData)
+                                    {
+                                        values[k] = noDataValue;
+                                    }
+                                    else
+                                    {
+                                        values[k] = container.SampleSet[k].Sample;
+                                        // Mark the sample as consumed, so the same value is not
+                                        // output again if the container is seen again.
+                                        container.SampleSet[k].NoData = true;
+                                        hasNewData = true;
+                                    }
+                                }
+
+                                if (monitor.State != MonitorState.running && monitor.State != MonitorState.paused)
+                                {
+                                    continue;
+                                }
+                                // Before the first real output, frames without new data are
+                                // dropped rather than output as placeholders.
+                                if (!hasNewData && tick <= 0L)
+                                {
+                                    continue;
+                                }
+                                PublishValues(values, monitor.Signals.Length, false);
+                                StoreValues(values, monitor.Signals.Length);
+                                tick++;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        // While there are no signals or monitoring is not running or paused, the
+                        // pending samples are still fetched and handed to the monitor. tick is
+                        // reset, so on restart the frame counter aligns to the newest timestamp
+                        // instead of filling the idle time.
+                        MonitorSampleList discardedSamples = new MonitorSampleList();
+                        OPCServer.GetMonitoringSamples(ref discardedSamples);
+                        monitor.AddSamples(discardedSamples);
+                        Thread.Sleep(10);
+                        tick = 0L;
+                    }
+
+                    NativeMethods.SwitchToThread();
+                }
+            }
+
+            // Must match the timeBeginPeriod call above, otherwise the raised timer resolution
+            // stays in effect for the whole system.
+            NativeMethods.timeEndPeriod(timeCaps.wPeriodMin);
+            // Reached only after a stop request, or directly when no composer version is set.
+            SetRunning(false);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,269 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+namespace MonCtrlLib
+{
+    /// <summary>
+    /// Class MonitorControlPresenter.
+    /// Implements the <see cref="MonCtrlLib.IMonitorControlPresenter" />
+    /// </summary>
+    /// <seealso cref="MonCtrlLib.IMonitorControlPresenter" />
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        #region Events
+        /// <summary>
+        /// Handles the Paint event of the horzScale control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="PaintEventArgs"/> instance containing the event data.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void horzScale_Paint(object sender, PaintEventArgs e)
+        {
+            // Painting is skipped while loading, before initialization or while paused; the
+            // previous image stays until the next invalidate.
+            if (YGYGTE29gB == null || e == null)
+                return;
+
+            if (TVNGQ70rM6 || kBQGRInkuY.IsLoading)
+                return;
+
+            if (!kBQGRInkuY.IsInitialized || kBQGRInkuY.IsPaused)
+                return;
+
+            // The width is one pixel wider than picMain so the background also covers the column
+            // of the last grid line.
+            Rectangle borderRectangle = new Rectangle(0, 0, YGYGTE29gB.picMain.Width + 1, YGYGTE29gB.picMain.Height);
+            SolidBrush backBrush = new SolidBrush(this.MonCtrlStyle.BackColor);
+            e.Graphics.FillRectangle(backBrush, borderRectangle);
+            backBrush.Dispose();
+
+            int gridPoints = 10;
+            if (this.MonCtrlStyle.HorzGridNum > 0)
+            {
+                gridPoints = this.MonCtrlStyle.HorzGridNum + 1;
+            }
+
+            // Markers are updated before the marker position refresh and the labels, so both use
+            // the current scale.
+            UpdateScaleMarkers();
+
+            if (YGYGTE29gB.HScaleMarker.Visible)
+            {
+                YGYGTE29gB.HScaleMarker.RefreshMarkerPosition();
+            }
+
+            // Runs gridPoints + 1 times, so both the left edge (i = 0) and the right edge (i =
+            // gridPoints) get a label.
+            for (int i = 0; i <= gridPoints; i++)
+            {
+                // X positions use HorzGridNum + 1 as divisor even when HorzGridNum is 0 or less
+                // and gridPoints falls back to 10, so in that case points past the first land
+                // beyond the right edge. Width - 1 keeps the last line inside the control: with
+                // width 501 and HorzGridNum 4, lines sit at 0, 100, 200, 300, 400, 500.
+                Point bottomGridLoc = new Point(i * (YGYGTE29gB.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), YGYGTE29gB.picMain.Height);
+                Point topGridLoc = new Point(i * (YGYGTE29gB.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
+
+                // No line is drawn at i = 0, since the left edge needs no grid line; its label is
+                // still drawn.
+                if (i > 0)
+                {
+                    e.Graphics.DrawLine(new Pen(this.MonCtrlStyle.GridColor), bottomGridLoc, topGridLoc);
+                }
+
+                double unboundedScale = CalcHScale(bottomGridLoc.X);
+                string scaleValue;
+
+                // Every branch formats with "#,#0" in the invariant culture, so labels get comma
+                // group separators and no decimals whatever the scale.
+                if (this.kBQGRInkuY.HorizontalScale % 1000000 == 0)
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+                else if (this.kBQGRInkuY.HorizontalScale % 100000 == 0)
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+                else if (this.kBQGRInkuY.HorizontalScale % 10000 == 0)
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+                else if (this.kBQGRInkuY.HorizontalScale % 1000 == 0)
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+                else if (this.kBQGRInkuY.HorizontalScale % 100 == 0)
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+                else if (this.kBQGRInkuY.HorizontalScale % 10 == 0)
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+                else
+                {
+                    scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
+                }
+
+                // Written as !(x >= 0) so that NaN is skipped as well as negative values; the
+                // negated comparison is false for NaN.
+                if (!(unboundedScale >= 0))
+                    continue;
+
+                // The last label sits on the right edge, so it is shifted left by its measured
+                // width plus 3 pixels to keep it inside the control; the others start at their
+                // grid line.
+                if (i != gridPoints)
+                {
+                    SolidBrush textBrush = new SolidBrush(this.MonCtrlStyle.ForeColor);
+                    DrawVertText(e.Graphics, scaleValue, this.MonCtrlStyle.Font, textBrush, topGridLoc.X, 1.0F);
+                    textBrush.Dispose();
+                }
+                else
+                {
+                    SizeF scaleSize = e.Graphics.MeasureString(scaleValue, this.MonCtrlStyle.Font);
+                    SolidBrush foreBrush = new SolidBrush(this.MonCtrlStyle.ForeColor);
+                    DrawVertText(e.Graphics, scaleValue, this.MonCtrlStyle.Font, foreBrush, topGridLoc.X - scaleSize.Width - 3f, 1.0F);
+                    foreBrush.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Handles the MouseDown event of the horzScale control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="MouseEventArgs"/> instance containing the event data.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void horzScale_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (YGYGTE29gB == null)
+                return;
+
+            if (this.TVNGQ70rM6)
+                return;
+
+            // While loading, the click does not move focus to picMain.
+            if (!kBQGRInkuY.IsLoading)
+            {
+                YGYGTE29gB.picMain.Focus();
+            }
+        }
+        #endregion
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GraphSignalRenderer()
+        {
+            if (this.YGYGTE29gB == null)
+                return;
+
+            int selectedSignal = 0;
+            YGYGTE29gB.comboActiveSignal.Items.Clear();
+
+            // Plain signals come first, then arithmetic signals, numbered after them
+            // (Signals.Count + i), so SignalSettings must hold an entry for both. Only enabled
+            // ones are listed; each item key holds the overall signal number as text.
+            for (int idx = 0; idx < this.kBQGRInkuY.Signals.Count; idx++)
+            {
+                if (!this.kBQGRInkuY.SignalSettings[idx].IsEnabled)
+                    continue;
+
+                YGYGTE29gB.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
+                selectedSignal = idx;
+
+                // The combo selection follows SelectedSignalIndex only when that signal is
+                // enabled; otherwise no item is selected here.
+                if (idx == this.kBQGRInkuY.SelectedSignalIndex)
+                {
+                    YGYGTE29gB.comboActiveSignal.SelectedIndex = YGYGTE29gB.comboActiveSignal.Items.Count - 1;
+                }
+            }
+
+            for (int i = 0; i < this.kBQGRInkuY.ArithmeticSignals.Count; i++)
+            {
+                int signalNumber = this.kBQGRInkuY.Signals.Count + i;
+
+                if (!this.kBQGRInkuY.SignalSettings[signalNumber].IsEnabled)
+                    continue;
+
+                YGYGTE29gB.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
+                selectedSignal = signalNumber;
+
+                if (signalNumber == this.kBQGRInkuY.SelectedSignalIndex)
+                {
+                    YGYGTE29gB.comboActiveSignal.SelectedIndex = YGYGTE29gB.comboActiveSignal.Items.Count - 1;
+                }
+            }
+
+            // With exactly one enabled signal it becomes the selected one, whatever
+            // SelectedSignalIndex held before. With none, the combo stays empty.
+            if (YGYGTE29gB.comboActiveSignal.Items.Count == 1)
+            {
+                this.kBQGRInkuY.SelectedSignalIndex = selectedSignal;
+                YGYGTE29gB.comboActiveSignal.SelectedIndex = 0;
+            }
+        }
+
+        /// <summary>
+        /// Handles the SelectedIndexChanged event of the comboActiveSignal control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void comboActiveSignal_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (YGYGTE29gB == null)
+                return;
+
+            if (this.TVNGQ70rM6)
+                return;
+
+            if (kBQGRInkuY.IsLoading)
+                return;
+
+            try
+            {
+                // A missing selection or a key that does not parse falls back to signal 0.
+                kBQGRInkuY.SelectedSignalIndex = int.Parse(((KeyValuePair<string, string>)YGYGTE29gB.comboActiveSignal.SelectedItem).Key);
+            }
+            catch (Exception)
+            {
+                this.kBQGRInkuY.SelectedSignalIndex = 0;
+            }
+
+            // Redraw errors are logged, not thrown, so a failed refresh leaves the new selection
+            // in place.
+            try
+            {
+                YGYGTE29gB.vertScale.Invalidate();
+                YGYGTE29gB.horzScale.Invalidate();
+                OpenLegend(true);
+                ClearViSig();
+                YGYGTE29gB.picLegend.Invalidate();
+                YGYGTE29gB.picCursor.Invalidate();
+                mcCutOff(true);
+            }
+            catch (Exception ex)
+            {
+                R2uG2PPdTj.WriteEx($"Got error selecting Signal, {ex.Message}");
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void LoadSignalValues()
+        {
+            if (YGYGTE29gB == null)
+                return;
+
+            YGYGTE29gB.comboSignalNum.Enabled = false;
+            YGYGTE29gB.comboSignalNum.Items.Clear();
+            YGYGTE29gB.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
+            YGYGTE29gB.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
+            YGYGTE29gB.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
+            YGYGTE29gB.comboSignalNum.SelectedIndex = 0;
+        }
+    }
+}

@@ -1,0 +1,287 @@
+namespace MonCtrlLib;
+
+using global::System;
+using global::System.IO;
+using global::System.Runtime.CompilerServices;
+using global::System.Threading;
+using global::System.Windows;
+using global::Core.Lib.UserControls.MessageWindowServices;
+using Error = MonCtrlLib.Properties.Error;
+using Resources = MonCtrlLib.Properties.Resources;
+
+
+public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+{
+    #region methods
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void DeleteTemporaryFiles()
+    {
+        if (!iokGMvgopW.Directory.Exists(o6oWZKvH6u()))
+        {
+            return;
+        }
+
+        var tempDirList = iokGMvgopW.Directory.GetDirectories(o6oWZKvH6u());
+
+        foreach (var tempDir in tempDirList)
+        {
+            // The current temporary directory is kept unless DeleteCurrentTemporaryDirectory is
+            // set. S9MhD9UUuE filters which subdirectories qualify.
+            if (iokGMvgopW.Directory.Exists(tempDir) && S9MhD9UUuE(tempDir) &&
+                (kBQGRInkuY.DeleteCurrentTemporaryDirectory || tempDir != kBQGRInkuY.TemporaryDirectory))
+            {
+                iokGMvgopW.Directory.Delete(tempDir, true);
+            }
+        }
+    }
+
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    protected void TemporaryFileDeletingThread()
+    {
+        try
+        {
+            DeleteTemporaryFiles();
+        }
+        catch (ThreadAbortException)
+        {
+            // Aborting the thread is reported as a warning and is not treated as a deletion error.
+            R2uG2PPdTj.PassException(Resources.Warning_ThreadAbort);
+        }
+        catch (Exception e)
+        {
+            R2uG2PPdTj.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+        }
+    }
+
+
+#pragma warning disable MA0051, S3776 // Complexity OK
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    void StopAndDeleteTemporaryFiles(bool deleteWithNewThread, bool deleteCurrentDirectory)
+    {
+        // Set before deleting because DeleteTemporaryFiles reads it, including when it runs on the
+        // wait dialog's thread.
+        kBQGRInkuY.DeleteCurrentTemporaryDirectory = deleteCurrentDirectory;
+
+        if (deleteWithNewThread)
+        {
+            var dlgWait = CreateWaitDialog(QaZGBoW1Ix);
+            try
+            {
+                // Deletion cannot be cancelled from the dialog.
+                dlgWait.CancelButtonVisible = false;
+                dlgWait.SubLabel = Properties.Resources.Wait_FilesDelete;
+                dlgWait.StartWaiting(new ThreadStart(TemporaryFileDeletingThread));
+            }
+            finally
+            {
+                dlgWait?.Dispose();
+            }
+        }
+        else
+        {
+            try
+            {
+                DeleteTemporaryFiles();
+            }
+            catch (Exception e)
+            {
+                R2uG2PPdTj.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+            }
+        }
+    }
+
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void StoreSignalValues(double[] signalValueList, int signalValueListLength, bool writeImmediately)
+    {
+        // Marks an empty sample slot. Slots are reset to it after each flush, and it is never
+        // range-checked.
+        const double noValue = 9.87654321e+09;
+
+        lock (kBQGRInkuY.StoreExportDisplayLock)
+        {
+            try
+            {
+                var limitViolated = false;
+
+                // Extra values beyond Signals.Count are ignored. Signals beyond
+                // signalValueListLength keep whatever their slot already holds.
+                for (var signalIndex = 0; signalIndex < signalValueListLength && signalIndex < kBQGRInkuY.Signals.Count; signalIndex++)
+                {
+                    kBQGRInkuY.ValueBuffer[signalIndex][kBQGRInkuY.NoOfReceivedPackages] = signalValueList[signalIndex];
+
+                    // A missing value on the signal that last violated its limits keeps the
+                    // violation flag set. So a gap in the data does not clear an active violation.
+                    if (signalValueList[signalIndex] == noValue && signalIndex == kBQGRInkuY.LimitViolationSignalIndex)
+                    {
+                        limitViolated = true;
+                    }
+
+                    // Only the first out-of-range signal in a package is recorded, because
+                    // limitViolated stops the later checks. Lower indices win. The check is
+                    // strict, so values equal to MinimumValue or MaximumValue pass.
+                    if (signalValueList[signalIndex] != noValue && !limitViolated &&
+                        (signalValueList[signalIndex] < kBQGRInkuY.Signals[signalIndex].MinimumValue ||
+                         signalValueList[signalIndex] > kBQGRInkuY.Signals[signalIndex].MaximumValue))
+                    {
+                        kBQGRInkuY.LimitViolationSignalIndex = signalIndex;
+                        limitViolated = true;
+                    }
+                }
+
+                if (!limitViolated)
+                {
+                    // Clears the stored index only when no signal in this package violated its
+                    // limits and no gap kept the flag set.
+                    kBQGRInkuY.LimitViolationSignalIndex = -1;
+                }
+
+                kBQGRInkuY.NoOfReceivedPackages++;
+
+                if (kBQGRInkuY.NoOfReceivedPackages < DataBufferLength)
+                {
+                    return;
+                }
+
+                kBQGRInkuY.NoOfReceivedPackages = 0;
+
+                // The space check runs only when a buffer is full. It needs the reserve plus one
+                // temporary file per signal. When space is short, the full buffer is neither
+                // copied nor reset, and NoOfReceivedPackages is already 0, so the next packages
+                // overwrite it.
+                if (kBQGRInkuY.DiskSpace.FreeMegabytes <= kBQGRInkuY.DiskSpace.ReservedMegabytes + kBQGRInkuY.Signals.Count * GetTemporaryFileSizeMB())
+                {
+                    kBQGRInkuY.DiskSpaceExceeded = true;
+                    kBQGRInkuY.MonitorState = MonitorState.stopped;
+                    return;
+                }
+
+                for (var itemIndex = 0; itemIndex < kBQGRInkuY.Signals.Count; itemIndex++)
+                {
+                    for (var sampleIndex = 0; sampleIndex < DataBufferLength; sampleIndex++)
+                    {
+                        // Signals without a matching SaveItemList entry are still reset but never
+                        // saved.
+                        if (itemIndex < kBQGRInkuY.SaveItemList.Count)
+                        {
+                            kBQGRInkuY.SaveItemList[itemIndex].Add(kBQGRInkuY.ValueBuffer[itemIndex][sampleIndex]);
+                        }
+
+                        kBQGRInkuY.ValueBuffer[itemIndex][sampleIndex] = noValue;
+                    }
+                }
+
+                // When writeImmediately is true, the files are written inside the lock. Otherwise
+                // the writing thread is signalled and reads SaveItemList outside this lock.
+                if (writeImmediately)
+                {
+                    WriteTemporaryFiles();
+                }
+                else
+                {
+                    kBQGRInkuY.SaveEvent.Set();
+                }
+            }
+            catch (Exception e)
+            {
+                R2uG2PPdTj.PassException(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
+                QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(Resources.ErrorMsgHdr + Resources.Monitor_Exception + Resources.ErrorRetrievingData + Resources.ValidationErrHdr + e, Resources.CaptionError, new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
+            }
+        }
+    }
+
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void WriteTemporaryFiles()
+    {
+        var transferCount = 0;
+
+        while (transferCount < kBQGRInkuY.SaveItemList.Count)
+        {
+            string filePath = DIThuHK1oO(kBQGRInkuY.TemporaryDirectory, kBQGRInkuY.TemporaryFileNumber, transferCount);
+            // FileMode.Create already truncates the file. The delete comes first so that a file
+            // left from an earlier run is replaced.
+            iokGMvgopW.File.Delete(filePath);
+
+            using (var fileStream = new FileStream(filePath, FileMode.Create))
+            using (var binWriter = new BinaryWriter(fileStream))
+            {
+                for (var j = 0; j < kBQGRInkuY.SaveItemList[transferCount].Count; j++)
+                {
+                    binWriter.Write(kBQGRInkuY.SaveItemList[transferCount][j]);
+                }
+            }
+
+            kBQGRInkuY.SaveItemList[transferCount].Clear();
+            transferCount++;
+        }
+
+        // The number advances once per flush, so all signals of one flush share a file number and
+        // differ by index.
+        kBQGRInkuY.TemporaryFileNumber++;
+    }
+
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void TemporaryFileWritingThread()
+    {
+        while (!kBQGRInkuY.StopWriting)
+        {
+            kBQGRInkuY.SaveEvent.WaitOne();
+            var tempFilePath = string.Empty;
+
+            // Rechecked after waking, because the stop path can set the event just to release this
+            // thread.
+            if (TVNGQ70rM6 || kBQGRInkuY.StopWriting)
+            {
+                return;
+            }
+
+            var tempFileNo = 0;
+
+            while (tempFileNo < kBQGRInkuY.SaveItemList.Count)
+            {
+                tempFilePath = DIThuHK1oO(kBQGRInkuY.TemporaryDirectory, kBQGRInkuY.TemporaryFileNumber, tempFileNo);
+
+                // Breaking here skips the remaining files, but TemporaryFileNumber still advances
+                // below.
+                if (TVNGQ70rM6 || kBQGRInkuY.StopWriting)
+                {
+                    break;
+                }
+
+                try
+                {
+                    if (iokGMvgopW.File.Exists(tempFilePath))
+                    {
+                        iokGMvgopW.File.Delete(tempFilePath);
+                    }
+                }
+                catch (Exception e)
+                {
+                    // A failed delete is only reported. FileMode.Create then tries to overwrite
+                    // the file anyway.
+                    R2uG2PPdTj.PassException(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
+                }
+
+                using (var fileStream = new FileStream(tempFilePath, FileMode.Create))
+                using (var binWriter = new BinaryWriter(fileStream))
+                {
+                    for (var j = 0; j < kBQGRInkuY.SaveItemList[tempFileNo].Count; j++)
+                    {
+                        binWriter.Write(kBQGRInkuY.SaveItemList[tempFileNo][j]);
+                    }
+                }
+
+                kBQGRInkuY.SaveItemList[tempFileNo].Clear();
+                tempFileNo++;
+            }
+
+            kBQGRInkuY.TemporaryFileNumber++;
+        }
+    }
+    #pragma warning restore MA0051, S3776
+    #endregion
+}

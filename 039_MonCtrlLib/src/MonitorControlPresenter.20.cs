@@ -1,0 +1,198 @@
+#nullable enable
+
+#region using
+
+using MonCtrl.Signal;
+using MonCtrl.Style;
+using System;
+using System.Windows.Forms;
+
+#endregion
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        public void vertScaleRight_Paint(object sender, PaintEventArgs e)
+        {
+            if (monitorControl == null)
+            {
+                return;
+            }
+
+            if (e == null)
+            {
+                return;
+            }
+
+            if (monitorControlModel.DesignMode || disposedValue || monitorControlModel.IsEmptyVertScale)
+            {
+                return;
+            }
+
+            monitorControl.VertScaleRight.Font = MonCtrlStyle.CstmFont;
+
+            int visibleCount = 0;
+            // Checkboxes are indexed over plain signals first, then arithmetic signals, so this
+            // count covers both lists.
+            for (int x = 0; x < monitorControlModel.Signals.Count + monitorControlModel.ArithmeticSignals.Count; x++)
+            {
+                try
+                {
+                    if (monitorControlModel.SignalCheckBoxes[x].Checked)
+                    {
+                        visibleCount++;
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            // With no visible signals, this default of 14 is used.
+            int fontSize = 14;
+            if (visibleCount > 0)
+            {
+                // Each visible signal takes three rows (top, middle, bottom) in a 10 px smaller
+                // height. For example, a 100 px scale with 4 visible signals gets (100 - 10) / 12
+                // = 7; a 310 px scale with 2 gets 50, which is then capped at 14.
+                fontSize = (monitorControl.VertScaleRight.Height - 10) / (3 * visibleCount);
+            }
+
+            if (fontSize > 14)
+            {
+                fontSize = 14;
+            }
+
+            int requiredWidth = 30;
+            // Counts only visible signals, so hidden ones leave no gap in the label stacks.
+            int row = 0;
+            for (int y = 0; y < monitorControlModel.SignalCount; y++)
+            {
+                try
+                {
+                    var topLabel = monitorControlModel.TopLabels[y];
+                    var bottomLabel = monitorControlModel.BottomLabels[y];
+                    var middleLabel = monitorControlModel.MiddleLabels[y];
+
+                    topLabel.SetFontSize(fontSize);
+                    topLabel.Left = 2;
+                    topLabel.Top = 2 + row * topLabel.Height;
+
+                    bottomLabel.SetFontSize(fontSize);
+                    bottomLabel.Left = 2;
+                    // Bottom labels form a stack that ends 2 px above the lower edge, one row per
+                    // visible signal.
+                    bottomLabel.Top = monitorControl.VertScaleRight.Height - 2 - visibleCount * bottomLabel.Height + row * bottomLabel.Height;
+
+                    middleLabel.SetFontSize(fontSize);
+                    middleLabel.Left = 2;
+                    // Middle labels form a stack centred vertically on the scale.
+                    middleLabel.Top = monitorControl.VertScaleRight.Height / 2 - visibleCount * middleLabel.Height / 2 + row * middleLabel.Height;
+
+                    // SignalCount can be larger than the two signal lists together; label sets
+                    // past them are hidden.
+                    if (y < monitorControlModel.Signals.Count + monitorControlModel.ArithmeticSignals.Count && monitorControlModel.SignalCheckBoxes[y].Checked)
+                    {
+                        topLabel.Visible = true;
+                        bottomLabel.Visible = true;
+                        middleLabel.Visible = true;
+
+                        // Pixel 0 is the top of the chart area and its height is the bottom, so
+                        // these are the values at the two edges.
+                        double bottomValue = GetValueAtPosition(y, monitorControl.ChartArea.Height);
+                        double topValue = GetValueAtPosition(y, 0d);
+
+                        if (y < monitorControlModel.Signals.Count)
+                        {
+                            var signal = monitorControlModel.Signals[y];
+                            topLabel.ForeColor = signal.Color.ToDrawingColor();
+                            bottomLabel.ForeColor = signal.Color.ToDrawingColor();
+                            middleLabel.ForeColor = signal.Color.ToDrawingColor();
+                            bottomLabel.Text = signal.FormatValue(bottomValue);
+                            topLabel.Text = signal.FormatValue(topValue);
+                            // The middle label shows the average of the top and bottom values.
+                            middleLabel.Text = signal.FormatValue((bottomValue + topValue) / 2d);
+                        }
+                        else
+                        {
+                            // Arithmetic signals follow the plain signals, so their index is
+                            // shifted by Signals.Count.
+                            var arithmeticSignal = monitorControlModel.ArithmeticSignals[y - monitorControlModel.Signals.Count];
+                            topLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
+                            bottomLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
+                            middleLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
+                            bottomLabel.Text = arithmeticSignal.FormatValue(bottomValue);
+                            topLabel.Text = arithmeticSignal.FormatValue(topValue);
+                            middleLabel.Text = arithmeticSignal.FormatValue((bottomValue + topValue) / 2d);
+                        }
+
+                        // Each label gets 10 px padding beyond its measured text, and the scale
+                        // keeps another 10 px beyond the widest label.
+                        bottomLabel.Width = (int)e.Graphics.MeasureString(bottomLabel.Text, bottomLabel.Font).Width + 10;
+                        topLabel.Width = (int)e.Graphics.MeasureString(topLabel.Text, topLabel.Font).Width + 10;
+                        middleLabel.Width = (int)e.Graphics.MeasureString(middleLabel.Text, middleLabel.Font).Width + 10;
+
+                        if (bottomLabel.Width + 10 > requiredWidth)
+                        {
+                            requiredWidth = bottomLabel.Width + 10;
+                        }
+
+                        if (topLabel.Width + 10 > requiredWidth)
+                        {
+                            requiredWidth = topLabel.Width + 10;
+                        }
+
+                        if (middleLabel.Width + 10 > requiredWidth)
+                        {
+                            requiredWidth = middleLabel.Width + 10;
+                        }
+
+                        row++;
+                    }
+                    else
+                    {
+                        // Hidden labels shrink to 10 px so they cannot affect the width
+                        // calculation.
+                        bottomLabel.Width = 10;
+                        topLabel.Width = 10;
+                        middleLabel.Width = 10;
+                        bottomLabel.Visible = false;
+                        topLabel.Visible = false;
+                        middleLabel.Visible = false;
+                    }
+                }
+                catch
+                {
+                }
+            }
+
+            // The scale grows whenever labels need more room but shrinks only when it has more
+            // than 10 px to spare, so small changes in text width do not resize it on every paint.
+            if (monitorControl.VertScaleRight.Width < requiredWidth || monitorControl.VertScaleRight.Width - requiredWidth > 10)
+            {
+                monitorControl.VertScaleRight.Width = requiredWidth;
+                UpdateScaleLayout();
+            }
+        }
+
+        public void vertScaleRight_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (monitorControl == null)
+            {
+                return;
+            }
+
+            if (disposedValue)
+            {
+                return;
+            }
+
+            // An empty scale never takes focus.
+            if (!monitorControlModel.IsEmptyVertScale)
+            {
+                monitorControl.VertScaleRight.Focus();
+            }
+        }
+    }
+}

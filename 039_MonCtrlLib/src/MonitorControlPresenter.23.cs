@@ -1,0 +1,215 @@
+using System;
+using Core.Lib.Extensions;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Forms;
+using Core.Lib.GlobalObjects;
+using Core.Lib.Interface;
+using Core.Lib.UserControls;
+using Core.Lib.UserControls.MessageWindowServices;
+using Core.Lib.UsageAnalytics;
+using IdentifyAnObject;
+using MonitorControlLib.PostActions;
+using static System.String;
+
+namespace MonCtrlLib
+{
+	/// <summary>
+	/// Coordinates actions between the MonitorControlViewer, MonitorControlModel and the PSMSOPCClient
+	/// </summary>
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+		/// <summary>
+		/// Handler for toolboxButtonShowMeasuringPoints_Click event
+		/// </summary>
+		public void toolboxButtonShowMeasuringPoints_Click(object sender, EventArgs e)
+		{
+			if (_monitorControl == null || _disposed)
+				return;
+			if (_mModel.IsBusy)
+				return;
+			if (!_monitorControl.ToolboxButtonShowMeasuringPoints.Enabled)
+				return;
+
+			// Each click toggles the flag, and the tooltip names the action the next click will
+			// perform.
+			if (_mModel.ShowMeasuringPoints)
+			{
+				_mModel.ShowMeasuringPoints = false;
+				_mModel.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
+					Translation.Translate(@"Show measuring points"));
+			}
+			else
+			{
+				_mModel.ShowMeasuringPoints = true;
+				_mModel.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
+					Translation.Translate(@"Hide measuring points"));
+			}
+
+			_monitorControl.Diagram.Refresh();
+		}
+
+		/// <summary>
+		/// Removes all signals of the model from the server cache.
+		/// </summary>
+		private void DelCachedSignal()
+		{
+			if (_mModel.HasSignals)
+			{
+				string[] signals = new string[_mModel.Signals.Count];
+				// A signal without a ParentFactory leaves a null entry in the array handed to
+				// RemCachedSignals.
+				for (int i = 0; i < _mModel.Signals.Count; i++)
+					if (_mModel.Signals[i].ParentFactory != null)
+					{
+						signals[i] = _mModel.Signals[i].ParentFactory.SenderTag + @"\" +
+						             _mModel.Signals[i].ParentFactory.Name + @"\" + _mModel.Signals[i].Name;
+					}
+
+				OPCServer.RemCachedSignals(signals);
+			}
+
+			// The cache is cleared even when the model has no signals.
+			OPCServer.ClearCache();
+		}
+
+		/// <summary>
+		/// Handler for toolboxButtonStartMonitor_Click event
+		/// </summary>
+		public void toolboxButtonStartMonitor_Click(object sender, EventArgs e)
+		{
+			if (_disposed)
+				return;
+			if (!_mModel.IsBusy)
+				StartMonitoring();
+		}
+
+		/// <summary>
+		/// Handle the monitor start.
+		/// </summary>
+		private void StartMonitoring()
+		{
+			if (_monitorControl == null)
+				return;
+			if (!_monitorControl.ToolboxButtonStartMonitor.Enabled)
+				return;
+			if (ConfirmStartMonitoring() == MessageBoxResult.Yes)
+				ShowOnlineLineDiagram();
+		}
+
+		/// <summary>
+		/// Show 'online' line diagram. 
+		/// </summary>
+		private void ShowOnlineLineDiagram()
+		{
+			if (_monitorControl == null)
+				return;
+
+			_usageCollector.PublishFormData("Start monitoring");
+
+			// A paused monitor resumes from the newest data without resetting the diagram or
+			// restarting the server subscription.
+			if (_mModel.MonitorState == MonitorState.paused)
+			{
+				_monitorControl.TimeScrollBar.Value = 0;
+				FetchDataIntoDisplayBuffer(-1);
+				_mModel.MonitorState = MonitorState.running;
+				return;
+			}
+
+			System.Drawing.Point mousePosition = Cursor.Position;
+			// Cancel in the saving prompt leaves the current monitoring state unchanged.
+			if (AskForSavingResults(true) == MessageBoxResult.Cancel)
+				return;
+
+			_mModel.MonitorMode = MonitorMode.OnLineData;
+			StopMonitor();
+			_mModel.MonitorState = MonitorState.idle;
+			_monitorControl.Cursor = Cursors.WaitCursor;
+			// The saving prompt may move the cursor, so its position from before the prompt is put
+			// back.
+			Cursor.Position = mousePosition;
+			// DoEvents lets pending messages run before the reset, so the busy and disposed state
+			// is checked again right after it.
+			System.Windows.Forms.Application.DoEvents();
+
+			if (_disposed || _mModel.IsBusy)
+				return;
+
+			ResetDisplayBuffer();
+			_mModel.FilesOnMonitor.Clear();
+			ClearParameterDataOnScreen();
+			InitializeTimeAxis();
+			InitializeParameterTable();
+			_monitorControl.TimeScrollBar.Value = 0;
+			_mModel.ScrollPosition = 0;
+			FetchDataIntoDisplayBuffer(-1);
+			SaveDefaultConfiguration(true);
+			TrendHelper.ApplyTimeRange(GetTimeRange());
+			_monitorControl.TimeScrollBar.Value = 0;
+			_monitorControl.Diagram.Refresh();
+
+			if (_mModel.MonitorState == MonitorState.idle && _mModel.HasSignals)
+			{
+				List<string> fileNames = new List<string>();
+				foreach (ISignal signal in _mModel.Signals)
+				{
+					// A signal with neither factory yields an empty name, and the filter below
+					// drops it.
+					string itemName = (signal.ParentFactory != null)
+						? signal.ParentFactory.SenderTag + @"\" + signal.ParentFactory.Name + @"\" + signal.Name
+						: (signal.SignalFactory != null)
+							? signal.SignalFactory.SenderTag + @"\" + signal.SignalFactory.Name + @"\" + signal.Name
+							: string.Empty;
+
+					// only unique file names are collected
+					if (!itemName.IsNullOrEmpty() && !fileNames.Contains(itemName))
+						fileNames.Add(itemName);
+				}
+
+				// Adding all the unique file names into the "string" array "items".
+				string[] items = new string[fileNames.Count];
+				int i = 0;
+				while (i < fileNames.Count)
+				{
+					items[i] = fileNames[i];
+					i++;
+				}
+
+				string respond = "";
+
+				// The polling interval in milliseconds is divided by 1000, so the server gets
+				// whole seconds and any fraction is cut off; 2500 ms becomes 2, and anything under
+				// 1000 ms becomes 0.
+				if (OPCServer.StartMonitoring(items, (uint) _mModel.PollingInterval.MakeTimeSpan().TotalMilliseconds / 1000, ref respond))
+				{
+					// The checkbox setting decides whether the server cache is loaded or cleared
+					// once monitoring has started.
+					if (_monitorControl.AutoAdjustCheckBox.Checked)
+						OPCServer.LoadCache();
+					else
+						OPCServer.ClearCache();
+				}
+				else
+				{
+					_mModel.MonitorState = MonitorState.idle;
+					string message = Translation.Translate(@"Monitoring could not be started.") + @" " + respond;
+					_logger.Error(Translation.Translate(@"Monitoring could not be started.") + @" Server response: " + respond);
+					_messageWindowService.ShowDialog(DialogType.Error,
+						new DialogConfiguration(message, "", new Guid("5b1a6c3e-0000-4000-8000-000000000001"),
+							MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null),
+						null, null);
+					// The cached signals are removed after a failed start so that none remain from
+					// the attempt.
+					DelCachedSignal();
+				}
+			}
+
+			// This also runs after a failed start, which sets the state to running and resets the
+			// cursor.
+			_mModel.MonitorStartTime = DateTime.Now;
+			_mModel.MonitorState = MonitorState.running;
+			_monitorControl.Cursor = Cursors.Default;
+		}
+	}
+}

@@ -1,0 +1,422 @@
+namespace MonCtrlLib
+{
+    using Core.Lib.BaseClass;
+    using System;
+    using System.Collections.Generic;
+    using System.Windows;
+
+    /// <summary>
+    /// Class MonitorControlPresenter.
+    /// </summary>
+    public partial class MonitorControlPresenter : IMonitorControlPresenter
+    {
+        #region Public Methods
+
+        /// <summary>
+        /// The button is clicked to add signals to monitoring/logging.
+        /// Handles the Click event of the toolboxButtonAddSignals control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
+        public void toolboxButtonAddSignal_Click(object sender, EventArgs e)
+        {
+            if (monitorControl == null)
+            {
+                return;
+            }
+
+            if (closeNotificationreceived)
+            {
+                return;
+            }
+
+            if (monitorControlModel.IsClosePending)
+            {
+                return;
+            }
+
+            // signals can only be added while the monitor is neither running nor paused
+            if (monitorControlModel.State == MonitorState.running || monitorControlModel.State == MonitorState.paused)
+            {
+                string caption = "Add Signal";
+                string message = "Signals can only be added while the monitor is stopped.";
+
+                iCustomLogger.LogInfo(caption + " : " + message);
+
+                messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Information,
+                    new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
+                        message,
+                        caption,
+                        Guid.Parse("00000000-0000-0000-0000-000000000000"),
+                        System.Windows.MessageBoxButton.OK), null, null);
+                return;
+            }
+
+            // The operator must answer Yes here, then get past the pause prompt, before the
+            // selection window opens.
+            if (ConfirmAddSignals() != MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            // Only Cancel aborts; No or Yes (with data saved) lets the add continue.
+            if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
+            {
+                return;
+            }
+
+            #region Local Variables
+
+            List<ParameterBaseDTO> paramList = new List<ParameterBaseDTO>();
+
+            List<ISignal> oldSignalsList = new List<ISignal>();
+
+            #endregion Local Variables
+
+            // The current parameters are passed in so the selection window opens with them
+            // preselected.
+            for (int i = 0; i < monitorControlModel.Signals.Count; i++)
+            {
+                paramList.Add(monitorControlModel.Signals[i].Parameter);
+            }
+
+            // invokes the Signals selection window
+            paramList = LaunchDialog(paramList);
+
+            #region [Start] Save the present items in monitorControlModel.Signals
+
+            // The current signals are saved before Clear so they can be restored or used as the
+            // source of settings.
+            foreach (ISignal signal in monitorControlModel.Signals)
+            {
+                oldSignalsList.Add(signal);
+            }
+
+            monitorControlModel.Signals.Clear();
+
+            #endregion
+
+            #region [Start] Process for adding a Parameter
+
+            foreach (ParameterBaseDTO snl in paramList)
+            {
+                // Stops adding once the limit check reports too many signals; the remaining
+                // selected parameters are silently dropped.
+                if (CheckAndDisplayExcessSignalsAddition())
+                {
+                    break;
+                }
+
+                ISignal appendedSignal = AddParameter(snl, true, null);
+
+                // A parameter that AddParameter rejects is skipped and gets no colour.
+                if (appendedSignal == null)
+                {
+                    continue;
+                }
+
+                // The colour is chosen from the current count, so the first added signal gets the
+                // colour for count 1, the second for count 2, and so on.
+                appendedSignal.Pen.Color = GetSignalColor(monitorControlModel.Signals.Count);
+            }
+
+            #endregion
+
+            // Starts from the model's own modified flag, so a change the model already recorded
+            // counts even when the list below matches the old one.
+            bool signalsChanged = monitorControlModel.SignalsModified;
+
+            // Same length is not enough: any position holding a different instance, including a
+            // reordering, marks the list as changed.
+            if (oldSignalsList.Count == monitorControlModel.Signals.Count)
+            {
+                for (int i = 0; i < oldSignalsList.Count; i++)
+                {
+                    if (!ReferenceEquals(oldSignalsList[i], monitorControlModel.Signals[i]))
+                    {
+                        signalsChanged = true;
+                    }
+                }
+            }
+            else
+            {
+                signalsChanged = true;
+            }
+
+            // nothing changed, keep the previous signals
+            if (!signalsChanged)
+            {
+                // Puts the saved instances back, which also undoes the Clear above, so an
+                // unchanged selection leaves the chart and buffers as they were.
+                monitorControlModel.Signals = oldSignalsList;
+                return;
+            }
+
+            #region Take over the settings of signals already present
+
+            // Settings carry over by name, so a signal kept in the selection keeps its address,
+            // scaling, axis and pen even though AddParameter built a new instance.
+            for (int i = 0; i < oldSignalsList.Count; i++)
+            {
+                ISignal oldSignal = oldSignalsList[i];
+
+                for (int j = 0; j < monitorControlModel.Signals.Count; j++)
+                {
+                    ISignal newSignal = monitorControlModel.Signals[j];
+
+                    if (oldSignal.Name != newSignal.Name)
+                    {
+                        continue;
+                    }
+
+                    newSignal.Address = oldSignal.Address;
+                    newSignal.VariableReference = oldSignal.VariableReference;
+                    newSignal.Unit = oldSignal.Unit;
+                    newSignal.Offset = oldSignal.Offset;
+                    newSignal.Scale = oldSignal.Scale;
+                    newSignal.AxisIndex = oldSignal.AxisIndex;
+                    // Taking over the old pen also drops the colour assigned while adding, so kept
+                    // signals keep their previous colour.
+                    newSignal.Pen = oldSignal.Pen;
+
+                    // ScaleValues and OffsetValues are indexed like Signals and must hold at least
+                    // as many entries; they are kept in step with the copied settings.
+                    monitorControlModel.ScaleValues[j] = newSignal.Scale;
+                    monitorControlModel.OffsetValues[j] = newSignal.Offset;
+                }
+            }
+
+            #endregion
+
+            #region ARITHMETIC SIGNAL PROCESSING
+
+            // remove arithmetic signals whose parent signals are no longer monitored
+            bool arithmeticSignalsValid = false;
+
+            // Each pass removes at most one arithmetic signal and then restarts the scan, so
+            // indexes never shift under the loop; the loop only exits after a full pass that
+            // removes nothing.
+            while (!arithmeticSignalsValid)
+            {
+                arithmeticSignalsValid = true;
+
+                for (int i = 0; i < monitorControlModel.ArithmeticSignals.Count; i++)
+                {
+                    IArithmeticSignal arithmeticSignal = monitorControlModel.ArithmeticSignals[i];
+                    ISignal signal1 = null;
+                    ISignal signal2 = null;
+
+                    // Parents are matched by reference against the rebuilt list. A parent whose
+                    // signal was recreated with the same name no longer matches, so its arithmetic
+                    // signal is dropped.
+                    for (int j = 0; j < monitorControlModel.Signals.Count; j++)
+                    {
+                        if (arithmeticSignal.ParentSignal1 == monitorControlModel.Signals[j])
+                        {
+                            signal1 = monitorControlModel.Signals[j];
+                        }
+
+                        if (arithmeticSignal.ParentSignal2 == monitorControlModel.Signals[j])
+                        {
+                            signal2 = monitorControlModel.Signals[j];
+                        }
+
+                        // Signal1 and Signal2 are only rebound once both parents are found; a
+                        // partial match leaves them unchanged before the entry is removed.
+                        if (signal1 != null && signal2 != null)
+                        {
+                            arithmeticSignal.Signal1 = signal1;
+                            arithmeticSignal.Signal2 = signal2;
+                            break;
+                        }
+                    }
+
+                    if (signal1 == null || signal2 == null)
+                    {
+                        monitorControlModel.ArithmeticSignals.Remove(monitorControlModel.ArithmeticSignals[i]);
+                        arithmeticSignalsValid = false;
+                        break;
+                    }
+                }
+            }
+
+            #endregion
+
+            // Signal data is reinitialised before the buffers are reset and the chart is redrawn,
+            // then the axes, legend, grid and toolbox are rebuilt and the configuration is saved.
+            ReinitializeSignalData();
+            ResetSignalBuffers();
+            monitorControl.Chart.Invalidate();
+            UpdateAxes();
+            UpdateCounters();
+            InitLegend(false);
+            OpenLegend(true);
+            RefreshSignalGrid();
+            UpdateToolboxState(true);
+            SaveDefaultConfiguration(true);
+        }
+
+        private MessageBoxResult ProcessExternalPause(bool allowCancel)
+        {
+            MessageBoxResult result = MessageBoxResult.No;
+
+            // When not stopped, the prompt is only shown for logger data whose logging has not
+            // finished; otherwise No is returned without asking.
+            if (monitorControlModel.State != MonitorState.stopped)
+            {
+                if (monitorControlModel.MonitorMode != MonitorMode.LoggerData)
+                {
+                    return result;
+                }
+
+                if (monitorControlModel.LoggingFinished)
+                {
+                    return result;
+                }
+            }
+
+            messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.TaskDialog,
+                    new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
+                        "The monitor is set to state 'Running'. Do you want to Pause the monitor",
+                        "Stop Monitor",
+                        Guid.Parse(MonitorControlConstants.PauseMonitorMsg),
+                        allowCancel ? System.Windows.MessageBoxButton.YesNoCancel : System.Windows.MessageBoxButton.YesNo), null, null);
+
+            result = messageWindowService.Result;
+
+            if (result == MessageBoxResult.Cancel)
+            {
+                return result;
+            }
+
+            if (result == MessageBoxResult.Yes)
+            {
+                // A failed save is reported as Cancel so callers treat it like the operator
+                // backing out.
+                return SaveMonitorData() ? result : MessageBoxResult.Cancel;
+            }
+
+            if (result == MessageBoxResult.No)
+            {
+                // Declining to save moves the monitor to idle.
+                monitorControlModel.State = MonitorState.idle;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Handles the Click event of the toolboxPauseMonitor control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
+        public void toolboxButtonPauseMonitor_Click(object sender, EventArgs e)
+        {
+            // Toolbox actions are ignored once closing has been notified or is pending.
+            if (closeNotificationreceived)
+            {
+                return;
+            }
+
+            if (monitorControlModel.IsClosePending)
+            {
+                return;
+            }
+
+            pauseMonitor();
+        }
+
+        private void pauseMonitor()
+        {
+            if (monitorControl == null)
+            {
+                return;
+            }
+
+            // The state of the Pause button acts as the guard, so pausing is ignored whenever the
+            // toolbox has it disabled.
+            if (!monitorControl.PauseButton.Enabled)
+            {
+                return;
+            }
+
+            monitorControlModel.State = MonitorState.paused;
+
+            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor paused");
+            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor paused");
+
+            monitorControl.Toolbox.Invalidate();
+        }
+
+        public void toolboxButtonStopMonitor_Click(object sender, EventArgs e)
+        {
+            if (closeNotificationreceived)
+            {
+                return;
+            }
+
+            if (monitorControlModel.IsClosePending)
+            {
+                return;
+            }
+
+            StopMonitor();
+        }
+        
+        void StopMonitor()
+        {
+            if (monitorControl == null)
+            {
+                return;
+            }
+
+            // Stopping is likewise ignored while the Stop button is disabled, including calls
+            // through StopMonitorExternal.
+            if (!monitorControl.StopButton.Enabled)
+            {
+                return;
+            }
+
+            monitorControlModel.State = MonitorState.stopped;
+
+            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor stopped");
+            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor stopped");
+
+            monitorControl.Toolbox.Invalidate();
+
+            // Unlike pausing, stopping also refreshes the monitor buttons after the state change.
+            UpdateMonitorButtons();
+        }
+
+        /// <summary>
+        /// Entry point for stopping from outside the toolbox; it skips the close checks the click
+        /// handler makes.
+        /// </summary>
+        public void StopMonitorExternal()
+        {
+            StopMonitor();               
+        }
+
+        /// <summary>
+        /// Handles the Click event of the toolboxButtonResetZoom control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
+        public void toolboxButtonResetZoom_Click(object sender, EventArgs e)
+        {
+            if (closeNotificationreceived)
+            {
+                return;
+            }
+
+            if (monitorControlModel.IsClosePending)
+            {
+                return;
+            }
+
+            ResetZoomRestoreLimits();
+        }
+
+        #endregion Public Methods
+    }
+}

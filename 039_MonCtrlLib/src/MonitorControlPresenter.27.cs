@@ -1,0 +1,364 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        /// <summary>
+        /// This method toggles the automatic scaling
+        /// </summary>
+        public void toolboxButtonAutoScale_Click(object sender, EventArgs e)
+        {
+            // These three guards are shared by the toolbar handlers: nothing happens before the
+            // control is set up, while the flag is set, or while the state is locked.
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsLocked())
+            {
+                return;
+            }
+
+            // autoscaling is not available
+            if (!this.YGYGTE29gB.toolboxButtonAutoScale.Enabled)
+            {
+                this.YGYGTE29gB.toolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
+                this.kBQGRInkuY.ChangeControlButtonState(false);
+                this.X6kGGuZuL7().AutoScaleItem.Enabled = true;
+                return;
+            }
+
+            // The state is flipped first; every following branch reads the new state from
+            // IsControlButtonPanelList.
+            this.kBQGRInkuY.ChangeControlButtonState(!this.kBQGRInkuY.IsControlButtonPanelList());
+            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this.kBQGRInkuY.IsControlButtonPanelList();
+
+            if (this.kBQGRInkuY.IsControlButtonPanelList())
+            {
+                this.YGYGTE29gB.toolboxButtonAutoScale.Image = Resources.AutoScaleOn;
+                this.X6kGGuZuL7().Opacity = 1d;
+                this.kBQGRInkuY.ToolTip.SetToolTip(this.YGYGTE29gB.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
+                this.PiHhg5Av6i();
+                this.YGYGTE29gB.plotPanel.Refresh();
+            }
+            else
+            {
+                this.YGYGTE29gB.toolboxButtonAutoScale.Image = Resources.AutoScaleOff;
+                this.kBQGRInkuY.ToolTip.SetToolTip(this.YGYGTE29gB.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
+                this.WG6hSVwler();
+            }
+
+            // Both branches change the axes, so axes, legend and toolbox are redrawn after either.
+            this.YGYGTE29gB.xAxisPanel.Refresh();
+            this.YGYGTE29gB.yAxisPanel.Refresh();
+            this.OpenLegend(true);
+            this.webWdaBgBk();
+            this.YGYGTE29gB.legendPanel.Refresh();
+            this.YGYGTE29gB.toolboxPanel.Refresh();
+        }
+
+        /// <summary>
+        /// saves the configuration
+        /// </summary>
+        public void SaveDefaultConfiguration(bool saveWhenNoSignals)
+        {
+            // The configuration is only saved while monitoring is stopped.
+            if (this.kBQGRInkuY.State != MonitorState.Stopped)
+            {
+                return;
+            }
+
+            // Each edition writes to its own file in the same configuration folder; editions other
+            // than Entry and Pro save nothing.
+            if (this.ComposerVersion == ComposerVersion.Entry)
+            {
+                string _X = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                // call SaveConfiguration with the new configuration, and if we want to save all the current settings
+                SaveConfiguration(_X, saveWhenNoSignals);
+            }
+
+            if (this.ComposerVersion == ComposerVersion.Pro)
+            {
+                string _Y = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                // call SaveConfiguration with the new configuration, and if we want to save all the current settings
+                SaveConfiguration(_Y, saveWhenNoSignals);
+            }
+        }
+
+        /// <summary>
+        /// This function reads a xml file and returns an error code
+        /// </summary>
+        /// <param name="reading">passed on when reading the entry configuration</param>
+        private int ReadClick2Xml(bool reading = true)
+        {
+            switch(this.ComposerVersion)
+            {
+                case ComposerVersion.Entry:
+                    {
+                        string _X = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+
+                        return ReadConfiguration(_X, false, reading);
+                    }
+                case ComposerVersion.Pro:
+                    {
+                        string _Y = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+
+                        // The Pro file is always read with the third argument true, whatever was
+                        // passed in reading.
+                        return ReadConfiguration(_Y, false, true);
+                    }
+                // Editions other than Entry and Pro read no file and report 0.
+                default: return 0;
+            }
+        }
+
+        /// <summary>
+        /// This method opens the list view window
+        /// </summary>
+        public void toolboxButtonSignalList_Click(object sender, EventArgs e)
+        {
+            // test if monitorcontrol is set up
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsLocked())
+            {
+                return;
+            }
+
+            // number of rows to show
+            int _sizeItems = 1 + (int)Math.Floor(this.cI1hZyGcwa());
+            if (this.kBQGRInkuY.SampleCount < _sizeItems)
+            {
+                _sizeItems = this.kBQGRInkuY.SampleCount;
+            }
+
+            // time of the newest row
+            double _time = this.uSThqdL6rT(this.YGYGTE29gB.plotPanel.Width);
+
+            // With no samples there is nothing to list, so no form is opened.
+            if (_sizeItems < 1)
+            {
+                return;
+            }
+
+            // Only one signal list window is kept; an earlier one is disposed before it is
+            // replaced.
+            if (this.kBQGRInkuY.SignalListForm != null)
+            {
+                this.kBQGRInkuY.SignalListForm.Dispose();
+            }
+            this.kBQGRInkuY.SignalListForm = new NumericSignalList();
+            this.kBQGRInkuY.SignalListForm.Show();
+            this.kBQGRInkuY.SignalListForm.Cursor = Cursors.WaitCursor;
+            Cursor.Position = new Point(
+                this.kBQGRInkuY.SignalListForm.Left + this.kBQGRInkuY.SignalListForm.Width / 2,
+                this.kBQGRInkuY.SignalListForm.Top + this.kBQGRInkuY.SignalListForm.Height / 2);
+
+            //get the list view
+            ListView _listView = this.kBQGRInkuY.SignalListForm.GetListView();
+            this.kBQGRInkuY.SignalListForm.Text = Resources.SignalList;
+            // add paramaters
+            _listView.Columns.Add(Resources.Label, 70, HorizontalAlignment.Left);
+            for (int i = 0; i < this.kBQGRInkuY.Signals.Count; i++)
+            {
+                _listView.Columns.Add(this.kBQGRInkuY.Signals[i].MyName, 100, HorizontalAlignment.Left);
+            }
+
+            // The button is disabled while the rows are built so a second click cannot start
+            // another build, and enabled again at the end.
+            this.YGYGTE29gB.toolboxButtonSignalList.Enabled = false;
+
+            // Create items in List
+            ListViewItem[] _items = new ListViewItem[_sizeItems];
+            int _row = 0;
+            int _sampleIndex = this.kBQGRInkuY.CurrentIndex;
+
+            while (_sizeItems > 0)
+            {
+                // The first sub item is the item text itself; it is overwritten with the time
+                // below, and the empty one added next is overwritten by the first signal value.
+                _items[_row] = new ListViewItem("");
+                _items[_row].SubItems.Add("");
+
+                var _interval = this.kBQGRInkuY.Sampling.IntervalMicroseconds;
+                // The decimals shown follow the sampling interval in microseconds: an interval of
+                // 250000 (not a multiple of 1000000 but of 10000) gives two decimals, so 1.25 s
+                // prints as "1.25" instead of being rounded.
+                if (_interval % 1000000 == 0)
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0");
+                }
+                else if (_interval % 100000 == 0)
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0.0");
+                }
+                else if (_interval % 10000 == 0)
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0.00");
+                }
+                else if (_interval % 1000 == 0)
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0.000");
+                }
+                else if (_interval % 100 == 0)
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0.0000");
+                }
+                else if (_interval % 10 == 0)
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0.00000");
+                }
+                else
+                {
+                    _items[_row].SubItems[0].Text = _time.ToString("0.000000");
+                }
+
+                // stop before the start of the recording
+                if (_items[_row].SubItems[0].Text[0] == '-')
+                {
+                    Array.Resize(ref _items, _row);
+                    break;
+                }
+
+                for (int _signal = 0; _signal < this.kBQGRInkuY.Signals.Count; _signal++)
+                {
+                    // SignalData may hold fewer rows than there are signals; the remaining columns
+                    // of this row are then left without a sub item.
+                    if (_signal > this.kBQGRInkuY.SignalData.GetUpperBound(0))
+                    {
+                        break;
+                    }
+
+                    _items[_row].SubItems.Add("");
+                    double _value = this.kBQGRInkuY.SignalData[_signal, _sampleIndex];
+                    // These two exact values are treated as markers for a missing sample and are
+                    // shown as an empty cell rather than as a number.
+                    if (_value == 9.87654321e+09 || _value == 1.122334455667789E+17)
+                    {
+                        // Set value in listview to unknown
+                        _items[_row].SubItems[_signal + 1].Text = "";
+                    }
+                    else
+                    {
+                        // change the value in the listview
+                        _items[_row].SubItems[_signal + 1].Text = this.kBQGRInkuY.Signals[_signal].FormatValue(_value);
+                    }
+                }
+
+                // itterate to the next item
+                _row++;
+                // Each row steps back one sampling interval in time and one slot in the ring
+                // buffer, so row 0 is the newest sample and later rows are older.
+                _time -= this.kBQGRInkuY.Sampling.IntervalMicroseconds / 1e6;
+                _sampleIndex--;
+                // The sample buffer is circular: going below index 0 wraps to BufferLength - 1,
+                // the slot written before it.
+                if (_sampleIndex < 0)
+                {
+                    _sampleIndex = this.kBQGRInkuY.BufferLength - 1;
+                }
+                _sizeItems--;
+            }
+
+            _listView.Items.AddRange(_items);
+            this.kBQGRInkuY.SignalListForm.Cursor = Cursors.Default;
+            this.YGYGTE29gB.toolboxButtonSignalList.Enabled = true;
+        }
+        /// <summary>
+        /// this method shows the control panels
+        /// </summary>
+        public void toolboxButtonShowControls_Click(object sender, EventArgs e)
+        {
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+            if (this.kBQGRInkuY.IsLocked())
+            {
+                return;
+            }
+            this.YGYGTE29gB.controlButtonPanel.Visible = true;
+            this.webWdaBgBk();
+        }
+        /// <summary>
+        /// Hides the control panels
+        /// </summary>
+        public void toolboxButtonHideControls_Click(object sender, EventArgs e)
+        {
+            // if monitorControl is set
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            //If if we are currently running
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsLocked())
+            {
+                return;
+            }
+
+            // Hide the control panel
+            this.YGYGTE29gB.controlButtonPanel.Visible = false;
+            this.webWdaBgBk();
+        }
+
+        /// <summary>
+        /// Method to start monitor
+        /// </summary>
+        public void miniToolboxButtonStartMonitor_Click(object sender, EventArgs e)
+        {
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+            if (this.kBQGRInkuY.IsLocked())
+            {
+                return;
+            }
+            this.LABWEQwBR5();
+        }
+
+        /// <summary>
+        /// This method pauses the monitor
+        /// </summary>
+        public void miniToolboxButtonPauseMonitor_Click(object sender, EventArgs e)
+        {
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+            if (this.kBQGRInkuY.IsLocked())
+            {
+                return;
+            }
+            this.fTWWh6hNxH();
+        }
+    }
+}

@@ -1,0 +1,318 @@
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Forms;
+
+using Core.Lib.Extensions;
+using Core.Lib.UserControls.MessageWindowServices;
+
+using FormsMessageBox = System.Windows.Forms.MessageBox;
+
+namespace MonCtrlLib
+
+{
+  public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+  {
+    #region Button Handlers
+
+    public void miniToolboxButtonStopMonitor_Click(object sender, System.EventArgs e)
+    {
+      // Ignored while TVNGQ70rM6 is set or a load is in progress.
+      if (!TVNGQ70rM6)
+      {
+        if (kBQGRInkuY.IsLoading)
+        {
+          return;
+        }
+      }
+      else
+      {
+        return;
+      }
+      StopMonitor();
+    }
+
+    public void miniToolboxButtonResetZoom_Click(object sender, EventArgs e)
+    {
+      if (TVNGQ70rM6)
+      {
+        return;
+      }
+      if (kBQGRInkuY.IsLoading)
+      {
+        return;
+      }
+      ResetZoom();
+    }
+
+    public void toolboxButtonSave_Click(object sender, EventArgs e)
+    {
+      if (YGYGTE29gB == null)
+      {
+        return;
+      }
+      if (TVNGQ70rM6)
+      {
+        return;
+      }
+      if (kBQGRInkuY.IsLoading)
+      {
+        return;
+      }
+      if (YGYGTE29gB.SaveButton.Enabled)
+      {
+        this.ShowTheSaveFileDialog();
+      }
+    }
+
+    private bool ShowTheSaveFileDialog()
+    {
+      using (SaveFileDialog saveFileDialog = new SaveFileDialog())
+      {
+        if (this.ComposerVersion == ComposerVersion.Entry)
+          saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_FOR_MONITOR_FILES;
+        else
+          saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_OUTPUT_FILES;
+        saveFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR_TITLE);
+        if (!string.IsNullOrEmpty(kBQGRInkuY.CallDirectory))
+          saveFileDialog.InitialDirectory = kBQGRInkuY.CallDirectory;
+        if (saveFileDialog.ShowDialog() != DialogResult.OK)
+          return false;
+        if (string.IsNullOrEmpty(saveFileDialog.FileName))
+          return false;
+        // A successful save makes the saved file the only entry in FilesOnMonitor and puts the
+        // monitor into the idle state.
+        bool saved = this.SaveFile(saveFileDialog.FileName, 0, 0, 0);
+        if (saved)
+        {
+          this.R2uG2PPdTj.LogInformation(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
+          FormsMessageBox.Show(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED), Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+          this.kBQGRInkuY.FilesOnMonitor.Clear();
+          this.kBQGRInkuY.FilesOnMonitor.Add(saveFileDialog.FileName);
+          this.kBQGRInkuY.MonitorState = MonitorState.idle;
+          this.kBQGRInkuY.IdleState = true;
+        }
+        return saved;
+      }
+    }
+
+    public void toolboxButtonOpen_Click(object sender, EventArgs e)
+    {
+      if (!TVNGQ70rM6)
+      {
+        if (kBQGRInkuY.IsLoading)
+        {
+          return;
+        }
+      }
+      else
+      {
+        return;
+      }
+      OpenFile();
+    }
+
+    private void OpenFile()
+    {
+      MonitorMode lastMonitorMode;
+      MessageBoxResult result;
+      if (YGYGTE29gB == null)
+      {
+        return;
+      }
+      if (!YGYGTE29gB.OpenButton.Enabled)
+      {
+        return;
+      }
+      // Gives the user a chance to save or cancel before the current capture is replaced; Cancel
+      // aborts the open.
+      if (CheckIfYouWantToCancelSave(true) == MessageBoxResult.Cancel)
+      {
+        return;
+      }
+      using (OpenFileDialog openFileDialog = new OpenFileDialog())
+      {
+        if (this.ComposerVersion == ComposerVersion.Entry)
+          openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_FOR_MONITOR_FILES;
+        else
+          openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MON_READ_FILES;
+        openFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_TYPE_TO_OPEN);
+        if (!string.IsNullOrEmpty(kBQGRInkuY.CallDirectory))
+          openFileDialog.InitialDirectory = kBQGRInkuY.CallDirectory;
+        if (openFileDialog.ShowDialog() == DialogResult.OK)
+        {
+          if (this.ComposerVersion == ComposerVersion.Entry)
+          {
+            kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+          }
+          // Assumes the file name is at least 6 characters; a shorter name makes Substring throw.
+          // A settings-file pick forces OnLineData, so the append prompt below is skipped and the
+          // capture is replaced.
+          if (openFileDialog.FileName.Substring(openFileDialog.FileName.Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
+          {
+            kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+          }
+          if (kBQGRInkuY.FilesOnMonitor.Count > 0)
+          {
+            // If the current capture came from a settings file, never append to it; force a fresh
+            // open instead.
+            if (kBQGRInkuY.FilesOnMonitor[0].Substring(kBQGRInkuY.FilesOnMonitor[0].Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
+            {
+              kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+            }
+          }
+
+          lastMonitorMode = kBQGRInkuY.CurrentMonitorMode;
+          switch (lastMonitorMode)
+          {
+            case MonitorMode.FileData:
+              // In FileData mode the user chooses: Yes appends to the loaded capture, No replaces
+              // it, Cancel leaves everything unchanged.
+              QaZGBoW1Ix.ShowDialog(DialogType.Question, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_OPEN_CAPTURE), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_USE_PREVIOUS_CAPTURE), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+              result = QaZGBoW1Ix.Result;
+
+              if (result == MessageBoxResult.Cancel)
+                return;
+
+              if (result == MessageBoxResult.Yes)
+              {
+                kBQGRInkuY.IsLoading = true;
+                // On a failed append, clear the display and buffers and fall back to OnLineData so
+                // no partial capture stays visible.
+                if (!this.OpenFileData(openFileDialog.FileName))
+                {
+                  ClearDisplay();
+                  ClearBuffers();
+                  kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+                  ResetSettings();
+                }
+                // Whether or not the append worked, reset the scroll position and both zoom axes
+                // to 1 before refetching, so the view starts at the beginning of the data.
+                YGYGTE29gB.ScrollBar.Value = 0;
+                GetZoomSettings().HorizontalZoom = 1d;
+                GetZoomSettings().VerticalZoom = 1d;
+                RefreshView();
+                FetchDataIntoDisplayBuffer(-1);
+                // Set after the fetch so the appended view is treated as file data even when the
+                // failure branch switched the mode to OnLineData.
+                kBQGRInkuY.CurrentMonitorMode = MonitorMode.FileData;
+              }
+              else if (result == MessageBoxResult.No)
+              {
+                // Replacing the capture, so forget the previous file list before OpenNewFile
+                // records the new one.
+                kBQGRInkuY.FilesOnMonitor.Clear();
+                kBQGRInkuY.IsLoading = true;
+                if (!this.OpenNewFile(openFileDialog.FileName))
+                {
+                  ClearDisplay();
+                  RefreshView();
+                  ClearBuffers();
+                }
+                InitLegend(false);
+              }
+              break;
+            case MonitorMode.OnLineData:
+            case MonitorMode.LoggerData:
+              kBQGRInkuY.IsLoading = true;
+              if (!this.OpenNewFile(openFileDialog.FileName))
+              {
+                ClearDisplay();
+                RefreshView();
+                ClearBuffers();
+              }
+              InitLegend(false);
+              break;
+          }
+
+          // Remember the chosen folder so the next open or save dialog starts there.
+          kBQGRInkuY.CallDirectory = iokGMvgopW.Path.GetDirectoryName(openFileDialog.FileName);
+          if (kBQGRInkuY.CurrentMonitorMode == MonitorMode.FileData)
+          {
+            UpdateFileInfo();
+          }
+        }
+      }
+
+      // Runs on every path that reaches the dialog, including a dialog cancel, so the toolbar,
+      // menus and legend are refreshed and IsLoading is always cleared.
+      RefreshTitle();
+      UpdateToolboxButtons();
+      UpdateMenuItems();
+      OpenLegend(true);
+      kBQGRInkuY.IsLoading = false;
+    }
+
+    #endregion
+
+    #region Utility Functions
+
+    /// <summary>
+    /// Calculate the greatest common divisor of
+    /// two <c cref = "int" />s; 1 when either is less than 1
+    /// </summary>
+    /// <param name = "first" >
+    /// First integer
+    /// </param>
+    /// <param name = "second" >
+    /// Second integer
+    /// </param>
+    /// <returns>
+    /// Greatest common divisor
+    /// </returns>
+    private static int GCD(int first, int second)
+    {
+      // Zero or negative input would give a divisor of zero or below and break the modulo loop, so
+      // 1 is returned instead.
+      if (first < 1 || second < 1)
+        return 1;
+      int divisor = first;
+      if (divisor > second)
+        divisor = second;
+      // Counts down from the smaller value until both divide evenly; for 12 and 18 it tries 12
+      // through 6 and returns 6. Ends at 1 at worst, since both inputs are at least 1.
+      while (first % divisor != 0 || second % divisor != 0)
+        divisor--;
+      return divisor;
+    }
+
+    #endregion
+
+    private int ReadFileHeader(string fileName, out int fileVersion)
+    {
+      fileVersion = 0;
+      int result = 0;
+      // The header is a length-prefixed string as written by BinaryWriter.Write(string); a file
+      // that is too short throws EndOfStreamException here.
+      using (BinaryReader binaryReader = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read)))
+      {
+        string header = binaryReader.ReadString();
+        switch (header)
+        {
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_1:
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_2:
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_3:
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_4:
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_5:
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_6:
+          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_7:
+            // Field layout after a known header: version, one skipped byte, two skipped ints, then
+            // the value returned.
+            fileVersion = binaryReader.ReadInt32();
+            binaryReader.ReadByte();
+            binaryReader.ReadInt32();
+            binaryReader.ReadInt32();
+            result = binaryReader.ReadInt32();
+            break;
+          default:
+            // An unknown header is logged and reported, and the method returns 0 with fileVersion
+            // left at 0.
+            this.R2uG2PPdTj.LogError(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
+            QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_ERROR), new System.Guid(Constants.mon_ctrl.GlobalConst.InvalidFileDialogId), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+            break;
+        }
+      }
+      return result;
+    }
+  }
+}

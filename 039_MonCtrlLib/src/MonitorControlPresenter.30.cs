@@ -1,0 +1,248 @@
+ using System;
+using System.Globalization;
+using System.Windows.Forms;
+
+///*********************************************************************************************
+namespace MonCtrlLib
+{
+    //===============================================================
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    
+    //===============================================================
+    {
+#pragma warning disable IDE1006
+
+        #region methodes
+        //==========================
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void UpdateCursorValues()
+        {
+            // Sentinel values stored in the sample buffer; they are compared exactly, so the
+            // stored markers must be these same constants.
+            const double NoValue = 9.87654321e+09;
+            const double GapValue = 1.122334455667789e+17;
+
+            // Nothing is updated before the view exists, while paused, or while loading, so the
+            // labels keep their last text.
+            if (YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (kBQGRInkuY.IsPaused)
+            {
+                return;
+            }
+
+            if (kBQGRInkuY.IsLoading)
+            {
+                return;
+            }
+
+            double value1 = 0d;
+            double value2 = 0d;
+            string text;
+
+            // The loop is bounded by the label panel, the signal count and the data rows together,
+            // so no label or row is read past its end.
+            for (int i = 0;
+                 i < YGYGTE29gB.SignalPanel.Controls.Count
+                 && i < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count
+                 && i <= kBQGRInkuY.Data.GetUpperBound(0);
+                 i++)
+            {
+                value1 = NoValue;
+                value2 = NoValue;
+                double samplesPerPixel = GetSamplesPerPixel();
+
+                // Offset counts samples back from the newest one: pixels right of the cursor times
+                // samples per pixel, e.g. 2.5 samples/pixel with 40 pixels gives 100.
+                int offset1 = (int)(samplesPerPixel * (YGYGTE29gB.PlotArea.Width - GetFirstCursorPosition() - kBQGRInkuY.PlotOffset));
+                // The buffer is circular; the cursor sample sits offset samples behind the last
+                // written slot, wrapping once by BufferSize if negative.
+                int index = kBQGRInkuY.WriteIndex - offset1 - 1;
+                if (index < 0)
+                {
+                    index += kBQGRInkuY.BufferSize;
+                }
+
+                // No value is read when the cursor reaches further back than the samples recorded
+                // so far, or when the wrapped index falls outside the data row.
+                if (index >= 0 && index <= kBQGRInkuY.Data.GetUpperBound(1) && kBQGRInkuY.SampleCount >= offset1)
+                {
+                    value1 = kBQGRInkuY.Data[i, index];
+                    // Gap and empty markers are skipped by stepping to older samples, stopping at
+                    // index 0 without wrapping past the start of the row.
+                    while ((value1 == NoValue || value1 == GapValue) && index > 0)
+                    {
+                        index--;
+                        value1 = kBQGRInkuY.Data[i, index];
+                    }
+
+                    // If the search ends on a gap at index 0, it is shown as no value rather than
+                    // the marker number.
+                    if (value1 == GapValue)
+                    {
+                        value1 = NoValue;
+                    }
+                }
+                else
+                {
+                    value1 = NoValue;
+                }
+
+                int offset2 = (int)(samplesPerPixel * (YGYGTE29gB.PlotArea.Width - GetSecondCursorPosition() - kBQGRInkuY.PlotOffset));
+                index = kBQGRInkuY.WriteIndex - offset2 - 1;
+                if (index < 0)
+                {
+                    index += kBQGRInkuY.BufferSize;
+                }
+
+                if (index >= 0 && index <= kBQGRInkuY.Data.GetUpperBound(1) && kBQGRInkuY.SampleCount >= offset2)
+                {
+                    value2 = kBQGRInkuY.Data[i, index];
+                    while ((value2 == NoValue || value2 == GapValue) && index > 0)
+                    {
+                        index--;
+                        value2 = kBQGRInkuY.Data[i, index];
+                    }
+
+                    if (value2 == GapValue)
+                    {
+                        value2 = NoValue;
+                    }
+                }
+                else
+                {
+                    value2 = NoValue;
+                }
+
+                // value at the first cursor
+                text = "";
+                // A negative first cursor position means the first cursor is not shown, so its
+                // value, the difference and the time stay blank.
+                if (GetFirstCursorPosition() >= 0 && value1 != NoValue)
+                {
+                    // Indexes below Signals.Count are measured signals; the rest map to arithmetic
+                    // signals starting at 0.
+                    text = i < kBQGRInkuY.Signals.Count
+                        ? kBQGRInkuY.Signals[i].FormatValue(value1)
+                        : kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].FormatValue(value1);
+                }
+
+                kBQGRInkuY.Cursor1Labels[i].Text = text;
+
+                // value at the second cursor
+                text = "";
+                // The second cursor value is shown without checking the first cursor's position.
+                if (value2 != NoValue)
+                {
+                    text = i < kBQGRInkuY.Signals.Count
+                        ? kBQGRInkuY.Signals[i].FormatValue(value2)
+                        : kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].FormatValue(value2);
+                }
+
+                kBQGRInkuY.Cursor2Labels[i].Text = text;
+
+                // difference between the cursors
+                text = "";
+                if (GetFirstCursorPosition() >= 0 && value1 != NoValue && value2 != NoValue)
+                {
+                    // The difference is formatted with the signal's own format, so it carries the
+                    // same unit and precision as the values.
+                    text = i < kBQGRInkuY.Signals.Count
+                        ? kBQGRInkuY.Signals[i].FormatValue(value2 - value1)
+                        : kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].FormatValue(value2 - value1);
+                }
+
+                kBQGRInkuY.DeltaLabels[i].Text = text;
+
+                // time between the cursors
+                text = "";
+                if (GetFirstCursorPosition() >= 0)
+                {
+                    double timeSpan = PositionToTime(GetSecondCursorPosition()) - PositionToTime(GetFirstCursorPosition());
+                    // The time is shown only when the second cursor lies later than the first and
+                    // the first cursor time is not negative.
+                    if (timeSpan > 0d && PositionToTime(GetFirstCursorPosition()) >= 0d)
+                    {
+                        long sampleRate = Convert.ToInt64(kBQGRInkuY.SampleRate);
+                        if (sampleRate % 1000000 == 0)
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                        else if (sampleRate % 100000 == 0)
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                        else if (sampleRate % 10000 == 0)
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                        else if (sampleRate % 1000 == 0)
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                        else if (sampleRate % 100 == 0)
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                        else if (sampleRate % 10 == 0)
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                        else
+                        {
+                            text = timeSpan.ToString("", CultureInfo.CurrentCulture);
+                        }
+                    }
+                }
+
+                kBQGRInkuY.TimeLabels[i].Text = text;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        void OnSignalLabelMouseClick(object sender, MouseEventArgs e)
+        {
+            // Clicks are ignored without a view, when TVNGQ70rM6 is set, or while locked.
+            if (YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (kBQGRInkuY.IsLocked)
+            {
+                return;
+            }
+
+            Label label = (Label)sender;
+            for (int index = 0;
+                 index < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count;
+                 index++)
+            {
+                // Any of the four labels in a row selects the signal of that row; the first match
+                // ends the search.
+                if (label == kBQGRInkuY.Cursor1Labels[index]
+                    || label == kBQGRInkuY.Cursor2Labels[index]
+                    || label == kBQGRInkuY.DeltaLabels[index]
+                    || label == kBQGRInkuY.TimeLabels[index])
+                {
+                    kBQGRInkuY.SelectSignal(index);
+                    // The panel is redrawn so the new selection shows at once.
+                    YGYGTE29gB.SignalPanel.Invalidate();
+                    break;
+                }
+            }
+
+            // Focus goes back to the panel whether or not a signal was matched.
+            YGYGTE29gB.SignalPanel.Focus();
+        }
+        #endregion //methodes
+    }
+}

@@ -1,0 +1,255 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Core.Lib.UserControls.MessageWindowServices;
+
+namespace MonCtrlLib
+{
+    /// <summary>
+    /// Presenter class
+    /// </summary>
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        /// <summary>
+        /// Routes a press on the legend list: left button opens the editor for the clicked cell,
+        /// right button on the first column opens the number format menu. Ignored while running.
+        /// </summary>
+        public void listViewLegend_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            // No editing or format change while the monitor runs; a null event has no position to
+            // hit-test.
+            if (TVNGQ70rM6 || kBQGRInkuY.IsRunning || e == null)
+            {
+                return;
+            }
+
+            int subitem = 0;
+            int index = 0;
+
+            // Fills index and subitem from the click point; both stay 0 if nothing is hit, so row
+            // 0 column 0 is then assumed.
+            M8hWFWHMsS(new Point(e.X, e.Y), ref index, ref subitem);
+            // Selection is updated for either button, even when no editor or menu follows.
+            kBQGRInkuY.SelectedIndex = index;
+
+            if (e.Button == MouseButtons.Left)
+            {
+                if (subitem == 5)
+                {
+                    ShowLegendEditBox(YGYGTE29gB.LegendEditBox5, index, subitem);
+                }
+                else if (subitem == 6)
+                {
+                    ShowLegendEditBox(YGYGTE29gB.LegendEditBox6, index, subitem);
+                }
+                else if (subitem == 11)
+                {
+                    // Columns 11 and 12 only get an editor on rows that hold a signal; rows past
+                    // the last signal leave the open editor as it is.
+                    if (index < kBQGRInkuY.Signals.Count)
+                    {
+                        ShowLegendEditBox(YGYGTE29gB.LegendEditBox11, index, subitem);
+                    }
+                }
+                else if (subitem == 12)
+                {
+                    if (index < kBQGRInkuY.Signals.Count)
+                    {
+                        ShowLegendEditBox(YGYGTE29gB.LegendEditBox12, index, subitem);
+                    }
+                }
+                else
+                {
+                    // Any other column hides every editor.
+                    ShowLegendEditBox(null, index, subitem);
+                }
+
+                return;
+            }
+
+            if (e.Button != MouseButtons.Right)
+            {
+                return;
+            }
+
+            // The format menu only applies to the name column of an existing signal.
+            if (subitem != 0 || index >= kBQGRInkuY.Signals.Count)
+            {
+                return;
+            }
+
+            // Stored because the menu handlers get no row index; they read it back when an item is
+            // chosen.
+            kBQGRInkuY.ContextMenuIndex = index;
+
+            ContextMenu m = new ContextMenu();
+
+            m.MenuItems.Add("Format: default", DefaultFormat_Click);
+            m.MenuItems.Add("Format: Hexa8", HexaFormat_Click);
+            m.MenuItems.Add("Format: Binary", BinaryFormat_Click);
+            m.MenuItems.Add("Format: Float", FloatFormat_Click);
+
+            // Item order is default, hexa, binary, float; the check indexes below depend on it.
+            UserDisplayFormat format = kBQGRInkuY.Signals[index].DisplayFormat;
+
+            switch (format)
+            {
+                case UserDisplayFormat.hexa_format:
+                    m.MenuItems[1].Checked = true;
+                    break;
+
+                case UserDisplayFormat.binary_format:
+                    m.MenuItems[2].Checked = true;
+                    break;
+
+                case UserDisplayFormat.float_format:
+                    m.MenuItems[3].Checked = true;
+                    break;
+
+                default:
+                    m.MenuItems[0].Checked = true;
+                    break;
+            }
+
+            m.Show(YGYGTE29gB.LegendListView, new Point(e.X, e.Y));
+        }
+
+        private void ShowLegendEditBox(Control editBox, int index, int subitem)
+        {
+            // At most one editor is visible; all but the requested one are hidden first.
+            Control[] editBoxes =
+            {
+                YGYGTE29gB.LegendEditBox5,
+                YGYGTE29gB.LegendEditBox6,
+                YGYGTE29gB.LegendEditBox11,
+                YGYGTE29gB.LegendEditBox12
+            };
+
+            foreach (Control box in editBoxes)
+            {
+                if (box != editBox)
+                {
+                    box.Hide();
+                }
+            }
+
+            if (editBox == null)
+            {
+                return;
+            }
+
+            editBox.Show();
+            // The editor starts with the cell's current text.
+            editBox.Text = YGYGTE29gB.LegendListView.Items[index].SubItems[subitem].Text;
+            YGYGTE29gB.LegendPanel.Invalidate();
+        }
+
+        private void SetContextMenuSignalFormat(UserDisplayFormat format)
+        {
+            if (TVNGQ70rM6)
+            {
+                return;
+            }
+
+            // A format picked after the monitor has started is dropped.
+            if (!kBQGRInkuY.IsRunning)
+            {
+                kBQGRInkuY.Signals[kBQGRInkuY.ContextMenuIndex].DisplayFormat = format;
+                webWdaBgBk();
+            }
+        }
+
+        private void DefaultFormat_Click(object c, EventArgs e)
+        {
+            SetContextMenuSignalFormat(UserDisplayFormat.default_format);
+        }
+
+        private void HexaFormat_Click(object c, EventArgs e)
+        {
+            SetContextMenuSignalFormat(UserDisplayFormat.hexa_format);
+        }
+
+        private void BinaryFormat_Click(object c, EventArgs e)
+        {
+            SetContextMenuSignalFormat(UserDisplayFormat.binary_format);
+        }
+
+        private void FloatFormat_Click(object c, EventArgs e)
+        {
+            SetContextMenuSignalFormat(UserDisplayFormat.float_format);
+        }
+
+        /// <summary>
+        /// Removes the selected signal after two prompts, then rebuilds arithmetic signals, plots,
+        /// legend and saved defaults.
+        /// </summary>
+        private void Y3ZWrT1Xn2(object c, EventArgs e)
+        {
+            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsRunning)
+            {
+                return;
+            }
+
+            // Cancel on the first prompt aborts before the monitor state is changed.
+            if (hYCWoYSShS(true) == System.Windows.MessageBoxResult.Cancel)
+            {
+                return;
+            }
+
+            // The monitor goes idle even if no signal is removed later.
+            kBQGRInkuY.MonitorState = MonitorState.idle;
+
+            if (kBQGRInkuY.SelectedIndex >= kBQGRInkuY.Signals.Count)
+            {
+                return;
+            }
+
+            ISignal signal = kBQGRInkuY.Signals[kBQGRInkuY.SelectedIndex];
+
+            QaZGBoW1Ix.ShowDialog(DialogType.Question,
+                new DialogConfiguration(string.Concat(signal.Name, "", ""), "",
+                    new Guid("00000000-0000-0000-0000-000000000000"), System.Windows.MessageBoxButton.YesNo,
+                    null, null, default(ContentDisplayMethod), null, null, null),
+                null, null);
+
+            if (QaZGBoW1Ix.Result != System.Windows.MessageBoxResult.Yes)
+            {
+                return;
+            }
+
+            // Removal shifts later signals down by one, so the legend and labels must be rebuilt.
+            kBQGRInkuY.Signals.RemoveAt(kBQGRInkuY.SelectedIndex);
+
+            CuLhL0U0j2();
+
+            // Arithmetic signals are cleared because they may refer to positions that just
+            // shifted.
+            kBQGRInkuY.ArithmeticSignals.Clear();
+
+            YGYGTE29gB.PlotPanel.Invalidate();
+
+            go0hesYXkl();
+            UAdWQohKCo();
+
+            InitLegend(false);
+            OpenLegend(true);
+
+            webWdaBgBk();
+
+            SaveDefaultConfiguration(true);
+
+            // Copies each following label down one place; i + 1 reaches the old count, so the
+            // label lists must hold at least one entry more than the signals.
+            for (int i = kBQGRInkuY.SelectedIndex; i < kBQGRInkuY.Signals.Count; i++)
+            {
+                kBQGRInkuY.ValueLabels[i].Text = kBQGRInkuY.ValueLabels[i + 1].Text;
+                kBQGRInkuY.NameLabels[i].Text = kBQGRInkuY.NameLabels[i + 1].Text;
+            }
+        }
+    }
+}

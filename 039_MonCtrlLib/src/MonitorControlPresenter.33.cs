@@ -1,0 +1,332 @@
+namespace MonCtrlLib
+{
+    using System;
+    using System.Linq;
+    using System.Windows.Forms;
+    using System.Drawing;
+    using System.Runtime.CompilerServices;
+
+    /// <summary>
+    /// Class MonitorControlPresenter.
+    /// Implements the <see cref="IMonitorControlPresenter" />
+    /// </summary>
+    /// <seealso cref="IMonitorControlPresenter" />
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        /// <summary>
+        /// listViewLegends the draw sub item.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void listViewLegend_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
+        {
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsPrinting)
+            {
+                return;
+            }
+
+            if (null == e)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsUpdatingLegend)
+            {
+                return;
+            }
+
+            this.YGYGTE29gB.ListViewLegend.BackColor = this.MonCtrlStyle.LegendBackColor;
+
+            TextFormatFlags flags = TextFormatFlags.Default;
+            Rectangle bounds = e.Bounds;
+
+            // Each cell is painted into a bounds-sized rectangle. A zero width or height makes
+            // Bitmap throw, and this bitmap is never drawn to.
+            using (Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height))
+            using (StringFormat sf = new StringFormat())
+            {
+                if (HorizontalAlignment.Left != e.Header.TextAlign)
+                {
+                    sf.Alignment = StringAlignment.Center;
+                    flags = TextFormatFlags.HorizontalCenter;
+                }
+                else
+                {
+                    sf.Alignment = StringAlignment.Near;
+                    flags = TextFormatFlags.Default;
+                }
+
+                // Column 1 holds the sample line rather than text. It is painted fully here and
+                // returns early, so no cell text or border is drawn for it.
+                if (e.ColumnIndex == 1)
+                {
+                    SolidBrush lineBackBrush = new SolidBrush(this.MonCtrlStyle.LegendLineBackColor);
+                    e.Graphics.FillRectangle(lineBackBrush, bounds);
+                    lineBackBrush.Dispose();
+
+                    Pen pen = null;
+                    // The selected row takes precedence over the signal's own style, so the
+                    // highlighted line always uses SelectedSignalStyle.
+                    if (e.ItemIndex == this.kBQGRInkuY.SelectedItemIndex)
+                    {
+                        Pen selectedPen = new Pen(this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Color, this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Width);
+                        selectedPen.DashStyle = this.MonCtrlStyle.SelectedSignalStyle.LineStyle.DashStyle;
+                        pen = selectedPen;
+                    }
+                    else if (e.ItemIndex < this.kBQGRInkuY.Signals.Count)
+                    {
+                        ISignal signal = this.kBQGRInkuY.Signals[e.ItemIndex];
+                        Pen signalPen = new Pen(signal.Style.LineStyle.Color, signal.Style.LineStyle.Width);
+                        signalPen.DashStyle = signal.Style.LineStyle.DashStyle;
+                        pen = signalPen;
+                    }
+                    else if (e.ItemIndex < this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count)
+                    {
+                        IArithmeticSignal arithmeticSignal = this.kBQGRInkuY.ArithmeticSignals[e.ItemIndex - this.kBQGRInkuY.Signals.Count];
+                        // Unlike plain signals, the arithmetic pen takes no width from the style
+                        // and keeps the default width of 1.
+                        Pen arithmeticPen = new Pen(arithmeticSignal.Style.LineStyle.Color);
+                        arithmeticPen.DashStyle = arithmeticSignal.Style.LineStyle.DashStyle;
+                        pen = arithmeticPen;
+                    }
+
+                    // Rows past both lists leave pen null, so only the background is filled.
+                    if (pen != null)
+                    {
+                        e.Graphics.DrawLine(pen, bounds.X, bounds.Top + bounds.Height / 2, bounds.X + bounds.Width, bounds.Top + bounds.Height / 2);
+                    }
+
+                    if (pen != null)
+                    {
+                        pen.Dispose();
+                    }
+
+                    return;
+                }
+
+                // Text columns get a filled cell with a drawn border. GridLines is turned off so
+                // the control's own grid does not double these borders.
+                SolidBrush cellBackBrush = new SolidBrush(this.MonCtrlStyle.LegendCellBackColor);
+                e.SubItem.ForeColor = this.MonCtrlStyle.LegendForeColor;
+                this.YGYGTE29gB.ListViewLegend.GridLines = false;
+
+                using (Pen borderPen = new Pen(this.MonCtrlStyle.LegendBorderColor))
+                {
+                    e.Graphics.FillRectangle(cellBackBrush, bounds);
+                    e.Graphics.DrawRectangle(borderPen, bounds);
+                }
+
+                cellBackBrush.Dispose();
+                // Text is drawn last, after the fill, so it stays visible. It uses the alignment
+                // chosen from the header.
+                e.DrawText(flags);
+            }
+        }
+
+        /// <summary>
+        /// listViewLegends the draw column header.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void listViewLegend_DrawColumnHeader(object sender, DrawListViewColumnHeaderEventArgs e)
+        {
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsPrinting)
+            {
+                return;
+            }
+
+            if (null == e)
+            {
+                return;
+            }
+
+            // The header is redrawn through DrawHeader before each column header is painted.
+            this.DrawHeader(false);
+
+            using (StringFormat sf = new StringFormat())
+            {
+                if (HorizontalAlignment.Left != e.Header.TextAlign)
+                {
+                    sf.Alignment = StringAlignment.Center;
+                }
+                else
+                {
+                    sf.Alignment = StringAlignment.Near;
+                }
+
+                e.DrawBackground();
+
+                var ccBounds = e.Bounds;
+
+                // A collapsed column has no room for text, so drawing stops after the background.
+                if (ccBounds.Width <= 0)
+                {
+                    return;
+                }
+
+                e.Graphics.DrawString(e.Header.Text, this.MonCtrlStyle.LegendHeaderFont, Brushes.Black, e.Bounds, sf);
+            }
+        }
+
+        /// <summary>
+        /// Handles a change of a signal color checkbox.
+        /// </summary>
+        /// <param name="c">The checkbox.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void checkBoxColor_CheckedChanged(object c, EventArgs e)
+        {
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsPrinting)
+            {
+                return;
+            }
+
+            CheckBox checkBox = (CheckBox)c;
+
+            // Position pos indexes CheckBoxColor and CheckBoxControl over the combined signal and
+            // arithmetic-signal range, in the same order as the legend rows.
+            for (int pos = 0; pos < this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count; pos++)
+            {
+                if (checkBox != this.kBQGRInkuY.CheckBoxColor[pos])
+                {
+                    continue;
+                }
+
+                // Re-checking only re-enables the control checkbox. The control checkbox does not
+                // become checked again here.
+                if (checkBox.Checked)
+                {
+                    this.kBQGRInkuY.CheckBoxControl[pos].Enabled = true;
+                    continue;
+                }
+
+                // When the unchecked signal holds the control selection, the selection is moved
+                // forward, wrapping to 0, until a checked color box is found.
+                if (this.kBQGRInkuY.ControlCheckedCheckBoxId == pos)
+                {
+                    // The loop is bounded by the signal count. If every color box is unchecked, it
+                    // stops after one full cycle, leaving the selection on the last index it
+                    // visited.
+                    for (int step = 0; step < this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count; step++)
+                    {
+                        this.kBQGRInkuY.ControlCheckedCheckBoxId = this.kBQGRInkuY.ControlCheckedCheckBoxId + 1;
+
+                        if (this.kBQGRInkuY.ControlCheckedCheckBoxId >= this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count)
+                        {
+                            this.kBQGRInkuY.ControlCheckedCheckBoxId = 0;
+                        }
+
+                        // The legend highlight follows the moved selection, so the selected sample
+                        // line matches the control target.
+                        this.kBQGRInkuY.SelectedItemIndex = this.kBQGRInkuY.ControlCheckedCheckBoxId;
+
+                        if (this.kBQGRInkuY.CheckBoxColor[this.kBQGRInkuY.ControlCheckedCheckBoxId].Checked)
+                        {
+                            break;
+                        }
+                    }
+                }
+
+                // An unchecked signal cannot stay a control target. Its control box is cleared and
+                // disabled.
+                this.kBQGRInkuY.CheckBoxControl[pos].Checked = false;
+                this.kBQGRInkuY.CheckBoxControl[pos].Enabled = false;
+            }
+
+            // The table is rebuilt before the panels are refreshed, so the graph, legend and scale
+            // repaint from the updated state.
+            this.UpdateTable();
+            this.YGYGTE29gB.PanelGraph.Refresh();
+            this.YGYGTE29gB.ListViewLegend.Refresh();
+            this.YGYGTE29gB.PanelScale.Refresh();
+        }
+
+        /// <summary>
+        /// Handles a change of the show values checkbox.
+        /// </summary>
+        /// <param name="c">The checkbox.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void checkBoxShowValues_CheckedChanged(object c, EventArgs e)
+        {
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsPrinting)
+            {
+                return;
+            }
+
+            this.UpdateValues();
+            this.YGYGTE29gB.PanelValues.Refresh();
+        }
+
+        /// <summary>
+        /// listViewLegends the item selection changed.
+        /// </summary>
+        /// <param name="sender">The sender.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void listViewLegend_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)
+        {
+            if (this.YGYGTE29gB == null)
+            {
+                return;
+            }
+
+            if (this.TVNGQ70rM6)
+            {
+                return;
+            }
+
+            if (this.kBQGRInkuY.IsPrinting)
+            {
+                return;
+            }
+
+            if (e == null)
+            {
+                return;
+            }
+
+            // The selected index drives the highlighted sample line and the graph. It is set on
+            // both select and deselect events, using the changed item's index.
+            this.kBQGRInkuY.SelectedItemIndex = e.Item.Index;
+            this.YGYGTE29gB.PanelGraph.Refresh();
+        }
+    }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        #region Private Members
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AdjustLabels(bool select)
+        {
+            if (YGYGTE29gB == null || kBQGRInkuY.IsDisposing || TVNGQ70rM6 || kBQGRInkuY.IsLoading)
+            {
+                return;
+            }
+
+            ListView listView = YGYGTE29gB.ListViewSignals;
+            if (listView.Items.Count == 0 || kBQGRInkuY.IsUpdatingList)
+            {
+                return;
+            }
+
+            Rectangle rect = listView.Items[0].Bounds;
+            int signalCount = kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count;
+
+            // Nothing is redrawn unless the caller forces it or the first row's bounds, the signal
+            // count, the list size or the selection differ from the last pass; a scroll moves the
+            // first row's bounds, so it always passes this check.
+            if (!select
+                && rect == kBQGRInkuY.LastItemBounds
+                && kBQGRInkuY.LastSignalCount == signalCount
+                && kBQGRInkuY.LastHeight == listView.Height
+                && kBQGRInkuY.LastWidth == listView.Width
+                && kBQGRInkuY.SelectedIndex == kBQGRInkuY.LastSelectedIndex)
+            {
+                return;
+            }
+
+            // The snapshot is stored before any control is moved, so the next call compares
+            // against the state this pass lays out.
+            kBQGRInkuY.LastSelectedIndex = kBQGRInkuY.SelectedIndex;
+            kBQGRInkuY.LastHeight = listView.Height;
+            kBQGRInkuY.LastWidth = listView.Width;
+            kBQGRInkuY.LastItemBounds = rect;
+            kBQGRInkuY.LastSignalCount = signalCount;
+
+            for (int row = 0; row < kBQGRInkuY.MaxRows; row++)
+            {
+                kBQGRInkuY.ValueLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                kBQGRInkuY.ValueLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                kBQGRInkuY.UnitLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                kBQGRInkuY.UnitLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                kBQGRInkuY.MinimumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                kBQGRInkuY.MinimumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                kBQGRInkuY.MaximumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                kBQGRInkuY.MaximumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                kBQGRInkuY.ValueLabels[row].Font = MonCtrlStyle.ValueFont;
+
+                // Overlay rows past the visible items or past the combined signal count are
+                // hidden, so stale controls from a longer list never stay on screen.
+                if (row >= listView.Items.Count || row >= kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+                {
+                    kBQGRInkuY.AlarmIcons[row].Visible = false;
+                    kBQGRInkuY.StatusIcons[row].Visible = false;
+                    kBQGRInkuY.ValueLabels[row].Visible = false;
+                    kBQGRInkuY.UnitLabels[row].Visible = false;
+                    kBQGRInkuY.MinimumLabels[row].Visible = false;
+                    kBQGRInkuY.MaximumLabels[row].Visible = false;
+                    continue;
+                }
+
+                for (int column = 0; column < listView.Items[row].SubItems.Count; column++)
+                {
+                    rect = listView.Items[row].SubItems[column].Bounds;
+
+                    if (row == kBQGRInkuY.SelectedIndex)
+                    {
+                        // Editors scrolled out of the visible area are hidden
+                        if (rect.Top < 20 || rect.Top >= listView.Height)
+                        {
+                            YGYGTE29gB.TextBoxScaleMin.Visible = false;
+                            YGYGTE29gB.TextBoxScaleMax.Visible = false;
+                            YGYGTE29gB.TextBoxAlarmLow.Visible = false;
+                            YGYGTE29gB.TextBoxAlarmHigh.Visible = false;
+                        }
+
+                        Control editor = null;
+                        switch (column)
+                        {
+                            case 5:
+                                editor = YGYGTE29gB.TextBoxScaleMin;
+                                break;
+                            case 6:
+                                editor = YGYGTE29gB.TextBoxScaleMax;
+                                break;
+                            case 11:
+                                editor = YGYGTE29gB.TextBoxAlarmLow;
+                                break;
+                            case 12:
+                                editor = YGYGTE29gB.TextBoxAlarmHigh;
+                                break;
+                        }
+
+                        if (editor != null)
+                        {
+                            // The editor is parented to the list so the sub-item bounds, which are
+                            // in list coordinates, can be used unchanged.
+                            editor.Parent = listView;
+                            editor.Left = rect.Left;
+                            editor.Top = rect.Top;
+                            editor.Width = rect.Width;
+                            editor.Height = rect.Height;
+                        }
+                    }
+
+                    Control icon = null;
+                    // Column 2 holds the status icon and column 4 the alarm icon, each centred in
+                    // its cell; with a 40 px cell and a 16 px icon the left offset is (40 - 16) /
+                    // 2 = 12.
+                    if (column == 2)
+                    {
+                        icon = kBQGRInkuY.StatusIcons[row];
+                    }
+                    else if (column == 4)
+                    {
+                        icon = kBQGRInkuY.AlarmIcons[row];
+                    }
+
+                    if (icon != null)
+                    {
+                        icon.Top = rect.Top + 2;
+                        icon.Left = rect.Left + (rect.Width - icon.Width) / 2;
+                        // BringToFront keeps the overlay above the list's own painting of the row.
+                        icon.BringToFront();
+                        // Rows whose top is under 10 are treated as scrolled behind the header and
+                        // stay hidden.
+                        icon.Visible = rect.Top >= 10;
+                    }
+
+                    Control label = null;
+                    switch (column)
+                    {
+                        case 7:
+                            label = kBQGRInkuY.ValueLabels[row];
+                            break;
+                        case 8:
+                            label = kBQGRInkuY.UnitLabels[row];
+                            break;
+                        case 9:
+                            label = kBQGRInkuY.MinimumLabels[row];
+                            break;
+                        case 10:
+                            label = kBQGRInkuY.MaximumLabels[row];
+                            break;
+                    }
+
+                    if (label != null)
+                    {
+                        // A 1 px inset on each side keeps the cell's grid lines visible around the
+                        // label.
+                        label.Left = rect.Left + 1;
+                        label.Top = rect.Top + 1;
+                        label.Width = rect.Width - 2;
+                        label.Height = rect.Height - 2;
+                        label.BringToFront();
+                        label.Visible = rect.Top >= 10;
+                    }
+                }
+            }
+        }
+
+        #endregion Private Members
+
+        /// <summary>
+        /// Handler for the Enter and Escape keys in the textBoxAlarmLow text box
+        /// </summary>
+        /// <param name="sender">Sender of event</param>
+        /// <param name="e">key press event arguments</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void textBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsLoading || e == null)
+            {
+                return;
+            }
+
+            // Enter commits by hiding the box; no cancel is made, unlike Escape.
+            if (e.KeyChar == '\r')
+            {
+                YGYGTE29gB.TextBoxAlarmLow.Hide();
+            }
+
+            // Character 27 is Escape: the box is hidden, the edit is dropped and focus goes back
+            // to the parent control.
+            if (e.KeyChar == (char)27)
+            {
+                YGYGTE29gB.TextBoxAlarmLow.Visible = false;
+                CancelEdit();
+                YGYGTE29gB.ParentControl.Focus();
+            }
+        }
+    }
+}

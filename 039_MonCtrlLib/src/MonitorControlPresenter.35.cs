@@ -1,0 +1,341 @@
+using System;
+using System.Windows.Forms;
+using Core.Lib.UserControls.MessageWindowServices;
+using System.Windows;
+using Core.Lib.Interface;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        #region Private Events
+
+        #region Alarm Low Methods
+
+        public void textBoxAlarmLow_Leave(
+            object sender,
+            EventArgs e)
+        {
+            var value = 0.0;
+
+            if (_monitorControl == null) return;
+            // Leave also fires when a dialog takes focus or the box is hidden. These guards stop
+            // re-entry while input is being corrected or the model is refreshing.
+            if (_hasCorrectedInput) return;
+            if (_monitorControlModel.IsUpdating) return;
+
+            // The low-alarm box is hidden before parsing, so a failed parse returns with the
+            // editor already gone. The high-alarm and max handlers hide their box only after a
+            // successful apply.
+            _monitorControl.txtAlarmLow.Visible = false;
+
+            // Indices below Signals.Count select a regular signal. Higher indices select
+            // ArithmeticSignals, offset by Signals.Count. With 4 regular signals, index 5 is
+            // arithmetic entry 1.
+            if (_monitorControlModel.SignalIndex < _monitorControlModel.Signals.Count)
+            {
+                // Regular Signals
+                if (_monitorControlModel.Signals[_monitorControlModel.SignalIndex].GetStringAsValue(
+                        _monitorControl.txtAlarmLow.Text, out value) == 0)
+                {
+                    _monitorControlModel.Signals[_monitorControlModel.SignalIndex].AlarmLevelLow = value;
+                }
+                else
+                {
+                    // The same message text is logged and shown. The null guard keeps the logger
+                    // from receiving null when no text is found for the code.
+                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low") ?? "");
+
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                        ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low"),
+                        ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                        new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmLowHint)), MessageBoxButton.OK), null, null);
+
+                    // Returning here skips the redraw and SetAllValuesOk, so the view keeps its
+                    // previous state.
+                    return;
+                }
+            }
+            // Arithmetic Signals
+            else if (_monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].
+                         GetStringAsValue(_monitorControl.txtAlarmLow.Text, out value) == 0)
+            {
+                _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].AlarmLevelLow = value;
+            }
+            else
+            {
+                _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low") ?? "");
+
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                    ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low"),
+                    ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                    new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmLowHint)), MessageBoxButton.OK), null, null);
+
+                return;
+            }
+
+            // SetAllValuesOk runs before the panel is repainted, so the redraw sees the new state.
+            SetAllValuesOk();
+            _monitorControl.pnlMonitor.Invalidate();
+        }
+
+        /// <summary>
+        /// Escape discards the edit: it hides the box without reading it and redraws. Enter only
+        /// hides the box, which moves focus and lets the Leave handler read and apply the text.
+        /// </summary>
+        public void textBoxAlarmHigh_KeyPress(
+            object sender,
+            KeyPressEventArgs e)
+        {
+            if (_monitorControl == null) return;
+            if (e == null) return;
+
+            if (_hasCorrectedInput) return;
+            if (_monitorControlModel.IsUpdating) return;
+
+            switch (e.KeyChar)
+            {
+                case (char)Keys.Escape:
+                    _monitorControl.txtAlarmHigh.Visible = false;
+                    SetAllValuesOk();
+                    _monitorControl.pnlMonitor.Invalidate();
+                    break;
+                case (char)Keys.Enter:
+                {
+                    // Hiding the box triggers Leave, which does the parsing. Applying the value
+                    // here as well would apply it twice.
+                    _monitorControl.txtAlarmHigh.Hide();
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// This is the same flow as the low-alarm Leave handler, except that the box stays visible
+        /// on bad input so the user can correct it.
+        /// </summary>
+        public void textBoxAlarmHigh_Leave(
+            object sender,
+            EventArgs e)
+        {
+            var value = 0.0;
+
+            if (_monitorControl == null) return;
+            if (_hasCorrectedInput) return;
+            if (_monitorControlModel.IsUpdating) return;
+
+            if (_monitorControlModel.SignalIndex < _monitorControlModel.Signals.Count)
+            {
+                // Regular Signals
+                if (_monitorControlModel.Signals[_monitorControlModel.SignalIndex].GetStringAsValue(
+                        _monitorControl.txtAlarmHigh.Text, out value) == 0)
+                {
+                    _monitorControlModel.Signals[_monitorControlModel.SignalIndex].AlarmLevelHigh = value;
+                }
+                else
+                {
+                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high") ?? "");
+
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                            ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high"),
+                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmHighHint)), MessageBoxButton.OK), null, null);
+
+                    return;
+                }
+            }
+            // Arithmetic Signals
+            else if (_monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].
+                         GetStringAsValue(_monitorControl.txtAlarmHigh.Text, out value) == 0)
+            {
+                _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].AlarmLevelHigh = value;
+            }
+            else
+            {
+                _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high") ?? "");
+
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                        ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high"),
+                        ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                        new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmHighHint)), MessageBoxButton.OK), null, null);
+
+                return;
+            }
+
+            _monitorControl.txtAlarmHigh.Visible = false;
+            SetAllValuesOk();
+            _monitorControl.pnlMonitor.Invalidate();
+        }
+
+        #endregion
+
+        #region Value Max Methods
+
+        /// <summary>
+        /// Event handler for the max value keypress event.
+        /// </summary>
+        public void textBoxMaxValue_KeyPress(
+            object sender,
+            KeyPressEventArgs e)
+        {
+            if (_monitorControl == null) return;
+            if (_hasCorrectedInput) return;
+            if (_monitorControlModel.IsUpdating) return;
+            if (e == null) return;
+
+            switch (e.KeyChar)
+            {
+                case (char)Keys.Escape:
+                    _monitorControl.txtMaxValue.Visible = false;
+                    SetAllValuesOk();
+                    _monitorControl.pnlMonitor.Invalidate();
+                    break;
+                case (char)Keys.Enter:
+                    _monitorControl.txtMaxValue.Hide();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// This checks and applies a new scale maximum. Regular and arithmetic signals treat a max
+        /// that is not above the min differently. Both repaint the monitor and the scale panel.
+        /// </summary>
+        public void textBoxMaxValue_Leave(
+            object sender,
+            EventArgs e)
+        {
+            var newMaxVal = 0.0;
+            
+            if (_monitorControl == null) return;
+            if (_hasCorrectedInput) return;
+            if (_monitorControlModel.IsUpdating) return;
+
+            if (_monitorControlModel.SignalIndex < _monitorControlModel.Signals.Count)
+            {
+                // Regular Signals
+                if (_monitorControlModel.Signals[_monitorControlModel.SignalIndex].GetStringAsValue(
+                        _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
+                {
+                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
+
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                            ErrorCodes.Text((int)ErrorCodes.MaxWrongInput),
+                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxHint)), MessageBoxButton.OK), null, null);
+
+                    // A parse failure returns before any model change, unlike the min/max conflict
+                    // branch, which falls through.
+                    return;
+                }
+
+                var minVal = _monitorControlModel.Signals[_monitorControlModel.SignalIndex].MinValue;
+                // For a regular signal the max must lie strictly above the min. An equal or lower
+                // value shows an error, leaves MaxValue unchanged and still falls through to the
+                // shared tail below.
+                if (newMaxVal > minVal)
+                {
+                    _monitorControlModel.Signals[_monitorControlModel.SignalIndex].MaxValue = newMaxVal;
+                }
+                else
+                {
+                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
+
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                            ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput),
+                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxLowerMin)), MessageBoxButton.OK), null, null);
+                }
+            }
+            // Arithmetic Signal
+            else
+            {
+                if (_monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].GetStringAsValue(
+                        _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
+                {
+                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
+
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                            ErrorCodes.Text((int)ErrorCodes.MaxWrongInput),
+                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxHint)), MessageBoxButton.OK), null, null);
+
+                    return;
+                }
+
+                var minVal = _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].MinValue;
+                if (newMaxVal <= minVal)
+                {
+                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
+
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                            ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput),
+                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
+                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxLowerMin)), MessageBoxButton.OK), null, null);
+
+                    // For an arithmetic signal, a max at or below the current min is kept rather
+                    // than rejected: the min is pulled down to two below it. For example, a typed
+                    // max of 5 with a min of 8 leaves min 3 and max 5.
+                    _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].MinValue = newMaxVal - 2;
+
+                    if (!_monitorControlModel.IsAutoScale)
+                    {
+                        // The per-index scale arrays are only written in manual scaling.
+                        // SignalIndex indexes them directly, so it covers regular and arithmetic
+                        // signals alike.
+                        _monitorControlModel.MinValues[_monitorControlModel.SignalIndex] = newMaxVal - 2;
+                    }
+                }
+
+                _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].MaxValue = newMaxVal;
+            }
+
+            // This is reached for a regular signal even when the max was refused for being at or
+            // below the min. So in manual scaling the scale array can take a value the signal
+            // itself did not take.
+            if (!_monitorControlModel.IsAutoScale)
+            {
+                _monitorControlModel.MaxValues[_monitorControlModel.SignalIndex] = newMaxVal;
+            }
+
+            _monitorControl.txtMaxValue.Visible = false;
+            SetAllValuesOk();
+            _monitorControl.pnlMonitor.Invalidate();
+            // The scale panel is repainted only here, because a new max changes the axis. The
+            // alarm and Escape paths repaint only the monitor.
+            _monitorControl.pnlScale.Invalidate();
+        }
+        #endregion
+
+        #region Value Min Methods
+
+        /// <summary>
+        /// Event handler for the min value keypress event.
+        /// </summary>
+        public void textBoxMinValue_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (_monitorControl == null) return;
+            if (_hasCorrectedInput) return;
+            if (_monitorControlModel.IsUpdating) return;
+            if (e == null) return;
+
+            switch (e.KeyChar)
+            {
+                case (char)Keys.Escape:
+                    _monitorControl.txtMinValue.Visible = false;
+                    SetAllValuesOk();
+                    _monitorControl.pnlMonitor.Invalidate();
+                    break;
+                case (char)Keys.Enter:
+                {
+                    _monitorControl.txtMinValue.Hide();
+                    break;
+                }
+            }
+        }
+
+        #endregion
+
+        #endregion
+
+    }
+}

@@ -1,0 +1,334 @@
+namespace MonCtrlLib;
+
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+using Core.Lib.UserControls.MessageWindowServices;
+
+public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private int Monitor(IMonitorConfiguration c)
+    {
+        // Returns -1 when the view is missing, on Cancel or No, or when too many signals are
+        // added; returns 0 on success.
+        int rc = -1;
+
+        if (YGYGTE29gB == null)
+        {
+            return rc;
+        }
+
+        kBQGRInkuY.Signals.Clear();
+        kBQGRInkuY.ArithmeticSignals.Clear();
+        kBQGRInkuY.DisplayRange = c.DisplayRange;
+        kBQGRInkuY.TriggerSettings.CopyFrom(c.TriggerSettings);
+        kBQGRInkuY.SamplingInterval = c.SamplingInterval;
+
+        // taking over the layout of the areas
+        for (int i = 0; i < kBQGRInkuY.NumberCurves; i++)
+        {
+            // Assumes c holds at least NumberCurves signal and curve areas, or the indexing
+            // throws.
+            kBQGRInkuY.SignalAreas[i].Left = c.SignalAreas[i].Left;
+            kBQGRInkuY.SignalAreas[i].Top = c.SignalAreas[i].Top;
+            kBQGRInkuY.SignalAreas[i].Height = c.SignalAreas[i].Height;
+            kBQGRInkuY.SignalAreas[i].Width = c.SignalAreas[i].Width;
+            kBQGRInkuY.SignalAreas[i].Visible = c.SignalAreas[i].Visible;
+            kBQGRInkuY.SignalAreas[i].BackColor = c.SignalAreas[i].BackColor;
+
+            kBQGRInkuY.CurveAreas[i].Left = c.CurveAreas[i].Left;
+            kBQGRInkuY.CurveAreas[i].Top = c.CurveAreas[i].Top;
+            kBQGRInkuY.CurveAreas[i].Height = c.CurveAreas[i].Height;
+            kBQGRInkuY.CurveAreas[i].Width = c.CurveAreas[i].Width;
+            kBQGRInkuY.CurveAreas[i].Visible = c.CurveAreas[i].Visible;
+            kBQGRInkuY.CurveAreas[i].BackColor = c.CurveAreas[i].BackColor;
+            kBQGRInkuY.CurveAreas[i].ForeColor = c.CurveAreas[i].ForeColor;
+        }
+
+        kBQGRInkuY.ArithmeticSignals = c.ArithmeticSignals;
+
+        // With no signal slots, only the areas, ranges and arithmetic signals are applied and the
+        // result is 0 without asking the user anything.
+        if (kBQGRInkuY.NumberSignals == 0)
+        {
+            return 0;
+        }
+
+        // taking over the signal
+        var enumerator = c.Signals.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            var signal = enumerator.Current;
+
+            if (signal == null)
+            {
+                continue;
+            }
+
+            // Asked again for every non-null signal in the setup, so a Cancel on any signal
+            // returns -1 with only the signals before it applied.
+            if (ConfirmDiscardData(true) == System.Windows.MessageBoxResult.Cancel)
+            {
+                return rc;
+            }
+
+            if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+            {
+                // Recorded file data is cleared before the switch, so leftover file signals never
+                // mix with the live signal list built below.
+                kBQGRInkuY.Signals.Clear();
+                kBQGRInkuY.ArithmeticSignals.Clear();
+            }
+
+            // The same condition is checked again because the clear above does not change the
+            // mode; a No returns -1 and leaves the display in file mode with its signals cleared.
+            if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+            {
+                this.QaZGBoW1Ix.ShowDialog(
+                    DialogType.YesNo,
+                    new DialogConfiguration(
+                        string.Concat(
+                            LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Message_NonExistentSignalSelected)}"),
+                            "\r\n",
+                            LocalizedText.GetQuestion($"{nameof(MonCtrlLib)}.Question_SwitchToOnlineMonitoring")),
+                        LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Title_NonExistentSignalSelected)}"),
+                        new Guid(Resources.Resources.ID_YesNoDialog),
+                        System.Windows.MessageBoxButton.YesNo,
+                        null,
+                        null,
+                        ContentDisplayMethod.Text,
+                        null,
+                        null,
+                        null),
+                    null,
+                    null
+                );
+
+                if (this.QaZGBoW1Ix.LastDialogResult == System.Windows.MessageBoxResult.No)
+                {
+                    return rc;
+                }
+
+                kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+                ApplyMonitorMode();
+            }
+
+            kBQGRInkuY.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            kBQGRInkuY.MonitorState = MonitorState.idle;
+
+            // After the dialog branch the mode is already live, so this switch only calls
+            // ApplyMonitorMode when it really changes the mode.
+            MonitorMode previousMode = kBQGRInkuY.MonitorMode;
+            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+            if (previousMode != kBQGRInkuY.MonitorMode)
+            {
+                ApplyMonitorMode();
+            }
+
+            // When the signal limit is exceeded, the method stops with -1 and keeps the signals
+            // added so far.
+            if (CheckAndDisplayExcessSignalsAddition())
+            {
+                return rc;
+            }
+
+            kBQGRInkuY.Signals.Add(signal);
+
+            // Offsets and Factors are indexed by position in Signals, so this must run after the
+            // Add; the first signal uses slot 0.
+            kBQGRInkuY.Offsets[kBQGRInkuY.Signals.Count - 1] = signal.Offset;
+            kBQGRInkuY.Factors[kBQGRInkuY.Signals.Count - 1] = signal.Factor;
+
+            YGYGTE29gB.SignalListBox.Items.Add(new KeyValuePair<string, string>(("SignalChange").ToResString(kBQGRInkuY.Signals.Count - 1), ("Signal{1}: {2}").ToResString(kBQGRInkuY.Signals.Count - 1, signal.SignalString)));
+
+            // Only the first signal added selects itself, so the list box and SelectedSignalIndex
+            // both point to index 0.
+            if (kBQGRInkuY.Signals.Count == 1)
+            {
+                YGYGTE29gB.SignalListBox.SelectedIndex = 0;
+                kBQGRInkuY.SelectedSignalIndex = 0;
+            }
+
+            // Monitoring is restarted after each added signal, so it runs with the signal list as
+            // it is now.
+            kBQGRInkuY.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            kBQGRInkuY.ConditionMonitoring.Start(StartStopCondition.byHand);
+            kBQGRInkuY.MonitorState = MonitorState.idle;
+        }
+
+        rc = 0;
+
+        return rc;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void splitCtrl_MouseMove(object sender, MouseEventArgs e)
+    {
+        if (YGYGTE29gB == null)
+        {
+            return;
+        }
+
+        if (TVNGQ70rM6)
+        {
+            return;
+        }
+
+        if (kBQGRInkuY.IsLayoutLocked)
+        {
+            return;
+        }
+
+        if (e == null)
+        {
+            return;
+        }
+
+        Point cursor = new Point(e.X, e.Y);
+
+        // Hover without the left button only shows the split cursor; resizing happens only while
+        // dragging.
+        if (e.Button != MouseButtons.Left)
+        {
+            YGYGTE29gB.SplitControl.Cursor = Cursors.HSplit;
+            return;
+        }
+
+        var legend = YGYGTE29gB.LegendListView;
+
+        if (cursor.Y > 0)
+        {
+            if (legend.Items.Count > 0)
+            {
+                Size size = legend.ClientSize;
+
+                // While the legend already has room for all items plus one row and 5 px, dragging
+                // down is ignored; with 4 items of 17 px the limit is 90 px.
+                if (size.Height > 5 + (legend.Items.Count + 1) * legend.Items[0].Bounds.Height)
+                {
+                    cursor.Y = 0;
+                }
+            }
+            else if (legend.Height > 30)
+            {
+                cursor.Y = 0;
+            }
+        }
+        else if (legend.Height < 19)
+        {
+            cursor.Y = 0;
+            OpenLegend(false);
+        }
+
+        int i = legend.Height + cursor.Y;
+
+        // The legend height is capped at 192 px; at 180 px a 20 px drag gives 192, not 200.
+        if (i > 192)
+        {
+            i = 192;
+        }
+
+        legend.Height = i;
+
+        // The splitter is moved and repainted only when its top no longer matches the legend
+        // bottom.
+        if (YGYGTE29gB.SplitControl.Top == legend.Bottom)
+        {
+            return;
+        }
+
+        YGYGTE29gB.SplitControl.Top = legend.Bottom;
+        legend.Invalidate();
+        YGYGTE29gB.SplitControl.Invalidate();
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void splitCtrl_Paint(object sender, PaintEventArgs e)
+    {
+        Pen p;
+        Pen frame;
+        if (YGYGTE29gB == null)
+        {
+            return;
+        }
+
+        if (TVNGQ70rM6)
+        {
+            return;
+        }
+
+        if (kBQGRInkuY.IsLayoutLocked)
+        {
+            return;
+        }
+
+        if (e == null)
+        {
+            return;
+        }
+
+        var split = YGYGTE29gB.SplitControl;
+        // The splitter cannot be used while there are no signals.
+        split.Enabled = kBQGRInkuY.Signals.Count != 0;
+
+        if (kBQGRInkuY.Monochrome)
+        {
+            frame = new Pen(Color.DarkGray);
+            p = new Pen(Color.LightGray);
+        }
+        else
+        {
+            frame = new Pen(Color.DarkGray);
+            p = new Pen(MonCtrlLib.UserSettings.ScreenSplitLineColor);
+        }
+
+        // drawing lines
+        for (int i = 0; i < 4; i++)
+        {
+            e.Graphics.DrawLine(p, 0, split.Height / 2 - 1 + i, split.Width, split.Height / 2 - 1 + i);
+        }
+
+        // drawing the grip in the middle
+        e.Graphics.DrawRectangle(frame, split.Width / 2, 0, split.Height - 1, split.Height - 1);
+        // Three square grip boxes, each as wide as the splitter is high, sit side by side around
+        // the horizontal centre.
+        e.Graphics.DrawRectangle(frame, split.Width / 2 - split.Height, 0, split.Height - 1, split.Height - 1);
+        e.Graphics.DrawRectangle(frame, split.Width / 2 + split.Height, 0, split.Height - 1, split.Height - 1);
+
+        if (frame != null)
+        {
+            frame.Dispose();
+        }
+
+        if (p != null)
+        {
+            p.Dispose();
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void splitCtrl_MouseEnter(object sender, EventArgs e)
+    {
+        if (YGYGTE29gB == null)
+        {
+            return;
+        }
+
+        if (TVNGQ70rM6)
+        {
+            return;
+        }
+
+        if (kBQGRInkuY.IsLayoutLocked)
+        {
+            return;
+        }
+
+        kBQGRInkuY.IsSplitterHovered = true;
+
+        YGYGTE29gB.SplitControl.Invalidate();
+    }
+}

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Core.Lib;
+using Core.Lib.Helper;
+using Core.Lib.Interface;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter,IDisposable
+    {
+        #region Communication between view and model
+        #region Event handler
+        /// <summary>
+        /// Occurs when the active signal panel is repainted.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void panelActiveSignal_Paint(object sender, PaintEventArgs e)
+        {
+            // Signals and ArithmeticSignals share one index space: 0..Signals.Count-1 are plain
+            // signals and the rest are arithmetic ones, so with 3 signals and 2 arithmetic signals
+            // index 4 is ArithmeticSignals[1].
+            if (_view == null) return;
+            if (e == null) return;
+            if (RequestReInit) return;
+            if (_model.IsBusy) return;
+            // Nothing is drawn when there are no plain signals, even if arithmetic signals exist.
+            if (_model.Signals.Count == 0) return;
+            Pen pen;
+            // The sample line sits vertically centred on panelActivePens and starts 2 px to its
+            // right.
+            var y = _view.panelActivePens.Top + _view.panelActivePens.Height / 2;
+            var x = _view.panelActivePens.Right + 2;
+            // An out-of-range active index is reset to the first signal here, inside the paint
+            // handler, so the model can change while the panel repaints.
+            if (_model.ActiveSignalIndex >= _model.Signals.Count + _model.ArithmeticSignals.Count)
+            {
+                _model.ActiveSignalIndex = 0;
+            }
+            // Plain signals take colour and dash style from their Pen, while arithmetic signals
+            // keep them directly on DrawingSetting.
+            if (_model.ActiveSignalIndex < _model.Signals.Count)
+            {
+                pen = new Pen(_model.Signals[_model.ActiveSignalIndex].DrawingSetting.Pen.Color, _model.Signals[_model.ActiveSignalIndex].DrawingSetting.Width);
+                pen.DashStyle = _model.Signals[_model.ActiveSignalIndex].DrawingSetting.Pen.DashStyle;
+            }
+            else
+            {
+                pen = new Pen(_model.ArithmeticSignals[_model.ActiveSignalIndex - _model.Signals.Count].DrawingSetting.Color, _model.ArithmeticSignals[_model.ActiveSignalIndex - _model.Signals.Count].DrawingSetting.Width);
+                pen.DashStyle = _model.ArithmeticSignals[_model.ActiveSignalIndex - _model.Signals.Count].DrawingSetting.DashStyle;
+            }
+            // The sample line is 30 px long.
+            e.Graphics.DrawLine(pen, new Point(x, y), new Point(x + 30, y));
+            // The pen is created on every paint and released here; if DrawLine throws, it is not
+            // disposed.
+            pen.Dispose();
+        }
+
+        /// <summary>
+        /// Occurs when the Visible check box changes its state.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void checkBoxVisible_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_view == null) return;
+            if (RequestReInit) return;
+            if (_model.IsBusy) return;
+
+            var index = _view.comboSignal.SelectedIndex;
+            if (index < 0) return;
+            // CheckBoxes is indexed with the combined index, so it must hold one entry per plain
+            // and arithmetic signal in combo order.
+            if (index >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
+            _model.CheckBoxes[index].Checked = _view.checkBoxVisible.Checked;
+        }
+        #endregion Event handler
+
+        #region Private method
+        /// <summary>
+        /// Renew the combo box which list up the signal.
+        /// </summary>
+        private void RenewComboBoxSignals()
+        {
+            if (_view == null) return;
+            _view.comboSignal.Items.Clear();
+            for (int i = 0; i < _model.Signals.Count; i++)
+            {
+                // Plain signals are added as key/value pairs and arithmetic signals as bare names,
+                // so combo items are not of one type; the combo order must match the combined
+                // index.
+                _view.comboSignal.Items.Add(new KeyValuePair<string, string>(string.Format("Signal {0}", i), _model.Signals[i].Name ?? ""));
+            }
+            foreach (var item in _model.ArithmeticSignals)
+            {
+                _view.comboSignal.Items.Add(item.Name);
+            }
+            // With no plain signals the selection is left unset, so the handlers that read
+            // SelectedIndex see -1 and do nothing.
+            if (_model.Signals.Count <= 0) return;
+            _view.comboSignal.SelectedIndex = 0;
+        }
+
+        /// <summary>
+        /// Renew the signal information on the panel big.
+        /// </summary>
+        private void RenewSignalPanel()
+        {
+            string minValue;
+            string maxValue;
+            string rangeMin;
+            string rangeMax;
+            if (_view == null) return;
+            var id = _view.comboSignal.SelectedIndex;
+            if (id < 0) return;
+            if (id >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
+            try
+            {
+                _view.checkBoxVisible.Checked = _model.CheckBoxes[id].Checked;
+                // A null rangeMin marks a signal with no range, so the range fields are hidden.
+                rangeMin = null;
+                rangeMax = null;
+                if (id < _model.Signals.Count)
+                {
+                    // MinValues and MaxValues use the combined index, but the arithmetic branch
+                    // formats them with the arithmetic signal's own ValueToString.
+                    minValue = _model.Signals[id].ValueToString(_model.MinValues[id]);
+                    maxValue = _model.Signals[id].ValueToString(_model.MaxValues[id]);
+                    rangeMin = _model.Signals[id].ValueToString(_model.Signals[id].Minimum);
+                    rangeMax = _model.Signals[id].ValueToString(_model.Signals[id].Maximum);
+                }
+                else
+                {
+                    minValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.MinValues[id]);
+                    maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.MaxValues[id]);
+                }
+                _view.textMinValue.Text = string.Concat(Global.GetText("MinValue"), ": ", minValue);
+                _view.textMaxValue.Text = string.Concat(Global.GetText("MaxValue"), ": ", maxValue);
+                if (rangeMin != null)
+                {
+                    _view.textRangeMin.Text = string.Concat(Global.GetText("RangeMin"), ": ", rangeMin);
+                    _view.textRangeMax.Text = string.Concat(Global.GetText("RangeMax"), ": ", rangeMax);
+                }
+                else
+                {
+                    // The range fields are only hidden here and never made visible again in this
+                    // method. The layout below still places them, so their width stays in the row.
+                    _view.textRangeMin.Visible = false;
+                    _view.textRangeMax.Visible = false;
+                }
+                _view.textAverage.Text = "Avg: " + _model.AverageValues[id].ToString();
+                _view.textRms.Text = "Rms: " + _model.RmsValues[id].ToString();
+                _view.textPeak.Text = "Peak: " + _model.PeakValues[id].ToString();
+                _view.textCurrent.Text = "Current: " + _model.CurrentValues[id].ToString();
+            }
+            catch (Exception ex)
+            {
+                // An indexing or formatting error is only logged. The layout below still runs, so
+                // the row keeps its positions even when some texts are stale.
+                _logger.WriteError("Unexpected error detected" + ex.Message);
+            }
+            // Each field is placed 4 px right of the previous one, in this order, so each line
+            // depends on the Right of the control placed before it.
+            _view.panelActiveSignal.Left = _view.comboSignal.Right + 4;
+            _view.textDrawingStyle.Left = _view.panelActiveSignal.Right + 4;
+            _view.textSignalWidth.Left = _view.textDrawingStyle.Right + 4;
+            _view.checkBoxVisible.Left = _view.textSignalWidth.Right + 4;
+            _view.textMinValue.Left = _view.checkBoxVisible.Right + 4;
+            _view.textMaxValue.Left = _view.textMinValue.Right + 4;
+            _view.textRangeMin.Left = _view.textMaxValue.Right + 4;
+            _view.textRangeMax.Left = _view.textRangeMin.Right + 4;
+            _view.textAverage.Left = _view.textRangeMax.Right + 4;
+            _view.textRms.Left = _view.textAverage.Right + 4;
+            _view.textPeak.Left = _view.textRms.Right + 4;
+            _view.textCurrent.Left = _view.textPeak.Right + 4;
+        }
+
+        /// <summary>
+        /// Occurs when the selected index on the combo box changes.
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        public void comboSignal_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (RequestReInit) return;
+            if (_model.IsBusy) return;
+            // The panel texts and layout are renewed before the style and width texts, and the
+            // sample line is repainted last.
+            RenewSignalPanel();
+            RenewDrawingStyle();
+            RenewDrawingWidth();
+            RefreshActiveSignalPanel();
+        }
+
+        /// <summary>
+        /// Update the drawing style of the selected signal.
+        /// </summary>
+        private void RenewDrawingStyle()
+        {
+            if (_view == null) return;
+            var index = _view.comboSignal.SelectedIndex;
+            if (index < 0) return;
+            if (index >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
+            System.Drawing.Drawing2D.DashStyle dashStyle;
+            if (index < _model.Signals.Count)
+            {
+                dashStyle = _model.Signals[index].DrawingSetting.Pen.DashStyle;
+            }
+            else
+            {
+                dashStyle = _model.ArithmeticSignals[index - _model.Signals.Count].DrawingSetting.DashStyle;
+            }
+            _view.textDrawingStyle.Text = dashStyle.ToString();
+        }
+
+        /// <summary>
+        /// Update the drawing width of the selected signal.
+        /// </summary>
+        private void RenewDrawingWidth()
+        {
+            if (_view == null) return;
+            var index = _view.comboSignal.SelectedIndex;
+            if (index < 0) return;
+            if (index >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
+            float width;
+            if (index < _model.Signals.Count)
+            {
+                width = _model.Signals[index].DrawingSetting.Pen.Width;
+            }
+            else
+            {
+                width = _model.ArithmeticSignals[index - _model.Signals.Count].DrawingSetting.Width;
+            }
+            // The width is truncated, not rounded, so 2.7 is shown as "2px".
+            _view.textSignalWidth.Text = ((int)width).ToString() + "px";
+        }
+        #endregion Private method
+        #endregion Communication between view and model
+    }
+}

@@ -1,0 +1,262 @@
+using System;
+using System.Windows.Forms;
+using System.Reflection;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        void populateLineStyleCombobox()
+        {
+            string[] nameArray;
+            if (YGYGTE29gB == null) return;
+            YGYGTE29gB.comboLineStyle.Items.Clear();
+            nameArray = Enum.GetNames(typeof(System.Drawing.Drawing2D.DashStyle));
+            // Stops one short so that Custom, the last DashStyle name, is never offered. The
+            // selection handler relies on the list positions equalling the enum values.
+            for (int i = 0; i < (nameArray.Length - 1); i++)
+            {
+                YGYGTE29gB.comboLineStyle.Items.Add(nameArray[i]);
+            }
+            RgbWtfnwya();
+        }
+
+        void populateLineWidthCombobox()
+        {
+            if (YGYGTE29gB == null) return;
+            YGYGTE29gB.comboLineWidth.Items.Clear();
+            // Offers widths 1 to 5 as text. comboLineWidth_SelectedIndexChanged matches the
+            // selected text against these same strings, so both ranges must change together.
+            for (int i = 1; i < 6; i++)
+            {
+                YGYGTE29gB.comboLineWidth.Items.Add(i.ToString());
+            }
+            DRmWuy9d2J();
+        }
+
+        public void comboLineStyle_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            int iValues;
+            string[] sLS;
+            int i;
+
+            if (YGYGTE29gB == null) return;
+            // While this flag is set or the model is loading, selection changes are not written
+            // back to the signal.
+            if (TVNGQ70rM6) return;
+            if (kBQGRInkuY.IsLoading) return;
+
+            iValues = YGYGTE29gB.comboSignal.SelectedIndex;
+
+            if (iValues < 0)
+            {
+                return;
+            }
+            // Signals and ArithmeticSignals share one index in comboSignal, ordinary signals
+            // first. With 3 signals, index 4 refers to ArithmeticSignals[1]. Anything at or beyond
+            // the combined count is ignored.
+            if (iValues >= kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            {
+                return;
+            }
+
+            sLS = Enum.GetNames(typeof(DashStyle));
+            // The last DashStyle name, Custom, is skipped here just as when the list is filled.
+            // The loop index i is cast to DashStyle, which works because Solid through DashDotDot
+            // have the values 0 to 4 in name order.
+            for (i = 0; i < (sLS.Length - 1); i++)
+            {
+                if (sLS[i] == YGYGTE29gB.comboLineStyle.Text)
+                {
+                    if (iValues >= kBQGRInkuY.Signals.Count)
+                    {
+                        kBQGRInkuY.ArithmeticSignals[iValues - kBQGRInkuY.Signals.Count].GraphSettings.LineStyle = (DashStyle)i;
+                    }
+                    else
+                    {
+                        kBQGRInkuY.Signals[iValues].GraphSettings.LineStyle = (DashStyle)i;
+                    }
+                }
+            }
+            YGYGTE29gB.chartControl.Invalidate();
+        }
+
+        public void comboLineWidth_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            int iValues;
+            int iCntr;
+
+            if (YGYGTE29gB == null) return;
+            if (TVNGQ70rM6) return;
+            if (kBQGRInkuY.IsLoading) return;
+
+            iValues = YGYGTE29gB.comboSignal.SelectedIndex;
+            if (iValues >= 0 & iValues < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            {
+                for (iCntr = 1; iCntr < 6; iCntr++)
+                {
+                    if (iCntr.ToString() == YGYGTE29gB.comboLineWidth.Text)
+                    {
+                        // Same combined index as for the line style: at or past Signals.Count, the
+                        // remainder selects the arithmetic signal.
+                        if (iValues >= kBQGRInkuY.Signals.Count)
+                        {
+                            kBQGRInkuY.ArithmeticSignals[iValues - kBQGRInkuY.Signals.Count].GraphSettings.LineWidth = iCntr;
+                        }
+                        else
+                        {
+                            kBQGRInkuY.Signals[iValues].GraphSettings.LineWidth = iCntr;
+                        }
+                    }
+                }
+                YGYGTE29gB.chartControl.Invalidate();
+            }
+        }
+
+        void PopulateColorCombobox()
+        {
+            PropertyInfo[] arrayPI;
+            if (YGYGTE29gB == null) return;
+            arrayPI = typeof(Color).GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            foreach (var propertyInfo in arrayPI)
+            {
+                if (!propertyInfo.ToString().Contains("System.Drawing.Color"))
+                {
+                    YGYGTE29gB.comboColor.Items.Add(propertyInfo.Name);
+                }
+            }
+            load_color();
+        }
+
+        public void comboColor_DrawItem(object sender, DrawItemEventArgs e)
+        {
+            Graphics g = null;
+            Rectangle r;
+            string name;
+            Brush brush = null;
+
+            if (TVNGQ70rM6) return;
+            if (kBQGRInkuY.IsLoading) return;
+
+            if (!(e == null))
+            {
+                g = e.Graphics;
+            }
+            else
+            {
+                return;
+            }
+
+            r = e.Bounds;
+            // Index is -1 when there is no item to paint, so nothing is drawn.
+            if (e.Index < 0) return;
+
+            name = ((System.Windows.Forms.ComboBox)sender).Items[e.Index].ToString();
+            // A new brush is made for each painted item and disposed after drawing.
+            brush = new SolidBrush(Color.FromName(name));
+            // The swatch is inset 5 pixels at the top and bottom. The name is drawn 22 pixels to
+            // the right of the item's left edge.
+            g.FillRectangle(brush, r.X, r.Y + 5, r.X + 20, r.Height - 10);
+            g.DrawString(name, kBQGRInkuY.Font, Brushes.Black, r.X + 22, r.Top);
+            brush.Dispose();
+        }
+
+        public void comboColor_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            int iValues;
+            string valName;
+
+            if ((YGYGTE29gB == null) | TVNGQ70rM6) return;
+            if (kBQGRInkuY.IsLoading) return;
+            iValues = YGYGTE29gB.comboSignal.SelectedIndex;
+            if (iValues >= 0 & iValues < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            {
+                // The colour is applied by name through Color.FromName, so the list holds names
+                // rather than Color values.
+                valName = YGYGTE29gB.comboColor.SelectedItem.ToString();
+                if (iValues >= kBQGRInkuY.Signals.Count)
+                {
+                    kBQGRInkuY.ArithmeticSignals[iValues - kBQGRInkuY.Signals.Count].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                }
+                else
+                {
+                    kBQGRInkuY.Signals[iValues].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                }
+                YGYGTE29gB.chartControl.Invalidate();
+            }
+        }
+
+        private void load_color()
+        {
+            int i;
+            Color c;
+            Color p;
+            if (YGYGTE29gB == null) return;
+            i = YGYGTE29gB.comboSignal.SelectedIndex;
+
+            if ((i >= 0) & (i < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count))
+            {
+                // Walks the list in order and stops at the first RGB match with the selected
+                // signal's pen colour.
+                for (int idx = 0; idx < YGYGTE29gB.comboColor.Items.Count; idx++)
+                {
+                    c = Color.FromName(YGYGTE29gB.comboColor.Items[idx].ToString());
+                    if (i >= kBQGRInkuY.Signals.Count)
+                    {
+                        p = kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].GraphSettings.PlottingPen.Color;
+                    }
+                    else
+                    {
+                        p = kBQGRInkuY.Signals[i].GraphSettings.PlottingPen.Color;
+                    }
+
+                    // Only R, G and B are compared, so alpha and the colour's name play no part.
+                    // The first list entry with the same RGB wins. If nothing matches, the current
+                    // selection stays as it is.
+                    if (c.R == p.R && c.G == p.G && c.B == p.B)
+                    {
+                        YGYGTE29gB.comboColor.SelectedIndex = idx;
+                        return;
+                    }
+                }
+            }
+        }
+
+        public void comboSignal_TextChanged(object sender, EventArgs e)
+        {
+            Graphics g;
+            Size size;
+            if (YGYGTE29gB == null) return;
+            if (TVNGQ70rM6)
+                return;
+            if (kBQGRInkuY.IsLoading) return;
+
+            g = YGYGTE29gB.comboSignal.CreateGraphics();
+            size = g.MeasureString(YGYGTE29gB.comboSignal.Text, YGYGTE29gB.comboSignal.Font).ToSize();
+            // Widens the box to the measured text plus 20 pixels, keeping its height.
+            YGYGTE29gB.comboSignal.Size = new Size(size.Width + 20, YGYGTE29gB.comboSignal.Height);
+            // The Graphics from CreateGraphics is disposed once the measuring is done.
+            g.Dispose();
+
+            eWTW867Uxy();
+        }
+
+        public void comboColor_TextChanged(object sender, EventArgs e)
+        {
+            Graphics g;
+            Size size;
+            if ((YGYGTE29gB == null) | TVNGQ70rM6) return;
+            if (kBQGRInkuY.IsLoading) return;
+
+            g = YGYGTE29gB.comboColor.CreateGraphics();
+            size = g.MeasureString(YGYGTE29gB.comboColor.Text, YGYGTE29gB.comboSignal.Font).ToSize();
+            // Adds 50 pixels to the measured text so the wider item, swatch included, still fits.
+            YGYGTE29gB.comboColor.Size = new Size(size.Width + 50, YGYGTE29gB.comboColor.Height);
+            g.Dispose();
+
+            eWTW867Uxy();
+        }
+    }
+}

@@ -1,0 +1,327 @@
+#region Namespaces
+
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Core.Lib.UserControls.MessageWindowServices;
+
+using Size = System.Drawing.Size;
+
+#endregion
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        #region Methods
+        /// <summary>
+        /// Fits the width of the combo box to its text,
+        /// because the size in pixels depends on the content.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void comboLineStyle_TextChanged(object sender, EventArgs e)
+        {
+            // Width fitting is skipped while the view has no control, while the flag in the next
+            // check is set, and during file playback.
+            if (YGYGTE29gB == null)
+                return;
+            if (TVNGQ70rM6)
+                return;
+            if (kBQGRInkuY.IsFileData)
+                return;
+            var graphics = YGYGTE29gB.comboLineStyle.CreateGraphics();
+            var size = graphics.MeasureString(YGYGTE29gB.comboLineStyle.Text, YGYGTE29gB.ToolBar.Font).ToSize();
+            // The extra 20 pixels leave room for the drop-down button beside the measured text.
+            YGYGTE29gB.comboLineStyle.Size = new Size(size.Width + 20, YGYGTE29gB.comboLineStyle.Height);
+            graphics.Dispose();
+            // The toolbar is laid out again because the box width has just changed.
+            UpdateToolbarLayout();
+        }
+        /// <summary>
+        /// Fits the width of the combo box to its text,
+        /// because the size in pixels depends on the content.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void comboLineWidth_TextChanged(object sender, EventArgs e)
+        {
+            if (YGYGTE29gB == null)
+                return;
+            if (TVNGQ70rM6)
+                return;
+            if (kBQGRInkuY.IsFileData)
+                return;
+            var graphics = YGYGTE29gB.comboLineWidth.CreateGraphics();
+            var size = graphics.MeasureString(YGYGTE29gB.comboLineWidth.Text, YGYGTE29gB.ToolBar.Font).ToSize();
+            // The extra 20 pixels leave room for the drop-down button beside the measured text.
+            YGYGTE29gB.comboLineWidth.Size = new Size(size.Width + 20, YGYGTE29gB.comboLineWidth.Height);
+            graphics.Dispose();
+            UpdateToolbarLayout();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void AddParameters(List<ParameterBaseDTO> parameterDtoList)
+        {
+            if (YGYGTE29gB == null)
+                return;
+
+            // Adding signals while a recording is running or paused is refused with a warning, and
+            // the signal list is left unchanged.
+            if (kBQGRInkuY.MonitorState == MonitorState.running || kBQGRInkuY.MonitorState == MonitorState.paused)
+            {
+                R2uG2PPdTj.Warn(GetLangString(MSG_MIBITEMEDDED) ?? "");
+                QaZGBoW1Ix.ShowDialog(DialogType.Warning,
+                    new DialogConfiguration(
+                            MonitorControl.GetLangString(MSG_MIBITEMEDDED),
+                            MonitorControl.GetLangString(TX_BLMONITORCONTROLEMRORQ),
+                            new Guid(MessageUserControlDialogCloseToken),
+                        MessageBoxButton.OK));
+                return;
+            }
+
+            // Each parameter is checked against the signal limit before it is added, so a list
+            // longer than the remaining capacity adds only what fits and stops at the first
+            // refusal.
+            foreach (var parameter in parameterDtoList)
+            {
+                //Check, maximum reached
+                if (CheckAndDisplayExcessSignalsAddition())
+                {
+                    break;
+                }
+
+                var signal = AddParameter(parameter, true);
+
+                if (signal != null)
+                {
+                    // The colour is taken from the signal count after the add, so each new signal
+                    // gets the next colour in sequence; a parameter that was refused does not use
+                    // up a colour.
+                    signal.SignalPen.Color = GetColor(kBQGRInkuY.Signals.Count);
+                }
+            }
+
+            // The list, captions, legend and default configuration are rebuilt once after the loop
+            // rather than per parameter; this runs even when nothing was added.
+            CreateMonitorList();
+            RefreshMonitorList();
+            YGYGTE29gB.PanelActiveSignal.Invalidate();
+            InitShowCaption();
+            InitShowPanelSignals();
+            InitLegend(false);
+            OpenLegend(true);
+            UpdateShowCaption();
+            SaveDefaultConfiguration(true);
+        }
+
+        /// <summary>
+        /// Returns null whenever the parameter is not added: no control, no composer version, null
+        /// input, no drive or parameter found, a type that cannot be shown, the user cancelling, or
+        /// the signal limit being reached.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ISignal AddParameter(ParameterBaseDTO parameterBaseDTO, bool saveConfiguration, IDriveParameterSource parSource = null)
+        {
+            ParameterDTO parameterDTO;
+            ParameterViewModel parameter = null;
+            AppParameterDTO appParameterDTO = null;
+            List<string> paramStringRep = new List<string>();
+
+            if (YGYGTE29gB == null)
+            {
+                return null;
+            }
+
+            if (ComposerVersion == ComposerVersion.None)
+            {
+                return null;
+            }
+
+            if (parameterBaseDTO == null)
+            {
+                return null;
+            }
+
+            parameterDTO = parameterBaseDTO as ParameterDTO;
+
+            if (parameterDTO != null)
+            {
+                if (parSource != null)
+                {
+                    parameter = parSource.GetParameter(parameterDTO.Id, parameterDTO.Index);
+                    paramStringRep = parSource.GetParameterBitNames(parameterDTO.Id, parameterDTO.Index);
+                }
+                else
+                {
+                    IDeviceDrive parSourceDrive;
+
+                    // A Bluetooth parameter always reads from the connected device and leaves demo
+                    // or offline mode.
+                    if (parameterBaseDTO.IsBluetoothParameter)
+                    {
+                        parSourceDrive = Y90GIXE4SB.ConnectedDevice;
+                        IsDemoOrOffline = false;
+                        NvaGahigWU = true;
+                    }
+                    else if (ComposerVersion == ComposerVersion.Entry && Y90GIXE4SB.ConnectedDevice != null)
+                    {
+                        parSourceDrive = Y90GIXE4SB.ConnectedDevice;
+                    }
+                    else
+                    {
+                        parSourceDrive = OPCServer.GetDrive(parameterDTO.DriveName, parameterDTO.DriveAddress);
+                    }
+
+                    if (parSourceDrive == null)
+                    {
+                        return null;
+                    }
+
+                    // The parameter source may be null; the null result is caught by the next
+                    // check.
+                    parameter = parSourceDrive.ParameterSource?.GetParameter(parameterDTO.Id, parameterDTO.Index);
+
+                    if (parameter == null)
+                    {
+                        return null;
+                    }
+
+                    // Bit names may be null here if the drive has no parameter source.
+                    paramStringRep = parSourceDrive.ParameterSource?.GetParameterBitNames(parameterDTO.Id, parameterDTO.Index);
+                }
+
+                if (parameter == null)
+                {
+                    return null;
+                }
+
+                var parameterType = parameter.DriveParameter.ParameterType;
+
+                // Only scalar types can be plotted, so string, array, struct, domain and block
+                // parameters are rejected with a warning.
+                if (parameterType == DriveParameterType.STRING
+                    || parameterType == DriveParameterType.ARRAY
+                    || parameterType == DriveParameterType.STRUCT
+                    || parameterType == DriveParameterType.DOMAIN
+                    || parameterType == DriveParameterType.BLOCK)
+                {
+                    R2uG2PPdTj.Info(GetLangString(OTTDMCHMAT) ?? "");
+                    QaZGBoW1Ix.ShowDialog(DialogType.Warning,
+                                            new DialogConfiguration(
+                                                MonitorControl.GetLangString(OTTDMCHMAT),
+                                                MonitorControl.GetLangString(MSG_ADOUCPSTDTTTCATNA),
+                                                new Guid(MessageUserControlDialogCloseToken),
+                                            MessageBoxButton.OK));
+                    return null;
+                }
+            }
+            else
+            {
+                appParameterDTO = parameterBaseDTO as AppParameterDTO;
+
+                if (appParameterDTO == null)
+                {
+                    return null;
+                }
+            }
+
+            // Any running recording must be stopped first; if the user cancels that, nothing is
+            // added.
+            if (QueryStopMonitor(true) == MessageBoxResult.Cancel)
+            {
+                return null;
+            }
+
+            // Live signals cannot be mixed with file data, so the file signals are cleared before
+            // the user is asked. If the user then answers No, those signals stay cleared and the
+            // mode stays on file data.
+            if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+            {
+                kBQGRInkuY.Signals.Clear();
+                kBQGRInkuY.ArithmeticSignals.Clear();
+
+                QaZGBoW1Ix.ShowDialog(DialogType.Question, new DialogConfiguration(
+                                            MonitorControl.GetLangString(MSG_WARNINGPARAMETER) + " " + GetLangString(IAOARU),
+                                            MonitorControl.GetLangString(TX_NSBLMOUIGBE),
+                                            new Guid(MessageUserControlDialogCloseToken),
+                                            MessageBoxButton.YesNo));
+
+                if (QaZGBoW1Ix.Result == MessageBoxResult.No)
+                {
+                    return null;
+                }
+
+                kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+                OnMonitorModeChanged();
+            }
+
+            kBQGRInkuY.Trigger.StartCondition = StartStopCondition.byHand;
+            kBQGRInkuY.MonitorState = MonitorState.idle;
+
+            // The switch to online mode fires the mode-change handler only when the mode actually
+            // changed, so a second notification is avoided after the file-data branch.
+            var previousMode = kBQGRInkuY.MonitorMode;
+            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+
+            if (previousMode != kBQGRInkuY.MonitorMode)
+            {
+                OnMonitorModeChanged();
+            }
+
+            //Check, maximum reached
+            if (CheckAndDisplayExcessSignalsAddition())
+            {
+                return null;
+            }
+
+            var signal = parameterDTO != null
+                ? new Signal(parameterDTO, parameter.DriveParameter, kBQGRInkuY.MonitorSettings, paramStringRep, QaZGBoW1Ix)
+                : new Signal(appParameterDTO, kBQGRInkuY.MonitorSettings, QaZGBoW1Ix);
+
+            if (signal.Parameter == null)
+            {
+                return null;
+            }
+
+            kBQGRInkuY.Signals.Add(signal);
+            // The offset and scale tables are indexed by signal position, so they must be written
+            // right after the add while Count - 1 still points at the new signal.
+            kBQGRInkuY.SignalOffsets[kBQGRInkuY.Signals.Count - 1] = signal.Offset;
+            kBQGRInkuY.SignalScales[kBQGRInkuY.Signals.Count - 1] = signal.Scale;
+
+            YGYGTE29gB.comboSignal.Items.Add(new KeyValuePair<string, string>(
+                String.Format(FMT_SIGNALKEY, kBQGRInkuY.Signals.Count - 1),
+                String.Format(FMT_SIGNALVALUE, kBQGRInkuY.Signals.Count - 1, signal.Name)));
+
+            // The first signal added becomes the active and selected one.
+            if (kBQGRInkuY.Signals.Count == 1)
+            {
+                YGYGTE29gB.comboSignal.SelectedIndex = 0;
+                kBQGRInkuY.ActiveSignalIndex = 0;
+            }
+
+            kBQGRInkuY.Trigger.StartCondition = StartStopCondition.byHand;
+            kBQGRInkuY.Trigger.StopCondition = StartStopCondition.byHand;
+            kBQGRInkuY.MonitorState = MonitorState.idle;
+
+            if (saveConfiguration)
+            {
+                SaveDefaultConfiguration(true);
+            }
+
+            // Application parameters need the signal selection refreshed; drive parameters do not
+            // in this path.
+            if (appParameterDTO != null)
+            {
+                UpdateSignalSelection();
+            }
+
+            return signal;
+        }
+        #endregion
+    }
+}

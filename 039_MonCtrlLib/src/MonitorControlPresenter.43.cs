@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Forms;
+using Core.Lib.Interface;
+using Core.Lib.UserControls.MessageWindowServices;
+
+// ReSharper disable LocalizableElement
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        public void SetSignals(List<ISignal> signalList)
+        {
+            // Without a view or a list the current signals are kept.
+            if (_monitorControl == null || signalList == null)
+                return;
+
+            // Reset signal list
+            while (_monitorControlModel.Signals.Count > 0)
+                _monitorControlModel.Signals.RemoveAt(0);
+
+            // Add new signals
+            foreach (var t in signalList)
+            {
+                _monitorControlModel.Signals.Add(t);
+
+                // The limits are written at the index of the signal just added, so signal i always
+                // has ActualMin[i] and ActualMax[i].
+                _monitorControlModel.ActualMin[_monitorControlModel.Signals.Count - 1] =
+                    t.MinValue;
+                _monitorControlModel.ActualMax[_monitorControlModel.Signals.Count - 1] =
+                    t.MaxValue;
+
+                _monitorControl.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(
+                    $"{_monitorControlModel.Signals.Count - 1}",
+                    $"{_monitorControlModel.Signals.Count - 1} : {t.FaceName}"));
+
+                // Only the first signal added becomes the active signal, and the combo box is
+                // selected to match.
+                if (_monitorControlModel.Signals.Count != 1)
+                    continue;
+
+                _monitorControl.ComboActiveSignal.SelectedIndex = 0;
+                _monitorControlModel.ActiveSignal = 0;
+            }
+
+            SetSignalNames();
+
+            // Arithmetic signals are cleared because they may depend on the signals that were
+            // replaced.
+            _monitorControlModel.ArithmeticSignals.Clear();
+
+            _monitorControl.PanelActiveSignal.Invalidate();
+
+            InitGraphControls();
+            InitContextMenu();
+            InitLegend(false);
+            OpenLegend(true);
+            InitMarker();
+        }
+
+        /// <summary>
+        /// Returns true, after logging and showing a dialog, when the signal count has reached
+        /// MaxSignals. Callers should check it before adding a signal, because at the limit the
+        /// count already equals the maximum.
+        /// </summary>
+        protected bool CheckAndDisplayExcessSignalsAddition()
+        {
+            var returnStatus = false;
+
+            // Check whether no more than the maximum possible number of signals were added 
+            if (_monitorControlModel.Signals.Count < _monitorControlModel.MaxSignals) return returnStatus;
+
+            _customLogger.LogDebug(LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED ?? "");
+
+            _messageWindowService.ShowDialog(DialogType.OK,
+                new DialogConfiguration((string)LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED,
+                    (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                    new Guid("e84b15d2-11eb-71fc-8336-00204820030b"), MessageBoxButton.OK));
+            returnStatus = true;
+
+            return returnStatus;
+        }
+
+        public void textBoxScaleX_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (_monitorControl == null || _movingSlider || _monitorControlModel.TVIsTimeBase || e == null)
+                return;
+
+            // The flag is cleared on every key down and set again only for a rejected key, so
+            // KeyPress sees the decision for this key alone.
+            _monitorControlModel.ExpandScaleX(false);
+
+            // Backspace is always accepted so the user can delete digits even when the box is
+            // full.
+            if (e.KeyCode != Keys.Back)
+            {
+                var textBox = _monitorControl.textBoxScaleX;
+
+                // Any key is accepted while fewer than three digits are typed or while a selection
+                // will be overwritten. Otherwise the text already holds three digits, the most
+                // that fits the upper limit of 120.
+                if (textBox.Text.Length <= 2 || textBox.SelectionLength > 0)
+                {
+                    // Only digits of the main keyboard or the number pad are allowed
+                    if ((e.KeyCode < Keys.D0 || e.KeyCode > Keys.D9) &&
+                        (e.KeyCode < Keys.NumPad0 || e.KeyCode > Keys.NumPad9))
+                    {
+                        _monitorControlModel.ExpandScaleX(true);
+                    }
+                }
+                else
+                {
+                    // No more than three digits are allowed
+                    _monitorControlModel.ExpandScaleX(true);
+                }
+            }
+
+            // Return is rejected as a character on key down, yet it still applies the typed zoom.
+            if (e.KeyCode == Keys.Return)
+                UpdateView();
+        }
+
+        public void textBoxScaleX_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (_movingSlider || _monitorControlModel.TVIsTimeBase || e == null)
+                return;
+
+            // Swallow the character of a key that was rejected on key down
+            if (_monitorControlModel.ScaleXExpanded)
+                e.Handled = true;
+        }
+
+        private void UpdateView()
+        {
+            if (_monitorControl == null)
+                return;
+
+            var iNewZoom = 0;
+            var zoomCorrected = false;
+
+            try
+            {
+                // Empty or non-numeric text, or a value outside the Int32 range, throws here. The
+                // dialog is shown and the zoom is left unchanged.
+                iNewZoom = Convert.ToInt32(_monitorControl.textBoxScaleX.Text);
+            }
+            catch (Exception ex)
+            {
+                _customLogger.LogDebug(string.Concat(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM, ": ", ex.Message));
+                _messageWindowService.ShowDialog(DialogType.OK,
+                    new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
+                        (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                        new Guid("963e2679-b337-3a90-2f1b-5db31813701d"), MessageBoxButton.OK));
+                return;
+            }
+
+            // Limit the zoom to the range from 1 to 120
+            if (iNewZoom < 1 || iNewZoom > 120)
+            {
+                _customLogger.LogDebug(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM ?? "");
+                _messageWindowService.ShowDialog(DialogType.OK,
+                    new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
+                        (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                        new Guid("874c876b-64d1-494d-867a-5234a0a020ea"), MessageBoxButton.OK));
+
+                // Out-of-range input is clamped to the nearest limit, e.g. 0 becomes 1 and 500
+                // becomes 120. zoomCorrected forces the view to refresh even if the clamped value
+                // equals the current zoom, so the text box is rewritten.
+                iNewZoom = iNewZoom < 1 ? 1 : 120;
+                zoomCorrected = true;
+            }
+
+            // Nothing is redrawn when the zoom is unchanged and valid.
+            if (MonCtrlStyle.TvPixelsPerValue == iNewZoom && !zoomCorrected)
+                return;
+
+            // Time in the middle of the view before zooming
+            var dEndPosition = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+
+            MonCtrlStyle.TvPixelsPerValue = iNewZoom;
+            _monitorControl.textBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
+
+            ResetView();
+            FetchDataIntoDisplayBuffer(-1);
+            _monitorControl.PanelGraph.Invalidate();
+
+            InitGraphControls();
+            InitContextMenu();
+            InitLegend(false);
+            OpenLegend(true);
+            InitMarker();
+
+            var scrollBar = _monitorControl.hScrollBarTime;
+
+            // A disabled scroll bar means all the data fits in the view, so there is nothing to
+            // realign.
+            if (!scrollBar.Enabled)
+                return;
+
+            if (_monitorControlModel.TvShowType == default && scrollBar.Value == 0)
+                return;
+
+            // Scroll so that the time in the middle of the view stays the same
+            var iStep = 1000;
+            // Coarse-to-fine search: step sizes 100, 10 and 1, each pass moving forward while the
+            // middle time is past the target and back while it is before it. The view ends within
+            // one scroll unit of the old middle time.
+            while (iStep > 1)
+            {
+                iStep /= 10;
+
+                var dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                // Each loop also stops at the scroll bar limits, so it ends even when the target
+                // time cannot be reached.
+                while (dTime > dEndPosition && scrollBar.Value < scrollBar.Maximum)
+                {
+                    scrollBar.Value = scrollBar.Value + iStep <= scrollBar.Maximum
+                        ? scrollBar.Value + iStep
+                        : scrollBar.Maximum;
+                    dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                }
+
+                dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                while (dTime < dEndPosition && scrollBar.Value > 0)
+                {
+                    scrollBar.Value = scrollBar.Value - iStep >= 0
+                        ? scrollBar.Value - iStep
+                        : 0;
+                    dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                }
+            }
+
+            // Make sure the view does not start before time zero
+            var dStartTime = PositionToTime(0d);
+            // Steps back one unit at a time after the coarse search, which may have left the first
+            // visible time below zero.
+            while (dStartTime < 0d && scrollBar.Value > 0)
+            {
+                scrollBar.Value -= 1;
+                dStartTime = PositionToTime(0d);
+            }
+        }
+    }
+}

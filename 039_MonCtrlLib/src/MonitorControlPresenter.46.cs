@@ -1,0 +1,227 @@
+namespace MonCtrlLib
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Diagnostics;
+    using System.IO;
+    using System.Runtime.CompilerServices;
+    using System.Windows;
+
+    using Core.Lib.BaseClass;
+    using Core.Lib.UserControls.MessageWindowServices;
+
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Align()
+        {
+            if (monitorControl == null)
+            {
+                return;
+            }
+
+            Trace.WriteLine(GetAlignmentInfo());
+
+            // Assuming LockDownTime and MonitorPosition are in seconds and SampleInterval in
+            // microseconds, the 1e6 factor makes the result a count of samples; for example a 0.5
+            // s difference at a 1000 us interval gives 500. The cast truncates toward zero.
+            int sampleOffset = (int)(1e6 * (monitorControlModel.LockDownTime - monitorControlModel.MonitorPosition)
+                / monitorControlModel.DataloggerConfiguration.SampleInterval);
+
+            // Find the range of sample sets in the file that holds the current sample set.
+            int firstSampleSet = 0;
+            // Starting at -1 makes the first file with sample sets begin at index 0. If no file
+            // holds the current sample set, the range of the last counted file is used, and it
+            // stays 0..-1 when no file has any.
+            int lastSampleSet = -1;
+            for (int fileIndex = 0; fileIndex < monitorControlModel.FilesOnMonitor.Count; fileIndex++)
+            {
+                int sampleSetCount = ReadFileHeader(monitorControlModel.FilesOnMonitor[fileIndex]);
+                // A file whose header cannot be read returns 0, so it adds nothing to the running
+                // index and the range of the previous file is checked again.
+                if (sampleSetCount > 0)
+                {
+                    firstSampleSet = lastSampleSet + 1;
+                    lastSampleSet = firstSampleSet + sampleSetCount - 1;
+                }
+
+                if (monitorControlModel.CurrentSampleSet >= firstSampleSet
+                    && monitorControlModel.CurrentSampleSet <= lastSampleSet)
+                {
+                    break;
+                }
+            }
+
+            int currentSampleSet = monitorControlModel.CurrentSampleSet;
+            // The list and the current sample set are saved first because loading the temporary
+            // file replaces them in the model. They are restored afterwards so the view keeps
+            // pointing at the original files.
+            List<string> copyOfFilesOnMonitor = new List<string>(monitorControlModel.FilesOnMonitor);
+            string tempFile = fileSystem.Path.GetTempFileName();
+
+            WriteSampleSets(tempFile, firstSampleSet, lastSampleSet, sampleOffset);
+            // IsAligning stays set while the rewritten data is loaded and the display buffer is
+            // cleared. It is reset before the buffer is refilled.
+            monitorControlModel.IsAligning = true;
+            LoadSampleSets(tempFile);
+            // The temporary file is deleted right after loading. If writing or loading throws, it
+            // is left behind and IsAligning stays true.
+            fileSystem.File.Delete(tempFile);
+
+            monitorControlModel.FilesOnMonitor = copyOfFilesOnMonitor;
+            monitorControlModel.CurrentSampleSet = currentSampleSet;
+            ClearDisplayBuffer();
+            monitorControlModel.IsAligning = false;
+            FetchDataIntoDisplayBuffer(-1);
+            monitorControl.LegendPanel.Invalidate();
+            UpdateChannels();
+            UpdateScrollBar();
+            InitLegend(false);
+            OpenLegend(true);
+            UpdateDisplay();
+
+            // Scroll until the time at the cursor matches the lock-down time, in ever finer steps.
+            var scrollBar = monitorControl.HScrollBar;
+            if (scrollBar.Visible)
+            {
+                // Each pass divides the step by ten, giving 100, 10 and then 1. Every pass first
+                // scrolls right while the time at the cursor is too late, then left while it is
+                // too early, each time clamped to 0..Maximum.
+                int step = 1000;
+                double time;
+                while (step > 1)
+                {
+                    step /= 10;
+
+                    time = TimeAtXPos(GetCursorX());
+                    while (time > monitorControlModel.LockDownTime && scrollBar.Value < scrollBar.Maximum)
+                    {
+                        if (scrollBar.Value + step <= scrollBar.Maximum)
+                        {
+                            scrollBar.Value = scrollBar.Value + step;
+                        }
+                        else
+                        {
+                            scrollBar.Value = scrollBar.Maximum;
+                        }
+
+                        time = TimeAtXPos(GetCursorX());
+                    }
+
+                    time = TimeAtXPos(GetCursorX());
+                    while (time < monitorControlModel.LockDownTime && scrollBar.Value > 0)
+                    {
+                        if (scrollBar.Value - step >= 0)
+                        {
+                            scrollBar.Value = scrollBar.Value - step;
+                        }
+                        else
+                        {
+                            scrollBar.Value = 0;
+                        }
+
+                        time = TimeAtXPos(GetCursorX());
+                    }
+                }
+            }
+
+            // Move the cursor onto the lock-down time.
+            int x = GetCursorX();
+            // Walking left and then right leaves the cursor on the first pixel at or after the
+            // lock-down time. It stops at 0 or at the panel width when that time is out of view.
+            while (TimeAtXPos(x) > monitorControlModel.LockDownTime && x > 0)
+            {
+                x--;
+            }
+
+            while (TimeAtXPos(x) < monitorControlModel.LockDownTime && x < monitorControl.MonitorPanel.Width)
+            {
+                x++;
+            }
+
+            SetCursorX(x);
+            monitorControl.MonitorPanel.Invalidate();
+            // Clearing LockDown means another Align call needs a new lock-down first.
+            monitorControlModel.LockDown = false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private int ReadFileHeader(string filename)
+        {
+            // The return value is the count of sample sets in the file, read from the header. It
+            // is 0 when the signature is unknown or reading fails, and callers treat that as an
+            // empty file.
+            int headerSize = 0;
+
+            try
+            {
+                using (var binReader = new BinaryReader(File.Open(filename, FileMode.Open, FileAccess.Read)))
+                {
+                    string signature = binReader.ReadString();
+
+                    switch (signature)
+                    {
+                        case "SAMPLESET_SIGNATURE_A":
+                        case "SAMPLESET_SIGNATURE_B":
+                        case "SAMPLESET_SIGNATURE_C":
+                        case "SAMPLESET_SIGNATURE_D":
+                        case "SAMPLESET_SIGNATURE_E":
+                        case "SAMPLESET_SIGNATURE_F":
+                        case "SAMPLESET_SIGNATURE_G":
+                            // These header fields are read only to move past them to the count
+                            // field.
+                            binReader.ReadInt32();
+                            DateTime.FromBinary(binReader.ReadInt64());
+                            headerSize = binReader.ReadInt32();
+                            break;
+
+                        default:
+                            this.logger.LogError(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
+
+                            this.messageWindowService.ShowDialog(
+                                DialogType.Error,
+                                new DialogConfiguration(
+                                    (string)ResourceHelper.GetResource("UnknownFileFormat"),
+                                    (string)ResourceHelper.GetResource("ErrorTitle"),
+                                    new Guid("00000000-0000-0000-0000-000000000000"),
+                                    MessageBoxButton.OK));
+                            break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.logger.LogError("Error reading the header of file " + filename + ": " + ex.Message);
+                headerSize = 0;
+            }
+
+            return headerSize;
+        }
+
+        /// <summary>
+        /// Shows the recorded results view from a selected measurement
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ShowDataloggerData(
+            uint sampleInterval_us,
+            ref DataloggerConfiguration conf,
+            ref DataloggerSampleSets samplesets,
+            DateTime startTime)
+        {
+            // Data is taken only once. A second call returns false and leaves the stored data and
+            // start time unchanged.
+            if (this.monitorControlModel.DataLoggerData != null)
+            {
+                return false;
+            }
+
+            this.monitorControlModel.StartTime = startTime;
+
+            var localConf = new DataLoggerData(sampleInterval_us, conf, samplesets);
+
+            this.monitorControlModel.DataLoggerData = localConf;
+
+            return true;
+        }
+    }
+}

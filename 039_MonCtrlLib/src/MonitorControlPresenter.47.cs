@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using System.Windows.Forms;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Core.Lib.UserControls.MessageWindowServices;
+using MonCtrlLib.Domain;
+using MonCtrlLib.Properties;
+using Point = System.Drawing.Point;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        internal Func<bool, IDialogExportGraph> CreateDialogExportGraph { get; set; }
+        internal Func<IMonitorControl, int, IDialogSignalMask> CreateDialogSignalMask { get; set; }
+        internal Func<IDialogSelecetDrive> CreateDialogSelecetDrive { get; set; }
+        internal Func<IDlgWait> CreateDialogWait { get; set; }
+        internal Func<IMonitorControl, IDialogAlignSignals> CreateDialogAlignSignals { get; set; }
+        internal Func<IMonitorControl, IDialogSearchData> CreateDialogSearchData { get; set; }
+        internal Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> CreateDialogArithmeticSignals { get; set; }
+        internal Func<IMessageWindowService, IDialogMonitorSettings> CreateDialogMonitorSettings { get; set; }
+        internal Func<IDialogChartSetting> CreateDialogChartSettings { get; set; }
+        internal Func<IMessageWindowService, IDialogWait> CreateWaitDialog { get; set; }
+        internal Func<IMessageWindowService, IDialogZoom> CreateDialogZoom { get; set; }
+
+        #region private Lazy dialogs
+
+
+        IDialogAlignSignals DialogAlignSignals
+        {
+            get { return _model.DialogAlignSignals ?? (_model.DialogAlignSignals = CreateDialogAlignSignals(_view)); }
+        }
+
+        private IDialogArithmeticSignals DialogArithmeticSignals
+        {
+            get { return _model.DialogArithmeticSignals ?? (_model.DialogArithmeticSignals = CreateDialogArithmeticSignals(_view, _widget)); }
+        }
+
+
+        private IDialogSearchData DialogSearchData
+        {
+            get { return _model.DialogSearchData ?? (_model.DialogSearchData = CreateDialogSearchData(_view)); }
+        }
+
+        private IDialogWait DialogWait
+        {
+            get { return _model.DialogWait ?? (_model.DialogWait = CreateWaitDialog(_widget)); }
+        }
+
+        private IDialogZoom DialogZoom
+        {
+            get { return _model.DialogZoom ?? (_model.DialogZoom = CreateDialogZoom(_widget)); }
+        }
+
+        #endregion
+
+        #region "toolbox Events"
+
+        public void toolboxButtonChangeDrive_Click(object sender, EventArgs e)
+        {
+            if (_view == null)
+                return;
+
+            if (_disposed)
+                return;
+
+            if (_model.IsMonitorRunning)
+                return;
+
+            int driveId = 0;
+            foreach (ISignal s in this._model.Signals)
+            {
+                if (s.ElementName == null)
+                    continue;
+                if (driveId == 0)
+                    driveId = s.DriveType * 1000 + s.DriveId;
+                // The prompt is shown for every signal whose drive differs from the reference, so
+                // several foreign signals can raise it several times. Cancel on any of them aborts
+                // the whole drive change.
+                if (driveId != s.DriveType * 1000 + s.DriveId)
+                {
+                    _widget.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
+                    if (_widget.LastResult == MessageBoxResult.Cancel)
+                        return;
+                }
+            }
+
+            if (QuerySaveChanges(true) == MessageBoxResult.Cancel)
+                return;
+
+            IDeviceDrive selectedDrive = null;
+
+            IList<IDeviceDrive> drives = OPCServer.GetDrives();
+
+            foreach (IDeviceDrive drive in drives)
+            {
+                // The drive preselected in the dialog is the one of the first signal in the list,
+                // whether or not that signal has an ElementName.
+                if (this._model.Signals.Count() > 0 &&
+                    drive.Type == this._model.Signals[0].DriveType && 
+                    drive.Id == this._model.Signals[0].DriveId)
+                {
+                    selectedDrive = drive;
+                    break;
+                }
+            }
+
+            IDialogSelecetDrive selectDriveDialog = CreateDialogSelecetDrive();
+            try
+            {
+                selectDriveDialog.FormLocation = _view.PointToScreen(_view.ClientRectangle.Location);
+                if (selectedDrive != null)
+                    selectDriveDialog.SelectedDrive = selectedDrive.Text;
+                selectDriveDialog.DriveList = drives;
+
+                if (DialogResult.OK == selectDriveDialog.ShowDialog())
+                {
+                    IDeviceDrive selectedDevice = null;
+                    foreach (IDeviceDrive d in drives)
+                    {
+                        // No break here: when several drives share the same Text, the last match
+                        // wins.
+                        if (d.Text == selectDriveDialog.SelectedDrive)
+                        {
+                            selectedDevice = d;
+                        }
+                    }
+                    if (selectedDevice == null)
+                        return;
+
+                    List<ISignal> delList = new List<ISignal>();
+
+                    IDlgWait waitDialog = CreateDialogWait();
+                    try
+                    {
+                        waitDialog.FormLocation = selectDriveDialog.FormLocation;
+                        waitDialog.InfoText = Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText");
+                        waitDialog.Show();
+                        foreach (ISignal signal in _model.Signals)
+                        {
+                            // Signals with no ElementName are not bound to a drive parameter.
+                            // Those that carry a Formula are kept unchanged; those with neither
+                            // are dropped.
+                            if (signal.ElementName == null)
+                            {
+                                if (signal.Formula == null)
+                                    delList.Add(signal);
+                                continue;
+                            }
+                            // Re-resolves the signal's dataSet and Attribute on the chosen drive.
+                            // A null result means the drive lacks that variable, so the signal is
+                            // dropped.
+                            ParameterDTO sym = this.OPCServer.GetVarHandle(selectedDevice.Type, selectedDevice.Id, signal.dataSet, signal.Attribute);
+                            if (sym == null)
+                            {
+                                delList.Add(signal);
+                                continue;
+                            }
+                            signal.Parameter = sym;
+                        }
+                    }
+                    finally
+                    {
+                        if (waitDialog != null)
+                            waitDialog.Dispose();
+                    }
+
+                    // Removal is deferred until after the loop because removing from
+                    // _model.Signals while enumerating it would break the enumeration.
+                    foreach (ISignal signal in delList)
+                        _model.Signals.Remove(signal);
+                    delList.Clear();
+
+                    // Pairwise O(n²) scan for signals with the same drive, dataSet and Attribute.
+                    // The later entry of each pair is marked, so the first occurrence survives. An
+                    // entry duplicated several times can be added to delList more than once, and
+                    // each extra Remove call is made again.
+                    for (int index1 = 0; index1 < _model.Signals.Count(); ++index1)
+                        for (int index2 = index1 + 1; index2 < _model.Signals.Count(); ++index2)
+                            if ((_model.Signals[index1].DriveType == _model.Signals[index2].DriveType)
+                              && (_model.Signals[index1].DriveId == _model.Signals[index2].DriveId)
+                              && (_model.Signals[index1].dataSet == _model.Signals[index2].dataSet)
+                              && (_model.Signals[index1].Attribute == _model.Signals[index2].Attribute))
+                                delList.Add(_model.Signals[index2]);
+                    foreach (ISignal signal in delList)
+                        _model.Signals.Remove(signal);
+                }
+            }
+            finally
+            {
+                if (selectDriveDialog != null) 
+                    selectDriveDialog.Dispose(); 
+            }
+
+            // Reached on every path that gets past QuerySaveChanges, even when the dialog is
+            // cancelled or no drive matches. Those cases return early and skip this reset.
+            _model.MonitorMode = MonitorMode.OnLineData;
+            // The mode and state changes must come before the chart and legend refresh so those
+            // steps see the idle online state.
+            StopMonitoring();
+            _model.MonitorState = MonitorState.idle;
+            ClearChartData();
+            UpdateSignalTable();
+            ResetChartAxes();
+            UpdateToolbox();
+            InitLegend(false);
+            OpenLegend(true);
+        }
+
+        public void toolboxButtonZoom_Click(object sender, EventArgs e)
+    {
+            if (_view == null) return;
+            if (_disposed) return;
+            if (_model.IsMonitorRunning) return;
+
+            Point p = DialogZoom.FormLocation;
+            // X == 0 is treated as "never positioned". The first time, the dialog opens at the
+            // view's top-left corner in screen coordinates, and later openings keep their last
+            // location.
+            if (p.X == 0)
+                DialogZoom.FormLocation = _view.PointToScreen(new Point(0, 0));
+
+            this.DialogZoom.ShowDialog();
+        }
+
+        private void StopMonitoring()
+        {
+            // MonitorUpdated is read twice here, so a handler removed between the check and the
+            // call is not guarded against.
+            if (MonitorUpdated != null)
+            {
+                MonitorUpdated(_view, new MonitorUpdatedEventArgs { MonitorState = _model.MonitorState });
+            }
+        }
+
+        private void StartMonitoring()
+        {
+            if (MonitorUpdated != null)
+            {
+                var args = new MonitorUpdatedEventArgs
+                {
+                    MonitorState = _model.MonitorState,
+                    FileNames = _model.FilesOnMonitor,
+                };
+
+                MonitorUpdated(_view, args);
+            }
+        }
+        #endregion
+
+        #region IDisposable Implementation
+        /// <summary>
+        /// Guarded by _disposed, so repeated Dispose calls release the model only once. _model is
+        /// disposed only when called with disposing true.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (this._disposed)
+                return;
+
+            if (disposing)
+            {
+                _model?.Dispose();
+            }
+
+            this._disposed = true;
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+        }
+        #endregion
+               
+
+        #region Private Methods
+
+        private void ResetMonitorUnits()
+        {
+            SetMonitorUnits(false);
+        }
+
+        private bool IsSignalValid(ISignal signal)
+        {
+            return ValidateSignal(signal);
+        }
+
+        static MonitorControlPresenter()
+        {
+            _signalPath = null;
+            // Static fields are reset once per AppDomain, before the first instance or static
+            // member is used, and are shared by all presenters.
+            _imageFolderMutex = new Mutex();
+        }
+
+        #endregion
+    }
+}

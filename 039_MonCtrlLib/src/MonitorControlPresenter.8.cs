@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using System.Threading;
+using Core.Lib.Localization;
+using Core.Lib.UserControls.MessageWindowServices;
+
+namespace MonCtrlLib
+{
+	public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+	{
+		/// <summary>
+		/// Read Data from File.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void FileReading()
+		{
+			kBQGRInkuY.ReadingState = FileReadingState.Ok;
+			GetProgressWindow().Progress = 0;
+			BinaryReader reader = new BinaryReader(File.Open(kBQGRInkuY.FilePath, FileMode.Open, FileAccess.Read));
+			try
+			{
+				// The version header decides which optional fields follow. An unknown header stops
+				// the read before any signal is cleared.
+				string s = reader.ReadString();
+				switch (s)
+				{
+					case "Brivotra@MPR_v.1.0":
+					case "Brivotra@MPR_v.1.1":
+					case "Brivotra@PRE_v.1.2":
+					case "Brivotra_v.1.5":
+					case "Brivotra_v.1.6":
+					case "MPR_Composer6_V1":
+					case "MPR_Composer6_V2":
+						break;
+					default:
+						kBQGRInkuY.ReadingState = FileReadingState.FormatError;
+						return;
+				}
+
+				// The header fields are read in the same order they appear in the file; this value
+				// is the sample count for each signal.
+				int number = reader.ReadInt32();
+				kBQGRInkuY.MeasurementDate = DateTime.FromBinary(reader.ReadInt64());
+				int sigCount = reader.ReadInt32();
+				int arithSigCount = reader.ReadInt32();
+				kBQGRInkuY.Config.GridHorzCount = reader.ReadInt32();
+
+				kBQGRInkuY.Signals.Clear();
+				kBQGRInkuY.ArithmeticSignals.Clear();
+
+				//Read Signal Data
+				for (int i = 0; i < sigCount; i++)
+				{
+					Signal signal = new Signal(reader.ReadString(), 0, 0, null, QaZGBoW1Ix);
+					signal.Channel = reader.ReadInt32();
+					signal.SignalTypeIndex = reader.ReadInt32();
+					signal.Caption = reader.ReadString();
+					signal.DisplayFormat = (DisplayFormat)reader.ReadInt32();
+					Signal signal2 = signal;
+					Color Col = convert(reader.ReadString());
+					signal2.Pen.Color = Col;
+					signal2.Pen.DashStyle = (DashStyle)reader.ReadInt32();
+					signal2.Pen.Width = (float)reader.ReadDouble();
+					signal2.Min = reader.ReadDouble();
+					signal2.Max = reader.ReadDouble();
+					signal2.ZeroLevel = reader.ReadDouble();
+					signal2.FullScale = reader.ReadDouble();
+					signal2.Unit = reader.ReadString();
+					// Bit names exist only in the Composer6 formats. A count of zero or less reads
+					// nothing more and leaves the signal's bit names as they were.
+					if (s == "MPR_Composer6_V2" || s == "MPR_Composer6_V1")
+					{
+						int len = reader.ReadInt32();
+						if (len > 0)
+						{
+							List<string> BitNames = new List<string>();
+
+							for (int j = 0; j < len; j++)
+							{
+								string name = reader.ReadString();
+								BitNames.Add(name);
+							}
+							signal.BitNames = BitNames;
+						}
+					}
+					kBQGRInkuY.Signals.Add(signal);
+				}
+
+				//Read Arithmetic Signal Data
+				for (int i = 0; i < arithSigCount; i++)
+				{
+					ArithmeticSignal aSig = new ArithmeticSignal(QaZGBoW1Ix);
+					aSig.Caption = reader.ReadString();
+					ArithmeticSignal aSigTemp = aSig;
+					int sig1 = reader.ReadInt32();
+					// The indices refer to signals already read from this file, so calculated
+					// channels must be read after the plain signals. An index outside that range
+					// throws and ends the load.
+					aSigTemp.SetSignal1(kBQGRInkuY.Signals[sig1]);
+					int sig2 = reader.ReadInt32();
+					aSigTemp.SetSignal2(kBQGRInkuY.Signals[sig2]);
+					string s1 = reader.ReadString();
+					if (s1 == ArithmeticOperator.Operator.ADD.ToString())
+					{
+						aSigTemp.SetOperator(ArithmeticOperator.Operator.ADD);
+					}
+					else if (s1 == ArithmeticOperator.Operator.SUB.ToString())
+					{
+						aSigTemp.SetOperator(ArithmeticOperator.Operator.SUB);
+					}
+					else if (s1 == ArithmeticOperator.Operator.DIV.ToString())
+					{
+						aSigTemp.SetOperator(ArithmeticOperator.Operator.DIV);
+					}
+					else
+					{
+						// Any operator text that is not ADD, SUB or DIV falls through to MUL.
+						aSigTemp.SetOperator(ArithmeticOperator.Operator.MUL);
+					}
+					aSigTemp.Pen.Color = convert(reader.ReadString());
+					aSigTemp.Pen.DashStyle = (DashStyle)reader.ReadInt32();
+					aSigTemp.Pen.Width = (float)reader.ReadDouble();
+					aSigTemp.Min = reader.ReadDouble();
+					aSigTemp.Max = reader.ReadDouble();
+					aSigTemp.ZeroLevel = reader.ReadDouble();
+					aSigTemp.FullScale = reader.ReadDouble();
+					kBQGRInkuY.ArithmeticSignals.Add(aSig);
+				}
+
+				//Create Data File
+				InitialFileBinaryData();
+				CreateSignalBinaryFiles();
+				ResetCache();
+
+				//Read Data Info.
+				for (int i = 0; i < kBQGRInkuY.Signals.Count; i++)
+				{
+					// Every signal block holds the same sample count from the header, so each
+					// signal is split the same way. Example: with 25000 samples and a buffer of
+					// 10000, two temporary files of 10000 are written and 5000 samples remain in
+					// memory.
+					int dataCount = number;
+					int fileCount = 0;
+					// Strictly greater, so a count that is an exact multiple of the buffer length
+					// keeps one full buffer in memory instead of writing an empty remainder.
+					while (dataCount > DataBufferLength)
+					{
+						BinaryWriter writer = new BinaryWriter(new FileStream(GetBinaryFilePath(kBQGRInkuY.FolderPath, fileCount, i), FileMode.Create));
+						try
+						{
+							for (int j = 0; j < DataBufferLength; j++)
+							{
+								double data = reader.ReadDouble();
+								writer.Write(data);
+								// Progress is the share of all samples across all signals read so
+								// far, so it rises steadily from 0 toward 100 over the whole
+								// sample section.
+								GetProgressWindow().Progress = (int)(100.0 * (i * number + fileCount * DataBufferLength + j) / (kBQGRInkuY.Signals.Count * number));
+							}
+						}
+						finally
+						{
+							if (writer != null)
+							{
+								writer.Dispose();
+							}
+						}
+						dataCount -= DataBufferLength;
+						fileCount++;
+					}
+					for (int j = 0; j < dataCount; j++)
+					{
+						kBQGRInkuY.ImportedData[i][j] = reader.ReadDouble();
+					}
+					// These are overwritten on every pass, so they end up holding the values of
+					// the last signal; this only agrees with the others because all signals share
+					// one sample count.
+					kBQGRInkuY.FileCount = fileCount;
+					kBQGRInkuY.ActiveBufferLength = dataCount;
+				}
+
+				// Only these formats store the measurement time after the samples, so it must be
+				// read after the sample loop and never before it.
+				if (s == "Brivotra_v.1.5" || s == "Brivotra_v.1.6" || s == "MPR_Composer6_V1" || s == "MPR_Composer6_V2")
+				{
+					kBQGRInkuY.MeasurementTimeInSeconds = reader.ReadDouble();
+				}
+				else
+				{
+					kBQGRInkuY.MeasurementTimeInSeconds = 0;
+				}
+
+				GetProgressWindow().Progress = 100;
+			}
+			finally
+			{
+				if (reader != null)
+				{
+					reader.Dispose();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Convert color string expressions to Color
+		/// </summary>
+		/// <param name="c">color information</param>
+		/// <returns>converted Color</returns>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private Color convert(string c)
+		{
+			// An empty, missing or non-numeric color text falls back to the first default color
+			// instead of failing the load.
+			if (string.IsNullOrEmpty(c))
+			{
+				return GetDefaultColor(1);
+			}
+			int intColor;
+			if (Int32.TryParse(c, out intColor))
+			{
+				return Color.FromArgb(intColor);
+			}
+			return GetDefaultColor(1);
+		}
+
+
+		#region Thread for Read File
+
+		/// <summary>
+		/// Thread for Read File
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		protected void FileReadingThread()
+		{
+			// This is cleared first so that an exception from an earlier load cannot be reported
+			// for this one.
+			kBQGRInkuY.ReadingException = null;
+			try
+			{
+				FileReading();
+			}
+			catch (ThreadAbortException)
+			{
+				R2uG2PPdTj.Log("FileReadingThread Closed");
+				return;
+			}
+			catch (Exception error)
+			{
+				R2uG2PPdTj.Log("File Read Exception Error:" + kBQGRInkuY.FilePath + "\n" + error);
+				kBQGRInkuY.ReadingException = error;
+			}
+
+			Thread.Sleep(3000);
+		}
+
+		#endregion
+
+		/// <summary>
+		/// File Loading
+		/// </summary>
+		/// <param name="path">File path</param>
+		/// <returns>success</returns>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private bool loadFile(string path)
+		{
+			if (YGYGTE29gB == null)
+			{
+				return false;
+			}
+			FileInfo file = new FileInfo(path);
+			if (!file.Exists)
+			{
+				R2uG2PPdTj.Log(LanguageManager.GetText("File Load Done") + "\n" + path);
+				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Load Done") + "\n" + path, LanguageManager.Translate("Error"), new Guid("{140EF8E4-B527-437E-A031-777DF72B1E58}")));
+				return false;
+			}
+			// The file size is converted to MB, using 1048576 bytes per MB, so it can be compared
+			// with the configured free space figures.
+			double length = file.Length / 1048576.0;
+			if (kBQGRInkuY.Config.AvailableDiskSpaceInMB - length < kBQGRInkuY.Config.MinimumFreeDiskSpaceInMB)
+			{
+				R2uG2PPdTj.Log(LanguageManager.GetText("Error") + ": " + LanguageManager.GetText("Load Data File First"));
+				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("Error"), LanguageManager.Translate("Load Data File First"), new Guid("{E1D6F7F8-9AA4-42B2-8ACB-90C0A60EC318}")));
+				return false;
+			}
+
+			kBQGRInkuY.FileLoops = 0;
+			kBQGRInkuY.ComposerVersion = ComposerVersion;
+			kBQGRInkuY.FilePath = path;
+			GetProgressWindow().CanCancel = true;
+			GetProgressWindow().Title = LanguageManager.GetText("Loading File");
+			GetProgressWindow().Run(new ThreadStart(FileReadingThread));
+			// A cancelled load still switches the monitor to file data. The signals are cleared
+			// further down before the method returns false.
+			if (GetProgressWindow().IsCancelled)
+			{
+				kBQGRInkuY.MonitorMode = MonitorMode.FileData;
+			}
+
+			if (kBQGRInkuY.ReadingState == FileReadingState.ReadError)
+			{
+				R2uG2PPdTj.Log(LanguageManager.GetText("File Read Error") ?? string.Empty);
+				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Read Error"), LanguageManager.Translate("Error"), new Guid("{3C9A51E2-7B84-4D1F-9E26-A05B8F13C7D4}")));
+			}
+			if (kBQGRInkuY.ReadingState == FileReadingState.FormatError)
+			{
+				R2uG2PPdTj.Log(LanguageManager.GetText("File Format Error") ?? string.Empty);
+				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Format Error"), LanguageManager.Translate("Error"), new Guid("{8F27D4B0-1E6C-4A93-B5D8-62C0E7A94F15}")));
+			}
+
+			if (kBQGRInkuY.ReadingException != null)
+			{
+				R2uG2PPdTj.Log(LanguageManager.GetText("Load File Error") + "\n" + path);
+				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("Load File Error") + ": " + path + "\n" + LanguageManager.GetText("Description") + "\n" + kBQGRInkuY.ReadingException.ToString(), LanguageManager.Translate("Error"), new Guid("{D51B6E83-2A0F-4C7E-8D94-3F7A12B6E0C9}")));
+				// After a failure the partly read signals and the data files are reset, so the
+				// display does not show a half-loaded recording.
+				kBQGRInkuY.Signals.Clear();
+				kBQGRInkuY.ArithmeticSignals.Clear();
+				InitialFileBinaryData();
+				ResetCache();
+			}
+
+			double measurementTime = GetMeasurementTimeInSeconds();
+			// Short recordings cap the time axis at the whole seconds plus one. Example: 12.4 s
+			// gives 13; anything of 100 s or more keeps the current maximum.
+			if (measurementTime < 100)
+			{
+				kBQGRInkuY.MaxDisplayTime = (int)measurementTime + 1;
+				if (kBQGRInkuY.MaxDisplayTime > 100)
+				{
+					kBQGRInkuY.MaxDisplayTime = 100;
+				}
+				MonCtrlStyle.MaxTime = kBQGRInkuY.MaxDisplayTime;
+				YGYGTE29gB.MaxTimeLabel.Text = kBQGRInkuY.MaxDisplayTime.ToString();
+			}
+			YGYGTE29gB.TimeScrollBar.Value = 0;
+			GetDisplayScale().Horizontal = 1d;
+			GetDisplayScale().Vertical = 1d;
+			kBQGRInkuY.DisplayBufferLength = GetDisplayBufferLength();
+			ResetCache();
+			FetchDataIntoDisplayBuffer(-1);
+
+			if (GetProgressWindow().IsCancelled || kBQGRInkuY.ReadingException != null)
+			{
+				kBQGRInkuY.Signals.Clear();
+				return false;
+			}
+
+			kBQGRInkuY.FilesOnMonitor.Clear();
+			kBQGRInkuY.FilesOnMonitor.Add(path);
+			kBQGRInkuY.MonitorMode = MonitorMode.FileData;
+			return true;
+		}
+	}
+}

@@ -1,0 +1,201 @@
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Entities;
+using Core.Lib.Interface;
+using System;
+using System.Windows;
+
+namespace MonCtrlLib
+{
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        #region Methods
+        public bool HandleDataloggerData()
+        {
+            double measurementTime;
+            DataloggerSampleSets dataloggerSampleSets;
+            int i;
+            double[] sampleValues;
+            int sampleIndex;
+            int signalIndex;
+
+            if (_monitorControl == null)
+            {
+                return false;
+            }
+
+            if (_model.IsHandlingDataloggerData)
+            {
+                return false;
+            }
+
+            // Reentrancy guard. Every return after this point resets the flag, so a new exit path
+            // must clear it too.
+            _model.IsHandlingDataloggerData = true;
+
+            if (_model.DataloggerData == null)
+            {
+                _model.IsHandlingDataloggerData = false;
+
+                return true;
+            }
+
+            // Cancelling drops the pending recording, so it is not offered again.
+            if (AskToClearMonitor(true) == MessageBoxResult.Cancel)
+            {
+                _model.DataloggerData = null;
+                _model.IsHandlingDataloggerData = false;
+
+                return false;
+            }
+
+            _model.IsLoadingDataloggerData = true;
+            _model.State = MonitorState.idle;
+
+            // The previous mode is kept so ApplyMonitorMode only runs when the switch to
+            // OnLineData changes something. The signals are rebuilt in that mode.
+            MonitorMode monitorMode = _model.MonitorMode;
+
+            _model.MonitorMode = MonitorMode.OnLineData;
+
+            if (monitorMode != _model.MonitorMode)
+            {
+                ApplyMonitorMode();
+            }
+
+            _model.Signals.Clear();
+
+            _model.ArithmeticSignals.Clear();
+
+            // SampleTime is truncated to int for the signal buffer but used unrounded in the time
+            // calculations below.
+            _model.SignalBuffer.SetSampleTime((int)_model.DataloggerData.SampleTime);
+
+            if (((DataloggerConfiguration)_model.DataloggerData.Configuration).SignalDTOTable.Count == 0)
+            {
+                _model.DataloggerData = null;
+                _model.IsHandlingDataloggerData = false;
+                _model.IsLoadingDataloggerData = false;
+
+                return false;
+            }
+
+            foreach (ParameterDTO parameter in ((DataloggerConfiguration)_model.DataloggerData.Configuration).SignalDTOTable)
+            {
+                AddParameter(parameter, false, (IDriveParameterSource)_model.DataloggerData.Configuration.DriveParameterSourceData);
+            }
+
+            // Colors start at index 1. LegendEntries is indexed in step with Signals, so both must
+            // hold the same count after AddParameter.
+            for (i = 0; i < _model.Signals.Count; i++)
+            {
+                _model.Signals[i].Style.Color = GetSignalColor(i + 1);
+
+                _model.LegendEntries[i].IsVisible = true;
+            }
+
+            ResetDisplayBuffer();
+
+            InitDisplayBuffer();
+
+            if (_model.Signals.Count > 0)
+            {
+                sampleValues = new double[_model.Signals.Count];
+
+                dataloggerSampleSets = _model.DataloggerData.SampleSets;
+
+                if (dataloggerSampleSets.SampleSet[0].Samples != null)
+                {
+                    for (sampleIndex = 0; sampleIndex < dataloggerSampleSets.SampleSet[0].Samples.Length; sampleIndex++)
+                    {
+                        // Bounded by both the signal count and the sample set count. If there are
+                        // fewer sample sets than signals, the extra slots keep their value from
+                        // the previous sample, or zero on the first one.
+                        for (signalIndex = 0; signalIndex < _model.Signals.Count && signalIndex < dataloggerSampleSets.SampleSet.Length; signalIndex++)
+                        {
+                            sampleValues[signalIndex] = dataloggerSampleSets.SampleSet[signalIndex].Samples[sampleIndex];
+
+                            // NaN samples are replaced with a fixed value before they reach the
+                            // display buffer.
+                            if (double.IsNaN(sampleValues[signalIndex]))
+                            {
+                                sampleValues[signalIndex] = 9.87654321e+09;
+                            }
+                        }
+
+                        AddSamplesToDisplayBuffer(sampleValues, _model.Signals.Count, true);
+                    }
+                }
+            }
+
+            measurementTime = GetMeasurementTimeInSeconds();
+
+            if (measurementTime <= 0)
+            {
+                dataloggerSampleSets = _model.DataloggerData.SampleSets;
+
+                // Without samples no duration can be derived, so loading stops here.
+                if (dataloggerSampleSets.SampleSet[0].Samples == null)
+                {
+                    _model.DataloggerData = null;
+                    _model.IsHandlingDataloggerData = false;
+                    _model.IsLoadingDataloggerData = false;
+
+                    return false;
+                }
+
+                // Samples times SampleTime, minus the trigger offset, divided by 1e6. For example,
+                // 1000 samples at 500 with an offset of 100 gives (500000 - 50000) / 1e6 = 0.45.
+                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataloggerData.SampleTime;
+                double triggerOffset = _model.DataloggerData.Configuration.SamplingOffset * _model.DataloggerData.SampleTime;
+
+                _model.MeasurementTime = (measurementEnd - triggerOffset) / 1000000.0;
+            }
+            else
+            {
+                _model.MeasurementTime = measurementTime - _model.DataloggerData.Configuration.SamplingOffset * _model.DataloggerData.SampleTime / 1000000.0;
+            }
+
+            // This uses the raw measurement time, not the offset-corrected one. For example, 0.45
+            // gives a range of 1 and 99.5 gives 100. Longer recordings keep the current range.
+            if (measurementTime < 100)
+            {
+                _model.TimeRange = (int)measurementTime + 1;
+
+                if (_model.TimeRange > 100)
+                {
+                    _model.TimeRange = 100;
+                }
+
+                MonCtrlStyle.XScaleN = _model.TimeRange;
+
+                _monitorControl.TimeRangeTextBox.Text = _model.TimeRange.ToString();
+            }
+
+            // changing to data acquisition time based presentation
+            _model.MonitorMode = MonitorMode.LoggerData;
+
+            ApplyMonitorMode();
+
+            FetchDataIntoDisplayBuffer(-1);
+
+            UpdateScaling();
+
+            RefreshDisplay();
+
+            InitLegend(false);
+
+            OpenLegend(true);
+
+            // All load flags are cleared and the data released, so the next recording is handled
+            // from scratch.
+            _model.IsLoadingDataloggerData = false;
+            _model.DataloggerData = null;
+            _model.IsHandlingDataloggerData = false;
+            _model.HasNewDataloggerData = false;
+
+            return true;
+        }
+        #endregion Methods
+    }
+}

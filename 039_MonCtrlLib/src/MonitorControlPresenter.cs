@@ -1,0 +1,351 @@
+using IOWrapping;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.IO.Abstractions;
+using System.Threading;
+using System.Windows;
+using Core.Bluetooth;
+using Core.Lib;
+using Core.Lib.Attributes;
+using Core.Lib.Extensions;
+using Core.Lib.Interface;
+using Core.Lib.Model;
+using Core.Lib.UsageAnalytics;
+using Core.Lib.UserControls.MessageWindowServices;
+using Core.Lib.Utils;
+using MonCtrlLib.UI.MonitorControl;
+using ServiceAccessWrapper;
+using DialogResult = MonCtrlLib.UI.MonitorControl.DialogResult;
+using MessageWindowService = Core.Lib.UserControls.MessageWindowServices.MessageWindowService;
+
+#pragma warning disable 618
+
+namespace MonCtrlLib
+{
+    [ExcludeFromCodeCoverage]
+    public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
+    {
+        private IMonitorControl _view;
+
+        private readonly IMonitorControlModel _model;
+        private readonly IMonitorControlConfigurationProvider _configurationProvider;
+        private readonly IMessageWindowService _messageWindowService;
+        private readonly IFileSystem _fileSystem;
+        private bool _disposed;
+        private readonly IUsageAnalyticsCollector _usageAnalyticsCollector;
+        private readonly ICustomLogger _logger;
+        private readonly IBluetoothConnection _bluetoothConnection;
+
+        private static Dictionary<string, string> _translations;
+        private static readonly Mutex _mutex = new();
+
+        public MonitorState MonitorState { get; set; }
+
+        /* Monitoring view events */
+        public event EventHandler<MonitorUpdatedEventArgs> MonitorUpdated;
+
+        /// <summary>
+        /// Delegate passing in a value indicating whether the export should be in a short form facilitating the exporting of a single buffered image.
+        /// Returns an IDialogExportGraph.
+        /// </summary>
+        private Func<bool, IDialogExportGraph> _createDialogExportGraph = _ => new DialogExportGraph2();
+
+        /// <summary>
+        /// Delegate passing in IMonitorControl & the current monitor control count
+        /// </summary>
+        private Func<IMonitorControl, int, IDialogSignalMask> _createDialogSignalMask = (_, _) => new DialogSignalMask();
+
+        /// <summary>
+        /// Delegate to return a IDialogSelecetDrive
+        /// </summary>
+        private Func<IDialogSelecetDrive> _createDialogSelectDrive = () => new DialogSelecetDrive();
+
+        /// <summary>
+        /// Delegate to return a IDlgWait
+        /// </summary>
+        private Func<IDlgWait> _createDlgWait = () => new DlgWait();
+
+        /// <summary>
+        /// Delegate passing in IMonitorControl holding the original Monitor data
+        /// </summary>
+        private Func<IMonitorControl, IDialogAlignSignals> _createDialogAlignSignals = _ => new DialogAlignSignals();
+
+        /// <summary>
+        /// Delegate passing in IMonitorControl holding the Monitor data to be searched
+        /// </summary>
+        private Func<IMonitorControl, IDialogSearchData> _createDialogSearchData = _ => new DialogSearchData();
+
+        /// <summary>
+        /// Delegate passing in IMonitorControl holding the Monitor data to be manipulated
+        /// </summary>
+        private Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> _createDialogArithmeticSignals = (_, _) => new DialogArithmeticSignals();
+
+        /// <summary>
+        /// Delegate to return a IDialogMonitorSettings
+        /// </summary>
+        private Func<IMessageWindowService, IDialogMonitorSettings> _createMonitorSettings = _ => new DialogMonitorSettings();
+
+        /// <summary>
+        /// Delegate returning a IDialogChartSetting
+        /// </summary>
+        private Func<IDialogChartSetting> _createDialogChartSettings = () => new DialogChartSetting();
+
+        /// <summary>
+        /// Delegate passing in IMessageWindowService returning IDialogWait
+        /// </summary>
+        private Func<IMessageWindowService, IDialogWait> _createDialogWait = _ => new DialogWait();
+
+        /// <summary>
+        /// Delegate passing in IMessageWindowService reurning IDialogZoom
+        /// </summary>
+        private Func<IMessageWindowService, IDialogZoom> _createDialogZoom = _ => new DialogZoom();
+
+        public MonitorControlPresenter(ICustomLogger logger, IMessageWindowService messageWindowService, IMonitorControlModel model, IMonitorControlConfigurationProvider configurationProvider, IFileSystem fileSystem,
+            IUsageAnalyticsCollector usageAnalyticsCollector, IBluetoothConnection bluetoothConnection)
+        {
+            _configurationProvider = configurationProvider;
+            _messageWindowService = messageWindowService;
+            _model = model;
+            _fileSystem = fileSystem;
+            _usageAnalyticsCollector = usageAnalyticsCollector;
+            _logger = logger;
+            _bluetoothConnection = bluetoothConnection;
+
+            if (_bluetoothConnection != null)
+                _bluetoothConnection.AuthenticationEndedEvent += BluetoothConnectionOnAuthenticationEndedEvent;
+
+            // The read thread starts here, so it is already running before Attach supplies a view.
+            // With a null model no thread or TermEvent is created, and ShutDown would then fail on
+            // _model.
+            if (model != null)
+            {
+                // TermEvent is an auto-reset event, so each Set releases a single wait and then
+                // resets itself.
+                _model.TermEvent = new AutoResetEvent(false);
+                _model.DataReadThread = new Thread(ReadData);
+                _model.DataReadThread.Start();
+            }
+        }
+
+        /// <summary>
+        /// Call back called after the end of bluetooth device authentication.
+        /// </summary>
+        /// <param name="c">The sender of the event</param>
+        /// <param name="e">The event data</param>
+        private void BluetoothConnectionOnAuthenticationEndedEvent(object c, BluetoothDeviceAuthenticationEndsEventArgs e)
+        {
+            // Authentication that ends without a device leaves the current server binding
+            // untouched.
+            if (e?.Device == null)
+                return;
+
+            // Bind the bluetooth serial connection to the monitors.
+            _model.OPCServer = _bluetoothConnection.BluetoothSerialAccessWrapper;
+
+            // Notify the overall app that the serial port has changed.
+            Application.Current.Dispatcher.Invoke(() => _view?.RestartSerialPort());
+        }
+
+        public void Attach(IMonitorControl view)
+        {
+            _view = view;
+        }
+
+        public void Detach()
+        {
+            _view = null;
+        }
+
+        /// <summary>
+        /// The translations are held in a static field, so a change affects every presenter
+        /// instance and every GetLangString call, not only this view.
+        /// </summary>
+        public void ChangeTranslations(Dictionary<string, string> translations)
+        {
+            _translations = translations;
+            _model.LanguageChanged = true;
+        }
+
+        /// <summary>
+        /// Lookup order: with no translations loaded, fall back to the resource manager, which may
+        /// return null. With translations loaded, a missing key returns the key itself rather than
+        /// null.
+        /// </summary>
+        internal static string GetLangString(string sKey)
+        {
+            if (_translations == null)
+                return MonitorControlResource.ResourceManager?.GetString(sKey);
+
+            if (_translations.ContainsKey(sKey))
+                return _translations[sKey];
+
+            return sKey;
+        }
+
+        public ComposerVersion ComposerVersion
+        {
+            get => _model.ComposerVersion;
+            set => _model.ComposerVersion = value;
+        }
+
+        public bool IsDemoOrOffline
+        {
+            get => _model.IsDemoOrOffline;
+            set
+            {
+                // Monitors are cleared only on the change from demo/offline to live, so that demo
+                // data is not kept for live monitoring. Setting the same value again clears
+                // nothing.
+                if (_model.IsDemoOrOffline && !value)
+                    ClearMonitors(true);
+
+                _model.IsDemoOrOffline = value;
+            }
+        }
+
+        public IServer OPCServer
+        {
+            get => (IServer)_model.OPCServer;
+            set => _model.OPCServer = value;
+        }
+
+        public LaunchSelectionDialog LaunchDialog
+        {
+            get => (LaunchSelectionDialog)_model.LaunchDialog;
+            set => _model.LaunchDialog = value;
+        }
+
+        /// <summary>
+        /// Check if monitor control can be closed - monitors are stopped
+        /// </summary>
+        public bool CanClose()
+        {
+            // Check if monitors are running and if so... stop
+            if (_model != null && (_model.ControlsState == MonitorState.running || _model.ControlsState == MonitorState.paused))
+            {
+                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_LEAVE_TIP_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.YesNo), null);
+
+                // Any result other than No, including a dialog closed without an answer, is
+                // treated as consent to leave.
+                if (MessageBoxResult.No == _messageWindowService.Result)
+                    return false;
+
+                _model.ControlsState = MonitorState.stopped;
+                StopAndClearTimers();
+            }
+
+            // Reached both when nothing was running and after a confirmed stop, so comparison mode
+            // is always switched off once the control is allowed to close.
+            SetComparisonMonitorControl(false);
+            return true;
+        }
+
+        /// <summary>
+        /// Returns null when there is no model, and a set with no model is ignored.
+        /// </summary>
+        public bool? PauseDataReading
+        {
+            get => _model?.PauseDataReading;
+            set
+            {
+                if (_model != null)
+                {
+                    _model.PauseDataReading = value;
+                }
+            }
+        }
+
+        public void ShutDown()
+        {
+            int loopCount = 0;
+
+            const int maxLoopCount = 30;
+
+            // Set the terminate flag before signalling TermEvent, so the read thread sees the
+            // shutdown request when it wakes.
+            _model.ApplicationTerminating = true;
+            _model.TermEvent.Set();
+
+            ResetCursor(true);
+
+            // Wait at most about three seconds for background work to drain: 30 passes of 100 ms
+            // each. The loop checks the count before sleeping, so shutdown goes ahead even if work
+            // is still pending after that.
+            while (PerformBackgroundWork())
+            {
+                if (loopCount++ >= maxLoopCount)
+                    break;
+
+                Thread.Sleep(100);
+            }
+
+            // The data reader is disposed only after the wait loop, so the read thread is not left
+            // using a disposed reader while it is still winding down.
+            if (_model.DataReader != null)
+                _model.DataReader.Dispose();
+
+            // Monitors are stopped before the default configuration is saved. Both run even when
+            // the wait loop gave up early.
+            Stop(false, true);
+
+            SaveDefaultConfiguration(false);
+        }
+
+        public void HostSizeChanged()
+        {
+            //We may no longer have a parent to be able to do a refresh on
+            if (_view == null)
+                return;
+
+            _view.RaiseOnResizeMonitor(false);
+
+            // Keeps the monitor panel size at a floor of 10. A value of 4, for example, becomes
+            // 10, while 25 is left as it is.
+            if (_model.PanelSizeMonitor >= 10)
+            {
+                return;
+            }
+
+            _model.PanelSizeMonitor = 10;
+        }
+
+        /// <summary>
+        /// Always returns true, so a caller cannot tell from the result whether the stop took
+        /// effect.
+        /// </summary>
+        public bool InitialiseMonitor()
+        {
+            _model.Stop(true);
+
+            return true;
+        }
+
+        public void OpenMonitorFile()
+        {
+            // Opening a file is refused while monitoring is running or paused. The refusal is
+            // logged and shown, so loaded data cannot replace a live session.
+            if (_model.ControlsState == MonitorState.paused || _model.ControlsState == MonitorState.running)
+            {
+                _logger.Log(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
+                _messageWindowService.ShowDialog(DialogType.OK, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
+            }
+            else
+            {
+                SelectAndLoadMonitorFile();
+            }
+        }
+
+        /// <summary>
+        /// Returns the model's value after the assignment, which may differ from lockState if the
+        /// model adjusts it.
+        /// </summary>
+        public bool LockMonitor(bool lockState)
+        {
+            _model.LockMonitor = lockState;
+
+            // Return visibility state of virtual meter section.
+            return _model.LockMonitor;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Runtime.CompilerServices;
+using Core.Lib.BaseClass;
+using Microsoft.Practices.Prism.Modularity;
+using DRAVEVIO.ParameterComparer;
+
+namespace ParameterComparerLauncherModule
+{
+    [ModuleAttribute(ModuleName = "ParameterComparerLauncherModule")]
+    public partial class ParameterComparerLauncherModule : ModuleBase, IDisposable
+    {
+        /// <summary>
+        /// No state is persisted; the empty string is always returned.
+        /// </summary>
+        public override string SerializedState
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => string.Empty;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool CanClose()
+            => true;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Dispose()
+        {
+            // Clearing the field after disposal makes a second call, from either ShutDown or
+            // Dispose, a no-op, so the launcher is disposed at most once.
+            if (WrBK6O1it != null)
+            {
+                // The IsDisposed check skips a launcher that was already disposed elsewhere; the
+                // field is still cleared.
+                if (!IsLauncherDisposed(WrBK6O1it))
+                {
+                    DisposeObject(WrBK6O1it);
+                }
+                WrBK6O1it = null;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Initialize()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void ShutDown()
+        {
+            // Same release sequence as Dispose, so the host may call ShutDown, Dispose, or both in
+            // either order.
+            if (WrBK6O1it != null)
+            {
+                if (!IsLauncherDisposed(WrBK6O1it))
+                {
+                    DisposeObject(WrBK6O1it);
+                }
+                WrBK6O1it = null;
+            }
+        }
+
+        /// <summary>
+        /// Throws InvalidCastException if the object is not an IParameterComparerLauncher.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool IsLauncherDisposed(object o)
+            => ((IParameterComparerLauncher)o).IsDisposed;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static void DisposeObject(object o)
+            => ((IDisposable)o).Dispose();
+    }
+}

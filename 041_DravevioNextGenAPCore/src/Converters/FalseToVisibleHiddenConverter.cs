@@ -1,0 +1,26 @@
+using System;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Dravevio.NextGenAP.Core.Converters
+{
+    /// <summary>
+    /// Convert value to bool and return hidden if true
+    /// </summary>
+    public class FalseToVisibleHiddenConverter : IValueConverter
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return (bool)value ? Visibility.Hidden : Visibility.Visible;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value;
+        }
+    }
+}

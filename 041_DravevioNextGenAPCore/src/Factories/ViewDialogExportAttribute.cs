@@ -1,0 +1,29 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Runtime.CompilerServices;
+
+namespace Dravevio.NextGenAP.Core.Factories
+{
+    /// <summary>
+    /// Can be applied several times to one class, so a single window can serve more than one view
+    /// model type or name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = false)]
+    public class ViewDialogExportAttribute : ExportAttribute
+    {
+        private readonly Type _viewModelType;
+        private readonly string _contractName;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Type GetViewModelType()
+        {
+            return _viewModelType;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string GetContractName()
+        {
+            return _contractName;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile
+{
+    /// <summary>
+    /// Reply to a block definition file read. Check ErrorCode before using Buffer.
+    /// </summary>
+    public class BlockDefinitionFileReadMessage : BaseDriveConnectionMessage
+    {
+        /// <summary>
+        /// The occurred error code
+        /// </summary>
+        public int ErrorCode;
+
+        /// <summary>
+        /// The read buffer
+        /// </summary>
+        public byte[] Buffer;
+    }
+}

@@ -1,0 +1,18 @@
+namespace Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile
+{
+    /// <summary>
+    /// Asks for one block definition file, identified by ApBlockFileId, from DriveId.
+    /// </summary>
+    public class BlockDefinitionFileReadingRequestMessage : BaseDriveConnectionMessage
+    {
+        /// <summary>
+        /// Drive id
+        /// </summary>
+        public string DriveId;
+
+        /// <summary>
+        /// The program file id
+        /// </summary>
+        public string ApBlockFileId;
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dravevio.NextGenAP.Core.Messages.DriveConnection
+{
+    using global::Core.Lib.BaseClass;
+
+    /// <summary>
+    /// Announces the write accessibility state of a drive, read through Accessibility.
+    /// </summary>
+    public class DriveWritingLockMessage : BaseDriveConnectionMessage
+    {
+        private readonly DriveAccessibility accessibility;
+
+        public DriveAccessibility Accessibility => this.accessibility;
+    }
+}

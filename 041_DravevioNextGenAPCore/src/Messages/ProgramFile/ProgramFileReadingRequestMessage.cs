@@ -1,0 +1,18 @@
+namespace Dravevio.NextGenAP.Core.Messages.ProgramFile
+{
+    /// <summary>
+    /// Asks for one program file, identified by ApFileId, from the drive given by DriveId.
+    /// </summary>
+    public class ProgramFileReadingRequestMessage : BaseDriveConnectionMessage
+    {
+        /// <summary>
+        /// Drive id
+        /// </summary>
+        public string DriveId;
+
+        /// <summary>
+        /// The program file id
+        /// </summary>
+        public string ApFileId;
+    }
+}

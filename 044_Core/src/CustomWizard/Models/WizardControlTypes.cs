@@ -1,0 +1,18 @@
+namespace Core.CustomWizard.Models
+{
+  /// <summary>
+  /// Control kinds a wizard component can take.
+  /// </summary>
+  public enum WizardControlTypes
+  {
+    Numeric,
+    Text,
+    Label,
+    Story,
+    CheckBox,
+    DateTime,
+    Table,
+    FileChooser,
+    DropDown
+  }
+}

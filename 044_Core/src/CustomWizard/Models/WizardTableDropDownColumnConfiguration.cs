@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.CustomWizard.Interfaces;
+using Core.CustomWizard.Utils;
+
+namespace Core.CustomWizard.Models
+{
+
+    /// <summary>
+    ///     Represents a wizard table dropDown column configuration
+    /// </summary>
+    public partial class WizardTableDropDownColumnConfiguration : WizardTableColumnConfiguration, IEquatable<WizardTableDropDownColumnConfiguration>, IPossibleValuesContainer
+    {
+        /// <summary>
+        ///     Gets or sets a possible values. 
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty(nameof(PossibleValues))]
+        public List<WizardPossibleValue> PossibleValues { get; set; }
+
+        /// <inheritdoc />
+        public override object Clone()
+        {
+            // The shared Empty instance is returned as is, so it stays a single reference and
+            // reference checks against it keep working.
+            if (this == Empty)
+            {
+                return Empty;
+            }
+
+            var configuration = new WizardTableDropDownColumnConfiguration(this.Position);
+
+            // Assumes the new instance already holds a PossibleValues list, since CopyProperties
+            // adds to it rather than assigning one.
+            CopyProperties(configuration);
+
+            return configuration;
+        }
+
+        /// <inheritdoc />
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as WizardTableDropDownColumnConfiguration);
+        }
+
+        /// <inheritdoc />
+        public bool Equals(WizardTableDropDownColumnConfiguration other)
+        {
+            if (base.Equals(other) == false)
+            {
+                return false;
+            }
+
+            // A null list equals only another null list; an empty list and null are treated as
+            // different.
+            if (this.PossibleValues == null)
+            {
+                if (other.PossibleValues != null)
+                {
+                    return false;
+                }
+            }
+            else
+            {
+                if (other.PossibleValues == null)
+                {
+                    return false;
+                }
+                // Values are compared in order, so the same choices in another order make the
+                // configurations unequal.
+                if (this.PossibleValues.SequenceEqual(other.PossibleValues) == false)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <inheritdoc />
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int hashCode = 17;
+
+                // The seed of 17 is overwritten here, so the hash starts from the base
+                // configuration's hash.
+                hashCode = base.GetHashCode();
+
+                if (PossibleValues != null)
+                {
+                    // Uses the list's reference hash, not its contents, so two equal
+                    // configurations with separate lists can hash differently.
+                    hashCode = (hashCode * 23) + PossibleValues.GetHashCode();
+                }
+
+                return hashCode;
+            }
+        }
+
+        /// <inheritdoc />
+        protected override void CopyProperties(WizardComponentConfiguration configuration)
+        {
+            if (configuration is WizardTableDropDownColumnConfiguration dropDownConfiguration)
+            {
+                if (PossibleValues != null)
+                {
+                    // Each value is cloned so the copy's choices can be edited without changing
+                    // this configuration.
+                    foreach (var item in PossibleValues)
+                    {
+                        dropDownConfiguration.PossibleValues.Add(item.Clone() as WizardPossibleValue);
+                    }
+                }
+            }
+
+            // Runs after the list is filled, and for any configuration type, so base properties
+            // are always copied.
+            base.CopyProperties(configuration);
+        }
+    }
+}

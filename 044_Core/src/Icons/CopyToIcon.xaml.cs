@@ -1,0 +1,19 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace Core.Icons
+{
+    public partial class CopyToIcon : UserControl
+    {
+        /// <summary>
+        /// Loads the paired XAML, so the drawing exists only after InitializeComponent runs.
+        /// </summary>
+        public CopyToIcon()
+        {
+            InitializeComponent();
+        }
+    }
+}

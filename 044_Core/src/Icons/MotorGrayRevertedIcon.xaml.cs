@@ -1,0 +1,13 @@
+namespace Core.Icons
+{
+    public partial class MotorGrayRevertedIcon : IconBase
+    {
+        /// <summary>
+        /// The string cast selects the string-taking constructor overload, passing null.
+        /// </summary>
+        public MotorGrayRevertedIcon()
+            : this((string)null)
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Core.Icons
+{
+    /// <summary>
+    /// Logique d'interaction pour MotorGreenIcon.xaml
+    /// </summary>
+    public partial class MotorGreenIcon : IconBase
+    {
+        /// <summary>
+        /// Same null base argument as the gray icon; InitializeComponent then builds the running
+        /// canvas.
+        /// </summary>
+        public MotorGreenIcon() : base(null)
+        {
+            InitializeComponent();
+        }
+    }
+}

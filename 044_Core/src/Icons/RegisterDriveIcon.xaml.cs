@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+namespace Core.Icons
+{
+	public partial class RegisterDriveIcon : UserControl
+	{
+		/// <summary>
+		/// InitializeComponent loads the matching XAML; without it the control stays empty.
+		/// </summary>
+		public RegisterDriveIcon ()
+		{
+			InitializeComponent ();
+		}
+	}
+}

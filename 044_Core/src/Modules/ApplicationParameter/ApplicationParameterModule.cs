@@ -1,0 +1,45 @@
+using Core.Lib.BaseClass;
+using Core.Lib.Events;
+using Core.Lib.Interface;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Unity;
+
+namespace Core.Modules.ApplicationParameter
+{
+    /// <summary>
+    /// Defines the <see cref="ApplicationParameterModule" />.
+    /// </summary>
+    [Module(ModuleName = nameof(ApplicationParameterModule))]
+    public partial class ApplicationParameterModule : ModuleBase
+    {
+        /// <summary>
+        /// The InitAppParametersCommand.
+        /// </summary>
+        private void InitAppParametersCommand()
+        {
+            // Form data goes out with a null payload before the dialog opens.
+            this.formDataService.PublishFormData(this.ModuleName, null);
+
+            // Read into a local once so the null check and the call use the same factory; with no
+            // factory no dialog is shown.
+            IAppParameterSelectionDialogFactory factory = this.appParameterSelectionDialogFactory;
+            if (factory != null)
+            {
+                factory.ShowModal(this.selectedOpcServer, this.driveService);
+            }
+        }
+
+        /// <summary>
+        /// Defines the <see cref="OnOpcServerSelected" />.
+        /// </summary>
+        /// <param name="_">The _<see cref="object"/>.</param>
+        private void OnOpcServerSelected(object _)
+        {
+            // Choosing an OPC server reruns the whole init, publishing and opening the dialog
+            // again.
+            this.InitAppParametersCommand();
+        }
+    }
+}

@@ -1,0 +1,314 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using Core.Bluetooth;
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Events;
+using Core.Lib.Interface;
+using Core.Lib.Threading;
+using Core.Lib.UserControls.MessageWindowServices;
+using Core.Lib.Utils;
+using Core.Modules.OpcServer.Wrapper;
+using Core.Modules.OpcServer.Wrapper.Da;
+using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using Core.Modules.ParameterBrowser.ViewModels;
+using Core.Modules.ParameterBrowser.Views;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Unity;
+
+namespace Core.Modules.CustomParameterBrowser;
+
+public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, IDisposable
+{
+    private readonly IUnityContainer _container;
+
+    private readonly IDispatcherProxy _dispatcherProxy;
+
+    private readonly IEventAggregator _eventAggregator;
+
+    private readonly ILocalizationProvider _localizationProvider;
+
+    private readonly ICustomLogger _logger;
+
+    private readonly IMessageWindowService _messageWindowService;
+
+    private readonly ObservableCollection<BrowserParameterItem> _parameters;
+
+    private readonly IParameterBrowserView _parameterSetView;
+
+    private bool _setOnlineMode;
+
+    private IDriveAccessibilityService _driveAccessibilityService;
+
+    private IDriveParameterSource _driveParameterSource;
+
+    private IBluetoothConnection _bluetoothConnection;
+
+    private bool _showOpcReconnectInfo;
+
+    private IServer _opcServer;
+
+    private string _windowTitle;
+
+    public event EventHandler<ParameterEventArgs> CopyWindow;
+
+    private IDriveParameterSource _virtualParameterSource;
+
+    private Dictionary<string, VirtualParameterAdapter> _parameterList;
+
+    private Guid windowId;
+
+    public IDriveParameterSource DriveParameterSource
+    {
+        get
+        {
+            return _virtualParameterSource;
+        }
+        set
+        {
+            _virtualParameterSource = value;
+        }
+    }
+
+    public Dictionary<string, VirtualParameterAdapter> ParameterList
+    {
+        get
+        {
+            return _parameterList;
+        }
+        private set
+        {
+            _parameterList = value;
+        }
+    }
+
+    public ObservableCollection<BrowserParameterItem> Parameters => _parameters;
+
+    public string SerializedState
+    {
+        get
+        {
+            List<CustomParameterDTO> list = new List<CustomParameterDTO>();
+            foreach (BrowserParameterItem parameter in _parameters)
+            {
+                string text = string.Concat("From=0x", parameter.DriveAddress.ToString(), ";To=0x", parameter.ParameterAddress.ToString(), ";");
+                foreach (KeyValuePair<string, VirtualParameterAdapter> parameter2 in ParameterList)
+                {
+                    // Only adapters whose DriveAddress string equals this "From=0x..;To=0x..;"
+                    // form, and whose group and index match, are written out; a parameter with no
+                    // matching adapter is silently left out of the layout.
+                    if (text != parameter2.Value.DriveAddress)
+                    {
+                        continue;
+                    }
+
+                    if (parameter.Parameter.Group != parameter2.Value.Group)
+                    {
+                        continue;
+                    }
+
+                    if (parameter.Parameter.Index != parameter2.Value.Index)
+                    {
+                        continue;
+                    }
+
+                    CustomParameterDTO customParameterDTO = new CustomParameterDTO();
+                    VirtualParameterAdapter virtualParameterAdapter = parameter2.Value;
+                    // IsSerializing is set only around building this DTO; the property reads below
+                    // happen while it is true, and it is reset to false only after the DTO has
+                    // been added to the list.
+                    parameter2.Value.IsSerializing = true;
+                    customParameterDTO.DriveAddress = virtualParameterAdapter.DriveAddress;
+                    customParameterDTO.Group = virtualParameterAdapter.Group;
+                    customParameterDTO.Index = virtualParameterAdapter.Index;
+                    customParameterDTO.Source = "UnreadableString";
+                    customParameterDTO.ParameterType = virtualParameterAdapter.ParameterType;
+                    customParameterDTO.DriveType = virtualParameterAdapter.DriveType;
+                    // Without a top parameter the DTO keeps default Min, Max, Unit and ValueNames,
+                    // and the online flag stays false.
+                    if (virtualParameterAdapter.TopParameter != null)
+                    {
+                        customParameterDTO.Min = virtualParameterAdapter.TopParameter.Min;
+                        customParameterDTO.Unit = virtualParameterAdapter.TopParameter.Unit.Identifier;
+                        customParameterDTO.Max = virtualParameterAdapter.TopParameter.Max;
+                        // This cast requires TopParameter to be a ParameterViewModel; any other
+                        // implementation throws InvalidCastException and stops the whole
+                        // serialization.
+                        customParameterDTO.ValueNames = ((ParameterViewModel)virtualParameterAdapter.TopParameter).ValueList;
+                        if (virtualParameterAdapter.TopParameter.DriveParameterSource.DataSource.SourceType == DataSourceType.Online)
+                        {
+                            customParameterDTO.IsOnlineMouiterParameter = true;
+                        }
+                    }
+
+                    list.Add(customParameterDTO);
+                    parameter2.Value.IsSerializing = false;
+                }
+            }
+
+            CustomParamterBrowserState customParamterBrowserState = new CustomParamterBrowserState
+            {
+                VisibleColumns = _parameterSetView.VisibleColumns,
+                ParameterList = list
+            };
+            // ParameterGuid carries the window title, so a restored layout gets back its title
+            // rather than a generated id.
+            customParamterBrowserState.ParameterGuid = WindowTitle;
+            return customParamterBrowserState.Serialize();
+        }
+        set
+        {
+            // A null or empty layout string leaves the current set and columns untouched.
+            if (string.IsNullOrEmpty(value))
+            {
+                return;
+            }
+
+            CustomParamterBrowserState state = new CustomParamterBrowserState();
+            try
+            {
+                state = (CustomParamterBrowserState)ClassSerializationHelper.Deserialize(value, state.GetType());
+            }
+            catch (ClassSerializationException)
+            {
+                _messageWindowService.ShowDialog(DialogType.Ok, new DialogConfiguration(_localizationProvider.Get("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_HEADER"), _localizationProvider.Get("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_TEXT"), new Guid("D766EE13-1C1B-4EC7-93B6-6C81C2DDC6D6")));
+                return;
+            }
+
+            WindowTitle = state.ParameterGuid;
+            // Online mode is switched on only for the duration of adding the stored parameters,
+            // and is switched off again once they are all added.
+            SetOnlineMode(true);
+            if (state.ParameterList != null)
+            {
+                foreach (CustomParameterDTO parameter in state.ParameterList)
+                {
+                    AddParameter(parameter);
+                }
+            }
+
+            SetOnlineMode(false);
+            // Column visibility is a view property, so it is assigned through the dispatcher after
+            // the parameters have been added.
+            _dispatcherProxy.Invoke(delegate
+            {
+                _parameterSetView.VisibleColumns = state.VisibleColumns;
+            });
+        }
+    }
+
+    public IView View => _parameterSetView;
+
+    public Guid WindowId
+    {
+        get
+        {
+            return windowId;
+        }
+        set
+        {
+            windowId = value;
+        }
+    }
+
+    public string WindowTitle
+    {
+        get
+        {
+            return _windowTitle;
+        }
+        // The title is stored first and then pushed to the view through the dispatcher, so this
+        // setter can be called from any thread.
+        set
+        {
+            _windowTitle = value;
+            _dispatcherProxy.Invoke(delegate
+            {
+                ((IContentView)View).ViewTitle = _windowTitle;
+            });
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public CustomParameterSetViewModel(IServer opc, IParameterBrowserView view, IEventAggregator eventAggregator, IDriveAccessibilityService driveAccessibilityService, IMessageWindowService messageWindowService,IDispatcherProxy dispatcherProxy, ICustomLogger logger,ILocalizationProvider localizationProvider,IUnityContainer container
+,IBluetoothConnection bluetoothConnection)
+    {
+        // Each instance gets a fresh window id; the one from a restored layout is not reused,
+        // because the state only carries the title.
+        WindowId = Guid.NewGuid();
+        _container = container;
+        _localizationProvider = localizationProvider;
+        _logger = logger;
+        _messageWindowService = messageWindowService;
+        _driveAccessibilityService = driveAccessibilityService;
+        _dispatcherProxy = dispatcherProxy;
+        _bluetoothConnection = bluetoothConnection;
+        _opcServer = opc;
+        // Authentication changes are subscribed to only when an OPC server is supplied; with a
+        // null server the view model works without that handler.
+        if (_opcServer != null)
+        {
+            ((IAuthenticatedServer)_opcServer).UserAuthenticationStateChanged += HandleUserAuthenticationStateChanged;
+        }
+        _eventAggregator = eventAggregator;
+        DriveParameterSource = new VirtualParameterSourceAdapter();
+        ParameterList = new Dictionary<string, VirtualParameterAdapter>();
+        _parameters = new ObservableCollection<BrowserParameterItem>();
+        _parameterSetView = view;
+        InitializeCommands();
+        SubscribeToEvents();
+    }
+
+    /// <summary>
+    /// Adds a parameter from stored parameter data without reading it from a drive. Calls with an
+    /// address that cannot be parsed, or with a key that is already present, do nothing.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void AddOffLineParameter(string driveAddress, string type, int group, int index, ParameterData parameterData)
+    {
+        if (!OpcAddressParser.TryParse(driveAddress, out var driveAddress2, out var parameterAddress))
+        {
+            return;
+        }
+
+        // The format has no {3} placeholder, so index is left out of the key. For example, address
+        // A with type T, group 5 and index 1 gives "A, T.5", the same as index 2, and the second
+        // call returns early.
+        string key = string.Format("{0}, {1}.{2}", driveAddress ,type,group,index);
+        if (ParameterList.ContainsKey(key))
+        {
+            return;
+        }
+        IServer opcServer = _opcServer;
+        if (opcServer != null)
+        {
+            // Any live monitoring of this parameter on the OPC server is stopped before it is
+            // shown with offline data.
+            opcServer.StopMonitoring(driveAddress2, parameterAddress, group, index);
+        }
+        // The drive type is registered before AddDrive and before the view model is created, so
+        // both of those see the type from the stored data.
+        RegisterDriveType(driveAddress2, parameterAddress, parameterData.DriveType);
+        IDriveParameterSource driveParameterSource = (IDriveParameterSource)AddDrive(driveAddress);
+        ParameterViewModel parameterViewModel = CreateParameterViewModel(group, index, parameterData.ParameterName, parameterData.UnitIdentifier, parameterData.MinValue, parameterData.MaxValue, parameterData.ValueNames, driveParameterSource);
+        OfflineParameterViewModel offlineParameterViewModel = new OfflineParameterViewModel(parameterViewModel);
+        offlineParameterViewModel.Unit = parameterData.UnitIdentifier;
+        OfflineParameterViewModel offlineParameter = offlineParameterViewModel;
+        BrowserParameterItem item = CreateBrowserParameterItem(driveAddress2, parameterAddress, parameterViewModel, offlineParameter, key, true);
+        VirtualParameterAdapter virtualParameterAdapter = new VirtualParameterAdapter(driveAddress, type, group, index, new DataItem());
+        virtualParameterAdapter.TopParameter = offlineParameter;
+        virtualParameterAdapter.ParameterViewModel = parameterViewModel;
+        // Both the visible collection and the lookup dictionary are updated under the same key, so
+        // SerializedState can find an adapter for this item.
+        _parameters.Add(item);
+        ParameterList.Add(key, virtualParameterAdapter);
+        _parameterSetView.UpdateColumns();
+        _parameterSetView.RefreshView(true);
+        // Merging is turned off once an offline parameter has been added to the set.
+        _parameterSetView.AllowMerge = false;
+    }
+}

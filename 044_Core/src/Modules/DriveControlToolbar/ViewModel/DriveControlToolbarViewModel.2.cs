@@ -1,0 +1,457 @@
+using System;
+using System.Linq;
+using System.Diagnostics;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Mvvm;
+using ActiproSoftware.Windows.Controls.Wizard;
+using Core.Lib.ActiproExtensions;
+using Core.Lib.BaseClass;
+using Core.Lib.Compression;
+using Core.Lib.Commands;
+using Core.Lib.DraftServices;
+using Core.Lib.DraftServices.ViewModel;
+using Core.Lib.Enum;
+using Core.Lib.Events;
+using Core.Lib.Extensions;
+using Core.Lib.Interface;
+using Core.Lib.Threading;
+using Core.Modules.DriveControlToolbar.ViewModel.Command;
+using Core.Modules.DriveControlToolbar.View;
+using DispatcherProxy = Core.Lib.Threading.DispatcherProxy;
+using Core.Lib.Subscription;
+using DRAVEVIO.Drives.DriveBase.ReferenceUnit;
+using DRAVEVIO.Drives.DriveBase.ReferenceUnit.Interfaces;
+using DRAVEVIO.Drives.DriveBase.Enums;
+
+namespace Core.Modules.DriveControlToolbar.ViewModel
+{
+    /// <summary>
+    /// Class DriveControlToolbarViewModel.
+    /// </summary>
+    public partial class DriveControlToolbarViewModel : ViewModelBase<DriveControlToolbarView>, IDisposable, IDriveControlToolbarManager
+    {
+        /// <summary>
+        /// Process control block signal.
+        /// </summary>
+        /// <param name="sender">Event source.</param>
+        /// <param name="e">Event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ControlBlockSignal(object sender, EventArgs e)
+        {
+            if (!(e is ActiveDriveControlBlockEventArgs args))
+            {
+                return;
+            }
+
+            // When the block state equals the connection state (blocked while connected, or
+            // unblocked while disconnected) the event is treated as inconsistent: it is logged and
+            // the buttons are re-enabled instead of following the flag.
+            if (args.IsControlBlocked != IsConnected)
+            {
+                this.vl0Mtodcb3t.Error("ControlBlockSignal' switcher");
+                this.EnableButtons(true);
+                return;
+            }
+
+            // Normal case: a blocked drive disables the buttons, an unblocked one enables them;
+            // EnableButtons still keeps them off under local control.
+            this.EnableButtons(!args.IsControlBlocked);
+        }
+
+        /// <summary>
+        /// Handle change of drive info.
+        /// </summary>
+        /// <param name="sender">Event source.</param>
+        /// <param name="e">Event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DriveInfoChanged(object sender, DriveItemChangedEventArgs e)
+        {
+            try
+            {
+                if (e == null)
+                {
+                    return;
+                }
+
+                if (e.RaisedItem == RaisedItem.WorkMode)
+                {
+                    // The work mode update is queued on jaTMtXjeWmN while DriveStateChanged below
+                    // runs at once on the calling thread, so it may run before WorkModeChanged.
+                    jaTMtXjeWmN.BeginInvoke(new Action(WorkModeChanged));
+                }
+                DriveStateChanged();
+            }
+            catch (Exception ex)
+            {
+                // Exceptions are logged and swallowed so a failing update does not propagate back
+                // into the drive's event raiser.
+                this.vl0Mtodcb3t.Error($"{nameof(DriveControlToolbarViewModel)} error in {nameof(DriveInfoChanged)} : {ex.ToLogString()}");
+            }
+        }
+
+        /// <summary>
+        /// Subscribe to drive control signals.
+        /// </summary>
+        /// <param name="drive">The new active drive.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SubscribeToDriveEvents(IActiveDrive drive)
+        {
+            // Always detaches from the previous drive first, so a drive switch never leaves
+            // handlers on the old drive; a null drive leaves the toolbar with no drive at all.
+            UnsubscribeFromDriveEvents();
+
+            if (drive == null)
+            {
+                return;
+            }
+
+            // Stored before the handlers are attached so that UnsubscribeFromDriveEvents can later
+            // detach from this same instance.
+            tlvMtJYPIFe = drive;
+            tlvMtJYPIFe.DriveConnectionFailure += DriveConnectionFailed;
+            tlvMtJYPIFe.DriveInfoChanged += DriveInfoChanged;
+            tlvMtJYPIFe.DriveNotification += DriveNotification;
+            tlvMtJYPIFe.DriveControlBlock += ControlBlockSignal;
+        }
+
+        /// <summary>
+        /// Set button Enabled
+        /// </summary>
+        /// <param name="v">flag control</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void EnableButtons(bool v)
+        {
+            View.StartButton.SetValue(v);
+            View.btnLocalControl.SetValue(v);
+            View.btnStep.SetValue(v);
+
+            View.btnStepConf.SetValue(v);
+
+            // Without an active drive there is no control location to check, so the plain flag is
+            // applied as is.
+            if (tlvMtJYPIFe == null)
+            {
+                return;
+            }
+
+            // Local control overrides the requested state, so these four buttons stay disabled
+            // whatever value was passed in.
+            if (tlvMtJYPIFe.DriveInfo.ControlLocation.IsLocal)
+            {
+                View.btnLocalControl.SetValue(false);
+                View.StartButton.SetValue(false);
+                View.btnStepConf.SetValue(false);
+                View.btnStep.SetValue(false);
+            }
+        }
+
+        /// <summary>
+        /// Check if the drive can be started to REF and REM
+        /// </summary>
+        /// <param name="a">object param</param>
+        /// <returns><c>true</c> if the REF and REM buttons are to be enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IsStartCanExecuteButtonClick(object a)
+        {
+            var subs = NM3MtbediC2;
+
+            // Each CanExecute below needs both a subscription-side condition and an active
+            // connection; a null NM3MtbediC2 always gives false.
+            return (subs?.IsActiveReferenceUnitExist ?? false) && IsConnected;
+        }
+
+        /// <summary>
+        /// Check if the drive can be coast stopped.
+        /// </summary>
+        /// <param name="a">object param</param>
+        /// <returns><c>true</c> if the coast stop is to be enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool CoastStopCanExecute(object a)
+        {
+            var subs = NM3MtbediC2;
+
+            return (subs?.CanCoastStop ?? false) && IsConnected;
+        }
+
+        /// <summary>
+        /// Is Reset enabled when drive connected.
+        /// </summary>
+        /// <param name="a">object param</param>
+        /// <returns><c>true</c> if the reset is to be enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IsResetCommandCanExecute(object a)
+        {
+            var subs = NM3MtbediC2;
+
+            return (subs?.HasActiveFault ?? false) && IsConnected;
+        }
+
+        /// <summary>
+        /// Uns the subscribe from drive events.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UnsubscribeFromDriveEvents()
+        {
+            if (tlvMtJYPIFe != null)
+            {
+                tlvMtJYPIFe.DriveInfoChanged -= DriveInfoChanged;
+                tlvMtJYPIFe.DriveControlBlock -= ControlBlockSignal;
+                tlvMtJYPIFe.DriveConnectionFailure -= DriveConnectionFailed;
+                tlvMtJYPIFe.DriveNotification -= DriveNotification;
+            }
+
+            // Cleared even when nothing was attached, so callers can always rely on no drive being
+            // tracked afterwards.
+            tlvMtJYPIFe = null;
+        }
+
+        /// <summary>
+        /// Can Set Local.
+        /// </summary>
+        /// <param name="a">object parameter.</param>
+        /// <returns><c>true</c> if the set Local is to be enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool SetLocalCanExecute(object a)
+        {
+            var subs = NM3MtbediC2;
+
+            return (subs?.CanSetLocal ?? false) && IsConnected;
+        }
+
+        /// <summary>
+        /// Wheether can set sref.
+        /// </summary>
+        /// <param name="a">object parameter.</param>
+        /// <returns><c>true</c> if the set SRef is to be enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool SetReferenceCanExecute(object a)
+        {
+            var subs = NM3MtbediC2;
+
+            return (subs?.IsReferenceChanged ?? false) && IsConnected;
+        }
+
+        /// <summary>
+        /// Whether the step command can execute. Updates the step and step config buttons.
+        /// </summary>
+        /// <param name="a">object parameter.</param>
+        /// <returns><c>true</c> if the step is to be enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool StepCanExecute(object a)
+        {
+            // Checks the drive's own blocked and connected flags; the later IsConnected test reads
+            // the view model's state, and the two can differ.
+            if (tlvMtJYPIFe == null || tlvMtJYPIFe.IsControlBlocked || !tlvMtJYPIFe.IsConnected)
+            {
+                return false;
+            }
+
+            bool configTemp = true;
+            bool STEPTEMP = true;
+            if (!IsConnected)
+            {
+                configTemp = false;
+                STEPTEMP = false;
+            }
+            else if (pYLMtLWClO6)
+            {
+                configTemp = false;
+            }
+
+            // CanExecute only returns a value, so the button states are pushed asynchronously
+            // through jaTMtXjeWmN; the local function captures the two values computed here.
+            jaTMtXjeWmN.BeginInvoke(new Action(configCan));
+
+            // The value returned here and the one queued for btnStep are always the same.
+            return STEPTEMP;
+
+            void configCan()
+            {
+                this.View.btnStepConf.SetValue(configTemp);
+                this.View.btnStep.SetValue(STEPTEMP);
+            }
+        }
+
+        /// <summary>
+        /// Check the ConfigCanExecute
+        /// </summary>
+        /// <param name="a">object parameter</param>
+        /// <returns><c>true</c> if the Step Config button is enabled.; otherwise, <c>false</c>.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool ConfigCanExecute(object a)
+        {
+            // Step configuration also requires IsFixedDrive, unlike step, which does not.
+            return tlvMtJYPIFe != null && tlvMtJYPIFe.IsFixedDrive && !tlvMtJYPIFe.IsControlBlocked && tlvMtJYPIFe.IsConnected;
+        }
+
+        /// <summary>
+        /// Disable command Excute based on drive connetion state.
+        /// </summary>
+        /// <param name="a">object parameter</param>
+        /// <returns>true if connected</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool IsConnectedCommandCanExecute(object a)
+        {
+            var subs = NM3MtbediC2;
+
+            return (subs?.CanStop ?? false) && IsConnected;
+        }
+
+        /// <summary>
+        /// Handle coast stop execution.
+        /// </summary>
+        /// <param name="a">Object parameter.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CoastStopExecute(object a)
+        {
+            // Coast stop is sent when there is no drive or the drive is not blocked; a blocked
+            // drive ignores the request.
+            if (tlvMtJYPIFe == null || !tlvMtJYPIFe.IsControlBlocked)
+            {
+                NM3MtbediC2.CoastStopDrive();
+            }
+        }
+
+        /// <summary>
+        /// Initialize commands.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitializeCommands()
+        {
+            this.StartCommand = new DelegateCommand<object>(StartExecute, IsStartCanExecuteButtonClick);
+            this.StepCommand = new DelegateCommand<object>(StepExecute, StepCanExecute);
+            this.ResetFaultCommand = new DelegateCommand<object>(ResetExecute, IsResetCommandCanExecute);
+            this.SetReferenceCommand = new DelegateCommand<object>(SetReferenceExecute, SetReferenceCanExecute);
+            // The stop command uses IsConnectedCommandCanExecute, which also requires CanStop, not
+            // just a connection.
+            this.StopCommand = new DelegateCommand<object>(ExtructExecute, IsConnectedCommandCanExecute);
+            this.CoastStopCommand = new DelegateCommand<object>(CoastStopExecute, CoastStopCanExecute);
+            this.SetLocalCommand = new DelegateCommand<object>(SetLocalExecute, SetLocalCanExecute);
+            this.StepConfigCommand = new DelegateCommand<object>(StepConfigExecute, ConfigCanExecute);
+        }
+
+        /// <summary>
+        /// Disables the menu buttons and recalculates the drive state.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void MenuItem_SubmenuOpened(object sender, EventArgs e)
+        {
+            // The menu buttons are disabled while the submenu is open; MenuItem_SubmenuClosed
+            // enables them again.
+            SetMenuButtonsEnabled(false);
+            DriveStateChanged();
+        }
+
+        /// <summary>
+        /// Handle drive connection failed event.
+        /// </summary>
+        /// <param name="sender">Event source.</param>
+        /// <param name="e">Event args.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DriveConnectionFailed(object sender, DriveConnectionFailureEventArgs e)
+        {
+            DriveStateChanged();
+        }
+
+        /// <summary>
+        /// Sets the step and step config buttons unless the drive is controlled locally.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetLocalButtons(bool connect, bool isXRefSupp)
+        {
+            // Under local control the step buttons are left untouched rather than set.
+            if (tlvMtJYPIFe != null && tlvMtJYPIFe.DriveInfo.ControlLocation.IsLocal)
+            {
+                return;
+            }
+
+            // Step follows the isXRefSupp flag while step config follows the connection flag.
+            this.View.btnStep.SetValue(isXRefSupp);
+            this.View.btnStepConf.SetValue(connect);
+        }
+
+        /// <summary>
+        /// Initializes the menu items text from resources.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void InitializeMenuItemsTextFromResources()
+        {
+            // The order of these texts must match the order UpdateMenuItems assigns them to menu
+            // items.
+            string[] menüitems = new string[] {ToolbarResourceHandler.ConnectText ,ToolbarResourceHandler.DisconnectText, ToolbarResourceHandler.StartupText, ToolbarResourceHandler.StartupNoInitText,
+                ToolbarResourceHandler.UploadText, ToolbarResourceHandler.DownloadText,ToolbarResourceHandler.SaveText, ToolbarResourceHandler.DeleteText,
+                ToolbarResourceHandler.BackupParametersText};
+
+            UpdateMenuItems(menüitems);
+        }
+
+        /// <summary>
+        /// Converts notifications to message box texts.
+        /// </summary>
+        /// <param name="sender">Sender object.</param>
+        /// <param name="e">Event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void DriveNotification(object sender, DriveNotificationEventArgs e)
+        {
+            if (e == null)
+            {
+                return;
+            }
+
+            // A direct cast: a notification of another type throws here instead of being skipped
+            // like a null one.
+            var notification = (Core.Lib.BaseClass.DriveNotification)e.DriveNotification;
+            if (notification == null)
+            {
+                return;
+            }
+
+            // Invalid notifications are dropped without any message.
+            if (!notification.IsValid)
+            {
+                return;
+            }
+
+            // The balloon text is the notification text followed by the localized title.
+            string text = $"{e.NotificationText} {loc[ToolbarResourceHandler.DriveNotificationTitle]}";
+            string title = loc[ToolbarResourceHandler.DriveNotificationTitle];
+
+            // Invoke runs synchronously, so the raising thread waits until the balloon has been
+            // shown.
+            this.jaTMtXjeWmN.Invoke(() =>
+            {
+                WindowsEXtension.ShowBalloon(new NotificationStruct()
+                {
+                    title = title,
+                    balloonText = text
+                });
+            });
+        }
+
+        /// <summary>
+        /// Handle language changed event.
+        /// </summary>
+        /// <param name="sender">Event source.</param>
+        /// <param name="e">Event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLanguageChanged(object sender, LanguageChangedEventArgs e)
+        {
+            // Menu texts are reloaded first so the commands re-evaluate against the new language.
+            InitializeMenuItemsTextFromResources();
+            RaiseCanexecuteChanged();
+        }
+
+        /// <summary>
+        /// Enables the menu buttons.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void MenuItem_SubmenuClosed(object sender, EventArgs e)
+        {
+            SetMenuButtonsEnabled(true);
+        }
+    }
+}

@@ -1,0 +1,261 @@
+using DRAVEVIO.Drives.DriveBase;
+using DRAVEVIO.Drives.UI;
+using DRAVEVIO.Drives.UI.Controls;
+using ActiproSoftware.Windows.Controls.Docking;
+using Core.DataAccess.DriveConnection;
+using Core.DriveControlToolBar.ModeChangeCommand;
+using Core.DriveControlToolBar.StopCommand;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Core.Lib.Threading;
+using Core.Lib.UsageAnalytics;
+using Core.Modules.DriveControlToolbar.Commands;
+using Core.Modules.DriveControlToolbar.View;
+using Core.UserControls.Dialogs;
+using Microsoft.Practices.ServiceLocation;
+using System;
+using System.ComponentModel;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using Binding = System.Windows.Data.Binding;
+using Point = System.Windows.Point;
+
+namespace Core.Modules.DriveControlToolbar.ViewModel
+{
+    public partial class DriveControlToolbarViewModel : ViewModelBase<DriveControlToolbarView>, IDisposable, IDriveControlToolbarManager
+    {
+        /// <summary>
+        /// Refreshes the commands and then rebinds each toolbar command through jaTMtXjeWmN, so the
+        /// button bindings match the drive's current control state.
+        /// </summary>
+        private void DispatchSafeBindCommand()
+        {
+            RefreshCommands();
+            jaTMtXjeWmN.Invoke(new Action(BindStartCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindStopCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindCoastStopCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindResetFaultCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindLocalControlCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindSetReferenceCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindStepCommand));
+            jaTMtXjeWmN.Invoke(new Action(BindStepConfCommand));
+        }
+
+        private void StartDrive(object a)
+        {
+            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+                return;
+
+            NM3MtbediC2.StartDrive();
+        }
+
+        /// <summary>
+        /// Pairs with SaveButtonStates and reapplies every visibility, content, style and reference
+        /// binding stored there. Nothing is restored when no view is attached.
+        /// </summary>
+        private void RestoreButtonStates()
+        {
+            if (base.View == null)
+                return;
+
+            base.View.btnLocalControl.Visibility = T7lMtPCPgKK;
+            base.View.btnLocalControl.Style = zULMtkMca6K;
+            base.View.btnResetFault.Visibility = ALyMt39iDD7;
+            base.View.btnResetFault.Content = xUZMt5UvUGk;
+            base.View.StartButton.Visibility = OisMtwheEDi;
+            base.View.StartButton.Content = zEhMtBIpwKw;
+            base.View.StopButton.Visibility = vC9MtypSrOZ;
+            base.View.StopButton.Content = yO9Mtsyx1QJ;
+            base.View.CoastStopButton.Visibility = MdyMtcwjjd4;
+            base.View.CoastStopButton.Content = dKjMtuwWOmg;
+            base.View.btnSetReference.Visibility = f2uMtU1rIfM;
+            // The reference button's content is restored as a binding rather than as a value, so
+            // it keeps following its source after the restore.
+            base.View.btnSetReference.SetBinding(ContentControl.ContentProperty, t3rMt1Am1pn);
+            base.View.btnStepConf.Visibility = IlBMt4FnfUw;
+            base.View.btnStep.Visibility = rk6MtTXZWdl;
+        }
+
+        /// <summary>
+        /// Captures the current appearance of each toolbar button so that RestoreButtonStates can
+        /// put it back later.
+        /// </summary>
+        private void SaveButtonStates()
+        {
+            if (base.View == null)
+                return;
+
+            T7lMtPCPgKK = base.View.btnLocalControl.Visibility;
+            zULMtkMca6K = (Style)base.View.btnLocalControl.Style;
+            ALyMt39iDD7 = base.View.btnResetFault.Visibility;
+            xUZMt5UvUGk = base.View.btnResetFault.Content as UserControl;
+            OisMtwheEDi = base.View.StartButton.Visibility;
+            zEhMtBIpwKw = base.View.StartButton.Content as UserControl;
+            vC9MtypSrOZ = base.View.StopButton.Visibility;
+            yO9Mtsyx1QJ = base.View.StopButton.Content as UserControl;
+            MdyMtcwjjd4 = base.View.CoastStopButton.Visibility;
+            dKjMtuwWOmg = base.View.CoastStopButton.Content as UserControl;
+            f2uMtU1rIfM = base.View.btnSetReference.Visibility;
+            // The cast throws an InvalidCastException if the content binding is a MultiBinding or
+            // a PriorityBinding rather than a plain Binding.
+            t3rMt1Am1pn = (Binding)BindingOperations.GetBindingBase(base.View.btnSetReference, ContentControl.ContentProperty);
+            IlBMt4FnfUw = base.View.btnStepConf.Visibility;
+            rk6MtTXZWdl = base.View.btnStep.Visibility;
+        }
+
+        /// <summary>
+        /// Toggling does nothing unless both objects exist and the drive is connected and writable.
+        /// A denied take-over only shows the notice and changes no bindings.
+        /// </summary>
+        private void ToggleLocalControl(object a)
+        {
+            if (NM3MtbediC2 == null)
+                return;
+            if (tlvMtJYPIFe == null)
+                return;
+            if (!tlvMtJYPIFe.Connected)
+                return;
+            if (tlvMtJYPIFe.IsReadOnly)
+                return;
+
+            if (tlvMtJYPIFe.HasLocalControl)
+            {
+                NM3MtbediC2.ReleaseLocalControl();
+                // Control ownership changes which commands apply, so the commands are rebound and
+                // the reference box is reset to the active reference.
+                DispatchSafeBindCommand();
+                SetReferenceText(ActiveDriveActiveReference);
+                return;
+            }
+
+            if (tlvMtJYPIFe.LocalControlDenied)
+            {
+                NM3MtbediC2.ShowLocalControlDenied();
+                return;
+            }
+
+            NM3MtbediC2.TakeLocalControl();
+            DispatchSafeBindCommand();
+            SetReferenceText(ActiveDriveActiveReference);
+        }
+
+        private void SetToReference(object a)
+        {
+            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+                return;
+
+            try
+            {
+                // An empty or non-numeric value raises FormatException, and a null argument
+                // reaches the NullReferenceException handler through a.ToString(). A value beyond
+                // the double range raises OverflowException.
+                double reference = double.Parse(a.ToString());
+                NM3MtbediC2.SetReferenceValue(reference);
+            }
+            catch (FormatException ex)
+            {
+                MessageBox.Show(loc.GetString("REFERENCE_VALUE_INVALID"));
+                vl0Mtodcb3t.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Reference value has an invalid format: " + ex);
+            }
+            catch (NullReferenceException)
+            {
+                vl0Mtodcb3t.Warn("No reference value given.");
+            }
+            catch (OverflowException ex)
+            {
+                MessageBox.Show(loc.GetString("REFERENCE_VALUE_INVALID"));
+                vl0Mtodcb3t.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Reference value is out of range: " + ex);
+            }
+        }
+
+        private void SetReferenceText(string reference)
+        {
+            // A null reference is shown as an empty box.
+            base.View.tbxReference.Text = !string.IsNullOrEmpty(reference) ? reference : string.Empty;
+        }
+
+        private void DriveStop(object a)
+        {
+            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+                return;
+
+            NM3MtbediC2.StopDrive();
+        }
+
+        private void SetStep(object a)
+        {
+            double refOrg = 0, refStep = 0, refDur = 0;
+            DriveParameter param = null;
+
+            fwWMtiLeOP4.PublishEventData("Set step",
+                fwWMtiLeOP4.NamePropertyFactory.GetNameProperty(StepConfiguration.FunctionCode.ToString()), null);
+
+            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+                return;
+
+            // A second call while a step test is marked running only clears the flag and returns,
+            // so the step button acts as a toggle between starting and cancelling the test.
+            if (pYLMtLWClO6)
+            {
+                pYLMtLWClO6 = false;
+                return;
+            }
+
+            if (StepConfiguration.FunctionCode == DriveStepCommandType.Unknown)
+                return;
+
+            // Speed and torque steps need a drive parameter, and the test stops if none is found.
+            if (StepConfiguration.FunctionCode == DriveStepCommandType.Speed
+                || StepConfiguration.FunctionCode == DriveStepCommandType.Torque)
+            {
+                param = GetDriveParameter();
+                if (param == null)
+                    return;
+            }
+
+            // The origin is taken from the text currently in the reference box. Zero step size or
+            // zero duration aborts the test before it is marked running.
+            refOrg = StepConfiguration.GetReferenceOrigin(base.View.tbxReference.Text);
+            refStep = StepConfiguration.Step;
+            refDur = StepConfiguration.Duration;
+            if (refStep == 0 || refDur == 0)
+                return;
+
+            // The flag is set before the worker starts, so a second click while the test runs
+            // cancels it.
+            pYLMtLWClO6 = true;
+            jaTMtXjeWmN.Invoke(new Action(delegate ()
+            {
+            }));
+
+            BackgroundWorker StepThread = new BackgroundWorker();
+            StepThread.WorkerSupportsCancellation = false;
+            StepThread.DoWork += delegate (object sender, DoWorkEventArgs e)
+            {
+                if (NM3MtbediC2.StepWorker != null)
+                    if (NM3MtbediC2.StepWorker.CommandQueue.Count > 0)
+                        NM3MtbediC2.StepWorker.Step();
+
+
+                // The worker clears faults and sends the activate command before starting. It
+                // starts only in remote control, then waits 4000 ms, about 4 seconds, for the
+                // drive to come up.
+                tlvMtJYPIFe.FaultReset();
+
+                tlvMtJYPIFe.SetCommandValue16(param, tlvMtJYPIFe.FaultWord, DriveCommandType.DriveActivate);
+
+                if (NM3MtbediC2 != null && tlvMtJYPIFe.CurrentMode == DriveMode.RemoteControl)
+                {
+                    tlvMtJYPIFe.Start();
+                    Thread.Sleep(4000);
+                }
+            };
+            StepThread.RunWorkerCompleted += delegate
+            {
+            };
+            StepThread.RunWorkerAsync();
+        }
+    }
+}

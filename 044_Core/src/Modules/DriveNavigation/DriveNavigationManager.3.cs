@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Threading;
+using Core.Events;
+using Core.Lib;
+using Core.Lib.Events;
+using Core.Lib.Interface;
+using Core.Utils;
+using Core.UserControls.Dialogs;
+using Core.ViewModels;
+
+namespace Core.Modules.DriveNavigation
+{
+    public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigationRegisterCallback, IDriveNavigationManager
+    {
+        #region Methods
+        #region Public Methods
+
+        /// <summary>
+        /// Register a callback with the drive service.
+        /// </summary>
+        public void RegisterReBrowseNetwork(Action callback)
+        {
+            vHpZOfRvRS = callback;
+        }
+
+        /// <summary>
+        /// Change drive
+        /// </summary>
+        public bool RequestDriveChange(IDriveNavigationDrive drive)
+        {
+            // If no drive is active yet, the requested drive becomes the active one first. The
+            // checks below then run against it.
+            var activeDrive = EGYZ27mQ83.GetActiveDrive();
+            if (activeDrive == null)
+            {
+                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                activeDrive = EGYZ27mQ83.GetActiveDrive();
+                if (activeDrive != null)
+                {
+                    activeDrive.Active = true;
+                }
+            }
+
+            if (activeDrive == null)
+            {
+                return false;
+            }
+
+            // In remote mode, choosing the drive that is already active is reported as no change
+            // (false). Choosing any other drive switches to it.
+            if (activeDrive.IsInRemoteMode)
+            {
+                if (activeDrive.DriveId == drive.Channel && activeDrive.NodeId == drive.DriveNode)
+                {
+                    return false;
+                }
+
+                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                return true;
+            }
+
+            // A connected drive with no status message can always be switched away from. Choosing
+            // it again returns true.
+            if (activeDrive.IsConnected && string.IsNullOrEmpty(activeDrive.Status.Message))
+            {
+                if (activeDrive.DriveId == drive.Channel && activeDrive.NodeId == drive.DriveNode)
+                {
+                    return true;
+                }
+
+                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                return true;
+            }
+
+            // A disconnected drive, or one with a status message, keeps its place. The result is
+            // true only when the same channel and node are chosen again.
+            if (activeDrive.DriveId != drive.Channel)
+            {
+                return false;
+            }
+
+            return activeDrive.NodeId == drive.DriveNode;
+        }
+
+        /// <summary>
+        /// When a Bluetooth drive is connected and activated, this method can be used to disconnect all other drives currently connected. 
+        /// </summary>
+        public void SetRemoteModeOnBluetoothDrive()
+        {
+            // Nothing happens without a Bluetooth drive, while it is disconnected, or once it is
+            // already in remote mode.
+            if (EGYZ27mQ83.GetBluetoothDrive() == null)
+                return;
+
+            if (!EGYZ27mQ83.GetBluetoothDrive().IsConnected || EGYZ27mQ83.GetBluetoothDrive().IsInRemoteMode)
+                return;
+
+            var dialog = new DisconnectAllLocalDrivesDialog
+            {
+                LocalDrives = new List<IUiDrive>
+                {
+                    EGYZ27mQ83.GetBluetoothDrive()
+                }
+            };
+
+            List<IUiDrive> drives;
+            using (dialog)
+            {
+                // Drives are disconnected only if the user confirms the dialog, and only those the
+                // dialog returns.
+                if (dialog.ShowDialogAndGetResult())
+                {
+                    drives = dialog.GetDisconnectableDrives();
+                    if (drives.Count > 0)
+                    {
+                        drives.ForEach(uiDrive => uiDrive.Disconnect());
+                    }
+                }
+            }
+        }
+
+        public void SubscribeToBluetoothEvents(Action<object, EventArgs> authenticationFailureEvent,
+            Action<object, Lib.Interface.BluetoothDeviceAuthenticationStartsEventArgs> authenticationStartedEvent,
+            Action<object, Lib.Interface.BluetoothDeviceAuthenticationEndsEventArgs> authenticationEndedEvent)
+        {
+            // The last two handlers are passed as null, so only the three authentication events
+            // are forwarded.
+            EGYZ27mQ83.SubscribeToBluetoothEvents(authenticationFailureEvent, authenticationStartedEvent,
+                authenticationEndedEvent, null, null);
+        }
+
+
+        public void UpdateActiveDrive(int channel, int drivenode)
+        {
+            EGYZ27mQ83.UpdateActiveDrive(channel, drivenode);
+        }
+
+        /// <summary>
+        /// Update the next drive status
+        /// </summary>
+        public void UpdatedNextDriveStatus()
+        {
+            // Works on a copy taken under the lock. A later change to the list does not affect
+            // this pass.
+            var driveListSafe = GetDriveList();
+            if (driveListSafe == null || driveListSafe.Count <= 0) return;
+
+            IDeviceDrive currentDeviceDrive = null;
+            IDeviceDrive previousDeviceDrive = null;
+            int channel;
+            int driveNode;
+
+            try
+            {
+                // bV2ZaxJn2t is a round-robin index into a snapshot of the list. The list can
+                // shrink between calls, so the index may be past the end here.
+                channel = driveListSafe.ElementAt(bV2ZaxJn2t).Channel;
+                driveNode = driveListSafe.ElementAt(bV2ZaxJn2t).DriveNode;
+            }
+            catch (System.Exception ex)
+            {
+                if (ex.GetType().Equals(typeof(System.ArgumentOutOfRangeException)))
+                {
+                    yAcZdaHT5B.LogError(Language.Resources.LoggingTextNavigationBarItemRestriction);
+                    // Resets the index only when it has run past the end of the list, so the next
+                    // call starts again at the first drive. No status request is made on this
+                    // call.
+                    if (bV2ZaxJn2t >= driveListSafe.Count)
+                    {
+                        bV2ZaxJn2t = 0;
+                    }
+                }
+                else if (ex.GetType().Equals(typeof(System.ArgumentNullException)))
+                {
+                    if (bV2ZaxJn2t >= driveListSafe.Count)
+                    {
+                        bV2ZaxJn2t = 0;
+                    }
+                }
+                return;
+            }
+
+            var activeDrive = EGYZ27mQ83.GetActiveDrive();
+            if (activeDrive == null) return;
+
+            // The active drive keeps its status running. The index just moves on to the next
+            // drive.
+            if (activeDrive.DriveId == channel && activeDrive.NodeId == driveNode)
+            {
+                activeDrive.Active = true;
+                bV2ZaxJn2t++;
+                if (bV2ZaxJn2t >= driveListSafe.Count)
+                {
+                    bV2ZaxJn2t = 0;
+                }
+                return;
+            }
+
+            currentDeviceDrive = EGYZ27mQ83.GetDeviceDrive(channel, driveNode);
+            if (currentDeviceDrive == null) return;
+
+            // Toggles polling for the drive at the index. A drive that is already requesting
+            // status is stopped and marked inactive, and an idle one is started.
+            if (currentDeviceDrive.IsRequestingStatus)
+            {
+                currentDeviceDrive.Active = false;
+                currentDeviceDrive.StopStatusRequest();
+            }
+            else
+            {
+                currentDeviceDrive.StartStatusRequest();
+            }
+
+            // Wraps backwards, so for index 0 the previous entry is the last one. With three
+            // drives and index 0, previousIndex is 2.
+            var previousIndex = bV2ZaxJn2t != 0 ? bV2ZaxJn2t - 1 : driveListSafe.Count - 1;
+            channel = driveListSafe.ElementAt(previousIndex).Channel;
+            driveNode = driveListSafe.ElementAt(previousIndex).DriveNode;
+            previousDeviceDrive = EGYZ27mQ83.GetDeviceDrive(channel, driveNode);
+
+            activeDrive = EGYZ27mQ83.GetActiveDrive();
+            // The previous drive's status polling is stopped only when it is not the active drive.
+            // The active drive keeps its status request running while the others are polled in
+            // turn.
+            if ((activeDrive.DriveId != channel || activeDrive.NodeId != driveNode) && previousDeviceDrive != null)
+            {
+                previousDeviceDrive.StopStatusRequest();
+                previousDeviceDrive.Active = false;
+            }
+
+            // Moves to the next drive and wraps to 0 past the end. With two drives the index goes
+            // 0, 1, 0.
+            bV2ZaxJn2t++;
+            if (bV2ZaxJn2t >= driveListSafe.Count)
+            {
+                bV2ZaxJn2t = 0;
+            }
+        }
+        #endregion
+
+        #region Private Methods
+
+        /// <summary>
+        /// Whenever the Navigation Bar menus are changed
+        /// This would fire and regenerate the menu.
+        /// </summary>
+        private void MakeNavigationItemsUseConnections()
+        {
+            var driveListSafe = GetDriveList();
+            if (driveListSafe != null && driveListSafe.Count > 0)
+            {
+                using (var drivelistSafe = driveListSafe.GetEnumerator())
+                {
+                    while (drivelistSafe.MoveNext())
+                    {
+                        var drive = drivelistSafe.Current;
+                        // Items are rebuilt from scratch each time, so removed actions do not
+                        // linger.
+                        drive.Items.Clear();
+
+                        //Prepare to merge the items;
+                        List<IDriveNavigationDriveItem> itemsToMerged = new List<IDriveNavigationDriveItem>();
+
+                        // A drive with a status message gets the restricted action set instead of
+                        // the registered one.
+                        if (string.IsNullOrEmpty(drive.Drive?.Status?.Message))
+                        {
+                            itemsToMerged = GetDriveActionsToUpdate(drive, GetRegisteredDriveActions()).OrderBy(x => x.Position).ToList();
+                        }
+                        else
+                        {
+                            itemsToMerged = GetDriveActionsToUpdate(drive, GetRestrictedDriveActions()).OrderBy(x => x.Position).ToList();
+                        }
+
+                        var serialNumber = drive.Drive.SerialNumber;
+                        var bluetoothSerialNumber = AttachedBluetoothDrive?.Drive?.SerialNumber;
+
+                        // The drive whose serial matches the attached Bluetooth drive gets only
+                        // the actions that also exist at the same Position on the Bluetooth entry.
+                        // The two entries then share each other's callbacks.
+                        if (serialNumber == bluetoothSerialNumber)
+                        {
+                            IDriveNavigationDriveItem btBluetoothCallbackitem;
+                            foreach (var child in itemsToMerged)
+                            {
+                                btBluetoothCallbackitem = AttachedBluetoothDrive.Items.FirstOrDefault(item => item.Position == child.Position);
+                                if (btBluetoothCallbackitem == null)
+                                {
+                                    continue;
+                                }
+                                child.BluetoothCallback = btBluetoothCallbackitem.BluetoothCallback;
+                                drive.Items.Add(child);
+                                btBluetoothCallbackitem.Callback = child.Callback;
+                            }
+                            continue;
+                        }
+
+                        itemsToMerged.ForEach(child => drive.Items.Add(child));
+                    }
+                }
+            }
+        }
+
+        private void OnBackupOrRestoreInProgress(BackupOrRestoreInProgressEventArgs e)
+        {
+            // The flag is set for a restore and cleared for a backup.
+            TiMZrCCNTS = e.IsBackup ? false : true;
+        }
+
+        private ObservableCollection<IDriveNavigationDrive> GetDriveList()
+        {
+            lock (fQbZWkokYu)
+            {
+                // Returns a new collection, so callers can enumerate it without holding the lock.
+                // The result is null when there is no list.
+                return sR2ZHpTFOK != null
+                ? new ObservableCollection<IDriveNavigationDrive>(sR2ZHpTFOK)
+                : null;
+            }
+        }
+
+        private IDriveNavigationDrive GetExistingDrive(int channel, int drivenode)
+        {
+            var driveListSafe = GetDriveList();
+            if (driveListSafe == null)
+            {
+                return null;
+            }
+
+            // SingleOrDefault throws if two entries share the same channel and node.
+            return driveListSafe.Where(driveList => driveList.Channel == channel
+                                                                && driveList.DriveNode == drivenode).SingleOrDefault();
+        }
+
+        /// <summary>
+        /// Get the drive by type of drives.
+        /// </summary>
+        private List<IDriveNavigationDrive> GetDrivesByType(string driveType)
+        {
+            var driveListSafe = GetDriveList();
+            if (driveListSafe == null) return new List<IDriveNavigationDrive>();
+
+            // The comparison is ordinal and case-sensitive.
+            return driveListSafe.Where(drive => drive.DriveName.Equals(driveType, StringComparison.Ordinal)).ToList();
+        }
+
+        private IDriveNavigationDriveItem GetExistingDriveNavigationDriveItem(IDriveNavigationDrive drive, string itemName)
+        {
+            // SingleOrDefault throws if two items share the same name.
+            return drive.Items.Where(item => item.Name == itemName).SingleOrDefault();
+        }
+
+        private List<IDriveNavigationDriveItem> GetDriveActionsToUpdate(IDriveNavigationDrive drive, List<RegisteredDriveAction> recordsToMerge)
+        {
+            var itemsToMerged = new List<IDriveNavigationDriveItem>();
+
+            if (recordsToMerge == null)
+            {
+                return itemsToMerged;
+            }
+
+            recordsToMerge.ForEach(registeredDriveAction =>
+            {
+                if (registeredDriveAction.IsRegisteredToAllDrives)
+                {
+                    // A drive-wide action is added once per name. Later records with the same name
+                    // are skipped.
+                    if (itemsToMerged.FirstOrDefault(item => item.Name == registeredDriveAction.DriveItemName) == null)
+                    {
+                        // Drive-wide actions apply only to DriveNavigationDrive instances, and
+                        // only when the module is visible for that drive.
+                        if (drive is DriveNavigationDrive)
+                        {
+                            if (VvYZlnBi8Z.IsModuleVisible(((DriveNavigationDrive)drive).Drive, registeredDriveAction.DriveItemId) == true)
+                            {
+                                itemsToMerged.Add(new DriveNavigationDriveItem
+                                {
+                                    Name = registeredDriveAction.DriveItemName,
+                                    Callback = registeredDriveAction.GeneralCallback,
+                                    Parent = drive,
+                                    Icon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                                    ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                                    Position = VvYZlnBi8Z.GetModulePosition(registeredDriveAction.DriveItemId)
+                                });
+                            }
+                        }
+
+                        return;
+                    }
+                }
+                else
+                {
+                    // A targeted action uses the callback of the first registration whose
+                    // DriveType matches the drive's connection type. Without such a match the
+                    // drive does not get the action.
+                    var driveToMerge = registeredDriveAction.DrivesToRegister.FirstOrDefault(driveRegistredList => driveRegistredList.DriveType == drive.ConnectionType);
+                    if (driveToMerge != null)
+                    {
+                        itemsToMerged.Add(new DriveNavigationDriveItem
+                        {
+                            Name = registeredDriveAction.DriveItemName,
+                            Callback = driveToMerge.Callback,
+                            Parent = drive,
+                            Icon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                            ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                            Position = VvYZlnBi8Z.GetModulePosition(registeredDriveAction.DriveItemId)
+                        });
+                    }
+                }
+            });
+            return itemsToMerged;
+        }
+        #endregion
+        #endregion
+
+        #region Event handlers
+        private void OnReconnectNetworkRequested(object sender, ReconnectNetworkEventArgs e)
+        {
+            // The re-browse callback is not run while lq6ZZ9Paes is set or when no event data is
+            // supplied.
+            if (lq6ZZ9Paes || e == null)
+            {
+                return;
+            }
+
+            // The callback runs synchronously on the UI thread, so this handler returns only after
+            // it has finished.
+            ThreadUtil.ExecuteInUiThreadSynchronous(() => vHpZOfRvRS(), DispatcherPriority.Normal);
+        }
+        #endregion
+    }
+}

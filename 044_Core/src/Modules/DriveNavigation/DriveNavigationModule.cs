@@ -1,0 +1,65 @@
+using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Unity;
+using Core.Lib.BaseClass;
+using Core.Lib.DriveCommands;
+using Core.Lib.Interface;
+using Core.Modules.DriveNavigation.View;
+using Core.Modules.DriveNavigation.ViewModel;
+using Core.Modules.DriveSetup;
+using Core.Services;
+
+namespace Core.Modules.DriveNavigation
+{
+    [Module(ModuleName = nameof(DriveNavigationModule))]
+    public partial class DriveNavigationModule : ModuleBase
+    {
+        public override void Initialize()
+        {
+            Container.RegisterType<IDriveNavigationView, DriveNavigationView>();
+            InitializeModule<DriveNavigationViewModel>();
+        }
+
+        /// <summary>
+        /// Returns an attached Bluetooth drive to remote mode before the manager is disposed; the
+        /// order matters because the call goes through the manager.
+        /// </summary>
+        public override void ShutDown()
+        {
+            // Null when initialization never reached the resolve, so shutdown must tolerate it.
+            if (driveNavigationManager != null)
+            {
+                if (driveNavigationManager.AttachedBluetoothDrive != null)
+                {
+                    driveNavigationManager.SetRemoteModeOnBluetoothDrive();
+                }
+                driveNavigationManager.Dispose();
+            }
+        }
+
+        protected virtual void InitializeModule<T>()
+            where T : DriveNavigationViewModel
+        {
+            // One shared manager instance; the register-callback mapping below has no lifetime
+            // manager, so it resolves a new instance each time.
+            Container.RegisterType<IDriveNavigationManager, DriveNavigationManager>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IDriveNavigationRegisterCallback, DriveNavigationManager>();
+            Container.RegisterType<IBluetoothDriveNavigationViewModel, BluetoothDriveNavigationViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IDriveNavigationViewModelAux, DriveNavigationViewModelAux>(new ContainerControlledLifetimeManager());
+
+            // Resolves the concrete type, not the interface, so this object may differ from the
+            // container-held singleton.
+            driveNavigationManager = Container.Resolve<DriveNavigationManager>();
+            // Drives are loaded before the view model is resolved, so the tree can be filled when
+            // its view is built.
+            driveNavigationManager.LoadDrivesFromOpcServer();
+
+            T viewModel = Container.Resolve<T>();
+            regionManager.Regions["ModuleTreeViewRegion"].Add(viewModel.View);
+
+            Container.RegisterInstance<IModulePresentation>(ModuleName, this);
+            // The module is registered under its name so the module service can list it and ask
+            // whether it can close.
+            ModuleStateHandlerObj.Register(ModuleName, () => SerializedState);
+        }
+    }
+}

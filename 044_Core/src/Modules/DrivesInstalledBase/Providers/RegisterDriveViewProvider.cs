@@ -1,0 +1,63 @@
+using Core.Common.UI.Views.DialogTemplates;
+using Core.Lib.Model;
+using Core.Lib.ViewModel;
+using Core.Modules.DrivesInstalledBase.FileServices;
+using Core.Modules.DrivesInstalledBase.Infrastructure;
+using Core.Modules.DrivesInstalledBase.Interfaces;
+using Core.Modules.DrivesInstalledBase.ViewsModels;
+using Core.DialogsPrism.Views.Content;
+using Core.Modules.DrivesInstalledBase.Views;
+
+namespace Core.Modules.DrivesInstalledBase.Providers
+{
+    using Core.Lib.Interface;
+    using Microsoft.Practices.Prism.Regions;
+    using Core.UserControls;
+    using Core.Modules.DrivesInstalledBase.Commands;
+
+    /// <summary>
+    /// Adds the view reference and an empty serialized state on top of RegisterDriveViewModel for
+    /// IDriveViewModel.
+    /// </summary>
+    public class RegisterDriveViewProvider : RegisterDriveViewModel, IDriveViewModel
+    {
+        public string SerializedState
+        {
+            get
+            {
+                // No state is kept, so callers always get an empty string.
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The view this model is bound to
+        /// </summary>
+        public IView View
+        {
+            get
+            {
+                return this.theview;
+            }
+        }
+
+
+        /// <summary>
+        /// Never assigned in this class, so View stays null unless a derived or base type sets it.
+        /// </summary>
+        private RegisterDriveView theview;
+
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // Drops the reference only on explicit disposal; the base cleanup below still runs
+                // in both cases.
+                if (theview != null)
+                    theview = null;
+            }
+            base.Dispose(disposing);
+        }
+    }
+}

@@ -1,0 +1,224 @@
+namespace Core.Modules.OfflineModules.OfflineDrive
+{
+    using Core.Modules.OfflineModules.OfflineDriveContainer;
+    using Core.Lib.Interface;
+
+    public partial class OfflineDriveX80 : IOpcDrive, IBaseDrive, IRadiusAuthenticatedDrive, IAuthenticatedDrive
+    {
+        private GrpIndex ParseGroupIndex(string text)
+        {
+            GrpIndex result = new GrpIndex();
+            // Group and Index start at -1 and stay -1 for any part that is missing or not an
+            // integer, so "12" parses to 12.-1 and "x.5" to -1.5.
+            result.Group = -1;
+            result.Index = -1;
+            if (string.IsNullOrEmpty(text))
+                return result;
+
+            // Split always returns at least one element, even for text with no dot.
+            string[] parts = text.Split('.');
+            if (parts.Length == 0)
+                return result;
+
+            // TryParse writes 0 into the field when it fails, so the field must be set back to -1
+            // afterwards.
+            if (!int.TryParse(parts[0], out result.Group))
+                result.Group = -1;
+            if (parts.Length < 2 || !int.TryParse(parts[1], out result.Index))
+                result.Index = -1;
+            return result;
+        }
+
+        private BSwsTsJ2CUUOTvfXsL ParseBlockMode(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return BSwsTsJ2CUUOTvfXsL.Unknown;
+            if (text == VZPKsGUxclMfyfM7N4AY(63700))
+                return BSwsTsJ2CUUOTvfXsL.First;
+            if (text == VZPKsGUxclMfyfM7N4AY(63720))
+                return BSwsTsJ2CUUOTvfXsL.Second;
+            return BSwsTsJ2CUUOTvfXsL.Unknown;
+        }
+
+        private void ParseStringEntries(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+
+            // The matched substring is removed before splitting, so it never reaches a stored
+            // entry. Empty pieces between commas are still added.
+            text = text.Replace(VZPKsGUxclMfyfM7N4AY(1752), "");
+            string[] entries = text.Split(',');
+            for (int i = 0; i < entries.Length; i++)
+            {
+                string entry = entries[i];
+                fH2Ae3DcOK.Add(entry);
+            }
+        }
+
+        private void ParseGroupIndices(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+
+            string[] entries = text.Split(';');
+            for (int i = 0; i < entries.Length; i++)
+            {
+                string entry = entries[i];
+                GrpIndex item = ParseGroupIndex(entry);
+                DeZAWyOfkK.Add(item);
+            }
+            // The list is sorted again after each call, so entries stay ordered across repeated
+            // calls.
+            DeZAWyOfkK.Sort(CompareGroupIndex);
+        }
+
+        private void ParseBlockGroupIndices(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+
+            string[] entries = text.Split(';');
+            // group and index are declared outside the loop, but every path sets them again before
+            // use, so no value carries over from one entry to the next.
+            int group = -1;
+            int index = -1;
+            for (int i = 0; i < entries.Length; i++)
+            {
+                string entry = entries[i];
+                // Empty entries, such as those from a trailing ';', are skipped here, whereas the
+                // GrpIndex parsers add them as -1.-1.
+                if (string.IsNullOrEmpty(entry))
+                    continue;
+
+                BlockGrpIndex item = new BlockGrpIndex();
+                item.Group = -1;
+                item.BlockGroup = false;
+                item.Index = -1;
+
+                string[] parts = entry.Split('.');
+                if (parts.Length == 0)
+                    continue;
+
+                if (!int.TryParse(parts[0], out group))
+                    group = -1;
+
+                // An entry whose second part equals this marker is stored as a whole block group,
+                // with Index left at -1.
+                if (parts.Length > 1 && parts[1] == VZPKsGUxclMfyfM7N4AY(62480))
+                {
+                    item.Group = group;
+                    item.BlockGroup = true;
+                }
+                else
+                {
+                    if (parts.Length < 2 || !int.TryParse(parts[1], out index))
+                        index = -1;
+                    item.Group = group;
+                    item.Index = index;
+                }
+                // Block entries keep their input order and are not sorted, unlike the other
+                // address lists.
+                pGVAK3nmt8.Add(item);
+            }
+        }
+
+        private void ParseSecondaryGroupIndices(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return;
+
+            string[] entries = text.Split(';');
+            for (int i = 0; i < entries.Length; i++)
+            {
+                string entry = entries[i];
+                GrpIndex item = ParseGroupIndex(entry);
+                LstA4pfe2j.Add(item);
+            }
+            LstA4pfe2j.Sort(CompareGroupIndex);
+        }
+
+        private static int CompareGroupIndex(GrpIndex first, GrpIndex second)
+        {
+            // Sort key is Group * 256 + Index, so the order is by group, then index, only while
+            // Index stays in 0..255; for example 3.7 gives 775 and 4.0 gives 1024. A larger index
+            // overlaps the next group, and -1 parts sort before real ones.
+            int firstKey = first.Group * 256 + first.Index;
+            int secondKey = second.Group * 256 + second.Index;
+            if (firstKey < secondKey)
+                return -1;
+            if (firstKey > secondKey)
+                return 1;
+            return 0;
+        }
+
+        private void LoadSourceParameters(ref DynamicParameterContainer container)
+        {
+            SourceParameter[] parameters = container.SourceParameters;
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                SourceParameter parameter = parameters[i];
+                sDaubQs6N1ZOnCwStM entry = new sDaubQs6N1ZOnCwStM();
+                entry.BtQ4aWRtIkF.Group = parameter.group;
+                entry.BtQ4aWRtIkF.Index = parameter.index;
+
+                string type = parameter.type;
+                // Any type text that does not match goes to Unknown instead of raising an error.
+                if (type == VZPKsGUxclMfyfM7N4AY(63730))
+                    entry.Type = M2EFn4mY3Qt6JcPBlW.First;
+                else if (type == VZPKsGUxclMfyfM7N4AY(63752))
+                    entry.Type = M2EFn4mY3Qt6JcPBlW.Second;
+                else if (type == VZPKsGUxclMfyfM7N4AY(63786))
+                    entry.Type = M2EFn4mY3Qt6JcPBlW.Third;
+                else if (type == VZPKsGUxclMfyfM7N4AY(63822))
+                    entry.Type = M2EFn4mY3Qt6JcPBlW.Fourth;
+                else if (type == VZPKsGUxclMfyfM7N4AY(63840))
+                    entry.Type = M2EFn4mY3Qt6JcPBlW.Fifth;
+                else
+                    entry.Type = M2EFn4mY3Qt6JcPBlW.Unknown;
+
+                entry.FgW4a4pknM2 = new qZj3P1iD8XNEqsrAFZ()
+                {
+                    Type = ParseDependencyType((string)O4gK5wUgBYhTtws95GFY(parameter.PreDependency)),
+                    MbR4yUZ2EDO = YGqBJ2Ug8V2NoBnEvBSY(parameter.PreDependency)
+                };
+                entry.eQW4aKoi9OW = new qZj3P1iD8XNEqsrAFZ()
+                {
+                    Type = ParseDependencyType((string)O4gK5wUgBYhTtws95GFY(parameter.PostDependency)),
+                    MbR4yUZ2EDO = YGqBJ2Ug8V2NoBnEvBSY(parameter.PostDependency)
+                };
+                entry.xCx4aeDqEbl = new iT2qpAc9V9AaN107kt()
+                {
+                    Type = ParseHandlingType((string)PKkhoeUg7eU5yePVYXCD(parameter.HandlingData)),
+                    te24yzgMVEi = qqy9scUgvZScRexdWXLx(parameter.HandlingData)
+                };
+
+                // Each parameter is stored only once. Contains decides which entries count as
+                // duplicates, and the first one seen is kept.
+                if (!aro9zn8ohF.Contains(entry))
+                    aro9zn8ohF.Add(entry);
+            }
+        }
+
+        private beWUv0hrKWHUwZ2YbM ParseHandlingType(string text)
+        {
+            // Null or unmatched text falls through to Unknown.
+            if (text == VZPKsGUxclMfyfM7N4AY(63876))
+                return beWUv0hrKWHUwZ2YbM.Third;
+            if (text == VZPKsGUxclMfyfM7N4AY(63888))
+                return beWUv0hrKWHUwZ2YbM.Second;
+            if (text == VZPKsGUxclMfyfM7N4AY(63912))
+                return beWUv0hrKWHUwZ2YbM.First;
+            return beWUv0hrKWHUwZ2YbM.Unknown;
+        }
+
+        private rDG1gQSugWVhdkWaoW ParseDependencyType(string text)
+        {
+            if (text == VZPKsGUxclMfyfM7N4AY(63928))
+                return rDG1gQSugWVhdkWaoW.First;
+            if (text == VZPKsGUxclMfyfM7N4AY(63976))
+                return rDG1gQSugWVhdkWaoW.Second;
+            return rDG1gQSugWVhdkWaoW.Unknown;
+        }
+    }
+}

@@ -1,0 +1,276 @@
+using Pritetro.Gud.Core;
+using GarrotroCommWrapper;
+using System;
+using System.Globalization;
+using System.Runtime.CompilerServices;
+using Core.Modules.FaultLogger;
+
+namespace Core.Modules.OpcServer.GarrotroComm
+{
+    public abstract partial class BaseGarrotroServer : Wrapper.ServerBase, Lib.Interface.IGarrotroServer
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal FaultLogMessageGarrotro ConvertEventLoggerItem(string driveName, int channel, int node, EventLoggerItem eventItem)
+        {
+            FaultLogMessageGarrotro result = new FaultLogMessageGarrotro();
+            result.DriveName = driveName + Constv.C_NET_DRIVE_ROW_DETAIL + channel + Constv.C_NET_DRIVE_ROW_CHANNEL + node + Constv.C_NET_DRIVE_ROW_NODE;
+            result.NotificationType = Constv.C_NET_IEC_WARNING_TEXT;
+
+            // Types 1, 4 and 7 are faults, 3 and 6 events; every other type stays a warning.
+            switch (eventItem.DataItem.eventType)
+            {
+                case 1:
+                case 4:
+                case 7:
+                    result.NotificationType = Constv.C_NET_IEC_FAULT_TEXT;
+                    break;
+                case 3:
+                case 6:
+                    result.NotificationType = Constv.C_NET_IEC_EVENT_TEXT;
+                    break;
+                default:
+                    break;
+            }
+
+            ushort state = eventItem.DataItem.state;
+            // States 2 and 3 append the suffix, which is why the text checks below also accept the
+            // *_SUFFIX_TEXT values.
+            if (state == 2 || state == 3)
+            {
+                result.NotificationType += Constv.C_NET_IEC_TYPE_SUFFIX;
+            }
+
+            DRIVE_TIME_STRUCT dts = new DRIVE_TIME_STRUCT()
+            {
+                ticks = eventItem.DataItem.timeStartEvent.ticks,
+                days = eventItem.DataItem.timeStartEvent.days
+            };
+            // Fills the calendar fields of dts from ticks and days; the DateTime constructor
+            // throws if any field is out of range.
+            YWkMnnb7IRI(ref dts);
+            DateTime eventDateTime = new DateTime(dts.year, dts.month, dts.day, dts.hour, dts.minute, dts.second, dts.millsecond);
+            result.Date = eventDateTime.ToString(@"yyyy-MM-dd HH:mm:ss");
+
+            result.LogLevel = eventItem.DataItem.code.ToString();
+
+            // formatUnit keeps the display format in its high byte; dividing by 256 drops the low
+            // byte, e.g. 0x0312 gives format 3.
+            ushort codeFormat = (ushort)(((BaseCodeEventInterface)eventItem.DataInterface.BaseCodeInterface).formatUnit / 256u);
+            uint mainCode = eventItem.DataItem.code;
+            result.PriorityLevel = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(mainCode, codeFormat, false, null);
+
+            if (eventItem.DataItem.auxCode != 0)
+            {
+                uint auxCode = eventItem.DataItem.auxCode;
+                ushort auxFormat = (ushort)(((AuxCodeEventInterface)eventItem.DataInterface.AuxCodeInterface).formatUnit / 256u);
+                result.AuxCodeText = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(auxCode, auxFormat, false, null);
+            }
+            else
+            {
+                result.AuxCodeText = "";
+            }
+
+            string instructionElementDescription = "";
+            string notificationType = result.NotificationType;
+            // An unmatched type leaves Description unset, so the appends below start from null and
+            // give just the instruction text.
+            if (notificationType == Constv.C_NET_IEC_FAULT_TEXT || notificationType == Constv.C_NET_IEC_FAULT_SUFFIX_TEXT)
+            {
+                result.Description = GetFaultText(channel, node, eventItem.DataItem.code);
+                instructionElementDescription = GetFaultTextInstruction(channel, node, eventItem.DataItem.code);
+            }
+            else if (notificationType == Constv.C_NET_IEC_WARNING_TEXT || notificationType == Constv.C_NET_IEC_WARNING_SUFFIX_TEXT)
+            {
+                result.Description = GetAlarmText(channel, node, eventItem.DataItem.code);
+                instructionElementDescription = GetAlarmTextInstruction(channel, node, eventItem.DataItem.code);
+            }
+            else if (notificationType == Constv.C_NET_IEC_EVENT_TEXT || notificationType == Constv.C_NET_IEC_EVENT_SUFFIX_TEXT)
+            {
+                result.Description = GetEventText(channel, node, eventItem.DataItem.code);
+                instructionElementDescription = GetEventTextInstruction(channel, node, eventItem.DataItem.code);
+            }
+
+            // A space goes in only when an instruction follows, so no trailing space is left.
+            if (!string.IsNullOrEmpty(instructionElementDescription))
+            {
+                result.Description += Constv.C_NET_ASCII_SPACE;
+            }
+            result.Description += instructionElementDescription;
+
+            // Event records carry no fault code or parameter text, so these are cleared.
+            result.FaultCode = "";
+            result.Descripton = null;
+
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal FaultLogMessageGarrotro ConvertFaultLoggerItem(string driveName, int channel, int node, FaultLoggerItem faultItem)
+        {
+            FaultLogMessageGarrotro result = new FaultLogMessageGarrotro();
+            result.DriveName = driveName + Constv.C_NET_DRIVE_ROW_DETAIL + channel + Constv.C_NET_DRIVE_ROW_CHANNEL + node + Constv.C_NET_DRIVE_ROW_NODE;
+            result.NotificationType = Constv.C_NET_IEC_FAULT_TEXT;
+
+            // Only state 7 marks the fault with the suffix type.
+            if (faultItem.DataItem.state == 7)
+            {
+                result.NotificationType = Constv.C_NET_IEC_FAULT_SUFFIX_TEXT;
+            }
+
+            DRIVE_TIME_STRUCT dts = new DRIVE_TIME_STRUCT()
+            {
+                ticks = faultItem.DataItem.timeStart.ticks,
+                days = faultItem.DataItem.timeStart.days
+            };
+            YWkMnnb7IRI(ref dts);
+            DateTime date = new DateTime(dts.year, dts.month, dts.day, dts.hour, dts.minute, dts.second, dts.millsecond);
+            result.Date = date.ToString(@"yyyy-MM-dd HH:mm:ss");
+
+            result.FaultCode = faultItem.DataItem.auxCode.ToString();
+            result.LogLevel = faultItem.DataItem.code.ToString();
+
+            if (faultItem.DataItem.auxCode != 0)
+            {
+                uint auxCode = faultItem.DataItem.auxCode;
+                ushort auxFormat = (ushort)(((AuxCodeInterface)faultItem.DataInterface.AuxCodeInterface).formatUnit / 256u);
+                result.AuxCodeText = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(auxCode, auxFormat, false, null);
+            }
+            else
+            {
+                result.AuxCodeText = string.Empty;
+            }
+
+            // Only the first two bytes of source are shown, in machine byte order, e.g. source
+            // 0x1234 on a little-endian machine gives "34-12".
+            result.FaultSource = BitConverter.ToString(BitConverter.GetBytes(faultItem.DataItem.source), 0, 2).ToLower(CultureInfo.InvariantCulture);
+
+            ushort codeFormat = (ushort)(((BaseCodeInterface)faultItem.DataInterface.BaseCodeInterface).formatUnit / 256u);
+            uint mainCode = faultItem.DataItem.code;
+            result.PriorityLevel = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(mainCode, codeFormat, false, null);
+
+            result.Description = GetFaultText(channel, node, faultItem.DataItem.code);
+            string instructionElementDescription = GetFaultTextInstruction(channel, node, faultItem.DataItem.code);
+            if (!string.IsNullOrEmpty(instructionElementDescription))
+            {
+                result.Description += Constv.C_NET_ASCII_SPACE;
+            }
+            result.Description += instructionElementDescription;
+
+            string dateValueForFileID = "";
+            int DPCount = faultItem.DataItem.GetDataPackageItemCount();
+            for (int i = 0; i < DPCount; i++)
+            {
+                ParameterDataItem param = (ParameterDataItem)faultItem.DataItem.GetDataPackageItem(i);
+                if (null == param)
+                {
+                    continue;
+                }
+
+                string unitText = MihMnJBYICP(channel, node, param.formatUnit);
+                double paramData = param.data;
+                string valueText = paramData.ToString();
+                int scale = param.formatUnit / 256;
+                if (scale < 10)
+                {
+                    // Scales below 10 are decimal places: the raw value is truncated to int and
+                    // divided by 10^scale, so data 1234 with scale 2 shows as 12.34.
+                    paramData = (int)param.data;
+                    paramData /= Math.Pow(10d, scale);
+                    valueText = paramData.ToString();
+                }
+                else if (scale >= 20 && scale < 24)
+                {
+                    valueText = string.Format(Constv.C_NET_PARAMETER_HEX_FORMAT, Convert.ToUInt32(paramData));
+                }
+
+                // Each parameter adds prefix, group index, value and unit in this order; the
+                // joined text ends up in Descripton, not Description.
+                dateValueForFileID = dateValueForFileID + Constv.C_NET_PARAMETER_PREFIX + param.groupIndex + Constv.C_NET_PARAMETER_SEPARATOR + valueText + Constv.C_NET_PARAMETER_SEPARATOR + unitText;
+            }
+
+            int fileRefCount = faultItem.DataItem.GetFileReferenceItemCount();
+            for (int i = 0; i < fileRefCount; i++)
+            {
+                // Cleared on every pass, so FileRef keeps only the last reference read; if the
+                // last item is null it stays null even when earlier ones were set.
+                result.FileRef = null;
+                FileReferenceDataItem fileReference = (FileReferenceDataItem)faultItem.DataItem.GetFileReferenceItem(i);
+                if (null == fileReference)
+                {
+                    continue;
+                }
+                result.FileRef = fileReference.fileRef;
+                dateValueForFileID += Constv.C_NET_FILE_REF_PREFIX;
+                dateValueForFileID += fileReference.fileRef.ToString();
+            }
+
+            result.Descripton = dateValueForFileID;
+
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void Dispose(bool disposing)
+        {
+            // The base class is disposed first, before the already-disposed check, so it runs
+            // again on every call.
+            base.Dispose(disposing);
+
+            // Repeat calls return here, so each connection is disposed at most once.
+            if (b3CMn743fJr)
+                return;
+
+            GC.SuppressFinalize(this);
+
+            if (MdFMnLu4IiW != null)
+            {
+                // ItemValueUpdater is disposed only while MdFMnLu4IiW is still set.
+                if (ItemValueUpdater != null)
+                    ItemValueUpdater.Dispose();
+
+                MdFMnLu4IiW.Dispose();
+                MdFMnLu4IiW = null;
+            }
+
+            if (DjGMnsPQe8G != null)
+            {
+                DjGMnsPQe8G.Dispose();
+                DjGMnsPQe8G = null;
+            }
+
+            // Set last, so a throw above leaves the object open to another Dispose attempt.
+            b3CMn743fJr = true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected sealed override bool SendUserAuthenticationProcessData(int channel, int driveNode, byte[] data)
+        {
+            // Nothing is sent to a drive that is not connected; both failures return false.
+            if (!DriveConnected(channel, driveNode))
+                return false;
+
+            if (data == null)
+                return false;
+
+            // Passed by ref for the call to fill in; its returned value is not used.
+            ushort passwordAge = 0xFFFF;
+            // Only a return code of 0 counts as success.
+            return MdFMnLu4IiW.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RegisterDrive(GarrotroDrive drive)
+        {
+            if (drive == null)
+                return;
+
+            // Removing first keeps the handler from being attached twice if the same drive is
+            // registered again.
+            drive.UserAuthenticationStateChanged -= DriveUserAuthenticationStateChangedHandler;
+            drive.UserAuthenticationStateChanged += DriveUserAuthenticationStateChangedHandler;
+            // The drive is added again on each call, so repeated registration gives duplicate
+            // entries.
+            QHHMnuRT2kP.Add(drive);
+        }
+    }
+}

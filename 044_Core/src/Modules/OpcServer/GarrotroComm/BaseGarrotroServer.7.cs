@@ -1,0 +1,277 @@
+using System.Collections.Generic;
+using System.Threading;
+using Core.Lib.BaseClass;
+using Core.Lib.BaseClass.Events;
+using Core.Lib.Events;
+using Core.Lib.Exception;
+using Core.Lib.Extension;
+using Core.Lib.Interface;
+using Core.Lib.Garrotro;
+using Core.Lib.Resource;
+using Core.Modules.OpcServer.Wrapper;
+using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+
+namespace Core.Modules.OpcServer.GarrotroComm
+{
+  public abstract partial class BaseGarrotroServer : ServerBase, IGarrotroServer
+  {
+        private bool ReadValueNamesAndValues(OpcParameterAddress address, out int serverHandle, out int numberOfValues)
+        {
+            // Both outputs stay -1 on every false return, so callers can't mistake a failed lookup
+            // for a real handle or count.
+            serverHandle = -1;
+            numberOfValues = -1;
+            int num;
+
+            if (address == null)
+            {
+                return false;
+            }
+
+            // A negative handle means no list is available and nothing was opened, so no cleanup
+            // is needed here.
+            num = MdFMnLu4IiW.HandleOfValueNameAndValueList(address.PlcName, address.DeviceName, address.IndexGroup);
+
+            if (num < 0)
+            {
+                return false;
+            }
+
+            int count = MdFMnLu4IiW.ErrorForValueNameAndValueList(address.PlcName, address.DeviceName, address.IndexGroup, address.IndexOffset);
+
+            // The handle from the first call is already open, so it is removed before failing to
+            // keep it from staying allocated.
+            if (count < 0)
+            {
+                MdFMnLu4IiW.RemoveAddressForServerHandle(address.PlcName, address.DeviceName, num);
+
+                return false;
+            }
+
+            serverHandle = num;
+            numberOfValues = count;
+
+            return true;
+        }
+
+        private DataItem ReadDataItem(string address)
+        {
+            OpcParameterAddress addr;
+            int serverHandle = -1;
+            int numberOfValues = -1;
+
+            addr = new OpcParameterAddress(address);
+
+            // On any failure this returns null rather than a partial item.
+            if (!ReadValueNamesAndValues(addr, out serverHandle, out numberOfValues))
+            {
+                return null;
+            }
+
+            // Any nonzero result from reading the list counts as failure.
+            if (MdFMnLu4IiW.ReadValueNameAndValueList(addr.PlcName, addr.DeviceName, serverHandle, numberOfValues) != 0)
+            {
+                return null;
+            }
+
+            return CreateDataItem(addr.PlcName, addr.DeviceName, serverHandle, numberOfValues);
+        }
+
+        private string ReadFromAdr(int serverHandle, int iA, int iB, uint _dwErrorCode)
+        {
+            uint num = 0U;
+
+            // Swaps the two low bytes of iB, so 0x1234 becomes 0x3412; bits above the low 16 of iB
+            // are dropped.
+            num += (uint)((iB & 65280) >> 8);
+            num += (uint)((iB & 255) << 8);
+
+            // The swapped value goes into the upper 16 bits of the code passed on, so iB 0x0102
+            // with _dwErrorCode 5 gives 0x02010005.
+            _dwErrorCode += num << 16;
+
+            return MdFMnLu4IiW.ReadFromAddress(serverHandle, iA, _dwErrorCode);
+        }
+
+        private string ReadFromAdrBySymbol(int serverHandle, int iA, uint index)
+        {
+            return MdFMnLu4IiW.ReadFromAddressBySymbol(serverHandle, iA, index);
+        }
+
+        private void ReadFrmAdrByValueNameTAG(DataItem dataItem, int serverHandle, int iA, int iB, int valueNamesCount)
+        {
+            int dwRes = 0;
+
+            uint[] valueIndices;
+            string[] valueNames;
+
+            if (dataItem.ValueNames == null)
+            {
+                dataItem.ValueNames = new List<ValueListItem>();
+            }
+
+            dwRes = MdFMnLu4IiW.CountValueNames(serverHandle, iA, iB, valueNamesCount);
+
+            // With zero or a negative count, no read is made and ValueNames stays as it was,
+            // possibly empty.
+            if (dwRes > 0)
+            {
+                valueIndices = new uint[dwRes];
+                valueNames = new string[dwRes];
+
+                MdFMnLu4IiW.ReadValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
+
+                // Names and indices are paired by position, so the read must fill both arrays in
+                // the same order.
+                for (int i = 0; i <= dwRes - 1; i++)
+                {
+                    var listItem = new ValueListItem();
+                    listItem.Name = valueNames[i];
+                    listItem.Value = valueIndices[i];
+
+                    dataItem.ValueNames.Add(listItem);
+                }
+            }
+        }
+
+        private bool CloseServerHandle()
+        {
+            // DjGMnsPQe8G acts as a gate: if another close already holds it, this call gives up at
+            // once instead of waiting.
+            if (!DjGMnsPQe8G.IsSet)
+            {
+                return false;
+            }
+
+            bool result;
+
+            try
+            {
+                // Held from here until finally, so a concurrent close sees the gate unset and
+                // returns false.
+                DjGMnsPQe8G.Reset();
+
+                int serverHandle = GetServerHandle();
+
+                if (serverHandle == -1)
+                {
+                    Logger.Debug("");
+                    result = false;
+                }
+                else
+                {
+                    Logger.Debug("" + serverHandle);
+
+                    int num;
+
+                    num = MdFMnLu4IiW.CloseServerHandle(serverHandle);
+                    Logger.Debug("" + num);
+
+                    if (num != 0)
+                    {
+                        // One retry only, a second after the first nonzero result; the outcome of
+                        // the second try decides the result.
+                        Thread.Sleep(1000);
+
+                        num = MdFMnLu4IiW.CloseServerHandle(serverHandle);
+                        Logger.Debug("" + num);
+                    }
+
+                    if (num == 0)
+                    {
+                        Logger.Debug("");
+                    }
+                    else
+                    {
+                        Logger.Warn("");
+                    }
+
+                    result = num == 0;
+                }
+            }
+            finally
+            {
+                // Runs on every path, including exceptions from the close call, so the gate is
+                // never left unset.
+                DjGMnsPQe8G.Set();
+            }
+
+            return result;
+        }
+
+        private void driveDataWatch_DriveNotificationReceivedHandler(DriveNotificationEventArgs notificationEventArgs)
+        {
+            PerformerUtil.Run(() =>
+              {
+                
+                Changed?.Invoke(this, new ServerItemChangedEventArgs("???"));
+
+              });
+        }
+
+        private uint ReadNotificationMessage(int serverHandle, int parameterAddress)
+        {
+            uint message = 0U;
+
+            MdFMnLu4IiW.ReadNotificationMessage(serverHandle, parameterAddress, ref message);
+            // Each read message is acknowledged at once, so a second call for the same address may
+            // not return it again.
+            MdFMnLu4IiW.AcknowledgeNotificationMessage(serverHandle, parameterAddress, message);
+
+            return message;
+        }
+
+        private PolledItemPropertyValues GetDataItemPropertyValues(string address)
+        {
+            OpcAddress opcAddress;
+
+            opcAddress = (OpcAddress)OpcAddressService.Create(address);
+
+            if (opcAddress == null)
+            {
+                Logger.Error("" + address);
+
+                return null;
+            }
+
+            // Both branches compare AddressType against the same value, so when it matches only
+            // the first branch runs.
+            if (opcAddress.AddressType == "")
+            {
+                // Values are refreshed before reading so DE, exponent and MV come from the same
+                // refresh.
+                MdFMnLu4IiW.RefreshDeviceValues(opcAddress.PlcName, opcAddress.DeviceName);
+
+                int de = (int)MdFMnLu4IiW.ReadDeValue(opcAddress.PlcName, opcAddress.DeviceName);
+                int exp = (int)MdFMnLu4IiW.ReadExponent(opcAddress.PlcName, opcAddress.DeviceName);
+                int mv = (int)MdFMnLu4IiW.ReadMvValue(opcAddress.PlcName, opcAddress.DeviceName);
+
+                var values = new PolledItemPropertyValues();
+                values.DeValue = de;
+                values.Exponent = exp;
+                values.MvValue = mv;
+
+                return values;
+            }
+
+            if (opcAddress.AddressType == "")
+            {
+                uint dE = 0, mV = 0, exponent = 0;
+                ushort decDeviceMask = 0, log10MaskX10 = 0;
+
+                // The two masks are read but not carried into the result.
+                MdFMnLu4IiW.ReadActiveReference(opcAddress.PlcName, opcAddress.DeviceName, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
+
+                var values = new PolledItemPropertyValues();
+                values.DeValue = (int)dE;
+                values.Exponent = (int)exponent;
+                values.MvValue = (int)mV;
+
+                return values;
+            }
+
+            // Any other address type gives no reference values.
+            return null;
+        }
+  }
+}

@@ -1,0 +1,28 @@
+namespace Core.Modules.OpcServer.GarrotroComm
+{
+    /// <summary>
+    /// Enumerates supported requestor types.
+    /// </summary>
+    public enum ConnectingRequestorTypeId
+    {
+        /// <summary>
+        /// IndustrialPanel is 102, not 1, because the values are the ids sent over the connection.
+        /// </summary>
+        PcTool = 0,
+        IndustrialPanel = 102,
+    }
+
+    /// <summary>
+    /// Names of items read through the connection; ModelIdSourceParameter is given as group.index.
+    /// </summary>
+    static class GarrotroConsts 
+    {                                          
+        //Id's of AP1 items (source: ACS880 MACRO Standard modbus map)
+        public const string ActiveReferenceItemName = "ActiveReference";
+        public const string ModelIdSourceParameter = "7.3";
+        public const string ActualReferenceItemName = "ActualReference";
+        public const string NumberOfFaultsItemName = "NumberOfFaults";
+        public const string CmdRefStatusItemName = "CmdRefStatus";
+        public const string ConnectionStatusItemName = "ConnStatus";
+    }
+}

@@ -1,0 +1,349 @@
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using System.Threading;
+using OpcCom;
+using UffTool;
+using System.Windows;
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+
+namespace Core.Modules.OpcServer.Wrapper
+{
+	public partial class OpcDriveACSX80 : OpcDrive
+	{
+		/// <summary>
+		/// Writes the data logger configuration.
+		/// </summary>
+		/// <param name="loggerID">The data logger ID.</param>
+		/// <param name="dlConf">The data logger configuration.</param>
+		/// <returns>Information whether the configuration is successfully applied.</returns>
+		public int WriteDataLoggerConfiguration(ushort loggerID, ref DataloggerConfiguration dlConf)
+		{
+			string text = string.Empty;
+			string value = string.Empty;
+			try
+			{
+				((OpcServer)this.server).Updater.Suspended = true;
+				Thread.Sleep(1000);
+				string countAddress = string.Format("{0}.{1}.dataLogger{2}.numberOfSignals", this.Channel, this.DriveNode, loggerID);
+				// The slot count comes from the drive, not from dlConf, and limits both loops.
+				int signalCount = (int)this.server.Read(countAddress);
+				text = string.Format("{0}.{1}.dataLogger{2}", this.Channel, this.DriveNode, loggerID);
+				this.server.Write(text + ".targetFile", dlConf.TargetFile);
+				this.server.Write(text + ".maxNumbOfSamples", dlConf.MaxNoOfSamples);
+				this.server.Write(text + ".samplingInterval", dlConf.SamplingInterval);
+				this.server.Write(text + ".trigger", dlConf.Trigger);
+				text += ".signalAddr";
+				// Clears slots from signalCount down to 0 inclusive, one more than the count, so
+				// every slot the drive reports is emptied before new addresses are written.
+				for (int i = signalCount; i >= 0; i--)
+				{
+					value = "";
+					this.server.Write(text + "{ci=" + i.ToString("D"), value);
+				}
+				// Only the first signalCount entries of the signal table are written; extra
+				// entries are dropped and missing ones leave their slots empty.
+				for (int num6 = 0; num6 < signalCount; num6++)
+				{
+					if (num6 >= dlConf.SignalTable.Count)
+					{
+						continue;
+					}
+					DataLoggerSignal signal = dlConf.SignalTable[num6];
+					if (signal.Type == 1U)
+					{
+						// Type 1 splits the id into high and low bytes, e.g. 0x0203 (515) gives
+						// h=2, l=3. Bits above 16 end up in h.
+						uint value2 = signal.Id / 256U;
+						uint value3 = signal.Id & 255U;
+						value = "{h=" + value2.ToString() + ", l=" + value3.ToString();
+					}
+					else if (signal.Type == 2U)
+					{
+						// Type 2 splits off the top 8 bits as the group and keeps the lower 24
+						// bits, e.g. 0x05000010 gives g=5, l=16.
+						uint value4 = signal.Id >> 24;
+						uint value5 = signal.Id & 16777215U;
+						value = "{g=" + value4.ToString() + ", l=" + value5.ToString();
+					}
+					else
+					{
+						// Signals of any other type are skipped, so their slot stays empty after
+						// the clearing loop.
+						continue;
+					}
+					this.server.Write(text + "{ci=" + num6.ToString("D"), value);
+				}
+			}
+			catch (Exception ex)
+			{
+				((OpcServer)this.server).Updater.Suspended = false;
+				this.Logger.Error(string.Format("(DCP) {0}", ex.ToString()));
+				return -1;
+			}
+			((OpcServer)this.server).Updater.Suspended = false;
+			return 0;
+		}
+
+		/// <summary>
+		/// Writes the trigger settings.
+		/// </summary>
+		/// <param name="triggerID">The trigger id.</param>
+		/// <param name="settings">The trigger settings.</param>
+		/// <returns>Information whether the settings are successfully applied.</returns>
+		public int WriteTriggerSettings(ushort triggerID, ref TriggerSettings settings)
+		{
+			int num = 0;
+			string root = string.Format("{0}.{1}", this.Channel, this.DriveNode);
+			string text = root + string.Format(".trigger{0}.preTrigger", triggerID);
+			string text2 = root + string.Format(".trigger{0}.direction", triggerID);
+			string text3 = root + string.Format(".trigger{0}.levelData{{dsi={1}}}", triggerID, 0);
+			string text4 = root + string.Format(".trigger{0}.tolerance{{dsi={1}}}", triggerID, 0);
+			string text5 = root + string.Format(".trigger{0}.triggerSignalAddress{{dsi={1}}}", triggerID, 0);
+			string text6 = root + string.Format(".trigger{0}.lessThan", triggerID);
+			string text7 = root + string.Format(".trigger{0}.equalTo", triggerID);
+			string text8 = root + string.Format(".trigger{0}.greaterThan", triggerID);
+			string text9 = root + string.Format(".trigger{0}.functionCode", triggerID);
+			this.server.Write(text9, (uint)settings.FunctionCode);
+			this.server.Write(text, settings.PreTrigger);
+			this.server.Write(text2, settings.Direction);
+			bool[] array = new bool[3];
+			// Condition indexes lessThan, equalTo and greaterThan. A value above 2 throws, because
+			// this method has no catch.
+			array[(int)settings.Condition] = true;
+			TriggerType triggerType = settings.FunctionCode;
+			// Signal address, level and tolerance are only written for level and edge triggers.
+			// Other function codes only get the comparison flags.
+			if (triggerType == TriggerType.Level || triggerType == TriggerType.Edge || triggerType == TriggerType.LevelOneDataset)
+			{
+				string text10;
+				if (settings.SignalType != 1U)
+				{
+					text10 = "";
+				}
+				else
+				{
+					uint num2 = settings.DataSetIndex / 256U;
+					uint num3 = settings.DataSetIndex & 255U;
+					text10 = string.Format("{{h={0}, l={1}}}", num2, num3);
+				}
+				// If the signal address write fails, level and tolerance are skipped. The flag
+				// writes below still run, and the result is -1 whatever they return.
+				if (this.server.Write(text5, text10) != 0)
+				{
+					num = -1;
+				}
+				else
+				{
+					// Only the tolerance write result is added to num; the level write result is
+					// not checked.
+					this.server.Write(text3, settings.Level);
+					num += this.server.Write(text4, settings.Tolerance);
+				}
+			}
+			num += this.server.Write(text6, array[0]);
+			num += this.server.Write(text7, array[1]);
+			num += this.server.Write(text8, array[2]);
+			if (num == 0)
+			{
+				return 0;
+			}
+			return -1;
+		}
+		
+		/// <summary>
+		/// Write a parameter.
+		/// </summary>
+		/// <param name="item">The parameter.</param>
+		/// <param name="value">The value.</param>
+		/// <param name="actualValue">the actual value of the parameter</param>
+		/// <returns>Information whether the parameter is successfully written.</returns>
+		public override ParameterWriteResult WriteValue(IDataItem item, object value, out object actualValue)
+		{
+			ParameterWriteResult result;
+			try
+			{
+				string key = (string)item.OpcAddress;
+				if (item.Type == ItemType.PARAMETER)
+				{
+					double num = 0.0;
+					uint num2;
+					long num3;
+					// Status bit 4 marks unsigned integer parameters. The value is sent as a
+					// double through its signed 32-bit form, so 4294967295 is sent as -1.0.
+					if ((item.StatusWord & 4U) != 0U)
+					{
+						try
+						{
+							num2 = Convert.ToUInt32(value);
+						}
+						catch
+						{
+							num2 = (uint)value;
+						}
+						num3 = (long)((int)num2);
+						num = (double)num3;
+					}
+					else
+					{
+						try
+						{
+							num = Convert.ToDouble(value);
+						}
+						catch (Exception ex)
+						{
+							this.Logger.Error(string.Concat(new string[]
+							{
+								"(DCP) Error converting ",
+								value.ToString(),
+								" to Double: ",
+								ex.Message
+							}));
+							actualValue = null;
+							return ParameterWriteResult.FAILED;
+						}
+					}
+					if (!this.MMOMD2EUdkl.WriteValue(key, num, OPC_COM_VARENUM.VT_R8))
+					{
+						actualValue = null;
+						result = ParameterWriteResult.FAILED;
+					}
+					else
+					{
+						object obj;
+						// The value is read back after writing, so actualValue is what the drive
+						// holds, which may differ from the requested value.
+						if (!this.MMOMD2EUdkl.ReadValue(key, out obj, OPC_COM_VARENUM.VT_R8))
+						{
+							actualValue = null;
+							result = ParameterWriteResult.FAILED;
+						}
+						else
+						{
+							if ((item.StatusWord & 4U) != 0U)
+							{
+								try
+								{
+									num3 = Convert.ToInt64(obj);
+								}
+								catch (Exception ex2)
+								{
+									this.Logger.Error("(DCP) Error converting read value: " + ex2.Message);
+									num3 = 0L;
+								}
+								// Converts the read-back value back to uint, so -1.0 from the
+								// drive becomes 4294967295 again. A failed conversion gives 0.
+								num2 = (uint)num3;
+								actualValue = num2;
+							}
+							else
+							{
+								actualValue = obj;
+							}
+							result = ParameterWriteResult.SUCCEEDED;
+						}
+					}
+				}
+				else
+				{
+					result = base.WriteValue(item, value, out actualValue);
+				}
+			}
+			catch (Exception ex3)
+			{
+				this.Logger.Error("(DCP) WriteValue failed: " + ex3.ToString());
+				UffMessageBox.Show("ACSX80 WriteValue error: ", "OpcDriveACSX80", MessageBoxButton.OK, MessageBoxImage.Hand);
+				actualValue = null;
+				result = ParameterWriteResult.FAILED;
+			}
+			return result;
+		}
+		
+		/// <summary>
+		/// Write value in requried format
+		/// </summary>
+		/// <param name="opcAddress">Opc address to write.</param>
+		/// <param name="value">Value for writing.</param>
+		/// <param name="format">Format of the value.</param>
+		/// <returns>Boolean for successfull writing.</returns>
+		public bool WriteValueInFormat(string opcAddress, object value, OPC_COM_VARENUM format)
+		{
+			return this.MMOMD2EUdkl.WriteValue(opcAddress, value, format);
+		}
+		
+		protected override IEnumerable<IDriveParameterGroup> GetGroups()
+		{
+			// Returns null rather than an empty list when there is no DCPGroup node.
+			IList<IOpcGroup> children = base.OpcGroups.GetChild("DCPGroup")?.Children;
+			if (children == null)
+			{
+				return null;
+			}
+			return from g in children
+			select this.CreateGroupAdapter(g);
+		}
+		
+		protected void ReOpenDCP()
+		{
+			if (this.server == null)
+			{
+				return;
+			}
+			try
+			{
+				this.OpenDCP();
+				// Reading driveName confirms the DCP loaded. If it fails, a reload is requested
+				// and the read is tried again once, after 20 ms.
+				_ = (uint)this.server.Read(this.GetDriveAddress() + "{dn=5} driveName");
+			}
+			catch
+			{
+				try
+				{
+					this.server.SetValue(this.GetDriveAddress() + "{dn=5} reLoadDCP", 1);
+					Thread.Sleep(20);
+					_ = (uint)this.server.Read(this.GetDriveAddress() + "{dn=5} driveName");
+				}
+				catch
+				{
+					throw new Exception("DCP not loaded from the drive!");
+				}
+			}
+		}
+		
+		protected override void SetItemsToUpdate()
+		{
+			this.AddDcpItemsToUpdate();
+		}
+		
+		private static int CompareDatesDescending(object first, object second)
+		{
+			if (first == null)
+			{
+				// Nulls sort before any value, and two nulls are equal.
+				return (second == null) ? 0 : (-1);
+			}
+			if (second == null)
+			{
+				return 1;
+			}
+			string text = first.ToString();
+			string text2 = second.ToString();
+			try
+			{
+				DateTime dateTime = DateTime.ParseExact(text, "dd.MM.yyyy HH:mm:ss", null);
+				DateTime dateTime2 = DateTime.ParseExact(text2, "dd.MM.yyyy HH:mm:ss", null);
+				// The arguments are compared in reverse order, so later dates come first. If
+				// either string fails to parse, both are compared as plain strings in ascending
+				// order.
+				return dateTime2.CompareTo(dateTime);
+			}
+			catch
+			{
+				return string.Compare(first.ToString(), second.ToString());
+			}
+		}
+	}
+}

@@ -1,0 +1,107 @@
+using Core.Lib.Interface;
+using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
+
+namespace Core.Modules.OpcServer.Wrapper
+{
+    public partial class OpcDriveACSX80 : OpcDrive
+    {
+        private void RefreshDriveGroups()
+        {
+            // Nothing is refreshed while DriveChanged is set, so parameter groups stay as they
+            // were until a later call finds it cleared.
+            if (DriveChanged)
+            {
+                return;
+            }
+
+            string address = GetDriveAddress() + (string)btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(161022);
+            // The value 3 is written to the drive before the groups are rebuilt below.
+            uint language = 3u;
+            ((IOpcServer)server).WriteValueOnly(address, language);
+
+            OUmgZ8sJdUL0PU4LkUqf(OpcGroups);
+            QF0YaJsJA4DROHfrQVp3(this, Au9eFbsfOJfR4AXwT8Dm(J26G3Vsfui9BxyJNihys()));
+
+            // The parameter source may not exist yet; the rebuilt groups then reach no browser
+            // until the next refresh.
+            if (driveParameterSource != null)
+            {
+                driveParameterSource.SetGroups(GetGroups());
+            }
+        }
+
+        /// <summary>
+        /// Only non-null items are queued, in this fixed order; nothing checks whether an item is
+        /// already in ItemsToUpdate.
+        /// </summary>
+        private void AddItemsToUpdate()
+        {
+            if (ConnectionDataItem != null)
+            {
+                // With caching off, every poll reads the connection value from the server.
+                ConnectionDataItem.IsCached = false;
+                ItemsToUpdate.Add((IDataItem)ConnectionDataItem);
+            }
+
+            if (ntAMDCVxmQU() != null)
+            {
+                ABDiR9sJ0cCEFfSy0Or0(ntAMDCVxmQU(), false);
+                fN6aKusJGCwjToosW4yk(ntAMDCVxmQU(), true);
+                ItemsToUpdate.Add(ntAMDCVxmQU());
+            }
+
+            if (FWOMDfZCgtJ() != null)
+            {
+                ItemsToUpdate.Add(FWOMDfZCgtJ());
+            }
+
+            if (LastFaultTimeItem != null)
+            {
+                ItemsToUpdate.Add(LastFaultTimeItem);
+            }
+
+            if (AlTMDLcKAwu() != null)
+            {
+                ItemsToUpdate.Add(AlTMDLcKAwu());
+            }
+
+            if (ActiveReferenceDataItem != null)
+            {
+                // The active reference is queued with OnLine cleared.
+                ActiveReferenceDataItem.OnLine = false;
+                ItemsToUpdate.Add(ActiveReferenceDataItem);
+            }
+
+            if (ActualReferenceDataItem != null)
+            {
+                ABDiR9sJ0cCEFfSy0Or0(ActualReferenceDataItem, false);
+                AEPu3xsJ33sDOM4rRxpU(ActualReferenceDataItem, true);
+                ItemsToUpdate.Add(ActualReferenceDataItem);
+            }
+
+            if (FaultDataItem != null)
+            {
+                ItemsToUpdate.Add(FaultDataItem);
+            }
+        }
+
+        private void UpdateLastFaultTime()
+        {
+            if (mpaMDzOQqDg == null)
+            {
+                return;
+            }
+
+            // A synchronous read on the calling thread; its result goes to the item without
+            // checks.
+            object value = ((IServer)server).ReadValue(mpaMDzOQqDg.OpcAddress);
+            mpaMDzOQqDg.UpdateValue(value);
+        }
+
+        private IDriveParameterGroup CreateParameterGroup(IOpcGroup group)
+        {
+            // The adapter gets the current driveParameterSource, which may be null.
+            return new OpcParameterGroupAdapterACSX80(group, driveParameterSource);
+        }
+    }
+}

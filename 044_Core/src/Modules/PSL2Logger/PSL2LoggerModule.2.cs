@@ -1,0 +1,60 @@
+using System.Timers;
+using Core.Lib.BaseClass;
+using Core.Lib.Enums;
+using Core.Lib.Events;
+using Core.Lib.Interface;
+using Core.Lib.Threading;
+using Core.Lib.ViewModel;
+using Core.UserControls;
+using Core.UserControls.Dialogs;
+using Core.Utils;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Unity;
+
+namespace Core.Modules.PSL2Logger
+{
+    // ReSharper disable once ClassNeverInstantiated.Global
+    [Module(ModuleName = MODULE_NAME)]
+    public class PSL2LoggerModule : ModuleBase
+    {
+        private const string MODULE_NAME = nameof(PSL2LoggerModule);
+
+        #region Methods
+
+        public PSL2LoggerModule()
+        {
+            ModuleName = MODULE_NAME;
+        }
+
+        /// <summary>
+        /// Builds a new dialog on every call, with its dependencies resolved from the container at
+        /// that moment.
+        /// </summary>
+        private void RunPSL2Logger()
+        {
+            var dialog = new PSL2LoggerDialog(
+                ParentRegionName,
+                this,
+                Container.Resolve<IDispatcherProxy>(),
+                Container.Resolve<ILocalizationProvider>(),
+                Container.Resolve<ICustomLogger>());
+            // The size is set before CreateCustomWindow so the window is created at 550 by 500.
+            dialog.DialogWidth = 550;
+            dialog.DialogHeight = 500;
+            // Form data is published under this module's name before the window exists.
+            EventAggregator.PublishFormData(ModuleName);
+            dialog.CreateCustomWindow();
+        }
+
+        /// <summary>
+        /// The command parameter is ignored; every invocation opens a new dialog.
+        /// </summary>
+        private void ExecuteRunPSL2Logger(object parameter)
+        {
+            RunPSL2Logger();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,155 @@
+using System.Runtime.CompilerServices;
+using Core.Lib.BaseClass;
+
+namespace Core.Modules.ParameterBrowser
+{
+    /// <summary>
+    /// Packed layout: bits 0-7 parameter, 8-15 group, 16-20 bit, bit 22 marks an integer constant,
+    /// bit 23 is read by ToString as the TRUE/FALSE prefix.
+    /// </summary>
+    public class BitPointerACS800 : BitPointer
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public BitPointerACS800()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public BitPointerACS800(uint value)
+        {
+            base.Value = value;
+
+            // Bit 22 (0x400000) alone decides the kind: clear means a parameter bit pointer, set
+            // means an integer constant.
+            if ((value & 4194304u) == 0)
+            {
+                base.PointerType = BitPointerType.ParameterBitPointer;
+            }
+            else
+            {
+                base.PointerType = BitPointerType.IntegerConstant;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string ToString()
+        {
+            string text = string.Empty;
+            if (base.PointerType == BitPointerType.IntegerConstant)
+            {
+                // The low 16 bits are shown signed, so 0xFFFF prints as B-1.
+                text = string.Format("B{0}", (short)(base.Value & 0xFFFF));
+            }
+            else
+            {
+                // Bit 23 picks the prefix; field bits are still printed, e.g. 0x800105 gives
+                // TRUE/G1.P5.B0.
+                if ((base.Value & 0x800000) != 0)
+                {
+                    text = "TRUE";
+                }
+                else
+                {
+                    text = "FALSE";
+                }
+
+                text += string.Format("/G{0}.P{1}.B{2}", GroupIndex, ParameterIndex, BitIndex);
+            }
+
+            return text;
+        }
+
+        public override bool BooleanValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return false;
+            }
+        }
+
+        public override int ConstantValue
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                // Sign-extends the low 16 bits, so 0x40FFFE reads as -2.
+                return (short)((uint)base.Value & 0xFFFFu);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // A negative value sets every high bit, including the field bits, so the stored
+                // word keeps them beyond bit 22.
+                base.Value = (uint)((int)value | 0x400000);
+                base.PointerType = BitPointerType.IntegerConstant;
+            }
+        }
+
+        public override int BitIndex
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return ((int)base.Value & 0x1F0000) >> 16;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Only five bits are kept, so bit 32 wraps to 0 and 33 to 1.
+                uint num = (uint)(value << 16) & 0x1F0000u;
+                uint num2 = base.Value & 0xFFE0FFFFu;
+                base.Value = (num2 | num);
+            }
+        }
+
+        public override int GroupIndex
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return ((int)base.Value >> 8) & 0xFF;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Values over 255 are truncated to their low byte; 256 stores as group 0.
+                uint num = (uint)(value << 8) & 0xFF00u;
+                uint num2 = base.Value & 0xFFFF00FFu;
+                base.Value = (num2 | num);
+            }
+        }
+
+        public override int ParameterIndex
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return (int)base.Value & 0xFF;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                uint num = (uint)(value & 0xFF);
+                uint num2 = base.Value & 0xFFFFFF00u;
+                base.Value = (num2 | num);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber)
+        {
+            // Bit 22 is not cleared here, so a value that was a constant still decodes as a
+            // constant when rebuilt from Value.
+            this.GroupIndex = groupIndex;
+            this.ParameterIndex = parameterIndex;
+            this.BitIndex = bitNumber;
+            base.PointerType = BitPointerType.ParameterBitPointer;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void SetParameterBooleanValue(bool booleanValue)
+        {
+        }
+    }
+}

@@ -1,0 +1,297 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Markup;
+using Core.Lib.BaseClass;
+using Core.Lib.Events;
+using Core.Lib.Extensions;
+using Core.Lib.Interface;
+using Core.Modules.ParameterBrowser.Grid;
+using Core.Modules.ParameterBrowser.UserSets;
+using Core.Modules.ParameterBrowser.ViewModel;
+using Core.UserControls;
+using Core.UserControls.Dialogs;
+using Core.Utilities;
+using Microsoft.Practices.Prism.Commands;
+using Constants = Core.Model.Constants;
+using Button = System.Windows.Controls.Button;
+using DataGridColumn = System.Windows.Controls.DataGridColumn;
+using DataGridRow = System.Windows.Controls.DataGridRow;
+using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
+using MenuItem = System.Windows.Controls.MenuItem;
+using Style = System.Windows.Style;
+using UserControl = System.Windows.Controls.UserControl;
+
+namespace Core.Modules.ParameterBrowser.Views
+{
+    public partial class ParameterBrowserView_V2 : ViewControl, IParameterBrowserView
+    {
+        #region Action Handlers
+
+        /// <summary>
+        /// Only a Button sender is handled, and nothing happens when no export handler is
+        /// subscribed.
+        /// </summary>
+        private void btnExcelExport_Click(object sender, RoutedEventArgs e)
+        {
+            if (sender is not Button)
+            {
+                return;
+            }
+
+            if (DaTfQ7QAIm == null)
+            {
+                return;
+            }
+
+            // The wait cursor covers collecting the checked items and running every export handler
+            // synchronously.
+            Cursor = Cursors.Wait;
+            var parameters = GetCheckedBrowserParameterItems();
+            DaTfQ7QAIm.Invoke(this, new ParameterEventArgs() { Parameters = parameters });
+            Cursor = Cursors.Arrow;
+        }
+
+        private void Control_Unloaded(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void mnuSelectColumns_Loaded(object a, RoutedEventArgs b)
+        {
+            // The sender must be a MenuItem, or this cast throws.
+            var menuItem = (MenuItem)a;
+            if (headerGrid != null)
+            {
+                // Every grid column must derive from DataGridTextColumn, or the cast below throws
+                // InvalidCastException before the type filter runs.
+                foreach (var column in headerGrid.Columns)
+                {
+                    var columnAsTextColumn = (DataGridTextColumn)column;
+                    // This compares exact runtime types, so a subclass of one of these four column
+                    // types is skipped.
+                    var columnType = columnAsTextColumn.GetType();
+                    if (columnType != typeof(ExtDataGridColumn)
+                        && columnType != typeof(ValueColumn)
+                        && columnType != typeof(OfflineValueColumn)
+                        && columnType != typeof(UserSetValueColumn))
+                    {
+                        continue;
+                    }
+
+                    var extCol = (ExtDataGridColumn)columnAsTextColumn;
+                    // Headers are compared as objects, so a column matches only when ExtHeader is
+                    // the same reference, or a type with overloaded equality, as the menu entry's
+                    // header.
+                    if (extCol.ExtHeader != menuItem.Header)
+                    {
+                        continue;
+                    }
+
+                    if (menuItem.IsChecked)
+                    {
+                        columnAsTextColumn.Visibility = Visibility.Visible;
+                        // Showing a column puts back its stored ExtWidth. Hiding it leaves the
+                        // width unchanged.
+                        columnAsTextColumn.Width = extCol.ExtWidth;
+                    }
+                    else
+                    {
+                        columnAsTextColumn.Visibility = Visibility.Collapsed;
+                    }
+
+                    // The new state is saved under the column's Header, which must be a string or
+                    // this cast throws.
+                    SaveColumnVisibility((string)extCol.Header, extCol.Visibility);
+                }
+            }
+
+            // This runs even when headerGrid is null, so both helpers receive the null grid.
+            ColumnSelectVisibility(headerGrid, GetNameColumnVisibility(headerGrid));
+        }
+
+        private void mnuUserSets_Click(object a, RoutedEventArgs b)
+        {
+            if (!(a is MenuItem))
+            {
+                return;
+            }
+
+            // The method does nothing until the grid has an items source.
+            if (headerGrid.ItemsSource == null)
+            {
+                return;
+            }
+
+            // Pending parameters are raised for saving before the user-set columns are shown or
+            // hidden.
+            RequestSaveAsDrivePending();
+            SetUserSetColumnsVisibility(_DetermineUserSetsExistAtAnyDrivePosition());
+        }
+
+        private void SelectCheckboxesOnParameters(List<BrowserParameterItem> parameters)
+        {
+            // ToList takes a snapshot, so changes to the view model's collection during the loop
+            // do not affect it. If the view model or its Parameters is null, the grid's
+            // BrowserParameterItem rows are used instead.
+            IEnumerable<BrowserParameterItem> viewModelParameters = GetViewModel()?.Parameters?.ToList();
+            foreach (var headerParameter in viewModelParameters ?? headerGrid.Items.OfType<BrowserParameterItem>())
+            {
+                SelectCheckboxesOnParameters(parameters, headerParameter, IsSameParameter);
+            }
+        }
+
+        private bool _DetermineUserSetsExistAtAnyDrivePosition()
+        {
+            if (string.IsNullOrEmpty(typeof(List<ParameterBaseDTO>).FullName))
+            {
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        private void OnCopyParametersToUserSetsDrive_ClickDirectly(object a, RoutedEventArgs b)
+        {
+            var dialog = new CopyOffineParameters();
+            // The copy event is raised only when the dialog reports success.
+            if (!dialog.CreateCustomWindow(null, true, true))
+            {
+                return;
+            }
+
+            F26f8mkS6c?.Invoke(this, new EventArgs());
+        }
+
+        private void Header_PreviewMouseLeftButtonDown(object a, MouseButtonEventArgs b)
+        {
+            try
+            {
+                // The grid's Ctrl+C and Ctrl+V bindings only fire while focus is inside
+                // headerGrid, so a header click moves focus there first.
+                headerGrid.Focus();
+            }
+            catch (Exception e)
+            {
+                ixHv2NvJLh.LogError(CommonStrings.Method_HeaderMouseDown + GeneralUtilities.CreateMessageAndLog(e));
+            }
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void RequestSaveAsDrivePending()
+        {
+            var parameters = GetSelectedParameters();
+            // With no selected parameters, no save event is raised.
+            if (parameters.Count > 0)
+            {
+                NNofnFqBHE?.Invoke(this, new ParameterEventArgs() { Parameters = parameters });
+            }
+        }
+
+        private void InitializeClipboardCommands()
+        {
+            var copyCommand = new DelegateCommand<object>(ExecuteCopy);
+            copyCommand.IsActive = true;
+            KXWvHcIL7k = copyCommand;
+
+            // Copy is bound only on the grid, so Ctrl+C does nothing while focus is outside it.
+            var ctrlCInputBinding = new InputBinding(KXWvHcIL7k, new KeyGesture(Key.C, ModifierKeys.Control));
+            headerGrid.InputBindings.Add(ctrlCInputBinding);
+
+            var pasteCommand = new DelegateCommand<object>(ExecutePaste);
+            pasteCommand.IsActive = true;
+            ARlvZAnVtr = pasteCommand;
+
+            var ctrlVInputBinding = new InputBinding(ARlvZAnVtr, new KeyGesture(Key.V, ModifierKeys.Control));
+            headerGrid.InputBindings.Add(ctrlVInputBinding);
+            // Paste is bound on both the grid and the whole view, so Ctrl+V also works when focus
+            // is elsewhere in the view.
+            InputBindings.Add(ctrlVInputBinding);
+        }
+
+        private void CreateColumnsForBrowser()
+        {
+            // Clearing first lets this method run again without adding the columns twice.
+            headerGrid.Columns.Clear();
+
+            // Each key must exist in this control's Resources, or the style lookup fails.
+            var columnHeaderStyle = (Style)Resources["ColumnHeaderStyle"];
+            var indexStyle = (Style)Resources["CellTextRightAlignStyle"];
+            var nameStyle = (Style)Resources["ColumnHeaderLeftAlignStyle"];
+            var cellStyle = (Style)Resources["CellStyleRightAlign"];
+            var userSetCellStyle = (Style)Resources["UserSetCellStyle"];
+            var unitStyle = (Style)Resources["ColumnHeaderCenterAlignStyle"];
+            var style = (Style)Resources["ColumnHeaderRightAlignStyle"];
+            var defaultStyle = (Style)Resources["DefaultCellStyle"];
+            var fillStyle = (Style)Resources["FillColumnStyle"];
+
+            // Column - Expander
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_expander, BaseParameterBrowserViewModel.ColumnExpanderId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnExpanderId), 25, GetColumnWidth(BaseParameterBrowserViewModel.ColumnExpanderId), columnHeaderStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnExpanderId, HorizontalAlignment.Left));
+
+            // Column - Index
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_index, BaseParameterBrowserViewModel.ColumnIndexId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnIndexId), 45, GetColumnWidth(BaseParameterBrowserViewModel.ColumnIndexId), indexStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnIndexId, HorizontalAlignment.Left));
+
+            // Column - Name
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_name, BaseParameterBrowserViewModel.ColumnNameId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnNameId), 160, GetColumnWidth(BaseParameterBrowserViewModel.ColumnNameId), nameStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnNameId, HorizontalAlignment.Left));
+
+            // Column - Current DriveParameter Value
+            var column = (ValueColumn)cSEvWEGl9K.CreateParameterValueColumn(UI.column_value, BaseParameterBrowserViewModel.ColumnValueId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnValueId), 120, GetColumnWidth(BaseParameterBrowserViewModel.ColumnValueId), cellStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnValueId);
+            // The order of the Add calls is the left-to-right display order.
+            headerGrid.Columns.Add(column);
+            // The current value column and the user-set columns are also tracked in FUpvlPNmPf,
+            // while the offline column is not.
+            FUpvlPNmPf.Add(column);
+
+            // UserSet Columns - DriveParameter Values
+            IEnumerable<ValueColumn> paramUserSetColumns = null;
+            var viewModel = GetViewModel();
+            if (viewModel != null)
+            {
+                var userSetViewModelRetriever = viewModel.UserSetViewModel;
+                if (userSetViewModelRetriever != null)
+                {
+                    // No user-set columns are added when either the view model or its
+                    // UserSetViewModel is null.
+                    paramUserSetColumns = userSetViewModelRetriever.GetUserSetColumns(120, userSetCellStyle);
+                }
+            }
+
+            if (paramUserSetColumns != null)
+            {
+                LINQExtensions.AddRange(headerGrid.Columns, paramUserSetColumns);
+                FUpvlPNmPf.AddRange(paramUserSetColumns);
+            }
+
+            // Column - Offline value
+            if (IsOfflineValueColumnVisible)
+            {
+                // The offline column exists only when IsOfflineValueColumnVisible is true at build
+                // time. Changing that flag later needs a rebuild of the columns.
+                headerGrid.Columns.Add(cSEvWEGl9K.CreateOfflineColumn(UI.offline, BaseParameterBrowserViewModel.ColumnOfflineValueId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnOfflineValueId), 105, GetColumnWidth(BaseParameterBrowserViewModel.ColumnOfflineValueId), cellStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnOfflineValueId));
+            }
+
+            // Column - Unit
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_unit, BaseParameterBrowserViewModel.ColumnUnitId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnUnitId), 50, GetColumnWidth(BaseParameterBrowserViewModel.ColumnUnitId), unitStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnUnitId, HorizontalAlignment.Center));
+
+            // Column - min
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_min, BaseParameterBrowserViewModel.ColumnMinId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnMinId), 60, GetColumnWidth(BaseParameterBrowserViewModel.ColumnMinId), style, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnMinId, HorizontalAlignment.Right));
+
+            // Column - max
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_max, BaseParameterBrowserViewModel.ColumnMaxId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnMaxId), 60, GetColumnWidth(BaseParameterBrowserViewModel.ColumnMaxId), style, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnMaxId, HorizontalAlignment.Right));
+
+            // Column - Default
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.default_to_uppercase, BaseParameterBrowserViewModel.ColumnDefaultId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnDefaultId), 105, GetColumnWidth(BaseParameterBrowserViewModel.ColumnDefaultId), defaultStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnDefaultId, HorizontalAlignment.Right));
+
+            // Column - Fill
+            headerGrid.Columns.Add(cSEvWEGl9K.CreateFillColumn("FillColumn", 1, Visibility.Visible, fillStyle));
+        }
+
+        #endregion
+    }
+}

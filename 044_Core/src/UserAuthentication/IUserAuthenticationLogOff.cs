@@ -1,0 +1,10 @@
+namespace Core.UserAuthentication
+{
+    /// <summary>
+    /// Ends the current user session.
+    /// </summary>
+    public interface IUserAuthenticationLogOff
+    {
+        void LogOff();
+    }
+}

@@ -1,0 +1,15 @@
+namespace Core.UserControls.Dialogs
+{
+    /// <summary>
+    /// The choice made in the connection dialog; Undefined means none yet.
+    /// </summary>
+    public enum ConnectionEnum
+    {
+        Undefined,
+        Connect,
+        Demo,
+        Close,
+        Offline,
+        OfflineVirtualDrives
+    }
+}

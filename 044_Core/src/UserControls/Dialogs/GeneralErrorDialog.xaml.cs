@@ -1,0 +1,18 @@
+using System.Windows;
+
+namespace Core.UserControls.Dialogs
+{
+	public partial class GeneralErrorDialog : ModalDialogControl
+	{
+		private readonly Lib.Localization.LocalizationProvider loc;
+
+		private void Initialize()
+		{
+			// Initializes the provider before the alarm text is looked up.
+			loc.Initialize(Utils.InstanceContainer.EventAggregator, this);
+
+			// Friendly error message explanation
+			tbMessage.Text = (string)loc.GetTranslation("#Dialog.MotorRunning.GeneralAlarmMessage");
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Core.UserControls.Dialogs
+{
+    public partial class StatusListDialog : ModalDialogControl
+    {
+    }
+}

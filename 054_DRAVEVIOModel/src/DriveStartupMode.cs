@@ -1,0 +1,31 @@
+using System.Xml.Serialization;
+
+namespace DRAVEVIO.Model
+{
+    /// <summary>
+    /// The startup mode of the drive
+    /// </summary>
+    public enum DriveStartupMode
+    {
+        /// <summary>
+        /// Undefined
+        /// </summary>
+        Undefined = 0,
+
+        /// <summary>
+        /// Production
+        /// </summary>
+        Production = 1,
+
+        /// <summary>
+        /// Commissioning
+        /// </summary>
+        Commissioning = 2,
+
+        /// <summary>
+        /// Common Field Report
+        /// </summary>
+        [XmlEnum("Commissioning", Name="CommonFieldReport")]
+        CommonFieldReport = 3
+    }
+}

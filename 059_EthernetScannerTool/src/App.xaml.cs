@@ -1,0 +1,8 @@
+namespace EthernetScannerTool
+{
+    using System.Windows;
+
+    public partial class App : Application
+    {
+    }
+}

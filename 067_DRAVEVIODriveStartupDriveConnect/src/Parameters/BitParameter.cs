@@ -1,0 +1,13 @@
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+
+namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
+{
+    /// <summary>
+    /// A parameter whose value is described bit by bit.
+    /// </summary>
+    public class BitParameter : Parameter, IBitParameter, DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.IParameter
+    {
+        public BitDescription[] BitDescriptions { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Dravevio.NextGenAP.Core.Drive;
+using Dravevio.NextGenAP.Core.Messages;
+namespace Dravevio.NextGenAP.App.Messages
+{
+    /// <summary>
+    /// Has no payload; sending it asks for the interface to be disabled.
+    /// </summary>
+    public class DisableUserInterfaceMessage : BaseDriveConnectionMessage
+    {
+    }
+}

@@ -1,0 +1,267 @@
+using Dravevio.NextGenAP.App.Extensions;
+using Dravevio.NextGenAP.App.Messages;
+using Dravevio.NextGenAP.App.Models;
+using Dravevio.NextGenAP.App.Views.Dialogs;
+using Dravevio.NextGenAP.App.Views.Parameters;
+using Dravevio.NextGenAP.Controls;
+using Dravevio.NextGenAP.Controls.Abstract;
+using Dravevio.NextGenAP.Controls.BlockElements;
+using Dravevio.NextGenAP.Controls.Hosts;
+using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
+using Dravevio.NextGenAP.Controls.Messages.AppMessages;
+using Dravevio.NextGenAP.Controls.SequenceElements;
+using Dravevio.NextGenAP.Core;
+using Dravevio.NextGenAP.Core.Enums;
+using Dravevio.NextGenAP.Core.Messages;
+using Dravevio.NextGenAP.Core.Messages.UserInterface;
+using Dravevio.NextGenAP.Core.Models;
+using Dravevio.NextGenAP.Extensions;
+using Dravevio.Tools.Common.Localization;
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Extensions;
+using Core.Lib.Interface;
+using Core.Lib.Services;
+using Core.Lib.UserControls.MessageWindowServices;
+using Core.Lib.ViewModels;
+using Microsoft.Practices.Prism;
+using Microsoft.Practices.Prism.Commands;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.ComponentModel.Composition;
+using System.Linq;
+using System.Windows;
+using System.Windows.Documents;
+using System.Windows.Media;
+
+namespace Dravevio.NextGenAP.App.ViewModels {
+
+  /// <summary>
+  /// The main view model.
+  /// </summary>
+  /// <seealso cref="Dravevio.NextGenAP.Core.Models.ProgressViewModel" />
+  /// <seealso cref="Core.Lib.Interface.IPrintable" />
+  public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters {
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="MainViewModel"/> class.
+    /// </summary>
+    public MainViewModel(SequenceHost sequenceHost, IMessageWindowService messageWindowService) {
+      FSKg5WujUq = string.Empty;
+      BJUg1bA5WK = true;
+
+      bqygRQWtk4 = "COMMON_CC_ENABLE";
+      ucAg9JwH7C = "APP_DIAGRAM_CONTROLS_PROGRAM_CHANNEL";
+      NY0gS6BdiX = "APP_MAIN_WINDOWS_MAINVIEWMODEL_IN_ERROR";
+
+      IN3gfdk7t0 = DriveAccessibility.Uninitialized;
+
+      PobgCoaf3V = messageWindowService;
+
+      var assembly = typeof(MainViewModel).Assembly;
+      ApplicationInfo.Register(assembly);
+
+      InitializeCommands();
+
+      AvailableBlocks = new ObservableCollection<GroupedElementViewModel>();
+      AvailableBlocks.CollectionChanged += AvailableBlocksCollectionChanged;
+
+      SequenceHost = sequenceHost;
+      InitializeSequenceHost(SequenceHost);
+
+      DriveSettings = new DriveSettings();
+      DriveSettings.IsDefault = true;
+
+      RZqg0bWhUY = new ProgramMetadata();
+
+      // The lists are filled with empty sequences so the views start with empty content before any
+      // drive is read.
+      UpdateAvailableBlocks(Enumerable.Empty<BaseBlockIoElement>());
+      UpdateAvailableStateTransitionOutputs(Enumerable.Empty<BaseDiagramOutputElement>());
+      UpdateDocument(Enumerable.Empty<SequenceStateElement>());
+
+      // This replaces any collection the previous update calls may have created, so the state
+      // outputs always start empty.
+      AvailableStateTransitionOutputs = new ObservableCollection<GroupedElementViewModel<BaseDiagramOutputElement>>();
+
+      var paragraph = new Paragraph();
+      var documentText = (string)Language.Language.Instance.GetString(this, "APP_MAIN_WINDOWS_MAINVIEWMODEL_DOCUMENT_TEXT");
+      paragraph.Inlines.Add(documentText);
+
+      nqXgmlc7LU = new FlowDocument(paragraph);
+
+      // Each subscription here must have a matching call in UnsubscribeMessages, or the messenger
+      // keeps this object alive.
+      Messager.Subscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
+      Messager.Subscribe<FetchDraggedElementMessage>(FetchDraggedElement);
+      Messager.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
+      Messager.Subscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
+      Messager.Subscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
+      Messager.Subscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
+      Messager.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
+      Messager.Subscribe<ValueUpdatesMessage>(PostUpdatesReceived);
+      Messager.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
+
+      InitializeSettings();
+
+      WorkMode = ApWorkMode.Configuration;
+
+      // The indicator properties are set once here, before UpdateBlockCounter runs at the end of
+      // the constructor after the worker is created.
+      UpdateBlockCountIndicatorProperties();
+
+      zbXgKist45 = new BackgroundWorker();
+
+      zbXgKist45.DoWork += _downloadWorker_DoWork;
+      zbXgKist45.RunWorkerCompleted += _downloadWorker_RunWorkerCompleted;
+
+      zbXgKist45.WorkerSupportsCancellation = true;
+
+      UpdateBlockCounter();
+    }
+
+    /// <inheritdoc />
+    public override void Dispose() {
+      if (zbXgKist45 != null) {
+        zbXgKist45.DoWork -= _downloadWorker_DoWork;
+        zbXgKist45.RunWorkerCompleted -= _downloadWorker_RunWorkerCompleted;
+
+        // CancelAsync only requests cancellation; the handlers are detached first so no completion
+        // callback reaches this object after disposal.
+        zbXgKist45.CancelAsync();
+
+        zbXgKist45 = null;
+      }
+
+      base.Dispose();
+    }
+
+    public void UnsubscribeMessages() {
+      // This list also removes SequenceHostContextChanged, which the constructor does not
+      // subscribe.
+      Messager.Unsubscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
+      Messager.Unsubscribe<FetchDraggedElementMessage>(FetchDraggedElement);
+      Messager.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
+      Messager.Unsubscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
+      Messager.Unsubscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
+      Messager.Unsubscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
+      Messager.Unsubscribe<ValueUpdatesMessage>(PostUpdatesReceived);
+      Messager.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
+      Messager.Unsubscribe<SequenceHostContextChangedMessage>(SequenceHostContextChanged);
+      Messager.Unsubscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
+    }
+
+    private void DiagramLoadFinished(DiagramLoadFinishedMessage c) {
+      this.UpdatePrintableContent();
+    }
+
+    private void SequenceStatesChanged(SequenceStatesChangedMessage c) {
+      // Messages for another channel or drive node are ignored, so a state list from another
+      // device never replaces this one.
+      if (!IsCorrectDevice(c.Channel, c.DriveNode)) {
+        return;
+      }
+
+      var states = new List<StateTransitionDiagramOutput>();
+
+      foreach (SequenceStateElement element in c.States) {
+        var state = new StateTransitionDiagramOutput();
+        state.UpdateProperties(element);
+
+        states.Add(state);
+      }
+
+      // The existing collection is cleared and refilled instead of replaced, so bindings to it
+      // keep their reference.
+      if (AvailableStateTransitionOutputs != null) {
+        AvailableStateTransitionOutputs.Clear();
+      } else {
+        AvailableStateTransitionOutputs = new ObservableCollection<GroupedElementViewModel<BaseDiagramOutputElement>>();
+      }
+
+      AvailableStateTransitionOutputs.AddRange(states.Select(a => new DiagramOutputElementViewModel(a)));
+    }
+
+    /// <summary>
+    /// Updates the block counter, from the received message.
+    /// </summary>
+    /// <param name="c">The UpdateBlockCountIndicatorMessage.</param>
+    private void UpdateMaxBlockCountIndicator(UpdateBlockCountIndicatorMessage c) {
+      if (!IsCorrectDevice(c.Channel, c.DriveNode)) {
+        return;
+      }
+
+      UpdateBlockCounter();
+    }
+
+    private void UpdateBlockCounter() {
+      Brush blockColor = null;
+
+      // The flag and visibility are reset first so every early return leaves the indicator hidden
+      // and without a warning.
+      qTCgtC5hxi = false;
+      BlockCountIndicatorVisibility = Visibility.Hidden;
+
+      // A limit of zero or less means no limit applies: the counter stays hidden, the warning flag
+      // stays false, and no block count or colour is updated.
+      if (WIBgcbE7dF <= 0) {
+        return;
+      }
+
+      blockColor = Application.Current.TryFindResource("BlockIndicatorDefaultTextColorBrush") as Brush;
+
+      BlockCountIndicatorVisibility = Visibility.Visible;
+
+      // The cast throws if the selected tab is not a SequenceHost; a null tab leaves the indicator
+      // visible but keeps the previous count and colour.
+      var sequenceHost = (SequenceHost)ControlPresenter.SelectedTab;
+
+      if (sequenceHost == null) {
+        return;
+      }
+
+      int blockCount = 0;
+
+      // The selected state's blocks are added here and again in the loop below if that state is
+      // also in Items, so it may be counted twice.
+      if (sequenceHost.SelectedState != null && sequenceHost.SelectedState.Content != null) {
+        var blocks = ((DiagramHost)sequenceHost.SelectedState.Content).GetBlockElements();
+
+        blockCount += blocks.Count();
+      }
+
+      // The items are copied to a list before counting so the enumeration works on a snapshot of
+      // the states.
+      foreach (var sequenceState in sequenceHost.Items.OfType<SequenceStateElement>().ToList()) {
+        if (sequenceState.Content != null) {
+          var list = ((DiagramHost)sequenceState.Content).GetBlockElements();
+
+          //Count up for each block
+          blockCount += list.Count();
+        }
+      }
+
+      CurrentBlockCount = blockCount;
+      MaxBlockCount = (int)WIBgcbE7dF;
+
+      // The limit itself is allowed; only exceeding it turns the counter red and sets the warning
+      // flag. For example, with a limit of 20, a count of 20 keeps the default brush and 21 turns
+      // it red.
+      if (CurrentBlockCount > (int)WIBgcbE7dF) {
+        blockColor = new SolidColorBrush(Colors.Red);
+
+        qTCgtC5hxi = true;
+      }
+
+      // The warning flag is set before the warning is refreshed, so the refresh sees the result of
+      // this count.
+      UpdateBlockCountWarning();
+
+      CurrentBlockCountColor = blockColor;
+
+      UpdateBlockCountIndicatorProperties();
+    }
+  }
+}

@@ -1,0 +1,378 @@
+using System;
+using System.ComponentModel.Composition;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using Dravevio.NextGenAP.App.Converters;
+using Dravevio.NextGenAP.App.Extensions;
+using Dravevio.NextGenAP.App.Helpers;
+using Dravevio.NextGenAP.App.Messages;
+using Dravevio.NextGenAP.App.Messages.Service;
+using Dravevio.NextGenAP.App.Models;
+using Dravevio.NextGenAP.App.Models.Settings;
+using Dravevio.NextGenAP.App.Service.Model;
+using Dravevio.NextGenAP.Backup;
+using Dravevio.NextGenAP.Backup.Service;
+using Dravevio.NextGenAP.Constants;
+using Dravevio.NextGenAP.Controls.Abstract;
+using Dravevio.NextGenAP.Controls.BlockElements;
+using Dravevio.NextGenAP.Controls.Extensions;
+using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs;
+using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
+using Dravevio.NextGenAP.Controls.Io;
+using Dravevio.NextGenAP.Controls.Io.ElementFactories;
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
+using Dravevio.NextGenAP.Controls.Io.Resources;
+using Dravevio.NextGenAP.Controls.Models;
+using Dravevio.NextGenAP.Controls.SequenceElements;
+using Dravevio.NextGenAP.Controls.XmlProxies;
+using Dravevio.NextGenAP.Core;
+using Dravevio.NextGenAP.Core.DataStore;
+using Dravevio.NextGenAP.Core.Enumerations;
+using Dravevio.NextGenAP.Core.Extensions;
+using Dravevio.NextGenAP.Core.IO;
+using Dravevio.NextGenAP.Core.IO.Archive;
+using Dravevio.NextGenAP.Core.Models;
+using Dravevio.NextGenAP.Core.Models.History;
+using Dravevio.NextGenAP.Core.Models.Service;
+using Dravevio.NextGenAP.Serialization;
+using Dravevio.NextGenAP.Services.DriveManager;
+using Dravevio.NextGenAP.Services.Host.Actions;
+using Dravevio.NextGenAP.Services.Host.Exceptions;
+using Dravevio.NextGenAP.Services.Host.Models;
+using Dravevio.NextGenAP.Services.Host.Models.Input;
+using Dravevio.NextGenAP.Services.Host.Models.Output;
+using Dravevio.NextGenAP.ViewModels.ProductionContext;
+using Dravevio.Tools.Common.Localization;
+using Dravevio.Tools.Common.Messaging;
+using Core.Lib.Interface;
+using Ionic.Zip;
+using Dravevio.NextGenAP.Core.IO.Files.Blocks;
+using Dravevio.NextGenAP.App.ViewModels.Actions;
+using Dravevio.NextGenAP.App.Validation;
+using Microsoft.Practices.Prism.Commands;
+
+namespace Dravevio.NextGenAP.App.ViewModels
+{
+    public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
+    {
+        /// <summary>
+        /// Reads a zip archive holding a block file, a program binary and an optional header, and
+        /// returns null on any failure. Parse and version errors show a dialog, while other errors
+        /// are only logged.
+        /// </summary>
+        private BlockFileAndProgramFileImportResult ReadBlockAndProgramBackupFile(string path)
+        {
+            // The stored header is cleared first so that a failed or non-simulation import does
+            // not leave the header of an earlier archive behind.
+            r1tgEIm6Gs = null;
+try
+{
+    using (ZipFile zipFile = ArchiveHelper.GetZipFile(path))
+    {
+        ZipEntry blockFileEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(MwEcGFaBLK));
+        ZipEntry binaryFileEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(MXAcHNp0Jo));
+        ZipEntry headerEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(ApncThGhGe));
+        bool driveMismatch = false;
+        if (headerEntry != null)
+        {
+            ProgramMetadata loadedHeader;
+            using (MemoryStream headerStream = new MemoryStream())
+            {
+                headerEntry.Extract(headerStream);
+                headerStream.Seek(0L, SeekOrigin.Begin);
+                using (StreamReader reader = new StreamReader(headerStream))
+                {
+                    loadedHeader = Serializer.Deserialize<ProgramMetadata>(reader.ReadToEnd());
+                }
+            }
+            if (!DriveSettings.IsSimulation)
+            {
+                // When the connected drive reports an operator code, only its first four
+                // characters are compared with the archive's code; the serial number is compared
+                // only when no operator code is present.
+                if (!String.IsNullOrEmpty(RZqg0bWhUY.DriveInfo.OperatorCode))
+                {
+                    if (!HasSamePrefix(RZqg0bWhUY.DriveInfo.OperatorCode, loadedHeader.DriveInfo.OperatorCode))
+                    {
+                        driveMismatch = true;
+                    }
+                }
+                else if (RZqg0bWhUY.DriveInfo.RobotSerialNumber != loadedHeader.DriveInfo.RobotSerialNumber)
+                {
+                    driveMismatch = true;
+                }
+                // This check runs apart from the drive match above, so a matching serial number
+                // with a different controller type sets the controller flag while the drive can
+                // still count as matching.
+                if (RZqg0bWhUY.DriveInfo.RobotSerialNumber == loadedHeader.DriveInfo.RobotSerialNumber && RZqg0bWhUY.DriveInfo.ControllerType != loadedHeader.DriveInfo.ControllerType)
+                {
+                    aT2gnYVh1v = true;
+                }
+            }
+            else
+            {
+                // In simulation the archive header is kept instead of being checked against a
+                // connected drive.
+                r1tgEIm6Gs = loadedHeader;
+            }
+        }
+        using (MemoryStream blockStream = new MemoryStream())
+        {
+            using (MemoryStream binaryStream = new MemoryStream())
+            {
+                // A missing block or binary entry makes these calls throw, which the outer handler
+                // turns into a logged read error and a null result without a dialog.
+                blockFileEntry.Extract(blockStream);
+                blockStream.Seek(0L, SeekOrigin.Begin);
+                binaryFileEntry.Extract(binaryStream);
+                binaryStream.Seek(0L, SeekOrigin.Begin);
+                BlockDefinitionFileBlockFactory blockDefinitionFileBlockFactory = new BlockDefinitionFileBlockFactory
+                {
+                    EngineVersion = DriveSettings.EngineVersion
+                };
+                BlockFileAndProgramFileImportResult blockFileAndProgramFileImportResult = new BlockFileAndProgramFileImportResult();
+                ProgramBinaryParser programBinaryParser = new ProgramBinaryParser();
+                try
+                {
+                    using (MemoryStream binaryInput = new MemoryStream(binaryStream.ToArray()))
+                    {
+                        programBinaryParser.Parse(binaryInput);
+                    }
+                }
+                catch (Exception exception)
+                {
+                    // Progress is hidden before each error dialog so the dialog is not left under
+                    // a running progress display.
+                    HideProgress();
+                    string headerMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyBinary");
+                    Logger.Instance.Error(exception.ToString(), headerMessage);
+                    MessageBox.Show(headerMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return null;
+                }
+                // A binary that parsed but carries an engine version outside the supported list is
+                // rejected, and the dialog shows its major and minor numbers.
+                if (!BinaryHelper.IsVersionSupported(Dravevio.NextGenAP.Controls.Models.Constants.SupportedApEngineVersions, programBinaryParser.Header.EngineVersion))
+                {
+                    HideProgress();
+                    byte major = programBinaryParser.Header.EngineVersion.Major;
+                    byte minor = programBinaryParser.Header.EngineVersion.Minor;
+                    object[] versionArguments = new object[] { major, minor };
+                    MessageBox.Show(string.Format(LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyVersion"), versionArguments), LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return null;
+                }
+                if (!DriveSettings.IsSimulation)
+                {
+                    // Outside simulation only the checksum is taken from the block file; blocks,
+                    // inputs, outputs and states stay unset in the result.
+                    blockDefinitionFileBlockFactory.Read(blockStream.ToArray());
+                    xAIgiKOxQV = blockDefinitionFileBlockFactory.Checksum;
+                }
+                else
+                {
+try
+{
+    // In simulation the factory reads the block file with the binary's engine version rather than
+    // the one from the drive settings, so the blocks are interpreted to match the imported
+    // program.
+    blockDefinitionFileBlockFactory.EngineVersion = programBinaryParser.Header.EngineVersion;
+    k5ng6j8YoH = blockDefinitionFileBlockFactory.Read(blockStream.ToArray());
+    xAIgiKOxQV = blockDefinitionFileBlockFactory.Checksum;
+}
+catch (Exception exception2)
+{
+    HideProgress();
+    string errorMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyHeader2");
+    Logger.Instance.Error(exception2.ToString(), errorMessage);
+    MessageBox.Show(errorMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+    return null;
+}
+                    // Only blocks, system inputs, system outputs and states are copied; the state
+                    // transition outputs from ParseOutput are not carried into the combined
+                    // result.
+                    BlockFileImportResult blockFileImportResult = ParseOutput(blockDefinitionFileBlockFactory);
+                    blockFileAndProgramFileImportResult.Blocks = blockFileImportResult.Blocks;
+                    blockFileAndProgramFileImportResult.SystemInputs = blockFileImportResult.SystemInputs;
+                    blockFileAndProgramFileImportResult.SystemOutputs = blockFileImportResult.SystemOutputs;
+                    blockFileAndProgramFileImportResult.States = blockFileImportResult.States;
+                }
+                blockFileAndProgramFileImportResult.ProgramBinaryParser = programBinaryParser;
+                blockFileAndProgramFileImportResult.ChecksumProgram = blockDefinitionFileBlockFactory.Checksum;
+                blockFileAndProgramFileImportResult.Version = blockDefinitionFileBlockFactory.Version;
+                blockFileAndProgramFileImportResult.IsDriveMatching = !driveMismatch;
+                blockFileAndProgramFileImportResult.IsControllerMatching = !aT2gnYVh1v;
+                return blockFileAndProgramFileImportResult;
+            }
+        }
+    }
+}
+catch (Exception exception3)
+{
+    string headerMessage4 = LocalizationManager.Instance.GetString(this, "ProgramFileImport_ReadError");
+    Logger.Instance.Error(exception3.ToString(), headerMessage4);
+    return null;
+}
+        }
+        private bool HasSamePrefix(string first, string second)
+        {
+            // Null, empty or shorter-than-four strings never count as a match, so a short operator
+            // code on either side is reported as a drive mismatch rather than an exception.
+            if (String.IsNullOrEmpty(first) || String.IsNullOrEmpty(second) || first.Length < 4 || second.Length < 4)
+            {
+                return false;
+            }
+
+            // For example "AB12-001" and "AB12-777" share the prefix "AB12" and match; the
+            // comparison is ordinal and case-sensitive.
+            var firstPrefix = first.Substring(0, 4);
+            var secondPrefix = second.Substring(0, 4);
+            return string.Equals(firstPrefix, secondPrefix);
+        }
+        /// <summary>
+        /// Reads a standalone block file with the drive's engine version. Simulation mode is
+        /// switched on only when at least one block was read, and switched off for an empty or null
+        /// result.
+        /// </summary>
+        private BlockFileImportResult ProcessBinaryBlockFile(byte[] data)
+        {
+            var blockDefinitionFileBlockFactory = new BlockDefinitionFileBlockFactory();
+            blockDefinitionFileBlockFactory.EngineVersion = DriveSettings.EngineVersion;
+            try
+            {
+                k5ng6j8YoH = blockDefinitionFileBlockFactory.Read(data);
+                xAIgiKOxQV = blockDefinitionFileBlockFactory.Checksum;
+            }
+            catch (Exception exception)
+            {
+                HideProgress();
+                var errorMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyHeader2");
+                Logger.Instance.Error(exception.ToString(), errorMessage);
+                MessageBox.Show(errorMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                return null;
+            }
+
+            var blockFileImportResult = ParseOutput(blockDefinitionFileBlockFactory);
+            if (blockFileImportResult == null || !blockFileImportResult.Blocks.Any())
+            {
+                // A result without blocks is still returned, so callers must handle both null and
+                // an empty block list.
+                DriveSettings.IsSimulation = false;
+                return blockFileImportResult;
+            }
+
+            DriveSettings.IsSimulation = true;
+            return blockFileImportResult;
+        }
+        /// <summary>
+        /// Builds the import result from the factory and stores its block and state checksums as a
+        /// side effect. Element creation receives the application dispatcher, so this expects
+        /// Application.Current to be set.
+        /// </summary>
+        private BlockFileImportResult ParseOutput(BlockDefinitionFileBlockFactory blockDefinitionFileBlockFactory)
+        {
+            var blocks = blockDefinitionFileBlockFactory.GetBlocks(Application.Current.Dispatcher);
+            var systemInputs = blockDefinitionFileBlockFactory.GetInputs(Application.Current.Dispatcher);
+            var systemOutputs = blockDefinitionFileBlockFactory.GetOutputs(Application.Current.Dispatcher);
+            var states = blockDefinitionFileBlockFactory.GetStates(Application.Current.Dispatcher);
+            var stateTransitionOutputs = blockDefinitionFileBlockFactory.GetStateTransitions(Application.Current.Dispatcher);
+            DRSgQHjhPa = blockDefinitionFileBlockFactory.BlocksChecksum;
+            WIBgcbE7dF = blockDefinitionFileBlockFactory.StatesChecksum;
+
+            var blockFileImportResult = new BlockFileImportResult
+            {
+                Blocks = blocks,
+                SystemInputs = systemInputs,
+                SystemOutputs = systemOutputs,
+                States = states,
+                StateTransitionOutputs = stateTransitionOutputs
+            };
+            blockFileImportResult.Version = blockDefinitionFileBlockFactory.Version;
+            return blockFileImportResult;
+        }
+        private void InitializeDriveCommands()
+        {
+            DownloadToDriveCommand = new DelegateCommand(new Action(WJHcMAEASC), new Func<bool>(VMZcEaGlmo));
+            StartProgramCommand = new DelegateCommand(new Action(G13ceSa2EM), new Func<bool>(W4scKju1Xm));
+            StartEditingCommand = new DelegateCommand(new Action(bsKcvTbKLo), new Func<bool>(z5Nc0iO5ip));
+            EraseProgramCommand = new DelegateCommand(new Action(E3ScrsewVH), new Func<bool>(v62cutUIvB));
+        }
+        
+        /// <summary>
+        /// Drive commands need both the connection and the drive link to be up, and are refused in
+        /// autonomous mode.
+        /// </summary>
+        private bool CanExecuteDriveCommand()
+        {
+            var result = DriveSettings.IsConnected && DriveSettings.IsDriveConnected && WorkMode != ApWorkMode.Autonomous;
+            return result;
+        }
+        
+        /// <summary>
+        /// Teach and Unknown both count as inactive; any other work mode counts as active.
+        /// </summary>
+        private bool IsWorkModeActive()
+        {
+            return WorkMode != ApWorkMode.Teach && WorkMode != ApWorkMode.Unknown;
+        }
+        
+        /// <summary>
+        /// Raises CanExecuteChanged on all drive and undo or redo commands so bound controls
+        /// re-query them after a state change. It then publishes the backup state, flagged true
+        /// only for Run and TestRun.
+        /// </summary>
+        private void ExecuteStateChangedCommands()
+        {
+            StartEditingCommand.RaiseCanExecuteChanged();
+            DownloadToDriveCommand.RaiseCanExecuteChanged();
+            StartProgramCommand.RaiseCanExecuteChanged();
+            EraseProgramCommand.RaiseCanExecuteChanged();
+            UndoCommand.RaiseCanExecuteChanged();
+            RedoCommand.RaiseCanExecuteChanged();
+            if (WorkMode == ApWorkMode.Run || WorkMode == ApWorkMode.TestRun)
+            {
+                Messager.Instance.Publish(new UpdateUserInterfaceMessage(DriveSettings.BackupStatus, DriveSettings.BackupOperationMode, true));
+            }
+            else
+            {
+                Messager.Instance.Publish(new UpdateUserInterfaceMessage(DriveSettings.BackupStatus, DriveSettings.BackupOperationMode, false));
+            }
+        }
+        /// <summary>
+        /// Finds the diagram output under the mouse and returns it only when it accepts a reference
+        /// to the dropped element. The out view model may be set even when null is returned, for
+        /// example when the hit element refuses the reference.
+        /// </summary>
+        public BaseDiagramOutputElement GetDiagramOutput(ItemsControl outputItemsControl, BaseIoElement droppedOutput, Point mousePosition, out DiagramOutputElementViewModel targetViewModel)
+        {
+            BaseDiagramOutputElement dragDropElement;
+            targetViewModel = null;
+            if (outputItemsControl == null)
+            {
+                return null;
+            }
+            if (droppedOutput == null)
+            {
+                return null;
+            }
+            targetViewModel = KAdFjV9AMU(outputItemsControl, mousePosition) as DiagramOutputElementViewModel;
+            if (targetViewModel == null)
+            {
+                return null;
+            }
+            dragDropElement = targetViewModel.BaseIoElement as BaseDiagramOutputElement;
+            if (dragDropElement == null)
+            {
+                return null;
+            }
+            if (dragDropElement.IsReferenceAllowed(droppedOutput))
+            {
+                return dragDropElement;
+            }
+            return null;
+        }
+    }
+}

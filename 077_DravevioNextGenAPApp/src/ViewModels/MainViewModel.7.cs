@@ -1,0 +1,215 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows.Input;
+using System.Windows.Media;
+using Dravevio.Tools.Common.Extensions;
+using Dravevio.Tools.Common.Messaging;
+using Dravevio.NextGenAP.Controls.Abstract;
+using Dravevio.NextGenAP.Controls.Hosts;
+using Dravevio.NextGenAP.Controls.Messages;
+using Dravevio.NextGenAP.Controls.Messages.AppMessages;
+using Dravevio.NextGenAP.Controls.SequenceElements;
+using Dravevio.NextGenAP.Core;
+using Dravevio.NextGenAP.Core.Models;
+using Dravevio.NextGenAP.Extensions;
+using Core.Lib.Enums;
+using Core.Lib.Interface;
+using Microsoft.Practices.Prism.Commands;
+using Core.Models;
+using Core.Services;
+
+namespace Dravevio.NextGenAP.App.ViewModels
+{
+    public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
+    {
+        public SequenceStateElement SelectedSequenceState
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return BfigDbd7pF; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                BfigDbd7pF = value;
+                if (BfigDbd7pF != null)
+                {
+                    EditorManager.Instance.SetActiveEditor(BfigDbd7pF.Editor);
+                    Keyboard.Focus(BfigDbd7pF.Editor);
+                }
+                // Setting the active state also connects the diagram and refreshes highlighting. A
+                // null selection is ignored there.
+                ActiveSequenceState = BfigDbd7pF;
+                OnPropertyChanged("SelectedSequenceState");
+            }
+        }
+
+        public SequenceStateElement BaseState
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (SequenceHost != null)
+                    return (SequenceStateElement)SequenceHost.BaseState;
+                return null;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                // Without a host the assignment is dropped, so BaseState reads null afterwards.
+                if (SequenceHost == null)
+                    return;
+
+                SequenceHost.BaseState = value;
+                if (SequenceHost.BaseState != null)
+                {
+                    EditorManager.Instance.SetActiveEditor(SequenceHost.BaseState.Editor);
+                    Keyboard.Focus(SequenceHost.BaseState.Editor);
+                    // The brush is looked up from the base state's own resources. If the key is
+                    // missing, the cast gives null and the editor background is cleared.
+                    SequenceHost.BaseState.Editor.Background = BaseState.TryFindResource("BaseStateBrush") as SolidColorBrush;
+                }
+                // Runs even when the host's base state is null, but the active-state setter
+                // ignores null.
+                ActiveSequenceState = (SequenceStateElement)SequenceHost.BaseState;
+                OnPropertyChanged("BaseState");
+            }
+        }
+
+        public SequenceStateElement ActiveSequenceState
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return HSdghmRn20; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set
+            {
+                // A null value leaves the current active state unchanged, so the last state stays
+                // highlighted.
+                if (value == null)
+                    return;
+
+                // Reassigns and pushes to the host only when the state actually differs. The
+                // output-list message and highlighting below still run when the same state is set
+                // again.
+                if (HSdghmRn20 == null || !HSdghmRn20.Equals(value))
+                {
+                    HSdghmRn20 = value;
+                    // Connect Diagram
+                    if (SequenceHost != null)
+                        SequenceHost.ActiveSequenceState = value;
+                }
+
+                Messager.Publish(new DiagramOutputListChangedMessage());
+
+                if (HSdghmRn20 == null)
+                    return;
+
+                // Opens the expander that matches the active state: the base program for the base
+                // state, the sequence program for any other state.
+                if (!HSdghmRn20.Equals(BaseState))
+                    SequenceProgramExpanderIsExpanded = true;
+                else
+                    BaseProgramExpanderIsExpanded = true;
+
+                UpdateStateHighlighting();
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateStateHighlighting()
+        {
+            // The base state is cleared separately, since it may not be among the host's state
+            // children.
+            if (BaseState != null && BaseState.Editor != null)
+                BaseState.Editor.ClearHighlight();
+
+            // Assumes SequenceHost is set. ToList works on a snapshot in case highlight changes
+            // touch the children.
+            foreach (var seqElement in SequenceHost.Children.OfType<SequenceStateElement>().ToList())
+            {
+                if (seqElement.Editor != null)
+                    seqElement.Editor.ClearHighlight();
+            }
+
+            // Only the active state's editor ends up highlighted.
+            if (ActiveSequenceState != null && ActiveSequenceState.Editor != null)
+                ActiveSequenceState.Editor.Highlight();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AddStandardCommands()
+        {
+            UndoCommand = new DelegateCommand(UndoChangedOutput, CanUndo);
+            RedoCommand = new DelegateCommand(RedoChangedOutput, CanRedo);
+            // These handlers are subscribed here and never unsubscribed in this code, so calling
+            // this more than once adds duplicate handlers.
+            UndoRedoManager.Instance.UndoStackChanged += OnUndoStackChanged;
+            UndoRedoManager.Instance.RedoStackChanged += OnRedoStackChanged;
+            UndoRedoManager.Instance.StateChanged += OnUndoRedoStateChanged;
+            Messager.Subscribe<SequenceHostContextChangedMessage>(SequenceHostContextChangedMessageHandler);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UndoChangedOutput()
+        {
+            if (SequenceHost == null)
+                return;
+
+            // The undo index is read before Undo runs. A positive index N is treated as 1-based
+            // and reselects the Nth state element. Zero, or an index past the remaining states,
+            // falls back to the base state. For example, index 3 with at least three states
+            // selects element [2].
+            int temp2 = UndoRedoManager.Instance.UndoStateIndex;
+            UndoRedoManager.Instance.Undo();
+
+            if (temp2 > 0 && SequenceHost.Children.OfType<SequenceStateElement>().Count() >= temp2)
+                SelectedSequenceState = SequenceHost.Children.OfType<SequenceStateElement>().ToList()[temp2 - 1];
+            else
+                BaseState = (SequenceStateElement)SequenceHost.BaseState;
+
+            // After reselection, other views are told about the new state list and the diagram
+            // outputs, and then connections are rebuilt.
+            var temp = SequenceHost.GetSequenceStates().ToList();
+            Messager.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
+            Messager.Publish(new DiagramOutputListChangedMessage());
+            SequenceHost.RefreshConnections(SequenceHost.Connections, null, false);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void RedoChangedOutput()
+        {
+            if (SequenceHost == null)
+                return;
+
+            int temp2 = UndoRedoManager.Instance.RedoStateIndex;
+
+            // Captured before Redo so a change in the number of states can open the sequence
+            // program expander afterwards.
+            int countBefore = SequenceHost.Children.OfType<SequenceStateElement>().ToList().Count;
+            UndoRedoManager.Instance.Redo();
+
+            // Same 1-based reselection as undo, using the redo index read before Redo ran.
+            if (temp2 > 0 && SequenceHost.Children.OfType<SequenceStateElement>().Count() >= temp2)
+                SelectedSequenceState = SequenceHost.Children.OfType<SequenceStateElement>().ToList()[temp2 - 1];
+            else
+                BaseState = (SequenceStateElement)SequenceHost.BaseState;
+
+            int countAfter = SequenceHost.Children.OfType<SequenceStateElement>().ToList().Count;
+            if (countBefore != countAfter)
+                SequenceProgramExpanderIsExpanded = true;
+
+            var temp = SequenceHost.GetSequenceStates().ToList();
+            Messager.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
+            Messager.Publish(new DiagramOutputListChangedMessage());
+            SequenceHost.RefreshConnections(SequenceHost.Connections, null, false);
+        }
+
+        public DriveSettings DriveSettings
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return NCqgT8b0iN; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private set { NCqgT8b0iN = value; }
+        }
+    }
+}

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Threading;
+using Dravevio.NextGenAP.Controls.IoView;
+using Dravevio.NextGenAP.Controls.Library.Controls;
+using Dravevio.Tools.Common.Localization;
+using Dravevio.NextGenAP.App.Models;
+using Dravevio.NextGenAP.Controls;
+using Dravevio.NextGenAP.Controls.Commands;
+using Dravevio.NextGenAP.Controls.Controls;
+using Dravevio.NextGenAP.Controls.Configuration;
+using Dravevio.NextGenAP.Controls.Converters;
+using Dravevio.NextGenAP.Controls.Hosts;
+using Dravevio.NextGenAP.Controls.Io;
+using Dravevio.NextGenAP.Controls.Library.Controls.Selection;
+using Dravevio.NextGenAP.Controls.Library.Models;
+using Dravevio.NextGenAP.Controls.Messages;
+using Dravevio.NextGenAP.Controls.PropertyGrid;
+using Dravevio.NextGenAP.Controls.SequenceEditing;
+using Dravevio.NextGenAP.Controls.SequenceElements;
+using Dravevio.NextGenAP.Controls.Utils;
+using Dravevio.NextGenAP.Core.Commands;
+using Dravevio.NextGenAP.Core.Constants;
+using Dravevio.NextGenAP.Core.Converters;
+using Dravevio.NextGenAP.Core.Licenses;
+using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
+using Dravevio.NextGenAP.Core.Messages.BlockConnections;
+using Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile;
+using Dravevio.NextGenAP.Core.Messages.DriveConnection;
+using Dravevio.NextGenAP.Core.Messages.Parameters;
+using Dravevio.NextGenAP.Core.Messages.ProgramFile;
+using Dravevio.NextGenAP.Core.Models;
+using Dravevio.NextGenAP.Core.Models.Io;
+using Dravevio.NextGenAP.Core.Models.IoView;
+using Dravevio.NextGenAP.Core.Module;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Microsoft.Practices.Prism.Commands;
+
+namespace Dravevio.NextGenAP.App.ViewModels
+{
+    public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
+    {
+		#region Misc
+
+        private void RegisterEventListeners()
+        {
+            Messager.Subscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
+            Messager.Subscribe<ProgramFileReadMessage>(OnProgramFileRead);
+
+            Messager.Subscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
+            Messager.Subscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
+            Messager.Subscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
+            Messager.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
+            Messager.Subscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
+
+            Messager.Subscribe<DriveConnectedMessage>(OnDriveConnected);
+            Messager.Subscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
+            Messager.Subscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
+            Messager.Subscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
+            Messager.Subscribe<EndEditModeResultMessage>(OnEndEditModeResult);
+            Messager.Subscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
+            Messager.Subscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
+            Messager.Subscribe<EraseProgramResultMessage>(OnEraseProgramResult);
+            Messager.Subscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
+            Messager.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
+            Messager.Subscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
+        }
+
+        private void OnDriveWritingLocked(DriveWritingLockMessage c)
+        {
+            // Lock changes for other channels or nodes are ignored.
+            if (this.IsCorrectDevice(c.Channel, c.DriveNode))
+            {
+                this.IN3gfdk7t0 = c.DriveAccessibility;
+
+                // Send blocks until the UI thread has re-evaluated ShowParameterListCommand. The
+                // cast requires that command to be a DelegateCommand<object>; any other type
+                // throws here.
+                this.GetUiContext().Send(delegate { ((DelegateCommand<object>)this.ShowParameterListCommand).RaiseCanExecuteChanged(); }, null);
+            }
+        }
+
+        private void OnApProgramProtectionStatusChanged(ApProgramProtectionChangedMessage c)
+        {
+            if (!this.IsCorrectDevice(c.Channel, c.DriveNode))
+            {
+                return;
+            }
+
+            // In edit mode only a change to Locked is acted on, by requesting a fresh engine
+            // status; Unlocked while editing is ignored. Outside edit mode only Unlocked is acted
+            // on.
+            if (this.WorkMode == ApWorkMode.Edit)
+            {
+                if (c.Status == ApProgramProtectionStatus.Locked)
+                {
+                    // Uses the channel and node stored in DriveSettings, not the ones carried by
+                    // the message.
+                    Messager.Publish(
+                        new EngineStatusMessage(
+                            this.DriveSettings.Channel, this.DriveSettings.DriveNode));
+                }
+            }
+            else if (c.Status == ApProgramProtectionStatus.Unlocked)
+            {
+                // Outside edit mode, an unlock is answered by publishing a made-up engine status
+                // result for the message's channel and node. Listeners of
+                // EngineStatusResultMessage, including OnEngineStatusReceived here, then react as
+                // if the drive had reported it.
+                Messager.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort>() { 16, 0 }));
+            }
+        }
+
+		#endregion
+
+		#region Online
+
+		/// <summary>
+		///     The drive is connected to. Open the stored diagram or start reading the Block Definition File.
+		/// </summary>
+		/// <param name="c">The message.</param>
+		private void OnDriveConnected(DriveConnectedMessage c)
+		{
+			if (!this.IsCorrectDevice(c.Channel, c.DriveNode))
+			{
+			    return;
+			}
+
+		    // Every connect starts from Run, whatever mode was active before (Edit, for example).
+		    // Only the simulation check below overrides it.
+		    WorkMode = ApWorkMode.Run;
+
+			this.DriveSettings.OpType = c.Mode;
+			this.DriveSettings.Channel = c.Channel;
+			this.DriveSettings.DriveNode = c.DriveNode;
+			this.DriveSettings.IsConnected = true;
+			this.DriveSettings.DriveType = c.DriveType;
+			this.DriveSettings.ProgramVersion = c.ProgramVersion;
+			// A missing block library version is stored as its type's default value rather than
+			// null.
+			this.DriveSettings.BlockLibVersion = c.BlockLibVersion.GetValueOrDefault();
+
+			SequenceHost.Channel = c.Channel;
+			SequenceHost.DriveNode = c.DriveNode;
+
+            this.RZqg0bWhUY.BlockLibVersion = c.BlockLibVersion.GetValueOrDefault().ToString(CultureInfo.CurrentCulture);
+            // The library number is always written as "1" here, whatever the drive reports.
+            this.RZqg0bWhUY.BlockLibNumber = 1.ToString(CultureInfo.CurrentCulture);
+            this.RZqg0bWhUY.BuildTime = c.BuildTime;
+            this.RZqg0bWhUY.ProgramVersion = c.ProgramVersion.ToString(CultureInfo.CurrentCulture);
+            this.RZqg0bWhUY.DriveType = c.DriveType;
+
+			if (this.DriveSettings.IsSimulation)
+			{
+			    WorkMode = ApWorkMode.Simulation;
+			}
+
+            // Value updates are stopped and state sequences closed before a diagram is opened or
+            // the library is requested. This keeps data from the previous connection out of the
+            // new one.
+            StopBackgroundWorkerForValueUpdates();
+            CloseStateSequences();
+
+            if (this.DriveSettings.IsSimulation)
+            {
+                // The simulation diagram is looked up next to the executing assembly. If the file
+                // is absent, nothing is opened and no library read is requested either.
+                string diagramFile = "SimulationDiagram.bin";
+                diagramFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), diagramFile);
+                if (File.Exists(diagramFile))
+                {
+                    OpenDiagramBinaryCommand.Execute(diagramFile);
+                }
+            }
+            else
+            {
+                // A real drive instead gets a block definition file read request, identified by
+                // DriveId and ApBlockFileId.
+                Messager.Publish(new BlockDefinitionFileReadingRequestMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, this.DriveSettings.DriveId, this.DriveSettings.ApBlockFileId));
+            }
+
+			// Raised last, once the settings and the mode are final.
+			this.RaiseWorkModeChange();
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Mirrors RegisterEventListeners. Keep both lists in step when a message is added, or this
+		/// view model keeps receiving it after cleanup.
+		/// </summary>
+		internal void CleanUpMessager()
+		{
+            Messager.Unsubscribe<EndEditModeResultMessage>(OnEndEditModeResult);
+            Messager.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
+            Messager.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResult);
+            Messager.Unsubscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
+            Messager.Unsubscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
+            Messager.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
+            Messager.Unsubscribe<ProgramFileReadMessage>(OnProgramFileRead);
+            Messager.Unsubscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
+            Messager.Unsubscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
+            Messager.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
+            Messager.Unsubscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
+            Messager.Unsubscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
+            Messager.Unsubscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
+            Messager.Unsubscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
+            Messager.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
+            Messager.Unsubscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
+            Messager.Unsubscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
+            Messager.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
+        }
+
+		#region Sequence Editing
+
+        private void CloseStateSequences()
+        {
+            // ToList takes a snapshot of the state elements, so the loop does not enumerate the
+            // host's live collection while clearing.
+            foreach (var stateElement in SequenceHost.SequencesEntities.OfType<SequenceStateElement>().ToList())
+            {
+                // Clears both the entities and the sequences of each state's own nested host. The
+                // outer host's entities are left in place.
+                stateElement.SequenceHost.SequencesEntities.Clear();
+                stateElement.SequenceHost.ClearSequences();
+            }
+        }
+        #endregion
+    }
+}

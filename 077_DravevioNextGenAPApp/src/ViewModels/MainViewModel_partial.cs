@@ -1,0 +1,279 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using Dravevio.NextGenAP.Application.Views;
+using Dravevio.NextGenAP.App.Core.UserControls;
+using Dravevio.NextGenAP.App.Core.UserControls.MessageWindowServices;
+using Dravevio.NextGenAP.App.Models.Ioc;
+using Dravevio.NextGenAP.App.Services.Communication.Response;
+using Dravevio.NextGenAP.App.Services.Ioc;
+using Dravevio.NextGenAP.Application.Core.Interfaces;
+using Dravevio.NextGenAP.Controls;
+using Dravevio.NextGenAP.Controls.Io;
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
+using Dravevio.NextGenAP.Controls.Messages.UserControls.DialogWindows;
+using Dravevio.NextGenAP.Controls.Settings;
+using Dravevio.NextGenAP.Controls.Tooltip;
+using Dravevio.NextGenAP.Controls.Util;
+using Dravevio.NextGenAP.Controls.ViewModels;
+using Dravevio.NextGenAP.Controls.ViewModels.Blocks;
+using Dravevio.NextGenAP.Controls.ViewModels.Csv;
+using Dravevio.NextGenAP.Controls.ViewModels.Io;
+using Dravevio.NextGenAP.Converters;
+using Dravevio.NextGenAP.Core;
+using Dravevio.NextGenAP.Core.Constants;
+using Dravevio.NextGenAP.Core.Converters;
+using Dravevio.NextGenAP.Core.Factories;
+using Dravevio.NextGenAP.Core.Interfaces;
+using Dravevio.NextGenAP.Core.Logging;
+using Dravevio.NextGenAP.Core.Models;
+using Dravevio.NextGenAP.Core.Services.NodeServices;
+using Dravevio.NextGenAP.Core.Util;
+using Dravevio.NextGenAP.Ioc.Services.Services;
+using Dravevio.NextGenAP.Logic.Services.Globalization;
+using Dravevio.NextGenAP.Logic.Services.Ioc;
+using Dravevio.NextGenAP.Logic.Services.ProgressReport;
+using Dravevio.NextGenAP.Logic.Services.Util;
+using Dravevio.NextGenAP.Core.StatusBar;
+using Dravevio.NextGenAP.Logic.TouchPanelProgram.Services;
+using Dravevio.NextGenAP.Logic.UserControls.MessageWindowServices;
+using Dravevio.NextGenAP.Logic.Util;
+using Dravevio.NextGenAP.Services;
+using Dravevio.NextGenAP.Services.Ioc.Services;
+using Dravevio.NextGenAP.Services.UpdateManager.Ioc;
+using Dravevio.NextGenAP.Services.UpdateManager.Ioc.Models;
+using Dravevio.NextGenAP.TicketingService;
+using Dravevio.NextGenAP.TicketingService.Ioc;
+using Dravevio.NextGenAP.TicketingService.ViewModels;
+using Core.Communication;
+using Core.Debugging;
+using Core.ExceptionHandler;
+using Core.Lib.BaseClass;
+using Core.Lib.Diagram;
+using Core.Lib.Diagram.Common.MessageWindowService;
+using Core.Lib.Diagram.Constants;
+using Core.Lib.Enums;
+using Core.Lib.Interface;
+using Core.Lib.UserControls.MessageWindowServices;
+using Ionic.Zip;
+using Core.Lib.Service.Software;
+using Microsoft.Practices.Prism.Commands;
+using Microsoft.Practices.Prism.Regions;
+using Microsoft.Win32;
+using Microsoft.Win32.SafeHandles;
+using Services.Ioc;
+using Utilities;
+using Dravevio.NextGenAP.App.Core.Constants;
+using Dravevio.NextGenAP.App.Views;
+using Dravevio.NextGenAP.Application.Constants;
+using Core.Lib.Model;
+using Dravevio.NextGenAP.App.Models;
+using Dravevio.NextGenAP.Core.Views;
+using Core.Lib.Enums.ExceptionHandler;
+using Core.Lib.Patterns.Ioc;
+using Dravevio.NextGenAP.Contracts.Application;
+using Dravevio.NextGenAP.Core.Util.InformationForm;
+using Dravevio.NextGenAP.App.Services.Download;
+using Dravevio.NextGenAP.Core.Services.Data.DataAccess;
+using Dravevio.Tools.Common.Messaging;
+using Core.Contracts;
+using Core.Contracts.ExceptionHandler;
+using Core.Lib.Enums.Communications;
+using Core.Lib.Exceptions;
+using Core.Lib.Model.Program;
+using Core.Lib.Services.Ioc;
+using Core.Lib.Utilities;
+
+namespace Dravevio.NextGenAP.App.ViewModels
+{
+    public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
+    {
+        #region Initialization
+
+        /// <summary>
+        /// Sets the download button tooltip. The qTCgtC5hxi check runs first, so when it is true
+        /// the localized message wins even if the drive is accessible. An empty tooltip means the
+        /// drive can be reached; otherwise the tooltip shows IN3gfdk7t0 as text.
+        /// </summary>
+        private void InitializeDownloadButtonState()
+        {
+            if (qTCgtC5hxi)
+            {
+                DownloadButtonToolTip = (string)Translate(GetLocalizer(), this, GetResourceString(3530));
+                return;
+            }
+
+            if (IsDriveAccessible(IN3gfdk7t0))
+            {
+                DownloadButtonToolTip = string.Empty;
+                return;
+            }
+
+            DownloadButtonToolTip = IN3gfdk7t0.ToString();
+        }
+
+        private void InitializeCommands()
+        {
+            InitializeBaseCommands();
+
+            // The three import commands run asynchronously. Each passes its result to a Completed
+            // handler and is gated by IsAllowedToImportFile through Preview. The plain file import
+            // and the drive import share OnImportBlocksCompleted, because both yield a
+            // BlockFileImportResult.
+            ImportBlocksCommand = new AsyncCommandWithParameterAndResult<string, BlockFileImportResult>(ImportCollection);
+            ImportBlocksCommand.Completed = OnImportBlocksCompleted;
+            ImportBlocksCommand.Preview = IsAllowedToImportFile;
+
+            ImportBlocksAndProgramFromZipCommand = new AsyncCommandWithParameterAndResult<string, BlockFileAndProgramFileImportResult>(ImportCollectionAndProgram);
+            ImportBlocksAndProgramFromZipCommand.Completed = OnImportBlocksAndProgramCompleted;
+            ImportBlocksAndProgramFromZipCommand.Preview = IsAllowedToImportFile;
+
+            // The drive import takes the raw downloaded bytes rather than a file path.
+            ImportBlocksFromDriveCommand = new AsyncCommandWithParameterAndResult<byte[], BlockFileImportResult>(ImportCollectionFromDrive);
+            ImportBlocksFromDriveCommand.Completed = OnImportBlocksCompleted;
+            ImportBlocksFromDriveCommand.Preview = IsAllowedToImportFile;
+
+            SaveToZipCommand = new DelegateCommand<string>(OnSaveToZip, CanSaveToZip);
+
+            OpenDiagramBinaryCommand = new DelegateCommand<string>(onOpenDiagramBinaryCommand, CanOpenDiagramBinary);
+
+            // Runs after the commands above are assigned, so the additional setup can rely on them
+            // already existing.
+            InitializeAdditionalCommands();
+        }
+
+        /// <summary>
+        /// Checks the archive before it is imported. An archive whose entries are all program
+        /// files, or all block files, is rejected with its own message. Only a mix of both reaches
+        /// ImportBlocksAndProgramFromZipCommand. A null or empty filename does nothing.
+        /// </summary>
+        private void onOpenDiagramBinaryCommand(string filename)
+        {
+            if (string.IsNullOrEmpty(filename))
+            {
+                return;
+            }
+
+            try
+            {
+                using (var archive = ZipFile.Read(filename))
+                {
+                    // All() returns true for an archive with no entries, so an empty archive is
+                    // stopped here as program-only.
+                    bool isProgramOnly = archive.Entries.All(IsProgramFileEntry);
+
+                    if (isProgramOnly)
+                    {
+                        // Progress is reset before each early return so the progress display does
+                        // not stay active after a rejection.
+                        ResetProgress();
+                        ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3610)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        return;
+                    }
+
+                    // Checked only after the program-only test, so an empty archive never gets
+                    // here.
+                    bool isDiagramOnly = archive.Entries.All(IsBlockFileEntry);
+                    if (isDiagramOnly)
+                    {
+                        ResetProgress();
+                        ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3668)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        return;
+                    }
+                }
+            }
+            catch (Exception exception)
+            {
+                LogError(GetLogger(), GetExceptionMessage(exception));
+
+                PobgCoaf3V.ShowDialog(DialogType.Error, new DialogConfiguration((string)ReplaceText(Translate(GetLocalizer(), this, GetResourceString(3730)), GetResourceString(3768), filename), (string)Translate(GetLocalizer(), this, GetResourceString(3774)), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
+                return;
+            }
+
+            // Runs outside the using block, so the archive handle is already released when the
+            // import command opens the file again.
+            ImportBlocksAndProgramFromZipCommand.Execute(filename);
+        }
+
+        #region Software Download
+
+        /// <summary>
+        /// Parses downloaded program bytes in memory and loads the block diagram from them.
+        /// Undo/redo history is cleared only when loading succeeds. If TryLoadBlockDiagram returns
+        /// false, or an exception is thrown, the history is kept.
+        /// </summary>
+        private void OnImportSoftwareDownloadResultBlocks(byte[] data)
+        {
+            var result = new ProgramBinaryParser();
+            try
+            {
+                // A null array makes the MemoryStream constructor throw. That exception is handled
+                // by the catch below like any parse failure.
+                using (var mStream = new MemoryStream(data))
+                {
+                    result.ParseMemoryStream(mStream);
+                }
+
+                // A false result returns early without clearing the history. Any message for that
+                // case comes from TryLoadBlockDiagram.
+                if (!TryLoadBlockDiagram(result))
+                {
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                ResetProgress();
+                var message = (string)Translate(GetLocalizer(), this, GetResourceString(3872));
+                LogError(GetLogger(), GetExceptionDetails(ex), message);
+                ShowMessageBox(message, Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
+            }
+
+            // The old history refers to the diagram that was replaced, so it is dropped. Raising
+            // CanExecuteChanged then disables the Undo and Redo buttons.
+            UndoRedoBus.ClearAll();
+            UndoCommand.RaiseCanExecuteChanged();
+            RedoCommand.RaiseCanExecuteChanged();
+        }
+
+        #endregion
+
+        #region Open
+
+        /// <summary>
+        /// Same flow as the download path, but starting from a parser that is already filled. A
+        /// null parser is ignored without a message.
+        /// </summary>
+        private void OnOpen(ProgramBinaryParser result)
+        {
+            if (result == null)
+            {
+                return;
+            }
+
+            try
+            {
+                if (!TryLoadBlockDiagram(result))
+                {
+                    return;
+                }
+            }
+            catch (Exception)
+            {
+                ResetProgress();
+                ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3872)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                return;
+            }
+
+            UndoRedoBus.ClearAll();
+            UndoCommand.RaiseCanExecuteChanged();
+            RedoCommand.RaiseCanExecuteChanged();
+        }
+
+        #endregion
+        #endregion
+
+    }
+}

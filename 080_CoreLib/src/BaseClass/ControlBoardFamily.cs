@@ -1,0 +1,14 @@
+namespace Core.Lib.BaseClass
+{
+    /// <summary>
+    /// Unknown is first, so a default value reads as an undecoded family.
+    /// </summary>
+    public enum ControlBoardFamily
+    {
+        Unknown,
+        BCON,
+        CCON,
+        ZCON,
+        CON
+    }
+}

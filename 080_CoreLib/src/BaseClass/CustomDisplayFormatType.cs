@@ -1,0 +1,14 @@
+namespace Core.Lib.BaseClass
+{
+    /// <summary>
+    /// Display format chosen by the user; Default keeps the parameter's own format.
+    /// </summary>
+    public enum CustomDisplayFormatType
+    {
+        Default,
+        Hexadecimal,
+        Binary,
+        Integer,
+        Float
+    }
+}

@@ -1,0 +1,14 @@
+namespace Core.Lib.BaseClass
+{
+    /// <summary>
+    /// Where parameter data comes from: a file, a live, offline or virtual drive, or Bluetooth.
+    /// </summary>
+    public enum DataSourceType
+    {
+        File,
+        Drive,
+        OfflineDrive,
+        VirtualDrive,
+        Bluetooth
+    }
+}

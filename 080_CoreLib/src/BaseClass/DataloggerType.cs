@@ -1,0 +1,19 @@
+using System;
+
+namespace Core.Lib.BaseClass
+{
+    /// <summary>
+    /// Each flag's bit comes from DataloggerTypePosition: MonitorLogger 1, DataLogger 2, Psl2Logger
+    /// 4, SmallDataLogger 8, FactoryLogger 16.
+    /// </summary>
+    [Flags]
+    public enum DataloggerType
+    {
+        None = 0x0000,
+        MonitorLogger = (1 << (int)DataloggerTypePosition.MonitorLogger),
+        DataLogger = (1 << (int)DataloggerTypePosition.DataLogger),
+        Psl2Logger = (1 << (int)DataloggerTypePosition.Psl2Logger),
+        SmallDataLogger = (1 << (int)DataloggerTypePosition.SmallDataLogger),
+        FactoryLogger = (1 << (int)DataloggerTypePosition.FactoryLogger),
+    }
+}

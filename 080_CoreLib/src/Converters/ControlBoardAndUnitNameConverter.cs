@@ -1,0 +1,132 @@
+using System;
+using System.Linq;
+using CU = Core.Lib.BaseClass.ControlUnitFamily;
+using CB = Core.Lib.BaseClass.ControlBoardFamily;
+using Core.Lib.Interface;
+namespace Core.Lib.Converters
+{
+    public class ControlBoardAndUnitNameConverter : IControlBoardAndUnitNameConverter
+    {
+        public string ConvertToControlBoardName(string controlUnitName)
+        {
+            return ConvertDeviceName(controlUnitName, 8, "CU-", "CB-");
+        }
+
+        public string ConvertToControlUnitName(string controlBoardName)
+        {
+            return ConvertDeviceName(controlBoardName, 10, "CB-", "CU-");
+        }
+
+        public CB DecodeControlBoardFamily(string controlBoardName)
+        {
+            return DecodeFamily<CB>(controlBoardName);
+        }
+
+        public int DecodeControlBoardVersion(string controlBoardName)
+        {
+            return DecodeVersionNumber(controlBoardName);
+        }
+
+        public CU DecodeControlUnitFamily(string controlUnitName)
+        {
+            return DecodeFamily<CU>(controlUnitName);
+        }
+
+        public int DecodeControlUnitVersion(string controlUnitName)
+        {
+            return DecodeVersionNumber(controlUnitName);
+        }
+
+        /// <summary>
+        /// Any input that does not match, such as null, blank, the wrong trimmed length or no old
+        /// prefix, is returned untouched rather than trimmed.
+        /// </summary>
+        private static string ConvertDeviceName(string name, int maxLength, string oldBoardOrUnit, string newBoardOrUnit)
+        {
+            string text = name?.Trim();
+
+            if (string.IsNullOrEmpty(text))
+            {
+                return name;
+            }
+
+            if (text.Length != maxLength)
+            {
+                return name;
+            }
+
+            int num = text.IndexOf(oldBoardOrUnit, StringComparison.OrdinalIgnoreCase);
+            if (num == -1)
+            {
+                return name;
+            }
+
+            // With no usable suffix after the last dash, the result is the first character, the
+            // new prefix and the last two characters.
+            int dashIndex = text.LastIndexOf('-');
+            if (dashIndex == -1 || dashIndex == text.Length - 1)
+            {
+                return $"{text[0]}{newBoardOrUnit}{text[text.Length - 2]}{text[text.Length - 1]}";
+            }
+
+            string text2 = text.Substring(dashIndex + 1);
+
+            // A prefix at the start is replaced outright. Otherwise one leading character is kept,
+            // so "XCU-1234" becomes "XCB-1234".
+            if (num == 0)
+            {
+                return newBoardOrUnit + text2;
+            }
+
+            return $"{text[0]}{newBoardOrUnit}{text2}";
+        }
+
+        private static E DecodeFamily<E>(string name) where E : Enum
+        {
+            string text = name?.Trim();
+
+            if (string.IsNullOrEmpty(text))
+            {
+                return default;
+            }
+
+            // The default member is skipped, and the first name contained in the text wins. A
+            // short member name that is a substring of a longer one can match first, depending on
+            // enum order.
+            foreach (E item in Enum.GetValues(typeof(E)).Cast<E>())
+            {
+                if (!object.Equals(item, default(E)) && text.IndexOf(item.ToString(), StringComparison.OrdinalIgnoreCase) != -1)
+                {
+                    return item;
+                }
+            }
+
+            return default;
+        }
+
+        private static int DecodeVersionNumber(string name)
+        {
+            string text = name?.Trim();
+
+            if (string.IsNullOrEmpty(text))
+            {
+                return 0;
+            }
+
+            // The number is taken after the last dash, so "CB-12" gives 12. A missing, empty or
+            // non-numeric suffix gives 0.
+            int num = text.LastIndexOf('-');
+            if (num == -1 || num == text.Length - 1)
+            {
+                return 0;
+            }
+
+            if (int.TryParse(text.Substring(num + 1), out var result))
+            {
+                return result;
+            }
+
+            return 0;
+        }
+    }
+}

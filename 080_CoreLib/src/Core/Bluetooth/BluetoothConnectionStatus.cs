@@ -1,0 +1,17 @@
+namespace Core.Bluetooth
+{
+    /// <summary>
+    /// Stages of a Bluetooth connection, from Stopped through scanning and device selection to
+    /// authentication.
+    /// </summary>
+    public enum BluetoothConnectionStatus
+    {
+        Stopped,
+        Init,
+        FirstScan,
+        WaitingForSelection,
+        WaitingForAuthentication,
+        Authenticated,
+        Failed
+    }
+}

@@ -1,0 +1,12 @@
+namespace Core.Bluetooth
+{
+    /// <summary>
+    /// Which view the scan panel shows: PIN entry, scan progress or connected panels.
+    /// </summary>
+    public enum ScanPanelState
+    {
+        PinCode,
+        Scanning,
+        ConnectedPanels
+    }
+}

@@ -1,0 +1,13 @@
+namespace Core.Lib.Events
+{
+    /// <summary>
+    /// Kinds of change reported by a drive connection.
+    /// </summary>
+    public enum ConnectionEventType
+    {
+        ParametersChanged,
+        ParametersNotValid,
+        ConnectedStatusChanged,
+        ConnectionShutdown
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Lib.Files.Dialog
+{
+	/// <summary>
+	/// Returns the selected folder path.
+	/// </summary>
+	public interface IFolderBrowserDialogService
+	{
+		string ShowDialog();
+	}
+}

@@ -1,0 +1,9 @@
+using GarrotroCommWrapper;
+
+namespace Core.Lib.Garrotro
+{
+    public interface IGarrotroDeviceInfoReader
+    {
+        object ReadValue(DeviceInfo info);
+    }
+}

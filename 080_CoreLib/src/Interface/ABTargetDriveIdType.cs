@@ -1,0 +1,12 @@
+namespace Core.Lib.Interface
+{
+    /// <summary>
+    /// How TargetDriveId is to be read; NotSet means no target was given.
+    /// </summary>
+    public enum ABTargetDriveIdType
+    {
+        NotSet,
+        OPCaddress,
+        UniqueID
+    }
+}

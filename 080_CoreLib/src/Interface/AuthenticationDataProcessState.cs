@@ -1,0 +1,12 @@
+namespace Core.Lib.Interface
+{
+    /// <summary>
+    /// 0xFFFF marks a state that could not be read.
+    /// </summary>
+    public enum AuthenticationDataProcessState
+    {
+        NotProcessing = 0x0000,
+        Processing = 0x0001,
+        Unknown = 0xFFFF
+    }
+}

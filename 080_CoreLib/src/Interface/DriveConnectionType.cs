@@ -1,0 +1,12 @@
+namespace Core.Lib.Interface
+{
+    /// <summary>
+    /// Protocol used to reach the drive; None means no connection.
+    /// </summary>
+    public enum DriveConnectionType
+    {
+        None,
+        Http,
+        Https
+    }
+}

@@ -1,0 +1,18 @@
+namespace Core.Lib.Interface
+{
+    /// <summary>
+    /// Paths of the application's document and program folders.
+    /// </summary>
+    public  interface IApplicationFoldersProvider
+    {
+        string ComposerDocuments { get; }
+
+        string DriveWareDocuments { get; }
+
+        string ProgramFilesX86DriveWare { get; }
+
+        string PublicDocumentsComposer { get; }
+
+        string PublicDocumentsDriveWare { get; }
+    }
+}

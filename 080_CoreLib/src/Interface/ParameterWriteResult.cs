@@ -1,0 +1,11 @@
+namespace Core.Lib.Interface
+{
+    /// <summary>
+    /// Only two outcomes; Failed does not give a reason.
+    /// </summary>
+    public enum ParameterWriteResult
+    {
+        Success,
+        Failed
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Lib.OperatingSystem
+{
+    public interface IInternetConnectionValidator
+    {
+        bool IsConnected();
+    }
+}

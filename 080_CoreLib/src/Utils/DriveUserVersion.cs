@@ -1,0 +1,15 @@
+namespace Core.Lib.Utils
+{
+    /// <summary>
+    /// iNeGUI information
+    /// </summary>
+    public enum DriveUserVersion : int
+    {
+        /// <summary>
+        /// Entry is the default value of this enum.
+        /// </summary>
+        Entry,   
+        
+        Pro
+    }
+}

@@ -1,0 +1,15 @@
+using DRAVEVIO.DriveStartup.Commands;
+
+namespace DRAVEVIO.ParameterComparer.Commands
+{
+    /// <summary>
+    /// Moves the table selection to the next row that differs.
+    /// </summary>
+    public class NextDifferenceCommand : BaseCommand
+    {
+        public override void Execute(object parameter)
+        {
+            Workspace.Shell.ComparisonResultsTable.GoToNextDifference();
+        }
+    }
+}

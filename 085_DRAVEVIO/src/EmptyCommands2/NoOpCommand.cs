@@ -1,0 +1,15 @@
+using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
+
+namespace EmptyCommands2
+{
+    internal class NoOpCommand : AbstractCommand
+    {
+        /// <summary>
+        /// Refresh leaves IsEnabled unchanged, and no Execute override is given.
+        /// </summary>
+        public override void Refresh()
+        {
+            return;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Dravevio.NextGenAP.Utility.Enums;
+
+
+namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElements
+{
+    /// <summary>
+    /// Digital boolean input that uses the base element behaviour unchanged.
+    /// </summary>
+    public class DigitalIoElement : BooleanIoElement
+    {
+    }
+}

@@ -1,0 +1,18 @@
+namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs
+{
+    /// <summary>
+    /// Differs from the base output only by its localized display name and short name.
+    /// </summary>
+    public class DigitalDiagramOutput : BooleanDiagramOutput
+    {
+        protected override string GetDefaultDisplayName()
+        {
+            return Localization.Localization.GetString("DIGITAL");
+        }
+
+        protected override string GetDefaultShortName()
+        {
+            return Localization.Localization.GetString("DIGITAL_SHORTNAME");
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Dravevio.NextGenAP.Core.Messages;
+
+namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
+{
+    /// <summary>
+    /// Represents a message to request a diagram load finished action
+    /// </summary>
+    public class DiagramLoadFinishedMessage : BaseDriveConnectionMessage
+    {
+    }
+}

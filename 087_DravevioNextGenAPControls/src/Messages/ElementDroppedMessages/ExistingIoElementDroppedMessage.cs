@@ -1,0 +1,22 @@
+using Dravevio.NextGenAP.Controls.Abstract;
+using Core.Lib;
+using System.Windows;
+
+
+namespace Dravevio.NextGenAP.Controls.Messages.ElementDroppedMessages
+{
+    public class ExistingIoElementDroppedMessage : BaseElementDroppedMessage
+    {
+        public Point PreviousLocation { get; private set; }
+
+        public BaseIoElement OriginalElement { get; private set; }
+
+        /// <summary>
+        /// This constructor sets only the base element and mouse position. The other two properties
+        /// stay at their defaults.
+        /// </summary>
+        public ExistingIoElementDroppedMessage(FrameworkElement element, Point mousePosition) : base(element, mousePosition)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Dravevio.NextGenAP.Controls.Models.DropInfos
+{
+    using Dravevio.NextGenAP.Core.Models;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Class which hold drop information
+    /// Since there is different behavior in of drag and drop for extensionhandle we have extended
+    /// the BaseElementDropInfo so we can distinguish it when its time to drag and drop the element
+    /// </summary>
+    public class ExtensionHandleDropInfo : BaseElementDropInfo
+    {
+    }
+}

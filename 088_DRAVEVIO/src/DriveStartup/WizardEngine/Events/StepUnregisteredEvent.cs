@@ -1,0 +1,12 @@
+using Microsoft.Practices.Prism.PubSubEvents;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+
+namespace DRAVEVIO.DriveStartup.WizardEngine.Events
+{
+    /// <summary>
+    /// An event that is published when a step has been unregistered.
+    /// </summary>
+    public class StepUnregisteredEvent : PubSubEvent<IWizardStep>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
+{
+    /// <summary>
+    /// New until first visited; Error when validation failed.
+    /// </summary>
+    public enum WizardStepState
+    {
+        New,
+        Uncompleted,
+        Completed,
+        Error
+    }
+}

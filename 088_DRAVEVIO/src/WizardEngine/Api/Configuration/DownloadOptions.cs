@@ -1,0 +1,15 @@
+using System;
+
+namespace DRAVEVIO.WizardEngine.Api.Configuration
+{
+    /// <summary>
+    /// Flags, so the options can be combined; None (0) means no option is set.
+    /// </summary>
+    [Flags]
+    public enum DownloadOptions
+    {
+        None = 0x00000000,
+        VerifyValues = 0x00000001,
+        OnlyWritable = 0x00000002
+    }
+}

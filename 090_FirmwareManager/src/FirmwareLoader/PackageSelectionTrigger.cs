@@ -1,0 +1,20 @@
+namespace FirmwareManager.FirmwareLoader
+{
+    /// <summary>
+    /// Triggers that move package selection between its states.
+    /// </summary>
+    public enum PackageSelectionTrigger
+    {
+        PackageSelected,
+        PackageInvalid,
+        PackageValid,
+        Compatible,
+        NoMetadataInPackage,
+        OlderPackage,
+        IncompatiblePackage,
+        AcknowledgeCancelled,
+        LoadPackage,
+        StartUploadingRequested,
+        ReturnedFromUploading
+    }
+}

@@ -1,0 +1,12 @@
+using System.Data.Entity;
+
+namespace FirmwareManager.SwCompatibility.Interfaces
+{
+    /// <summary>
+    /// Fills a context with data.
+    /// </summary>
+    public interface IDbContextDataProvider<TContext> where TContext : DbContext
+    {
+        void Initialize(TContext context);
+    }
+}
