@@ -1,5 +1,5 @@
 namespace SafetySetting2 {
-    using Microsoft.Practices.Unity;
+    using Unity;
     
     
     /// <summary>

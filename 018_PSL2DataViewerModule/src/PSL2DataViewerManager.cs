@@ -3,7 +3,7 @@ using Core.Lib.Interface;
 using Core.Lib.Localization;
 using Core.UserControls.MessageWindowServices;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using PSL2DataViewerModule.ViewModels;
 using PSL2DataViewerModule.Views;
 using System;

@@ -5,7 +5,7 @@ using Core.Lib.UsageAnalytics;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using Core.UserControls.MessageWindowServices;
 using PSL2DataViewerModule.ViewModels;

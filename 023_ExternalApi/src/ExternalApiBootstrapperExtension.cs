@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
 using VirtualDriveLauncherFactory = ExternalApi.Proxies.Internal.VirtualDriveLauncherFactory;
 
 namespace ExternalApi

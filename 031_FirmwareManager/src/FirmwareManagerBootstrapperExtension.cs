@@ -13,7 +13,9 @@ using FirmwareManager.SwCompatibility.Interfaces;
 using FirmwareManager.SwCompatibility.Managers;
 using FirmwareManager.SwCompatibility.Managers.Initializers;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
 
 namespace FirmwareManager
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Globalization;
 using Core.Lib.BaseClass;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using FirmwareManager.Common.Providers;
 using Core.Lib.Events.ServicePack;
 using Core.Lib.SerialPorts;

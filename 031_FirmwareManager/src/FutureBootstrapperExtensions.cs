@@ -4,7 +4,7 @@ using Core.Lib.Interface;
 using Core.Lib.Interface.Future;
 using Core.Lib.ViewModel;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace FirmwareManager
 {

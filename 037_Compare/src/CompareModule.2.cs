@@ -6,7 +6,7 @@ using Core.Lib.Localization;
 using Core.Lib.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Compare
 {

@@ -8,7 +8,7 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Compare
 {

@@ -11,7 +11,7 @@ using Core.Lib.Utils;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Common;
 using Core.Events;
 using Core.Modules.CustomParameterBrowser;

@@ -1,7 +1,7 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 using Printing.ViewModel;
 
 namespace Printing

@@ -1,7 +1,7 @@
 using Core.Lib.BaseClass;
 using Microsoft.Practices.Prism.Modularity;
 using Printing.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Printing
 {

@@ -2,7 +2,7 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Printing.View;
 using Printing.ViewModel;
 

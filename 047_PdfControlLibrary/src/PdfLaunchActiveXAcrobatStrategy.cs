@@ -2,7 +2,7 @@ namespace PdfControlLibrary
 {
     using Core.Lib.Interface;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Drives the embedded reader through an IPdfViewer resolved from the container. A false result

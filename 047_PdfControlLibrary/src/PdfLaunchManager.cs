@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace PdfControlLibrary
 {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace PdfControlLibrary
 {

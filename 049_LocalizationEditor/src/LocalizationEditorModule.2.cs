@@ -8,7 +8,7 @@ using LocalizationEditor.ViewModels;
 using LocalizationEditor.Views;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace LocalizationEditor
 {

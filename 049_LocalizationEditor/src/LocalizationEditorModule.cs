@@ -5,7 +5,7 @@ using LocalizationEditor.DriveTextFileHandling;
 using LocalizationEditor.Services;
 using LocalizationEditor.ViewModels;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ using Core.Lib.Utils;
 using Core.Lib.UsageAnalytics;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using ParameterConverter.View;
 
 namespace ParameterConverter

@@ -19,7 +19,7 @@ using DRAVEVIO.WizardEngine.MessageLoggers;
 using DRAVEVIO.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Steps.XmlParsing;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using PdfControlLibrary;
 using Core.Lib.Interface;
 

@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Dravevio.GraphHost.Controls
 {

@@ -1,7 +1,7 @@
 using Core.Lib;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

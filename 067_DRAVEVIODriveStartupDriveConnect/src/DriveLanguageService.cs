@@ -11,7 +11,7 @@ using DRAVEVIO.DriveStartup.Utils;
 
 using Core.Lib.Interface;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using DRAVEVIO.WizardEngine.Api.Events;
 

@@ -4,7 +4,7 @@ using Core.Lib.Utils;
 using DCTx80_Assistant.View;
 using DCTx80_Assistant.ViewModel;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 
 namespace DCTx80_Assistant

@@ -97,10 +97,10 @@ namespace DCTx80_Assistant
             var assistantVM1 = default(DCTx80_AssistantViewModel);
             var windowGuid1 = default(Guid);
 
-            view1 = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<AssistantView>(this.Container);
+            view1 = Unity.UnityContainerExtensions.Resolve<AssistantView>(this.Container);
             view1.ModuleName = (string)this.ModuleName;
             view1.IsActive = true;
-            assistantVM1 = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<DCTx80_AssistantViewModel>(this.Container);
+            assistantVM1 = Unity.UnityContainerExtensions.Resolve<DCTx80_AssistantViewModel>(this.Container);
             assistantVM1.View = view1;
             assistantVM1.ModuleName =(string) this.ModuleName;
             assistantVM1.Channel = driveChannel;

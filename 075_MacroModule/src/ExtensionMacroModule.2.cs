@@ -4,7 +4,7 @@ using Core.Lib.Interface;
 using MacroModule.ViewModel;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;

@@ -5,7 +5,7 @@ using Core.Lib.Utility;
 using MacroModule.ViewModel;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Windows.Input;
 

@@ -30,7 +30,7 @@ using DRAVEVIO.WizardEngine.Steps.XmlParsing;
 using DRAVEVIO.Configuration;
 using GuiLabs.Undo;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Reflection;
 
 namespace DRAVEVIO.ParameterComparer

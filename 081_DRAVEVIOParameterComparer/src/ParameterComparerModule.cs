@@ -24,7 +24,7 @@ namespace DRAVEVIO.ParameterComparer
 	using DriveStartup.Services.Api;
 	using DriveStartup.Utils;
 
-	using Microsoft.Practices.Unity;
+	using Unity;
 
 	public partial class ParameterComparerModule : IParameterComparerModule, IDisposable
 	{

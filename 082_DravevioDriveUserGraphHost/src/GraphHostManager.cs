@@ -6,7 +6,7 @@ using Core.Lib.Files.Dialog;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;

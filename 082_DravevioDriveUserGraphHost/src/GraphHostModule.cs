@@ -16,7 +16,7 @@ using Core.Lib.UsageAnalytics;
 using Core.Lib.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Action = System.Action;
 
 namespace Dravevio.DriveUser.GraphHost

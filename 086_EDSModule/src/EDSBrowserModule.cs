@@ -5,7 +5,7 @@ namespace EDSModule
    using EDSExporter;
    using Microsoft.Practices.Prism.Modularity;
    using Microsoft.Practices.Prism.Regions;
-   using Microsoft.Practices.Unity;
+   using Unity;
    using View;
    using ViewModel;
 

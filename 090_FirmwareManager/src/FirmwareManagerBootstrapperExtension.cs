@@ -11,7 +11,9 @@ using FirmwareManager.SwCompatibility.Managers;
 using FirmwareManager.SwCompatibility.Managers.Initializers;
 using FirmwareManager.SwCompatibility;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
 using FirmwareManager.Common.WorkHandlers;
 
 namespace FirmwareManager

@@ -25,7 +25,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Threading;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace FirmwareManager
 {

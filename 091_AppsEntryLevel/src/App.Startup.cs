@@ -13,7 +13,7 @@ using Core.Services;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Apps.EntryLevel
 {

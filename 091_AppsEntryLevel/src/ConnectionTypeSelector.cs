@@ -8,7 +8,7 @@ namespace Apps.EntryLevel
     using Core.Services;
     using Core.UserControls.Dialogs;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Defines the <see cref="ConnectionTypeSelector" />

@@ -1,7 +1,7 @@
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Core.Lib.App;
-using Microsoft.Practices.Unity;
+using Unity;
 using Protection;
 
 namespace Apps.EntryLevel

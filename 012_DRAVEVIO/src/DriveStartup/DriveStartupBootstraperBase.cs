@@ -90,7 +90,7 @@ using Autofac;
 using Autofac.Builder;
 using Autofac.Core;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -20,7 +20,7 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.Model;
 using Autofac;
-using Microsoft.Practices.Unity;
+using Unity;
 using DRAVEVIO.DriveStartup.Properties;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging;
 using DRAVEVIO.WizardEngine.Api;

@@ -10,7 +10,7 @@ using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Commands;
 using Core.Modules.WindowManager;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.UserControls.Dialogs;
 using DCS880_Assistant.Model;
 using Core.Lib.Extensions;

@@ -1,5 +1,6 @@
 using Core.Safety;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using SafetySetting2.Interfaces;
 
 namespace SafetySetting2.Managers {

@@ -12,7 +12,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
 using SafetySetting2.View;

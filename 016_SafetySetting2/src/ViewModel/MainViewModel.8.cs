@@ -8,7 +8,7 @@ using Core.Lib;
 using Core.Lib.Interface;
 using Interfaces;
 using Managers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Models;
 using View;
 

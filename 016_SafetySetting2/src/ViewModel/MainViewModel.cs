@@ -5,7 +5,7 @@ using Core.Lib.Threading;
 using Core.Lib.UsageAnalytics;
 using Core.UserControls;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,7 @@ using System;
 using ExternalApi.Interfaces;
 using ExternalApi.Proxies.Internal;
 using Core.Lib.Dynamic;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Modularity;
 
 namespace ExternalApi.Models

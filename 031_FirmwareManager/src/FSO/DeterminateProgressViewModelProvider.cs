@@ -8,7 +8,8 @@ using Core.Lib.OperatingSystem;
 using Core.Lib.Threading;
 using FirmwareManager.Common.WorkHandlers;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using Environment = System.Environment;
 
 namespace FirmwareManager.FSO

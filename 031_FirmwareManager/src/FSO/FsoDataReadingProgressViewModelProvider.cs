@@ -5,7 +5,8 @@ using Core.Lib.Threading;
 using FirmwareManager.Common;
 using FirmwareManager.Common.ViewModels;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace FirmwareManager.FSO
 {

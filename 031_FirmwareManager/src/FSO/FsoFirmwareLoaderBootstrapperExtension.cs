@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace FirmwareManager.FSO
 {

@@ -2,7 +2,7 @@ using Core.Lib.Events;
 using System;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Interface;
 using System.Runtime.CompilerServices;
 using Core.Lib.ViewModel;

@@ -3,7 +3,7 @@ using System.Windows.Data;
 using System.Windows;
 using System.Globalization;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Events;
 using Core.UserControls;
 using FirmwareManager.Common.Models;

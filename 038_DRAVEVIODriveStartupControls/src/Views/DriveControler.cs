@@ -7,7 +7,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
     using System.Windows.Forms;
     using DriveConnectorAPI.DriveConnectivity;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Services.Api;
     using Services.Api.Device;
     using Services.Api.Drive;
@@ -92,7 +92,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
         /// The logger manager.
         /// </param>
         public DriveControler(
-            Microsoft.Practices.Unity.IUnityContainer unity, 
+            Unity.IUnityContainer unity, 
             IEventAggregator eventAggregator, 
             IUIService uiService, 
             IDriveConnectivityService driveConnectivityService, 

@@ -19,7 +19,7 @@ using Core.Lib.Utils;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Properties;
 using Core.UserControls.Dialogs;
-using Microsoft.Practices.Unity;
+using Unity;
 using UffTool;
 using UffTool.UffSections;
 

@@ -15,7 +15,7 @@ using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Services;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using UffTool.UffSections;
 
 namespace Core.Common

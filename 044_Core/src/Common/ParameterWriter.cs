@@ -5,7 +5,7 @@ using System.ComponentModel;
 using Core.Lib.Interface;
 using log4net;
 using Core.Lib.BaseClass;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Utils;
 
 namespace Core.Common

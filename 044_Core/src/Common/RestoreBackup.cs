@@ -22,7 +22,7 @@ using Core.Properties;
 using Core.UserAuthentication;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Common
 {

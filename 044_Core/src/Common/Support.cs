@@ -13,7 +13,7 @@ using Core.Lib.Localization;
 using Core.Lib.Utils;
 using Core.Modules.OpcServer.Wrapper;
 using Core.UserControls.Dialogs;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using Core.Utils;
 

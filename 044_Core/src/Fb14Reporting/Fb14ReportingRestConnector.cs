@@ -13,7 +13,7 @@ using Core.Lib.Interface;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using Core.Modules.DrivesInstalledBase.Providers.Rest;
 using RestSharp;
-using Microsoft.Practices.Unity;
+using Unity;
 using Newtonsoft.Json;
 using LanguageResource = Core.Resource.Language.Resources;
 
@@ -36,7 +36,7 @@ namespace Core.Fb14Reporting
             Lib.Interface.IMessageWindowProvider messageWindowProvider,
             LocalizationProvider localizationProvider,
             IFb14ReportingRestRequestFactory azureRestRequestFactory,
-            [Microsoft.Practices.Unity.Dependency( "Fb14ReportingRestClientFactory" )] IRestClientFactory restClientFactory,
+            [Unity.Dependency( "Fb14ReportingRestClientFactory" )] IRestClientFactory restClientFactory,
             IRestResponseFactory restResponseFactory,
             IConfigurationSettingsProvider settingsProvider )
         {

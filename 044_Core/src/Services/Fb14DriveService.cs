@@ -2,7 +2,7 @@ using Core.Lib.Events.DriveRecovery;
 using Core.Lib.Interface;
 using Core.Lib.SerialPorts;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

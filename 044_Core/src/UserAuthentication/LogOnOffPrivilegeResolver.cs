@@ -3,7 +3,7 @@ using System.Linq;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Tasks;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 
 

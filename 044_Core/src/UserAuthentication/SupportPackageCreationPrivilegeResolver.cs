@@ -6,7 +6,7 @@ namespace Core.UserAuthentication
     using Core.Lib.Events;
     using Core.Lib.Interface;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
 
     /// <summary>

@@ -5,7 +5,8 @@ namespace Core.UserAuthentication
     using Core.Lib.Utils;
     using Core.Radius.RadiusLogon.ViewModels;
     using Core.Radius.RadiusLogon.Views;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Resolution;
     using System.Runtime.CompilerServices;
     using System.Windows;
 

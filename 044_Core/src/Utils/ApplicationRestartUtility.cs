@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Forms;
 using Core.Lib.Interface;
 using Core.Utils.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Utils
 {

@@ -3,7 +3,7 @@ using Core.Lib.Localization;
 using Core.Modules.DriveNavigation;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Utils
 {

@@ -6,7 +6,7 @@ namespace Core.Utils
     using Core.Lib.Interface;
 
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// The refresh drives helper.

@@ -5,7 +5,7 @@ using Core.Lib.Files.Zip;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using ParameterConverter.Common;
 using ParameterConverter.Model;
 using ParameterConverter.Properties;

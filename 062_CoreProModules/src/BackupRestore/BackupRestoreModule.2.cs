@@ -4,7 +4,7 @@ using Microsoft.Practices.Prism.Modularity;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Microsoft.Practices.Prism.Mvvm;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.BaseClass;
 using CorePro.Modules.BackupRestore.ViewModel;
 using Core.Lib.Events;

@@ -10,7 +10,8 @@ using Core.Services;
 using CorePro.Modules.DriveNavigation.View;
 using CorePro.Modules.DriveNavigation.ViewModel;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using System;
 using System.Collections.Generic;
 

@@ -10,7 +10,7 @@ using Core.Lib.Utils;
 using Core.Modules.StatusWindow;
 using EnergyLogger.ViewModel;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace EnergyLogger
 {

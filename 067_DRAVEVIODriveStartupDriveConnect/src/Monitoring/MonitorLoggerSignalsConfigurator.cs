@@ -7,7 +7,7 @@ using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Monitoring;
-using Microsoft.Practices.Unity;
+using Unity;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Dataloggers;
 
 namespace DRAVEVIO.DriveStartup.DriveConnectivity.Monitoring

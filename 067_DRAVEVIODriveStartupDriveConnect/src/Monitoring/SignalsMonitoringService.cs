@@ -7,7 +7,7 @@ using System.Linq;
 using System.Threading;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Monitoring;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Runtime.CompilerServices;
 using System.Security;
 

@@ -16,7 +16,7 @@ using DCTx80_Assistant.View.Diagrams.SupplyConfiguration;
 using Microsoft.Practices.ObjectBuilder2;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

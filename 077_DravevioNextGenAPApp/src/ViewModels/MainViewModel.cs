@@ -23,7 +23,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using Dravevio.Tools.Common.Messaging;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Mvvm;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Models.Events;
     using Dravevio.NextGenAP.App.Messages;
 

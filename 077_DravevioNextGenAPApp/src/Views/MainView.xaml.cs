@@ -33,7 +33,7 @@ using Core.Lib.Interface;
 using Core.UserControls.MessageWindowServices;
 using Core.Utils;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 
 namespace Dravevio.NextGenAP.App.Views

@@ -1,7 +1,7 @@
 using System;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Lib.BaseClass
 {

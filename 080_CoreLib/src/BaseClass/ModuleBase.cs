@@ -1,6 +1,6 @@
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 
 namespace Core.Lib.BaseClass

@@ -1,7 +1,8 @@
 using System;
 using Core.Lib.Interface;
 using Core.Lib.SerialPorts;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace Core.Lib.Garrotro
 {

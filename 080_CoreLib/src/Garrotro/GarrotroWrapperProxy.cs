@@ -1,7 +1,7 @@
 using System;
 using GarrotroCommWrapper;
 using Core.Lib.Commons;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Core.Lib.Garrotro
 {

@@ -3,7 +3,8 @@ using Core.Lib.UnicosLoader.Managers;
 using Core.Lib.UnicosLoader.NativeWrappers;
 using Core.Lib.UnicosLoader.PackageReaders;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Core.Lib.UnicosLoader
 {

@@ -4,7 +4,7 @@ namespace Core.Lib.Utils
     using System.IO;
     using System.IO.Abstractions;
     using Core.Lib.Interface;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System.Windows.Forms;
     using System.Linq;
 

@@ -8,7 +8,7 @@ namespace Core.Lib.Utils
 	using Core.Lib.Interface;
 	using Core.Lib.ViewModel.Events;
 	using Microsoft.Practices.Prism.PubSubEvents;
-	using Microsoft.Practices.Unity;
+	using Unity;
 
 	/// <inheritdoc cref="IWindowActivator" />
 	public partial class WindowActivator : IWindowActivator, IDisposable

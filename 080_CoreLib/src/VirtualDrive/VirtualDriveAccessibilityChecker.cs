@@ -5,7 +5,8 @@ using System;
 using System.IO.Abstractions;
 using System.Runtime.CompilerServices;
 
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 namespace Core.Lib.VirtualDrive
 {
     /// <summary>

@@ -12,7 +12,7 @@ namespace EDSModule.ViewModel
     using EDSExporter;
     using EDSModule.View;
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

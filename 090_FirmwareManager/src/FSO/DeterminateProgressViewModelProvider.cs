@@ -6,7 +6,8 @@ using FirmwareManager.Common.Providers;
 using FirmwareManager.Common.ViewModels;
 using FirmwareManager.Common.WorkHandlers;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace FirmwareManager.FSO
 {

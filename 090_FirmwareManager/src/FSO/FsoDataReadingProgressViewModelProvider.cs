@@ -3,7 +3,8 @@ using Core.Lib.OperatingSystem;
 using Core.Lib.Threading;
 using FirmwareManager.Common;
 using FirmwareManager.Common.ViewModels;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace FirmwareManager.FSO
 {

@@ -1,6 +1,6 @@
 using FirmwareManager.Common;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace FirmwareManager.FSO
 {

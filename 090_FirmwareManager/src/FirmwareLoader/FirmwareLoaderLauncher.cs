@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Interfaces;
 using Core.Lib.Constants;
 using Core.Lib.Events;

@@ -4,7 +4,7 @@ using Core.Lib.SerialPorts;
 using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common;
 using FirmwareManager.Common.Providers;
-using Microsoft.Practices.Unity;
+using Unity;
 using Stateless;
 using System;
 using System.Collections.Generic;

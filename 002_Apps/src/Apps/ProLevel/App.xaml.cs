@@ -8,7 +8,7 @@ namespace Apps.ProLevel
     using Core.Lib.Utils;
     using Core.Services;
     using Core.Utils;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Microsoft.Practices.Prism.UnityExtensions;
     using Core.Common;
     using Core.Lib.Emailing;

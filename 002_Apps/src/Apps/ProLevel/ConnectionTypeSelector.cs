@@ -7,7 +7,7 @@ using Core.Services;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using Core.Utils.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Apps.ProLevel
 {

@@ -43,7 +43,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 // Any result other than OK ends the command without reading anything.
                 if (driveSelector.Display() == DialogResult.OK)
                 {
-                    var paramViewModel = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<DriveParameterBrowserViewModel>(this.Container);
+                    var paramViewModel = Unity.UnityContainerExtensions.Resolve<DriveParameterBrowserViewModel>(this.Container);
 
                     // The selector's Url holds the chosen channel's name; the first channel with
                     // that name is used.
@@ -52,7 +52,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                     if (channel == null)
                         throw new Exception(string.Format(VersioningPackage.Languages.Resources.ChannelCouldNotFound, channelName));
 
-                    var server = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<IServer>(this.Container);
+                    var server = Unity.UnityContainerExtensions.Resolve<IServer>(this.Container);
 
                     var standardDrives = server.GetDrives();
                     // A null or empty drive list stops the export before any parameter source is

@@ -10,7 +10,7 @@ namespace DRAVEVIO.DriveStartup.Commands
     using Core.Lib.Interface;
     using Core.Modules.ParameterBrowser.ViewModel;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Linq;

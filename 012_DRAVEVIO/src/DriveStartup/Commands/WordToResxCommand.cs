@@ -4,7 +4,7 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Exports;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {

@@ -16,7 +16,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Core.Lib.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using DCS880_Assistant.Properties;
 using Logger = Core.Lib.BaseClass.Logger;
 using Resources = DCS880_Assistant.Properties.Resources;

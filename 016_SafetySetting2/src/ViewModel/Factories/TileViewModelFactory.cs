@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using SafetySetting2.ViewModel.Attributes;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 namespace SafetySetting2.ViewModel.Factories
 {
     /// <summary>

@@ -9,7 +9,7 @@ using Autofac;
 using Autofac.Core;
 using Core.Lib.Interface;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Globalization;
 using System.IO.Abstractions;

@@ -90,7 +90,7 @@ using Autofac.Core;
 using AutofacUtils.Extensions;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using PdfControlLibrary;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using Core.Lib.VirtualDrive;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace ExternalApi.Proxies.Internal
 {

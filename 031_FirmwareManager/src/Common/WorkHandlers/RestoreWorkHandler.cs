@@ -4,7 +4,7 @@ namespace FirmwareManager.Common.WorkHandlers
     using System.ComponentModel;
     using Core.Common;
     using Core.Lib.Interface;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Restores a saved backup onto the drive found by channel and node at run time, so a drive

@@ -7,7 +7,8 @@ namespace FirmwareManager.DriveRecoveryUserInterface.Providers
     using Core.Lib.SerialPorts;
     using Core.Lib.Threading;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Resolution;
 
     /// <summary>
     /// Provides a default <see cref="IDriveRecoveryProcedureViewModelProvider" /> implementation. This

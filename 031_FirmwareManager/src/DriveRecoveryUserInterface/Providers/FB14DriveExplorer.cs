@@ -4,7 +4,7 @@ using Core.Lib.SerialPorts;
 using Core.Modules.DriveNavigation;
 using Core.Utils.Interfaces;
 using FirmwareManager.Common.Providers;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Linq;
 using System.Threading;

@@ -6,7 +6,7 @@ using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.Utils;
 using Core.Lib.Interface;
 using Core.Modules.ParameterBrowser.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace App.OperationWizard
 {

@@ -2,7 +2,7 @@ namespace Core.CustomWizard.Providers
 {
     using Interfaces;
     using Lib.Interface;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Models;
 
     /// <summary>

@@ -1,6 +1,6 @@
 using Core.Lib.Interface;
 using Core.UserControls.Dialogs;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.ApplicationParameter
 {

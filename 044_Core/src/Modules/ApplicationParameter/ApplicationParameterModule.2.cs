@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;

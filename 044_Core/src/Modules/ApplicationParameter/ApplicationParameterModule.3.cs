@@ -6,7 +6,7 @@ using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.ApplicationParameter
 {

@@ -4,7 +4,7 @@ using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.ApplicationParameter
 {

@@ -16,7 +16,7 @@ namespace Core.Modules.CustomParameterBrowser
    using Core.UserControls.Dialogs;
    using Microsoft.Practices.Prism.Commands;
    using Microsoft.Practices.Prism.Modularity;
-   using Microsoft.Practices.Unity;
+   using Unity;
    using Microsoft.Win32;
 
    /// <summary>

@@ -4,7 +4,7 @@ using Core.Lib.Interface;
 using Core.Lib.AbstractViews;
 using Core.Modules.WindowManager;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Modules.ParameterBrowser.Views;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Modularity;

@@ -1,5 +1,5 @@
 namespace Core.Modules.CustomParameterBrowser {
-    using Microsoft.Practices.Unity;
+    using Unity;
     using CustomizeWindow = Core.UserControls.Dialogs.CustomParameterNamingWindow;
     using VO = Core.Lib.Events.ParameterEventArgs;
 

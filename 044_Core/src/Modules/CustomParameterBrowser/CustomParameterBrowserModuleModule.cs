@@ -5,7 +5,7 @@ using Core.Modules.WindowManager;
 using Core.Modules.WorkSpace;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;

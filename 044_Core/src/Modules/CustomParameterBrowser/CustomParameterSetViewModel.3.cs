@@ -16,7 +16,7 @@ namespace Core.Modules.CustomParameterBrowser
   using Core.Lib.Threading;
   using Core.Modules.ParameterBrowser.Views;
 
-  using Microsoft.Practices.Unity;
+  using Unity;
 
   public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, IDisposable
   {

@@ -18,7 +18,7 @@ using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Modules.ParameterBrowser.ViewModels;
 using Core.Modules.ParameterBrowser.Views;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.CustomParameterBrowser;
 

@@ -6,7 +6,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.UserAuthentication;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.CustomParameterBrowser
 {

@@ -7,7 +7,7 @@ namespace Core.Modules.DriveControlPanel
 
     using Microsoft.Practices.Prism.Modularity;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Prism identifies the module in its catalog by this name.

@@ -2,7 +2,8 @@ namespace Core.Modules.DriveControlToolbar
 {
     using Microsoft.Practices.Prism.Modularity;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
 
     using Core.Lib.Events;
     using Core.Lib.Interface;

@@ -1,7 +1,7 @@
 using Core.Lib.Interface;
 using Core.Views;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Mvvm;
 using System;
 using System.Collections.Generic;

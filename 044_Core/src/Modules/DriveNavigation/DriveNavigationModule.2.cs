@@ -3,7 +3,8 @@ using Core.Lib.Interface;
 using Core.Modules.DriveNavigation.View;
 using Core.Modules.DriveNavigation.ViewModel;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Core.Modules.DriveNavigation
 {

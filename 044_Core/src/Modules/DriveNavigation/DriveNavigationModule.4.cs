@@ -5,7 +5,8 @@ using Core.Modules.DriveNavigation.View;
 using Core.Modules.DriveNavigation.ViewModel;
 using Core.Services;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Core.Modules.DriveNavigation
 {

@@ -14,7 +14,7 @@ using Core.Properties;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -24,7 +24,7 @@ namespace Core.Modules.DrivesInstalledBase
 
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Represents a module of drives installed base.

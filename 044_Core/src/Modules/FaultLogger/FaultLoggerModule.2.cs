@@ -7,7 +7,7 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.StatusWindow;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.FaultLogger
 {

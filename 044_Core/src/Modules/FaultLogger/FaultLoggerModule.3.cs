@@ -7,7 +7,7 @@ using Core.Lib.Utils;
 using Core.Modules.FaultLogger.Resources;
 using Core.Modules.StatusWindow;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 
 namespace Core.Modules.FaultLogger

@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;

@@ -8,7 +8,7 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.StatusWindow;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.FaultLogger
 {

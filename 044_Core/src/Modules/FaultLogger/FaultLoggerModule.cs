@@ -6,7 +6,7 @@ using Core.Modules.StatusWindow;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Icons;
 using Core.Lib.Interface;
 

@@ -12,7 +12,7 @@ using Core.Utils;
 using Core.Utils.Interfaces;
 using log4net;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using PdfControlLibrary;
 
 namespace Core.Modules.HelpAbout

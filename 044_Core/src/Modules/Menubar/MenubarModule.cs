@@ -5,7 +5,7 @@ using Core.Modules.Menubar.View;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.Menubar {
     [Module(ModuleName = "MenubarModule")]

@@ -5,7 +5,7 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Utils;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.Monitor
 {

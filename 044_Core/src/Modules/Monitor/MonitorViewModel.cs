@@ -20,7 +20,7 @@ using Core.Lib.Threading;
 using Core.Modules.Monitor.View;
 using Core.Lib.UsageAnalytics;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Int32Rect = System.Windows.Int32Rect;
 using Brush = System.Windows.Media.Brush;
 using Point = System.Windows.Point;

@@ -11,7 +11,7 @@ using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
 using Core.Utils;
 using Ionic.Zip;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.OfflineModules
 {

@@ -16,7 +16,7 @@ using Core.Utils;
 using Ionic.Zip;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 
 namespace Core.Modules.OfflineModules

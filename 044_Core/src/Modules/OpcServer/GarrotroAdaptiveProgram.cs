@@ -5,7 +5,7 @@ using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Drive;
 using Core.Modules.OpcServer.GarrotroComm;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.OpcServer
 {

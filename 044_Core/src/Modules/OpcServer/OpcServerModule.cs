@@ -12,7 +12,7 @@ using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.IO.Abstractions;
 using System.Reflection;

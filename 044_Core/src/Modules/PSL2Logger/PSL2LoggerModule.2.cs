@@ -11,7 +11,7 @@ using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.PSL2Logger
 {

@@ -7,7 +7,7 @@ using Core.UserControls.Dialogs;
 using Core.Utils;
 using Core.Utils.UsageAnalytics;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.PSL2Logger
 {

@@ -5,7 +5,8 @@ using Core.Modules.ParameterBrowser.UserSets.Providers;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Modules.ParameterBrowser.Views;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Core.Modules.ParameterBrowser
 {

@@ -21,7 +21,7 @@ namespace Core.Modules.ParameterBrowser
     using Core.Utils.Interfaces;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Microsoft.Win32;
 
     [Module(ModuleName = "ParameterBrowserModuleV2")]

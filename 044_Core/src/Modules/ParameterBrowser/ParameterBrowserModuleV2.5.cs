@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;

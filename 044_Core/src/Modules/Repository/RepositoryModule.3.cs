@@ -5,7 +5,8 @@ namespace Core.Modules.Repository
     using Core.Lib.Utils;
     using Core.Utils;
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
 
     [Module(ModuleName = "RepositoryModule")]
     public class RepositoryModule : ModuleBase

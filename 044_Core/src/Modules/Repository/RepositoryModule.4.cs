@@ -1,7 +1,8 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Core.Modules.Repository
 {

@@ -3,7 +3,8 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Utils;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace Core.Modules.Repository
 {

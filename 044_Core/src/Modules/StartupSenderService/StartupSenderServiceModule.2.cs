@@ -19,7 +19,7 @@ namespace Core.Modules.StartupSenderService
     using Core.Modules.UpdateCheck;
     using Microsoft.Practices.Prism.Modularity;
     using Core.Lib.BaseClass;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Core.Lib.Interface;
     using Core.Lib.UserControls.MessageWindowServices;
     using System.Windows;

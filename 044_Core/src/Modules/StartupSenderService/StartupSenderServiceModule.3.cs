@@ -4,7 +4,7 @@ using Core.Lib.OperatingSystem;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.UpdateCheck;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using Core.Lib.BaseClass;
 using Core.Lib.UserControls.MessageWindowServices;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

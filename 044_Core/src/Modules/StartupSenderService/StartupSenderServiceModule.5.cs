@@ -3,7 +3,7 @@ using Core.Lib.Interface;
 using Core.Lib.OperatingSystem;
 using Core.UserControls.MessageWindowServices;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

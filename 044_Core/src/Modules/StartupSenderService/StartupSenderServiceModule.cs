@@ -5,7 +5,7 @@ using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.UpdateCheck;
 using Core.Properties;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ using Core.Lib.Localization;
 using Core.Lib.Utils;
 using Core.Modules.StatusWindow.View;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.StatusWindow
 {

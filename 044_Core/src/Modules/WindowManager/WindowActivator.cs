@@ -6,7 +6,7 @@ using Core.Lib.Interface;
 using Core.Lib.UsageAnalytics;
 using Core.Lib.ViewModel.Events;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.WindowManager
 {

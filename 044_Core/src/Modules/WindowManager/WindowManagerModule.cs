@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Interface;
 
 namespace Core.Modules.WindowManager

@@ -1,7 +1,7 @@
 using Core.Lib.Interface;
 using Core.Services;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.BaseClass;
 using Core.Lib.Utils;
 using System.Runtime.CompilerServices;

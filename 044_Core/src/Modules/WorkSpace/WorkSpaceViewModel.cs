@@ -12,7 +12,7 @@ using Core.Lib.BaseClass;
 using Core.Lib.Utils;
 using log4net;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 
 namespace Core.Modules.WorkSpace

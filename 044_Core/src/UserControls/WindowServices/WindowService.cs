@@ -9,7 +9,7 @@ namespace Core.UserControls.WindowServices
     using Core.Lib.Threading;
 
     using Microsoft.Practices.Prism.PubSubEvents;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using Window = System.Windows.Window;
 	using WindowStartupLocation = System.Windows.WindowStartupLocation;

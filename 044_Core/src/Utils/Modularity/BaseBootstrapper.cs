@@ -23,7 +23,9 @@ using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Injection;
 using PdfControlLibrary;
 
 namespace Core.Utils.Modularity

@@ -6,7 +6,7 @@ using Core.Lib.Localization;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Datalogger.ViewModel;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

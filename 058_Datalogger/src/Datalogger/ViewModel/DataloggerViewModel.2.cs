@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Bluetooth;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;

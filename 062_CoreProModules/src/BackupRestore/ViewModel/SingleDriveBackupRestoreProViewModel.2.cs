@@ -10,7 +10,7 @@ using Core.Modules.BackupRestore.ViewModel;
 using Core.Modules.OpcServer.Wrapper;
 using Core.UserControls.MessageWindowServices;
 using CorePro.Modules.BackupRestore.View;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Linq;
 using System.Collections.Generic;
 

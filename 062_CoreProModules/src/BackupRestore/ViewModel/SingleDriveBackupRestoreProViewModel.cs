@@ -5,7 +5,7 @@ using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.BackupRestore.ViewModel;
 using Core.Modules.OpcServer.Wrapper;
 using CorePro.Modules.BackupRestore.View;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections;
 using System.Collections.Generic;

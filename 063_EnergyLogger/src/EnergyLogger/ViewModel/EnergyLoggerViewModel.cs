@@ -13,7 +13,7 @@ using EnergyLogger.EndCaseViewModel.ParameterDescProvider;
 using EnergyLogger.Properties;
 using EnergyLogger.View;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;

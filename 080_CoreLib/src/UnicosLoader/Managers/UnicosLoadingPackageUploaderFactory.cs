@@ -1,5 +1,5 @@
 using Core.Lib.UnicosLoader.NativeWrappers;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Lib.UnicosLoader.Managers
 {

@@ -3,7 +3,7 @@ using System.IO.Abstractions;
 using Core.Lib.UnicosLoader.Models;
 using Core.Lib.UnicosLoader.NativeWrappers;
 using Core.Lib.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Lib.UnicosLoader.PackageReaders
 {

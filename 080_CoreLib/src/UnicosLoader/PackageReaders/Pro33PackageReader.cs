@@ -2,7 +2,7 @@ using Core.Lib.UnicosLoader.Models;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.UnicosLoader.Managers;
 using System.Collections.Generic;
 

@@ -6,7 +6,7 @@ using Core.Lib.Interface;
 using Core.Lib.SerialPorts;
 using Core.Utils.Interfaces;
 using FirmwareManager.ModelsFinders;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace FirmwareManager.Common.Providers;
 

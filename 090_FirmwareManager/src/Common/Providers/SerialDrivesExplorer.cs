@@ -1,7 +1,7 @@
 using Core.Lib.Interface;
 using Core.Lib.SerialPorts;
 using Core.Utils.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

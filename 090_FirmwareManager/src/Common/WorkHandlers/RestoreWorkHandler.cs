@@ -1,7 +1,7 @@
 using Core.Common;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.ComponentModel;
 

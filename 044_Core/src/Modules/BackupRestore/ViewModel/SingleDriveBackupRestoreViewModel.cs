@@ -21,7 +21,7 @@ using Core.Services;
 using Core.Tasks;
 using Core.UserAuthentication;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.UserControls.Dialogs;
 
 namespace Core.Modules.BackupRestore.ViewModel

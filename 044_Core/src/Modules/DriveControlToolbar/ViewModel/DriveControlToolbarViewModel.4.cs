@@ -12,7 +12,7 @@ using Core.Lib.UsageAnalytics;
 using Core.Modules.DriveControlToolbar.Commands;
 using Core.Modules.DriveControlToolbar.View;
 using Core.UserControls.Dialogs;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Threading;

@@ -5,7 +5,7 @@ using Core.Lib.Localization;
 using Core.Modules.DrivesInstalledBase.Models;
 using Core.Modules.DrivesInstalledBase.Views;
 using Core.UserControls;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

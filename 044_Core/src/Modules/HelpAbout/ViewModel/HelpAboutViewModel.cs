@@ -11,7 +11,7 @@ using Core.UserAuthentication;
 using Core.Utils;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using PdfControlLibrary;
 using System;
 using System.IO.Abstractions;

@@ -18,7 +18,7 @@ using Core.UserControls.WindowServices;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 namespace Core.Modules.HelpAbout.ViewModel
 {
     /// <summary>

@@ -15,7 +15,7 @@ using Core.UserControls.Dialogs;
 using Core.Utils;
 using MonCtrlLib;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Localization;
 
 

@@ -15,7 +15,8 @@ using System.Linq;
 using System.Windows.Media;
 using Core.Backup;
 using Core.Common;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using OpcNetApi.Com.Internal;
 
 namespace Core.Modules.OfflineModules.OfflineDrive

@@ -15,7 +15,7 @@ using Core.Utils.ParameterProperty;
 using Core.Utils.ParameterProperty.Prism;
 using Core.Utils.Scripting;
 using Ionic.Zip;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

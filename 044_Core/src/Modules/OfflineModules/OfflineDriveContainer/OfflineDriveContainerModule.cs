@@ -11,7 +11,7 @@ using Core.UserControls.Dialogs;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using System;
 using System.IO;

@@ -3,7 +3,7 @@ using Core.Lib.Interface;
 using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Utils;
 using Ionic.Zip;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using System;
 using System.Collections.Generic;

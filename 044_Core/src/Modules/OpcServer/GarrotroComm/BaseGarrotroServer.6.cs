@@ -15,7 +15,7 @@ using Core.Lib.Log;
 using Core.Lib.Garrotro;
 using Core.Lib.Security;
 using Core.Lib.Service;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Modules.OpcServer.Wrapper;
 using GarrotroCommWrapper;
 

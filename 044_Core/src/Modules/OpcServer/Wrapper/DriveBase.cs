@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Xml.Serialization;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Core.Lib;
 using Core.Lib.Events;

@@ -4,7 +4,7 @@ using Core.Lib.Interface;
 using Core.Modules.FaultLogger;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.UserAuthentication;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Core.Lib.BaseClass;

@@ -2,7 +2,7 @@ using System.Threading;
 using Core.Lib.Interface;
 using Core.Lib.Garrotro;
 using Core.Lib.Safety;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.OpcServer.Wrapper {
     /// <summary>

@@ -8,7 +8,7 @@ namespace Core.Modules.OpcServer.Wrapper
     using Core.Modules.FaultLogger;
     using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Windows;
 

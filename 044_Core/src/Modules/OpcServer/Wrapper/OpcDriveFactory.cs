@@ -4,7 +4,7 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.UserAuthentication;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace Core.Modules.OpcServer.Wrapper

@@ -8,7 +8,7 @@ namespace Core.Modules.OpcServer.Wrapper
     /// </summary>
     internal class OpcDrivePropertiesHelper : OpcDrive
     {
-        public OpcDrivePropertiesHelper(Microsoft.Practices.Unity.IUnityContainer unityContainer, Core.Lib.Interface.IOpcServer server, string name, Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver, Core.Lib.Interface.ICustomLogger logger)
+        public OpcDrivePropertiesHelper(Unity.IUnityContainer unityContainer, Core.Lib.Interface.IOpcServer server, string name, Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver, Core.Lib.Interface.ICustomLogger logger)
             : base(unityContainer, server, name, logOnOffPrivilegeResolver, logger)
         { }
 

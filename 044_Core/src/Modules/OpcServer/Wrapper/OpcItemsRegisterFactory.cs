@@ -1,5 +1,5 @@
 using Core.Lib.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper

@@ -8,7 +8,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Properties;
 using Core.UserAuthentication;
-using Microsoft.Practices.Unity;
+using Unity;
 using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper;

@@ -1,7 +1,7 @@
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Garrotro;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Threading;

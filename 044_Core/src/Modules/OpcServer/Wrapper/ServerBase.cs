@@ -3,7 +3,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Garrotro;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Linq;
 using System.Threading;

@@ -1,5 +1,6 @@
 using Core.Modules.ParameterBrowser.ViewModel;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace Core.Modules.ParameterBrowser.GroupsAndParameters
 {

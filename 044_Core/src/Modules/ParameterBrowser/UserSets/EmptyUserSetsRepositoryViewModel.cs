@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Core.Lib.App;
 using Core.Lib.Interface;
 using Core.Modules.ParameterBrowser.UserSets;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.ParameterBrowser.UserSets
 {

@@ -1,7 +1,8 @@
 namespace Core.Modules.ParameterBrowser.UserSets
 {
     using Core.Lib.Interface;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Resolution;
 
     /// <summary>
     /// This class abstracts construction of the master parameters source instance.

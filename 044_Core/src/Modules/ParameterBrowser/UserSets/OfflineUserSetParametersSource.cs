@@ -8,7 +8,8 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Lib.VirtualDrive;
 using Core.Properties;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace Core.Modules.ParameterBrowser.UserSets
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace Core.Modules.ParameterBrowser.UserSets
 {

@@ -1,4 +1,5 @@
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 
 namespace Core.Modules.ParameterBrowser.UserSets
 {

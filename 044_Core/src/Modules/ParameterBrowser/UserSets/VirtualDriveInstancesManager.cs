@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.Lib.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.VirtualDrive;
 using Core.Modules.DriveBrowser.VirtualDrive;
 

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Core.Bluetooth;
 using Core.Interfaces;
 using Core.Lib.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.ParameterBrowser.UserSets
 {

@@ -7,7 +7,7 @@ using Core.Modules.ParameterBrowser.GroupsAndParameters;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.Parameters;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

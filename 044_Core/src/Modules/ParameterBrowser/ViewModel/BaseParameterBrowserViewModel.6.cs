@@ -12,7 +12,7 @@ using Core.Modules.ParameterBrowser.Views;
 using Core.Modules.Sequence.Commons.Enum;
 using Core.UserControls.Dialogs.DialogControlMessageBox;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using GarrotroCommWrapper;
 using System;
 using System.ComponentModel;

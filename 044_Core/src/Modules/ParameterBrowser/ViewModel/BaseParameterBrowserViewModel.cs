@@ -25,7 +25,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
     using Drive;
     using Interfaces.ParameterBrowser;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Core.Lib.UserControls.MessageWindowServices;
     using Core.Lib.UsageAnalytics;
     using DRAVEVIO.Drives.UI.Lib;

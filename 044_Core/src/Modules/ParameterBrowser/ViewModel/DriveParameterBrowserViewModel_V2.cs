@@ -18,7 +18,7 @@ using Core.Modules.ParameterBrowser.Views;
 using Core.Modules.WindowManager;
 using Core.UserControls.Dialogs;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {

@@ -19,7 +19,7 @@ using Core.Lib.Utils;
 using Core.Lib.BaseClass;
 using Core.Utils.DriveLangTools;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Events;
 
 namespace Core.Modules.ParameterBrowser.ViewModel

@@ -21,7 +21,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
     using Core.Modules.ParameterBrowser.UserSets;
     using Core.Modules.ParameterBrowser.Views;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
     using Microsoft.Win32;
 
     public class FileParameterBrowserViewModel : BaseParameterBrowserViewModel, Lib.Interface.IPrintable, Lib.Interface.IPrintableContentSelection

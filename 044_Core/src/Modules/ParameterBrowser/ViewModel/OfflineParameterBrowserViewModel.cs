@@ -13,7 +13,7 @@ using Core.Modules.ParameterBrowser.UserSets;
 using Core.Modules.ParameterBrowser.Views;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;

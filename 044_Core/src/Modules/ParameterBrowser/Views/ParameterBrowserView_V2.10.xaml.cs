@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Interface;
 using Core.Lib.Models;
 using Core.Lib.Resources;

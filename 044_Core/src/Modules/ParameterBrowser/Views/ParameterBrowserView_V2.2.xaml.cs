@@ -16,7 +16,7 @@ using Core.Modules.ParameterBrowser.ViewModel;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Drives;
 using ParameterTexts = Core.Lib.Interface.ILocalizationProvider.ParameterTexts;
 

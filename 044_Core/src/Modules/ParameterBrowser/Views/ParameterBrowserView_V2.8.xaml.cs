@@ -2,7 +2,7 @@ using Core.Events;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using log4net;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Regions;
 using System;
 using System.Windows;

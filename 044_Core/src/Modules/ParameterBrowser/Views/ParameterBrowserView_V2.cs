@@ -12,7 +12,7 @@ namespace Core.Modules.ParameterBrowser.Views
     using Core.Modules.ParameterBrowser.ViewModel;
     using Core.UserControls;
     using Core.UserControls.Dialogs;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -13,7 +13,7 @@ using Core.UserControls;
 using Core.Utils;
 using Core.Utils.Messages.NotificationMessages;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Unity;
+using Unity;
 using PdfControlLibrary;
 using System;
 using System.Collections.Generic;

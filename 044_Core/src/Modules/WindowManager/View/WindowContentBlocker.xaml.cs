@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Core.Lib.Events;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using Core.Lib.Localization;
 
 namespace Core.Modules.WindowManager.View

@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Core.Modules.WindowManager.View
 {

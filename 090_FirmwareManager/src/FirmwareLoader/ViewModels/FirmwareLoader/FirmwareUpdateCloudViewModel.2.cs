@@ -16,7 +16,7 @@ namespace FirmwareManager.FirmwareLoader.ViewModels.FirmwareLoader
     using Core.Modules.HelpAbout.ViewModel;
     using Core.Interfaces;
     using FirmwareManager.Common.Providers;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
 public partial class FirmwareUpdateCloudViewModel : BaseViewModel, IFirmwareUpdateCloudViewModel
     {

@@ -13,7 +13,7 @@ using FirmwareManager.FirmwareLoader.Common.Constants;
 using FirmwareManager.FirmwareLoader.Models;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

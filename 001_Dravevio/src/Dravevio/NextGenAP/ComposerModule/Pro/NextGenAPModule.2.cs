@@ -1091,7 +1091,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         /// <param name="message"></param>
         private void OnSingleParameterSelectionWindowRequest(ParameterSelectionWindowRequestMessage message)
         {
-            var dialog = Microsoft.Practices.Unity.UnityContainerExtensions.Resolve<DriveParameterSelectionViewModel>(_unityContainer);
+            var dialog = Unity.UnityContainerExtensions.Resolve<DriveParameterSelectionViewModel>(_unityContainer);
             if (dialog == null) return;
             var uiDrive = (IUiDrive)_driveService.GetDrive(message.Channel, message.DriveNode);
             List<global::Core.Lib.BaseClass.DriveParameterType> selectedParameterTypes = null;

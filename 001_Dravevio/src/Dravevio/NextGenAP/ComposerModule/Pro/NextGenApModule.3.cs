@@ -23,7 +23,7 @@ using Core.UserControls.Dialogs;
 using Core.Utils;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -28,7 +28,7 @@ using Core.Modules.WindowManager;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using Core.Utils.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Dravevio.NextGenAP.ComposerModule.Pro
 {

@@ -26,7 +26,7 @@ using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Modules.WindowManager;
 using Core.UserControls.Dialogs;
 using Core.Utils;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.Modularity;
 using PathNameComparison;
 

@@ -3,7 +3,7 @@ using Core.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using Core.Lib.Interface;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.UserControls.Shell.HelpArea.View

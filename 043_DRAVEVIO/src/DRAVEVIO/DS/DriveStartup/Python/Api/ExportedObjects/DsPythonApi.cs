@@ -30,7 +30,7 @@ using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using DRAVEVIO.WizardEngine.Api.SelectionLists;
 using DRAVEVIO.WizardEngine.Api.Steps;
 using IronPython.Runtime;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
 {
