@@ -1,7 +1,4 @@
 using System.Runtime.Serialization;
-using DRAVEVIO.Drives.Data.DataContracts.Registration25;
-using DRAVEVIO.BELVIVAN.Configuration;
-using DRAVEVIO.BELVIVAN.Entities.Entities;
 
 namespace DRAVEVIO.Drives.DriveBase
 {

@@ -30,42 +30,6 @@ namespace DRAVEVIO.Drives.DriveBase
     #region Wcf dataContracts
     using System.Xml.Serialization;
 
-    #region ServiceEventEndCustomer
-
-    /// <summary>
-    /// Name and Namespace form the wire contract with service clients, and changing them breaks
-    /// existing callers.
-    /// </summary>
-    [System.Runtime.Serialization.DataContractAttribute(Name = "ServiceEventEndCustomerContract", Namespace = "http://schemas.drivebase.example/2015/10/02/")]
-    public class ServiceEventEndCustomer
-    {
-        /// <summary>
-        /// Explicit member names keep the wire format fixed if the C# properties are renamed.
-        /// </summary>
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "CompanyId")]
-        public string CompanyId { get; set; }
-
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "Name")]
-        public string Name { get; set; }
-
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "Country")]
-        public string Country { get; set; }
-
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "Region")]
-        public string Region { get; set; }
-
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "City")]
-        public string City { get; set; }
-
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "IndustrySegment")]
-        public string IndustrySegment { get; set; }
-
-        [System.Runtime.Serialization.DataMemberAttribute(Name = "PostalCode")]
-        public string PostalCode { get; set; }
-
-
-    }
-    #endregion ServiceEventEndCustomer
     #endregion Wcf DataContracts
     public class DriveDataTools
     {

@@ -1,6 +1,4 @@
 using System.Runtime.Serialization;
-using DRAVEVIO.BELVIVAN.Entities.Entities;
-using DRAVEVIO.Drives.Data.DataContracts.Registration25;
 
 namespace DRAVEVIO.Drives.DriveBase
 {

@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using DRAVEVIO.BELVIVAN.Entities.Entities;
 
 namespace DRAVEVIO.Drives.DriveBase
 {

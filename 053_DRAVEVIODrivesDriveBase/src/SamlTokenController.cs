@@ -8,7 +8,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Security.Tokens;
 using System.Text;
-using DRAVEVIO.BELVIVAN.Data;
 
 namespace DRAVEVIO.Drives.DriveBase
 {

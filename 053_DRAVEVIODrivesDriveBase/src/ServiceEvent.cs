@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using DRAVEVIO.BELVIVAN.Entities.Entities;
 
 namespace DRAVEVIO.Drives.DriveBase
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using DRAVEVIO.BELVIVAN.Entities.Entities;
-using DRAVEVIO.Drives.Data.DataContracts.ServiceEvent;
 
 namespace DRAVEVIO.Drives.DriveBase
 {
@@ -194,4 +192,40 @@ namespace DRAVEVIO.Drives.DriveBase
         [DataMember(Name = "DateOfRepair")]
         public DateTime DateOfRepair { get; set; }
     }
+    #region ServiceEventEndCustomer
+
+    /// <summary>
+    /// Name and Namespace form the wire contract with service clients, and changing them breaks
+    /// existing callers.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name = "ServiceEventEndCustomerContract", Namespace = "http://schemas.drivebase.example/2015/10/02/")]
+    public class ServiceEventEndCustomer
+    {
+        /// <summary>
+        /// Explicit member names keep the wire format fixed if the C# properties are renamed.
+        /// </summary>
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "CompanyId")]
+        public string CompanyId { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "Name")]
+        public string Name { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "Country")]
+        public string Country { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "Region")]
+        public string Region { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "City")]
+        public string City { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "IndustrySegment")]
+        public string IndustrySegment { get; set; }
+
+        [System.Runtime.Serialization.DataMemberAttribute(Name = "PostalCode")]
+        public string PostalCode { get; set; }
+
+
+    }
+    #endregion ServiceEventEndCustomer
 }

@@ -1,6 +1,5 @@
 using DRAVEVIO.Drives.DriveBase.DataContracts.Firmware;
 using DRAVEVIO.Drives.DriveBase.DataContracts.ServiceEvent;
-using DRAVEVIO.Drives.DriveBase.DataContracts.User;
 using System.Security.Claims;
 
 namespace DRAVEVIO.Drives.DriveBase.UserUtils

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using DRAVEVIO.BELVIVAN.Entities;
 
 namespace DRAVEVIO.Drives.DriveBase.DataContracts.Package
 {

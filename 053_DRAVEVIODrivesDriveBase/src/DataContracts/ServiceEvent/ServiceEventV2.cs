@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using DRAVEVIO.Drives.DriveBase.DataContracts;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Reporting;
-using DRAVEVIO.BELVIVAN.Workflow;
 
 namespace DRAVEVIO.Drives.DriveBase.DataContracts.ServiceEvent
 {
