@@ -48,7 +48,7 @@ namespace DRAVEVIO.CommonUX.Converters
             // If the last row has a footer or it is not the last row regular border applies. If the last row does not have a footer discreet border applies
             if (!isOnlyFooter && (!isLastRow || (isLastRow && headerVisibility == Visibility.Visible)) && values[5] is DataGridRowBorder borderMode)
             {
-                if (borderMode == DataGridRowBorder.Default)
+                if (borderMode == DataGridRowBorder.Normal)
                 {
                     // Resource keys are looked up on the main window; with no main window the
                     // result is null.
@@ -60,7 +60,7 @@ namespace DRAVEVIO.CommonUX.Converters
                 }
                 else
                 {
-                    // Any border mode other than Default or Discreet uses the NoneRow key.
+                    // Any border mode other than Normal or Discreet uses the NoneRow key.
                     return mainWindow?.TryFindResource(NoneRow);
                 }
             }

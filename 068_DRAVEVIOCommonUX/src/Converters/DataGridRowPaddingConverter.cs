@@ -17,7 +17,7 @@ namespace DRAVEVIO.CommonUX.Converters
             var mode = (DataGridRowSize)values[0];
             var height = (int)values[1];
             
-            if(mode == DataGridRowSize.Default)
+            if(mode == DataGridRowSize.Small)
             {
                 return new Thickness(0, 4, 0, 4);
             }

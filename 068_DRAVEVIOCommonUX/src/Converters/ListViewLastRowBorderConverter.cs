@@ -41,7 +41,7 @@ namespace DRAVEVIO.CommonUX.Converters
 			// If the last row has a footer or it is not the last row regular border applies. If the last row does not have a footer discreet border applies
 			else if ((!isLastRow || (isLastRow && headerVisibility == Visibility.Visible)) && values[5] is DataGridRowBorder borderMode)
 			{
-				if (borderMode == DataGridRowBorder.Default)
+				if (borderMode == DataGridRowBorder.Normal)
 				{
 					return mainWindow?.TryFindResource(BasicRow);
 				}

@@ -10,7 +10,7 @@ namespace DRAVEVIO.CommonUX.Controls.IconButton
     /// and ShowHandCursorOnHover to false. None of them is read in this class, so their effect
     /// depends on the control's style.
     /// </summary>
-    public class IconButton : Button
+    public class IconButton : System.Windows.Controls.Button
     {
         [HideFromDocumentation]
         public static readonly DependencyProperty IsClickableProperty = DependencyProperty.Register("IsClickable",

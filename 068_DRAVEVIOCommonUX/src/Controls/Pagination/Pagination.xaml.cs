@@ -230,7 +230,7 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
             {
                 ExecuteMethod = _ =>
                 {
-                    ((Button)FindName("ShowGoToPageButton")).Tag = true;
+                    ((System.Windows.Controls.Button)FindName("ShowGoToPageButton")).Tag = true;
                     
                     IPagingCollectionView vm = DataContext as IPagingCollectionView;
 
@@ -263,7 +263,7 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
             {
                 ExecuteMethod = _ =>
                 {
-                    ((Button)FindName("ShowItemsPerPageButton")).Tag = true;
+                    ((System.Windows.Controls.Button)FindName("ShowItemsPerPageButton")).Tag = true;
                     
                     PaginationShowItemsPerPageModal dialog = new PaginationShowItemsPerPageModal(ShowItemsPerPageCallback)
                     {
@@ -291,7 +291,7 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
         /// </summary>
         private void ShowGoToPageCallback(int obj)
         {
-            ((Button)FindName("ShowGoToPageButton")).Tag = false;
+            ((System.Windows.Controls.Button)FindName("ShowGoToPageButton")).Tag = false;
             
             IPagingCollectionView vm = DataContext as IPagingCollectionView;
             vm.MoveToPage(obj);
@@ -303,7 +303,7 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
 
         private void ShowItemsPerPageCallback(int obj)
         {
-            ((Button)FindName("ShowItemsPerPageButton")).Tag = false;
+            ((System.Windows.Controls.Button)FindName("ShowItemsPerPageButton")).Tag = false;
             
             // The local property is updated first so the next items-per-page dialog preselects the
             // chosen value.

@@ -6,7 +6,7 @@ using DRAVEVIO.CommonUX.Utils;
 
 namespace DRAVEVIO.CommonUX.Controls.Pagination
 {
-    public partial class PaginationShowGoToPageModal : Window
+    public partial class PaginationShowGoToPageModal : System.Windows.Window
     {
         [HideFromDocumentation]
         public static readonly DependencyProperty MaxPageProperty =

@@ -7,7 +7,7 @@ using DRAVEVIO.CommonUX.Utils;
 
 namespace DRAVEVIO.CommonUX.Controls.Pagination
 {
-    public partial class PaginationShowItemsPerPageModal : Window
+    public partial class PaginationShowItemsPerPageModal : System.Windows.Window
     {
         [HideFromDocumentation]
         public static readonly DependencyProperty TitleTextTextProperty =

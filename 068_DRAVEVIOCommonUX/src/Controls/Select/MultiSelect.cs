@@ -327,7 +327,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
         /// <summary>
         /// Gets the top TextBox of the MultiSelect control.
         /// </summary>
-        private TextBox EditableTextBox => GetTemplateChild("PART_EditableTextBox") as TextBox;
+        private System.Windows.Controls.TextBox EditableTextBox => GetTemplateChild("PART_EditableTextBox") as System.Windows.Controls.TextBox;
 
         /// <summary>
         /// An arrow key was pressed.
@@ -550,7 +550,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
         protected override void OnPreviewLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
         {
             // Only trigger on last textBox losing focus
-            if (!IsFocused && e.NewFocus != this && !(e.OriginalSource is TextBox && e.NewFocus == (TextBox)e.OriginalSource))
+            if (!IsFocused && e.NewFocus != this && !(e.OriginalSource is System.Windows.Controls.TextBox && e.NewFocus == (System.Windows.Controls.TextBox)e.OriginalSource))
             {
                 // Acts only when text was typed but no item was chosen, so a search left
                 // unfinished does not stay in the box.
@@ -733,7 +733,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
                         }
                         else if (SelectedIndex == -1)
                         {
-                            var textBox = e.OriginalSource as TextBox;
+                            var textBox = e.OriginalSource as System.Windows.Controls.TextBox;
                             if (textBox != null && selectedTags.SourceCollection is IList && AllowAdd)
                             {
                                 // Return with nothing highlighted passes the typed text to

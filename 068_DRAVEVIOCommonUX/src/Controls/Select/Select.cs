@@ -18,12 +18,12 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 	public class Select : ComboBox
 	{
 		#region declarations and constructors
-		private TextBox EditableTextBox
+		private System.Windows.Controls.TextBox EditableTextBox
 		{
 			get
 			{
 				// Returns null until the template is applied, so callers check before use.
-				if (GetTemplateChild("PART_EditableTextBox") is TextBox ret)
+				if (GetTemplateChild("PART_EditableTextBox") is System.Windows.Controls.TextBox ret)
 				{
 					return ret;
 				}
@@ -290,7 +290,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 						}
 						else if (SelectedIndex == -1)
 						{
-							if (e.OriginalSource is TextBox textbox && AllowAdd)
+							if (e.OriginalSource is System.Windows.Controls.TextBox textbox && AllowAdd)
 							{
 								AddNewValue(textbox.Text);
 							}
@@ -413,7 +413,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 		protected override void OnPreviewLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
 		{
 			// Runs only when focus leaves the control and its own text box.
-			if (!IsFocused && e.NewFocus != this && !(e.OriginalSource is TextBox textbox && e.NewFocus == textbox))
+			if (!IsFocused && e.NewFocus != this && !(e.OriginalSource is System.Windows.Controls.TextBox textbox && e.NewFocus == textbox))
 			{
 				if (!string.IsNullOrEmpty(Text) && IsEditable && SelectedIndex == -1)
 				{

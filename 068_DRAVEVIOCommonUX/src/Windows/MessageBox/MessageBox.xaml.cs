@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using DRAVEVIO.CommonUX.Controls.Button;
 using DRAVEVIO.CommonUX.Models;
-using DRAVEVIO.CommonUX.Utility;
+using DRAVEVIO.CommonUX.Utils;
 using DRAVEVIO.CommonUX.Windows.ModalDialog;
 using MessageBoxButton = DRAVEVIO.CommonUX.Models.MessageBoxButton;
 
@@ -88,7 +88,7 @@ namespace DRAVEVIO.CommonUX.Windows.MessageBox
                         Margin = new Thickness(5),
                         SizeClass = Controls.ElementSize.Small,
                         Shape = ButtonShape.Rounded,
-                        Type = config.IsDefault ? Controls.Button.ButtonType.Primary : Controls.Button.ButtonType.Secondary,
+                        Type = config.IsDefault ? Controls.Button.ButtonType.PrimaryBlue : Controls.Button.ButtonType.Normal,
                         IsCancel = config.IsCancel,
                         IsDefault = config.IsDefault,
                     };
