@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.IO;
 using UffTool.UffSections;
-using UffTool.Parameters;
 
 namespace UffTool.Elements
 {

@@ -1,5 +1,4 @@
 using UffTool.UffSections;
-using UffTool.Parameters;
 
 namespace UffTool.Elements
 {

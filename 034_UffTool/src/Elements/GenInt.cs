@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UffTool.Sections;
-using UffTool.Common;
 
 namespace UffTool.Elements
 {

@@ -82,7 +82,7 @@ namespace UffTool.Elements
             }
         }
 
-        public override void SerializeSubClass()
+        public void SerializeSubClass()
         {
             SerializeList32();
         }

@@ -1,4 +1,5 @@
 using System;
+using Enums = UffTool.UffSections;
 
 namespace UffTool.UffSections
 {

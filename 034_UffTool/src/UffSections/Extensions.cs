@@ -1,5 +1,4 @@
 using Raltalin.NChartLib;
-using UffTool.Files;
 using UffTool.UffSections;
 
 namespace UffTool.UffSections

@@ -1,10 +1,13 @@
 using System.IO;
-using UffTool.DataTypes;
 
 namespace UffTool.UffSections
 {
     public class UffVariantData : UFFBase
     {
+        public override string NodeName => sectionType.ToString();
+
+        public override string NodeInfo => "";
+
         public override void DeSerialize(BinaryReader reader)
         {
         }

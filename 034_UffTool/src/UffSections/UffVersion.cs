@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using UffTool.DataTypes;
 
 namespace UffTool.UffSections
 {
@@ -10,6 +9,16 @@ namespace UffTool.UffSections
         private eUffVersion type;
         private int[] baseVersionInfo;
         private int[] versionInfo;
+
+        public UffVersion()
+        {
+            sectionType = eUFFSectionType.UFFSEC_UFF_VERSION;
+        }
+
+        public override string NodeName => sectionType.ToString();
+
+        public override string NodeInfo => Type + " " + string.Join(".", BaseVersionInfo ?? new int[0]) + (VersionInfo == null ? "" : " " + string.Join(".", VersionInfo));
+
         public eUffVersion Type
         {
             get
