@@ -30,7 +30,7 @@ namespace UffTool
             ApplTaskId = 0;
             // A new map defaults to Input direction and an Unknown type, so an unread record stays
             // recognisable as untyped.
-            MapDirection = MapDirection.Input;
+            MapDirection = MapDirection.input;
             MapType = MapType.Unknown;
             BitNumber = 0;
         }

@@ -13,7 +13,8 @@ namespace UffTool
     {
         value,
         value_pointer,
-        bit_pointer
+        bit_pointer,
+        Unknown
     }
 
     /// <summary>

@@ -249,6 +249,12 @@ namespace UffTool.Properties
             }
         }
 
+        internal static string SizeAllocMacroDefList => ResourceManager.GetString("SizeAllocMacroDefList", resourceCulture);
+
+        internal static string ParListSize => ResourceManager.GetString("ParListSize", resourceCulture);
+
+        internal static string TotalListElements => ResourceManager.GetString("TotalListElements", resourceCulture);
+
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal static CultureInfo Culture
         {

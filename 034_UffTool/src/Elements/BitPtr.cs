@@ -7,6 +7,18 @@ namespace UffTool.Elements
 	/// </summary>
 	public class BitPtr : VirtualRealC
 	{
+	    public BitPtr()
+	    {
+	        Type = UffSections.eElementType.BitPtr;
+	    }
+
+	    public BitPtr(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
+	        : base(intVarMemCr, parIdx, flags, varOffset, defaultVal)
+	    {
+	        Type = UffSections.eElementType.BitPtr;
+	        FillData();
+	    }
+
 		public override string NodeName
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,5 @@
 using UffTool.UffSections;
+using UffTool.Parameters;
 
 namespace UffTool.Elements
 {
@@ -7,6 +8,18 @@ namespace UffTool.Elements
   /// </summary>
   public class CLimit32 : CLimitFloat        
   {
+      public CLimit32()
+      {
+          Type = UffSections.eElementType.CLimit32;
+      }
+
+      public CLimit32(ushort parAmount, uint min, uint max, ushort[] parIdx)
+          : base(parAmount, min, max, parIdx)
+      {
+          Type = UffSections.eElementType.CLimit32;
+          FillData();
+      }
+
     /// <see cref="ElemHeader.NodeName" />
     public override string NodeName
     {

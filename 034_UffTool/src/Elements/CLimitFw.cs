@@ -9,6 +9,11 @@ namespace UffTool.Elements
   /// </summary>
   public class CLimitFw : CScaleFw
   {
+      public CLimitFw()
+        : base(UffSections.eElementType.CLimitFw)
+      {
+      }
+
     #region Constructors
     /// <summary>
     /// Constructs a CLimitFw element.

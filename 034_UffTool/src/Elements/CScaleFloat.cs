@@ -9,6 +9,26 @@ namespace UffTool.Elements
 	/// </summary>
     public class CScaleFloat : ElemHeader
     {
+        public CScaleFloat()
+        {
+            Type = UffSections.eElementType.CScaleFloat;
+            Size = 14;
+        }
+
+        public CScaleFloat(ushort dispTypeUnit, uint int2ExtMul32, uint ext2IntMul32, uint int2ExtMul16, uint ext2IntMul16, ushort parAmount, ushort[] parIdx) : this()
+        {
+            DispTypeUnit = dispTypeUnit;
+            Int2ExtMul32 = int2ExtMul32;
+            Ext2IntMul32 = ext2IntMul32;
+            Int2ExtMul16 = int2ExtMul16;
+            Ext2IntMul16 = ext2IntMul16;
+            ParAmount = parAmount;
+            ParIdx = parIdx;
+            Size += (ushort)(parAmount + parAmount % 2);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         private string sInfo;
 
         private ushort sDispTypeUnit;

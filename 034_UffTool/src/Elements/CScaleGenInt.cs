@@ -9,6 +9,22 @@ namespace UffTool.Elements
     /// </summary>
     public class CScaleGenInt: ElemHeader
     {
+        public CScaleGenInt()
+        {
+            Type = UffSections.eElementType.CScaleGenInt;
+            Size = 6;
+        }
+
+        public CScaleGenInt(ushort dispTypeUnit, ushort parAmount, ushort[] parIdx) : this()
+        {
+            DispTypeUnit = dispTypeUnit;
+            ParAmount = parAmount;
+            ParIdx = parIdx;
+            Size += (ushort)(parAmount + parAmount % 2);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         string m_Str;
         //коэффиц усиления дисплей->внутренний
         ushort m_wDispTypeUnit;

@@ -9,6 +9,22 @@ namespace UffTool.Elements
     /// </summary>
     public class CScaleGenInt16 : CScaleGenInt
     {
+        public CScaleGenInt16()
+        {
+            Type = UffSections.eElementType.CScaleGenInt16;
+            Size = 5;
+        }
+
+        public CScaleGenInt16(ushort dispTypeUnit, ushort parAmount, ushort[] parIdx) : this()
+        {
+            DispTypeUnit = dispTypeUnit;
+            ParAmount = parAmount;
+            ParIdx = parIdx;
+            Size += (ushort)(parAmount + 1 - parAmount % 2);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         string m_Str;
 
         protected override void FillData()

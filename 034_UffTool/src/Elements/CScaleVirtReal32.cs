@@ -6,6 +6,24 @@ namespace UffTool.Elements
 {
     public class CScaleVirtReal32 : CScaleGenInt
     {
+        public CScaleVirtReal32()
+        {
+            Type = UffSections.eElementType.CScaleVirtReal32;
+            Size = 10;
+        }
+
+        public CScaleVirtReal32(ushort dispTypeUnit, uint int2ExtMul32, uint ext2IntDiv32, ushort parAmount, ushort[] parIdx) : this()
+        {
+            DispTypeUnit = dispTypeUnit;
+            Int2ExtMul32 = int2ExtMul32;
+            Ext2IntDiv32 = ext2IntDiv32;
+            ParAmount = parAmount;
+            ParIdx = parIdx;
+            Size += (ushort)(parAmount + parAmount % 2);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         string infoText;
 
         uint mInt2ExtMul32;

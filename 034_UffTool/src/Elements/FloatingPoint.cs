@@ -7,6 +7,26 @@ namespace UffTool.Elements
 {
     public class FloatingPoint : GenInt
     {
+        public FloatingPoint()
+        {
+            Type = UffSections.eElementType.FloatingPoint;
+            Size = 24;
+        }
+
+        public FloatingPoint(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max,
+            uint int2ExtMul32, uint ext2IntMul32, uint int2ExtMul16, uint ext2IntMul16)
+            : base(intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max)
+        {
+            Type = UffSections.eElementType.FloatingPoint;
+            Size = 24;
+            Int2ExtMul32 = int2ExtMul32;
+            Ext2IntMul32 = ext2IntMul32;
+            Int2ExtMul16 = int2ExtMul16;
+            Ext2IntMul16 = ext2IntMul16;
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         private uint int2ExtMul32;
         private uint ext2IntMul32;
         private uint int2ExtMul16;

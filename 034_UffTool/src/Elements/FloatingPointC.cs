@@ -7,6 +7,18 @@ namespace UffTool.Elements
     /// </summary>
     public class FloatingPointC : VirtualRealC
     {
+        public FloatingPointC()
+        {
+            Type = UffSections.eElementType.FloatingPointC;
+        }
+
+        public FloatingPointC(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
+            : base(intVarMemCr, parIdx, flags, varOffset, defaultVal)
+        {
+            Type = UffSections.eElementType.FloatingPointC;
+            FillData();
+        }
+
         public override string NodeName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -7,6 +7,18 @@ namespace UffTool.Elements
     /// </summary>
     public class GenIntC : VirtualRealC
     {
+        public GenIntC()
+        {
+            Type = UffSections.eElementType.GenIntC;
+        }
+
+        public GenIntC(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
+            : base(intVarMemCr, parIdx, flags, varOffset, defaultVal)
+        {
+            Type = UffSections.eElementType.GenIntC;
+            FillData();
+        }
+
         public override string NodeName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

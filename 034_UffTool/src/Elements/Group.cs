@@ -11,6 +11,23 @@ namespace UffTool.Elements
     /// </summary>
     public class Group : ElemHeader
     {
+        public Group()
+        {
+            Type = UffSections.eElementType.Group;
+            Size = 8;
+        }
+
+        public Group(ushort parAmount, ushort index, ushort firstParam, uint flags) : this()
+        {
+            ParAmount = parAmount;
+            Index = index;
+            FirstParam = firstParam;
+            this.flags = flags;
+            FlagArray = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         // parAmount 	= parameter amount of this group
         // index		= group number (index of group in group array - 1 (0-based!)
         // firstParam	= Index of first parameter of group

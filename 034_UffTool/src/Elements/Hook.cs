@@ -9,6 +9,24 @@ namespace UffTool.Elements
     /// </summary>
     public class Hook : ElemHeader
     {
+        public Hook()
+        {
+            Type = UffSections.eElementType.Hook;
+            Size = 10;
+        }
+
+        public Hook(ushort parAmount, uint fwPreOffset, uint fwPostOffsetTL, uint fwPostOffsetBG, ushort[] parIdx) : this()
+        {
+            ParAmount = parAmount;
+            FWPreOffset = fwPreOffset;
+            FWPostOffsetTL = fwPostOffsetTL;
+            FWPostOffsetBG = fwPostOffsetBG;
+            ParIdx = parIdx;
+            Size += (ushort)(parAmount + parAmount % 2);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         // parAmount			= parameter amount of this hook function
         // FWPreOffset			= General constant (pre amp)
         // FWPostOffsetTimeLin	= General constant (post amp)

@@ -9,6 +9,23 @@ namespace UffTool.Elements
     /// </summary>
     public class List16 : ElemHeader
     {
+        public List16()
+        {
+            Type = UffSections.eElementType.List16;
+            Size = 4;
+        }
+
+        public List16(ushort valueAmount, ushort parameterAmount, ushort[] values, ushort[] parIdx) : this()
+        {
+            ValueAmount = valueAmount;
+            ParameterAmount = parameterAmount;
+            Values = values;
+            ParIdx = parIdx;
+            Size += (ushort)(valueAmount + parameterAmount + (valueAmount + parameterAmount) % 2);
+            Data = new uint[Size / 2];
+            OnSerialize();
+        }
+
         string info;
         ushort valueAmount;
         ushort parameterAmount;

@@ -11,6 +11,23 @@ namespace UffTool.Elements
     /// </summary>
     public class List32 : ElemHeader
     {
+        public List32()
+        {
+            Type = UffSections.eElementType.List32;
+            Size = 4;
+        }
+
+        public List32(ushort valueAmount, ushort parameterAmount, uint[] values, ushort[] parIdx) : this()
+        {
+            ValueAmount = valueAmount;
+            ParameterAmount = parameterAmount;
+            Values = values;
+            ParIdx = parIdx;
+            Size += (ushort)(valueAmount * 2 + parameterAmount + parameterAmount % 2);
+            Data = new uint[Size / 2];
+            SerializeList32();
+        }
+
         public ushort ValueAmount { get; set; }
         public ushort ParameterAmount { get; set; }
         public ushort[] ParIdx { get; set; }

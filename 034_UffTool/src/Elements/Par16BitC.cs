@@ -7,6 +7,22 @@ namespace UffTool.Elements
 {
     public class Par16BitC : Raw32
     {
+        public Par16BitC()
+        {
+            Type = UffSections.eElementType.Par16BitC;
+            Size = 10;
+        }
+
+        public Par16BitC(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort defaultVal)
+            : base(intVarMemCr, parIdx, flags, varOffset)
+        {
+            Type = UffSections.eElementType.Par16BitC;
+            Size = 10;
+            Default = defaultVal;
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         public ushort Default { get; set; }
 
         /// <summary>

@@ -9,6 +9,28 @@ namespace UffTool.Elements
 {
     public class PackedBool : ElemHeader
     {
+        public PackedBool()
+        {
+            Type = UffSections.eElementType.PackedBool;
+            Size = 12;
+        }
+
+        public PackedBool(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, ushort defaultVal, ushort activeBitMask) : this()
+        {
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            this.flags = flags;
+            Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            DispTypeUnit = dispTypeUnit;
+            Default = defaultVal;
+            ActiveBitMask = activeBitMask;
+            ParamIndex = GetParIndex(parIdx);
+            Group = GetGroup(parIdx);
+            Data = new uint[Size / 2];
+            PackData();
+        }
+
         protected ushort ParIdx;
         protected uint flags;
 
@@ -104,6 +126,21 @@ namespace UffTool.Elements
 
     public class Par16Bit : GenInt
     {
+        public Par16Bit()
+        {
+            Type = UffSections.eElementType.Par16Bit;
+            Size = 14;
+        }
+
+        public Par16Bit(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, ushort defaultVal, ushort min, ushort max)
+            : base(intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max)
+        {
+            Type = UffSections.eElementType.Par16Bit;
+            Size = 14;
+            Data = new uint[Size / 2];
+            PackData();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DeSerialize(BinaryReader r)
         {

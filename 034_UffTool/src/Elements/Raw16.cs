@@ -5,6 +5,18 @@ namespace UffTool.Elements
     /// </summary>
     public class Raw16 : Raw32
     {
+        public Raw16()
+        {
+            Type = UffSections.eElementType.Raw16;
+        }
+
+        public Raw16(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset)
+            : base(intVarMemCr, parIdx, flags, varOffset)
+        {
+            Type = UffSections.eElementType.Raw16;
+            FillData();
+        }
+
         public override string NodeName
         {
             get

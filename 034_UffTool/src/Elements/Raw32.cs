@@ -7,6 +7,25 @@ namespace UffTool.Elements
 {
     public class Raw32 : ElemHeader
     {
+        public Raw32()
+        {
+            Type = UffSections.eElementType.Raw32;
+            Size = 8;
+        }
+
+        public Raw32(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset) : this()
+        {
+            IntVarMemCr = intVarMemCr;
+            ParIdx = parIdx;
+            this.flags = flags;
+            Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
+            VarOffset = varOffset;
+            ParamIndex = GetParIndex(parIdx);
+            Group = GetGroup(parIdx);
+            Data = new uint[Size / 2];
+            FillData();
+        }
+
         protected ushort ParIdx;
         protected uint flags;
         protected string MyInfo;

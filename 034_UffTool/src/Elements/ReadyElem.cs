@@ -6,6 +6,13 @@ namespace UffTool.Elements
     /// </summary>
     public class ReadyElem : ElemHeader
     {
+        public ReadyElem()
+        {
+            Type = UffSections.eElementType.Ready;
+            Size = 2;
+            Data = new uint[] { (uint)Type | (uint)Size << 16 };
+        }
+
         public uint[] Data { get; private set; }
 
         public override string NodeName

@@ -6,6 +6,13 @@ namespace UffTool.Elements
     /// </summary>
     public class ResetElem : ElemHeader
     {
+        public ResetElem()
+        {
+            Type = UffSections.eElementType.Reset;
+            Size = 2;
+            Data = new uint[] { (uint)Type | (uint)Size << 16 };
+        }
+
         public uint[] Data { get; private set; }
         
         public override string NodeName

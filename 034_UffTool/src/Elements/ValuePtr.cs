@@ -5,6 +5,18 @@ namespace UffTool.Elements
     /// </summary>
     public class ValuePtr : VirtualRealC
     {
+        public ValuePtr()
+        {
+            Type = UffSections.eElementType.ValuePtr;
+        }
+
+        public ValuePtr(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
+            : base(intVarMemCr, parIdx, flags, varOffset, defaultVal)
+        {
+            Type = UffSections.eElementType.ValuePtr;
+            FillData();
+        }
+
         public override string NodeName
         {
             get

@@ -12,6 +12,12 @@ namespace UffTool.Sections
     /// </summary>
     public class UffEndCrypt : UFFBase
     {
+        public UffEndCrypt()
+        {
+            sectionType = UffTool.UffSections.eUFFSectionType.UFFSEC_END_CRYPT;
+            data = new List<uint>();
+        }
+
         List<UInt32> data;
 
         public override string NodeName

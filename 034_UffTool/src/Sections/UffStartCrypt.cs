@@ -12,6 +12,12 @@ namespace UffTool.Sections
     /// </summary>
     public class UffStartCrypt : UFFBase
     {
+        public UffStartCrypt()
+        {
+            sectionType = UffTool.UffSections.eUFFSectionType.UFFSEC_START_CRYPT;
+            data = new List<uint>();
+        }
+
         List<UInt32> data;
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace UffTool.UffSections
         {
             get
             {
-                return (Enums.EventType)(_data[0].GetBits(0, 3));
+                return (Enums.EventType)(Globals.GetBits(_data[0], 0, 3));
             }
             set
             {
@@ -53,7 +53,7 @@ namespace UffTool.UffSections
         {
             get
             {
-                return _data[0].GetBits(4, 1) == 1;
+                return Globals.GetBits(_data[0], 4, 1) == 1;
             }
             set
             {

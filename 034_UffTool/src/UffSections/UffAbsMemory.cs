@@ -6,6 +6,12 @@ namespace UffTool.UffSections
 {
     public partial class UffAbsMemory : UFFBase
     {
+        public UffAbsMemory()
+        {
+            sectionType = eUFFSectionType.UFFSEC_ABS_MEMORY;
+            Data = new List<ushort>();
+        }
+
         public enum eAbsMemDomain
         {
             ABS_ABSOLUTE_RAM = 0,

@@ -10,6 +10,13 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffAppInfo : UFFBase
     {
+        public UffAppInfo(ApplType applicationType, uint deviceId, uint deviceVer)
+        {
+            UffApplInfo((byte)applicationType);
+            DeviceId = deviceId;
+            DeviceVer = deviceVer;
+        }
+
         #region Private Fields
         private ApplInfoHeader header;
         private uint dbID;

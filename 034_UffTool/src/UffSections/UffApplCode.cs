@@ -7,6 +7,16 @@ namespace UffTool.UffSections
 {
     public class UffApplCode : UFFBase
     {
+        public UffApplCode(short processorType, short processorRev, int applCodeSize, int codeBlockIndex, int[] applCode)
+        {
+            sectionType = eUFFSectionType.UFFSEC_APPL_CODE;
+            ProcessorType = processorType;
+            ProcessorRev = processorRev;
+            ApplCodeSize = applCodeSize;
+            CodeBlockIndex = codeBlockIndex;
+            ApplCode = applCode;
+        }
+
         private int userCode; //User code stored in the data block.
         private int codeBlockIndex;//Byte offset to the first code data element in the FORTAMN application
         private int applCodeSize;//Number of words in the application code section.

@@ -8,6 +8,13 @@ namespace UffTool.UffSections
 {
     public class UffApplEvntCreate : UFFBase
     {
+        public UffApplEvntCreate(int numberOfEvents)
+        {
+            sectionType = eUFFSectionType.UFFSEC_APPL_EVNT_CREATE;
+            Events = new List<EventDef>();
+            NumberOfEvents = numberOfEvents;
+        }
+
         public List<EventDef> Events;
         public int NumberOfEventsInSection => Events.Count;
         public int NumberOfEvents { get; set; }

@@ -9,6 +9,13 @@ namespace UffTool.UffSections
 {
     public class UffApplLibData : UFFBase
     {
+        public UffApplLibData()
+        {
+            sectionType = eUFFSectionType.UFFSEC_APPL_LIB_DATA;
+            Libs_Datas = new List<short[]>();
+            Libraries = new List<string>();
+        }
+
         private List<short[]> Libs_Datas;
         private int Total_uff_Library_Count;
         private int intCount;

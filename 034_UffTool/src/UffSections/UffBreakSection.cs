@@ -10,6 +10,11 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffBreakSection : UFFBase
     {
+        public UffBreakSection()
+        {
+            sectionType = eUFFSectionType.UFFSEC_BREAK_EXECUTION;
+        }
+
         public override string NodeName
         {
             [MethodImpl(NoInlining)]

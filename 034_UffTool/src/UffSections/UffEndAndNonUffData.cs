@@ -9,6 +9,13 @@ namespace UffTool.UffSections
 {
     public partial class UffEndAndNonUffData : UFFBase
     {
+        public UffEndAndNonUffData(bool compress, bool finished = false)
+        {
+            sectionType = eUFFSectionType.UFFSEC_UFFEND_AND_GET_NONUFFDATA_FILEPOINTER;
+            Compress = compress;
+            mFinished = finished;
+        }
+
         #region Members
 
         /// <summary>

@@ -10,6 +10,17 @@ namespace UffTool.UffSections
 {
     public class UffFATimeLevels : UFFBase
     {
+        public UffFATimeLevels(uint id, uint interval, uint opening_id) : this()
+        {
+            Add(id, interval, opening_id);
+        }
+
+        public UffFATimeLevels()
+        {
+            sectionType = eUFFSectionType.UFFSEC_FA_TIMELEVELS;
+            TimeLevels = new List<TimeLevel>();
+        }
+
         public List<TimeLevel> TimeLevels { [MethodImpl(NoInlining)] get; [MethodImpl(NoInlining)] private set; }
 
         [MethodImpl(NoInlining)]

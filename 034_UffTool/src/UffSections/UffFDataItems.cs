@@ -18,6 +18,12 @@ namespace UffTool.UffSections
 	/// </summary>
 	public class UffFDataItems : UFFBase
     {
+	    public UffFDataItems()
+	    {
+	        sectionType = eUFFSectionType.UFFSEC_FDATA_ITEMS;
+	        FaultDataItems = new List<FaultDataItem>();
+	    }
+
         private int myUffSectionByteCount;
 
         public List<FaultDataItem> FaultDataItems { [MethodImpl(MethodImplOptions.NoInlining)]get; [MethodImpl(MethodImplOptions.NoInlining)]private set; }

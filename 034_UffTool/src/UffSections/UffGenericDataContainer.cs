@@ -8,6 +8,12 @@ namespace UffTool.UffSections
 {
     public class UffGenericDataContainer : UFFBase
     {
+        public UffGenericDataContainer()
+        {
+            sectionType = eUFFSectionType.UFFSEC_GENERIC_CONTAINER;
+            Data = new GenericData();
+        }
+
         private IGenericData _data;
         public IGenericData Data
         {

@@ -5,6 +5,17 @@ namespace UffTool.UffSections
 {
     public class UffHeaderSection : UFFBase
     {
+        public UffHeaderSection(uint sectionCountInFile) : this()
+        {
+            SectionCountInFile = sectionCountInFile;
+        }
+
+        public UffHeaderSection()
+        {
+            sectionType = eUFFSectionType.UFFSEC_UFF_HEADER;
+            FSExtra = new List<uint>();
+        }
+
         public uint SectionCountInFile;
         private List<uint> FSExtra;
         private int FSSize;

@@ -5,6 +5,15 @@ namespace UffTool.UffSections
 {
     public class UffIfBreakExecution : UFFBase
     {
+        public UffIfBreakExecution(byte parameterIndex, byte group, CompFunc comparisonFunc, uint selectorValue)
+        {
+            sectionType = eUFFSectionType.UFFSEC_IF_BREAK_EXECUTION;
+            ParameterIndex = parameterIndex;
+            Group = group;
+            ComparisonFunc = comparisonFunc;
+            SelectorValue = selectorValue;
+        }
+
         int NumberOfClientData { get; set; } = 2;
 
         #region Properties

@@ -4,6 +4,12 @@ namespace UffTool.UffSections
 {
     public class UffIfEndSection : UFFBase
     {
+        public UffIfEndSection(uint ifSectionId)
+        {
+            sectionType = eUFFSectionType.UFFSEC_IF_END;
+            mIfSectionId = ifSectionId;
+        }
+
         private uint mIfSectionId;
 
         public uint IfSectionId

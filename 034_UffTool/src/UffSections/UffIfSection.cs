@@ -6,6 +6,20 @@ namespace UffTool.UffSections
 {
     public class UffIfSection : UFFBase
     {
+        public UffIfSection(byte parameterIndex, byte group, CompFunc comparisonFunc, uint selectorValue) : this()
+        {
+            ParameterIndex = parameterIndex;
+            Group = group;
+            ComparisonFunc = comparisonFunc;
+            SelectorValue = selectorValue;
+        }
+
+        public UffIfSection()
+        {
+            sectionType = eUFFSectionType.UFFSEC_IF;
+            mIfSectionId = ++mTotalAmountOfIfSectionsInUffFile;
+        }
+
         private UInt32 mData;
         private static UInt16 mTotalAmountOfIfSectionsInUffFile;
         private bool mTreatSectionAsSelector;

@@ -12,6 +12,21 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffParFlag : UFFBase
     {
+        public UffParFlag(FlagAttribute attribute, byte group) : this(attribute)
+        {
+            GroupIds.Add(group);
+        }
+
+        public UffParFlag(FlagAttribute attribute)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_FLAG;
+            Attribute = attribute;
+            GroupIds = new List<byte>();
+            ParamIds = new List<byte>();
+            // Attributes up to 63 act on groups, higher ones on the parameters of one group.
+            FlagSectType = (byte)attribute <= 63 ? flagSectType.group_attr : flagSectType.par_attr;
+        }
+
         /// <summary>
         /// Тип секции.
         /// </summary>

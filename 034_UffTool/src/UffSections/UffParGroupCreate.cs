@@ -6,6 +6,16 @@ namespace UffTool.UffSections
 {
     public class UffParGroupCreate : UFFBase
     {
+        public UffParGroupCreate(byte group, byte loParamIndex, byte hiParamIndex, bool groupHide, byte uffSource)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_GROUP_CREATE;
+            this.group = group;
+            this.loParamIndex = loParamIndex;
+            this.hiParamIndex = hiParamIndex;
+            this.groupHide = groupHide;
+            this.uffSource = uffSource;
+        }
+
         private byte group;
         private byte loParamIndex;
         private byte hiParamIndex;

@@ -11,6 +11,12 @@ namespace UffTool.UffSections {
     /// AddVerify keeps these two in step.
     /// </summary>
     public class UffParListRemove : UFFBase {
+        public UffParListRemove(bool stopIfError)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_LIST_REMOVE;
+            StopIfError = stopIfError;
+        }
+
         private string nodeInfo;
 
         private int actByteLength = 0;

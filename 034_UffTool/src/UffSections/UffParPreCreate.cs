@@ -8,6 +8,15 @@ namespace UffTool.UffSections
 {
     public class UffParPreCreate : UFFBase
     {
+        public UffParPreCreate(ushort clientId)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_PRECREATE;
+            ClientId = clientId;
+            Elements = new List<PreDefElem>();
+            // The first word holds the element count and the client id.
+            headSize = 1;
+        }
+
         private int headSize;
         private string nodeInfo;
         private int totalListElementCount;

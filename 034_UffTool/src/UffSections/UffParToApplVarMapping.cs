@@ -10,6 +10,12 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffParToApplVarMapping : UFFBase
     {
+        public UffParToApplVarMapping()
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_TO_APPLVAR_MAPPING;
+            Mappings = new List<ParamToApplVarMapData>();
+        }
+
         int AREAIND;
 
         public List<ParamToApplVarMapData> Mappings { get; private set; }

@@ -7,6 +7,17 @@ namespace UffTool.UffSections
 
     public class UffParVisibilitySet : UFFBase
     {
+        public UffParVisibilitySet(FileLevel fileLevel, FileApplicationType fileApplicationType)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PAR_VISIBILITY_SET;
+            _fileLevel = fileLevel;
+            _fileApplicationType = fileApplicationType;
+            _menuSetIds = new BitArray(32);
+            _set1Indexes = new BitArray(32);
+            _set2Indexes = new BitArray(32);
+            visibilitySetDefs = new List<ExtraDefinitionVisibilitySet>();
+        }
+
         public enum FileLevel
         {
             FirmwareFile = 0,

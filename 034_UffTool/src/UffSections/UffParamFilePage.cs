@@ -11,6 +11,12 @@ namespace UffTool.UffSections
     /// </remarks>
     public class UffParamFilePage : UFFBase
     {
+        public UffParamFilePage()
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMFILE_PAGE;
+            ParamValueItems = new List<ParamFileValue>();
+        }
+
         internal class ParamFileValue
         {
             public byte Group { get; private set; }

@@ -8,6 +8,13 @@ namespace UffTool.UffSections
 {
     public class UffParameterDiscListShared : UFFBase
     {
+        public UffParameterDiscListShared()
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_DISCLIST_SHARED;
+            ParamData = new List<uint>();
+            DataUInt32 = new List<uint>();
+        }
+
         //No. of uint's occupied so far
         int curInd = 0;
 

@@ -5,5 +5,11 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffParameterMaxSection : UffParameterStoreSection
     {
+        public UffParameterMaxSection(uint baseAddress, uint length)
+            : base(baseAddress, length)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_MAX;
+        }
+
     }
 }

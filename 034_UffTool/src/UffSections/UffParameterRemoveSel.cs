@@ -5,5 +5,11 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffParameterRemoveSel : UffParameterStoreSection
     {
+        public UffParameterRemoveSel(uint baseAddress, uint length)
+            : base(baseAddress, length)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_REMOVE_SEL;
+        }
+
     }
 }

@@ -10,6 +10,15 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffParameterStoreSection : UFFBase
     {
+        public UffParameterStoreSection(uint baseAddress, uint length)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_STORE;
+            this.baseAddress = baseAddress;
+            this.length = length;
+            parameterHeader = new ParameterStoreHeader();
+            parameterData = new List<ParameterStoreData>();
+        }
+
         #region Constants
 
         /// <summary>

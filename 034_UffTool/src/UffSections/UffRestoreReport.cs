@@ -10,6 +10,15 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffRestoreReport : UFFBase
     {
+        public UffRestoreReport()
+        {
+            sectionType = eUFFSectionType.UFFSEC_RESTORE_REPORT;
+            Header = new RestoreReportHeader();
+            Data = new List<int>();
+            // One word for the packed header.
+            bufferSpace = 1;
+        }
+
         private int bufferSpace;
 
         /// <summary>

@@ -5,5 +5,17 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffSafetyParFlag : UffParFlag
     {
+        public UffSafetyParFlag(FlagAttribute attribute, byte group)
+            : base(attribute, group)
+        {
+            sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_FLAG;
+        }
+
+        public UffSafetyParFlag(FlagAttribute attribute)
+            : base(attribute)
+        {
+            sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_FLAG;
+        }
+
     }
 }

@@ -8,6 +8,12 @@ namespace UffTool.UffSections
     /// </summary>
     public class UffSafetyParamStoreSection : UffParameterStoreSection
     {
+        public UffSafetyParamStoreSection(uint baseAddress, uint length)
+            : base(baseAddress, length)
+        {
+            sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_STORE;
+        }
+
         /// <summary>
         /// Hides the base member with an empty body, so no modified info is read from XML.
         /// </summary>

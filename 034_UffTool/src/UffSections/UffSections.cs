@@ -100,6 +100,10 @@ namespace UffTool.UffSections
         ParProtHide = 12,
         ParProtWp = 13,
         Reserved_14 = 14,
+        /// <summary>
+        /// The first parameter attribute: types below it act on groups, types from it on parameters.
+        /// </summary>
+        SetParameter_Add = ParHideProdDiff,
         bfParProtFlagOp = 0x40
     }
 
@@ -113,7 +117,15 @@ namespace UffTool.UffSections
         E_INTERNAL_16_BIT = 2,
         E_EXT_FLOAT = 3,
         E_EXT_U32 = 4,
-        E_EXT_I32 = 5
+        E_EXT_I32 = 5,
+        // Value types of the parameter store: the five below carry a unit and display format
+        // word, Undefined carries none.
+        Int8 = 6,
+        U8 = 7,
+        Int16 = 8,
+        U16 = 9,
+        U32 = 10,
+        Undefined = 0xFF
     }
 
     public enum eActivitySource

@@ -7,6 +7,15 @@ namespace UffTool.UffSections
 {
     public class UffSetParameterAttribute : UFFBase
     {
+        public UffSetParameterAttribute(SetParAttributeType attribute, byte group, byte uffSource)
+        {
+            sectionType = eUFFSectionType.UFFSEC_PARAMETER_ATTRIBUTE;
+            Attribute = attribute;
+            Group = group;
+            UffSource = uffSource;
+            ListOfParameters = new List<UInt16>();
+        }
+
         /// <summary>
         /// This is static, so it holds the highest id added through any instance, not just this
         /// one.

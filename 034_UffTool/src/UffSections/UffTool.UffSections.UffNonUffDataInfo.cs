@@ -8,6 +8,13 @@ namespace UffTool.UffSections
 {
     public class UffNonUffDataInfo : UFFBase
     {
+        public UffNonUffDataInfo()
+        {
+            sectionType = eUFFSectionType.UFFSEC_NONUFFDATA_INFO;
+            NonUffDataParameters = new List<NonUffDataParameter>();
+            dataContent = new List<byte>();
+        }
+
         #region Enums
         public enum LangDataLocation : uint
         {

@@ -4,6 +4,11 @@ namespace UffTool.UffSections
 {
     public class UffVariantData : UFFBase
     {
+        public UffVariantData()
+        {
+            sectionType = eUFFSectionType.UFFSEC_DEVICE_VARIANT;
+        }
+
         public override string NodeName => sectionType.ToString();
 
         public override string NodeInfo => "";

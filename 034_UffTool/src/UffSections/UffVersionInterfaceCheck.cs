@@ -12,6 +12,14 @@ namespace UffTool.UffSections
     ///</summary>
     public class UffVersionInterfaceCheck : UFFBase
     {
+        public UffVersionInterfaceCheck()
+        {
+            sectionType = eUFFSectionType.UFFSEC_VERSION_INTERFACE_CHECK;
+            clientDataWords = new int[2];
+            Data = new uint[3];
+            clientDataLength = 5;
+        }
+
         #region VARIABLES
         /// <summary>
         /// Version String

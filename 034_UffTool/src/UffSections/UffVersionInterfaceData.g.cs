@@ -9,6 +9,13 @@ using UffTool;
 namespace UffTool.UffSections {
 
 public class UffVersionInterfaceData : UFFBase {
+    /// <summary>
+    /// The reader hands over the section size; DeSerialize takes the words past the fixed ones from it.
+    /// </summary>
+    public UffVersionInterfaceData(uint sectionSize) {
+        Initialize();
+    }
+
 
 private uint[] interfaceData;
 

@@ -1,0 +1,10 @@
+namespace UffTool.Common
+{
+    /// <summary>
+    /// Display names of the elements.
+    /// </summary>
+    internal static class Texts
+    {
+        internal static string GenIntTxt => "GenInt";
+    }
+}
