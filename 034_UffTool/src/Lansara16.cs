@@ -4,6 +4,34 @@ namespace UffTool
 {
 	public class Lansara16
 	{
+		public Lansara16()
+		{
+			// 0xA001 is the reflected polynomial whose number ComputeUInt32Checksum stores beside the
+			// checksum; tableL steps a whole byte through it, tableH a nibble.
+			ushort usPolynomial = 0xA001;
+
+			tableL = new ushort[256];
+			tableH = new ushort[16];
+
+			for (int i = 0; i < tableL.Length; i++)
+			{
+				tableL[i] = Step((ushort)i, 8, usPolynomial);
+			}
+			for (int i = 0; i < tableH.Length; i++)
+			{
+				tableH[i] = Step((ushort)i, 4, usPolynomial);
+			}
+		}
+
+		private static ushort Step(ushort usDividend, int bits, ushort usPolynomial)
+		{
+			for (int j = bits; j > 0; j--)
+			{
+				usDividend = (usDividend & 1) == 1 ? (ushort)(usDividend >> 1 ^ usPolynomial) : (ushort)(usDividend >> 1);
+			}
+			return usDividend;
+		}
+
 		private ushort[] tableL;
 		private ushort[] tableH;
 

@@ -7,17 +7,17 @@ namespace UffTool.Elements
 	/// </summary>
 	public class BitPtr : VirtualRealC
 	{
-	    public BitPtr()
-	    {
-	        Type = UffSections.eElementType.BitPtr;
-	    }
+		public BitPtr()
+		{
+			Type = UffSections.eElementType.BitPtr;
+		}
 
-	    public BitPtr(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
-	        : base(intVarMemCr, parIdx, flags, varOffset, defaultVal)
-	    {
-	        Type = UffSections.eElementType.BitPtr;
-	        FillData();
-	    }
+		public BitPtr(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal)
+			: base(intVarMemCr, parIdx, flags, varOffset, defaultVal)
+		{
+			Type = UffSections.eElementType.BitPtr;
+			FillData();
+		}
 
 		public override string NodeName
 		{

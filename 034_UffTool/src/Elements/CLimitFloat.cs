@@ -6,22 +6,22 @@ namespace UffTool.Elements
 {
 	public class CLimitFloat : ElemHeader
 	{
-	    public CLimitFloat()
-	    {
-	        Type = UffSections.eElementType.CLimitFloat;
-	        Size = 8;
-	    }
+		public CLimitFloat()
+		{
+			Type = UffSections.eElementType.CLimitFloat;
+			Size = 8;
+		}
 
-	    public CLimitFloat(ushort parAmount, uint min, uint max, ushort[] parIdx) : this()
-	    {
-	        Min = min;
-	        Max = max;
-	        ParAmount = parAmount;
-	        ParIdx = parIdx;
-	        Size += (ushort)(parAmount + parAmount % 2);
-	        Data = new uint[Size / 2];
-	        FillData();
-	    }
+		public CLimitFloat(ushort parAmount, uint min, uint max, ushort[] parIdx) : this()
+		{
+			Min = min;
+			Max = max;
+			ParAmount = parAmount;
+			ParIdx = parIdx;
+			Size += (ushort)(parAmount + parAmount % 2);
+			Data = new uint[Size / 2];
+			FillData();
+		}
 
 		protected string MyInfo;
 

@@ -9,28 +9,28 @@ namespace UffTool.Elements
 {
 	public class GenInt : ElemHeader
 	{
-	    public GenInt()
-	    {
-	        Type = UffSections.eElementType.GenInt;
-	        Size = 16;
-	    }
+		public GenInt()
+		{
+			Type = UffSections.eElementType.GenInt;
+			Size = 16;
+		}
 
-	    public GenInt(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max) : this()
-	    {
-	        IntVarMemCr = intVarMemCr;
-	        ParIdx = parIdx;
-	        this.flags = flags;
-	        Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
-	        VarOffset = varOffset;
-	        DispTypeUnit = dispTypeUnit;
-	        Default = defaultVal;
-	        Min = min;
-	        Max = max;
-	        ParamIndex = GetParIndex(parIdx);
-	        Group = GetGroup(parIdx);
-	        Data = new uint[Size / 2];
-	        SerializeHelper();
-	    }
+		public GenInt(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max) : this()
+		{
+			IntVarMemCr = intVarMemCr;
+			ParIdx = parIdx;
+			this.flags = flags;
+			Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
+			VarOffset = varOffset;
+			DispTypeUnit = dispTypeUnit;
+			Default = defaultVal;
+			Min = min;
+			Max = max;
+			ParamIndex = GetParIndex(parIdx);
+			Group = GetGroup(parIdx);
+			Data = new uint[Size / 2];
+			SerializeHelper();
+		}
 
 		protected ushort ParIdx;
 		protected uint flags;

@@ -8,30 +8,30 @@ namespace UffTool.Elements
 	// Virtual point real eight byte (6/14)
 	public class VirtualReal : ElemHeader
 	{
-	    public VirtualReal()
-	    {
-	        Type = UffSections.eElementType.VirtualReal;
-	        Size = 20;
-	    }
+		public VirtualReal()
+		{
+			Type = UffSections.eElementType.VirtualReal;
+			Size = 20;
+		}
 
-	    public VirtualReal(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32) : this()
-	    {
-	        IntVarMemCr = intVarMemCr;
-	        ParIdx = parIdx;
-	        _flagBits = flags;
-	        Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
-	        VarOffset = varOffset;
-	        DispTypeUnit = dispTypeUnit;
-	        Default = defaultVal;
-	        Min = min;
-	        Max = max;
-	        Int2ExtMul32 = int2ExtMul32;
-	        Int2ExtDiv32 = int2ExtDiv32;
-	        ParamIndex = GetParIndex(parIdx);
-	        Group = GetGroup(parIdx);
-	        Data = new uint[Size / 2];
-	        ToData();
-	    }
+		public VirtualReal(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32) : this()
+		{
+			IntVarMemCr = intVarMemCr;
+			ParIdx = parIdx;
+			_flagBits = flags;
+			Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
+			VarOffset = varOffset;
+			DispTypeUnit = dispTypeUnit;
+			Default = defaultVal;
+			Min = min;
+			Max = max;
+			Int2ExtMul32 = int2ExtMul32;
+			Int2ExtDiv32 = int2ExtDiv32;
+			ParamIndex = GetParIndex(parIdx);
+			Group = GetGroup(parIdx);
+			Data = new uint[Size / 2];
+			ToData();
+		}
 
 		protected ushort ParIdx;
 

@@ -6,23 +6,23 @@ namespace UffTool.Elements
 	// Virtual point real eight byte 16 bit (7/14)
 	public class VirtualReal16 : VirtualReal
 	{
-	    public VirtualReal16()
-	    {
-	        Type = UffSections.eElementType.VirtualReal16;
-	        Size = 24;
-	    }
+		public VirtualReal16()
+		{
+			Type = UffSections.eElementType.VirtualReal16;
+			Size = 24;
+		}
 
-	    public VirtualReal16(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32,
-	        uint int2ExtMul16, uint int2ExtDiv16)
-	        : base(intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max, int2ExtMul32, int2ExtDiv32)
-	    {
-	        Type = UffSections.eElementType.VirtualReal16;
-	        Size = 24;
-	        Int2ExtMul16 = int2ExtMul16;
-	        Int2ExtDiv16 = int2ExtDiv16;
-	        Data = new uint[Size / 2];
-	        ToData16();
-	    }
+		public VirtualReal16(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, ushort dispTypeUnit, uint defaultVal, uint min, uint max, uint int2ExtMul32, uint int2ExtDiv32,
+			uint int2ExtMul16, uint int2ExtDiv16)
+			: base(intVarMemCr, parIdx, flags, varOffset, dispTypeUnit, defaultVal, min, max, int2ExtMul32, int2ExtDiv32)
+		{
+			Type = UffSections.eElementType.VirtualReal16;
+			Size = 24;
+			Int2ExtMul16 = int2ExtMul16;
+			Int2ExtDiv16 = int2ExtDiv16;
+			Data = new uint[Size / 2];
+			ToData16();
+		}
 
 		private uint _factorCtime;// Numerator
 		private uint _constAdd;// Denominator

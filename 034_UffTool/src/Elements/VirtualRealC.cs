@@ -7,25 +7,25 @@ namespace UffTool.Elements
 {
 	public class VirtualRealC : ElemHeader
 	{
-	    public VirtualRealC()
-	    {
-	        Type = UffSections.eElementType.VirtualRealC;
-	        Size = 10;
-	    }
+		public VirtualRealC()
+		{
+			Type = UffSections.eElementType.VirtualRealC;
+			Size = 10;
+		}
 
-	    public VirtualRealC(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal) : this()
-	    {
-	        IntVarMemCr = intVarMemCr;
-	        ParIdx = parIdx;
-	        this.flags = flags;
-	        Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
-	        VarOffset = varOffset;
-	        Default = defaultVal;
-	        ParamIndex = GetParIndex(parIdx);
-	        Group = GetGroup(parIdx);
-	        Data = new uint[Size / 2];
-	        FillData();
-	    }
+		public VirtualRealC(ushort intVarMemCr, ushort parIdx, uint flags, uint varOffset, uint defaultVal) : this()
+		{
+			IntVarMemCr = intVarMemCr;
+			ParIdx = parIdx;
+			this.flags = flags;
+			Flags = new System.Collections.BitArray(System.BitConverter.GetBytes(flags));
+			VarOffset = varOffset;
+			Default = defaultVal;
+			ParamIndex = GetParIndex(parIdx);
+			Group = GetGroup(parIdx);
+			Data = new uint[Size / 2];
+			FillData();
+		}
 
 		protected ushort ParIdx;
 

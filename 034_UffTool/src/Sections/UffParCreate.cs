@@ -15,21 +15,21 @@ namespace UffTool.Sections
 	/// </summary>
 	public class UffParCreate : UFFBase
 	{
-	    public UffParCreate(ushort clientId)
-	    {
-	        sectionType = eUFFSectionType.UFFSEC_PAR_CREATE;
-	        ClientId = clientId;
-	        Groups = new List<Group>();
-	        Params = new List<ElemHeader>();
-	        Lists = new List<ElemHeader>();
-	        Hooks = new List<ElemHeader>();
-	        CScales = new List<ElemHeader>();
-	        CLimits = new List<ElemHeader>();
-	        Resets = new List<ResetElem>();
-	        Readys = new List<ReadyElem>();
-	        // The first word holds the element count and the client id.
-	        usedSize = 1;
-	    }
+		public UffParCreate(ushort clientId)
+		{
+			sectionType = eUFFSectionType.UFFSEC_PAR_CREATE;
+			ClientId = clientId;
+			Groups = new List<Group>();
+			Params = new List<ElemHeader>();
+			Lists = new List<ElemHeader>();
+			Hooks = new List<ElemHeader>();
+			CScales = new List<ElemHeader>();
+			CLimits = new List<ElemHeader>();
+			Resets = new List<ResetElem>();
+			Readys = new List<ReadyElem>();
+			// The first word holds the element count and the client id.
+			usedSize = 1;
+		}
 
 		/// <summary>
 		/// Words charged so far. DeSerialize adds to it from each element header, and

@@ -18,11 +18,11 @@ namespace UffTool.UffSections
 	/// </summary>
 	public class UffFDataItems : UFFBase
     {
-	    public UffFDataItems()
-	    {
-	        sectionType = eUFFSectionType.UFFSEC_FDATA_ITEMS;
-	        FaultDataItems = new List<FaultDataItem>();
-	    }
+		public UffFDataItems()
+		{
+			sectionType = eUFFSectionType.UFFSEC_FDATA_ITEMS;
+			FaultDataItems = new List<FaultDataItem>();
+		}
 
         private int myUffSectionByteCount;
 

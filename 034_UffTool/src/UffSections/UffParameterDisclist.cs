@@ -13,17 +13,17 @@ namespace UffTool.UffSections
 	/// </summary>
 	public class UffParameterDisclist : UFFBase
 	{
-	    public UffParameterDisclist(byte paramIndex, byte groupIndex, eEntryType type, byte uffSource)
-	    {
-	        sectionType = eUFFSectionType.UFFSEC_PARAMETER_DISCLIST;
-	        this.paramIndex = paramIndex;
-	        this.groupIndex = groupIndex;
-	        entryType = type;
-	        this.uffSource = uffSource;
-	        // Word 0 packs index, group, type and source as DeSerialize reads them; word 1 is the count.
-	        header = new uint[] { paramIndex | (uint)groupIndex << 8 | (uint)type << 16 | (uint)uffSource << 24, 0 };
-	        Process(new uint[0], type);
-	    }
+		public UffParameterDisclist(byte paramIndex, byte groupIndex, eEntryType type, byte uffSource)
+		{
+			sectionType = eUFFSectionType.UFFSEC_PARAMETER_DISCLIST;
+			this.paramIndex = paramIndex;
+			this.groupIndex = groupIndex;
+			entryType = type;
+			this.uffSource = uffSource;
+			// Word 0 packs index, group, type and source as DeSerialize reads them; word 1 is the count.
+			header = new uint[] { paramIndex | (uint)groupIndex << 8 | (uint)type << 16 | (uint)uffSource << 24, 0 };
+			Process(new uint[0], type);
+		}
 
 		readonly UInt32[] header;
 

@@ -7,15 +7,15 @@ namespace UffTool.UffSections
 {
 	public class UffSafetyParamVersion : UFFBase
 	{
-	    public UffSafetyParamVersion(int templateVersion, DateTime dateAndTime, int version, string userName)
-	    {
-	        sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_VERSION;
-	        TemplateVersion = templateVersion;
-	        DateAndTime = dateAndTime;
-	        Version = version;
-	        SetUserName(userName);
-	        BuildNodeInfo();
-	    }
+		public UffSafetyParamVersion(int templateVersion, DateTime dateAndTime, int version, string userName)
+		{
+			sectionType = eUFFSectionType.UFFSEC_SAFETY_PARAM_VERSION;
+			TemplateVersion = templateVersion;
+			DateAndTime = dateAndTime;
+			Version = version;
+			SetUserName(userName);
+			BuildNodeInfo();
+		}
 
 		private string strInfo;
 
