@@ -5,6 +5,12 @@ namespace UffTool.ZLib
 {
 	public class Inflater : CodecBase
 	{
+		public Inflater()
+		{
+			inflateInit_(ref _ztream, Deflater.ZLibVersion, Marshal.SizeOf(typeof(ZStream)));
+			resetOutput();
+		}
+
 		/// <summary>
 		/// zlib's Z_FINISH; Add flushes with 0, which is Z_NO_FLUSH.
 		/// </summary>
