@@ -11,22 +11,22 @@ namespace UffTool.Elements
   /// </summary>
   public class CLimit16 : CLimitFloat
   {
-      public CLimit16()
-      {
-          Type = UffSections.eElementType.CLimit16;
-          Size = 6;
-      }
+    public CLimit16()
+    {
+      Type = UffSections.eElementType.CLimit16;
+      Size = 6;
+    }
 
-      public CLimit16(uint min, uint max, ushort parAmount, ushort[] parIdx) : this()
-      {
-          Min = min;
-          Max = max;
-          ParAmount = parAmount;
-          ParIdx = parIdx;
-          Size += (ushort)(parAmount + parAmount % 2);
-          Data = new uint[Size / 2];
-          FillData();
-      }
+    public CLimit16(uint min, uint max, ushort parAmount, ushort[] parIdx) : this()
+    {
+      Min = min;
+      Max = max;
+      ParAmount = parAmount;
+      ParIdx = parIdx;
+      Size += (ushort)(parAmount + parAmount % 2);
+      Data = new uint[Size / 2];
+      FillData();
+    }
 
     protected override void FillData()
     {

@@ -8,17 +8,17 @@ namespace UffTool.Elements
   /// </summary>
   public class CLimit32 : CLimitFloat        
   {
-      public CLimit32()
-      {
-          Type = UffSections.eElementType.CLimit32;
-      }
+    public CLimit32()
+    {
+      Type = UffSections.eElementType.CLimit32;
+    }
 
-      public CLimit32(ushort parAmount, uint min, uint max, ushort[] parIdx)
-          : base(parAmount, min, max, parIdx)
-      {
-          Type = UffSections.eElementType.CLimit32;
-          FillData();
-      }
+    public CLimit32(ushort parAmount, uint min, uint max, ushort[] parIdx)
+      : base(parAmount, min, max, parIdx)
+    {
+      Type = UffSections.eElementType.CLimit32;
+      FillData();
+    }
 
     /// <see cref="ElemHeader.NodeName" />
     public override string NodeName

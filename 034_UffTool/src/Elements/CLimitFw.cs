@@ -9,10 +9,10 @@ namespace UffTool.Elements
   /// </summary>
   public class CLimitFw : CScaleFw
   {
-      public CLimitFw()
-        : base(UffSections.eElementType.CLimitFw)
-      {
-      }
+    public CLimitFw()
+      : base(UffSections.eElementType.CLimitFw)
+    {
+    }
 
     #region Constructors
     /// <summary>

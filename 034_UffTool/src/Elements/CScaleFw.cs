@@ -11,21 +11,21 @@ namespace UffTool.Elements
   /// </summary>
   public partial class CScaleFw : ElemHeader
   {
-      public CScaleFw(UffSections.eElementType type)
-      {
-          Type = type;
-          Size = 6;
-      }
+    public CScaleFw(UffSections.eElementType type)
+    {
+      Type = type;
+      Size = 6;
+    }
 
-      public CScaleFw(UInt16 targets, UInt16 srcParIdx, UInt16[] tgtParIdx, UffSections.eElementType type) : this(type)
-      {
-          Targets = targets;
-          SrcParIdx = srcParIdx;
-          TgtParIdx = tgtParIdx;
-          Size += (ushort)(targets + targets % 2);
-          Data = new uint[Size / 2];
-          FillData();
-      }
+    public CScaleFw(UInt16 targets, UInt16 srcParIdx, UInt16[] tgtParIdx, UffSections.eElementType type) : this(type)
+    {
+      Targets = targets;
+      SrcParIdx = srcParIdx;
+      TgtParIdx = tgtParIdx;
+      Size += (ushort)(targets + targets % 2);
+      Data = new uint[Size / 2];
+      FillData();
+    }
 
     #region Members
     // Contains information about the parameters of the element.

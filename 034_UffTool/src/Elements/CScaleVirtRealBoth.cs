@@ -10,25 +10,25 @@ namespace UffTool.Elements
   /// </summary>
   public class CScaleVirtRealBoth : CScaleGenInt
   {
-      public CScaleVirtRealBoth()
-      {
-          Type = UffSections.eElementType.CScaleVirtRealBoth;
-          Size = 14;
-      }
+    public CScaleVirtRealBoth()
+    {
+      Type = UffSections.eElementType.CScaleVirtRealBoth;
+      Size = 14;
+    }
 
-      public CScaleVirtRealBoth(ushort dispTypeUnit, uint int2ExtMul32, uint int2ExtDiv32, uint int2ExtMul16, uint int2ExtDiv16, ushort parAmount, ushort[] parIdx) : this()
-      {
-          DispTypeUnit = dispTypeUnit;
-          Int2ExtMul32 = int2ExtMul32;
-          Int2ExtDiv32 = int2ExtDiv32;
-          Int2ExtMul16 = int2ExtMul16;
-          Int2ExtDiv16 = int2ExtDiv16;
-          ParAmount = parAmount;
-          ParIdx = parIdx;
-          Size += (ushort)(parAmount + parAmount % 2);
-          Data = new uint[Size / 2];
-          FillData();
-      }
+    public CScaleVirtRealBoth(ushort dispTypeUnit, uint int2ExtMul32, uint int2ExtDiv32, uint int2ExtMul16, uint int2ExtDiv16, ushort parAmount, ushort[] parIdx) : this()
+    {
+      DispTypeUnit = dispTypeUnit;
+      Int2ExtMul32 = int2ExtMul32;
+      Int2ExtDiv32 = int2ExtDiv32;
+      Int2ExtMul16 = int2ExtMul16;
+      Int2ExtDiv16 = int2ExtDiv16;
+      ParAmount = parAmount;
+      ParIdx = parIdx;
+      Size += (ushort)(parAmount + parAmount % 2);
+      Data = new uint[Size / 2];
+      FillData();
+    }
 
 
     string low;
