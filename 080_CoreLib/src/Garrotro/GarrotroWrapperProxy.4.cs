@@ -288,4 +288,14 @@ internal partial class GarrotroWrapperProxy : IGarrotroWrapperProxy, IDisposable
         // becomes null. The cast throws if the provider exposes a wrapper of another type.
         YFdZKUQFOA = (GarrotroWrapper)b0sZoCScl4?.GarrotroWrapper;
     }
+
+    private static void GUEyI0ENlGwWtmw630p(IGarrotroWrapperProvider provider, EventHandler handler)
+    {
+        provider.NewGarrotroWrapperHasBeenCreatedEvent -= handler;
+    }
+
+    private static void ryhVmQEl3mfxQnafJ0e(IGarrotroWrapperProvider provider)
+    {
+        provider.CreateNewWrapper();
+    }
 }

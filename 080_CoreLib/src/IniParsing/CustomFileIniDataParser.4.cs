@@ -33,8 +33,8 @@ namespace Core.Lib.IniParsing
                 return;
 
             // FileMode.Create truncates an existing file, so the old content is lost even if
-            // writing fails later. Going through FileSys lets tests swap in a fake file system.
-            using (Stream fileStream = this.FileSys.File.Open(filePath, FileMode.Create, FileAccess.Write))
+            // writing fails later. Going through fileSystem lets tests swap in a fake file system.
+            using (Stream fileStream = this.fileSystem.File.Open(filePath, FileMode.Create, FileAccess.Write))
             {
                 // UTF8 writes a byte order mark at the start of the file, so readers see the
                 // encoding without guessing.

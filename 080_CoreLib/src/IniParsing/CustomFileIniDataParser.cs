@@ -1,16 +1,28 @@
 namespace Core.Lib.IniParsing
 {
     using System.IO;
+    using System.IO.Abstractions;
     using Core.Lib.Interface;
     using IniParser;
     using IniParser.Model;
     using IniParser.Model.Formatting;
+    using IniParser.Parser;
 
     /// <summary>
     /// An INI file parser for reading and writing data into a INI file.
     /// </summary>
     internal partial class CustomFileIniDataParser : FileIniDataParser
     {
+        private readonly IFileSystem fileSystem;
+        private readonly ICustomLogger Logger;
+
+        public CustomFileIniDataParser(IFileSystem fileSystem, IniDataParser parser, ICustomLogger logger)
+            : base(parser)
+        {
+            this.fileSystem = fileSystem;
+            Logger = logger;
+        }
+
         /// <summary>
         /// Write formatted data.
         /// </summary>

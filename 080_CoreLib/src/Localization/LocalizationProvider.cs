@@ -18,7 +18,7 @@ using System.Xml.Linq;
 
 namespace Core.Lib.Localization
 {
-    public class LocalizationProvider : XmlDataProvider, ILocalizationProvider, IDisposable
+    public class LocalizationProvider : System.Windows.Data.XmlDataProvider, ILocalizationProvider, IDisposable
     {
         private readonly ICoreLibSettings _settings;
         internal const string DefaultLanguage = "en_en";

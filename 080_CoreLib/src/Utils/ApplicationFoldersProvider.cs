@@ -43,12 +43,12 @@ namespace Core.Lib.Utils
 
         public string ComposerDocuments => _composerDocuments;
 
-        public string SelvoNixDocuments => _selvonixDocuments;
+        public string DriveWareDocuments => _selvonixDocuments;
 
-        public string ProgramFilesX86SelvoNix => _programFilesX86SelvoNix;
+        public string ProgramFilesX86DriveWare => _programFilesX86SelvoNix;
 
         public string PublicDocumentsComposer => _publicDocumentsComposer;
 
-        public string PublicDocumentsSelvoNix => _publicDocumentsSelvoNix;
+        public string PublicDocumentsDriveWare => _publicDocumentsSelvoNix;
     }
 }

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Security;
-using Core.Lib.Struct;
 using Core.Lib.Interface;
 using System.IO;
 

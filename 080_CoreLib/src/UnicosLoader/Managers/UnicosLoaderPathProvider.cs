@@ -1,7 +1,5 @@
 using Core.Lib.Interface;
 using System;
-using Core.Lib.Universal;
-using Core.Lib.FileSystem;
 using System.Reflection;
 using System.IO.Abstractions;
 namespace Core.Lib.UnicosLoader.Managers
