@@ -11,6 +11,20 @@ namespace Core.Lib.BaseClass
 		public IDriveNavigationRegisterCallback driveNavigationRegisterCallback;
 
 
+		public BaseModuleWithWindowActivator(IUnityContainer container, ILocalizationProvider localizationProvider,
+		                                     IDriveNavigationRegisterCallback driveNavigationRegisterCallback,
+		                                     IWindowActivator windowActivator, IIconService iconService, string moduleName)
+			: base(container, moduleName)
+		{
+			Container = container;
+			LocalizationProvider = localizationProvider;
+			this.driveNavigationRegisterCallback = driveNavigationRegisterCallback;
+			WindowActivator = windowActivator;
+			IconService = iconService;
+			// Dispose takes this handler off again.
+			LocalizationProvider.LanguageChanging += OnLanguageChanging;
+		}
+
 		protected IUnityContainer Container { get; private set; }
 
 		protected IIconService IconService { get; private set; }

@@ -164,11 +164,11 @@ namespace Core.Lib.BaseClass
 		public override string ToString()
 		{
 			string bitPointerString;
-			// The PointerType decides the text form: None and unknown types give an empty string,
+			// The PointerType decides the text form: Undefined and unknown types give an empty string,
 			// so callers must handle that.
 			switch (this.PointerType)
 			{
-				case BitPointerType.None:
+				case BitPointerType.Undefined:
 					bitPointerString = string.Empty;
 					break;
 

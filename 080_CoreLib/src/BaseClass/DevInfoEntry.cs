@@ -32,9 +32,9 @@ namespace Core.Lib.BaseClass
         public string InfoCodeTypeEnum
         {
             get => InfoCode.ToString();
-            // Names not in DevInfoCode map to Undefined, so unknown XML values never throw on
+            // Names not in DevInfoCode map to None, so unknown XML values never throw on
             // load.
-            set => InfoCode = Enum.IsDefined(typeof(DevInfoCode), value) ? (DevInfoCode)Enum.Parse(typeof(DevInfoCode), value) : DevInfoCode.Undefined;
+            set => InfoCode = Enum.IsDefined(typeof(DevInfoCode), value) ? (DevInfoCode)Enum.Parse(typeof(DevInfoCode), value) : DevInfoCode.None;
         }
 
         public object Value { get; set; }

@@ -8,6 +8,11 @@ namespace Core.Lib.BaseClass
         private static readonly DriveAccessibility UnlockedInstance;
         private readonly string description;
 
+        public DriveAccessibility(bool accessible)
+            : this(accessible, string.Empty)
+        {
+        }
+
         public DriveAccessibility(bool accessible, string description)
         {
             IsAccessible = accessible;

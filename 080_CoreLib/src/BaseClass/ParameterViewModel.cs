@@ -433,9 +433,9 @@ namespace Core.Lib.BaseClass
         public string ConvertToString(object value, IDriveParameter driveParameter)
         {
             // A custom format replaces the parameter's own type formatting only when it is both
-            // switched on and set to something other than None. Setting only one of the two has no
+            // switched on and set to something other than Default. Setting only one of the two has no
             // effect here.
-            if (this.UseCustomDisplayFormat && this.CustomDisplayFormat != CustomDisplayFormatType.None)
+            if (this.UseCustomDisplayFormat && this.CustomDisplayFormat != CustomDisplayFormatType.Default)
             {
                 switch (this.CustomDisplayFormat)
                 {

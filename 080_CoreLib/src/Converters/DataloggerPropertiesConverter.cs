@@ -22,13 +22,13 @@ namespace Core.Lib.Converters
 
             if (type == null)
             {
-                return Results.Fail<DataloggerType>(
+                return Result.Fail<DataloggerType>(
                     "Converting to DataloggerType is not possible with value of "
                     + input?.ToString()
                     + "!");
             }
 
-            return Results.Ok(GetDataloggerTypeFromPosition(type.Value));
+            return Result.Ok(GetDataloggerTypeFromPosition(type.Value));
         }
 
         public Result<ushort> ConvertToUInt16ThroughInt32(object input)
@@ -39,10 +39,10 @@ namespace Core.Lib.Converters
 
             if (value == null)
             {
-                return Results.Fail($"Converting to a ushort of the value {input} is not possible.");
+                return Result.Fail($"Converting to a ushort of the value {input} is not possible.");
             }
 
-            return Results.Ok((ushort)(value.Value));
+            return Result.Ok((ushort)(value.Value));
         }
         public Result<uint[]> ConvertToUint32Array(object input)
         {
@@ -50,10 +50,10 @@ namespace Core.Lib.Converters
 
             if (value == null)
             {
-                return Results.Fail("Converting to a ushort[] of the value is not possible.");
+                return Result.Fail("Converting to a ushort[] of the value is not possible.");
             }
 
-            return Results.Ok(value);
+            return Result.Ok(value);
         }
         public Result<uint> ConvertToUInt32ThroughInt32(object input)
         {
@@ -63,10 +63,10 @@ namespace Core.Lib.Converters
 
             if (value == null)
             {
-                return Results.Fail($"Converting to a ushort of the value {input} is not possible.");
+                return Result.Fail($"Converting to a ushort of the value {input} is not possible.");
             }
 
-            return Results.Ok((uint)(value.Value));
+            return Result.Ok((uint)(value.Value));
         }
         private static DataloggerTypePosition? GetDataloggerTypePosition(object input)
         {

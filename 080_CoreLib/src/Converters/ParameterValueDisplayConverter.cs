@@ -83,6 +83,9 @@ namespace Core.Lib.Converters
             return value.ToString();
         }
 
+        /// <summary>Prefix of a number shown in binary.</summary>
+        public const string FormatModeBinary = "0b";
+
         /// <summary>
         /// 格式化为二进制字符串
         /// </summary>

@@ -9,6 +9,15 @@ namespace Core.Lib.DynamicViewModels
     Type _type;
     Type _componentType;
 
+    /// <summary>
+    /// A property named propertyName of type propertyType, added to a DynamicViewModel.
+    /// </summary>
+    public DynamicPropertyDescriptor( string propertyName , Type propertyType )
+      : base( propertyName , null )
+    {
+      _type = propertyType;
+      _componentType = typeof( DynamicViewModel );
+    }
 
     public override Type ComponentType
     {

@@ -112,6 +112,33 @@ namespace Core.Lib.Extensions
             .StringBuilder.ToString();
         }
 
+        /// <summary>
+        /// The runs of items between separator items; empty runs are skipped.
+        /// </summary>
+        private static IEnumerable<List<T>> Split<T>(this IEnumerable<T> source, Func<T, bool> isSeparator)
+        {
+            var part = new List<T>();
+            foreach (var item in source)
+            {
+                if (!isSeparator(item))
+                {
+                    part.Add(item);
+                    continue;
+                }
+
+                if (part.Count > 0)
+                {
+                    yield return part;
+                    part = new List<T>();
+                }
+            }
+
+            if (part.Count > 0)
+            {
+                yield return part;
+            }
+        }
+
         public static string Concat(this IEnumerable<string> source)
         {
             return (Concat(source, string.Empty));

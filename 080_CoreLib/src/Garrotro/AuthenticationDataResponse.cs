@@ -19,7 +19,7 @@ namespace Core.Lib.Garrotro
         {
             // Default response is not signed in, no error, anonymous access, so
             // IsOperationSuccessful starts true while IsAuthenticated is false.
-            this.Set(AuthenticationState.None, AuthenticationOperationErrorCode.NoError, AuthenticationUserAccessLevel.Anonymous);
+            this.Set(AuthenticationState.Uninitialized, AuthenticationOperationErrorCode.Ok, AuthenticationUserAccessLevel.None);
         }
 
         // For adapter pattern, the constructor sets the class response with the passed query contents..
@@ -38,8 +38,8 @@ namespace Core.Lib.Garrotro
 
         public bool IsOperationSuccessful
         {
-            // Only NoError counts as success; a null error code gives false.
-            get => OperationErrorCode == AuthenticationOperationErrorCode.NoError;
+            // Only Ok counts as success; a null error code gives false.
+            get => OperationErrorCode == AuthenticationOperationErrorCode.Ok;
         }
 
         public AuthenticationOperationErrorCode? OperationErrorCode

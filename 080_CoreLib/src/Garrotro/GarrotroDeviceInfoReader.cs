@@ -21,9 +21,9 @@ namespace Core.Lib.Garrotro
             var type = (BaseClass.ACSX80DisplayFormatEnum)info.Type;
             // Only these display formats are text; any other format that still yields a string
             // returns an empty string.
-            if (type == BaseClass.ACSX80DisplayFormatEnum.FormatUNSTRING ||
-                type == BaseClass.ACSX80DisplayFormatEnum.FormatASCIISTR ||
-                type == BaseClass.ACSX80DisplayFormatEnum.FormatENUM)
+            if (type == BaseClass.ACSX80DisplayFormatEnum.StringASCII ||
+                type == BaseClass.ACSX80DisplayFormatEnum.StringUTF8 ||
+                type == BaseClass.ACSX80DisplayFormatEnum.ShortStringUTF8)
             {
                 // Strips trailing null padding, so "AB\0\0" becomes "AB".
                 return data.TrimEnd('\0');

@@ -21,7 +21,7 @@ namespace Core.Lib.Garrotro
         /// This lock object is meant to guard reads and writes of YFdZKUQFOA when the provider
         /// swaps it on another thread.
         /// </summary>
-        private readonly object _lockGarrotroWrapper = new object();
+        private readonly object nbbZUDfiXT = new object();
 
         // GarrotroProvider
         private readonly IGarrotroWrapperProvider b0sZoCScl4;

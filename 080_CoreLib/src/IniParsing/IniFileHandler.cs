@@ -18,6 +18,8 @@ public partial class IniFileHandler : IIniFileHandler
     private IniData? _ini;
     private string _loadedFile;
 
+    private CustomFileIniDataParser FileIniDataParser { get; }
+
     /// <summary>
     ///     Initializes a new instance of the <see cref="IniFileHandler" /> class.
     /// </summary>

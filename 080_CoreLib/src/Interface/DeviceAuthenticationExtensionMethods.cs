@@ -11,12 +11,12 @@ namespace Core.Lib.Interface
         }
 
         /// <summary>
-        /// Initial also counts as initialized, so a feature can be initialized without being
+        /// Disabled also counts as initialized, so a feature can be initialized without being
         /// enabled.
         /// </summary>
         public static bool IsInitialized(this AuthenticationFeatureEnabledState value)
         {
-            return AuthenticationFeatureEnabledState.Initial == value || AuthenticationFeatureEnabledState.Enabled == value;
+            return AuthenticationFeatureEnabledState.Disabled == value || AuthenticationFeatureEnabledState.Enabled == value;
         }
     }
 
@@ -71,7 +71,7 @@ namespace Core.Lib.Interface
 
         public static bool IsInitialized(this AuthenticationState value)
         {
-            return AuthenticationState.Initial == value || AuthenticationState.AuthenticationRequested == value;
+            return AuthenticationState.Authenticated == value || AuthenticationState.AuthenticationRequested == value;
         }
     }
 }

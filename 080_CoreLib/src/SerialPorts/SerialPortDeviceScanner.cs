@@ -194,14 +194,14 @@ namespace Core.Lib.SerialPorts
                                         (string)channel.GetDeviceInfo(position,
                                                                       DevInfoCode.SW_VERSION_FW),
                                         (string)channel.GetDeviceInfo(position,
-                                                                      DevInfoCode.IMG_CTRL_NMBR),
+                                                                      DevInfoCode.CONTROL_BOARD_SERIAL),
                                         position,
                                         (string)channel.GetDeviceInfo(position,
                                                                       DevInfoCode.APPL_PROG_INDENTIFIER),
                                         (string)channel.GetDeviceInfo(position,
                                                                       DevInfoCode.APPL_IH_PROG_INDENTIFIER),
                                         (string)channel.GetDeviceInfo(position,
-                                                                      DevInfoCode.VND_PART_NMBR_HW));
+                                                                      DevInfoCode.SW_DCP_VERSION));
         }
 
         protected internal SerialPortDevice ScanForDeviceWithFb14(IGarrotroChannel channel,
@@ -226,11 +226,11 @@ namespace Core.Lib.SerialPorts
             }
 
             // The FB14 result uses the fixed Fb14Value instead of a product type, leaves firmware
-            // empty and keeps only the IMG_CTRL_NMBR identifier.
+            // empty and keeps only the CONTROL_BOARD_SERIAL identifier.
             return new SerialPortDevice(port.Clone(),
                                         Constants.Constants.Fb14Value,
                                         string.Empty,
-                                        (string)channel.GetDeviceInfo(position, DevInfoCode.IMG_CTRL_NMBR),
+                                        (string)channel.GetDeviceInfo(position, DevInfoCode.CONTROL_BOARD_SERIAL),
                                         position);
         }
 

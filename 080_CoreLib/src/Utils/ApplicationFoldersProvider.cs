@@ -18,7 +18,13 @@ namespace Core.Lib.Utils
 
         private readonly string _publicDocumentsSelvoNix;
 
-        private readonly string _composerFolderName = Application.Composer;
+        /// <summary>
+        /// Folder names as the data directory of the firmware manager uses them
+        /// (CommonApplicationData\DriveWare\Composer).
+        /// </summary>
+        private const string VendorName = "DriveWare";
+
+        private readonly string _composerFolderName = "Composer";
 
         /// <summary>
         /// All five paths are resolved once here, from the current user's special folders and the
@@ -28,10 +34,10 @@ namespace Core.Lib.Utils
         {
             // The same vendor folder name is joined under personal documents, common documents and
             // Program Files (x86).
-            _selvonixDocuments = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), Vocabulary.VENDOR_NAME_SELVONIX);
-            _publicDocumentsSelvoNix = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), Vocabulary.VENDOR_NAME_SELVONIX);
+            _selvonixDocuments = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), VendorName);
+            _publicDocumentsSelvoNix = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), VendorName);
             _composerDocuments = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), _composerFolderName);
-            _programFilesX86SelvoNix = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), Vocabulary.VENDOR_NAME_SELVONIX);
+            _programFilesX86SelvoNix = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), VendorName);
             _publicDocumentsComposer = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), _composerFolderName);
         }
 

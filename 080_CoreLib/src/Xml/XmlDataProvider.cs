@@ -95,19 +95,19 @@ namespace Core.Lib.Xml
         {
             if (objectType == null)
             {
-                this._Logger.Debug(Resouce.Strings.ProvideType_Error);
+                this._Logger.Debug(Resources.Strings.ProvideType_Error);
                 return null;
             }
             if (string.IsNullOrEmpty(filePath))
             {
-                this._Logger.Debug(Resouce.Strings.Filepath_Empty);
+                this._Logger.Debug(Resources.Strings.Filepath_Empty);
                 return null;
             }
             // A missing file is logged with the same message as an empty path, with the path
             // appended.
             if (this._FileSystem.File.Exists(filePath) == false)
             {
-                this._Logger.Debug(Resouce.Strings.Filepath_Empty + ":" + filePath);
+                this._Logger.Debug(Resources.Strings.Filepath_Empty + ":" + filePath);
                 return null;
             }
 
@@ -143,7 +143,7 @@ namespace Core.Lib.Xml
             // caller.
             if (stream == null || stream == Stream.Null || stream.Length == 0 || objectType == null)
             {
-                this._Logger.Debug(Resouce.Strings.Stream_Empty);
+                this._Logger.Debug(Resources.Strings.Stream_Empty);
                 return null;
             }
 
@@ -197,12 +197,12 @@ namespace Core.Lib.Xml
         {
             if (objectType == null)
             {
-                this._Logger.Debug(Resouce.Strings.ProvideType_Error);
+                this._Logger.Debug(Resources.Strings.ProvideType_Error);
                 return null;
             }
             if (string.IsNullOrEmpty(xml))
             {
-                this._Logger.Debug(Resouce.Strings.Xml_Empty);
+                this._Logger.Debug(Resources.Strings.Xml_Empty);
                 return null;
             }
 
@@ -241,12 +241,12 @@ namespace Core.Lib.Xml
         {
             if (data == null)
             {
-                this._Logger.Debug(Resouce.Strings.Save_Data_Empty);
+                this._Logger.Debug(Resources.Strings.Save_Data_Empty);
                 return false;
             }
             if (string.IsNullOrEmpty(filePath))
             {
-                this._Logger.Debug(Resouce.Strings.Filepath_Empty);
+                this._Logger.Debug(Resources.Strings.Filepath_Empty);
                 return false;
             }
 
@@ -294,7 +294,7 @@ namespace Core.Lib.Xml
         {
             if (data == null)
             {
-                this._Logger.Debug(Resouce.Strings.Save_Data_Empty);
+                this._Logger.Debug(Resources.Strings.Save_Data_Empty);
                 return Stream.Null;
             }
 
@@ -328,7 +328,7 @@ namespace Core.Lib.Xml
         {
             if (data == null)
             {
-                this._Logger.Debug(Resouce.Strings.Save_Data_Empty);
+                this._Logger.Debug(Resources.Strings.Save_Data_Empty);
                 return string.Empty;
             }
 
@@ -404,7 +404,7 @@ namespace Core.Lib.Xml
                 // Wraps the text in an element built from the start and end tag resources, then
                 // parses it so that Text holds the unescaped content. Input that itself holds
                 // markup or a bare < will not parse, and it is logged with an empty result.
-                SecurityElement securityElement = SecurityElement.FromString(string.Concat(Resouce.Strings.TextEscape_XmlElementStart, escaped, Resouce.Strings.TextEscape_XmlElementEnd)) as SecurityElement;
+                SecurityElement securityElement = SecurityElement.FromString(string.Concat(Resources.Strings.TextEscape_XmlElementStart, escaped, Resources.Strings.TextEscape_XmlElementEnd)) as SecurityElement;
                 str = ((securityElement == null) ? string.Empty : securityElement.Text);
             }
             catch (Exception ex)

@@ -15,6 +15,15 @@ namespace Core.Lib.Events.ServicePack
     {
         private readonly ServicePackStatus _status;
 
+        /// <summary>
+        /// The status of the drive that the request args name; the reply keeps the request's drive.
+        /// </summary>
+        public ServicePackStatusEventArgs(ServicePackStatus status, DriveEventArgs args)
+            : base(args.Name, args.Channel, args.Node)
+        {
+            _status = status;
+        }
+
         public ServicePackStatus Status { get { return _status; } }
     }
 }

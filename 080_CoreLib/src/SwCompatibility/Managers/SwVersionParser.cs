@@ -11,6 +11,9 @@ namespace Core.Lib.SwCompatibility.Managers
     /// </summary>
     internal class SwVersionParser : ISwVersionParser
     {
+        /// <summary>A version of two to four dot-separated numbers, as Version parses it.</summary>
+        internal const string VersionRegex = @"\d+(\.\d+){1,3}";
+
         /// <summary>
         /// Разборка версии на тип SWx64 или TESTx64
         /// </summary>

@@ -1,4 +1,5 @@
 using Core.Lib.SwCompatibility.Interfaces;
+using Core.Lib.SwCompatibility.Managers;
 using Core.Lib.Utils;
 using System;
 using System.Collections.Generic;

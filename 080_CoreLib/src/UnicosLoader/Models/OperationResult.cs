@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
+using LanguageResource = Core.Lib.Language.Resources;
+
 namespace Core.Lib.UnicosLoader.Models
 {
     public class OperationResult
