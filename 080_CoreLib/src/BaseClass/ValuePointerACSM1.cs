@@ -14,18 +14,18 @@ namespace Core.Lib.BaseClass
         public ValuePointerACSM1(uint value)
         {
             Value = value;
-            // The top two bits select the kind: 1 means Value, 2 means None; 0 and 3 leave
+            // The top two bits select the kind: 1 means ParameterPointer, 2 means Undefined; 0 and 3 leave
             // PointerType as the base class sets it.
             uint bitType = (value & 0xC0000000u) >> 30;
             switch (bitType)
             {
                 case 1:
                     // Value
-                    base.PointerType = BitPointerType.Value;
+                    base.PointerType = BitPointerType.ParameterPointer;
                     break;
 
                 case 2:
-                    base.PointerType = BitPointerType.None;
+                    base.PointerType = BitPointerType.Undefined;
                     break;
             }
         }
@@ -51,7 +51,7 @@ namespace Core.Lib.BaseClass
 
         /// <summary>
         /// ACSM1 Drive의 Parameter는 모두 Value 단위로 제어하고,
-        /// Value중 Bit를 제어하기 위한 PointerType이 BitPointerType.Value로 기술 되지 않기 때문에 
+        /// Value중 Bit를 제어하기 위한 PointerType이 BitPointerType.ParameterPointer로 기술 되지 않기 때문에 
         /// BooleanValue도 사용하지 않음으로 false 반환
         /// </summary>
         public override bool BooleanValue
@@ -100,10 +100,10 @@ namespace Core.Lib.BaseClass
         {
             uint group = (uint)((groupIndex << 8) & 0x0000FF00);
             uint parameter = (uint)(parameterIndex & 0x000000FF);
-            // Bit 30 marks the pointer as a Value kind; bitNumber is ignored. Example: group 3,
+            // Bit 30 marks the pointer as a ParameterPointer kind; bitNumber is ignored. Example: group 3,
             // parameter 5 gives 0x40000305.
             Value = 0x40000000u | group | parameter;
-            this.PointerType = BitPointerType.Value;
+            this.PointerType = BitPointerType.ParameterPointer;
         }
 
         public override void SetParameterBooleanValue(bool booleanValue)
@@ -114,12 +114,12 @@ namespace Core.Lib.BaseClass
         {
             string result;
             // Prints in decimal as "group:parameter", for example "12:7"; any kind other than
-            // Value or None prints an empty string.
-            if (base.PointerType == BitPointerType.Value)
+            // ParameterPointer or Undefined prints an empty string.
+            if (base.PointerType == BitPointerType.ParameterPointer)
             {
                 result = string.Format("{0}:{1}", this.GroupIndex, this.ParameterIndex);
             }
-            else if (base.PointerType == BitPointerType.None)
+            else if (base.PointerType == BitPointerType.Undefined)
             {
                 result = "Pointer Type is not specified";
             }

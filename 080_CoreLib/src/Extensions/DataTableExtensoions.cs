@@ -1,5 +1,4 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Enums;
 using Core.Lib.Utils;
 using System;
 using System.Collections.Generic;
