@@ -19,6 +19,21 @@ namespace GarrotroCommWrapper
         {
         }
 
+        public string BitListTranslate(int languageHandle, uint group, uint index, uint bit) => "";
+        public void CloseLanguageFiles(int languageHandle) { }
+        public void DeleteHndDefinition(int languageHandle) { }
+        public uint GetGroupId(int languageHandle, uint groupId) => default;
+        public object GetParameterBitText(int languageHandle, uint groupId, uint parameterId, uint bit) => "";
+        public string GetParameterUnit(int languageHandle, uint unitId) => "";
+        public string GetParameterValueString(int languageHandle, uint groupId, uint parameterId) => "";
+        public object GetParameterValueText(int languageHandle, uint groupId, uint parameterId, uint value) => "";
+        public string LanguageTranslate(int languageHandle, uint group, uint index) => "";
+        public string ListValueTranslate(int languageHandle, uint group, uint index, int value) => "";
+        public string ParameterDescription(int languageHandle, uint descriptionId) => "";
+        public string get_PAR_LongDescrPtrWS(int drive, uint group, uint index, uint bit) => "";
+        public string get_PAR_ValueTxtPtrWS(int drive, uint group, uint index, uint value) => "";
+        public int get_PAR_WriteAccessLevelWS(int drive, uint group, uint index) => default;
+        public string get_UnitTextWS(int drive, uint unit) => "";
         public int AdaptiveProgBlockConnections(int iChannel, int iDrive, ushort type, uint blockID, ushort datasize, ushort[] data, ref ushort RespInputCount, ref ushort[] RespInputs, ref ushort RespOutputCount, ref ushort[] RespOutputs) => default;
         public int AdaptiveProgBlockOperation(int iChannel, int iDrive, ushort type, uint blockID, ushort position, ref uint respBlockID, ref uint respBlockIndex) => default;
         public int AdaptiveProgManagement(int iChannel, int iDrive, ushort command, ushort datasize, ushort[] data, ref ushort respCommand, ref ushort[] RespData) => default;
