@@ -4,7 +4,7 @@ using System.Linq;
 using System.IO;
 using System.Reflection;
 using Core.Lib.Localization;
-using Core.Utils;
+using Core.Lib.Utils;
 
 namespace Dravevio.Tools.Common.Localization
 {
@@ -16,6 +16,12 @@ namespace Dravevio.Tools.Common.Localization
         private static LocalizationManager _instance;
         private static string _language = "en";
         private static string _languageDictionarySourceDirectory = string.Empty;
+
+        /// <summary>The language's own dictionary file, {0} being the language, e.g. Language_en.xml.</summary>
+        private const string LanguageResourceConfig = "Language_{0}.xml";
+
+        /// <summary>Every dictionary file of a language in the folder, {0} being the language.</summary>
+        private const string PathPatternForLanguageDictionarySearch = "*_{0}.xml";
 
         #endregion Fields 
 
@@ -57,11 +63,11 @@ namespace Dravevio.Tools.Common.Localization
         {
             get
             {
-                // Lookups go to the shared InstanceContainer service rather than to _providers;
+                // Lookups go to the shared FactoryInstanceContainer service rather than to _providers;
                 // with no service registered every key yields an empty string.
-                if (InstanceContainer.Localization != null)
+                if (FactoryInstanceContainer.Localization != null)
                 {
-                    return InstanceContainer.Localization.GetTranslation(control, key);
+                    return FactoryInstanceContainer.Localization.GetTranslation(control, key);
                 }
                 return string.Empty;
             }
