@@ -11,34 +11,27 @@ namespace Microsoft.Practices.Prism.Modularity
         void Initialize();
     }
 
-    /// <summary>Names a module class and whether it waits to be loaded on demand.</summary>
+    /// <summary>Names a module class.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ModuleAttribute : Attribute
     {
         public string ModuleName { get; set; }
-        public bool OnDemand { get; set; }
     }
 
-    /// <summary>Names a module that must be initialized before the attributed one.</summary>
+    /// <summary>Names the modules that must be initialized before the attributed one (callers give one name or several).</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class ModuleDependencyAttribute : Attribute
     {
-        public ModuleDependencyAttribute(string moduleName)
+        public ModuleDependencyAttribute(params string[] moduleNames)
         {
-            ModuleName = moduleName;
+            ModuleNames = moduleNames;
         }
 
-        public string ModuleName { get; }
+        public string[] ModuleNames { get; }
     }
 
     public interface IModuleCatalogItem
     {
-    }
-
-    public enum InitializationMode
-    {
-        WhenAvailable,
-        OnDemand
     }
 
     public enum ModuleState
@@ -66,7 +59,6 @@ namespace Microsoft.Practices.Prism.Modularity
         public string ModuleName { get; set; }
         public string ModuleType { get; set; }
         public Collection<string> DependsOn { get; set; }
-        public InitializationMode InitializationMode { get; set; }
         public ModuleState State { get; set; }
     }
 
@@ -91,10 +83,8 @@ namespace Microsoft.Practices.Prism.Modularity
     public interface IModuleCatalog
     {
         IEnumerable<ModuleInfo> Modules { get; }
-        IEnumerable<ModuleInfo> GetDependentModules(ModuleInfo moduleInfo);
         IEnumerable<ModuleInfo> CompleteListWithDependencies(IEnumerable<ModuleInfo> modules);
         void Initialize();
-        void AddModule(ModuleInfo moduleInfo);
     }
 
     /// <summary>Modules added by type or ModuleInfo; Initialize loads, checks that every named dependency

@@ -9,7 +9,6 @@ namespace Microsoft.Practices.Prism.Commands
     {
         private readonly Action<object> execute;
         private readonly Func<object, bool> canExecute;
-        private bool isActive;
 
         protected DelegateCommandBase(Action<object> executeMethod, Func<object, bool> canExecuteMethod)
         {
@@ -20,18 +19,8 @@ namespace Microsoft.Practices.Prism.Commands
 
         public event EventHandler CanExecuteChanged;
 
-        public event EventHandler IsActiveChanged;
-
-        public bool IsActive
-        {
-            get => isActive;
-            set
-            {
-                if (isActive == value) return;
-                isActive = value;
-                IsActiveChanged?.Invoke(this, EventArgs.Empty);
-            }
-        }
+        /// <summary>Set by the callers; the command itself does not read it.</summary>
+        public bool IsActive { get; set; }
 
         public void RaiseCanExecuteChanged() => OnCanExecuteChanged();
 

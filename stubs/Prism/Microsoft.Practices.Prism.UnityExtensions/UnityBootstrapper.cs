@@ -5,6 +5,7 @@ using CommonServiceLocator;
 using Microsoft.Practices.Prism.Logging;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Regions;
 using Unity;
 using Unity.Extension;
 using Unity.Lifetime;
@@ -51,6 +52,7 @@ namespace Microsoft.Practices.Prism.UnityExtensions
                 RegisterTypeIfMissing(typeof(IModuleInitializer), typeof(ModuleInitializer), true);
                 RegisterTypeIfMissing(typeof(IModuleManager), typeof(ModuleManager), true);
                 RegisterTypeIfMissing(typeof(IEventAggregator), typeof(EventAggregator), true);
+                RegisterTypeIfMissing(typeof(IRegionManager), typeof(RegionManager), true);
             }
         }
 
