@@ -3,16 +3,6 @@ using System;
 namespace Core.Modules.DrivesInstalledBase.Providers.Rest
 {
     /// <summary>
-    /// This response code is only used in encoded responses.
-    /// </summary>
-    public enum RestResponseCode
-    {
-        Ok,
-        Error,
-        Unauthorized
-    }
-
-    /// <summary>
     /// Encoded rest response. Where the payload is always message and data object(s).
     /// </summary>
     public class EncodedRestResponse<T> : IEquatable<EncodedRestResponse<T>>
