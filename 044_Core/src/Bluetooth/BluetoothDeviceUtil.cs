@@ -1,5 +1,4 @@
 using System;
-using InTheHand.Net.Bluetooth;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using Core.Lib.Interface;

@@ -1,9 +1,7 @@
 using Core.Backup;
 using Core.Bluetooth;
 using Core.Lib;
-using Core.Lib.Attributes;
 using Core.Lib.BaseClass;
-using Core.Lib.Enum;
 using Core.Lib.Interface;
 using System;
 using System.Collections.Generic;

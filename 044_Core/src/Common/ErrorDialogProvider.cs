@@ -1,6 +1,4 @@
 using Core.Controls;
-using Core.DialogEditor.Viewer;
-using Core.DialogEditor;
 using Core.Lib.Threading;
 using Core.UserControls.Dialogs;
 using Core.Lib.Utils;

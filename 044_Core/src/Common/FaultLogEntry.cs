@@ -1,4 +1,3 @@
-using Core.Lib.Fault;
 using System;
 
 namespace Core.Common

@@ -1,6 +1,5 @@
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using Core.Lib.Util.DriveApi;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Core.Safety

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Core.Lib.Interface;
 using Core.UserControls.Dialogs;
 using Core.Lib.Utils;
-using Core.Localization;
 using Core.Modules.WorkSpace;
 using Core.Properties;
 using Core.Utils;

@@ -1,5 +1,4 @@
 using ActiproSoftware.Windows.Input;
-using Core.Lib.Helper;
 using Core.Lib.Interface;
 using Core.UserControls.Dialogs;
 using System.Globalization;

@@ -1,5 +1,3 @@
-using Core.Constants;
-using Core.Models;
 using System.Linq;
 
 namespace Core.Utils

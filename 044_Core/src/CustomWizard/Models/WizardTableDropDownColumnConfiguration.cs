@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.CustomWizard.Interfaces;
-using Core.CustomWizard.Utils;
 
 namespace Core.CustomWizard.Models
 {

@@ -1,4 +1,3 @@
-using Core.CustomWizard.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

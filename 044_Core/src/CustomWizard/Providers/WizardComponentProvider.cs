@@ -7,8 +7,6 @@ using System.Windows.Data;
 
 using ActiproSoftware.Windows.Controls.Editors;
 
-using Core.Control.Tool.CriticalVar;
-using Core.CustomWizard.Controls;
 using Core.CustomWizard.Interfaces;
 using Core.CustomWizard.Models;
 using Core.CustomWizard.Views.Converters;

@@ -1,8 +1,5 @@
-using Core.CustomWizard.Entities;
 using Core.CustomWizard.Interfaces;
 using Core.CustomWizard.Models;
-using Core.CustomWizard.Services;
-using Core.CustomWizard.Utils;
 using Core.Lib;
 using System;
 using System.Linq;

@@ -8,24 +8,16 @@ using System.Windows.Input;
 using Core.Bluetooth;
 using Core.Configuration;
 using Core.Events;
-using Core.Interface;
 using Core.Lib;
 using Core.Lib.BaseClass;
-using Core.Lib.Configuration;
-using Core.Lib.From_Web;
 using Core.Lib.Interface;
-using Core.Lib.Logging;
 using Core.Lib.Threading;
-using Core.Lib.TypeExtensions;
 using Core.Lib.Utils;
-using Core.Modules.Settings.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Modules.ParameterBrowser.Views;
-using Core.Theme;
 using Newtonsoft.Json.Linq;
 using Drive = Core.Lib.BaseClass.Drive;
 using Core.Modules.CustomParameterBrowser;
-using Core.Modules.ParameterBrowser.ViewModels.Adapter;
 
 namespace Core.Modules.CustomParameterBrowser
 {

@@ -5,7 +5,6 @@ namespace Core.Modules.CustomParameterBrowser
   using System.Linq;
   using System.Windows;
 
-  using Core.Application.SplashScreen;
   using Core.Bluetooth;
   using Core.Events;
   using Core.Lib;

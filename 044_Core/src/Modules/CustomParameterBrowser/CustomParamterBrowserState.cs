@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.Lib.Framework;
 
 namespace Core.Modules.CustomParameterBrowser
 {

@@ -6,7 +6,6 @@ namespace Core.Modules.DriveControlPanel
     using Core.Modules.DriveControlPanel.ViewModel;
 
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Prism.Regions;
     using Unity;
 
     /// <summary>

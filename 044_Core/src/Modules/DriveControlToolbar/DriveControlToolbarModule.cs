@@ -1,7 +1,6 @@
 namespace Core.Modules.DriveControlToolbar
 {
     using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Prism.Regions;
     using Unity;
     using Unity.Lifetime;
 

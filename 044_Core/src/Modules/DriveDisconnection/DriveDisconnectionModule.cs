@@ -1,10 +1,8 @@
 using Microsoft.Practices.Prism.PubSubEvents;
 using Core.Lib.BaseClass;
-using Core.Lib.DriveCommands;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
-using Core.Lib.Views;
 using Core.Modules.DriveNavigation;
 using System;
 using System.Collections.Generic;

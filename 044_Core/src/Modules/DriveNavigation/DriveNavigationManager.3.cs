@@ -9,7 +9,6 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Utils;
 using Core.UserControls.Dialogs;
-using Core.ViewModels;
 
 namespace Core.Modules.DriveNavigation
 {

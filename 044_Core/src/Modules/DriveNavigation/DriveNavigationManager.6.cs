@@ -1,11 +1,6 @@
-using Core.Commands;
 using Core.Events;
-using Core.Exceptions;
-using Core.Lib.Elktronik;
 using Core.Lib.Interface;
 using Core.Lib.Properties;
-using Core.Models;
-using Core.Modules.MonitorPanel.Features.Bluetooth;
 using Core.Properties;
 using Core.Services;
 using Core.UserControls.Dialogs;

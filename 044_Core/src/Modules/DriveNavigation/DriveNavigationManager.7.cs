@@ -1,5 +1,4 @@
 using Core.Lib.Interface;
-using Core.Views;
 using log4net;
 using Unity;
 using Microsoft.Practices.Prism.Mvvm;

@@ -1,7 +1,6 @@
 namespace Core.Modules.DriveNavigation
 {
 using Core.Lib;
-using Core.Lib.Constants;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Threading;

@@ -2,11 +2,9 @@ using Microsoft.Practices.Prism.Modularity;
 using Unity;
 using Unity.Lifetime;
 using Core.Lib.BaseClass;
-using Core.Lib.DriveCommands;
 using Core.Lib.Interface;
 using Core.Modules.DriveNavigation.View;
 using Core.Modules.DriveNavigation.ViewModel;
-using Core.Modules.DriveSetup;
 using Core.Services;
 
 namespace Core.Modules.DriveNavigation

@@ -3,14 +3,9 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Logger;
-using Core.Modules.DrivesInstalledBase.Events;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using Core.Modules.DrivesInstalledBase.Models;
-using Core.Modules.DrivesInstalledBase.Properties;
 using Core.Modules.DrivesInstalledBase.Providers;
-using Core.Modules.DrivesInstalledBase.Resources;
-using Core.Modules.DrivesInstalledBase.Services;
 using Core.Modules.DrivesInstalledBase.Views;
 using Core.Modules.DrivesInstalledBase.ViewModels.ServiceReporting;
 using Core.Modules.DrivesInstalledBase.ViewsModels;
@@ -22,10 +17,8 @@ using System.Threading.Tasks;
 using System.Windows;
 
 using Core.CustomWizard.Models;
-using Core.Modules.DrivesInstalledBase.Wizard.ServiceReport;
 using System.Globalization;
 using System.Linq;
-using Core.Lib.Resources;
 
 
 

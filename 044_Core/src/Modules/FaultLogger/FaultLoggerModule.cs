@@ -5,7 +5,6 @@ using Core.Lib.Utils;
 using Core.Modules.StatusWindow;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Prism.Regions;
 using Unity;
 using Core.Icons;
 using Core.Lib.Interface;

@@ -11,7 +11,6 @@ using Core.Lib.ViewModel;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Prism.Regions;
 using Unity;
 
 namespace Core.Modules.Monitor

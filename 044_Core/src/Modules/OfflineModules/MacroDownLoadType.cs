@@ -3,15 +3,8 @@ using Core.Lib.BaseClass;
 using Core.Lib;
 using Core.Lib.Interface;
 using System.Windows;
-using DRAVEVIO.Drives.DriveBase.Uff;
-using DRAVEVIO.Drives.DriveBase.Uff.Parameter;
-using Core.Lib.Extension;
-using DRAVEVIO.Drives.DriveBase.Uff.Download;
 using log4net;
-using Core.Modules.OfflineModules.Dialogs;
-using Core.Lib.Constant;
 using Core.Properties;
-using Core.Lib.Util;
 using Core.Modules.ParameterBrowser.Interface;
 
 namespace Core.Modules.OfflineModules

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Core.Events;
 using Core.Lib.Interface;
-using Microsoft.Practices.Prism.Events;
 
 namespace Core.Modules.OpcServer
 {

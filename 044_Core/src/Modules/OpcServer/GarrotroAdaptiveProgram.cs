@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Modules.OpcServer.Drive;
 using Core.Modules.OpcServer.GarrotroComm;
 using Unity;
 

@@ -1,12 +1,10 @@
 using ActiproSoftware.Products.Docking;
 using Core.Lib.BaseClass;
-using Core.Lib.Constants;
 using Core.Lib.Events;
 using Core.Lib.Exceptions;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.GarrotroComm;
 using Core.Modules.OpcServer.Wrapper;
-using Core.Navigation.Helper;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;

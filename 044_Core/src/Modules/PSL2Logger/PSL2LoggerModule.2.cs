@@ -1,6 +1,5 @@
 using System.Timers;
 using Core.Lib.BaseClass;
-using Core.Lib.Enums;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Threading;

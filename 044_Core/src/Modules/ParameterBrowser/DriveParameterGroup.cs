@@ -1,5 +1,4 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Enum.ParameterBrowser;
 using Core.Lib.Interface;
 using System;
 

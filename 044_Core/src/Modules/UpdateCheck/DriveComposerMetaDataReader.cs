@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Corelib.Modules;
 using Core.Lib.Interface;
 using Core.Lib.Xml;
-using Core.UpdateCheck.Models;
 using Core.Interfaces;
 using Newtonsoft.Json;
 

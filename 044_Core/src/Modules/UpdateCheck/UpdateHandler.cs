@@ -1,4 +1,3 @@
-using Core.Lib.Infrastructure;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Properties;

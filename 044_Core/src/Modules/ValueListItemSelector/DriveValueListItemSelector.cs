@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.Lib.Interface;
 using Core.Lib.BaseClass;
-using Core.Services.TraceService;
 using Core.Utils;
 
 namespace Core.Modules.ValueListItemSelector

@@ -1,5 +1,4 @@
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Prism.Regions;
 using Unity;
 using Core.Lib.Interface;
 

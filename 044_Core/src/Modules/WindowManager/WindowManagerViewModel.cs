@@ -11,7 +11,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using Core.Modules.WindowManager.Utils;
 using Core.Modules.WindowManager.View;
 using FluentResults;
 using Microsoft.Practices.Prism.Commands;

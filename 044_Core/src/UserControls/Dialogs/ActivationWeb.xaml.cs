@@ -1,6 +1,5 @@
 using Core.Common;
 using Core.UserControls.Dialogs;
-using mshtml;
 using System;
 using System.Linq;
 using System.Windows;

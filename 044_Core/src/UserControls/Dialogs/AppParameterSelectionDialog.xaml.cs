@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
 using System.IO;
-using Core.Lib.DataStructures;
 using Ionic.Zip;
 using Core.Lib;
 

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using Core.Lib.Error;
-using Core.Lib.Behaviours;
-using Core.Lib.Information;
 using Core.Lib.Localization;
 using Microsoft.Practices.Prism.PubSubEvents;
 

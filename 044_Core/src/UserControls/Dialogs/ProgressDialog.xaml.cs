@@ -4,11 +4,9 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Core.Entities;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Type;
 using Core.Lib.Utils;
 using Core.Utils;
 

@@ -1,5 +1,4 @@
 using Core.Lib.Localization;
-using Core.Lib.WSWrapper;
 using Core.Utils;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using Core.Lib.Constant;
 
 namespace Core.UserControls.MessageWindowServices
 {

@@ -481,7 +481,7 @@ namespace Core.Utils.DriveLangTools
                     header.DataOffset = BitConverter.ToUInt32(driveLangFile, 50);
                     header.DataLength = BitConverter.ToUInt32(driveLangFile, 54);
 
-                    if (header.Magic != 0xDRAVEVIO1)
+                    if (header.Magic != (ushort)43953)
                         return false;
 
                     ushort untypedIndexOffset = header.UntypedIndexOffset;

@@ -1,10 +1,6 @@
 using Core.Lib.Interface;
-using Core.Lib.Logging;
 using Core.Lib.Threading;
-using Core.Lib.ViewModel.Base;
-using Core.Modules.BackupRestore.SingleDriveBackupRestoreTask;
 using Core.Modules.BackupRestore.View;
-using Core.Modules.IO.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 

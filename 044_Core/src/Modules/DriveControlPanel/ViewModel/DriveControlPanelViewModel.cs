@@ -17,7 +17,6 @@ using Core.UserControls.Dialogs;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
-using Microsoft.Practices.Prism.Regions;
 
 namespace Core.Modules.DriveControlPanel.ViewModel
 {

@@ -1,10 +1,7 @@
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using Core.Modules.ConfigurableToolbarManager;
 using Core.Modules.DriveControlToolbar.ViewModel;
-using Core.Resources;
 using Core.Utils;
-using Core.Utils.Updating;
 using System.Windows;
 using System.Windows.Threading;
 

@@ -1,5 +1,4 @@
 using Core.Lib.Interface;
-using Core.Modules.ConfigurableToolbarManager;
 using FluentResults;
 using System.Windows;
 

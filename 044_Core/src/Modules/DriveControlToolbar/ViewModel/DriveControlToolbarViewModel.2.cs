@@ -8,24 +8,13 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using ActiproSoftware.Windows.Controls.Wizard;
-using Core.Lib.ActiproExtensions;
 using Core.Lib.BaseClass;
-using Core.Lib.Compression;
-using Core.Lib.Commands;
-using Core.Lib.DraftServices;
-using Core.Lib.DraftServices.ViewModel;
-using Core.Lib.Enum;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
-using Core.Modules.DriveControlToolbar.ViewModel.Command;
 using Core.Modules.DriveControlToolbar.View;
 using DispatcherProxy = Core.Lib.Threading.DispatcherProxy;
-using Core.Lib.Subscription;
-using DRAVEVIO.Drives.DriveBase.ReferenceUnit;
-using DRAVEVIO.Drives.DriveBase.ReferenceUnit.Interfaces;
-using DRAVEVIO.Drives.DriveBase.Enums;
 
 namespace Core.Modules.DriveControlToolbar.ViewModel
 {

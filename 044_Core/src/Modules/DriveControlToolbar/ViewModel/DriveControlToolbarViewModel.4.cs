@@ -1,15 +1,9 @@
 using DRAVEVIO.Drives.DriveBase;
-using DRAVEVIO.Drives.UI;
-using DRAVEVIO.Drives.UI.Controls;
 using ActiproSoftware.Windows.Controls.Docking;
-using Core.DataAccess.DriveConnection;
-using Core.DriveControlToolBar.ModeChangeCommand;
-using Core.DriveControlToolBar.StopCommand;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
 using Core.Lib.UsageAnalytics;
-using Core.Modules.DriveControlToolbar.Commands;
 using Core.Modules.DriveControlToolbar.View;
 using Core.UserControls.Dialogs;
 using CommonServiceLocator;

@@ -1,13 +1,9 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Lib.Log;
 using Core.Lib.Threading;
 using Core.Lib.Utils;
-using Core.Modules.ConfigurableToolbarManager;
 using Core.Modules.DriveControlToolbar.View;
-using Core.Resources;
-using Core.Services.Mediator;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using System;

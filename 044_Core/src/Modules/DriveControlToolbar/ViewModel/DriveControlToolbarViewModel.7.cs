@@ -1,9 +1,4 @@
-using DRAVEVIO.Drives.DriveBase.Connector;
-using DRAVEVIO.Drives.DriveBase.DriveManager;
-using DRAVEVIO.Drives.DriveBase.Types;
-using DRAVEVIO.Drives.DriveBase.Utility;
 using Core.Lib.BaseClass;
-using Core.Lib.Constants;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
 using Core.Modules.DriveControlToolbar.View;

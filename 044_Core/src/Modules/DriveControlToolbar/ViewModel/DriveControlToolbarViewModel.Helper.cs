@@ -1,21 +1,14 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Lib.Log;
 using Core.Lib.Utils;
-using Core.Modules.DeviceDrivesDriveList.ViewModel;
-using Core.Resources.Dialogs;
-using Core.Services.Uiux.Dialogs;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Core.Lib.Services;
 using Core.Lib.UsageAnalytics;
-using Core.Modules.DriveControlToolbar.View.DriveStepConfigurationDialog;
-using Core.UserControls.Dialogs.InfoDialog;
 
 namespace Core.Modules.DriveControlToolbar.ViewModel
 {

@@ -2,8 +2,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using Core.Modules.DriveControlToolbar.View.DriveStepConfigurationDialog;
-using Core.Resources;
 using Core.UserControls.Dialogs;
 using System;
 using System.Collections.Generic;

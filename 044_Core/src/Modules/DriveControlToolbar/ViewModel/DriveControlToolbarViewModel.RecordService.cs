@@ -1,8 +1,6 @@
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Modules.DriveControlToolbar.View.DriveStepConfigurationDialog;
 using Core.UserControls.Dialogs;
-using Core.UserControls.Dialogs.InfoDialog;
 using System.Windows;
 
 namespace Core.Modules.DriveControlToolbar.ViewModel

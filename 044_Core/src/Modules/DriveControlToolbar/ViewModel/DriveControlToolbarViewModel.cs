@@ -6,15 +6,12 @@ using Core.Lib.UsageAnalytics;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
 using Core.Lib.Utils;
-using Core.Lib.Drive;
 using Microsoft.Practices.Prism.Commands;
 using Core.Modules.DriveControlToolbar.View;
 using Core.Lib.BaseClass;
 using Core.UserControls.Dialogs;
-using Core.Lib.UserControls.Dialogs;
 using Core.Services;
 using System.Runtime.CompilerServices;
-using Core.Lib.Drive.EventArgs;
 
 namespace Core.Modules.DriveControlToolbar.ViewModel
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
 
-using Common.Lib.Helpers;
 
 using Core.CustomWizard.Models;
-using Core.Monitoring.Aspects;
 
 namespace Core.Modules.DrivesInstalledBase.Models
 {

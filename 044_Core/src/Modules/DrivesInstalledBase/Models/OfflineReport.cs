@@ -1,12 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
-using Common.Lib.Helpers;
-using Common.Lib.Infrastructure.Constants;
-using Common.Lib.Infrastructure.Monitoring.Models;
 
 using Core.CustomWizard.Models;
-using Core.Monitoring.Aspects;
-using Core.Resources;
 
 namespace Core.Modules.DrivesInstalledBase.Models
 {

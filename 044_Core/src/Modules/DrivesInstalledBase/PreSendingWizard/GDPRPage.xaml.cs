@@ -1,6 +1,5 @@
 using System.Windows;
 using Core.Lib.Interface;
-using Core.Services.GlobalCommands;
 using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.Modules.DrivesInstalledBase.PreSendingWizard

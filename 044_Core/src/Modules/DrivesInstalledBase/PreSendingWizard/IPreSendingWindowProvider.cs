@@ -1,4 +1,3 @@
-using Core.Resources;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -1,7 +1,6 @@
 using System.Windows;
 using ActiproSoftware.Windows.Controls.Wizard;
 using Core.Lib.Interface;
-using Core.Services.GlobalCommands;
 using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.Modules.DrivesInstalledBase.PreSendingWizard

@@ -6,8 +6,6 @@ using Core.Modules.DrivesInstalledBase.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Lib.Reporting;
-using Core.Lib.Models;
 using System.IO.Abstractions;
 using System.Windows;
 

@@ -1,19 +1,12 @@
-using Core.Common.UI.Views.DialogTemplates;
-using Core.Lib.Model;
 using Core.Lib.ViewModel;
-using Core.Modules.DrivesInstalledBase.FileServices;
-using Core.Modules.DrivesInstalledBase.Infrastructure;
 using Core.Modules.DrivesInstalledBase.Interfaces;
 using Core.Modules.DrivesInstalledBase.ViewsModels;
-using Core.DialogsPrism.Views.Content;
 using Core.Modules.DrivesInstalledBase.Views;
 
 namespace Core.Modules.DrivesInstalledBase.Providers
 {
     using Core.Lib.Interface;
-    using Microsoft.Practices.Prism.Regions;
     using Core.UserControls;
-    using Core.Modules.DrivesInstalledBase.Commands;
 
     /// <summary>
     /// Adds the view reference and an empty serialized state on top of RegisterDriveViewModel for

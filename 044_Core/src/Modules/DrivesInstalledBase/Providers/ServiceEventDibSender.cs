@@ -7,7 +7,6 @@ using Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using Core.Modules.DrivesInstalledBase.Models;
 using Core.Lib.Localization;
-using Core.Lib.Logging.Interfaces.DriveCompose;
 using Core.Lib.OperatingSystem;
 using Core.Lib.Interface;
 using Core.Lib.Xml;

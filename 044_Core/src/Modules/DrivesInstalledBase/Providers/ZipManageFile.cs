@@ -1,7 +1,6 @@
 using System.Linq;
 
 
-using Core.Modules.DrivesInstalledBase.Exceptions;
 using System.Xml.Serialization;
 using Ionic.Zlib;
 using Ionic.Zip;

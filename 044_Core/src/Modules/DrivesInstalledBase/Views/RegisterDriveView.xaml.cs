@@ -1,7 +1,6 @@
 using Core.Lib.Interface;
 using Core.Modules.DrivesInstalledBase.ViewsModels;
 using Core.UserControls;
-using mshtml;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -1,11 +1,8 @@
-using Core.Lib.Graphics;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
 using Core.Lib.BaseClass;
-using Core.Lib.Logging;
 using Core.Lib.OperatingSystem;
 using Core.Modules.ParameterBrowser;
-using Core.Resources;
 using Core.UserControls;
 using Core.Utils;
 using System;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Forms.Integration;
 using Core.Events;
 using Core.Lib.BaseClass;
-using Core.Lib.Constants;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Utils;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using btFy13pd5uf4WC4h18;
 using Core.Lib.BaseClass;
 using UffTool;
 using UffTool.UffSections;

@@ -1,5 +1,4 @@
 using Core.Lib.BaseClass;
-using Core.Lib.ExtensionMethods;
 using Core.Lib.Interface;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
 using Core.Modules.ParameterBrowser.ViewModel;

@@ -1,6 +1,4 @@
 using Core.Modules.OfflineModules.OfflineDriveContainer;
-using APITypes;
-using Core.Controls.StatusBar.Model;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.ParameterBrowser.ViewModel;
@@ -17,7 +15,6 @@ using Core.Backup;
 using Core.Common;
 using Unity;
 using Unity.Resolution;
-using OpcNetApi.Com.Internal;
 
 namespace Core.Modules.OfflineModules.OfflineDrive
 {

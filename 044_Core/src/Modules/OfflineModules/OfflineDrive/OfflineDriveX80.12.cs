@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using Core.Lib.BaseClass;
-using Core.Lib.BaseClass.Extensions;
-using Core.Lib.BaseClass.Extensions.XmlExtensions;
-using Core.Lib.BaseClass.FaultCode;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Modules.Configuration;
-using Core.Modules.OnlineModules.OnlineDrive;
 using log4net;
 using UffTool;
 

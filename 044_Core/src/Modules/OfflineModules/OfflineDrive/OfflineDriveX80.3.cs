@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Controls;
-using Core.Lib.Base;
 using Core.Lib.BaseClass;
-using Core.Lib.Helper;
 using Core.Lib.Interface;
-using Core.Modules.DriveModules.Drive.ParameterModule;
-using Core.Resources.Lib;
 using Ionic.Zip;
 using log4net;
 using GarrotroCommWrapper;
-using UffTool.UffClass.UffContentClasses;
 
 namespace Core.Modules.OfflineModules.OfflineDrive
 {

@@ -1,5 +1,4 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Functions;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.OfflineModules.OfflineDriveContainer;

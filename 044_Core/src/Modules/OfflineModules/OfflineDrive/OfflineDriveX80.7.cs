@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Model.DriveParameters;
 using Core.Modules.OfflineModules.ParVeldadexXMLclasses;
 using Core.Utils;
 using Core.Utils.DriveLangTools;

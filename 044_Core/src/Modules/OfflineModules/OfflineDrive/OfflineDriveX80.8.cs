@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Core.Lib.Interface;
-using Core.Modules.OfflineModules.ParameterSetLoading;
 using Core.Lib.Extensions;
 using Core.Lib.BaseClass;
 using static Core.Lib.BaseClass.Constants;

@@ -2,7 +2,6 @@ using ActiproSoftware.Windows.Controls.Docking;
 using Core.Backup;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.Security.AccessControl;
 using Core.Lib.Utils;
 using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.ParameterBrowser;

@@ -1,5 +1,4 @@
 using Core.Lib.Interface;
-using Core.Services.TraceService;
 using Core.Utils;
 using GarrotroCommWrapper;
 using Core.Lib.BaseClass;

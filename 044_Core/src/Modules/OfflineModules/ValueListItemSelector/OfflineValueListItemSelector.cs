@@ -5,7 +5,6 @@ using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.ValueListItemSelector;
 using GarrotroCommWrapper;
 using System.Collections.Generic;
-using Core.Exception;
 
 namespace Core.Modules.OfflineModules.ValueListItemSelector
 {

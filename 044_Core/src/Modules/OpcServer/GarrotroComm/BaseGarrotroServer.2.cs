@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Core.Lib.BaseClass;
-using Core.Lib.Functional;
 using Core.Lib.Interface;
 using Core.Lib.Garrotro;
 using Core.Modules.OpcServer.Wrapper;

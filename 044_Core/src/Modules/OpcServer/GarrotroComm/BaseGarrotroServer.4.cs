@@ -1,7 +1,6 @@
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.Logger;
 using Core.Lib.Garrotro;
 using Core.Modules.OpcServer.Wrapper;
 using OpcRcw.Da;

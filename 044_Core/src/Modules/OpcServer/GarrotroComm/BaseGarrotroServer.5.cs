@@ -1,4 +1,3 @@
-using Pritetro.Gud.Core;
 using GarrotroCommWrapper;
 using System;
 using System.Globalization;

@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using System.Threading;
 using Core.Lib.BaseClass;
-using Core.Lib.BaseClass.Events;
 using Core.Lib.Events;
-using Core.Lib.Exception;
-using Core.Lib.Extension;
 using Core.Lib.Interface;
 using Core.Lib.Garrotro;
-using Core.Lib.Resource;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 

@@ -9,22 +9,12 @@ using System.Security.AccessControl;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.Lib.BaseClass;
-using Core.Lib.Constants;
-using Core.Lib.Drive;
-using Core.Lib.Easy;
 using Core.Lib.Events;
-using Core.Lib.Exceptions.Drive;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.ParameterDefinition;
 using Core.Lib.Garrotro;
-using Core.Lib.Test.Messages.OpcServer.GarrotroComm;
-using Core.Lib.Test.Messages.OpcServer.GarrotroComm.BaseGarrotroServer;
-using Core.Modules.MainWindow.Constants;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using Core.Modules.OpcServer.Wrapper.Remote;
-using Core.Modules.OpcServer.Wrapper.Utils;
 using GarrotroCommWrapper;
 
 namespace Core.Modules.OpcServer.GarrotroComm

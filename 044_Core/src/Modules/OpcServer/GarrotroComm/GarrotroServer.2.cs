@@ -5,7 +5,6 @@ using Core.Lib.Interface;
 using GarrotroCommWrapper;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Lib.BaseClass;
-using Core.Modules.InstrumentList;
 
 
 namespace Core.Modules.OpcServer.GarrotroComm

@@ -11,7 +11,6 @@ using System.Globalization;
 using Core.Utils;
 using Core.Lib.BaseClass;
 using log4net;
-using Core.Lib.Messages;
 
 namespace Core.Modules.OpcServer.GarrotroComm
 {

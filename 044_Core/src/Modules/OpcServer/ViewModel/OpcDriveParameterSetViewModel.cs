@@ -1,11 +1,9 @@
 using DRAVEVIO.Drives.DriveBase;
 using Core.Bluetooth;
-using Core.Bluetooth.Parameters;
 using Core.Events;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Lib.Interface.DriveTypes;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Modules.ParameterBrowser.Views;
 using Newtonsoft.Json;

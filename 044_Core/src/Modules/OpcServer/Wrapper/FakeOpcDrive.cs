@@ -1,5 +1,3 @@
-using Core.Lib.Consts;
-using Core.Lib.Enums;
 using Core.Lib.Interface;
 using Core.Modules.FaultLogger;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
@@ -8,7 +6,6 @@ using Unity;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Core.Lib.BaseClass;
-using Core.Lib.Resources;
 using Core.Lib.Utils;
 
 namespace Core.Modules.OpcServer.Wrapper

@@ -1,8 +1,6 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Modules.OpcServer.Interface;
 using OpcRcw.Da;
-using OpcRcw.Comn;
 using System;
 using System.Collections.Generic;
 using System.Linq;

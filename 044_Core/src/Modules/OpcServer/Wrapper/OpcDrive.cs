@@ -14,7 +14,6 @@ using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Utils;
 using Core.Modules.DriveNavigation;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
-using Core.Modules.Parameterbrowser;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Logger = Core.Lib.BaseClass.Logger;

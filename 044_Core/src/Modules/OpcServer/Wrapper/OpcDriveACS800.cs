@@ -1,13 +1,10 @@
 namespace Core.Modules.OpcServer.Wrapper
 {
     using ActiproSoftware.Windows;
-    using Common.HelperClass;
-    using Core.Common.HelperClass;
     using Core.Lib.BaseClass;
     using Core.Lib.Interface;
     using Core.Modules.FaultLogger;
     using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
-    using Microsoft.Practices.Prism.Regions;
     using Unity;
     using System;
     using System.Windows;

@@ -1,11 +1,9 @@
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Converters;
-using Core.Lib.DefaultFactories;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Modules.FaultLogger;
-using Core.Modules.ParameterBrowser.Model;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.ViewModel;
 using FluentResults;

@@ -5,14 +5,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Core.Lib.BaseClass;
-using Core.Lib.EnumModel;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Model;
-using Core.Lib.Native.Component.BaseStructure;
-using Core.Lib.Native.Component.Enum;
-using Core.Lib.Native.Component.Function;
-using Core.Modules.OpcServer.Shared;
 using EquipmentType = Core.Lib.EnumModel.EquipmentType;
 
 namespace Core.Modules.OpcServer.Wrapper {

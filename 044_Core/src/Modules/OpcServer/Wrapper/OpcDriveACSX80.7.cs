@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
-using OpcCom;
 using UffTool;
 using System.Windows;
 using Core.Lib;

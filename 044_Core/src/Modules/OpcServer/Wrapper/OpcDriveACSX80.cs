@@ -1,10 +1,7 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Constants;
 using Core.Lib.Converters;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using Core.Lib.Utils.Converters;
-using OpcTool.Base;
 using System;
 using System.Linq;
 

@@ -10,13 +10,7 @@ using Core.Utils;
 using Core.UserControls.Dialogs;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Modules.FileServices;
-using Core.Modules.FileServices.XmlXchangeFileService;
-using Core.Modules.OpcServer.Convertors;
-using Core.Modules.OpcServer.Utils;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using Core.Modules.OpcServer.Wrapper.OpcQuariers;
-using OpcRcw.Comn;
 using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper

@@ -1,6 +1,4 @@
-using Core.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Model;
 using Core.Lib.Safety;
 using Core.Utils;
 using System;

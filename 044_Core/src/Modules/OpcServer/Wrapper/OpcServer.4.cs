@@ -8,10 +8,6 @@ using System.Runtime.InteropServices;
 
 using OpcRcw.Da;
 
-using OpcNetApi.Da;
-using OpcNetApi.Da.Wrapper;
-using OpcNetApi.Wrapper;
-using OpcNetApi;
 using Core.Lib.Interface;
 
 using Core.Lib.BaseClass;

@@ -1,13 +1,9 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Enums;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Utils;
 using OpcRcw.Da;
 using System;
-using Core.Lib.Constants;
-using Core.Modules.Monitor.ViewModel;
-using Core.Modules.OpcServer.View;
 using System.Windows.Media.Converters;
 
 

@@ -2,7 +2,6 @@ namespace Core.Modules.OpcServer.Wrapper
 {
     using Core.Lib.Interface;
 
-    using CoreCommunication.Common;
 
     using Core.Lib;
 

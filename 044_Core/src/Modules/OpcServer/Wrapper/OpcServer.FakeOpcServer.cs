@@ -5,12 +5,7 @@ using System.Management;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.Logging;
-using Core.Lib.WinAPI;
-using Core.Modules.DsPreview.ViewModels;
-using Core.Modules.OpcServer.Wrapper.Da;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using Core.Modules.ServosimWrapper.Wrapper;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

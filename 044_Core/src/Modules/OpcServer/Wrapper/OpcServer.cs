@@ -1,7 +1,6 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using Core.Remoting;
 using Core.Services;
 using Core.UserControls.Dialogs;
 using OpcRcw.Da;

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using OpcRcw.Da;
 using Core.Properties;
-using Core.Lib.Constant;
-using Core.Lib.Extension;
 
 
 namespace Core.Modules.OpcServer.Wrapper

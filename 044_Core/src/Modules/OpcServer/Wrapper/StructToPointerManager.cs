@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using OpcRcw.Comn;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Core.Lib.BaseClass;
-using Core.UI.Themes;
 using Core.Lib;
 
 namespace Core.Modules.ParameterBrowser.Grid

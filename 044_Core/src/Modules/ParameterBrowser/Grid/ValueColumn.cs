@@ -1,9 +1,6 @@
-using Core.Constant;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.Util;
-using Core.Modules.ParameterBrowser.UserInterface;
 using Core.Utils;
 using System;
 using System.Windows;

@@ -1,6 +1,5 @@
 using Core.Events;
 using Core.Lib.BaseClass;
-using Core.Lib.Helpers;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.ParameterBrowser.ViewModel;

@@ -6,7 +6,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.ParameterBrowser.ViewModel;
-using Core.Modules.ParameterBrowser.BO;
 
 namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 {

@@ -8,7 +8,6 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
     using Core.Lib.Events;
     using Core.Lib.Extensions;
     using Core.Lib.Interface;
-    using Core.Modules.CommonResources.CommonViewModels;
     using Core.Modules.OpcServer.Wrapper;
     using Core.Modules.ParameterBrowser.ViewModel;
     using Core.UserAuthentication;

@@ -7,7 +7,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.ParameterBrowser.Grid;
-using Core.Modules.ParameterBrowser.Utils;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Modules.ParameterBrowser.Views;
 using System.Threading.Tasks;

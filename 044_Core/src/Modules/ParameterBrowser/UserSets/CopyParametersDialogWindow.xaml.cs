@@ -1,5 +1,4 @@
 using Core.Lib.Interface;
-using Core.Modules.ParameterBrowser.ParameterObjects;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
     using System;
     using Microsoft.ApplicationInsights.DataContracts;
-    using Core.Lib.Enums;
 
     #endregion
 

@@ -9,7 +9,6 @@ namespace Core.Modules.ParameterBrowser.UserSets
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using Core.Lib.Enums;
     using Core.UserControls.WindowServices;
 
     #endregion

@@ -1,6 +1,5 @@
 using Core.Lib.Utils;
 using Core.UserControls.WindowServices;
-using Core.UserSets;
 using System;
 using System.Collections.Generic;
 

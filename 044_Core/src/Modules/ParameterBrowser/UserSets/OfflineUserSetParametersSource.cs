@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Core.Backup;
 using Core.Common;
-using Core.Lib.ConfigItem;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Lib.VirtualDrive;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Core.Lib.Interface;
 using Unity;
 using Core.Lib.VirtualDrive;
-using Core.Modules.DriveBrowser.VirtualDrive;
 
 namespace Core.Modules.ParameterBrowser.UserSets
 {

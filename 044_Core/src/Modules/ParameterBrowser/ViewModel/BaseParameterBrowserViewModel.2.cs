@@ -1,11 +1,9 @@
-using DRAVEVIO.Drives.DriveBase.OfflineTool;
 using Core.Events;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.ViewModel;
 using Core.Modules.ParameterBrowser.GroupsAndParameters;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
-using Core.Modules.ParameterBrowser.Parameters;
 using Core.Utils;
 using Unity;
 using System;

@@ -20,7 +20,6 @@ using Core.Modules.ParameterBrowser.GroupsAndParameters;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.UserSets;
 using Core.Utils;
-using DriveApplication;
 using Core.Lib.Interface;
 using Core.Lib.ViewModel;
 using Core.UserControls.Dialogs;

@@ -1,16 +1,8 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Constants;
-using Core.Lib.Devices.Wrapper.KeyMapping;
-using Core.Lib.Dictionaries;
-using Core.Lib.FileAccessService;
 using Core.Lib.Interface;
-using Core.Lib.Updater;
 using Core.Lib.ViewModel;
-using Core.Modules.ParameterBrowser.Models;
 using Core.Modules.ParameterBrowser.UserSets;
 using Core.Modules.ParameterBrowser.Views;
-using Core.Modules.Sequence.Commons.Enum;
-using Core.UserControls.Dialogs.DialogControlMessageBox;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Unity;
 using GarrotroCommWrapper;

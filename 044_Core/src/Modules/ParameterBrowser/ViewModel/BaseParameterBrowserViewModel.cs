@@ -22,13 +22,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
     using Core.Modules.ParameterBrowser.Views;
     using Core.Properties;
     using Core.Utils.Interfaces;
-    using Drive;
-    using Interfaces.ParameterBrowser;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Unity;
     using Core.Lib.UserControls.MessageWindowServices;
     using Core.Lib.UsageAnalytics;
-    using DRAVEVIO.Drives.UI.Lib;
     using System.IO;
     using Core.Lib.Threading;
     #endregion

@@ -1,6 +1,5 @@
 using Core.Bluetooth;
 using Core.Lib.BaseClass;
-using Core.Lib.BaseClass.Key;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.IniParsing;

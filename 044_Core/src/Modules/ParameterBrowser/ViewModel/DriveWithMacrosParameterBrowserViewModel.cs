@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Core.Common;
-using Core.Enums;
 using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
 using Core.Modules.ParameterBrowser.Views;

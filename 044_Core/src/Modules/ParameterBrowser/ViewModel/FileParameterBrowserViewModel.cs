@@ -17,7 +17,6 @@ namespace Core.Modules.ParameterBrowser.ViewModel
     using Core.Lib.Utils;
     using Core.Lib.UserControls;
     using Core.Lib.UserControls.MessageWindowServices;
-    using Core.Modules.ParameterBrowser.Converter;
     using Core.Modules.ParameterBrowser.UserSets;
     using Core.Modules.ParameterBrowser.Views;
 

@@ -18,7 +18,6 @@ using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls.Dialogs;
 using Core.Utils;
-using Microsoft.Practices.Prism.Events;
 using Microsoft.Win32;
 
 namespace Core.Modules.ParameterBrowser.ViewModel

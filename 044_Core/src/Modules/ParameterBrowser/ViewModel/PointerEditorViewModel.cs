@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.PubSub;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 

@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Unity;
 using Core.Lib.Interface;
-using Core.Lib.Models;
-using Core.Lib.Resources;
 using Core.Modules.ParameterBrowser.Grid;
 using Core.UserControls;
 using Core.Utils;

@@ -9,15 +9,12 @@ using Core.Events;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Modules.Options;
 using Core.Modules.ParameterBrowser.Grid;
-using Core.Modules.ParameterBrowser.Parameters;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Unity;
-using Core.Lib.Drives;
 using ParameterTexts = Core.Lib.Interface.ILocalizationProvider.ParameterTexts;
 
 namespace Core.Modules.ParameterBrowser.Views

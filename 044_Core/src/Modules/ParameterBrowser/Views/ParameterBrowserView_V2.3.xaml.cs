@@ -1,14 +1,7 @@
-using DRAVEVIO.Drives.UiVa.Helpers;
-using ATV320Symbol;
-using Core.Converters;
-using Core.DriveCommunications.Enrty;
-using Core.DriveCommunications.Interface;
 using Core.Events;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.ParameterDataGridInterface;
 using Core.Services;
-using Core.Themes;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using System;

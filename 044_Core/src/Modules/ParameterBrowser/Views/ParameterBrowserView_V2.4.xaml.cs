@@ -13,7 +13,6 @@ using Core.Modules.ParameterBrowser.UserSets;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
-using Core.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Constants = Core.Model.Constants;
 using Button = System.Windows.Controls.Button;

@@ -1,13 +1,11 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
-using Core.Lib.Helper.Language;
 using Core.Lib.Interface;
 using Core.Modules.CustomParameterBrowser;
 using Core.Modules.ParameterBrowser.Grid;
 using Core.Modules.ParameterBrowser.UserSets;
 using Core.Modules.ParameterBrowser.ViewModel;
-using Core.Support;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;

@@ -1,12 +1,7 @@
-using Core.Annotations;
 using Core.Events;
 using Core.Lib.BaseClass;
-using Core.Lib.Helper;
 using Core.Lib.Interface;
-using Core.Modules.ParameterBrowser.Events;
-using Core.Modules.ParameterBrowser.GridColumns;
 using Core.Modules.ParameterBrowser.ViewModel;
-using Core.Modules.ParameterBrowser.ViewModel.Element.V2;
 using Core.UserControls;
 using Core.Utils;
 using Newtonsoft.Json;

@@ -3,20 +3,16 @@ using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using log4net;
 using Unity;
-using Microsoft.Practices.Prism.Regions;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Core.UserControls;
-using Core.Lib.QueueHelpers;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.Concurrent;
 using Core.Lib;
-using Core.Converters;
-using Core.Lib.Parameter;
 using Core.Lib.Events;
 
 namespace Core.Modules.ParameterBrowser.Views

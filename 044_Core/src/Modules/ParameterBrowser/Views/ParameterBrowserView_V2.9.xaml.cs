@@ -7,11 +7,8 @@ using System.Windows.Markup;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib;
-using Core.Lib.Widgets.TreeGridControls;
-using Core.Helpers;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Events;
-using Core.Modules.ParameterBrowser.Models;
 using Core.UserControls;
 
 namespace Core.Modules.ParameterBrowser.Views

@@ -7,7 +7,6 @@ namespace Core.Modules.ParameterBrowser.Views
     using Core.Lib.BaseClass;
     using Core.Lib.Events;
     using Core.Lib.Interface;
-    using Core.Modules.Main.Resources.Languages;
     using Core.Modules.OpcServer.Wrapper.OpcAddresses;
     using Core.Modules.ParameterBrowser.ViewModel;
     using Core.UserControls;

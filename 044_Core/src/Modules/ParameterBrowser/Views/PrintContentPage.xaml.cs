@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Core.Lib.Utils;
-using Core.Lib.Utils.Logging;
 
 namespace Core.Modules.ParameterBrowser.Views
 {

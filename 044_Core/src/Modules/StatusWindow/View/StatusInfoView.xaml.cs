@@ -1,12 +1,6 @@
-using Core.Context;
 using Core.Lib;
 using Core.Lib.Interface;
-using Core.Modules.Diagnostic.Context;
-using Core.Modules.StatusWindow.Context;
-using Core.Modules.StatusWindow.Enums;
-using Core.Modules.StatusWindow.Event;
 using Core.Modules.StatusWindow.ViewModel;
-using Core.Util;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Threading;

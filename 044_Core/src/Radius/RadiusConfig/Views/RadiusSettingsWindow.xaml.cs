@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Core.CoreLib;
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.PubSubEvents;
 

@@ -8,9 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Core.Lib.Constants;
 using Core.Lib.Interface;
-using Core.Modules.DrivesInstalledBase.DataContracts.NEWAPI;
 using Core.Modules.DrivesInstalledBase.Interfaces;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using Core.Modules.DrivesInstalledBase.Models;
@@ -23,7 +21,6 @@ using DRAVEVIO.Drives.DriveBase.DataContracts.Reporting;
 using Newtonsoft.Json;
 using RestSharp;
 using Result = DRAVEVIO.Drives.DriveBase.Result;
-using Core.Modules.DrivesInstalledBase.Api;
 
 namespace Core.Modules.DrivesInstalledBase.Providers.Rest
 {

@@ -1,10 +1,8 @@
 using DRAVEVIO.Drives.DriveBase;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Component;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Reporting;
-using Core.Lib.Service;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using Core.Modules.DrivesInstalledBase.Models;
-using Core.Services.Rest;
 using RestSharp;
 using System;
 using System.Collections.Generic;

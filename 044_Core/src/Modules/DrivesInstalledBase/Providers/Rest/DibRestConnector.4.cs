@@ -1,7 +1,6 @@
 using DRAVEVIO.Drives.DriveBase;
 using DRAVEVIO.Drives.DriveBase.DataContracts;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Component;
-using DRAVEVIO.Drives.DriveBase.DataContracts.Fleet.DataExchange;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Package;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using System;

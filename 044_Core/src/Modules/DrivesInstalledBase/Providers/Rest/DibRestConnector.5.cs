@@ -1,14 +1,8 @@
 using DRAVEVIO.Drives.DriveBase;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Package;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Reporting;
-using DRAVEVIO.Drives.DriveBase.RestService;
 
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
-using Core.Modules.DrivesInstalledBase.Interfaces.Rest.Model;
-using Core.Modules.DrivesInstalledBase.Services.Rest.Client;
-using Core.Modules.DrivesInstalledBase.Services.Rest.Parser;
-using Core.Modules.DrivesInstalledBase.Services.Rest.Server;
-using Core.Modules.DrivesInstalledBase.Services.Rest.Upload;
 
 using Newtonsoft.Json.Linq;
 

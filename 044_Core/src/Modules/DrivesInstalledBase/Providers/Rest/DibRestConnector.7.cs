@@ -5,11 +5,6 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
     using DRAVEVIO.Drives.DriveBase.DataContracts.Reporting;
     using Core.Lib.Interface;
     using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
-    using Core.Modules.DrivesInstalledBase.Rest.Abstracts;
-    using Core.Modules.Licensing.Resources;
-    using Core.Modules.Log.Interfaces;
-    using Core.Modules.Rest.Enums;
-    using Core.Modules.Rest.ResponseModels;
     using RestSharp;
     using System;
     using System.Collections.Generic;

@@ -3,7 +3,6 @@ namespace Core.Modules.OpcServer.Wrapper.OpcAddresses
     using System;
     using System.Text.RegularExpressions;
 
-    using Core.Lib.Common;
 
     /// <summary>
     /// Parses strings to extract
