@@ -182,69 +182,27 @@ namespace Core.Modules.ParameterBrowser.Views
         /// <summary>s
         /// Identifies the IsCopyEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsCopyEnabledProperty;
-
         /// <summary>
         /// Identifies the IsCopyWindowEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsCopyWindowEnabledProperty;
-
         /// <summary>
         /// Identifies the IsDownloadSetEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsDownloadSetEnabledProperty;
-
         /// <summary>
         /// Identifies the IsPrintEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsPrintEnabledProperty;
-
         /// <summary>
         /// Identifies the IsExportEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsExportEnabledProperty;
-
         /// <summary>
         /// Identifies the IsSaveParameterEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsSaveParameterEnabledProperty;
-
         /// <summary>
         /// Identifies the IsTransferToDriveEnabled dependency property.
         /// </summary>
-        public static readonly DependencyProperty IsTransferToDriveEnabledProperty;
-
         /// <summary>
         /// Identifies the IsOfflineValueColumnVisible dependency property
         /// </summary>
-        public static readonly DependencyProperty IsOfflineValueColumnVisibleProperty;
-
-        public static readonly DependencyProperty ChangeDriveVisibilityProperty;
-
-        public static readonly DependencyProperty DownloadSetVisibilityProperty;
-
-        public static readonly DependencyProperty ExpandButtonVisibilityProperty;
-
-        public static readonly DependencyProperty RestoreButtonVisibilityProperty;
-
-        public static readonly DependencyProperty IsDownloadToDriveButtonVisibleProperty;
-
-        public static readonly DependencyProperty CustomButtonVisibilityProperty;
-
-        public static readonly DependencyProperty CanEnableUpdatingProperty;
-        
-        public static readonly DependencyProperty CanChangeDriveItemProperty;
-
-        public static readonly DependencyProperty CanChangeDriveProperty;
-
-        public static readonly DependencyProperty CanDeleteParameterProperty;
-
-        public static readonly DependencyProperty CanAddParameterProperty;
-
-        public static readonly DependencyProperty SaveParameterTooltipProperty;
-
-        public static readonly DependencyProperty TransferToDriveTooltipProperty;
-
         static double smallColumnWidth;
 
         static double numberOfParameterWidth;
