@@ -1,6 +1,6 @@
 using System.Windows;
 using Core.Lib.Interface;
-using Core.Common.DialogEnums;
+using static Core.Lib.Interface.DialogEnums;
 using System.Windows.Controls;
 using Core.Common;
 

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Core.Lib;
 using Core.Lib.Interface;
-using Core.Lib.Interface.DialogEnums;
+using static Core.Lib.Interface.DialogEnums;
 using Core.Lib.Localization;
 using Core.Utils;
 using Core.Utils.Interfaces;
