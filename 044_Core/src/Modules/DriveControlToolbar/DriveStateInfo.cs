@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using Core.Lib.Events;
 using Core.Lib.Interface;
+using Core.Lib.BaseClass;
 
 namespace Core.Modules.DriveControlToolbar
 {

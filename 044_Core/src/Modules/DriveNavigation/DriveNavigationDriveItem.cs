@@ -1,6 +1,7 @@
 using log4net;
 using System;
 using System.Windows.Media;
+using Core.Lib.BaseClass;
 
 namespace Core.Modules.DriveNavigation
 {

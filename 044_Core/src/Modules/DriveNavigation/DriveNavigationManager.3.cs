@@ -9,6 +9,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Utils;
 using Core.UserControls.Dialogs;
+using Core.Lib.BaseClass;
 
 namespace Core.Modules.DriveNavigation
 {

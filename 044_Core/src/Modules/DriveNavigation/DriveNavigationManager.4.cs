@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
+using Core.Lib.BaseClass;
 
 /// <summary>
 /// This class handles all drive navigation based logic.

@@ -8,6 +8,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls.Primitives;
+using Core.Lib.BaseClass;
 
 namespace Core.Modules.DriveNavigation
 {

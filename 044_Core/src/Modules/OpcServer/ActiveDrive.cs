@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Core.Events;
 using Core.Lib.Interface;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.Modules.OpcServer
 {

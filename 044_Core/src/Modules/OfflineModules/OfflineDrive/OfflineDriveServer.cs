@@ -15,6 +15,7 @@ using Core.Backup;
 using Core.Common;
 using Unity;
 using Unity.Resolution;
+using OpcRcw.Da;
 
 namespace Core.Modules.OfflineModules.OfflineDrive
 {

@@ -6,6 +6,7 @@ using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

@@ -19,6 +19,7 @@ using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using Microsoft.Win32;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
