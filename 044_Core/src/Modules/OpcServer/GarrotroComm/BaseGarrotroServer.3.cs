@@ -8,7 +8,6 @@ using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 
 using log4net;
-using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.GarrotroComm
 {

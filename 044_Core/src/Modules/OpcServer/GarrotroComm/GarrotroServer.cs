@@ -10,7 +10,6 @@ using Core.Properties;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 using GarrotroCommWrapper;
-using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.GarrotroComm {
 	public partial class GarrotroServer : ServerBase, IGarrotroServer, IServer {

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

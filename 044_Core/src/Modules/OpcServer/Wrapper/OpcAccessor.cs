@@ -253,7 +253,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
 
 
-        public bool ReadValue(string opcAddress, out object value, OpcRcw.Da.OPC_COM_VARENUM format)
+        public bool ReadValue(string opcAddress, out object value, Core.Lib.Interface.OPC_COM_VARENUM format)
         {
             var lockTaken = false;
             var localSyncObj = opcReadWriteLock;
@@ -274,7 +274,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 var itemRegister = this.opcItemsRegisterFactory.Create(((Core.Lib.Interface.IOpcAccessInterfacesProvider)commonGroupContainer).GetOpcItemMgt());
                 // The requested format is passed to the server as the item's requested data type,
                 // so the returned VARIANT is already converted.
-                var items = itemRegister.CreateOpcItemDefs(opcAddress, false, (OpcRcw.Da.OPC_COM_VARENUM)((int)format), 0);
+                var items = itemRegister.CreateOpcItemDefs(opcAddress, false, (Core.Lib.Interface.OPC_COM_VARENUM)((int)format), 0);
                 bool registered = itemRegister.Register(items);
                 if (!registered)
                 {
@@ -329,7 +329,7 @@ namespace Core.Modules.OpcServer.Wrapper
             return this.ReadValues(commonGroupContainer.GetOpcItemMgt(), commonGroupContainer.GetOpcSyncIo(), opcAddresses, useCache);
         }
 
-        public object[] ReadValues(string[] opcAddresses, OpcRcw.Da.OPC_COM_VARENUM[] requestedFormats, bool useCache)
+        public object[] ReadValues(string[] opcAddresses, Core.Lib.Interface.OPC_COM_VARENUM[] requestedFormats, bool useCache)
         {
             // The address count is passed on so that a failed read still returns an array of nulls
             // with one slot per address, or an empty array when addresses are null.
@@ -450,7 +450,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
         }
 
-        public bool WriteValue(string opcAddress, object value, OpcRcw.Da.OPC_COM_VARENUM format)
+        public bool WriteValue(string opcAddress, object value, Core.Lib.Interface.OPC_COM_VARENUM format)
         {
             // Unlike the other write paths this overload takes no lock and does not need
             // Initialize; registration and unregistration happen per call.

@@ -7,7 +7,6 @@ using System.Threading;
 using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using EquipmentType = Core.Lib.EnumModel.EquipmentType;
 
 namespace Core.Modules.OpcServer.Wrapper {
 
@@ -111,7 +110,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         langValue = Convert.ToUInt32(langValueObject);
 
         // The language index is written synchronously as VT_UI4.
-        if (!MMOMD2EUdkl.SendOpcWriteRequestSync(opcItem, langValue, OpcRcw.Da.OPC_COM_VARENUM.VT_UI4)) {
+        if (!MMOMD2EUdkl.SendOpcWriteRequestSync(opcItem, langValue, Core.Lib.Interface.OPC_COM_VARENUM.VT_UI4)) {
           Logger.Error("Language has been set on the hardware");
         }
       }

@@ -7,7 +7,6 @@ using System.Windows;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
-using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

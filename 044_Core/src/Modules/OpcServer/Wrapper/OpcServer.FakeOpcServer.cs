@@ -6,7 +6,6 @@ using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {
