@@ -18,6 +18,15 @@ namespace Core.Lib.Extensions
         private static readonly Regex DecimalPattern = new Regex(@"^[-+]?[0-9]*\.?[0-9]+([eE][-+]?[0-9]+)?$");
         private static readonly Regex IntegerPattern = new Regex(@"^[-+]?[0-9]+$");
 
+        /// <summary>
+        /// Text of a hidden string by its id. The hidden-string table is not in the tree: nothing is
+        /// decoded here and every read throws.
+        /// </summary>
+        public static string getTxtFor(int id)
+        {
+            throw new NotSupportedException("Hidden string " + id + " is not in the source tree.");
+        }
+
         public static string AddDecimals(this string str, int decimals)
         {
             int lenDelta = 0;
