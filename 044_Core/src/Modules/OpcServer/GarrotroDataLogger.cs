@@ -150,7 +150,7 @@ namespace Core.Modules.OpcServer
         /// <param name="config">Out parameter for the fault data configuration.</param>
         /// <param name="samples">Out parameter for the samples of the data.</param>
         /// <returns>Always false.</returns>
-        public override bool ReadAndParseFaultDataLogger(byte[] buffer, out DataloggerConfiguration config, out DataloggerSampleSets samples)
+        public override bool ReadAndParseFaultDataLogger(byte[] buffer, out DataloggerConfiguration config, out DataloggerSampleSets samples, Lib.Interface.IDriveParameterSource driveParams)
         {
             // Gives the same empty results as the overload that takes an id. The buffer is never
             // read, so a null buffer raises no error here.

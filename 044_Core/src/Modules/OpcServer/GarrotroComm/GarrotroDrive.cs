@@ -758,7 +758,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             return _server.ReadDriveStatusWord(Channel, DriveNode);
         }
 
-        public FaultLogger GetFaultLogger()
+        public Core.Lib.BaseClass.FaultLogger GetFaultLogger()
         {
             return new GarrotroFaultLogger(this);
         }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Core.Modules.OpcServer.GarrotroComm
 {
-    public class GarrotroFaultLogger : FaultLogger
+    public class GarrotroFaultLogger : Core.Lib.BaseClass.FaultLogger
     {
         #region Events
         public override event Action Updated = delegate { };

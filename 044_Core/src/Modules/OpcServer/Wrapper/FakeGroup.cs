@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Core.Lib.BaseClass;
 using Core.Lib.Utils;
 using OpcRcw.Da;
-using Log = Core.Lib.Utils.Logger; 
+using Log = Core.Lib.BaseClass.Logger; 
 
 namespace Core.Modules.OpcServer.Wrapper
 {

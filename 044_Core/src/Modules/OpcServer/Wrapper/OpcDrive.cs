@@ -316,7 +316,7 @@ namespace Core.Modules.OpcServer.Wrapper
             return true;
         }
 
-        public virtual FaultLogger GetFaultLogger()
+        public virtual Core.Lib.BaseClass.FaultLogger GetFaultLogger()
         {
             return null;
         }

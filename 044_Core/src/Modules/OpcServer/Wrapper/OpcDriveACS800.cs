@@ -172,7 +172,7 @@ namespace Core.Modules.OpcServer.Wrapper
             return new DevInfo(value, valueStr, displayFormat, code);
         }
 
-        public override FaultLogger GetFaultLogger()
+        public override Core.Lib.BaseClass.FaultLogger GetFaultLogger()
         {
             return new FaultLoggerACS800((IOpcGroup)OpcGroups.GetChild(FaultGroupName));
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using OpcRcw.Comn;
 using OpcRcw.Da;
 using Core.Lib.Interface;
 using Core.Lib.BaseClass;

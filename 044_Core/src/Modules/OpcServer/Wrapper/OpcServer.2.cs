@@ -11,6 +11,7 @@ using Core.UserControls.Dialogs;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcRcw.Comn;
 using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper

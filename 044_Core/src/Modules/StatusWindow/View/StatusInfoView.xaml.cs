@@ -6,7 +6,6 @@ using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using Event = Core.Modules.StatusWindow.Event;
 
 namespace Core.Modules.StatusWindow.View
 {
