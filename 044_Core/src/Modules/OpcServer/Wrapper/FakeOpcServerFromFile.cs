@@ -28,6 +28,45 @@ namespace Core.Modules.OpcServer.Wrapper
 
         public bool LimitedNumberOfDrives { get => limitedNumberOfDrives; set => limitedNumberOfDrives = value; }
 
+        /// <summary>
+        /// Reads the test data in <paramref name="filePath"/>: each *.xml file is a drive written by
+        /// the XML serializer (a <see cref="FakeOpcDrive"/> with its group tree; "ServerName" in its
+        /// item addresses becomes the file's name), and the first parameter file the repository
+        /// reads is the parameter set of every drive. No folder: a server without drives.
+        /// </summary>
+        public FakeOpcServerFromFile(Unity.IUnityContainer unityContainer, ICustomLogger logger, string filePath)
+            : base(unityContainer, logger)
+        {
+            groups = new Dictionary<IOpcGroup, IDictionary<string, IOpcGroup>>();
+            setup_enumText();
+            if (!Directory.Exists(filePath))
+            {
+                return;
+            }
+
+            var serializer = new XmlSerializer(typeof(FakeOpcDrive));
+            foreach (var file in Directory.GetFiles(filePath, "*.xml"))
+            {
+                FakeOpcDrive drive;
+                using (var stream = File.OpenRead(file))
+                {
+                    drive = (FakeOpcDrive)serializer.Deserialize(stream);
+                }
+
+                drive.SetServer(this);
+                drive.StartUsingXmlValues();
+                groups[drive.OpcGroups] = new Dictionary<string, IOpcGroup>();
+                fillChildren(drive.OpcGroups, Path.GetFileNameWithoutExtension(file));
+                drives.Add(drive);
+            }
+
+            var parameterFile = Directory.GetFiles(filePath).FirstOrDefault(f => new[] { ".archive", ".zip", ".drv", ".uff" }.Contains(Path.GetExtension(f).ToLowerInvariant()));
+            if (parameterFile != null)
+            {
+                rootParameter = new RepositoryViewModel(this).Load(new FileInfo(parameterFile));
+            }
+        }
+
         public bool AddItemsToMonitoring(string[] opcAddresses)
         {
             return false;

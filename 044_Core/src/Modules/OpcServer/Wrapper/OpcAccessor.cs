@@ -68,9 +68,9 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 return null;
             }
-            // The release flag hands freeing of the COM-allocated error array to the proxy, so
+            // The deallocate flag hands freeing of the COM-allocated error array to the proxy, so
             // pErrors must not be freed again afterwards.
-            errors = this.opcComInteropProxy.GetInt32s(ref ptrToErrors, count, release: true);
+            errors = this.opcComInteropProxy.GetInt32s(ref ptrToErrors, count, deallocate: true);
             if (errors == null)
             {
                 this.logger.Error(String.Format("OpcHelper.GetErrors: ptrToErrors={0}, count={1}", ptrToErrors, count));

@@ -14,6 +14,31 @@ namespace Core.Modules.OpcServer.Wrapper
 
 		public string Addr => CreateString(Channel, Node, GroupIndex, ParameterIndex);
 
+		/// <summary>
+		/// Reads an address in the form <see cref="CreateString(int, int, int, int)"/> writes,
+		/// "channel@node:PAR.group.index"; DriveAddress is the part before the item name.
+		/// </summary>
+		public OpcParameterAddress(string opcAddress)
+		{
+			int itemStart = opcAddress.LastIndexOf(ParameterItemNamePrefix, StringComparison.Ordinal);
+			if (itemStart < 0)
+			{
+				throw new ArgumentException("Not a parameter address: " + opcAddress);
+			}
+
+			DriveAddress = opcAddress.Substring(0, itemStart).TrimEnd(':', '.');
+			string[] drive = DriveAddress.Split('@');
+			string[] item = opcAddress.Substring(itemStart + ParameterItemNamePrefix.Length).Split('.');
+			if (drive.Length == 2 && int.TryParse(drive[0], out int channel) && int.TryParse(drive[1], out int node))
+			{
+				Channel = channel;
+				Node = node;
+			}
+
+			GroupIndex = int.Parse(item[0]);
+			ParameterIndex = int.Parse(item[1]);
+		}
+
 		public int Channel { get; private set; }
 
 		public string DriveAddress { get; private set; }

@@ -14,10 +14,15 @@ namespace Core.Modules.OpcServer.Wrapper
 // ReSharper restore SwitchStatementMissingSomeEnumCasesNoDefault
     {
         /// <summary>
-        /// The field is readonly and no constructor is shown to assign it. If it stays null,
-        /// GetDrives and GetCachedDrives throw ArgumentNullException from ToList.
+        /// The drives given at construction; GetDrives and GetCachedDrives return copies of them.
         /// </summary>
         private readonly IEnumerable<IDeviceDrive> _drives;
+
+        public FakeOpcServer(Unity.IUnityContainer unityContainer, ICustomLogger logger, IEnumerable<IDeviceDrive> drives)
+            : base(unityContainer, logger)
+        {
+            _drives = drives;
+        }
 
         /// <summary>
         /// The value is only stored and returned. It does not limit the drive list returned here.
