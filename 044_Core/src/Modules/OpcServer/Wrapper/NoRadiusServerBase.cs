@@ -44,7 +44,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         public sealed override AuthenticationDataResponse LogOff(int channel, int driveNode, byte[] logOffData, int timeoutMs, CancellationToken? cancellationToken) {
             return new AuthenticationDataResponse(
                 AuthenticationState.NotSupported,
-                AuthenticationOperationErrorCode.OK,
+                AuthenticationOperationErrorCode.Ok,
                 AuthenticationUserAccessLevel.Reserved);
 
         }
@@ -56,7 +56,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         public sealed override AuthenticationDataResponse LogOn(int channel, int driveNode, byte[] logOnData, int timeoutMs, CancellationToken? cancellationToken) {
             return new AuthenticationDataResponse(
                 AuthenticationState.LoggedOff,
-                AuthenticationOperationErrorCode.OK,
+                AuthenticationOperationErrorCode.Ok,
                 AuthenticationUserAccessLevel.Default);
         }
 
@@ -90,7 +90,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         /// OK without sending the secret.
         /// </summary>
         public sealed override AuthenticationOperationErrorCode? SendAuthenticationSharedSecretData(int channel, int driveNode, byte[] sharedSecret) {
-            return AuthenticationOperationErrorCode.OK;
+            return AuthenticationOperationErrorCode.Ok;
         }
 
         /// <summary>

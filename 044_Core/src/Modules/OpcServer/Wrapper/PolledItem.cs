@@ -76,7 +76,7 @@ namespace Core.Modules.OpcServer.Wrapper
       {
         // An AlwaysPolled priority overrides the flag, so setting IsPolled to false has no visible
         // effect for such items until their priority changes.
-        if (Priority == ItemPollingPriority.AlwaysPolled) return true;
+        if (Priority == ItemPollingPriority.AllwaysPolled) return true;
         return isPolled;
       }
       // The stored flag is kept even when the priority masks it, so it applies again once the

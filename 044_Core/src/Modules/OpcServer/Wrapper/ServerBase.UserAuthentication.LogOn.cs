@@ -86,7 +86,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     if (logOnDataCancellationToken != null && logOnDataCancellationToken.Value.IsCancellationRequested)
                     {
                         this.Logger.Debug("Authentication data process canceled by user");
-                        if (!this.SendAuthenticationDataProcessCommand(channel, driveNode, AuthenticationDataProcessCommand.Cancel))
+                        if (!this.SendAuthenticationDataProcessCommand(channel, driveNode, AuthenticationDataProcessCommand.CancelAuthenticationDataProcess))
                             this.Logger.Warn("Unable to cancel the authentication data process");
 
                         this.authenticationDataProcessSync.Set();
@@ -94,7 +94,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     }
 
                     var pollAuthenticationDataProcessState = this.GetAuthenticationDataProcessState(channel, driveNode);
-                    if (pollAuthenticationDataProcessState == AuthenticationDataProcessState.Idle)
+                    if (pollAuthenticationDataProcessState == AuthenticationDataProcessState.NotProcessing)
                     {
                         this.authenticationDataProcessSync.Set();
                         return;

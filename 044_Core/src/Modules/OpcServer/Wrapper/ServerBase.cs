@@ -402,7 +402,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 this.logger.Warn(nameof(WriteValue) + ": Unable to write item: access denied");
                 actualValue = null;
-                return ParameterWriteResult.Fail;
+                return ParameterWriteResult.Failed;
             }
 
             // Access is checked once here; WriteValues is then called with just this one address.
@@ -415,7 +415,7 @@ namespace Core.Modules.OpcServer.Wrapper
             if (result == 0)
                 return ParameterWriteResult.Success;
 
-            return ParameterWriteResult.Fail;
+            return ParameterWriteResult.Failed;
         }
         #endregion Public Methods
 

@@ -30,6 +30,18 @@ namespace Core.Modules.OpcServer.Wrapper.OpcAddresses
 
         public int Node { get; private set; }
 
+        // Item names of the drive's user authentication registers, in the form the OPC server
+        // reads the encryption salts by ("[AUT].[AUT]." and the register's name).
+        public const string UserAuthenticationFeatureEnabled = "[AUT].[AUT].UserAuthenticationFeatureEnabled";
+        public const string UserAuthenticationFeatureVersion = "[AUT].[AUT].UserAuthenticationFeatureVersion";
+        public const string UserAuthenticationLogOnDataEncryptionMethod = "[AUT].[AUT].UserAuthenticationLogOnDataEncryptionMethod";
+        public const string UserAuthenticationOperationErrorCode = "[AUT].[AUT].UserAuthenticationOperationErrorCode";
+        public const string UserAuthenticationProcessState = "[AUT].[AUT].UserAuthenticationProcessState";
+        public const string UserAuthenticationProcessTimeout = "[AUT].[AUT].UserAuthenticationProcessTimeout";
+        public const string UserAuthenticationSharedSecretEncryptionMethod = "[AUT].[AUT].UserAuthenticationSharedSecretEncryptionMethod";
+        public const string UserAuthenticationState = "[AUT].[AUT].UserAuthenticationState";
+        public const string UserAuthenticationUserAccessLevel = "[AUT].[AUT].UserAuthenticationUserAccessLevel";
+
         public static string CreateString(int channel, int node, string itemName)
         {
             // Invariant culture keeps the digits culture-independent, e.g. channel 2, node 5, item
