@@ -5,12 +5,7 @@ using System.Management;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.Logging;
-using Core.Lib.WinAPI;
-using Core.Modules.DsPreview.ViewModels;
-using Core.Modules.OpcServer.Wrapper.Da;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
-using Core.Modules.ServosimWrapper.Wrapper;
 
 namespace Core.Modules.OpcServer.Wrapper
 {
@@ -19,10 +14,15 @@ namespace Core.Modules.OpcServer.Wrapper
 // ReSharper restore SwitchStatementMissingSomeEnumCasesNoDefault
     {
         /// <summary>
-        /// The field is readonly and no constructor is shown to assign it. If it stays null,
-        /// GetDrives and GetCachedDrives throw ArgumentNullException from ToList.
+        /// The drives given at construction; GetDrives and GetCachedDrives return copies of them.
         /// </summary>
         private readonly IEnumerable<IDeviceDrive> _drives;
+
+        public FakeOpcServer(Unity.IUnityContainer unityContainer, ICustomLogger logger, IEnumerable<IDeviceDrive> drives)
+            : base(unityContainer, logger)
+        {
+            _drives = drives;
+        }
 
         /// <summary>
         /// The value is only stored and returned. It does not limit the drive list returned here.

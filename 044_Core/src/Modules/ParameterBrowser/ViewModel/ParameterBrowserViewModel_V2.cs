@@ -18,8 +18,8 @@ using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls.Dialogs;
 using Core.Utils;
-using Microsoft.Practices.Prism.Events;
 using Microsoft.Win32;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
