@@ -1,5 +1,5 @@
 using System;
-using Core = Core.Lib.Events;
+using CoreEvents = Core.Lib.Events;
 using Raised = ExternalApi.Enums.RaisedItem;
 
 namespace ExternalApi.Events
@@ -28,7 +28,7 @@ namespace ExternalApi.Events
         /// Null converts to null. The item is cast between enums, so its underlying value is kept
         /// as is; a value with no matching public member still passes through unchanged.
         /// </summary>
-        public static explicit operator DriveItemChangedEventArgs(Core.DriveItemChangedEventArgs args) =>
+        public static explicit operator DriveItemChangedEventArgs(CoreEvents.DriveItemChangedEventArgs args) =>
             args is null ?
                 (DriveItemChangedEventArgs)null :
                 new DriveItemChangedEventArgs((Raised)args.Item);

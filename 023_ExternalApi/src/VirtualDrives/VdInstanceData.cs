@@ -1,4 +1,3 @@
-using ExternalApi.UiTelemetry;
 using System;
 
 namespace ExternalApi.VirtualDrives
@@ -65,7 +64,7 @@ namespace ExternalApi.VirtualDrives
                                                             data.Name,
                                                             data.DriveType,
                                                             data.NodeId,
-                                                            data.Status);
+                                                            (Core.Lib.VirtualDrive.VdStatus)data.Status);
 
         }
 

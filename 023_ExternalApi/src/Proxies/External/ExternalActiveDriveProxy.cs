@@ -17,6 +17,11 @@ namespace ExternalApi.Proxies.External
         /// </summary>
         private new Core.Lib.Interface.IActiveDrive Actuator;
 
+        public ExternalActiveDriveProxy(Core.Lib.Interface.IActiveDrive drive) : base(drive)
+        {
+            Actuator = drive;
+        }
+
         /// <summary>
         /// NoInlining keeps each forwarding method as its own stack frame, so it stays visible in
         /// stack traces and to method-level instrumentation.

@@ -50,12 +50,13 @@ namespace ExternalApi.Proxies.External
         }
 
         /// <summary>
-        /// The core call takes one more argument than the external one, and it is always passed as
-        /// null here, so add-ins cannot set it.
+        /// The core call takes two more arguments than the external one: the file path stands as
+        /// the source file too, and the remove callback is always passed as null here, so add-ins
+        /// cannot set it.
         /// </summary>
         public void AddItemToFileDrive(string filePath, Action<string, int, int> callback, string module, string serializedState)
         {
-            m_InternalCallback.AddItemToFileDrive(filePath, callback, null, module, serializedState);
+            m_InternalCallback.AddItemToFileDrive(filePath, filePath, callback, null, module, serializedState);
         }
 
         public void ChangeLanguage(string driveItem, string name)

@@ -24,9 +24,10 @@ namespace ExternalApi.Proxies.External
 
         /// <summary>
         /// After Dispose the source is null, so this and the other ! accessors throw instead of
-        /// reaching the released source.
+        /// reaching the released source. The core interface has no checksum: only sources that
+        /// carry one (the offline drive's) give it, others give null.
         /// </summary>
-        public byte[]? CheckSum => _internalDriveParameterSource!.CheckSum;
+        public byte[]? CheckSum => _internalDriveParameterSource!.GetType().GetProperty(nameof(CheckSum))?.GetValue(_internalDriveParameterSource) as byte[];
 
         /// <summary>
         /// Goes through the explicit operator on ExternalDrivePropertiesProxy; the inner cast

@@ -19,7 +19,7 @@ namespace ExternalApi.Proxies.External
     {
         private bool _disposed;
 
-        private Core.Lib.Interface.IDrive _internalDrive;
+        private Core.Lib.Interface.IUiDrive _internalDrive;
         private EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> connectionChanged;
         private EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> driveConnectionFailure;
         private EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> driveControlBlock;
@@ -214,7 +214,7 @@ namespace ExternalApi.Proxies.External
         /// Exposes the wrapped drive so internal code can reach it directly. It is null after
         /// Dispose.
         /// </summary>
-        public Core.Lib.Interface.IDrive InternalDrive => _internalDrive;
+        public Core.Lib.Interface.IUiDrive InternalDrive => _internalDrive;
 
         public bool IsConnected => _internalDrive.IsConnected;
 
@@ -262,7 +262,7 @@ namespace ExternalApi.Proxies.External
         /// A null drive is accepted and simply left unsubscribed. The proxy is then only usable for
         /// events, which never fire.
         /// </summary>
-        public ExternalDriveProxy(Core.Lib.Interface.IDrive drive)
+        public ExternalDriveProxy(Core.Lib.Interface.IUiDrive drive)
         {
             _internalDrive = drive;
             if (_internalDrive != null)

@@ -1,12 +1,7 @@
 using Core.Lib.Interface;
-using Core.Lib.Logging;
-using ExternalApi.Contracts.Interfaces;
 using ExternalApi.Interfaces;
-using Runtime.Contracts.Dtos;
 using System;
 using System.Collections.Generic;
-using ICommunicationMode = ExternalApi.Interfaces.ICommunicationMode;
-using ProtocolCommandSet = Core.Lib.Interface.ProtocolCommandSet;
 using IActiveDrive = ExternalApi.Interfaces.IActiveDrive;
 using IDrive = ExternalApi.Interfaces.IDrive;
 using IDriveService = ExternalApi.Interfaces.IDriveService;
@@ -94,7 +89,7 @@ namespace ExternalApi.Proxies.External
         /// Returns null, not an empty list, when the core list is null, so callers must check for
         /// both. Null entries are dropped, so the result can be shorter than the input.
         /// </summary>
-        private static List<IDrive> ConverASPDDrives(List<Core.Lib.Interface.IDrive> drives)
+        private static List<IDrive> ConverASPDDrives(List<Core.Lib.Interface.IUiDrive> drives)
         {
             if (drives == null)
             {
@@ -102,7 +97,7 @@ namespace ExternalApi.Proxies.External
             }
 
             List<IDrive> drivesList = new List<IDrive>();
-            foreach (Core.Lib.Interface.IDrive d in drives)
+            foreach (Core.Lib.Interface.IUiDrive d in drives)
             {
                 IDrive drive = ConvertASPDDrive(d);
 
@@ -115,7 +110,7 @@ namespace ExternalApi.Proxies.External
             return drivesList;
         }
 
-        private static IDrive ConvertASPDDrive(Core.Lib.Interface.IDrive drive)
+        private static IDrive ConvertASPDDrive(Core.Lib.Interface.IUiDrive drive)
         {
             if (drive == null)
             {

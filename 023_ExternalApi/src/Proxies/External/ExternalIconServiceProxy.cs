@@ -27,13 +27,13 @@ namespace ExternalApi.Proxies.External
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetIconToActiveDrive(IDrive drive)
         {
-            return m_iconService.GetIconToActiveDrive(ToInternalDrive(drive));
+            return m_iconService.GetIconToActiveDrive(ToInternalDrive(drive), null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetIconToDrive(IDrive drive)
         {
-            return m_iconService.GetIconToDrive(ToInternalDrive(drive));
+            return m_iconService.GetIconToDrive(ToInternalDrive(drive), null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -59,7 +59,7 @@ namespace ExternalApi.Proxies.External
         /// null, becomes a null host drive, which is passed on unchanged.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Core.Lib.Interface.IDrive ToInternalDrive(object e)
+        private static Core.Lib.Interface.IUiDrive ToInternalDrive(object e)
         {
             if (!(e is ExternalDriveProxy proxyDrive))
             {

@@ -39,7 +39,7 @@ namespace ExternalApi.Proxies.External
                 // add-on's original command; inputBinding must not be null on this path.
                 inputBinding.Command = command;
             }
-            m_menuBar.Add(moduleName, fullTranslationXPath, command, inputBinding, type, commandParameter, automationId);
+            m_menuBar.Add(moduleName, fullTranslationXPath, command, inputBinding, (Core.Lib.Interface.MenubarCategory)type, commandParameter, automationId);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -56,9 +56,7 @@ namespace ExternalApi.Proxies.External
 		/// <param name="blockToolBar">Boolean value to allow blocking of the toolbar.</param>
 		public void Show(string description, System.Windows.Visibility CancelButtonVisibility, bool blockToolBar)
 		{
-			// The external contract has no fourth visibility argument, so that setting is always
-			// passed as Hidden and add-ins cannot make it visible.
-			this.innerProgressWindow.Show(description, CancelButtonVisibility, blockToolBar, System.Windows.Visibility.Hidden);
+			this.innerProgressWindow.CreateAndShowDialog(description, CancelButtonVisibility, blockToolBar);
 		}
 	}
 }

@@ -16,6 +16,12 @@ namespace ExternalApi.Proxies.Internal
 
         private bool _disposed;
 
+        public InternalModuleProxy(Unity.IUnityContainer container, ExternalApi.Models.ModuleBase module)
+            : base(container, module.ModuleName)
+        {
+            _module = module;
+        }
+
         public override string SerializedState
         {
             get { return _module.SerializedState; }

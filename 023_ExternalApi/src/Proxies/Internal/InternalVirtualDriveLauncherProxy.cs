@@ -77,7 +77,7 @@ namespace ExternalApi.Proxies.Internal
             // Each request gets its own wrapper; a null callback makes completion a no-op.
             return (result, message, status) =>
             {
-                whenRequestFinished?.Invoke(result, message, status);
+                whenRequestFinished?.Invoke(result, message, (Core.Lib.VirtualDrive.VdRequestStatus)status);
             };
         }
 
