@@ -6,7 +6,7 @@ internal class Return
     /// <summary>
     /// Static defaults shared process-wide; the private constructor prevents instances.
     /// </summary>
-    public static ReturnCode returnCode = ReturnCode.RETURN_COMPLETE;
+    public static ReturnCode returnCode = ReturnCode.NoErrors;
 
     private Return()
     {
