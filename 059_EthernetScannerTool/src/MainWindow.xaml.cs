@@ -14,12 +14,10 @@ using System.Windows.Input;
 using System.Xml;
 using COMportFinder;
 using Core.Lib;
-using Core.Lib.Controls.NumericTextBox;
 using Core.Lib.Extensions;
 using Core.Lib.IniParsing;
 using Core.Lib.Interface;
 using DA_COMMLib;
-using Drive.CommLib;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Win32;
 
@@ -1503,9 +1501,9 @@ namespace EthernetScannerTool
 
         private bool ReadIniFile()
         {
-            iniFileHandlerDacEth = new IniFileHandler(new System.IO.Abstractions.FileSystem());
-            iniFileHandlerDriveDa = new IniFileHandler(new System.IO.Abstractions.FileSystem());
-            iniFileHandlerDacEthSecure = new IniFileHandler(new System.IO.Abstractions.FileSystem());
+            iniFileHandlerDacEth = new IniFileHandler(new System.IO.Abstractions.FileSystem(), null);
+            iniFileHandlerDriveDa = new IniFileHandler(new System.IO.Abstractions.FileSystem(), null);
+            iniFileHandlerDacEthSecure = new IniFileHandler(new System.IO.Abstractions.FileSystem(), null);
             var result1 = iniFileHandlerDacEth.Load(iniPathWin);
             var result2 = iniFileHandlerDriveDa.Load(driveDaIniFilePath);
             var result3 = iniFileHandlerDacEthSecure.LoadFileWithUnicodeEncoding(dacEthSecureiniPathWin);

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Core.Lib.Extensions;
 using Core.Lib.IniParsing;
-using Core.Lib.ErrorHandling;
 using Core.Lib.Utils;
 using Core.Lib.Wpf;
 using System.Windows.Media;
@@ -401,7 +400,7 @@ namespace EthernetScannerTool
         {
             var textBoxValid = true;
             new[] { this.TextBoxesNeta, this.TextBoxesFena }
-                .ForEach(x =>
+                .ToList().ForEach(x =>
                 {
                     if (WpfTreeStructureExplorer.GetAllChildrenOfType<TextBox>(x)
                         .Any((TextBox c) => c.Background == InvalidValueBrush))
