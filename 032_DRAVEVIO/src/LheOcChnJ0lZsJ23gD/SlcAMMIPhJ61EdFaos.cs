@@ -1,7 +1,7 @@
 namespace LheOcChnJ0lZsJ23gD
 {
     /// <summary>
-    /// The visit state a <c>Vertex</c> carries while <c>Graph</c> walks it (known there as VertexStates).
+    /// Visit state of a graph vertex (Graph names it VertexStates); a new vertex starts as New.
     /// </summary>
     internal enum SlcAMMIPhJ61EdFaos
     {
