@@ -6,7 +6,7 @@ namespace btFy13pd5uf4WC4h18
 
     internal static class kgbOBx7BanbFa22Hp9
     {
-        internal static object ol99ukmDA(int id)
+        internal static string ol99ukmDA(int id)
         {
             throw new NotSupportedException("Hidden string " + id + " is not in the source tree.");
         }

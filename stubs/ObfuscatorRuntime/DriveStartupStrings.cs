@@ -1,0 +1,18 @@
+// Stands in for the protector's string lookups that the start-up wizard assemblies call
+// (DRAVEVIO.DriveStartup.Utils, DriveConnectivity.Api, DRAVEVIO.Model). The encrypted string
+// tables are not in the tree; nothing is decoded here: a lookup gives no text.
+namespace nce74YA5O3B5wAJALN
+{
+    public static class flF472PMxNnlIlZQF7
+    {
+        public static string lUWMg8C8cx(int id) => string.Empty;
+    }
+}
+
+namespace pRs5crxoe8rOMb5xe5
+{
+    public static class M3P1ND8RRYDgLEtUQs
+    {
+        public static string gK9m1S31Gi(int id) => string.Empty;
+    }
+}

@@ -1,0 +1,20 @@
+// Stands in for the protector's runtime that the obfuscated assemblies call: its string lookup
+// (kgbOBx7BanbFa22Hp9.ol99ukmDA) and its start-up hooks. Neither that code nor the encrypted
+// string table is in the tree; nothing is decoded here: a lookup gives no text.
+namespace btFy13pd5uf4WC4h18
+{
+    public static class kgbOBx7BanbFa22Hp9
+    {
+        public static string ol99ukmDA(int id) => string.Empty;
+    }
+}
+
+namespace cJxwT5Abi5ieaPFhYb
+{
+    public static class VGBw0HDkD6ecRxNgrT
+    {
+        public static void wBUDLmjzt4sG2()
+        {
+        }
+    }
+}
