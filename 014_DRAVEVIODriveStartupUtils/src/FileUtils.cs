@@ -293,7 +293,7 @@ namespace DRAVEVIO.DriveStartup.Utils
             bool result = true;
             // Only the file name is kept, so the copy always lands directly in targetDir.
             string destinationPath = this.fileSystem.Path.Combine(targetDir, this.fileSystem.Path.GetFileName(file));
-            FileInfoBase fileInfo = this.fileSystem.FileInfo.FromFileName(destinationPath);
+            FileInfoBase fileInfo = (FileInfoBase)this.fileSystem.FileInfo.FromFileName(destinationPath);
 
             // A read-only target makes File.Copy with overwrite throw, so the attribute is cleared
             // first; this happens before the try, so a failure here is thrown to the caller.

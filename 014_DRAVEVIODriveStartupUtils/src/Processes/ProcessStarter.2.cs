@@ -27,6 +27,12 @@ namespace DRAVEVIO.DriveStartup.Utils.Processes
 			err = string.Empty;
 		}
 
+		/// <summary>Initializes a new instance of the <see cref="ProcessStarter"/> class with the given start options</summary>
+		public ProcessStarter(ProcessStartArguments startArguments) : this()
+		{
+			this.BuildProcessStartInfo(startArguments);
+		}
+
 		/// <inheritdoc />
 		public event DataReceivedEventHandler ErrorDataReceived;
 

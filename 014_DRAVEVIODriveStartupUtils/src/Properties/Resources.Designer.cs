@@ -46,5 +46,17 @@ namespace DRAVEVIO.DriveStartup.Utils.Properties {
                 resourceCulture = value;
             }
         }
+
+        internal static string DriveFileValidationPublicKey {
+            get {
+                return ResourceManager.GetString("DriveFileValidationPublicKey", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidArgumentValue {
+            get {
+                return ResourceManager.GetString("InvalidArgumentValue", resourceCulture);
+            }
+        }
     }
 }

@@ -30,6 +30,13 @@ namespace DRAVEVIO.DriveStartup.Utils.Scheduling
         private bool _disposed = false;
 
         /// <summary>
+        /// Creates a new instance of <see cref="ActionScheduler"/> on the default task scheduler
+        /// </summary>
+        public ActionScheduler() : this(TaskScheduler.Default)
+        {
+        }
+
+        /// <summary>
         /// Creates a new instance of <see cref="ActionScheduler"/>
         /// </summary>
         /// <param name="scheduler">The task scheduler</param>

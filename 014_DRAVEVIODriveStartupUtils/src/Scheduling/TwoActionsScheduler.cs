@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using DRAVEVIO.DataFramework.SchedulingServices.Scheduling;
 
 namespace DRAVEVIO.DriveStartup.Utils.Scheduling
 {
