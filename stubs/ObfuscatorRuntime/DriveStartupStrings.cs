@@ -16,3 +16,8 @@ namespace pRs5crxoe8rOMb5xe5
         public static string gK9m1S31Gi(int id) => string.Empty;
     }
 }
+
+public static class NMKockuN24n6TO2MKEu
+{
+    public static string DSJXw0rxQq(int id) => string.Empty;
+}

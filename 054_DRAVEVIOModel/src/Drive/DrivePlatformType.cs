@@ -13,6 +13,11 @@ namespace DRAVEVIO.Model.Drive
         /// <summary>
         /// Refers to the drives that are not any of the above mentioned dongle types.
         /// </summary>
-        Unicos = 1
+        Unicos = 1,
+
+        /// <summary>
+        /// The drives of the classic platform.
+        /// </summary>
+        Classic = 2
     } 
 }

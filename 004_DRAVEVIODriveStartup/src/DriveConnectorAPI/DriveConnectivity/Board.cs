@@ -1,6 +1,5 @@
 namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
 {
-    using Core.Lib.Exceptions;
     using Core.Lib.Interface;
 
     public abstract class Board

@@ -5,6 +5,12 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
 
     public class ChannelNotFoundException : ConnectionException
     {
+        public ChannelNotFoundException(string channelType)
+            : base(string.Format(Translator.Translate("Channel {0} was not found."), channelType))
+        {
+            ChannelType = channelType;
+        }
+
         public virtual string ChannelType { get; private set; }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using DRAVEVIO.DriveStartup.Core.Lib.Interface;
+using Core.Lib.Interface;
 
 namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat
 {
@@ -55,15 +55,15 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat
         {
             switch(nativeDataType)
             {
-                case ParameterNativeDataType.Integer16:
+                case ParameterNativeDataType.Int16:
                     return typeof(short);
-                case ParameterNativeDataType.StringAscii:
+                case ParameterNativeDataType.UTF8:
                     return typeof(string);
-                case ParameterNativeDataType.FloatingPoint32:
+                case ParameterNativeDataType.Float:
                     return typeof(double);
-                case ParameterNativeDataType.Unsigned16:
+                case ParameterNativeDataType.UInt16:
                     return typeof(ushort);
-                case ParameterNativeDataType.Unsigned32:
+                case ParameterNativeDataType.UInt32:
                     return typeof(uint);
                 // Any native type not listed above, including ones added later, becomes int.
                 default:

@@ -74,7 +74,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat
 				this.MaxValue = double.NaN;
 			}
 
-			if (dataItem.ItemType == ItemType.ValueList)
+			if (dataItem.ItemType == ItemType.Enumerated)
 			{
 				// Only value-list items get named values. A value list without names leaves
 				// PossibleValues null rather than an empty array, and each value is kept as its

@@ -3,7 +3,6 @@
 using System;
 using System.ComponentModel;
 
-using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Internal;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Resources;
 using DRAVEVIO.DriveStartup.Utils;
 
