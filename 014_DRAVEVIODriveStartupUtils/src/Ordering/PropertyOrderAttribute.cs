@@ -1,6 +1,6 @@
 using System;
 
-namespace DRAVEVIO.DriveStartup.Utils.Ordering
+namespace DRAVEVIO.DriveStartup.Utils
 {
     /// <summary>
     /// The place of a property in an editor; <see cref="OrderingHelper"/> sorts by it.

@@ -22,7 +22,7 @@ namespace Core.Lib.Extensions
         /// <summary>
         /// Adds the items to the list, in order.
         /// </summary>
-        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        public static void AddRange<T>(this ICollection<T> list, IEnumerable<T> items)
         {
             foreach (T item in items)
             {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Xml.XPath;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using System.Resources;
 
 namespace DRAVEVIO.DriveStartup.Conditions

@@ -115,7 +115,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         /// <summary>
         /// Delegate called to refresh the component; it can be replaced at run time.
         /// </summary>
-        Action OnRefresh { get; set; }
+        System.Action OnRefresh { get; set; }
 
         List<IAction> OnValueChangeActions { get; }
         bool PageBreakAfter { get; set; }
@@ -128,7 +128,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         /// <summary>
         /// Delegate that pulls the current values from the drive into the component.
         /// </summary>
-        Action ReadValuesFromDrive { get; set; }
+        System.Action ReadValuesFromDrive { get; set; }
 
         Point? RelativeLocation { get; set; }
 

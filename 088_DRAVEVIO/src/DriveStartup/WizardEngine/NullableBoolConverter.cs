@@ -16,6 +16,10 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
 		/// </summary>
 		private static StandardValuesCollection standardValues;
 
+		public NullableBoolConverter() : base(typeof(bool?))
+		{
+		}
+
 		/// <summary>
 		/// Gets a value indicating whether the object that uses the <see cref="Type"/> object can 
 		/// accept a standard set of values 

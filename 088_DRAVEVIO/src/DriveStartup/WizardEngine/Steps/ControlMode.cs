@@ -9,6 +9,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         Read,
         ReadOnce,
         Write,
-        Static
+        Static,
+        NotSet
     }
 }

@@ -8,6 +8,12 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         New,
         Uncompleted,
         Completed,
-        Error
+        Error,
+        DoneInFuture,
+        NotVisited,
+        Active,
+        Applied,
+        RequiresInput,
+        Failed
     }
 }

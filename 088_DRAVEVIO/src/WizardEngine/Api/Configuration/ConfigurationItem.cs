@@ -34,6 +34,14 @@ namespace DRAVEVIO.WizardEngine.Api.Configuration
             Name = name;
             Value = value;
         }
+
+        /// <summary>
+        /// Object constructor with the value's unit.
+        /// </summary>
+        public ConfigurationItem(string name, string value, string unit) : this(name, value)
+        {
+            Unit = unit;
+        }
         #endregion
 
         #region Properties

@@ -16,7 +16,7 @@ namespace DRAVEVIO.WizardEngine.Api.Configuration
             Max = "",
             Unit = "",
             DefaultValue = "",
-            DriveLanguageEnum = DriveLanguageEnum.ENGLISH,
+            DriveLanguageEnum = DriveLanguageEnum.English,
         };
 
         public virtual string Address { get; set; }

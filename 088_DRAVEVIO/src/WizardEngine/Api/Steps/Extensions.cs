@@ -12,7 +12,6 @@ using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Core.Lib.EventArgs;
 
 using System.Linq;
 using System.Windows.Forms;

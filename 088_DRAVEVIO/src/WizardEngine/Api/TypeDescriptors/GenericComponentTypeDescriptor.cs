@@ -16,6 +16,12 @@ namespace DRAVEVIO.WizardEngine.Api.TypeDescriptors
         private readonly DriveStartup.WizardEngine.IComponentConfig 
             _componentObject;
 
+        public GenericComponentTypeDescriptor(ICustomTypeDescriptor parent, DriveStartup.WizardEngine.IComponentConfig componentObject)
+            : base(parent)
+        {
+            _componentObject = componentObject;
+        }
+
         /// <inheritdoc />
         public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {

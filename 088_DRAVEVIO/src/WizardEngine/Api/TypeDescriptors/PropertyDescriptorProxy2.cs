@@ -6,6 +6,11 @@ namespace DRAVEVIO.WizardEngine.Api.TypeDescriptors
     /// </summary>
     public class PropertyDescriptorProxy2 : PropertyDescriptorProxy
     {
+        public PropertyDescriptorProxy2(string name, System.ComponentModel.PropertyDescriptor targetDescr, object target)
+            : base(name, targetDescr, target)
+        {
+        }
+
         public override object GetValue(object component)
         {
             return m_targetDescr.GetValue(component);
