@@ -11,7 +11,7 @@ namespace DRAVEVIO.DriveStartup
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
     using DRAVEVIO.WizardEngine.Api.Configuration;
     using DRAVEVIO.WizardEngine.Api.Steps;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
 
     /// <inheritdoc/>
     public class StepAppliedEventHandler : IStepEventHandler<StepAppliedEventArgs>, IDisposable
@@ -72,7 +72,7 @@ namespace DRAVEVIO.DriveStartup
                 channelName = NotAvailable;
             }
 
-            ParameterAddressMapping mapping = items.GetMapping();
+            ParameterAddressMapping mapping = ConfigurationHelper.GetMapping(items);
 
             string fileFullName = null;
 

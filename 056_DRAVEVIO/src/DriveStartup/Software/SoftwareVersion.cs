@@ -2,7 +2,7 @@ namespace DRAVEVIO.DriveStartup.Software
 {
     using System;
     using System.Text.RegularExpressions;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
 
     /// <summary>
     /// Helper class to manage software related information

@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Api.Packaging
         /// Null without a COMMISSIONING entry; a second COMMISSIONING entry makes SingleOrDefault
         /// throw.
         /// </summary>
-        public override ConfigurationFile StepsDefinition => ApplicationConfiguration.StepsDefinitions.SingleOrDefault(sd => sd.Mode == DriveStartupMode.COMMISSIONING);
+        public override ConfigurationFile StepsDefinition => ApplicationConfiguration.StepsDefinitions.SingleOrDefault(sd => sd.Mode == DriveStartupMode.Commissioning);
         public override DRAVEVIO.WizardEngine.Api.Packaging.IPackage Clone()
         {
             // Copies through the base copy constructor so the clone keeps the commissioning steps

@@ -10,6 +10,10 @@ namespace DRAVEVIO.WizardEngine.Api.Configuration
     {
         None = 0x00000000,
         VerifyValues = 0x00000001,
-        OnlyWritable = 0x00000002
+        OnlyWritable = 0x00000002,
+        OnlySpecifiedParameters = 0x00000004,
+        UploadAndVerify = 0x00000008,
+        PowerUp = 0x00000010,
+        Recipe = 0x00000020
     }
 }

@@ -23,7 +23,7 @@ namespace DRAVEVIO.DriveStartup.Core.Api.Packaging
         /// SingleOrDefault gives null when no FACTORY entry exists and throws when more than one
         /// does.
         /// </summary>
-        public override ConfigurationFile StepsDefinition => ApplicationConfiguration.StepsDefinitions.SingleOrDefault(sd => sd.Mode == DriveStartupMode.FACTORY);
+        public override ConfigurationFile StepsDefinition => ApplicationConfiguration.StepsDefinitions.SingleOrDefault(sd => sd.Mode == DriveStartupMode.Production);
         public override DRAVEVIO.WizardEngine.Api.Packaging.IPackage Clone()
         {
             return new ProductionModePackage(this);

@@ -9,7 +9,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Api.Parameters
         {
             // Same two-entry description|pattern layout as the parameter table selector; only the
             // first pattern differs.
-            this.Dialog.Filter = Strings.ParameterFileFilterDescription + "|" + Strings.DriveComposerFilterPattern +
+            this.FileDialog.Filter = Strings.ParameterFileFilterDescription + "|" + Strings.DriveComposerFilterPattern +
                                  "|" + Strings.AllFilesFilterDescription + "|" + Strings.AllFilesFilterPattern;
         }
     }

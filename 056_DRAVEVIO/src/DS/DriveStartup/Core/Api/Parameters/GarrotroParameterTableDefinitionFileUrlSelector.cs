@@ -9,7 +9,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Api.Parameters
         {
             // The filter string alternates description and pattern separated by "|", so these four
             // parts make two entries, the parameter table entry first.
-            this.Dialog.Filter = Strings.ParameterFileFilterDescription + "|" + Strings.GarrotroParameterTableFilterPattern +
+            this.FileDialog.Filter = Strings.ParameterFileFilterDescription + "|" + Strings.GarrotroParameterTableFilterPattern +
                                  "|" + Strings.AllFilesFilterDescription + "|" + Strings.AllFilesFilterPattern;
         }
     }

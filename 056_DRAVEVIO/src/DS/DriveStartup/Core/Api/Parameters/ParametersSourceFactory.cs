@@ -3,7 +3,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Api.Parameters
     using System;
     using System.Collections.Generic;
     using DRAVEVIO.DriveStartup.Parameters;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
 
     public class ParametersSourceFactory : IParametersSourceFactory, IDisposable
     {
