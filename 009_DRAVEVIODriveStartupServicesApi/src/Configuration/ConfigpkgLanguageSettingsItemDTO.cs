@@ -47,7 +47,7 @@ namespace DRAVEVIO.DriveStartup.Services.Api.Configuration
                 languageId = value;
                 // The code wins over the enum only when no enum is set yet, so an explicit enum is
                 // never overwritten by the language code.
-                if (ConfigpkgLanguageEnum == ConfigpkgLanguageEnum.NONE)
+                if (ConfigpkgLanguageEnum == ConfigpkgLanguageEnum.NotSelected)
                 {
                     ConfigpkgLanguageEnum = ConfigpkgLanguageMapper.ToEnum(languageId);
                 }

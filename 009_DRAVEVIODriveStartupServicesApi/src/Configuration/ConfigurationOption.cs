@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using System.ComponentModel;
-using DRAVEVIO.DriveStartup.Services.Api.ServicesDataContracts.Configuration;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
-using DRAVEVIO.DriveStartup.Resources;
 using DRAVEVIO.DriveStartup.Utils;
 
 namespace DRAVEVIO.DriveStartup.Services.Api.Configuration

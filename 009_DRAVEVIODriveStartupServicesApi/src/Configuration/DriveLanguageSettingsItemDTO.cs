@@ -46,7 +46,7 @@ namespace DRAVEVIO.DriveStartup.Services.Api.Configuration
                 languageId = value;
                 // LanguageId only fills the enum while it is NONE, so a set enum stays
                 // authoritative.
-                if (DriveLanguageEnum == DriveLanguageEnum.NONE)
+                if (DriveLanguageEnum == DriveLanguageEnum.NotSelected)
                 {
                     DriveLanguageEnum = DriveLanguageMapper.ToEnum(languageId);
                 }

@@ -4,11 +4,9 @@ using System.Linq;
 
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
-using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.Services.Api.Events;
 using DRAVEVIO.DriveStartup.Utils;
-using DRAVEVIO.DriveStartup.Utils.Enums;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;

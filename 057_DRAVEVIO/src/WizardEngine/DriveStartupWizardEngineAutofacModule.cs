@@ -1,5 +1,4 @@
 using DRAVEVIO.DataStructures;
-using DRAVEVIO.DriveStartup.Services.Api.Package;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.Model;
@@ -9,7 +8,7 @@ using DRAVEVIO.WizardEngine.Steps.XmlParsing;
 using Autofac;
 using Autofac.Builder;
 using Autofac.Core;
-using static DRAVEVIO.DriveStartup.WizardEngine.RecentlyUsedService;
+using DRAVEVIO.DriveStartup.WizardEngine.RecentlyUsedService;
 
 namespace DRAVEVIO.WizardEngine
 {

@@ -2,7 +2,6 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using DRAVEVIO.DriveStartup.WizardEngine.Events;
-using DRAVEVIO.DriveStartup.WizardEngine.Languages;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.Model.Configuration;

@@ -7,7 +7,6 @@ using DRAVEVIO.DriveStartup.Core.Api.Parameters;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.DriveStartup.WizardEngine.Api.Step;
 using DRAVEVIO.Model;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.Packaging;

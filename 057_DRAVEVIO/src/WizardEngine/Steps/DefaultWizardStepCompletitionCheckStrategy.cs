@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.DriveStartup.Extensions;
-using DRAVEVIO.DriveStartup.Services.Api.Package;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Steps;

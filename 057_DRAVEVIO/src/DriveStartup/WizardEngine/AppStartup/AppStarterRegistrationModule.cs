@@ -1,9 +1,6 @@
 using Autofac;
 
-using DRAVEVIO.DriveStartup.WizardEngine.Core;
 using DRAVEVIO.DriveStartup.Utils;
-using DRAVEVIO.DriveStartup.CommonUtils;
-using DRAVEVIO.DriveStartup.CommonUtils.Commands;
 
 namespace DRAVEVIO.DriveStartup.WizardEngine.AppStartup
 {

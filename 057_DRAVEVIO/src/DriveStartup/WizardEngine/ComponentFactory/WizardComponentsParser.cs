@@ -1,5 +1,4 @@
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
-using DRAVEVIO.DriveStartup.WizardEngine.Api.ComponentFactory;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.WizardEngine.Api.ComponentFactory;

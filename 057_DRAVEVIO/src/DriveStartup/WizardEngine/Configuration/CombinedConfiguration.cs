@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.DataStructures;
-using DRAVEVIO.DriveStartup.Services.Api.Model;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 
 namespace DRAVEVIO.DriveStartup.WizardEngine.Configuration
