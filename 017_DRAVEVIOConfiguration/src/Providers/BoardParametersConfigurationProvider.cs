@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using DRAVEVIO.Configuration.Sections;
 using DRAVEVIO.Configuration.Sections.BoardParams;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.DriveConnectivity;
