@@ -11,6 +11,11 @@ namespace DRAVEVIO.DriveStartup.Versioning
 
         private string version;
 
+        public DriveSoftwareVersion(string version)
+        {
+            this.version = version;
+        }
+
         public override int CompareTo(Version other)
         {
             // Any version sorts after null, matching the usual CompareTo convention.

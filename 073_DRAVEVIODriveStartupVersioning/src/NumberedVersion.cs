@@ -21,6 +21,19 @@ namespace DRAVEVIO.DriveStartup.Versioning
         /// <summary>
         /// A negative part stands for a "*" wildcard.
         /// </summary>
+        /// <summary>
+        /// "4.5.*" gives 4, 5, -1, 0: a wildcard part is -1, missing parts are 0.
+        /// </summary>
+        public NumberedVersion(string version)
+        {
+            m_VersionPrefix = new int[MaxLength];
+            string[] parts = version.Trim().Split('.');
+            for (var i = 0; i < MaxLength && i < parts.Length; i++)
+            {
+                m_VersionPrefix[i] = parts[i] == "*" ? -1 : int.Parse(parts[i]);
+            }
+        }
+
         public int this[int index] => m_VersionPrefix[index];
 
         public int Length => m_VersionPrefix.Length;

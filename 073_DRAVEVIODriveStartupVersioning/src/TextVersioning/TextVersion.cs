@@ -2,10 +2,21 @@ namespace TextVersioning
 {
     using DRAVEVIO.DriveStartup.Versioning;
     using System;
+    using Version = DRAVEVIO.DriveStartup.Versioning.Version;
 
     internal class TextVersion : Version
     {
+        /// <summary>
+        /// Any text: tried after the numbered and drive software patterns.
+        /// </summary>
+        public const string Pattern = ".+";
+
         private object version;
+
+        public TextVersion(string version)
+        {
+            this.version = version;
+        }
 
         /// <summary>
         /// Only another TextVersion can be compared; a null argument sorts first.
