@@ -1,4 +1,5 @@
 using DRAVEVIO.DataStructures;
+using DRAVEVIO.DriveStartup.Services.Api.Package;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.Model;
@@ -36,9 +37,9 @@ namespace DRAVEVIO.WizardEngine
                 .WithParameter(
                     new ResolvedParameter(
                         (p, c) => p.Name == "validator",
-                        (p, c) => c.ResolveKeyed<IDataBindingValidator>(BindingValidatorMode.SinglePackage)))
-                .Keyed<IWizardStepCompletitionCheckStrategy>(Package.PackageMultiplicity.NoPackage)
-                .Keyed<IWizardStepCompletitionCheckStrategy>(Package.PackageMultiplicity.SinglePackage)
+                        (p, c) => c.ResolveKeyed<IDataBindingValidator>(BindingValidatorMode.Drive)))
+                .Keyed<IWizardStepCompletitionCheckStrategy>(DRAVEVIO.Model.Package.PackageMultiplicity.SingleDrive)
+                .Keyed<IWizardStepCompletitionCheckStrategy>(DRAVEVIO.Model.Package.PackageMultiplicity.SingleDrive)
                 .SingleInstance();
         }
     }

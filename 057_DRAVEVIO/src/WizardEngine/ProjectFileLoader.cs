@@ -135,7 +135,7 @@ namespace DRAVEVIO.WizardEngine
             string oldProjectXmlFile = fileSystem.Path.Combine(sandboxProjectFile.Directory.FullName, projectFileName);
 
             var destination = fileSystem.DirectoryInfo.FromDirectoryName(oldProjectXmlFile);
-            return destination;
+            return (DirectoryInfoBase)destination;
         }
 
         #region IDisposable Support

@@ -17,6 +17,7 @@ using Core.Lib.Extensions;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Collections.Generic;
+using DRAVEVIO.Model.Project;
 using System.Globalization;
 using System.IO;
 using System.IO.Abstractions;
@@ -412,7 +413,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
 
             // The project name is taken from the name configuration item, falling back to the
             // unnamed constant when the item is absent.
-            ConfigurationItem configurationItem = Configuration.FirstOrDefault(ci => ci.Name == ConfigurationItems.Name);
+            ConfigurationItem configurationItem = Configuration.FirstOrDefault(ci => ci.Name == ConfigurationItems.ProjectName);
 
             CurrentProject.Name = configurationItem != null ? configurationItem.Value : Constants.Unnamed;
             proj.FormatVersion = ProjectManager.CurrentFormatVersion;
@@ -449,10 +450,10 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         {
             foreach (var element in ConfigurationManager.GetAll())
             {
-                element.Set(ConfigurationItems.Name, name);
+                element.Set(ConfigurationItems.ProjectName, name);
                 // The name is set on every configuration and its owner cleared, so the name is not
                 // tied to any step.
-                element[ConfigurationItems.Name].Owner = null;
+                element[ConfigurationItems.ProjectName].Owner = null;
             }
 
             CurrentProject.Name = name;
@@ -688,22 +689,22 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
             // the container's own values in place.
             if (HasListItems(pi.CommonBoardStructure.ProductCabinetList))
             {
-                cbsContainer.ProductCabinetList = pi.CommonBoardStructure.ProductCabinetList.Clone();
+                cbsContainer.ProductCabinetList = (SelectionList)pi.CommonBoardStructure.ProductCabinetList.Clone();
             }
 
             if (HasListItems(pi.CommonBoardStructure.BoardCabinetConfigList))
             {
-                cbsContainer.BoardCabinetConfigList = pi.CommonBoardStructure.BoardCabinetConfigList.Clone();
+                cbsContainer.BoardCabinetConfigList = (SelectionList)pi.CommonBoardStructure.BoardCabinetConfigList.Clone();
             }
 
             if (pi.CommonBoardStructure.VersionLists != null && pi.CommonBoardStructure.VersionLists.Count > 0)
             {
-                cbsContainer.VersionLists.AddRange(pi.CommonBoardStructure.VersionLists.Select(item => item.Clone()));
+                cbsContainer.VersionLists.AddRange(pi.CommonBoardStructure.VersionLists.Select(item => (CbsVersionList)item.Clone()));
             }
 
             if (HasBoardSettingItems(pi.CommonBoardStructure.BoardSettings))
             {
-                cbsContainer.BoardSettings = pi.CommonBoardStructure.BoardSettings.Clone();
+                cbsContainer.BoardSettings = (CbsBoardSettings)pi.CommonBoardStructure.BoardSettings.Clone();
             }
 
             ISelectionListContainer slContainer = SelectionListManager.Get(pid);
@@ -712,12 +713,12 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
             // containers do not share instances.
             if (HasListItems(pi.CommonBoardStructure.ProductCabinetList))
             {
-                slContainer.Add(cbsContainer.ProductCabinetList.Clone());
+                slContainer.Add((SelectionList)cbsContainer.ProductCabinetList.Clone());
             }
 
             if (HasListItems(pi.CommonBoardStructure.BoardCabinetConfigList))
             {
-                slContainer.Add(cbsContainer.BoardCabinetConfigList.Clone());
+                slContainer.Add((SelectionList)cbsContainer.BoardCabinetConfigList.Clone());
             }
         }
 
@@ -734,7 +735,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
 
             foreach (var list in pi.Lists)
             {
-                slContainer.Add(list.Clone());
+                slContainer.Add((SelectionList)list.Clone());
             }
         }
 
@@ -765,10 +766,10 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
                 Unit = configurationItemInfo.Unit,
                 Downloaded = configurationItemInfo.Downloaded,
                 ValueMeaning = configurationItemInfo.ValueMeaning,
-                Status = configurationItemInfo.Downloaded ? ConfigurationItemStatus.Download : ConfigurationItemStatus.Set
+                Status = configurationItemInfo.Downloaded ? ConfigurationItemStatus.Downloaded : ConfigurationItemStatus.NotDownloaded
             };
 
-            if (configurationItemInfo.ValueType != ConfigurationItemValueType.Text.ToString())
+            if (configurationItemInfo.ValueType != ConfigurationItemValueType.Default.ToString())
             {
                 // An unrecognised type name yields the enum's default value through FirstOrDefault
                 // rather than an error.
@@ -934,7 +935,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
 
         private void UpdateProjectName(ProjectInfo projectInfo)
         {
-            ConfigurationItem nameItem = this.Configuration?.FirstOrDefault(ci => ci.Name == ConfigurationItems.Name);
+            ConfigurationItem nameItem = this.Configuration?.FirstOrDefault(ci => ci.Name == ConfigurationItems.ProjectName);
 
             string configuredName = nameItem?.Value;
             string fileName = FileSystem.Path.GetFileNameWithoutExtension(projectInfo?.Location ?? string.Empty);

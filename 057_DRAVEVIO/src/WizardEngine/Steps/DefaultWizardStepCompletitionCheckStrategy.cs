@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.DriveStartup.Extensions;
+using DRAVEVIO.DriveStartup.Services.Api.Package;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Steps;
@@ -45,13 +46,13 @@ namespace DRAVEVIO.WizardEngine.Steps
       var apply = GetValidConfigurationItems(stepConfigItems);
 
       // One failed item among the kept items fails the whole step.
-      if (apply.Any(x => x.Status == ConfigurationItemStatus.Failed))
+      if (apply.Any(x => x.Status == ConfigurationItemStatus.Error))
       {
         return WizardStepState.Failed;
       }
 
       // If no item passes the filter, All is true on the empty set, so the step counts as Applied.
-      return apply.All(x => x.Status == ConfigurationItemStatus.Applied) ? WizardStepState.Applied : WizardStepState.RequiresInput;
+      return apply.All(x => x.Status == ConfigurationItemStatus.Downloaded) ? WizardStepState.Applied : WizardStepState.RequiresInput;
     }
 
     private IEnumerable<ConfigurationItem> GetValidConfigurationItems(ICollection<ConfigurationItem> c)

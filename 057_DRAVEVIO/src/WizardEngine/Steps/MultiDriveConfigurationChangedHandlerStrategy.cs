@@ -13,7 +13,7 @@ namespace DRAVEVIO.WizardEngine.Steps
       // component bound to the changed item and does not own it.
       if (!step.IsDisplayed && step.Visible &&
         step.State == WizardStepState.Applied &&
-        step.ConfigurableComponents.Any(c => c.Mode == ControlMode.ReadWrite && c.DataBinding == e.Item.Name) &&
+        step.ConfigurableComponents.Any(c => c.Mode == ControlMode.Write && c.DataBinding == e.Item.Name) &&
         e.Item.Owner != step)
       {
         var message = string.Format(Translator.Translate("DriveConfigurationChanged"), e.Item.Name, step.TranslatedDisplayName);

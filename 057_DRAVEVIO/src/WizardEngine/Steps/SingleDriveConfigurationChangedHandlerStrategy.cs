@@ -27,7 +27,7 @@ namespace DRAVEVIO.WizardEngine.Steps
                     {
                         // Only read-only components bound by name to the changed item are
                         // affected.
-                        if (step.ConfigurableComponents.Any(c => c.Mode == ControlMode.readOnly && (string)c.DataBinding == (string)e.Item.Name))
+                        if (step.ConfigurableComponents.Any(c => c.Mode == ControlMode.Read && (string)c.DataBinding == (string)e.Item.Name))
                         {
                             // Changes made by this step itself need no notice.
                             if (e.Item.Owner != step)

@@ -56,6 +56,12 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
     {
         readonly string _originalName;
 
+        public UnsupportedProject(string fileName)
+        {
+            _originalName = fileName;
+            FileName = fileName;
+        }
+
         public virtual string FileName { get; private set; }
 
     }

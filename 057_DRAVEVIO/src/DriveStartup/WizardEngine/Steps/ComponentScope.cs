@@ -27,6 +27,13 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         /// </summary>
         private readonly IDSLoggerManager logger;
 
+        public ComponentScope(IDSLoggerManager logger)
+        {
+            this.logger = logger;
+            components = new List<T>();
+            mapping = new Dictionary<string, T>();
+        }
+
         /// <summary>
         /// Clears scope content.
         /// </summary>

@@ -28,6 +28,15 @@ namespace DRAVEVIO.WizardEngine.Steps.XmlParsing
 		private readonly IXmlLoadingStrategy _xmlLoadingStrategy;
 		private ICollection<IWizardStep> _steps;
 
+		public WizardStepsLoader(IComponentFactory componentFactory, IWizardComponentConfiguratorProvider configuratorProvider, ILifetimeScope lifetimeScope, IXmlLoadingStrategy xmlLoadingStrategy, IDSLoggerManager loggerManager)
+			: base(loggerManager)
+		{
+			_componentFactory = componentFactory;
+			_configuratorProvider = configuratorProvider;
+			_lifetimeScope = lifetimeScope;
+			_xmlLoadingStrategy = xmlLoadingStrategy;
+		}
+
 		/// <summary>
 		/// These counters are not reset between loads, so they add up across calls.
 		/// </summary>

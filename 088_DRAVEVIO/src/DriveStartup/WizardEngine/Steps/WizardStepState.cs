@@ -14,6 +14,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         Active,
         Applied,
         RequiresInput,
-        Failed
+        Failed,
+        None
     }
 }

@@ -14,6 +14,8 @@ namespace DRAVEVIO.WizardEngine.Api.Configuration
         OnlySpecifiedParameters = 0x00000004,
         UploadAndVerify = 0x00000008,
         PowerUp = 0x00000010,
-        Recipe = 0x00000020
+        Recipe = 0x00000020,
+        DownloadChangedParameters = 0x00000040,
+        DownloadSkippedParameters = 0x00000080
     }
 }

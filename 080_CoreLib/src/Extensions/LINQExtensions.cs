@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Core.Lib.Extensions
+{
+    /// <summary>
+    /// Sequence and dictionary helpers that the suite calls through <c>using Core.Lib.Extensions</c>.
+    /// </summary>
+    public static class LINQExtensions
+    {
+        /// <summary>
+        /// Runs the action on each item, in order.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (T item in source)
+            {
+                action(item);
+            }
+        }
+
+        /// <summary>
+        /// Adds the items to the collection, in order.
+        /// </summary>
+        public static void AddRange<T>(this ICollection<T> list, IEnumerable<T> items)
+        {
+            foreach (T item in items)
+            {
+                list.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Whether the sequence holds any item (a null sequence holds none).
+        /// </summary>
+        public static bool IsNotEmpty<T>(this IEnumerable<T> source)
+        {
+            return source != null && source.Any();
+        }
+
+        /// <summary>
+        /// The value stored under the key, or the type's default when there is none.
+        /// </summary>
+        public static TValue GetValueSafe<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return key != null && dictionary.TryGetValue(key, out TValue value) ? value : default(TValue);
+        }
+
+        /// <summary>
+        /// Every item of a tree, each followed by its own descendants (depth first).
+        /// </summary>
+        public static IEnumerable<T> Descendants<T>(this IEnumerable<T> source, Func<T, IEnumerable<T>> children)
+        {
+            foreach (T item in source)
+            {
+                yield return item;
+                IEnumerable<T> below = children(item);
+                if (below == null)
+                {
+                    continue;
+                }
+
+                foreach (T descendant in below.Descendants(children))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Compares items by one key of theirs.
+        /// </summary>
+        public class KeyComparer<T, TKey> : IEqualityComparer<T>
+        {
+            private readonly Func<T, TKey> keySelector;
+
+            public KeyComparer(Func<T, TKey> keySelector)
+            {
+                this.keySelector = keySelector;
+            }
+
+            public bool Equals(T x, T y)
+            {
+                return EqualityComparer<TKey>.Default.Equals(keySelector(x), keySelector(y));
+            }
+
+            public int GetHashCode(T obj)
+            {
+                TKey key = keySelector(obj);
+                return key == null ? 0 : key.GetHashCode();
+            }
+        }
+    }
+}
