@@ -37,6 +37,10 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices.CommonFieldReport
         {
         }
 
+        public CfrWebserviceResponse(Exception error, WebServiceStatusCode statusCode) : this(error, statusCode, null, null)
+        {
+        }
+
         public Exception Error { get; set; }
 
         public bool IsError => Error != null;
