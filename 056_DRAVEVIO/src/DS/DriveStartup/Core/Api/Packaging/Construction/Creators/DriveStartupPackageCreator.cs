@@ -10,6 +10,12 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Construction.Creators
 		private readonly IFileSystem _fileSystem;
 		private readonly IXmlIoManager _xmlIoManager;
 
+		protected DriveStartupPackageCreator(IFileSystem fileSystem, IXmlIoManager xmlIoManager)
+		{
+			_fileSystem = fileSystem;
+			_xmlIoManager = xmlIoManager;
+		}
+
 		public override DriveStartupPackage BuildPackage(string packageFilePath)
 		{
 			// Order matters: the package gets its path and content before the two hooks run, and
