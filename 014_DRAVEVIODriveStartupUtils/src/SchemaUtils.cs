@@ -37,9 +37,12 @@ namespace DRAVEVIO.DriveStartup.Utils
             }
         }
 
+        /// <summary>
+        /// Errors fail the file; warnings (elements the schema leaves open) do not.
+        /// </summary>
         public void ValidateAgainstSchemaString(Stream fileToValidation, string schema)
         {
-            Read(XmlReader.Create(fileToValidation, CreateSettings(LoadSchema(schema), true)));
+            Read(XmlReader.Create(fileToValidation, CreateSettings(LoadSchema(schema), false)));
         }
 
         /// <summary>
