@@ -26,6 +26,11 @@ namespace DRAVEVIO.Model
         /// Common Field Report
         /// </summary>
         [XmlEnum("Commissioning", Name="CommonFieldReport")]
-        CommonFieldReport = 3
+        CommonFieldReport = 3,
+
+        /// <summary>
+        /// Packages of the previous generation of the start-up wizard; they are no longer loaded.
+        /// </summary>
+        DS2 = 4
     }
 }

@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.Core.Api.Parameters;
 using DRAVEVIO.DriveStartup.ResourcesLib;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
@@ -43,7 +42,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
       {
         // Cancellation is checked before this switch, so a canceled result never reaches the
         // success, warning or error handling, whatever its Error value is.
-        case WizardEngine.Api.Configuration.DownloadError.None:
+        case WizardEngine.Api.Configuration.DownloadError.No:
           HandleSuccess(result, configItem, parameterDescription, userFriendlyAddress);
           break;
         case WizardEngine.Api.Configuration.DownloadError.WrongWriteAccessType:
@@ -73,7 +72,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
       // to None rather than Failed, so it is neither passed nor rejected.
       _messageLogger.AddWarning(msg, configItem.Owner);
       configItem.Downloaded = false;
-      configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.None;
+      configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.NotDownloaded;
     }
 
     private void HandleSuccess(ParameterDownloadResult result, WizardEngine.Api.Configuration.ConfigurationItem configItem,
@@ -82,7 +81,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
       string msg = string.Format(Translator.Translate(Resources.Strings.ConfigurationDownloaderSucceeded), GetDescription(configItem), userFriendlyAddress, parameterDescription);
       _messageLogger.AddInformation(msg, configItem.Owner);
       configItem.Downloaded = true;
-      configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Passed;
+      configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Downloaded;
     }
 
     private void HandleWarning(ParameterDownloadResult result, WizardEngine.Api.Configuration.ConfigurationItem configItem,
@@ -92,7 +91,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
       // localized template, and the item still counts as downloaded and passed.
       _messageLogger.AddWarning(result.ErrorMessage, configItem.Owner);
       configItem.Downloaded = true;
-      configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Passed;
+      configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Downloaded;
     }
 
     private void HandleError(ParameterDownloadResult result, WizardEngine.Api.Configuration.ConfigurationItem configItem,
@@ -102,7 +101,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
       // SuppressedErrorTypes is tested as a flag mask, so an error counts as suppressed when any
       // of its bits are set in the mask. The item is then kept as passed with a warning instead of
       // failing.
-      bool isSuppressed = (_configurationDownloader.SuppressedErrorTypes & result.Error) != WizardEngine.Api.Configuration.DownloadError.None;
+      bool isSuppressed = (_configurationDownloader.SuppressedErrorTypes & result.Error) != WizardEngine.Api.Configuration.DownloadError.No;
       if (isSuppressed)
       {
         if (result.Error == WizardEngine.Api.Configuration.DownloadError.OutOfRange && result.ActualValue != null)
@@ -118,14 +117,14 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
         }
         _messageLogger.AddWarning(msg, configItem.Owner);
         configItem.Downloaded = true;
-        configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Passed;
+        configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Downloaded;
       }
       else
       {
         msg = string.Format(Translator.Translate(Resources.Strings.ConfigurationDownloaderRejected), GetDescription(configItem), userFriendlyAddress, parameterDescription) + result.ErrorMessage;
         _messageLogger.AddError(msg, configItem.Owner);
         configItem.Downloaded = false;
-        configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Failed;
+        configItem.Status = WizardEngine.Api.Configuration.ConfigurationItemStatus.Error;
       }
     }
 

@@ -204,7 +204,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
 
             // A parameter bound to several components counts as writable when at least one of them
             // is in Faceplate mode.
-            return components.Any(component => component.Mode == CMR.Faceplate);
+            return components.Any(component => component.Mode == CMR.Write);
         }
 
         private void ProcessResult(FR result, IParametersDescriptionProvider descrProvider)

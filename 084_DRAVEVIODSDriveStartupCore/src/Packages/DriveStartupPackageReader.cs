@@ -8,6 +8,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages
     using global::DRAVEVIO.Model.Packages;
     using global::DRAVEVIO.WizardEngine.Api.Packaging;
     using System;
+    using System.Linq;
 
     /// <summary>
     /// Represents a Driver Startup Package reader.
@@ -48,6 +49,13 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages
         /// <param name="installedPackage">The installed package to be read.</param>
         /// <returns>The driver startup package.</returns>
         /// <exception cref="Exception">An error has occurred while reading the package.</exception>
+        [Obsolete]
+        public DriveStartupPackage Read(string fileName)
+        {
+            // The first package of the file; a multi-package file gives its first one.
+            return (DriveStartupPackage)TryRead(fileName)?.FirstOrDefault();
+        }
+
         public DriveStartupPackage Read(InstalledPackage installedPackage)
         {
             // The strategy is picked by the installed package itself, so Path and Mode must match

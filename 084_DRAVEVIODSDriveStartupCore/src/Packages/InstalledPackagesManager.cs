@@ -5,6 +5,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages
     using System;
     using System.Collections.Generic;
     using global::DRAVEVIO.Model.Packages;
+    using global::DRAVEVIO.WizardEngine.Api.Packaging;
      
     /// <summary>
     /// Represents the installed packages manager that handles all the packages installed.

@@ -119,7 +119,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Parameters
 
         private IDriveLanguage GetDefaultDriveLanguage()
         {
-            return new DriveLanguage(DriveLanguageEnum.EN_US, true);
+            return new DriveLanguage(DriveLanguageEnum.English, true);
         }
 
         /// <summary>

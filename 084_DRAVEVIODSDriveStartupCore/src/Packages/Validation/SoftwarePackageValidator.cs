@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.IO.Abstractions;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.ResourcesLib.Properties;
@@ -16,6 +17,12 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Validation
 	public class SoftwarePackageValidator : DefaultPackageValidator
 	{
 		private readonly ISoftwareInfoProvider m_softwareInfoProvider;
+
+		public SoftwarePackageValidator(IVersioningService versioningService, IFileSystem fileSystem, ISoftwareInfoProvider softwareInfoProvider)
+			: base(versioningService, fileSystem)
+		{
+			m_softwareInfoProvider = softwareInfoProvider;
+		}
 
 		/// <summary>
 		/// Validates a package.

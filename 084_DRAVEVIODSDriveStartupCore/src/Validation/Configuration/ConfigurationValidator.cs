@@ -28,11 +28,11 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Configuration
                     var dongle = GetDongleVersion(c);
                     if (IsDifferentFirmware(newfirmware, dongle, channels))
                     {
-                        return ConfigurationValidatorResult.DifferentFirmware;
+                        return ConfigurationValidatorResult.WrongSw;
                     }
                 }
             }
-            return ConfigurationValidatorResult.Success;
+            return ConfigurationValidatorResult.Ok;
         }
 
         private bool IsDifferentFirmware(string newfirmware, string dongle, IEnumerable<IChannelInfo> channels)

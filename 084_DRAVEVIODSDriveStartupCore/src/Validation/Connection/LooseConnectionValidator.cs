@@ -13,7 +13,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
             // An empty channel list fails before any package is looked at.
             if (channels.Count() == 0)
             {
-                return ConnectionValidationResult.NotConnected;
+                return ConnectionValidationResult.WrongNumberOfBoards;
             }
 
 
@@ -25,11 +25,11 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
                 // Empty channels and any channel when no package carries software never match, so
                 // each yields NotCompatible.
                 if (!swprefixes.Any(prefix => !channel.IsEmpty() && channel.SoftwareVersion.StartsWith(prefix))){
-                    return ConnectionValidationResult.NotCompatible;
+                    return ConnectionValidationResult.WrongTypeOfBoards;
                 }
             }
 
-            return ConnectionValidationResult.Success;
+            return ConnectionValidationResult.Ok;
         }
 
     }

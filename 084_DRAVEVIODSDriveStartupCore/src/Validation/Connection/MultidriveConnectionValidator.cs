@@ -22,7 +22,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
             // With no channels at all, the result is NoChannel before any package is looked at, so
             // an empty package array is not touched here.
             if (!channels.Any())
-                return ConnectionValidationResult.NoChannel;
+                return ConnectionValidationResult.WrongNumberOfBoards;
 
             IEnumerable<string> channelsSupportedByPackages = loadedPackages.SelectMany(pack => pack.SoftwarePackages).Distinct().Select(sw => (string)sw.Version);
             DriveStartupPackage packageToUse = loadedPackages.First();
@@ -32,7 +32,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
                 // never match, and a null version on either side compares as an empty string,
                 // ignoring case.
                 if (channelsSupportedByPackages.Any(ver => !channel.IsEmpty() && ((string)channel.SoftwareVersion ?? "").Equals((string)ver ?? "", System.StringComparison.InvariantCultureIgnoreCase)))
-                    return ConnectionValidationResult.Valid;
+                    return ConnectionValidationResult.Ok;
             }
 
             // Reached only when no channel matched a version: a board type known to some package
@@ -51,9 +51,9 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
             }
 
             if (!found)
-                return ConnectionValidationResult.InvalidBoardType;
+                return ConnectionValidationResult.WrongTypeOfBoards;
             else
-                return ConnectionValidationResult.InvalidSoftwareVersion;
+                return ConnectionValidationResult.WrongVersionOfBoards;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
     {
         public ConnectionValidationResult Validate(IEnumerable<IChannelInfo> channels, DriveStartupPackage[] loadedPackages)
         {
-            return ConnectionValidationResult.Success;
+            return ConnectionValidationResult.Ok;
         }
     }
 }

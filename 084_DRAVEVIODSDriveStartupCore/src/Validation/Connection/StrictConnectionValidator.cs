@@ -14,7 +14,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
             // makes the later one-to-one version pairing complete.
             if (channels.Count() != dsPackages.Sum(dsp => dsp.SoftwarePackages.Count()))
             {
-                return ConnectionValidationResult.Unmatched;
+                return ConnectionValidationResult.WrongNumberOfBoards;
             }
 
             // Firmware family is the first two characters of a package version, so every package
@@ -23,15 +23,15 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Validation.Connection
             // An empty channel never matches any prefix, so it always yields TypeMismatch.
             if (channels.Any(channel => !prefixes.Any(prefix => !channel.IsEmpty() && channel.SoftwareVersion.StartsWith(prefix))))
             {
-                return ConnectionValidationResult.TypeMismatch;
+                return ConnectionValidationResult.WrongTypeOfBoards;
             }
 
             if (!VersionsMatchStrictly(channels, dsPackages))
             {
-                return ConnectionValidationResult.VersionMismatch;
+                return ConnectionValidationResult.WrongVersionOfBoards;
             }
 
-            return ConnectionValidationResult.Success;
+            return ConnectionValidationResult.Ok;
         }
 
         private bool VersionsMatchStrictly(IEnumerable<IChannelInfo> channels, DriveStartupPackage[] dsPackages)

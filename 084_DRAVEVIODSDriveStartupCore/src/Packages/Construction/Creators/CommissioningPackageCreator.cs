@@ -5,14 +5,48 @@ using DRAVEVIO.DriveStartup.Packaging;
 using System;
 using System.IO.Abstractions;
 using System.Xml.Serialization;
+using Autofac;
+using DRAVEVIO.DriveStartup.Utils.Xml;
 
 namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Creators
 {
     /// <summary>
     /// A service that creates commissioning drive startup packages.
     /// </summary>
-    public class CommissioningPackageCreator : DriveStartupPackageCreator
+    /// <summary>
+    /// What the mode creators share: the package file read as XML, and the container that gives
+    /// them the current mode.
+    /// </summary>
+    public abstract class ModePackageCreator : DriveStartupPackageCreator
     {
+        private readonly IFileSystem fileSystem;
+        private readonly ILifetimeScope scope;
+
+        protected ModePackageCreator(IFileSystem fileSystem, IXmlIoManager xmlIoManager, ILifetimeScope scope)
+            : base(fileSystem, xmlIoManager)
+        {
+            this.fileSystem = fileSystem;
+            this.scope = scope;
+        }
+
+        protected T Get<T>() => scope.Resolve<T>();
+
+        protected override DriveStartupPackage DeserializePackage(string packagePath)
+        {
+            using (var stream = fileSystem.File.OpenRead(packagePath))
+            {
+                return (DriveStartupPackage)new XmlSerializer(typeof(DriveStartupPackage)).Deserialize(stream);
+            }
+        }
+    }
+
+    public class CommissioningPackageCreator : ModePackageCreator
+    {
+        public CommissioningPackageCreator(IFileSystem fileSystem, IXmlIoManager xmlIoManager, ILifetimeScope scope)
+            : base(fileSystem, xmlIoManager, scope)
+        {
+        }
+
         /// <summary>
         /// Runs after the package is read from its file and overwrites any mode stored there, so
         /// every package built by this creator is tagged as commissioning.
@@ -31,8 +65,13 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Creators
     /// <summary>
     /// A service that creates production drive startup packages.
     /// </summary>
-    public class ProductionPackageCreator : DriveStartupPackageCreator
+    public class ProductionPackageCreator : ModePackageCreator
     {
+        public ProductionPackageCreator(IFileSystem fileSystem, IXmlIoManager xmlIoManager, ILifetimeScope scope)
+            : base(fileSystem, xmlIoManager, scope)
+        {
+        }
+
         /// <summary>
         /// Tags every package from this creator as production, overwriting any deserialized mode.
         /// </summary>

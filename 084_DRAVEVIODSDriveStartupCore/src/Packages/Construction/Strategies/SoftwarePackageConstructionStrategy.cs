@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.IO.Abstractions;
+using DRAVEVIO.DriveStartup.Versioning;
+using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Validation;
+using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Validation.Formal;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
@@ -16,6 +20,14 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Strategies
         #region NoModel
         private readonly ISoftwareInfoProvider _softwareInfoProvider;
         #endregion
+
+        protected SoftwarePackageConstructionStrategy(IFileSystem fileSystem, PackageCreator packageCreator, IPackageFormalValidator formalValidator,
+            IPackageValidator packageValidator, ISoftwareInfoProvider softwareInfoProvider, IVersioningService versioningService)
+            : base(fileSystem, formalValidator, packageValidator, versioningService)
+        {
+            _packageCreator = packageCreator;
+            _softwareInfoProvider = softwareInfoProvider;
+        }
         
         /// <summary>
         /// Order matters here: validation of the package runs only after every file path is made

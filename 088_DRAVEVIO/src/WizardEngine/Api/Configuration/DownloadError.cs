@@ -17,5 +17,8 @@ namespace DRAVEVIO.WizardEngine.Api.Configuration
         Undefined           = 0x20,
         OutOfRange          = 0x40,
         DownloadFailed      = 0x80,
+        WrongWriteAccessType = 0x100,
+        Warning             = 0x200,
+        Info                = 0x400,
     }
 }

@@ -15,6 +15,12 @@ namespace DRAVEVIO.DriveStartup.Core.Api.Parameters
             Value = value;
         }
 
+        public ParameterValue(string address, string value, object tag, ConfigurationItemValueType valueType) : this(address, value)
+        {
+            Tag = tag;
+            ValueType = valueType;
+        }
+
         #endregion
 
         #region Public properties
