@@ -1,10 +1,18 @@
 using System.IO;
-using UffTool.DataTypes;
 
 namespace UffTool.UffSections
 {
     public class UffVariantData : UFFBase
     {
+        public UffVariantData()
+        {
+            sectionType = eUFFSectionType.UFFSEC_DEVICE_VARIANT;
+        }
+
+        public override string NodeName => sectionType.ToString();
+
+        public override string NodeInfo => "";
+
         public override void DeSerialize(BinaryReader reader)
         {
         }
