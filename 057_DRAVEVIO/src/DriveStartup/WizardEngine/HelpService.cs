@@ -1,7 +1,7 @@
 namespace DRAVEVIO.DriveStartup.WizardEngine
 {
     using System;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
     using DRAVEVIO.DriveStartup.Utils;
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
