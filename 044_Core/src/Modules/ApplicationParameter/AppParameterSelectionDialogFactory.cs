@@ -20,7 +20,7 @@ namespace Core.Modules.ApplicationParameter
         /// </summary>
         public AppParameterSelectionDialog Create(IOpcServer server, IDriveService driveService)
         {
-            AppParameterSelectionDialog appParameterSelectionDialog = new AppParameterSelectionDialog(_logger, _localizationProvider)
+            AppParameterSelectionDialog appParameterSelectionDialog = new AppParameterSelectionDialog(_localizationProvider, _logger)
             {
                 DialogWidth = 550,
                 DialogHeight = 500,

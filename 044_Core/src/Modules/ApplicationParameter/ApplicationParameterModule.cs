@@ -1,6 +1,7 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
+using Core.Lib.UsageAnalytics;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -14,6 +15,22 @@ namespace Core.Modules.ApplicationParameter
     [Module(ModuleName = nameof(ApplicationParameterModule))]
     public partial class ApplicationParameterModule : ModuleBase
     {
+        private readonly IUsageAnalyticsCollector formDataService;
+        private readonly IAppParameterSelectionDialogFactory appParameterSelectionDialogFactory;
+        private readonly IDriveService driveService;
+
+        public ApplicationParameterModule(IUnityContainer container, IUsageAnalyticsCollector formDataService,
+            IAppParameterSelectionDialogFactory appParameterSelectionDialogFactory, IDriveService driveService)
+            : base(container, nameof(ApplicationParameterModule))
+        {
+            this.formDataService = formDataService;
+            this.appParameterSelectionDialogFactory = appParameterSelectionDialogFactory;
+            this.driveService = driveService;
+        }
+
+        // The OPC server module registers the server when it is initialized.
+        private IOpcServer selectedOpcServer => this.Container.Resolve<IServer>() as IOpcServer;
+
         /// <summary>
         /// The InitAppParametersCommand.
         /// </summary>

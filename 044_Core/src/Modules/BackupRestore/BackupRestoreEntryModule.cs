@@ -7,6 +7,8 @@ using Core.Lib.Utils;
 using Core.Modules.BackupRestore.ViewModel;
 using Core.Modules.StatusWindow;
 using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Unity;
 
 namespace Core.Modules.BackupRestore
 {
@@ -19,6 +21,19 @@ namespace Core.Modules.BackupRestore
     [ModuleDependency("WindowManagerModule")]
     public partial class BackupRestoreEntryModule : BaseModuleWithWindowActivator
     {
+        private readonly IEventAggregator eventAggregator;
+        private IDriveService driveService;
+        private string entryTitle;
+
+        public BackupRestoreEntryModule(IUnityContainer container, ILocalizationProvider localizationProvider,
+            IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
+            IIconService iconService, IEventAggregator eventAggregator, IDriveService driveService)
+            : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, nameof(BackupRestoreEntryModule))
+        {
+            this.eventAggregator = eventAggregator;
+            this.driveService = driveService;
+        }
+
         /// <inheritdoc/>
         public override bool CanClose()
         {

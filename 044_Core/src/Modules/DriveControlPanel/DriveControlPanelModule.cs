@@ -6,6 +6,7 @@ namespace Core.Modules.DriveControlPanel
     using Core.Modules.DriveControlPanel.ViewModel;
 
     using Microsoft.Practices.Prism.Modularity;
+    using Microsoft.Practices.Prism.Regions;
     using Unity;
 
     /// <summary>

@@ -8,11 +8,30 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows;
+using Unity;
 
 namespace Core.Modules.DriveDisconnection
 {
     public partial class DriveDisconnectionModule : BaseModuleWithWindowActivator
     {
+        private readonly IEventAggregator eventAggregator;
+        private readonly IModuleInstanceCatalog moduleService;
+        private readonly IMessageWindowService messageWindowService;
+        private readonly IDriveService driveService;
+        private string menuItemHeader;
+
+        public DriveDisconnectionModule(IUnityContainer container, ILocalizationProvider localizationProvider,
+            IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
+            IIconService iconService, IEventAggregator eventAggregator, IModuleInstanceCatalog moduleService,
+            IMessageWindowService messageWindowService, IDriveService driveService)
+            : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, nameof(DriveDisconnectionModule))
+        {
+            this.eventAggregator = eventAggregator;
+            this.moduleService = moduleService;
+            this.messageWindowService = messageWindowService;
+            this.driveService = driveService;
+        }
+
         public override void Initialize()
         {
             base.Initialize();
@@ -50,11 +69,11 @@ namespace Core.Modules.DriveDisconnection
                 { MessageBoxResult.Yes, "DriveDisconnect" },
                 { MessageBoxResult.No, "Cancel"   }
             };
-            string caption = localizationProvider.GetTranslation("BTCriticalStop");
+            string caption = LocalizationProvider.GetTranslation("BTCriticalStop");
 
             StringBuilder sb = new StringBuilder(Environment.NewLine);
-            sb.AppendLine(localizationProvider.GetTranslation("ConfirmDriveDisconnection"));
-            messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(sb.ToString(), caption, new Guid("BA1EFAF9-CCBC-44D7-9853-60F5F2C2BB5B"), MessageBoxButton.YesNo, customButtonLabels));
+            sb.AppendLine(LocalizationProvider.GetTranslation("ConfirmDriveDisconnection"));
+            messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(sb.ToString(), caption, new Guid("BA1EFAF9-CCBC-44D7-9853-60F5F2C2BB5B"), MessageBoxButton.YesNo, customButtonLabels));
             // Modules are asked whether they can close only after the user confirms; either a No
             // answer or a refusing module leaves the drive untouched.
             bool destroyDrive = messageWindowService.Result == MessageBoxResult.Yes && ActDeviceNotConnected();

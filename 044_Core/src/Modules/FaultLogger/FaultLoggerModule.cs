@@ -14,6 +14,17 @@ namespace Core.Modules.FaultLogger
     [Module(ModuleName = "FaultLoggerModule")]
     public partial class FaultLoggerModule : BaseModuleWithWindowActivator, IDisposable
     {
+        // The module's name, also the key of its drive navigation entry.
+        private const string Name = "FaultLoggerModule";
+        private string driveName;
+
+        public FaultLoggerModule(IUnityContainer container, ILocalizationProvider localizationProvider,
+            IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
+            IIconService iconService)
+            : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, Name)
+        {
+        }
+
         public override void Initialize()
         {
             base.Initialize();

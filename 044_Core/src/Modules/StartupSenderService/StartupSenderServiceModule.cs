@@ -19,10 +19,31 @@ namespace Core.Modules.StartupSenderService
     [Module(ModuleName = "StartupSenderServiceModule")]
     public partial class StartupSenderServiceModule : ModuleBase
     {
+        private readonly IInternetConnectionValidator internetConnectionValidator;
+        private readonly ICoreSettings coreSettings;
+        private readonly IMessageWindowService messageWindowService;
+        private readonly ILocalizationProvider localizationProvider;
+        private readonly IUpdateHandler updateHandler;
+        private IStartupSender firmwareSender;
+        private IStartupSender pdfSender;
+
+        public StartupSenderServiceModule(IUnityContainer container, IInternetConnectionValidator internetConnectionValidator,
+            ICoreSettings coreSettings, IMessageWindowService messageWindowService,
+            ILocalizationProvider localizationProvider, IUpdateHandler updateHandler)
+            : base(container, nameof(StartupSenderServiceModule))
+        {
+            this.internetConnectionValidator = internetConnectionValidator;
+            this.coreSettings = coreSettings;
+            this.messageWindowService = messageWindowService;
+            this.localizationProvider = localizationProvider;
+            this.updateHandler = updateHandler;
+        }
+
         public override void Initialize()
         {
-            firmwareSender = Container.Resolve<IStartupSender>("StartupFirmwareSender");
-            pdfSender = Container.Resolve<IStartupSender>("StartupPdfSender");
+            // The senders are resolved under the names they are registered with.
+            firmwareSender = Container.Resolve<IStartupSender>(nameof(FirmwareUpdateOfflineReportSender));
+            pdfSender = Container.Resolve<IStartupSender>(nameof(OfflineEmailSender));
 
             SendReportsThatAreNotSentOnPreviousPcshutdownOccurences();
 
@@ -80,7 +101,7 @@ namespace Core.Modules.StartupSenderService
                     messageWindowService.Closed += OnMessageWindowClosed;
 
                     messageWindowService.Show(
-                        DialogType.Information,
+                        DialogType.GeneralInfo,
                         new DialogConfiguration(
                             localizationProvider.GetTranslation("WantToOpenServiceReportNotificationQuestionText"),
                             localizationProvider.GetTranslation("Information"),
@@ -91,7 +112,7 @@ namespace Core.Modules.StartupSenderService
                                 { MessageBoxResult.No, "NoUpperCaseString" }
                             },
                             localizationProvider.GetTranslation("UpdateFoundDescriptiveText"),
-                            ContentDisplayMethod.Text,
+                            ContentDisplayMethod.ScrollableMessage,
                             null,
                             localizationProvider.GetTranslation("OkString"),
                             localizationProvider.GetTranslation("DontShowMeAgainText")),

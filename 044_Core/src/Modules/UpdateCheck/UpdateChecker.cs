@@ -50,11 +50,11 @@ namespace Core.Modules.UpdateCheck
         private bool RelevantUpdateTypeCheck(string type)
         {
             // Type matching ignores case, so "DC" and "dc" both match.
-            if (globalInfo.Program == ProgramType.DriveComposer && string.Equals(type, "dc", StringComparison.OrdinalIgnoreCase))
+            if (globalInfo.Program == ProgramType.DriveComposerEntry && string.Equals(type, "dc", StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
-            if (globalInfo.Program == ProgramType.DriveSolution && string.Equals(type, "ds", StringComparison.OrdinalIgnoreCase))
+            if (globalInfo.Program == ProgramType.DriveComposerPro && string.Equals(type, "ds", StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

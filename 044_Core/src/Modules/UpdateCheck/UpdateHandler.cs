@@ -78,8 +78,8 @@ namespace Core.Modules.UpdateCheck
 
             _ = message.AppendLine(secondRow);
             var dialogConfiguration = new DialogConfiguration(message.ToString(), title, new Guid("{40dd786a-37ec-43c5-9e2f-ffc699a4da2c}"),
-                System.Windows.MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null);
-            _ = _messageWindowService.ShowDialog(DialogType.InformationOneButton, dialogConfiguration, null, null);
+                System.Windows.MessageBoxButton.OK, null, null, ContentDisplayMethod.ScrollableMessage, null, null, null);
+            _ = _messageWindowService.ShowDialog(DialogType.GeneralInfo, dialogConfiguration, null, null);
         }
 
         private void ShowUpdateCheckMessage(Boolean withRemindOption, Boolean noUpdateAvailable)
@@ -107,8 +107,8 @@ namespace Core.Modules.UpdateCheck
             // The checkbox text is passed only when an update exists, and the remind row only for
             // automatic checks, so a manual "no update" dialog shows neither.
             var dialogConfiguration = new DialogConfiguration(message.ToString(), title, new Guid("{40dd786a-37ec-43c5-9e2f-ffc699a4da2e}"),
-                System.Windows.MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, noUpdateAvailable ? null : checkbox, withRemindOption ? remindRow : null, null);
-            _ = _messageWindowService.ShowDialog(DialogType.UpdateCheck, dialogConfiguration, null, null);
+                System.Windows.MessageBoxButton.OK, null, null, ContentDisplayMethod.ScrollableMessage, noUpdateAvailable ? null : checkbox, withRemindOption ? remindRow : null, null);
+            _ = _messageWindowService.ShowDialog(DialogType.GeneralInfo, dialogConfiguration, null, null);
         }
 
         private void SubscribeEvents()

@@ -9,6 +9,11 @@ namespace Core.Modules.WindowManager
     /// </summary>
     public class ExtendedDocumentWindow : DocumentWindow
     {
+        public ExtendedDocumentWindow(DockSite dockSite, string name, string title, ImageSource imageSource, object content)
+            : base(dockSite, name, title, imageSource, content)
+        {
+        }
+
         /// <summary>
         /// Property for Window ID
         /// </summary>

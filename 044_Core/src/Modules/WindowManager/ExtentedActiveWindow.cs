@@ -27,22 +27,19 @@ namespace Core.Modules.WindowManager
         /// <param name="content"><see cref="object"/></param>
         public ExtentedActiveWindow(DockSite dockSite, string name, string title,
             ImageSource imageSource, object content)
+            : base(dockSite, name, title, imageSource, content)
         {
-            // This overload passes the dock site, name, title, icon and content through one
-            // initializer.
-            _InitializeWindow(this, dockSite, name, title, imageSource, content);
         }
 
         public ExtentedActiveWindow() 
         {
-            // With no arguments only the document window setup runs, and no dock site is attached.
-            _SetupDocumentWindow(this);
+            // With no arguments no dock site is attached.
         }
 
         public ExtentedActiveWindow(DockSite dockSite)
+            : base(dockSite)
         {
             // This overload attaches the given dock site but sets no name, title, icon or content.
-            _SetupDocumentWindowDockSite(this, dockSite);
         }
 
         #region Info properties

@@ -56,7 +56,7 @@ namespace Core.Modules.WindowManager
             CreateMenuItems();
             // Setting the layout type directly does not change the command states set in
             // CreateMenuItems.
-            WindowManagerView.LayoutType = WindowLayoutType.StandardMdi;
+            WindowManagerView.LayoutType = WindowLayoutType.StandardMDI;
         }
         #endregion
 
@@ -97,7 +97,7 @@ namespace Core.Modules.WindowManager
         bool IWindowManager.StandardMdiMode
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => WindowManagerView.LayoutType == WindowLayoutType.StandardMdi;
+            get => WindowManagerView.LayoutType == WindowLayoutType.StandardMDI;
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -397,7 +397,7 @@ namespace Core.Modules.WindowManager
             var layout = new LayoutRoot();
 
             // LayoutMode is true for standard MDI and false for docking mode.
-            if (WindowManagerView.LayoutType == WindowLayoutType.StandardMdi)
+            if (WindowManagerView.LayoutType == WindowLayoutType.StandardMDI)
             {
                 layout.LayoutMode = true;
             }
@@ -606,7 +606,7 @@ namespace Core.Modules.WindowManager
             // In docking mode the cascade and tile commands are deactivated, because those
             // arrangements apply to the standard MDI workspace. Only the standard-mode command
             // stays active.
-            WindowManagerView.LayoutType = WindowLayoutType.BasicDockingWindow;
+            WindowManagerView.LayoutType = WindowLayoutType.TabbedWindows;
             _cascadeWindowsCommand.IsActive = false;
             _tileHorizontallyCommand.IsActive = false;
             _tileVerticallyCommand.IsActive = false;
@@ -625,7 +625,7 @@ namespace Core.Modules.WindowManager
 
             // In standard mode the cascade, tile and docking-mode commands become active, and the
             // standard-mode command is deactivated.
-            WindowManagerView.LayoutType = WindowLayoutType.StandardMdi;
+            WindowManagerView.LayoutType = WindowLayoutType.StandardMDI;
             _cascadeWindowsCommand.IsActive = true;
             _tileHorizontallyCommand.IsActive = true;
             _tileVerticallyCommand.IsActive = true;
@@ -643,27 +643,27 @@ namespace Core.Modules.WindowManager
             _dockingModeCommand = new DelegateCommand<object>(OnDockingMode);
             _dockingModeCommand.IsActive = false;
             var inputbindings = new InputBinding(_dockingModeCommand, new KeyGesture(Key.T, ModifierKeys.Alt));
-            _menubar.Add("Window", "Docking mode", _dockingModeCommand, inputbindings, MenubarCategory.Window, null, "Switches the workspace to docking mode");
+            _menubar.Add("Window", "Docking mode", _dockingModeCommand, inputbindings, MenubarCategory.View, null, "Switches the workspace to docking mode");
 
             _standardModeCommand = new DelegateCommand<object>(OnStandardMode);
             _standardModeCommand.IsActive = true;
             inputbindings = new InputBinding(_standardModeCommand, new KeyGesture(Key.F, ModifierKeys.Alt));
-            _menubar.Add("Window", "Switch layout mode", _standardModeCommand, inputbindings, MenubarCategory.Window, null, "Switch between MDI and docking view modes");
+            _menubar.Add("Window", "Switch layout mode", _standardModeCommand, inputbindings, MenubarCategory.View, null, "Switch between MDI and docking view modes");
 
             _tileHorizontallyCommand = new DelegateCommand<object>(OnTileHorizontally);
             _tileHorizontallyCommand.IsActive = false;
             inputbindings = new InputBinding(_tileHorizontallyCommand, new KeyGesture(Key.H, ModifierKeys.Alt));
-            _menubar.Add("Window", "Horizontal tile", _tileHorizontallyCommand, inputbindings, MenubarCategory.Window, null, "Arranges all windows in a horizontal tile view");
+            _menubar.Add("Window", "Horizontal tile", _tileHorizontallyCommand, inputbindings, MenubarCategory.View, null, "Arranges all windows in a horizontal tile view");
 
             _tileVerticallyCommand = new DelegateCommand<object>(OnTileVertically);
             _tileVerticallyCommand.IsActive = false;
             inputbindings = new InputBinding(_tileVerticallyCommand, new KeyGesture(Key.V, ModifierKeys.Alt));
-            _menubar.Add("Window", "Vertical tile", _tileVerticallyCommand, inputbindings, MenubarCategory.Window, null, "Arranges all windows in a vertical tile view");
+            _menubar.Add("Window", "Vertical tile", _tileVerticallyCommand, inputbindings, MenubarCategory.View, null, "Arranges all windows in a vertical tile view");
 
             _cascadeWindowsCommand = new DelegateCommand<object>(OnCascadeWindows);
             _cascadeWindowsCommand.IsActive = false;
             inputbindings = new InputBinding(_cascadeWindowsCommand, new KeyGesture(Key.C, ModifierKeys.Alt));
-            _menubar.Add("Window", "Cascade tool windows", _cascadeWindowsCommand, inputbindings, MenubarCategory.Window, null, "Arranges all tool windows in a cascade view");
+            _menubar.Add("Window", "Cascade tool windows", _cascadeWindowsCommand, inputbindings, MenubarCategory.View, null, "Arranges all tool windows in a cascade view");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

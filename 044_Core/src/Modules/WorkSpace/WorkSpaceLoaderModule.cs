@@ -53,14 +53,14 @@ namespace Core.Modules.WorkSpace
                 // published.
                 workSpaceLoader.RestoreDefault();
             }
-            eventAggregator.GetEvent<FontSizeChangingEventArgs>().Publish(FontSizeEnum.MEDIUM);
+            eventAggregator.GetEvent<FontSizeChangingEventArgs>().Publish(FontSizeEnum.Normal);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LaunchParameterBrowser()
         {
             // Only in BASIC mode; every other mode opens nothing here.
-            if (FactoryInstanceContainer.ApplicationMode != DriveUserVersion.BASIC) return;
+            if (FactoryInstanceContainer.ApplicationMode != DriveUserVersion.Entry) return;
 
             var activeDrive = driveService.GetActiveDrive();
             // With no active drive, or a user who is not authenticated, no view is opened and
@@ -75,8 +75,7 @@ namespace Core.Modules.WorkSpace
 
             // The view takes its state as serialized data together with the drive name.
             var serializedState = ClassSerializer.Serialize(parameterBrowserState);
-            workSpaceManager.LaunchModuleView<IParameterBrowserModuleView, IParameterBrowserModuleViewModel>(
-                                PresentationNames.ParameterBrowserId,
+            workSpaceManager.LaunchModuleView("ParameterBrowserModuleV2",
                                 serializedState,
                                 activeDrive.Name);
         }

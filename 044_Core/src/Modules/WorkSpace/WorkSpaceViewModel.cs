@@ -80,7 +80,7 @@ namespace Core.Modules.WorkSpace
 	        Func<string> state = () => string.Empty;
 	        var view = LaunchCustomModule(modulename, serializedstate, ref state);
 	        if (view == null) return;
-	        _winManager.Activate(GetWindowId(view, modulename + windowTitle), windowTitle, modulename, state, () => view, OnWindowActivated, null);
+	        _winManager.Activate(GetWindowId(view, modulename + windowTitle), windowTitle, modulename, state, () => view, OnWindowActivated);
 	    }
 
 	    /// <summary>
@@ -251,11 +251,11 @@ namespace Core.Modules.WorkSpace
 			_openSettingsCommand = new DelegateCommand<object>(LoadSettings);
 			_openSettingsCommand.IsActive = true;
 			var restoreWorkspaceInputBinding = new InputBinding(_openSettingsCommand, new KeyGesture(Key.L, ModifierKeys.Control));
-			_menuBar.Add("WorkSpace", "CloseSilently", _openSettingsCommand, restoreWorkspaceInputBinding, MenubarCategory.Misc,
+			_menuBar.Add("WorkSpace", "CloseSilently", _openSettingsCommand, restoreWorkspaceInputBinding, MenubarCategory.File,
 				null, "CloseSilentlyTip");
 			_openCommand = new DelegateCommand<object>(OpenWorkspace);
 			_openCommand.IsActive = true;
-			_menuBar.Add("WorkSpace", "OpenWorkspace", _openCommand, new InputBinding(_openCommand, new KeyGesture(Key.O, ModifierKeys.Control)), MenubarCategory.Misc,
+			_menuBar.Add("WorkSpace", "OpenWorkspace", _openCommand, new InputBinding(_openCommand, new KeyGesture(Key.O, ModifierKeys.Control)), MenubarCategory.File,
 				null, "OpenWorkspacetTip");
 			_saveCommand = new DelegateCommand<object>(SaveWorkspace);
 			_saveCommand.IsActive = true;

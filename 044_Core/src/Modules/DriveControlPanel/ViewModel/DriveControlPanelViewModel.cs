@@ -42,6 +42,23 @@ namespace Core.Modules.DriveControlPanel.ViewModel
 
 
         #region constructors
+        public DriveControlPanelViewModel(DriveControlPanelView view, IDriveService driveService, IFb14DriveService fb14DriveService,
+            IIconService iconService, ILocalizationProvider localizationProvider,
+            INoDriveFoundDialogProvider noDriveFoundDialogProvider, IPumpMessage pumpMessage)
+            : base(view)
+        {
+            this.DriveService = driveService;
+            this.fb14DriveService = fb14DriveService;
+            this.iconService = iconService;
+            this.localizationProvider = localizationProvider;
+            this.noDriveFoundDialogProvider = noDriveFoundDialogProvider;
+            this.pumpMessage = pumpMessage;
+
+            // Dispose takes these handlers off again.
+            this.DriveService.ActiveDriveChanged += this.HandleActiveDriveChanged;
+            this.DriveService.UserAuthenticationStateChanged += this.HandleUserAuthenticationStateChanged;
+            this.TryConnectToDrive();
+        }
         #endregion
 
 

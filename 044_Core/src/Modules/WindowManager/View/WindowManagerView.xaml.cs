@@ -77,7 +77,7 @@ namespace Core.Modules.WindowManager.View
             this.logger = logger;
             this.localizationProvider = localizationProvider;
             this.windowLayouts = new List<WindowLayout>();
-            this.layoutType = WindowLayoutType.Cascading;
+            this.layoutType = WindowLayoutType.StandardMDI;
 
             if (localizationProvider != null)
             {
@@ -116,7 +116,7 @@ namespace Core.Modules.WindowManager.View
                 // Leaving the cascading mode saves the current bounds first, so they can be
                 // restored when the host is loaded again after a later switch back. The check
                 // reads the old mode, before the new value is stored.
-                if (this.layoutType == WindowLayoutType.Cascading)
+                if (this.layoutType == WindowLayoutType.StandardMDI)
                 {
                     this.UnsubscribeHostLoaded();
                     this.SaveWindowLayouts();
@@ -131,7 +131,7 @@ namespace Core.Modules.WindowManager.View
                     this.dockSite.UpdateLayout();
                 }
 
-                if (this.layoutType == WindowLayoutType.Cascading)
+                if (this.layoutType == WindowLayoutType.StandardMDI)
                 {
                     this.dockSite.MdiKind = MdiKind.Standard;
                     // Bounds are reapplied from the stored layouts each time the standard MDI host
@@ -351,7 +351,7 @@ namespace Core.Modules.WindowManager.View
         /// </summary>
         public void UpdateWindowLayout()
         {
-            if (this.layoutType == WindowLayoutType.Cascading)
+            if (this.layoutType == WindowLayoutType.StandardMDI)
             {
                 // In tabbed mode the stored layouts are kept unchanged and nothing is applied.
                 this.RestoreWindowLayouts();
@@ -810,7 +810,7 @@ namespace Core.Modules.WindowManager.View
         {
             // Sizing only applies in cascading mode, because tabbed windows have no standard MDI
             // bounds to set.
-            if (this.layoutType != WindowLayoutType.Cascading)
+            if (this.layoutType != WindowLayoutType.StandardMDI)
             {
                 return;
             }
@@ -869,7 +869,7 @@ namespace Core.Modules.WindowManager.View
             // from the brush resource. The direct value replaces that link.
             window.SetResourceReference(Control.BackgroundProperty, DocumentBackgroundResourceKey);
 
-            if (this.layoutType == WindowLayoutType.Tabbed)
+            if (this.layoutType == WindowLayoutType.TabbedWindows)
             {
                 var mdiHost = this.dockSite.PrimaryDockHost.MdiHost as TabbedMdiHost;
                 if (mdiHost != null)
@@ -913,7 +913,7 @@ namespace Core.Modules.WindowManager.View
         /// <param name="newDoc">The document window.</param>
         private void AddWindowLayout(ExtendedDocumentWindow newDoc)
         {
-            if (this.layoutType == WindowLayoutType.Cascading && newDoc != null)
+            if (this.layoutType == WindowLayoutType.StandardMDI && newDoc != null)
             {
                 this.windowLayouts.Add(new WindowLayout(newDoc.StandardMdiBounds.Height, newDoc.StandardMdiBounds.Width, newDoc.StandardMdiBounds.Top, newDoc.StandardMdiBounds.Left, newDoc.WindowId.ToString()));
             }
