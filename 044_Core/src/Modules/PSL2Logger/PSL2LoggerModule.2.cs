@@ -3,6 +3,7 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
+using Core.Lib.UsageAnalytics;
 using Core.Lib.ViewModel;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
@@ -22,9 +23,12 @@ namespace Core.Modules.PSL2Logger
 
         #region Methods
 
-        public PSL2LoggerModule()
+        private readonly IUsageAnalyticsCollector usageAnalyticsCollector;
+
+        public PSL2LoggerModule(IUnityContainer container, IUsageAnalyticsCollector usageAnalyticsCollector)
+            : base(container, MODULE_NAME)
         {
-            ModuleName = MODULE_NAME;
+            this.usageAnalyticsCollector = usageAnalyticsCollector;
         }
 
         /// <summary>
@@ -34,8 +38,8 @@ namespace Core.Modules.PSL2Logger
         private void RunPSL2Logger()
         {
             var dialog = new PSL2LoggerDialog(
-                ParentRegionName,
-                this,
+                Container.Resolve<IServer>(),
+                Container.Resolve<IDriveService>(),
                 Container.Resolve<IDispatcherProxy>(),
                 Container.Resolve<ILocalizationProvider>(),
                 Container.Resolve<ICustomLogger>());
@@ -43,7 +47,7 @@ namespace Core.Modules.PSL2Logger
             dialog.DialogWidth = 550;
             dialog.DialogHeight = 500;
             // Form data is published under this module's name before the window exists.
-            EventAggregator.PublishFormData(ModuleName);
+            usageAnalyticsCollector.PublishFormData(ModuleName);
             dialog.CreateCustomWindow();
         }
 

@@ -152,7 +152,7 @@ namespace Core.Modules.WindowManager
 				}
 				else
 				{
-					this.windows[id] = new WindowData(viewModel, translationKey, tabTooltipXPath);
+					this.windows[id] = new WindowData(viewModel, translationKey, null, tabTooltipXPath);
 				}
 			}
 

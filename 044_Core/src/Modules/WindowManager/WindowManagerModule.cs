@@ -1,4 +1,5 @@
 using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.Regions;
 using Unity;
 using Core.Lib.Interface;
 
@@ -42,5 +43,16 @@ namespace Core.Modules.WindowManager
         private readonly IRegionManager regionManager;
         private readonly WindowManagerViewModel windowManagerViewModel;
         #endregion
+    }
+
+    // The region the shell holds the window manager in, and the module's log text.
+    internal static class RegionByName
+    {
+        public const string WINDOWMANAGERREGION = "WindowManagerRegion";
+    }
+
+    internal static class MessageRessources
+    {
+        public const string WindowManagerModuleLoad = "Loading the window manager module";
     }
 }

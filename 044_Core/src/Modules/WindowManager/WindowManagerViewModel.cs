@@ -412,9 +412,9 @@ namespace Core.Modules.WindowManager
             // order in which they were opened.
             foreach (var u in _windows)
             {
-                // Entries whose TitleXPath is "CustomModuleServices" are never saved, so they are
+                // Entries whose Title is "CustomModuleServices" are never saved, so they are
                 // not restored with the layout.
-                if (u.TitleXPath == "CustomModuleServices")
+                if (u.Title == "CustomModuleServices")
                 {
                     continue;
                 }
@@ -437,9 +437,9 @@ namespace Core.Modules.WindowManager
                 windowData.Width = windowLayout.Width;
                 windowData.Top = windowLayout.Top;
                 windowData.Left = windowLayout.Left;
-                // The saved Title comes from TitleXPath, not from the title currently shown on the
+                // The saved Title is the one stored when the window opened, not from the title currently shown on the
                 // window.
-                windowData.Title = u.TitleXPath;
+                windowData.Title = u.Title;
 
                 layout.Modules.Add(windowData);
             }
@@ -489,7 +489,7 @@ namespace Core.Modules.WindowManager
                 var constructModule = viewactivation();
                 // The window is recorded before the view is shown, so a close raised during
                 // activation can still find and dispose it.
-                _windows.Add(new WindowMetadata(windowId, string.Empty, modulename, title, null, serializedState, dispose));
+                _windows.Add(new WindowMetadata(windowId, modulename, title, serializedState, dispose));
                 // This overload passes the title unshortened and sets an explicit position and
                 // size, unlike the other overloads, which pass no layout.
                 WindowManagerView.ActivateWindow(title, windowId, constructModule, null, new WindowLayout(height, width, top, left, string.Empty), tabBackColor, null);
@@ -531,7 +531,7 @@ namespace Core.Modules.WindowManager
                 // User selected the menu but didn't already have this module open, so create a window for it
                 var constructModule = viewactivation();
 
-                _windows.Add(new WindowMetadata(windowId, string.Empty, modulename, title, null, serializedState, dispose));
+                _windows.Add(new WindowMetadata(windowId, modulename, title, serializedState, dispose));
 
                 // Long titles are shortened for the window header and menu. The full title is
                 // still stored in _windows and used by Store.
@@ -576,7 +576,7 @@ namespace Core.Modules.WindowManager
 
                 // User selected the menu but didn't already have this module open, so create a window for it
                 var constructModule = viewactivation();
-                _windows.Add(new WindowMetadata(windowId, string.Empty, modulename, title, null, serializedState, dispose));
+                _windows.Add(new WindowMetadata(windowId, modulename, title, serializedState, dispose));
 
                 string display = SetWindowNameForMenu(title);
 

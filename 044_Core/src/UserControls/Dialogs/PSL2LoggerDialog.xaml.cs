@@ -29,6 +29,21 @@ namespace Core.UserControls.Dialogs
 
 	    #region Constructor
 
+        public PSL2LoggerDialog(IServer server, IDriveService driveService, IDispatcherProxy dispatcher,
+            ILocalizationProvider localizationProvider, ICustomLogger logger)
+        {
+            _server = server;
+            _driveService = driveService;
+            _dispatcher = dispatcher;
+            loc = localizationProvider;
+            _logger = logger;
+            InitializeComponent();
+            InitializeComponentText();
+            LoadDrives();
+            // BtnExit_Click takes this handler off again.
+            _driveService.UserAuthenticationStateChanged += _driveService_UserAuthenticationStateChanged;
+        }
+
 	    private readonly IDispatcherProxy _dispatcher;
         private readonly IDriveService _driveService;
         
