@@ -16,5 +16,9 @@ namespace cJxwT5Abi5ieaPFhYb
         public static void wBUDLmjzt4sG2()
         {
         }
+
+        public static void RbFBEmJz3gicO()
+        {
+        }
     }
 }
