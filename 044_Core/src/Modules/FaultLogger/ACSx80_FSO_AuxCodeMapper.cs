@@ -308,6 +308,13 @@ namespace Core.Modules.FaultLogger
 			return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
 		}
 
+		/// <summary>
+		/// The protector's per-instance hook; its body is not in the tree.
+		/// </summary>
+		internal static void Rm1PrW12LyrAVivpZjhC(ACSx80_FSO_AuxCodeMapper mapper)
+		{
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static void InitializeRuntime()
 		{

@@ -11,9 +11,9 @@ namespace Core.Modules.FaultLogger
         {
             Visibility visibility;
             visibility = Visibility.Hidden;
-            // Visible only in EnableFaultReset mode with a non-null value above zero; a value not
+            // Visible only in Pro mode with a non-null value above zero; a value not
             // convertible to UInt32 throws.
-            if (FactoryInstanceContainer.ApplicationMode == DriveUserVersion.EnableFaultReset && value != null && System.Convert.ToUInt32(value) > 0) { visibility = Visibility.Visible; }
+            if (FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Pro && value != null && System.Convert.ToUInt32(value) > 0) { visibility = Visibility.Visible; }
 
             return visibility;
         }

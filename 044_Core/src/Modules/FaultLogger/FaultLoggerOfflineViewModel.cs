@@ -7,6 +7,9 @@ using System.Linq;
 using Core.Common;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using Core.Lib.Threading;
+using Core.Bluetooth;
+using Microsoft.Practices.Prism.PubSubEvents;
 using Core.Lib.Properties;
 using Core.Lib.Xml;
 using Core.Modules.FaultLogger.View;
@@ -37,6 +40,18 @@ namespace Core.Modules.FaultLogger
         /// Path to working folder where fault logger files are stored
         /// </summary>
         protected internal string WorkingFolder { get; private set; }
+
+        public FaultLoggerOfflineViewModel(FaultLoggerView faultLoggerView, ICustomLogger logger, IDriveService driveService
+            , IServer opcServer, ILocalizationProvider localizationProvider, IMessageWindowProvider messageWindowProvider
+            , IEventAggregator eventAggregator, IDispatcherProxy dispatcherProxy, IBluetoothConnection bluetoothConnection
+            , IFileSystem fileSystem, IRepository parameterListLoader, IXmlDataProvider xmlProvider)
+            : base(faultLoggerView, logger, driveService, opcServer, localizationProvider, messageWindowProvider
+                  , eventAggregator, dispatcherProxy, bluetoothConnection)
+        {
+            this.fileSystem = fileSystem;
+            this.parameterListLoader = parameterListLoader;
+            this.xmlProvider = xmlProvider;
+        }
 
 
         /// <summary>

@@ -652,7 +652,7 @@ namespace Core.Modules.FaultLogger
         private void DriveParameterSource_ConnectionChanged(object sender, ConnectionChangedEventArgs eventArgs)
         {
             // Other connection event types leave the active state unchanged.
-            if (eventArgs.EventType == ConnectionEventType.ConnectioStateChanged)
+            if (eventArgs.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 View.IsActive = eventArgs.IsConnected;
             }

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Threading.Tasks;
 
+using Core.Lib;
 using Core.Lib.Interface;
 
 namespace Core.Modules.StartupSenderService

@@ -79,7 +79,7 @@ namespace Core.Modules.UpdateCheck
             _ = message.AppendLine(secondRow);
             var dialogConfiguration = new DialogConfiguration(message.ToString(), title, new Guid("{40dd786a-37ec-43c5-9e2f-ffc699a4da2c}"),
                 System.Windows.MessageBoxButton.OK, null, null, ContentDisplayMethod.ScrollableMessage, null, null, null);
-            _ = _messageWindowService.ShowDialog(DialogType.GeneralInfo, dialogConfiguration, null, null);
+            _ = _messageWindowService.ShowDialog(DialogType.GeneralInfo, dialogConfiguration, tasks: null);
         }
 
         private void ShowUpdateCheckMessage(Boolean withRemindOption, Boolean noUpdateAvailable)
@@ -108,7 +108,7 @@ namespace Core.Modules.UpdateCheck
             // automatic checks, so a manual "no update" dialog shows neither.
             var dialogConfiguration = new DialogConfiguration(message.ToString(), title, new Guid("{40dd786a-37ec-43c5-9e2f-ffc699a4da2e}"),
                 System.Windows.MessageBoxButton.OK, null, null, ContentDisplayMethod.ScrollableMessage, noUpdateAvailable ? null : checkbox, withRemindOption ? remindRow : null, null);
-            _ = _messageWindowService.ShowDialog(DialogType.GeneralInfo, dialogConfiguration, null, null);
+            _ = _messageWindowService.ShowDialog(DialogType.GeneralInfo, dialogConfiguration, tasks: null);
         }
 
         private void SubscribeEvents()

@@ -8,6 +8,7 @@ using System.Windows;
 using Core.Backup;
 using Core.Bluetooth;
 using Core.Common;
+using BackupFileItem = Core.Common.BackupFileItem;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Files;
@@ -256,7 +257,7 @@ namespace Core.Modules.BackupRestore.ViewModel
                     if (!fileSystem.Directory.Exists(GlobalInfo.Args.ABStartUpArgs.ParameterFileSaveLocation))
                     {
                         Logger.Warn("The parameter file save location does not exist.");
-                        MessageWindowService.Show(DialogType.Error, new DialogConfiguration((string) LocalizationProvider.GetTranslation(TranslationStrings.ErrorParameterFileSaveLocationNotFound), (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorParameterFileSaveLocation)));
+                        MessageWindowService.Show(DialogType.Failed, new DialogConfiguration((string) LocalizationProvider.GetTranslation(TranslationStrings.ErrorParameterFileSaveLocationNotFound), (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorParameterFileSaveLocation)));
                         return;
                     }
 
@@ -333,7 +334,7 @@ namespace Core.Modules.BackupRestore.ViewModel
 
                     string message = (string) LocalizationProvider.GetTranslation(TranslationStrings.BackupCancelled);
                     Logger.Warn(message);
-                    MessageWindowService.Show(DialogType.Information, new DialogConfiguration(message, (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageBackupCancelled)));
+                    MessageWindowService.Show(DialogType.GeneralInfo, new DialogConfiguration(message, (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageBackupCancelled)));
                 };
                 worker.RunWorkerAsync();
             }
@@ -345,7 +346,7 @@ namespace Core.Modules.BackupRestore.ViewModel
 
                 string error = ex.Message;
                 Logger.Warn(error);
-                MessageWindowService.Show(DialogType.Error, new DialogConfiguration(error, (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorBackUp)));
+                MessageWindowService.Show(DialogType.Failed, new DialogConfiguration(error, (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorBackUp)));
             }
         }
 
@@ -533,7 +534,7 @@ namespace Core.Modules.BackupRestore.ViewModel
                 Logger.Warn(error);
                 // Any exception from the restore is shown to the user with the backup error
                 // message identifier, not a restore-specific one.
-                MessageWindowService.Show(DialogType.Error, new DialogConfiguration(error, LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorBackUp)));
+                MessageWindowService.Show(DialogType.Failed, new DialogConfiguration(error, LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorBackUp)));
             }
         }
 
@@ -684,7 +685,7 @@ namespace Core.Modules.BackupRestore.ViewModel
             }
 
             // An acknowledged connection only toggles the view's active state without reattaching.
-            if (e.EventType == ConnectionEventType.ConnectionAckRecv)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 View.IsActive = e.IsConnected;
                 return;
@@ -692,7 +693,7 @@ namespace Core.Modules.BackupRestore.ViewModel
 
             // When the node is found again the drive and its parameter source are rebuilt from the
             // current channel and node, since the earlier objects may no longer be live.
-            if (e.EventType == ConnectionEventType.NodeFound && Drive != null)
+            if (e.EventType == ConnectionEventType.ParametersChanged && Drive != null)
             {
                 AttachDrive(Drive.Channel, Drive.DriveNode);
                 SetParameterSource(Drive.Channel, Drive.DriveNode);

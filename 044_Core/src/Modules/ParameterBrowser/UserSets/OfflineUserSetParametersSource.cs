@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Core.Backup;
 using Core.Common;
+using BackupFileItem = Core.Common.BackupFileItem;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Lib.VirtualDrive;
