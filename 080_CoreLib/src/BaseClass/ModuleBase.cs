@@ -1,5 +1,7 @@
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Regions;
 using Unity;
 using System;
 
@@ -10,6 +12,7 @@ namespace Core.Lib.BaseClass
         public ModuleBase(IUnityContainer container, string modulename)
         {
             this.ModuleName = modulename;
+            this.Container = container;
             // Registered under ModuleName, so two modules with the same name overwrite each
             // other's presentation entry.
             container.RegisterInstance<IModulePresentation>(ModuleName, this);
@@ -19,6 +22,17 @@ namespace Core.Lib.BaseClass
             IModuleInstanceCatalog instanceCatalog = container.Resolve<IModuleInstanceCatalog>();
             instanceCatalog.RegisterModuleInstance(this);
         }
+
+        /// <summary>The container that built the module; the modules resolve their services from it.</summary>
+        protected IUnityContainer Container { get; private set; }
+
+        // Resolved when used: the workspace manager is only registered once the workspace module
+        // has been initialized, which may come after this module was built.
+        protected IRegionManager RegionManager => Container.Resolve<IRegionManager>();
+
+        protected IEventAggregator EventAggregator => Container.Resolve<IEventAggregator>();
+
+        protected IWorkSpaceManager WorkSpaceManager => Container.Resolve<IWorkSpaceManager>();
 
         public virtual void Initialize()
         {
