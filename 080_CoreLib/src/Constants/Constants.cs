@@ -4,5 +4,11 @@ namespace Core.Lib.Constants
     {
         /// <summary>Device type given to a serial port device found with an active FB14 fault.</summary>
         public const string Fb14Value = "FB14";
+
+        /// <summary>The log category of views being set up.</summary>
+        public const string VIEW = "View";
+
+        /// <summary>The shell region the drive control toolbar is shown in.</summary>
+        public const string REGION_DRIVE_CONTROL_TOOLBAR = "DriveControlToolbarRegion";
     }
 }

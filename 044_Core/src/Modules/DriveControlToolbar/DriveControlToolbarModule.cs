@@ -3,7 +3,9 @@ namespace Core.Modules.DriveControlToolbar
     using Microsoft.Practices.Prism.Modularity;
     using Unity;
     using Unity.Lifetime;
+    using Microsoft.Practices.Prism.Regions;
 
+    using Core.Lib.Constants;
     using Core.Lib.Events;
     using Core.Lib.Interface;
 
@@ -39,7 +41,7 @@ namespace Core.Modules.DriveControlToolbar
         /// </summary>
         public void Initialize()
         {
-            logger.Info(Lib.Constants.VIEW, typeof(DriveControlToolbarModule), Core.Modules.DriveControlToolbar.Properties.Resources.INITIALIZE);
+            logger.Info(Constants.VIEW, typeof(DriveControlToolbarModule), Core.Modules.DriveControlToolbar.Properties.Resources.INITIALIZE);
             // Registered before the view model is resolved so its dependency on
             // IDriveControlManager can be met; the container-controlled lifetime makes every
             // resolve share one instance.
@@ -48,7 +50,7 @@ namespace Core.Modules.DriveControlToolbar
 
             // Throws if the shell has not defined this region by the time the module initializes.
             this.regionManager.Regions[Constants.REGION_DRIVE_CONTROL_TOOLBAR].Add(viewModel.View);
-            logger.Info(Lib.Constants.VIEW, typeof(DriveControlToolbarModule), Core.Modules.DriveControlToolbar.Properties.Resources.START_LOADING);
+            logger.Info(Constants.VIEW, typeof(DriveControlToolbarModule), Core.Modules.DriveControlToolbar.Properties.Resources.START_LOADING);
             // This mapping comes after the Resolve above, so a later resolve of
             // IDriveControlToolbarManager gets a separate singleton, not the view model placed in
             // the region.

@@ -30,6 +30,30 @@ namespace Core.Modules.DriveNavigation
         private ObservableCollection<IDriveNavigationDriveItem> _items;
         private string _type;
 
+        /// <summary>A drive found on a connection; its name, icons and state follow the drive's events.</summary>
+        public DriveNavigationDrive(int upiDriveActionCode, IUiDrive drive, IIconService imageProvider, IDispatcherProxy dispatcher)
+        {
+            _upiDriveActionCode = upiDriveActionCode;
+            _imageProvider = imageProvider;
+            _dispatcher = dispatcher;
+            _items = new ObservableCollection<IDriveNavigationDriveItem>();
+            Drive = drive;
+            // Dispose takes these handlers off again.
+            Drive.DriveInfoChanged += OnDriveInfoChanged;
+            Drive.DriveConnectionFailure += OnDriveConnectionFailureChanged;
+            ((IAuthenticatedDrive)Drive).UserAuthenticationStateChanged += OnUserAuthenticationStateChanged;
+            Drive.ConnectionChanged += OnConnectionChanged;
+            UpdateDriveInfo();
+        }
+
+        /// <summary>A drive with no device behind it (a file), of the given source type.</summary>
+        public DriveNavigationDrive(int upiDriveActionCode, DataSourceType sourceTypeOverride)
+        {
+            _upiDriveActionCode = upiDriveActionCode;
+            _sourceTypeOverride = sourceTypeOverride;
+            _items = new ObservableCollection<IDriveNavigationDriveItem>();
+        }
+
         public event EventHandler<ConnectionChangedEventArgs> ConnectionChanged;
 
         public event EventHandler<DriveConnectionFailureEventArgs> DriveConnectionFailure;
@@ -208,7 +232,7 @@ namespace Core.Modules.DriveNavigation
             ThreadUtil.ExecuteInUiThread(delegate
             {
                 Icon = _imageProvider?.GetIconToDrive(Drive, GetActionUri(_upiDriveActionCode));
-                DriveConnectionFailure?.Raise(this, e);
+                DriveConnectionFailure?.Invoke(this, e);
             }, System.Windows.Threading.DispatcherPriority.Normal);
         }
 
@@ -222,8 +246,8 @@ namespace Core.Modules.DriveNavigation
             return SourceType switch
             {
                 DataSourceType.Drive => string.Format("{0}/driveicon/{1}/Channel/{2}/DriveNode/{3}", "icon://iDrive", driveActionCode, Channel, DriveNode),
-                DataSourceType.PC => string.Format("{0}/{1}", "icon://PCDrive", driveActionCode),
-                DataSourceType.DriveReplay => string.Format("{0}/driveicon/{1}/Channel/{2}/DriveNode/{3}", "icon://iDrive", driveActionCode, Channel, DriveNode),
+                DataSourceType.File => string.Format("{0}/{1}", "icon://PCDrive", driveActionCode),
+                DataSourceType.OfflineDrive => string.Format("{0}/driveicon/{1}/Channel/{2}/DriveNode/{3}", "icon://iDrive", driveActionCode, Channel, DriveNode),
                 _ => null,
             };
         }
@@ -270,7 +294,7 @@ namespace Core.Modules.DriveNavigation
             // User mode shows name plus drive address; any other mode shows drive address plus
             // channel address. The two parts are joined with no separator. Throws if
             // DriveProperties is null outside user mode.
-            Tooltip = FactoryInstanceContainer.ApplicationMode == DriveUserVersion.User
+            Tooltip = FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Entry
                 ? string.Format("{0}{1}", Drive.Name, Drive.DriveAddress)
                 : string.Format("{0}{1}", Drive.DriveAddress, Drive.DriveProperties.ChannelAddress);
             ActionParameter1 = Drive.Name;

@@ -71,8 +71,8 @@ namespace Core.Modules.DriveNavigation
                                 Tooltip = filePath,
                                 Parent = newDrive,
                                 ActionParameter1 = filePath,
-                                Icon = VvYZlnBi8Z.GetDriveItemIconByName(openItem),
-                                Position = VvYZlnBi8Z.GetModulePosition(openItem)
+                                Icon = iconService.GetDriveItemIconByName(openItem),
+                                Position = iconService.GetModulePosition(openItem)
                             });
                         // The trend close item always uses RemoveDrive, while the spectrum close
                         // item below uses the caller's removeCallback.
@@ -124,8 +124,8 @@ namespace Core.Modules.DriveNavigation
                             ActionParameter1 = filePath,
                             ActionParameter2 = "Current",
                             CallbackType = 1,
-                            Icon = VvYZlnBi8Z.GetDriveItemIconByName(current),
-                            Position = VvYZlnBi8Z.GetModulePosition(current)
+                            Icon = iconService.GetDriveItemIconByName(current),
+                            Position = iconService.GetModulePosition(current)
                         });
                     newDrive.Items.Add(
                         new DriveNavigationDriveItem
@@ -137,8 +137,8 @@ namespace Core.Modules.DriveNavigation
                             ActionParameter1 = filePath,
                             ActionParameter2 = "Compare",
                             CallbackType = 2,
-                            Icon = VvYZlnBi8Z.GetDriveItemIconByName(comparer),
-                            Position = VvYZlnBi8Z.GetModulePosition(comparer)
+                            Icon = iconService.GetDriveItemIconByName(comparer),
+                            Position = iconService.GetModulePosition(comparer)
                         });
                     newDrive.Items.Add(
                         new DriveNavigationDriveItem
@@ -150,8 +150,8 @@ namespace Core.Modules.DriveNavigation
                             ActionParameter1 = filePath,
                             ActionParameter2 = "DetailedView",
                             CallbackType = 3,
-                            Icon = VvYZlnBi8Z.GetDriveItemIconByName(detailed),
-                            Position = VvYZlnBi8Z.GetModulePosition(detailed)
+                            Icon = iconService.GetDriveItemIconByName(detailed),
+                            Position = iconService.GetModulePosition(detailed)
                         });
                     newDrive.Items.Add(
                         new DriveNavigationDriveItem
@@ -198,11 +198,11 @@ namespace Core.Modules.DriveNavigation
                              {
                                  Name = driveItemName,
                                  Parent = driveItemDrive,
-                                 Icon = VvYZlnBi8Z.GetDriveItemIconByName(driveItemName),
-                                 ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(driveItemName),
+                                 Icon = iconService.GetDriveItemIconByName(driveItemName),
+                                 ConnectionTypeIcon = iconService.GetDriveItemIconByName(driveItemName),
                                  ActionParameter2 = driveItemName,
                                  ActionParameter1 = driveItemDrive.Name,
-                                 Position = VvYZlnBi8Z.GetModulePosition(driveItemName),
+                                 Position = iconService.GetModulePosition(driveItemName),
                                  Callback = callback
                              });
                     }
@@ -253,17 +253,17 @@ namespace Core.Modules.DriveNavigation
         /// </summary>
         public void CloseConnectedDrive()
         {
-            this.EGYZ27mQ83.CloseConnectedDrive();
+            this.driveService.StopActiveDrive();
         }
 
         public IDriveNavigationDrive ConvertBluetoothDriveToDriveNavigationDrive(IDeviceDrive bluetoothDrive)
         {
             // The device drive is cast to IUiDrive here; a converter result of another type throws
             // InvalidCastException instead of returning null.
-            var uiDrive = (IUiDrive)EGYZ27mQ83.ConvertDeviceDriveToUiDrive(bluetoothDrive);
+            var uiDrive = (IUiDrive)driveService.GetUiBluetoothDrive(bluetoothDrive);
             // The converted drive is always built with index 0, so its position does not follow
             // the count of any list it is added to.
-            return new DriveNavigationDrive(0, uiDrive, this.VvYZlnBi8Z, this.k9bZRLbfR5);
+            return new DriveNavigationDrive(0, uiDrive, this.iconService, this.dispatcherProxy);
         }
 
         /// <summary>
@@ -277,9 +277,9 @@ namespace Core.Modules.DriveNavigation
             this.IsDrivesLoaded = false;
             this.Drives.Clear();
 
-            this.EGYZ27mQ83.RaiseDisconnectionCompletedEvent();
+            this.driveService.Disconnect();
 
-            this.xoqZNL6wxT.ClearConnectionsAndLocalCache();
+            this.fb14DriveService.Clear();
 
             // The dispatcher work is queued on the UI thread because the drive list is bound to
             // the view.
@@ -291,7 +291,7 @@ namespace Core.Modules.DriveNavigation
         /// </summary>
         public void Dispose()
         {
-            var opcBrowserThread = this.VgkZjFh6Ou;
+            var opcBrowserThread = this.currentLoadDrivesThread;
             if (opcBrowserThread == null)
             {
                 return;
@@ -315,7 +315,7 @@ namespace Core.Modules.DriveNavigation
             if (fb14Drive != null)
             {
                 IDriveNavigationDriveItem drivenavigationitem;
-                if (EGYZ27mQ83.IsBluetoothConnection && this.AttachedBluetoothDrive != null)
+                if (Core.Properties.Settings.Default.BluetoothConnection && this.AttachedBluetoothDrive != null)
                 {
                     drivenavigationitem = this.GetBluetoothModuleByName(this.AttachedBluetoothDrive, driveItemName);
                 }
@@ -326,7 +326,7 @@ namespace Core.Modules.DriveNavigation
 
                 if (drivenavigationitem == null)
                 {
-                    yAcZdaHT5B.Warning($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
+                    logger.Warning($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
                 }
                 else if (drivenavigationitem.BluetoothCallback != null)
                 {
@@ -342,7 +342,7 @@ namespace Core.Modules.DriveNavigation
                 }
                 else
                 {
-                    yAcZdaHT5B.Debug(
+                    logger.Debug(
                         $"ONLINE/OFFLINE -> Callback and bluetooth callback null for drive item {driveItemName} and file {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
                 }
             }
@@ -383,13 +383,13 @@ namespace Core.Modules.DriveNavigation
             IDriveNavigationDriveItem drivenavigationitem = GetBluetoothModuleByName(AttachedBluetoothDrive, driveItemName);
             if (drivenavigationitem == null)
             {
-                yAcZdaHT5B.Warning($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
+                logger.Warning($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
                 return;
             }
 
             if (drivenavigationitem.BluetoothCallback == null)
             {
-                yAcZdaHT5B.Debug(
+                logger.Debug(
                     $"ONLINE/OFFLINE -> Callback and bluetooth callback null for drive item {driveItemName} and file {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
                 return;
             }
@@ -405,7 +405,7 @@ namespace Core.Modules.DriveNavigation
             if (InstanceContainer.ConnectionOptions == Core.UserControls.Dialogs.ConnectionEnum.Connect)
             {
                 //  Clean memory cache
-                EGYZ27mQ83.ClearCache();
+                driveService.ForceBluetoothDrivesRefresh();
             }
         }
 
@@ -418,7 +418,7 @@ namespace Core.Modules.DriveNavigation
         {
             if (InstanceContainer.ConnectionOptions == Core.UserControls.Dialogs.ConnectionEnum.Connect)
             {
-                EGYZ27mQ83.GetBluetoothDrives(refreshDrives, runInit);
+                driveService.GetBluetoothDrives(refreshDrives, runInit);
             }
         }
 
@@ -439,17 +439,17 @@ namespace Core.Modules.DriveNavigation
                 return;
             }
 
-            LoadDrives(this.EGYZ27mQ83.GetAllConnectedDrives());
+            LoadAndCreateAllDrives(this.driveService.GetAllConnectedDrives());
             this.IsDrivesLoaded = true;
 
             // Reset counter.
             this.bV2ZaxJn2t = 0;
 
-            this.VgkZjFh6Ou = new Thread(new ParameterizedThreadStart(_DequeuingThreadEntryFunction));
+            this.currentLoadDrivesThread = new Thread(new ParameterizedThreadStart(_DequeuingThreadEntryFunction));
             // A background thread so it does not keep the process alive on exit.
-            this.VgkZjFh6Ou.IsBackground = true;
-            this.VgkZjFh6Ou.Name = nameof(DriveNavigationManager);
-            this.VgkZjFh6Ou.Start();
+            this.currentLoadDrivesThread.IsBackground = true;
+            this.currentLoadDrivesThread.Name = nameof(DriveNavigationManager);
+            this.currentLoadDrivesThread.Start();
         }
 
         /// <summary>
@@ -459,7 +459,7 @@ namespace Core.Modules.DriveNavigation
         /// <param name="drivenode"> The drivenode. </param>
         public void ReBrowseDrive(int channel, int drivenode)
         {
-            EGYZ27mQ83.ReBrowseDrive(channel, drivenode);
+            driveService.ReBrowseDrive(channel, drivenode);
         }
 
         public void ReBrowseNetwork()
@@ -496,15 +496,15 @@ namespace Core.Modules.DriveNavigation
         {
             // Refresh is skipped entirely until this flag is set, and nothing is published in that
             // case.
-            if (!this.TiMZrCCNTS)
+            if (!this.canDriveRefreshStart)
             {
-                yAcZdaHT5B.Debug("Skipping RaiseDiscoveryCompletedEvent");
+                logger.Debug("Skipping RaiseDiscoveryCompletedEvent");
                 return;
             }
 
-            ((PubSubEvent<EventArgs>)this.p1oZmIOFZR.GetEvent<RefreshingConnectedDrivesEvent>()).Publish(EventArgs.Empty);
+            ((PubSubEvent<EventArgs>)this.eventAggregator.GetEvent<RefreshingConnectedDrivesEvent>()).Publish(EventArgs.Empty);
 
-            yAcZdaHT5B.Debug($"User fired {userFired}, skipFb14Scanning {skipFb14Scanning}");
+            logger.Debug($"User fired {userFired}, skipFb14Scanning {skipFb14Scanning}");
 
             // When called while offline the refresh switches the option to Connect first, so a
             // refresh also acts as going online.
@@ -513,7 +513,7 @@ namespace Core.Modules.DriveNavigation
             {
                 InstanceContainer.ConnectionOptions = Core.UserControls.Dialogs.ConnectionEnum.Connect;
                 wasOfflineBefore = true;
-                yAcZdaHT5B.Debug($"Refresh from Offline to Online {wasOfflineBefore}");
+                logger.Debug($"Refresh from Offline to Online {wasOfflineBefore}");
             }
 
             // The loaded flag is cleared with the list so a later LoadDrivesFromOpcServer is
@@ -521,19 +521,19 @@ namespace Core.Modules.DriveNavigation
             this.IsDrivesLoaded = false;
             this.Drives.Clear();
 
-            List<IUiDrive> foundDrives = this.EGYZ27mQ83.RefreshAllDrives(userFired);
+            List<IUiDrive> foundDrives = this.driveService.RefreshAllDrives(userFired);
 
             //  Force another FB14 refresh
-            this.xoqZNL6wxT.ClearConnectionsAndLocalCache();
+            this.fb14DriveService.Clear();
 
             var totalFilesFound = InstanceContainer.RebrowseFileService.GetTotalFilesFound();
             // A null result is logged as -1 so it can be told apart from zero drives found.
-            yAcZdaHT5B.Debug($"Drive Found {foundDrives?.Count ?? -1}");
-            yAcZdaHT5B.Debug($"GetTotalFilesFound {totalFilesFound}");
+            logger.Debug($"Drive Found {foundDrives?.Count ?? -1}");
+            logger.Debug($"GetTotalFilesFound {totalFilesFound}");
 
             // Discovery completion is raised on the UI thread since its handlers update bound
             // collections.
-            Core.Utils.ThreadUtil.ExecuteInUiThread(() => this.EGYZ27mQ83.RaiseDiscoveryCompletedEvent(), DispatcherPriority.Normal);
+            Core.Utils.ThreadUtil.ExecuteInUiThread(() => this.OnDrivesDiscovered(foundDrives), DispatcherPriority.Normal);
         }
 
 
@@ -557,7 +557,7 @@ namespace Core.Modules.DriveNavigation
         /// </summary>
         public void RefreshConnectedDrivesAfterReBrowse()
         {
-            Core.Utils.ThreadUtil.ExecuteInUiThread(() => EGYZ27mQ83.RaiseReBrowseCompletedEvent(), DispatcherPriority.Normal);
+            Core.Utils.ThreadUtil.ExecuteInUiThread(() => this.OnDrivesDiscovered(this.driveService.GetAllConnectedDrives()), DispatcherPriority.Normal);
         }
 
         #endregion Methods

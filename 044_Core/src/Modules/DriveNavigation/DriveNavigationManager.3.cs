@@ -33,11 +33,11 @@ namespace Core.Modules.DriveNavigation
         {
             // If no drive is active yet, the requested drive becomes the active one first. The
             // checks below then run against it.
-            var activeDrive = EGYZ27mQ83.GetActiveDrive();
+            var activeDrive = driveService.GetActiveDrive();
             if (activeDrive == null)
             {
-                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
-                activeDrive = EGYZ27mQ83.GetActiveDrive();
+                driveService.ChangeActiveDrive(drive.Channel, drive.DriveNode);
+                activeDrive = driveService.GetActiveDrive();
                 if (activeDrive != null)
                 {
                     activeDrive.Active = true;
@@ -58,7 +58,7 @@ namespace Core.Modules.DriveNavigation
                     return false;
                 }
 
-                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                driveService.ChangeActiveDrive(drive.Channel, drive.DriveNode);
                 return true;
             }
 
@@ -71,7 +71,7 @@ namespace Core.Modules.DriveNavigation
                     return true;
                 }
 
-                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                driveService.ChangeActiveDrive(drive.Channel, drive.DriveNode);
                 return true;
             }
 
@@ -92,17 +92,17 @@ namespace Core.Modules.DriveNavigation
         {
             // Nothing happens without a Bluetooth drive, while it is disconnected, or once it is
             // already in remote mode.
-            if (EGYZ27mQ83.GetBluetoothDrive() == null)
+            if (driveService.AttachedBluetoothDrive == null)
                 return;
 
-            if (!EGYZ27mQ83.GetBluetoothDrive().IsConnected || EGYZ27mQ83.GetBluetoothDrive().IsInRemoteMode)
+            if (!driveService.AttachedBluetoothDrive.IsConnected || driveService.AttachedBluetoothDrive.IsInRemoteMode)
                 return;
 
             var dialog = new DisconnectAllLocalDrivesDialog
             {
                 LocalDrives = new List<IUiDrive>
                 {
-                    EGYZ27mQ83.GetBluetoothDrive()
+                    driveService.AttachedBluetoothDrive
                 }
             };
 
@@ -111,7 +111,7 @@ namespace Core.Modules.DriveNavigation
             {
                 // Drives are disconnected only if the user confirms the dialog, and only those the
                 // dialog returns.
-                if (dialog.ShowDialogAndGetResult())
+                if (dialog.ShowDialog())
                 {
                     drives = dialog.GetDisconnectableDrives();
                     if (drives.Count > 0)
@@ -128,14 +128,14 @@ namespace Core.Modules.DriveNavigation
         {
             // The last two handlers are passed as null, so only the three authentication events
             // are forwarded.
-            EGYZ27mQ83.SubscribeToBluetoothEvents(authenticationFailureEvent, authenticationStartedEvent,
+            driveService.SubscribeToBluetoothEvents(authenticationFailureEvent, authenticationStartedEvent,
                 authenticationEndedEvent, null, null);
         }
 
 
         public void UpdateActiveDrive(int channel, int drivenode)
         {
-            EGYZ27mQ83.UpdateActiveDrive(channel, drivenode);
+            driveService.ChangeActiveDrive(channel, drivenode);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Core.Modules.DriveNavigation
             {
                 if (ex.GetType().Equals(typeof(System.ArgumentOutOfRangeException)))
                 {
-                    yAcZdaHT5B.LogError(Language.Resources.LoggingTextNavigationBarItemRestriction);
+                    logger.LogError(Language.Resources.LoggingTextNavigationBarItemRestriction);
                     // Resets the index only when it has run past the end of the list, so the next
                     // call starts again at the first drive. No status request is made on this
                     // call.
@@ -183,7 +183,7 @@ namespace Core.Modules.DriveNavigation
                 return;
             }
 
-            var activeDrive = EGYZ27mQ83.GetActiveDrive();
+            var activeDrive = driveService.GetActiveDrive();
             if (activeDrive == null) return;
 
             // The active drive keeps its status running. The index just moves on to the next
@@ -199,7 +199,7 @@ namespace Core.Modules.DriveNavigation
                 return;
             }
 
-            currentDeviceDrive = EGYZ27mQ83.GetDeviceDrive(channel, driveNode);
+            currentDeviceDrive = driveService.GetOpcDrive(channel, driveNode);
             if (currentDeviceDrive == null) return;
 
             // Toggles polling for the drive at the index. A drive that is already requesting
@@ -219,9 +219,9 @@ namespace Core.Modules.DriveNavigation
             var previousIndex = bV2ZaxJn2t != 0 ? bV2ZaxJn2t - 1 : driveListSafe.Count - 1;
             channel = driveListSafe.ElementAt(previousIndex).Channel;
             driveNode = driveListSafe.ElementAt(previousIndex).DriveNode;
-            previousDeviceDrive = EGYZ27mQ83.GetDeviceDrive(channel, driveNode);
+            previousDeviceDrive = driveService.GetOpcDrive(channel, driveNode);
 
-            activeDrive = EGYZ27mQ83.GetActiveDrive();
+            activeDrive = driveService.GetActiveDrive();
             // The previous drive's status polling is stopped only when it is not the active drive.
             // The active drive keeps its status request running while the others are polled in
             // turn.
@@ -307,7 +307,7 @@ namespace Core.Modules.DriveNavigation
         private void OnBackupOrRestoreInProgress(BackupOrRestoreInProgressEventArgs e)
         {
             // The flag is set for a restore and cleared for a backup.
-            TiMZrCCNTS = e.IsBackup ? false : true;
+            canDriveRefreshStart = e.IsInProgress ? false : true;
         }
 
         private ObservableCollection<IDriveNavigationDrive> GetDriveList()
@@ -316,8 +316,8 @@ namespace Core.Modules.DriveNavigation
             {
                 // Returns a new collection, so callers can enumerate it without holding the lock.
                 // The result is null when there is no list.
-                return sR2ZHpTFOK != null
-                ? new ObservableCollection<IDriveNavigationDrive>(sR2ZHpTFOK)
+                return drives != null
+                ? new ObservableCollection<IDriveNavigationDrive>(drives)
                 : null;
             }
         }
@@ -374,16 +374,16 @@ namespace Core.Modules.DriveNavigation
                         // only when the module is visible for that drive.
                         if (drive is DriveNavigationDrive)
                         {
-                            if (VvYZlnBi8Z.IsModuleVisible(((DriveNavigationDrive)drive).Drive, registeredDriveAction.DriveItemId) == true)
+                            if (iconService.IsModuleVisible(((DriveNavigationDrive)drive).Drive, registeredDriveAction.DriveItemId) == true)
                             {
                                 itemsToMerged.Add(new DriveNavigationDriveItem
                                 {
                                     Name = registeredDriveAction.DriveItemName,
                                     Callback = registeredDriveAction.GeneralCallback,
                                     Parent = drive,
-                                    Icon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                                    ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                                    Position = VvYZlnBi8Z.GetModulePosition(registeredDriveAction.DriveItemId)
+                                    Icon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                                    ConnectionTypeIcon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                                    Position = iconService.GetModulePosition(registeredDriveAction.DriveItemId)
                                 });
                             }
                         }
@@ -404,9 +404,9 @@ namespace Core.Modules.DriveNavigation
                             Name = registeredDriveAction.DriveItemName,
                             Callback = driveToMerge.Callback,
                             Parent = drive,
-                            Icon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                            ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                            Position = VvYZlnBi8Z.GetModulePosition(registeredDriveAction.DriveItemId)
+                            Icon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                            ConnectionTypeIcon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                            Position = iconService.GetModulePosition(registeredDriveAction.DriveItemId)
                         });
                     }
                 }

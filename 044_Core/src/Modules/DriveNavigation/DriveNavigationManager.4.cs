@@ -30,7 +30,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
         // entries in place.
         if (registeredDrives == null || registeredDrives.Count <= 0)
         {
-            yAcZdaHT5B.Warn("No registered I/O Device found in DriveService!",
+            logger.Warn("No registered I/O Device found in DriveService!",
                 typeof(DriveNavigationManager), FUNCTION_SHORT_NAME_IO_DRIVE_NAVIGATION);
             return;
         }
@@ -42,7 +42,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
             usedDrive.LoadDriveDataGroups();
             // Drives.Count is read before the Add below, so each drive gets its index in Drives as
             // its id: 0 for the first, 1 for the second.
-            var newDrive = new DriveNavigationDrive(Drives.Count, usedDrive, VvYZlnBi8Z, k9bZRLbfR5);
+            var newDrive = new DriveNavigationDrive(Drives.Count, usedDrive, iconService, dispatcherProxy);
 
             // A drive with no data groups is still added, with an empty item list.
             if (usedDrive.DriveDataGroups is { })
@@ -53,15 +53,15 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
                                        {
                                            Name = dataGroup.Name,
                                            Parent = newDrive,
-                                           Icon = VvYZlnBi8Z.GetDriveItemIconByName(dataGroup.Name),
-                                           ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(dataGroup.Name),
-                                           Position = VvYZlnBi8Z.GetModulePosition(dataGroup.Name)
+                                           Icon = iconService.GetDriveItemIconByName(dataGroup.Name),
+                                           ConnectionTypeIcon = iconService.GetDriveItemIconByName(dataGroup.Name),
+                                           Position = iconService.GetModulePosition(dataGroup.Name)
                                        });
                 }
             }
 
             Drives.Add(newDrive);
-            yAcZdaHT5B.Debug($"DriveNavigation is initialized with Drive [{newDrive.Name}] containing following modules:", typeof(DriveNavigationManager),
+            logger.Debug($"DriveNavigation is initialized with Drive [{newDrive.Name}] containing following modules:", typeof(DriveNavigationManager),
                 FUNCTION_SHORT_NAME_IO_DRIVE_NAVIGATION);
         }
     }
@@ -75,14 +75,14 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
             return;
         }
 
-        yAcZdaHT5B.Info($"register callback for module [{driveItemName}] to DriveNav! ({driveId})");
+        logger.Info($"register callback for module [{driveItemName}] to DriveNav! ({driveId})");
         // Button callbacks are matched by item name, not by id; an existing entry gains the
         // callback for this drive, so one entry can hold callbacks for several drives.
         var actionToBeExecute = RegisteredButtonActions.FirstOrDefault(e => e.DriveItemName == driveItemName);
         if (actionToBeExecute is { })
         {
             actionToBeExecute.RegisterToDrive(driveId, callback);
-            yAcZdaHT5B.Warn($"Override existing registered callback for Module [{driveItemName}]!");
+            logger.Warn($"Override existing registered callback for Module [{driveItemName}]!");
         }
         else
         {
@@ -91,7 +91,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
             var newRegisterAction = new RegisteredDriveAction { DriveItemId = driveItemName, DriveItemName = driveItemName };
             newRegisterAction.RegisterToDrive(driveId, callback);
             RegisteredButtonActions.Add(newRegisterAction);
-            yAcZdaHT5B.Info($"Add new callback for module [{driveItemName}]! ({driveId})");
+            logger.Info($"Add new callback for module [{driveItemName}]! ({driveId})");
         } }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -108,13 +108,13 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
 
         if (actionToBeExecute is { })
         {
-            yAcZdaHT5B.Warn($"Override existing registered callback for Module [{driveItemId}]!");
+            logger.Warn($"Override existing registered callback for Module [{driveItemId}]!");
             actionToBeExecute.GeneralCallback = callback;
         }
         else
         {
             RegisteredButtonActions.Add(new RegisteredDriveAction { DriveItemId = driveItemId, DriveItemName = driveItemName, GeneralCallback = callback });
-            yAcZdaHT5B.Info($"Add new callback for module [{driveItemId}]!");
+            logger.Info($"Add new callback for module [{driveItemId}]!");
         }
     }
 
@@ -132,13 +132,13 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
 
         if (actionToBeExecute is { })
         {
-            yAcZdaHT5B.Warn($"Override existing registered callback for Module [{driveItemId}]!");
+            logger.Warn($"Override existing registered callback for Module [{driveItemId}]!");
             actionToBeExecute.GeneralCallback = callback;
         }
         else
         {
             RegisteredDriveItemActions.Add(new RegisteredDriveAction { DriveItemId = driveItemId, DriveItemName = driveItemName, GeneralCallback = callback });
-            yAcZdaHT5B.Info($"Add new callback for module [{driveItemId}]!");
+            logger.Info($"Add new callback for module [{driveItemId}]!");
         }
     }
 

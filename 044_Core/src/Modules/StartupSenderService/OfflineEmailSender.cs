@@ -3,7 +3,7 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Threading.Tasks;
 
-using Core.Lib;
+using Resources = Core.Lib.Resources;
 using Core.Lib.Interface;
 
 namespace Core.Modules.StartupSenderService

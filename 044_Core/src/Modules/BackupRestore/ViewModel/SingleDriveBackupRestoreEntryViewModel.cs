@@ -1,5 +1,12 @@
+using System.IO.Abstractions;
+using Core.Bluetooth;
+using Core.Lib.Files;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
+using Core.Lib.UserControls.MessageWindowServices;
+using Core.UserAuthentication;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Unity;
 using Core.Modules.BackupRestore.View;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,6 +17,19 @@ namespace Core.Modules.BackupRestore.ViewModel
     {
         private readonly IDispatcherProxy _dispatcher;
         private readonly BackupSingleView _view;
+
+        public SingleDriveBackupRestoreEntryViewModel(BackupSingleView view, IDispatcherProxy dispatcher, IDriveService driveService, IServer server,
+            ILocalizationProvider localizationProvider, IDriveAccessibilityService driveAccessibilityService, IEventAggregator eventAggregator,
+            ICustomLogger logger, IFileNameGenerator fileNameGenerator, IFileSystem fileSystem, IMessageWindowService messageWindowService,
+            IUnityContainer container, ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver, IBluetoothConnection bluetoothConnection)
+            : base(driveService, server, localizationProvider, driveAccessibilityService, eventAggregator, logger, fileNameGenerator,
+                  fileSystem, messageWindowService, container, logOnOffPrivilegeResolver, bluetoothConnection)
+        {
+            _view = view;
+            _dispatcher = dispatcher;
+            // The view reads its commands and state from this model.
+            _view.DataContext = this;
+        }
 
         public override IView View => _view;
 
