@@ -162,7 +162,7 @@ namespace Core.Modules.CustomParameterBrowser
 
          var newbinding = new InputBinding(this.NewCustomCommand, new KeyGesture(Key.N, ModifierKeys.Control));
 
-         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.NewCustomWindowKey, this.NewCustomCommand, newbinding, MenubarCategory.New, null, ResourceIds.NewCustomWindowMenuId);
+         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.NewCustomWindowKey, this.NewCustomCommand, newbinding, MenubarCategory.FileNew, null, ResourceIds.NewCustomWindowMenuId);
 
          this.Logger.Debug(this.ModuleName + ": Registering the open custom window command.");
 
@@ -172,7 +172,7 @@ namespace Core.Modules.CustomParameterBrowser
 
          var closebinding = new InputBinding(this.CloseCommand, new KeyGesture(Key.W, ModifierKeys.Alt));
 
-         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.CloseCustomWindowKey, this.CloseCommand, closebinding, MenubarCategory.Item, null, ResourceIds.CloseCustomWindowMenuId);
+         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.CloseCustomWindowKey, this.CloseCommand, closebinding, MenubarCategory.FileOpen, null, ResourceIds.CloseCustomWindowMenuId);
       }
 
       /// <summary>

@@ -127,7 +127,7 @@ namespace Core.Modules.CustomParameterBrowser
             {
                 // The failure is shown and logged but not rethrown, so the state refresh and
                 // cursor restore below still run.
-                ojRbB6dG7I.ShowDialog(DialogType.Error, new DialogConfiguration((string)tidbutnh1Q.GetTranslation("UpdateParametersFailedTitle"), (string)tidbutnh1Q.GetTranslation("UpdateParametersFailedContent"), new Guid("B35CBA6F-A4E9-41D8-9D9C-442256413E6C")));
+                ojRbB6dG7I.ShowDialog(DialogType.Failed, new DialogConfiguration((string)tidbutnh1Q.GetTranslation("UpdateParametersFailedTitle"), (string)tidbutnh1Q.GetTranslation("UpdateParametersFailedContent"), new Guid("B35CBA6F-A4E9-41D8-9D9C-442256413E6C")));
                 Oeib5kPZiE.LogError((string)tidbutnh1Q.GetTranslation("UpdateParametersFailedTitle"));
             }
 

@@ -137,7 +137,7 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
                         // implementation throws InvalidCastException and stops the whole
                         // serialization.
                         customParameterDTO.ValueNames = ((ParameterViewModel)virtualParameterAdapter.TopParameter).ValueList;
-                        if (virtualParameterAdapter.TopParameter.DriveParameterSource.DataSource.SourceType == DataSourceType.Online)
+                        if (virtualParameterAdapter.TopParameter.DriveParameterSource.DataSource.SourceType == DataSourceType.Drive)
                         {
                             customParameterDTO.IsOnlineMouiterParameter = true;
                         }
@@ -173,7 +173,7 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
             }
             catch (ClassSerializationException)
             {
-                _messageWindowService.ShowDialog(DialogType.Ok, new DialogConfiguration(_localizationProvider.Get("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_HEADER"), _localizationProvider.Get("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_TEXT"), new Guid("D766EE13-1C1B-4EC7-93B6-6C81C2DDC6D6")));
+                _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(_localizationProvider.GetTranslationTranslation("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_HEADER"), _localizationProvider.Get("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_TEXT"), new Guid("D766EE13-1C1B-4EC7-93B6-6C81C2DDC6D6")));
                 return;
             }
 

@@ -326,7 +326,7 @@ namespace Core.Modules.DriveNavigation
 
                 if (drivenavigationitem == null)
                 {
-                    logger.Warning($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
+                    logger.Warn($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
                 }
                 else if (drivenavigationitem.BluetoothCallback != null)
                 {
@@ -383,7 +383,7 @@ namespace Core.Modules.DriveNavigation
             IDriveNavigationDriveItem drivenavigationitem = GetBluetoothModuleByName(AttachedBluetoothDrive, driveItemName);
             if (drivenavigationitem == null)
             {
-                logger.Warning($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
+                logger.Warn($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
                 return;
             }
 

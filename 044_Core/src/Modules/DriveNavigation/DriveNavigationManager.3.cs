@@ -164,7 +164,7 @@ namespace Core.Modules.DriveNavigation
             {
                 if (ex.GetType().Equals(typeof(System.ArgumentOutOfRangeException)))
                 {
-                    logger.LogError(Language.Resources.LoggingTextNavigationBarItemRestriction);
+                    logger.Error(Language.Resources.LoggingTextNavigationBarItemRestriction);
                     // Resets the index only when it has run past the end of the list, so the next
                     // call starts again at the first drive. No status request is made on this
                     // call.

@@ -272,7 +272,7 @@ using Core.Lib.BaseClass;
                 var driveCollection = driveNavigationDrive.Items.FirstOrDefault(x => x.Name == driveItemName);
                 if (driveCollection != null)
                 {
-                    this.logger.UpdateLogTrace($"AddItemToDrive({driveItemName}):{driveNavigationDrive.Name}");
+                    this.logger.Debug($"AddItemToDrive({driveItemName}):{driveNavigationDrive.Name}");
                     continue;
                 }
 
@@ -377,7 +377,7 @@ using Core.Lib.BaseClass;
             // otherwise a warning with the channel and node is logged.
             if (driveItem == null)
             {
-                this.logger.UpdateLogWarning($"[{channel}-{drivenode}] Drive Not Exits", typeof(DriveNavigationManager));
+                this.logger.Warn($"[{channel}-{drivenode}] Drive Not Exits", typeof(DriveNavigationManager));
 
                 return;
             }

@@ -235,7 +235,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             if (deviceDrive == null)
             {
                 string connectionAttemptNotPossibleMessage = localizationProvider.GetTranslation("BluetoothConnectionAttemptNotPossibleMessage");
-                notificationBoxViewModel.AddMessage(new NotificationBoxMessage(connectionAttemptNotPossibleMessage, MessageType.Error, DialogType.Warning), true);
+                notificationBoxViewModel.AddMessage(new NotificationBoxMessage(connectionAttemptNotPossibleMessage, MessageType.GenericInfo, DialogType.CriticalInfo), true);
                 return;
             }
 
@@ -303,7 +303,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             {
                 string message = localizationProvider.GetTranslation("BluetoothReconnectionRequiredForDrive");
 
-                notificationBoxViewModel.AddMessage(new NotificationBoxMessage(string.Format(CultureInfo.InvariantCulture, message, drive.Description), MessageType.Info, DialogType.Warning), true);
+                notificationBoxViewModel.AddMessage(new NotificationBoxMessage(string.Format(CultureInfo.InvariantCulture, message, drive.Description), MessageType.GenericInfo, DialogType.CriticalInfo), true);
             }
         }
 
@@ -406,7 +406,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             stringBuilder.Append(HelpListItemPrefix);
             stringBuilder.Append(localizationProvider.GetTranslation("BluetoothExceededMaximumConnectionAttempts"));
 
-            messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(stringBuilder.ToString(), okText, new Guid("d9cc5d70-f9b7-4259-ae4f-725f4b53ee8b"), MessageBoxButton.OK));
+            messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(stringBuilder.ToString(), okText, new Guid("d9cc5d70-f9b7-4259-ae4f-725f4b53ee8b"), MessageBoxButton.OK));
         }
 
         private void OnBluetoothConnectionChanged(bool isBluetoothConnectionOn)
@@ -426,7 +426,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             }
 
             string message = localizationProvider.GetTranslation("BluetoothDevicesNotFound");
-            notificationBoxViewModel.AddMessage(new NotificationBoxMessage(message, MessageType.Warning, DialogType.Warning), true);
+            notificationBoxViewModel.AddMessage(new NotificationBoxMessage(message, MessageType.BluetoothNoDeviceFound, DialogType.CriticalInfo), true);
         }
         #endregion
     }

@@ -411,7 +411,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             // attempting a log-on.
             if (!userAuthEnabledState.HasValue || !userAuthEnabledState.Value.IsInitialized())
             {
-                driveNavigationViewModelAux.MessageWindowServiceShowDialog(DialogType.DisplayMessage, new DialogConfiguration(localizationProvider.GetTranslation("IDS_CONNECTION_ERROR"), localizationProvider.GetTranslation("IDS_DRIVES_NOT_OPERATION"), new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK));
+                driveNavigationViewModelAux.MessageWindowServiceShowDialog(DialogType.GeneralInfo, new DialogConfiguration(localizationProvider.GetTranslation("IDS_CONNECTION_ERROR"), localizationProvider.GetTranslation("IDS_DRIVES_NOT_OPERATION"), new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK));
                 return;
             }
 
@@ -597,7 +597,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
         {
             // In the Compact edition a connection failure keeps the current drive selected and
             // triggers no refresh.
-            if (Core.Lib.Utils.FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Compact)
+            if (Core.Lib.Utils.FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Entry)
                 return;
 
             // Clearing Drive first unsubscribes this handler from the failed drive before the list
@@ -699,7 +699,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
 
             // The Full edition adds channel and node to the tab title to tell apart drives that
             // share a name.
-            if (Core.Lib.Utils.FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Full)
+            if (Core.Lib.Utils.FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Pro)
             {
                 title = Drive.Name + " (" + Drive.Channel.ToString() + ", " + Drive.DriveNode.ToString() + ")";
             }

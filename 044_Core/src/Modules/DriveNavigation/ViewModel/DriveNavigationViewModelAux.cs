@@ -74,7 +74,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             // same handler and share its CanExecute state.
             InputBinding inputbinding = new InputBinding(refreshDrivesCommand, new KeyGesture(Key.R, ModifierKeys.Control));
             // The null argument is passed through as is to the menu bar's Add.
-            this._menubar.Add(DriveNavigationResources.DriveNavObject_File, DriveNavigationResources.DriveNavObject_RefreshDrives, refreshDrivesCommand, inputbinding, MenubarCategory.Drive, null, DriveNavigationResources.DriveNavObject_RefreshDrivesTtt);
+            this._menubar.Add(DriveNavigationResources.DriveNavObject_File, DriveNavigationResources.DriveNavObject_RefreshDrives, refreshDrivesCommand, inputbinding, MenubarCategory.View, null, DriveNavigationResources.DriveNavObject_RefreshDrivesTtt);
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             _driveProperties.BaudRate = 0;
             _driveProperties.Timeout = 0;
             _driveProperties.RetriesCount = 0;
-            _driveProperties.DataSourceType = DataSourceType.OFFLINE;
+            _driveProperties.DataSourceType = DataSourceType.OfflineDrive;
             // The device name joins the drive name and the file reference, so two drives named
             // alike stay distinct when their files differ.
             _driveProperties.DeviceName = Name + "_" + _driveOfflineData.FileRef;

@@ -139,7 +139,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
             {
                 var message = mLocalizationProvider.GetTranslation("k1067");
                 var caption = mLocalizationProvider.GetTranslation("K1143");
-                mMessageWindowService.ShowDialog(DialogType.CustomMessageBox, new DialogConfiguration(caption, message, new Guid("2a0b149c-d279-44eb-a2f4-b9c1feb84aee"), MessageBoxButton.OK));
+                mMessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(caption, message, new Guid("2a0b149c-d279-44eb-a2f4-b9c1feb84aee"), MessageBoxButton.OK));
             }
         }
 

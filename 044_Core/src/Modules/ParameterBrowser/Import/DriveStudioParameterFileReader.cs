@@ -336,7 +336,7 @@ namespace Core.Modules.ParameterBrowser.Import
         /// returns at least one element, so that field always exists.
         /// </summary>
         private DriveProperties ReadDriveProperties(string line) {
-            DriveProperties driveProperties = new DriveProperties { SourceType = DataSourceType.None };
+            DriveProperties driveProperties = new DriveProperties { SourceType = DataSourceType.File };
 
             string[] lstContents;
             if (((lstContents = line.Split(';'))).Length < 1) {

@@ -234,7 +234,7 @@ namespace Core.Modules.ParameterBrowser.Import
             if (driveProperties == null)
                 driveProperties = new DriveProperties();
 
-            driveProperties.SourceType = DataSourceType.DriveWindow_Import;
+            driveProperties.SourceType = DataSourceType.File;
             return true;
         }
 

@@ -227,7 +227,7 @@ namespace Core.Modules.ParameterBrowser.Import
         private DriveProperties ParseDevicePropertiesLine(string text)
         {
             DriveProperties driveProperties = new DriveProperties();
-            driveProperties.SourceType = DataSourceType.ParameterFileACSM1;
+            driveProperties.SourceType = DataSourceType.File;
             driveProperties.Address = string.Empty;
             driveProperties.ControlBoardType = string.Empty;
             driveProperties.Kind = string.Empty;

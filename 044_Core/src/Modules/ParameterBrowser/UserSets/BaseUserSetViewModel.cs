@@ -431,7 +431,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                         new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
@@ -547,7 +547,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                         new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
@@ -724,7 +724,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                         this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_User_Set_AddingProgress)),
                         false, false, false, true) == false)
                 {
-                    this.MessageWindowService.ShowDialog(DialogType.Error,
+                    this.MessageWindowService.ShowDialog(DialogType.Failed,
                         new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                             this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                             new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
@@ -735,7 +735,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                         new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
@@ -758,7 +758,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             if (this.CanExecuteOperation(parameter) == false)
             {
                 this.Logger.Info(Resources.RP_UserSets_NotPossibleToCheckoutUserSet);
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                         new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
@@ -851,7 +851,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                         false, false, false, true)
                     == false)
                 {
-                    this.MessageWindowService.ShowDialog(DialogType.Error,
+                    this.MessageWindowService.ShowDialog(DialogType.Failed,
                         new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_RemovingOfUserSet_title)),
                             this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                             new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))),
@@ -862,7 +862,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_RemovingOfUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                         new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))),
@@ -904,7 +904,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
                         new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
@@ -969,8 +969,8 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 // The second argument is true only for GARROTRO and VIRTUAL sources. It is passed to
                 // the dialog unchanged.
                 if (this.copyParametersWindowProvider.ShowDialog(userSetsIdentifiers,
-                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.GARROTRO ||
-                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.VIRTUAL) != true)
+                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.Bluetooth ||
+                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.VirtualDrive) != true)
                 {
                     this.logger.Info(Resources.Translation_Copy_Operation_Cancelled_Already);
                     return;

@@ -741,7 +741,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
             // User Sets are only available in the Service version; any other version leaves the
             // repository disabled.
-            if (currentLanguageVersion != DriveUserVersion.Service) return false;
+            if (currentLanguageVersion != DriveUserVersion.Pro) return false;
 
             return true;
         }

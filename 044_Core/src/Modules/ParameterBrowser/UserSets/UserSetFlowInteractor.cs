@@ -48,12 +48,12 @@ namespace Core.Modules.ParameterBrowser.UserSets
         {
             if (userSetViewModel != null && userSetViewModel.IsAnyUserSetNotSaved)
             {
-                var result = this.messageWindowService.ShowDialog(DialogType.Dialog,
+                var result = this.messageWindowService.ShowDialog(DialogType.GeneralInfo,
                     new DialogConfiguration(
                         string.Format((string)this.localizationProvider.GetTranslation(this.saveMessageKey),
                             masterParametersSource != null ? masterParametersSource.Name : string.Empty),
                         string.Empty, new Guid(IdGuids.UserSetsSaveMessageBoxId), MessageBoxButton.YesNo,
-                        null, null, ContentDisplayMethod.GuiElement, null, null),
+                        null, null, ContentDisplayMethod.ScrollableMessage, null, null),
                     null, parent);
 
                 // Answering No skips the save and still returns true, so callers go on without the
@@ -77,7 +77,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // here and reaches the caller.
             if (!taskResult)
             {
-                messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsSavingAndUpdate),
+                messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsSavingAndUpdate),
                         localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress),
                         new Guid(IdGuids.UserSetsDisableMessageBox), MessageBoxButton.OK),
                     null, parent);
@@ -143,7 +143,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
                 if (taskResult)
                 {
-                    messageWindowService.ShowDialog(DialogType.Information,
+                    messageWindowService.ShowDialog(DialogType.GeneralInfo,
                         new DialogConfiguration(string.Format((string)localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsEnableAndShowTitle),
                                 masterParametersSource.Name), string.Empty, new Guid(IdGuids.UserSetsEnableMessageBox), MessageBoxButton.OK), null, parent);
                 }
@@ -195,7 +195,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     + masterParametersSource.DriveProperties.Kind + ' '
                     + masterParametersSource.DriveProperties.SystemSoftwareVersion + " ...");
 
-                messageWindowService.ShowDialog(DialogType.Warning,
+                messageWindowService.ShowDialog(DialogType.CriticalInfo,
                    new DialogConfiguration(
                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareNotFoundMessage),
                        localizationProvider.GetTranslation(LocalizationKeys.Warning),
@@ -212,7 +212,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // Only the Compatible state asks the user for confirmation. Any other state that is
             // not incompatible returns the firmware name without asking.
             if (result.State == FirmwareCompatibilityState.Compatible
-                && !messageWindowService.ShowDialog(DialogType.Dialog,
+                && !messageWindowService.ShowDialog(DialogType.GeneralInfo,
                     new DialogConfiguration(
                         localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionMessage),
                         string.Empty, new Guid(IdGuids.UserSetCompatibleFirmwareQuestionMessageBox), MessageBoxButton.YesNo,
@@ -267,7 +267,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
                 if (savingResult)
                 {
-                    messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositorySaved),
+                    messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositorySaved),
                             string.Empty,
                             new Guid(IdGuids.UserSetsSavedMessageBox),
                             MessageBoxButton.OK),
@@ -280,7 +280,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 // Otherwise a failed save simply returns false.
                 if (calledBeforeDisable)
                 {
-                    messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSavedContinueMessage),
+                    messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSavedContinueMessage),
                             localizationProvider.GetTranslation(LocalizationKeys.Warning),
                             new Guid(IdGuids.UserSetsNotSavedContinueMessageBox),
                             MessageBoxButton.YesNo),
@@ -292,7 +292,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     return messageWindowService.Result == MessageBoxResult.Yes;
                 }
 
-                messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSaved),
+                messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSaved),
                         localizationProvider.GetTranslation(LocalizationKeys.Warning),
                         new Guid(IdGuids.UserSetsNotSavedMessageBox),
                         MessageBoxButton.OK),
@@ -319,7 +319,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 logger.Error(exception.ToString());
             }
 
-            messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetEnableFlowInteractorErrorMessage),
+            messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetEnableFlowInteractorErrorMessage),
                     localizationProvider.GetTranslation(LocalizationKeys.Warning), new Guid(IdGuids.UserSetsEnableErrorMessageBox), MessageBoxButton.OK),
                 null, parent);
             return (IUserSetRepositoryViewModel)repositoryViewModelProvider.EmptyViewModel;
@@ -344,7 +344,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 }
 
                 this.logger.Debug(LocalizationKeys.UserSetFlowInteractorCollectFirm);
-                this.messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(
+                this.messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                         this.localizationProvider.GetTranslation(LocalizationKeys.UserSetsFirmwaresNotFoundMessage),
                         this.localizationProvider.GetTranslation(LocalizationKeys.Warning),
                         new Guid(IdGuids.UserSetsFirmwaresNotFoundMessageBox), MessageBoxButton.OK),

@@ -50,7 +50,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
                 // The warning is modal and shown before returning true, so callers need not show
                 // their own message; parent may be null.
-                _messageWindowService.ShowDialog(DialogType.Warning,
+                _messageWindowService.ShowDialog(DialogType.CriticalInfo,
                     new DialogConfiguration(
                         string.Format(_localizationProvider.GetTranslation("UserSetLimitInfoMessage"), limit),
                         string.Empty, new System.Guid("68ebbf3a-24e5-4603-9bdf-cb9ed77aa725"), MessageBoxButton.OK),

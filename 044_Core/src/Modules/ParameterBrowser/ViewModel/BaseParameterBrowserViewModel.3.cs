@@ -121,7 +121,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             var progressDialog = new ProgressDialog(true, LocalizationProvider);
             progressDialog.ProgressBarVisibility = Visibility.Hidden;
             progressDialog.CancellationVisibility = Visibility.Visible;
-            progressDialog.Title = LocalizationProvider.GetLocalizedString(GeneralResourceIDHolder.DialogLoadingWait);
+            progressDialog.Title = LocalizationProvider.GetTranslation(GeneralResourceIDHolder.DialogLoadingWait);
             progressDialog.IndeterminateWaiting = true;
             progressDialog.Show();
 

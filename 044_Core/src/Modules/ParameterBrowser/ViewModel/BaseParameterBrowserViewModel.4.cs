@@ -92,7 +92,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             progressDialog.LoadingIconVisibility = Visibility.Visible;
             progressDialog.TextVisibility = Visibility.Visible;
             progressDialog.ExecutionText =
-                LocalizationProvider.GetLocalizedValue(CoreResources.ExportProgressDialogMessage);
+                LocalizationProvider.GetTranslation(CoreResources.ExportProgressDialogMessage);
             progressDialog.Show();
             return progressDialog;
         }
@@ -168,7 +168,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             ProgressDialog progressDialog = new ProgressDialog(true, LocalizationProvider);
             progressDialog.LoadingIconVisibility = Visibility.Visible;
             progressDialog.TextVisibility = Visibility.Visible;
-            progressDialog.ExecutionText = LocalizationProvider.GetLocalizedValue(CoreResources.ExportProgressDialogMessage);
+            progressDialog.ExecutionText = LocalizationProvider.GetTranslation(CoreResources.ExportProgressDialogMessage);
             progressDialog.SetCommandReferensesEnabled(true);
             // The cancel button only sets CancellationPending. The loop sees it between groups, so
             // the current group always finishes first.
@@ -277,7 +277,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             else
             {
                 fileTypeDescription =
-                    (string)LocalizationProvider.GetLocalizedValue(
+                    (string)LocalizationProvider.GetTranslation(
                         this.GetType().Namespace + CoreResources.SaveFileDialogTitle);
                 dlg = new SaveFileDialog();
                 dlg.FileName = string.Format(CoreResources.DefaultFileNameFormat,
@@ -359,10 +359,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             string applicationDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             if (!FileSystem.Directory.Exists(applicationDirectory))
             {
-                MessageWindowService.ShowDialog(DialogType.Error,
+                MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(
-                        (string)LocalizationProvider.GetLocalizedValue(CoreResources.ExportFailed),
-                        (string)LocalizationProvider.GetLocalizedValue(
+                        (string)LocalizationProvider.GetTranslation(CoreResources.ExportFailed),
+                        (string)LocalizationProvider.GetTranslation(
                             CoreResources.ExportAllParametersBeforeExport),
                         new Guid(CoreResources.ExportFailedMessageBoxMessageID),
                         MessageBoxButton.OK));

@@ -404,11 +404,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         public virtual bool ShowPreNotificationMessage()
         {
             TorvimexMessageBox preNotificationDialog = new TorvimexMessageBox();
-            preNotificationDialog.Caption = LocalizationProvider.GetString(StringKeys.CaptionTitle);
-            preNotificationDialog.Message = LocalizationProvider.GetString(StringKeys.PrintDialogContent);
-            preNotificationDialog.HyperLinkText = LocalizationProvider.GetString(StringKeys.PrintDialogLinkText);
-            preNotificationDialog.NoText = LocalizationProvider.GetString(StringKeys.NoText);
-            preNotificationDialog.YesText = LocalizationProvider.GetString(StringKeys.YesText);
+            preNotificationDialog.Caption = LocalizationProvider.GetTranslation(StringKeys.CaptionTitle);
+            preNotificationDialog.Message = LocalizationProvider.GetTranslation(StringKeys.PrintDialogContent);
+            preNotificationDialog.HyperLinkText = LocalizationProvider.GetTranslation(StringKeys.PrintDialogLinkText);
+            preNotificationDialog.NoText = LocalizationProvider.GetTranslation(StringKeys.NoText);
+            preNotificationDialog.YesText = LocalizationProvider.GetTranslation(StringKeys.YesText);
             preNotificationDialog.ButtonShowType = ButtonShowType.YesNo;
             preNotificationDialog.ShowDialogBox = true;
 

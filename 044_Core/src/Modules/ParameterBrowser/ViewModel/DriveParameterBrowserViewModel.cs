@@ -34,7 +34,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 var parameterBrowserState = new ParameterBrowserState()
                 {
-                    DataSourceType = (int)DataSourceType.Online,
+                    DataSourceType = (int)DataSourceType.Drive,
                     Identifier = DriveName,
                     Channel = Channel,
                     DriveNode = DriveNode,
@@ -116,7 +116,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             else
             {
                 MessageWindowService.ShowDialog(
-                    DialogType.Error,
+                    DialogType.Failed,
                     new DialogConfiguration(
                         LocalizationProvider.GetTranslation("PreNotification"),
                         LocalizationProvider.GetTranslation("DriveConnectivityLostDetails"),
@@ -179,9 +179,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // Offline and ROM sources have no live link to wait on, so updating can be enabled
                 // at once.
-                if (DriveParameterSource.DriveProperties.SourceType == DataSourceType.LocalRom
-                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineDriveConfig
-                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineParameterFile)
+                if (DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineDrive
+                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineDrive
+                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.File)
                 {
                     this.ParameterBrowserView.CanEnableUpdating = true;
                 }
@@ -246,11 +246,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             userConsentMessage.Append(Environment.NewLine);
             userConsentMessage.Append(Environment.NewLine);
             userConsentMessage.Append(LocalizationProvider.GetTranslation("SaveParamWarning"));
-            MessageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(
+            MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                 userConsentMessage.ToString(),
                 LocalizationProvider.GetTranslation("CheckSystemStateSaveParameters"),
                 new Guid("91fbe472-d052-45ca-a6b4-84ace5408a05"),
-                MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Xaml, null, null, null),
+                MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.ScrollableMessage, null, null, null),
                 new List<TaskResult>
                 {
                     (TaskResult)(LocalizationProvider.GetTranslation("ExecuteBackupProcess") + Environment.NewLine),

@@ -383,13 +383,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             List<MacroUFF.macroIndexMap> macroIndexMaps;
 
             #region BackUp
-            // Debug and NormalUser never write to the drive; ServiceUser needs a drive other than
-            // channel 0, node 0, and every other version resolves the restore helper and proceeds.
+            // Entry never writes to the drive; Pro needs a drive other than channel 0, node 0, and
+            // every other version resolves the restore helper and proceeds.
             switch (AppSettingsProvider.Version)
             {
-                case DriveUserVersion.Debug:
-                    return false;
-                case DriveUserVersion.ServiceUser:
+                case DriveUserVersion.Pro:
                     // Channel 0 with node 0 is treated as no drive chosen: the view is switched to
                     // the single available drive and the user is asked to select one before
                     // retrying.
@@ -403,7 +401,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                     backup = _container.Resolve<RestoreBackup>();
                     break;
-                case DriveUserVersion.NormalUser:
+                case DriveUserVersion.Entry:
                     backup = _container.Resolve<RestoreBackup>();
                     MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                     return false;

@@ -628,13 +628,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.None)
+            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
                 return;
             }
 
             // in VBUE the drive has to be selected online downstream
-            if ((AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.VBUE) && (Channel == 0) && (DriveNode == 0))
+            if ((AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Pro) && (Channel == 0) && (DriveNode == 0))
             {
                 // select the only visible drive
                 view.SelectTheOnlyDrive();
@@ -665,7 +665,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // failure here is not caught by the try below.
             RestoreBackup restoreBackup = container.Resolve<RestoreBackup>();
 
-            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Standard)
+            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
                 MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
                     new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("CouldNotLoadRestoreBackup"), LocalizationProvider.GetTranslation("Failed")));

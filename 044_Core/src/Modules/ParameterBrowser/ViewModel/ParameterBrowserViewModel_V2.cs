@@ -143,7 +143,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 }
 
                 result = true;
-                if (dataSource.DriveProperties.SourceType == DataSourceType.OfflineFile)
+                if (dataSource.DriveProperties.SourceType == DataSourceType.OfflineDrive)
                 {
                     fileName = dataSource.DriveProperties.OrginalFileName;
                 }

@@ -204,7 +204,7 @@ namespace Core.Modules.ParameterBrowser.Views
             // nothing.
             IParameterBrowserDataSource parameterBrowserDataSource = (IParameterBrowserDataSource)DataContext;
             if (parameterBrowserDataSource.ParameterSource.DriveProperties.DataSourceType == DataSourceType.Drive
-                || parameterBrowserDataSource.ParameterSource.DriveProperties.DataSourceType == DataSourceType.Parameter)
+                || parameterBrowserDataSource.ParameterSource.DriveProperties.DataSourceType == DataSourceType.File)
             {
                 aEbvTgOkXD(true);
             }
@@ -320,7 +320,7 @@ namespace Core.Modules.ParameterBrowser.Views
         {
             // The selection is compared with the localized string for the current language, so the
             // match depends on the active culture.
-            if (object.Equals(ParameterSearchComboBox.SelectedItem, loc.GetString(this, btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(89458))))
+            if (object.Equals(ParameterSearchComboBox.SelectedItem, loc.GetTranslation(this, btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(89458))))
             {
                 ParameterSearchComboBox.SelectedItem = ProgrammingView.CmdSearchText;
             }

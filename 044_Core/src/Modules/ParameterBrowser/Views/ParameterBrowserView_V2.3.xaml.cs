@@ -83,7 +83,7 @@ namespace Core.Modules.ParameterBrowser.Views
                         newParameter.Index = parameter.Index;
                         // Only parameters whose source is online are marked online and polled; a
                         // missing source or data source counts as not online.
-                        if (parameter.Definition.Source?.DataSource?.SourceType == DataSourceType.ONLINE)
+                        if (parameter.Definition.Source?.DataSource?.SourceType == DataSourceType.Drive)
                         {
                             newParameter.IsOnline = true;
                             newParameter.IsPolled = true;

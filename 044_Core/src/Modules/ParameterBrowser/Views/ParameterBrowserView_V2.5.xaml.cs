@@ -127,7 +127,7 @@ namespace Core.Modules.ParameterBrowser.Views
                         {
                             address = p.ParentParameterSource.DriveProperties.Address;
                             driveName = p.ParentParameterSource.DriveProperties.Name;
-                            if(p.ParentParameterSource.DriveProperties.SourceType == DataSourceType.BluetoothCommnunication)
+                            if(p.ParentParameterSource.DriveProperties.SourceType == DataSourceType.Bluetooth)
                                 isBluethoothParameter = true;
                         }
                         // A parameter with no drive address is exported under "C:\\" so the DTO

@@ -80,11 +80,11 @@ namespace Core.Modules.ParameterBrowser.Views
 
                 if (!(column is UserSetValueColumn))
                 {
-                    column.Header = loc.GetLocalizedString(this, entryName);
+                    column.Header = loc.GetTranslation(this, entryName);
                     continue;
                 }
 
-                var header = (string)loc.GetLocalizedString(this, "NavigationParameters.ColumnHeaders.Value");
+                var header = (string)loc.GetTranslation(this, "NavigationParameters.ColumnHeaders.Value");
 
                 // The set number is the last character of the entry name, so only sets 0 to 9 can
                 // be told apart. If that character is not a digit, the number falls back to 0.

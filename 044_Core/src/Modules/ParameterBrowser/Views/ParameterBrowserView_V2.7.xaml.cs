@@ -221,7 +221,7 @@ namespace Core.Modules.ParameterBrowser.Views
             }
             else if (e.Key == Key.Escape)
             {
-                cb.Text = loc.GetLocalizationForXamlString(this, "PB_TIT_CUSTOM");
+                cb.Text = loc.GetTranslation(this, "PB_TIT_CUSTOM");
                 FilterCheckbox.IsChecked = false;
                 ResetFilter();
                 cb.Foreground = Brushes.Gray;
@@ -234,7 +234,7 @@ namespace Core.Modules.ParameterBrowser.Views
             // An empty box gets the localized placeholder back, shown in gray as a hint.
             if (string.IsNullOrEmpty(cb.Text))
             {
-                cb.Text = loc.GetLocalizationForXamlString(this, "PB_TIT_CUSTOM");
+                cb.Text = loc.GetTranslation(this, "PB_TIT_CUSTOM");
             }
             cb.Foreground = Brushes.Gray;
         }
@@ -244,7 +244,7 @@ namespace Core.Modules.ParameterBrowser.Views
             ComboBox cb = (ComboBox)sender;
             // The placeholder text is cleared on focus so it is not typed over or used as filter
             // text; any other text is kept.
-            if (cb.Text == loc.GetLocalizationForXamlString(this, "PB_TIT_CUSTOM"))
+            if (cb.Text == loc.GetTranslation(this, "PB_TIT_CUSTOM"))
             {
                 cb.Text = String.Empty;
             }

@@ -31,7 +31,7 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 // The search text is forwarded only when the selected entry equals this one
                 // localized entry; any other selection leaves the filter text empty.
-                if (ParameterSearchComboBox.SelectedItem.Equals(loc.GetString(this, "137617")))
+                if (ParameterSearchComboBox.SelectedItem.Equals(loc.GetTranslation(this, "137617")))
                 {
                     if (ParameterSearchComboBox.SelectedItem.ToString().Length > 0)
                     {
@@ -141,7 +141,7 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void ResetAllMenu_Click(object sender, RoutedEventArgs e)
         {
-            if (MessageBox.Show(loc.GetString(this, "139689"), string.Empty,
+            if (MessageBox.Show(loc.GetTranslation(this, "139689"), string.Empty,
                     MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 IList selectedItems = headerGrid.SelectedItems;
@@ -216,7 +216,7 @@ namespace Core.Modules.ParameterBrowser.Views
             var menuItem = headerGrid.ContextMenu.Items[0] as MenuItem;
             if (menuItem != null)
             {
-                menuItem.Header = loc.GetString(this, "ResetMenuHeader");
+                menuItem.Header = loc.GetTranslation(this, "ResetMenuHeader");
                 menuItem.IsEnabled = isEnabled;
             }
         }

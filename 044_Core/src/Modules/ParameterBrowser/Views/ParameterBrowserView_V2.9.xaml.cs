@@ -33,7 +33,7 @@ namespace Core.Modules.ParameterBrowser.Views
 					continue;
 				}
 
-				menuItem.Header = loc.GetLocalizedString(this, menuItem.Name.ToString());
+				menuItem.Header = loc.GetTranslation(this, menuItem.Name.ToString());
 
 				if (menuItem.Name.ToString() == ML.GetString(578))
 				{
@@ -80,14 +80,14 @@ namespace Core.Modules.ParameterBrowser.Views
 				{
 					IParameterBrowserDataSource selectedBrowserDataSource = GetSelectedBrowserDataSource(this);
 					DataSourceType dataSourceType = selectedBrowserDataSource.GetDataSourceType();
-					menuItem.IsEnabled = dataSourceType == DataSourceType.Project || dataSourceType == DataSourceType.Node;
+					menuItem.IsEnabled = dataSourceType == DataSourceType.File || dataSourceType == DataSourceType.Drive;
 				}
 
 				if (menuItem.Name.ToString() == ML.GetString(575))
 				{
 					IParameterBrowserDataSource selectedBrowserDataSource = GetSelectedBrowserDataSource(this);
 					DataSourceType dataSourceType = selectedBrowserDataSource.GetDataSourceType();
-					menuItem.IsEnabled = dataSourceType == DataSourceType.Project || dataSourceType == DataSourceType.Node;
+					menuItem.IsEnabled = dataSourceType == DataSourceType.File || dataSourceType == DataSourceType.Drive;
 				}
 
 				if (menuItem.Name.ToString() == ML.GetString(910) && CanChangeDriveItem)

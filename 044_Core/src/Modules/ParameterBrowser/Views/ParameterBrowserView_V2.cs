@@ -107,7 +107,7 @@ namespace Core.Modules.ParameterBrowser.Views
         private void AddSearchTextToHistory()
         {
             // The localized placeholder text is not a real search, so it is never stored.
-            if (ParameterSearchComboBox.Text == loc.GetLocalizedString(this, "ParameterBrowserView_typeHere"))
+            if (ParameterSearchComboBox.Text == loc.GetTranslation(this, "ParameterBrowserView_typeHere"))
                 return;
             if (string.IsNullOrEmpty(ParameterSearchComboBox.Text))
                 return;
@@ -140,7 +140,7 @@ namespace Core.Modules.ParameterBrowser.Views
                 // message.
                 if (headerGrid.SelectedItems.Count > 1)
                 {
-                    MessageBox.Show(loc.GetLocalizedString(this, "ParameterBrowserView_multipleSelectionError"));
+                    MessageBox.Show(loc.GetTranslation(this, "ParameterBrowserView_multipleSelectionError"));
                     return;
                 }
                 ObservableCollection<BrowserParameterItem> collection = ((IParameterBrowserDataSource)DataContext).Parameters;
@@ -171,7 +171,7 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 if (headerGrid.SelectedItems.Count > 1)
                 {
-                    MessageBox.Show(loc.GetLocalizedString(this, "ParameterBrowserView_multipleSelectionError"));
+                    MessageBox.Show(loc.GetTranslation(this, "ParameterBrowserView_multipleSelectionError"));
                     return;
                 }
                 ObservableCollection<BrowserParameterItem> collection = ((IParameterBrowserDataSource)DataContext).Parameters;
