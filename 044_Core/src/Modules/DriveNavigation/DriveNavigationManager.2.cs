@@ -15,7 +15,6 @@ using NotifyPropertyBase = Core.Lib.BaseClass.NotifyPropertyBase;
 namespace Core.Modules.DriveNavigation
 {
     using _Core_Localization_ = Core.Utils.InstanceContainer;
-    using _UserControlDialog_ = UserControls.Dialogs.UserControlDialog; 
     
     public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigationRegisterCallback, IDriveNavigationManager
     {
@@ -79,7 +78,7 @@ namespace Core.Modules.DriveNavigation
                         newDrive.Items.Add(
                             new DriveNavigationDriveItem
                             {
-                                Callback = RemoveDrive,
+                                Callback = RemoveFileDrive,
                                 Name = closeMsg,
                                 Tooltip = closeMsgTooltip,
                                 Parent = newDrive,
@@ -175,13 +174,13 @@ namespace Core.Modules.DriveNavigation
         /// <param name="callback">The callback.</param>
         public void AddItemToOfflineVirtualDrive(string driveItemId, string driveItemName, Action<string, int, int> callback)
         {
-            RegisterOfflineDriveItem(driveItemId, driveItemName, callback);
-            var offlineDrives = GetDrives();
+            RegisterToDriveItemCallback(driveItemId, driveItemName, callback);
+            var offlineDrives = GetDriveList();
             if (offlineDrives != null && offlineDrives.Count > 0)
             {
-                // Only drives tagged with the offline FB14 action parameter receive the item; with
-                // none present the item is only registered and nothing appears in the list.
-                var offlineModulesDrive = offlineDrives.Where(d => d.ActionParameter2 == _UserControlDialog_.OFFLINE_FB14CONNECTION_ACTIONPARAM2);
+                // Only offline and virtual drives receive the item; with none present the item is
+                // only registered and nothing appears in the list.
+                var offlineModulesDrive = offlineDrives.Where(d => d.SourceType == DataSourceType.OfflineDrive || d.SourceType == DataSourceType.VirtualDrive);
                 if (offlineModulesDrive.Any())
                 {
                     foreach (var driveItemDrive in offlineModulesDrive)
@@ -217,7 +216,7 @@ namespace Core.Modules.DriveNavigation
         /// <param name="name"> The name. </param>
         public void ChangeLanguage(string driveItem, string name)
         {
-            ObservableCollection<IDriveNavigationDrive> drives = GetDrives();
+            ObservableCollection<IDriveNavigationDrive> drives = GetDriveList();
 
             if (drives == null)
             {
@@ -311,17 +310,17 @@ namespace Core.Modules.DriveNavigation
         /// <param name="driveItemName"> Name of the drive item. </param>
         public void FireActivationRequest(int channel, int drivenode, string driveName, string driveItemName)
         {
-            var fb14Drive = FindFb14Drive(channel, drivenode);
+            var fb14Drive = GetExistingDrive(channel, drivenode);
             if (fb14Drive != null)
             {
                 IDriveNavigationDriveItem drivenavigationitem;
                 if (Core.Properties.Settings.Default.BluetoothConnection && this.AttachedBluetoothDrive != null)
                 {
-                    drivenavigationitem = this.GetBluetoothModuleByName(this.AttachedBluetoothDrive, driveItemName);
+                    drivenavigationitem = this.GetExistingDriveNavigationDriveItem(this.AttachedBluetoothDrive, driveItemName);
                 }
                 else
                 {
-                    drivenavigationitem = this.GetBluetoothModuleByName(fb14Drive, driveItemName);
+                    drivenavigationitem = this.GetExistingDriveNavigationDriveItem(fb14Drive, driveItemName);
                 }
 
                 if (drivenavigationitem == null)
@@ -380,7 +379,7 @@ namespace Core.Modules.DriveNavigation
                 return;
             }
 
-            IDriveNavigationDriveItem drivenavigationitem = GetBluetoothModuleByName(AttachedBluetoothDrive, driveItemName);
+            IDriveNavigationDriveItem drivenavigationitem = GetExistingDriveNavigationDriveItem(AttachedBluetoothDrive, driveItemName);
             if (drivenavigationitem == null)
             {
                 logger.Warn($"OFFLINE -> could not get drive item {driveItemName} from drive {driveName}", typeof(DriveNavigationManager), nameof(DriveNavigationManager));
@@ -480,11 +479,11 @@ namespace Core.Modules.DriveNavigation
         {
             // Reconnection is raised only while the current status is offline; in any other state
             // the request is ignored.
-            if (InstanceContainer.CurrentConnectionStatus != UserControls.Dialogs.ConnectionEnum.Offline)
+            if (InstanceContainer.ConnectionOptions != UserControls.Dialogs.ConnectionEnum.Offline)
             {
                 return;
             }
-            ReconnectNetwork(this, e);
+            OnReconnectNetworkRequested(this, e);
         }
 
         /// <summary>
@@ -526,10 +525,8 @@ namespace Core.Modules.DriveNavigation
             //  Force another FB14 refresh
             this.fb14DriveService.Clear();
 
-            var totalFilesFound = InstanceContainer.RebrowseFileService.GetTotalFilesFound();
             // A null result is logged as -1 so it can be told apart from zero drives found.
             logger.Debug($"Drive Found {foundDrives?.Count ?? -1}");
-            logger.Debug($"GetTotalFilesFound {totalFilesFound}");
 
             // Discovery completion is raised on the UI thread since its handlers update bound
             // collections.

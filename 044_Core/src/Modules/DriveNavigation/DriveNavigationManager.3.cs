@@ -40,7 +40,7 @@ namespace Core.Modules.DriveNavigation
                 activeDrive = driveService.GetActiveDrive();
                 if (activeDrive != null)
                 {
-                    activeDrive.Active = true;
+                    activeDrive.PollActiveReference(true);
                 }
             }
 
@@ -51,9 +51,9 @@ namespace Core.Modules.DriveNavigation
 
             // In remote mode, choosing the drive that is already active is reported as no change
             // (false). Choosing any other drive switches to it.
-            if (activeDrive.IsInRemoteMode)
+            if (!activeDrive.IsLocal)
             {
-                if (activeDrive.DriveId == drive.Channel && activeDrive.NodeId == drive.DriveNode)
+                if (activeDrive.Channel == drive.Channel && activeDrive.DriveNode == drive.DriveNode)
                 {
                     return false;
                 }
@@ -64,9 +64,9 @@ namespace Core.Modules.DriveNavigation
 
             // A connected drive with no status message can always be switched away from. Choosing
             // it again returns true.
-            if (activeDrive.IsConnected && string.IsNullOrEmpty(activeDrive.Status.Message))
+            if (activeDrive.IsConnected && string.IsNullOrEmpty(activeDrive.FaultCode))
             {
-                if (activeDrive.DriveId == drive.Channel && activeDrive.NodeId == drive.DriveNode)
+                if (activeDrive.Channel == drive.Channel && activeDrive.DriveNode == drive.DriveNode)
                 {
                     return true;
                 }
@@ -77,12 +77,12 @@ namespace Core.Modules.DriveNavigation
 
             // A disconnected drive, or one with a status message, keeps its place. The result is
             // true only when the same channel and node are chosen again.
-            if (activeDrive.DriveId != drive.Channel)
+            if (activeDrive.Channel != drive.Channel)
             {
                 return false;
             }
 
-            return activeDrive.NodeId == drive.DriveNode;
+            return activeDrive.DriveNode == drive.DriveNode;
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Core.Modules.DriveNavigation
             if (driveService.AttachedBluetoothDrive == null)
                 return;
 
-            if (!driveService.AttachedBluetoothDrive.IsConnected || driveService.AttachedBluetoothDrive.IsInRemoteMode)
+            if (!driveService.AttachedBluetoothDrive.IsConnected || !driveService.AttachedBluetoothDrive.IsLocal)
                 return;
 
             var dialog = new DisconnectAllLocalDrivesDialog
@@ -116,7 +116,7 @@ namespace Core.Modules.DriveNavigation
                     drives = dialog.GetDisconnectableDrives();
                     if (drives.Count > 0)
                     {
-                        drives.ForEach(uiDrive => uiDrive.Disconnect());
+                        drives.ForEach(uiDrive => driveService.GetOpcDrive(uiDrive.Channel, uiDrive.DriveNode)?.SetLocalControl(false));
                     }
                 }
             }
@@ -164,7 +164,7 @@ namespace Core.Modules.DriveNavigation
             {
                 if (ex.GetType().Equals(typeof(System.ArgumentOutOfRangeException)))
                 {
-                    logger.Error(Language.Resources.LoggingTextNavigationBarItemRestriction);
+                    logger.Error("The drive status index is past the end of the drive list.");
                     // Resets the index only when it has run past the end of the list, so the next
                     // call starts again at the first drive. No status request is made on this
                     // call.
@@ -188,9 +188,9 @@ namespace Core.Modules.DriveNavigation
 
             // The active drive keeps its status running. The index just moves on to the next
             // drive.
-            if (activeDrive.DriveId == channel && activeDrive.NodeId == driveNode)
+            if (activeDrive.Channel == channel && activeDrive.DriveNode == driveNode)
             {
-                activeDrive.Active = true;
+                activeDrive.PollActiveReference(true);
                 bV2ZaxJn2t++;
                 if (bV2ZaxJn2t >= driveListSafe.Count)
                 {
@@ -204,14 +204,14 @@ namespace Core.Modules.DriveNavigation
 
             // Toggles polling for the drive at the index. A drive that is already requesting
             // status is stopped and marked inactive, and an idle one is started.
-            if (currentDeviceDrive.IsRequestingStatus)
+            if (currentDeviceDrive.IsUpdating)
             {
-                currentDeviceDrive.Active = false;
-                currentDeviceDrive.StopStatusRequest();
+                currentDeviceDrive.PollActiveReference(false);
+                currentDeviceDrive.StopUpdating();
             }
             else
             {
-                currentDeviceDrive.StartStatusRequest();
+                currentDeviceDrive.StartUpdating();
             }
 
             // Wraps backwards, so for index 0 the previous entry is the last one. With three
@@ -225,10 +225,10 @@ namespace Core.Modules.DriveNavigation
             // The previous drive's status polling is stopped only when it is not the active drive.
             // The active drive keeps its status request running while the others are polled in
             // turn.
-            if ((activeDrive.DriveId != channel || activeDrive.NodeId != driveNode) && previousDeviceDrive != null)
+            if ((activeDrive.Channel != channel || activeDrive.DriveNode != driveNode) && previousDeviceDrive != null)
             {
-                previousDeviceDrive.StopStatusRequest();
-                previousDeviceDrive.Active = false;
+                previousDeviceDrive.StopUpdating();
+                previousDeviceDrive.PollActiveReference(false);
             }
 
             // Moves to the next drive and wraps to 0 past the end. With two drives the index goes
@@ -266,17 +266,17 @@ namespace Core.Modules.DriveNavigation
 
                         // A drive with a status message gets the restricted action set instead of
                         // the registered one.
-                        if (string.IsNullOrEmpty(drive.Drive?.Status?.Message))
+                        if (string.IsNullOrEmpty(drive.Drive?.FaultCode))
                         {
-                            itemsToMerged = GetDriveActionsToUpdate(drive, GetRegisteredDriveActions()).OrderBy(x => x.Position).ToList();
+                            itemsToMerged = GetDriveActionsToUpdate(drive, RegisteredDriveActions).OrderBy(x => x.Position).ToList();
                         }
                         else
                         {
-                            itemsToMerged = GetDriveActionsToUpdate(drive, GetRestrictedDriveActions()).OrderBy(x => x.Position).ToList();
+                            itemsToMerged = GetDriveActionsToUpdate(drive, RegisteredFileDriveActions).OrderBy(x => x.Position).ToList();
                         }
 
-                        var serialNumber = drive.Drive.SerialNumber;
-                        var bluetoothSerialNumber = AttachedBluetoothDrive?.Drive?.SerialNumber;
+                        var serialNumber = drive.Drive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString;
+                        var bluetoothSerialNumber = AttachedBluetoothDrive?.Drive?.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString;
 
                         // The drive whose serial matches the attached Bluetooth drive gets only
                         // the actions that also exist at the same Position on the Bluetooth entry.
@@ -312,7 +312,7 @@ namespace Core.Modules.DriveNavigation
 
         private ObservableCollection<IDriveNavigationDrive> GetDriveList()
         {
-            lock (fQbZWkokYu)
+            lock (driveLock)
             {
                 // Returns a new collection, so callers can enumerate it without holding the lock.
                 // The result is null when there is no list.
@@ -344,7 +344,7 @@ namespace Core.Modules.DriveNavigation
             if (driveListSafe == null) return new List<IDriveNavigationDrive>();
 
             // The comparison is ordinal and case-sensitive.
-            return driveListSafe.Where(drive => drive.DriveName.Equals(driveType, StringComparison.Ordinal)).ToList();
+            return driveListSafe.Where(drive => drive.Type.Equals(driveType, StringComparison.Ordinal)).ToList();
         }
 
         private IDriveNavigationDriveItem GetExistingDriveNavigationDriveItem(IDriveNavigationDrive drive, string itemName)
@@ -396,7 +396,7 @@ namespace Core.Modules.DriveNavigation
                     // A targeted action uses the callback of the first registration whose
                     // DriveType matches the drive's connection type. Without such a match the
                     // drive does not get the action.
-                    var driveToMerge = registeredDriveAction.DrivesToRegister.FirstOrDefault(driveRegistredList => driveRegistredList.DriveType == drive.ConnectionType);
+                    var driveToMerge = registeredDriveAction.DrivesToRegister.FirstOrDefault(driveRegistredList => driveRegistredList.DriveName == drive.Type);
                     if (driveToMerge != null)
                     {
                         itemsToMerged.Add(new DriveNavigationDriveItem

@@ -78,7 +78,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
         logger.Info($"register callback for module [{driveItemName}] to DriveNav! ({driveId})");
         // Button callbacks are matched by item name, not by id; an existing entry gains the
         // callback for this drive, so one entry can hold callbacks for several drives.
-        var actionToBeExecute = RegisteredButtonActions.FirstOrDefault(e => e.DriveItemName == driveItemName);
+        var actionToBeExecute = RegisteredDriveActions.FirstOrDefault(e => e.DriveItemName == driveItemName);
         if (actionToBeExecute is { })
         {
             actionToBeExecute.RegisterToDrive(driveId, callback);
@@ -90,7 +90,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
             // name as id finds this entry.
             var newRegisterAction = new RegisteredDriveAction { DriveItemId = driveItemName, DriveItemName = driveItemName };
             newRegisterAction.RegisterToDrive(driveId, callback);
-            RegisteredButtonActions.Add(newRegisterAction);
+            RegisteredDriveActions.Add(newRegisterAction);
             logger.Info($"Add new callback for module [{driveItemName}]! ({driveId})");
         } }
 
@@ -104,7 +104,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
 
         // Unlike button registration, this matches by item id and replaces the single general
         // callback instead of adding one per drive.
-        var actionToBeExecute = RegisteredButtonActions.FirstOrDefault(e => e.DriveItemId == driveItemId);
+        var actionToBeExecute = RegisteredDriveActions.FirstOrDefault(e => e.DriveItemId == driveItemId);
 
         if (actionToBeExecute is { })
         {
@@ -113,7 +113,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
         }
         else
         {
-            RegisteredButtonActions.Add(new RegisteredDriveAction { DriveItemId = driveItemId, DriveItemName = driveItemName, GeneralCallback = callback });
+            RegisteredDriveActions.Add(new RegisteredDriveAction { DriveItemId = driveItemId, DriveItemName = driveItemName, GeneralCallback = callback });
             logger.Info($"Add new callback for module [{driveItemId}]!");
         }
     }
@@ -127,8 +127,8 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
         }
 
         // Item callbacks live in their own list, so an id here never collides with one in
-        // RegisteredButtonActions.
-        var actionToBeExecute = RegisteredDriveItemActions.FirstOrDefault(e => e.DriveItemId == driveItemId);
+        // RegisteredDriveActions.
+        var actionToBeExecute = RegisteredFileDriveActions.FirstOrDefault(e => e.DriveItemId == driveItemId);
 
         if (actionToBeExecute is { })
         {
@@ -137,7 +137,7 @@ public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigati
         }
         else
         {
-            RegisteredDriveItemActions.Add(new RegisteredDriveAction { DriveItemId = driveItemId, DriveItemName = driveItemName, GeneralCallback = callback });
+            RegisteredFileDriveActions.Add(new RegisteredDriveAction { DriveItemId = driveItemId, DriveItemName = driveItemName, GeneralCallback = callback });
             logger.Info($"Add new callback for module [{driveItemId}]!");
         }
     }

@@ -239,9 +239,9 @@ using Core.Lib.BaseClass;
                 this.LoadDrivesFromOpcServer();
             }
 
-            this.RegisterActionByDriveType(driveType, driveItemName, callback);
+            this.RegisterToDriveButtonCallback(driveType, driveItemName, callback);
             // File drives get the newly registered action as well as connected drives.
-            this.AddActionToFileDrive();
+            this.MakeNavigationItemsUseConnections();
         }
 
         public void AddItemAndRegisterActionToAllDrives(string driveItemName, Action<string, int, int> callback)
@@ -252,14 +252,14 @@ using Core.Lib.BaseClass;
 
         public void AddItemAndRegisterActionToAllDrives(string driveItemId, string driveItemName, Action<string, int, int> callback)
         {
-            this.RegisterActionToAllDrives(driveItemId, driveItemName, callback);
-            this.AddActionToFileDrive();
+            this.RegisterToDriveCallback(driveItemId, driveItemName, callback);
+            this.MakeNavigationItemsUseConnections();
         }
 
         public void AddItemToAllDrives(string driveItemName)
         {
             // A null drive list means there is nothing to add to.
-            var drives = this.GetAllDrives();
+            var drives = this.GetDriveList();
             if (drives == null)
             {
                 return;
@@ -276,7 +276,7 @@ using Core.Lib.BaseClass;
                     continue;
                 }
 
-                this.AddItemToDrive(driveItemName, driveNavigationDrive.ChannelId, driveNavigationDrive.DriveBaseAcyclicNodeAddress);
+                this.AddItemToDrive(driveItemName, driveNavigationDrive.Channel, driveNavigationDrive.DriveNode);
             }
         }
 
@@ -293,7 +293,7 @@ using Core.Lib.BaseClass;
              
                 // Snapshot taken before the new item is added, ordered by Position, so it holds
                 // only the registered entries for this drive.
-                var batteryCollection = this.GetDriveItems(this.AttachedBluetoothDrive, this.RegisteredDriveActions).OrderBy(x => x.Position).ToList();
+                var batteryCollection = this.GetDriveActionsToUpdate(this.AttachedBluetoothDrive, this.RegisteredDriveActions).OrderBy(x => x.Position).ToList();
 
                 
                 // The new item is added only so the loop below can copy its callback onto the
@@ -349,7 +349,7 @@ using Core.Lib.BaseClass;
             try
             {
                 // Any exception from the lookup is treated the same as a drive that was not found.
-                driveItem = this.GetDrive(channel, drivenode);
+                driveItem = this.GetExistingDrive(channel, drivenode);
             }
             catch
             {
@@ -377,7 +377,7 @@ using Core.Lib.BaseClass;
             // otherwise a warning with the channel and node is logged.
             if (driveItem == null)
             {
-                this.logger.Warn($"[{channel}-{drivenode}] Drive Not Exits", typeof(DriveNavigationManager));
+                this.logger.Warn(typeof(DriveNavigationManager), $"[{channel}-{drivenode}] Drive Not Exits");
 
                 return;
             }
@@ -389,7 +389,7 @@ using Core.Lib.BaseClass;
 
         public void AddItemToDriveType(string driveItemName, string driveType)
         {
-            var drives = this.GetDrivesByDriveType(driveType);
+            var drives = this.GetDrivesByType(driveType);
             if (drives == null)
             {
                 return;
@@ -405,7 +405,7 @@ using Core.Lib.BaseClass;
             {
                 // Each drive is looked up again by its channel and node address, not added to
                 // directly.
-                this.AddItemToDrive(driveItemName, driveNavigationDrive.ChannelId, driveNavigationDrive.DriveBaseAcyclicNodeAddress);
+                this.AddItemToDrive(driveItemName, driveNavigationDrive.Channel, driveNavigationDrive.DriveNode);
             }
         }
     }

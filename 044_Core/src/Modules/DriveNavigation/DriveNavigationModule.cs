@@ -12,6 +12,13 @@ namespace Core.Modules.DriveNavigation
     [Module(ModuleName = nameof(DriveNavigationModule))]
     public partial class DriveNavigationModule : ModuleBase
     {
+        private DriveNavigationManager driveNavigationManager;
+
+        public DriveNavigationModule(IUnityContainer container)
+            : base(container, nameof(DriveNavigationModule))
+        {
+        }
+
         public override void Initialize()
         {
             Container.RegisterType<IDriveNavigationView, DriveNavigationView>();
@@ -53,12 +60,12 @@ namespace Core.Modules.DriveNavigation
             driveNavigationManager.LoadDrivesFromOpcServer();
 
             T viewModel = Container.Resolve<T>();
-            regionManager.Regions["ModuleTreeViewRegion"].Add(viewModel.View);
+            RegionManager.Regions["ModuleTreeViewRegion"].Add(viewModel.View);
 
             Container.RegisterInstance<IModulePresentation>(ModuleName, this);
-            // The module is registered under its name so the module service can list it and ask
-            // whether it can close.
-            ModuleStateHandlerObj.Register(ModuleName, () => SerializedState);
+            // The module is registered under its name so the workspace saves its state with the
+            // layout.
+            WorkSpaceManager.Register(ModuleName, () => SerializedState);
         }
     }
 }

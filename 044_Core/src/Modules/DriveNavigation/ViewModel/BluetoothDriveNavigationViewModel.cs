@@ -155,7 +155,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
                 throw new ArgumentNullException(nameof(drive));
             }
 
-            drive.ScanPanelState = ScanPanelState.Normal;
+            drive.ScanPanelState = ScanPanelState.PinCode;
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
 
             await Task.Delay(bluetoothScanTimerInMs);
 
-            drive.ScanPanelState = ScanPanelState.Scanned;
+            drive.ScanPanelState = ScanPanelState.ConnectedPanels;
         }
 
         /// <inheritdoc />
@@ -267,7 +267,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
 
             // This runs after the dispatcher call returns. It disables connecting on every other
             // drive, keyed by MAC address rather than by list position.
-            BluetoothDevices.Where(drive => drive.MacAddress != selectedDrive.MacAddress).ForEach(drive => drive.IsConnectEnabled = false);
+            BluetoothDevices.Where(drive => drive.MacAddress != selectedDrive.MacAddress).ToList().ForEach(drive => drive.IsConnectEnabled = false);
         }
 
         private void UpdateUIOnAuthenticationStarted(object sender, BluetoothDeviceAuthenticationStartsEventArgs e)

@@ -320,7 +320,7 @@ namespace Core.Modules.DriveNavigation.ViewModel
             // the user decides.
             View.DriveList.ItemsSource = null;
 
-            var tooManyDrivesDialog = new TooManyDrivesDialog
+            var tooManyDrivesDialog = new TooManyDrivesDialog(new ConnectionSettings())
             {
                 ParentWindow = Helpers.MainWindow
             };
@@ -697,14 +697,14 @@ namespace Core.Modules.DriveNavigation.ViewModel
             var serializedState = ClassSerializer.Serialize(parameterBrowserState);
             var title = Drive.Name;
 
-            // The Full edition adds channel and node to the tab title to tell apart drives that
+            // The Pro edition adds channel and node to the tab title to tell apart drives that
             // share a name.
             if (Core.Lib.Utils.FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Pro)
             {
                 title = Drive.Name + " (" + Drive.Channel.ToString() + ", " + Drive.DriveNode.ToString() + ")";
             }
 
-            driveNavigationViewModelAux.WorkspaceManagerLaunchModuleView("ParameterBrowser", serializedState, title);
+            driveNavigationViewModelAux.WorkspaceManagerLaunchModuleView("ParameterBrowserModuleV2", serializedState, title);
         }
 
         #endregion
