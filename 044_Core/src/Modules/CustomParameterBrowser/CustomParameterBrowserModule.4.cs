@@ -25,6 +25,29 @@ namespace Core.Modules.CustomParameterBrowser
    [Module(ModuleName = "CustomParameterBrowserModule")]
    public partial class CustomParameterBrowserModule : ModuleBase
    {
+      private readonly List<ParameterBrowserView_V2> openWindows = new List<ParameterBrowserView_V2>();
+
+      public CustomParameterBrowserModule(IUnityContainer container, ICustomLogger logger, ILocalizationProvider localizationProvider)
+         : base(container, "CustomParameterBrowserModule")
+      {
+         this.Logger = logger;
+         this.LocalizationProvider = localizationProvider;
+      }
+
+      private ICustomLogger Logger { get; }
+
+      private ILocalizationProvider LocalizationProvider { get; }
+
+      // The menu bar and the window manager are registered by their modules when those are
+      // initialized, so they are looked up when used.
+      private IMenuBar MenubarManager => this.Container.Resolve<IMenuBar>();
+
+      private IWindowManager WindowManagerController => this.Container.Resolve<IWindowManager>();
+
+      private DelegateCommand<object> NewCustomCommand { get; set; }
+
+      private DelegateCommand<object> CloseCommand { get; set; }
+
       /// <summary>
       /// Initializes the module.
       /// </summary>

@@ -30,7 +30,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // Resolves the named Unity registration; the override names must match the constructor
             // parameter names of the registered type, or the values are not applied.
             return this.container.Resolve<IMasterParametersSource>(
-                "OnlineMasterParametersSource",
+                nameof(OnlineMasterParameterSource),
                 new ParameterOverride(Constants.IdentifierValue, identifier),
                 new ParameterOverride(Constants.ChannelIdValue, channel),
                 new ParameterOverride(Constants.NodeIdValue, node));
@@ -42,7 +42,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // The path is passed twice, as the identifier and as the file system path, so a
             // file-based source is identified by its location.
             return this.container.Resolve<IMasterParametersSource>(
-                "FileMasterParametersSource",
+                nameof(OfflineMasterParameterSource),
                 new ParameterOverride(Constants.IdentifierValue, path),
                 new ParameterOverride(Constants.ParameterSourceValue, driveParameterSource),
                 new ParameterOverride(Constants.FileSystemPathValue, path));
