@@ -118,7 +118,7 @@ namespace Core.Modules.CustomParameterBrowser
         return;
       }
 
-      if (args.EventType == ConnectionEventType.ClassParameterChanged)
+      if (args.EventType == ConnectionEventType.ParametersChanged)
       {
         bool? isClassParameter = this.TGmbGt7BCc?.CheckClassParameter(args.NodeID, args.ClassParameterID);
         // With no source, or a null result, the parameter counts as not a class parameter, since
@@ -127,7 +127,7 @@ namespace Core.Modules.CustomParameterBrowser
         return;
       }
 
-      if (args.EventType == ConnectionEventType.Offline)
+      if (args.EventType == ConnectionEventType.ConnectionShutdown)
       {
         IEnumerable<BrowserParameterItem> browserParameterItems = this.cG5bsSI2lC.Where(item => item.ParameterViewModel != null && item.Node == args.NodeID);
         this.DcDb7QQJI8.Refresh();
@@ -158,7 +158,7 @@ namespace Core.Modules.CustomParameterBrowser
           parameterListItem.IsOnline = args.IsOnline;
         }
       }
-      else if (args.EventType == ConnectionEventType.Connect)
+      else if (args.EventType == ConnectionEventType.ConnectedStatusChanged)
       {
         this.DcDb7QQJI8.Refresh();
         this.kqib0pMIHL.Resolve<IWindowManager>()?.ActivateWindow(this.WindowId);

@@ -278,7 +278,7 @@ namespace Core.Modules.CustomParameterBrowser
                     parameterInformation.Index,
                     parameterInformation.Name ?? vm.Name,
                     parameterInformation.Description,
-                    DriveParameterType.Default,
+                    DriveParameterType.Unknown,
                     0,
                     null,
                     offlineSource);

@@ -23,11 +23,11 @@ namespace Core.Modules.ParameterBrowser
             // means an integer constant.
             if ((value & 4194304u) == 0)
             {
-                base.PointerType = BitPointerType.ParameterBitPointer;
+                base.PointerType = BitPointerType.BitPointer;
             }
             else
             {
-                base.PointerType = BitPointerType.IntegerConstant;
+                base.PointerType = BitPointerType.ConstantType;
             }
         }
 
@@ -35,7 +35,7 @@ namespace Core.Modules.ParameterBrowser
         public override string ToString()
         {
             string text = string.Empty;
-            if (base.PointerType == BitPointerType.IntegerConstant)
+            if (base.PointerType == BitPointerType.ConstantType)
             {
                 // The low 16 bits are shown signed, so 0xFFFF prints as B-1.
                 text = string.Format("B{0}", (short)(base.Value & 0xFFFF));
@@ -82,7 +82,7 @@ namespace Core.Modules.ParameterBrowser
                 // A negative value sets every high bit, including the field bits, so the stored
                 // word keeps them beyond bit 22.
                 base.Value = (uint)((int)value | 0x400000);
-                base.PointerType = BitPointerType.IntegerConstant;
+                base.PointerType = BitPointerType.ConstantType;
             }
         }
 
@@ -144,7 +144,7 @@ namespace Core.Modules.ParameterBrowser
             this.GroupIndex = groupIndex;
             this.ParameterIndex = parameterIndex;
             this.BitIndex = bitNumber;
-            base.PointerType = BitPointerType.ParameterBitPointer;
+            base.PointerType = BitPointerType.BitPointer;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -25,14 +25,14 @@ namespace Core.Modules.ParameterBrowser
                     base.PointerType = BitPointerType.ParameterPointer;
                     break;
                 case 2u:
-                    base.PointerType = BitPointerType.CanPointer;
+                    base.PointerType = BitPointerType.BitPointer;
                     break;
                 case 0u:
                     // With a zero tag only the words 0 and 1 are constants; any other value, and
                     // tag 3, leave PointerType unset.
                     if (value == 0 || value == 1)
                     {
-                        base.PointerType = BitPointerType.ConstantValue;
+                        base.PointerType = BitPointerType.ConstantType;
                     }
                     break;
             }
@@ -47,7 +47,7 @@ namespace Core.Modules.ParameterBrowser
                 // CAN pointers and unset kinds fall through and yield an empty string.
                 result = string.Format("G{0}.P{1}.B{2}", this.GroupIndex, this.ParameterIndex, this.BitIndex);
             }
-            else if (base.PointerType == BitPointerType.ConstantValue)
+            else if (base.PointerType == BitPointerType.ConstantType)
             {
                 result = string.Format("B{0}", this.BooleanValue ? "TRUE" : "FALSE");
             }
@@ -140,7 +140,7 @@ namespace Core.Modules.ParameterBrowser
             {
                 this.Value = 0u;
             }
-            base.PointerType = BitPointerType.ConstantValue;
+            base.PointerType = BitPointerType.ConstantType;
         }
     }
 }

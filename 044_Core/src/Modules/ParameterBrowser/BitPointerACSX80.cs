@@ -99,7 +99,7 @@ namespace Core.Modules.ParameterBrowser
             {
                 // The flag can only be changed on ParameterBoolean pointers. For other kinds, a
                 // set call is ignored.
-                if (this.PointerType != BitPointerType.ParameterBoolean)
+                if (this.PointerType != BitPointerType.BitPointer)
                 {
                     return;
                 }
@@ -120,7 +120,7 @@ namespace Core.Modules.ParameterBrowser
             // 0x40000000 puts kind 2 (ParameterBoolean) in bits 29-31. The invert flag is always
             // cleared here.
             this.Value = ((1073741824u | num) | num2) | num3;
-            this.PointerType = BitPointerType.ParameterBoolean;
+            this.PointerType = BitPointerType.BitPointer;
         }
 
         public override void SetParameterBooleanValue(bool booleanValue)
@@ -140,15 +140,15 @@ namespace Core.Modules.ParameterBrowser
         public override string ToString()
         {
             string result = string.Empty;
-            if (this.PointerType == BitPointerType.ParameterBoolean)
+            if (this.PointerType == BitPointerType.BitPointer)
             {
                 result = string.Format(PublicRes.DataTypeMsg, this.GroupIndex, this.ParameterIndex, this.BitIndex);
             }
-            else if (this.PointerType == BitPointerType.ConstantBoolean)
+            else if (this.PointerType == BitPointerType.BooleanType)
             {
                 result = string.Format(PublicRes.Int16, this.BooleanValue ? PublicRes.Ajust : PublicRes.Shore);
             }
-            else if (this.PointerType == BitPointerType.Raw)
+            else if (this.PointerType == BitPointerType.Undefined)
             {
                 result = PublicRes.Boolean + this.Value.ToString();
             }
@@ -156,7 +156,7 @@ namespace Core.Modules.ParameterBrowser
             {
                 return TranslationHelper.ApplicationPtr();
             }
-            else if (this.PointerType == BitPointerType.AdaptivePointer)
+            else if (this.PointerType == BitPointerType.AdaptiveProgramPointer)
             {
                 return TranslationHelper.AdaptivePtr();
             }
@@ -175,22 +175,22 @@ namespace Core.Modules.ParameterBrowser
             uint num = (value & 3758096384u) >> 29;
             if (num == 0u)
             {
-                this.PointerType = BitPointerType.Raw;
+                this.PointerType = BitPointerType.Undefined;
                 return;
             }
             if (num == 1u)
             {
-                this.PointerType = BitPointerType.Constant;
+                this.PointerType = BitPointerType.ConstantType;
                 return;
             }
             if (num == 2u)
             {
-                this.PointerType = BitPointerType.ParameterBoolean;
+                this.PointerType = BitPointerType.BitPointer;
                 return;
             }
             if (num == 3u)
             {
-                this.PointerType = BitPointerType.ParameterInt32;
+                this.PointerType = BitPointerType.ParameterPointer;
                 return;
             }
             if (num == 4u)
@@ -200,7 +200,7 @@ namespace Core.Modules.ParameterBrowser
             }
             if (num == 5u)
             {
-                this.PointerType = BitPointerType.AdaptivePointer;
+                this.PointerType = BitPointerType.AdaptiveProgramPointer;
             }
         }
     }

@@ -12,10 +12,10 @@ namespace Core.Modules.ParameterBrowser
 		/// </summary>
 		private static readonly Dictionary<string, CustomDisplayFormatType> customDisplayFormatTypes = new Dictionary<string, CustomDisplayFormatType>
 		{
-			{ "TorqueReferenceCustomDisplayFormat", CustomDisplayFormatType.TorqueReferenceCustomDisplayFormat },
-			{ "CurrentReferenceCustomDisplayFormat", CustomDisplayFormatType.CurrentReferenceCustomDisplayFormat },
-			{ "DriveDataRecorderCustomDisplayFormat", CustomDisplayFormatType.DriveDataRecorderCustomDisplayFormat },
-			{ "ModeDisplayCustomDisplayFormat", CustomDisplayFormatType.ModeDisplayCustomDisplayFormat },
+			{ "TorqueReferenceCustomDisplayFormat", CustomDisplayFormatType.Default },
+			{ "CurrentReferenceCustomDisplayFormat", CustomDisplayFormatType.Default },
+			{ "DriveDataRecorderCustomDisplayFormat", CustomDisplayFormatType.Default },
+			{ "ModeDisplayCustomDisplayFormat", CustomDisplayFormatType.Default },
 		};
 
 		/// <summary>
@@ -26,7 +26,7 @@ namespace Core.Modules.ParameterBrowser
 			// Guards the lookup, since a null key would make the dictionary throw.
 			if(string.IsNullOrEmpty(formatName))
 			{
-				return CustomDisplayFormatType.CustomDisplayFormatNotApplicable;
+				return CustomDisplayFormatType.Default;
 			}
 
 			if(customDisplayFormatTypes.ContainsKey(formatName))
@@ -34,7 +34,7 @@ namespace Core.Modules.ParameterBrowser
 				return customDisplayFormatTypes[formatName];
 			}
 
-			return CustomDisplayFormatType.CustomDisplayFormatNotApplicable;
+			return CustomDisplayFormatType.Default;
 		}
 	}
 }

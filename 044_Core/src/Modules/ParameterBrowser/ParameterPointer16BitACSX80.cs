@@ -11,14 +11,14 @@ namespace Core.Modules.ParameterBrowser
     {
         public ParameterPointer16BitACSX80()
         {
-            this.PointerType = BitPointerType.ParameterInt16;
+            this.PointerType = BitPointerType.ParameterPointer;
         }
 
         public ParameterPointer16BitACSX80(uint value)
         {
             // Only the low 16 bits are kept. For example, 0x40051203 becomes 0x1203.
             this.Value = (value & 65535u);
-            this.PointerType = BitPointerType.ParameterInt16;
+            this.PointerType = BitPointerType.ParameterPointer;
         }
 
         public override int BitIndex

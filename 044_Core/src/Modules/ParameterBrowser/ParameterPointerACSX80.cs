@@ -39,7 +39,7 @@ namespace Core.Modules.ParameterBrowser
             switch (pointerType)
             {
                 case 0:
-                    this.PointerType = BitPointerType.NotDefined;
+                    this.PointerType = BitPointerType.Undefined;
                     break;
 
                 case 1:
@@ -51,7 +51,7 @@ namespace Core.Modules.ParameterBrowser
                     break;
 
                 case 3:
-                    this.PointerType = BitPointerType.ConstantPointer;
+                    this.PointerType = BitPointerType.ConstantType;
                     break;
 
                 case 4:
@@ -59,7 +59,7 @@ namespace Core.Modules.ParameterBrowser
                     break;
 
                 case 5:
-                    this.PointerType = BitPointerType.AdaptivePointer;
+                    this.PointerType = BitPointerType.AdaptiveProgramPointer;
                     break;
             }
         }
@@ -207,7 +207,7 @@ namespace Core.Modules.ParameterBrowser
                     text = Core.Utils.TranslationHelper.ApplicationPtr();
                     break;
 
-                case BitPointerType.AdaptivePointer:
+                case BitPointerType.AdaptiveProgramPointer:
                     text = Core.Utils.TranslationHelper.AdaptivePtr();
                     break;
 

@@ -6,11 +6,11 @@ namespace Core.Modules.ParameterBrowser
     {
         public ParameterPointerIndexDatatypeACSX80()
         {
-            PointerType = BitPointerType.Parameter;
+            PointerType = BitPointerType.IndexDatatypePointer;
         }
         public ParameterPointerIndexDatatypeACSX80(uint value)
         {
-            PointerType = BitPointerType.Parameter;
+            PointerType = BitPointerType.IndexDatatypePointer;
             Value = value;
         }
 
@@ -67,7 +67,7 @@ namespace Core.Modules.ParameterBrowser
                         break;
                 }
                 // The data type bits are written only while this is a parameter pointer.
-                if (PointerType == BitPointerType.Parameter)
+                if (PointerType == BitPointerType.IndexDatatypePointer)
                 {
                     Value = (uint)(Value & 0xFF00FFFF);
                     Value = (uint)(Value | (uint)(bits<<16)); 
@@ -83,11 +83,11 @@ namespace Core.Modules.ParameterBrowser
         /// This overwrites the whole value, so any data type selection is cleared. For example,
         /// group 3 and parameter 12 give 0x030C.
         /// </summary>
-        public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber) { Value = (uint)(groupIndex * 256 + parameterIndex); PointerType = BitPointerType.Parameter; }
+        public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber) { Value = (uint)(groupIndex * 256 + parameterIndex); PointerType = BitPointerType.IndexDatatypePointer; }
         public override void SetParameterBooleanValue(bool booleanValue) {}
         public override string ToString()
         {
-            if (PointerType != BitPointerType.Parameter)
+            if (PointerType != BitPointerType.IndexDatatypePointer)
                 return string.Empty;
             string dataType;
             uint select = (Value >> 16) & 0xFF;

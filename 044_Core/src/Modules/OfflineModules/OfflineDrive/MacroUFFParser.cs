@@ -403,11 +403,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         idx++;
                     }
 
-                    ConnectionChangedEventArgs eventArgs = new ConnectionChangedEventArgs(_driveParameterSource.DriveProperties.Name, -1, -1, true, ConnectionEventType.Connected);
+                    ConnectionChangedEventArgs eventArgs = new ConnectionChangedEventArgs(_driveParameterSource.DriveProperties.Name, -1, -1, true, ConnectionEventType.ConnectedStatusChanged);
 
                     _driveParameterSource.RaiseConnectionEvent(eventArgs);
                     Thread.Sleep(100);
-                    eventArgs = new ConnectionChangedEventArgs(_driveParameterSource.DriveProperties.Name, -1, -1, true, ConnectionEventType.Disconnected);
+                    eventArgs = new ConnectionChangedEventArgs(_driveParameterSource.DriveProperties.Name, -1, -1, true, ConnectionEventType.ConnectionShutdown);
 
                     _driveParameterSource.RaiseConnectionEvent(eventArgs);
 

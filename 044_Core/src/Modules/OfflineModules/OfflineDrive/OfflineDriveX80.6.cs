@@ -56,7 +56,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 case ParameterNativeDataType.UINT32:
                     driveParameter.DataTypeCode = 4U;
                     break;
-                case ParameterNativeDataType.FLOAT:
+                case ParameterNativeDataType.Float:
                     driveParameter.DataTypeCode = 8U;
                     break;
                 case ParameterNativeDataType.BIT32:

@@ -128,7 +128,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			}
 			if ((typeFlags & 2u) != 0)
 			{
-				return Core.Lib.Interface.ParameterNativeDataType.Unsigned16;
+				return Core.Lib.Interface.ParameterNativeDataType.UInt16;
 			}
 			return Core.Lib.Interface.ParameterNativeDataType.None;
 		}

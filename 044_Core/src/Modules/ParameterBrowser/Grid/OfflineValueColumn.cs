@@ -17,7 +17,7 @@ namespace Core.Modules.ParameterBrowser.Grid
             {
                 ParameterViewModel editParam = (ParameterViewModel)param.OfflineParameterViewModel;
 
-                if (editParam != null && editParam.Type == DriveParameterType.Enum)
+                if (editParam != null && editParam.Type == DriveParameterType.DiscreteList)
                 {
                     // Enum values that are null or whitespace get 0 so the selector never shows
                     // empty; this writes into the offline view model itself.

@@ -168,7 +168,7 @@ namespace Core.Modules.ParameterBrowser.Import
             }
             else if (double.TryParse(valueToBeConverted, out convertedValue)) {
                 // Check for 32-Bit signed overflow
-                if (parameterValueType == DriveParameterType.I32) {
+                if (parameterValueType == DriveParameterType.Decimal) {
                     // I32 values above int.MaxValue are folded back into a non-positive range
                     // before scaling.
                     if (convertedValue > int.MaxValue) {
@@ -287,7 +287,7 @@ namespace Core.Modules.ParameterBrowser.Import
                 parameterValueType = this.GetValueType(valueFormat, typeCode);
 
                 driveParameter.Type = parameterValueType;
-                if (parameterValueType == DriveParameterType.I32) {
+                if (parameterValueType == DriveParameterType.Decimal) {
                     driveParameter.DisplayDecimals = valueFormat;
                 }
 
@@ -309,7 +309,7 @@ namespace Core.Modules.ParameterBrowser.Import
                 driveParameter.ParameterList = new ParameterList();
                 // Only Enum and BitField types read the value list in field 9; other types keep an
                 // empty list.
-                if (parameterValueType == DriveParameterType.Enum || parameterValueType == DriveParameterType.BitField)
+                if (parameterValueType == DriveParameterType.DiscreteList || parameterValueType == DriveParameterType.Binary)
                 {
                     driveParameter.ParameterList = this.ReadParameterList(driveParameterAsStringArray[9]);
                 }
@@ -376,45 +376,45 @@ namespace Core.Modules.ParameterBrowser.Import
         private DriveParameterType GetValueType(int valueFormat, int typeCode) {
             if (typeCode == 1) {
                 if (valueFormat >= 0 && valueFormat <= 9) {
-                    return DriveParameterType.I32;
+                    return DriveParameterType.Decimal;
                 }
                 if (valueFormat >= 25 && valueFormat <= 28) {
-                    return DriveParameterType.Real;
+                    return DriveParameterType.Double;
                 }
                 if (valueFormat >= 11 && valueFormat <= 24) {
                     return DriveParameterType.Time;
                 }
                 switch (valueFormat) {
                     case 34: {
-                        return DriveParameterType.Bool; 
+                        return DriveParameterType.Binary; 
                     }
                     case 35: {
                         return DriveParameterType.Date; 
                     }
                     case 36: {
-                        return DriveParameterType.String5; 
+                        return DriveParameterType.StringAscii5; 
                     }
                     case 37: {
-                        return DriveParameterType.Text; 
+                        return DriveParameterType.StringASCII; 
                     }
                     case 40: {
-                        return DriveParameterType.U32; 
+                        return DriveParameterType.Decimal; 
                     }
                     case 41: {
-                        return DriveParameterType.U16; 
+                        return DriveParameterType.Decimal; 
                     }
                     case 42: {
-                        return DriveParameterType.I16; 
+                        return DriveParameterType.Decimal; 
                     }
                 }
             }
             if (typeCode == 2) {
-                return DriveParameterType.Enum; 
+                return DriveParameterType.DiscreteList; 
             }
             if (typeCode == 3) {
-                return DriveParameterType.BitField; 
+                return DriveParameterType.Binary; 
             }
-            return DriveParameterType.None; 
+            return DriveParameterType.Unknown; 
         }
 
         private ParameterList ReadParameterList(string line) {

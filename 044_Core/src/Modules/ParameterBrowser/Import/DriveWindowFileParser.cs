@@ -109,7 +109,7 @@ namespace Core.Modules.ParameterBrowser.Import
                 // and the caller then drops the whole row.
                 parseUInt(entrys[2]);
                 int decimals = 0;
-                driveParameter.Type = DriveParameterType.Float;
+                driveParameter.Type = DriveParameterType.Double;
                 if (entrys.Length >= 9 && !string.IsNullOrWhiteSpace(entrys[8]))
                 {
                     // Throws on non-numeric text. Values of 4 or more are ignored, so
@@ -258,7 +258,7 @@ namespace Core.Modules.ParameterBrowser.Import
                     ParameterFileException.ErrorCode.InvalidParameterValue);
             }
 
-            if (parameterType == DriveParameterType.Float)
+            if (parameterType == DriveParameterType.Double)
             {
                 // Wert folgendermaßen behandeln, da im DW das Vorzeichen bei überschreitung von xyz falsch angezeigt wird!!!
                 if (returnvalue > 2147483647)
@@ -269,7 +269,7 @@ namespace Core.Modules.ParameterBrowser.Import
                 }
             }
 
-            if (parameterType == DriveParameterType.Float)
+            if (parameterType == DriveParameterType.Double)
             {
                 if (decimals > 0)
                 {

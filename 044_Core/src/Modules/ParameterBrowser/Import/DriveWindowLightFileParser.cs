@@ -121,7 +121,7 @@ namespace Core.Modules.ParameterBrowser.Import
 
             // With decimals at 0, ParseParameterDoubleWithUnit does no scaling here.
             int decimals = 0;
-            DriveParameterType dataType = DriveParameterType.Signed32;
+            DriveParameterType dataType = DriveParameterType.Decimal;
             parameter.Type = dataType;
 
             if (parameterParts[6].StartsWith(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(87120)))
@@ -331,7 +331,7 @@ namespace Core.Modules.ParameterBrowser.Import
             double value;
             if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
             {
-                if (dataType == DriveParameterType.Signed32)
+                if (dataType == DriveParameterType.Decimal)
                 {
                     // The highest bit holds the sign, the lower bits the magnitude
                     if (value > int.MaxValue)
@@ -341,7 +341,7 @@ namespace Core.Modules.ParameterBrowser.Import
                     }
                 }
 
-                if (dataType == DriveParameterType.Signed32)
+                if (dataType == DriveParameterType.Decimal)
                 {
                     if (decimals > 0)
                         value /= Math.Pow(10, decimals);

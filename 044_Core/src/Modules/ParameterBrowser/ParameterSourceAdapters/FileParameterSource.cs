@@ -35,7 +35,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         /// <param name="driveProperties">Drive properties.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected FileParameterSource(List<IDriveParameterGroup> parameterGroups, DriveProperties driveProperties) :
-            base(AuthenticationState.Success)
+            base(AuthenticationState.Authenticated)
         {
            
 
@@ -74,7 +74,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         /// <param name="parameterGroups">Flat list of parameter groups.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected FileParameterSource(IDeviceDrive drive, List<IDriveParameterGroup> parameterGroups) :
-            base(AuthenticationState.Success)
+            base(AuthenticationState.Authenticated)
         {
 
             GroupList = new ObservableCollection<IDriveParameterGroup>();

@@ -267,16 +267,16 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
             // IsConnected; other event types leave the gate unchanged.
             switch (e.EventType)
             {
-                case ConnectionEventType.Reconnect:
+                case ConnectionEventType.ConnectedStatusChanged:
                     this.HandleConnectionStatus(value: true);
                     break;
 
-                case ConnectionEventType.Disconnect:
+                case ConnectionEventType.ConnectionShutdown:
                 case ConnectionEventType.IOError:
                     this.HandleConnectionStatus(value: false);
                     break;
 
-                case ConnectionEventType.Error:
+                case ConnectionEventType.ParametersNotValid:
                     this.HandleConnectionStatus(value: e.IsConnected);
                     break;
 

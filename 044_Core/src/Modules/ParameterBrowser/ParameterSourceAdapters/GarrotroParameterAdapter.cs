@@ -459,7 +459,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         /// </summary>
         private double GetRoundedValue(object value, int decimalPositions, ParameterNativeDataType nativeDataType)
         {
-            if (nativeDataType == ParameterNativeDataType.REAL)
+            if (nativeDataType == ParameterNativeDataType.Float)
             {
                 return Math.Round(Convert.ToDouble(value), decimalPositions);
             }
@@ -476,7 +476,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         /// </summary>
         private double GetGeneratedValue(object value, int decimalPositions, ParameterNativeDataType nativeDataType)
         {
-            if (nativeDataType == ParameterNativeDataType.REAL)
+            if (nativeDataType == ParameterNativeDataType.Float)
             {
                 return Convert.ToDouble(value);
             }

@@ -135,15 +135,15 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 				// as do all other item kinds.
 				switch (_RawData.ItemType)
 				{
-					case ItemType.Source: return DriveParameterType.Int;
-					case ItemType.Other: return DriveParameterType.Bin32;
+					case ItemType.Source: return DriveParameterType.Decimal;
+					case ItemType.Other: return DriveParameterType.Binary;
 					case ItemType.Real:
 						switch (DisplayFormat)
 						{
-							case 11: return DriveParameterType.Real;
-							case 10: return DriveParameterType.Bool;
-							case 14: return DriveParameterType.Int;
-							case 0: return DriveParameterType.Int;
+							case 11: return DriveParameterType.Double;
+							case 10: return DriveParameterType.Binary;
+							case 14: return DriveParameterType.Decimal;
+							case 0: return DriveParameterType.Decimal;
 							case 13: return DriveParameterType.IpAddress;
 						}
 

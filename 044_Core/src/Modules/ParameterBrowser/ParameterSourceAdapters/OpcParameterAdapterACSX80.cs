@@ -208,7 +208,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 						// Pointer and binary formats keep their display type even when the list
 						// flag (4) is set. Other P_Param items with that flag show as List.
 						if (driveParameterType == DriveParameterType.BitPointer || driveParameterType == DriveParameterType.ValuePointer
-							|| driveParameterType == DriveParameterType.Bin16 || driveParameterType == DriveParameterType.Bin32)
+							|| driveParameterType == DriveParameterType.Bin16 || driveParameterType == DriveParameterType.Binary)
 							return ACSX80DisplayFormat.GetType(DisplayFormat);
 						ushort? flag = _dataItem.StatusWord;
 						if ((flag & 4U) == 0U)

@@ -651,7 +651,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 connectionChanged.Invoke(this, e);
             }
 
-            if (e.EventType == ConnectionEventType.Disconnected)
+            if (e.EventType == ConnectionEventType.ConnectionShutdown)
                 VirtualDriveParameterSource = null;
         }
 

@@ -266,7 +266,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // a Success status is the only thing that gives a true result.
             Action<object, string, VdRequestStatus> callback = (obj, msg, status) =>
             {
-                result = (status == VdRequestStatus.Success);
+                result = (status == VdRequestStatus.OK);
                 requestFinishedEvent.Set();
             };
 

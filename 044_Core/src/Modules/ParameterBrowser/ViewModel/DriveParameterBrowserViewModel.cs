@@ -430,13 +430,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            if (e.EventType == ConnectionEventType.StatusChanged)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 View.IsActive = e.IsConnected;
                 return;
             }
 
-            if (e.EventType == ConnectionEventType.Removed)
+            if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
                 // A drive that was removed closes this window, since there is nothing left to
                 // show.
@@ -467,13 +467,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // A null argument is reported as handled so callers stop processing.
             if (e is null) return true;
-            if (e.EventType == ConnectionEventType.Connected)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 Reload();
                 return true;
 
             }
-            if (e.EventType == ConnectionEventType.Disconnected)
+            if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
                 if (ParameterBrowserView is null) return true;
                 // Polling is stopped and the view disabled synchronously on the UI thread before

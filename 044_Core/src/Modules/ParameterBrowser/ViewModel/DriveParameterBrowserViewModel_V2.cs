@@ -478,7 +478,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // Handlers may be raised off the UI thread, so view changes on connection loss are
             // marshalled to it.
-            if (e.EventType == ConnectionEventType.ConnectionLost)
+            if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
                 ThreadUtil.ExecuteInUiThread(() =>
                                                      {
@@ -492,15 +492,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                                                          view.RefreshView();
                                                      });
             }
-            else if (e.EventType == ConnectionEventType.Connected)
+            else if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 Reload();
             }
-            else if (e.EventType == ConnectionEventType.StatusChanged)
+            else if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 View.IsActive = e.IsConnected;
             }
-            else if (e.EventType == ConnectionEventType.Disconnected)
+            else if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
 
                 WindowManagerViewModel windowManagerService = m_Container.Resolve<IWindowManager>() as WindowManagerViewModel;

@@ -148,12 +148,12 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// </summary>
         protected override void OnUserSetViewModel_SourceConnectionChanged(object sender, Lib.Events.ConnectionChangedEventArgs e)
         {
-            if (e?.EventType == ConnectionEventType.Connected)
+            if (e?.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 // Reloading the Parameters has to Be asynchronous to not block the connection process
                 Task.Run(this.ReloadParametersAsync);
             }
-            else if (e?.EventType == ConnectionEventType.Disconnected && this.ParameterBrowserView != null)
+            else if (e?.EventType == ConnectionEventType.ConnectionShutdown && this.ParameterBrowserView != null)
             {
                 // Invoke blocks until polling has stopped and the view is disabled on the
                 // dispatcher thread.

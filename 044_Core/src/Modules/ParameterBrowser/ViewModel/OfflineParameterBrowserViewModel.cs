@@ -877,7 +877,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // queues a button refresh.
                 if (IsInitializingMacro) return;
 
-                if (e.EventType == Lib.Events.ConnectionEventType.Connect)
+                if (e.EventType == Lib.Events.ConnectionEventType.ConnectedStatusChanged)
                 {
                     DispatcherProxy.BeginInvoke(new Action(delegate { this.ParameterBrowserView.RefreshView(true); }));
                     return;

@@ -76,9 +76,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // Only Bit and Number parameters get a pointer. Every other type returns null, and
             // callers must handle that.
-            if (Parameter.Type == DriveParameterType.Bit)
+            if (Parameter.Type == DriveParameterType.Binary)
                 return new BitPointerACSM1();
-            else if (Parameter.Type == DriveParameterType.Number)
+            else if (Parameter.Type == DriveParameterType.Decimal)
                 return new ValuePointerACSM1();
 
             return null;
@@ -91,9 +91,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// <returns>The new parameter pointer.</returns>
         public override BitPointer NewParameterPointer(uint value)
         {
-            if (Parameter.Type == DriveParameterType.Bit)
+            if (Parameter.Type == DriveParameterType.Binary)
                 return new BitPointerACSM1(value);
-            else if (Parameter.Type == DriveParameterType.Number)
+            else if (Parameter.Type == DriveParameterType.Decimal)
                 return new ValuePointerACSM1(value);
 
             return null;
@@ -136,11 +136,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             // The group is padded to two digits, so group 1 shows as "01". Parameter and bit show
             // their names when known, otherwise their indices.
-            if (pointer.PointerType == BitPointerType.Pointer)
+            if (pointer.PointerType == BitPointerType.ParameterPointer)
                 result =
                     $"{pointer.GroupIndex:00}.{NormalizeBitIndex(pointer.GroupIndex, pointer.ParameterIndex)}.{GetParameterBitNames(pointer.GroupIndex, pointer.ParameterIndex, pointer.BitIndex)}";
 
-            else if (pointer.PointerType == BitPointerType.BooleanValue)
+            else if (pointer.PointerType == BitPointerType.BooleanType)
             {
                 result = string.Format(
                     "{0}",
@@ -165,9 +165,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // way as an unavailable pointer.
             if (pointer == null)
                 return "-";
-            else if (pointer.PointerType == BitPointerType.Value)
+            else if (pointer.PointerType == BitPointerType.ConstantType)
                 result = $"{pointer.GroupIndex:00}.{pointer.ParameterIndex}";
-            else if (pointer.PointerType == BitPointerType.NotAvailable)
+            else if (pointer.PointerType == BitPointerType.Undefined)
                 result = "-";
 
             return result;

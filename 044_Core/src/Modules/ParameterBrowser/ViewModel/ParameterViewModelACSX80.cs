@@ -48,7 +48,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 // Every "H" is stripped, not only a trailing hex marker. TOD text is left as it
                 // is.
-                if (driveParameter.Type != DriveParameterType.TOD)
+                if (driveParameter.Type != DriveParameterType.TimeOfDay)
                 {
                     valueString = valueString.Replace("H", string.Empty);
                 }
@@ -86,11 +86,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 {
                     return ConvertBinaryStringToValue(valueString);
                 }
-                else if (driveParameter.Type == DriveParameterType.UINT8MASK)
+                else if (driveParameter.Type == DriveParameterType.Uint8Mask)
                     return FormatUint8Mask(valueString);
-                else if (driveParameter.Type == DriveParameterType.HEX8MASK)
+                else if (driveParameter.Type == DriveParameterType.Hex8Mask)
                     return FormatHex8Mask(valueString);
-                else if (driveParameter.Type == DriveParameterType.VERSION)
+                else if (driveParameter.Type == DriveParameterType.Version)
                 {
                     var valueArray = valueString.Split('.');
                     if (valueArray.Length == 2)
@@ -101,7 +101,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     }
                     return null;
                 }
-                else if (driveParameter.Type == DriveParameterType.DURATION)
+                else if (driveParameter.Type == DriveParameterType.Duration)
                 {
                     var valueArray = valueString.Split(':');
                     if (valueArray.Length == 3)
@@ -122,7 +122,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     }
                     return null;
                 }
-                else if (driveParameter.Type == DriveParameterType.TOD)
+                else if (driveParameter.Type == DriveParameterType.TimeOfDay)
                 {
                     char[] delimiters = new char[] { ' ', ':' };
                     var valueArray = valueString.Split(delimiters);
@@ -192,11 +192,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             if ((Parameter as IDriveParameter)?.Type == DriveParameterType.OPTIONSLOT)
                 return new ParameterPointer16BitACSX80();
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.IDX)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndex)
                 return new ParameterPointerIndexDatatypeACSX80();
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.NONE)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Unknown)
                 return new ParameterPointerACSX80();
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.BOOL)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Binary)
                 return new BitPointerACSX80();
             else
                 return null;
@@ -206,11 +206,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             if ((Parameter as IDriveParameter)?.Type == DriveParameterType.OPTIONSLOT)
                 return new ParameterPointer16BitACSX80(value);
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.IDX)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndex)
                 return new ParameterPointerIndexDatatypeACSX80(value);
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.NONE)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Unknown)
                 return new ParameterPointerACSX80(value);
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.BOOL)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Binary)
                 return new BitPointerACSX80(value);
             else
                 return null;
@@ -421,7 +421,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // here, which throws.
             switch (pointer.PointerType)
             {
-                case BitPointerType.PARAMETER:
+                case BitPointerType.ParameterPointer:
                     suffix = string.Empty;
                     if (pointer.ValueIsInverted)
                     {
@@ -432,19 +432,19 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     retValue = string.Format("I{0:X4}_0x{1:X04}{2}", pointer.GroupIndex, pointer.ParameterIndex, suffix);
                     break;
 
-                case BitPointerType.APPLICATION:
+                case BitPointerType.ApplicationPointer:
                     retValue = Core.Utils.TranslationHelper.ApplicationPtr();
                     break;
 
-                case BitPointerType.ADAPTIVE:
+                case BitPointerType.AdaptiveProgramPointer:
                     retValue = Core.Utils.TranslationHelper.AdaptivePtr();
                     break;
 
-                case BitPointerType.CONSTANT:
+                case BitPointerType.ConstantType:
                     retValue = "C." + value.ToString();
                     break;
 
-                case BitPointerType.PARAM_INDEX_TYPE:
+                case BitPointerType.IndexDatatypePointer:
                     retValue = pointer.ToString();
                     break;
             }

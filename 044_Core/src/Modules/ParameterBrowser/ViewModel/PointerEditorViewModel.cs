@@ -68,7 +68,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
         }
 
-        public string BitListVisibility => GetBitPointer().PointerType != BitPointerType.ParameterBit
+        public string BitListVisibility => GetBitPointer().PointerType != BitPointerType.BitPointer
             ? "Collapsed"
             : "Visible";
 
@@ -117,7 +117,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
         }
 
-        public string ConstantBooleanSelectionVisibility => GetBitPointer().PointerType != BitPointerType.ParameterBit
+        public string ConstantBooleanSelectionVisibility => GetBitPointer().PointerType != BitPointerType.BitPointer
             ? "Collapsed"
             : "Visible";
 
@@ -169,7 +169,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// The width can only be edited for array-index pointers, even when the selector is
         /// visible.
         /// </summary>
-        public bool DatatypeValueEnabled => GetBitPointer().PointerType == BitPointerType.ParArrayIndex;
+        public bool DatatypeValueEnabled => GetBitPointer().PointerType == BitPointerType.IndexDatatypePointer;
 
         public IDriveParameterSource DriveParameterSource
         {
@@ -206,8 +206,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                return bitPointer.PointerType == BitPointerType.ParameterBit || 
-                       bitPointer.PointerType == BitPointerType.ParameterValue;
+                return bitPointer.PointerType == BitPointerType.BitPointer || 
+                       bitPointer.PointerType == BitPointerType.ParameterPointer;
             }
         }
 
@@ -215,14 +215,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// The null-conditional makes this false if GetBitPointer returns null. The other
         /// properties dereference its result directly.
         /// </summary>
-        public bool IsBitPointer => GetBitPointer()?.PointerType == BitPointerType.ParameterBit;
+        public bool IsBitPointer => GetBitPointer()?.PointerType == BitPointerType.BitPointer;
 
         public bool IsBooleanFalse
         {
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                return bitPointer.PointerType == BitPointerType.Boolean && !bitPointer.BooleanValue;
+                return bitPointer.PointerType == BitPointerType.BooleanType && !bitPointer.BooleanValue;
             }
         }
 
@@ -231,13 +231,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                return bitPointer.PointerType == BitPointerType.Boolean && bitPointer.BooleanValue;
+                return bitPointer.PointerType == BitPointerType.BooleanType && bitPointer.BooleanValue;
             }
         }
 
         public bool IsParameterPointer => IsBitPointer || IsValuePointer;
 
-        public bool IsValuePointer => GetBitPointer()?.PointerType == BitPointerType.ParameterValue;
+        public bool IsValuePointer => GetBitPointer()?.PointerType == BitPointerType.ParameterPointer;
 
         public string OriginalValue => (string)originalValueParameterViewModel.Value;
 
@@ -261,7 +261,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                if (bitPointer.PointerType == BitPointerType.ParArrayIndex)
+                if (bitPointer.PointerType == BitPointerType.IndexDatatypePointer)
                 {
                     // Only array-index pointers report their stored width. Every other type
                     // reports 0.
@@ -374,10 +374,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             switch (parameterNativeDataType)
             {
-                case ParameterNativeDataType.Integer16:
-                case ParameterNativeDataType.Unsigned16:
+                case ParameterNativeDataType.Int16:
+                case ParameterNativeDataType.UInt16:
                     return "16 bit";
-                case ParameterNativeDataType.Float32:
+                case ParameterNativeDataType.Float:
                     return "Float";
                 // Any unrecognised type falls back to 32 bit, which is the same result as a null
                 // parameter.
