@@ -32,6 +32,38 @@ namespace Core.Lib.BaseClass
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
+        protected ParameterViewModel()
+        {
+        }
+
+        protected ParameterViewModel(IDriveParameterSource parentParameterSource, IDriveParameter parameter)
+        {
+            Init(parentParameterSource, parameter);
+        }
+
+        protected ParameterViewModel(IDriveParameterSource parentParameterSource)
+        {
+            ParentParameterSource = parentParameterSource;
+        }
+
+        protected ParameterViewModel(IDriveParameter parameter)
+        {
+            Init(parameter);
+        }
+
+        /// <summary>Sets the parameter this model represents.</summary>
+        protected void Init(IDriveParameter parameter)
+        {
+            Parameter = parameter;
+        }
+
+        /// <summary>Sets the parameter this model represents and the source it comes from.</summary>
+        protected void Init(IDriveParameterSource parentParameterSource, IDriveParameter parameter)
+        {
+            ParentParameterSource = parentParameterSource;
+            Parameter = parameter;
+        }
+
         /// <summary>
         /// Set a value to binary format
         /// </summary>
