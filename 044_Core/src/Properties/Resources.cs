@@ -31,5 +31,29 @@ namespace Core.Properties
         public static string ServiceUnavailable => ResourceManager.GetString(nameof(ServiceUnavailable), Culture);
         public static string ServiceUnavailableTryAgain => ResourceManager.GetString(nameof(ServiceUnavailableTryAgain), Culture);
         public static string silentFlag => ResourceManager.GetString(nameof(silentFlag), Culture);
+        public static string Ajust => ResourceManager.GetString(nameof(Ajust), Culture);
+        public static string Boolean => ResourceManager.GetString(nameof(Boolean), Culture);
+        public static string CP_ApplicationWindow_InternalError => ResourceManager.GetString(nameof(CP_ApplicationWindow_InternalError), Culture);
+        public static string CopyParameters_NoParametersForCopy => ResourceManager.GetString(nameof(CopyParameters_NoParametersForCopy), Culture);
+        public static string Copy_Parameters_Src_Drive_Not_Connected_Error => ResourceManager.GetString(nameof(Copy_Parameters_Src_Drive_Not_Connected_Error), Culture);
+        public static string DataTypeMsg => ResourceManager.GetString(nameof(DataTypeMsg), Culture);
+        public static string Int16 => ResourceManager.GetString(nameof(Int16), Culture);
+        public static string ParameterGroupMsg => ResourceManager.GetString(nameof(ParameterGroupMsg), Culture);
+        public static string ParameterViewModel_Error_Title_One_Copy_Failed => ResourceManager.GetString(nameof(ParameterViewModel_Error_Title_One_Copy_Failed), Culture);
+        public static string RP_UserSets_AddUserSet_Error => ResourceManager.GetString(nameof(RP_UserSets_AddUserSet_Error), Culture);
+        public static string RP_UserSets_AddingNewUserSet_title => ResourceManager.GetString(nameof(RP_UserSets_AddingNewUserSet_title), Culture);
+        public static string RP_UserSets_An_operation_is_active_already => ResourceManager.GetString(nameof(RP_UserSets_An_operation_is_active_already), Culture);
+        public static string RP_UserSets_NotPossibleToCheckoutUserSet => ResourceManager.GetString(nameof(RP_UserSets_NotPossibleToCheckoutUserSet), Culture);
+        public static string RP_UserSets_RemoveUserSet_Error => ResourceManager.GetString(nameof(RP_UserSets_RemoveUserSet_Error), Culture);
+        public static string RP_UserSets_RemovingOfUserSet_title => ResourceManager.GetString(nameof(RP_UserSets_RemovingOfUserSet_title), Culture);
+        public static string RP_UserSets_User_Set_Is_Not_Altered_Already => ResourceManager.GetString(nameof(RP_UserSets_User_Set_Is_Not_Altered_Already), Culture);
+        public static string Shore => ResourceManager.GetString(nameof(Shore), Culture);
+        public static string Translation_Copy_Operation_Cancelled_Already => ResourceManager.GetString(nameof(Translation_Copy_Operation_Cancelled_Already), Culture);
+        public static string Translation_Error => ResourceManager.GetString(nameof(Translation_Error), Culture);
+        public static string Translation_User_Set_Adding => ResourceManager.GetString(nameof(Translation_User_Set_Adding), Culture);
+        public static string Translation_User_Set_AddingProgress => ResourceManager.GetString(nameof(Translation_User_Set_AddingProgress), Culture);
+        public static string Translation_User_Sets_Deleting => ResourceManager.GetString(nameof(Translation_User_Sets_Deleting), Culture);
+        public static string Translation_User_Sets_Deletion_Progress => ResourceManager.GetString(nameof(Translation_User_Sets_Deletion_Progress), Culture);
+        public static string inverted => ResourceManager.GetString(nameof(inverted), Culture);
     }
 }

@@ -83,6 +83,7 @@ namespace Core.Modules.ParameterBrowser
 
     internal static class IdGuids
     {
+        public const string CopyFailedMessageBox = "b40824ed-1206-5c8a-bb12-6d53f3c52f7e";
         public const string UserSetCompatibleFirmwareNotFoundMessageBox = "17666cae-bbb3-56c4-aae6-75cfcf7db82f";
         public const string UserSetCompatibleFirmwareQuestionMessageBox = "e2e939cc-7c5b-516d-81d1-1eb339c7b1ca";
         public const string UserSetsDisableMessageBox = "dc316021-71ed-55f0-8f87-b69cf7d8904d";

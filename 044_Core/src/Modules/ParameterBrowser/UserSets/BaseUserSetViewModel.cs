@@ -13,6 +13,7 @@ using Core.Lib.VirtualDrive;
 using Core.Lib.Threading;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.ParameterBrowser.UserSets.Providers;
+using Core.Properties;
 using Core.Utils;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Commands;
@@ -434,7 +435,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
+                        new Guid(IdGuids.CopyFailedMessageBox)),
                     null, parent);
                 return false;
             }
@@ -550,7 +551,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
+                        new Guid(IdGuids.CopyFailedMessageBox)),
                     null, parent);
                 return false;
             }
@@ -907,7 +908,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
+                        new Guid(IdGuids.CopyFailedMessageBox)),
                     null, parameter as Window);
                 return false;
             }
