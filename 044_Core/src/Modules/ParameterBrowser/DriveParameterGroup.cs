@@ -8,6 +8,12 @@ namespace Core.Modules.ParameterBrowser
     {
         public DriveParameterGroup() : base() { }
 
+        public DriveParameterGroup(int index, string name) : base()
+        {
+            Index = index;
+            Name = name;
+        }
+
         public int Index { get; protected set; }
         public bool IsLoading { get; }
         public string Name { get; set; }

@@ -21,12 +21,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         /// </summary>
         public override ParameterViewModel NewParameterViewModel()
         {
-            return new ParameterViewModelACS800(driveParametersource: this);
+            return new ParameterViewModelACS800(parentParameterSource: this);
         }
 
         public override ParameterViewModel NewParameterViewModel(IDriveParameter driveParameter)
         {
-            return new ParameterViewModelACS800(driveParameter: driveParameter);
+            return new ParameterViewModelACS800(parameter: driveParameter);
         }
     }
 }

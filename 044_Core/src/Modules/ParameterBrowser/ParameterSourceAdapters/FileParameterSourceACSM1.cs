@@ -19,12 +19,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 
         public override ParameterViewModel NewParameterViewModel()
         {
-            return new ParameterViewModelACSM1(driveParametersource: this);
+            return new ParameterViewModelACSM1(parentParameterSource: this);
         }
 
         public override ParameterViewModel NewParameterViewModel(IDriveParameter driveParameter)
         {
-            return new ParameterViewModelACSM1(driveParameter: driveParameter);
+            return new ParameterViewModelACSM1(parameter: driveParameter);
         }
     }
 }

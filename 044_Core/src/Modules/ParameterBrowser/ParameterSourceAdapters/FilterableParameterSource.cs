@@ -19,6 +19,30 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         private System.Collections.ObjectModel.ObservableCollection<IDriveParameterGroup> groupList;
         public event System.EventHandler<ConnectionChangedEventArgs> ConnectionChanged;
 
+        /// <summary>
+        /// Wraps the source: each of its groups is shown through a group whose parameter list is
+        /// filled on the dispatcher's thread.
+        /// </summary>
+        public FilterableParameterSource(IDispatcherProxy dispatcher, IDriveParameterSource source)
+            : base(((IAuthenticatedDriveParameterSource)source).UserAuthenticationState)
+        {
+            this.source = source;
+            groupList = new System.Collections.ObjectModel.ObservableCollection<IDriveParameterGroup>();
+            foreach (IDriveParameterGroup group in source.GroupList)
+            {
+                groupList.Add(new FilteredParameterGroup(dispatcher, group));
+            }
+
+            // Dispose takes both handlers off again.
+            source.ConnectionChanged += new System.EventHandler<ConnectionChangedEventArgs>(OnSourceConnectionChanged);
+            ((IAuthenticatedDriveParameterSource)source).UserAuthenticationStateChanged += new System.EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs>(UserAuthenticationStateChangedHandler);
+        }
+
+        public FilterableParameterSource(IDriveParameterSource source)
+            : this(new DispatcherProxy(), source)
+        {
+        }
+
         public DriveProperties DriveProperties => source.DriveProperties;
 
         public System.Collections.ObjectModel.ObservableCollection<IDriveParameterGroup> GroupList => groupList;
@@ -77,6 +101,13 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         {
             private readonly IDispatcherProxy dispatcher;
             private readonly IDriveParameterGroup sourceGroup;
+
+            public FilteredParameterGroup(IDispatcherProxy dispatcher, IDriveParameterGroup sourceGroup)
+            {
+                this.dispatcher = dispatcher;
+                this.sourceGroup = sourceGroup;
+            }
+
             public int Index => sourceGroup.Index;
             public bool IsLoading => sourceGroup.IsLoading;
             public string Name { get => sourceGroup.Name; set => sourceGroup.Name = value; }

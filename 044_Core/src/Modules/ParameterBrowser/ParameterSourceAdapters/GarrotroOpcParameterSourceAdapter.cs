@@ -202,7 +202,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
                             if (this.WaitToAccessDrive == true)
                             {
                                 // Load the parameter Group from the drive.
-                                item.LoadParameters(displayBusyCursor: false);
+                                item.LoadParameters();
                             }
                             else
                             {
@@ -237,12 +237,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 
         public ParameterViewModel NewParameterViewModel()
         {
-            return new ParameterViewModelACSX80(driveParametersource: this);
+            return new ParameterViewModelACSX80(parentParameterSource: this);
         }
 
         public ParameterViewModel NewParameterViewModel(IDriveParameter driveParameter)
         {
-            return new ParameterViewModelACSX80(driveParameter: driveParameter);
+            return new ParameterViewModelACSX80(parameter: driveParameter);
         }
 
         public void RaiseConnectionEvent(ConnectionChangedEventArgs e)
@@ -263,7 +263,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         {
             this._logger.Debug(message: e.ToString());
 
-            // Reconnect opens the gate, Disconnect and IOError close it, Error follows
+            // A status change opens the gate, a shutdown closes it, invalid parameters follow
             // IsConnected; other event types leave the gate unchanged.
             switch (e.EventType)
             {
@@ -272,7 +272,6 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
                     break;
 
                 case ConnectionEventType.ConnectionShutdown:
-                case ConnectionEventType.IOError:
                     this.HandleConnectionStatus(value: false);
                     break;
 

@@ -14,6 +14,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         private readonly IDriveParameterSource _driveParameterSource;
         private readonly GarrotroGroup _driveParameterGroup;
         private bool _isLoading;
+
+        public GarrotroParameterGroupAdapter(GarrotroGroup groupAdaptee, IDriveParameterSource driveParameterSource)
+        {
+            _driveParameterGroup = groupAdaptee;
+            _driveParameterSource = driveParameterSource;
+        }
         public int Index => _driveParameterGroup.GroupNumber;
 
         public bool IsLoading {

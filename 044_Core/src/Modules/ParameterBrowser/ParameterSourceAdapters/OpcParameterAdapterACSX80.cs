@@ -35,7 +35,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 				// Only this member guards against a missing data item and returns an empty list.
 				if (_dataItem == null)
 					return new List<string>();
-				OpcAddresses.OpcAddress address = new OpcAddresses.OpcAddress(_dataItem.OpcAddress);
+				Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress address = new Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress(_dataItem.OpcAddress);
 				return _dataItem.Server.GetBitNames(address.Channel, address.Node, Group, Index);
 			}
 			set

@@ -15,6 +15,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         private readonly IOpcGroup _opcGroup;
         readonly IDriveParameterSource _driveParameterSource;
         private bool _isLoading;
+
+        public OpcParameterGroupAdapterACS800(IOpcGroup opcGroup, IDriveParameterSource driveParameterSource)
+        {
+            _opcGroup = opcGroup;
+            _driveParameterSource = driveParameterSource;
+        }
         #endregion
 
         #region properties

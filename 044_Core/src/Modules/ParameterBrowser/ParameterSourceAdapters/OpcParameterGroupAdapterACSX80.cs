@@ -15,6 +15,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         private readonly IOpcGroup driveParameterGroup;
         private readonly IDriveParameterSource _driveSource;
         private bool _isLoading;
+
+        public OpcParameterGroupAdapterACSX80(IOpcGroup driveParameterGroup, IDriveParameterSource driveSource)
+        {
+            this.driveParameterGroup = driveParameterGroup;
+            _driveSource = driveSource;
+        }
         public int Index => driveParameterGroup.GroupIndex;
         public bool IsLoading
         {
@@ -52,7 +58,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         public ParameterViewModel GetParameter(string driveAddr, int group, int index)
         {
             ParameterViewModel parameterViewModel = null;
-            string text = string.Format(EncryptedStrings.Get(86458), driveAddr, group, index);
+            string text = string.Format(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(86458), driveAddr, group, index);
             // When the group has no item under the formatted key, the method returns null.
             DataItem dataItem = (DataItem)driveParameterGroup.ItemGet(text);
             if (dataItem != null)

@@ -18,13 +18,13 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
     /// </summary>
     public class OpcParameterSourceAdapterACSX80 : AuthenticatedDriveParameterSourceBase, IDriveParameterSource, IAuthenticatedDriveParameterSource
     {
-        public OpcParameterSourceAdapterACSX80()
+        public OpcParameterSourceAdapterACSX80(OpcDrive drive)
+            : base(AuthenticationState.Uninitialized)
         {
-            // Clears any registrations the base class may hold before this instance subscribes its
-            // own handlers.
+            // Clears any registrations left before this instance subscribes its own handlers.
             DisposeEventRegistrations();
 
-            _opcDrive = _driveManager.CurrentDrive as OpcDrive;
+            _opcDrive = drive;
 
             if (_opcDrive is null)
                 return;
@@ -44,6 +44,22 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         }
 
         private OpcDrive _opcDrive;
+
+        private void DisposeEventRegistrations()
+        {
+            ConnectionChanged = null;
+        }
+
+        /// <summary>Takes the description of the drive the parameters come from.</summary>
+        private void LoadFilterStates()
+        {
+            DriveProperties = _opcDrive.Properties;
+        }
+
+        private void UpdateUserAuthenticationState(AuthenticationState state)
+        {
+            UserAuthenticationState = state;
+        }
         private ObservableCollection<IDriveParameterGroup> _groupList;
 
         #region Events
@@ -83,7 +99,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         {
             // Unsubscribes before the drive reference is cleared, because once it is null the
             // handler can no longer be removed.
-            if (!_opcDrive.IsNull())
+            if (_opcDrive is not null)
                 _opcDrive.UserAuthenticationStateChanged -= new(UserAuthenticationStateChangedHandler);
 
             _opcDrive = null;
@@ -187,6 +203,15 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         private void OnConnectionChanged(object sender, ConnectionChangedEventArgs e)
         {
             DriveConnected = e.IsConnected;
+        }
+    }
+
+    /// <summary>Names of the OPC groups of a product's address space.</summary>
+    internal static class ProductCode
+    {
+        internal static class ACSX80
+        {
+            public const string PARAMETER_ROOT_GROUP = "Parameters";
         }
     }
 }

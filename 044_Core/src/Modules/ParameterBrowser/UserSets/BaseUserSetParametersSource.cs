@@ -598,7 +598,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 eventHandler = new EventHandler<ConnectionChangedEventArgs>((sender, e) =>
                 {
                     Logger.Info($"Event invoker received event (event of type {e.ToString()} fired)");
-                    if (e.EventType == ConnectionEventType.Reloaded)
+                    if (e.EventType == ConnectionEventType.ParametersChanged)
                         parametersReloaded.Set();
                 });
                 VirtualDriveParameterSource.ConnectionChanged += eventHandler;
@@ -642,7 +642,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
             Logger.Info(e.ToString());
 
-            if (e.EventType == ConnectionEventType.Reloaded)
+            if (e.EventType == ConnectionEventType.ParametersChanged)
                 Parameters.Clear();
 
             if (connectionChanged != null)

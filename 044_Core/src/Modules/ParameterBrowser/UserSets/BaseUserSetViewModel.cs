@@ -435,8 +435,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(IdGuids.CopyFailedMessageBox)),
-                    null, parent);
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return false;
             }
             finally
@@ -551,8 +550,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(IdGuids.CopyFailedMessageBox)),
-                    null, parent);
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return false;
             }
             finally
@@ -728,8 +726,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     this.MessageWindowService.ShowDialog(DialogType.Failed,
                         new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                             this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                            new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
-                        null, parameter as Window);
+                            new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 }
             }
             catch (Exception ex)
@@ -739,8 +736,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
-                    null, parameter as Window);
+                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
             }
             finally
             {
@@ -762,8 +758,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
-                    null, parameter as Window);
+                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 return;
             }
 
@@ -855,8 +850,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     this.MessageWindowService.ShowDialog(DialogType.Failed,
                         new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_RemovingOfUserSet_title)),
                             this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                            new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))),
-                        null, parameter as Window);
+                            new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 }
             }
             catch (Exception ex)
@@ -866,8 +860,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_RemovingOfUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))),
-                    null, parameter as Window);
+                        new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
             }
             finally
             {
@@ -908,8 +901,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(IdGuids.CopyFailedMessageBox)),
-                    null, parameter as Window);
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 return false;
             }
             finally

@@ -53,8 +53,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                         string.Format((string)this.localizationProvider.GetTranslation(this.saveMessageKey),
                             masterParametersSource != null ? masterParametersSource.Name : string.Empty),
                         string.Empty, new Guid(IdGuids.UserSetsSaveMessageBoxId), MessageBoxButton.YesNo,
-                        null, null, ContentDisplayMethod.ScrollableMessage, null, null),
-                    null, parent);
+                        null, null, ContentDisplayMethod.ScrollableMessage, null, null), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                 // Answering No skips the save and still returns true, so callers go on without the
                 // unsaved changes.
@@ -79,8 +78,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsSavingAndUpdate),
                         localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress),
-                        new Guid(IdGuids.UserSetsDisableMessageBox), MessageBoxButton.OK),
-                    null, parent);
+                        new Guid(IdGuids.UserSetsDisableMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
             }
 
             return taskResult;
@@ -145,7 +143,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 {
                     messageWindowService.ShowDialog(DialogType.GeneralInfo,
                         new DialogConfiguration(string.Format((string)localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsEnableAndShowTitle),
-                                masterParametersSource.Name), string.Empty, new Guid(IdGuids.UserSetsEnableMessageBox), MessageBoxButton.OK), null, parent);
+                                masterParametersSource.Name), string.Empty, new Guid(IdGuids.UserSetsEnableMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 }
                 else
                 {
@@ -199,8 +197,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                    new DialogConfiguration(
                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareNotFoundMessage),
                        localizationProvider.GetTranslation(LocalizationKeys.Warning),
-                       new Guid(IdGuids.UserSetCompatibleFirmwareNotFoundMessageBox), MessageBoxButton.OK),
-                   null, parent);
+                       new Guid(IdGuids.UserSetCompatibleFirmwareNotFoundMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return string.Empty;
             }
 
@@ -216,8 +213,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     new DialogConfiguration(
                         localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionMessage),
                         string.Empty, new Guid(IdGuids.UserSetCompatibleFirmwareQuestionMessageBox), MessageBoxButton.YesNo,
-                        null, localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionDetails)),
-                    null, parent))
+                        null, localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionDetails)), (System.Collections.Generic.IList<TaskResult>)null, parent))
             {
                 return string.Empty;
             }
@@ -270,8 +266,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositorySaved),
                             string.Empty,
                             new Guid(IdGuids.UserSetsSavedMessageBox),
-                            MessageBoxButton.OK),
-                        null, parent);
+                            MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                     return true;
                 }
@@ -283,8 +278,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSavedContinueMessage),
                             localizationProvider.GetTranslation(LocalizationKeys.Warning),
                             new Guid(IdGuids.UserSetsNotSavedContinueMessageBox),
-                            MessageBoxButton.YesNo),
-                        null, parent);
+                            MessageBoxButton.YesNo), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                     // The dialog's return value is not used here. The choice is read from
                     // messageWindowService.Result afterwards, and only Yes lets the disable go
@@ -295,8 +289,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSaved),
                         localizationProvider.GetTranslation(LocalizationKeys.Warning),
                         new Guid(IdGuids.UserSetsNotSavedMessageBox),
-                        MessageBoxButton.OK),
-                    null, parent);
+                        MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                 return false;
             }
@@ -320,8 +313,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             }
 
             messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetEnableFlowInteractorErrorMessage),
-                    localizationProvider.GetTranslation(LocalizationKeys.Warning), new Guid(IdGuids.UserSetsEnableErrorMessageBox), MessageBoxButton.OK),
-                null, parent);
+                    localizationProvider.GetTranslation(LocalizationKeys.Warning), new Guid(IdGuids.UserSetsEnableErrorMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
             return (IUserSetRepositoryViewModel)repositoryViewModelProvider.EmptyViewModel;
         }
 
@@ -347,8 +339,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                         this.localizationProvider.GetTranslation(LocalizationKeys.UserSetsFirmwaresNotFoundMessage),
                         this.localizationProvider.GetTranslation(LocalizationKeys.Warning),
-                        new Guid(IdGuids.UserSetsFirmwaresNotFoundMessageBox), MessageBoxButton.OK),
-                    null, parent);
+                        new Guid(IdGuids.UserSetsFirmwaresNotFoundMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return false;
             }
 

@@ -86,7 +86,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                     if (this.Channel == 0 && this.DriveNode == 0)
                     {
-                        MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_title_information"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a575"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), null!, null!);
+                        MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_title_information"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a575"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), (System.Collections.Generic.IList<TaskResult>)null, null!);
                         return;
                     }
                 }
@@ -96,7 +96,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // the last refresh.
             if (!this.ParameterBrowserView.IsTransferToDriveEnabled)
             {
-                MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_additional_info"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a576"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), null!, null!);
+                MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_additional_info"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a576"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), (System.Collections.Generic.IList<TaskResult>)null, null!);
                 return;
             }
 
@@ -241,7 +241,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 catch (Exception e)
                 {
                     this.Logger.Error("An error occurred while opening from file: " + e.Message);
-                    MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider!.GetTranslation("LocalizationParameterBrowserfile_openFromFileFailed_title"), this.LocalizationProvider!.GetTranslation("LocalizationCommon_Information"), new Guid("D050E310-4704-4BC4-A5A7-9BA43308F7AC"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), null!, null!);
+                    MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider!.GetTranslation("LocalizationParameterBrowserfile_openFromFileFailed_title"), this.LocalizationProvider!.GetTranslation("LocalizationCommon_Information"), new Guid("D050E310-4704-4BC4-A5A7-9BA43308F7AC"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), (System.Collections.Generic.IList<TaskResult>)null, null!);
                 }
             }
 

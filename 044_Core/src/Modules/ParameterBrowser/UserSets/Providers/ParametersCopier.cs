@@ -435,7 +435,7 @@ namespace Core.Modules.ParameterBrowser.UserSets.Providers
             }
 
             //only retry when a connection has been established
-            if (e == null || e.EventType != ConnectionEventType.Connection)
+            if (e == null || e.EventType != ConnectionEventType.ConnectedStatusChanged)
             {
                 return;
             }
