@@ -55,5 +55,13 @@ namespace Core.Properties
         public static string Translation_User_Sets_Deleting => ResourceManager.GetString(nameof(Translation_User_Sets_Deleting), Culture);
         public static string Translation_User_Sets_Deletion_Progress => ResourceManager.GetString(nameof(Translation_User_Sets_Deletion_Progress), Culture);
         public static string inverted => ResourceManager.GetString(nameof(inverted), Culture);
+        public static string LogModuleParameterBrowser_DriveNotAvailable => ResourceManager.GetString(nameof(LogModuleParameterBrowser_DriveNotAvailable), Culture);
+        public static string LogModuleParameterBrowser_FetchMacrosCausesError => ResourceManager.GetString(nameof(LogModuleParameterBrowser_FetchMacrosCausesError), Culture);
+        public static string LogModuleParameterBrowser_FileViewModelNotAvailable => ResourceManager.GetString(nameof(LogModuleParameterBrowser_FileViewModelNotAvailable), Culture);
+        public static string LogModuleParameterBrowser_LoadingAllGroups => ResourceManager.GetString(nameof(LogModuleParameterBrowser_LoadingAllGroups), Culture);
+        public static string LogModuleParameterBrowser_OpenFromArgumentsCausesError => ResourceManager.GetString(nameof(LogModuleParameterBrowser_OpenFromArgumentsCausesError), Culture);
+        public static string LogModuleParameterBrowser_ParseMacrosCausesError => ResourceManager.GetString(nameof(LogModuleParameterBrowser_ParseMacrosCausesError), Culture);
+        public static string LogModuleParameterBrowser_UpdateOfflineValuesFailed => ResourceManager.GetString(nameof(LogModuleParameterBrowser_UpdateOfflineValuesFailed), Culture);
+        public static string MessageNoOfflineFileForDrive => ResourceManager.GetString(nameof(MessageNoOfflineFileForDrive), Culture);
     }
 }

@@ -168,3 +168,19 @@ namespace Core.Modules.ParameterBrowser
         public const string DialogLoadingWait = nameof(DialogLoadingWait);
     }
 }
+
+namespace Core.Modules.ParameterBrowser
+{
+    /// <summary>Files the parameter browser reads from a drive.</summary>
+    internal static class DefaultPaths
+    {
+        public const string FieldBusLanguageFile = "ENU.PAN";
+        public const string MacroFileFieldBusLanguage = "MACRO.UFF";
+    }
+
+    /// <summary>The scheme of offline drive addresses passed on the command line.</summary>
+    internal static class OfflineDriveProtocol
+    {
+        public const string OfflineDriveScheme = "offlinedrive";
+    }
+}

@@ -18,6 +18,7 @@ using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Modules.ParameterBrowser.Views;
 using Core.Services;
 using Core.Utils;
+using Core.Interfaces;
 using Core.Lib.Utils;
 using System.ComponentModel;
 using Core.Modules.OpcServer.Wrapper;
@@ -45,6 +46,42 @@ namespace Core.Modules.ParameterBrowser
     [Module(ModuleName = "ParameterBrowserModuleV2")]
     public partial class ParameterBrowserModuleV2 : BaseModuleWithWindowActivator, IFileParameterDataSource, IOnlineDriveInterface, IParameterBrowserModuleOpenFile
     {
+        private readonly Dictionary<Guid, BaseParameterBrowserViewModel> _viewModels = new Dictionary<Guid, BaseParameterBrowserViewModel>();
+        private readonly ICustomLogger _logger;
+        private readonly IEventAggregator _eventAggregator;
+        private readonly IDispatcherProxy _dispatcher;
+        private readonly IFileSystem _fileSystem;
+        private readonly IRepository _repository;
+        private readonly IMessageWindowService _messageWindowService;
+        private readonly IPumpMessage _messagePump;
+        private IActionWithProgressProvider _progressProvider;
+        private DelegateCommand<object> _openFileCommand;
+        private SolidColorBrush _tabBrush;
+        private string _driveNavigationItem;
+
+        public ParameterBrowserModuleV2(IUnityContainer container, ILocalizationProvider localizationProvider,
+            IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
+            IIconService iconService, ICustomLogger logger, IEventAggregator eventAggregator, IDispatcherProxy dispatcher,
+            IFileSystem fileSystem, IRepository repository, IMessageWindowService messageWindowService, IPumpMessage messagePump)
+            : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, "ParameterBrowserModuleV2")
+        {
+            _logger = logger;
+            _eventAggregator = eventAggregator;
+            _dispatcher = dispatcher;
+            _fileSystem = fileSystem;
+            _repository = repository;
+            _messageWindowService = messageWindowService;
+            _messagePump = messagePump;
+        }
+
+        // The window manager, the menu bar and the OPC server are registered by their modules when
+        // those are initialized, so they are looked up when used.
+        private IWindowManager _windowManager => Container.Resolve<IWindowManager>();
+
+        private IMenuBar _menubar => Container.Resolve<IMenuBar>();
+
+        private IServer _server => Container.Resolve<IServer>();
+
         #region Public Functions
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -109,7 +146,7 @@ namespace Core.Modules.ParameterBrowser
                 return null;
             }
 
-            ProgressDialog progressDialog = new ProgressDialog(false);
+            ProgressDialog progressDialog = new ProgressDialog(false, LocalizationProvider);
 
             progressDialog.Description = LocalizationProvider.GetTranslation(Translation.LoadingSnapshotFileMessage);
             progressDialog.CancelButtonVisibility = Visibility.Hidden; // Remove Cancel button
@@ -127,7 +164,7 @@ namespace Core.Modules.ParameterBrowser
                 // runs.
                 _dispatcher.BeginInvoke(new Action(() =>
                 {
-                    _fileDriveNavigation.AddItemToFileDrive(openFileDialog.FileName, activateCallback, removeCallback, ModuleName, SerializedState);
+                    driveNavigationRegisterCallback.AddItemToFileDrive(openFileDialog.FileName, openFileDialog.FileName, activateCallback, removeCallback, ModuleName, SerializedState);
                 }), new object[0]);
             };
             worker.RunWorkerCompleted += (sender, args) =>
@@ -191,7 +228,7 @@ namespace Core.Modules.ParameterBrowser
 
             if (fileParameterBrowserViewModel == null)
             {
-                _logger.Warn(MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_FileViewModelNotAvailable);
+                _logger.Warn(Core.Properties.Resources.LogModuleParameterBrowser_FileViewModelNotAvailable);
                 return;
             }
 
@@ -208,7 +245,7 @@ namespace Core.Modules.ParameterBrowser
 
             // The navigation item is added after activation, so it carries the state of the view
             // model that now owns the window.
-            _fileDriveNavigation.AddItemToFileDrive(filePath, new Action<string, int, int>(OnFileItemActivated), new Action<string, int, int>(OnFileItemRemoved), ModuleName, fileParameterBrowserViewModel.SerializedState);
+            driveNavigationRegisterCallback.AddItemToFileDrive(filePath, filePath, new Action<string, int, int>(OnFileItemActivated), new Action<string, int, int>(OnFileItemRemoved), ModuleName, fileParameterBrowserViewModel.SerializedState);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -266,7 +303,7 @@ namespace Core.Modules.ParameterBrowser
             }
             catch (ClassSerializationException)
             {
-                _messageWindowService.Show(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(Translation.Error), LocalizationProvider.GetTranslation(Translation.ErrorLoadParameterbrowser), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults), null, null);
+                _messageWindowService.Show(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(Translation.Error), LocalizationProvider.GetTranslation(Translation.ErrorLoadParameterbrowser), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults), (System.Collections.Generic.IList<TaskResult>)null, null);
             }
 
             // The module-level serializer is assigned before the state is checked, so a failed
@@ -359,7 +396,7 @@ namespace Core.Modules.ParameterBrowser
             {
                 fileViewModel.IsViewInvisible = state.IsViewInvisible;
 
-                _fileDriveNavigation.AddItemToFileDrive(state.Identifier, new Action<string, int, int>(OnFileItemActivated), new Action<string, int, int>(OnFileItemRemoved), ModuleName, fileViewModel.SerializedState);
+                driveNavigationRegisterCallback.AddItemToFileDrive(state.Identifier, state.Identifier, new Action<string, int, int>(OnFileItemActivated), new Action<string, int, int>(OnFileItemRemoved), ModuleName, fileViewModel.SerializedState);
             }
 
             serialize = () => fileViewModel.SerializedState;
@@ -382,12 +419,12 @@ namespace Core.Modules.ParameterBrowser
         public string GetOfflineDriveNameForDrive(IDriveParameterSource drive)
         {
             OpcAddress address = new OpcAddress(drive.DriveProperties.Address);
-            IOpcDrive real = _server.GetDrive(address.Channel, address.Node);
+            IOpcDrive real = _server.GetDrive(address.Channel, address.Node) as IOpcDrive;
             String driveName = String.Empty;
 
             if (real == null)
             {
-                throw new DriveNotAvailableException(address.Channel, address.Node, MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_DriveNotAvailable);
+                throw new DriveNotAvailableException(address.Channel, address.Node, Core.Properties.Resources.LogModuleParameterBrowser_DriveNotAvailable);
             }
 
             OfflineDriveServer server = (OfflineDriveServer)OfflineDriveSelector.Instance.Server;
@@ -420,7 +457,7 @@ namespace Core.Modules.ParameterBrowser
             OfflineDriveItemRef driveRef = null;
             byte[] langFile = null;
 
-            ProgressDialog progressDialog = new ProgressDialog(false);
+            ProgressDialog progressDialog = new ProgressDialog(false, LocalizationProvider);
 
             progressDialog.Description = Environment.NewLine + LocalizationProvider.GetTranslation(Translation.ProgressDialogFetchingMacros);
             progressDialog.CancelButtonVisibility = Visibility.Hidden; // Remove Cancel button
@@ -436,9 +473,9 @@ namespace Core.Modules.ParameterBrowser
                 try
                 {
                     OfflineDriveItemRef itemRef = new OfflineDriveItemRef();
-                    itemRef.Family = new CompareItem() { version = driveProperties.ProductFamily };
-                    itemRef.Software = new CompareItem() { version = driveProperties.SystemSoftwareVersion };
-                    itemRef.Variant = new CompareItem() { version = driveProperties.LoadingPackageVersion };
+                    itemRef.Family = new Core.Utils.CompareItem() { version = driveProperties.ProductFamily };
+                    itemRef.Software = new Core.Utils.CompareItem() { version = driveProperties.SystemSoftwareVersion };
+                    itemRef.Variant = new Core.Utils.CompareItem() { version = driveProperties.LoadingPackageVersion };
                     // driveRef is set before the offline file lookup. On the early return below,
                     // the completion handler therefore still runs with driveRef set and with
                     // msMacro and langFile left null.
@@ -452,7 +489,7 @@ namespace Core.Modules.ParameterBrowser
 
                     if (string.IsNullOrEmpty(offlineFile))
                     {
-                        MessageBox.Show(MonitoringStudio_V2.Properties.Resources.MessageNoOfflineFileForDrive);
+                        MessageBox.Show(Core.Properties.Resources.MessageNoOfflineFileForDrive);
                         return;
                     }
 
@@ -467,7 +504,7 @@ namespace Core.Modules.ParameterBrowser
                 }
                 catch (Exception ex)
                 {
-                    _logger.Error(MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_FetchMacrosCausesError + ex.Message);
+                    _logger.Error(Core.Properties.Resources.LogModuleParameterBrowser_FetchMacrosCausesError + ex.Message);
                 }
             };
 
@@ -532,7 +569,7 @@ namespace Core.Modules.ParameterBrowser
                     catch (Exception ex)
                     {
                         MessageBox.Show(LocalizationProvider.GetTranslation(Translation.FetchMacrosInvalidMacroText), LocalizationProvider.GetTranslation(Translation.Error), MessageBoxButton.OK, MessageBoxImage.Hand);
-                        _logger.Error(MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_ParseMacrosCausesError + ex.Message);
+                        _logger.Error(Core.Properties.Resources.LogModuleParameterBrowser_ParseMacrosCausesError + ex.Message);
                         progressDialog.CloseCustomWindow();
                     }
                 }));
@@ -653,7 +690,7 @@ namespace Core.Modules.ParameterBrowser
 
                 // Only files with the Default association are handled here; other associations are
                 // left to other modules.
-                if (file.AssociatedFile != AssociatedFiles.Default)
+                if (file.AssociatedFile != AssociatedFiles.ParameterFile)
                 {
                     continue;
                 }
@@ -712,7 +749,7 @@ namespace Core.Modules.ParameterBrowser
                 }
                 catch (Exception e)
                 {
-                    _logger.Error(MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_OpenFromArgumentsCausesError + e.Message);
+                    _logger.Error(Core.Properties.Resources.LogModuleParameterBrowser_OpenFromArgumentsCausesError + e.Message);
                 }
             }
         }
@@ -834,7 +871,7 @@ namespace Core.Modules.ParameterBrowser
         {
             bool retVal = false;
 
-            IOpcDrive onlineDrive = _server.GetDrive(channel, node);
+            IOpcDrive onlineDrive = _server.GetDrive(channel, node) as IOpcDrive;
 
             if (onlineDrive == null || onlineDrive.Properties == null)
             {
@@ -843,9 +880,9 @@ namespace Core.Modules.ParameterBrowser
 
             OfflineDriveItemRef offlineRef = new OfflineDriveItemRef();
 
-            offlineRef.Family = new CompareItem() { version = onlineDrive.Properties.ProductFamily };
-            offlineRef.Software = new CompareItem() { version = onlineDrive.Properties.SystemSoftwareVersion };
-            offlineRef.Variant = new CompareItem() { version = onlineDrive.Properties.LoadingPackageVersion };
+            offlineRef.Family = new Core.Utils.CompareItem() { version = onlineDrive.Properties.ProductFamily };
+            offlineRef.Software = new Core.Utils.CompareItem() { version = onlineDrive.Properties.SystemSoftwareVersion };
+            offlineRef.Variant = new Core.Utils.CompareItem() { version = onlineDrive.Properties.LoadingPackageVersion };
 
             // Drives without properties are reported as having no offline file before the
             // container is touched.
@@ -864,7 +901,7 @@ namespace Core.Modules.ParameterBrowser
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Boolean LoadAllGroups(BackgroundWorker worker, IDriveParameterSource source)
         {
-            _logger.Debug(MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_LoadingAllGroups);
+            _logger.Debug(Core.Properties.Resources.LogModuleParameterBrowser_LoadingAllGroups);
             foreach (IDriveParameterGroup group in source.GroupList)
             {
                 group.LoadParameters(false);
@@ -888,7 +925,7 @@ namespace Core.Modules.ParameterBrowser
 
             string description = LocalizationProvider.GetTranslation(Translation.LoadingSnapshotFileMessage);
 
-            ProgressDialog progressDialog = new ProgressDialog(true);
+            ProgressDialog progressDialog = new ProgressDialog(true, LocalizationProvider);
 
             progressDialog.Description = description;
             progressDialog.CancelButtonVisibility = Visibility.Hidden; // Remove Cancel button
@@ -963,7 +1000,7 @@ namespace Core.Modules.ParameterBrowser
             // still opens.
             if (!offlineParamBrowser.UpdateValues(paraFile))
             {
-                _logger.Error(MonitoringStudio_V2.Properties.Resources.LogModuleParameterBrowser_UpdateOfflineValuesFailed);
+                _logger.Error(Core.Properties.Resources.LogModuleParameterBrowser_UpdateOfflineValuesFailed);
             }
 
             offlineParamBrowser.ParseMacroUFF(langFile, macroText);
@@ -971,11 +1008,11 @@ namespace Core.Modules.ParameterBrowser
 
             IDriveParameterSource parameterSource = offlineDrive.GetParameterSource();
 
-            if (parameterSource != null)
+            if (parameterSource is OfflineDriveParameterSourceX80 offlineParameterSource)
             {
                 // The source is flagged as having its macro changes downloaded, since the macros
                 // come from the package itself.
-                parameterSource.IsMacroChangesDownloaded = true;
+                offlineParameterSource.IsMacroChangesDownloaded = true;
             }
 
             offlineDrive.updateFieldBusLang();
@@ -1018,7 +1055,7 @@ namespace Core.Modules.ParameterBrowser
 
             // Navigation reactivation of a snapshot goes back through OnSnapshotItemActivated,
             // which reopens the package.
-            _fileDriveNavigation.AddItemToFileDrive(filePath, new Action<string, int, int>(OnSnapshotItemActivated), new Action<string, int, int>(OnFileItemRemoved), ModuleName, offlineParamBrowser.SerializedState);
+            driveNavigationRegisterCallback.AddItemToFileDrive(filePath, filePath, new Action<string, int, int>(OnSnapshotItemActivated), new Action<string, int, int>(OnFileItemRemoved), ModuleName, offlineParamBrowser.SerializedState);
 
             _viewModels[windowId] = offlineParamBrowser;
         }
