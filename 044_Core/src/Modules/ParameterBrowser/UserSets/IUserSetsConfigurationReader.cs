@@ -72,7 +72,7 @@ namespace Core.Modules.ParameterBrowser.UserSets {
         /// </summary>
         /// <param name="driveProperties">Drive properties object.</param>
         /// <returns>Numbers of parameters which are not supported under current firmware. </returns>
-        List<(int Grp, int Par)> GetUnsupportedParameters(DriveProperties driveProperties);
+        List<(int Group, int Id)> GetUnsupportedParameters(DriveProperties driveProperties);
 
         /// <summary>
         /// Gets user set file name for a given position.
@@ -86,13 +86,13 @@ namespace Core.Modules.ParameterBrowser.UserSets {
         /// </summary>
         /// <param name="driveProperties">Drive properties.</param>
         /// <returns>Load/save parameter address.</returns>
-        (int Grp, int Par)? GetUserSetLoadSaveParameter(DriveProperties driveProperties);
+        (int Group, int Id)? GetUserSetLoadSaveParameter(DriveProperties driveProperties);
 
         /// <summary>
         /// If supported, gets user set status parameter value.
         /// </summary>
         /// <param name="driveProperties">Drive properties.</param>
         /// <returns>User set status parameter value.</returns>
-        (int Grp, int Par)? GetUserSetStatusParameter(DriveProperties driveProperties);
+        (int Group, int Id)? GetUserSetStatusParameter(DriveProperties driveProperties);
     }
 }

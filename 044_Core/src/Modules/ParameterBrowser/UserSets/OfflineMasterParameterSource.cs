@@ -25,6 +25,19 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
         private readonly string _filePath;
 
+        /// <summary>The parameter names are the ones the master source factory overrides.</summary>
+        public OfflineMasterParameterSource(ICustomLogger logger, IUserSetsConfigurationReader configurationReader, string identifier,
+            IDriveParameterSource parameterSource, string filePath, IBackupDataConverter backupDataConverter,
+            IBackupFileItemsReader backupFileItemsReader, ICompressor compressor)
+            : base(logger, configurationReader, identifier)
+        {
+            _driveParameterSource = parameterSource;
+            _filePath = filePath;
+            _backupDataConverter = backupDataConverter;
+            _backupFileItemsReader = backupFileItemsReader;
+            _compressor = compressor;
+        }
+
         public override DriveProperties DriveProperties => _driveParameterSource.DriveProperties;
 
         public override string Name => _filePath;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Core.Backup;
 using Core.Common;
 using BackupFileItem = Core.Common.BackupFileItem;
+using Core.Interfaces;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Lib.VirtualDrive;
@@ -22,6 +23,21 @@ namespace Core.Modules.ParameterBrowser.UserSets
         private readonly ICoreSettings _appSettings;
         private readonly IDriveAdapterContainer _driveAdapterContainer;
         private readonly IUnityContainer _container;
+
+        public OfflineUserSetParametersSource(ICustomLogger logger, IDriveFileSystem virtualDriveFileSystem,
+            IVirtualUserSetsManager virtualUserSetsManager, IUserSetsConfigurationReader configurationReader,
+            IMasterParametersSource masterParametersSource, int userSetIndex, ICoreSettings appSettings,
+            IDriveAdapterContainer driveAdapterContainer, IUnityContainer container)
+            : base(masterParametersSource, virtualDriveFileSystem, virtualUserSetsManager, configurationReader, logger,
+                userSetIndex)
+        {
+            _appSettings = appSettings;
+            _driveAdapterContainer = driveAdapterContainer;
+            _container = container;
+        }
+
+        /// <summary>The kind of user set source this is, for the log.</summary>
+        private static string UserSetType => "Offline";
 
         private string InternalUserSetFileName => ConfigurationReader.GetExternalUserSetFileName(0);
 
@@ -209,7 +225,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
             // Only a non-local drive whose properties are already in the adapter container is
             // rejected; local drives pass.
-            if (_driveAdapterContainer.ItemExist(virtualDrive.GetParameterSource()?.DriveProperties) && !virtualDrive.IsLocal)
+            if (_driveAdapterContainer.ItemExist(virtualDrive.GetParameterSource()?.DriveProperties, null, "COMDTW") && !virtualDrive.IsLocal)
             {
                 Logger.Info($"Virtual drive {virtualDrive.Name} as node was found for offline userset. Hierarchy is not supported, OfflineUserSet will not be used.");
                 return false;

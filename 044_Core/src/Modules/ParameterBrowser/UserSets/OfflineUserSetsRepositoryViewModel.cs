@@ -27,7 +27,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
             // Every index is created with the offline drive type, all sharing the same master
             // source.
-            return UserSetParametersSourceFactory.Create(ConfigurationValues.Offline_Drive, MasterParametersSource, index);
+            return UserSetParametersSourceFactory.Create(nameof(OfflineUserSetParametersSource), MasterParametersSource, index);
         }
     }
 }

@@ -17,6 +17,17 @@ namespace Core.Modules.ParameterBrowser.UserSets
         private readonly IServer _server;
         private IDriveFileSystem _fileSystem;
 
+        /// <summary>The parameter names are the ones the master source factory overrides.</summary>
+        public OnlineMasterParameterSource(ICustomLogger logger, IUserSetsConfigurationReader configurationReader, string identifier,
+            int channel, int node, IServer server, IDriveFileSystem fileSystem)
+            : base(logger, configurationReader, identifier)
+        {
+            _channel = channel;
+            _driveNode = node;
+            _server = server;
+            _fileSystem = fileSystem;
+        }
+
         public override DriveProperties DriveProperties
         {
             get

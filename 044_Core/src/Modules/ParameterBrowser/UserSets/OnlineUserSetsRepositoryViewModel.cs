@@ -25,6 +25,6 @@ internal class OnlineUserSetsRepositoryViewModel : BaseUserSetsRepositoryViewMod
 
         // The factory result is cast directly, so a factory returning another type throws
         // InvalidCastException here.
-        return (IUserSetParametersSource)UserSetParametersSourceFactory.Create(OnlineUserSetParametersParser.OnlineUserSetParameterParser, MasterParametersSource, index);
+        return (IUserSetParametersSource)UserSetParametersSourceFactory.Create(nameof(OnlineUserSetParametersSource), MasterParametersSource, index);
     }
 }

@@ -8,6 +8,11 @@ namespace Core.Modules.ParameterBrowser.UserSets
         private readonly object _lockObj = new object();
         private readonly List<int> _nodes;
 
+        public RunRequestHandler(ICustomLogger logger, int count) : base(logger, count)
+        {
+            _nodes = new List<int>();
+        }
+
         public List<int> Nodes => _nodes;
 
         /// <summary>

@@ -70,7 +70,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
         public async Task<bool> DisableUserSetAsync(Window parent, string masterIdentifier)
         {
             var taskResult = await actionWithProgressProvider.ShowProgress(token => virtualUserSetsManager.DisableVirtualUserSets(masterIdentifier),
-                localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress), localizationProvider.GetTranslation(LocalizationKeys.UpdatingUserSetsProgress)).ConfigureAwait(true);
+                localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress), localizationProvider.GetTranslation(LocalizationKeys.UpdatingUserSetsProgress), false).ConfigureAwait(true);
 
             // Only a false result shows the warning. An exception from ShowProgress is not caught
             // here and reaches the caller.
@@ -120,7 +120,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 var taskResult = await actionWithProgressProvider.ShowProgress(token =>
                     virtualUserSetsManager.EnableVirtualUserSets(masterParametersSource.Identifier, compatibleFirmwareName, masterParametersSource.MaxUserSetsCount),
                     localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                    localizationProvider.GetTranslation(LocalizationKeys.EnablingMasterUserSets)).ConfigureAwait(true);
+                    localizationProvider.GetTranslation(LocalizationKeys.EnablingMasterUserSets), false).ConfigureAwait(true);
 
                 if (taskResult)
                 {
@@ -129,14 +129,14 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     // so no load is tried on it.
                     taskResult = await actionWithProgressProvider.ShowProgress(UserSetViewModelLoading,
                         localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets)).ConfigureAwait(true);
+                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets), false).ConfigureAwait(true);
                 }
 
                 if (taskResult)
                 {
                     taskResult = await actionWithProgressProvider.ShowProgress(token => newUserSet.LoadUserSets(),
                         localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets)).ConfigureAwait(true);
+                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets), false).ConfigureAwait(true);
                 }
 
                 if (taskResult)
@@ -259,7 +259,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
                 var savingResult = await actionWithProgressProvider.ShowProgress(UserSetViewModelSave,
                         localizationProvider.GetTranslation(LocalizationKeys.SavingProgress),
-                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsSavingProgress)).ConfigureAwait(true);
+                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsSavingProgress), false).ConfigureAwait(true);
 
                 if (savingResult)
                 {
@@ -323,7 +323,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 var driveVersions = await this.actionWithProgressProvider.ShowProgress(this.GetAvailableDriveTypes,
                         this.localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                        this.localizationProvider.GetTranslation(LocalizationKeys.SearchingUserSetsFirmwaresProgress))
+                        this.localizationProvider.GetTranslation(LocalizationKeys.SearchingUserSetsFirmwaresProgress), false)
                     .ConfigureAwait(true);
 
                 // A null or empty list leaves the checker uninitialized, so the search and the

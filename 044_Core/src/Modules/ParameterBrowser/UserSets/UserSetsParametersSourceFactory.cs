@@ -35,10 +35,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1507:UseNamesOfPredefinedTypes")]
         public IUserSetParametersSource Create(string userSetParametersName, IMasterParametersSource parameterSource, int userSetIndex)
         {
-            // The override names must match constructor parameter names of the type registered
-            // under userSetParametersName, or Unity cannot apply them. An unknown registration
+            // The override names are the constructor parameter names of the types registered under
+            // userSetParametersName. An unknown registration
             // name makes Resolve throw instead of returning null.
-            return m_Container.Resolve<IUserSetParametersSource>(userSetParametersName, new ParameterOverride("source", parameterSource), new ParameterOverride("UserSetIndex", userSetIndex));
+            return m_Container.Resolve<IUserSetParametersSource>(userSetParametersName, new ParameterOverride("masterParametersSource", parameterSource), new ParameterOverride("userSetIndex", userSetIndex));
         }
     }
 }

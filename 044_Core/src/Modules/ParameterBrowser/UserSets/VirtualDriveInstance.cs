@@ -50,7 +50,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
 		static VirtualDriveInstance()
 		{
-			Empty = new VirtualDriveInstance(null, Guid.Empty, string.Empty, string.Empty, 0, VdStatus.Disabled);
+			Empty = new VirtualDriveInstance(null, Guid.Empty, string.Empty, string.Empty, 0, VdStatus.None);
 		}
 
 		private VirtualDriveInstance(object instance, Guid identifier, string name, string driveType,
@@ -66,6 +66,6 @@ namespace Core.Modules.ParameterBrowser.UserSets
 			Status = status;
 		}
 
-		private VdStatus _status = VdStatus.Disabled;
+		private VdStatus _status = VdStatus.None;
 	}
 }

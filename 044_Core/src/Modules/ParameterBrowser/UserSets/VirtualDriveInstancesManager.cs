@@ -66,7 +66,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             if (!CanCallRequest(nodes)) return false;
 
             // This part of the method executes asynchronously, without blocking the main thread
-            await Task.Run(() => this.DrivesRequest(nodes, (id, callback) => this.vdLauncher.CloseDrive(id, callback)));
+            await Task.Run(() => this.DrivesRequest(nodes, (id, callback) => this.vdLauncher.CloseRequest(id, callback)));
 
             // The flag is set back for every close, so status updates arriving afterwards are
             // ignored until the next RunVirtualDrivesAsync.
@@ -88,10 +88,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // The count must match how many requests DrivesRequest manages to send. Node IDs with
             // no known instance are skipped there, which makes DriveRequestAsync report failure.
             var numOfNodes = nodes.Count();
-            using (var handler = new DisableRequestHandler(this.logger, expectedRequestsCount: numOfNodes))
+            using (var handler = new DisableRequestHandler(this.logger, count: numOfNodes))
             {
                 return await DriveRequestAsync(handler,
-                                               (h) => this.DrivesRequest(nodes, (id, callback) => this.vdLauncher.DisableDrive(id, callback), h, DisableRequestId),
+                                               (h) => this.DrivesRequest(nodes, (id, callback) => this.vdLauncher.DisableRequest(id, callback), h, DisableRequestId),
                                                numOfNodes,
                                                (x) => true,
                                                false);
@@ -117,10 +117,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // A node ID without a known instance lowers the handled count below this number, so
             // the whole call returns false.
             var numOfNodes = nodes.Count();
-            using (var handler = new EnableRequestHandler(this.logger, expectedRequestsCount: numOfNodes))
+            using (var handler = new EnableRequestHandler(this.logger, count: numOfNodes))
             {
                 return await DriveRequestAsync(handler,
-                                               (h) => this.DrivesRequest(nodes, (id, callback) => this.vdLauncher.EnableDrive(id, callback), h, EnableRequestId),
+                                               (h) => this.DrivesRequest(nodes, (id, callback) => this.vdLauncher.EnableRequest(id, callback), h, EnableRequestId),
                                                numOfNodes,
                                                (x) => true,
                                                false);
@@ -161,7 +161,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // that answer the run requests. While it stays true, every status update is dropped.
             this.virtualDriveManagerClosing = false;
 
-            using (var handler = new RunRequestHandler(this.logger, expectedRequestsCount: count))
+            using (var handler = new RunRequestHandler(this.logger, count: count))
             {
                 // The factory ignores its argument and reads the handler captured here, so the
                 // result carries the nodes this RunRequestHandler collected during the request.
