@@ -26,6 +26,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// </summary>
         private List<OfflineDriveX80> OfflineDrives;
 
+        public OfflineDriveServer(IUnityContainer unityContainer, ICustomLogger logger)
+            : base(unityContainer, logger)
+        {
+            OfflineDrives = new List<OfflineDriveX80>();
+        }
+
         /// <summary>
         /// Add drive in offline mode.
         /// </summary>
@@ -220,7 +226,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             // Activate receives the view through a factory delegate; onActivate is the callback
             // for activation and does nothing.
-            OfflineDriveHelper.GetWindowManager().Activate(windowId, title, title, windowName, serialized, (Func<IView>)(() => view), new Action<Guid>(this.onActivate), (Brush)colorBrush);
+            OfflineDriveHelper.GetWindowManager().Activate(windowId, title, title, windowName, serialized, (Func<IView>)(() => view), new Action<Guid>(this.onActivate), colorBrush as SolidColorBrush);
 
             // These flags are set only after activation, so they apply to the view that was just
             // handed to the window manager.
@@ -279,11 +285,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// Get dirves.
         /// </summary>
         /// <returns>Returns Added drives.</returns>
-        public override IList<IOpcDrive> GetDrives()
+        public override IList<IDeviceDrive> GetDrives()
         {
             // Returns a copy, so callers can enumerate it without holding the lock.
             lock (OfflineDrives)
-                return OfflineDrives.OfType<IOpcDrive>().ToList<IOpcDrive>();
+                return OfflineDrives.OfType<IDeviceDrive>().ToList<IDeviceDrive>();
         }
 
         /// <summary>
@@ -344,7 +350,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// </summary>
         /// <param name="drive">OpcDrive.</param>
         /// <returns>throws NotImplemented.</returns>
-        public override bool ReBrowseDrive(IOpcDrive drive)
+        public override bool ReBrowseDrive(IDeviceDrive drive)
         {
             throw new NotImplementedException();
         }
