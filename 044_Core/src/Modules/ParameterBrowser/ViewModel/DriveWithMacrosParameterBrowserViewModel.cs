@@ -27,6 +27,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
     {
         private IUnityContainer _container;
 
+        public DriveWithMacrosParameterBrowserViewModel(Core.Modules.ParameterBrowser.Views.ParameterBrowserView_V2 view, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, Core.Lib.Interface.IServer server, Core.Lib.Files.IFileNameGenerator fileNameGenerator, Core.Lib.Interface.ICustomLogger logger, Core.Lib.Interface.ILocalizationProvider localizationProvider, Core.Lib.Interface.IDriveAccessibilityService driveAccessibilityService, System.IO.Abstractions.IFileSystem fileSystem, Core.Interfaces.IPumpMessage pumpMessage, Core.Lib.Interface.IRepository repository, Core.Lib.Interface.IWindowManager windowManager, Core.Lib.UserControls.MessageWindowServices.IMessageWindowService messageWindowService, Core.Lib.App.IAppSettingsProvider appSettingsProvider, Core.Lib.Threading.IDispatcherProxy dispatcherProxy, Core.Modules.ParameterBrowser.UserSets.IBaseUserSetViewModel userSetMenuViewModel, Unity.IUnityContainer unityContainer, Core.Utils.Interfaces.IActionWithProgressProvider actionWithProgressProvider, Core.Modules.ParameterBrowser.GroupsAndParameters.IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, Core.Lib.UsageAnalytics.IUsageAnalyticsCollector usageAnalyticsCollector, Core.Bluetooth.IBluetoothConnection bluetoothConnection, Core.Lib.IniParsing.IIniFileHandler iniFileHandler, Core.Modules.ParameterBrowser.UserSets.IOnlineUserSetViewModel onlineUserSetViewModel)
+            : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection, iniFileHandler, onlineUserSetViewModel)
+        {
+            _container = unityContainer;
+        }
+
+
         #region Offline Support
         public IDriveParameterSource OfflineDriveParameterSource
         {
@@ -383,13 +390,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             List<MacroUFF.macroIndexMap> macroIndexMaps;
 
             #region BackUp
-            // Debug and NormalUser never write to the drive; ServiceUser needs a drive other than
-            // channel 0, node 0, and every other version resolves the restore helper and proceeds.
+            // Entry never writes to the drive; Pro needs a drive other than channel 0, node 0, and
+            // every other version resolves the restore helper and proceeds.
             switch (AppSettingsProvider.Version)
             {
-                case DriveUserVersion.Debug:
-                    return false;
-                case DriveUserVersion.ServiceUser:
+                case DriveUserVersion.Pro:
                     // Channel 0 with node 0 is treated as no drive chosen: the view is switched to
                     // the single available drive and the user is asked to select one before
                     // retrying.
@@ -403,7 +408,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                     backup = _container.Resolve<RestoreBackup>();
                     break;
-                case DriveUserVersion.NormalUser:
+                case DriveUserVersion.Entry:
                     backup = _container.Resolve<RestoreBackup>();
                     MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                     return false;

@@ -27,6 +27,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
     {
         private readonly IOfflineUserSetViewModel offlineUserSetViewModel;
 
+        public FileParameterBrowserViewModel(Core.Modules.ParameterBrowser.Views.ParameterBrowserView_V2 view, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, Core.Lib.Interface.IServer server, Core.Lib.Files.IFileNameGenerator fileNameGenerator, Core.Lib.Interface.ICustomLogger logger, Core.Lib.Interface.ILocalizationProvider localizationProvider, Core.Lib.Interface.IDriveAccessibilityService driveAccessibilityService, System.IO.Abstractions.IFileSystem fileSystem, Core.Interfaces.IPumpMessage pumpMessage, Core.Lib.Interface.IRepository repository, Core.Lib.Interface.IWindowManager windowManager, Core.Lib.UserControls.MessageWindowServices.IMessageWindowService messageWindowService, Core.Lib.App.IAppSettingsProvider appSettingsProvider, Core.Lib.Threading.IDispatcherProxy dispatcherProxy, Core.Modules.ParameterBrowser.UserSets.IBaseUserSetViewModel userSetMenuViewModel, Unity.IUnityContainer unityContainer, Core.Utils.Interfaces.IActionWithProgressProvider actionWithProgressProvider, Core.Modules.ParameterBrowser.GroupsAndParameters.IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, Core.Lib.UsageAnalytics.IUsageAnalyticsCollector usageAnalyticsCollector, Core.Bluetooth.IBluetoothConnection bluetoothConnection, Core.Modules.ParameterBrowser.UserSets.IOfflineUserSetViewModel offlineUserSetViewModel)
+            : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection)
+        {
+            this.offlineUserSetViewModel = offlineUserSetViewModel;
+        }
+
+
         private string fileName = string.Empty;
 
         private bool isViewInvisible;
@@ -76,7 +83,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // For an advanced user with no target chosen (channel and node both 0), first try to
             // pick the only drive, then ask the view to change drive; the message is shown only
             // when both attempts still leave no target.
-            if (this.AppSettingsProvider?.Version == DriveUserVersion.AdvancedUser && this.Channel == 0 && this.DriveNode == 0)
+            if (this.AppSettingsProvider?.Version == DriveUserVersion.Pro && this.Channel == 0 && this.DriveNode == 0)
             {
                 view.SelectTheOnlyDrive();
 
@@ -86,7 +93,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                     if (this.Channel == 0 && this.DriveNode == 0)
                     {
-                        MessageWindowService.ShowDialog(DialogType.MessageBox, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_title_information"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a575"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.Normal, null!, null!, null!), null!, null!);
+                        MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_title_information"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a575"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), (System.Collections.Generic.IList<TaskResult>)null, null!);
                         return;
                     }
                 }
@@ -96,7 +103,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // the last refresh.
             if (!this.ParameterBrowserView.IsTransferToDriveEnabled)
             {
-                MessageWindowService.ShowDialog(DialogType.MessageBox, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_additional_info"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a576"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.Normal, null!, null!, null!), null!, null!);
+                MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider?.GetTranslation("LocalizationParameterBrowserfile_copyofflinevalues_additional_info"), this.LocalizationProvider?.GetTranslation("LocalizationCommon_Information"), new Guid("dd2e9d07-bc0f-4d69-938e-bec85571a576"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), (System.Collections.Generic.IList<TaskResult>)null, null!);
                 return;
             }
 
@@ -106,7 +113,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             var restoreBackup = this.UnityContainer.Resolve<RestoreBackup>();
 
-            if (this.AppSettingsProvider?.Version == DriveUserVersion.BasicUser)
+            if (this.AppSettingsProvider?.Version == DriveUserVersion.Entry)
             {
                 IServer? server = this.ServerInstance;
 
@@ -148,12 +155,12 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// </summary>
         protected override void OnUserSetViewModel_SourceConnectionChanged(object sender, Lib.Events.ConnectionChangedEventArgs e)
         {
-            if (e?.EventType == ConnectionEventType.Connected)
+            if (e?.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 // Reloading the Parameters has to Be asynchronous to not block the connection process
                 Task.Run(this.ReloadParametersAsync);
             }
-            else if (e?.EventType == ConnectionEventType.Disconnected && this.ParameterBrowserView != null)
+            else if (e?.EventType == ConnectionEventType.ConnectionShutdown && this.ParameterBrowserView != null)
             {
                 // Invoke blocks until polling has stopped and the view is disabled on the
                 // dispatcher thread.
@@ -241,7 +248,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 catch (Exception e)
                 {
                     this.Logger.Error("An error occurred while opening from file: " + e.Message);
-                    MessageWindowService.ShowDialog(DialogType.MessageBox, new DialogConfiguration(this.LocalizationProvider!.GetTranslation("LocalizationParameterBrowserfile_openFromFileFailed_title"), this.LocalizationProvider!.GetTranslation("LocalizationCommon_Information"), new Guid("D050E310-4704-4BC4-A5A7-9BA43308F7AC"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.Normal, null!, null!, null!), null!, null!);
+                    MessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(this.LocalizationProvider!.GetTranslation("LocalizationParameterBrowserfile_openFromFileFailed_title"), this.LocalizationProvider!.GetTranslation("LocalizationCommon_Information"), new Guid("D050E310-4704-4BC4-A5A7-9BA43308F7AC"), MessageBoxButton.OK, null!, null!, ContentDisplayMethod.ScrollableMessage, null!, null!, null!), (System.Collections.Generic.IList<TaskResult>)null, null!);
                 }
             }
 

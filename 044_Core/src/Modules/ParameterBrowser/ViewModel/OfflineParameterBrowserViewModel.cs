@@ -31,6 +31,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         private string openedFileRef;
 
         private IOfflineUserSetViewModel _UserSetVM;
+
+        public OfflineParameterBrowserViewModel(Core.Modules.ParameterBrowser.Views.ParameterBrowserView_V2 view, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, Core.Lib.Interface.IServer server, Core.Lib.Files.IFileNameGenerator fileNameGenerator, Core.Lib.Interface.ICustomLogger logger, Core.Lib.Interface.ILocalizationProvider localizationProvider, Core.Lib.Interface.IDriveAccessibilityService driveAccessibilityService, System.IO.Abstractions.IFileSystem fileSystem, Core.Interfaces.IPumpMessage pumpMessage, Core.Lib.Interface.IRepository repository, Core.Lib.Interface.IWindowManager windowManager, Core.Lib.UserControls.MessageWindowServices.IMessageWindowService messageWindowService, Core.Lib.App.IAppSettingsProvider appSettingsProvider, Core.Lib.Threading.IDispatcherProxy dispatcherProxy, Core.Modules.ParameterBrowser.UserSets.IBaseUserSetViewModel userSetMenuViewModel, Unity.IUnityContainer unityContainer, Core.Utils.Interfaces.IActionWithProgressProvider actionWithProgressProvider, Core.Modules.ParameterBrowser.GroupsAndParameters.IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, Core.Lib.UsageAnalytics.IUsageAnalyticsCollector usageAnalyticsCollector, Core.Bluetooth.IBluetoothConnection bluetoothConnection, Core.Modules.ParameterBrowser.UserSets.IOfflineUserSetViewModel offlineUserSetViewModel)
+            : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection)
+        {
+            container = unityContainer;
+            _UserSetVM = offlineUserSetViewModel;
+        }
+
         private bool viewIsInvisible = false;
 
         public override IDriveParameterSource DriveParameterSource
@@ -628,13 +636,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.None)
+            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
                 return;
             }
 
             // in VBUE the drive has to be selected online downstream
-            if ((AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.VBUE) && (Channel == 0) && (DriveNode == 0))
+            if ((AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Pro) && (Channel == 0) && (DriveNode == 0))
             {
                 // select the only visible drive
                 view.SelectTheOnlyDrive();
@@ -665,7 +673,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // failure here is not caught by the try below.
             RestoreBackup restoreBackup = container.Resolve<RestoreBackup>();
 
-            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Standard)
+            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
                 MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
                     new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("CouldNotLoadRestoreBackup"), LocalizationProvider.GetTranslation("Failed")));
@@ -877,7 +885,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // queues a button refresh.
                 if (IsInitializingMacro) return;
 
-                if (e.EventType == Lib.Events.ConnectionEventType.Connect)
+                if (e.EventType == Lib.Events.ConnectionEventType.ConnectedStatusChanged)
                 {
                     DispatcherProxy.BeginInvoke(new Action(delegate { this.ParameterBrowserView.RefreshView(true); }));
                     return;
