@@ -3,9 +3,13 @@ using System;
 namespace DRAVEVIO.DriveStartup.Implementation
 {
     /// <summary>
-    /// Carries no members of its own; only its type distinguishes it from other exceptions.
+    /// A script that could not be run: the message names the script, the inner exception is the
+    /// scripting engine's own error.
     /// </summary>
     public class ScriptException : Exception
     {
+        public ScriptException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
     }
 }
