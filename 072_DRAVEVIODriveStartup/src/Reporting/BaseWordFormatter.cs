@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
-using DRAVEVIO.DriveStartup.ResourcesLib.Resx;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Core.Lib.Utils;
 using DocumentFormat.OpenXml;

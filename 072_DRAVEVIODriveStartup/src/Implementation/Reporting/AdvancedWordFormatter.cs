@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.CommonLib;
 using DRAVEVIO.DriveStartup.Reporting;
 using DRAVEVIO.Model;
 using DocumentFormat.OpenXml;

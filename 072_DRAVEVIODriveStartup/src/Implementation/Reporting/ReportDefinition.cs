@@ -7,7 +7,6 @@ using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.WizardEngine.Api.Reporting;
 using Core.Lib.Extensions;
 using DRAVEVIO.DriveStartup.Extensions;
-using DRAVEVIO.DriveStartup.ResourcesLib.Model;
 using DRAVEVIO.DriveStartup.ResourcesLib;
 
 namespace DRAVEVIO.DriveStartup.Implementation.Reporting
