@@ -7,6 +7,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Core.Lib.Utils;
 using DocumentFormat.OpenXml;
@@ -20,6 +22,20 @@ namespace DRAVEVIO.DriveStartup.Reporting
     /// </summary>
     internal class BaseWordFormatter : XsltFormatter
     {
+        /// <summary>
+        /// Every character that may not stand in a file name or a relationship id.
+        /// </summary>
+        protected const string REPLACE_PATTERN_FILE_SPECIAL_CHARS = @"[^a-zA-Z0-9_]";
+        protected const string REPLACE_WITH_UNDERSCORE_CHAR = "_";
+
+        public BaseWordFormatter(IWizardMessageLogger messageLogger, IConfigpkgLanguageService configpkgLanguageService, IApplicationLanguageService applicationLanguageService, Implementation.Reporting.ReportDefinition reportDefinition, IFileUtils fileUtils, IUIService uiService, IDSLoggerManager loggerManager)
+            : base(messageLogger, configpkgLanguageService, applicationLanguageService, reportDefinition, fileUtils, loggerManager)
+        {
+            m_uiService = uiService;
+            m_openXmlTempFilePath = fileUtils.FileSystem.Path.Combine(m_tempDir, "ReportOpenXml.xml");
+            m_reportTempFilePath = fileUtils.FileSystem.Path.Combine(m_tempDir, "ReportTemp.docx");
+        }
+
         protected readonly string m_openXmlTempFilePath;
         protected readonly string m_reportTempFilePath;
         protected string m_dataLoggersDir;

@@ -1,4 +1,5 @@
 using DRAVEVIO.DriveStartup.Reporting;
+using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Microsoft.Office.Interop.Word;
@@ -14,6 +15,11 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
         protected string m_reportTempDocxFilePath;
 
         protected string m_reportTempPdfFilePath;
+
+        public AdvancedPdfFormatter(IWizardMessageLogger messageLogger, IConfigpkgLanguageService configpkgLanguageService, IApplicationLanguageService applicationLanguageService, ReportDefinition reportDefinition, IFileUtils fileUtils, string transformationFile, string wordDocumentTemplateFile, IUIService uiService, IDSLoggerManager loggerManager)
+            : base(messageLogger, configpkgLanguageService, applicationLanguageService, reportDefinition, fileUtils, transformationFile, wordDocumentTemplateFile, uiService, loggerManager)
+        {
+        }
 
         /// <summary>
         /// The finalizer calls Dispose so the temporary docx, temp and pdf files are removed even

@@ -1,5 +1,8 @@
 using DRAVEVIO.DriveStartup.Reporting;
 using DRAVEVIO.Model;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.WizardEngine;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
@@ -39,6 +42,13 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
         /// </summary>
         protected string m_wordDocumentTemplateFile;
         #endregion Variables
+
+        public AdvancedWordFormatter(IWizardMessageLogger messageLogger, IConfigpkgLanguageService configpkgLanguageService, IApplicationLanguageService applicationLanguageService, ReportDefinition reportDefinition, IFileUtils fileUtils, string transformationFile, string wordDocumentTemplateFile, IUIService uiService, IDSLoggerManager loggerManager)
+            : base(messageLogger, configpkgLanguageService, applicationLanguageService, reportDefinition, fileUtils, uiService, loggerManager)
+        {
+            m_xsltFilePath = transformationFile;
+            m_wordDocumentTemplateFile = wordDocumentTemplateFile;
+        }
 
         #region IReportFormatter
 
@@ -226,7 +236,7 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
                     // body is replaced, because replacing the document discards it. If the
                     // template has no image, FirstOrDefault returns null and Clone throws, which
                     // aborts generation.
-                    path = docPart.Document.Body.Descendants().Where(e => e.LocalName == Constants.imageString).Select(e => e.Parent).FirstOrDefault().Clone();
+                    path = (OpenXmlElement)docPart.Document.Body.Descendants().Where(e => e.LocalName == Constants.imageString).Select(e => e.Parent).FirstOrDefault().Clone();
                     docPart.Document = new Document(doc.Root.ToString());
                     // The saved image block is appended after the transformed content.
                     docPart.Document.Body.AppendChild(path);

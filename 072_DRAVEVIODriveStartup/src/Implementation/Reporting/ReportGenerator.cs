@@ -228,13 +228,13 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
       private void CopyAttachments(string reportDirectory)
       {
          string attachmentsPath = _pathProvider.GetAttachmentsDirectoryPath((ProjectInfo)_projectManagement.CurrentProject);
-         DirectoryInfoBase attachmentsDirectory = _fSys.DirectoryInfo.FromDirectoryName(attachmentsPath);
+         DirectoryInfoBase attachmentsDirectory = (DirectoryInfoBase)_fSys.DirectoryInfo.FromDirectoryName(attachmentsPath);
          if (!attachmentsDirectory.Exists)
          {
             return;
          }
 
-         DirectoryInfoBase reportDirectoryInfo = _fSys.DirectoryInfo.FromDirectoryName(reportDirectory);
+         DirectoryInfoBase reportDirectoryInfo = (DirectoryInfoBase)_fSys.DirectoryInfo.FromDirectoryName(reportDirectory);
          if (string.Equals(attachmentsDirectory.Parent.FullName, reportDirectoryInfo.FullName, StringComparison.OrdinalIgnoreCase))
          {
             return;
@@ -261,7 +261,7 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
          string templateFileName = GetTemplateFileName(format);
          bool hasTemplate = !string.IsNullOrEmpty(templateFileName);
 
-         if (format == ReportFormat.Word)
+         if (format == ReportFormat.Docx)
          {
             if (hasTemplate)
             {

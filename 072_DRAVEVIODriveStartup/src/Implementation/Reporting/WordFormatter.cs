@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
 using DRAVEVIO.DriveStartup.Reporting;
+using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.WizardEngine;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
@@ -29,6 +31,12 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
         private readonly string STYLE_OVERRIDES = "styles";
         private readonly string NUMBERING_OVERRIDES = "numbering";
         private readonly string TRANSFORM_FILE = "transform.xslt";
+
+        public WordFormatter(IWizardMessageLogger messageLogger, IConfigpkgLanguageService configpkgLanguageService, IApplicationLanguageService applicationLanguageService, ReportDefinition reportDefinition, IFileUtils fileUtils, string transformationFile, IUIService uiService, IDSLoggerManager loggerManager)
+            : base(messageLogger, configpkgLanguageService, applicationLanguageService, reportDefinition, fileUtils, uiService, loggerManager)
+        {
+            TRANSFORM_FILE = transformationFile;
+        }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Format(FormatterInputData data)

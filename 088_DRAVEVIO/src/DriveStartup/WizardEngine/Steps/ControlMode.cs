@@ -2,7 +2,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
 {
     /// <summary>
     /// Read always reads, ReadOnce reads only once, Write writes, Static does nothing with the
-    /// drive.
+    /// drive; a Hidden component is not shown (nor reported).
     /// </summary>
     public enum ControlMode
     {
@@ -10,6 +10,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         ReadOnce,
         Write,
         Static,
-        NotSet
+        NotSet,
+        Hidden
     }
 }
