@@ -15,5 +15,18 @@ public enum WebServiceStatusCode
 	BadGateway = 0x20,
 	RequestCreationError = 0x40,
 	AccessDenied = 0x80,
-	SchemaValidationError = 0x100
+	SchemaValidationError = 0x100,
+	NoConnection = 0x200,
+	OperationFailed = 0x400,
+	CannotConnect = 0x800,
+	Success = 0x1000,
+	AuthenticationFailed = 0x2000,
+	ExceptionFromWebservice = 0x4000,
+	Failed = 0x8000,
+	InvalidCfrUserCredentials = 0x10000,
+	InvalidRequest = 0x20000,
+	IpLocked = 0x40000,
+	ModelGenerationError = 0x80000,
+	ResourceNotFound = 0x100000,
+	TimedOut = 0x200000
 }

@@ -7,6 +7,12 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices.CommonFieldReport
     /// </summary>
     public class CfrRequestSchemaValidationException : Exception
     {
+        public CfrRequestSchemaValidationException(string request, string schema, string message, Exception innerException) : base(message, innerException)
+        {
+            Request = request;
+            Schema = schema;
+        }
+
         public string Schema { get; set; }
 
         public string Request { get; set; }

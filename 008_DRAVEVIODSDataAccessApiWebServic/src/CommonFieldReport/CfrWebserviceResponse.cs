@@ -41,6 +41,10 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices.CommonFieldReport
         {
         }
 
+        public CfrWebserviceResponse(WebServiceStatusCode statusCode, string response) : this(null, statusCode, null, response)
+        {
+        }
+
         public Exception Error { get; set; }
 
         public bool IsError => Error != null;

@@ -10,6 +10,13 @@ namespace ToolStripBindings
 	{
 		private readonly object _item;
 
+		public ToolStripEnabledBinder(ToolStripItem item)
+			: base(item)
+		{
+			_item = item;
+			item.Click += OnItemClick;
+		}
+
 		private void OnItemClick(object sender, EventArgs e)
 		{
 			SiteChangedEventArgs args = new SiteChangedEventArgs();

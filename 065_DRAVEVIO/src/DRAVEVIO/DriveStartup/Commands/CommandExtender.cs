@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.CommonUtils;
 using Bindings;
 using CommandBindings;
 using DriveStartup.Controls;

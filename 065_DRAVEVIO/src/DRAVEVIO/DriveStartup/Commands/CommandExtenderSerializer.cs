@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Bindings;
 using CommandBindings;
-using Resources;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {

@@ -12,8 +12,7 @@ using System.Threading;
 namespace DRAVEVIO.DriveStartup.Commands
 {
     /// <summary>
-    /// Runs the stored delegate on each Execute; nothing in this class assigns _action, so it stays
-    /// null and calling Execute throws NullReferenceException.
+    /// Runs the stored delegate, given to the constructor, on each Execute.
     /// </summary>
     public class ActionCommand : Command
     {
@@ -22,6 +21,12 @@ namespace DRAVEVIO.DriveStartup.Commands
         private readonly Action _action;
 
         #endregion
+
+        public ActionCommand(string commandId, Action action, IDSLoggerManager loggerManager)
+            : base(commandId, loggerManager)
+        {
+            _action = action;
+        }
 
         #region Methods
 

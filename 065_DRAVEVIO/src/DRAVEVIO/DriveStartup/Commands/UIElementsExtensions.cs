@@ -36,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.Commands
         /// <param name="parameterSelector">selects a command parameter</param>
         public static void BindTo(this ToolStripItem toolStripItem, ICommand command, Func<object> parameterSelector)
         {
-            Extensions.CheckNotNull(new { toolStripItem, command, parameterSelector });
+            global::Core.Lib.Extensions.Extensions.CheckNotNull(new { toolStripItem, command, parameterSelector });
             // Dictionary.Add throws if this item is already bound; call UnBind before binding it
             // to another command.
             bindings.Add(toolStripItem, new CommandBinding(toolStripItem, command, parameterSelector));
@@ -80,7 +80,7 @@ namespace DRAVEVIO.DriveStartup.Commands
             /// <param name="parameterSelector">selects the command's parameter</param>
             public CommandBinding(ToolStripItem toolStripItem, ICommand command, Func<object> parameterSelector)
             {
-                Extensions.CheckNotNull(new { toolStripItem, command, parameterSelector });
+                global::Core.Lib.Extensions.Extensions.CheckNotNull(new { toolStripItem, command, parameterSelector });
                 this.toolStripItem = toolStripItem;
                 this.command = command;
                 this.parameterSelector = parameterSelector; 
