@@ -1,7 +1,6 @@
 namespace DRAVEVIO.DS.DataAccess
 {
     using DRAVEVIO.DS.DataAccess.Api.WebServices.CommonFieldReport;
-    using DRAVEVIO.DS.DataAccess.WebServices.Cfx;
     using DRAVEVIO.DS.DataAccess.WebServices.CommonFieldReport;
     using DRAVEVIO.DS.MoR.Client;
     using Autofac;

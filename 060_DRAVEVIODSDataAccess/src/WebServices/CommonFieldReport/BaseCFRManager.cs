@@ -3,6 +3,7 @@ namespace DRAVEVIO.DS.DataAccess.WebServices.CommonFieldReport
     using System;
     using DRAVEVIO.Configuration;
     using DRAVEVIO.DriveStartup.ResourcesLib;
+    using Languages = DRAVEVIO.DriveStartup.ResourcesLib.Languages;
     using DRAVEVIO.DriveStartup.Services.Api.CommonFieldReport;
     using DRAVEVIO.DriveStartup.Utils;
     using DRAVEVIO.DS.DataAccess.Api.WebServices;

@@ -13,10 +13,10 @@ namespace DRAVEVIO.DS.DataAccess.WebServices.CommonFieldReport
     using DS.MoR.Client.Api;
     using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
     using Security.Api.Authentication.ActiveDirectory;
-    using DriveStartup.Services.Api.CommonFieldReport;
-    using DriveStartup.Services.Api.ProjectManagement;
-    using DriveStartup.Utils;
-    using DriveStartup.WizardEngine;
+    using DRAVEVIO.DriveStartup.Services.Api.CommonFieldReport;
+    using DRAVEVIO.DriveStartup.Services.Api.ProjectManagement;
+    using DRAVEVIO.DriveStartup.Utils;
+    using DRAVEVIO.DriveStartup.WizardEngine;
     using WizardEngine.Api.ProjectManagement;
 
     /// <summary>
@@ -99,7 +99,7 @@ namespace DRAVEVIO.DS.DataAccess.WebServices.CommonFieldReport
                 if (!m_adManager.Authenticate(email, password))
                 {
                     result = new CfrWebserviceResponse(
-                        WebServiceStatusCode.FORBIDDEN,
+                        WebServiceStatusCode.Forbidden,
                         "ERROR_CONSTANTS_CFR_DATA_RETRIEVAL_ACCESS_FORBIDDEN"
                         .Translate(),
                         string.Empty
@@ -323,7 +323,7 @@ namespace DRAVEVIO.DS.DataAccess.WebServices.CommonFieldReport
                 {
                     m_loggerManager.LogError("ERROR_CONSTANTS_CFR_SAVE_FIR_ATT_NOT_EXISTING", new object[] { attPath });
                     return new CfrWebserviceResponse(
-                        WebServiceStatusCode.NOT_FOUND,
+                        WebServiceStatusCode.NotFound,
                         string.Format("ERROR_CONSTANTS_CFR_SAVE_FIR_ATT_NOT_EXISTING".Translate(), attPath),
                         string.Empty
                     );
