@@ -4,7 +4,7 @@ namespace Core.Lib.BaseClass
 {
     /// <summary>
     /// Each flag's bit comes from DataloggerTypePosition: MonitorLogger 1, DataLogger 2, Psl2Logger
-    /// 4, SmallDataLogger 8, FactoryLogger 16.
+    /// 4, SmallDataLogger 8, FactoryLogger 16; All is every one of them.
     /// </summary>
     [Flags]
     public enum DataloggerType
@@ -15,5 +15,6 @@ namespace Core.Lib.BaseClass
         Psl2Logger = (1 << (int)DataloggerTypePosition.Psl2Logger),
         SmallDataLogger = (1 << (int)DataloggerTypePosition.SmallDataLogger),
         FactoryLogger = (1 << (int)DataloggerTypePosition.FactoryLogger),
+        All = MonitorLogger | DataLogger | Psl2Logger | SmallDataLogger | FactoryLogger,
     }
 }

@@ -5,17 +5,15 @@ using System.Linq;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Lib.Extensions;
 
-using DRAVEVIO.DriveStartup.CommonUtils;
-using DRAVEVIO.DriveStartup.CommonUtils.Result;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
-using DRAVEVIO.DriveStartup.Services.Api.Opc;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using Core.Lib.Interface;
+using OpcAddress = DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.OpcAddress;
 
 namespace DRAVEVIO.DriveStartup.DriveConnectivity.BoardCreation.Builders
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using DRAVEVIO.DriveStartup.Utils;
 using Core.Lib.Interface;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
