@@ -15,6 +15,11 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api
         French = 5,
         Spanish = 6,
         Russian = 7,
-        Polish = 48
+        Polish = 48,
+        EN = English,
+        English_US = English,
+        /// <summary>A language of the drive's own (customer) texts; right-to-left scripts are marked by RTL.</summary>
+        RTL = 254,
+        CUST = 255
     }
 }

@@ -40,9 +40,14 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
     /// </summary>
     public class ConnectionLostException : ConnectionException
     {
+        public ConnectionLostException(string channelType) : base(channelType)
+        {
+            ChannelType = channelType;
+        }
+
         /// <summary>
-        /// The private setter means ChannelType can be set only inside this class; the shown
-        /// constructors never set it, so it stays null.
+        /// The private setter means ChannelType can be set only inside this class, by the
+        /// constructor.
         /// </summary>
         public virtual string ChannelType { get; private set; }
     }

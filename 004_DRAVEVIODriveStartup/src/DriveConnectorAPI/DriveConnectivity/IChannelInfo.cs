@@ -12,7 +12,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
         /// <summary>
         /// Unknown is 0, so an unset field reads as Unknown.
         /// </summary>
-        Unicos = 1
+        Unicos = 1,
+        NVRAM = 2,
+        DRAVEVIO_Drive = 3,
+        UnicosFpga = 4
     }
 
     /// <summary>

@@ -41,6 +41,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
         ///     Channel state is not specified
         /// </summary>
         Unknown = 6,
+        Failed = 7,
+        Connected = 8,
+        Stopped = 9,
+        Disconnected = 10,
     }
 
     /// <summary>

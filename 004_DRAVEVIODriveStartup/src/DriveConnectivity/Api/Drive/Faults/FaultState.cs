@@ -32,6 +32,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Faults
         /// </summary>
         [ResourcesLib.Languages.LocalizedDisplayName("Global.NotAcknowledged")]
         [Description("Not Acknowledged")]
-        NotAcknowledged = 5
+        NotAcknowledged = 5,
+
+        [ResourcesLib.Languages.LocalizedDisplayName("Global.Free")]
+        Free = 6
     }
 }
