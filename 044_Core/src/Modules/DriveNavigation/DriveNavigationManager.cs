@@ -1,7 +1,6 @@
 namespace Core.Modules.DriveNavigation
 {
 using Core.Lib;
-using Core.Lib.Constants;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
@@ -13,6 +12,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Windows.Data;
+using Core.Lib.BaseClass;
 
     public partial class DriveNavigationManager : NotifyPropertyBase, IDriveNavigationRegisterCallback, IDriveNavigationManager
     {
