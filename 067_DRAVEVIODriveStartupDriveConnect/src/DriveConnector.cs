@@ -406,7 +406,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
         {
             try
             {
-                AssertValidConnection(channel, Api.Drive.Constants.TheConnectionToTheDeviceHaveBeenInterrupted);
+                AssertValidConnection(channel, Api.Constants.TheConnectionToTheDeviceHaveBeenInterrupted);
 
                 IDataItem item = OpcServer.GetDataItem(opcAddress.GetFullAddress(), true);
                 if (item != null)
@@ -597,7 +597,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             }
 
             result = null;
-            if (((IServer)OpcServer).WriteValue(dataItem, convertedValue, ref result) == ParameterWriteResult.Failed)
+            if (((IServer)OpcServer).WriteValue(dataItem, convertedValue, out result) == ParameterWriteResult.Failed)
             {
                 throw new WriteFailedException((string)value.Value, opcAddress.GetFullAddress());
             }
@@ -645,7 +645,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
                 }
 
                 result = null;
-                if (((IServer)OpcServer).WriteValue(taggedData, convertedValue, ref result) == ParameterWriteResult.Failed)
+                if (((IServer)OpcServer).WriteValue(taggedData, convertedValue, out result) == ParameterWriteResult.Failed)
                 {
                     throw new Exception(string.Format(ResourcesLib.Languages.Translator.Translate(Constants.CannotWriteTheValueTheParameterIsNotAvailable), value, addressString));
                 }
@@ -804,7 +804,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected object ReadRaw(OpcAddress opcAddress, IChannelInfo channel)
         {
-            AssertValidConnection(channel, Api.Drive.Constants.TheConnectionToTheDeviceHaveBeenInterrupted);
+            AssertValidConnection(channel, Api.Constants.TheConnectionToTheDeviceHaveBeenInterrupted);
             return ReadValue(opcAddress);
         }
 

@@ -16,6 +16,19 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api
             /// <summary>Type, state, description, hex code, time.</summary>
             public const string FaltInfoCodeStringFormat = "{0} {1}: {2} [{3}] ({4})";
         }
+
+        /// <summary>Tells a full OPC address from a drive address.</summary>
+        public const string OPC_ADDRESS_SEPARATOR = "://";
+
+        /// <summary>The suffix of a version address that holds the license deciding its display format.</summary>
+        public const string FdLicense = ".FdLicense";
+
+        // Messages, translated before they are shown ({0}, {1}: value and address; {0}: operation).
+        public const string CannotConnectToDrive = "No drive could be connected.";
+        public const string TheConnectionToTheDeviceHaveBeenInterrupted = "The connection to the device has been interrupted.";
+        public const string CannotWriteTheValueTheParameterIsNotAvailable = "The value {0} cannot be written: the parameter {1} is not available.";
+        public const string CantPerformOperationBoardNotOpened = "The operation cannot be performed: the board is not opened.";
+        public const string CantPerformOperationOnChannel = "The operation {0} cannot be performed on the channel.";
     }
 
     /// <summary>

@@ -15,7 +15,8 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
         Unicos = 1,
         NVRAM = 2,
         DRAVEVIO_Drive = 3,
-        UnicosFpga = 4
+        UnicosFpga = 4,
+        BCU = 5
     }
 
     /// <summary>

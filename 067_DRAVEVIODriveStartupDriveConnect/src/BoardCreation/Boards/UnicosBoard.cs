@@ -5,5 +5,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.BoardCreation.Boards
     /// </summary>
     public class UnicosBoard : DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity.Board
     {
+        public UnicosBoard(DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity.IDriveParameters parameters, Core.Lib.Interface.IDeviceDrive drive)
+            : base(parameters, drive)
+        {
+        }
     }
 }

@@ -202,7 +202,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.BoardCreation.Builders
                     // specific form and needs parameter formatting. Any other value is cast to
                     // DriveAddress, and that cast throws if it is neither; the catch below then
                     // turns the throw into an empty result.
-                    DriveAddress address = (m_parameters.DongleId as ParameterAddress) != null ?
+                    OpcAddress address = (m_parameters.DongleId as ParameterAddress) != null ?
                         ((ParameterAddress)m_parameters.DongleId).ToOpcParameterFormat(channelInfo) :
                         ((DriveAddress)m_parameters.DongleId).ToOpcFormat(channelInfo);
 

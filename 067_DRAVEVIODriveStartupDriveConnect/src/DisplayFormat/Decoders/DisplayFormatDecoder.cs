@@ -882,6 +882,11 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Decoders
         /// <param name="converter">
         /// The converter.
         /// </param>
+        /// <summary>
+        /// The raw value as the 32 bits it carries (see Core.Lib's UInt32Converter).
+        /// </summary>
+        private static uint ConvertToUInt32(object value) => value.ConvertToUInt32();
+
         protected void RegisterConverter(DisplayFormatEnum type, Func<object, string> converter)
         {
             // Dictionary.Add throws on a repeated key, so a format can be registered only once. A

@@ -99,5 +99,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Drive.FaultsAndEvents.Faults
 	internal class FaultEntriesProvider : EntriesProvider
 	{
 		public const string FaultLoggerPrefix = "FL.L";
+
+		public FaultEntriesProvider(IDriveConnectivityService driveConnector, IChannelInfo channel, IDSLoggerManager loggerManager)
+			: base(driveConnector, channel, loggerManager, FaultLoggerPrefix)
+		{
+		}
 	}
 }
