@@ -24,7 +24,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             }
             catch (Exception f)
             {
-                m_loggerManager.LogWarning(Resources.GetString(Resources.FAILED_TO_WRITE_DRIVE_LOCALE), f.Message);
+                m_loggerManager.LogWarning(Resources.Resources.GetString(Resources.Resources.FAILED_TO_WRITE_DRIVE_LOCALE), f.Message);
                 return false;
             }
             return true;            

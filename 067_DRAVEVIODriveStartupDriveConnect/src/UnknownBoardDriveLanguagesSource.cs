@@ -25,7 +25,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
       IChannelInfo ch)
     {
       // Yields a single English entry regardless of channel; the drive is never queried.
-      DriveLanguageSourceItem driveLanguageSourceItem = new DriveLanguageSourceItem((IDriveLanguage) new DriveLanguage(DriveLanguageEnum.English, (object) true));
+      DriveLanguageSourceItem driveLanguageSourceItem = new DriveLanguageSourceItem((IDriveLanguage) new DriveLanguage(DriveLanguageEnum.English, true));
       yield return (IDriveLanguageSourceItem) driveLanguageSourceItem;
     }
   }

@@ -13,6 +13,16 @@ namespace DRAVEVIO.DriveStartup.Services.Api.Device
     /// </summary>
     public interface IDeviceConnectivityService
     {
+        event EventHandler<EventArgs> ConnectionStatusChanged;
+
+        event EventHandler<EventArgs> Disconnecting;
+
+        IParameter GetParameter(OpcAddress opcAddress, IChannelInfo channel, string parameterName);
+
+        bool InitializeCommunication();
+
+        AddressFormattingProperties ReadDecodersForSubscription(OpcAddress opcAddress);
+
         bool EnableRaisingEvents { get; set; }
 
         bool IsConnectedToDevice { get; }

@@ -12,8 +12,18 @@ namespace DRAVEVIO.DriveStartup.Services.Api.Drive
     /// <summary>
     /// The connection to the drives: channels and boards, reading and writing their values, their languages.
     /// </summary>
-    public interface IDriveConnectivityService
+    public interface IDriveConnectivityService : IDisposable
     {
+        event EventHandler<ChannelStatusChangedEventArgs> ChannelStatusChanged;
+
+        event EventHandler<EventArgs> ReloadSubscriptionRequest;
+
+        event EventHandler<EventArgs> ConnectionStatusChanged;
+
+        event EventHandler<EventArgs> Disconnecting;
+
+        bool IsReloadingParameters { get; }
+
         IEnumerable<IChannelInfo> Channels { get; }
 
         IEnumerable<Board> Boards { get; }

@@ -30,6 +30,10 @@ namespace DRAVEVIO.Model.Parameters
         /// <summary>
         /// Binary value
         /// </summary>
-        Binary
+        Binary,
+        Integer,
+        Text,
+        Double,
+        Boolean
     }
 }

@@ -8,6 +8,12 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
     /// </summary>
     public class BitParameter : Parameter, IBitParameter, DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.IParameter
     {
+        public BitParameter(Parameter parameter, BitDescription[] bitDescriptions)
+            : base(parameter)
+        {
+            BitDescriptions = bitDescriptions;
+        }
+
         public BitDescription[] BitDescriptions { get; set; }
     }
 }

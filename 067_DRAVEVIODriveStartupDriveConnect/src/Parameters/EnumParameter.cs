@@ -11,6 +11,18 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
   {
     private EnumValue[] possibleValues;
 
+    public EnumParameter(Parameter parameter, EnumValue[] possibleValues)
+      : base(parameter)
+    {
+      this.possibleValues = possibleValues;
+    }
+
+    public EnumParameter(Parameter parameter, EnumValue[] possibleValues, string defaultValue)
+      : this(parameter, possibleValues)
+    {
+      this.DefaultValue = defaultValue;
+    }
+
     /// <summary>
     /// The setter stores the caller's array as is; later changes to that array show through this
     /// property.

@@ -68,6 +68,59 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
         }
 
         /// <summary>
+        ///     A parameter named by its group and index, with no board.
+        /// </summary>
+        public Parameter(int groupNumber, int index, string name)
+            : this(new ParameterAddress(groupNumber, index, null), name)
+        {
+        }
+
+        public Parameter(ParameterAddress address, string name)
+            : this(address, name, DriveLanguageEnum.NotSelected, string.Empty)
+        {
+        }
+
+        /// <summary>
+        ///     A copy of another parameter, for the kinds of parameter that add to it (enumerations, bit sets).
+        /// </summary>
+        protected Parameter(Parameter source)
+        {
+            formattedValue = source.formattedValue;
+            parameterValue = source.parameterValue;
+            address = source.address;
+            channel = source.channel;
+            dataType = source.dataType;
+            defaultValue = source.defaultValue;
+            description = source.description;
+            displayFormatDescription = source.displayFormatDescription;
+            driveLanguage = source.driveLanguage;
+            languageId = source.languageId;
+            max = source.max;
+            min = source.min;
+            name = source.name;
+            parameterDisplayFormat = source.parameterDisplayFormat;
+            readable = source.readable;
+            unit = source.unit;
+            valueInitialized = source.valueInitialized;
+            writeable = source.writeable;
+            Scaling = source.Scaling;
+        }
+
+        /// <summary>
+        ///     Every text of a new parameter starts empty rather than null.
+        /// </summary>
+        private void Init()
+        {
+            parameterValue = string.Empty;
+            defaultValue = string.Empty;
+            description = string.Empty;
+            displayFormatDescription = string.Empty;
+            max = string.Empty;
+            min = string.Empty;
+            unit = string.Empty;
+        }
+
+        /// <summary>
         ///     Gets or sets the parameter address. That is identification of a drive parameter.
         /// </summary>
         public ParameterAddress Address
@@ -515,9 +568,8 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
 
         static Parameter()
         {
-            // This constructor overload is not shown in this file. Empty is built once by the
-            // static constructor and is shared by every caller, and its properties can still be
-            // changed.
+            // Empty is built once by the static constructor and is shared by every caller, and its
+            // properties can still be changed.
             Empty = new Parameter(0, 0, string.Empty);
         }
     }

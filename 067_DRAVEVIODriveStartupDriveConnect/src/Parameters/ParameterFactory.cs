@@ -327,7 +327,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
             string unit = string.Empty;
             // A result of 0 (marker at the very start) or -1 (marker absent) takes the pattern
             // groups. Only a marker after the first character uses the manual split below.
-            if (str.IndexOf(Resources.HashTagBraceHashTag) <= 0)
+            if (str.IndexOf(Resources.Resources.HashTagBraceHashTag) <= 0)
             {
                 // name and unit are taken from the pattern groups
                 name = match.Groups[DrivePatternDefinitions.Groups.Name].Value.TrimStart(':').Trim();

@@ -12,6 +12,10 @@ namespace Core.Lib.BaseClass
         Start,
         Stop,
         Trigger,
-        SaveConfig
+        SaveConfig,
+        FillAndStore,
+        Abort,
+        StopDataLogger,
+        ClearDataLogger
     }
 }

@@ -8,6 +8,10 @@ namespace Core.Lib.Events
         ParametersChanged,
         ParametersNotValid,
         ConnectedStatusChanged,
-        ConnectionShutdown
+        ConnectionShutdown,
+        DriveDestroy,
+        CommonConnect,
+        CommonDisconnect,
+        RescanRequest
     }
 }
