@@ -7,6 +7,13 @@ namespace Dravevio.NextGenAP.Core.Automation
 {
     public partial class BaseElementAutomationPeer : GenericRootAutomationPeer
     {
+        private readonly BaseElement ownerElement;
+
+        public BaseElementAutomationPeer(BaseElement owner) : base(owner)
+        {
+            ownerElement = owner;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override AutomationControlType GetAutomationControlTypeCore()
         {

@@ -128,7 +128,7 @@ namespace Dravevio.NextGenAP.Core.Behaviors
             BaseElement element = this.CreateNewElement(elementDropInfo);
             if (element == null)
             {
-                Logger.Instance.Error(Localization.GetString("LbCoreEditorWindowCalledDropbehaviorOnAControlWhichIsNotAnItemsController"));
+                Logger.Instance.Error(Dravevio.NextGenAP.Localization.Localization.GetString("LbCoreEditorWindowCalledDropbehaviorOnAControlWhichIsNotAnItemsController"));
                 return;
             }
 

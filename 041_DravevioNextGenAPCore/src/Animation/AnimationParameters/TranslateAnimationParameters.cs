@@ -7,6 +7,12 @@ namespace Dravevio.NextGenAP.Core.Animation.AnimationParameters
 {
     public class TranslateAnimationParameters : BaseAnimationParameters
     {
+        public TranslateAnimationParameters(System.TimeSpan duration, Point from, Point to) : base(duration)
+        {
+            From = from;
+            To = to;
+        }
+
         public Point To { get; set; }
         public Point From { get; set; }
 

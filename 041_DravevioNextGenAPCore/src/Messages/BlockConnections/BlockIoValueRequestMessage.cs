@@ -5,6 +5,12 @@ namespace Dravevio.NextGenAP.Core.Messages.BlockConnections
     /// </summary>
     public class BlockIoValueRequestMessage : BaseDriveConnectionMessage
     {
+        public BlockIoValueRequestMessage(int channel, int driveNode, uint pinType, uint[] blockIds) : base(channel, driveNode)
+        {
+            PinType = pinType;
+            BlockIds = blockIds;
+        }
+
         /// <summary>
         /// Block ids
         /// </summary>

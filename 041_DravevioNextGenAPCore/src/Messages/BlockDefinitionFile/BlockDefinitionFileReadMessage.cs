@@ -5,6 +5,12 @@ namespace Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile
     /// </summary>
     public class BlockDefinitionFileReadMessage : BaseDriveConnectionMessage
     {
+        public BlockDefinitionFileReadMessage(int channel, int driveNode, int errorCode, byte[] buffer) : base(channel, driveNode)
+        {
+            ErrorCode = errorCode;
+            Buffer = buffer;
+        }
+
         /// <summary>
         /// The occurred error code
         /// </summary>

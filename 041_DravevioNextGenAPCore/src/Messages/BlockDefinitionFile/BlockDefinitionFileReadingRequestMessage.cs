@@ -5,6 +5,12 @@ namespace Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile
     /// </summary>
     public class BlockDefinitionFileReadingRequestMessage : BaseDriveConnectionMessage
     {
+        public BlockDefinitionFileReadingRequestMessage(int channel, int driveNode, string driveId, string apBlockFileId) : base(channel, driveNode)
+        {
+            DriveId = driveId;
+            ApBlockFileId = apBlockFileId;
+        }
+
         /// <summary>
         /// Drive id
         /// </summary>

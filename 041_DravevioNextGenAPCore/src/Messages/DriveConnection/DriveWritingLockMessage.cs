@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.Core.Messages.DriveConnection
     /// </summary>
     public class DriveWritingLockMessage : BaseDriveConnectionMessage
     {
+        public DriveWritingLockMessage(int channel, int driveNode, DriveAccessibility accessibility) : base(channel, driveNode)
+        {
+            this.accessibility = accessibility;
+        }
+
         private readonly DriveAccessibility accessibility;
 
         public DriveAccessibility Accessibility => this.accessibility;

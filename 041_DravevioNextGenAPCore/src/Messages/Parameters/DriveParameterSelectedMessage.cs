@@ -31,10 +31,10 @@ public class DriveParameterSelectedMessage : BaseDriveConnectionMessage
     /// <param name="parameter">Parameter object</param>
     /// <param name="bit">Selected bit optionall</param>
     /// <param name="type">Parameter types</param>
-    public DriveParameterSelectedMessage(int channel, int driveNode, ParameterDTO parameter, int? bit = 0, DriveParameterType type = DriveParameterType.All) : base(channel, driveNode)
+    public DriveParameterSelectedMessage(int channel, int driveNode, ParameterDTO parameter, int? bit = 0, DriveParameterType type = DriveParameterType.Unknown) : base(channel, driveNode)
     {
         // Bit defaults to 0, not null. A caller must pass null explicitly to mean no bit. Type
-        // defaults to All.
+        // defaults to Unknown (no type filter).
         this.Parameter = parameter;
         this.Bit = bit;
         this.Type = type;

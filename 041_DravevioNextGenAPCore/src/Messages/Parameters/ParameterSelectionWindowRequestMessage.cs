@@ -7,6 +7,14 @@ using System;
 /// </summary>
 public class ParameterSelectionWindowRequestMessage : BaseDriveConnectionMessage
 {
+    public ParameterSelectionWindowRequestMessage(int channel, int driveNode, bool bitVisible, bool isFilteringOn, Type type, string currentAddress) : base(channel, driveNode)
+    {
+        BitVisible = bitVisible;
+        IsFilteringOn = isFilteringOn;
+        Type = type;
+        CurrentAddress = currentAddress;
+    }
+
     public bool BitVisible { get; set; }
 
     public bool IsFilteringOn { get; set; }

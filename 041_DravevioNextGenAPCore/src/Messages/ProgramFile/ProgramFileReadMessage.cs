@@ -5,6 +5,12 @@ namespace Dravevio.NextGenAP.Core.Messages.ProgramFile
     /// </summary>
     public class ProgramFileReadMessage : BaseDriveConnectionMessage
     {
+        public ProgramFileReadMessage(int channel, int driveNode, int errorCode, byte[] buffer) : base(channel, driveNode)
+        {
+            ErrorCode = errorCode;
+            Buffer = buffer;
+        }
+
         /// <summary>
         /// The occurred error code
         /// </summary>

@@ -5,6 +5,12 @@ namespace Dravevio.NextGenAP.Core.Messages.ProgramFile
     /// </summary>
     public class ProgramFileReadingRequestMessage : BaseDriveConnectionMessage
     {
+        public ProgramFileReadingRequestMessage(int channel, int driveNode, string driveId, string apFileId) : base(channel, driveNode)
+        {
+            DriveId = driveId;
+            ApFileId = apFileId;
+        }
+
         /// <summary>
         /// Drive id
         /// </summary>

@@ -5,6 +5,13 @@ namespace Dravevio.NextGenAP.Core.Messages.ProgramFile
     /// </summary>
     public class ProgramFileWritingRequestMessage : BaseDriveConnectionMessage
     {
+        public ProgramFileWritingRequestMessage(int channel, int driveNode, string driveId, string apFileId, byte[] data) : base(channel, driveNode)
+        {
+            DriveId = driveId;
+            ApFileId = apFileId;
+            Data = data;
+        }
+
         /// <summary>
         /// Drive id
         /// </summary>

@@ -5,6 +5,11 @@ namespace Dravevio.NextGenAP.Core.Messages.ProgramFile
     /// </summary>
     public class ProgramFileWrittenMessage : BaseDriveConnectionMessage
     {
+        public ProgramFileWrittenMessage(int channel, int driveNode, int errorCode) : base(channel, driveNode)
+        {
+            ErrorCode = errorCode;
+        }
+
         /// <summary>
         /// The occurred error code
         /// </summary>

@@ -10,6 +10,13 @@ using System.Windows.Input;
 /// </summary>
 public class FetchDraggedElementMessage : BaseDriveConnectionMessage
 {
+    public FetchDraggedElementMessage(int channel, int driveNode, ItemsControl itemsControl, MouseEventArgs mouseEventArgs, Point draggingStartingPoint) : base(channel, driveNode)
+    {
+        ItemsControl = itemsControl;
+        MouseEventArgs = mouseEventArgs;
+        DraggingStartingPoint = draggingStartingPoint;
+    }
+
     /// <summary>
     /// Drag-drop source of the drag and drop action
     /// </summary>
