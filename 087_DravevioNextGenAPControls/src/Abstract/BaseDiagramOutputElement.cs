@@ -9,7 +9,6 @@ using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Core;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
-using Dravevio.NextGenAP.Controls.IOElements.ValueEditors;
 using Core.Lib.BaseClass;
 
 namespace Dravevio.NextGenAP.Controls.Abstract

@@ -8,7 +8,6 @@ using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.IoGroups;
 using Dravevio.NextGenAP.Controls.Messages;
 using Dravevio.NextGenAP.Controls.Models.Events;
-using Dravevio.NextGenAP.Controls.Models.Interfaces;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;

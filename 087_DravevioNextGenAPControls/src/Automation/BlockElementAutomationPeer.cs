@@ -8,6 +8,13 @@ namespace Dravevio.NextGenAP.Controls.Automation
     /// </summary>
     public partial class BlockElementAutomationPeer : BaseElementAutomationPeer
     {
+        public BlockElementAutomationPeer(BlockElement blockElement) : base(blockElement)
+        {
+            BlockElement = blockElement;
+        }
+
+        private BlockElement BlockElement { get; }
+
         /// <summary>
         /// Gets the automation identifier for the element that is associated with the UI Automation peer.
         /// </summary>

@@ -19,7 +19,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Interactivity;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
-using Yw4ltdl75I0RkXzH3XL.b4Fo2e5gyd7mbMj56KD;
 
 namespace Dravevio.NextGenAP.Controls.Behaviors
 {

@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Interactivity;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Abstract.Interfaces;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.Behaviors;
 using Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop;

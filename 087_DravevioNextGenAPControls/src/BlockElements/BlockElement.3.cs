@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Extensions;
 using Dravevio.NextGenAP.Controls.IoGroups;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;

@@ -9,7 +9,6 @@ using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders;
 using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
 
-using Dravevio.NextGenAP.Core.Utilities;
 using static Dravevio.NextGenAP.Controls.Abstract.Primitives.ExtensionHandle;
 using Dravevio.NextGenAP.Controls.Messages;
 

@@ -11,7 +11,6 @@ using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutput
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
-using static p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J;
 
 namespace Dravevio.NextGenAP.Controls.BlockElements
     {

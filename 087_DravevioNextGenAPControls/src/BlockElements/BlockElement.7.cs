@@ -10,7 +10,7 @@ using System.Windows.Data;
 using System.Windows.Interactivity;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Abstract.Primitives.ExtensionHandle;
+using static Dravevio.NextGenAP.Controls.Abstract.Primitives.ExtensionHandle;
 using Dravevio.NextGenAP.Controls.IoGroups;
 using Dravevio.NextGenAP.Controls.Resources;
 using Dravevio.NextGenAP.Core.Animation;

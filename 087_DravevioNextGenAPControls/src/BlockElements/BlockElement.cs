@@ -1,6 +1,4 @@
-using Dravevio.NextGenAP.Controls.Enums.Blocks;
 using Dravevio.NextGenAP.Controls.Hosts;
-using Dravevio.NextGenAP.Controls.Models.Args;
 using Dravevio.NextGenAP.Controls.Models.Events;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
@@ -14,7 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
-using Dravevio.NextGenAP.Controls.Base;
 
 namespace Dravevio.NextGenAP.Controls.BlockElements
 {

@@ -1,5 +1,4 @@
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Extensions;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,4 @@
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Constants;
-using Dravevio.NextGenAP.Controls.Extensions;
 using Dravevio.NextGenAP.Controls.Models.ConnectionFactory;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core.BaseClasses;

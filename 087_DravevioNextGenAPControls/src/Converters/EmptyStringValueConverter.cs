@@ -5,7 +5,6 @@ using System.Windows.Data;
 namespace Dravevio.NextGenAP.Controls.Converters
 {
     using System.Runtime.CompilerServices;
-    using Dravevio.NextGenAP.Core.Helper;
 
     /// <summary>
     /// Shows null or blank values as a placeholder and turns that placeholder back into an empty

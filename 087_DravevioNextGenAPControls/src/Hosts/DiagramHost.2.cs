@@ -5,17 +5,12 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using Dravevio.NextGenAP.Common.Constants;
-using Dravevio.NextGenAP.Common.Enumeration;
-using Dravevio.NextGenAP.Common.Utilities;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Models;
 using Dravevio.NextGenAP.Core.BaseClasses;
-using Dravevio.NextGenAP.Core.Messages.ApplicationLifecycle;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Serialization.DiagramModels;
 
 namespace Dravevio.NextGenAP.Controls.Hosts
 {

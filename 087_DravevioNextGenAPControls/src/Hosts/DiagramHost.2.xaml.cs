@@ -8,12 +8,8 @@ using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
-using Dravevio.NextGenAP.Controls.SubTrigger;
 using Dravevio.NextGenAP.Core.BaseClasses;
-using Dravevio.NextGenAP.Core.Constants;
-using Dravevio.NextGenAP.Core.Enums;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Services.Messaging;
 
 namespace Dravevio.NextGenAP.Controls.Hosts
 {

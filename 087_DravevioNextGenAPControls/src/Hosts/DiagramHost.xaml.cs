@@ -3,7 +3,6 @@ using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core.BaseClasses;
-using Dravevio.NextGenAP.Core.Enums;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
-using Dravevio.NextGenAP.Controls.BlockElements.TemplatedBlocks;
 
 namespace Dravevio.NextGenAP.Controls.Messages
 {

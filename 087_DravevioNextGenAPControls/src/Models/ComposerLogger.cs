@@ -1,6 +1,5 @@
 using System;
 using Core.Lib.Interface;
-using Core.Lib.Logging;
 using Core.Lib.UsageAnalytics;
 
 namespace Dravevio.NextGenAP.Controls.Models

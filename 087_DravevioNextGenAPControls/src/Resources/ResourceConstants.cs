@@ -9,6 +9,25 @@ namespace Dravevio.NextGenAP.Controls.Resources
     /// </summary>
     public static class ResourceConstants
     {
+        // Keys of the brushes the io elements look up in the colour dictionaries.
+        public const string BlockIoBorderBrushKey = "BlockIoBorderBrushKey";
+        public const string BlockIoFillBrushKey = "BlockIoFillBrushKey";
+        public const string BlockIoLabelBackgroundBrushKey = "BlockIoLabelBackgroundBrushKey";
+        public const string BlockIoLabelForegroundBrushKey = "BlockIoLabelForegroundBrushKey";
+        public const string BlockIoLabelNotSelectedForeground = "BlockIoLabelNotSelectedForeground";
+        public const string BlockIoLabelTextBoxBackgroundBrushKey = "BlockIoLabelTextBoxBackgroundBrushKey";
+        public const string BlockIoNotSelectedBrushKey = "BlockIoNotSelectedBrushKey";
+        public const string NoShortNameBackgroundBrush = "NoShortNameBackgroundBrush";
+        public const string NumericElementBackgroundBrush = "NumericElementBackgroundBrush";
+        public const string NumericElementBackgroundSelectedBrush = "NumericElementBackgroundSelectedBrush";
+        public const string NumericElementBackgroundSelectedIsNullBrush = "NumericElementBackgroundSelectedIsNullBrush";
+        public const string NumericElementBorderBrush = "NumericElementBorderBrush";
+        public const string NumericElementBorderSelectedBrush = "NumericElementBorderSelectedBrush";
+        public const string NumericElementLabelBackgroundBrush = "NumericElementLabelBackgroundBrush";
+        public const string NumericElementLabelEditorBackground = "NumericElementLabelEditorBackground";
+        public const string NumericElementLabelForegroundBrush = "NumericElementLabelForegroundBrush";
+        public const string NumericTextBlockForegroundSelectedBrush = "NumericTextBlockForegroundSelectedBrush";
+
         private static Typeface defaultTypeface;
 
         /// <summary>

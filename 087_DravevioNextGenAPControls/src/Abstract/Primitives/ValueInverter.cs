@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Input;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Controls.FlipBits;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Controls.Hosts;
 

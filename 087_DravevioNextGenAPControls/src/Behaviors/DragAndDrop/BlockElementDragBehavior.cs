@@ -1,15 +1,12 @@
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners;
-using Dravevio.NextGenAP.Controls.Hosts.Interface;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Models.DropInfos;
 using Dravevio.NextGenAP.Core.Behaviors;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
 using Dravevio.NextGenAP.Core.Messages;
-using Dravevio.NextGenAP.Core.Messages.Events;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
-using Dravevio.Tools.Common.Messaging.Interface;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;

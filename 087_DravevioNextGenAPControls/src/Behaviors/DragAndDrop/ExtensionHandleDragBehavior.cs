@@ -1,7 +1,6 @@
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners;
-using Dravevio.NextGenAP.Controls.Messages.UserInterface;
 using Dravevio.NextGenAP.Controls.Models.DropInfos;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Behaviors;
@@ -12,7 +11,6 @@ using System.Windows.Input;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.Reporting;
 using Core.Lib.BaseClass;
 
 namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop

@@ -8,7 +8,6 @@ using Dravevio.NextGenAP.Core.Behaviors;
 using Dravevio.Tools.Common.Messaging;
 using System.Windows;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
-using Dravevio.NextGenAP.Core.Messages.ElementDroppedMessages;
 using Dravevio.NextGenAP.Core.Models;
 
 namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop

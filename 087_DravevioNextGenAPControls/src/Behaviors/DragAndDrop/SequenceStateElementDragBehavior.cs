@@ -1,13 +1,11 @@
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners;
-using Dravevio.NextGenAP.Controls.Hosts.Interface;
 using Dravevio.NextGenAP.Controls.Models.DropInfos;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core.Behaviors;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
-using Dravevio.Tools.Common.Messaging.Interface;
 using System.Windows;
 using System.Windows.Input;
 

@@ -7,7 +7,6 @@ using Dravevio.NextGenAP.Core.Behaviors;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
-using Dravevio.Tools.Common.Messaging.Interface;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using Dravevio.NextGenAP.Controls.Properties;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using System.Linq;

@@ -1,11 +1,9 @@
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
-using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.DynamicMessages;
 using Dravevio.NextGenAP.Controls.Models.DropInfos;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.ResourceDictionaries;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners.Abstract;
 using Dravevio.NextGenAP.Controls.Models;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Converters;
-using Dravevio.NextGenAP.Controls.Helpers;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners.Abstract;

@@ -6,12 +6,10 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
-using Dravevio.NextGenAP.Controls.Hosts.Abstract;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners.Abstract;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 using Dravevio.NextGenAP.Controls.Models.DropInfos;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.ResourceDictionaries;
 
 namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {

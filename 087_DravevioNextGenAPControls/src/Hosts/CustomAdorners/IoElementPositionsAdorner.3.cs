@@ -10,14 +10,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 
     using Dravevio.NextGenAP.Controls.Abstract;
     using Dravevio.NextGenAP.Controls.BlockElements;
-    using Dravevio.NextGenAP.Controls.Extensions;
     using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners.Abstract;
     using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners.Abstract.Automation;
     using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
     using Dravevio.NextGenAP.Controls.Models.DropInfos;
     using Dravevio.NextGenAP.Core.Extensions;
     using Dravevio.NextGenAP.Core.Models;
-    using Dravevio.NextGenAP.Core.Models.ResourceDictionaries;
 
     public partial class IoElementPositionsAdorner : AccessableAdorner
     {

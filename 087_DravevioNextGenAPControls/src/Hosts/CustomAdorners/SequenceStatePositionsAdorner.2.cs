@@ -8,7 +8,6 @@ using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Hosts.CustomAdorners.Abstract;
 using Dravevio.NextGenAP.Controls.Models.DropInfos;
 using Dravevio.NextGenAP.Controls.SequenceElements;
-using Dravevio.NextGenAP.Core.Helper;
 using Dravevio.NextGenAP.Core.Models;
 
 namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners

@@ -1,11 +1,9 @@
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders;
-using Dravevio.NextGenAP.Controls.Common;
 using Dravevio.NextGenAP.Controls.Resources;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Core.Lib.Extensions;
-using Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

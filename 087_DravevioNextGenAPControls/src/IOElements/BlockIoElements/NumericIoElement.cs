@@ -8,7 +8,6 @@ using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders;
 using Dravevio.NextGenAP.Controls.Resources;
-using Dravevio.NextGenAP.Controls.ToolTips;
 using Core.Lib.Extensions;
 
 namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements

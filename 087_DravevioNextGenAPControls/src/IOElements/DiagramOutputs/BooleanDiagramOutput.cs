@@ -9,11 +9,9 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
     using System.Windows.Media;
     using Dravevio.NextGenAP.Controls.Resources;
     using Dravevio.NextGenAP.Core.BaseClasses;
-    using Dravevio.NextGenAP.Controls.Converter;
     using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
     using Dravevio.NextGenAP.Controls.Abstract;
     using Dravevio.NextGenAP.Controls.Abstract.Primitives;
-    using Core.Lib.Extensions;
 
     public class BooleanDiagramOutput : BaseDiagramOutputElement<bool>
     {
@@ -56,7 +54,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
             // The checkbox's IsChecked is bound to this element through the property path below.
             this.ValueCheckBox.DataContext = this;
 
-            var valueBinding = new Binding(ResourceConstants.LangProperties);
+            var valueBinding = new Binding(nameof(Value));
             valueBinding.Source = this;
             this.ValueCheckBox.SetBinding(ToggleButton.IsCheckedProperty, valueBinding);
         }

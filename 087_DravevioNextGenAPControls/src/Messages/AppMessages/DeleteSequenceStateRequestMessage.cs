@@ -8,6 +8,11 @@ namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
     /// </summary>
     public class DeleteSequenceStateRequestMessage : BaseDriveConnectionMessage
     {
+        public DeleteSequenceStateRequestMessage(int channel, int driveNode, SequenceStateElement selectedSequenceState) : base(channel, driveNode)
+        {
+            SelectedSequenceState = selectedSequenceState;
+        }
+
         /// <summary>
         /// Gets or sets the selected sequence state to be deleted.
         /// </summary>

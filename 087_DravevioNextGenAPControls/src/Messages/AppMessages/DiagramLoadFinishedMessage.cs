@@ -7,5 +7,9 @@ namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
     /// </summary>
     public class DiagramLoadFinishedMessage : BaseDriveConnectionMessage
     {
+        public DiagramLoadFinishedMessage(int channel, int driveNode) : base(channel, driveNode)
+        {
+        }
+
     }
 }

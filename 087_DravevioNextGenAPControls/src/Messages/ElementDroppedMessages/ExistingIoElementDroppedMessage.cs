@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.Controls.Messages.ElementDroppedMessages
 {
     public class ExistingIoElementDroppedMessage : BaseElementDroppedMessage
     {
+        public ExistingIoElementDroppedMessage(FrameworkElement element, BaseIoElement originalElement, Point mousePosition) : base(element, mousePosition)
+        {
+            OriginalElement = originalElement;
+        }
+
         public Point PreviousLocation { get; private set; }
 
         public BaseIoElement OriginalElement { get; private set; }

@@ -11,6 +11,11 @@ namespace Dravevio.NextGenAP.Controls.Messages.ElementDroppedMessages
     /// </summary>
     public class NewIoElementDroppedMessage : BaseElementDroppedMessage
     {
+        public NewIoElementDroppedMessage(FrameworkElement element, BaseIoElement originalElement, Point mousePosition) : base(element, mousePosition)
+        {
+            OriginalElement = originalElement;
+        }
+
         public BaseIoElement OriginalElement { get; private set; }
 
         public NewIoElementDroppedMessage(FrameworkElement element, Point mousePosition) : base(element, mousePosition)

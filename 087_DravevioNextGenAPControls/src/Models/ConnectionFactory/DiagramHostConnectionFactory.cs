@@ -1,6 +1,5 @@
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Models.ConnectionFactory.PathAnalysis;
-using Dravevio.NextGenAP.Controls.Views.ConnectionsNew;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.NextGenAP.Core.Models.Pathfinding;

@@ -10,5 +10,8 @@ namespace Dravevio.NextGenAP.Controls.Models.DropInfos
     /// </summary>
     public class BlockElementDropInfo : BaseElementDropInfo
     {
+        public BlockElementDropInfo(BaseElement element) : base(element)
+        {
+        }
     }
 }

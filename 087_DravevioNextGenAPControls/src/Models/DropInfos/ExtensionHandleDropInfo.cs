@@ -10,5 +10,8 @@ namespace Dravevio.NextGenAP.Controls.Models.DropInfos
     /// </summary>
     public class ExtensionHandleDropInfo : BaseElementDropInfo
     {
+        public ExtensionHandleDropInfo(BaseElement element) : base(element)
+        {
+        }
     }
 }

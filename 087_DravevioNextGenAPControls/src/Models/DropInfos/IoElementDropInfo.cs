@@ -11,5 +11,8 @@ namespace Dravevio.NextGenAP.Controls.Models.DropInfos
     /// </summary>
     public class IoElementDropInfo : BaseElementDropInfo
     {
+        public IoElementDropInfo(BaseElement element) : base(element)
+        {
+        }
     }
 }

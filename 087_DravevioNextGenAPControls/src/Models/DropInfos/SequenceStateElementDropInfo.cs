@@ -10,5 +10,8 @@ namespace Dravevio.NextGenAP.Controls.Models.DropInfos
     /// </summary>
     public class SequenceStateElementDropInfo : BaseElementDropInfo
     {
+        public SequenceStateElementDropInfo(BaseElement element) : base(element)
+        {
+        }
     }
 }

@@ -1,7 +1,4 @@
-using Dravevio.NextGenAP.Utility.UndoRedo;
 
-using Dravevio.NextGenAP.Controls.Helper.CSV;
-using Dravevio.NextGenAP.Utility.Enums;
 
 using System.Windows;
 using System.Windows.Controls.Primitives;

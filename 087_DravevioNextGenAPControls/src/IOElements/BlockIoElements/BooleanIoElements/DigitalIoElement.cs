@@ -1,4 +1,3 @@
-using Dravevio.NextGenAP.Utility.Enums;
 
 
 namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElements

@@ -1,8 +1,5 @@
-using Dravevio.NextGenAP.Controls.Helper;
 
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Utility.Enums;
-using Dravevio.NextGenAP.Utility.Shared;
 
 using Dravevio.Tools.Common.Messaging;
 

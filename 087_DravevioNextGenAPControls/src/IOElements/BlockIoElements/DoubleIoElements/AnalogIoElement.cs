@@ -1,8 +1,4 @@
-using Dravevio.NextGenAP.Common.Extensions;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Model;
-using Dravevio.NextGenAP.Controls.Properties;
-using Dravevio.NextGenAP.Controls.Tools.IO;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using System.Windows;
 using System.Windows.Controls;

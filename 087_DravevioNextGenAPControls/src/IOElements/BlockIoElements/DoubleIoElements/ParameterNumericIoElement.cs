@@ -3,12 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Dravevio.Tools.Common.Localization;
-using Dravevio.NextGenAP.Common.Extensions;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Model;
-using Dravevio.NextGenAP.Controls.Properties;
 using Dravevio.NextGenAP.Core.BaseClasses;
-using Dravevio.NextGenAP.Core.Tools;
 
 namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElements
 {
