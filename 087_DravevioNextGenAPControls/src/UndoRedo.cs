@@ -49,7 +49,7 @@ namespace Dravevio.NextGenAP.Controls
 
         private UndoRedo()
         {
-            var catalog = new AssemblyCatalog(Assembly.LoadFile(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "UNREADABLE_ASSEMBLY_FILE_NAME")));
+            var catalog = new AssemblyCatalog(Assembly.LoadFile(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Dravevio.NextGenAP.Core.UndoRedo.dll")));
 
             var container = new CompositionContainer(catalog);
 
