@@ -7,7 +7,6 @@ using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.Comme
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.DataSection;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ExtraSection;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
-using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection.ProgramInstructions;
 using Dravevio.NextGenAP.Controls.Io.StateProvider;
 
 namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider
@@ -23,9 +22,15 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider
         public ExtraSection ExtraSection { get; protected set; }
         protected LansaraGenerator _lansaraGenerator;
 
+        /// <summary>
+        /// Hook for registering program instructions; no part of the tree supplies one.
+        /// </summary>
+        partial void RegiterInstructions();
+
         protected BinaryProcessor(uint availableMemorySize)
         {
             _lansaraGenerator = new LansaraGenerator();
+            _stateProvider = new DiagramStateProvider();
             // Instruction registration runs before any section is written.
             RegiterInstructions();
             _availableDriveMemorySize = availableMemorySize;

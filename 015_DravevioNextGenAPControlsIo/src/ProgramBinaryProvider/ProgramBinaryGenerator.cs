@@ -28,6 +28,11 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider
             : this(2048u)
         {
         }
+
+        public ProgramBinaryGenerator(uint availableMemorySize)
+            : base(availableMemorySize)
+        {
+        }
         #endregion
         #region private variables
         /// <summary>

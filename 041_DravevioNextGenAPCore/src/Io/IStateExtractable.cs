@@ -7,3 +7,13 @@ namespace Dravevio.NextGenAP.Core.Io
     {
     }
 }
+
+namespace Dravevio.NextGenAP.Core.Io
+{
+    /// <summary>
+    /// A saved state of a host, such as a sequence host with its states and diagrams.
+    /// </summary>
+    public interface IState
+    {
+    }
+}

@@ -1,5 +1,4 @@
 using System;
-using Dravevio.NextGenAP.Core.StateProvider.Entities;
  
 using System.Runtime.CompilerServices;
 namespace Dravevio.NextGenAP.Controls.Io.StateProvider.Entities

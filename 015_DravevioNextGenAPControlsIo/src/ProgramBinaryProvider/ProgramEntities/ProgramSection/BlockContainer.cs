@@ -1,4 +1,3 @@
-using Dravevio.NextGenAP.Common.Help_Control;
 using Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders;
 using Dravevio.NextGenAP.Controls.Io.StateProvider.Entities;
 using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElements;
@@ -6,7 +5,6 @@ using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElements;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.NumericDiagramOutputs;
 using Dravevio.NextGenAP.Controls.IOGroups;
-using Dravevio.NextGenAP.DiagramEditor.Entities;
 using System;
 using System.Collections.Generic;
 using System.IO;

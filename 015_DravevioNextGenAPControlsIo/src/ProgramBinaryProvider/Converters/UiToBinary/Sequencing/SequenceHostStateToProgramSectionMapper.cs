@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters;
-using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.DataLibrary.Codings;
 using Dravevio.NextGenAP.Controls.Io.StateProvider.Entities;
 using Dravevio.NextGenAP.Core.Converters;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
