@@ -16,7 +16,7 @@ using Dravevio.Tools.Common.Messaging;
 
 namespace Dravevio.NextGenAP.Controls.Abstract
 {
-    public abstract class BaseBlockIoElement : BaseIoElement
+    public abstract class BaseBlockIoElement : BaseIoElement, IBlockIoPlaceholderDrawing
     {
         /// <summary>
         /// Connects an element to an IoGroup. 
@@ -109,7 +109,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             // The editor or viewer is shown only when the element sits inside a DiagramHost and is
             // not a stub. The editor wins when the element is selected; otherwise the viewer is
             // used.
-            if (this.GetParent<DiagramHost>() != null && DisplayMode != BlockIoElementDisplayMode.Stub)
+            if (this.GetParent<DiagramHost>() != null && DisplayMode != IoDisplayMode.ShortName)
             {
                 if (IsSelected && ValueEditor != null)
                 {
@@ -168,7 +168,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
 
             // The Contains checks match MeasureOverride, which adds the editor or the viewer only
             // in some cases. Arranging one that is not a child is skipped.
-            if (DisplayMode != BlockIoElementDisplayMode.Stub)
+            if (DisplayMode != IoDisplayMode.ShortName)
             {
                 if (ValueViewer != null && InternalChildren.Contains(ValueViewer))
                 {

@@ -191,7 +191,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             // way a deselected output falls back to its viewer.
             InternalChildren.Remove(ValueEditor);
 
-            if (this.GetParent<DiagramHost>() != null && DisplayMode != DisplayMode.None)
+            if (this.GetParent<DiagramHost>() != null && DisplayMode != IoDisplayMode.ShortName)
             {
                 if (IsSelected && ValueEditor != null)
                 {
@@ -214,7 +214,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
 
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
-            if (DisplayMode != DisplayMode.None)
+            if (DisplayMode != IoDisplayMode.ShortName)
             {
                 // Only elements that MeasureOverride added back as children are arranged.
                 if (ValueViewer != null && InternalChildren.Contains(ValueViewer))

@@ -56,7 +56,16 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             Messager.Instance.Subscribe<ConnectionHolderRemovedMessage>(this.OnConnectionHolderRemoved);
         }
 
+        /// <summary>
+        /// Builds the placeholder's own content; subclasses override it.
+        /// </summary>
+        protected virtual void InitializeContent()
+        {
+        }
+
         #region Properties
+
+        public BlockIoPlaceholderState State { get; set; }
 
         private BaseIoElement _ioElement;
 
@@ -283,7 +292,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         {
             // Like the other shadow helpers, this reads the shared shadow instance, so all
             // placeholders of the same io element type draw through one object.
-            var element = _shadowInstanceIoElements[_ioElementType] as IDrawingInput;
+            var element = _shadowInstanceIoElements[_ioElementType] as IBlockIoPlaceholderDrawing;
             if (element == null)
             {
                 Logger.Instance.Error("Drawing the shadow instance failed because the io element doesn't implement the drawing interface.");
@@ -295,7 +304,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal PlaceholderDrawingData GetShadowInstanceInputData(Point pos)
         {
-            var element = _shadowInstanceIoElements[_ioElementType] as IDrawingInput;
+            var element = _shadowInstanceIoElements[_ioElementType] as IBlockIoPlaceholderDrawing;
             if (element == null)
             {
                 Logger.Instance.Error("Drawing the shadow instance failed because the io element doesn't implement the drawing interface.");
@@ -307,7 +316,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal void GetShadowInstanceBlockIoElementData(ref PathFigure path)
         {
-            var element = _shadowInstanceIoElements[_ioElementType] as IDrawingInput;
+            var element = _shadowInstanceIoElements[_ioElementType] as IBlockIoPlaceholderDrawing;
             if (element == null)
             {
                 Logger.Instance.Error("Drawing the shadow instance failed because the io element doesn't implement the drawing interface.");

@@ -15,4 +15,13 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         /// </summary>
         Output
     }
+
+    /// <summary>
+    /// Whether an input placeholder of a block is shown or kept hidden.
+    /// </summary>
+    public enum BlockIoPlaceholderState
+    {
+        Visible,
+        Hidden
+    }
 }

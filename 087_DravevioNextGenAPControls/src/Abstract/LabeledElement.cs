@@ -435,7 +435,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             _labelDisplay.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
             _labelEdit.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
-            if (GetParent<DiagramHost>() != null && HasLabel && IsLabelVisible)
+            if (this.GetParent<DiagramHost>() != null && HasLabel && IsLabelVisible)
             {
                 if (IsEditMode)
                     InternalChildren.Add(_labelEdit);
@@ -451,7 +451,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
 
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            if (GetParent<DiagramHost>() == null)
+            if (this.GetParent<DiagramHost>() == null)
                 return arrangeSize;
 
             double rightMargin = 0d;

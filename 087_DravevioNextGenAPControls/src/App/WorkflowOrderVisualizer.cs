@@ -1,3 +1,4 @@
+using global::Core.Lib.Extensions;
 using System.Collections.Generic;
 using System.Globalization;
 using Dravevio.NextGenAP.Controls.Resources;

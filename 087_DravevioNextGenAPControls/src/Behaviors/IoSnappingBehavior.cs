@@ -100,7 +100,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var diagramHost = blockIoElement.GetParent<DiagramHost>();
             if (diagramHost == null)
             {
-                Logger.Instance.Error(Translator.dWePnPkJSF(108));
+                Logger.Instance.Error(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(108));
                 return;
             }
 
@@ -268,7 +268,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var diagramHost = placeholder.GetParent<DiagramHost>();
             if (diagramHost == null)
             {
-                Logger.Instance.Error(Translator.dWePnPkJSF(108));
+                Logger.Instance.Error(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(108));
                 return;
             }
 
@@ -388,7 +388,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var diagramHost = originalIoElement.GetParent<DiagramHost>();
             if (diagramHost == null)
             {
-                Logger.Instance.Error(Translator.dWePnPkJSF(108));
+                Logger.Instance.Error(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(108));
                 return;
             }
 

@@ -44,7 +44,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 					var connectionHolder = InputPlaceholders[index];
 					if (updateConnections)
 					{
-						Core.Messaging.Published.Messager.Publish(new ConnectionHolderRemovedMessage(connectionHolder));
+						Messager.Instance.Publish(new ConnectionHolderRemovedMessage(connectionHolder));
 					}
 					InputPlaceholders.RemoveAt(index);
 

@@ -1,4 +1,5 @@
 using System;
+using static p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;

@@ -49,7 +49,7 @@ namespace Dravevio.NextGenAP.Controls.Converters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public EmptyStringValueConverter()
         {
-            this._displayDefault = GlobalizationHelper.GetString("CommonText_Null");
+            this._displayDefault = Dravevio.NextGenAP.Localization.Localization.GetString("CommonText_Null");
         }
 
        internal  static bool IsNullOrWhiteSpace(object value)

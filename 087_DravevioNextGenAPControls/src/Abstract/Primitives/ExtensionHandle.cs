@@ -47,7 +47,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
             this.Resources.MergedDictionaries.Add(ResourceDictionaries.ColorsAndBrushes);
             // Behaviors are attached once at construction; InitializeBehaviors adds to the
             // collection, so calling it again would attach a second drag behavior.
-            this.InitializeBehaviors(this.Behaviors);
+            this.InitializeBehaviors(this.GetBehaviors());
         }
 
         /// <summary>

@@ -120,7 +120,6 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
         /// </summary>
         public ValueInverter()
         {
-            InitializeComponent();
 
             InverterItems = new ObservableCollection<ValueInverterItem>();
 
@@ -245,11 +244,11 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
 
             if (SelectedItem.ValueType == ValueInverterType.Normal)
             {
-                SelectedItem.RenderNormalValue(pDrawingContext, pen, selectedItemBackground);
+                SelectedItem.DrawPasser(pDrawingContext, pen, selectedItemBackground);
             }
             else if (SelectedItem.ValueType == ValueInverterType.Inverted)
             {
-                SelectedItem.RenderInvertedValue(pDrawingContext, pen, selectedItemBackground);
+                SelectedItem.DrawInverted(pDrawingContext, pen, selectedItemBackground);
             }
         }
 

@@ -44,9 +44,9 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
         /// <returns>returns the new size of the element.</returns>
         protected override Size MeasureOverride(Size constraint)
         {
-            // The marker always takes ValueInverter.TinySize, whatever space the parent offers, so
+            // The marker always takes ValueInverter.ValueSize, whatever space the parent offers, so
             // the inverter controls every marker's size.
-            return ValueInverter.TinySize;
+            return ValueInverter.ValueSize;
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
         {
             // Arrange returns the same fixed size as measure so the drawn area and the layout slot
             // match.
-            return ValueInverter.TinySize;
+            return ValueInverter.ValueSize;
         }
 
         /// <summary>
@@ -74,8 +74,8 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
             // The pen is built on every render, so a theme change shows up on the next redraw.
             var blackPen = new Pen(blackBrush, 1.0);
 
-            // Only Passer and Inverted draw anything; any other type leaves the marker blank.
-            if (this.ValueType == ValueInverter.ValueInverterType.Passer)
+            // Only Normal and Inverted draw anything; any other type leaves the marker blank.
+            if (this.ValueType == ValueInverter.ValueInverterType.Normal)
             {
                 this.DrawPasser(dc, blackPen, whiteBrush);
             }

@@ -46,7 +46,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
 
             // The undo snapshot is taken before the copy exists, so undoing restores the diagram
             // as it was before this block was added.
-            UndoRedo.Instance.SaveStateToUndoStack(nameof(Localization.Properties.Resources.ID_UNDO_BLOCK_ADDED), -1, -1);
+            UndoRedo.Instance.SaveStateToUndoStack("ID_UNDO_BLOCK_ADDED", -1, -1);
 
             // The shelf element is deep-copied so the placed block never shares state with the
             // template; a copy that is not a BlockElement returns null.

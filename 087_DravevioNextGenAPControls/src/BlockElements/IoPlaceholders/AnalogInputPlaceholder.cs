@@ -11,5 +11,13 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class AnalogInputPlaceholder : NumericInputPlaceholder
     {
+        public AnalogInputPlaceholder() : base(null, BlockIoPlaceholderType.Input)
+        {
+        }
+
+        public AnalogInputPlaceholder(string displayName) : this()
+        {
+            DisplayName = displayName;
+        }
     }
 }

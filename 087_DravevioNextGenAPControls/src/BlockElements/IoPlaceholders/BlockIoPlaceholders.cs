@@ -59,6 +59,17 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
         /// </summary>
         /// <param name="ioElement">The given <see cref="BaseIoElement"/>.</param>
         /// <param name="type">The given <see cref="BlockIoPlaceholderType"/>.</param>
+        /// <summary>
+        /// An empty placeholder of the given direction; its shadow element of type T is what it
+        /// draws until an element is set.
+        /// </summary>
+        protected BlockIoPlaceholder(BlockIoPlaceholderType type)
+        {
+            Type = type;
+            _ioElementType = typeof(T);
+            InitializeShadowInstanceElement(typeof(T));
+        }
+
         protected BlockIoPlaceholder(T ioElement, BlockIoPlaceholderType type) : this(type)
         {
             // Runs after the type-only constructor, so the holder is fully set up before an
@@ -72,6 +83,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public partial class NumericDiagramOutputPlaceholder : BlockIoPlaceholder<NumericDiagramOutput>
     {
+        public NumericDiagramOutputPlaceholder() : base(BlockIoPlaceholderType.Output)
+        {
+        }
     }
 
     /// <summary>
@@ -79,6 +93,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public partial class BooleanDiagramOutputPlaceholder : BlockIoPlaceholder<BooleanDiagramOutput>
     {
+        public BooleanDiagramOutputPlaceholder() : base(BlockIoPlaceholderType.Output)
+        {
+        }
     }
 
     /// <summary>

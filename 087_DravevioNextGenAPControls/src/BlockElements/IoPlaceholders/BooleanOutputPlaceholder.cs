@@ -11,5 +11,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class BooleanOutputPlaceholder : BlockIoPlaceholder<BooleanIoElement>
     {
+        public BooleanOutputPlaceholder() : base(BlockIoPlaceholderType.Output)
+        {
+        }
     }
 }

@@ -11,5 +11,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class DecreaseInputPlaceholder : BlockIoPlaceholder<NumericIoElement>
     {
+        public DecreaseInputPlaceholder() : base(BlockIoPlaceholderType.Input)
+        {
+        }
     }
 }

@@ -11,5 +11,13 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class DigitalInputPlaceholder : BooleanInputPlaceholder
     {
+        public DigitalInputPlaceholder() : base(null, BlockIoPlaceholderType.Input)
+        {
+        }
+
+        public DigitalInputPlaceholder(string displayName) : this()
+        {
+            DisplayName = displayName;
+        }
     }
 }

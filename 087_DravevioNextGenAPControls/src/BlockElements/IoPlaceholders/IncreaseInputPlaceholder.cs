@@ -11,5 +11,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class IncreaseInputPlaceholder : BlockIoPlaceholder<NumericIoElement>
     {
+        public IncreaseInputPlaceholder() : base(BlockIoPlaceholderType.Input)
+        {
+        }
     }
 }

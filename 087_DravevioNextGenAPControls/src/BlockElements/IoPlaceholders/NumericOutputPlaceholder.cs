@@ -11,5 +11,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class NumericOutputPlaceholder : BlockIoPlaceholder<NumericIoElement>
     {
+        public NumericOutputPlaceholder() : base(BlockIoPlaceholderType.Output)
+        {
+        }
     }
 }

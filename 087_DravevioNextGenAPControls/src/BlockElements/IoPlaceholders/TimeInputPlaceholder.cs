@@ -11,5 +11,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class TimeInputPlaceholder : BlockIoPlaceholder<NumericIoElement>
     {
+        public TimeInputPlaceholder() : base(BlockIoPlaceholderType.Input)
+        {
+        }
     }
 }

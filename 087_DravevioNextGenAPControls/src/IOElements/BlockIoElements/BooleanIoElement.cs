@@ -98,7 +98,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
                 ValueInverter.Measure(constraint);
                 // This reserves the inverter's width plus a 3-unit gap. ArrangeOverride,
                 // GetPivotPoint and ArrangeViewer all use the same "+ 3".
-                result.Width += ValueInverter.DefaultInverterSize.Width + 3;
+                result.Width += ValueInverter.ValueSize.Width + 3;
             }
 
             // The tooltip is cleared on every measure pass.
@@ -200,7 +200,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
             // The label is drawn only in TrueFalse display mode. A whitespace-only ShortName draws
             // no text, but it still gets the normal fill, because FillBrush tests only for null or
             // empty.
-            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == BooleanValueDisplayMode.TrueFalse)
+            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == IoDisplayMode.ShortName)
             {
                 var formattedText = new FormattedText(
                     ShortName, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight,

@@ -138,7 +138,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
 
             // The label is drawn only in ShortName display mode and only for a name that is not
             // blank.
-            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == IoElementDisplayMode.ShortName)
+            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == IoDisplayMode.ShortName)
             {
                 // creates the label
                 var text = new FormattedText(ShortName,

@@ -129,7 +129,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
             drawingContext.DrawGeometry(FillBrush, new Pen(BorderBrush, 1), new PathGeometry(new List<PathFigure>() { figure }));
 
             // The label is drawn only in block view and only when there is visible text.
-            if (!string.IsNullOrWhiteSpace(this.ShortName) && this.DisplayMode == EIoElementDisplayMode.BlockView)
+            if (!string.IsNullOrWhiteSpace(this.ShortName) && this.DisplayMode == IoDisplayMode.ShortName)
             {
                 integer = 11;
 

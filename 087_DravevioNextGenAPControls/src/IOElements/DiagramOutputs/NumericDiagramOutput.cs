@@ -130,7 +130,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
 
             // The label is drawn only in Normal display mode, and only when ShortName has visible
             // characters.
-            if (!string.IsNullOrWhiteSpace(ShortName) && this.DisplayMode == DisplayMode.Normal)
+            if (!string.IsNullOrWhiteSpace(ShortName) && this.DisplayMode == IoDisplayMode.ShortName)
             {
                 drawingContext.DrawText(numberFormattedText, new Point(DefaultSize.Width / 3 + 2, DefaultSize.Height / 2 - numberFormattedText.Height / 2));
             }

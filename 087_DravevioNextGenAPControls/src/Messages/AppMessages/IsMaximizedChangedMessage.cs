@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
     /// </summary>
     public class IsMaximizedChangedMessage : BaseDriveConnectionMessage
     {
+        public IsMaximizedChangedMessage(int channel, int driveNode, bool isMaximized) : base(channel, driveNode)
+        {
+            IsMaximized = isMaximized;
+        }
+
         /// <summary>
         /// Gets or sets a value indicating whether the view is maximized.
         /// </summary>

@@ -1,3 +1,4 @@
+using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Messages;
 
 namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
@@ -7,5 +8,13 @@ namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
     /// </summary>
     public class PathCalculationFailedMessage : BaseDriveConnectionMessage
     {
+        public PathCalculationFailedMessage(int channel, int driveNode, BaseHost host) : base(channel, driveNode)
+        {
+            Host = host;
+        }
+
+        /// <summary>The host whose connections could not all be routed.</summary>
+        public BaseHost Host { get; }
+
     }
 }

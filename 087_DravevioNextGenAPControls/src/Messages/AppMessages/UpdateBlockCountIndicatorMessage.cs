@@ -7,5 +7,9 @@ namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
     /// </summary>
     public class UpdateBlockCountIndicatorMessage : BaseDriveConnectionMessage
     {
+        public UpdateBlockCountIndicatorMessage(int channel, int driveNode) : base(channel, driveNode)
+        {
+        }
+
     }
 }

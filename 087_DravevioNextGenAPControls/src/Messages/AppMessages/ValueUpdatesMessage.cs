@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.Controls.Messages.AppMessages
     /// </summary>
     public class ValueUpdatesMessage : BaseDriveConnectionMessage
     {
+        public ValueUpdatesMessage(int channel, int driveNode, bool startBackgroundWorker) : base(channel, driveNode)
+        {
+            StartBackgroundWorker = startBackgroundWorker;
+        }
+
         /// <summary>
         /// Gets or sets a value indicating if the background subscription should start or not
         /// </summary>

@@ -1,3 +1,4 @@
+using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Models.ConnectionFactory.PathAnalysis;
 using Dravevio.NextGenAP.Core.BaseClasses;
@@ -23,6 +24,14 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
         /// </summary>
         /// <value>The pathfinder.</value>
         public Pathfinder Pathfinder { get; private set; }
+
+        private DiagramHost Host => (DiagramHost)_host;
+
+        public DiagramHostConnectionFactory(BaseConnectionHost host) : base(host)
+        {
+            Pathfinder = new Pathfinder();
+            crossPoints = new List<System.Windows.Point>();
+        }
 
         /// <summary>
         /// The cross points.

@@ -379,7 +379,7 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
 
             // Connections sharing a target step share crossing points so their arrow heads line
             // up.
-            var groups = Host.Connections.GroupBy(x => x.InputElement);
+            var groups = _host.Connections.GroupBy(x => x.InputElement);
             foreach (var group in groups)
             {
                 CopyCrossingPointsToSiblings(group);

@@ -51,7 +51,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
                 if (text.Equals("-"))
                 {
                     // A lone minus sign is rejected as an empty entry.
-                    return new System.Windows.Controls.ValidationResult(false, Core.Properties.Resources.STR_VALIDATION_TEXTBOX_EMPTY);
+                    return new System.Windows.Controls.ValidationResult(false, Dravevio.NextGenAP.Localization.Localization.GetString("STR_VALIDATION_TEXTBOX_EMPTY"));
                 }
 
                 if (text.StartsWith("-" + decimalSeparator))
@@ -108,7 +108,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
                 // The integer part must fit an int; an empty part, as in ",5", fails here.
                 if (!int.TryParse(firstpart, NumberStyles.Float, CultureInfo.CurrentCulture, out int number))
                 {
-                    return new System.Windows.Controls.ValidationResult(false, Core.Properties.Resources.STR_VALIDATION_TEXTBOX_ONLY_NUMBERS);
+                    return new System.Windows.Controls.ValidationResult(false, Dravevio.NextGenAP.Localization.Localization.GetString("STR_VALIDATION_TEXTBOX_ONLY_NUMBERS"));
                 }
 
                 if (number == 0)
@@ -137,7 +137,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
                 // The integer part may use at most 21 bits, so values up to 2097151 are allowed.
                 if (usedBits > 21)
                 {
-                    return new System.Windows.Controls.ValidationResult(false, Core.Properties.Resources.STR_VALIDATION_TEXTBOX_TOOLONG);
+                    return new System.Windows.Controls.ValidationResult(false, Dravevio.NextGenAP.Localization.Localization.GetString("STR_VALIDATION_TEXTBOX_TOOLONG"));
                 }
 
                 return new System.Windows.Controls.ValidationResult(true, null);

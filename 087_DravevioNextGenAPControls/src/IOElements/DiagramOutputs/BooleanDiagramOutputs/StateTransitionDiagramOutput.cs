@@ -195,7 +195,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
             drawingContext.DrawGeometry(backgroundBrush, new Pen(BorderBrush, 0), new PathGeometry(new List<PathFigure>() { innerFigure }));
 
             // Text is drawn only in the default display mode and only when a short name exists.
-            if (!string.IsNullOrWhiteSpace(ShortName) && this.DisplayMode == default(DiagramDisplayMode))
+            if (!string.IsNullOrWhiteSpace(ShortName) && this.DisplayMode == default(IoDisplayMode))
             {
                 string displayedShortName = ShortName ?? string.Empty;
                 const int typefaceFontSizeNew = 11;
