@@ -53,4 +53,39 @@ namespace Dravevio.NextGenAP.Controls.Resources
             get => defaultTypeface;
         }
     }
+
+    /// <summary>
+    /// Keys of the brushes the state elements and transitions look up.
+    /// </summary>
+    public static class StyleConstants
+    {
+        public const string EntityRectangleSelectionBrush = "EntityRectangleSelectionBrush";
+        public const string LabelBorderBrush = "LabelBorderBrush";
+        public const string LabelTextBrush = "LabelTextBrush";
+        public const string StateTransitionFillBrush = "StateTransitionFillBrush";
+        public const string StateTransitionSelectedBorderBrush = "StateTransitionSelectedBorderBrush";
+        public const string StateTransitionSelectedFillBrush = "StateTransitionSelectedFillBrush";
+        public const string StateTransitionSelectedTextBrush = "StateTransitionSelectedTextBrush";
+        public const string StateTransitionTextBrush = "StateTransitionTextBrush";
+        public const string UndefinedEntityLabelBackgroundBrush = "UndefinedEntityLabelBackgroundBrush";
+        public const string UndefinedEntityLabelTextBoxBackgroundBrush = "UndefinedEntityLabelTextBoxBackgroundBrush";
+        public const string UndefinedEntityLabelTextBrush = "UndefinedEntityLabelTextBrush";
+    }
+
+    /// <summary>
+    /// Keys of the brushes and templates the sequence elements look up.
+    /// </summary>
+    public static class ResourceKeys
+    {
+        public const string ApFormDragHoveredBrush = "ApFormDragHoveredBrush";
+        public const string ApFormWithCompositionMoveBrush = "ApFormWithCompositionMoveBrush";
+        public const string BrushForestGreen = "BrushForestGreen";
+        public const string BrushIoPlaceholderBackground = "BrushIoPlaceholderBackground";
+        public const string ForegroundColorBrushKey = "ForegroundColorBrushKey";
+        public const string MonitorStateBackgroundBrushKey = "MonitorStateBackgroundBrushKey";
+        public const string MonitorStateBoarderActiveBrushKey = "MonitorStateBoarderActiveBrushKey";
+        public const string StateElementBorderSelectedBrushKey = "StateElementBorderSelectedBrushKey";
+        public const string StateElementFontBrushKey = "StateElementFontBrushKey";
+        public const string ToolTipTemplateKey = "ToolTipTemplateKey";
+    }
 }

@@ -59,8 +59,8 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
 
         public BooleanIoElement()
         {
-            // This binds the checkbox's IsChecked to the element's IsChecked property.
-            Binding binding = new Binding(nameof(IsChecked)) { Source = this };
+            // This binds the checkbox's IsChecked to the element's Value.
+            Binding binding = new Binding(nameof(Value)) { Source = this };
             ToolTipService.SetPlacement(this, PlacementMode.Mouse);
 
             // The tooltip stays up for 360000 ms (six minutes) and appears after 600 ms, even when
@@ -70,6 +70,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
             ToolTipService.SetShowOnDisabled(this, true);
             ValueCheckBox.SetBinding(ToggleButton.IsCheckedProperty, binding);
             ValueCheckBox.DataContext = this;
+        }
+
+        public BooleanIoElement(string name, string shortName = null) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
         }
 
         public BooleanIoElement(string name, string shortName, IEnumerable<Type> allowedIoGroups)

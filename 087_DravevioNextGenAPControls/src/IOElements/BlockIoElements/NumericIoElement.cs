@@ -25,6 +25,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
             InitializeNumericValueViewer();
         }
 
+        public NumericIoElement(string name, string shortName = null) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
+        }
+
         /// <summary>
         /// Runs the two-argument constructor first, then appends the allowed groups.
         /// </summary>

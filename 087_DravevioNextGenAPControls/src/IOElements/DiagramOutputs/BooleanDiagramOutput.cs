@@ -8,6 +8,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
     using System.Windows.Data;
     using System.Windows.Media;
     using Dravevio.NextGenAP.Controls.Resources;
+    using global::Core.Lib.Extensions;
     using Dravevio.NextGenAP.Core.BaseClasses;
     using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
     using Dravevio.NextGenAP.Controls.Abstract;

@@ -53,16 +53,16 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
         {
             // Checked and Unchecked both route to one handler, which toggles Value instead of
             // reading the checkbox state.
-            this.BooleanView.AddHandler(ToggleButton.CheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
-            this.BooleanView.AddHandler(ToggleButton.UncheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
+            this.ValueCheckBox.AddHandler(ToggleButton.CheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
+            this.ValueCheckBox.AddHandler(ToggleButton.UncheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
 
             base.OnLoaded();
         }
 
         protected override void OnUnloaded()
         {
-            this.BooleanView.RemoveHandler(ToggleButton.CheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
-            this.BooleanView.RemoveHandler(ToggleButton.UncheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
+            this.ValueCheckBox.RemoveHandler(ToggleButton.CheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
+            this.ValueCheckBox.RemoveHandler(ToggleButton.UncheckedEvent, new RoutedEventHandler(this.ValueChangedHandler));
             base.OnUnloaded();
         }
         #endregion
@@ -72,12 +72,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
 
         protected override UIElement GetValueEditor()
         {
-            return this.BooleanView;
+            return this.ValueCheckBox;
         }
 
         private void ValueChangedHandler(object sender, RoutedEventArgs e)
         {
-            if (!this.DesignMode)
+            if (!System.ComponentModel.DesignerProperties.GetIsInDesignMode(this))
             {
                 // Guards against re-entry when setting Value below raises Checked or Unchecked
                 // again.
@@ -92,7 +92,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
                     // value.
                     if (UndoRedo.Instance is IUndoRedoManager)
                     {
-                        (UndoRedo.Instance as IUndoRedoManager).SaveStateToUndoStack(ExceptionType.StoreConstantBoolValue.ToString(), -1, -1);
+                        (UndoRedo.Instance as IUndoRedoManager).SaveStateToUndoStack("StoreConstantBoolValue", -1, -1);
                     }
                     this.Value = !this.Value;
                 }

@@ -45,12 +45,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
 
         protected override string GetDefaultDisplayName()
         {
-            return ExceptionType.BooleanParDisplayName.ToString();
+            return Dravevio.NextGenAP.Localization.Localization.GetString("PARAMETER");
         }
 
         protected override string GetDefaultShortName()
         {
-            return ExceptionType.BooleanParShortName.ToString();
+            return Dravevio.NextGenAP.Localization.Localization.GetString("PARAMETER_SHORTNAME");
         }
 
         public override Visibility GetBitListVisibility()
@@ -70,7 +70,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
         {
             if (DisplayMode == IoDisplayMode.Value)
             {
-                return BooleanView;
+                return ValueCheckBox;
             }
 
             // The address text is recoloured on every call, so the brush resource must be
@@ -157,7 +157,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
 
             // After reversing, the uint reads ovr, group, bit, zero from high byte to low on a
             // little-endian machine, for example ovr 1, group 3, bit 5 gives 0x01030500.
-            uint setParameterIndex = BitConverter.ToUInt32(new byte[4] { ionIndexByte, bitByte, groupByte, ovrByte }.Reverse().ToArray(), 0);
+            uint setParameterIndex = BitConverter.ToUInt32(Enumerable.Reverse(new byte[4] { ionIndexByte, bitByte, groupByte, ovrByte }).ToArray(), 0);
 
             ParameterAddress = setParameterIndex;
         }
@@ -172,9 +172,9 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
             {
                 this.DisplayErrorToolTip = this.CreateBooleanToolTip();
 
-                if (BooleanView != null)
+                if (ValueCheckBox != null)
                 {
-                    BooleanView.BooleanValueCheckBox.ToolTip = this.DisplayErrorToolTip;
+                    ValueCheckBox.BooleanValueCheckBox.ToolTip = this.DisplayErrorToolTip;
                 }
             }
             else

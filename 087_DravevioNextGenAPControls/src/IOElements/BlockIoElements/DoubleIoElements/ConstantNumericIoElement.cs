@@ -18,6 +18,9 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
     /// <seealso cref="Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElements.NumericIoElement" />
     public partial class ConstantNumericIoElement : NumericIoElement
     {
+        /// <summary>When set, a click does not open the value editor (for elements shown read-only).</summary>
+        public bool DisableValidation { get; set; }
+
         #region private members
 
         /// <summary>
@@ -187,7 +190,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
             var newBinding = new Binding(nameof(Value))
             {
                 Source = this,
-                Converter = new DecimalToStringConverter(),
+                Converter = new Dravevio.NextGenAP.Controls.Converters.DoubleToStringConverter(),
 
                 ConverterCulture = CultureInfo.CurrentCulture,
 

@@ -37,7 +37,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
         /// </summary>
         protected override string GetDefaultDisplayName()
         {
-            return LocHelper.GetString("Client_String_5712");
+            return Dravevio.NextGenAP.Localization.Localization.GetString("Client_String_5712");
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
         /// </summary>
         protected override string GetDefaultShortName()
         {
-            return LocHelper.GetString("Client_String_5746");
+            return Dravevio.NextGenAP.Localization.Localization.GetString("Client_String_5746");
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
         {
             if (DisplayMode == IoDisplayMode.Value)
             {
-                return BooleanValueViewer;
+                return ValueCheckBox;
             }
 
             // Only a TextBlock child can be recoloured; any other child is returned as it is.
@@ -74,9 +74,9 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
             if (InternalChildren.Contains(ValueViewer))
             {
                 ToolTip = CreateBooleanToolTip();
-                if (BooleanValueViewer != null)
+                if (ValueCheckBox != null)
                 {
-                    BooleanValueViewer.BooleanValueCheckBox.ToolTip = ToolTip;
+                    ValueCheckBox.BooleanValueCheckBox.ToolTip = ToolTip;
                 }
             }
             else
