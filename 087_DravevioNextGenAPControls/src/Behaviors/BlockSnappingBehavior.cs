@@ -117,7 +117,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             // The confirmation dialog and the undo entry are both skipped. isCancelled reports
             // whether the deletion did not go through.
             element.DeleteElement(skipDialog: true, out bool isCancelled, skipUndoRedo: true);
-            ElementInspector.Inspect(null);
+            ElementInspector.ShowLegend(null);
             diagramHost.InvalidateMeasure();
 
             // When the deletion did not happen, the sequence host's connections are redrawn.

@@ -66,7 +66,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var count = sequenceHost.Items.OfType<SequenceStateElement>().Count();
 
             stateElement.Order = count;
-            stateElement.DisplayName = Localization.Localization.SequenceState + count.ToString();
+            stateElement.DisplayName = Localization.Localization.GetString("SequenceState") + count.ToString();
             // FirstOrDefault on an empty position list yields a default Point, so the state would
             // be placed at 0,0.
             var position = SequenceHostHelper.Resolve().LastAvailableSequenceStatePositions.FirstOrDefault();

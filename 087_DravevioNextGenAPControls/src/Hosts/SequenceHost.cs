@@ -60,6 +60,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         #endregion
 
         #region ctor
+        public SequenceHost()
+        {
+            ConnectionFactory = new SequenceHostConnectionFactory(this);
+        }
+
         public SequenceHost(IEnumerable<SequenceStateElement> states) : this()
         {
             if (states == null)

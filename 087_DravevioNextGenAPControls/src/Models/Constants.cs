@@ -3,16 +3,16 @@ namespace Dravevio.NextGenAP.Controls.Models
     using System.Collections.Generic;
 
     /// <summary>
-    /// Names for the entries inside a project archive are taken from the project library, so
-    /// reading and writing stay in step with it.
+    /// Names for the entries inside a project archive (the project library that named them is not
+    /// in the tree), the same for reading and writing.
     /// </summary>
     public static class Constants
     {
-        public static readonly string BlockFileNameInZip = EngineeringStationProject.Constants.ZipProjectBlockFileName;
+        public static readonly string BlockFileNameInZip = "BlockFile";
 
-        public static readonly string ProgramFileNameInZip = EngineeringStationProject.Constants.ZipProjectProgramFileName;
+        public static readonly string ProgramFileNameInZip = "ProgramFile";
 
-        public static readonly string MetadataFileNameInZip = EngineeringStationProject.Constants.ZipProjectMetadataFileName;
+        public static readonly string MetadataFileNameInZip = "ProgramMetadata";
 
         /// <summary>
         /// Engine versions are kept as raw numbers. The list is static and not readonly, so callers

@@ -29,6 +29,9 @@ namespace Dravevio.NextGenAP.Controls.Models
             }
         }
 
+        /// <summary>The folder, below the block's own, that holds the legend documents.</summary>
+        public string InspectorDocumentPath { get; set; } = string.Empty;
+
         internal static void ShowLegend(object obj)
         {
             // The direct cast throws for a non-BlockElement, so the null branch is reached only
@@ -49,7 +52,7 @@ namespace Dravevio.NextGenAP.Controls.Models
 
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, namespaces[namespaces.Count() - 2]);
             path = Path.Combine(path, namespaces[namespaces.Count() - 1]);
-            path = Path.Combine(path, ElementInspectorHelper.Instance.InspectorDocumentPath);
+            path = Path.Combine(path, Instance.InspectorDocumentPath);
             // Example: a block type Foo resolves to
             // BaseDirectory/<second-last>/<last>/<InspectorDocumentPath>/FooLegend.rtf.
             path = Path.Combine(path, $"{blockElement.GetType().Name}Legend.rtf");

@@ -16,7 +16,8 @@ public class AutoScrollMessage
         Left,
         Right,
         Up,
-        Down
+        Down,
+        Off
     }
 
     /// <summary>

@@ -15,6 +15,9 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
 {
 	public class BlockElementDragBehavior : BaseDragBehavior<BlockElement>
 	{
+        /// <summary>The free-position guides shown while a block is dragged.</summary>
+        private BlockPositionsAdorner PositionAdorner;
+
         protected override void PreviewAssociatedObjectOnDrag(MouseEventArgs mouseEventArgs)
         {
             BlockElement blockElement = (BlockElement)this.AssociatedObject;

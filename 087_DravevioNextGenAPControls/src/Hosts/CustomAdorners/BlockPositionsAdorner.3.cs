@@ -13,6 +13,17 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {
    public partial class BlockPositionsAdorner : AccessableAdorner
    {
+      /// <summary>
+      /// Shows the free block positions on the current diagram host while a block is dragged.
+      /// </summary>
+      public BlockPositionsAdorner() : base(DiagramHostHelper.Resolve().GetHost())
+      {
+         hostElement = (FrameworkElement)AdornedElement;
+         AdornedElement.AddHandler(UIElement.DropEvent, new DragEventHandler(OnDrop));
+         AdornedElement.AddHandler(UIElement.DragOverEvent, new DragEventHandler(OnDragOver));
+         Unloaded += OnUnloaded;
+      }
+
       private FrameworkElement hostElement;
       private Point closestPosition;
       private bool isHighlighting;

@@ -17,6 +17,13 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {
     public partial class IoElementPositionsAdorner : AccessableAdorner
     {
+        public IoElementPositionsAdorner(DiagramHost associatedObject) : base(associatedObject)
+        {
+            associatedObject.AddHandler(DragOverEvent, new DragEventHandler(IoElementPositionsAdorner_DragOver));
+            associatedObject.AddHandler(DropEvent, new DragEventHandler(IoElementPositionsAdorner_Drop));
+            associatedObject.AddHandler(DragLeaveEvent, new DragEventHandler(IoElementPositionsAdorner_DragLeave));
+        }
+
         #region Fields
 
         private const string HighlightElementBrushKey = "ElementHighlightBrush";

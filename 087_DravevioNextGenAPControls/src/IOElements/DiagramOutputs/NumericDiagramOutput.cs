@@ -18,6 +18,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
 {
     public class NumericDiagramOutput : BaseDiagramOutputElement<double>
     {
+        /// <summary>Whether the parameter's address (its model) is shown in the card instead of the value.</summary>
+        public bool ShowModelInCard { get; set; }
+
+        /// <summary>Whether the diagram shows the parameter's address together with its value.</summary>
+        public bool ShowModelAndValueInDiagram { get; set; }
+
         private static volatile NumericIoElement _defaultElement;
 
         private static readonly Size _defaultElementSize;

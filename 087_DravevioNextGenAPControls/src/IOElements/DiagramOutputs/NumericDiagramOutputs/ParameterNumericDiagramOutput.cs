@@ -10,12 +10,6 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.NumericDiagramOu
 {
     public class ParameterNumericDiagramOutput : NumericDiagramOutput
     {
-        /// <summary>Whether the parameter's address (its model) is shown in the card instead of the value.</summary>
-        public bool ShowModelInCard { get; set; }
-
-        /// <summary>Whether the diagram shows the parameter's address together with its value.</summary>
-        public bool ShowModelAndValueInDiagram { get; set; }
-
         protected override void OnLoaded()
         {
             base.OnLoaded();
