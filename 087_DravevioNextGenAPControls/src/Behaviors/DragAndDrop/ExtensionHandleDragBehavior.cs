@@ -17,6 +17,9 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
 {
     public partial class ExtensionHandleDragBehavior : BaseDragBehavior<ExtensionHandle>
     {
+        /// <summary>The preview of the resized block, shared by the drag and the drop behavior.</summary>
+        public static ExtensionHandleAdorner ExtensionHandleAdorner;
+
         #region Methods
 
         protected override void OnAttached()
@@ -54,7 +57,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
             // leaves the drag without a preview.
             if (diagramHost == null)
             {
-                Logger.Instance.Error(LoggerStrings.LOG_ERROR_UNABLETOPERFORMACTION);
+                Logger.Instance.Error(Dravevio.NextGenAP.Localization.Localization.GetString("LOG_ERROR_UNABLETOPERFORMACTION"));
                 return null;
             }
 
@@ -68,7 +71,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
             }
             // Block data is set on every drag start, because the reused adorner may still hold the
             // previous block.
-            ExtensionHandleAdorner.SetBlockData(blockElement);
+            ExtensionHandleAdorner.SetBlockElement(blockElement);
             layer.Add(ExtensionHandleAdorner);
             return layer;
         }
@@ -94,7 +97,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
 
                 // The position is taken relative to the block, matching the block data the adorner
                 // was given.
-                ExtensionHandleAdorner.UpdateDragPosition(mouseEventArgs.GetPosition(block));
+                ExtensionHandleAdorner.UpdateAdorner(mouseEventArgs.GetPosition(block));
             }
         }
         #endregion

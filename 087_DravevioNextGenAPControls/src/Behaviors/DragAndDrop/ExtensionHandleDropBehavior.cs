@@ -60,7 +60,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
 
             // The undo state is saved before the count changes, so undo restores the previous
             // number of inputs.
-            UndoRedo.Instance.SaveStateToUndoStack(LoggerStrings.LOG_SAVEBLOCK_RESIZE_UPDATE, -1, -1);
+            UndoRedo.Instance.SaveStateToUndoStack(Dravevio.NextGenAP.Localization.Localization.GetString("LOG_SAVEBLOCK_RESIZE_UPDATE"), -1, -1);
 
             block.SetInputCount(inputCount, true);
 

@@ -79,7 +79,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             // The copy and its outline are built once per drag and reused for every slot.
             // ClearAdorner resets them so the next drag rebuilds them.
             placeholderElement = (BlockElement)DraggedBlockElement.ShallowCopy();
-            placeholderFigure = placeholderElement.GeneratePlaceholderPathFigure(out _);
+            placeholderFigure = placeholderElement.BuildOutlineFigure(0, out _);
          }
 
          foreach (var posPoint in DiagramHostHelper.Resolve().LastAvailableBlockPositions)

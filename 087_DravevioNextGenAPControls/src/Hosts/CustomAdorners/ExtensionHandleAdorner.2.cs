@@ -14,6 +14,20 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {
     public partial class ExtensionHandleAdorner : AccessableAdorner
     {
+        private BlockElement blockElement;
+        private BlockElement previewElement;
+        private Point currentDraggingPoint;
+        private Point pointerPosition;
+        private double previewHeight;
+        private double minDraggingY;
+        private double maxDraggingY;
+        private readonly Size thumbSize = new Size(24d, 12d);
+
+        public ExtensionHandleAdorner(UIElement adornedElement) : base(adornedElement)
+        {
+            IsHitTestVisible = false;
+        }
+
         public void UpdateAdorner(Point point)
         {
             SetCurrentDraggingPoint(point);
@@ -237,7 +251,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             // Dragged element
             var draggedGeometry = new PathGeometry(new List<PathFigure>
             {
-                this.previewElement.MaterializeAsInputShape(this.currentDraggingPoint.Y, out List<PlaceholderDrawingData> geometryOfExistingInputs)
+                this.previewElement.BuildOutlineFigure(this.currentDraggingPoint.Y, out List<PlaceholderDrawingData> geometryOfExistingInputs)
             });
 
             // Geometry and thumb are built in block coordinates; the transform moves them onto the

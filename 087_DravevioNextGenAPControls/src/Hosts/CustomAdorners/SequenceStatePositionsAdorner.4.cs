@@ -12,6 +12,19 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {
     public partial class SequenceStatePositionsAdorner : AccessableAdorner
     {
+        /// <summary>The state being dragged over the host, null when none is.</summary>
+        private SequenceStateElement sequenceStateBlock;
+
+        private bool _showAvailablePositions;
+
+        public SequenceStatePositionsAdorner(BaseConnectionHost associatedObject) : base(associatedObject)
+        {
+            IsHitTestVisible = false;
+            associatedObject.AddHandler(DragEnterEvent, new DragEventHandler(OnDragEnter), true);
+            associatedObject.AddHandler(DragOverEvent, new DragEventHandler(OnDragOver), true);
+            associatedObject.AddHandler(DragLeaveEvent, new DragEventHandler(OnDragLeave), true);
+        }
+
         /// <summary>
         /// Attaches at most one instance per host; repeated calls add nothing if one is already
         /// present. Does nothing when the host has no adorner layer yet.
