@@ -464,6 +464,12 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             return bounds.GetLeftCenter();
         }
 
+        /// <summary>Stops listening for removed connection holders, for a placeholder that is dropped.</summary>
+        public void Unregister()
+        {
+            Messager.Instance.Unsubscribe<ConnectionHolderRemovedMessage>(this.OnConnectionHolderRemoved);
+        }
+
         #region Implement BlockIoPlaceholder.OnConnectionHolderRemoved
 
         /// <summary>

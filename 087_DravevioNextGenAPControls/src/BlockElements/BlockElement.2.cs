@@ -42,7 +42,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             // Every output placeholder is made visible before extra slots are added, so a slot
             // hidden earlier shows again once its state changes.
-            _outputPlaceholders.ToList().ForEach(o => o.IsVisible = true);
+            _outputPlaceholders.ToList().ForEach(o => o.Visibility = Visibility.Visible);
 
             foreach (BlockIoPlaceholder op in GetAdditionalOutputs())
             {
@@ -67,7 +67,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             // placeholder makes it Numeric.
             if (_outputPlaceholders.Any())
             {
-                edvJMB3YBZ = OutputPlaceholder is NumericOutputPlaceholder ? BlockType.Numeric : BlockType.Boolean;
+                _blockType = OutputPlaceholder is NumericOutputPlaceholder ? BlockType.Numeric : BlockType.Boolean;
             }
 
             ApplyDiagramOutput();
@@ -82,7 +82,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             // Called from the constructor through ResizeElement before these collections are
             // created; the null check makes that first call leave the 60x60 default.
-            if (InputPlaceholders == null || AnXJSyJYS7 == null)
+            if (InputPlaceholders == null || _additionalOutputs == null)
             {
                 return;
             }
@@ -108,27 +108,27 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         {
             double size = 10;
             // A Header that is not a string throws here.
-            string blockName = (string)Header;
-            XMIJpV4pGx = new FormattedText(blockName,
+            string blockName = DisplayName;
+            _formattedText = new FormattedText(blockName,
                                             CultureInfo.CurrentCulture,
                                             FlowDirection.LeftToRight,
-                                            TextResources.NormalTypeface(),
+                                            ResourceConstants.DefaultTypeface,
                                             size,
                                             Brushes.DimGray,
                                             VisualTreeHelper.GetDpi(this).PixelsPerDip);
-            XMIJpV4pGx.TextAlignment = TextAlignment.Center;
-            XMIJpV4pGx.Trimming = TextTrimming.None;
+            _formattedText.TextAlignment = TextAlignment.Center;
+            _formattedText.Trimming = TextTrimming.None;
             // Wraps within the block width minus a 1 px margin on each side.
-            XMIJpV4pGx.MaxTextWidth = DefaultSize.Width - 2;
+            _formattedText.MaxTextWidth = DefaultSize.Width - 2;
 
             // 4 + 2 is padding around the text. Only text that wraps past the block height is
             // shrunk; shorter names keep size 10.
-            if (XMIJpV4pGx.Height + 4 + 2 > 66)
+            if (_formattedText.Height + 4 + 2 > 66)
             {
                 // Scales the font by the height overshoot. Example: a wrapped height of 70 gives
                 // 10*60/70 ≈ 8.57.
-                size = size * 60 / XMIJpV4pGx.Height; // 10 = default blockname textsize
-                XMIJpV4pGx.SetFontSize(size);
+                size = size * 60 / _formattedText.Height; // 10 = default blockname textsize
+                _formattedText.SetFontSize(size);
             }
         }
 
@@ -157,15 +157,15 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             InputPlaceholders = new ObservableCollection<BlockIoPlaceholder>();
             SetOutputPlaceholders(new ObservableCollection<BlockIoPlaceholder>());
-            Hk3JEgoNAy = new Dictionary<BlockIoPlaceholder, BaseIoElement>();
-            AnXJSyJYS7 = new List<BaseIoElement>();
+            _mappings = new Dictionary<BlockIoPlaceholder, BaseIoElement>();
+            _additionalOutputs = new List<BaseIoElement>();
 
             ExtensionHandle = new ExtensionHandle();
             dVuJYxpGr4 = new ExtendDecorator();
             dVuJYxpGr4.SetBinding(ExtendDecorator.DecoratorStyleProperty, new Binding(nameof(IStyleableElement.ExtendDecoratorStyle)) { Source = this });
             dVuJYxpGr4.SetBinding(IsSelectedProperty, new Binding(nameof(IsSelected)) { Source = this });
 
-            Header = TextResources.blockname;
+            DisplayName = GetDefaultDisplayName();
 
             //Need local scope because events are weak referenced
             mmxJaddH8X = (s, e) => OnDiagramOutputCollectionChanged();
@@ -344,7 +344,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         {
             bool recalculateSequenceHostConnections = false;
 
-            foreach (BaseIoElement label in AnXJSyJYS7)
+            foreach (BaseIoElement label in _additionalOutputs)
             {
                 // Only block IO labels that carry a state transition diagram output take part; all
                 // others are skipped.

@@ -19,8 +19,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         /// </summary>
         protected override Size MeasureOverride(Size constraint)
         {
-            Hk3JEgoNAy.Clear();
-            AnXJSyJYS7.Clear();
+            _mappings.Clear();
+            _additionalOutputs.Clear();
             Children.Clear();
 
             if (IsExtendable)
@@ -41,9 +41,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 // An output placeholder without its own element gets a clone of the template
                 // element, so each placeholder owns a separate instance rather than sharing one.
                 if (outPlaceholder.IoElement == null)
-                    outPlaceholder.IoElement = OutputPlaceholder.IoElement.Clone() as BaseIoElement;
+                    outPlaceholder.SetIoElement(OutputPlaceholder.IoElement.DeepCopy() as BaseIoElement);
                 var io = (BaseBlockIoElement)outPlaceholder.IoElement;
-                AnXJSyJYS7.Add(io);
+                _additionalOutputs.Add(io);
                 Children.Add(io);
                 Children.Add(outPlaceholder);
                 io.Measure(constraint);
@@ -55,20 +55,20 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             {
                 // The placeholder is registered with a null value first so every visible input has
                 // an entry even when it has no element attached.
-                Hk3JEgoNAy.Add(ioPlaceholder, null);
+                _mappings.Add(ioPlaceholder, null);
                 Children.Add(ioPlaceholder);
                 ioPlaceholder.Measure(constraint);
                 if (ioPlaceholder.IoElement == null)
                     continue;
                 var element = (BaseBlockIoElement)ioPlaceholder.IoElement;
-                Hk3JEgoNAy[ioPlaceholder] = element;
+                _mappings[ioPlaceholder] = element;
                 Children.Add(element);
                 element.Measure(constraint);
             }
 
             // DefaultSize must be computed after all children are measured, because the size is
             // returned from it and ArrangeOverride positions everything from it.
-            CalculateDefaultSize();
+            ExtendBlock();
 
             return new Size(DefaultSize.Width, DefaultSize.Height);
         }
@@ -135,7 +135,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             offsetX = DefaultSize.Width - 2 * ioElement.RenderSize.Width / 3 - 10;
             // This value is overwritten whenever there is at least one visible input, and divides
             // by the output count, which must be non-zero.
-            offsetY = (DefaultSize.Height / AnXJSyJYS7.Count - ioElement.RenderSize.Height) / 2;
+            offsetY = (DefaultSize.Height / _additionalOutputs.Count - ioElement.RenderSize.Height) / 2;
 
             // With two or more inputs the output is centred between the first two inputs; with one
             // it aligns to that input.
@@ -187,13 +187,13 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             //Drawing input placeholders left side.
             foreach (var inputPlaceholder in VisibleInputPlaceholders)
             {
-                var ioGroup = (BaseIoGroup) inputPlaceholder.IoConfiguration;
+                var ioGroup = inputPlaceholder.IoGroup;
                 if (ioGroup == null)
                 {
                     continue;
                 }
 
-                var formattedInputText = inputPlaceholder.IoConfiguration.CreateFormattedText(IsEnabled);
+                var formattedInputText = ioGroup.GetIoGroupName(IsEnabled);
 
                 //Cut off string if too long
                 formattedInputText.Trimming = TextTrimming.CharacterEllipsis;
@@ -204,8 +204,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 var inTextOffset = DefaultSize.Width / 4d;
                 var inOffset = inputPlaceholder.Y + inputPlaceholder.RenderSize.Height / 2.0;
 
-                ioGroup.Draw(drawingContext, new Point(inTextOffset, inOffset), IsEnabled);
-                drawingContext.DrawText(formattedInputText, ioGroup.TextOffset.Add(inTextOffset, inOffset));
+                ioGroup.RenderIoGroupFigure(drawingContext, new Point(inTextOffset, inOffset), IsEnabled);
+                drawingContext.DrawText(formattedInputText, TranslatePoint(ioGroup.TextPosition, inTextOffset, inOffset));
             }
 
             //handle drawing input lipsticks.
@@ -214,30 +214,30 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 foreach (var lipstickData in lipsticks)
                 {
                     var lipstickFigure = new PathFigure();
-                    lipstickFigure.StartPoint = lipstickData.StartPoint;
-                    lipstickData.Connections.ToList().ForEach(segment => lipstickFigure.Segments.Add(segment));
+                    lipstickFigure.StartPoint = lipstickData.StartingPoint;
+                    lipstickData.PathSegments.ToList().ForEach(segment => lipstickFigure.Segments.Add(segment));
                     lipstickFigure.IsClosed = false;
-                    drawingContext.DrawGeometry(null, new Pen(lipstickData.BorderColor, 1),
+                    drawingContext.DrawGeometry(null, new Pen(lipstickData.BorderBrush, 1),
                         new PathGeometry(new List<PathFigure> {lipstickFigure}));
                 }
             }
 
             // Without a title the header strip is not drawn at all.
-            if (string.IsNullOrEmpty(Title))
+            if (string.IsNullOrEmpty(DisplayName))
             {
                 return;
             }
 
             // Vertically centres the title text in the header band, but never higher than 1 unit
             // from the top.
-            var titleOffset = Math.Max(OAFJdCZdcO / 2.0 - XMIJpV4pGx.Height / 2.0, 1);
+            var titleOffset = Math.Max(OAFJdCZdcO / 2.0 - _formattedText.Height / 2.0, 1);
             var titlePosition = new Point(1, titleOffset);
 
             //Drawing of the header at the top of the block.
             drawingContext.DrawRectangle(borderColor, null, new Rect(1, 1, DefaultSize.Width - 2, OAFJdCZdcO + 1));
 
             //Write block title.
-            drawingContext.DrawText(XMIJpV4pGx, titlePosition);
+            drawingContext.DrawText(_formattedText, titlePosition);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         /// </summary>
         internal PathFigure GetInputLipsticks(out List<PlaceholderDrawingData> connections)
         {
-            return CreateLipsticks(-1d, out connections);
+            return BuildOutlineFigure(-1d, out connections);
         }
     }
 }

@@ -87,19 +87,19 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             // Block types whose constructor takes a BlockType are rebuilt with this block's type;
             // all others must have a parameterless constructor.
             var copy = selfType.GetConstructors().Any(constructor => constructor.GetParameters().Any(parameter => parameter.ParameterType == typeof(BlockType)))
-                ? Activator.CreateInstance(selfType, new object[] { edvJMB3YBZ }) as BlockElement
+                ? Activator.CreateInstance(selfType, new object[] { _blockType }) as BlockElement
                 : Activator.CreateInstance(selfType) as BlockElement;
 
             // Base properties are copied before the null check, so this call receives null when
             // the created instance is not a BlockElement.
-            CopyBasePropertiesTo(copy);
+            SetBasicProperties(copy);
 
             if (copy == null)
             {
                 return null;
             }
 
-            copy.XMIJpV4pGx = XMIJpV4pGx;
+            copy._formattedText = _formattedText;
             copy.InputPlaceholders.Clear();
 
             // Inputs and outputs are deep-copied one by one and put into new collections, so the
@@ -132,7 +132,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             ExtensionHandle.AdditiveInputGroups.ForEach(copy.ExtensionHandle.AdditiveInputGroups.Add);
             copy.ExtensionHandle.DestinationIndexForNextAdditiveInputGroup = ExtensionHandle.DestinationIndexForNextAdditiveInputGroup;
             copy.ExtensionHandle.Position = ExtensionHandle.Position;
-            copy.ExtensionHandle.IsVisible = ExtensionHandle.IsVisible;
+            copy.ExtensionHandle.Visibility = ExtensionHandle.Visibility;
 
             return copy;
         }
@@ -143,7 +143,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             var selfType = GetType();
 
             var copy = selfType.GetConstructors().Any(constructor => constructor.GetParameters().Any(parameter => parameter.ParameterType == typeof(BlockType)))
-                ? Activator.CreateInstance(selfType, new object[] { edvJMB3YBZ }) as BlockElement
+                ? Activator.CreateInstance(selfType, new object[] { _blockType }) as BlockElement
                 : Activator.CreateInstance(selfType) as BlockElement;
 
             // The new instance and its default inputs are unregistered first, so the shallow copy
@@ -184,7 +184,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             ExtensionHandle.AdditiveInputGroups.ForEach(copy.ExtensionHandle.AdditiveInputGroups.Add);
             copy.ExtensionHandle.DestinationIndexForNextAdditiveInputGroup = ExtensionHandle.DestinationIndexForNextAdditiveInputGroup;
             copy.ExtensionHandle.Position = ExtensionHandle.Position;
-            copy.ExtensionHandle.IsVisible = ExtensionHandle.IsVisible;
+            copy.ExtensionHandle.Visibility = ExtensionHandle.Visibility;
 
             return copy;
         }

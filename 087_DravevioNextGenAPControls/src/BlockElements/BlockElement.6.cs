@@ -18,18 +18,6 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
     public partial class BlockElement : BaseElement, ISelectable, IOrdered
         {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static BlockElement()
-            {
-            ExecutionIdProperty          = DependencyProperty.Register(dWePnPkJSF(3520) /* "ExecutionId" */, typeof(uint), typeof(BlockElement));
-
-            IsExtendableProperty         = DependencyProperty.Register(dWePnPkJSF(3546) /* "IsExtendable" */, typeof(bool), typeof(BlockElement), new PropertyMetadata(false, OnIsExtendablePropertyChanged));
-
-            MinVisibleInputCountProperty = DependencyProperty.Register(dWePnPkJSF(3574) /* "MinVisibleInputCount" */, typeof(int), typeof(BlockElement), new PropertyMetadata(1, OnMinVisiblePropertyChanged));
-
-            MaxVisibleInputCountProperty = DependencyProperty.Register(dWePnPkJSF(3618) /* "MaxVisibleInputCount" */, typeof(int), typeof(BlockElement), new PropertyMetadata(8, OnMaxVisiblePropertyChanged));
-            }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<BaseConnectionElement> AddAdditionalOutput(
             BaseDiagramOutputElement systemOutput)
             {
@@ -94,12 +82,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void MeasureChildElements()
             {
-            // The loop runs over Hk3JEgoNAy.Count and reads VisibleInputPlaceholders at the same
+            // The loop runs over _mappings.Count and reads VisibleInputPlaceholders at the same
             // index. VisibleInputPlaceholders must hold at least that many items, or the indexer
             // throws.
-            for (var i = 0; i < this.Hk3JEgoNAy.Count; i++)
+            for (var i = 0; i < this._mappings.Count; i++)
                 {
-                var ioElement = this.Hk3JEgoNAy[key: this.VisibleInputPlaceholders[index: i]];
+                var ioElement = this._mappings[key: this.VisibleInputPlaceholders[index: i]];
 
                 // The label is shifted left by two thirds of its measured text width plus 10, so
                 // it sits left of the block edge. A 30-wide label gives x = -30.
@@ -134,16 +122,16 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                                       });
                 }
 
-            for (var j = 0; j < this.AnXJSyJYS7.Count; j++)
+            for (var j = 0; j < this._additionalOutputs.Count; j++)
                 {
-                var blockIoElement = (BaseBlockIoElement)this.AnXJSyJYS7[index: j];
+                var blockIoElement = (BaseBlockIoElement)this._additionalOutputs[index: j];
 
                 // The first block IO element has its own arrangement. Every later one is placed by
                 // its index.
                 if (j == 0)
-                    this.ArrangeFirstBlockIoElement(blockIoElement);
+                    this.setGridColumnPadding(blockIoElement);
                 else
-                    this.ArrangeBlockIoElement(blockIoElement, j);
+                    this.setGridRowPadding(blockIoElement, j);
                 }
             }
 
@@ -378,14 +366,14 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         /// </summary>
         bool ISelectable.IsSelected
             {
-            get => this.GetSelected();
-            set => this.SetSelected(selected: value);
+            get => this.IsSelected;
+            set => this.IsSelected = value;
             }
 
         int IOrdered.Order
             {
-            get => this.GetZIndex();
-            set => this.SetZIndex(index: value);
+            get => GetZIndex(this);
+            set => SetZIndex(this, value);
             }
         }
     }

@@ -1,0 +1,115 @@
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Dravevio.NextGenAP.Controls.Abstract;
+using Dravevio.NextGenAP.Core.BaseClasses;
+
+namespace Dravevio.NextGenAP.Controls.BlockElements
+{
+    /// <summary>
+    /// Members of the block that its other pieces use and no piece of the tree declares.
+    /// </summary>
+    public partial class BlockElement
+    {
+        /// <summary>Whether the block has been initialized (set in the constructor).</summary>
+        private bool nq8JT4UfFw;
+
+        /// <summary>Height of the title band at the top of the block.</summary>
+        private double OAFJdCZdcO;
+
+        /// <summary>The marker above the block that shows it has additional outputs.</summary>
+        private ExtendDecorator dVuJYxpGr4;
+
+        private RoutedEventHandler mmxJaddH8X;
+        private RoutedEventHandler Th7J0aZBMx;
+        private RoutedEventHandler eMOJgJ2WYL;
+
+        /// <summary>Style of the additional-output marker.</summary>
+        public Style ExtendDecoratorStyle { get; set; }
+
+        /// <summary>Whether the handles of free inputs are left undrawn.</summary>
+        public bool HideInputLipsticks { get; set; }
+
+        /// <summary>Number of outputs beyond the main one.</summary>
+        private int ExtensionCount => _outputPlaceholders == null ? 0 : System.Math.Max(0, _outputPlaceholders.Count - 1);
+
+        /// <summary>The block's own area, without its labels and outputs.</summary>
+        public Rect BoundaryRect => new Rect(X, Y, DefaultSize.Width, DefaultSize.Height);
+
+        /// <summary>Runs when the block is loaded, after its handlers are attached.</summary>
+        protected virtual void OnInit()
+        {
+        }
+
+        private void ApplyDiagramOutput()
+        {
+            OnDiagramOutputCollectionChanged();
+        }
+
+        /// <summary>Drops the message subscriptions of the block's placeholders.</summary>
+        public void Unregister()
+        {
+            _outputPlaceholders?.ToList().ForEach(p => p.Unregister());
+        }
+
+        private void UpdateOutputCount(int change)
+        {
+            OnOutputCollectionChanged();
+            if (change != 0)
+            {
+                RefreshOutputPlaceholders();
+            }
+        }
+
+        private void RefreshOutputPlaceholders()
+        {
+            InvalidateMeasure();
+            InvalidateVisual();
+        }
+
+        private void ResetInputPlaceholderStates()
+        {
+            InputPlaceholders.ToList().ForEach(p => p.State = BlockIoPlaceholderState.Hidden);
+        }
+
+        /// <summary>
+        /// Shows the inputs up to the largest of the minimum count and the number of inputs in use.
+        /// </summary>
+        private void UpdateInputPlaceholderState(BlockIoPlaceholder placeholder)
+        {
+            var index = InputPlaceholders.IndexOf(placeholder);
+            var lastUsed = InputPlaceholders.ToList().FindLastIndex(p => p.IoElement != null);
+            placeholder.State = index < System.Math.Max(MinVisibleInputCount, lastUsed + 1) || index < MaxVisibleInputCount && IsExtendable == false
+                ? BlockIoPlaceholderState.Visible
+                : BlockIoPlaceholderState.Hidden;
+        }
+
+        private void UpdateBlockSize() => ExtendBlock();
+
+        private void UpdateInputLayout() => UpdateVisibleInputPlaceholders();
+
+        private void UpdateOutputLayout() => RefreshOutputPlaceholders();
+
+        private void UpdateExtensionHandleLayout() => UpdateExtensionHandle();
+    }
+
+    /// <summary>
+    /// The marker drawn above a block that has additional outputs.
+    /// </summary>
+    public class ExtendDecorator : Control
+    {
+        public static readonly DependencyProperty DecoratorStyleProperty = DependencyProperty.Register(
+            "DecoratorStyle", typeof(Style), typeof(ExtendDecorator), new PropertyMetadata(null, (d, e) => ((ExtendDecorator)d).Style = (Style)e.NewValue));
+
+        /// <summary>How far the marker stands above the block.</summary>
+        public double TopOffset => DesiredSize.Height;
+    }
+
+    /// <summary>
+    /// An element whose marker style can be set from outside.
+    /// </summary>
+    public interface IStyleableElement
+    {
+        Style ExtendDecoratorStyle { get; }
+    }
+}
