@@ -67,6 +67,9 @@ namespace Dravevio.NextGenAP.Controls.Abstract
 
         public BlockIoPlaceholderState State { get; set; }
 
+        /// <summary>Width the placeholder's element takes beside the block, such as a value shown next to it.</summary>
+        public double MaxAdditionalGraphicalWidth => IoElement?.DesiredSize.Width ?? 0d;
+
         private BaseIoElement _ioElement;
 
         /// <summary>

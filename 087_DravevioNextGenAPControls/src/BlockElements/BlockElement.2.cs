@@ -348,12 +348,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             {
                 // Only block IO labels that carry a state transition diagram output take part; all
                 // others are skipped.
-                if (label is not BaseBlockIoElement blockIo || blockIo.DiagramOutput is null)
+                if (label is not BaseBlockIoElement blockIo || blockIo.DiagramOutputPlaceholder is null)
                 {
                     continue;
                 }
 
-                if (blockIo.DiagramOutput.Value is not StateTransitionDiagramOutput stateTransition)
+                if (blockIo.DiagramOutputPlaceholder.IoElement is not StateTransitionDiagramOutput stateTransition)
                 {
                     continue;
                 }

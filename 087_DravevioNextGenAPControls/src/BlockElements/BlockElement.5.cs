@@ -22,7 +22,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 		{
 			if(newInputCount < MinVisibleInputCount)
 			{
-				Logger.Instance.Error($"{nameof(newInputCount)} is below {nameof(MinVisibleInputCount)}");
+				global::Core.Lib.BaseClass.Logger.Instance.Error($"{nameof(newInputCount)} is below {nameof(MinVisibleInputCount)}");
 				return;
 			}
 
@@ -44,7 +44,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 					var connectionHolder = InputPlaceholders[index];
 					if (updateConnections)
 					{
-						Messager.Instance.Publish(new ConnectionHolderRemovedMessage(connectionHolder));
+						Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ConnectionHolderRemovedMessage(connectionHolder));
 					}
 					InputPlaceholders.RemoveAt(index);
 
@@ -56,7 +56,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 					// must step back for each removed input.
 					if(ExtensionHandle.AdditiveInputGroups.Count==1)
 					{
-						ExtensionHandle.NextAdditiveInputIndex--;
+						ExtensionHandle.NextAdditiveInputInOnlyInputGroup--;
 					}
 				}
 
@@ -68,11 +68,11 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 {
 					int remainingInputsToRemove = countDifference;
 
-					for (int indexToRemoveExtension = ExtensionHandle.NextAdditiveInputGroupIndex - 1; indexToRemoveExtension >= 0; indexToRemoveExtension--)
+					for (int indexToRemoveExtension = ExtensionHandle.NextAdditiveInputGroup - 1; indexToRemoveExtension >= 0; indexToRemoveExtension--)
                     {
 						remainingInputsToRemove -= ExtensionHandle.AdditiveInputGroups[indexToRemoveExtension].Inputs.Count;
 
-						ExtensionHandle.NextAdditiveInputGroupIndex--;
+						ExtensionHandle.NextAdditiveInputGroup--;
 
 						if (remainingInputsToRemove == 0)
 						{
@@ -100,15 +100,15 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 				{
 					var inputNameGroup = ExtensionHandle.AdditiveInputGroups[0];
 
-					if (ExtensionHandle.NextAdditiveInputIndex >= inputNameGroup.Inputs.Count)
+					if (ExtensionHandle.NextAdditiveInputInOnlyInputGroup >= inputNameGroup.Inputs.Count)
 					{
 						return;
 					}
 
 					// Add new inputs.
-					AddInputFromString(inputNameGroup.Inputs[ExtensionHandle.NextAdditiveInputIndex]);
+					AddInputFromString(inputNameGroup.Inputs[ExtensionHandle.NextAdditiveInputInOnlyInputGroup]);
 
-					ExtensionHandle.NextAdditiveInputIndex++;
+					ExtensionHandle.NextAdditiveInputInOnlyInputGroup++;
 					numberOfInputsToAdd--;
 				}
 
@@ -122,12 +122,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 			{
 				while (numberOfInputsToAdd > 0)
 				{
-					if (ExtensionHandle.NextAdditiveInputGroupIndex >= ExtensionHandle.AdditiveInputGroups.Count)
+					if (ExtensionHandle.NextAdditiveInputGroup >= ExtensionHandle.AdditiveInputGroups.Count)
 					{
 						return;
 					}
 
-					var inputNameGroup = ExtensionHandle.AdditiveInputGroups[ExtensionHandle.NextAdditiveInputGroupIndex];
+					var inputNameGroup = ExtensionHandle.AdditiveInputGroups[ExtensionHandle.NextAdditiveInputGroup];
 
 					if (numberOfInputsToAdd < inputNameGroup.Inputs.Count)
 					{
@@ -140,7 +140,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 						AddInputFromString(inputName);
 					}
 
-					ExtensionHandle.NextAdditiveInputGroupIndex++;
+					ExtensionHandle.NextAdditiveInputGroup++;
 					numberOfInputsToAdd -= inputNameGroup.Inputs.Count;
 				}
 			}
@@ -154,10 +154,10 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 			switch (input.Type)
 			{
 				case AdditiveInput.InputType.Numeric:
-					newInputPlaceholder = new AnalogInputPlaceholder(input.DisplayLabel);
+					newInputPlaceholder = new AnalogInputPlaceholder(input.Name);
                     break;
 				case AdditiveInput.InputType.Boolean:
-					newInputPlaceholder = new DigitalInputPlaceholder(input.DisplayLabel);
+					newInputPlaceholder = new DigitalInputPlaceholder(input.Name);
 					break;
 				default:
 					newInputPlaceholder = null;
@@ -181,17 +181,17 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 		{
 			foreach (var blockNameDisplayElement in InputPlaceholders)
 			{
-				blockNameDisplayElement.SetPrintMode(printModeValue);
+				blockNameDisplayElement.IsPrintMode = printModeValue;
 			}
 
 			foreach (var blockNameDisplayElement in _outputPlaceholders)
 			{
-				blockNameDisplayElement.SetPrintMode(printModeValue);
+				blockNameDisplayElement.IsPrintMode = printModeValue;
 			}
 
 			// The placeholders and this element switch before the base class does, so the whole
 			// block changes mode together.
-			this.dVuJYxpGr4.SetPrintMode(printModeValue);
+			this.dVuJYxpGr4.IsPrintMode = printModeValue;
 
 			base.SetPrintMode(printModeValue);
 		}
@@ -212,11 +212,11 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			double rightOffset = outputBounds.Width * 1.0 / 3.0;
 
-			var additionalOutputPlaceholder = ((BaseBlockIoElement)this.OutputPlaceholder.ParentGraphicalElement).OutputPlaceholder;
+			var additionalOutputPlaceholder = ((BaseBlockIoElement)this.OutputPlaceholder.ParentIoElement).DiagramOutputPlaceholder;
 
 			// When another output is chained after this block's output, its full width replaces
 			// the one-third estimate.
-			if (additionalOutputPlaceholder != null && additionalOutputPlaceholder.ParentGraphicalElement != null)
+			if (additionalOutputPlaceholder != null && additionalOutputPlaceholder.ParentIoElement != null)
 			{
 				rightOffset = additionalOutputPlaceholder.GetTotalBounds().Width;
 			}
@@ -239,9 +239,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			double rightOffset = outputBounds.Width * 1.0 / 3.0;
 
-			var additionalOutputPlaceholder = ((BaseBlockIoElement)this.OutputPlaceholder.ParentGraphicalElement).OutputPlaceholder;
+			var additionalOutputPlaceholder = ((BaseBlockIoElement)this.OutputPlaceholder.ParentIoElement).DiagramOutputPlaceholder;
 
-			if (additionalOutputPlaceholder != null && additionalOutputPlaceholder.ParentGraphicalElement != null)
+			if (additionalOutputPlaceholder != null && additionalOutputPlaceholder.ParentIoElement != null)
 			{
 				rightOffset = additionalOutputPlaceholder.GetTotalBounds().Width;
 			}
@@ -267,27 +267,27 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			// The first and last additional outputs give the left edge and the bottom edge of the
 			// list.
-			var previousElement = additionalOutputs[0].ParentGraphicalElement as BaseBlockIoElement;
-			var nextElement = additionalOutputs[additionalOutputs.Count - 1].ParentGraphicalElement as BaseBlockIoElement;
+			var previousElement = additionalOutputs[0].ParentIoElement as BaseBlockIoElement;
+			var nextElement = additionalOutputs[additionalOutputs.Count - 1].ParentIoElement as BaseBlockIoElement;
 
 			if (previousElement == null
 				|| nextElement == null
-				|| previousElement.OutputPlaceholder == null
-				|| nextElement.OutputPlaceholder == null
-				|| previousElement.OutputPlaceholder.ParentGraphicalElement == null
-				|| nextElement.OutputPlaceholder.ParentGraphicalElement == null)
+				|| previousElement.DiagramOutputPlaceholder == null
+				|| nextElement.DiagramOutputPlaceholder == null
+				|| previousElement.DiagramOutputPlaceholder.ParentIoElement == null
+				|| nextElement.DiagramOutputPlaceholder.ParentIoElement == null)
 			{
-				Logger.Instance.Error($"{nameof(nextElement)} is null");
+				global::Core.Lib.BaseClass.Logger.Instance.Error($"{nameof(nextElement)} is null");
 				return new Rect();
 			}
 
-			var width = previousElement.ElementDimension.Width * 2.0 / 3.0 + previousElement.OutputPlaceholder.ParentGraphicalElement.ElementDimension.Width;
+			var width = previousElement.DesiredSize.Width * 2.0 / 3.0 + previousElement.DiagramOutputPlaceholder.ParentIoElement.DesiredSize.Width;
 
-			var height = nextElement.OutputPlaceholder.Y + nextElement.OutputPlaceholder.ParentGraphicalElement.ElementDimension.Height;
+			var height = nextElement.DiagramOutputPlaceholder.Y + nextElement.DiagramOutputPlaceholder.ParentIoElement.DesiredSize.Height;
 
 			Rect result = new Rect(
 					this.X + previousElement.X,
-					this.Y + previousElement.OutputPlaceholder.Y,
+					this.Y + previousElement.DiagramOutputPlaceholder.Y,
 					width,
 					height
 				);
@@ -296,16 +296,16 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 			// extra graphic, if that graphic is present.
 			foreach (var additionalOutput in additionalOutputs)
 			{
-				var booleanIoElement = additionalOutput.ParentGraphicalElement as BooleanIoElement;
+				var booleanIoElement = additionalOutput.ParentIoElement as BooleanIoElement;
 				if (booleanIoElement == null)
 				{
 					continue;
 				}
 
-				if (booleanIoElement.AdditionalGraphicalElement != null)
+				if (booleanIoElement.ValueInverter != null)
 				{
-					result.X -= booleanIoElement.AdditionalGraphicalElement.Width;
-					result.Width += booleanIoElement.AdditionalGraphicalElement.Width;
+					result.X -= booleanIoElement.ValueInverter.DesiredSize.Width;
+					result.Width += booleanIoElement.ValueInverter.DesiredSize.Width;
 				}
 
 				break;
@@ -357,10 +357,10 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 			// the diagram output list.
 			blockOutputPlaceholder.Type = BlockIoPlaceholderType.Input;
 
-			var targetElement = (BaseBlockIoElement)blockOutputPlaceholder.ParentGraphicalElement;
-			var targetOutputPlaceholder = targetElement.OutputPlaceholder;
-			targetOutputPlaceholder.OutputBlockElement = this;
-			targetOutputPlaceholder.PreviousInDiagramOutputList = blockOutputPlaceholder.ParentGraphicalElement;
+			var targetElement = (BaseBlockIoElement)blockOutputPlaceholder.ParentIoElement;
+			var targetOutputPlaceholder = targetElement.DiagramOutputPlaceholder;
+			targetOutputPlaceholder.ParentBlock = this;
+			targetOutputPlaceholder.ParentIoElement = blockOutputPlaceholder.ParentIoElement;
 
 			_outputPlaceholders.Add(blockOutputPlaceholder);
 		}

@@ -96,7 +96,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
     /// <summary>
     /// The marker drawn above a block that has additional outputs.
     /// </summary>
-    public class ExtendDecorator : Control
+    public class ExtendDecorator : BaseElement
     {
         public static readonly DependencyProperty DecoratorStyleProperty = DependencyProperty.Register(
             "DecoratorStyle", typeof(Style), typeof(ExtendDecorator), new PropertyMetadata(null, (d, e) => ((ExtendDecorator)d).Style = (Style)e.NewValue));

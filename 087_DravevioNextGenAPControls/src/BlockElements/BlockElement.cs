@@ -397,7 +397,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			var connections = parent.GetConnections(OutputPlaceholder);
 
-			outputElement = (BaseIoElement)((BaseBlockIoElement)OutputPlaceholder.IoElement).Output.IoElement;
+			outputElement = ((BaseBlockIoElement)OutputPlaceholder.IoElement).DiagramOutputPlaceholder?.IoElement;
 
 			if (!connections.Any())
 				return;
@@ -407,9 +407,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 			if (outputElement == null)
 				return;
 
-			((BaseBlockIoElement)OutputPlaceholder.IoElement).Output.IoElement = null;
+			((BaseBlockIoElement)OutputPlaceholder.IoElement).DiagramOutputPlaceholder.SetIoElement(null);
 
-			AddAdditionalOutput(outputElement.Owner as BaseDiagramOutputElement);
+			AddAdditionalOutput(outputElement as BaseDiagramOutputElement);
 		}
 
 		private void UpdateVisibleInputPlaceholders()

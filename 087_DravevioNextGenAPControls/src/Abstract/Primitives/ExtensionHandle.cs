@@ -53,6 +53,17 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
         /// <summary>
         /// Gets or sets the input groups of the function.
         /// </summary>
+        /// <summary>Where the handle stands on its block.</summary>
+        public Point Position
+        {
+            get => new Point(X, Y);
+            set
+            {
+                X = value.X;
+                Y = value.Y;
+            }
+        }
+
         public List<AdditiveInputGroup> AdditiveInputGroups
         {
             get
