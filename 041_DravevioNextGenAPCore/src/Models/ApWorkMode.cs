@@ -37,6 +37,7 @@ namespace Dravevio.NextGenAP.Core.Models
         Observe,
         Offline,
         Online,
+        Online_Offline,
         ParameterChange,
         Parameterization,
         Parking,

@@ -317,9 +317,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // The release is forwarded to the parent host only when this host itself raised the
             // event, so that link creation can finish there.
-            if (sender is DiagramHost && ParentSequenceState != null && ParentSequenceState.ParentHost != null)
+            if (sender is DiagramHost && ParentSequenceState != null && ParentSequenceState.SequenceHost != null)
             {
-                ParentSequenceState.ParentHost.LinkCreation_MouseUp(sender, e);
+                ParentSequenceState.SequenceHost.LinkCreation_MouseUp(sender, e);
             }
         }
 

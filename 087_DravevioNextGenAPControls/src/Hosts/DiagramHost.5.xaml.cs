@@ -26,19 +26,19 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         /// </summary>
         public override void DeleteCommandExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            if (ParentSequenceState == null || ParentSequenceState.ParentHost == null)
+            if (ParentSequenceState == null || ParentSequenceState.SequenceHost == null)
             {
                 Console.Out.WriteLine("No parent sequence state available.");
                 return;
             }
 
-            if (ParentSequenceState.ParentHost.ParentSequenceState == null)
+            if (ParentSequenceState.SequenceHost.ParentSequenceState == null)
                 return;
 
             // Deleting from another sequence state is handled by that state
-            if (!ParentSequenceState.Equals(ParentSequenceState.ParentHost.ParentSequenceState))
+            if (!ParentSequenceState.Equals(ParentSequenceState.SequenceHost.ParentSequenceState))
             {
-                ParentSequenceState.ParentHost.ParentSequenceState.RemoveContext?.Invoke(sender, e);
+                ParentSequenceState.SequenceHost.ParentSequenceState.RemoveContext?.Invoke(sender, e);
                 return;
             }
 
@@ -207,9 +207,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             }
 
             // Nothing selected inside a nested sequence state: request deletion of the state itself
-            if (!hasElementsToDelete && !ParentSequenceState.ParentHost.ParentSequenceState.Equals(ParentSequenceState.ParentHost.GetTreeRoot()))
+            if (!hasElementsToDelete && !ParentSequenceState.SequenceHost.ParentSequenceState.Equals(ParentSequenceState.SequenceHost.GetTreeRoot()))
             {
-                Messager.Publish(new DeleteSequenceStateRequestMessage(ParentSequenceState.ParentHost.GetFirstElementOfType<SequenceElement>(), ParentSequenceState.ParentHost.ChartViewModel, (SequenceStateElement)ParentSequenceState.ParentHost.ParentSequenceState));
+                Messager.Publish(new DeleteSequenceStateRequestMessage(ParentSequenceState.SequenceHost.GetFirstElementOfType<SequenceElement>(), ParentSequenceState.SequenceHost.ChartViewModel, (SequenceStateElement)ParentSequenceState.SequenceHost.ParentSequenceState));
                 return;
             }
 
@@ -230,10 +230,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // State transition outputs link to the enclosing host, so that host's connections are
             // refreshed too.
-            if (!hasStateTransitionIoElements || ParentSequenceState == null || ParentSequenceState.ParentHost == null)
+            if (!hasStateTransitionIoElements || ParentSequenceState == null || ParentSequenceState.SequenceHost == null)
                 return;
 
-            ((BaseConnectionHost)ParentSequenceState.ParentHost).RefreshConnections(((BaseConnectionHost)ParentSequenceState.ParentHost).Connections, null, false);
+            ((BaseConnectionHost)ParentSequenceState.SequenceHost).RefreshConnections(((BaseConnectionHost)ParentSequenceState.SequenceHost).Connections, null, false);
         }
 
         internal void SelectDragged(Rect rect)

@@ -75,9 +75,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             get
             {
-                if (ParentSequenceState != null && ParentSequenceState.Sequence != null)
+                if (ParentSequenceState != null && ParentSequenceState.SequenceHost != null)
                 {
-                    return ParentSequenceState.Sequence.Channel;
+                    return ParentSequenceState.SequenceHost.Channel;
                 }
                 // -1 means no sequence is attached.
                 return -1;
@@ -88,9 +88,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             get
             {
-                if (ParentSequenceState != null && ParentSequenceState.Sequence != null)
+                if (ParentSequenceState != null && ParentSequenceState.SequenceHost != null)
                 {
-                    return ParentSequenceState.Sequence.DriveNode;
+                    return ParentSequenceState.SequenceHost.DriveNode;
                 }
                 return -1;
             }
@@ -107,13 +107,13 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         /// <returns></returns>
         public override BaseConnectionElement GetConnection(BaseElement element1, BaseElement element2)
         {
-            var listOfExistingElements = Connections.Where(c => (c.Element1 == element1 && c.Element2 == element2) || (c.Element1 == element2 && c.Element2 == element1)).ToList();
+            var listOfExistingElements = Connections.Where(c => (c.OutputElement == element1 && c.InputElement == element2) || (c.OutputElement == element2 && c.InputElement == element1)).ToList();
             // More than one match counts as an inconsistent diagram, so null is returned instead
             // of picking one at random.
             if (listOfExistingElements.Count() > 1)
             {
                 // duplicate connections are reported and no connection is returned
-                Logging.GetLogger(Logging.Channel.UserInterface).Info("Multiple connections found between the elements");
+                global::Core.Lib.BaseClass.Logger.Instance.Info("Multiple connections found between the elements");
                 return null;
             }
 
@@ -131,7 +131,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             if (oldPlaceholder == null || newPlaceholder == null)
             {
-                Logging.GetLogger(Logging.Channel.UserInterface).Info(UI.Resources.Resources.InvalidConnection);
+                global::Core.Lib.BaseClass.Logger.Instance.Info(Dravevio.NextGenAP.Localization.Localization.GetString("InvalidConnection"));
                 return null;
             }
 
@@ -139,11 +139,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // Two inputs: the new input takes over the source output feeding the old input; both
             // inputs lose their existing connections first.
-            if (oldPlaceholder.PlaceholderType == BlockIoPlaceholderType.Input && newPlaceholder.PlaceholderType == BlockIoPlaceholderType.Input)
+            if (oldPlaceholder.Type == BlockIoPlaceholderType.Input && newPlaceholder.Type == BlockIoPlaceholderType.Input)
             {
                 feConn = CreateNewConnections(oldPlaceholder, newPlaceholder);
             }
-            else if (oldPlaceholder.PlaceholderType != BlockIoPlaceholderType.Output || newPlaceholder.PlaceholderType != BlockIoPlaceholderType.Output)
+            else if (oldPlaceholder.Type != BlockIoPlaceholderType.Output || newPlaceholder.Type != BlockIoPlaceholderType.Output)
             {
                 feConn = SwitchConnection(oldPlaceholder, newPlaceholder);
             }
@@ -177,17 +177,17 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // the loop still sees the source output after the links are removed.
             var conns = GetConnections(oldPlaceholder).ToList();
 
-            if (newPlaceholder.PlaceholderType == BlockIoPlaceholderType.Input)
+            if (newPlaceholder.Type == BlockIoPlaceholderType.Input)
                 RemoveConnections(newPlaceholder);
 
-            if (oldPlaceholder.PlaceholderType == BlockIoPlaceholderType.Input)
+            if (oldPlaceholder.Type == BlockIoPlaceholderType.Input)
                 RemoveConnections(oldPlaceholder);
 
             // Only the first connection with a placeholder at Element1 is used; a non-placeholder
             // Element1 logs InputIsAlreadyTarget and stops the loop with null.
             foreach (BaseConnectionElement conn in conns)
             {
-                var denn = conn.Element1 as BlockIoPlaceholder;
+                var denn = conn.OutputElement as BlockIoPlaceholder;
 
                 if (denn != null)
                 {
@@ -201,7 +201,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                     break;
                 }
 
-                Logging.GetLogger(Logging.Channel.UserInterface).Info(UI.Resources.Resources.InputIsAlreadyTarget);
+                global::Core.Lib.BaseClass.Logger.Instance.Info(Dravevio.NextGenAP.Localization.Localization.GetString("InputIsAlreadyTarget"));
                 returnValue = null;
                 break;
             }
@@ -230,7 +230,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 // The area is widened to the left by the inverter width, 3 units of gap and 15
                 // units of lead-in, e.g. an inverter width of 10 moves X left by 28 and adds 28 to
                 // the width.
-                Rect mod = new Rect(rect.X - (ValueInverter.CircumscribingSize.Width + 3) - 15, rect.Y, ValueInverter.CircumscribingSize.Width + 3 + 15 + rect.Width, rect.Height);
+                Rect mod = new Rect(rect.X - (ValueInverter.ValueSize.Width + 3) - 15, rect.Y, ValueInverter.ValueSize.Width + 3 + 15 + rect.Width, rect.Height);
                 result.Add(ioPlaceholder, mod);
             }
             return result;
@@ -269,11 +269,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // Live values are requested only when the owning sequence asks for updates as soon as
             // the active state loads; this cast assumes the sequence is a SequenceHost.
-            if (ParentSequenceState != null && ParentSequenceState.Sequence != null
-                && ((SequenceHost)ParentSequenceState.Sequence).StartValueUpdatesWhenActiveStateLoaded)
+            if (ParentSequenceState != null && ParentSequenceState.SequenceHost != null
+                && ((SequenceHost)ParentSequenceState.SequenceHost).StartValueUpdatesWhenActiveStateLoaded)
             {
-                Messager.Publish(new ValueUpdatesMessage(ParentSequenceState.Sequence.Channel,
-                    ParentSequenceState.Sequence.DriveNode, true));
+                Messager.Publish(new ValueUpdatesMessage(ParentSequenceState.SequenceHost.Channel,
+                    ParentSequenceState.SequenceHost.DriveNode, true));
             }
 
             // Refreshes queued while the host was not loaded are replayed once here and then

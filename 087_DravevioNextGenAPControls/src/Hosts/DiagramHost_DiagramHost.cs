@@ -199,7 +199,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         return;
       }
 
-      var parentHost = ParentSequenceState.ParentHost;
+      var parentHost = ParentSequenceState.SequenceHost;
 
       if (parentHost == null)
       {
