@@ -43,7 +43,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 y += additiveHeight + 2;
                 // The path point sits at the bottom edge of the handle, one handle height below
                 // the snapped row position.
-                y += VisibleInputPlaceholders[i].Size.Height;
+                y += VisibleInputPlaceholders[i].RenderSize.Height;
                 // This line to the left edge is added even when the handle is skipped below, so
                 // the outline stays continuous through every input row.
                 AddLineTo(figure, 0, y);

@@ -70,7 +70,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             }
 
             // With no BaseElement children the page collapses to 0x0, even if connections exist.
-            if (Children.OfType<BaseElement>().Any() == false)
+            if (Items.OfType<BaseElement>().Any() == false)
             {
                 return new Size(0, 0);
             }
@@ -125,7 +125,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 // An input that is already connected and sits on a block is never offered that
                 // same block's placeholders.
-                if (ioElement.Placeholder != null && ioElement.Placeholder.Parent == p.Parent && ioElement.Position == BlockIoPlaceholderType.Input && ioElement.ConnectionKey != null) // BUGFIX 119580
+                if (ioElement.Placeholder != null && ioElement.Placeholder.Parent == p.Parent && ioElement.Placeholder.Type == BlockIoPlaceholderType.Input && GetConnections(ioElement).Any()) // BUGFIX 119580
                 {
                     return false;
                 }
@@ -160,7 +160,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 ///------------------------------------------------------------------------
 
                 Point point = ConvertBlockPointToHostPoint((BlockElement)placeholder.Parent, new Point(placeholder.X, placeholder.Y));
-                point = new Point(point.X + (placeholder.Size.Width / 2), point.Y + (placeholder.Size.Height / 2));
+                point = new Point(point.X + (placeholder.RenderSize.Width / 2), point.Y + (placeholder.RenderSize.Height / 2));
                 placeholdersPositions.Add(point);
             }
 
@@ -221,12 +221,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 }
 
                 return true;
-            }).Select(p => GetDiagramOutputPlaceholderFromBlockIoElement((BaseBlockIoElement)p))
+            }).Select(p => ((BaseBlockIoElement)p).DiagramOutputPlaceholder)
                 .ToList();
 
             // The cast assumes the current placeholder's Content is a BaseBlockIoElement with a
             // non-null Placeholder.
-            if (currentPlaceholder != null && ((BaseBlockIoElement)currentPlaceholder.Content).Placeholder.Parent != null)
+            if (currentPlaceholder != null && ((BaseBlockIoElement)currentPlaceholder.IoElement).Placeholder.Parent != null)
             {
                 availablePlaceholders.Add(currentPlaceholder);
             }

@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using System.Windows;
+using Dravevio.NextGenAP.Core.BaseClasses;
+using Dravevio.NextGenAP.Core.Messages.UserInterface;
+
+namespace Dravevio.NextGenAP.Controls.Hosts
+{
+    /// <summary>
+    /// Members of the diagram host that its other pieces use and no piece of the tree declares.
+    /// </summary>
+    public partial class DiagramHost
+    {
+        /// <summary>Whether an auto-scroll request is pending for the next measure pass.</summary>
+        private bool DuKy06wWJ0;
+
+        /// <summary>The direction of the pending auto-scroll.</summary>
+        private AutoScrollMessage.ScrollingDirection THNygXvjLu;
+
+        public DiagramHost()
+        {
+            ConnectionFactory = new Models.ConnectionFactory.DiagramHostConnectionFactory(this);
+        }
+
+        private static double CalculateDistance(Point a, Point b)
+        {
+            return (a - b).Length;
+        }
+
+        /// <summary>A print copy is laid out like the diagram on screen.</summary>
+        private Size GetPrintModePageSize()
+        {
+            return GetPageSize();
+        }
+
+        /// <summary>Widens the given size to the right and bottom edges of the blocks and outputs.</summary>
+        private void FindBiggestElementBounds(ref double width, ref double height)
+        {
+            foreach (var bounds in Items.OfType<BaseElement>().Where(e => !(e is Abstract.BaseConnectionElement)).Select(e => e.GetTotalBounds()))
+            {
+                width = Math.Max(width, bounds.Right);
+                height = Math.Max(height, bounds.Bottom);
+            }
+        }
+
+        /// <summary>Widens the given size to the right and bottom edges of the stand-alone io elements.</summary>
+        private void FindBiggestIoElementBounds(ref double width, ref double height)
+        {
+            foreach (var bounds in GetStandAloneIoElementTotalAreas())
+            {
+                width = Math.Max(width, bounds.Right);
+                height = Math.Max(height, bounds.Bottom);
+            }
+        }
+    }
+}
