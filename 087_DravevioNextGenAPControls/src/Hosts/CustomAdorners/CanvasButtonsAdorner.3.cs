@@ -10,6 +10,17 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {
     public partial class CanvasButtonsAdorner : Adorner
     {
+        private readonly DiagramHost associatedObject;
+        private bool isButtonPressed;
+        private Point buttonPosition;
+
+        public CanvasButtonsAdorner(DiagramHost associatedObject) : base(associatedObject)
+        {
+            this.associatedObject = associatedObject;
+            associatedObject.AddHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(ButtonBackground_MouseLeftButtonDown), true);
+            associatedObject.AddHandler(PreviewMouseLeftButtonUpEvent, new MouseButtonEventHandler(ButtonBackground_MouseLeftButtonUp), true);
+        }
+
         /// <summary>
         /// Adds at most one button adorner per host; does nothing when the host has no adorner
         /// layer above it.

@@ -19,6 +19,24 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
     public partial class DiagramOutputPositionsAdorner : AccessableAdorner
     {
         #region properties
+
+        /// <summary>The diagram output being dragged over the host, null when none is.</summary>
+        public BaseDiagramOutputElement DraggedDiagramInput { get; private set; }
+
+        /// <summary>Whether the dragged output may be dropped, so the free positions are shown.</summary>
+        public bool CanDiagramOutputsDrop { get; private set; }
+
+        /// <summary>The free position nearest to the pointer, highlighted while dragging.</summary>
+        public BlockIoPlaceholder LastClosestAvailableDiagramOutputPosition { get; private set; }
+
+        public DiagramOutputPositionsAdorner(DiagramHost associatedObject) : base(associatedObject)
+        {
+            IsHitTestVisible = false;
+            associatedObject.AddHandler(DragEnterEvent, new DragEventHandler(DiagramOutputDragEntered), true);
+            associatedObject.AddHandler(PreviewDragOverEvent, new DragEventHandler(DiagramOutputPreviewDragOver), true);
+            associatedObject.AddHandler(DragLeaveEvent, new DragEventHandler(DiagramOutputDragLeave), true);
+        }
+
         #endregion properties
 
         #region public methods
@@ -268,7 +286,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
                         }
                         else
                         {
-                            diagramOutputPlaceholder.DrawDiagramOutputElement(ref placeholderOutputRenderingArea);
+                            diagramOutputPlaceholder.GetShadowInstanceDiagramOutData(ref placeholderOutputRenderingArea);
                         }
                     }
 
