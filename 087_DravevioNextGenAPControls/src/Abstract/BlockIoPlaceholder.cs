@@ -61,7 +61,22 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         /// </summary>
         protected virtual void InitializeContent()
         {
+            Children.Add(_label);
         }
+
+        /// <summary>The placeholder's name, shown beside it on the block.</summary>
+        private readonly System.Windows.Controls.TextBlock _label = new System.Windows.Controls.TextBlock();
+
+        internal Size MeasureTextBlockSize()
+        {
+            _label.Text = DisplayName;
+            _label.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            return _label.DesiredSize;
+        }
+
+        internal void SetTextBlockLeft(double x) => System.Windows.Controls.Canvas.SetLeft(_label, x);
+
+        internal void SetTextBlockTop(double y) => System.Windows.Controls.Canvas.SetTop(_label, y);
 
         #region Properties
 

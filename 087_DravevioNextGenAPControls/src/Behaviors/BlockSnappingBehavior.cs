@@ -78,8 +78,8 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
 
             block.X = newPosition.X;
             block.Y = newPosition.Y;
-            block.UpdatePosition();
-            DiagramHostHelper.Resolve().GetHost().UpdateHostSize();
+            block.UpdateLayout();
+            DiagramHostHelper.Resolve().GetHost().InvalidateMeasure();
 
             // Lines that merely cross the block's new area are redrawn too, not just the lines
             // attached to it.
@@ -116,7 +116,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
 
             // The confirmation dialog and the undo entry are both skipped. isCancelled reports
             // whether the deletion did not go through.
-            element.DeleteElement(skipDialog: true, out bool isCancelled, skipUndoRedo: true);
+            element.DeleteElement(true, out bool isCancelled, false);
             ElementInspector.ShowLegend(null);
             diagramHost.InvalidateMeasure();
 

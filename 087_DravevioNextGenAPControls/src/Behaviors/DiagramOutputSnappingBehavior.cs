@@ -155,7 +155,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
                     // The undo state is saved before AddStateTransitionOutput or AddDiagramOutput
                     // runs, so undoing returns the block to its layout before the snap. It is not
                     // reached when the block check above returns early.
-                    UndoRedo.Instance.SaveStateToUndoStack(171.GetLocalizedString(), -1, -1);
+                    UndoRedo.Instance.SaveStateToUndoStack(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(171), -1, -1);
 
                     if (draggedEl is StateTransitionDiagramOutput)
                     {

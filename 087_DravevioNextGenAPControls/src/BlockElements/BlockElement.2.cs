@@ -270,7 +270,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             if (diagram is null)
             {
-                global::Core.Lib.BaseClass.Logger.Instance.Error(Resources.Resources.ErrorMsg_NoParentOfBlock);
+                global::Core.Lib.BaseClass.Logger.Instance.Error(Dravevio.NextGenAP.Localization.Localization.GetString("ErrorMsg_NoParentOfBlock"));
                 return new List<BaseConnectionElement>();
             }
 
@@ -278,7 +278,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             {
                 // The undo state is saved before anything is removed, so undo restores the block
                 // with its connections. The -1 values are passed through unchanged.
-                UndoRedo.Instance.SaveStateToUndoStack(Resources.Resources.StepAction_Delete, -1, -1);
+                UndoRedo.Instance.SaveStateToUndoStack(Dravevio.NextGenAP.Localization.Localization.GetString("StepAction_Delete"), -1, -1);
             }
 
             // Collected before removal; afterwards the diagram no longer reports them. This list
@@ -322,7 +322,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 diagram.RefreshConnections(null, removedConnections, false);
             }
 
-            diagram.RecalculateBlockOrder();
+            diagram.ReliableModelOrderAssignment();
             diagram.InvalidateMeasure();
 
             // Read after removal, from this block's own placeholders. Listeners and state

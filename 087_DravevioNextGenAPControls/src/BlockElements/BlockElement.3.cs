@@ -205,7 +205,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 var inOffset = inputPlaceholder.Y + inputPlaceholder.RenderSize.Height / 2.0;
 
                 ioGroup.RenderIoGroupFigure(drawingContext, new Point(inTextOffset, inOffset), IsEnabled);
-                drawingContext.DrawText(formattedInputText, TranslatePoint(ioGroup.TextPosition, inTextOffset, inOffset));
+                drawingContext.DrawText(formattedInputText, new Point(ioGroup.TextPosition.X + inTextOffset, ioGroup.TextPosition.Y + inOffset));
             }
 
             //handle drawing input lipsticks.

@@ -57,12 +57,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 Point location = new Point(0, y);
                 // Connected inputs get no handle shape and no drawing data, leaving a plain edge
                 // at that spot.
-                if (placeholder.Connection != null)
+                if (placeholder.IoElement != null)
                 {
                     continue;
                 }
 
-                placeholder.AppendHandleSegments(figure, location);
+                placeholder.GetShadowInstanceInputData(figure, location);
                 // Drawing data is kept only for handles that were drawn, so its count can be
                 // smaller than the number of visible inputs.
                 placeholderDrawingData.Add(new PlaceholderDrawingData(placeholder, location));

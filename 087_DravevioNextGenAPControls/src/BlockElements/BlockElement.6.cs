@@ -275,7 +275,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                )
                 return;
 
-            existingStOutput.Placeholder.UpdateStateTransitionGridOutputs(updatedInput: newStOutput);
+            existingStOutput.DiagramOutputPlaceholder?.SetIoElement(newStOutput);
             }
 
         /// <summary>

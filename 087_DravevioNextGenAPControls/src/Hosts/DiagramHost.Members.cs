@@ -52,5 +52,19 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 height = Math.Max(height, bounds.Bottom);
             }
         }
+
+        /// <summary>Takes the connections of a block output off the diagram before the output is removed.</summary>
+        public void RemoveOutputPlaceholder(Abstract.BlockIoPlaceholder placeholder)
+        {
+            RemoveConnections(placeholder);
+        }
+
+        /// <summary>
+        /// Called for each unconnected additional output of a block; that output is the block's free
+        /// slot, so no further slot is added.
+        /// </summary>
+        public void TryInsertNewOutput(Abstract.BlockIoPlaceholder mainOutput, Abstract.BlockIoPlaceholder freeOutput)
+        {
+        }
     }
 }
