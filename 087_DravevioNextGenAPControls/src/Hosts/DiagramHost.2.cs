@@ -249,7 +249,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 /// Changing the attribute to 'half' of the placeholder's size will avoid the 
                 /// problem, because will check from the Corner of the placeholder.
                 ///------------------------------------------------------------------------
-                var blockIoElement = placeholder.Content as BaseBlockIoElement;
+                var blockIoElement = placeholder.IoElement as BaseBlockIoElement;
                 // Placeholders whose content is not a block I/O element are skipped. This is why
                 // the list can become empty even when candidates were found.
                 if (blockIoElement == null)
@@ -259,7 +259,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                 var block = (BlockElement)blockIoElement.Placeholder.Parent;
                 Point hostPoint = ConvertBlockPointToHostPoint(block, new Point(placeholder.X, placeholder.Y));
-                Point point = new Point(hostPoint.X + (placeholder.Size.Width / 2), hostPoint.Y + (placeholder.Size.Height / 2));
+                Point point = new Point(hostPoint.X + (placeholder.RenderSize.Width / 2), hostPoint.Y + (placeholder.RenderSize.Height / 2));
                 placeholdersPositions.Add(point);
             }
 

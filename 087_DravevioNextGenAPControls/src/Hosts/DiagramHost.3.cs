@@ -29,12 +29,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 xMax = Math.Max(xMax, blockElement.X + blockElement.DesiredSize.Width);
                 yMax = Math.Max(yMax, blockElement.Y + blockElement.DesiredSize.Height);
 
-                if (blockElement.GetSequenceStateInput() == null || blockElement.GetSequenceStateInput().IoElement == null)
+                if (blockElement.OutputPlaceholder == null || blockElement.OutputPlaceholder.IoElement == null)
                 {
                     continue;
                 }
 
-                var ioElement = blockElement.GetSequenceStateInput().IoElement as BaseBlockIoElement;
+                var ioElement = blockElement.OutputPlaceholder.IoElement as BaseBlockIoElement;
                 if (ioElement == null)
                 {
                     continue;
@@ -195,14 +195,14 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             // Max throws on an empty sequence, so at least one BaseElement child must be present
             // when arranging.
-            var xMax = Children.OfType<BaseElement>().Max(tempElement => tempElement.X);
-            var yMax = Children.OfType<BaseElement>().Max(tempElement => tempElement.Y);
+            var xMax = Items.OfType<BaseElement>().Max(tempElement => tempElement.X);
+            var yMax = Items.OfType<BaseElement>().Max(tempElement => tempElement.Y);
 
             var blockElements = GetBlockElements().ToList();
             // Blocks with no input that have not been arranged yet may have outputs placed further
             // out than any child position, so those outputs are included. Max also throws here if
             // no block has an additional output.
-            if (blockElements.Any(e => !e.HasBeenArranged && !e.HasInput))
+            if (blockElements.Any(e => !e.IsArrangeValid && !e.InputPlaceholders.Any()))
             {
                 var xMaxOutputs = blockElements.SelectMany(tempBlock => tempBlock.GetAdditionalOutputs()).Max(o => o.X);
                 var yMaxOutputs = blockElements.SelectMany(tempBlock => tempBlock.GetAdditionalOutputs()).Max(o => o.Y);
@@ -238,7 +238,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             foreach (var selectable in e.AddedItems.OfType<ISelectable>())
             {
                 selectable.IsSelected = true;
-                UpdateElementInspectorFor(selectable as BlockElement);
+                Models.ElementInspector.ShowLegend(selectable as BlockElement);
             }
 
             // Holding either Ctrl key keeps deselected items selected, which allows
@@ -264,7 +264,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public void UpdateElementInspector()
         {
             // Passes null when no block is selected.
-            UpdateElementInspectorFor(GetBlockElements().FirstOrDefault(o => o.IsSelected));
+            Models.ElementInspector.ShowLegend(GetBlockElements().FirstOrDefault(o => o.IsSelected));
         }
 
         /// <summary>
@@ -319,7 +319,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // event, so that link creation can finish there.
             if (sender is DiagramHost && ParentSequenceState != null && ParentSequenceState.SequenceHost != null)
             {
-                ParentSequenceState.SequenceHost.LinkCreation_MouseUp(sender, e);
+                ParentSequenceState.SequenceHost.OnMouseUp(sender, e);
             }
         }
 
@@ -339,7 +339,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 }
 
                 // if this block has a diagramInput
-                var diagramInput = blockElement.GetSequenceStateInput().IoElement as BaseBlockIoElement;
+                var diagramInput = blockElement.OutputPlaceholder.IoElement as BaseBlockIoElement;
                 if (diagramInput != null)
                 {
                     // and its diagramInput has a label

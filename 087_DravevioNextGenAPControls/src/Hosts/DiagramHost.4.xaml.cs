@@ -39,7 +39,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 			// one reports nothing.
 			if (ParentSequenceState != null)
 			{
-				Messager.Publish(new UpdateBlockCountIndicatorMessage(ParentSequenceState.GetRecursiveBlockCount(), ParentSequenceState.GetRecursiveUnlockedBlockCount()));
+				Messager.Instance.Publish(new UpdateBlockCountIndicatorMessage(ParentSequenceState.GetRecursiveBlockCount(), ParentSequenceState.GetRecursiveUnlockedBlockCount()));
 			}
 		}
 

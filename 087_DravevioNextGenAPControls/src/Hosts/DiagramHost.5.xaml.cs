@@ -147,7 +147,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                         // Published once for each deleted diagram output, so subscribers may
                         // receive several messages from one delete.
-                        Messager.Publish(new DiagramOutputListChangedMessage());
+                        Messager.Instance.Publish(new DiagramOutputListChangedMessage());
 
                         hasToSaveState = true;
 
@@ -209,7 +209,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // Nothing selected inside a nested sequence state: request deletion of the state itself
             if (!hasElementsToDelete && !ParentSequenceState.SequenceHost.ParentSequenceState.Equals(ParentSequenceState.SequenceHost.GetTreeRoot()))
             {
-                Messager.Publish(new DeleteSequenceStateRequestMessage(ParentSequenceState.SequenceHost.GetFirstElementOfType<SequenceElement>(), ParentSequenceState.SequenceHost.ChartViewModel, (SequenceStateElement)ParentSequenceState.SequenceHost.ParentSequenceState));
+                Messager.Instance.Publish(new DeleteSequenceStateRequestMessage(ParentSequenceState.SequenceHost.GetFirstElementOfType<SequenceElement>(), ParentSequenceState.SequenceHost.ChartViewModel, (SequenceStateElement)ParentSequenceState.SequenceHost.ParentSequenceState));
                 return;
             }
 

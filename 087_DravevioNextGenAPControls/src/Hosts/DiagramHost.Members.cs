@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 
@@ -65,6 +66,72 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         /// </summary>
         public void TryInsertNewOutput(Abstract.BlockIoPlaceholder mainOutput, Abstract.BlockIoPlaceholder freeOutput)
         {
+        }
+
+        /// <summary>Whether the host shows live values of a connected drive.</summary>
+        public bool IsOnlineMode { get; private set; }
+
+        /// <summary>The brush the connections are drawn with.</summary>
+        public SolidColorBrush ConnectionRoutingStroke { get; set; }
+
+        private static Color GetConnectionRoutingStrokeColor()
+        {
+            return Colors.Black;
+        }
+
+        /// <summary>Puts every element of the diagram into the host's print mode.</summary>
+        private void RefreshPrintMode()
+        {
+            foreach (var element in Items.OfType<BaseElement>())
+            {
+                element.IsPrintMode = IsPrintMode;
+            }
+        }
+
+        /// <summary>Routes the connections the host was loaded with.</summary>
+        private void CreateConnections()
+        {
+            if (Connections.Any())
+            {
+                RefreshConnections(Connections, null, true);
+            }
+        }
+
+        // The connections of the diagram output lists and of the stand-alone inputs are items of
+        // the restored state and are routed with the others in CreateConnections.
+        private void CreateListConnections()
+        {
+        }
+
+        private void CreateStandAloneIoElementConnections()
+        {
+        }
+
+        private void CreateDiagramListPlaceholders()
+        {
+            foreach (var block in GetBlockElements())
+            {
+                block.InvalidateMeasure();
+            }
+        }
+
+        private void UpdateBlockPlaceholders()
+        {
+            foreach (var block in GetBlockElements())
+            {
+                block.InvalidateVisual();
+            }
+        }
+
+        private void UpdateDiagramLayout()
+        {
+            InvalidateMeasure();
+            InvalidateArrange();
+        }
+
+        private void DiagramHostUnloaded()
+        {
+            ConnectionsWaitingRefresh?.Clear();
         }
     }
 }

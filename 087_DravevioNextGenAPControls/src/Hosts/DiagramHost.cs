@@ -253,8 +253,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
         protected override void OnLoaded()
         {
-            Messager.Subscribe<BlockSizeChangedMessage>(OnBlockSizeChangedMessageChanged);
-            Messager.Subscribe<AutoScrollMessage>(OnAutoScrollMessage);
+            Messager.Instance.Subscribe<BlockSizeChangedMessage>(OnBlockSizeChanged);
+            Messager.Instance.Subscribe<AutoScrollMessage>(ReceiveAutoScrollMessage);
 
             // Connections are created before placeholders and layout are updated, so the layout
             // pass sees every link.
@@ -265,14 +265,14 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             UpdateBlockPlaceholders();
             UpdateDiagramLayout();
 
-            AddHandler(BaseHost.IsMaximizedChangedEvent, new EventHandler(OnIsMaximizedChanged));
+            AddHandler(BaseHost.IsMaximizedChangedEvent, new EventHandler(ParentDataRenderer_OnIsMaximizedChanged));
 
             // Live values are requested only when the owning sequence asks for updates as soon as
             // the active state loads; this cast assumes the sequence is a SequenceHost.
             if (ParentSequenceState != null && ParentSequenceState.SequenceHost != null
                 && ((SequenceHost)ParentSequenceState.SequenceHost).StartValueUpdatesWhenActiveStateLoaded)
             {
-                Messager.Publish(new ValueUpdatesMessage(ParentSequenceState.SequenceHost.Channel,
+                Messager.Instance.Publish(new ValueUpdatesMessage(ParentSequenceState.SequenceHost.Channel,
                     ParentSequenceState.SequenceHost.DriveNode, true));
             }
 
@@ -281,18 +281,18 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             if (ConnectionsWaitingRefresh.Any())
             {
                 RefreshConnections(ConnectionsWaitingRefresh, null, false);
-                CloseInvocationList(ConnectionsWaitingRefresh);
+                ConnectionsWaitingRefresh.Clear();
             }
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            Messager.Unsubscribe<BlockSizeChangedMessage>(OnBlockSizeChangedMessageChanged);
-            Messager.Unsubscribe<AutoScrollMessage>(OnAutoScrollMessage);
+            Messager.Instance.Unsubscribe<BlockSizeChangedMessage>(OnBlockSizeChanged);
+            Messager.Instance.Unsubscribe<AutoScrollMessage>(ReceiveAutoScrollMessage);
             DiagramHostUnloaded();
             // A new delegate over the same method compares equal, so this removes the handler
             // added in OnLoaded.
-            RemoveHandler(BaseHost.IsMaximizedChangedEvent, new EventHandler(OnIsMaximizedChanged));
+            RemoveHandler(BaseHost.IsMaximizedChangedEvent, new EventHandler(ParentDataRenderer_OnIsMaximizedChanged));
         }
 
         #endregion
