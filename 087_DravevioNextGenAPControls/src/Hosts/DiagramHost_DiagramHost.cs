@@ -28,8 +28,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
     public Visual GetPrintHostCopy()
     {
       var clonedDiagram = new Hosts.DiagramHost();
-      clonedDiagram.IsPrintCopy = true;
-      clonedDiagram.ShowCalculatedProperties = false;
+      clonedDiagram.IsPrintMode = true;
       var decorator = new AdornerDecorator();
       decorator.Child = clonedDiagram;
       var elementMapping = new Dictionary<BaseElement, BaseElement>();
@@ -40,7 +39,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
       foreach (var blockElement in blockElements)
       {
-        var element = blockElement.Copy() as BlockElement;
+        var element = blockElement.DeepCopy() as BlockElement;
         // The mapping keys are the original elements and its values their clones; Add throws if an
         // element appears twice.
         elementMapping.Add(blockElement, element);
@@ -59,10 +58,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         (clonedBlockElements)[i].Y = blockElements[i].Y;
       }
 
-      clonedBlockElements.ForEach(x => clonedDiagram.AddElement(x));
+      clonedBlockElements.ForEach(x => clonedDiagram.Items.Add(x));
 
-      var ioList = Children.OfType<BaseBlockIoElement>().ToList();
-      var clonedIoList = ioList.Select(x => x.Copy() as BaseBlockIoElement).ToList();
+      var ioList = Items.OfType<BaseBlockIoElement>().ToList();
+      var clonedIoList = ioList.Select(x => x.DeepCopy() as BaseBlockIoElement).ToList();
 
       for (var i = 0; i < clonedIoList.Count; i++)
       {
@@ -70,19 +69,19 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         clonedIoList[i].Y = ioList[i].Y;
       }
 
-      clonedIoList.ForEach(x => clonedDiagram.AddIoElement(x));
+      clonedIoList.ForEach(x => clonedDiagram.Items.Add(x));
 
       foreach (var connection in Connections)
       {
-        var clonedConnection = connection.Copy() as BaseConnectionElement;
+        var clonedConnection = connection.DeepCopy() as BaseConnectionElement;
         elementMapping.Add(connection, clonedConnection);
         clonedConnection.ApplyTemplate();
-        clonedDiagram.Children.Add(clonedConnection);
+        clonedDiagram.Items.Add(clonedConnection);
       }
 
       // The copy is laid out and measured here because it is never shown on screen, where layout
       // would otherwise occur.
-      clonedDiagram.UpdateRenderings();
+      clonedDiagram.InvalidateVisual();
       clonedDiagram.InvalidateMeasure();
       clonedDiagram.UpdateLayout();
       clonedDiagram.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
@@ -96,7 +95,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
       BaseConnectionElement element =
         new DiagramHostConnectionElement(ConnectionFactory, element1, element2);
 
-      Children.Add(element);
+      Items.Add(element);
       return element;
     }
 
@@ -184,7 +183,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
       // Runs even when nothing was calculated or merged, so crossing points, arrows and connection
       // data are refreshed on every call.
       ConnectionFactory.CollectCrossingPointsAndArrowPositions();
-      Connections.ForEach(x => x.UpdateData());
+      Connections.ForEach(x => x.InvalidateVisual());
 
       stopwatch.Reset();
       InvalidateMeasure();
@@ -195,7 +194,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
     {
       if (ParentSequenceState == null)
       {
-        Logger.Instance.Warning(string.Empty);
+        global::Core.Lib.BaseClass.Logger.Instance.Warn(string.Empty);
         return;
       }
 
@@ -203,27 +202,27 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
       if (parentHost == null)
       {
-        Logger.Instance.Warning(string.Empty);
+        global::Core.Lib.BaseClass.Logger.Instance.Warn(string.Empty);
         return;
       }
 
       // IsMaximizing guards against re-entry, since collapsing siblings can raise this handler
       // again for other hosts.
-      if (parentHost.IsMaximizing)
+      if (parentHost.UpdatingIsMaximizedFlags)
         return;
 
       if (!(sender is BaseHost baseHost))
         return;
 
-      parentHost.IsMaximizing = true;
+      parentHost.UpdatingIsMaximizedFlags = true;
 
-      var maximizedSequenceState = parentHost.MaximizedSequenceState;
+      var maximizedSequenceState = parentHost.GetSequenceStates().FirstOrDefault(s => s.DiagramHost != null && s.DiagramHost.IsMaximized);
 
-      if (maximizedSequenceState != null && maximizedSequenceState.DataRenderer != null &&
+      if (maximizedSequenceState != null && maximizedSequenceState.DiagramHost != null &&
           !ParentSequenceState.Equals(maximizedSequenceState))
       {
-        maximizedSequenceState.DataRenderer.IsCollapsed = baseHost.IsMaximized;
-        maximizedSequenceState.DataRenderer.InitializeRendering();
+        maximizedSequenceState.DiagramHost.Visibility = baseHost.IsMaximized ? Visibility.Collapsed : Visibility.Visible;
+        maximizedSequenceState.DiagramHost.InvalidateVisual();
       }
 
       // Every sibling except the state owning this diagram is collapsed while the sender is
@@ -233,15 +232,18 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         if (ParentSequenceState.Equals(sequenceState))
           continue;
 
-        sequenceState.DataRenderer.IsCollapsed = baseHost.IsMaximized;
-        sequenceState.DataRenderer.InitializeRendering();
+        if (sequenceState.DiagramHost == null)
+          continue;
+
+        sequenceState.DiagramHost.Visibility = baseHost.IsMaximized ? Visibility.Collapsed : Visibility.Visible;
+        sequenceState.DiagramHost.InvalidateVisual();
       }
 
-      Messager.Instance.Publish(new IsMaximizedChangedMessage(parentHost.IsMaximized, parentHost.BlockName, baseHost.IsMaximized));
+      Messager.Instance.Publish(new IsMaximizedChangedMessage(parentHost.Channel, parentHost.DriveNode, baseHost.IsMaximized));
 
       // Reset only on normal completion; an exception above leaves the flag set and later changes
       // are ignored.
-      parentHost.IsMaximizing = false;
+      parentHost.UpdatingIsMaximizedFlags = false;
     }
   }
 }
