@@ -133,5 +133,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             ConnectionsWaitingRefresh?.Clear();
         }
+
+        /// <summary>Whether a point of the host lies within the area the host shows.</summary>
+        private bool IsPointInsideElementLayer(Point point)
+        {
+            return new Rect(RenderSize).Contains(point);
+        }
     }
 }

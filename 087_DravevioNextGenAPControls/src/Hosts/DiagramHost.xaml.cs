@@ -92,7 +92,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public IEnumerable<Rect> GetDiagramOutputListAreasWithMargins(Thickness margin)
         {
             return GetBlockElements()
-                .Where(b => b.ShowDiagramOutputList == true)
+                .Where(b => b.HasAdditionalOutputs == true)
                 .Select(block => new Rect(block.X, block.Y, block.Width, block.Height))
                 .ToList()
                 .Select(rect => new Rect(rect.X - margin.Left, rect.Y - margin.Top, rect.Width + margin.Left + margin.Right, rect.Height + margin.Top + margin.Bottom))
@@ -115,11 +115,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public Rect GetBlockAreaWithDiagramOutputs(BlockElement block)
         {
             //get the leftmost property (X)
-            var blockOutputsStartPoint = GetBlockOutputsStartPoint(block);
+            var blockOutputsStartPoint = block.GetTotalBoundsWithoutAdditionalOutputs();
             //get the lower boundary (Y)
-            if (block.ShowDiagramOutputList == true)
+            if (block.HasAdditionalOutputs == true)
             {
-                var diagramOutputsEndPoint = GetDiagramOutputsEndPoint(block);
+                var diagramOutputsEndPoint = block.GetTotalBoundsOfAdditionalOutputList();
                 //get the right boundary (X)
                 //get the top boundary (Y)
                 var top = blockOutputsStartPoint.Y;
@@ -152,7 +152,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public IEnumerable<Rect> GetStandAloneIoElementAreas()
         {
             return Items.OfType<BaseBlockIoElement>()
-                .Select(baseBlockIoElement => new Rect(baseBlockIoElement.Left, baseBlockIoElement.Top, baseBlockIoElement.Width, baseBlockIoElement.Height))
+                .Select(baseBlockIoElement => new Rect(baseBlockIoElement.X, baseBlockIoElement.Y, baseBlockIoElement.ActualWidth, baseBlockIoElement.ActualHeight))
                 .ToList()
                 .AsEnumerable();
         }
@@ -162,7 +162,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // Uses the GetLeft/GetTop/GetWidth/GetHeight methods rather than the
             // Left/Top/Width/Height properties that GetStandAloneIoElementAreas reads, so the two
             // can give different rects.
-            List<Rect> standAloneIoElementAreas = Items.OfType<BaseBlockIoElement>().Select(standAloneIoElement => new Rect(standAloneIoElement.GetLeft(), standAloneIoElement.GetTop(), standAloneIoElement.GetWidth(), standAloneIoElement.GetHeight())).ToList();
+            List<Rect> standAloneIoElementAreas = Items.OfType<BaseBlockIoElement>().Select(standAloneIoElement => new Rect(standAloneIoElement.X, standAloneIoElement.Y, standAloneIoElement.ActualWidth, standAloneIoElement.ActualHeight)).ToList();
             var standAloneIoElementTotalAreas = new List<Rect>();
             foreach (var standAloneIoElementArea in standAloneIoElementAreas)
             {
@@ -174,7 +174,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public IEnumerable<Rect> GetStandAloneIoElementAreasWithMargins(Thickness margin)
         {
             return Items.OfType<BaseBlockIoElement>()
-                .Select(baseBlockIoElement => new Rect(baseBlockIoElement.Left, baseBlockIoElement.Top, baseBlockIoElement.Width, baseBlockIoElement.Height))
+                .Select(baseBlockIoElement => new Rect(baseBlockIoElement.X, baseBlockIoElement.Y, baseBlockIoElement.ActualWidth, baseBlockIoElement.ActualHeight))
                 .ToList()
                 .Select(rect => new Rect(rect.X - margin.Left, rect.Y - margin.Top, rect.Width + margin.Left + margin.Right, rect.Height + margin.Top + margin.Bottom))
                 .ToList()
@@ -204,9 +204,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 // The cast throws if the block's output placeholder holds an element that is not a
                 // BaseBlockIoElement.
-                return (BaseBlockIoElement)blockElement.OutputPlaceholder.BaseBlockIoElement;
+                return (BaseBlockIoElement)blockElement.OutputPlaceholder.IoElement;
             }
-            return GetStandAloneIoElements().FirstOrDefault(baseBlockIoElement => new Rect(baseBlockIoElement.GetLeft(), baseBlockIoElement.GetTop(), baseBlockIoElement.GetWidth(), baseBlockIoElement.GetHeight()).Contains(screenMousePoint));
+            return GetStandAloneIoElements().FirstOrDefault(baseBlockIoElement => new Rect(baseBlockIoElement.X, baseBlockIoElement.Y, baseBlockIoElement.ActualWidth, baseBlockIoElement.ActualHeight).Contains(screenMousePoint));
         }
 
         public IEnumerable<BlockIoPlaceholder> GetInputPlaceholders()
@@ -217,7 +217,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
         public IEnumerable<BlockIoPlaceholder> GetAvailableInputPlaceholders()
         {
-            return GetBlockElements().SelectMany(block => block.AvailableInputPlaceholders);
+            return GetBlockElements().SelectMany(block => block.VisibleInputPlaceholders.Where(p => p.IoElement == null));
         }
 
         public BlockIoPlaceholder GetInputPlaceholder(Point point)
@@ -227,7 +227,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 // Placeholder X/Y are relative to their block, so they are converted to host
                 // coordinates before the hit test. The first placeholder containing the point
                 // wins, and the result is null if none does.
-                var screenPoint = ConvertBlockPointToHostPoint(input.OperationBlockElement, new Point(input.X, input.Y));
+                var screenPoint = ConvertBlockPointToHostPoint(input.ParentBlock, new Point(input.X, input.Y));
                 Rect pointRect = new Rect(screenPoint.X, screenPoint.Y, input.ActualWidth, input.ActualHeight);
                 if (pointRect.Contains(point))
                 {
@@ -240,7 +240,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public IEnumerable<BaseIoElement> GetAllDiagramOutputElements()
         {
             return GetBlockOutputsAndStandAloneIoElements()
-                .Where(io => io.Parent is DiagramOutput)
+                .Where(io => io.Parent is BaseDiagramOutputElement)
                 .Select(io => (BaseIoElement)io);
         }
 
@@ -264,7 +264,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 {
                     // The cast assumes every block output's parent is a BlockElement and throws
                     // otherwise.
-                    BlockElement blockElement = (BlockElement)GetParentBlockIoElement(output.BaseBlockIoElement as BaseBlockIoElement);
+                    BlockElement blockElement = output.ParentBlock;
                     var screenPoint = ConvertBlockPointToHostPoint(blockElement, new Point(output.X, output.Y));
 
                     if (new Rect(screenPoint.X, screenPoint.Y, output.ActualWidth, output.ActualHeight).Contains(point))
