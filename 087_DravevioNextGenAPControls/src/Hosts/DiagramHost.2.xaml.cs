@@ -23,7 +23,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             var blocks = GetBlockElements();
             // Union drops duplicate elements. The result mixes main outputs with all block inputs,
             // and null input IoElements are not filtered out here.
-            return blocks.Where(t => t.OutputPlaceholder != null).Select(t => t.OutputPlaceholder.IoElement)
+            return blocks.Where(t => t.OutputPlaceholder != null).Select(t => (BaseBlockIoElement)t.OutputPlaceholder.IoElement)
                 .Union(blocks.SelectMany(t => t.InputPlaceholders).Select(t => (BaseBlockIoElement)t.IoElement));
         }
 
@@ -35,7 +35,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 if (placeholder.IoElement != null)
                 {
-                    loadedPlaceholders.Add(placeholder.IoElement);
+                    loadedPlaceholders.Add((BaseBlockIoElement)placeholder.IoElement);
                 }
             }
 
@@ -72,12 +72,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 // Inputs with a null or whitespace label are skipped, so they never become the
                 // longest. The first placeholder stays the start value even when its own label is
                 // blank.
-                if (string.IsNullOrWhiteSpace(((ContentControl)tmpValue.LabelControl).Content?.ToString()))
+                if (string.IsNullOrWhiteSpace(tmpValue.DisplayName))
                 {
                     continue;
                 }
 
-                if (((ContentControl)tmpValue.LabelControl).Content.ToString().Length > ((ContentControl)longest.LabelControl).Content.ToString().Length)
+                if (tmpValue.DisplayName.Length > (longest.DisplayName ?? string.Empty).Length)
                 {
                     longest = tmpValue;
                 }
@@ -86,9 +86,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // Position and size come from the placeholder with the longest non-blank label. Its
             // block coordinates are converted to host coordinates before the hit test against the
             // mouse point.
-            var mousePoint = ConvertBlockPointToHostPoint(block, new Point(longest.CanvasLeftWithMargin, longest.CanvasTopWithMargin));
+            var mousePoint = ConvertBlockPointToHostPoint(block, new Point(longest.X, longest.Y));
 
-            var rect = new Rect(mousePoint, new Size(((Control)longest.LabelControl).Width, ((Control)longest.LabelControl).Height));
+            var rect = new Rect(mousePoint, longest.MeasureTextBlockSize());
 
             return !screenMousePoint.IsInsideRect(rect, 0d) ? null : longest;
         }
@@ -96,7 +96,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Point ConvertBlockPointToHostPoint(BlockElement block, Point point)
         {
-            return ConvertPointToHostPoint(block.ConvertPointToScreenArea(new Point(point.X, point.Y)));
+            return new Point(block.X + point.X, block.Y + point.Y);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -126,15 +126,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private IEnumerable<Rect> ConvertPlaceholdersToRects(Thickness margin)
         {
-            // Each rectangle spans from the left edge of the label to the right edge of the hook
-            // element, grown by the given margin. For example, at left 300 with margin 0, label
-            // width 80 and label right margin 5, the rectangle starts at X 215 and is 85 plus the
-            // hook width wide.
+            // Each rectangle is the placeholder's area on the host, grown by the given margin.
             return GetBlockElements().SelectMany(t => t.InputPlaceholders)
-                .Select<BlockIoPlaceholder, Rect>(
-                    t => new Rect(
-                        t.CanvasLeftWithMargin - margin.Left - ((Control)t.LabelControl).Width - t.LabelControlMargin.Right,
-                        t.CanvasTopWithMargin - margin.Top, margin.Left + ((Control)t.LabelControl).Width + t.LabelControlMargin.Right + ((FrameworkElement)t.HookElement).Width + margin.Right, t.HookElementMargin.Top + ((FrameworkElement)t.HookElement).Height + t.HookElementMargin.Bottom + margin.Bottom));
+                .Select(t => t.GetBounds())
+                .Select(r => new Rect(r.X - margin.Left, r.Y - margin.Top, r.Width + margin.Left + margin.Right, r.Height + margin.Top + margin.Bottom));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -186,7 +181,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 if (placeholder.IoElement != null)
                 {
-                    loadedPlaceholders.Add(placeholder.IoElement);
+                    loadedPlaceholders.Add((BaseBlockIoElement)placeholder.IoElement);
                 }
             }
 
@@ -199,9 +194,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             var returnvalue = new List<LabeledElement>();
             var inputList = GetAllInputs();
             returnvalue.AddRange(inputList);
-            // Only outputs on the Diagram netwave count as draggable. Inputs are taken regardless
-            // of netwave.
-            var outputList = GetBlockOutputs().Where(t => t.Netwave == NetwaveTypes.Diagram);
+            // Only outputs shown on the diagram count as draggable. Inputs are taken regardless.
+            var outputList = GetBlockOutputs().Where(t => t != null && t.DiagramOutputPlaceholder != null);
             returnvalue.AddRange(outputList);
             return returnvalue;
         }
