@@ -39,7 +39,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 			// one reports nothing.
 			if (ParentSequenceState != null)
 			{
-				Messager.Instance.Publish(new UpdateBlockCountIndicatorMessage(ParentSequenceState.GetRecursiveBlockCount(), ParentSequenceState.GetRecursiveUnlockedBlockCount()));
+				Messager.Instance.Publish(new UpdateBlockCountIndicatorMessage(Channel, DriveNode));
 			}
 		}
 
@@ -70,7 +70,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnBlockSizeChanged(BlockSizeChangedMessage msg)
 		{
-			var SizeChangedElement = msg.BaseElement as BaseElement;
+			var SizeChangedElement = msg.Element as BaseElement;
 
 			if (SizeChangedElement == null)
 			{
@@ -175,7 +175,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 				}
 
 				//Get all elements that intersect the current element
-				var intersectingElements = allBlocks.Where(m => m.Y >= intersectingElement.Y && !m.Equals(intersectingElement)).Where(n => n.TotalBoundsWithMargin.IntersectsWith(intersectingElement.TotalBoundsWithMargin)).ToList();
+				var intersectingElements = allBlocks.Where(m => m.Y >= intersectingElement.Y && !m.Equals(intersectingElement)).Where(n => n.GetTotalBounds().IntersectsWith(intersectingElement.GetTotalBounds())).ToList();
 				intersectingElements.Sort(new ElementPositionComparer());
 
 				//Set new Y position on intersecting element
@@ -289,13 +289,13 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
 			// The search is capped at 600 below the host's output placeholder; if no step fits
 			// before that, the element keeps its old position and nothing is logged.
-			while (newElementY < host.OutputPlaceholder.Y + 600)
+			while (newElementY < host.ActualHeight + 600)
 			{
 				//Check for overlapping with previous element if we have some
 				var elementAsBlock = elementAbove as BlockElement;
 				if (elementAsBlock != null)
 				{
-					var headerBounds = host.GetHeaderBounds(elementAsBlock);
+					var headerBounds = new Rect(elementAsBlock.DesiredSize);
 
 					// Blocks are measured by their header height only, so body content below the
 					// header is not part of the required gap.

@@ -139,5 +139,40 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             return new Rect(RenderSize).Contains(point);
         }
+
+        /// <summary>Lays the item containers out again after the items changed.</summary>
+        private void RefreshContainerPositions()
+        {
+            InvalidateArrange();
+        }
+
+        /// <summary>Remeasures the stand-alone inputs, whose positions follow the blocks they feed.</summary>
+        private void SubscribeInputPositionInDiagram()
+        {
+            foreach (var input in GetStandAloneIoElements())
+            {
+                input.InvalidateMeasure();
+            }
+        }
+
+        /// <summary>Gives an element that has no place yet the top of the diagram; print copies keep theirs.</summary>
+        private static void SetElementYPositionHistoryIfInDiagram(BaseElement element, bool isPrintMode)
+        {
+            if (!isPrintMode && double.IsNaN(element.Y))
+            {
+                element.Y = 0;
+            }
+        }
+
+        private static void SetElementYPositionWithoutHistory(BaseElement element, double y)
+        {
+            element.Y = y;
+        }
+
+        private static Size MeasureElement(UIElement element)
+        {
+            element.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            return element.DesiredSize;
+        }
     }
 }
