@@ -196,6 +196,9 @@ namespace Dravevio.NextGenAP.Core.BaseClasses
         /// <summary>
         /// Gets or sets a value indicating whether the element is selected.
         /// </summary>
+        /// <summary>Whether the element is shown selected together with another selected element.</summary>
+        public bool IsAdditionalSelected { get; set; }
+
         public bool IsSelected
         {
             get { return (bool) GetValue(IsSelectedProperty); }

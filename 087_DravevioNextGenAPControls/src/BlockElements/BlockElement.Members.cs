@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Core.BaseClasses;
+using Dravevio.NextGenAP.Core.Models;
 
 namespace Dravevio.NextGenAP.Controls.BlockElements
 {
@@ -35,6 +36,39 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
         /// <summary>The block's own area, without its labels and outputs.</summary>
         public Rect BoundaryRect => new Rect(X, Y, DefaultSize.Width, DefaultSize.Height);
+
+        /// <summary>The block's place in the execution order of the program.</summary>
+        public uint ModelOrder
+        {
+            get => ExecutionId;
+            set => ExecutionId = value;
+        }
+
+        public int ExecutionOrder
+        {
+            get => (int)ExecutionId;
+            set => ExecutionId = (uint)value;
+        }
+
+        /// <summary>Whether another block of the same diagram has the same execution order.</summary>
+        public bool HasDuplicateModelOrder =>
+            this.GetParent<Hosts.DiagramHost>()?.GetBlockElements().Count(b => b.ExecutionId == ExecutionId) > 1;
+
+        /// <summary>
+        /// Whether the block feeds one of the blocks its own inputs come from, so it closes a loop
+        /// and is ordered before the others.
+        /// </summary>
+        public bool IsFeedbackBlock()
+        {
+            var host = this.GetParent<Hosts.DiagramHost>();
+            if (host == null || OutputPlaceholder == null)
+            {
+                return false;
+            }
+
+            var sources = InputPlaceholders.SelectMany(p => host.GetConnections(p)).Select(c => c.OutputElement).ToList();
+            return host.GetConnections(OutputPlaceholder).Any(c => sources.Contains(c.InputElement));
+        }
 
         /// <summary>Runs when the block is loaded, after its handlers are attached.</summary>
         protected virtual void OnInit()

@@ -25,7 +25,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             // ToList takes a snapshot before setting IsOpened, so the loop does not run over the
             // live sequence while it changes.
-            GetAllValueInverters().ToList().ForEach(valueInverter => valueInverter.IsOpened = false);
+            GetAllValueInverters().ToList().ForEach(valueInverter => valueInverter.IsListOpen = false);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             UnselectConnections();
             this.UnselectAllIoElements();
             UnselectAllValueInverters();
-            NotifySelectionChanged(null);
+            UpdateElementInspector();
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         private void UnselectBlocks()
         {
             // The current selection is reset even when no block is selected.
-            SelectedElement = null;
+            SelectedItem = null;
             foreach (var block in GetBlockElements())
             {
                 block.IsSelected = false;
@@ -63,8 +63,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UnselectConnections()
         {
-            SelectedElement = null;
-            foreach (var wire in GetConnections().OfType<BaseConnectionElement>())
+            SelectedItem = null;
+            foreach (var wire in Connections)
             {
                 wire.IsSelected = false;
             }
@@ -77,7 +77,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SelectItem(ISelectable selectable)
         {
-            MarkElementAsSelected(selectable, true);
+            selectable.IsSelected = true;
         }
 
         /// <summary>
@@ -91,19 +91,19 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 baseConnectionElement.IsSelected = true;
                 // The inverter at an end is selected only when that end is a BlockIoPlaceholder.
-                if (baseConnectionElement.GetInputSequence() is BlockIoPlaceholder startingPlaceholder)
+                if (baseConnectionElement.InputElement is BlockIoPlaceholder startingPlaceholder)
                 {
-                    startingPlaceholder.ValueInverterControl.IsSelected = true;
+                    (startingPlaceholder.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = true;
                 }
 
-                if (baseConnectionElement.GetOutputSequence() is BlockIoPlaceholder startingPlaceholder2)
+                if (baseConnectionElement.OutputElement is BlockIoPlaceholder startingPlaceholder2)
                 {
-                    startingPlaceholder2.ValueInverterControl.IsSelected = true;
+                    (startingPlaceholder2.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = true;
                 }
             }
             else
             {
-                TraceManager.TraceIfRelevantToEnvironment("Wrong parameter type.");
+                System.Diagnostics.Trace.TraceWarning("Wrong parameter type.");
             }
         }
 
@@ -117,22 +117,22 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             if (selectable is BaseBlockIoElement blockIo)
             {
                 blockIo.IsSelected = true;
-                var attached = GetConnections(blockIo.BaseElement).ToList();
+                var attached = GetConnections(blockIo).ToList();
                 if (attached.Any())
                 {
                     foreach (var baseConnectionElement in attached)
                     {
                         // Both ends of every connection on this element are selected along with
                         // the wire, so the whole attached hierarchy appears selected.
-                        baseConnectionElement.GetInputSequence().IsSelected = true;
-                        baseConnectionElement.GetOutputSequence().IsSelected = true;
+                        baseConnectionElement.InputElement.IsSelected = true;
+                        baseConnectionElement.OutputElement.IsSelected = true;
                         baseConnectionElement.IsSelected = true;
                     }
                 }
             }
             else
             {
-                TraceManager.TraceIfRelevantToEnvironment("Wrong parameter type.");
+                System.Diagnostics.Trace.TraceWarning("Wrong parameter type.");
             }
         }
 
@@ -148,25 +148,25 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 {
                     // Inputs without an inverter control are skipped entirely, so their own
                     // IsSelected flag is left as it is.
-                    if (input.ValueInverterControl is null)
+                    if ((input.IoElement as BooleanIoElement)?.ValueInverter is null)
                     {
                         continue;
                     }
 
                     input.IsSelected = false;
-                    input.ValueInverterControl.IsSelected = false;
-                    input.ValueInverterControl.IsAdditionalSelected = false;
+                    (input.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = false;
+                    (input.IoElement as BooleanIoElement)?.ValueInverter.IsAdditionalSelected = false;
                 }
 
                 var outputs = block.GetAdditionalOutputs().ToList();
                 // The main output is added to the additional outputs, so every output placeholder
                 // on the block is cleared in one loop.
-                outputs.Add(block.BlockOutputPlaceholder);
+                outputs.Add(block.OutputPlaceholder);
                 foreach (var output in outputs)
                 {
                     output.IsSelected = false;
-                    output.ValueInverterControl.IsSelected = false;
-                    output.ValueInverterControl.IsAdditionalSelected = false;
+                    (output.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = false;
+                    (output.IoElement as BooleanIoElement)?.ValueInverter.IsAdditionalSelected = false;
                 }
             }
 
@@ -185,10 +185,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             foreach (var block in blockElements)
             {
                 var outputs = block.GetAdditionalOutputs().ToList();
-                outputs.Add(block.BlockOutputPlaceholder);
+                outputs.Add(block.OutputPlaceholder);
                 foreach (var valueInverter in outputs
-                             .Where(output => output.ValueInverterControl != null)
-                             .Select(output => output.ValueInverterControl))
+                             .Where(output => (output.IoElement as BooleanIoElement)?.ValueInverter != null)
+                             .Select(output => (output.IoElement as BooleanIoElement)?.ValueInverter))
                 {
                     valueInverter.IsSelected = false;
                     valueInverter.IsAdditionalSelected = false;
@@ -200,7 +200,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 // A cast rather than 'as': a non-null inverter control of another type throws here
                 // instead of being skipped.
-                var outputElement = (BaseDiagramOutputElement)ioElement.Placeholder.ValueInverterControl;
+                var outputElement = ioElement.DiagramOutputPlaceholder?.IoElement as BaseDiagramOutputElement;
                 if (outputElement == null)
                 {
                     continue;
@@ -263,7 +263,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             var duplicatedBlocks = new List<BlockElement>();
             // The cast fails with an exception if the controller's sequence host is some other
             // type; a null host takes the branch that uses only this diagram's blocks.
-            var sequenceHost = (SequenceHost)DiagramPageController.SequenceHost;
+            var sequenceHost = ParentSequenceState?.SequenceHost;
 
             if (sequenceHost != null)
             {

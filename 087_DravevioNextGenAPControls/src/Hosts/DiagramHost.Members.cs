@@ -174,5 +174,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             element.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
             return element.DesiredSize;
         }
+
+        /// <summary>The block that comes first on the diagram, from top to bottom.</summary>
+        private static BlockElements.BlockElement GetNextBlockInOrder(System.Collections.Generic.List<BlockElements.BlockElement> blocks)
+        {
+            return blocks.OrderBy(b => b.Y).ThenBy(b => b.X).FirstOrDefault();
+        }
     }
 }
