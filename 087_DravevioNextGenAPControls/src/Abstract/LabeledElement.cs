@@ -577,6 +577,12 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         /// <summary>
         /// Returns the display label's last measured size, even while editing.
         /// </summary>
+        /// <summary>Draws the element again in the colours of the host's new work mode.</summary>
+        public void OnWorkModeChanged()
+        {
+            InvalidateVisual();
+        }
+
         public Size GetDisplayLabelSize()
         {
             return _labelDisplay == null ? new Size() : _labelDisplay.DesiredSize;

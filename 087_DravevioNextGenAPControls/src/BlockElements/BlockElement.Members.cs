@@ -70,6 +70,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             return host.GetConnections(OutputPlaceholder).Any(c => sources.Contains(c.InputElement));
         }
 
+        /// <summary>Draws the block again in the colours of the host's new work mode.</summary>
+        public void OnWorkModeChanged()
+        {
+            InvalidateVisual();
+        }
+
         /// <summary>Runs when the block is loaded, after its handlers are attached.</summary>
         protected virtual void OnInit()
         {

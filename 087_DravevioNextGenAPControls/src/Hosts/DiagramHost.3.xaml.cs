@@ -1,3 +1,4 @@
+using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.BlockElements;

@@ -32,13 +32,13 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 return;
             }
 
-            if (ParentSequenceState.SequenceHost.ParentSequenceState == null)
+            if (ParentSequenceState.SequenceHost.BaseProgramSequenceState == null)
                 return;
 
             // Deleting from another sequence state is handled by that state
-            if (!ParentSequenceState.Equals(ParentSequenceState.SequenceHost.ParentSequenceState))
+            if (!ParentSequenceState.Equals(ParentSequenceState.SequenceHost.BaseProgramSequenceState))
             {
-                ParentSequenceState.SequenceHost.ParentSequenceState.RemoveContext?.Invoke(sender, e);
+                ParentSequenceState.SequenceHost.DeleteCommandExecute(sender, e);
                 return;
             }
 
@@ -52,7 +52,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // A snapshot of the children is taken so that deleting elements inside the loop does
             // not change the sequence being iterated.
-            var elementsToDelete = Children.OfType<BaseElement>().ToList();
+            var elementsToDelete = Items.OfType<BaseElement>().ToList();
 
             foreach (var e1 in elementsToDelete)
             {
@@ -60,10 +60,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 {
                     foreach (var plchIo in be.InputPlaceholders)
                     {
-                        if (plchIo.ChildIoElement == null)
+                        if (plchIo.IoElement == null)
                             continue;
 
-                        var iOElement = (plchIo.ChildIoElement as BaseBlockIoElement);
+                        var iOElement = (plchIo.IoElement as BaseBlockIoElement);
 
                         if (iOElement == null) 
                             continue;
@@ -78,7 +78,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                         // one step.
                         if (!hasToSaveState)
                         {
-                            DiagramHost.UndoRedoManager.SaveStateToUndoStack("Diagram", -1, -1);
+                            UndoRedo.Instance.SaveStateToUndoStack("Diagram", -1, -1);
                         }
 
                         // Connections are collected rather than removed here, so
@@ -93,7 +93,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                         hasToSaveState = true;
                     }
 
-                    if (be.OutputPlaceholder != null && be.OutputPlaceholder.ChildIoElement.IsSelected)
+                    if (be.OutputPlaceholder != null && be.OutputPlaceholder.IoElement.IsSelected)
                     {
                         hasElementsToDelete = true;
                     }
@@ -102,10 +102,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                     if (be.OutputPlaceholder != null)
                     {
-                        standAloneIoElements.Add(be.OutputPlaceholder.ChildIoElement as BaseBlockIoElement);
+                        standAloneIoElements.Add(be.OutputPlaceholder.IoElement as BaseBlockIoElement);
                     }
                     
-                    standAloneIoElements.AddRange(be.GetAdditionalOutputs().Select(x => x.ChildIoElement as BaseBlockIoElement));
+                    standAloneIoElements.AddRange(be.GetAdditionalOutputs().Select(x => x.IoElement as BaseBlockIoElement));
 
                     foreach (var standAloneIoElement in standAloneIoElements)
                     {
@@ -117,7 +117,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                             hasElementsToDelete = true;
                         }
 
-                        var dioe = standAloneIoElement.DiagramOutputPlaceholder.ChildIoElement as BaseDiagramOutputElement;
+                        var dioe = standAloneIoElement.DiagramOutputPlaceholder.IoElement as BaseDiagramOutputElement;
 
                         if (dioe == null)
                             continue;
@@ -127,7 +127,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                             // An unselected diagram output is still deleted when the element its
                             // connection targets is selected, so no connection is left pointing at
                             // a removed target.
-                            if (dioe.Connection == null || dioe.Connection.TargetElement == null || !dioe.Connection.TargetElement.IsSelected)
+                            if (!GetConnections(dioe).Any(c => c.InputElement != null && c.InputElement.IsSelected))
                                 continue;
                         }
 
@@ -135,7 +135,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                         if (!hasToSaveState)
                         {
-                            DiagramHost.UndoRedoManager.SaveStateToUndoStack("Diagram", -1, -1);
+                            UndoRedo.Instance.SaveStateToUndoStack("Diagram", -1, -1);
                         }
 
                         otherConnectionsToDelete.AddRange((IEnumerable<BaseConnectionElement>)dioe.DeleteElement(false, false));
@@ -166,7 +166,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                         if (!hasToSaveState)
                         {
-                            DiagramHost.UndoRedoManager.SaveStateToUndoStack("Diagram", -1, -1);
+                            UndoRedo.Instance.SaveStateToUndoStack("Diagram", -1, -1);
                         }
 
                         // The block's own connections are collected here, and its output flag
@@ -195,21 +195,21 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                     
                     if (!hasToSaveState)
                     {
-                        DiagramHost.UndoRedoManager.SaveStateToUndoStack("Diagram", -1, -1);
+                        UndoRedo.Instance.SaveStateToUndoStack("Diagram", -1, -1);
                     }
 
                     // A stand-alone IO element removes itself from its parent and returns no
                     // connections, so it does not set execute.
-                    blockIoElement.DeleteElementFromStandAloneParent(false);
+                    blockIoElement.DeleteElement(false, false);
 
                     hasToSaveState = true;
                 }
             }
 
             // Nothing selected inside a nested sequence state: request deletion of the state itself
-            if (!hasElementsToDelete && !ParentSequenceState.SequenceHost.ParentSequenceState.Equals(ParentSequenceState.SequenceHost.GetTreeRoot()))
+            if (!hasElementsToDelete && !ParentSequenceState.Equals(ParentSequenceState.SequenceHost.BaseProgramSequenceState))
             {
-                Messager.Instance.Publish(new DeleteSequenceStateRequestMessage(ParentSequenceState.SequenceHost.GetFirstElementOfType<SequenceElement>(), ParentSequenceState.SequenceHost.ChartViewModel, (SequenceStateElement)ParentSequenceState.SequenceHost.ParentSequenceState));
+                Messager.Instance.Publish(new DeleteSequenceStateRequestMessage(Channel, DriveNode, ParentSequenceState));
                 return;
             }
 
@@ -246,13 +246,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // In a sequence host an element is also caught when its thumb area meets the
             // rectangle, not only its body bounds.
-            var toBeSelected = children.Where(e => IsSequenceElement
-                ? e.thumbBounds.IntersectsWith(rect) || e.bounds.IntersectsWith(rect)
-                : e.bounds.IntersectsWith(rect)).ToList();
+            var toBeSelected = children.Where(e => e.Bounds.IntersectsWith(rect)).ToList();
 
             // In a diagram, elements with a negative Z index count as hidden and are left out of
             // the rectangle selection.
-            List<BaseElement> hiddenElements = toBeSelected.Where(e => !IsSequenceElement && Canvas.GetZIndex(e) < 0).ToList();
+            List<BaseElement> hiddenElements = toBeSelected.Where(e => Canvas.GetZIndex(e) < 0).ToList();
 
             List<BaseElement> alreadySelected = toBeSelected.Where(e => e.IsSelected).ToList();
 
@@ -288,15 +286,15 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             foreach (var block in blocks)
             {
-                if (block.XCoordinate != 0.0 || block.YCoordinate != 0.0)
+                if (block.X != 0.0 || block.Y != 0.0)
                     continue;
 
                 // Earlier moves already changed coordinates in the same list, so two unplaced
                 // blocks end up in different columns, for example 210 and then 480.
                 var position = GetNextFreeXPosition(blocks);
 
-                SetX(block, position.X);
-                SetY(block, position.Y);
+                block.X = position.X;
+                block.Y = position.Y;
             }
         }
 
@@ -309,7 +307,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             double y = 60.0, x = 210.0;
 
-            while (blocks.Any(block => Math.Abs(block.XCoordinate - x) < 0.1))
+            while (blocks.Any(block => Math.Abs(block.X - x) < 0.1))
                 x += 270.0;
 
             return new Point(x, y);
@@ -323,7 +321,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             GetStandAloneIoElements().ToList().ForEach(io => io.OnWorkModeChanged());
             GetBlockIoElements().ForEach(io => io.OnWorkModeChanged());
             GetAllDiagramOutputElements().ToList().ForEach(o => o.OnWorkModeChanged());
-            GetLabeledElements().ToList().ForEach(l => l.OnWorkModeChanged());
+            Items.OfType<LabeledElement>().ToList().ForEach(l => l.OnWorkModeChanged());
         }
     }
 }

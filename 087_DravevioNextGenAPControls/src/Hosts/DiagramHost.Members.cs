@@ -180,5 +180,14 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             return blocks.OrderBy(b => b.Y).ThenBy(b => b.X).FirstOrDefault();
         }
+
+        /// <summary>Puts a block above the other items; null leaves the order as it is.</summary>
+        private void SetToFront(BaseElement element)
+        {
+            if (element != null)
+            {
+                System.Windows.Controls.Panel.SetZIndex(element, Items.Count);
+            }
+        }
     }
 }
