@@ -126,7 +126,7 @@ namespace Dravevio.NextGenAP.Controls.Io
             if (data is null)
                 return null;
 
-            return data.Reverse().ToArray();
+            return Enumerable.Reverse(data).ToArray();
 
         }
 
@@ -156,7 +156,7 @@ namespace Dravevio.NextGenAP.Controls.Io
 
                 // Each 4-byte block is reversed in place while block order is kept: bytes 01 02 03
                 // 04 05 06 07 08 become 04 03 02 01 08 07 06 05.
-                invertedBlockList.Add(currentInvertedBlock.Reverse().ToArray());
+                invertedBlockList.Add(Enumerable.Reverse(currentInvertedBlock).ToArray());
             }
 
             return invertedBlockList.SelectMany(x => x).ToArray();

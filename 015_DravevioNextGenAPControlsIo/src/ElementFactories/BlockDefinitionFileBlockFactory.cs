@@ -205,7 +205,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ElementFactories
                             break;
 
                         // The only input kind that gets a preset: its inverter is set to the
-                        // Attribute item. If no such item exists, SelectedItem becomes null.
+                        // Inverted item. If no such item exists, SelectedItem becomes null.
                         case Io.BlockDefinitionProvider.ParserEntities.PinElement.PinType.InvertedBoolean:
                             x = new DigitalIoElement(text, title);
                             var invertedDigitalInput = x as BooleanIoElement;
@@ -213,7 +213,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ElementFactories
                             {
                                 invertedDigitalInput.ValueInverter.SelectedItem =
                                     invertedDigitalInput.ValueInverter.InverterItems.FirstOrDefault(item =>
-                                        item.ValueType == ValueInverter.ValueInverterType.Attribute);
+                                        item.ValueType == ValueInverter.ValueInverterType.Inverted);
                             }
                             break;
 

@@ -47,7 +47,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider
                 pinNumber = 61440 | (additionalOutputs.IndexOf((BaseIoElement) element) + 1);
             }
 
-            var comment = commentContainer.Comments.FirstOrDefault(x => x.AssocType == (int)CommentTypes.CommentTypePin && x.ExecutionId == executionId && x.PinNumber == pinNumber);
+            var comment = commentContainer.Comments.FirstOrDefault(x => x.AssocType == (int)CommentAssociationType.Pin && x.ExecutionId == executionId && x.PinNumber == pinNumber);
 
             if (comment == null)
                 return;
@@ -82,7 +82,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider
 
             // A state's instance comment is matched by its Order, which plays the part of the
             // execution id here.
-            var comment = commentContainer.Comments.FirstOrDefault(x => x.AssocType == (int)CommentTypes.CommentTypeInstance
+            var comment = commentContainer.Comments.FirstOrDefault(x => x.AssocType == (int)CommentAssociationType.Sequence
                                                                         && x.ExecutionId == targetInstance.Order);
 
             if (comment == null)

@@ -12,6 +12,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
     /// </summary>
     public partial class BlockElement
     {
+        /// <summary>A block whose outputs are of the given type.</summary>
+        public BlockElement(BlockType blockType) : this()
+        {
+            _blockType = blockType;
+        }
+
         /// <summary>Whether the block has been initialized (set in the constructor).</summary>
         private bool nq8JT4UfFw;
 

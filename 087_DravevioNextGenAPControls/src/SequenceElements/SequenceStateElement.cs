@@ -126,6 +126,9 @@ namespace Dravevio.NextGenAP.Controls.SequenceElements
 
         #endregion
 
+        /// <summary>The comment section the state was read with from a program file.</summary>
+        public object OriginalComment { get; set; }
+
         public SequenceHost SequenceHost
         {
             get { return (SequenceHost)GetValue(SequenceHostProperty); }

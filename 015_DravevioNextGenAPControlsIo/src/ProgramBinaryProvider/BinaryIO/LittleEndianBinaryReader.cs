@@ -40,7 +40,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.BinaryIO
         {
             // The four bytes are reversed before conversion, because BitConverter reads them in
             // the machine's byte order.
-            return BitConverter.ToSingle(base.ReadBytes(4).Reverse().ToArray(), 0);
+            return BitConverter.ToSingle(Enumerable.Reverse(base.ReadBytes(4)).ToArray(), 0);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.BinaryIO
         /// </summary>
         public override void Write(float value)
         {
-            var bytes = BitConverter.GetBytes(value).Reverse();
+            var bytes = Enumerable.Reverse(BitConverter.GetBytes(value));
             Write(bytes.ToArray());
         }
     }

@@ -16,6 +16,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
 
     public class BooleanDiagramOutput : BaseDiagramOutputElement<bool>
     {
+        public BooleanDiagramOutput(string name, string shortName) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
+        }
+
         private static volatile BooleanIoElement _matchingBlockIoElement;
         private static volatile BooleanDiagramOutput _portCache;
         private static Size defaultPortSize;

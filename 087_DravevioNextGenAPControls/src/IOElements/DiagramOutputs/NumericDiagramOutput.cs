@@ -18,6 +18,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
 {
     public class NumericDiagramOutput : BaseDiagramOutputElement<double>
     {
+        public NumericDiagramOutput(string name, string shortName) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
+        }
+
         /// <summary>Whether the parameter's address (its model) is shown in the card instead of the value.</summary>
         public bool ShowModelInCard { get; set; }
 

@@ -87,7 +87,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.Binary
                         uiInputPlaceholder.SetIoElement(ioElement);
                         InitializeValues(inputItem, ioElement);
 
-                        CommentGenerator.GenerateCommentForIoElement(ioElement, commentSection, targetInstance, sourceInstance.ExecutionId);
+                        ProgramCommentApplier.ApplyComments(ioElement, commentSection, targetInstance, sourceInstance.ExecutionId);
                         continue;
                     }
 
@@ -138,7 +138,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.Binary
                     uiInputPlaceholder.SetIoElement(ioElement);
                     InitializeValues(inputItem, ioElement);
 
-                    CommentGenerator.GenerateCommentForIoElement(ioElement, commentSection, targetInstance, sourceInstance.ExecutionId);
+                    ProgramCommentApplier.ApplyComments(ioElement, commentSection, targetInstance, sourceInstance.ExecutionId);
                 }
                 else if (inputItem.Connection == ConnectionType.Constant)
                 {
@@ -173,7 +173,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.Binary
                     uiInputPlaceholder.SetIoElement(ioElement);
                     InitializeValues(inputItem, ioElement);
 
-                    CommentGenerator.GenerateCommentForIoElement(ioElement, commentSection, targetInstance, sourceInstance.ExecutionId);
+                    ProgramCommentApplier.ApplyComments(ioElement, commentSection, targetInstance, sourceInstance.ExecutionId);
                 }
                 else if (inputItem.Connection == ConnectionType.History)
                 {
@@ -248,7 +248,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.Binary
         {
             if (inputItem.Type == InputItem.InputType.InvertedBoolean)
             {
-                ((BooleanIoElement)ioElement).ValueInverter.SelectedItem = ((ValueInverter)((BooleanIoElement)ioElement).ValueInverter).InverterItems.First(x => x.ValueType == ValueInverter.ValueInverterType.Invert);
+                ((BooleanIoElement)ioElement).ValueInverter.SelectedItem = ((ValueInverter)((BooleanIoElement)ioElement).ValueInverter).InverterItems.First(x => x.ValueType == ValueInverter.ValueInverterType.Inverted);
             }
         }
 

@@ -105,7 +105,7 @@ public partial class SequenceContainerToSequenceStateElementConverter : MappingR
                     BooleanIoElement booleanTargetInput = (BooleanIoElement)blockElement.InputPlaceholders[inputIndex].IoElement;
                     // First throws if the inverter offers no INVERTED item. The cast throws if the
                     // input is not boolean.
-                    booleanTargetInput.ValueInverter.SelectedItem = booleanTargetInput.ValueInverter.InverterItems.First(x => x.ValueType == ValueInverter.ValueInverterType.INVERTED);
+                    booleanTargetInput.ValueInverter.SelectedItem = booleanTargetInput.ValueInverter.InverterItems.First(x => x.ValueType == ValueInverter.ValueInverterType.Inverted);
                 }
             }
 
@@ -136,7 +136,7 @@ public partial class SequenceContainerToSequenceStateElementConverter : MappingR
                     {
                         BaseDiagramOutputElement diagramOutput = diagramOutputSource.DeepCopy() as BaseDiagramOutputElement;
                         blockElement.AddDiagramOutput(diagramOutput);
-                        SetDiagramOutputComment(diagramOutput, commentSection, blockElement, blockContainer.ExecutionId);
+                        ProgramCommentApplier.ApplyComments(diagramOutput, commentSection, blockElement, blockContainer.ExecutionId);
                         continue;
                     }
 
@@ -180,7 +180,7 @@ public partial class SequenceContainerToSequenceStateElementConverter : MappingR
 
                         blockElement.AddDiagramOutput(diagramOutput);
                         diagramOutput.UpdateAddressViewer();
-                        SetDiagramOutputComment(diagramOutput, commentSection, blockElement, blockContainer.ExecutionId);
+                        ProgramCommentApplier.ApplyComments(diagramOutput, commentSection, blockElement, blockContainer.ExecutionId);
                     }
                     else if (dsParameter == null && outputItem.IdOrAddress > 0x20000000 && outputItem.IdOrAddress < 0x30000000)
                     {

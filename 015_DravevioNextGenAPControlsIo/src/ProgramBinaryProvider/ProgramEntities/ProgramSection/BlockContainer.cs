@@ -48,7 +48,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
             //Identify the right type of block from the output type
             foreach (IoPlaceholderState outputStates in block.PlaseholderStates)
             {
-                Type placeholderType = Type.GetType(outputStates.Type);
+                Type placeholderType = System.Type.GetType(outputStates.Type);
                 if (placeholderType == typeof(NumericOutputPlaceholder))
                 {
                     this.BlockType = BlockTypes.Numeric;
@@ -74,11 +74,11 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
             // order they are serialised in.
             foreach (IoPlaceholderState io in block.PlaseholderStates)
             {
-                Type placeholderType = Type.GetType(io.Type);
+                Type placeholderType = System.Type.GetType(io.Type);
                 // Placeholder types that can't be resolved are skipped, so they add neither inputs
                 // nor outputs.
                 if (placeholderType == null) continue;
-                Type ioGroupType = Type.GetType(io.IoGroupType);
+                Type ioGroupType = System.Type.GetType(io.IoGroupType);
 
                 uint executionId = this.TryGetExecutionIdFromIoPlaceholder(connections, io);
                 uint valueOrAddress = this.GetValueOrAddressFromState(io.IoElementState, dataSectionItemIds);
@@ -94,11 +94,11 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
                 {
                     if (io.IoElementState != null)
                     {
-                        if (io.IoElementState.ValueInverterType == IoInverter.InverterTypes.NotInverted)
+                        if (io.IoElementState.ValueInverterType == (int)Dravevio.NextGenAP.Controls.Abstract.Primitives.ValueInverter.ValueInverterType.Normal)
                         {
                             item.ProcessData(io.IoElementState, InputItem.InputType.Boolean, idOrValueOrAddr);
                         }
-                        else if (io.IoElementState.ValueInverterType == IoInverter.InverterTypes.Inverted)
+                        else if (io.IoElementState.ValueInverterType == (int)Dravevio.NextGenAP.Controls.Abstract.Primitives.ValueInverter.ValueInverterType.Inverted)
                         {
                             item.ProcessData(io.IoElementState, InputItem.InputType.InvertedBoolean, idOrValueOrAddr);
                         }
@@ -174,7 +174,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
 
             if (valueOrAddress == 0)
             {
-                Type typeOfState = Type.GetType(ioElementState.Type);
+                Type typeOfState = System.Type.GetType(ioElementState.Type);
 
                 if (typeOfState == typeof(ConstantBooleanIoElement) || typeOfState == typeof(ConstantNumericIoElement))
                 {

@@ -27,8 +27,8 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
 
         public void WriteToFile(BinaryWriter writer, BinGeneratorWriteMode writeMode)
         {
-            // Any other write mode writes nothing, leaving the section empty in the image.
-            if (writeMode == BinGeneratorWriteMode.SafetySignalProgramming)
+            // Diagram programs (Default) write their blocks; sequence programs also their states.
+            if (writeMode == BinGeneratorWriteMode.Default)
             {
                 // Write out actual signal function blocks
                 foreach (BlockContainer blockContainer in this.BlockContainers)

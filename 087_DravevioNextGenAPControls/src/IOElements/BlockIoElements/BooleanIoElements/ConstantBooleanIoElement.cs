@@ -12,6 +12,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
     /// </summary>
     public class ConstantBooleanIoElement : BooleanIoElement
     {
+        public ConstantBooleanIoElement()
+        {
+        }
+
+        public ConstantBooleanIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         #region === private variables ===
 
         /// <summary>

@@ -7,5 +7,13 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
     /// </summary>
     public class DigitalIoElement : BooleanIoElement
     {
+        public DigitalIoElement()
+        {
+        }
+
+        public DigitalIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
     }
 }

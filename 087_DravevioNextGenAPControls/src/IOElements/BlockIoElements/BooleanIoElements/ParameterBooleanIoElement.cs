@@ -21,6 +21,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.BooleanIoElemen
     /// </summary>
     public class ParameterBooleanIoElement : BooleanIoElement
     {
+        public ParameterBooleanIoElement()
+        {
+        }
+
+        public ParameterBooleanIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         #region === EventHandlers ===
 
         protected override void OnLoaded()

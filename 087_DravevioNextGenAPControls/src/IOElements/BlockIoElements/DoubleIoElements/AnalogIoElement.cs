@@ -10,5 +10,13 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
     /// </summary>
     public class AnalogIoElement : NumericIoElement
     {
+        public AnalogIoElement()
+        {
+        }
+
+        public AnalogIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
     }
 }

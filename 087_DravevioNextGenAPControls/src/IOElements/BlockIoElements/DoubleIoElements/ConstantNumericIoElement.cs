@@ -18,6 +18,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
     /// <seealso cref="Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElements.NumericIoElement" />
     public partial class ConstantNumericIoElement : NumericIoElement
     {
+        public ConstantNumericIoElement()
+        {
+        }
+
+        public ConstantNumericIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         /// <summary>When set, a click does not open the value editor (for elements shown read-only).</summary>
         public bool DisableValidation { get; set; }
 

@@ -10,6 +10,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
 {
     public class ParameterNumericIoElement : NumericIoElement
     {
+        public ParameterNumericIoElement()
+        {
+        }
+
+        public ParameterNumericIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         /// <summary>
         /// Wird aufgerufen, wenn das Element geladen wird.
         /// </summary>

@@ -5,6 +5,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
     /// </summary>
     public class DigitalDiagramOutput : BooleanDiagramOutput
     {
+        public DigitalDiagramOutput()
+        {
+        }
+
+        public DigitalDiagramOutput(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         protected override string GetDefaultDisplayName()
         {
             return Localization.Localization.GetString("DIGITAL");

@@ -12,6 +12,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
     /// </summary>
     public class ParameterBooleanDiagramOutput : BooleanDiagramOutput
     {
+        public ParameterBooleanDiagramOutput()
+        {
+        }
+
+        public ParameterBooleanDiagramOutput(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         protected override void OnLoaded()
         {
             base.OnLoaded();

@@ -10,6 +10,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.NumericDiagramOu
 {
     public class ParameterNumericDiagramOutput : NumericDiagramOutput
     {
+        public ParameterNumericDiagramOutput()
+        {
+        }
+
+        public ParameterNumericDiagramOutput(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         protected override void OnLoaded()
         {
             base.OnLoaded();
@@ -82,6 +90,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.NumericDiagramOu
 
     public class AnalogDiagramOutput : NumericDiagramOutput
     {
+        public AnalogDiagramOutput()
+        {
+        }
+
+        public AnalogDiagramOutput(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         protected override string GetDefaultDisplayName()
         {
             return (string)FindResource("Analog_Output");
