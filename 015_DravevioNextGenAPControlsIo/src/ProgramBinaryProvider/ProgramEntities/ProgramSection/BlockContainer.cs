@@ -339,7 +339,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
             // OutputVal is read as a 32-bit integer and converted to float by value, not by bit
             // pattern, so a value written by WriteToFile as a float only round-trips when it is a
             // whole number such as the 0 that ProcessData sets.
-            this.OutputVal = reader.ReadUInt32();
+            this.OutputVal = reader.ReadSingle();
 
             if (BitConverter.IsLittleEndian)
             {
