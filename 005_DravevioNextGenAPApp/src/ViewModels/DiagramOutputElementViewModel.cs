@@ -2,7 +2,6 @@ namespace Dravevio.NextGenAP.App.ViewModels
 {
     using Dravevio.NextGenAP.Controls.Abstract;
     using Dravevio.NextGenAP.Controls.BlockElements;
-    using Dravevio.NextGenAP.Controls.Util;
     using Dravevio.NextGenAP.Core.Models;
     using Dravevio.NextGenAP.Controls;
     using Dravevio.NextGenAP.Controls.Hosts;

@@ -29,7 +29,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
-using Core.Utils;
 using Microsoft.Win32;
 
 namespace Dravevio.NextGenAP.App.Views

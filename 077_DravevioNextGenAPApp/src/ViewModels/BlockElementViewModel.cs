@@ -1,7 +1,6 @@
 using System.Windows;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Hosts;
-using Dravevio.NextGenAP.Controls.IOElements.BlockInputs;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 
 namespace Dravevio.NextGenAP.App.ViewModels

@@ -1,5 +1,4 @@
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.IOElements.BlockInputs;
 
 namespace Dravevio.NextGenAP.App.ViewModels
 {

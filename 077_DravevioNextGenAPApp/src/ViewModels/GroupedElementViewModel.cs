@@ -2,7 +2,6 @@ using Dravevio.NextGenAP.App.Converters;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Hosts;
-using Dravevio.NextGenAP.Controls.IOElements.BlockInputs;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core.BaseClasses;

@@ -4,19 +4,15 @@ using System.Windows;
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Models;
 using Dravevio.NextGenAP.Controls.SequenceElements;
-using Dravevio.NextGenAP.Controls.Settings;
 using Dravevio.NextGenAP.Core.Messages;
 using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
 using Dravevio.NextGenAP.Core.Messages.ProgramFile;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
 using Dravevio.NextGenAP.Core;
-using Dravevio.NextGenAP.Core.Models.Statuses;
 using Core.Lib.Interface;
 using Dravevio.Tools.Common.Localization;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
-using Dravevio.NextGenAP.Core.Statuses;
-using Dravevio.NextGenAP.Core.Utility;
 
 namespace Dravevio.NextGenAP.App.ViewModels
 {

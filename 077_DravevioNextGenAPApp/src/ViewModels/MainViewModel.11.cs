@@ -10,7 +10,6 @@ using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
 using Dravevio.NextGenAP.Core.Messages.BlockConnections;
 using Dravevio.NextGenAP.Core.Messages.ProgramFile;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Units;
 using Dravevio.Tools.Common.Localization;
 using Core.Lib.Interface;
 using System;

@@ -3,11 +3,8 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Dravevio.NextGenAP.App.Models;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
-using Dravevio.NextGenAP.Controls.ExtraClasses;
-using Dravevio.NextGenAP.Controls.Helpers;
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.IOElements;
 using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
@@ -16,22 +13,16 @@ using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElements;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.NumericDiagramOutputs;
-using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.StringDiagramOutputs;
 using Dravevio.NextGenAP.Controls.Messages;
 using Dravevio.NextGenAP.Controls.Messages.AppMessages;
 using Dravevio.NextGenAP.Controls.SequenceElements;
-using Dravevio.NextGenAP.Controls.Utilities;
-using Dravevio.NextGenAP.Controls.Views;
 using Dravevio.NextGenAP.Core;
 using Dravevio.NextGenAP.Core.Controls;
 using Dravevio.NextGenAP.Core.Messages;
 using Dravevio.NextGenAP.Core.Messages.BlockConnections;
 using Dravevio.NextGenAP.Core.Messages.Parameters;
-using Dravevio.NextGenAP.Core.Messages.Sequence;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
-using Core.Lib.Connections;
-using Core.Lib.Controls.Databinding;
 using Core.Lib.Interface;
 using Ionic.Zip;
 using Microsoft.Practices.Prism.Commands;
@@ -191,16 +182,6 @@ namespace Dravevio.NextGenAP.App.ViewModels
 //----------------------------------------------------------------------------------------------------------------------
 
         private void OnSaveToZipCommand_CanExecuteChanged(object sender, NotifyCollectionChangedEventArgs e) => SaveToZipCommand.RaiseCanExecuteChanged();
-
-//----------------------------------------------------------------------------------------------------------------------
-
-        private void OnSequenceHostContextChanged(SequenceHostContextChangedMessage c)
-        {
-            // Undo and redo can change when the sequence host context changes, so the UI has to
-            // ask both commands again.
-            UndoCommand.RaiseCanExecuteChanged();
-            RedoCommand.RaiseCanExecuteChanged();
-        }
 
 //----------------------------------------------------------------------------------------------------------------------
 

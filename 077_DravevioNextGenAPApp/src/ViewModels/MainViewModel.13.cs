@@ -14,36 +14,15 @@ using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.Progr
 using Dravevio.NextGenAP.Controls.Messages.AppMessages;
 using Dravevio.NextGenAP.Core.Factories;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.Utilities;
-using Dravevio.NextGenAP.DriveControl.Models.AvailableDrives;
-using Dravevio.NextGenAP.Prov.Controls.Controls.ProvJogging.Views;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvDiagnostics;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvMonitor;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvNonRetain;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvSetup;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvSoftMove.General;
-using Dravevio.NextGenAP.Prov.CoreLib;
-using Dravevio.NextGenAP.Prov.CoreLib.Messages;
-using Dravevio.NextGenAP.Prov.CoreLib.Models;
-using Dravevio.NextGenAP.Tools.Common.Utilities;
 using Core.Lib.BaseClass;
 using DriveSettings = Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection.DriveSettings;
 
 using Logger = Core.Lib.BaseClass.Logger;
-using Dravevio.NextGenAP.Prov.Controls.Controls.ProvJogging.Models;
 using Dravevio.Tools.Common.Messaging;
 using Core.Lib.Interface;
 using Ionic.Zip;
 using Microsoft.Practices.Prism.Commands;
-using Dravevio.NextGenAP.Prov.Launcher.Views;
 using Dravevio.NextGenAP.Core;
-using Dravevio.NextGenAP.Core.Models.ProgUtils;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvModuleIo;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvInterlock.General;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvState;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Views.ProvTransition;
-using Dravevio.NextGenAP.Prov.ControlsAndDialogs.Controls.Views.ProvCoordinate.General;
 
 namespace Dravevio.NextGenAP.App.ViewModels
 {

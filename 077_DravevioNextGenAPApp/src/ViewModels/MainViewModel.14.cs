@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Dravevio.NextGenAP.App.Models;
 using Dravevio.NextGenAP.App.ViewModels.Printing;
 using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.Controls.Abstract;

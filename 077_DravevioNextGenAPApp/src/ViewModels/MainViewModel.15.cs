@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Dravevio.NextGenAP.App.Models;
 using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
@@ -23,7 +22,6 @@ using Dravevio.NextGenAP.Core.Messages.Parameters;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Utils;
 using Ionic.Zip;
 
 namespace Dravevio.NextGenAP.App.ViewModels

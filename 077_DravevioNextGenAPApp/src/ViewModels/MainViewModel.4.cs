@@ -8,7 +8,6 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using System.Windows.Input;
 
     using Dravevio.NextGenAP.App.Messages;
-    using Dravevio.NextGenAP.App.Models;
     using Dravevio.NextGenAP.Controls.Io.ElementFactories;
     using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
     using Dravevio.NextGenAP.Controls.Messages.AppMessages;
@@ -16,7 +15,6 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using Dravevio.NextGenAP.Core.Interfaces;
     using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
     using Dravevio.NextGenAP.Core.Models;
-    using Dravevio.NextGenAP.Core.Resources;
     using Dravevio.Tools.Common.Messaging;
 
     using global::Core.Lib.Interface;

@@ -27,8 +27,6 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using global::Core.Lib.Interface;
     using Microsoft.Practices.Prism.Commands;
     using Tools.Common.Messaging;
-    using NextGenResources.Strings;
-    using NextGenResources.Enums;
 
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
     {

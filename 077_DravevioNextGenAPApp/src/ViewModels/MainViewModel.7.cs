@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using System.Windows.Media;
-using Dravevio.Tools.Common.Extensions;
 using Dravevio.Tools.Common.Messaging;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Hosts;
@@ -13,12 +12,8 @@ using Dravevio.NextGenAP.Controls.Messages.AppMessages;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Extensions;
-using Core.Lib.Enums;
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Commands;
-using Core.Models;
-using Core.Services;
 
 namespace Dravevio.NextGenAP.App.ViewModels
 {

@@ -1,5 +1,4 @@
 using Dravevio.NextGenAP.App.Messages;
-using Dravevio.NextGenAP.App.Properties;
 using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
 using Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile;
 using Dravevio.NextGenAP.Core.Messages.DriveConnection;

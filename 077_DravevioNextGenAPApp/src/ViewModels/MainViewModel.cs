@@ -7,13 +7,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using System.Windows;
     using System.Windows.Documents;
     using System.Windows.Media;
-    using Dravevio.NextGenAP.App.Models;
-    using Dravevio.NextGenAP.App.Properties;
     using Dravevio.NextGenAP.App.ViewModels.Printing;
     using Dravevio.NextGenAP.App.Views.Printing;
     using Dravevio.NextGenAP.Controls;
     using Dravevio.NextGenAP.Controls.Abstract;
-    using Dravevio.NextGenAP.Controls.Command;
     using Dravevio.NextGenAP.Controls.Hosts;
     using Dravevio.NextGenAP.Controls.SequenceElements;
     using Dravevio.NextGenAP.Core.Converters;
@@ -24,13 +21,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Mvvm;
     using Unity;
-    using Models.Events;
     using Dravevio.NextGenAP.App.Messages;
 
  using Microsoft.Practices.Prism.Logging;
     using global::Core.Lib.UserControls.MessageWindowServices;
     using global::Core.Lib.Interface;
-    using global::Core.Lib.UserControl;
     using global::Core.Lib.BaseClass;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Dravevio.NextGenAP.App.Views.Printing
 {
-    using Dravevio.NextGenAP.App.Properties;
     using Dravevio.NextGenAP.Core;
     using Dravevio.NextGenAP.Core.Models;
     using System.Windows;
