@@ -14,6 +14,13 @@ namespace Dravevio.NextGenAP.Core.Factories
         private readonly Type _viewModelType;
         private readonly string _contractName;
 
+        /// <summary>Exports the window as a dialog for the view model type, under an optional name.</summary>
+        public ViewDialogExportAttribute(Type viewModelType, string contractName = null) : base(typeof(Interfaces.IDialogWindow))
+        {
+            _viewModelType = viewModelType;
+            _contractName = contractName;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Type GetViewModelType()
         {

@@ -15,6 +15,8 @@ using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Commands;
 
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
+
 namespace Dravevio.NextGenAP.App.ViewModels
 {
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters

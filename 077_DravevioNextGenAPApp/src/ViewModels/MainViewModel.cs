@@ -1,3 +1,5 @@
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
+
 namespace Dravevio.NextGenAP.App.ViewModels
 {
     using System.Collections.ObjectModel;
