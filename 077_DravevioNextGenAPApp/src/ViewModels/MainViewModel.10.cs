@@ -43,7 +43,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // enter-edit-mode error rather than indexing Result[0].
             if (null == c.Result || c.Result.Length == 0)
             {
-                MessageBox.Show(LD.String(StringsUi.EnterEditMode), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EnterEditMode"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
@@ -63,23 +63,23 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     break;
 
                 case CommandResponse.InvalidStateForRequest:
-                    MessageBox.Show(LD.String(StringsUi.EditModeInvalidState), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EditModeInvalidState"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
                 case CommandResponse.LansaraInvalid:
-                    MessageBox.Show(LD.String(StringsUi.AssumeNonVolatileMemoryError), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["AssumeNonVolatileMemoryError"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
 
                 case CommandResponse.EditModeInvalidStart:
-                    MessageBox.Show(LD.String(StringsUi.NoDataNvm), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["NoDataNvm"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
                 case CommandResponse.NoDataToWrite:
-                    MessageBox.Show(LD.String(StringsUi.NoDataToWrite), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["NoDataToWrite"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
                 default:
-                    MessageBox.Show(LD.String(StringsUi.EditModeFailed), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EditModeFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
             }
         }
@@ -103,7 +103,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // program anyway. Without validation results the save goes ahead unasked.
             if (null != SequenceValidation.Current && SequenceValidation.Current.HasErrors)
             {
-                var result = MessageBox.Show(LD.String(StringsUi.QuestionSaveToFlash), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.YesNo, MessageBoxImage.Question);
+                var result = MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["QuestionSaveToFlash"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (result != MessageBoxResult.Yes)
                 {
                     return;
@@ -119,7 +119,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // both numbers are shown to the user. A size equal to the limit is accepted.
             if (generator.Size > DRSgQHjhPa)
             {
-                MessageBox.Show(string.Format(LD.String(StringsUi.ProgramTooLarge), DRSgQHjhPa, generator.Size), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramTooLarge"], DRSgQHjhPa, generator.Size), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -145,7 +145,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     break;
 
                 default:
-                    MessageBox.Show(LD.String(StringsUi.SaveToFlashError), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["SaveToFlashError"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
             }
         }
@@ -166,7 +166,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // unchanged.
             if (null == c.Result || c.Result.Length == 0)
             {
-                MessageBox.Show(LD.String(StringsUi.ExitEditMode), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ExitEditMode"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -179,11 +179,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     break;
 
                 case CommandResponse.LansaraInvalid:
-                    MessageBox.Show(LD.String(StringsUi.StateMachinesNonVolatileMemoryError), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["StateMachinesNonVolatileMemoryError"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
 
                 default:
-                    MessageBox.Show(LD.String(StringsUi.EndEditModeFailed), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EndEditModeFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
             }
         }
@@ -202,7 +202,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (null == c.Result || c.Result.Length == 0)
             {
-                MessageBox.Show(LD.String(StringsUi.EnterRunningMode), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EnterRunningMode"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
@@ -217,19 +217,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     break;
 
                 case CommandResponse.InvalidStateForRequest:
-                    MessageBox.Show(LD.String(StringsUi.RunningModeInvalidState), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["RunningModeInvalidState"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
                 case CommandResponse.NonVolatileWriteFailed:
-                    MessageBox.Show(LD.String(StringsUi.NonVolatileWriteFailed), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["NonVolatileWriteFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
 
                 case CommandResponse.UserNonVolatileWriteFailed:
-                    MessageBox.Show(LD.String(StringsUi.UserNonVolatileWriteFailed), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Error);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["UserNonVolatileWriteFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                     break;
 
                 default:
-                    MessageBox.Show(LD.String(StringsUi.RunningModeFailed), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["RunningModeFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
             }
         }
@@ -251,7 +251,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EraseProgram()
         {
-            if (MessageBox.Show(LD.String(StringsUi.MessageEraseProgram), LD.String(StringsUi.ErrorOccurredHeader), MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
+            if (MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MessageEraseProgram"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
             {
                 return;
             }

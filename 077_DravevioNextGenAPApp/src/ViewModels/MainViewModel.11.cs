@@ -34,7 +34,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     switch (value.Result[0])
                     {
                         case (UInt16)EraseReadVariableErrorCode.SUCCESS:
-                            Messager.Publish(new ProgramFileReadingRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, this.DriveSettings.DriveId, this.DriveSettings.ApFileId));
+                            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, this.DriveSettings.DriveId, this.DriveSettings.ApFileId));
                             break;
                         default:
                             MessageBox.Show(LocalizationProvider.GetText("ReadVariableError", this, "Fehler beim Lesen der Variable"),
@@ -155,8 +155,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     // Input and output values are requested as two separate messages for each
                     // block. The sleep after them limits traffic to about two requests per block
                     // every 120 ms.
-                    Messager.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)PinTypes.Input, new UInt32[] { blockId }));
-                    Messager.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)PinTypes.Output, new UInt32[] { blockId }));
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)PinTypes.Input, new UInt32[] { blockId }));
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)PinTypes.Output, new UInt32[] { blockId }));
                     System.Threading.Thread.Sleep(120);
                 }
 
@@ -168,7 +168,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 if (SequenceProgrammingSupported)
                 {
-                    Messager.Publish(new ActiveSequenceStateRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress));
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ActiveSequenceStateRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress));
                 }
             }
 

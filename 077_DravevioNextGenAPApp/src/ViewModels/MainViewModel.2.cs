@@ -87,15 +87,15 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // Each subscription here must have a matching call in UnsubscribeMessages, or the messenger
       // keeps this object alive.
-      Messager.Subscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
-      Messager.Subscribe<FetchDraggedElementMessage>(FetchDraggedElement);
-      Messager.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
-      Messager.Subscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
-      Messager.Subscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
-      Messager.Subscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
-      Messager.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
-      Messager.Subscribe<ValueUpdatesMessage>(PostUpdatesReceived);
-      Messager.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDraggedElementMessage>(FetchDraggedElement);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ValueUpdatesMessage>(PostUpdatesReceived);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
 
       InitializeSettings();
 
@@ -134,16 +134,16 @@ namespace Dravevio.NextGenAP.App.ViewModels {
     public void UnsubscribeMessages() {
       // This list also removes SequenceHostContextChanged, which the constructor does not
       // subscribe.
-      Messager.Unsubscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
-      Messager.Unsubscribe<FetchDraggedElementMessage>(FetchDraggedElement);
-      Messager.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
-      Messager.Unsubscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
-      Messager.Unsubscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
-      Messager.Unsubscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
-      Messager.Unsubscribe<ValueUpdatesMessage>(PostUpdatesReceived);
-      Messager.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
-      Messager.Unsubscribe<SequenceHostContextChangedMessage>(SequenceHostContextChanged);
-      Messager.Unsubscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDraggedElementMessage>(FetchDraggedElement);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ValueUpdatesMessage>(PostUpdatesReceived);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceHostContextChangedMessage>(SequenceHostContextChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
     }
 
     private void DiagramLoadFinished(DiagramLoadFinishedMessage c) {

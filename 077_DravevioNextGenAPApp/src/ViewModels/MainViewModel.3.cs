@@ -59,7 +59,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (parser.Checksum != checksum)
             {
                 UpdateViewState();
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramChecksumInvalid"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramChecksumInvalid"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -68,7 +68,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramHeader.Version) > GetMajorVersion(DriveSettings.ProgramVersion))
             {
                 UpdateViewState();
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramVersionNotSupported"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramVersionNotSupported"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -215,7 +215,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
             catch (Exception)
             {
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramGenerationFailed"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramGenerationFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -236,7 +236,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
             catch (Exception)
             {
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramSaveFailed"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramSaveFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
     }

@@ -121,23 +121,23 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 this.PobgCoaf3V.ShowDialog(
                     DialogType.Error,
                     new DialogConfiguration(
-                        Texts.InvalidProgramFileTitle,
-                        Texts.InvalidProgramFile,
+                        Dravevio.Tools.Common.Localization.LocalizationManager.Instance["InvalidProgramFileTitle"],
+                        Dravevio.Tools.Common.Localization.LocalizationManager.Instance["InvalidProgramFile"],
                         new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK,
-                        new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, Texts.Ok } }));
+                        new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Ok"] } }));
                 Mouse.OverrideCursor = null;
                 return;
             }
 
             if (!programAndBlockFile.IsCompatible)
             {
-                var warningMessage = Texts.MigrateToShelf;
+                var warningMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MigrateToShelf"];
                 Log.Warn(warningMessage);
                 this.PobgCoaf3V.ShowDialog(
                     DialogType.QuestionWarning,
                     new DialogConfiguration(
-                        Texts.MigrateToShelf,
-                        Texts.IncompatibleVersion,
+                        Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MigrateToShelf"],
+                        Dravevio.Tools.Common.Localization.LocalizationManager.Instance["IncompatibleVersion"],
                         new Guid("B59ACE9C-96BC-4061-8046-31E69EB7D25C"), MessageBoxButton.YesNo,
                         null));
 
@@ -156,7 +156,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (this.DriveSettings.FirmwareVersion.Major != programAndBlockFile.FirmwareVersion.Major)
             {
                 this.ResetProgress();
-                MessageBox.Show(Texts.DriveVersionMismatch, Texts.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["DriveVersionMismatch"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 Mouse.OverrideCursor = null;
                 return;
             }
@@ -219,14 +219,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // event never throws.
             try
             {
-                this.UpdateStatus(Texts.ProgressImportLibraries);
+                this.UpdateStatus(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgressImportLibraries"]);
                 this.IsBusy = true;
                 this.StartProgress();
                 Mouse.OverrideCursor = Cursors.Wait;
             }
             catch (Exception ex)
             {
-                var errorMessage = Texts.CouldNotStartImport;
+                var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["CouldNotStartImport"];
                 global::Core.Lib.Utils.ExceptionHandling.Handle(Log, ex.GetBaseException(), errorMessage);
             }
         }
@@ -247,9 +247,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
             catch (Exception ex)
             {
                 this.ResetProgress();
-                var errorMessage = Texts.CouldNotReadBlockFile;
+                var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["CouldNotReadBlockFile"];
                 global::Core.Lib.Utils.ExceptionHandling.Handle(Log, ex.GetBaseException(), errorMessage);
-                MessageBox.Show(errorMessage, Texts.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 // A null result is returned after the error is shown, so callers must handle a
                 // missing import.
                 return null;

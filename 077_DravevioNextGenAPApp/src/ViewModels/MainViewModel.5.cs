@@ -121,9 +121,9 @@ try
                     // Progress is hidden before each error dialog so the dialog is not left under
                     // a running progress display.
                     HideProgress();
-                    string headerMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyBinary");
+                    string headerMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyBinary"];
                     Logger.Instance.Error(exception.ToString(), headerMessage);
-                    MessageBox.Show(headerMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(headerMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     return null;
                 }
                 // A binary that parsed but carries an engine version outside the supported list is
@@ -134,7 +134,7 @@ try
                     byte major = programBinaryParser.Header.EngineVersion.Major;
                     byte minor = programBinaryParser.Header.EngineVersion.Minor;
                     object[] versionArguments = new object[] { major, minor };
-                    MessageBox.Show(string.Format(LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyVersion"), versionArguments), LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyVersion"], versionArguments), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     return null;
                 }
                 if (!DriveSettings.IsSimulation)
@@ -158,9 +158,9 @@ try
 catch (Exception exception2)
 {
     HideProgress();
-    string errorMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyHeader2");
+    string errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyHeader2"];
     Logger.Instance.Error(exception2.ToString(), errorMessage);
-    MessageBox.Show(errorMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+    MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
     return null;
 }
                     // Only blocks, system inputs, system outputs and states are copied; the state
@@ -184,7 +184,7 @@ catch (Exception exception2)
 }
 catch (Exception exception3)
 {
-    string headerMessage4 = LocalizationManager.Instance.GetString(this, "ProgramFileImport_ReadError");
+    string headerMessage4 = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_ReadError"];
     Logger.Instance.Error(exception3.ToString(), headerMessage4);
     return null;
 }
@@ -221,9 +221,9 @@ catch (Exception exception3)
             catch (Exception exception)
             {
                 HideProgress();
-                var errorMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyHeader2");
+                var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyHeader2"];
                 Logger.Instance.Error(exception.ToString(), errorMessage);
-                MessageBox.Show(errorMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return null;
             }
 

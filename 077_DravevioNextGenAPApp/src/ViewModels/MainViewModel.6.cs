@@ -109,7 +109,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Messager.Publish(new BlockOutputDroppedToDiagramOutputShelfMessage((FrameworkElement)point.DroppedElement, diagramOutputElement, point.MousePosition));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockOutputDroppedToDiagramOutputShelfMessage((FrameworkElement)point.DroppedElement, diagramOutputElement, point.MousePosition));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -129,7 +129,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Messager.Publish(new DraggedElementFetchedMessage(message.ItemsControl, message.MouseEventArgs, (BaseElement)hoveredGroup.GetElementModel));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DraggedElementFetchedMessage(message.ItemsControl, message.MouseEventArgs, (BaseElement)hoveredGroup.GetElementModel));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -199,7 +199,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Messager.Publish(new DeleteSequenceStateResultMessage((SequenceStateElement)message.DeleteElement, true));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DeleteSequenceStateResultMessage((SequenceStateElement)message.DeleteElement, true));
         }
 
         public PrintSettingsViewModel PrintSettings

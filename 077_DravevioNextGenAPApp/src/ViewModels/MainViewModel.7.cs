@@ -96,7 +96,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         SequenceHost.ActiveSequenceState = value;
                 }
 
-                Messager.Publish(new DiagramOutputListChangedMessage());
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DiagramOutputListChangedMessage());
 
                 if (HSdghmRn20 == null)
                     return;
@@ -143,7 +143,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             UndoRedoManager.Instance.UndoStackChanged += OnUndoStackChanged;
             UndoRedoManager.Instance.RedoStackChanged += OnRedoStackChanged;
             UndoRedoManager.Instance.StateChanged += OnUndoRedoStateChanged;
-            Messager.Subscribe<SequenceHostContextChangedMessage>(SequenceHostContextChangedMessageHandler);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceHostContextChangedMessage>(SequenceHostContextChangedMessageHandler);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -167,8 +167,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // After reselection, other views are told about the new state list and the diagram
             // outputs, and then connections are rebuilt.
             var temp = SequenceHost.GetSequenceStates().ToList();
-            Messager.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
-            Messager.Publish(new DiagramOutputListChangedMessage());
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DiagramOutputListChangedMessage());
             SequenceHost.RefreshConnections(SequenceHost.Connections, null, false);
         }
 
@@ -196,8 +196,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 SequenceProgramExpanderIsExpanded = true;
 
             var temp = SequenceHost.GetSequenceStates().ToList();
-            Messager.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
-            Messager.Publish(new DiagramOutputListChangedMessage());
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DiagramOutputListChangedMessage());
             SequenceHost.RefreshConnections(SequenceHost.Connections, null, false);
         }
 

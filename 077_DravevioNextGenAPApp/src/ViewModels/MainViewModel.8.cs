@@ -34,26 +34,26 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void RegisterEventListeners()
         {
-            Messager.Subscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
-            Messager.Subscribe<ProgramFileReadMessage>(OnProgramFileRead);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileReadMessage>(OnProgramFileRead);
 
-            Messager.Subscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
-            Messager.Subscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
-            Messager.Subscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
-            Messager.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
-            Messager.Subscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
 
-            Messager.Subscribe<DriveConnectedMessage>(OnDriveConnected);
-            Messager.Subscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
-            Messager.Subscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
-            Messager.Subscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
-            Messager.Subscribe<EndEditModeResultMessage>(OnEndEditModeResult);
-            Messager.Subscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
-            Messager.Subscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
-            Messager.Subscribe<EraseProgramResultMessage>(OnEraseProgramResult);
-            Messager.Subscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
-            Messager.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
-            Messager.Subscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveConnectedMessage>(OnDriveConnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EndEditModeResultMessage>(OnEndEditModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EraseProgramResultMessage>(OnEraseProgramResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
         }
 
         private void OnDriveWritingLocked(DriveWritingLockMessage c)
@@ -86,7 +86,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 {
                     // Uses the channel and node stored in DriveSettings, not the ones carried by
                     // the message.
-                    Messager.Publish(
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(
                         new EngineStatusMessage(
                             this.DriveSettings.Channel, this.DriveSettings.DriveNode));
                 }
@@ -97,7 +97,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // result for the message's channel and node. Listeners of
                 // EngineStatusResultMessage, including OnEngineStatusReceived here, then react as
                 // if the drive had reported it.
-                Messager.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort>() { 16, 0 }));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort>() { 16, 0 }));
             }
         }
 
@@ -166,7 +166,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 // A real drive instead gets a block definition file read request, identified by
                 // DriveId and ApBlockFileId.
-                Messager.Publish(new BlockDefinitionFileReadingRequestMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, this.DriveSettings.DriveId, this.DriveSettings.ApBlockFileId));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockDefinitionFileReadingRequestMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, this.DriveSettings.DriveId, this.DriveSettings.ApBlockFileId));
             }
 
 			// Raised last, once the settings and the mode are final.
@@ -181,24 +181,24 @@ namespace Dravevio.NextGenAP.App.ViewModels
 		/// </summary>
 		internal void CleanUpMessager()
 		{
-            Messager.Unsubscribe<EndEditModeResultMessage>(OnEndEditModeResult);
-            Messager.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
-            Messager.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResult);
-            Messager.Unsubscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
-            Messager.Unsubscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
-            Messager.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
-            Messager.Unsubscribe<ProgramFileReadMessage>(OnProgramFileRead);
-            Messager.Unsubscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
-            Messager.Unsubscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
-            Messager.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
-            Messager.Unsubscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
-            Messager.Unsubscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
-            Messager.Unsubscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
-            Messager.Unsubscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
-            Messager.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
-            Messager.Unsubscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
-            Messager.Unsubscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
-            Messager.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EndEditModeResultMessage>(OnEndEditModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileReadMessage>(OnProgramFileRead);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
         }
 
 		#region Sequence Editing

@@ -49,7 +49,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 	            {
 		            // The save targets the stored drive settings, which match the message's device
 		            // unless no drive was selected (both -1).
-		            Messager.Publish(new SaveToFileMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+		            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SaveToFileMessage(DriveSettings.Channel, DriveSettings.DriveNode));
 				}
             }
         }
@@ -79,7 +79,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 				MessageBox.Show(Resources.UnlockAPFileUnsupportedDrive, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
 
-		        Messager.Publish(new UnsupportedDriveMessage(c.Channel, c.DriveNode));
+		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new UnsupportedDriveMessage(c.Channel, c.DriveNode));
 		        return;
 	        }
 
@@ -88,13 +88,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
 	        // and nothing is read.
 	        if (c.Result[0] == 0)
 	        {
-		        Messager.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
+		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
 	        }
 	        else if (c.Result[0] == 2)
 	        {
 				MessageBox.Show(Resources.UnlockAPFileNoUnlockbleFile, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
 
-		        Messager.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
+		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
 	        }
 	        else
 	        {
@@ -137,7 +137,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // Publishes a fake status reply of {16, 0}. Its low byte of 16 drives this view
                 // into Parking mode through the status handler, and no engine status request is
                 // sent.
-                Messager.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort> { 16, 0 }));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort> { 16, 0 }));
                 return;
             }
 
@@ -167,7 +167,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // Reached after a generic error, an empty buffer, or a successful parse. It asks the
             // drive for its current status so the work mode is refreshed.
-            Messager.Publish(new EngineStatusMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new EngineStatusMessage(DriveSettings.Channel, DriveSettings.DriveNode));
         }
 
         private void OnEngineStatusResultMessage(EngineStatusResultMessage c)
@@ -248,7 +248,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (MessageBox.Show(message, Resources.ApplicationName, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
-                Messager.Publish(new RequestEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new RequestEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
             }
         }
     }

@@ -36,7 +36,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             if (qTCgtC5hxi)
             {
-                DownloadButtonToolTip = (string)Translate(GetLocalizer(), this, GetResourceString(3530));
+                DownloadButtonToolTip = (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3530);
                 return;
             }
 
@@ -104,7 +104,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         // Progress is reset before each early return so the progress display does
                         // not stay active after a rejection.
                         ResetProgress();
-                        ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3610)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        ShowMessageBox(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3610), p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                         return;
                     }
 
@@ -114,7 +114,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     if (isDiagramOnly)
                     {
                         ResetProgress();
-                        ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3668)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        ShowMessageBox(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3668), p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                         return;
                     }
                 }
@@ -123,7 +123,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 LogError(GetLogger(), GetExceptionMessage(exception));
 
-                PobgCoaf3V.ShowDialog(DialogType.Error, new DialogConfiguration((string)ReplaceText(Translate(GetLocalizer(), this, GetResourceString(3730)), GetResourceString(3768), filename), (string)Translate(GetLocalizer(), this, GetResourceString(3774)), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
+                PobgCoaf3V.ShowDialog(DialogType.Error, new DialogConfiguration((string)ReplaceText(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3730), GetResourceString(3768), filename), (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3774), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
                 return;
             }
 
@@ -161,9 +161,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
             catch (Exception ex)
             {
                 ResetProgress();
-                var message = (string)Translate(GetLocalizer(), this, GetResourceString(3872));
+                var message = (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3872);
                 LogError(GetLogger(), GetExceptionDetails(ex), message);
-                ShowMessageBox(message, Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                ShowMessageBox(message, p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -199,7 +199,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             catch (Exception)
             {
                 ResetProgress();
-                ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3872)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                ShowMessageBox(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3872), p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
