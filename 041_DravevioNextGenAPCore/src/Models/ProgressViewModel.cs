@@ -9,15 +9,8 @@ namespace Dravevio.NextGenAP.Core.Models
         {
         }
 
-        private bool _isBusy;
         private string _busyMessage;
         private double _progress;
-
-        public bool IsBusy
-        {
-            get => _isBusy;
-            set { _isBusy = value; RaisePropertyChanged(nameof(IsBusy)); }
-        }
 
         public string BusyMessage
         {
@@ -29,6 +22,26 @@ namespace Dravevio.NextGenAP.Core.Models
         {
             get => _progress;
             set { _progress = value; RaisePropertyChanged(nameof(Progress)); }
+        }
+
+        /// <summary>Shows the progress dialog exported for this view model type, not modal.</summary>
+        public void ShowProgressReportDialog()
+        {
+            Dravevio.NextGenAP.Core.Factories.ViewDialogFactory.GetDialog<ProgressViewModel>()?.Show(this);
+        }
+
+        /// <summary>Ends the busy state and clears message and progress.</summary>
+        protected void ResetProgress()
+        {
+            IsBusy = false;
+            BusyMessage = null;
+            Progress = 0;
+        }
+
+        /// <summary>Ends the busy state.</summary>
+        protected void HideProgress()
+        {
+            IsBusy = false;
         }
     }
 }

@@ -87,14 +87,14 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // Each subscription here must have a matching call in UnsubscribeMessages, or the messenger
       // keeps this object alive.
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SelectedElementDocumentChangedMessage>(OnSelectedElementDocumentChanged);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDraggedElementMessage>(FetchDraggedElement);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchDiagramOutputFromShelf);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ValueUpdatesMessage>(PostUpdatesReceived);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<IsMaximizedChangedMessage>(OnIsMaximizedChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequest);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ValueUpdatesMessage>(OnProcessValuesResultReceived);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
 
       InitializeSettings();
@@ -136,14 +136,14 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       // subscribe.
       Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDraggedElementMessage>(FetchDraggedElement);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequest);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SelectedElementDocumentChangedMessage>(OnSelectedElementDocumentChanged);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ValueUpdatesMessage>(PostUpdatesReceived);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceHostContextChangedMessage>(SequenceHostContextChanged);
-      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ValueUpdatesMessage>(OnProcessValuesResultReceived);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchDiagramOutputFromShelf);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceHostContextChangedMessage>(OnSequenceHostContextChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<IsMaximizedChangedMessage>(OnIsMaximizedChanged);
     }
 
     private void DiagramLoadFinished(DiagramLoadFinishedMessage c) {

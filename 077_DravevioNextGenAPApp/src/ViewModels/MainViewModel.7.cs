@@ -143,7 +143,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             UndoRedoManager.Instance.UndoStackChanged += OnUndoStackChanged;
             UndoRedoManager.Instance.RedoStackChanged += OnRedoStackChanged;
             UndoRedoManager.Instance.StateChanged += OnUndoRedoStateChanged;
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceHostContextChangedMessage>(SequenceHostContextChangedMessageHandler);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceHostContextChangedMessage>(OnSequenceHostContextChanged);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

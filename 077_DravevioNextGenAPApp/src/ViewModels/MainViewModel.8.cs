@@ -34,25 +34,25 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void RegisterEventListeners()
         {
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileReadMessage>(OnProgramFileRead);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EngineStatusResultMessage>(OnEngineStatusResultMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileReadMessage>(OnProgramFileReadMessage);
 
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveParameterSelectedMessage>(SelectParameter);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestRunningModeResultMessage>(RequestRunningModeResultMessageReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ParameterSelectionRequestMessage>(SelectParameterInit);
 
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveConnectedMessage>(OnDriveConnected);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnsupportedDriveMessage>(OnUnsupportedDriveMessage);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EndEditModeResultMessage>(OnEndEditModeResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EraseProgramResultMessage>(OnEraseProgramResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockDefinitionFileReadMessage>(btbReadCommand);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EndEditModeResultMessage>(EndEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestEditModeResultMessage>(RequestEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ActiveSequenceStateResultMessage>(OnActiveStateReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EraseProgramResultMessage>(OnEraseProgramResultReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileWrittenMessage>(ProgramFileWrittenMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResultMessage);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
         }
 
@@ -181,24 +181,24 @@ namespace Dravevio.NextGenAP.App.ViewModels
 		/// </summary>
 		internal void CleanUpMessager()
 		{
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EndEditModeResultMessage>(OnEndEditModeResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EndEditModeResultMessage>(EndEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveStateReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResultReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileReadMessage>(OnProgramFileRead);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResultMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileReadMessage>(OnProgramFileReadMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockDefinitionFileReadMessage>(btbReadCommand);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveParameterSelectedMessage>(SelectParameter);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileWrittenMessage>(ProgramFileWrittenMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnsupportedDriveMessage>(OnUnsupportedDriveMessage);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestEditModeResultMessage>(RequestEditModeResultMessageReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestRunningModeResultMessage>(RequestRunningModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ParameterSelectionRequestMessage>(SelectParameterInit);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusResultMessage);
         }
 
 		#region Sequence Editing
