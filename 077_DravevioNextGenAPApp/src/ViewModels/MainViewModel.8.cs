@@ -37,7 +37,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EngineStatusResultMessage>(OnEngineStatusResultMessage);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileReadMessage>(OnProgramFileReadMessage);
 
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockIoValueResultMessage>(OnBlockValueReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveParameterSelectedMessage>(SelectParameter);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestRunningModeResultMessage>(RequestRunningModeResultMessageReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
@@ -193,7 +193,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileWrittenMessage>(ProgramFileWrittenMessageReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnsupportedDriveMessage>(OnUnsupportedDriveMessage);
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockIoValueResultMessage>(OnBlockValueReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestEditModeResultMessage>(RequestEditModeResultMessageReceived);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
             Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestRunningModeResultMessage>(RequestRunningModeResultMessageReceived);
