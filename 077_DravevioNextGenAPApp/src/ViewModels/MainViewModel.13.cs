@@ -74,7 +74,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Undo needs at least one entry, counted from UndoRedo.Instance, and is allowed only
             // in Offline or Simulation mode, so a non-empty stack stays disabled in
             // MonitorAndBrowse.
-            return U7e76hugWZDWGJctqnK(UndoRedo.Instance) > 0 && (WorkMode is ApWorkMode.Offline or ApWorkMode.Simulation);
+            return GetManagerUndoStackCount(UndoRedo.Instance) > 0 && (WorkMode is ApWorkMode.Offline or ApWorkMode.Simulation);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // Mirrors CanExecuteUndo: a positive count from UndoRedo.Instance, plus Offline or
             // Simulation mode.
-            return jnKjGeuLUocRPropGFO(UndoRedo.Instance) > 0 && (WorkMode is ApWorkMode.Offline or ApWorkMode.Simulation);
+            return GetManagerRedoStackCount(UndoRedo.Instance) > 0 && (WorkMode is ApWorkMode.Offline or ApWorkMode.Simulation);
         }
 
         /// <summary>

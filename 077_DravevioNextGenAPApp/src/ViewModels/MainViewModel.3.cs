@@ -89,7 +89,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Both hosts and the transition outputs are cleared before rebuilding so that elements
             // from the previous program do not remain alongside the new ones.
             BaseState.BlockHost.Children.Clear();
-            SequenceHost.Children.Clear();
+            SequenceHost.Items.Clear();
             AvailableStateTransitionOutputs.Clear();
             SequenceHost.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
@@ -122,10 +122,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     states.ForEach(InitializeSequenceState);
                     foreach (SequenceStateElement state in states)
                     {
-                        SequenceHost.Children.Add(state);
+                        SequenceHost.Items.Add(state);
                     }
 
-                    SelectedSequenceState = SequenceHost.Children.OfType<SequenceStateElement>().FirstOrDefault();
+                    SelectedSequenceState = SequenceHost.Items.OfType<SequenceStateElement>().FirstOrDefault();
 
                     var transitionOutputs = new List<StateTransitionDiagramOutput>();
                     foreach (SequenceStateElement state in states)

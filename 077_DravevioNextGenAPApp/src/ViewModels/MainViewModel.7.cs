@@ -47,7 +47,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             get
             {
                 if (SequenceHost != null)
-                    return (SequenceStateElement)SequenceHost.BaseState;
+                    return (SequenceStateElement)SequenceHost.BaseProgramSequenceState;
                 return null;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -57,18 +57,18 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 if (SequenceHost == null)
                     return;
 
-                SequenceHost.BaseState = value;
-                if (SequenceHost.BaseState != null)
+                SequenceHost.BaseProgramSequenceState = value;
+                if (SequenceHost.BaseProgramSequenceState != null)
                 {
-                    EditorManager.Instance.SetActiveEditor(SequenceHost.BaseState.Editor);
-                    Keyboard.Focus(SequenceHost.BaseState.Editor);
+                    EditorManager.Instance.SetActiveEditor(SequenceHost.BaseProgramSequenceState.Editor);
+                    Keyboard.Focus(SequenceHost.BaseProgramSequenceState.Editor);
                     // The brush is looked up from the base state's own resources. If the key is
                     // missing, the cast gives null and the editor background is cleared.
-                    SequenceHost.BaseState.Editor.Background = BaseState.TryFindResource("BaseStateBrush") as SolidColorBrush;
+                    SequenceHost.BaseProgramSequenceState.Editor.Background = BaseState.TryFindResource("BaseStateBrush") as SolidColorBrush;
                 }
                 // Runs even when the host's base state is null, but the active-state setter
                 // ignores null.
-                ActiveSequenceState = (SequenceStateElement)SequenceHost.BaseState;
+                ActiveSequenceState = (SequenceStateElement)SequenceHost.BaseProgramSequenceState;
                 OnPropertyChanged("BaseState");
             }
         }
@@ -122,7 +122,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // Assumes SequenceHost is set. ToList works on a snapshot in case highlight changes
             // touch the children.
-            foreach (var seqElement in SequenceHost.Children.OfType<SequenceStateElement>().ToList())
+            foreach (var seqElement in SequenceHost.Items.OfType<SequenceStateElement>().ToList())
             {
                 if (seqElement.Editor != null)
                     seqElement.Editor.ClearHighlight();
@@ -136,13 +136,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddStandardCommands()
         {
-            UndoCommand = new DelegateCommand(UndoChangedOutput, CanUndo);
-            RedoCommand = new DelegateCommand(RedoChangedOutput, CanRedo);
+            UndoCommand = new DelegateCommand(UndoChangedOutput, CanExecuteUndo);
+            RedoCommand = new DelegateCommand(RedoChangedOutput, CanExecuteRedo);
             // These handlers are subscribed here and never unsubscribed in this code, so calling
             // this more than once adds duplicate handlers.
-            UndoRedoManager.Instance.UndoStackChanged += OnUndoStackChanged;
-            UndoRedoManager.Instance.RedoStackChanged += OnRedoStackChanged;
-            UndoRedoManager.Instance.StateChanged += OnUndoRedoStateChanged;
+            UndoRedo.Instance.UndoStateSaved += OnUndoRedoStacksChanged;
+            UndoRedo.Instance.Undone += OnUndoRedoChanged;
+            UndoRedo.Instance.Redone += OnUndoRedoChanged;
             Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceHostContextChangedMessage>(OnSequenceHostContextChanged);
         }
 
@@ -156,13 +156,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // and reselects the Nth state element. Zero, or an index past the remaining states,
             // falls back to the base state. For example, index 3 with at least three states
             // selects element [2].
-            int temp2 = UndoRedoManager.Instance.UndoStateIndex;
-            UndoRedoManager.Instance.Undo();
+            int temp2 = UndoRedo.Instance.PeekSequenceStateOrderFromUndoStack();
+            UndoRedo.Instance.UndoState();
 
-            if (temp2 > 0 && SequenceHost.Children.OfType<SequenceStateElement>().Count() >= temp2)
-                SelectedSequenceState = SequenceHost.Children.OfType<SequenceStateElement>().ToList()[temp2 - 1];
+            if (temp2 > 0 && SequenceHost.Items.OfType<SequenceStateElement>().Count() >= temp2)
+                SelectedSequenceState = SequenceHost.Items.OfType<SequenceStateElement>().ToList()[temp2 - 1];
             else
-                BaseState = (SequenceStateElement)SequenceHost.BaseState;
+                BaseState = (SequenceStateElement)SequenceHost.BaseProgramSequenceState;
 
             // After reselection, other views are told about the new state list and the diagram
             // outputs, and then connections are rebuilt.
@@ -178,20 +178,20 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (SequenceHost == null)
                 return;
 
-            int temp2 = UndoRedoManager.Instance.RedoStateIndex;
+            int temp2 = UndoRedo.Instance.PeekSequenceStateOrderFromRedoStack();
 
             // Captured before Redo so a change in the number of states can open the sequence
             // program expander afterwards.
-            int countBefore = SequenceHost.Children.OfType<SequenceStateElement>().ToList().Count;
-            UndoRedoManager.Instance.Redo();
+            int countBefore = SequenceHost.Items.OfType<SequenceStateElement>().ToList().Count;
+            UndoRedo.Instance.RedoState();
 
             // Same 1-based reselection as undo, using the redo index read before Redo ran.
-            if (temp2 > 0 && SequenceHost.Children.OfType<SequenceStateElement>().Count() >= temp2)
-                SelectedSequenceState = SequenceHost.Children.OfType<SequenceStateElement>().ToList()[temp2 - 1];
+            if (temp2 > 0 && SequenceHost.Items.OfType<SequenceStateElement>().Count() >= temp2)
+                SelectedSequenceState = SequenceHost.Items.OfType<SequenceStateElement>().ToList()[temp2 - 1];
             else
-                BaseState = (SequenceStateElement)SequenceHost.BaseState;
+                BaseState = (SequenceStateElement)SequenceHost.BaseProgramSequenceState;
 
-            int countAfter = SequenceHost.Children.OfType<SequenceStateElement>().ToList().Count;
+            int countAfter = SequenceHost.Items.OfType<SequenceStateElement>().ToList().Count;
             if (countBefore != countAfter)
                 SequenceProgramExpanderIsExpanded = true;
 
