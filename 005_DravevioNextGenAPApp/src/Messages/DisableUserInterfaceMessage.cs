@@ -7,5 +7,8 @@ namespace Dravevio.NextGenAP.App.Messages
     /// </summary>
     public class DisableUserInterfaceMessage : BaseDriveConnectionMessage
     {
+        public DisableUserInterfaceMessage(int channel, int driveNode) : base(channel, driveNode)
+        {
+        }
     }
 }

@@ -7,5 +7,8 @@ namespace Dravevio.NextGenAP.App.Messages
     /// </summary>
     public class EnableUserInterfaceMessage : BaseDriveConnectionMessage
     {
+        public EnableUserInterfaceMessage(int channel, int driveNode) : base(channel, driveNode)
+        {
+        }
     }
 }

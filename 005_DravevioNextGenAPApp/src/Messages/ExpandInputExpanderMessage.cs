@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.App.Messages
     /// </summary>
     public class ExpandInputExpanderMessage : BaseDriveConnectionMessage
     {
+        public ExpandInputExpanderMessage(int channel, int driveNode, string inputGroupName) : base(channel, driveNode)
+        {
+            InputGroupName = inputGroupName;
+        }
+
         public string InputGroupName
         {
             get;

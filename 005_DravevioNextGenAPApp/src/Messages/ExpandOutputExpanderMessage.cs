@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.App.Messages
     /// </summary>
     public class ExpandOutputExpanderMessage : BaseDriveConnectionMessage
     {
+        public ExpandOutputExpanderMessage(int channel, int driveNode, string outputGroupName) : base(channel, driveNode)
+        {
+            OutputGroupName = outputGroupName;
+        }
+
         public string OutputGroupName
         {
             get;

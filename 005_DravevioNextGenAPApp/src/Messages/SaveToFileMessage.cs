@@ -7,5 +7,8 @@ namespace Dravevio.NextGenAP.App.Messages
     /// </summary>
     public class SaveToFileMessage : BaseDriveConnectionMessage
     {
+        public SaveToFileMessage(int channel, int driveNode) : base(channel, driveNode)
+        {
+        }
     }
 }

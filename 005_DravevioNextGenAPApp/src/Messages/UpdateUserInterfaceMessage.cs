@@ -7,6 +7,11 @@ namespace Dravevio.NextGenAP.App.Messages
     /// </summary>
     public class UpdateUserInterfaceMessage : BaseDriveConnectionMessage
     {
+        public UpdateUserInterfaceMessage(int channel, int driveNode, bool isEditOrDemoMode) : base(channel, driveNode)
+        {
+            IsEditOrDemoMode = isEditOrDemoMode;
+        }
+
         public bool IsEditOrDemoMode
         {
             get;
