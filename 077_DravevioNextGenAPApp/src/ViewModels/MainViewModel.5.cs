@@ -1,4 +1,5 @@
 using System;
+using Core.Lib.BaseClass;
 using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

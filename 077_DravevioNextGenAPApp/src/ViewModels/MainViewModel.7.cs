@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using System.Windows.Media;
 using Dravevio.Tools.Common.Messaging;
+using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Messages;

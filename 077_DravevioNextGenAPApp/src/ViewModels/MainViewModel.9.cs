@@ -7,6 +7,7 @@ using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
 using Core.Lib.Interface;
 using System;
+using Core.Lib.BaseClass;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
