@@ -1,8 +1,5 @@
 using Dravevio.NextGenAP.App.Extensions;
 using Dravevio.NextGenAP.App.Messages;
-using Dravevio.NextGenAP.App.Models;
-using Dravevio.NextGenAP.App.Views.Dialogs;
-using Dravevio.NextGenAP.App.Views.Parameters;
 using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
@@ -11,19 +8,15 @@ using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutput
 using Dravevio.NextGenAP.Controls.Messages.AppMessages;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core;
-using Dravevio.NextGenAP.Core.Enums;
 using Dravevio.NextGenAP.Core.Messages;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Extensions;
 using Dravevio.Tools.Common.Localization;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Services;
 using Core.Lib.UserControls.MessageWindowServices;
-using Core.Lib.ViewModels;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using System;
@@ -94,15 +87,15 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // Each subscription here must have a matching call in UnsubscribeMessages, or the messenger
       // keeps this object alive.
-      Messager.Subscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
-      Messager.Subscribe<FetchDraggedElementMessage>(FetchDraggedElement);
-      Messager.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
-      Messager.Subscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
-      Messager.Subscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
-      Messager.Subscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
-      Messager.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
-      Messager.Subscribe<ValueUpdatesMessage>(PostUpdatesReceived);
-      Messager.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SelectedElementDocumentChangedMessage>(OnSelectedElementDocumentChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDraggedElementMessage>(FetchDraggedElement);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<FetchDiagramOutputFromShelfMessage>(FetchDiagramOutputFromShelf);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<IsMaximizedChangedMessage>(OnIsMaximizedChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequest);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ValueUpdatesMessage>(OnProcessValuesResultReceived);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
 
       InitializeSettings();
 
@@ -141,16 +134,16 @@ namespace Dravevio.NextGenAP.App.ViewModels {
     public void UnsubscribeMessages() {
       // This list also removes SequenceHostContextChanged, which the constructor does not
       // subscribe.
-      Messager.Unsubscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
-      Messager.Unsubscribe<FetchDraggedElementMessage>(FetchDraggedElement);
-      Messager.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequested);
-      Messager.Unsubscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
-      Messager.Unsubscribe<SelectedElementDocumentChangedMessage>(SelectedElementDocumentChanged);
-      Messager.Unsubscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
-      Messager.Unsubscribe<ValueUpdatesMessage>(PostUpdatesReceived);
-      Messager.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchShelfContentRequested);
-      Messager.Unsubscribe<SequenceHostContextChangedMessage>(SequenceHostContextChanged);
-      Messager.Unsubscribe<IsMaximizedChangedMessage>(OnMaximizedChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDraggedElementMessage>(FetchDraggedElement);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DeleteSequenceStateRequestMessage>(DeleteSequenceStateRequest);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UpdateBlockCountIndicatorMessage>(UpdateMaxBlockCountIndicator);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SelectedElementDocumentChangedMessage>(OnSelectedElementDocumentChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceStatesChangedMessage>(SequenceStatesChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ValueUpdatesMessage>(OnProcessValuesResultReceived);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<FetchDiagramOutputFromShelfMessage>(FetchDiagramOutputFromShelf);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<SequenceHostContextChangedMessage>(OnSequenceHostContextChanged);
+      Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<IsMaximizedChangedMessage>(OnIsMaximizedChanged);
     }
 
     private void DiagramLoadFinished(DiagramLoadFinishedMessage c) {

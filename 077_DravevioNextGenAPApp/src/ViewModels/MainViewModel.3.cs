@@ -3,34 +3,23 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows;
-using Dravevio.NextGenAP.App.Managers;
-using Dravevio.NextGenAP.App.Models;
 using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
-using Dravevio.NextGenAP.Controls.Repositories;
 using Dravevio.NextGenAP.Controls.Resources;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Converters;
-using Dravevio.NextGenAP.Core.Json;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.BinaryTypes;
 using Dravevio.NextGenAP.Controls.BlockElements;
-using Dravevio.NextGenAP.Controls.Exceptions;
-using Dravevio.NextGenAP.Controls.Extensions;
 using Dravevio.NextGenAP.Controls.Io;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities;
 using Dravevio.NextGenAP.Controls.Messages.AppMessages;
-using Dravevio.NextGenAP.Controls.UserControls;
-using Dravevio.NextGenAP.Core.Enums;
-using Dravevio.NextGenAP.Core.Exceptions;
 using Core.Lib;
 using Core.Lib.Interface;
-using Core.Lib.Models;
 using Ionic.Zip;
 using Microsoft.Practices.Prism;
 using System.Diagnostics.CodeAnalysis;
@@ -70,7 +59,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (parser.Checksum != checksum)
             {
                 UpdateViewState();
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramChecksumInvalid"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramChecksumInvalid"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -79,7 +68,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramHeader.Version) > GetMajorVersion(DriveSettings.ProgramVersion))
             {
                 UpdateViewState();
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramVersionNotSupported"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramVersionNotSupported"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -100,7 +89,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Both hosts and the transition outputs are cleared before rebuilding so that elements
             // from the previous program do not remain alongside the new ones.
             BaseState.BlockHost.Children.Clear();
-            SequenceHost.Children.Clear();
+            SequenceHost.Items.Clear();
             AvailableStateTransitionOutputs.Clear();
             SequenceHost.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
@@ -133,10 +122,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     states.ForEach(InitializeSequenceState);
                     foreach (SequenceStateElement state in states)
                     {
-                        SequenceHost.Children.Add(state);
+                        SequenceHost.Items.Add(state);
                     }
 
-                    SelectedSequenceState = SequenceHost.Children.OfType<SequenceStateElement>().FirstOrDefault();
+                    SelectedSequenceState = SequenceHost.Items.OfType<SequenceStateElement>().FirstOrDefault();
 
                     var transitionOutputs = new List<StateTransitionDiagramOutput>();
                     foreach (SequenceStateElement state in states)
@@ -226,7 +215,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
             catch (Exception)
             {
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramGenerationFailed"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramGenerationFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -247,7 +236,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
             catch (Exception)
             {
-                MessageBox.Show(Localizer.Instance.GetString(this, "ProgramSaveFailed"), Localizer.Instance.GetString(this, "Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramSaveFailed"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
             }
         }
     }

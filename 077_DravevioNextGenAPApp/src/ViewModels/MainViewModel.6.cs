@@ -27,8 +27,6 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using global::Core.Lib.Interface;
     using Microsoft.Practices.Prism.Commands;
     using Tools.Common.Messaging;
-    using NextGenResources.Strings;
-    using NextGenResources.Enums;
 
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
     {
@@ -111,7 +109,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Messager.Publish(new BlockOutputDroppedToDiagramOutputShelfMessage((FrameworkElement)point.DroppedElement, diagramOutputElement, point.MousePosition));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockOutputDroppedToDiagramOutputShelfMessage((FrameworkElement)point.DroppedElement, diagramOutputElement, point.MousePosition));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -131,7 +129,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Messager.Publish(new DraggedElementFetchedMessage(message.ItemsControl, message.MouseEventArgs, (BaseElement)hoveredGroup.GetElementModel));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DraggedElementFetchedMessage(message.ItemsControl, message.MouseEventArgs, (BaseElement)hoveredGroup.GetElementModel));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -201,7 +199,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Messager.Publish(new DeleteSequenceStateResultMessage((SequenceStateElement)message.DeleteElement, true));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DeleteSequenceStateResultMessage((SequenceStateElement)message.DeleteElement, true));
         }
 
         public PrintSettingsViewModel PrintSettings

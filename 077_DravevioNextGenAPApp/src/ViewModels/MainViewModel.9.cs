@@ -1,5 +1,4 @@
 using Dravevio.NextGenAP.App.Messages;
-using Dravevio.NextGenAP.App.Properties;
 using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
 using Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile;
 using Dravevio.NextGenAP.Core.Messages.DriveConnection;
@@ -8,6 +7,7 @@ using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
 using Core.Lib.Interface;
 using System;
+using Core.Lib.BaseClass;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -50,7 +50,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 	            {
 		            // The save targets the stored drive settings, which match the message's device
 		            // unless no drive was selected (both -1).
-		            Messager.Publish(new SaveToFileMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+		            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SaveToFileMessage(DriveSettings.Channel, DriveSettings.DriveNode));
 				}
             }
         }
@@ -80,7 +80,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 				MessageBox.Show(Resources.UnlockAPFileUnsupportedDrive, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
 
-		        Messager.Publish(new UnsupportedDriveMessage(c.Channel, c.DriveNode));
+		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new UnsupportedDriveMessage(c.Channel, c.DriveNode));
 		        return;
 	        }
 
@@ -89,13 +89,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
 	        // and nothing is read.
 	        if (c.Result[0] == 0)
 	        {
-		        Messager.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
+		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
 	        }
 	        else if (c.Result[0] == 2)
 	        {
 				MessageBox.Show(Resources.UnlockAPFileNoUnlockbleFile, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
 
-		        Messager.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
+		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
 	        }
 	        else
 	        {
@@ -138,7 +138,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // Publishes a fake status reply of {16, 0}. Its low byte of 16 drives this view
                 // into Parking mode through the status handler, and no engine status request is
                 // sent.
-                Messager.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort> { 16, 0 }));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort> { 16, 0 }));
                 return;
             }
 
@@ -168,7 +168,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // Reached after a generic error, an empty buffer, or a successful parse. It asks the
             // drive for its current status so the work mode is refreshed.
-            Messager.Publish(new EngineStatusMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new EngineStatusMessage(DriveSettings.Channel, DriveSettings.DriveNode));
         }
 
         private void OnEngineStatusResultMessage(EngineStatusResultMessage c)
@@ -249,7 +249,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (MessageBox.Show(message, Resources.ApplicationName, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
-                Messager.Publish(new RequestEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new RequestEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
             }
         }
     }

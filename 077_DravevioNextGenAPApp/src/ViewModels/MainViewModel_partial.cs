@@ -2,88 +2,24 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using Dravevio.NextGenAP.Application.Views;
-using Dravevio.NextGenAP.App.Core.UserControls;
-using Dravevio.NextGenAP.App.Core.UserControls.MessageWindowServices;
-using Dravevio.NextGenAP.App.Models.Ioc;
-using Dravevio.NextGenAP.App.Services.Communication.Response;
-using Dravevio.NextGenAP.App.Services.Ioc;
-using Dravevio.NextGenAP.Application.Core.Interfaces;
 using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.Controls.Io;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
-using Dravevio.NextGenAP.Controls.Messages.UserControls.DialogWindows;
-using Dravevio.NextGenAP.Controls.Settings;
-using Dravevio.NextGenAP.Controls.Tooltip;
-using Dravevio.NextGenAP.Controls.Util;
-using Dravevio.NextGenAP.Controls.ViewModels;
-using Dravevio.NextGenAP.Controls.ViewModels.Blocks;
-using Dravevio.NextGenAP.Controls.ViewModels.Csv;
-using Dravevio.NextGenAP.Controls.ViewModels.Io;
-using Dravevio.NextGenAP.Converters;
 using Dravevio.NextGenAP.Core;
-using Dravevio.NextGenAP.Core.Constants;
 using Dravevio.NextGenAP.Core.Converters;
 using Dravevio.NextGenAP.Core.Factories;
 using Dravevio.NextGenAP.Core.Interfaces;
-using Dravevio.NextGenAP.Core.Logging;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Services.NodeServices;
-using Dravevio.NextGenAP.Core.Util;
-using Dravevio.NextGenAP.Ioc.Services.Services;
-using Dravevio.NextGenAP.Logic.Services.Globalization;
-using Dravevio.NextGenAP.Logic.Services.Ioc;
-using Dravevio.NextGenAP.Logic.Services.ProgressReport;
-using Dravevio.NextGenAP.Logic.Services.Util;
-using Dravevio.NextGenAP.Core.StatusBar;
-using Dravevio.NextGenAP.Logic.TouchPanelProgram.Services;
-using Dravevio.NextGenAP.Logic.UserControls.MessageWindowServices;
-using Dravevio.NextGenAP.Logic.Util;
-using Dravevio.NextGenAP.Services;
-using Dravevio.NextGenAP.Services.Ioc.Services;
-using Dravevio.NextGenAP.Services.UpdateManager.Ioc;
-using Dravevio.NextGenAP.Services.UpdateManager.Ioc.Models;
-using Dravevio.NextGenAP.TicketingService;
-using Dravevio.NextGenAP.TicketingService.Ioc;
-using Dravevio.NextGenAP.TicketingService.ViewModels;
-using Core.Communication;
-using Core.Debugging;
-using Core.ExceptionHandler;
 using Core.Lib.BaseClass;
-using Core.Lib.Diagram;
-using Core.Lib.Diagram.Common.MessageWindowService;
-using Core.Lib.Diagram.Constants;
-using Core.Lib.Enums;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Ionic.Zip;
-using Core.Lib.Service.Software;
 using Microsoft.Practices.Prism.Commands;
-using Microsoft.Practices.Prism.Regions;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
-using Services.Ioc;
-using Utilities;
-using Dravevio.NextGenAP.App.Core.Constants;
 using Dravevio.NextGenAP.App.Views;
-using Dravevio.NextGenAP.Application.Constants;
-using Core.Lib.Model;
-using Dravevio.NextGenAP.App.Models;
-using Dravevio.NextGenAP.Core.Views;
-using Core.Lib.Enums.ExceptionHandler;
-using Core.Lib.Patterns.Ioc;
-using Dravevio.NextGenAP.Contracts.Application;
-using Dravevio.NextGenAP.Core.Util.InformationForm;
-using Dravevio.NextGenAP.App.Services.Download;
-using Dravevio.NextGenAP.Core.Services.Data.DataAccess;
 using Dravevio.Tools.Common.Messaging;
-using Core.Contracts;
-using Core.Contracts.ExceptionHandler;
-using Core.Lib.Enums.Communications;
 using Core.Lib.Exceptions;
-using Core.Lib.Model.Program;
-using Core.Lib.Services.Ioc;
-using Core.Lib.Utilities;
 
 namespace Dravevio.NextGenAP.App.ViewModels
 {
@@ -100,7 +36,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             if (qTCgtC5hxi)
             {
-                DownloadButtonToolTip = (string)Translate(GetLocalizer(), this, GetResourceString(3530));
+                DownloadButtonToolTip = (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3530);
                 return;
             }
 
@@ -168,7 +104,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         // Progress is reset before each early return so the progress display does
                         // not stay active after a rejection.
                         ResetProgress();
-                        ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3610)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        ShowMessageBox(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3610), p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                         return;
                     }
 
@@ -178,7 +114,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     if (isDiagramOnly)
                     {
                         ResetProgress();
-                        ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3668)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                        ShowMessageBox(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3668), p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                         return;
                     }
                 }
@@ -187,7 +123,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 LogError(GetLogger(), GetExceptionMessage(exception));
 
-                PobgCoaf3V.ShowDialog(DialogType.Error, new DialogConfiguration((string)ReplaceText(Translate(GetLocalizer(), this, GetResourceString(3730)), GetResourceString(3768), filename), (string)Translate(GetLocalizer(), this, GetResourceString(3774)), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
+                PobgCoaf3V.ShowDialog(DialogType.Error, new DialogConfiguration((string)ReplaceText(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3730), GetResourceString(3768), filename), (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3774), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
                 return;
             }
 
@@ -225,9 +161,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
             catch (Exception ex)
             {
                 ResetProgress();
-                var message = (string)Translate(GetLocalizer(), this, GetResourceString(3872));
+                var message = (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3872);
                 LogError(GetLogger(), GetExceptionDetails(ex), message);
-                ShowMessageBox(message, Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                ShowMessageBox(message, p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
@@ -263,7 +199,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             catch (Exception)
             {
                 ResetProgress();
-                ShowMessageBox(Translate(GetLocalizer(), this, GetResourceString(3872)), Translate(GetLocalizer(), this, GetResourceString(1124)), MessageBoxButton.OK, MessageBoxImage.Hand);
+                ShowMessageBox(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3872), p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(1124), MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 

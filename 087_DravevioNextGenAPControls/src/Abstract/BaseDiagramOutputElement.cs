@@ -9,7 +9,6 @@ using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Core;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
-using Dravevio.NextGenAP.Controls.IOElements.ValueEditors;
 using Core.Lib.BaseClass;
 
 namespace Dravevio.NextGenAP.Controls.Abstract
@@ -192,7 +191,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             // way a deselected output falls back to its viewer.
             InternalChildren.Remove(ValueEditor);
 
-            if (this.GetParent<DiagramHost>() != null && DisplayMode != DisplayMode.None)
+            if (this.GetParent<DiagramHost>() != null && DisplayMode != IoDisplayMode.ShortName)
             {
                 if (IsSelected && ValueEditor != null)
                 {
@@ -215,7 +214,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
 
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
-            if (DisplayMode != DisplayMode.None)
+            if (DisplayMode != IoDisplayMode.ShortName)
             {
                 // Only elements that MeasureOverride added back as children are arranged.
                 if (ValueViewer != null && InternalChildren.Contains(ValueViewer))

@@ -19,7 +19,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Interactivity;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
-using Yw4ltdl75I0RkXzH3XL.b4Fo2e5gyd7mbMj56KD;
 
 namespace Dravevio.NextGenAP.Controls.Behaviors
 {
@@ -101,7 +100,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var diagramHost = blockIoElement.GetParent<DiagramHost>();
             if (diagramHost == null)
             {
-                Logger.Instance.Error(Translator.dWePnPkJSF(108));
+                Logger.Instance.Error(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(108));
                 return;
             }
 
@@ -269,7 +268,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var diagramHost = placeholder.GetParent<DiagramHost>();
             if (diagramHost == null)
             {
-                Logger.Instance.Error(Translator.dWePnPkJSF(108));
+                Logger.Instance.Error(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(108));
                 return;
             }
 
@@ -389,7 +388,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
             var diagramHost = originalIoElement.GetParent<DiagramHost>();
             if (diagramHost == null)
             {
-                Logger.Instance.Error(Translator.dWePnPkJSF(108));
+                Logger.Instance.Error(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(108));
                 return;
             }
 

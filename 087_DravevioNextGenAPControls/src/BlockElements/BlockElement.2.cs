@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Interactivity;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Abstract.Interfaces;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.Behaviors;
 using Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop;
@@ -43,7 +42,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             // Every output placeholder is made visible before extra slots are added, so a slot
             // hidden earlier shows again once its state changes.
-            _outputPlaceholders.ToList().ForEach(o => o.IsVisible = true);
+            _outputPlaceholders.ToList().ForEach(o => o.Visibility = Visibility.Visible);
 
             foreach (BlockIoPlaceholder op in GetAdditionalOutputs())
             {
@@ -68,7 +67,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             // placeholder makes it Numeric.
             if (_outputPlaceholders.Any())
             {
-                edvJMB3YBZ = OutputPlaceholder is NumericOutputPlaceholder ? BlockType.Numeric : BlockType.Boolean;
+                _blockType = OutputPlaceholder is NumericOutputPlaceholder ? BlockType.Numeric : BlockType.Boolean;
             }
 
             ApplyDiagramOutput();
@@ -83,7 +82,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             // Called from the constructor through ResizeElement before these collections are
             // created; the null check makes that first call leave the 60x60 default.
-            if (InputPlaceholders == null || AnXJSyJYS7 == null)
+            if (InputPlaceholders == null || _additionalOutputs == null)
             {
                 return;
             }
@@ -109,27 +108,27 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         {
             double size = 10;
             // A Header that is not a string throws here.
-            string blockName = (string)Header;
-            XMIJpV4pGx = new FormattedText(blockName,
+            string blockName = DisplayName;
+            _formattedText = new FormattedText(blockName,
                                             CultureInfo.CurrentCulture,
                                             FlowDirection.LeftToRight,
-                                            TextResources.NormalTypeface(),
+                                            ResourceConstants.DefaultTypeface,
                                             size,
                                             Brushes.DimGray,
                                             VisualTreeHelper.GetDpi(this).PixelsPerDip);
-            XMIJpV4pGx.TextAlignment = TextAlignment.Center;
-            XMIJpV4pGx.Trimming = TextTrimming.None;
+            _formattedText.TextAlignment = TextAlignment.Center;
+            _formattedText.Trimming = TextTrimming.None;
             // Wraps within the block width minus a 1 px margin on each side.
-            XMIJpV4pGx.MaxTextWidth = DefaultSize.Width - 2;
+            _formattedText.MaxTextWidth = DefaultSize.Width - 2;
 
             // 4 + 2 is padding around the text. Only text that wraps past the block height is
             // shrunk; shorter names keep size 10.
-            if (XMIJpV4pGx.Height + 4 + 2 > 66)
+            if (_formattedText.Height + 4 + 2 > 66)
             {
                 // Scales the font by the height overshoot. Example: a wrapped height of 70 gives
                 // 10*60/70 ≈ 8.57.
-                size = size * 60 / XMIJpV4pGx.Height; // 10 = default blockname textsize
-                XMIJpV4pGx.SetFontSize(size);
+                size = size * 60 / _formattedText.Height; // 10 = default blockname textsize
+                _formattedText.SetFontSize(size);
             }
         }
 
@@ -158,15 +157,15 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             InputPlaceholders = new ObservableCollection<BlockIoPlaceholder>();
             SetOutputPlaceholders(new ObservableCollection<BlockIoPlaceholder>());
-            Hk3JEgoNAy = new Dictionary<BlockIoPlaceholder, BaseIoElement>();
-            AnXJSyJYS7 = new List<BaseIoElement>();
+            _mappings = new Dictionary<BlockIoPlaceholder, BaseIoElement>();
+            _additionalOutputs = new List<BaseIoElement>();
 
             ExtensionHandle = new ExtensionHandle();
             dVuJYxpGr4 = new ExtendDecorator();
             dVuJYxpGr4.SetBinding(ExtendDecorator.DecoratorStyleProperty, new Binding(nameof(IStyleableElement.ExtendDecoratorStyle)) { Source = this });
             dVuJYxpGr4.SetBinding(IsSelectedProperty, new Binding(nameof(IsSelected)) { Source = this });
 
-            Header = TextResources.blockname;
+            DisplayName = GetDefaultDisplayName();
 
             //Need local scope because events are weak referenced
             mmxJaddH8X = (s, e) => OnDiagramOutputCollectionChanged();
@@ -271,7 +270,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             if (diagram is null)
             {
-                global::Core.Lib.BaseClass.Logger.Instance.Error(Resources.Resources.ErrorMsg_NoParentOfBlock);
+                global::Core.Lib.BaseClass.Logger.Instance.Error(Dravevio.NextGenAP.Localization.Localization.GetString("ErrorMsg_NoParentOfBlock"));
                 return new List<BaseConnectionElement>();
             }
 
@@ -279,7 +278,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             {
                 // The undo state is saved before anything is removed, so undo restores the block
                 // with its connections. The -1 values are passed through unchanged.
-                UndoRedo.Instance.SaveStateToUndoStack(Resources.Resources.StepAction_Delete, -1, -1);
+                UndoRedo.Instance.SaveStateToUndoStack(Dravevio.NextGenAP.Localization.Localization.GetString("StepAction_Delete"), -1, -1);
             }
 
             // Collected before removal; afterwards the diagram no longer reports them. This list
@@ -323,7 +322,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 diagram.RefreshConnections(null, removedConnections, false);
             }
 
-            diagram.RecalculateBlockOrder();
+            diagram.ReliableModelOrderAssignment();
             diagram.InvalidateMeasure();
 
             // Read after removal, from this block's own placeholders. Listeners and state
@@ -345,16 +344,16 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         {
             bool recalculateSequenceHostConnections = false;
 
-            foreach (BaseIoElement label in AnXJSyJYS7)
+            foreach (BaseIoElement label in _additionalOutputs)
             {
                 // Only block IO labels that carry a state transition diagram output take part; all
                 // others are skipped.
-                if (label is not BaseBlockIoElement blockIo || blockIo.DiagramOutput is null)
+                if (label is not BaseBlockIoElement blockIo || blockIo.DiagramOutputPlaceholder is null)
                 {
                     continue;
                 }
 
-                if (blockIo.DiagramOutput.Value is not StateTransitionDiagramOutput stateTransition)
+                if (blockIo.DiagramOutputPlaceholder.IoElement is not StateTransitionDiagramOutput stateTransition)
                 {
                     continue;
                 }

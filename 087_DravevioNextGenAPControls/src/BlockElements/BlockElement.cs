@@ -1,6 +1,4 @@
-using Dravevio.NextGenAP.Controls.Enums.Blocks;
 using Dravevio.NextGenAP.Controls.Hosts;
-using Dravevio.NextGenAP.Controls.Models.Args;
 using Dravevio.NextGenAP.Controls.Models.Events;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
@@ -14,7 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
-using Dravevio.NextGenAP.Controls.Base;
 
 namespace Dravevio.NextGenAP.Controls.BlockElements
 {
@@ -400,7 +397,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			var connections = parent.GetConnections(OutputPlaceholder);
 
-			outputElement = (BaseIoElement)((BaseBlockIoElement)OutputPlaceholder.IoElement).Output.IoElement;
+			outputElement = ((BaseBlockIoElement)OutputPlaceholder.IoElement).DiagramOutputPlaceholder?.IoElement;
 
 			if (!connections.Any())
 				return;
@@ -410,9 +407,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 			if (outputElement == null)
 				return;
 
-			((BaseBlockIoElement)OutputPlaceholder.IoElement).Output.IoElement = null;
+			((BaseBlockIoElement)OutputPlaceholder.IoElement).DiagramOutputPlaceholder.SetIoElement(null);
 
-			AddAdditionalOutput(outputElement.Owner as BaseDiagramOutputElement);
+			AddAdditionalOutput(outputElement as BaseDiagramOutputElement);
 		}
 
 		private void UpdateVisibleInputPlaceholders()

@@ -1,14 +1,7 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Controls.Options;
-using Dravevio.NextGenAP.Controls.Services.Interfaces;
-using Dravevio.NextGenAP.Controls.Utils;
-using Dravevio.NextGenAP.Controls.ViewModels;
-using Dravevio.NextGenAP.Controls.BlockElements.Options;
 using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
-using Dravevio.NextGenAP.Core.Domain.Plc;
-using Dravevio.NextGenAP.Services.Interfaces;
 
 namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
 {
@@ -18,5 +11,13 @@ namespace Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders
     /// </summary>
     public class AnalogInputPlaceholder : NumericInputPlaceholder
     {
+        public AnalogInputPlaceholder() : base(null, BlockIoPlaceholderType.Input)
+        {
+        }
+
+        public AnalogInputPlaceholder(string displayName) : this()
+        {
+            DisplayName = displayName;
+        }
     }
 }

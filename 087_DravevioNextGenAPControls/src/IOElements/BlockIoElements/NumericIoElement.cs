@@ -8,7 +8,6 @@ using System.Windows.Media;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders;
 using Dravevio.NextGenAP.Controls.Resources;
-using Dravevio.NextGenAP.Controls.ToolTips;
 using Core.Lib.Extensions;
 
 namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
@@ -24,6 +23,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
         public NumericIoElement()
         {
             InitializeNumericValueViewer();
+        }
+
+        public NumericIoElement(string name, string shortName = null) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
         }
 
         /// <summary>
@@ -139,7 +144,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
 
             // The label is drawn only in ShortName display mode and only for a name that is not
             // blank.
-            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == IoElementDisplayMode.ShortName)
+            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == IoDisplayMode.ShortName)
             {
                 // creates the label
                 var text = new FormattedText(ShortName,

@@ -18,6 +18,18 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
 {
     public class NumericDiagramOutput : BaseDiagramOutputElement<double>
     {
+        public NumericDiagramOutput(string name, string shortName) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
+        }
+
+        /// <summary>Whether the parameter's address (its model) is shown in the card instead of the value.</summary>
+        public bool ShowModelInCard { get; set; }
+
+        /// <summary>Whether the diagram shows the parameter's address together with its value.</summary>
+        public bool ShowModelAndValueInDiagram { get; set; }
+
         private static volatile NumericIoElement _defaultElement;
 
         private static readonly Size _defaultElementSize;
@@ -130,7 +142,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
 
             // The label is drawn only in Normal display mode, and only when ShortName has visible
             // characters.
-            if (!string.IsNullOrWhiteSpace(ShortName) && this.DisplayMode == DisplayMode.Normal)
+            if (!string.IsNullOrWhiteSpace(ShortName) && this.DisplayMode == IoDisplayMode.ShortName)
             {
                 drawingContext.DrawText(numberFormattedText, new Point(DefaultSize.Width / 3 + 2, DefaultSize.Height / 2 - numberFormattedText.Height / 2));
             }

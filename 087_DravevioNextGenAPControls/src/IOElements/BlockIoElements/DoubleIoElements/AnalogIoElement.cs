@@ -1,8 +1,4 @@
-using Dravevio.NextGenAP.Common.Extensions;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Model;
-using Dravevio.NextGenAP.Controls.Properties;
-using Dravevio.NextGenAP.Controls.Tools.IO;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using System.Windows;
 using System.Windows.Controls;
@@ -14,5 +10,13 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
     /// </summary>
     public class AnalogIoElement : NumericIoElement
     {
+        public AnalogIoElement()
+        {
+        }
+
+        public AnalogIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
     }
 }

@@ -3,17 +3,21 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Dravevio.Tools.Common.Localization;
-using Dravevio.NextGenAP.Common.Extensions;
 using Dravevio.NextGenAP.Controls.Abstract;
-using Dravevio.NextGenAP.Controls.Model;
-using Dravevio.NextGenAP.Controls.Properties;
 using Dravevio.NextGenAP.Core.BaseClasses;
-using Dravevio.NextGenAP.Core.Tools;
 
 namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElements
 {
     public class ParameterNumericIoElement : NumericIoElement
     {
+        public ParameterNumericIoElement()
+        {
+        }
+
+        public ParameterNumericIoElement(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         /// <summary>
         /// Wird aufgerufen, wenn das Element geladen wird.
         /// </summary>
@@ -41,7 +45,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
         /// </summary>
         protected override string GetDefaultDisplayName()
         {
-            return LocHelper.GetString("Client_String_5712");
+            return Dravevio.NextGenAP.Localization.Localization.GetString("Client_String_5712");
         }
 
         /// <summary>
@@ -49,7 +53,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
         /// </summary>
         protected override string GetDefaultShortName()
         {
-            return LocHelper.GetString("Client_String_5746");
+            return Dravevio.NextGenAP.Localization.Localization.GetString("Client_String_5746");
         }
 
         /// <summary>

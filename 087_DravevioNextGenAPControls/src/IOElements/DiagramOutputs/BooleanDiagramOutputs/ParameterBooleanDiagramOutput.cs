@@ -12,6 +12,14 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
     /// </summary>
     public class ParameterBooleanDiagramOutput : BooleanDiagramOutput
     {
+        public ParameterBooleanDiagramOutput()
+        {
+        }
+
+        public ParameterBooleanDiagramOutput(string name, string shortName) : base(name, shortName)
+        {
+        }
+
         protected override void OnLoaded()
         {
             base.OnLoaded();
@@ -42,7 +50,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
         {
             if (DisplayMode == IoDisplayMode.Value)
             {
-                return BooleanValueViewer;
+                return ValueCheckBox;
             }
 
             // Only a TextBlock child can be recoloured; any other child is returned as it is.
@@ -74,9 +82,9 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOu
             if (InternalChildren.Contains(ValueViewer))
             {
                 ToolTip = CreateBooleanToolTip();
-                if (BooleanValueViewer != null)
+                if (ValueCheckBox != null)
                 {
-                    BooleanValueViewer.BooleanValueCheckBox.ToolTip = ToolTip;
+                    ValueCheckBox.BooleanValueCheckBox.ToolTip = ToolTip;
                 }
             }
             else
