@@ -9,7 +9,7 @@ using DRAVEVIO.WizardEngine.Steps.XmlParsing;
 using Autofac;
 using Autofac.Builder;
 using Autofac.Core;
-using static DRAVEVIO.DriveStartup.WizardEngine.RecentlyUsedService;
+using DRAVEVIO.DriveStartup.WizardEngine.RecentlyUsedService;
 
 namespace DRAVEVIO.WizardEngine
 {
@@ -37,9 +37,9 @@ namespace DRAVEVIO.WizardEngine
                 .WithParameter(
                     new ResolvedParameter(
                         (p, c) => p.Name == "validator",
-                        (p, c) => c.ResolveKeyed<IDataBindingValidator>(BindingValidatorMode.SinglePackage)))
-                .Keyed<IWizardStepCompletitionCheckStrategy>(Package.PackageMultiplicity.NoPackage)
-                .Keyed<IWizardStepCompletitionCheckStrategy>(Package.PackageMultiplicity.SinglePackage)
+                        (p, c) => c.ResolveKeyed<IDataBindingValidator>(BindingValidatorMode.Drive)))
+                .Keyed<IWizardStepCompletitionCheckStrategy>(DRAVEVIO.Model.Package.PackageMultiplicity.SingleDrive)
+                .Keyed<IWizardStepCompletitionCheckStrategy>(DRAVEVIO.Model.Package.PackageMultiplicity.SingleDrive)
                 .SingleInstance();
         }
     }
