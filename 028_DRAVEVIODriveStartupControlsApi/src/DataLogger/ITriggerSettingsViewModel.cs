@@ -69,7 +69,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.DataLogger
         /// <value>
         /// The type.
         /// </value>
-        Core.Lib.BaseClass.TriggerType Type {get;set;}
+        global::Core.Lib.BaseClass.TriggerType Type {get;set;}
         /// <summary>
         /// Gets or sets the variable.
         /// </summary>

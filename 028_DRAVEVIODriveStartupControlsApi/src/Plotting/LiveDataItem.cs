@@ -1,5 +1,4 @@
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
-using DRAVEVIO.DriveStartup.Controls.Api.Common.Plotting;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.WizardEngine.Api;
@@ -26,6 +25,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
         [MethodImpl(MethodImplOptions.NoInlining)]
         public LiveDataItem()
         {
+        }
+
+        public LiveDataItem(string displayName, ParameterAddress parameterAddress)
+            : base(displayName)
+        {
+            m_parameterAddress = parameterAddress;
         }
 
         [Editor("DRAVEVIO.DriveStartup.Controls.Parameters.DataBindingEditor, DRAVEVIO.DriveStartup.Controls", typeof(UITypeEditor)), TypeConverter("DRAVEVIO.DriveStartup.Components, DRAVEVIO.DriveStartup.Components"), ProtoMember(101)]

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
-using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Exceptions;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
