@@ -46,5 +46,13 @@ namespace DRAVEVIO.DriveStartup.Forms
       int y = this.Height - 12;
       e.Graphics.DrawLine(Pens.DarkGray, new Point(x, 6), new Point(x, 6 + y));
     }
+
+    private void DrawArrowGlyph(PaintEventArgs e)
+    {
+      // A small down arrow in the middle of the 25 pixels right of the separator.
+      int x = this.Width - 13;
+      int y = this.Height / 2;
+      e.Graphics.FillPolygon(Brushes.Black, new[] { new Point(x - 4, y - 2), new Point(x + 4, y - 2), new Point(x, y + 2) });
+    }
   }
 }

@@ -16,7 +16,7 @@ namespace DRAVEVIO.DriveStartup.Forms
 		/// The tooltip is registered in this container so both are released together on disposal.
 		/// </summary>
 		private System.ComponentModel.IContainer components = new System.ComponentModel.Container();
-		private ToolTip toolTip;
+		private System.Windows.Forms.ToolTip toolTip;
 		/// <summary>
 		/// Holds the last text given to Tooltip so the getter can return it.
 		/// </summary>

@@ -21,3 +21,12 @@ public static class NMKockuN24n6TO2MKEu
 {
     public static string DSJXw0rxQq(int id) => string.Empty;
 }
+
+// The string lookup of DRAVEVIO.DriveStartup.Forms.
+namespace oC5qpQUJEP6TDFdin2
+{
+    public static class h85OQPrtbSFeEwibJ3
+    {
+        public static object k04PeKrLlt(int id) => string.Empty;
+    }
+}
