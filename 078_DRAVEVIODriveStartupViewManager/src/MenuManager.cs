@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Crownwood.DotNetMagic.Docking;

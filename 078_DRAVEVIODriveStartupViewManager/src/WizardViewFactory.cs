@@ -11,6 +11,11 @@ namespace DRAVEVIO.DriveStartup.ViewManager
    {
       private readonly WizardEngine.IWizardContext _context;
 
+      public WizardViewFactory(WizardEngine.IWizardContext context)
+      {
+         _context = context;
+      }
+
       public IEnumerable<Control> Create()
       {
          // The control is built through the wizard context rather than with new, so its

@@ -8,7 +8,7 @@ namespace DRAVEVIO.DriveStartup.ViewManager
 			return zone.State == Crownwood.DotNetMagic.Docking.State.DockTop || zone.State == Crownwood.DotNetMagic.Docking.State.DockBottom;
 		}
 
-		public static bool NullOrDisposed(Crownwood.DotNetMagic.Docking.Zone zone)
+		public static bool NullOrDisposed(this Crownwood.DotNetMagic.Docking.Zone zone)
 		{
 			// Null is checked first so IsDisposed is never read on a missing zone.
 			return zone == null ||  zone.IsDisposed;

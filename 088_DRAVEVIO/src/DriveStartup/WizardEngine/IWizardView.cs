@@ -11,7 +11,12 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         Top,
         Bottom,
         Left,
-        Right
+        Right,
+        Tabbed,
+        MainArea,
+        // The views docked left or right, whose windows the view manager sizes after auto hide.
+        AutoHideLeft = Left,
+        AutoHideRight = Right
     }
 
     /// <summary>
