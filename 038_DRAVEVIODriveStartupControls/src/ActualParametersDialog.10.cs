@@ -1,12 +1,9 @@
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Models;
-using DRAVEVIO.DriveStartup.Controls.Api.Monitoring;
-using DRAVEVIO.DriveStartup.Controls.Api.Presenters.ActualParameters;
 using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Forms;
-using DRAVEVIO.DriveStartup.Logging;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.ViewManager;
 using DRAVEVIO.DriveStartup.WizardEngine;

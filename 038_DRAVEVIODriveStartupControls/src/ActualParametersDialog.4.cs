@@ -4,21 +4,16 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DRAVEVIO.DataStructures;
-using DRAVEVIO.DriveStartup.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
 using DRAVEVIO.DriveStartup.Controls.Properties;
 using DRAVEVIO.DriveStartup.Controls.Views.ActualParameters;
-using DRAVEVIO.DriveStartup.Controls.Views.ActualParameters.Command;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Services;
-using DRAVEVIO.DriveStartup.Events;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Scheduling;
-using DRAVEVIO.DriveStartup.Utils.Sorts;
 using DRAVEVIO.DriveStartup.WizardEngine;
 
 namespace DRAVEVIO.DriveStartup.Controls

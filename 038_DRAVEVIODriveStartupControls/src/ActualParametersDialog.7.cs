@@ -1,7 +1,5 @@
 using System.Timers;
 using System.Windows.Forms;
-using DRAVEVIO.DriveStartup.Commands.Api;
-using DRAVEVIO.DriveStartup.Constants;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
@@ -10,16 +8,11 @@ using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Properties;
 using DRAVEVIO.DriveStartup.Services.Api;
-using DRAVEVIO.DriveStartup.Services.Api.Constants;
 using DRAVEVIO.DriveStartup.Services.Api.Device;
-using DRAVEVIO.DriveStartup.Services.Api.EventBus;
-using DRAVEVIO.DriveStartup.ServicesProfilesSelection.Api.Services;
 using DRAVEVIO.DriveStartup.Utils;
-using DRAVEVIO.DriveStartup.Versioning.Api.Version;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
-using DRAVEVIO.ResourcesLib;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -4,26 +4,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Core.Lib.Extensions;
-using DRAVEVIO.DriveStartup.Communication.Controls.Api.Data;
-using DRAVEVIO.DriveStartup.Constants.Api;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
-using DRAVEVIO.DriveStartup.Controls.Api.Constants;
-using DRAVEVIO.DriveStartup.Controls.Api.Services.ActualParameters;
-using DRAVEVIO.DriveStartup.Controls.Api.ViewModels;
 using DRAVEVIO.DriveStartup.Controls.Api.Views.ActualParameters;
 using DRAVEVIO.DriveStartup.Controls.Views.ActualParameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using DRAVEVIO.DriveStartup.Drives;
 using DRAVEVIO.DriveStartup.Forms;
-using DRAVEVIO.DriveStartup.Services.Api.Constants;
 using DRAVEVIO.DriveStartup.Services.Api.Device;
-using DRAVEVIO.DriveStartup.Services.Api.Helpers;
-using DRAVEVIO.DriveStartup.Services.Api.Parameters;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
-using DriveConnectivityService = DRAVEVIO.DriveStartup.Drives.DriveConnectivityService;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -29,7 +29,6 @@ namespace DRAVEVIO.DriveStartup.Controls
 	using System.ComponentModel;
 
 	using DRAVEVIO.DriveStartup.ResourcesLib;
-	using static DRAVEVIO.DriveStartup.ResourcesLib.AppResources;
 
 	public class DesignerStepsBrowser : UserControl, IDesignerStepsBrowserView, IComponentTextInitialization
     {

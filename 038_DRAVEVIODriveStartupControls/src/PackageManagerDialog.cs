@@ -15,7 +15,6 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using Microsoft.Practices.Prism.PubSubEvents;
-using PackagingLanguageResources = DRAVEVIO.DriveStartup.ResourcesLib.Languages.Packaging.Packaging;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

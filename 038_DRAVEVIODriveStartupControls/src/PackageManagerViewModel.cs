@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;

@@ -3,7 +3,6 @@ using DRAVEVIO.DriveStartup.Utils;
 using Core.Lib.Extensions.Extensions;
 using Core.Lib.Extensions;
 using System.Windows;
-using DRAVEVIO.DriveStartup.Controls.Plotting;
 using static DRAVEVIO.DriveStartup.Controls.Ploting.PlotExtensions;
 using DRAVEVIO.DriveStartup.Controls;
 using System.Runtime.CompilerServices;

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Forms;
-using DRAVEVIO.DriveStartup.Forms.Design;
 using System;
 using System.Text.RegularExpressions;
 using ToolTip = DRAVEVIO.DriveStartup.Forms.ToolTip;

@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.Controls.Api.BitStatus;
 using System;
 using System.ComponentModel;
 using System.Drawing;

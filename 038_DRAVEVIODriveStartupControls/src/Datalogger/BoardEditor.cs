@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.Controls.Datalogger.Model;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;

@@ -15,7 +15,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
   using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
   using DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel;
   using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
-  using Core.Lib.Extensions;
+  using global::Core.Lib.Extensions;
   using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
   using DRAVEVIO.DriveStartup.Services.Api.Device;
   using DRAVEVIO.DriveStartup.WizardEngine;

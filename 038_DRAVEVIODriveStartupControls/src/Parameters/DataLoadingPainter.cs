@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using DRAVEVIO.DriveStartup.Resource.Properties;
 using DRAVEVIO.DriveStartup.Controls.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Parameters;
 using DRAVEVIO.DriveStartup.Controls.Api.Extensions;

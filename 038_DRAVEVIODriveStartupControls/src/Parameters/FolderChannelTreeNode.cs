@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
 
-using DRAVEVIO.DriveStartup.Resource.Properties;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using Core.Lib.Extensions;
 using DRAVEVIO.DriveStartup.Controls.Api.Parameters;
 using DRAVEVIO.DriveStartup.Controls.Common;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
 
-using DRAVEVIO.DriveStartup.Resource.Properties;
 using Core.Lib.Extensions;
 using DRAVEVIO.DriveStartup.Controls.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;

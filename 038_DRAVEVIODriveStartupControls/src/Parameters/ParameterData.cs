@@ -6,7 +6,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
     using Api.Common;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
 
     internal class ParameterData
     {

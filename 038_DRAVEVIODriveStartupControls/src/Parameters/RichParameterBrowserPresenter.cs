@@ -2,11 +2,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 {
     using DRAVEVIO.DriveStartup.Commands;
     using DRAVEVIO.DriveStartup.Controls.Api.Parameters;
-    using DRAVEVIO.DriveStartup.Controls.Commands;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Services;
-    using DRAVEVIO.DriveStartup.Services.Api.Parameters;
     using DRAVEVIO.WizardEngine.Api;
 
     /// <summary>

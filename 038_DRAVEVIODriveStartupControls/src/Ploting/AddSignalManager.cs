@@ -1,9 +1,7 @@
 using DRAVEVIO.DriveStartup.Commands;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
-using DRAVEVIO.DriveStartup.Forms.Extensions;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Utils;

@@ -1,12 +1,8 @@
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Controls.Base;
-using DRAVEVIO.DriveStartup.Controls.Utils;
-using DRAVEVIO.DriveStartup.DataStructures;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Services.Api.Events;
-using DRAVEVIO.DriveStartup.Services.Api.ViewService;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api;
 using Core.Lib.Extensions;
@@ -19,7 +15,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Core.Lib;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.Controls.Api;
 using DRAVEVIO.DriveStartup.Controls.Api.Extensions;
 

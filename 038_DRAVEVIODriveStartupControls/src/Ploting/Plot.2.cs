@@ -16,7 +16,6 @@ using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.Messaging;
 using Core.Lib.Extensions;
 #pragma warning disable 803 // Since both rule TD004 and SP0007 cannot be disabled, we use #pragma to get rid of them.
 

@@ -11,8 +11,6 @@ using System.Xml.Serialization;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.DriveStartup.Framework.MessageBox;
-using DRAVEVIO.DriveStartup.Framework;
 
 using System.Collections.Specialized;
 

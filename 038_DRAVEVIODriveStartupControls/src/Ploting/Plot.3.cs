@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Internal;
-using DRAVEVIO.DriveStartup.Utilities;
 using DRAVEVIO.DriveStartup.WizardEngine;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting

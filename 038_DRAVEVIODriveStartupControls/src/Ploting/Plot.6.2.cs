@@ -11,12 +11,7 @@ using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Controls.Ploting.WorkerQueue;
 using DRAVEVIO.DriveStartup.Controls.Properties;
-using DRAVEVIO.DriveStartup.DriveConfigurationsHandler;
-using DRAVEVIO.DriveStartup.DriveConfigurationsHandler.Utils.MessageBoxes;
-using DRAVEVIO.DriveStartup.OpcStatusCodes.Api;
-using DRAVEVIO.DriveStartup.Plotting;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;
@@ -24,8 +19,6 @@ using DRAVEVIO.DriveStartup.Utils.Extensions;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api;
-using DRAVEVIO.DriveStartup.WizardEngine.Attributes;
-using Logger = DRAVEVIO.DriveStartup.LogManager.Logger;
 using System.Globalization;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting // do not change namespace --> keeps the data file compatible to old ones

@@ -13,12 +13,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
     using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
     using DRAVEVIO.DriveStartup.Controls.Properties;
-    using DRAVEVIO.DriveStartup.CommonUtils;
     using DRAVEVIO.DriveStartup.Forms;
     using DRAVEVIO.DriveStartup.Utils;
     using DRAVEVIO.DriveStartup.WizardEngine;
-    using Api.Plotting.Events;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using System.Runtime.CompilerServices;
 
     /// <summary>

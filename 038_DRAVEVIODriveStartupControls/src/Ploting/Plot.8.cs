@@ -1,13 +1,9 @@
-using DRAVEVIO.DriveStartup.Config;
 using DRAVEVIO.DriveStartup.Controls.Api;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
-using DRAVEVIO.DriveStartup.Controls.Api.Exceptions;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Controls.Ploting;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.Values;
-using DRAVEVIO.DriveStartup.Log;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api;

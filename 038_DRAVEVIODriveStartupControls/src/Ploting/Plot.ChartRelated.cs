@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using DRAVEVIO.DriveStartup.Controls.Api.FaultDiagram;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using Cursor = System.Windows.Forms.DataVisualization.Charting.Cursor;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;

@@ -5,16 +5,12 @@ using System.Linq;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Controls.Ploting.Printer;
 using DRAVEVIO.DriveStartup.Forms;
-using DRAVEVIO.DriveStartup.Forms.Databinding;
 using DRAVEVIO.DriveStartup.Resources;
-using DRAVEVIO.DriveStartup.Services.Api.Storing;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.StepDesigner.Core.Api;
 
-using Core.Lib.AAssert;
 using Core.Lib.Extensions;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting

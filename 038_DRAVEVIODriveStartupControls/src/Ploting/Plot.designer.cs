@@ -12,7 +12,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     using System.Windows.Forms;
     using System.Windows.Forms.DataVisualization.Charting;
     using DRAVEVIO.DriveStartup.Controls.Api.Common;
-    using DRAVEVIO.DriveStartup.Controls.API.Privates;
     using DRAVEVIO.DriveStartup.ResourcesLib;
     using DRAVEVIO.DriveStartup.WizardEngine;
     using DRAVEVIO.WizardEngine.Api;

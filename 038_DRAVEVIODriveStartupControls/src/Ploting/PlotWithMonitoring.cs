@@ -1,11 +1,9 @@
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
-using DRAVEVIO.DriveStartup.Service.Interfaces;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
-using DRAVEVIO.WizardEngine.UI;
 using Core.Lib.Extensions;
 using System;
 using System.Collections.Generic;

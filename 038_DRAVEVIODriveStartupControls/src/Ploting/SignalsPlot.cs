@@ -3,19 +3,16 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
-using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity.Services;
 using DRAVEVIO.DriveStartup.Parameters;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using Core.Lib.Extensions;
-using Core.WinForms.Plotting;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {

@@ -6,7 +6,6 @@ using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using Core.Lib.Extensions;
-using PROTOMANLOCALIZATION = DriveStartup.ResourcesLib.Languages.Constants;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {

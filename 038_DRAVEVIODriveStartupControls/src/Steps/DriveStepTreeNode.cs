@@ -1,8 +1,5 @@
-using DRAVEVIO.DriveStartup.Controls.Extensions;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
-using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity.Resources;
-using DRAVEVIO.DriveStartup.Forms.Extensions;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Services.Api.Device;

@@ -10,7 +10,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
     using DRAVEVIO.DriveStartup.Controls.Ploting;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
     using DRAVEVIO.DriveStartup.Forms;
-    using DRAVEVIO.DriveStartup.ResourcesLib.Resources.Controls;
     using DRAVEVIO.DriveStartup.Services.Api.Device;
     using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
     using DRAVEVIO.DriveStartup.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
-using DRAVEVIO.DriveStartup.Controls.ViewModels;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using DRAVEVIO.DS.DriveStartup.Core.Api.Extension;
 using DRAVEVIO.DriveStartup.Controls.Api.DataLogger;
 using DRAVEVIO.DriveStartup.Controls.Datalogger;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.DataLoggers.Signals;

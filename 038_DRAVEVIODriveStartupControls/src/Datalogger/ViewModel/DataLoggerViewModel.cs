@@ -3,7 +3,6 @@ using DRAVEVIO.DriveStartup.Controls.Api.DataLogger;
 using DRAVEVIO.DriveStartup.Controls.Api.Parameters;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
-using DRAVEVIO.DriveStartup.Controls.Datalogger.Model;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Dataloggers;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.DataLoggers;

@@ -11,7 +11,6 @@ using DRAVEVIO.DriveStartup.Controls.Api.DataLogger;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.DataLoggers.Signals;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Dataloggers;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Dataloggers.Signals;
-using DRAVEVIO.DriveStartup.Utils.TraceSource;
 using Core.Lib.Converters;
 
 namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
