@@ -9,7 +9,7 @@ using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.ResourcesLib;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
-using DRAVEVIO.DriveStartup.WpfControls.Annotations;
+using JetBrains.Annotations;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 
 namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels

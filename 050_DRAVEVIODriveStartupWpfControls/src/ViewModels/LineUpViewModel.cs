@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Input;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
-using DRAVEVIO.DriveStartup.WpfControls.Annotations;
+using JetBrains.Annotations;
 using DRAVEVIO.DriveStartup.WpfControls.Commands;
 using Core.Lib.Extensions;
 

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.DriveStartup.WpfControls.Properties;
 using System.Windows.Input;
 using DRAVEVIO.DriveStartup.Download;
 using DRAVEVIO.WizardEngine.Api;
+using DRAVEVIO.DriveStartup.WpfControls.Commands;
 
 namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
 {

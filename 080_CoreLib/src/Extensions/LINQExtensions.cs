@@ -69,6 +69,14 @@ namespace Core.Lib.Extensions
         }
 
         /// <summary>
+        /// The items with distinct keys, each the first of its key.
+        /// </summary>
+        public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            return source.Distinct(new KeyComparer<T, TKey>(keySelector));
+        }
+
+        /// <summary>
         /// Compares items by one key of theirs.
         /// </summary>
         public class KeyComparer<T, TKey> : IEqualityComparer<T>

@@ -1,6 +1,5 @@
-using dravevio.drivesv.runtime.common;
+using Core.Lib.ViewModel;
 using DRAVEVIO.DriveStartup.Packaging;
-using DRAVEVIO.DriveStartup.UserConfiguration.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
 using DRAVEVIO.WizardEngine.Api;
 using System.Collections.ObjectModel;
@@ -9,6 +8,16 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
 {
     public class PackageReportViewModel : BaseViewModel
     {
+        public PackageReportViewModel(PackageInformation package)
+        {
+            Identyfier = package.Identyfier;
+            IsMaster = package.IsPrimary;
+            Version = package.PackageVersion;
+            ReportsTemplate = new ObservableCollection<ReportTemplateViewModel>();
+            SelectedTemplate = ReportTemplateViewModel.Empty;
+            LoadTemplates(package);
+        }
+
         private string identyfier;
 
         public string Identyfier
@@ -17,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             set
             {
                 identyfier = value;
-                OnPropertyChanged(nameof(Identyfier));
+                NotifyPropertyChanged(nameof(Identyfier));
             }
         }
 
@@ -29,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             set
             {
                 isMaster = value;
-                OnPropertyChanged(nameof(IsMaster));
+                NotifyPropertyChanged(nameof(IsMaster));
             }
         }
 
@@ -41,7 +50,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             set
             {
                 reportsTemplate = value;
-                OnPropertyChanged(nameof(ReportsTemplate));
+                NotifyPropertyChanged(nameof(ReportsTemplate));
             }
         }
 
@@ -53,7 +62,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             set
             {
                 selectedTemplate = value;
-                OnPropertyChanged(nameof(SelectedTemplate));
+                NotifyPropertyChanged(nameof(SelectedTemplate));
             }
         }
 
@@ -65,7 +74,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             set
             {
                 version = value;
-                OnPropertyChanged(nameof(Version));
+                NotifyPropertyChanged(nameof(Version));
             }
         }
 

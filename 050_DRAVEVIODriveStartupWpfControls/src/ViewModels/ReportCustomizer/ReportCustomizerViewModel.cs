@@ -11,7 +11,9 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
     using System.Windows.Input;
     using DRAVEVIO.WizardEngine.Api;
     using DRAVEVIO.WizardEngine.Api.Reporting;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
+    using global::Core.Lib.ViewModel;
+    using DRAVEVIO.DriveStartup.WpfControls.Commands;
 
     public class ReportCustomizerViewModel : BaseViewModel, IDisposable
     {
@@ -44,7 +46,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             set
             {
                 this.reportsPerPackage = value;
-                this.OnPropertyChanged(nameof(this.ReportsPerPackage));
+                this.NotifyPropertyChanged(nameof(this.ReportsPerPackage));
             }
         }
 
@@ -56,7 +58,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             // null.
             var list = this.ReportsPerPackage == null ? null : (from report in this.ReportsPerPackage
                         where report != null && !report.IsMaster
-                        select new ReportMergerModel(report.SelectedTemplate?.Path, report.SelectedTemplate?.ConfigId)).Where(x => !string.IsNullOrWhiteSpace(x.TemplateFilePath)).Where(x => !string.IsNullOrWhiteSpace(x.ConfigId));
+                        select new ReportMergerModel(report.SelectedTemplate?.Path, report.SelectedTemplate?.ConfigId, null)).Where(x => !string.IsNullOrWhiteSpace(x.TemplateFilePath)).Where(x => !string.IsNullOrWhiteSpace(x.ConfigId));
             return list ?? Enumerable.Empty<ReportMergerModel>();
         }
 
@@ -92,7 +94,8 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             // With no master row, both values are empty strings rather than null.
             return new ReportMergerModel(
                                          this.GetMainReportPath(),
-                                         this.GetMainReportConfigId()
+                                         this.GetMainReportConfigId(),
+                                         null
                                         );
         }
 

@@ -1,4 +1,5 @@
 using System;
+using Core.Lib.ViewModel;
 
 namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
 {
@@ -8,6 +9,22 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
 		/// Templates sort by Name first, then by Path, so two templates with the same name keep a
 		/// fixed order.
 		/// </summary>
+		public ReportTemplateViewModel(string name, string path, string configId)
+		{
+			this.name = name;
+			this.path = path;
+			ConfigId = configId;
+		}
+
+		/// <summary>
+		/// A report template of a package: its alias names it, its resolved path locates it and the package's
+		/// identifier tells which drive configuration it reports on.
+		/// </summary>
+		public ReportTemplateViewModel(DRAVEVIO.DriveStartup.WizardEngine.Packaging.ConfigurationFile config, string configId)
+			: this(config.Alias, config.FullPath, configId)
+		{
+		}
+
 		public string ConfigId { get; set; }
 
 		public string Name
@@ -21,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
 				this.name = value;
 				// Only DisplayName is raised here, so a view that binds to Name itself gets no
 				// change notice.
-				base.OnPropertyChanged("DisplayName");
+				base.NotifyPropertyChanged("DisplayName");
 			}
 		}
 
@@ -34,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
 			set
 			{
 				this.path = value;
-				base.OnPropertyChanged("DisplayPath");
+				base.NotifyPropertyChanged("DisplayPath");
 			}
 		}
 

@@ -6,6 +6,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Packaging
     public enum ReportType
     {
         Commissioning,
-        Daily
+        Daily,
+        Data
     }
 }
