@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
     /// <summary>
     /// Class representing data plot with data logger specific elements
     /// </summary>
-    public class DataLoggerPlot : Plot, IDataLoggerControllerStatusSource, IDataLoggerModelSource
+    public partial class DataLoggerPlot : Plot, IDataLoggerControllerStatusSource, IDataLoggerModelSource
     {
         private DataLoggerController m_controller;
         private ChartVerticalLine m_cursor;

@@ -20,8 +20,6 @@ using DRAVEVIO.DriveStartup.Controls.Api.Extensions;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    [AlwaysEnabled]
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         /// <summary>

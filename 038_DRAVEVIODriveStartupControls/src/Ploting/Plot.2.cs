@@ -24,8 +24,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 	/// <summary>
 	/// Plot provides an environment to plot time and XY curves.
 	/// </summary>
-	[AlwaysEnabled]
-	[ToolboxBitmap(typeof(Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
 	public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
 	{
 		#region Zoom

@@ -16,8 +16,6 @@ using System.Collections.Specialized;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-  [AlwaysEnabled]
-  [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
   public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
   {
     /// <summary>

@@ -11,8 +11,6 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
-    [AlwaysEnabled]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private void AdjustLookRange(double minSelectedXValue, double maxSelectedXValue)

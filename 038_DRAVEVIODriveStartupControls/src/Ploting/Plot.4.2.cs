@@ -12,8 +12,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     /// <summary>
     /// Control to visualize the collected data.
     /// </summary>
-    [AlwaysEnabled]
-    [ToolboxBitmap(typeof(global::DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private void plot_Load(object sender, EventArgs e)

@@ -16,8 +16,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     /// <summary>
     /// This control is use to show trend data.
     /// </summary>
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
-    [DRAVEVIO.DriveStartup.WizardEngine.AlwaysEnabled]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         #region Event Handler

@@ -8,8 +8,6 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    [AlwaysEnabled]
-    [System.Drawing.ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button),"Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         /// <summary>

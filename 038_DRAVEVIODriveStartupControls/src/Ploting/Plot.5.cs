@@ -11,8 +11,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     /// <summary>
     /// Control to display different types of plots
     /// </summary>
-    [AlwaysEnabled]
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         #region Constructors

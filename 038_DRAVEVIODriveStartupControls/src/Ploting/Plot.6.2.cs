@@ -23,8 +23,6 @@ using System.Globalization;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting // do not change namespace --> keeps the data file compatible to old ones
 {
-	[AlwaysEnabled]
-	[ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
 	public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
 	{
 		const double MILLI_FACTOR = 1000;

@@ -14,8 +14,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     /// <summary>
     /// Displays dependencies in curve form.
     /// </summary>
-    [AlwaysEnabled]
-    [ToolboxBitmap(typeof(Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
 

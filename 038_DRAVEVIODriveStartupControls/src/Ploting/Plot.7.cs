@@ -22,8 +22,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     /// <summary>
     /// Represents a control used to display and manipulate a charts.
     /// </summary>
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
-    [AlwaysEnabled]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private const double XAxisMaximumSecondsLimit = 14400000;

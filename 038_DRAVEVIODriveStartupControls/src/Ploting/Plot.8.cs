@@ -16,8 +16,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    [ToolboxBitmap(typeof(Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
-    [AlwaysEnabled]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         #region Event handling

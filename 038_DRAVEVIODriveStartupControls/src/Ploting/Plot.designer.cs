@@ -25,8 +25,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
     #region Partial class
 
-    [AlwaysEnabled]
-    [ToolboxBitmap(typeof(Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private int m_menuItemsInsertIndex;

@@ -14,7 +14,7 @@ using Core.Lib.Extensions;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    public class PlotWithMonitoring : Plot, IPlotWithMonitoringView, IPlotView
+    public partial class PlotWithMonitoring : Plot, IPlotWithMonitoringView, IPlotView
     {
         #region Events
         public virtual event EventHandler<MonitoringEventArgs> MonitoringStarted;

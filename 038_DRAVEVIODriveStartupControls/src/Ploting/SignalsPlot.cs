@@ -16,7 +16,7 @@ using Core.Lib.Extensions;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    public class SignalsPlot : PlotWithMonitoring, INotifyPropertyChanged, ISignalsPlot, IPlotView, IMaskControl
+    public partial class SignalsPlot : PlotWithMonitoring, INotifyPropertyChanged, ISignalsPlot, IPlotView, IMaskControl
     {
         private ToolStripMenuItem mi_addSignal;
         private ToolStripMenuItem mi_clear;

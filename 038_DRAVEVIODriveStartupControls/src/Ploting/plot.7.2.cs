@@ -9,8 +9,6 @@ using DRAVEVIO.DriveStartup.Utils;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    [AlwaysEnabled]
-    [global::System.Drawing.ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
     }
