@@ -9,7 +9,6 @@ using DRAVEVIO.DriveStartup.Controls.Converters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
 using DRAVEVIO.DriveStartup.WizardEngine.Reporting;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
-using DRAVEVIO.DS.DriveParameterMeta;
 using DRAVEVIO.Model.Configuration;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using Core.Lib.Converters;

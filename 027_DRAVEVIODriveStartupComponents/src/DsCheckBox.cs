@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Forms;
-using DRAVEVIO.DriveStartup.WizardEngine.Main;
 using DRAVEVIO.DriveStartup.WizardEngine.Reporting;
 using Core.Lib.Utils;
 using System;

@@ -11,12 +11,10 @@ using DRAVEVIO.DriveStartup.Controls.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Utils;
-using DRAVEVIO.DriveStartup.WizardEngine.Common;
 using DRAVEVIO.DriveStartup.WizardEngine.Reporting;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.Configuration;
-using DRAVEVIO.WizardEngine.Api.Dialogs;
 
 namespace DRAVEVIO.DriveStartup.Components
 {

@@ -10,7 +10,6 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
-using TableLayoutPanel = DRAVEVIO.DriveStartup.Controls.TableLayoutPanel;
 
 
 namespace DRAVEVIO.DriveStartup.Components

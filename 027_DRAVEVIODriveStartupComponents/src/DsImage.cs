@@ -1,18 +1,15 @@
 using System;
-using DRAVEVIO.DriveStartup.Actions;
 using DRAVEVIO.DriveStartup.Components.Configs;
 using DRAVEVIO.DriveStartup.Components.Configurators;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using System.Drawing;
-using DRAVEVIO.WizardEngine.Api.Localization;
 using System.Linq;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.WizardEngine.Reporting;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using System.IO;
-using DRAVEVIO.DriveStartup.PackageSearching;
 
 namespace DRAVEVIO.DriveStartup.Components
 {

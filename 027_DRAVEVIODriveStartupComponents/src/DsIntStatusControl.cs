@@ -8,7 +8,7 @@ namespace DRAVEVIO.DriveStartup.Components
     using DRAVEVIO.DriveStartup.WizardEngine.Reporting;
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
     using DRAVEVIO.WizardEngine.Api.Configuration;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using System;
     using System.Linq;
 

@@ -1,7 +1,6 @@
 namespace DRAVEVIO.DriveStartup.Components
 {
     using DRAVEVIO.DriveStartup.Components.Configs;
-    using DRAVEVIO.DriveStartup.Controls.Forms;
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
     using DRAVEVIO.WizardEngine.Api.Configuration;
 

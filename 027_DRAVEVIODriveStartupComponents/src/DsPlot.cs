@@ -8,11 +8,8 @@ namespace DRAVEVIO.DriveStartup.Components
     using System.Windows.Forms;
     using DRAVEVIO.DriveStartup.Components.Configs;
     using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-    using DRAVEVIO.DriveStartup.Controls.Common.ImageChooser;
     using DRAVEVIO.DriveStartup.Controls.Ploting;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Plotting;
-    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Services;
     using DRAVEVIO.DriveStartup.Parameters;
     using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
     using DRAVEVIO.DriveStartup.Services.Api.Device;
@@ -23,11 +20,9 @@ namespace DRAVEVIO.DriveStartup.Components
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
     using DRAVEVIO.WizardEngine.Api.ProjectManagement;
     using Autofac;
-    using Components.Configurators;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Services.Api;
-    using ComponentText = ResourcesLib.Languages.ComponentsTranslationsKeys;
 
     /// <summary>
     /// Signals plot component

@@ -1,5 +1,3 @@
-using DRAVEVIO.DriveStartup.Common.ComponentModel;
-using DRAVEVIO.DriveStartup.Common.Constants.TranslationIdsConstants;
 using DRAVEVIO.DriveStartup.Components.Configs;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;

@@ -1,15 +1,10 @@
 using System;
 using Core.Lib.Extensions;
-using DRAVEVIO.DriveStartup.Common;
-using DRAVEVIO.DriveStartup.Common.Commands;
-using DRAVEVIO.DriveStartup.Common.Extensions;
-using DRAVEVIO.DriveStartup.Common.Models;
 using DRAVEVIO.DriveStartup.Components.Configs;
 using DRAVEVIO.DriveStartup.Components.Configurators;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
 using DRAVEVIO.DriveStartup.Services.Api;
-using DRAVEVIO.DriveStartup.Services.Extensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;

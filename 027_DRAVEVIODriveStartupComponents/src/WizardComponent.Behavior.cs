@@ -3,7 +3,6 @@ using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
-using DRAVEVIO.DriveStartup.WizardEngine.DataBindings;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DriveStartup.WizardEngine.TypeDescriptors;
 using DRAVEVIO.WizardEngine.Api;
@@ -19,7 +18,6 @@ using System.Windows.Forms;
 
 namespace DRAVEVIO.DriveStartup.Components
 {
-    using CommonUtils = DRAVEVIO.WizardEngine.CommonUtils;
 
     /// <summary>
     /// Represents a base class for all GUI step components that are displayed within the body of a step.

@@ -1,5 +1,3 @@
-using DRAVEVIO.Model.Designers.Cfr.CfrTable;
-using DRAVEVIO.Model.Resource;
 
 namespace DRAVEVIO.DriveStartup.Components.Configs
 {

@@ -6,7 +6,6 @@ using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DriveStartup.Utils;
-using DRAVEVIO.DriveStartup.Translations;
 
 namespace DRAVEVIO.DriveStartup.Components.Configurators
 {

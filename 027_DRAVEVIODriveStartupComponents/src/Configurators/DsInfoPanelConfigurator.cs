@@ -5,7 +5,6 @@ using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using System.Collections.Generic;
-using DRAVEVIO.DriveStartup.Translations;
 
 namespace DRAVEVIO.DriveStartup.Components.Configurators
 {

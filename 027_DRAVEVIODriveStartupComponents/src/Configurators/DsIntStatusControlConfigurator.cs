@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.Components.Configs.Data;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using DRAVEVIO.DriveStartup.Translations;
 
 namespace DRAVEVIO.DriveStartup.Components.Configurators
 {    

@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.Components.Components;
 using DRAVEVIO.DriveStartup.Components.Steps;
-using DRAVEVIO.DriveStartup.Components.Utils;
 using DRAVEVIO.DriveStartup.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using DRAVEVIO.DriveStartup.CommonUtils.Extensions;
 using DRAVEVIO.DriveStartup.Utils.Ordering;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;

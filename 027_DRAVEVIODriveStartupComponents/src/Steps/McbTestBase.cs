@@ -1,9 +1,7 @@
-using DRAVEVIO.DriveStartup.Components.Extensions;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using Core.Lib.NLog;
 using System;
 using System.Windows.Forms;
 

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Security.AccessControl;
 using System.Security.Policy;
 using System.Windows.Forms;
-using DRAVEVIO.DriveStartup.Components.Common;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;

@@ -1,5 +1,3 @@
-using DRAVEVIO.DriveStartup.Components.Constants;
-using DRAVEVIO.DriveStartup.Constants;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
