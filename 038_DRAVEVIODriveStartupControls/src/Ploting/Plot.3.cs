@@ -7,14 +7,10 @@ using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Internal;
-using DRAVEVIO.DriveStartup.Utilities;
 using DRAVEVIO.DriveStartup.WizardEngine;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
-    [AlwaysEnabled]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private void AdjustLookRange(double minSelectedXValue, double maxSelectedXValue)

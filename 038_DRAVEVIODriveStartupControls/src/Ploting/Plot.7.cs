@@ -13,19 +13,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
     using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
     using DRAVEVIO.DriveStartup.Controls.Properties;
-    using DRAVEVIO.DriveStartup.CommonUtils;
     using DRAVEVIO.DriveStartup.Forms;
     using DRAVEVIO.DriveStartup.Utils;
     using DRAVEVIO.DriveStartup.WizardEngine;
-    using Api.Plotting.Events;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using System.Runtime.CompilerServices;
 
     /// <summary>
     /// Represents a control used to display and manipulate a charts.
     /// </summary>
-    [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
-    [AlwaysEnabled]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private const double XAxisMaximumSecondsLimit = 14400000;
