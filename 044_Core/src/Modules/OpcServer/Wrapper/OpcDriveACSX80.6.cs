@@ -5,14 +5,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Core.Lib.BaseClass;
-using Core.Lib.EnumModel;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Model;
-using Core.Lib.Native.Component.BaseStructure;
-using Core.Lib.Native.Component.Enum;
-using Core.Lib.Native.Component.Function;
-using Core.Modules.OpcServer.Shared;
 using EquipmentType = Core.Lib.EnumModel.EquipmentType;
 
 namespace Core.Modules.OpcServer.Wrapper {
@@ -117,7 +111,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         langValue = Convert.ToUInt32(langValueObject);
 
         // The language index is written synchronously as VT_UI4.
-        if (!MMOMD2EUdkl.SendOpcWriteRequestSync(opcItem, langValue, Core.Lib.Interface.OPC_COM_VARENUM.VT_UI4)) {
+        if (!MMOMD2EUdkl.SendOpcWriteRequestSync(opcItem, langValue, OpcRcw.Da.OPC_COM_VARENUM.VT_UI4)) {
           Logger.Error("Language has been set on the hardware");
         }
       }

@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Threading;
-using OpcCom;
 using UffTool;
 using System.Windows;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {

@@ -1,6 +1,4 @@
-using Core.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Model;
 using Core.Lib.Safety;
 using Core.Utils;
 using System;
@@ -10,6 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
+using OpcRcw.Da;
 
 namespace Core.Modules.OpcServer.Wrapper
 {
