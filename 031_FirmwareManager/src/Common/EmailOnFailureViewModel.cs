@@ -1,5 +1,4 @@
 using Core.Lib.Events;
-using Core.Lib.FileLogging;
 
 namespace FirmwareManager.Common
 {

@@ -15,7 +15,7 @@ namespace FirmwareManager.FSO
             "FirmwareManager/FSO/ReadingInformation/VerificationFinished";
 
         private readonly IFsoFirmwareUploaderConstraints mFsoFirmwareUploaderConstraints;
-        private readonly IDrive mDrive;
+        private readonly IUiDrive mDrive;
         private readonly IFsoFirmwareVersionProvider mFsoFirmwareVersionProvider;
         private readonly IFsoModuleTypeDeducer mFsoModuleTypeDeducer;
         private readonly IFsoUpdatePackagePathProvider mFsoUpdatePackagePathProvider;
@@ -37,7 +37,7 @@ namespace FirmwareManager.FSO
             ILocalizationProvider localizationProvider,
             IFsoFirmwareUploaderProgressUpdater fsoFirmwareUploaderProgressUpdater,
             IFsoFirmwareUploadVerifier fsoFirmwareUploadVerifier, IFsoWorkHandlerStepProvider fsoWorkHandlerStepProvider, IFsoFirmwareUploaderConstraints constraints,
-            IFsoPackageReader fsoPackageReader, IFsoWorkHandlerContext fsoWorkHandlerContext, IDrive drive)
+            IFsoPackageReader fsoPackageReader, IFsoWorkHandlerContext fsoWorkHandlerContext, IUiDrive drive)
         {
             mFsoModuleTypeDeducer = fsoModuleTypeDeducer;
             mFsoUpdatePackagePathProvider = fsoUpdatePackagePathProvider;

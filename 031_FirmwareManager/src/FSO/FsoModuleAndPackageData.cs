@@ -1,6 +1,5 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
-using Core.Lib.UserManagement;
 using System;
 
 namespace FirmwareManager.FSO

@@ -40,7 +40,7 @@ namespace FirmwareManager.FSO
 
         private bool _disposedValue;
 
-        private IDrive _drive;
+        private IUiDrive _drive;
 
         private IDriveParameterSource _driveParameterSource;
 
@@ -210,7 +210,7 @@ namespace FirmwareManager.FSO
 
         /// <inheritdoc/>
         public void Initialize(
-            IDrive drive,
+            IUiDrive drive,
             IFsoPackageReader fsoPackageReader,
             IFsoFirmwareUploaderProgressUpdater progressUpdater,
             IFsoWorkHandlerContext fsoWorkHandlerContext)

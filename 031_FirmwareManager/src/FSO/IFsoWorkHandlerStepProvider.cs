@@ -32,7 +32,7 @@ namespace FirmwareManager.FSO
         /// <summary>
         /// Call before any step; the steps use these objects.
         /// </summary>
-        void Initialize(IDrive drive,IFsoPackageReader fsoPackageReader,  
+        void Initialize(IUiDrive drive,IFsoPackageReader fsoPackageReader,  
             IFsoFirmwareUploaderProgressUpdater progressUpdater, IFsoWorkHandlerContext fsoWorkHandlerContext);
 
 

@@ -15,7 +15,7 @@ namespace FirmwareManager.FirmwareLoader
     /// Compatibility notice shown before a firmware upload; texts are stored as localization keys
     /// and translated on every read, so a language change only needs change notifications.
     /// </summary>
-    public class CompatibilityInfoViewModel : BaseViewModel, ICompatibilityInfoViewModel
+    public class CompatibilityInfoViewModel : BaseViewModel, ICompatibilityInfoViewModel, FSO.IFsoCompatibilityInfoViewModel
     {
         #region Private Fields
         private readonly IEventAggregator mEventAggregator;

@@ -83,6 +83,11 @@ namespace FirmwareManager.FirmwareLoader
         /// <inheritdoc />
         public bool CanClose => !UploadingProcessViewModel.IsProcessRunning;
 
+        /// <summary>Set for a drive reached over Bluetooth; this screen has no Bluetooth path of its own.</summary>
+        public bool IsBluetoothDrive { get; set; }
+
+        public void AttachToBluetoothDrive(int channel, int node) => AttachToDrive(channel, node);
+
         /// <inheritdoc />
         public void AttachToDrive(int channel, int node)
         {
@@ -246,7 +251,7 @@ namespace FirmwareManager.FirmwareLoader
         #region PROPERTIES
 
         /// <inheritdoc />
-        public IView View => viewField ?? (viewField = new FirmwareLoaderView
+        public IView View => viewField ?? (viewField = new FirmwareLoaderView(eventAggregator)
         {
             DataContext = this,
             IsActive = uiDriveContainer?.Drive?.IsConnected ?? false,

@@ -6,7 +6,6 @@ namespace FirmwareManager.FirmwareLoader
 	using Core.Lib.ViewModel;
 
 	using global::FirmwareManager.Common.Models;
-	using global::FirmwareManager.Common.Resources;
 
     using btFy13pd5uf4WC4h18;
     using System.Runtime.CompilerServices;

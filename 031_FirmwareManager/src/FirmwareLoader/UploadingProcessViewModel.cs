@@ -736,7 +736,7 @@ namespace FirmwareManager.FirmwareLoader
         /// are built for this drive and firmware. The numbers passed in are the per-step estimates
         /// summed by EstimatedTimeInMinutes.
         /// </summary>
-        private void SetBackupAndRestoreViewModels(IDrive drive, FirmwareInfoAndPath firmwareInfo)
+        private void SetBackupAndRestoreViewModels(IUiDrive drive, FirmwareInfoAndPath firmwareInfo)
         {
             var backupProgressViewModel = ParametersBackupViewModel.DeterminateProgressViewModel;
             if (backupProgressViewModel != null)
@@ -925,7 +925,7 @@ namespace FirmwareManager.FirmwareLoader
         /// A drive matches only when both its node and its serial port equal the ones saved in
         /// InitializeProcess.
         /// </summary>
-        private bool IsSameDrive(IDrive e)
+        private bool IsSameDrive(IUiDrive e)
         {
             if (e.DriveNode != DriveNode)
             {

@@ -46,7 +46,7 @@ namespace FirmwareManager.FSO
             // The work handler context is transient too; consumers that must share one instance
             // have to pass it along rather than resolve it again.
             Container.RegisterType<IFsoWorkHandlerContext, FsoWorkHandlerContext>();
-            Container.RegisterType<IFsoCompatibilityInfoViewModel, FsoCompatibilityInfoViewModel>();
+            Container.RegisterType<IFsoCompatibilityInfoViewModel, FirmwareLoader.CompatibilityInfoViewModel>();
             Container.RegisterType<IFsoUpdateDriveSelector, FsoUpdateDriveSelector>();
 
             Container.RegisterType<IFsoLowestSupportedDriveFirmwareVersions, FsoLowestSupportedDriveFirmwareVersions>();

@@ -151,6 +151,11 @@ namespace FirmwareManager.FSO
             }
         }
 
+        /// <summary>Set for a drive reached over Bluetooth; this screen has no Bluetooth path of its own.</summary>
+        public bool IsBluetoothDrive { get; set; }
+
+        public void AttachToBluetoothDrive(int channel, int node) => AttachToDrive(channel, node);
+
         public void AttachToDrive(int channel, int node)
         {
             this.uiDriveContainer.AttachToDrive(channel, node);

@@ -182,7 +182,7 @@ namespace FirmwareManager.Common.Providers
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void SetDefaultPath(IDrive drive)
+		public void SetDefaultPath(IUiDrive drive)
 		{
 			Path = m_firmwareManagerPathProvider.GetBackupFileName(drive);
 		}

@@ -53,7 +53,7 @@ namespace FirmwareManager.Common.Providers
         #region Methods
 
         /// <remarks />
-        public IDeterminateProgressViewModel? GetBackupProgressViewModel(IDrive drive, IBackupFileNameProvider backupParameterFileNameProvider, uint estimatedTimeInMinutes)
+        public IDeterminateProgressViewModel? GetBackupProgressViewModel(IUiDrive drive, IBackupFileNameProvider backupParameterFileNameProvider, uint estimatedTimeInMinutes)
         {
             IWorkHandler? workHandler;
             // A missing drive or file name provider yields null rather than a view model, so
@@ -87,7 +87,7 @@ namespace FirmwareManager.Common.Providers
 
 
         /// <remarks />
-        public IDeterminateProgressViewModel? GetFirmwareUploadProgressViewModel(IDrive drive, FirmwareInfoAndPath firmwareInfo, string progressNameXPath, string inProgressMessageXPath,
+        public IDeterminateProgressViewModel? GetFirmwareUploadProgressViewModel(IUiDrive drive, FirmwareInfoAndPath firmwareInfo, string progressNameXPath, string inProgressMessageXPath,
             uint estimatedTimeInMinutes)
         {
             IWorkHandler? workHandler;
@@ -125,7 +125,7 @@ namespace FirmwareManager.Common.Providers
         }
 
         /// <remarks />
-        public IDeterminateProgressViewModel? GetRestoreBackupProgressViewModel(IDrive drive, string pathToBackupFile, uint estimatedTimeInMinutes)
+        public IDeterminateProgressViewModel? GetRestoreBackupProgressViewModel(IUiDrive drive, string pathToBackupFile, uint estimatedTimeInMinutes)
         {
             IWorkHandler? workHandler;
 

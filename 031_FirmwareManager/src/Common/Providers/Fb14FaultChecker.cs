@@ -31,12 +31,12 @@ namespace FirmwareManager.Common.Providers
             Dispose(disposing: true);
         }
 
-        public bool IsFb14Active(IDrive drive)
+        public bool IsFb14Active(IUiDrive drive)
         {
             return ReadStatus(drive) == ServicePackStatus.FaultyFirmware;
         }
 
-        public ServicePackStatus ReadStatus(IDrive drive)
+        public ServicePackStatus ReadStatus(IUiDrive drive)
         {
             // A missing drive, missing properties or a disconnected drive all yield NA, which
             // IsFb14Active treats as not faulty.
@@ -93,7 +93,7 @@ namespace FirmwareManager.Common.Providers
             }
         }
 
-        private ServicePackStatus CheckFirmware(IDrive drive)
+        private ServicePackStatus CheckFirmware(IUiDrive drive)
         {
             // The installed firmware is looked up with an exact database match first; only when
             // that gives no answer is the loading package tried, with a matching-or-similar

@@ -355,7 +355,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         /// <summary>
         /// Gets drive connected to firmware.
         /// </summary>
-        public IDrive Drive { get; private set; }
+        public IUiDrive Drive { get; private set; }
 
         /// <summary>
         /// Gets serial number of connected drive.
@@ -557,6 +557,11 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         #endregion
 
         #region Public_Methods
+
+        /// <summary>Set for a drive reached over Bluetooth; this screen has no Bluetooth path of its own.</summary>
+        public bool IsBluetoothDrive { get; set; }
+
+        public void AttachToBluetoothDrive(int channel, int node) => AttachToDrive(channel, node);
 
         /// <summary>
         /// Attaches a drive to the viewmodel.

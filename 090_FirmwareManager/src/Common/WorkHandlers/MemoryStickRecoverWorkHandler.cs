@@ -1,7 +1,6 @@
 using Core;
 using Core.Common;
 using Core.DataLogging.Validation;
-using Core.Lib.Configuration;
 using Core.Lib.Events.ServicePack;
 using Core.Lib.Exceptions;
 using Core.Lib.Interface;
@@ -9,7 +8,6 @@ using Core.Lib.Localization;
 using Core.Lib.SerialPorts;
 using Core.Lib.UnicosLoader.Models;
 using Core.Lib.UserControls.MessageWindowServices;
-using Core.Lib.Utilities;
 using Core.Modules.DriveNavigation;
 using FirmwareManager.Common.Models;
 using FirmwareManager.Common.Providers;

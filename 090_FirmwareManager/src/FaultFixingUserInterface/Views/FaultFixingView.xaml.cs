@@ -1,10 +1,7 @@
-using Core.Lib.Encryption;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
 using Core.Lib.SerialPorts;
-using Core.Lib.Services;
-using Core.Lib.XmlProcessing;
 using Core.UserControls.Dialogs;
 using FirmwareManager.FaultFixingUserInterface.ViewModels;
 using Microsoft.Practices.Prism.PubSubEvents;
