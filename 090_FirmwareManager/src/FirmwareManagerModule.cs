@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Threading;
 using Core.Common;
-using Core.Common.Icons;
 using Core.Icons;
 using Core.Lib;
 using Core.Lib.BaseClass;

@@ -2,7 +2,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.OperatingSystem;
 using Core.Lib.ViewModel;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common;
 using FirmwareManager.Common.Providers;
 using FirmwareManager.FirmwareLoader;

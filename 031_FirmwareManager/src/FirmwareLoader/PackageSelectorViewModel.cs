@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.ViewModel;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common.Models;
 using FirmwareManager.FirmwareLoader.Models;
 using FirmwareManager.FirmwareLoader.Resources.Strings;

@@ -4,7 +4,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.OperatingSystem;
 using Core.Lib.ViewModel;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using Microsoft.Practices.Prism.Commands;
 
 namespace FirmwareManager.FirmwareLoader

@@ -8,7 +8,7 @@ using Core.Lib.SerialPorts;
 using Core.Lib.UnicosLoader.Models;
 using Core.Lib.ViewModel;
 using Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common;
 using FirmwareManager.Common.Models;
 using FirmwareManager.Common.Providers;
@@ -781,7 +781,7 @@ namespace FirmwareManager.FirmwareLoader
         private void FirmwareUploadFailureMessageWindowClosed(object sender, EventArgs e)
         {
             _messageWindowService.Closed -= new EventHandler(FirmwareUploadFailureMessageWindowClosed);
-            ReportUpdateFirmware(Reason.FirmwareUploadFailed, FirmwareUploadViewModel);
+            ReportUpdateFirmware(Reason.UpdateFailed, FirmwareUploadViewModel);
 
             UploadingProcessResult uploadingResult;
             string backupPath = string.Empty;

@@ -1,6 +1,6 @@
 using Core.Common;
 using Core.Lib.Interface;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using System.Linq;
 using System.Collections.Generic;
 

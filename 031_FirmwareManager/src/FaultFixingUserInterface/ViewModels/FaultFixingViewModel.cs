@@ -18,7 +18,7 @@ using Core.Lib.ViewModel.Events;
 using Core.Modules.DrivesInstalledBase.Interfaces;
 using Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes;
 using Core.Modules.DrivesInstalledBase.Models;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -962,14 +962,14 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             // reported. If neither did, Backup is still returned as the fallback reason.
             if (CheckIfFixFailed(BackupProgress))
             {
-                return Reason.Backup;
+                return Reason.BackupFailed;
             }
             else if (CheckIfFixFailed(faultFixingProgress))
             {
-                return Reason.FaultFixing;
+                return Reason.UpdateFailed;
             }
 
-            return Reason.Backup;
+            return Reason.BackupFailed;
         }
 
         /// <summary>
@@ -1005,7 +1005,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             Reason reason = GetFailReason();
             string message = string.Empty;
 
-            if (reason == Reason.Backup)
+            if (reason == Reason.BackupFailed)
             {
                 message = "Fault Fixing data: backup failure.";
             }
@@ -1247,7 +1247,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         /// </summary>
         /// <param name="succeeded"> Indicates whether the procedure succeeded. </param>
         /// <param name="reason"> Reason of the failure. </param>
-        private async void SendFirmwareUpdateReport(bool succeeded, Reason reason = Reason.NotApplicable)
+        private async void SendFirmwareUpdateReport(bool succeeded, Reason reason = Reason.Unknown)
         {
             FirmwareUpdateReport report = firmwareReportFactory.Create(succeeded, OriginalSoftwareVersion, OriginalSoftwareVersion, GetFirmwareFileName(), true, reason, AcquireReportMessage(FaultFixingProgress), DriveSerialNumber);
             DIBDriveStructure dibData = DIBDriveStructure.Factory.Create(DriveSerialNumber, report);

@@ -1,6 +1,5 @@
 using Core;
 using Core.Common;
-using Core.DataLogging.Validation;
 using Core.Lib.Events.ServicePack;
 using Core.Lib.Exceptions;
 using Core.Lib.Interface;
