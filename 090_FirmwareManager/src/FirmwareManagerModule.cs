@@ -179,7 +179,7 @@ namespace FirmwareManager
                 // An unknown channel and node pair yields Undefined rather than an error.
                 if (drive is null)
                 {
-                    return ServicePackStatus.Undefined;
+                    return ServicePackStatus.Unknown;
                 }
 
                 return fb14FaultChecker.ReadStatus(drive);
@@ -187,7 +187,7 @@ namespace FirmwareManager
             catch (Exception e)
             {
                 logger.Error(e.ToString());
-                return ServicePackStatus.Undefined;
+                return ServicePackStatus.Unknown;
             }
         }
 
@@ -406,7 +406,7 @@ namespace FirmwareManager
                 return false;
             }
 
-            if (drive.DriveProperties.SourceType != DataSourceType.COM_Port)
+            if (drive.DriveProperties.SourceType != DataSourceType.Drive)
             {
                 return false;
             }
@@ -576,7 +576,7 @@ namespace FirmwareManager
                     DialogType.Information, new DialogConfiguration(LocalizationProvider
                         .GetTranslation("/Core/Modules/StatusWindow/ServicePack/Description"),
                         LocalizationProvider.GetTranslation("/Core/Modules/StatusWindow/ServicePack/Title")
-                            ?.ToUpper(CultureInfo.InvariantCulture)));
+                            ?.ToUpper(CultureInfo.InvariantCulture), Guid.Empty));
                 return;
             }
 
@@ -593,9 +593,9 @@ namespace FirmwareManager
             // The handler is detached on every notification, so only the first upload result from
             // a given window is handled here.
             viewModel.ServicePackUploadFinished -= OnServicePackUploadFinished;
-            // Only a closing request closes the window and hands over to drive recovery; other
+            // Only a failed upload closes the window and hands over to drive recovery; other
             // states such as success leave the window open.
-            if (e.ProgressState == ProgressState.ClosingRequested)
+            if (e.ProgressState == ProgressState.Failed)
             {
                 WindowActivator.CloseWindow<FaultFixingViewModel>(viewModel);
                 // After fault fixing closes, recovery is attempted; it still runs only for an Fb14

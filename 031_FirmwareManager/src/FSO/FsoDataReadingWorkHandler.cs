@@ -115,7 +115,7 @@ namespace FirmwareManager.FSO
 
                 // A null or unsuccessful constraint result is handed back to the caller unchanged.
                 // In that case no module detection or package reading happens.
-                if (result == null || result.Status != Core.Common.ProgressState.SuccessfullyFinished)
+                if (result == null || result.Status != Core.Common.ProgressState.Succeeded)
                     return result;
 
                 if (!DetectFsoModule())
@@ -173,7 +173,7 @@ namespace FirmwareManager.FSO
 
             string message = LocalizationProvider.GetTranslation("FsoStatusOk");
             FsoFirmwareUploaderProgressUpdater.FinishProgress(message);
-            return new WorkHandlerResult(Core.Common.ProgressState.SuccessfullyFinished, data);
+            return new WorkHandlerResult(Core.Common.ProgressState.Succeeded, data);
         }
 
         protected FsoModuleAndPackageData GetModuleAndPackageData()

@@ -6,7 +6,6 @@ using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common;
 using FirmwareManager.Common.Providers;
 using FirmwareManager.FirmwareLoader;
-using FirmwareManager.Properties;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Stateless;
@@ -19,6 +18,8 @@ using System.Windows;
 
 namespace FirmwareManager.FSO
 {
+    // Inside the namespace, so that Resources names the Properties class, not the namespace FirmwareManager.Resources.
+    using FirmwareManager.Properties;
     public class FsoUploadingProcessViewModel : BaseViewModel, IFsoUploadingProcessViewModel
     {
         #region private fields
@@ -374,7 +375,7 @@ namespace FirmwareManager.FSO
             logger.Error(Resources.LOGENTRY_BackupFailedJumperdiskMessage);
             var taskResult = new List<TaskResult>
             {
-                new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_BackupProcedure), TaskResultState.Failure)
+                new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_BackupProcedure), TaskResultState.Failed)
             };
             MessageBoxButton messageBoxButton = MessageBoxButton.OK;
             Dictionary<MessageBoxResult, string> dialogActionsTranslations = new Dictionary<MessageBoxResult, string>
@@ -426,7 +427,7 @@ namespace FirmwareManager.FSO
                 tasks.Add(new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_BackupProcedure), TaskResultState.Success));
             }
 
-            tasks.Add(new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_FirmwareUploading), TaskResultState.Failure));
+            tasks.Add(new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_FirmwareUploading), TaskResultState.Failed));
             ShowMessage(
                 caption: Resources.CAPTION_Warning,
                 errorMessageTemplateKey: Resources.TEXT_ThereWasAProblemWithTheFirmwareUploadProcedure,
@@ -490,7 +491,7 @@ namespace FirmwareManager.FSO
             }
 
             tasks.Add(new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_FirmwareUploading), TaskResultState.Success));
-            tasks.Add(new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_FirmwareVerification), TaskResultState.Failure));
+            tasks.Add(new TaskResult(localizationProvider.GetTranslation(Resources.TEXT_FirmwareVerification), TaskResultState.Failed));
             ShowMessage(
                 caption: Resources.CAPTION_Warning,
                 errorMessageTemplateKey: Resources.TEXT_ThereWasAProblemWithTheFirmwareVerificationManuallyJumperdiskMessage,
@@ -657,7 +658,7 @@ namespace FirmwareManager.FSO
         {
             // The backup file is deleted only when the backup step itself finished; if the user
             // skipped the backup, Path may name a file from an earlier run that must be kept.
-            if (ParametersBackupViewModel.DeterminateProgressViewModel.ProgressState != Core.Common.ProgressState.Finished)
+            if (ParametersBackupViewModel.DeterminateProgressViewModel.ProgressState != Core.Common.ProgressState.Succeeded)
             {
                 return;
             }
@@ -692,7 +693,7 @@ namespace FirmwareManager.FSO
                 StateMachine.Fire(triggerOnFailure);
                 return;
             }
-            if (progressState != Core.Common.ProgressState.Finished)
+            if (progressState != Core.Common.ProgressState.Succeeded)
             {
                 return;
             }
@@ -767,7 +768,7 @@ namespace FirmwareManager.FSO
             var message = string.Format(localizationProvider.GetTranslation(errorMessageTemplateKey), string.Empty, driveName);
             var title = localizationProvider.GetTranslation(caption);
             var details = localizationProvider.GetTranslation(detailsKey);
-            var configuration = new DialogConfiguration(message, title, messageBoxButton, dialogActionsTranslations, details);
+            var configuration = new DialogConfiguration(message, title, Guid.Empty, messageBoxButton, dialogActionsTranslations, details);
             var type = dialogTypeDeducer.Deduce(taskResults);
             // Detaching first keeps exactly one subscription for this handler even when the same
             // dialog kind is shown more than once.
@@ -871,7 +872,7 @@ namespace FirmwareManager.FSO
         {
             // The backup location is opened only when this run produced a backup; a skipped or
             // failed backup leaves nothing new to show.
-            if (ParametersBackupViewModel.DeterminateProgressViewModel.ProgressState != Core.Common.ProgressState.Finished)
+            if (ParametersBackupViewModel.DeterminateProgressViewModel.ProgressState != Core.Common.ProgressState.Succeeded)
             {
                 return;
             }
@@ -884,7 +885,7 @@ namespace FirmwareManager.FSO
 
             logger.Error(Resources.LOGENTRY_TheBackupFile + path + Resources.LOGENTRY_CouldNotBeFound);
             MessageWindowService.Show(DialogType.Error,
-                new DialogConfiguration(localizationProvider.GetTranslation(Resources.TEXT_TheBackupFileCouldNotBeFound), localizationProvider.GetTranslation(Resources.CAPTION_Error), MessageBoxButton.OK, null, null),
+                new DialogConfiguration(localizationProvider.GetTranslation(Resources.TEXT_TheBackupFileCouldNotBeFound), localizationProvider.GetTranslation(Resources.CAPTION_Error), Guid.Empty, MessageBoxButton.OK, null, null),
                 null);
         }
 

@@ -118,7 +118,7 @@ namespace FirmwareManager.FSO
                 _fsoFirmwareUploaderProgressUpdater.CurrentProgress =
                     _fsoFirmwareUploaderProgressUpdater.CurrentProgress + operationProgress - 1;
 
-                return ProgressState.COMPLETED;
+                return ProgressState.Succeeded;
             }
 
             _logger.Error("FSO uploading: Authorization is failed at the module.");
@@ -138,13 +138,13 @@ namespace FirmwareManager.FSO
             if (_server == null)
             {
                 _logger.Error("FSO uploading: CAN communication is not active.");
-                return ProgressState.TERMINATED;
+                return ProgressState.Failed;
             }
 
             if (_drive == null)
             {
                 _logger.Error("FSO uploading: No drive was specified.");
-                return ProgressState.TERMINATED;
+                return ProgressState.Failed;
             }
 
             if (!_drive.IsConnected)
@@ -170,7 +170,7 @@ namespace FirmwareManager.FSO
                 return ReturnFailedState(message);
             }
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         public void Dispose()
@@ -205,7 +205,7 @@ namespace FirmwareManager.FSO
             // by the remaining progress; message here still holds the "ResetModule" text.
             Wait(operationProgress - 1, _constraints.TimeoutAfterFsoReset, message);
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         /// <inheritdoc/>
@@ -274,7 +274,7 @@ namespace FirmwareManager.FSO
 
             _logger.Debug(string.Format("Time to receive {0} file in milliseconds: {1}, content length = {2}", FsoDynDatFileName, stopWatch.ElapsedMilliseconds, _fsoWorkHandlerContext.ModuleFsoDynDatContent?.Length));
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         /// <inheritdoc/>
@@ -319,14 +319,14 @@ namespace FirmwareManager.FSO
                 _fsoFirmwareUploaderProgressUpdater.CurrentProgress =
                     _fsoFirmwareUploaderProgressUpdater.CurrentProgress + operationProgress;
 
-                return ProgressState.COMPLETED;
+                return ProgressState.Succeeded;
             }
 
             message = string.Format((string)_localizationProvider.GetTranslation("ReadPackageFileError"), FsoDynDatFileName);
 
             // Unlike ReturnFailedState, this does not finish the progress bar; the caller decides
             // what to show.
-            return new WorkHandlerResult(ProgressState.TERMINATED, message);
+            return new WorkHandlerResult(ProgressState.Failed, message);
         }
 
         public WorkHandlerResult ReadMessagesWorkerStep(int operationProgress)
@@ -345,7 +345,7 @@ namespace FirmwareManager.FSO
 
             _logger.Debug("Read FSO messages step finished.");
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         public WorkHandlerResult RebootDriveWorkerStep(int operationProgress)
@@ -368,7 +368,7 @@ namespace FirmwareManager.FSO
             _fsoFirmwareUploaderProgressUpdater.CurrentProgress =
                 _fsoFirmwareUploaderProgressUpdater.CurrentProgress + operationProgress;
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace FirmwareManager.FSO
         {
             _fsoFirmwareUploaderProgressUpdater.FinishProgress(message);
 
-            return new WorkHandlerResult(ProgressState.TERMINATED, message);
+            return new WorkHandlerResult(ProgressState.Failed, message);
         }
 
         /// <inheritdoc/>
@@ -401,7 +401,7 @@ namespace FirmwareManager.FSO
             _fsoFirmwareUploaderProgressUpdater.CurrentProgress =
                 _fsoFirmwareUploaderProgressUpdater.CurrentProgress + operationProgress - 1;
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace FirmwareManager.FSO
 
             _fsoFirmwareUploaderProgressUpdater.Wait(estimatedProgress, progressCount, message, CancellationToken.None);
 
-            return ProgressState.COMPLETED;
+            return ProgressState.Succeeded;
         }
 
         /// <inheritdoc/>
@@ -480,12 +480,12 @@ namespace FirmwareManager.FSO
                     break;
                 }
 
-                return ProgressState.COMPLETED;
+                return ProgressState.Succeeded;
             }
 
             // Failure here also leaves the progress bar unfinished; WriteFileWithRebooting relies
             // on that to retry.
-            return new WorkHandlerResult(ProgressState.TERMINATED, message);
+            return new WorkHandlerResult(ProgressState.Failed, message);
         }
 
         /// <inheritdoc/>
@@ -499,7 +499,7 @@ namespace FirmwareManager.FSO
 
             result = WriteFile(fsoFileName, trials, estimatedProgressForWriting);
 
-            if (result != null && result.Status == ProgressState.COMPLETED)
+            if (result != null && result.Status == ProgressState.Succeeded)
             {
                 return result;
             }
@@ -508,7 +508,7 @@ namespace FirmwareManager.FSO
             // running; otherwise that result is returned as is.
             result = CheckConstraints();
 
-            if (result == null || result.Status != ProgressState.COMPLETED)
+            if (result == null || result.Status != ProgressState.Succeeded)
             {
                 return result;
             }
@@ -519,14 +519,14 @@ namespace FirmwareManager.FSO
             if (!RebootDrive())
             {
                 return new WorkHandlerResult(
-                    ProgressState.TERMINATED,
+                    ProgressState.Failed,
                     _localizationProvider.GetTranslation("RebootDriveError"));
             }
 
             // Checked again because the reboot can change the connection or authentication state.
             result = CheckConstraints();
 
-            if (result == null || result.Status != ProgressState.COMPLETED)
+            if (result == null || result.Status != ProgressState.Succeeded)
             {
                 return result;
             }
@@ -717,7 +717,7 @@ namespace FirmwareManager.FSO
             }
 
             // Only a transition to active releases the wait; other connection events are ignored.
-            if (e?.EventType == ConnectionEventType.ConnectionActive)
+            if (e?.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 _operationFinished.Set();
             }

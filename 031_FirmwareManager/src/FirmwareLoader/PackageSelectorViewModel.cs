@@ -239,9 +239,9 @@ namespace FirmwareManager.FirmwareLoader
             IsOnlyPackageBrowserVisible = true;
             PackageDetailsViewModel.ConfigureWithLpPackage(_packageSelector.SelectedFirmware?.PackageInfo);
             CompatibilityInfoViewModel.ClearConfiguration();
-            _messageWindowService.ShowDialog(DialogType.WarningMessage,
+            _messageWindowService.ShowDialog(DialogType.Warning,
                 new DialogConfiguration(_localizationProvider.GetTranslation("ErrorMessageInvalidPackage_Caption"),
-                    _localizationProvider.GetTranslation("ErrorMessageInvalidPackage_Message")));
+                    _localizationProvider.GetTranslation("ErrorMessageInvalidPackage_Message"), Guid.Empty));
         }
 
         private void OnPackageValid()

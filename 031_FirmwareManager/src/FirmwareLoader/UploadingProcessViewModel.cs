@@ -353,7 +353,7 @@ namespace FirmwareManager.FirmwareLoader
                 // again after it restarts.
                 DriveComPort = (ComPort)_serialPortProvider.GetSerialPort(_drive.Drive);
                 DriveNode = _drive.Drive.DriveNode;
-                _driveFirmwareName = (_drive.Drive.GetDeviceInfo(DevInfoCode.Device)?.ValueString) ?? string.Empty;
+                _driveFirmwareName = (_drive.Drive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString) ?? string.Empty;
                 _driveFirmwareVersion = (_drive.Drive.DriveProperties?.SystemSoftwareVersion) ?? string.Empty;
                 // With AlreadyCreated, a backup from this session already exists, so its directory
                 // is kept. Resetting it would point the restore at a different file.
@@ -380,7 +380,7 @@ namespace FirmwareManager.FirmwareLoader
             if (progressViewModel == ParametersBackupViewModel?.DeterminateProgressViewModel)
             {
                 // Any final state other than Complete counts as a failure of that step.
-                if (progressViewModel.ProgressState != ProgressState.Complete)
+                if (progressViewModel.ProgressState != ProgressState.Succeeded)
                 {
                     StateMachine.Fire(UploadingProcessTrigger.BackupFailed);
                     return;
@@ -392,7 +392,7 @@ namespace FirmwareManager.FirmwareLoader
 
             if (progressViewModel == FirmwareUploadViewModel?.DeterminateProgressViewModel)
             {
-                if (progressViewModel.ProgressState != ProgressState.Complete)
+                if (progressViewModel.ProgressState != ProgressState.Succeeded)
                 {
                     StateMachine.Fire(UploadingProcessTrigger.FirmwareUploadFailed);
                     return;
@@ -408,7 +408,7 @@ namespace FirmwareManager.FirmwareLoader
 
             if (progressViewModel == ParametersRestoreViewModel?.DeterminateProgressViewModel)
             {
-                if (progressViewModel.ProgressState != ProgressState.Complete)
+                if (progressViewModel.ProgressState != ProgressState.Succeeded)
                 {
                     StateMachine.Fire(UploadingProcessTrigger.ParametersRestoreFailed);
                     return;
@@ -886,7 +886,7 @@ namespace FirmwareManager.FirmwareLoader
             // The translated info text takes {0} as the firmware package version and {1} as the
             // drive name, or the drive address when there is no name. Both fall back to an empty
             // string.
-            var dialogConfiguration = new DialogConfiguration(string.Format(_localizationProvider.GetTranslation(infoTextKeyName), str2, str), _localizationProvider.GetTranslation(titleTextKeyName), MessageBoxButton.OK, new Dictionary<MessageBoxResult, string>
+            var dialogConfiguration = new DialogConfiguration(string.Format(_localizationProvider.GetTranslation(infoTextKeyName), str2, str), _localizationProvider.GetTranslation(titleTextKeyName), Guid.Empty, MessageBoxButton.OK, new Dictionary<MessageBoxResult, string>
             {
                 {
                     MessageBoxResult.OK,

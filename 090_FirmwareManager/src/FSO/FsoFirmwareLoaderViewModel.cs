@@ -309,7 +309,7 @@ namespace FirmwareManager.FSO
                 loginTextXPath,
                 "Core/Modules/UserCredentials/View/CancelButtonText",
                 "FirmwareManager/FSO/PasswordDialog/InvalidInput",
-                new InputRestrictions(InputType.Password, this.safetyAuthorizer.MaxFsoPasswordLength, this.safetyAuthorizer.MinFsoPasswordLength),
+                new InputRestrictions(InputType.Anything, this.safetyAuthorizer.MaxFsoPasswordLength, this.safetyAuthorizer.MinFsoPasswordLength),
                 new DelegateCommand(this.OnFsoPasswordDialogHyperlinkClicked));
         }
 

@@ -80,7 +80,7 @@ namespace FirmwareManager.FSO
                     // including null, is returned as is and stops the flow.
                     var constraintsCheckResult = workHandlerStepProvider.CheckConstraints();
 
-                    if (constraintsCheckResult?.Status != ProgressState.Ok)
+                    if (constraintsCheckResult?.Status != ProgressState.Succeeded)
                     {
                         return constraintsCheckResult;
                     }
@@ -88,7 +88,7 @@ namespace FirmwareManager.FSO
                     var operationResult = operation.Invoke();
                     // The first step that does not report Ok ends the run. Later steps never
                     // execute.
-                    if (operationResult?.Status != ProgressState.Ok)
+                    if (operationResult?.Status != ProgressState.Succeeded)
                     {
                         return operationResult;
                     }
@@ -97,7 +97,7 @@ namespace FirmwareManager.FSO
                 var downloadingFinishMessage = localizationProvider.GetTranslation(downloadingFinishedXPath);
                 fsoFirmwareUploaderProgressUpdater.FinishProgress(downloadingFinishMessage);
 
-                return new WorkHandlerResult(ProgressState.Ok, downloadingFinishMessage);
+                return new WorkHandlerResult(ProgressState.Succeeded, downloadingFinishMessage);
             }
             finally
             {

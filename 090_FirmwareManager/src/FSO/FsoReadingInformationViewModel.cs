@@ -68,7 +68,7 @@ namespace FirmwareManager.FSO
         /// progress.
         /// </summary>
         public bool IsProcessRunning => this.DataReadingProgressViewModel != null
-                                        && this.DataReadingProgressViewModel.ProgressState == ProgressState.Working;
+                                        && this.DataReadingProgressViewModel.ProgressState == ProgressState.InProgress;
 
         public IBulletPointListViewModel ReadingDataTipsViewModel { get; private set; }
 
@@ -164,13 +164,13 @@ namespace FirmwareManager.FSO
 
             // Any completion other than Success discards the result and shows the message before
             // Empty is published. Publishing Empty makes the loader close.
-            if (this.DataReadingProgressViewModel.ProgressState != ProgressState.Success)
+            if (this.DataReadingProgressViewModel.ProgressState != ProgressState.Succeeded)
             {
                 result = FsoModuleAndPackageData.Empty;
 
                 this.messageWindowService.ShowDialog(
-                    DialogType.Exclamation,
-                    new DialogConfiguration(this.localizationProvider.GetTranslation(readingFromFsoFailedXPath), this.localizationProvider.GetTranslation(fsoFirmwareUpdateTitleXPath)),
+                    DialogType.Warning,
+                    new DialogConfiguration(this.localizationProvider.GetTranslation(readingFromFsoFailedXPath), this.localizationProvider.GetTranslation(fsoFirmwareUpdateTitleXPath), Guid.Empty),
                     null,
                     null);
             }

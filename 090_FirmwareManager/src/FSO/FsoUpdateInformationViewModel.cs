@@ -348,13 +348,13 @@ namespace FirmwareManager.FSO
         private void ShowFsoPackageIsInvalidErrorMessage()
         {
             DialogConfiguration dialogConfiguration = new DialogConfiguration(localizationProvider.GetTranslation(packageLoadingFailuredMessageXPath),
-                                                                              localizationProvider.GetTranslation(errorCaptionXPath),
+                                                                              localizationProvider.GetTranslation(errorCaptionXPath), Guid.Empty,
                                                                               MessageBoxButton.OK);
             // Removing before adding keeps one handler even if the dialog is shown again before it
             // closes.
             messageWindowService.Closed -= OnFsoPackageIsInvalidClosed;
             messageWindowService.Closed += OnFsoPackageIsInvalidClosed;
-            messageWindowService.Show(Core.Lib.UserControls.MessageWindowServices.DialogType.Ok, dialogConfiguration);
+            messageWindowService.Show(Core.Lib.UserControls.MessageWindowServices.DialogType.Information, dialogConfiguration);
         }
     }
 }

@@ -53,8 +53,8 @@ namespace FirmwareManager.FSO
 
             return new WorkHandlerResult(
                 result.Success
-                    ? Core.Common.ProgressState.Ended
-                    : Core.Common.ProgressState.Cancelled,
+                    ? Core.Common.ProgressState.Succeeded
+                    : Core.Common.ProgressState.Canceled,
                 result);
         }
     }

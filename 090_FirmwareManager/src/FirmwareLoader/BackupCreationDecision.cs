@@ -7,6 +7,8 @@ namespace FirmwareManager.FirmwareLoader
     {
         DoNotCreate,
         Create,
-        AlreadyCreated
+        AlreadyCreated,
+        // Not decided yet (the backup converters hide what depends on the decision).
+        Pending
     }
 }

@@ -141,7 +141,7 @@ namespace FirmwareManager.FirmwareUpload
         {
             try
             {
-                var state = ProgressState.Success;
+                var state = ProgressState.Succeeded;
                 // Reset first, so a refresh signalled before this call does not end the wait below
                 // at once.
                 this.reconnectionFinishedEvent.Reset();
@@ -155,7 +155,7 @@ namespace FirmwareManager.FirmwareUpload
                 if (!reconnectionFinishedEvent.WaitOne(firmwareUploaderTimeouts.ReconnectionTimeout))
                 {
                     Logger.Debug(LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/ReconnectTimeout"));
-                    return (WorkHandlerResult)ProgressState.Error;
+                    return (WorkHandlerResult)ProgressState.Failed;
                 }
 
                 Logger.Debug($"BaseFirmwareUploadWorkHandler.Reconnect - Finished. " +
@@ -166,7 +166,7 @@ namespace FirmwareManager.FirmwareUpload
             {
                 Logger.Error(e.ToString());
                 Logger.Debug(LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/CannotReconnect"));
-                return (WorkHandlerResult)ProgressState.Error;
+                return (WorkHandlerResult)ProgressState.Failed;
             }
         }
 
@@ -182,7 +182,7 @@ namespace FirmwareManager.FirmwareUpload
                 Logger.Debug($"Reconnecting start. Trials left {trials}.");
 
                 var result = this.Reconnect();
-                if (result.Status != ProgressState.Success)
+                if (result.Status != ProgressState.Succeeded)
                 {
                     LogReconnectionFailureAndSleep(trials);
                     continue;
@@ -191,14 +191,14 @@ namespace FirmwareManager.FirmwareUpload
                 if (this.driveNavigationManager.Drives?.Any(x => this.IsAffectedDrive(x?.Drive)) == true)
                 {
                     Logger.Debug($"Reconnecting finished. Number of connected drives {driveNavigationManager.Drives.Count}.");
-                    return (WorkHandlerResult)ProgressState.Success;
+                    return (WorkHandlerResult)ProgressState.Succeeded;
                 }
 
                 LogReconnectionFailureAndSleep(trials);
             }
 
             Logger.Debug(this.LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/NoDriveFound"));
-            return (WorkHandlerResult)ProgressState.Error;
+            return (WorkHandlerResult)ProgressState.Failed;
         }
 
         /// <summary>
@@ -213,12 +213,12 @@ namespace FirmwareManager.FirmwareUpload
             {
                 if (this.SerialPortProvider.IsPortAccessible(port, 1000, 1000))
                 {
-                    return (WorkHandlerResult)ProgressState.Success;
+                    return (WorkHandlerResult)ProgressState.Succeeded;
                 }
             }
 
             Logger.Debug("Serial port " + port?.Name + " is inaccessible.");
-            return (WorkHandlerResult)ProgressState.Error;
+            return (WorkHandlerResult)ProgressState.Failed;
         }
 
         protected WorkHandlerResult CloseConnection()
@@ -242,16 +242,16 @@ namespace FirmwareManager.FirmwareUpload
                 if (!disconnectionFinishedEvent.WaitOne(firmwareUploaderTimeouts.DisconnectionTimeout))
                 {
                     Logger.Debug(this.LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/DisconnectionTimeOut"));
-                    return (WorkHandlerResult)ProgressState.Error;
+                    return (WorkHandlerResult)ProgressState.Failed;
                 }
                 Logger.Debug("BaseFirmwareUploadWorkHandler: Disconnecting finished.");
-                return (WorkHandlerResult)ProgressState.Success;
+                return (WorkHandlerResult)ProgressState.Succeeded;
             }
             catch (Exception e)
             {
                 Logger.Debug("BaseFirmwareUploadWorkHandler: Disconnecting failed.");
                 Logger.Error(e.ToString());
-                return (WorkHandlerResult)ProgressState.Error;
+                return (WorkHandlerResult)ProgressState.Failed;
             }
         }
 
@@ -351,7 +351,7 @@ namespace FirmwareManager.FirmwareUpload
             {
                 Logger.Debug("Upload firmware initializing failed.");
                 Logger.Error(initializationResult.Message);
-                return new WorkHandlerResult(ProgressState.Error, initializationResult.Message);
+                return new WorkHandlerResult(ProgressState.Failed, initializationResult.Message);
             }
 
             return this.DoWork(packagePath, packageInfo);
@@ -372,7 +372,7 @@ namespace FirmwareManager.FirmwareUpload
 
             Logger.Debug("Checking access to COM ports.");
             var result = this.WaitForPortAccess(firmwareUploader.ConnectionPort);
-            if (result.Status != ProgressState.Success)
+            if (result.Status != ProgressState.Succeeded)
             {
                 Logger.Debug("No access to COM ports.");
                 return result;
@@ -390,7 +390,7 @@ namespace FirmwareManager.FirmwareUpload
                 Logger.Error(uploadResult.Message);
                 if (this.breakWhenUploadFailed)
                 {
-                    return new WorkHandlerResult(ProgressState.Error, uploadResult);
+                    return new WorkHandlerResult(ProgressState.Failed, uploadResult);
                 }
             }
 
@@ -401,7 +401,7 @@ namespace FirmwareManager.FirmwareUpload
             // The uploader must have released the port before reconnecting, or the refresh cannot
             // open it.
             result = this.WaitForPortAccess(firmwareUploader.ConnectionPort);
-            if (result.Status != ProgressState.Success)
+            if (result.Status != ProgressState.Succeeded)
             {
                 Logger.Debug("Cannot release port after firmware download.");
                 // The upload result is passed on, so its message stays visible even though a later
@@ -412,7 +412,7 @@ namespace FirmwareManager.FirmwareUpload
             translatedMessage = this.LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/Reconnecting");
             this.UpdateProgressWithStepOffset(translatedMessage, false);
             result = this.Reconnect(reconnectTrialsCount);
-            if (result.Status != ProgressState.Success)
+            if (result.Status != ProgressState.Succeeded)
             {
                 Logger.Debug($"Cannot reconnect after firmware download. Port {firmwareUploader?.ConnectionPort?.Name}. App: {GlobalInfo?.Program}."); 
                 return new WorkHandlerResult(result.Status, uploadResult);
@@ -420,7 +420,7 @@ namespace FirmwareManager.FirmwareUpload
 
             // Reconnecting may succeed after a failed upload when breakWhenUploadFailed is false,
             // so the upload result decides the final status.
-            return new WorkHandlerResult(uploadResult.Success ? ProgressState.Success : ProgressState.Error, uploadResult);
+            return new WorkHandlerResult(uploadResult.Success ? ProgressState.Succeeded : ProgressState.Failed, uploadResult);
         }
 
         private void LogReconnectionFailureAndSleep(int numberOfTrialsLeft)

@@ -65,11 +65,11 @@ namespace FirmwareManager.FirmwareUpload
             if (!AffectedPort.IsValid)
             {
                 Logger.Debug("Connection port "+AffectedPort?.Name+" is invalid.");
-                return (WorkHandlerResult)ProgressState.Error;
+                return (WorkHandlerResult)ProgressState.Failed;
             }
 
             var result = this.CloseConnection();
-            if (result.Status != ProgressState.Success)
+            if (result.Status != ProgressState.Succeeded)
             {
                 Logger.Debug("Can't close connection.");
                 return result;

@@ -33,7 +33,7 @@ namespace FirmwareManager.Common.Providers
 
         public bool IsFb14Active(IUiDrive drive)
         {
-            return ReadStatus(drive) == ServicePackStatus.FaultyFirmware;
+            return ReadStatus(drive) == ServicePackStatus.Required;
         }
 
         public ServicePackStatus ReadStatus(IUiDrive drive)
@@ -42,37 +42,37 @@ namespace FirmwareManager.Common.Providers
             // IsFb14Active treats as not faulty.
             if (drive == null)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             if (drive.DriveProperties == null)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             if (!drive.IsConnected)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
 
             ServicePackStatus status = CheckFirmware(drive);
-            if (status != ServicePackStatus.FaultyFirmware)
+            if (status != ServicePackStatus.Required)
             {
                 return status;
             }
 
             // Faulty firmware matters only on NOR memory; any other chipset is reported as Ok even
             // with the fault present.
-            bool NorChipset = drive.DriveProperties.MemoryChipsetType == MemoryChipsetType.NOR;
+            bool NorChipset = drive.DriveProperties.MemoryChipsetType == MemoryChipsetType.Winbond_FB14;
             if (!NorChipset)
             {
-                return ServicePackStatus.Ok;
+                return ServicePackStatus.NotRequired;
             }
             // A NOR drive counts as safe once the marker file exists; any non-null content, even
             // empty, is enough.
             if (driveFileSystem.ReadFileContent(drive.Channel, drive.DriveNode, "GLDRHW") != null)
             {
-                return ServicePackStatus.AffectedVolumeOk;
+                return ServicePackStatus.Installed;
             }
-            return ServicePackStatus.FaultyFirmware;
+            return ServicePackStatus.Required;
         }
 
         protected virtual void Dispose(bool disposing)
@@ -105,7 +105,7 @@ namespace FirmwareManager.Common.Providers
             }
             if (patchVersionCheck.HasValue)
             {
-                return patchVersionCheck.Value ? ServicePackStatus.Ok : ServicePackStatus.FaultyFirmware;
+                return patchVersionCheck.Value ? ServicePackStatus.NotRequired : ServicePackStatus.Required;
             }
 
             // The version threshold is a fallback for firmware the database does not list;
@@ -113,19 +113,19 @@ namespace FirmwareManager.Common.Providers
             Version swVersion = swVersionParser.ParseVersion(drive.DriveProperties.SystemSoftwareVersion);
             if (swVersion == null)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             if (!IsFirmwareTypeRegistered(drive.DriveProperties.SystemSoftwareVersion))
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             // Only major and minor are compared, so a build such as 2.70.9 still counts as faulty
             // while 2.71.0 counts as fixed.
             if (new Version(swVersion.Major, swVersion.Minor) >= FB14_FIX_VERSION)
             {
-                return ServicePackStatus.Ok;
+                return ServicePackStatus.NotRequired;
             }
-            return ServicePackStatus.FaultyFirmware;
+            return ServicePackStatus.Required;
         }
 
         private bool IsFirmwareTypeRegistered(string versionString)

@@ -42,7 +42,7 @@ namespace FirmwareManager.Common.Providers
             }
             else
             {
-                AppendTaskResult(TaskResultState.Failure, messageOnSuccess, messageOnFailure, messageOnNoResult);
+                AppendTaskResult(TaskResultState.Failed, messageOnSuccess, messageOnFailure, messageOnNoResult);
             }
         }
 
@@ -55,7 +55,7 @@ namespace FirmwareManager.Common.Providers
                 case TaskResultState.Success:
                     msg = messageOnSuccess;
                     break;
-                case TaskResultState.Failure:
+                case TaskResultState.Failed:
                     msg = messageOnFailure;
                     break;
                 // Every state other than Success and Failure uses the no-result message.
@@ -90,7 +90,7 @@ namespace FirmwareManager.Common.Providers
             }
             else
             {
-                var result = new TaskResult(taskName, TaskResultState.Failure);
+                var result = new TaskResult(taskName, TaskResultState.Failed);
 
                 _tempResults.Add(result);
             }

@@ -593,7 +593,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             {
                 messageWindowService.Show(DialogType.Warning, new DialogConfiguration(
                     localizationProvider.GetTranslation("IDS_CustomWindow_ServicePackInformation_Title"),
-                    localizationProvider.GetTranslation("IDS_CustomWindow_Information_ConfirmationButton")));
+                    localizationProvider.GetTranslation("IDS_CustomWindow_Information_ConfirmationButton"), Guid.Empty));
                 IsValid = false;
                 return;
             }
@@ -617,7 +617,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             BackupProgress.PropertyChanged += BackupProgressPropertyChangedHandler;
             FaultFixingProgress.PropertyChanged += FaultFixingProgressProgressPropertyChangedHandler;
 
-            var deviceInfoSerialNumber = Drive.GetDeviceInfo(Core.Lib.BaseClass.DevInfoCode.MARK_SERI)?.ValueString;
+            var deviceInfoSerialNumber = Drive.GetDeviceInfo(Core.Lib.BaseClass.DevInfoCode.SERIAL)?.ValueString;
             DriveSerialNumber = deviceInfoSerialNumber;
             OriginalSoftwareVersion = Drive.DriveProperties?.SystemSoftwareVersion;
 
@@ -663,18 +663,18 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             CanClose = true;
 
             // Any outcome other than Error, including warnings, counts as success: the report is
-            // sent with succeeded = true and subscribers receive Success.
+            // sent with succeeded = true and subscribers receive Succeeded.
             if (dialogType != DialogType.Error)
             {
                 WizardProgressState = FaultFixingProgressState.Done;
                 SendFirmwareUpdateReport(true);
-                PublishFirmwareUploadFinishedEvent(ProgressState.Success);
+                PublishFirmwareUploadFinishedEvent(ProgressState.Succeeded);
 
                 return;
             }
 
             // On the first upload failure that has a log file, the failure is only registered and
-            // subscribers receive None. The wizard stays where it is so the e-mail offer can be
+            // subscribers receive NotStarted. The wizard stays where it is so the e-mail offer can be
             // used. CanSendFailureEmail checks the register before this call registers the
             // failure, so the next failure of the same drive takes the path below.
             if (CanSendFailureEmail())
@@ -684,7 +684,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                     faultFixingFailureRegister.Failed(Drive.Channel, Drive.DriveNode, DriveSerialNumber);
                 }
 
-                PublishFirmwareUploadFinishedEvent(ProgressState.None);
+                PublishFirmwareUploadFinishedEvent(ProgressState.NotStarted);
 
                 return;
             }
@@ -698,9 +698,9 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             }
 
             // Only this path moves the wizard to Failed and sends a failure report; subscribers
-            // receive Info.
+            // receive Failed.
             HandleProcedureFailure();
-            PublishFirmwareUploadFinishedEvent(ProgressState.Info);
+            PublishFirmwareUploadFinishedEvent(ProgressState.Failed);
         }
 
         /// <summary>
@@ -714,7 +714,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
             DialogConfiguration dialogConfiguration = new DialogConfiguration(
                 string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingInformation_Title"), fbTag),
-                localizationProvider.GetTranslation("IDS_CustomWindow_Information_FinishInstallation_OKButton"),
+                localizationProvider.GetTranslation("IDS_CustomWindow_Information_FinishInstallation_OKButton"), Guid.Empty,
                 MessageBoxButton.OK,
                 new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, "IDS_Button_OK" } },
                 string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixing_Subtitle"), "Fault Fixing"));
@@ -728,7 +728,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                 {
                     dialogConfiguration = new DialogConfiguration(
                         string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingFailed_Title"), fbTag),
-                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"),
+                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"), Guid.Empty,
                         MessageBoxButton.OK,
                         new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, "IDS_Button_OK" } },
                         string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixing_Subtitle"), "Fault Fixing"));
@@ -737,7 +737,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                 {
                     dialogConfiguration = new DialogConfiguration(
                         string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingFailed_SendEmail_Title"), fbTag),
-                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"),
+                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"), Guid.Empty,
                         MessageBoxButton.OK,
                         new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, "IDS_Button_OK" } },
                         localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingFailed_SendEmail_Subtitle"));
@@ -931,7 +931,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             // Info is treated as a failure as well as Error. A warning-level result still counts
             // as a failed fix here, even though the dialog logic treats non-Error outcomes as
             // success.
-            if (((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Error || ((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Info)
+            if (((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Failed || ((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Failed)
             {
                 return true;
             }
@@ -1051,7 +1051,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         {
             string driveDescription = GetBatteryExchangeFailureMessage();
 
-            if (BackupProgress.ProgressState != ProgressState.Success)
+            if (BackupProgress.ProgressState != ProgressState.Succeeded)
             {
                 string errorMessage = "Backup failed: " + driveDescription;
                 logger.Error(errorMessage);
@@ -1073,7 +1073,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             string firmwareFileName = GetFirmwareFileName();
             string servicePack = "ServicePack: " + (string.IsNullOrEmpty(firmwareFileName) ? "<UNKNOWN>" : firmwareFileName);
 
-            if (FaultFixingProgress.ProgressState == ProgressState.Success)
+            if (FaultFixingProgress.ProgressState == ProgressState.Succeeded)
             {
                 string infoMessage = "Fault fixing succeeded: " + driveDescription + " " + servicePack;
                 logger.Info(infoMessage);
@@ -1151,7 +1151,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
             // InProgress and None are not final states, so nothing is logged or recorded until the
             // backup reaches a final state.
-            if (BackupProgress.ProgressState == ProgressState.InProgress || BackupProgress.ProgressState == ProgressState.None)
+            if (BackupProgress.ProgressState == ProgressState.InProgress || BackupProgress.ProgressState == ProgressState.NotStarted)
             {
                 return;
             }
@@ -1162,7 +1162,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             // A successful backup hands over to the upload. ProcedureProgressState is switched
             // before StartWork so that the upload handler's phase check already passes when the
             // upload raises its first ProgressState change.
-            if (BackupProgress.ProgressState == ProgressState.Success)
+            if (BackupProgress.ProgressState == ProgressState.Succeeded)
             {
                 ProcedureProgressState = UpdateProcedureProgress.UpdateInProgress;
                 FaultFixingProgress.StartWork();
@@ -1190,7 +1190,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                 return;
             }
 
-            if (FaultFixingProgress.ProgressState == ProgressState.InProgress || FaultFixingProgress.ProgressState == ProgressState.None)
+            if (FaultFixingProgress.ProgressState == ProgressState.InProgress || FaultFixingProgress.ProgressState == ProgressState.NotStarted)
             {
                 return;
             }
@@ -1239,7 +1239,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
             messageWindowService.Show(DialogType.Error, new DialogConfiguration(
                 localizationProvider.GetTranslation("IDS_DriveViewExtension_BackupParameter_FileNotFound_Title"),
-                localizationProvider.GetTranslation("IDS_DriveViewExtension_BackupParameter_FileNotFound_Message")));
+                localizationProvider.GetTranslation("IDS_DriveViewExtension_BackupParameter_FileNotFound_Message"), Guid.Empty));
         }
 
         /// <summary>

@@ -7,5 +7,6 @@ namespace FirmwareManager.Common.Models // Used in xaml
         /// </summary>
         LoadingPackage,
         OnlineDrive,
+        LocalBinary
     }
 }

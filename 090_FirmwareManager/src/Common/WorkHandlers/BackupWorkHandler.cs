@@ -51,23 +51,23 @@ namespace FirmwareManager.Common.WorkHandlers
             // a failure state.
             if (server == null)
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             if (drive?.IsConnected != true)
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             if (backupParameterFileName == null)
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             var source = server.GetParameterSource(drive.Channel, drive.DriveNode);
             if (source == null || String.IsNullOrEmpty(backupParameterFileName.Path))
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             // An existing file at the target path is deleted, which overwrites any earlier backup

@@ -30,7 +30,7 @@ namespace FirmwareManager.Common.WorkHandlers
         public WorkHandlerResult DoWork()
         {
             // Converted implicitly to a result with a null Value.
-            return ProgressState.Error;
+            return ProgressState.Failed;
         }
     }
 }

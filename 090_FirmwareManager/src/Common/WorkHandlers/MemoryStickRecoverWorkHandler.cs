@@ -60,7 +60,7 @@ namespace FirmwareManager.Common.WorkHandlers
             // usable port.
             if (ComPort.IsNullOrInvalid(AffectedPort))
             {
-                return new WorkHandlerResult(ProgressState.Error, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/NoDriveFound"));
+                return new WorkHandlerResult(ProgressState.Failed, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/NoDriveFound"));
             }
 
             var searchingMemorySpMessage = LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/SearchingMemorySP");
@@ -73,7 +73,7 @@ namespace FirmwareManager.Common.WorkHandlers
             // "not found" to be detected.
             if (packageAndPath == FirmwareInfoAndPath.Empty)
             {
-                return new WorkHandlerResult(ProgressState.Error, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/MemorySPNotFound"));
+                return new WorkHandlerResult(ProgressState.Failed, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/MemorySPNotFound"));
             }
 
             // The port is stored before the upload starts, so the setting is kept even if the

@@ -43,12 +43,12 @@ namespace FirmwareManager.Common.WorkHandlers
         {
             if (server == null)
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             if (String.IsNullOrEmpty(restoreFileNamePath))
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             // The drive is looked up at run time, so it must be connected when the work starts,
@@ -56,7 +56,7 @@ namespace FirmwareManager.Common.WorkHandlers
             IUiDrive drive = driveService?.GetDrive(channel, node);
             if (drive == null || drive.IsConnected == false)
             {
-                return ProgressState.Error;
+                return ProgressState.Failed;
             }
 
             // A new RestoreBackup is resolved from the container for each run.

@@ -43,21 +43,21 @@ namespace FirmwareManager.Common.WorkHandlers
         {
             if (server == null)
             {
-                return ProgressState.Failure;
+                return ProgressState.Failed;
             }
 
             if (drive == null || !drive.IsConnected)
             {
-                return ProgressState.Failure;
+                return ProgressState.Failed;
             }
 
             if (backupFileName == null)
             {
-                return ProgressState.Failure;
+                return ProgressState.Failed;
             }
             else if (server.GetParameterSource(drive.Channel, drive.DriveNode) == null || string.IsNullOrEmpty(backupFileName.Path))
             {
-                return ProgressState.Failure;
+                return ProgressState.Failed;
             }
 
             // Any existing file at the target path is deleted before the backup is made, so a
@@ -73,7 +73,7 @@ namespace FirmwareManager.Common.WorkHandlers
             bool result = backupCreator.CreateBackup(drive, backupFileName.Path);
             BackgroundWorker.ReportProgress(100);
 
-            return result ? ProgressState.Success : ProgressState.Failure;
+            return result ? ProgressState.Succeeded : ProgressState.Failed;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace FirmwareManager.Common.WorkHandlers
         /// </summary>
         public static implicit operator ProgressState(WorkHandlerResult result)
         {
-            return result?.Status ?? ProgressState.Error;
+            return result?.Status ?? ProgressState.Failed;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace FirmwareManager.Common.WorkHandlers
 
         public static ProgressState ToProgressState(WorkHandlerResult result)
         {
-            return result?.ToProgressState() ?? ProgressState.Error;
+            return result?.ToProgressState() ?? ProgressState.Failed;
         }
 
         public ProgressState ToProgressState()

@@ -376,7 +376,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
                 return false;
             }
 
-            if (this.DriveRecoveryProgress.ProgressState == ProgressState.Error)
+            if (this.DriveRecoveryProgress.ProgressState == ProgressState.Failed)
             {
                 return false;
             }
@@ -411,7 +411,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
 
         private void LogDriveRecoveryProgress()
         {
-            if (this.DriveRecoveryProgress.ProgressState == ProgressState.Success)
+            if (this.DriveRecoveryProgress.ProgressState == ProgressState.Succeeded)
             {
                 string serialNumberText = unknownString;
                 string firmwareVersionText = unknownString;
@@ -420,8 +420,8 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
                 {
                     // An empty or missing serial number or firmware version is logged as
                     // "unknown", as is everything when there is no active drive.
-                    string serialNumber = this.activeDriveService.ActiveDrive.GetDeviceInfo(DevInfoCode.DEVINFO_SERIAL_NUM)?.ValueString;
-                    string firmwareVersion = this.activeDriveService.ActiveDrive.GetDeviceInfo(DevInfoCode.DEVINFO_FIRMWARE_VERSION_XBC5300)?.ValueString;
+                    string serialNumber = this.activeDriveService.ActiveDrive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString;
+                    string firmwareVersion = this.activeDriveService.ActiveDrive.GetDeviceInfo(DevInfoCode.SW_VERSION_FW)?.ValueString;
 
                     if (!string.IsNullOrEmpty(serialNumber))
                     {
@@ -436,7 +436,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
 
                 this.customLogger.Info(string.Format(recoverySucceededLogFormat, serialNumberText, firmwareVersionText));
             }
-            else if (this.DriveRecoveryProgress.ProgressState == ProgressState.Error)
+            else if (this.DriveRecoveryProgress.ProgressState == ProgressState.Failed)
             {
                 FirmwareUploadResult model = this.DriveRecoveryProgress.HandlerResultValue as FirmwareUploadResult;
 
@@ -478,7 +478,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
                 this.IsCloseEnabled = true;
                 this.LogDriveRecoveryProgress();
                 this.driveRecoveryLogPath = DriveRecoveryViewModel.GetLogFilePath(sender as IDeterminateProgressViewModel);
-                if (this.DriveRecoveryProgress.ProgressState == ProgressState.Error)
+                if (this.DriveRecoveryProgress.ProgressState == ProgressState.Failed)
                 {
                     this.DriveRecoveryProgressState = DriveRecoveryProgressState.RecoveryFailed;
                 }
@@ -512,13 +512,13 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
             if (ComPort.IsNullOrInvalid(port.Port))
             {
                 this.messageWindowService.Show(
-                    DialogType.MessageBox,
+                    DialogType.Information,
                     new DialogConfiguration(
                         this.localizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/NoDriveFound"),
-                        this.localizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/Error")));
+                        this.localizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/Error"), Guid.Empty));
                 // A failed discovery ends the flow with Error, so listeners on
                 // DriveRecoveryFinished close or move on.
-                this.OnDriveRecoveryFinished(ProgressState.Error);
+                this.OnDriveRecoveryFinished(ProgressState.Failed);
                 return;
             }
 
@@ -539,7 +539,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
         {
             // Starting the fix is signalled as a successful finish; the actual FB14 repair is left
             // to the listeners.
-            this.OnDriveRecoveryFinished(ProgressState.Success);
+            this.OnDriveRecoveryFinished(ProgressState.Succeeded);
         }
 
         private void OnStartRecoveringDrive()
