@@ -33,7 +33,7 @@ namespace FirmwareManager
             Container.RegisterType<IDataDirectoryManager, DataDirectoryManager>();
             Container.RegisterType<ISwCompatibilityDbContextFactory, SwCompatibilityDbContextFactory>();
             Container.RegisterType<ICompatibilityFinder, CompatibilityFinder>();
-            Container.RegisterType<IDeterminateProgressViewModelProvider, DeterminateProgressViewModelProvider>();
+            Container.RegisterType<Common.Providers.IDeterminateProgressViewModelProvider, Common.Providers.DeterminateProgressViewModelProvider>();
             Container.RegisterType<IFaultFixingSettingsViewModel, FaultFixingSettingsViewModel>();
             Container.RegisterType<IDriveRecoveryProcedureViewModelProvider, DriveRecoveryProcedureViewModelProvider>();
             Container.RegisterType<ITaskResultHandler, TaskResultHandler>();

@@ -886,7 +886,7 @@ namespace FirmwareManager.FSO
             logger.Error(Resources.LOGENTRY_TheBackupFile + path + Resources.LOGENTRY_CouldNotBeFound);
             MessageWindowService.Show(DialogType.Error,
                 new DialogConfiguration(localizationProvider.GetTranslation(Resources.TEXT_TheBackupFileCouldNotBeFound), localizationProvider.GetTranslation(Resources.CAPTION_Error), Guid.Empty, MessageBoxButton.OK, null, null),
-                null);
+                (IList<TaskResult>)null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -9,6 +9,8 @@ namespace FirmwareManager.FirmwareLoader
 
         Create,
 
-        AlreadyCreated
+        AlreadyCreated,
+        // Not decided yet (the backup converters hide what depends on the decision).
+        Pending
     }
 }

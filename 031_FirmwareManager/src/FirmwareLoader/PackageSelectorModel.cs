@@ -118,7 +118,7 @@ namespace FirmwareManager.FirmwareLoader
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void CheckCompatibility(FirmwareInfoAndPath firmwareInfo)
         {
-            CompatibilityCheckResult result = await this.actionWithProgressProvider.ShowProgress(token => this.compatibilityFinder.IsPackageCompatibleWithDrive(this.driveContainer.Drive, firmwareInfo.PackageInfo), this.localizationProvider.GetTranslation(LocalizationString.LOADER_VALIDATE_PACKAGE), this.localizationProvider.GetTranslation(LocalizationString.TITLE_PROCESSING));
+            CompatibilityCheckResult result = await this.actionWithProgressProvider.ShowProgress(token => this.compatibilityFinder.IsPackageCompatibleWithDrive(this.driveContainer.Drive, firmwareInfo.PackageInfo), this.localizationProvider.GetTranslation(LocalizationString.LOADER_VALIDATE_PACKAGE), this.localizationProvider.GetTranslation(LocalizationString.TITLE_PROCESSING), false);
             this.Compatibility = result ?? CompatibilityCheckResult.Empty;
             // Any status not mapped in ToTrigger becomes IncompatiblePackage, so a null result,
             // reset to Empty, also asks the user to confirm, unless Empty carries a mapped status.

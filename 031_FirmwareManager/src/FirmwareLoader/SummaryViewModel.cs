@@ -133,7 +133,7 @@ namespace FirmwareManager.FirmwareLoader
 				_messageWindowService.Show(DialogType.Error, 
 					new DialogConfiguration(
 						_localizationProvider.GetTranslation("invalid_path_title"),
-						_localizationProvider.GetTranslation("invalid_path_text"), Guid.Empty));
+						_localizationProvider.GetTranslation("invalid_path_text"), System.Guid.Empty));
 				return;
 			}
 			

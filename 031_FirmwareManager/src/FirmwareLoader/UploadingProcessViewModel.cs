@@ -892,7 +892,7 @@ namespace FirmwareManager.FirmwareLoader
                     MessageBoxResult.OK,
                     okButtonText
                 }
-            }, string.Format(_localizationProvider.GetTranslation(nameof(LocalizationStrings.SUPPORT_CONTACT_INFO_MSG_WITH_PARAM)), nameof(LocalizationStrings.OBS_EMAIL_ADDRESS)), ContentDisplayMethod.Text);
+            }, string.Format(_localizationProvider.GetTranslation(nameof(FirmwareManager.Resources.LocalizationString.SUPPORT_CONTACT_INFO_MSG_WITH_PARAM)), nameof(FirmwareManager.Resources.LocalizationString.OBS_EMAIL_ADDRESS)), ContentDisplayMethod.Text);
             var dialogType = _dialogTypeDeducer.Deduce(results);
             // The handler is removed before it is added, so showing the same dialog twice never
             // subscribes twice. Each close handler also unsubscribes itself.

@@ -13,5 +13,7 @@ namespace FirmwareManager.Resources
         internal static string LOADER_VALIDATE_PACKAGE => ResourceManager.GetString(nameof(LOADER_VALIDATE_PACKAGE), Culture);
         internal static string PACKAGE_SELECTION_STATE_CHANGED_LOG => ResourceManager.GetString(nameof(PACKAGE_SELECTION_STATE_CHANGED_LOG), Culture);
         internal static string TITLE_PROCESSING => ResourceManager.GetString(nameof(TITLE_PROCESSING), Culture);
+        internal static string OBS_EMAIL_ADDRESS => ResourceManager.GetString(nameof(OBS_EMAIL_ADDRESS), Culture);
+        internal static string SUPPORT_CONTACT_INFO_MSG_WITH_PARAM => ResourceManager.GetString(nameof(SUPPORT_CONTACT_INFO_MSG_WITH_PARAM), Culture);
     }
 }

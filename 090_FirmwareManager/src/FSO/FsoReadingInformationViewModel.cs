@@ -171,7 +171,7 @@ namespace FirmwareManager.FSO
                 this.messageWindowService.ShowDialog(
                     DialogType.Warning,
                     new DialogConfiguration(this.localizationProvider.GetTranslation(readingFromFsoFailedXPath), this.localizationProvider.GetTranslation(fsoFirmwareUpdateTitleXPath), Guid.Empty),
-                    null,
+                    (IList<TaskResult>)null,
                     null);
             }
 

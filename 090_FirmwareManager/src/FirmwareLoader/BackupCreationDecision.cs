@@ -7,8 +7,6 @@ namespace FirmwareManager.FirmwareLoader
     {
         DoNotCreate,
         Create,
-        AlreadyCreated,
-        // Not decided yet (the backup converters hide what depends on the decision).
-        Pending
+        AlreadyCreated
     }
 }

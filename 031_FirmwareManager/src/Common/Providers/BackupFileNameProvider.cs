@@ -93,7 +93,7 @@ namespace FirmwareManager.Common.Providers
 				{
 					// An empty directory falls back to the folder of the default backup file name
 					// rather than staying empty.
-					m_directory = m_fileSystem.Path.GetDirectoryName(m_firmwareManagerPathProvider.GetBackupFileName(null));
+					m_directory = m_fileSystem.Path.GetDirectoryName(m_firmwareManagerPathProvider.GetBackupFileName((IUiDrive)null));
 				}
 				else
 				{
@@ -119,7 +119,7 @@ namespace FirmwareManager.Common.Providers
 
 				if (string.IsNullOrEmpty(value))
 				{
-					m_fileName = m_fileSystem.Path.GetFileName(m_firmwareManagerPathProvider.GetBackupFileName(null));
+					m_fileName = m_fileSystem.Path.GetFileName(m_firmwareManagerPathProvider.GetBackupFileName((IUiDrive)null));
 				}
 				else
 				{
@@ -151,7 +151,7 @@ namespace FirmwareManager.Common.Providers
 
 				if (string.IsNullOrEmpty(value))
 				{
-					value = m_firmwareManagerPathProvider.GetBackupFileName(null);
+					value = m_firmwareManagerPathProvider.GetBackupFileName((IUiDrive)null);
 				}
 
 				// Writes the fields directly instead of through Directory and FileName, so each

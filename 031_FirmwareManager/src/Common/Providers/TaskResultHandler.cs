@@ -36,7 +36,7 @@ namespace FirmwareManager.Common.Providers
 
             // Any progress state other than Success counts as a failure; the no-result message is
             // never chosen from this overload.
-            if (viewModel?.ProgressState is ProgressState.Success)
+            if (viewModel?.ProgressState is ProgressState.Succeeded)
             {
                 AppendTaskResult(TaskResultState.Success, messageOnSuccess, messageOnFailure, messageOnNoResult);
             }
@@ -82,7 +82,7 @@ namespace FirmwareManager.Common.Providers
                 return;
             }
 
-            if (viewModel?.ProgressState is ProgressState.Success)
+            if (viewModel?.ProgressState is ProgressState.Succeeded)
             {
                 var result = new TaskResult(taskName, TaskResultState.Success);
 

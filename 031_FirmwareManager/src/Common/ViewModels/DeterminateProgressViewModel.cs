@@ -286,11 +286,11 @@ namespace FirmwareManager.Common.ViewModels
             {
                 case ProgressState.NotStarted:
                     return string.Empty;
-                case ProgressState.Completed:
+                case ProgressState.Succeeded:
                     return string.Format(localizationProvider.GetTranslation("/FirmwareManager/Views/ProcessBar/CompletedMode/Completed"), description);
                 case ProgressState.InProgress:
                     return string.Format(localizationProvider.GetTranslation("/FirmwareManager/Views/ProcessBar/InProgressMode/InProgress"), description);
-                case ProgressState.Cancelled:
+                case ProgressState.Canceled:
                     return string.Format(localizationProvider.GetTranslation("/FirmwareManager/Views/ProcessBar/Cancelled"), description);
             }
 
@@ -360,7 +360,7 @@ namespace FirmwareManager.Common.ViewModels
             // to check CancellationPending on the worker it was given.
             if (backgroundWorker.CancellationPending == true)
             {
-                e.Result = ProgressState.Cancelled;
+                e.Result = ProgressState.Canceled;
                 return;
             }
 
@@ -401,7 +401,7 @@ namespace FirmwareManager.Common.ViewModels
             // pending, ends in Failed.
             ProgressState = result?.Status ?? ProgressState.Failed;
 
-            if (ProgressState == ProgressState.Completed)
+            if (ProgressState == ProgressState.Succeeded)
             {
                 // Only a completed run forces the bar to 100; Cancelled and Failed keep the last
                 // reported percent.

@@ -29,14 +29,14 @@ namespace FirmwareManager.DriveRecoveryUserInterface.Providers
         public IDeterminateProgressViewModel GetDriveRecoveryProgressViewModel(SerialPortDevice affectedDevice)
         {
             // The handler is resolved here rather than injected, so each call builds a fresh work
-            // handler bound to the given device and a fixed target version of "2.02". The override
+            // handler bound to the given device, showing the recovery status text. The override
             // names must match the handler's constructor parameter names, or Unity will not apply
             // them.
             return new DeterminateProgressViewModel(
                 _container.Resolve<Core.Lib.Interface.ILocalizationProvider>(),
                 _container.Resolve<MemoryStickRecoverWorkHandler>(
-                    new ParameterOverride(nameof(MemoryStickRecoverWorkHandler.MemStickDriveLetter), affectedDevice),
-                    new ParameterOverride(nameof(MemoryStickRecoverWorkHandler.TargetVersion), "2.02")),
+                    new ParameterOverride("affectedDevice", affectedDevice),
+                    new ParameterOverride("inProgressMessageXPath", "RECV_DRIVE_PROG_STATUS")),
                 _container.Resolve<ISystemStateManager>(),
                 _container.Resolve<IDispatcherProxy>(),
                 "RECV_DRIVE_PROG_STATUS",

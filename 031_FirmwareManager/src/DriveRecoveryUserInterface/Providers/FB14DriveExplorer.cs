@@ -111,7 +111,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.Providers
             {
                 // The disconnect step takes no cancellation token. A false result, whether from a
                 // timeout or an error, ends discovery with an empty result.
-                var continueProcess = await this.actionWithProgressProvider.ShowProgress(token => this.Disconnect(), this.localizationProvider.GetTranslation("strDisconnecting"), this.localizationProvider.GetTranslation("strDisconnecting"));
+                var continueProcess = await this.actionWithProgressProvider.ShowProgress(token => this.Disconnect(), this.localizationProvider.GetTranslation("strDisconnecting"), this.localizationProvider.GetTranslation("strDisconnecting"), false);
                 if (!continueProcess)
                 {
                     return SerialPortDevice.Empty;
@@ -213,7 +213,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.Providers
                 // Only the first non-empty device is returned. If the scanner yields nothing,
                 // FirstOrDefault gives null and the null is replaced with the empty result, so
                 // callers never receive null.
-                return serialPortDeviceScanner.ScanForFb14(comPorts, token).FirstOrDefault(x => x != SerialPortDevice.Empty) ?? SerialPortDevice.Empty;
+                return serialPortDeviceScanner.ScanForFb14(comPorts, token).Result.FirstOrDefault(x => x != SerialPortDevice.Empty) ?? SerialPortDevice.Empty;
             }
         }
 

@@ -21,26 +21,24 @@ namespace FirmwareManager.Common.Providers
         private readonly IPackageReaderSelector packageReaderSelector;
 
         /// <summary>
-        /// Zcu1X and Zcu2X map to the same memory-stick package file, so both families are served
-        /// by one file on disk.
+        /// ZCU 1x and 2x boards are one family here (ZCON, as Core.Lib decodes board names), served by
+        /// one file on disk.
         /// </summary>
         private readonly Dictionary<ControlBoardFamily, string> memorySticksServicePacksFileNames =
             new Dictionary<ControlBoardFamily, string>
             {
-                { ControlBoardFamily.Zcu1X, "PartitiontableRewrite_ZCU_1x.lp" },
-                { ControlBoardFamily.Zcu2X, "PartitiontableRewrite_ZCU_1x.lp" },
-                { ControlBoardFamily.Bcu, "PartitiontableRewrite_BCU_x2.lp" }
+                { ControlBoardFamily.ZCON, "PartitiontableRewrite_ZCU_1x.lp" },
+                { ControlBoardFamily.BCON, "PartitiontableRewrite_BCU_x2.lp" }
             };
 
         /// <summary>
-        /// Zcu1X and Zcu2X share one service pack file. A family missing from this map yields an
+        /// ZCU 1x and 2x boards share one service pack file. A family missing from this map yields an
         /// empty path and so FirmwareInfoAndPath.Empty.
         /// </summary>
         private readonly Dictionary<ControlBoardFamily, string> servicePackFileNames = new Dictionary<ControlBoardFamily, string>
         {
-            { ControlBoardFamily.Zcu2X, "ZCU_1x_SP.LP" },
-            { ControlBoardFamily.Bcu, "BCU_x2_SP.LP" },
-            { ControlBoardFamily.Zcu1X, "ZCU_1x_SP.LP" }
+            { ControlBoardFamily.BCON, "BCU_x2_SP.LP" },
+            { ControlBoardFamily.ZCON, "ZCU_1x_SP.LP" }
         };
 
         public Fb14SupportPackageProvider(IFileSystem fileSystem, IPackageReaderSelector packageReaderSelector,

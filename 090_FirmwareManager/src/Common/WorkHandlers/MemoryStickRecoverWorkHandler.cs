@@ -20,7 +20,7 @@ namespace FirmwareManager.Common.WorkHandlers
     /// Recovers a drive over a serial port by uploading the memory-stick support package that
     /// matches the device's control board type.
     /// </summary>
-    public class MemoryStickRecoverWorkHandler : BaseFirmwareUploadWorkHandler
+    public class MemoryStickRecoverWorkHandler : BaseFirmwareUploadWorkHandler, IWorkHandler
     {
         private readonly SerialPortDevice affectedDevice;
 
@@ -64,7 +64,7 @@ namespace FirmwareManager.Common.WorkHandlers
             }
 
             var searchingMemorySpMessage = LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/SearchingMemorySP");
-            UpdateProgressWithStepOffset(searchingMemorySpMessage, includeInGlobalProgress: true);
+            UpdateProgressWithStepOffset(searchingMemorySpMessage, beforeUpload: true);
 
             // The package is looked up by control board type, so a package for another board is
             // never offered.
