@@ -7,6 +7,9 @@ namespace Core.Lib.Interface
     {
         string ComposerDocuments { get; }
 
+        /// <summary>The composer's folder under the common application data (the firmware manager's packages).</summary>
+        string ComposerCommonApplicationData { get; }
+
         string DriveWareDocuments { get; }
 
         string ProgramFilesX86DriveWare { get; }

@@ -6,6 +6,10 @@ namespace Core.Lib.Interface
     public enum ProgramType
     {
         DriveComposerEntry,
-        DriveComposerPro
+        DriveComposerPro,
+        // Editions the firmware manager tells apart.
+        CcpExpert,
+        Solution,
+        FwManager
     }
 }

@@ -25,5 +25,7 @@ namespace Core.Lib.Safety
         SAP_TUCSO_REQ_OK = 16,
         SAP_TUCSO_REQ_FAIL = 17,
         SAP_RET_FAIL = 255,
+        // No message was waiting in the safety module (the firmware manager reads until it gets this).
+        no_msg_read,
     }
 }

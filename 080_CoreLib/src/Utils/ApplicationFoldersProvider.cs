@@ -49,6 +49,8 @@ namespace Core.Lib.Utils
 
         public string ComposerDocuments => _composerDocuments;
 
+        public string ComposerCommonApplicationData => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), VendorName, _composerFolderName);
+
         public string DriveWareDocuments => _selvonixDocuments;
 
         public string ProgramFilesX86DriveWare => _programFilesX86SelvoNix;
