@@ -4,7 +4,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.OperatingSystem;
 using Core.Lib.ViewModel;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using Microsoft.Practices.Prism.Commands;
 
 namespace FirmwareManager.FirmwareLoader
@@ -133,7 +133,7 @@ namespace FirmwareManager.FirmwareLoader
 				_messageWindowService.Show(DialogType.Error, 
 					new DialogConfiguration(
 						_localizationProvider.GetTranslation("invalid_path_title"),
-						_localizationProvider.GetTranslation("invalid_path_text")));
+						_localizationProvider.GetTranslation("invalid_path_text"), System.Guid.Empty));
 				return;
 			}
 			

@@ -8,7 +8,7 @@ using Core.Lib.SerialPorts;
 using Core.Lib.UnicosLoader.Models;
 using Core.Lib.ViewModel;
 using Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common;
 using FirmwareManager.Common.Models;
 using FirmwareManager.Common.Providers;
@@ -353,7 +353,7 @@ namespace FirmwareManager.FirmwareLoader
                 // again after it restarts.
                 DriveComPort = (ComPort)_serialPortProvider.GetSerialPort(_drive.Drive);
                 DriveNode = _drive.Drive.DriveNode;
-                _driveFirmwareName = (_drive.Drive.GetDeviceInfo(DevInfoCode.Device)?.ValueString) ?? string.Empty;
+                _driveFirmwareName = (_drive.Drive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString) ?? string.Empty;
                 _driveFirmwareVersion = (_drive.Drive.DriveProperties?.SystemSoftwareVersion) ?? string.Empty;
                 // With AlreadyCreated, a backup from this session already exists, so its directory
                 // is kept. Resetting it would point the restore at a different file.
@@ -380,7 +380,7 @@ namespace FirmwareManager.FirmwareLoader
             if (progressViewModel == ParametersBackupViewModel?.DeterminateProgressViewModel)
             {
                 // Any final state other than Complete counts as a failure of that step.
-                if (progressViewModel.ProgressState != ProgressState.Complete)
+                if (progressViewModel.ProgressState != ProgressState.Succeeded)
                 {
                     StateMachine.Fire(UploadingProcessTrigger.BackupFailed);
                     return;
@@ -392,7 +392,7 @@ namespace FirmwareManager.FirmwareLoader
 
             if (progressViewModel == FirmwareUploadViewModel?.DeterminateProgressViewModel)
             {
-                if (progressViewModel.ProgressState != ProgressState.Complete)
+                if (progressViewModel.ProgressState != ProgressState.Succeeded)
                 {
                     StateMachine.Fire(UploadingProcessTrigger.FirmwareUploadFailed);
                     return;
@@ -408,7 +408,7 @@ namespace FirmwareManager.FirmwareLoader
 
             if (progressViewModel == ParametersRestoreViewModel?.DeterminateProgressViewModel)
             {
-                if (progressViewModel.ProgressState != ProgressState.Complete)
+                if (progressViewModel.ProgressState != ProgressState.Succeeded)
                 {
                     StateMachine.Fire(UploadingProcessTrigger.ParametersRestoreFailed);
                     return;
@@ -736,7 +736,7 @@ namespace FirmwareManager.FirmwareLoader
         /// are built for this drive and firmware. The numbers passed in are the per-step estimates
         /// summed by EstimatedTimeInMinutes.
         /// </summary>
-        private void SetBackupAndRestoreViewModels(IDrive drive, FirmwareInfoAndPath firmwareInfo)
+        private void SetBackupAndRestoreViewModels(IUiDrive drive, FirmwareInfoAndPath firmwareInfo)
         {
             var backupProgressViewModel = ParametersBackupViewModel.DeterminateProgressViewModel;
             if (backupProgressViewModel != null)
@@ -781,7 +781,7 @@ namespace FirmwareManager.FirmwareLoader
         private void FirmwareUploadFailureMessageWindowClosed(object sender, EventArgs e)
         {
             _messageWindowService.Closed -= new EventHandler(FirmwareUploadFailureMessageWindowClosed);
-            ReportUpdateFirmware(Reason.FirmwareUploadFailed, FirmwareUploadViewModel);
+            ReportUpdateFirmware(Reason.UpdateFailed, FirmwareUploadViewModel);
 
             UploadingProcessResult uploadingResult;
             string backupPath = string.Empty;
@@ -886,13 +886,13 @@ namespace FirmwareManager.FirmwareLoader
             // The translated info text takes {0} as the firmware package version and {1} as the
             // drive name, or the drive address when there is no name. Both fall back to an empty
             // string.
-            var dialogConfiguration = new DialogConfiguration(string.Format(_localizationProvider.GetTranslation(infoTextKeyName), str2, str), _localizationProvider.GetTranslation(titleTextKeyName), MessageBoxButton.OK, new Dictionary<MessageBoxResult, string>
+            var dialogConfiguration = new DialogConfiguration(string.Format(_localizationProvider.GetTranslation(infoTextKeyName), str2, str), _localizationProvider.GetTranslation(titleTextKeyName), Guid.Empty, MessageBoxButton.OK, new Dictionary<MessageBoxResult, string>
             {
                 {
                     MessageBoxResult.OK,
                     okButtonText
                 }
-            }, string.Format(_localizationProvider.GetTranslation(nameof(LocalizationStrings.SUPPORT_CONTACT_INFO_MSG_WITH_PARAM)), nameof(LocalizationStrings.OBS_EMAIL_ADDRESS)), ContentDisplayMethod.Text);
+            }, string.Format(_localizationProvider.GetTranslation(nameof(FirmwareManager.Resources.LocalizationString.SUPPORT_CONTACT_INFO_MSG_WITH_PARAM)), nameof(FirmwareManager.Resources.LocalizationString.OBS_EMAIL_ADDRESS)), ContentDisplayMethod.Text);
             var dialogType = _dialogTypeDeducer.Deduce(results);
             // The handler is removed before it is added, so showing the same dialog twice never
             // subscribes twice. Each close handler also unsubscribes itself.
@@ -925,7 +925,7 @@ namespace FirmwareManager.FirmwareLoader
         /// A drive matches only when both its node and its serial port equal the ones saved in
         /// InitializeProcess.
         /// </summary>
-        private bool IsSameDrive(IDrive e)
+        private bool IsSameDrive(IUiDrive e)
         {
             if (e.DriveNode != DriveNode)
             {

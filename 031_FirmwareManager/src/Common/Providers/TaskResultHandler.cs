@@ -1,6 +1,6 @@
 using Core.Common;
 using Core.Lib.Interface;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -36,13 +36,13 @@ namespace FirmwareManager.Common.Providers
 
             // Any progress state other than Success counts as a failure; the no-result message is
             // never chosen from this overload.
-            if (viewModel?.ProgressState is ProgressState.Success)
+            if (viewModel?.ProgressState is ProgressState.Succeeded)
             {
                 AppendTaskResult(TaskResultState.Success, messageOnSuccess, messageOnFailure, messageOnNoResult);
             }
             else
             {
-                AppendTaskResult(TaskResultState.Failure, messageOnSuccess, messageOnFailure, messageOnNoResult);
+                AppendTaskResult(TaskResultState.Failed, messageOnSuccess, messageOnFailure, messageOnNoResult);
             }
         }
 
@@ -55,7 +55,7 @@ namespace FirmwareManager.Common.Providers
                 case TaskResultState.Success:
                     msg = messageOnSuccess;
                     break;
-                case TaskResultState.Failure:
+                case TaskResultState.Failed:
                     msg = messageOnFailure;
                     break;
                 // Every state other than Success and Failure uses the no-result message.
@@ -82,7 +82,7 @@ namespace FirmwareManager.Common.Providers
                 return;
             }
 
-            if (viewModel?.ProgressState is ProgressState.Success)
+            if (viewModel?.ProgressState is ProgressState.Succeeded)
             {
                 var result = new TaskResult(taskName, TaskResultState.Success);
 
@@ -90,7 +90,7 @@ namespace FirmwareManager.Common.Providers
             }
             else
             {
-                var result = new TaskResult(taskName, TaskResultState.Failure);
+                var result = new TaskResult(taskName, TaskResultState.Failed);
 
                 _tempResults.Add(result);
             }
