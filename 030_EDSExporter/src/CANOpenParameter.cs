@@ -86,19 +86,19 @@ namespace EDSExporter
 
             switch (datatype)
             {
-                case ParameterNativeDataType.Bool:
+                case ParameterNativeDataType.Int16:
                     return 0x3;
 
                 case ParameterNativeDataType.Int32:
                     return 0x4;
 
-                case ParameterNativeDataType.Int16:
+                case ParameterNativeDataType.UInt16:
                     return 0x6;
 
-                case ParameterNativeDataType.Uint32:
+                case ParameterNativeDataType.UInt32:
                     return 0x7;
 
-                case ParameterNativeDataType.Uint16:
+                case ParameterNativeDataType.Float:
                     return 0x4;
 
                 default:

@@ -97,15 +97,15 @@ namespace EDSExporter
 
             switch (nativeDataType)
             {
-                case ParameterNativeDataType.Bool:
+                case ParameterNativeDataType.Int16:
                     return 2;
                 case ParameterNativeDataType.Int32:
                     return 4;
-                case ParameterNativeDataType.Int16:
+                case ParameterNativeDataType.UInt16:
                     return 2;
-                case ParameterNativeDataType.Uint32:
+                case ParameterNativeDataType.UInt32:
                     return 4;
-                case ParameterNativeDataType.Uint16:
+                case ParameterNativeDataType.Float:
                     return 4;
                 default:
                     return 0;
@@ -131,15 +131,15 @@ namespace EDSExporter
 
             switch (nativeDataType)
             {
-                case ParameterNativeDataType.Bool:
+                case ParameterNativeDataType.Int16:
                     return 0xC3;
                 case ParameterNativeDataType.Int32:
                     return 0xC4;
-                case ParameterNativeDataType.Int16:
+                case ParameterNativeDataType.UInt16:
                     return 0xC7;
-                case ParameterNativeDataType.Uint32:
+                case ParameterNativeDataType.UInt32:
                     return 0xC8;
-                case ParameterNativeDataType.Uint16:
+                case ParameterNativeDataType.Float:
                     return 0xC4;
                 default:
                     return 0;
@@ -164,15 +164,15 @@ namespace EDSExporter
 
             switch (nativeDataType)
             {
-                case ParameterNativeDataType.Bool:
+                case ParameterNativeDataType.Int16:
                     return "INT";
                 case ParameterNativeDataType.Int32:
                     return "DINT";
-                case ParameterNativeDataType.Int16:
+                case ParameterNativeDataType.UInt16:
                     return "UINT";
-                case ParameterNativeDataType.Uint32:
+                case ParameterNativeDataType.UInt32:
                     return "UDINT";
-                case ParameterNativeDataType.Uint16:
+                case ParameterNativeDataType.Float:
                     return "DINT";
                 default:
                     return string.Empty;

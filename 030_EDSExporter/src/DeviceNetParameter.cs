@@ -92,15 +92,15 @@ namespace EDSExporter
 
             switch (dataType)
             {
-                case ParameterNativeDataType.Integer16Bit:
+                case ParameterNativeDataType.Int16:
                     return 2;
-                case ParameterNativeDataType.Integer32Bit:
+                case ParameterNativeDataType.Int32:
                     return 4;
-                case ParameterNativeDataType.UnsignedInteger16Bit:
+                case ParameterNativeDataType.UInt16:
                     return 2;
-                case ParameterNativeDataType.UnsignedInteger32Bit:
+                case ParameterNativeDataType.UInt32:
                     return 4;
-                case ParameterNativeDataType.Enumerator32Bit:
+                case ParameterNativeDataType.Float:
                     return 4;
                 default:
                     // Unmapped types give size 0, data type 0 and an empty type name.
@@ -132,15 +132,15 @@ namespace EDSExporter
 
             switch (dataType)
             {
-                case ParameterNativeDataType.Integer16Bit:
+                case ParameterNativeDataType.Int16:
                     return 195;
-                case ParameterNativeDataType.Integer32Bit:
+                case ParameterNativeDataType.Int32:
                     return 196;
-                case ParameterNativeDataType.UnsignedInteger16Bit:
+                case ParameterNativeDataType.UInt16:
                     return 199;
-                case ParameterNativeDataType.UnsignedInteger32Bit:
+                case ParameterNativeDataType.UInt32:
                     return 200;
-                case ParameterNativeDataType.Enumerator32Bit:
+                case ParameterNativeDataType.Float:
                     return 196;
                 default:
                     return 0;
@@ -171,15 +171,15 @@ namespace EDSExporter
 
             switch (dataType)
             {
-                case ParameterNativeDataType.Integer16Bit:
+                case ParameterNativeDataType.Int16:
                     return "INT";
-                case ParameterNativeDataType.Integer32Bit:
+                case ParameterNativeDataType.Int32:
                     return "DINT";
-                case ParameterNativeDataType.UnsignedInteger16Bit:
+                case ParameterNativeDataType.UInt16:
                     return "UINT";
-                case ParameterNativeDataType.UnsignedInteger32Bit:
+                case ParameterNativeDataType.UInt32:
                     return "UDINT";
-                case ParameterNativeDataType.Enumerator32Bit:
+                case ParameterNativeDataType.Float:
                     return "DINT";
                 default:
                     return string.Empty;

@@ -99,12 +99,12 @@ namespace EDSExporter
 
             switch (dataType)
             {
-                case ParameterNativeDataType.INTEGER16: return "INT";
-                case ParameterNativeDataType.INTEGER32: return "DINT";
-                case ParameterNativeDataType.UNSIGNED16: return "UINT";
-                case ParameterNativeDataType.UNSIGNED32: return "UDINT";
+                case ParameterNativeDataType.Int16: return "INT";
+                case ParameterNativeDataType.Int32: return "DINT";
+                case ParameterNativeDataType.UInt16: return "UINT";
+                case ParameterNativeDataType.UInt32: return "UDINT";
                 // REAL32 is reported as DINT with the same 32-bit size.
-                case ParameterNativeDataType.REAL32: return "DINT";
+                case ParameterNativeDataType.Float: return "DINT";
                 // Unmapped types get an empty type here and 0 bits in GetOrigBitSize, so they do
                 // not move later offsets.
                 default: return string.Empty;
@@ -123,11 +123,11 @@ namespace EDSExporter
 
             switch (dataType)
             {
-                case ParameterNativeDataType.INTEGER16: return 16;
-                case ParameterNativeDataType.INTEGER32: return 32;
-                case ParameterNativeDataType.UNSIGNED16: return 16;
-                case ParameterNativeDataType.UNSIGNED32: return 32;
-                case ParameterNativeDataType.REAL32: return 32;
+                case ParameterNativeDataType.Int16: return 16;
+                case ParameterNativeDataType.Int32: return 32;
+                case ParameterNativeDataType.UInt16: return 16;
+                case ParameterNativeDataType.UInt32: return 32;
+                case ParameterNativeDataType.Float: return 32;
                 default: return 0;
             }
         }

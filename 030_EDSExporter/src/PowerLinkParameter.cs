@@ -122,15 +122,15 @@ namespace EDSExporter
 
             switch (dataType)
             {
-                case Core.Lib.Interface.ParameterNativeDataType.Integer16Bit:
+                case Core.Lib.Interface.ParameterNativeDataType.Int16:
                     return "0003";
-                case Core.Lib.Interface.ParameterNativeDataType.Integer32Bit:
+                case Core.Lib.Interface.ParameterNativeDataType.Int32:
                     return "0004";
-                case Core.Lib.Interface.ParameterNativeDataType.UnsignedInteger16Bit:
+                case Core.Lib.Interface.ParameterNativeDataType.UInt16:
                     return "0006";
-                case Core.Lib.Interface.ParameterNativeDataType.UnsignedInteger32Bit:
+                case Core.Lib.Interface.ParameterNativeDataType.UInt32:
                     return "0007";
-                case Core.Lib.Interface.ParameterNativeDataType.Enumerator32Bit:
+                case Core.Lib.Interface.ParameterNativeDataType.Float:
                     return "0004";
                 default:
                     return "0000";

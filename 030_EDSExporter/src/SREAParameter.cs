@@ -127,7 +127,7 @@ namespace EDSExporter
                 case ParameterNativeDataType.UInt32:
                     return "U32";
 
-                case ParameterNativeDataType.Unbound:
+                case ParameterNativeDataType.Float:
                     return "S32";
 
                 default:
