@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.IO;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Xunit;
+
+namespace EDSExporter.Tests
+{
+    public class EdsExportTests
+    {
+        static EDSDriveParameter Param(int group, int index, string name, ParameterNativeDataType type,
+            int edsType, uint dataInfo, int decimals, object min, object max, object value, bool locked = false)
+        {
+            return new EDSDriveParameter(new DriveParameter
+            {
+                Group = group, Index = index, Name = name, NativeDataType = type, EDSDataType = edsType,
+                DataInfo = dataInfo, DisplayDecimals = decimals, RawMin = min, RawMax = max, RawValue = value,
+                IsLocked = locked,
+            });
+        }
+
+        // Templates are read from the exporter assembly's folder.
+        static void Template(string name, string text) =>
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(IExporter).Assembly.Location), name), text);
+
+        [Fact]
+        public void CanOpenExportWritesTheHeaderAndOneObjectPerFilledGroup()
+        {
+            Template("CANOpenHeader.txt",
+                "[FileInfo]\nDescription=%@description@%\n[ManufacturerObjects]\nSupportedObjects=%@supportedobjectcount@%\n1=0x2000\n%@manufacturerobjects@%\n");
+            var speed = new EDSParameterGroup { GroupIndex = 1, Name = "Speed" };
+            speed.AddParameter(Param(1, 2, "Ramp", ParameterNativeDataType.Int16, -1, 1, 1, -100.0, 100.0, 125));
+            speed.AddParameter(Param(1, 10, "Mode", ParameterNativeDataType.None, 0x8000, 8, 0, 0u, 5u, 3u, true));
+            var groups = new List<EDSParameterGroup> { speed, new EDSParameterGroup { GroupIndex = 2, Name = "Empty" } };
+            var header = new EdsHeaderData { Drive = "ACS880", Application = "Speed", FileVersionMajor = "1", FileVersionMinor = "0" };
+            var exporter = new ExporterFactory().GetExporter(ExporterType.CANOpen);
+            string file = Path.Combine(Path.GetTempPath(), header.CreateFileName(exporter.GetFileExtension()));
+
+            exporter.Export(file, groups, header);
+
+            string eds = File.ReadAllText(file).Replace("\r", "");
+            File.Delete(file);
+            Assert.Equal("ACS880_Speed_filerev1.0.EDS", Path.GetFileName(file));
+            Assert.Contains("Description=EDS file for FCAN-01 and ACS880 Speed", eds);
+            Assert.Contains("SupportedObjects=2\n1=0x2000\n2=0x4001\n", eds);
+            Assert.DoesNotContain("[4002]", eds);
+            Assert.Contains("[4001]\nSubNumber=0x3\nParameterName=Group 1 Speed", eds);
+            Assert.Contains("[4001Sub0]\nParameterName=Number Of Entries\nObjectType=0x007\nDataType=0x005\nLowLimit=0x002\nHighLimit=0xB\nDefaultValue=0xA", eds);
+            Assert.Contains("[4001Sub2]\nParameterName=01.02 Ramp\nObjectType=0x7\nDataType=0x3\nLowLimit=-1000\nHighLimit=1000\nAccessType=RW\nDefaultValue=125\n", eds);
+            // 0x8000 marks an enumerator: its native type is 0x8000 / 0x1000 = 8, unsigned 32 bit.
+            Assert.Contains("[4001SubA]\nParameterName=01.10 Mode\nObjectType=0x7\nDataType=0x7\nLowLimit=0\nHighLimit=5\nAccessType=RO\nDefaultValue=\n", eds);
+        }
+
+        [Theory]
+        [InlineData(ExporterType.Undefined, null)]
+        [InlineData(ExporterType.SREA50, "SREA50")]
+        public void FactoryGivesTheExporterOfTheType(ExporterType type, string option)
+        {
+            Assert.Equal(option, new ExporterFactory().GetExporter(type)?.GetOptionName());
+        }
+
+        [Fact]
+        public void MissingTemplateFailsWithItsPath()
+        {
+            var exporter = new ExporterFactory().GetExporter(ExporterType.ControlNet);
+            var e = Assert.Throws<FileNotFoundException>(() =>
+                exporter.Export(Path.GetTempFileName(), new List<EDSParameterGroup>(), new EdsHeaderData()));
+            Assert.EndsWith("ControlNetHeader.txt", e.Message);
+        }
+
+        [Theory]
+        [InlineData(4u, 2, 12.5, "1250")]          // scaled by 10^decimals
+        [InlineData(8u, 0, -3.0, "0")]             // unsigned clamps below at 0
+        [InlineData(4u, 0, 3e10, "2147483647")]    // signed clamps at Int32.MaxValue
+        [InlineData(8u, 1, 5e9, "4294967295")]     // unsigned clamps at UInt32.MaxValue
+        public void FormatScalesAndClampsToTheType(uint dataInfo, int decimals, double value, string text)
+        {
+            var p = Param(1, 1, "P", ParameterNativeDataType.None, -1, dataInfo, decimals, null, null, null);
+            Assert.Equal(text, EDSParameterFormatter.Format(value, p));
+        }
+
+        [Theory]
+        [InlineData(2u, 70000.0, false, "7000")]   // out of range: divided by 10 until it fits
+        [InlineData(2u, -5.0, false, "0")]
+        [InlineData(1u, -40000.0, true, "-4000")]
+        public void Format16bitShrinksValuesIntoSixteenBits(uint dataInfo, double value, bool signed, string text)
+        {
+            var p = Param(1, 1, "P", ParameterNativeDataType.None, -1, dataInfo, 0, null, null, null);
+            Assert.Equal(text, EDSParameterFormatter.Format16bit(value, p, signed));
+        }
+    }
+}
