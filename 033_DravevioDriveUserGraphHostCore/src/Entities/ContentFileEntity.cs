@@ -1,5 +1,5 @@
 using System.IO;
-using global::Core;
+using global::Core.Lib.BaseClass;
 using Dravevio.DriveUser.GraphHost.Core;
 using Dravevio.DriveUser.GraphHost.Core.Utils;
 
