@@ -1,5 +1,4 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Command;
 using Core.Lib.Interface;
 using MacroModule.ViewModel;
 using Microsoft.Practices.Prism.Commands;

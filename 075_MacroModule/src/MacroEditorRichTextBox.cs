@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using ResourceLocator = btFy13pd5uf4WC4h18;
 
 namespace MacroModule
 {

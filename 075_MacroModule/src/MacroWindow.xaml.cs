@@ -324,11 +324,11 @@ namespace MacroModule
 
 				switch (returnData.Code)
 				{
-					case ReturnCode.Error:
+					case ReturnCode.Exception:
 						ScrollOutput();
 						WriteStatus("Finished with Error");
 						break;
-					case ReturnCode.Aborted:
+					case ReturnCode.RunMacro:
 						// A non-empty ReturnString after an abort is passed to BinCompile as a
 						// script file name, which compiles it and starts a new background run.
 						if (!string.IsNullOrEmpty(returnData.ReturnString))
@@ -337,7 +337,7 @@ namespace MacroModule
 						}
 						WriteStatus("Aborted");
 						break;
-					case ReturnCode.Success:
+					case ReturnCode.NoErrors:
 						if (string.IsNullOrEmpty(returnData.ReturnString))
 						{
 							WriteStatus("OK! Script executed successfully!");

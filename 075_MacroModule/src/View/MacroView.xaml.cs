@@ -6,6 +6,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using ResourceLocator = btFy13pd5uf4WC4h18;
 
 namespace MacroModule.View
 {
@@ -47,7 +48,7 @@ namespace MacroModule.View
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri((string)ResourceLocator.StringStore.GetString(2596), System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri((string)ResourceLocator.kgbOBx7BanbFa22Hp9.ol99ukmDA(2596), System.UriKind.Relative);
 
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }

@@ -107,7 +107,7 @@ namespace MacroModule.ViewModel
                 GetEmptyString,
                 CreateView,
                 OnWindowClosed,
-                null);
+                (string)null);
 
             // Tracked after Activate so a language change can retitle this window later.
             this._openWindows.Add(v);
