@@ -237,7 +237,7 @@ namespace PdfControlLibrary
             foreach (var subKey in subKeyArr)
             {
                 double subKeyVersion = 0;
-                if (StringUtils.TryParseDouble(subKey, ref subKeyVersion))
+                if (StringUtils.TryParseDouble(subKey, out subKeyVersion))
                 {
                     maxVersion = (int)Math.Max(maxVersion, subKeyVersion);
                     strMaxVersion = subKey;
