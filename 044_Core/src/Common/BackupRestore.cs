@@ -13,7 +13,6 @@ using System.Text;
 using System.Threading;
 using UffTool;
 using UffTool.UffSections;
-using static Core.Model.InstrumentInterfaceModel;
 
 namespace Core.Common
 {

@@ -17,6 +17,8 @@ using Core.Services;
 using Core.Utils;
 using Unity;
 using UffTool.UffSections;
+using Compressor = Core.Lib.Files.Zip.Compressor;
+using ZipStream = Core.Lib.Files.Zip.ZipStream;
 
 namespace Core.Common
 {

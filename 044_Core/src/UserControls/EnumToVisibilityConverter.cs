@@ -9,6 +9,19 @@ namespace Core.UserControls
     public partial class EnumToVisibilityConverter<T> : IValueConverter where T : struct
     {
         /// <summary>
+        /// Visible when the bound value equals the parameter (an enum value or its name), else Collapsed.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value is T current && parameter != null && (parameter is T expected || Enum.TryParse(parameter.ToString(), out expected)))
+            {
+                return current.Equals(expected) ? Visibility.Visible : Visibility.Collapsed;
+            }
+
+            return Visibility.Collapsed;
+        }
+
+        /// <summary>
         /// Conversion back to an enum is not supported; UnsetValue leaves the source unchanged.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

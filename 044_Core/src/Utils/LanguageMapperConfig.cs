@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Configuration;
 
 namespace Core.Utils
 {

@@ -66,5 +66,10 @@ namespace Core.Radius.ViewModels
         /// Combines address and port, for example an address with port 1812 gives "address:1812".
         /// </summary>
         public string Title => IpAddressString + @":" + Port;
+
+        /// <summary>
+        /// One id per server, built from its address and port.
+        /// </summary>
+        public string CheckboxAutomationId => "AuthenticationServerCheckBox_" + Title;
     }
 }

@@ -41,7 +41,7 @@ namespace Core.Utils.SettingsProviders
             }
         }
 
-        private static void DefineProtectedConfigurationProviders(Configuration config)
+        private static void DefineProtectedConfigurationProviders(System.Configuration.Configuration config)
         {
             string protectedConfigurationProviderName = null;
             string protectedConfigurationProviderType = null;
