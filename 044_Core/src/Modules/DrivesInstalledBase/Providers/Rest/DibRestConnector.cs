@@ -16,6 +16,7 @@ using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
 using Core.Modules.DrivesInstalledBase.Models;
 using Core.Modules.DrivesInstalledBase.PreSendingWizard;
 using Core.Utils;
+using Drive = DRAVEVIO.Drives.DriveBase.Drive;
 
 namespace Core.Modules.DrivesInstalledBase.Providers.Rest
 {
