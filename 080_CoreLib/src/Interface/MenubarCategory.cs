@@ -1,13 +1,15 @@
 namespace Core.Lib.Interface
 {
 	/// <summary>
-	/// Value 3 is skipped; Tools is fixed at 4 and later entries follow from it.
+	/// Service takes value 3 (the installed-base module's entries); Tools is fixed at 4 and later
+	/// entries follow from it.
 	/// </summary>
 	public enum MenubarCategory
 	{
 		File,
 		FileNew,
 		FileOpen,
+		Service,
 		Tools = 4,
 		Help,
 		View,
