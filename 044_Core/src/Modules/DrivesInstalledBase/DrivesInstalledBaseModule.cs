@@ -336,7 +336,7 @@ namespace Core.Modules.DrivesInstalledBase
                 return string.Empty;
             }
 
-            DevInfo serialNumberInfo = drive.GetDeviceInfo(DevInfoCode.SerialNumber);
+            DevInfo serialNumberInfo = drive.GetDeviceInfo(DevInfoCode.SERIAL);
             // Treats a null info object and an empty value the same. In both cases the drive has
             // no usable serial number.
             if (string.IsNullOrEmpty(serialNumberInfo?.ValueString))

@@ -68,7 +68,7 @@ namespace Core.Modules.DrivesInstalledBase.ViewsModels
             // current Bluetooth attachment.
             _driveReference = _driveService.AttachedBluetoothDrive;
 
-            var info = _driveReference?.GetDeviceInfo(DevInfoCode.Drive_Serielnummer);
+            var info = _driveReference?.GetDeviceInfo(DevInfoCode.SERIAL);
             if (info == null)
                 return;
 
@@ -83,7 +83,7 @@ namespace Core.Modules.DrivesInstalledBase.ViewsModels
             // A null drive or missing serial info leaves the serial empty after the detach above.
             _driveReference = _driveService.GetDrive(channel, node);
 
-            var info = _driveReference?.GetDeviceInfo(DevInfoCode.Drive_Serielnummer);
+            var info = _driveReference?.GetDeviceInfo(DevInfoCode.SERIAL);
             if (info == null)
                 return;
 

@@ -10,6 +10,9 @@ using DRAVEVIO.Drives.DriveBase.DataContracts.Reporting;
 using DRAVEVIO.Drives.DriveBase.DataContracts.Component;
 using Core.Modules.DrivesInstalledBase.Models;
 using System.IO;
+using Core.Modules.DrivesInstalledBase.Providers.Rest;
+using Component = DRAVEVIO.Drives.DriveBase.DataContracts.Component.Component;
+using Drive = DRAVEVIO.Drives.DriveBase.Drive;
 
 namespace Core.Modules.DrivesInstalledBase.Interfaces.Rest
 {
@@ -58,5 +61,14 @@ namespace Core.Modules.DrivesInstalledBase.Interfaces.Rest
         /// </summary>
         RestRequest CreateRequest(Method method, string resource, string root, string authorizationCode, object data);
         RestRequest CreateRequest(Method method, string resource, string root, string authorizationCode, DIBuserProfile userProfile);
+        DibRestParameters<Drive> CreateDriveRestParameters(string authorizationCode, string serialNumber, DIBuserProfile userProfile);
+        DibRestParameters<List<Component>> CreateDriveComponentListRestParameters(string authorizationCode, string serialNumber, DIBuserProfile userProfile);
+        DibRestParameters<List<DriveComposerServiceEvent>> CreateDriveComposerServiceEventsRestParameters(string authorizationCode, string serialNumber, DIBuserProfile userProfile);
+        DibRestParameters<List<PackageDetails>> CreateParameterBackupVersionsRestParameters(string authorizationCode, string serialNumber, DIBuserProfile userProfile);
+        DibRestParameters<Stream> CreateTemplateFileRestParameters(string authorizationCode, DIBuserProfile userProfile);
+        DibRestParameters<DIBuserProfile> CreateUserProfileRestParameters(string authorizationCode);
+        DibRestParameters<List<Result>> CreatePostRestParameters(string authorizationCode, object data, string resource);
+        DibRestParameters<List<Result>> CreateUpdateComponentsRestParameters(string authorizationCode, MaintainedComponent component, string serialNumber, DIBuserProfile userProfile);
+        DibRestParameters<List<Result>> CreateServiceEventRestParameters(string authorizationCode, DriveComposerServiceEvent serviceEvent, DIBuserProfile userProfile);
     }
 }

@@ -125,9 +125,9 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
             // CanContinueAsync.
             if (string.IsNullOrEmpty(_authenticationCode))
             {
-                if (_authenticationProvider.RequestLogin())
+                if (_authenticationProvider.ShowDialog())
                 {
-                    _authenticationCode = _authenticationProvider.AuthenticationProviderToken;
+                    _authenticationCode = _authenticationProvider.Code;
                     return true;
                 }
 
@@ -141,23 +141,22 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
         /// <inheritdoc/>
         public bool IsBrowserAcceptable()
         {
-            var iwrAgentVersion = _ieVersion.InternetExplorerVersion;
+            var iwrAgentVersion = _ieVersion.GetSvcVersion();
             // CompareTo returns -1 when the agent version is lower, so "!= -1" means the version
-            // is equal or higher. At or above RuntimeVersionWorkaround the browser is accepted
+            // is equal or higher. At or above the provider's Minimum the browser is accepted
             // with no dialog.
-            var isVersionAtLeastRuntimeWorkaround = iwrAgentVersion.CompareTo(_ieVersion.RuntimeVersionWorkaround) != -1;
+            var isVersionAtLeastRuntimeWorkaround = iwrAgentVersion.CompareTo(_ieVersion.Minimum) != -1;
             if (isVersionAtLeastRuntimeWorkaround)
             {
                 return true;
             }
 
-            var isVersionAtLeastGracePeriod = iwrAgentVersion.CompareTo(_ieVersion.GracePeriodVersion) != -1;
-            // Between GracePeriodVersion and RuntimeVersionWorkaround the actual agent version is
-            // shown. Below the grace period, ReportedVersion is shown instead. Both cases return
-            // false after the dialog.
+            var isVersionAtLeastGracePeriod = iwrAgentVersion.CompareTo(_ieVersion.Minimum) != -1;
+            // The grace threshold is the same Minimum, so below it the version from GetVersion is
+            // shown, and false is returned after the dialog.
             if (!isVersionAtLeastGracePeriod)
             {
-                iwrAgentVersion = _ieVersion.ReportedVersion;
+                iwrAgentVersion = _ieVersion.GetVersion();
             }
 
             var title = _localizationProvider.GetTranslation(PropertyUtils.GetPropertyName(() => Properties.Resources.SendingFailedMessageTitle));
@@ -277,16 +276,15 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
             var message = _localizationProvider.GetTranslation(PropertyUtils.GetPropertyName(() => Properties.Resources.SendingFailedMessageReason));
             var title = _localizationProvider.GetTranslation(PropertyUtils.GetPropertyName(() => Properties.Resources.SendingFailedMessageTitle));
 
-            var wizardResult = _preSendingWindowProvider.ShowPreSendingWizard(fileRemovalWarningShown, showGdpr);
-            // The wizard window is closed whatever result it returns, before the result is
-            // examined.
-            _preSendingWindowProvider.Close(false);
+            var wizardResult = _preSendingWindowProvider.ShowDialog(fileRemovalWarningShown, showGdpr);
+            // ShowDialog is modal, so the wizard window is closed whatever result it returns,
+            // before the result is examined.
 
             // Yes adopts the authentication code obtained by the wizard. No shows the
             // sending-failed dialog. Any other result, such as Cancel, returns false silently.
             if (wizardResult == MessageBoxResult.Yes)
             {
-                _authenticationCode = _preSendingWindowProvider.AuthenticationCode;
+                _authenticationCode = _preSendingWindowProvider.AuthorizationCode;
                 return true;
             }
 
@@ -330,9 +328,9 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
             // argument is never read.
             if (response.Code == RestResponseCode.Unauthorized)
             {
-                if (_authenticationProvider.RequestLogin())
+                if (_authenticationProvider.ShowDialog())
                 {
-                    _authenticationCode = _authenticationProvider.AuthenticationProviderToken;
+                    _authenticationCode = _authenticationProvider.Code;
                     return defaultResult;
                 }
             }
@@ -342,7 +340,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
                     _localizationProvider.GetTranslation(PropertyUtils.GetPropertyName(() => Properties.Resources.ServiceUnavailableTryAgain)),
                     _localizationProvider.GetTranslation(PropertyUtils.GetPropertyName(() => Properties.Resources.ServiceUnavailable)),
                     MessageBoxButton.YesNo,
-                    MessageBoxImage.Help);
+                    MessageBoxImage.Question);
                 if (dialogResult == MessageBoxResult.Yes)
                 {
                     return defaultResult;
@@ -357,7 +355,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
         {
             // A country code is supplied only for the China region. Every other region gets an
             // empty string.
-            if (_settingsProvider.Region == RegionDib.China)
+            if (_settingsProvider.DibServerLocation == RegionDib.China)
             {
                 return Core.Properties.Settings.Default.WhiteListRegionCode;
             }

@@ -11,6 +11,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
         Ok,
         Error,
         Unauthorized,
-        Unknown
+        Unknown,
+        ServiceUnavailable
     }
 }
