@@ -40,4 +40,20 @@ namespace Core.Modules.DrivesInstalledBase
         public const string ServiceMenu_SearchDrive = "/Menubar/ServiceMenu_SearchDrive";
         public const string ServiceMenu_ServiceReport = "/Menubar/ServiceMenu_ServiceReport";
     }
+
+    /// <summary>
+    /// Translation paths of the messages shown while a service event is sent.
+    /// </summary>
+    internal static class Translation
+    {
+        public const string MessageBoxTitleError = "/DrivesInstalledBase/MessageBoxTitleError";
+        public const string MessageBoxTitleWarning = "/DrivesInstalledBase/MessageBoxTitleWarning";
+        public const string MessageBoxTitleInfo = "/DrivesInstalledBase/MessageBoxTitleInfo";
+        public const string ErrorNoEventsToSend = "/DrivesInstalledBase/ErrorNoEventsToSend";
+        public const string DcServiceEventSuccess = "/DrivesInstalledBase/DcServiceEventSuccess";
+        public const string SendingWasCanceled = "/DrivesInstalledBase/SendingWasCanceled";
+        public const string ErrorGetRestLoginPage = "/DrivesInstalledBase/ErrorGetRestLoginPage";
+        public const string InternetRequired = "/DrivesInstalledBase/InternetRequired";
+        public const string SendData = "/DrivesInstalledBase/SendData";
+    }
 }

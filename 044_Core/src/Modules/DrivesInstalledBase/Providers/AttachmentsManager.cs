@@ -43,7 +43,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers
         public Attachment Load(string attachmentPath, string offlineReportFilePath)
         {
             #region Check and Copy Attachment File
-            FileInfoBase attachFileInfo;
+            IFileInfo attachFileInfo;
             // Every failure path in Load returns null rather than throwing, so callers must check
             // for null.
             if (string.IsNullOrEmpty(attachmentPath))
@@ -58,7 +58,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers
                 {
                     return null;
                 }
-                FileInfoBase offlienReportInfo = _fileSystem.FileInfo.FromFileName(offlineReportFilePath);
+                IFileInfo offlienReportInfo = _fileSystem.FileInfo.FromFileName(offlineReportFilePath);
 
                 if(!offlienReportInfo.Exists)
                 {

@@ -17,6 +17,11 @@ namespace Core.Modules.DrivesInstalledBase.Providers
 
         private readonly ICoreSettings coreSettings;
 
+        public DibSettingsProvider(Core.Lib.Interface.ICustomLogger logger, ICoreSettings coreSettings) : base(logger)
+        {
+            this.coreSettings = coreSettings;
+        }
+
         public RegionDib DibServerLocation
         {
             get

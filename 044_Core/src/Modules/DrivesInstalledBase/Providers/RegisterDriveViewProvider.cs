@@ -14,6 +14,10 @@ namespace Core.Modules.DrivesInstalledBase.Providers
     /// </summary>
     public class RegisterDriveViewProvider : RegisterDriveViewModel, IDriveViewModel
     {
+        public RegisterDriveViewProvider(IDriveService driveService, Core.Properties.ICoreSettings settings) : base(driveService, settings)
+        {
+        }
+
         public string SerializedState
         {
             get

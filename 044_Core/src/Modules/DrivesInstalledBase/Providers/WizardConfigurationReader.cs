@@ -65,17 +65,17 @@ namespace Core.Modules.DrivesInstalledBase.Providers
 					try
 					{
 						// read template zip file
-						templateStream = await actionWithProgressProvider.ProgressWithCancellation(
+						templateStream = await actionWithProgressProvider.ShowProgress(
 							(cancellationToken) => dibRestConnector.ReadTemplateFileAsync(cancellationToken),
 							string.Format(CultureInfo.InvariantCulture, localizationProvider.GetTranslation("DribLoadFromDibService"), "..."),
 							localizationProvider.GetTranslation("DribWizardLoadDescription"),
-							canFinishOnProgressOf100: false, allowCancel: false, allowRunInBackground: false);
+							showCancelButton: false);
 					}
 					catch (TaskCanceledException)
 					{
 						// Cancellation during download returns a failed result instead of falling
 						// back to the local copy.
-						return Results.Fail(localizationProvider.GetTranslation("DribWizardLoadOperationCanceled"));
+						return Result.Fail(localizationProvider.GetTranslation("DribWizardLoadOperationCanceled"));
 					}
 
 				}
@@ -94,31 +94,31 @@ namespace Core.Modules.DrivesInstalledBase.Providers
 				}
 
 				// load pages data
-				var configurations = await actionWithProgressProvider.ProgressWithCancellation(
+				var configurations = await actionWithProgressProvider.ShowProgress(
 						(token) => { return wizardConfigurationProvider.LoadFromZip(templateStream); },
 						string.Format(CultureInfo.InvariantCulture, localizationProvider.GetTranslation("DribLoadFromDibService"), "..."),
 						localizationProvider.GetTranslation("DribWizardLoadDescription"),
-						canFinishOnProgressOf100: false, allowCancel: false, allowRunInBackground: false);
+						showCancelButton: false);
 
 				// An empty or null list counts as a failure, so callers never get an Ok result
 				// with no configurations.
 				if (configurations == null || configurations.Count == 0)
 				{
-					return Results.Fail(string.Format(CultureInfo.InvariantCulture, localizationProvider.GetTranslation("DribSpecificationCannotBeLoaded"), "..."));
+					return Result.Fail(string.Format(CultureInfo.InvariantCulture, localizationProvider.GetTranslation("DribSpecificationCannotBeLoaded"), "..."));
 				}
-				return Results.Ok(configurations);
+				return Result.Ok(configurations);
 
 			}
 			catch (TaskCanceledException)
 			{
-				return Results.Fail(localizationProvider.GetTranslation("DribWizardLoadOperationCanceled"));
+				return Result.Fail(localizationProvider.GetTranslation("DribWizardLoadOperationCanceled"));
 			}
 			catch (Exception e)
 			{
 				// The full exception is logged, but the caller only gets the localized generic
 				// message.
 				logger.Error(e.ToString());
-				return Results.Fail(string.Format(CultureInfo.InvariantCulture, localizationProvider.GetTranslation("DribSpecificationCannotBeLoaded"), "..."));
+				return Result.Fail(string.Format(CultureInfo.InvariantCulture, localizationProvider.GetTranslation("DribSpecificationCannotBeLoaded"), "..."));
 			}
 
 		}

@@ -1,6 +1,7 @@
 using Core.Lib.Interface;
 using Core.Modules.DrivesInstalledBase.ViewsModels;
 using Core.UserControls;
+using mshtml;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

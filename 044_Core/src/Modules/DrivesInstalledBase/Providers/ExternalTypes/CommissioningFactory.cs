@@ -9,6 +9,8 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
     /// <seealso cref="Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes.ICommissioningFactory" />
     internal class CommissioningFactory : BaseDibServiceDataFactory, ICommissioningFactory
     {
+        private const string PREFIX = "Commissioning/";
+
         /// <summary>
         /// Initializes a new instance of the <see cref="CommissioningFactory"/> class.
         /// </summary>

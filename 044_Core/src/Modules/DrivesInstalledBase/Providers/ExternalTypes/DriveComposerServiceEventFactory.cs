@@ -9,6 +9,16 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
 {
     internal class DriveComposerServiceEventFactory : BaseDibServiceDataFactory, IDriveComposerServiceEventFactory
     {
+        private const string DriveComposerServiceEventDataBinding = "DriveComposerServiceEvent/";
+        private const string DrideByString = "SerialNumber";
+        private const string TypeCodeString = "TypeCode";
+        private const string EventTypeString = "EventType";
+        private const string ApplicationString = "ApplicationType";
+        private const string CommissionDateString = "CommissioningDate";
+        private const string ReportingDateString = "ReportingDate";
+        private const string POLRevisionString = "POLReference";
+        private const string DescriptionString = "Description";
+
         #region Private member
         private IServiceEventEndCustomerFactory _serviceEventEndCustomerFactory;
         private IServiceEventFieldServiceEngineerFactory _serviceEventFieldServiceEngineerFactory;

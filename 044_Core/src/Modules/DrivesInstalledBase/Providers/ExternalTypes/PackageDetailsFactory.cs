@@ -45,7 +45,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
             string valueString;
             // The drive type is both the guard and the tuple's first item; a missing or empty
             // value rejects the drive before the package file is read.
-            if (_drive == null || !_drive.IsConnected || string.IsNullOrEmpty(valueString = this._drive.GetDeviceInfo(DevInfoCode.DriveType)?.ValueString))
+            if (_drive == null || !_drive.IsConnected || string.IsNullOrEmpty(valueString = this._drive.GetDeviceInfo(DevInfoCode.PRD_TYPE)?.ValueString))
                 return null;
             // Reads the whole file into memory; a read failure is logged and turns into a null
             // result.
@@ -53,16 +53,17 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
             if (packageFile == null)
                 return null;
             // Serial numbers that cannot be read become empty strings, so a details object can be
-            // returned with blank serial fields.
+            // returned with blank serial fields. DevInfoCode has no codes for the memory unit and
+            // power unit serials, so those are read as None, which gives an empty string.
             PackageDetails packageDetails = new PackageDetails()
             {
-                ControlBoardSerialNumber = this.ReadInfo(DevInfoCode.ScSerialNumber),
+                ControlBoardSerialNumber = this.ReadInfo(DevInfoCode.CONTROL_BOARD_SERIAL),
                 FirmwareName = this._drive.Properties?.SystemSoftwareVersion ?? string.Empty,
-                MemoryStickSerialNumber = this.ReadInfo(DevInfoCode.McbSerialNumber),
-                PowerUnitSerialNumber = this.ReadInfo(DevInfoCode.IcuSerialNumber),
+                MemoryStickSerialNumber = this.ReadInfo(DevInfoCode.None),
+                PowerUnitSerialNumber = this.ReadInfo(DevInfoCode.None),
                 ProductLoadingPackage = this._drive.Properties?.LoadingPackageVersion ?? string.Empty,
                 SupportBackupDescription = string.Empty,
-                PackageType = PackageType.Full,
+                PackageType = PackageType.Dcparamsbak,
                 File = packageFile
             };
             return new Tuple<string, PackageDetails>(valueString, packageDetails);

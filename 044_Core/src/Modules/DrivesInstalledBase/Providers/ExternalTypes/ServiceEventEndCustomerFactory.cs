@@ -9,6 +9,8 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
     /// <seealso cref="Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes.IServiceEventEndCustomerFactory" />
     internal class ServiceEventEndCustomerFactory : BaseDibServiceDataFactory, IServiceEventEndCustomerFactory
     {
+        private const string PREFIX = "EndCustomer/";
+
         /// <summary>
         /// Initializes a new instance of the <see cref="ServiceEventEndCustomerFactory"/> class.
         /// </summary>

@@ -8,6 +8,8 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
     /// </summary>
     internal class ServiceEventFieldServiceEngineerFactory : BaseDibServiceDataFactory, IServiceEventFieldServiceEngineerFactory
     {
+        private const string PREFIX = "FieldServiceEngineer/";
+
         /// <summary>
         /// Initializes a new instance of the <see cref="ServiceEventFieldServiceEngineerFactory"/> class.
         /// </summary>

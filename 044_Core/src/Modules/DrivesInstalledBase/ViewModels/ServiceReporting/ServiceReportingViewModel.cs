@@ -516,7 +516,7 @@ namespace Core.Modules.DrivesInstalledBase.ViewModels.ServiceReporting
             // The data source is pointed at the drive before the serial number is read, so a
             // wizard opened afterwards reads this drive.
             m_wizardDriveDataSourceProvider.SetDrive(drive.Channel, drive.DriveNode, IsBluetoothDrive);
-            DevInfo devinfo = drive.GetDeviceInfo(DevInfoCode.SerialNumberFromNVMem);
+            DevInfo devinfo = drive.GetDeviceInfo(DevInfoCode.SERIAL);
             // A missing device info gives an empty serial number, which disables Prepare and
             // Report Online.
             DriveSerialNumber = devinfo?.ValueString ?? string.Empty;
@@ -782,7 +782,7 @@ namespace Core.Modules.DrivesInstalledBase.ViewModels.ServiceReporting
                 IsViewEnabled = false;
                 // Only online and Bluetooth drives can be chosen. The view is enabled again in
                 // SelectDriveWindowProvider_Closed, not here.
-                m_selectDriveWindowProvider.Filter = new DataSourceType[] { DataSourceType.Online, DataSourceType.Bluetooth };
+                m_selectDriveWindowProvider.Filter = new DataSourceType[] { DataSourceType.Drive, DataSourceType.Bluetooth };
                 m_selectDriveWindowProvider.ShowOnce(obj as Window);
             }
             catch
