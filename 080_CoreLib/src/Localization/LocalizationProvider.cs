@@ -54,6 +54,14 @@ namespace Core.Lib.Localization
         ///     Initializes a new instance of the <see cref="LocalizationProvider" /> class.
         /// </summary>
         /// <param name="logger"> logger instance.</param>
+        /// <summary>
+        /// The form XAML resources and the bootstrapper create: the real disk and the library's own
+        /// stored language setting, no logger.
+        /// </summary>
+        public LocalizationProvider() : this(null, new System.IO.Abstractions.FileSystem(), Properties.Settings.Default)
+        {
+        }
+
         protected internal LocalizationProvider(ICustomLogger logger, System.IO.Abstractions.IFileSystem fileSystem, ICoreLibSettings settings)
         {
             // Loading is kept synchronous so that code reading Document right after Source is
