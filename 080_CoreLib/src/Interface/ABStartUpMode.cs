@@ -6,6 +6,9 @@ namespace Core.Lib.Interface
     public enum ABStartUpMode
     {
         ONLINE,
-        OFFLINE
+        OFFLINE,
+        // Modes an AB start-up file selects (ABStartUpAttributes).
+        Normal,
+        Magnodrive
     }
 }

@@ -7,6 +7,10 @@ namespace Core.Lib.Interface
     {
         NotSet,
         OPCaddress,
-        UniqueID
+        UniqueID,
+        // Scopes an AB start-up file targets (ABStartUpAttributes).
+        All,
+        LineScope,
+        UnitBackup
     }
 }

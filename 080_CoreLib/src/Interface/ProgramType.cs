@@ -6,6 +6,8 @@ namespace Core.Lib.Interface
     public enum ProgramType
     {
         DriveComposerEntry,
-        DriveComposerPro
+        DriveComposerPro,
+        // The panel program, whose backups Core reads unlocked.
+        Panel
     }
 }

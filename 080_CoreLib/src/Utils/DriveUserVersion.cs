@@ -10,6 +10,9 @@ namespace Core.Lib.Utils
         /// </summary>
         Entry,   
         
-        Pro
+        Pro,
+        // Editions Core compares the running mode with.
+        Commissioning,
+        Torvimex
     }
 }

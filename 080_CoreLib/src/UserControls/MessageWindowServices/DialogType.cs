@@ -23,6 +23,12 @@ namespace Core.Lib.UserControls.MessageWindowServices
         /// <summary>
         /// Caption: Failed, Icon: Red cross
         /// </summary>
-        Failed
+        Failed,
+        // Names Core and other parts show dialogs with.
+        Information,
+        Warning,
+        Error,
+        Success,
+        None
     }
 }

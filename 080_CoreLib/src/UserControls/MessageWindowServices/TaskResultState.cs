@@ -19,6 +19,10 @@ namespace Core.Lib.UserControls.MessageWindowServices
         /// <summary>
         /// Task finished with failure.
         /// </summary>
-        Failed
+        Failed,
+        // Names Core deduces the dialog type from.
+        Success,
+        Warning,
+        Error
     }
 }
