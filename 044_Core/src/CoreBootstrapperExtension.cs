@@ -58,6 +58,7 @@ using Core.Fb14Reporting;
 using Core.Fb14Reporting.Interfaces;
 using Core.Interfaces;
 using Core.Lib.SerialPorts;
+using Core.Lib.Constants;
 
 namespace Core
 {

@@ -783,7 +783,7 @@ namespace Core.Common
 				{
 					switch (item.SectionType)
 					{
-						case eUFFSectionType.RestoreReport:
+						case eUFFSectionType.UFFSEC_RESTORE_REPORT:
 							UffRestoreReport reportItem = item as UffRestoreReport;
 							// A nonzero outcome marks the restore as failed and names the group
 							// and index of the item.

@@ -42,7 +42,7 @@ namespace Core.Common
         public CustomDialog(UIElement content, Window parent)
         {
             InitializeComponent();
-            ShowButtons = DialogEnums.ButtonShowType.ShowAll;
+            ShowButtons = DialogEnums.ButtonShowType.Both;
             IsOkButtonEnabled = true;
             ShowInTaskbar = false;
             CanResizeWithGrip = true;
@@ -68,10 +68,10 @@ namespace Core.Common
             OkButton.IsEnabled = IsOkButtonEnabled;
             switch (ShowButtons)
             {
-                case DialogEnums.ButtonShowType.CancelOnly:
+                case DialogEnums.ButtonShowType.Cancel:
                     OkButton.Visibility = System.Windows.Visibility.Collapsed;
                     break;
-                case DialogEnums.ButtonShowType.OkOnly:
+                case DialogEnums.ButtonShowType.Ok:
                     CancelButton.Visibility = System.Windows.Visibility.Collapsed;
                     break;
                 case DialogEnums.ButtonShowType.None:

@@ -13,6 +13,14 @@ namespace Core.Common
     {
         private Regex _firmwareLoggerAddress;
 
+        public FirmwareLogsReader(IServer server, IDriveFileSystem driveFileSystem, System.IO.Abstractions.IFileSystem fileSystem,
+            IFileNameGenerator fileNameGenerator)
+            : base(server, driveFileSystem, fileSystem, fileNameGenerator)
+        {
+            // The firmware's log files.
+            _firmwareLoggerAddress = new Regex(@"\.log$", RegexOptions.IgnoreCase);
+        }
+
         protected override string DriveInitialDirectory
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -44,7 +44,7 @@ namespace Core.Common
             this.parameterList = new List<DriveParameter>();
             this.DriveProperties = new DriveProperties
             {
-                SourceType = DataSourceType.FromFile
+                SourceType = DataSourceType.File
             };
         }
 

@@ -191,8 +191,8 @@ namespace Core.Common
                     foreach (UFFBase s in sections)
                     {
                         // Program-info and metadata sections never carry parameter data.
-                        if (s.SectionType == eUFFSectionType.ProgramInfo ||
-                            s.SectionType == eUFFSectionType.XmlMetaDataSection) continue;
+                        if (s.SectionType == eUFFSectionType.UFFSEC_APPL_INFO ||
+                            s.SectionType == eUFFSectionType.UFFSEC_NONUFFDATA_INFO) continue;
 
                         var pstore = s as UffParameterStoreSection;
                         if (pstore == null)
@@ -333,7 +333,7 @@ namespace Core.Common
 
                 foreach (UFFBase s in sections)
                 {
-                    if (s.SectionType == eUFFSectionType.ProgramInfo || s.SectionType == eUFFSectionType.XmlMetaDataSection) continue;
+                    if (s.SectionType == eUFFSectionType.UFFSEC_APPL_INFO || s.SectionType == eUFFSectionType.UFFSEC_NONUFFDATA_INFO) continue;
                     var pstore = s as UffParameterStoreSection;
                     if (pstore == null)
                     {
@@ -371,12 +371,12 @@ namespace Core.Common
                 driveParameter.RawValue = backupData.Data;
                 return;
             }
-            if (driveParameter.Type == DriveParameterType.ValuePointer)
+            if (driveParameter.Type == DriveParameterType.ParameterPointer)
             {
                 driveParameter.RawValue = backupData.Data;
                 return;
             }
-            if (driveParameter.NativeDataType == ParameterNativeDataType.FLOAT)
+            if (driveParameter.NativeDataType == ParameterNativeDataType.Float)
             {
                 float fVal;
                 // Group 200 stores floats as raw IEEE bits. Other groups store a scaled integer.
@@ -392,7 +392,7 @@ namespace Core.Common
                 driveParameter.RawValue = fVal;
                 return;
             }
-            driveParameter.RawValue = backupData.Data.ConvertValue(driveParameter.NativeDataType);
+            driveParameter.RawValue = Core.Lib.Extensions.ExtensionMethods.ConvertValue(backupData.Data, driveParameter.NativeDataType);
         }
 
 

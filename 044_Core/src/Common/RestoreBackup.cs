@@ -197,14 +197,14 @@ namespace Core.Common
                 var height = 300d;
                 if (!string.IsNullOrEmpty(tiWarning))
                 {
-                    tiWarning.GetStringDrawingSize(ref width, ref height);
+                    tiWarning.GetStringDrawingSize(out width, out height);
                 }
 
                 TorvimexMessageBox messageBox = new TorvimexMessageBox
                 {
                     DialogTitle = title,
                     DialogOkButtonText = translation,
-                    ShowButtons = DialogEnums.ButtonShowType.OkOnly,
+                    ShowButtons = DialogEnums.ButtonShowType.Ok,
                     MessageText = tiWarning,
                     DialogHeight = Convert.ToInt32(height),
                     DialogWidth = Convert.ToInt32(width)
@@ -396,14 +396,14 @@ namespace Core.Common
                     var height = 300d;
                     if (!string.IsNullOrEmpty(tiWarning))
                     {
-                        tiWarning.GetStringDrawingSize(ref width, ref height);
+                        tiWarning.GetStringDrawingSize(out width, out height);
                     }
 
                     TorvimexMessageBox messageBox = new TorvimexMessageBox
                     {
                         DialogTitle = title,
                         DialogOkButtonText = translation,
-                        ShowButtons = DialogEnums.ButtonShowType.OkOnly,
+                        ShowButtons = DialogEnums.ButtonShowType.Ok,
                         MessageText = tiWarning,
                         DialogHeight = Convert.ToInt32(height),
                         DialogWidth = Convert.ToInt32(width)
@@ -664,7 +664,7 @@ namespace Core.Common
                 return false;
             }
 
-            var deviceInfo = opcDrive.GetDeviceInfo(DevInfoCode.ProductCode);
+            var deviceInfo = opcDrive.GetDeviceInfo(DevInfoCode.PRD_MRPCODE);
 
             if (deviceInfo == null)
             {
@@ -694,7 +694,7 @@ namespace Core.Common
                 return false;
             }
 
-            var deviceProductType = opcDrive.GetDeviceInfo(DevInfoCode.ProductType).ValueString;
+            var deviceProductType = opcDrive.GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
             // At least two underscore-separated parts are assumed here, and at least three for the
             // firmware check below.
             var backupFileProductType = backupFileProductNo[1];
@@ -712,7 +712,7 @@ namespace Core.Common
 
             // Only the first space-separated word of the drive string is compared with the text
             // before the first dot of the backup firmware; in the example this is "5".
-            var deviceFirmwareVersion = opcDrive.GetDeviceInfo(DevInfoCode.ProductCodeString).ValueString.Split(' ')[0];
+            var deviceFirmwareVersion = opcDrive.GetDeviceInfo(DevInfoCode.SW_VERSION_FW).ValueString.Split(' ')[0];
             var backupFileFirmwareVersion = backupFileProductNo[2].Split('.')[0];
 
             if (string.Equals(deviceFirmwareVersion, backupFileFirmwareVersion, StringComparison.OrdinalIgnoreCase))

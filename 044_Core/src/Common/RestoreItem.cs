@@ -19,7 +19,7 @@ namespace Core.Common
         {
             // Other selection types leave List null, so AddListItem on them throws
             // NullReferenceException.
-            if (type == SelectionType.Text)
+            if (type == SelectionType.List)
                 List = new List<RestoreItem>();
             SelectionType = type;
             IsHeader = false;

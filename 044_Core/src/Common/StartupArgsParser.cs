@@ -42,7 +42,7 @@ namespace Core.Common
                 for (int index = 0; index < args1.Length; ++index)
                 {
                     string arg = args1[index];
-                    FileInfoBase fileInfo = _fileSystem.FileInfo.FromFileName(arg);
+                    IFileInfo fileInfo = _fileSystem.FileInfo.FromFileName(arg);
                     // Paths that do not exist are skipped silently; they neither add a file nor
                     // set a message.
                     if (fileInfo == null || !fileInfo.Exists)

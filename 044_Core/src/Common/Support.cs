@@ -164,7 +164,7 @@ namespace Core.Common
                                      return;
 
                                  //Parameter:
-                                 ParameterWriter.WriteDriveParametersZip(server, parameterSource, backupFileName, worker);
+                                 ParameterWriter.BackupParametersToZip(server, parameterSource, backupFileName, worker);
 
                                  if (worker.CancellationPending)
                                      return;

@@ -5,6 +5,7 @@ using Core.Lib.ViewModel;
 using Core.Radius.OfflineUserCredential;
 using Core.UserAuthentication;
 using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using Core.UserControls.WindowServices;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,16 @@ namespace Core.UserControls.Dialogs
 	{
 		private readonly Lib.Localization.LocalizationProvider loc;
 
+		/// <summary>
+		/// The same alarm text is shown whether or not the application closes afterwards.
+		/// </summary>
+		public GeneralErrorDialog(bool willCloseApplication)
+		{
+			InitializeComponent();
+			loc = new Lib.Localization.LocalizationProvider();
+			Initialize();
+		}
+
 		private void Initialize()
 		{
 			// Initializes the provider before the alarm text is looked up.

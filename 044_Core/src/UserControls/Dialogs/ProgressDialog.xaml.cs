@@ -33,6 +33,22 @@ namespace Core.UserControls.Dialogs
 
         #endregion Fields
 
+        /// <summary>
+        /// blockWhileRunning disables the toolbar and the active drive's controls while shown.
+        /// </summary>
+        public ProgressDialog(bool blockWhileRunning, ILocalizationProvider localizationProvider)
+        {
+            InitializeComponent();
+            this.BlockWhileRunning = blockWhileRunning;
+            this.localizationProvider = localizationProvider;
+            if (localizationProvider != null)
+            {
+                localizationProvider.LanguageChanging += this.localizationProvider_LanguageChanging;
+            }
+
+            this.UpdateLocalization();
+        }
+
         #region Properties
 
         public System.Windows.Visibility CancelButtonVisibility

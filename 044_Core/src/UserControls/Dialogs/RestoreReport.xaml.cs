@@ -11,6 +11,13 @@ namespace Core.UserControls.Dialogs
     {
         private int LineCount { get; set; }
 
+        public RestoreReport(string report)
+        {
+            InitializeComponent();
+            reportText.Inlines.Add(new Run(report));
+            LineCount = CountLines(report);
+        }
+
         public void Show()
         {
             // Reports under 15 lines get a narrower dialog and page viewing mode. This must happen

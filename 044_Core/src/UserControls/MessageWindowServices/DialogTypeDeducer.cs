@@ -10,7 +10,7 @@ namespace Core.UserControls.MessageWindowServices
       var taskResultState = TaskResultState.Success;
 
       // A null list shows no dialog; an empty list falls through and also yields NONE.
-      if (tasks == null) return DialogType.NONE;
+      if (tasks == null) return DialogType.None;
 
       foreach (var taskResult in tasks)
         if (taskResult.TaskResultState != TaskResultState.Success)
@@ -27,9 +27,9 @@ namespace Core.UserControls.MessageWindowServices
           if (taskResult.TaskResultState == TaskResultState.Warning) taskResultState = TaskResultState.Warning;
         }
 
-      return taskResultState == TaskResultState.Warning ? DialogType.WARNING :
-             taskResultState == TaskResultState.Error ? DialogType.ERROR :
-             DialogType.NONE;
+      return taskResultState == TaskResultState.Warning ? DialogType.Warning :
+             taskResultState == TaskResultState.Error ? DialogType.Error :
+             DialogType.None;
     }
   }
 }

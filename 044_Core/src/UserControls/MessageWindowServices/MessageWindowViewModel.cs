@@ -491,7 +491,7 @@ namespace Core.UserControls.MessageWindowServices
             NoButtonVisible = _messageBoxButton == MessageBoxButton.YesNo ||
                               _messageBoxButton == MessageBoxButton.YesNoCancel;
 
-            ContentDisplayMethod = properties?.ContentDisplayMethod ?? ContentDisplayMethod.Default;
+            ContentDisplayMethod = properties?.ContentDisplayMethod ?? default(ContentDisplayMethod);
 
             ConfigureButtonText(properties);
         }
