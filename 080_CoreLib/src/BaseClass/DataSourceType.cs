@@ -9,6 +9,10 @@ namespace Core.Lib.BaseClass
         Drive,
         OfflineDrive,
         VirtualDrive,
-        Bluetooth
+        Bluetooth,
+        // Source types of drives whose modules Core shows (IconService).
+        APIEvo,
+        Alx,
+        DriveVISANox
     }
 }

@@ -8,6 +8,8 @@ namespace Core.Lib.Events
         ParametersChanged,
         ParametersNotValid,
         ConnectedStatusChanged,
-        ConnectionShutdown
+        ConnectionShutdown,
+        // A drive that lost its connection (Core Drive).
+        Disconnected
     }
 }

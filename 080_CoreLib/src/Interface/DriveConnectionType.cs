@@ -7,6 +7,10 @@ namespace Core.Lib.Interface
     {
         None,
         Http,
-        Https
+        Https,
+        // Kinds DriveService tells a connected drive by.
+        Bluetooth,
+        Network,
+        Unknown
     }
 }

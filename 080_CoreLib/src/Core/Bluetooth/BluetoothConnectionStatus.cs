@@ -12,6 +12,11 @@ namespace Core.Bluetooth
         WaitingForSelection,
         WaitingForAuthentication,
         Authenticated,
-        Failed
+        Failed,
+        // States DriveService scans for Bluetooth devices in.
+        Connecting,
+        Connected,
+        Authenticating,
+        NotConnected
     }
 }
