@@ -65,6 +65,18 @@ namespace Core.Lib.BaseClass
         IQ28 = 128,
         IQ29 = 129,
         IQ30 = 130,
-        IQ31 = 131
+        IQ31 = 131,
+        // Types Core picks a parameter editor by (EditableParameterControl).
+        DpPointer,
+        DpBitPointer,
+        DpFpntr32,
+        DpBitPointer32,
+        DpEnum,
+        DpEBin,
+        DpBin,
+        DpIp,
+        DpIpv6,
+        DpPassword,
+        DpID64Hex
     }
 }

@@ -10,6 +10,8 @@ namespace Core.Lib.Events
         ConnectedStatusChanged,
         ConnectionShutdown,
         // A drive that lost its connection (Core Drive).
-        Disconnected
+        Disconnected,
+        // A parameter source to look at again after a pointer was edited.
+        DiscoveryEvent
     }
 }

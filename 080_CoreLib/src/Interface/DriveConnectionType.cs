@@ -11,6 +11,8 @@ namespace Core.Lib.Interface
         // Kinds DriveService tells a connected drive by.
         Bluetooth,
         Network,
-        Unknown
+        Unknown,
+        // Drives the certificate check hides with the HTTPS ones.
+        SecureEthernet
     }
 }

@@ -8,6 +8,8 @@ namespace Core.Lib.Interface
         DriveComposerEntry,
         DriveComposerPro,
         // The panel program, whose backups Core reads unlocked.
-        Panel
+        Panel,
+        // The program whose start screen the usage analytics reports under its own name.
+        TNT
     }
 }

@@ -29,6 +29,8 @@ namespace Core.Lib.UserControls.MessageWindowServices
         Warning,
         Error,
         Success,
-        None
+        None,
+        // A question answered with Yes or No.
+        YesNo
     }
 }
