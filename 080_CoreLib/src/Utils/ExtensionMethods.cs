@@ -109,12 +109,13 @@ namespace Core.Lib.Utils
         }
 
         /// <summary>
-        /// Returns the OPC item name of a given parameterViewModel.
+        /// Returns the OPC item name of a given parameterViewModel; without a type, the address of the
+        /// parameter itself.
         /// </summary>
         /// <param name="model"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static string OpcAddress(this ParameterViewModel model, string type)
+        public static string OpcAddress(this ParameterViewModel model, string type = "")
         {
             // Any missing link in the chain yields an empty address instead of throwing.
             if (model == null) return string.Empty;
