@@ -9,6 +9,11 @@ namespace Core.Lib.BaseClass
         Hexadecimal,
         Binary,
         Integer,
-        Float
+        Float,
+        // Formats Core shows parameter values in (ParameterValueDisplayConverter).
+        Version,
+        DecimalAsString,
+        StringAsDecimal,
+        None
     }
 }
