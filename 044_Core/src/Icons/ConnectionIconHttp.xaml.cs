@@ -17,9 +17,23 @@ namespace Core.Icons
 		{
 			httpIcon.ToolTip = _localizationProvider.GetTranslation ( "IconConnectionHttp" );
 		}
-		public ConnectionIconHttp ()
+		public ConnectionIconHttp () : base ( null )
 		{
 			InitializeComponent ();
+		}
+
+		/// <summary>
+		/// The tooltip follows the language through the shared localization provider.
+		/// </summary>
+		public ConnectionIconHttp ( string automationId ) : base ( automationId )
+		{
+			InitializeComponent ();
+			_localizationProvider = InstanceContainer.Localization;
+			if ( _localizationProvider != null )
+			{
+				_localizationProvider.LanguageChanging += OnCallLanguageChanged;
+				OnCallLanguageChanged ( this, null );
+			}
 		}
 	}
 }

@@ -8,6 +8,11 @@ namespace Core.Icons
     /// </summary>
     public partial class MotorGrayIcon : IconBase
     {
+        public MotorGrayIcon(string automationId) : base(automationId)
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Passes null to the shared icon base, then loads the Motor_forward canvas from markup.
         /// </summary>

@@ -8,6 +8,11 @@ namespace Core.Icons
     /// </summary>
     public partial class MotorGreenIcon : IconBase
     {
+        public MotorGreenIcon(string automationId) : base(automationId)
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Same null base argument as the gray icon; InitializeComponent then builds the running
         /// canvas.

@@ -474,14 +474,14 @@ namespace Core.Services
 
             // The measured text size becomes the dialog size, so the box fits the translated
             // message instead of a fixed size.
-            message.GetStringDrawingSize(ref measuredWidth, ref measuredHeigth);
+            message.GetStringDrawingSize(out measuredWidth, out measuredHeigth);
 
             var warnMsg = new TorvimexMessageBox
             {
                 DialogTitle = "",
                 DialogOkButtonText = InstanceContainer.Localization.GetTranslation("OK"),
                 MessageText = message,
-                ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.OkOnly,
+                ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok,
                 DialogWidth = Convert.ToInt32(measuredWidth),
                 DialogHeight = Convert.ToInt32(measuredHeigth),
                 DialogCanResizeWithGrip = false
@@ -695,9 +695,9 @@ namespace Core.Services
             // and it carries no details.
             DriveConnectionFailure?.Invoke(this, new DriveConnectionFailureEventArgs());
 
-            // RaisedItem.None tells DriveInfoChanged listeners that the change is not tied to one
+            // RaisedItem.Undefined tells DriveInfoChanged listeners that the change is not tied to one
             // item, so they should refresh everything that depends on the connection.
-            DriveInfoChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.None));
+            DriveInfoChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Undefined));
 
             // Always reports ConnectionEventType.Disconnected, even when e.IsConnected is true.
             // Listeners that need the real state must read the IsConnected argument rather than

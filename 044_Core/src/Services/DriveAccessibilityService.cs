@@ -31,7 +31,7 @@ namespace Core.Services
 
             // When no lock-state manager was supplied, the null-conditional yields null, which
             // never equals Block, so this check passes.
-            if (_userLockStateProvider?.GetUserLockState(drive, UserLockBits.ProtectAP)== UserLockState.Block )
+            if (_userLockStateProvider?.GetUserLockState(drive, UserLockBits.ProtectAP)== UserLockState.Locked )
             {
                 return new DriveAccessibility(false, _localizationProvider.GetTranslation("Drive_access_disabled"));
             }
@@ -61,12 +61,12 @@ namespace Core.Services
 
             // Writing checks the file-download lock before the ProtectAP lock, so a drive with
             // both set reports the download message.
-            if (_userLockStateProvider?.GetUserLockState(drive, UserLockBits.DisableFileDownload) == UserLockState.Block)
+            if (_userLockStateProvider?.GetUserLockState(drive, UserLockBits.DisableFileDownload) == UserLockState.Locked)
             {
                 return new DriveAccessibility(false, _localizationProvider.GetTranslation("Drive_file_download_disabled"));
             }
 
-            if (_userLockStateProvider?.GetUserLockState(drive, UserLockBits.ProtectAP) == UserLockState.Block)
+            if (_userLockStateProvider?.GetUserLockState(drive, UserLockBits.ProtectAP) == UserLockState.Locked)
             {
                 return new DriveAccessibility(false, _localizationProvider.GetTranslation("Drive_access_disabled"));
             }

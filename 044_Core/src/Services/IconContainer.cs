@@ -223,10 +223,10 @@ namespace Core.Services
             RegisterIcon(nameof(IconType.MotorGreen), typeof(MotorGreenIcon));
             RegisterIcon(nameof(IconType.MotorGray), typeof(MotorGrayIcon));
             RegisterIcon(nameof(IconType.MotorRed), typeof(MotorRedIcon));
-            RegisterIcon(nameof(IconType.AppIcon), typeof(ApplicationIcon));
-            RegisterIcon(nameof(IconType.DataLoggers), typeof(DataLoggersIcon));
+            RegisterIcon(nameof(IconType.Application), typeof(ApplicationIcon));
+            RegisterIcon(nameof(IconType.DataLogger), typeof(DataLoggersIcon));
             RegisterIcon(nameof(IconType.Info), typeof(InfoIcon));
-            RegisterIcon(nameof(IconType.ParameterList), typeof(LocicalParametersIcon));
+            RegisterIcon(nameof(IconType.LocicalParameter), typeof(LocicalParametersIcon));
             RegisterIcon(nameof(IconType.Overview), typeof(OverviewIcon));
             RegisterIcon(nameof(IconType.ParameterBrowser), typeof(ParameterBrowserIcon));
             RegisterIcon(nameof(IconType.DriveAssistant), typeof(DriveAssistantIcon));

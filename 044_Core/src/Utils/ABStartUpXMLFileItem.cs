@@ -23,5 +23,18 @@ namespace Core.Utils
         public string ParameterFileSaveLocation { get; set; }
         public string StartUpMode { get; set; }
         public string TargetDriveId { get; set; }
+
+        /// <summary>
+        /// Clears every setting to an empty text, the "not given" state the readers check for.
+        /// </summary>
+        public void ResetValues()
+        {
+            InstanceIdentifier = string.Empty;
+            ParameterFileOpenLocation = string.Empty;
+            ParameterFiles = string.Empty;
+            ParameterFileSaveLocation = string.Empty;
+            StartUpMode = string.Empty;
+            TargetDriveId = string.Empty;
+        }
     }
 }

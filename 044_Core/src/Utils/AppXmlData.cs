@@ -90,8 +90,10 @@ namespace Core.Utils
                     // set the current POU name.
                     if (node1.Attributes.GetNamedItem("access") != null)
                     {
-                        AppParameterDTO appParameterDTO = new AppParameterDTO(channel, node)
+                        AppParameterDTO appParameterDTO = new AppParameterDTO
                         {
+                            Channel = channel,
+                            Node = node,
                             Access = (string)node1.Attributes.GetNamedItem("access").Value,
                             Name = (string)node1.Attributes.GetNamedItem("name").Value
                         };

@@ -121,7 +121,7 @@ namespace Core.Utils
                 {
                     // This cast throws InvalidCastException if a list entry is an IUiDrive that is
                     // not a Drive.
-                    int? urlError = ((Drive)drives[i])?.URLError;
+                    int? urlError = ((Core.Services.Drive)drives[i])?.URLError;
                     // Only drives reporting URL error 1002 go through the self-signed check here;
                     // the rest are judged against the custom certificate below.
                     if (urlError.HasValue && urlError.GetValueOrDefault() == 1002 && ShouldRemoveDrive(drives[i], ref removeDriveType))
@@ -241,8 +241,8 @@ namespace Core.Utils
             _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(
                 messageContent.ToString(), _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.ConfirmationMessageTitle),
                 new Guid("74efbf42-0ea0-4ef2-8ce5-edfd2238ad3f"), MessageBoxButton.YesNo,
-                _messageBoxParam, checkBoxContent: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainMessage),
-                checkBoxToolTip: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainTooltip)), null);
+                _messageBoxParam, checkBoxText: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainMessage),
+                checkBoxHelpText: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainTooltip)), null);
             // Here No means hide HTTPS drives; Yes keeps them, which is the opposite sense of the
             // custom-certificate prompt.
             if (_messageWindowService.Result == MessageBoxResult.No)

@@ -93,7 +93,7 @@ namespace Core.Utils
                     break;
 
                 default:
-                    InternalError(string.Empty, typeof(CustomLogger), "Received and unknown message category: ");
+                    InternalError(string.Empty, typeof(CustomLoggerLog4Net), "Received and unknown message category: ");
                     break;
             }
         }

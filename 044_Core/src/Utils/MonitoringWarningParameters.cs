@@ -26,7 +26,7 @@ namespace Core.Utils
             result = MonitorWarningOptions.Cancel;
             bool isInformationOnly = false;
             int heightMargin = 30;
-            Core.Lib.Interface.DialogEnums.ButtonShowType buttonType = Core.Lib.Interface.DialogEnums.ButtonShowType.StandardOKCancel;
+            Core.Lib.Interface.DialogEnums.ButtonShowType buttonType = Core.Lib.Interface.DialogEnums.ButtonShowType.Both;
             string okText = (string)InstanceContainer.Localization.GetTranslation(L.Localization.ButtonContinue);
             string cancelText = (string)InstanceContainer.Localization.GetTranslation(L.Localization.ButtonCancel);
             string title = (string)InstanceContainer.Localization.GetTranslation(L.Localization.WarningMonitoringParametrizationTitle);
@@ -42,7 +42,7 @@ namespace Core.Utils
                 // With polling disabled the dialog only informs: OK button only, no extra height,
                 // and confirming still yields Cancel.
                 heightMargin = 0;
-                buttonType = Core.Lib.Interface.DialogEnums.ButtonShowType.StandardOK;
+                buttonType = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok;
                 isInformationOnly = true;
             }
             else
@@ -71,7 +71,7 @@ namespace Core.Utils
             double width = 0;
             double height = 0;
 
-            msgBox.GetStringDrawingSizeRaw(message, ref width, ref height);
+            msgBox.GetStringDrawingSizeRaw(message, out width, out height);
 
             // Width follows the measured size of the first message line only, truncated to int,
             // e.g. 412.7 becomes 412.

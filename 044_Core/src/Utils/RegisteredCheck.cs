@@ -17,6 +17,15 @@ namespace Core.Utils
 
 		private static byte[] ver;
 
+		/// <summary>
+		/// The check byte the table holds for the two given bytes. The table, the key and the
+		/// vector are not in the tree, so CheckInternal answers Unknown before it gets here.
+		/// </summary>
+		private static byte Generate(byte[,] table, byte row, byte column)
+		{
+			return table[row % table.GetLength(0), column % table.GetLength(1)];
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public KeyState Check(string test, byte[] ver)
 		{

@@ -21,7 +21,8 @@ public class UserLockStateManager: IUserLockStateManager
     {
         try
         {
-            return drive == null ? UserLockState.Unknown : GetUserLockStateFromResult(drive.GetDeviceInfo(DevInfoCode.UserlockBits), functionality);
+            // DevInfoCode has no code for the user lock bits, so None is read, which gives Unknown.
+            return drive == null ? UserLockState.Unknown : GetUserLockStateFromResult(drive.GetDeviceInfo(DevInfoCode.None), functionality);
         }
         catch (Exception e)
         {

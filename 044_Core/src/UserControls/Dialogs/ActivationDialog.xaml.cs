@@ -31,6 +31,14 @@ namespace Core.UserControls.Dialogs
 
         private bool _close;
 
+        public ActivationDialog(ILicenseManager licenseManager, LocalizationProvider localizationProvider)
+        {
+            InitializeComponent();
+            _licenseManager = licenseManager;
+            _localizationProvider = localizationProvider;
+            _licenseTextBoxes = new List<TextBox> { k1, k2, k3, k4, k5, k6, k7 };
+        }
+
         public string ShowDialog()
         {
             // This variant hides Cancel and keeps _close false, so a failed submit leaves the
@@ -182,7 +190,7 @@ namespace Core.UserControls.Dialogs
                 return false;
             }
             KeyState state = _licenseManager.IsLicenseKeyValid(buffer);
-            if (state != KeyState.Valid)
+            if (state != KeyState.OK)
             {
                 MessageBox.Show(_licenseManager.GetMessage(state));
                 return false;

@@ -90,11 +90,11 @@ namespace Core.Utils.Modularity
 
             // Sizes the dialog to the measured text; the measured values are truncated to whole
             // pixels.
-            torvimexMessageBox.GetStringDrawingSize(message, ref X, ref Y);
+            torvimexMessageBox.GetStringDrawingSize(message, out X, out Y);
             torvimexMessageBox.DialogHeight = (int)Y;
             torvimexMessageBox.DialogWidth = (int)X;
             torvimexMessageBox.MessageText = message;
-            torvimexMessageBox.ShowButtons = DialogEnums.ButtonShowType.OK;
+            torvimexMessageBox.ShowButtons = DialogEnums.ButtonShowType.Ok;
             torvimexMessageBox.CreateCustomWindow(null, true, true);
         }
 
@@ -106,7 +106,7 @@ namespace Core.Utils.Modularity
         {
             // Sets the static logger before anything else is resolved, so services created below
             // can use it.
-            Logger.Instance = logger;
+            Core.Lib.BaseClass.Logger.Instance = logger;
 
             // Registered before base.ConfigureContainer so this initializer is used in place of
             // the default one.

@@ -102,7 +102,7 @@ namespace Core.Utils.UsageAnalytics
         {
             // Asks only once. Any stored answer, Yes or No, skips the dialog, so the user is not
             // prompted again at startup.
-            if (_coreSettings.AppInsightUserConsent != UserConsent.Null)
+            if (_coreSettings.AppInsightUserConsent != UserConsent.NotSet)
             {
                 return;
             }
@@ -133,7 +133,7 @@ namespace Core.Utils.UsageAnalytics
             _messageWindowService.HyperLinkClicked -= OpenTelemetryDataUsageDocument;
             _messageWindowService.HyperLinkClicked += OpenTelemetryDataUsageDocument;
 
-            _messageWindowService.ShowDialog(DialogType.default_dialog, new DialogConfiguration(message.ToString(), title, new Guid(Constants.AcceptAndDeclineCaption), MessageBoxButton.YesNo, buttonContents, caption, ContentDisplayMethod.raw_text, description, null, null), null, null);
+            _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(message.ToString(), title, new Guid(Constants.AcceptAndDeclineCaption), MessageBoxButton.YesNo, buttonContents, caption, ContentDisplayMethod.ScrollableMessage, description, null, null), null, null);
 
             // Anything other than an explicit Yes, including closing the dialog, is saved as a
             // decline.
@@ -164,7 +164,7 @@ namespace Core.Utils.UsageAnalytics
 
         public void PublishApplicationInfo()
         {
-            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Yes)
+            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Accepted)
             {
                 return;
             }
@@ -182,7 +182,7 @@ namespace Core.Utils.UsageAnalytics
 
         public void PublishEventData(string eventName, IDictionary<string, string>? properties = null, IDictionary<string, double>? metrices = null)
         {
-            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Yes)
+            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Accepted)
             {
                 return;
             }
@@ -192,7 +192,7 @@ namespace Core.Utils.UsageAnalytics
 
         public void PublishException(Exception exception)
         {
-            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Yes)
+            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Accepted)
             {
                 return;
             }
@@ -201,7 +201,7 @@ namespace Core.Utils.UsageAnalytics
 
         public void PublishFormData(string formName, IDictionary<string, string>? properties = null)
         {
-            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Yes)
+            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Accepted)
             {
                 return;
             }
@@ -223,7 +223,7 @@ namespace Core.Utils.UsageAnalytics
 
         public void PublishTrackTrace(string message)
         {
-            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Yes)
+            if (IsInvalidAnalyticsKey || _coreSettings.AppInsightUserConsent != UserConsent.Accepted)
             {
                 return;
             }
@@ -303,12 +303,12 @@ namespace Core.Utils.UsageAnalytics
 
         private void AcceptUserConsent()
         {
-            UpdateUserConsent(UserConsent.Yes);
+            UpdateUserConsent(UserConsent.Accepted);
         }
 
         private void DeclineUserConsent()
         {
-            UpdateUserConsent(UserConsent.No);
+            UpdateUserConsent(UserConsent.Declined);
         }
 
         private void UpdateUserConsent(UserConsent value)
