@@ -247,6 +247,10 @@ namespace UffTool.UffSections
     /// </summary>
     public enum eUFFSectionType
     {
+        /// <summary>
+        /// The type Core's backup code skips sections of; the reader makes no section of it.
+        /// </summary>
+        eUNKNOWN = -1,
         UFFSEC_UFF_HEADER = 0,
         UFFSEC_UFF_VERSION = 1,
         UFFSEC_UFF_VERSION_CHECK = 2,
