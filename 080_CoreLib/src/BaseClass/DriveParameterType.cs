@@ -77,6 +77,11 @@ namespace Core.Lib.BaseClass
         DpIp,
         DpIpv6,
         DpPassword,
-        DpID64Hex
+        DpID64Hex,
+        // Enumerated lists whose value names the language package holds (Core parameter export).
+        TlvEnumList_i8,
+        TlvEnumList_u8,
+        TlvEnumList_u16,
+        TlvEnumList_u32
     }
 }
