@@ -13,6 +13,10 @@ namespace Core.Lib.Interface
 		Unsupported = 0x0005,
 		NoData = 0x0006,
 		DriveCommunicationError = 0x0007,
-		Uninitialized = 0xFFFF
+		Uninitialized = 0xFFFF,
+		// Outcomes Core tells the user about after a logon.
+		AuthenticationAborted,
+		AuthenticationFailed,
+		DataProcesingTimeout
 	}
 }

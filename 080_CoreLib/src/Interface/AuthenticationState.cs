@@ -7,6 +7,8 @@ namespace Core.Lib.Interface
     {
         Authenticated = 0x0000,
         AuthenticationRequested = 0x0004,
-        Uninitialized = 0xFFFF
+        Uninitialized = 0xFFFF,
+        // A drive whose user has not logged on (Core logon).
+        UserNotAuthenticated
     }
 }

@@ -8,6 +8,8 @@ namespace Core.Lib.Interface
     {
         None = 0x0000,
         Basic = 0x0064,
-        Service = 0x00C8
+        Service = 0x00C8,
+        // The level Core requires to configure the authentication servers.
+        Admin
     }
 }

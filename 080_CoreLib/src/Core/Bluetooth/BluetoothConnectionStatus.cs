@@ -17,6 +17,10 @@ namespace Core.Bluetooth
         Connecting,
         Connected,
         Authenticating,
-        NotConnected
+        NotConnected,
+        // States the Bluetooth connection dialog shows (Core).
+        NotInitialized,
+        Scanning,
+        Disconnecting
     }
 }

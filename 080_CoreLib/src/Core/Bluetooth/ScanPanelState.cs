@@ -7,6 +7,10 @@ namespace Core.Bluetooth
     {
         PinCode,
         Scanning,
-        ConnectedPanels
+        ConnectedPanels,
+        // States of the Bluetooth connection dialog (Core).
+        Normal,
+        Help,
+        Initial
     }
 }

@@ -18,6 +18,10 @@ namespace Core.Lib.UserControls.MessageWindowServices
         /// <summary>
         /// The whole content is displayed opposed to BulletPoints where word wrapping happens.
         /// </summary>
-        ScrollableMessage
+        ScrollableMessage,
+        // Layouts Core shows messages in.
+        Text,
+        EmbeddedPlainText,
+        TextAndList
     }
 }

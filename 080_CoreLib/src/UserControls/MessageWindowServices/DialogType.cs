@@ -31,6 +31,12 @@ namespace Core.Lib.UserControls.MessageWindowServices
         Success,
         None,
         // A question answered with Yes or No.
-        YesNo
+        YesNo,
+        // Dialog kinds Core asks and informs with.
+        Question,
+        Confirmation,
+        Disclaimer,
+        Content,
+        TwoOptions
     }
 }

@@ -17,5 +17,8 @@ namespace Core.Lib.UserControls.NotificationBoxServices
         BluetoothNoDeviceFound = 3,
 
         BluetoothPoorConnection = 4,
+        // Severities Core notifies with.
+        Error,
+        Warning
     }
 }
