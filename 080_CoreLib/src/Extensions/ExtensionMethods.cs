@@ -195,7 +195,7 @@ namespace Core.Lib.Extensions
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static string OpcAddress(this Core.Lib.BaseClass.ParameterViewModel model, string type)
+        public static string OpcAddress(this Core.Lib.BaseClass.ParameterViewModel model, string type = "")
         {
             // Each link is checked, so a missing model, source or drive gives an empty address.
             if (model != null && model.ParentParameterSource != null && ((IDriveParameterSource)model.ParentParameterSource).DriveProperties != null)
