@@ -8,6 +8,8 @@ namespace Core.Lib.Interface
     /// </summary>
     public interface IAuthenticatedDriveService
     {
+        event System.EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs> UserAuthenticationStateChanged;
+
         bool IsAnyAuthenticationEnabledDriveConnected { get; }
         bool IsAnyConnectedAuthenticationEnabledDriveAuthenticated { get; }
         bool IsAnyConnectedDriveAuthenticated { get; }
