@@ -587,7 +587,7 @@ namespace Core.Backup
 
                     // Add data and add new section if failed.
                     if (extraDataSections[currentDataSection].AddData(paramIndex, groupId,
-                        type, 0, value.Value, unitCode, displayFormat) == eUffSecRetVal.UFFSECTION_FULL)
+                        type, 0, value.Value, unitCode, displayFormat) == eUffSecRetVal.SectionFull)
                     {
                         extraDataSections.Add(new UffParameterStoreSection(0, 0));
                         currentDataSection = extraDataSections.Count - 1;
@@ -827,11 +827,11 @@ namespace Core.Backup
                 IDeviceDrive drive = server.GetDrive(adr.Channel, adr.Node);
 
                 // Compose file name:
-                var driveInfo = drive.GetDeviceInfo(DevInfoCode.DOD_CODE_KIT_VERSION);
+                var driveInfo = drive.GetDeviceInfo(DevInfoCode.PRD_LOADING_PACKAGE);
                 string kitVersion = string.Format("{0}", driveInfo.Value);
-                driveInfo = drive.GetDeviceInfo(DevInfoCode.DOD_CODE_SERIAL_NUMBER);
+                driveInfo = drive.GetDeviceInfo(DevInfoCode.SERIAL);
                 string driveSerialNbr = driveInfo.ValueString;
-                driveInfo = drive.GetDeviceInfo(DevInfoCode.DOD_CODE_APPLICATION_MACRO_STR);
+                driveInfo = drive.GetDeviceInfo(DevInfoCode.APPL_PROG_NAME);
                 // Only the text before the first space of the macro name is used. The entry name
                 // is, for example, "5_ABC123_Factory.bin".
                 string driveMacro = driveInfo.ValueString.Split(' ')[0];
@@ -1010,7 +1010,7 @@ namespace Core.Backup
             double tempHeight = 0;
 
             // The dialog is sized from the error text's drawn size.
-            error.GetStringDrawingSize(ref tempWidth, ref tempHeight);
+            Core.Lib.Extensions.ExtensionMethods.GetStringDrawingSize(error, out tempWidth, out tempHeight);
             var generatorErrorDialog = new TorvimexMessageBox();
             generatorErrorDialog.DialogTitle = this.localization.GetTranslation("ACTION_BACKUP");
             generatorErrorDialog.DialogOkButtonText = this.localization.GetTranslation("CM_OK");
@@ -1061,7 +1061,7 @@ namespace Core.Backup
                             byte[] temp;
                             switch (data.DataHeader.DataType)
                             {
-                                case ValueDataType.S32:
+                                case ValueDataType.E_EXT_I32:
                                     if (display > 0)
                                     {
                                         // Decimal values are scaled to fixed point, e.g. 12.5 with
@@ -1080,7 +1080,7 @@ namespace Core.Backup
                                     }
 
                                     break;
-                                case ValueDataType.FLOAT:
+                                case ValueDataType.E_EXT_FLOAT:
                                     // This encodes the 8-byte double and keeps its low 4 bytes,
                                     // not a 4-byte single.
                                     temp = BitConverter.GetBytes(Convert.ToDouble(ulpDriveParam.Value));
@@ -1172,7 +1172,7 @@ namespace Core.Backup
                         {
                             switch (data.DataHeader.DataType)
                             {
-                                case ValueDataType.S32:
+                                case ValueDataType.E_EXT_I32:
                                     {
                                         if (parameter.DisplayDecimals > 0)
                                         {
@@ -1191,7 +1191,7 @@ namespace Core.Backup
                                     }
 
                                     break;
-                                case ValueDataType.FLOAT:
+                                case ValueDataType.E_EXT_FLOAT:
                                     {
                                         byte[] temp = BitConverter.GetBytes(Convert.ToDouble(parameter.Value));
                                         data.Data = BitConverter.ToUInt32(temp, 0);

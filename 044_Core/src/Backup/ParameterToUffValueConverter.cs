@@ -19,7 +19,7 @@ namespace Core.Backup
         {
             uint? value = null;
             //in case of error the data type is handled also as unsigned
-            uffValueDatatype = ValueDataType.UINT;
+            uffValueDatatype = ValueDataType.U32;
 
             int driveParameterDataType = 0;
 
@@ -80,7 +80,7 @@ namespace Core.Backup
                             }
 
                         }
-                        uffValueDatatype = ValueDataType.UDINT;
+                        uffValueDatatype = ValueDataType.U32;
                         break;
                     }
                 // Signed types go through Int64 and keep the low 32 bits, so a negative value
@@ -104,7 +104,7 @@ namespace Core.Backup
                             value = BitConverter.ToUInt32(bytes, 0);
                         }
 
-                        uffValueDatatype = ValueDataType.DINT;
+                        uffValueDatatype = ValueDataType.E_EXT_I32;
                         break;
                     }
                 // Unknown or unset type: returns null with UINT as the reported type.
@@ -113,7 +113,7 @@ namespace Core.Backup
                         //ignore it
                         Logger.Instance.Error("Parameters to U32 Value, EDS Type mismatch");
                         value = null;
-                        uffValueDatatype = ValueDataType.UINT;
+                        uffValueDatatype = ValueDataType.U32;
                         break;
                     }
             }

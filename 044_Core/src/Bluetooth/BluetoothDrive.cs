@@ -29,10 +29,10 @@ namespace Core.Bluetooth
         {
             // Set through the properties so that FullName change events fire. No handler can be
             // attached yet, so nothing is raised.
-            this.UnknownDeviceFullName = Common.Resources.UnknownAdapter;
-            this.UnknownDeviceName = Common.Resources.Unknown;
+            this.UnknownDeviceFullName = Common.Resources.Resources.UnknownAdapter;
+            this.UnknownDeviceName = Common.Resources.Resources.Unknown;
 
-            this.connectedStatusAssigned_ = Common.Resources.NotConnected;
+            this.connectedStatusAssigned_ = Common.Resources.Resources.NotConnected;
 
             // Every derived name and address reads this data, so null is rejected here.
             this.managedBluetoothDeviceData_ = managedBluetoothDeviceData ??
@@ -234,7 +234,7 @@ namespace Core.Bluetooth
 
                 if (this.managedBluetoothDeviceData_ != null)
                 {
-                    byte[] macAsBytes = this.managedBluetoothDeviceData_.macAsBytes;
+                    byte[] macAsBytes = BitConverter.GetBytes(this.managedBluetoothDeviceData_.MAC);
                     int? macLength = (macAsBytes != null) ? new int?(macAsBytes.Length) : null;
                     int minimumLength = 5;
 
@@ -244,7 +244,7 @@ namespace Core.Bluetooth
                     {
                         // Only the first six bytes are shown, in array order, each as two
                         // uppercase hex digits, whatever the array length.
-                        byte[] macBytes = this.managedBluetoothDeviceData_.macAsBytes.Take(6).ToArray();
+                        byte[] macBytes = BitConverter.GetBytes(this.managedBluetoothDeviceData_.MAC).Take(6).ToArray();
 
                         var tempMacAddress = new string[6];
                         for (var index = 0; index < 6; index++)

@@ -53,6 +53,20 @@ namespace Core.Common
 			ItemList = new List<BackupFileItem>();
 		}
 
+		/// <summary>
+		/// The form BackupCreator uses: no drive of its own, each run names the channel and node.
+		/// </summary>
+		public BackupRestore(IServer server, IBackupFileItemFactory backupFileItemFactory, ICustomLogger logger, ILocalizationProvider localizationProvider, int maxParameterReadTimeFromDrive, IBluetoothConnection bluetoothConnection)
+		{
+			this.server = server;
+			this.backupFileItemFactory = backupFileItemFactory;
+			this.logger = logger;
+			this.localizationProvider = localizationProvider;
+			this.maxParameterReadTimeFromDrive = maxParameterReadTimeFromDrive;
+			this.bluetoothConnection = bluetoothConnection;
+			ItemList = new List<BackupFileItem>();
+		}
+
 		#endregion constructorDeclaration
 
 		#region Properties

@@ -197,7 +197,7 @@ namespace Core.Common
                 var height = 300d;
                 if (!string.IsNullOrEmpty(tiWarning))
                 {
-                    tiWarning.GetStringDrawingSize(out width, out height);
+                    Core.Lib.Extensions.ExtensionMethods.GetStringDrawingSize(tiWarning, out width, out height);
                 }
 
                 TorvimexMessageBox messageBox = new TorvimexMessageBox
@@ -396,7 +396,7 @@ namespace Core.Common
                     var height = 300d;
                     if (!string.IsNullOrEmpty(tiWarning))
                     {
-                        tiWarning.GetStringDrawingSize(out width, out height);
+                        Core.Lib.Extensions.ExtensionMethods.GetStringDrawingSize(tiWarning, out width, out height);
                     }
 
                     TorvimexMessageBox messageBox = new TorvimexMessageBox

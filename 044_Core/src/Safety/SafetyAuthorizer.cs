@@ -46,13 +46,13 @@ namespace Core.Safety
             if (server.LoginToFSOModule(drive.Channel, drive.DriveNode, password) == false)
                 return false;
 
-            if (ReadMessageFromFSOWithRetries(drive, SapMsg.MSG_PASSWORD_CORRECT) == false)
+            if (ReadMessageFromFSOWithRetries(drive, SapMsg.SAP_TUCSO_PASSWD_OK) == false)
                 return false;
 
-            if (ReadMessageFromFSOWithRetries(drive, SapMsg.MSG_LOGIN_ACCEPTED) == false)
+            if (ReadMessageFromFSOWithRetries(drive, SapMsg.SAP_TUCSO_REQ_OK) == false)
                 return false;
 
-            return ReadMessageFromFSOWithRetries(drive, SapMsg.MSG_USER_LOGIN_SUCCESS);
+            return ReadMessageFromFSOWithRetries(drive, SapMsg.SAP_TUCSO_CMD_OK);
         }
 
         public bool Authorize(IUiDrive drive)
@@ -74,11 +74,11 @@ namespace Core.Safety
             while (retries < 10)
             {
                 sapMsg = server.ReadMessageFromFSOModule(drive.Channel, drive.DriveNode);
-                if (sapMsg == SapMsg.MSG_INVALID)
+                if (sapMsg == SapMsg.SAP_RET_FAIL)
                     Thread.Sleep(1000);
                 else if (sapMsg == readMessage)
                     return true;
-                else if (readMessage == SapMsg.MSG_PASSWORD_CORRECT && sapMsg == SapMsg.MSG_PASSWORD_INCORRECT)
+                else if (readMessage == SapMsg.SAP_TUCSO_PASSWD_OK && sapMsg == SapMsg.SAP_TUCSO_PASSWD_FAIL)
                     return false;
                 else
                     Thread.Sleep(1000);

@@ -24,7 +24,7 @@ namespace Core.UserAuthentication
         {
             return encryptionMethod switch
             {
-                AuthenticationEncryptionMethod.None => CreateLogOffIntermediate(),
+                AuthenticationEncryptionMethod.Uninitialized => CreateLogOffIntermediate(),
                 _ => null
             };
 
@@ -67,7 +67,7 @@ namespace Core.UserAuthentication
         {
             return encryptionMethod switch
             {
-                AuthenticationEncryptionMethod.None => CreateLogOnIntermediate(userName, password),
+                AuthenticationEncryptionMethod.Uninitialized => CreateLogOnIntermediate(userName, password),
                 _ => null
             };
 

@@ -57,10 +57,10 @@ namespace Core.UserAuthentication
         {
             switch (encryptionMethod)
             {
-                case AuthenticationEncryptionMethod.None:
+                case AuthenticationEncryptionMethod.Uninitialized:
                     return null;
 
-                case AuthenticationEncryptionMethod.XorObfuscation:
+                case AuthenticationEncryptionMethod.Xor255:
                     var xorData = PrepareShareSecretData(sharedSecret);
 
                     if (null == xorData)

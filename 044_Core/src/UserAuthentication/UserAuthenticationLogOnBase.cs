@@ -54,8 +54,8 @@ namespace Core.UserAuthentication
             var response = (drive is not { IsUserAuthenticationFeatureEnabled: true })
                 ? new AuthenticationDataResponse(
                     AuthenticationState.UserNotAuthenticated,
-                    AuthenticationOperationErrorCode.NotAuthorizedAccess,
-                    AuthenticationUserAccessLevel.Minimum)
+                    AuthenticationOperationErrorCode.InsufficientPrivileges,
+                    AuthenticationUserAccessLevel.Basic)
                 : drive.LogOn(userName, password, timeoutMs, cancellationToken);
 
             // Success stores the credentials; any other outcome, including a null response from

@@ -17,7 +17,7 @@ namespace Core.UserControls
 		private Core.Common.CustomDialog _customWindow = null;
 		private System.EventHandler _closedEvent;
 		private bool _disableCloseButton = false;
-		private DialogEnums.ButtonShowType _showButtons = DialogEnums.ButtonShowType.OkCancel;
+		private DialogEnums.ButtonShowType _showButtons = DialogEnums.ButtonShowType.Both;
 		private bool _waitUntilRenderFinished;
 
 		public static readonly DependencyProperty DialogTitleProperty = DependencyProperty.Register("DialogTitle", typeof(string),
@@ -63,7 +63,7 @@ namespace Core.UserControls
 			// Defaults the owner to the application's main window. Set ParentWindow before
 			// CreateCustomWindow to use another owner.
 			this.ParentWindow = Core.Lib.Utils.Helpers.MainWindow;
-			this.ShowButtons = DialogEnums.ButtonShowType.OkCancel;
+			this.ShowButtons = DialogEnums.ButtonShowType.Both;
 			this.DialogCanResizeWithGrip = true;
 		}
 

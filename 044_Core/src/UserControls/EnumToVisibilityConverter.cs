@@ -8,17 +8,31 @@ namespace Core.UserControls
 
     public partial class EnumToVisibilityConverter<T> : IValueConverter where T : struct
     {
+        private readonly bool visibleWhenEqual;
+        private readonly Visibility notVisible;
+
+        public EnumToVisibilityConverter() : this(true, false)
+        {
+        }
+
         /// <summary>
-        /// Visible when the bound value equals the parameter (an enum value or its name), else Collapsed.
+        /// visibleWhenEqual false turns the mapping round; hidden keeps the layout space of what is
+        /// not shown (Hidden rather than Collapsed).
+        /// </summary>
+        protected EnumToVisibilityConverter(bool visibleWhenEqual, bool hidden)
+        {
+            this.visibleWhenEqual = visibleWhenEqual;
+            notVisible = hidden ? Visibility.Hidden : Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Visible when the bound value equals the parameter (an enum value or its name), else not
+        /// visible; the other way round when so constructed.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is T current && parameter != null && (parameter is T expected || Enum.TryParse(parameter.ToString(), out expected)))
-            {
-                return current.Equals(expected) ? Visibility.Visible : Visibility.Collapsed;
-            }
-
-            return Visibility.Collapsed;
+            bool equal = value is T current && parameter != null && (parameter is T expected || Enum.TryParse(parameter.ToString(), out expected)) && current.Equals(expected);
+            return equal == visibleWhenEqual ? Visibility.Visible : notVisible;
         }
 
         /// <summary>

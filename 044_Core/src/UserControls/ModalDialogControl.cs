@@ -75,11 +75,12 @@ namespace Core.UserControls
         /// </summary>
         public ModalDialogControl()
         {
-            InitializeComponent();
+            // No markup of its own: the dialogs deriving from it bring theirs, and a class built
+            // from XAML cannot be the root of another XAML file.
             IsOkButtonEnabled = true;
             // OK and Cancel are shown unless the caller picks another button set before
             // CreateCustomWindow. Later changes only affect windows created after them.
-            ShowButtons = DialogEnums.ButtonShowType.OKCANCEL;
+            ShowButtons = DialogEnums.ButtonShowType.Both;
             DialogCanResizeWithGrip = true;
             // The application's main window is the default owner, which CenterOwner placement
             // uses. Callers may set another window before creating the dialog.

@@ -197,7 +197,7 @@ namespace Core.Utils
                     _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(
                     messageContent.ToString(), _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.ConfirmationMessageCaption),
                     new Guid("b663cd9f-0934-4fbb-82fa-f410b7622fda"), MessageBoxButton.YesNo,
-                    _messageBoxParam), null);
+                    _messageBoxParam), tasks: null);
 
                     // Yes hides only HTTPS drives; any other answer falls through to the Ethernet
                     // result, which also hides secure Ethernet drives.
@@ -214,7 +214,7 @@ namespace Core.Utils
                 _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(
                     _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.ConfirmationMessageCaption),
                     $"{ex.Message}"
-                    , new Guid("d06a7f0a-fc2f-4f54-addf-872a6fcbfed0"), MessageBoxButton.OK), null);
+                    , new Guid("d06a7f0a-fc2f-4f54-addf-872a6fcbfed0"), MessageBoxButton.OK), tasks: null);
             }
             finally
             {
@@ -242,7 +242,7 @@ namespace Core.Utils
                 messageContent.ToString(), _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.ConfirmationMessageTitle),
                 new Guid("74efbf42-0ea0-4ef2-8ce5-edfd2238ad3f"), MessageBoxButton.YesNo,
                 _messageBoxParam, checkBoxText: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainMessage),
-                checkBoxHelpText: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainTooltip)), null);
+                checkBoxHelpText: _localizationProvider.GetTranslation(ApplicationResource.NotificationMessages.connectionSettings.DontShowAgainTooltip)), tasks: null);
             // Here No means hide HTTPS drives; Yes keeps them, which is the opposite sense of the
             // custom-certificate prompt.
             if (_messageWindowService.Result == MessageBoxResult.No)

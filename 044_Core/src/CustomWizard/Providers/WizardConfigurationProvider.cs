@@ -128,7 +128,7 @@ namespace Core.CustomWizard.Providers
             // Stream.Null is treated like null; both return an empty list rather than throwing.
             if (zipFileStream == null || zipFileStream == Stream.Null)
             {
-                logger.Debug(Lib.Localization.Strings.Core_CustomWizard_WizardConfigurationProvider_LoadFromZip_zipFileStream_is_null_or_stream_is_null);
+                logger.Debug("LoadFromZip: the zip file stream is null or Stream.Null");
                 return configurations;
             }
 
@@ -136,7 +136,7 @@ namespace Core.CustomWizard.Providers
             // returning an empty list.
             if (zipFileStream.Length == 0)
             {
-                logger.Debug(Lib.Localization.Strings.Core_CustomWizard_WizardConfigurationProvider_LoadFromZip_Stream_is_empty);
+                logger.Debug("LoadFromZip: the stream is empty");
                 return configurations;
             }
 

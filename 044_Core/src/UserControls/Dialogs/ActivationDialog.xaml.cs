@@ -52,7 +52,7 @@ namespace Core.UserControls.Dialogs
             }
             GuideText.Text = _localizationProvider.GetTranslation("Activation_Guide_Import");
             register.Content = _localizationProvider.GetTranslation("Register_Btn");
-            ShowButtons = ButtonShowType.Default;
+            ShowButtons = ButtonShowType.None;
             SetValue(CanResizeWithGripProperty, false);
 
             PasteHandling();
@@ -66,7 +66,7 @@ namespace Core.UserControls.Dialogs
 
         public string ShowImportDialog()
         {
-            ShowButtons = ButtonShowType.Default;
+            ShowButtons = ButtonShowType.None;
             SetValue(CanResizeWithGripProperty, false);
 
             foreach (var licenseTextBox in _licenseTextBoxes)

@@ -41,7 +41,7 @@ namespace Core.UserControls.Dialogs
 
             // Only the built-in Cancel button is shown, because OK, Cancel and Refresh are the
             // dialog's own buttons, declared in the XAML.
-            this.ShowButtons = Lib.Interface.DialogEnums.ButtonShowType.CancelOnly;
+            this.ShowButtons = Lib.Interface.DialogEnums.ButtonShowType.Cancel;
 
             DialogCanResizeWithGrip = false;
 

@@ -28,6 +28,12 @@ namespace Core.UserControls.Dialogs
 
         #endregion
 
+        public BitPointerParameter(IDriveParameter parameter, IDriveParameterSource driveInstance)
+        {
+            this.parameter = parameter;
+            this.driveInstance = driveInstance;
+        }
+
         #region Properties
 
         public string OpcAddress

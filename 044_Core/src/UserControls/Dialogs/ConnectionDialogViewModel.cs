@@ -853,7 +853,7 @@ namespace Core.UserControls.Dialogs
                 {
                     // Measures the text and widens or heightens the 300 by 300 default to fit. It
                     // is skipped for an empty message, which keeps the defaults.
-                    ExtensionMethods.GetStringDrawingSize(messageText, ref tableWidth, ref yTableSize);
+                    Core.Lib.Extensions.ExtensionMethods.GetStringDrawingSize(messageText, out tableWidth, out yTableSize);
                 }
 
                 // The dialog is never narrower than 300, even when the text measures smaller.
@@ -927,8 +927,8 @@ namespace Core.UserControls.Dialogs
                     null,
                     null,
                     null),
-                null,
-                null);
+                tasks: null,
+                parent: null);
         }
 
         /// <summary>
@@ -1184,7 +1184,7 @@ namespace Core.UserControls.Dialogs
 
         private void ShowBluetoothDeviceClicked(object obj)
         {
-            BluetoothDeviceUtil.ChangePinCodeInputVisibility((IBluetoothDrive)obj, BluetoothDevices, isVisible: true, this._localizationProvider);
+            BluetoothDeviceUtil.ChangePinCodeInputVisibility((IBluetoothDrive)obj, BluetoothDevices, true, this._localizationProvider);
         }
 
         private async void RefreshBluetoothDeviceList()
@@ -1209,11 +1209,11 @@ namespace Core.UserControls.Dialogs
                 case BluetoothConnectionStatus.Connected:
                 case BluetoothConnectionStatus.Connecting:
                 case BluetoothConnectionStatus.Disconnecting:
-                case BluetoothConnectionStatus.Error:
+                case BluetoothConnectionStatus.Failed:
                     await this._bluetoothConnection.CloseCommunication();
                     await this._bluetoothConnection.Init();
                     break;
-                case BluetoothConnectionStatus.Initialized:
+                case BluetoothConnectionStatus.Init:
                     await this._bluetoothConnection.Scan();
                     break;
             }

@@ -13,12 +13,12 @@ namespace Core.UserControls.Dialogs
 			// Reset on every call so a dialog closed without a button, such as by the window's own
 			// close, reports Close rather than the previous choice.
 			choice = ConnectionEnum.Close;
-			CanResizeWithGrip = false;
+			DialogCanResizeWithGrip = false;
 			ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.None;
 			DialogHeight = height;
 			// Returns only after the window closes, so choice already holds the button's value
 			// when read below.
-			CreateCustomWindow(owner:null, showWindow: true);
+			CreateCustomWindow();
 
 			return choice;
 		}

@@ -27,7 +27,7 @@ namespace Core.UserControls.Dialogs
             string displayText = message.Replace("\n", Environment.NewLine);
             int newLines = displayText.Count(s => s == '\n');
 
-            CanResizeWithGrip = false;
+            DialogCanResizeWithGrip = false;
             ShowButtons = DialogEnums.ButtonShowType.Cancel;
 
             DialogTitle = title;
@@ -43,7 +43,7 @@ namespace Core.UserControls.Dialogs
             {
                 double width = 0;
                 double height = 0;
-                this.GetStringDrawingSizeRaw(displayText, ref width, ref height);
+                this.GetStringDrawingSizeRaw(displayText, out width, out height);
                 DialogHeight = (int)height + (newLines - 1) * 30;
                 DialogWidth = (int)width;
             }
@@ -51,7 +51,7 @@ namespace Core.UserControls.Dialogs
             {
                 double width = 0;
                 double height = 0;
-                this.GetStringDrawingSizeRaw(displayText, ref width, ref height);
+                this.GetStringDrawingSizeRaw(displayText, out width, out height);
                 DialogHeight = (int)height + 50;
                 DialogWidth = (int)width;
             }

@@ -24,7 +24,7 @@ namespace Core.UserControls.NotificationBoxServices
 
         public NotificationBoxViewModel(INotificationBoxTimer notificationBoxTimer)
         {
-            _currentMessageDefaultValue = new NotificationBoxMessage("", MessageType.Info, DialogType.Error);
+            _currentMessageDefaultValue = new NotificationBoxMessage("", MessageType.GenericInfo, DialogType.Error);
             _messageQueue = new Queue<NotificationBoxMessage>();
             _messageRemoveInProgress = true;
             _messageTimer = notificationBoxTimer;
@@ -66,7 +66,7 @@ namespace Core.UserControls.NotificationBoxServices
             {
                 // Entries marked Undefined by RemoveMessages stay queued until the next dequeue,
                 // so the head is skipped here and the empty default message is shown instead.
-                return _messageQueue.Count > 0 && _messageQueue.Peek().MessageType != MessageType.Undefined
+                return _messageQueue.Count > 0 && _messageQueue.Peek().MessageType != MessageType.InvalidType
                     ? _messageQueue.Peek() : _currentMessageDefaultValue;
             }
         }
@@ -77,7 +77,7 @@ namespace Core.UserControls.NotificationBoxServices
             {
                 // False only while RemoveCurrentMessage runs, so bindings see a "not ready" state
                 // between the two change notifications and can react to the switch.
-                return _messageRemoveInProgress && _messageQueue.Count > 0 && _messageQueue.Peek().MessageType != MessageType.Undefined;
+                return _messageRemoveInProgress && _messageQueue.Count > 0 && _messageQueue.Peek().MessageType != MessageType.InvalidType;
             }
         }
         #endregion
@@ -105,7 +105,7 @@ namespace Core.UserControls.NotificationBoxServices
 
         public void AddMessage(NotificationBoxMessage message, bool noTypeDuplicate)
         {
-            if (message == null || message.MessageType == MessageType.Undefined) return;
+            if (message == null || message.MessageType == MessageType.InvalidType) return;
 
             if (noTypeDuplicate)
             {
@@ -140,7 +140,7 @@ namespace Core.UserControls.NotificationBoxServices
 
                 // Skips entries that RemoveMessages marked Undefined, so the next head is always a
                 // real message or the queue is empty.
-                while (_messageQueue.Count > 0 && _messageQueue.Peek().MessageType == MessageType.Undefined)
+                while (_messageQueue.Count > 0 && _messageQueue.Peek().MessageType == MessageType.InvalidType)
                 {
                     _messageQueue.Dequeue();
                 }
@@ -169,14 +169,14 @@ namespace Core.UserControls.NotificationBoxServices
 
                 // Marks matches instead of removing them, because a Queue cannot drop items from
                 // the middle and is being enumerated here.
-                message.MessageType = MessageType.Undefined;
+                message.MessageType = MessageType.InvalidType;
             }
 
             if (_messageQueue.Count <= 0) return;
 
             // Only a marked head forces a dequeue; marked entries further back are dropped later
             // as RemoveCurrentMessage reaches them.
-            if (_messageQueue.Peek().MessageType != MessageType.Undefined) return;
+            if (_messageQueue.Peek().MessageType != MessageType.InvalidType) return;
 
             RemoveCurrentMessage();
         }

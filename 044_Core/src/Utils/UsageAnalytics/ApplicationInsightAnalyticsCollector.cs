@@ -133,7 +133,7 @@ namespace Core.Utils.UsageAnalytics
             _messageWindowService.HyperLinkClicked -= OpenTelemetryDataUsageDocument;
             _messageWindowService.HyperLinkClicked += OpenTelemetryDataUsageDocument;
 
-            _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(message.ToString(), title, new Guid(Constants.AcceptAndDeclineCaption), MessageBoxButton.YesNo, buttonContents, caption, ContentDisplayMethod.ScrollableMessage, description, null, null), null, null);
+            _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(message.ToString(), title, new Guid(Constants.AcceptAndDeclineCaption), MessageBoxButton.YesNo, buttonContents, caption, ContentDisplayMethod.ScrollableMessage, description, null, null), tasks: null, parent: null);
 
             // Anything other than an explicit Yes, including closing the dialog, is saved as a
             // decline.

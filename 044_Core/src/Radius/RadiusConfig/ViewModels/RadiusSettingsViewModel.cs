@@ -529,7 +529,7 @@ namespace Core.Radius.RadiusConfig.ViewModels
                         }
 
                         var setSharedSecretResult = (drive as IRadiusAuthenticatedDrive).SetSharedSecret(sharedSecretBytes);
-                        if (setSharedSecretResult == AuthenticationOperationErrorCode.NoError)
+                        if (setSharedSecretResult == AuthenticationOperationErrorCode.Ok)
                         {
                             successCount++;
                         }

@@ -438,7 +438,7 @@ namespace Core.UserControls.Shell.HelpArea.ViewModel
                 }
 
                 // ask the user to confirm the logoff
-                var messageBoxConfiguration = new DialogConfiguration(this.localization.GetTranslation("TryingToConnectToTheDrive"), this.localization.GetTranslation("NoMessagesAvailable"), new Guid("807172EC-0427-4660-AC86-041BC045AA4B"), MessageBoxButton.YesNo, null, null, ContentDisplayMethod.TaskResultList);
+                var messageBoxConfiguration = new DialogConfiguration(this.localization.GetTranslation("TryingToConnectToTheDrive"), this.localization.GetTranslation("NoMessagesAvailable"), new Guid("807172EC-0427-4660-AC86-041BC045AA4B"), MessageBoxButton.YesNo, null, null, ContentDisplayMethod.TaskResults);
 
                 // Show returns at once. The user's answer is handled in
                 // LogOff_MessageWindowService_Closed, so nothing may follow this call that depends
