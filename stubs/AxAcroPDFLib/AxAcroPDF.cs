@@ -1,5 +1,5 @@
-// Stand-in for AxAcroPDFLib.AxAcroPDF (the ActiveX PDF reader control): a plain empty control. No
-// reader is installed here, so it loads no file (LoadFile answers false) and navigation does nothing.
+// Stands in for AxAcroPDFLib, the ActiveX wrapper of the PDF reader's browser control, with the members
+// PdfControlLibrary calls. No reader control is hosted here: a plain control that opens no document.
 using System.ComponentModel;
 using System.Windows.Forms;
 
@@ -9,22 +9,14 @@ namespace AxAcroPDFLib
     {
         public AxHost.State OcxState { get; set; }
 
-        public void BeginInit()
-        {
-        }
+        public void BeginInit() { }
 
-        public void EndInit()
-        {
-        }
+        public void EndInit() { }
 
         public bool LoadFile(string fileName) => false;
 
-        public void setNamedDest(string namedDest)
-        {
-        }
+        public void setNamedDest(string nameDest) { }
 
-        public void setCurrentPage(int n)
-        {
-        }
+        public void setCurrentPage(int n) { }
     }
 }

@@ -56,7 +56,7 @@ namespace Core.Modules.WindowManager
             CreateMenuItems();
             // Setting the layout type directly does not change the command states set in
             // CreateMenuItems.
-            WindowManagerView.LayoutType = WindowLayoutType.StandardMdi;
+            WindowManagerView.LayoutType = WindowLayoutType.StandardMDI;
         }
         #endregion
 
@@ -97,7 +97,7 @@ namespace Core.Modules.WindowManager
         bool IWindowManager.StandardMdiMode
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => WindowManagerView.LayoutType == WindowLayoutType.StandardMdi;
+            get => WindowManagerView.LayoutType == WindowLayoutType.StandardMDI;
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
@@ -397,7 +397,7 @@ namespace Core.Modules.WindowManager
             var layout = new LayoutRoot();
 
             // LayoutMode is true for standard MDI and false for docking mode.
-            if (WindowManagerView.LayoutType == WindowLayoutType.StandardMdi)
+            if (WindowManagerView.LayoutType == WindowLayoutType.StandardMDI)
             {
                 layout.LayoutMode = true;
             }
@@ -412,9 +412,9 @@ namespace Core.Modules.WindowManager
             // order in which they were opened.
             foreach (var u in _windows)
             {
-                // Entries whose TitleXPath is "CustomModuleServices" are never saved, so they are
+                // Entries whose Title is "CustomModuleServices" are never saved, so they are
                 // not restored with the layout.
-                if (u.TitleXPath == "CustomModuleServices")
+                if (u.Title == "CustomModuleServices")
                 {
                     continue;
                 }
@@ -437,9 +437,9 @@ namespace Core.Modules.WindowManager
                 windowData.Width = windowLayout.Width;
                 windowData.Top = windowLayout.Top;
                 windowData.Left = windowLayout.Left;
-                // The saved Title comes from TitleXPath, not from the title currently shown on the
+                // The saved Title is the one stored when the window opened, not from the title currently shown on the
                 // window.
-                windowData.Title = u.TitleXPath;
+                windowData.Title = u.Title;
 
                 layout.Modules.Add(windowData);
             }
@@ -489,7 +489,7 @@ namespace Core.Modules.WindowManager
                 var constructModule = viewactivation();
                 // The window is recorded before the view is shown, so a close raised during
                 // activation can still find and dispose it.
-                _windows.Add(new WindowMetadata(windowId, string.Empty, modulename, title, null, serializedState, dispose));
+                _windows.Add(new WindowMetadata(windowId, modulename, title, serializedState, dispose));
                 // This overload passes the title unshortened and sets an explicit position and
                 // size, unlike the other overloads, which pass no layout.
                 WindowManagerView.ActivateWindow(title, windowId, constructModule, null, new WindowLayout(height, width, top, left, string.Empty), tabBackColor, null);
@@ -531,7 +531,7 @@ namespace Core.Modules.WindowManager
                 // User selected the menu but didn't already have this module open, so create a window for it
                 var constructModule = viewactivation();
 
-                _windows.Add(new WindowMetadata(windowId, string.Empty, modulename, title, null, serializedState, dispose));
+                _windows.Add(new WindowMetadata(windowId, modulename, title, serializedState, dispose));
 
                 // Long titles are shortened for the window header and menu. The full title is
                 // still stored in _windows and used by Store.
@@ -576,7 +576,7 @@ namespace Core.Modules.WindowManager
 
                 // User selected the menu but didn't already have this module open, so create a window for it
                 var constructModule = viewactivation();
-                _windows.Add(new WindowMetadata(windowId, string.Empty, modulename, title, null, serializedState, dispose));
+                _windows.Add(new WindowMetadata(windowId, modulename, title, serializedState, dispose));
 
                 string display = SetWindowNameForMenu(title);
 
@@ -606,7 +606,7 @@ namespace Core.Modules.WindowManager
             // In docking mode the cascade and tile commands are deactivated, because those
             // arrangements apply to the standard MDI workspace. Only the standard-mode command
             // stays active.
-            WindowManagerView.LayoutType = WindowLayoutType.BasicDockingWindow;
+            WindowManagerView.LayoutType = WindowLayoutType.TabbedWindows;
             _cascadeWindowsCommand.IsActive = false;
             _tileHorizontallyCommand.IsActive = false;
             _tileVerticallyCommand.IsActive = false;
@@ -625,7 +625,7 @@ namespace Core.Modules.WindowManager
 
             // In standard mode the cascade, tile and docking-mode commands become active, and the
             // standard-mode command is deactivated.
-            WindowManagerView.LayoutType = WindowLayoutType.StandardMdi;
+            WindowManagerView.LayoutType = WindowLayoutType.StandardMDI;
             _cascadeWindowsCommand.IsActive = true;
             _tileHorizontallyCommand.IsActive = true;
             _tileVerticallyCommand.IsActive = true;
@@ -643,27 +643,27 @@ namespace Core.Modules.WindowManager
             _dockingModeCommand = new DelegateCommand<object>(OnDockingMode);
             _dockingModeCommand.IsActive = false;
             var inputbindings = new InputBinding(_dockingModeCommand, new KeyGesture(Key.T, ModifierKeys.Alt));
-            _menubar.Add("Window", "Docking mode", _dockingModeCommand, inputbindings, MenubarCategory.Window, null, "Switches the workspace to docking mode");
+            _menubar.Add("Window", "Docking mode", _dockingModeCommand, inputbindings, MenubarCategory.View, null, "Switches the workspace to docking mode");
 
             _standardModeCommand = new DelegateCommand<object>(OnStandardMode);
             _standardModeCommand.IsActive = true;
             inputbindings = new InputBinding(_standardModeCommand, new KeyGesture(Key.F, ModifierKeys.Alt));
-            _menubar.Add("Window", "Switch layout mode", _standardModeCommand, inputbindings, MenubarCategory.Window, null, "Switch between MDI and docking view modes");
+            _menubar.Add("Window", "Switch layout mode", _standardModeCommand, inputbindings, MenubarCategory.View, null, "Switch between MDI and docking view modes");
 
             _tileHorizontallyCommand = new DelegateCommand<object>(OnTileHorizontally);
             _tileHorizontallyCommand.IsActive = false;
             inputbindings = new InputBinding(_tileHorizontallyCommand, new KeyGesture(Key.H, ModifierKeys.Alt));
-            _menubar.Add("Window", "Horizontal tile", _tileHorizontallyCommand, inputbindings, MenubarCategory.Window, null, "Arranges all windows in a horizontal tile view");
+            _menubar.Add("Window", "Horizontal tile", _tileHorizontallyCommand, inputbindings, MenubarCategory.View, null, "Arranges all windows in a horizontal tile view");
 
             _tileVerticallyCommand = new DelegateCommand<object>(OnTileVertically);
             _tileVerticallyCommand.IsActive = false;
             inputbindings = new InputBinding(_tileVerticallyCommand, new KeyGesture(Key.V, ModifierKeys.Alt));
-            _menubar.Add("Window", "Vertical tile", _tileVerticallyCommand, inputbindings, MenubarCategory.Window, null, "Arranges all windows in a vertical tile view");
+            _menubar.Add("Window", "Vertical tile", _tileVerticallyCommand, inputbindings, MenubarCategory.View, null, "Arranges all windows in a vertical tile view");
 
             _cascadeWindowsCommand = new DelegateCommand<object>(OnCascadeWindows);
             _cascadeWindowsCommand.IsActive = false;
             inputbindings = new InputBinding(_cascadeWindowsCommand, new KeyGesture(Key.C, ModifierKeys.Alt));
-            _menubar.Add("Window", "Cascade tool windows", _cascadeWindowsCommand, inputbindings, MenubarCategory.Window, null, "Arranges all tool windows in a cascade view");
+            _menubar.Add("Window", "Cascade tool windows", _cascadeWindowsCommand, inputbindings, MenubarCategory.View, null, "Arranges all tool windows in a cascade view");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -35,7 +35,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 				// Only this member guards against a missing data item and returns an empty list.
 				if (_dataItem == null)
 					return new List<string>();
-				OpcAddresses.OpcAddress address = new OpcAddresses.OpcAddress(_dataItem.OpcAddress);
+				Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress address = new Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress(_dataItem.OpcAddress);
 				return _dataItem.Server.GetBitNames(address.Channel, address.Node, Group, Index);
 			}
 			set
@@ -208,7 +208,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 						// Pointer and binary formats keep their display type even when the list
 						// flag (4) is set. Other P_Param items with that flag show as List.
 						if (driveParameterType == DriveParameterType.BitPointer || driveParameterType == DriveParameterType.ValuePointer
-							|| driveParameterType == DriveParameterType.Bin16 || driveParameterType == DriveParameterType.Bin32)
+							|| driveParameterType == DriveParameterType.Bin16 || driveParameterType == DriveParameterType.Binary)
 							return ACSX80DisplayFormat.GetType(DisplayFormat);
 						ushort? flag = _dataItem.StatusWord;
 						if ((flag & 4U) == 0U)

@@ -48,13 +48,12 @@ namespace Core.Modules.ParameterBrowser.UserSets
         {
             if (userSetViewModel != null && userSetViewModel.IsAnyUserSetNotSaved)
             {
-                var result = this.messageWindowService.ShowDialog(DialogType.Dialog,
+                var result = this.messageWindowService.ShowDialog(DialogType.GeneralInfo,
                     new DialogConfiguration(
                         string.Format((string)this.localizationProvider.GetTranslation(this.saveMessageKey),
                             masterParametersSource != null ? masterParametersSource.Name : string.Empty),
                         string.Empty, new Guid(IdGuids.UserSetsSaveMessageBoxId), MessageBoxButton.YesNo,
-                        null, null, ContentDisplayMethod.GuiElement, null, null),
-                    null, parent);
+                        null, null, ContentDisplayMethod.ScrollableMessage, null, null), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                 // Answering No skips the save and still returns true, so callers go on without the
                 // unsaved changes.
@@ -71,16 +70,15 @@ namespace Core.Modules.ParameterBrowser.UserSets
         public async Task<bool> DisableUserSetAsync(Window parent, string masterIdentifier)
         {
             var taskResult = await actionWithProgressProvider.ShowProgress(token => virtualUserSetsManager.DisableVirtualUserSets(masterIdentifier),
-                localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress), localizationProvider.GetTranslation(LocalizationKeys.UpdatingUserSetsProgress)).ConfigureAwait(true);
+                localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress), localizationProvider.GetTranslation(LocalizationKeys.UpdatingUserSetsProgress), false).ConfigureAwait(true);
 
             // Only a false result shows the warning. An exception from ShowProgress is not caught
             // here and reaches the caller.
             if (!taskResult)
             {
-                messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsSavingAndUpdate),
+                messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsSavingAndUpdate),
                         localizationProvider.GetTranslation(LocalizationKeys.UpdatingProgress),
-                        new Guid(IdGuids.UserSetsDisableMessageBox), MessageBoxButton.OK),
-                    null, parent);
+                        new Guid(IdGuids.UserSetsDisableMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
             }
 
             return taskResult;
@@ -122,7 +120,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 var taskResult = await actionWithProgressProvider.ShowProgress(token =>
                     virtualUserSetsManager.EnableVirtualUserSets(masterParametersSource.Identifier, compatibleFirmwareName, masterParametersSource.MaxUserSetsCount),
                     localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                    localizationProvider.GetTranslation(LocalizationKeys.EnablingMasterUserSets)).ConfigureAwait(true);
+                    localizationProvider.GetTranslation(LocalizationKeys.EnablingMasterUserSets), false).ConfigureAwait(true);
 
                 if (taskResult)
                 {
@@ -131,21 +129,21 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     // so no load is tried on it.
                     taskResult = await actionWithProgressProvider.ShowProgress(UserSetViewModelLoading,
                         localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets)).ConfigureAwait(true);
+                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets), false).ConfigureAwait(true);
                 }
 
                 if (taskResult)
                 {
                     taskResult = await actionWithProgressProvider.ShowProgress(token => newUserSet.LoadUserSets(),
                         localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets)).ConfigureAwait(true);
+                        localizationProvider.GetTranslation(LocalizationKeys.LoadingMasterUserSets), false).ConfigureAwait(true);
                 }
 
                 if (taskResult)
                 {
-                    messageWindowService.ShowDialog(DialogType.Information,
+                    messageWindowService.ShowDialog(DialogType.GeneralInfo,
                         new DialogConfiguration(string.Format((string)localizationProvider.GetTranslation(LocalizationKeys.ProblemWithUserSetsEnableAndShowTitle),
-                                masterParametersSource.Name), string.Empty, new Guid(IdGuids.UserSetsEnableMessageBox), MessageBoxButton.OK), null, parent);
+                                masterParametersSource.Name), string.Empty, new Guid(IdGuids.UserSetsEnableMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 }
                 else
                 {
@@ -195,12 +193,11 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     + masterParametersSource.DriveProperties.Kind + ' '
                     + masterParametersSource.DriveProperties.SystemSoftwareVersion + " ...");
 
-                messageWindowService.ShowDialog(DialogType.Warning,
+                messageWindowService.ShowDialog(DialogType.CriticalInfo,
                    new DialogConfiguration(
                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareNotFoundMessage),
                        localizationProvider.GetTranslation(LocalizationKeys.Warning),
-                       new Guid(IdGuids.UserSetCompatibleFirmwareNotFoundMessageBox), MessageBoxButton.OK),
-                   null, parent);
+                       new Guid(IdGuids.UserSetCompatibleFirmwareNotFoundMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return string.Empty;
             }
 
@@ -212,12 +209,11 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // Only the Compatible state asks the user for confirmation. Any other state that is
             // not incompatible returns the firmware name without asking.
             if (result.State == FirmwareCompatibilityState.Compatible
-                && !messageWindowService.ShowDialog(DialogType.Dialog,
+                && !messageWindowService.ShowDialog(DialogType.GeneralInfo,
                     new DialogConfiguration(
                         localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionMessage),
                         string.Empty, new Guid(IdGuids.UserSetCompatibleFirmwareQuestionMessageBox), MessageBoxButton.YesNo,
-                        null, localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionDetails)),
-                    null, parent))
+                        null, localizationProvider.GetTranslation(LocalizationKeys.UserSetsCompatibleFirmwareQuestionDetails)), (System.Collections.Generic.IList<TaskResult>)null, parent))
             {
                 return string.Empty;
             }
@@ -263,15 +259,14 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
                 var savingResult = await actionWithProgressProvider.ShowProgress(UserSetViewModelSave,
                         localizationProvider.GetTranslation(LocalizationKeys.SavingProgress),
-                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsSavingProgress)).ConfigureAwait(true);
+                        localizationProvider.GetTranslation(LocalizationKeys.UserSetsSavingProgress), false).ConfigureAwait(true);
 
                 if (savingResult)
                 {
-                    messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositorySaved),
+                    messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositorySaved),
                             string.Empty,
                             new Guid(IdGuids.UserSetsSavedMessageBox),
-                            MessageBoxButton.OK),
-                        null, parent);
+                            MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                     return true;
                 }
@@ -280,11 +275,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 // Otherwise a failed save simply returns false.
                 if (calledBeforeDisable)
                 {
-                    messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSavedContinueMessage),
+                    messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSavedContinueMessage),
                             localizationProvider.GetTranslation(LocalizationKeys.Warning),
                             new Guid(IdGuids.UserSetsNotSavedContinueMessageBox),
-                            MessageBoxButton.YesNo),
-                        null, parent);
+                            MessageBoxButton.YesNo), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                     // The dialog's return value is not used here. The choice is read from
                     // messageWindowService.Result afterwards, and only Yes lets the disable go
@@ -292,11 +286,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
                     return messageWindowService.Result == MessageBoxResult.Yes;
                 }
 
-                messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSaved),
+                messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetsRepositoryNotSaved),
                         localizationProvider.GetTranslation(LocalizationKeys.Warning),
                         new Guid(IdGuids.UserSetsNotSavedMessageBox),
-                        MessageBoxButton.OK),
-                    null, parent);
+                        MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
 
                 return false;
             }
@@ -319,9 +312,8 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 logger.Error(exception.ToString());
             }
 
-            messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetEnableFlowInteractorErrorMessage),
-                    localizationProvider.GetTranslation(LocalizationKeys.Warning), new Guid(IdGuids.UserSetsEnableErrorMessageBox), MessageBoxButton.OK),
-                null, parent);
+            messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(localizationProvider.GetTranslation(LocalizationKeys.UserSetEnableFlowInteractorErrorMessage),
+                    localizationProvider.GetTranslation(LocalizationKeys.Warning), new Guid(IdGuids.UserSetsEnableErrorMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
             return (IUserSetRepositoryViewModel)repositoryViewModelProvider.EmptyViewModel;
         }
 
@@ -331,7 +323,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 var driveVersions = await this.actionWithProgressProvider.ShowProgress(this.GetAvailableDriveTypes,
                         this.localizationProvider.GetTranslation(LocalizationKeys.WaitingProgress),
-                        this.localizationProvider.GetTranslation(LocalizationKeys.SearchingUserSetsFirmwaresProgress))
+                        this.localizationProvider.GetTranslation(LocalizationKeys.SearchingUserSetsFirmwaresProgress), false)
                     .ConfigureAwait(true);
 
                 // A null or empty list leaves the checker uninitialized, so the search and the
@@ -344,11 +336,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 }
 
                 this.logger.Debug(LocalizationKeys.UserSetFlowInteractorCollectFirm);
-                this.messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(
+                this.messageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                         this.localizationProvider.GetTranslation(LocalizationKeys.UserSetsFirmwaresNotFoundMessage),
                         this.localizationProvider.GetTranslation(LocalizationKeys.Warning),
-                        new Guid(IdGuids.UserSetsFirmwaresNotFoundMessageBox), MessageBoxButton.OK),
-                    null, parent);
+                        new Guid(IdGuids.UserSetsFirmwaresNotFoundMessageBox), MessageBoxButton.OK), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return false;
             }
 
