@@ -163,38 +163,4 @@ namespace Microsoft.Practices.Prism.Modularity
             foreach (var i in others.Concat(ordered)) Items.Add(i);
         }
     }
-
-    /// <summary>Loads the modules of the assemblies in ModulePath: each IModule class, named by its
-    /// ModuleAttribute (else its type name), with its ModuleDependency names. Files that are no .NET
-    /// assemblies, or whose types cannot be read, are skipped.</summary>
-    public class DirectoryModuleCatalog : ModuleCatalog
-    {
-        public string ModulePath { get; set; }
-
-        protected override void InnerLoad()
-        {
-            foreach (string file in System.IO.Directory.GetFiles(ModulePath, "*.dll"))
-            {
-                Type[] types;
-                try
-                {
-                    types = System.Reflection.Assembly.LoadFrom(file).GetExportedTypes();
-                }
-                catch (Exception)
-                {
-                    continue;
-                }
-
-                foreach (Type type in types.Where(t => typeof(IModule).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract))
-                {
-                    var module = type.GetCustomAttributes(typeof(ModuleAttribute), false).OfType<ModuleAttribute>().FirstOrDefault();
-                    string[] dependsOn = type.GetCustomAttributes(typeof(ModuleDependencyAttribute), false).OfType<ModuleDependencyAttribute>().Select(d => d.ModuleName).ToArray();
-                    AddModule(new ModuleInfo(module?.ModuleName ?? type.Name, type.AssemblyQualifiedName, dependsOn)
-                    {
-                        InitializationMode = module != null && module.OnDemand ? InitializationMode.OnDemand : InitializationMode.WhenAvailable
-                    });
-                }
-            }
-        }
-    }
 }
