@@ -9,6 +9,9 @@ namespace Core.Lib.UserControls.MessageWindowServices
     /// </summary>
     public class DialogConfiguration
     {
+        /// <summary>Automation id of the dialog offering to keep an unsent data set.</summary>
+        public static readonly Guid DATA_TRANSFER_ID = new Guid("3f6c2a1e-8d4b-4c59-9a0e-5b7d1c2e4f60");
+
         private readonly Guid _automationId;
         private readonly MessageBoxButton _buttonLayout;
         private readonly Dictionary<MessageBoxResult, string> _buttonsText;
