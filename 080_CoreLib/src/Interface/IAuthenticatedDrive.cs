@@ -35,12 +35,12 @@ namespace Core.Lib.Interface
         /// <summary>
         /// The cancellation token is optional; pass null for no cancellation.
         /// </summary>
-        void LogOff(int timeoutMs, CancellationToken? cancellationToken);
+        void LogOff(int timeoutMs, CancellationToken? cancellationToken = null);
 
         /// <summary>
         /// A null timeoutMs lets the implementation choose the timeout.
         /// </summary>
-        AuthenticationDataResponse LogOn(string userName, string password, int? timeoutMs, CancellationToken? cancellationToken);
+        AuthenticationDataResponse LogOn(string userName, string password, int? timeoutMs, CancellationToken? cancellationToken = null);
 
         bool RefreshUserAuthenticationData();
         /// <summary>
