@@ -59,6 +59,7 @@ using Core.Fb14Reporting.Interfaces;
 using Core.Interfaces;
 using Core.Lib.SerialPorts;
 using Core.Lib.Constants;
+using Constants = Core.Lib.Constants.Constants;
 
 namespace Core
 {

@@ -130,7 +130,7 @@ namespace Core.Common
             if (!Save("parameter.xml", out backupFileName))
                 return backupFileName;
 
-            ProgressDialog progressDialog = new ProgressDialog();
+            ProgressDialog progressDialog = new ProgressDialog(false, InstanceContainer.Localization);
             progressDialog.Description = InstanceContainer.Localization.GetTranslation("Support/CreatingSupportpackage");
             progressDialog.CancelButtonVisibility = Visibility.Visible;
             progressDialog.ProgressBarVisibility = Visibility.Visible;

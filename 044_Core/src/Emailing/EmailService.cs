@@ -164,3 +164,16 @@ namespace Core.Emailing
         }
     }
 }
+
+namespace Core.Emailing
+{
+    /// <summary>
+    /// Translation paths of the texts the e-mail service shows or logs.
+    /// </summary>
+    internal static class Translation
+    {
+        public const string Common_Question = "/Common/Question";
+        public const string Dataset_MessageContent = "/Dataset/MessageContent";
+        public const string Email_EmailDefinitionFailed = "/Email/EmailDefinitionFailed";
+    }
+}

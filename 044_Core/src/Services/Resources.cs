@@ -8,3 +8,16 @@ namespace Core.Services
         public const string Bluetooth = "Bluetooth";
     }
 }
+
+namespace Core.Services
+{
+    /// <summary>
+    /// Translation paths of the question asked on closing with the workspace to be saved.
+    /// </summary>
+    internal static class LocalizationKey
+    {
+        public const string Cancel = "/Core/UserControls/Dialogs/CancelButton";
+        public const string Close = "/Core/UserControls/Dialogs/CloseButton";
+        public const string SaveChangesQuestion = "/Core/Services/SaveChangesQuestion";
+    }
+}

@@ -71,11 +71,11 @@ namespace Core.UserAuthentication
             };
 
             var messageConfiguration = new DialogConfiguration(
-                title: localizationProvider.GetTranslation(SharedConnectionDisabledTitleKey),
-                content: localizationProvider.GetTranslation(SharedConnectionDisabledInfoKey),
-                messageId: new(UserInformationRequiredKey),
-                messageButton: MessageBoxButton.OK,
-                messageResultTranslationKeys: dic
+                caption: localizationProvider.GetTranslation(SharedConnectionDisabledTitleKey),
+                message: localizationProvider.GetTranslation(SharedConnectionDisabledInfoKey),
+                automationId: default, // the message key (UserInformationRequiredKey) is no Guid
+                buttonLayout: MessageBoxButton.OK,
+                buttonsText: dic
             );
 
 

@@ -94,10 +94,10 @@ namespace Core.UserAuthentication
             const string UserInformationContentKey = "Core.ShareConnection.Info.Content";
 
             var messageConfiguration = new DialogConfiguration(
-                title: localizationProvider.GetTranslation(UserInformationTitleKey),
-                content: localizationProvider.GetTranslation(UserInformationContentKey),
-                messageId: new(UserInformationRequiredKey),
-                messageButton: MessageBoxButton.YesNo
+                caption: localizationProvider.GetTranslation(UserInformationTitleKey),
+                message: localizationProvider.GetTranslation(UserInformationContentKey),
+                automationId: default, // the message key (UserInformationRequiredKey) is no Guid
+                buttonLayout: MessageBoxButton.YesNo
             );
 
             logger.Debug(nameof(SharedConnectionNotificationResolver) + ": Showing unsecure connection notification.");

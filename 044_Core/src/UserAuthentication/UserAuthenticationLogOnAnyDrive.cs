@@ -10,11 +10,14 @@ namespace Core.UserAuthentication
     /// </summary>
     public class UserAuthenticationLogOnAnyDrive : UserAuthenticationLogOnBase, IUserAuthenticationLogOn
     {
-        /// <summary>
-        /// This field is never assigned in the shown code, so a derived class or injection must set
-        /// it before use.
-        /// </summary>
         private IDriveService driveService;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public UserAuthenticationLogOnAnyDrive(IDriveService driveService, IAuthenticationCredentialStore credentialStore)
+            : base(credentialStore)
+        {
+            this.driveService = driveService;
+        }
 
         /// <summary>
         /// API for making an user authentication to the any drive, supporting user authentication functionality.

@@ -306,7 +306,7 @@ namespace Core.Utils
                 string callerModuleName = GetCallerModuleName(skipStackFrameCount);
 
                 // Skip the frames which belong to the logger itself
-                if (callerModuleName.Contains(nameof(CustomLoggerLog4Net)) || callerModuleName.Contains(nameof(CustomLogger)))
+                if (callerModuleName.Contains(nameof(CustomLoggerLog4Net)) || callerModuleName.Contains("CustomLogger"))
                 {
                     continue;
                 }

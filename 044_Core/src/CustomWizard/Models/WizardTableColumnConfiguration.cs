@@ -5,6 +5,15 @@ namespace Core.CustomWizard.Models
 {
     public partial class WizardTableColumnConfiguration : WizardComponentConfiguration, IEquatable<WizardTableColumnConfiguration>
     {
+        public WizardTableColumnConfiguration()
+        {
+        }
+
+        public WizardTableColumnConfiguration(int position)
+        {
+            Position = position;
+        }
+
         public int Position { get; set; }
 
         /// <summary>

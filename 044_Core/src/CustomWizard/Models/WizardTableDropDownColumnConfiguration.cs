@@ -11,6 +11,15 @@ namespace Core.CustomWizard.Models
     /// </summary>
     public partial class WizardTableDropDownColumnConfiguration : WizardTableColumnConfiguration, IEquatable<WizardTableDropDownColumnConfiguration>, IPossibleValuesContainer
     {
+        public WizardTableDropDownColumnConfiguration() : this(0)
+        {
+        }
+
+        public WizardTableDropDownColumnConfiguration(int position) : base(position)
+        {
+            PossibleValues = new List<WizardPossibleValue>();
+        }
+
         /// <summary>
         ///     Gets or sets a possible values. 
         /// </summary>

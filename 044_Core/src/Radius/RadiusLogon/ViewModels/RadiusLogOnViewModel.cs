@@ -529,6 +529,11 @@ namespace Core.Radius.RadiusLogon.ViewModels
       return Encoding.UTF8.GetByteCount((string)obj);
     }
 
+    private static int GetUtf8ByteCountOfSecureString(object obj)
+    {
+      return GetUtf8ByteCount(GetStringFromSecureString(obj));
+    }
+
     /// <summary>
     /// converts to String and returns String as null string.
     /// </summary>

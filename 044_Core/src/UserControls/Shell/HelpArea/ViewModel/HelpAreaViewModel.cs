@@ -434,7 +434,7 @@ namespace Core.UserControls.Shell.HelpArea.ViewModel
                 // "TryingToConnectToTheDrive3".
                 for (int index = 1; index <= 3; index++)
                 {
-                    taskResults.Add(new TaskResult(this.localization.GetTranslation("TryingToConnectToTheDrive" + index.ToString())));
+                    taskResults.Add(new TaskResult(this.localization.GetTranslation("TryingToConnectToTheDrive" + index.ToString()), TaskResultState.None));
                 }
 
                 // ask the user to confirm the logoff
