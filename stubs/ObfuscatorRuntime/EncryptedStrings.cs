@@ -22,9 +22,3 @@ namespace cJxwT5Abi5ieaPFhYb
         }
     }
 }
-
-/// <summary>The protector's string table lookup as Core's shared communication provider calls it: no text.</summary>
-public static class StringTable
-{
-    public static string GetString(int id) => string.Empty;
-}
