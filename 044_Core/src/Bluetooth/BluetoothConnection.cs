@@ -13,7 +13,7 @@ namespace Core.Bluetooth
     /// (BluetoothRadio.Default is none), so a scan finds no panel, nothing connects and no
     /// Bluetooth server is opened: reads through it fail.
     /// </summary>
-    public class BluetoothConnection : IBluetoothConnection
+    public class BluetoothConnection : IBluetoothConnection, IDisposable
     {
         private BluetoothConnectionStatus connectionStatus = BluetoothConnectionStatus.NotInitialized;
 
@@ -89,5 +89,10 @@ namespace Core.Bluetooth
         }
 
         public ParameterDTO TestParameter(int channel, int node, int group, int parameter) => null;
+
+        public void Dispose()
+        {
+            BluetoothDevices.Clear();
+        }
     }
 }
