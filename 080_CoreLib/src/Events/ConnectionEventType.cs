@@ -12,6 +12,10 @@ namespace Core.Lib.Events
         DriveDestroy,
         CommonConnect,
         CommonDisconnect,
-        RescanRequest
+        RescanRequest,
+        // A drive that lost its connection (Core Drive).
+        Disconnected,
+        // A parameter source to look at again after a pointer was edited.
+        DiscoveryEvent
     }
 }

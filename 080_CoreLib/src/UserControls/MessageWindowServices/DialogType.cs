@@ -23,6 +23,20 @@ namespace Core.Lib.UserControls.MessageWindowServices
         /// <summary>
         /// Caption: Failed, Icon: Red cross
         /// </summary>
-        Failed
+        Failed,
+        // Names Core and other parts show dialogs with.
+        Information,
+        Warning,
+        Error,
+        Success,
+        None,
+        // A question answered with Yes or No.
+        YesNo,
+        // Dialog kinds Core asks and informs with.
+        Question,
+        Confirmation,
+        Disclaimer,
+        Content,
+        TwoOptions
     }
 }
