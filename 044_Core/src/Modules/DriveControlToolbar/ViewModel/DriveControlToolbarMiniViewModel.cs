@@ -30,6 +30,14 @@ public class DriveControlToolbarMiniViewModel : ViewModelBase<DriveControlToolba
 
         #endregion
 
+        public DriveControlToolbarMiniViewModel(DriveControlToolbarMiniView view, IDriveService driveService, IDriveControlManager driveControlManager) : base(view) {
+            _driveService = driveService;
+            DriveControlManager = driveControlManager;
+            InitializeCommands();
+            _driveService.ActiveDriveChanged += DriveService_ActiveDriveChanged;
+            DriveService_ActiveDriveChanged(this, EventArgs.Empty);
+        }
+
         #region Commands
 
         public DelegateCommand<object> StartCommand { get; private set; }

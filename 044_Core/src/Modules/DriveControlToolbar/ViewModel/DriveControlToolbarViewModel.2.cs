@@ -39,16 +39,16 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             // When the block state equals the connection state (blocked while connected, or
             // unblocked while disconnected) the event is treated as inconsistent: it is logged and
             // the buttons are re-enabled instead of following the flag.
-            if (args.IsControlBlocked != IsConnected)
+            if (args.BlockControl != IsConnected)
             {
-                this.vl0Mtodcb3t.Error("ControlBlockSignal' switcher");
+                this._logger.Error("ControlBlockSignal' switcher");
                 this.EnableButtons(true);
                 return;
             }
 
             // Normal case: a blocked drive disables the buttons, an unblocked one enables them;
             // EnableButtons still keeps them off under local control.
-            this.EnableButtons(!args.IsControlBlocked);
+            this.EnableButtons(!args.BlockControl);
         }
 
         /// <summary>
@@ -66,11 +66,11 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                     return;
                 }
 
-                if (e.RaisedItem == RaisedItem.WorkMode)
+                if (e.Item == RaisedItem.Local)
                 {
-                    // The work mode update is queued on jaTMtXjeWmN while DriveStateChanged below
-                    // runs at once on the calling thread, so it may run before WorkModeChanged.
-                    jaTMtXjeWmN.BeginInvoke(new Action(WorkModeChanged));
+                    // A change of local control rebinds the commands; it is queued on _dispatcher
+                    // ahead of the state refresh that DriveStateChanged queues below.
+                    _dispatcher.BeginInvoke(new Action(DispatchSafeBindCommand));
                 }
                 DriveStateChanged();
             }
@@ -78,7 +78,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             {
                 // Exceptions are logged and swallowed so a failing update does not propagate back
                 // into the drive's event raiser.
-                this.vl0Mtodcb3t.Error($"{nameof(DriveControlToolbarViewModel)} error in {nameof(DriveInfoChanged)} : {ex.ToLogString()}");
+                this._logger.Error($"{nameof(DriveControlToolbarViewModel)} error in {nameof(DriveInfoChanged)} : {ex}");
             }
         }
 
@@ -100,11 +100,11 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
             // Stored before the handlers are attached so that UnsubscribeFromDriveEvents can later
             // detach from this same instance.
-            tlvMtJYPIFe = drive;
-            tlvMtJYPIFe.DriveConnectionFailure += DriveConnectionFailed;
-            tlvMtJYPIFe.DriveInfoChanged += DriveInfoChanged;
-            tlvMtJYPIFe.DriveNotification += DriveNotification;
-            tlvMtJYPIFe.DriveControlBlock += ControlBlockSignal;
+            _activeDrive = drive;
+            _activeDrive.DriveConnectionFailure += DriveConnectionFailed;
+            _activeDrive.DriveInfoChanged += DriveInfoChanged;
+            _activeDrive.DriveNotification += DriveNotification;
+            _activeDrive.DriveControlBlock += ControlBlockSignal;
         }
 
         /// <summary>
@@ -114,27 +114,27 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableButtons(bool v)
         {
-            View.StartButton.SetValue(v);
-            View.btnLocalControl.SetValue(v);
-            View.btnStep.SetValue(v);
+            View.StartButton.IsEnabled = v;
+            View.btnLocalControl.IsEnabled = v;
+            View.btnStep.IsEnabled = v;
 
-            View.btnStepConf.SetValue(v);
+            View.btnStepConf.IsEnabled = v;
 
             // Without an active drive there is no control location to check, so the plain flag is
             // applied as is.
-            if (tlvMtJYPIFe == null)
+            if (_activeDrive == null)
             {
                 return;
             }
 
             // Local control overrides the requested state, so these four buttons stay disabled
             // whatever value was passed in.
-            if (tlvMtJYPIFe.DriveInfo.ControlLocation.IsLocal)
+            if (_activeDrive.IsLocalRequestDisabled)
             {
-                View.btnLocalControl.SetValue(false);
-                View.StartButton.SetValue(false);
-                View.btnStepConf.SetValue(false);
-                View.btnStep.SetValue(false);
+                View.btnLocalControl.IsEnabled = false;
+                View.StartButton.IsEnabled = false;
+                View.btnStepConf.IsEnabled = false;
+                View.btnStep.IsEnabled = false;
             }
         }
 
@@ -146,11 +146,11 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsStartCanExecuteButtonClick(object a)
         {
-            var subs = NM3MtbediC2;
+            var subs = _driveControlManager;
 
             // Each CanExecute below needs both a subscription-side condition and an active
-            // connection; a null NM3MtbediC2 always gives false.
-            return (subs?.IsActiveReferenceUnitExist ?? false) && IsConnected;
+            // connection; a null _driveControlManager always gives false.
+            return (subs?.EnableStart ?? false) && IsConnected;
         }
 
         /// <summary>
@@ -161,9 +161,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool CoastStopCanExecute(object a)
         {
-            var subs = NM3MtbediC2;
+            var subs = _driveControlManager;
 
-            return (subs?.CanCoastStop ?? false) && IsConnected;
+            return (subs?.EnableCoastStop ?? false) && IsConnected;
         }
 
         /// <summary>
@@ -174,9 +174,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsResetCommandCanExecute(object a)
         {
-            var subs = NM3MtbediC2;
+            var subs = _driveControlManager;
 
-            return (subs?.HasActiveFault ?? false) && IsConnected;
+            return (subs?.EnableReset ?? false) && IsConnected;
         }
 
         /// <summary>
@@ -185,17 +185,17 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UnsubscribeFromDriveEvents()
         {
-            if (tlvMtJYPIFe != null)
+            if (_activeDrive != null)
             {
-                tlvMtJYPIFe.DriveInfoChanged -= DriveInfoChanged;
-                tlvMtJYPIFe.DriveControlBlock -= ControlBlockSignal;
-                tlvMtJYPIFe.DriveConnectionFailure -= DriveConnectionFailed;
-                tlvMtJYPIFe.DriveNotification -= DriveNotification;
+                _activeDrive.DriveInfoChanged -= DriveInfoChanged;
+                _activeDrive.DriveControlBlock -= ControlBlockSignal;
+                _activeDrive.DriveConnectionFailure -= DriveConnectionFailed;
+                _activeDrive.DriveNotification -= DriveNotification;
             }
 
             // Cleared even when nothing was attached, so callers can always rely on no drive being
             // tracked afterwards.
-            tlvMtJYPIFe = null;
+            _activeDrive = null;
         }
 
         /// <summary>
@@ -206,9 +206,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetLocalCanExecute(object a)
         {
-            var subs = NM3MtbediC2;
+            var subs = _driveControlManager;
 
-            return (subs?.CanSetLocal ?? false) && IsConnected;
+            return (subs?.EnableLocalControl ?? false) && IsConnected;
         }
 
         /// <summary>
@@ -219,9 +219,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetReferenceCanExecute(object a)
         {
-            var subs = NM3MtbediC2;
+            var subs = _driveControlManager;
 
-            return (subs?.IsReferenceChanged ?? false) && IsConnected;
+            return (subs?.EnableSetReference ?? false) && IsConnected;
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         {
             // Checks the drive's own blocked and connected flags; the later IsConnected test reads
             // the view model's state, and the two can differ.
-            if (tlvMtJYPIFe == null || tlvMtJYPIFe.IsControlBlocked || !tlvMtJYPIFe.IsConnected)
+            if (_activeDrive == null || _activeDrive.IsDriveControlBlocked() || !_activeDrive.IsConnected)
             {
                 return false;
             }
@@ -252,16 +252,16 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // CanExecute only returns a value, so the button states are pushed asynchronously
-            // through jaTMtXjeWmN; the local function captures the two values computed here.
-            jaTMtXjeWmN.BeginInvoke(new Action(configCan));
+            // through _dispatcher; the local function captures the two values computed here.
+            _dispatcher.BeginInvoke(new Action(configCan));
 
             // The value returned here and the one queued for btnStep are always the same.
             return STEPTEMP;
 
             void configCan()
             {
-                this.View.btnStepConf.SetValue(configTemp);
-                this.View.btnStep.SetValue(STEPTEMP);
+                this.View.btnStepConf.IsEnabled = configTemp;
+                this.View.btnStep.IsEnabled = STEPTEMP;
             }
         }
 
@@ -274,7 +274,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         private bool ConfigCanExecute(object a)
         {
             // Step configuration also requires IsFixedDrive, unlike step, which does not.
-            return tlvMtJYPIFe != null && tlvMtJYPIFe.IsFixedDrive && !tlvMtJYPIFe.IsControlBlocked && tlvMtJYPIFe.IsConnected;
+            return _activeDrive != null && _activeDrive.IsReferenceEnabled && !_activeDrive.IsDriveControlBlocked() && _activeDrive.IsConnected;
         }
 
         /// <summary>
@@ -285,9 +285,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsConnectedCommandCanExecute(object a)
         {
-            var subs = NM3MtbediC2;
+            var subs = _driveControlManager;
 
-            return (subs?.CanStop ?? false) && IsConnected;
+            return (subs?.EnableStop ?? false) && IsConnected;
         }
 
         /// <summary>
@@ -299,9 +299,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         {
             // Coast stop is sent when there is no drive or the drive is not blocked; a blocked
             // drive ignores the request.
-            if (tlvMtJYPIFe == null || !tlvMtJYPIFe.IsControlBlocked)
+            if (_activeDrive == null || !_activeDrive.IsDriveControlBlocked())
             {
-                NM3MtbediC2.CoastStopDrive();
+                _driveControlManager.CoastStopActiveDrive();
             }
         }
 
@@ -311,16 +311,16 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeCommands()
         {
-            this.StartCommand = new DelegateCommand<object>(StartExecute, IsStartCanExecuteButtonClick);
-            this.StepCommand = new DelegateCommand<object>(StepExecute, StepCanExecute);
+            this.StartCommand = new DelegateCommand<object>(StartDrive, IsStartCanExecuteButtonClick);
+            this.StepCommand = new DelegateCommand<object>(SetStep, StepCanExecute);
             this.ResetFaultCommand = new DelegateCommand<object>(ResetExecute, IsResetCommandCanExecute);
-            this.SetReferenceCommand = new DelegateCommand<object>(SetReferenceExecute, SetReferenceCanExecute);
+            this.SetReferenceCommand = new DelegateCommand<object>(SetToReference, SetReferenceCanExecute);
             // The stop command uses IsConnectedCommandCanExecute, which also requires CanStop, not
             // just a connection.
-            this.StopCommand = new DelegateCommand<object>(ExtructExecute, IsConnectedCommandCanExecute);
+            this.StopCommand = new DelegateCommand<object>(DriveStop, IsConnectedCommandCanExecute);
             this.CoastStopCommand = new DelegateCommand<object>(CoastStopExecute, CoastStopCanExecute);
-            this.SetLocalCommand = new DelegateCommand<object>(SetLocalExecute, SetLocalCanExecute);
-            this.StepConfigCommand = new DelegateCommand<object>(StepConfigExecute, ConfigCanExecute);
+            this.SetLocalCommand = new DelegateCommand<object>(ToggleLocalControl, SetLocalCanExecute);
+            this.StepConfigCommand = new DelegateCommand<object>(StepConfigCommandHandlerMethod, ConfigCanExecute);
         }
 
         /// <summary>
@@ -331,7 +331,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         {
             // The menu buttons are disabled while the submenu is open; MenuItem_SubmenuClosed
             // enables them again.
-            SetMenuButtonsEnabled(false);
+            EnableButtons(false);
             DriveStateChanged();
         }
 
@@ -353,14 +353,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         private void SetLocalButtons(bool connect, bool isXRefSupp)
         {
             // Under local control the step buttons are left untouched rather than set.
-            if (tlvMtJYPIFe != null && tlvMtJYPIFe.DriveInfo.ControlLocation.IsLocal)
+            if (_activeDrive != null && _activeDrive.IsLocalRequestDisabled)
             {
                 return;
             }
 
             // Step follows the isXRefSupp flag while step config follows the connection flag.
-            this.View.btnStep.SetValue(isXRefSupp);
-            this.View.btnStepConf.SetValue(connect);
+            this.View.btnStep.IsEnabled = isXRefSupp;
+            this.View.btnStepConf.IsEnabled = connect;
         }
 
         /// <summary>
@@ -393,25 +393,25 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
             // A direct cast: a notification of another type throws here instead of being skipped
             // like a null one.
-            var notification = (Core.Lib.BaseClass.DriveNotification)e.DriveNotification;
+            var notification = (Core.Lib.BaseClass.DriveNotification)e.Notification;
             if (notification == null)
             {
                 return;
             }
 
-            // Invalid notifications are dropped without any message.
-            if (!notification.IsValid)
+            // Notifications without a code are dropped without any message.
+            if (notification.Code == 0)
             {
                 return;
             }
 
-            // The balloon text is the notification text followed by the localized title.
-            string text = $"{e.NotificationText} {loc[ToolbarResourceHandler.DriveNotificationTitle]}";
-            string title = loc[ToolbarResourceHandler.DriveNotificationTitle];
+            // The balloon text is the drive name followed by the localized title.
+            string text = $"{e.DriveName} {loc.GetTranslation(ToolbarResourceHandler.DriveNotificationTitle)}";
+            string title = loc.GetTranslation(ToolbarResourceHandler.DriveNotificationTitle);
 
             // Invoke runs synchronously, so the raising thread waits until the balloon has been
             // shown.
-            this.jaTMtXjeWmN.Invoke(() =>
+            this._dispatcher.Invoke(() =>
             {
                 WindowsEXtension.ShowBalloon(new NotificationStruct()
                 {
@@ -440,7 +440,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void MenuItem_SubmenuClosed(object sender, EventArgs e)
         {
-            SetMenuButtonsEnabled(true);
+            EnableButtons(true);
         }
     }
 }

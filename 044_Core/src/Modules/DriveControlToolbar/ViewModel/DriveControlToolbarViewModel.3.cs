@@ -15,16 +15,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
     {
         #region Private Methods
         /// <summary>
-        /// Returns true when the drive is in local mode, after calling NotifyLocalMode on it and
-        /// disabling every toolbar control except fault reset. Callers must stop updating on true,
+        /// Returns true when the drive refuses local control requests, after disabling every
+        /// toolbar control except fault reset. Callers must stop updating on true,
         /// or later steps would turn the start and local-control buttons back on.
         /// </summary>
         private Boolean IsLocalMode(IActiveDrive activeDrive)
         {
-            if (!activeDrive.DriveProperties.DriveState.IsLocalMode)
+            if (!activeDrive.IsLocalRequestDisabled)
                 return false;
-
-            activeDrive.NotifyLocalMode();
 
             // Only IsEnabled is changed here, so buttons keep their current visibility and stay in
             // view, disabled, while local control lasts.
@@ -51,19 +49,19 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         {
             // The toolbar is reset first so that a null drive, a null view or local mode returns
             // early and leaves no state from the previously selected drive.
-            ResetToolbarState();
+            RestoreButtonStates();
 
-            if (tlvMtJYPIFe == null || View == null)
+            if (_activeDrive == null || View == null)
                 return;
 
             // This must run before any button is shown, because the per-command blocks below set
             // IsEnabled to true again for the local-control and start buttons.
-            if (IsLocalMode(tlvMtJYPIFe))
+            if (IsLocalMode(_activeDrive))
                 return;
 
             // This direct cast throws InvalidCastException if the drive's properties are of
             // another DriveProperties type.
-            DriveProperties driveProperties = (DriveProperties)tlvMtJYPIFe.DriveProperties;
+            DriveProperties driveProperties = (DriveProperties)_activeDrive.DriveProperties;
 
             // cmd and commandIcon are reused by every block below, so each block must assign them
             // before reading them.
@@ -71,11 +69,11 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             UserControl commandIcon = null;
 
             // Local control button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.LocalControl), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.LocalControl), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
                 // FindResource throws when the key is not found, and no try wraps this line, so a
                 // configured style key must exist in the view's resources.
-                Style buttonStyle = View.FindResource(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.LocalControlStyle)) as Style;
+                Style buttonStyle = View.FindResource(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.LocalControlStyle)) as Style;
                 if (buttonStyle != null)
                 {
                     // A style that cannot be applied is ignored, and the button keeps the style it
@@ -89,14 +87,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                         ;
                     }
                 }
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.LocalControlText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.LocalControlText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
                         // If the label cannot be localized, the text block keeps its previous text
                         // and the rest of the toolbar still updates.
-                        View.txtLocalControl.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtLocalControl.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
@@ -120,21 +118,21 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // Reset Fault button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.FaultReset), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.FaultReset), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.FaultResetIcon);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.FaultResetIcon);
                 // The icon is looked up by the configured key and cast straight to UserControl. A
                 // resolved object of any other type throws. A null result keeps the button's
                 // previous content.
-                commandIcon = (UserControl)JI7MtFZuccm.Get(cmd);
+                commandIcon = (UserControl)_iconContainer.GetIconByName(cmd);
                 if (commandIcon != null)
                     View.btnResetFault.Content = commandIcon;
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.FaultResetText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.FaultResetText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtResetFault.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtResetFault.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
@@ -153,18 +151,18 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // Start button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.Start), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.Start), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.StartIcon);
-                commandIcon = (UserControl)JI7MtFZuccm.Get(cmd);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.StartIcon);
+                commandIcon = (UserControl)_iconContainer.GetIconByName(cmd);
                 if (commandIcon != null)
                     View.StartButton.Content = commandIcon;
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.StartText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.StartText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtStart.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtStart.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
@@ -185,25 +183,25 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // Stop button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.Stop), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.Stop), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
                 // Stop reads its label before its icon, while start and fault reset read the icon
                 // first. The order has no effect because each value is used right after it is
                 // read.
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.StopText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.StopText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtStop.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtStop.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
                         ;
                     }
                 }
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.StopIcon);
-                commandIcon = (UserControl)JI7MtFZuccm.Get(cmd);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.StopIcon);
+                commandIcon = (UserControl)_iconContainer.GetIconByName(cmd);
                 if (commandIcon != null)
                     View.StopButton.Content = commandIcon;
                 View.StopButton.Visibility = Visibility.Visible;
@@ -216,22 +214,22 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // Coast button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.CoastInhibit), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.CoastInhibit), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.CoastInhibitText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.CoastInhibitText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtCoast.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtCoast.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
                         ;
                     }
                 }
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.CoastInhibitIcon);
-                commandIcon = (UserControl)JI7MtFZuccm.Get(cmd);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.CoastInhibitIcon);
+                commandIcon = (UserControl)_iconContainer.GetIconByName(cmd);
                 if (commandIcon != null)
                     View.CoastStopButton.Content = commandIcon;
                 View.CoastStopButton.Visibility = Visibility.Visible;
@@ -244,43 +242,43 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // Set reference button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.Reference), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.Reference), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
                 // One command flag controls five controls: the reference label, the input box, the
                 // active-reference label, its box and the set button. All of them are shown or
                 // hidden together.
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.ReferenceText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.ReferenceText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtReference.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtReference.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
                         ;
                     }
                 }
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.ActiveReferenceText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.ActiveReferenceText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtActiveReference.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtActiveReference.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
                         ;
                     }
                 }
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.ReferenceButtonText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.ReferenceButtonText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
                         // The set-reference button shows localized text as its content instead of
                         // an icon.
-                        View.btnSetReference.Content = loc.GetString(String.Format("{0}", cmd));
+                        View.btnSetReference.Content = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
@@ -303,14 +301,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             }
 
             // Step button
-            if (String.Compare(QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.StepConfirm), DriveCommand.DriveCmdNames.NotAvailable) != 0)
+            if (String.Compare(_driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.StepConfirm), DriveCommand.DriveCmdNames.NotAvailable) != 0)
             {
-                cmd = QkHMt9P9imN.FindItem(driveProperties, CommandName: DriveCommand.DriveCmdNames.StepConfirmText);
+                cmd = _driveAdapterContainer.FindItem(driveProperties, null, DriveCommand.DriveCmdNames.StepConfirmText);
                 if (!String.IsNullOrEmpty(cmd))
                 {
                     try
                     {
-                        View.txtStep.Text = loc.GetString(String.Format("{0}", cmd));
+                        View.txtStep.Text = loc.GetTranslation(String.Format("{0}", cmd));
                     }
                     catch
                     {
@@ -337,15 +335,15 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         /// </summary>
         private void UpdateActiveDrive(Boolean forceUpdate)
         {
-            IActiveDrive currentDrive = (IActiveDrive)bZFMtEBuIM4.CurrentDrive;
+            IActiveDrive currentDrive = (IActiveDrive)_driveService.GetActiveDrive();
             // The drives are compared by reference, so a different object for the same physical
             // drive still triggers a rebuild.
-            if (forceUpdate || tlvMtJYPIFe != currentDrive)
+            if (forceUpdate || _activeDrive != currentDrive)
             {
                 // The property handlers are reconnected before the toolbar is rebuilt.
-                // UpdateDriveControlToolbar reads tlvMtJYPIFe, which has to refer to the current
+                // UpdateDriveControlToolbar reads _activeDrive, which has to refer to the current
                 // drive at that point.
-                ReconnectPropClass(currentDrive);
+                SubscribeToDriveEvents(currentDrive);
                 UpdateDriveControlToolbar();
             }
         }

@@ -20,29 +20,38 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 {
     public partial class DriveControlToolbarViewModel : ViewModelBase<DriveControlToolbarView>, IDisposable, IDriveControlToolbarManager
     {
+        // Step test running; a second step click while set cancels it.
+        private bool pYLMtLWClO6;
+
+        // Button states kept by SaveButtonStates for RestoreButtonStates.
+        private Visibility T7lMtPCPgKK, ALyMt39iDD7, OisMtwheEDi, vC9MtypSrOZ, MdyMtcwjjd4, f2uMtU1rIfM, IlBMt4FnfUw, rk6MtTXZWdl;
+        private Style zULMtkMca6K;
+        private UserControl xUZMt5UvUGk, zEhMtBIpwKw, yO9Mtsyx1QJ, dKjMtuwWOmg;
+        private Binding t3rMt1Am1pn;
+
         /// <summary>
-        /// Refreshes the commands and then rebinds each toolbar command through jaTMtXjeWmN, so the
+        /// Refreshes the commands and then rebinds each toolbar command through _dispatcher, so the
         /// button bindings match the drive's current control state.
         /// </summary>
         private void DispatchSafeBindCommand()
         {
-            RefreshCommands();
-            jaTMtXjeWmN.Invoke(new Action(BindStartCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindStopCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindCoastStopCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindResetFaultCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindLocalControlCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindSetReferenceCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindStepCommand));
-            jaTMtXjeWmN.Invoke(new Action(BindStepConfCommand));
+            RaiseCanexecuteChanged();
+            _dispatcher.Invoke(new Action(BindStartCommand));
+            _dispatcher.Invoke(new Action(BindStopCommand));
+            _dispatcher.Invoke(new Action(BindCoastStopCommand));
+            _dispatcher.Invoke(new Action(BindResetFaultCommand));
+            _dispatcher.Invoke(new Action(BindLocalControlCommand));
+            _dispatcher.Invoke(new Action(BindSetReferenceCommand));
+            _dispatcher.Invoke(new Action(BindStepCommand));
+            _dispatcher.Invoke(new Action(BindStepConfCommand));
         }
 
         private void StartDrive(object a)
         {
-            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+            if (_activeDrive != null && _activeDrive.IsDriveControlBlocked())
                 return;
 
-            NM3MtbediC2.StartDrive();
+            _driveControlManager.StartActiveDrive();
         }
 
         /// <summary>
@@ -67,7 +76,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             base.View.btnSetReference.Visibility = f2uMtU1rIfM;
             // The reference button's content is restored as a binding rather than as a value, so
             // it keeps following its source after the restore.
-            base.View.btnSetReference.SetBinding(ContentControl.ContentProperty, t3rMt1Am1pn);
+            if (t3rMt1Am1pn != null)
+                base.View.btnSetReference.SetBinding(ContentControl.ContentProperty, t3rMt1Am1pn);
             base.View.btnStepConf.Visibility = IlBMt4FnfUw;
             base.View.btnStep.Visibility = rk6MtTXZWdl;
         }
@@ -105,18 +115,18 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         /// </summary>
         private void ToggleLocalControl(object a)
         {
-            if (NM3MtbediC2 == null)
+            if (_driveControlManager == null)
                 return;
-            if (tlvMtJYPIFe == null)
+            if (_activeDrive == null)
                 return;
-            if (!tlvMtJYPIFe.Connected)
+            if (!_activeDrive.IsConnected)
                 return;
-            if (tlvMtJYPIFe.IsReadOnly)
+            if (_activeDrive.IsDriveControlBlocked())
                 return;
 
-            if (tlvMtJYPIFe.HasLocalControl)
+            if (_activeDrive.IsLocal)
             {
-                NM3MtbediC2.ReleaseLocalControl();
+                _driveControlManager.RemoveActiveDriveFromLocalControl();
                 // Control ownership changes which commands apply, so the commands are rebound and
                 // the reference box is reset to the active reference.
                 DispatchSafeBindCommand();
@@ -124,20 +134,20 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 return;
             }
 
-            if (tlvMtJYPIFe.LocalControlDenied)
+            if (_activeDrive.IsLocalRequestDisabled)
             {
-                NM3MtbediC2.ShowLocalControlDenied();
+                _logger.Warn("Local control denied by the drive.");
                 return;
             }
 
-            NM3MtbediC2.TakeLocalControl();
+            _driveControlManager.SetActiveDriveToLocalControl();
             DispatchSafeBindCommand();
             SetReferenceText(ActiveDriveActiveReference);
         }
 
         private void SetToReference(object a)
         {
-            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+            if (_activeDrive != null && _activeDrive.IsDriveControlBlocked())
                 return;
 
             try
@@ -146,21 +156,21 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 // reaches the NullReferenceException handler through a.ToString(). A value beyond
                 // the double range raises OverflowException.
                 double reference = double.Parse(a.ToString());
-                NM3MtbediC2.SetReferenceValue(reference);
+                _driveControlManager.SetReferenceToActiveDrive(reference);
             }
             catch (FormatException ex)
             {
-                MessageBox.Show(loc.GetString("REFERENCE_VALUE_INVALID"));
-                vl0Mtodcb3t.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Reference value has an invalid format: " + ex);
+                MessageBox.Show(loc.GetTranslation("REFERENCE_VALUE_INVALID"));
+                _logger.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Reference value has an invalid format: " + ex);
             }
             catch (NullReferenceException)
             {
-                vl0Mtodcb3t.Warn("No reference value given.");
+                _logger.Warn("No reference value given.");
             }
             catch (OverflowException ex)
             {
-                MessageBox.Show(loc.GetString("REFERENCE_VALUE_INVALID"));
-                vl0Mtodcb3t.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Reference value is out of range: " + ex);
+                MessageBox.Show(loc.GetTranslation("REFERENCE_VALUE_INVALID"));
+                _logger.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Reference value is out of range: " + ex);
             }
         }
 
@@ -172,21 +182,21 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
         private void DriveStop(object a)
         {
-            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+            if (_activeDrive != null && _activeDrive.IsDriveControlBlocked())
                 return;
 
-            NM3MtbediC2.StopDrive();
+            _driveControlManager.StopActiveDrive();
         }
 
         private void SetStep(object a)
         {
             double refOrg = 0, refStep = 0, refDur = 0;
-            DriveParameter param = null;
+            IDriveParameter param = null;
 
-            fwWMtiLeOP4.PublishEventData("Set step",
-                fwWMtiLeOP4.NamePropertyFactory.GetNameProperty(StepConfiguration.FunctionCode.ToString()), null);
+            _analyticsCollector.PublishEventData("Set step",
+                _analyticsCollector.PropertiesFactory.GetNameProperty(StepConfiguration.SelectedStep.ToString()), null);
 
-            if (tlvMtJYPIFe != null && tlvMtJYPIFe.IsReadOnly)
+            if (_activeDrive != null && _activeDrive.IsDriveControlBlocked())
                 return;
 
             // A second call while a step test is marked running only clears the flag and returns,
@@ -197,12 +207,12 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 return;
             }
 
-            if (StepConfiguration.FunctionCode == DriveStepCommandType.Unknown)
+            if (StepConfiguration.SelectedStep == DriveStepCommandType.Unknown)
                 return;
 
             // Speed and torque steps need a drive parameter, and the test stops if none is found.
-            if (StepConfiguration.FunctionCode == DriveStepCommandType.Speed
-                || StepConfiguration.FunctionCode == DriveStepCommandType.Torque)
+            if (StepConfiguration.SelectedStep == DriveStepCommandType.Speed
+                || StepConfiguration.SelectedStep == DriveStepCommandType.Torque)
             {
                 param = GetDriveParameter();
                 if (param == null)
@@ -211,16 +221,16 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
             // The origin is taken from the text currently in the reference box. Zero step size or
             // zero duration aborts the test before it is marked running.
-            refOrg = StepConfiguration.GetReferenceOrigin(base.View.tbxReference.Text);
-            refStep = StepConfiguration.Step;
-            refDur = StepConfiguration.Duration;
+            refOrg = GetRefOrg(StepConfiguration, base.View.tbxReference.Text);
+            refStep = StepConfiguration.StepValue;
+            refDur = StepConfiguration.StepDuration;
             if (refStep == 0 || refDur == 0)
                 return;
 
             // The flag is set before the worker starts, so a second click while the test runs
             // cancels it.
             pYLMtLWClO6 = true;
-            jaTMtXjeWmN.Invoke(new Action(delegate ()
+            _dispatcher.Invoke(new Action(delegate ()
             {
             }));
 
@@ -228,21 +238,13 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             StepThread.WorkerSupportsCancellation = false;
             StepThread.DoWork += delegate (object sender, DoWorkEventArgs e)
             {
-                if (NM3MtbediC2.StepWorker != null)
-                    if (NM3MtbediC2.StepWorker.CommandQueue.Count > 0)
-                        NM3MtbediC2.StepWorker.Step();
+                // The worker clears faults before starting. It starts only when the drive is not
+                // under local control, then waits 4000 ms, about 4 seconds, for the drive to come up.
+                _activeDrive.ResetFaults();
 
-
-                // The worker clears faults and sends the activate command before starting. It
-                // starts only in remote control, then waits 4000 ms, about 4 seconds, for the
-                // drive to come up.
-                tlvMtJYPIFe.FaultReset();
-
-                tlvMtJYPIFe.SetCommandValue16(param, tlvMtJYPIFe.FaultWord, DriveCommandType.DriveActivate);
-
-                if (NM3MtbediC2 != null && tlvMtJYPIFe.CurrentMode == DriveMode.RemoteControl)
+                if (_driveControlManager != null && !_activeDrive.IsLocal)
                 {
-                    tlvMtJYPIFe.Start();
+                    _activeDrive.Start();
                     Thread.Sleep(4000);
                 }
             };

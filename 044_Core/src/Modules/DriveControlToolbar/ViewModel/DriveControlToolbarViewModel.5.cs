@@ -17,14 +17,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         /// </summary>
         private void StepConfigCommandHandlerMethod(object commandParam)
         {
-            if (tlvMtJYPIFe == null || tlvMtJYPIFe.IsRunning)
+            if (_activeDrive == null || _activeDrive.IsRunning)
             {
                 return;
             }
 
             // These two calls run before StepConfiguration is read below, so the dialog is filled
             // from the state they leave behind.
-            fwWMtiLeOP4.PublishFormData("StepConfigurationDialog", null);
+            _analyticsCollector.PublishFormData("StepConfigurationDialog", null);
             UpdateStepConfigSettings();
 
             // This stays empty when no option matches CurrentStepCommandType, for example while it
@@ -32,23 +32,22 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             var configText = "";
             foreach (var item in StepConfiguration.StepOptionsPropList)
             {
-                if (item.type == StepConfiguration.CurrentStepCommandType)
+                if (item.type == StepConfiguration.SelectedStep)
                 {
                     configText = item.displayName;
                     break;
                 }
             }
-            var torqueValue = StepConfiguration.CurrentTorqueValue;
-            var duration = StepConfiguration.CurrentStepDuration;
-            var emptyText = StepConfiguration.EmptyStepText;
+            var torqueValue = StepConfiguration.StepValue;
+            var duration = StepConfiguration.StepDuration;
+            var emptyText = StepConfiguration.StepDurationUnit;
             var torqueStepEnable = StepConfiguration.TorqueStepEnable;
             var dialog = new StepConfigurationDialog(StepConfiguration.StepOptionsPropList, configText, torqueValue, duration, emptyText, torqueStepEnable);
-            dialog.Title = loc.GetLocalizedString("Workspace_StepConfig");
-            dialog.ShowSaveButton = false;
+            dialog.DialogTitle = loc.GetTranslation("Workspace_StepConfig");
+            dialog.ShowButtons = DialogEnums.ButtonShowType.Both;
 
-            // ShowDialog returns bool?, so a null result is handled like Cancel and goes to the
-            // else branch.
-            if (dialog.ShowDialog() is true)
+            // CreateCustomWindow counts a closed window like Cancel, which goes to the else branch.
+            if (dialog.CreateCustomWindow())
             {
                 int? localCurrentStepDuration = null;
                 bool? localTorqueStepEnable = null;
@@ -85,14 +84,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                         var optionItem = itemEnumerator.Current;
                         if (stepIndex == optionItem.displayName)
                         {
-                            StepConfiguration.CurrentStepCommandType = optionItem.type;
+                            StepConfiguration.SelectedStep = optionItem.type;
                             break;
                         }
                     }
                 }
 
-                StepConfiguration.CurrentTorqueValue = localCurrentTorqueValue.Value;
-                StepConfiguration.CurrentStepDuration = localCurrentStepDuration.Value;
+                StepConfiguration.StepValue = localCurrentTorqueValue.Value;
+                StepConfiguration.StepDuration = localCurrentStepDuration.Value;
                 StepConfiguration.TorqueStepEnable = localTorqueStepEnable;
                 ApplyStepConfigSettings();
             }
@@ -104,39 +103,39 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
         private void CoastStopCommandHandlerMethod(object commandParam)
         {
-            NM3MtbediC2.CoastStop();
+            _driveControlManager.CoastStopActiveDrive();
         }
 
         private void FillStepSelectionList()
         {
-            if (tlvMtJYPIFe != null)
+            if (_activeDrive != null)
             {
                 // The list is rebuilt from scratch on each call. Options are added in the order
                 // Reference, Speed, Torque, and the first one present becomes the default type at
                 // the end.
                 StepConfiguration.StepOptionsPropList.Clear();
 
-                var referenceText = loc.GetLocalizedString("Workspace_Step_Reference");
-                var speedText = loc.GetLocalizedString("Workspace_Step_Speed");
-                var torqueText = loc.GetLocalizedString("Workspace_Step_Torque");
-                StepConfiguration.EmptyStepText = loc.GetLocalizedString("Workspace_Step_Empty");
+                var referenceText = loc.GetTranslation("Workspace_Step_Reference");
+                var speedText = loc.GetTranslation("Workspace_Step_Speed");
+                var torqueText = loc.GetTranslation("Workspace_Step_Torque");
+                StepConfiguration.StepDurationUnit = loc.GetTranslation("Workspace_Step_Empty");
 
                 // All three lookups run up front; an empty result simply leaves that option out.
-                var activeDriveData = (DriveProperties)tlvMtJYPIFe.ActiveDriveData;
-                var paramSpeedValue = QkHMt9P9imN.FindItem(activeDriveData, null, "7.2.24");
-                var paramTorqueValue = QkHMt9P9imN.FindItem(activeDriveData, null, "2.5.24");
-                var paramTorqueStepEnable = QkHMt9P9imN.FindItem(activeDriveData, null, "7.2.21.1");
+                var activeDriveData = (DriveProperties)_activeDrive.DriveProperties;
+                var paramSpeedValue = _driveAdapterContainer.FindItem(activeDriveData, null, "7.2.24");
+                var paramTorqueValue = _driveAdapterContainer.FindItem(activeDriveData, null, "2.5.24");
+                var paramTorqueStepEnable = _driveAdapterContainer.FindItem(activeDriveData, null, "7.2.21.1");
 
-                if (tlvMtJYPIFe.HasReference)
+                if (_activeDrive.IsReferenceEnabled)
                 {
                     var StepConfigItem = new StepSelectionItemProperties()
                     {
                         displayName = referenceText,
                         type = DriveStepCommandType.Reference,
-                        max = tlvMtJYPIFe.ReferenceMaximum,
-                        min = tlvMtJYPIFe.ReferenceMinimum,
+                        max = _activeDrive.ReferenceMaxValue,
+                        min = _activeDrive.ReferenceMinValue,
                     };
-                    StepConfigItem.unit = tlvMtJYPIFe.ReferenceUnit ?? "";
+                    StepConfigItem.unit = _activeDrive.ReferenceUnit ?? "";
 
                     StepConfiguration.StepOptionsPropList.Add(StepConfigItem);
                 }
@@ -145,7 +144,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 {
                     // The parameter id is stored even if the option is later dropped because
                     // parsing or the lookup fails.
-                    StepConfiguration.SpeedParameter = paramSpeedValue;
+                    StepConfiguration.SpeedErrorStepPar = paramSpeedValue;
 
                     try
                     {
@@ -164,7 +163,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                                 type = DriveStepCommandType.Speed
                             };
 
-                            var speedParameter = bZFMtEBuIM4.GetParameterModelData((tlvMtJYPIFe.ActiveDriveData as DriveProperties).MasterId.Value, (tlvMtJYPIFe.ActiveDriveData as DriveProperties).ParamFile.Value, speedGroup, speedIndex) as ParameterViewModel;
+                            var speedParameter = GetParameterModelData(speedGroup, speedIndex);
                             // Without parameter data there is no min, max or unit, so the option
                             // is not offered.
                             if (speedParameter != null)
@@ -188,7 +187,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 if (!String.IsNullOrEmpty(paramTorqueValue))
                 {
                     // As with speed, the id is kept even if no torque option is added.
-                    StepConfiguration.TorqueParameter = paramTorqueValue;
+                    StepConfiguration.TorqueStepPar = paramTorqueValue;
 
                     try
                     {
@@ -204,7 +203,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                                 type = DriveStepCommandType.Torque
                             };
 
-                            var torqueParameter = bZFMtEBuIM4.GetParameterModelData((tlvMtJYPIFe.ActiveDriveData as DriveProperties).MasterId.Value, (tlvMtJYPIFe.ActiveDriveData as DriveProperties).ParamFile.Value, torqueGroup, torqueIndex) as ParameterViewModel;
+                            var torqueParameter = GetParameterModelData(torqueGroup, torqueIndex);
                             if (torqueParameter != null)
                             {
                                 var unitTxt = torqueParameter.Unit;
@@ -225,17 +224,17 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
                 if (!String.IsNullOrEmpty(paramTorqueStepEnable))
                 {
-                    StepConfiguration.TorqueStepEnableParameter = paramTorqueStepEnable;
+                    StepConfiguration.TorqueStepEnablePar = paramTorqueStepEnable;
 
                     var paramTorqueStepEnableStrList = paramTorqueStepEnable.Split(new char[] { '.' });
                     if (paramTorqueStepEnableStrList.Length >= 3)
                     {
-                        var stepParameter = bZFMtEBuIM4.GetParameterModelData((tlvMtJYPIFe.ActiveDriveData as DriveProperties).MasterId.Value, (tlvMtJYPIFe.ActiveDriveData as DriveProperties).ParamFile.Value, int.Parse(paramTorqueStepEnableStrList[1]), int.Parse(paramTorqueStepEnableStrList[2])) as ParameterViewModel;
+                        var stepParameter = GetParameterModelData(int.Parse(paramTorqueStepEnableStrList[1]), int.Parse(paramTorqueStepEnableStrList[2]));
                         if (stepParameter != null)
                         {
                             // If the parameter data is not found, TorqueStepEnable keeps its
                             // previous value.
-                            StepConfiguration.TorqueStepEnable = Convert.ToBoolean(stepParameter.CurrentValue);
+                            StepConfiguration.TorqueStepEnable = Convert.ToBoolean(stepParameter.ValueAsObject);
                         }
                     }
                 }
@@ -248,15 +247,15 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
                 // A type that is already set is kept even if it is no longer in the rebuilt list.
                 // Only Unknown is replaced with a default.
-                if (StepConfiguration.CurrentStepCommandType == DriveStepCommandType.Unknown)
+                if (StepConfiguration.SelectedStep == DriveStepCommandType.Unknown)
                 {
                     if (StepConfiguration.StepOptionsPropList.Count > 0)
                     {
-                        StepConfiguration.CurrentStepCommandType = StepConfiguration.StepOptionsPropList[0].type;
+                        StepConfiguration.SelectedStep = StepConfiguration.StepOptionsPropList[0].type;
                     }
                     else
                     {
-                        StepConfiguration.CurrentStepCommandType = DriveStepCommandType.Unknown;
+                        StepConfiguration.SelectedStep = DriveStepCommandType.Unknown;
                     }
                 }
             }
@@ -266,13 +265,13 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         {
             // Without a source, the field is cleared instead of showing a value from an earlier
             // drive.
-            if (tlvMtJYPIFe == null)
+            if (_activeDrive == null)
             {
-                View.tbxActiveReference.Text = "";
+                View.tbxActiveReference.Content = "";
             }
             else
             {
-                View.tbxActiveReference.Text = tlvMtJYPIFe.ActiveReference;
+                View.tbxActiveReference.Content = _activeDrive.ActiveReference;
             }
         }
 

@@ -35,7 +35,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 		private Visibility _driveconnectionstatus_reconnecting = Visibility.Collapsed;
 		private IDispatcherProxy _dispatcher;
 		private bool _disposed = false;
-		private Core.Lib.Interface.IDriveControlManager _driveControlManager;
+		private IDriveControlManager _driveControlManager;
 		private IDriveService _driveService;
 		private UserControl _fgDriveStatus_status;
 		private UserControl _fgDriveStatus_status_DriveNotConnected;
@@ -54,6 +54,28 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 		private DriveStepConfiguration _stepConfiguration;
 		private DelegateCommand<object> _stopCommand;
 
+		public DriveControlToolbarViewModel(DriveControlToolbarView view, IDriveService driveService, IDriveControlManager driveControlManager,
+			IDriveAdapterContainer driveAdapterContainer, IIconContainer iconContainer, ILocalizationProvider localizationProvider,
+			IDispatcherProxy dispatcher, ICustomLogger logger, IUsageAnalyticsCollector analyticsCollector) : base(view)
+		{
+			_driveService = driveService;
+			_driveControlManager = driveControlManager;
+			_driveAdapterContainer = driveAdapterContainer;
+			_iconContainer = iconContainer;
+			loc = localizationProvider;
+			_dispatcher = dispatcher;
+			_logger = logger;
+			_analyticsCollector = analyticsCollector;
+			StepConfiguration = new DriveStepConfiguration();
+			InitializeCommands();
+			SaveButtonStates();
+			loc.LanguageChanging += OnLanguageChanged;
+			_driveService.ActiveDriveChanged += DriveService_ActiveDriveChanged;
+			_driveControlManager.ControlStateChangedEvent += (s, e) => _dispatcher.BeginInvoke(new Action(RaiseCanexecuteChanged));
+			DispatchSafeBindCommand();
+			UpdateActiveDrive(true);
+		}
+
 		#region Properties
 
 		public string ActiveDriveActiveReference
@@ -63,8 +85,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			{
 				// While no drive is assigned, these getters return neutral values (empty text, 0,
 				// false) so that bindings never reach Controller.
-				if (_activeDrive == null || !_activeDrive.IsAssigned) return string.Empty;
-				return _activeDrive.Controller.ActiveReference;
+				if (_activeDrive == null || !_activeDrive.IsConnected) return string.Empty;
+				return _activeDrive.ActiveReference;
 			}
 		}
 
@@ -73,8 +95,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if ((_activeDrive == null || !(_activeDrive.IsAssigned))) return 0; 
-				return _activeDrive.Controller.MaxReference;
+				if ((_activeDrive == null || !(_activeDrive.IsConnected))) return 0; 
+				return _activeDrive.ReferenceMaxValue;
 			}
 		}
 
@@ -83,8 +105,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if ((_activeDrive == null || !(_activeDrive.IsAssigned))) return 0; 
-				return _activeDrive.Controller.MinReference;
+				if ((_activeDrive == null || !(_activeDrive.IsConnected))) return 0; 
+				return _activeDrive.ReferenceMinValue;
 			}
 		}
 
@@ -93,8 +115,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if (_activeDrive == null || !(_activeDrive.IsAssigned)) return string.Empty;
-				return _activeDrive.Controller.GetControllerReferenceUnit();
+				if (_activeDrive == null || !(_activeDrive.IsConnected)) return string.Empty;
+				return _activeDrive.ReferenceUnit;
 			}
 		}
 
@@ -103,8 +125,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if (_activeDrive == null || !(_activeDrive.IsAssigned)) return false;
-				return _activeDrive.Controller.ActualRunningDirection;
+				if (_activeDrive == null || !(_activeDrive.IsConnected)) return false;
+				return _activeDrive.Direction;
 			}
 		}
 
@@ -113,9 +135,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if (_activeDrive != null && _activeDrive.IsAssigned)
+				if (_activeDrive != null && _activeDrive.IsConnected)
 				{
-					return _activeDrive.Controller.ActualSpeed;
+					return _activeDrive.SpeedActual;
 				}
 				else
 				{
@@ -131,8 +153,8 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			{
 				// Short-circuiting keeps Controller from being touched unless a drive is assigned.
 				return (_activeDrive != null 
-					&& _activeDrive.IsAssigned
-					&& _activeDrive.Controller.SupportsMinMaxValues);
+					&& _activeDrive.IsConnected
+					&& _activeDrive.SupportsMinMaxValues);
 			}
 		}
 
@@ -144,7 +166,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			private set { _coastStopCommand = value; }
 		}
 
-		public Core.Lib.Interface.IDriveControlManager DriveControlManager
+		public IDriveControlManager DriveControlManager
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get { return _driveControlManager; }
@@ -167,12 +189,12 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				// When the drive reports SRV control priority, local control is shown as off
+				// When the drive refuses local control requests, local control is shown as off
 				// regardless of what the manager says.
-				if (_activeDrive != null && _activeDrive.Controller.HasSRVControlPriority) return false;
+				if (_activeDrive != null && _activeDrive.IsLocalRequestDisabled) return false;
 				// DriveControlManager must be assigned before this getter is read when there is no
-				// drive or the drive lacks SRV priority.
-				return DriveControlManager.IsLocalControl;
+				// drive or the drive accepts local control requests.
+				return DriveControlManager.EnableLocalControl;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { }
@@ -258,7 +280,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 		{
 			// A missing drive service counts as not connected.
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return _driveService?.GetDriveSerialPortIsConnected() == true; }
+			get { return _driveService?.GetActiveDrive()?.IsConnected == true; }
 		}
 
 		#endregion
@@ -276,7 +298,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			// persist with nothing to apply it to.
 			if (StepConfiguration.TorqueStepEnable.HasValue)
 			{
-				if (string.IsNullOrEmpty(StepConfiguration.TorqueStepEnableCommand))
+				if (string.IsNullOrEmpty(StepConfiguration.TorqueStepEnablePar))
 				{
 					StepConfiguration.TorqueStepEnable = null;
 				}
@@ -286,33 +308,33 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 					// the bit length in the third. For example, "X.16.1" gives offset 16 and
 					// length 1. Addresses with fewer than three segments are skipped without a
 					// write.
-					string[] enableArr = StepConfiguration.TorqueStepEnableCommand.Split('.');
+					string[] enableArr = StepConfiguration.TorqueStepEnablePar.Split('.');
 					if (enableArr.Length >= 3)
 					{
-						int enableBitOffset = StringUtils.TryParseDecimal(enableArr[1]);
-						int enableBitLength = StringUtils.TryParseDecimal(enableArr[2]);
+						int enableBitOffset = StringUtils.ParseInteger(enableArr[1]);
+						int enableBitLength = StringUtils.ParseInteger(enableArr[2]);
 						bool enable = StepConfiguration.TorqueStepEnable.Value;
-						_driveService.SetProcessDataValue(_activeDrive.Id, enableBitOffset, enableBitLength, enable);
+						GetParameterModelData(enableBitOffset, enableBitLength).Parameter.Value = enable;
 					}
 				}
 			}
 
 			// With no step command type there is nothing to read, so the target is reset to 0. The
 			// enable write above has already happened by this point.
-			if (StepConfiguration.CommandType == DriveStepCommandType.None)
+			if (StepConfiguration.SelectedStep == DriveStepCommandType.Unknown)
 			{
-				StepConfiguration.TargetReferenceValue = 0d;
+				StepConfiguration.StepPrevParamterValue = 0d;
 				return;
 			}
 
 			string address = string.Empty;
-			if (StepConfiguration.CommandType == Core.UserControls.Dialogs.DriveStepCommandType.Speed)
+			if (StepConfiguration.SelectedStep == Core.UserControls.Dialogs.DriveStepCommandType.Speed)
 			{
-				address = StepConfiguration.SpeedCommand;
+				address = StepConfiguration.SpeedErrorStepPar;
 			}
-			else if (StepConfiguration.CommandType == Core.UserControls.Dialogs.DriveStepCommandType.Torque)
+			else if (StepConfiguration.SelectedStep == Core.UserControls.Dialogs.DriveStepCommandType.Torque)
 			{
-				address = StepConfiguration.TorqueCommand;
+				address = StepConfiguration.TorqueStepPar;
 			}
 
 			// A missing address for the selected command type leaves TargetReferenceValue
@@ -322,19 +344,19 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			string[] refArr = address.Split('.');
 			if (refArr.Length < 3) return;
 
-			int start = StringUtils.TryParseDecimal(refArr[1]);
-			int size = StringUtils.TryParseDecimal(refArr[2]);
-			object newVal = ((Core.Lib.Interface.IDriveParameter)_driveService.GetProcessDataValue(_activeDrive.Id, start, size)).Value;
+			int start = StringUtils.ParseInteger(refArr[1]);
+			int size = StringUtils.ParseInteger(refArr[2]);
+			object newVal = GetParameterModelData(start, size).ValueAsObject;
 
 			// If the process data value can't be converted to a double, the target falls back to 0
 			// rather than throwing into the UI.
 			try
 			{
-				StepConfiguration.TargetReferenceValue = Convert.ToDouble(newVal);
+				StepConfiguration.StepPrevParamterValue = Convert.ToDouble(newVal);
 			}
 			catch
 			{
-				StepConfiguration.TargetReferenceValue = 0d;
+				StepConfiguration.StepPrevParamterValue = 0d;
 			}
 		}
 
@@ -371,7 +393,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 		public void UpdateStepConfigSettings()
 		{
 			// Only raises the change notification; it neither reads nor writes the drive.
-			RaiseStepConfigurationChanged();
+			OnPropertyChanged("StepConfiguration");
 		}
 
 		#region Program Internal Methods
@@ -380,20 +402,20 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 		protected internal static double GetRefOrg(DriveStepConfiguration configuration, string reference)
 		{
 			if (configuration == null) return 0d;
-			DriveStepCommandType ctype = configuration.CommandType;
-			if (ctype == DriveStepCommandType.None)
+			DriveStepCommandType ctype = configuration.SelectedStep;
+			if (ctype == DriveStepCommandType.Unknown)
 			{
 				if (!string.IsNullOrEmpty(reference))
 				{
 					double num = 0d;
-					if (Core.Lib.Utils.StringUtils.TryParseDouble(reference, ref num)) return num;
+					if (Core.Lib.Utils.StringUtils.TryParseDouble(reference, out num)) return num;
 				}
 				return 0d;
 			}
 			if (ctype == DriveStepCommandType.Speed
 				|| ctype == DriveStepCommandType.Torque)
 			{
-				return configuration.TargetReferenceValue;
+				return configuration.StepPrevParamterValue;
 			}
 			return 0d;
 		}
@@ -402,15 +424,15 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 		protected internal Core.Lib.Interface.IDriveParameter GetDriveParameter()
 		{
 			if (StepConfiguration == null) return null;
-			DriveStepCommandType ctype = StepConfiguration.CommandType;
+			DriveStepCommandType ctype = StepConfiguration.SelectedStep;
 			string addr;
 			if (ctype == Core.UserControls.Dialogs.DriveStepCommandType.Speed)
 			{
-				addr = StepConfiguration.SpeedCommand;
+				addr = StepConfiguration.SpeedErrorStepPar;
 			}
 			else if (ctype == Core.UserControls.Dialogs.DriveStepCommandType.Torque)
 			{
-				addr = StepConfiguration.TorqueCommand;
+				addr = StepConfiguration.TorqueStepPar;
 			}
 			else
 			{
@@ -427,9 +449,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 					string[] refArr = addr.Split('.');
 					if(refArr.Length >= 3)
 					{
-						int start = StringUtils.TryParseDecimal(refArr[1]);
-						int size = StringUtils.TryParseDecimal(refArr[2]);
-						param = (Core.Lib.Interface.IDriveParameter)_driveService.GetProcessDataValue(_activeDrive.Id, start, size);
+						int start = StringUtils.ParseInteger(refArr[1]);
+						int size = StringUtils.ParseInteger(refArr[2]);
+						param = GetParameterModelData(start, size)?.Parameter;
 					}
 					else
 					{
@@ -462,21 +484,79 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 				{
 					if (loc != null)
 					{
-						loc.LanguageChanging -= this.Loc_LanguageChanging;
+						loc.LanguageChanging -= this.OnLanguageChanged;
 						loc = null;
 					}
 
 					if (_driveService != null)
 					{
-						_driveService.OnSerialPortConnectionChanged -= this.DriveService_OnSerialPortConnectionChanged;
+						_driveService.ActiveDriveChanged -= this.DriveService_ActiveDriveChanged;
 						_driveService = null;
 					}
 					_dispatcher = null;
-					// Releases base-class resources only after the event handlers are detached, so
+					// Detaches from the active drive only after the service handlers are detached, so
 					// no handler runs against released state.
-					ReleaseResources();
+					UnsubscribeFromDriveEvents();
 				}
 				_disposed = true;
+			}
+		}
+
+		private void DriveService_ActiveDriveChanged(object sender, EventArgs e)
+		{
+			_dispatcher.BeginInvoke(new Action(() => UpdateActiveDrive(false)));
+		}
+
+		private void DriveStateChanged()
+		{
+			_dispatcher.BeginInvoke(new Action(() =>
+			{
+				UpdateActiveDrive(true);
+				UpdateActiveReference();
+				RaiseCanexecuteChanged();
+			}));
+		}
+
+		private void RaiseCanexecuteChanged()
+		{
+			RaiseStartCommandCanExecuteChanged();
+			RaiseStopCommandCanExecuteChanged();
+			RaiseSetLocalCommandCanExecuteChanged();
+			RaiseResetFaultCommandCanExecuteChanged();
+			RaiseSetReferenceCommandCanExecuteChanged();
+			RaiseCoastStopCommandCanExecuteChanged();
+			RaiseStepCommandCanExecuteChanged();
+			RaiseStepConfigCommandCanExecuteChanged();
+		}
+
+		private void ResetExecute(object a) => _driveControlManager.ResetActiveDrivesFaults();
+
+		private void BindStartCommand() => View.StartButton.Command = StartCommand;
+		private void BindStopCommand() => View.StopButton.Command = StopCommand;
+		private void BindCoastStopCommand() => View.CoastStopButton.Command = CoastStopCommand;
+		private void BindResetFaultCommand() => View.btnResetFault.Command = ResetFaultCommand;
+		private void BindLocalControlCommand() => View.btnLocalControl.Command = SetLocalCommand;
+		private void BindSetReferenceCommand() => View.btnSetReference.Command = SetReferenceCommand;
+		private void BindStepCommand() => View.btnStep.Command = StepCommand;
+		private void BindStepConfCommand() => View.btnStepConf.Command = StepConfigCommand;
+
+		/// <summary>
+		/// Parameter of the active drive at a "x.group.index" address of the drive configuration.
+		/// </summary>
+		private ParameterViewModel GetParameterModelData(int group, int index)
+		{
+			return ((IDeviceDrive)_activeDrive?.GetDriveInstance())?.GetParameterSource()?.GetParameterViewModel(group, index);
+		}
+
+		/// <summary>
+		/// Texts of the view's context menu items, in the order given.
+		/// </summary>
+		private void UpdateMenuItems(string[] items)
+		{
+			if (View?.ContextMenu == null) return;
+			for (int i = 0; i < items.Length && i < View.ContextMenu.Items.Count; i++)
+			{
+				if (View.ContextMenu.Items[i] is MenuItem item) item.Header = loc.GetTranslation(items[i]);
 			}
 		}
 
