@@ -163,6 +163,10 @@ namespace Core.Lib.BaseClass
             }
         }
 
+        public object OriginalDefaultValue { get; set; }
+        public object OriginalMax { get; set; }
+        public object OriginalMin { get; set; }
+        public object OriginalValue { get; set; }
         public ParameterList ParameterList { get; set; }
         public int ParameterSetIndex { get; set; }
         public object RawDefaultValue { get; set; }
@@ -238,6 +242,7 @@ namespace Core.Lib.BaseClass
         }
         public List<ValueListItem> ValueNames { get; set; }
         public bool WriteOnlyToDefaultValue { get; set; }
+        public int WriteProtection { get; set; }
         [XmlIgnore]
         public bool WriteResult => true;
 

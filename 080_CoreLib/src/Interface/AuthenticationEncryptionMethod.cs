@@ -6,6 +6,7 @@ namespace Core.Lib.Interface
     public enum AuthenticationEncryptionMethod
     {
         Uninitialized = 0x0000,
-        Xor255 = 0x0002
+        Xor255 = 0x0002,
+        SHA512 = 0x0003
     }
 }

@@ -12,6 +12,8 @@ namespace Core.Lib.Interface
         UInt32 = 0x0008,
         Float  = 0x0010,
         UTF8   = 0x0020,
+        UInt8  = 0x0040,
+        BIT32  = 0x0080,
         Error  = 0x8000
     }
 }
