@@ -17,6 +17,19 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public string FamilyName;
         public int RestoreType;
 
+        public OfflineDriveParameterViewModelX80(IDriveParameter parameter, bool isDummy = false, bool alwaysCopy = false) : base(parameter)
+        {
+            IsDummy = isDummy;
+            this.alwaysCopy = alwaysCopy;
+        }
+
+        /// <summary>
+        /// Description text of the parameter from the drive's language files, and its text id.
+        /// </summary>
+        public string DescriptionToolTip { get; set; }
+
+        public int DescriptionId { get; set; }
+
         public override int Index
         {
             get

@@ -111,8 +111,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetDeviceName(string name)
+        public bool SetDeviceName(string name)
         {
+        return false;
         }
 
         /// <summary>
@@ -132,7 +133,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// The loggers and adaptive program are null offline; callers must check before use.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public FaultLogger GetFaultLogger()
+        public Core.Lib.BaseClass.FaultLogger GetFaultLogger()
         {
         return null;
         }
@@ -283,13 +284,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         [MethodImpl(MethodImplOptions.NoInlining)]
         public MemoryChipsetType GetMemoryChipsetType()
         {
-        return MemoryChipsetType.None;
+        return MemoryChipsetType.Unknown;
         }
 
         public bool IsUserAuthenticated
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return UserAuthenticationState == AuthenticationState.AUTHENTICATED; }
+            get { return UserAuthenticationState == AuthenticationState.Authenticated; }
         }
 
         public AuthenticationState UserAuthenticationState
@@ -300,27 +301,27 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 					// The first read while the state is UNKNOWN calls
 					// RefreshUserAuthenticationData, which sets it to AUTHENTICATED, so a fresh
 					// instance never reports UNKNOWN to callers.
-					if (AuthenticationState.UNKNOWN == luPAmaPaSR) {
+					if (AuthenticationState.Uninitialized == _authenticationState) {
 					
 						RefreshUserAuthenticationData();
 					}
 				
-					return luPAmaPaSR; }
+					return _authenticationState; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set {
 				
-					if (value != luPAmaPaSR) {
+					if (value != _authenticationState) {
 					
 						// The field is assigned before handlers run, so a handler that reads
 						// UserAuthenticationState sees the new value; an unchanged value raises no
 						// event.
-						luPAmaPaSR = value;
+						_authenticationState = value;
 						
 						// Fire events.
 						var handler = p7CAoYdvhU;
 						if (handler != null)
 						{
-							handler(this, new UserAuthenticationStateChangedEventArgs(this, luPAmaPaSR));
+							handler(this, new UserAuthenticationStateChangedEventArgs(this, _authenticationState));
 						}
 					}
 				}
@@ -332,7 +333,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             get
             {
                 // With no method stored yet, NONE is reported instead of a null value.
-                return eAIAtYwNEZ != null ? eAIAtYwNEZ.Value : AuthenticationEncryptionMethod.NONE;
+                return _authenticationEncryptionMethod != null ? _authenticationEncryptionMethod.Value : AuthenticationEncryptionMethod.Uninitialized;
             }
         }
 
@@ -345,10 +346,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 					// no levels in between.
 					if (!IsUserAuthenticated) {
 					
-						return AuthenticationUserAccessLevel.NONE;
+						return AuthenticationUserAccessLevel.None;
 					}
 				
-					return AuthenticationUserAccessLevel.SYSTEM; }
+					return AuthenticationUserAccessLevel.Service; }
         }
 
         public AuthenticationFeatureEnabledState UserAuthenticationFeatureEnabled
@@ -405,13 +406,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 					// A new configuration object is built on every read, so changes a caller makes
 					// to it are not kept between reads.
 					var serverConfiguration = new UserAuthenticationServerConfiguration();
-					serverConfiguration.SetAuthenticationData(false);
-					// The storage revision is 1 while the time, change counter and invalid log-on
-					// counter are all 0.
-					serverConfiguration.SetAuthenticationDataStorageRevision(1);
-					serverConfiguration.SetAuthenticationDataStorageRevisionTime(0L);
-					serverConfiguration.SetAuthenticationDataStorageChangeCounter(0);
-					serverConfiguration.SetAuthenticationInvalidLogOnCounter(0);
+					serverConfiguration.AuthenticationEnabled = false;
 
 					return serverConfiguration; }
         }
@@ -439,11 +434,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         {
 				// This goes through the property setter, so subscribers hear of the change only
 				// when the state actually moves to AUTHENTICATED.
-				UserAuthenticationState = AuthenticationState.AUTHENTICATED;
+				UserAuthenticationState = AuthenticationState.Authenticated;
 				
 				// The log-on encryption method reads as SHA512 only after a refresh; it is NONE
 				// before one and again after ClearUserAuthenticationData.
-				eAIAtYwNEZ = AuthenticationEncryptionMethod.SHA512;
+				_authenticationEncryptionMethod = AuthenticationEncryptionMethod.SHA512;
 							
 				return true;
         }
@@ -454,9 +449,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 				// After clearing, the state is NOT_AUTHENTICATED rather than UNKNOWN, so the lazy
 				// refresh in the getter does not run and the drive stays signed out until LogOn or
 				// an explicit refresh.
-				UserAuthenticationState = AuthenticationState.NOT_AUTHENTICATED;
+				UserAuthenticationState = AuthenticationState.Uninitialized;
 						
-				eAIAtYwNEZ = null;
+				_authenticationEncryptionMethod = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -464,8 +459,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         {
 				// The user name, password, timeout and token are ignored; every log-on succeeds
 				// with SYSTEM access and no error code.
-				UserAuthenticationState = AuthenticationState.AUTHENTICATED;
+				UserAuthenticationState = AuthenticationState.Authenticated;
 
-				return new AuthenticationDataResponse(UserAuthenticationState, AuthenticationOperationErrorCode.NONE, AuthenticationUserAccessLevel.SYSTEM); }
+				return new AuthenticationDataResponse(UserAuthenticationState, AuthenticationOperationErrorCode.Ok, AuthenticationUserAccessLevel.Service); }
     }
 }

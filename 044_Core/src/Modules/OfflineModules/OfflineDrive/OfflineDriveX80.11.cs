@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -22,8 +23,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // Logging off never reaches a device; it only resets the login state. When the feature
             // is both implemented and enabled the state becomes NotApplicable, otherwise Null.
             UserAuthenticationState =   IsUserAuthenticationFeatureImplemented == true && IsUserAuthenticationFeatureEnabled == true
-                                      ? AuthenticationState.NotApplicable
-                                      : AuthenticationState.Null;
+                                      ? AuthenticationState.Uninitialized
+                                      : AuthenticationState.Uninitialized;
         }
 
         public bool IsSameDrive(IBaseDrive drive)
@@ -52,12 +53,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 return null;
             }
 
-            return AuthenticationOperationErrorCode.Success;
+            return AuthenticationOperationErrorCode.Ok;
         }
 
         public AuthenticationDataProcessState GetAuthenticationDataProcessState()
         {
-            return AuthenticationDataProcessState.Idle;
+            return AuthenticationDataProcessState.NotProcessing;
         }
 
         public int GetAuthenticationDataProcessTimeout()
@@ -72,5 +73,33 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         {
             return true;
         }
+
+        // An offline drive has no device behind it: no languages, data logger, web address or
+        // Bluetooth name, and no item can be written to or read from a device.
+        public int URLError { get; set; }
+
+        public string BluetoothFullName => null;
+
+        public List<string> GetLanguages() => new List<string>();
+
+        public void SetLanguage(string langCode) { }
+
+        public object ReadEnumValue(string opcAddress) => null;
+
+        public bool? StartDatalogger(ref string error) => null;
+
+        public bool? StopDatalogger() => null;
+
+        public ParameterWriteResult WriteValue(IDataItem item, object value, out object actualValue)
+        {
+            actualValue = null;
+            return ParameterWriteResult.Failed;
+        }
+
+        public bool IsUserAuthenticationSupported => false;
+
+        public List<string> AlwaysAllowedOpcItemNamesToRead => new List<string>();
+
+        public bool AddAlwaysAllowedOpcItemToRead(string opcItemName) => false;
     }
 }

@@ -103,7 +103,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
-            internal static ParameterNativeDataType MapUffDataType(UffSections.ValueDataType uffDataType)
+            internal static ParameterNativeDataType MapUffDataType(UffTool.UffSections.ValueDataType uffDataType)
             {
                 // UInt16 is the fallback for every UFF data type not listed below.
                 ParameterNativeDataType nativeDataType = ParameterNativeDataType.UInt16;
@@ -111,14 +111,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 {
                     default:
                         break;
-                    case UffSections.ValueDataType.WORD:
+                    case UffTool.UffSections.ValueDataType.U16:
                         // WORD is shown as Hex rather than as an unsigned number.
-                        nativeDataType = ParameterNativeDataType.Hex;
+                        nativeDataType = ParameterNativeDataType.UInt16;
                         break;
-                    case UffSections.ValueDataType.LONGWORD:
+                    case UffTool.UffSections.ValueDataType.U32:
                         nativeDataType = ParameterNativeDataType.UInt32;
                         break;
-                    case UffSections.ValueDataType.REAL:
+                    case UffTool.UffSections.ValueDataType.E_EXT_FLOAT:
                         nativeDataType = ParameterNativeDataType.Float;
                         break;
                 }
@@ -134,7 +134,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 // Every format below 10 is treated as VIF.
                 if (displayFormat < 10)
                 {
-                    result = DriveParameterType.VIF;
+                    result = DriveParameterType.Decimal;
                 }
                 else if (displayFormat > 100 && displayFormat < 132)
                 {
@@ -148,59 +148,59 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     {
                         case 20:
                         case 22:
-                            result = DriveParameterType.VII;
+                            result = DriveParameterType.Binary;
                             break;
                         case 21:
                         case 23:
-                            result = DriveParameterType.VTO;
+                            result = DriveParameterType.Hex;
                             break;
                         case 26:
-                            result = DriveParameterType.SEL;
+                            result = DriveParameterType.ParameterIndexAndDataType;
                             break;
                         case 27:
-                            result = DriveParameterType.HEX;
+                            result = DriveParameterType.BitPointer;
                             break;
                         case 28:
-                            result = DriveParameterType.WFF;
+                            result = DriveParameterType.ParameterPointer;
                             break;
                         case 29:
-                            result = DriveParameterType.AIF;
+                            result = DriveParameterType.ParameterIndex;
                             break;
                         case 30:
-                            result = DriveParameterType.PRF;
+                            result = DriveParameterType.Uint8Mask;
                             break;
                         case 31:
-                            result = DriveParameterType.AOF;
+                            result = DriveParameterType.Hex8Mask;
                             break;
                         case 32:
-                            result = DriveParameterType.VRF;
+                            result = DriveParameterType.PasscodeMask;
                             break;
                         case 34:
-                            result = DriveParameterType.WRF;
+                            result = DriveParameterType.StringASCII;
                             break;
                         case 35:
-                            result = DriveParameterType.WSF;
+                            result = DriveParameterType.StringUTF8;
                             break;
                         case 36:
-                            result = DriveParameterType.VMF;
+                            result = DriveParameterType.ShortStringUTF8;
                             break;
                         case 37:
-                            result = DriveParameterType.VHF;
+                            result = DriveParameterType.Version;
                             break;
                         case 39:
-                            result = DriveParameterType.V1F;
+                            result = DriveParameterType.StringAscii5;
                             break;
                         case 40:
-                            result = DriveParameterType.V2F;
+                            result = DriveParameterType.Date;
                             break;
                         case 41:
-                            result = DriveParameterType.V3F;
+                            result = DriveParameterType.ShortDate;
                             break;
                         case 42:
-                            result = DriveParameterType.VEF;
+                            result = DriveParameterType.TimeOfDay;
                             break;
                         case 43:
-                            result = DriveParameterType.VTF;
+                            result = DriveParameterType.Duration;
                             break;
                         default:
                             break;

@@ -31,12 +31,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 return ret;
             }
 
-            if (_offDriveContainer == null)
+            if (_driveOfflineData == null)
             {
                 return ret;
             }
 
-            if (string.IsNullOrEmpty(_offDriveContainer.FileRef))
+            if (string.IsNullOrEmpty(_driveOfflineData.FileRef))
             {
                 return ret;
             }
@@ -48,16 +48,16 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             int SelectedLanguageLCID = CultureInfo.GetCultureInfo("en-US").LCID;
             int compareValue = 0;
 
-            foreach (AdvancedPasswordInfo info in AdvPasswordInfoList)
+            foreach (yRBjhffXJb29DDSB4a info in _indexedGroups)
             {
-                if (info.CompanyName == "DRAVEVIO")
+                if (info.Seb4aYCaUY0 == "DRAVEVIO")
                 {
-                    compareValue = GetLcidFromFileName(info.RequiredFiles);
+                    compareValue = ParseLinkAddress(info.uMi4aXtWaTT);
                     // A file name that yields no LCID (0) counts as language-neutral and is always
                     // kept.
                     if ((compareValue == 0) || compareValue == SelectedLanguageLCID)
                     {
-                        RequiredFiles.Add(info.RequiredFiles);
+                        RequiredFiles.Add(info.uMi4aXtWaTT);
                     }
                 }
             }
@@ -73,18 +73,18 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             int filescount = 0;
 
             // for every file in req file, separate out the language files within req files
-            foreach (string s1 in parameterListStringForStatus)
+            foreach (string s1 in _monitoringSignalList)
             {
                 FilesName = @"\" + s1 + @"\";
                 for (int i = 0; i < RequiredFiles.Count; i++)
                 {
                     if (RequiredFiles[i].Contains(FilesName))
                     {
-                        if (GetLcidFromFileName(RequiredFiles[i]) != 0)  // if its language file
+                        if (ParseLinkAddress(RequiredFiles[i]) != 0)  // if its language file
                         {
                             // Language files for a status group are placed first, then that
                             // group's non-language files; the wrapper receives them in this order,
-                            // grouped per entry of parameterListStringForStatus.
+                            // grouped per entry of _monitoringSignalList.
                             allFiles[filescount] = RequiredFiles[i];
                             filescount++;
                         }
@@ -99,7 +99,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     {
                         // Files whose path contains the group folder followed by "_0" are left out
                         // of the copy list.
-                        if ((GetLcidFromFileName(RequiredFiles[i]) == 0) && (!RequiredFiles[i].Contains(FilesName + @"_0")))
+                        if ((ParseLinkAddress(RequiredFiles[i]) == 0) && (!RequiredFiles[i].Contains(FilesName + @"_0")))
                         {
                             allFiles[filescount] = RequiredFiles[i];
                             filescount++;
@@ -135,7 +135,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // count to the folder name so that repeated loads get separate folders.
             Directory.CreateDirectory(TempFolderPath);
             // locate the DMS .zip for the target drive
-            string DMSPath = _offDriveContainer.FileRef;
+            string DMSPath = _driveOfflineData.FileRef;
             RequiredFiles.Clear();
             // loop through .zip, extracting required files and saving to the local file system
             using (ZipFile zip = Ionic.Zip.ZipFile.Read(DMSPath))
@@ -221,13 +221,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         private List<ConditionalParameter> LoadQuickPasswordList()
         {
             List<ConditionalParameter> returnValue = new List<ConditionalParameter>();
-            foreach (QuickPasswordInfoX80 passwordInfo in QuickPasswordInfoX80List)
+            foreach (sDaubQs6N1ZOnCwStM passwordInfo in _hwOptionsX80SignalIndexes)
             {
                 // The entry is skipped when Type is 0 or -1, or when the referenced object's type
                 // is 0.
-                if (passwordInfo.Type != 0 && passwordInfo.Type != (DriveOperationMode)(-1) && (int)passwordInfo.ReferencingObject.Type != 0) // not String (G or P)
+                if (passwordInfo.Type != 0 && passwordInfo.Type != (M2EFn4mY3Qt6JcPBlW)(-1) && (int)passwordInfo.FgW4a4pknM2.Type != 0) // not String (G or P)
                 {
-                    returnValue.Add(new ConditionalParameter(passwordInfo.RefID.Group, passwordInfo.RefID.Index));
+                    returnValue.Add(new ConditionalParameter(passwordInfo.BtQ4aWRtIkF.Group, passwordInfo.BtQ4aWRtIkF.Index, 0));
                 }
             }
             return returnValue;
@@ -241,10 +241,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             int ParameterIndex = -1;
             uint value = 0;
             object retObj = null;
-            foreach (QuickPasswordInfoX80 passwordInfo in QuickPasswordInfoX80List)
+            foreach (sDaubQs6N1ZOnCwStM passwordInfo in _hwOptionsX80SignalIndexes)
             {
-                ParameterGroup = passwordInfo.RefID.Group;
-                ParameterIndex = passwordInfo.RefID.Index;
+                ParameterGroup = passwordInfo.BtQ4aWRtIkF.Group;
+                ParameterIndex = passwordInfo.BtQ4aWRtIkF.Index;
                 try
                 {
                     foreach (OfflineGroup_x80 grp in _driveparams.Groups)
@@ -259,7 +259,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 {
                                     if (ParameterIndex == param.ParameterIndex)
                                     {
-                                        retObj = GetValueFromOfflineParam(param);
+                                        retObj = GetScaledValue(param);
                                     }
                                 }
                             }
@@ -317,7 +317,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             GarrotroWrapper _garrotroWrapper = new GarrotroWrapper();
 
             List<string> outFilesList;
-            // drivelangstr is empty, so only the files chosen from AdvPasswordInfoList are
+            // drivelangstr is empty, so only the files chosen from _indexedGroups are
             // extracted; the bool result is not checked.
             SetFilesToLocalXML(ref _garrotroWrapper, tempSelectedLanguage, drivelangstr, out outFilesList);
 

@@ -8,6 +8,7 @@ using Core.Lib.Interface;
 using Ionic.Zip;
 using log4net;
 using GarrotroCommWrapper;
+using Core.Modules.OfflineModules.Common;
 
 namespace Core.Modules.OfflineModules.OfflineDrive
 {
@@ -15,12 +16,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
     {
         /// <summary>
         /// Works in two modes. With no rule, every integer or real rule whose group is in
-        /// GroupsWithConditionals adds one ConditionalParameter. With a rule, only that rule is
+        /// _parameterGroups adds one ConditionalParameter. With a rule, only that rule is
         /// handled and the loop stops at the first rule of its type. Returns false if filling the
         /// values or removing the temp folder throws, but exceptions from the rule scan or language
         /// parsing propagate.
         /// </summary>
-        private bool ReadParameterFromLanguageFile(IUserParameterSet userSet = null, OfflineDriveRule rule = null)
+        private bool ReadParameterFromLanguageFile(IUserParameterSet userSet = null, sDaubQs6N1ZOnCwStM rule = null)
         {
             bool bRes;
 
@@ -30,34 +31,34 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             uint valueOfGroup = 0;
             bool isConditional = false;
 
-            foreach (OfflineDriveRule op in OfflineDriveRules)
+            foreach (sDaubQs6N1ZOnCwStM op in _hwOptionsX80SignalIndexes)
             {
                 if (rule == null)
                 {
-                    if (op.Type != DRIVEPARAMETERTYPE.PPOSITIVEINTEGER &&
-                        op.Type != DRIVEPARAMETERTYPE.PINTEGER &&
-                        op.Type != DRIVEPARAMETERTYPE.PPOSITIVEREAL) continue;
+                    if (op.Type != M2EFn4mY3Qt6JcPBlW.First &&
+                        op.Type != M2EFn4mY3Qt6JcPBlW.Second &&
+                        op.Type != M2EFn4mY3Qt6JcPBlW.Third) continue;
 
                     isConditional = false;
-                    foreach (GroupsWithConditionalParam groupIndex in GroupsWithConditionals)
+                    foreach (OfflineDriveParameterGroupViewModelX80 groupIndex in _parameterGroups)
                     {
-                        if (groupIndex.GroupNumber != op.Param.Group) continue;
+                        if (groupIndex.Group != op.BtQ4aWRtIkF.Group) continue;
 
                         IDriveParameterGroup lpkParamGrp;
                         if (userSet != null)
                         {
                             List<IDriveParameterGroup> groupList = userSet.GetAllGroups();
-                            lpkParamGrp = groupList.FirstOrDefault(x => x.Id == op.Param.Group);
+                            lpkParamGrp = groupList.FirstOrDefault(x => x.Index == op.BtQ4aWRtIkF.Group);
                         }
                         else
                         {
-                            lpkParamGrp = DDriveInterface.GroupList.FirstOrDefault(x => x.Id == op.Param.Group);
+                            lpkParamGrp = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == op.BtQ4aWRtIkF.Group);
                         }
 
                         if (lpkParamGrp == null) continue;
 
                         ParameterViewModel lpkLpParam =
-                            lpkParamGrp.ParameterList.FirstOrDefault(x => x.OIndex == op.Param.Index);
+                            lpkParamGrp.ParameterList.FirstOrDefault(x => x.Parameter.Index == op.BtQ4aWRtIkF.Index);
 
                         if (lpkLpParam == null) continue;
 
@@ -73,39 +74,39 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     // are collected. The value read is the one from the first matching group
                     // entry.
                     if (isConditional)
-                        conditionalParameters.Add(new ConditionalParameter(op.Param.Group,
-                            op.Param.Index, valueOfGroup));
+                        conditionalParameters.Add(new ConditionalParameter(op.BtQ4aWRtIkF.Group,
+                            op.BtQ4aWRtIkF.Index, valueOfGroup));
                 }
                 else
                 {
-                    if (rule.Type == DRIVEPARAMETERTYPE.PPOSITIVEINTEGER ||
-                        rule.Type == DRIVEPARAMETERTYPE.PINTEGER ||
-                        rule.Type == DRIVEPARAMETERTYPE.PPOSITIVEREAL)
+                    if (rule.Type == M2EFn4mY3Qt6JcPBlW.First ||
+                        rule.Type == M2EFn4mY3Qt6JcPBlW.Second ||
+                        rule.Type == M2EFn4mY3Qt6JcPBlW.Third)
                     {
                         // The outer rules are used only as a type filter here. All group and index
                         // lookups below use the passed rule, not op.
                         if (op.Type != rule.Type) continue; //if it is not the same type that we are looking for then dont proceed.
 
                         isConditional = false;
-                        foreach (GroupsWithConditionalParam groupIndex in GroupsWithConditionals)
+                        foreach (OfflineDriveParameterGroupViewModelX80 groupIndex in _parameterGroups)
                         {
-                            if (groupIndex.GroupNumber != rule.Param.Group) continue;
+                            if (groupIndex.Group != rule.BtQ4aWRtIkF.Group) continue;
 
                             IDriveParameterGroup lpkParamGrp;
                             if (userSet != null)
                             {
                                 List<IDriveParameterGroup> groupList = userSet.GetAllGroups();
-                                lpkParamGrp = groupList.FirstOrDefault(x => x.Id == rule.Param.Group);
+                                lpkParamGrp = groupList.FirstOrDefault(x => x.Index == rule.BtQ4aWRtIkF.Group);
                             }
                             else
                             {
-                                lpkParamGrp = DDriveInterface.GroupList.FirstOrDefault(x => x.Id == rule.Param.Group);
+                                lpkParamGrp = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == rule.BtQ4aWRtIkF.Group);
                             }
 
                             if (lpkParamGrp == null) continue;
 
                             ParameterViewModel lpkLpParam =
-                                lpkParamGrp.ParameterList.FirstOrDefault(x => x.OIndex == rule.Param.Index);
+                                lpkParamGrp.ParameterList.FirstOrDefault(x => x.Parameter.Index == rule.BtQ4aWRtIkF.Index);
 
                             if (lpkLpParam == null) continue;
 
@@ -125,16 +126,16 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                         // For an inherited value, the Value is a ';'-separated list of group/index
                         // references, each turned into a conditional parameter.
-                        if (rule.FirstValue.Type == FGWTYPE.INHERITANCE)
+                        if (rule.FgW4a4pknM2.Type == rDG1gQSugWVhdkWaoW.First)
                         {
-                            List<GrpIndex> l1 = OfflineDriveX80Helper.ParseParamList((string)rule.FirstValue.Value, ';');
-                            cparams1 = ConvertOfflineDriveRulesToLNGConditionalParams(l1, userSet);
+                            List<GrpIndex> l1 = OfflineDriveX80Helper.ParseParamList(rule.FgW4a4pknM2.MbR4yUZ2EDO, ';');
+                            cparams1 = GetConditionalParameters(l1, userSet);
                         }
 
-                        if (rule.SecondValue.Type == FGWTYPE.INHERITANCE)
+                        if (rule.eQW4aKoi9OW.Type == rDG1gQSugWVhdkWaoW.First)
                         {
-                            List<GrpIndex> l2 = OfflineDriveX80Helper.ParseParamList((string)rule.SecondValue.Value, ';');
-                            cparams2 = ConvertOfflineDriveRulesToLNGConditionalParams(l2, userSet);
+                            List<GrpIndex> l2 = OfflineDriveX80Helper.ParseParamList(rule.eQW4aKoi9OW.MbR4yUZ2EDO, ';');
+                            cparams2 = GetConditionalParameters(l2, userSet);
                         }
 
                         // Order matters: first-value inherited parameters come first, then the
@@ -146,7 +147,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 conditionalParameters.Add(c);
                         }
 
-                        conditionalParameters.Add(new ConditionalParameter(rule.Param.Group, rule.Param.Index,
+                        conditionalParameters.Add(new ConditionalParameter(rule.BtQ4aWRtIkF.Group, rule.BtQ4aWRtIkF.Index,
                             valueOfGroup));
 
                         if (cparams2 != null)
@@ -160,27 +161,27 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         break;
                     }
 
-                    if (rule.Type == DRIVEPARAMETERTYPE.PDEPENDENT && op.Type == rule.Type)
+                    if (rule.Type == M2EFn4mY3Qt6JcPBlW.Fourth && op.Type == rule.Type)
                     {
-                        foreach (GroupOptionalInfo optMod in GroupsOptionalInfo)
+                        foreach (yRBjhffXJb29DDSB4a optMod in _indexedGroups)
                         {
                             // Entries without a name or with a group below 1 cannot be matched to
                             // a drive parameter.
-                            if (string.IsNullOrEmpty(optMod.Name)) continue;
-                            if (optMod.Parameter.Group < 1) continue;
+                            if (string.IsNullOrEmpty(optMod.Seb4aYCaUY0)) continue;
+                            if (optMod.Ehv4aSwPAgV.Group < 1) continue;
 
-                            int ruleGroup = rule.Param.Group;
-                            int ruleIndex = rule.Param.Index;
+                            int ruleGroup = rule.BtQ4aWRtIkF.Group;
+                            int ruleIndex = rule.BtQ4aWRtIkF.Index;
 
                             // An inherited first value redirects the match to the referenced
                             // parameter. It is used only when both its group and index are
                             // positive; otherwise the rule's own parameter is kept.
-                            if (rule.FirstValue.Type == FGWTYPE.INHERITANCE)
+                            if (rule.FgW4a4pknM2.Type == rDG1gQSugWVhdkWaoW.First)
                             {
-                                string inheritedParam = (string)rule?.FirstValue?.Value;
+                                string inheritedParam = rule?.FgW4a4pknM2.MbR4yUZ2EDO;
                                 if (!string.IsNullOrEmpty(inheritedParam))
                                 {
-                                    GrpIndex inherited = ParseGrpIndex(inheritedParam);
+                                    GrpIndex inherited = ParseGroupIndex(inheritedParam);
                                     if (inherited.Group > 0 && inherited.Index > 0)
                                     {
                                         ruleGroup = inherited.Group;
@@ -189,27 +190,27 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 }
                             }
 
-                            if (optMod.Parameter.Group != ruleGroup) continue;
-                            if (optMod.Parameter.Index != ruleIndex) continue;
+                            if (optMod.Ehv4aSwPAgV.Group != ruleGroup) continue;
+                            if (optMod.Ehv4aSwPAgV.Index != ruleIndex) continue;
 
                             // The optional entry applies only when the live parameter value equals
                             // this expected value.
-                            uint expectedValue = Convert.ToUInt32(optMod.ParameterValue);
+                            uint expectedValue = Convert.ToUInt32(optMod.mD84auaUppk);
 
                             IDriveParameterGroup pkgroup;
                             if (userSet != null)
                             {
-                                pkgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Id == optMod.Parameter.Group);
+                                pkgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Index == optMod.Ehv4aSwPAgV.Group);
                             }
                             else
                             {
-                                pkgroup = DDriveInterface.GroupList.FirstOrDefault(x => x.Id == optMod.Parameter.Group);
+                                pkgroup = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == optMod.Ehv4aSwPAgV.Group);
                             }
 
                             if (pkgroup == null) continue;
 
-                            int parIndex = optMod.Parameter.Index;
-                            ParameterViewModel pklpParameter = pkgroup.ParameterList.FirstOrDefault(x => x.OIndex == parIndex);
+                            int parIndex = optMod.Ehv4aSwPAgV.Index;
+                            ParameterViewModel pklpParameter = pkgroup.ParameterList.FirstOrDefault(x => x.Parameter.Index == parIndex);
 
                             if (pklpParameter == null) continue;
 
@@ -218,40 +219,40 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                             // A second condition is checked only when a condition parameter is
                             // set. An entry with group 0 and index 0 has no extra condition.
-                            if (optMod.ConditionParameter.Group > 0 || optMod.ConditionParameter.Index > 0)
+                            if (optMod.olj4ayQDtmK.Group > 0 || optMod.olj4ayQDtmK.Index > 0)
                             {
                                 IDriveParameterGroup valgroup;
                                 if (userSet != null)
                                 {
-                                    valgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Id == optMod.ConditionParameter.Group);
+                                    valgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Index == optMod.olj4ayQDtmK.Group);
                                 }
                                 else
                                 {
-                                    valgroup = DDriveInterface.GroupList.FirstOrDefault(x => x.Id == optMod.ConditionParameter.Group);
+                                    valgroup = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == optMod.olj4ayQDtmK.Group);
                                 }
 
                                 if (valgroup == null) continue;
 
                                 ParameterViewModel valParam = valgroup.ParameterList.FirstOrDefault(
-                                    x => x.OIndex == optMod.ConditionParameter.Index);
+                                    x => x.Parameter.Index == optMod.olj4ayQDtmK.Index);
 
                                 if (valParam == null) continue;
 
                                 string strCondParamValue = valParam.Parameter.Value.ToString();
 
-                                if (!IsConditionValueMatching(strCondParamValue, (string)optMod.ConditionValue)) continue;
+                                if (!checkValidValueParam(strCondParamValue, (string)optMod.Ea74aaLrrd0)) continue;
                             }
 
-                            // Each optional key is recorded once. The list is passed to DirCopy as
+                            // Each optional key is recorded once. The list is passed to SetFilesToLocalXML as
                             // ignoreddsParamsList, and its group marks parameters that get their
                             // enumerations rebuilt below.
-                            if (ignoreddsParamsList.Contains((string)optMod.Key)) continue;
+                            if (ignoreddsParamsList.Contains((string)optMod.uMi4aXtWaTT)) continue;
 
-                            ignoreddsParamsList.Add((string)optMod.Key);
+                            ignoreddsParamsList.Add((string)optMod.uMi4aXtWaTT);
 
-                            if (optMod.Parameter.Group <= 0) continue;
+                            if (optMod.Ehv4aSwPAgV.Group <= 0) continue;
 
-                            conditionalGroups.Add(optMod.Parameter.Group);
+                            conditionalGroups.Add(optMod.Ehv4aSwPAgV.Group);
                         }
                     }
                 }
@@ -261,14 +262,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             long ticks = lTimestamp.Ticks;
             // The UTC tick count names the temporary folder, so each call copies its language
             // files to a separate directory.
-            string TempPath = Path.Combine(BaseConfigData.pFolder.OfflineParameterlPath, ticks + "");
+            string TempPath = Path.Combine(OfflineModulesPaths.ExtractLocation, ticks + "");
 
             GarrotroWrapper phlWrapper = new GarrotroWrapper();
 
             List<string> langFilePaths;
 
             //load the offline set of languages
-            DirCopy(ref phlWrapper, TempPath, ignoreddsParamsList, out langFilePaths);
+            SetFilesToLocalXML(ref phlWrapper, TempPath, ignoreddsParamsList, out langFilePaths);
             // The returned handle identifies the parsed definition for every lookup below. It is
             // released with DeleteHndDefinition once all groups are filled.
             int ihIdentification = phlWrapper.ReadAndParseOfflineLanguageFiles(langFilePaths, conditionalParameters);
@@ -282,16 +283,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 }
                 else
                 {
-                    groupList = DDriveInterface.GroupList.ToList();
+                    groupList = driveParameterSource.GroupList.ToList();
                 }
 
                 // now read the necessary parameter values....    
                 foreach (IDriveParameterGroup drvParmGroup in groupList)
                 {
-                    // The drive group Id is also the field id used for language lookups.
-                    uint igFieldId = Convert.ToUInt32(drvParmGroup.Id);
+                    // The drive group index is also the field id used for language lookups.
+                    uint igFieldId = Convert.ToUInt32(drvParmGroup.Index);
 
-                    drvParmGroup.GrpId = phlWrapper.GetGroupId(ihIdentification, igFieldId);
 
                     foreach (ParameterViewModel pk in drvParmGroup.ParameterList)
                     {
@@ -304,7 +304,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         {
                             // Enumerations are rebuilt only for dependent rules, and only for
                             // groups collected from optional entries above.
-                            if (rule.Type == DRIVEPARAMETERTYPE.PDEPENDENT)
+                            if (rule.Type == M2EFn4mY3Qt6JcPBlW.Fourth)
                             {
                                 if (pk is OfflineDriveParameterViewModelX80 offlineDriveParam)
                                 {
@@ -324,7 +324,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                     {
                                         // The type becomes enumerative only when the language
                                         // files supply at least one value.
-                                        offlineDriveParam.setParameterType(DriveParameterType.O_ENUM);
+                                        offlineDriveParam.setType(DriveParameterType.TextList);
 
                                         List<ValueListItem> parVals = new List<ValueListItem>();
 
@@ -332,10 +332,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                         {
                                             ValueListItem vl = new ValueListItem
                                             {
-                                                Id = value
+                                                Value = value
                                             };
 
-                                            vl.Description = (string)phlWrapper.GetParameterValueText(ihIdentification, igFieldId, lLSLParameterId, vl.Id);
+                                            vl.Name = (string)phlWrapper.GetParameterValueText(ihIdentification, igFieldId, lLSLParameterId, vl.Value);
 
                                             parVals.Add(vl);
                                         }
@@ -352,14 +352,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         #endregion
 
                         #region Normal 
-                        //For the rest, we read the ParameterValue
+                        //For the rest, we read the mD84auaUppk
                         string value2 = phlWrapper.GetParameterValueString(ihIdentification, igFieldId, lLSLParameterId);
 
                         // An empty string from the language files keeps the value the parameter
                         // already had.
                         if (!string.IsNullOrEmpty(value2))
                         {
-                            pk.Parameter.setParameterValueWithNoValidationCheck(value2);
+                            pk.Parameter.Value = value2;
                         }
 
                         // The unit is looked up by the parameter's UnitId, not by its group and
@@ -374,20 +374,20 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             {
                                 string description = (string)phlWrapper.GetParameterValueText(ihIdentification, igFieldId,
                                     lLSLParameterId,
-                                    item.Id);
+                                    item.Value);
 
                                 // A missing text keeps the item's current description. Such an
                                 // item is removed below only if that description is also empty.
                                 if (string.IsNullOrEmpty(description)) continue;
 
-                                item.Description = description;
+                                item.Name = description;
                             }
 
                             try
                             {
                                 // Items that have no text from either source are dropped, so only
                                 // named values remain in the list.
-                                pk.Parameter.ValueNames.RemoveAll(x => string.IsNullOrEmpty(x.Description));
+                                pk.Parameter.ValueNames.RemoveAll(x => string.IsNullOrEmpty(x.Name));
                             }
                             catch
                             {

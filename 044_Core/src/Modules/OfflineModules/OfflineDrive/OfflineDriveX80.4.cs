@@ -3,6 +3,7 @@ using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
 using Core.Modules.OfflineModules.ParVeldadexXMLclasses;
+using Core.Modules.OfflineModules.Common;
 using Ionic.Zip;
 using GarrotroCommWrapper;
 using System;
@@ -34,12 +35,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 if (parameterSet != null)
                 {
                     // UserParameterSet group
-                    selGroup = parameterSet.GetAllGroups().FirstOrDefault(ipgItem => ipgItem.GroupIndex == par.Group);
+                    selGroup = parameterSet.GetAllGroups().FirstOrDefault(ipgItem => ipgItem.Index == par.Group);
                 }
                 else
                 {
                     // Offline drive parameter set
-                    selGroup = d7xAuIk7UO.GroupList.FirstOrDefault(grp => grp.GroupIndex == par.Group);
+                    selGroup = driveParameterSource.GroupList.FirstOrDefault(grp => grp.Index == par.Group);
                 }
 
                 if (selGroup != null)
@@ -64,29 +65,29 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             bool result;
             // The conditional parameters are collected before parsing, because they are handed to
             // every call of ReadAndParseOfflineLanguageFiles below.
-            List<GarrotroCommWrapper.ConditionalParameter> langGrp = ASP1zuftda();
+            List<GarrotroCommWrapper.ConditionalParameter> langGrp = LoadQuickPasswordList();
             // The current tick count makes the extract folder name unique per call, for example
             // ExtractLocation\x80_638000000000000000\.
             long b = DateTime.Now.Ticks;
             string a = string.Concat("x80_", b);
-            string text = string.Concat(Core.Modules.OfflineModules.Common.OfflineModulesPaths.ExtractLocation, "\\", a, "\\");
+            string text = string.Concat(OfflineModulesPaths.ExtractLocation, "\\", a, "\\");
             GarrotroWrapper garrotroWrapper = new GarrotroWrapper();
             List<string> paths = new List<string>();
             List<string> paths_out;
             // The paths to the language files to be read come back in paths_out, inside the folder
             // named by text.
-            iLe1UIKBIx(ref garrotroWrapper, text, paths, out paths_out);
+            SetFilesToLocalXML(ref garrotroWrapper, text, paths, out paths_out);
             try
             {
                 uint num = 0u;
                 uint num2 = 0u;
-                foreach (MMMwVu2u5nWfxOwS4y groupEntry in this.bNT9UsMrWn)
+                foreach (OfflineDriveParameterGroupViewModelX80 groupEntry in this._parameterGroups)
                 {
-                    foreach (sDaubQs6N1ZOnCwStM parameterRef in this.aro9zn8ohF)
+                    foreach (sDaubQs6N1ZOnCwStM parameterRef in this._hwOptionsX80SignalIndexes)
                     {
                         // Only parameters of the group being visited are processed, so language
                         // files are parsed once per matching parameter of that group.
-                        if (parameterRef.BtQ4aWRtIkF.Group == groupEntry.lOQ4abTcQnU)
+                        if (parameterRef.BtQ4aWRtIkF.Group == groupEntry.Group)
                         {
                             foreach (GarrotroCommWrapper.ConditionalParameter current in langGrp)
                             {
@@ -96,9 +97,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 {
                                     if (current.Index == parameterRef.BtQ4aWRtIkF.Index)
                                     {
-                                        if (groupEntry.xZY4aqopv6E.HasValue)
+                                        if (groupEntry.UniqueInstance.HasValue)
                                         {
-                                            current.Value = Convert.ToUInt32(groupEntry.xZY4aqopv6E);
+                                            current.Value = Convert.ToUInt32(groupEntry.UniqueInstance);
                                         }
                                     }
                                 }
@@ -106,27 +107,27 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             // The handle returned here must be passed to every translate call and
                             // released by CloseLanguageFiles once this parameter is done.
                             int num3 = garrotroWrapper.ReadAndParseOfflineLanguageFiles(paths_out, langGrp);
-                            foreach (OfflineDriveParameterViewModelX80 current2 in groupEntry.awl4aoRJ5xS)
+                            foreach (OfflineDriveParameterViewModelX80 current2 in groupEntry.DynamicParameters)
                             {
                                 // Group and index are read once per parameter and reused for the
                                 // name, value-name and bit-name lookups.
-                                num = Convert.ToUInt32(current2.GroupIndex);
+                                num = Convert.ToUInt32(current2.Group);
                                 num2 = Convert.ToUInt32(current2.Index);
-                                current2.DisplayName = garrotroWrapper.LanguageTranslate(num3, num, num2);
+                                current2.Parameter.Name = garrotroWrapper.LanguageTranslate(num3, num, num2);
                                 current2.DescriptionToolTip = garrotroWrapper.ParameterDescription(num3, Convert.ToUInt32(current2.DescriptionId));
-                                if (current2.ValueNames != null)
+                                if (current2.Parameter.ValueNames != null)
                                 {
-                                    foreach (ValueListItem current3 in current2.ValueNames)
+                                    foreach (ValueListItem current3 in current2.Parameter.ValueNames)
                                     {
                                         // Each value name is looked up with its numeric value as
                                         // the key within the parameter.
-                                        current3.Description = garrotroWrapper.ListValueTranslate(num3, num, num2, Convert.ToInt32(current3.Value));
+                                        current3.Name = garrotroWrapper.ListValueTranslate(num3, num, num2, Convert.ToInt32(current3.Value));
                                     }
                                     // Value names with no translation are dropped, so the list
                                     // shown can be shorter than the list in the parameter table.
-                                    current2.ValueNames.RemoveAll((ValueListItem item) => item.Description == string.Empty);
+                                    current2.Parameter.ValueNames.RemoveAll((ValueListItem item) => item.Name == string.Empty);
                                 }
-                                else if (current2.BitNames != null && current2.BitNames.Count > 0)
+                                else if (current2.Parameter.BitNames != null && current2.Parameter.BitNames.Count > 0)
                                 {
                                     string text2 = string.Empty;
                                     List<string> list = new List<string>();
@@ -147,7 +148,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                             list.Add(string.Empty);
                                         }
                                     }
-                                    current2.BitNames = list;
+                                    current2.Parameter.BitNames = list;
                                 }
                             }
                             garrotroWrapper.CloseLanguageFiles(num3);
@@ -227,7 +228,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 // A table of contents that fails to read is logged and leaves text
                                 // empty, so the lookup below usually finds no entry and null is
                                 // returned.
-                                LogManager.Log(LogEntryType.Protocol, string.Concat("X80 drive Text Exception: \n", ex.Message));
+                                Logger.Instance.Error(string.Concat("X80 drive Text Exception: \n", ex.Message));
                             }
                         }
                         zipEntry = null;
@@ -260,7 +261,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             }
                             catch (Exception ex2)
                             {
-                                LogManager.Log(LogEntryType.Protocol, string.Concat("X80 drive Xml Exception(2): \n", ex2.Message));
+                                Logger.Instance.Error(string.Concat("X80 drive Xml Exception(2): \n", ex2.Message));
                             }
                         }
                         // Once TOC.xml exists this returns here, either with the table or with
@@ -279,13 +280,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         {
             bool result = false;
             // Without a package file path nothing is read and false is returned.
-            if (string.IsNullOrEmpty(this.fhSASn1SCp.FileRef))
+            if (string.IsNullOrEmpty(this._driveOfflineData.FileRef))
             {
                 result = false;
             }
             else
             {
-                using (ZipFile zipFile = ZipFile.Read(this.fhSASn1SCp.FileRef))
+                using (ZipFile zipFile = ZipFile.Read(this._driveOfflineData.FileRef))
                 {
                     ZipEntry zipEntry = null;
                     ZipEntry zipEntry2 = null;
@@ -334,7 +335,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                     }
                                     else
                                     {
-                                        LogManager.Log(LogEntryType.Protocol, "X80 fixed macro index parsing exception.");
+                                        Logger.Instance.Error("X80 fixed macro index parsing exception.");
                                     }
                                 }
                             }
@@ -343,14 +344,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             FixedMacroIndexes.Sort((int x, int y) => x.CompareTo(y));
                             // The language parsing priority is applied before the language file
                             // entries are collected.
-                            e8u9JA1u4Q(offlineDriveDescriptor.TOC.LanguageParsingPrio);
+                            ParseStringEntries(offlineDriveDescriptor.TOC.LanguageParsingPrio);
                             ReadLanguageFileEntries(ref offlineDriveDescriptor.TOC);
                             result = true;
                         }
                         catch (Exception ex)
                         {
                             result = false;
-                            LogManager.Log(LogEntryType.Protocol, string.Concat("X80 drive Text Exception: \n", ex.Message));
+                            Logger.Instance.Error(string.Concat("X80 drive Text Exception: \n", ex.Message));
                         }
                         finally
                         {
@@ -377,16 +378,16 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             DynamicParameterContainer dynamicParameterContainer = xmlSerializer2.Deserialize(xmlReader2) as DynamicParameterContainer;
                             // The fixed macro container is applied first, then the always locked,
                             // macro-blocked and always shown parameter lists, in that order.
-                            this.aEb9HDGqxa(ref dynamicParameterContainer);
-                            this.iGf9b0aRo5(dynamicParameterContainer.AlwaysLockedParameters);
-                            this.TIv9qxAEV2(dynamicParameterContainer.BlockedFromMacro);
-                            this.Sw19VCa095(dynamicParameterContainer.AlwaysShownParameters);
+                            this.LoadSourceParameters(ref dynamicParameterContainer);
+                            this.ParseGroupIndices(dynamicParameterContainer.AlwaysLockedParameters);
+                            this.ParseBlockGroupIndices(dynamicParameterContainer.BlockedFromMacro);
+                            this.ParseSecondaryGroupIndices(dynamicParameterContainer.AlwaysShownParameters);
                             result = true;
                         }
                         catch (Exception ex2)
                         {
                             result = false;
-                            LogManager.Log(LogEntryType.Protocol, string.Concat("X80 drive Xml Exception(2): \n", ex2.Message));
+                            Logger.Instance.Error(string.Concat("X80 drive Xml Exception(2): \n", ex2.Message));
                         }
                         finally
                         {
@@ -427,13 +428,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     yRBjhffXJb29DDSB4a item = default(yRBjhffXJb29DDSB4a);
                     item.j3N4amHjbxY = this.ParseLinkAddress(languageFile.link);
                     item.uMi4aXtWaTT = languageFile.link;
-                    item.pfM4atBIywe = this.aMy9ZQH5f6(languageFile.linktype);
-                    item.Ehv4aSwPAgV = this.Q639ahtIgE(languageFile.modulePar);
-                    item.olj4ayQDtmK = this.Q639ahtIgE(languageFile.variantPar);
+                    item.pfM4atBIywe = this.ParseBlockMode(languageFile.linktype);
+                    item.Ehv4aSwPAgV = this.ParseGroupIndex(languageFile.modulePar);
+                    item.olj4ayQDtmK = this.ParseGroupIndex(languageFile.variantPar);
                     item.Seb4aYCaUY0 = text;
                     item.Ea74aaLrrd0 = languageFile.variantRange;
                     item.mD84auaUppk = languageFile.moduleValue;
-                    II0AYXh9Lt.Add(item);
+                    _indexedGroups.Add(item);
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             for (int i = 0; i < entries.Length; i++)
             {
                 string entry = entries[i];
-                fH2Ae3DcOK.Add(entry);
+                _monitoringSignalList.Add(entry);
             }
         }
 
@@ -66,11 +66,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             {
                 string entry = entries[i];
                 GrpIndex item = ParseGroupIndex(entry);
-                DeZAWyOfkK.Add(item);
+                _offlineDriveParameterDescriptionIndex.Add(item);
             }
             // The list is sorted again after each call, so entries stay ordered across repeated
             // calls.
-            DeZAWyOfkK.Sort(CompareGroupIndex);
+            _offlineDriveParameterDescriptionIndex.Sort(CompareGroupIndex);
         }
 
         private void ParseBlockGroupIndices(string text)
@@ -119,7 +119,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 }
                 // Block entries keep their input order and are not sorted, unlike the other
                 // address lists.
-                pGVAK3nmt8.Add(item);
+                _blockGroupList.Add(item);
             }
         }
 
@@ -133,9 +133,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             {
                 string entry = entries[i];
                 GrpIndex item = ParseGroupIndex(entry);
-                LstA4pfe2j.Add(item);
+                _offlineDriveParameterValueIndex.Add(item);
             }
-            LstA4pfe2j.Sort(CompareGroupIndex);
+            _offlineDriveParameterValueIndex.Sort(CompareGroupIndex);
         }
 
         private static int CompareGroupIndex(GrpIndex first, GrpIndex second)
@@ -195,8 +195,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                 // Each parameter is stored only once. Contains decides which entries count as
                 // duplicates, and the first one seen is kept.
-                if (!aro9zn8ohF.Contains(entry))
-                    aro9zn8ohF.Add(entry);
+                if (!_hwOptionsX80SignalIndexes.Contains(entry))
+                    _hwOptionsX80SignalIndexes.Add(entry);
             }
         }
 

@@ -30,75 +30,75 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             OfflineDriveParameterViewModelX80 pvm;
             DriveParameter driveParameter = new DriveParameter()
             {
-                GroupIndex = op.GroupIndex,
-                ParameterIndex = op.ParameterIndex,
-                ParameterUnit = (int)op.Unit,
-                IsBitParam = op.BIT_MASK
+                Group = op.GroupIndex,
+                Index = op.ParameterIndex,
+                UnitId = (int)op.Unit,
+                BitMask = op.BIT_MASK
             };
-            driveParameter.WriteProtection = uffTool.get_PAR_WriteAccessLevelWS(drvId, (uint)driveParameter.GroupIndex, (uint)driveParameter.ParameterIndex);
-            driveParameter.UnitText = uffTool.get_UnitTextWS(drvId, op.Unit);
-            driveParameter.DisplayFormat = Convert.ToInt32(op.DisplayFormat);
+            driveParameter.WriteProtection = uffTool.get_PAR_WriteAccessLevelWS(drvId, (uint)driveParameter.Group, (uint)driveParameter.Index);
+            driveParameter.Unit = uffTool.get_UnitTextWS(drvId, op.Unit);
+            driveParameter.Type = OfflineDriveX80Helper.GetParameterType(op.DisplayFormat);
             // Only DisplayFormat values below 10 are taken as the number of decimals. Larger
             // values leave Decimals unchanged.
             if (op.DisplayFormat < 10U)
-                driveParameter.Decimals = (int)op.DisplayFormat;
-            driveParameter.NativeDataType = Vsk97iLXN9(op.Type);
-            driveParameter.InternalType = (int)op.Internal_type;
+                driveParameter.DisplayDecimals = (int)op.DisplayFormat;
+            driveParameter.NativeDataType = GetNativeDataType(op.Type);
+            driveParameter.EDSDataType = (int)op.Internal_type;
 
             switch (driveParameter.NativeDataType)
             {
-                case ParameterNativeDataType.INT16:
-                    driveParameter.DataTypeCode = 5U;
+                case ParameterNativeDataType.Int16:
+                    driveParameter.DataInfo = 5U;
                     break;
-                case ParameterNativeDataType.UINT16:
-                    driveParameter.DataTypeCode = 10U;
+                case ParameterNativeDataType.UInt16:
+                    driveParameter.DataInfo = 10U;
                     break;
-                case ParameterNativeDataType.UINT32:
-                    driveParameter.DataTypeCode = 4U;
+                case ParameterNativeDataType.UInt32:
+                    driveParameter.DataInfo = 4U;
                     break;
                 case ParameterNativeDataType.Float:
-                    driveParameter.DataTypeCode = 8U;
+                    driveParameter.DataInfo = 8U;
                     break;
                 case ParameterNativeDataType.BIT32:
-                    driveParameter.DataTypeCode = 21U;
+                    driveParameter.DataInfo = 21U;
                     break;
                 // For native types not covered above, the code is taken from the Internal_type
                 // bits. Bit 16 is checked first, so BIT32 wins when more than one bit is set. If
                 // none of the five bits is set, DataTypeCode keeps its initial value.
                 default:
                     if ((op.Internal_type & 16U) > 0)
-                        driveParameter.DataTypeCode = 21U;
+                        driveParameter.DataInfo = 21U;
                     else if ((op.Internal_type & 1U) > 0)
-                        driveParameter.DataTypeCode = 5U;
+                        driveParameter.DataInfo = 5U;
                     else if ((op.Internal_type & 2U) > 0)
-                        driveParameter.DataTypeCode = 10U;
+                        driveParameter.DataInfo = 10U;
                     else if ((op.Internal_type & 4U) > 0)
-                        driveParameter.DataTypeCode = 4U;
+                        driveParameter.DataInfo = 4U;
                     else if ((op.Internal_type & 8U) > 0)
-                        driveParameter.DataTypeCode = 8U;
+                        driveParameter.DataInfo = 8U;
                     break;
             }
 
             // The Original* fields are parsed again from the same strings, so they start equal to
             // the working values and can later show whether a value was changed.
-            driveParameter.Value = Ai791uPkGN(op.Value, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.Min = Ai791uPkGN(op.Min, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.Max = Ai791uPkGN(op.Max, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.DefaultValue = Ai791uPkGN(op.Default, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.OriginalValue = Ai791uPkGN(op.Value, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.OriginalMin = Ai791uPkGN(op.Min, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.OriginalMax = Ai791uPkGN(op.Max, driveParameter.CultureInfo, driveParameter.NativeDataType);
-            driveParameter.OriginalDefaultValue = Ai791uPkGN(op.Default, driveParameter.CultureInfo, driveParameter.NativeDataType);
+            driveParameter.Value = ConvertValue(op.Value, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.Min = ConvertValue(op.Min, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.Max = ConvertValue(op.Max, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.DefaultValue = ConvertValue(op.Default, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.OriginalValue = ConvertValue(op.Value, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.OriginalMin = ConvertValue(op.Min, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.OriginalMax = ConvertValue(op.Max, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
+            driveParameter.OriginalDefaultValue = ConvertValue(op.Default, driveParameter.DisplayDecimals, driveParameter.NativeDataType);
 
             #region load_value_list_texts
             if (!string.IsNullOrEmpty(op.Value_name_list_handle))
             {
-                DriveParameterType parameterType = DriveParameterType.ValueList;
+                DriveParameterType parameterType = DriveParameterType.TextList;
                 double? value;
                 // This may change parameterType and may give a value that overrides the value from
                 // the file. When it does, the default is set to the same value, while
                 // OriginalValue and OriginalDefaultValue keep the file values.
-                driveParameter.ValueNames = JRL9joVnQE(op, selectionLists, out value, ref parameterType);
+                driveParameter.ValueNames = GetSelectionValueList(op, selectionLists, out value, ref parameterType);
                 if (value.HasValue)
                 {
                     driveParameter.Value = value;
@@ -106,17 +106,17 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 }
                 foreach (var item in driveParameter.ValueNames)
                 {
-                    item.ValueText = uffTool.get_PAR_ValueTxtPtrWS(drvId, (uint)driveParameter.GroupIndex, (uint)driveParameter.ParameterIndex, item.ValueNo);
+                    item.Name = uffTool.get_PAR_ValueTxtPtrWS(drvId, (uint)driveParameter.Group, (uint)driveParameter.Index, item.Value);
                 }
-                // The value names get a new ParameterList after each entry's ValueText has been
+                // The value names get a new ParameterList after each entry's text has been
                 // filled in.
-                driveParameter.ValueNames = new ParameterList(driveParameter.ValueNames.ToArray());
-                driveParameter.IsDiscreteList = true;
-                driveParameter.ParameterType = parameterType;
+                driveParameter.ParameterList = new ParameterList(driveParameter.ValueNames.ToArray());
+                driveParameter.IsList = true;
+                driveParameter.Type = parameterType;
             }
             else
             {
-                driveParameter.IsDiscreteList = op.DISCRETE_LIST;
+                driveParameter.IsList = op.DISCRETE_LIST;
             }
             #endregion
 
@@ -131,36 +131,36 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 {
                     if (item.BitNumber > 31)
                         break;
-                    bitName = uffTool.get_PAR_LongDescrPtrWS(drvId, (uint)driveParameter.GroupIndex, (uint)driveParameter.ParameterIndex, item.BitNumber);
+                    bitName = uffTool.get_PAR_LongDescrPtrWS(drvId, (uint)driveParameter.Group, (uint)driveParameter.Index, item.BitNumber);
                     if (!string.IsNullOrEmpty(bitName))
                         driveParameter.BitNames[(int)item.BitNumber] = bitName;
                 }
                 // The range read from the file is replaced so that any bit combination is allowed.
                 // For example, a 16-bit type gets 0..65535 and any other type gets 0..4294967295.
                 driveParameter.Min = 0;
-                if (driveParameter.NativeDataType == ParameterNativeDataType.UINT16 || driveParameter.NativeDataType == ParameterNativeDataType.INT16)
+                if (driveParameter.NativeDataType == ParameterNativeDataType.UInt16 || driveParameter.NativeDataType == ParameterNativeDataType.Int16)
                     driveParameter.Max = 65535;
                 else
                     driveParameter.Max = uint.MaxValue;
-                driveParameter.IsBitParam = true;
+                driveParameter.BitMask = true;
             }
 
             driveParameter.IsSignal = op.SIGNAL;
             driveParameter.IsSource = op.SOURCE;
-            driveParameter.IsContinuouslyChanging = op.CONT_CHANGING;
+            driveParameter.ContChanging = op.CONT_CHANGING;
             driveParameter.NoCompare = op.NO_COMPARE;
             // WP_UI_H white list
             if (op.WP || op.WP_UI_H)
-                driveParameter.IsWp = op.WP;
-            else if (IsInParameterList(driveParameter.GroupIndex, driveParameter.ParameterIndex))
-                driveParameter.IsWp = true;
+                driveParameter.IsLocked = op.WP;
+            else if (IsInParameterList(driveParameter.Group, driveParameter.Index))
+                driveParameter.IsLocked = true;
 
-            // Signal and continuously changing parameters are dropped only when the BRIAaeNRWs
+            // Signal and continuously changing parameters are dropped only when the _hideSignals
             // setting is on, and never when the parameter is in the command parameter list. A
             // dropped parameter gives null, the same result as one taken into a macro addition
             // group.
-            if (!IsInCommandParameterList(driveParameter.GroupIndex, driveParameter.ParameterIndex) && BRIAaeNRWs
-                && (driveParameter.IsSignal || driveParameter.IsContinuouslyChanging))
+            if (!IsInCommandParameterList(driveParameter.Group, driveParameter.Index) && _hideSignals
+                && (driveParameter.IsSignal || driveParameter.ContChanging))
                 return null;
 
             pvm = new OfflineDriveParameterViewModelX80((IDriveParameter)driveParameter);
@@ -171,7 +171,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // A missing restore type is stored as -1.
             pvm.RestoreType = string.IsNullOrEmpty(op.Restore_type) ? -1 : Rhj9iA4d5S(op.Restore_type);
             // NoBackup is true only when No_backup equals "NO_BACKUP_VALUE" exactly.
-            pvm.NoBackup = !string.IsNullOrEmpty(op.No_backup) && op.No_backup == "NO_BACKUP_VALUE";
+            pvm.NoBackUp = !string.IsNullOrEmpty(op.No_backup) && op.No_backup == "NO_BACKUP_VALUE";
             pvm.AlwaysCopy = op.AlwaysCopy;
 
             if (string.IsNullOrEmpty(op.VariedSelectionValue))
@@ -186,22 +186,22 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             bool isNewAddition = false;
             // A group is keyed by parameter name plus selection value. A second parameter with the
             // same name and value joins the existing group instead of starting a new one.
-            MacroAddition addition = this.bNT9UsMrWn.FirstOrDefault(m => m.ParameterName == pvm.Name && m.Value == selectionValue);
+            OfflineDriveParameterGroupViewModelX80 addition = this._parameterGroups.FirstOrDefault(m => m.ParameterName == pvm.Name && m.UniqueInstance == selectionValue);
             if (addition == null)
             {
-                addition = new MacroAddition()
+                addition = new OfflineDriveParameterGroupViewModelX80()
                 {
                     ParameterName = pvm.Name,
-                    Value = selectionValue
+                    UniqueInstance = selectionValue
                 };
                 isNewAddition = true;
             }
-            addition.IDsAndValuesInGroup.Add(pvm);
+            addition.DynamicParameters.Add(pvm);
             // The addition is added to the list only after the view model is in it, so the list
             // never holds an empty group. The method then returns null, so grouped parameters are
             // not returned as ordinary view models.
             if (isNewAddition)
-                this.bNT9UsMrWn.Add(addition);
+                this._parameterGroups.Add(addition);
             return null;
         }
         #endregion OFFLINE_PARAMETER_LOADING
@@ -216,7 +216,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         internal bool isParamMacroBlocked(int group, int index)
         {
             bool ret = false;
-            foreach (var e in this.pGVAK3nmt8)
+            foreach (var e in this._blockGroupList)
             {
                 if (e.Group != group) continue;
                 // An entry with BlockGroup set matches every index in its group. Otherwise both
@@ -236,7 +236,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         bool IsInParameterList(int a, int b)
         {
             bool returnValue = false;
-            foreach (var e in this.DeZAWyOfkK)
+            foreach (var e in this._offlineDriveParameterDescriptionIndex)
             {
                 if (e.Group != a) continue;
                 if (e.Index != b) continue;
@@ -254,7 +254,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         bool IsInCommandParameterList(int a, int b)
         {
             bool returnValue = false;
-            foreach (var e in this.LstA4pfe2j)
+            foreach (var e in this._offlineDriveParameterValueIndex)
             {
                 if (e.Group != a) continue;
                 if (e.Index != b) continue;

@@ -19,7 +19,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		{
 			string text = parameter.Value_name_list_handle;
 			selectedValue = null;
-			parameterType = Core.Lib.BaseClass.DriveParameterType.ValueList;
+			parameterType = Core.Lib.BaseClass.DriveParameterType.TextList;
 			List<ValueListItem> list = new List<ValueListItem>();
 			// With no handle or no matching list, an empty list is returned, selectedValue stays
 			// null and the type stays ValueList.
@@ -79,17 +79,17 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 							{
 								if (!string.IsNullOrEmpty(current.par_handle))
 								{
-									parameterType = Core.Lib.BaseClass.DriveParameterType.ParameterList;
+									parameterType = Core.Lib.BaseClass.DriveParameterType.ParameterPointer;
 									flag = true;
 								}
 								else if (!string.IsNullOrEmpty(current.bit_handle))
 								{
-									parameterType = Core.Lib.BaseClass.DriveParameterType.BitList;
+									parameterType = Core.Lib.BaseClass.DriveParameterType.BitPointer;
 									flag = true;
 								}
 								else
 								{
-									parameterType = Core.Lib.BaseClass.DriveParameterType.ValueList;
+									parameterType = Core.Lib.BaseClass.DriveParameterType.TextList;
 									flag = true;
 								}
 							}
@@ -112,19 +112,19 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			// match wins, so 0x10 overrides 4, which overrides 1, then 8, then 2.
 			if ((typeFlags & 0x10u) != 0)
 			{
-				return Core.Lib.Interface.ParameterNativeDataType.Signed32;
+				return Core.Lib.Interface.ParameterNativeDataType.Int32;
 			}
 			if ((typeFlags & 4u) != 0)
 			{
-				return Core.Lib.Interface.ParameterNativeDataType.Unsigned32;
+				return Core.Lib.Interface.ParameterNativeDataType.UInt32;
 			}
 			if ((typeFlags & 1u) != 0)
 			{
-				return Core.Lib.Interface.ParameterNativeDataType.Unsigned8;
+				return Core.Lib.Interface.ParameterNativeDataType.UInt8;
 			}
 			if ((typeFlags & 8u) != 0)
 			{
-				return Core.Lib.Interface.ParameterNativeDataType.Signed16;
+				return Core.Lib.Interface.ParameterNativeDataType.Int16;
 			}
 			if ((typeFlags & 2u) != 0)
 			{
@@ -135,7 +135,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private double ConvertValue(string value, int decimals, Core.Lib.Interface.ParameterNativeDataType dataType)
 		{
-			return o84PGfUgWoIUmOSs54tH(value, decimals, dataType);
+			return OfflineDriveX80Helper.GetStrValueAsDouble(value, decimals, dataType);
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private uint GetScaledValue(Core.Modules.OfflineModules.ParVeldadexXMLclasses.OfflineParameter_x80 parameter)
@@ -166,7 +166,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		private bool GetParameterValue(Core.Lib.Interface.IDriveParameter parameter, ref double? value)
 		{
 			bool result = false;
-			foreach (sDaubQs6N1ZOnCwStM item in aro9zn8ohF)
+			foreach (sDaubQs6N1ZOnCwStM item in _hwOptionsX80SignalIndexes)
 			{
 				if (item.BtQ4aWRtIkF.Group != aJ5fDlUgfwbgL6PUf2oL(parameter))
 				{
@@ -179,7 +179,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 				Core.Lib.Interface.IUserParameterSet userParameterSet = null;
 				// A user parameter set is only looked up when the source is the X80 offline
 				// source; otherwise the read uses none.
-				OfflineDriveParameterSourceX80 parameterSource = d7xAuIk7UO as OfflineDriveParameterSourceX80;
+				OfflineDriveParameterSourceX80 parameterSource = driveParameterSource as OfflineDriveParameterSourceX80;
 				if (parameterSource != null)
 				{
 					userParameterSet = (Core.Lib.Interface.IUserParameterSet)jjgPDWUgVvBdLNnGsyo2(parameterSource, HX5iUEUgDqDTuA25oOLs(parameter));
@@ -197,11 +197,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void updateFieldBusLang()
 		{
-			foreach (sDaubQs6N1ZOnCwStM item in aro9zn8ohF)
+			foreach (sDaubQs6N1ZOnCwStM item in _hwOptionsX80SignalIndexes)
 			{
-				if (item.Type == M2EFn4mY3Qt6JcPBlW.FieldBus)
+				if (item.Type == M2EFn4mY3Qt6JcPBlW.Fourth)
 				{
-					vYI9YFxMgL(null, item);
+					ReadParameterFromLanguageFile(null, item);
 				}
 			}
 		}
@@ -210,7 +210,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		{
 			int macro_if_group = 96;
 			int macro_active_index = 5;
-			IDriveParameterGroup driveParameterGroup = d7xAuIk7UO.GroupList.FirstOrDefault((IDriveParameterGroup group) => group.Index == macro_if_group);
+			IDriveParameterGroup driveParameterGroup = driveParameterSource.GroupList.FirstOrDefault((IDriveParameterGroup group) => group.Index == macro_if_group);
 			if (driveParameterGroup == null)
 			{
 				return;
@@ -219,7 +219,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			LangENU_PAN langENU_PAN = new LangENU_PAN((ICustomLogger)Logger.Instance);
 			// The translations are loaded before the null checks below, so they are initialized
 			// even when the macro parameter is not found.
-			langENU_PAN.Initialize(macroTranslations);
+			langENU_PAN.PopulateItemsFromLangFile(macroTranslations);
 			if (val == null || LE9nUfUc1gmbIaMUeK8n(val) == null)
 			{
 				return;
@@ -235,7 +235,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 				// The value list entry is shifted into bits 24-31 of the low word, so value 3 adds
 				// 0x03000000 to the key.
 				num += (ulong)(valueName.Value << 24);
-				text = (string)langENU_PAN.WaslScpSLJ(num);
+				text = (string)langENU_PAN.GetLangItem(num);
 				// An empty or missing translation keeps the existing name instead of blanking it.
 				if (!string.IsNullOrEmpty(text))
 				{
@@ -249,16 +249,16 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			bool result = false;
 			switch (item.Type)
 			{
-			case M2EFn4mY3Qt6JcPBlW.Parameter:
-				result = mXi9Orqcra(item);
+			case M2EFn4mY3Qt6JcPBlW.First:
+				result = RunScriptLine(item);
 				// The second read step runs only when the first one succeeds.
 				if (result)
 				{
-					result = vYI9YFxMgL(userParameterSet, item);
+					result = ReadParameterFromLanguageFile(userParameterSet, item);
 				}
 				break;
-			case M2EFn4mY3Qt6JcPBlW.UserParameter:
-			case M2EFn4mY3Qt6JcPBlW.FieldBus:
+			case M2EFn4mY3Qt6JcPBlW.Second:
+			case M2EFn4mY3Qt6JcPBlW.Fourth:
 				result = wIW93jRMDb(item, ref value, userParameterSet);
 				break;
 			}

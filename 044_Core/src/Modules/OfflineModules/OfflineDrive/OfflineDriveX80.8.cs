@@ -5,8 +5,6 @@ using System.Linq;
 using Core.Lib.Interface;
 using Core.Lib.Extensions;
 using Core.Lib.BaseClass;
-using static Core.Lib.BaseClass.Constants;
-using static Core.Modules.Lib.DriveBaseClass.DriveConstantsX80;
 using System.Windows;
 
 using System.Runtime.CompilerServices;
@@ -22,7 +20,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             state.macro = userParameterSet;
             // Without this object nothing can be looked up, so the method gives up before touching
             // any group.
-            if (d7xAuIk7UO == null)
+            if (driveParameterSource == null)
                 return false;
 
             state.g = source.BtQ4aWRtIkF.Group;
@@ -35,7 +33,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // into the macro instead.
             if (state.macro == null)
             {
-                group = Enumerable.FirstOrDefault<IDriveParameterGroup>(d7xAuIk7UO.GroupList, state.ama);
+                group = Enumerable.FirstOrDefault<IDriveParameterGroup>(driveParameterSource.GroupList, state.ama);
                 if (group == null)
                     return false;
 
@@ -85,7 +83,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     string preferredParameterName = ((qZj3P1iD8XNEqsrAFZ)source.FgW4a4pknM2).MbR4yUZ2EDO;
                     if (!rC78uLUxx4ZvoLKeCEuu(preferredParameterName))
                     {
-                        state.optModPrePar = Q639ahtIgE(preferredParameterName);
+                        state.optModPrePar = ParseGroupIndex(preferredParameterName);
                         // A group of 0 or less means the preferred name did not resolve. In that
                         // case the value from the source parameter is used.
                         if (state.optModPrePar.Group > 0)
@@ -106,12 +104,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             List<int> excludedIndexes = new List<int>();
             // Indexes held by loaded parameter sets of the same group are collected here. Those
             // parameters are then left out of the rebuilt list so they are not listed twice.
-            foreach (MMMwVu2u5nWfxOwS4y setEntry in bNT9UsMrWn)
+            foreach (OfflineDriveParameterGroupViewModelX80 setEntry in _parameterGroups)
             {
-                if (setEntry.lOQ4abTcQnU != state.g)
+                if (setEntry.Group != state.g)
                     continue;
 
-                foreach (OfflineDriveParameterViewModelX80 candidate in setEntry.awl4aoRJ5xS)
+                foreach (OfflineDriveParameterViewModelX80 candidate in setEntry.DynamicParameters)
                 {
                     int candidateIndex = YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(candidate));
                     // Only for an option source whose option is of type 1 do the source parameter
@@ -210,7 +208,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             driveParameter.BitNames = new List<string>(((IDriveParameter)LE9nUfUc1gmbIaMUeK8n(setParameter)).BitNames);
 
                         OfflineDriveParameterViewModelX80 viewModel = new OfflineDriveParameterViewModelX80((IDriveParameter)driveParameter, true);
-                        uA1rpqUxE9Cq2RFxvgQh(viewModel, d7xAuIk7UO);
+                        uA1rpqUxE9Cq2RFxvgQh(viewModel, driveParameterSource);
                         // Every added parameter carries the same instance number, which ties it to
                         // the selected source value.
                         viewModel.UniqueInstanceNumber = uniqueInstanceNumber;
@@ -337,7 +335,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 LINQExtensions.AddRange<ParameterViewModel>(group.ParameterList, state.updateGrp);
             }
 
-            return vYI9YFxMgL(state.macro, source);
+            return ReadParameterFromLanguageFile(state.macro, source);
         }
     }
 }

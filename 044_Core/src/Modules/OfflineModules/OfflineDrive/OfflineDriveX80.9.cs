@@ -21,32 +21,32 @@ namespace Core.Modules.OfflineModules.OfflineDrive
     {
         #region Private Functions
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool RunScriptLine(SystemChangeEventHandler dynamicContainer)
+        private bool RunScriptLine(sDaubQs6N1ZOnCwStM dynamicContainer)
         {
             bool returnValue = true;
-            var script = dynamicContainer.Script;
+            var script = dynamicContainer.xCx4aeDqEbl;
 
             switch (script.Type)
             {
                 // Function entries run nothing and count as success.
-                case ScriptType.Function:
+                case beWUv0hrKWHUwZ2YbM.First:
                     break;
 
-                case ScriptType.Script:
-                    returnValue = RunScript(script.ScriptLine);
+                case beWUv0hrKWHUwZ2YbM.Second:
+                    returnValue = RunScript(script.te24yzgMVEi);
                     break;
-                case ScriptType.Property:
-                    returnValue = RunProperty(script.ScriptLine);
+                case beWUv0hrKWHUwZ2YbM.Third:
+                    returnValue = RunProperty(script.te24yzgMVEi);
                     break;
                 default:
                     // Unknown script types are only logged and still count as success.
-                    Logger.Instance.Debug(string.Format(Localization.OfflineDrive.SystemChangeExceptionProcessModelScript, script.Type));
+                    Logger.Instance.Debug(string.Format(TextConstantX80.SystemChangeExceptionProcessModelScript, script.Type));
                     break;
             }
 
             // This is raised for every script type, including Function and unknown ones, after the
             // line has been handled.
-            OnSystemChangeProcessed(null, null);
+            cIMAbJjcbC?.Invoke(null, null);
             return returnValue;
         }
 
@@ -96,14 +96,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     return false;
                 }
 
-                IDriveParameterGroup par = d7xAuIk7UO.GroupList.FirstOrDefault(item => item.Number == group);
+                IDriveParameterGroup par = driveParameterSource.GroupList.FirstOrDefault(item => item.Index == group);
 
                 if (par == null)
                 {
                     return false;
                 }
 
-                if (!(par.ParameterList.FirstOrDefault(item => item.ID == index) is OfflineDriveParameterViewModelX80))
+                if (!(par.ParameterList.FirstOrDefault(item => item.Index == index) is OfflineDriveParameterViewModelX80))
                 {
                     return false;
                 }
@@ -117,7 +117,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool RunScript(string scriptLine)
         {
-            NoteroScripting noteroScripting = new NoteroScripting(d7xAuIk7UO);
+            NoteroScripting noteroScripting = new NoteroScripting(driveParameterSource);
             string errMsg = String.Empty;
             // The error message is discarded, so only the success flag reaches the caller.
             return noteroScripting.RunScript(scriptLine, out errMsg);
@@ -136,7 +136,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                IBackupFileItemsReader reader = InstanceContainer.UnityContainer.Resolve<IBackupFileItemsReader>();
 
                 //Filling Backup List
-                using (ZipFile zip1 = ZipFile.Read(fhSASn1SCp.FileRef))
+                using (ZipFile zip1 = ZipFile.Read(_driveOfflineData.FileRef))
                 {
                     //for env without case sentitive files by unziping
                     string fileName = string.Empty;
@@ -188,7 +188,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             MemoryStream resultMS;
             try
             {
-                using (ZipFile zip1 = ZipFile.Read(fhSASn1SCp.FileRef))
+                using (ZipFile zip1 = ZipFile.Read(_driveOfflineData.FileRef))
                 {
                     string fileName = string.Empty;
 
@@ -230,7 +230,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             bool result = false;
             // This is true if any set of the given group holds a parameter with that index. The
             // inner break ends only the current set's scan.
-            foreach (OfflineDriveDynamicSetX80 dynamicSet in bNT9UsMrWn)
+            foreach (OfflineDriveParameterGroupViewModelX80 dynamicSet in _parameterGroups)
             {
                 if (dynamicSet.Group == group)
                 {
@@ -255,8 +255,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // Parsing uses the invariant culture, so "1.5" reads as one and a half whatever the UI
             // culture is. Non-numeric text throws here, before any set is examined.
             double newValue = Convert.ToDouble(value, CultureInfo.InvariantCulture);
-            OfflineDriveDynamicSetX80 targetSet = null;
-            foreach (OfflineDriveDynamicSetX80 set in bNT9UsMrWn)
+            OfflineDriveParameterGroupViewModelX80 targetSet = null;
+            foreach (OfflineDriveParameterGroupViewModelX80 set in _parameterGroups)
             {
                 // The match uses exact double equality against UniqueInstance. Sets with a null
                 // UniqueInstance can never match.
@@ -272,25 +272,25 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     }
 
                     {
-                        IDriveParameterGroup par = d7xAuIk7UO.GroupList.FirstOrDefault(itemClass => itemClass.Number == set.Group);
+                        IDriveParameterGroup par = driveParameterSource.GroupList.FirstOrDefault(itemClass => itemClass.Index == set.Group);
 
                         if (par != null)
                         {
                             ParameterViewModel pvm;
                             // The fieldBus flag chooses whether the script identifier's index is
-                            // matched against ID or FieldbusID.
+                            // matched against the index with or without its instance number.
                             if (!fieldBus)
                             {
-                                pvm = par.ParameterList.FirstOrDefault(itemClass => itemClass.ID == set.ScriptIdentifier.Index);
+                                pvm = par.ParameterList.FirstOrDefault(itemClass => itemClass.Index == set.ScriptIdentifier.Index);
                             }
                             else
                             {
-                                pvm = par.ParameterList.FirstOrDefault(itemClass => itemClass.FieldbusID == set.ScriptIdentifier.Index);
+                                pvm = par.ParameterList.FirstOrDefault(itemClass => itemClass.Parameter.Index == set.ScriptIdentifier.Index);
                             }
 
                             // The set applies only when the parameter's current value, as text,
-                            // equals the identifier's value according to AreValuesEqual.
-                            if (pvm != null && AreValuesEqual(pvm.ValueAsObject.ToString(), set.ScriptIdentifier.Value))
+                            // equals the identifier's value according to checkValidValueParam.
+                            if (pvm != null && checkValidValueParam(pvm.ValueAsObject.ToString(), set.ScriptIdentifier.Store))
                             {
                                 targetSet = set;
                                 break;
@@ -313,7 +313,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public ParameterViewModel GetDynamicParameterViewModel(int grp, int index)
         {
             // Only the first set with the group is searched, even if later sets share that group.
-            OfflineDriveDynamicSetX80 targetSet = bNT9UsMrWn.FirstOrDefault(set => set.Group == grp);
+            OfflineDriveParameterGroupViewModelX80 targetSet = _parameterGroups.FirstOrDefault(set => set.Group == grp);
 
             if (targetSet != null)
             {
@@ -328,29 +328,29 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         {
             bool result = false;
             // With no parameter source, nothing is processed and false is returned.
-            if (d7xAuIk7UO != null)
+            if (driveParameterSource != null)
             {
                 // Only the first handler matching the parameter's group and index is processed,
                 // because of the break below.
-                foreach (SystemChangeEventHandler dynamicContainer in aro9zn8ohF)
+                foreach (sDaubQs6N1ZOnCwStM dynamicContainer in _hwOptionsX80SignalIndexes)
                 {
-                    if (dynamicContainer.DriveParameter.Group == par.Group &&
-                        dynamicContainer.DriveParameter.Index == par.Index)
+                    if (dynamicContainer.BtQ4aWRtIkF.Group == par.Group &&
+                        dynamicContainer.BtQ4aWRtIkF.Index == par.Index)
                     {
                         result = true;
-                        // A Write event is raised before processing and a Read event after it.
+                        // A parameters-not-valid event is raised before processing and a parameters-changed event after it.
                         // Listeners therefore see the change bracketed by this pair.
-                        ConnectionChangedEventArgs args2 = new ConnectionChangedEventArgs(this.Name, this.Channel, this.DriveNode,  true, ConnectionEventType.Write);
-                        this.d7xAuIk7UO.OnConnectionChanged(args2);
+                        ConnectionChangedEventArgs args2 = new ConnectionChangedEventArgs(this.Name, this.Channel, this.DriveNode,  true, ConnectionEventType.ParametersNotValid);
+                        this.driveParameterSource.RaiseConnectionEvent(args2);
 
                         // A fresh local is passed here, so this method leaves the caller's
                         // uniqueInstanceNumber unchanged.
                         double? uniqueInstance = null;
-                        ProcessSystemChange(par, ref uniqueInstance);
+                        GetParameterValue(par, ref uniqueInstance);
 
-                        ConnectionChangedEventArgs args1 = new ConnectionChangedEventArgs(this.Name, this.Channel, this.DriveNode, true, ConnectionEventType.Read);
+                        ConnectionChangedEventArgs args1 = new ConnectionChangedEventArgs(this.Name, this.Channel, this.DriveNode, true, ConnectionEventType.ParametersChanged);
  
-                        this.d7xAuIk7UO.OnConnectionChanged(args1);
+                        this.driveParameterSource.RaiseConnectionEvent(args1);
                         break;
                     }
                 }
@@ -364,19 +364,19 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public IDriveParameterSource ParameterSource
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => d7xAuIk7UO;
-            [MethodImpl(MethodImplOptions.NoInlining)]private set => d7xAuIk7UO = value;
+            get => driveParameterSource;
+            [MethodImpl(MethodImplOptions.NoInlining)]private set => driveParameterSource = value;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IDriveParameterSource GetParameterSource()
         {
-            return d7xAuIk7UO;
+            return driveParameterSource;
         }
 
         public DriveProperties Properties
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => yRgAyd2bjH;
+            get => _driveProperties;
             // The setter ignores assigned values. Properties always returns the stored backing
             // value.
             [MethodImpl(MethodImplOptions.NoInlining)]private set
@@ -421,15 +421,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public int Channel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => PwEAZpjZVN;
-            [MethodImpl(MethodImplOptions.NoInlining)]set => PwEAZpjZVN = value;
+            get => _itemCount;
+            [MethodImpl(MethodImplOptions.NoInlining)]set => _itemCount = value;
         }
 
         public int DriveNode
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => YZTAJjstv6;
-            [MethodImpl(MethodImplOptions.NoInlining)]set => YZTAJjstv6 = value;
+            get => _itemIndex;
+            [MethodImpl(MethodImplOptions.NoInlining)]set => _itemIndex = value;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

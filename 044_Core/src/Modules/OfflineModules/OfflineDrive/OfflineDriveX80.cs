@@ -11,14 +11,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
     public partial class OfflineDriveX80 : IOpcDrive, IBaseDrive, IRadiusAuthenticatedDrive, IAuthenticatedDrive
     {
         readonly List<OfflineDriveParameterGroupViewModelX80> _parameterGroups;
-        readonly List<HwOptionsX80SignalIndexes> _hwOptionsX80SignalIndexes;
+        readonly List<sDaubQs6N1ZOnCwStM> _hwOptionsX80SignalIndexes;
         readonly List<GrpIndex> _offlineDriveParameterDescriptionIndex;
         readonly List<GrpIndex> _offlineDriveParameterValueIndex;
         readonly List<BlockGrpIndex> _blockGroupList;
         readonly List<string> _monitoringSignalList;
-        readonly List<GroupIndexDataX80> _indexedGroups;
+        readonly List<yRBjhffXJb29DDSB4a> _indexedGroups;
 
-        AuthenticationState _authenticationState = AuthenticationState.NOT_ASKED;
+        AuthenticationState _authenticationState = AuthenticationState.Uninitialized;
 
         private string name = string.Empty;
 
@@ -43,12 +43,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             #region Initialize Attarbutes
 
             this._parameterGroups = new List<OfflineDriveParameterGroupViewModelX80>();
-            this._hwOptionsX80SignalIndexes = new List<HwOptionsX80SignalIndexes>();
+            this._hwOptionsX80SignalIndexes = new List<sDaubQs6N1ZOnCwStM>();
             this._offlineDriveParameterDescriptionIndex = new List<GrpIndex>();
             this._offlineDriveParameterValueIndex = new List<GrpIndex>();
             this._blockGroupList = new List<BlockGrpIndex>();
             this._monitoringSignalList = new List<string>();
-            this._indexedGroups = new List<GroupIndexDataX80>();
+            this._indexedGroups = new List<yRBjhffXJb29DDSB4a>();
 
             #endregion
 
@@ -71,14 +71,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // the offline data reference.
             FileRef();
 
-            if (IsOfflineDataAvailable())
+            if (ReadContainerDescriptors())
             {
                 this.driveParameterSource = GetDriveOfflineParameterDescription();
                 if (this.driveParameterSource != null)
                 {
                     // Values are applied before the value lists are loaded and pruned in
                     // ClearMonitoringSignalLists.
-                    ApplyOfflineParameterValues();
+                    UpdateLanguageTexts();
                     ClearMonitoringSignalLists();
                 }
                 else
@@ -103,41 +103,34 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         {
             _driveProperties = new DriveProperties
             {
-                CustomStrOfflineDriveFamily = Convert.ToString(_driveOfflineData.Family),
-                CustomStrOfflineDriveSoftware = Convert.ToString(_driveOfflineData.Software),
-                CustomStrOfflineVariant = Convert.ToString(_driveOfflineData.Variant)
+                ProductFamily = Convert.ToString(_driveOfflineData.Family?.version),
+                SystemSoftwareVersion = Convert.ToString(_driveOfflineData.Software?.version),
+                LoadingPackageVersion = Convert.ToString(_driveOfflineData.Variant?.version)
             };
-            // The version is copied from the software string, so the port-name logic below reads
-            // the software value.
-            _driveProperties.CustomStrOfflineDriveVersion = _driveProperties.CustomStrOfflineDriveSoftware;
-            _driveProperties.NodeID = 0;
-            _driveProperties.BaudRate = 0;
-            _driveProperties.Timeout = 0;
-            _driveProperties.RetriesCount = 0;
-            _driveProperties.DataSourceType = DataSourceType.OfflineDrive;
-            // The device name joins the drive name and the file reference, so two drives named
-            // alike stay distinct when their files differ.
-            _driveProperties.DeviceName = Name + "_" + _driveOfflineData.FileRef;
-            _driveProperties.DriveName = Name;
+            _driveProperties.SourceType = DataSourceType.OfflineDrive;
+            // The original file name joins the drive name and the file reference, so two drives
+            // named alike stay distinct when their files differ.
+            _driveProperties.OrginalFileName = Name + "_" + _driveOfflineData.FileRef;
+            _driveProperties.Name = Name;
 
             // The port name is built only for families other than "ACH"; that family always gets
             // an empty port name.
-            if (_driveProperties.CustomStrOfflineDriveFamily != "ACH")
+            if (_driveProperties.ProductFamily != "ACH")
             {
                 string port = "";
-                if (_driveProperties.CustomStrOfflineDriveVersion != null && _driveProperties.CustomStrOfflineDriveVersion != string.Empty)
+                if (_driveProperties.SystemSoftwareVersion != null && _driveProperties.SystemSoftwareVersion != string.Empty)
                 {
                     // Takes the first four characters of the version text, so a non-empty version
                     // shorter than four characters throws here.
-                    port = _driveProperties.CustomStrOfflineDriveVersion.Substring(0, 4);
+                    port = _driveProperties.SystemSoftwareVersion.Substring(0, 4);
                     // Example: a version like "ABCD v4.12" gives p1 = 5, the parts "4" and "12",
                     // and the port name "ABCD4120".
-                    Int32 p1 = _driveProperties.CustomStrOfflineDriveVersion.IndexOf('v');
+                    Int32 p1 = _driveProperties.SystemSoftwareVersion.IndexOf('v');
                     // A 'v' at position 0 is ignored as well as a missing one, so the port name
                     // stays the four-character prefix alone.
                     if (p1 > 0)
                     {
-                        string[] parts = _driveProperties.CustomStrOfflineDriveVersion.Substring(p1 + 1).Trim().Split('.');
+                        string[] parts = _driveProperties.SystemSoftwareVersion.Substring(p1 + 1).Trim().Split('.');
                         // Only the first two dot-separated numbers are appended, followed by a
                         // literal "0"; with a single part, nothing is added.
                         if (parts.Length > 1)
@@ -148,14 +141,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         }
                     }
                 }
-                _driveProperties.PortName = port;
+                _driveProperties.ChannelAddress = port;
             }
             else
             {
-                _driveProperties.PortName = "";
+                _driveProperties.ChannelAddress = "";
             }
 
-            _driveProperties.DeviceAddr = GetDriveAddress();
+            _driveProperties.Address = GetDriveAddress();
         }
 
         /// <summary>
@@ -178,8 +171,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             try
             {
-                var parDescXML = LoadParameterDescriptionXml(_driveOfflineData.FileRef);
-                offlineDriveParameterSource = CreateOfflineDriveParameterSource(parDescXML);
+                var parDescXML = ReadParameterTable(_driveOfflineData.FileRef);
+                offlineDriveParameterSource = LoadOfflineParameterSources(parDescXML);
             }
             catch (Exception ex)
             {
@@ -217,8 +210,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             try
             {
-                var parDescXML = LoadParameterDescriptionXml(_driveOfflineData.FileRef);
-                offlineDriveParameterDescription = LoadOfflineParameterDescriptions(parDescXML);
+                var parDescXML = ReadParameterTable(_driveOfflineData.FileRef);
+                offlineDriveParameterDescription = GetAllOfflineParameterBrowserViews(parDescXML);
             }
             catch (Exception ex)
             {
@@ -242,11 +235,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             foreach (var groupViewModel in this._parameterGroups)
             {
-                foreach (OfflineDriveParameterViewModelX80 parameterViewModelX80 in groupViewModel.ParameterList)
+                foreach (OfflineDriveParameterViewModelX80 parameterViewModelX80 in groupViewModel.DynamicParameters)
                 {
-                    // The value list is loaded from the source first, so the pruning below works
-                    // on freshly loaded entries.
-                    parameterViewModelX80.LoadValueList(this.driveParameterSource);
+                    // The value list is built from the parameter's value names first, so the
+                    // pruning below works on them.
+                    parameterViewModelX80.setParameterList(parameterViewModelX80.Parameter.ValueNames);
 
                     if (parameterViewModelX80.ValueList == null)
                     {
@@ -308,61 +301,56 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             {
                 foreach (var v in this._indexedGroups)
                 {
-                    if (String.Equals(v.Name, "ParValue") && v.Address.Group >= 1)
+                    if (String.Equals(v.Seb4aYCaUY0, "ParValue") && v.Ehv4aSwPAgV.Group >= 1)
                     {
-                        var par = driveParameterSource.GroupList.FirstOrDefault(groupDescription => groupDescription.Index == v.Address.Group);
+                        var par = driveParameterSource.GroupList.FirstOrDefault(groupDescription => groupDescription.Index == v.Ehv4aSwPAgV.Group);
 
                         if (par != null)
                         {
-                            var val = new OfflineDriveParameterGroupViewModelX80 { GroupIndex = v.Address.Group };
+                            var val = new OfflineDriveParameterGroupViewModelX80 { Group = v.Ehv4aSwPAgV.Group };
                             double temp;
-                            // A value that does not parse as a number leaves ModbusID null rather
+                            // A value that does not parse as a number leaves UniqueInstance null rather
                             // than zero.
-                            if (double.TryParse(v.Value, out temp))
+                            if (double.TryParse(v.mD84auaUppk, out temp))
                             {
-                                val.ModbusID = temp;
+                                val.UniqueInstance = temp;
                             }
                             else
                             {
-                                val.ModbusID = null;
+                                val.UniqueInstance = null;
                             }
 
                             // A block group reference is attached only when an index store is
                             // given.
-                            if (!String.IsNullOrEmpty(v.IndexStore))
+                            if (!String.IsNullOrEmpty(v.Ea74aaLrrd0))
                             {
-                                val.BlockGroupIndex = new BlockGroupRef { Index = v.Id, Store = v.IndexStore };
+                                val.ScriptIdentifier = new BlockGroupRef { Index = v.j3N4amHjbxY, Store = v.Ea74aaLrrd0 };
                             }
 
                             foreach (var el in par.ParameterList)
                             {
                                 // Skips the parameter located at the entry's own group and index
                                 // address, so that entry is not listed as a member of its group.
-                                if (v.Address.Group == el.Group)
+                                if (v.Ehv4aSwPAgV.Group == el.Group)
                                 {
-                                    if (v.Address.Index == el.Index)
+                                    if (v.Ehv4aSwPAgV.Index == el.Index)
                                     {
                                         continue;
                                     }
                                 }
 
-                                // A copy of the description with units, limits, defaults and value
-                                // names cleared, the format forced to "%" and decimal, and the
-                                // read-only and hidden flags reset.
+                                // A copy of the description with value names cleared, the unit
+                                // forced to "%", the type to decimal, and the lock flag reset.
                                 DriveParameter driveParameter = new DriveParameter((IDriveParameter)el.Parameter);
-                                driveParameter.Units = "";
-                                driveParameter.EngineeringUpperLimit = "";
-                                driveParameter.Defalut = "";
-                                driveParameter.ScalingFormula = "%";
-                                driveParameter.Defalut = "";
+                                driveParameter.Unit = "";
+                                driveParameter.Unit = "%";
                                 List<ValueListItem> valueNames = driveParameter.ValueNames;
                                 if (valueNames != null)
                                 {
                                     valueNames.Clear();
                                 }
-                                driveParameter.ReadOnly = 0;
-                                driveParameter.Hiden = 0;
-                                driveParameter.HexFormat = DriveParameterType.DEC;
+                                driveParameter.IsLocked = false;
+                                driveParameter.Type = DriveParameterType.Decimal;
                                 dpvm = new OfflineDriveParameterViewModelX80(driveParameter);
 
                                 // The current value is carried over only when the source element
@@ -373,7 +361,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                     dpvm.Value = ((OfflineDriveParameterViewModelX80)el).Value;
                                 }
 
-                                val.ParameterList.Add(dpvm);
+                                val.DynamicParameters.Add(dpvm);
                             }
 
                             _parameterGroups.Add(val);
