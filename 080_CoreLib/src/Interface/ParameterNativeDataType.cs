@@ -14,6 +14,7 @@ namespace Core.Lib.Interface
         UTF8   = 0x0020,
         UInt8  = 0x0040,
         BIT32  = 0x0080,
+        X80_Integer = 0x0100,
         Error  = 0x8000
     }
 }
