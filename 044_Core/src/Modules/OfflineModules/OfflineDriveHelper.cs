@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using Core.Backup;
 using Core.Common;
 using Core.Lib.BaseClass;
+using Core.Lib.Constants;
 using Core.Lib.Interface;
 using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
@@ -88,7 +89,7 @@ namespace Core.Modules.OfflineModules
 						// positioned wherever this reader leaves it.
 						var backupSessions = InstanceContainer.UnityContainer.Resolve<IBackupFileItemsReader>().ReadFromBinaryStream(streamParBackup);
 
-						foreach (BackupFileItem backupFileItem in backupSessions)
+						foreach (Core.Backup.BackupFileItem backupFileItem in backupSessions)
 						{
 							if (backupFileItem.GroupId == (uint) BackupGroups.UFF)
 							{
@@ -247,4 +248,13 @@ namespace Core.Modules.OfflineModules
 		}
 
 	}
+
+	/// <summary>
+	/// Groups of the items of a drive backup; the UFF group holds the macro file.
+	/// </summary>
+	internal enum BackupGroups
+	{
+		UFF = 1
+	}
 }
+

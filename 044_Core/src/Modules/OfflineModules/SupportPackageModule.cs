@@ -182,7 +182,7 @@ namespace Core.Modules.OfflineModules
 
             try
             {
-                DirectoryInfoBase directory = this.fileSystem.DirectoryInfo.FromDirectoryName(folder);
+                IDirectoryInfo directory = this.fileSystem.DirectoryInfo.FromDirectoryName(folder);
                 if (directory.Exists)
                 {
                     foreach (FileInfoBase file in directory.GetFiles())

@@ -127,7 +127,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 UffIfSection ifSection = null;
                 UffIfSection MacroCheckIf = null;
                 UffParameterStoreSection newSection = null;
-                UffParVisibilitySet pLs = new UffParVisibilitySet(UffParVisibilitySet.FileLevel.Main_Menu_Setting, UffParVisibilitySet.FileApplicationType.User_set); //EnableLevel
+                UffParVisibilitySet pLs = new UffParVisibilitySet(UffParVisibilitySet.FileLevel.EndUserFile, UffParVisibilitySet.FileApplicationType.MacroFile); //EnableLevel
                 byte group = 0;
                 byte index = 0;
                 UInt32 value = 0;
@@ -177,9 +177,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         // The outer condition selects the block by the UFF index, the inner one by
                         // the active macro index; both compare with the same number, so each set's
                         // parameters apply only when both equal its assigned index.
-                        ifSection = new UffIfSection(headIf[1], headIf[0], CompFunc.eq, curIndex);
+                        ifSection = new UffIfSection(headIf[1], headIf[0], CompFunc.EQUAL, curIndex);
                         container.AddUffSection(ifSection);
-                        MacroCheckIf = new UffIfSection(headMacroActiveIf[1], headMacroActiveIf[0], CompFunc.eq, curIndex);
+                        MacroCheckIf = new UffIfSection(headMacroActiveIf[1], headMacroActiveIf[0], CompFunc.EQUAL, curIndex);
                         ifSection.AddSubSection(MacroCheckIf);
                         
                         //Update the map:
@@ -264,17 +264,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             }
                             //Now add the parameter:
 
-                            newSection.Function |= (byte)UffParameterStoreSection.UffParStoreFlags.SaveAfterSet;
                             var retEnum = newSection.AddData(index, group, uffValueDatatype, 0, val32.Value, size, (byte)value);
                             // When a store section is full, it is closed into the block and the
                             // same entry is written again into a fresh section, so no parameter is
                             // lost at the split.
-                            if (retEnum == eUffSecRetVal.exceeds_max_length)
+                            if (retEnum == eUffSecRetVal.SectionFull)
                             {
                                 //add current data and create a new uff-section:
                                 MacroCheckIf.AddSubSection(newSection);
                                 newSection = new UffParameterStoreSection(0, 0);
-                                newSection.Function |= (byte)UffParameterStoreSection.UffParStoreFlags.SaveAfterSet;
                                 newSection.AddData(index, group, uffValueDatatype, 0, val32.Value, size, (byte)value);
                             }
                         }
@@ -322,7 +320,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         protected static uint? ConvertToUFF(Core.Lib.Interface.IDriveParameter parameter, out ValueDataType uffValueDatatype)
         {
             uint? value = null;
-            uffValueDatatype = ValueDataType.barray;
+            uffValueDatatype = ValueDataType.Undefined;
             byte[] uints;
 
             int edsDataType = 0;
@@ -355,7 +353,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         uints = BitConverter.GetBytes(Convert.ToInt64(parameter.RawValue));
                         value = BitConverter.ToUInt32(uints, 0);
                     }
-                    uffValueDatatype = ValueDataType.sarray;
+                    uffValueDatatype = ValueDataType.E_EXT_I32;
                     break;
                 //UINT_32
                 case 16:                    
@@ -363,7 +361,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     double factor4 = Convert.ToDouble(parameter.Value) * Math.Pow(10, parameter.DisplayDecimals);
 
                     value = Core.Lib.Utils.DriveUserConverter.ConvertToUInt32(factor4);
-                    uffValueDatatype = ValueDataType.sarray;
+                    uffValueDatatype = ValueDataType.E_EXT_I32;
                     break;
                 //UNSIGNED_8
                 //UNSIGNED_16
@@ -402,13 +400,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             Logger.Instance.Error(UiT4jqutQ7c1Incx00.VUO6KNutQ7cd8UH4sgT("#\xFF*hYI%n:\v.2)n@Y2k\a\n#\x1E\x01aq9\x12% {u@") + e.Message);
                         }
                     }
-                    uffValueDatatype = ValueDataType.array;
+                    uffValueDatatype = ValueDataType.E_EXT_U32;
 
                     break;
                 default:
                     Logger.Instance.Error(UiT4jqutQ7c1Incx00.VUO6KNutQ7cd8UH4sgT("z<x%`O\x00Ks7=p!a\x00\a1n&"));
                     value = null;
-                    uffValueDatatype = ValueDataType.barray;
+                    uffValueDatatype = ValueDataType.Undefined;
                     break;
             }           
             return value;

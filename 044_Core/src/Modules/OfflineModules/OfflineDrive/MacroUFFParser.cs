@@ -83,7 +83,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 }
                 foreach (UFFBase section in uffContainer.SectionList)
                 {
-                    if (section.SectionType == eUFFSectionType.IfSection)
+                    if (section.SectionType == eUFFSectionType.UFFSEC_IF)
                     {
                         uffifSection = section as UffIfSection;
                         if (uffifSection.Group == MacroUFFParser.UFF_IF_GROUP && uffifSection.ParameterIndex == MacroUFFParser.UFF_IF_INDEX)
@@ -91,7 +91,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             List<UFFBase> uffifsectionList = uffifSection.GetSubSections();
                             if (uffifsectionList.Count > 0)
                             {
-                                if (uffifsectionList[0].SectionType == eUFFSectionType.IfSection)
+                                if (uffifsectionList[0].SectionType == eUFFSectionType.UFFSEC_IF)
                                 {
                                     List<ParameterStoreData> ifMParameterLines = new List<ParameterStoreData>();
                                     uffifSection = uffifsectionList[0] as UffIfSection;
@@ -102,7 +102,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                     macroParamsForBrowsing = new List<DriveParameter>();
                                     foreach (UFFBase subSection in uffifSection.GetSubSections())
                                     {
-                                        if (subSection.SectionType == eUFFSectionType.ParameterStore)
+                                        if (subSection.SectionType == eUFFSectionType.UFFSEC_PARAMETER_STORE)
                                         {
                                             UffParameterStoreSection paramStore = subSection as UffParameterStoreSection;
                                             if (paramStore != null)
@@ -257,7 +257,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 }
                 foreach (UFFBase section in uffContainer.SectionList)
                 {
-                    if (section.SectionType == eUFFSectionType.IfSection)
+                    if (section.SectionType == eUFFSectionType.UFFSEC_IF)
                     {
                         uffifSection = section as UffIfSection;
                         if (uffifSection.Group == MacroUFFParser.UFF_IF_GROUP && uffifSection.ParameterIndex == MacroUFFParser.UFF_IF_INDEX)
@@ -265,7 +265,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             List<UFFBase> uffifsectionList = uffifSection.GetSubSections();
                             if (uffifsectionList.Count > 0)
                             {
-                                if (uffifsectionList[0].SectionType == eUFFSectionType.IfSection)
+                                if (uffifsectionList[0].SectionType == eUFFSectionType.UFFSEC_IF)
                                 {
                                     List<ParameterStoreData> ifMParameterLines = new List<ParameterStoreData>();
                                     uffifSection = uffifsectionList[0] as UffIfSection;
@@ -284,7 +284,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                     macroParamsForBrowsing = new List<DriveParameter>();
                                     foreach (UFFBase subSection in uffifSection.GetSubSections())
                                     {
-                                        if (subSection.SectionType == eUFFSectionType.ParameterStore)
+                                        if (subSection.SectionType == eUFFSectionType.UFFSEC_PARAMETER_STORE)
                                         {
                                             UffParameterStoreSection paramStore = subSection as UffParameterStoreSection;
                                             if (paramStore != null)
@@ -319,7 +319,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                     }
                                     if (macroParamMap.ContainsKey(macroId))
                                     {
-                                        macroId += LocalizationInfo.Current.GetStringAgainstKey(nameof(Core.MiscStrings.MENU_MACRO_NR)).ToUpper();
+                                        macroId += Core.Lib.Utils.FactoryInstanceContainer.Localization.GetTranslation(nameof(Core.MiscStrings.MENU_MACRO_NR)).ToUpper();
                                     }
                                     macroParamMap.Add(macroId, macroParams);
                                     macroParamMapForSources.Add(macroId, macroParamsForBrowsing);

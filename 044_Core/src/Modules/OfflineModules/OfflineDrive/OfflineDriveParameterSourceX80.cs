@@ -34,7 +34,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// <param name="drive"></param>
         /// <param name="parameterGroups"></param>
         public OfflineDriveParameterSourceX80(OfflineDriveX80 drive,
-            List<IDriveParameterGroup> parameterGroups) : base(AuthenticationState.Offline)
+            List<IDriveParameterGroup> parameterGroups) : base(AuthenticationState.Authenticated)
         {
             // With a null drive the constructor returns at once, so the groups stay empty, no
             // parameter gets this source as parent, and calls that dereference the drive context

@@ -88,7 +88,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             get
             {
                 // The map is looked up by Index, so it includes the instance number.
-                return ParentParameterSource.GetParameterSetMapValues(Group, Index);
+                return (ParentParameterSource as OfflineDriveParameterSourceX80)?.GetParameterSetMapValues(Group, Index);
             }
         }
 
@@ -126,7 +126,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     // Only parameter set indices above zero have a dirty flag to set.
                     if (Parameter.ParameterSetIndex > 0)
                     {
-                        ParentParameterSource.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
+                        (ParentParameterSource as OfflineDriveParameterSourceX80)?.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
                     }
 
                     IsDummy = false;
@@ -187,7 +187,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     Parameter.Value = value;
                     if (Parameter.ParameterSetIndex > 0)
                     {
-                        ParentParameterSource.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
+                        (ParentParameterSource as OfflineDriveParameterSourceX80)?.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
                     }
 
                     driveName = ParentParameterSource.DriveProperties.Name;

@@ -5,7 +5,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Xml.Serialization;
 using Core.Lib.Interface;
-using Core.Modules.OfflineModules.ValueListItemSelector;
 using Core.Utils;
 using Ionic.Zip;
 using GarrotroCommWrapper;

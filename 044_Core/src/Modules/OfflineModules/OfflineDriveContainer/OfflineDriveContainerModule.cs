@@ -45,7 +45,7 @@ namespace Core.Modules.OfflineModules.OfflineDriveContainer
             CreateOfflineDriveCommand.IsActive = true;
             // Registers the menu entry under the File category; clicking it runs
             // CreateOfflineDrive.
-            _menubar.Add(ModuleName, (string)FactoryInstanceContainer.Translator.GetText(ResourceKeys.ResourceKey.VIEW), CreateOfflineDriveCommand, null, MenubarCategory.File, null, (string)FactoryInstanceContainer.Translator.GetText(ResourceKeys.ResourceKey.PARAMETER_COMPARISON));
+            _menubar.Add(ModuleName, ResourceKeys.ResourceKey.VIEW, CreateOfflineDriveCommand, null, MenubarCategory.File, null, ResourceKeys.ResourceKey.PARAMETER_COMPARISON);
 
 
             LinearGradientBrush backgroundBrush = new LinearGradientBrush();
@@ -158,7 +158,7 @@ namespace Core.Modules.OfflineModules.OfflineDriveContainer
                 // failure there is shown to the user and logged.
                 try
                 {
-                    InstanceContainer.ParameterBrowserModuleOpenFile.OpenOfflineFile(fileLocation);
+                    InstanceContainer.UnityContainer.Resolve<Core.Modules.ParameterBrowser.Interface.IParameterBrowserModuleOpenFile>().OpenOfflineFile(fileLocation);
                 }
                 catch (Exception ex)
                 {
