@@ -22,3 +22,10 @@ namespace cJxwT5Abi5ieaPFhYb
         }
     }
 }
+
+// The protector's lookup of strings kept encrypted in the code (the offline drive's macro writer
+// calls it): nothing is decoded here, a lookup gives no text.
+public static class UiT4jqutQ7c1Incx00
+{
+    public static string VUO6KNutQ7cd8UH4sgT(string encrypted) => string.Empty;
+}
