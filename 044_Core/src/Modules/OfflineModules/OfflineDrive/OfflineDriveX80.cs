@@ -108,9 +108,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 LoadingPackageVersion = Convert.ToString(_driveOfflineData.Variant?.version)
             };
             _driveProperties.SourceType = DataSourceType.OfflineDrive;
-            // The original file name joins the drive name and the file reference, so two drives
-            // named alike stay distinct when their files differ.
-            _driveProperties.OrginalFileName = Name + "_" + _driveOfflineData.FileRef;
+            // The original file name is the package file, so two drives named alike stay distinct
+            // when their files differ, and the package is what a save of the source goes back to.
+            _driveProperties.OrginalFileName = _driveOfflineData.FileRef;
             _driveProperties.Name = Name;
 
             // The port name is built only for families other than "ACH"; that family always gets
