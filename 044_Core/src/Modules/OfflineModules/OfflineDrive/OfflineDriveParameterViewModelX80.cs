@@ -17,6 +17,19 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public string FamilyName;
         public int RestoreType;
 
+        public OfflineDriveParameterViewModelX80(IDriveParameter parameter, bool isDummy = false, bool alwaysCopy = false) : base(parameter)
+        {
+            IsDummy = isDummy;
+            this.alwaysCopy = alwaysCopy;
+        }
+
+        /// <summary>
+        /// Description text of the parameter from the drive's language files, and its text id.
+        /// </summary>
+        public string DescriptionToolTip { get; set; }
+
+        public int DescriptionId { get; set; }
+
         public override int Index
         {
             get
@@ -75,7 +88,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             get
             {
                 // The map is looked up by Index, so it includes the instance number.
-                return ParentParameterSource.GetParameterSetMapValues(Group, Index);
+                return (ParentParameterSource as OfflineDriveParameterSourceX80)?.GetParameterSetMapValues(Group, Index);
             }
         }
 
@@ -113,7 +126,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     // Only parameter set indices above zero have a dirty flag to set.
                     if (Parameter.ParameterSetIndex > 0)
                     {
-                        ParentParameterSource.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
+                        (ParentParameterSource as OfflineDriveParameterSourceX80)?.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
                     }
 
                     IsDummy = false;
@@ -174,7 +187,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     Parameter.Value = value;
                     if (Parameter.ParameterSetIndex > 0)
                     {
-                        ParentParameterSource.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
+                        (ParentParameterSource as OfflineDriveParameterSourceX80)?.SetMacroDirtyFlag(Parameter.ParameterSetIndex, true);
                     }
 
                     driveName = ParentParameterSource.DriveProperties.Name;
