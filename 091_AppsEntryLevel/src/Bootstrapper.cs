@@ -1,6 +1,6 @@
 using Apps.EntryLevel.Properties;
 using Core;
-using Core.Lib.Utils.Helpers;
+using static Core.Lib.Utils.Helpers;
 using Core.Services;
 using Core.Utils.Modularity;
 using Microsoft.Practices.Prism.Modularity;
@@ -119,7 +119,7 @@ namespace Apps.EntryLevel
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get
             {
-                return ApplicationDeployType.Entry;
+                return ApplicationDeployType.Release;
             }
         }
 
@@ -127,7 +127,7 @@ namespace Apps.EntryLevel
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get
             {
-                return ApplicationDeployTypeDisplayFormat.Default;
+                return ApplicationDeployTypeDisplayFormat.ApplicationTitle;
             }
         }
 

@@ -1,6 +1,6 @@
 using Core;
 using Core.Lib.Interface;
-using Core.Lib.Utils.Helpers;
+using static Core.Lib.Utils.Helpers;
 using Core.Modules.ApplicationParameter;
 using Core.Modules.CustomParameterBrowser;
 using Core.Modules.DriveControlPanel;
@@ -85,7 +85,7 @@ namespace Apps.ProLevel
         {
             get
             {
-                return ApplicationDeployType.AssemblyInformational;
+                return ApplicationDeployType.Release;
             }
         }
 
@@ -93,7 +93,7 @@ namespace Apps.ProLevel
         {
             get
             {
-                return ApplicationDeployTypeDisplayFormat.Full;
+                return ApplicationDeployTypeDisplayFormat.ApplicationTitle;
             }
         }
 
@@ -124,48 +124,53 @@ namespace Apps.ProLevel
             deployedModules = new List<string>();
             catalog.AddModule(typeof(Core.Modules.OpcServer.OpcServerModule));
             // The name list is built alongside the catalog and only feeds the dependencies of the
-            // workspace loader. An entry here adds no module by itself.
-            deployedModules.Add("drives installed");
+            // workspace loader: after each module, the name of the module just added. An entry
+            // here adds no module by itself.
+            deployedModules.Add("OpcServerModule");
             // Dependencies are given as module name strings rather than types. Prism sorts the
             // modules so that each loads after the ones it names, whatever order they are added in
             // here.
-            catalog.AddModule(typeof(CorePro.Modules.DriveNavigation.DriveNavigationProModule), "workSpace", "window manager", "windowManager");
-            deployedModules.Add("drivecontrolpanel");
-            catalog.AddModule(typeof(Core.Modules.Menubar.MenubarModule), "drives installed");
-            deployedModules.Add("window manager");
+            catalog.AddModule(typeof(CorePro.Modules.DriveNavigation.DriveNavigationProModule), "WorkSpaceModule", "MenubarModule", "RepositoryModule");
+            deployedModules.Add("DriveNavigationProModule");
+            catalog.AddModule(typeof(Core.Modules.Menubar.MenubarModule), "OpcServerModule");
+            deployedModules.Add("MenubarModule");
             catalog.AddModule(typeof(Core.Modules.DriveControlPanel.DriveControlPanelModule));
-            deployedModules.Add("DriveControlToolbar.dll");
-            catalog.AddModule(typeof(Core.Modules.DriveControlToolbar.DriveControlToolbarModule), "DriveControlToolbar.dll");
-            deployedModules.Add("WindowManager.dll");
-            catalog.AddModule(typeof(WindowManagerModule), "window manager");
-            deployedModules.Add("workspace");
-            catalog.AddModule(typeof(Core.Modules.WorkSpace.WorkSpaceModule), "workspace", "window manager");
-            catalog.AddModule(typeof(Core.Modules.StatusWindow.DriveStatusModule), "drivecontrolpanel");
-            deployedModules.Add("CustomParameterBrowser.dll");
+            deployedModules.Add("DriveControlPanelModule");
+            catalog.AddModule(typeof(Core.Modules.DriveControlToolbar.DriveControlToolbarModule), "DriveControlPanelModule");
+            deployedModules.Add("DriveControlToolbarModule");
+            catalog.AddModule(typeof(WindowManagerModule), "MenubarModule");
+            deployedModules.Add("WindowManagerModule");
+            catalog.AddModule(typeof(Core.Modules.WorkSpace.WorkSpaceModule), "WindowManagerModule", "MenubarModule");
+            catalog.AddModule(typeof(Core.Modules.StatusWindow.DriveStatusModule), "DriveNavigationProModule");
+            deployedModules.Add("DriveStatusModule");
             catalog.AddModule(typeof(Core.Modules.CustomParameterBrowser.CustomParameterBrowserModule));
-            deployedModules.Add("Monitor.dll");
-            catalog.AddModule(typeof(Core.Modules.Monitor.MonitorModule), "drives installed", "workSpace", "window manager");
-            deployedModules.Add("HelpAbout.dll");
+            deployedModules.Add("CustomParameterBrowserModule");
+            catalog.AddModule(typeof(Core.Modules.Monitor.MonitorModule), "OpcServerModule", "WorkSpaceModule", "MenubarModule");
+            deployedModules.Add("MonitorModule");
             catalog.AddModule(typeof(Core.Modules.HelpAbout.HelpAboutModule));
-            deployedModules.Add("FaultLogger.dll");
-            catalog.AddModule(typeof(Core.Modules.FaultLogger.FaultLoggerModule), "window manager", "workspace", "drivecontrolpanel");
-            deployedModules.Add("repository.dll");
-            catalog.AddModule(typeof(Core.Modules.Repository.RepositoryModule), "drives installed");
-            deployedModules.Add("windowManager");
-            catalog.AddModule(typeof(Core.Modules.ParameterBrowser.ParameterBrowserModuleV2), "drivecontrolpanel");
-            deployedModules.Add("BackupRestore.dll");
-            catalog.AddModule(typeof(CorePro.Modules.BackupRestore.BackupRestoreModule), "drivecontrolpanel");
-            deployedModules.Add("ApplicationParameter.dll");
-            catalog.AddModule(typeof(Core.Modules.ApplicationParameter.ApplicationParameterModule), "HelpAbout.dll");
-            deployedModules.Add("PSL2Logger.dll");
-            catalog.AddModule(typeof(Core.Modules.PSL2Logger.PSL2LoggerModule));
-            deployedModules.Add("OfflineModules.dll");
+            deployedModules.Add("HelpAboutModule");
+            catalog.AddModule(typeof(Core.Modules.FaultLogger.FaultLoggerModule), "MenubarModule", "WindowManagerModule", "DriveNavigationProModule");
+            deployedModules.Add("FaultLoggerModule");
+            catalog.AddModule(typeof(Core.Modules.Repository.RepositoryModule), "OpcServerModule");
+            deployedModules.Add("RepositoryModule");
+            catalog.AddModule(typeof(Core.Modules.ParameterBrowser.ParameterBrowserModuleV2), "DriveNavigationProModule");
+            deployedModules.Add("ParameterBrowserModuleV2");
+            catalog.AddModule(typeof(CorePro.Modules.BackupRestore.BackupRestoreModule), "DriveNavigationProModule");
+            deployedModules.Add("BackupRestoreModule");
+            catalog.AddModule(typeof(Core.Modules.ApplicationParameter.ApplicationParameterModule), "MonitorModule");
+            deployedModules.Add("ApplicationParameterModule");
+            catalog.AddModule(typeof(Core.Modules.PSL2Logger.PSL2LoggerModule), "MenubarModule");
+            deployedModules.Add("PSL2LoggerModule");
             catalog.AddModule(typeof(Core.Modules.OfflineModules.SupportPackageModule));
-            deployedModules.Add("DriveQualification.dll");
-            catalog.AddModule(typeof(Core.Modules.DrivesInstalledBase.DrivesInstalledBaseModule), "drivecontrolpanel", "workspace", "window manager");
-            deployedModules.Add("StartupSenderService.dll");
+            deployedModules.Add("SupportPackageModule");
+            catalog.AddModule(typeof(Core.Modules.OfflineModules.OfflineDriveContainer.OfflineDriveContainerModule));
+            deployedModules.Add("OfflineDriveContainerModule");
+            catalog.AddModule(typeof(Core.Modules.DrivesInstalledBase.DrivesInstalledBaseModule), "DriveNavigationProModule", "WindowManagerModule", "MenubarModule");
+            deployedModules.Add("DrivesInstalledBaseModule");
+            catalog.AddModule(typeof(Core.Modules.DriveDisconnection.DriveDisconnectionModule), "DriveNavigationProModule");
+            deployedModules.Add("DriveDisconnectionModule");
             catalog.AddModule(typeof(Core.Modules.StartupSenderService.StartupSenderServiceModule));
-            deployedModules.Add("MacroEditor.dll");
+            deployedModules.Add("StartupSenderServiceModule");
             // The executing assembly's location is used rather than the working directory, so
             // ModulesPath resolves next to the installed binaries wherever the tool is started
             // from.

@@ -31,6 +31,12 @@ namespace Core.Modules.ApplicationParameter
         // The OPC server module registers the server when it is initialized.
         private IOpcServer selectedOpcServer => this.Container.Resolve<IServer>() as IOpcServer;
 
+        /// <summary>Hands the command to the menu (registered by the menubar module).</summary>
+        public override void Initialize()
+        {
+            this.Container.Resolve<IMenuBar>().Add(this.ModuleName, "$Core.MenuBar.Tools.ApplicationParameter", new DelegateCommand<object>(this.OnOpcServerSelected), null, MenubarCategory.Tools, null);
+        }
+
         /// <summary>
         /// The InitAppParametersCommand.
         /// </summary>

@@ -31,6 +31,12 @@ namespace Core.Modules.PSL2Logger
             this.usageAnalyticsCollector = usageAnalyticsCollector;
         }
 
+        /// <summary>Hands the command to the menu (registered by the menubar module).</summary>
+        public override void Initialize()
+        {
+            Container.Resolve<IMenuBar>().Add(ModuleName, "$Core.MenuBar.Tools.PSL2Logger", new DelegateCommand<object>(ExecuteRunPSL2Logger), null, MenubarCategory.Tools, null);
+        }
+
         /// <summary>
         /// Builds a new dialog on every call, with its dependencies resolved from the container at
         /// that moment.
