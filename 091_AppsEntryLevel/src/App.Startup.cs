@@ -129,7 +129,7 @@ namespace Apps.EntryLevel
                 fs.WriteLine("Error Details: " + e.Exception);
                 fs.Close();
 
-                var dialog = new GeneralErrorDialog(new EventAggregator());
+                var dialog = new GeneralErrorDialog(true);
                 dialog.ParentWindow = Helpers.MainWindow;
 
                 if (dialog.CreateCustomWindow(null, true, true))
@@ -173,7 +173,7 @@ namespace Apps.EntryLevel
                 exceptionFileDir = AttachException(bodyText, "Is the File Exist?");
                 emailDefinition.Attachments.Add(exceptionFileDir);
 
-                EmailSender emailSender = new EmailSender();
+                EmailSender emailSender = new EmailSender(new FileSystem());
                 emailSender.Send(emailDefinition);
             }
             catch (Exception ex)

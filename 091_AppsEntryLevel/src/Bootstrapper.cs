@@ -7,6 +7,7 @@ using Microsoft.Practices.Prism.Modularity;
 using Unity;
 using Unity.Lifetime;
 using Unity.Injection;
+using static Bootstrap.Initialization.Initializer;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -75,6 +76,8 @@ namespace Apps.EntryLevel
             stringList.Add(GetString(1698));
             moduleCatalog.AddModule(typeof(Core.Modules.StartupSenderService.StartupSenderServiceModule), new string[0]);
             stringList.Add(GetString(1752));
+            moduleCatalog.AddModule(typeof(Core.Modules.DriveDisconnection.DriveDisconnectionModule), "DriveNavigationModule");
+            stringList.Add("DriveDisconnectionModule");
 
             // The modules path is resolved against the executing assembly's folder, so it does not
             // depend on the process working directory.

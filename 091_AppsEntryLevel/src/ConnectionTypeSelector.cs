@@ -39,7 +39,7 @@ namespace Apps.EntryLevel
         /// <summary>
         /// Gets the Version
         /// </summary>
-        public DriveUserVersion Version => DriveUserVersion.Standard;
+        public DriveUserVersion Version => DriveUserVersion.Entry;
 
         /// <summary>
         /// The SelectConnection
@@ -65,7 +65,7 @@ namespace Apps.EntryLevel
                 return this.ConnectionSelection(parent);
             }
 
-            return ConnectionEnum.Connected;
+            return ConnectionEnum.Connect;
         }
 
         /// <summary>
@@ -111,11 +111,11 @@ namespace Apps.EntryLevel
             {
                 dialog.ParentWindow = e;
                 var dataModel = this.unityContainer.Resolve<IConnectionDialogViewModel>();
-                // The view model is initialized with this selector's Version (Standard) before it
+                // The view model is initialized with this selector's Version (Entry) before it
                 // is bound, so the dialog offers the choices for that edition.
                 dataModel.Initialize(this.Version);
                 dialog.DataContext = dataModel;
-                return dialog.ShowDialog();
+                return dialog.ShowDialog(450);
             }
         }
     }

@@ -8,7 +8,7 @@ namespace Apps.EntryLevel
     /// <summary>
     /// Defines the <see cref="EntryGlobalInfo" />
     /// </summary>
-    internal class EntryGlobalInfo : IGlobalInfo
+    internal partial class EntryGlobalInfo : IGlobalInfo
     {
         /// <summary>
         /// The App Version
@@ -18,7 +18,7 @@ namespace Apps.EntryLevel
         /// <summary>
         /// Initializes a new instance of the <see cref="EntryGlobalInfo"/> class.
         /// </summary>
-        public EntryGlobalInfo()
+        public EntryGlobalInfo() : base(Assembly.GetExecutingAssembly(), ProgramType.DriveComposerEntry)
         {
             // The version comes from the executing assembly, so it reflects this entry-level
             // assembly's AssemblyVersion rather than that of a calling assembly.
@@ -41,6 +41,6 @@ namespace Apps.EntryLevel
         /// <summary>
         /// Gets the Program
         /// </summary>
-        public ProgramType Program => ProgramType.DriveComposer;
+        public ProgramType Program => ProgramType.DriveComposerEntry;
     }
 }

@@ -9,7 +9,7 @@ namespace Apps.EntryLevel
     /// <summary>
     /// 全局信息.
     /// </summary>
-    internal class EntryGlobalInfo : ProgramInfo
+    internal partial class EntryGlobalInfo : ProgramInfo
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InitializeRuntime()

@@ -26,6 +26,11 @@ namespace Core.Services
             args.CopyTo(Args, 0);
         }
 
+        /// <summary>No command line: no arguments (both shells start this way without arguments).</summary>
+        public DriveComposerArguments(IFileSystem fileSystem) : this(new string[0], fileSystem)
+        {
+        }
+
         #endregion Constructors
 
         #region Public Properties

@@ -1,8 +1,6 @@
 using System;
 using CorePro.Modules.BackupRestore.ViewModel;
-using CorePro.Modules.BackupRestore.ViewModel.Interface;
 using Core.Lib.BaseClass;
-using Core.Lib.Enums;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Utils;

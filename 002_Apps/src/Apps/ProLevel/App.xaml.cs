@@ -55,7 +55,7 @@ namespace Apps.ProLevel
         /// <param name="e">A <see cref="T:System.Windows.StartupEventArgs" /> that contains the event data.</param>
         protected override void OnStartup(StartupEventArgs e)
         {
-            _exceptionHandler = new ExceptionHandler(DriveUserVersion.Pro, new FileSystem(), new ErrorDialogProvider(new DispatcherProxy()), new EmailSender());
+            _exceptionHandler = new ExceptionHandler(DriveUserVersion.Pro, new FileSystem(), new ErrorDialogProvider(new DispatcherProxy()), new EmailSender(new FileSystem()));
 
             // Parse command line arguments
             if (e.Args.Length == 0)

@@ -26,7 +26,7 @@ namespace Apps.ProLevel
             this.messageWindowProvider = messageWindowProvider;
         }
 
-        public DriveUserVersion Version => DriveUserVersion.ProLevel;
+        public DriveUserVersion Version => DriveUserVersion.Pro;
 
         public ConnectionEnum SelectConnection(Window parent)
         {
@@ -38,8 +38,8 @@ namespace Apps.ProLevel
             // tool's start-up arguments it is skipped entirely.
             if (!args.ABStartUpGiven)
             {
-                // A failed check returns the fallback it wrote into result: SerialConnection when
-                // not licensed, DriveStarter when expired.
+                // A failed check returns the fallback it wrote into result: Connect, without the
+                // licensed modules.
                 if (!CheckLicense(parent, ref result))
                 {
                     return result;
@@ -52,7 +52,7 @@ namespace Apps.ProLevel
                 // StartUpMode.
                 if (!args.IsActive)
                 {
-                    return ConnectionEnum.SerialConnection;
+                    return ConnectionEnum.Connect;
                 }
 
                 var mainWindow = Helpers.MainWindow;
@@ -66,13 +66,13 @@ namespace Apps.ProLevel
                 }
 
                 // Any start-up mode other than the enum default opens offline; the default mode
-                // connects over serial.
+                // connects.
                 if (args.StartUpMode != default(ABStartUpMode))
                 {
                     return ConnectionEnum.Offline;
                 }
 
-                return ConnectionEnum.SerialConnection;
+                return ConnectionEnum.Connect;
             }
 
             // Only a null list counts as "no files"; an empty but non-null list still opens
@@ -88,7 +88,7 @@ namespace Apps.ProLevel
         private bool CheckLicense(Window parent, ref ConnectionEnum result)
         {
             string message = null;
-            LicenseStates licenseStates = licenseManager.CheckLicense(parent, ref message);
+            LicenseStates licenseStates = licenseManager.CheckLicense(parent, out message);
 
             // The licence manager's message is shown even when the licence is valid.
             if (!string.IsNullOrEmpty(message))
@@ -96,15 +96,11 @@ namespace Apps.ProLevel
                 messageWindowProvider.ShowDialog(parent, message);
             }
 
-            if (licenseStates == LicenseStates.NotLicensed)
+            // Inactive: no licence, or the trial has expired (the licence manager has no separate
+            // expired state).
+            if (licenseStates == LicenseStates.Inactive)
             {
-                result = ConnectionEnum.SerialConnection;
-                return false;
-            }
-
-            if (licenseStates == LicenseStates.Expired)
-            {
-                result = ConnectionEnum.DriveStarter;
+                result = ConnectionEnum.Connect;
                 return false;
             }
 

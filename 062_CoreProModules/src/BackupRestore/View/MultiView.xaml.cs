@@ -7,7 +7,6 @@ namespace CorePro.Modules.BackupRestore.View
 {
     using Core.Lib.Events;
     using Core.Lib.Utils;
-    using Core.Services.Account;
     using Core.UserControls.Dialogs;
     using Core.Utils;
     using CorePro.Modules.BackupRestore.ViewModel;

@@ -16,7 +16,7 @@ using Core.Common;
 using Core.Interfaces;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
-using Core.Lib.Extensions.LINQExtensions;
+using Core.Lib.Extensions;
 using Core.Lib.Files;
 using Core.Lib.Interface;
 using Core.Lib.Threading;

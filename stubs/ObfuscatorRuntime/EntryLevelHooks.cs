@@ -1,0 +1,24 @@
+// Stands in for the protector's runtime that Apps.EntryLevel calls: its string lookup
+// (Resources2.SettingKeys.ol99ukmDA) and its start-up hooks (Initializer.Prepare, KeRedwYDW5lnYvNo4Gm).
+// Neither that code nor the encrypted string table is in the tree; nothing is decoded here: a lookup gives no text.
+namespace Resources2
+{
+    public static class SettingKeys
+    {
+        public static object ol99ukmDA(int id) => string.Empty;
+    }
+}
+
+namespace Bootstrap.Initialization
+{
+    public static class Initializer
+    {
+        public static void Prepare()
+        {
+        }
+
+        public static void KeRedwYDW5lnYvNo4Gm(object bootstrapper)
+        {
+        }
+    }
+}
