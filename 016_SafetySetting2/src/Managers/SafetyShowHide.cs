@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using SafetySetting2.Models;
-using SafetySetting2.Views;
 
 namespace SafetySetting2.Managers
 {

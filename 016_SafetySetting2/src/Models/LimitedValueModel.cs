@@ -7,8 +7,6 @@ namespace SafetySetting2.Models
     using Core.Lib.Extensions;
     using Core.Lib.Interface;
 
-    using SafetySetting2.Models.BSU;
-    using SafetySetting2.Resources;
 
     internal partial class LimitedValueModel<TValue> : BaseParameterModel, IDataErrorInfo
         where TValue : IComparable

@@ -1,4 +1,3 @@
-using SafetySetting2_Resources.Resources;
 
 namespace SafetySetting2.Models
 {

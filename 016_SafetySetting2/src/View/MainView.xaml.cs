@@ -1,15 +1,12 @@
 using Core.Lib;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Lib.UI.Common;
 
 using Microsoft.Practices.Prism.PubSubEvents;
 
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SafetySetting2.Model;
-using SafetySetting2.Resource;
 
 namespace SafetySetting2.View
 {

@@ -1,6 +1,4 @@
-using FirmwareSetting.Core.Shared.Messages;
 using Microsoft.Practices.Prism.PubSubEvents;
-using SafetySetting2.Messages;
 using System.Windows;
 using System.Windows.Controls;
 

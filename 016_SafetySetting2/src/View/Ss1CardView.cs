@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.PubSubEvents;
-using SafetySetting2.Helpers;
-using SafetySetting2.Manager;
-using SafetySetting2.Properties;
-using UffTool.Event;
 using Core.Lib.Interface;
 
 namespace SafetySetting2.View

@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.PubSubEvents;
-using SafetySetting2.Helpers;
 using SafetySetting2.View.Controls;
-using UffTool.Event;
 
 namespace SafetySetting2.View
 {

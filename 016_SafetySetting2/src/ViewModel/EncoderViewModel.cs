@@ -1,22 +1,7 @@
 using System;
 using Microsoft.Practices.Prism.PubSubEvents;
-using SafetySetting2.Domain.AccessLevels;
-using SafetySetting2.Domain.ApplicationParameters;
-using SafetySetting2.Domain.BusinessLogic.Warnings;
-using SafetySetting2.Domain.Exceptions;
-using SafetySetting2.Domain.Models;
-using SafetySetting2.Domain.Services.ApplicationParameters;
-using SafetySetting2.Main.Views;
-using SafetySetting2.Main.Views.Cards;
-using SafetySetting2.Main.Views.Cards.WarningsExtensions;
-using SafetySetting2.Main.Views.Windows.Main;
 using SafetySetting2.Models;
-using SafetySetting2.Services;
 using SafetySetting2.ViewModel.Attributes;
-using SafetySetting2.ViewModel.BusinessLogic;
-using SafetySetting2.ViewModel.Card;
-using SafetySetting2.ViewModel.Card.MemberExtensions;
-using SafetySetting2.ViewModel.Events;
 using SafetySetting2.View;
 
 namespace SafetySetting2.ViewModel

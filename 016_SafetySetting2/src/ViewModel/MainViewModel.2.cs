@@ -1,20 +1,13 @@
 using ActiproSoftware.Wizard.Wpf;
-using Core.Lib.Documentation;
-using Core.Lib.Enum;
 using Core.Lib.Extensions;
-using Core.Lib.FileStructures;
-using Core.Lib.Helpers;
 using Core.Lib.Interface;
 using Core.Modules.StatusWindow;
 using Core.UserControls;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using SafetySetting2.Dtos;
-using SafetySetting2.Events;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Managers;
 using SafetySetting2.Models;
-using SafetySetting2.UserControls;
 using SafetySetting2.ViewModel.LedIndicator;
 using System;
 using System.Collections.Generic;
@@ -25,11 +18,6 @@ using System.Runtime.CompilerServices;
 using System.Security;
 using System.Windows;
 using System.Windows.Threading;
-using UffTool.Dtos;
-using UffTool.Enums;
-using UffTool.Extensions;
-using UffTool.Modules;
-using UffTool.Services;
 
 namespace SafetySetting2.ViewModel
 {

@@ -7,14 +7,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Lib.Services;
 using Core.Lib.Threading;
 using Core.Modules.OpcServer.Wrapper;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Managers;
 using SafetySetting2.Models;
 using SafetySetting2.View;
-using SafetySetting2.ViewModel.Cards;
 
 namespace SafetySetting2.ViewModel
 {

@@ -3,7 +3,6 @@ using Core.Lib.Interface;
 using Core.Lib.Threading;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
-using SafetySetting2.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -5,31 +5,19 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Core.Lib.BaseClass;
-using Core.Lib.DriveHighMemory;
 using Core.Lib.Interface;
-using Core.Lib.PropertyInfoCommon;
-using Core.Lib.Repository;
 using Core.Lib.Threading;
 using Core.Lib.Utils;
-using Core.Lib.Visitor;
-using Core.Modules.DriveRecorder;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.StatusWindow;
 using FirmwareManager;
 using Microsoft.Practices.Prism.Commands;
-using PropertyGrid;
-using PropertyGrid.EditorControls.ValueEditors;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Managers;
 using SafetySetting2.Models;
-using SafetySetting2.Models.XStudioEntities;
-using SafetySetting2.Models.XStudioEntities.Implementation;
-using SafetySetting2.ViewModel.ExportSafetySettingsPrintManager;
 using SafetySetting2.ViewModel.LedIndicator;
 using SafetySetting2.ViewModel.Printing;
 using SafetySetting2.View;
-using SafetySetting2.View.Collectors;
-using SafetySetting2.ViewModel.Tiles;
 namespace SafetySetting2.ViewModel
 {
     internal partial class MainViewModel : ISafetySettingsViewModel, IDisposable, INotifyPropertyChanged

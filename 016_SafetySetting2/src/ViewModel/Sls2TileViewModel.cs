@@ -3,7 +3,6 @@ namespace SafetySetting2.ViewModel
     using Interfaces;
     using Models;
     using ViewModel.Attributes;
-    using ViewModel.FillValue;
 
     /// <summary>
     /// The attribute and the Enabled accessors must name the same parameter pair; change all three

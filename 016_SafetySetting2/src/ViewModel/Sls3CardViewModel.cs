@@ -1,7 +1,6 @@
 using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
 using SafetySetting2.View;
-using SafetySetting2.Resource;
 using SafetySetting2.Interfaces;
 
 namespace SafetySetting2.ViewModel

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using SafetySetting2.Enums;
 using SafetySetting2.Models;
 using SafetySetting2.View;
 using SafetySetting2.ViewModel.Attributes;

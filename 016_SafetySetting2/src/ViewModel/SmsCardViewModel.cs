@@ -11,7 +11,6 @@ using SafetySetting2.Managers;
 using SafetySetting2.Models;
 using SafetySetting2.View;
 using SafetySetting2.ViewModel.Attributes;
-using SafetySetting2.ViewModel.Enum;
 using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 
 #endregion

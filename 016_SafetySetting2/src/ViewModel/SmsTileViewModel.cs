@@ -1,7 +1,5 @@
 using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
-using SafetySetting2.Resources;
-using SafetySetting2.Utilities;
 
 namespace SafetySetting2.ViewModel
 {

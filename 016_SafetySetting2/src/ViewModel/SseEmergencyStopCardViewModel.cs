@@ -1,13 +1,11 @@
 using OxyPlot;
 using SafetySetting2.Interfaces;
-using SafetySetting2.Services;
 using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System;
-using SafetySetting2.Helper;
 
 namespace SafetySetting2.ViewModel
 {

@@ -4,12 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using ActiproSoftware.Windows.Controls.Editors;
 using Core.Lib;
-using Core.Lib.Common.Localization;
 using Core.Lib.Extensions;
-using Core.Lib.Helper;
 using Core.Lib.Interface;
-using Core.Lib.Mvvm;
-using Core.Lib.UserPopup;
 using Core.Lib.Wpf;
 using Microsoft.Practices.Prism.PubSubEvents;
 

@@ -1,13 +1,11 @@
 using System;
 using Core.Lib.Interface;
-using SafetySetting2.Extensions;
 using SafetySetting2.Interfaces;
 using SafetySetting2.View;
 using ActiproSoftware.Windows.Input;
 using Core.UserControls;
 using System.Globalization;
 using System.Reflection;
-using SafetySetting2.Commands;
 
 namespace SafetySetting2.ViewModel.Factories
 {

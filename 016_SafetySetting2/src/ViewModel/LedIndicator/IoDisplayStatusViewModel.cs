@@ -13,7 +13,6 @@ namespace SafetySetting2.ViewModel.LedIndicator
     using SafetySetting2.Models;
     using SafetySetting2.Providers;
     using Core.Lib.Events;
-    using SafetySetting2.Types;
     using FirmwareManager;
 
     internal class IoDisplayStatusViewModel : INotifyPropertyChanged, IDisposable
