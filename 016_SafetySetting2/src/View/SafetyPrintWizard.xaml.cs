@@ -19,13 +19,6 @@ using WizardPage = ActiproSoftware.Windows.Controls.Wizard.WizardPage;
 
 namespace SafetySetting2.View
 {
-    public interface ISafetyPrintWizard
-    {
-        event EventHandler Closed;
-
-        bool? ShowDialog();
-    }
-
     public partial class SafetyPrintWizard : Window, ISafetyPrintWizard
     {
         /// <summary>

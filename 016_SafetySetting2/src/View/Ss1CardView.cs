@@ -11,10 +11,10 @@ namespace SafetySetting2.View
     public partial class Ss1CardView : BaseCardView
     {
         /// <summary>
-        /// Only builds the XAML content; the view model and event aggregator are handed to
-        /// BaseCardView unchanged.
+        /// Only builds the XAML content; the event aggregator is handed to BaseCardView unchanged
+        /// (the view model reaches the view as its DataContext).
         /// </summary>
-        public Ss1CardView(CardViewModel viewModel, IEventAggregator eventAggregator) : base(viewModel, eventAggregator)
+        public Ss1CardView(IEventAggregator eventAggregator) : base(eventAggregator)
         {
             InitializeComponent();
         }

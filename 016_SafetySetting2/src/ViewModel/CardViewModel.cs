@@ -44,12 +44,13 @@ namespace SafetySetting2.ViewModel
         private bool _sliderState;
 
         /// <summary>
-        /// The constructor resolves dependencies from _container, but nothing in the shown code
-        /// assigns _container before that call, so a derived or injected setup has to supply it
-        /// first or every Resolve throws.
+        /// The constructor resolves dependencies from the container it is given, so the container
+        /// is stored first.
         /// </summary>
-        protected CardViewModel()
+        protected CardViewModel(IUnityContainer container, ISafetySettingsViewModel safetySettingsViewModel)
         {
+            _container = container;
+            _safetySettingsViewModel = safetySettingsViewModel;
             IsEnabled = false;
             CanEdit = false;
             ResolveInjectDependencies();

@@ -1,5 +1,7 @@
 using System;
 using Microsoft.Practices.Prism.PubSubEvents;
+using Unity;
+using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
 using SafetySetting2.View;
@@ -258,18 +260,8 @@ namespace SafetySetting2.ViewModel
         /// <summary>
         /// Creates new ViewModel of EncoderCard.
         /// </summary>
-        /// <param name="view">View</param>
-        /// <param name="service">Domain service</param>
-        /// <param name="updateService">Firmware update service</param>
-        /// <param name="eventAggregator">Event aggregator</param>
-        /// <param name="accessLevelService">Access level service</param>
-        /// <param name="bl">Business Logic manager</param>
-        /// <param name="warnings">Warnings service</param>
-        public EncoderViewModel(EncoderCardView view, IApplicationParametersService service,
-                                IFirmwareUpdateService updateService, IEventAggregator eventAggregator,
-                                IAccessLevelService accessLevelService, IBusinessLogicManager bl,
-                                IWarnings warnings)
-            : base(view, service, updateService, eventAggregator, accessLevelService, bl, warnings)
+        public EncoderViewModel(IUnityContainer container, ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
         {
         }
 

@@ -8,6 +8,11 @@ namespace SafetySetting2.ViewModel
 {
     internal class GeneralSettingsCardViewModel : CardViewModel<GeneralSettingsCardView>
     {
+        public GeneralSettingsCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region Fields
 
         private CollectionModel _acknowledgementButtonInput;

@@ -14,13 +14,13 @@ namespace SafetySetting2.ViewModel
         /// Shows the change-password dialog for the given owner and, only when the user confirms,
         /// changes the password asynchronously with the old and new values entered.
         /// </summary>
-        private async Task ExecuteChangePasswordCommand(object owner)
+        public async Task OnChangePasswordCommandAsync(object owner)
         {
             // A non-Window owner becomes null through the cast and is still passed on.
-            if (this.changePasswordWindowProvider.ShowDialog(owner as Window))
+            if (this._changePasswordWindowProvider.ShowDialog(owner as Window))
             {
-                string oldPassword = this.changePasswordWindowProvider.OldPassword;
-                string newPassword = this.changePasswordWindowProvider.NewPassword;
+                string oldPassword = this._changePasswordWindowProvider.OldPassword;
+                string newPassword = this._changePasswordWindowProvider.NewPassword;
 
                 await this.ChangePasswordAsync(oldPassword, newPassword);
             }

@@ -187,13 +187,6 @@ namespace SafetySetting2.ViewModel
             pn6ERpAunv.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
         }
 
-        private async Task PrintReport(Window owner)
-        {
-            var settingsReport = new SafetyReport();
-            settingsReport.Load(Channel, Node, Parameters);
-            await ReportPreview.Preview(owner, settingsReport);
-        }
-
         private void RaisePropertyChanged(string propertyName)
         {
             fc?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -8,7 +8,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Helpers = Core.Lib.Helper.Helpers;
+using Helpers = Core.Lib.Utils.Helpers;
 using OpcServer = Core.Modules.OpcServer.Wrapper.OpcServer;
 
 namespace SafetySetting2.ViewModel

@@ -52,7 +52,7 @@ partial class MainViewModel : ISafetySettingsViewModel
             return;
         }
 
-        await safetyPrinter.PrintReportOnlineAsync(
+        await _safetyPrinter.PrintReportOnlineAsync(
             owner,
             Channel,
             Node,

@@ -15,6 +15,11 @@ namespace SafetySetting2.ViewModel
     /// </summary>
     internal class PousCardViewModel : CardViewModel<PousCardView>
     {
+        public PousCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region Fields
         private CollectionModel _acknowledgement;
         private CollectionModel _completedOutput;

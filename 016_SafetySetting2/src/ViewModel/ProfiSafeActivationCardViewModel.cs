@@ -16,6 +16,11 @@ namespace SafetySetting2.ViewModel
   /// </summary>
   internal class ProfiSafeActivationCardViewModel : CardViewModel<ProfiSafeActivationCardView>
   {
+      public ProfiSafeActivationCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+          : base(container, safetySettingsViewModel)
+      {
+      }
+
     #region Private Fields
 
     private CollectionModel activityAndVersion;

@@ -8,6 +8,11 @@ namespace SafetySetting2.ViewModel
 {
     class ProfiSafeVariableSlsCardViewModel : SlsXCardViewModel<View.ProfiSafeVariableSlsCardView>
     {
+        public ProfiSafeVariableSlsCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         
         public override string AutomationId
         {

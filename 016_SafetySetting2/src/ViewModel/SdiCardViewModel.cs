@@ -17,6 +17,11 @@ namespace SafetySetting2.ViewModel
 	/// </summary>
 	internal class SdiCardViewModel : CardViewModel<SdiCardView>
 	{
+		public SdiCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+			: base(container, safetySettingsViewModel)
+		{
+		}
+
 
 		/// <summary>
 		/// The first number is 50 for every SDI parameter. The stop times use 40 and the ramp time

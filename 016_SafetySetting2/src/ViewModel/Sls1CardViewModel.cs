@@ -11,6 +11,11 @@ namespace SafetySetting2.ViewModel
 	/// </summary>
 	internal class Sls1CardViewModel : SlsXCardViewModel<Sls1CardView>
 	{
+		public Sls1CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+			: base(container, safetySettingsViewModel)
+		{
+		}
+
 		private CollectionModel _inputA;
 
 		private CollectionModel _inputB;

@@ -12,6 +12,11 @@ namespace SafetySetting2.ViewModel
 	/// </summary>
 	internal class Sls2CardViewModel : SlsXCardViewModel<Sls2CardView>
 	{
+		public Sls2CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+			: base(container, safetySettingsViewModel)
+		{
+		}
+
 		private CollectionModel _input;
 
 		private CollectionModel _output;

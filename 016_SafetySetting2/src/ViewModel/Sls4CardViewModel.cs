@@ -11,6 +11,11 @@ namespace SafetySetting2.ViewModel
 	/// </summary>
 	class Sls4CardViewModel : SlsXCardViewModel<Sls4CardView>
 	{
+		public Sls4CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+			: base(container, safetySettingsViewModel)
+		{
+		}
+
 		/// <summary>
 		/// Sets the "AutomationId" without the user defined index to identify the wizard page
 		/// </summary>

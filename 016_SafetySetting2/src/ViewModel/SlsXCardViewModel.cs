@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using SafetySetting2.Enums;
 using SafetySetting2.Models;
 using SafetySetting2.View;
 using SafetySetting2.ViewModel.Attributes;
@@ -17,6 +18,11 @@ namespace SafetySetting2.ViewModel
     internal abstract class SlsXCardViewModel<TView> : CardViewModel<TView>
         where TView : BaseCardView
     {
+        protected SlsXCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region Fields
         protected CollectionModel m_acknowledgement;
         protected LimitedValueModel<uint> m_initialAllowedRange;

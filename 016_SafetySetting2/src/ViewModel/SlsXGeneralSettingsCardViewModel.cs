@@ -4,6 +4,11 @@ namespace SafetySetting2.ViewModel
 {
     internal class SlsXGeneralSettingsCardViewModel : SlsXCardViewModel<SlsXGeneralSettingsCardView>
     {
+        public SlsXGeneralSettingsCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         public override string AutomationId => Resources.Strings.SlsXGeneralSettingsSettingsCardView_AutomationName;
 
         /// <summary>

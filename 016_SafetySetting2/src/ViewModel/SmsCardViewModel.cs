@@ -11,6 +11,7 @@ using SafetySetting2.Managers;
 using SafetySetting2.Models;
 using SafetySetting2.View;
 using SafetySetting2.ViewModel.Attributes;
+using SafetySetting2.ViewModel.Enum;
 using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
 
 #endregion
@@ -22,6 +23,11 @@ namespace SafetySetting2.ViewModel
     /// </summary>
     internal class SmsCardViewModel : CardViewModel<SmsCardView>
     {
+        public SmsCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region Fields
 
         protected LimitedValueModel<double> m_limitNegative;

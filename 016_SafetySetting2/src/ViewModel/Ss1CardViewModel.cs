@@ -15,6 +15,11 @@ namespace SafetySetting2.ViewModel
 {
     class Ss1CardViewModel : CardViewModel<Ss1CardView>
     {
+        public Ss1CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region basic members' definition
 
         /// <summary>

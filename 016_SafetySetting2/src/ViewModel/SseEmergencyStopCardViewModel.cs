@@ -11,6 +11,11 @@ namespace SafetySetting2.ViewModel
 {
     internal class SseEmergencyStopCardViewModel : CardViewModel<View.SseEmergencyStopCardView>
     {
+        public SseEmergencyStopCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         public override string AutomationId => "SseEMSCard";
 
         /// <summary>

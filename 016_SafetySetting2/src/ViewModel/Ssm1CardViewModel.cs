@@ -9,6 +9,11 @@ namespace SafetySetting2.ViewModel
     /// </summary>
     class Ssm1CardViewModel : SsmxCardViewModel
     {
+        public Ssm1CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region Public Properties
 
         /// <inheritdoc />

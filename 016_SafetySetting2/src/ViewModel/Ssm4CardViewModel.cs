@@ -6,6 +6,11 @@ namespace SafetySetting2.ViewModel
 
     internal class Ssm4CardViewModel : SsmxCardViewModel
     {
+        public Ssm4CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         public override string AutomationId => SafetySettingCardIds.Ssm;
 
         /// <summary>

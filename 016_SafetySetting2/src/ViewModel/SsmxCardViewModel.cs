@@ -10,6 +10,11 @@ namespace SafetySetting2.ViewModel
 {
     internal abstract class SsmxCardViewModel : CardViewModel<SsmCardView>
     {
+        protected SsmxCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         protected CollectionModel m_input;
 
         protected LimitedValueModel<double> m_limitNegative;

@@ -15,6 +15,11 @@ namespace SafetySetting2.ViewModel
 	/// </summary>
 	class StoCardViewModel : CardViewModel<View.StoCardView>
 	{
+		public StoCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+			: base(container, safetySettingsViewModel)
+		{
+		}
+
 		private CollectionModel _restartDelayForwardDirection;
 
 		private CollectionModel _timeToZeroSpeedDisablingForwardDirection;

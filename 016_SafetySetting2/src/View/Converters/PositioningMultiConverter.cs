@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using static SafetySetting2.View.Controls.CanvasView;
 
 namespace SafetySetting2.View.Converters
 {

@@ -13,6 +13,20 @@ namespace SafetySetting2.ViewModel.Attributes
             Index = index;
         }
 
+        // Parameters named by a name whose group and index are not in the tree: Group and Index
+        // stay 0, which no safety parameter has, so the property finds no parameter.
+        public ParameterAttribute(Enums.SafetyFunctionParametersID id, Enums.ChannelType channel)
+        {
+        }
+
+        public ParameterAttribute(Module module, CatiaParameter parameter)
+        {
+        }
+
+        public ParameterAttribute(Enum.ConfigurationValueGroup group, Enum.ConfigurationValueIdentifier id)
+        {
+        }
+
         public int Group { get; private set; }
 
         public int Index { get; private set; }
