@@ -13,9 +13,23 @@ namespace SafetySetting2.Models
         private bool _isVisible = true;
         private bool _isReadOnly;
 
+        protected BaseParameterModel(bool readOnly = false)
+        {
+            _isReadOnly = readOnly;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         public abstract bool IsChanged { get; }
+
+        // The names the model managers reach the models by (through reflection).
+        public bool ValueChanged => IsChanged;
+
+        public void LoadParameter(SafetyParameter inputParameter, string groupName) => Load(inputParameter, groupName);
+
+        public void ResetParameter() => Reset();
+
+        public void SaveParameter(SafetyParameter outputParameter) => Save(outputParameter);
 
         public string Name { get; private set; }
 

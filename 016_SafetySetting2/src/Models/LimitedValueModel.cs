@@ -398,8 +398,8 @@ namespace SafetySetting2.Models
                 // Parsing tries the application culture first and then the invariant culture. With
                 // a comma-decimal culture, for example, "1,5" parses in the first attempt and
                 // "1.5" in the second.
-                if (TypeExtensions.TryParse(inputParameter.Default, NumberStyles.Float, CultureInfo.GetCultureInfo(CultureStrings.CultureInfo), ref parsedDefault)
-                    || TypeExtensions.TryParse(inputParameter.Default, NumberStyles.Float, CultureInfo.InvariantCulture, ref parsedDefault))
+                if (TypeExtensions.TryParse(inputParameter.Default, NumberStyles.Float, CultureInfo.GetCultureInfo(CultureStrings.CultureInfo), out parsedDefault)
+                    || TypeExtensions.TryParse(inputParameter.Default, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedDefault))
                 {
                     this.DefaultValue = parsedDefault;
                 }

@@ -7,6 +7,7 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using SafetySetting2.Resource;
 
 namespace SafetySetting2.View
 {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Core.Lib;
 using SafetySetting2.Models;
+using SafetySetting2.Properties;
 
 namespace SafetySetting2.View
 {

@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using SafetySetting2.Properties;
 using Helpers = Core.Lib.Utils.Helpers;
 using OpcServer = Core.Modules.OpcServer.Wrapper.OpcServer;
 

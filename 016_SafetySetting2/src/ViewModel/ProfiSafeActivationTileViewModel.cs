@@ -1,6 +1,7 @@
 using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
+using SafetySetting2.Resource;
 
 namespace SafetySetting2.ViewModel
 {

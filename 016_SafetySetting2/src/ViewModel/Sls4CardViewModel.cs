@@ -2,6 +2,7 @@ using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
 using SafetySetting2.View;
 using SafetySetting2.Interfaces;
+using SafetySetting2.Resource;
 
 namespace SafetySetting2.ViewModel
 {

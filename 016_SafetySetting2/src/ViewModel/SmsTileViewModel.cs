@@ -4,6 +4,7 @@ using SafetySetting2.Models;
 namespace SafetySetting2.ViewModel
 {
     using SafetySetting2.ViewModel.Attributes;
+    using static SafetySetting2.Resources;
 
     /// <summary>
     /// The tile reads and writes parameter 200, 71 through Enabled.
