@@ -56,6 +56,11 @@ namespace SafetySetting2.View {
     public class BaseCardView : System.Windows.Controls.UserControl, Core.Lib.Interface.ILocalizationProviderContainer {
         protected Microsoft.Practices.Prism.PubSubEvents.IEventAggregator m_eventAggregator;
         
+        public BaseCardView() {
+            MinHeight = 600d;
+            MinWidth = 800d;
+        }
+        
         public BaseCardView(Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator) {
             m_eventAggregator = eventAggregator;
             MinHeight = 600d;

@@ -24,7 +24,7 @@ using SafetySetting2.ViewModel.Printing;
 namespace SafetySetting2
 {
     [Module(ModuleName = "SafetySettingModule2")]
-    [ModuleDependency("DriveNavigationProModule")]
+    [ModuleDependency("DriveNavigationModule")]
     [ModuleDependency("WindowManagerModule")]
     [ModuleDependency("RepositoryModule")]
     [ModuleDependency("MenubarModule")]
@@ -199,7 +199,7 @@ namespace SafetySetting2
                 () => this.viewModels[id].ViewModel.SerializedState,
                 () => this.viewModels[id].ViewModel.View,
                 OnWindowClosed,
-                null);
+                (string)null);
         }
 
         private bool EnsureViewModel<TViewModel>(Guid id, string drive, int channel, int node, string title) where TViewModel : ISafetySettingsViewModel
