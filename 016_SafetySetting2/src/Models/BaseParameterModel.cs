@@ -35,6 +35,11 @@ namespace SafetySetting2.Models
 
         public string GroupName { get; private set; }
 
+        // The group and index of the parameter last loaded.
+        public int Group { get; private set; }
+
+        public int Index { get; private set; }
+
         public bool Filled
         {
             get => _filled;
@@ -56,6 +61,8 @@ namespace SafetySetting2.Models
         public virtual void Load(SafetyParameter inputParameter, string groupName)
         {
             Name = inputParameter?.Name;
+            Group = inputParameter?.Group ?? 0;
+            Index = inputParameter?.Index ?? 0;
             GroupName = groupName;
         }
 

@@ -90,7 +90,7 @@ namespace SafetySetting2.ViewModel.Printing
 
                 //——2. 从设备端读取数据
                 byte[] data = null;
-                var ret = _server.ReadFile(channel, node, "", SafetyConstants.SafetySettingFileName, ref data);
+                var ret = _server.ReadFile(channel, node, "", SafetyConstants.SafetySettingFileName, out data);
                 // ReadFile must return 0 and fill a non-empty buffer; any other outcome ends the
                 // read with an empty list and no log entry.
                 if (!ret.Equals(0) || data == null || data.Length == 0)
@@ -261,7 +261,7 @@ namespace SafetySetting2.ViewModel.Printing
             byte[] data = null;
             // Same read as ReadSafetyView, but every failure path yields an empty list so printing
             // can proceed without checking a status flag.
-            var ret = _server.ReadFile(channel, node, "", SafetyConstants.SafetySettingFileName, ref data);
+            var ret = _server.ReadFile(channel, node, "", SafetyConstants.SafetySettingFileName, out data);
             if (!ret.Equals(0) || data == null || data.Length == 0)
             {
                 _logger.Warn($@"打印安全配置文件时，读取安全配置文件失败。通道号：{channel}，设备号：{node}");
