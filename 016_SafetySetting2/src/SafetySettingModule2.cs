@@ -24,7 +24,7 @@ using SafetySetting2.ViewModel.Printing;
 namespace SafetySetting2
 {
     [Module(ModuleName = "SafetySettingModule2")]
-    [ModuleDependency("DriveNavigationModule")]
+    [ModuleDependency("DriveNavigationProModule")]
     [ModuleDependency("WindowManagerModule")]
     [ModuleDependency("RepositoryModule")]
     [ModuleDependency("MenubarModule")]
