@@ -65,6 +65,14 @@ namespace Core.Lib.BaseClass
         IQ28 = 128,
         IQ29 = 129,
         IQ30 = 130,
-        IQ31 = 131
+        IQ31 = 131,
+        // Types the parameter browser's adapters, columns and views give (Core).
+        Datalink,
+        VisiWord,
+        IpAddress,
+        Bin16,
+        Button,
+        REFERENCE_PARAMETER_MAP,
+        Dsp402
     }
 }

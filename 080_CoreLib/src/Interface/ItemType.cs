@@ -7,6 +7,18 @@ namespace Core.Lib.Interface
     {
         Analog,
         Enumerated,
-        NoEnumerated
+        NoEnumerated,
+        // Item kinds the parameter browser's adapters read (Core): ACS800 items,
+        Source,
+        Other,
+        Real,
+        // ACSX80 items,
+        P_Signal,
+        P_ReadOnly,
+        P_Param,
+        // Garrotro items.
+        Datalink,
+        Cmd,
+        Par
     }
 }
