@@ -63,6 +63,15 @@ namespace Core.UserControls.Dialogs
 
         }
 
+        /// <summary>
+        /// Takes at most maxSelection parameters; the sort buttons show only when showSort is set.
+        /// </summary>
+        public DriveMultiParameterSelectionDialog(uint maxSelection, bool showSort) : this()
+        {
+            MaximumNumerOfParameters = maxSelection;
+            spSortButtons.Visibility = showSort ? Visibility.Visible : Visibility.Collapsed;
+        }
+
         private void BtnAddParameter_Click(object sender, RoutedEventArgs e)
         {
             UpdateParameterSelectionDisplay();
