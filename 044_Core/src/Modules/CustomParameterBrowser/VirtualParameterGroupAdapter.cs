@@ -23,5 +23,7 @@ namespace Core.Modules.CustomParameterBrowser
         }
 
         public bool LoadParameters(bool noUpdate = false) => false;
+
+        public bool LoadParametersSynch() => false;
     }
 }

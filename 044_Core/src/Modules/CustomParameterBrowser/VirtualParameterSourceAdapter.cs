@@ -19,6 +19,12 @@ namespace Core.Modules.CustomParameterBrowser
         private readonly VirtualParameterGroupAdapter paramGroups = new VirtualParameterGroupAdapter();
         private readonly DriveProperties _driveProperties;
 
+        /// <summary>
+        /// The set lives in memory only, so no drive login stands before it.
+        /// </summary>
+        public VirtualParameterSourceAdapter() : base(AuthenticationState.Authenticated)
+        {
+        }
 
         public event EventHandler<ConnectionChangedEventArgs> ConnectionChanged;
 

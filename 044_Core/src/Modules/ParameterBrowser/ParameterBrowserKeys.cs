@@ -6,6 +6,7 @@ namespace Core.Modules.ParameterBrowser
         public const string ClosingVirtualUserSetsInProgress = nameof(ClosingVirtualUserSetsInProgress);
         public const string ClosingVirtualUserSetsInProgressDescription = nameof(ClosingVirtualUserSetsInProgressDescription);
         public const string DriveNavigationBrowser = nameof(DriveNavigationBrowser);
+        public const string EmptyString = nameof(EmptyString);
         public const string Error = nameof(Error);
         public const string ErrorLoadParameterbrowser = nameof(ErrorLoadParameterbrowser);
         public const string FetchMacrosInvalidMacroText = nameof(FetchMacrosInvalidMacroText);

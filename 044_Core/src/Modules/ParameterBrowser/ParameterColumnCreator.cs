@@ -8,6 +8,8 @@ namespace Core.Modules.ParameterBrowser
 {
     public partial class ParameterColumnCreator : IParameterColumnCreator
     {
+        private const string asUnsaved = "*";
+
         private ILocalizationProvider localizationProvider;
 
         public ParameterColumnCreator(ILocalizationProvider localizationProvider)

@@ -34,7 +34,7 @@ namespace Core.Modules.ParameterBrowser.Grid
 
                     if (butt != null)
                     {
-                        butt.SetResourceReference(Button.StyleProperty, ThemeResources.TextButtonBrowserParameterStyleKey);
+                        butt.SetResourceReference(Button.StyleProperty, "DataGridValueColumnButtonStyle");
                     }
 
                     return (FrameworkElement)res;

@@ -194,7 +194,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
             try
             {
                 // This is the LOCK that syncs the whole activity. A second call waits up to one second for it and is skipped otherwise.
-                if (Monitor.TryEnter(mGroupsAndParametersSyncLock, new TimeSpan(0, 0, 1)))
+                if (System.Threading.Monitor.TryEnter(mGroupsAndParametersSyncLock, new TimeSpan(0, 0, 1)))
                 {
                     try
                     {
@@ -204,7 +204,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
                     }
                     finally
                     {
-                        Monitor.Exit(mGroupsAndParametersSyncLock);
+                        System.Threading.Monitor.Exit(mGroupsAndParametersSyncLock);
                     }
                 }
             }

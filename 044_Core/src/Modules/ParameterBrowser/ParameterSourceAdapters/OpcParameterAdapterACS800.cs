@@ -150,7 +150,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 						break;
 				}
 
-				return DriveParameterType.String;
+				return DriveParameterType.StringASCII;
 			}
 		}
 

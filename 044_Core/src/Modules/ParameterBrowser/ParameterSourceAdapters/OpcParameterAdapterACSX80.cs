@@ -207,13 +207,13 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 						DriveParameterType driveParameterType = ACSX80DisplayFormat.GetType(DisplayFormat);
 						// Pointer and binary formats keep their display type even when the list
 						// flag (4) is set. Other P_Param items with that flag show as List.
-						if (driveParameterType == DriveParameterType.BitPointer || driveParameterType == DriveParameterType.ValuePointer
+						if (driveParameterType == DriveParameterType.BitPointer || driveParameterType == DriveParameterType.ParameterPointer
 							|| driveParameterType == DriveParameterType.Bin16 || driveParameterType == DriveParameterType.Binary)
 							return ACSX80DisplayFormat.GetType(DisplayFormat);
 						ushort? flag = _dataItem.StatusWord;
 						if ((flag & 4U) == 0U)
 							return ACSX80DisplayFormat.GetType(DisplayFormat);
-						return DriveParameterType.List;
+						return DriveParameterType.TextList;
 					default:
 						return DriveParameterType.Unknown;
 				}

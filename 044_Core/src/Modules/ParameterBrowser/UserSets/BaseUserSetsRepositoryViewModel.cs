@@ -700,7 +700,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
         {
             // Builds a binding path that calls GetItemValue with the list position, so the
             // position must match the order returned by GetUserSetsParameters.
-            return $"GetItemValue({userSetsIndex}, \"{Resources.Translation.EmptyString}\")";
+            return $"GetItemValue({userSetsIndex}, \"{Translation.EmptyString}\")";
         }
 
         protected abstract IUserSetParametersSource CreateSource(int index);

@@ -34,7 +34,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 // Only the Ready state counts toward completion; every other status is ignored,
                 // and false is returned.
-                case VdStatus.Ready:
+                case VdStatus.Running:
                     Logger.Debug(string.Format("Requested drive {0} is ready", instance.NodeId));
                     break;
                 default:
@@ -76,7 +76,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
             switch (instance.Status)
             {
                 // A Ready status means the drive is still on, so it does not count.
-                case VdStatus.Ready:
+                case VdStatus.Running:
                     // the drive is still running, the request is not yet handled
                     return false;
                 // Any status other than Ready, including an error, counts as disabled.

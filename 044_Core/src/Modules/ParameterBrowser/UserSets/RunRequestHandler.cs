@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Lib.Interface;
 using Core.Lib.VirtualDrive;
 
 namespace Core.Modules.ParameterBrowser.UserSets
@@ -26,7 +27,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
         /// </summary>
         protected override bool HandleStatusChange(IVirtualDriveInstance instance)
         {
-            if (instance.Status != Core.Lib.VirtualDrive.VdStatus.RUNNING)
+            if (instance.Status != Core.Lib.VirtualDrive.VdStatus.Running)
             {
                 return false;
             }

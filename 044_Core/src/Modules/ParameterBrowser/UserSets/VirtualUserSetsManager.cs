@@ -294,7 +294,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 						_fileSystem = null;
 					}
 
-					if (_bluetoothConnection == null || _bluetoothConnection.ConnectionStatus == BluetoothConnectionStatus.Disconnected)
+					if (_bluetoothConnection == null || _bluetoothConnection.ConnectionStatus == BluetoothConnectionStatus.Stopped)
 					{
 						if (UserSetServer != null)
 						{

@@ -32,7 +32,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 var bitParameter = new BitPointerParameter(this.ParameterViewModel.Parameter, this.DriveParameterSource);
-                var max = bitParameter.Max.ConvertToUInt(bitParameter.NativeDataType);
+                var max = Core.Lib.Utils.ExtensionMethods.ConvertToUInt(bitParameter.Max, bitParameter.NativeDataType);
                 var bitValues = bitParameter.BitValues;
                 // Finds the highest set bit of Max, stopping at 0, so at least bit 0 is always
                 // listed. For Max = 0x3F, highestBitIndex is 5 and bits from 6 up are removed.

@@ -355,9 +355,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
          // still leave it null.
          if (this.PropertyChangedEvent != null)
          {
-            // The property name comes from a resource string rather than a literal. The name
-            // raised must match the property the list binds to, or the row will not refresh.
-            this.PropertyChangedEvent(this, new System.ComponentModel.PropertyChangedEventArgs(Core.Lib.Resources.ResourcesParameterBrowser.Value));
+            // The name raised must match the property the list binds to, or the row will not refresh.
+            this.PropertyChangedEvent(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Value)));
          }
          #endregion
       }

@@ -34,5 +34,18 @@ namespace Core.Modules.ParameterBrowser.ViewModel
       }
 
       #endregion
+
+      /// <summary>
+      /// A group row points nowhere.
+      /// </summary>
+      public override BitPointer NewParameterPointer()
+      {
+         return null;
+      }
+
+      public override BitPointer NewParameterPointer(uint value)
+      {
+         return null;
+      }
    }
 }

@@ -66,7 +66,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 else if (valueString.Equals("TRUE", StringComparison.InvariantCultureIgnoreCase))
                 {
                     // TRUE and FALSE are stored as pointer values. NewParameterPointer returns
-                    // null for types other than OPTIONSLOT, IDX, NONE and BOOL, which throws here
+                    // null for types other than the pointer and index types, which throws here
                     // and gives null.
                     var p = NewParameterPointer();
                     p.SetParameterBooleanValue(true);
@@ -140,11 +140,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     }
                     return null;
                 }
-                else if (driveParameter.Type >= DriveParameterType.IQ7 && driveParameter.Type <= DriveParameterType.IQ7_7)
+                else if (driveParameter.Type >= DriveParameterType.IQ1 && driveParameter.Type <= DriveParameterType.IQ31)
                 {
-                    // IQ7 maps to format 1, and each later enum member adds one. This relies on
-                    // IQ7 to IQ7_7 being consecutive in the enum.
-                    var iqNumber = new IQNumber((uint)1 + ((uint)driveParameter.Type - (uint)DriveParameterType.IQ7));
+                    // IQ1 maps to format 1, and each later enum member adds one. This relies on
+                    // IQ1 to IQ31 being consecutive in the enum.
+                    var iqNumber = new IQNumber((uint)1 + ((uint)driveParameter.Type - (uint)DriveParameterType.IQ1));
                     if (iqNumber.SetValue(valueString))
                         return iqNumber.GetRawValue();
                     return null;
@@ -190,13 +190,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// </summary>
         public override BitPointer NewParameterPointer()
         {
-            if ((Parameter as IDriveParameter)?.Type == DriveParameterType.OPTIONSLOT)
+            if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndex)
                 return new ParameterPointer16BitACSX80();
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndex)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndexAndDataType)
                 return new ParameterPointerIndexDatatypeACSX80();
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Unknown)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterPointer)
                 return new ParameterPointerACSX80();
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Binary)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.BitPointer)
                 return new BitPointerACSX80();
             else
                 return null;
@@ -204,13 +204,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
         public override BitPointer NewParameterPointer(uint value)
         {
-            if ((Parameter as IDriveParameter)?.Type == DriveParameterType.OPTIONSLOT)
+            if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndex)
                 return new ParameterPointer16BitACSX80(value);
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndex)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterIndexAndDataType)
                 return new ParameterPointerIndexDatatypeACSX80(value);
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Unknown)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.ParameterPointer)
                 return new ParameterPointerACSX80(value);
-            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.Binary)
+            else if ((Parameter as IDriveParameter)?.Type == DriveParameterType.BitPointer)
                 return new BitPointerACSX80(value);
             else
                 return null;

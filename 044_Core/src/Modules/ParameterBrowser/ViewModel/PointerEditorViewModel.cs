@@ -522,11 +522,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // back to the raw object. Only InvalidCastException is caught here, so a
                 // FormatException from a non-numeric string still propagates.
                 double value = Convert.ToDouble(paraVm.ValueAsObject);
-                originalValueParameterViewModel.Value = value;
+                originalValueParameterViewModel.ValueAsObject = value;
             }
             catch (InvalidCastException)
             {
-                originalValueParameterViewModel.Value = paraVm.ValueAsObject;
+                originalValueParameterViewModel.ValueAsObject = paraVm.ValueAsObject;
             }
         }
 

@@ -20,6 +20,9 @@ namespace Core.Modules.ParameterBrowser.UserSets.Providers
         ChannelNotFound = 1 << 4,
         Undefined = 1 << 5,
         OutOfRange = 1 << 6,
-        WriteFailed = 1 << 7
+        WriteFailed = 1 << 7,
+        InvalidParameter = 1 << 8,
+        SourceNotFound = 1 << 9,
+        TargetNotFound = 1 << 10
     }
 }
