@@ -156,7 +156,14 @@ namespace Core.Modules.ParameterBrowser
         public const string MsgUserSetPermanentWrite = "User set permanent write";
         public const string MsgVirtualDriveParameterSourceNotCreatedOrAvailable = "Virtual drive parameter source not created or available";
         public const string NodeIdValue = "node";
+        public const string OpcConfigurationEditorConfigFileName = @"Config\Config\Drive_DA\Config.ini";
         public const string ParameterSourceValue = "parameterSource";
+    }
+
+    /// <summary>OPC item a drive's connection state is read from ({0} channel, {1} node).</summary>
+    internal static class IdentificationKeys
+    {
+        public const string IdenitificationValue = "{0}.{1}.ConnectivityLost";
     }
 
     internal static class MenubarItemIds

@@ -24,7 +24,7 @@ using System.ComponentModel;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.DriveNavigation.ViewModel;
 using Core.Utils.Interfaces;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using System.IO.Abstractions;
 using Core.Lib.Threading;
 using Microsoft.Win32;
@@ -303,7 +303,7 @@ namespace Core.Modules.ParameterBrowser
             }
             catch (ClassSerializationException)
             {
-                _messageWindowService.Show(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(Translation.Error), LocalizationProvider.GetTranslation(Translation.ErrorLoadParameterbrowser), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults), (System.Collections.Generic.IList<TaskResult>)null, null);
+                _messageWindowService.Show(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(Translation.Error), LocalizationProvider.GetTranslation(Translation.ErrorLoadParameterbrowser), new Guid("19d604c3-e936-59ef-8b9f-c933bc69f6a8"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults), (System.Collections.Generic.IList<TaskResult>)null, null);
             }
 
             // The module-level serializer is assigned before the state is checked, so a failed

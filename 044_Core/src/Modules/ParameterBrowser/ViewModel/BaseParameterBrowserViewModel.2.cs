@@ -23,27 +23,27 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// gives the source itself, which may be null.
         /// </summary>
         protected IDriveParameterSource OriginalSource =>
-                (((ParameterSource as FilterableParameterSource)?.OriginalDataSource)) ??
-                ParameterSource;
+                (((DriveParameterSource as FilterableParameterSource)?.OriginalDataSource)) ??
+                DriveParameterSource;
 
         protected IRepository Repository
         {
-            get => caLV1je6vT;
-            private set => caLV1je6vT = value;
+            get => repository;
+            private set => repository = value;
         }
 
         protected IServer ServerInstance
         {
-            get => aI8VUNQlYd;
-            private set => aI8VUNQlYd = value;
+            get => serverInstance;
+            private set => serverInstance = value;
         }
 
-        protected IUnityContainer UnityContainer => QuLVwV7E2U;
+        protected IUnityContainer UnityContainer => unityContainer;
 
         protected IWindowManager WindowManager
         {
-            get => mciV4JO3fe;
-            private set => mciV4JO3fe = value;
+            get => windowManager;
+            private set => windowManager = value;
         }
         #endregion
 
@@ -54,7 +54,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // Any single offline-sourced parameter blocks the operation. An empty list passes, and
             // a null list throws.
             return (((parameters.FirstOrDefault(
-                parameter => parameter.Source is OfflineDriveParameterSource))) == null);
+                parameter => parameter.ParameterViewModel?.ParentParameterSource is OfflineModules.OfflineDrive.OfflineDriveParameterSourceX80))) == null);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -86,15 +86,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // Services come first, then event subscriptions, then commands. Subscribing before the
             // services exist could let handlers run with those services unset.
-            InitializeServices();
-            SubscribeEvents();
-            InitializeCommands();
+            InitializeView();
+            RegisterEvents();
+            RegisterUnregisterEventHandlers();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitializeAndRefresh()
         {
-            DispatcherProxy.Invoke(new Action(InitializeAndRefreshParameters));
+            DispatcherProxy.Invoke(new Action(() => EnrichWithInformation()));
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             if (isGroupVisible)
             {
-                UserSetViewModel?.LoadGroupParameters(groupIndex);
+                UserSetViewModel?.LoadParameters(groupIndex);
             }
         }
 
@@ -137,17 +137,43 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 filePath = fileName;
             }
 
-            SaveParameterSourceToFile(filePath, isPartialBackup);
+            ActionSaveAs(filePath, isPartialBackup);
         }
 
         /// <summary>
         ///     saves the parameter source to the given file path without true isPartialBackUp flag
         /// </summary>
         /// <param name="fname">File path</param>
+        /// <summary>
+        /// When set, a save without a file name goes to the next free file in the public documents
+        /// folder instead of asking for one.
+        /// </summary>
+        protected bool UseDefaultBackupFolder { get; set; }
+
+        private bool TryGetDefaultBackupFilePath(out string filePath)
+        {
+            filePath = fileNameGenerator.GetNextAvailableFileName(Core.Lib.Utils.ApplicationFoldersProvider.Instance.PublicDocumentsDriveWare,
+                fileNameGenerator.RemoveInvalidCharacters(DriveName ?? string.Empty), "h2z", 1);
+            return !string.IsNullOrEmpty(filePath);
+        }
+
+        private bool TryGetSaveFilePath(out string filePath)
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = fileNameGenerator.RemoveInvalidCharacters(DriveName ?? string.Empty),
+                OverwritePrompt = true,
+                DefaultExt = ".h2z",
+                Filter = "*.h2z|*.h2z|*.h2b|*.h2b"
+            };
+            filePath = dialog.ShowDialog() == true ? dialog.FileName : null;
+            return filePath != null;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SaveParameterSourceToFilePath(string fname)
         {
-            SaveParameterSourceToFile(fname, false);
+            ActionSaveAs(fname, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -167,10 +193,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 // The IsCopied flags are reset before the list is emptied, because afterwards the
                 // items could no longer be reached through it.
-                item.Parameter.IsCopied = false;
+                item.Parameter.IsCopySrc = false;
             }
 
-            CopySrcList.ClearCopyList();
+            CopySrcList.ClearBrowserCopyItems();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -195,8 +221,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 {
                     // A removed row leaves the copy list only if no selected row still has the
                     // same Number and Source. A duplicate that is still selected keeps the entry.
-                    if (!selectedItems.Any(selectedItem => selectedItem.Number == item.Number &&
-                            selectedItem.Source == item.Source))
+                    if (!selectedItems.Any(selectedItem => selectedItem.ParameterViewModel?.Group == item.ParameterViewModel?.Group &&
+                            selectedItem.ParameterViewModel?.Index == item.ParameterViewModel?.Index &&
+                            selectedItem.ParameterViewModel?.ParentParameterSource == item.ParameterViewModel?.ParentParameterSource))
                     {
                         RemoveItemFromCopyList(item);
                     }
@@ -224,6 +251,29 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // The user-set menu refreshes only after the copy list has changed, so its items
             // reflect the final selection.
             UserSetMenuViewModel?.RefreshMenuItemsOnUI();
+        }
+        private static void AddParameterToCopyList(List<ParameterBrowserCopyItem> copyList, BrowserParameterItem item)
+        {
+            if (!item.IsGroup)
+            {
+                copyList.Add(new ParameterBrowserCopyItem(item.ParameterViewModel, ColumnValueId));
+            }
+        }
+
+        private void RemoveItemFromCopyList(BrowserParameterItem item)
+        {
+            if (!item.IsGroup)
+            {
+                CopySrcList.RemoveItem(new ParameterBrowserCopyItem(item.ParameterViewModel, ColumnValueId));
+            }
+        }
+
+        private void ScrollToVerticalOffset(double? scrollbarVerticalOffset)
+        {
+            if (scrollbarVerticalOffset.HasValue && ParameterBrowserView != null)
+            {
+                ParameterBrowserView.ScrollbarVerticalOffset = scrollbarVerticalOffset.Value;
+            }
         }
         #endregion
 
@@ -318,7 +368,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             if ((parameters != null))
             {
                 validParameters = parameters.Where(parameter =>
-                    parameter.Number != Parameter.InvalidParameterNumber);
+                    !(parameter.ParameterViewModel is InvalidParameterViewModel));
             }
             // If filtering leaves no valid rows, the unfiltered input is returned, so
             // invalid-number rows can come back, and null input comes back as null.
@@ -337,15 +387,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // twice never leaves two subscriptions.
             DetachDriveParameterSource();
 
-            ParameterSource = source;
+            DriveParameterSource = source;
 
-            if ((ParameterSource == null))
+            if ((DriveParameterSource == null))
             {
                 return;
             }
 
-            ((IDriveParameterSource)ParameterSource).ConnectionChanged += ParameterSourceConnectionChangedEventHandler;
-            ((IAuthenticatedDriveParameterSource)ParameterSource).UserAuthenticationStateChanged += ParameterSourceUserAuthenticationStateChangedHandler;
+            ((IDriveParameterSource)DriveParameterSource).ConnectionChanged += ParameterSourceConnectionChangedEventHandler;
+            ((IAuthenticatedDriveParameterSource)DriveParameterSource).UserAuthenticationStateChanged += ParameterSourceUserAuthenticationStateChangedHandler;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -359,7 +409,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
             else
             {
-                updateParentersTemp = jlHG6S59O4.GetParametersWithoutEmptyGroups(Parameters);
+                updateParentersTemp = groupsAndParametersHandler.GetParametersWithoutEmptyGroups(Parameters);
             }
 
             // Expand/collapse commands skip filtering entirely. The groups are set expanded
@@ -378,7 +428,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            UpdateGroupsAndParameterVisibilityBasedOnCurrentUser(updateParentersTemp, false);
+            SetItemsVisibility(updateParentersTemp, false);
 
             var parameterList = IsThereSupportedParameter(updateParentersTemp, IsFiltering, FilterString, FilteringAtDefault);
 
@@ -390,7 +440,20 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            UpdateFilteredParameters(parameterList);
+            ShowItemsAndExpandGroups(parameterList);
+        }
+
+        /// <summary>
+        /// The parameters that pass the filter text and the not-at-default filter, with the rows of
+        /// their groups.
+        /// </summary>
+        private static List<BrowserParameterItem> IsThereSupportedParameter(IEnumerable<BrowserParameterItem> items, bool isFiltering, string filter, bool filteringAtDefault)
+        {
+            var matches = items.Where(item => !item.IsGroup
+                && (!isFiltering || GroupsAndParametersHandler.MatchToFilter(item, filter))
+                && !(filteringAtDefault && item.ParameterViewModel.IsAtDefault)).ToList();
+            var groups = matches.Select(item => item.ParameterViewModel.Group).Distinct().ToList();
+            return items.Where(item => item.IsGroup && groups.Contains(item.ParameterViewModel.Group)).Concat(matches).ToList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -408,18 +471,18 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void DetachDriveParameterSource()
         {
-            // Safe to call repeatedly; a second call finds ParameterSource null and returns.
-            if ((ParameterSource == null))
+            // Safe to call repeatedly; the wrapper's Dispose runs only once.
+            if ((DriveParameterSource == null))
             {
                 return;
             }
 
-            ((IDriveParameterSource)ParameterSource).ConnectionChanged -= ParameterSourceConnectionChangedEventHandler;
-            ((IAuthenticatedDriveParameterSource)ParameterSource).UserAuthenticationStateChanged -= ParameterSourceUserAuthenticationStateChangedHandler;
+            ((IDriveParameterSource)DriveParameterSource).ConnectionChanged -= ParameterSourceConnectionChangedEventHandler;
+            ((IAuthenticatedDriveParameterSource)DriveParameterSource).UserAuthenticationStateChanged -= ParameterSourceUserAuthenticationStateChangedHandler;
 
-            ParameterSource.Dispose();
+            DriveParameterSource.Dispose();
 
-            ParameterSource = null;
+            DriveParameterSource = null;
         }
         #endregion
     }

@@ -5,6 +5,7 @@ using Core.Lib.Events;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Lib.ViewModel;
+using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.ParameterBrowser.GroupsAndParameters;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.UserSets;
@@ -33,18 +34,18 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 // Unsubscribing from the aggregator events stops module-wide events from keeping
                 // this instance alive or calling into it after disposal.
-                EventAggregator.GetEvent<ParameterBrowserModuleClosingEvent>().Unsubscribe(ModuleClosing);
-                ((PubSubEvent<EventArgs>)EventAggregator.GetEvent<RefreshingConnectedDrivesEvent>()).Unsubscribe(RefreshViewEventHandler);
+                EventAggregator.GetEvent<ParameterBrowserModuleClosingEvent>().Unsubscribe(OnParameterBrowserClosing);
+                ((PubSubEvent<EventArgs>)EventAggregator.GetEvent<RefreshingConnectedDrivesEvent>()).Unsubscribe(OnRefreshingConnectedDrives);
                 ClearCopyList();
 
-                if (UserSetViewModel != null)
+                if (UserSetMenuViewModel != null)
                 {
-                    (UserSetViewModel as IBaseUserSetViewModel).SourceConnectionChanged -= OnUserSetViewModel_SourceConnectionChanged;
-                    UserSetViewModel.PropertyChanged -= OnUserSetMenuViewModel_PropertyChanged;
+                    UserSetMenuViewModel.SourceConnectionChanged -= OnUserSetViewModel_SourceConnectionChanged;
+                    UserSetMenuViewModel.PropertyChanged -= OnUserSetMenuViewModel_PropertyChanged;
                     // Handlers are removed before disposing the user set model so no change
                     // notification reaches this instance while it tears down.
-                    UserSetViewModel.Dispose();
-                    UserSetViewModel = null;
+                    UserSetMenuViewModel.Dispose();
+                    UserSetMenuViewModel = null;
                 }
 
                 DriveAccessibilityService = null;
@@ -59,12 +60,12 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 {
                     // The model is detached before the handlers are removed and the reference
                     // cleared, so the view stops binding to this instance first.
-                    ParameterBrowserView.DetachModel();
+                    ParameterBrowserView.DataContext = null;
                     ParameterBrowserView.ChangeDriveTarget -= ParameterBrowserView_ChangeDriveTarget;
                     ParameterBrowserView.CopyOfflineValuesToDrive -= ParameterBrowserView_CopyOfflineValuesToDrive;
                     ParameterBrowserView.SaveParameterSource -= ParameterBrowserView_SaveParameterSource;
                     ParameterBrowserView.ParameterEntered -= ParameterBrowserView_OnParameterEntered;
-                    ParameterBrowserView.SendToMonitor -= OnSendToMonitor;
+                    ParameterBrowserView.SendToMonitor -= OnCreateMonitorForParameter;
                     ParameterBrowserView.CopyParameter -= OnCopyParameter;
                     ParameterBrowserView.FilterStatusChangedEventHandler -= ParameterBrowserViewFilterStatusChanged;
                     ParameterBrowserView.GroupVisibilityChanging -= ParameterBrowserView_OnGroupVisibilityChanging;
@@ -83,10 +84,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            ParameterBrowserView.AttachModel(this);
+            ParameterBrowserView.DataContext = this;
             ParameterBrowserView.SaveParameterSource += ParameterBrowserView_SaveParameterSource;
             ParameterBrowserView.ParameterEntered += ParameterBrowserView_OnParameterEntered;
-            ParameterBrowserView.SendToMonitor += OnSendToMonitor;
+            ParameterBrowserView.SendToMonitor += OnCreateMonitorForParameter;
             ParameterBrowserView.CopyParameter += OnCopyParameter;
             ParameterBrowserView.FilterStatusChangedEventHandler += ParameterBrowserViewFilterStatusChanged;
             ParameterBrowserView.GroupVisibilityChanging += ParameterBrowserView_OnGroupVisibilityChanging;
@@ -103,13 +104,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // Without a watched drive the browser is treated as online, so saving is offered
             // without consulting the accessibility service.
-            return DriveInstance == null ? DriveAccessibility.Online : DriveAccessibilityService.IsSaveParametersAvailable(DriveInstance);
+            return DriveInstance == null ? DriveAccessibility.Unlocked : DriveAccessibilityService.CanCreateBackupOfDrive(DriveInstance);
         }
 
         protected DriveAccessibility IsTransferToDriveEnabled()
         {
             // Same rule as for saving: no drive means Online.
-            return DriveInstance == null ? DriveAccessibility.Online : DriveAccessibilityService.IsTransferToDriveEnabled(DriveInstance);
+            return DriveInstance == null ? DriveAccessibility.Unlocked : DriveAccessibilityService.CanWriteToDrive(DriveInstance);
         }
 
         /// <summary>
@@ -120,27 +121,21 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             var progressDialog = new ProgressDialog(true, LocalizationProvider);
             progressDialog.ProgressBarVisibility = Visibility.Hidden;
-            progressDialog.CancellationVisibility = Visibility.Visible;
-            progressDialog.Title = LocalizationProvider.GetTranslation(GeneralResourceIDHolder.DialogLoadingWait);
-            progressDialog.IndeterminateWaiting = true;
-            progressDialog.Show();
+            progressDialog.CancelButtonVisibility = Visibility.Visible;
+            progressDialog.Description = LocalizationProvider.GetTranslation(GeneralResourceIDHolder.DialogLoadingWait);
+            progressDialog.CreateCustomWindow();
 
             // disable parameter browser gui block and close progress dialog when operation is completed after updating the values
             worker.RunWorkerCompleted += (backgroundWorkerSender, backgroundWorkerCompletedEventArgs) =>
             {
-                progressDialog.BusyIndicator.IsBusy = false;
                 progressDialog.Close();
             };
             worker.DoWork += (backgroundWorkerSender, backgroundWorkerDoWorkEventArgs) =>
             {
-                // The field is cleared first so that a failed or empty load in
-                // LoadParamsFromOtherSources leaves it null and the default-value load below is
-                // skipped instead of reusing the previous source.
-                jNDGrvQ8nv = null;
                 LoadParamsFromOtherSources();
 
-                // load default values for detected parameters
-                jNDGrvQ8nv?.LoadValuesFromParameterList();
+                // load the values of the detected parameters
+                ReloadParameters();
             };
             worker.RunWorkerAsync();
         }
@@ -149,14 +144,12 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // The group list is copied before iterating, so groups added to the source while the
             // user set is being filled do not invalidate the enumeration.
-            var originalGroups = jNDGrvQ8nv?.GroupList != null ? jNDGrvQ8nv.GroupList.ToList() : null;
+            var originalGroups = DriveParameterSource?.GroupList != null ? DriveParameterSource.GroupList.ToList() : null;
 
             foreach (var group in (originalGroups
                     ?? Enumerable.Empty<IDriveParameterGroup>()))
             {
-                // Each group is checked against the first user set only; this assumes UserSets
-                // holds at least one entry whenever UserSetViewModel is set.
-                UserSetViewModel?.AddGroup(group.IsUserDefined(UserSetViewModel?.UserSets[0].Id));
+                UserSetViewModel?.LoadParameters(group.Index);
             }
 
             return true;
@@ -170,25 +163,22 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // Notifications from any drive other than the one this view watches are ignored, since
             // a shared drive object can raise them for several listeners.
-            if (e?.DriveProperties == null || DriveInstance != sender)
+            if (e?.Notification == null || DriveInstance != sender)
             {
                 return;
             }
 
-            switch (e?.DriveProperties?.State)
+            if (e.Notification.ParametersHaveChanged)
             {
-                case DriveState.NotAccessible:
-                case DriveState.ReconnectionFailed:
-                    // Drive notifications can arrive on a non-UI thread, so the refresh is
-                    // marshalled through the dispatcher before it touches the view.
-                    DispatcherProxy.Invoke(new Action(RefreshView));
-                    return;
+                // Drive notifications can arrive on a non-UI thread, so the refresh is
+                // marshalled through the dispatcher before it touches the view.
+                DispatcherProxy.Invoke(new Action(RefreshView));
             }
         }
 
         /// <summary>
-        /// async void is used only to match the event handler signature; nothing is awaited, so the
-        /// body runs synchronously.
+        /// async void is used only to match the event handler signature; the reload runs in the
+        /// background.
         /// </summary>
         protected async void OnUserSetMenuViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -197,17 +187,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             switch (e.PropertyName)
             {
-                // handle set selector changes and sent it to filterable parameter source
-                case nameof(UserSetViewModel.SelectedSet):
-                    var parameterSet = UserSetViewModel.SelectedSet;
-                    // Matching by Id yields the set instance held in UserSets rather than the
-                    // selector's object; if none matches, SelectedUserSet becomes null.
-                    var selectedUserSet = UserSetViewModel.UserSets.Where(x => parameterSet.Id == x.Id);
-                    SelectedUserSet = selectedUserSet.FirstOrDefault();
-                    ParameterBrowserView.ShowGroupParameterNames(false);
-                    UpdateFilterableParameterSourceDataContext();
-                    // Choosing a user set replaces the default filtering, so the flag is cleared
-                    // after the new data context is applied.
+                // the user sets of the drive were switched: their rows are built again
+                case nameof(IBaseUserSetViewModel.UserSetViewModel):
+                    await ReloadParametersAsync();
+                    // Switching the user sets replaces the default filtering, so the flag is
+                    // cleared once the rows are built again.
                     this.FilteringAtDefault = false;
                     break;
             }
@@ -233,28 +217,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            // A filter with no match leaves the current filter state untouched, so the view keeps
-            // showing the last valid result.
-            if (e.NoMatch)
-            {
-                return;
-            }
-
-            IsFiltering = e.Filtering;
-            FilteringAtDefault = e.FilteringAtDefault;
+            IsFiltering = e.IsFiltering;
+            FilteringAtDefault = e.IsFilteringAtDefault;
             // Any accepted filter change clears a pending cancellation so the next filtering pass
             // is not aborted straight away.
             CancellationPending = false;
-            FilterString = e.FilterBoxText;
+            FilterString = e.SearchWord;
             CommandOriginator = e.CommandOriginator;
-            if (e.ShowOptExParameters)
-            {
-                ParameterBrowserView.ShowOptionExtParameters();
-            }
-            else if (e.HideOptExParameters)
-            {
-                ParameterBrowserView.ShowOptionExtParameters(false);
-            }
         }
 
         protected bool ParametersAreAlreadyLoaded()
@@ -262,10 +231,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // A group with an empty ParameterList counts as not yet loaded; a null group list
             // counts as loaded, so callers skip loading when there is nothing to load.
             bool allGroupsLoaded = true;
-            if (((IParameterBrowserDataSource)this).GroupList == null)
+            if (DriveParameterSource?.GroupList == null)
                 return true;
 
-            foreach (var g in ((IParameterBrowserDataSource)this).GroupList)
+            foreach (var g in DriveParameterSource.GroupList)
             {
                 if (g.ParameterList.Count == 0)
                     allGroupsLoaded = false;
@@ -282,7 +251,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // A null argument is treated like a logout, so the window closes whenever
             // authentication state is unclear.
-            if (e == null || e.Authenticated == false)
+            if (e == null || e.IsUserAuthenticated == false)
             {
                 CloseWindow();
             }
@@ -294,12 +263,12 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             // Parameters are reloaded before the view is reset, so the reset shows the fresh
             // groups.
-            ParameterBrowserView.OnReset();
+            ParameterBrowserView.RefreshView();
         }
 
         protected void ReloadParameters(CancellationToken? cancellationToken = null)
         {
-            jlHG6S59O4.ReloadParameters(cancellationToken);
+            groupsAndParametersHandler.ReloadParameters(cancellationToken);
         }
 
         protected async Task ReloadParametersAsync()
@@ -307,9 +276,188 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             await Task.Run(() => ReloadParameters());
         }
 
+        #region Macros
+
+        /// <summary>
+        /// The offline source whose macros (user parameter sets) the browser shows, null when there
+        /// is none; its macro and connection changes reach the handlers below.
+        /// </summary>
+        protected OfflineDriveParameterSourceX80 OfflineDriveParameterSourceX80
+        {
+            get => offlineDriveParameterSourceX80;
+            set
+            {
+                if (offlineDriveParameterSourceX80 != null)
+                {
+                    offlineDriveParameterSourceX80.MacroChanged -= DriveParameterSource_MacroChanged;
+                    offlineDriveParameterSourceX80.ConnectionChanged -= OfflineDriveParameterSourceConnectionChangedEventHandler;
+                }
+
+                offlineDriveParameterSourceX80 = value;
+                if (value != null)
+                {
+                    value.MacroChanged += DriveParameterSource_MacroChanged;
+                    value.ConnectionChanged += OfflineDriveParameterSourceConnectionChangedEventHandler;
+                }
+            }
+        }
+
+        private OfflineDriveParameterSourceX80 offlineDriveParameterSourceX80;
+
+        protected virtual bool CanAddMacro()
+        {
+            return OfflineDriveParameterSourceX80 != null && !OfflineDriveParameterSourceX80.IsMacroListFull();
+        }
+
+        protected virtual bool CanDeleteMacro()
+        {
+            return OfflineDriveParameterSourceX80 != null && !OfflineDriveParameterSourceX80.IsMacroListEmpty();
+        }
+
+        protected void AddMacro()
+        {
+            var dialog = new NewMacroDialog(Window.GetWindow(ParameterBrowserView), OfflineDriveParameterSourceX80.GetAllParameterSets());
+            dialog.OnOk += OnAddMacro;
+            dialog.ShowDialog();
+        }
+
+        /// <summary>
+        /// Creates the macro the dialog asks for: empty, from the parameter values or from another
+        /// macro. A failure keeps the dialog open.
+        /// </summary>
+        protected virtual void OnAddMacro(MacroCreateEventParams eventparam)
+        {
+            var macros = new MacroParameterSource(OfflineDriveParameterSourceX80);
+            var config = eventparam.config;
+            switch (config.CreationType)
+            {
+                case MacroCreationType.CopyFromParameterValues:
+                    eventparam.IsError = !macros.CreateMacroFromParameterValues(config.MacroName, OriginalSource);
+                    break;
+                case MacroCreationType.CopyFromMacro:
+                    eventparam.IsError = !macros.CreateMacroFromExistingMacro(config.MacroName, config.SourceMacroName);
+                    break;
+                default:
+                    eventparam.IsError = !macros.CreateEmptyMacro(config.MacroName, OriginalSource);
+                    break;
+            }
+
+            if (!eventparam.IsError)
+            {
+                UpdateMacroColumns();
+            }
+        }
+
+        protected void DeleteMacro()
+        {
+            var dialog = new DeleteMacroDialog(Window.GetWindow(ParameterBrowserView), OfflineDriveParameterSourceX80.GetAllParameterSets());
+            dialog.OnOk += deletion =>
+            {
+                if (OfflineDriveParameterSourceX80.DeleteParameterSet(deletion.MacroName))
+                {
+                    UpdateMacroColumns();
+                }
+            };
+            dialog.ShowDialog();
+        }
+
+        protected virtual void DriveParameterSource_MacroChanged(MacroChangedEventArg e)
+        {
+            UpdateMacroColumns();
+        }
+
+        /// <summary>
+        /// The rows are built again, so the macro values shown follow the macros of the source.
+        /// </summary>
+        protected void UpdateMacroColumns()
+        {
+            ReloadParameters();
+            ParameterBrowserView?.RefreshView();
+        }
+
+        /// <summary>
+        /// The rows to print; the browsers that show macros leave out the invalid rows.
+        /// </summary>
+        protected virtual IEnumerable<BrowserParameterItem> FilterParametersForVisuals(IEnumerable<BrowserParameterItem> parameters)
+        {
+            return parameters;
+        }
+
+        protected void SetUpGroups()
+        {
+            ReloadParameters();
+        }
+
+        protected void SetUpGroupsInitial()
+        {
+            ReloadParameters();
+        }
+
+        #endregion Macros
+
         #endregion Protected Methods
 
         #region Private Methods
+
+        /// <summary>
+        /// Values entered for parameters of other drives are taken over by the same parameters of
+        /// this drive; locked parameters keep their value.
+        /// </summary>
+        private void ParameterBrowserView_OnParameterEntered(object sender, Core.Lib.Events.ParameterEventArgs e)
+        {
+            IDriveParameterSource source = DriveParameterSource;
+            if (source?.DriveProperties == null)
+            {
+                return;
+            }
+
+            foreach (ParameterDTO parameterDto in e.Parameters.OfType<ParameterDTO>())
+            {
+                if (source.DriveProperties.Address.ToUpperInvariant() != parameterDto.SourceName.ToUpperInvariant())
+                {
+                    ParameterViewModel parameter = source.GetParameterViewModel(parameterDto.Group, parameterDto.Index);
+                    if (parameter != null && !parameter.IsLocked)
+                    {
+                        parameter.ValueAsObject = parameterDto.ValueAsObject;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// A group opened or closed in the view loads its parameters and changes their visibility.
+        /// </summary>
+        private void ParameterBrowserView_OnGroupVisibilityChanging(object sender, GroupVisibilityEventArgs e)
+        {
+            groupsAndParametersHandler.ChangeParameterBrowserViewGroupsVisibility(Parameters, new List<GroupVisibilityEventArgs> { e });
+        }
+
+        /// <summary>
+        /// Expand and collapse all take the filter state of the view and apply it to the groups.
+        /// </summary>
+        private void ParameterBrowserView_ExpandingCollapsingParameters(object sender, ParameterFilterEventArgs e)
+        {
+            ParameterBrowserViewFilterStatusChanged(sender, e);
+            ChangeGroupsAndParametersExpandAndVisibilityState();
+        }
+
+        /// <summary>
+        /// The view may close once the unsaved user set changes are saved or given up.
+        /// </summary>
+        private bool OnParameterBrowserView_CanClose()
+        {
+            return UserSetMenuViewModel == null || ReturnAskAndSaveResultWithBusyIndicator();
+        }
+
+        private void OnParameterBrowserClosing(ParameterBrowserModuleClosingEventArgs e)
+        {
+            e.CanClose = e.CanClose && OnParameterBrowserView_CanClose();
+        }
+
+        private void OnRefreshingConnectedDrives(EventArgs e)
+        {
+            DispatcherProxy.Invoke(new Action(RefreshView));
+        }
 
         private static void SetItemsVisibility(IEnumerable<BrowserParameterItem> items, bool isVisible)
         {

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using Core.Events;
 using Core.Interfaces;
 using Core.Lib;
@@ -22,6 +23,7 @@ using Core.Modules.ParameterBrowser.UserSets;
 using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
+using Unity;
 using ButtonShowType = Core.Lib.Interface.DialogEnums.ButtonShowType;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
@@ -56,8 +58,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// if there are no options for the user.</returns>
         public UserControl GetPrintContentSelection()
         {
-            Vx3VX3lFd6 = new ParamterBrowserPrintContent(QBjVT1i8Ku);
-            return Vx3VX3lFd6;
+            printProgressData = new ParamterBrowserPrintContent(printContentSelectionData);
+            return printProgressData;
         }
 
         /// <summary>
@@ -66,7 +68,113 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// <returns>A control that allows the user to see a progress bar while printing, or null if no control is available.</returns>
         public UserControl GetPrintProgressControl()
         {
-            return LcEVyRsZXn;
+            return printProgress;
+        }
+
+        /// <summary>
+        /// The pages of the printed parameter list: every group is loaded, the rows are chosen by
+        /// the print selection and laid out page by page in the template's ParametersContent.
+        /// </summary>
+        public List<Visual> GetVisuals(Size printableArea, string templateFile, string customData)
+        {
+            printProgressData?.OnRefresh();
+            foreach (IDriveParameterGroup group in DriveParameterSource.GroupList.ToList())
+            {
+                group.LoadParameters(false);
+            }
+
+            groupsAndParametersHandler.InsertGroupsParametersIntoTheCollection(Parameters);
+
+            List<BrowserParameterItem> rowsToPrint = FilterParametersForVisuals(Parameters).ToList();
+            if (printContentSelectionData.PrintGroups.Count > 0)
+            {
+                rowsToPrint = rowsToPrint.Where(p => printContentSelectionData.PrintGroups.Contains(p.ParameterViewModel.Group)).ToList();
+            }
+
+            if (printContentSelectionData.PrintNotAtDefault)
+            {
+                // Only parameters not at default are printed, each group with its header row.
+                var changed = rowsToPrint.Where(o => !o.IsGroup && !o.ParameterViewModel.IsAtDefault).ToList();
+                rowsToPrint = rowsToPrint.Where(o => o.IsGroup && changed.Any(c => c.ParameterViewModel.Group == o.ParameterViewModel.Group))
+                    .SelectMany(g => new[] { g }.Concat(changed.Where(c => c.ParameterViewModel.Group == g.ParameterViewModel.Group))).ToList();
+            }
+
+            var rows = new Queue<BrowserParameterItem>(rowsToPrint);
+            var visuals = new List<Visual>();
+            int page = 0;
+            const int rowHeight = 30;
+            while (rows.Count > 0)
+            {
+                pumpMessage.DoEvents();
+                var pageData = new PrintablePageData
+                {
+                    CustomInfo = customData,
+                    DriveName = DriveParameterSource.DriveProperties.Name,
+                    DriveType = DriveParameterSource.DriveProperties.DriveModel,
+                    DriveModel = DriveParameterSource.DriveProperties.ProductFamily,
+                    DriveSerial = DriveParameterSource.DriveProperties.ManualIdentifier,
+                    ReportName = LocalizationProvider.GetTranslation("Drive Parameters"),
+                    PageNumber = ++page,
+                    PrintDate = DateTime.Now
+                };
+                pageData.IsFirstPage = pageData.PageNumber == 1;
+
+                // Each page needs its own control tree, so the template is read for every page.
+                using (var stream = new FileStream(templateFile, FileMode.Open, FileAccess.Read))
+                {
+                    var template = (Control)System.Windows.Markup.XamlReader.Load(stream);
+                    template.Width = printableArea.Width;
+                    template.Height = printableArea.Height;
+                    template.DataContext = pageData;
+                    template.Measure(printableArea);
+                    template.Arrange(new Rect(0, 0, printableArea.Width, printableArea.Height));
+                    template.UpdateLayout();
+                    if (!(template.FindName("ParametersContent") is ContentControl container))
+                    {
+                        break;
+                    }
+
+                    var panel = new StackPanel { Orientation = Orientation.Vertical, Width = container.ActualWidth, Height = container.ActualHeight };
+                    panel.Children.Add(new ParameterRowPrintGrid { Height = rowHeight, FontWeight = FontWeights.Bold });
+                    int rowsPerPage = (int)((container.ActualHeight - rowHeight) / rowHeight);
+                    for (int i = 0; i < rowsPerPage && rows.Count > 0; i++)
+                    {
+                        BrowserParameterItem item = rows.Dequeue();
+                        var row = new ParameterRowPrintGrid { Height = rowHeight };
+                        row.idx.Content = item.IndexText;
+                        row.name.Content = item.ParameterViewModel.Name;
+                        if (item.IsGroup)
+                        {
+                            row.Background = bodyBrush;
+                        }
+                        else
+                        {
+                            row.value.Content = item.ParameterViewModel.Value;
+                            row.unit.Content = item.ParameterViewModel.Unit;
+                            row.min.Content = item.ParameterViewModel.Min;
+                            row.max.Content = item.ParameterViewModel.Max;
+                            row.def.Content = item.ParameterViewModel.Default;
+                        }
+
+                        panel.Children.Add(row);
+                        // With one group per page, a page ends before the next group header.
+                        if (printContentSelectionData.PrintGroupPerPage && rows.Count > 0 && rows.Peek().IsGroup)
+                        {
+                            break;
+                        }
+                    }
+
+                    container.Content = panel;
+                    visuals.Add(template);
+                }
+            }
+
+            foreach (var pageData in visuals.OfType<Control>().Select(v => v.DataContext).OfType<PrintablePageData>())
+            {
+                pageData.TotalPages = page;
+            }
+
+            return visuals;
         }
 
         /// <summary>
@@ -92,7 +200,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             if (FileSystem.File.Exists(fname))
             {
                 replaceExisting = true;
-                backupSuffix = ephem;
+                backupSuffix = "_tmp";
             }
 
             orgFileName = fname;
@@ -121,7 +229,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                         saveZipWorker.DoWork += new DoWorkEventHandler(delegate (object o, DoWorkEventArgs ar)
                         {
-                            ParameterBrowserView.SaveToZipFile(fname, isPartialBackup);
+                            UnityContainer.Resolve<Core.Backup.IBackupCreator>().BackupParametersToZip(ServerInstance, OriginalSource, fname, (BackgroundWorker)o, isPartialBackup: isPartialBackup);
                         });
 
                         // On cancel or error the temporary copy is copied back over the target,
@@ -147,11 +255,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         });
 
                         // Cancel only sets CancellationPending; the DoWork delegate never checks
-                        // it, so SaveToZipFile runs to the end and ar.Cancelled stays false.
-                        progressDialog.SetCancelAction(delegate
+                        // it, so the backup runs to the end and ar.Cancelled stays false.
+                        progressDialog.CancelProcedure = delegate
                         {
                             saveZipWorker.CancelAsync();
-                        });
+                        };
 
                         saveZipWorker.RunWorkerAsync();
                     }
@@ -176,14 +284,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         {
                             worker.DoWork += new DoWorkEventHandler(delegate (object o, DoWorkEventArgs args)
                             {
-                                ParameterBrowserView.SaveToZipFile(fname);
+                                UnityContainer.Resolve<Core.Backup.IBackupCreator>().BackupOfflineParametersToZip(ServerInstance, OriginalSource, fname, (BackgroundWorker)o);
                             });
                         }
                         else
                         {
                             worker.DoWork += new DoWorkEventHandler(delegate (object o, DoWorkEventArgs args)
                             {
-                                ParameterBrowserView.SaveToXmlFile(fname, true);
+                                UnityContainer.Resolve<Core.Backup.IBackupCreator>().BackupParametersToXml(OriginalSource, fname, (BackgroundWorker)o);
                             });
                         }
 
@@ -208,16 +316,35 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                             }
                         });
 
-                        progressDialog.SetCancelAction(delegate
+                        progressDialog.CancelProcedure = delegate
                         {
                             worker.CancelAsync();
-                        });
+                        };
 
                         worker.RunWorkerAsync();
                         return;
                     }
                 }
             }
+        }
+
+        private ProgressDialog CreateProgressDialog()
+        {
+            var progressDialog = new ProgressDialog(true, LocalizationProvider)
+            {
+                ProgressBarVisibility = Visibility.Hidden,
+                Description = LocalizationProvider.GetTranslation(CoreResources.ExportProgressDialogMessage)
+            };
+            progressDialog.CreateCustomWindow();
+            return progressDialog;
+        }
+
+        /// <summary>
+        /// The rows are in place: the view gets its cursor back.
+        /// </summary>
+        private void ReleaseInformationWorkerDoWork(object sender, DoWorkEventArgs e)
+        {
+            DispatcherProxy.Invoke(() => ParameterBrowserView?.ClearValue(FrameworkElement.CursorProperty));
         }
 
         /// <summary>
@@ -230,7 +357,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // The parent window is passed to the user set view model, which shows the ask-and-save
             // dialog over it.
             Window mFirstParentOfType = WpfTreeStructureExplorer.GetFirstParentOfType<Window>((FrameworkElement)ParameterBrowserView);
-            IBaseUserSetViewModel baseUserSetViewModel = (IBaseUserSetViewModel)UserSetViewModel;
+            IBaseUserSetViewModel baseUserSetViewModel = UserSetMenuViewModel;
 
             Task<bool> saveTask = baseUserSetViewModel.AskAndSaveAsync(mFirstParentOfType);
 
@@ -240,7 +367,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             while (!saveTask.IsCompleted)
             {
                 Thread.Sleep(100);
-                iiVGlgsxrb.DoEvents();
+                pumpMessage.DoEvents();
             }
 
             // If the task faulted, Result throws an AggregateException to the caller.
@@ -269,10 +396,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 ParameterBrowserView.FilterStatusChangedEventHandler += ParameterBrowserViewFilterStatusChanged;
             }
 
-            if (ParameterBrowserDataSource != null)
+            if (DriveParameterSource != null)
             {
-                ((IDriveParameterSource)ParameterBrowserDataSource).ConnectionChanged -= ParameterSourceConnectionChangedEventHandler;
-                ((IDriveParameterSource)ParameterBrowserDataSource).ConnectionChanged += ParameterSourceConnectionChangedEventHandler;
+                DriveParameterSource.ConnectionChanged -= ParameterSourceConnectionChangedEventHandler;
+                DriveParameterSource.ConnectionChanged += ParameterSourceConnectionChangedEventHandler;
             }
         }
 
@@ -282,9 +409,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         private void UnregisterEventHandlers()
         {
             // Unlike the register method, there is no null check here; ParameterBrowserView and
-            // ParameterBrowserDataSource must be set.
+            // DriveParameterSource must be set.
             ParameterBrowserView.FilterStatusChangedEventHandler -= ParameterBrowserViewFilterStatusChanged;
-            ((IDriveParameterSource)ParameterBrowserDataSource).ConnectionChanged -= ParameterSourceConnectionChangedEventHandler;
+            DriveParameterSource.ConnectionChanged -= ParameterSourceConnectionChangedEventHandler;
         }
 
         /// <summary>
@@ -299,7 +426,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // Groups are inserted before the expand and visibility state is applied, because
                 // that state is set on the inserted groups.
-                jlHG6S59O4.InsertGroupsParametersIntoTheCollection(Parameters);
+                groupsAndParametersHandler.InsertGroupsParametersIntoTheCollection(Parameters);
 
                 ChangeGroupsAndParametersExpandAndVisibilityState(ShowExpanded);
 
@@ -335,9 +462,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         private void OnPasteParameter(object sender, ParameterEventArgs e)
         {
             List<ParameterBaseDTO> parameterList = e.Parameters;
-            // The direct cast throws when ParameterBrowserDataSource is another type; the null
-            // check below only covers a null source.
-            IDriveParameterSource driveParaSource = (IDriveParameterSource)ParameterBrowserDataSource;
+            IDriveParameterSource driveParaSource = DriveParameterSource;
 
             if (driveParaSource != null)
             {
@@ -355,26 +480,19 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         continue;
                     }
 
-                    // The cast throws if the source returns an object that is not a
-                    // ParameterViewModel.
-                    pm = (ParameterViewModel)driveParaSource.GetParameter(param.ParameterId, param.GroupId);
+                    pm = driveParaSource.GetParameterViewModel(param.Group, param.Index);
 
                     if (pm == null)
                     {
                         continue;
                     }
 
-                    if (pm.Access == AccessType.RO)
+                    if (pm.IsReadOnly)
                     {
                         continue;
                     }
 
-                    if (driveParaSource.GetParameter(param.Number) == null)
-                    {
-                        continue;
-                    }
-
-                    pm.ValueId = param.ValueId;
+                    pm.ValueAsObject = param.ValueAsObject;
                 }
             }
         }
@@ -388,10 +506,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             if (IsBluetoothDrive)
             {
-                // On a Bluetooth drive the DTOs in the event are changed to read-only in place
-                // before publishing, so the monitor shows them as read-only and the sender's list
-                // keeps that change.
-                e.Parameters.ForEach(para => para.Access = AccessType.RO);
+                // On a Bluetooth drive the DTOs in the event are marked in place before
+                // publishing, so the monitor reads them over Bluetooth and the sender's list keeps
+                // that change.
+                e.Parameters.ForEach(para => para.IsBluetoothDrive = true);
             }
 
             EventAggregator.GetEvent<WindowMonitorParameterAdd>().Publish(e.Parameters);
@@ -404,16 +522,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         public virtual bool ShowPreNotificationMessage()
         {
             TorvimexMessageBox preNotificationDialog = new TorvimexMessageBox();
-            preNotificationDialog.Caption = LocalizationProvider.GetTranslation(StringKeys.CaptionTitle);
-            preNotificationDialog.Message = LocalizationProvider.GetTranslation(StringKeys.PrintDialogContent);
-            preNotificationDialog.HyperLinkText = LocalizationProvider.GetTranslation(StringKeys.PrintDialogLinkText);
-            preNotificationDialog.NoText = LocalizationProvider.GetTranslation(StringKeys.NoText);
-            preNotificationDialog.YesText = LocalizationProvider.GetTranslation(StringKeys.YesText);
-            preNotificationDialog.ButtonShowType = ButtonShowType.YesNo;
-            preNotificationDialog.ShowDialogBox = true;
+            preNotificationDialog.DialogTitle = LocalizationProvider.GetTranslation(StringKeys.CaptionTitle);
+            preNotificationDialog.MessageText = LocalizationProvider.GetTranslation(StringKeys.PrintDialogContent);
+            preNotificationDialog.MessageText2 = LocalizationProvider.GetTranslation(StringKeys.PrintDialogLinkText);
+            preNotificationDialog.DialogCancelButtonText = LocalizationProvider.GetTranslation(StringKeys.NoText);
+            preNotificationDialog.DialogOkButtonText = LocalizationProvider.GetTranslation(StringKeys.YesText);
+            preNotificationDialog.ShowButtons = ButtonShowType.Both;
 
             // Returns false when the user chooses No, which stops the print.
-            return preNotificationDialog.ShowMessageBox();
+            return preNotificationDialog.ShowDialog();
         }
     }
 }

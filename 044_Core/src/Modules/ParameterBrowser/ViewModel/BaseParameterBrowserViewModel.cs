@@ -46,11 +46,17 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         public static readonly string ColumnOfflineValueId;
         public static readonly string ColumnUnitId;
         public static readonly string ColumnValueId;
+        public static readonly string ColumnPinnedId;
 
         /// <summary>
         /// This is the threshold for switching a value to scientific notation.
         /// </summary>
         protected internal const int ScientificNotationThreshold = 12;
+
+        /// <summary>
+        /// Exponent part of the scientific notation format.
+        /// </summary>
+        protected internal const string ScientificNotationFormatSuffix = "E+0";
 
         #endregion
 
@@ -108,6 +114,21 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         #endregion
 
         #region Constructors and Destructors
+        static BaseParameterBrowserViewModel()
+        {
+            // The ids name the columns in saved layouts, so they stay the same across versions.
+            ColumnDefaultId = "Default";
+            ColumnExpanderId = "Expander";
+            ColumnIndexId = "Index";
+            ColumnMaxId = "Max";
+            ColumnMinId = "Min";
+            ColumnNameId = "Name";
+            ColumnOfflineValueId = "OfflineValue";
+            ColumnUnitId = "Unit";
+            ColumnValueId = "Value";
+            ColumnPinnedId = "Pinned";
+        }
+
         protected BaseParameterBrowserViewModel(ParameterBrowserView_V2 view, IEventAggregator eventAggregator, IServer server, IFileNameGenerator fileNameGenerator, ICustomLogger logger, ILocalizationProvider localizationProvider, IDriveAccessibilityService driveAccessibilityService, IFileSystem fileSystem, IPumpMessage pumpMessage, IRepository repository, IWindowManager windowManager, IMessageWindowService messageWindowService, IAppSettingsProvider appSettingsProvider, IDispatcherProxy dispatcherProxy, IBaseUserSetViewModel userSetMenuViewModel, IUnityContainer unityContainer, IActionWithProgressProvider actionWithProgressProvider, IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, IUsageAnalyticsCollector usageAnalyticsCollector, IBluetoothConnection bluetoothConnection)
         {
             // The dispatcher proxy is stored first because the DriveParameterSource setter wraps
@@ -139,15 +160,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 this.userSetMenuViewModel.SourceConnectionChanged += this.OnUserSetViewModel_SourceConnectionChanged;
             }
 
-            // The copy id is the tick count of the value from CreateUniqueCopyId, written as a
-            // decimal string, so it is only as unique as that value.
-            this.ParCopyId = this.CreateUniqueCopyId().Ticks.ToString();
+            // The copy id is the tick count of the creation time, written as a decimal string, so it
+            // is only as unique as that time.
+            this.ParCopyId = DateTime.Now.Ticks.ToString();
             // The logger is optional; every use of it in the constructor is guarded for null.
             if (this.Logger != null)
             {
                 // The copy id is written at error level, so it is recorded whatever the log level
                 // filtering is.
-                this.Logger.Error("Parameter copy id: {0}".FormatWith(this.ParCopyId));
+                this.Logger.Error(string.Format("Parameter copy id: {0}", this.ParCopyId));
             }
 
             this.Parameters = new ObservableCollection<BrowserParameterItem>();
@@ -160,7 +181,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             this.CopySrcList = new ParameterCopyContext();
             if (this.userSetMenuViewModel != null)
             {
-                this.userSetMenuViewModel.SetCopySource(this.CopySrcList);
+                this.userSetMenuViewModel.SetCopyContext(this.CopySrcList);
                 this.userSetMenuViewModel.PropertyChanged += this.OnUserSetMenuViewModel_PropertyChanged;
             }
 
@@ -186,9 +207,6 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // sees a partly built object; derived class constructors have not run yet.
                 this.groupsAndParametersHandler = (IGroupsAndParametersHandler)groupsAndParametersHandlerFactory.Create(this);
             }
-
-            // This runs last, after every service and the handler above have been assigned.
-            this.InitializeGroupsAndParametersHandlerFactory();
         }
 
         #endregion
@@ -255,11 +273,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     // getter never returns the instance that was assigned. The previous wrapper is
                     // replaced without being disposed here.
                     this.driveParameterSource = new FilterableParameterSource(this.DispatcherProxy, value);
-                    this.RaisePropertyChanged("DriveParameterSource");
+                    this.NotifyPropertyChanged("DriveParameterSource");
                 }
                 catch (Exception exception)
                 {
-                    this.Logger.Error("Failed to set drive parameter source: {0}".FormatWith(exception));
+                    this.Logger.Error(string.Format("Failed to set drive parameter source: {0}", exception));
                 }
             }
         }
@@ -382,7 +400,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // This unwraps the filterable wrapper to reach the underlying source and casts it
                 // directly. If that source does not implement IUserSetRepositoryViewModel, an
                 // InvalidCastException is thrown rather than null being returned.
-                return (IUserSetRepositoryViewModel)((FilterableParameterSource)parameterSource).Source;
+                return (IUserSetRepositoryViewModel)((FilterableParameterSource)parameterSource).OriginalDataSource;
             }
         }
 

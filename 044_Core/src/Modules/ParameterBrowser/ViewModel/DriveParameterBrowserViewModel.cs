@@ -291,7 +291,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             var opcConfigFile = Path.Combine(
                 ApplicationFoldersProvider.Instance.PublicDocumentsDriveWare,
-                Core.Lib.Utils.Constants.OpcConfigurationEditorConfigFileName);
+                Constants.OpcConfigurationEditorConfigFileName);
 
             // An empty string comes back when the file cannot be loaded, the key is blank or it
             // holds fewer than three comma-separated values; that empty value is still passed to

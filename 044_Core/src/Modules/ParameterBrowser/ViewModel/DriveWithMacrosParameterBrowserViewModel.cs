@@ -11,7 +11,7 @@ using Core.Modules.OfflineModules.OfflineDriveContainer;
 using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using Core.Utils;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
@@ -20,6 +20,7 @@ using Core.Utils.DriveLangTools;
 using Microsoft.Practices.Prism.Commands;
 using Unity;
 using Core.Lib.Events;
+using CompareItem = Core.Utils.CompareItem;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
@@ -82,7 +83,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
         #region Protected override functions
 
-        public override void SaveParameterSource(string fileName)
+        public override void SaveParameterSource(string fileName = null, bool isPartialBackup = false)
         {
             // Saving while offline macro edits have not been written to the drive asks for
             // confirmation first; anything but Yes cancels the save.
@@ -93,6 +94,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                 message,
                  title,
+                 new Guid("ecd0b3fb-7bd1-5e87-9462-ca73a8ff9ddb"),
                  System.Windows.MessageBoxButton.YesNo,
                  null,
                  null,
@@ -104,7 +106,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 }
             }
 
-            base.SaveParameterSource(fileName);
+            base.SaveParameterSource(fileName, isPartialBackup);
         }
 
         protected override bool CanDeleteMacro()
@@ -129,12 +131,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     OfflineDriveSelector.Instance.Server.RemoveDrive(OfflineDriveParameterSourceX80.DriveProperties.Name);
                 }
 
-                if (DriveParameterSource != null)
-                {
-                    if (((IDriveParameterSource)DriveParameterSource).OfflineDriveDescContext != null)
-                        ((IDriveParameterSource)DriveParameterSource).OfflineDriveDescContext.OfflineDriveParameterSource = null;
-
-                }
+                OfflineDriveParameterSourceX80 = null;
             }
             catch (Exception)
             {
@@ -159,7 +156,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
         }
 
-        protected override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
+        public override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
         {
             // Negative group indexes are ignored.
             if (groupIndex < 0)
@@ -238,7 +235,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // the source itself once parsing finishes.
             if (IsInitializingMacro) return;
 
-            if (e.EventType == ConnectionEventType.Opened)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 // Posted to the dispatcher because the connection event may arrive off the UI
                 // thread and the work rebuilds view groups.
@@ -266,6 +263,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                                 message,
                                 title,
+                                new Guid("ba775f05-6504-57b9-b869-c2d7d60cd5a0"),
                                 MessageBoxButton.OK,
                                 null,
                                 null,
@@ -324,6 +322,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                             MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                                 warningMsg,
                                 warningTitle,
+                                new Guid("54c2796d-7b97-51e3-8abe-bfdf3f79bf82"),
                                 MessageBoxButton.YesNo,
                                 null,
                                 null,
@@ -402,7 +401,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     {
                         ParameterBrowserView.SelectTheOnlyDrive();
                         ParameterBrowserView.DriveChange();
-                        MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_SelectDrive_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
+                        MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_SelectDrive_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), new Guid("b0babafd-b173-5a42-91da-5de09ceba390"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                         return false;
                     }
 
@@ -410,7 +409,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     break;
                 case DriveUserVersion.Entry:
                     backup = _container.Resolve<RestoreBackup>();
-                    MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
+                    MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), new Guid("069c8d8d-8421-528f-97e1-65c938f6ee9d"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                     return false;
 
                 default:
@@ -426,6 +425,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                         LocalizationProvider.GetTranslation(StringResources.Restore_Checksum_Compare_Error),
                         LocalizationProvider.GetTranslation(StringResources.MainWindow_cmbDrives_Warning),
+                        new Guid("c5a989ab-d413-5bfd-9c02-9a402d9c254f"),
                         MessageBoxButton.OK,
                         null,
                         null,
@@ -470,6 +470,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                         LocalizationProvider.GetTranslation(StringResources.Restore_Checksum_Compare_Error),
                         LocalizationProvider.GetTranslation(StringResources.MainWindow_cmbDrives_Warning),
+                        new Guid("2a720d00-b05a-5b4f-a7e4-b4e93d3e0891"),
                         MessageBoxButton.OK,
                         null,
                         null,
@@ -486,7 +487,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 var failmsgtitle = LocalizationProvider.GetTranslation(StringResources.MainWindow_cmbDrives_Warning);
                 var localizationFailMsg = LocalizationProvider.GetTranslation(StringResources.Restore_Checksum_Compare_Error);
-                MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(localizationFailMsg, failmsgtitle, MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
+                MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(localizationFailMsg, failmsgtitle, new Guid("55fbc801-1e2d-524c-ab23-c9ca11e26d7a"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                 Logger.Error(Constants.ACTION_FAILED + ex.Message);
 
                 return false;
@@ -500,7 +501,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             MemoryStream msMacro;
             byte[] data;
-            if (ServerInstance.ReadFile(Channel, DriveNode, "", DriveFileUtils.PrgFile, out data) != 0)
+            if (ServerInstance.ReadFile(Channel, DriveNode, "", DefaultPaths.MacroFileFieldBusLanguage, out data) != 0)
             {
                 msMacro = null;
             }
@@ -548,6 +549,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                             message,
                             title,
+                            new Guid("be0624f6-0318-5901-a0f5-8029cecb0d18"),
                             MessageBoxButton.YesNo,
                             null,
                             null,
@@ -608,7 +610,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // The progress dialog has no cancel button because the worker does not support
                 // cancellation.
-                ProgressDialog progressDialog = new ProgressDialog(false);
+                ProgressDialog progressDialog = new ProgressDialog(false, LocalizationProvider);
                 progressDialog.Description = Environment.NewLine + LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_LoadOfflineDriveParameterSource_Progress_Description);
                 progressDialog.CancelButtonVisibility = Visibility.Hidden;
                 progressDialog.ProgressBarVisibility = Visibility.Visible;
@@ -636,6 +638,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                             MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                                                 LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_LoadOfflineDriveParameterSource_ReferenceFileNotAvailable_Description),
                                                 LocalizationProvider.GetTranslation(StringResources.Access_Denied),
+                                                new Guid("f84847f8-6a14-5b72-953c-44143bfcd2f3"),
                                                 MessageBoxButton.OK,
                                                 null,
                                                 null,
@@ -700,7 +703,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                                     offSrc.IsMacroChangesDownloaded = true;
 
                                     IOfflineDriveDescContext desc = new OfflineDriveDescContext(offSrc);
-                                    ((IDriveParameterSource)DriveParameterSource).OfflineDriveDescContext = desc;
+                                    OfflineDriveParameterSourceX80 = (OfflineDriveParameterSourceX80)desc.OfflineDriveParameterSource;
                                     AttachDriveParameterSource(offSrc);
 
                                     // The checksum of the macro file as read from the drive is
@@ -734,6 +737,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                                 message,
                                 title,
+                                new Guid("5ad4c9df-3ecf-5d1d-b450-15b008919922"),
                                 MessageBoxButton.OK,
                                 null,
                                 null,
@@ -765,6 +769,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                         message,
                         title,
+                        new Guid("024c3aed-ca97-5641-b382-8bf378428ab9"),
                         MessageBoxButton.OK,
                         null,
                         null,

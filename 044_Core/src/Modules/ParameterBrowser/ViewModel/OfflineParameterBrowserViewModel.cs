@@ -18,13 +18,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using BackupFileItem = Core.Backup.BackupFileItem;
+using Compressor = Core.Lib.Files.Zip.Compressor;
+using ZipStream = Core.Lib.Files.Zip.ZipStream;
 
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
     public class OfflineParameterBrowserViewModel : BaseParameterBrowserViewModel, IPrintable, IPrintableContentSelection, IOfflineDriveSource
     { 
-        private IBackupDataConverter backupDataConverter = new BackupDataConverter();
+        private IBackupDataConverter backupDataConverter;
 
         private IUnityContainer container = null;
 
@@ -36,6 +39,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection)
         {
             container = unityContainer;
+            backupDataConverter = unityContainer.Resolve<IBackupDataConverter>();
             _UserSetVM = offlineUserSetViewModel;
         }
 
@@ -51,7 +55,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 base.DriveParameterSource = value;
                 // react on not null after successful reading of the offline drive
-                OfflineDriveParameterSourceX80 = DriveParameterSource as OfflineDriveParameterSourceX80;
+                OfflineDriveParameterSourceX80 = OriginalSource as OfflineDriveParameterSourceX80;
             }
         }
 
@@ -126,9 +130,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             ParameterBrowserView.DeleteMacroCommand = deleteMacroCommand;
         }
 
+        public override bool IsResetToDefaultEnabled()
+        {
+            return !(DriveInstance?.IsParameterSystemLocked ?? false);
+        }
+
         public bool IsMacroListEmpty()
         {
-            return DriveParameterSource.IsMacroListEmpty();
+            return OfflineDriveParameterSourceX80.IsMacroListEmpty();
         }
 
         /// <summary>
@@ -302,7 +311,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 zipStreams = new List<ZipStream>();
                 zipStreams.Add(new ZipStream() { FileName = "ParSeqPanel.xml", Stream = streamParameteringSequence }); // content of PSP-file as xml
 
-                string driveFamily = Core.Lib.Communication.Option.OptionInfo.ProductId;
+                string driveFamily = oDrive.Properties.DriveModel;
                 string driveVariant = (oDrive.Properties.ProductFamily);
                 // Only the text before the first space of the software version is used. For
                 // example "5.1 beta" gives "5.1". A version without spaces is kept whole.
@@ -351,7 +360,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     }
                     if (langBackupItem != null)
                     {
-                        DriveLangTools.LangENU_PAN langENU_PAN = new DriveLangTools.LangENU_PAN(Logger);
+                        Core.Utils.DriveLangTools.LangENU_PAN langENU_PAN = new Core.Utils.DriveLangTools.LangENU_PAN(Logger);
                         langENU_PAN.PopulateItemsFromLangFile(langBackupItem.Content);
 
                         // update the names in the lang file
@@ -552,7 +561,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             return DriveParameterSource != null;
         }
 
-        protected override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
+        public override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
         {
             if (groupIndex < 0)
             {
@@ -653,10 +662,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                     if ((Channel == 0) && (DriveNode == 0))
                     {
-                        MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                            new UserControls.MessageWindowServices.DialogConfiguration(
+                        MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                            new Lib.UserControls.MessageWindowServices.DialogConfiguration(
                                 LocalizationProvider.GetTranslation("SelectAndConnectDrive"),
-                                LocalizationProvider.GetTranslation("Failed")));
+                                LocalizationProvider.GetTranslation("Failed"), new Guid("7fb95b2a-aac5-500f-a1ca-62a7084b1ef4")));
                         return;
                     }
                 }
@@ -664,8 +673,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             if (!ParameterBrowserView.IsTransferToDriveEnabled)
             {
-                MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                    new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("RestoreFromOffline"), LocalizationProvider.GetTranslation("Failed")));
+                MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                    new Lib.UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("RestoreFromOffline"), LocalizationProvider.GetTranslation("Failed"), new Guid("ebf72146-ba22-5d56-b38b-5899e4c12822")));
                 return;
             }
 
@@ -675,8 +684,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
-                MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                    new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("CouldNotLoadRestoreBackup"), LocalizationProvider.GetTranslation("Failed")));
+                MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                    new Lib.UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("CouldNotLoadRestoreBackup"), LocalizationProvider.GetTranslation("Failed"), new Guid("2cc8a199-baf6-569d-a82a-634f93abc9ca")));
                 return;
             }
 
@@ -692,7 +701,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                                         + subMsg1 + System.Environment.NewLine
                                         + subMsg2;
 
-                message.GetStringDrawingSize(ref nWidth, ref nHeight);
+                Core.Lib.Utils.ExtensionMethods.GetStringDrawingSize(message, out nWidth, out nHeight);
 
                 if (nWidth < 300) { nWidth = 300; }
 
@@ -715,7 +724,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // Any download type other than these two leaves downloadMacroChanges false, as for
                 // a full restore.
-                if (mChangesDialog.DownloadType == MacroDownLoadType.MacroChanges)
+                if (mChangesDialog.DownloadType == MacroDownLoadType.MacrosOnly)
                 {
                     downloadMacroChanges = true;
                 }
@@ -733,7 +742,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     // populate UFF-file in A-zip-file
                     streamUFF = CreateMacroCust(oDrive, out List<MacroUFF.macroIndexMap> macroIdxMap);
 
-                    DriveLangTools.LangENU_PAN langENU_PAN = new DriveLangTools.LangENU_PAN(Logger);
+                    Core.Utils.DriveLangTools.LangENU_PAN langENU_PAN = new Core.Utils.DriveLangTools.LangENU_PAN(Logger);
 
                     IServer server = InstanceContainer.UnityContainer.Resolve(typeof(IServer)) as IServer;
                     if (server == null)
@@ -768,15 +777,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 if (downloadMacroChanges && result == 0)
                 {
                     //When macro Changes are successfully restored the Dynamic Parameters handling is done below
-                    DriveParameterSource.IsMacroChangesDownloaded = true;
+                    OfflineDriveParameterSourceX80.IsMacroChangesDownloaded = true;
                     UpdateMacroColumns();
                 }
             }
             catch (Exception ex)
             {
-                MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                    new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("ErrorApplyAllRestore"),
-                        LocalizationProvider.GetTranslation("Failed")));
+                MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                    new Lib.UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("ErrorApplyAllRestore"),
+                        LocalizationProvider.GetTranslation("Failed"), new Guid("2f000042-f5ae-5799-9ebf-96756d620458")));
                 Logger.Error("ErrorApplyAllRestore: " + ex.Message);
             }
         }
@@ -864,9 +873,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // file was written.
             DispatcherProxy.Invoke(new Action(() =>
             {
-                if (DriveParameterSource != null)
+                if (OfflineDriveParameterSourceX80 != null)
                 {
-                    DriveParameterSource.IsMacroChangesDownloaded = true;
+                    OfflineDriveParameterSourceX80.IsMacroChangesDownloaded = true;
                 }
                 UpdateMacroColumns();
             }));
@@ -891,7 +900,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     return;
                 }
 
-                if (e.EventType == Lib.Events.ConnectionEventType.Changed)
+                if (e.EventType == Lib.Events.ConnectionEventType.ParametersChanged)
                 {
                     DispatcherProxy.BeginInvoke(new Action(delegate
                     {

@@ -17,6 +17,12 @@ namespace Core.Modules.ParameterBrowser.Views
         public bool PrintGroupPerPage { get; set; } = true;
         public List<int> PrintGroups { get; set; } = new List<int>();
         public bool PrintNotAtDefault { get; set; } = false;
+        public bool PrintFaultLogger { get; private set; }
+        public bool PrintEventLogger { get; private set; }
+
+        public void SelectFaultLogger(bool select) => PrintFaultLogger = select;
+
+        public void SelectEventLogger(bool select) => PrintEventLogger = select;
     }
 
     /// <summary>
