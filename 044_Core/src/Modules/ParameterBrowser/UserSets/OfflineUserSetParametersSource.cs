@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Core.Backup;
 using Core.Common;
-using BackupFileItem = Core.Common.BackupFileItem;
+using BackupFileItem = Core.Backup.BackupFileItem;
 using Core.Interfaces;
 using Core.Lib.Interface;
 using Core.Lib.Utils;

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO.Abstractions;
 using System.Runtime.CompilerServices;
@@ -107,29 +109,23 @@ namespace Core.Modules.ParameterBrowser.Views
             }
         }
         /// <summary>
-        /// The view model parameter is not stored or assigned here. The data context has to be set
-        /// through IView.DataContext or by the caller.
+        /// The view model is not handed in here. The data context has to be set through
+        /// IView.DataContext or by the caller.
         /// </summary>
-        public ParameterBrowserView_V2(ViewModels.ParameterBrowserViewModel parameterBrowserViewModel)
+        public ParameterBrowserView_V2(IDriveService driveService, ILocalizationProvider localizationProvider, ICustomLogger logger, IUnityContainer unityContainer,
+            IParameterColumnCreator parameterColumnCreator, ICustomDisplayFormatTypeConverter customDisplayFormatTypeConverter, IPdfManual pdfManual)
         {
             InitializeComponent();
-            // The same OpcAdapter instance is passed as both constructor arguments. The source is
-            // then handed to the shared ParameterUpdater, so this view's source replaces whatever
-            // source the updater held before.
-            DriveParameterSource driveParameterSource = new DriveParameterSource(DataService.GetInstance().OpcAdapter, DataService.GetInstance().OpcAdapter);
-            this.DriveParameterSource = driveParameterSource;
-            InstanceContainer.ParameterUpdater.SetParameterSource(driveParameterSource);
-            // A localization provider is created only when none is set yet, which keeps a provider
-            // assigned earlier. The resource lookup needs InitializeComponent to have run first,
-            // because FindResource throws if the key is not found.
-            if (this.LocalizationProvider == null)
-            {
-                LocalizationProvider localizationProvider = new LocalizationProvider(InstanceContainer.Container.Resolve<Microsoft.Practices.Prism.PubSubEvents.IEventAggregator>());
-                // The event aggregator is resolved from the container twice. Both the constructor
-                // and Initialize receive it.
-                localizationProvider.Initialize(InstanceContainer.Container.Resolve<Microsoft.Practices.Prism.PubSubEvents.IEventAggregator>(), this.FindResource("ParameterBrowserViewResourceKey"));
-                this.LocalizationProvider = localizationProvider;
-            }
+            this.driveService = driveService;
+            this.loc = localizationProvider;
+            this._logger = logger;
+            this._unityContainer = unityContainer;
+            this.parameterColumnCreator = parameterColumnCreator;
+            this.customDisplayFormatTypeConverter = customDisplayFormatTypeConverter;
+            this.pdfManual = pdfManual;
+            this.ParameterColumns = new List<ValueColumn>();
+            this.sortableColumns = new List<GridColumnDetails>();
+            this._instanceIdentifierOnCreate = Guid.NewGuid();
 
             // Several of these assignments differ from the registered defaults: copy, print,
             // export, save, transfer and copy window default to false, and the download and change
@@ -161,6 +157,42 @@ namespace Core.Modules.ParameterBrowser.Views
             this.CanAddParameter = false;
             this.SaveParameterTooltip = string.Empty;
             this.TransferToDriveTooltip = string.Empty;
+        }
+
+        /// <summary>
+        /// Loads the view's markup once, as the markup compiler does for a page.
+        /// </summary>
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/Core;component/views/parameterbrowser/parameterbrowserview_v2.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+
+        private bool _contentLoaded;
+
+        /// <summary>
+        /// Expand hides the left toolbar and shows the restore button; restore does the opposite.
+        /// </summary>
+        private void ExpandView()
+        {
+            isColappsed = true;
+            ShowLeftToolBar = false;
+            ExpandButtonVisibility = Visibility.Collapsed;
+            RestoreButtonVisibility = Visibility.Visible;
+        }
+
+        private void RestoreView()
+        {
+            isColappsed = false;
+            ShowLeftToolBar = true;
+            ExpandButtonVisibility = Visibility.Visible;
+            RestoreButtonVisibility = Visibility.Collapsed;
         }
 
         /// <summary>

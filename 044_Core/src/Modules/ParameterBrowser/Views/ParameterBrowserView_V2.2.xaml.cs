@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
+using System.Linq;
 using Core.Events;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
@@ -15,7 +16,6 @@ using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Unity;
-using ParameterTexts = Core.Lib.Interface.ILocalizationProvider.ParameterTexts;
 
 namespace Core.Modules.ParameterBrowser.Views
 {
@@ -31,17 +31,40 @@ namespace Core.Modules.ParameterBrowser.Views
             return DataContext as BaseParameterBrowserViewModel;
         }
 
+        private int rowHandle;
+        private bool isCustomParameterWindow;
+        private bool isCustomWindowModified;
+        private bool hasFocus;
+
         private int RowHandle
         {
-            get => iHOfooQ0aa;
-            set => iHOfooQ0aa = value;
+            get => rowHandle;
+            set => rowHandle = value;
         }
 
         public bool IsCustomParameterWindow
         {
-            get => QKVfiZPMbl;
-            set => QKVfiZPMbl = value;
+            get => isCustomParameterWindow;
+            set => isCustomParameterWindow = value;
         }
+
+        public void ToggleEnableUpdatingCheckBox(bool enable)
+        {
+            EnableUpdatingCheckBox.IsChecked = enable;
+        }
+
+        // Macro editing of the browsers that show the macros of an offline drive.
+        public bool IsMacroEnabled { get; set; }
+
+        public bool IsUploadMacroEnabled { get; set; }
+
+        public bool IsMacroOperationsAllowed { get; set; }
+
+        public System.Windows.Input.ICommand AddNewMacroCommand { get; set; }
+
+        public System.Windows.Input.ICommand DeleteMacroCommand { get; set; }
+
+        public System.Windows.Input.ICommand UploadMacrosCommand { get; set; }
 
         #endregion
 
@@ -54,17 +77,15 @@ namespace Core.Modules.ParameterBrowser.Views
         {
             // The prompt appears only when the flag in this field is set. Without it, closing the
             // view shows no dialog.
-            if (JQHvaK5DNu)
+            if (isCustomWindowModified)
             {
-                var saveDialogMessage = (string) this.loc.Parameters(ParameterTexts.CUSTOM_WINDOW_SAVE_REQUESTED);
-                // The dialog gets its own new EventAggregator, so events it publishes don't reach
-                // the shared aggregator used by the rest of the view. The 350 and 150 are the
-                // dialog size passed to CustomDisplayDialog.
-                var saveDialog = new CustomDisplayDialog(new EventAggregator(), Title, saveDialogMessage, 350, 150, false);
-                // OnCustomWindowSaved runs only when CreateCustomWindow returns true. If the user
-                // declines or the save fails, nothing else happens.
-                if (saveDialog.CreateCustomWindow(null, true, true))
-                    OnCustomWindowSaved();
+                var saveDialogMessage = this.loc.GetTranslation("CUSTOM_WINDOW_SAVE_REQUESTED");
+                // The 350 and 150 are the dialog size.
+                var saveDialog = new TorvimexMessageBox { DialogTitle = Title, MessageText = saveDialogMessage, DialogWidth = 350, DialogHeight = 150 };
+                // The window is saved only when the user confirms. If the user declines, nothing
+                // else happens.
+                if (saveDialog.ShowDialog())
+                    viewEventHandler?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -73,23 +94,10 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public void CleanUp()
         {
-            // Unsubscribing from the shared aggregator first means no further
-            // ParameterChangedEvent reaches this view while the grid is being torn down below.
-            EventAggregatorProvider.Instance.Unsubscribe<ParameterChangedEvent>(yprfKltOpR);
-
             Clean();
 
-            headerGrid.SizeChanged -= OnHeaderGridSizeChanged;
-            headerGrid.ContextMenuOpening -= RightClickHeaderGrid;
-            headerGrid.LoadingRow -= OnHeaderGridLoadingRow;
-            // The scroll viewer can be null here, for example if the view is cleaned up before it
-            // was found, so the handler is removed only when it exists.
-            if (r4dvODQVVx != null)
-            {
-                r4dvODQVVx.ScrollChanged -= OnScrollViewerScrollChanged;
-            }
-
-            headerGrid.BeginningEdit -= HeaderGrid_BeginningEdit;
+            headerGrid.LoadingRow -= HeaderGrid_LoadingRow;
+            _gridScrollviewer = null;
             // Columns are cleared after the grid handlers are detached, so column removal does not
             // trigger those handlers during teardown.
             headerGrid.Columns.Clear();
@@ -97,29 +105,16 @@ namespace Core.Modules.ParameterBrowser.Views
 
             // The handler is removed before the disposal on the next line, so no language change
             // is delivered to a view that is closing.
-            loc.LanguageChanging -= OnLanguageChanging;
+            loc.LanguageChanging -= Loc_LanguageChanging;
             (loc as IDisposable)?.Dispose();
-
-            var dataSource = DataContext as IParameterBrowserDataSource;
-            if (dataSource != null)
-                dataSource.PropertyChanged -= null;
 
             // Clearing Items on a DataGrid whose ItemsSource is bound throws
             // InvalidOperationException, so this assumes items were added directly rather than
             // through ItemsSource.
             headerGrid.Items.Clear();
 
-            // Removing keys while enumerating Keys can throw InvalidOperationException once the
-            // dictionary has at least one entry. An empty dictionary passes through without error.
-            foreach (var resourceDictionaryKey in localResourceDictionary.Keys)
-            {
-                localResourceDictionary.Remove(resourceDictionaryKey);
-            }
-
-            // Each column releases its own resources. The collection must not be null when this
-            // runs.
-            foreach (var column in FUpvlPNmPf)
-                column.CleanUp();
+            localResourceDictionary?.Clear();
+            ParameterColumns.Clear();
             // Setting this to null drops the reconnect callback, so the view cannot be reconnected
             // after cleanup.
             ReconnectDataSource = null;
@@ -131,7 +126,7 @@ namespace Core.Modules.ParameterBrowser.Views
         /// <param name="filteringOriginator">The filtering originator.</param>
         public void ClearFilteringCheckBox(ParameterFilterEventArgs.FilteringCommandOriginator filteringOriginator)
         {
-            if (filteringOriginator == ParameterFilterEventArgs.FilteringCommandOriginator.FilterIsChecked)
+            if (filteringOriginator == ParameterFilterEventArgs.FilteringCommandOriginator.FilterText)
                 FilterCheckbox.IsChecked = false;
             else if (filteringOriginator == ParameterFilterEventArgs.FilteringCommandOriginator.FilterNotAtDefault)
                 FilterNotAtDefault.IsChecked = false;
@@ -205,19 +200,13 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public override bool HasFocus
         {
-            get => RwcvgETHcn;
+            get => hasFocus;
             set
             {
-                RwcvgETHcn = value;
-                if (RwcvgETHcn)
+                hasFocus = value;
+                foreach (var item in headerGrid.Items.OfType<BrowserParameterItem>())
                 {
-                    var gridParameters = GetGridParameterItems();
-                    ActivateParameterItems(gridParameters);
-                }
-                else
-                {
-                    var gridParameters = GetGridParameterItems();
-                    DeactivateParameterItems(gridParameters);
+                    item.IsUpdating = hasFocus && item.IsVisible;
                 }
             }
         }
@@ -293,28 +282,26 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public double ScrollbarVerticalOffset
         {
-            get => r4dvODQVVx?.VerticalOffset ?? 0;
+            get => _gridScrollviewer?.VerticalOffset ?? 0;
             set
             {
-                if (r4dvODQVVx != null)
+                if (_gridScrollviewer != null)
                 {
-                    r4dvODQVVx.ScrollToVerticalOffset(value);
+                    _gridScrollviewer.ScrollToVerticalOffset(value);
                 }
             }
         }
 
         public bool ShowLeftToolBar
         {
-            get => S7ovNAfYBU;
-            // The getter and setter use different storage. Reads return the backing field, and
-            // writes go through ShowLeftToolbar, which is expected to keep that field in step.
-            set => ShowLeftToolbar(value);
+            get => ExpandToolbar.Visibility == Visibility.Visible;
+            set => ExpandToolbar.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public string Title
         {
-            get => GHUfFJIL2C;
-            set => GHUfFJIL2C = value;
+            get => iFunctionDescription;
+            set => iFunctionDescription = value;
         }
 
         public string TransferToDriveTooltip
@@ -354,15 +341,12 @@ namespace Core.Modules.ParameterBrowser.Views
                     ((DataGridTextColumn) column).Visibility = Visibility.Collapsed;
                 }
 
-                // To be able to show all columns, use the collapsed visibility on every columns.
-                ShowAllColumns(Visibility.Collapsed);
-
                 // Show requested columns
                 foreach (var columnName in visibleColumns)
                 {
                     // Names are compared with exact, case-sensitive equality. A requested name
                     // that matches no column is ignored, and a name listed twice is simply shown
-                    // again. Each column that is shown is also saved, so its visibility persists.
+                    // again.
                     foreach (DataGridTextColumn column in headerGrid.Columns)
                     {
                         var name = column.GetValue(ExtDataGridColumn.ColumnNameProperty).ToString();
@@ -370,14 +354,10 @@ namespace Core.Modules.ParameterBrowser.Views
                         if (name == columnName)
                         {
                             column.Visibility = Visibility.Visible;
-
-                            SaveColumnVisibility(columnName, column.Visibility);
                         }
                     }
                 }
 
-                // Requested columns are visible, set the others to hidden.
-                RemoveNotVisibleColumns();
             }
         }
 
@@ -391,14 +371,14 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public event EventHandler<EventArgs> SaveParameterSource
         {
-            add => Hjnf9q2rIr += value;
-            remove => Hjnf9q2rIr -= value;
+            add => viewEventHandler += value;
+            remove => viewEventHandler -= value;
         }
 
         public event EventHandler<ParameterEventArgs> SendToMonitor
         {
-            add => azs += value;
-            remove => azs -= value;
+            add => parameterEventHandler += value;
+            remove => parameterEventHandler -= value;
         }
 
         #endregion

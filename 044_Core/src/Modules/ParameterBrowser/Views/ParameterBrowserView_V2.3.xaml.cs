@@ -10,6 +10,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Linq;
+using System.Windows.Media;
+using Core.Lib.Events;
+using Core.Modules.ParameterBrowser.ViewModel;
 using Newtonsoft.Json;
 using log4net;
 
@@ -23,17 +27,11 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public void DriveChange()
         {
-            Core.UserControls.Dialogs.ChangeDriveDialog changeDriveDialog = new ChangeDriveDialog(BFOvSnuMsm, this.JtuvrC22yH);
-            changeDriveDialog.Topmost = true;
-            changeDriveDialog.Width = XIovAMahr8;
-            // Dialog height steps with the number of connected drives: up to 4 uses the base
-            // height, 5 to 8 uses 400, more than 8 uses 600.
-            int itemCount = BFOvSnuMsm.GetAllConnectedDrives().Count;
-            if (itemCount <= 4)
-            {
-                changeDriveDialog.Height = kjSvVp0752;
-            }
-            else if (itemCount > 4 && itemCount <= 8)
+            var changeDriveDialog = new ChangeDriveDialog { SelectableDrives = driveService.GetAllConnectedDrives() };
+            // Dialog height steps with the number of connected drives: up to 4 keeps the dialog's
+            // own height, 5 to 8 uses 400, more than 8 uses 600.
+            int itemCount = changeDriveDialog.SelectableDrives.Count;
+            if (itemCount > 4 && itemCount <= 8)
             {
                 changeDriveDialog.Height = 400;
             }
@@ -42,76 +40,121 @@ namespace Core.Modules.ParameterBrowser.Views
                 changeDriveDialog.Height = 600;
             }
 
-            // ShowDialog returns a nullable bool, so a closed or cancelled dialog (false or null)
-            // leaves the current drive untouched.
-            if(changeDriveDialog.ShowDialog()== true)
+            // A closed or cancelled dialog leaves the current drive untouched.
+            if (changeDriveDialog.ShowDialog() && changeDriveDialog.SelectedDrive != null)
             {
-                if (changeDriveDialog.selectedDrive == null)
-                    return;
-
-                var selectedDrive1 = (IUiDrive)changeDriveDialog.selectedDrive;
-                // The address string is the display identity joined to the device type with "~";
-                // target address and system name are then read back from it.
-                var address = new OpcServer.Wrapper.OpcAddresses.OpcAddress(selectedDrive1.DisplayIdentity + "~" + Constants.DEVICE_TYPE);
-                // The chosen identity is stored before the event is raised, so it is kept even
-                // when no handler is attached.
-                JtuvrC22yH = selectedDrive1.DisplayIdentity;
-
-                // The handler is copied to a local so an unsubscribe between the null check and
-                // the call cannot cause a null invocation.
-                var driveChanged = this.wJyfMyjWSZ;
-                if (driveChanged != null)
-                {
-                    var parameters = new List<ParameterDTO>();
-                    var offlineParameters = new List<ParameterViewModel>();
-                    foreach (var parameter in GetParameterItems(this.headerGrid.Items))
-                    {
-                        // Grid items are renamed to the new drive in place, and their view models
-                        // are handed over as the offline set.
-                        parameter.DriveName = selectedDrive1.DriveName;
-                        offlineParameters.Add((ParameterViewModel)parameter.ViewModel);
-                        var newParameter = new ParameterDTO();
-                        newParameter.Name = parameter.Definition.Name;
-                        newParameter.Nickname = parameter.Definition.Nickname;
-                        // The identity is group followed by index with no separator, e.g. group 2
-                        // and index 15 give "215".
-                        newParameter.UpdateIdentity("" + parameter.Group.ToString() + "" + parameter.Index.ToString() + "");
-                        // Values start empty so nothing read from the previous drive is carried
-                        // over to the new one.
-                        newParameter.DataValue = "";
-                        newParameter.Group = parameter.Group;
-                        newParameter.Index = parameter.Index;
-                        // Only parameters whose source is online are marked online and polled; a
-                        // missing source or data source counts as not online.
-                        if (parameter.Definition.Source?.DataSource?.SourceType == DataSourceType.Drive)
-                        {
-                            newParameter.IsOnline = true;
-                            newParameter.IsPolled = true;
-                        }
-
-                        parameters.Add(newParameter);
-                    }
-                    var eventArgs = new ChangeDriveEventArgs();
-                    eventArgs.TargetAddress = address.TargetAddress;
-                    eventArgs.DriveName = address.System;
-                    eventArgs.Parameters = parameters;
-                    eventArgs.OfflineParameters = offlineParameters;
-                    driveChanged(this, eventArgs);
-                }
+                RaiseChangeDriveTarget(changeDriveDialog.SelectedDrive, true);
             }
+        }
+
+        /// <summary>
+        /// Re-targets every listed parameter to the drive and raises the drive-changed event once
+        /// with the whole list; with the offline set the parameters' view models go along.
+        /// </summary>
+        private void RaiseChangeDriveTarget(IUiDrive drive, bool withOfflineParameters)
+        {
+            // The handler is copied to a local so an unsubscribe between the null check and the
+            // call cannot cause a null invocation.
+            var driveChanged = this.changeDriveTargetHandler;
+            if (driveChanged == null)
+            {
+                return;
+            }
+
+            var parameters = new List<ParameterDTO>();
+            var offlineParameters = new List<ParameterViewModel>();
+            foreach (var parameter in headerGrid.Items.OfType<BrowserParameterItem>().Where(item => !item.IsGroup))
+            {
+                offlineParameters.Add(parameter.ParameterViewModel);
+                // Values start empty so nothing read from the previous drive is carried over to
+                // the new one.
+                parameters.Add(new ParameterDTO
+                {
+                    Name = parameter.ParameterViewModel.Name,
+                    Group = parameter.ParameterViewModel.Group,
+                    Index = parameter.ParameterViewModel.Index,
+                    Channel = drive.Channel,
+                    Node = drive.DriveNode
+                });
+            }
+
+            var eventArgs = new ChangeDriveEventArgs
+            {
+                Channel = drive.Channel,
+                Node = drive.DriveNode,
+                Parameters = parameters,
+                OfflineParameters = withOfflineParameters ? offlineParameters : null
+            };
+            driveChanged(this, eventArgs);
         }
 
         public void Initialize()
         {
             InitializeColumns();
-            InitializeBindings();
-            dnNfJZD4f9 = false;
-            InitializeColumnWidths();
-            InitializeSorting();
-            this.headerGrid.SizeChanged += this.Group_SizeChanged;
-            this.headerGrid.ContextMenuOpening += HeaderGrid_ContextMenu;
             loc.LanguageChanging += Loc_LanguageChanging;
             this.headerGrid.LoadingRow += HeaderGrid_LoadingRow;
+        }
+
+        /// <summary>
+        /// The columns of the grid: index, name, value, the user set values, the offline value when
+        /// it is shown, unit, min, max and default, then a column that takes the space left.
+        /// </summary>
+        private void InitializeColumns()
+        {
+            // Clearing first lets this method run again without adding the columns twice.
+            headerGrid.Columns.Clear();
+            ParameterColumns.Clear();
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("IndexText", BaseParameterBrowserViewModel.ColumnIndexId, 45, 25, Visibility.Visible, null, "column_index", HorizontalAlignment.Left));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Name", BaseParameterBrowserViewModel.ColumnNameId, 160, 25, Visibility.Visible, null, "column_name", HorizontalAlignment.Left));
+            var valueColumn = parameterColumnCreator.CreateValueColumn("ParameterViewModel.Value", BaseParameterBrowserViewModel.ColumnValueId, 120, 25, Visibility.Visible, null, "column_value");
+            headerGrid.Columns.Add(valueColumn);
+            ParameterColumns.Add(valueColumn);
+
+            // No user-set columns are added when either the view model or its UserSetViewModel is
+            // null.
+            var userSetColumns = GetViewModel()?.UserSetViewModel?.GetUserSetColumns(120, null);
+            if (userSetColumns != null)
+            {
+                foreach (var userSetColumn in userSetColumns)
+                {
+                    headerGrid.Columns.Add(userSetColumn);
+                    ParameterColumns.Add(userSetColumn);
+                }
+            }
+
+            // The offline column exists only when IsOfflineValueColumnVisible is true at build
+            // time. Changing that flag later needs a rebuild of the columns.
+            if (IsOfflineValueColumnVisible)
+            {
+                headerGrid.Columns.Add(parameterColumnCreator.CreateOfflineValueColumn("OfflineParameterViewModel.Value", BaseParameterBrowserViewModel.ColumnOfflineValueId, 105, 25, Visibility.Visible, null, "offline"));
+            }
+
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Unit", BaseParameterBrowserViewModel.ColumnUnitId, 50, 25, Visibility.Visible, null, "column_unit", HorizontalAlignment.Center));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Min", BaseParameterBrowserViewModel.ColumnMinId, 60, 25, Visibility.Visible, null, "column_min", HorizontalAlignment.Right));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Max", BaseParameterBrowserViewModel.ColumnMaxId, 60, 25, Visibility.Visible, null, "column_max", HorizontalAlignment.Right));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Default", BaseParameterBrowserViewModel.ColumnDefaultId, 105, 25, Visibility.Visible, null, "default_to_uppercase", HorizontalAlignment.Right));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateEmptyColumn("FillColumn", 1, Visibility.Visible, null));
+        }
+
+        /// <summary>
+        /// The column headers are translated when the columns are made, so a new language makes
+        /// them again.
+        /// </summary>
+        private void Loc_LanguageChanging(object sender, LanguageChangedEventArgs e)
+        {
+            InitializeColumns();
+        }
+
+        /// <summary>
+        /// The grid's first visual child is expected to be a Border wrapping the ScrollViewer. Before
+        /// the template is applied there is no child, and the method tries again on the next row.
+        /// </summary>
+        private void HeaderGrid_LoadingRow(object sender, DataGridRowEventArgs e)
+        {
+            if (_gridScrollviewer == null && VisualTreeHelper.GetChildrenCount(headerGrid) > 0 && VisualTreeHelper.GetChild(headerGrid, 0) is Border border)
+            {
+                _gridScrollviewer = border.Child as ScrollViewer;
+            }
         }
 
         /// <summary>
@@ -121,9 +164,12 @@ namespace Core.Modules.ParameterBrowser.Views
         {
             var raiseFilteringEvent = new ParameterFilterEventArgs()
             {
-                OriginatedFilteringCommand = ParameterFilterEventArgs.FilteringCommandOriginator.FilterText
+                CommandOriginator = ParameterFilterEventArgs.FilteringCommandOriginator.FilterText,
+                IsFiltering = FilterCheckbox.IsChecked == true,
+                IsFilteringAtDefault = FilterNotAtDefault.IsChecked == true,
+                SearchWord = ParameterSearchComboBox.Text
             };
-            RaiseFilteringEvent(raiseFilteringEvent);
+            filterStatusChangedHandler?.Invoke(this, raiseFilteringEvent);
         }
 
         /// <summary>
@@ -132,7 +178,7 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public void RefreshView(bool nullCursor = true)
         {
-            if(this.DataSource==null)
+            if(this.DataContext==null)
             {
                 return;
             }
@@ -140,48 +186,36 @@ namespace Core.Modules.ParameterBrowser.Views
             // Clearing ItemsSource first makes the grid rebuild its rows even when the same
             // collection is assigned again.
             this.headerGrid.ItemsSource = null;
-            this.headerGrid.ItemsSource = ((IParameterBrowserDataSource)this.DataSource).Parameters;
+            this.headerGrid.ItemsSource = ((IParameterBrowserDataSource)this.DataContext).Parameters;
             try
             {
-                this.headerGrid.RefreshLanguage();
+                // Only the rows the filters and the opened groups leave visible are shown.
+                ((CollectionView)this.headerGrid.Items).Filter = item => (item as BrowserParameterItem)?.IsVisible == true;
             }
             catch (Exception ex)
             {
-                ixHv2NvJLh.LogError("It is not possible to refresh the language for the columns: " + SymbolsFactory.ExceptionToMessageString(ex));
-            }
-            try
-            {
-                this.headerGrid.InitializeCollectionLangauge();
-            }
-            catch (Exception ex)
-            {
-                ixHv2NvJLh.LogError("It is not possible to initialize the language for the columns: " + SymbolsFactory.ExceptionToMessageString(ex));
-            }
-            try
-            {
-
-                ((CollectionView)this.headerGrid.Items).Filter = this.HowvRMrZjg;
-            }
-            catch (Exception ex)
-            {
-                ixHv2NvJLh.LogError("It is not possible to refresh the parameter filter: " + SymbolsFactory.ExceptionToMessageString(ex));
+                _logger.Error("It is not possible to refresh the parameter filter: " + ex);
             }
             if (nullCursor)
                 this.Cursor = null;
-            List<BrowserParameterItem> q = GetFilteredData();
-            UpdateParameterRowsAlignment(q);
         }
 
         public void SaveColumnDetails()
         {
             ParametersDataGrid parametersDataGrid = this.headerGrid;
 
-            // The last column is skipped, so only the first Count - 1 column widths are stored as
-            // fractions.
+            // The last column is skipped, so only the first Count - 1 column widths are stored.
             for (var i = 0; i < parametersDataGrid.Columns.Count - 1; i++)
             {
-                var column = parametersDataGrid.Columns[i];
-                this.SaveColumnFractionWidth((string)((ExtDataGridColumn)column)._ColumnTempName, column.ActualWidth);
+                var column = (ExtDataGridColumn)parametersDataGrid.Columns[i];
+                var details = sortableColumns.FirstOrDefault(item => item.ColumnName == column.ColumnName);
+                if (details == null)
+                {
+                    details = new GridColumnDetails { ColumnName = column.ColumnName, Visibility = column.Visibility };
+                    sortableColumns.Add(details);
+                }
+
+                details.Width = column.ActualWidth;
             }
 
             // A custom window keeps the current widths as its saved values; any other window gets
@@ -195,44 +229,25 @@ namespace Core.Modules.ParameterBrowser.Views
                 RestoreCustomColumnWidth();
             }
 
-            SetRestoreButtonVisibility(Visibility.Visible);
+            RestoreButtonVisibility = Visibility.Visible;
             // The width list is stored in the user settings as JSON and saved right away.
-            Properties.Settings.Default.CustomColumnWidth = JsonConvert.SerializeObject(bkUvjnM178);
+            Properties.Settings.Default.CustomColumnWidth = JsonConvert.SerializeObject(sortableColumns);
             Properties.Settings.Default.Save();
         }
 
         public void SaveCustomColumnWidth()
         {
-            // An empty list is skipped; when not empty, at least nine entries are required, or
-            // indexing throws.
-            if (bkUvjnM178.Count > 0)
+            foreach (var column in sortableColumns)
             {
-                vbcvs74bLg = bkUvjnM178[0].Width;
-                Wylv7xNexZ = bkUvjnM178[1].Width;
-                tD3vCA5sYe = bkUvjnM178[2].Width;
-                XVLvGyX4k5 = bkUvjnM178[3].Width;
-                e4IvffCTrD = bkUvjnM178[4].Width;
-                opkvxNv2vF = bkUvjnM178[5].Width;
-                dMnvL9eN5i = bkUvjnM178[6].Width;
-                sUivBP9MGP = bkUvjnM178[7].Width;
-                yJbvvG8qRB = bkUvjnM178[8].Width;
+                column.CustomWidth = column.Width;
             }
         }
 
         public void RestoreCustomColumnWidth()
         {
-            // The same nine-entry rule applies here as in SaveCustomColumnWidth.
-            if (bkUvjnM178.Count > 0)
+            foreach (var column in sortableColumns)
             {
-                bkUvjnM178[0].Width = vbcvs74bLg;
-                bkUvjnM178[1].Width = Wylv7xNexZ;
-                bkUvjnM178[2].Width = tD3vCA5sYe;
-                bkUvjnM178[3].Width = XVLvGyX4k5;
-                bkUvjnM178[4].Width = e4IvffCTrD;
-                bkUvjnM178[5].Width = opkvxNv2vF;
-                bkUvjnM178[6].Width = dMnvL9eN5i;
-                bkUvjnM178[7].Width = sUivBP9MGP;
-                bkUvjnM178[8].Width = yJbvvG8qRB;
+                column.Width = column.CustomWidth;
             }
         }
 
@@ -249,41 +264,20 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         public void SelectTheOnlyDrive()
         {
-            List<IUiDrive> drives = BFOvSnuMsm.GetAllConnectedDrives();
+            List<IUiDrive> drives = driveService.GetAllConnectedDrives();
             if (drives.Count != 1)
                 return;
 
-            var address = new OpcServer.Wrapper.OpcAddresses.OpcAddress(drives[0].DisplayIdentity + "~" + Constants.DEVICE_TYPE);
-            var driveChanged = this.wJyfMyjWSZ;
-            if (driveChanged == null)
-                return;
-
-            var parameters = new List<ParameterDTO>();
-
-            // Unlike DriveChange, this path sets no online or polling flags and sends no offline
-            // view models.
-            foreach (var parameter in GetParameterItems(this.headerGrid.Items))
-            {
-                var newParameter = new ParameterDTO();
-                newParameter.Name = parameter.Definition.Name;
-                newParameter.Nickname = parameter.Definition.Nickname;
-                newParameter.UpdateIdentity("" + parameter.Group.ToString() + "" + parameter.Index.ToString() + "");
-                newParameter.DataValue = "";
-                newParameter.Group = parameter.Group;
-                newParameter.Index = parameter.Index;
-                parameters.Add(newParameter);
-            }
-
-            var eventArgs = new ChangeDriveEventArgs();
-            eventArgs.TargetAddress = address.TargetAddress;
-            eventArgs.DriveName = address.System;
-            eventArgs.Parameters = parameters;
-            driveChanged(this, eventArgs);
+            // Unlike DriveChange, no offline view models are sent.
+            RaiseChangeDriveTarget(drives[0], false);
         }
 
         public void StopPollingParameters()
         {
-            PollingService.Instance.StopPolling(yprfKltOpR);
+            foreach (var item in headerGrid.Items.OfType<BrowserParameterItem>())
+            {
+                item.IsUpdating = false;
+            }
         }
     }
 }
