@@ -16,7 +16,6 @@ using Core.Lib.Utils;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using Core.Modules.ParameterBrowser.Views;
 using Newtonsoft.Json.Linq;
-using Drive = Core.Lib.BaseClass.Drive;
 using Core.Modules.CustomParameterBrowser;
 
 namespace Core.Modules.CustomParameterBrowser
@@ -26,6 +25,9 @@ namespace Core.Modules.CustomParameterBrowser
     /// </summary>
     public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, IDisposable
     {
+        private bool _disposed;
+        private bool itemsUpdating;
+
         #region Public Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool AddParameter(string driveAddress, string type, int group, int index, ParameterData parameterData, bool noUpdate = false, bool breakIfItemNotExists = false, bool isBluetoothParam = false)
@@ -57,48 +59,44 @@ namespace Core.Modules.CustomParameterBrowser
             try
             {
                 if (isBluetoothParam)
-                    item = vUCbvfvKxc.Server?.Item(uniquename, true);
+                    item = _bluetoothConnection.ServerInstance?.GetDataItem(uniquename, true);
                 else
-                    item = TGmbGt7BCc?.Item(uniquename, true);
+                    item = _opcServer?.GetDataItem(uniquename, true);
                 if (item == null && breakIfItemNotExists) return false;
             }
             catch (Exception ex)
             {
                 // Any exception from the server lookup is logged and reported as failure, leaving
                 // the list unchanged.
-                Oeib5kPZiE.LogError(string.Format("{0} {1}", uniquename, ex));
+                _logger.Error(string.Format("{0} {1}", uniquename, ex));
                 return false;
             }
 
             if (item != null)
             {
                 if (isBluetoothParam)
-                    parameter = vUCbvfvKxc.Server?.Parameters(driveAddress, group, index);
+                    parameter = _bluetoothConnection.ServerInstance?.GetParameterViewModel(driveAddress, group, index);
                 else
-                    parameter = TGmbGt7BCc?.Parameters(driveAddress, group, index);
+                    parameter = _opcServer?.GetParameterViewModel(driveAddress, group, index);
             }
 
             if (parameter != null)
             {
-                var drive = dawb91Eb3v(plant_id, drive_id, isBluetoothParam);
                 offlineParameter = new OfflineParameterViewModel(parameter);
-                offlineParameter.Chart = parameterData.Chart;
-                offlineParameter.Drive = drive;
             }
             else
             {
                 var drive = CreateProxyForDrive(driveAddress);
-                parameter = xq4bIyYSQS(group, index, parameterData.Name, parameterData.Chart, parameterData.Unit, parameterData.ValueDescriptions, parameterData.ValueNames, drive);
+                parameter = CreateMissingParameterViewModel(group, index, parameterData.Name, parameterData.OfflineObjectValue, parameterData.ParameterType, parameterData.DisplayDecimals, parameterData.ValueNames, drive);
                 offlineParameter = new OfflineParameterViewModel(parameter);
-                offlineParameter.Chart = parameterData.Chart;
             }
 
             virtualParameterAdapter = CreateProxyForParameter(driveAddress, type, group, index, item);
-            virtualParameterAdapter.Source = offlineParameter;
-            virtualParameterAdapter.ParameterViewModel = parameter;
+            virtualParameterAdapter.OfflineParameterViewModel = offlineParameter;
+            virtualParameterAdapter.OnlineParameterViewModel = parameter;
 
-            var browserParameterItem = o0qbn4jtl0(plant_id, drive_id, parameter, offlineParameter, uniquename, false);
-            cG5bsSI2lC.Add(browserParameterItem);
+            var browserParameterItem = CreateBrowserParameterItem(plant_id, drive_id, parameter, offlineParameter, uniquename, false);
+            _parameters.Add(browserParameterItem);
             /* Add the Physical Parameter to the list */
             this.ParameterList.Add(uniquename, virtualParameterAdapter);
 
@@ -106,15 +104,11 @@ namespace Core.Modules.CustomParameterBrowser
             // and restored because the refresh can change it.
             if (!noUpdate)
             {
-                var cursor = DcDb7QQJI8.Cursor;
-                DcDb7QQJI8.UpdateView();
-                DcDb7QQJI8.RefreshView(true);
-                DcDb7QQJI8.Cursor = cursor;
+                var cursor = _parameterSetView.Cursor;
+                _parameterSetView.RefreshView(true);
+                _parameterSetView.Cursor = cursor;
             }
 
-            // This runs even when noUpdate is set, so the custom source flag always reflects the
-            // current list.
-            DcDb7QQJI8.SetParameterCustomSource(ParameterHotkeysExisting(DcDb7QQJI8.DataSource as IParameterBrowserDataSource));
             return true;
         }
 
@@ -135,7 +129,7 @@ namespace Core.Modules.CustomParameterBrowser
         public void RefreshButtonAccessibility()
         {
             // BeginInvoke queues the button update instead of running it on the calling thread.
-            s4CbbHOPSL.BeginInvoke(new Action(xwtbyL2SOl));
+            _dispatcherProxy.BeginInvoke(new Action(RefreshParameterBrowser));
         }
         #endregion
 
@@ -147,21 +141,21 @@ namespace Core.Modules.CustomParameterBrowser
 
             // Everything is hidden first, then only the chosen set is shown again, so no item
             // keeps a stale visible state.
-            if (e.IsEnabled || e.GeneralFilter)
+            if (e.IsFiltering || e.IsFilteringAtDefault)
             {
                 foreach (var param in Parameters)
                 {
-                    OnlyShowConfigurationParameters(param, false);
+                    param.IsVisible = false;
                 }
 
-                // With only the general filter, the set from mjKbFeLbZx is shown unfiltered; with
+                // With only the general filter, the set from GetChangedParameters is shown unfiltered; with
                 // both flags it is further narrowed to configuration parameters.
-                if (!e.IsEnabled)
-                    visibleParameters = mjKbFeLbZx();
-                else if (e.GeneralFilter)
-                    visibleParameters = mjKbFeLbZx().Where<BrowserParameterItem>(x => x.Parameter.IsConfiguration);
+                if (!e.IsFiltering)
+                    visibleParameters = GetChangedParameters();
+                else if (e.IsFilteringAtDefault)
+                    visibleParameters = GetChangedParameters().Where<BrowserParameterItem>(x => !x.ParameterViewModel.IsSignal);
                 else
-                    visibleParameters = Parameters.Where<BrowserParameterItem>(x => x.Parameter.IsConfiguration);
+                    visibleParameters = Parameters.Where<BrowserParameterItem>(x => !x.ParameterViewModel.IsSignal);
             }
             else
             {
@@ -170,50 +164,51 @@ namespace Core.Modules.CustomParameterBrowser
 
             foreach (var param in visibleParameters)
             {
-                OnlyShowConfigurationParameters(param, true);
+                param.IsVisible = true;
             }
 
-            DcDb7QQJI8.RefreshView(true);
+            _parameterSetView.RefreshView(true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void Dispose(bool disposing)
         {
             // The flag makes a second call a no-op, so handlers are never detached twice.
-            if (WP0bLibEae)
+            if (_disposed)
                 return;
             /* Do not change or modify the order of the flowing lines. */
             if (disposing)
             {
-                rkibqK3Xmc();
-                atf = null;
+                UnregisterViewEvents();
+                CopyWindow = null;
 
                 /* Unregister all Parameters */
-                foreach (var parameter in this.Parameters)
+                foreach (var adapter in this.ParameterList.Values)
                 {
                     // Polling is suspended for every parameter before the server reference is
                     // cleared, since the server is needed to unregister them.
-                    SuspendPolling(parameter.Parameter.Source, false);
+                    if (adapter.Item != null)
+                        _opcServer?.StopUpdatingItem(adapter.Item);
                 }
-                PDQbxpXlh5 = null;
+                _driveAccessibilityService = null;
 
                 // Handlers are removed before the references are nulled, otherwise the server and
                 // connection would keep this object alive and keep calling it.
-                if (this.TGmbGt7BCc != null)
+                if (this._opcServer != null)
                 {
-                    ((IAuthenticatedServer)this.TGmbGt7BCc).UserAuthenticationStateChanged -= kedbkOP4DN;
-                    this.TGmbGt7BCc = null;
+                    ((IAuthenticatedServer)this._opcServer).UserAuthenticationStateChanged -= OnUserAuthenticationStateChanged;
+                    this._opcServer = null;
                 }
 
-                if (this.yGVbCagg22 != null)
+                if (this._driveParameterSource != null)
                 {
-                    this.yGVbCagg22.ConnectionChanged -= s3lbDY3IJg;
-                    this.yGVbCagg22 = null;
+                    this._driveParameterSource.ConnectionChanged -= OnConnectionChanged;
+                    this._driveParameterSource = null;
                 }
             }
 
             // The flag is set even when disposing is false, so later calls return early.
-            WP0bLibEae = true;
+            _disposed = true;
         }
         #endregion
 
@@ -222,8 +217,8 @@ namespace Core.Modules.CustomParameterBrowser
         private static VirtualParameterAdapter CreateProxyForParameter(object parameter, object parameter_source, int group, int index, object openSyncParameter)
         {
             var proxy = new VirtualParameterAdapter((IDataItem)openSyncParameter);
-            proxy.Parameter = parameter;
-            proxy.ParameterSource = parameter_source;
+            proxy.DriveAddress = (string)parameter;
+            proxy.ParameterType = (string)parameter_source;
             proxy.Group = group;
             proxy.Index = index;
             return proxy;
@@ -233,9 +228,6 @@ namespace Core.Modules.CustomParameterBrowser
         private static IDriveParameterSource CreateProxyForDrive(object drive)
         {
             VirtualParameterSourceAdapter proxy = new VirtualParameterSourceAdapter();
-            proxy.Source.Instance = drive;
-            // An empty user name marks the proxy drive as having no authenticated user.
-            proxy.Source.Username = string.Empty;
             return proxy;
         }
 
@@ -245,7 +237,7 @@ namespace Core.Modules.CustomParameterBrowser
             if (sender?.Parameters == null || sender.Parameters.Count() == 0)
                 return false;
             var hotkeys = sender.Parameters
-                .GroupBy(item => item.Parameter.Group, val => val.Parameter.Index)
+                .GroupBy(item => item.ParameterViewModel.Group, val => val.ParameterViewModel.Index)
                 .Count();
             // True only when every parameter shares a single group; an empty or null source gives
             // false.
@@ -260,7 +252,7 @@ namespace Core.Modules.CustomParameterBrowser
             bool added;
             int plant_id, drive_address;
 
-            parameterData = parameter.ParameterData;
+            parameterData = (ParameterData)parameter;
             if (parameterData == null)
                 return;
 
@@ -268,27 +260,27 @@ namespace Core.Modules.CustomParameterBrowser
             {
                 // The first try insists on a live item so that the loop below can look for the
                 // parameter on other drives before falling back to offline.
-                added = AddParameter(parameter.SourceName, parameter.Type, parameter.Group, parameter.Index, parameterData, false, true, parameter.IsBluetoothDrive);
+                added = AddParameter(parameter.DriveAddress, parameter.ParameterType, parameter.Group, parameter.Index, parameterData, false, true, parameter.IsBluetoothDrive);
                 if (added)
                     return;
             }
             catch (Exception e)
             {
-                Oeib5kPZiE.LogError(string.Format("{0}", e.Message));
+                _logger.Error(string.Format("{0}", e.Message));
             }
 
-            var isParameter = OpcAddressParser.TryParse(parameter.SourceName, out plant_id, out drive_address);
-            var drives = (TGmbGt7BCc == null ? null : TGmbGt7BCc.GetDrives());
+            var isParameter = OpcAddressParser.TryParse(parameter.DriveAddress, out plant_id, out drive_address);
+            var drives = (_opcServer == null ? null : _opcServer.GetDrives());
             if (drives != null)
             {
                 foreach (var drive in drives)
                 {
                     // Skip the drive that has already been tried
-                    if (isParameter && drive.PlantId == plant_id && drive.DriveAddress == drive_address)
+                    if (isParameter && drive.Channel == plant_id && drive.DriveNode == drive_address)
                         continue;
 
                     // Other drives are tried as OPC drives only, never over Bluetooth.
-                    added = AddParameter(string.Format("{0}.{1}", drive.PlantId, drive.DriveAddress), parameter.Type, parameter.Group, parameter.Index, parameterData, false, true, false);
+                    added = AddParameter(OpcAddressParser.ToDriveAddress(drive.Channel, drive.DriveNode), parameter.ParameterType, parameter.Group, parameter.Index, parameterData, false, true, false);
                     if (added)
                         return;
                 }
@@ -298,19 +290,19 @@ namespace Core.Modules.CustomParameterBrowser
             {
                 // Only reached when no drive had a live item, so the parameter appears offline
                 // rather than being dropped.
-                AddOffLineParameter(parameter.SourceName, parameter.Type, parameter.Group, parameter.Index, parameterData);
+                AddOffLineParameter(parameter.DriveAddress, parameter.ParameterType, parameter.Group, parameter.Index, parameterData);
             }
             catch (Exception e)
             {
-                Oeib5kPZiE.LogError(string.Format("{0}", e.Message));
+                _logger.Error(string.Format("{0}", e.Message));
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddParameters(List<ParameterBaseDTO> parameters)
         {
-            var cursor = DcDb7QQJI8.Cursor;
-            DcDb7QQJI8.Cursor = System.Windows.Input.Cursors.Wait;
+            var cursor = _parameterSetView.Cursor;
+            _parameterSetView.Cursor = System.Windows.Input.Cursors.Wait;
 
             foreach (var para in parameters)
             {
@@ -323,7 +315,7 @@ namespace Core.Modules.CustomParameterBrowser
                 AddParameter(parameter.SourceName, parameter.Type, parameter.Group, parameter.Index, parameterData, false, false, parameter.IsBluetoothDrive);
             }
 
-            DcDb7QQJI8.Cursor = cursor;
+            _parameterSetView.Cursor = cursor;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -331,7 +323,7 @@ namespace Core.Modules.CustomParameterBrowser
         {
             // The flag is raised around the rewrite and cleared before the view is refreshed once
             // at the end.
-            dgKbPa2sI9(true);
+            SetOnlineMode(true);
 
             // Re write parameters w.r.t. active drive:
 
@@ -340,28 +332,26 @@ namespace Core.Modules.CustomParameterBrowser
                 ParameterDTO parameter = e.Parameters[i];
                 ParameterViewModel parameterViewModel = e.OfflineParameters[i];
 
-                atvb1FUqjp(e.DriveAddress, e.PlantId, parameter, parameterViewModel, true);
+                ConnectViewModelWithBrowserParameter(e.Node, e.Channel, parameter, parameterViewModel, true);
             }
 
-            dgKbPa2sI9(false);
-            DcDb7QQJI8.UpdateView();
-            DcDb7QQJI8.RefreshView(true);
-            DcDb7QQJI8.SetParameterCustomSource(ParameterHotkeysExisting(DcDb7QQJI8.DataSource as IParameterBrowserDataSource));
-            JRrbinNmWM();
+            SetOnlineMode(false);
+            _parameterSetView.RefreshView(true);
+            RefreshParameterBrowser();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnItemsUpdating(object sender, ItemsUpdatingEventArgs e)
         {
-            DHmbfSb0ST = e.InBeforeUpdatingState;
+            itemsUpdating = e.IsUpdating;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnParameterUpdated(object sender, Core.Lib.Events.ParameterEventArgs e)
         {
-            if (atf != null)
+            if (CopyWindow != null)
             {
-                atf(this, new Core.Lib.Events.ParameterEventArgs { Parameters = e.Parameters });
+                CopyWindow(this, new Core.Lib.Events.ParameterEventArgs { Parameters = e.Parameters });
             }
         }
         #endregion

@@ -15,42 +15,44 @@ namespace Core.Modules.CustomParameterBrowser
   using Core.Lib.Threading;
   using Core.Modules.ParameterBrowser.Views;
 
+  using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+
   using Unity;
 
   public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, IDisposable
   {
     private void OnCopyOfflineValuesToDrive(object sender, EventArgs args)
     {
-      this.JRrbinNmWM();
+      this.RefreshParameterBrowser();
 
       // No value is copied while the drive is offline. The user gets a message instead, and this
       // check runs after the call above.
-      if (!this.DcDb7QQJI8.IsOnline)
+      if (!this._parameterSetView.IsActive)
       {
-        MessageBox.Show(this.tidbutnh1Q.GetTranslation("copyofflinevaluesnotpossible"));
+        MessageBox.Show(this._localizationProvider.GetTranslation("copyofflinevaluesnotpossible"));
         return;
       }
 
       foreach (var parameter in this.Parameters)
       {
-        if (parameter.ParameterViewModelLink == null)
+        if (parameter.OfflineParameterViewModel == null)
         {
           continue;
         }
 
-        if (parameter.ParameterViewModelLink.Parameter == null)
+        if (parameter.OfflineParameterViewModel.Parameter == null)
         {
           continue;
         }
 
-        // Only items that have a linked parameter and a linked value are written. An entry with a
-        // null anywhere in that chain is skipped without notice.
-        if (parameter.ParameterViewModelLink.Value == null)
+        // Only items that have an offline parameter and an offline value are written. An entry
+        // with a null anywhere in that chain is skipped without notice.
+        if (parameter.OfflineParameterViewModel.Value == null)
         {
           continue;
         }
 
-        parameter.ParameterViewModel.Value = parameter.ParameterViewModelLink.Value;
+        parameter.ParameterViewModel.Value = parameter.OfflineParameterViewModel.Value;
       }
     }
 
@@ -64,20 +66,19 @@ namespace Core.Modules.CustomParameterBrowser
       Clipboard.SetDataObject(dataObject);
     }
 
-    private BrowserParameterItem CreateBrowserParameterItem(int group, int index, ParameterViewModel parameterViewModel, ParameterViewModel parameterViewModelLink,
-      string itemName, bool isSignal = false)
+    private BrowserParameterItem CreateBrowserParameterItem(int channel, int node, ParameterViewModel parameterViewModel, ParameterViewModel offlineParameterViewModel,
+      string itemName, bool isCustomOfflineParameter = false)
     {
       BrowserParameterItem browserParameterItem = new BrowserParameterItem
       {
         IsVisible = true,
-        ParameterIsVisible = false,
         ParameterViewModel = parameterViewModel,
-        ItemName = itemName,
-        Group = group,
-        Index = index,
-        SortRevers = this.DHmbfSb0ST,
-        IsSignal = isSignal,
-        ParameterViewModelLink = parameterViewModelLink
+        IndexText = parameterViewModel.Group + "." + parameterViewModel.Index,
+        Channel = channel,
+        DriveNode = node,
+        IsUpdating = this.itemsUpdating,
+        IsCustomOfflineParameter = isCustomOfflineParameter,
+        OfflineParameterViewModel = offlineParameterViewModel
       };
       return browserParameterItem;
     }
@@ -88,7 +89,7 @@ namespace Core.Modules.CustomParameterBrowser
       CustomParameterViewModel parameterViewModel = new CustomParameterViewModel();
       // When no name is given, this translated text becomes the placeholder name. An empty string
       // counts as no name.
-      String missingparameterText = "-- ??? " + this.tidbutnh1Q.GetTranslation(this, "parameternotfound") + " ???--";
+      String missingparameterText = "-- ??? " + this._localizationProvider.GetTranslation(this, "parameternotfound") + " ???--";
       if (!string.IsNullOrEmpty(name))
       {
         missingparameterText = name;
@@ -118,19 +119,9 @@ namespace Core.Modules.CustomParameterBrowser
         return;
       }
 
-      if (args.EventType == ConnectionEventType.ParametersChanged)
-      {
-        bool? isClassParameter = this.TGmbGt7BCc?.CheckClassParameter(args.NodeID, args.ClassParameterID);
-        // With no source, or a null result, the parameter counts as not a class parameter, since
-        // GetValueOrDefault turns a null into false.
-        this.PEsb3HFoWN(args.NodeID, args.ClassParameterID, isClassParameter.GetValueOrDefault());
-        return;
-      }
-
       if (args.EventType == ConnectionEventType.ConnectionShutdown)
       {
-        IEnumerable<BrowserParameterItem> browserParameterItems = this.cG5bsSI2lC.Where(item => item.ParameterViewModel != null && item.Node == args.NodeID);
-        this.DcDb7QQJI8.Refresh();
+        IEnumerable<BrowserParameterItem> browserParameterItems = this._parameters.Where(item => item.ParameterViewModel != null && item.Channel == args.Channel && item.DriveNode == args.Node);
         string parameterName = null;
         // Only items whose ParameterViewModel is set are walked, so the cast further down never
         // sees a null view model. The query is lazy and is read here, after the view has
@@ -139,103 +130,97 @@ namespace Core.Modules.CustomParameterBrowser
         {
           // A placeholder for a missing parameter is swapped for a real view model only when the
           // node comes back online. While the node is offline the placeholder stays and only
-          // IsOnline changes.
-          if (parameterListItem.ParameterViewModel.Parameter is MissingParameter && args.IsOnline)
+          // IsConnected changes.
+          if (parameterListItem.ParameterViewModel.Parameter is MissingParameter && args.IsConnected)
           {
-            parameterName = $"--???{args.NodeID}-{args.ClassParameterID}???--";
-            ParameterViewModel parameterViewModel = (ParameterViewModel)this.TGmbGt7BCc?.CreateParameterViewModel(parameterName, parameterListItem.ParameterViewModel.Group, parameterListItem.ParameterViewModel.Index);
+            parameterName = OpcAddressParser.ToDriveAddress(args.Channel, args.Node);
+            ParameterViewModel parameterViewModel = this._opcServer?.GetParameterViewModel(parameterName, parameterListItem.ParameterViewModel.Group, parameterListItem.ParameterViewModel.Index);
             if (parameterViewModel == null)
             {
               // If no view model can be built, the item keeps its placeholder and also keeps its
-              // old IsOnline flag, because this continue skips the assignment below.
+              // old IsConnected flag, because this continue skips the assignment below.
               continue;
             }
 
             parameterListItem.ParameterViewModel = parameterViewModel;
-            parameterViewModel.Parameter.UpdateContextText();
           }
 
-          parameterListItem.IsOnline = args.IsOnline;
+          parameterListItem.IsConnected = args.IsConnected;
         }
       }
       else if (args.EventType == ConnectionEventType.ConnectedStatusChanged)
       {
-        this.DcDb7QQJI8.Refresh();
-        this.kqib0pMIHL.Resolve<IWindowManager>()?.ActivateWindow(this.WindowId);
+        this._container.Resolve<IWindowManager>()?.Activate(this.WindowId, this._parameterSetView.ModuleName);
       }
 
-      // This runs for every event except ClassParameterChanged, which returns early. The redraw is
-      // queued through InvokeAsync, so it happens after this handler has finished.
-      this.s4CbbHOPSL.InvokeAsync(new Action(() => this.DcDb7QQJI8.RefreshView(true)));
+      // This runs for every event. The redraw is queued through BeginInvoke, so it happens after
+      // this handler has finished.
+      this._dispatcherProxy.BeginInvoke(new Action(() => this._parameterSetView.RefreshView(true)));
     }
 
     private void OnDeleteParameters(object sender, ParameterEventArgs args)
     {
       try
       {
-        this.XdPbJxvma7(args.Parameters);
-        this.DcDb7QQJI8.RefreshView(true);
-        // The view is refreshed a second time with the parameter list read back through the data
-        // source, so it shows the list as it stands after deleting.
-        this.DcDb7QQJI8.RefreshView((this.DcDb7QQJI8.ParameterBrowserDataSource as IParameterBrowserDataSource).Parameters);
-        this.JRrbinNmWM();
+        this.RemoveParameters(args.Parameters);
+        this._parameterSetView.RefreshView(true);
+        this.RefreshParameterBrowser();
       }
       catch (Exception e)
       {
-        this.Oeib5kPZiE.Error("File cannot be imported: " + e.GetInnerMostException());
+        this._logger.Error("File cannot be imported: " + e);
       }
     }
 
     private object UnregisterViewEvents()
     {
-      this.DcDb7QQJI8.ParameterBrowserDataSource = null;
+      this._parameterSetView.DataContext = null;
 
-      this.DcDb7QQJI8.ChangeDriveTarget -=
-        this.VkUbMZPYAN;
-      this.DcDb7QQJI8.ContinuesItemUpdating -= this.Il7bYk81D6;
+      this._parameterSetView.ChangeDriveTarget -=
+        this.OnChangeDrive;
+      this._parameterSetView.ContinuesItemUpdating -= this.OnItemsUpdating;
 
-      this.DcDb7QQJI8.CopyOfflineValuesToDrive -= this.OnCopyOfflineValuesToDrive;
-      this.DcDb7QQJI8.CopyParameter -= this.OnCopyParameter;
-      this.DcDb7QQJI8.ChangeParameterList -= this.S6ibU6oHE9;
+      this._parameterSetView.CopyOfflineValuesToDrive -= this.OnCopyOfflineValuesToDrive;
+      this._parameterSetView.CopyParameter -= this.OnCopyParameter;
+      this._parameterSetView.ChangeParameterList -= this.OnUpdatedParameterDataSource;
 
-      this.DcDb7QQJI8.CopingWindow -= this.InfbtD3e65;
-      this.DcDb7QQJI8.ParameterEntered -= this.r9gbwjvyPh;
-      this.DcDb7QQJI8.SaveParameterSource -= this.bLmb4FxAx1;
+      this._parameterSetView.CopingWindow -= this.OnParameterUpdated;
+      this._parameterSetView.ParameterEntered -= this.OnParameterValueChanged;
+      this._parameterSetView.SaveParameterSource -= this.OnSave;
 
-      this.DcDb7QQJI8.SendToMonitor -= this.YD5bcNsg26;
-      this.DcDb7QQJI8.DeleteParameters -= this.OnDeleteParameters;
-      this.DcDb7QQJI8.FilterStatusChangedEventHandler -= this.CustomParameterBrowserViewFilterStatusChanged;
+      this._parameterSetView.SendToMonitor -= this.OnWindowMonitorEvent;
+      this._parameterSetView.DeleteParameters -= this.OnDeleteParameters;
+      this._parameterSetView.FilterStatusChangedEventHandler -= this.CustomParameterBrowserViewFilterStatusChanged;
 
       return null;
     }
 
     private BrowserParameterItem FindBrowserParameterItem(int channel, int node, int group, int index)
     {
-      // Group header rows, whose ItemName is "group", are left out so that only real parameter
-      // entries match.
-      return this.Parameters.FirstOrDefault(i => i.Channel.Equals(channel) && i.Node.Equals(node) && i.Group.Equals(group) && i.Index == index && i.ItemName != "group");
+      // Group header rows are left out so that only real parameter entries match.
+      return this.Parameters.FirstOrDefault(i => i.Channel.Equals(channel) && i.DriveNode.Equals(node) && i.ParameterViewModel.Group.Equals(group) && i.ParameterViewModel.Index == index && !i.IsGroup);
     }
 
     private IDriveParameterSource GetDriveParameterSource(int node, int index, bool useConnection = false)
     {
       if (useConnection)
       {
-        this.yGVbCagg22 = (IDriveParameterSource)this.vUCbvfvKxc.GetServer()?.CreateParameter(node, index);
+        this._driveParameterSource = this._bluetoothConnection.ServerInstance?.GetParameterSource(node, index);
       }
       else
       {
-        this.yGVbCagg22 = (IDriveParameterSource)this.TGmbGt7BCc?.CreateParameter(node, index);
+        this._driveParameterSource = this._opcServer?.GetParameterSource(node, index);
       }
 
-      if (this.yGVbCagg22 != null)
+      if (this._driveParameterSource != null)
       {
         // The handler is removed before it is added. This keeps it attached only once, even when
         // this method hands out a source that has already been subscribed.
-        this.yGVbCagg22.ConnectionChanged -= this.OnConnectionChanged;
-        this.yGVbCagg22.ConnectionChanged += this.OnConnectionChanged;
+        this._driveParameterSource.ConnectionChanged -= this.OnConnectionChanged;
+        this._driveParameterSource.ConnectionChanged += this.OnConnectionChanged;
       }
 
-      return this.yGVbCagg22;
+      return this._driveParameterSource;
     }
 
     private IEnumerable<BrowserParameterItem> GetChangedParameters()
@@ -264,49 +249,36 @@ namespace Core.Modules.CustomParameterBrowser
     private void RegisterViewEvents()
     {
       // Without a view, nothing is wired up and none of the flags below are set.
-      if (this.DcDb7QQJI8 == null)
+      if (this._parameterSetView == null)
       {
         return;
       }
 
-      this.DcDb7QQJI8.ChangeDriveTarget += this.VkUbMZPYAN;
-      this.DcDb7QQJI8.CopyOfflineValuesToDrive += this.OnCopyOfflineValuesToDrive;
-      this.DcDb7QQJI8.ChangeParameterList += this.S6ibU6oHE9;
-      this.DcDb7QQJI8.CopyParameter += this.OnCopyParameter;
-      this.DcDb7QQJI8.ContinuesItemUpdating += this.Il7bYk81D6;
-      this.DcDb7QQJI8.CopingWindow += this.InfbtD3e65;
+      this._parameterSetView.ChangeDriveTarget += this.OnChangeDrive;
+      this._parameterSetView.CopyOfflineValuesToDrive += this.OnCopyOfflineValuesToDrive;
+      this._parameterSetView.ChangeParameterList += this.OnUpdatedParameterDataSource;
+      this._parameterSetView.CopyParameter += this.OnCopyParameter;
+      this._parameterSetView.ContinuesItemUpdating += this.OnItemsUpdating;
+      this._parameterSetView.CopingWindow += this.OnParameterUpdated;
 
-      this.DcDb7QQJI8.ParameterEntered += this.r9gbwjvyPh;
-      this.DcDb7QQJI8.SaveParameterSource += this.bLmb4FxAx1;
-      this.DcDb7QQJI8.SendToMonitor += this.YD5bcNsg26;
+      this._parameterSetView.ParameterEntered += this.OnParameterValueChanged;
+      this._parameterSetView.SaveParameterSource += this.OnSave;
+      this._parameterSetView.SendToMonitor += this.OnWindowMonitorEvent;
 
-      this.DcDb7QQJI8.DeleteParameters += this.OnDeleteParameters;
-      this.DcDb7QQJI8.FilterStatusChangedEventHandler += this.CustomParameterBrowserViewFilterStatusChanged;
+      this._parameterSetView.DeleteParameters += this.OnDeleteParameters;
+      this._parameterSetView.FilterStatusChangedEventHandler += this.CustomParameterBrowserViewFilterStatusChanged;
 
       //Flags
-      this.DcDb7QQJI8.IsFavoriteChangeable = true;
-      this.DcDb7QQJI8.DriveConfigurationVisibility = Visibility.Collapsed;
-      this.DcDb7QQJI8.ModeSwitchVisibility = Visibility.Collapsed;
-      this.DcDb7QQJI8.ClearFilterVisibility = Visibility.Visible;
-
-      this.DcDb7QQJI8.IsLoadParameterVisible = true;
-      this.DcDb7QQJI8.IsSaveParameterVisible = true;
-      this.DcDb7QQJI8.IsCopyParameterVisible = true;
-      this.DcDb7QQJI8.IsSendToMonitorVisible = true;
+      this._parameterSetView.IsCustomParameterWindow = true;
+      this._parameterSetView.CanAddParameter = true;
+      this._parameterSetView.IsSaveParameterEnabled = true;
+      this._parameterSetView.IsCopyEnabled = true;
 
       // The view's data source is set to this model, and UnregisterViewEvents clears it back to
       // null first.
-      this.DcDb7QQJI8.ParameterBrowserDataSource = this;
+      this._parameterSetView.DataContext = this;
 
-      this.DcDb7QQJI8.IsDeleteParameterVisible = true;
-      this.DcDb7QQJI8.IsFilterEnabled = true;
-      this.DcDb7QQJI8.IsSortingEnabled = true;
-      this.DcDb7QQJI8.IsParameterEditable = true;
-
-      this.DcDb7QQJI8.ParameterListVisibility = Visibility.Visible;
-      this.DcDb7QQJI8.FolderViewVisibility = Visibility.Collapsed;
-      this.DcDb7QQJI8.IsDragDropEnabled = true;
-      this.DcDb7QQJI8.IsContextMenuEnabled = true;
+      this._parameterSetView.CanDeleteParameter = true;
     }
   }
 }

@@ -18,22 +18,22 @@ namespace Core.Modules.CustomParameterBrowser
         {
             // Return disabled when diconnected or no accessibility service injected  
 
-            if (TGmbGt7BCc == null || PDQbxpXlh5 == null)
+            if (_opcServer == null || _driveAccessibilityService == null)
             {
                 // Without a server or an accessibility service no drive can be checked, so
                 // transfer is reported unavailable.
-                return new DriveAccessibility(false, tidbutnh1Q.GetLocalizedString("driveTransferNotAvailable"));
+                return new DriveAccessibility(false, _localizationProvider.GetTranslation("driveTransferNotAvailable"));
             }
 
-            // Only the first entry per source name is checked, so each drive is queried once
-            // rather than once per parameter.
+            // Only the first entry per drive is checked, so each drive is queried once rather than
+            // once per parameter.
             var itemsToCheck = Parameters == null
                 ? Enumerable.Empty<BrowserParameterItem>()
                 : Parameters
-                    .Where(p => !string.IsNullOrEmpty(p.SourceName)
-                                && p.Group >= 0
-                                && p.Index >= 0)
-                    .GroupBy(p => p.SourceName)
+                    .Where(p => p.ParameterViewModel != null
+                                && p.ParameterViewModel.Group >= 0
+                                && p.ParameterViewModel.Index >= 0)
+                    .GroupBy(p => new { p.Channel, p.DriveNode })
                     .Select(g => g.First());
 
             var uniqueDrives = new HashSet<IDeviceDrive>();
@@ -43,13 +43,13 @@ namespace Core.Modules.CustomParameterBrowser
                     continue;
 
                 IDeviceDrive drive = null;
-                if(TGmbGt7BCc != null)
-                    drive = TGmbGt7BCc.GetDrive(param.DriveNode, param.Channel);
+                if(_opcServer != null)
+                    drive = _opcServer.GetDrive(param.Channel, param.DriveNode);
 
                 if (drive == null)
                     continue;
 
-                var accessibility = PDQbxpXlh5.IsDriveTransferEnabled(drive);
+                var accessibility = _driveAccessibilityService.CanWriteToDrive(drive);
                 
                 DriveAccessibility driveAccessibility = accessibility;
                     
@@ -62,16 +62,16 @@ namespace Core.Modules.CustomParameterBrowser
             }
 
             // Transfer stays disabled when no listed parameter resolves to a drive.
-            return new DriveAccessibility(uniqueDrives.Count > 0, tidbutnh1Q.GetLocalizedString("noUniqueDrives"));
+            return new DriveAccessibility(uniqueDrives.Count > 0, _localizationProvider.GetTranslation("noUniqueDrives"));
         }
 
         private void RefreshParameterBrowser()
         {
             var accessibility = IsTransferToDriveEnabled();
-            DcDb7QQJI8.SetTransferToDriveButtonEnability(accessibility.IsAccessible);
-            DcDb7QQJI8.SetTransferToDriveButtonTooltip(accessibility.IsAccessible
-                ? tidbutnh1Q.GetLocalizedString("driveTransferNotAvailable")
-                : accessibility.Reason);
+            _parameterSetView.IsTransferToDriveEnabled = accessibility.IsAccessible;
+            _parameterSetView.TransferToDriveTooltip = accessibility.IsAccessible
+                ? _localizationProvider.GetTranslation("driveTransferNotAvailable")
+                : accessibility.Description;
         }
 
         private void RemoveParameters(List<ParameterBaseDTO> parametersToRemove)
@@ -80,9 +80,9 @@ namespace Core.Modules.CustomParameterBrowser
             {
                 if (parameterBaseDto is ParameterDTO dto)
                 {
-                    // The key is built from source name, type, group and index; it must match the
-                    // format used when the entry was added, or the entry is not found.
-                    string key = dto.SourceName + string.Empty + dto.Type + "-" + dto.Group + "-" + dto.Index;
+                    // The key is built from source name, type, group and index in the format used
+                    // when the entry was added, or the entry is not found.
+                    string key = string.Format("{0}.{1}.{2}.{3}", dto.SourceName, dto.Type, dto.Group, dto.Index);
 
                     if(ParameterList.ContainsKey(key))
                     {
@@ -105,17 +105,16 @@ namespace Core.Modules.CustomParameterBrowser
 
         private void OnWindowMonitorEvent(object sender, ParameterEventArgs args)
         {
-            EA7bEFJf9F.GetEvent<WindowMonitorParameterAdd>().Publish(args.Parameters);
+            _eventAggregator.GetEvent<WindowMonitorParameterAdd>().Publish(args.Parameters);
         }
 
         private void OnUserAuthenticationStateChanged(object sender, UserAuthenticationStateChangedEventArgs args)
         {
-            // Only events that carry a base drive affect tiles; the slave address is passed as the
-            // channel and the master address as the drive node.
-            if(args != null && args.HasBaseDrive) 
+            // Only events that carry a drive affect tiles.
+            if(args != null && args.IsDriveDefined) 
             {
-                IBaseDrive drive = args.BaseDrive;
-                UpdateTileNumberLifetimeState(drive.SlaveAddress, drive.MasterAddress, args.IsLoggedIn);
+                IBaseDrive drive = args.Drive;
+                UpdateTileNumberLifetimeState(drive.Channel, drive.DriveNode, args.IsUserAuthenticated);
             }
         }
 
@@ -127,37 +126,34 @@ namespace Core.Modules.CustomParameterBrowser
 
         private void UpdateTileNumberLifetimeState(int channel, int driveNode, bool isLoggedIn)
         {
-            var parameters = cG5bsSI2lC
+            var parameters = _parameters
                 .Where(p => p.DriveNode == driveNode && p.Channel == channel);
 
-            // Selection is cleared first, since the view models behind the selected rows may be
-            // replaced below.
-            DcDb7QQJI8.ClearSelection();
             foreach (var parameter in parameters)
             {
-                var paramName = OpcAddressParser.Build(parameter.DriveNode, parameter.Channel, string.Empty);
+                var paramName = OpcAddressParser.ToDriveAddress(parameter.Channel, parameter.DriveNode);
 
                 ParameterViewModel param = null;
-                if (TGmbGt7BCc != null)
+                if (_opcServer != null)
                 {
-                    param = TGmbGt7BCc.GetViewModel(paramName, parameter.ParameterViewModel.Group, parameter.ParameterViewModel.Index);
+                    param = _opcServer.GetParameterViewModel(paramName, parameter.ParameterViewModel.Group, parameter.ParameterViewModel.Index);
                 }
 
                 // On logout, or when the server has no view model for the parameter, the tile
                 // stays listed but disabled.
                 if (param == null || !isLoggedIn)
                 {
-                    parameter.Enabled = false;
+                    parameter.IsConnected = false;
                     continue;
                 }
 
                 parameter.ParameterViewModel = param;
-                parameter.Enabled = true;
+                parameter.IsConnected = true;
             }
 
             // The refresh is marshalled to the UI thread, since authentication events may arrive
             // on another thread.
-            s4CbbHOPSL.RunOnUI(() => DcDb7QQJI8.RefreshView(true));
+            _dispatcherProxy.Invoke(() => _parameterSetView.RefreshView(true));
         }
 
         private void ConnectViewModelWithBrowserParameter(
@@ -167,7 +163,7 @@ namespace Core.Modules.CustomParameterBrowser
             ParameterViewModel vm,
             bool suppressRefresh = false)
         {
-            IServer server = TGmbGt7BCc;
+            IServer server = _opcServer;
             string sourceName = parameterInformation?.SourceName;
 
             // A source name that does not parse as a drive address leaves everything unchanged; a
@@ -177,16 +173,16 @@ namespace Core.Modules.CustomParameterBrowser
 
             // Bluetooth parameters are resolved through the Bluetooth server instead, which may be
             // null when no Bluetooth link exists.
-            if (parameterInformation.IsBluetooth)
-                server = vUCbvfvKxc?.Server;
+            if (parameterInformation.IsBluetoothDrive)
+                server = _bluetoothConnection?.ServerInstance;
 
-            string oldKey = string.Format(x3AuvJP95wWOmuKdN7hI(72258),
+            string oldKey = string.Format(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(72258),
                 sourceName,
                 parameterInformation.Type,
                 parameterInformation.Group,
                 parameterInformation.Index);
-            string address = string.Format(x3AuvJP95wWOmuKdN7hI(72446), driveNode, channel);
-            string key = string.Format(x3AuvJP95wWOmuKdN7hI(72258),
+            string address = string.Format(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(72446), driveNode, channel);
+            string key = string.Format(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(72258),
                 address,
                 parameterInformation.Type,
                 parameterInformation.Group,
@@ -207,7 +203,7 @@ namespace Core.Modules.CustomParameterBrowser
             }
             catch (Exception ex)
             {
-                Oeib5kPZiE.LogDebug($"GetRequest failed: {key}, {ex}");
+                _logger.Debug($"GetRequest failed: {key}, {ex}");
                 dataItem = null;
             }
 
@@ -218,10 +214,10 @@ namespace Core.Modules.CustomParameterBrowser
                 return;
 
             ParameterViewModel targetViewModel = server != null
-                ? server.GetViewModel(address, item.ParameterViewModel.Group, item.ParameterViewModel.Index)
+                ? server.GetParameterViewModel(address, item.ParameterViewModel.Group, item.ParameterViewModel.Index)
                 : null;
 
-            bool isConnected = server != null && server.GetDrive(driveNode, channel)?.IsConnected == true;
+            bool isConnected = server != null && server.GetDrive(channel, driveNode)?.IsConnected == true;
 
             // The parameter is re-linked only when the target view model exists and its drive
             // reports connected; otherwise the offline branch builds a standalone entry.
@@ -234,8 +230,7 @@ namespace Core.Modules.CustomParameterBrowser
                     item.ParameterViewModel = targetViewModel;
                     item.DriveNode = driveNode;
                     item.Channel = channel;
-                    item.Key = key;
-                    item.SourceParameterViewModel = vm;
+                    item.OfflineParameterViewModel = vm;
                     // The old key is dropped before the new adapter is added, so ParameterList
                     // holds the item under only one key.
                     ParameterList.Remove(oldKey);
@@ -244,75 +239,75 @@ namespace Core.Modules.CustomParameterBrowser
                     try
                     {
                         targetDataItem = server != null
-                            ? (IDataItem)server.GetDataItem(item.Key, true)
+                            ? (IDataItem)server.GetDataItem(key, true)
                             : null;
                     }
                     catch (Exception ex)
                     {
-                        Oeib5kPZiE.LogDebug($"TagExistsRequest for {item.Key} failed.: {ex}");
+                        _logger.Debug($"TagExistsRequest for {key} failed.: {ex}");
                         targetDataItem = null;
                     }
 
-                    var adapter = new VirtualParameterAdapter(
-                        address,
-                        parameterInformation.Type,
-                        targetViewModel.Group,
-                        targetViewModel.Index,
-                        targetDataItem);
+                    var adapter = new VirtualParameterAdapter(targetDataItem)
+                    {
+                        DriveAddress = address,
+                        ParameterType = parameterInformation.Type,
+                        Group = targetViewModel.Group,
+                        Index = targetViewModel.Index
+                    };
 
-                    IDriveParameterSource source = CreateDriveParameterSource(driveNode, channel, parameterInformation.IsBluetooth);
-                    adapter.SourceViewModel = vm;
-                    adapter.Parameter.Source = source;
+                    GetDriveParameterSource(channel, driveNode, parameterInformation.IsBluetoothDrive);
+                    adapter.OfflineParameterViewModel = vm;
+                    adapter.OnlineParameterViewModel = targetViewModel;
 
-                    ParameterList.Add(item.Key, adapter);
+                    ParameterList.Add(key, adapter);
                 }
             }
             else
             {
                 // Offline fallback: a new view model and item are built on an offline source for
                 // the target address, keeping the parameter visible without a connected drive.
-                IDriveParameterSource offlineSource = new OfflineDriveParameterSource(address);
+                IDriveParameterSource offlineSource = CreateProxyForDrive(address);
 
-                ParameterViewModel offlineViewModel = CreateParameterViewModel(
+                ParameterViewModel offlineViewModel = CreateMissingParameterViewModel(
                     parameterInformation.Group,
                     parameterInformation.Index,
                     parameterInformation.Name ?? vm.Name,
-                    parameterInformation.Description,
+                    vm.ValueAsObject,
                     DriveParameterType.Unknown,
                     0,
                     null,
                     offlineSource);
 
-                BrowserParameterItem offlineItem = CreateBrowserParameterItem(driveNode, channel, offlineViewModel, vm, key, false);
+                BrowserParameterItem offlineItem = CreateBrowserParameterItem(channel, driveNode, offlineViewModel, vm, key, false);
 
-                var offlineAdapter = new VirtualParameterAdapter(
-                    address,
-                    parameterInformation.Type,
-                    parameterInformation.Group,
-                    parameterInformation.Index,
-                    dataItem);
+                var offlineAdapter = new VirtualParameterAdapter(dataItem)
+                {
+                    DriveAddress = address,
+                    ParameterType = parameterInformation.Type,
+                    Group = parameterInformation.Group,
+                    Index = parameterInformation.Index
+                };
 
-                offlineAdapter.SourceViewModel = vm;
-                offlineAdapter.ParameterViewModel = offlineViewModel;
+                offlineAdapter.OfflineParameterViewModel = vm;
+                offlineAdapter.OnlineParameterViewModel = offlineViewModel;
 
-                if (item.Value != null)
-                    offlineAdapter.Value = vm.Value;
+                if (item.ParameterViewModel.Value != null)
+                    offlineAdapter.OfflineValue = vm.Value;
 
                 // The old item is swapped for the offline item in both collections, so the list
                 // and the key map stay in step.
-                cG5bsSI2lC.Remove(item);
-                ParameterList.Remove(item.Key);
-                cG5bsSI2lC.Add(offlineItem);
-                ParameterList.Add(offlineItem.Key, offlineAdapter);
+                _parameters.Remove(item);
+                ParameterList.Remove(oldKey);
+                _parameters.Add(offlineItem);
+                ParameterList.Add(key, offlineAdapter);
             }
 
-            // Batch callers pass suppressRefresh to avoid clearing the selection and redrawing the
-            // view once per parameter.
+            // Batch callers pass suppressRefresh to avoid redrawing the view once per parameter.
             if (suppressRefresh)
                 return;
 
-            DcDb7QQJI8.ClearSelection();
-            DcDb7QQJI8.RefreshView(true);
+            _parameterSetView.RefreshView(true);
         }
     }
 }

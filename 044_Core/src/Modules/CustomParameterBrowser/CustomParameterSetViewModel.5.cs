@@ -28,7 +28,7 @@ namespace Core.Modules.CustomParameterBrowser
             parameters = args.Parameters;
             newParameters = new List<ParameterBaseDTO>();
             unknownParameters = new List<ParameterBaseDTO>();
-            foreach (BrowserParameterItem tempItem in cG5bsSI2lC)
+            foreach (BrowserParameterItem tempItem in _parameters)
             {
                 bool parameterExists = false;
                 foreach (ParameterBaseDTO item in parameters)
@@ -36,7 +36,7 @@ namespace Core.Modules.CustomParameterBrowser
                     if (item is not ParameterDTO parameter)
                         continue;
 
-                    if (parameter.DriveNode != tempItem.DriveNode)
+                    if (parameter.Node != tempItem.DriveNode)
                         continue;
 
                     if (parameter.Channel != tempItem.Channel)
@@ -60,12 +60,12 @@ namespace Core.Modules.CustomParameterBrowser
                 {
                     ParameterDTO tempParameter = new()
                     {
-                        DriveNode = tempItem.DriveNode,
+                        Node = tempItem.DriveNode,
                         Channel = tempItem.Channel,
                         Group = tempItem.ParameterViewModel.Group,
                         Index = tempItem.ParameterViewModel.Index,
-                        ParameterType = "Custom",
-                        DriveAddress = string.Concat("", tempItem.Channel.ToString(), "", tempItem.DriveNode.ToString(), "")
+                        Type = "Custom",
+                        SourceName = string.Concat("", tempItem.Channel.ToString(), "", tempItem.DriveNode.ToString(), "")
                     };
 
                     newParameters.Add(tempParameter);
@@ -78,12 +78,12 @@ namespace Core.Modules.CustomParameterBrowser
                     continue;
 
                 bool parameterKnown = false;
-                foreach (BrowserParameterItem tempItem in cG5bsSI2lC)
+                foreach (BrowserParameterItem tempItem in _parameters)
                 {
                     if (tempItem.Channel != parameter.Channel)
                         continue;
 
-                    if (tempItem.DriveNode != parameter.DriveNode)
+                    if (tempItem.DriveNode != parameter.Node)
                         continue;
 
                     if (tempItem.ParameterViewModel.Group != parameter.Group)
@@ -107,32 +107,32 @@ namespace Core.Modules.CustomParameterBrowser
 
             // Unknown parameters are handled before the new placeholders, and the view refresh
             // runs only after both.
-            hnJbKRTuFN(unknownParameters);
-            XdPbJxvma7(newParameters);
-            DcDb7QQJI8.RefreshView(true);
-            JRrbinNmWM();
+            AddParameters(unknownParameters);
+            RemoveParameters(newParameters);
+            _parameterSetView.RefreshView(true);
+            RefreshParameterBrowser();
         }
 
         private void OnUpdatedParameterDataSource(object sender, ParameterEventArgs args)
         {
             // The cursor is captured first so it can be restored even when the update fails.
-            Cursor cursor = DcDb7QQJI8.GetCursor();
+            Cursor cursor = _parameterSetView.Cursor;
             List<ParameterBaseDTO> parameters = args.Parameters;
 
             try
             {
-                hnJbKRTuFN(parameters);
+                AddParameters(parameters);
             }
             catch (Exception)
             {
                 // The failure is shown and logged but not rethrown, so the state refresh and
                 // cursor restore below still run.
-                ojRbB6dG7I.ShowDialog(DialogType.Failed, new DialogConfiguration((string)tidbutnh1Q.GetTranslation("UpdateParametersFailedTitle"), (string)tidbutnh1Q.GetTranslation("UpdateParametersFailedContent"), new Guid("B35CBA6F-A4E9-41D8-9D9C-442256413E6C")));
-                Oeib5kPZiE.LogError((string)tidbutnh1Q.GetTranslation("UpdateParametersFailedTitle"));
+                _messageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration((string)_localizationProvider.GetTranslation("UpdateParametersFailedTitle"), (string)_localizationProvider.GetTranslation("UpdateParametersFailedContent"), new Guid("B35CBA6F-A4E9-41D8-9D9C-442256413E6C")));
+                _logger.Error((string)_localizationProvider.GetTranslation("UpdateParametersFailedTitle"));
             }
 
-            JRrbinNmWM();
-            DcDb7QQJI8.SetCursor(cursor);
+            RefreshParameterBrowser();
+            _parameterSetView.Cursor = cursor;
         }
 
         private void OnSave(object sender, EventArgs e)
@@ -174,23 +174,23 @@ namespace Core.Modules.CustomParameterBrowser
             WorkspaceFileReaderWriter workspaceFileReaderWriter = new();
             string pxState = SerializedState;
 
-            workspaceFileReaderWriter.WriteWorkspaceFile(pxState, dialog.FileName);
+            workspaceFileReaderWriter.WriteToFile(pxState, dialog.FileName);
         }
 
         private void BindParameterDataSource()
         {
-            // Binding is skipped while DcDb7QQJI8 is null.
-            if (DcDb7QQJI8?.GetType() == null)
+            // Binding is skipped while _parameterSetView is null.
+            if (_parameterSetView?.GetType() == null)
             {
                 return;
             }
 
-            DcDb7QQJI8.BindParameterDataSource(YHfbVy1Z00);
+            _parameterSetView.DataContext = this;
         }
 
         private void RefreshState()
         {
-            JRrbinNmWM();
+            RefreshParameterBrowser();
         }
     }
 }

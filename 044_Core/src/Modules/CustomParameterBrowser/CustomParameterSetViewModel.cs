@@ -91,61 +91,25 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
         get
         {
             List<CustomParameterDTO> list = new List<CustomParameterDTO>();
-            foreach (BrowserParameterItem parameter in _parameters)
+            // Each parameter of the set is written out with its drive address, type, group and
+            // index, and with the offline value it holds, so a restored layout shows the same
+            // values.
+            foreach (VirtualParameterAdapter virtualParameterAdapter in ParameterList.Values)
             {
-                string text = string.Concat("From=0x", parameter.DriveAddress.ToString(), ";To=0x", parameter.ParameterAddress.ToString(), ";");
-                foreach (KeyValuePair<string, VirtualParameterAdapter> parameter2 in ParameterList)
+                ParameterViewModel shown = virtualParameterAdapter.OnlineParameterViewModel ?? virtualParameterAdapter.OfflineParameterViewModel;
+                list.Add(new CustomParameterDTO
                 {
-                    // Only adapters whose DriveAddress string equals this "From=0x..;To=0x..;"
-                    // form, and whose group and index match, are written out; a parameter with no
-                    // matching adapter is silently left out of the layout.
-                    if (text != parameter2.Value.DriveAddress)
-                    {
-                        continue;
-                    }
-
-                    if (parameter.Parameter.Group != parameter2.Value.Group)
-                    {
-                        continue;
-                    }
-
-                    if (parameter.Parameter.Index != parameter2.Value.Index)
-                    {
-                        continue;
-                    }
-
-                    CustomParameterDTO customParameterDTO = new CustomParameterDTO();
-                    VirtualParameterAdapter virtualParameterAdapter = parameter2.Value;
-                    // IsSerializing is set only around building this DTO; the property reads below
-                    // happen while it is true, and it is reset to false only after the DTO has
-                    // been added to the list.
-                    parameter2.Value.IsSerializing = true;
-                    customParameterDTO.DriveAddress = virtualParameterAdapter.DriveAddress;
-                    customParameterDTO.Group = virtualParameterAdapter.Group;
-                    customParameterDTO.Index = virtualParameterAdapter.Index;
-                    customParameterDTO.Source = "UnreadableString";
-                    customParameterDTO.ParameterType = virtualParameterAdapter.ParameterType;
-                    customParameterDTO.DriveType = virtualParameterAdapter.DriveType;
-                    // Without a top parameter the DTO keeps default Min, Max, Unit and ValueNames,
-                    // and the online flag stays false.
-                    if (virtualParameterAdapter.TopParameter != null)
-                    {
-                        customParameterDTO.Min = virtualParameterAdapter.TopParameter.Min;
-                        customParameterDTO.Unit = virtualParameterAdapter.TopParameter.Unit.Identifier;
-                        customParameterDTO.Max = virtualParameterAdapter.TopParameter.Max;
-                        // This cast requires TopParameter to be a ParameterViewModel; any other
-                        // implementation throws InvalidCastException and stops the whole
-                        // serialization.
-                        customParameterDTO.ValueNames = ((ParameterViewModel)virtualParameterAdapter.TopParameter).ValueList;
-                        if (virtualParameterAdapter.TopParameter.DriveParameterSource.DataSource.SourceType == DataSourceType.Drive)
-                        {
-                            customParameterDTO.IsOnlineMouiterParameter = true;
-                        }
-                    }
-
-                    list.Add(customParameterDTO);
-                    parameter2.Value.IsSerializing = false;
-                }
+                    DriveAddress = virtualParameterAdapter.DriveAddress,
+                    ParameterType = virtualParameterAdapter.ParameterType,
+                    Group = virtualParameterAdapter.Group,
+                    Index = virtualParameterAdapter.Index,
+                    Name = shown?.Name,
+                    OfflineValue = virtualParameterAdapter.OfflineValue,
+                    OfflineObjectValue = virtualParameterAdapter.OfflineValueObject,
+                    Type = shown?.Type ?? DriveParameterType.Unknown,
+                    ValueNames = shown?.ValueList,
+                    DisplayDecimals = shown?.Parameter?.DisplayDecimals ?? 0
+                });
             }
 
             CustomParamterBrowserState customParamterBrowserState = new CustomParamterBrowserState
@@ -153,10 +117,9 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
                 VisibleColumns = _parameterSetView.VisibleColumns,
                 ParameterList = list
             };
-            // ParameterGuid carries the window title, so a restored layout gets back its title
-            // rather than a generated id.
-            customParamterBrowserState.ParameterGuid = WindowTitle;
-            return customParamterBrowserState.Serialize();
+            // The state carries the window title, so a restored layout gets back its title.
+            customParamterBrowserState.Title = WindowTitle;
+            return ClassSerializer.Serialize(customParamterBrowserState);
         }
         set
         {
@@ -169,15 +132,15 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
             CustomParamterBrowserState state = new CustomParamterBrowserState();
             try
             {
-                state = (CustomParamterBrowserState)ClassSerializationHelper.Deserialize(value, state.GetType());
+                state = (CustomParamterBrowserState)ClassSerializer.Deserialize(value, state.GetType());
             }
             catch (ClassSerializationException)
             {
-                _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(_localizationProvider.GetTranslationTranslation("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_HEADER"), _localizationProvider.Get("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_TEXT"), new Guid("D766EE13-1C1B-4EC7-93B6-6C81C2DDC6D6")));
+                _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(_localizationProvider.GetTranslation("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_HEADER"), _localizationProvider.GetTranslation("IDS_MODULE_PARAMETERBROWSER_LOADLAYOUTERROR_TEXT"), new Guid("D766EE13-1C1B-4EC7-93B6-6C81C2DDC6D6")));
                 return;
             }
 
-            WindowTitle = state.ParameterGuid;
+            WindowTitle = state.Title;
             // Online mode is switched on only for the duration of adding the stored parameters,
             // and is switched off again once they are all added.
             SetOnlineMode(true);
@@ -226,7 +189,7 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
             _windowTitle = value;
             _dispatcherProxy.Invoke(delegate
             {
-                ((IContentView)View).ViewTitle = _windowTitle;
+                _parameterSetView.Title = _windowTitle;
             });
         }
     }
@@ -250,15 +213,19 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
         // null server the view model works without that handler.
         if (_opcServer != null)
         {
-            ((IAuthenticatedServer)_opcServer).UserAuthenticationStateChanged += HandleUserAuthenticationStateChanged;
+            ((IAuthenticatedServer)_opcServer).UserAuthenticationStateChanged += OnUserAuthenticationStateChanged;
         }
         _eventAggregator = eventAggregator;
         DriveParameterSource = new VirtualParameterSourceAdapter();
         ParameterList = new Dictionary<string, VirtualParameterAdapter>();
         _parameters = new ObservableCollection<BrowserParameterItem>();
         _parameterSetView = view;
-        InitializeCommands();
-        SubscribeToEvents();
+        RegisterViewEvents();
+    }
+
+    private void SetOnlineMode(bool onlineMode)
+    {
+        _setOnlineMode = onlineMode;
     }
 
     /// <summary>
@@ -284,29 +251,22 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
         IServer opcServer = _opcServer;
         if (opcServer != null)
         {
-            // Any live monitoring of this parameter on the OPC server is stopped before it is
-            // shown with offline data.
-            opcServer.StopMonitoring(driveAddress2, parameterAddress, group, index);
+            // Any live monitoring of this drive on the OPC server is stopped before the parameter
+            // is shown with offline data.
+            opcServer.StopMonitoring(new[] { driveAddress });
         }
-        // The drive type is registered before AddDrive and before the view model is created, so
-        // both of those see the type from the stored data.
-        RegisterDriveType(driveAddress2, parameterAddress, parameterData.DriveType);
-        IDriveParameterSource driveParameterSource = (IDriveParameterSource)AddDrive(driveAddress);
-        ParameterViewModel parameterViewModel = CreateParameterViewModel(group, index, parameterData.ParameterName, parameterData.UnitIdentifier, parameterData.MinValue, parameterData.MaxValue, parameterData.ValueNames, driveParameterSource);
+        IDriveParameterSource driveParameterSource = CreateProxyForDrive(driveAddress);
+        ParameterViewModel parameterViewModel = CreateMissingParameterViewModel(group, index, parameterData.Name, parameterData.OfflineObjectValue, parameterData.ParameterType, parameterData.DisplayDecimals, parameterData.ValueNames, driveParameterSource);
         OfflineParameterViewModel offlineParameterViewModel = new OfflineParameterViewModel(parameterViewModel);
-        offlineParameterViewModel.Unit = parameterData.UnitIdentifier;
         OfflineParameterViewModel offlineParameter = offlineParameterViewModel;
         BrowserParameterItem item = CreateBrowserParameterItem(driveAddress2, parameterAddress, parameterViewModel, offlineParameter, key, true);
-        VirtualParameterAdapter virtualParameterAdapter = new VirtualParameterAdapter(driveAddress, type, group, index, new DataItem());
-        virtualParameterAdapter.TopParameter = offlineParameter;
-        virtualParameterAdapter.ParameterViewModel = parameterViewModel;
+        VirtualParameterAdapter virtualParameterAdapter = new VirtualParameterAdapter(new DataItem()) { DriveAddress = driveAddress, ParameterType = type, Group = group, Index = index };
+        virtualParameterAdapter.OfflineParameterViewModel = offlineParameter;
+        virtualParameterAdapter.OnlineParameterViewModel = parameterViewModel;
         // Both the visible collection and the lookup dictionary are updated under the same key, so
         // SerializedState can find an adapter for this item.
         _parameters.Add(item);
         ParameterList.Add(key, virtualParameterAdapter);
-        _parameterSetView.UpdateColumns();
         _parameterSetView.RefreshView(true);
-        // Merging is turned off once an offline parameter has been added to the set.
-        _parameterSetView.AllowMerge = false;
     }
 }

@@ -16,6 +16,11 @@ namespace Core.Modules.CustomParameterBrowser
         {
             _Item = item;
         }
+        /// <summary>
+        /// The server item behind the parameter; its polling stops when the set is disposed.
+        /// </summary>
+        public IDataItem Item => _Item;
+
         public string DriveAddress { get; set; }
         public int Group { get; set; }
         public bool IfEmptyGetOnlineValue { get; set; }

@@ -18,9 +18,9 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
             // The builder is resolved first so the handler gets this same builder and view model.
             // The override names must match the constructor parameter names exactly, or Unity will
             // not apply the override.
-            var builder = this.unityContainer.Resolve<GroupsParameterBuilder>(new ParameterOverride("baseParameterBrowserViewModel", viewModel));
+            var builder = this.unityContainer.Resolve<GroupsParameterBuilder>(new ParameterOverride("viewModel", viewModel));
             return this.unityContainer.Resolve<GroupsAndParametersHandler>(
-                new ParameterOverride("baseParameterBrowserViewModel", viewModel),
+                new ParameterOverride("viewModel", viewModel),
                 new ParameterOverride("groupsParameterBuilder", builder));
         }
     }
