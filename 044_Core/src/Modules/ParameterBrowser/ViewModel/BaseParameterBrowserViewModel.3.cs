@@ -85,6 +85,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
 
             ParameterBrowserView.DataContext = this;
+            // The columns follow the model's user sets, so the view makes them once it has the model.
+            ParameterBrowserView.Initialize();
             ParameterBrowserView.SaveParameterSource += ParameterBrowserView_SaveParameterSource;
             ParameterBrowserView.ParameterEntered += ParameterBrowserView_OnParameterEntered;
             ParameterBrowserView.SendToMonitor += OnCreateMonitorForParameter;
