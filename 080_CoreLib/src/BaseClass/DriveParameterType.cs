@@ -82,6 +82,14 @@ namespace Core.Lib.BaseClass
         TlvEnumList_i8,
         TlvEnumList_u8,
         TlvEnumList_u16,
-        TlvEnumList_u32
+        TlvEnumList_u32,
+        // Types the parameter browser's adapters, columns and views give (Core).
+        Datalink,
+        VisiWord,
+        IpAddress,
+        Bin16,
+        Button,
+        REFERENCE_PARAMETER_MAP,
+        Dsp402
     }
 }

@@ -6,6 +6,7 @@ namespace Core.Modules.ParameterBrowser
         public const string ClosingVirtualUserSetsInProgress = nameof(ClosingVirtualUserSetsInProgress);
         public const string ClosingVirtualUserSetsInProgressDescription = nameof(ClosingVirtualUserSetsInProgressDescription);
         public const string DriveNavigationBrowser = nameof(DriveNavigationBrowser);
+        public const string EmptyString = nameof(EmptyString);
         public const string Error = nameof(Error);
         public const string ErrorLoadParameterbrowser = nameof(ErrorLoadParameterbrowser);
         public const string FetchMacrosInvalidMacroText = nameof(FetchMacrosInvalidMacroText);
@@ -155,7 +156,14 @@ namespace Core.Modules.ParameterBrowser
         public const string MsgUserSetPermanentWrite = "User set permanent write";
         public const string MsgVirtualDriveParameterSourceNotCreatedOrAvailable = "Virtual drive parameter source not created or available";
         public const string NodeIdValue = "node";
+        public const string OpcConfigurationEditorConfigFileName = @"Config\Config\Drive_DA\Config.ini";
         public const string ParameterSourceValue = "parameterSource";
+    }
+
+    /// <summary>OPC item a drive's connection state is read from ({0} channel, {1} node).</summary>
+    internal static class IdentificationKeys
+    {
+        public const string IdenitificationValue = "{0}.{1}.ConnectivityLost";
     }
 
     internal static class MenubarItemIds
