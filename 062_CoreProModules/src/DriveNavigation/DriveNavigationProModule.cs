@@ -97,7 +97,7 @@ namespace CorePro.Modules.DriveNavigation
 
             driveNavigationViewModel.notificationBoxViewModel.AddMessage(new
                     NotificationBoxMessage(Constants.Misc.AuthenticationFailedNotification,
-                MessageType.Error, DialogType.Ok), true);
+                MessageType.Error, DialogType.GeneralInfo), true);
         }
 
         /// <summary>

@@ -274,14 +274,13 @@ namespace CorePro.Modules.DriveNavigation.View
       }
 
       _messageWindowService.ShowDialog(
-                DialogType.ModelessWarningMesage,
+                DialogType.Warning,
                 new DialogConfiguration(
                         _localizationProvider.GetTranslation(Constants.LOCALIZATION_WARNING),
                         _localizationProvider.GetTranslation(Constants.LOCALIZATION_PLEASE_CONNECT_TO_DRIVE),
                         new Guid(Constants.MESSAGE_BOX_NOT_CONNECTED_PLEASE_CONNECT),
                         MessageBoxButton.OK,
-                        null, null, ContentDisplayMethod.Unknown, null, null, null),
-                        null, null);
+                        null, null, ContentDisplayMethod.Text, null, null, null));
     }
 
     private void OnResetNaviWidthToDefault(double obj)

@@ -280,7 +280,7 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
                 new KeyGesture(
                     Key.Q,
                     ModifierKeys.Control));
-            menuBar.Add("File", "Disconnect", disconnectDrivesCommand, disconnectBinding, MenubarCategory.IndividualSettings, null, "AF_Disconnect_Header");
+            menuBar.Add("File", "Disconnect", disconnectDrivesCommand, disconnectBinding, MenubarCategory.File, null, "AF_Disconnect_Header");
 
             // The refresh command is bound to Ctrl+R and is enabled only when refresh is unlocked
             // and no refresh or disconnect is running.
@@ -293,7 +293,7 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
                 new KeyGesture(
                     Key.R,
                     ModifierKeys.Control));
-            menuBar.Add("File", "Refresh", refreshDrivesCommand, refreshBinding, MenubarCategory.IndividualSettings, null, "AF_RefreshDrives_Header");
+            menuBar.Add("File", "Refresh", refreshDrivesCommand, refreshBinding, MenubarCategory.File, null, "AF_RefreshDrives_Header");
         }
 
         public void ReconnectDrives()
@@ -346,8 +346,8 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
             // Connected drives are split by SourceType. Online drives go to Drives and Virtual
             // drives to VirtualDrives. This split is rebuilt on every change to the manager's
             // Drives list.
-            Drives = new ObservableCollection<IDriveNavigationDrive>(navigationManager?.Drives?.Where(driveNavDrive => driveNavDrive.SourceType == DataSourceType.Online));
-            VirtualDrives = new ObservableCollection<IDriveNavigationDrive>(navigationManager?.Drives?.Where(driveNavDrive => driveNavDrive.SourceType == DataSourceType.Virtual));
+            Drives = new ObservableCollection<IDriveNavigationDrive>(navigationManager?.Drives?.Where(driveNavDrive => driveNavDrive.SourceType == DataSourceType.Drive));
+            VirtualDrives = new ObservableCollection<IDriveNavigationDrive>(navigationManager?.Drives?.Where(driveNavDrive => driveNavDrive.SourceType == DataSourceType.VirtualDrive));
 
             string iniFilePath = fileSystem.Path.Combine(applicationFolders.PublicDocumentsDriveWare, Resources.Wisdom.FolderNameBluetooth);
 
@@ -462,14 +462,14 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
             if (e.PropertyName == nameof(bluetoothDevice.SignalStrength) && bluetoothDevice?.IsConnected == true && bluetoothDevice.SignalStrength < 2)
             {
                 string printingBTDrive = string.Format(localizationProvider.GetTranslation(Resources.Wisdom.BluetoothConnectionText), bluetoothDevice.Description);
-                notificationBoxViewModel.AddMessage(new NotificationBoxMessage(printingBTDrive, MessageType.Success, DialogType.Information), true);
+                notificationBoxViewModel.AddMessage(new NotificationBoxMessage(printingBTDrive, MessageType.GenericInfo, DialogType.Information), true);
             }
         }
 
         private void CancelBluetoothScanExecute(object parameter)
         {
             var device = (IBluetoothDrive)parameter;
-            device.ScanPanelState = ScanPanelState.ScanCanceledView;
+            device.ScanPanelState = ScanPanelState.PinCode;
         }
 
         private void CheckBluetoothScanning()
@@ -513,13 +513,13 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
         private async void ScanBluetoothDevicesExecuteHandler(object parameter)
         {
             var device = (IBluetoothDrive)parameter;
-            device.ScanPanelState = ScanPanelState.ScanningView;
+            device.ScanPanelState = ScanPanelState.Scanning;
 
             // The scanning state lasts a fixed 2000 ms before it switches to finished. Because the
             // handler is async void, an exception here cannot be observed by the caller.
             await Task.Delay(2000);
 
-            device.ScanPanelState = ScanPanelState.ScanFinishedView;
+            device.ScanPanelState = ScanPanelState.ConnectedPanels;
         }
 
         private void ChangePanelBusVisibilityExecute(object btDevice)
@@ -546,9 +546,9 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
 
         protected bool DisconnectDrivesCanExecute(object dummy)
         {
-            // Disconnect is offered only when the shared connection option is All. Refresh does
+            // Disconnect is offered only when the shared connection option is Connect. Refresh does
             // not check this.
-            return InstanceContainer.ConnectionOptions == ConnectionEnum.All &&
+            return InstanceContainer.ConnectionOptions == ConnectionEnum.Connect &&
                    IsDisconnectAndRefreshEnabled &&
                    !isRefreshing;
         }
@@ -660,7 +660,7 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
                     string message = localizationProvider.GetTranslation("BluetoothConnectingMessage");
                     ShowProgress(message);
 
-                    navigationManager.RefreshConnectedDrives(isResetDisconnectedDrivesEnabled: true);
+                    navigationManager.RefreshConnectedDrives(userFired: true);
                 }
             }
             catch (Exception exception)
