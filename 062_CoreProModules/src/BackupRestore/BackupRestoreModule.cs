@@ -34,8 +34,8 @@ namespace CorePro.Modules.BackupRestore
             // registrations share the tab name under LOWER_RIGHT_FIRST_TAB_NAME.
             AddDriveNavigationItemToOfflineVirtualDrives(CoreProModuleResources.LOWER_RIGHT_FIRST_TAB_NAME, ref _driveNavigationItem, _createSingleBackupRestoreProView);
 
-            Menubar.Add(ModuleName, ModuleResources.MenuItemName, _createNetworkBackupWindowCommand,
-                        null, MenubarCategory.File, sortOrder: ModuleResources.Sort_File);
+            Menubar.Add(ModuleName, CoreProModuleResources.MenuItemName, _createNetworkBackupWindowCommand,
+                        null, MenubarCategory.File, null);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace CorePro.Modules.BackupRestore
             NetworkBackupViewModel viewModel;
 
             viewModel = WindowActivator.ActivateWindow<NetworkBackupViewModel>(ViewIdentifier,
-                WindowConstants.STANDARD_WINDOW_TITLE, true, (IViewModel model, ref string translationKey) =>
+                CoreProModuleResources.STANDARD_WINDOW_TITLE, true, (IViewModel model, ref string translationKey) =>
                 {
                     var networkBackupViewModel = model as NetworkBackupViewModel;
 

@@ -190,14 +190,14 @@ namespace CorePro.Modules.BackupRestore.View
         {
             // if PHA is running, pop up warning message box and stop PHA
             MonitorWarningOptions reply = MonitoringWarningBackupRestore.ShowMonitoringWarning();
-            // Yes stops the monitor and the backup goes on. No and Cancel abort. Any other reply
+            // Stop stops the monitor and the backup goes on. Closed and Cancel abort. Any other reply
             // goes on without stopping the monitor.
             switch (reply)
             {
-                case MonitorWarningOptions.Yes:
+                case MonitorWarningOptions.Stop:
                     InstanceContainer.MonitorModuleInstance.StopMonitor();
                     break;
-                case MonitorWarningOptions.No:
+                case MonitorWarningOptions.Closed:
                 case MonitorWarningOptions.Cancel:
                     return;
             }

@@ -289,16 +289,16 @@ namespace CorePro.Modules.BackupRestore.View
         /// </summary>
         private void AdvancedRestoreButton_Click(object sender, RoutedEventArgs e)
         {
-            // Only GoBackToSetup and Cancel stop the operation. None stops monitoring before going
+            // Only Closed and Cancel stop the operation. Stop stops monitoring before going
             // on, and any other result goes on with monitoring left as it is.
             var result = MonitoringWarningBackupRestore.ShowMonitoringWarning();
 
             switch (result)
             {
-                case MonitorWarningOptions.GoBackToSetup:
+                case MonitorWarningOptions.Closed:
                 case MonitorWarningOptions.Cancel:
                     return;
-                case MonitorWarningOptions.None:
+                case MonitorWarningOptions.Stop:
                     InstanceContainer.MonitorModuleInstance.StopMonitor();
                     break;
             }
@@ -328,10 +328,10 @@ namespace CorePro.Modules.BackupRestore.View
 
             switch (result)
             {
-                case MonitorWarningOptions.GoBackToSetup:
+                case MonitorWarningOptions.Closed:
                 case MonitorWarningOptions.Cancel:
                     return;
-                case MonitorWarningOptions.None:
+                case MonitorWarningOptions.Stop:
                     InstanceContainer.MonitorModuleInstance.StopMonitor();
                     break;
             }
@@ -374,10 +374,10 @@ namespace CorePro.Modules.BackupRestore.View
 
             switch (result)
             {
-                case MonitorWarningOptions.GoBackToSetup:
+                case MonitorWarningOptions.Closed:
                 case MonitorWarningOptions.Cancel:
                     return;
-                case MonitorWarningOptions.None:
+                case MonitorWarningOptions.Stop:
                     InstanceContainer.MonitorModuleInstance.StopMonitor();
                     break;
             }

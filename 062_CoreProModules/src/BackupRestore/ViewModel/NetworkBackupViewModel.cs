@@ -17,6 +17,7 @@ using Core.Interfaces;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
+using static Core.Lib.Extensions.LINQExtensions;
 using Core.Lib.Files;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
@@ -213,7 +214,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
 
             if (string.IsNullOrEmpty(path))
             {
-                _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("53068"), _localizationProvider.GetTranslation("0"), new Guid("70bc5643-72d8-4b89-8dcc-06ddc4dc2ed2"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("53068"), _localizationProvider.GetTranslation("0"), new Guid("70bc5643-72d8-4b89-8dcc-06ddc4dc2ed2"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
                 CheckStartButton();
                 CanCloseWindow = true;
                 return;
@@ -224,7 +225,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
             if (!CheckDrivesAccesibility())
             {
                 _logger.Warn("Drive not found");
-                _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("52452"), _localizationProvider.GetTranslation("0"), new Guid("6af68719-cb8a-418c-95d4-d51fd0cd55e7"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("52452"), _localizationProvider.GetTranslation("0"), new Guid("6af68719-cb8a-418c-95d4-d51fd0cd55e7"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
                 CheckStartButton();
                 CanCloseWindow = true;
                 return;
@@ -239,7 +240,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                     return;
                 }
                 _logger.Warn("No drives selected for backup.");
-                _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("59787"), _localizationProvider.GetTranslation("0"), new Guid("eaff9b8b-ba8c-4341-85df-c172cb6b7334"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("59787"), _localizationProvider.GetTranslation("0"), new Guid("eaff9b8b-ba8c-4341-85df-c172cb6b7334"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
                 CheckStartButton();
                 CanCloseWindow = true;
                 return;
@@ -403,10 +404,10 @@ namespace CorePro.Modules.BackupRestore.ViewModel
 
         protected ObservableCollection<IDriveParameterSource> GetAvailableDataSources()
         {
-            // Only drives with properties, a real source type and an authenticated user are
+            // Only drives with properties, a source other than a file and an authenticated user are
             // offered. A null result from the manager is treated as no drives.
             return new ObservableCollection<IDriveParameterSource>((_dataSourceManager.GetActiveDataSources() ?? new ObservableCollection<IDriveParameterSource>())
-                .Where(drive => drive != null && drive.DriveProperties != null && drive.DriveProperties.SourceType != DataSourceType.None && ((IAuthenticatedDriveParameterSource)drive).IsUserAuthenticated));
+                .Where(drive => drive != null && drive.DriveProperties != null && drive.DriveProperties.SourceType != DataSourceType.File && ((IAuthenticatedDriveParameterSource)drive).IsUserAuthenticated));
         }
 
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
@@ -444,7 +445,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                             // One line per failed drive, as "Name: Address".
                             failedDrivesNotification = string.Concat(failedDrivesNotification, drive.DriveProperties.Name, ": ", drive.DriveProperties.Address, Environment.NewLine);
                         }
-                        _messageWindowService.Show(DialogType.Error, new DialogConfiguration(string.Format(_localizationProvider.GetTranslation("47579"), failedDrivesNotification), _localizationProvider.GetTranslation("0"), new Guid("36ff7ad1-0ed5-4070-be83-75761c289afd"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                        _messageWindowService.Show(DialogType.Error, new DialogConfiguration(string.Format(_localizationProvider.GetTranslation("47579"), failedDrivesNotification), _localizationProvider.GetTranslation("0"), new Guid("36ff7ad1-0ed5-4070-be83-75761c289afd"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
 
                         return;
                     }
@@ -487,7 +488,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
 
                 if (string.IsNullOrEmpty(path))
                 {
-                    _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("53068"), _localizationProvider.GetTranslation("0"), new Guid("70bc5643-72d8-4b89-8dcc-06ddc4dc2ed2"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                    _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("53068"), _localizationProvider.GetTranslation("0"), new Guid("70bc5643-72d8-4b89-8dcc-06ddc4dc2ed2"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
 
                     return;
                 }
@@ -508,7 +509,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                     var directory = GetSelectedRestoreDirectory(path);
                     if (string.IsNullOrEmpty(directory))
                     {
-                        _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("53068"), _localizationProvider.GetTranslation("0"), new Guid("70bc5643-72d8-4b89-8dcc-06ddc4dc2ed2"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                        _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(_localizationProvider.GetTranslation("53068"), _localizationProvider.GetTranslation("0"), new Guid("70bc5643-72d8-4b89-8dcc-06ddc4dc2ed2"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
 
                         return;
                     }
@@ -587,7 +588,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
             }
             var message = _localizationProvider.GetTranslation("53401");
             _logger.Warn(message);
-            _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(message, _localizationProvider.GetTranslation("0"), new Guid("a158115f-e5b2-4366-831e-bb6be8919c9c"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+            _messageWindowService.Show(DialogType.Warning, new DialogConfiguration(message, _localizationProvider.GetTranslation("0"), new Guid("a158115f-e5b2-4366-831e-bb6be8919c9c"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
         }
 
         /// <summary>
@@ -715,7 +716,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
         private void FinalNotification(string notification)
         {
             _logger.Info(notification);
-            _messageWindowService.Show(DialogType.Information, new DialogConfiguration(notification, _localizationProvider.GetTranslation("0"), new Guid("23aaa76f-1479-4701-b3e2-4f700d9543b1"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+            _messageWindowService.Show(DialogType.Information, new DialogConfiguration(notification, _localizationProvider.GetTranslation("0"), new Guid("23aaa76f-1479-4701-b3e2-4f700d9543b1"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
         }
 
         /// <summary>
@@ -822,7 +823,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
         private void ShowErrorDialog(string exceptionMessage)
         {
             _logger.Warn(exceptionMessage);
-            _messageWindowService.Show(DialogType.Error, new DialogConfiguration(exceptionMessage, _localizationProvider.GetTranslation("0"), new Guid("fe3f657b-f8bb-4dd7-84f7-9ba65701eaa6"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+            _messageWindowService.Show(DialogType.Error, new DialogConfiguration(exceptionMessage, _localizationProvider.GetTranslation("0"), new Guid("fe3f657b-f8bb-4dd7-84f7-9ba65701eaa6"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
         }
 
         private void StartBackupWork()
@@ -832,7 +833,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                 CloseProgressWindow();
             }
 
-            _progressWindow = new StepWiseProgressBar(0, SelectedDrives.Count, false);
+            _progressWindow = new StepWiseProgressBar(false);
 
             _progressWindow.Description = _localizationProvider.GetTranslation("59440");
 
@@ -867,7 +868,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                     if (!_fileSystem.Directory.Exists(GlobalInfo.Args.ABStartUpArgs.ParameterFileSaveLocation))
                     {
                         _logger.Warn("Parameter file save location does not exist.");
-                        _messageWindowService.Show(DialogType.Error, new DialogConfiguration(_localizationProvider.GetTranslation("47508"), _localizationProvider.GetTranslation("0"), new Guid("9dc521de-f768-46e6-ad87-54e54619974e"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                        _messageWindowService.Show(DialogType.Error, new DialogConfiguration(_localizationProvider.GetTranslation("47508"), _localizationProvider.GetTranslation("0"), new Guid("9dc521de-f768-46e6-ad87-54e54619974e"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
                         return string.Empty;
                     }
                     directoryInfo = new FileInfo(GlobalInfo.Args.ABStartUpArgs.ParameterFileSaveLocation);
@@ -884,7 +885,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
 
                 var message = _localizationProvider.GetTranslation("BackupDirectoryNotFound");
                 _logger.Warn(message);
-                _messageWindowService.Show(DialogType.Error, new DialogConfiguration(message, _localizationProvider.GetTranslation("0"), new Guid("0d7c1f52-3a9e-4b6d-8e21-5f4a9c3b7e60"), MessageBoxButton.OK, null, null, ContentDisplayMethod.String), null, null);
+                _messageWindowService.Show(DialogType.Error, new DialogConfiguration(message, _localizationProvider.GetTranslation("0"), new Guid("0d7c1f52-3a9e-4b6d-8e21-5f4a9c3b7e60"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text));
                 return string.Empty;
             }
             catch (Exception ex)

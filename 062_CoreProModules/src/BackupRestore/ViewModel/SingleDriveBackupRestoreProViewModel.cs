@@ -134,10 +134,10 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                 Logger.Warn(msg);
                 MessageWindowService.Show(DialogType.Error,
                     new DialogConfiguration(
-                        text: msg,
-                        header: LocalizationProvider.GetTranslation("5622"),
-                        uiid: new Guid("8000"),
-                        buttons: System.Windows.MessageBoxButton.OK));
+                        message: msg,
+                        caption: LocalizationProvider.GetTranslation("5622"),
+                        automationId: new Guid("8000"),
+                        buttonLayout: System.Windows.MessageBoxButton.OK));
             }
 
             return null;
