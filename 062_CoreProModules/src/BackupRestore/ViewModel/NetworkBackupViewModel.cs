@@ -545,7 +545,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                     }
                     i++;
                     // The reported value is the count of drives done so far, not a percentage; the
-                    // progress window is built with range 0..SelectedDrives.Count.
+                    // progress window runs 0..100 (Core's constructor takes no range).
                     _backgroundWorker.ReportProgress(i);
                 }
 
