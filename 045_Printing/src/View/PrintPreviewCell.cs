@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 namespace Printing.View {
     public partial class PrintPreviewCell {
-        public static readonly DependencyProperty PageImageProperty = DependencyProperty.Register(Resources.Items.PageImage as string, typeof(Visual), typeof(PrintPreviewCell), new UIPropertyMetadata(null, new PropertyChangedCallback(OnPageImageChanged)));
+        public static readonly DependencyProperty PageImageProperty = DependencyProperty.Register(Printing.Resources.Items.PageImage as string, typeof(Visual), typeof(PrintPreviewCell), new UIPropertyMetadata(null, new PropertyChangedCallback(OnPageImageChanged)));
         public PrintPreviewCell() { InitializeComponent();
         }
 

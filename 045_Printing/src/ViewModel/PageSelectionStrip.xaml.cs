@@ -6,9 +6,6 @@ using System.Windows.Media;
 using System.Windows.Markup;
 using System.Windows.Controls.Primitives;
 using Core;
-using Printing.Commands;
-using Printing.Views;
-using Core.ViewModel;
 
 namespace Printing.ViewModel {
     /// <summary>

@@ -146,7 +146,7 @@ namespace Printing.ViewModel
             // preview stops with a "not visible" notice instead of printing an empty page.
             if (foundControl.ActualHeight == 0d)
             {
-                _messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(_localizationProvider.GetTranslation(Properties.Resources.PrintReportNotVisible), _localizationProvider.GetTranslation(Properties.Resources.PrintMoudleCantBeDetermined), new Guid(Properties.Resources.ReportNotVisibleId)), owner: window);
+                _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(_localizationProvider.GetTranslation(Properties.Resources.PrintReportNotVisible), _localizationProvider.GetTranslation(Properties.Resources.PrintMoudleCantBeDetermined), new Guid(Properties.Resources.ReportNotVisibleId)), parent: window);
                 return;
             }
 
@@ -154,7 +154,7 @@ namespace Printing.ViewModel
             // manager that Print uses.
             if (!(foundControl.DataContext is IPrintable module))
             {                
-                _messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(_localizationProvider.GetTranslation(Properties.Resources.PrintModuleCouldNotBeChosen), _localizationProvider.GetTranslation(Properties.Resources.PrintMoudleCantBeDetermined), new Guid(Properties.Resources.ModuleCouldNotBeChosenId)), owner: window);
+                _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(_localizationProvider.GetTranslation(Properties.Resources.PrintModuleCouldNotBeChosen), _localizationProvider.GetTranslation(Properties.Resources.PrintMoudleCantBeDetermined), new Guid(Properties.Resources.ModuleCouldNotBeChosenId)), parent: window);
                 return;
             }
 
@@ -224,7 +224,7 @@ namespace Printing.ViewModel
                 
                 if (moduleToPrint == null)
                 {
-                    _messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(_localizationProvider.GetTranslation(Properties.Resources.PrintTitle), _localizationProvider.GetTranslation(Properties.Resources.PrintMoudleCantBeDetermined), new Guid(Properties.Resources.CantBeDeterminedId)), owner: window);
+                    _messageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(_localizationProvider.GetTranslation(Properties.Resources.PrintTitle), _localizationProvider.GetTranslation(Properties.Resources.PrintMoudleCantBeDetermined), new Guid(Properties.Resources.CantBeDeterminedId)), parent: window);
                     return;
                 }
 
