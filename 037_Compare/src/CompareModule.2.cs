@@ -42,7 +42,7 @@ namespace Compare
                 nameof(Compare),
                 ActivateViewCommand,
                 null,
-                MenubarCategory.System,
+                MenubarCategory.Service,
                 null,
                 nameof(Compare));
         }

@@ -239,12 +239,12 @@ namespace Compare.View
                     active.LoadData(masterDrive, slaveDrive, ShowDifferences.IsChecked.Value, CompareAll.IsChecked.Value);
 
                     DataSourceType masterType = masterDrive.DriveProperties.SourceType;
-                    // Copying is enabled per side only for Online or File sources, so a side of
+                    // Copying is enabled per side only for Drive (online) or File sources, so a side of
                     // any other source type can never receive copied parameters from this screen.
-                    CopyToSource.IsEnabled = masterType == DataSourceType.Online || masterType == DataSourceType.File;
+                    CopyToSource.IsEnabled = masterType == DataSourceType.Drive || masterType == DataSourceType.File;
 
                     DataSourceType slaveType = slaveDrive.DriveProperties.SourceType;
-                    CopyToTarget.IsEnabled = slaveType == DataSourceType.Online || slaveType == DataSourceType.File;
+                    CopyToTarget.IsEnabled = slaveType == DataSourceType.Drive || slaveType == DataSourceType.File;
                 }
                 else
                 {

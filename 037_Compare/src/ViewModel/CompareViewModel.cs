@@ -603,7 +603,7 @@ namespace Compare.ViewModel
             if (string.IsNullOrEmpty(message))
                 message = string.Empty;
             else
-                ExtensionMethods.GetStringDrawingSize(message, ref width, ref height);
+                Core.Lib.Utils.ExtensionMethods.GetStringDrawingSize(message, out width, out height);
 
             var messageBox = new TorvimexMessageBox();
             messageBox.DialogTitle = InstanceContainer.Localization.GetTranslation("CompareResult");
