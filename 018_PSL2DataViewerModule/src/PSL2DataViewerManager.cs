@@ -8,7 +8,6 @@ using PSL2DataViewerModule.ViewModels;
 using PSL2DataViewerModule.Views;
 using System;
 using System.Collections.Generic;
-using PSL2DataViewerModule.Interfaces;
 
 namespace PSL2DataViewerModule
 {

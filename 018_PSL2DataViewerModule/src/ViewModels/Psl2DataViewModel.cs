@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Microsoft.Practices.Prism.Commands;
 using OxyPlot;
+using IView = Core.Lib.Interface.IView;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using Core.Lib.Interface;

@@ -12,6 +12,7 @@ using Core.Lib.UserControls.MessageWindowServices;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Win32;
 using OxyPlot;
+using IView = Core.Lib.Interface.IView;
 using OxyPlot.Wpf;
 using PSL2DataViewerModule.Models;
 using PSL2DataViewerModule.ViewModels;
@@ -328,18 +329,18 @@ namespace PSL2DataViewerModule.Views
 
                 string textMessage = string.Format(Localization.GetTranslation("/PSL2DataViewerModule/Views/FileSaved"), dialog.FileName);
                 string title = Localization.GetTranslation("/PSL2DataViewerModule/Success");
-                messageWindowService.ShowDialog(DialogType.OkDialog, new DialogConfiguration(textMessage, title, SaveFileSuccessTaskId,
+                messageWindowService.ShowDialog(DialogType.Success, new DialogConfiguration(textMessage, title, SaveFileSuccessTaskId,
                     MessageBoxButton.OK),
-                    null);
+                    tasks: null);
             }
             catch (Exception exception)
             {
                 logger?.Error(exception.ToString());
                 string textMessage = Localization.GetTranslation("/PSL2DataViewerModule/Views/FileSavingFailed");
                 string title = Localization.GetTranslation("/PSL2DataViewerModule/Error");
-                messageWindowService.ShowDialog(DialogType.ErrorDialog,
+                messageWindowService.ShowDialog(DialogType.Error,
                     new DialogConfiguration(textMessage, title, FilesSavingErrorId, MessageBoxButton.OK),
-                    null);
+                    tasks: null);
             }
         }
 
@@ -389,7 +390,7 @@ namespace PSL2DataViewerModule.Views
                     // not produce a CSV.
                     string textMessage = string.Format(Localization.GetTranslation("/PSL2DataViewerModule/Views/ConvertedFileNotFound"), filePath);
                     string title = Localization.GetTranslation("/PSL2DataViewerModule/Error");
-                    messageWindowService.ShowDialog(DialogType.ErrorDialog, new DialogConfiguration(textMessage, title, ConvertedFileNotFoundId, MessageBoxButton.OK),null);
+                    messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(textMessage, title, ConvertedFileNotFoundId, MessageBoxButton.OK),tasks: null);
                     return string.Empty;
                 }
             }
@@ -397,7 +398,7 @@ namespace PSL2DataViewerModule.Views
             {
                 string textMessage = Localization.GetTranslation("/PSL2DataViewerModule/Views/CannotOpenFile");
                 string title = Localization.GetTranslation("/PSL2DataViewerModule/Error");
-                messageWindowService.ShowDialog(DialogType.ErrorDialog, new DialogConfiguration(textMessage, title, CannotOpenFileId, MessageBoxButton.OK),null);
+                messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(textMessage, title, CannotOpenFileId, MessageBoxButton.OK),tasks: null);
                 return string.Empty;
             }
 
@@ -612,17 +613,17 @@ namespace PSL2DataViewerModule.Views
 
                     string textMessage = string.Format(Localization.GetTranslation("/PSL2DataViewerModule/Views/FileSaved"), dialog.FileName);
                     string title = Localization.GetTranslation("/PSL2DataViewerModule/Success");
-                    messageWindowService.ShowDialog(DialogType.OkDialog, new DialogConfiguration(textMessage, title, SaveFileSuccessTaskId,
+                    messageWindowService.ShowDialog(DialogType.Success, new DialogConfiguration(textMessage, title, SaveFileSuccessTaskId,
                         MessageBoxButton.OK),
-                        null);
+                        tasks: null);
                 }
                 catch (Exception exception)
                 {
                     logger?.Error(exception.ToString());
                     string textMessage = Localization.GetTranslation("/PSL2DataViewerModule/Views/FileSavingFailed");
                     string title = Localization.GetTranslation("/PSL2DataViewerModule/Error");
-                    messageWindowService.ShowDialog(DialogType.ErrorDialog, new DialogConfiguration(textMessage, title, FilesSavingErrorId, MessageBoxButton.OK),
-                        null);
+                    messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(textMessage, title, FilesSavingErrorId, MessageBoxButton.OK),
+                        tasks: null);
                 }
             }
         }

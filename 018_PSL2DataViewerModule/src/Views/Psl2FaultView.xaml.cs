@@ -1,6 +1,5 @@
 using Core.Lib.Interface;
 using Core.Lib.Localization;
-using Core.UserControls.Extensions;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Windows;
