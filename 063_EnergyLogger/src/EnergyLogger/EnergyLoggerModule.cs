@@ -22,7 +22,7 @@ namespace EnergyLogger
     [ModuleDependency("DriveNavigationProModule")]
     [Module(ModuleName = "EnergyLoggerModule")]
     [ModuleDependency("RepositoryModule")]
-    public class EnergyLoggerModule : BaseModuleWithWindowActivator
+    public partial class EnergyLoggerModule : BaseModuleWithWindowActivator
     {
         /// <summary>
         /// Initializes the Energy Logger module.

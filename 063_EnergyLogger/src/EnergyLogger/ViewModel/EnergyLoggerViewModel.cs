@@ -1,15 +1,14 @@
 using Core.Lib;
 using Core.Lib.BaseClass;
-using Core.Lib.Drive;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Resources;
 using Core.Lib.Utils;
+using EnergyLogger.EndCaseViewModel.ParameterDescProvider;
 using Core.Lib.ViewModel;
 using Core.Lib.ViewModel.Events;
 using Core.Modules.StatusWindow;
 using Core.Utils;
-using EnergyLogger.EndCaseViewModel.ParameterDescProvider;
 using EnergyLogger.Properties;
 using EnergyLogger.View;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -382,9 +381,9 @@ namespace EnergyLogger.ViewModel
             {
                 return;
             }
-            // Only Connected events change the view's active state; all other event types are
+            // Only connected-state events change the view's active state; all other event types are
             // ignored.
-            if (e.EventType != ConnectionEventType.Connected)
+            if (e.EventType != ConnectionEventType.ConnectedStatusChanged)
             {
                 return;
             }
@@ -425,7 +424,7 @@ namespace EnergyLogger.ViewModel
 
             try
             {
-                f_server.ReadFile(Channel, Node, "", GetLocalizedString(708), ref driveDescrData);
+                f_server.ReadFile(Channel, Node, "", GetLocalizedString(708), out driveDescrData);
             }
             catch (Exception ex)
             {
@@ -626,7 +625,7 @@ namespace EnergyLogger.ViewModel
             {
                 driveName = ParameterSource.DriveProperties.Name;
                 driveType = ParameterSource.DriveProperties.ProductFamily;
-                driveModel = ((IBaseDrive)f_server.GetDrive(Channel, Node)).GetDeviceInfo(DevInfoCode.DRIVE_TYPE).ValueString;
+                driveModel = ((IBaseDrive)f_server.GetDrive(Channel, Node)).GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
             }
             catch
             {
