@@ -181,10 +181,10 @@ namespace EDSModule.ViewModel
             this.unityContainer = unityContainer;
 
             // The order of this list is the order the export choices appear in the view.
-            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.Canopen, "EDSModule/CANopenSelection", this.localizationProvider));
-            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.Devicenet, "EDSModule/DeviceNetSelection", this.localizationProvider));
-            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.Ethercat, "EDSModule/EtherCATSelection", this.localizationProvider));
-            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.Powerlink, "EDSModule/PowerLinkSelection", this.localizationProvider));
+            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.CANOpen, "EDSModule/CANopenSelection", this.localizationProvider));
+            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.DeviceNet, "EDSModule/DeviceNetSelection", this.localizationProvider));
+            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.EtherCAT, "EDSModule/EtherCATSelection", this.localizationProvider));
+            this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.PowerLink, "EDSModule/PowerLinkSelection", this.localizationProvider));
             this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.EthernetIP, "EDSModule/EthernetIPSelection", this.localizationProvider));
             this.exportTypeChoiceList.Add(new ExportTypeChoice(ExporterType.ControlNet, "EDSModule/ControlNetSelection", this.localizationProvider));
 
@@ -392,7 +392,7 @@ namespace EDSModule.ViewModel
                     {
                         this.logger.Warn("Exception during EDS Export: " + fnfe.Message);
                         string msg = string.Format(this.localizationProvider.GetTranslation("EDSModule/FileNotFoundText"), fnfe.Message);
-                        this.messageWindowService.ShowDialog(DialogType.View, new DialogConfiguration(msg, string.Empty, new Guid("D02C4463-2F4B-49A7-90EC-97294AE33278"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Unknown, null, null, null));
+                        this.messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(msg, string.Empty, new Guid("D02C4463-2F4B-49A7-90EC-97294AE33278"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
                     }
                     finally
                     {
@@ -435,7 +435,7 @@ namespace EDSModule.ViewModel
             // parameter group from the selected drive.
             return this.selectedExportType != null &&
                    this.IsExportOngoing == false &&
-                   this.selectedExportType.ExportType != ExporterType.None &&
+                   this.selectedExportType.ExportType != ExporterType.Undefined &&
                    this.GroupList.Count() > 0;
         }
 
@@ -511,19 +511,19 @@ namespace EDSModule.ViewModel
                 try
                 {
                     int iValue = System.Convert.ToInt32(paramViewModel.ValueAsObject);
-                    if (exportType == ExporterType.Ethercat && iValue == 135)
+                    if (exportType == ExporterType.EtherCAT && iValue == 135)
                     {
                         bMatches = true;
                     }
-                    else if (exportType == ExporterType.Canopen && iValue == 32)
+                    else if (exportType == ExporterType.CANOpen && iValue == 32)
                     {
                         bMatches = true;
                     }
-                    else if (exportType == ExporterType.Devicenet && iValue == 37)
+                    else if (exportType == ExporterType.DeviceNet && iValue == 37)
                     {
                         bMatches = true;
                     }
-                    else if (exportType == ExporterType.Powerlink && iValue == 136)
+                    else if (exportType == ExporterType.PowerLink && iValue == 136)
                     {
                         bMatches = true;
                     }
@@ -625,7 +625,7 @@ namespace EDSModule.ViewModel
             {
                 this.logger.Warn("EDSExport: Unsupported SW version to export");
                 string msg = this.localizationProvider.GetTranslation("ParameterConverter/View/Messages/ACS880VersionAlert");
-                this.messageWindowService.ShowDialog(DialogType.View, new DialogConfiguration(msg, string.Empty, new Guid("B2110A53-4395-49EB-BAC0-8FD09174E831"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Unknown, null, null, null));
+                this.messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(msg, string.Empty, new Guid("B2110A53-4395-49EB-BAC0-8FD09174E831"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
             }
 
             if (paramViewModel != null)
@@ -668,11 +668,11 @@ namespace EDSModule.ViewModel
                         // gives "000000FF" (eight hex digits, zero padded), CANopen gives "FF",
                         // EtherNet/IP gives "355" (plus 100), ControlNet gives "1255" (plus 1000),
                         // and DeviceNet and Powerlink give "255".
-                        if (exportType == ExporterType.Ethercat)
+                        if (exportType == ExporterType.EtherCAT)
                         {
                             productCode = string.Format("{0:X8}", prodCode);
                         }
-                        else if (exportType == ExporterType.Canopen)
+                        else if (exportType == ExporterType.CANOpen)
                         {
                             productCode = string.Format("{0:X}", prodCode);
                         }
@@ -780,22 +780,22 @@ namespace EDSModule.ViewModel
                         // "34", while DeviceNet, ControlNet and EtherNet/IP write the decimal
                         // strings "18" and "52".
                         int optionVer = System.Convert.ToInt32(paramViewModelOptVersion.ValueAsObject);
-                        if (exportType == ExporterType.Ethercat)
+                        if (exportType == ExporterType.EtherCAT)
                         {
                             this.Header.OptionVersionMajor = string.Format("{0:X}", optionVer / 256);
                             this.Header.OptionVersionMinor = string.Format("{0:X}", optionVer % 256);
                         }
-                        else if (exportType == ExporterType.Canopen)
+                        else if (exportType == ExporterType.CANOpen)
                         {
                             this.Header.OptionVersionMajor = string.Format("{0:X}", optionVer / 256);
                             this.Header.OptionVersionMinor = string.Format("{0:X}", optionVer % 256);
                         }
-                        else if (exportType == ExporterType.Devicenet)
+                        else if (exportType == ExporterType.DeviceNet)
                         {
                             this.Header.OptionVersionMajor = string.Format("{0}", optionVer / 256);
                             this.Header.OptionVersionMinor = string.Format("{0}", optionVer % 256);
                         }
-                        else if (exportType == ExporterType.Powerlink)
+                        else if (exportType == ExporterType.PowerLink)
                         {
                             this.Header.OptionVersionMajor = string.Format("{0:X}", optionVer / 256);
                             this.Header.OptionVersionMinor = string.Format("{0:X}", optionVer % 256);
