@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Core.Utility.SerializationUtility.ByteArraySerializationUtility;
 
 namespace LocalizationEditor.DriveTextFileHandling
 {

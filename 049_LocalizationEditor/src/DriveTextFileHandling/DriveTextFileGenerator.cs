@@ -63,7 +63,7 @@ namespace LocalizationEditor.DriveTextFileHandling
             // The buffer is sized exactly, so the writes below must add up to fileLen.
             using (var memoryStream = new MemoryStream(ret))
             {
-                memoryStream.Write((ushort)0xDRAVEVIO1);
+                memoryStream.Write((ushort)43953);
                 memoryStream.Write(fileLen);
                 memoryStream.Write((ushort)5);
                 memoryStream.Write(3u);
@@ -166,7 +166,7 @@ namespace LocalizationEditor.DriveTextFileHandling
             e.ForEach(bit32Item =>
             {
                 // The key bytes are reversed from BitConverter's byte order before writing.
-                byte[] key = BitConverter.GetBytes(bit32Item.Key.Low).Reverse().ToArray();
+                byte[] key = BitConverter.GetBytes(bit32Item.Key.Low).AsEnumerable().Reverse().ToArray();
                 byte[] dataBytes = Encoding.UTF8.GetBytes(bit32Item.Value);
 
                 // The length is stored in 16 bits, matching the 2-byte prefix in the data area.
@@ -183,7 +183,7 @@ namespace LocalizationEditor.DriveTextFileHandling
             e.ForEach(bit64Item =>
             {
                 // The full 64-bit identifier is used here, while 32-bit items use only Low.
-                byte[] key = BitConverter.GetBytes(ItemIdentifier.ToUlong(bit64Item.Key)).Reverse().ToArray();
+                byte[] key = BitConverter.GetBytes(ItemIdentifier.ToUlong(bit64Item.Key)).AsEnumerable().Reverse().ToArray();
                 byte[] dataBytes = Encoding.UTF8.GetBytes(bit64Item.Value);
 
                 ret.Add((key, (ushort)dataBytes.Length, dataBytes));

@@ -1,6 +1,5 @@
 using System;
 using Core.Lib.Interface;
-using Core.Lib.Telegram;
 using Core.Modules.OpcServer.Wrapper;
 
 namespace LocalizationEditor.Services
@@ -39,7 +38,7 @@ namespace LocalizationEditor.Services
             byte[] data = null;
             // A result of 0 from ReadFile means success; the empty string is passed as the third
             // argument.
-            if (_server.ReadFile(channel, node, "", fileName, ref data) == 0)
+            if (_server.ReadFile(channel, node, "", fileName, out data) == 0)
             {
                 return data;
             }

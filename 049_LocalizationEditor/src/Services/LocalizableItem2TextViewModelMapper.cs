@@ -1,4 +1,5 @@
 using Core.Lib.Interface;
+using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using LocalizationEditor.ViewModels;
 using System;
 using System.Collections.Generic;

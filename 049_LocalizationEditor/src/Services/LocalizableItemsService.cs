@@ -209,7 +209,7 @@ public class LocalizableItemsService : ILocalizableItemsService, IDisposable
             // values must be kept. Without it nothing is written.
             var (paramsContainer, readingResult) = this.GetNodeParamsContainer(channel, node);
 
-            if (readingResult != ValidityLevel.NoError)
+            if (readingResult != ValidityLevel.Valid)
             {
                 this.logger.Warn("Params file not found. Node could be not compatible with Command Control.");
                 return false;
@@ -383,7 +383,7 @@ public class LocalizableItemsService : ILocalizableItemsService, IDisposable
     {
         var (paramsContainer, readingResult) = this.GetNodeParamsContainer(channel, node);
 
-        if (readingResult != ValidityLevel.NoError)
+        if (readingResult != ValidityLevel.Valid)
         {
             this.logger.Warn("Params file not found. Node could be not compatible with Command Control.");
             return null;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LocalizationEditor.Extension;
 using System.Text;
 using Core.Lib.Interface;
-using LocalizationEditor.Extension;
 
 namespace LocalizationEditor.Services
 {

@@ -494,15 +494,15 @@ public class EditorViewModel : BaseViewModel, IDriveViewModel
         {
             switch (e.EventType)
             {
-                case ConnectionEventType.Connection:
+                case ConnectionEventType.CommonConnect:
                     this.UpdateLocalizationReadingState(this._driveAccessibilityService.CanWriteToDrive(this._currentDrive));
                     break;
 
-                case ConnectionEventType.DriveIdentification:
+                case ConnectionEventType.ConnectedStatusChanged:
                     this._isConnected = e.IsConnected;
                     break;
 
-                case ConnectionEventType.DriveIdentificationLost:
+                case ConnectionEventType.Disconnected:
                     this._isConnected = false;
                     break;
             }

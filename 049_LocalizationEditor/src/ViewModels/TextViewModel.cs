@@ -25,6 +25,14 @@ namespace LocalizationEditor.ViewModels
         {
         }
 
+                /// <param name="isEnabled">The enabled state the item was read with (contact info main name only).</param>
+        public TextViewModel(uint id, TextItemType textItemType, string captionName, string driveText, string changedText, string groupName, uint maximumLength, bool isEnabled)
+          : this(id, textItemType, captionName, driveText, changedText, groupName, maximumLength)
+        {
+            this.originalIsEnabled = isEnabled;
+            this.isEnabled = isEnabled;
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="TextViewModel"/> class.
         /// </summary>
@@ -126,8 +134,8 @@ namespace LocalizationEditor.ViewModels
                 // changed.
                 if (this.IsEnabled == null)
                     return string.Compare(this.NewText, this.originalText) != 0;
-                // originalIsEnabled is never assigned, so it stays false. Setting IsEnabled to
-                // true marks the item changed, and setting it to false does not.
+                // originalIsEnabled is the state the item was read with; changing it either way
+                // marks the item changed.
                 return this.originalIsEnabled != this.IsEnabled
                     || string.Compare(this.NewText, this.originalText) != 0;
             }

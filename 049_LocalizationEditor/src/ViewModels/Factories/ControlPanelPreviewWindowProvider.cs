@@ -1,7 +1,6 @@
 using ActiproSoftware.Windows.Input;
 
 using Core.UserControls;
-using Core.ViewModels;
 
 using LocalizationEditor.Views;
 
@@ -15,7 +14,7 @@ namespace LocalizationEditor.ViewModels.Factories
     /// <summary>
     /// Класс контролла предпросмотра панели управления
     /// </summary>
-    public class ControlPanelPreviewWindowProvider : BaseWindowProvider<ControlPanelPreviewWindow>
+    public partial class ControlPanelPreviewWindowProvider : BaseWindowProvider<ControlPanelPreviewWindow>
     {
         /// <summary>
         /// Команда закрытия
