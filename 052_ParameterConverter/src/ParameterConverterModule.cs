@@ -58,8 +58,8 @@ namespace ParameterConverter
             // tool the same way.
             InputBinding key = new InputBinding(OpenParameterConvertor, new KeyGesture(Key.P, ModifierKeys.Control | ModifierKeys.Alt));
             // The first string is a localization key for the menu text, not the text itself. The
-            // entry is placed under the More category.
-            this.menubar.Add(this.ModuleName, "/Localization/CorePro/Modules/ParameterConverter/OpenDialog", OpenParameterConvertor, key, MenubarCategory.More, null, "98121ECB-A501-4185-85DE-B1C339DA0CDF");
+            // entry is placed under the Tools category.
+            this.menubar.Add(this.ModuleName, "/Localization/CorePro/Modules/ParameterConverter/OpenDialog", OpenParameterConvertor, key, MenubarCategory.Tools, null, "98121ECB-A501-4185-85DE-B1C339DA0CDF");
         }
 
         public override void ShutDown()

@@ -126,7 +126,7 @@ namespace ParameterConverter.View
             }
             catch
             {
-                Logger.DefaultLogger.Log.LogError("PC219:Localizatio data error(MainWindow) ");
+                Common.Logger.DefaultLogger.Log.LogError("PC219:Localizatio data error(MainWindow) ");
             }
             return UIOut;
         }
@@ -218,7 +218,7 @@ namespace ParameterConverter.View
             }
             catch
             {
-                Logger.DefaultLogger.Log.LogError("PC218:Localization Error ");
+                Common.Logger.DefaultLogger.Log.LogError("PC218:Localization Error ");
             }
             return UIOut;
         }
@@ -452,7 +452,7 @@ namespace ParameterConverter.View
             {
                 // Every exception from a page step is only logged, so a failure leaves the wizard
                 // on its current page.
-                Logger.DefaultLogger.Log.LogError("Localization Error: UI Localization in sqlhandler: " + ex.Message + "\r\nStack trace:\r\n" + ex.StackTrace);
+                Common.Logger.DefaultLogger.Log.LogError("Localization Error: UI Localization in sqlhandler: " + ex.Message + "\r\nStack trace:\r\n" + ex.StackTrace);
             }
 
                 #endregion Process

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using System.Globalization;
 using ParameterConverter.Common;
-using ParameterConverter.Common.Enum;
 
 namespace ParameterConverter.View
 {

@@ -5,6 +5,8 @@ using Core.Lib.Files.Zip;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Utils;
+using ZipStream = Core.Lib.Files.Zip.ZipStream;
+using Compressor = Core.Lib.Files.Zip.Compressor;
 using Unity;
 using ParameterConverter.Common;
 using ParameterConverter.Model;
