@@ -1,4 +1,3 @@
-using Dravevio.GraphHost.Controls.Properties;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using System;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Core.Lib.Settings;
 using Core.Lib.Constants;
 using Core.Lib.BaseClass;
 using Core.Utils;

@@ -1,4 +1,3 @@
-using Dravevio.GraphHost.BaseClass;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Dravevio.DriveUser.GraphHost.ControlLibrary;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
