@@ -67,7 +67,7 @@ namespace Dravevio.DriveUser.GraphHost
             var windowTitle = InstanceContainer.Localization.GetTranslation("/GraphicalHost/WindowTitle");
 
             windowManager.Activate(winGuid, windowTitle, "GraphHostModule", () => { return windowItem.ViewModel.SerializedState; }, () => { return windowItem.ViewModel.View; },
-                                   DisposeWindow, null);
+                                   DisposeWindow, (string)null);
         }
 
         public void ActiveWindowFromFile(string drive, int channel, int node)
@@ -80,7 +80,7 @@ namespace Dravevio.DriveUser.GraphHost
 
             windowManager.Activate(windowItem.WindowGuid, drive, "GraphHostModule", () => { return windowItem.ViewModel.SerializedState; },
                                () => { return windowItem.ViewModel.View; },
-                               DisposeWindow, null);
+                               DisposeWindow, (string)null);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using Dravevio.DriveUser.GraphHost.Core;
 using Dravevio.DriveUser.GraphHost.Core.Services;
+using IOpenFileDialogService = Core.Lib.Files.Dialog.IOpenFileDialogService;
 using Dravevio.DriveUser.GraphHost.Window;
 using Dravevio.DriveUser.GraphHost.Window.ViewModels;
 using Core.Lib.BaseClass;
