@@ -15,6 +15,7 @@ using Core.Lib.Properties;
 using Core.Lib.Utils;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 using Core.Properties;
 using Core.UserAuthentication;
 using Core.UserControls.Dialogs;

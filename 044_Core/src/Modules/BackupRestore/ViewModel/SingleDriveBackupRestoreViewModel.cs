@@ -8,7 +8,7 @@ using System.Windows;
 using Core.Backup;
 using Core.Bluetooth;
 using Core.Common;
-using BackupFileItem = Core.Common.BackupFileItem;
+using BackupFileItem = Core.Backup.BackupFileItem;
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Files;

@@ -45,6 +45,18 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
         private ObservableCollection<BitPointerGroup> groupList;
 
+        /// <summary>
+        /// Edits go to a copy of the parameter; UseEditedValue commits them to the original.
+        /// </summary>
+        public PointerEditorViewModel(ParameterViewModel parameterViewModel)
+        {
+            originalValueParameterViewModel = parameterViewModel;
+            DriveParameterSource = parameterViewModel.ParentParameterSource;
+            ParameterViewModel = DriveParameterSource.NewParameterViewModel(new DriveParameter(parameterViewModel.Parameter));
+            GroupList = new ObservableCollection<BitPointerGroup>();
+            LoadGroupList();
+        }
+
         public int BitIndex
         {
             get
