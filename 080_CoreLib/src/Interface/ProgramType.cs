@@ -14,6 +14,8 @@ namespace Core.Lib.Interface
         // The panel program, whose backups Core reads unlocked.
         Panel,
         // The program whose start screen the usage analytics reports under its own name.
-        TNT
+        TNT,
+        // Automation builds, whose about box shows no licence key.
+        ProgramAutomation
     }
 }

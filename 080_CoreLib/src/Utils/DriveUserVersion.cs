@@ -13,6 +13,8 @@ namespace Core.Lib.Utils
         Pro,
         // Editions Core compares the running mode with.
         Commissioning,
-        Torvimex
+        Torvimex,
+        // The service mode, in which Core offers the licence import.
+        Service
     }
 }
