@@ -106,7 +106,7 @@ namespace Core.Modules.Menubar
                 var flag = GetFlag(item);
                 // The language code is both the command parameter, which CommandHandle publishes,
                 // and part of the translation path. The flag path goes in the automationId slot.
-                this.Add("Home", "/settingsmenu/selectlanguage/language[@code='" + item, command, null, MenubarCategory.Language, item, flag);
+                this.Add("Home", "/settingsmenu/selectlanguage/language[@code='" + item, command, null, MenubarCategory.EditLanguage, item, flag);
             }
         }
 
@@ -116,15 +116,15 @@ namespace Core.Modules.Menubar
             this.command3.IsActive = true;
             // Medium is checked at startup, before any font size event has been received.
             this.command3.IsChecked = true;
-            this.Add("Home", "/settingsmenu/selectfontsize/fontsize[@code='Medium']", this.command3, new InputBinding(this.command3, new KeyGesture(Key.F7, ModifierKeys.Control)), MenubarCategory.FontSize, null, "selectfontsize_fontsize[@code='Medium']");
+            this.Add("Home", "/settingsmenu/selectfontsize/fontsize[@code='Medium']", this.command3, new InputBinding(this.command3, new KeyGesture(Key.F7, ModifierKeys.Control)), MenubarCategory.View, null, "selectfontsize_fontsize[@code='Medium']");
 
             this.command2 = new MenuDelegateCommand(this.OnLargeFontSize);
             this.command2.IsActive = true;
-            this.Add("Home", "/settingsmenu/selectfontsize/fontsize[@code='Large']", this.command2, new InputBinding(this.command2, new KeyGesture(Key.F8, ModifierKeys.Control)), MenubarCategory.FontSize, null, "selectfontsize_fontsize[@code='Large']");
+            this.Add("Home", "/settingsmenu/selectfontsize/fontsize[@code='Large']", this.command2, new InputBinding(this.command2, new KeyGesture(Key.F8, ModifierKeys.Control)), MenubarCategory.View, null, "selectfontsize_fontsize[@code='Large']");
 
             this.command1 = new MenuDelegateCommand(this.OnExtraLargeFontSize);
             this.command1.IsActive = true;
-            this.Add("Home", "/settingsmenu/selectfontsize/fontsize[@code='ExtraLarge']", this.command1, new InputBinding(this.command1, new KeyGesture(Key.F9, ModifierKeys.Control)), MenubarCategory.FontSize, null, "selectfontsize_fontsize[@code='ExtraLarge']");
+            this.Add("Home", "/settingsmenu/selectfontsize/fontsize[@code='ExtraLarge']", this.command1, new InputBinding(this.command1, new KeyGesture(Key.F9, ModifierKeys.Control)), MenubarCategory.View, null, "selectfontsize_fontsize[@code='ExtraLarge']");
         }
 
         /// <summary>
@@ -154,26 +154,26 @@ namespace Core.Modules.Menubar
         /// </summary>
         private void SomethingWithFontSize(FontSizeEnum a)
         {
-            if (a == FontSizeEnum.Medium)
+            if (a == FontSizeEnum.Small)
             {
                 this.command3.IsChecked = true;
                 this.command2.IsChecked = false;
                 this.command1.IsChecked = false;
-                this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Medium.ToString()), null);
+                this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Small.ToString()), null);
             }
-            else if (a == FontSizeEnum.Large)
+            else if (a == FontSizeEnum.Normal)
             {
                 this.command3.IsChecked = false;
                 this.command2.IsChecked = true;
                 this.command1.IsChecked = false;
-                this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Large.ToString()), null);
+                this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Normal.ToString()), null);
             }
             else
             {
                 this.command3.IsChecked = false;
                 this.command2.IsChecked = false;
                 this.command1.IsChecked = true;
-                this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.ExtraLarge.ToString()), null);
+                this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Large.ToString()), null);
             }
         }
 
@@ -203,8 +203,8 @@ namespace Core.Modules.Menubar
             this.command1.IsChecked = false;
             // This publishes FontSizeChangingEventArgs2, not the FontSizeChangingEventArgs this
             // class subscribes to, so it does not come back through SomethingWithFontSize.
-            this.eventAggregator.GetEvent<FontSizeChangingEventArgs2>().Publish(FontSizeEnum.Medium);
-            this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Medium.ToString()), null);
+            this.eventAggregator.GetEvent<FontSizeChangingEventArgs2>().Publish(FontSizeEnum.Small);
+            this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Small.ToString()), null);
         }
 
         private void OnLargeFontSize(object parameter)
@@ -213,8 +213,8 @@ namespace Core.Modules.Menubar
             this.command3.IsChecked = false;
             this.command2.IsChecked = true;
             this.command1.IsChecked = false;
-            this.eventAggregator.GetEvent<FontSizeChangingEventArgs2>().Publish(FontSizeEnum.Large);
-            this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Large.ToString()), null);
+            this.eventAggregator.GetEvent<FontSizeChangingEventArgs2>().Publish(FontSizeEnum.Normal);
+            this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Normal.ToString()), null);
         }
 
         private void OnExtraLargeFontSize(object parameter)
@@ -223,8 +223,8 @@ namespace Core.Modules.Menubar
             this.command3.IsChecked = false;
             this.command2.IsChecked = false;
             this.command1.IsChecked = true;
-            this.eventAggregator.GetEvent<FontSizeChangingEventArgs2>().Publish(FontSizeEnum.ExtraLarge);
-            this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.ExtraLarge.ToString()), null);
+            this.eventAggregator.GetEvent<FontSizeChangingEventArgs2>().Publish(FontSizeEnum.Large);
+            this.usageAnalyticsCollector.PublishEventData("Menu CommandName", this.usageAnalyticsCollector.PropertiesFactory.GetFontAndScreenResolution(FontSizeEnum.Large.ToString()), null);
         }
         #endregion
     }

@@ -4,6 +4,7 @@ using Core.Modules.Menubar.View;
 
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Regions;
 using Unity;
 
 namespace Core.Modules.Menubar {

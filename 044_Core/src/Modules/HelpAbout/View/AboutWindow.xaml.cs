@@ -74,7 +74,7 @@ namespace Core.Modules.HelpAbout.View
 
         private string GetVersionString()
         {
-            return Helpers.ApplicationTitleWithVersion(Helpers.ApplicationDeployTypeDisplayFormat.LongFormat, Helpers.GetInformationalText());
+            return Helpers.ApplicationTitleWithVersion(Helpers.ApplicationDeployTypeDisplayFormat.AboutBox, Helpers.GetInformationalText());
         }
     }
 }

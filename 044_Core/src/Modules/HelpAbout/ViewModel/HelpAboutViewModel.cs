@@ -102,33 +102,33 @@ namespace Core.Modules.HelpAbout.ViewModel
 			documentationCommand.IsActive = true;
 			// F1 opens the general documentation and F3 the manual of the connected drive.
 			binding = new InputBinding(documentationCommand, new KeyGesture(Key.F1, ModifierKeys.None));
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.Documentation", documentationCommand, binding, MenubarCategory.InTab, null, "Resources/images/icons/reference_documentation_library.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.Documentation", documentationCommand, binding, MenubarCategory.Help, null, "Resources/images/icons/reference_documentation_library.png");
 			helpCommand = new DelegateCommand<object>(OnHelpCommand);
 			helpCommand.IsActive = true;
 			binding = new InputBinding(helpCommand, new KeyGesture(Key.F3, ModifierKeys.None));
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.Help", helpCommand, binding, MenubarCategory.InTab, null, "Resources/images/icons/help.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.Help", helpCommand, binding, MenubarCategory.Help, null, "Resources/images/icons/help.png");
 			supportPackageCommand = new DelegateCommand<object>(OnSupportPackageCommand, CanExecuteSupportPackageCommand);
 			supportPackageCommand.IsActive = true;
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.CreateSupportPackage", supportPackageCommand, null, MenubarCategory.InTab, null, "Resources/images/icons/create_support_package.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.CreateSupportPackage", supportPackageCommand, null, MenubarCategory.Help, null, "Resources/images/icons/create_support_package.png");
 			// The import-licence entry is added only in Service mode; in every other mode
 			// importLicenseCommand stays null and never reaches the menu.
 			if (FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Service)
 			{
 				importLicenseCommand = new DelegateCommand<object>(OnImportLicenseCommand);
 				importLicenseCommand.IsActive = true;
-				menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.ImportLicense", importLicenseCommand, null, MenubarCategory.InTab, null, "Resources/images/icons/ImportLicense.png");
+				menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.ImportLicense", importLicenseCommand, null, MenubarCategory.Help, null, "Resources/images/icons/ImportLicense.png");
 			}
 			updateCheckCommand = new DelegateCommand<object>(OnUpdateCheckCommand);
 			updateCheckCommand.IsActive = true;
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.CheckForUpdates", updateCheckCommand, null, MenubarCategory.InTab, null, "Resources/images/icons/check_for_updates.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.CheckForUpdates", updateCheckCommand, null, MenubarCategory.Help, null, "Resources/images/icons/check_for_updates.png");
 			aboutCommand = new DelegateCommand<object>(OnAboutCommand);
 			aboutCommand.IsActive = true;
 			// About and Settings go into the application menu rather than the Help menu, Settings
 			// at its bottom.
-			menuBar.Add("$Menu.ApplicationMenu", "$Core.MenuBar.About", aboutCommand, null, MenubarCategory.InTab, null, "Resources/images/icons/about.png");
+			menuBar.Add("$Menu.ApplicationMenu", "$Core.MenuBar.About", aboutCommand, null, MenubarCategory.Help, null, "Resources/images/icons/about.png");
 			licensingFaqCommand = new DelegateCommand<object>(OnLicensingFaqCommand);
 			licensingFaqCommand.IsActive = true;
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.LicensingFAQ", licensingFaqCommand, null, MenubarCategory.InTab, null, "Resources/images/icons/licensingFaq.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.LicensingFAQ", licensingFaqCommand, null, MenubarCategory.Help, null, "Resources/images/icons/licensingFaq.png");
 			InitializeReportProblemCommand();
 			InitializeSettingsCommand(settingsViewModel);
 			exitCommand = new DelegateCommand<object>(OnExitCommand);
@@ -136,7 +136,7 @@ namespace Core.Modules.HelpAbout.ViewModel
 			// Alt+F4 is bound to the same exit command, so the keyboard shortcut closes through
 			// shell.CloseWindow like the menu entry.
 			binding = new InputBinding(exitCommand, new KeyGesture(Key.F4, ModifierKeys.Alt));
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Exit", exitCommand, binding, MenubarCategory.Default, null, "Resources/images/icons/exit.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Exit", exitCommand, binding, MenubarCategory.File, null, "Resources/images/icons/exit.png");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -169,7 +169,7 @@ namespace Core.Modules.HelpAbout.ViewModel
 				},
 				obj => emailService.CanSendEmail());
 			reportProblemCommand.IsActive = true;
-			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.ReportProblem", reportProblemCommand, null, MenubarCategory.InTab, null, "Resources/images/icons/support_notify.png");
+			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.ReportProblem", reportProblemCommand, null, MenubarCategory.Help, null, "Resources/images/icons/support_notify.png");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -181,7 +181,7 @@ namespace Core.Modules.HelpAbout.ViewModel
 			{
 				settingsCommand = new DelegateCommand<object>(obj => ExecuteSettingsCommand(settingsViewModel));
 				settingsCommand.IsActive = true;
-				menuBar.Add("$Menu.ApplicationMenu", "$Core.MenuBar.Settings", settingsCommand, null, MenubarCategory.InTabBottom, null, "Resources/images/icons/settings.png");
+				menuBar.Add("$Menu.ApplicationMenu", "$Core.MenuBar.Settings", settingsCommand, null, MenubarCategory.Help, null, "Resources/images/icons/settings.png");
 			}
 			else
 			{

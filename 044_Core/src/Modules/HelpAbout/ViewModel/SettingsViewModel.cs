@@ -550,7 +550,7 @@ namespace Core.Modules.HelpAbout.ViewModel
             ShowSelfSignedCertificateNotification = !Core.Properties.Settings.Default.DontRemindSelfSignedCertificateNotification;
             DisableLocalControl = Core.Properties.Settings.Default.DisableLocalControl;
             // Only an Approved value ticks the box. Every other stored value shows as unticked.
-            AppInsightUserConsent = Core.Properties.Settings.Default.AppInsightUserConsent == UserConsent.TelemetryDataCollectionApproved;
+            AppInsightUserConsent = Core.Properties.Settings.Default.AppInsightUserConsent == UserConsent.Accepted;
             GetConfigPorts();
         }
 
@@ -562,7 +562,7 @@ namespace Core.Modules.HelpAbout.ViewModel
             // This is true only for a change from Denied to consent. Withdrawing consent, or
             // keeping approval, returns false. Any stored value other than Denied also returns
             // false, even if the box is now ticked.
-            return oldUserConsent == UserConsent.TelemetryDataCollectionDenied && newUserConsent;
+            return oldUserConsent == UserConsent.Declined && newUserConsent;
         }
 
         /// <summary>
@@ -680,7 +680,7 @@ namespace Core.Modules.HelpAbout.ViewModel
             // This flag is set on every save, whatever the notification checkbox says.
             InstanceContainer.IsSelfSignedCertificateErrorMessageShown = true;
             Core.Properties.Settings.Default.DisableLocalControl = DisableLocalControl;
-            Core.Properties.Settings.Default.AppInsightUserConsent = AppInsightUserConsent ? UserConsent.TelemetryDataCollectionApproved : UserConsent.TelemetryDataCollectionDenied;
+            Core.Properties.Settings.Default.AppInsightUserConsent = AppInsightUserConsent ? UserConsent.Accepted : UserConsent.Declined;
             // A null selection leaves the stored language unchanged instead of clearing it. This
             // happens when no client language matched the current one in Initialize.
             if (DriveUserSelectedLanguage != null)
