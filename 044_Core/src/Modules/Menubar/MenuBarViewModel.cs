@@ -149,8 +149,8 @@ namespace Core.Modules.Menubar
 
         /// <summary>
         /// This only brings the check marks in line with a font size changed elsewhere. It
-        /// publishes no skin or font events. Any value other than Medium or Large is treated as
-        /// ExtraLarge.
+        /// publishes no skin or font events. The Medium, Large and ExtraLarge entries stand for the
+        /// sizes Small, Normal and Large; any value other than Small or Normal is treated as Large.
         /// </summary>
         private void SomethingWithFontSize(FontSizeEnum a)
         {

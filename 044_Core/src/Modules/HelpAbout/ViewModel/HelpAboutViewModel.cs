@@ -123,8 +123,8 @@ namespace Core.Modules.HelpAbout.ViewModel
 			menuBar.Add("$Core.MenuBar.Help", "$Core.MenuBar.Help.CheckForUpdates", updateCheckCommand, null, MenubarCategory.Help, null, "Resources/images/icons/check_for_updates.png");
 			aboutCommand = new DelegateCommand<object>(OnAboutCommand);
 			aboutCommand.IsActive = true;
-			// About and Settings go into the application menu rather than the Help menu, Settings
-			// at its bottom.
+			// About and Settings form the application-menu group of the Help menu, Settings
+			// added last.
 			menuBar.Add("$Menu.ApplicationMenu", "$Core.MenuBar.About", aboutCommand, null, MenubarCategory.Help, null, "Resources/images/icons/about.png");
 			licensingFaqCommand = new DelegateCommand<object>(OnLicensingFaqCommand);
 			licensingFaqCommand.IsActive = true;
