@@ -160,23 +160,6 @@ namespace Core.Modules.ParameterBrowser.Views
         }
 
         /// <summary>
-        /// Loads the view's markup once, as the markup compiler does for a page.
-        /// </summary>
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Core;component/views/parameterbrowser/parameterbrowserview_v2.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        private bool _contentLoaded;
-
-        /// <summary>
         /// Expand hides the left toolbar and shows the restore button; restore does the opposite.
         /// </summary>
         private void ExpandView()

@@ -142,37 +142,8 @@ namespace Core.Modules.ParameterBrowser.Views
         /// </summary>
         private static bool isInitialized_getter;
 
-        /// <summary>
-        /// These internal fields are the named elements of the XAML markup. They stay null until
-        /// the markup has been loaded, so do not use them before then.
-        /// </summary>
-        internal ParameterBrowserView_V2 control;
-        internal ResourceDictionary localResourceDictionary;
-        internal ToolBar ExpandToolbar;
-        internal ToggleButton ExpandButton;
-        internal Button AddParameterButton;
-        internal Button SaveParametersToFileButton;
-        internal Button CopyWindow;
-        internal Button ChangeDrive;
-        internal Button CopyParametersToDrive;
-        internal UserSetMenu userSetMenu;
-        internal ComboBox ParameterSearchComboBox;
-        internal Button ParameterSearch;
-        internal CheckBox FilterCheckbox;
-        internal CheckBox FilterNotAtDefault;
-        internal CheckBox coloursCheckBox;
-        internal ComboBox activeParameterColumns;
-        internal CheckBox EnableUpdatingCheckBox;
-        internal ComboBox UserSetComboBox;
-        internal ColumnDefinition colSort;
-        internal StackPanel spSortButtons;
-        internal Button btnSortUp;
-        internal Button btnSortDown;
-        internal ParametersDataGrid headerGrid;
-        /// <summary>
-        /// The paste menu item. Its enabled state is tracked separately in _isPasteEnabled.
-        /// </summary>
-        internal MenuItem Paste;
+        // The named elements of the markup (control, localResourceDictionary, ExpandToolbar ... headerGrid, Paste)
+        // are declared by the markup compiler from ParameterBrowserView_V2.xaml.
 
         #region Event inescapables
         /// <summary>
