@@ -13,6 +13,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
     /// <seealso cref="GroupedElementViewModel{T}" />
     public class DiagramOutputElementViewModel : GroupedElementViewModel<BaseDiagramOutputElement>
     {
+        public DiagramOutputElementViewModel(BaseDiagramOutputElement element, Dravevio.NextGenAP.Controls.Hosts.SequenceHost sequenceHost = null) : base(element, sequenceHost)
+        {
+        }
+
         /// <summary>
         /// Writes through to the wrapped element and then raises the change, so the list entry and
         /// the diagram element show the same used state.

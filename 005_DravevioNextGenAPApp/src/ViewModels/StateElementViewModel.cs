@@ -8,5 +8,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
     /// <seealso cref="GroupedElementViewModel{T}" />
     public class StateElementViewModel : GroupedElementViewModel<SequenceStateElement>
     {
+        public StateElementViewModel(SequenceStateElement element, Dravevio.NextGenAP.Controls.Hosts.SequenceHost sequenceHost = null) : base(element, sequenceHost)
+        {
+        }
+
     }
 }

@@ -7,16 +7,20 @@ namespace Dravevio.NextGenAP.App.ViewModels
 {
     public class BlockElementViewModel : GroupedElementViewModel<BlockElement>
     {
+        public BlockElementViewModel(BlockElement element, Dravevio.NextGenAP.Controls.Hosts.SequenceHost sequenceHost = null) : base(element, sequenceHost)
+        {
+        }
+
         /// <summary>
         /// True once the output placeholder holds a block I/O element instead of a diagram output.
         /// </summary>
-        public bool IsExtended => ((BlockElement)_element).OutputPlaceholder.IoElement is BlockIoElement;
+        public bool IsExtended => ((BlockElement)_element).OutputPlaceholder.IoElement is Dravevio.NextGenAP.Controls.Abstract.BaseBlockIoElement;
 
         private void HighlightBlockInputs(bool turnOn)
         {
             // The lookup yields nothing unless the element sits on a SequenceHost with an active
             // state that has a diagram host.
-            var sequenceHost = _element.DesignerCanvas as SequenceHost;
+            var sequenceHost = _element.Parent as SequenceHost;
             var diagramHost = sequenceHost?.ActiveSequenceState.DiagramHost;
 
             if (diagramHost != null)

@@ -4,6 +4,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
 {
     public class BlockInputElementViewModel : GroupedElementViewModel<BaseBlockIoElement>
     {
+        public BlockInputElementViewModel(BaseBlockIoElement element, Dravevio.NextGenAP.Controls.Hosts.SequenceHost sequenceHost = null) : base(element, sequenceHost)
+        {
+        }
+
         /// <summary>
         /// Hides the base member so bindings read and write the display mode on the I/O element
         /// itself.

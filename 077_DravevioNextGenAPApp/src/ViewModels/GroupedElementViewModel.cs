@@ -45,6 +45,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
     {
         private SequenceHost sequenceViewModel;
 
+        protected GroupedElementViewModel(T element, SequenceHost sequenceHost) : base(element)
+        {
+            sequenceViewModel = sequenceHost;
+            if (element != null)
+            {
+                element.PreviewMouseDown += ElementPreviewMouseDown;
+                element.PreviewMouseUp += ElementPreviewMouseUp;
+            }
+        }
+
         private void HighlightElement()
         {
             // Runs off the UI thread so the 600 ms wait does not freeze the explorer.

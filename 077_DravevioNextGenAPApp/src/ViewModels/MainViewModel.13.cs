@@ -38,9 +38,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
         private bool CanExecuteSaveProgramAs()
         {
             // Enabled only in Offline mode, only when the field qTCgtC5hxi is false, and only when
-            // IN3gfdk7t0 is true; unlike CanExecuteGenerateAlternateFormat, it also requires that
+            // driveAccessibility is true; unlike CanExecuteGenerateAlternateFormat, it also requires that
             // qTCgtC5hxi be false.
-            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.Offline && y2rFD0wuUo() && !this.qTCgtC5hxi && (bool)this.IN3gfdk7t0;
+            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.Offline && y2rFD0wuUo() && !this.qTCgtC5hxi && (bool)this.driveAccessibility;
         }
 
 
@@ -52,16 +52,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // The same checks as Save Program As, except that this one needs MonitorAndBrowse mode
             // instead of Offline and ignores qTCgtC5hxi.
-            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.MonitorAndBrowse && y2rFD0wuUo() && (bool)this.IN3gfdk7t0;
+            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.MonitorAndBrowse && y2rFD0wuUo() && (bool)this.driveAccessibility;
         }
 
         /// <summary>
-        /// Enabled in Offline mode under the same g5SFN7yv7v, y2rFD0wuUo and IN3gfdk7t0 checks as
+        /// Enabled in Offline mode under the same g5SFN7yv7v, y2rFD0wuUo and driveAccessibility checks as
         /// Save Program As, but without the qTCgtC5hxi condition.
         /// </summary>
         private bool CanExecuteGenerateAlternateFormat()
         {
-            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.Offline && y2rFD0wuUo() && (bool)this.IN3gfdk7t0;
+            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.Offline && y2rFD0wuUo() && (bool)this.driveAccessibility;
         }
 
 

@@ -49,17 +49,17 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       ucAg9JwH7C = "APP_DIAGRAM_CONTROLS_PROGRAM_CHANNEL";
       NY0gS6BdiX = "APP_MAIN_WINDOWS_MAINVIEWMODEL_IN_ERROR";
 
-      IN3gfdk7t0 = DriveAccessibility.Uninitialized;
+      driveAccessibility = DriveAccessibility.Unlocked;
 
       PobgCoaf3V = messageWindowService;
 
       var assembly = typeof(MainViewModel).Assembly;
-      ApplicationInfo.Register(assembly);
+      ViewDialogFactory.AddAdditionalAssembyToCatalog(assembly);
 
       InitializeCommands();
 
       AvailableBlocks = new ObservableCollection<GroupedElementViewModel>();
-      AvailableBlocks.CollectionChanged += AvailableBlocksCollectionChanged;
+      AvailableBlocks.CollectionChanged += (sender, args) => UpdateBlockCounter();
 
       SequenceHost = sequenceHost;
       InitializeSequenceHost(SequenceHost);
@@ -71,16 +71,16 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The lists are filled with empty sequences so the views start with empty content before any
       // drive is read.
-      UpdateAvailableBlocks(Enumerable.Empty<BaseBlockIoElement>());
-      UpdateAvailableStateTransitionOutputs(Enumerable.Empty<BaseDiagramOutputElement>());
-      UpdateDocument(Enumerable.Empty<SequenceStateElement>());
+      InitializeAvailableInputs(Enumerable.Empty<BaseBlockIoElement>());
+      InitializeAvailableOutputs(Enumerable.Empty<BaseDiagramOutputElement>());
+      InitializeAvailableStates(Enumerable.Empty<SequenceStateElement>());
 
       // This replaces any collection the previous update calls may have created, so the state
       // outputs always start empty.
       AvailableStateTransitionOutputs = new ObservableCollection<GroupedElementViewModel<BaseDiagramOutputElement>>();
 
       var paragraph = new Paragraph();
-      var documentText = (string)Language.Language.Instance.GetString(this, "APP_MAIN_WINDOWS_MAINVIEWMODEL_DOCUMENT_TEXT");
+      var documentText = (string)LocalizationManager.Instance["APP_MAIN_WINDOWS_MAINVIEWMODEL_DOCUMENT_TEXT"];
       paragraph.Inlines.Add(documentText);
 
       nqXgmlc7LU = new FlowDocument(paragraph);
@@ -107,7 +107,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       zbXgKist45 = new BackgroundWorker();
 
-      zbXgKist45.DoWork += _downloadWorker_DoWork;
+      zbXgKist45.DoWork += _backgroundWorkerForValueUpdates_DoWork;
       zbXgKist45.RunWorkerCompleted += _downloadWorker_RunWorkerCompleted;
 
       zbXgKist45.WorkerSupportsCancellation = true;
@@ -118,7 +118,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
     /// <inheritdoc />
     public override void Dispose() {
       if (zbXgKist45 != null) {
-        zbXgKist45.DoWork -= _downloadWorker_DoWork;
+        zbXgKist45.DoWork -= _backgroundWorkerForValueUpdates_DoWork;
         zbXgKist45.RunWorkerCompleted -= _downloadWorker_RunWorkerCompleted;
 
         // CancelAsync only requests cancellation; the handlers are detached first so no completion
@@ -147,7 +147,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
     }
 
     private void DiagramLoadFinished(DiagramLoadFinishedMessage c) {
-      this.UpdatePrintableContent();
+      this.OnPropertyChanged(nameof(this.SelectedElementDocument));
     }
 
     private void SequenceStatesChanged(SequenceStatesChangedMessage c) {
@@ -161,7 +161,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       foreach (SequenceStateElement element in c.States) {
         var state = new StateTransitionDiagramOutput();
-        state.UpdateProperties(element);
+        state.ParentState = element;
 
         states.Add(state);
       }
@@ -209,7 +209,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The cast throws if the selected tab is not a SequenceHost; a null tab leaves the indicator
       // visible but keeps the previous count and colour.
-      var sequenceHost = (SequenceHost)ControlPresenter.SelectedTab;
+      var sequenceHost = SequenceHost;
 
       if (sequenceHost == null) {
         return;
@@ -219,8 +219,8 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The selected state's blocks are added here and again in the loop below if that state is
       // also in Items, so it may be counted twice.
-      if (sequenceHost.SelectedState != null && sequenceHost.SelectedState.Content != null) {
-        var blocks = ((DiagramHost)sequenceHost.SelectedState.Content).GetBlockElements();
+      if (sequenceHost.SelectedItem is SequenceStateElement selectedState && selectedState.DiagramHost != null) {
+        var blocks = selectedState.DiagramHost.GetBlockElements();
 
         blockCount += blocks.Count();
       }
@@ -228,8 +228,8 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       // The items are copied to a list before counting so the enumeration works on a snapshot of
       // the states.
       foreach (var sequenceState in sequenceHost.Items.OfType<SequenceStateElement>().ToList()) {
-        if (sequenceState.Content != null) {
-          var list = ((DiagramHost)sequenceState.Content).GetBlockElements();
+        if (sequenceState.DiagramHost != null) {
+          var list = sequenceState.DiagramHost.GetBlockElements();
 
           //Count up for each block
           blockCount += list.Count();

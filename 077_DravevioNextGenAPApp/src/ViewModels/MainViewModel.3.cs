@@ -47,16 +47,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Programs with a major version above 1 are checksummed over data that depends on the
             // header version, so the version is passed in; version 1 programs use the
             // parameterless form.
-            if (GetMajorVersion(parser.ProgramHeader.Version) > 1)
+            if (GetMajorVersion(parser.ProgramInfo.UserVersion) > 1)
             {
-                checksum = parser.CalculateChecksum(parser.ProgramHeader.Version);
+                checksum = parser.GetCalculatedCrcs(parser.ProgramInfo.EngineVersion);
             }
             else
             {
-                checksum = parser.CalculateChecksum();
+                checksum = parser.GetCalculatedLansara();
             }
 
-            if (parser.Checksum != checksum)
+            if (parser.GetLansaraFromFile() != checksum)
             {
                 UpdateViewState();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramChecksumInvalid"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -65,7 +65,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The version limit applies only while a drive is online; offline, any version that
             // passes the checksum is accepted.
-            if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramHeader.Version) > GetMajorVersion(DriveSettings.ProgramVersion))
+            if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramInfo.UserVersion) > GetMajorVersion(DriveSettings.ProgramVersion))
             {
                 UpdateViewState();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramVersionNotSupported"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -73,7 +73,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             // Kept so that an offline save writes the same version the program was loaded with.
-            uHwgFk3Npc = parser.ProgramHeader.Version;
+            uHwgFk3Npc = parser.ProgramInfo.UserVersion;
 
             // The mapper resolves references in the containers against the blocks, I/O, states,
             // parameters and cam programs registered here, so these must be added before any
@@ -88,7 +88,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // Both hosts and the transition outputs are cleared before rebuilding so that elements
             // from the previous program do not remain alongside the new ones.
-            BaseState.BlockHost.Children.Clear();
+            BaseState.DiagramHost.Children.Clear();
             SequenceHost.Items.Clear();
             AvailableStateTransitionOutputs.Clear();
             SequenceHost.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
@@ -104,7 +104,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 List<SequenceStateElement> baseStates = baseContainers.Select(container => mapper.ConvertFrom(container)).ToList();
                 if (baseStates.Any())
                 {
-                    baseStates.ForEach(InitializeBaseState);
+                    baseStates.ForEach(SetStateHost);
                     // If the file has no base blocks, BaseState keeps its previous object, whose
                     // block host was emptied above.
                     BaseState = baseStates.FirstOrDefault();
@@ -119,7 +119,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     // States are initialized before being added to the host, and the transition
                     // outputs are built only after all states exist, so that every state can be a
                     // transition target.
-                    states.ForEach(InitializeSequenceState);
+                    states.ForEach(SetStateElementHost);
                     foreach (SequenceStateElement state in states)
                     {
                         SequenceHost.Items.Add(state);
@@ -131,11 +131,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     foreach (SequenceStateElement state in states)
                     {
                         var transitionOutput = new StateTransitionDiagramOutput();
-                        transitionOutput.State = state;
+                        transitionOutput.ParentState = state;
                         transitionOutputs.Add(transitionOutput);
                     }
 
-                    AvailableStateTransitionOutputs.AddRange(transitionOutputs.Select(CreateDiagramOutputViewModel));
+                    AvailableStateTransitionOutputs.AddRange(transitionOutputs.Select(TransitionOutputSelector));
                     // Published after the outputs are added so that subscribers see the complete
                     // list.
                     Messager.Instance.Publish(new DiagramOutputListChangedMessage());
@@ -168,7 +168,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 BaseProgramExpanderIsExpanded = true;
             }
 
-            if (BaseProgramExpanderIsExpanded && BaseState.BlockHost.Connections.Count() == 0)
+            if (BaseProgramExpanderIsExpanded && BaseState.DiagramHost.Connections.Count() == 0)
             {
                 UpdateViewState();
                 return true;
@@ -201,16 +201,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 // Offline, the device id and program version come from stored fields, the version
                 // being the one captured at load; online, the connected drive's values are used.
-                generator = new ProgramBinaryGenerator(1u, xAIgiKOxQV, DRSgQHjhPa, uHwgFk3Npc);
+                generator = new ProgramBinaryGenerator(DRSgQHjhPa);
             }
             else
             {
-                generator = new ProgramBinaryGenerator(1u, DriveSettings.DeviceId, DRSgQHjhPa, DriveSettings.ProgramVersion);
+                generator = new ProgramBinaryGenerator(DRSgQHjhPa);
             }
 
             try
             {
-                byte[] programBinary = generator.Generate(SequenceHost);
+                byte[] programBinary = generator.WriteToBinaryArray(SequenceHost);
                 zipFile.AddEntry(ucAg9JwH7C, programBinary);
             }
             catch (Exception)

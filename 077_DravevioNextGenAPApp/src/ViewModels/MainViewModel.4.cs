@@ -29,7 +29,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Messages carry the host id as text, so it is compared as a string; documents meant
             // for other sequence hosts are ignored.
             var hostId = this.SequenceHost.Id;
-            if (string.Equals(hostId.ToString(), message.HostId))
+            if (string.Equals(hostId.ToString(), message.ContextSequenceHostId))
             {
                 this.SelectedElementDocument = message.Document;
             }
@@ -50,7 +50,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 this.AvailableOutputs.AddRange(outputElements.Select(o => new DiagramOutputElementViewModel(o)));
                 // The lowest group order is taken over visible outputs only, but the output it
                 // picks may be hidden if it shares that order.
-                var smallestOutputOrder = outputElements.Where(o => o.Visible).Min(o => o.GroupOrder);
+                var smallestOutputOrder = outputElements.Where(o => o.IsVisible).Min(o => o.GroupOrder);
                 var firstSystemOutput = outputElements.FirstOrDefault(o => o.GroupOrder == smallestOutputOrder);
                 // An expand request is sent only when the lowest group order is above zero, e.g.
                 // orders {2, 5} expand the group of the first output with order 2.
@@ -75,7 +75,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 this.AvailableInputs.AddRange(inputElements.Select(i => new BlockInputElementViewModel(i)));
                 // The lowest group order comes from visible inputs only, but the first input with
                 // that order may be hidden.
-                var smallestInputOrder = inputElements.Where(o => o.Visible).Min(o => o.GroupOrder);
+                var smallestInputOrder = inputElements.Where(o => o.IsVisible).Min(o => o.GroupOrder);
                 var firstSystemInput = inputElements.FirstOrDefault(o => o.GroupOrder == smallestInputOrder);
                 if (firstSystemInput != null && smallestInputOrder > 0)
                 {
@@ -115,11 +115,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // An invalid file stops here before the version prompts, so the user never sees a
             // migration question for a file that cannot be used.
-            if (!programAndBlockFile.IsValid)
+            if (!programAndBlockFile.IsDriveMatching)
             {
                 this.ResetProgress();
                 this.PobgCoaf3V.ShowDialog(
-                    DialogType.Error,
+                    DialogType.Failed,
                     new DialogConfiguration(
                         Dravevio.Tools.Common.Localization.LocalizationManager.Instance["InvalidProgramFileTitle"],
                         Dravevio.Tools.Common.Localization.LocalizationManager.Instance["InvalidProgramFile"],
@@ -129,12 +129,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            if (!programAndBlockFile.IsCompatible)
+            if (!programAndBlockFile.IsControllerMatching)
             {
                 var warningMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MigrateToShelf"];
-                Log.Warn(warningMessage);
+                Logger.Instance.Warn(warningMessage);
                 this.PobgCoaf3V.ShowDialog(
-                    DialogType.QuestionWarning,
+                    DialogType.CriticalInfo,
                     new DialogConfiguration(
                         Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MigrateToShelf"],
                         Dravevio.Tools.Common.Localization.LocalizationManager.Instance["IncompatibleVersion"],
@@ -143,7 +143,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 // The result is read only after the dialog returns. Yes, or any other result than
                 // No, goes on with the older file.
-                if (this.PobgCoaf3V.DialogResult == MessageBoxResult.No)
+                if (this.PobgCoaf3V.Result == MessageBoxResult.No)
                 {
                     this.ResetProgress();
                     Mouse.OverrideCursor = null;
@@ -170,11 +170,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 this.InitializeAvailableInputs(programAndBlockFile.SystemInputs);
                 this.InitializeAvailableOutputs(programAndBlockFile.SystemOutputs);
                 this.InitializeAvailableStates(programAndBlockFile.States);
-                this.SequenceProgrammingSupported = programAndBlockFile.StateMachineSupported;
+                this.SequenceProgrammingSupported = programAndBlockFile.SequenceProgrammingSupported;
             }
 
             // The cursor is cleared right after the download is started, not when it finishes.
-            this.AsyncDownloadSimulationProgram((ProgramBinaryParser)programAndBlockFile.ProgramBinaryParser);
+            this.AsyncDownloadSimulationProgram(programAndBlockFile.ProgramBinaryParser);
             Mouse.OverrideCursor = null;
         }
 
@@ -209,7 +209,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // A null password is sent with the channel and drive node of the current drive.
             Messager.Instance.Publish(new UnlockPasswordMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, null));
-            this.SequenceProgrammingSupported = e.StateMachineSupported;
+            this.SequenceProgrammingSupported = e.SequenceProgrammingSupported;
             Mouse.OverrideCursor = null;
         }
 
@@ -219,15 +219,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // event never throws.
             try
             {
-                this.UpdateStatus(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgressImportLibraries"]);
+                this.BusyMessage = (Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgressImportLibraries"]);
                 this.IsBusy = true;
-                this.StartProgress();
                 Mouse.OverrideCursor = Cursors.Wait;
             }
             catch (Exception ex)
             {
                 var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["CouldNotStartImport"];
-                global::Core.Lib.Utils.ExceptionHandling.Handle(Log, ex.GetBaseException(), errorMessage);
+                Logger.Instance.Error(typeof(MainViewModel), errorMessage + Environment.NewLine + ex.GetBaseException());
             }
         }
 
@@ -235,27 +234,26 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             var blockImporter = new BlockDefinitionFileBlockFactory();
             // This allocation limit is set before reading, so it applies to the whole read.
-            blockImporter.MaximumAllocation = 33554432u;
 
             try
             {
                 // The read result and the file size are stored only when the read succeeds. On
                 // failure the fields keep their earlier values.
-                this.k5ng6j8YoH = blockImporter.ReadResource(blockFilePath);
-                this.xAIgiKOxQV = blockImporter.GetLastBlockFileSize();
+                this.k5ng6j8YoH = blockImporter.ParseBlockFile(blockFilePath);
+                this.xAIgiKOxQV = blockImporter.BlockLibraryVersion;
             }
             catch (Exception ex)
             {
                 this.ResetProgress();
                 var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["CouldNotReadBlockFile"];
-                global::Core.Lib.Utils.ExceptionHandling.Handle(Log, ex.GetBaseException(), errorMessage);
+                Logger.Instance.Error(typeof(MainViewModel), errorMessage + Environment.NewLine + ex.GetBaseException());
                 MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 // A null result is returned after the error is shown, so callers must handle a
                 // missing import.
                 return null;
             }
 
-            return this.ImportBlocks(blockImporter);
+            return this.ParseOutput(blockImporter);
         }
     }
 }

@@ -45,11 +45,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
             r1tgEIm6Gs = null;
 try
 {
-    using (ZipFile zipFile = ArchiveHelper.GetZipFile(path))
+    using (ZipFile zipFile = ZipFile.Read(path))
     {
-        ZipEntry blockFileEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(MwEcGFaBLK));
-        ZipEntry binaryFileEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(MXAcHNp0Jo));
-        ZipEntry headerEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(ApncThGhGe));
+        ZipEntry blockFileEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(EndsWithApBlockLibrary));
+        ZipEntry binaryFileEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(EndsWithConnections));
+        ZipEntry headerEntry = zipFile.Entries.FirstOrDefault(new Func<ZipEntry, bool>(EndsWithSwFunctions));
         bool driveMismatch = false;
         if (headerEntry != null)
         {
@@ -60,7 +60,7 @@ try
                 headerStream.Seek(0L, SeekOrigin.Begin);
                 using (StreamReader reader = new StreamReader(headerStream))
                 {
-                    loadedHeader = Serializer.Deserialize<ProgramMetadata>(reader.ReadToEnd());
+                    loadedHeader = Newtonsoft.Json.JsonConvert.DeserializeObject<ProgramMetadata>(reader.ReadToEnd());
                 }
             }
             if (!DriveSettings.IsSimulation)
@@ -106,7 +106,7 @@ try
                 binaryStream.Seek(0L, SeekOrigin.Begin);
                 BlockDefinitionFileBlockFactory blockDefinitionFileBlockFactory = new BlockDefinitionFileBlockFactory
                 {
-                    EngineVersion = DriveSettings.EngineVersion
+                    ApEngineVersion = DriveSettings.EngineVersion
                 };
                 BlockFileAndProgramFileImportResult blockFileAndProgramFileImportResult = new BlockFileAndProgramFileImportResult();
                 ProgramBinaryParser programBinaryParser = new ProgramBinaryParser();
@@ -114,7 +114,7 @@ try
                 {
                     using (MemoryStream binaryInput = new MemoryStream(binaryStream.ToArray()))
                     {
-                        programBinaryParser.Parse(binaryInput);
+                        programBinaryParser.ReadStream(binaryInput);
                     }
                 }
                 catch (Exception exception)
@@ -123,17 +123,17 @@ try
                     // a running progress display.
                     HideProgress();
                     string headerMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyBinary"];
-                    Logger.Instance.Error(exception.ToString(), headerMessage);
+                    Logger.Instance.Error(typeof(MainViewModel), headerMessage + Environment.NewLine + exception);
                     MessageBox.Show(headerMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     return null;
                 }
                 // A binary that parsed but carries an engine version outside the supported list is
                 // rejected, and the dialog shows its major and minor numbers.
-                if (!BinaryHelper.IsVersionSupported(Dravevio.NextGenAP.Controls.Models.Constants.SupportedApEngineVersions, programBinaryParser.Header.EngineVersion))
+                if (!BinaryHelper.IsVersionSupported(Dravevio.NextGenAP.Controls.Models.Constants.SupportedApEngineVersions, programBinaryParser.ProgramInfo.EngineVersion))
                 {
                     HideProgress();
-                    byte major = programBinaryParser.Header.EngineVersion.Major;
-                    byte minor = programBinaryParser.Header.EngineVersion.Minor;
+                    byte major = BinaryHelper.GetMajor(programBinaryParser.ProgramInfo.EngineVersion);
+                    byte minor = BinaryHelper.GetMinor(programBinaryParser.ProgramInfo.EngineVersion);
                     object[] versionArguments = new object[] { major, minor };
                     MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyVersion"], versionArguments), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     return null;
@@ -142,8 +142,8 @@ try
                 {
                     // Outside simulation only the checksum is taken from the block file; blocks,
                     // inputs, outputs and states stay unset in the result.
-                    blockDefinitionFileBlockFactory.Read(blockStream.ToArray());
-                    xAIgiKOxQV = blockDefinitionFileBlockFactory.Checksum;
+                    blockDefinitionFileBlockFactory.ParseBlockFile(blockStream.ToArray());
+                    xAIgiKOxQV = blockDefinitionFileBlockFactory.BlockLibraryVersion;
                 }
                 else
                 {
@@ -152,15 +152,15 @@ try
     // In simulation the factory reads the block file with the binary's engine version rather than
     // the one from the drive settings, so the blocks are interpreted to match the imported
     // program.
-    blockDefinitionFileBlockFactory.EngineVersion = programBinaryParser.Header.EngineVersion;
-    k5ng6j8YoH = blockDefinitionFileBlockFactory.Read(blockStream.ToArray());
-    xAIgiKOxQV = blockDefinitionFileBlockFactory.Checksum;
+    blockDefinitionFileBlockFactory.ApEngineVersion = programBinaryParser.ProgramInfo.EngineVersion;
+    k5ng6j8YoH = blockDefinitionFileBlockFactory.ParseBlockFile(blockStream.ToArray());
+    xAIgiKOxQV = blockDefinitionFileBlockFactory.BlockLibraryVersion;
 }
 catch (Exception exception2)
 {
     HideProgress();
     string errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyHeader2"];
-    Logger.Instance.Error(exception2.ToString(), errorMessage);
+    Logger.Instance.Error(typeof(MainViewModel), errorMessage + Environment.NewLine + exception2);
     MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
     return null;
 }
@@ -174,8 +174,8 @@ catch (Exception exception2)
                     blockFileAndProgramFileImportResult.States = blockFileImportResult.States;
                 }
                 blockFileAndProgramFileImportResult.ProgramBinaryParser = programBinaryParser;
-                blockFileAndProgramFileImportResult.ChecksumProgram = blockDefinitionFileBlockFactory.Checksum;
-                blockFileAndProgramFileImportResult.Version = blockDefinitionFileBlockFactory.Version;
+                blockFileAndProgramFileImportResult.ChecksumProgram = blockDefinitionFileBlockFactory.BlockLibraryVersion;
+                blockFileAndProgramFileImportResult.Version = blockDefinitionFileBlockFactory.BlockLibraryVersion;
                 blockFileAndProgramFileImportResult.IsDriveMatching = !driveMismatch;
                 blockFileAndProgramFileImportResult.IsControllerMatching = !aT2gnYVh1v;
                 return blockFileAndProgramFileImportResult;
@@ -186,7 +186,7 @@ catch (Exception exception2)
 catch (Exception exception3)
 {
     string headerMessage4 = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_ReadError"];
-    Logger.Instance.Error(exception3.ToString(), headerMessage4);
+    Logger.Instance.Error(typeof(MainViewModel), headerMessage4 + Environment.NewLine + exception3);
     return null;
 }
         }
@@ -213,17 +213,17 @@ catch (Exception exception3)
         private BlockFileImportResult ProcessBinaryBlockFile(byte[] data)
         {
             var blockDefinitionFileBlockFactory = new BlockDefinitionFileBlockFactory();
-            blockDefinitionFileBlockFactory.EngineVersion = DriveSettings.EngineVersion;
+            blockDefinitionFileBlockFactory.ApEngineVersion = DriveSettings.EngineVersion;
             try
             {
-                k5ng6j8YoH = blockDefinitionFileBlockFactory.Read(data);
-                xAIgiKOxQV = blockDefinitionFileBlockFactory.Checksum;
+                k5ng6j8YoH = blockDefinitionFileBlockFactory.ParseBlockFile(data);
+                xAIgiKOxQV = blockDefinitionFileBlockFactory.BlockLibraryVersion;
             }
             catch (Exception exception)
             {
                 HideProgress();
                 var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyHeader2"];
-                Logger.Instance.Error(exception.ToString(), errorMessage);
+                Logger.Instance.Error(typeof(MainViewModel), errorMessage + Environment.NewLine + exception);
                 MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return null;
             }
@@ -252,8 +252,8 @@ catch (Exception exception3)
             var systemOutputs = blockDefinitionFileBlockFactory.GetOutputs(Application.Current.Dispatcher);
             var states = blockDefinitionFileBlockFactory.GetStates(Application.Current.Dispatcher);
             var stateTransitionOutputs = blockDefinitionFileBlockFactory.GetStateTransitions(Application.Current.Dispatcher);
-            DRSgQHjhPa = blockDefinitionFileBlockFactory.BlocksChecksum;
-            WIBgcbE7dF = blockDefinitionFileBlockFactory.StatesChecksum;
+            DRSgQHjhPa = blockDefinitionFileBlockFactory.AvailableDriveMemorySize;
+            WIBgcbE7dF = blockDefinitionFileBlockFactory.BlockLimit;
 
             var blockFileImportResult = new BlockFileImportResult
             {
@@ -263,7 +263,7 @@ catch (Exception exception3)
                 States = states,
                 StateTransitionOutputs = stateTransitionOutputs
             };
-            blockFileImportResult.Version = blockDefinitionFileBlockFactory.Version;
+            blockFileImportResult.Version = blockDefinitionFileBlockFactory.BlockLibraryVersion;
             return blockFileImportResult;
         }
         private void InitializeDriveCommands()
@@ -336,7 +336,7 @@ catch (Exception exception3)
             {
                 return null;
             }
-            dragDropElement = targetViewModel.BaseIoElement as BaseDiagramOutputElement;
+            dragDropElement = targetViewModel.Element as BaseDiagramOutputElement;
             if (dragDropElement == null)
             {
                 return null;

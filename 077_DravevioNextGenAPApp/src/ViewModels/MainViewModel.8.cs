@@ -61,7 +61,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Lock changes for other channels or nodes are ignored.
             if (this.IsCorrectDevice(c.Channel, c.DriveNode))
             {
-                this.IN3gfdk7t0 = c.DriveAccessibility;
+                this.driveAccessibility = c.DriveAccessibility;
 
                 // Send blocks until the UI thread has re-evaluated ShowParameterListCommand. The
                 // cast requires that command to be a DelegateCommand<object>; any other type

@@ -30,7 +30,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         /// <summary>
         /// Sets the download button tooltip. The qTCgtC5hxi check runs first, so when it is true
         /// the localized message wins even if the drive is accessible. An empty tooltip means the
-        /// drive can be reached; otherwise the tooltip shows IN3gfdk7t0 as text.
+        /// drive can be reached; otherwise the tooltip shows driveAccessibility as text.
         /// </summary>
         private void InitializeDownloadButtonState()
         {
@@ -40,13 +40,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            if (IsDriveAccessible(IN3gfdk7t0))
+            if (IsDriveAccessible(driveAccessibility))
             {
                 DownloadButtonToolTip = string.Empty;
                 return;
             }
 
-            DownloadButtonToolTip = IN3gfdk7t0.ToString();
+            DownloadButtonToolTip = driveAccessibility.ToString();
         }
 
         private void InitializeCommands()
