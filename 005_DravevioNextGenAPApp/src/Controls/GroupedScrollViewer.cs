@@ -6,7 +6,7 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using Dravevio.NextGenAP.App.Converters;
-using Microsoft.Practices.Prism;
+using Core.Lib.Extensions;
 
 namespace Dravevio.NextGenAP.App.Controls
 {

@@ -27,6 +27,7 @@ using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Ionic.Zip;
 
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 namespace Dravevio.NextGenAP.App.ViewModels
 {
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters

@@ -24,6 +24,7 @@ using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Ionic.Zip;
 
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 namespace Dravevio.NextGenAP.App.ViewModels
 {
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters

@@ -8,6 +8,8 @@ using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutput
 using Dravevio.NextGenAP.Controls.Messages.AppMessages;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core;
+using Dravevio.NextGenAP.Core.Factories;
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 using Dravevio.NextGenAP.Core.Messages;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using Dravevio.NextGenAP.Core.Models;
@@ -59,10 +61,10 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       InitializeCommands();
 
       AvailableBlocks = new ObservableCollection<GroupedElementViewModel>();
-      AvailableBlocks.CollectionChanged += (sender, args) => UpdateBlockCounter();
+      AvailableBlocks.CollectionChanged += OnSaveToZipCommand_CanExecuteChanged;
 
       SequenceHost = sequenceHost;
-      InitializeSequenceHost(SequenceHost);
+      OnSequenceHostLoaded(SequenceHost);
 
       DriveSettings = new DriveSettings();
       DriveSettings.IsDefault = true;
@@ -97,13 +99,13 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ValueUpdatesMessage>(OnProcessValuesResultReceived);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
 
-      InitializeSettings();
+      RegisterEventListeners();
 
       WorkMode = ApWorkMode.Configuration;
 
       // The indicator properties are set once here, before UpdateBlockCounter runs at the end of
       // the constructor after the worker is created.
-      UpdateBlockCountIndicatorProperties();
+      ExecuteStateChangedCommands();
 
       zbXgKist45 = new BackgroundWorker();
 
@@ -250,11 +252,11 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The warning flag is set before the warning is refreshed, so the refresh sees the result of
       // this count.
-      UpdateBlockCountWarning();
+      InitializeDownloadButtonState();
 
       CurrentBlockCountColor = blockColor;
 
-      UpdateBlockCountIndicatorProperties();
+      ExecuteStateChangedCommands();
     }
   }
 }

@@ -24,6 +24,7 @@ using Ionic.Zip;
 using Microsoft.Practices.Prism;
 using System.Diagnostics.CodeAnalysis;
 using Core.Lib.Exceptions;
+using Core.Lib.Extensions;
 using Microsoft.Practices.Prism.Mvvm;
 using Dravevio.Tools.Common.Messaging;
 using Dravevio.Tools.Common.Localization;
@@ -58,7 +59,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (parser.GetLansaraFromFile() != checksum)
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramChecksumInvalid"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
@@ -67,7 +68,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // passes the checksum is accepted.
             if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramInfo.UserVersion) > GetMajorVersion(DriveSettings.ProgramVersion))
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramVersionNotSupported"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
@@ -83,12 +84,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
             mapper.Properties.Add("Inputs", AvailableInputs.Select(g => g.Element).OfType<BaseBlockIoElement>());
             mapper.Properties.Add("Outputs", AvailableOutputs.Select(g => g.Element).OfType<BaseDiagramOutputElement>());
             mapper.Properties.Add("States", AvailableStates.Select(g => g.Element).OfType<SequenceStateElement>());
-            mapper.Properties.Add("Parameters", parser.Parameters);
-            mapper.Properties.Add("CamPrograms", parser.CamPrograms);
+            mapper.Properties.Add("Parameters", parser.DataSection);
+            mapper.Properties.Add("CamPrograms", parser.ExtraSection);
 
             // Both hosts and the transition outputs are cleared before rebuilding so that elements
             // from the previous program do not remain alongside the new ones.
-            BaseState.DiagramHost.Children.Clear();
+            BaseState.DiagramHost.Items.Clear();
             SequenceHost.Items.Clear();
             AvailableStateTransitionOutputs.Clear();
             SequenceHost.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
@@ -148,14 +149,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // is deferred until it loads.
             if (SequenceHost.ActualWidth > 0d)
             {
-                SequenceHost.ArrangeStates();
+                SequenceHost.ValidatePositionsOfStates();
             }
             else
             {
-                SequenceHost.ArrangeStatesOnLoaded = true;
+                SequenceHost.UpdatePositionsOfStates = true;
             }
 
-            SequenceHost.RedrawConnections();
+            SequenceHost.RestoreConnections();
 
             // Without sequence programming only the base program can be edited, so its expander is
             // forced open.
@@ -170,13 +171,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (BaseProgramExpanderIsExpanded && BaseState.DiagramHost.Connections.Count() == 0)
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
                 return true;
             }
 
             if (!BaseProgramExpanderIsExpanded)
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
             }
 
             return true;

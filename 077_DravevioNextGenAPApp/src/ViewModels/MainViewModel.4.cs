@@ -20,7 +20,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using global::Core.Lib.Interface;
     using global::Core.Lib.UserControls.MessageWindowServices;
 
-    using Microsoft.Practices.Prism;
+    using global::Core.Lib.Extensions;
+    using global::Core.Lib.BaseClass;
 
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
     {
@@ -174,7 +175,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             // The cursor is cleared right after the download is started, not when it finishes.
-            this.AsyncDownloadSimulationProgram(programAndBlockFile.ProgramBinaryParser);
+            this.OnOpen(programAndBlockFile.ProgramBinaryParser);
             Mouse.OverrideCursor = null;
         }
 
@@ -205,7 +206,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             this.InitializeAvailableStates(e.States);
             // This runs after all palettes are filled, so it sees the new blocks, inputs, outputs
             // and states.
-            this.UpdateAvailableElements();
+            this.ExecuteStateChangedCommands();
 
             // A null password is sent with the channel and drive node of the current drive.
             Messager.Instance.Publish(new UnlockPasswordMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, null));

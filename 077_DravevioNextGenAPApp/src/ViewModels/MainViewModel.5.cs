@@ -268,10 +268,10 @@ catch (Exception exception3)
         }
         private void InitializeDriveCommands()
         {
-            DownloadToDriveCommand = new DelegateCommand(new Action(WJHcMAEASC), new Func<bool>(VMZcEaGlmo));
-            StartProgramCommand = new DelegateCommand(new Action(G13ceSa2EM), new Func<bool>(W4scKju1Xm));
-            StartEditingCommand = new DelegateCommand(new Action(bsKcvTbKLo), new Func<bool>(z5Nc0iO5ip));
-            EraseProgramCommand = new DelegateCommand(new Action(E3ScrsewVH), new Func<bool>(v62cutUIvB));
+            DownloadToDriveCommand = new DelegateCommand(new Action(RequestSaveToFlashStatesMessageReceived), new Func<bool>(CanExecuteDriveCommand));
+            StartProgramCommand = new DelegateCommand(new Action(OnRequestRunningMode), new Func<bool>(CanExecuteDriveCommand));
+            StartEditingCommand = new DelegateCommand(new Action(RequestEditMode), new Func<bool>(CanExecuteDriveCommand));
+            EraseProgramCommand = new DelegateCommand(new Action(EraseProgram), new Func<bool>(CanExecuteDriveCommand));
         }
         
         /// <summary>
@@ -331,7 +331,7 @@ catch (Exception exception3)
             {
                 return null;
             }
-            targetViewModel = KAdFjV9AMU(outputItemsControl, mousePosition) as DiagramOutputElementViewModel;
+            targetViewModel = GetHoveredGroupItem(outputItemsControl, mousePosition) as DiagramOutputElementViewModel;
             if (targetViewModel == null)
             {
                 return null;
@@ -341,7 +341,7 @@ catch (Exception exception3)
             {
                 return null;
             }
-            if (dragDropElement.IsReferenceAllowed(droppedOutput))
+            if (dragDropElement.IsValidForBlockOutput(droppedOutput))
             {
                 return dragDropElement;
             }

@@ -27,6 +27,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
     using global::Core.Lib.Interface;
     using Microsoft.Practices.Prism.Commands;
     using Tools.Common.Messaging;
+    using Dravevio.Tools.Common.Localization;
 
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
     {
@@ -47,7 +48,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (templateGrid != null)
             {
-                return templateGrid.Parent as GroupedElementViewModel;
+                return templateGrid.DataContext as GroupedElementViewModel;
             }
 
             TextBlock textBlock = hitResultOfDiagramOutputElement.VisualHit as TextBlock;
@@ -60,7 +61,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 if (templateGrid != null)
                 {
-                    return templateGrid.Parent as GroupedElementViewModel;
+                    return templateGrid.DataContext as GroupedElementViewModel;
                 }
 
                 return null;
@@ -83,7 +84,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 }
 
                 // object.Equals also handles a null GetElementModel without throwing.
-                if (object.Equals(element.GetElementModel, diagramOutputElement))
+                if (object.Equals(element.Element, diagramOutputElement))
                 {
                     return element;
                 }
@@ -129,7 +130,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DraggedElementFetchedMessage(message.ItemsControl, message.MouseEventArgs, (BaseElement)hoveredGroup.GetElementModel));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DraggedElementFetchedMessage(message.ItemsControl, message.MouseEventArgs, (BaseElement)hoveredGroup.Element));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -160,7 +161,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (this.N3dgpcMNEs)
             {
-                this.SequenceHost.ActiveSequenceState.SequenceHost.AllowExecution = true;
+                this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled = true;
             }
         }
 
@@ -179,9 +180,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The current AllowExecution value is saved before it is cleared, so a later Start can
             // restore it.
-            this.N3dgpcMNEs = this.SequenceHost.ActiveSequenceState.SequenceHost.AllowExecution;
+            this.N3dgpcMNEs = this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled;
 
-            this.SequenceHost.ActiveSequenceState.SequenceHost.AllowExecution = false;
+            this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -194,24 +195,24 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // Only an explicit Yes publishes the deletion. No or closing the box leaves the state
             // untouched, and no result message is sent.
-            if (MessageBox.Show(UIStrings.DeleteSequenceElementQuestionText, UIStrings.DeleteSequenceElementQuestionCaption, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            if (MessageBox.Show(LocalizationManager.Instance["DeleteSequenceElementQuestionText"], LocalizationManager.Instance["DeleteSequenceElementQuestionCaption"], MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
             {
                 return;
             }
 
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DeleteSequenceStateResultMessage((SequenceStateElement)message.DeleteElement, true));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DeleteSequenceStateResultMessage(message.SelectedSequenceState, true));
         }
 
         public PrintSettingsViewModel PrintSettings
         {
-            get { return this.r2BgNQINsm; }
-            set { this.r2BgNQINsm = value; }
+            get { return this.printSettingsViewModel; }
+            set { this.printSettingsViewModel = value; }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void PrintSettingsControlOnScaleChangedAction(PrintingScale obj)
         {
-            this.FjfgW4QRY3 = obj;
+            this.scaleMode = obj;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -287,7 +288,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                     double scalePercent = 0;
 
-                    switch (this.FjfgW4QRY3)
+                    switch (this.scaleMode)
                     {
                         case PrintingScale._25:
                             scalePercent = 0.25;
@@ -342,7 +343,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     int totalVerticalPagesCount = 0;
 
                     // always keep the 100% way
-                    if (this.FjfgW4QRY3 == PrintingScale.OriginalSize)
+                    if (this.scaleMode == PrintingScale.OriginalSize)
                     {
                         totalHorizontalPagesCount = 1;
                         totalVerticalPagesCount = 1;
@@ -446,7 +447,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         private Visual GetStackPanel()
         {
             // The live content of the active sequence host is placed into a new Grid for printing.
-            Visual sequenceShowOrEdit = (Visual)this.ActiveSequenceState.SequenceHost.Content;
+            UIElement sequenceShowOrEdit = this.ActiveSequenceState.DiagramHost;
 
             Grid printableGrid = new Grid();
 
@@ -471,9 +472,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // control assigned below. It finds the Clear button by case-insensitive text in the
             // control's parent Grid and clicks it through its automation peer, so the button's
             // normal click handling runs.
-            this.PrintSettings.ClearButtonCallback = delegate
+            this.PrintSettings.RefreshPrintPreviewAction = delegate
             {
-                Button clearButton = this.YHcgokHtpa.GetParent<Grid>().GetAllVisualChildrenOfType<Button>().FirstOrDefault(button => button.Content.ToString().ToUpper() == UIStrings.Clear.ToUpper());
+                Button clearButton = this.printSettingsControl.GetParent<Grid>().GetAllVisualChildrenOfType<Button>().FirstOrDefault(button => button.Content.ToString().ToUpper() == LocalizationManager.Instance["Clear"].ToUpper());
 
                 if (clearButton != null)
                 {
@@ -485,15 +486,15 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // reads for each page.
             this.PrintSettings.ScaleChangedAction = this.PrintSettingsControlOnScaleChangedAction;
 
-            this.YHcgokHtpa = new PrintSettingsControl();
+            this.printSettingsControl = new PrintSettingsControl();
 
-            this.YHcgokHtpa.DataContext = this.PrintSettings;
+            this.printSettingsControl.DataContext = this.PrintSettings;
 
             // FjfgW4QRY3 starts with the settings' scale, so a print without any scale change
             // still uses the shown value.
-            this.FjfgW4QRY3 = this.PrintSettings.Scale;
+            this.scaleMode = this.PrintSettings.SelectedScale;
 
-            return this.YHcgokHtpa;
+            return this.printSettingsControl;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -534,15 +535,15 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         public SequenceHost SequenceHost
         {
-            get { return this.OsHgHpXdaH; }
-            set { this.OsHgHpXdaH = value; }
+            get { return this.sequenceHost; }
+            set { this.sequenceHost = value; }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSequenceHostLoaded(SequenceHost host)
         {
             // The loaded host becomes the base state at index 0, created with a null argument.
-            SequenceStateElement sequenceStateElement = new SequenceStateElement(null) { SequenceHost = host, Index = 0 };
+            SequenceStateElement sequenceStateElement = new SequenceStateElement { SequenceHost = host, Order = 0 };
             this.BaseState = sequenceStateElement;
         }
     }

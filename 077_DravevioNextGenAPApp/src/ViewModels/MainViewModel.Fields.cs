@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Documents;
 using Core.Lib.UserControls.MessageWindowServices;
+using Microsoft.Practices.Prism.Commands;
 using Dravevio.NextGenAP.App.ViewModels;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
@@ -32,5 +33,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         private uint xAIgiKOxQV;
         private uint uHwgFk3Npc;
         private byte[] k5ng6j8YoH;
+        private DelegateCommand e8cgjXw9QN;
+        private DelegateCommand xPBgGnWmdH;
     }
 }

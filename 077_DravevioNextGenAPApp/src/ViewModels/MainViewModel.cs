@@ -674,12 +674,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // Only the operation and programming modes publish a message. Any other mode leaves
             // the user interface state as it was.
-            if (this.WorkMode == ApWorkMode.WorkMode_Operation)
+            if (this.WorkMode == ApWorkMode.RunningMode)
             {
                 // DriveSettings is read here without a null check, so it must be set before
-                // WorkMode is assigned. CanReadSequenceProgram is passed as both arguments of the
-                // message.
-                this.Messager.Publish(new EnableUserInterfaceMessage(this.DriveSettings.CanReadSequenceProgram, this.DriveSettings.CanReadSequenceProgram));
+                // WorkMode is assigned. The message names the drive's channel and node.
+                Messager.Instance.Publish(new EnableUserInterfaceMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode));
 
                 // The command is checked before it is used, so WorkMode can be set before the
                 // commands are created without throwing.
@@ -694,14 +693,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // skipped in that case.
                 if (this.SequenceHost != null)
                 {
-                    this.SequenceHost.DisableOperationMode();
+                    this.SequenceHost.OnWorkModeChanged();
                 }
             }
-            else if (this.WorkMode == ApWorkMode.WorkMode_Programming)
+            else if (this.WorkMode == ApWorkMode.EditMode)
             {
-                // This mirrors the operation branch and passes the same two drive flags, but in a
-                // DisableUserInterfaceMessage.
-                this.Messager.Publish(new DisableUserInterfaceMessage(this.DriveSettings.CanReadSequenceProgram, this.DriveSettings.CanReadSequenceProgram));
+                // This mirrors the operation branch, but in a DisableUserInterfaceMessage.
+                Messager.Instance.Publish(new DisableUserInterfaceMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode));
             }
         }
 

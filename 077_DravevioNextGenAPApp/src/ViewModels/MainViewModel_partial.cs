@@ -40,7 +40,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            if (IsDriveAccessible(driveAccessibility))
+            if (driveAccessibility)
             {
                 DownloadButtonToolTip = string.Empty;
                 return;
@@ -51,32 +51,32 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void InitializeCommands()
         {
-            InitializeBaseCommands();
+            AddStandardCommands();
 
             // The three import commands run asynchronously. Each passes its result to a Completed
-            // handler and is gated by IsAllowedToImportFile through Preview. The plain file import
-            // and the drive import share OnImportBlocksCompleted, because both yield a
+            // handler and is gated by OnBlockImportStarted through Preview. The plain file import
+            // and the drive import share AvailableBlocksInitialized, because both yield a
             // BlockFileImportResult.
-            ImportBlocksCommand = new AsyncCommandWithParameterAndResult<string, BlockFileImportResult>(ImportCollection);
-            ImportBlocksCommand.Completed = OnImportBlocksCompleted;
-            ImportBlocksCommand.Preview = IsAllowedToImportFile;
+            ImportBlocksCommand = new AsyncCommandWithParameterAndResult<string, BlockFileImportResult>(ImportBlockFileFromPath);
+            ImportBlocksCommand.Completed = result => AvailableBlocksInitialized(this, result);
+            ImportBlocksCommand.Preview = token => OnBlockImportStarted(this, token);
 
-            ImportBlocksAndProgramFromZipCommand = new AsyncCommandWithParameterAndResult<string, BlockFileAndProgramFileImportResult>(ImportCollectionAndProgram);
-            ImportBlocksAndProgramFromZipCommand.Completed = OnImportBlocksAndProgramCompleted;
-            ImportBlocksAndProgramFromZipCommand.Preview = IsAllowedToImportFile;
+            ImportBlocksAndProgramFromZipCommand = new AsyncCommandWithParameterAndResult<string, BlockFileAndProgramFileImportResult>(ReadBlockAndProgramBackupFile);
+            ImportBlocksAndProgramFromZipCommand.Completed = result => AvailableBlocksInitialized(this, result);
+            ImportBlocksAndProgramFromZipCommand.Preview = token => OnBlockImportStarted(this, token);
 
             // The drive import takes the raw downloaded bytes rather than a file path.
-            ImportBlocksFromDriveCommand = new AsyncCommandWithParameterAndResult<byte[], BlockFileImportResult>(ImportCollectionFromDrive);
-            ImportBlocksFromDriveCommand.Completed = OnImportBlocksCompleted;
-            ImportBlocksFromDriveCommand.Preview = IsAllowedToImportFile;
+            ImportBlocksFromDriveCommand = new AsyncCommandWithParameterAndResult<byte[], BlockFileImportResult>(ProcessBinaryBlockFile);
+            ImportBlocksFromDriveCommand.Completed = result => AvailableBlocksInitialized(this, result);
+            ImportBlocksFromDriveCommand.Preview = token => OnBlockImportStarted(this, token);
 
-            SaveToZipCommand = new DelegateCommand<string>(OnSaveToZip, CanSaveToZip);
+            SaveToZipCommand = new DelegateCommand<string>(SaveProgram, AvailableBlocksExist);
 
-            OpenDiagramBinaryCommand = new DelegateCommand<string>(onOpenDiagramBinaryCommand, CanOpenDiagramBinary);
+            OpenDiagramBinaryCommand = new DelegateCommand<string>(onOpenDiagramBinaryCommand, CanStartProcess);
 
             // Runs after the commands above are assigned, so the additional setup can rely on them
             // already existing.
-            InitializeAdditionalCommands();
+            InitializeDriveCommands();
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 {
                     // All() returns true for an archive with no entries, so an empty archive is
                     // stopped here as program-only.
-                    bool isProgramOnly = archive.Entries.All(IsProgramFileEntry);
+                    bool isProgramOnly = archive.Entries.All(IsConnectionsEntry);
 
                     if (isProgramOnly)
                     {
@@ -110,7 +110,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                     // Checked only after the program-only test, so an empty archive never gets
                     // here.
-                    bool isDiagramOnly = archive.Entries.All(IsBlockFileEntry);
+                    bool isDiagramOnly = archive.Entries.All(IsApBlockLibraryEntry);
                     if (isDiagramOnly)
                     {
                         ResetProgress();
@@ -123,7 +123,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 LogError(GetLogger(), GetExceptionMessage(exception));
 
-                PobgCoaf3V.ShowDialog(DialogType.Error, new DialogConfiguration((string)ReplaceText(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3730), GetResourceString(3768), filename), (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3774), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
+                PobgCoaf3V.ShowDialog(DialogType.Failed, new DialogConfiguration((string)ReplaceText(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3730), GetResourceString(3768), filename), (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3774), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
                 return;
             }
 
@@ -136,7 +136,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         /// <summary>
         /// Parses downloaded program bytes in memory and loads the block diagram from them.
-        /// Undo/redo history is cleared only when loading succeeds. If TryLoadBlockDiagram returns
+        /// Undo/redo history is cleared only when loading succeeds. If LoadProgram returns
         /// false, or an exception is thrown, the history is kept.
         /// </summary>
         private void OnImportSoftwareDownloadResultBlocks(byte[] data)
@@ -148,12 +148,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // by the catch below like any parse failure.
                 using (var mStream = new MemoryStream(data))
                 {
-                    result.ParseMemoryStream(mStream);
+                    result.ReadStream(mStream);
                 }
 
                 // A false result returns early without clearing the history. Any message for that
-                // case comes from TryLoadBlockDiagram.
-                if (!TryLoadBlockDiagram(result))
+                // case comes from LoadProgram.
+                if (!LoadProgram(result))
                 {
                     return;
                 }
@@ -169,7 +169,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The old history refers to the diagram that was replaced, so it is dropped. Raising
             // CanExecuteChanged then disables the Undo and Redo buttons.
-            UndoRedoBus.ClearAll();
+            UndoRedo.Instance.ClearUndoRedoStacks();
             UndoCommand.RaiseCanExecuteChanged();
             RedoCommand.RaiseCanExecuteChanged();
         }
@@ -191,7 +191,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             try
             {
-                if (!TryLoadBlockDiagram(result))
+                if (!LoadProgram(result))
                 {
                     return;
                 }
@@ -203,7 +203,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            UndoRedoBus.ClearAll();
+            UndoRedo.Instance.ClearUndoRedoStacks();
             UndoCommand.RaiseCanExecuteChanged();
             RedoCommand.RaiseCanExecuteChanged();
         }

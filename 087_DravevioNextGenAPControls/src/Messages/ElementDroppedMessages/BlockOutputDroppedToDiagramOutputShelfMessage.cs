@@ -16,5 +16,10 @@ namespace Dravevio.NextGenAP.Controls.Messages.ElementDroppedMessages
         public BlockOutputDroppedToDiagramOutputShelfMessage(FrameworkElement element, Point mousePosition) : base(element, mousePosition)
         {
         }
+
+        public BlockOutputDroppedToDiagramOutputShelfMessage(FrameworkElement element, BaseDiagramOutputElement targetDiagramOutput, Point mousePosition) : this(element, mousePosition)
+        {
+            TargetDiagramOutput = targetDiagramOutput;
+        }
     }
 }
