@@ -32,8 +32,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 BfigDbd7pF = value;
                 if (BfigDbd7pF != null)
                 {
-                    EditorManager.Instance.SetActiveEditor(BfigDbd7pF.Editor);
-                    Keyboard.Focus(BfigDbd7pF.Editor);
+                    SequenceHost.SelectSequenceState(BfigDbd7pF);
+                    Keyboard.Focus(BfigDbd7pF.DiagramHost);
                 }
                 // Setting the active state also connects the diagram and refreshes highlighting. A
                 // null selection is ignored there.
@@ -61,11 +61,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 SequenceHost.BaseProgramSequenceState = value;
                 if (SequenceHost.BaseProgramSequenceState != null)
                 {
-                    EditorManager.Instance.SetActiveEditor(SequenceHost.BaseProgramSequenceState.Editor);
-                    Keyboard.Focus(SequenceHost.BaseProgramSequenceState.Editor);
+                    SequenceHost.SelectSequenceState(SequenceHost.BaseProgramSequenceState);
+                    Keyboard.Focus(SequenceHost.BaseProgramSequenceState.DiagramHost);
                     // The brush is looked up from the base state's own resources. If the key is
-                    // missing, the cast gives null and the editor background is cleared.
-                    SequenceHost.BaseProgramSequenceState.Editor.Background = BaseState.TryFindResource("BaseStateBrush") as SolidColorBrush;
+                    // missing, the cast gives null and the diagram background is cleared.
+                    SequenceHost.BaseProgramSequenceState.DiagramHost.Background = BaseState.TryFindResource("BaseStateBrush") as SolidColorBrush;
                 }
                 // Runs even when the host's base state is null, but the active-state setter
                 // ignores null.
@@ -118,20 +118,20 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // The base state is cleared separately, since it may not be among the host's state
             // children.
-            if (BaseState != null && BaseState.Editor != null)
-                BaseState.Editor.ClearHighlight();
+            if (BaseState != null && BaseState.DiagramHost != null)
+                BaseState.IsActive = false;
 
             // Assumes SequenceHost is set. ToList works on a snapshot in case highlight changes
             // touch the children.
             foreach (var seqElement in SequenceHost.Items.OfType<SequenceStateElement>().ToList())
             {
-                if (seqElement.Editor != null)
-                    seqElement.Editor.ClearHighlight();
+                if (seqElement.DiagramHost != null)
+                    seqElement.IsActive = false;
             }
 
-            // Only the active state's editor ends up highlighted.
-            if (ActiveSequenceState != null && ActiveSequenceState.Editor != null)
-                ActiveSequenceState.Editor.Highlight();
+            // Only the active state ends up highlighted.
+            if (ActiveSequenceState != null && ActiveSequenceState.DiagramHost != null)
+                ActiveSequenceState.IsActive = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -168,7 +168,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // After reselection, other views are told about the new state list and the diagram
             // outputs, and then connections are rebuilt.
             var temp = SequenceHost.GetSequenceStates().ToList();
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SequenceStatesChangedMessage(SequenceHost.Channel, SequenceHost.DriveNode, temp));
             Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DiagramOutputListChangedMessage());
             SequenceHost.RefreshConnections(SequenceHost.Connections, null, false);
         }
@@ -197,7 +197,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 SequenceProgramExpanderIsExpanded = true;
 
             var temp = SequenceHost.GetSequenceStates().ToList();
-            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SequenceStatesChangedMessage(SequenceHost.ProgramName, SequenceHost.ActiveSequence, temp));
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new SequenceStatesChangedMessage(SequenceHost.Channel, SequenceHost.DriveNode, temp));
             Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DiagramOutputListChangedMessage());
             SequenceHost.RefreshConnections(SequenceHost.Connections, null, false);
         }

@@ -61,12 +61,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Lock changes for other channels or nodes are ignored.
             if (this.IsCorrectDevice(c.Channel, c.DriveNode))
             {
-                this.driveAccessibility = c.DriveAccessibility;
+                this.driveAccessibility = c.Accessibility;
 
                 // Send blocks until the UI thread has re-evaluated ShowParameterListCommand. The
                 // cast requires that command to be a DelegateCommand<object>; any other type
                 // throws here.
-                this.GetUiContext().Send(delegate { ((DelegateCommand<object>)this.ShowParameterListCommand).RaiseCanExecuteChanged(); }, null);
+                Application.Current.Dispatcher.Invoke(new Action(delegate { ((DelegateCommand<object>)this.ShowParameterListCommand).RaiseCanExecuteChanged(); }));
             }
         }
 
@@ -170,7 +170,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
 			// Raised last, once the settings and the mode are final.
-			this.RaiseWorkModeChange();
+			this.ExecuteStateChangedCommands();
 		}
 
 		#endregion
@@ -207,11 +207,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // ToList takes a snapshot of the state elements, so the loop does not enumerate the
             // host's live collection while clearing.
-            foreach (var stateElement in SequenceHost.SequencesEntities.OfType<SequenceStateElement>().ToList())
+            foreach (var stateElement in SequenceHost.Items.OfType<SequenceStateElement>().ToList())
             {
                 // Clears both the entities and the sequences of each state's own nested host. The
                 // outer host's entities are left in place.
-                stateElement.SequenceHost.SequencesEntities.Clear();
+                stateElement.SequenceHost.Items.Clear();
                 stateElement.SequenceHost.ClearSequences();
             }
         }

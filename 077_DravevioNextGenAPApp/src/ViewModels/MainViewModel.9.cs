@@ -1,3 +1,4 @@
+using Dravevio.NextGenAP.Controls;
 using Dravevio.NextGenAP.App.Messages;
 using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
 using Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile;
@@ -35,15 +36,15 @@ namespace Dravevio.NextGenAP.App.ViewModels
             else
 	            WorkMode = ApWorkMode.None;
 
-            DetectWorkMode();
+            ExecuteStateChangedCommands();
 
-            // Checked after DetectWorkMode, so the save prompt only appears if that call left the
+            // Checked after ExecuteStateChangedCommands, so the save prompt only appears if that call left the
             // mode at Disconnected.
             if (WorkMode == ApWorkMode.Disconnected)
             {
 	            if (MessageBox.Show(
-		                Resources.DriveDisconnected_whenAutoRefreshIsOn_text,
-		                Resources.ApplicationName,
+		                Dravevio.Tools.Common.Localization.LocalizationManager.Instance["DriveDisconnected_whenAutoRefreshIsOn_text"],
+		                Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"],
 		                MessageBoxButton.YesNo,
 		                MessageBoxImage.Exclamation) ==
 	                MessageBoxResult.Yes)
@@ -76,9 +77,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
 	        // released first, and then other listeners are told.
 	        if (c.Result == null || c.Result.Count == 0)
 	        {
-		        HandleEngineDisconnected();
+		        StopBackgroundWorkerForValueUpdates();
 
-				MessageBox.Show(Resources.UnlockAPFileUnsupportedDrive, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+				MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["UnlockAPFileUnsupportedDrive"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
 
 		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new UnsupportedDriveMessage(c.Channel, c.DriveNode));
 		        return;
@@ -93,13 +94,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
 	        }
 	        else if (c.Result[0] == 2)
 	        {
-				MessageBox.Show(Resources.UnlockAPFileNoUnlockbleFile, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+				MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["UnlockAPFileNoUnlockbleFile"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
 
 		        Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId));
 	        }
 	        else
 	        {
-				MessageBox.Show(Resources.UnlockAPFileIncorrectPassword, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+				MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["UnlockAPFileIncorrectPassword"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
 			}
         }
 
@@ -127,13 +128,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // request at the end is skipped.
             if (c.ErrorCode == 8)
             {
-                HandleEngineDisconnected();
+                StopBackgroundWorkerForValueUpdates();
 
-                errorMessage = Resources.FileOpen_FileNotFound;
+                errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["FileOpen_FileNotFound"];
 
                 Logger.Instance.Error(errorMessage);
 
-                MessageBox.Show(errorMessage, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
 
                 // Publishes a fake status reply of {16, 0}. Its low byte of 16 drives this view
                 // into Parking mode through the status handler, and no engine status request is
@@ -144,25 +145,25 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             if (c.ErrorCode != 0)
             {
-                errorMessage = Resources.FileOpen_NodeReturnCode;
+                errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["FileOpen_NodeReturnCode"];
 
                 Logger.Instance.Error(errorMessage);
 
-                MessageBox.Show(errorMessage, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
             }
             else
             {
                 if (c.Buffer == null || c.Buffer.Length == 0)
                 {
-                    errorMessage = Resources.ReadingFromDrive_Error;
+                    errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ReadingFromDrive_Error"];
 
                     Logger.Instance.Error(errorMessage);
 
-                    MessageBox.Show(errorMessage, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
                 else
                 {
-                    ParseAndAssignFile(c.Buffer);
+                    OnImportSoftwareDownloadResultBlocks(c.Buffer);
                 }
             }
 
@@ -186,16 +187,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 Logger.Instance.Error(errorMessage);
 
-                errorMessage = Resources.EngineStatus_NoResult;
+                errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EngineStatus_NoResult"];
 
                 Logger.Instance.Error(errorMessage);
 
-                MessageBox.Show(errorMessage, Resources.ApplicationName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.OK, MessageBoxImage.Hand);
 
                 // With no status to go on, the mode falls back to Initializing before the work
                 // mode is detected again.
                 WorkMode = ApWorkMode.Initializing;
-                DetectWorkMode();
+                ExecuteStateChangedCommands();
                 return;
             }
 
@@ -219,7 +220,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 case 8:
                     WorkMode = ApWorkMode.Edit;
                     // Entering Edit mode also requests motion and process data.
-                    REQMotionAndProcData();
+                    StartBackgroundWorkerForValueUpdates();
                     break;
 
                 case 4:
@@ -235,19 +236,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     break;
             }
 
-            DetectWorkMode();
+            ExecuteStateChangedCommands();
         }
 
         private void RequestEditMode()
         {
-            string message = Resources.RequestEditMode_Question;
+            string message = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["RequestEditMode_Question"];
 
-            // A modified open document switches the question to the unsaved-changes text. The
+            // Undoable changes in the open diagram switches the question to the unsaved-changes text. The
             // request is only sent after a Yes.
-            if (ProgramDocument.Current != null && ProgramDocument.Current.IsModified)
-                message = Resources.RequestEditMode_UnsavedChangesQuestion;
+            if (GetManagerUndoStackCount(UndoRedo.Instance) > 0)
+                message = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["RequestEditMode_UnsavedChangesQuestion"];
 
-            if (MessageBox.Show(message, Resources.ApplicationName, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            if (MessageBox.Show(message, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ApplicationName"], MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new RequestEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
             }
