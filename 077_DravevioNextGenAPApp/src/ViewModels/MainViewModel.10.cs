@@ -41,7 +41,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // A null or empty answer carries no status byte, so it is reported as a generic
             // enter-edit-mode error rather than indexing Result[0].
-            if (null == c.Result || c.Result.Length == 0)
+            if (null == c.Result || c.Result.Count == 0)
             {
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EnterEditMode"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
@@ -53,12 +53,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     WorkMode = ApWorkMode.EditMode;
                     // WorkMode must be set before this call, since the menu entry state is derived
                     // from the new mode.
-                    EnableDisableSaveToFlashMenuEntry();
+                    ExecuteStateChangedCommands();
                     // The local follow-up only runs when this flag is set; the mode itself is
                     // switched regardless.
                     if (N3dgpcMNEs)
                     {
-                        OnEditModeEntered();
+                        StopBackgroundWorkerForValueUpdates();
                     }
                     break;
 
@@ -92,16 +92,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void RequestSaveToFlashStatesMessageReceived()
         {
-            BaseState.State.CommitChanges();
+            BaseState.CloseNameEditor();
 
             if (null != SelectedSequenceState)
             {
-                SelectedSequenceState.State.CommitChanges();
+                SelectedSequenceState.CloseNameEditor();
             }
 
             // Validation errors do not block saving; the user may choose to write an invalid
             // program anyway. Without validation results the save goes ahead unasked.
-            if (null != SequenceValidation.Current && SequenceValidation.Current.HasErrors)
+            if (SequenceHost.LastCalculationFailed)
             {
                 var result = MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["QuestionSaveToFlash"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (result != MessageBoxResult.Yes)
@@ -111,19 +111,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             // The image is generated before the size check because the final size is only known
-            // after GetByteArray has run.
-            var generator = new ProgramBinaryGenerator(1, DriveSettings.ApFileVersion, DRSgQHjhPa, DriveSettings.ApFileFormat);
-            var data = generator.GetByteArray(SequenceHost);
+            // after WriteToBinaryArray has run.
+            var generator = new ProgramBinaryGenerator(DRSgQHjhPa);
+            var data = generator.WriteToBinaryArray(SequenceHost);
 
             // Example: with a limit of 4096 and a generated size of 4200 the write is refused, and
             // both numbers are shown to the user. A size equal to the limit is accepted.
-            if (generator.Size > DRSgQHjhPa)
+            if (generator.SizeInBytes > DRSgQHjhPa)
             {
-                MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramTooLarge"], DRSgQHjhPa, generator.Size), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramTooLarge"], DRSgQHjhPa, generator.SizeInBytes), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
-            EventAggregator.Publish(new ProgramFileWritingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId, data));
+            Messager.Instance.Publish(new ProgramFileWritingRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, DriveSettings.DriveId, DriveSettings.ApFileId, data));
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             switch (c.ErrorCode)
             {
                 case 0:
-                    EventAggregator.Publish(new EndEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+                    Messager.Instance.Publish(new EndEditModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
                     break;
 
                 default:
@@ -164,7 +164,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // A missing status byte is reported as an exit-edit-mode failure and leaves WorkMode
             // unchanged.
-            if (null == c.Result || c.Result.Length == 0)
+            if (null == c.Result || c.Result.Count == 0)
             {
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ExitEditMode"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
@@ -174,8 +174,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 case CommandResponse.Ok:
                     WorkMode = ApWorkMode.StoppedMode;
-                    EnableDisableSaveToFlashMenuEntry();
-                    OnEditModeExited();
+                    ExecuteStateChangedCommands();
+                    OnRequestRunningMode();
                     break;
 
                 case CommandResponse.LansaraInvalid:
@@ -200,7 +200,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            if (null == c.Result || c.Result.Length == 0)
+            if (null == c.Result || c.Result.Count == 0)
             {
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["EnterRunningMode"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
@@ -212,8 +212,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 case CommandResponse.Ok:
                     WorkMode = ApWorkMode.RunningMode;
-                    EnableDisableSaveToFlashMenuEntry();
-                    OnRunningModeEntered();
+                    ExecuteStateChangedCommands();
+                    StartBackgroundWorkerForValueUpdates();
                     break;
 
                 case CommandResponse.InvalidStateForRequest:
@@ -237,7 +237,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnRequestRunningMode()
         {
-            EventAggregator.Publish(new RequestRunningModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+            Messager.Instance.Publish(new RequestRunningModeMessage(DriveSettings.Channel, DriveSettings.DriveNode));
         }
 
         #endregion
@@ -256,7 +256,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            EventAggregator.Publish(new EraseProgramMessage(DriveSettings.Channel, DriveSettings.DriveNode));
+            Messager.Instance.Publish(new EraseProgramMessage(DriveSettings.Channel, DriveSettings.DriveNode));
         }
 
         #endregion

@@ -12,6 +12,7 @@ using Dravevio.NextGenAP.Core.Messages.ProgramFile;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Localization;
 using Core.Lib.Interface;
+using Core.Lib.BaseClass;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,12 +34,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 case var value when IsCorrectDevice(value.Channel, value.DriveNode) && value.Result != null && value.Result.Any():
                     switch (value.Result[0])
                     {
-                        case (UInt16)EraseReadVariableErrorCode.SUCCESS:
+                        case CommandResponse.Ok:
                             Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new ProgramFileReadingRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, this.DriveSettings.DriveId, this.DriveSettings.ApFileId));
                             break;
                         default:
-                            MessageBox.Show(LocalizationProvider.GetText("ReadVariableError", this, "Fehler beim Lesen der Variable"),
-                                        LocalizationProvider.GetText("TransferError", this, "Übertragungsfehler"),
+                            MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ReadVariableError"],
+                                        Dravevio.Tools.Common.Localization.LocalizationManager.Instance["TransferError"],
                                         MessageBoxButton.OK,
                                         MessageBoxImage.Error);
                             break;
@@ -47,8 +48,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // A reply for this device with a missing or empty result counts as a receive
                 // error. Replies for other devices fall through silently.
                 case var value when IsCorrectDevice(value.Channel, value.DriveNode):
-                    MessageBox.Show(LocalizationProvider.GetText("ResponseError", this, "Empfangsfehler"),
-                                        LocalizationProvider.GetText("TransferError", this, "Übertragungsfehler"),
+                    MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ResponseError"],
+                                        Dravevio.Tools.Common.Localization.LocalizationManager.Instance["TransferError"],
                                         MessageBoxButton.OK,
                                         MessageBoxImage.Error);
                     break;
@@ -61,7 +62,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 // A value update for this device starts polling only when the engineering work
                 // mode changed. Any other update for the same device stops it.
-                case var value when IsCorrectDevice(value.Channel, value.DriveNode) && IsWorkModeEngineeringChanged(value):
+                case var value when IsCorrectDevice(value.Channel, value.DriveNode) && value.StartBackgroundWorker:
                     StartBackgroundWorkerForValueUpdates();
                     break;
                 case var value when IsCorrectDevice(value.Channel, value.DriveNode):
@@ -87,7 +88,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            InitializeValueUpdates();
+            SetConstantsValue();
             zbXgKist45.RunWorkerAsync();
             SequenceHost.StartValueUpdatesWhenActiveStateLoaded = false;
         }
@@ -130,7 +131,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 {
                     if (ActiveSequenceState != null)
                     {
-                        blockIds = ActiveSequenceState.DiagramHost.GetBlockElements().Where(b => IsInputElementBlockElement(b)).Select(b => b.Id).ToArray();
+                        blockIds = ActiveSequenceState.DiagramHost.GetBlockElements().Where(b => b.InputPlaceholders.Any()).Select(b => b.ExecutionId).ToArray();
                     }
                 }));
 
@@ -155,8 +156,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     // Input and output values are requested as two separate messages for each
                     // block. The sleep after them limits traffic to about two requests per block
                     // every 120 ms.
-                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)PinTypes.Input, new UInt32[] { blockId }));
-                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)PinTypes.Output, new UInt32[] { blockId }));
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)AdaptivePinType.Input, new UInt32[] { blockId }));
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockIoValueRequestMessage(this.DriveSettings.ControlModuleLogicalAddress, this.DriveSettings.DriveLogicalAddress, (UInt32)AdaptivePinType.Output, new UInt32[] { blockId }));
                     System.Threading.Thread.Sleep(120);
                 }
 
@@ -201,16 +202,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         if (baseBlockIoElement.GetType() == typeof(ConstantBooleanIoElement) ||
                             baseBlockIoElement.GetType() == typeof(ConstantNumericIoElement))
                         {
-                            baseBlockIoElement.DisplayMode = IoDisplayMode.ParameterMode;
+                            baseBlockIoElement.DisplayMode = IoDisplayMode.ShortName;
                         }
                         else if (baseBlockIoElement.GetType() == typeof(ParameterBooleanIoElement) ||
                             baseBlockIoElement.GetType() == typeof(ParameterNumericIoElement))
                         {
-                            baseBlockIoElement.DisplayMode = withValue ? IoDisplayMode.ValueMode : IoDisplayMode.ParameterMode;
+                            baseBlockIoElement.DisplayMode = withValue ? IoDisplayMode.Value : IoDisplayMode.ShortName;
                         }
                         else
                         {
-                            baseBlockIoElement.DisplayMode = withValue ? IoDisplayMode.InputMode : IoDisplayMode.ParameterMode;
+                            baseBlockIoElement.DisplayMode = withValue ? IoDisplayMode.Value : IoDisplayMode.ShortName;
                         }
                     }
                 }
@@ -219,7 +220,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // absent.
                 if (block.OutputPlaceholder.IoElement is BaseBlockIoElement baseOutputPlaceholder)
                 {
-                    baseOutputPlaceholder.DisplayMode = withValue ? IoDisplayMode.InputMode : IoDisplayMode.ParameterMode;
+                    baseOutputPlaceholder.DisplayMode = withValue ? IoDisplayMode.Value : IoDisplayMode.ShortName;
                 }
             }
         }
@@ -238,7 +239,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         for (int i = 0; i < blockIds.Length; i++)
                         {
                             var blockId = blockIds[i];
-                            var blockElement = blockElements.FirstOrDefault(be => be.Id == blockId);
+                            var blockElement = blockElements.FirstOrDefault(be => be.ExecutionId == blockId);
                             if (blockElement == null)
                             {
                                 // An unknown block id ends handling of the whole message, so ids
@@ -246,11 +247,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
                                 return;
                             }
 
-                            if (value.PinType == (ushort)PinTypes.Input)
+                            if (value.PinType == (ushort)AdaptivePinType.Input)
                             {
                                 ApplyInputValues(value, blockElement);
                             }
-                            else if (value.PinType == (ushort)PinTypes.Output)
+                            else if (value.PinType == (ushort)AdaptivePinType.Output)
                             {
                                 ApplyOutputValues(value, blockElement);
                             }
@@ -272,14 +273,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                         //Set active state
                         var sequenceStateElements = SequenceHost.GetSequenceStates().ToList();
-                        var sequenceStateElement = sequenceStateElements.FirstOrDefault(se => se.Index == diagramIndex);
+                        var sequenceStateElement = sequenceStateElements.FirstOrDefault(se => se.Order == diagramIndex);
 
                         // If no state matches the index, the previous highlight stays. Otherwise
                         // exactly one state is marked active.
                         if (sequenceStateElement != null)
                         {
-                            sequenceStateElements.ForEach(x => x.IsActiveState = false);
-                            sequenceStateElement.IsActiveState = true;
+                            sequenceStateElements.ForEach(x => x.IsActive = false);
+                            sequenceStateElement.IsActive = true;
                         }
                     }
                     break;
@@ -288,14 +289,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void ApplyInputValues(BlockIoValueResultMessage m, BlockElement blockElement)
         {
-            // Pins is keyed by the block id as a string, and the values are null-checked because
+            // Pins is keyed by the block's execution id, and the values are null-checked because
             // the dictionary may hold a null list.
-            if (m.Pins == null || !m.Pins.ContainsKey(GetBlockIdAsString(blockElement)))
+            if (m.Pins == null || !m.Pins.ContainsKey(blockElement.ExecutionId))
             {
                 return;
             }
 
-            List<double?> values = m.Pins[GetBlockIdAsString(blockElement)];
+            List<double?> values = m.Pins[blockElement.ExecutionId];
             if (values == null)
             {
                 return;

@@ -81,15 +81,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void SetConstantsValue()
         {
-            // The cast throws InvalidCastException if the active sequence state is not a
-            // DiagramHost.
-            var blockElements = ((DiagramHost)ActiveSequenceState).GetBlockElements();
+            // The active sequence state must have a diagram host.
+            var blockElements = ActiveSequenceState.DiagramHost.GetBlockElements();
 
             // Only the elements placed in block input placeholders are taken; the OfType filter
             // drops every element that is not a numeric constant, including nulls.
-            var netNumericIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantNumericIoElement>().ToList();
+            var netNumericIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantNumericIoElement>().ToList();
 
-            var netBooleanIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantBooleanIoElement>().ToList();
+            var netBooleanIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantBooleanIoElement>().ToList();
 
             // Numeric constants are handled before boolean ones; each list is built in full first,
             // so SetIoValue works over a fixed snapshot.
@@ -103,11 +102,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // This runs as a RunWorkerCompleted handler; sender and the event args are not read,
             // so it resets the constants even if the background work failed or was cancelled.
-            var blockElements = ((DiagramHost)ActiveSequenceState).GetBlockElements();
+            var blockElements = ActiveSequenceState.DiagramHost.GetBlockElements();
 
-            var netNumericIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantNumericIoElement>().ToList();
+            var netNumericIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantNumericIoElement>().ToList();
 
-            var netBooleanIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantBooleanIoElement>().ToList();
+            var netBooleanIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantBooleanIoElement>().ToList();
 
             netNumericIos.ForEach(io => SetDefaultIoValue(io));
             netBooleanIos.ForEach(io => SetDefaultIoValue(io));
@@ -207,9 +206,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private void SetStateHost(SequenceStateElement c) => c.SetSequenceHost(SequenceHost);
+        private void SetStateHost(SequenceStateElement c) => c.SequenceHost = SequenceHost;
 
-        private void SetStateElementHost(SequenceStateElement c) => c.SetSequenceHost(SequenceHost);
+        private void SetStateElementHost(SequenceStateElement c) => c.SequenceHost = SequenceHost;
 
 //----------------------------------------------------------------------------------------------------------------------
 

@@ -110,7 +110,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       zbXgKist45 = new BackgroundWorker();
 
       zbXgKist45.DoWork += _backgroundWorkerForValueUpdates_DoWork;
-      zbXgKist45.RunWorkerCompleted += _downloadWorker_RunWorkerCompleted;
+      zbXgKist45.RunWorkerCompleted += GetDefaultConstantsValue;
 
       zbXgKist45.WorkerSupportsCancellation = true;
 
@@ -121,7 +121,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
     public override void Dispose() {
       if (zbXgKist45 != null) {
         zbXgKist45.DoWork -= _backgroundWorkerForValueUpdates_DoWork;
-        zbXgKist45.RunWorkerCompleted -= _downloadWorker_RunWorkerCompleted;
+        zbXgKist45.RunWorkerCompleted -= GetDefaultConstantsValue;
 
         // CancelAsync only requests cancellation; the handlers are detached first so no completion
         // callback reaches this object after disposal.

@@ -1,5 +1,7 @@
 using System;
-using System.ComponentModel;
+using Dravevio.NextGenAP.Controls.BlockElements;
+using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
+using Dravevio.NextGenAP.Core.Messages.BlockConnections;
 using System.Windows;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
@@ -12,6 +14,18 @@ namespace Dravevio.NextGenAP.App.ViewModels
     // build of the view model (005) writes them, the others written from their callers.
     public partial class MainViewModel
     {
+        /// <summary>The first word of a drive's answer to a command.</summary>
+        internal static class CommandResponse
+        {
+            public const ushort Ok = 0;
+            public const ushort InvalidStateForRequest = 1;
+            public const ushort LansaraInvalid = 2;
+            public const ushort EditModeInvalidStart = 3;
+            public const ushort NoDataToWrite = 4;
+            public const ushort NonVolatileWriteFailed = 5;
+            public const ushort UserNonVolatileWriteFailed = 6;
+        }
+
         internal static byte GetMajorVersion(uint version)
         {
             return BinaryHelper.GetMajor(version);
@@ -43,15 +57,22 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         internal static object GetResourceString(int id) => p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(id);
 
-        /// <summary>
-        /// The value update worker has stopped; an error it ended with is logged, since nothing
-        /// else sees it.
-        /// </summary>
-        private void _downloadWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        /// <summary>Output values of a block: the output placeholder takes the block's first value.</summary>
+        private void ApplyOutputValues(BlockIoValueResultMessage m, BlockElement blockElement)
         {
-            if (e.Error != null)
+            if (m.Pins == null || !m.Pins.TryGetValue(blockElement.ExecutionId, out var values) || values == null || values.Count == 0 || !values[0].HasValue)
             {
-                LogError(GetLogger(), GetExceptionDetails(e.Error), GetExceptionMessage(e.Error));
+                return;
+            }
+
+            switch (blockElement.OutputPlaceholder.IoElement)
+            {
+                case NumericIoElement e:
+                    e.Value = values[0].Value;
+                    break;
+                case BooleanIoElement be:
+                    be.Value = (int)values[0].Value == 1;
+                    break;
             }
         }
     }
