@@ -42,17 +42,17 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // or an empty value list leaves the shown input value unchanged instead of throwing.
             if (c.Pins == null)                    return;
             if (c.Pins.Count == 0)                 return;
-            if (!c.Pins.ContainsKey(e.UniqueName)) return;
+            if (!c.Pins.ContainsKey(e.ExecutionId)) return;
 
             // Only the first value in the list is used; any further values for the same block are
             // ignored.
-            var ioValues = c.Pins[e.UniqueName];
+            var ioValues = c.Pins[e.ExecutionId];
             if (ioValues == null)                  return;
             if (ioValues.Count == 0)               return;
 
             // Only the element sitting in the block's input placeholder is refreshed, and only if
             // it is a BaseBlockIoElement; other element kinds are skipped.
-            if (e.InputPlaceholder.GetIoElement() is BaseBlockIoElement ioElement)
+            if (e.InputPlaceholders.FirstOrDefault()?.IoElement is BaseBlockIoElement ioElement)
             {
                 if (ioElement is NumericIoElement numericIo)
                 {
@@ -92,8 +92,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // Numeric constants are handled before boolean ones; each list is built in full first,
             // so SetIoValue works over a fixed snapshot.
-            netNumericIos.ForEach(io => SetIoValue(io));
-            netBooleanIos.ForEach(io => SetIoValue(io));
+            netNumericIos.ForEach(io => io.DoValueBackup());
+            netBooleanIos.ForEach(io => io.DoValueBackup());
         }
 
 //----------------------------------------------------------------------------------------------------------------------
@@ -108,8 +108,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             var netBooleanIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantBooleanIoElement>().ToList();
 
-            netNumericIos.ForEach(io => SetDefaultIoValue(io));
-            netBooleanIos.ForEach(io => SetDefaultIoValue(io));
+            netNumericIos.ForEach(io => io.RestoreValueFromBackup());
+            netBooleanIos.ForEach(io => io.RestoreValueFromBackup());
         }
 
 //----------------------------------------------------------------------------------------------------------------------
@@ -120,34 +120,34 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // does not store the selection.
             if (DriveSettings.IsOffline)
             {
-                MessageBox.Show(this.GetLanguageString("SelectInput"), this.GetLanguageString("SelectIOException"),
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["SelectInput"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["SelectIOException"],
                                 MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
             // The chosen element is kept so that SelectParameter can attach the drive's answer to
             // it later.
-            JmSguf9D2X = c.SelectedIo;
+            selectedIoElement = c.Sender;
 
-            var selectedType = JmSguf9D2X.GetType();
+            var selectedType = selectedIoElement.GetType();
             // A null parameter turns into an empty string, so the window request always gets a
             // non-null text.
-            var message      = ((object)c.Parameter)?.ToString() ?? string.Empty;
+            var message      = ((object)c.FormattedParameterAddress)?.ToString() ?? string.Empty;
 
             // The exact type is compared, so subclasses of these four types publish nothing. The
             // first flag is true for diagram outputs and false for block inputs; the second is
             // true for boolean and false for numeric.
             if (selectedType == typeof(ParameterBooleanIoElement))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, true, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, true, selectedIoElement,
                                                                              message));
             else if (selectedType == typeof(ParameterNumericIoElement))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, false, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, false, selectedIoElement,
                                                                              message));
             else if (selectedType == typeof(ParameterBooleanDiagramOutput))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, true, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, true, selectedIoElement,
                                                                              message));
             else if (selectedType == typeof(ParameterNumericDiagramOutput))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, false, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, false, selectedIoElement,
                                                                              message));
         }
 
@@ -163,19 +163,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Any drive parameter type other than the two pointer kinds falls back to a plain
             // Parameter.
             var expectedType = ParameterType.Parameter;
-            switch (c.DriveParameterType)
+            switch (c.Type)
             {
                 case DriveParameterType.BitPointer:
                     expectedType = ParameterType.ParameterBitPointer;
                     break;
-                case DriveParameterType.Pointer:
+                case DriveParameterType.ParameterPointer:
                     expectedType = ParameterType.ParameterPointer;
                     break;
             }
 
             // The answer goes to the element stored by SelectParameterInit; if none was stored, a
             // null target is published.
-            Messenger.Publish(new ParameterSelectedMessage(JmSguf9D2X, c.Parameter.Number, c.Parameter.Index, c.Parameter.Name, c.Bit, (int) expectedType));
+            Messager.Instance.Publish(new ParameterSelectedMessage(selectedIoElement, c.Parameter.Group, c.Parameter.Index, c.Parameter.Name, c.Bit, (int) expectedType));
         }
 
 //----------------------------------------------------------------------------------------------------------------------
@@ -238,7 +238,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private bool CanStartRealTimeUpload() => g5SFN7yv7v() && WorkMode != ApWorkMode.DriveParameterization && y2rFD0wuUo();
+        private bool CanStartRealTimeUpload() => CanExecuteDriveCommand() && WorkMode != ApWorkMode.DriveParameterization && IsWorkModeActive();
 
         #endregion
     }

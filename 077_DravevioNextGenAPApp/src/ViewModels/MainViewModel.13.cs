@@ -40,7 +40,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Enabled only in Offline mode, only when the field qTCgtC5hxi is false, and only when
             // driveAccessibility is true; unlike CanExecuteGenerateAlternateFormat, it also requires that
             // qTCgtC5hxi be false.
-            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.Offline && y2rFD0wuUo() && !this.qTCgtC5hxi && (bool)this.driveAccessibility;
+            return CanExecuteDriveCommand() && this.WorkMode == ApWorkMode.Offline && IsWorkModeActive() && !this.qTCgtC5hxi && (bool)this.driveAccessibility;
         }
 
 
@@ -52,7 +52,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // The same checks as Save Program As, except that this one needs MonitorAndBrowse mode
             // instead of Offline and ignores qTCgtC5hxi.
-            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.MonitorAndBrowse && y2rFD0wuUo() && (bool)this.driveAccessibility;
+            return CanExecuteDriveCommand() && this.WorkMode == ApWorkMode.MonitorAndBrowse && IsWorkModeActive() && (bool)this.driveAccessibility;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         /// </summary>
         private bool CanExecuteGenerateAlternateFormat()
         {
-            return g5SFN7yv7v() && this.WorkMode == ApWorkMode.Offline && y2rFD0wuUo() && (bool)this.driveAccessibility;
+            return CanExecuteDriveCommand() && this.WorkMode == ApWorkMode.Offline && IsWorkModeActive() && (bool)this.driveAccessibility;
         }
 
 
@@ -142,9 +142,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
         /// </summary>
         private void OnBreakpointChanged()
         {
-            // yafFx1emgy runs before rb4FhYiaU5, and this order is kept.
-            yafFx1emgy();
-            rb4FhYiaU5();
+            // The hosts are updated before the work-mode-none flag, and this order is kept.
+            UpdateDiagramOutputHosts();
+            UpdateBreakpointHasChangedInWorkModeNone();
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 // Passing false updates every block element regardless of breakpoints, which
                 // matches the method summary.
-                yP7cxOUhKs(false, blockElements);
+                SetIoDisplayModeToValue(false, blockElements);
             }
 
             // Every sequence state is visited as well as BaseState; states that have no diagram
@@ -178,7 +178,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 blockElements = ((DiagramHost)diagramHost).GetBlockElements();
 
-                yP7cxOUhKs(false, blockElements);
+                SetIoDisplayModeToValue(false, blockElements);
             }
         }
 
@@ -195,7 +195,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 // Passing true limits the update to elements that have a breakpoint, as opposed to
                 // the full refresh in UpdateDiagramOutputHosts.
-                yP7cxOUhKs(true, blockElements);
+                SetIoDisplayModeToValue(true, blockElements);
             }
 
             // ToList takes a snapshot of the sequence states before the loop, so the iteration
@@ -211,7 +211,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 blockElements = ((DiagramHost)diagramHost).GetBlockElements();
 
-                yP7cxOUhKs(true, blockElements);
+                SetIoDisplayModeToValue(true, blockElements);
             }
         }
     }

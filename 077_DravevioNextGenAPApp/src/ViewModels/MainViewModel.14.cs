@@ -65,7 +65,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint GetApEngineVersion(object settings)
         {
-            return ((DriveSettings)settings).ApEngineVersion;
+            return ((DriveSettings)settings).EngineVersion;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -270,7 +270,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetProgramFileParser(object result)
         {
-            return ((BlockFileAndProgramFileImportResult)result).ProgramFileParser;
+            return ((BlockFileAndProgramFileImportResult)result).ProgramBinaryParser;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -418,7 +418,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetProgramFileParser(object result, object parser)
         {
-            ((BlockFileAndProgramFileImportResult)result).ProgramFileParser = (ProgramBinaryParser)parser;
+            ((BlockFileAndProgramFileImportResult)result).ProgramBinaryParser = (ProgramBinaryParser)parser;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -182,7 +182,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         internal static void SetSettingsApEngineVersion(object settings, uint value)
         {
-            ((DriveSettings)settings).ApEngineVersion = value;
+            ((DriveSettings)settings).EngineVersion = value;
         }
 
         internal static void SetSettingsBlockLibVersion(object settings, uint value)

@@ -232,10 +232,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 PrintablePageData data = new PrintablePageData();
                 data.CustomInfo = customData;
-                data.ReportName = NextGenStrings.Get(NextGenStringId.MainViewModel_PrintTitle);
+                data.ReportName = LocalizationManager.Instance["MainViewModel_PrintTitle"];
                 // The version comes from the entry assembly. If it has no version, only the label
                 // text is shown.
-                data.DriveUserVersion = NextGenStrings.Get(NextGenStringId.MainViewModel_UserVersion) + Assembly.GetEntryAssembly().GetName().Version?.ToString();
+                data.DriveUserVersion = LocalizationManager.Instance["MainViewModel_UserVersion"] + Assembly.GetEntryAssembly().GetName().Version?.ToString();
                 data.PrintDate = DateTime.Now;
                 pageNumber += 1;
                 data.PageNumber = pageNumber;

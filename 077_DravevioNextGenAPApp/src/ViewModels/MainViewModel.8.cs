@@ -63,10 +63,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 this.driveAccessibility = c.Accessibility;
 
-                // Send blocks until the UI thread has re-evaluated ShowParameterListCommand. The
-                // cast requires that command to be a DelegateCommand<object>; any other type
-                // throws here.
-                Application.Current.Dispatcher.Invoke(new Action(delegate { ((DelegateCommand<object>)this.ShowParameterListCommand).RaiseCanExecuteChanged(); }));
+                // Invoke blocks until the UI thread has re-evaluated the drive commands.
+                Application.Current.Dispatcher.Invoke(new Action(this.ExecuteStateChangedCommands));
             }
         }
 
@@ -212,7 +210,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // Clears both the entities and the sequences of each state's own nested host. The
                 // outer host's entities are left in place.
                 stateElement.SequenceHost.Items.Clear();
-                stateElement.SequenceHost.ClearSequences();
+                stateElement.SequenceHost.ClearAllConnections();
             }
         }
         #endregion

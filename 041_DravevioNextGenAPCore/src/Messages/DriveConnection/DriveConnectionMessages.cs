@@ -48,5 +48,7 @@ namespace Dravevio.NextGenAP.Core.Messages.DriveConnection
         public string Mode { get; set; }
 
         public string DriveType { get; set; }
+
+        public string BuildTime { get; set; }
     }
 }

@@ -27,6 +27,10 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
 
         public bool IsSimulation { get; set; }
 
+        public bool IsDemoMode { get; set; }
+
+        public bool BlocksLoaded { get; set; }
+
         public bool IsDefault { get; set; }
 
         public bool CanReadSequenceProgram { get; set; }
