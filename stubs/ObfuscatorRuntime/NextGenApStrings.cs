@@ -8,3 +8,12 @@ namespace p8DoCutOahDnMg1k4w
         public static string dWePnPkJSF(int id) => string.Empty;
     }
 }
+
+// The lookup the editor app's group adorner calls.
+namespace lsVsQpMSa58m6dllly
+{
+    public static class LGo4XvshrODqH6IZHW
+    {
+        public static string ztgN9wNI2Y(int id) => string.Empty;
+    }
+}

@@ -29,9 +29,9 @@ namespace Dravevio.NextGenAP.App.Converters
             // or a non-Visibility value throws on the unboxing.
             if ((Visibility)value == System.Windows.Visibility.Visible)
             {
-                return Properties.Resources.GenericString_HideLogin;
+                return Dravevio.Tools.Common.Localization.LocalizationManager.Instance["GenericString_HideLogin"];
             }
-            return Properties.Resources.GenericString_ShowLogin;
+            return Dravevio.Tools.Common.Localization.LocalizationManager.Instance["GenericString_ShowLogin"];
         }
 
         /// <summary>

@@ -13,6 +13,17 @@ namespace Dravevio.NextGenAP.App.Extensions
 {
     internal partial class HorizontalBarGroupsAdorner : Adorner
     {
+        private readonly UIElement Vb05nRUoET;
+
+        /// <summary>The viewer is redrawn when it is shown or its groups change.</summary>
+        private HorizontalBarGroupsAdorner(UIElement viewer) : base(viewer)
+        {
+            Vb05nRUoET = viewer;
+            IsHitTestVisible = false;
+            viewer.IsVisibleChanged += OnTargetVisibilityChanged;
+            ((GroupedScrollViewer)viewer).HorizontalBarGroupDescriptions.CollectionChanged += OnGroupsChanged;
+        }
+
         private void OnTargetVisibilityChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             InvalidateVisual();

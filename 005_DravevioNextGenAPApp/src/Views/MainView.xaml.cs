@@ -29,6 +29,9 @@ using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
+using Core.UserControls.MessageWindowServices;
+using Core.Utils;
+using Unity;
 using Microsoft.Win32;
 
 namespace Dravevio.NextGenAP.App.Views
@@ -171,7 +174,7 @@ namespace Dravevio.NextGenAP.App.Views
 
             this.DoTheLocalization();
 
-            this._viewModel = new MainViewModel(this.SequenceHost);
+            this._viewModel = new MainViewModel(this.SequenceHost, InstanceContainer.UnityContainer.Resolve<MessageWindowService>());
             this.DataContext = _viewModel;
 
             // Every list is grouped and sorted by group name, then by vertical position within the
@@ -252,7 +255,7 @@ namespace Dravevio.NextGenAP.App.Views
 
             if (this._viewModel != null)
             {
-                this._viewModel.ReleaseResources();
+                this._viewModel.CleanUpMessager();
                 this._viewModel.StopBackgroundWorkerForValueUpdates();
                 this._viewModel.Dispose();
             }
@@ -599,7 +602,7 @@ namespace Dravevio.NextGenAP.App.Views
             {
                 // A failure is reported only when it comes from a diagram host shown in this view.
                 // The method returns after the first match, so at most one message box appears.
-                if (sequenceState.DiagramHost == null || message.ConnectionHost == null || !sequenceState.DiagramHost.Equals(message.ConnectionHost))
+                if (sequenceState.DiagramHost == null || message.Host == null || !sequenceState.DiagramHost.Equals(message.Host))
                 {
                     continue;
                 }
@@ -610,7 +613,7 @@ namespace Dravevio.NextGenAP.App.Views
 
             var baseProgramState = this.SequenceHost.BaseProgramSequenceState;
 
-            if (baseProgramState == null || baseProgramState.DiagramHost == null || message.ConnectionHost == null || !baseProgramState.DiagramHost.Equals(message.ConnectionHost))
+            if (baseProgramState == null || baseProgramState.DiagramHost == null || message.Host == null || !baseProgramState.DiagramHost.Equals(message.Host))
             {
                 return;
             }

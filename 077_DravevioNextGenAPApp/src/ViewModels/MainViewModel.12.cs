@@ -24,6 +24,7 @@ using Dravevio.NextGenAP.Core.Messages.Parameters;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using Dravevio.Tools.Common.Messaging;
 using Ionic.Zip;
 using Microsoft.Practices.Prism.Commands;
 
@@ -138,16 +139,16 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // first flag is true for diagram outputs and false for block inputs; the second is
             // true for boolean and false for numeric.
             if (selectedType == typeof(ParameterBooleanIoElement))
-                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, true, selectedIoElement,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, false, true, selectedType,
                                                                              message));
             else if (selectedType == typeof(ParameterNumericIoElement))
-                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, false, selectedIoElement,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, false, false, selectedType,
                                                                              message));
             else if (selectedType == typeof(ParameterBooleanDiagramOutput))
-                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, true, selectedIoElement,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, true, true, selectedType,
                                                                              message));
             else if (selectedType == typeof(ParameterNumericDiagramOutput))
-                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, false, selectedIoElement,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, true, false, selectedType,
                                                                              message));
         }
 

@@ -22,6 +22,7 @@ using Dravevio.NextGenAP.Core.Messages.Parameters;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using Core.Utils;
 using Ionic.Zip;
 
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
