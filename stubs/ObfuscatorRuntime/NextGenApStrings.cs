@@ -9,6 +9,15 @@ namespace p8DoCutOahDnMg1k4w
     }
 }
 
+// The lookup the editor's shell module (Dravevio) calls.
+namespace ResourceStrings
+{
+    public static class BGY1Lys3XZ2gYwFK3G
+    {
+        public static string if3Vv9WSgt(int id) => string.Empty;
+    }
+}
+
 // The lookup the editor app's group adorner calls.
 namespace lsVsQpMSa58m6dllly
 {

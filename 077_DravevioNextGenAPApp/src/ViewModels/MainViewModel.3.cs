@@ -48,7 +48,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Programs with a major version above 1 are checksummed over data that depends on the
             // header version, so the version is passed in; version 1 programs use the
             // parameterless form.
-            if (GetMajorVersion(parser.ProgramInfo.UserVersion) > 1)
+            if (GetMajorVersion(parser.ProgramInfo.EngineVersion) > 1)
             {
                 checksum = parser.GetCalculatedCrcs(parser.ProgramInfo.EngineVersion);
             }
@@ -66,7 +66,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The version limit applies only while a drive is online; offline, any version that
             // passes the checksum is accepted.
-            if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramInfo.UserVersion) > GetMajorVersion(DriveSettings.ProgramVersion))
+            if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramInfo.EngineVersion) > GetMajorVersion(DriveSettings.ProgramVersion))
             {
                 ExecuteStateChangedCommands();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramVersionNotSupported"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -74,7 +74,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             // Kept so that an offline save writes the same version the program was loaded with.
-            uHwgFk3Npc = parser.ProgramInfo.UserVersion;
+            uHwgFk3Npc = parser.ProgramInfo.EngineVersion;
 
             // The mapper resolves references in the containers against the blocks, I/O, states,
             // parameters and cam programs registered here, so these must be added before any

@@ -12,6 +12,8 @@ namespace Core.Lib.Events
         DriveDestroy,
         CommonConnect,
         CommonDisconnect,
-        RescanRequest
+        RescanRequest,
+        ActiveDriveChange,
+        AccessibilityChanged
     }
 }

@@ -16,6 +16,7 @@ using Core.Lib.Utils;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Modules.WindowManager;
 using Core.Utils;
+using PathNameComparison;
 using Microsoft.Practices.Prism.Modularity;
 using System;
 using System.Collections.Generic;
@@ -116,7 +117,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.ActiveSequenceState, null);
+            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.GetStateNumber, null);
 
             Messager.Instance.Publish(new ActiveSequenceStateResultMessage(message.Channel, message.DriveNode, GetResponseData(resp)));
         }
@@ -185,13 +186,13 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             var drive = (IDeviceDrive)_server.GetDrive(channel, node);
 
             // A drive that cannot be found is reported as unprotected.
-            if (drive == null) return ApProgramProtectionStatus.Unprotected;
+            if (drive == null) return ApProgramProtectionStatus.NotEnabled;
 
-            if (_userLockStateManager.GetUserLockState(drive, UserLockBits.Program) == UserLockState.Locked)
+            if (_userLockStateManager.GetUserLockState(drive, UserLockBits.ProtectAP) == UserLockState.Locked)
             {
                 return ApProgramProtectionStatus.Locked;
             }
-            return ApProgramProtectionStatus.Unprotected;
+            return ApProgramProtectionStatus.NotEnabled;
         }
 
         /// <summary>
@@ -253,14 +254,14 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         {
             var view = _windowDictionary.GetView(e.Channel, e.Node);
 
-            // Only the connection-with-properties event changes view activity; other event types
+            // Only the connected-status event changes view activity; other event types
             // leave it as it is.
-            if (view != null && e.EventType == ConnectionEventType.ConnectionWithProperties)
+            if (view != null && e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 view.IsActive = e.IsConnected;
             }
 
-            if (e.IsConnected && e.EventType == ConnectionEventType.ConnectionWithProperties)
+            if (e.IsConnected && e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 // Assumes the repository returns a parameter source for a connected drive; a null
                 // here would throw.
@@ -268,9 +269,9 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var apEngineVersion = parameterSource.DriveProperties.APEngineVersion;
                 object profileRevision = null;
                 var dataLength = 0;
-                // The profile revision is passed on as a nullable unsigned value, so a missing
+                // The block library version is passed on as a nullable unsigned value, so a missing
                 // reading arrives as null rather than 0.
-                _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.SCD_VER_SIGN, ref profileRevision, ref dataLength);
+                _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, ref profileRevision, ref dataLength);
                 Messager.Instance.Publish(new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion, (uint?)profileRevision, IsBluetooth)
                 {
                     DriveProperties = parameterSource.DriveProperties
@@ -278,7 +279,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            if (!e.IsConnected && e.EventType == ConnectionEventType.ConnectionWithProperties)
+            if (!e.IsConnected && e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 Messager.Instance.Publish(new DriveDisconnectedMessage(e.Channel, e.Node));
                 return;
@@ -398,7 +399,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -412,7 +413,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -424,7 +425,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -433,7 +434,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             object apEngineVersion = null;
             object profileRevision = null;
             var dataLength = 0;
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_VER, ref apEngineVersion, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_INTERFACE_VERSION, ref apEngineVersion, ref dataLength);
             try
             {
                 apEngineVersion = Convert.ToUInt32(apEngineVersion);
@@ -444,7 +445,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 // version 0, which the checks below then reject for non-Bluetooth drives.
                 apEngineVersion = 0u;
             }
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.SCD_VER_SIGN, ref profileRevision, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, ref profileRevision, ref dataLength);
             try
             {
                 profileRevision = Convert.ToUInt32(profileRevision);
@@ -462,7 +463,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -478,7 +479,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = string.Format(FactoryInstanceContainer.Localization.GetTranslation(""), major, minor);
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Warning,
+                _messageWindowService.ShowDialog(DialogType.CriticalInfo,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -486,7 +487,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             if (IsBluetooth)
             {
-                // Bluetooth connections always publish this fixed profile revision instead of the
+                // Bluetooth connections always publish this fixed block library version instead of the
                 // value read from the drive.
                 profileRevision = 16777216u;
             }
@@ -549,7 +550,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -562,7 +563,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -574,7 +575,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -587,7 +588,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             object apEngineVersion = null;
             object profileRevision = null;
             var dataLength = 0;
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_VER, ref apEngineVersion, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_INTERFACE_VERSION, ref apEngineVersion, ref dataLength);
             try
             {
                 apEngineVersion = Convert.ToUInt32(apEngineVersion);
@@ -596,7 +597,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             {
                 apEngineVersion = 0u;
             }
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.SCD_VER_SIGN, ref profileRevision, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, ref profileRevision, ref dataLength);
             try
             {
                 profileRevision = Convert.ToUInt32(profileRevision);
@@ -612,7 +613,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = FactoryInstanceContainer.Localization.GetTranslation("");
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Error,
+                _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -626,7 +627,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var message = new StringBuilder(Environment.NewLine);
                 var text = string.Format(FactoryInstanceContainer.Localization.GetTranslation(""), major, minor);
                 message.AppendLine(text);
-                _messageWindowService.ShowDialog(DialogType.Warning,
+                _messageWindowService.ShowDialog(DialogType.CriticalInfo,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
                     null, null);
                 return;
@@ -859,7 +860,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.EditMode, null);
+            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.RequestEditMode, null);
             Messager.Instance.Publish(new RequestEditModeResultMessage(message.Channel, message.DriveNode, GetResponseData(resp)));
         }
 
@@ -876,7 +877,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.RunningMode, null);
+            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.RequestRunningMode, null);
             Messager.Instance.Publish(new RequestRunningModeResultMessage(message.Channel, message.DriveNode, GetResponseData(resp)));
         }
 
@@ -895,7 +896,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             // Ending edit mode sends a single zero word as its argument; the other commands send
             // none.
-            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.EndEdit, new ushort[] { 0 });
+            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.EndEditMode, new ushort[] { 0 });
             Messager.Instance.Publish(new EndEditModeResultMessage(message.Channel, message.DriveNode, GetResponseData(resp)));
         }
 
@@ -936,7 +937,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.Erase, null);
+            var resp = adaptiveProgram.WriteCommand(AdaptiveManagementCommands.EraseProgram, null);
             Messager.Instance.Publish(new EraseProgramResultMessage(message.Channel, message.DriveNode, GetResponseData(resp)));
         }
 
@@ -1113,12 +1114,12 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 // Real for all others.
                 if (message.Type == typeof(bool))
                 {
-                    var notSelectedParameterTypes = new List<global::Core.Lib.BaseClass.DriveParameterType>() { global::Core.Lib.BaseClass.DriveParameterType.Bit };
+                    var notSelectedParameterTypes = new List<global::Core.Lib.BaseClass.DriveParameterType>() { global::Core.Lib.BaseClass.DriveParameterType.Binary };
                     selectedParameterTypes = GetFilters(notSelectedParameterTypes);
                 }
                 else
                 {
-                    var notSelectedParameterTypes = new List<global::Core.Lib.BaseClass.DriveParameterType>() { global::Core.Lib.BaseClass.DriveParameterType.Real };
+                    var notSelectedParameterTypes = new List<global::Core.Lib.BaseClass.DriveParameterType>() { global::Core.Lib.BaseClass.DriveParameterType.Double };
                     selectedParameterTypes = GetFilters(notSelectedParameterTypes);
                 }
             }
@@ -1135,7 +1136,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             {
                 // Every failed or cancelled selection still publishes a reply with a null
                 // parameter, so the requester is never left waiting.
-                Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, null, 0, DriveParameterType.Integer));
+                Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, null, 0, DriveParameterType.Decimal));
                 return;
             }
 
@@ -1143,7 +1144,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             if (drive == null || drive.GetParameterSource() == null)
             {
                 Logger.Instance.Error($"{nameof(NextGenApModule)}: OnSingleParameterSelectionWindowRequest drive not found");
-                Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, null, 0, DriveParameterType.Integer));
+                Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, null, 0, DriveParameterType.Decimal));
                 return;
             }
 
@@ -1151,7 +1152,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             if (parameterVM == null || parameterVM.Parameter == null)
             {
-                Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, null, 0, DriveParameterType.Integer));
+                Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, null, 0, DriveParameterType.Decimal));
                 return;
             }
 
