@@ -135,10 +135,10 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
             // Form data is published before the file read starts.
-            _windowDictionary.PublishFormData(ModuleName, null);
+            _formDataPublisher.PublishFormData(ModuleName, null);
 
             byte[] data = null;
-            var size = _server.ReadFile(message.Channel, message.DriveNode, message.DriveId, message.ApBlockFileId, ref data);
+            var size = _server.ReadFile(message.Channel, message.DriveNode, message.DriveId, message.ApBlockFileId, out data);
 
             Messager.Instance.Publish(new BlockDefinitionFileReadMessage(message.Channel, message.DriveNode, size, data));
         }
@@ -212,7 +212,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             // view is removed, so events for the closed window stop reaching this module.
             if (Repository != null)
             {
-                var parameterSource = (IDriveParameterSource)Repository.Load(driveItem.Channel, driveItem.Node, _server);
+                var parameterSource = (IDriveParameterSource)Repository.Load(driveItem.Channel, driveItem.DriveNode, _server);
                 if (parameterSource != null)
                 {
                     parameterSource.ConnectionChanged -= OnDeviceConnectionChanged;
@@ -227,7 +227,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 LocalizationProvider = null;
             }
 
-            var view = _windowDictionary.GetView(driveItem.Channel, driveItem.Node);
+            var view = _windowDictionary.GetView(driveItem.Channel, driveItem.DriveNode);
             if (view != null)
             {
                 view.ActivityChanged -= ViewActivityChanged;
@@ -235,7 +235,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             if (_server != null)
             {
-                var drive = (IDeviceDrive)_server.GetDrive(driveItem.Channel, driveItem.Node);
+                var drive = (IDeviceDrive)_server.GetDrive(driveItem.Channel, driveItem.DriveNode);
                 if (drive != null)
                 {
                     drive.Notification -= HandleDriveNotification;
@@ -271,7 +271,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var dataLength = 0;
                 // The block library version is passed on as a nullable unsigned value, so a missing
                 // reading arrives as null rather than 0.
-                _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, ref profileRevision, ref dataLength);
+                _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, out profileRevision, out dataLength);
                 Messager.Instance.Publish(new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion, (uint?)profileRevision, IsBluetooth)
                 {
                     DriveProperties = parameterSource.DriveProperties
@@ -401,7 +401,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -415,7 +415,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -427,14 +427,14 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
             object apEngineVersion = null;
             object profileRevision = null;
             var dataLength = 0;
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_INTERFACE_VERSION, ref apEngineVersion, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_INTERFACE_VERSION, out apEngineVersion, out dataLength);
             try
             {
                 apEngineVersion = Convert.ToUInt32(apEngineVersion);
@@ -445,7 +445,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 // version 0, which the checks below then reject for non-Bluetooth drives.
                 apEngineVersion = 0u;
             }
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, ref profileRevision, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, out profileRevision, out dataLength);
             try
             {
                 profileRevision = Convert.ToUInt32(profileRevision);
@@ -465,7 +465,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -481,7 +481,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.CriticalInfo,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -552,7 +552,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -565,7 +565,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -577,7 +577,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -588,7 +588,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             object apEngineVersion = null;
             object profileRevision = null;
             var dataLength = 0;
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_INTERFACE_VERSION, ref apEngineVersion, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_ENGINE_INTERFACE_VERSION, out apEngineVersion, out dataLength);
             try
             {
                 apEngineVersion = Convert.ToUInt32(apEngineVersion);
@@ -597,7 +597,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             {
                 apEngineVersion = 0u;
             }
-            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, ref profileRevision, ref dataLength);
+            _server.GetDeviceInfoData(channel, node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, out profileRevision, out dataLength);
             try
             {
                 profileRevision = Convert.ToUInt32(profileRevision);
@@ -615,7 +615,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -629,7 +629,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 message.AppendLine(text);
                 _messageWindowService.ShowDialog(DialogType.CriticalInfo,
                     new DialogConfiguration(message.ToString(), title, new Guid(""), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null),
-                    null, null);
+                    (IList<TaskResult>)null, null);
                 return;
             }
 
@@ -728,7 +728,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             // SerializedStateValue stores for the window.
             _windowManager.Activate(windowId, title, ModuleName, () => SerializedStateValue(channel, driveNode)
                                   , () => view
-                                  , OnDriveItemUnregistered, null);
+                                  , OnDriveItemUnregistered, (string)null);
         }
 
         /// <summary>
@@ -826,7 +826,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             }
 
             byte[] data = null;
-            var size = _server.ReadFile(message.Channel, message.DriveNode, message.DriveId, message.ApFileId, ref data);
+            var size = _server.ReadFile(message.Channel, message.DriveNode, message.DriveId, message.ApFileId, out data);
 
             Messager.Instance.Publish(new ProgramFileReadMessage(message.Channel, message.DriveNode, size, data));
 
@@ -1125,7 +1125,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             }
 
             var selectedParameter = dialog.ShowSingleParameterSelectionDialog(global::Core.Lib.Utils.Helpers.MainWindow,
-                ref selectedParameterAddress,
+                out selectedParameterAddress,
                 uiDrive,
                 selectedParameterTypes,
                 false,

@@ -2,6 +2,7 @@ using Core.Lib.BaseClass;
 using Core.Bluetooth;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
+using Core.Lib.UsageAnalytics;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Lib.Utils;
 using Core.Utils.Interfaces;
@@ -54,6 +55,8 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         private IDriveNavigationRegisterCallback DriveNavigationRegister => Container.Resolve<IDriveNavigationRegisterCallback>();
 
         private IRepository Repository => Container.Resolve<IRepository>();
+
+        private IUsageAnalyticsCollector _formDataPublisher => Container.Resolve<IUsageAnalyticsCollector>();
 
         /// <summary>The translation ids of the module's texts.</summary>
         private static class Constants
