@@ -74,7 +74,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         private void StartBackgroundWorkerForValueUpdates()
         {
             // IsBusy keeps a second run from being queued while one is already polling.
-            if (ActiveSequenceState == null || zbXgKist45.IsBusy)
+            if (ActiveSequenceState == null || backgroundWorker.IsBusy)
             {
                 return;
             }
@@ -89,15 +89,15 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             SetConstantsValue();
-            zbXgKist45.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
             SequenceHost.StartValueUpdatesWhenActiveStateLoaded = false;
         }
 
         public void StopBackgroundWorkerForValueUpdates()
         {
-            if (zbXgKist45.IsBusy)
+            if (backgroundWorker.IsBusy)
             {
-                zbXgKist45.CancelAsync();
+                backgroundWorker.CancelAsync();
             }
         }
 
@@ -116,7 +116,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // change stops polling within one request cycle of roughly 120 ms.
             while (WorkMode == ApWorkMode.Engineering)
             {
-                if (zbXgKist45.CancellationPending)
+                if (backgroundWorker.CancellationPending)
                 {
                     e.Cancel = true;
                     break;

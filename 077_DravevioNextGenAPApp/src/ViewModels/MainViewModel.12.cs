@@ -197,13 +197,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private bool IsApBlockLibraryEntry(ZipEntry c) => c.FileName == bqygRQWtk4;
+        private bool IsApBlockLibraryEntry(ZipEntry c) => c.FileName == blocksFilePath;
 
         /// <summary>
         /// An exact name match is required here, unlike the EndsWith checks further down, which
         /// also match entries inside folders.
         /// </summary>
-        private bool IsConnectionsEntry(ZipEntry c) => c.FileName == ucAg9JwH7C;
+        private bool IsConnectionsEntry(ZipEntry c) => c.FileName == programFilePath;
 
 //----------------------------------------------------------------------------------------------------------------------
 
@@ -227,13 +227,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private bool EndsWithApBlockLibrary(ZipEntry c) => c.FileName.EndsWith(bqygRQWtk4);
+        private bool EndsWithApBlockLibrary(ZipEntry c) => c.FileName.EndsWith(blocksFilePath);
 
         /// <summary>
         /// EndsWith is case sensitive and would also match a longer name that ends with the same
         /// text.
         /// </summary>
-        private bool EndsWithConnections(ZipEntry c) => c.FileName.EndsWith(ucAg9JwH7C);
+        private bool EndsWithConnections(ZipEntry c) => c.FileName.EndsWith(programFilePath);
 
         private bool EndsWithSwFunctions(ZipEntry c) => c.FileName.EndsWith(NY0gS6BdiX);
 

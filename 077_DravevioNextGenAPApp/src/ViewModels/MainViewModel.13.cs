@@ -37,10 +37,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
         /// <returns></returns>
         private bool CanExecuteSaveProgramAs()
         {
-            // Enabled only in Offline mode, only when the field qTCgtC5hxi is false, and only when
+            // Enabled only in Offline mode, only when the field blockCountExceeded is false, and only when
             // driveAccessibility is true; unlike CanExecuteGenerateAlternateFormat, it also requires that
-            // qTCgtC5hxi be false.
-            return CanExecuteDriveCommand() && this.WorkMode == ApWorkMode.Offline && IsWorkModeActive() && !this.qTCgtC5hxi && (bool)this.driveAccessibility;
+            // blockCountExceeded be false.
+            return CanExecuteDriveCommand() && this.WorkMode == ApWorkMode.Offline && IsWorkModeActive() && !this.blockCountExceeded && (bool)this.driveAccessibility;
         }
 
 
@@ -51,13 +51,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
         private bool CanExecuteCreateFileUpdateCommand()
         {
             // The same checks as Save Program As, except that this one needs MonitorAndBrowse mode
-            // instead of Offline and ignores qTCgtC5hxi.
+            // instead of Offline and ignores blockCountExceeded.
             return CanExecuteDriveCommand() && this.WorkMode == ApWorkMode.MonitorAndBrowse && IsWorkModeActive() && (bool)this.driveAccessibility;
         }
 
         /// <summary>
         /// Enabled in Offline mode under the same g5SFN7yv7v, y2rFD0wuUo and driveAccessibility checks as
-        /// Save Program As, but without the qTCgtC5hxi condition.
+        /// Save Program As, but without the blockCountExceeded condition.
         /// </summary>
         private bool CanExecuteGenerateAlternateFormat()
         {

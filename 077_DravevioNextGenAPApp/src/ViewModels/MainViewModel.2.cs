@@ -47,13 +47,13 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       FSKg5WujUq = string.Empty;
       BJUg1bA5WK = true;
 
-      bqygRQWtk4 = "COMMON_CC_ENABLE";
-      ucAg9JwH7C = "APP_DIAGRAM_CONTROLS_PROGRAM_CHANNEL";
+      blocksFilePath = "COMMON_CC_ENABLE";
+      programFilePath = "APP_DIAGRAM_CONTROLS_PROGRAM_CHANNEL";
       NY0gS6BdiX = "APP_MAIN_WINDOWS_MAINVIEWMODEL_IN_ERROR";
 
       driveAccessibility = DriveAccessibility.Unlocked;
 
-      PobgCoaf3V = messageWindowService;
+      messageWindowService = messageWindowService;
 
       var assembly = typeof(MainViewModel).Assembly;
       ViewDialogFactory.AddAdditionalAssembyToCatalog(assembly);
@@ -107,27 +107,27 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       // the constructor after the worker is created.
       ExecuteStateChangedCommands();
 
-      zbXgKist45 = new BackgroundWorker();
+      backgroundWorker = new BackgroundWorker();
 
-      zbXgKist45.DoWork += _backgroundWorkerForValueUpdates_DoWork;
-      zbXgKist45.RunWorkerCompleted += GetDefaultConstantsValue;
+      backgroundWorker.DoWork += _backgroundWorkerForValueUpdates_DoWork;
+      backgroundWorker.RunWorkerCompleted += GetDefaultConstantsValue;
 
-      zbXgKist45.WorkerSupportsCancellation = true;
+      backgroundWorker.WorkerSupportsCancellation = true;
 
       UpdateBlockCounter();
     }
 
     /// <inheritdoc />
     public override void Dispose() {
-      if (zbXgKist45 != null) {
-        zbXgKist45.DoWork -= _backgroundWorkerForValueUpdates_DoWork;
-        zbXgKist45.RunWorkerCompleted -= GetDefaultConstantsValue;
+      if (backgroundWorker != null) {
+        backgroundWorker.DoWork -= _backgroundWorkerForValueUpdates_DoWork;
+        backgroundWorker.RunWorkerCompleted -= GetDefaultConstantsValue;
 
         // CancelAsync only requests cancellation; the handlers are detached first so no completion
         // callback reaches this object after disposal.
-        zbXgKist45.CancelAsync();
+        backgroundWorker.CancelAsync();
 
-        zbXgKist45 = null;
+        backgroundWorker = null;
       }
 
       base.Dispose();
@@ -196,12 +196,12 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The flag and visibility are reset first so every early return leaves the indicator hidden
       // and without a warning.
-      qTCgtC5hxi = false;
+      blockCountExceeded = false;
       BlockCountIndicatorVisibility = Visibility.Hidden;
 
       // A limit of zero or less means no limit applies: the counter stays hidden, the warning flag
       // stays false, and no block count or colour is updated.
-      if (WIBgcbE7dF <= 0) {
+      if (internalMaxBlockCount <= 0) {
         return;
       }
 
@@ -239,15 +239,15 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       }
 
       CurrentBlockCount = blockCount;
-      MaxBlockCount = (int)WIBgcbE7dF;
+      MaxBlockCount = (int)internalMaxBlockCount;
 
       // The limit itself is allowed; only exceeding it turns the counter red and sets the warning
       // flag. For example, with a limit of 20, a count of 20 keeps the default brush and 21 turns
       // it red.
-      if (CurrentBlockCount > (int)WIBgcbE7dF) {
+      if (CurrentBlockCount > (int)internalMaxBlockCount) {
         blockColor = new SolidColorBrush(Colors.Red);
 
-        qTCgtC5hxi = true;
+        blockCountExceeded = true;
       }
 
       // The warning flag is set before the warning is refreshed, so the refresh sees the result of

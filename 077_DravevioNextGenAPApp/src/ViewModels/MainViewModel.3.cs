@@ -195,7 +195,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             var zipFile = new ZipFile();
-            zipFile.AddEntry(bqygRQWtk4, k5ng6j8YoH);
+            zipFile.AddEntry(blocksFilePath, k5ng6j8YoH);
 
             ProgramBinaryGenerator generator;
             if (DriveSettings.IsOffline)
@@ -212,7 +212,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             try
             {
                 byte[] programBinary = generator.WriteToBinaryArray(SequenceHost);
-                zipFile.AddEntry(ucAg9JwH7C, programBinary);
+                zipFile.AddEntry(programFilePath, programBinary);
             }
             catch (Exception)
             {

@@ -119,7 +119,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             if (!programAndBlockFile.IsDriveMatching)
             {
                 this.ResetProgress();
-                this.PobgCoaf3V.ShowDialog(
+                this.messageWindowService.ShowDialog(
                     DialogType.Failed,
                     new DialogConfiguration(
                         Dravevio.Tools.Common.Localization.LocalizationManager.Instance["InvalidProgramFileTitle"],
@@ -134,7 +134,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 var warningMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MigrateToShelf"];
                 Logger.Instance.Warn(warningMessage);
-                this.PobgCoaf3V.ShowDialog(
+                this.messageWindowService.ShowDialog(
                     DialogType.CriticalInfo,
                     new DialogConfiguration(
                         Dravevio.Tools.Common.Localization.LocalizationManager.Instance["MigrateToShelf"],
@@ -144,7 +144,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 // The result is read only after the dialog returns. Yes, or any other result than
                 // No, goes on with the older file.
-                if (this.PobgCoaf3V.Result == MessageBoxResult.No)
+                if (this.messageWindowService.Result == MessageBoxResult.No)
                 {
                     this.ResetProgress();
                     Mouse.OverrideCursor = null;

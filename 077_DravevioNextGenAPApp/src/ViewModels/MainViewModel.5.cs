@@ -253,7 +253,7 @@ catch (Exception exception3)
             var states = blockDefinitionFileBlockFactory.GetStates(Application.Current.Dispatcher);
             var stateTransitionOutputs = blockDefinitionFileBlockFactory.GetStateTransitions(Application.Current.Dispatcher);
             DRSgQHjhPa = blockDefinitionFileBlockFactory.AvailableDriveMemorySize;
-            WIBgcbE7dF = blockDefinitionFileBlockFactory.BlockLimit;
+            internalMaxBlockCount = blockDefinitionFileBlockFactory.BlockLimit;
 
             var blockFileImportResult = new BlockFileImportResult
             {

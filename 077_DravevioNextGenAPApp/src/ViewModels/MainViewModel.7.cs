@@ -25,19 +25,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
         public SequenceStateElement SelectedSequenceState
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return BfigDbd7pF; }
+            get { return selectedStateElement; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                BfigDbd7pF = value;
-                if (BfigDbd7pF != null)
+                selectedStateElement = value;
+                if (selectedStateElement != null)
                 {
-                    SequenceHost.SelectSequenceState(BfigDbd7pF);
-                    Keyboard.Focus(BfigDbd7pF.DiagramHost);
+                    SequenceHost.SelectSequenceState(selectedStateElement);
+                    Keyboard.Focus(selectedStateElement.DiagramHost);
                 }
                 // Setting the active state also connects the diagram and refreshes highlighting. A
                 // null selection is ignored there.
-                ActiveSequenceState = BfigDbd7pF;
+                ActiveSequenceState = selectedStateElement;
                 OnPropertyChanged("SelectedSequenceState");
             }
         }
@@ -205,9 +205,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
         public DriveSettings DriveSettings
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NCqgT8b0iN; }
+            get { return driveSettings; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            private set { NCqgT8b0iN = value; }
+            private set { driveSettings = value; }
         }
     }
 }

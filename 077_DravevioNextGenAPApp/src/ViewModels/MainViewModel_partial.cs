@@ -28,13 +28,13 @@ namespace Dravevio.NextGenAP.App.ViewModels
         #region Initialization
 
         /// <summary>
-        /// Sets the download button tooltip. The qTCgtC5hxi check runs first, so when it is true
+        /// Sets the download button tooltip. The blockCountExceeded check runs first, so when it is true
         /// the localized message wins even if the drive is accessible. An empty tooltip means the
         /// drive can be reached; otherwise the tooltip shows driveAccessibility as text.
         /// </summary>
         private void InitializeDownloadButtonState()
         {
-            if (qTCgtC5hxi)
+            if (blockCountExceeded)
             {
                 DownloadButtonToolTip = (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3530);
                 return;
@@ -123,7 +123,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 LogError(GetLogger(), GetExceptionMessage(exception));
 
-                PobgCoaf3V.ShowDialog(DialogType.Failed, new DialogConfiguration((string)ReplaceText(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3730), GetResourceString(3768), filename), (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3774), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
+                messageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration((string)ReplaceText(p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3730), GetResourceString(3768), filename), (string)p8DoCutOahDnMg1k4w.lciB806pbWnNx7Qt6J.dWePnPkJSF(3774), new System.Guid((string)GetResourceString(3796)), MessageBoxButton.OK, null, null));
                 return;
             }
 
