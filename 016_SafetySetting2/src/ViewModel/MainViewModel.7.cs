@@ -3,13 +3,13 @@ using Core.Lib.Interface;
 using Core.Lib.Threading;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
-using SafetySetting2.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Helpers = Core.Lib.Helper.Helpers;
+using SafetySetting2.Properties;
+using Helpers = Core.Lib.Utils.Helpers;
 using OpcServer = Core.Modules.OpcServer.Wrapper.OpcServer;
 
 namespace SafetySetting2.ViewModel

@@ -23,6 +23,11 @@ namespace SafetySetting2.ViewModel
     /// </summary>
     internal class SmsCardViewModel : CardViewModel<SmsCardView>
     {
+        public SmsCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         #region Fields
 
         protected LimitedValueModel<double> m_limitNegative;

@@ -13,6 +13,11 @@ namespace Core.Lib.Events
         CommonConnect,
         CommonDisconnect,
         RescanRequest,
+        // A drive that lost its connection (Core Drive).
+        Disconnected,
+        // A parameter source to look at again after a pointer was edited.
+        DiscoveryEvent,
+        // The active drive changed, and a drive's write access changed (the editor's module).
         ActiveDriveChange,
         AccessibilityChanged
     }

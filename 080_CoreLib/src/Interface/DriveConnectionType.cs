@@ -7,6 +7,12 @@ namespace Core.Lib.Interface
     {
         None,
         Http,
-        Https
+        Https,
+        // Kinds DriveService tells a connected drive by.
+        Bluetooth,
+        Network,
+        Unknown,
+        // Drives the certificate check hides with the HTTPS ones.
+        SecureEthernet
     }
 }

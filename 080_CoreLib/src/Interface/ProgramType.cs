@@ -10,6 +10,10 @@ namespace Core.Lib.Interface
         // Editions the firmware manager tells apart.
         CcpExpert,
         Solution,
-        FwManager
+        FwManager,
+        // The panel program, whose backups Core reads unlocked.
+        Panel,
+        // The program whose start screen the usage analytics reports under its own name.
+        TNT
     }
 }

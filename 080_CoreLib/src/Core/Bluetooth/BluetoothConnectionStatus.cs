@@ -12,6 +12,15 @@ namespace Core.Bluetooth
         WaitingForSelection,
         WaitingForAuthentication,
         Authenticated,
-        Failed
+        Failed,
+        // States DriveService scans for Bluetooth devices in.
+        Connecting,
+        Connected,
+        Authenticating,
+        NotConnected,
+        // States the Bluetooth connection dialog shows (Core).
+        NotInitialized,
+        Scanning,
+        Disconnecting
     }
 }

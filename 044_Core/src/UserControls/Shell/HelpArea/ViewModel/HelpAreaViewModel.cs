@@ -434,11 +434,11 @@ namespace Core.UserControls.Shell.HelpArea.ViewModel
                 // "TryingToConnectToTheDrive3".
                 for (int index = 1; index <= 3; index++)
                 {
-                    taskResults.Add(new TaskResult(this.localization.GetTranslation("TryingToConnectToTheDrive" + index.ToString())));
+                    taskResults.Add(new TaskResult(this.localization.GetTranslation("TryingToConnectToTheDrive" + index.ToString()), TaskResultState.None));
                 }
 
                 // ask the user to confirm the logoff
-                var messageBoxConfiguration = new DialogConfiguration(this.localization.GetTranslation("TryingToConnectToTheDrive"), this.localization.GetTranslation("NoMessagesAvailable"), new Guid("807172EC-0427-4660-AC86-041BC045AA4B"), MessageBoxButton.YesNo, null, null, ContentDisplayMethod.TaskResultList);
+                var messageBoxConfiguration = new DialogConfiguration(this.localization.GetTranslation("TryingToConnectToTheDrive"), this.localization.GetTranslation("NoMessagesAvailable"), new Guid("807172EC-0427-4660-AC86-041BC045AA4B"), MessageBoxButton.YesNo, null, null, ContentDisplayMethod.TaskResults);
 
                 // Show returns at once. The user's answer is handled in
                 // LogOff_MessageWindowService_Closed, so nothing may follow this call that depends
