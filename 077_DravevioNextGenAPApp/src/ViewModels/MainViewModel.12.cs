@@ -24,6 +24,7 @@ using Dravevio.NextGenAP.Core.Messages.Parameters;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using Dravevio.Tools.Common.Messaging;
 using Ionic.Zip;
 using Microsoft.Practices.Prism.Commands;
 
@@ -42,17 +43,17 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // or an empty value list leaves the shown input value unchanged instead of throwing.
             if (c.Pins == null)                    return;
             if (c.Pins.Count == 0)                 return;
-            if (!c.Pins.ContainsKey(e.UniqueName)) return;
+            if (!c.Pins.ContainsKey(e.ExecutionId)) return;
 
             // Only the first value in the list is used; any further values for the same block are
             // ignored.
-            var ioValues = c.Pins[e.UniqueName];
+            var ioValues = c.Pins[e.ExecutionId];
             if (ioValues == null)                  return;
             if (ioValues.Count == 0)               return;
 
             // Only the element sitting in the block's input placeholder is refreshed, and only if
             // it is a BaseBlockIoElement; other element kinds are skipped.
-            if (e.InputPlaceholder.GetIoElement() is BaseBlockIoElement ioElement)
+            if (e.InputPlaceholders.FirstOrDefault()?.IoElement is BaseBlockIoElement ioElement)
             {
                 if (ioElement is NumericIoElement numericIo)
                 {
@@ -81,20 +82,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void SetConstantsValue()
         {
-            // The cast throws InvalidCastException if the active sequence state is not a
-            // DiagramHost.
-            var blockElements = ((DiagramHost)ActiveSequenceState).GetBlockElements();
+            // The active sequence state must have a diagram host.
+            var blockElements = ActiveSequenceState.DiagramHost.GetBlockElements();
 
             // Only the elements placed in block input placeholders are taken; the OfType filter
             // drops every element that is not a numeric constant, including nulls.
-            var netNumericIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantNumericIoElement>().ToList();
+            var netNumericIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantNumericIoElement>().ToList();
 
-            var netBooleanIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantBooleanIoElement>().ToList();
+            var netBooleanIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantBooleanIoElement>().ToList();
 
             // Numeric constants are handled before boolean ones; each list is built in full first,
             // so SetIoValue works over a fixed snapshot.
-            netNumericIos.ForEach(io => SetIoValue(io));
-            netBooleanIos.ForEach(io => SetIoValue(io));
+            netNumericIos.ForEach(io => io.DoValueBackup());
+            netBooleanIos.ForEach(io => io.DoValueBackup());
         }
 
 //----------------------------------------------------------------------------------------------------------------------
@@ -103,14 +103,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // This runs as a RunWorkerCompleted handler; sender and the event args are not read,
             // so it resets the constants even if the background work failed or was cancelled.
-            var blockElements = ((DiagramHost)ActiveSequenceState).GetBlockElements();
+            var blockElements = ActiveSequenceState.DiagramHost.GetBlockElements();
 
-            var netNumericIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantNumericIoElement>().ToList();
+            var netNumericIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantNumericIoElement>().ToList();
 
-            var netBooleanIos = blockElements.SelectMany(a => a.Placeholders).Where(a => a.GetIoType() == IoType.BlockInput).Select(a => a.GetIoElement()).OfType<ConstantBooleanIoElement>().ToList();
+            var netBooleanIos = blockElements.SelectMany(a => a.InputPlaceholders).Select(a => a.IoElement).OfType<ConstantBooleanIoElement>().ToList();
 
-            netNumericIos.ForEach(io => SetDefaultIoValue(io));
-            netBooleanIos.ForEach(io => SetDefaultIoValue(io));
+            netNumericIos.ForEach(io => io.RestoreValueFromBackup());
+            netBooleanIos.ForEach(io => io.RestoreValueFromBackup());
         }
 
 //----------------------------------------------------------------------------------------------------------------------
@@ -121,34 +121,34 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // does not store the selection.
             if (DriveSettings.IsOffline)
             {
-                MessageBox.Show(this.GetLanguageString("SelectInput"), this.GetLanguageString("SelectIOException"),
+                MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["SelectInput"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["SelectIOException"],
                                 MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
             // The chosen element is kept so that SelectParameter can attach the drive's answer to
             // it later.
-            JmSguf9D2X = c.SelectedIo;
+            selectedIoElement = c.Sender;
 
-            var selectedType = JmSguf9D2X.GetType();
+            var selectedType = selectedIoElement.GetType();
             // A null parameter turns into an empty string, so the window request always gets a
             // non-null text.
-            var message      = ((object)c.Parameter)?.ToString() ?? string.Empty;
+            var message      = ((object)c.FormattedParameterAddress)?.ToString() ?? string.Empty;
 
             // The exact type is compared, so subclasses of these four types publish nothing. The
             // first flag is true for diagram outputs and false for block inputs; the second is
             // true for boolean and false for numeric.
             if (selectedType == typeof(ParameterBooleanIoElement))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, true, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, false, true, selectedType,
                                                                              message));
             else if (selectedType == typeof(ParameterNumericIoElement))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, false, false, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, false, false, selectedType,
                                                                              message));
             else if (selectedType == typeof(ParameterBooleanDiagramOutput))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, true, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, true, true, selectedType,
                                                                              message));
             else if (selectedType == typeof(ParameterNumericDiagramOutput))
-                Messenger.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.DriveNode, DriveSettings.Channel, true, false, JmSguf9D2X,
+                Messager.Instance.Publish(new ParameterSelectionWindowRequestMessage(DriveSettings.Channel, DriveSettings.DriveNode, true, false, selectedType,
                                                                              message));
         }
 
@@ -164,19 +164,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Any drive parameter type other than the two pointer kinds falls back to a plain
             // Parameter.
             var expectedType = ParameterType.Parameter;
-            switch (c.DriveParameterType)
+            switch (c.Type)
             {
                 case DriveParameterType.BitPointer:
                     expectedType = ParameterType.ParameterBitPointer;
                     break;
-                case DriveParameterType.Pointer:
+                case DriveParameterType.ParameterPointer:
                     expectedType = ParameterType.ParameterPointer;
                     break;
             }
 
             // The answer goes to the element stored by SelectParameterInit; if none was stored, a
             // null target is published.
-            Messenger.Publish(new ParameterSelectedMessage(JmSguf9D2X, c.Parameter.Number, c.Parameter.Index, c.Parameter.Name, c.Bit, (int) expectedType));
+            Messager.Instance.Publish(new ParameterSelectedMessage(selectedIoElement, c.Parameter.Group, c.Parameter.Index, c.Parameter.Name, c.Bit, (int) expectedType));
         }
 
 //----------------------------------------------------------------------------------------------------------------------
@@ -197,19 +197,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private bool IsApBlockLibraryEntry(ZipEntry c) => c.FileName == bqygRQWtk4;
+        private bool IsApBlockLibraryEntry(ZipEntry c) => c.FileName == blocksFilePath;
 
         /// <summary>
         /// An exact name match is required here, unlike the EndsWith checks further down, which
         /// also match entries inside folders.
         /// </summary>
-        private bool IsConnectionsEntry(ZipEntry c) => c.FileName == ucAg9JwH7C;
+        private bool IsConnectionsEntry(ZipEntry c) => c.FileName == programFilePath;
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private void SetStateHost(SequenceStateElement c) => c.SetSequenceHost(SequenceHost);
+        private void SetStateHost(SequenceStateElement c) => c.SequenceHost = SequenceHost;
 
-        private void SetStateElementHost(SequenceStateElement c) => c.SetSequenceHost(SequenceHost);
+        private void SetStateElementHost(SequenceStateElement c) => c.SequenceHost = SequenceHost;
 
 //----------------------------------------------------------------------------------------------------------------------
 
@@ -227,19 +227,19 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private bool EndsWithApBlockLibrary(ZipEntry c) => c.FileName.EndsWith(bqygRQWtk4);
+        private bool EndsWithApBlockLibrary(ZipEntry c) => c.FileName.EndsWith(blocksFilePath);
 
         /// <summary>
         /// EndsWith is case sensitive and would also match a longer name that ends with the same
         /// text.
         /// </summary>
-        private bool EndsWithConnections(ZipEntry c) => c.FileName.EndsWith(ucAg9JwH7C);
+        private bool EndsWithConnections(ZipEntry c) => c.FileName.EndsWith(programFilePath);
 
         private bool EndsWithSwFunctions(ZipEntry c) => c.FileName.EndsWith(NY0gS6BdiX);
 
 //----------------------------------------------------------------------------------------------------------------------
 
-        private bool CanStartRealTimeUpload() => g5SFN7yv7v() && WorkMode != ApWorkMode.DriveParameterization && y2rFD0wuUo();
+        private bool CanStartRealTimeUpload() => CanExecuteDriveCommand() && WorkMode != ApWorkMode.DriveParameterization && IsWorkModeActive();
 
         #endregion
     }

@@ -27,6 +27,7 @@ using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Ionic.Zip;
 
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 namespace Dravevio.NextGenAP.App.ViewModels
 {
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
@@ -64,7 +65,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static uint GetApEngineVersion(object settings)
         {
-            return ((DriveSettings)settings).ApEngineVersion;
+            return ((DriveSettings)settings).EngineVersion;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -269,7 +270,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetProgramFileParser(object result)
         {
-            return ((BlockFileAndProgramFileImportResult)result).ProgramFileParser;
+            return ((BlockFileAndProgramFileImportResult)result).ProgramBinaryParser;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -417,7 +418,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetProgramFileParser(object result, object parser)
         {
-            ((BlockFileAndProgramFileImportResult)result).ProgramFileParser = (ProgramBinaryParser)parser;
+            ((BlockFileAndProgramFileImportResult)result).ProgramBinaryParser = (ProgramBinaryParser)parser;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -22,8 +22,10 @@ using Dravevio.NextGenAP.Core.Messages.Parameters;
 using Dravevio.NextGenAP.Core.Models;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using Core.Utils;
 using Ionic.Zip;
 
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 namespace Dravevio.NextGenAP.App.ViewModels
 {
     public partial class MainViewModel : ProgressViewModel, IPrintable, IPrintableContentSelection, IPrintableUserParameters
@@ -181,7 +183,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         internal static void SetSettingsApEngineVersion(object settings, uint value)
         {
-            ((DriveSettings)settings).ApEngineVersion = value;
+            ((DriveSettings)settings).EngineVersion = value;
         }
 
         internal static void SetSettingsBlockLibVersion(object settings, uint value)

@@ -8,6 +8,8 @@ using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutput
 using Dravevio.NextGenAP.Controls.Messages.AppMessages;
 using Dravevio.NextGenAP.Controls.SequenceElements;
 using Dravevio.NextGenAP.Core;
+using Dravevio.NextGenAP.Core.Factories;
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 using Dravevio.NextGenAP.Core.Messages;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using Dravevio.NextGenAP.Core.Models;
@@ -45,24 +47,24 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       FSKg5WujUq = string.Empty;
       BJUg1bA5WK = true;
 
-      bqygRQWtk4 = "COMMON_CC_ENABLE";
-      ucAg9JwH7C = "APP_DIAGRAM_CONTROLS_PROGRAM_CHANNEL";
+      blocksFilePath = "COMMON_CC_ENABLE";
+      programFilePath = "APP_DIAGRAM_CONTROLS_PROGRAM_CHANNEL";
       NY0gS6BdiX = "APP_MAIN_WINDOWS_MAINVIEWMODEL_IN_ERROR";
 
-      IN3gfdk7t0 = DriveAccessibility.Uninitialized;
+      driveAccessibility = DriveAccessibility.Unlocked;
 
-      PobgCoaf3V = messageWindowService;
+      messageWindowService = messageWindowService;
 
       var assembly = typeof(MainViewModel).Assembly;
-      ApplicationInfo.Register(assembly);
+      ViewDialogFactory.AddAdditionalAssembyToCatalog(assembly);
 
       InitializeCommands();
 
       AvailableBlocks = new ObservableCollection<GroupedElementViewModel>();
-      AvailableBlocks.CollectionChanged += AvailableBlocksCollectionChanged;
+      AvailableBlocks.CollectionChanged += OnSaveToZipCommand_CanExecuteChanged;
 
       SequenceHost = sequenceHost;
-      InitializeSequenceHost(SequenceHost);
+      OnSequenceHostLoaded(SequenceHost);
 
       DriveSettings = new DriveSettings();
       DriveSettings.IsDefault = true;
@@ -71,16 +73,16 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The lists are filled with empty sequences so the views start with empty content before any
       // drive is read.
-      UpdateAvailableBlocks(Enumerable.Empty<BaseBlockIoElement>());
-      UpdateAvailableStateTransitionOutputs(Enumerable.Empty<BaseDiagramOutputElement>());
-      UpdateDocument(Enumerable.Empty<SequenceStateElement>());
+      InitializeAvailableInputs(Enumerable.Empty<BaseBlockIoElement>());
+      InitializeAvailableOutputs(Enumerable.Empty<BaseDiagramOutputElement>());
+      InitializeAvailableStates(Enumerable.Empty<SequenceStateElement>());
 
       // This replaces any collection the previous update calls may have created, so the state
       // outputs always start empty.
       AvailableStateTransitionOutputs = new ObservableCollection<GroupedElementViewModel<BaseDiagramOutputElement>>();
 
       var paragraph = new Paragraph();
-      var documentText = (string)Language.Language.Instance.GetString(this, "APP_MAIN_WINDOWS_MAINVIEWMODEL_DOCUMENT_TEXT");
+      var documentText = (string)LocalizationManager.Instance["APP_MAIN_WINDOWS_MAINVIEWMODEL_DOCUMENT_TEXT"];
       paragraph.Inlines.Add(documentText);
 
       nqXgmlc7LU = new FlowDocument(paragraph);
@@ -97,35 +99,35 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ValueUpdatesMessage>(OnProcessValuesResultReceived);
       Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DiagramLoadFinishedMessage>(DiagramLoadFinished);
 
-      InitializeSettings();
+      RegisterEventListeners();
 
       WorkMode = ApWorkMode.Configuration;
 
       // The indicator properties are set once here, before UpdateBlockCounter runs at the end of
       // the constructor after the worker is created.
-      UpdateBlockCountIndicatorProperties();
+      ExecuteStateChangedCommands();
 
-      zbXgKist45 = new BackgroundWorker();
+      backgroundWorker = new BackgroundWorker();
 
-      zbXgKist45.DoWork += _downloadWorker_DoWork;
-      zbXgKist45.RunWorkerCompleted += _downloadWorker_RunWorkerCompleted;
+      backgroundWorker.DoWork += _backgroundWorkerForValueUpdates_DoWork;
+      backgroundWorker.RunWorkerCompleted += GetDefaultConstantsValue;
 
-      zbXgKist45.WorkerSupportsCancellation = true;
+      backgroundWorker.WorkerSupportsCancellation = true;
 
       UpdateBlockCounter();
     }
 
     /// <inheritdoc />
     public override void Dispose() {
-      if (zbXgKist45 != null) {
-        zbXgKist45.DoWork -= _downloadWorker_DoWork;
-        zbXgKist45.RunWorkerCompleted -= _downloadWorker_RunWorkerCompleted;
+      if (backgroundWorker != null) {
+        backgroundWorker.DoWork -= _backgroundWorkerForValueUpdates_DoWork;
+        backgroundWorker.RunWorkerCompleted -= GetDefaultConstantsValue;
 
         // CancelAsync only requests cancellation; the handlers are detached first so no completion
         // callback reaches this object after disposal.
-        zbXgKist45.CancelAsync();
+        backgroundWorker.CancelAsync();
 
-        zbXgKist45 = null;
+        backgroundWorker = null;
       }
 
       base.Dispose();
@@ -147,7 +149,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
     }
 
     private void DiagramLoadFinished(DiagramLoadFinishedMessage c) {
-      this.UpdatePrintableContent();
+      this.OnPropertyChanged(nameof(this.SelectedElementDocument));
     }
 
     private void SequenceStatesChanged(SequenceStatesChangedMessage c) {
@@ -161,7 +163,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       foreach (SequenceStateElement element in c.States) {
         var state = new StateTransitionDiagramOutput();
-        state.UpdateProperties(element);
+        state.ParentState = element;
 
         states.Add(state);
       }
@@ -194,12 +196,12 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The flag and visibility are reset first so every early return leaves the indicator hidden
       // and without a warning.
-      qTCgtC5hxi = false;
+      blockCountExceeded = false;
       BlockCountIndicatorVisibility = Visibility.Hidden;
 
       // A limit of zero or less means no limit applies: the counter stays hidden, the warning flag
       // stays false, and no block count or colour is updated.
-      if (WIBgcbE7dF <= 0) {
+      if (internalMaxBlockCount <= 0) {
         return;
       }
 
@@ -209,7 +211,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The cast throws if the selected tab is not a SequenceHost; a null tab leaves the indicator
       // visible but keeps the previous count and colour.
-      var sequenceHost = (SequenceHost)ControlPresenter.SelectedTab;
+      var sequenceHost = SequenceHost;
 
       if (sequenceHost == null) {
         return;
@@ -219,8 +221,8 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       // The selected state's blocks are added here and again in the loop below if that state is
       // also in Items, so it may be counted twice.
-      if (sequenceHost.SelectedState != null && sequenceHost.SelectedState.Content != null) {
-        var blocks = ((DiagramHost)sequenceHost.SelectedState.Content).GetBlockElements();
+      if (sequenceHost.SelectedItem is SequenceStateElement selectedState && selectedState.DiagramHost != null) {
+        var blocks = selectedState.DiagramHost.GetBlockElements();
 
         blockCount += blocks.Count();
       }
@@ -228,8 +230,8 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       // The items are copied to a list before counting so the enumeration works on a snapshot of
       // the states.
       foreach (var sequenceState in sequenceHost.Items.OfType<SequenceStateElement>().ToList()) {
-        if (sequenceState.Content != null) {
-          var list = ((DiagramHost)sequenceState.Content).GetBlockElements();
+        if (sequenceState.DiagramHost != null) {
+          var list = sequenceState.DiagramHost.GetBlockElements();
 
           //Count up for each block
           blockCount += list.Count();
@@ -237,24 +239,24 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       }
 
       CurrentBlockCount = blockCount;
-      MaxBlockCount = (int)WIBgcbE7dF;
+      MaxBlockCount = (int)internalMaxBlockCount;
 
       // The limit itself is allowed; only exceeding it turns the counter red and sets the warning
       // flag. For example, with a limit of 20, a count of 20 keeps the default brush and 21 turns
       // it red.
-      if (CurrentBlockCount > (int)WIBgcbE7dF) {
+      if (CurrentBlockCount > (int)internalMaxBlockCount) {
         blockColor = new SolidColorBrush(Colors.Red);
 
-        qTCgtC5hxi = true;
+        blockCountExceeded = true;
       }
 
       // The warning flag is set before the warning is refreshed, so the refresh sees the result of
       // this count.
-      UpdateBlockCountWarning();
+      InitializeDownloadButtonState();
 
       CurrentBlockCountColor = blockColor;
 
-      UpdateBlockCountIndicatorProperties();
+      ExecuteStateChangedCommands();
     }
   }
 }

@@ -24,6 +24,7 @@ using Ionic.Zip;
 using Microsoft.Practices.Prism;
 using System.Diagnostics.CodeAnalysis;
 using Core.Lib.Exceptions;
+using Core.Lib.Extensions;
 using Microsoft.Practices.Prism.Mvvm;
 using Dravevio.Tools.Common.Messaging;
 using Dravevio.Tools.Common.Localization;
@@ -47,33 +48,33 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // Programs with a major version above 1 are checksummed over data that depends on the
             // header version, so the version is passed in; version 1 programs use the
             // parameterless form.
-            if (GetMajorVersion(parser.ProgramHeader.Version) > 1)
+            if (GetMajorVersion(parser.ProgramInfo.EngineVersion) > 1)
             {
-                checksum = parser.CalculateChecksum(parser.ProgramHeader.Version);
+                checksum = parser.GetCalculatedCrcs(parser.ProgramInfo.EngineVersion);
             }
             else
             {
-                checksum = parser.CalculateChecksum();
+                checksum = parser.GetCalculatedLansara();
             }
 
-            if (parser.Checksum != checksum)
+            if (parser.GetLansaraFromFile() != checksum)
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramChecksumInvalid"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
             // The version limit applies only while a drive is online; offline, any version that
             // passes the checksum is accepted.
-            if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramHeader.Version) > GetMajorVersion(DriveSettings.ProgramVersion))
+            if (!DriveSettings.IsOffline && GetMajorVersion(parser.ProgramInfo.EngineVersion) > GetMajorVersion(DriveSettings.ProgramVersion))
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
                 MessageBox.Show(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramVersionNotSupported"], Dravevio.Tools.Common.Localization.LocalizationManager.Instance["Error"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
             // Kept so that an offline save writes the same version the program was loaded with.
-            uHwgFk3Npc = parser.ProgramHeader.Version;
+            uHwgFk3Npc = parser.ProgramInfo.EngineVersion;
 
             // The mapper resolves references in the containers against the blocks, I/O, states,
             // parameters and cam programs registered here, so these must be added before any
@@ -83,12 +84,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
             mapper.Properties.Add("Inputs", AvailableInputs.Select(g => g.Element).OfType<BaseBlockIoElement>());
             mapper.Properties.Add("Outputs", AvailableOutputs.Select(g => g.Element).OfType<BaseDiagramOutputElement>());
             mapper.Properties.Add("States", AvailableStates.Select(g => g.Element).OfType<SequenceStateElement>());
-            mapper.Properties.Add("Parameters", parser.Parameters);
-            mapper.Properties.Add("CamPrograms", parser.CamPrograms);
+            mapper.Properties.Add("Parameters", parser.DataSection);
+            mapper.Properties.Add("CamPrograms", parser.ExtraSection);
 
             // Both hosts and the transition outputs are cleared before rebuilding so that elements
             // from the previous program do not remain alongside the new ones.
-            BaseState.BlockHost.Children.Clear();
+            BaseState.DiagramHost.Items.Clear();
             SequenceHost.Items.Clear();
             AvailableStateTransitionOutputs.Clear();
             SequenceHost.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
@@ -104,7 +105,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 List<SequenceStateElement> baseStates = baseContainers.Select(container => mapper.ConvertFrom(container)).ToList();
                 if (baseStates.Any())
                 {
-                    baseStates.ForEach(InitializeBaseState);
+                    baseStates.ForEach(SetStateHost);
                     // If the file has no base blocks, BaseState keeps its previous object, whose
                     // block host was emptied above.
                     BaseState = baseStates.FirstOrDefault();
@@ -119,7 +120,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     // States are initialized before being added to the host, and the transition
                     // outputs are built only after all states exist, so that every state can be a
                     // transition target.
-                    states.ForEach(InitializeSequenceState);
+                    states.ForEach(SetStateElementHost);
                     foreach (SequenceStateElement state in states)
                     {
                         SequenceHost.Items.Add(state);
@@ -131,11 +132,11 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     foreach (SequenceStateElement state in states)
                     {
                         var transitionOutput = new StateTransitionDiagramOutput();
-                        transitionOutput.State = state;
+                        transitionOutput.ParentState = state;
                         transitionOutputs.Add(transitionOutput);
                     }
 
-                    AvailableStateTransitionOutputs.AddRange(transitionOutputs.Select(CreateDiagramOutputViewModel));
+                    AvailableStateTransitionOutputs.AddRange(transitionOutputs.Select(TransitionOutputSelector));
                     // Published after the outputs are added so that subscribers see the complete
                     // list.
                     Messager.Instance.Publish(new DiagramOutputListChangedMessage());
@@ -148,14 +149,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
             // is deferred until it loads.
             if (SequenceHost.ActualWidth > 0d)
             {
-                SequenceHost.ArrangeStates();
+                SequenceHost.ValidatePositionsOfStates();
             }
             else
             {
-                SequenceHost.ArrangeStatesOnLoaded = true;
+                SequenceHost.UpdatePositionsOfStates = true;
             }
 
-            SequenceHost.RedrawConnections();
+            SequenceHost.RestoreConnections();
 
             // Without sequence programming only the base program can be edited, so its expander is
             // forced open.
@@ -168,15 +169,15 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 BaseProgramExpanderIsExpanded = true;
             }
 
-            if (BaseProgramExpanderIsExpanded && BaseState.BlockHost.Connections.Count() == 0)
+            if (BaseProgramExpanderIsExpanded && BaseState.DiagramHost.Connections.Count() == 0)
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
                 return true;
             }
 
             if (!BaseProgramExpanderIsExpanded)
             {
-                UpdateViewState();
+                ExecuteStateChangedCommands();
             }
 
             return true;
@@ -194,24 +195,24 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             var zipFile = new ZipFile();
-            zipFile.AddEntry(bqygRQWtk4, k5ng6j8YoH);
+            zipFile.AddEntry(blocksFilePath, k5ng6j8YoH);
 
             ProgramBinaryGenerator generator;
             if (DriveSettings.IsOffline)
             {
                 // Offline, the device id and program version come from stored fields, the version
                 // being the one captured at load; online, the connected drive's values are used.
-                generator = new ProgramBinaryGenerator(1u, xAIgiKOxQV, DRSgQHjhPa, uHwgFk3Npc);
+                generator = new ProgramBinaryGenerator(DRSgQHjhPa);
             }
             else
             {
-                generator = new ProgramBinaryGenerator(1u, DriveSettings.DeviceId, DRSgQHjhPa, DriveSettings.ProgramVersion);
+                generator = new ProgramBinaryGenerator(DRSgQHjhPa);
             }
 
             try
             {
-                byte[] programBinary = generator.Generate(SequenceHost);
-                zipFile.AddEntry(ucAg9JwH7C, programBinary);
+                byte[] programBinary = generator.WriteToBinaryArray(SequenceHost);
+                zipFile.AddEntry(programFilePath, programBinary);
             }
             catch (Exception)
             {

@@ -16,6 +16,9 @@ namespace Core.Lib.Events
         // A drive that lost its connection (Core Drive).
         Disconnected,
         // A parameter source to look at again after a pointer was edited.
-        DiscoveryEvent
+        DiscoveryEvent,
+        // The active drive changed, and a drive's write access changed (the editor's module).
+        ActiveDriveChange,
+        AccessibilityChanged
     }
 }
