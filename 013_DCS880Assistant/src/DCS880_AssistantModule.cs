@@ -8,6 +8,7 @@ using DCS880_Assistant.View;
 using DCS880_Assistant.ViewModel;
 using DCS880_Assistant.ViewModel.Pages;
 using Microsoft.Practices.Prism.Modularity;
+using Resources = DCS880_Assistant.Properties;
 
 namespace DCS880_Assistant
 {
@@ -32,7 +33,7 @@ namespace DCS880_Assistant
             var cmd = new Microsoft.Practices.Prism.Commands.DelegateCommand<object>((c) => ToggleWindow(c)) { IsActive = true };
             InputBinding inputBinding = new InputBinding(cmd, new KeyGesture(Key.D, ModifierKeys.Shift | ModifierKeys.Control));
 
-            ModuleMenubar.Add(ModuleName, "Test", cmd, inputBinding, MenubarCategory.RightCorner, null, Resources.Strings.MenuDescription);
+            ModuleMenubar.Add(ModuleName, "Test", cmd, inputBinding, MenubarCategory.View, null, Resources.Strings.MenuDescription);
 
             // These brushes replace any application-wide resources with the same keys.
             Application.Current.Resources["BaseCodeColor"] = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(245, 245,

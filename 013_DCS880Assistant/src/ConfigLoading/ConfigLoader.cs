@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
-using Core.Lib.Annotations;
+using JetBrains.Annotations;
 using Core.Utils;
 using DCS880_Assistant.Model;
 

@@ -1,4 +1,5 @@
 using System;
+using DCS880_Assistant.Properties;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;

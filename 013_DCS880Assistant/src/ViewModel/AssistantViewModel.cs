@@ -14,7 +14,7 @@ using Unity;
 using Core.UserControls.Dialogs;
 using DCS880_Assistant.Model;
 using Core.Lib.Extensions;
-using Core.Lib.Interface.DialogEnums;
+using static Core.Lib.Interface.DialogEnums;
 using DCS880_Assistant.View.Pages;
 using DCS880_Assistant.View.Components;
 

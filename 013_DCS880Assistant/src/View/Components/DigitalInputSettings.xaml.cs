@@ -1,6 +1,5 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
-using Core.Lib.ExtensionMethods;
 using Core.Lib.Utils;
 using Core.UserControls;
 using DCS880_Assistant.ViewModel;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using DCS880_Assistant.View.Frames;
 
 namespace DCS880_Assistant.View.Components
 {

@@ -2,7 +2,6 @@ namespace DCS880_Assistant.View.Components
 {
     using System.Windows;
 
-    using Service;
 
     /// <summary>
     /// Interaction logic for HelpButton.xaml

@@ -1,6 +1,5 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Utils;
-using DCS880_Assistant.Services;
 using DCS880_Assistant.ViewModel;
 using DCS880_Assistant.ViewModel.Pages;
 using System;

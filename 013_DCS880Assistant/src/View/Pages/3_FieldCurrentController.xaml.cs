@@ -5,7 +5,6 @@ using Core.Lib.Utils;
 using System.Collections.Generic;
 using System.Windows;
 using DCS880_Assistant.View.Components;
-using Core.Lib.Misc;
 
 namespace DCS880_Assistant.View.Pages
 {

@@ -16,7 +16,7 @@ namespace DCS880_Assistant.View.Pages
         /// Every caption is read from localization here rather than set in XAML, so calling this
         /// again after a language switch refreshes all headings, the label and the button text.
         /// </summary>
-        public override void UpdateLanguage()
+        public void UpdateLanguage()
         {
             DefaultSettingsLabel.Text = this.GetText("$Configuration.GotoDefaultSettingsPfad");
             DefaultSettingsBox.Header = this.GetText("$Global", "RestoreDefaultSettings");

@@ -11,7 +11,6 @@ namespace DCS880_Assistant.ViewModel.Pages
     using System.Windows.Threading;
 
     using Core.Lib.BaseClass;
-    using Core.Lib.Communications;
     using Core.Lib.Interface;
     using Core.Lib.Utils;
     using Core.UserControls;

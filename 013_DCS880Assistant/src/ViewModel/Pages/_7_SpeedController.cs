@@ -1,10 +1,8 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using DCS880_Assistant.Interface;
 using DCS880_Assistant.Model;
 using DCS880_Assistant.View.Components;
-using DCS880_Assistant.View.Components.Tool;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,7 +13,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Core.Lib.Interface.DialogEnums;
+using static Core.Lib.Interface.DialogEnums;
 using Core.UserControls.Dialogs;
 
 namespace DCS880_Assistant.ViewModel.Pages

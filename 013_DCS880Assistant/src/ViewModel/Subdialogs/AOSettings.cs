@@ -9,7 +9,6 @@ using DCS880_Assistant.Model;
 using DCS880_Assistant.View.Components;
 using Core.Lib.BaseClass;
 using Core.Lib.Utils;
-using Core.Lib.Utils.Properties;
 using Core.UserControls.Dialogs;
 using ConfigurationParameterControl = DCS880_Assistant.View.Components.ConfigurationParameter;
 
