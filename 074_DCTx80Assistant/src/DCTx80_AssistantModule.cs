@@ -74,13 +74,13 @@ namespace DCTx80_Assistant
             {
                 return;
             }
-            if (e.EventType == ConnectionEventType.StateChanged)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 // A state change only enables or disables the window. Only a removed drive closes
                 // the assistant.
                 view1.IsActive = e.IsConnected;
             }
-            else if (e.EventType == ConnectionEventType.Removed)
+            else if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
                 var assistantVM = view1.DataContext as DCTx80_AssistantViewModel;
                 if (assistantVM != null)
@@ -210,7 +210,7 @@ namespace DCTx80_Assistant
                     s1 = (string)FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT") + string.Concat(new string[] { " ", i.ToString(), ".", o.ToString(), "" });
                     // The view and state are passed as delegates, so the window manager reads them
                     // when it needs them. OnWindowClosed is invoked with this window's id.
-                    WindowManager.Activate(drive1.WindowGuid, s1, (string)this.ModuleName, () => (string)this.SerializedState, () => view, OnWindowClosed, null);
+                    WindowManager.Activate(drive1.WindowGuid, s1, (string)this.ModuleName, () => (string)this.SerializedState, () => view, OnWindowClosed, (string)null);
                 }
             }
             else

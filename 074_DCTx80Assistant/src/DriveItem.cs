@@ -15,6 +15,11 @@ namespace DCTx80_Assistant
         internal IView VIEW;
         internal Guid WINDOW_GUID;
 
+        public int Channel => CHANNEL;
+        public int DriveNode => DRIVE_NODE;
+        public Guid WindowGuid => WINDOW_GUID;
+        public IView View => VIEW;
+
         public DriveItem(int channel, int driveNode, Guid windowGuid, IView view)
         {
             this.CHANNEL = channel;

@@ -13,7 +13,6 @@ using DCTx80_Assistant.View;
 using DCTx80_Assistant.View.Diagrams;
 using DCTx80_Assistant.View.Diagrams.LoadConfiguration;
 using DCTx80_Assistant.View.Diagrams.SupplyConfiguration;
-using Microsoft.Practices.ObjectBuilder2;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Unity;
@@ -266,7 +265,7 @@ namespace DCTx80_Assistant.ViewModel
 				// The width follows the measured width of the message text. widthMin is used only
 				// when the conversion throws, for example when the measured width does not fit in
 				// an int.
-				msgBox.MessageText.GetStringDrawingSize(ref widthText, ref heightText);
+				Core.Lib.Utils.ExtensionMethods.GetStringDrawingSize(msgBox.MessageText, out widthText, out heightText);
 
 				int width = widthMin;
 

@@ -70,7 +70,7 @@ namespace DCTx80_Assistant.ViewModel
         {
             // Only a change of the value property updates the original value; other property
             // changes are ignored.
-            if (e.PropertyName.Equals(Core.Lib.Resources.NameResources.Value))
+            if (e.PropertyName.Equals("Value"))
             {
                 Parameter.UpdateOriginalValue(ParameterViewModel.Value);
             }
