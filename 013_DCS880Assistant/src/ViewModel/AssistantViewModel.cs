@@ -523,7 +523,7 @@ namespace DCS880_Assistant.ViewModel
             {
                 // Config is created before the product family check, so it is set even when
                 // initialization fails.
-                this.Config = new DCS880Config(null, Server, this.Drive);
+                this.Config = new ConfigLoading.ConfigLoader().LoadConfig();
 
                 // Only DCS880 drives are accepted. Any other family fails here, and the message is
                 // shown to the user.
