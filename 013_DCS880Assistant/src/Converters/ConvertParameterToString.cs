@@ -30,12 +30,12 @@ namespace DCS880_Assistant.Converters
             ViewModel.DriveFaultState status = (ViewModel.DriveFaultState)value;
 
             if (status == ViewModel.DriveFaultState.Fault)
-                return local.LocalizeResourceString("shared_drive_state", "fault");
+                return local.Translate("shared_drive_state", "fault");
             else if (status == ViewModel.DriveFaultState.Warning)
-                return local.LocalizeResourceString("shared_drive_state", "warning");
+                return local.Translate("shared_drive_state", "warning");
 
             // Any state other than Fault or Warning is shown as "ok".
-            return local.LocalizeResourceString("shared_drive_state", "ok");
+            return local.Translate("shared_drive_state", "ok");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,
@@ -64,7 +64,7 @@ namespace DCS880_Assistant.Converters
                 // ConvertBack can only parse the result if that format produces digits separated
                 // by slashes and followed by ": ".
                 resultList.Add(string.Format(
-                    Localization.LocalizeResourceString("interface", "communication_result"),
+                    Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("interface", "communication_result"),
                     paramList[i].Name, paramList[i].Group, paramList[i].Index));
             }
 
@@ -124,7 +124,7 @@ namespace DCS880_Assistant.Converters
                 ParameterViewModel paramVm = param.AttachedParameters.FirstOrDefault();
 
                 if (paramVm != null)
-                    paramName = (string)string.Format(Localization.LocalizeResourceString("converters", "link_par_name"),
+                    paramName = (string)string.Format(Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("converters", "link_par_name"),
                         paramVm.Group, paramVm.Index, paramVm.Name,
                         (param.AttachedParameters.Count() > 1) ? "+" : "");
                 else
@@ -175,7 +175,7 @@ namespace DCS880_Assistant.Converters
             // The unit is compared with the localized "none" text, so hiding only works while the
             // source carries the unit in the current UI language. For example, a "none" unit is
             // shown as "", and any other unit text passes through unchanged.
-            if (val == Localization.LocalizeResourceString("shared_strings", "none"))
+            if (val == Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("shared_strings", "none"))
                 return "";
 
             return val;
@@ -188,7 +188,7 @@ namespace DCS880_Assistant.Converters
             // Blank or whitespace-only input is written back as the localized "none" marker, which
             // mirrors Convert. Any other text is returned as typed.
             if (string.IsNullOrWhiteSpace(val))
-                return Localization.LocalizeResourceString("shared_strings", "none");
+                return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("shared_strings", "none");
 
             return val;
         }

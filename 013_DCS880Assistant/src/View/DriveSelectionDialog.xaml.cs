@@ -30,7 +30,7 @@ namespace DCS880_Assistant.View
 
         public void UpdateLanguage()
         {
-            Label.Text = FactoryInstanceContainer.Localization.GetLocString(Constants.Resources.SelectDeviceInstructions);
+            Label.Text = FactoryInstanceContainer.Localization.Translate(Constants.Resources.SelectDeviceInstructions);
         }
     }
 }

@@ -385,7 +385,7 @@ namespace DCS880_Assistant.ViewModel
                 var dlg = new TorvimexMessageBox
                 {
                     MessageText = message,
-                    ShowButtons = ButtonShowType.OkOnly,
+                    ShowButtons = ButtonShowType.Ok,
                     DialogOkButtonText = InstanceContainer.Localization
                         .GetTranslation(
                         "DCS880_Assistant:MessageBoxes:Ok")

@@ -294,9 +294,9 @@ namespace DCS880_Assistant.ViewModel
             var worker = new System.ComponentModel.BackgroundWorker();
             worker.DoWork += (sender, e) =>
             {
-                string comment = localizationProvider.ReadParameterInfo(new[] { "Mapping", "Done", "Comment" });
-                string typeGuess = localizationProvider.ReadParameterInfo(new[] { "Mapping", "Done", "TypeGuess" });
-                string instruction = localizationProvider.ReadParameterInfo(new[] { "Mapping", "Instructions" });
+                string comment = localizationProvider.Translate(new[] { "Mapping", "Done", "Comment" });
+                string typeGuess = localizationProvider.Translate(new[] { "Mapping", "Done", "TypeGuess" });
+                string instruction = localizationProvider.Translate(new[] { "Mapping", "Instructions" });
 
                 MessageBox.Show(string.Format("No informative comments found in the NXP Parameter INFO source text.\n\n" +
                                             "Parameter: {0}\n\n" +

@@ -286,7 +286,7 @@ namespace DCS880_Assistant.ViewModel
         /// </summary>
         protected void ShowLoadingWindow()
         {
-            string description = FactoryInstanceContainer.Localization.GetLocalizedString("Assistant", "LoadingParameters");
+            string description = FactoryInstanceContainer.Localization.Translate("Assistant", "LoadingParameters");
 
             this.progressDialog = new ProgressDialog(false, FactoryInstanceContainer.Localization)
             {
@@ -325,8 +325,8 @@ namespace DCS880_Assistant.ViewModel
                     DialogHeight = 150
                 };
 
-                torvimexMessageBox.MessageText = FactoryInstanceContainer.Localization.GetLocalizedString("Assistant", "AutotuningDialogTitle", "DONT_CLOSE");
-                torvimexMessageBox.MessageText2 = FactoryInstanceContainer.Localization.GetLocalizedString("Assistant", "AutotuningDialogTitle", "DONT_CLOSE_TEXT");
+                torvimexMessageBox.MessageText = FactoryInstanceContainer.Localization.Translate("Assistant", "AutotuningDialogTitle", "DONT_CLOSE");
+                torvimexMessageBox.MessageText2 = FactoryInstanceContainer.Localization.Translate("Assistant", "AutotuningDialogTitle", "DONT_CLOSE_TEXT");
                 torvimexMessageBox.ShowButtons = DialogEnums.ButtonShowType.Cancel;
 
                 // Cancelling the warning leaves the drive untouched: nothing is switched, written

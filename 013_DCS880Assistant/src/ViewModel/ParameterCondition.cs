@@ -31,7 +31,7 @@ namespace DCS880_Assistant.ViewModel
         {
             // Only integer parameters are allowed because the cast compares the value against a
             // list of ints; other types are rejected before anything is stored.
-            if (parameter.Type != DriveParameterType.Integer)
+            if (parameter.Type != DriveParameterType.Decimal)
             {
                 throw new ArgumentException(
                     string.Format(Properties.Resources.ERR_INVALID_PARAMETER_TYPE_FOR_INDEX_GROUP, parameter.Group, parameter.Index));

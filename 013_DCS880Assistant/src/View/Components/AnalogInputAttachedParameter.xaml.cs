@@ -121,7 +121,7 @@ namespace DCS880_Assistant.View.Components
         /// </summary>
         public void UpdateLanguage()
         {
-            EditButton.Content = LanguageService.Instance.Language.GetString("edit");
+            EditButton.Content = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("edit");
         }
 
         private void Edit(object sender, RoutedEventArgs args)

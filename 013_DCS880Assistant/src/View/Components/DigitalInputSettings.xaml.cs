@@ -44,7 +44,7 @@ namespace DCS880_Assistant.View.Components
             if (l == null)
                 return;
 
-            EditButton.Content = l.GetRes(
+            EditButton.Content = l.Translate(
                 "Outputs/DCS880_IO_Controlword.xaml_GroupLabelText_AttachedParameters",
                 "Explanations:Description",
                 "Common/String:Edit",

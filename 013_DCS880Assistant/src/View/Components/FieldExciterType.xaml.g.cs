@@ -40,7 +40,7 @@ namespace DCS880_Assistant.View.Components {
             this.comparedTo = comparedToParameter;
             InitializeComponent();
             this.DataContext = viewModel;
-            if (viewModel.Type == Core.Lib.BaseClass.DriveParameterType.List)
+            if (viewModel.Type == Core.Lib.BaseClass.DriveParameterType.TextList)
             {
                 this.UpdateColor();
                 viewModel.PropertyChanged += ViewModelPropertyChanged;

@@ -78,7 +78,7 @@ namespace DCS880_Assistant.View.Components
 			// PathSegment1, PathSegment2, PathSegment3, ParameterGrid, Unit.
 			var fullPath = new List<string>(new[] { "PathSegment1", "PathSegment2", "PathSegment3" });
 			fullPath.AddRange(path);
-			return LocalizationHelper.GetText(l, fullPath.ToArray());
+			return l.Translate(fullPath.ToArray());
 		}
 
 		#endregion

@@ -86,7 +86,7 @@ namespace DCS880_Assistant.View.Components
             // Components, ParameterGridShort, Terms, Value.
             List<string> newPath = new List<string>(new string[] { "View", "Components", "ParameterGridShort" });
             newPath.AddRange(path);
-            return l.GetText(newPath.ToArray());
+            return l.Translate(newPath.ToArray());
         }
 
         #endregion Language handling

@@ -29,18 +29,18 @@ namespace DCS880_Assistant.View.Components {
         // Without a source parameter only COM is filled, NC and NO stay empty, and
         // ToggleVisibility is not called.
         if (viewModel.SourceParameter != null) {
-          Nc.Text = string.Format(FactoryInstanceContainer.Localization.DisplayLanguage["NC"], viewModel.ConnectorPins[0]);
+          Nc.Text = string.Format(FactoryInstanceContainer.Localization.Translate("NC"), viewModel.ConnectorPins[0]);
           // Pin 1 is the common terminal; its label also carries the current value of the source
           // parameter.
-          Com.Text = string.Format(FactoryInstanceContainer.Localization.DisplayLanguage["COMWithParameter"],
+          Com.Text = string.Format(FactoryInstanceContainer.Localization.Translate("COMWithParameter"),
             viewModel.ConnectorPins[1], viewModel.SourceParameter.Value);
-          No.Text = string.Format(FactoryInstanceContainer.Localization.DisplayLanguage["NO"], viewModel.ConnectorPins[2]);
+          No.Text = string.Format(FactoryInstanceContainer.Localization.Translate("NO"), viewModel.ConnectorPins[2]);
           this.ToggleVisibility(listIndex);
         } else {
-          Com.Text = string.Format(FactoryInstanceContainer.Localization.DisplayLanguage["COM"], viewModel.ConnectorPins[1]);
+          Com.Text = string.Format(FactoryInstanceContainer.Localization.Translate("COM"), viewModel.ConnectorPins[1]);
         }
       } else {
-        Com.Text = FactoryInstanceContainer.Localization.DisplayLanguage["COM"];
+        Com.Text = FactoryInstanceContainer.Localization.Translate("COM");
       }
     }
 

@@ -30,7 +30,7 @@ namespace DCS880_Assistant.View.Components {
     /// <summary>
     /// Looks up the text under Common, Dialog, Base and then the given key, for example "Help".
     /// </summary>
-    private string ResolveText(LocalizationProvider localization, string key) => localization.GetText(new[] { "Common", "Dialog", "Base", key });
+    private string ResolveText(LocalizationProvider localization, string key) => localization.Translate(new[] { "Common", "Dialog", "Base", key });
 
   }
 }

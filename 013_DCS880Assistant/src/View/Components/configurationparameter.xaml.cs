@@ -42,7 +42,7 @@ public partial class ConfigurationParameter : UserControl
     // ShowHelp and the selection handler cast DataContext back to this view-model type.
     DataContext = parameter;
 
-    if( parameter.Parameter.Type != DriveParameterType.List )
+    if( parameter.Parameter.Type != DriveParameterType.TextList )
     {
       Logger.Instance.Warn( string.Format( "Parameter {0} has unexpected type {1}.", parameter.Parameter.Name, parameter.Parameter.Type ) );
     }

@@ -77,7 +77,7 @@ namespace DCS880_Assistant.View.Pages
             // JuicyTranslations/General/Pages/2_IO/KEY_Key.
             List<string> fullPath = new List<string>(new string[] { "JuicyTranslations", "General", "Pages" });
             fullPath.AddRange(path);
-            return LocalizationExtensions.GetText(FactoryInstanceContainer.Localization, fullPath.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(fullPath.ToArray());
         }
 
         private DCS880_Assistant.ViewModel.Pages._2_StandardIO MV;

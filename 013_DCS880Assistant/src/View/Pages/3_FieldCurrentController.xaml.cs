@@ -14,11 +14,11 @@ namespace DCS880_Assistant.View.Pages
 
 		public void UpdateLanguage()
 		{
-			GeneralParameters.Header = GetLocalizedText(nameof(Localize.Parameter), nameof(Localize.General));
-			Autotuning.Header = GetLocalizedText(nameof(Localize.Parameter), nameof(Localize.Autotuning));
-			ChangedParameters.Header = GetLocalizedText(nameof(Localize.Parameter), nameof(Localize.ChangedParameters));
-			AutotuningLabel.Text = GetLocalizedText(nameof(Localize.Autotuning), nameof(Localize.Message));
-			AutotuningButton.Content = GetLocalizedText(nameof(Localize.Autotuning), nameof(Localize.ControlTune));
+			GeneralParameters.Header = GetLocalizedText("Parameter", "General");
+			Autotuning.Header = GetLocalizedText("Parameter", "Autotuning");
+			ChangedParameters.Header = GetLocalizedText("Parameter", "ChangedParameters");
+			AutotuningLabel.Text = GetLocalizedText("Autotuning", "Message");
+			AutotuningButton.Content = GetLocalizedText("Autotuning", "ControlTune");
 		}
 
 		public _3_FieldCurrentController() : base()

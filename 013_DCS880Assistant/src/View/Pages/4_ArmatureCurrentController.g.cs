@@ -131,7 +131,7 @@ namespace DCS880_Assistant.View.Pages {
                         "Pages",
                         "_4_ArmatureCurrentController"});
             completePath.AddRange(path);
-            return Core.Lib.Utils.FactoryInstanceContainer.Localization.GetString(((string[])(completePath.ToArray())));
+            return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(((string[])(completePath.ToArray())));
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -22,7 +22,7 @@ namespace DCS880_Assistant.View.Pages {
             // Pages/_5_FirstTimeMotorRunning/Content/FirstTimeMotorRunning/General.Header.
             var paths = new List<string> { "Pages", nameof(_5_FirstTimeMotorRunning), "Content" };
             paths.AddRange(path);
-            return FactoryInstanceContainer.Localization.GetString(paths.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(paths.ToArray());
         }
     }
 }

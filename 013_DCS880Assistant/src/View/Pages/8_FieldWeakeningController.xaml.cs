@@ -29,7 +29,7 @@ namespace DCS880_Assistant.View.Pages
             List<string> list = new List<string>(new[] { "Pages", "_8_FieldWeakeningController", "Strings" });
             list.AddRange(path);
 
-            return Core.Lib.Utils.FactoryInstanceContainer.Localization.ByPath(list.ToArray());
+            return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(list.ToArray());
         }
 
         private void AutotuningButton_Click(object sender, RoutedEventArgs e)

@@ -35,7 +35,7 @@ namespace DCS880_Assistant.View.Pages
             tmpPath.AddRange(path);
 
             // The lookup needs an array, so the combined list is copied into one.
-            return FactoryInstanceContainer.Localization.Get(tmpPath.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(tmpPath.ToArray());
         }
 
         public _1_NamePlateData()

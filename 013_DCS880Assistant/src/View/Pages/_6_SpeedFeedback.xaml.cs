@@ -28,25 +28,25 @@ namespace DCS880_Assistant.View.Pages {
         /// </summary>
         public void UpdateLanguage() {
             // Speed Feedback Page
-            AutoTab.Text = Localization.Loc["Page6"]["AutoTab"];
-            GeneralParameters1.Header = Localization.Loc["Page6"]["GeneralParameters"];
-            EmfSpeedFeedback.Header = Localization.Loc["Page6"]["_3_EMF_SpeedFeedback"];
-            ActualValues.Header = Localization.Loc["Page6"]["ActualValues"];
-            EncoderSpeedFeedback.Header = Localization.Loc["Page6"]["EncoderSpeedFeedback"];
-            AnalogTachoSpeedFeedback.Header = Localization.Loc["Page6"]["AnalogTachoSpeedFeedback"];
-            Autotuning.Header = Localization.Loc["Page6"]["Autotuning"];
+            AutoTab.Text = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "AutoTab");
+            GeneralParameters1.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "GeneralParameters");
+            EmfSpeedFeedback.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "_3_EMF_SpeedFeedback");
+            ActualValues.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "ActualValues");
+            EncoderSpeedFeedback.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "EncoderSpeedFeedback");
+            AnalogTachoSpeedFeedback.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "AnalogTachoSpeedFeedback");
+            Autotuning.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "Autotuning");
 
             // Speed Feedback Page - Manual Tacho Tab
-            TachoManualTab.Text = Localization.Loc["Page6"]["ManualTab"];
+            TachoManualTab.Text = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "ManualTab");
             // Both tabs reuse the same localization keys, so the matching headers always read the
             // same.
-            GeneralParameters2.Header = Localization.Loc["Page6"]["GeneralParameters"];
-            EmfSpeedFeedback2.Header = Localization.Loc["Page6"]["_3_EMF_SpeedFeedback"];
-            AnalogTachoSpeedFeedback2.Header = Localization.Loc["Page6"]["AnalogTachoSpeedFeedback"];
-            TurnMotorInLocalModeNotice.Text = Localization.Loc["Page6"]["TurnMotorInLocalModeNotice"];
-            AdjustAnalogTachoHeader.Text = Localization.Loc["Page6"]["AdjustAnalogTachoHeader"];
-            AdjustStepUpText.Text = Localization.Loc["Page6"]["AdjustStepUp"];
-            AdjustStepDownText.Text = Localization.Loc["Page6"]["AdjustStepDown"];
+            GeneralParameters2.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "GeneralParameters");
+            EmfSpeedFeedback2.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "_3_EMF_SpeedFeedback");
+            AnalogTachoSpeedFeedback2.Header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "AnalogTachoSpeedFeedback");
+            TurnMotorInLocalModeNotice.Text = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "TurnMotorInLocalModeNotice");
+            AdjustAnalogTachoHeader.Text = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "AdjustAnalogTachoHeader");
+            AdjustStepUpText.Text = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "AdjustStepUp");
+            AdjustStepDownText.Text = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Page6", "AdjustStepDown");
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace DCS880_Assistant.View.Pages
                 "ViewElements"
             };
             str.AddRange(path);
-            return FactoryInstanceContainer.Localization.L(str.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(str.ToArray());
         }
 
         #region Speed Controller Methods

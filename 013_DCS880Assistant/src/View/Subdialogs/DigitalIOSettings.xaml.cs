@@ -79,7 +79,7 @@ namespace DCS880_Assistant.View.Subdialogs
             nestedPath.AddRange(path);
             // Whatever Localization returns for a missing key is passed straight to the control
             // unchanged.
-            return FactoryInstanceContainer.Localization.GetValue(nestedPath.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(nestedPath.ToArray());
         }
 
         #endregion

@@ -8,6 +8,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _0_Overview : PageViewModel
     {
+        public _0_Overview(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         public event EventHandler PageSelectionChanged = null;
 
         public class PageData : INotifyPropertyChanged
@@ -71,14 +75,14 @@ namespace DCS880_Assistant.ViewModel.Pages
 
             // Indexes 0 to 7 must match the order of Pages; Pages must already be assigned or this
             // throws.
-            Pages[0].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("1558", m_LanguageDB);
-            Pages[1].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("1.1", m_LanguageDB);
-            Pages[2].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("4388", m_LanguageDB);
-            Pages[3].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("4590", m_LanguageDB);
-            Pages[4].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("17020", m_LanguageDB);
-            Pages[5].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("5402", m_LanguageDB);
-            Pages[6].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("5554", m_LanguageDB);
-            Pages[7].Name = FactoryInstanceContainer.Localization.ResxManager.GetString("5714", m_LanguageDB);
+            Pages[0].Name = FactoryInstanceContainer.Localization.Translate("1558");
+            Pages[1].Name = FactoryInstanceContainer.Localization.Translate("1.1");
+            Pages[2].Name = FactoryInstanceContainer.Localization.Translate("4388");
+            Pages[3].Name = FactoryInstanceContainer.Localization.Translate("4590");
+            Pages[4].Name = FactoryInstanceContainer.Localization.Translate("17020");
+            Pages[5].Name = FactoryInstanceContainer.Localization.Translate("5402");
+            Pages[6].Name = FactoryInstanceContainer.Localization.Translate("5554");
+            Pages[7].Name = FactoryInstanceContainer.Localization.Translate("5714");
         }
 
         void Page_PropertyChanged(object sender, PropertyChangedEventArgs e)

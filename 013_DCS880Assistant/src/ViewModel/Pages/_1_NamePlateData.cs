@@ -13,6 +13,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
 	public class _1_NamePlateData : PageViewModel
 	{
+	    public _1_NamePlateData(AssistantViewModel assistant) : base(assistant)
+	    {
+	    }
+
 		public ObservableCollection<System.Windows.Controls.Control> GeneralParameters { get; set; }
 		public ObservableCollection<System.Windows.Controls.Control> MotorNameplateData { get; set; }
 		public ObservableCollection<System.Windows.Controls.Control> Protections { get; set; }

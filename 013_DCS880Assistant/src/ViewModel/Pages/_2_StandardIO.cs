@@ -25,6 +25,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _2_StandardIO : PageViewModel
     {
+        public _2_StandardIO(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         private Action _loadingCompletedCallback;
 
         #region Commands
@@ -494,7 +498,7 @@ namespace DCS880_Assistant.ViewModel.Pages
             // implements IView. Otherwise this throws, and nothing here catches it.
             IView page = (IView)Activator.CreateInstance(pageType, mvvm);
 
-            string label = Core.Lib.Utils.FactoryInstanceContainer.Localization.GetResourceString(new[]
+            string label = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(new[]
             {
                 Assistant.ModuleName,
                 "Screens",

@@ -15,6 +15,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _3_FieldCurrentController : PageViewModel, INotifyPropertyChanged
     {
+        public _3_FieldCurrentController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         private ParameterViewModel autotuningProgressParameter;
         private ObservableCollection<Control> changedParameters;
         private ObservableCollection<Control> generalParameters;
@@ -386,7 +390,7 @@ namespace DCS880_Assistant.ViewModel.Pages
             Assistant.DriveNotifyChanged.GetAuxCodes();
 
             var autotuningFailed = false;
-            if (Assistant.DriveNotifyChanged.FaultState != DriveFaultState.None)
+            if (Assistant.DriveNotifyChanged.FaultState != DriveFaultState.Normal)
             {
                 // A warning counts as tolerated only when the fault and aux code text does not
                 // contain AutotuningWarningFail. The comparison is case-insensitive on the code

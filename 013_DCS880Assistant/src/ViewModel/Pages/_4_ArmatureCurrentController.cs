@@ -19,6 +19,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _4_ArmatureCurrentController : PageViewModel, INotifyPropertyChanged
     {
+        public _4_ArmatureCurrentController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         public event EventHandler<BoolEventArgs> AutotuningFinished;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -94,20 +98,17 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             var msgBox = new TorvimexMessageBox();
 
-            var messageStart = LocalizationHelper.GetText(FactoryInstanceContainer.Localization,
-                new[] { "autotuning", "msg3", "msg5" });
+            var messageStart = FactoryInstanceContainer.Localization.Translate(new[] { "autotuning", "msg3", "msg5" });
 
             // The suffix depends on the current fault state, so it must be read after GetAuxCodes.
-            var message = LocalizationHelper.GetText(FactoryInstanceContainer.Localization,
-                new[] { "autotuning", "msg3", (Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault) ? "Fault" : "Warning" });
+            var message = FactoryInstanceContainer.Localization.Translate(new[] { "autotuning", "msg3", (Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault) ? "Fault" : "Warning" });
 
             var messageString = string.Format("{0} {1}", messageStart, message);
 
             msgBox.MessageText = messageString;                         //First line of the message
-            msgBox.MessageText2 = LocalizationHelper.GetText(FactoryInstanceContainer.Localization,
-                new[] { "autotuning", "msg3", "msg6" });                //Second line of the message
+            msgBox.MessageText2 = FactoryInstanceContainer.Localization.Translate(new[] { "autotuning", "msg3", "msg6" });                //Second line of the message
             msgBox.DialogHeight = 150;
-            msgBox.ShowButtons = DialogEnums.ButtonShowType.PositiveBtn;//Show a Positive (Ok) Button
+            msgBox.ShowButtons = DialogEnums.ButtonShowType.Ok;//Show a Positive (Ok) Button
             msgBox.ShowDialog();
 
             // Navigation is unlocked only after the user closes the dialog.
@@ -118,9 +119,8 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             var msgBox = new TorvimexMessageBox();
 
-            msgBox.MessageText = LocalizationHelper.GetText(FactoryInstanceContainer.Localization,
-                new[] { "autotuning", "msg1", "msg2", "msg3", "msg4" }); //First line of the message
-            msgBox.ShowButtons = DialogEnums.ButtonShowType.PositiveBtn;//Show a Positive (Ok) Button
+            msgBox.MessageText = FactoryInstanceContainer.Localization.Translate(new[] { "autotuning", "msg1", "msg2", "msg3", "msg4" }); //First line of the message
+            msgBox.ShowButtons = DialogEnums.ButtonShowType.Ok;//Show a Positive (Ok) Button
             msgBox.ShowDialog();
 
             // Navigation is unlocked only after the user closes the dialog.
@@ -311,7 +311,7 @@ namespace DCS880_Assistant.ViewModel.Pages
 
                 // A warning or fault whose code does not match its fail text still counts as
                 // success.
-                if (Assistant.DriveNotifyChanged.FaultState != DriveFaultState.None)
+                if (Assistant.DriveNotifyChanged.FaultState != DriveFaultState.Normal)
                 {
                     // A warning fails tuning only when its lowercased code text contains
                     // AutotuningWarningFail, and a fault fails it only when the text contains

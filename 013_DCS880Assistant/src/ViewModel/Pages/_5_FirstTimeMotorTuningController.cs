@@ -19,6 +19,10 @@ namespace DCS880_Assistant.ViewModel.Pages
     /// </summary>
     public class _5_FirstTimeMotorTuningController : PageViewModel
     {
+        public _5_FirstTimeMotorTuningController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
 
         #region Properties
 

@@ -32,6 +32,10 @@ namespace DCS880_Assistant.ViewModel.Pages
     /// </summary>
     public class _6_SpeedFeedbackController : PageViewModel, INotifyPropertyChanged
     {
+        public _6_SpeedFeedbackController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
 
         /// <summary>
         /// Raised on the UI thread when a tuning run ends. The argument is true only when the
@@ -240,18 +244,18 @@ namespace DCS880_Assistant.ViewModel.Pages
             // Confirm with user
             TorvimexMessageBox messageBox;
 
-            string translation = LocalizationProvider.Instance.GetStringWithLocalization(textMsg);
+            string translation = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(textMsg);
             messageBox = new TorvimexMessageBox();
 
             messageBox.MessageText = translation;
-            messageBox.ShowButtons = cancelButton ? DialogEnums.ButtonShowType.OkAndCancel : DialogEnums.ButtonShowType.OnlyOk;
+            messageBox.ShowButtons = cancelButton ? DialogEnums.ButtonShowType.Both : DialogEnums.ButtonShowType.Ok;
             messageBox.DialogHeight = 150;
             messageBox.DialogWidth = 400;
 
             // A second text needs a taller dialog, 350 instead of 150.
             if (!string.IsNullOrWhiteSpace(text2Msg))
             {
-                string translation2 = LocalizationProvider.Instance.GetStringWithLocalization(text2Msg);
+                string translation2 = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(text2Msg);
                 messageBox.MessageText2 = translation2;
                 messageBox.DialogHeight = 350;
                 messageBox.DialogWidth = 400;
@@ -273,17 +277,17 @@ namespace DCS880_Assistant.ViewModel.Pages
         private void AutotuningFailed()
         {
             TorvimexMessageBox messageBox;
-            string translation = LocalizationProvider.Instance.GetStringWithLocalization("_UiMessageOperationFailed");
+            string translation = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("_UiMessageOperationFailed");
             // The second text depends on whether the drive reports a fault or only a warning.
-            string translation2 = LocalizationProvider.Instance.GetStringWithLocalization(
+            string translation2 = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(
                 this.Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault
                 ? "_UiMessageDeviceNotOk" : "_UiMessageDeviceNotOkWarning");
             string message = string.Format("{0} {1}", translation, translation2);
             messageBox = new TorvimexMessageBox();
             messageBox.MessageText = message;
-            messageBox.MessageText2 = LocalizationProvider.Instance.GetStringWithLocalization("_UiMessageOperationFailedHint");
+            messageBox.MessageText2 = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("_UiMessageOperationFailedHint");
             messageBox.DialogHeight = 150;
-            messageBox.ShowButtons = DialogEnums.ButtonShowType.OnlyOk;
+            messageBox.ShowButtons = DialogEnums.ButtonShowType.Ok;
             messageBox.ShowDialog();
 
             // The fault path ends here. The view is told to re-enable every option, not just those
@@ -667,7 +671,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                         // The run passes with no fault. A warning or fault also passes when the
                         // lower-cased code text lacks the configured failure marker. Because the
                         // text is lower-cased, a marker with capitals never matches.
-                        bool tuningPassed = faultState == DriveFaultState.None
+                        bool tuningPassed = faultState == DriveFaultState.Normal
                             || (faultState == DriveFaultState.Warning
                                 && !this.Assistant.DriveNotifyChanged.FaultAndAuxCode.ToLowerInvariant().Contains(this.Assistant.AutotuningWarningFail))
                             || (faultState == DriveFaultState.Fault
@@ -760,7 +764,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                         DriveFaultState faultState = this.Assistant.DriveNotifyChanged.FaultState;
                         // Kept the same as the autotuning rule, so both runs judge warnings and
                         // faults alike.
-                        bool tuningPassed = faultState == DriveFaultState.None
+                        bool tuningPassed = faultState == DriveFaultState.Normal
                             || (faultState == DriveFaultState.Warning
                                 && !this.Assistant.DriveNotifyChanged.FaultAndAuxCode.ToLowerInvariant().Contains(this.Assistant.AutotuningWarningFail))
                             || (faultState == DriveFaultState.Fault

@@ -20,6 +20,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _7_SpeedController : PageViewModel, INotifyPropertyChanged
     {
+        public _7_SpeedController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         #region Events
         public event EventHandler<BoolEventArgs> AutotuningFinished;
         /// <summary>
@@ -98,14 +102,14 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             TorvimexMessageBox yesNoDialog = new TorvimexMessageBox();
 
-            string title = _bus.ReturnPriority<ILocalization>().Message("Q_S_AutotuningFinished", ResourceFiles.mText, ResourceFiles.mInlineControl);
+            string title = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Q_S_AutotuningFinished");
 
-            string message = _bus.ReturnPriority<ILocalization>().Message("Q_S_AutotuningNewStep", ResourceFiles.mText, ResourceFiles.mInlineControl);
+            string message = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Q_S_AutotuningNewStep");
             // The same resource format string is used for success and failure, combining the
             // localized title and message.
             yesNoDialog.MessageText = string.Format((string)Application.Current.Resources["Q_S_AutotuningFinished"], title, message);
             yesNoDialog.DialogHeight = 150;
-            yesNoDialog.ShowButtons = ButtonShowType.YesNo;
+            yesNoDialog.ShowButtons = ButtonShowType.Both;
 
             yesNoDialog.ShowDialog();
             // The tab is reopened after the dialog closes regardless of the Yes or No answer,
@@ -117,13 +121,12 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             TorvimexMessageBox yesNoDialog = new TorvimexMessageBox();
 
-            string title = _bus.ReturnPriority<ILocalization>().Message("Q_S_AutotuningFailed", ResourceFiles.mText, ResourceFiles.mInlineControl);
-            string message = _bus.ReturnPriority<ILocalization>().Message(
-                Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault ? "Q_S_AutotuningFaulted" : "Q_S_AutotuningWarned",
-                ResourceFiles.mText, ResourceFiles.mInlineControl);
+            string title = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Q_S_AutotuningFailed");
+            string message = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(
+                Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault ? "Q_S_AutotuningFaulted" : "Q_S_AutotuningWarned");
             yesNoDialog.MessageText = string.Format((string)Application.Current.Resources["Q_S_AutotuningFinished"], title, message);
             yesNoDialog.DialogHeight = 150;
-            yesNoDialog.ShowButtons = ButtonShowType.YesNo;
+            yesNoDialog.ShowButtons = ButtonShowType.Both;
 
             yesNoDialog.ShowDialog();
             OpenAutotuningTab(true);
@@ -348,7 +351,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 // A warning or fault fails autotuning only when its lowercased code text contains
                 // the configured fail marker; other warnings and faults still count as finished,
                 // and any other state counts as failed.
-                if (Assistant.DriveNotifyChanged.FaultState == DriveFaultState.None)
+                if (Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Normal)
                     finished = true;
                 else if (Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Warning)
                     finished = !Assistant.DriveNotifyChanged.FaultAndAuxCode.ToLowerInvariant().Contains(Assistant.AutotuningWarningFail);

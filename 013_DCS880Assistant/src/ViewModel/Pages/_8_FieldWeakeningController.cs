@@ -21,6 +21,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _8_FieldWeakeningController : PageViewModel, INotifyPropertyChanged
     {
+        public _8_FieldWeakeningController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         /// <summary>
         /// Event that is fired when the autotuning is finished.
         /// </summary>
@@ -116,14 +120,14 @@ namespace DCS880_Assistant.ViewModel.Pages
         private void AdaptGui()
         {
             var dlg = new TorvimexMessageBox();
-            var header = LocalizedResources.Instance.Resource("Common.ErrorMessage.Header");
-            var state = Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault ? LocalizedResources.Instance.Resource("Common.ErrorMessage.FaultState") : LocalizedResources.Instance.Resource("Common.ErrorMessage.WarningState");
+            var header = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Common.ErrorMessage.Header");
+            var state = Assistant.DriveNotifyChanged.FaultState == DriveFaultState.Fault ? Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Common.ErrorMessage.FaultState") : Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Common.ErrorMessage.WarningState");
             var msg = string.Format("{0}\n\n{1}", header, state);
 
             dlg.MessageText = msg;
-            dlg.MessageText2 = LocalizedResources.Instance.Resource("Autotuning.DriveMustBeResettedManually");
+            dlg.MessageText2 = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Autotuning.DriveMustBeResettedManually");
             dlg.DialogHeight = 150;
-            dlg.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.btn_Ok;
+            dlg.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok;
             dlg.ShowDialog();
             IsOn(true);
         }
@@ -136,8 +140,8 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             var dlg = new TorvimexMessageBox
             {
-                MessageText = LocalizedResources.Instance.Resource("Autotuning.Step") + " " + step + ": " + (step == 1 ? LocalizedResources.Instance.Resource("Autotuning.Step1Finished") : LocalizedResources.Instance.Resource("Autotuning.Step2Finished")),
-                ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.btn_Ok
+                MessageText = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Autotuning.Step") + " " + step + ": " + (step == 1 ? Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Autotuning.Step1Finished") : Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("Autotuning.Step2Finished")),
+                ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok
             };
             dlg.ShowDialog();
         }

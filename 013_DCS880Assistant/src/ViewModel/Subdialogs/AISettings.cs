@@ -17,6 +17,10 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 {
     public class AISettings : SubdialogViewModel
     {
+        public AISettings(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         private readonly ObservableCollection<Control>[] _allAnalogInputs;
 
         public ObservableCollection<Control> AI1ActualValue { get; set; }
@@ -76,7 +80,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
             // List-type parameters get a selectable option control with the change handler
             // attached. All other types get a plain control without limits.
-            if (viewModel.Parameter.Type == DriveParameterType.List)
+            if (viewModel.Parameter.Type == DriveParameterType.TextList)
             {
                 // Only the selection items configured as visible for this parameter are offered.
                 FilteredValueList valueList = new FilteredValueList(viewModel.ValueList, parameter.VisibleSelectionListItems);
@@ -238,10 +242,10 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
             TorvimexMessageBox msgBox = new TorvimexMessageBox();
 
-            msgBox.MessageText = Base.GetLocalizedText(FactoryInstanceContainer.Localization, new string[] { "Messages", "UnsavedValueChangeMessage1" });
-            msgBox.MessageText2 = Base.GetLocalizedText(FactoryInstanceContainer.Localization, new string[] { "Messages", "UnsavedValueChangeMessage3" });
+            msgBox.MessageText = FactoryInstanceContainer.Localization.Translate(new string[] { "Messages", "UnsavedValueChangeMessage1" });
+            msgBox.MessageText2 = FactoryInstanceContainer.Localization.Translate(new string[] { "Messages", "UnsavedValueChangeMessage3" });
             msgBox.DialogHeight = 200;
-            msgBox.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.OnlyOk;
+            msgBox.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok;
             msgBox.ShowDialog();
         }
 

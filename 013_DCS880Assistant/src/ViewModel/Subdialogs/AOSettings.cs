@@ -1,4 +1,5 @@
 using System;
+using DCS880_Assistant.Properties;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -19,6 +20,10 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
     /// </summary>
     public class AOSettings : SubdialogViewModel
     {
+        public AOSettings(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         #region privateclassvars
         /// <summary>
         /// Contains all settings controls, each row is a collection itself
@@ -565,12 +570,12 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
         {
             var torvimexMessageBoxDialog = new TorvimexMessageBox()
             {
-                MessageText = UiHelpers.Translate(FactoryInstanceContainer.Localization, new string[] { Language.strInfo, "strAOAngeschlossen" }),
-                MessageText2 = UiHelpers.Translate(FactoryInstanceContainer.Localization, new string[] { Language.strInfo, "strAOSchreibfehler" })
+                MessageText = FactoryInstanceContainer.Localization.Translate(new string[] { Language.strInfo, "strAOAngeschlossen" }),
+                MessageText2 = FactoryInstanceContainer.Localization.Translate(new string[] { Language.strInfo, "strAOSchreibfehler" })
             };
 
             torvimexMessageBoxDialog.DialogHeight = 200;
-            torvimexMessageBoxDialog.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.OKButtonOnly;
+            torvimexMessageBoxDialog.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok;
             torvimexMessageBoxDialog.ShowDialog();
         }
         #endregion privateclassmethods

@@ -14,6 +14,10 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 {
 	public class DigitalIOSettings : SubdialogViewModel
 	{
+	    public DigitalIOSettings(AssistantViewModel assistant) : base(assistant)
+	    {
+	    }
+
 		public ObservableCollection<Control> DigitalInputOutputFunctions { get; set; }
 		public ObservableCollection<DigitalInputSettings> DigitalInputs { get; set; }
 		public ObservableCollection<DigitalInputSettings> DigitalInputsOutputsUsedAsInputs { get; set; }
