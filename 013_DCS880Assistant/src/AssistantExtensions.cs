@@ -51,7 +51,7 @@ namespace DCS880_Assistant
         {
             // Measures with the current culture and the block's own typeface and brush, so the
             // result matches what the block would render at the given size.
-            FormattedText formattedText = new FormattedText((string)text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, textBlock.GetTypeface(), fontSize, ((TextBlock)textBlock).Foreground, ExtensionMethods.GetPixelsPerDip());
+            FormattedText formattedText = new FormattedText((string)text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, textBlock.GetTypeface(), fontSize, ((TextBlock)textBlock).Foreground, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
             return formattedText.Width <= maxWidth;
         }
 

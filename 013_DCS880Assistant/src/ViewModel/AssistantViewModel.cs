@@ -395,7 +395,7 @@ namespace DCS880_Assistant.ViewModel
                 double width = 0;
                 double height = 0;
 
-                ExtensionMethods.GetStringDrawingSize(dlg.MessageText, ref width, ref height);
+                Core.Lib.Utils.ExtensionMethods.GetStringDrawingSize(dlg.MessageText, out width, out height);
 
                 // The measured text width sets the dialog width. If conversion fails (for example
                 // NaN or out of range for Int32), 600 is used instead.

@@ -83,7 +83,7 @@ namespace DCS880_Assistant.View.Components {
             else {
                 AttachedParameter.Text = string.Format(GetText(6094), attached.Group, attached.Index, attached.Name, System.Linq.Enumerable.Count<Core.Lib.BaseClass.ParameterViewModel>(viewModel.AttachedParameters) > 1 ? GetText(6138) : "");
             }
-            jNUSY9yn6DJcAxZdHy.Q5G74R870x3XVEAdnt.nCrUALwxx(this, listIndex);
+            AssistantExtensions.SetRowBackground(this, listIndex);
             viewModel.StatusParameter.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnStatusParameterChanged);
         }
         

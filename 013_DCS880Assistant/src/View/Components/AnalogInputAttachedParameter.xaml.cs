@@ -172,7 +172,7 @@ namespace DCS880_Assistant.View.Components
 
         private void ShowHelp(object sender, RoutedEventArgs args)
         {
-            HelpService.Instance.ShowHelp("view/new-temp-1-2.html", _input.Id);
+            AssistantExtensions.ShowHelp("view/new-temp-1-2.html", _input.Id);
         }
 
         private void UpdateIndexVisibility()

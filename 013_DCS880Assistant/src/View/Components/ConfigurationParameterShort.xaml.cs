@@ -114,7 +114,7 @@ namespace DCS880_Assistant.View.Components
          ParameterViewModel parameter = ((ConfigurationParameter)DataContext).Parameter;
          // The group is formatted with at least two digits, e.g. group 5 and index 12 give "05:
          // 12".
-         OnlineHelpWindow.ShowHelp(mPageName, string.Format("{0:#00}: {1}", parameter.Group, parameter.Index));
+         AssistantExtensions.ShowHelp(mPageName, string.Format("{0:#00}: {1}", parameter.Group, parameter.Index));
       }
 
       /// <summary>

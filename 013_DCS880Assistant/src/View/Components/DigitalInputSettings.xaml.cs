@@ -30,7 +30,7 @@ namespace DCS880_Assistant.View.Components
             ((Grid)Content).LayoutUpdated += (s, e) => UpdateUsageLabel();
 
             UpdateLanguage();
-            this.SetListIndex(listIndex);
+            AssistantExtensions.SetRowBackground(this, listIndex);
         }
 
         public IEnumerable<Tuple<int, int>> AttachedParameters { get; private set; }
@@ -87,7 +87,7 @@ namespace DCS880_Assistant.View.Components
             do
             {
                 formattedText = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
-                    textBlock.GetTypeface(), textBlock.FontSize, textBlock.Foreground, ExtensionMethods.GetPixelsPerDip());
+                    textBlock.GetTypeface(), textBlock.FontSize, textBlock.Foreground, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
 
                 if (formattedText.Width <= availableWidth)
                     break;
@@ -105,7 +105,7 @@ namespace DCS880_Assistant.View.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowHelp(object sender, RoutedEventArgs args)
         {
-            ExtensionMethodsWpf.ShowHelp("TemperatureModel", ((IOParameter)DataContext).Id);
+            AssistantExtensions.ShowHelp("TemperatureModel", ((IOParameter)DataContext).Id);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -25,7 +25,7 @@ namespace DCS880_Assistant.View.Components
             InitializeComponent();
 
             this.DataContext = parameter;
-            ViewHelper.ApplyListIndex(this, listIndex);
+            AssistantExtensions.SetRowBackground(this, listIndex);
 
             IOParameterType InterfaceType = parameter.Kind;
 
@@ -93,7 +93,7 @@ namespace DCS880_Assistant.View.Components
 
         private void ShowHelp(object sender, System.Windows.RoutedEventArgs args)
         {
-            ViewHelper.ShowHelp(Properties.Resources.DIGITAL_IO_HELP_TEXT, ((IOParameter)this.DataContext).Id);
+            AssistantExtensions.ShowHelp(Properties.Resources.DIGITAL_IO_HELP_TEXT, ((IOParameter)this.DataContext).Id);
         }
 
         /// <summary>

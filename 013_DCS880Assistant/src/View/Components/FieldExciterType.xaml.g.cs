@@ -90,7 +90,7 @@ namespace DCS880_Assistant.View.Components {
         {
             var param = (Core.Lib.BaseClass.ParameterViewModel)this.DataContext;
             var address = string.Format(Properties.Resources.P0P1, param.Group, param.Index);
-            Helpers.HelpManager.ShowHelp(page, address);
+            AssistantExtensions.ShowHelp(page, address);
         }
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -79,7 +79,7 @@ namespace DCS880_Assistant.View.Components
         {
             var viewModel = (ParameterViewModel)DataContext;
             var text = $"{viewModel.Group}.{viewModel.Index}";
-            HelpWindow.ShowHelp(_page, text);
+            AssistantExtensions.ShowHelp(_page, text);
         }
     }
 }

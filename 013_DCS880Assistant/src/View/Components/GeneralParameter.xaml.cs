@@ -137,7 +137,7 @@ namespace DCS880_Assistant.View.Components
         {
             // The 5 taken off the measured width is slack so that text that only just fits still
             // counts as too wide.
-            if (UiHelper.IsTextTooWide(NameTextBlock.Text,
+            if (!AssistantExtensions.TextFits(NameTextBlock.Text,
                 Panel.ColumnDefinitions[1].ActualWidth - 5, NameTextBlock, 12))
                 NameTextBlock.Style = (Style)FindResource("ScrolledParameterTextBlock");
             else
@@ -152,7 +152,7 @@ namespace DCS880_Assistant.View.Components
             var helpString = string.Format(@"{0}.{1}",
                 viewModel.Group,
                 viewModel.Index);
-            UiHelper.ShowHelp(_page, helpString);
+            AssistantExtensions.ShowHelp(_page, helpString);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace DCS880_Assistant.View.Components
             // The help step is the group and index joined by "p", for example group 20 and index 5
             // give "20p5".
             var step = string.Format("{0}p{1}", parameter.Group, parameter.Index);
-            Service.OnlineHelpService.ShowHelp(this.page, step);
+            AssistantExtensions.ShowHelp(this.page, step);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace DCS880_Assistant.View.Components
         {
             // Here the step is passed as the first argument and the second is null, while the
             // parameter row passes its page first and its step second.
-            OnlineHelpService.ShowHelp(this.Step, null);
+            AssistantExtensions.ShowHelp(this.Step, null);
         }
     }
 }

@@ -83,8 +83,8 @@ namespace DCS880_Assistant.View.Components
 
             // The key is built from the enum name, e.g. Heading.Status gives
             // "Panel.Monitoring.Area.Column.Status".
-            Value.Text = localization["Panel.Monitoring.Area.Column." + ValueHeading];
-            Edit.Content = localization["Generic.Edit"];
+            Value.Text = localization.Translate("Panel.Monitoring.Area.Column." + ValueHeading);
+            Edit.Content = localization.Translate("Generic.Edit");
         }
 
         private static void OnEditCommandPropertyChanged(object d, DependencyPropertyChangedEventArgs e)
@@ -114,7 +114,7 @@ namespace DCS880_Assistant.View.Components
                 return;
             }
             // Only the column title is refreshed here, not the edit button text.
-            owner.Value.Text = localization["Panel.Monitoring.Area.Column." + newValue];
+            owner.Value.Text = localization.Translate("Panel.Monitoring.Area.Column." + newValue);
         }
 
         private static bool OnValidateHeadingPositionPropertyValue(object value)

@@ -35,7 +35,7 @@ namespace DCS880_Assistant.View.Components {
           Com.Text = string.Format(FactoryInstanceContainer.Localization.Translate("COMWithParameter"),
             viewModel.ConnectorPins[1], viewModel.SourceParameter.Value);
           No.Text = string.Format(FactoryInstanceContainer.Localization.Translate("NO"), viewModel.ConnectorPins[2]);
-          this.ToggleVisibility(listIndex);
+          AssistantExtensions.SetRowBackground(this, listIndex);
         } else {
           Com.Text = string.Format(FactoryInstanceContainer.Localization.Translate("COM"), viewModel.ConnectorPins[1]);
         }

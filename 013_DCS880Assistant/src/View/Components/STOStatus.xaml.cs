@@ -13,7 +13,7 @@ namespace DCS880_Assistant.View.Components {
     public STOStatus(IOParameter parameter, int listIndex) {
       this.InitializeComponent();
       this.DataContext = parameter;
-      this.ToggleVisibility(listIndex);
+      AssistantExtensions.SetRowBackground(this, listIndex);
     }
 
   }

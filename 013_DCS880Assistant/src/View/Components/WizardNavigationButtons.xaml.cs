@@ -126,9 +126,9 @@ namespace DCS880_Assistant.View.Components
                 return;
             // The enum member name is the localization key, e.g. NextButtonLabel = Finish looks up
             // "Finish". Renaming a member therefore changes which text is shown.
-            NextButton.Content = lp[NextButtonLabel.ToString()];
-            BackButton.Content = lp["Back"];
-            CancelButton.Content = lp[CancelButtonLabel.ToString()];
+            NextButton.Content = lp.Translate(NextButtonLabel.ToString());
+            BackButton.Content = lp.Translate("Back");
+            CancelButton.Content = lp.Translate(CancelButtonLabel.ToString());
         }
         #endregion
         #region private
@@ -147,7 +147,7 @@ namespace DCS880_Assistant.View.Components
                 return;
             // Only the cancel button is refreshed here; the back and next buttons keep their
             // current text.
-            cntr.CancelButton.Content = lp[lbl.ToString()];
+            cntr.CancelButton.Content = lp.Translate(lbl.ToString());
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace DCS880_Assistant.View.Components
                 return;
             // Lets a screen switch between Next and Finish through a binding without calling
             // UpdateLanguage.
-            cntr.NextButton.Content = lp[lbl.ToString()];
+            cntr.NextButton.Content = lp.Translate(lbl.ToString());
         }
         #endregion
     }

@@ -107,7 +107,7 @@ public partial class ConfigurationParameter : UserControl
     // The help key is Group_Index. For example, Group 20 with Index 3 gives "20_3".
     var                parameterName = $"{parameter.Group}_{parameter.Index}";
 
-    Mediator.Instance.ShowHelp( page, parameterName );
+    AssistantExtensions.ShowHelp( page, parameterName );
   }
 
   private void ValueComboBox_OnSelectionChanged( object sender, SelectionChangedEventArgs e )

@@ -72,7 +72,7 @@ namespace DCS880_Assistant.View.Pages
             // AddRange keeps the order of the given parts, and the localization indexer receives
             // them as one path.
             pathList.AddRange(path);
-            return FactoryInstanceContainer.Localization[pathList.ToArray()];
+            return FactoryInstanceContainer.Localization.Translate(pathList.ToArray());
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace DCS880_Assistant.View.Pages
             // first help argument, while the clicked step travels in result.
             pageNumber = this.viewModel.StepNumber;
 
-            FactoryInstanceContainer.HelpContentManager.ShowHelp(
+            AssistantExtensions.ShowHelp(
                 pageNumber.ToString(),
                 result
             );

@@ -29,13 +29,13 @@ namespace DCS880_Assistant.View.Subdialogs {
         /// localization table.
         /// </summary>
         private string language(string key) {
-            return Core.Lib.Utils.FactoryInstanceContainer.Localization[
+            return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(
                 "control",
                 "subdialog",
                 "analogsettings",
                 "ai",
                 key
-            ];
+            );
         }
     }
 }

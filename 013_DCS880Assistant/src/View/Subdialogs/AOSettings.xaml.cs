@@ -25,13 +25,13 @@ namespace DCS880_Assistant.View.Subdialogs {
         /// Keys are read under the ao branch, not the ai branch used by the input panel.
         /// </summary>
         private string language(string key) {
-            return Core.Lib.Utils.FactoryInstanceContainer.Localization[
+            return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(
                 "control",
                 "subdialog",
                 "analogsettings",
                 "ao",
                 key
-            ];
+            );
         }
     }
 }

@@ -61,7 +61,7 @@ namespace DCS880_Assistant.ViewModel.Pages
 		public void ShowResetHelp()
 		{
 			// Help is looked up by the step number "1" and the topic key.
-			Core.Lib.Helper.HelpHelper.ShowHelp(StepNumber.ToString(), "Reset_Factory");
+			AssistantExtensions.ShowHelp(StepNumber.ToString(), "Reset_Factory");
 		}
 		/// <summary>
 		/// Runs on a background thread. Any null list or parameter sets Result to false and stops,

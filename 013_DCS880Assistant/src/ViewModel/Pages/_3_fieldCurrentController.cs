@@ -131,12 +131,12 @@ namespace DCS880_Assistant.ViewModel.Pages
 
         public void ShowAutotuningHelp()
         {
-            Helper.ShowHelp(StepNumber.ToString(), "Autotuning");
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), "Autotuning");
         }
 
         public void ShowAutotuningWarningHelp()
         {
-            Helper.ShowHelp(StepNumber.ToString(), "AutotuningWarning");
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), "AutotuningWarning");
         }
 
         public bool StartAutotuning()

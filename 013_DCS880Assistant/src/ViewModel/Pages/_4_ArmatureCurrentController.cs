@@ -69,12 +69,12 @@ namespace DCS880_Assistant.ViewModel.Pages
         
         public void ShowAutotuningHelp()
         {
-            LocalizationHelper.ShowHelp(StepNumber.ToString(), "IdRun");
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), "IdRun");
         }
 
         public void ShowAutotuningWarningHelp()
         {
-            LocalizationHelper.ShowHelp(StepNumber.ToString(), "IdRunWarningMessage");
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), "IdRunWarningMessage");
         }
 
         /// <summary>Calling the base method StartAutotuning with the start value IdRun</summary>

@@ -187,12 +187,12 @@ namespace DCS880_Assistant.ViewModel.Pages
 
         public void ShowAutotuningHelp()
         {
-            this.Assistant.Ui.ShowHelp(this.StepNumber.ToString(), CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
+            AssistantExtensions.ShowHelp(this.StepNumber.ToString(), CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
         }
 
         public void ShowAutotuningWarningHelp()
         {
-            this.Assistant.Ui.ShowHelp(this.StepNumber.ToString(), CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
+            AssistantExtensions.ShowHelp(this.StepNumber.ToString(), CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
         }
 
         /// <summary>

@@ -75,15 +75,15 @@ namespace DCS880_Assistant.ViewModel.Pages
 
         public void ShowAutotuningHelp()
         {
-            _bus.Send<HelpDialogViewModel>(StepNumber.ToString(), (string)Application.Current.Resources["S7_AutotuningGeneralHelp"]);
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), (string)Application.Current.Resources["S7_AutotuningGeneralHelp"]);
         }
         public void ShowAutotuningSliderHelp()
         {
-            _bus.Send<HelpDialogViewModel>(StepNumber.ToString(), (string)Application.Current.Resources["S7_AutotuningSpeedSliderHelp"]);
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), (string)Application.Current.Resources["S7_AutotuningSpeedSliderHelp"]);
         }
         public void ShowAutotuningWarningHelp()
         {
-            _bus.Send<HelpDialogViewModel>(StepNumber.ToString(), (string)Application.Current.Resources["S7_AutotuningWarningHelp"]);
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), (string)Application.Current.Resources["S7_AutotuningWarningHelp"]);
         }
         public bool StartAutotuning()
         {

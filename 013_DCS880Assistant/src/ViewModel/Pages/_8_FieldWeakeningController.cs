@@ -79,9 +79,9 @@ namespace DCS880_Assistant.ViewModel.Pages
             callback();
         }
 
-        public void ShowAutotuningHelp() => LocalizedHelpManager.Instance.ShowHelp(StepNumber.ToString(), "Autotuning");
+        public void ShowAutotuningHelp() => AssistantExtensions.ShowHelp(StepNumber.ToString(), "Autotuning");
 
-        public void ShowAutotuningWarningHelp() => LocalizedHelpManager.Instance.ShowHelp(StepNumber.ToString(), "AutotuningWarning");
+        public void ShowAutotuningWarningHelp() => AssistantExtensions.ShowHelp(StepNumber.ToString(), "AutotuningWarning");
 
         /// <summary>
         /// Starts the field winding autotuning.

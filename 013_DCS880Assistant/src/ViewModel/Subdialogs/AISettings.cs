@@ -310,7 +310,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
         private void ShowHelp()
         {
-            Base.ShowHelp(nameof(AISettings), null);
+            AssistantExtensions.ShowHelp(nameof(AISettings), null);
         }
     }
 }

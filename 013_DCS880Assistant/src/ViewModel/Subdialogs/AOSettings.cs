@@ -560,7 +560,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
         private void ShowHelp()
         {
-            UiHelpers.ShowHelp(Language.strMissing, null);
+            AssistantExtensions.ShowHelp(Language.strMissing, null);
         }
 
         /// <summary>

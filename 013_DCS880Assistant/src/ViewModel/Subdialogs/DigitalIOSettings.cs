@@ -171,7 +171,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
 		private void ShowHelp()
 		{
-			Functions.ShowHelp("D1.4_Dig I/O");
+			AssistantExtensions.ShowHelp("D1.4_Dig I/O");
 		}
 	}
 }
