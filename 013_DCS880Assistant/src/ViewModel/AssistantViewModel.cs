@@ -649,7 +649,7 @@ namespace DCS880_Assistant.ViewModel
 
             switch (connEventType)
             {
-                case ConnectionEventType.ConnectionDown:
+                case ConnectionEventType.Disconnected:
                     {
                         // A ConnectionDown event that still reports a connection is ignored, and
                         // ConnectionLost is not raised.
@@ -657,7 +657,7 @@ namespace DCS880_Assistant.ViewModel
                             return;
                         break;
                     }
-                case ConnectionEventType.ConnectionRestored:
+                case ConnectionEventType.CommonConnect:
                     {
                         // The event may arrive off the UI thread. The page rebuild is queued on
                         // the dispatcher without waiting, and it reopens the page that was showing

@@ -110,7 +110,7 @@ namespace DCS880_Assistant.ViewModel
         private void StatusParameter_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Only digital points use DigitalStatus, and only Value changes alter it.
-            if ((Kind == IOParameterType.DigitalInput || Kind == IOParameterType.Relay) && e.PropertyName == nameof(ParameterViewModel.Value))
+            if ((Kind == IOParameterType.Digital || Kind == IOParameterType.Relay) && e.PropertyName == nameof(ParameterViewModel.Value))
             {
                 Notify(nameof(DigitalStatus));
             }

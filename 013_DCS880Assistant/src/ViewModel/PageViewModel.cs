@@ -171,7 +171,7 @@ namespace DCS880_Assistant.ViewModel
       
             // On the first page there is nothing to cancel back from, so the button exits the
             // wizard instead.
-            assistant.CancelButtonLabel = assistant.currentPageIndex == 0 ? View.Components.WizardNavigationButtons.ButtonLabel.Exit : View.Components.WizardNavigationButtons.ButtonLabel.Cancel;
+            assistant.CancelButtonLabel = assistant.currentPageIndex == 0 ? View.Components.WizardNavigationButtons.ButtonLabel.Close : View.Components.WizardNavigationButtons.ButtonLabel.Cancel;
 
             this.Assistant = assistant;
         }

@@ -504,8 +504,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 "Screens",
                 "Subdialogs",
                 "Labels",
-                tabName,
-                Name
+                tabName
             });
 
             IWindowManager p_interface = Assistant.UnityContainer.Resolve<IWindowManager>();
@@ -521,7 +520,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 () => "",
                 () => page,
                 mvvm.Dispose,
-                null);
+                (string)null);
         }
         #endregion Command methods
 
