@@ -123,7 +123,7 @@ namespace DCS880_Assistant.View.Components
         {
             LocalizationProvider localization = (LocalizationProvider)FactoryInstanceContainer.Localization;
             if (localization != null)
-                Title.Text = localization.Translate(KWords.COMMISSIONING, KWords.SAFETY, KWords.DIALOG, KWords.NAVIGATION);
+                Title.Text = localization.Translate("COMMISSIONING", "SAFETY", "DIALOG", "NAVIGATION");
         }
 
         public void UpdateStepColors()

@@ -42,12 +42,12 @@ namespace DCS880_Assistant.View.Components
       /// <param name="parameter">Wertparameter</param>
       /// <param name="page">Seite</param>
       [MethodImpl(MethodImplOptions.NoInlining)]
-      public ConfigurationParameterShort(ConfigurationParameter parameter, string page)
+      public ConfigurationParameterShort(ViewModel.ConfigurationParameter parameter, string page)
       {
          InitializeComponent();
          // Kept for ShowHelp, which passes it with the parameter key to the help window.
          mPageName = page;
-         // ShowHelp and OnValueSelected cast DataContext back to ConfigurationParameter, so it
+         // ShowHelp and OnValueSelected cast DataContext back to ViewModel.ConfigurationParameter, so it
          // must not be replaced with another type.
          DataContext = parameter;
 
@@ -111,7 +111,7 @@ namespace DCS880_Assistant.View.Components
       [MethodImpl(MethodImplOptions.NoInlining)]
       private void ShowHelp(object sender, RoutedEventArgs args)
       {
-         ParameterViewModel parameter = ((ConfigurationParameter)DataContext).Parameter;
+         ParameterViewModel parameter = ((ViewModel.ConfigurationParameter)DataContext).Parameter;
          // The group is formatted with at least two digits, e.g. group 5 and index 12 give "05:
          // 12".
          AssistantExtensions.ShowHelp(mPageName, string.Format("{0:#00}: {1}", parameter.Group, parameter.Index));
@@ -134,7 +134,7 @@ namespace DCS880_Assistant.View.Components
             string selectedValueName = (string)e.AddedItems[0];
             try
             {
-               ConfigurationParameter parameter = (ConfigurationParameter)DataContext;
+               ViewModel.ConfigurationParameter parameter = (ViewModel.ConfigurationParameter)DataContext;
                // First throws InvalidOperationException when no list entry has the selected name,
                // which the second catch logs instead of raising the event.
                uint idx = parameter.Parameter.ValueList.First((x) => x.Name == selectedValueName).Value;
@@ -146,12 +146,12 @@ namespace DCS880_Assistant.View.Components
             {
                // DataContext or the parameter's value list not yet being set ends up here; the
                // event is then not raised.
-               Logger.Instance.Warn(string.Format("{0} - nicht initialisiert!", ((ConfigurationParameter)DataContext).Parameter.Name));
+               Logger.Instance.Warn(string.Format("{0} - nicht initialisiert!", ((ViewModel.ConfigurationParameter)DataContext).Parameter.Name));
             }
             catch (InvalidOperationException)
             {
                Logger.Instance.Warn(string.Format("idx: {0}, name: {1} changed - not allowed!",
-                                      ((ConfigurationParameter)DataContext).Parameter.Name, selectedValueName));
+                                      ((ViewModel.ConfigurationParameter)DataContext).Parameter.Name, selectedValueName));
             }
          }
       }
