@@ -138,7 +138,7 @@ namespace DCS880_Assistant.View.Components
                 HasChangedAttachedParameters = true;
                 // Replaces the links with the dialog's selection and marks them changed even if
                 // the same parameters were picked again.
-                AttachedParameters = Enumerable.Select(dialog.SelectedParameters, P => Tuple.Create(P.Group, P.Index));
+                AttachedParameters = Enumerable.Select(dialog.SelectedParameters, P => Tuple.Create(P.Item1, P.Item2));
                 // Group, Index and ParameterName are computed from AttachedParameters, so each
                 // must be raised here or the bindings keep showing the old values.
                 OnPropertyChanged(nameof(Group));

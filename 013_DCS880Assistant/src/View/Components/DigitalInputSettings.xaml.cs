@@ -66,7 +66,7 @@ namespace DCS880_Assistant.View.Components
             var allParameters = p.AttachableParameters.Select(d => Tuple.Create(d.Group, d.Index));
             // Selected parameters are mapped back to group and index pairs, so the label and the
             // initial selection work on the same keys.
-            AttachedParameters = dialog.SelectedParameters.MapTo(allParameters);
+            AttachedParameters = AssistantExtensions.ContainedIn(dialog.SelectedParameters, allParameters);
             HasChangedAttachedParameters = true;
             UpdateUsageLabel();
         }

@@ -24,7 +24,7 @@ namespace DCS880_Assistant.View.Components
 
             DataContext = viewModel;
 
-            if (viewModel.Type == DriveParameterType.p878_field_exciter_type)
+            if (viewModel.Type == DriveParameterType.TextList)
             {
                 // Colours once before subscribing so the row is correct before any change arrives.
                 UpdateColor();

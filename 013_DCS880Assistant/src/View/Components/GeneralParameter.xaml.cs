@@ -53,7 +53,7 @@ namespace DCS880_Assistant.View.Components
             NameTextBlock.SetBinding(TextBlock.TextProperty, nameTextBind);
 
 
-            var valueTextBind = new Binding(nameof(ParameterViewModel.Data))
+            var valueTextBind = new Binding(nameof(ParameterViewModel.Value))
             {
                 Source = viewModel,
                 Mode = BindingMode.TwoWay,

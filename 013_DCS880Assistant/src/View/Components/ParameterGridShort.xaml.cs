@@ -70,7 +70,7 @@ namespace DCS880_Assistant.View.Components
         /// </summary>
         public void UpdateLanguage()
         {
-            LocalizationProvider l = Utils.FactoryInstanceContainer.Localization as LocalizationProvider;
+            LocalizationProvider l = Core.Lib.Utils.FactoryInstanceContainer.Localization as LocalizationProvider;
             // If the localization object is not a LocalizationProvider, the header captions stay
             // empty.
             if (l != null)

@@ -13,6 +13,18 @@ namespace DCS880_Assistant.View.Pages
         private ViewModel.Pages._0_Overview viewModel;
 
         /// <summary>
+        /// The view of the overview page model, as the module and the assistant build it.
+        /// </summary>
+        public _0_Overview(ViewModel.Pages._0_Overview viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            viewModel.PageSelectionChanged += ViewModel_PageSelectionChanged;
+            UpdateLanguage();
+        }
+
+        /// <summary>
         /// This method updates the user interface with the intent to update
         /// the language of texts. It is a partner method of the localization
         /// which is able to provide the awaited localized value of a key. The

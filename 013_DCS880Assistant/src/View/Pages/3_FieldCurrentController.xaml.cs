@@ -21,18 +21,12 @@ namespace DCS880_Assistant.View.Pages
 			AutotuningButton.Content = GetLocalizedText("Autotuning", "ControlTune");
 		}
 
-		public _3_FieldCurrentController() : base()
+		public _3_FieldCurrentController(DCS880_Assistant.ViewModel.Pages._3_FieldCurrentController viewModel) : base(viewModel.Assistant)
 		{
-			// A page without an actual device gets a placeholder data context instead of the
-			// assistant.
-			if (ViewModelLocator.Devices.IsActualDevice)
-            {
-				DataContext = ViewModelLocator.Devices.Assistant;
-            }
-			else
-            {
-				DataContext = new DisconnectedPageViewModel();
-			}
+			// Built by the assistant with its page view model, as every page view is.
+			InitializeComponent();
+			DataContext = viewModel;
+			UpdateLanguage();
 		}
 
 		void OnAutotuningFinished(object c, DCS880_Assistant.ViewModel.BoolEventArgs e)

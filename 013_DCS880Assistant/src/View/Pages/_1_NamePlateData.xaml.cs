@@ -29,9 +29,8 @@ namespace DCS880_Assistant.View.Pages
 
         private string GetText(params string[] path)
         {
-            // The three Beta segments always lead the key, so callers pass only the page-relative
-            // part, either as one dotted string or as separate segments.
-            var tmpPath = new List<string>() { Beta.resKey, Beta.Lang, Beta.Pages };
+            // Callers pass the page-relative key, either as one dotted string or as separate segments.
+            var tmpPath = new List<string>();
             tmpPath.AddRange(path);
 
             // The lookup needs an array, so the combined list is copied into one.

@@ -29,7 +29,7 @@ namespace DCS880_Assistant.View.Pages
             Autotuning.Header = L("Set.PageView", "SetFilters");
             // The slider writes to the drive, so it is enabled only while the drive has data
             // exchange.
-            AutotuningSlider.IsEnabled = viewModel.Assistant.Drive.HasDataExchange;
+            AutotuningSlider.IsEnabled = viewModel.Assistant.Drive.IsConnected;
             AutotuningLabel.Text = L("Set.PageView", "Autotuning");
             AutotuningButton.Content = L("Set.PageView", "StartAutotuning");
 

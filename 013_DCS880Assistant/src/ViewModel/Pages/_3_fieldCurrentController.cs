@@ -10,6 +10,7 @@ using Core.Lib.Interface;
 using Core.UserControls.Dialogs;
 using DCS880_Assistant.Model;
 using DCS880_Assistant.Properties;
+using Localization = DCS880_Assistant.Properties.Localization;
 
 namespace DCS880_Assistant.ViewModel.Pages
 {
