@@ -81,8 +81,9 @@ namespace DCS880_Assistant.View.Pages
         }
 
         private DCS880_Assistant.ViewModel.Pages._2_StandardIO MV;
-        public _2_StandardIO()
+        public _2_StandardIO(DCS880_Assistant.ViewModel.Pages._2_StandardIO viewModel) : base(viewModel.Assistant)
         {
+            DataContext = viewModel;
             InitializeComponent();
             // DataContext must already be this page's view model once InitializeComponent returns,
             // or the cast throws.

@@ -26,6 +26,7 @@ namespace DCS880_Assistant.View.Pages
 			// Built by the assistant with its page view model, as every page view is.
 			InitializeComponent();
 			DataContext = viewModel;
+			viewModel.AutotuningFinished += OnAutotuningFinished;
 			UpdateLanguage();
 		}
 

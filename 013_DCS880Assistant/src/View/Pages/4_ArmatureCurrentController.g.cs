@@ -21,6 +21,14 @@ namespace DCS880_Assistant.View.Pages {
         
         private DCS880_Assistant.ViewModel.Pages._4_ArmatureCurrentController viewModel;
 
+        public _4_ArmatureCurrentController(DCS880_Assistant.ViewModel.Pages._4_ArmatureCurrentController viewModel) : base(viewModel.Assistant) {
+            this.viewModel = viewModel;
+            this.DataContext = viewModel;
+            this.InitializeComponent();
+            viewModel.AutotuningFinished += viewModel_AutotuningFinished;
+            this.UpdateLanguage();
+        }
+
         
         #line 71 "..\..\..\..\View\Pages\4_ArmatureCurrentController.xaml"
         internal System.Windows.Controls.DockPanel Navigation;

@@ -5,6 +5,12 @@ using System.Windows.Controls;
 namespace DCS880_Assistant.View.Pages {
     public partial class _5_FirstTimeMotorRunning {
 
+        public _5_FirstTimeMotorRunning(DCS880_Assistant.ViewModel.Pages._5_FirstTimeMotorTuningController viewModel) : base(viewModel.Assistant) {
+            DataContext = viewModel;
+            InitializeComponent();
+            UpdateLanguage();
+        }
+
         /// <summary>
         /// Only three group headers and the local-mode notice text are set here; Empty1 and the
         /// TurnMotorInLocalMode group header keep whatever they had.

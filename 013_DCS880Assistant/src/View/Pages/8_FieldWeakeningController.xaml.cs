@@ -11,6 +11,15 @@ namespace DCS880_Assistant.View.Pages
     {
         private ViewModel.Pages._8_FieldWeakeningController viewModel;
 
+        public _8_FieldWeakeningController(ViewModel.Pages._8_FieldWeakeningController viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            viewModel.AutotuningFinished += ViewModel_AutotuningFinished;
+            UpdateLanguage();
+        }
+
         public void UpdateLanguage()
         {
             GeneralParameters.Header = Language("CommonStrings", "GeneralParameters");

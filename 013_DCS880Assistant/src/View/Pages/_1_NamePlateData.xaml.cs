@@ -37,8 +37,10 @@ namespace DCS880_Assistant.View.Pages
             return FactoryInstanceContainer.Localization.Translate(tmpPath.ToArray());
         }
 
-        public _1_NamePlateData()
+        public _1_NamePlateData(DCS880_Assistant.ViewModel.Pages._1_NamePlateData viewModel) : base(viewModel.Assistant)
         {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
             InitializeComponent();
         }
 

@@ -19,8 +19,11 @@ namespace DCS880_Assistant.View.Pages {
 
         private _6_SpeedFeedbackController viewModel;
 
-        public _6_SpeedFeedback() {
+        public _6_SpeedFeedback(_6_SpeedFeedbackController viewModel) : base(viewModel.Assistant) {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
             InitializeComponent();
+            viewModel.AutotuningFinished += viewModel_AutotuningFinished;
         }
 
         /// <summary>

@@ -222,11 +222,13 @@ namespace DCS880_Assistant.View.Pages
         #endregion Button Interactions
 
         #region Code Boilerplate
-        public _7_SpeedController()
+        public _7_SpeedController(DCS880_Assistant.ViewModel.Pages._7_SpeedController viewModel) : base(viewModel.Assistant)
         {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
             InitializeComponent();
 
-            viewModel.AutotuningFinished -= _AutotuningFinishedEventHandler;
+            viewModel.AutotuningFinished += _AutotuningFinishedEventHandler;
         }
         #endregion Code Boilerplate
     }
