@@ -11,6 +11,14 @@ namespace DCS880_Assistant.View.Subdialogs {
         /// Keeps the typed view model for this panel; nothing in this class reads it.
         /// </summary>
         private DCS880_Assistant.ViewModel.Subdialogs.AISettings viewModel;
+
+        public AISettings(DCS880_Assistant.ViewModel.Subdialogs.AISettings viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            UpdateLanguage();
+        }
         
         /// <summary>
         /// Hides the base UpdateLanguage with new, so it runs only when called through an

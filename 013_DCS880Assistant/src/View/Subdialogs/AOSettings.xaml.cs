@@ -11,6 +11,14 @@ namespace DCS880_Assistant.View.Subdialogs {
         /// Keeps the typed view model for this panel; nothing in this class reads it.
         /// </summary>
         private DCS880_Assistant.ViewModel.Subdialogs.AOSettings viewModel;
+
+        public AOSettings(DCS880_Assistant.ViewModel.Subdialogs.AOSettings viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            UpdateLanguage();
+        }
         
         /// <summary>
         /// Hides the base UpdateLanguage with new, so a call through a UserControlView reference

@@ -17,6 +17,14 @@ namespace DCS880_Assistant.View.Subdialogs
 
         #region Constructors
 
+        public DigitalIOSettings(DCS880_Assistant.ViewModel.Subdialogs.DigitalIOSettings viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            UpdateLanguage();
+        }
+
         #endregion
 
         #region Public methods
