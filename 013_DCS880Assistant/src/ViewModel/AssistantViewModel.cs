@@ -14,7 +14,7 @@ using Unity;
 using Core.UserControls.Dialogs;
 using DCS880_Assistant.Model;
 using Core.Lib.Extensions;
-using Core.Lib.Interface.DialogEnums;
+using static Core.Lib.Interface.DialogEnums;
 using DCS880_Assistant.View.Pages;
 using DCS880_Assistant.View.Components;
 
@@ -385,7 +385,7 @@ namespace DCS880_Assistant.ViewModel
                 var dlg = new TorvimexMessageBox
                 {
                     MessageText = message,
-                    ShowButtons = ButtonShowType.OkOnly,
+                    ShowButtons = ButtonShowType.Ok,
                     DialogOkButtonText = InstanceContainer.Localization
                         .GetTranslation(
                         "DCS880_Assistant:MessageBoxes:Ok")
@@ -395,7 +395,7 @@ namespace DCS880_Assistant.ViewModel
                 double width = 0;
                 double height = 0;
 
-                ExtensionMethods.GetStringDrawingSize(dlg.MessageText, ref width, ref height);
+                Core.Lib.Utils.ExtensionMethods.GetStringDrawingSize(dlg.MessageText, out width, out height);
 
                 // The measured text width sets the dialog width. If conversion fails (for example
                 // NaN or out of range for Int32), 600 is used instead.
@@ -523,7 +523,7 @@ namespace DCS880_Assistant.ViewModel
             {
                 // Config is created before the product family check, so it is set even when
                 // initialization fails.
-                this.Config = new DCS880Config(null, Server, this.Drive);
+                this.Config = new ConfigLoading.ConfigLoader().LoadConfig();
 
                 // Only DCS880 drives are accepted. Any other family fails here, and the message is
                 // shown to the user.
@@ -649,7 +649,7 @@ namespace DCS880_Assistant.ViewModel
 
             switch (connEventType)
             {
-                case ConnectionEventType.ConnectionDown:
+                case ConnectionEventType.Disconnected:
                     {
                         // A ConnectionDown event that still reports a connection is ignored, and
                         // ConnectionLost is not raised.
@@ -657,7 +657,7 @@ namespace DCS880_Assistant.ViewModel
                             return;
                         break;
                     }
-                case ConnectionEventType.ConnectionRestored:
+                case ConnectionEventType.CommonConnect:
                     {
                         // The event may arrive off the UI thread. The page rebuild is queued on
                         // the dispatcher without waiting, and it reopens the page that was showing

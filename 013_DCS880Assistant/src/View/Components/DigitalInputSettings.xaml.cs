@@ -1,6 +1,5 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
-using Core.Lib.ExtensionMethods;
 using Core.Lib.Utils;
 using Core.UserControls;
 using DCS880_Assistant.ViewModel;
@@ -31,7 +30,7 @@ namespace DCS880_Assistant.View.Components
             ((Grid)Content).LayoutUpdated += (s, e) => UpdateUsageLabel();
 
             UpdateLanguage();
-            this.SetListIndex(listIndex);
+            AssistantExtensions.SetRowBackground(this, listIndex);
         }
 
         public IEnumerable<Tuple<int, int>> AttachedParameters { get; private set; }
@@ -45,7 +44,7 @@ namespace DCS880_Assistant.View.Components
             if (l == null)
                 return;
 
-            EditButton.Content = l.GetRes(
+            EditButton.Content = l.Translate(
                 "Outputs/DCS880_IO_Controlword.xaml_GroupLabelText_AttachedParameters",
                 "Explanations:Description",
                 "Common/String:Edit",
@@ -67,7 +66,7 @@ namespace DCS880_Assistant.View.Components
             var allParameters = p.AttachableParameters.Select(d => Tuple.Create(d.Group, d.Index));
             // Selected parameters are mapped back to group and index pairs, so the label and the
             // initial selection work on the same keys.
-            AttachedParameters = dialog.SelectedParameters.MapTo(allParameters);
+            AttachedParameters = AssistantExtensions.ContainedIn(dialog.SelectedParameters, allParameters);
             HasChangedAttachedParameters = true;
             UpdateUsageLabel();
         }
@@ -88,7 +87,7 @@ namespace DCS880_Assistant.View.Components
             do
             {
                 formattedText = new FormattedText(text, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight,
-                    textBlock.GetTypeface(), textBlock.FontSize, textBlock.Foreground, ExtensionMethods.GetPixelsPerDip());
+                    textBlock.GetTypeface(), textBlock.FontSize, textBlock.Foreground, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
 
                 if (formattedText.Width <= availableWidth)
                     break;
@@ -106,7 +105,7 @@ namespace DCS880_Assistant.View.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowHelp(object sender, RoutedEventArgs args)
         {
-            ExtensionMethodsWpf.ShowHelp("TemperatureModel", ((IOParameter)DataContext).Id);
+            AssistantExtensions.ShowHelp("TemperatureModel", ((IOParameter)DataContext).Id);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using DCS880_Assistant.View.Frames;
 
 namespace DCS880_Assistant.View.Components
 {
@@ -25,7 +24,7 @@ namespace DCS880_Assistant.View.Components
 
             DataContext = viewModel;
 
-            if (viewModel.Type == DriveParameterType.p878_field_exciter_type)
+            if (viewModel.Type == DriveParameterType.TextList)
             {
                 // Colours once before subscribing so the row is correct before any change arrives.
                 UpdateColor();
@@ -80,7 +79,7 @@ namespace DCS880_Assistant.View.Components
         {
             var viewModel = (ParameterViewModel)DataContext;
             var text = $"{viewModel.Group}.{viewModel.Index}";
-            HelpWindow.ShowHelp(_page, text);
+            AssistantExtensions.ShowHelp(_page, text);
         }
     }
 }

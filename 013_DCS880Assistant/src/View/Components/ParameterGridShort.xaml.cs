@@ -70,7 +70,7 @@ namespace DCS880_Assistant.View.Components
         /// </summary>
         public void UpdateLanguage()
         {
-            LocalizationProvider l = Utils.FactoryInstanceContainer.Localization as LocalizationProvider;
+            LocalizationProvider l = Core.Lib.Utils.FactoryInstanceContainer.Localization as LocalizationProvider;
             // If the localization object is not a LocalizationProvider, the header captions stay
             // empty.
             if (l != null)
@@ -86,7 +86,7 @@ namespace DCS880_Assistant.View.Components
             // Components, ParameterGridShort, Terms, Value.
             List<string> newPath = new List<string>(new string[] { "View", "Components", "ParameterGridShort" });
             newPath.AddRange(path);
-            return l.GetText(newPath.ToArray());
+            return l.Translate(newPath.ToArray());
         }
 
         #endregion Language handling

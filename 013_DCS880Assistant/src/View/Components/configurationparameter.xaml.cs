@@ -42,7 +42,7 @@ public partial class ConfigurationParameter : UserControl
     // ShowHelp and the selection handler cast DataContext back to this view-model type.
     DataContext = parameter;
 
-    if( parameter.Parameter.Type != DriveParameterType.List )
+    if( parameter.Parameter.Type != DriveParameterType.TextList )
     {
       Logger.Instance.Warn( string.Format( "Parameter {0} has unexpected type {1}.", parameter.Parameter.Name, parameter.Parameter.Type ) );
     }
@@ -107,7 +107,7 @@ public partial class ConfigurationParameter : UserControl
     // The help key is Group_Index. For example, Group 20 with Index 3 gives "20_3".
     var                parameterName = $"{parameter.Group}_{parameter.Index}";
 
-    Mediator.Instance.ShowHelp( page, parameterName );
+    AssistantExtensions.ShowHelp( page, parameterName );
   }
 
   private void ValueComboBox_OnSelectionChanged( object sender, SelectionChangedEventArgs e )

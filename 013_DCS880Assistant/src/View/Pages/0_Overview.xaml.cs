@@ -13,6 +13,18 @@ namespace DCS880_Assistant.View.Pages
         private ViewModel.Pages._0_Overview viewModel;
 
         /// <summary>
+        /// The view of the overview page model, as the module and the assistant build it.
+        /// </summary>
+        public _0_Overview(ViewModel.Pages._0_Overview viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            viewModel.PageSelectionChanged += ViewModel_PageSelectionChanged;
+            UpdateLanguage();
+        }
+
+        /// <summary>
         /// This method updates the user interface with the intent to update
         /// the language of texts. It is a partner method of the localization
         /// which is able to provide the awaited localized value of a key. The
@@ -72,7 +84,7 @@ namespace DCS880_Assistant.View.Pages
             // AddRange keeps the order of the given parts, and the localization indexer receives
             // them as one path.
             pathList.AddRange(path);
-            return FactoryInstanceContainer.Localization[pathList.ToArray()];
+            return FactoryInstanceContainer.Localization.Translate(pathList.ToArray());
         }
 
         /// <summary>
@@ -108,7 +120,7 @@ namespace DCS880_Assistant.View.Pages
             // first help argument, while the clicked step travels in result.
             pageNumber = this.viewModel.StepNumber;
 
-            FactoryInstanceContainer.HelpContentManager.ShowHelp(
+            AssistantExtensions.ShowHelp(
                 pageNumber.ToString(),
                 result
             );

@@ -1,6 +1,5 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Utils;
-using DCS880_Assistant.Services;
 using DCS880_Assistant.ViewModel;
 using DCS880_Assistant.ViewModel.Pages;
 using System;
@@ -78,12 +77,13 @@ namespace DCS880_Assistant.View.Pages
             // JuicyTranslations/General/Pages/2_IO/KEY_Key.
             List<string> fullPath = new List<string>(new string[] { "JuicyTranslations", "General", "Pages" });
             fullPath.AddRange(path);
-            return LocalizationExtensions.GetText(FactoryInstanceContainer.Localization, fullPath.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(fullPath.ToArray());
         }
 
         private DCS880_Assistant.ViewModel.Pages._2_StandardIO MV;
-        public _2_StandardIO()
+        public _2_StandardIO(DCS880_Assistant.ViewModel.Pages._2_StandardIO viewModel) : base(viewModel.Assistant)
         {
+            DataContext = viewModel;
             InitializeComponent();
             // DataContext must already be this page's view model once InitializeComponent returns,
             // or the cast throws.

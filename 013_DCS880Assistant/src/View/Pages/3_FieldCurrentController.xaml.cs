@@ -5,7 +5,6 @@ using Core.Lib.Utils;
 using System.Collections.Generic;
 using System.Windows;
 using DCS880_Assistant.View.Components;
-using Core.Lib.Misc;
 
 namespace DCS880_Assistant.View.Pages
 {
@@ -15,25 +14,20 @@ namespace DCS880_Assistant.View.Pages
 
 		public void UpdateLanguage()
 		{
-			GeneralParameters.Header = GetLocalizedText(nameof(Localize.Parameter), nameof(Localize.General));
-			Autotuning.Header = GetLocalizedText(nameof(Localize.Parameter), nameof(Localize.Autotuning));
-			ChangedParameters.Header = GetLocalizedText(nameof(Localize.Parameter), nameof(Localize.ChangedParameters));
-			AutotuningLabel.Text = GetLocalizedText(nameof(Localize.Autotuning), nameof(Localize.Message));
-			AutotuningButton.Content = GetLocalizedText(nameof(Localize.Autotuning), nameof(Localize.ControlTune));
+			GeneralParameters.Header = GetLocalizedText("Parameter", "General");
+			Autotuning.Header = GetLocalizedText("Parameter", "Autotuning");
+			ChangedParameters.Header = GetLocalizedText("Parameter", "ChangedParameters");
+			AutotuningLabel.Text = GetLocalizedText("Autotuning", "Message");
+			AutotuningButton.Content = GetLocalizedText("Autotuning", "ControlTune");
 		}
 
-		public _3_FieldCurrentController() : base()
+		public _3_FieldCurrentController(DCS880_Assistant.ViewModel.Pages._3_FieldCurrentController viewModel) : base(viewModel.Assistant)
 		{
-			// A page without an actual device gets a placeholder data context instead of the
-			// assistant.
-			if (ViewModelLocator.Devices.IsActualDevice)
-            {
-				DataContext = ViewModelLocator.Devices.Assistant;
-            }
-			else
-            {
-				DataContext = new DisconnectedPageViewModel();
-			}
+			// Built by the assistant with its page view model, as every page view is.
+			InitializeComponent();
+			DataContext = viewModel;
+			viewModel.AutotuningFinished += OnAutotuningFinished;
+			UpdateLanguage();
 		}
 
 		void OnAutotuningFinished(object c, DCS880_Assistant.ViewModel.BoolEventArgs e)

@@ -11,6 +11,15 @@ namespace DCS880_Assistant.View.Pages
     {
         private ViewModel.Pages._8_FieldWeakeningController viewModel;
 
+        public _8_FieldWeakeningController(ViewModel.Pages._8_FieldWeakeningController viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            viewModel.AutotuningFinished += ViewModel_AutotuningFinished;
+            UpdateLanguage();
+        }
+
         public void UpdateLanguage()
         {
             GeneralParameters.Header = Language("CommonStrings", "GeneralParameters");
@@ -29,7 +38,7 @@ namespace DCS880_Assistant.View.Pages
             List<string> list = new List<string>(new[] { "Pages", "_8_FieldWeakeningController", "Strings" });
             list.AddRange(path);
 
-            return Core.Lib.Utils.FactoryInstanceContainer.Localization.ByPath(list.ToArray());
+            return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(list.ToArray());
         }
 
         private void AutotuningButton_Click(object sender, RoutedEventArgs e)

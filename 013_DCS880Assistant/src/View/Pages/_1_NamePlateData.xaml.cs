@@ -16,7 +16,7 @@ namespace DCS880_Assistant.View.Pages
         /// Every caption is read from localization here rather than set in XAML, so calling this
         /// again after a language switch refreshes all headings, the label and the button text.
         /// </summary>
-        public override void UpdateLanguage()
+        public void UpdateLanguage()
         {
             DefaultSettingsLabel.Text = this.GetText("$Configuration.GotoDefaultSettingsPfad");
             DefaultSettingsBox.Header = this.GetText("$Global", "RestoreDefaultSettings");
@@ -29,17 +29,18 @@ namespace DCS880_Assistant.View.Pages
 
         private string GetText(params string[] path)
         {
-            // The three Beta segments always lead the key, so callers pass only the page-relative
-            // part, either as one dotted string or as separate segments.
-            var tmpPath = new List<string>() { Beta.resKey, Beta.Lang, Beta.Pages };
+            // Callers pass the page-relative key, either as one dotted string or as separate segments.
+            var tmpPath = new List<string>();
             tmpPath.AddRange(path);
 
             // The lookup needs an array, so the combined list is copied into one.
-            return FactoryInstanceContainer.Localization.Get(tmpPath.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(tmpPath.ToArray());
         }
 
-        public _1_NamePlateData()
+        public _1_NamePlateData(DCS880_Assistant.ViewModel.Pages._1_NamePlateData viewModel) : base(viewModel.Assistant)
         {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
             InitializeComponent();
         }
 

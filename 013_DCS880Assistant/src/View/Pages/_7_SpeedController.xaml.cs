@@ -29,7 +29,7 @@ namespace DCS880_Assistant.View.Pages
             Autotuning.Header = L("Set.PageView", "SetFilters");
             // The slider writes to the drive, so it is enabled only while the drive has data
             // exchange.
-            AutotuningSlider.IsEnabled = viewModel.Assistant.Drive.HasDataExchange;
+            AutotuningSlider.IsEnabled = viewModel.Assistant.Drive.IsConnected;
             AutotuningLabel.Text = L("Set.PageView", "Autotuning");
             AutotuningButton.Content = L("Set.PageView", "StartAutotuning");
 
@@ -61,7 +61,7 @@ namespace DCS880_Assistant.View.Pages
                 "ViewElements"
             };
             str.AddRange(path);
-            return FactoryInstanceContainer.Localization.L(str.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(str.ToArray());
         }
 
         #region Speed Controller Methods
@@ -222,11 +222,13 @@ namespace DCS880_Assistant.View.Pages
         #endregion Button Interactions
 
         #region Code Boilerplate
-        public _7_SpeedController()
+        public _7_SpeedController(DCS880_Assistant.ViewModel.Pages._7_SpeedController viewModel) : base(viewModel.Assistant)
         {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
             InitializeComponent();
 
-            viewModel.AutotuningFinished -= _AutotuningFinishedEventHandler;
+            viewModel.AutotuningFinished += _AutotuningFinishedEventHandler;
         }
         #endregion Code Boilerplate
     }

@@ -11,6 +11,14 @@ namespace DCS880_Assistant.View.Subdialogs {
         /// Keeps the typed view model for this panel; nothing in this class reads it.
         /// </summary>
         private DCS880_Assistant.ViewModel.Subdialogs.AOSettings viewModel;
+
+        public AOSettings(DCS880_Assistant.ViewModel.Subdialogs.AOSettings viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            UpdateLanguage();
+        }
         
         /// <summary>
         /// Hides the base UpdateLanguage with new, so a call through a UserControlView reference
@@ -25,13 +33,13 @@ namespace DCS880_Assistant.View.Subdialogs {
         /// Keys are read under the ao branch, not the ai branch used by the input panel.
         /// </summary>
         private string language(string key) {
-            return Core.Lib.Utils.FactoryInstanceContainer.Localization[
+            return Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(
                 "control",
                 "subdialog",
                 "analogsettings",
                 "ao",
                 key
-            ];
+            );
         }
     }
 }

@@ -17,6 +17,14 @@ namespace DCS880_Assistant.View.Subdialogs
 
         #region Constructors
 
+        public DigitalIOSettings(DCS880_Assistant.ViewModel.Subdialogs.DigitalIOSettings viewModel) : base(viewModel.Assistant)
+        {
+            this.viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+            UpdateLanguage();
+        }
+
         #endregion
 
         #region Public methods
@@ -79,7 +87,7 @@ namespace DCS880_Assistant.View.Subdialogs
             nestedPath.AddRange(path);
             // Whatever Localization returns for a missing key is passed straight to the control
             // unchanged.
-            return FactoryInstanceContainer.Localization.GetValue(nestedPath.ToArray());
+            return FactoryInstanceContainer.Localization.Translate(nestedPath.ToArray());
         }
 
         #endregion

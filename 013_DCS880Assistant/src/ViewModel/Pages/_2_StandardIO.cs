@@ -25,6 +25,10 @@ namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _2_StandardIO : PageViewModel
     {
+        public _2_StandardIO(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         private Action _loadingCompletedCallback;
 
         #region Commands
@@ -494,14 +498,13 @@ namespace DCS880_Assistant.ViewModel.Pages
             // implements IView. Otherwise this throws, and nothing here catches it.
             IView page = (IView)Activator.CreateInstance(pageType, mvvm);
 
-            string label = Core.Lib.Utils.FactoryInstanceContainer.Localization.GetResourceString(new[]
+            string label = Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate(new[]
             {
                 Assistant.ModuleName,
                 "Screens",
                 "Subdialogs",
                 "Labels",
-                tabName,
-                Name
+                tabName
             });
 
             IWindowManager p_interface = Assistant.UnityContainer.Resolve<IWindowManager>();
@@ -517,7 +520,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 () => "",
                 () => page,
                 mvvm.Dispose,
-                null);
+                (string)null);
         }
         #endregion Command methods
 

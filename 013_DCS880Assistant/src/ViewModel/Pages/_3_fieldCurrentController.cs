@@ -10,11 +10,16 @@ using Core.Lib.Interface;
 using Core.UserControls.Dialogs;
 using DCS880_Assistant.Model;
 using DCS880_Assistant.Properties;
+using Localization = DCS880_Assistant.Properties.Localization;
 
 namespace DCS880_Assistant.ViewModel.Pages
 {
     public class _3_FieldCurrentController : PageViewModel, INotifyPropertyChanged
     {
+        public _3_FieldCurrentController(AssistantViewModel assistant) : base(assistant)
+        {
+        }
+
         private ParameterViewModel autotuningProgressParameter;
         private ObservableCollection<Control> changedParameters;
         private ObservableCollection<Control> generalParameters;
@@ -127,12 +132,12 @@ namespace DCS880_Assistant.ViewModel.Pages
 
         public void ShowAutotuningHelp()
         {
-            Helper.ShowHelp(StepNumber.ToString(), "Autotuning");
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), "Autotuning");
         }
 
         public void ShowAutotuningWarningHelp()
         {
-            Helper.ShowHelp(StepNumber.ToString(), "AutotuningWarning");
+            AssistantExtensions.ShowHelp(StepNumber.ToString(), "AutotuningWarning");
         }
 
         public bool StartAutotuning()
@@ -386,7 +391,7 @@ namespace DCS880_Assistant.ViewModel.Pages
             Assistant.DriveNotifyChanged.GetAuxCodes();
 
             var autotuningFailed = false;
-            if (Assistant.DriveNotifyChanged.FaultState != DriveFaultState.None)
+            if (Assistant.DriveNotifyChanged.FaultState != DriveFaultState.Normal)
             {
                 // A warning counts as tolerated only when the fault and aux code text does not
                 // contain AutotuningWarningFail. The comparison is case-insensitive on the code
