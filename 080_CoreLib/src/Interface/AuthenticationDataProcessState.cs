@@ -7,6 +7,7 @@ namespace Core.Lib.Interface
     {
         NotProcessing = 0x0000,
         Processing = 0x0001,
+        NotSupported = 0x0002,
         Unknown = 0xFFFF
     }
 }

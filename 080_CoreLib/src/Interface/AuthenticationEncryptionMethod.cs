@@ -6,6 +6,7 @@ namespace Core.Lib.Interface
     public enum AuthenticationEncryptionMethod
     {
         Uninitialized = 0x0000,
+        None = 0x0001,
         Xor255 = 0x0002
     }
 }

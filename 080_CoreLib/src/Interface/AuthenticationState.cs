@@ -6,6 +6,7 @@ namespace Core.Lib.Interface
     public enum AuthenticationState
     {
         Authenticated = 0x0000,
+        NotSupported = 0x0001,
         AuthenticationRequested = 0x0004,
         Uninitialized = 0xFFFF
     }

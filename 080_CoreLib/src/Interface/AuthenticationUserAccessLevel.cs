@@ -7,6 +7,7 @@ namespace Core.Lib.Interface
     public enum AuthenticationUserAccessLevel
     {
         None = 0x0000,
+        Reserved = 0x0001,
         Basic = 0x0064,
         Service = 0x00C8
     }
