@@ -14,6 +14,13 @@ namespace Core.Lib.BaseClass
 
         SERIAL = 0x0001,
         CONTROL_BOARD_SERIAL = 0x0002,
+        ControlBoardType = 0x0003,
+        ControlBoardVersion = 0x0004,
+        DriveControlProfile = 0x0005,
+        ResetSoftwareHardware = 0x0006,
+        DiUvcdDrivebaseMemoryChipsetType = 0x0007,
+        eDI_MODULE_INFO_TEXT = 0x0008,
+        eDI_MODULE_INFO_IDS = 0x0009,
         SW_VERSION_FW = 0x0068,
         SW_VERSION_BOOTLOADER = 0x0069,
         SW_DCP_VERSION = 0x006A,
