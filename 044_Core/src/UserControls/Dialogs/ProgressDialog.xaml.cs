@@ -33,6 +33,22 @@ namespace Core.UserControls.Dialogs
 
         #endregion Fields
 
+        /// <summary>
+        /// The cancel button's text follows the language of <paramref name="localizationProvider"/>.
+        /// </summary>
+        public ProgressDialog(bool blockWhileRunning, ILocalizationProvider localizationProvider = null)
+        {
+            InitializeComponent();
+            this.BlockWhileRunning = blockWhileRunning;
+            this.localizationProvider = localizationProvider;
+            if (localizationProvider != null)
+            {
+                localizationProvider.LanguageChanging += this.localizationProvider_LanguageChanging;
+            }
+
+            this.UpdateLocalization();
+        }
+
         #region Properties
 
         public System.Windows.Visibility CancelButtonVisibility
