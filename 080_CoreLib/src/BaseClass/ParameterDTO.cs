@@ -33,6 +33,24 @@ namespace Core.Lib.BaseClass
 
         #endregion
 
+        public ParameterDTO()
+        {
+        }
+
+        /// <summary>
+        /// A parameter of <paramref name="sourceName"/> in the order of its <see cref="FaceName"/>.
+        /// </summary>
+        public ParameterDTO(string sourceName, string type, string name, int group, int index, object valueAsObject, string value)
+        {
+            _sourceName = sourceName;
+            _type = type;
+            _name = name;
+            _group = group;
+            _index = index;
+            this.valueAsObject = valueAsObject;
+            _value = value;
+        }
+
         #region Public Properties
 
         /// <summary>
