@@ -4,5 +4,8 @@ namespace Core.Lib.Constants
     {
         /// <summary>Device type given to a serial port device found with an active FB14 fault.</summary>
         public const string Fb14Value = "FB14";
+
+        /// <summary>Property of an OPC item address, after "@", that marks the item's writing flag.</summary>
+        public const string WritingPropertyFlag = "WRITE";
     }
 }
