@@ -44,10 +44,10 @@ namespace Core.Modules.OpcServer
 			ea.GetEvent<ActiveDriveChanged>().Subscribe(SetActiveOpc);
 		}
 
-        private void SetActiveOpc(string name)
+        private void SetActiveOpc(IActiveDrive activeDrive)
         {
             // An unknown name gives null, and subscribers are still notified with null.
-            OpcDrive = opc.GetDrives().FirstOrDefault(d => d.Name == name);
+            OpcDrive = opc.GetDrives().FirstOrDefault(d => d.Name == activeDrive?.Name) as IOpcDrive;
             Changed(OpcDrive);
         }
 	}

@@ -41,7 +41,7 @@ namespace Core.Modules.OpcServer
                 $"{Core.Utils.InstanceContainer.Localization.GetTranslation(RuntimeHelperLocalizer.Instance.get_RHMsg135_ForReloadedParametersToTakeEffectTheMachineneedsToBeRebooted())}.\n{Core.Utils.InstanceContainer.Localization.GetTranslation(RuntimeHelperLocalizer.Instance.get_RHMsg136_DoYouWantToUploadAllParametersAgain())}";
             // The measured text width becomes the dialog width, so the message can fit on one
             // line.
-            Core.Lib.Extensions.ExtensionMethods.GetStringDrawingSize(msg, ref ans_width, ref ans_height);
+            Core.Lib.Extensions.ExtensionMethods.GetStringDrawingSize(msg, out ans_width, out ans_height);
             try
             {
                 // The width is rounded to the nearest integer, for example 412.6 becomes 413. If
@@ -64,7 +64,7 @@ namespace Core.Modules.OpcServer
                 torvimexMessageBox.DialogCancelButtonText =
                     Core.Utils.InstanceContainer.Localization.GetTranslation(RuntimeHelperLocalizer.Instance.get_RHMsg8630_RestartLater());
                 torvimexMessageBox.MessageText = msg;
-                torvimexMessageBox.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.OkAndCancel;
+                torvimexMessageBox.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Both;
                 torvimexMessageBox.DialogCanResizeWithGrip = true;
                 torvimexMessageBox.DialogWidth = w;
                 torvimexMessageBox.ShowDialog();

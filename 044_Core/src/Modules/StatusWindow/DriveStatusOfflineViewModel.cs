@@ -94,7 +94,7 @@ namespace Core.Modules.StatusWindow
             driveProperties = new DriveProperties();
 
             // Type number
-            DevInfoEntry deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.ProductTypeString);
+            DevInfoEntry deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.PRD_TYPE);
             // A missing code leaves that property at its default instead of failing the load, so a
             // file holding only some entries still opens.
             if (deviceInfoEntry != null)
@@ -105,21 +105,21 @@ namespace Core.Modules.StatusWindow
             }
 
             // System Software version
-            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SystemSoftwareVersionString);
+            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SW_VERSION_FW);
             if (deviceInfoEntry != null)
             {
                 driveProperties.SystemSoftwareVersion = deviceInfoEntry.ValueString?.Trim();
             }
 
             // Firmware version
-            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SoftwarePackageVersionString);
+            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.PRD_LOADING_PACKAGE);
             if (deviceInfoEntry != null)
             {
                 driveProperties.LoadingPackageVersion = deviceInfoEntry.ValueString?.Trim();
             }
 
             // Safety module version
-            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SafetyModuleVersion);
+            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SAFETY_MODULE_VERSION);
             if (deviceInfoEntry != null)
             {
                 // Parsed from Value's string form, so a missing, negative or non-numeric value

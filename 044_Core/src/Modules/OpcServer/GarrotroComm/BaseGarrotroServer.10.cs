@@ -11,7 +11,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         /// </summary>
         public Core.Lib.Safety.SapMsg ReadMessageFromFSOModule(int channel, int driveNode)
         {
-            return Core.Lib.Safety.SapMsg.Reserved;
+            return Core.Lib.Safety.SapMsg.SAP_RET_FAIL;
         }
     }
 }

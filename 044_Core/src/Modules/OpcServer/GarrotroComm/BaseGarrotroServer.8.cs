@@ -74,7 +74,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The device info tag is built as the base tag plus the numeric code, so only this one
             // code is served here; other device info tags fall through to null.
-            if (authParameter.Tag == OpcTag.DEV_INFO + Convert.ToInt32(DevInfoCode.ADAPTIVEPROGRAMENGINEINTERFACEVERSION))
+            if (authParameter.Tag == OpcTag.DEV_INFO + Convert.ToInt32(DevInfoCode.AP_ENGINE_INTERFACE_VERSION))
             {
                 return this.GetAdaptiveProgramEngineInterfaceVersion(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
             }

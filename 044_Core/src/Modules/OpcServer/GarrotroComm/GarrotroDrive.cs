@@ -120,8 +120,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 try
                 {
                     // The address is the version module text followed by the numeric code of
-                    // EngineVersionMajor. Any read or conversion failure returns 0.
-                    string cmdidstr = OpcAddress.CreateString(Channel, DriveNode, StringExtension.getTxtFor((int)DriveModules.ACSX80_Version_Of_CD_FW) + ((UInt32)DevInfoCode.EngineVersionMajor).ToString());
+                    // AP_ENGINE_INTERFACE_VERSION. Any read or conversion failure returns 0.
+                    string cmdidstr = OpcAddress.CreateString(Channel, DriveNode, StringExtension.getTxtFor((int)DriveModules.ACSX80_Version_Of_CD_FW) + ((UInt32)DevInfoCode.AP_ENGINE_INTERFACE_VERSION).ToString());
                     return Convert.ToUInt32(((IServer)_server).ReadValue(cmdidstr));
                 }
                 catch { return 0; }
@@ -187,7 +187,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public string DriveModel
         {
-            get { return (string)GetDeviceInfo(DevInfoCode.DriveModel).ValueString; }
+            get { return (string)GetDeviceInfo(DevInfoCode.PRD_MODEL).ValueString; }
         }
 
         public string FaultCode
@@ -454,7 +454,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public string ProductFamily
         {
-            get { return (string)GetDeviceInfo(DevInfoCode.ProductFamily).ValueString; }
+            get { return (string)GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString; }
         }
 
         public DriveProperties Properties
@@ -513,7 +513,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 try
                 {
-                    return Convert.ToUInt32(GetDeviceInfo(DevInfoCode.SafetyModuleVersion).Value);
+                    return Convert.ToUInt32(GetDeviceInfo(DevInfoCode.SAFETY_MODULE_VERSION).Value);
                 }
                 catch
                 {
@@ -545,7 +545,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public string Type
         {
-            get { return (string)GetDeviceInfo(DevInfoCode.ProductFamily).ValueString; }
+            get { return (string)GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString; }
         }
 
         public int URLError
@@ -690,7 +690,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         /// </summary>
         public DevInfo GetDeviceInfo(DevInfoCode code)
         {
-            if (code == DevInfoCode.DriveModel)
+            if (code == DevInfoCode.PRD_MODEL)
             {
                 Logger.Debug(StringExtension.getTxtFor((int)DriveModules.ACSX80_ReadDriveModelMessage));
                 // Once a model is stored, later calls return it without reading the parameter
@@ -703,7 +703,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         : model;
                 }
                 string driveModel = GetParameterSource().DriveProperties.DriveModel;
-                return new DevInfo(driveModel, driveModel, FirstStringDisplayFormat, DevInfoCode.DriveModel);
+                return new DevInfo(driveModel, driveModel, FirstStringDisplayFormat, DevInfoCode.PRD_MODEL);
             }
 
             string value = string.Empty;
@@ -1146,8 +1146,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 IsParameterSystemLocked = null;
                 UpdateParameterSysLockedStatus();
 
-                string kind = (string)GetDeviceInfo(DevInfoCode.ProductFamily).ValueString;
-                string softwareVersion = ((string)GetDeviceInfo(DevInfoCode.SoftwareVersion).ValueString).Trim();
+                string kind = (string)GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
+                string softwareVersion = ((string)GetDeviceInfo(DevInfoCode.SW_VERSION_FW).ValueString).Trim();
 
                 // A drive that reports no kind or no version is treated as still disconnected for
                 // the rest of this handler.

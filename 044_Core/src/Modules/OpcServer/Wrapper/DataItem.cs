@@ -282,7 +282,7 @@ namespace Core.Modules.OpcServer.Wrapper
                             writeError = Server.WriteValue(this, value, out tempValue);
                             // The stored value changes only on OK, so after a failed or rejected
                             // write Value still holds the last confirmed value.
-                            if (writeError == ParameterWriteResult.OK)
+                            if (writeError == ParameterWriteResult.Success)
                                 this.value = tempValue;
 
                             // Updated is raised whether or not the write succeeded, so listeners
@@ -320,7 +320,7 @@ namespace Core.Modules.OpcServer.Wrapper
         /// <summary>
         /// delete the write error.
         /// </summary>
-        public void ClearWriteError() => writeError = ParameterWriteResult.OK;
+        public void ClearWriteError() => writeError = ParameterWriteResult.Success;
 
         /// <summary>
         /// invoke event UpdatedAllProperties to all registered objects.

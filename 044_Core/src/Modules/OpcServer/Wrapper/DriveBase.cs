@@ -328,7 +328,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 var authState = this.m_cachedUserAuthenticationState;
                 if (!authState.HasValue)
-                    return AuthenticationState.Unknown;
+                    return AuthenticationState.Uninitialized;
 
                 return authState.GetValueOrDefault ();
             }
@@ -511,7 +511,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     this.Logger.Warn ($"DriveBase.LogOff(): The log off procedure was unsuccessful on the drive channel {this.Channel}:{this.DriveNode}.");
                     // On failure the state becomes Unknown instead of keeping the previous one,
                     // because the session outcome is uncertain.
-                    this.UpdateCachedUserAuthenticationState (AuthenticationState.Unknown);
+                    this.UpdateCachedUserAuthenticationState (AuthenticationState.Uninitialized);
                 }
 
                 this.IsLoggingOff = false;
@@ -541,7 +541,7 @@ namespace Core.Modules.OpcServer.Wrapper
             if (response == null || !response.IsOperationSuccessful || !response.UserAuthenticationState.HasValue)
             {
                 this.Logger?.Warn ($"DriveBase.LogOff(): The log on procedure was unsuccessful on the drive channel {this.Channel}:{this.DriveNode}.");
-                this.UpdateCachedUserAuthenticationState (AuthenticationState.Unknown);
+                this.UpdateCachedUserAuthenticationState (AuthenticationState.Uninitialized);
                 // The access level is dropped so the next read queries the device again.
                 this.m_cachedUserAuthenticationUserAccessLevel = null;
             }
@@ -616,7 +616,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
         /// <summary>
         /// Resolves the authentication state of a viable <see cref="AuthenticationState"/> value.
-        /// In case this value has no value, an <see cref="AuthenticationState.Unknown"/> value is returned.
+        /// In case this value has no value, an <see cref="AuthenticationState.Uninitialized"/> value is returned.
         /// </summary>
         /// <param name="state">State of the authentication whose value needs to be resolved.</param>
         /// <returns>The value considering the default value for no-value status.</returns>
@@ -627,7 +627,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 return state.Value;
             }
 
-            return AuthenticationState.Unknown;
+            return AuthenticationState.Uninitialized;
         }
 
         /// <summary>
@@ -758,7 +758,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // A disabled feature means no restriction, so full access is granted without
                     // reading from the device.
-                    accessLevel = AuthenticationUserAccessLevel.FullAccess;
+                    accessLevel = AuthenticationUserAccessLevel.Service;
                 }
             }
 
@@ -938,7 +938,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
             }
 
-            AuthenticationState result = AuthenticationState.Unknown;
+            AuthenticationState result = AuthenticationState.Uninitialized;
             // A failed read leaves the cached state as it was and returns Unknown.
             if (authenticationState.HasValue)
             {

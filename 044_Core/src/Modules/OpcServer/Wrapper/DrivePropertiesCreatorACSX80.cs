@@ -28,16 +28,16 @@ namespace Core.Modules.OpcServer.Wrapper
 			}
 			else
 			{
-				deviceInfo = drive.GetDeviceInfo(DevInfoCode.ProductFamily);
+				deviceInfo = drive.GetDeviceInfo(DevInfoCode.PRD_TYPE);
 				driveProperties.Kind = deviceInfo.ValueString;
 				driveProperties.ProductFamily = deviceInfo.ValueString;
 			}
-			deviceInfo = drive.GetDeviceInfo(DevInfoCode.TypeCodeRestoreKey);
+			deviceInfo = drive.GetDeviceInfo(DevInfoCode.PRD_NAME);
 			driveProperties.Name = deviceInfo.ValueString;
-			deviceInfo = drive.GetDeviceInfo(DevInfoCode.SystemSoftwareVersion);
+			deviceInfo = drive.GetDeviceInfo(DevInfoCode.SW_VERSION_FW);
 			// Trailing spaces are trimmed before the manual key is built from this value.
 			driveProperties.SystemSoftwareVersion = deviceInfo.ValueString.TrimEnd(' ');
-			deviceInfo = drive.GetDeviceInfo(DevInfoCode.LoadingPackageVersion);
+			deviceInfo = drive.GetDeviceInfo(DevInfoCode.PRD_LOADING_PACKAGE);
 			driveProperties.LoadingPackageVersion = deviceInfo.ValueString;
 			driveProperties.Address = drive.GetDriveAddress();
 			// Always zero for drives created here.
@@ -54,7 +54,7 @@ namespace Core.Modules.OpcServer.Wrapper
 			{
 				driveProperties.ManualIdentifier = ConvertToManualKey(driveProperties.SystemSoftwareVersion);
 			}
-			driveProperties.SourceType = DataSourceType.Opc;
+			driveProperties.SourceType = DataSourceType.Drive;
 			return driveProperties;
 		}
 

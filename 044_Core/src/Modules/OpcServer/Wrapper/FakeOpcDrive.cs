@@ -68,12 +68,12 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // Only the drive-type name is overridden, and only in development mode; every other
             // case goes to the base implementation.
-            if (Helpers.IsDevelopmentMode)
+            if (Core.Lib.Utils.Helpers.IsDevelopmentMode)
             {
-                if (code == DevInfoCode.DriveTypeName)
+                if (code == DevInfoCode.PRD_TYPE)
                 {
                     nameString = ResScreenElements.DriveACS880;
-                    return new DevInfo(nameString, nameString, 0, DevInfoCode.DriveTypeName);
+                    return new DevInfo(nameString, nameString, 0, DevInfoCode.PRD_TYPE);
                 }
             }
 
@@ -95,11 +95,11 @@ namespace Core.Modules.OpcServer.Wrapper
             // setting below is applied only if that mode is on at first creation.
             if (driveParameterSource == null)
             {
-                driveParameterSource = new OpcParameterSourceAdapterACS800(((IOpcGroup)OpcGroups.GetChild("SYSTEM DATA")).Children, this.Properties, AuthenticationState.LocalOrOffPublic);
+                driveParameterSource = new OpcParameterSourceAdapterACS800(((IOpcGroup)OpcGroups.GetChild("SYSTEM DATA")).Children, this.Properties, AuthenticationState.Authenticated);
                 driveParameterSource.DriveProperties.ManualIdentifier = ResDriveACS800.NotOnlineBrowsing;
                 driveParameterSource.DriveProperties.DriveModel = ResDriveACS800.NotOnlineBrowsing;
                 driveParameterSource.DriveProperties.ProductFamily = ResDriveACS800.NotOnlineBrowsing;
-                if (Helpers.IsDevelopmentMode)
+                if (Core.Lib.Utils.Helpers.IsDevelopmentMode)
                 {
                     driveParameterSource.DriveProperties.SafetyModuleVersion = 67305472;
                 }

@@ -66,7 +66,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
                 
                 var itemsRegister = _opcItemsRegisterFactory.Create(itemManagement);
-                var opcItemDefinitionsToCheckAttributes = itemsRegister.CreateOpcItemDefs(items.Select(x=> x.OpcAddress).ToArray());
+                var opcItemDefinitionsToCheckAttributes = itemsRegister.CreateOpcItemDefs(items.Select(x=> x.OpcAddress).ToArray(), false, OPC_COM_VARENUM.VT_EMPTY);
                 itemsRegister.Register(opcItemDefinitionsToCheckAttributes);
                 try
                 {
@@ -87,7 +87,7 @@ namespace Core.Modules.OpcServer.Wrapper
                             // Write-flag addresses are skipped only after Next has already
                             // advanced the enumerator, so the enumerator stays aligned with the
                             // item order; the fetched block is still freed below.
-                            if (item.OpcAddress.Contains(@"@" + Constants.Constants.WritingPropertyFlag))
+                            if (item.OpcAddress.Contains(@"@" + Core.Lib.Constants.Constants.WritingPropertyFlag))
                                 continue;
                             if (ppItemAttributes != IntPtr.Zero && fetched > 0)
                             {
@@ -160,7 +160,7 @@ namespace Core.Modules.OpcServer.Wrapper
             switch (type)
             {
                 case OPCEUTYPE.OPC_NOENUM:
-                    dataItem.ItemType = ItemType.None;
+                    dataItem.ItemType = ItemType.NoEnumerated;
                     break;
                 case OPCEUTYPE.OPC_ANALOG:
                     // The analog range is read as the first element for the minimum and the last
@@ -168,7 +168,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     var value = arrayEu.Cast<double>().ToList();
                     dataItem.ValueMin = value.FirstOrDefault();
                     dataItem.ValueMax = value.LastOrDefault();
-                    dataItem.ItemType = ItemType.ValueAndRange;
+                    dataItem.ItemType = ItemType.Analog;
                     break;
                 case OPCEUTYPE.OPC_ENUMERATED:
                     var valueEnumeration = arrayEu.Cast<string>().ToList();
@@ -190,7 +190,7 @@ namespace Core.Modules.OpcServer.Wrapper
                             dataItem.ValueNames.Add(new ValueListItem { Name = name, Value = enumResIndex });
                             enumResIndex++;
                         }
-                        dataItem.ItemType = ItemType.Enumeration;
+                        dataItem.ItemType = ItemType.Enumerated;
                         break;
                     }
 
@@ -201,7 +201,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     var allowedUO = (uint[])_mOpcServer.ReadValue(dataItem.OpcAddress + "/USERMAP", OPC_COM_VARENUM.VT_ARRAY | OPC_COM_VARENUM.VT_UI4);
                     if (enumValues == null)
                     {
-                        dataItem.ItemType = ItemType.Enumeration;
+                        dataItem.ItemType = ItemType.Enumerated;
                         break;
                     }
 
@@ -225,7 +225,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     }
                     // Reassigned because the sort replaced ValueNames with a new list.
                     dataItem.DiscreteListValues = dataItem.ValueNames;
-                    dataItem.ItemType = ItemType.Enumeration;
+                    dataItem.ItemType = ItemType.Enumerated;
                     break;
             }
         }

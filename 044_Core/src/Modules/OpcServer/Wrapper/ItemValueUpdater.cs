@@ -407,7 +407,7 @@ namespace Core.Modules.OpcServer.Wrapper
                             continue;
                         }
 
-                        if (polledItem.Priority == ItemPollingPriority.High)
+                        if (polledItem.Priority == ItemPollingPriority.AllwaysPolled)
                         {
                             alwaysPolled.Add(polledItem.Item.OpcAddress);
                             continue;

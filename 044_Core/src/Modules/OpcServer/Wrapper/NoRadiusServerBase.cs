@@ -6,7 +6,7 @@ using Unity;
 
 namespace Core.Modules.OpcServer.Wrapper {
     /// <summary>
-    /// Base for drives with no user authentication: log-on reports LoggedOff, log-off reports
+    /// Base for drives with no user authentication: log-on reports AuthenticationRequested, log-off reports
     /// NotSupported, and every user counts as authenticated.
     /// </summary>
     public abstract class NoRadiusServerBase : ServerBase {
@@ -39,7 +39,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         }
 
         /// <summary>
-        /// NotSupported with Reserved access, unlike LogOn, which reports LoggedOff.
+        /// NotSupported with Reserved access, unlike LogOn, which reports AuthenticationRequested.
         /// </summary>
         public sealed override AuthenticationDataResponse LogOff(int channel, int driveNode, byte[] logOffData, int timeoutMs, CancellationToken? cancellationToken) {
             return new AuthenticationDataResponse(
@@ -50,18 +50,18 @@ namespace Core.Modules.OpcServer.Wrapper {
         }
 
         /// <summary>
-        /// LoggedOff with OK and Default access, so a log-on attempt completes without error and
+        /// AuthenticationRequested with OK and None access, so a log-on attempt completes without error and
         /// grants no raised level.
         /// </summary>
         public sealed override AuthenticationDataResponse LogOn(int channel, int driveNode, byte[] logOnData, int timeoutMs, CancellationToken? cancellationToken) {
             return new AuthenticationDataResponse(
-                AuthenticationState.LoggedOff,
+                AuthenticationState.AuthenticationRequested,
                 AuthenticationOperationErrorCode.Ok,
-                AuthenticationUserAccessLevel.Default);
+                AuthenticationUserAccessLevel.None);
         }
 
         public SapMsg ReadMessageFromFSOModule(int channel, int driveNode) {
-            return SapMsg.Reserved;
+            return SapMsg.SAP_RET_FAIL;
         }
 
         /// <summary>

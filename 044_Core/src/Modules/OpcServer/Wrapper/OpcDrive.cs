@@ -11,6 +11,7 @@ using Core.Lib.Events;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using Unity;
 using Core.Utils;
 using Core.Modules.DriveNavigation;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
@@ -58,6 +59,24 @@ namespace Core.Modules.OpcServer.Wrapper
         protected string connectionPrevSwVer;
         protected IDriveParameterSource driveParameterSource;
         #endregion fields
+
+        /// <summary>
+        /// The drive's group tree is the server's group named <paramref name="name"/>.
+        /// </summary>
+        protected OpcDrive(IUnityContainer unityContainer, IOpcServer server, string name, Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver, ICustomLogger logger)
+            : base(unityContainer, logOnOffPrivilegeResolver, logger)
+        {
+            localizationProvider = unityContainer?.Resolve<ILocalizationProvider>();
+            opcGroups = new OpcGroupRoot { Name = name };
+            SetServer(server);
+        }
+
+        /// <summary>
+        /// For the XML serializer: the group tree is read from the file, the server set later.
+        /// </summary>
+        protected OpcDrive() : base(null, null, null)
+        {
+        }
 
         public virtual List<string> GetLanguages()
         {
@@ -121,7 +140,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 if (item == null)
                 {
                     actualValue = null;
-                    return ParameterWriteResult.GeneralError;
+                    return ParameterWriteResult.Failed;
                 }
 
                 var opcAddress = (string)item.OpcAddress;
@@ -131,14 +150,14 @@ namespace Core.Modules.OpcServer.Wrapper
                 // back, or null if it returned none.
                 actualValue = actualValues.Length != 0 ? actualValues[0] : null;
 
-                return result == 0 ? ParameterWriteResult.Success : ParameterWriteResult.GeneralError;
+                return result == 0 ? ParameterWriteResult.Success : ParameterWriteResult.Failed;
             }
             catch (Exception ex)
             {
-                Logger.Instance.Error("WriteValueAsync " + ex.ToString());
+                Core.Lib.BaseClass.Logger.Instance.Error("WriteValueAsync " + ex.ToString());
                 MessageBox.Show("General error", "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                 actualValue = null;
-                return ParameterWriteResult.GeneralError;
+                return ParameterWriteResult.Failed;
             }
         }
 
@@ -206,7 +225,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (ResetDataItem == null)
             {
-                Logger.Instance.Error("Reset data item not found");
+                Core.Lib.BaseClass.Logger.Instance.Error("Reset data item not found");
                 return;
             }
 
@@ -225,7 +244,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (StartDataItem == null)
             {
-                Logger.Instance.Error("Start data item not found");
+                Core.Lib.BaseClass.Logger.Instance.Error("Start data item not found");
                 return;
             }
 
@@ -236,7 +255,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (StopDataItem == null)
             {
-                Logger.Instance.Error("Stop data item not found");
+                Core.Lib.BaseClass.Logger.Instance.Error("Stop data item not found");
                 return;
             }
 
@@ -251,7 +270,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (LocalControlDataItem == null)
             {
-                Logger.Instance.Error("Local control data item not found");
+                Core.Lib.BaseClass.Logger.Instance.Error("Local control data item not found");
                 return;
             }
 
@@ -265,7 +284,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (ReferenceDataItem == null)
             {
-                Logger.Instance.Error("Reference data item not found");
+                Core.Lib.BaseClass.Logger.Instance.Error("Reference data item not found");
                 return;
             }
 
@@ -428,7 +447,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
         public void Shutdown()
         {
-            driveParameterSource?.RaiseConnectionEvent(CreateConnectionChangedEventArgs(false, ConnectionEventType.Disconnect));
+            driveParameterSource?.RaiseConnectionEvent(CreateConnectionChangedEventArgs(false, ConnectionEventType.ConnectionShutdown));
             ClearUserAuthenticationData();
         }
 
@@ -469,7 +488,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             catch (Exception ex)
             {
-                Logger.Instance.Error(ex.ToString());
+                Core.Lib.BaseClass.Logger.Instance.Error(ex.ToString());
                 return false;
             }
         }
@@ -503,7 +522,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 if ((bool)dataItem.Value)
                 {
-                    Logger.Instance.Debug("notify OnNotification called from: " + Name);
+                    Core.Lib.BaseClass.Logger.Instance.Debug("notify OnNotification called from: " + Name);
                     ThreadUtil.ExecuteInBackground(ReadNotifications);
                 }
 
@@ -520,7 +539,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             else if (name == ActualReferenceDataItem?.Name)
             {
-                DriveItemChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.ActualReference));
+                DriveItemChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Reference));
             }
             else if (name == ActiveReferenceDataItem?.Name)
             {
@@ -528,7 +547,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             else
             {
-                DriveItemChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Status));
+                DriveItemChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Undefined));
             }
         }
 
@@ -584,7 +603,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 var result = server.WriteValueOnly(address, code);
                 if (result != 0)
                 {
-                    Logger.Instance.Warn(string.Format("Acknowledging drive notification failed, error {0}", result));
+                    Core.Lib.BaseClass.Logger.Instance.Warn(string.Format("Acknowledging drive notification failed, error {0}", result));
                 }
 
                 count--;
@@ -594,7 +613,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // remaining notifications stay unread until the next flag change.
             if (count <= 0)
             {
-                Logger.Instance.Warn("Maximum number of drive notifications read");
+                Core.Lib.BaseClass.Logger.Instance.Warn("Maximum number of drive notifications read");
             }
 
             // Parameter and language change codes are merged into one flag. However many arrive in
@@ -717,7 +736,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // before the worker's completion handler closes it.
             ThreadUtil.ExecuteInUiThreadSynchronous(createCustomWindow, DispatcherPriority.Normal);
 
-            driveParameterSource?.RaiseConnectionEvent(CreateConnectionChangedEventArgs(true, ConnectionEventType.Reconnect));
+            driveParameterSource?.RaiseConnectionEvent(CreateConnectionChangedEventArgs(true, ConnectionEventType.ParametersNotValid));
 
             var worker = new BackgroundWorker();
             worker.WorkerSupportsCancellation = false;
@@ -752,10 +771,10 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     ThreadUtil.ExecuteInUiThread(progressDialog.CloseCustomWindow, DispatcherPriority.Normal);
 
-                    // The "ReconnectFault" event is raised on every completion, including when
+                    // The "ParametersChanged" event is raised on every completion, including when
                     // DoWork returned early because the connection option was not Connect.
                     driveParameterSource?.RaiseConnectionEvent(CreateConnectionChangedEventArgs(true,
-                        ConnectionEventType.ReconnectFault));
+                        ConnectionEventType.ParametersChanged));
 
                     UpdateParameterSysLockedStatus();
 
@@ -814,8 +833,8 @@ namespace Core.Modules.OpcServer.Wrapper
                 IsParameterSystemLocked = null;
                 UpdateParameterSysLockedStatus();
 
-                var type = GetDeviceInfo(DevInfoCode.DiDriveType).ValueString;
-                var swVersion = GetDeviceInfo(DevInfoCode.DiSoftwareVersion).ValueString.Trim();
+                var type = GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
+                var swVersion = GetDeviceInfo(DevInfoCode.SW_VERSION_FW).ValueString.Trim();
 
                 // A reconnect that reports no type or software version is treated as still
                 // disconnected.
@@ -867,7 +886,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 EventHandler<ConnectionChangedEventArgs> handler = ConnectionChanged;
                 if (handler != null)
                 {
-                    handler(this, CreateConnectionChangedEventArgs(connected, ConnectionEventType.Connect));
+                    handler(this, CreateConnectionChangedEventArgs(connected, ConnectionEventType.ConnectedStatusChanged));
                 }
             }
 
@@ -896,33 +915,33 @@ namespace Core.Modules.OpcServer.Wrapper
             ((IServer)server).GetDeviceInfoData(Channel, DriveNode, DevInfoCode.DiUvcdDrivebaseMemoryChipsetType, out value, out int error);
             if (value == null)
             {
-                return MemoryChipsetType.NotFound;
+                return MemoryChipsetType.Unknown;
             }
 
             type = value as string;
             if (string.IsNullOrEmpty(type))
             {
-                return MemoryChipsetType.NotFound;
+                return MemoryChipsetType.Unknown;
             }
 
             if (type.StartsWith("ST16", StringComparison.Ordinal))
             {
-                return MemoryChipsetType.ST16;
+                return MemoryChipsetType.Winbond_FB14;
             }
 
             // The exact M25PE16 match must stay before the broader M25P prefix test, or it would
             // be classified as M25P.
             if (type.Equals("M25PE16"))
             {
-                return MemoryChipsetType.M25PE16;
+                return MemoryChipsetType.Macronix;
             }
 
             if (type.StartsWith("M25P", StringComparison.Ordinal))
             {
-                return MemoryChipsetType.M25P;
+                return MemoryChipsetType.Winbond;
             }
 
-            return MemoryChipsetType.NotFound;
+            return MemoryChipsetType.Unknown;
         }
 
         public override IBaseDrive GetDriveInstance()

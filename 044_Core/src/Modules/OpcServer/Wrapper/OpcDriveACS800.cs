@@ -11,6 +11,23 @@ namespace Core.Modules.OpcServer.Wrapper
 
     public class OpcDriveACS800 : OpcDrive, IOpcDrive
     {
+        // Addresses and item names of this model's OPC tree: the fault log and parameter groups
+        // are named as the fake drive of this model names them; the "Hardware" items as read below.
+        private const string DEV_SINGLE = "Dev";
+        private const string mIdle_FWVersion = "System Software Version";
+        private const string mIdle_AppulCycle = "Appl Cycle";
+        private const string FaultGroupName = "FAULTLOG_LATEST";
+
+        private static class GroupNames
+        {
+            public const string PARAMETERS_GROUP_NAME = "SYSTEM DATA";
+        }
+
+        public OpcDriveACS800(IUnityContainer unityContainer, IOpcServer server, string name, Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver, ICustomLogger logger)
+            : base(unityContainer, server, name, logOnOffPrivilegeResolver, logger)
+        {
+        }
+
         /// <summary>
         /// The active reference shows the actual speed reading rather than a separate setpoint.
         /// </summary>
@@ -74,7 +91,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 // These fields are not read from the server and stay the same for every drive of
                 // this model.
                 driveProperties.ManualIdentifier = "Not Supported";
-                driveProperties.SourceType = DataSourceType.OPC;
+                driveProperties.SourceType = DataSourceType.Drive;
                 driveProperties.ChannelAddress = "WAU1060";
                 driveProperties.APEngineVersion = 0u;
 
@@ -116,7 +133,7 @@ namespace Core.Modules.OpcServer.Wrapper
             int displayFormat;
             switch (code)
             {
-                case DevInfoCode.FirmwareVersion:
+                case DevInfoCode.SW_VERSION_FW:
                     dataItem = (IDataItem)((OpcGroup)OpcGroups.GetChild("Hardware")).GetItem(mIdle_FWVersion);
                     // A missing item in the Hardware group yields null rather than a DevInfo.
                     if (dataItem == null)
@@ -127,9 +144,9 @@ namespace Core.Modules.OpcServer.Wrapper
                     valueStr = value as string;
                     displayFormat = dataItem.DisplayFormat;
                     break;
-                // Uses the enum member that directly follows FirmwareVersion and reads the
+                // Uses the enum member that directly follows SW_VERSION_FW and reads the
                 // "Adapter Type" item for it.
-                case DevInfoCode.FirmwareVersion + 1:
+                case DevInfoCode.SW_VERSION_FW + 1:
                     dataItem = (IDataItem)((OpcGroup)OpcGroups.GetChild("Hardware")).GetItem("Adapter Type");
                     if (dataItem == null)
                     {
@@ -151,7 +168,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     valueStr = value as string;
                     displayFormat = dataItem.DisplayFormat;
                     break;
-                case DevInfoCode.DevDesc:
+                case DevInfoCode.PRD_DESCRIPTION:
 
                     dataItem = (IDataItem)((OpcGroup)OpcGroups.GetChild("Hardware")).GetItem("Device Name");
                     if (dataItem == null)

@@ -21,10 +21,10 @@ namespace Core.Modules.OpcServer.Wrapper
       public override DevInfo GetDeviceInfo(DevInfoCode code)
       {
          // The drive name comes from the local property and does not need a server round trip.
-         if (code == DevInfoCode.DriveName)
+         if (code == DevInfoCode.PRD_NAME)
          {
             string driveName = DriveName;
-            return new DevInfo(driveName, driveName, 34, DevInfoCode.DriveName);
+            return new DevInfo(driveName, driveName, 34, DevInfoCode.PRD_NAME);
          }
 
          string text = string.Empty;

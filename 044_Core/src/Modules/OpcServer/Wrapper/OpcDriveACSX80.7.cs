@@ -201,13 +201,13 @@ namespace Core.Modules.OpcServer.Wrapper
 								ex.Message
 							}));
 							actualValue = null;
-							return ParameterWriteResult.FAILED;
+							return ParameterWriteResult.Failed;
 						}
 					}
 					if (!this.MMOMD2EUdkl.WriteValue(key, num, OPC_COM_VARENUM.VT_R8))
 					{
 						actualValue = null;
-						result = ParameterWriteResult.FAILED;
+						result = ParameterWriteResult.Failed;
 					}
 					else
 					{
@@ -217,7 +217,7 @@ namespace Core.Modules.OpcServer.Wrapper
 						if (!this.MMOMD2EUdkl.ReadValue(key, out obj, OPC_COM_VARENUM.VT_R8))
 						{
 							actualValue = null;
-							result = ParameterWriteResult.FAILED;
+							result = ParameterWriteResult.Failed;
 						}
 						else
 						{
@@ -241,7 +241,7 @@ namespace Core.Modules.OpcServer.Wrapper
 							{
 								actualValue = obj;
 							}
-							result = ParameterWriteResult.SUCCEEDED;
+							result = ParameterWriteResult.Success;
 						}
 					}
 				}
@@ -255,7 +255,7 @@ namespace Core.Modules.OpcServer.Wrapper
 				this.Logger.Error("(DCP) WriteValue failed: " + ex3.ToString());
 				UffMessageBox.Show("ACSX80 WriteValue error: ", "OpcDriveACSX80", MessageBoxButton.OK, MessageBoxImage.Hand);
 				actualValue = null;
-				result = ParameterWriteResult.FAILED;
+				result = ParameterWriteResult.Failed;
 			}
 			return result;
 		}

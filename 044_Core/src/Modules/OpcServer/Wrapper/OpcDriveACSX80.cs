@@ -54,7 +54,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     // The address joins the drive address, the "APEngVer" item name and the
                     // numeric DevInfoCode value; any read or conversion failure is reported as
                     // version 0.
-                    var addr = GetDriveAddress() + "APEngVer" + Convert.ToUInt32(DevInfoCode.APEngineVersion).ToString();
+                    var addr = GetDriveAddress() + "APEngVer" + Convert.ToUInt32(DevInfoCode.AP_ENGINE_INTERFACE_VERSION).ToString();
                     return Convert.ToUInt32(server.Read(addr));
 
                 }

@@ -569,7 +569,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 WriteValue(
                     new DataItem {Identity = itemName},
                     password, out _) ==
-                ParameterWriteResult.WriteSuccessful;
+                ParameterWriteResult.Success;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

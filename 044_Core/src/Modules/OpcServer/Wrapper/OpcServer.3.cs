@@ -14,7 +14,7 @@ namespace Core.Modules.OpcServer.Wrapper
     public partial class OpcServer : ServerBase, IOpcServer, IServer, IRadiusAuthenticatedServer, IAuthenticatedServer, IDisposable
     {
         /// <summary>
-        /// Returns SapMsg.NONE when the read yields null or text that does not parse, because a
+        /// Returns SapMsg.SAP_RET_FAIL when the read yields null or text that does not parse, because a
         /// null value formats to an empty string.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -23,7 +23,7 @@ namespace Core.Modules.OpcServer.Wrapper
             var readValue = ReadValue(
                 $"DL{channel}.Node[{driveNode}].[FSO]SapMessageRead");
 
-            return EnumParser.ParseEnum($"{readValue}", SapMsg.NONE);
+            return EnumParser.ParseEnum($"{readValue}", SapMsg.SAP_RET_FAIL);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -35,7 +35,7 @@ public partial class OpcServer : ServerBase, IOpcServer
             {
                 Logger.Debug($"Writing to drive is not allowed at {drive.ChannelNumber}:{drive.DriveNode}");
                 actualValue = null;
-                return ParameterWriteResult.Error;
+                return ParameterWriteResult.Failed;
             }
 
             try
@@ -49,7 +49,7 @@ public partial class OpcServer : ServerBase, IOpcServer
             {
                 Logger.Error(exc.Message);
                 actualValue = null;
-                return ParameterWriteResult.Error;
+                return ParameterWriteResult.Failed;
             }
             catch (Exception ex)
             {
@@ -57,7 +57,7 @@ public partial class OpcServer : ServerBase, IOpcServer
                 MessageBox.Show(Resources.NecessaryErrorTitle, Resources.NecessaryErrorMessage, MessageBoxButton.OK,
                     MessageBoxImage.Error);
                 actualValue = null;
-                return ParameterWriteResult.Error;
+                return ParameterWriteResult.Failed;
             }
             finally
             {

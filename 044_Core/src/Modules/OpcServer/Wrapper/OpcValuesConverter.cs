@@ -52,7 +52,7 @@ namespace Core.Modules.OpcServer.Wrapper
       {
         // Only enumeration items are converted; every other value is copied across as the same
         // reference.
-        if (itemTypes[i] == ItemType.isEnum)
+        if (itemTypes[i] == ItemType.Enumerated)
         {
           return_values.Add(ConvertToEnumValue(values[i]));
         }

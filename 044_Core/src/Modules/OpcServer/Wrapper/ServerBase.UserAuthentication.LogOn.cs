@@ -62,12 +62,12 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 this.Logger.Warn($"{nameof(LogOn)}: Unable to send LogOnData to driveChannel {channel.ToString()} driveNode {driveNode.ToString()}");
                 // Nothing was sent, so no polling starts and the drive state is reported as
-                // Unknown.
-                return new AuthenticationDataResponse(AuthenticationState.Unknown, AuthenticationOperationErrorCode.LogOnDataNotSent, default(AuthenticationUserAccessLevel));
+                // Uninitialized.
+                return new AuthenticationDataResponse(AuthenticationState.Uninitialized, AuthenticationOperationErrorCode.DriveCommunicationError, default(AuthenticationUserAccessLevel));
             }
 
             AuthenticationOperationErrorCode authenticationOperationErrorCode;
-            AuthenticationState userAuthenticationState = AuthenticationState.Unknown;
+            AuthenticationState userAuthenticationState = AuthenticationState.Uninitialized;
             AuthenticationUserAccessLevel userAuthenticationUserAccessLevel = default(AuthenticationUserAccessLevel);
             // Reset must precede starting the poll task, otherwise a signal left from the previous
             // run would end the wait at once.
@@ -125,17 +125,17 @@ namespace Core.Modules.OpcServer.Wrapper
             // normally signals before this wait gives up.
             if (this.authenticationDataProcessSync.Wait(timeoutMs + 350) && !authenticationDataProcesslTimeouted)
             {
-                userAuthenticationState = this.ReadUserAuthenticationState(channel, driveNode) ?? AuthenticationState.Unknown;
+                userAuthenticationState = this.ReadUserAuthenticationState(channel, driveNode) ?? AuthenticationState.Uninitialized;
                 // A missing error code after the process went idle is reported with the same code
                 // as an unsent request.
-                authenticationOperationErrorCode = this.ReadUserAuthenticationOperationErrorCode(channel, driveNode) ?? AuthenticationOperationErrorCode.LogOnDataNotSent;
+                authenticationOperationErrorCode = this.ReadUserAuthenticationOperationErrorCode(channel, driveNode) ?? AuthenticationOperationErrorCode.DriveCommunicationError;
                 userAuthenticationUserAccessLevel = this.ReadUserAuthenticationUserAccessLevel(channel, driveNode).GetValueOrDefault();
             }
             else
             {
-                // Timeout, an expired wait or cancellation all keep state Unknown and the default
+                // Timeout, an expired wait or cancellation all keep state Uninitialized and the default
                 // access level.
-                authenticationOperationErrorCode = AuthenticationOperationErrorCode.LogOnDataNotSent;
+                authenticationOperationErrorCode = AuthenticationOperationErrorCode.DriveCommunicationError;
             }
 
             return new AuthenticationDataResponse(userAuthenticationState, authenticationOperationErrorCode, userAuthenticationUserAccessLevel);
