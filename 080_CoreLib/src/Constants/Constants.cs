@@ -7,5 +7,11 @@ namespace Core.Lib.Constants
 
         /// <summary>Property of an OPC item address, after "@", that marks the item's writing flag.</summary>
         public const string WritingPropertyFlag = "WRITE";
+
+        /// <summary>The log category of views being set up.</summary>
+        public const string VIEW = "View";
+
+        /// <summary>The shell region the drive control toolbar is shown in.</summary>
+        public const string REGION_DRIVE_CONTROL_TOOLBAR = "DriveControlToolbarRegion";
     }
 }

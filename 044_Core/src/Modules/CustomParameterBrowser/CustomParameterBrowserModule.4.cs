@@ -25,6 +25,29 @@ namespace Core.Modules.CustomParameterBrowser
    [Module(ModuleName = "CustomParameterBrowserModule")]
    public partial class CustomParameterBrowserModule : ModuleBase
    {
+      private readonly List<ParameterBrowserView_V2> openWindows = new List<ParameterBrowserView_V2>();
+
+      public CustomParameterBrowserModule(IUnityContainer container, ICustomLogger logger, ILocalizationProvider localizationProvider)
+         : base(container, "CustomParameterBrowserModule")
+      {
+         this.Logger = logger;
+         this.LocalizationProvider = localizationProvider;
+      }
+
+      private ICustomLogger Logger { get; }
+
+      private ILocalizationProvider LocalizationProvider { get; }
+
+      // The menu bar and the window manager are registered by their modules when those are
+      // initialized, so they are looked up when used.
+      private IMenuBar MenubarManager => this.Container.Resolve<IMenuBar>();
+
+      private IWindowManager WindowManagerController => this.Container.Resolve<IWindowManager>();
+
+      private DelegateCommand<object> NewCustomCommand { get; set; }
+
+      private DelegateCommand<object> CloseCommand { get; set; }
+
       /// <summary>
       /// Initializes the module.
       /// </summary>
@@ -162,7 +185,7 @@ namespace Core.Modules.CustomParameterBrowser
 
          var newbinding = new InputBinding(this.NewCustomCommand, new KeyGesture(Key.N, ModifierKeys.Control));
 
-         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.NewCustomWindowKey, this.NewCustomCommand, newbinding, MenubarCategory.New, null, ResourceIds.NewCustomWindowMenuId);
+         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.NewCustomWindowKey, this.NewCustomCommand, newbinding, MenubarCategory.FileNew, null, ResourceIds.NewCustomWindowMenuId);
 
          this.Logger.Debug(this.ModuleName + ": Registering the open custom window command.");
 
@@ -172,7 +195,7 @@ namespace Core.Modules.CustomParameterBrowser
 
          var closebinding = new InputBinding(this.CloseCommand, new KeyGesture(Key.W, ModifierKeys.Alt));
 
-         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.CloseCustomWindowKey, this.CloseCommand, closebinding, MenubarCategory.Item, null, ResourceIds.CloseCustomWindowMenuId);
+         this.MenubarManager.Add(SharedResourceIds.File, ResourceIds.CloseCustomWindowKey, this.CloseCommand, closebinding, MenubarCategory.FileOpen, null, ResourceIds.CloseCustomWindowMenuId);
       }
 
       /// <summary>
