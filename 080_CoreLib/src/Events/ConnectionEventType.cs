@@ -12,6 +12,7 @@ namespace Core.Lib.Events
         DriveDestroy,
         CommonConnect,
         CommonDisconnect,
-        RescanRequest
+        RescanRequest,
+        Authorized
     }
 }

@@ -8,6 +8,7 @@ namespace Core.Lib.Events.ServicePack
         Unknown,
         NotRequired,
         Installed,
-        Required
+        Required,
+        NoConnection
     }
 }
