@@ -35,7 +35,8 @@ namespace Core.Modules.Repository
             FactoryInstanceContainer.ParameterEditControlFactory = Container.Resolve<IParameterEditControl>();
         }
 
-        public RepositoryModule()
+        public RepositoryModule(IUnityContainer container)
+            : base(container, MODULE_NAME)
         {
             // Sets the same name as the Module attribute so the base class reports this module by
             // that name.

@@ -55,7 +55,7 @@ namespace Core.Modules.Repository {
                 case ".zip":
                     // A ".zip" here is read with the drive-studio reader, not the archive reader
                     // used for ".archive".
-                    var dst = (DriveStudioFileData)(new DriveStudioParameterFileReader()).ReadParameterData(file.FullName);
+                    var dst = (DriveStudioFileData)(new DriveStudioParameterFileReader(Logger.Instance)).ReadParameterData(file.FullName);
                     result = new FileParameterSourceACSM1(dst.ParameterGroupList, dst.DriveProperties);
 
                     break;
@@ -77,7 +77,7 @@ namespace Core.Modules.Repository {
             // returned unchanged.
             if (result != null) {
                 result.DriveProperties.OrginalFileName = file.FullName;
-                result.DriveProperties.SourceType = DataSourceType.FILE;
+                result.DriveProperties.SourceType = DataSourceType.File;
                 // A file-based set has no network address, so any server address is cleared.
                 result.DriveProperties.Address = string.Empty;
             }

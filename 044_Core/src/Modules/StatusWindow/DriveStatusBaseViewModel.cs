@@ -226,7 +226,7 @@ namespace Core.Modules.StatusWindow
         {
             var statusListDialog = new StatusListDialog();
             statusListDialog.DataContext = context;
-            statusListDialog.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.CloseOnly;
+            statusListDialog.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok;
             statusListDialog.CreateCustomWindow(null, true, true);
         }
 
@@ -445,7 +445,7 @@ namespace Core.Modules.StatusWindow
 
             var applicationInfoView = new ApplicationInfoView(text);
             applicationInfoView.DialogTitle = LocalizationProvider.GetTranslation(titleTranslationKey);
-            applicationInfoView.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.CloseOnly;
+            applicationInfoView.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Ok;
             applicationInfoView.ShowDialog();
         }
 

@@ -7,6 +7,8 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Lib.UserControls.MessageWindowServices;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Unity;
 
 
 #endregion using
@@ -15,6 +17,24 @@ namespace Core.Modules.StatusWindow;
 
 public partial class DriveStatusModule : BaseModuleWithWindowActivator
 {
+    // The translation key of the status window's navigation entry and tab title.
+    private const string NameForRegister = "StrAktuellerZustand";
+    private readonly IEventAggregator eventAggregator;
+    private readonly IDriveService driveService;
+    private readonly IMessageWindowService MessageWindow;
+    private string tagDriveName;
+
+    public DriveStatusModule(IUnityContainer container, ILocalizationProvider localizationProvider,
+        IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
+        IIconService iconService, IEventAggregator eventAggregator, IDriveService driveService,
+        IMessageWindowService messageWindow)
+        : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, nameof(DriveStatusModule))
+    {
+        this.eventAggregator = eventAggregator;
+        this.driveService = driveService;
+        MessageWindow = messageWindow;
+    }
+
     #region public functions
 
     /// <inheritdoc/>
@@ -57,7 +77,7 @@ public partial class DriveStatusModule : BaseModuleWithWindowActivator
         }
         catch (ClassSerializationException e)
         {
-            MessageWindow.Show(DialogType.Prompt,
+            MessageWindow.Show(DialogType.CriticalInfo,
                 new DialogConfiguration(LocalizationProvider.GetTranslation("StatusWindow.Error"),
                 LocalizationProvider.GetTranslation("StatusWindow.CouldNotStart"),
                 new Guid("7EAF7A1C-4AB5-11E8-A4B8-08002719B06A")));

@@ -14,6 +14,13 @@ namespace Core.Modules.StatusWindow
     {
         #region Private Variables
 
+        // The drive adapter keys of the option and embedded lists (as the online view reads them)
+        // and the licence file of the drive's stored files.
+        private const string XmlLocalSettingsOptionsPath = "OptionsNames";
+        private const string XmlOptionPath = "DriveEmbeddedStatusFilteredNames";
+        private const string XmlEmbeddedOptionsPath = "DriveEmbeddedStatusNames";
+        private const string XmlLicenseInformationFilename = "LicenseInformation.xml";
+
         private readonly IFileSystem m_FileSystem;
 
         private string m_iFileStoragePath;

@@ -219,15 +219,15 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
         // The error text ends with the forbidden characters joined as "/, (, )". Aggregate works
         // here only because URLCheckInvalidChars is never empty.
         str1 = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsContent") + DriveStatusViewModel.URLCheckInvalidChars.Select<char, string>((Func<char, string>) (x => x.ToString())).Aggregate<string>((Func<string, string, string>) ((i, j) => i + ", " + j));
-        this.messageWindow.ShowDialog(DialogType.Error, new DialogConfiguration(str1, str2, new Guid("c94b24c1-ed96-4c2c-8c2c-f6a105b29a0a"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
+        this.messageWindow.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(str1, str2, new Guid("c94b24c1-ed96-4c2c-8c2c-f6a105b29a0a"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
         break;
       case DriveStatusViewModel.DriveNameValidity.HasOnlyEmptySpaces:
         str2 = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsTitle");
         str1 = this.LocalizationProvider.GetTranslation("DriveNameCompleteInvalidCharsContent") ?? "";
-        this.messageWindow.ShowDialog(DialogType.Error, new DialogConfiguration(str1, str2, new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
+        this.messageWindow.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(str1, str2, new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
         break;
       default:
-        this.messageWindow.ShowDialog(DialogType.OKMessage, new DialogConfiguration(str1, str2, new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
+        this.messageWindow.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(str1, str2, new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
         // The success dialog is shown before the rename. The setter does nothing when the drive is
         // not connected, so the dialog can appear even though the name is left unchanged.
         this.ActiveDriveName = driveName;
@@ -282,7 +282,7 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
     {
       case ServicePackStatus.NoConnection:
         return this.LocalizationProvider.GetTranslation("ServicePackItemStatus2ValueCachedInfo");
-      case ServicePackStatus.NoNetAccess:
+      case ServicePackStatus.Unknown:
         return this.LocalizationProvider.GetTranslation("ServicePackItemStatus3ValueMissingInfo");
       default:
         return this.LocalizationProvider.GetTranslation("ServicePackItemStatus1Value");
@@ -291,9 +291,9 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
 
   protected internal void OnServicePackStatusEvent(ServicePackStatusEventArgs args)
   {
-    // Events for other drives and events with status NoneAvailable add no row. driveSource must
+    // Events for other drives and events with status NotRequired add no row. driveSource must
     // not be null here, because it is dereferenced before args.Channel is compared.
-    if (args == null || this.driveSource.Channel != args.Channel || this.driveSource.DriveNode != args.Node || args.Status == ServicePackStatus.NoneAvailable)
+    if (args == null || this.driveSource.Channel != args.Channel || this.driveSource.DriveNode != args.Node || args.Status == ServicePackStatus.NotRequired)
       return;
     // Only one service pack item may exist in ProductItems. A second status event for the same
     // drive returns here, so the row is not added twice.
@@ -442,12 +442,12 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
       case ConnectionEventType.Authorized:
         this.UpdateUserUnlockState();
         break;
-      case ConnectionEventType.NotAuthorized:
-        // The view is marked inactive on these events but stays open. Only Removed also asks for
+      case ConnectionEventType.ConnectedStatusChanged:
+        // The view is marked inactive on these events but stays open. Only ConnectionShutdown also asks for
         // the view model to be closed.
         this.statusView.IsActive = e.IsConnected;
         break;
-      case ConnectionEventType.Removed:
+      case ConnectionEventType.ConnectionShutdown:
         this.statusView.IsActive = e.IsConnected;
         this.eventAggregator.GetEvent<ViewModelCloseRequestEvent>().Publish(new ViewModelCloseRequestEventArgs((IViewModel) this));
         break;

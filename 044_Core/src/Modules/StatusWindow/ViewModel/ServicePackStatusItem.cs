@@ -23,9 +23,9 @@ namespace Core.Modules.StatusWindow.ViewModel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get => status;
-            // Every status assignment rebuilds or clears the command, and only Error turns it on.
+            // Every status assignment rebuilds or clears the command, and only Required turns it on.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { status = value; IsCommandEnabled = (Status == ServicePackStatus.Error); }
+            set { status = value; IsCommandEnabled = (Status == ServicePackStatus.Required); }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
