@@ -88,6 +88,11 @@ namespace OpcRcw.Da
         void CreateEnumerator(ref Guid riid, out object ppUnk);
     }
 
+    public interface IOPCGroupStateMgt
+    {
+        void SetState(IntPtr pRequestedUpdateRate, out int pRevisedUpdateRate, IntPtr pActive, IntPtr pTimeBias, IntPtr pPercentDeadband, IntPtr pLCID, IntPtr phClientGroup);
+    }
+
     public interface IOPCSyncIO
     {
         void Read(OPCDATASOURCE dwSource, int dwCount, int[] phServer, out IntPtr ppItemValues, out IntPtr ppErrors);
