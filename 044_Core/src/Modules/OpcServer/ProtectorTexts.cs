@@ -1,7 +1,7 @@
 namespace Core.Modules.OpcServer
 {
     // The protector runtime's tables of texts by number that this module reads (the reload prompt's
-    // message keys, the adaptive program's log prefix). The tables are not in the tree and nothing
+    // message keys, the adaptive program's log prefix, the OPC server's log texts and item names). The tables are not in the tree and nothing
     // is decoded: each text is empty.
 
     public sealed class RuntimeHelperLocalizer
@@ -22,5 +22,10 @@ namespace Core.Modules.OpcServer
         public static ASCLocalizerProxy Instance { get; } = new ASCLocalizerProxy();
 
         public string get_ASC_32027_Text() => string.Empty;
+    }
+
+    public static class Language
+    {
+        public static string FromValueKey(uint key) => string.Empty;
     }
 }

@@ -27,12 +27,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var res = new ushort[1];
             res[0] = (ushort) code;
 
-            if (MdFMnLu4IiW.ReadDeviceInfo(channel, node, 1, res) != 0)
+            if (garrotroWrapper.ReadDeviceInfo(channel, node, 1, res) != 0)
             {
                 return;
             }
 
-            if (MdFMnLu4IiW.GetDeviceInfo(channel, node, 0, driveInfo) != 0)
+            if (garrotroWrapper.GetDeviceInfo(channel, node, 0, driveInfo) != 0)
             {
                 return;
             }
@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // On a failed read the default DateTime (DateTime.MinValue) is returned. The DateTime
             // constructor throws if the drive reports an out-of-range field, such as month 0.
-            var readTimeRes = MdFMnLu4IiW.ReadTime(channel, driveNode, deviceTimeStruct);
+            var readTimeRes = garrotroWrapper.ReadTime(channel, driveNode, deviceTimeStruct);
             
             if (readTimeRes != 0)
             {
@@ -93,7 +93,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Zero is returned both when the read fails and when the drive reports source 0, so
             // callers can't tell them apart.
-            if (MdFMnLu4IiW.ReadTimeSource(channel, driveNode, ref timeSource) != 0)
+            if (garrotroWrapper.ReadTimeSource(channel, driveNode, ref timeSource) != 0)
                 timeSource = 0;
 
             return timeSource;
@@ -115,16 +115,16 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (!EnsureConnected())
                 return new List<IDeviceDrive>();
 
-            for (var channel = 0; channel < MdFMnLu4IiW.GetNumberOfChannels(); channel++)
+            for (var channel = 0; channel < garrotroWrapper.GetNumberOfChannels(); channel++)
             {
-                if (MdFMnLu4IiW.Channel_BrowseDrives(channel) != 0)
+                if (garrotroWrapper.Channel_BrowseDrives(channel) != 0)
                 {
                     Logger.Warn("Browse drives failed");
                 }
 
                 // F9qMn5QeOwC is cleared for every channel, so it holds per-channel state only.
                 F9qMn5QeOwC.Clear();
-                var num = MdFMnLu4IiW.Channel_GetNumberOfDrives(channel);
+                var num = garrotroWrapper.Channel_GetNumberOfDrives(channel);
                 
                 Logger.Debug($"Found {num} drive(s) on channel {channel}");
 
@@ -167,14 +167,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                             // parameter, so groups must be browsed first. Failures in these steps
                             // are logged and the drive stays in the list.
                             OpenCommandChannel(channel, drive);
-                            var requestConnectionRes = MdFMnLu4IiW.RequestConnection(channel, drive, ConnectingRequestorTypeId.PcTool.Value(), 0u);
+                            var requestConnectionRes = garrotroWrapper.RequestConnection(channel, drive, ConnectingRequestorTypeId.PcTool.Value(), 0u);
                             if(requestConnectionRes != 0)
                             {
                                 Logger.Warn("PcTool request connection failed: " + requestConnectionRes);
                             }
 
                             ad.StartUpdating();
-                            if(MdFMnLu4IiW.Drive_BrowseGroups(channel, drive) != 0)
+                            if(garrotroWrapper.Drive_BrowseGroups(channel, drive) != 0)
                                 Logger.Error("GarrotroServer: Failed to browse groups on drive {0}-{1}");
                             ad.UpdateParameterSysLockedStatus();
                         }
@@ -217,15 +217,15 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var num2 = 0;
             // If reading active faults and warnings fails, faults alone are tried; if both fail
             // the list is empty.
-            num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.ActiveFaultsAndWarnings);
-            if (num2 != 0) num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.Faults);
+            num2 = garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.ActiveFaultsAndWarnings);
+            if (num2 != 0) num2 = garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.Faults);
 
             if (num2 == 0)
             {
-                num = MdFMnLu4IiW.GetNumberOfBasicFaultItems(channel, driveNode);
+                num = garrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
                 for (var index = 0; index < num; index++)
                 {
-                    list.Add((int)MdFMnLu4IiW.GetBasicFaultCode(channel, driveNode, index));
+                    list.Add((int)garrotroWrapper.GetBasicFaultCode(channel, driveNode, index));
                 }
             }
             return list;
@@ -251,14 +251,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IList<GarrotroGroup> GetGroups(int channel, int driveNode)
         {
             var list = new List<GarrotroGroup>();
-            for (var index = 0; index < MdFMnLu4IiW.Drive_GetNumberOfGroups(channel, driveNode); index++)
+            for (var index = 0; index < garrotroWrapper.Drive_GetNumberOfGroups(channel, driveNode); index++)
             {
                 // Groups with bit 1 of their status word set are skipped. The group keeps its
                 // position in the drive's list as well as its own index.
-                if (((ushort)((int)MdFMnLu4IiW.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
+                if (((ushort)((int)garrotroWrapper.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
                 {
-                    var num = MdFMnLu4IiW.Group_GetIndex(channel, driveNode, index);
-                    var name = MdFMnLu4IiW.Group_GetName(channel, driveNode, index);
+                    var num = garrotroWrapper.Group_GetIndex(channel, driveNode, index);
+                    var name = garrotroWrapper.Group_GetName(channel, driveNode, index);
                     var item = new GarrotroGroup(this, Logger, channel, driveNode, name, num, index);
                     list.Add(item);
                 }
@@ -275,11 +275,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The return codes of the slot calls are not checked; an unread slot count of 0 gives
             // ChipsetTypeNoneFound.
-            MdFMnLu4IiW.GetSlotCount(channel, drive, ref num);
+            garrotroWrapper.GetSlotCount(channel, drive, ref num);
 
             for (ushort slotCount = 0; slotCount < num; slotCount++)
             {
-                MdFMnLu4IiW.GetSlotInfo(channel, drive, slotCount, ref num2, ref num3, ref num4, ref num5, ref num6, ref num7, ref num8, ref num9, ref chipsetTypeText);
+                garrotroWrapper.GetSlotInfo(channel, drive, slotCount, ref num2, ref num3, ref num4, ref num5, ref num6, ref num7, ref num8, ref num9, ref chipsetTypeText);
 
                 // The slot info variable is reused across slots.
                 if (string.IsNullOrEmpty(chipsetTypeText))
@@ -319,26 +319,26 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IList<IDataItem> GetParameterItems(int channel, int drive, int groupIndex)
         {
             var list = new List<IDataItem>();
-            if (MdFMnLu4IiW.Group_BrowseParameters(channel, drive, groupIndex) != 0)
+            if (garrotroWrapper.Group_BrowseParameters(channel, drive, groupIndex) != 0)
             {
                 Logger.Debug(string.Format(Strings.Get(153124), channel, drive, groupIndex));
                 return list;
             }
 
-            var num = MdFMnLu4IiW.Group_GetNumberOfParams(channel, drive, groupIndex);
+            var num = garrotroWrapper.Group_GetNumberOfParams(channel, drive, groupIndex);
 
             for (var paramIndex = 0; paramIndex < num; paramIndex++)
             {
                 var readingSuccess = true;
                 // A failed interface read skips the value-read check, so only one failure is
                 // logged per parameter. The reading status alone decides whether the item is made.
-                if (MdFMnLu4IiW.Param_InterfaceReadingFailed(channel, drive, groupIndex, paramIndex))
+                if (garrotroWrapper.Param_InterfaceReadingFailed(channel, drive, groupIndex, paramIndex))
                 {
                     readingSuccess = false;
                     Logger.Debug(Strings.Get(153240) + channel + Strings.Get(153326) + drive + Strings.Get(153326) + groupIndex + Strings.Get(9526) + paramIndex);
                 }
 
-                if (readingSuccess && MdFMnLu4IiW.Param_ValueReadingFailed(channel, drive, groupIndex, paramIndex))
+                if (readingSuccess && garrotroWrapper.Param_ValueReadingFailed(channel, drive, groupIndex, paramIndex))
                 {
                     readingSuccess = false;
                     Logger.Debug(string.Format(Strings.Get(153334), new object[]
@@ -348,7 +348,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     }));
                 }
 
-                var readingStatus = MdFMnLu4IiW.Param_GetReadingStatus(channel, drive, groupIndex, paramIndex);
+                var readingStatus = garrotroWrapper.Param_GetReadingStatus(channel, drive, groupIndex, paramIndex);
                 // Only reading status 1 makes an item; any other status is logged with its value
                 // and the parameter is left out.
                 if (readingStatus == 1U)
@@ -405,13 +405,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, uint key)
         {
-            return MdFMnLu4IiW.GetText(channel, node, key);
+            return garrotroWrapper.GetText(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, ulong key)
         {
-            return MdFMnLu4IiW.GetText(channel, node, key);
+            return garrotroWrapper.GetText(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,7 +428,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // status means connected, and a failed status read counts as not connected.
             for(;;)
             {
-                if(MdFMnLu4IiW.GetNodeStatus(channel, node, ref b) != 0)
+                if(garrotroWrapper.GetNodeStatus(channel, node, ref b) != 0)
                 {
                     break;
                 }
@@ -457,14 +457,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 var paramIndexes = new ushort[] { 1004 };
 
                 var drivInfo = new DeviceInfo();
-                if(MdFMnLu4IiW.ReadDeviceInfo(channel, node, 1, paramIndexes) == 0)
+                if(garrotroWrapper.ReadDeviceInfo(channel, node, 1, paramIndexes) == 0)
                 {
-                    var infoAmount = MdFMnLu4IiW.GetNumberOfDeviceInfoStructures(channel, node);
+                    var infoAmount = garrotroWrapper.GetNumberOfDeviceInfoStructures(channel, node);
 
                     // Collect and search the flag
                     if(infoAmount > 0)
                     {
-                        MdFMnLu4IiW.GetDeviceInfo(channel, node, 0, drivInfo);
+                        garrotroWrapper.GetDeviceInfo(channel, node, 0, drivInfo);
 
                         // Only an info block of type 29 carries the lock parameter address; any
                         // other type leaves the result null.
@@ -548,7 +548,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 bytePass = Encoding.ASCII.GetBytes(password);
             }
 
-            return MdFMnLu4IiW.LoginToFSOModule(channel, driveNode, bytePass) == 0;
+            return garrotroWrapper.LoginToFSOModule(channel, driveNode, bytePass) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -564,24 +564,24 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Info code 106 gives the command channel number to select.
             resIds[0] = 106;
 
-            if (MdFMnLu4IiW.ReadDeviceInfo(channel, drive, 1, resIds) != 0)
+            if (garrotroWrapper.ReadDeviceInfo(channel, drive, 1, resIds) != 0)
                 return false;
 
             // A missing info block or missing information is not an error: true is returned
             // without selecting a channel. Only failed reads or a failed selection return false.
-            if (MdFMnLu4IiW.GetNumberOfDeviceInfoStructures(channel, drive) <= 0u)
+            if (garrotroWrapper.GetNumberOfDeviceInfoStructures(channel, drive) <= 0u)
                 return true;
 
             var di = new DeviceInfo();
 
-            MdFMnLu4IiW.GetDeviceInfo(channel, drive, 0, di);
+            garrotroWrapper.GetDeviceInfo(channel, drive, 0, di);
 
             if (!di.InformationAvailable)
                 return true;
 
             var num = di.UIntValue;
 
-            return MdFMnLu4IiW.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
+            return garrotroWrapper.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -591,9 +591,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
             uint? result = null;
             // A disconnected drive or a failed read gives null, not 0, so a null result can't be
             // taken for a real command word of 0.
-            if (IsConnected(channel, drive) && MdFMnLu4IiW.ReadCommand(channel, drive, 1) == 0)
+            if (IsConnected(channel, drive) && garrotroWrapper.ReadCommand(channel, drive, 1) == 0)
             {
-                result = MdFMnLu4IiW.GetCommand(channel, drive, 0);
+                result = garrotroWrapper.GetCommand(channel, drive, 0);
             }
 
             return result;
@@ -604,9 +604,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public uint? ReadDriveStatusWord(int channel, int drive)
         {
             uint? result = null;
-            if (IsConnected(channel, drive) && MdFMnLu4IiW.ReadStatusAndReference(channel, drive) == 0)
+            if (IsConnected(channel, drive) && garrotroWrapper.ReadStatusAndReference(channel, drive) == 0)
             {
-                result = MdFMnLu4IiW.GetCmdRefStatus(channel, drive, 0);
+                result = garrotroWrapper.GetCmdRefStatus(channel, drive, 0);
             }
 
             return result;

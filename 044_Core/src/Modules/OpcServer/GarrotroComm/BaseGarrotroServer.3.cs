@@ -23,7 +23,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var temp_buffer = new byte[1048576];
 
             // The status code from the gateway is passed back unchanged even when data was copied.
-            var statusCode = MdFMnLu4IiW.ReadFile(channel, drivenode, drive, filepath, ref temp_buffer);
+            var statusCode = garrotroWrapper.ReadFile(channel, drivenode, drive, filepath, ref temp_buffer);
 
             // A null buffer after the call means no data came back. The caller gets a null buffer
             // and -1 whatever status the read returned.
@@ -34,7 +34,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             uint number_of_bytes = 0;
-            MdFMnLu4IiW.GetBytesReceived(channel, drivenode, ref number_of_bytes);
+            garrotroWrapper.GetBytesReceived(channel, drivenode, ref number_of_bytes);
             buffer = new byte[number_of_bytes];
 
             // Only the first GetBytesReceived bytes are kept, capped by the 1 MiB scratch length.
@@ -64,7 +64,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The salt keeps whatever the gateway left in data. It is the empty array if the
             // gateway did not replace it. A non-zero return code is only logged.
-            returnCode = this.MdFMnLu4IiW.ReadUserAuthenticationLogOnDataEncryptionSalt(channel, driveNode, ref data);
+            returnCode = this.garrotroWrapper.ReadUserAuthenticationLogOnDataEncryptionSalt(channel, driveNode, ref data);
             if (returnCode != 0)
             {
                 Logger.Warn("IGarrotroServer->ReadMessageFromFX - Return Code : " + returnCode);
@@ -81,7 +81,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Same pattern as the log-on salt: the result is returned even when the return code is
             // non-zero.
-            returnCode = this.MdFMnLu4IiW.ReadUserAuthenticationSharedSecretEncryptionSalt(channel, driveNode, ref data);
+            returnCode = this.garrotroWrapper.ReadUserAuthenticationSharedSecretEncryptionSalt(channel, driveNode, ref data);
             if (returnCode != 0)
             {
                 Logger.Warn("IGarrotroServer->ReadMessageFromFX - Return Code : " + returnCode);
@@ -206,7 +206,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReBrowseGroups(int channel, int driveNode)
         {
-            this.MdFMnLu4IiW.ReBrowseGroups(channel, driveNode);
+            this.garrotroWrapper.ReBrowseGroups(channel, driveNode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -253,14 +253,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // -1 means the drive or parameter is unknown. The item is then left unchanged and
             // NotifyRefreshed is not raised.
-            var driveIndex = this.MdFMnLu4IiW.GetDriveIndex(iChannel, iDrive, opcPrefix.Drive);
+            var driveIndex = this.garrotroWrapper.GetDriveIndex(iChannel, iDrive, opcPrefix.Drive);
 
             if (driveIndex == -1)
             {
                 return;
             }
 
-            var parameterIndex = this.MdFMnLu4IiW.GetParameterIndex(iChannel, iDrive, opcPrefix.Drive, opcPrefix.Parameter);
+            var parameterIndex = this.garrotroWrapper.GetParameterIndex(iChannel, iDrive, opcPrefix.Drive, opcPrefix.Parameter);
 
             if (parameterIndex == -1)
             {
@@ -271,46 +271,46 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Failures of the refresh and attribute reads are only logged. The values below are
             // still read and may be stale.
-            if (this.MdFMnLu4IiW.RefreshParameter(iChannel, iDrive, driveIndex, parameterIndex) != 0)
+            if (this.garrotroWrapper.RefreshParameter(iChannel, iDrive, driveIndex, parameterIndex) != 0)
             {
                 Logger.Warn("Failed to refresh the parameter.");
             }
 
-            if (this.MdFMnLu4IiW.ReadParameterAttributes(iChannel, iDrive, driveIndex, parameterIndex, attributes) != 0)
+            if (this.garrotroWrapper.ReadParameterAttributes(iChannel, iDrive, driveIndex, parameterIndex, attributes) != 0)
             {
                 Logger.Warn("Failed to read the parameter attributes.");
             }
 
-            uint defaultValue = this.MdFMnLu4IiW.GetDefaultValue(iChannel, iDrive, driveIndex, parameterIndex);
+            uint defaultValue = this.garrotroWrapper.GetDefaultValue(iChannel, iDrive, driveIndex, parameterIndex);
 
             // NativeDT must be set before the conversions below, because min, max, value and
             // non-string defaults are converted with it.
-            dataItem.NativeDT = (ParameterNativeDataType)this.MdFMnLu4IiW.GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.NativeDT = (ParameterNativeDataType)this.garrotroWrapper.GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
 
             // Message and text items take their default as a string whatever the native type is.
             if (dataItem.ItemType == ItemType.INFO_MSG || dataItem.ItemType == ItemType.VALUE_AS_STRING)
             {
-                dataItem.DefaultValue = ConvertValue(defaultValue, ParameterNativeDataType.String);
+                dataItem.DefaultValue = ConvertValue(defaultValue, ParameterNativeDataType.UTF8);
             }
             else
             {
                 dataItem.DefaultValue = ConvertValue(defaultValue, dataItem.NativeDT);
             }
 
-            dataItem.MinValue = ConvertValue(this.MdFMnLu4IiW.GetMinValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
-            dataItem.MaxValue = ConvertValue(this.MdFMnLu4IiW.GetMaxValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
+            dataItem.MinValue = ConvertValue(this.garrotroWrapper.GetMinValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
+            dataItem.MaxValue = ConvertValue(this.garrotroWrapper.GetMaxValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
 
-            string val = (string)this.MdFMnLu4IiW.ReadValueAsString(iChannel, iDrive, driveIndex, parameterIndex);
+            string val = (string)this.garrotroWrapper.ReadValueAsString(iChannel, iDrive, driveIndex, parameterIndex);
             dataItem.ValueAsString = val;
 
-            dataItem.Decimals = this.MdFMnLu4IiW.GetDecimals(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.Decimals = this.garrotroWrapper.GetDecimals(iChannel, iDrive, driveIndex, parameterIndex);
 
-            var value = ConvertValue(this.MdFMnLu4IiW.ReadValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
+            var value = ConvertValue(this.garrotroWrapper.ReadValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
             dataItem.Value = value;
 
-            dataItem.NativeDT = (ParameterNativeDataType)this.MdFMnLu4IiW.GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.NativeDT = (ParameterNativeDataType)this.garrotroWrapper.GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
 
-            dataItem.StatusWord = this.MdFMnLu4IiW.GetStatusWord(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.StatusWord = this.garrotroWrapper.GetStatusWord(iChannel, iDrive, driveIndex, parameterIndex);
             // Bit 0 of the status word marks the parameter as read-only. For example, 0x0003 gives
             // read-only and 0x0002 gives writable.
             dataItem.IsReadOnly = (dataItem.StatusWord & 1) != 0;
@@ -322,7 +322,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ResetFSOModule(int channel, int driveNode)
         {
-            return MdFMnLu4IiW.ResetFSOModule(channel, driveNode) == 0;
+            return garrotroWrapper.ResetFSOModule(channel, driveNode) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -333,7 +333,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool SendAuthenticationDataProcessCommand(int channel, int driveNode, ushort command) {
-            return this.MdFMnLu4IiW.SendAuthenticationDataProcessCommand(channel, driveNode, command) == 0;
+            return this.garrotroWrapper.SendAuthenticationDataProcessCommand(channel, driveNode, command) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -349,7 +349,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // code only when the send call returns 0.
             var pReturnCode = (ushort)65535u;
 
-            if (this.MdFMnLu4IiW.SendUserAuthenticationSharedSecretData(channel, driveNode, sharedSecret, ref pReturnCode) == 0) {
+            if (this.garrotroWrapper.SendUserAuthenticationSharedSecretData(channel, driveNode, sharedSecret, ref pReturnCode) == 0) {
                 return (AuthenticationOperationErrorCode)pReturnCode;
             }
 
@@ -373,7 +373,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // The name goes out as UTF-8 bytes with no terminator added. A null name throws here.
             var value = Encoding.UTF8.GetBytes(name);
             // The return code is passed on to the caller as is. A non-zero code is also logged.
-            var operationStatus = this.MdFMnLu4IiW.WriteMessageSendLocal(iChannel, iDrive, 207, value);
+            var operationStatus = this.garrotroWrapper.WriteMessageSendLocal(iChannel, iDrive, 207, value);
             if (operationStatus != 0)
             {
                 Logger.Error($"WriteMessageSend Returned: {operationStatus}");

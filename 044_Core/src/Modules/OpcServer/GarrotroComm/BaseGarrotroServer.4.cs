@@ -43,7 +43,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 millsecond = datetime.Millisecond
             };
 
-            int rc = MdFMnLu4IiW.SetDeviceTime(channel, driveNode, driveTime);
+            int rc = garrotroWrapper.SetDeviceTime(channel, driveNode, driveTime);
             // Any nonzero code is logged as a failure; the caller is not told, since the method
             // returns nothing.
             if (rc != 0)
@@ -70,20 +70,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The group is resolved to an element index first and the parameter to an index within
             // it; both are needed by WriteParamDefVal, and -1 from either stops the reset.
-            int rc = MdFMnLu4IiW.QueryElementIndex(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group);
+            int rc = garrotroWrapper.QueryElementIndex(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group);
             if (rc == -1)
             {
                 return false;
             }
 
-            int rc2 = MdFMnLu4IiW.QueryParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group, opcParameterAddress.index);
+            int rc2 = garrotroWrapper.QueryParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group, opcParameterAddress.index);
             if (rc2 == -1)
             {
                 return false;
             }
 
             // Only -1 counts as failure here; any other return is taken as success.
-            return !(MdFMnLu4IiW.WriteParamDefVal(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2) == -1);
+            return !(garrotroWrapper.WriteParamDefVal(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2) == -1);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A nonzero code is only logged; the caller cannot tell that the reference was not
             // applied.
-            int rc = MdFMnLu4IiW.SetRef(channel, drive, reference);
+            int rc = garrotroWrapper.SetRef(channel, drive, reference);
             if (rc != 0)
             {
                 Logger.Error("Setting reference for Channel: " + channel + ", drive: " + drive + " is failed with error code: " + rc + ".");
@@ -142,7 +142,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 DisconnectDrive(current.Channel, current.Drive);
             }
             ItemValueUpdater.DisablePeriodicValueRefresh();
-            MdFMnLu4IiW.Disconnect();
+            garrotroWrapper.Disconnect();
         }
 
         /// <summary>
@@ -210,30 +210,30 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The element index of the group must be resolved before any parameter lookup; -1
             // means the group is unknown for this channel and node, and null is returned.
-            int elementIndex = MdFMnLu4IiW.QueryElementIndex(channel, node, group);
+            int elementIndex = garrotroWrapper.QueryElementIndex(channel, node, group);
             if (elementIndex == -1)
             {
                 return null;
             }
 
-            int parameterIndex = MdFMnLu4IiW.QueryParameter(channel, node, group, parameter);
+            int parameterIndex = garrotroWrapper.QueryParameter(channel, node, group, parameter);
             if (parameterIndex == -1)
             {
                 // The return value is ignored; success is judged only by the repeated
                 // QueryParameter below.
-                MdFMnLu4IiW.ReadElementParameters(channel, node, elementIndex);
+                garrotroWrapper.ReadElementParameters(channel, node, elementIndex);
             }
 
             // The query is repeated after the element read so that a parameter missing from the
             // first lookup gets a second chance; null is returned only if it is still unknown
             // after the read.
-            parameterIndex = MdFMnLu4IiW.QueryParameter(channel, node, group, parameter);
+            parameterIndex = garrotroWrapper.QueryParameter(channel, node, group, parameter);
             if (parameterIndex == -1)
             {
                 return null;
             }
 
-            string name = (string)MdFMnLu4IiW.GetParamName(channel, node, elementIndex, parameterIndex);
+            string name = (string)garrotroWrapper.GetParamName(channel, node, elementIndex, parameterIndex);
 
             ParameterDTO parameterDTO = new ParameterDTO();
             parameterDTO.Channel = channel;
@@ -261,13 +261,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public void UploadAndParseLanguageFiles(int channel, int drive)
         {
             uint driveLanguageCode = 0u;
-            MdFMnLu4IiW.WriteDriveLanguagesList(channel, drive);
+            garrotroWrapper.WriteDriveLanguagesList(channel, drive);
 
             // The list length is queried again on every pass, after WriteDriveLanguagesList has
             // filled the list for this channel and drive.
-            for (int i = 0; i < MdFMnLu4IiW.QueryDriveLangListLen(channel, drive); i++)
+            for (int i = 0; i < garrotroWrapper.QueryDriveLangListLen(channel, drive); i++)
             {
-                uint languageCode = MdFMnLu4IiW.GetDriveLangaugeFile(channel, drive, i);
+                uint languageCode = garrotroWrapper.GetDriveLangaugeFile(channel, drive, i);
                 try
                 {
                     // The cast keeps the bit pattern, so a code above int.MaxValue becomes
@@ -299,11 +299,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // parse; the drive then gets the fixed fallback code.
             if (driveLanguageCode == 0u)
             {
-                MdFMnLu4IiW.SetDriveLanguageCode(channel, drive, 1033u);
+                garrotroWrapper.SetDriveLanguageCode(channel, drive, 1033u);
             }
             else
             {
-                MdFMnLu4IiW.SetDriveLanguageCode(channel, drive, driveLanguageCode);
+                garrotroWrapper.SetDriveLanguageCode(channel, drive, driveLanguageCode);
             }
         }
 
@@ -317,7 +317,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             int version = 0;
             // The negotiated version comes back through the ref argument, and the call's return
             // value is ignored; version stays 0 if the handshake does not set it.
-            MdFMnLu4IiW.VersionHandshake(channel, drive, id, askedVersion, ref version);
+            garrotroWrapper.VersionHandshake(channel, drive, id, askedVersion, ref version);
             return version;
         }
 
@@ -338,7 +338,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Zero is success; any other code is logged and reported as false.
-            uint rc = MdFMnLu4IiW.SetCommandWord(channel, drive, command);
+            uint rc = garrotroWrapper.SetCommandWord(channel, drive, command);
             if (rc == 0u)
             {
                 return true;
@@ -352,7 +352,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public int WriteFile(int channel, int drivenode, int filetype, string drive, string filepath, byte[] buffer)
         {
             // The last argument is always false for writes made through this method.
-            return MdFMnLu4IiW.WriteFileToDrive(channel, drivenode, filetype, drive, filepath, buffer, false);
+            return garrotroWrapper.WriteFileToDrive(channel, drivenode, filetype, drive, filepath, buffer, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -382,13 +382,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // conversion failure surfaces before anything is sent to the drive.
             uint value2 = value.WelleVoConvertTo(item.Decoder);
 
-            int rc = MdFMnLu4IiW.QueryElementIndex(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group);
+            int rc = garrotroWrapper.QueryElementIndex(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group);
             if (rc == -1)
             {
                 return ParameterWriteResult.Failed;
             }
 
-            int rc2 = MdFMnLu4IiW.QueryParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group, opcParameterAddress.index);
+            int rc2 = garrotroWrapper.QueryParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group, opcParameterAddress.index);
             if (rc2 == -1)
             {
                 return ParameterWriteResult.Failed;
@@ -396,13 +396,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Writing, then updating, then reading back must happen in this order; a nonzero code
             // from either the write or the update fails the write and leaves actualValue null.
-            if (MdFMnLu4IiW.WriteParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2, value2) != 0)
+            if (garrotroWrapper.WriteParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2, value2) != 0)
             {
                 Logger.Warn(string.Format("Writing value: {0}|{1}|{2}|{3}|{4}", opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2, value2));
                 return ParameterWriteResult.Failed;
             }
 
-            if (MdFMnLu4IiW.UpdateParam(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2) != 0)
+            if (garrotroWrapper.UpdateParam(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2) != 0)
             {
                 Logger.Warn(string.Format("Updating parameter: {0}|{1}|{2}|{3} failed", opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2));
                 return ParameterWriteResult.Failed;
@@ -410,7 +410,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // actualValue is read from the drive after the update, so it reflects what the drive
             // accepted rather than the requested value.
-            actualValue = MdFMnLu4IiW.ReadParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2);
+            actualValue = garrotroWrapper.ReadParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2);
             return ParameterWriteResult.Success;
         }
 

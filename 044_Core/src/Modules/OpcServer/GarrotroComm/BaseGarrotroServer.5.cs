@@ -221,14 +221,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             GC.SuppressFinalize(this);
 
-            if (MdFMnLu4IiW != null)
+            if (garrotroWrapper != null)
             {
-                // ItemValueUpdater is disposed only while MdFMnLu4IiW is still set.
+                // ItemValueUpdater is disposed only while garrotroWrapper is still set.
                 if (ItemValueUpdater != null)
                     ItemValueUpdater.Dispose();
 
-                MdFMnLu4IiW.Dispose();
-                MdFMnLu4IiW = null;
+                garrotroWrapper.Dispose();
+                garrotroWrapper = null;
             }
 
             if (DjGMnsPQe8G != null)
@@ -254,7 +254,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Passed by ref for the call to fill in; its returned value is not used.
             ushort passwordAge = 0xFFFF;
             // Only a return code of 0 counts as success.
-            return MdFMnLu4IiW.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
+            return garrotroWrapper.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

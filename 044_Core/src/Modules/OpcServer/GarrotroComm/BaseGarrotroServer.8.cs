@@ -84,7 +84,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // Starts at ushort.MaxValue and is returned only when the call gives zero, so the
                 // start value never reaches the caller.
                 ushort featureVersion = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureVersion(
+                var result = this.garrotroWrapper.GetUserAuthenticationFeatureVersion(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref featureVersion);
@@ -102,7 +102,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_FEATURE_ENABLED)
             {
                 ushort authEnabledState = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureEnabled(
+                var result = this.garrotroWrapper.GetUserAuthenticationFeatureEnabled(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref authEnabledState);
@@ -118,7 +118,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_ENABLED)
             {
                 ushort authState = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationState(
+                var result = this.garrotroWrapper.GetUserAuthenticationState(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref authState);
@@ -136,7 +136,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // Starts at zero rather than ushort.MaxValue, but it is still returned only on
                 // success.
                 ushort encryptionMethod = 0;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationLogOnDataEncryptionMethod(
+                var result = this.garrotroWrapper.GetUserAuthenticationLogOnDataEncryptionMethod(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref encryptionMethod);
@@ -157,7 +157,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
             {
                 ushort userAccessLevel = 0;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationUserAccessLevel(
+                var result = this.garrotroWrapper.GetUserAuthenticationUserAccessLevel(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref userAccessLevel);
@@ -173,7 +173,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_OPERATION_ERROR)
             {
                 ushort operationErrorCode = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationOperationErrorCode(
+                var result = this.garrotroWrapper.GetUserAuthenticationOperationErrorCode(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref operationErrorCode);
@@ -189,7 +189,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_SHARED_SECRET_ENCRYPTION_METHOD)
             {
                 ushort encryptionMethod = 0;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationSharedSecretEncryptionMethod(
+                var result = this.garrotroWrapper.GetUserAuthenticationSharedSecretEncryptionMethod(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref encryptionMethod);
@@ -210,7 +210,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DP_STATE)
             {
                 ushort dataProcessState = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessState(
+                var result = this.garrotroWrapper.GetAuthenticationDataProcessState(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref dataProcessState);
@@ -226,7 +226,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DP_TIMEOUT)
             {
                 uint dataProcessTimeout = 0;
-                var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessTimeout(
+                var result = this.garrotroWrapper.GetAuthenticationDataProcessTimeout(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref dataProcessTimeout);
@@ -244,7 +244,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // The IPv4 address comes back as a single uint and is passed on unchanged as a
                 // number.
                 uint radiusServerIP = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerIPv4(
+                var result = this.garrotroWrapper.GetRadiusServerIPv4(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref radiusServerIP);
@@ -260,7 +260,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.RADIUS_SERVER_PORT)
             {
                 ushort radiusServerPort = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerPort(
+                var result = this.garrotroWrapper.GetRadiusServerPort(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref radiusServerPort);
@@ -276,7 +276,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.RADIUS_SERVER_COMM_TIMEOUT)
             {
                 ushort radiusCommTimeout = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerCommTimeout(
+                var result = this.garrotroWrapper.GetRadiusServerCommTimeout(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref radiusCommTimeout);
@@ -292,7 +292,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (authParameter.Tag == OpcTag.RADIUS_SERVER_COMM_TRY_COUNT)
             {
                 ushort radiusCommTryCount = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerCommTryCount(
+                var result = this.garrotroWrapper.GetRadiusServerCommTryCount(
                     authParameter.GarrotroInterfaceId,
                     authParameter.GarrotroDeviceId,
                     ref radiusCommTryCount);
@@ -323,7 +323,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var deviceIndex = 0;
             // Each index from 0 up to this count is read as its own event logger; its entries are
             // appended to one flat list in index order.
-            var number = this.MdFMnLu4IiW.GetNumberOfEventLoggers(garrotroInterfaceId, garrotroDeviceId);
+            var number = this.garrotroWrapper.GetNumberOfEventLoggers(garrotroInterfaceId, garrotroDeviceId);
 
             // Runs at least once even when the logger count is zero or negative, so index 0 is
             // always queried before the count is checked.
@@ -331,19 +331,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // A logger whose header read fails is skipped without logging, and the loop moves
                 // on to the next index.
-                if (this.MdFMnLu4IiW.EventLogger_ReadEventNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
+                if (this.garrotroWrapper.EventLogger_ReadEventNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
                 {
                     bool getInterfaceItemsSuccess = false;
                     bool readDataSucess = false;
 
-                    if (MdFMnLu4IiW.EventLogger_ReadEventInterfaceItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
+                    if (garrotroWrapper.EventLogger_ReadEventInterfaceItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
                     {
                         getInterfaceItemsSuccess = true;
                     }
 
                     // Runs even when reading the interface items failed, so both reads are always
                     // issued before either result is checked.
-                    if (MdFMnLu4IiW.EventLogger_ReadBasicEventData(garrotroInterfaceId, garrotroDeviceId, deviceIndex, 0, 0, 0) == 0)
+                    if (garrotroWrapper.EventLogger_ReadBasicEventData(garrotroInterfaceId, garrotroDeviceId, deviceIndex, 0, 0, 0) == 0)
                     {
                         readDataSucess = true;
                     }
@@ -354,12 +354,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         {
                             // The item count is fetched again on every pass of the loop, so the
                             // bound follows whatever the wrapper reports at each step.
-                            for (int datItemsIndex = 0; datItemsIndex < MdFMnLu4IiW.EventLogger_GetNumberOfEventDataItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex); datItemsIndex++)
+                            for (int datItemsIndex = 0; datItemsIndex < garrotroWrapper.EventLogger_GetNumberOfEventDataItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex); datItemsIndex++)
                             {
                                 // Interface item and data item share the same index and are paired
                                 // one to one into a single entry.
-                                var interfaceItem = MdFMnLu4IiW.EventLogger_GetEventInterfaceItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
-                                var dataItem = MdFMnLu4IiW.EventLogger_GetEventDataItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
+                                var interfaceItem = garrotroWrapper.EventLogger_GetEventInterfaceItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
+                                var dataItem = garrotroWrapper.EventLogger_GetEventDataItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
                                 eventsContentList.Add(new EventLoggerItem(interfaceItem, dataItem));
                             }
                         }
@@ -386,19 +386,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A non-zero result leaves the list empty, so a failed read and a log with no entries
             // look the same to the caller.
-            if (this.MdFMnLu4IiW.FaultLogger_ReadFaultNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId) == 0)
+            if (this.garrotroWrapper.FaultLogger_ReadFaultNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId) == 0)
             {
                 bool getInterfaceItemsSuccess = false;
                 bool readDataSucess = false;
 
-                if (MdFMnLu4IiW.FaultLogger_ReadFaultInterfaceItems(garrotroInterfaceId, garrotroDeviceId) == 0)
+                if (garrotroWrapper.FaultLogger_ReadFaultInterfaceItems(garrotroInterfaceId, garrotroDeviceId) == 0)
                 {
                     getInterfaceItemsSuccess = true;
                 }
 
                 // Runs even when reading the interface items failed; entries are added only when
                 // both reads return zero.
-                if (MdFMnLu4IiW.FaultLogger_ReadFullFaultData(garrotroInterfaceId, garrotroDeviceId, 0, 0, 0) == 0)
+                if (garrotroWrapper.FaultLogger_ReadFullFaultData(garrotroInterfaceId, garrotroDeviceId, 0, 0, 0) == 0)
                 {
                     readDataSucess = true;
                 }
@@ -409,10 +409,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     {
                         // The item count is fetched again on every pass, as in the event logger
                         // loop.
-                        for (int datItemsIndex = 0; datItemsIndex < MdFMnLu4IiW.FaultLogger_GetNumberOfFaultDataItems(garrotroInterfaceId, garrotroDeviceId); datItemsIndex++)
+                        for (int datItemsIndex = 0; datItemsIndex < garrotroWrapper.FaultLogger_GetNumberOfFaultDataItems(garrotroInterfaceId, garrotroDeviceId); datItemsIndex++)
                         {
-                            var interfaceItem = MdFMnLu4IiW.FaultLogger_GetFaultInterfaceItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
-                            var dataItem = MdFMnLu4IiW.FaultLogger_GetFaultDataItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
+                            var interfaceItem = garrotroWrapper.FaultLogger_GetFaultInterfaceItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
+                            var dataItem = garrotroWrapper.FaultLogger_GetFaultDataItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
                             faultList.Add(new FaultLoggerItem(interfaceItem, dataItem));
                         }
                     }
@@ -446,7 +446,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            var apiReturn = this.MdFMnLu4IiW.ReadParameter(
+            var apiReturn = this.garrotroWrapper.ReadParameter(
                 parameterAddress.GarrotroInterfaceId,
                 parameterAddress.GarrotroDeviceId,
                 opcParameterIdCorb8Value,
@@ -459,7 +459,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            var parameterDataFormatCorb8Value = this.MdFMnLu4IiW.GetParameterDataFormat(
+            var parameterDataFormatCorb8Value = this.garrotroWrapper.GetParameterDataFormat(
                 parameterAddress.GarrotroInterfaceId,
                 parameterAddress.GarrotroDeviceId,
                 opcParameterIdCorb8Value,
@@ -468,7 +468,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // The data format code is cast to ParameterNativeDataType, and that type decides how
             // the raw value is converted.
             return ConvertVariant(
-                this.MdFMnLu4IiW.GetParameterValue(
+                this.garrotroWrapper.GetParameterValue(
                     parameterAddress.GarrotroInterfaceId,
                     parameterAddress.GarrotroDeviceId,
                     opcParameterIdCorb8Value,
@@ -496,17 +496,17 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // The command reference must be read first; the getters below return the values
                 // from that read.
-                if (this.MdFMnLu4IiW.ReadCommandReference(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId) != 0)
+                if (this.garrotroWrapper.ReadCommandReference(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId) != 0)
                 {
                     return false;
                 }
 
-                var referenceValue = this.MdFMnLu4IiW.GetCommandReferenceValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var referenceMinValue = this.MdFMnLu4IiW.GetCommandReferenceMinValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var referenceMaxValue = this.MdFMnLu4IiW.GetCommandReferenceMaxValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var unitId = this.MdFMnLu4IiW.GetCommandReferenceUnitId(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var scaling = this.MdFMnLu4IiW.GetCommandReferenceScaling(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var unitText = this.MdFMnLu4IiW.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
+                var referenceValue = this.garrotroWrapper.GetCommandReferenceValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
+                var referenceMinValue = this.garrotroWrapper.GetCommandReferenceMinValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
+                var referenceMaxValue = this.garrotroWrapper.GetCommandReferenceMaxValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
+                var unitId = this.garrotroWrapper.GetCommandReferenceUnitId(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
+                var scaling = this.garrotroWrapper.GetCommandReferenceScaling(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
+                var unitText = this.garrotroWrapper.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
 
                 dataItem.SetValue(referenceValue);
                 dataItem.SetMinValue(referenceMinValue);
@@ -526,7 +526,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 // The result of this call is ignored, so the item is filled even when the read
                 // fails, and any field the call leaves untouched stays at zero.
-                this.MdFMnLu4IiW.ReadActiveReference(
+                this.garrotroWrapper.ReadActiveReference(
                     referenceAddress.GarrotroInterfaceId,
                     referenceAddress.GarrotroDeviceId,
                     ref referenceValue,
@@ -537,7 +537,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 // The unit id from the reference read is resolved to display text for the data
                 // item.
-                var unitText = this.MdFMnLu4IiW.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
+                var unitText = this.garrotroWrapper.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
 
                 dataItem.SetValue(referenceValue);
                 dataItem.SetMinValue(referenceMinValue);

@@ -389,8 +389,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var bitNames = new List<string>();
             // Group and parameter are converted as UnsignedSmall before being passed to the
             // wrapper. Inputs outside that range depend on how ConvertToUInt handles them.
-            var longGroup = group.ConvertToUInt(ParameterNativeDataType.UnsignedSmall);
-            var longParameter = parameter.ConvertToUInt(ParameterNativeDataType.UnsignedSmall);
+            var longGroup = group.ConvertToUInt(ParameterNativeDataType.UInt16);
+            var longParameter = parameter.ConvertToUInt(ParameterNativeDataType.UInt16);
             // One name is requested for each of the 32 bits, so the list always has 32 entries in
             // bit order, index 0 first.
             for (uint conversionName = 0; conversionName < 32; conversionName += 1U)

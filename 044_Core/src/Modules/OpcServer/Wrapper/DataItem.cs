@@ -203,6 +203,14 @@ namespace Core.Modules.OpcServer.Wrapper
             }
         }
 
+        /// <summary>The parameter's description, as the server reads it beside the item.</summary>
+        public string Description { get; set; }
+
+        /// <summary>The quality and control word the server reports with a master parameter.</summary>
+        public string Quality { get; set; }
+
+        public ushort? ControlWord { get; set; }
+
         /// <summary>OPC Address</summary>
         public string OpcAddress
         {

@@ -46,13 +46,13 @@ namespace Core.Modules.OpcServer.Wrapper
                 return null;
             }
 
-            lock (AaGMqzjbcfh)
+            lock (DriveListInitLock)
             {
                 // The drive list is built only once, on the first call that finds it null, and
                 // every later call returns that cached list.
-                if (Dj8Mp9x3G4c == null)
+                if (_drives == null)
                 {
-                    if (klPMpoDQHVn == null)
+                    if (_opcServerLock == null)
                         return null;
 
                     var isDriveStarted = false;
@@ -63,20 +63,20 @@ namespace Core.Modules.OpcServer.Wrapper
 
                     // The list is assigned before discovery runs, so if discovery throws, later
                     // calls get a partial or empty list and are not rebuilt.
-                    Dj8Mp9x3G4c = new List<IOpcDrive>();
+                    _drives = new List<IOpcDrive>();
 
-                    var opcGroups = PerformDriveDiscovery(null);
+                    var opcGroups = GetSubGroups(null);
 
                     Logger.Debug("DriveDiscovery: " + stamp.ElapsedMilliseconds);
 
                     for (var i = 0; i < opcGroups.Count; i++)
                     {
                         var opcGroup = opcGroups.ElementAt(i);
-                        var drive = C2pMpnbGIRV.Create(opcGroup);
+                        var drive = _opcDriveFactory.Create(opcGroup);
 
                         if (drive != null)
                         {
-                            AddToDevices(drive);
+                            BindOpcDrive(drive);
                             drive.SetLanguage(InstanceContainer.DriveLanguages.DefaultLanguage);
                             isDriveStarted = true;
                         }
@@ -92,7 +92,7 @@ namespace Core.Modules.OpcServer.Wrapper
                         ItemValueUpdater.Start(500);
                 }
 
-                return Dj8Mp9x3G4c.OfType<IDeviceDrive>().ToList();
+                return _drives.OfType<IDeviceDrive>().ToList();
             }
         }
 
@@ -102,11 +102,11 @@ namespace Core.Modules.OpcServer.Wrapper
             object[] res = null;
             // Waits at most 200 ms for the shared lock; if it cannot be taken, null is returned
             // and the server is never queried.
-            if (Monitor.TryEnter(dRWMpDZxxvv, 200))
+            if (System.Threading.Monitor.TryEnter(_opcItemsRegisterLock, 200))
             {
                 try
                 {
-                    var itemProperties = (IOPCItemProperties)klPMpoDQHVn;
+                    var itemProperties = (IOPCItemProperties)_opcServerLock;
 
                     itemProperties.QueryAvailableProperties(
                         opcAddress,
@@ -118,9 +118,9 @@ namespace Core.Modules.OpcServer.Wrapper
                     // Each Get* call is passed true and is read once, so every buffer the server
                     // returned is consumed here, including the types and descriptions whose
                     // results are thrown away.
-                    var propertyIDs = CmoMp8Vaidl.GetInt32s(ref pPropertyIDs, count, true);
-                    CmoMp8Vaidl.GetInt16s(ref ptType, count, true);
-                    CmoMp8Vaidl.GetUnicodeStrings(ref pDescriptions, count, true);
+                    var propertyIDs = _opcComInteropProxy.GetInt32s(ref pPropertyIDs, count, true);
+                    _opcComInteropProxy.GetInt16s(ref ptType, count, true);
+                    _opcComInteropProxy.GetUnicodeStrings(ref pDescriptions, count, true);
 
                     itemProperties.GetItemProperties(
                         opcAddress,
@@ -131,9 +131,9 @@ namespace Core.Modules.OpcServer.Wrapper
 
                     // The values keep the order of propertyIDs, so callers index them by position
                     // rather than by property ID.
-                    res = CmoMp8Vaidl.GetVARIANTs(ref pData, propertyIDs.Length, true);
+                    res = _opcComInteropProxy.GetVARIANTs(ref pData, propertyIDs.Length, true);
 
-                    CmoMp8Vaidl.GetInt32s(ref pErrors, propertyIDs.Length, true);
+                    _opcComInteropProxy.GetInt32s(ref pErrors, propertyIDs.Length, true);
                 }
                 catch (Exception ex)
                 {
@@ -143,7 +143,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
                 finally
                 {
-                    Monitor.Exit(dRWMpDZxxvv);
+                    System.Threading.Monitor.Exit(_opcItemsRegisterLock);
                 }
 
                 return res;
@@ -156,20 +156,20 @@ namespace Core.Modules.OpcServer.Wrapper
         public IDataItem GetLeaf(
             string opcAddress)
         {
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
                 var driver = GetDrive(opcAddress);
                 if (driver == null || !driver.IsConnected)
                     return null;
 
-                var item = new DataItem { Identity = opcAddress, Server = this };
-                UiKMpYpolE1.FillAttributes(item);
+                var item = new DataItem { OpcAddress = opcAddress, Server = this };
+                _itemReader.FillAttributes(item);
 
                 string[] itemNames = { opcAddress };
                 ItemType[] itemTypes = { item.ItemType };
 
                 var values = ReadValues(itemNames, itemTypes);
-                item.DataType = OpcArrayDataTypeConvert(values);
+                item.DataType = GetParameterNativeDataType(values?[0]);
 
                 // Reference comparison: boxed values are usually different objects, so UpdateValue
                 // runs whenever a non-null value is read.
@@ -181,24 +181,24 @@ namespace Core.Modules.OpcServer.Wrapper
                 if (!opcAddress.Contains(Tokens.Parameter))
                     return item;
 
-                if (OpcParameterAddressParser.TryParse(opcAddress, out var channel, out var node))
+                if (OpcParameterAddressParser.TryParse(opcAddress, out var group, out var index))
                 {
-                    item.Channel = channel;
-                    item.Node = node;
+                    item.Group = group;
+                    item.Index = index;
                 }
 
                 string[] attributeAddresses =
                 {
-                    item.Identity + Tokens.DisplayFormat,
-                    item.Identity + Tokens.Unit,
-                    item.Identity + Tokens.Default,
-                    item.Identity + Tokens.DataType,
-                    item.Identity + Tokens.Info,
-                    item.Identity + Tokens.EdsType,
-                    item.Identity + Tokens.Description
+                    item.OpcAddress + Tokens.DisplayFormat,
+                    item.OpcAddress + Tokens.Unit,
+                    item.OpcAddress + Tokens.Default,
+                    item.OpcAddress + Tokens.DataType,
+                    item.OpcAddress + Tokens.Info,
+                    item.OpcAddress + Tokens.EdsType,
+                    item.OpcAddress + Tokens.Description
                 };
 
-                var attributes = gAdMptPbgfL.ReadValues(attributeAddresses);
+                var attributes = _opcAccessor.ReadValues(attributeAddresses);
 
                 // Only six attributes are required here, yet attributes[6] is read below, so a
                 // result of exactly six elements would throw at the description lookup.
@@ -227,7 +227,7 @@ namespace Core.Modules.OpcServer.Wrapper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IList<IDataItem> GetLeafs(IOpcGroup parent)
         {
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
                 try
                 {
@@ -235,23 +235,23 @@ namespace Core.Modules.OpcServer.Wrapper
                     // and finally resumes it on every exit path, including the early returns.
                     ItemValueUpdater.Suspend(true);
 
-                    YGFMpQws2bJ.NavigateTo(parent);
+                    _opcBrowser.NavigateTo(parent);
 
                     var items =
-                        YGFMpQws2bJ
+                        _opcBrowser
                             .GetLeavesNames()
-                            .Select(CreateLeafDataItem)
+                            .Select(CreateDataItem)
                             .Cast<IDataItem>()
                             .ToList();
 
                     // The browser goes back to the root before the reads, so later navigation
                     // always starts from the same place.
-                    YGFMpQws2bJ.GoToRootFrom(parent);
+                    _opcBrowser.GoToRootFrom(parent);
 
                     if (items.Count <= 0)
                         return items;
 
-                    UiKMpYpolE1.FillAttributes(items);
+                    _itemReader.FillAttributes(items);
 
                     var opcAddresses = new List<string>();
                     var itemTypes = new List<ItemType>();
@@ -259,8 +259,8 @@ namespace Core.Modules.OpcServer.Wrapper
                     items.ForEach(
                         delegate(IDataItem item)
                         {
-                            opcAddresses.Add(item.Identity);
-                            itemTypes.Add(ItemType.Parameter);
+                            opcAddresses.Add(item.OpcAddress);
+                            itemTypes.Add(item.ItemType);
                         });
 
                     var values = ReadValues(opcAddresses.ToArray(), itemTypes.ToArray());
@@ -276,7 +276,7 @@ namespace Core.Modules.OpcServer.Wrapper
                         if (item != null)
                         {
                             var value = values[i];
-                            item.DataType = OpcArrayDataTypeConvert(value);
+                            item.DataType = GetParameterNativeDataType(value);
 
                             if (item.Value != value)
                                 item.UpdateValue(value);
@@ -289,10 +289,7 @@ namespace Core.Modules.OpcServer.Wrapper
                         items
                             .Where(
                                 item =>
-                                item.TypeName == "Default" &&
-                                item.ClassName != "1000" &&
-                                item.Node != 0 &&
-                                item.ConverterId != 0).ToList();
+                                item.OpcAddress.Contains(Tokens.Parameter)).ToList();
 
                     if (paramList.Count <= 0)
                         return items;
@@ -310,22 +307,22 @@ namespace Core.Modules.OpcServer.Wrapper
                         {
                             // Every attribute list is filled in paramList order, so index i in
                             // each read result belongs to paramList[i].
-                            displayFormatAddreses.Add(item.GetAttribute(Tokens.DisplayFormat));
-                            unitAddreses.Add(item.GetAttribute(Tokens.Unit));
-                            defaultAddreses.Add(item.GetAttribute(Tokens.Default));
-                            dataTypeAddreses.Add(item.GetAttribute(Tokens.DataType));
-                            infoAddreses.Add(item.GetAttribute(Tokens.Info));
-                            edsTypeAddreses.Add(item.GetAttribute(Tokens.EdsType));
+                            displayFormatAddreses.Add(item.OpcAddress + Tokens.DisplayFormat);
+                            unitAddreses.Add(item.OpcAddress + Tokens.Unit);
+                            defaultAddreses.Add(item.OpcAddress + Tokens.Default);
+                            dataTypeAddreses.Add(item.OpcAddress + Tokens.DataType);
+                            infoAddreses.Add(item.OpcAddress + Tokens.Info);
+                            edsTypeAddreses.Add(item.OpcAddress + Tokens.EdsType);
                         });
 
                     // A failed batch read becomes an array of nulls of the right length, so
                     // decoration still runs with missing attributes.
                     var displayFormats =
-                        gAdMptPbgfL.ReadValues(displayFormatAddreses.ToArray()) ??
+                        _opcAccessor.ReadValues(displayFormatAddreses.ToArray()) ??
                         new object[paramList.Count];
 
                     var units =
-                        gAdMptPbgfL.ReadValues(unitAddreses.ToArray()) ??
+                        _opcAccessor.ReadValues(unitAddreses.ToArray()) ??
                         new object[paramList.Count];
 
                     // itemTypes was built for all items, not for paramList, so its length can
@@ -337,15 +334,15 @@ namespace Core.Modules.OpcServer.Wrapper
                         new object[paramList.Count];
 
                     var dataTypes =
-                        gAdMptPbgfL.ReadValues(dataTypeAddreses.ToArray()) ??
+                        _opcAccessor.ReadValues(dataTypeAddreses.ToArray()) ??
                         new object[paramList.Count];
 
                     var infos =
-                        gAdMptPbgfL.ReadValues(infoAddreses.ToArray()) ??
+                        _opcAccessor.ReadValues(infoAddreses.ToArray()) ??
                         new object[paramList.Count];
 
                     var edsTypes =
-                        gAdMptPbgfL.ReadValues(edsTypeAddreses.ToArray()) ??
+                        _opcAccessor.ReadValues(edsTypeAddreses.ToArray()) ??
                         new object[paramList.Count];
 
                     for (var i = 0; i < paramList.Count; i++)
@@ -372,10 +369,10 @@ namespace Core.Modules.OpcServer.Wrapper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetMonitoringSamples(ref MonitorSampleList samplesSets)
         {
-            if (dG4MpFPDt1A == null)
+            if (_opcMonitoringCallback == null)
                 return false;
 
-            return dG4MpFPDt1A.GetMonitoringSamples(ref samplesSets);
+            return _opcMonitoringCallback.GetMonitoringSamples(ref samplesSets);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -388,7 +385,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 values = new PolledItemPropertyValues
                 {
-                    ErrorCode =
+                    Value =
                         prop[1]
                 };
 
@@ -396,8 +393,8 @@ namespace Core.Modules.OpcServer.Wrapper
                 // at least nine values came back.
                 if (prop.Length >= 9)
                 {
-                    values.WriteableName = prop[7];
-                    values.WriteablePropId = prop[8];
+                    values.Max = prop[7];
+                    values.Min = prop[8];
                 }
             }
 
@@ -439,31 +436,31 @@ namespace Core.Modules.OpcServer.Wrapper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool InitMonitoringBuffers(uint signals)
         {
-            lock (zdiMpMJjbgw)
+            lock (_connectionLock)
             {
                 // The callback object and its subscription group are created only once; later
                 // calls only rebuild the buffers, and only when the signal count changes.
-                if (dG4MpFPDt1A == null)
+                if (_opcMonitoringCallback == null)
                 {
-                    dG4MpFPDt1A =
+                    _opcMonitoringCallback =
                         new OpcMonitoringCallBack();
 
                     // The buffers are set up before the group exists, so a failed group creation
                     // below leaves the callback object in place, and later calls skip creating the
                     // group.
-                    dG4MpFPDt1A.InitMonitoringBuffersCommand(signals);
+                    _opcMonitoringCallback.InitContainer(signals);
 
                     var groupName =
                         "MonitorUtilityExtGroup_";
 
-                    dG4MpFPDt1A.OPC_subscribeGroup =
-                        IIAMpKJJnIe.CreateGroup(
+                    _opcMonitoringCallback.OPC_subscribeGroup =
+                        _groupManager.CreateGroup(
                             groupName,
                             false,
                             1,
-                            out dG4MpFPDt1A.OPC_subscribeGroupID);
+                            out _opcMonitoringCallback.OPC_subscribeGroupID);
 
-                    if (dG4MpFPDt1A.OPC_subscribeGroup == null)
+                    if (_opcMonitoringCallback.OPC_subscribeGroup == null)
                     {
                         Logger.Error(
                             "ERROR: Failed to subscribe to '" +
@@ -476,13 +473,13 @@ namespace Core.Modules.OpcServer.Wrapper
                     {
                         var connectionPointContainer =
                             (IConnectionPointContainer)
-                            dG4MpFPDt1A.OPC_subscribeGroup;
+                            _opcMonitoringCallback.OPC_subscribeGroup;
 
                         Guid guid = typeof(IOPCDataCallback).GUID;
                         // Data-change callbacks reach the callback object only after Advise
                         // succeeds; the returned cookie is stored on that object.
-                        connectionPointContainer.FindConnectionPoint(ref guid, out dG4MpFPDt1A.callBackConnection);
-                        dG4MpFPDt1A.callBackConnection.Advise(dG4MpFPDt1A, out dG4MpFPDt1A.pwdCookie);
+                        connectionPointContainer.FindConnectionPoint(ref guid, out _opcMonitoringCallback.callBackConnection);
+                        _opcMonitoringCallback.callBackConnection.Advise(_opcMonitoringCallback, out _opcMonitoringCallback.pwdCookie);
                     }
                     catch (Exception ex)
                     {
@@ -492,8 +489,8 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
                 else
                 {
-                    if (dG4MpFPDt1A.signals != signals)
-                        dG4MpFPDt1A.InitMonitoringBuffersCommand(signals);
+                    if (_opcMonitoringCallback.Signals != signals)
+                        _opcMonitoringCallback.InitContainer(signals);
                 }
 
                 return true;
@@ -528,13 +525,13 @@ namespace Core.Modules.OpcServer.Wrapper
             if (item == null)
                 return;
 
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
                 FillValue(item);
 
                 var aValue =
-                    gAdMptPbgfL.ReadValues(
-                        new[] { item.Identity + Tokens.DisplayFormat });
+                    _opcAccessor.ReadValues(
+                        new[] { item.OpcAddress + Tokens.DisplayFormat });
 
                 if (aValue != null &&
                     aValue[0] != null)
@@ -543,8 +540,8 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
 
                 aValue =
-                    gAdMptPbgfL.ReadValues(
-                        new[] { item.Identity + Tokens.Info });
+                    _opcAccessor.ReadValues(
+                        new[] { item.OpcAddress + Tokens.Info });
 
                 if (aValue != null &&
                     aValue[0] != null)
@@ -567,7 +564,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // failed login.
             return
                 WriteValue(
-                    new DataItem {Identity = itemName},
+                    new DataItem {OpcAddress = itemName},
                     password, out _) ==
                 ParameterWriteResult.Success;
         }
@@ -577,7 +574,21 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             // Throws if monitoring buffers were never initialised, unlike GetMonitoringSamples,
             // which returns false in that case.
-            return dG4MpFPDt1A.monitoringSamplesAvailable;
+            return _opcMonitoringCallback.monitoringSamplesAvailable;
+        }
+
+        /// <summary>
+        /// Sets the parameter attributes read beside the item; an attribute that could not be read
+        /// (null) leaves its property as it was.
+        /// </summary>
+        private static void DecorateParameter(IDataItem item, object displayFormat, object unit, object defaultValue, object dataType, object info, object edsType)
+        {
+            if (displayFormat != null) item.DisplayFormat = Convert.ToInt32(displayFormat);
+            if (unit != null) item.Unit = unit.ToString();
+            if (defaultValue != null) item.DefaultValue = defaultValue;
+            if (dataType != null) item.DataType = (ParameterNativeDataType)Convert.ToInt32(dataType);
+            if (info != null) item.StatusWord = Convert.ToUInt16(info);
+            if (edsType != null) item.EDSDataType = Convert.ToInt32(edsType);
         }
 
         #endregion

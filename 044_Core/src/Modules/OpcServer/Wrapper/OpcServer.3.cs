@@ -44,7 +44,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             catch (Exception ex)
             {
-                Logger?.Warn($"Read Logon Data '{saltOpcAddresss}' Exception: {ex.Format()}");
+                Logger?.Warn($"Read Logon Data '{saltOpcAddresss}' Exception: {ex.ToString()}");
             }
 
             // Null means the salt could not be read or was not a byte array; callers must handle
@@ -69,7 +69,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             catch (Exception ex)
             {
-                Logger?.Warn($"Read Shared Secret Data '{saltOpcAddresss}' Exception: {ex.Format()}");
+                Logger?.Warn($"Read Shared Secret Data '{saltOpcAddresss}' Exception: {ex.ToString()}");
             }
 
             return retVal;
@@ -88,13 +88,13 @@ namespace Core.Modules.OpcServer.Wrapper
 
             try
             {
-                gAdMptPbgfL.ReadValue(opcAddress, out object value, format);
+                _opcAccessor.ReadValue(opcAddress, out object value, format);
 
                 return value;
             }
             catch (ThreadAbortException threadAbortException)
             {
-                Logger?.Error(threadAbortException.Format());
+                Logger?.Error(threadAbortException.ToString());
 
                 return null;
             }
@@ -116,7 +116,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             // The lock is taken only after the null or empty check, so that early return never
             // holds it.
-            object padlock = this.dRWMpDZxxvv;
+            object padlock = this._opcItemsRegisterLock;
 
             bool lockTaken = false;
             if (string.IsNullOrEmpty(opcAddress))
@@ -129,9 +129,9 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 // The ref overload sets lockTaken only when the lock is actually acquired, so
                 // finally never releases a lock it does not hold.
-                Monitor.Enter(padlock, ref lockTaken);
+                System.Threading.Monitor.Enter(padlock, ref lockTaken);
 
-                return this.ReadTypedValue(opcAddress, itemType);
+                return this.ReadValues(new[] { opcAddress }, new[] { itemType })?.FirstOrDefault();
             }
             catch (ThreadAbortException)
             {
@@ -148,7 +148,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 if (lockTaken)
                 {
-                    Monitor.Exit(padlock);
+                    System.Threading.Monitor.Exit(padlock);
                 }
             }
         }
@@ -173,9 +173,9 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 // The one-argument overload is used when cache is false, so the server's own
                 // default applies in that case.
-                var readValues = (object[])(cache ? gAdMptPbgfL.ReadValues(mappedOpcAddresses, cache) : gAdMptPbgfL.ReadValues(mappedOpcAddresses));
+                var readValues = (object[])(cache ? _opcAccessor.ReadValues(mappedOpcAddresses, cache) : _opcAccessor.ReadValues(mappedOpcAddresses));
 
-                if (MapAndCheckAfterRead(opcAddresses, readIndices, readValues, out var mappedReadValues)) return mappedReadValues;
+                if (InternalArrayValidation(opcAddresses, readIndices, readValues, out var mappedReadValues)) return mappedReadValues;
 
                 Logger?.Error("missmatch in 'opcAddresses', 'readIndices' and 'readValues'");
 
@@ -183,7 +183,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             catch (ThreadAbortException reason)
             {
-                this.Logger?.Error(reason.Format());
+                this.Logger?.Error(reason.ToString());
             }
             catch (Exception exception)
             {
@@ -199,7 +199,7 @@ namespace Core.Modules.OpcServer.Wrapper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object[] ReadValues(string[] opcAddresses, ItemType[] itemTypes)
         {
-            object padlock = this.dRWMpDZxxvv;
+            object padlock = this._opcItemsRegisterLock;
             bool lockTaken = false;
 
             object[] readValues;
@@ -211,13 +211,13 @@ namespace Core.Modules.OpcServer.Wrapper
 
             try
             {
-                Monitor.Enter(padlock, ref lockTaken);
+                System.Threading.Monitor.Enter(padlock, ref lockTaken);
 
-                object[] tempReadValues = (object[])gAdMptPbgfL.ReadValues(
+                object[] tempReadValues = OpcValuesConverter.ConvertValues((object[])_opcAccessor.ReadValues(
                     mappedOpcAddresses,
                     mappedItemTypes.Select(t => this.MapItemTypeToOpc(t)).ToArray(),
                     false
-                ).ConvertToItemTypes(itemTypes);
+                ), itemTypes);
                 // The result is remapped only after the lock is released, keeping the locked
                 // section limited to the server call.
                 readValues = tempReadValues;
@@ -237,11 +237,11 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 if (lockTaken)
                 {
-                    Monitor.Exit(padlock); ;
+                    System.Threading.Monitor.Exit(padlock); ;
                 }
             }
 
-            if (MapAndCheckAfterRead(opcAddresses, readIndices, readValues, out var returnValues)) return returnValues;
+            if (InternalArrayValidation(opcAddresses, readIndices, readValues, out var returnValues)) return returnValues;
 
             this.Logger?.Error("missmatch in 'opcAddresses', 'readIndices' and 'readValues'");
 
@@ -258,14 +258,14 @@ namespace Core.Modules.OpcServer.Wrapper
 
             string driveName = opcDrive.Name;
 
-            opcDrive.Deactivate();
-            // The drive is disposed before the list is searched, so a false return from here on
+            opcDrive.StopUpdating();
+            // The drive is shut down before the list is searched, so a false return from here on
             // leaves the old drive unusable; only its name is kept for the lookup.
-            opcDrive.Dispose();
+            opcDrive.Shutdown();
 
             int index = 0;
             bool notListed = true;
-            foreach (IOpcDrive listedDrive in Dj8Mp9x3G4c)
+            foreach (IOpcDrive listedDrive in _drives)
             {
                 if (listedDrive.Name == driveName)
                 {
@@ -283,7 +283,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // From this point the drive is out of the list; every later false return leaves it
             // removed, not restored.
-            RemoveDriveAt(index);
+            RemoveDrive(index);
 
             IOpcDrive newDrive = null;
             bool found = false;
@@ -295,12 +295,12 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 found = false;
 
-                foreach (OpcGroup group in BrowseGroups(null))
+                foreach (OpcGroup group in GetSubGroups(null))
                 {
-                    // CreateDrive is called for each browsed group until the name matches, so
+                    // Create is called for each browsed group until the name matches, so
                     // drives built for non-matching groups are dropped without being disposed
                     // here.
-                    newDrive = (IOpcDrive)C2pMpnbGIRV.CreateDrive(group);
+                    newDrive = (IOpcDrive)_opcDriveFactory.Create(group);
 
                     if (newDrive == null)
                     {
@@ -334,16 +334,60 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // The new drive goes back at the old index so the list order seen by callers is
             // unchanged.
-            InsertDrive(index, newDrive);
+            // AddDrive subscribes and initializes the new drive.
+            AddDrive(index, newDrive);
 
-            // The dispatcher is set before Initialize, and Application.Current must be non-null at
-            // this point.
-            newDrive.Dispatcher = Application.Current.Dispatcher;
-            newDrive.Initialize();
-
-            DriveNotifier.Current.NotifyDrivesChanged();
+            Core.Utils.InstanceContainer.DriveNavigationInstance?.RefreshConnectedDrivesAfterReBrowse();
 
             return true;
+        }
+
+        /// <summary>
+        /// The addresses the user may read, with their item types (when given); readIndices holds
+        /// for each address its place among them, or -1 when it is not read. False when there is
+        /// nothing to map.
+        /// </summary>
+        private bool MapAndCheckBeforeRead(string[] opcAddresses, ItemType[] itemTypes, out string[] mappedOpcAddresses, out ItemType[] mappedItemTypes, out int[] readIndices)
+        {
+            mappedOpcAddresses = null;
+            mappedItemTypes = null;
+            readIndices = null;
+            if (opcAddresses == null || (itemTypes != null && itemTypes.Length != opcAddresses.Length))
+            {
+                return false;
+            }
+
+            var addresses = new System.Collections.Generic.List<string>();
+            var types = new System.Collections.Generic.List<ItemType>();
+            readIndices = new int[opcAddresses.Length];
+            for (var i = 0; i < opcAddresses.Length; i++)
+            {
+                if (!IsAllowedToRead(opcAddresses[i]))
+                {
+                    readIndices[i] = -1;
+                    continue;
+                }
+
+                readIndices[i] = addresses.Count;
+                addresses.Add(opcAddresses[i]);
+                if (itemTypes != null)
+                {
+                    types.Add(itemTypes[i]);
+                }
+            }
+
+            mappedOpcAddresses = addresses.ToArray();
+            mappedItemTypes = types.ToArray();
+            return true;
+        }
+
+        /// <summary>
+        /// Every item is read in the server's canonical type; enumerations are converted after the
+        /// read.
+        /// </summary>
+        private OPC_COM_VARENUM MapItemTypeToOpc(ItemType itemType)
+        {
+            return OPC_COM_VARENUM.VT_EMPTY;
         }
     }
 }

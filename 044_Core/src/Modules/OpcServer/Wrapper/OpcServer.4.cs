@@ -21,7 +21,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (Application.Current != null)
             {
-                Application.Current.SuspendAlarmCollection(true);
+                SuspendMonitoring(true);
             }
 
             Thread.Sleep(1000);
@@ -29,20 +29,19 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // Takes both locks in this order. Any other path that holds both must use the same
             // order, or the two can deadlock.
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
-                lock (GMfMpqVpxxd)
+                lock (_syncRoot)
                 {
-                    if (Dj8Mp9x3G4c != null)
+                    if (_drives != null)
                     {
-                        foreach (var iDrive in Dj8Mp9x3G4c)
+                        foreach (var iDrive in _drives)
                         {
-                            iDrive.Dispose();
-                            ConnectDrive(iDrive);
+                            iDrive.Shutdown();
                         }
 
                         Thread.Sleep(1000);
-                        ItemValueUpdater.IsPauseRequested = true;
+                        ItemValueUpdater.Suspend(true);
                         // Waits at most about ten seconds for the updater to confirm the pause.
                         // After that the reconnect goes on whether or not IsPaused was seen.
                         for (int i = 0; i < 10; i++)
@@ -58,13 +57,13 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
             }
 
-            YmFMqRmAqk8();
-            sYyMq23iek3();
-            VlqMqm0iJyQ();
+            ReleaseOpcRessources();
+            ClearGroups();
+            ReleaseDrivers();
             Thread.Sleep(3000);
-            mBVMqWd2ZwK();
-            xoyMqSmJ60E();
-            MraMqZHdvwA.Clear();
+            ReleaseOpcServer();
+            InitializeOpcServer();
+            _commonGroupContainer.Clear();
 
             var tempDrive = GetDrives();
             // With no drives the pause request is left set. Only alarm collection is resumed
@@ -73,7 +72,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 if (Application.Current != null)
                 {
-                    Application.Current.SuspendAlarmCollection(false);
+                    SuspendMonitoring(false);
                 }
                 return;
             }
@@ -85,17 +84,17 @@ namespace Core.Modules.OpcServer.Wrapper
             foreach (var drive in tempDrive)
             {
                 controlModule = drive;
-                if (drive.DataLoggerCapabilities.MaxNumberOfSignals > 0u)
+                if (drive.GetDataLogger() != null)
                 {
                     break;
                 }
             }
 
             var dataLogger = (DataLogger)controlModule.GetDataLogger();
-            if (dataLogger != null && controlModule.DataLoggerCapabilities.MaxNumberOfSignals > 0u)
+            if (dataLogger != null)
             {
                 var dataloggerProperties = new DataloggerProperties { TimeLevels = new List<uint>() };
-                dataLogger.ReadDataLoggerProperties(dataLogger.DataLoggerSignalPropertiesList, ref dataloggerProperties);
+                dataLogger.ReadDataLoggerProperties(dataLogger.LoggerId, ref dataloggerProperties);
                 // Without a readable data logger, the monitoring buffers fall back to a fixed size
                 // of 26 signals.
                 InitMonitoringBuffers(dataloggerProperties.NumberOfSignals);
@@ -107,10 +106,10 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // Polling resumes only after the buffers are sized again, so the updater never runs
             // against the old buffers.
-            ItemValueUpdater.IsPauseRequested = false;
+            ItemValueUpdater.Suspend(false);
             if (Application.Current != null)
             {
-                Application.Current.SuspendAlarmCollection(false);
+                SuspendMonitoring(false);
             }
 
             Logger.Info($"{nameof(ReconnectDrives)} finished");
@@ -119,7 +118,7 @@ namespace Core.Modules.OpcServer.Wrapper
         public void RefreshDataItem(IDataItem dataItem)
         {
             LoadParameterItemValues(dataItem);
-            dataItem.NotifyChangedValueOnly();
+            dataItem.DataItemUpdated();
         }
 
         public bool ResetFSOModule(int channel, int driveNode)
@@ -135,7 +134,7 @@ namespace Core.Modules.OpcServer.Wrapper
             Logger.Info($"{nameof(ResumePollingItems)} started");
 
             SuspendMonitoring(false);
-            ItemValueUpdater.IsStop = false;
+            ItemValueUpdater.Suspend(false);
         }
 
         public override bool SendAuthenticationDataProcessCommand(int channel, int driveNode, ushort command)
@@ -181,7 +180,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             if (Application.Current != null)
             {
-                Application.Current.SuspendAlarmCollection(true);
+                SuspendMonitoring(true);
                 // The short pause gives alarm collection time to stop before the updater and the
                 // connection are taken down.
                 Thread.Sleep(500);
@@ -189,25 +188,25 @@ namespace Core.Modules.OpcServer.Wrapper
 
             if (this.ItemValueUpdater != null)
             {
-                this.ItemValueUpdater.RequestStop();
+                this.ItemValueUpdater.Stop();
             }
 
             Dispose();
-            VlqMqm0iJyQ();
+            ReleaseDrivers();
         }
 
         #region monitoring
 
         public bool StartMonitoring(string[] ChannelNodes, uint pollingInterval, ref string error)
         {
-            if (this.dG4MpFPDt1A is null)
+            if (this._opcMonitoringCallback is null)
             {
                 Logger.Error($"{nameof(StartMonitoring)} failed: no monitoring callback available");
                 return false;
             }
 
             error = "";
-            dG4MpFPDt1A.ClearBuffers();
+            _opcMonitoringCallback.ClearSamplesetList();
 
             try
             {
@@ -221,7 +220,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // A nonzero active flag together with the polling interval switches the
                 // subscription group on before any data logger is started.
-                dG4MpFPDt1A.OPC_subscribeGroup.SetState(pollingIntervalPtr, out _, activatePtr, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+                ((IOPCGroupStateMgt)_opcMonitoringCallback.OPC_subscribeGroup).SetState(pollingIntervalPtr, out _, activatePtr, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
                 pollingIntervalHandle.Free();
                 activateHandle.Free();
             }
@@ -263,7 +262,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
         public bool StopMonitoring(string[] ChannelNodes)
         {
-            if (this.dG4MpFPDt1A is null)
+            if (this._opcMonitoringCallback is null)
             {
                 Logger.Error($"{nameof(StopMonitoring)} failed: no monitoring callback available");
                 return false;
@@ -277,7 +276,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 IntPtr activatePtr = activateHandle.AddrOfPinnedObject();
                 // A zero active flag switches the group off. A zero pointer for the update rate
                 // leaves the interval as it is.
-                dG4MpFPDt1A.OPC_subscribeGroup.SetState(IntPtr.Zero, out _, activatePtr, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+                ((IOPCGroupStateMgt)_opcMonitoringCallback.OPC_subscribeGroup).SetState(IntPtr.Zero, out _, activatePtr, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
                 activateHandle.Free();
             }
             catch (Exception ex)
@@ -307,9 +306,17 @@ namespace Core.Modules.OpcServer.Wrapper
             return true;
         }
 
+        /// <summary>
+        /// Pauses or resumes the monitor's data reading.
+        /// </summary>
+        private void SuspendMonitoring(bool suspend)
+        {
+            Core.Utils.InstanceContainer.MonitorModuleInstance?.PauseDataReading(suspend);
+        }
+
         public void StartUpdatingItem(IDataItem dataItem)
         {
-            this.ItemValueUpdater.AddItem(dataItem);
+            this.ItemValueUpdater.Add(dataItem);
         }
 
         public void StopPollingItems()
@@ -319,27 +326,27 @@ namespace Core.Modules.OpcServer.Wrapper
             // Monitoring is suspended before the updater is stopped. ResumePollingItems undoes
             // this in the same order.
             SuspendMonitoring(true);
-            ItemValueUpdater.IsStop = true;
+            ItemValueUpdater.Suspend(true);
         }
 
         public void StopUpdatingItem(IDataItem dataItem)
         {
-            this.ItemValueUpdater.RemoveItem(dataItem);
+            this.ItemValueUpdater.Remove(dataItem);
         }
 
         public void UpdateServerLanguageList()
         {
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
-                if (Dj8Mp9x3G4c is null)
+                if (_drives is null)
                 {
                     return;
                 }
 
                 List<List<string>> languageSets = new List<List<string>>();
-                foreach (var drive in Dj8Mp9x3G4c)
+                foreach (var drive in _drives)
                 {
-                    if (!drive.IsOnline)
+                    if (!drive.IsConnected)
                     {
                         continue;
                     }
@@ -373,7 +380,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 string[] languages = activeOpcServerAuthoringLanguageList.ToArray();
                 foreach (var lang in languages)
                 {
-                    LocalizationManager.Instance.AddLanguage(lang.Trim());
+                    if (!Core.Utils.InstanceContainer.Localization.ClientApplicationLanguages.Contains(lang.Trim())) Core.Utils.InstanceContainer.Localization.ClientApplicationLanguages.Add(lang.Trim());
                 }
             }
         }

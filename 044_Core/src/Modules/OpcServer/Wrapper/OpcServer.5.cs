@@ -27,13 +27,13 @@ public partial class OpcServer : ServerBase, IOpcServer
     /// <returns></returns>
     public override ParameterWriteResult WriteValue(IDataItem item, object value, out object actualValue)
     {
-        lock (GMfMpqVpxxd)
+        lock (_syncRoot)
         {
-            IOpcDrive drive = GetDrive(item.Address);
+            IOpcDrive drive = GetDrive(item.OpcAddress);
 
-            if (IsAllowedToWrite(item.Address) == false)
+            if (IsAllowedToWrite(item.OpcAddress) == false)
             {
-                Logger.Debug($"Writing to drive is not allowed at {drive.ChannelNumber}:{drive.DriveNode}");
+                Logger.Debug($"Writing to drive is not allowed at {drive.Channel}:{drive.DriveNode}");
                 actualValue = null;
                 return ParameterWriteResult.Failed;
             }
@@ -73,7 +73,7 @@ public partial class OpcServer : ServerBase, IOpcServer
     /// <param name="value">The value to write</param>
     public int WriteValue(string opcAddress, object value)
     {
-        lock (GMfMpqVpxxd)
+        lock (_syncRoot)
         {
             if (IsAllowedToWrite(opcAddress) == false)
             {
@@ -113,7 +113,7 @@ public partial class OpcServer : ServerBase, IOpcServer
         {
             this.ItemValueUpdater.Suspend(true);
 
-            return gAdMptPbgfL.SetValue(opcAddress, value);
+            return _opcAccessor.WriteValue(opcAddress, value);
         }
         finally
         {
@@ -154,12 +154,12 @@ public partial class OpcServer : ServerBase, IOpcServer
             allowedValues.Add(values[i]);
         }
 
-        lock (GMfMpqVpxxd)
+        lock (_syncRoot)
         {
             this.ItemValueUpdater.Suspend(true);
             try
             {
-                var count = gAdMptPbgfL.WriteValues(allowedOpcAdresses.ToArray(), allowedValues.ToArray());
+                var count = _opcAccessor.WriteValues(allowedOpcAdresses.ToArray(), allowedValues.ToArray());
                 if (count == 0)
                 {
                     // A count of zero is treated as success and the values are read back from the
@@ -192,6 +192,8 @@ public partial class OpcServer : ServerBase, IOpcServer
     /// Dispose
     /// </summary>
     /// <param name="disposing">Flag to indicate that Unmanged resources can be released</param>
+    private bool voqMpphqWF2;
+
     protected override void Dispose(bool disposing)
     {
         base.Dispose(disposing);
@@ -202,13 +204,13 @@ public partial class OpcServer : ServerBase, IOpcServer
             return;
         }
 
-        if (dG4MpFPDt1A != null)
+        if (_opcMonitoringCallback != null)
         {
-            dG4MpFPDt1A.Dispose();
-            dG4MpFPDt1A = null;
+            _opcMonitoringCallback.Dispose();
+            _opcMonitoringCallback = null;
         }
 
-        if (r1JMqOE0ow5 is BluetoothConnection connection)
+        if (_bluetoothConnection is IDisposable connection)
         {
             connection.Dispose();
         }
@@ -240,7 +242,7 @@ public partial class OpcServer : ServerBase, IOpcServer
             return false;
         }
 
-        var opcAdress = (string)GetOpcAddressFeature(channel, driveNode, SendUserAuthenticationProcessDataFeature);
+        var opcAdress = OpcAddresses.OpcAddress.CreateString(channel, driveNode, OpcAddresses.OpcAddress.UserAuthenticationProcessData);
         // The process data counts as sent only when the write returns 0; a refused permission
         // returns -1 and yields false.
         return WriteValueOnly(opcAdress, data) == 0;
@@ -288,7 +290,7 @@ public partial class OpcServer : ServerBase, IOpcServer
         // same drive is bound more than once.
         drive.UserAuthenticationStateChanged -= DriveUserAuthenticationStateChangedHandler;
         drive.UserAuthenticationStateChanged += DriveUserAuthenticationStateChangedHandler;
-        Dj8Mp9x3G4c.Add(drive);
+        _drives.Add(drive);
         RegisterAsDefaultSharedConnectionAsNecessary(drive);
 
         return true;
@@ -301,20 +303,20 @@ public partial class OpcServer : ServerBase, IOpcServer
     /// <returns>The sub groups found</returns>
     private IList<OpcGroup> GetSubGroups(OpcGroup parent)
     {
-        lock (f6wMqavq7e4)
+        lock (_itemReaderLock)
         {
             this.ItemValueUpdater.Suspend(true);
             // Yielding the time slice gives the updater thread a chance to see the suspend request
             // before browsing starts.
             Thread.Sleep(0);
             var groups = new List<OpcGroup>();
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
-                YGFMpQws2bJ.NavigateTo(parent);
+                _opcBrowser.NavigateTo(parent);
                 try
                 {
                     // On failure an empty list is returned instead of propagating the exception.
-                    groups = new List<OpcGroup>(YGFMpQws2bJ.GetBranchesNames().Select(name => new OpcGroup(name, parent, this)));
+                    groups = new List<OpcGroup>(_opcBrowser.GetBranchesNames().Select(name => new OpcGroup(name, parent, Logger)));
                 }
                 catch (Exception ex)
                 {
@@ -323,7 +325,7 @@ public partial class OpcServer : ServerBase, IOpcServer
 
                 // The browser is moved back to the root even after a failed browse, so the next
                 // NavigateTo starts from a known position.
-                YGFMpQws2bJ.GoToRootFrom(parent);
+                _opcBrowser.GoToRootFrom(parent);
             }
 
             this.ItemValueUpdater.Suspend(false);
@@ -357,7 +359,7 @@ public partial class OpcServer : ServerBase, IOpcServer
             return;
         }
 
-        UnityContainer.Resolve<ISharedConnectionNotificationResolver>().RegisterDefaultConnection();
+        UnityContainer.Resolve<ISharedConnectionNotificationResolver>().NotifyAboutUnsecureConnection();
     }
 
     /// <summary>
@@ -365,21 +367,21 @@ public partial class OpcServer : ServerBase, IOpcServer
     /// </summary>
     private void ReleaseDrivers()
     {
-        if (Dj8Mp9x3G4c == null)
+        if (_drives == null)
         {
             return;
         }
 
-        lock (AaGMqzjbcfh)
+        lock (DriveListInitLock)
         {
             // The null check is repeated inside the lock because another thread may have released
             // the drivers between the first check and acquiring the lock.
-            if (Dj8Mp9x3G4c == null)
+            if (_drives == null)
             {
                 return;
             }
 
-            foreach (var drive in Dj8Mp9x3G4c)
+            foreach (var drive in _drives)
             {
                 if (drive != null)
                 {
@@ -389,8 +391,8 @@ public partial class OpcServer : ServerBase, IOpcServer
                 }
             }
 
-            Dj8Mp9x3G4c.Clear();
-            Dj8Mp9x3G4c = null;
+            _drives.Clear();
+            _drives = null;
         }
     }
 
@@ -399,21 +401,21 @@ public partial class OpcServer : ServerBase, IOpcServer
     /// </summary>
     private void ReleaseOpcRessources()
     {
-        if (dG4MpFPDt1A == null)
+        if (_opcMonitoringCallback == null)
         {
             return;
         }
 
         var errors = IntPtr.Zero;
         var serverHandles = new int[1];
-        serverHandles[0] = dG4MpFPDt1A.OPC_subscribeGroupID;
+        serverHandles[0] = _opcMonitoringCallback.OPC_subscribeGroupID;
         try
         {
             //deactivate the subscribed item
-            dG4MpFPDt1A.OPC_subscribeGroup.SetActiveState(1, serverHandles, 0, out errors);
+            _opcMonitoringCallback.OPC_subscribeGroup.SetActiveState(1, serverHandles, 0, out errors);
 
             //clean callback connection
-            dG4MpFPDt1A.callBackConnection.Unadvise(dG4MpFPDt1A.pwdCookie);
+            _opcMonitoringCallback.callBackConnection.Unadvise(_opcMonitoringCallback.pwdCookie);
         }
         catch (Exception ex)
         {
@@ -423,18 +425,18 @@ public partial class OpcServer : ServerBase, IOpcServer
         }
 
         //Release Subscribed group
-        IIAMpKJJnIe.Remove(dG4MpFPDt1A.OPC_subscribeGroupID);
-        dG4MpFPDt1A.OPC_subscribeGroupID = 0;
+        _groupManager.DeleteGroup(_opcMonitoringCallback.OPC_subscribeGroupID);
+        _opcMonitoringCallback.OPC_subscribeGroupID = 0;
 
         //Clean subscribe grp
-        dG4MpFPDt1A.OPC_subscribeGroup = null;
-        dG4MpFPDt1A = null;
+        _opcMonitoringCallback.OPC_subscribeGroup = null;
+        _opcMonitoringCallback = null;
     }
 
     private void ClearGroups()
     {
-        MraMqZHdvwA.Clear();
-        IIAMpKJJnIe.Clear();
+        _commonGroupContainer.Clear();
+        _groupManager.Clear();
     }
 
     /// <summary>
@@ -444,13 +446,13 @@ public partial class OpcServer : ServerBase, IOpcServer
     private bool InitializeOpcServer()
     {
         Logger.Info(typeof(OpcServer), "Creating opc server");
-        IsSharedConnection = PbvMpeJ7BHk.IsSharedConnection;
-        var created = OPCServerCreator.CreateServer(ref klPMpoDQHVn, IsSharedConnection);
+        IsSharedConnection = _sharedCommunicationProvider.IsShared;
+        var created = OPCServerCreator.CreateServer(ref _opcServerLock, IsSharedConnection);
         // The server object is handed to all three helpers even when creation failed, so they hold
         // the same, possibly unusable, reference.
-        YGFMpQws2bJ?.SetServer(klPMpoDQHVn as IOPCBrowseServerAddressSpace);
-        IIAMpKJJnIe.SetServer(klPMpoDQHVn as IOPCServer);
-        gAdMptPbgfL.SetServer(klPMpoDQHVn as IOPCItemIO);
+        _opcBrowser?.Initialize(_opcServerLock as IOPCBrowseServerAddressSpace);
+        _groupManager.Initialize(_opcServerLock as IOPCServer);
+        _opcAccessor.Initialize(_opcServerLock as IOPCItemIO);
         if (!created)
         {
             Logger.Error("Create opc server error");

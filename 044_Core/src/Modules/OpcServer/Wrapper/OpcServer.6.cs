@@ -15,28 +15,28 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             // Both locks are taken in this order, the one ReadParameter, DirList and ReadFile hold
             // first, so they cannot run against a server that is half released.
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
-                lock (GMfMpqVpxxd)
+                lock (_syncRoot)
                 {
-                    var browser = YGFMpQws2bJ;
+                    var browser = _opcBrowser;
                     // OPC Browser 인터페이스가 할당되었다면
                     if (browser != null)
                     {
-                        browser.Server = null;
+                        browser.Initialize(null);
                     }
 
                     // 1) OPC 그룹 매니저
-                    IIAMpKJJnIe.Server = null;
+                    _groupManager.Initialize(null);
 
                     // 2) OPC 값 쓰기 전용 OPC 데이터 엑세스 객체
-                    gAdMptPbgfL.Server = null;
+                    _opcAccessor.Initialize(null);
 
                     // Every holder of the server reference is detached first, so nothing is left
                     // pointing at the released object; the field is then nulled so later code sees
                     // no server.
-                    OPCServerCreator.ReleaseServer(ref klPMpoDQHVn);
-                    klPMpoDQHVn = null;
+                    OPCServerCreator.ReleaseServer(ref _opcServerLock);
+                    _opcServerLock = null;
                 }
             }
 
@@ -52,42 +52,42 @@ namespace Core.Modules.OpcServer.Wrapper
             // Short 형식이라면
             if (value is short)
             {
-                return ParameterNativeDataType.SHORT;
+                return ParameterNativeDataType.Int16;
             }
 
             // Unsigned Short 형식이라면
             if (value is ushort)
             {
-                return ParameterNativeDataType.USHORT;
+                return ParameterNativeDataType.UInt16;
             }
 
             // 정수 형식이라면
             if (value is int)
             {
-                return ParameterNativeDataType.LONG;
+                return ParameterNativeDataType.Int32;
             }
 
             // 부호 없는 정수 형식이라면
             if (value is uint)
             {
-                return ParameterNativeDataType.ULONG;
+                return ParameterNativeDataType.UInt32;
             }
 
             // 실수 형식이라면
             if (value is float || value is double)
             {
-                return ParameterNativeDataType.FLOAT;
+                return ParameterNativeDataType.Float;
             }
 
             // 문자열 형식이라면
             if (value is string)
             {
-                return ParameterNativeDataType.STR;
+                return ParameterNativeDataType.UTF8;
             }
 
-            // Any other runtime type, including null, is reported as LONG; both float and double
-            // map to FLOAT.
-            return ParameterNativeDataType.LONG;
+            // Any other runtime type, including null, is reported as Int32; both float and double
+            // map to Float.
+            return ParameterNativeDataType.Int32;
         }
 
         // 드라이브 추가
@@ -101,7 +101,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // Index may equal neither Count nor more, so a drive cannot be appended at the end;
             // with an empty list every index is rejected.
-            if ((index < 0) || (index >= Dj8Mp9x3G4c.Count))
+            if ((index < 0) || (index >= _drives.Count))
             {
                 Logger.Warn("AddDrive::드라이브 인덱스가 범위를 벗어났습니다: " + index.ToString());
                 return false;
@@ -113,7 +113,7 @@ namespace Core.Modules.OpcServer.Wrapper
             ((IAuthenticatedDrive) drive).UserAuthenticationStateChanged +=
                 DriveUserAuthenticationStateChangedHandler;
 
-            Dj8Mp9x3G4c.Insert(index, drive);
+            _drives.Insert(index, drive);
 
             // Initialization runs only after the drive is in the list and subscribed.
             InitializeDrive(drive);
@@ -121,19 +121,27 @@ namespace Core.Modules.OpcServer.Wrapper
             return true;
         }
 
+        /// <summary>
+        /// A drive added to the server reads its texts in the default drive language.
+        /// </summary>
+        private void InitializeDrive(IOpcDrive drive)
+        {
+            drive.SetLanguage(Core.Utils.InstanceContainer.DriveLanguages.DefaultLanguage);
+        }
+
         // 파라미터 읽기
         private object ReadParameter(string item)
         {
             object result = null;
 
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
                 var drive = GetDrive(item);
                 // The drive is looked up before the permission check, and the warning reads its
                 // fields, so a null from GetDrive throws here.
                 if (IsAllowedToRead(item))
                 {
-                    result = drive.SendGetParameterCommand(item);
+                    result = drive.ReadEnumValue(item);
                 }
                 else
                 {
@@ -151,7 +159,7 @@ namespace Core.Modules.OpcServer.Wrapper
         // 읽기 요청
         private object ReadRequest(string item, ItemType type)
         {
-            if (type == ItemType.PARAMETER)
+            if (type == ItemType.Enumerated)
             {
                 return ReadParameter(item);
             }
@@ -162,16 +170,16 @@ namespace Core.Modules.OpcServer.Wrapper
         // 삭제 드라이브
         private bool RemoveDrive(int index)
         {
-            if ((index < 0) || (index >= Dj8Mp9x3G4c.Count))
+            if ((index < 0) || (index >= _drives.Count))
             {
                 return false;
             }
 
             // Drive의 인증 상태 변경 이벤트 수신 해제
-            ((IAuthenticatedDrive) Dj8Mp9x3G4c[index]).UserAuthenticationStateChanged -=
+            ((IAuthenticatedDrive) _drives[index]).UserAuthenticationStateChanged -=
                 DriveUserAuthenticationStateChangedHandler;
 
-            Dj8Mp9x3G4c.RemoveAt(index);
+            _drives.RemoveAt(index);
 
             return true;
         }
@@ -226,7 +234,7 @@ namespace Core.Modules.OpcServer.Wrapper
         }
 
         // Master 파라미터 설정
-        private bool SetData(IDataItem dataItem,
+        private bool SetData(DataItem dataItem,
             object value, object quality, object lowLimit,
             object controlWord, object statusWord, object type)
         {
@@ -245,7 +253,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
 
                 dataItem.Quality = quality != null ? quality.ToString() : null;
-                dataItem.LowLimit = lowLimit ?? 0;
+                dataItem.ValueMin = lowLimit ?? 0;
 
                 if (controlWord != null)
                 {
@@ -260,11 +268,11 @@ namespace Core.Modules.OpcServer.Wrapper
                 if (type == null)
                 {
                     // -1 marks a missing type.
-                    dataItem.Type = -1;
+                    dataItem.ValueType = -1;
                 }
                 else
                 {
-                    dataItem.Type = Convert.ToInt32(type);
+                    dataItem.ValueType = Convert.ToInt16(type);
                 }
             }
             catch (Exception exception)
@@ -278,7 +286,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
         public int DirList(int channel, int drivenode, string filepath, out string[] folderItems)
         {
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
                 folderItems = null;
 
@@ -357,7 +365,7 @@ namespace Core.Modules.OpcServer.Wrapper
         public int ReadFile(int channel, int drivenode, string drive,
             int filetype, string filepath, out byte[] buffer)
         {
-            lock (dRWMpDZxxvv)
+            lock (_opcItemsRegisterLock)
             {
                 int result = 1;
                 buffer = null;

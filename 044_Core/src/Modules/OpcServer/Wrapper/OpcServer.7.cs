@@ -35,7 +35,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // If the name read fails or returns null, the record is still built, with an empty
             // Name.
-            if (gAdMptPbgfL.ReadValue(opc_path + ".name", out value, OPC_COM_VARENUM.VT_BSTR) && value != null)
+            if (_opcAccessor.ReadValue(opc_path + ".name", out value, OPC_COM_VARENUM.VT_BSTR) && value != null)
             {
                 param_name = (string)value;
 
@@ -54,12 +54,12 @@ namespace Core.Modules.OpcServer.Wrapper
 
             result = new ParameterDTO
             {
-                channel = channel,
-                drive = drive,
-                group = group,
-                index = index,
-                value = "",
-                address = "channel[" + channel + "].drive[" + drive + "]",
+                Channel = channel,
+                Node = drive,
+                Group = group,
+                Index = index,
+                Value = "",
+                SourceName = "channel[" + channel + "].drive[" + drive + "]",
                 Name = param_name
             };
 
@@ -70,7 +70,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             // Holding the lock keeps concurrent writes from overlapping with each other and with
             // the updater pause.
-            lock (GMfMpqVpxxd)
+            lock (_syncRoot)
             {
                 this.ItemValueUpdater.Suspend(true);
 
@@ -99,7 +99,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             var data_item = new DataItem();
             data_item.Name = address;
-            data_item.OpcAddress = YGFMpQws2bJ.GetItemID(address);
+            data_item.OpcAddress = _opcBrowser.GetItemId(address);
             data_item.Server = this;
             
             return data_item;

@@ -37,6 +37,35 @@ namespace Core.Modules.OpcServer.Wrapper
         private bool _limitedNumberOfDrives;
         private bool _sharedConnection;
 
+        /// <summary>
+        /// The drive factory and the item attribute reader are handed this server; the OPC server
+        /// object itself is created by Connect.
+        /// </summary>
+        public OpcServer(Unity.IUnityContainer unityContainer, ICustomLogger logger, IBluetoothConnection bluetoothConnection,
+            ICommonGroupContainer commonGroupContainer, IGroupManager groupManager, IItemAttributeReader itemReader,
+            IOpcAccessor opcAccessor, IOPCBrowseServerAddressSpaceNavigator opcBrowser, IOpcComInteropProxy opcComInteropProxy,
+            IOpcDriveFactory opcDriveFactory, IOpcItemsRegisterFactory opcItemsRegisterFactory,
+            ISharedCommunicationProvider sharedCommunicationProvider)
+            : base(unityContainer, logger)
+        {
+            _bluetoothConnection = bluetoothConnection;
+            _commonGroupContainer = commonGroupContainer;
+            _groupManager = groupManager;
+            _itemReader = itemReader;
+            _opcAccessor = opcAccessor;
+            _opcBrowser = opcBrowser;
+            _opcComInteropProxy = opcComInteropProxy;
+            _opcDriveFactory = opcDriveFactory;
+            _opcItemsRegisterFactory = opcItemsRegisterFactory;
+            _sharedCommunicationProvider = sharedCommunicationProvider;
+            _connectionLock = new object();
+            _itemReaderLock = new object();
+            _opcItemsRegisterLock = new object();
+            _syncRoot = new object();
+            _opcDriveFactory.Initialize(this);
+            _itemReader.Initialize(this);
+        }
+
         public IOpcAccessInterfacesProvider CommonGroupProvider => _commonGroupContainer;
         
         public bool LimitedNumberOfDrives
@@ -69,7 +98,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 return false;
             }
 
-            register = (IOpcItemsRegister)_opcItemsRegisterFactory.CreateRegister(_opcMonitoringCallback.OPC_subscribeGroup);
+            register = (IOpcItemsRegister)_opcItemsRegisterFactory.Create(_opcMonitoringCallback.OPC_subscribeGroup);
             if (register == null)
             {
                 Logger?.Warn(Language.FromValueKey(175986u));
@@ -101,7 +130,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // if AddItems then fails.
             _opcMonitoringCallback.Register = register;
 
-            if (!_opcMonitoringCallback.Register.AddItems(opcItemsDefs))
+            if (!_opcMonitoringCallback.Register.Register(opcItemsDefs))
             {
                 Logger?.Error(Language.FromValueKey(175986u));
                 return false;
@@ -138,7 +167,7 @@ namespace Core.Modules.OpcServer.Wrapper
             if (_opcMonitoringCallback.serverHandles.Length == 0) return true;
             try
             {
-                return _opcMonitoringCallback?.Register?.RemoveAllItems() ?? false;
+                return _opcMonitoringCallback?.Register?.Unregister() ?? false;
             }
             finally
             {
@@ -153,7 +182,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // returned as it is.
             if (createOPC)
             {
-                CreateOpc();
+                InitializeOpcServer();
                 _commonGroupContainer.Initialize();
             }
 
@@ -163,8 +192,6 @@ namespace Core.Modules.OpcServer.Wrapper
         public void Disconnect()
         {
             ConStatus(ConnectionEnum.Offline);
-            if (OpcConnection != null)
-                OpcConnection.Close(true);
             // Waits a fixed second after closing the OPC connection so in-flight callbacks can
             // settle before the drives are torn down under the locks.
             Thread.Sleep(1000);
@@ -179,47 +206,54 @@ namespace Core.Modules.OpcServer.Wrapper
                     {
                         foreach (var device in _drives)
                         {
-                            ((OpcDrive)device).Close();
-                            ((OpcDrive)device).Disconnect();
+                            ((OpcDrive)device).Shutdown();
                         }
 
                         Thread.Sleep(1000);
-                        ItemValueUpdater.Stop(true);
+                        ItemValueUpdater.Stop();
                     }
                 }
             }
 
             // Polls at most ten times, one second apart, so this step adds up to 10 s to
             // Disconnect before the groups are released.
-            for (var index = 0; index < 10 && !ItemValueUpdater.IsRunning(); ++index)
+            for (var index = 0; index < 10 && ItemValueUpdater.ReturnCurentPollingState() != ThreadState.Running; ++index)
                 Thread.Sleep(1000);
             Thread.Sleep(1000);
             // Teardown order: monitoring group, then groups, then drives, then the OPC objects
             // last, so no group or drive outlives the server objects it uses.
-            RemoveMonitoringGroup();
-            ReleaseGroups();
-            ReleaseDrives();
+            ReleaseOpcRessources();
+            ClearGroups();
+            ReleaseDrivers();
             Thread.Sleep(3000);
-            ClearOpc();
-            // The updater is stopped again with false after ClearOpc; the earlier Stop(true) only
-            // runs when drives were cached.
-            ItemValueUpdater.Stop(false);
+            ReleaseOpcServer();
+            // The updater is stopped again after the OPC objects are released; the earlier Stop
+            // only runs when drives were cached.
+            ItemValueUpdater.Stop();
             Logger?.Info(Language.FromValueKey(152300u));
+        }
+
+        /// <summary>
+        /// Tells the OPC server, through its connection status item, the state of this client.
+        /// </summary>
+        private void ConStatus(ConnectionEnum status)
+        {
+            WriteValueOnly(ConnStatusItemName, (int)status);
         }
 
         public bool DriveConnected(int channel, int drivenode)
         {
             try
             {
-                // Channel and node are taken again from the drive's ConnectionParams, so the
+                // Channel and node are taken again from the drive's address, so the
                 // result follows the stored connection rather than the arguments. Any failure,
                 // including a missing drive, yields false.
-                var opcAddress1 = new OpcAddress(GetDrive(channel, drivenode).ConnectionParams);
+                var opcAddress1 = new OpcAddress(GetDrive(channel, drivenode).GetDriveAddress());
                 return IsConnected(opcAddress1.Channel, opcAddress1.Node);
             }
             catch (Exception ex)
             {
-                Logger?.Warn("DriveConnected: " + ex.Format());
+                Logger?.Warn("DriveConnected: " + ex.ToString());
                 return false;
             }
         }
@@ -233,31 +267,15 @@ namespace Core.Modules.OpcServer.Wrapper
                 return;
             }
 
-            switch (item.Type)
-            {
-                // Register items show the raw value both before and after ReadItem, so the raw
-                // value is what stays on display.
-                case ItemType.REGISTER:
-                    value = ReadRegisterValue((string)item.ReadFromParameterAddress);
-                    item.DisplayRaw(value);
-                    item.SetDefaultText(Language.NotFoundText);
-                    _itemReader.ReadItem(item);
-                    item.DisplayRaw(value);
-                    return;
-
-                case ItemType.STANDARD:
-                case ItemType.InfoCode:
-                default:
-                    item.DisplayRaw(ReadValue((string)item.ReadFromParameterAddress));
-                    item.SetDefaultText(Language.NotFoundText);
-                    _itemReader.ReadItem(item);
-                    return;
-            }
+            // The value read from the item's address is shown, then its attributes are read.
+            value = ReadValue(item.OpcAddress);
+            item.UpdateValue(value);
+            _itemReader.FillAttributes(item);
         }
 
         public IList<IDeviceDrive> GetCachedDrives() => _drives.OfType<IDeviceDrive>().ToList();
 
-        public IList<IOpcGroup> GetChildren(IOpcGroup opcGroup) => EnumChildren((OpcGroup)opcGroup).Cast<IOpcGroup>().ToList();
+        public IList<IOpcGroup> GetChildren(IOpcGroup opcGroup) => GetSubGroups((OpcGroup)opcGroup).Cast<IOpcGroup>().ToList();
 
         public IDataItem GetDataItem(string opcAddress, bool single = false)
         {
@@ -273,17 +291,17 @@ namespace Core.Modules.OpcServer.Wrapper
                 IOpcDrive drive1 = GetDrive(opcAddress);
                 if (drive1 == null)
                 {
-                    throw new ParameterNotFoundException(opcAddress: opcAddress);
+                    throw new ParameterNotFoundException(opcAddress);
                 }
 
                 OpcGroup group1 = null;
                 try
                 {
-                    group1 = (OpcGroup)((OpcDrive)drive1).TopGroup;
+                    group1 = ((OpcDrive)drive1).OpcGroups;
                 }
                 catch (Exception e)
                 {
-                    Logger.Error($"Error on {nameof(GetDataItem)} (top group): " + e.Format());
+                    Logger.Error($"Error on {nameof(GetDataItem)} (top group): " + e.ToString());
                     throw;
                 }
 
@@ -292,20 +310,20 @@ namespace Core.Modules.OpcServer.Wrapper
                 // ParameterNotFoundException.
                 if (single == false)
                 {
-                    ((IOpcGroup)group1.FindGroup(Language.FromValueKey(86490u))).Children
-                        .First(g => g.Items.Any(i => Equals(i.ReadFromParameterAddress, addr.OpcAddress))).Items
-                        .First(i => Equals(i.ReadFromParameterAddress, addr.OpcAddress));
+                    ((IOpcGroup)group1.GetChild(Language.FromValueKey(86490u))).Children
+                        .First(g => g.Items.Any(i => Equals(i.OpcAddress, addr.Addr))).Items
+                        .First(i => Equals(i.OpcAddress, addr.Addr));
                 }
                 else
                 {
-                    var item = (IDataItem)group1.Find(opcAddress);
+                    var item = (IDataItem)group1.ItemGet(opcAddress);
 
                     if (item != null)
                     {
                         var dataItem2 = new DataItem();
                         dataItem2.Name = item.Name;
-                        dataItem2.ReadFromParameterAddress = opcAddress;
-                        dataItem2.Tag = this;
+                        dataItem2.OpcAddress = opcAddress;
+                        dataItem2.Server = this;
                         FillValue(dataItem2);
                         return dataItem2;
                     }
@@ -317,12 +335,12 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             catch (InvalidOperationException)
             {
-                throw new ParameterNotFoundException(opcAddress: opcAddress);
+                throw new ParameterNotFoundException(opcAddress);
             }
 
             // Reached only in the non-single path; a fresh item is built and filled, not the one
             // that was found.
-            var dataItem = new DataItem() { Name = Language.FromValueKey(176942u), ReadFromParameterAddress = opcAddress, Tag = this };
+            var dataItem = new DataItem() { Name = Language.FromValueKey(176942u), OpcAddress = opcAddress, Server = this };
             
             FillValue(dataItem);
 
@@ -350,7 +368,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // C_1_N_2_I_5_P_DEC.
             var display = ReadValue(addr + "_P_DEC");
 
-            displayFormat = display.ToInt32();
+            displayFormat = Convert.ToInt32(display);
         }
     }
 }

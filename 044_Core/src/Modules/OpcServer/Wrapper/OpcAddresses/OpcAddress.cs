@@ -37,6 +37,7 @@ namespace Core.Modules.OpcServer.Wrapper.OpcAddresses
         public const string UserAuthenticationLogOnDataEncryptionMethod = "[AUT].[AUT].UserAuthenticationLogOnDataEncryptionMethod";
         public const string UserAuthenticationOperationErrorCode = "[AUT].[AUT].UserAuthenticationOperationErrorCode";
         public const string UserAuthenticationProcessState = "[AUT].[AUT].UserAuthenticationProcessState";
+        public const string UserAuthenticationProcessData = "[AUT].[AUT].UserAuthenticationProcessData";
         public const string UserAuthenticationProcessTimeout = "[AUT].[AUT].UserAuthenticationProcessTimeout";
         public const string UserAuthenticationSharedSecretEncryptionMethod = "[AUT].[AUT].UserAuthenticationSharedSecretEncryptionMethod";
         public const string UserAuthenticationState = "[AUT].[AUT].UserAuthenticationState";
