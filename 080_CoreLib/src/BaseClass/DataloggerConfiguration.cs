@@ -90,6 +90,11 @@ namespace Core.Lib.BaseClass
             get => _timeLevel;
             set => _timeLevel = value;
         }
+
+        /// <summary>The file the ACS x80 drive writes the samples to, and its trigger.</summary>
+        public string TargetFile { get; set; }
+
+        public uint Trigger { get; set; }
     }
 
     /// <summary>
