@@ -38,6 +38,7 @@ namespace Core.Modules.OpcServer.Wrapper
             : base(unityContainer, logger)
         {
             groups = new Dictionary<IOpcGroup, IDictionary<string, IOpcGroup>>();
+            ItemValueUpdater = new ItemValueUpdater(this, logger);
             setup_enumText();
             if (!Directory.Exists(filePath))
             {
@@ -64,6 +65,12 @@ namespace Core.Modules.OpcServer.Wrapper
             if (parameterFile != null)
             {
                 rootParameter = new RepositoryViewModel(this).Load(new FileInfo(parameterFile));
+            }
+
+            // As the OPC server does once it has drives, the items of the read drives are polled.
+            if (drives.Count > 0)
+            {
+                ItemValueUpdater.Start(500);
             }
         }
 

@@ -355,11 +355,6 @@ namespace Core.Modules.OpcServer.Wrapper
             // completes.
             suspended = suspend;
         }
-
-        /// <summary>
-        /// True once Suspend(true) was asked for, until Suspend(false).
-        /// </summary>
-        public bool IsPaused => suspended;
         #endregion Suspend()                
 
         #region Metody pro Updater threat

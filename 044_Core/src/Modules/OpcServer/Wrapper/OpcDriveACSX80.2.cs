@@ -12,6 +12,13 @@ namespace Core.Modules.OpcServer.Wrapper
     /// </summary>
     public partial class OpcDriveACSX80 : OpcDrive
     {
+        // Items created when first asked for, the product family and the cancel request of the
+        // fault and event log reading.
+        private IDataItem vLeMDgwCDXq, VLTMDNCuwmV, AWQMDlvNYl5, FA0MDmiMI1k, GEVMD6CNNe8, wy5MDaJsXl6, GKjMDOGuCMM;
+        private DataItem PInMDrdUu7Z;
+        private String iIgMDZ8PuNW = String.Empty;
+        private bool gEYMDd8NywT;
+
         /// <summary>Übergibt, ob der Umrichter eine Warnung meldet.</summary>
         public override bool IsWarning
         {
@@ -20,12 +27,12 @@ namespace Core.Modules.OpcServer.Wrapper
                 ACSX80StatusBitField warnings = new ACSX80StatusBitField();
 
                 // Liegt ein Wert vor, dann das Warnbit auswerten.
-                if (mpaMDzOQqDg.Value != null)
+                if (statusBitFieldItem.Value != null)
                 {
                     // The cast assumes the item holds a UInt32. Another boxed type throws here
                     // instead of returning false.
-                    warnings.SetValue((UInt32)mpaMDzOQqDg.Value);
-                    return warnings.ALM;
+                    warnings.Word = (UInt32)statusBitFieldItem.Value;
+                    return warnings.BIT_Warning;
                 }
 
                 // Kein Wert vorhanden.
@@ -48,7 +55,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     Address = (String)GetDriveAddress() + CharTable.CE000C4FF;
                     // The same constant serves as the address suffix and as the item name. The
                     // item is created once and reused on later calls.
-                    vLeMDgwCDXq = fImMDT31GxF(Address, CharTable.CE000C4FF);
+                    vLeMDgwCDXq = CreateDataItem(Address, CharTable.CE000C4FF);
                     return vLeMDgwCDXq;
                 }
             }
@@ -64,7 +71,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     String Address = (String)GetDriveAddress() + CharTable.CE000BC7E;
                     // Any read or conversion failure, including a missing address, yields 0, so 0
                     // cannot be told apart from an empty logger.
-                    return Convert.ToUInt32(server.Read(Address));
+                    return Convert.ToUInt32(server.ReadValue(Address));
                 }
                 catch
                 {
@@ -82,7 +89,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 try
                 {
                     String Address = (String)GetDriveAddress() + CharTable.CE000BCDC;
-                    return Convert.ToUInt32(server.Read(Address));
+                    return Convert.ToUInt32(server.ReadValue(Address));
                 }
                 catch
                 {
@@ -113,18 +120,18 @@ namespace Core.Modules.OpcServer.Wrapper
                 // Everything runs under the lock, so two threads cannot each build a container.
                 // The first finished container is cached and returned from then on, even if the
                 // reads yielded no drive type.
-                lock (l0JMDSm6eVY)
+                lock (driveIsConnectedLock)
                 {
                     // Gibt es den Parameter-Container noch nicht, dann erstellen.
-                    if (AGtMDjqyAH9 == null)
+                    if (driveRadiusAuthProp == null)
                     {
-                        DriveProperties NewProperties = KQPMDVODsUp.Create(this);
+                        DriveProperties NewProperties = drivePropertiesFactory.Create(this);
                         String DeviceAddress;
                         String Address;
                         Object Value;
                         Int32 Start, End;
 
-                        NewProperties.ProductName = String.Empty;
+                        NewProperties.DriveModel = String.Empty;
 
                         // Den Gerätebezeichner in geschweiften Klammern aus der Adresse ermitteln.
                         DeviceAddress = GetDriveAddress();
@@ -137,36 +144,36 @@ namespace Core.Modules.OpcServer.Wrapper
                         DeviceAddress = DeviceAddress.Substring(Start, End - Start + 1);
 
                         Address = DeviceAddress + CharTable.CE002746E;
-                        Value = server.Read(Address);
+                        Value = server.ReadValue(Address);
                         if (Value != null)
                         {
-                            NewProperties.DriveType = Value.ToString();
+                            NewProperties.Kind = Value.ToString();
 
                             // Ist keine oder die Standardkennung hinterlegt, dann die Herkunft festlegen.
-                            if ((String.Compare(NewProperties.DriveType, CharTable.CE002877A, true) == 0) || String.IsNullOrEmpty(NewProperties.DriveType))
-                                NewProperties.SetDataSourceType(DataSourceType.PersistentDataSource);
+                            if ((String.Compare(NewProperties.Kind, CharTable.CE002877A, true) == 0) || String.IsNullOrEmpty(NewProperties.Kind))
+                                NewProperties.SourceType = DataSourceType.OfflineDrive;
                         }
                         else
                         {
                             // Andernfalls die Ersatzadresse lesen.
                             Address = DeviceAddress + CharTable.CE0027496;
-                            Value = server.Read(Address);
-                            if (Value != null) NewProperties.DriveType = Value.ToString();
+                            Value = server.ReadValue(Address);
+                            if (Value != null) NewProperties.Kind = Value.ToString();
                         }
 
-                        AGtMDjqyAH9 = NewProperties;
+                        driveRadiusAuthProp = NewProperties;
                     }
 
-                    return AGtMDjqyAH9;
+                    return driveRadiusAuthProp;
                 }
             }
         }
 
         /// <summary>Übergibt den Referenzwert für die maximal einstellbare Drehzahl.</summary>
-        public override Double ReferenceMax { get { return Convert.ToDouble(Properties.ReferenceMax); } }
+        public override Double ReferenceMax { get { return base.ReferenceMax; } }
 
         /// <summary>Übergibt den Referenzwert für die minimal einstellbare Drehzahl.</summary>
-        public override Double ReferenceMin { get { return Convert.ToDouble(Properties.ReferenceMin); } }
+        public override Double ReferenceMin { get { return base.ReferenceMin; } }
 
         /// <summary>Übergibt die Einheit, in der die Informationen des Drives angegeben sind.</summary>
         public override String ReferenceUnit
@@ -182,7 +189,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // The value is requested as VT_BSTR, so the final cast to String relies on the
                     // reader returning a string.
-                    MMOMD2EUdkl.ReadValue(Address, out Unit, OPC_COM_VARENUM.VT_BSTR);
+                    serverOpc.ReadValue(Address, out Unit, OPC_COM_VARENUM.VT_BSTR);
                     if (Unit == null) Unit = String.Empty;
                 }
                 catch { Unit = String.Empty; }
@@ -198,7 +205,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 try
                 {
                     String Address = (String)GetDriveAddress() + CharTable.CE000C613;
-                    return Convert.ToUInt32(server.Read(Address));
+                    return Convert.ToUInt32(server.ReadValue(Address));
                 }
                 catch
                 {
@@ -221,7 +228,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     Address = (String)GetDriveAddress() + CharTable.CE000C42A;
                     // This is created lazily and cached; the constant is both the address suffix
                     // and the item name.
-                    return VLTMDNCuwmV = fImMDT31GxF(Address, CharTable.CE000C42A);
+                    return VLTMDNCuwmV = CreateDataItem(Address, CharTable.CE000C42A);
                 }
             }
         }
@@ -239,7 +246,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // Andernfalls anlegen und liefern.
                     Address = (String)GetDriveAddress() + CharTable.CE00043EC;
-                    return AWQMDlvNYl5 = fImMDT31GxF(Address, CharTable.CE00043EC);
+                    return AWQMDlvNYl5 = CreateDataItem(Address, CharTable.CE00043EC);
                 }
             }
         }
@@ -261,19 +268,17 @@ namespace Core.Modules.OpcServer.Wrapper
                     Address = (String)GetDriveAddress() + CharTable.CE0004446;
 
                     // Versucht lesend auf die Adresse zuzugreifen.
-                    FeedbackData = server.Read(Address);
+                    FeedbackData = server.ReadValue(Address);
                     // The first read happens before the item exists. If it throws, nothing is
                     // cached and the next call tries again.
                     NewDataItem = new DataItem();
-                    NewDataItem.SetServerName(server);
-                    NewDataItem.SetFeedbackDataValue(FeedbackData);
-                    NewDataItem.SetName(CharTable.CE000BE73);
-                    NewDataItem.SetIdentifier(Address);
-                    // The item is polled at high priority and is not abandoned on ping, because
-                    // losing it would hide a dropped connection.
-                    NewDataItem.SetItemPollingPriority(ItemPollingPriority.High);
-                    NewDataItem.SetTreadItemInUnitOfWork(true);
-                    NewDataItem.SetCanAbandonOnPing(false);
+                    NewDataItem.Server = server;
+                    NewDataItem.UpdateValue(FeedbackData);
+                    NewDataItem.Name = CharTable.CE000BE73;
+                    NewDataItem.OpcAddress = Address;
+                    // The item is always polled, because losing it would hide a dropped
+                    // connection.
+                    NewDataItem.PollingPriority = ItemPollingPriority.AllwaysPolled;
 
                     // Anschließend wird mit der Überwachung des Datenobjektes begonnen.
                     NewDataItem.Updated += ConnectionDataItemUpdated;
@@ -288,7 +293,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // If the group or item is missing, the result stays null and the lookup is repeated on
             // every call until it succeeds.
             if (FA0MDmiMI1k == null)
-                FA0MDmiMI1k = (IDataItem)OpcGroups.Item(CharTable.CE00090C0)?.GetItem(CharTable.CE00287E2)?.GetDataItem(CharTable.CE000B0F6);
+                FA0MDmiMI1k = (IDataItem)OpcGroups.GetChild(CharTable.CE00090C0)?.GetChild(CharTable.CE00287E2)?.GetItem(CharTable.CE000B0F6);
             return FA0MDmiMI1k;
         }
 
@@ -296,7 +301,7 @@ namespace Core.Modules.OpcServer.Wrapper
         private IDataItem GetGroupSpeedItem()
         {
             if (GEVMD6CNNe8 == null)
-                GEVMD6CNNe8 = (IDataItem)OpcGroups.Item(CharTable.CE00090C0)?.GetItem(CharTable.CE00287E2)?.GetDataItem(CharTable.CE000B11A);
+                GEVMD6CNNe8 = (IDataItem)OpcGroups.GetChild(CharTable.CE00090C0)?.GetChild(CharTable.CE00287E2)?.GetItem(CharTable.CE000B11A);
             return GEVMD6CNNe8;
         }
 
@@ -309,7 +314,7 @@ namespace Core.Modules.OpcServer.Wrapper
             else
             {
                 Address = (String)GetDriveAddress() + CharTable.CE000C42E;
-                return wy5MDaJsXl6 = fImMDT31GxF(Address, CharTable.CE000C42E);
+                return wy5MDaJsXl6 = CreateDataItem(Address, CharTable.CE000C42E);
             }
         }
 
@@ -324,7 +329,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 // Andernfalls ein neues Datenobjekt erstellen und zurückgeben.
                 Address = (String)GetDriveAddress() + CharTable.CE000BFB6;
-                return GKjMDOGuCMM = fImMDT31GxF(Address, CharTable.CE000BFB6);
+                return GKjMDOGuCMM = CreateDataItem(Address, CharTable.CE000BFB6);
             }
         }
 
@@ -333,24 +338,24 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             String Address;
 
-            if (mpaMDzOQqDg != null) return mpaMDzOQqDg;
+            if (statusBitFieldItem != null) return statusBitFieldItem;
             else
             {
                 Address = (String)GetDriveAddress() + CharTable.CE00090C0;
-                return mpaMDzOQqDg = fImMDT31GxF(Address, CharTable.CE00090C0);
+                return statusBitFieldItem = CreateDataItem(Address, CharTable.CE00090C0);
             }
         }
 
         /// <summary>Übergibt die Umrichtergruppe, der der Umrichter zugeordnet ist.</summary>
         /// <param name="opcDrive">Der Umrichter, von dem die Umrichtergruppe abgefragt werden soll.</param>
         /// <returns>Übergibt die Umrichtergruppe des Umrichters.</returns>
-        public static explicit operator OpcGroup(OpcDriveACSX80 opcDrive) => (OpcGroup)opcDrive.FatherGroup;
+        public static explicit operator OpcGroup(OpcDriveACSX80 opcDrive) => opcDrive.OpcGroups;
 
         /// <summary>Bricht das Auslesen der Fehler- und Ereignisdaten ab.</summary>
         public void CancelReadFaultAndEventLog() => gEYMDd8NywT = true;
 
         /// <summary>Löst den Befehl für den "Auslauf bis Stillstand" aus.</summary>
-        public override void CoastStop() => ControlInterface.CoastStop();
+        public override void CoastStop() => base.CoastStop();
 
         /// <summary>Benachrichtigt die Parameterquelle über eine Änderung des Verbindungsstatus.</summary>
         /// <param name="connectionStatus">Zeigt an, ob die Kommunikation mit dem Drive besteht oder nicht.</param>
@@ -367,7 +372,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // The cast only checks that the status word arrives as UInt32; the value
                     // itself is dropped. A null read counts as success and triggers no reset.
-                    Object Value = server.Read(GetDriveAddress() + CharTable.CE00090C0);
+                    Object Value = server.ReadValue(GetDriveAddress() + CharTable.CE00090C0);
                     if (Value != null) _ = (UInt32)Value;
                 }
                 catch
@@ -378,9 +383,9 @@ namespace Core.Modules.OpcServer.Wrapper
                         // The reset is written only after the first read has thrown. The short
                         // pause gives the drive time before the status word is read again. A
                         // second failure is logged and does not stop the notification below.
-                        server.Write(GetDriveAddress() + CharTable.CE000BE00, 1);
+                        server.WriteValueOnly(GetDriveAddress() + CharTable.CE000BE00, 1);
                         Thread.Sleep(20);
-                        _ = (UInt32)server.Read(GetDriveAddress() + CharTable.CE00090C0);
+                        _ = (UInt32)server.ReadValue(GetDriveAddress() + CharTable.CE00090C0);
                     }
                     catch { Logger.Error(CharTable.CE000C11E); }
                 }
@@ -390,7 +395,7 @@ namespace Core.Modules.OpcServer.Wrapper
             Backup = driveParameterSource;
             if (Backup == null) return;
 
-            StatusArgs = new ConnectionChangedEventArgs(Name, Channel, DriveNode, connectionStatus, ConnectionEventType.Connection);
+            StatusArgs = new ConnectionChangedEventArgs(Name, Channel, DriveNode, connectionStatus, ConnectionEventType.ConnectedStatusChanged);
             if (connectionStatus)
             {
                 if (!DriveChanged)
@@ -404,13 +409,13 @@ namespace Core.Modules.OpcServer.Wrapper
                 else
                 {
                     // Bei geändertem Drive zuerst die wiederhergestellte Verbindung melden.
-                    DriveChangedArgs = new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.RecoverConnection);
-                    Backup.ConnectionChanged(DriveChangedArgs);
+                    DriveChangedArgs = new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParametersChanged);
+                    Backup.RaiseConnectionEvent(DriveChangedArgs);
                 }
             }
 
             // Anschließend den aktuellen Verbindungsstatus melden.
-            Backup.ConnectionChanged(StatusArgs);
+            Backup.RaiseConnectionEvent(StatusArgs);
         }
 
         /// <summary>Übergibt eine Beschreibung, wie das adaptive Programm des Umrichters Logikdaten und Logiksignale liefert.</summary>

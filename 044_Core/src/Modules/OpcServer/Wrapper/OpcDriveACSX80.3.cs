@@ -23,7 +23,7 @@ namespace Core.Modules.OpcServer.Wrapper
          // The drive name comes from the local property and does not need a server round trip.
          if (code == DevInfoCode.PRD_NAME)
          {
-            string driveName = DriveName;
+            string driveName = Name;
             return new DevInfo(driveName, driveName, 34, DevInfoCode.PRD_NAME);
          }
 
@@ -35,15 +35,15 @@ namespace Core.Modules.OpcServer.Wrapper
 
          if (value != null)
          {
-            DriveParameterType parameterType = ASCX80DisplayConverter.GetParameterType(format);
+            DriveParameterType parameterType = ACSX80DisplayFormat.GetType(format);
 
             // Text-like formats are used as they are. Every other format goes through the
             // parameter view model's converter.
             switch ((ACSX80DisplayFormatEnum)format)
             {
-               case ACSX80DisplayFormatEnum.String:
+               case ACSX80DisplayFormatEnum.StringASCII:
                case ACSX80DisplayFormatEnum.Date:
-               case ACSX80DisplayFormatEnum.Time:
+               case ACSX80DisplayFormatEnum.TimeOfDay:
                case ACSX80DisplayFormatEnum.Version:
                   text = value as string;
                   break;
@@ -53,7 +53,7 @@ namespace Core.Modules.OpcServer.Wrapper
                   {
                      // If conversion throws FormatException, a string value is still shown as it
                      // is. Any other value leaves the text empty.
-                     text = viewModel.ConvertValueToString(value, parameterType, format);
+                     text = viewModel.ConvertToString(value, parameterType, format);
                   }
                   catch (FormatException)
                   {
@@ -131,7 +131,7 @@ namespace Core.Modules.OpcServer.Wrapper
       {
          object value;
 
-         if (!MMOMD2EUdkl.ReadValue(opcAddress, out value, OPC_COM_VARENUM.VT_ARRAY | OPC_COM_VARENUM.VT_R8))
+         if (!serverOpc.ReadValue(opcAddress, out value, OPC_COM_VARENUM.VT_ARRAY | OPC_COM_VARENUM.VT_R8))
          {
             return null;
          }
@@ -189,14 +189,14 @@ namespace Core.Modules.OpcServer.Wrapper
          if (poll)
          {
             // An item that is already in ItemsToUpdate is not reactivated.
-            if (ActiveReferenceItem != null && !ItemsToUpdate.Contains(ActiveReferenceItem))
+            if (ActiveReferenceDataItem != null && !ItemsToUpdate.Contains(ActiveReferenceDataItem))
             {
-               ActiveReferenceItem.Active = true;
+               ActiveReferenceDataItem.OnLine = true;
             }
          }
-         else if (ActiveReferenceItem != null)
+         else if (ActiveReferenceDataItem != null)
          {
-            ActiveReferenceItem.Active = false;
+            ActiveReferenceDataItem.OnLine = false;
          }
 
          return true;
@@ -303,10 +303,10 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                // The server boxes these values as int, so they are unboxed as int before
                // narrowing. Any other boxed type lands in this catch and returns -1.
-               dlConf.TriggerCondition = (ushort)(int)values[0];
-               dlConf.TriggerSource = (ushort)(int)values[1];
-               dlConf.PreTriggerSamples = (uint)(int)values[2];
-               dlConf.SampleInterval = (uint)(int)values[3];
+               dlConf.Mode = (ushort)(int)values[0];
+               dlConf.Multiplier = (ushort)(int)values[1];
+               dlConf.PostTriggerCount = (uint)(int)values[2];
+               dlConf.TimeLevel = (uint)(int)values[3];
             }
             catch (Exception ex)
             {
@@ -361,9 +361,9 @@ namespace Core.Modules.OpcServer.Wrapper
                }
             }
 
-            // LoggerId is set only after every read has succeeded. On failure, the signals already
+            // LoggerID is set only after every read has succeeded. On failure, the signals already
             // added stay in SignalTable.
-            dlConf.LoggerId = loggerID;
+            dlConf.LoggerID = loggerID;
          }
          catch (Exception ex)
          {
@@ -396,7 +396,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // Each converter reports failure as a Result. The first failure is logged and the
             // method returns -1, leaving the fields filled so far as they are.
-            Result<DataloggerType> loggerType = WWUMDAWm6iM.ConvertToDataLoggerType(values[0]);
+            Result<DataloggerType> loggerType = dataloggerPropertyConverter.ConvertToDataLoggerType(values[0]);
             if (loggerType.IsFailed)
             {
                Logger.Error(loggerType.ToString());
@@ -404,7 +404,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             dlProps.LoggerType = loggerType.Value;
 
-            Result<uint[]> timeLevels = WWUMDAWm6iM.ConvertToUint32Array(values[1]);
+            Result<uint[]> timeLevels = dataloggerPropertyConverter.ConvertToUint32Array(values[1]);
             if (timeLevels.IsFailed)
             {
                Logger.Error(timeLevels.ToString());
@@ -417,7 +417,7 @@ namespace Core.Modules.OpcServer.Wrapper
                dlProps.TimeLevels.Add(levels[index]);
             }
 
-            Result<ushort> numberOfSignals = WWUMDAWm6iM.ConvertToUInt16ThroughInt32(values[2]);
+            Result<ushort> numberOfSignals = dataloggerPropertyConverter.ConvertToUInt16ThroughInt32(values[2]);
             if (numberOfSignals.IsFailed)
             {
                Logger.Error(numberOfSignals.ToString());
@@ -425,7 +425,7 @@ namespace Core.Modules.OpcServer.Wrapper
             }
             dlProps.NumberOfSignals = numberOfSignals.Value;
 
-            Result<uint> bufferSize = WWUMDAWm6iM.ConvertToUInt32ThroughInt32(values[3]);
+            Result<uint> bufferSize = dataloggerPropertyConverter.ConvertToUInt32ThroughInt32(values[3]);
             if (bufferSize.IsFailed)
             {
                Logger.Error(bufferSize.ToString());
@@ -446,7 +446,7 @@ namespace Core.Modules.OpcServer.Wrapper
       public int ReadDataLoggerSamples(ushort loggerID, uint signals, ref DataloggerSampleSets dlSampleSet)
       {
          string[] firstAddresses = { string.Format("UNREADABLE_167230", Channel, DriveNode, loggerID) };
-         ItemState[] firstStates = MMOMD2EUdkl.ReadValues(firstAddresses, false);
+         ItemState[] firstStates = serverOpc.ReadItemStates(firstAddresses, false);
 
          if (firstStates == null)
          {
@@ -466,7 +466,7 @@ namespace Core.Modules.OpcServer.Wrapper
             addresses.Add(string.Format("UNREADABLE_167280", Channel, DriveNode, loggerID, signal));
          }
 
-         ItemState[] states = MMOMD2EUdkl.ReadValues(addresses.ToArray(), true);
+         ItemState[] states = serverOpc.ReadItemStates(addresses.ToArray(), true);
 
          if (states == null)
          {

@@ -57,7 +57,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // The flags are read in one batch and index by position, so their order must match
                 // staticItems.
-                staticData = (object[])server.ReadValue(staticItemValues, false);
+                staticData = (object[])server.ReadValues(staticItemValues, false);
                 // These unboxing casts need each value boxed as bool; a null or other type throws
                 // and the method returns -1.
                 status.Empty = (bool)staticData[0];
@@ -76,15 +76,15 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 object timeData;
 
-                MMOMD2EUdkl.ReadValue(items[0], out timeData);
+                serverOpc.ReadValue(items[0], out timeData, OPC_COM_VARENUM.VT_R8);
                 if (null != timeData)
                     status.StartTime = status.StartTime.AddSeconds((Double) timeData);
 
-                MMOMD2EUdkl.ReadValue(items[1], out timeData);
+                serverOpc.ReadValue(items[1], out timeData, OPC_COM_VARENUM.VT_R8);
                 if (null != timeData)
                     status.StopTime = status.StopTime.AddSeconds((Double) timeData);
 
-                MMOMD2EUdkl.ReadValue(items[2], out timeData);
+                serverOpc.ReadValue(items[2], out timeData, OPC_COM_VARENUM.VT_R8);
                 if (null != timeData)
                     status.TriggeringTime = status.TriggeringTime.AddSeconds((Double) timeData);
             }
@@ -106,7 +106,7 @@ namespace Core.Modules.OpcServer.Wrapper
         /// <returns></returns>
         public override object ReadEnumValue(string opcAddress)
         {
-            if (MMOMD2EUdkl.ReadValue(opcAddress, out var enumValue))
+            if (serverOpc.ReadValue(opcAddress, out var enumValue, OPC_COM_VARENUM.VT_UI4))
             {
                 // A failed read returns 0, so a failed read and a real zero look the same to the
                 // caller.
@@ -127,7 +127,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // create a group on the server
             string groupName = "EventLogGroup";
             int groupHandle;
-            IOPCItemMgt group = sAHMDR2W80q.CreateGroup(groupName, false, 0, out groupHandle);
+            IOPCItemMgt group = groupMgr.CreateGroup(groupName, false, 0, out groupHandle);
             if (group == null)
             {
                 Logger.Error("EventLog read failed as group could not be created.");
@@ -175,7 +175,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // pull out first message
 
-                if (!GetFaultLogMessage(group, @"EventLogger", itemAddress, 0, false, faultLog, GetFaultLogMessageForEvent))
+                if (!ResponseFaultLog(group, @"EventLogger", itemAddress, 0, false, faultLog, CreateFaultLogMessage))
                 {
                     Logger.Warn("Event Logger reading failed to initialize.");
                     return faultLog;
@@ -193,8 +193,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     }
 
                     if (
-                        !GetFaultLogMessage(group, @"EventLogger", itemAddress, i, true, faultLog,
-                            GetFaultLogMessageForEvent))
+                        !ResponseFaultLog(group, @"EventLogger", itemAddress, i, true, faultLog, CreateFaultLogMessage))
                     {
                         // The first failing entry ends the read; the entries gathered so far are
                         // still returned.
@@ -211,7 +210,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 // The group is deleted on every path past creation, including the early returns
                 // and caught exceptions, so repeated reads do not leave groups on the server.
-                sAHMDR2W80q.DeleteGroup(groupHandle);
+                groupMgr.DeleteGroup(groupHandle);
             }
 
             return faultLog;
@@ -225,10 +224,10 @@ namespace Core.Modules.OpcServer.Wrapper
         /// </returns>
         public IList<FaultLogMessage> ReadFaultAndEventLog()
         {
-            var log = ReadFaultLog();
+            var log = GetLogList();
             log.AddRange(ReadEventLog());
             // The merged list is sorted by alarm time, with fault and event entries mixed.
-            log.Sort((p1, p2) => p1.AlarmDateTime.CompareTo(p2.AlarmDateTime));
+            log.Sort((p1, p2) => p1.GetTime().CompareTo(p2.GetTime()));
             // The interrupt flag is cleared only after both logs are read, so a stop request
             // raised during ReadFaultLog still cuts the event loop short and does not carry over
             // into the next call.

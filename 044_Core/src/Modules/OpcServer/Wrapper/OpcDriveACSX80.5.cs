@@ -33,31 +33,31 @@ namespace Core.Modules.OpcServer.Wrapper
             };
             var triggerTypes = new[]
             {
-                TriggerType.UpperLimitAlarm,
-                TriggerType.UVT_f,
-                TriggerType.StopByTrigger,
-                TriggerType.Overspeed,
-                TriggerType.FanMain,
-                TriggerType.TpCurOverHWlimit,
-                TriggerType.LowpowerOFF_line,
-                TriggerType.ExtFlt2,
-                TriggerType.LowpowerOFF_braker,
-                TriggerType.ExtFlt1,
-                TriggerType.ForceFault,
-                TriggerType.OCP,
-                TriggerType.OCT,
-                TriggerType.Criticaltemperature,
-                TriggerType.ManualResetLatch,
-                TriggerType.OCNomTorq,
-                TriggerType.OCTnoRes,
-                TriggerType.DeviceFault,
-                TriggerType.OverrideSupervisoryStatus
+                TriggerType.AboveLevel,
+                TriggerType.Fault,
+                TriggerType.Event,
+                TriggerType.Limit,
+                TriggerType.Fault,
+                TriggerType.Limit,
+                TriggerType.Event,
+                TriggerType.External_2,
+                TriggerType.Event,
+                TriggerType.External_1,
+                TriggerType.UserFired,
+                TriggerType.Fault,
+                TriggerType.Fault,
+                TriggerType.Warning,
+                TriggerType.UserFired,
+                TriggerType.Limit,
+                TriggerType.Fault,
+                TriggerType.Fault,
+                TriggerType.Event
             };
 
             try
             {
                 //Datalogger
-                var values1 = (object[])server.Read(new[] { t1_SupportedDatalogger }, false);
+                var values1 = (object[])server.ReadValues(new[] { t1_SupportedDatalogger }, false);
                 if (values1 == null)
                 {
                     return -1;
@@ -79,19 +79,19 @@ namespace Core.Modules.OpcServer.Wrapper
                     switch (tlev)
                     {
                         case 8://0x0008:
-                            props.DataloggerTypes.Add(DataloggerType.Binary);
+                            props.DataloggerTypes.Add(DataloggerType.SmallDataLogger);
                             break;
                         case 1://0x0001:
-                            props.DataloggerTypes.Add(DataloggerType.Complete);
+                            props.DataloggerTypes.Add(DataloggerType.MonitorLogger);
                             break;
                         case 4://0x0004:
-                            props.DataloggerTypes.Add(DataloggerType.Custom);
+                            props.DataloggerTypes.Add(DataloggerType.Psl2Logger);
                             break;
                         case 16://0x00010:
-                            props.DataloggerTypes.Add(DataloggerType.Historic);
+                            props.DataloggerTypes.Add(DataloggerType.FactoryLogger);
                             break;
                         case 2://0x0002:
-                            props.DataloggerTypes.Add(DataloggerType.Stats);
+                            props.DataloggerTypes.Add(DataloggerType.DataLogger);
                             break;
                     }
                 }
@@ -99,7 +99,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 // Both reads return -1 only when the server yields null; a null read here, or a
                 // first element that is not int[], throws and is caught below, so it also returns
                 // -1.
-                var values = (object[])server.Read(new[] { t1_SupportedTimeLevels }, false);
+                var values = (object[])server.ReadValues(new[] { t1_SupportedTimeLevels }, false);
                 var timeLevels = values[0] as int[];
                 foreach (var time in timeLevels)
                 {
@@ -113,7 +113,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 for (var i = 0; i < triggerTypeOIDs.Length; i++)
                 {
                     var itemDefItemString = t1ItemDefItemString + $".{triggerID}." + triggerTypeOIDs[i];
-                    var supported = (object[])server.Read(new[] { itemDefItemString }, false);
+                    var supported = (object[])server.ReadValues(new[] { itemDefItemString }, false);
                     if (supported == null)
                     {
                         return -1;
@@ -158,7 +158,7 @@ namespace Core.Modules.OpcServer.Wrapper
             object[] triggerInfo;
             // The read is outside the try, so a server exception propagates to the caller instead
             // of returning -1.
-            triggerInfo = (object[])server.Read(values, false);
+            triggerInfo = (object[])server.ReadValues(values, false);
             try
             {
                 settings.EventDelay = Convert.ToInt32(triggerInfo[0]);
@@ -208,8 +208,8 @@ namespace Core.Modules.OpcServer.Wrapper
                     {
                         var group = Convert.ToUInt32(monitoredParameterOIDs[1]);
                         var subGroup = Convert.ToUInt32(monitoredParameterOIDs[2]);
-                        settings.MonitoredParameterPageNum = 1;
-                        settings.MonitoredParameterValue = group * 0x100 + subGroup;
+                        settings.VariableType = 1;
+                        settings.Variable = group * 0x100 + subGroup;
                     }
                 }
 
@@ -231,7 +231,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // Unboxing requires the value to be a uint exactly; any other boxed type throws
                 // and the method returns -1 after the earlier fields have already been written.
-                settings.TriggerType = (TriggerType)((uint)triggerInfo[8]);
+                settings.Type = (TriggerType)((uint)triggerInfo[8]);
             }
             catch (Exception e)
             {
@@ -245,19 +245,19 @@ namespace Core.Modules.OpcServer.Wrapper
         public override bool Reboot()
         {
             // When not connected, no write is attempted and the reboot is reported as successful.
-            if (Settings.Default.ConnectionStatus != ConnectionEnum.Connect)
+            if (Core.Utils.InstanceContainer.ConnectionOptions != ConnectionEnum.Connect)
             {
                 return true;
             }
 
             try
             {
-                var rebootAddress = ConstitueAddress(Channel, DriveNode, OpcConstants.RebootOID);
+                var rebootAddress = OpcAddress.CreateString(Channel, DriveNode, OpcConstants.RebootOID);
                 var parameterValue = 1;
 
                 // Writing 1 to the reboot item requests the reboot; only a server return code of 0
                 // counts as success.
-                return server.Write(rebootAddress, parameterValue) == 0;
+                return server.WriteValueOnly(rebootAddress, parameterValue) == 0;
             }
             catch (Exception ex)
             {
@@ -268,14 +268,14 @@ namespace Core.Modules.OpcServer.Wrapper
 
         public override void Reset()
         {
-            LegacyDriveReset(false);
+            base.Reset();
         }
 
 
         public override void ResetDriveProperties()
         {
             // Clears the cached drive properties so that they are read again on next use.
-            AGtMDjqyAH9 = null;
+            driveRadiusAuthProp = null;
             Q5RMDHOR3Wo = null;
         }
     }

@@ -24,7 +24,7 @@ namespace Core.Modules.OpcServer.Wrapper {
       object[] result = null;
       string[] langURI;
 
-      ReadDriveOpcItem(opcItem, out result);
+      result = server.GetItemProperties(opcItem);
       langLocale = CultureInfo.CurrentUICulture.Name;
       if (string.IsNullOrEmpty(langLocale)) {
         langLocale = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
@@ -37,7 +37,7 @@ namespace Core.Modules.OpcServer.Wrapper {
       if (result[1] == null) {
         for (uint i = 0; i < 3; i++) {
           Thread.Sleep(500);
-          ReadDriveOpcItem(opcItem, out result);
+          result = server.GetItemProperties(opcItem);
           if (result[1] != null) break;
         }
       }
@@ -72,7 +72,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         // right language is not rewritten.
         int selectedlang = Convert.ToInt32(result[1]);
         if (position == selectedlang) return false;
-        SetDriveOpcItem(opcItem, position);
+        server.WriteValueOnly(opcItem, position);
       }
       catch (InvalidCastException) {
         Logger.Error($"Invalid language value read from the drive: {result[1]?.ToString()}");
@@ -89,7 +89,7 @@ namespace Core.Modules.OpcServer.Wrapper {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override bool SetDriveCommandWord(uint command) {
       // Execute the command.
-      return SetDriveOpcItem($"{GetDriveAddress()}.DriveControl.COMMAND_WORD.Command_9", command) == 0;
+      return server.WriteValueOnly($"{GetDriveAddress()}.DriveControl.COMMAND_WORD.Command_9", command) == 0;
     }
 
     /// <summary>
@@ -105,17 +105,17 @@ namespace Core.Modules.OpcServer.Wrapper {
       if (string.IsNullOrEmpty(langCode)) return; // Dont set the language since it is not defined...
 
       try {
-        object langValueObject = OpcDriveHelper.SetLangageCodeToLangageValue(langCode);
+        object langValueObject = Core.Utils.InstanceContainer.DriveLanguages.LanguageCodes.IndexOf(langCode);
         var langValue = 0U;
         langValue = Convert.ToUInt32(langValueObject);
 
         // The language index is written synchronously as VT_UI4.
-        if (!MMOMD2EUdkl.SendOpcWriteRequestSync(opcItem, langValue, Core.Lib.Interface.OPC_COM_VARENUM.VT_UI4)) {
+        if (!serverOpc.WriteValue(opcItem, langValue, Core.Lib.Interface.OPC_COM_VARENUM.VT_UI4)) {
           Logger.Error("Language has been set on the hardware");
         }
       }
       catch (Exception e) {
-        Logger.Error($"Something wrong occured during Selecting language {e.ErrorMessage()}");
+        Logger.Error($"Something wrong occured during Selecting language {e.Message}");
       }
     }
 
@@ -125,7 +125,7 @@ namespace Core.Modules.OpcServer.Wrapper {
     /// <param name="value">Local value.</param>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void SetLocalControl(bool value) {
-      DriveController.SetLocalControl(value);
+      base.SetLocalControl(value);
     }
 
 
@@ -134,7 +134,7 @@ namespace Core.Modules.OpcServer.Wrapper {
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Start() {
-      DriveController.Start();
+      base.Start();
     }
 
     /// <summary>
@@ -157,14 +157,14 @@ namespace Core.Modules.OpcServer.Wrapper {
 
       // Logger 0 is the only one driven here. Start is confirmed by reading the status back, and
       // if the logger is not running a Stop is sent so it is not left half started.
-      WriteDataLoggerCommand(0, DataloggerCommand.DLCommandStart);
+      WriteDataLoggerCommand(0, DataloggerCommand.Start);
 
       DataloggerStatus dataloggerStatus = new DataloggerStatus();
       ReadDataLoggerStatus(0, ref dataloggerStatus);
 
       if (!dataloggerStatus.Running) {
         error = $"Invalid datalogger for this equipment {Channel}.{DriveNode}";
-        WriteDataLoggerCommand(0, DataloggerCommand.DLCommandStop);
+        WriteDataLoggerCommand(0, DataloggerCommand.Stop);
         Logger.Warn($"The Datalogger for drive \"{Name}\" has NOT been started with success.");
 
         return false;
@@ -178,7 +178,7 @@ namespace Core.Modules.OpcServer.Wrapper {
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Stop() {
-      DriveController.Stop();
+      base.Stop();
     }
 
     /// <summary>
@@ -198,8 +198,8 @@ namespace Core.Modules.OpcServer.Wrapper {
 
       // Stop is sent before Reset. Success is judged only by the Running flag read afterwards, not
       // by the write results.
-      WriteDataLoggerCommand(0, DataloggerCommand.DLCommandStop);
-      WriteDataLoggerCommand(0, DataloggerCommand.DLCommandReset);
+      WriteDataLoggerCommand(0, DataloggerCommand.Stop);
+      WriteDataLoggerCommand(0, DataloggerCommand.Reset);
 
       DataloggerStatus dataloggerStatus = new DataloggerStatus();
       ReadDataLoggerStatus(0, ref dataloggerStatus);
@@ -220,7 +220,7 @@ namespace Core.Modules.OpcServer.Wrapper {
     /// <param name="index">Index</param>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override ParameterDTO TestParameter(int group, int index) {
-      return OpcDriveHelper.OpcTestParameter(server, Channel, DriveNode, group, index);
+      return server.TestParameter(Channel, DriveNode, group, index);
     }
 
     /// <summary>
@@ -234,12 +234,12 @@ namespace Core.Modules.OpcServer.Wrapper {
         int index = 0;
         string opcItem = $"CH{Channel}.Drive{DriveNode}.PAR_{parIndex}.Actual_Value";
 
-        object actualVal = OpcHelper.OpcRead(server, opcItem);
+        object actualVal = server.ReadValue(opcItem);
 
         // If PAR_1004 is missing or does not come back as a uint, the locked state is unknown. The
         // flag is then reset to null instead of keeping a stale value.
         if (actualVal == null || !(actualVal is uint)) {
-          aVvMDW0Ilnc = null;
+          isIntransitionLockActive = null;
           return;
         }
 
@@ -255,25 +255,25 @@ namespace Core.Modules.OpcServer.Wrapper {
         AddAlwaysAllowedOpcItemToRead(parameter);
         opcItem = $"CH{Channel}.Drive{DriveNode}.{parameter}.Actual_Value";
 
-        object lockedVal = OpcHelper.OpcRead(server, opcItem);
+        object lockedVal = server.ReadValue(opcItem);
 
         if (lockedVal == null) {
-          aVvMDW0Ilnc = null;
+          isIntransitionLockActive = null;
           return;
         }
 
         // Bit 0x4000 of the addressed parameter's value sets the sys-locked flag. A null flag
         // means the status could not be read, which is different from false.
         if (((uint)lockedVal & 0x4000u) > 0u) {
-          aVvMDW0Ilnc = true;
+          isIntransitionLockActive = true;
         }
         else {
-          aVvMDW0Ilnc = false;
+          isIntransitionLockActive = false;
         }
       }
       catch (Exception e) {
-        Logger.Error($"Updating Parameter SysLocked flag {e.ErrorMessage()}");
-        aVvMDW0Ilnc = null;
+        Logger.Error($"Updating Parameter SysLocked flag {e.Message}");
+        isIntransitionLockActive = null;
       }
     }
 
@@ -282,7 +282,7 @@ namespace Core.Modules.OpcServer.Wrapper {
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void UpdateStatus() {
-      UpdateStatus_ACS_X80();
+      UpdateLastFaultTime();
     }
 
     /// <summary>
@@ -304,7 +304,7 @@ namespace Core.Modules.OpcServer.Wrapper {
         }
       }
 
-      if (SetDriveOpcItem(opcItem, list.ToArray()) != (int)OPC_COM_ERROR.S_OK) {
+      if (server.WriteValueOnly(opcItem, list.ToArray()) != 0) {
         return null;
       }
 
@@ -313,17 +313,17 @@ namespace Core.Modules.OpcServer.Wrapper {
       // The same item is read back to obtain the drive's response. A null result from this method
       // means the write failed, the read threw, or the read returned nothing.
       try {
-        dataVal = (ushort[])OpcHelper.OpcRead(server, opcItem);
+        dataVal = (ushort[])server.ReadValue(opcItem);
       }
       catch (Exception e) {
-        Logger.ErrorFormat("WriteAdaptiveCommand {0}", e.ErrorMessage());
+        Logger.Error(string.Format("WriteAdaptiveCommand {0}", e.Message));
         return null;
       }
 
       if (dataVal != null) {
         res = new AdaptiveManagementResp {
           Data = dataVal.ToList(),
-          Com = cmd,
+          Command = cmd,
         };
       }
 
@@ -332,7 +332,7 @@ namespace Core.Modules.OpcServer.Wrapper {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public int WriteDataLoggerCommand(ushort loggerID, DataloggerCommand command) {
-      int retVal = (int)OPC_COM_ERROR.S_OK;
+      int retVal = 0;
 
       string opcItem = $"CH{Channel}.Drive{DriveNode}.DATALOGGER_{(loggerID):D2}.Drive_Control.Command_15";
 
@@ -340,12 +340,12 @@ namespace Core.Modules.OpcServer.Wrapper {
 
       string opcItemStatus = $"CH{Channel}.Drive{DriveNode}.Drive_Control.Data_Logger_Status";
 
-      result = OpcHelper.OpcRead(server, opcItemStatus);
+      result = server.ReadValue(opcItemStatus);
       if (result == null) {
         Logger.Warn("Unable to read the datalogger status");
         // One retry after a one second pause, since the status item may not be readable yet.
         Thread.Sleep(1000);
-        result = OpcHelper.OpcRead(server, opcItemStatus);
+        result = server.ReadValue(opcItemStatus);
         if (result == null) {
           Logger.Warn("Unable to read the datalogger status");
         }
@@ -360,24 +360,24 @@ namespace Core.Modules.OpcServer.Wrapper {
       // A command value outside these cases leaves the base Command_15 item unchanged, and 1 is
       // written to it directly.
       switch (command) {
-        case DataloggerCommand.DLCommandReset:
+        case DataloggerCommand.Reset:
           opcItem += ".Reset";
           break;
-        case DataloggerCommand.DLCommandStart:
+        case DataloggerCommand.Start:
           opcItem += ".Start";
           break;
-        case DataloggerCommand.DLCommandStop:
+        case DataloggerCommand.Stop:
           opcItem += ".Stop";
           break;
-        case DataloggerCommand.DLCommandInit:
+        case DataloggerCommand.ClearDataLogger:
           opcItem += ".Init";
           break;
-        case DataloggerCommand.DLCommandTrigger:
+        case DataloggerCommand.Trigger:
           opcItem += ".Trigger";
           break;
       }
 
-      if (SetDriveOpcItem(opcItem, 1) != 0) {
+      if (server.WriteValueOnly(opcItem, 1) != 0) {
         retVal = -1;
       }
 

@@ -24,23 +24,23 @@ namespace Core.Modules.OpcServer.Wrapper
 			string value = string.Empty;
 			try
 			{
-				((OpcServer)this.server).Updater.Suspended = true;
+				((OpcServer)this.server).ItemValueUpdater.Suspend(true);
 				Thread.Sleep(1000);
 				string countAddress = string.Format("{0}.{1}.dataLogger{2}.numberOfSignals", this.Channel, this.DriveNode, loggerID);
 				// The slot count comes from the drive, not from dlConf, and limits both loops.
-				int signalCount = (int)this.server.Read(countAddress);
+				int signalCount = (int)this.server.ReadValue(countAddress);
 				text = string.Format("{0}.{1}.dataLogger{2}", this.Channel, this.DriveNode, loggerID);
-				this.server.Write(text + ".targetFile", dlConf.TargetFile);
-				this.server.Write(text + ".maxNumbOfSamples", dlConf.MaxNoOfSamples);
-				this.server.Write(text + ".samplingInterval", dlConf.SamplingInterval);
-				this.server.Write(text + ".trigger", dlConf.Trigger);
+				this.server.WriteValueOnly(text + ".targetFile", dlConf.TargetFile);
+				this.server.WriteValueOnly(text + ".maxNumbOfSamples", dlConf.NumberOfSampleSets);
+				this.server.WriteValueOnly(text + ".samplingInterval", dlConf.TimeLevel);
+				this.server.WriteValueOnly(text + ".trigger", dlConf.Trigger);
 				text += ".signalAddr";
 				// Clears slots from signalCount down to 0 inclusive, one more than the count, so
 				// every slot the drive reports is emptied before new addresses are written.
 				for (int i = signalCount; i >= 0; i--)
 				{
 					value = "";
-					this.server.Write(text + "{ci=" + i.ToString("D"), value);
+					this.server.WriteValueOnly(text + "{ci=" + i.ToString("D"), value);
 				}
 				// Only the first signalCount entries of the signal table are written; extra
 				// entries are dropped and missing ones leave their slots empty.
@@ -73,16 +73,16 @@ namespace Core.Modules.OpcServer.Wrapper
 						// the clearing loop.
 						continue;
 					}
-					this.server.Write(text + "{ci=" + num6.ToString("D"), value);
+					this.server.WriteValueOnly(text + "{ci=" + num6.ToString("D"), value);
 				}
 			}
 			catch (Exception ex)
 			{
-				((OpcServer)this.server).Updater.Suspended = false;
+				((OpcServer)this.server).ItemValueUpdater.Suspend(false);
 				this.Logger.Error(string.Format("(DCP) {0}", ex.ToString()));
 				return -1;
 			}
-			((OpcServer)this.server).Updater.Suspended = false;
+			((OpcServer)this.server).ItemValueUpdater.Suspend(false);
 			return 0;
 		}
 
@@ -105,32 +105,32 @@ namespace Core.Modules.OpcServer.Wrapper
 			string text7 = root + string.Format(".trigger{0}.equalTo", triggerID);
 			string text8 = root + string.Format(".trigger{0}.greaterThan", triggerID);
 			string text9 = root + string.Format(".trigger{0}.functionCode", triggerID);
-			this.server.Write(text9, (uint)settings.FunctionCode);
-			this.server.Write(text, settings.PreTrigger);
-			this.server.Write(text2, settings.Direction);
+			this.server.WriteValueOnly(text9, (uint)settings.Type);
+			this.server.WriteValueOnly(text, settings.PreTrigger);
+			this.server.WriteValueOnly(text2, settings.Direction);
 			bool[] array = new bool[3];
 			// Condition indexes lessThan, equalTo and greaterThan. A value above 2 throws, because
 			// this method has no catch.
 			array[(int)settings.Condition] = true;
-			TriggerType triggerType = settings.FunctionCode;
+			TriggerType triggerType = settings.Type;
 			// Signal address, level and tolerance are only written for level and edge triggers.
 			// Other function codes only get the comparison flags.
-			if (triggerType == TriggerType.Level || triggerType == TriggerType.Edge || triggerType == TriggerType.LevelOneDataset)
+			if (triggerType == TriggerType.AboveLevel || triggerType == TriggerType.BelowLevel || triggerType == TriggerType.EqualToLevel || triggerType == TriggerType.RisingEdge || triggerType == TriggerType.FallingEdge)
 			{
 				string text10;
-				if (settings.SignalType != 1U)
+				if (settings.VariableType != 1U)
 				{
 					text10 = "";
 				}
 				else
 				{
-					uint num2 = settings.DataSetIndex / 256U;
-					uint num3 = settings.DataSetIndex & 255U;
+					uint num2 = settings.Variable / 256U;
+					uint num3 = settings.Variable & 255U;
 					text10 = string.Format("{{h={0}, l={1}}}", num2, num3);
 				}
 				// If the signal address write fails, level and tolerance are skipped. The flag
 				// writes below still run, and the result is -1 whatever they return.
-				if (this.server.Write(text5, text10) != 0)
+				if (this.server.WriteValueOnly(text5, text10) != 0)
 				{
 					num = -1;
 				}
@@ -138,13 +138,13 @@ namespace Core.Modules.OpcServer.Wrapper
 				{
 					// Only the tolerance write result is added to num; the level write result is
 					// not checked.
-					this.server.Write(text3, settings.Level);
-					num += this.server.Write(text4, settings.Tolerance);
+					this.server.WriteValueOnly(text3, settings.Level);
+					num += this.server.WriteValueOnly(text4, settings.Hysteresis);
 				}
 			}
-			num += this.server.Write(text6, array[0]);
-			num += this.server.Write(text7, array[1]);
-			num += this.server.Write(text8, array[2]);
+			num += this.server.WriteValueOnly(text6, array[0]);
+			num += this.server.WriteValueOnly(text7, array[1]);
+			num += this.server.WriteValueOnly(text8, array[2]);
 			if (num == 0)
 			{
 				return 0;
@@ -165,7 +165,7 @@ namespace Core.Modules.OpcServer.Wrapper
 			try
 			{
 				string key = (string)item.OpcAddress;
-				if (item.Type == ItemType.PARAMETER)
+				if (OpcParameterAddress.IsParameterAddress(item.OpcAddress))
 				{
 					double num = 0.0;
 					uint num2;
@@ -204,7 +204,7 @@ namespace Core.Modules.OpcServer.Wrapper
 							return ParameterWriteResult.Failed;
 						}
 					}
-					if (!this.MMOMD2EUdkl.WriteValue(key, num, OPC_COM_VARENUM.VT_R8))
+					if (!this.serverOpc.WriteValue(key, num, OPC_COM_VARENUM.VT_R8))
 					{
 						actualValue = null;
 						result = ParameterWriteResult.Failed;
@@ -214,7 +214,7 @@ namespace Core.Modules.OpcServer.Wrapper
 						object obj;
 						// The value is read back after writing, so actualValue is what the drive
 						// holds, which may differ from the requested value.
-						if (!this.MMOMD2EUdkl.ReadValue(key, out obj, OPC_COM_VARENUM.VT_R8))
+						if (!this.serverOpc.ReadValue(key, out obj, OPC_COM_VARENUM.VT_R8))
 						{
 							actualValue = null;
 							result = ParameterWriteResult.Failed;
@@ -253,7 +253,7 @@ namespace Core.Modules.OpcServer.Wrapper
 			catch (Exception ex3)
 			{
 				this.Logger.Error("(DCP) WriteValue failed: " + ex3.ToString());
-				UffMessageBox.Show("ACSX80 WriteValue error: ", "OpcDriveACSX80", MessageBoxButton.OK, MessageBoxImage.Hand);
+				MessageBox.Show("ACSX80 WriteValue error: ", "OpcDriveACSX80", MessageBoxButton.OK, MessageBoxImage.Hand);
 				actualValue = null;
 				result = ParameterWriteResult.Failed;
 			}
@@ -269,7 +269,7 @@ namespace Core.Modules.OpcServer.Wrapper
 		/// <returns>Boolean for successfull writing.</returns>
 		public bool WriteValueInFormat(string opcAddress, object value, OPC_COM_VARENUM format)
 		{
-			return this.MMOMD2EUdkl.WriteValue(opcAddress, value, format);
+			return this.serverOpc.WriteValue(opcAddress, value, format);
 		}
 		
 		protected override IEnumerable<IDriveParameterGroup> GetGroups()
@@ -281,7 +281,7 @@ namespace Core.Modules.OpcServer.Wrapper
 				return null;
 			}
 			return from g in children
-			select this.CreateGroupAdapter(g);
+			select this.CreateParameterGroup(g);
 		}
 		
 		protected void ReOpenDCP()
@@ -292,18 +292,18 @@ namespace Core.Modules.OpcServer.Wrapper
 			}
 			try
 			{
-				this.OpenDCP();
+				this.server.WriteValueOnly(OpcAddresses.OpcAddress.CreateString(this.Channel, this.DriveNode, OpcAddresses.OpcItemNames.ControlReopenDCP), 1);
 				// Reading driveName confirms the DCP loaded. If it fails, a reload is requested
 				// and the read is tried again once, after 20 ms.
-				_ = (uint)this.server.Read(this.GetDriveAddress() + "{dn=5} driveName");
+				_ = (uint)this.server.ReadValue(this.GetDriveAddress() + "{dn=5} driveName");
 			}
 			catch
 			{
 				try
 				{
-					this.server.SetValue(this.GetDriveAddress() + "{dn=5} reLoadDCP", 1);
+					this.server.WriteValueOnly(this.GetDriveAddress() + "{dn=5} reLoadDCP", 1);
 					Thread.Sleep(20);
-					_ = (uint)this.server.Read(this.GetDriveAddress() + "{dn=5} driveName");
+					_ = (uint)this.server.ReadValue(this.GetDriveAddress() + "{dn=5} driveName");
 				}
 				catch
 				{
@@ -314,7 +314,7 @@ namespace Core.Modules.OpcServer.Wrapper
 		
 		protected override void SetItemsToUpdate()
 		{
-			this.AddDcpItemsToUpdate();
+			this.AddItemsToUpdate();
 		}
 		
 		private static int CompareDatesDescending(object first, object second)

@@ -17,6 +17,9 @@ namespace Core.Modules.OpcServer.Wrapper
 {
     public partial class OpcDriveACSX80 : OpcDrive
     {
+        // Whether the rights check of the NA authentication succeeded; null until it ran.
+        private bool? Q5RMDHOR3Wo;
+
         #region Fault log reading
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -41,7 +44,7 @@ namespace Core.Modules.OpcServer.Wrapper
             var faultDate = objectArray[8] as String;
 
             var faultLogMessage = new FaultLogMessageACSX80();
-            faultLogMessage.UnitName = Name;
+            faultLogMessage.Drive = Name;
             faultLogMessage.Description = "n/a";
 
             // A direct cast, so a non-string at index 9 throws. ResponseFaultLog catches that and
@@ -77,23 +80,23 @@ namespace Core.Modules.OpcServer.Wrapper
                 // throwing, so a missing date shows as 0001-01-01. Only text that cannot be parsed
                 // leaves the date empty.
                 var date = Convert.ToDateTime(faultDate);
-                faultLogMessage.Date = date.ToString("yyyy-MM-dd HH:mm:ss");
+                faultLogMessage.Time = date.ToString("yyyy-MM-dd HH:mm:ss");
             }
             catch (FormatException)
             {
-                faultLogMessage.Date = String.Empty;
+                faultLogMessage.Time = String.Empty;
             }
 
-            faultLogMessage.Version = loggerVersion.ToString();
+            faultLogMessage.Extra = loggerVersion.ToString();
             faultLogMessage.Code = faultWord.ToString();
 
             // A version of zero leaves the reset count blank instead of formatting zero.
             if (loggerVersion != 0)
-                faultLogMessage.ResetCount = ASCX80DisplayConverter.FormatToString(loggerVersion, resetWord, false, 8);
+                faultLogMessage.Status = ASCX80DisplayConverter.FormatToString(loggerVersion, resetWord, false, 8);
             else
-                faultLogMessage.ResetCount = string.Empty;
+                faultLogMessage.Status = string.Empty;
 
-            faultLogMessage.Event = ASCX80DisplayConverter.FormatToString(eventCode, eventWord, false);
+            faultLogMessage.AuxCode = ASCX80DisplayConverter.FormatToString(eventCode, eventWord, false);
             faultLogMessage.Fault = ASCX80DisplayConverter.FormatToString(faultWord, auxiliaryWord, false);
             faultLogMessage.Text = text;
             faultLogMessage.FileRef = null;
@@ -112,7 +115,7 @@ namespace Core.Modules.OpcServer.Wrapper
             var reference = objectArray[7] as String[];
 
             var faultLogMessage = new FaultLogMessageACSX80();
-            faultLogMessage.UnitName = Name;
+            faultLogMessage.Drive = Name;
             faultLogMessage.Description = "Fault";
 
             try
@@ -132,14 +135,14 @@ namespace Core.Modules.OpcServer.Wrapper
             try
             {
                 var date = Convert.ToDateTime(faultDate);
-                faultLogMessage.Date = date.ToString("yyyy-MM-dd HH:mm:ss");
+                faultLogMessage.Time = date.ToString("yyyy-MM-dd HH:mm:ss");
             }
             catch (FormatException)
             {
-                faultLogMessage.Date = String.Empty;
+                faultLogMessage.Time = String.Empty;
             }
 
-            faultLogMessage.Version = objectArray[1]?.ToString();
+            faultLogMessage.Extra = objectArray[1]?.ToString();
             faultLogMessage.Code = sequenceNumber.ToString();
 
             // Index 1 is used twice: its text becomes Version, and its numeric value drives the
@@ -150,11 +153,11 @@ namespace Core.Modules.OpcServer.Wrapper
             if (resetValue != 0)
             {
                 var resetCount = (UInt16)(resetWord / 256);
-                faultLogMessage.ResetCount = ASCX80DisplayConverter.FormatToString(resetValue, resetCount, false, 8);
+                faultLogMessage.Status = ASCX80DisplayConverter.FormatToString(resetValue, resetCount, false, 8);
             }
             else
             {
-                faultLogMessage.ResetCount = string.Empty;
+                faultLogMessage.Status = string.Empty;
             }
 
             UInt32 faultWord = Convert.ToUInt16(objectArray[5]);
@@ -162,7 +165,7 @@ namespace Core.Modules.OpcServer.Wrapper
             eventWord /= 256;
             // The event is built from the fault word at index 5, with the high byte of index 14 as
             // qualifier.
-            faultLogMessage.Event = ASCX80DisplayConverter.FormatToString(faultWord, eventWord, false);
+            faultLogMessage.AuxCode = ASCX80DisplayConverter.FormatToString(faultWord, eventWord, false);
 
             var auxilliaryWord = Convert.ToUInt16(objectArray[13]);
             auxilliaryWord /= 256;
@@ -218,7 +221,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
             }
 
-            faultLogMessage.Reference = sb.ToString();
+            faultLogMessage.AuxCodeInfo = sb.ToString();
 
             return faultLogMessage;
         }
@@ -272,7 +275,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
             // The group must be deleted in the finally block whatever happens, so it is not left
             // behind on the server.
-            OpcRcw.Da.IOPCItemMgt groupIOPCItemMgt = this.sAHMDR2W80q.CreateGroup(groupName, false, 0, out var _serverGroupNum);
+            OpcRcw.Da.IOPCItemMgt groupIOPCItemMgt = this.groupMgr.CreateGroup(groupName, false, 0, out var _serverGroupNum);
 
             if (groupIOPCItemMgt == null)
             {
@@ -379,7 +382,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 if (groupIOPCItemMgt != null)
                 {
-                    this.sAHMDR2W80q.DeleteGroup(_serverGroupNum);
+                    this.groupMgr.DeleteGroup(_serverGroupNum);
                 }
             }
 
@@ -406,7 +409,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     referenceOpcObjects[i] = $@"{Channel}/{DriveNode}/{program}/{index}/{objects[i]}";
                 }
 
-                var objectsValues = this.MMOMD2EUdkl.ReadValues(groupIOPCItemMgt, groupIOPCItemMgt as OpcRcw.Da.IOPCSyncIO, referenceOpcObjects, doAck);
+                var objectsValues = this.serverOpc.ReadValues(groupIOPCItemMgt, groupIOPCItemMgt as OpcRcw.Da.IOPCSyncIO, referenceOpcObjects, doAck);
 
                 if (objectsValues == null)
                 {
@@ -478,14 +481,14 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             DataItem dataItem = new DataItem();
             dataItem.Server = server;
-            dataItem.Channel = channelName;
-            dataItem.Reference = reference;
+            dataItem.Name = channelName;
+            dataItem.OpcAddress = reference;
 
             DataItem pollItem = dataItem;
 
             // The item is registered for polling before it is returned, so the caller gets an item
             // the server already polls.
-            server.AddPolledItem(pollItem);
+            server.StartUpdatingItem(pollItem);
 
             return pollItem;
         }

@@ -43,16 +43,16 @@ namespace Core.Modules.OpcServer.Wrapper
                 ItemsToUpdate.Add((IDataItem)ConnectionDataItem);
             }
 
-            if (ntAMDCVxmQU() != null)
+            if (GetStatusWordItem() != null)
             {
-                ABDiR9sJ0cCEFfSy0Or0(ntAMDCVxmQU(), false);
-                fN6aKusJGCwjToosW4yk(ntAMDCVxmQU(), true);
-                ItemsToUpdate.Add(ntAMDCVxmQU());
+                ABDiR9sJ0cCEFfSy0Or0(GetStatusWordItem(), false);
+                fN6aKusJGCwjToosW4yk(GetStatusWordItem(), true);
+                ItemsToUpdate.Add(GetStatusWordItem());
             }
 
-            if (FWOMDfZCgtJ() != null)
+            if (GetFaultTimeItem() != null)
             {
-                ItemsToUpdate.Add(FWOMDfZCgtJ());
+                ItemsToUpdate.Add(GetFaultTimeItem());
             }
 
             if (LastFaultTimeItem != null)
@@ -60,9 +60,9 @@ namespace Core.Modules.OpcServer.Wrapper
                 ItemsToUpdate.Add(LastFaultTimeItem);
             }
 
-            if (AlTMDLcKAwu() != null)
+            if (GetReferenceSourceItem() != null)
             {
-                ItemsToUpdate.Add(AlTMDLcKAwu());
+                ItemsToUpdate.Add(GetReferenceSourceItem());
             }
 
             if (ActiveReferenceDataItem != null)
@@ -87,16 +87,32 @@ namespace Core.Modules.OpcServer.Wrapper
 
         private void UpdateLastFaultTime()
         {
-            if (mpaMDzOQqDg == null)
+            if (statusBitFieldItem == null)
             {
                 return;
             }
 
             // A synchronous read on the calling thread; its result goes to the item without
             // checks.
-            object value = ((IServer)server).ReadValue(mpaMDzOQqDg.OpcAddress);
-            mpaMDzOQqDg.UpdateValue(value);
+            object value = ((IServer)server).ReadValue(statusBitFieldItem.OpcAddress);
+            statusBitFieldItem.UpdateValue(value);
         }
+
+        // Item settings and group steps the refresh and the update list take, as the protector's
+        // call helpers of the other pieces do.
+        private static void OUmgZ8sJdUL0PU4LkUqf(OpcGroupRoot groups) => groups.ClearChildren();
+
+        private static void QF0YaJsJA4DROHfrQVp3(OpcDrive drive, string language) => drive.SetLanguage(language);
+
+        private static string Au9eFbsfOJfR4AXwT8Dm(IDriveLanguages languages) => languages.DefaultLanguage;
+
+        private static IDriveLanguages J26G3Vsfui9BxyJNihys() => Core.Utils.InstanceContainer.DriveLanguages;
+
+        private static void ABDiR9sJ0cCEFfSy0Or0(IDataItem item, bool cached) => item.IsCached = cached;
+
+        private static void fN6aKusJGCwjToosW4yk(IDataItem item, bool forceUpdate) => item.IsForceUpdate = forceUpdate;
+
+        private static void AEPu3xsJ33sDOM4rRxpU(IDataItem item, bool checkProperties) => item.PollingCheckProperties = checkProperties;
 
         private IDriveParameterGroup CreateParameterGroup(IOpcGroup group)
         {

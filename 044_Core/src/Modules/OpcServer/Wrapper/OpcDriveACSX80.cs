@@ -36,12 +36,29 @@ namespace Core.Modules.OpcServer.Wrapper
         private string authenticatedHash;
         private IDataItem statusBitFieldItem;
 
+        /// <summary>
+        /// The drive's group tree is the server's group named <paramref name="name"/>; its
+        /// properties, groups, values and datalogger go through the services given.
+        /// </summary>
+        public OpcDriveACSX80(Unity.IUnityContainer unityContainer, IOpcServer server, string name,
+            Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver, ICustomLogger logger,
+            IDrivePropertiesCreatorACSX80 drivePropertiesFactory, IGroupManager groupMgr, IOpcAccessor serverOpc,
+            IDriveAdapterContainer driveAdapterContainer, IDataloggerPropertiesConverter dataloggerPropertyConverter)
+            : base(unityContainer, server, name, logOnOffPrivilegeResolver, logger)
+        {
+            this.drivePropertiesFactory = drivePropertiesFactory;
+            this.groupMgr = groupMgr;
+            this.serverOpc = serverOpc;
+            this.driveAdapterContainer = driveAdapterContainer;
+            this.dataloggerPropertyConverter = dataloggerPropertyConverter;
+        }
+
 
         public override string ActiveReference
         {
             get
             {
-                return Convert.ToString(PgmEnabledItem?.Value ?? String.Empty);
+                return Convert.ToString(ActiveReferenceDataItem?.Value ?? String.Empty);
             }
         }
 
@@ -55,7 +72,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     // numeric DevInfoCode value; any read or conversion failure is reported as
                     // version 0.
                     var addr = GetDriveAddress() + "APEngVer" + Convert.ToUInt32(DevInfoCode.AP_ENGINE_INTERFACE_VERSION).ToString();
-                    return Convert.ToUInt32(server.Read(addr));
+                    return Convert.ToUInt32(server.ReadValue(addr));
 
                 }
                 catch
@@ -73,7 +90,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     var addr = GetDriveAddress() + "CBType";
 
-                    var value = server.Read(addr)?.ToString();
+                    var value = server.ReadValue(addr)?.ToString();
                     value = value ?? string.Empty;
 
                     return value;
@@ -94,7 +111,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // A failed lookup or a non-string value falls back to an empty string through
                     // the catch below.
-                    var value = GetDeviceInfoOpc(Core.Lib.BaseClass.DevInfoCode.ControlBoardVersion)?.Value;
+                    var value = GetDeviceInfo(Core.Lib.BaseClass.DevInfoCode.ControlBoardVersion)?.Value;
                     value = value ?? string.Empty;
                     return (string)value;
                 }
@@ -118,7 +135,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 // fields are split by hand rather than parsed with a culture-dependent DateTime
                 // parser.
                 var opcDeviceTimeAddress = string.Concat(Channel, DriveNode, "DevTime");
-                var opcDeviceTimeString = (string)server.Read(opcDeviceTimeAddress);   // returns in format 2008-11-03 00:00:57.226
+                var opcDeviceTimeString = (string)server.ReadValue(opcDeviceTimeAddress);   // returns in format 2008-11-03 00:00:57.226
 
                 if (String.IsNullOrWhiteSpace(opcDeviceTimeString))
                 {
@@ -184,7 +201,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // The written form differs from the read form: all six fields are joined with ':'
                 // and not zero-padded, so 2008-11-03 00:00:57 is written as "2008:11:3:0:0:57".
-                server.Write(opcDeviceTimeAddress, string.Format("{0}:{1}:{2}:{3}:{4}:{5}", value.Year, value.Month, value.Day, value.Hour, value.Minute, value.Second));
+                server.WriteValueOnly(opcDeviceTimeAddress, string.Format("{0}:{1}:{2}:{3}:{4}:{5}", value.Year, value.Month, value.Day, value.Hour, value.Minute, value.Second));
 
             }
         }
@@ -197,7 +214,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 // before the item name.
                 var addr = string.Format("{0}.{1}.DevTimeSource", Channel, DriveNode);
 
-                var value = server.Read(addr, OPC_COM_VARENUM.VT_I4);
+                var value = server.ReadValue(addr, OPC_COM_VARENUM.VT_I4);
 
                 // A failed or empty read is reported as source 0 instead of throwing.
                 if (value == null)
@@ -215,7 +232,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 IDataItem item = null;
 
-                item = ActSpeedItem;
+                item = ActualReferenceDataItem;
 
                 // With no speed value, or one that cannot be converted, the direction defaults to
                 // true; only a negative actual speed gives false.
@@ -239,7 +256,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             get
             {
-                var driveAdapter = DriveAdapter;
+                var driveAdapter = driveParameterSource;
                 if (driveAdapter == null)
                 {
                     return "NA";
@@ -247,7 +264,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // The type code is read from the drive once and cached in the drive properties, so
                 // later calls skip the OPC read, and an unreadable value is cached as "NA" too.
-                if (String.IsNullOrWhiteSpace(driveAdapter.DriveProperties.DriveTypeCode)) //Not already set in the Drive Properties.
+                if (String.IsNullOrWhiteSpace(driveAdapter.DriveProperties.DriveModel)) //Not already set in the Drive Properties.
                 {
                     var driveTypeDefOpc = this.driveAdapterContainer.FindItem(driveAdapter.DriveProperties, null,
                                                                               "DataItemInfo.DriveTypeDefOpc");
@@ -263,17 +280,17 @@ namespace Core.Modules.OpcServer.Wrapper
                         deviceInfoOpcAddr = String.Format("{0}.{1}.", Channel, DriveNode) + driveTypeDefOpc;
                     }
 
-                    string value = (string)server.Read(deviceInfoOpcAddr, OPC_COM_VARENUM.VT_BSTR);
+                    string value = (string)server.ReadValue(deviceInfoOpcAddr, OPC_COM_VARENUM.VT_BSTR);
                     if (String.IsNullOrWhiteSpace(value))
                     {
                         value = "NA";
                     }
 
                     //set to drive prop.    
-                    driveAdapter.DriveProperties.DriveTypeCode = value;
+                    driveAdapter.DriveProperties.DriveModel = value;
                 }
 
-                return driveAdapter.DriveProperties.DriveTypeCode;
+                return driveAdapter.DriveProperties.DriveModel;
             }
         }
 
@@ -287,7 +304,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 IDataItem item;
 
                 // No fault code can be reported until the drive properties have been loaded.
-                if (!this.LazyDrivePropertiesLoadHelper())
+                if (this.Properties == null)
                 {
                     return string.Empty;
                 }
@@ -296,13 +313,13 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // The active fault item takes priority over the last fault item; if neither flag
                 // is set the result is empty.
-                if (UseActiveFaultItem)
+                if (cofdItem != null)
                 {
-                    item = GetActiveFaultItem();
+                    item = cofdItem;
                 }
-                else if (UseLastFaultItem)
+                else if (lofdItem != null)
                 {
-                    item = GetLastFaultItem();
+                    item = lofdItem;
                 }
 
                 if (item == null)
@@ -314,9 +331,9 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // The item is read directly from the server rather than through its cached value,
                 // and the cache is refreshed only when the value changed.
-                object val = server.Read(item.OpcAddress, item.OpcDataType);
+                object val = server.ReadValue(item.OpcAddress, (OPC_COM_VARENUM)item.ValueType);
 
-                if (!item.IsValueEqual(val))
+                if (!item.ValueEquals(val))
                 {
                     item.Value = val;
                 }
@@ -332,6 +349,23 @@ namespace Core.Modules.OpcServer.Wrapper
                 code = FormatFaultCode(arr);
                 return code;
             }
+        }
+
+        /// <summary>
+        /// The code is the first text of the fault the server reports.
+        /// </summary>
+        private static string FormatFaultCode(string[] fault)
+        {
+            return fault[0] ?? string.Empty;
+        }
+
+        /// <summary>
+        /// No check of the drive's advanced control mode stands in the tree: drives count as
+        /// without it.
+        /// </summary>
+        private void CheckAdvancedControlModeSupport()
+        {
+            isDriveAdvancedControlModeSupported = false;
         }
 
         public override bool IsConnected
@@ -352,9 +386,9 @@ namespace Core.Modules.OpcServer.Wrapper
                 // value, when present, is boxed as uint; a null value reads as false.
                 if (statusBitFieldItem.Value != null)
                 {
-                    status.DataHex = (uint)statusBitFieldItem.Value;
+                    status.Word = (uint)statusBitFieldItem.Value;
 
-                    return status.IsFault;
+                    return status.BIT_Fault;
                 }
 
                 return false;
@@ -369,8 +403,8 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 if (statusBitFieldItem.Value != null)
                 {
-                    status.DataHex = (uint)statusBitFieldItem.Value;
-                    return status.IsLocal;
+                    status.Word = (uint)statusBitFieldItem.Value;
+                    return !status.BIT_Remote;
                 }
 
                 return false;
@@ -402,9 +436,9 @@ namespace Core.Modules.OpcServer.Wrapper
                     return false;
                 }
 
-                status.DataHex = (uint)statusBitFieldItem.Value;
+                status.Word = (uint)statusBitFieldItem.Value;
 
-                if (status.IsLocalControlLocked)
+                if (status.BIT_Inhibit)
                 {
                     disabled = true;
                 }
@@ -446,8 +480,8 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 if (statusBitFieldItem.Value != null)
                 {
-                    status.DataHex = (uint)statusBitFieldItem.Value;
-                    return status.IsEnabled;
+                    status.Word = (uint)statusBitFieldItem.Value;
+                    return status.BIT_ReadyForReference;
                 }
 
                 return false;
@@ -462,8 +496,8 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 if (statusBitFieldItem.Value != null)
                 {
-                    status.DataHex = (uint)statusBitFieldItem.Value;
-                    return status.IsDriveRunning;
+                    status.Word = (uint)statusBitFieldItem.Value;
+                    return status.BIT_Modulating;
                 }
 
                 return false;

@@ -20,4 +20,27 @@ namespace Core.Modules.OpcServer.Wrapper
         public const string EdsType = "/EDSTYPE";
         public const string Description = "/DESCRIPTION";
     }
+
+    internal static class OpcConstants
+    {
+        public const string RebootOID = "Reboot";
+        public const string TriggerBasePath = "TriggerBasePath";
+        public const string TriggerCalibrationStatusOID = "TriggerCalibrationStatus";
+        public const string TriggerClearStabilityTimeOID = "TriggerClearStabilityTime";
+        public const string TriggerDelayOID = "TriggerDelay";
+        public const string TriggerDeviceFaultOID = "TriggerDeviceFault";
+        public const string TriggerEdsDelayTimeOID = "TriggerEdsDelayTime";
+        public const string TriggerForceFaultOID = "TriggerForceFault";
+        public const string TriggerMonitoredParameterBaseOID = "TriggerMonitoredParameterBase";
+        public const string TriggerMonitoredParameterOID = "TriggerMonitoredParameter";
+        public const string TriggerOverrideSupervisoryStatusOID = "TriggerOverrideSupervisoryStatus";
+        public const string TriggerProtectionActiveVoltageControlOID = "TriggerProtectionActiveVoltageControl";
+        public const string TriggerProtectionBypassOID = "TriggerProtectionBypass";
+        public const string TriggerProtectionTemperatureControlOID = "TriggerProtectionTemperatureControl";
+        public const string TriggerStabilityTimeOID = "TriggerStabilityTime";
+        public const string TriggerSuperivisedStatusOID = "TriggerSuperivisedStatus";
+        public const string TriggerWorkingOptionsActiveVoltageControlOID = "TriggerWorkingOptionsActiveVoltageControl";
+        public const string TriggerWorkingOptionsBypassOID = "TriggerWorkingOptionsBypass";
+        public const string TriggerWorkingOptionsTemperatureControlOID = "TriggerWorkingOptionsTemperatureControl";
+    }
 }

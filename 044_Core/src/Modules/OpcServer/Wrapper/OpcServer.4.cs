@@ -43,10 +43,10 @@ namespace Core.Modules.OpcServer.Wrapper
                         Thread.Sleep(1000);
                         ItemValueUpdater.Suspend(true);
                         // Waits at most about ten seconds for the updater to confirm the pause.
-                        // After that the reconnect goes on whether or not IsPaused was seen.
+                        // After that the reconnect goes on whether or not IsSuspended was seen.
                         for (int i = 0; i < 10; i++)
                         {
-                            if (ItemValueUpdater.IsPaused)
+                            if (ItemValueUpdater.IsSuspended)
                             {
                                 break;
                             }

@@ -22,6 +22,7 @@ namespace Core.Modules.OpcServer.Wrapper
             : base(unityContainer, logger)
         {
             _drives = drives;
+            ItemValueUpdater = new ItemValueUpdater(this, logger);
         }
 
         /// <summary>

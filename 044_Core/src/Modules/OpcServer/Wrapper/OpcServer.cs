@@ -64,6 +64,7 @@ namespace Core.Modules.OpcServer.Wrapper
             _syncRoot = new object();
             _opcDriveFactory.Initialize(this);
             _itemReader.Initialize(this);
+            ItemValueUpdater = new ItemValueUpdater(this, logger);
         }
 
         public IOpcAccessInterfacesProvider CommonGroupProvider => _commonGroupContainer;
