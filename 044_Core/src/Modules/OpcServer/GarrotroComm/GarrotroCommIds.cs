@@ -25,4 +25,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public const string CmdRefStatusItemName = "CmdRefStatus";
         public const string ConnectionStatusItemName = "ConnStatus";
     }
+
+    /// <summary>
+    /// Log texts of the Garrotro drive.
+    /// </summary>
+    static class ErrorMessages
+    {
+        public const string ACSX80_INVALID_PIN_DATA_SPECIFIED_READ = "Invalid adaptive program pin data read: the length is not a multiple of four words.";
+    }
 }

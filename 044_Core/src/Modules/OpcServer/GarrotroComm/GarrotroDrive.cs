@@ -28,6 +28,7 @@ using ConnectionEventType = Core.Lib.Events.ConnectionEventType;
 using DataSourceType = Core.Lib.BaseClass.DataSourceType;
 using DevInfo = Core.Lib.BaseClass.DevInfo;
 using DevInfoCode = Core.Lib.BaseClass.DevInfoCode;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 using DriveModules = Core.Lib.Interface.DriveModules;
 using DriveParameterType = Core.Lib.BaseClass.DriveParameterType;
 using DriveUserConverter = Core.Lib.Utils.DriveUserConverter;
@@ -80,6 +81,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
         private bool _isUpdating;
         private bool _supressReloadMessage;
         private int _urlError;
+
+        /// <summary>
+        /// Built by the container; Init hands it its server, name, channel and node.
+        /// </summary>
+        public GarrotroDrive(Unity.IUnityContainer unityContainer, Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver,
+            ICustomLogger logger, IDrivePropertiesCreatorACSX80 propertiesCreator, IDriveAdapterContainer driveAdapterContainer,
+            ILocalizationProvider localizationProvider, IGarrotroWrapperProxy wrapperProxy)
+            : base(unityContainer, logOnOffPrivilegeResolver, logger)
+        {
+            _propertiesCreator = propertiesCreator;
+            _driveAdapterContainer = driveAdapterContainer;
+            _localizationProvider = localizationProvider;
+            _wrapperProxy = wrapperProxy;
+            _itemsToUpdate = new List<IDataItem>();
+        }
 
         public event EventHandler<ConnectionChangedEventArgs> ConnectionChanged;
         public event EventHandler<DriveItemChangedEventArgs> DriveItemChanged;
@@ -618,7 +634,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         DirectValue = modVal,
                         Name = StringExtension.getTxtFor((int)DriveModules.ACSX80_Connection_State),
                         OpcAddress = address,
-                        PollingPriority = ItemPollingPriority.Manual,
+                        PollingPriority = ItemPollingPriority.Normal,
                         IsForceUpdate = true,
                         IsCached = false
                     };
@@ -871,7 +887,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             GarrotroOpcParameterSourceAdapter driveParameterSource = _parameterSource;
             if (driveParameterSource != null)
             {
-                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, false, ConnectionEventType.DriveRemoved));
+                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, false, ConnectionEventType.ConnectionShutdown));
             }
             ClearUserAuthenticationData();
         }
@@ -953,10 +969,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     {
                         var pin = new AdaptivePin
                         {
-                            Type = AdaptivePinType.OPS,
+                            Type = AdaptivePinType.Output,
                             DisplayFormat = (UInt16)(opsData[i] / 256),
                             Unit = (UInt16)(opsData[i] % 256),
-                            PinConnectionType = (uint)(opsData[i + 1])
+                            PinConnectionType = (ushort)(opsData[i + 1])
                         };
 
                         // Each pin uses four words: word 0 holds display format (high byte) and
@@ -996,10 +1012,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     {
                         var pin = new AdaptivePin
                         {
-                            Type = AdaptivePinType.ADA,
+                            Type = AdaptivePinType.Input,
                             DisplayFormat = (UInt16)(adaData[i] / 256),
                             Unit = (UInt16)(adaData[i] % 256),
-                            PinConnectionType = (uint)(adaData[i + 1])
+                            PinConnectionType = (ushort)(adaData[i + 1])
                         };
 
                         UInt32 raw = (uint)adaData[i + 3] << 16;
@@ -1192,7 +1208,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 GarrotroOpcParameterSourceAdapter source = _parameterSource;
                 if (source != null)
                 {
-                    NotifyParameterSource(source, new ConnectionChangedEventArgs(Name, Channel, DriveNode, isConnected, ConnectionEventType.ConnectionStateChanged));
+                    NotifyParameterSource(source, new ConnectionChangedEventArgs(Name, Channel, DriveNode, isConnected, ConnectionEventType.ConnectedStatusChanged));
                     source.UserAuthenticationStateChangedHandler(this, new UserAuthenticationStateChangedEventArgs(this, UserAuthenticationState));
                 }
             }
@@ -1201,7 +1217,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // This event reports the item's raw value. If the device info above was empty,
                 // that value can be true while the stored state is false.
-                ConnectionChanged?.Invoke(this, new ConnectionChangedEventArgs(Name, Channel, DriveNode, (bool)item.Value, ConnectionEventType.ConnectionStateChanged));
+                ConnectionChanged?.Invoke(this, new ConnectionChangedEventArgs(Name, Channel, DriveNode, (bool)item.Value, ConnectionEventType.ConnectedStatusChanged));
             }
 
             // The stored state is set last, so the comparison above always sees the previous state
@@ -1287,7 +1303,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 if (driveParameterSource == null)
                     return;
 
-                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParameterReadStarted));
+                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParametersNotValid));
 
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.WorkerSupportsCancellation = false;
@@ -1298,7 +1314,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 workCompleted = (s, workerArgs) =>
                 {
                     ThreadUtil.ExecuteInUiThread(new Action(progressDialog.CloseCustomWindow), DispatcherPriority.Normal);
-                    NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParameterRead));
+                    NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParametersChanged));
                     UpdateParameterSysLockedStatus();
                     StartUpdating();
                     worker.DoWork -= doWork;
@@ -1387,17 +1403,17 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 if (bf.BIT_Warning)
                     DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Warning));
-                // The Faulted event is raised on every status word update, whether or not the
+                // The Fault event is raised on every status word update, whether or not the
                 // fault bit changed.
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Faulted));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Fault));
                 if (bf.BIT_ControlGranted)
-                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Granted));
+                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Local));
                 if (bf.BIT_Started)
-                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Started));
+                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Running));
             }
             else if (item.Name == StringExtension.getTxtFor((int)DriveModules.ACSX80_ActualReference))
             {
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.ActualReference));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Reference));
             }
             else if (item.Name == StringExtension.getTxtFor((int)DriveModules.ACSX80_ActiveReference))
             {
@@ -1405,11 +1421,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
             else if (item.Name == StringExtension.getTxtFor((int)DriveModules.ACSX80_NumberOfFaults))
             {
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Faulted));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Fault));
             }
             else if (item.Name != StringExtension.getTxtFor((int)DriveModules.ACSX80_Connection_State))
             {
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.None));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Undefined));
             }
         }
 
