@@ -1,7 +1,7 @@
 namespace Core.Modules.OpcServer
 {
     // The protector runtime's tables of texts by number that this module reads (the reload prompt's
-    // message keys, the adaptive program's log prefix, the OPC server's log texts and item names, the ACS x80 drive's item names and log texts). The tables are not in the tree and nothing
+    // message keys, the adaptive program's log prefix, the OPC server's log texts and item names, the ACS x80 drive's item names and log texts, the Garrotro server's texts). The tables are not in the tree and nothing
     // is decoded: each text is empty.
 
     public sealed class RuntimeHelperLocalizer
@@ -51,5 +51,10 @@ namespace Core.Modules.OpcServer
         public static string CE0027496 => string.Empty;
         public static string CE002877A => string.Empty;
         public static string CE00287E2 => string.Empty;
+    }
+
+    public static class Strings
+    {
+        public static string Get(int id) => string.Empty;
     }
 }

@@ -1,23 +1,22 @@
 using Core.Lib.Interface;
-using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using GarrotroCommWrapper;
 
 namespace Core.Modules.OpcServer.DriveControlProfile
 {
     /// <summary>
     /// Picks the control profile of a drive. The drive's profile (speed or HVAC) is kept as
-    /// ProfileID; the commands are written to the drive's control items on its server, under the
-    /// names the OPC drive reads them by (Control.Start, .Stop, .Reset, .Local).
+    /// ProfileID; the commands set the bits of the drive's command word that they are named by.
     /// </summary>
     internal static class DriveControlProfileSelector
     {
         public static IDriveControlProfile GetControlProfile(IDeviceDrive drive)
         {
-            return new ControlItemProfile(drive);
+            return new CommandWordProfile(drive);
         }
 
-        private sealed class ControlItemProfile : IDriveControlProfile
+        private sealed class CommandWordProfile : IDriveControlProfile
         {
-            public ControlItemProfile(IDeviceDrive drive)
+            public CommandWordProfile(IDeviceDrive drive)
             {
                 Drive = drive;
                 ProfileID = (DriveControlProfileIdentifier)(drive.Properties?.DriveControlProfile ?? 0u);
@@ -27,19 +26,25 @@ namespace Core.Modules.OpcServer.DriveControlProfile
 
             public IDeviceDrive Drive { get; }
 
-            public void Start() => Write("Start", true);
+            public void Start() => Write(c => { c.BIT_RunEnable = true; c.BIT_Start = true; });
 
-            public void Stop() => Write("Stop", true);
+            public void Stop() => Write(c => c.BIT_Start = false);
 
-            public void CoastStop() => Write("CoastStop", true);
+            // Taking the run enable away lets the motor coast.
+            public void CoastStop() => Write(c => { c.BIT_Start = false; c.BIT_RunEnable = false; });
 
-            public void Reset() => Write("Reset", true);
+            public void Reset() => Write(c => c.BIT_Reset = true);
 
-            public void SetLocalControl(bool value) => Write("Local", value);
+            public void SetLocalControl(bool value) => Write(c => { c.BIT_RequestControl = value; c.BIT_RequestReference = value; });
 
-            private void Write(string item, object value)
+            /// <summary>
+            /// The drive's current command word with the change applied is written back.
+            /// </summary>
+            private void Write(System.Action<CommandBitField> change)
             {
-                (Drive.Server as IServer)?.WriteValues(new[] { OpcAddress.CreateString(Drive.Channel, Drive.DriveNode, "Control." + item) }, new[] { value }, out _);
+                var command = new CommandBitField { Word = Drive.GetDriveCommandWord() ?? 0u };
+                change(command);
+                Drive.SetDriveCommandWord(command.Word);
             }
         }
     }

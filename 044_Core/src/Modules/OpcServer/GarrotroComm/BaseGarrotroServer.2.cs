@@ -27,12 +27,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var res = new ushort[1];
             res[0] = (ushort) code;
 
-            if (garrotroWrapper.ReadDeviceInfo(channel, node, 1, res) != 0)
+            if (MdFMnLu4IiW.ReadDeviceInfo(channel, node, 1, res) != 0)
             {
                 return;
             }
 
-            if (garrotroWrapper.GetDeviceInfo(channel, node, 0, driveInfo) != 0)
+            if (MdFMnLu4IiW.GetDeviceInfo(channel, node, 0, driveInfo) != 0)
             {
                 return;
             }
@@ -44,11 +44,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return;
             }
 
-            displayFormat = driveInfo.DisplayFormat;
+            displayFormat = driveInfo.Type;
 
             var reader = new GarrotroDeviceInfoReader();
 
-            value = reader.GetValue(driveInfo);
+            value = reader.ReadValue(driveInfo);
 
             // The info type goes into bits 24 and up of the text key, with 0x53 in the low bits;
             // type 2 gives 0x02000053. When this text exists it replaces the value decoded by the
@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // On a failed read the default DateTime (DateTime.MinValue) is returned. The DateTime
             // constructor throws if the drive reports an out-of-range field, such as month 0.
-            var readTimeRes = garrotroWrapper.ReadTime(channel, driveNode, deviceTimeStruct);
+            var readTimeRes = MdFMnLu4IiW.ReadTime(channel, driveNode, deviceTimeStruct);
             
             if (readTimeRes != 0)
             {
@@ -93,7 +93,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Zero is returned both when the read fails and when the drive reports source 0, so
             // callers can't tell them apart.
-            if (garrotroWrapper.ReadTimeSource(channel, driveNode, ref timeSource) != 0)
+            if (MdFMnLu4IiW.ReadTimeSource(channel, driveNode, ref timeSource) != 0)
                 timeSource = 0;
 
             return timeSource;
@@ -105,26 +105,26 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Drives are browsed only once; later calls return the cached list, even if drives
             // were added or removed since.
-            if (QHHMnuRT2kP.Count > 0)
+            if (connectedDrives.Count > 0)
             {
-                return QHHMnuRT2kP.Cast<IDeviceDrive>().ToList();
+                return connectedDrives.Cast<IDeviceDrive>().ToList();
             }
 
             // An empty list on connection failure leaves the cache empty, so the next call tries
             // again.
-            if (!EnsureConnected())
+            if (MdFMnLu4IiW.GetNumberOfChannels() <= 0)
                 return new List<IDeviceDrive>();
 
-            for (var channel = 0; channel < garrotroWrapper.GetNumberOfChannels(); channel++)
+            for (var channel = 0; channel < MdFMnLu4IiW.GetNumberOfChannels(); channel++)
             {
-                if (garrotroWrapper.Channel_BrowseDrives(channel) != 0)
+                if (MdFMnLu4IiW.Channel_BrowseDrives(channel) != 0)
                 {
                     Logger.Warn("Browse drives failed");
                 }
 
-                // F9qMn5QeOwC is cleared for every channel, so it holds per-channel state only.
-                F9qMn5QeOwC.Clear();
-                var num = garrotroWrapper.Channel_GetNumberOfDrives(channel);
+                // driveLanguages is cleared for every channel, so it holds per-channel state only.
+                driveLanguages.Clear();
+                var num = MdFMnLu4IiW.Channel_GetNumberOfDrives(channel);
                 
                 Logger.Debug($"Found {num} drive(s) on channel {channel}");
 
@@ -133,7 +133,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     // Language files are uploaded before the drive object is made, for every
                     // browsed drive, including those the limitation below rejects.
                     UploadAndParseLanguageFiles(channel, drive);
-                    var ad = MakeDriveObject(channel, drive);
+                    var ad = CreateDrive(channel, drive);
 
                     if(ad != null)
                     {
@@ -143,9 +143,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         // is kept; every later one sets LimitedNumberOfDrives and is not opened.
                         if(DrivesNumberLimitationActive)
                         {
-                            if(QHHMnuRT2kP.Count == 0)
+                            if(connectedDrives.Count == 0)
                             {
-                                AddDrive(ad);
+                                RegisterDrive(ad);
                                 addDrive = true;
                             }
                             else
@@ -156,7 +156,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         }
                         else
                         {
-                            AddDrive(ad);
+                            RegisterDrive(ad);
                             addDrive = true;
                         }
 
@@ -167,14 +167,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                             // parameter, so groups must be browsed first. Failures in these steps
                             // are logged and the drive stays in the list.
                             OpenCommandChannel(channel, drive);
-                            var requestConnectionRes = garrotroWrapper.RequestConnection(channel, drive, ConnectingRequestorTypeId.PcTool.Value(), 0u);
+                            var requestConnectionRes = MdFMnLu4IiW.RequestConnection(channel, drive, ConnectingRequestorTypeId.PcTool.Value(), 0u);
                             if(requestConnectionRes != 0)
                             {
                                 Logger.Warn("PcTool request connection failed: " + requestConnectionRes);
                             }
 
                             ad.StartUpdating();
-                            if(garrotroWrapper.Drive_BrowseGroups(channel, drive) != 0)
+                            if(MdFMnLu4IiW.Drive_BrowseGroups(channel, drive) != 0)
                                 Logger.Error("GarrotroServer: Failed to browse groups on drive {0}-{1}");
                             ad.UpdateParameterSysLockedStatus();
                         }
@@ -182,13 +182,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 }
             }
 
-            Logger.Debug($"Adding {QHHMnuRT2kP.Count} drive(s).");
+            Logger.Debug($"Adding {connectedDrives.Count} drive(s).");
 
             // The updater starts only after all drives are added; the argument is 10.
             if (ItemValueUpdater != null)
                 ItemValueUpdater.Start(10);
 
-            return QHHMnuRT2kP.Cast<IDeviceDrive>().ToList();
+            return connectedDrives.Cast<IDeviceDrive>().ToList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -198,7 +198,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // event instruction, 36 fault text, 32 fault instruction.
             const uint contents = 44u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -206,7 +206,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 35u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,15 +217,15 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var num2 = 0;
             // If reading active faults and warnings fails, faults alone are tried; if both fail
             // the list is empty.
-            num2 = garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.ActiveFaultsAndWarnings);
-            if (num2 != 0) num2 = garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.Faults);
+            num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.WarningBasicDataList);
+            if (num2 != 0) num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.FaultBasicDataList);
 
             if (num2 == 0)
             {
-                num = garrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
+                num = MdFMnLu4IiW.GetNumberOfBasicFaultItems(channel, driveNode);
                 for (var index = 0; index < num; index++)
                 {
-                    list.Add((int)garrotroWrapper.GetBasicFaultCode(channel, driveNode, index));
+                    list.Add((int)MdFMnLu4IiW.GetBasicFaultCode(channel, driveNode, index));
                 }
             }
             return list;
@@ -236,7 +236,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 36u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,21 +244,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 32u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IList<GarrotroGroup> GetGroups(int channel, int driveNode)
         {
             var list = new List<GarrotroGroup>();
-            for (var index = 0; index < garrotroWrapper.Drive_GetNumberOfGroups(channel, driveNode); index++)
+            for (var index = 0; index < MdFMnLu4IiW.Drive_GetNumberOfGroups(channel, driveNode); index++)
             {
                 // Groups with bit 1 of their status word set are skipped. The group keeps its
                 // position in the drive's list as well as its own index.
-                if (((ushort)((int)garrotroWrapper.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
+                if (((ushort)((int)MdFMnLu4IiW.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
                 {
-                    var num = garrotroWrapper.Group_GetIndex(channel, driveNode, index);
-                    var name = garrotroWrapper.Group_GetName(channel, driveNode, index);
+                    var num = MdFMnLu4IiW.Group_GetIndex(channel, driveNode, index);
+                    var name = MdFMnLu4IiW.Group_GetName(channel, driveNode, index);
                     var item = new GarrotroGroup(this, Logger, channel, driveNode, name, num, index);
                     list.Add(item);
                 }
@@ -275,11 +275,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The return codes of the slot calls are not checked; an unread slot count of 0 gives
             // ChipsetTypeNoneFound.
-            garrotroWrapper.GetSlotCount(channel, drive, ref num);
+            MdFMnLu4IiW.GetSlotCount(channel, drive, out num);
 
             for (ushort slotCount = 0; slotCount < num; slotCount++)
             {
-                garrotroWrapper.GetSlotInfo(channel, drive, slotCount, ref num2, ref num3, ref num4, ref num5, ref num6, ref num7, ref num8, ref num9, ref chipsetTypeText);
+                MdFMnLu4IiW.GetSlotInfo(channel, drive, slotCount, out num2, out num3, out num4, out num5, out num6, out num7, out num8, out num9, out chipsetTypeText);
 
                 // The slot info variable is reused across slots.
                 if (string.IsNullOrEmpty(chipsetTypeText))
@@ -292,21 +292,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // culture-sensitive comparison.
                 if (chipsetTypeText.StartsWith(Strings.Get(153088), StringComparison.Ordinal))
                 {
-                    return Core.Lib.Interface.MemoryChipsetType.ChipSetType1;
+                    return Core.Lib.Interface.MemoryChipsetType.Winbond_FB14;
                 }
 
                 if (chipsetTypeText.Contains(Strings.Get(153096)))
                 {
-                    return Core.Lib.Interface.MemoryChipsetType.SomeMemoryRequired;
+                    return Core.Lib.Interface.MemoryChipsetType.Macronix;
                 }
 
                 if (chipsetTypeText.StartsWith(Strings.Get(153118), StringComparison.Ordinal))
                 {
-                    return Core.Lib.Interface.MemoryChipsetType.ChipSetType3;
+                    return Core.Lib.Interface.MemoryChipsetType.Winbond;
                 }
             }
 
-            return Core.Lib.Interface.MemoryChipsetType.ChipsetTypeNoneFound;
+            return Core.Lib.Interface.MemoryChipsetType.Unknown;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -319,26 +319,26 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IList<IDataItem> GetParameterItems(int channel, int drive, int groupIndex)
         {
             var list = new List<IDataItem>();
-            if (garrotroWrapper.Group_BrowseParameters(channel, drive, groupIndex) != 0)
+            if (MdFMnLu4IiW.Group_BrowseParameters(channel, drive, groupIndex) != 0)
             {
                 Logger.Debug(string.Format(Strings.Get(153124), channel, drive, groupIndex));
                 return list;
             }
 
-            var num = garrotroWrapper.Group_GetNumberOfParams(channel, drive, groupIndex);
+            var num = MdFMnLu4IiW.Group_GetNumberOfParams(channel, drive, groupIndex);
 
             for (var paramIndex = 0; paramIndex < num; paramIndex++)
             {
                 var readingSuccess = true;
                 // A failed interface read skips the value-read check, so only one failure is
                 // logged per parameter. The reading status alone decides whether the item is made.
-                if (garrotroWrapper.Param_InterfaceReadingFailed(channel, drive, groupIndex, paramIndex))
+                if (MdFMnLu4IiW.Param_InterfaceReadingFailed(channel, drive, groupIndex, paramIndex))
                 {
                     readingSuccess = false;
                     Logger.Debug(Strings.Get(153240) + channel + Strings.Get(153326) + drive + Strings.Get(153326) + groupIndex + Strings.Get(9526) + paramIndex);
                 }
 
-                if (readingSuccess && garrotroWrapper.Param_ValueReadingFailed(channel, drive, groupIndex, paramIndex))
+                if (readingSuccess && MdFMnLu4IiW.Param_ValueReadingFailed(channel, drive, groupIndex, paramIndex))
                 {
                     readingSuccess = false;
                     Logger.Debug(string.Format(Strings.Get(153334), new object[]
@@ -348,12 +348,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     }));
                 }
 
-                var readingStatus = garrotroWrapper.Param_GetReadingStatus(channel, drive, groupIndex, paramIndex);
+                var readingStatus = MdFMnLu4IiW.Param_GetReadingStatus(channel, drive, groupIndex, paramIndex);
                 // Only reading status 1 makes an item; any other status is logged with its value
                 // and the parameter is left out.
                 if (readingStatus == 1U)
                 {
-                    var item = MakeRootGarrotroDataItem(channel, drive, groupIndex, paramIndex);
+                    var item = CreateDataItem(channel, drive, groupIndex, paramIndex);
                     if (item != null)
                     {
                         list.Add(item);
@@ -382,7 +382,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override ParameterViewModel GetParameterViewModelSingle(string driveAddress, int group, int index)
         {
-            return CreateParameterViewModel(driveAddress, group, index);
+            return base.GetParameterViewModelSingle(driveAddress, group, index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -391,13 +391,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
             PolledItemPropertyValues result;
             // Addresses that aren't local are read from the drive; local ones are built from the
             // data item already held.
-            if (!IsLocalItemAddress(opcAddress))
+            if (OpcParameterAddress.IsParameterAddress(opcAddress))
             {
-                result = ReadPolledItemPropertyValues(opcAddress);
+                result = GetDataItemPropertyValues(opcAddress);
             }
             else
             {
-                result = new PolledItemPropertyValues(FindDataItem(opcAddress));
+                result = new PolledItemPropertyValues(ReadDataItem(opcAddress));
             }
             return result;
         }
@@ -405,13 +405,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, uint key)
         {
-            return garrotroWrapper.GetText(channel, node, key);
+            return MdFMnLu4IiW.GetText(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, ulong key)
         {
-            return garrotroWrapper.GetText(channel, node, key);
+            return MdFMnLu4IiW.GetText(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,7 +428,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // status means connected, and a failed status read counts as not connected.
             for(;;)
             {
-                if(garrotroWrapper.GetNodeStatus(channel, node, ref b) != 0)
+                if(MdFMnLu4IiW.GetNodeStatus(channel, node, ref b) != 0)
                 {
                     break;
                 }
@@ -457,14 +457,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 var paramIndexes = new ushort[] { 1004 };
 
                 var drivInfo = new DeviceInfo();
-                if(garrotroWrapper.ReadDeviceInfo(channel, node, 1, paramIndexes) == 0)
+                if(MdFMnLu4IiW.ReadDeviceInfo(channel, node, 1, paramIndexes) == 0)
                 {
-                    var infoAmount = garrotroWrapper.GetNumberOfDeviceInfoStructures(channel, node);
+                    var infoAmount = MdFMnLu4IiW.GetNumberOfDeviceInfoStructures(channel, node);
 
                     // Collect and search the flag
                     if(infoAmount > 0)
                     {
-                        garrotroWrapper.GetDeviceInfo(channel, node, 0, drivInfo);
+                        MdFMnLu4IiW.GetDeviceInfo(channel, node, 0, drivInfo);
 
                         // Only an info block of type 29 carries the lock parameter address; any
                         // other type leaves the result null.
@@ -548,7 +548,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 bytePass = Encoding.ASCII.GetBytes(password);
             }
 
-            return garrotroWrapper.LoginToFSOModule(channel, driveNode, bytePass) == 0;
+            return MdFMnLu4IiW.LoginToFSOModule(channel, driveNode, bytePass) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -564,24 +564,24 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Info code 106 gives the command channel number to select.
             resIds[0] = 106;
 
-            if (garrotroWrapper.ReadDeviceInfo(channel, drive, 1, resIds) != 0)
+            if (MdFMnLu4IiW.ReadDeviceInfo(channel, drive, 1, resIds) != 0)
                 return false;
 
             // A missing info block or missing information is not an error: true is returned
             // without selecting a channel. Only failed reads or a failed selection return false.
-            if (garrotroWrapper.GetNumberOfDeviceInfoStructures(channel, drive) <= 0u)
+            if (MdFMnLu4IiW.GetNumberOfDeviceInfoStructures(channel, drive) <= 0u)
                 return true;
 
             var di = new DeviceInfo();
 
-            garrotroWrapper.GetDeviceInfo(channel, drive, 0, di);
+            MdFMnLu4IiW.GetDeviceInfo(channel, drive, 0, di);
 
             if (!di.InformationAvailable)
                 return true;
 
-            var num = di.UIntValue;
+            var num = di.GetDataAsUInt32();
 
-            return garrotroWrapper.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
+            return MdFMnLu4IiW.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -591,9 +591,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
             uint? result = null;
             // A disconnected drive or a failed read gives null, not 0, so a null result can't be
             // taken for a real command word of 0.
-            if (IsConnected(channel, drive) && garrotroWrapper.ReadCommand(channel, drive, 1) == 0)
+            if (IsConnected(channel, drive) && MdFMnLu4IiW.ReadCommand(channel, drive, 1) == 0)
             {
-                result = garrotroWrapper.GetCommand(channel, drive, 0);
+                result = MdFMnLu4IiW.GetCommand(channel, drive, 0);
             }
 
             return result;
@@ -604,9 +604,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public uint? ReadDriveStatusWord(int channel, int drive)
         {
             uint? result = null;
-            if (IsConnected(channel, drive) && garrotroWrapper.ReadStatusAndReference(channel, drive) == 0)
+            if (IsConnected(channel, drive) && MdFMnLu4IiW.ReadStatusAndReference(channel, drive) == 0)
             {
-                result = garrotroWrapper.GetCmdRefStatus(channel, drive, 0);
+                result = MdFMnLu4IiW.GetCmdRefStatus(channel, drive, 0);
             }
 
             return result;
@@ -617,7 +617,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             var messages = new List<FaultLogMessage>();
 
-            foreach (var item in ReadEventLoggerItems(channel, node))
+            foreach (var item in GetEventLoggerItems(channel, node))
             {
                 // Items that can't be converted give null and are left out, so the message count
                 // can be below the number of logged items.
@@ -635,7 +635,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             var messages = new List<FaultLogMessage>();
 
-            var log = ReadFaultLoggerItems(channel, node);
+            var log = GetFaultLogger(channel, node);
 
             // Parse each fault item from the log
             foreach (var item in log)

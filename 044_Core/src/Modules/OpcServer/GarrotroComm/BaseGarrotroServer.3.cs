@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
 using log4net;
 
@@ -23,7 +24,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var temp_buffer = new byte[1048576];
 
             // The status code from the gateway is passed back unchanged even when data was copied.
-            var statusCode = garrotroWrapper.ReadFile(channel, drivenode, drive, filepath, ref temp_buffer);
+            var statusCode = MdFMnLu4IiW.ReadFile(channel, drivenode, drive, filepath, ref temp_buffer);
 
             // A null buffer after the call means no data came back. The caller gets a null buffer
             // and -1 whatever status the read returned.
@@ -34,7 +35,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             uint number_of_bytes = 0;
-            garrotroWrapper.GetBytesReceived(channel, drivenode, ref number_of_bytes);
+            MdFMnLu4IiW.GetBytesReceived(channel, drivenode, out number_of_bytes);
             buffer = new byte[number_of_bytes];
 
             // Only the first GetBytesReceived bytes are kept, capped by the 1 MiB scratch length.
@@ -64,7 +65,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The salt keeps whatever the gateway left in data. It is the empty array if the
             // gateway did not replace it. A non-zero return code is only logged.
-            returnCode = this.garrotroWrapper.ReadUserAuthenticationLogOnDataEncryptionSalt(channel, driveNode, ref data);
+            returnCode = this.MdFMnLu4IiW.ReadUserAuthenticationLogOnDataEncryptionSalt(channel, driveNode, ref data);
             if (returnCode != 0)
             {
                 Logger.Warn("IGarrotroServer->ReadMessageFromFX - Return Code : " + returnCode);
@@ -81,7 +82,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Same pattern as the log-on salt: the result is returned even when the return code is
             // non-zero.
-            returnCode = this.garrotroWrapper.ReadUserAuthenticationSharedSecretEncryptionSalt(channel, driveNode, ref data);
+            returnCode = this.MdFMnLu4IiW.ReadUserAuthenticationSharedSecretEncryptionSalt(channel, driveNode, ref data);
             if (returnCode != 0)
             {
                 Logger.Warn("IGarrotroServer->ReadMessageFromFX - Return Code : " + returnCode);
@@ -106,10 +107,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // object type.
             if (IsParameterAddress(opcAddress))
             {
-                return ReadNodal(opcAddress);
+                return ReadParameterAddress(opcAddress);
             }
 
-            return ReadUndefinedObjectType(opcAddress);
+            return ReadUserAuthenticationData(opcAddress);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -160,14 +161,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     continue;
                 }
 
-                var a = OpcAddress.Parse(s);
-                if (a == null)
+                var a = new OpcAddress(0, 0, string.Empty);
+                if (!a.Parse(s))
                 {
                     Logger.Error(string.Format("Failed to read value at index {0}. OPC Address not recognized.", i));
                     continue;
                 }
 
-                if (!IsAllowedToRead(a.Channel, a.Node, (string)a.Parameter))
+                if (!IsAllowedToRead(s))
                 {
                     Logger.Warn("Failed to read value. Reading is not allowed.");
                     continue;
@@ -177,10 +178,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // can show identity and connection state. Any other parameter on a disconnected
                 // drive leaves its slot null.
                 if (!IsConnected(a.Channel, a.Node)
-                    && !"<DeviceType>".Equals(a.Parameter)
-                    && !"<DeviceName>".Equals(a.Parameter)
-                    && !"<DriveState>".Equals(a.Parameter)
-                    && !"<Connected>".Equals(a.Parameter))
+                    && !"<DeviceType>".Equals(a.ItemName)
+                    && !"<DeviceName>".Equals(a.ItemName)
+                    && !"<DriveState>".Equals(a.ItemName)
+                    && !"<Connected>".Equals(a.ItemName))
                 {
                     continue;
                 }
@@ -206,7 +207,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReBrowseGroups(int channel, int driveNode)
         {
-            this.garrotroWrapper.ReBrowseGroups(channel, driveNode);
+            this.MdFMnLu4IiW.ReBrowseGroups(channel, driveNode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -218,15 +219,15 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The old drive list is cleared before GetDrives so the rebuilt list does not hold
             // stale entries.
-            ClearGarrotroDrives();
+            ClearConnectedDrives();
             GetDrives();
 
-            if (QHHMnuRT2kP != null)
-                foreach (var d in QHHMnuRT2kP)
-                    d.Reconnect();
+            if (connectedDrives != null)
+                foreach (var d in connectedDrives)
+                    d.StartUpdating();
 
             // Item polling resumes only after every drive has been asked to reconnect.
-            ItemValueUpdater.IsPaused = false;
+            ItemValueUpdater.Suspend(false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -237,12 +238,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return;
             }
 
-            var a = (string)dataItem.Address;
+            var a = (string)dataItem.OpcAddress;
 
             if (!IsParameterAddress(a))
             {
-                RefreshUndefinedDataItem(dataItem);
-                dataItem.NotifyRefreshed();
+                dataItem.UpdateValue(ReadValue(a));
+                dataItem.DataItemUpdated();
                 return;
             }
 
@@ -253,14 +254,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // -1 means the drive or parameter is unknown. The item is then left unchanged and
             // NotifyRefreshed is not raised.
-            var driveIndex = this.garrotroWrapper.GetDriveIndex(iChannel, iDrive, opcPrefix.Drive);
+            var driveIndex = this.MdFMnLu4IiW.Group_Exists(iChannel, iDrive, opcPrefix.GroupIndex);
 
             if (driveIndex == -1)
             {
                 return;
             }
 
-            var parameterIndex = this.garrotroWrapper.GetParameterIndex(iChannel, iDrive, opcPrefix.Drive, opcPrefix.Parameter);
+            var parameterIndex = this.MdFMnLu4IiW.Param_Exists(iChannel, iDrive, opcPrefix.GroupIndex, opcPrefix.ParameterIndex);
 
             if (parameterIndex == -1)
             {
@@ -271,69 +272,69 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Failures of the refresh and attribute reads are only logged. The values below are
             // still read and may be stale.
-            if (this.garrotroWrapper.RefreshParameter(iChannel, iDrive, driveIndex, parameterIndex) != 0)
+            if (this.MdFMnLu4IiW.Param_ReadValue(iChannel, iDrive, driveIndex, parameterIndex) != 0)
             {
                 Logger.Warn("Failed to refresh the parameter.");
             }
 
-            if (this.garrotroWrapper.ReadParameterAttributes(iChannel, iDrive, driveIndex, parameterIndex, attributes) != 0)
+            if (this.MdFMnLu4IiW.Param_ReadInterfaces(iChannel, iDrive, driveIndex, parameterIndex, attributes) != 0)
             {
                 Logger.Warn("Failed to read the parameter attributes.");
             }
 
-            uint defaultValue = this.garrotroWrapper.GetDefaultValue(iChannel, iDrive, driveIndex, parameterIndex);
+            uint defaultValue = this.MdFMnLu4IiW.Param_GetDefaultValue(iChannel, iDrive, driveIndex, parameterIndex);
 
             // NativeDT must be set before the conversions below, because min, max, value and
             // non-string defaults are converted with it.
-            dataItem.NativeDT = (ParameterNativeDataType)this.garrotroWrapper.GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.DataType = (ParameterNativeDataType)this.MdFMnLu4IiW.Param_GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
 
             // Message and text items take their default as a string whatever the native type is.
-            if (dataItem.ItemType == ItemType.INFO_MSG || dataItem.ItemType == ItemType.VALUE_AS_STRING)
+            if (dataItem.DataType == ParameterNativeDataType.UTF8)
             {
-                dataItem.DefaultValue = ConvertValue(defaultValue, ParameterNativeDataType.UTF8);
+                dataItem.DefaultValue = Core.Lib.Extensions.ExtensionMethods.ConvertValue(defaultValue, ParameterNativeDataType.UTF8);
             }
             else
             {
-                dataItem.DefaultValue = ConvertValue(defaultValue, dataItem.NativeDT);
+                dataItem.DefaultValue = Core.Lib.Extensions.ExtensionMethods.ConvertValue(defaultValue, dataItem.DataType);
             }
 
-            dataItem.MinValue = ConvertValue(this.garrotroWrapper.GetMinValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
-            dataItem.MaxValue = ConvertValue(this.garrotroWrapper.GetMaxValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
+            dataItem.ValueMin = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMinimum(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
+            dataItem.ValueMax = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMaximum(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
 
-            string val = (string)this.garrotroWrapper.ReadValueAsString(iChannel, iDrive, driveIndex, parameterIndex);
-            dataItem.ValueAsString = val;
+            string val = (string)this.MdFMnLu4IiW.Param_GetValueName(iChannel, iDrive, driveIndex, parameterIndex, this.MdFMnLu4IiW.Param_GetValue(iChannel, iDrive, driveIndex, parameterIndex));
+            dataItem.DirectValue = val;
 
-            dataItem.Decimals = this.garrotroWrapper.GetDecimals(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.DisplayFormat = this.MdFMnLu4IiW.Param_GetDisplayFormat(iChannel, iDrive, driveIndex, parameterIndex);
 
-            var value = ConvertValue(this.garrotroWrapper.ReadValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.NativeDT);
+            var value = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
             dataItem.Value = value;
 
-            dataItem.NativeDT = (ParameterNativeDataType)this.garrotroWrapper.GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.DataType = (ParameterNativeDataType)this.MdFMnLu4IiW.Param_GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
 
-            dataItem.StatusWord = this.garrotroWrapper.GetStatusWord(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.StatusWord = this.MdFMnLu4IiW.Param_GetStatusWord(iChannel, iDrive, driveIndex, parameterIndex);
             // Bit 0 of the status word marks the parameter as read-only. For example, 0x0003 gives
             // read-only and 0x0002 gives writable.
-            dataItem.IsReadOnly = (dataItem.StatusWord & 1) != 0;
+            dataItem.AccessRights = (dataItem.StatusWord & 1) != 0 ? 1 : 3;
 
             // Raised only after every field is filled, so listeners see a complete item.
-            dataItem.NotifyRefreshed();
+            dataItem.DataItemUpdated();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ResetFSOModule(int channel, int driveNode)
         {
-            return garrotroWrapper.ResetFSOModule(channel, driveNode) == 0;
+            return MdFMnLu4IiW.ResetFSOModule(channel, driveNode) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ResumePollingItems()
         {
-            ItemValueUpdater.IsPaused = false;
+            ItemValueUpdater.PausePolling = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool SendAuthenticationDataProcessCommand(int channel, int driveNode, ushort command) {
-            return this.garrotroWrapper.SendAuthenticationDataProcessCommand(channel, driveNode, command) == 0;
+            return this.MdFMnLu4IiW.SendAuthenticationDataProcessCommand(channel, driveNode, command) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -349,7 +350,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // code only when the send call returns 0.
             var pReturnCode = (ushort)65535u;
 
-            if (this.garrotroWrapper.SendUserAuthenticationSharedSecretData(channel, driveNode, sharedSecret, ref pReturnCode) == 0) {
+            if (this.MdFMnLu4IiW.SendUserAuthenticationSharedSecretData(channel, driveNode, sharedSecret, ref pReturnCode) == 0) {
                 return (AuthenticationOperationErrorCode)pReturnCode;
             }
 
@@ -373,7 +374,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // The name goes out as UTF-8 bytes with no terminator added. A null name throws here.
             var value = Encoding.UTF8.GetBytes(name);
             // The return code is passed on to the caller as is. A non-zero code is also logged.
-            var operationStatus = this.garrotroWrapper.WriteMessageSendLocal(iChannel, iDrive, 207, value);
+            var operationStatus = this.MdFMnLu4IiW.WriteMessageSendLocal(iChannel, iDrive, 207, value);
             if (operationStatus != 0)
             {
                 Logger.Error($"WriteMessageSend Returned: {operationStatus}");

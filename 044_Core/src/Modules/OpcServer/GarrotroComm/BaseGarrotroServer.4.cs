@@ -43,7 +43,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 millsecond = datetime.Millisecond
             };
 
-            int rc = garrotroWrapper.SetDeviceTime(channel, driveNode, driveTime);
+            int rc = MdFMnLu4IiW.SetDeviceTime(channel, driveNode, driveTime);
             // Any nonzero code is logged as a failure; the caller is not told, since the method
             // returns nothing.
             if (rc != 0)
@@ -62,28 +62,28 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             OpcParameterAddress opcParameterAddress = new OpcParameterAddress(opcAddress);
-            if (!IsAllowedToWrite(opcParameterAddress.channelId, opcParameterAddress.driveId, opcAddress))
+            if (!IsAllowedToWrite(opcParameterAddress.Channel, opcParameterAddress.Node, opcAddress))
             {
-                Logger.Warn("Setting parameter to default for Channel: " + opcParameterAddress.channelId + ", node: " + opcParameterAddress.driveId + " is disconnected, setting parameter is failed");
+                Logger.Warn("Setting parameter to default for Channel: " + opcParameterAddress.Channel + ", node: " + opcParameterAddress.Node + " is disconnected, setting parameter is failed");
                 return false;
             }
 
             // The group is resolved to an element index first and the parameter to an index within
             // it; both are needed by WriteParamDefVal, and -1 from either stops the reset.
-            int rc = garrotroWrapper.QueryElementIndex(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group);
+            int rc = MdFMnLu4IiW.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
             if (rc == -1)
             {
                 return false;
             }
 
-            int rc2 = garrotroWrapper.QueryParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group, opcParameterAddress.index);
+            int rc2 = MdFMnLu4IiW.Param_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex, opcParameterAddress.ParameterIndex);
             if (rc2 == -1)
             {
                 return false;
             }
 
             // Only -1 counts as failure here; any other return is taken as success.
-            return !(garrotroWrapper.WriteParamDefVal(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2) == -1);
+            return !(MdFMnLu4IiW.Param_RestoreParamDefault(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2) == -1);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A nonzero code is only logged; the caller cannot tell that the reference was not
             // applied.
-            int rc = garrotroWrapper.SetRef(channel, drive, reference);
+            int rc = MdFMnLu4IiW.SetRef(channel, drive, reference);
             if (rc != 0)
             {
                 Logger.Error("Setting reference for Channel: " + channel + ", drive: " + drive + " is failed with error code: " + rc + ".");
@@ -123,7 +123,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The item is refreshed only when the reset succeeded, so a failed reset leaves the
             // shown value as it was.
-            if (SetParameterToDefault((string)dataItem.Key))
+            if (SetParameterToDefault((string)dataItem.OpcAddress))
             {
                 RefreshDataItem(dataItem);
             }
@@ -137,12 +137,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Each known drive is disconnected before periodic refresh is stopped and the wrapper
             // connection is closed, so no per-drive disconnect runs on a closed connection.
-            foreach (GarrotroDrive current in QHHMnuRT2kP)
+            foreach (GarrotroDrive current in connectedDrives)
             {
-                DisconnectDrive(current.Channel, current.Drive);
+                MdFMnLu4IiW.CloseCommunication(current.Channel);
             }
-            ItemValueUpdater.DisablePeriodicValueRefresh();
-            garrotroWrapper.Disconnect();
+            ItemValueUpdater.Stop();
+            MdFMnLu4IiW.Disconnect();
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartUpdatingItem(IDataItem dataItem)
         {
-            ItemValueUpdater.StartUpdatingItem(dataItem);
+            ItemValueUpdater.Add(dataItem);
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Passing true here differs from the call made during ShutDown, which uses the default
             // argument.
-            ItemValueUpdater.DisablePeriodicValueRefresh(true);
+            ItemValueUpdater.PausePolling = true;
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopUpdatingItem(IDataItem dataItem)
         {
-            ItemValueUpdater.StopUpdatingItem(dataItem);
+            ItemValueUpdater.Remove(dataItem);
         }
 
         /// <summary>
@@ -210,39 +210,39 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The element index of the group must be resolved before any parameter lookup; -1
             // means the group is unknown for this channel and node, and null is returned.
-            int elementIndex = garrotroWrapper.QueryElementIndex(channel, node, group);
+            int elementIndex = MdFMnLu4IiW.Group_Exists(channel, node, group);
             if (elementIndex == -1)
             {
                 return null;
             }
 
-            int parameterIndex = garrotroWrapper.QueryParameter(channel, node, group, parameter);
+            int parameterIndex = MdFMnLu4IiW.Param_Exists(channel, node, group, parameter);
             if (parameterIndex == -1)
             {
                 // The return value is ignored; success is judged only by the repeated
                 // QueryParameter below.
-                garrotroWrapper.ReadElementParameters(channel, node, elementIndex);
+                MdFMnLu4IiW.ReadElementParameters(channel, node, elementIndex);
             }
 
             // The query is repeated after the element read so that a parameter missing from the
             // first lookup gets a second chance; null is returned only if it is still unknown
             // after the read.
-            parameterIndex = garrotroWrapper.QueryParameter(channel, node, group, parameter);
+            parameterIndex = MdFMnLu4IiW.Param_Exists(channel, node, group, parameter);
             if (parameterIndex == -1)
             {
                 return null;
             }
 
-            string name = (string)garrotroWrapper.GetParamName(channel, node, elementIndex, parameterIndex);
+            string name = (string)MdFMnLu4IiW.Param_GetName(channel, node, elementIndex, parameterIndex);
 
             ParameterDTO parameterDTO = new ParameterDTO();
             parameterDTO.Channel = channel;
             parameterDTO.Node = node;
             parameterDTO.Group = group;
-            parameterDTO.Parameter = parameter;
-            parameterDTO.Source = "Garrotro";
+            parameterDTO.Index = parameter;
+            parameterDTO.SourceName = "Garrotro";
             parameterDTO.Name = name;
-            parameterDTO.Description = "Channel: " + channel + ", node: " + node + ".";
+            parameterDTO.Type = "Channel: " + channel + ", node: " + node + ".";
             return parameterDTO;
         }
 
@@ -261,13 +261,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public void UploadAndParseLanguageFiles(int channel, int drive)
         {
             uint driveLanguageCode = 0u;
-            garrotroWrapper.WriteDriveLanguagesList(channel, drive);
+            MdFMnLu4IiW.ReadSupportedLanguages(channel, drive);
 
             // The list length is queried again on every pass, after WriteDriveLanguagesList has
             // filled the list for this channel and drive.
-            for (int i = 0; i < garrotroWrapper.QueryDriveLangListLen(channel, drive); i++)
+            for (int i = 0; i < MdFMnLu4IiW.GetNumberOfSupportedLanguages(channel, drive); i++)
             {
-                uint languageCode = garrotroWrapper.GetDriveLangaugeFile(channel, drive, i);
+                uint languageCode = MdFMnLu4IiW.GetSupportedLanguage(channel, drive, i);
                 try
                 {
                     // The cast keeps the bit pattern, so a code above int.MaxValue becomes
@@ -281,8 +281,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     // CultureInfo throws ArgumentException (CultureNotFoundException derives from
                     // it) for a code it does not know; the catch below handles that.
                     string text = new CultureInfo(lcid).Name;
-                    F9qMn5QeOwC.Add(text);
-                    if (string.Equals(text, F9qMn5QeOwC.CurrentLanguage))
+                    driveLanguages.Add(text);
+                    if (string.Equals(text, driveLanguages.DefaultLanguage))
                     {
                         driveLanguageCode = languageCode;
                     }
@@ -299,11 +299,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // parse; the drive then gets the fixed fallback code.
             if (driveLanguageCode == 0u)
             {
-                garrotroWrapper.SetDriveLanguageCode(channel, drive, 1033u);
+                MdFMnLu4IiW.ChangeLanguage(channel, drive, 1033u);
             }
             else
             {
-                garrotroWrapper.SetDriveLanguageCode(channel, drive, driveLanguageCode);
+                MdFMnLu4IiW.ChangeLanguage(channel, drive, driveLanguageCode);
             }
         }
 
@@ -317,7 +317,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             int version = 0;
             // The negotiated version comes back through the ref argument, and the call's return
             // value is ignored; version stays 0 if the handshake does not set it.
-            garrotroWrapper.VersionHandshake(channel, drive, id, askedVersion, ref version);
+            MdFMnLu4IiW.VersionHandshake(channel, drive, id, askedVersion, out version);
             return version;
         }
 
@@ -338,7 +338,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Zero is success; any other code is logged and reported as false.
-            uint rc = garrotroWrapper.SetCommandWord(channel, drive, command);
+            uint rc = MdFMnLu4IiW.SetCommandWord(channel, drive, command);
             if (rc == 0u)
             {
                 return true;
@@ -352,7 +352,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public int WriteFile(int channel, int drivenode, int filetype, string drive, string filepath, byte[] buffer)
         {
             // The last argument is always false for writes made through this method.
-            return garrotroWrapper.WriteFileToDrive(channel, drivenode, filetype, drive, filepath, buffer, false);
+            return MdFMnLu4IiW.WriteFileToDrive(channel, drivenode, filetype, drive, filepath, buffer, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -371,24 +371,24 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The key string is also the parameter address parsed below, so it must be in the form
             // OpcParameterAddress accepts.
-            if (!IsAllowedToWrite((string)item.Key))
+            if (!IsAllowedToWrite((string)item.OpcAddress))
             {
-                Logger.Warn("Parameter: " + item.Key + " is readonly or not allowed to write");
+                Logger.Warn("Parameter: " + item.OpcAddress + " is readonly or not allowed to write");
                 return ParameterWriteResult.Failed;
             }
 
-            OpcParameterAddress opcParameterAddress = new OpcParameterAddress((string)item.Key);
+            OpcParameterAddress opcParameterAddress = new OpcParameterAddress((string)item.OpcAddress);
             // The value is converted with the item's decoder before the address is resolved, so a
             // conversion failure surfaces before anything is sent to the drive.
-            uint value2 = value.WelleVoConvertTo(item.Decoder);
+            uint value2 = Convert.ToUInt32(value);
 
-            int rc = garrotroWrapper.QueryElementIndex(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group);
+            int rc = MdFMnLu4IiW.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
             if (rc == -1)
             {
                 return ParameterWriteResult.Failed;
             }
 
-            int rc2 = garrotroWrapper.QueryParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, opcParameterAddress.group, opcParameterAddress.index);
+            int rc2 = MdFMnLu4IiW.Param_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex, opcParameterAddress.ParameterIndex);
             if (rc2 == -1)
             {
                 return ParameterWriteResult.Failed;
@@ -396,21 +396,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Writing, then updating, then reading back must happen in this order; a nonzero code
             // from either the write or the update fails the write and leaves actualValue null.
-            if (garrotroWrapper.WriteParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2, value2) != 0)
+            if (MdFMnLu4IiW.Param_WriteValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2) != 0)
             {
-                Logger.Warn(string.Format("Writing value: {0}|{1}|{2}|{3}|{4}", opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2, value2));
+                Logger.Warn(string.Format("Writing value: {0}|{1}|{2}|{3}|{4}", opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2));
                 return ParameterWriteResult.Failed;
             }
 
-            if (garrotroWrapper.UpdateParam(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2) != 0)
+            if (MdFMnLu4IiW.Param_ReadValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2) != 0)
             {
-                Logger.Warn(string.Format("Updating parameter: {0}|{1}|{2}|{3} failed", opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2));
+                Logger.Warn(string.Format("Updating parameter: {0}|{1}|{2}|{3} failed", opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2));
                 return ParameterWriteResult.Failed;
             }
 
             // actualValue is read from the drive after the update, so it reflects what the drive
             // accepted rather than the requested value.
-            actualValue = garrotroWrapper.ReadParameter(opcParameterAddress.channelId, opcParameterAddress.driveId, rc, rc2);
+            actualValue = MdFMnLu4IiW.Param_GetValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2);
             return ParameterWriteResult.Success;
         }
 

@@ -221,14 +221,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             GC.SuppressFinalize(this);
 
-            if (garrotroWrapper != null)
+            if (MdFMnLu4IiW != null)
             {
-                // ItemValueUpdater is disposed only while garrotroWrapper is still set.
+                // ItemValueUpdater is disposed only while MdFMnLu4IiW is still set.
                 if (ItemValueUpdater != null)
                     ItemValueUpdater.Dispose();
 
-                garrotroWrapper.Dispose();
-                garrotroWrapper = null;
+                MdFMnLu4IiW.Dispose();
+                MdFMnLu4IiW = null;
             }
 
             if (DjGMnsPQe8G != null)
@@ -254,7 +254,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Passed by ref for the call to fill in; its returned value is not used.
             ushort passwordAge = 0xFFFF;
             // Only a return code of 0 counts as success.
-            return garrotroWrapper.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
+            return MdFMnLu4IiW.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -269,7 +269,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             drive.UserAuthenticationStateChanged += DriveUserAuthenticationStateChangedHandler;
             // The drive is added again on each call, so repeated registration gives duplicate
             // entries.
-            QHHMnuRT2kP.Add(drive);
+            connectedDrives.Add(drive);
         }
     }
 }

@@ -26,14 +26,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The drive is looked up by channel and node. When none matches, the reset is still
             // sent.
-            GarrotroDrive drive = this.QHHMnuRT2kP.FirstOrDefault(d => d.Channel == channel && d.DriveNode == driveNode);
+            GarrotroDrive drive = this.connectedDrives.FirstOrDefault(d => d.Channel == channel && d.DriveNode == driveNode);
             if (drive != null)
             {
                 // Only the FaultCode getter runs here. Its value is discarded.
                 _ = drive.FaultCode;
             }
             // The wrapper's result is returned unchanged.
-            return this.garrotroWrapper.DriveFaultReset(channel,
+            return this.MdFMnLu4IiW.DriveFaultReset(channel,
                                                     driveNode);
         }
 
@@ -41,7 +41,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                              int nodeAddress)
         {
             // The reset is requested with the flag set to true and a zero final argument.
-            uint num = this.garrotroWrapper.CommDriveReset(driveAddress,
+            uint num = this.MdFMnLu4IiW.CommDriveReset(driveAddress,
                                                        nodeAddress,
                                                        true,
                                                        0U);
@@ -91,7 +91,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 driveNotificationEventArgs.NodeAddress = nodeAddress;
                 // The parameter list is fetched again for each notification, so each event carries
                 // the current list.
-                driveNotificationEventArgs.ParameterList = this.garrotroWrapper.GetParameterList(driveAddress,
+                driveNotificationEventArgs.ParameterList = this.MdFMnLu4IiW.GetParameterList(driveAddress,
                                                                                              nodeAddress);
                 this.GTvMnPdwdPS(driveNotificationEventArgs);
             }
@@ -105,7 +105,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             uint max = 0U;
             ushort scale = 0;
             ushort unit = 0;
-            this.garrotroWrapper.ReadActiveReference(driveAddress,
+            this.MdFMnLu4IiW.ReadActiveReference(driveAddress,
                                                  nodeAddress,
                                                  ref reference,
                                                  ref min,
@@ -129,7 +129,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         private void ReadDriveTime(ref DRIVE_TIME_STRUCT time)
         {
-            this.garrotroWrapper.GetController(ref time);
+            this.MdFMnLu4IiW.GetController(ref time);
         }
 
         private void StopWrapper()
@@ -168,13 +168,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 this.DjGMnsPQe8G.Reset();
                 // The two steps and the one-second pause run only when a drive collection exists.
                 // The wrapper Stop and the clearing of connected drives always run.
-                if (this.QHHMnuRT2kP != null)
+                if (this.connectedDrives != null)
                 {
                     this.C6eMnXBicPW();
                     this.fMsMn0qZWuh();
                     Thread.Sleep(1000);
                 }
-                this.garrotroWrapper.Stop();
+                this.MdFMnLu4IiW.Stop();
                 // The connected drives are cleared two seconds after the wrapper is stopped.
                 Thread.Sleep(2000);
                 this.ClearConnectedDrives();
@@ -198,7 +198,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The parameter list is cast to string and passed to Init as the module info text. The
             // value from eDI_MODULE_INFO_TEXT is used only for the emptiness check.
-            string moduleInfoText = (string)this.garrotroWrapper.GetParameterList(driveAddress,
+            string moduleInfoText = (string)this.MdFMnLu4IiW.GetParameterList(driveAddress,
                                                                               nodeAddress);
             this.GetDeviceInfoData(driveAddress,
                                    nodeAddress,
@@ -238,7 +238,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                             int nodeAddress)
         {
             // The unsigned count is cast to int without a range check.
-            return (int)this.garrotroWrapper.GetActiveParameterCount(driveAddress,
+            return (int)this.MdFMnLu4IiW.GetActiveParameterCount(driveAddress,
                                                                  nodeAddress);
         }
 
@@ -247,11 +247,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                         int channelAddress,
                                         int parameterAddress)
         {
-            int parameterNumber = this.garrotroWrapper.GetActiveParameterNumber(driveAddress,
+            int parameterNumber = this.MdFMnLu4IiW.GetActiveParameterNumber(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            int channelNumber = this.garrotroWrapper.GetActiveChannelNumber(driveAddress,
+            int channelNumber = this.MdFMnLu4IiW.GetActiveChannelNumber(driveAddress,
                                                                         nodeAddress,
                                                                         channelAddress);
             // The item name joins drive, node, channel number and parameter number, not the
@@ -265,7 +265,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             DataItem newDataItem = new DataItem();
             newDataItem.Parent = this;
-            newDataItem.ParameterId = this.garrotroWrapper.GetActiveParameterId(driveAddress,
+            newDataItem.ParameterId = this.MdFMnLu4IiW.GetActiveParameterId(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
@@ -284,19 +284,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
                              nodeAddress,
                              channelAddress,
                              parameterAddress);
-            dataItem.Text = this.garrotroWrapper.GetActiveParameterText(driveAddress,
+            dataItem.Text = this.MdFMnLu4IiW.GetActiveParameterText(driveAddress,
                                                                     nodeAddress,
                                                                     channelAddress,
                                                                     parameterAddress);
-            dataItem.NativeDataType = (ParameterNativeDataType)this.garrotroWrapper.GetActiveParameterDataType(driveAddress,
+            dataItem.NativeDataType = (ParameterNativeDataType)this.MdFMnLu4IiW.GetActiveParameterDataType(driveAddress,
                                                                                                            nodeAddress,
                                                                                                            channelAddress,
                                                                                                            parameterAddress);
-            dataItem.AccessLevel = this.garrotroWrapper.GetActiveParameterAccessLevel(driveAddress,
+            dataItem.AccessLevel = this.MdFMnLu4IiW.GetActiveParameterAccessLevel(driveAddress,
                                                                                   nodeAddress,
                                                                                   channelAddress,
                                                                                   parameterAddress);
-            dataItem.StatusWord = this.garrotroWrapper.GetActiveParameterStatusWord(driveAddress,
+            dataItem.StatusWord = this.MdFMnLu4IiW.GetActiveParameterStatusWord(driveAddress,
                                                                                 nodeAddress,
                                                                                 channelAddress,
                                                                                 parameterAddress);
@@ -320,7 +320,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // returns 0. Otherwise DiscreteListValues keeps whatever it held before.
             if (statusWord.HasValue
                 && (statusWord.Value & 0x04) != 0
-                && this.garrotroWrapper.GetDiscreteListState(driveAddress,
+                && this.MdFMnLu4IiW.GetDiscreteListState(driveAddress,
                                                          nodeAddress,
                                                          channelAddress,
                                                          parameterAddress) == 0)
@@ -337,13 +337,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // replaced, not merged.
                 dataItem.DiscreteListValues = list;
 
-                int count = this.garrotroWrapper.GetDiscreteListItemCount(driveAddress,
+                int count = this.MdFMnLu4IiW.Param_GetLengthOfDiscreteList(driveAddress,
                                                                       nodeAddress,
                                                                       channelAddress,
                                                                       parameterAddress);
                 for (int index = 0; index < count; index++)
                 {
-                    var discreteValue = this.garrotroWrapper.GetDiscreteListItemValue(driveAddress,
+                    var discreteValue = this.MdFMnLu4IiW.Param_GetDiscreteListItem(driveAddress,
                                                                                   nodeAddress,
                                                                                   channelAddress,
                                                                                   parameterAddress,
@@ -373,11 +373,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 }
             }
 
-            uint defaultValue = this.garrotroWrapper.GetActiveParameterDefault(driveAddress,
+            uint defaultValue = this.MdFMnLu4IiW.GetActiveParameterDefault(driveAddress,
                                                                            nodeAddress,
                                                                            channelAddress,
                                                                            parameterAddress);
-            dataItem.Format = this.garrotroWrapper.GetActiveParameterFormat(driveAddress,
+            dataItem.Format = this.MdFMnLu4IiW.GetActiveParameterFormat(driveAddress,
                                                                         nodeAddress,
                                                                         channelAddress,
                                                                         parameterAddress);
@@ -394,15 +394,15 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                                                         dataItem.NativeDataType);
             }
 
-            dataItem.Unit = (string)this.garrotroWrapper.GetActiveParameterUnitText(driveAddress,
+            dataItem.Unit = (string)this.MdFMnLu4IiW.GetActiveParameterUnitText(driveAddress,
                                                                                 nodeAddress,
                                                                                 channelAddress,
                                                                                 parameterAddress);
-            dataItem.Decimals = this.garrotroWrapper.GetActiveParameterDecimals(driveAddress,
+            dataItem.Decimals = this.MdFMnLu4IiW.GetActiveParameterDecimals(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            dataItem.Value = ParameterValueConverter.Convert(this.garrotroWrapper.GetActiveParameterValue(driveAddress,
+            dataItem.Value = ParameterValueConverter.Convert(this.MdFMnLu4IiW.GetActiveParameterValue(driveAddress,
                                                                                                       nodeAddress,
                                                                                                       channelAddress,
                                                                                                       parameterAddress),
@@ -423,12 +423,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return dataItem;
             }
 
-            dataItem.Min = ParameterValueConverter.Convert(this.garrotroWrapper.GetActiveParameterLimitMin(driveAddress,
+            dataItem.Min = ParameterValueConverter.Convert(this.MdFMnLu4IiW.GetActiveParameterLimitMin(driveAddress,
                                                                                                        nodeAddress,
                                                                                                        channelAddress,
                                                                                                        parameterAddress),
                                                            dataItem.NativeDataType);
-            dataItem.Max = ParameterValueConverter.Convert(this.garrotroWrapper.GetActiveParameterLimitMax(driveAddress,
+            dataItem.Max = ParameterValueConverter.Convert(this.MdFMnLu4IiW.GetActiveParameterLimitMax(driveAddress,
                                                                                                        nodeAddress,
                                                                                                        channelAddress,
                                                                                                        parameterAddress),
@@ -443,7 +443,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // untouched, the info reports 0.
             HeartBeatInfo heartBeatInfo = new HeartBeatInfo();
             byte heartBeat = 0;
-            this.garrotroWrapper.GetHeartBeatInfo(driveAddress,
+            this.MdFMnLu4IiW.GetHeartBeatInfo(driveAddress,
                                               nodeAddress,
                                               ref heartBeat);
             heartBeatInfo.HeartBeat = heartBeat;

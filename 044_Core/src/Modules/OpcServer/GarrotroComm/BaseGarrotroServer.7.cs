@@ -6,6 +6,7 @@ using Core.Lib.Interface;
 using Core.Lib.Garrotro;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
 namespace Core.Modules.OpcServer.GarrotroComm
 {
@@ -26,20 +27,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A negative handle means no list is available and nothing was opened, so no cleanup
             // is needed here.
-            num = garrotroWrapper.HandleOfValueNameAndValueList(address.PlcName, address.DeviceName, address.IndexGroup);
+            num = MdFMnLu4IiW.HandleOfValueNameAndValueList(address.PlcName, address.DeviceName, address.GroupIndex);
 
             if (num < 0)
             {
                 return false;
             }
 
-            int count = garrotroWrapper.ErrorForValueNameAndValueList(address.PlcName, address.DeviceName, address.IndexGroup, address.IndexOffset);
+            int count = MdFMnLu4IiW.ErrorForValueNameAndValueList(address.PlcName, address.DeviceName, address.GroupIndex, address.ParameterIndex);
 
             // The handle from the first call is already open, so it is removed before failing to
             // keep it from staying allocated.
             if (count < 0)
             {
-                garrotroWrapper.RemoveAddressForServerHandle(address.PlcName, address.DeviceName, num);
+                MdFMnLu4IiW.RemoveAddressForServerHandle(address.PlcName, address.DeviceName, num);
 
                 return false;
             }
@@ -65,7 +66,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Any nonzero result from reading the list counts as failure.
-            if (garrotroWrapper.ReadValueNameAndValueList(addr.PlcName, addr.DeviceName, serverHandle, numberOfValues) != 0)
+            if (MdFMnLu4IiW.ReadValueNameAndValueList(addr.PlcName, addr.DeviceName, serverHandle, numberOfValues) != 0)
             {
                 return null;
             }
@@ -86,12 +87,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // with _dwErrorCode 5 gives 0x02010005.
             _dwErrorCode += num << 16;
 
-            return garrotroWrapper.ReadFromAddress(serverHandle, iA, _dwErrorCode);
+            return MdFMnLu4IiW.ReadFromAddress(serverHandle, iA, _dwErrorCode);
         }
 
         private string ReadFromAdrBySymbol(int serverHandle, int iA, uint index)
         {
-            return garrotroWrapper.ReadFromAddressBySymbol(serverHandle, iA, index);
+            return MdFMnLu4IiW.ReadFromAddressBySymbol(serverHandle, iA, index);
         }
 
         private void ReadFrmAdrByValueNameTAG(DataItem dataItem, int serverHandle, int iA, int iB, int valueNamesCount)
@@ -106,7 +107,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 dataItem.ValueNames = new List<ValueListItem>();
             }
 
-            dwRes = garrotroWrapper.CountValueNames(serverHandle, iA, iB, valueNamesCount);
+            dwRes = MdFMnLu4IiW.Param_GetNumberOfValueNames(serverHandle, iA, iB, valueNamesCount);
 
             // With zero or a negative count, no read is made and ValueNames stays as it was,
             // possibly empty.
@@ -115,7 +116,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 valueIndices = new uint[dwRes];
                 valueNames = new string[dwRes];
 
-                garrotroWrapper.ReadValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
+                MdFMnLu4IiW.ReadValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
 
                 // Names and indices are paired by position, so the read must fill both arrays in
                 // the same order.
@@ -160,7 +161,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                     int num;
 
-                    num = garrotroWrapper.CloseServerHandle(serverHandle);
+                    num = MdFMnLu4IiW.CloseServerHandle(serverHandle);
                     Logger.Debug("" + num);
 
                     if (num != 0)
@@ -169,7 +170,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         // the second try decides the result.
                         Thread.Sleep(1000);
 
-                        num = garrotroWrapper.CloseServerHandle(serverHandle);
+                        num = MdFMnLu4IiW.CloseServerHandle(serverHandle);
                         Logger.Debug("" + num);
                     }
 
@@ -209,10 +210,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             uint message = 0U;
 
-            garrotroWrapper.ReadNotificationMessage(serverHandle, parameterAddress, ref message);
+            MdFMnLu4IiW.ReadNotificationMessage(serverHandle, parameterAddress, ref message);
             // Each read message is acknowledged at once, so a second call for the same address may
             // not return it again.
-            garrotroWrapper.AcknowledgeNotificationMessage(serverHandle, parameterAddress, message);
+            MdFMnLu4IiW.AcknowledgeNotificationMessage(serverHandle, parameterAddress, message);
 
             return message;
         }
@@ -236,11 +237,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // Values are refreshed before reading so DE, exponent and MV come from the same
                 // refresh.
-                garrotroWrapper.RefreshDeviceValues(opcAddress.PlcName, opcAddress.DeviceName);
+                MdFMnLu4IiW.RefreshDeviceValues(opcAddress.PlcName, opcAddress.DeviceName);
 
-                int de = (int)garrotroWrapper.ReadDeValue(opcAddress.PlcName, opcAddress.DeviceName);
-                int exp = (int)garrotroWrapper.ReadExponent(opcAddress.PlcName, opcAddress.DeviceName);
-                int mv = (int)garrotroWrapper.ReadMvValue(opcAddress.PlcName, opcAddress.DeviceName);
+                int de = (int)MdFMnLu4IiW.ReadDeValue(opcAddress.PlcName, opcAddress.DeviceName);
+                int exp = (int)MdFMnLu4IiW.ReadExponent(opcAddress.PlcName, opcAddress.DeviceName);
+                int mv = (int)MdFMnLu4IiW.ReadMvValue(opcAddress.PlcName, opcAddress.DeviceName);
 
                 var values = new PolledItemPropertyValues();
                 values.DeValue = de;
@@ -256,7 +257,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 ushort decDeviceMask = 0, log10MaskX10 = 0;
 
                 // The two masks are read but not carried into the result.
-                garrotroWrapper.ReadActiveReference(opcAddress.PlcName, opcAddress.DeviceName, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
+                MdFMnLu4IiW.ReadActiveReference(opcAddress.PlcName, opcAddress.DeviceName, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
 
                 var values = new PolledItemPropertyValues();
                 values.DeValue = (int)dE;

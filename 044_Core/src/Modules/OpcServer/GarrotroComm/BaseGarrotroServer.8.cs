@@ -10,6 +10,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
     using Core.Lib.Garrotro;
     using Core.Modules.OpcServer.Wrapper;
     using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
     using GarrotroCommWrapper;
     using static System.FormattableString;
 
@@ -28,7 +29,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Conversion returns null for a malformed address, which is logged and reported as
             // null.
-            var authParameter = Wrapper.OpcAddresses.OpcAddress.ConvertFrom(unitAddressParameter);
+            var authParameter = new Wrapper.OpcAddresses.OpcAddress(unitAddressParameter);
 
             if (authParameter == null)
             {
@@ -38,55 +39,55 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The permission check comes before any device access, so a denied tag never reaches
             // the wrapper.
-            if (!this.IsAllowedToRead(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId, authParameter.Tag))
+            if (!this.IsAllowedToRead(authParameter.Channel, authParameter.Node, authParameter.ItemName))
             {
                 this.Logger.Error(Invariant($"Reading of {unitAddressParameter} is not allowed."));
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.COMMAND_REFERENCE)
+            if (authParameter.ItemName == OpcTag.COMMAND_REFERENCE)
             {
-                return this.GetCommandReference(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetCommandReference(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.ACTIVE_REFERENCE)
+            if (authParameter.ItemName == OpcTag.ACTIVE_REFERENCE)
             {
-                return this.GetActiveReference(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetActiveReference(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.CMD_REF_STATUS)
+            if (authParameter.ItemName == OpcTag.CMD_REF_STATUS)
             {
                 // The status is requested before it is read, so the value returned comes after a
                 // fresh request rather than only from the last stored state.
-                this.RequestCmdRefStatus(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
-                return this.GetCmdRefStatus(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                this.RequestCmdRefStatus(authParameter.Channel, authParameter.Node);
+                return this.GetCmdRefStatus(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.IS_CONNECTED)
+            if (authParameter.ItemName == OpcTag.IS_CONNECTED)
             {
-                return this.IsConnected(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.IsConnected(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.DRIVE_STATE)
+            if (authParameter.ItemName == OpcTag.DRIVE_STATE)
             {
-                return this.GetDriveState(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetDriveState(authParameter.Channel, authParameter.Node);
             }
 
             // The device info tag is built as the base tag plus the numeric code, so only this one
             // code is served here; other device info tags fall through to null.
-            if (authParameter.Tag == OpcTag.DEV_INFO + Convert.ToInt32(DevInfoCode.AP_ENGINE_INTERFACE_VERSION))
+            if (authParameter.ItemName == OpcTag.DEV_INFO + Convert.ToInt32(DevInfoCode.AP_ENGINE_INTERFACE_VERSION))
             {
-                return this.GetAdaptiveProgramEngineInterfaceVersion(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetAdaptiveProgramEngineInterfaceVersion(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_FEATURE_VERSION)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_FEATURE_VERSION)
             {
                 // Starts at ushort.MaxValue and is returned only when the call gives zero, so the
                 // start value never reaches the caller.
                 ushort featureVersion = ushort.MaxValue;
-                var result = this.garrotroWrapper.GetUserAuthenticationFeatureVersion(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureVersion(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref featureVersion);
 
                 // Each wrapper call below treats zero as success; any other result returns null
@@ -99,12 +100,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_FEATURE_ENABLED)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_FEATURE_ENABLED)
             {
                 ushort authEnabledState = ushort.MaxValue;
-                var result = this.garrotroWrapper.GetUserAuthenticationFeatureEnabled(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureEnabled(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref authEnabledState);
 
                 if (result == 0)
@@ -115,12 +116,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_ENABLED)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_ENABLED)
             {
                 ushort authState = ushort.MaxValue;
-                var result = this.garrotroWrapper.GetUserAuthenticationState(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationState(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref authState);
 
                 if (result == 0)
@@ -131,14 +132,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_LOGON_DATA_ENCRYPTION_METHOD)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_LOGON_DATA_ENCRYPTION_METHOD)
             {
                 // Starts at zero rather than ushort.MaxValue, but it is still returned only on
                 // success.
                 ushort encryptionMethod = 0;
-                var result = this.garrotroWrapper.GetUserAuthenticationLogOnDataEncryptionMethod(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationLogOnDataEncryptionMethod(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref encryptionMethod);
 
                 if (result == 0)
@@ -149,17 +150,17 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_LOGON_DATA)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_LOGON_DATA)
             {
-                return this.ReadUserAuthenticationLogOnData(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.ReadUserAuthenticationLogOnData(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
             {
                 ushort userAccessLevel = 0;
-                var result = this.garrotroWrapper.GetUserAuthenticationUserAccessLevel(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationUserAccessLevel(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref userAccessLevel);
 
                 if (result == 0)
@@ -170,12 +171,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_OPERATION_ERROR)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_OPERATION_ERROR)
             {
                 ushort operationErrorCode = ushort.MaxValue;
-                var result = this.garrotroWrapper.GetUserAuthenticationOperationErrorCode(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationOperationErrorCode(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref operationErrorCode);
 
                 if (result == 0)
@@ -186,12 +187,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_SHARED_SECRET_ENCRYPTION_METHOD)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_SHARED_SECRET_ENCRYPTION_METHOD)
             {
                 ushort encryptionMethod = 0;
-                var result = this.garrotroWrapper.GetUserAuthenticationSharedSecretEncryptionMethod(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetUserAuthenticationSharedSecretEncryptionMethod(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref encryptionMethod);
 
                 if (result == 0)
@@ -202,17 +203,17 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DIRECTORY_SERVER_IP)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DIRECTORY_SERVER_IP)
             {
-                return this.ReadDirectoryServerIp(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.ReadDirectoryServerIp(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DP_STATE)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_STATE)
             {
                 ushort dataProcessState = ushort.MaxValue;
-                var result = this.garrotroWrapper.GetAuthenticationDataProcessState(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessState(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref dataProcessState);
 
                 if (result == 0)
@@ -223,12 +224,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DP_TIMEOUT)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_TIMEOUT)
             {
                 uint dataProcessTimeout = 0;
-                var result = this.garrotroWrapper.GetAuthenticationDataProcessTimeout(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessTimeout(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref dataProcessTimeout);
 
                 if (result == 0)
@@ -239,14 +240,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_IP)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_IP)
             {
                 // The IPv4 address comes back as a single uint and is passed on unchanged as a
                 // number.
                 uint radiusServerIP = 0;
-                var result = this.garrotroWrapper.GetRadiusServerIPv4(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetRadiusServerIPv4(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusServerIP);
 
                 if (result == 0)
@@ -257,12 +258,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_PORT)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_PORT)
             {
                 ushort radiusServerPort = 0;
-                var result = this.garrotroWrapper.GetRadiusServerPort(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetRadiusServerPort(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusServerPort);
 
                 if (result == 0)
@@ -273,12 +274,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_COMM_TIMEOUT)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_COMM_TIMEOUT)
             {
                 ushort radiusCommTimeout = 0;
-                var result = this.garrotroWrapper.GetRadiusServerCommTimeout(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetRadiusServerCommTimeout(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusCommTimeout);
 
                 if (result == 0)
@@ -289,12 +290,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_COMM_TRY_COUNT)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_COMM_TRY_COUNT)
             {
                 ushort radiusCommTryCount = 0;
-                var result = this.garrotroWrapper.GetRadiusServerCommTryCount(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                var result = this.MdFMnLu4IiW.GetRadiusServerCommTryCount(
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusCommTryCount);
 
                 if (result == 0)
@@ -323,7 +324,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var deviceIndex = 0;
             // Each index from 0 up to this count is read as its own event logger; its entries are
             // appended to one flat list in index order.
-            var number = this.garrotroWrapper.GetNumberOfEventLoggers(garrotroInterfaceId, garrotroDeviceId);
+            var number = this.MdFMnLu4IiW.GetNumberOfEventLoggers(garrotroInterfaceId, garrotroDeviceId);
 
             // Runs at least once even when the logger count is zero or negative, so index 0 is
             // always queried before the count is checked.
@@ -331,19 +332,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // A logger whose header read fails is skipped without logging, and the loop moves
                 // on to the next index.
-                if (this.garrotroWrapper.EventLogger_ReadEventNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
+                if (this.MdFMnLu4IiW.EventLogger_ReadEventNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
                 {
                     bool getInterfaceItemsSuccess = false;
                     bool readDataSucess = false;
 
-                    if (garrotroWrapper.EventLogger_ReadEventInterfaceItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
+                    if (MdFMnLu4IiW.EventLogger_ReadEventInterfaceItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
                     {
                         getInterfaceItemsSuccess = true;
                     }
 
                     // Runs even when reading the interface items failed, so both reads are always
                     // issued before either result is checked.
-                    if (garrotroWrapper.EventLogger_ReadBasicEventData(garrotroInterfaceId, garrotroDeviceId, deviceIndex, 0, 0, 0) == 0)
+                    if (MdFMnLu4IiW.EventLogger_ReadBasicEventData(garrotroInterfaceId, garrotroDeviceId, deviceIndex, 0, 0, 0) == 0)
                     {
                         readDataSucess = true;
                     }
@@ -354,12 +355,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         {
                             // The item count is fetched again on every pass of the loop, so the
                             // bound follows whatever the wrapper reports at each step.
-                            for (int datItemsIndex = 0; datItemsIndex < garrotroWrapper.EventLogger_GetNumberOfEventDataItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex); datItemsIndex++)
+                            for (int datItemsIndex = 0; datItemsIndex < MdFMnLu4IiW.EventLogger_GetNumberOfEventDataItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex); datItemsIndex++)
                             {
                                 // Interface item and data item share the same index and are paired
                                 // one to one into a single entry.
-                                var interfaceItem = garrotroWrapper.EventLogger_GetEventInterfaceItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
-                                var dataItem = garrotroWrapper.EventLogger_GetEventDataItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
+                                var interfaceItem = MdFMnLu4IiW.EventLogger_GetEventInterfaceItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
+                                var dataItem = MdFMnLu4IiW.EventLogger_GetEventDataItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
                                 eventsContentList.Add(new EventLoggerItem(interfaceItem, dataItem));
                             }
                         }
@@ -386,19 +387,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A non-zero result leaves the list empty, so a failed read and a log with no entries
             // look the same to the caller.
-            if (this.garrotroWrapper.FaultLogger_ReadFaultNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId) == 0)
+            if (this.MdFMnLu4IiW.FaultLogger_ReadFaultNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId) == 0)
             {
                 bool getInterfaceItemsSuccess = false;
                 bool readDataSucess = false;
 
-                if (garrotroWrapper.FaultLogger_ReadFaultInterfaceItems(garrotroInterfaceId, garrotroDeviceId) == 0)
+                if (MdFMnLu4IiW.FaultLogger_ReadFaultInterfaceItems(garrotroInterfaceId, garrotroDeviceId) == 0)
                 {
                     getInterfaceItemsSuccess = true;
                 }
 
                 // Runs even when reading the interface items failed; entries are added only when
                 // both reads return zero.
-                if (garrotroWrapper.FaultLogger_ReadFullFaultData(garrotroInterfaceId, garrotroDeviceId, 0, 0, 0) == 0)
+                if (MdFMnLu4IiW.FaultLogger_ReadFullFaultData(garrotroInterfaceId, garrotroDeviceId, 0, 0, 0) == 0)
                 {
                     readDataSucess = true;
                 }
@@ -409,10 +410,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     {
                         // The item count is fetched again on every pass, as in the event logger
                         // loop.
-                        for (int datItemsIndex = 0; datItemsIndex < garrotroWrapper.FaultLogger_GetNumberOfFaultDataItems(garrotroInterfaceId, garrotroDeviceId); datItemsIndex++)
+                        for (int datItemsIndex = 0; datItemsIndex < MdFMnLu4IiW.FaultLogger_GetNumberOfFaultDataItems(garrotroInterfaceId, garrotroDeviceId); datItemsIndex++)
                         {
-                            var interfaceItem = garrotroWrapper.FaultLogger_GetFaultInterfaceItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
-                            var dataItem = garrotroWrapper.FaultLogger_GetFaultDataItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
+                            var interfaceItem = MdFMnLu4IiW.FaultLogger_GetFaultInterfaceItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
+                            var dataItem = MdFMnLu4IiW.FaultLogger_GetFaultDataItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
                             faultList.Add(new FaultLoggerItem(interfaceItem, dataItem));
                         }
                     }
@@ -446,9 +447,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            var apiReturn = this.garrotroWrapper.ReadParameter(
-                parameterAddress.GarrotroInterfaceId,
-                parameterAddress.GarrotroDeviceId,
+            var apiReturn = this.MdFMnLu4IiW.Param_GetValue(
+                parameterAddress.Channel,
+                parameterAddress.Node,
                 opcParameterIdCorb8Value,
                 parameterIdCorb8Value);
 
@@ -459,18 +460,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            var parameterDataFormatCorb8Value = this.garrotroWrapper.GetParameterDataFormat(
-                parameterAddress.GarrotroInterfaceId,
-                parameterAddress.GarrotroDeviceId,
+            var parameterDataFormatCorb8Value = this.MdFMnLu4IiW.Param_GetDisplayFormat(
+                parameterAddress.Channel,
+                parameterAddress.Node,
                 opcParameterIdCorb8Value,
                 parameterIdCorb8Value);
 
             // The data format code is cast to ParameterNativeDataType, and that type decides how
             // the raw value is converted.
             return ConvertVariant(
-                this.garrotroWrapper.GetParameterValue(
-                    parameterAddress.GarrotroInterfaceId,
-                    parameterAddress.GarrotroDeviceId,
+                this.MdFMnLu4IiW.GetParameterValue(
+                    parameterAddress.Channel,
+                    parameterAddress.Node,
                     opcParameterIdCorb8Value,
                     parameterIdCorb8Value),
                 (ParameterNativeDataType)parameterDataFormatCorb8Value);
@@ -492,21 +493,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // parsed is not turned into a null check here.
             var referenceAddress = new Wrapper.OpcAddresses.OpcAddress(address);
 
-            if (referenceAddress.Tag == OpcTag.COMMAND_REFERENCE)
+            if (referenceAddress.ItemName == OpcTag.COMMAND_REFERENCE)
             {
                 // The command reference must be read first; the getters below return the values
                 // from that read.
-                if (this.garrotroWrapper.ReadCommandReference(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId) != 0)
+                if (this.MdFMnLu4IiW.ReadCommandReference(referenceAddress.Channel, referenceAddress.Node) != 0)
                 {
                     return false;
                 }
 
-                var referenceValue = this.garrotroWrapper.GetCommandReferenceValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var referenceMinValue = this.garrotroWrapper.GetCommandReferenceMinValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var referenceMaxValue = this.garrotroWrapper.GetCommandReferenceMaxValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var unitId = this.garrotroWrapper.GetCommandReferenceUnitId(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var scaling = this.garrotroWrapper.GetCommandReferenceScaling(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var unitText = this.garrotroWrapper.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
+                var referenceValue = this.MdFMnLu4IiW.GetCommandReferenceValue(referenceAddress.Channel, referenceAddress.Node);
+                var referenceMinValue = this.MdFMnLu4IiW.GetCommandReferenceMinValue(referenceAddress.Channel, referenceAddress.Node);
+                var referenceMaxValue = this.MdFMnLu4IiW.GetCommandReferenceMaxValue(referenceAddress.Channel, referenceAddress.Node);
+                var unitId = this.MdFMnLu4IiW.GetCommandReferenceUnitId(referenceAddress.Channel, referenceAddress.Node);
+                var scaling = this.MdFMnLu4IiW.GetCommandReferenceScaling(referenceAddress.Channel, referenceAddress.Node);
+                var unitText = this.MdFMnLu4IiW.Param_GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
                 dataItem.SetValue(referenceValue);
                 dataItem.SetMinValue(referenceMinValue);
@@ -516,7 +517,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 returnValue = true;
             }
-            else if (referenceAddress.Tag == OpcTag.ACTIVE_REFERENCE)
+            else if (referenceAddress.ItemName == OpcTag.ACTIVE_REFERENCE)
             {
                 uint referenceValue = 0;
                 uint referenceMaxValue = 0;
@@ -526,9 +527,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 // The result of this call is ignored, so the item is filled even when the read
                 // fails, and any field the call leaves untouched stays at zero.
-                this.garrotroWrapper.ReadActiveReference(
-                    referenceAddress.GarrotroInterfaceId,
-                    referenceAddress.GarrotroDeviceId,
+                this.MdFMnLu4IiW.ReadActiveReference(
+                    referenceAddress.Channel,
+                    referenceAddress.Node,
                     ref referenceValue,
                     ref referenceMaxValue,
                     ref referenceMinValue,
@@ -537,7 +538,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 // The unit id from the reference read is resolved to display text for the data
                 // item.
-                var unitText = this.garrotroWrapper.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
+                var unitText = this.MdFMnLu4IiW.Param_GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
                 dataItem.SetValue(referenceValue);
                 dataItem.SetMinValue(referenceMinValue);
@@ -563,9 +564,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // With no unit models the method returns at once without sleeping, so a caller that
             // loops on it will spin without any delay.
-            if (this.QHHMnuRT2kP != null)
+            if (this.connectedDrives != null)
             {
-                foreach (var unitDataModel in this.QHHMnuRT2kP)
+                foreach (var unitDataModel in this.connectedDrives)
                 {
                     // State is refreshed before the fire-and-forget request is issued for each
                     // unit.

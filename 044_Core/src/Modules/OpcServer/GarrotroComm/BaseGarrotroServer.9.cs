@@ -2,6 +2,7 @@ using Core.Lib.Interface;
 using Core.Lib.Garrotro;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 using GarrotroCommWrapper;
 using System;
 using System.Collections.Generic;
@@ -291,7 +292,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void ExitMonitor(Object lockObject)
         {
-            Monitor.Exit(lockObject);
+            System.Threading.Monitor.Exit(lockObject);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

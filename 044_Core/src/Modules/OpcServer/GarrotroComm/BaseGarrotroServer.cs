@@ -16,6 +16,7 @@ using Core.Lib.Garrotro;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.OpcServer.Wrapper.OpcAddresses;
 using GarrotroCommWrapper;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
 namespace Core.Modules.OpcServer.GarrotroComm
 {
@@ -53,6 +54,29 @@ namespace Core.Modules.OpcServer.GarrotroComm
         ///     The logger
         /// </summary>
         private ICustomLogger logger;
+        /// <summary>
+        ///     The communication library's wrapper itself, for the calls its proxy does not forward
+        /// </summary>
+        private GarrotroWrapper MdFMnLu4IiW;
+
+        /// <summary>
+        ///     The wrapper, its proxy and the channel originator come from the container; the
+        ///     originator works through the proxy.
+        /// </summary>
+        protected BaseGarrotroServer(Unity.IUnityContainer unityContainer, ICustomLogger logger, IGarrotroWrapperProvider garrotroWrapperProvider,
+            IGarrotroWrapperProxy garrotroWrapperProxy, IGarrotroChannelOriginator garrotroChannelOriginator, IDriveLanguages driveLanguages)
+            : base(unityContainer, logger)
+        {
+            this.logger = logger;
+            MdFMnLu4IiW = garrotroWrapperProvider.GarrotroWrapper;
+            garrotroWrapper = garrotroWrapperProxy;
+            GarrotroChannelOriginator = garrotroChannelOriginator;
+            InitializeChannel(garrotroChannelOriginator, garrotroWrapperProxy);
+            this.driveLanguages = driveLanguages;
+            connectedDrives = new List<GarrotroDrive>();
+            manualResetEvent = new ManualResetEventSlim(false);
+            ItemValueUpdater = new ItemValueUpdater(this, logger);
+        }
 
         /// <summary>
         ///     Occurs when [notification].
@@ -224,9 +248,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Cached values are cleared before polling stops. A poll still in flight may briefly
             // see the empty cache.
-            ClearCachedValues();
+            cachedGarrotroReferenceValues = null;
 
-            ItemValueUpdater.Stop(false);
+            ItemValueUpdater.Stop();
 
             Logger.Info("InformationMegSystemDisconnect");
         }
@@ -242,8 +266,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The address is rebuilt from the drive's string form, so the lookup uses the channel
             // and node that the drive reports, not the raw arguments.
-            var address = new OpcAddress(GetDrive(channel, drivenode).ToString());
-            return IsConnected(address.Channel, address.DriveNode);
+            var address = new OpcAddress(GetDrive(channel, drivenode).GetDriveAddress());
+            return IsConnected(address.Channel, address.Node);
         }
 
         /// <summary>
@@ -265,7 +289,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The unsigned values are cast to int without a range check. A value above
             // int.MaxValue becomes negative, and engineLevel is read but dropped.
-            return new GarrotroReferenceValues((int) reference, (int) min, (int) max, scale);
+            return new GarrotroReferenceValues((int) reference, (int) min, (int) max, scale, string.Empty);
         }
         /// <summary>
         ///     Gets the actual reference values, First it read refference from Application
@@ -280,18 +304,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // A nonzero result on the first read is taken as the command channel being closed. The
             // read is retried once, and only if opening the channel succeeds; either way the
             // getters below still run and return whatever the wrapper holds.
-            if (garrotroWrapper.ReadReference(channel, driveNode) != 0 && OpenCommandChannel(channel, driveNode))
+            if (MdFMnLu4IiW.ReadReference(channel, driveNode) != 0 && OpenCommandChannel(channel, driveNode))
             {
-                garrotroWrapper.ReadReference(channel, driveNode);
+                MdFMnLu4IiW.ReadReference(channel, driveNode);
             }
             // The reference, limits, decimals and scale are read from the wrapper's state after
             // ReadReference. They are returned even when both read attempts failed.
-            uint reference2 = garrotroWrapper.GetReference(channel, driveNode);
-            var max = (int) garrotroWrapper.GetActiveReferenceMax(channel, driveNode);
-            var min = (int) garrotroWrapper.GetActiveReferenceMin(channel, driveNode);
-            var decimals = garrotroWrapper.GetActiveReferenceDecimals(channel, driveNode);
-            var scale = garrotroWrapper.GetActiveReferenceScale(channel, driveNode);
-            var activeReferenceFormatString = (string) garrotroWrapper.GetReferenceString(channel, driveNode, decimals);
+            uint reference2 = MdFMnLu4IiW.GetReference(channel, driveNode);
+            var max = (int) MdFMnLu4IiW.GetActiveReferenceMax(channel, driveNode);
+            var min = (int) MdFMnLu4IiW.GetActiveReferenceMin(channel, driveNode);
+            var decimals = MdFMnLu4IiW.GetActiveReferenceDecimals(channel, driveNode);
+            var scale = MdFMnLu4IiW.GetActiveReferenceScale(channel, driveNode);
+            var activeReferenceFormatString = (string) MdFMnLu4IiW.GetReferenceString(channel, driveNode, decimals);
             return new GarrotroReferenceValues((int) reference2, min, max, scale, activeReferenceFormatString);
         }
 
@@ -322,11 +346,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // The parameter fault series is tried first. Only when it fails is the plain fault
             // series read as a fallback.
             localReadFaultsAndWarnings = garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode,
-                FaultDataType.ProtocolGettingParameterFaultSeries);
+                FaultDataType.FaultAuxDataIncludedList);
             if (localReadFaultsAndWarnings != 0)
             {
                 localReadFaultsAndWarnings =
-                    garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.ProtocolGettingFaultSeries);
+                    garrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.FaultBasicDataList);
             }
 
             // The basic fault items are enumerated only when one of the two reads succeeded.
@@ -358,7 +382,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // different code for the instruction text of the same alarm.
             var transCode = 37U;
 
-            return GetAlarmText(channel, driveNode, baseCode, transCode);
+            return garrotroWrapper.GetAlarmText(channel, driveNode, (uint)baseCode, transCode);
         }
 
         /// <summary>
@@ -372,7 +396,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public string GetAlarmTextInstruction(int channel, int driveNode, int baseCode)
         {
             var transCode = 33U;
-            return GetAlarmText(channel, driveNode, baseCode, transCode);
+            return garrotroWrapper.GetAlarmText(channel, driveNode, (uint)baseCode, transCode);
         }
 
         /// <summary>
@@ -413,21 +437,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IDeviceDrive GetBluetoothDrive(int channel, int driveNode, string fullName)
         {
             var command = 0;
-            var baudRate = garrotroWrapper.GetBaudRate(channel);
-            Log.Instance.Info("Starting connection on channel " + baudRate);
+            var baudRate = MdFMnLu4IiW.GetBaudRate(channel);
+            Logger.Info("Starting connection on channel " + baudRate);
             UploadAndParseLanguageFiles(channel, driveNode);
 
             // A null result means the channel is already busy connecting, so no state is changed
             // and the caller gets an ArgumentException.
-            var drive2 = ConnectDriveByChannel(channel, driveNode);
+            var drive2 = CreateDrive(channel, driveNode);
             if (drive2 == null)
             {
                 throw new ArgumentException("ExceptionMegAlreadyConnecting");
             }
 
-            drive2.IsOnline = true;
-            drive2.FullName = fullName;
-            drive2.LimitedDrive = true;
+            drive2.BluetoothFullName = fullName;
+            drive2.IsBluetoothDrive = true;
             if (DrivesNumberLimitationActive)
             {
                 LimitedNumberOfDrives = true;
@@ -442,23 +465,23 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The drive is registered before Connect runs. A failing Connect only logs a warning
             // and does not undo the registration or stop initialization.
-            AddConnectedDrive(drive2);
+            RegisterDrive(drive2);
             OpenCommandChannel(channel, driveNode);
-            command = garrotroWrapper.Connect(channel, driveNode, ConnectingRequestorTypeId.PcTool.ToConnectingType(), 0U);
+            command = MdFMnLu4IiW.Connect(channel, driveNode, ConnectingRequestorTypeId.PcTool.Value(), 0U);
             if (command != 0)
             {
-                Logger.Warning("Garrotro.Connect returned [state] " + command);
+                Logger.Warn("Garrotro.Connect returned [state] " + command);
             }
 
-            drive2.Initialize();
+            drive2.StartUpdating();
             // The command channel is opened a second time here, and this result is checked only
             // for logging, after Connect and Initialize.
-            if (garrotroWrapper.OpenCommandChannel(channel, driveNode) != 0)
+            if (MdFMnLu4IiW.OpenCommandChannel(channel, driveNode) != 0)
             {
-                Logger.Exception("Opening of command channel was not successful.");
+                Logger.Error("Opening of command channel was not successful.");
             }
 
-            drive2.RefreshValues();
+            drive2.UpdateStatus();
             // With no updater present, polling is not restarted at all. The drive is still
             // returned as online.
             if (ItemValueUpdater != null)
@@ -471,8 +494,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     ItemValueUpdater = new ItemValueUpdater(this, logger);
                 }
 
-                ItemValueUpdater.UpdateEnable = true;
-                Task.Factory.StartNew(UpdateRegisteredVariables);
+                ItemValueUpdater.Suspend(false);
+                ItemValueUpdater.Start(10);
             }
 
             return drive2;
@@ -505,14 +528,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 bool lockTaken = false;
                 try
                 {
-                    Monitor.Enter(obj, ref lockTaken);
+                    System.Threading.Monitor.Enter(obj, ref lockTaken);
                     empty = new GarrotroReferenceValues((int) cachedGarrotroReferenceValues.Reference, (int) cachedGarrotroReferenceValues.Min,
-                        (int) cachedGarrotroReferenceValues.Max, (int) cachedGarrotroReferenceValues.Scale);
+                        (int) cachedGarrotroReferenceValues.Max, (int) cachedGarrotroReferenceValues.Scale, string.Empty);
                 }
                 finally
                 {
                     if (lockTaken)
-                        Monitor.Exit(obj);
+                        System.Threading.Monitor.Exit(obj);
                 }
             }
 
@@ -570,7 +593,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IDataItem GetDataItem(string opcAddress, bool single = false)
         {
             // The single flag is ignored, so every call creates a new data item.
-            return CreateNewDataItem(opcAddress);
+            return ReadDataItem(opcAddress);
         }
 
         /// <summary>
@@ -591,7 +614,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // is returned instead of the wrapper's result code.
             if (groupIndexes == null || values == null)
             {
-                Logger.Exception("Group indexes was null");
+                Logger.Error("Group indexes was null");
                 return -1;
             }
 
@@ -603,8 +626,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
             for (var index3 = 0; index3 < size; index3++)
             {
                 var num = groupIndexes[index3];
-                var nativeAddress = num.ToDriveParameterString();
-                if (IsAllowedToRead(channel, drive, nativeAddress))
+                var nativeAddress = OpcParameterAddress.CreateString(channel, drive, num);
+                if (IsAllowedToRead(nativeAddress))
                 {
                     parameterIndexesToReadIndexes[index3] = parameterIndexesToRead.Count();
                     parameterIndexesToRead.Add(num);
@@ -612,7 +635,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 else
                 {
                     parameterIndexesToReadIndexes[index3] = -1;
-                    Logger.Warning(string.Format(
+                    Logger.Warn(string.Format(
                         "Not possible to read value [channel: {0}, drive {1}, nativeAddress: {2}], because of missing rights for driveRole -> continue with next one",
                         channel, drive, nativeAddress));
                 }
@@ -624,7 +647,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // which the second and fourth are refused, three values are read and the map holds 0,
             // -1, 1, -1, 2.
             var readValues = new uint[index];
-            var ret = garrotroWrapper.GetParameterValues(channel, drive, index, parameterIndexesToRead.ToArray(), readValues);
+            var ret = MdFMnLu4IiW.ReadParamValues(channel, drive, index, parameterIndexesToRead.ToArray(), readValues);
 
             // Positions that were refused get 0 in values. A caller cannot tell a refused read
             // from a real zero except by the warning in the log.
@@ -647,7 +670,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetDefaultText(int channel, int node, uint key)
         {
-            var defaultText = (string) garrotroWrapper.GetDefaultText(channel, node, key);
+            var defaultText = (string) MdFMnLu4IiW.GetDefaultText(channel, node, key);
             return defaultText;
         }
     }
