@@ -321,6 +321,48 @@ namespace GarrotroCommWrapper
         public int WriteFile2(int iChannel, int iDrive, int fileType, string sDrive, string sDestFileName, byte[] buffer, bool doNotRetryOnError) => default;
         public int WriteFile2(int iChannel, int iDrive, string sSourceFileName, int fileType, string sDrive, string sDestFileName, bool doNotRetryOnError) => default;
         public int WriteReference(int iChannel, int iDrive, uint @ref) => default;
+
+        // Calls of the Garrotro server's other pieces (no drive attached: status 0, values 0,
+        // texts empty).
+        public int AcknowledgeNotificationMessage(int iChannel, int iDrive, uint message) => default;
+        public int CloseServerHandle(int serverHandle) => default;
+        public uint CommDriveReset(int iChannel, int iDrive, bool reset, uint option) => default;
+        public int Disconnect() => default;
+        public int DriveFaultReset(int iChannel, int iDrive) => default;
+        public int Drive_SelectCommandChannel(int iChannel, int iDrive, bool select, uint commandChannel) => default;
+        public int ErrorForValueNameAndValueList(int iChannel, int iDrive, int iGroup, int iParam) => default;
+        public uint GetActiveParameterCount(int iChannel, int iDrive) => default;
+        public ushort GetActiveReferenceDecimals(int iChannel, int iDrive) => default;
+        public uint GetActiveReferenceMax(int iChannel, int iDrive) => default;
+        public uint GetActiveReferenceMin(int iChannel, int iDrive) => default;
+        public ushort GetActiveReferenceScale(int iChannel, int iDrive) => default;
+        public uint GetBaudRate(int iChannel) => default;
+        public uint GetCommandReferenceMaxValue(int iChannel, int iDrive) => default;
+        public uint GetCommandReferenceMinValue(int iChannel, int iDrive) => default;
+        public int GetCommandReferenceScaling(int iChannel, int iDrive) => default;
+        public uint GetCommandReferenceUnitId(int iChannel, int iDrive) => default;
+        public uint GetCommandReferenceValue(int iChannel, int iDrive) => default;
+        public int GetController(ref DRIVE_TIME_STRUCT time) => default;
+        public string GetParameterList(int iChannel, int iDrive) => "";
+        public uint GetReference(int iChannel, int iDrive) => default;
+        public string GetReferenceString(int iChannel, int iDrive, ushort decimals) => "";
+        public int GetServerHandle() => -1;
+        public int HandleOfValueNameAndValueList(int iChannel, int iDrive, int iGroup) => -1;
+        public int OpenCommandChannel(int iChannel, int iDrive) => default;
+        public int ReBrowseGroups(int iChannel, int iDrive) => default;
+        public int ReadCommandReference(int iChannel, int iDrive) => default;
+        public uint ReadDeValue(int iChannel, int iDrive) => default;
+        public int ReadElementParameters(int iChannel, int iDrive, int elementIndex) => default;
+        public uint ReadExponent(int iChannel, int iDrive) => default;
+        public string ReadFromAddress(int serverHandle, int address, uint errorCode) => "";
+        public string ReadFromAddressBySymbol(int serverHandle, int address, uint index) => "";
+        public uint ReadMvValue(int iChannel, int iDrive) => default;
+        public int ReadReference(int iChannel, int iDrive) => default;
+        public int ReadValueNameAndValueList(int iChannel, int iDrive, int serverHandle, int numberOfValues) => default;
+        public int RefreshDeviceValues(int iChannel, int iDrive) => default;
+        public int RemoveAddressForServerHandle(int iChannel, int iDrive, int serverHandle) => default;
+        public int Stop() => default;
+        public int WriteMessageSendLocal(int iChannel, int iDrive, int messageId, byte[] data) => default;
     }
 
     /// <summary>The native side's heap (new[] and delete) that DeviceInfo borrows a buffer from.</summary>
