@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // On a failed read the default DateTime (DateTime.MinValue) is returned. The DateTime
             // constructor throws if the drive reports an out-of-range field, such as month 0.
-            var readTimeRes = MdFMnLu4IiW.ReadTime(channel, driveNode, deviceTimeStruct);
+            var readTimeRes = MdFMnLu4IiW.GetTime(channel, driveNode, deviceTimeStruct);
             
             if (readTimeRes != 0)
             {
@@ -405,13 +405,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, uint key)
         {
-            return MdFMnLu4IiW.GetText(channel, node, key);
+            return MdFMnLu4IiW.GetTextItem(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, ulong key)
         {
-            return MdFMnLu4IiW.GetText(channel, node, key);
+            return MdFMnLu4IiW.GetTextItem(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -548,7 +548,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 bytePass = Encoding.ASCII.GetBytes(password);
             }
 
-            return MdFMnLu4IiW.LoginToFSOModule(channel, driveNode, bytePass) == 0;
+            return MdFMnLu4IiW.SafetyManagement_LogIn(channel, driveNode, bytePass) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

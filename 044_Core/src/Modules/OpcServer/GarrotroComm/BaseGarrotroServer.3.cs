@@ -323,7 +323,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ResetFSOModule(int channel, int driveNode)
         {
-            return MdFMnLu4IiW.ResetFSOModule(channel, driveNode) == 0;
+            return MdFMnLu4IiW.SafetyManagement_ResetModule(channel, driveNode) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -43,7 +43,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 millsecond = datetime.Millisecond
             };
 
-            int rc = MdFMnLu4IiW.SetDeviceTime(channel, driveNode, driveTime);
+            int rc = MdFMnLu4IiW.SetTime(channel, driveNode, driveTime);
             // Any nonzero code is logged as a failure; the caller is not told, since the method
             // returns nothing.
             if (rc != 0)
@@ -103,7 +103,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A nonzero code is only logged; the caller cannot tell that the reference was not
             // applied.
-            int rc = MdFMnLu4IiW.SetRef(channel, drive, reference);
+            int rc = MdFMnLu4IiW.WriteReference(channel, drive, reference);
             if (rc != 0)
             {
                 Logger.Error("Setting reference for Channel: " + channel + ", drive: " + drive + " is failed with error code: " + rc + ".");
@@ -338,7 +338,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Zero is success; any other code is logged and reported as false.
-            uint rc = MdFMnLu4IiW.SetCommandWord(channel, drive, command);
+            uint rc = MdFMnLu4IiW.WriteCommand(channel, drive, command);
             if (rc == 0u)
             {
                 return true;
@@ -352,7 +352,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public int WriteFile(int channel, int drivenode, int filetype, string drive, string filepath, byte[] buffer)
         {
             // The last argument is always false for writes made through this method.
-            return MdFMnLu4IiW.WriteFileToDrive(channel, drivenode, filetype, drive, filepath, buffer, false);
+            return MdFMnLu4IiW.WriteFile(channel, drivenode, filetype, drive, filepath, buffer, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -12,81 +12,81 @@ namespace Core.Modules.OpcServer.GarrotroComm
         internal FaultLogMessageGarrotro ConvertEventLoggerItem(string driveName, int channel, int node, EventLoggerItem eventItem)
         {
             FaultLogMessageGarrotro result = new FaultLogMessageGarrotro();
-            result.DriveName = driveName + Constv.C_NET_DRIVE_ROW_DETAIL + channel + Constv.C_NET_DRIVE_ROW_CHANNEL + node + Constv.C_NET_DRIVE_ROW_NODE;
-            result.NotificationType = Constv.C_NET_IEC_WARNING_TEXT;
+            result.Drive = driveName + Constv.C_NET_DRIVE_ROW_DETAIL + channel + Constv.C_NET_DRIVE_ROW_CHANNEL + node + Constv.C_NET_DRIVE_ROW_NODE;
+            result.Type = Constv.C_NET_IEC_WARNING_TEXT;
 
             // Types 1, 4 and 7 are faults, 3 and 6 events; every other type stays a warning.
-            switch (eventItem.DataItem.eventType)
+            switch (eventItem.DataItem.EventType)
             {
                 case 1:
                 case 4:
                 case 7:
-                    result.NotificationType = Constv.C_NET_IEC_FAULT_TEXT;
+                    result.Type = Constv.C_NET_IEC_FAULT_TEXT;
                     break;
                 case 3:
                 case 6:
-                    result.NotificationType = Constv.C_NET_IEC_EVENT_TEXT;
+                    result.Type = Constv.C_NET_IEC_EVENT_TEXT;
                     break;
                 default:
                     break;
             }
 
-            ushort state = eventItem.DataItem.state;
+            ushort state = eventItem.DataItem.EventStatus;
             // States 2 and 3 append the suffix, which is why the text checks below also accept the
             // *_SUFFIX_TEXT values.
             if (state == 2 || state == 3)
             {
-                result.NotificationType += Constv.C_NET_IEC_TYPE_SUFFIX;
+                result.Type += Constv.C_NET_IEC_TYPE_SUFFIX;
             }
 
             DRIVE_TIME_STRUCT dts = new DRIVE_TIME_STRUCT()
             {
-                ticks = eventItem.DataItem.timeStartEvent.ticks,
-                days = eventItem.DataItem.timeStartEvent.days
+                ticks = eventItem.DataItem.TimeStart.ticks,
+                days = eventItem.DataItem.TimeStart.days
             };
             // Fills the calendar fields of dts from ticks and days; the DateTime constructor
             // throws if any field is out of range.
-            YWkMnnb7IRI(ref dts);
+            ReadDriveTime(ref dts);
             DateTime eventDateTime = new DateTime(dts.year, dts.month, dts.day, dts.hour, dts.minute, dts.second, dts.millsecond);
-            result.Date = eventDateTime.ToString(@"yyyy-MM-dd HH:mm:ss");
+            result.Time = eventDateTime.ToString(@"yyyy-MM-dd HH:mm:ss");
 
-            result.LogLevel = eventItem.DataItem.code.ToString();
+            result.Code = eventItem.DataItem.BaseCode.ToString();
 
             // formatUnit keeps the display format in its high byte; dividing by 256 drops the low
             // byte, e.g. 0x0312 gives format 3.
-            ushort codeFormat = (ushort)(((BaseCodeEventInterface)eventItem.DataInterface.BaseCodeInterface).formatUnit / 256u);
-            uint mainCode = eventItem.DataItem.code;
-            result.PriorityLevel = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(mainCode, codeFormat, false, null);
+            ushort codeFormat = (ushort)(((BaseCodeEventInterface)eventItem.DataInterface.BaseCode).formatUnit / 256u);
+            uint mainCode = eventItem.DataItem.BaseCode;
+            result.Fault = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(mainCode, codeFormat, false, null);
 
-            if (eventItem.DataItem.auxCode != 0)
+            if (eventItem.DataItem.AuxCode != 0)
             {
-                uint auxCode = eventItem.DataItem.auxCode;
-                ushort auxFormat = (ushort)(((AuxCodeEventInterface)eventItem.DataInterface.AuxCodeInterface).formatUnit / 256u);
-                result.AuxCodeText = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(auxCode, auxFormat, false, null);
+                uint auxCode = eventItem.DataItem.AuxCode;
+                ushort auxFormat = (ushort)(((AuxCodeEventInterface)eventItem.DataInterface.AuxCode).formatUnit / 256u);
+                result.AuxCode = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(auxCode, auxFormat, false, null);
             }
             else
             {
-                result.AuxCodeText = "";
+                result.AuxCode = "";
             }
 
             string instructionElementDescription = "";
-            string notificationType = result.NotificationType;
+            string notificationType = result.Type;
             // An unmatched type leaves Description unset, so the appends below start from null and
             // give just the instruction text.
             if (notificationType == Constv.C_NET_IEC_FAULT_TEXT || notificationType == Constv.C_NET_IEC_FAULT_SUFFIX_TEXT)
             {
-                result.Description = GetFaultText(channel, node, eventItem.DataItem.code);
-                instructionElementDescription = GetFaultTextInstruction(channel, node, eventItem.DataItem.code);
+                result.Description = GetFaultText(channel, node, eventItem.DataItem.BaseCode);
+                instructionElementDescription = GetFaultTextInstruction(channel, node, eventItem.DataItem.BaseCode);
             }
             else if (notificationType == Constv.C_NET_IEC_WARNING_TEXT || notificationType == Constv.C_NET_IEC_WARNING_SUFFIX_TEXT)
             {
-                result.Description = GetAlarmText(channel, node, eventItem.DataItem.code);
-                instructionElementDescription = GetAlarmTextInstruction(channel, node, eventItem.DataItem.code);
+                result.Description = GetAlarmText(channel, node, eventItem.DataItem.BaseCode);
+                instructionElementDescription = GetAlarmTextInstruction(channel, node, eventItem.DataItem.BaseCode);
             }
             else if (notificationType == Constv.C_NET_IEC_EVENT_TEXT || notificationType == Constv.C_NET_IEC_EVENT_SUFFIX_TEXT)
             {
-                result.Description = GetEventText(channel, node, eventItem.DataItem.code);
-                instructionElementDescription = GetEventTextInstruction(channel, node, eventItem.DataItem.code);
+                result.Description = GetEventText(channel, node, eventItem.DataItem.BaseCode);
+                instructionElementDescription = GetEventTextInstruction(channel, node, eventItem.DataItem.BaseCode);
             }
 
             // A space goes in only when an instruction follows, so no trailing space is left.
@@ -97,8 +97,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
             result.Description += instructionElementDescription;
 
             // Event records carry no fault code or parameter text, so these are cleared.
-            result.FaultCode = "";
-            result.Descripton = null;
+            result.AuxCodeInfo = "";
+            result.Extra = null;
 
             return result;
         }
@@ -107,48 +107,48 @@ namespace Core.Modules.OpcServer.GarrotroComm
         internal FaultLogMessageGarrotro ConvertFaultLoggerItem(string driveName, int channel, int node, FaultLoggerItem faultItem)
         {
             FaultLogMessageGarrotro result = new FaultLogMessageGarrotro();
-            result.DriveName = driveName + Constv.C_NET_DRIVE_ROW_DETAIL + channel + Constv.C_NET_DRIVE_ROW_CHANNEL + node + Constv.C_NET_DRIVE_ROW_NODE;
-            result.NotificationType = Constv.C_NET_IEC_FAULT_TEXT;
+            result.Drive = driveName + Constv.C_NET_DRIVE_ROW_DETAIL + channel + Constv.C_NET_DRIVE_ROW_CHANNEL + node + Constv.C_NET_DRIVE_ROW_NODE;
+            result.Type = Constv.C_NET_IEC_FAULT_TEXT;
 
             // Only state 7 marks the fault with the suffix type.
-            if (faultItem.DataItem.state == 7)
+            if (faultItem.DataItem.EventType == 7)
             {
-                result.NotificationType = Constv.C_NET_IEC_FAULT_SUFFIX_TEXT;
+                result.Type = Constv.C_NET_IEC_FAULT_SUFFIX_TEXT;
             }
 
             DRIVE_TIME_STRUCT dts = new DRIVE_TIME_STRUCT()
             {
-                ticks = faultItem.DataItem.timeStart.ticks,
-                days = faultItem.DataItem.timeStart.days
+                ticks = faultItem.DataItem.TimeStart.ticks,
+                days = faultItem.DataItem.TimeStart.days
             };
-            YWkMnnb7IRI(ref dts);
+            ReadDriveTime(ref dts);
             DateTime date = new DateTime(dts.year, dts.month, dts.day, dts.hour, dts.minute, dts.second, dts.millsecond);
-            result.Date = date.ToString(@"yyyy-MM-dd HH:mm:ss");
+            result.Time = date.ToString(@"yyyy-MM-dd HH:mm:ss");
 
-            result.FaultCode = faultItem.DataItem.auxCode.ToString();
-            result.LogLevel = faultItem.DataItem.code.ToString();
+            result.AuxCodeInfo = faultItem.DataItem.AuxCode.ToString();
+            result.Code = faultItem.DataItem.BaseCode.ToString();
 
-            if (faultItem.DataItem.auxCode != 0)
+            if (faultItem.DataItem.AuxCode != 0)
             {
-                uint auxCode = faultItem.DataItem.auxCode;
-                ushort auxFormat = (ushort)(((AuxCodeInterface)faultItem.DataInterface.AuxCodeInterface).formatUnit / 256u);
-                result.AuxCodeText = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(auxCode, auxFormat, false, null);
+                uint auxCode = faultItem.DataItem.AuxCode;
+                ushort auxFormat = (ushort)(((AuxCodeInterface)faultItem.DataInterface.AuxCode).formatUnit / 256u);
+                result.AuxCode = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(auxCode, auxFormat, false, null);
             }
             else
             {
-                result.AuxCodeText = string.Empty;
+                result.AuxCode = string.Empty;
             }
 
             // Only the first two bytes of source are shown, in machine byte order, e.g. source
             // 0x1234 on a little-endian machine gives "34-12".
-            result.FaultSource = BitConverter.ToString(BitConverter.GetBytes(faultItem.DataItem.source), 0, 2).ToLower(CultureInfo.InvariantCulture);
+            result.Status = BitConverter.ToString(BitConverter.GetBytes(faultItem.DataItem.TimeStart.src), 0, 2).ToLower(CultureInfo.InvariantCulture);
 
-            ushort codeFormat = (ushort)(((BaseCodeInterface)faultItem.DataInterface.BaseCodeInterface).formatUnit / 256u);
-            uint mainCode = faultItem.DataItem.code;
-            result.PriorityLevel = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(mainCode, codeFormat, false, null);
+            ushort codeFormat = (ushort)(((BaseCodeInterface)faultItem.DataInterface.BaseCode).formatUnit / 256u);
+            uint mainCode = faultItem.DataItem.BaseCode;
+            result.Fault = Core.Lib.BaseClass.ASCX80DisplayConverter.FormatToString(mainCode, codeFormat, false, null);
 
-            result.Description = GetFaultText(channel, node, faultItem.DataItem.code);
-            string instructionElementDescription = GetFaultTextInstruction(channel, node, faultItem.DataItem.code);
+            result.Description = GetFaultText(channel, node, faultItem.DataItem.BaseCode);
+            string instructionElementDescription = GetFaultTextInstruction(channel, node, faultItem.DataItem.BaseCode);
             if (!string.IsNullOrEmpty(instructionElementDescription))
             {
                 result.Description += Constv.C_NET_ASCII_SPACE;
@@ -156,16 +156,16 @@ namespace Core.Modules.OpcServer.GarrotroComm
             result.Description += instructionElementDescription;
 
             string dateValueForFileID = "";
-            int DPCount = faultItem.DataItem.GetDataPackageItemCount();
+            int DPCount = faultItem.DataItem.GetNumberOfExtraParameterItems();
             for (int i = 0; i < DPCount; i++)
             {
-                ParameterDataItem param = (ParameterDataItem)faultItem.DataItem.GetDataPackageItem(i);
+                ParameterDataItem param = (ParameterDataItem)faultItem.DataItem.GetParameterDataItem(i);
                 if (null == param)
                 {
                     continue;
                 }
 
-                string unitText = MihMnJBYICP(channel, node, param.formatUnit);
+                string unitText = MdFMnLu4IiW.GetUnitName(channel, node, (uint)(param.formatUnit % 256));
                 double paramData = param.data;
                 string valueText = paramData.ToString();
                 int scale = param.formatUnit / 256;
@@ -187,13 +187,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 dateValueForFileID = dateValueForFileID + Constv.C_NET_PARAMETER_PREFIX + param.groupIndex + Constv.C_NET_PARAMETER_SEPARATOR + valueText + Constv.C_NET_PARAMETER_SEPARATOR + unitText;
             }
 
-            int fileRefCount = faultItem.DataItem.GetFileReferenceItemCount();
+            int fileRefCount = faultItem.DataItem.GetNumberOfExtraReferenceItems();
             for (int i = 0; i < fileRefCount; i++)
             {
                 // Cleared on every pass, so FileRef keeps only the last reference read; if the
                 // last item is null it stays null even when earlier ones were set.
                 result.FileRef = null;
-                FileReferenceDataItem fileReference = (FileReferenceDataItem)faultItem.DataItem.GetFileReferenceItem(i);
+                FileReferenceDataItem fileReference = (FileReferenceDataItem)faultItem.DataItem.GetReferenceDataItem(i);
                 if (null == fileReference)
                 {
                     continue;
@@ -203,10 +203,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 dateValueForFileID += fileReference.fileRef.ToString();
             }
 
-            result.Descripton = dateValueForFileID;
+            result.Extra = dateValueForFileID;
 
             return result;
         }
+
+        // Whether Dispose already ran.
+        private bool b3CMn743fJr;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
@@ -223,18 +226,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             if (MdFMnLu4IiW != null)
             {
-                // ItemValueUpdater is disposed only while MdFMnLu4IiW is still set.
+                // ItemValueUpdater is stopped only while MdFMnLu4IiW is still set.
                 if (ItemValueUpdater != null)
-                    ItemValueUpdater.Dispose();
+                    ItemValueUpdater.Stop();
 
                 MdFMnLu4IiW.Dispose();
                 MdFMnLu4IiW = null;
             }
 
-            if (DjGMnsPQe8G != null)
+            if (manualResetEvent != null)
             {
-                DjGMnsPQe8G.Dispose();
-                DjGMnsPQe8G = null;
+                manualResetEvent.Dispose();
+                manualResetEvent = null;
             }
 
             // Set last, so a throw above leaves the object open to another Dispose attempt.

@@ -54,20 +54,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Errors are read and notifications raised only while the heartbeat reports the drive
             // as alive.
-            if (!this.ReadHeartBeatInfo(driveAddress,
-                                        nodeAddress).IsAlive)
+            if (!(this.ReadHeartBeatInfo(driveAddress,
+                                        nodeAddress).Word != 0))
             {
                 return;
             }
 
             List<uint> driveErrors = new List<uint>();
-            if (!this.ReadHeartBeatInfo(driveAddress,
-                                        nodeAddress).IsAlive)
+            if (!(this.ReadHeartBeatInfo(driveAddress,
+                                        nodeAddress).Word != 0))
             {
                 Thread.Sleep(10);
             }
 
-            uint num = this.qOZMn3xlShX(driveAddress,
+            uint num = this.ReadNotificationMessage(driveAddress,
                                         nodeAddress);
             if (num != 0U)
             {
@@ -87,13 +87,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 DriveNotificationEventArgs driveNotificationEventArgs = new DriveNotificationEventArgs();
                 driveNotificationEventArgs.Notification = new DriveNotification(driveError);
-                driveNotificationEventArgs.DriveAddress = driveAddress;
-                driveNotificationEventArgs.NodeAddress = nodeAddress;
+                driveNotificationEventArgs.Channel = driveAddress;
+                driveNotificationEventArgs.Node = nodeAddress;
                 // The parameter list is fetched again for each notification, so each event carries
                 // the current list.
-                driveNotificationEventArgs.ParameterList = this.MdFMnLu4IiW.GetParameterList(driveAddress,
+                driveNotificationEventArgs.DriveName = (string)this.MdFMnLu4IiW.GetParameterList(driveAddress,
                                                                                              nodeAddress);
-                this.GTvMnPdwdPS(driveNotificationEventArgs);
+                this.Notification?.Invoke(this, driveNotificationEventArgs);
             }
         }
 
@@ -114,7 +114,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                                  ref unit);
             // The five cached fields are written under one lock, so a reader holding the same lock
             // sees a complete set from one read.
-            lock (this.ljjMnBg0qJC)
+            lock (this.locker)
             {
                 this.cachedGarrotroReferenceValues.Reference = reference;
                 this.cachedGarrotroReferenceValues.Min = min;
@@ -135,7 +135,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         private void StopWrapper()
         {
             // With no event there is nothing to coordinate, and the wrapper is not stopped.
-            if (this.DjGMnsPQe8G == null)
+            if (this.manualResetEvent == null)
             {
                 Logger.Error("stopping the server...");
                 return;
@@ -143,35 +143,37 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // If another stop is in progress, the event is unset, and this call blocks until it is
             // set again. A failed wait is only logged, and the stop goes on.
-            if (!this.DjGMnsPQe8G.IsSet)
+            if (!this.manualResetEvent.IsSet)
             {
                 try
                 {
-                    this.DjGMnsPQe8G.Wait();
+                    this.manualResetEvent.Wait();
                 }
                 catch (Exception ex)
                 {
-                    Logger.Warn(Helper.TimeStampMsg("failed to dispose callback manual reset event",
-                                                    ex.CombinedMessage()));
+                    Logger.Warn("failed to dispose callback manual reset event: " + ex.Message);
                 }
             }
 
             try
             {
-                if (this.DjGMnsPQe8G == null)
+                if (this.manualResetEvent == null)
                 {
                     Logger.Error("typed callback manual reset event is null.");
                     return;
                 }
                 // Resetting the event marks a stop in progress. Any other caller then waits in the
                 // branch above.
-                this.DjGMnsPQe8G.Reset();
+                this.manualResetEvent.Reset();
                 // The two steps and the one-second pause run only when a drive collection exists.
                 // The wrapper Stop and the clearing of connected drives always run.
                 if (this.connectedDrives != null)
                 {
-                    this.C6eMnXBicPW();
-                    this.fMsMn0qZWuh();
+                    foreach (GarrotroDrive drive in this.connectedDrives)
+                    {
+                        drive.StopUpdating();
+                    }
+                    this.ItemValueUpdater?.Stop();
                     Thread.Sleep(1000);
                 }
                 this.MdFMnLu4IiW.Stop();
@@ -181,14 +183,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
             catch (Exception e)
             {
-                Logger.Warn(Helper.TimeStampMsg("failed to unregister event handlers...",
-                                                e.CombinedMessage()));
+                Logger.Warn("failed to unregister event handlers...: " + e.Message);
             }
             finally
             {
-                if (this.DjGMnsPQe8G != null)
+                if (this.manualResetEvent != null)
                 {
-                    this.DjGMnsPQe8G.Set();
+                    this.manualResetEvent.Set();
                 }
             }
         }
@@ -226,11 +227,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // The drive instance comes from the Unity container, so its dependencies are injected
             // before Init.
             GarrotroDrive garrotroDrive = this.UnityContainer.Resolve<GarrotroDrive>();
-            garrotroDrive.Init(this,
+            garrotroDrive.Initialize(this,
                              moduleInfoText,
                              driveAddress,
                              nodeAddress,
-                             this.AlwaysUpdateParameterDefinitions);
+                             this.NotifyUIDirectly);
             return garrotroDrive;
         }
 
@@ -247,11 +248,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                         int channelAddress,
                                         int parameterAddress)
         {
-            int parameterNumber = this.MdFMnLu4IiW.GetActiveParameterNumber(driveAddress,
+            int parameterNumber = this.MdFMnLu4IiW.Param_GetIndex(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            int channelNumber = this.MdFMnLu4IiW.GetActiveChannelNumber(driveAddress,
+            int channelNumber = this.MdFMnLu4IiW.Group_GetIndex(driveAddress,
                                                                         nodeAddress,
                                                                         channelAddress);
             // The item name joins drive, node, channel number and parameter number, not the
@@ -264,13 +265,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                             parameterNumber);
 
             DataItem newDataItem = new DataItem();
-            newDataItem.Parent = this;
-            newDataItem.ParameterId = this.MdFMnLu4IiW.GetActiveParameterId(driveAddress,
+            newDataItem.Server = this;
+            newDataItem.Index = (int)this.MdFMnLu4IiW.Param_GetIndex(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            newDataItem.ParameterNumber = parameterNumber;
-            newDataItem.ChannelNumber = channelNumber;
+            newDataItem.Index = parameterNumber;
+            newDataItem.Group = channelNumber;
             DataItem dataItem = newDataItem;
 
             // A missing name is only logged. Building the item still continues.
@@ -279,24 +280,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 Logger.Error("SCI data item " + itemName + " has no valid name.");
             }
 
-            this.qVdMncyHBpU(dataItem,
-                             driveAddress,
-                             nodeAddress,
-                             channelAddress,
-                             parameterAddress);
-            dataItem.Text = this.MdFMnLu4IiW.GetActiveParameterText(driveAddress,
+            dataItem.OpcAddress = OpcParameterAddress.CreateString(driveAddress, nodeAddress, channelAddress, parameterAddress);
+            dataItem.Name = this.MdFMnLu4IiW.Param_GetName(driveAddress,
                                                                     nodeAddress,
                                                                     channelAddress,
                                                                     parameterAddress);
-            dataItem.NativeDataType = (ParameterNativeDataType)this.MdFMnLu4IiW.GetActiveParameterDataType(driveAddress,
+            dataItem.DataType = (ParameterNativeDataType)this.MdFMnLu4IiW.Param_GetDataType(driveAddress,
                                                                                                            nodeAddress,
                                                                                                            channelAddress,
                                                                                                            parameterAddress);
-            dataItem.AccessLevel = this.MdFMnLu4IiW.GetActiveParameterAccessLevel(driveAddress,
+            dataItem.AccessRights = this.MdFMnLu4IiW.Param_GetDatainfo(driveAddress,
                                                                                   nodeAddress,
                                                                                   channelAddress,
                                                                                   parameterAddress);
-            dataItem.StatusWord = this.MdFMnLu4IiW.GetActiveParameterStatusWord(driveAddress,
+            dataItem.StatusWord = this.MdFMnLu4IiW.Param_GetStatusWord(driveAddress,
                                                                                 nodeAddress,
                                                                                 channelAddress,
                                                                                 parameterAddress);
@@ -320,7 +317,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // returns 0. Otherwise DiscreteListValues keeps whatever it held before.
             if (statusWord.HasValue
                 && (statusWord.Value & 0x04) != 0
-                && this.MdFMnLu4IiW.GetDiscreteListState(driveAddress,
+                && this.MdFMnLu4IiW.Param_ReadDiscreteList(driveAddress,
                                                          nodeAddress,
                                                          channelAddress,
                                                          parameterAddress) == 0)
@@ -348,8 +345,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                                                                   channelAddress,
                                                                                   parameterAddress,
                                                                                   index);
-                    string valueText = ParameterValueConverter.Convert(discreteValue,
-                                                                       dataItem.NativeDataType).ToString();
+                    string valueText = Core.Lib.Extensions.ExtensionMethods.ConvertValue(discreteValue,
+                                                                       dataItem.DataType).ToString();
                     // An existing entry in ValueNames with an equal value supplies the display
                     // text. Equals compares the boxed values, so a match also needs the same
                     // runtime type.
@@ -357,7 +354,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     string text = string.Empty;
                     if (valueName != null)
                     {
-                        text = valueName.Text;
+                        text = valueName.Name;
                     }
                     // An empty or missing name falls back to the converted numeric text, so every
                     // list entry has non-empty text as long as the conversion yields some.
@@ -367,55 +364,55 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     }
 
                     ValueListItem valueListItem = new ValueListItem();
-                    valueListItem.Text = text;
+                    valueListItem.Name = text;
                     valueListItem.Value = discreteValue;
                     list.Add(valueListItem);
                 }
             }
 
-            uint defaultValue = this.MdFMnLu4IiW.GetActiveParameterDefault(driveAddress,
+            uint defaultValue = this.MdFMnLu4IiW.Param_GetDefaultValue(driveAddress,
                                                                            nodeAddress,
                                                                            channelAddress,
                                                                            parameterAddress);
-            dataItem.Format = this.MdFMnLu4IiW.GetActiveParameterFormat(driveAddress,
+            dataItem.DisplayFormat = this.MdFMnLu4IiW.Param_GetDisplayFormat(driveAddress,
                                                                         nodeAddress,
                                                                         channelAddress,
                                                                         parameterAddress);
             // Formats 27 and 28 have their raw default converted as Float whatever the native data
             // type is. Every other format uses NativeDataType.
-            if (dataItem.Format == 27 || dataItem.Format == 28)
+            if (dataItem.DisplayFormat == 27 || dataItem.DisplayFormat == 28)
             {
-                dataItem.DefaultValue = ParameterValueConverter.Convert(defaultValue,
+                dataItem.DefaultValue = Core.Lib.Extensions.ExtensionMethods.ConvertValue(defaultValue,
                                                                         ParameterNativeDataType.Float);
             }
             else
             {
-                dataItem.DefaultValue = ParameterValueConverter.Convert(defaultValue,
-                                                                        dataItem.NativeDataType);
+                dataItem.DefaultValue = Core.Lib.Extensions.ExtensionMethods.ConvertValue(defaultValue,
+                                                                        dataItem.DataType);
             }
 
-            dataItem.Unit = (string)this.MdFMnLu4IiW.GetActiveParameterUnitText(driveAddress,
+            dataItem.Unit = (string)this.MdFMnLu4IiW.Param_GetUnitName(driveAddress,
                                                                                 nodeAddress,
                                                                                 channelAddress,
                                                                                 parameterAddress);
-            dataItem.Decimals = this.MdFMnLu4IiW.GetActiveParameterDecimals(driveAddress,
+            dataItem.DataInfo = this.MdFMnLu4IiW.Param_GetDatainfo(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            dataItem.Value = ParameterValueConverter.Convert(this.MdFMnLu4IiW.GetActiveParameterValue(driveAddress,
+            dataItem.Value = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetValue(driveAddress,
                                                                                                       nodeAddress,
                                                                                                       channelAddress,
                                                                                                       parameterAddress),
-                                                             dataItem.NativeDataType);
+                                                             dataItem.DataType);
 
             statusWord = dataItem.StatusWord;
             // The item is writable only when a status word exists and its bit 0x01 is clear. A
             // missing status word counts as read-only.
-            dataItem.IsReadOnly = !(statusWord.HasValue && (statusWord.Value & 0x01) == 0);
-            dataItem.ItemName = itemName;
+            dataItem.AccessRights = !(statusWord.HasValue && (statusWord.Value & 0x01) == 0) ? 1 : 3;
+            dataItem.Description = itemName;
             dataItem.ItemType = GetItemType(dataItem.StatusWord,
-                                            dataItem.NativeDataType,
-                                            dataItem.Format);
+                                            dataItem.DataType,
+                                            dataItem.DisplayFormat);
             // An item whose ItemType is not the default value returns here, so Min and Max are
             // read and set only for default-type items.
             if (dataItem.ItemType != default)
@@ -423,17 +420,31 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return dataItem;
             }
 
-            dataItem.Min = ParameterValueConverter.Convert(this.MdFMnLu4IiW.GetActiveParameterLimitMin(driveAddress,
+            dataItem.ValueMin = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMinimum(driveAddress,
                                                                                                        nodeAddress,
                                                                                                        channelAddress,
                                                                                                        parameterAddress),
-                                                           dataItem.NativeDataType);
-            dataItem.Max = ParameterValueConverter.Convert(this.MdFMnLu4IiW.GetActiveParameterLimitMax(driveAddress,
+                                                           dataItem.DataType);
+            dataItem.ValueMax = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMaximum(driveAddress,
                                                                                                        nodeAddress,
                                                                                                        channelAddress,
                                                                                                        parameterAddress),
-                                                           dataItem.NativeDataType);
+                                                           dataItem.DataType);
             return dataItem;
+        }
+
+        /// <summary>
+        /// Parameters with a discrete list are enumerations, texts have no range, the others
+        /// are analog values with limits.
+        /// </summary>
+        private static ItemType GetItemType(ushort? statusWord, ParameterNativeDataType nativeDataType, int displayFormat)
+        {
+            if (statusWord.HasValue && (statusWord.Value & 0x04) != 0)
+            {
+                return ItemType.Enumerated;
+            }
+
+            return nativeDataType == ParameterNativeDataType.UTF8 ? ItemType.NoEnumerated : ItemType.Analog;
         }
 
         private HeartBeatInfo ReadHeartBeatInfo(int driveAddress,
@@ -446,7 +457,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             this.MdFMnLu4IiW.GetHeartBeatInfo(driveAddress,
                                               nodeAddress,
                                               ref heartBeat);
-            heartBeatInfo.HeartBeat = heartBeat;
+            heartBeatInfo.Word = heartBeat;
             return heartBeatInfo;
         }
     }

@@ -27,20 +27,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A negative handle means no list is available and nothing was opened, so no cleanup
             // is needed here.
-            num = MdFMnLu4IiW.HandleOfValueNameAndValueList(address.PlcName, address.DeviceName, address.GroupIndex);
+            num = MdFMnLu4IiW.HandleOfValueNameAndValueList(address.Channel, address.Node, address.GroupIndex);
 
             if (num < 0)
             {
                 return false;
             }
 
-            int count = MdFMnLu4IiW.ErrorForValueNameAndValueList(address.PlcName, address.DeviceName, address.GroupIndex, address.ParameterIndex);
+            int count = MdFMnLu4IiW.ErrorForValueNameAndValueList(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
 
             // The handle from the first call is already open, so it is removed before failing to
             // keep it from staying allocated.
             if (count < 0)
             {
-                MdFMnLu4IiW.RemoveAddressForServerHandle(address.PlcName, address.DeviceName, num);
+                MdFMnLu4IiW.RemoveAddressForServerHandle(address.Channel, address.Node, num);
 
                 return false;
             }
@@ -66,12 +66,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Any nonzero result from reading the list counts as failure.
-            if (MdFMnLu4IiW.ReadValueNameAndValueList(addr.PlcName, addr.DeviceName, serverHandle, numberOfValues) != 0)
+            if (MdFMnLu4IiW.ReadValueNameAndValueList(addr.Channel, addr.Node, serverHandle, numberOfValues) != 0)
             {
                 return null;
             }
 
-            return CreateDataItem(addr.PlcName, addr.DeviceName, serverHandle, numberOfValues);
+            return CreateDataItem(addr.Channel, addr.Node, serverHandle, numberOfValues);
         }
 
         private string ReadFromAdr(int serverHandle, int iA, int iB, uint _dwErrorCode)
@@ -116,7 +116,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 valueIndices = new uint[dwRes];
                 valueNames = new string[dwRes];
 
-                MdFMnLu4IiW.ReadValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
+                MdFMnLu4IiW.Param_GetValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
 
                 // Names and indices are paired by position, so the read must fill both arrays in
                 // the same order.
@@ -133,9 +133,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         private bool CloseServerHandle()
         {
-            // DjGMnsPQe8G acts as a gate: if another close already holds it, this call gives up at
+            // manualResetEvent acts as a gate: if another close already holds it, this call gives up at
             // once instead of waiting.
-            if (!DjGMnsPQe8G.IsSet)
+            if (!manualResetEvent.IsSet)
             {
                 return false;
             }
@@ -146,9 +146,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // Held from here until finally, so a concurrent close sees the gate unset and
                 // returns false.
-                DjGMnsPQe8G.Reset();
+                manualResetEvent.Reset();
 
-                int serverHandle = GetServerHandle();
+                int serverHandle = MdFMnLu4IiW.GetServerHandle();
 
                 if (serverHandle == -1)
                 {
@@ -190,7 +190,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // Runs on every path, including exceptions from the close call, so the gate is
                 // never left unset.
-                DjGMnsPQe8G.Set();
+                manualResetEvent.Set();
             }
 
             return result;
@@ -198,10 +198,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         private void driveDataWatch_DriveNotificationReceivedHandler(DriveNotificationEventArgs notificationEventArgs)
         {
-            PerformerUtil.Run(() =>
+            System.Threading.Tasks.Task.Run(() =>
               {
                 
-                Changed?.Invoke(this, new ServerItemChangedEventArgs("???"));
+                Notification?.Invoke(this, notificationEventArgs);
 
               });
         }
@@ -222,9 +222,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             OpcAddress opcAddress;
 
-            opcAddress = (OpcAddress)OpcAddressService.Create(address);
+            opcAddress = new OpcAddress(0, 0, string.Empty);
 
-            if (opcAddress == null)
+            if (!opcAddress.Parse(address))
             {
                 Logger.Error("" + address);
 
@@ -233,36 +233,36 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Both branches compare AddressType against the same value, so when it matches only
             // the first branch runs.
-            if (opcAddress.AddressType == "")
+            if (opcAddress.ItemName == "")
             {
                 // Values are refreshed before reading so DE, exponent and MV come from the same
                 // refresh.
-                MdFMnLu4IiW.RefreshDeviceValues(opcAddress.PlcName, opcAddress.DeviceName);
+                MdFMnLu4IiW.RefreshDeviceValues(opcAddress.Channel, opcAddress.Node);
 
-                int de = (int)MdFMnLu4IiW.ReadDeValue(opcAddress.PlcName, opcAddress.DeviceName);
-                int exp = (int)MdFMnLu4IiW.ReadExponent(opcAddress.PlcName, opcAddress.DeviceName);
-                int mv = (int)MdFMnLu4IiW.ReadMvValue(opcAddress.PlcName, opcAddress.DeviceName);
+                int de = (int)MdFMnLu4IiW.ReadDeValue(opcAddress.Channel, opcAddress.Node);
+                int exp = (int)MdFMnLu4IiW.ReadExponent(opcAddress.Channel, opcAddress.Node);
+                int mv = (int)MdFMnLu4IiW.ReadMvValue(opcAddress.Channel, opcAddress.Node);
 
                 var values = new PolledItemPropertyValues();
-                values.DeValue = de;
-                values.Exponent = exp;
-                values.MvValue = mv;
+                values.Value = de;
+                values.Min = exp;
+                values.Max = mv;
 
                 return values;
             }
 
-            if (opcAddress.AddressType == "")
+            if (opcAddress.ItemName == "")
             {
                 uint dE = 0, mV = 0, exponent = 0;
                 ushort decDeviceMask = 0, log10MaskX10 = 0;
 
                 // The two masks are read but not carried into the result.
-                MdFMnLu4IiW.ReadActiveReference(opcAddress.PlcName, opcAddress.DeviceName, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
+                MdFMnLu4IiW.ReadActiveReference(opcAddress.Channel, opcAddress.Node, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
 
                 var values = new PolledItemPropertyValues();
-                values.DeValue = (int)dE;
-                values.Exponent = (int)exponent;
-                values.MvValue = (int)mV;
+                values.Value = (int)dE;
+                values.Min = (int)exponent;
+                values.Max = (int)mV;
 
                 return values;
             }

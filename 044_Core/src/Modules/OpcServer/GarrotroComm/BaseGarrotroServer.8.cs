@@ -47,19 +47,19 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
             if (authParameter.ItemName == OpcTag.COMMAND_REFERENCE)
             {
-                return this.GetCommandReference(authParameter.Channel, authParameter.Node);
+                return this.GetActualReferenceValues(authParameter.Channel, authParameter.Node);
             }
 
             if (authParameter.ItemName == OpcTag.ACTIVE_REFERENCE)
             {
-                return this.GetActiveReference(authParameter.Channel, authParameter.Node);
+                return this.GetActiveReferenceValues(authParameter.Channel, authParameter.Node);
             }
 
             if (authParameter.ItemName == OpcTag.CMD_REF_STATUS)
             {
                 // The status is requested before it is read, so the value returned comes after a
                 // fresh request rather than only from the last stored state.
-                this.RequestCmdRefStatus(authParameter.Channel, authParameter.Node);
+                this.MdFMnLu4IiW.ReadStatusAndReference(authParameter.Channel, authParameter.Node);
                 return this.GetCmdRefStatus(authParameter.Channel, authParameter.Node);
             }
 
@@ -70,7 +70,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
             if (authParameter.ItemName == OpcTag.DRIVE_STATE)
             {
-                return this.GetDriveState(authParameter.Channel, authParameter.Node);
+                return this.ReadDriveStatusWord(authParameter.Channel, authParameter.Node);
             }
 
             // The device info tag is built as the base tag plus the numeric code, so only this one
@@ -152,7 +152,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_LOGON_DATA)
             {
-                return this.ReadUserAuthenticationLogOnData(authParameter.Channel, authParameter.Node);
+                return this.ReadUserAuthenticationLogOnDataEncryptionSalt(authParameter.Channel, authParameter.Node);
             }
 
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
@@ -205,7 +205,8 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DIRECTORY_SERVER_IP)
             {
-                return this.ReadDirectoryServerIp(authParameter.Channel, authParameter.Node);
+                uint directoryServerIp = 0;
+                return this.MdFMnLu4IiW.GetRadiusServerIPv4(authParameter.Channel, authParameter.Node, ref directoryServerIp) == 0 ? (object)directoryServerIp : null;
             }
 
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_STATE)
@@ -447,7 +448,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 return null;
             }
 
-            var apiReturn = this.MdFMnLu4IiW.Param_GetValue(
+            var apiReturn = this.MdFMnLu4IiW.Param_ReadValue(
                 parameterAddress.Channel,
                 parameterAddress.Node,
                 opcParameterIdCorb8Value,
@@ -468,8 +469,8 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
             // The data format code is cast to ParameterNativeDataType, and that type decides how
             // the raw value is converted.
-            return ConvertVariant(
-                this.MdFMnLu4IiW.GetParameterValue(
+            return Core.Lib.Extensions.ExtensionMethods.ConvertValue(
+                this.MdFMnLu4IiW.Param_GetValue(
                     parameterAddress.Channel,
                     parameterAddress.Node,
                     opcParameterIdCorb8Value,
@@ -483,11 +484,22 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
         /// <param name="dataItem">The datamodel.</param>
         /// <returns>true if successful; false otherwise.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// The drive's index of the address's group and of the parameter in it, as the other
+        /// parameter calls resolve them; false when either is unknown (-1).
+        /// </summary>
+        private bool TryGetParameterIds(Wrapper.OpcParameterAddress address, out int groupIndex, out int parameterIndex)
+        {
+            groupIndex = this.MdFMnLu4IiW.Group_Exists(address.Channel, address.Node, address.GroupIndex);
+            parameterIndex = groupIndex == -1 ? -1 : this.MdFMnLu4IiW.Param_Exists(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
+            return groupIndex != -1 && parameterIndex != -1;
+        }
+
         private bool Internal_ReadParameters(IDataItem dataItem)
         {
             bool returnValue = false;
 
-            string address = (string)dataItem.OpcAddress();
+            string address = (string)dataItem.OpcAddress;
 
             // Constructed directly instead of through ConvertFrom, so an address that cannot be
             // parsed is not turned into a null check here.
@@ -507,13 +519,13 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 var referenceMaxValue = this.MdFMnLu4IiW.GetCommandReferenceMaxValue(referenceAddress.Channel, referenceAddress.Node);
                 var unitId = this.MdFMnLu4IiW.GetCommandReferenceUnitId(referenceAddress.Channel, referenceAddress.Node);
                 var scaling = this.MdFMnLu4IiW.GetCommandReferenceScaling(referenceAddress.Channel, referenceAddress.Node);
-                var unitText = this.MdFMnLu4IiW.Param_GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
+                var unitText = this.MdFMnLu4IiW.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
-                dataItem.SetValue(referenceValue);
-                dataItem.SetMinValue(referenceMinValue);
-                dataItem.SetMaxValue(referenceMaxValue);
-                dataItem.SetScaling(scaling);
-                dataItem.SetUnit(unitText);
+                dataItem.UpdateValue(referenceValue);
+                dataItem.ValueMin = referenceMinValue;
+                dataItem.ValueMax = referenceMaxValue;
+                dataItem.DisplayFormat = scaling;
+                dataItem.Unit = unitText;
 
                 returnValue = true;
             }
@@ -538,13 +550,13 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
                 // The unit id from the reference read is resolved to display text for the data
                 // item.
-                var unitText = this.MdFMnLu4IiW.Param_GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
+                var unitText = this.MdFMnLu4IiW.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
-                dataItem.SetValue(referenceValue);
-                dataItem.SetMinValue(referenceMinValue);
-                dataItem.SetMaxValue(referenceMaxValue);
-                dataItem.SetScaling(scaling);
-                dataItem.SetUnit(unitText);
+                dataItem.UpdateValue(referenceValue);
+                dataItem.ValueMin = referenceMinValue;
+                dataItem.ValueMax = referenceMaxValue;
+                dataItem.DisplayFormat = scaling;
+                dataItem.Unit = unitText;
 
                 returnValue = true;
             }
@@ -570,8 +582,8 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 {
                     // State is refreshed before the fire-and-forget request is issued for each
                     // unit.
-                    unitDataModel.RefreshState();
-                    unitDataModel.IssueFireAndForget();
+                    unitDataModel.UpdateStatus();
+                    unitDataModel.UpdateParameterSysLockedStatus();
                 }
 
                 // One sleep per cycle after all units, not one per unit.
@@ -588,13 +600,13 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
         {
             // The flag is set before polling, so the updater sees the request before the first
             // check.
-            this.ItemValueUpdater.SetReferenceStatusRefresh(true);
+            this.ItemValueUpdater.Suspend(false);
 
             // Up to 10 checks spaced one second apart, which gives about ten seconds; on timeout
             // the method returns with no error or signal.
             for (var counter = 0; counter < 10; counter++)
             {
-                if (this.ItemValueUpdater.IsReferenceStatusRefreshed)
+                if (!this.ItemValueUpdater.IsSuspended)
                 {
                     break;
                 }

@@ -467,7 +467,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // and does not undo the registration or stop initialization.
             RegisterDrive(drive2);
             OpenCommandChannel(channel, driveNode);
-            command = MdFMnLu4IiW.Connect(channel, driveNode, ConnectingRequestorTypeId.PcTool.Value(), 0U);
+            command = MdFMnLu4IiW.RequestConnection(channel, driveNode, ConnectingRequestorTypeId.PcTool.Value(), 0U);
             if (command != 0)
             {
                 Logger.Warn("Garrotro.Connect returned [state] " + command);
@@ -670,7 +670,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetDefaultText(int channel, int node, uint key)
         {
-            var defaultText = (string) MdFMnLu4IiW.GetDefaultText(channel, node, key);
+            var defaultText = (string) MdFMnLu4IiW.GetDefaultTextItem(channel, node, key);
             return defaultText;
         }
     }
