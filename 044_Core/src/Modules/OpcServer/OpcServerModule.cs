@@ -174,6 +174,7 @@ public class OpcServerModule : IModule, IDisposable
 	{
 		try
 		{
+			RegisterGarrotroCommunication();
 			GarrotroServerUiDepend server = container.Resolve<GarrotroServerUiDepend>();
 			return server;
 		}
@@ -185,6 +186,20 @@ public class OpcServerModule : IModule, IDisposable
 			// is only logged, and throwing here fails Initialize.
 			throw new Exception("The Startdrive must contain GarrotroCommWrapper.dll to use Garrotro.");
 		}
+	}
+
+	/// <summary>
+	/// The drive communication library's wrapper, its proxy and the channel originator the
+	/// Garrotro server is built with, one each, unless registered already.
+	/// </summary>
+	private void RegisterGarrotroCommunication()
+	{
+		if (!container.IsRegistered<Core.Lib.Garrotro.IGarrotroWrapperProvider>())
+			container.RegisterType<Core.Lib.Garrotro.IGarrotroWrapperProvider, Core.Lib.Garrotro.GarrotroWrapperProvider>(new Unity.Lifetime.ContainerControlledLifetimeManager());
+		if (!container.IsRegistered<Core.Lib.Garrotro.IGarrotroWrapperProxy>())
+			container.RegisterType<Core.Lib.Garrotro.IGarrotroWrapperProxy, Core.Lib.Garrotro.GarrotroWrapperProxy>(new Unity.Lifetime.ContainerControlledLifetimeManager());
+		if (!container.IsRegistered<Core.Lib.Garrotro.IGarrotroChannelOriginator>())
+			container.RegisterType<Core.Lib.Garrotro.IGarrotroChannelOriginator, Core.Lib.Garrotro.GarrotroChannelOriginator>(new Unity.Lifetime.ContainerControlledLifetimeManager());
 	}
 
 	/// <summary>
