@@ -8,6 +8,8 @@ namespace Core.Lib.Constants
         /// <summary>Resource dictionaries Core registers in its container for the views to load.</summary>
         public const string COMMON_DATAGRIDDICTIONNAIRY = "/Core;component/Resources/CommonDataGridDictionary.xaml";
         public const string COLOR_SCHEMEDICTIONNAIRY_PATH = "/Core;component/Resources/ColorSchemeDictionary.xaml";
+        /// <summary>Property of an OPC item address, after "@", that marks the item's writing flag.</summary>
+        public const string WritingPropertyFlag = "WRITE";
 
         /// <summary>The log category of views being set up.</summary>
         public const string VIEW = "View";

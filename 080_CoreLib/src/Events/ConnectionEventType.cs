@@ -19,6 +19,7 @@ namespace Core.Lib.Events
         DiscoveryEvent,
         // The active drive changed, and a drive's write access changed (the editor's module).
         ActiveDriveChange,
-        AccessibilityChanged
+        AccessibilityChanged,
+        Authorized
     }
 }

@@ -14,6 +14,13 @@ namespace Core.Modules.StatusWindow
     {
         #region Private Variables
 
+        // The drive adapter keys of the option and embedded lists (as the online view reads them)
+        // and the licence file of the drive's stored files.
+        private const string XmlLocalSettingsOptionsPath = "OptionsNames";
+        private const string XmlOptionPath = "DriveEmbeddedStatusFilteredNames";
+        private const string XmlEmbeddedOptionsPath = "DriveEmbeddedStatusNames";
+        private const string XmlLicenseInformationFilename = "LicenseInformation.xml";
+
         private readonly IFileSystem m_FileSystem;
 
         private string m_iFileStoragePath;
@@ -94,7 +101,7 @@ namespace Core.Modules.StatusWindow
             driveProperties = new DriveProperties();
 
             // Type number
-            DevInfoEntry deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.ProductTypeString);
+            DevInfoEntry deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.PRD_TYPE);
             // A missing code leaves that property at its default instead of failing the load, so a
             // file holding only some entries still opens.
             if (deviceInfoEntry != null)
@@ -105,21 +112,21 @@ namespace Core.Modules.StatusWindow
             }
 
             // System Software version
-            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SystemSoftwareVersionString);
+            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SW_VERSION_FW);
             if (deviceInfoEntry != null)
             {
                 driveProperties.SystemSoftwareVersion = deviceInfoEntry.ValueString?.Trim();
             }
 
             // Firmware version
-            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SoftwarePackageVersionString);
+            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.PRD_LOADING_PACKAGE);
             if (deviceInfoEntry != null)
             {
                 driveProperties.LoadingPackageVersion = deviceInfoEntry.ValueString?.Trim();
             }
 
             // Safety module version
-            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SafetyModuleVersion);
+            deviceInfoEntry = m_DeviceInfoEntries.FirstOrDefault(o => o.InfoCode == DevInfoCode.SAFETY_MODULE_VERSION);
             if (deviceInfoEntry != null)
             {
                 // Parsed from Value's string form, so a missing, negative or non-numeric value

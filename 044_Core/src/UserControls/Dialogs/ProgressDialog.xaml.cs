@@ -34,9 +34,9 @@ namespace Core.UserControls.Dialogs
         #endregion Fields
 
         /// <summary>
-        /// blockWhileRunning disables the toolbar and the active drive's controls while shown.
+        /// The cancel button's text follows the language of <paramref name="localizationProvider"/>.
         /// </summary>
-        public ProgressDialog(bool blockWhileRunning, ILocalizationProvider localizationProvider)
+        public ProgressDialog(bool blockWhileRunning, ILocalizationProvider localizationProvider = null)
         {
             InitializeComponent();
             this.BlockWhileRunning = blockWhileRunning;

@@ -44,11 +44,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return;
             }
 
-            displayFormat = driveInfo.DisplayFormat;
+            displayFormat = driveInfo.Type;
 
             var reader = new GarrotroDeviceInfoReader();
 
-            value = reader.GetValue(driveInfo);
+            value = reader.ReadValue(driveInfo);
 
             // The info type goes into bits 24 and up of the text key, with 0x53 in the low bits;
             // type 2 gives 0x02000053. When this text exists it replaces the value decoded by the
@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // On a failed read the default DateTime (DateTime.MinValue) is returned. The DateTime
             // constructor throws if the drive reports an out-of-range field, such as month 0.
-            var readTimeRes = MdFMnLu4IiW.ReadTime(channel, driveNode, deviceTimeStruct);
+            var readTimeRes = MdFMnLu4IiW.GetTime(channel, driveNode, deviceTimeStruct);
             
             if (readTimeRes != 0)
             {
@@ -105,14 +105,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Drives are browsed only once; later calls return the cached list, even if drives
             // were added or removed since.
-            if (QHHMnuRT2kP.Count > 0)
+            if (connectedDrives.Count > 0)
             {
-                return QHHMnuRT2kP.Cast<IDeviceDrive>().ToList();
+                return connectedDrives.Cast<IDeviceDrive>().ToList();
             }
 
             // An empty list on connection failure leaves the cache empty, so the next call tries
             // again.
-            if (!EnsureConnected())
+            if (MdFMnLu4IiW.GetNumberOfChannels() <= 0)
                 return new List<IDeviceDrive>();
 
             for (var channel = 0; channel < MdFMnLu4IiW.GetNumberOfChannels(); channel++)
@@ -122,8 +122,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     Logger.Warn("Browse drives failed");
                 }
 
-                // F9qMn5QeOwC is cleared for every channel, so it holds per-channel state only.
-                F9qMn5QeOwC.Clear();
+                // driveLanguages is cleared for every channel, so it holds per-channel state only.
+                driveLanguages.Clear();
                 var num = MdFMnLu4IiW.Channel_GetNumberOfDrives(channel);
                 
                 Logger.Debug($"Found {num} drive(s) on channel {channel}");
@@ -133,7 +133,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     // Language files are uploaded before the drive object is made, for every
                     // browsed drive, including those the limitation below rejects.
                     UploadAndParseLanguageFiles(channel, drive);
-                    var ad = MakeDriveObject(channel, drive);
+                    var ad = CreateDrive(channel, drive);
 
                     if(ad != null)
                     {
@@ -143,9 +143,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         // is kept; every later one sets LimitedNumberOfDrives and is not opened.
                         if(DrivesNumberLimitationActive)
                         {
-                            if(QHHMnuRT2kP.Count == 0)
+                            if(connectedDrives.Count == 0)
                             {
-                                AddDrive(ad);
+                                RegisterDrive(ad);
                                 addDrive = true;
                             }
                             else
@@ -156,7 +156,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         }
                         else
                         {
-                            AddDrive(ad);
+                            RegisterDrive(ad);
                             addDrive = true;
                         }
 
@@ -182,13 +182,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 }
             }
 
-            Logger.Debug($"Adding {QHHMnuRT2kP.Count} drive(s).");
+            Logger.Debug($"Adding {connectedDrives.Count} drive(s).");
 
             // The updater starts only after all drives are added; the argument is 10.
             if (ItemValueUpdater != null)
                 ItemValueUpdater.Start(10);
 
-            return QHHMnuRT2kP.Cast<IDeviceDrive>().ToList();
+            return connectedDrives.Cast<IDeviceDrive>().ToList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -198,7 +198,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // event instruction, 36 fault text, 32 fault instruction.
             const uint contents = 44u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -206,7 +206,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 35u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,8 +217,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var num2 = 0;
             // If reading active faults and warnings fails, faults alone are tried; if both fail
             // the list is empty.
-            num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.ActiveFaultsAndWarnings);
-            if (num2 != 0) num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, FaultDataType.Faults);
+            num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.WarningBasicDataList);
+            if (num2 != 0) num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.FaultBasicDataList);
 
             if (num2 == 0)
             {
@@ -236,7 +236,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 36u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,7 +244,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 32u;
 
-            return GetCodeText(channel, driveNode, baseCode, contents);
+            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -275,11 +275,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The return codes of the slot calls are not checked; an unread slot count of 0 gives
             // ChipsetTypeNoneFound.
-            MdFMnLu4IiW.GetSlotCount(channel, drive, ref num);
+            MdFMnLu4IiW.GetSlotCount(channel, drive, out num);
 
             for (ushort slotCount = 0; slotCount < num; slotCount++)
             {
-                MdFMnLu4IiW.GetSlotInfo(channel, drive, slotCount, ref num2, ref num3, ref num4, ref num5, ref num6, ref num7, ref num8, ref num9, ref chipsetTypeText);
+                MdFMnLu4IiW.GetSlotInfo(channel, drive, slotCount, out num2, out num3, out num4, out num5, out num6, out num7, out num8, out num9, out chipsetTypeText);
 
                 // The slot info variable is reused across slots.
                 if (string.IsNullOrEmpty(chipsetTypeText))
@@ -292,21 +292,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // culture-sensitive comparison.
                 if (chipsetTypeText.StartsWith(Strings.Get(153088), StringComparison.Ordinal))
                 {
-                    return Core.Lib.Interface.MemoryChipsetType.ChipSetType1;
+                    return Core.Lib.Interface.MemoryChipsetType.Winbond_FB14;
                 }
 
                 if (chipsetTypeText.Contains(Strings.Get(153096)))
                 {
-                    return Core.Lib.Interface.MemoryChipsetType.SomeMemoryRequired;
+                    return Core.Lib.Interface.MemoryChipsetType.Macronix;
                 }
 
                 if (chipsetTypeText.StartsWith(Strings.Get(153118), StringComparison.Ordinal))
                 {
-                    return Core.Lib.Interface.MemoryChipsetType.ChipSetType3;
+                    return Core.Lib.Interface.MemoryChipsetType.Winbond;
                 }
             }
 
-            return Core.Lib.Interface.MemoryChipsetType.ChipsetTypeNoneFound;
+            return Core.Lib.Interface.MemoryChipsetType.Unknown;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -353,7 +353,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // and the parameter is left out.
                 if (readingStatus == 1U)
                 {
-                    var item = MakeRootGarrotroDataItem(channel, drive, groupIndex, paramIndex);
+                    var item = CreateDataItem(channel, drive, groupIndex, paramIndex);
                     if (item != null)
                     {
                         list.Add(item);
@@ -382,7 +382,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override ParameterViewModel GetParameterViewModelSingle(string driveAddress, int group, int index)
         {
-            return CreateParameterViewModel(driveAddress, group, index);
+            return base.GetParameterViewModelSingle(driveAddress, group, index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -391,13 +391,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
             PolledItemPropertyValues result;
             // Addresses that aren't local are read from the drive; local ones are built from the
             // data item already held.
-            if (!IsLocalItemAddress(opcAddress))
+            if (OpcParameterAddress.IsParameterAddress(opcAddress))
             {
-                result = ReadPolledItemPropertyValues(opcAddress);
+                result = GetDataItemPropertyValues(opcAddress);
             }
             else
             {
-                result = new PolledItemPropertyValues(FindDataItem(opcAddress));
+                result = new PolledItemPropertyValues(ReadDataItem(opcAddress));
             }
             return result;
         }
@@ -405,13 +405,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, uint key)
         {
-            return MdFMnLu4IiW.GetText(channel, node, key);
+            return MdFMnLu4IiW.GetTextItem(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, ulong key)
         {
-            return MdFMnLu4IiW.GetText(channel, node, key);
+            return MdFMnLu4IiW.GetTextItem(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -548,7 +548,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 bytePass = Encoding.ASCII.GetBytes(password);
             }
 
-            return MdFMnLu4IiW.LoginToFSOModule(channel, driveNode, bytePass) == 0;
+            return MdFMnLu4IiW.SafetyManagement_LogIn(channel, driveNode, bytePass) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -579,7 +579,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (!di.InformationAvailable)
                 return true;
 
-            var num = di.UIntValue;
+            var num = di.GetDataAsUInt32();
 
             return MdFMnLu4IiW.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
         }
@@ -617,7 +617,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             var messages = new List<FaultLogMessage>();
 
-            foreach (var item in ReadEventLoggerItems(channel, node))
+            foreach (var item in GetEventLoggerItems(channel, node))
             {
                 // Items that can't be converted give null and are left out, so the message count
                 // can be below the number of logged items.
@@ -635,7 +635,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             var messages = new List<FaultLogMessage>();
 
-            var log = ReadFaultLoggerItems(channel, node);
+            var log = GetFaultLogger(channel, node);
 
             // Parse each fault item from the log
             foreach (var item in log)

@@ -10,6 +10,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
     using Core.Lib.Garrotro;
     using Core.Modules.OpcServer.Wrapper;
     using Core.Modules.OpcServer.Wrapper.OpcAddresses;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
     using GarrotroCommWrapper;
     using static System.FormattableString;
 
@@ -28,7 +29,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // Conversion returns null for a malformed address, which is logged and reported as
             // null.
-            var authParameter = Wrapper.OpcAddresses.OpcAddress.ConvertFrom(unitAddressParameter);
+            var authParameter = new Wrapper.OpcAddresses.OpcAddress(unitAddressParameter);
 
             if (authParameter == null)
             {
@@ -38,55 +39,55 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The permission check comes before any device access, so a denied tag never reaches
             // the wrapper.
-            if (!this.IsAllowedToRead(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId, authParameter.Tag))
+            if (!this.IsAllowedToRead(authParameter.Channel, authParameter.Node, authParameter.ItemName))
             {
                 this.Logger.Error(Invariant($"Reading of {unitAddressParameter} is not allowed."));
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.COMMAND_REFERENCE)
+            if (authParameter.ItemName == OpcTag.COMMAND_REFERENCE)
             {
-                return this.GetCommandReference(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetActualReferenceValues(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.ACTIVE_REFERENCE)
+            if (authParameter.ItemName == OpcTag.ACTIVE_REFERENCE)
             {
-                return this.GetActiveReference(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetActiveReferenceValues(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.CMD_REF_STATUS)
+            if (authParameter.ItemName == OpcTag.CMD_REF_STATUS)
             {
                 // The status is requested before it is read, so the value returned comes after a
                 // fresh request rather than only from the last stored state.
-                this.RequestCmdRefStatus(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
-                return this.GetCmdRefStatus(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                this.MdFMnLu4IiW.ReadStatusAndReference(authParameter.Channel, authParameter.Node);
+                return this.GetCmdRefStatus(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.IS_CONNECTED)
+            if (authParameter.ItemName == OpcTag.IS_CONNECTED)
             {
-                return this.IsConnected(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.IsConnected(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.DRIVE_STATE)
+            if (authParameter.ItemName == OpcTag.DRIVE_STATE)
             {
-                return this.GetDriveState(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.ReadDriveStatusWord(authParameter.Channel, authParameter.Node);
             }
 
             // The device info tag is built as the base tag plus the numeric code, so only this one
             // code is served here; other device info tags fall through to null.
-            if (authParameter.Tag == OpcTag.DEV_INFO + Convert.ToInt32(DevInfoCode.ADAPTIVEPROGRAMENGINEINTERFACEVERSION))
+            if (authParameter.ItemName == OpcTag.DEV_INFO + Convert.ToInt32(DevInfoCode.AP_ENGINE_INTERFACE_VERSION))
             {
-                return this.GetAdaptiveProgramEngineInterfaceVersion(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.GetAdaptiveProgramEngineInterfaceVersion(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_FEATURE_VERSION)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_FEATURE_VERSION)
             {
                 // Starts at ushort.MaxValue and is returned only when the call gives zero, so the
                 // start value never reaches the caller.
                 ushort featureVersion = ushort.MaxValue;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureVersion(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref featureVersion);
 
                 // Each wrapper call below treats zero as success; any other result returns null
@@ -99,12 +100,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_FEATURE_ENABLED)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_FEATURE_ENABLED)
             {
                 ushort authEnabledState = ushort.MaxValue;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureEnabled(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref authEnabledState);
 
                 if (result == 0)
@@ -115,12 +116,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_ENABLED)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_ENABLED)
             {
                 ushort authState = ushort.MaxValue;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationState(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref authState);
 
                 if (result == 0)
@@ -131,14 +132,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_LOGON_DATA_ENCRYPTION_METHOD)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_LOGON_DATA_ENCRYPTION_METHOD)
             {
                 // Starts at zero rather than ushort.MaxValue, but it is still returned only on
                 // success.
                 ushort encryptionMethod = 0;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationLogOnDataEncryptionMethod(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref encryptionMethod);
 
                 if (result == 0)
@@ -149,17 +150,17 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_LOGON_DATA)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_LOGON_DATA)
             {
-                return this.ReadUserAuthenticationLogOnData(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                return this.ReadUserAuthenticationLogOnDataEncryptionSalt(authParameter.Channel, authParameter.Node);
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
             {
                 ushort userAccessLevel = 0;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationUserAccessLevel(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref userAccessLevel);
 
                 if (result == 0)
@@ -170,12 +171,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_OPERATION_ERROR)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_OPERATION_ERROR)
             {
                 ushort operationErrorCode = ushort.MaxValue;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationOperationErrorCode(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref operationErrorCode);
 
                 if (result == 0)
@@ -186,12 +187,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_SHARED_SECRET_ENCRYPTION_METHOD)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_SHARED_SECRET_ENCRYPTION_METHOD)
             {
                 ushort encryptionMethod = 0;
                 var result = this.MdFMnLu4IiW.GetUserAuthenticationSharedSecretEncryptionMethod(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref encryptionMethod);
 
                 if (result == 0)
@@ -202,17 +203,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DIRECTORY_SERVER_IP)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DIRECTORY_SERVER_IP)
             {
-                return this.ReadDirectoryServerIp(authParameter.GarrotroInterfaceId, authParameter.GarrotroDeviceId);
+                uint directoryServerIp = 0;
+                return this.MdFMnLu4IiW.GetRadiusServerIPv4(authParameter.Channel, authParameter.Node, ref directoryServerIp) == 0 ? (object)directoryServerIp : null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DP_STATE)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_STATE)
             {
                 ushort dataProcessState = ushort.MaxValue;
                 var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessState(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref dataProcessState);
 
                 if (result == 0)
@@ -223,12 +225,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.USER_AUTHENTICATION_DP_TIMEOUT)
+            if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_TIMEOUT)
             {
                 uint dataProcessTimeout = 0;
                 var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessTimeout(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref dataProcessTimeout);
 
                 if (result == 0)
@@ -239,14 +241,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_IP)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_IP)
             {
                 // The IPv4 address comes back as a single uint and is passed on unchanged as a
                 // number.
                 uint radiusServerIP = 0;
                 var result = this.MdFMnLu4IiW.GetRadiusServerIPv4(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusServerIP);
 
                 if (result == 0)
@@ -257,12 +259,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_PORT)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_PORT)
             {
                 ushort radiusServerPort = 0;
                 var result = this.MdFMnLu4IiW.GetRadiusServerPort(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusServerPort);
 
                 if (result == 0)
@@ -273,12 +275,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_COMM_TIMEOUT)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_COMM_TIMEOUT)
             {
                 ushort radiusCommTimeout = 0;
                 var result = this.MdFMnLu4IiW.GetRadiusServerCommTimeout(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusCommTimeout);
 
                 if (result == 0)
@@ -289,12 +291,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            if (authParameter.Tag == OpcTag.RADIUS_SERVER_COMM_TRY_COUNT)
+            if (authParameter.ItemName == OpcTag.RADIUS_SERVER_COMM_TRY_COUNT)
             {
                 ushort radiusCommTryCount = 0;
                 var result = this.MdFMnLu4IiW.GetRadiusServerCommTryCount(
-                    authParameter.GarrotroInterfaceId,
-                    authParameter.GarrotroDeviceId,
+                    authParameter.Channel,
+                    authParameter.Node,
                     ref radiusCommTryCount);
 
                 if (result == 0)
@@ -446,9 +448,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            var apiReturn = this.MdFMnLu4IiW.ReadParameter(
-                parameterAddress.GarrotroInterfaceId,
-                parameterAddress.GarrotroDeviceId,
+            var apiReturn = this.MdFMnLu4IiW.Param_ReadValue(
+                parameterAddress.Channel,
+                parameterAddress.Node,
                 opcParameterIdCorb8Value,
                 parameterIdCorb8Value);
 
@@ -459,18 +461,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return null;
             }
 
-            var parameterDataFormatCorb8Value = this.MdFMnLu4IiW.GetParameterDataFormat(
-                parameterAddress.GarrotroInterfaceId,
-                parameterAddress.GarrotroDeviceId,
+            var parameterDataFormatCorb8Value = this.MdFMnLu4IiW.Param_GetDisplayFormat(
+                parameterAddress.Channel,
+                parameterAddress.Node,
                 opcParameterIdCorb8Value,
                 parameterIdCorb8Value);
 
             // The data format code is cast to ParameterNativeDataType, and that type decides how
             // the raw value is converted.
-            return ConvertVariant(
-                this.MdFMnLu4IiW.GetParameterValue(
-                    parameterAddress.GarrotroInterfaceId,
-                    parameterAddress.GarrotroDeviceId,
+            return Core.Lib.Extensions.ExtensionMethods.ConvertValue(
+                this.MdFMnLu4IiW.Param_GetValue(
+                    parameterAddress.Channel,
+                    parameterAddress.Node,
                     opcParameterIdCorb8Value,
                     parameterIdCorb8Value),
                 (ParameterNativeDataType)parameterDataFormatCorb8Value);
@@ -482,41 +484,52 @@ namespace Core.Modules.OpcServer.GarrotroComm
         /// <param name="dataItem">The datamodel.</param>
         /// <returns>true if successful; false otherwise.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
+        /// <summary>
+        /// The drive's index of the address's group and of the parameter in it, as the other
+        /// parameter calls resolve them; false when either is unknown (-1).
+        /// </summary>
+        private bool TryGetParameterIds(Wrapper.OpcParameterAddress address, out int groupIndex, out int parameterIndex)
+        {
+            groupIndex = this.MdFMnLu4IiW.Group_Exists(address.Channel, address.Node, address.GroupIndex);
+            parameterIndex = groupIndex == -1 ? -1 : this.MdFMnLu4IiW.Param_Exists(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
+            return groupIndex != -1 && parameterIndex != -1;
+        }
+
         private bool Internal_ReadParameters(IDataItem dataItem)
         {
             bool returnValue = false;
 
-            string address = (string)dataItem.OpcAddress();
+            string address = (string)dataItem.OpcAddress;
 
             // Constructed directly instead of through ConvertFrom, so an address that cannot be
             // parsed is not turned into a null check here.
             var referenceAddress = new Wrapper.OpcAddresses.OpcAddress(address);
 
-            if (referenceAddress.Tag == OpcTag.COMMAND_REFERENCE)
+            if (referenceAddress.ItemName == OpcTag.COMMAND_REFERENCE)
             {
                 // The command reference must be read first; the getters below return the values
                 // from that read.
-                if (this.MdFMnLu4IiW.ReadCommandReference(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId) != 0)
+                if (this.MdFMnLu4IiW.ReadCommandReference(referenceAddress.Channel, referenceAddress.Node) != 0)
                 {
                     return false;
                 }
 
-                var referenceValue = this.MdFMnLu4IiW.GetCommandReferenceValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var referenceMinValue = this.MdFMnLu4IiW.GetCommandReferenceMinValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var referenceMaxValue = this.MdFMnLu4IiW.GetCommandReferenceMaxValue(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var unitId = this.MdFMnLu4IiW.GetCommandReferenceUnitId(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var scaling = this.MdFMnLu4IiW.GetCommandReferenceScaling(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId);
-                var unitText = this.MdFMnLu4IiW.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
+                var referenceValue = this.MdFMnLu4IiW.GetCommandReferenceValue(referenceAddress.Channel, referenceAddress.Node);
+                var referenceMinValue = this.MdFMnLu4IiW.GetCommandReferenceMinValue(referenceAddress.Channel, referenceAddress.Node);
+                var referenceMaxValue = this.MdFMnLu4IiW.GetCommandReferenceMaxValue(referenceAddress.Channel, referenceAddress.Node);
+                var unitId = this.MdFMnLu4IiW.GetCommandReferenceUnitId(referenceAddress.Channel, referenceAddress.Node);
+                var scaling = this.MdFMnLu4IiW.GetCommandReferenceScaling(referenceAddress.Channel, referenceAddress.Node);
+                var unitText = this.MdFMnLu4IiW.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
-                dataItem.SetValue(referenceValue);
-                dataItem.SetMinValue(referenceMinValue);
-                dataItem.SetMaxValue(referenceMaxValue);
-                dataItem.SetScaling(scaling);
-                dataItem.SetUnit(unitText);
+                dataItem.UpdateValue(referenceValue);
+                dataItem.ValueMin = referenceMinValue;
+                dataItem.ValueMax = referenceMaxValue;
+                dataItem.DisplayFormat = scaling;
+                dataItem.Unit = unitText;
 
                 returnValue = true;
             }
-            else if (referenceAddress.Tag == OpcTag.ACTIVE_REFERENCE)
+            else if (referenceAddress.ItemName == OpcTag.ACTIVE_REFERENCE)
             {
                 uint referenceValue = 0;
                 uint referenceMaxValue = 0;
@@ -527,8 +540,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // The result of this call is ignored, so the item is filled even when the read
                 // fails, and any field the call leaves untouched stays at zero.
                 this.MdFMnLu4IiW.ReadActiveReference(
-                    referenceAddress.GarrotroInterfaceId,
-                    referenceAddress.GarrotroDeviceId,
+                    referenceAddress.Channel,
+                    referenceAddress.Node,
                     ref referenceValue,
                     ref referenceMaxValue,
                     ref referenceMinValue,
@@ -537,13 +550,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 // The unit id from the reference read is resolved to display text for the data
                 // item.
-                var unitText = this.MdFMnLu4IiW.GetUnitText(referenceAddress.GarrotroInterfaceId, referenceAddress.GarrotroDeviceId, unitId);
+                var unitText = this.MdFMnLu4IiW.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
-                dataItem.SetValue(referenceValue);
-                dataItem.SetMinValue(referenceMinValue);
-                dataItem.SetMaxValue(referenceMaxValue);
-                dataItem.SetScaling(scaling);
-                dataItem.SetUnit(unitText);
+                dataItem.UpdateValue(referenceValue);
+                dataItem.ValueMin = referenceMinValue;
+                dataItem.ValueMax = referenceMaxValue;
+                dataItem.DisplayFormat = scaling;
+                dataItem.Unit = unitText;
 
                 returnValue = true;
             }
@@ -563,14 +576,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // With no unit models the method returns at once without sleeping, so a caller that
             // loops on it will spin without any delay.
-            if (this.QHHMnuRT2kP != null)
+            if (this.connectedDrives != null)
             {
-                foreach (var unitDataModel in this.QHHMnuRT2kP)
+                foreach (var unitDataModel in this.connectedDrives)
                 {
                     // State is refreshed before the fire-and-forget request is issued for each
                     // unit.
-                    unitDataModel.RefreshState();
-                    unitDataModel.IssueFireAndForget();
+                    unitDataModel.UpdateStatus();
+                    unitDataModel.UpdateParameterSysLockedStatus();
                 }
 
                 // One sleep per cycle after all units, not one per unit.
@@ -587,13 +600,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The flag is set before polling, so the updater sees the request before the first
             // check.
-            this.ItemValueUpdater.SetReferenceStatusRefresh(true);
+            this.ItemValueUpdater.Suspend(false);
 
             // Up to 10 checks spaced one second apart, which gives about ten seconds; on timeout
             // the method returns with no error or signal.
             for (var counter = 0; counter < 10; counter++)
             {
-                if (this.ItemValueUpdater.IsReferenceStatusRefreshed)
+                if (!this.ItemValueUpdater.IsSuspended)
                 {
                     break;
                 }

@@ -28,6 +28,7 @@ using ConnectionEventType = Core.Lib.Events.ConnectionEventType;
 using DataSourceType = Core.Lib.BaseClass.DataSourceType;
 using DevInfo = Core.Lib.BaseClass.DevInfo;
 using DevInfoCode = Core.Lib.BaseClass.DevInfoCode;
+using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 using DriveModules = Core.Lib.Interface.DriveModules;
 using DriveParameterType = Core.Lib.BaseClass.DriveParameterType;
 using DriveUserConverter = Core.Lib.Utils.DriveUserConverter;
@@ -81,6 +82,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
         private bool _supressReloadMessage;
         private int _urlError;
 
+        /// <summary>
+        /// Built by the container; Init hands it its server, name, channel and node.
+        /// </summary>
+        public GarrotroDrive(Unity.IUnityContainer unityContainer, Core.UserAuthentication.ILogOnOffPrivilegeResolver logOnOffPrivilegeResolver,
+            ICustomLogger logger, IDrivePropertiesCreatorACSX80 propertiesCreator, IDriveAdapterContainer driveAdapterContainer,
+            ILocalizationProvider localizationProvider, IGarrotroWrapperProxy wrapperProxy)
+            : base(unityContainer, logOnOffPrivilegeResolver, logger)
+        {
+            _propertiesCreator = propertiesCreator;
+            _driveAdapterContainer = driveAdapterContainer;
+            _localizationProvider = localizationProvider;
+            _wrapperProxy = wrapperProxy;
+            _itemsToUpdate = new List<IDataItem>();
+        }
+
         public event EventHandler<ConnectionChangedEventArgs> ConnectionChanged;
         public event EventHandler<DriveItemChangedEventArgs> DriveItemChanged;
         public event EventHandler<DriveNotificationEventArgs> Notification;
@@ -120,8 +136,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 try
                 {
                     // The address is the version module text followed by the numeric code of
-                    // EngineVersionMajor. Any read or conversion failure returns 0.
-                    string cmdidstr = OpcAddress.CreateString(Channel, DriveNode, StringExtension.getTxtFor((int)DriveModules.ACSX80_Version_Of_CD_FW) + ((UInt32)DevInfoCode.EngineVersionMajor).ToString());
+                    // AP_ENGINE_INTERFACE_VERSION. Any read or conversion failure returns 0.
+                    string cmdidstr = OpcAddress.CreateString(Channel, DriveNode, StringExtension.getTxtFor((int)DriveModules.ACSX80_Version_Of_CD_FW) + ((UInt32)DevInfoCode.AP_ENGINE_INTERFACE_VERSION).ToString());
                     return Convert.ToUInt32(((IServer)_server).ReadValue(cmdidstr));
                 }
                 catch { return 0; }
@@ -187,7 +203,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public string DriveModel
         {
-            get { return (string)GetDeviceInfo(DevInfoCode.DriveModel).ValueString; }
+            get { return (string)GetDeviceInfo(DevInfoCode.PRD_MODEL).ValueString; }
         }
 
         public string FaultCode
@@ -454,7 +470,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public string ProductFamily
         {
-            get { return (string)GetDeviceInfo(DevInfoCode.ProductFamily).ValueString; }
+            get { return (string)GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString; }
         }
 
         public DriveProperties Properties
@@ -513,7 +529,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 try
                 {
-                    return Convert.ToUInt32(GetDeviceInfo(DevInfoCode.SafetyModuleVersion).Value);
+                    return Convert.ToUInt32(GetDeviceInfo(DevInfoCode.SAFETY_MODULE_VERSION).Value);
                 }
                 catch
                 {
@@ -545,7 +561,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public string Type
         {
-            get { return (string)GetDeviceInfo(DevInfoCode.ProductFamily).ValueString; }
+            get { return (string)GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString; }
         }
 
         public int URLError
@@ -618,7 +634,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         DirectValue = modVal,
                         Name = StringExtension.getTxtFor((int)DriveModules.ACSX80_Connection_State),
                         OpcAddress = address,
-                        PollingPriority = ItemPollingPriority.Manual,
+                        PollingPriority = ItemPollingPriority.Normal,
                         IsForceUpdate = true,
                         IsCached = false
                     };
@@ -690,7 +706,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         /// </summary>
         public DevInfo GetDeviceInfo(DevInfoCode code)
         {
-            if (code == DevInfoCode.DriveModel)
+            if (code == DevInfoCode.PRD_MODEL)
             {
                 Logger.Debug(StringExtension.getTxtFor((int)DriveModules.ACSX80_ReadDriveModelMessage));
                 // Once a model is stored, later calls return it without reading the parameter
@@ -703,7 +719,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         : model;
                 }
                 string driveModel = GetParameterSource().DriveProperties.DriveModel;
-                return new DevInfo(driveModel, driveModel, FirstStringDisplayFormat, DevInfoCode.DriveModel);
+                return new DevInfo(driveModel, driveModel, FirstStringDisplayFormat, DevInfoCode.PRD_MODEL);
             }
 
             string value = string.Empty;
@@ -871,7 +887,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             GarrotroOpcParameterSourceAdapter driveParameterSource = _parameterSource;
             if (driveParameterSource != null)
             {
-                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, false, ConnectionEventType.DriveRemoved));
+                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, false, ConnectionEventType.ConnectionShutdown));
             }
             ClearUserAuthenticationData();
         }
@@ -953,10 +969,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     {
                         var pin = new AdaptivePin
                         {
-                            Type = AdaptivePinType.OPS,
+                            Type = AdaptivePinType.Output,
                             DisplayFormat = (UInt16)(opsData[i] / 256),
                             Unit = (UInt16)(opsData[i] % 256),
-                            PinConnectionType = (uint)(opsData[i + 1])
+                            PinConnectionType = (ushort)(opsData[i + 1])
                         };
 
                         // Each pin uses four words: word 0 holds display format (high byte) and
@@ -996,10 +1012,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     {
                         var pin = new AdaptivePin
                         {
-                            Type = AdaptivePinType.ADA,
+                            Type = AdaptivePinType.Input,
                             DisplayFormat = (UInt16)(adaData[i] / 256),
                             Unit = (UInt16)(adaData[i] % 256),
-                            PinConnectionType = (uint)(adaData[i + 1])
+                            PinConnectionType = (ushort)(adaData[i + 1])
                         };
 
                         UInt32 raw = (uint)adaData[i + 3] << 16;
@@ -1146,8 +1162,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 IsParameterSystemLocked = null;
                 UpdateParameterSysLockedStatus();
 
-                string kind = (string)GetDeviceInfo(DevInfoCode.ProductFamily).ValueString;
-                string softwareVersion = ((string)GetDeviceInfo(DevInfoCode.SoftwareVersion).ValueString).Trim();
+                string kind = (string)GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
+                string softwareVersion = ((string)GetDeviceInfo(DevInfoCode.SW_VERSION_FW).ValueString).Trim();
 
                 // A drive that reports no kind or no version is treated as still disconnected for
                 // the rest of this handler.
@@ -1192,7 +1208,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 GarrotroOpcParameterSourceAdapter source = _parameterSource;
                 if (source != null)
                 {
-                    NotifyParameterSource(source, new ConnectionChangedEventArgs(Name, Channel, DriveNode, isConnected, ConnectionEventType.ConnectionStateChanged));
+                    NotifyParameterSource(source, new ConnectionChangedEventArgs(Name, Channel, DriveNode, isConnected, ConnectionEventType.ConnectedStatusChanged));
                     source.UserAuthenticationStateChangedHandler(this, new UserAuthenticationStateChangedEventArgs(this, UserAuthenticationState));
                 }
             }
@@ -1201,7 +1217,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // This event reports the item's raw value. If the device info above was empty,
                 // that value can be true while the stored state is false.
-                ConnectionChanged?.Invoke(this, new ConnectionChangedEventArgs(Name, Channel, DriveNode, (bool)item.Value, ConnectionEventType.ConnectionStateChanged));
+                ConnectionChanged?.Invoke(this, new ConnectionChangedEventArgs(Name, Channel, DriveNode, (bool)item.Value, ConnectionEventType.ConnectedStatusChanged));
             }
 
             // The stored state is set last, so the comparison above always sees the previous state
@@ -1287,7 +1303,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 if (driveParameterSource == null)
                     return;
 
-                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParameterReadStarted));
+                NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParametersNotValid));
 
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.WorkerSupportsCancellation = false;
@@ -1298,7 +1314,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 workCompleted = (s, workerArgs) =>
                 {
                     ThreadUtil.ExecuteInUiThread(new Action(progressDialog.CloseCustomWindow), DispatcherPriority.Normal);
-                    NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParameterRead));
+                    NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParametersChanged));
                     UpdateParameterSysLockedStatus();
                     StartUpdating();
                     worker.DoWork -= doWork;
@@ -1387,17 +1403,17 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 if (bf.BIT_Warning)
                     DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Warning));
-                // The Faulted event is raised on every status word update, whether or not the
+                // The Fault event is raised on every status word update, whether or not the
                 // fault bit changed.
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Faulted));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Fault));
                 if (bf.BIT_ControlGranted)
-                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Granted));
+                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Local));
                 if (bf.BIT_Started)
-                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Started));
+                    DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Running));
             }
             else if (item.Name == StringExtension.getTxtFor((int)DriveModules.ACSX80_ActualReference))
             {
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.ActualReference));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Reference));
             }
             else if (item.Name == StringExtension.getTxtFor((int)DriveModules.ACSX80_ActiveReference))
             {
@@ -1405,11 +1421,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
             else if (item.Name == StringExtension.getTxtFor((int)DriveModules.ACSX80_NumberOfFaults))
             {
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Faulted));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Fault));
             }
             else if (item.Name != StringExtension.getTxtFor((int)DriveModules.ACSX80_Connection_State))
             {
-                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.None));
+                DriveItemChanged.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Undefined));
             }
         }
 
