@@ -3,7 +3,7 @@ namespace DRAVEVIO.DriveStartup
     using DRAVEVIO.DriveStartup.WizardEngine;
     using DRAVEVIO.DriveStartup.WizardEngine.Api;
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using System.Collections.Generic;
     using System.Linq;
     using ResourcesLib;

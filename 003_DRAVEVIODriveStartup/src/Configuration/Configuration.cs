@@ -1,12 +1,6 @@
 using DRAVEVIO.DataStructures;
-using DRAVEVIO.DriveStartup.Components.Services.Device.Context;
-using DRAVEVIO.DriveStartup.Drive.Api;
-using DRAVEVIO.DriveStartup.DS.DataAccess.Services;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
-using DRAVEVIO.DriveStartup.Services.Api.ExcelImport;
-using DRAVEVIO.DriveStartup.Services.Api.IO;
-using DRAVEVIO.DriveStartup.Services.Helpers;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
@@ -20,10 +14,8 @@ using System.Reactive.Linq;
 using System.Windows;
 using ConfigurationStruct = DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Configuration;
-using DRAVEVIO.DriveStartup.Services.Helpers.States;
 using System.Runtime.CompilerServices;
 using Core.Lib.Extensions;
-using DRAVEVIO.DriveStartup.Services.Api.Version;
 using DRAVEVIO.WizardEngine.Api.Steps;
 
 namespace DRAVEVIO.DriveStartup.Configuration

@@ -17,7 +17,7 @@ namespace DRAVEVIO.DriveStartup.Connector
     using System.Linq;
     using System.Reactive;
     using System.Reactive.Linq;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using Parameter = DriveConnectivity.Parameters.Parameter;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.ConnectionManager;
 using DRAVEVIO.DriveStartup.DriveConnectivity;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
@@ -6,7 +5,6 @@ using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.Utils;
-using Rba;
 using System;
 using System.Collections.Generic;
 using System.Media;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -37,6 +38,14 @@ namespace DRAVEVIO.DriveStartup.Implementation
          }
 
          return null;
+      }
+
+      /// <summary>
+      /// Every entry of the file, in file order, with its prefix standing in for the version.
+      /// </summary>
+      public IEnumerable<ISoftwareInfo> GetSoftwares()
+      {
+         return softwareTypes.Select(st => (ISoftwareInfo)new SoftwareInfo(st.Prefix, st.DriveType, (BoardPlatformType)System.Enum.Parse(typeof(BoardPlatformType), st.BoardPlatform, true)) { BoardType = st.BoardType }).ToList();
       }
 
       public ISoftwareInfo GetSoftwareByBoardType(string boardType)

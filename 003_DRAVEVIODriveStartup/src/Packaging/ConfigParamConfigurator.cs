@@ -5,8 +5,6 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
-using DRAVEVIO.DriveStartup.WizardEngine.Packaging.Interface;
-using DRAVEVIO.DriveStartup.WizardEngine.Packaging.SoftwarePackages;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using System.Runtime.CompilerServices;

@@ -6,7 +6,7 @@ namespace DRAVEVIO.DriveStartup.Services
   using DRAVEVIO.DriveStartup.Core.Api.Parameters;
   using DRAVEVIO.Model.Configuration;
 
-  using Core.Lib.Converters;
+  using global::Core.Lib.Converters;
 
   public static class ParameterConverter
   {

@@ -44,6 +44,8 @@ namespace DRAVEVIO.DriveStartup.Services.Api
 
         void CommitChanges();
 
+        IEnumerable<IApplicationLanguageSourceItem> GetApplicationLanguageItems();
+
         IEnumerable<IApplicationLanguage> ListApplicationLanguages();
 
         void Remove(IApplicationLanguageSourceItem applicationLanguage);

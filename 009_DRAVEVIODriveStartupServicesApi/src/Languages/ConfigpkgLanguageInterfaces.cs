@@ -49,6 +49,8 @@ namespace DRAVEVIO.DriveStartup.Services.Api
 
         void CommitChanges();
 
+        IEnumerable<IConfigpkgLanguageSourceItem> GetConfigpkgLanguageItems();
+
         IEnumerable<IConfigpkgLanguage> ListConfigpkgLanguages();
 
         void Remove(IConfigpkgLanguageSourceItem configpkgLanguage);

@@ -1,17 +1,11 @@
 using DRAVEVIO.DriveStartup.Configuration.InvparamLoader;
-using DRAVEVIO.DriveStartup.Egval;
 using DRAVEVIO.DriveStartup.Excel;
 using DRAVEVIO.DriveStartup.Resources;
-using DRAVEVIO.DriveStartup.Resources.Managers;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration.InvparamLoader;
-using DRAVEVIO.DriveStartup.Services.Api.Drives;
-using DRAVEVIO.DriveStartup.Services.Api.Drives.Upload;
 using DRAVEVIO.DriveStartup.Services.Configuration;
 using DRAVEVIO.DriveStartup.Services.Configuration.InvparamLoader;
 using DRAVEVIO.DriveStartup.Services.Configuration.TypeCode;
-using DRAVEVIO.DriveStartup.Services.DataConfiguration.Conversion;
-using DRAVEVIO.DriveStartup.Services.Drives.Upload;
 using DRAVEVIO.DriveStartup.Utils;
 
 using System;

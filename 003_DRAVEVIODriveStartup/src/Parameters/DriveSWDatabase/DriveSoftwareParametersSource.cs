@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using DRAVEVIO.DriveStartup.Parameters.Helpers;
 using System;
 
 namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase

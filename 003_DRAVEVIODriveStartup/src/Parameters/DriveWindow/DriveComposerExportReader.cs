@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.Core.Api.Services;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Parameters;

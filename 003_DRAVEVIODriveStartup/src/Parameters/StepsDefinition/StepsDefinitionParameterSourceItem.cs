@@ -4,7 +4,6 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
     using System.ComponentModel;
     using System.Xml;
 
-    using Api.Parameters;
     using global::Core.Lib.Extensions;
     using DriveConnectivity.Api.Parameters;
     using DriveConnectivity.Parameters;

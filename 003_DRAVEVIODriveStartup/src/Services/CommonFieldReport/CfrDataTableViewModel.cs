@@ -10,7 +10,7 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
 	using System.Xml;
 	using DRAVEVIO.DriveStartup.Services.Api.CommonFieldReport;
 	using DRAVEVIO.WizardEngine.Api;
-	using Core.Lib.Utils;
+	using global::Core.Lib.Utils;
 
 	public class CfrDataTableViewModel : IDisposable
 	{

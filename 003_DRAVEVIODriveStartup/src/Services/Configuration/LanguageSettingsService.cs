@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.IO;
 using System.IO.IsolatedStorage;
-using Core.Lib.Librarian.Logging;
 using System.Linq;
 
 namespace DRAVEVIO.DriveStartup.Services.Configuration

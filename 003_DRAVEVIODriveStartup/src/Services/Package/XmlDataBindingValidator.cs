@@ -1,6 +1,5 @@
 using System;
 using System.Xml.XPath;
-using DRAVEVIO.DriveStartup.ResourcesLib.Resources;
 using DRAVEVIO.DriveStartup.Services.Api.Package;
 
 namespace DRAVEVIO.DriveStartup.Services.Package

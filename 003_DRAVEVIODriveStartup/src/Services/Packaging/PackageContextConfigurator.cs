@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.ResourcesLib.Resources;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;

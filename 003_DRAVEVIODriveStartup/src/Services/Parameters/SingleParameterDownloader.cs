@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRAVEVIO.DriveStartup.Assistants;
-using DRAVEVIO.DriveStartup.Assistants.Common;
-using DRAVEVIO.DriveStartup.Assistants.Common.Parameters;
 using DRAVEVIO.DriveStartup.Core.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
-using DRAVEVIO.DriveStartup.Drives;
 using DRAVEVIO.DriveStartup.Parameters;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
-using DRAVEVIO.DriveStartup.Services.Drive;
 using DRAVEVIO.DriveStartup.Utils;
 using Core.Lib.Extensions;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;

@@ -2,7 +2,6 @@ using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
-using DRAVEVIO.DriveStartup.ExcelProvider.Serializer.Composer;
 using DRAVEVIO.DriveStartup.Parameters;
 using DRAVEVIO.DriveStartup.Resources;
 using System;
@@ -14,7 +13,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using DRAVEVIO.DriveStartup.ExcelProvider;
 
 namespace DRAVEVIO.DriveStartup.Services.Parameters
 {

@@ -1,10 +1,7 @@
-using DRAVEVIO.DriveStartup.Common.Resources;
-using DRAVEVIO.DriveStartup.DriveCommunication.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
-using DRAVEVIO.DriveStartup.Exceptions;
 using DRAVEVIO.DriveStartup.Parameters;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
-using DRAVEVIO.DriveStartup.WizardEngine.Settings;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using Microsoft.Practices.Prism.PubSubEvents;
 

@@ -11,7 +11,6 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
     using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
     using DRAVEVIO.DriveStartup.WizardEngine.Steps;
     using DRAVEVIO.DS.DriveStartup.Core.Api;
-    using DRAVEVIO.Threading;
     using Microsoft.Practices.Prism.PubSubEvents;
 
     /// <summary>

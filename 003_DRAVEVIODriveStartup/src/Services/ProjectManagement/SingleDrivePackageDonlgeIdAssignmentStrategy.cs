@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.Packaging;
-using DRAVEVIO.DriveStartup.Services.Api.Ales;
 using DRAVEVIO.DriveStartup.Services.Api.Events;
 using DRAVEVIO.DriveStartup.Services.Api.ProjectManagement;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;

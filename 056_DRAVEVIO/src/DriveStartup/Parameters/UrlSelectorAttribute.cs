@@ -17,6 +17,15 @@ namespace DRAVEVIO.DriveStartup.Parameters
 		}
 
 		/// <summary>
+		/// The selector named by its assembly-qualified type name, for a source whose assembly
+		/// cannot reference the selector's; the type is loaded when the attribute is read.
+		/// </summary>
+		public UrlSelectorAttribute(string selectorTypeName, string description, bool urlEnabled)
+			: this(Type.GetType(selectorTypeName, throwOnError: true), description, urlEnabled)
+		{
+		}
+
+		/// <summary>
 		/// Throws ArgumentException unless selectorType implements IUrlSelector, so SelectorType
 		/// always names a URL picker type.
 		/// </summary>

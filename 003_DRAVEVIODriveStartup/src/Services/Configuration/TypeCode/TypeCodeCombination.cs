@@ -6,7 +6,7 @@ namespace DRAVEVIO.DriveStartup.Services.Configuration.TypeCode
     using Api.Configuration;
     using DriveStartup.Configuration;
     using System.Diagnostics;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using Utils;
     [DebuggerDisplay("{" + nameof(Identyfier) + "}")]
     public class TypeCodeCombination : ConfigurationOptionCombination

@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.Configuration;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
-using DRAVEVIO.DriveStartup.Services.Api.Configuration.TypeCode;
 using Core.Lib.Extensions;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveProject;
-using DRAVEVIO.DriveStartup.DriveParameters;
 using System.Collections.Generic;
 
 namespace DRAVEVIO.DriveStartup.Services.Parameters.StepsDefinition
