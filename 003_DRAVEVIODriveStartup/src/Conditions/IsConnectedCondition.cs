@@ -18,6 +18,11 @@ namespace DRAVEVIO.DriveStartup.Conditions
         [EditorAttribute("System.ComponentModel.Design.MultilineStringEditor, System.Design, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", typeof(UITypeEditor))]
         public string Comment{ get; set; }
 
+        /// <summary>
+        /// The condition's text, as the serializer writes it (element name) and reads it back.
+        /// </summary>
+        public const string ExpressionText = "IsConnected";
+
         /// <inheritdoc />
         public string Description => Resources.GetString(Resources.StringID.Condition_DriveIsConnected);
 

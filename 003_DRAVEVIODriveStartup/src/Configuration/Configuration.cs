@@ -281,7 +281,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
         {
             Predicate<IWizardComponent> isContained = (c) => comb.Elements.Contains(c.Identyfier);
             // Read-only components on the step never make a combination apply.
-            return this.GetCurrentStep().ConfigurableComponents.Where(c => c.Mode == ControlMode.EditableControl).Any(c=> isContained(c));
+            return this.GetCurrentStep().ConfigurableComponents.Where(c => c.Mode == ControlMode.Write).Any(c=> isContained(c));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]  

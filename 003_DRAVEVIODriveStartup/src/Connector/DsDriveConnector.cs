@@ -190,7 +190,7 @@ namespace DRAVEVIO.DriveStartup.Connector
         public IParameter GetParameter(string address)
         {
             // Plain string lookups always use en_us.
-            return GetParameter(address, DriveLanguageEnum.en_us);
+            return GetParameter(address, DriveLanguageEnum.English_US);
         }
 
         /// <inheritdoc/>

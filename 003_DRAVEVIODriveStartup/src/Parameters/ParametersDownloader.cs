@@ -216,7 +216,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
         {
             // Results that already carry an error are left alone, so an earlier error message is
             // not overwritten by a range error.
-            if (result.Error != DownloadError.None)
+            if (result.Error != DownloadError.No)
             {
                 return;
             }
@@ -243,7 +243,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
                 if (!maxResult.HasValue)
                 {
                     // Something is wrong (can't do conversion or compare), can't do verification.
-                    result.Error = DownloadError.VerificationFailed;
+                    result.Error = DownloadError.VeryficationFailed;
                     result.ErrorMessage = string.Format(Translator.Translate(StringTable.BelowAndAboveMinMaxException), actualValue.Value);
                     return;
                 }
@@ -271,7 +271,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
                 if (!minResult.HasValue)
                 {
                     // Something is wrong (can't do conversion or compare), can't do verification.
-                    result.Error = DownloadError.VerificationFailed;
+                    result.Error = DownloadError.VeryficationFailed;
                     result.ErrorMessage = string.Format(Translator.Translate(StringTable.BelowAndAboveMinMaxException), actualValue.Value);
                     return;
                 }
@@ -357,7 +357,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
                 if (deviceFormattedValue == null ||
                     deviceFormattedValue.RawValue == null)
                 {
-                    parameterDownloadResult.Error = DownloadError.ParameterRead;
+                    parameterDownloadResult.Error = DownloadError.DownloadFailed;
                     parameterDownloadResult.ErrorMessage = Translator.Translate(StringTable.ReadFailed);
                     return parameterDownloadResult;
                 }
@@ -402,7 +402,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
             catch (DisplayFormatEncodeException ex)
             {
                 m_loggerManager.LogError(ex);
-                parameterDownloadResult.Error = DownloadError.Encoding;
+                parameterDownloadResult.Error = DownloadError.ConversionError;
                 parameterDownloadResult.ErrorMessage = ex.Message;
             }
             catch (ConnectionLostException ex)
@@ -417,12 +417,12 @@ namespace DRAVEVIO.DriveStartup.Parameters
             }
             catch (WriteFailedException ex)
             {
-                parameterDownloadResult.Error = DownloadError.WriteFailed;
+                parameterDownloadResult.Error = DownloadError.DownloadFailed;
                 parameterDownloadResult.ErrorMessage = ex.EnglishMessage;
             }
             catch (Exception ex)
             {
-                parameterDownloadResult.Error = DownloadError.Unknown;
+                parameterDownloadResult.Error = DownloadError.Undefined;
                 parameterDownloadResult.ErrorMessage = ex.Message;
             }
 
@@ -459,7 +459,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
         {
             // Insert at first
             foreach (ParameterDownloadResult result in currentTrialResults.Where(
-                r => r.Error == DownloadError.None || IsLastRetry))
+                r => r.Error == DownloadError.No || IsLastRetry))
             {
                 // Each accepted result is inserted at the front, so later trials end up ahead of
                 // earlier ones and the final list runs from the last trial back to the first. A
@@ -486,7 +486,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
             // Only results that succeeded and were not canceled are checked, so one failure is
             // never reported twice.
             foreach (ParameterDownloadResult result in downloadResults.Where(
-                r => r.Error == DownloadError.None && !r.Canceled))
+                r => r.Error == DownloadError.No && !r.Canceled))
             {
                 try
                 {
@@ -497,7 +497,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
                     m_loggerManager.LogError(ex);
                     // This is set before the null check on result, so the check after it never
                     // changes the outcome for a null result.
-                    result.Error = DownloadError.VerificationFailed;
+                    result.Error = DownloadError.VeryficationFailed;
                     if (result != null && result.ActualValue != null)
                     {
                         result.ErrorMessage = string.Format(Translator.Translate(StringTable.BelowAndAboveMinMaxException), result.ActualValue.Value);
@@ -522,7 +522,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
             }
 
             foreach (ParameterDownloadResult result in downloadResults.Where(
-                r => r.Error == DownloadError.None && !r.Canceled))
+                r => r.Error == DownloadError.No && !r.Canceled))
             {
                 VerifyWrittenActual(result);
             }
@@ -599,7 +599,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
 
                         // The unlock and lock writes send different fixed values with different
                         // third arguments, and each must match what the board expects.
-                        var forceRun = new FormattedValue(new DisplayUnit { DataType = typeof(int), DisplayFormat = DisplayFormatEnum.dec }, "1234", 0);
+                        var forceRun = new FormattedValue(new DisplayUnit { DataType = typeof(int), DisplayFormat = DisplayFormatEnum.IntegerDecimals0 }, "1234", 0);
                         m_driveConnector.Write(driveaddress.ToOpcFormat(channelInfo),
                                                 forceRun,
                                                 true);
@@ -628,7 +628,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
 
                         // This lock write mirrors the unlock in ConnectAllChannels, and a failure
                         // here is likewise logged per channel.
-                        var forceOff = new FormattedValue(new DisplayUnit { DataType = typeof(int), DisplayFormat = DisplayFormatEnum.dec }, "4321", 1);
+                        var forceOff = new FormattedValue(new DisplayUnit { DataType = typeof(int), DisplayFormat = DisplayFormatEnum.IntegerDecimals0 }, "4321", 1);
                         m_driveConnector.Write(driveaddress.ToOpcFormat(channelInfo),
                                                 forceOff,
                                                 true);
@@ -649,7 +649,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
                 // only when it carries an error.
                 if (res.WrittenValue == null || res.ActualValue == null)
                 {
-                    if (res.Error != DownloadError.None)
+                    if (res.Error != DownloadError.No)
                     {
                         m_loggerManager.LogWarning("Parameter {0} has address {1} has problems {2}", res.WrittenValue, res.Parameter.Address, res.ErrorMessage);
                     }
@@ -685,7 +685,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
             string actual = result.ActualValue?.Value ?? Translator.Translate(StringTable.UnknownError);
 
             // Write was success but the written value doesn't match the actual value.
-            result.Error = DownloadError.VerificationFailed;
+            result.Error = DownloadError.VeryficationFailed;
 
             result.ErrorMessage = string.Format(Translator.Translate(StringTable.BelowAndAboveMinMaxException), actual);
         }

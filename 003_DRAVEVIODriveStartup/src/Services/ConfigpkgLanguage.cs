@@ -19,7 +19,7 @@ namespace DRAVEVIO.DriveStartup.Services
             Name = cultureInfo.Name;
             // The Default value has no native name of its own, so the "not specified" resource
             // text is shown instead.
-            var language = configpkgLanguageEnum != ConfigpkgLanguageEnum.Default
+            var language = configpkgLanguageEnum != ConfigpkgLanguageEnum.NotSelected
                 ? cultureInfo.NativeName
                 : Resources.StringResources.NOTSPECIFIED;
             // Only the package default gets the default tag formatted into its display name.

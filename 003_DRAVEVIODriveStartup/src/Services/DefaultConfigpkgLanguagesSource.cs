@@ -81,7 +81,7 @@ namespace DRAVEVIO.DriveStartup.Services
             // The true flag is passed to the English language entry, the only one this source
             // provides.
             _configpkgLanguageSourceItems.Add(
-                new ConfigpkgLanguageSourceItem(new ConfigpkgLanguage(ConfigpkgLanguageEnum.EN, true)));            
+                new ConfigpkgLanguageSourceItem(new ConfigpkgLanguage(ConfigpkgLanguageEnum.English, true)));            
         }
     }
 }

@@ -56,17 +56,17 @@ namespace DRAVEVIO.DriveStartup.Services
             // Validators are found by their BindingValidatorMode key. A mode with no registration
             // here fails at resolve time.
             builder.RegisterType<OpcRelativeDataBindingValidator>().Keyed<IDataBindingValidator>(
-                Model.BindingValidatorMode.OpcRelative).SingleInstance();
+                Model.BindingValidatorMode.Drive).SingleInstance();
             builder.RegisterType<XmlDataBindingValidator>().Keyed<IDataBindingValidator>(
-                Model.BindingValidatorMode.Xml).SingleInstance();
+                Model.BindingValidatorMode.CFR).SingleInstance();
 
             builder.RegisterType<DongleIdAssignmentStrategyFactory>().As<IDongleIdAssignmentStrategyFactory>().SingleInstance();
             // Each PackageMultiplicity value needs its own keyed strategy here, or resolving by
             // that key fails.
             builder.RegisterType<SingleDrivePackageDonlgeIdAssignmentStrategy>().Keyed<IDongleIdAssignmentStrategy>(
-                Model.Package.PackageMultiplicity.Single).SingleInstance();
+                Model.Package.PackageMultiplicity.SingleDrive).SingleInstance();
             builder.RegisterType<MultiDrivePackageDonlgeIdAssignmentStrategy>().Keyed<IDongleIdAssignmentStrategy>(
-                Model.Package.PackageMultiplicity.Multi).SingleInstance().PropertiesAutowired(PropertyWiringOptions.None);
+                Model.Package.PackageMultiplicity.MultiDrive).SingleInstance().PropertiesAutowired(PropertyWiringOptions.None);
 
             RegisterBoardTypeRecognizeStrategies(builder);
             // A new recognizer is built for each dependency, so it shares no state between
@@ -87,9 +87,9 @@ namespace DRAVEVIO.DriveStartup.Services
 
             builder.RegisterType<CFRRequestFactory>().As<ICFRRequestFactory>().SingleInstance();
             // The binder's constructor parameter must be named "validator" to receive the
-            // Xml-keyed validator. If it is renamed, the match fails and Autofac falls back to an
+            // CFR-keyed validator. If it is renamed, the match fails and Autofac falls back to an
             // unkeyed IDataBindingValidator, which this module does not register.
-            builder.RegisterType<CfrParametersBinder>().As<ICfrParametersBinder>().WithParameter((p, c) => p.Name == "validator", (p, c) => c.ResolveKeyed<IDataBindingValidator>(Model.BindingValidatorMode.Xml)).SingleInstance();
+            builder.RegisterType<CfrParametersBinder>().As<ICfrParametersBinder>().WithParameter((p, c) => p.Name == "validator", (p, c) => c.ResolveKeyed<IDataBindingValidator>(Model.BindingValidatorMode.CFR)).SingleInstance();
             // Each lifetime scope gets its own instance, which is disposed with that scope, unlike
             // the singletons around it.
             builder.RegisterType<CFRServicesPythonInterface>().As<ICFRServicesPythonInterface>()
@@ -99,9 +99,9 @@ namespace DRAVEVIO.DriveStartup.Services
 
             // The copy states are resolved by CopyDongleIdState key. They are singletons, so any
             // state they hold lasts for the whole container.
-            builder.RegisterType<CopyDongleIdForNewProjectState>().Keyed<CopyDongleIdStateBase>(CopyDongleIdState.Copying).SingleInstance();
-            builder.RegisterType<CopyDongleIdWhenFirstLoadsProjectState>().Keyed<CopyDongleIdStateBase>(CopyDongleIdState.PatchingLoadedProject).SingleInstance();
-            builder.RegisterType<CopyDongleIdWhenFirstConnectsState>().Keyed<CopyDongleIdStateBase>(CopyDongleIdState.PatchingConnectedDrive).SingleInstance();
+            builder.RegisterType<CopyDongleIdForNewProjectState>().Keyed<CopyDongleIdStateBase>(CopyDongleIdState.NewProject).SingleInstance();
+            builder.RegisterType<CopyDongleIdWhenFirstLoadsProjectState>().Keyed<CopyDongleIdStateBase>(CopyDongleIdState.Offline).SingleInstance();
+            builder.RegisterType<CopyDongleIdWhenFirstConnectsState>().Keyed<CopyDongleIdStateBase>(CopyDongleIdState.Online).SingleInstance();
             builder.RegisterType<CopyDongleIdsStateFactory>().As<ICopyDongleIdsStateFactory>().SingleInstance();
 
             builder.RegisterType<ConfigurationDownloaderService>().As<IConfigurationDownloaderService>().SingleInstance();

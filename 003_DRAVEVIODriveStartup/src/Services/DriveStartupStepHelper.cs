@@ -52,7 +52,7 @@ namespace DRAVEVIO.DriveStartup.Services
         {
             // Read-only is taken from the component mode, not from the parameter, and applies to
             // placeholders too.
-            bool v = (component.Mode == ControlMode.ReadOnly);
+            bool v = (component.Mode == ControlMode.Read);
             ParameterAddress address = GetDataBindingAddress(component);
             if (address == null)
                 return null;

@@ -17,12 +17,12 @@ namespace DRAVEVIO.DriveStartup.Services
       switch (currentValue.ValueType)
       {
         case ConfigurationItemValueType.Integer:
-          if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.FormatUnsignedIntHex)
+          if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.Hex)
           {
             return UIntConverter.ToBinary((string)currentValue.Value);
           }
 
-          if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.FormatUnsignedIntHex8)
+          if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.Hex8Mask)
           {
             return HexConverter.ToHex((string)currentValue.Value);
           }

@@ -62,7 +62,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
 
         protected IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.en, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.English, true));
         }
 
         public void Clear()
@@ -384,7 +384,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// <returns></returns>
         public IParameter GetParameter(ParameterAddress addr)
         {
-            return GetParameter(addr, DriveLanguageEnum.en);
+            return GetParameter(addr, DriveLanguageEnum.English);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// <returns></returns>
         public IParameter GetParameter(string address)
         {
-            return GetParameter(address, DriveLanguageEnum.en);
+            return GetParameter(address, DriveLanguageEnum.English);
         }
 
         /// <summary>

@@ -219,7 +219,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
                 var cultureName = cultures.Where(q => q.LCID == lcId).FirstOrDefault()?.Name;
 
                 var driveLanguageEnum = DriveLanguageMapper.ToEnum(cultureName);
-                if (driveLanguageEnum != DriveLanguageEnum.None)
+                if (driveLanguageEnum != DriveLanguageEnum.NotSelected)
                 {
                     m_translator.RegisterNumbered(
                         cultureName,
@@ -274,7 +274,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
                 }
                 else
                 {
-                    m_translator.RegisterUnNumbered(id, new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.None, id, displayName, false, id)));
+                    m_translator.RegisterUnNumbered(id, new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.NotSelected, id, displayName, false, id)));
                 }
             }
             catch (Exception)

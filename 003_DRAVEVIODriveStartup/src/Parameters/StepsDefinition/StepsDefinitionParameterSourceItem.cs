@@ -109,7 +109,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.ChangeBitDescriptions(value))
                 {
                     m_bit = (BitDescription[])m_reader.GetBitDescriptions();
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -127,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ComponentUniqueIdName, value))
                 {
                     m_ComponentUniqueIdName = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ComponentUniqueIdName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeDefaultValueAttributeName, value))
                 {
                     m_defaultValue = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeDefaultValueAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeMaxAttributeName, value))
                 {
                     m_max = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeMaxAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeMinAttributeName, value))
                 {
                     m_min = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeMinAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -195,7 +195,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeNameAttributeName, value))
                 {
                     m_name = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeNameAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -210,7 +210,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.ChangePossibleValues(value))
                 {
                     m_possibleValues = (EnumValue[])m_reader.GetPossibleValues();
-                    State            = ParameterState.Copied;
+                    State            = ParameterState.Modyfied;
                 }
             }
         }
@@ -257,7 +257,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeUnitAttributeName, value))
                 {
                     m_unit = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeUnitAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -293,7 +293,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 return (ParameterState)Enum.Parse(typeof(ParameterState), value);
             }
 
-            return ParameterState.Reused;
+            return ParameterState.Released;
         }
     }
 }

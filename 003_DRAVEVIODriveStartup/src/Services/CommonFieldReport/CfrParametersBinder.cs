@@ -113,7 +113,7 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
             // is treated as pending.
             item.Value = value;
             item.Downloaded = false;
-            item.Status = ConfigurationItemStatus.None;
+            item.Status = ConfigurationItemStatus.NotDownloaded;
         }
 
         /// <summary>

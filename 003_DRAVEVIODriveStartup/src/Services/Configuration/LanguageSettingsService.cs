@@ -5,6 +5,7 @@ using System.Xml;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using DRAVEVIO.DriveStartup.Resources;
 
 namespace DRAVEVIO.DriveStartup.Services.Configuration
 {

@@ -95,7 +95,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 				text = ReadLocationDisplayOrder(firstElement);
 				// The formatted text is thrown away. The call matters only because a missing
 				// element or a bad format throws here and makes the file unrecognised.
-				string.Format(Resources.FriendlyNamesOrder, firstElement.Element(Tags.ParentFriendlyNameElement).Value, firstElement.Element(Tags.FriendlyNameElement).Value, text);
+				string.Format(Resources.Resources.FriendlyNamesOrder, firstElement.Element(Tags.ParentFriendlyNameElement).Value, firstElement.Element(Tags.FriendlyNameElement).Value, text);
 			}
 			catch (Exception)
 			{
@@ -122,7 +122,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 							}
 							// Only a group whose ref id matches counts. The last match wins, and
 							// the result stays empty when none match.
-							result = string.Format(Resources.LocationDisplayOrder, current.Value);
+							result = string.Format(Resources.Resources.LocationDisplayOrder, current.Value);
 						}
 					}
 				}

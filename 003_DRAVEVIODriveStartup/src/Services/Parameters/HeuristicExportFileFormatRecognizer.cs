@@ -41,7 +41,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
             foreach (IExportFileFormatRecognizeStrategy value in ExportFileFormatRecognizeStrategies.OrderByDescending(q => q.OrderingPriority))
             {
                 // A strategy that reports None only means "not mine"; the next one is tried.
-                if (value.RecognizeFileFormat(filePath) == ParametersExportFileFormatEnum.None)
+                if (value.RecognizeFileFormat(filePath) == ParametersExportFileFormatEnum.Undefined)
                 {
                     continue;
                 }

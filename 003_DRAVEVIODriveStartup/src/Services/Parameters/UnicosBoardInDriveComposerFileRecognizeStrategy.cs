@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
         public UnicosBoardInDriveComposerFileRecognizeStrategy(
             DriveParametersContainer boardParameters,
             ISoftwareInfoProvider softwareInfoProvider) 
-            : base(boardParameters, softwareInfoProvider, BoardPlatformType.Unicomm, BoardTypeInParametersFileRecognizeStrategyPriorityEnum.ComposerParametersFileUnicomm)
+            : base(boardParameters, softwareInfoProvider, BoardPlatformType.Unicos, BoardTypeInParametersFileRecognizeStrategyPriorityEnum.ComposerParametersFileUnicomm)
         {
             
         }

@@ -25,7 +25,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
         public UnicosBoardInGarrotroParameterTableFileRecognizeStrategy(
             DriveParametersContainer boardParameters,
             ISoftwareInfoProvider softwareInfoProvider)
-            : base(boardParameters, softwareInfoProvider, BoardPlatformType.Unicomm, BoardTypeInParametersFileRecognizeStrategyPriorityEnum.GarrotroParameterTableUnicomm)
+            : base(boardParameters, softwareInfoProvider, BoardPlatformType.Unicos, BoardTypeInParametersFileRecognizeStrategyPriorityEnum.GarrotroParameterTableUnicomm)
         {
             
         }

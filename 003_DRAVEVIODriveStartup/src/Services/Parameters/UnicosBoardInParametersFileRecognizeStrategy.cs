@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
         /// <param name="boardParameters">The board parameters container.</param>
         /// <param name="softwareInfoProvider">The software information provider.</param>
         public UnicosBoardInParametersFileRecognizeStrategy(DriveParametersContainer boardParameters, DriveConnectorAPI.Software.ISoftwareInfoProvider softwareInfoProvider)
-            : base(boardParameters, softwareInfoProvider, DriveConnectorAPI.DriveConnectivity.BoardPlatformType.CMP)
+            : base(boardParameters, softwareInfoProvider, DriveConnectorAPI.DriveConnectivity.BoardPlatformType.Unicos)
         {
             OrderingPriority = BoardTypeInParametersFileRecognizeStrategyPriorityEnum.Very_High;
         }

@@ -28,8 +28,8 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
             // null and the property access throws; a first package of another type makes the cast
             // throw.
             var packageMultiplicity = ((DriveStartupPackage)_projectManagementService.CurrentPackages.FirstOrDefault()).Multipackage
-                ? PackageMultiplicity.Multi
-                : PackageMultiplicity.Single;
+                ? PackageMultiplicity.MultiDrive
+                : PackageMultiplicity.SingleDrive;
 
             // Throws if no strategy is registered under the chosen PackageMultiplicity key.
             return _strategies[packageMultiplicity];
@@ -41,8 +41,8 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
         public IDongleIdAssignmentStrategy GetStrategyWithoutSwCheck(IEnumerable<IChannelInfo> channels, IConfigurationManager configurationManager)
         {
             var packageMultiplicity = ((DriveStartupPackage)_projectManagementService.CurrentPackages.FirstOrDefault()).Multipackage
-                ? PackageMultiplicity.Multi
-                : PackageMultiplicity.Single;
+                ? PackageMultiplicity.MultiDrive
+                : PackageMultiplicity.SingleDrive;
 
             return _strategies[packageMultiplicity];
         }

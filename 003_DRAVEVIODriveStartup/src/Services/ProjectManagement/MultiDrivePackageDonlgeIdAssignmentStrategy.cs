@@ -138,7 +138,7 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
             foreach (ConfigurationItem item in (IEnumerable<ConfigurationItem>)config)
             {
                 item.Downloaded = false;
-                item.Status = ConfigurationItemStatus.NotComparedNotDownload;
+                item.Status = ConfigurationItemStatus.NotDownloaded;
             }
         }
 

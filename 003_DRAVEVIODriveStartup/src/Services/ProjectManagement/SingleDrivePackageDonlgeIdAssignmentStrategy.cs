@@ -172,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
             foreach(var package in packages)
             {
                 package.Downloaded = false;
-                package.Status = ConfigurationItemStatus.none;
+                package.Status = ConfigurationItemStatus.NotDownloaded;
             }
         }
 
