@@ -30,3 +30,20 @@ namespace oC5qpQUJEP6TDFdin2
         public static object k04PeKrLlt(int id) => string.Empty;
     }
 }
+
+// The protector's string lookups that DRAVEVIO.DriveStartup.Services (003) calls: no text.
+namespace nameddecrypt
+{
+    public static class Splitter
+    {
+        public static class XFxtGhbQ
+        {
+            public static string mSlOxTxY(int id) => string.Empty;
+        }
+    }
+
+    public static class StringUtils
+    {
+        public static string Get(int id) => string.Empty;
+    }
+}

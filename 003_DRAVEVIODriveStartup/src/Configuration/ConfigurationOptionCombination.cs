@@ -134,7 +134,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
                 if (!values.SequenceEqual(valueAsOptionValue, (l, r) =>
                     {
                         double d1 = 0, d2 = 0;
-                        if (StringUtils.TryParseDouble(l, ref d1) && StringUtils.TryParseDouble(r, ref d2) && d1 <= d2)
+                        if (StringUtils.TryParseDouble(l, out d1) && StringUtils.TryParseDouble(r, out d2) && d1 <= d2)
                             return true;
                         return l == r;
                     }))

@@ -3,6 +3,7 @@ using System.Globalization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using Core.Lib.Extensions;
+using StringUtils = nameddecrypt.StringUtils;
 
 namespace DRAVEVIO.DriveStartup.Configuration
 {

@@ -179,13 +179,13 @@ namespace DRAVEVIO.DriveStartup.Parameters
                 {
                     // Numeric types are compared as doubles with a tolerance instead of as text,
                     // so a written "5" and a bound "5.0" count as equal.
-                    var num1 = value1.ParseDouble();
-                    var num2 = value2.ParseDouble();
+                    var num1 = StringUtils.ParseDouble(value1);
+                    var num2 = StringUtils.ParseDouble(value2);
                     return ValueUtils.CompareWithTolerance(num1, num2);
                 }
 
-                var convertedvalue1 = value1.ChangeType(type, cultureInfo);
-                var convertedvalue2 = value2.ChangeType(type, cultureInfo);
+                var convertedvalue1 = StringUtils.ChangeType(value1, type, cultureInfo);
+                var convertedvalue2 = StringUtils.ChangeType(value2, type, cultureInfo);
 
                 var comparer = new StringNaturalComparer();
 

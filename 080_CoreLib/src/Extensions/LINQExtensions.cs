@@ -77,6 +77,43 @@ namespace Core.Lib.Extensions
         }
 
         /// <summary>
+        /// Whether no two items share a key.
+        /// </summary>
+        public static bool AreDistinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+        {
+            var keys = new HashSet<TKey>();
+            return source.All(item => keys.Add(keySelector(item)));
+        }
+
+        /// <summary>
+        /// Whether both sequences have the same length and each pair of items at one position
+        /// satisfies <paramref name="equal"/>.
+        /// </summary>
+        public static bool SequenceEqual<T>(this IEnumerable<T> first, IEnumerable<T> second, Func<T, T, bool> equal)
+        {
+            var left = first.ToList();
+            var right = second.ToList();
+            return left.Count == right.Count && left.Zip(right, equal).All(same => same);
+        }
+
+        /// <summary>
+        /// The second item, or the default when there are fewer than two.
+        /// </summary>
+        public static T SecondOrDefault<T>(this IEnumerable<T> source)
+        {
+            return source.Skip(1).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Whether every item stands in order with the next one, as <paramref name="inOrder"/> tells.
+        /// </summary>
+        public static bool IsOrdered<T>(this IEnumerable<T> source, Func<T, T, bool> inOrder)
+        {
+            var items = source.ToList();
+            return items.Zip(items.Skip(1), inOrder).All(ordered => ordered);
+        }
+
+        /// <summary>
         /// Compares items by one key of theirs.
         /// </summary>
         public class KeyComparer<T, TKey> : IEqualityComparer<T>

@@ -1,4 +1,5 @@
 using DRAVEVIO.DriveStartup.Configuration.InvparamLoader;
+using DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers;
 using DRAVEVIO.DriveStartup.Excel;
 using DRAVEVIO.DriveStartup.Resources;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
@@ -17,6 +18,19 @@ namespace DRAVEVIO.DriveStartup.Configuration.Invparam
     public class InvparamLoader : MultiExcelReader, ITypeCodeDefinitionProvider, IConfigurationOptionsProvider, IConfigurationBindingsProvider
     {
         readonly ConfiguratinOptionCollection configuratinOption = new ConfiguratinOptionCollection();
+
+        /// <summary>
+        /// Registers the readers of the option file's worksheets; a worksheet goes to the first
+        /// reader whose test its name passes.
+        /// </summary>
+        public InvparamLoader(IExcelProvider excelProvider, IDSLoggerManager loggerManager) : base(excelProvider, loggerManager)
+        {
+            RegisterReader(new ConfigurationBindingsReader(loggerManager)).ApplyWhen(ws => ws.Name == InvparamFormatDefs.ConfigFile.ExtraInfo);
+            RegisterReader<ConfigurationOption>(new BaseTypeCodeOptionsGroupReader(loggerManager)).ApplyWhen(IsBaseTypeCodeOptionsGroup);
+            RegisterReader<ConfigurationOption>(new BaseTypeCodeOptionsReader(loggerManager)).ApplyWhen(IsBaseTypeCodeOption);
+            RegisterReader<ConfigurationOption>(new AdditionalTypeCodeOptionsGroupReader(loggerManager)).ApplyWhen(IsAdditionalTypeCodeOptionsGroup);
+            RegisterReader<ConfigurationOption>(new AdditionalTypeCodeOptionsReader(loggerManager)).ApplyWhen(IsAdditionalTypeCodeOption);
+        }
 
         /// <summary>
         /// Resets both the merged options and the underlying read data, so a later GetBindings or
@@ -158,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.Invparam
             // that element is logged.
             return elems.All(x =>
             {
-                var isBase = x.Type == ConfigurationOptionElementType.Base || x.Type == ConfigurationOptionElementType.ConfigFileId;
+                var isBase = x.Type == ConfigurationOptionElementType.Field || x.Type == ConfigurationOptionElementType.ConfigFileId;
                 if (!isBase)
                 {
                     m_loggerManager.DebugLog(TypeInformation(x, worksheet, "InvparamLoader.IsBaseTypeCodeOption - worksheet does not meet requirement."));
@@ -275,7 +289,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.Invparam
         /// </summary>
         private ConfigurationOption MergeOptionsCombinations(IEnumerable<ConfigurationOption> combinations)
         {
-            ConfigurationOption result = new ConfigurationOptionCombination("", Enumerable.Empty<ConfigurationOptionValue>(), m_loggerManager, "", useRequiredRelationFormula: false);
+            ConfigurationOption result = new ConfigurationOptionCombination("", Enumerable.Empty<ConfigurationOptionValue>(), m_loggerManager, "", required: false);
 
             return combinations.Aggregate(result, (acc, item) =>
             {

@@ -77,8 +77,8 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
             m_ComponentUniqueIdName = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ComponentUniqueIdName);
             m_possibleValues        = (EnumValue[])m_reader.GetPossibleValues();
             m_bit                   = (BitDescription[])m_reader.GetBitDescriptions();
-            // With no state attribute in the XML the row starts as Reused; an edit later moves it
-            // to Copied.
+            // With no state attribute in the XML the row starts as Released; an edit later moves it
+            // to Modyfied.
             m_state                 = ParseParameterState(m_reader);
             // m_parameter is fixed here from the address and name at construction. Later changes
             // to Name do not rebuild it.
@@ -221,7 +221,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
             get { return m_state; }
             set
             {
-                // An unchanged state writes nothing, so repeated edits that each set Copied touch
+                // An unchanged state writes nothing, so repeated edits that each set Modyfied touch
                 // the XML only once.
                 if (State == value)
                 {

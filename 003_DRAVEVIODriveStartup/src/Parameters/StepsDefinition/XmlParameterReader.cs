@@ -97,7 +97,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
     {
       // With a Value attribute the text becomes the display name; without it the text itself is
       // the value.
-      if (enumNode.GetAttributeValue("Value", out var val))
+      if (enumNode.GetAttributeValue("Value", out string val))
       {
         var enumValue = new EnumValue(val);
         enumValue.Name = enumNode.InnerText;

@@ -13,7 +13,12 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
     /// </summary>
     internal class AdditionalTypeCodeOptionsGroupReader : AdditionalTypeCodeOptionsReader
     {
-        private readonly ConfigurationCloner ConfigurationCloner = new ConfigurationCloner();
+        private readonly ConfigurationCloner ConfigurationCloner;
+
+        public AdditionalTypeCodeOptionsGroupReader(IDSLoggerManager loggerManager) : base(loggerManager)
+        {
+            ConfigurationCloner = new ConfigurationCloner(loggerManager, GetParamName, Drive78ShouldBeOmitted, GroupLength);
+        }
 
         private static readonly string ParamNameMaxPattern = @"#([A-Za-z_0-9])*x$";
 

@@ -1,5 +1,6 @@
 using DRAVEVIO.DriveStartup.Excel;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
+using DRAVEVIO.DriveStartup.Utils;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,6 +13,12 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
         private readonly ConfigurationCloner cloner;
 
         private readonly uint groupLength;
+
+        public BaseTypeCodeOptionsGroupReader(IDSLoggerManager loggerManager, uint groupLength = 1) : base(loggerManager)
+        {
+            this.groupLength = groupLength;
+            cloner = new ConfigurationCloner(loggerManager, GenerateNewIdentifier, IsOptionRequired, groupLength);
+        }
         public uint GroupLength
         {
             get

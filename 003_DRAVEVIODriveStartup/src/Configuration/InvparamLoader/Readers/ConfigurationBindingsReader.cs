@@ -14,6 +14,10 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
     [System.Diagnostics.DebuggerDisplay("ConfigurationBindingsReader for ExtraInfo_XML tab")]
     internal class ConfigurationBindingsReader : ReaderBase<ConfigurationBinding>
     {
+        public ConfigurationBindingsReader(IDSLoggerManager loggerManager) : base(loggerManager)
+        {
+        }
+
         /// <summary>
         /// Reades configuration bindings from the specified worksheet.
         /// </summary>
