@@ -221,7 +221,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
                     // The log lists the identifiers of all options in the batch, not only the one
                     // that failed.
                     string optionNames = String.Join(", ", optionsToProces.Select((p) => p.Identyfier).ToArray());
-                    m_loggerManager.LogError<Exception>(ex, "Error occurred in MatchConfigurationOptionsToConfigurationItemsBasedOnIdentyfier: Failed options are as follows:" +  optionNames);
+                    m_loggerManager.LogError(ex, "Error occurred in MatchConfigurationOptionsToConfigurationItemsBasedOnIdentyfier: Failed options are as follows:" +  optionNames);
                     // Unlike matching failures, any other exception aborts the whole batch after
                     // logging.
                     throw;

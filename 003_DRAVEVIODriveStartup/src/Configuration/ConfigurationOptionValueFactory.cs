@@ -43,7 +43,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
 			ParameterAddress address = default(ParameterAddress);
 			// Names that parse as parameter addresses are stored in unified form, so different
 			// spellings of one address map to the same key. Other names are only trimmed.
-			if (ParameterAddress.TryParse(name, ref address))
+			if (ParameterAddress.TryParse(name, out address))
 			{
 				configurationOptionValue = new ConfigurationOptionValue(address.UnifiedForm, value, relatedItems);
 			}

@@ -163,3 +163,11 @@ namespace DRAVEVIO.DriveStartup.Parameters
         public const string WriteParameterSuccess = "Parameter {0} written.";
     }
 }
+
+namespace DRAVEVIO.DriveStartup.Parameters.Properties
+{
+    internal static class Resources
+    {
+        public const string Parameters_ExceptionMessageDriveComposerExportReader = "{0} is not a Drive Composer parameters backup.";
+    }
+}

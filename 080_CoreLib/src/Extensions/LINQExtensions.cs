@@ -97,6 +97,14 @@ namespace Core.Lib.Extensions
         }
 
         /// <summary>
+        /// The items that are not null.
+        /// </summary>
+        public static IEnumerable<T> NotNull<T>(this IEnumerable<T> source) where T : class
+        {
+            return source.Where(item => item != null);
+        }
+
+        /// <summary>
         /// The second item, or the default when there are fewer than two.
         /// </summary>
         public static T SecondOrDefault<T>(this IEnumerable<T> source)

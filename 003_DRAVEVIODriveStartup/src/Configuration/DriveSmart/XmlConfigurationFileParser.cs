@@ -149,7 +149,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.DriveSmart
                     // and skips that parameter.
                     string name = driveSmartParameter.Attributes["Name"].InnerText;
                     string value2 = null;
-                    if (!driveSmartParameter.GetAttributeValue("ConfigID", ref value2))
+                    if (!driveSmartParameter.GetAttributeValue("ConfigID", out value2))
                     {
                         AddConfigurationChange(name, value);
                         continue;

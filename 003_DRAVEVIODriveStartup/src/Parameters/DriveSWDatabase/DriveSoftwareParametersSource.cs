@@ -16,6 +16,10 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// </summary>
         private new DriveSoftwareExportReader ParametersProvider => base.ParametersProvider as DriveSoftwareExportReader;
 
+        public DriveSoftwareParametersSource(DriveSoftwareExportReader reader) : base(reader)
+        {
+        }
+
         /// <summary>
         /// gets/sets the software info provider
         /// </summary>

@@ -11,6 +11,10 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
     [UrlSelector(typeof(DriveComposerFileUrlSelector), "DriveComposer Parameters Backup")]
     public class DriveComposerParametersSource : ParametersSourceAdapter
     {
+        public DriveComposerParametersSource(DriveComposerExportReader reader) : base(reader)
+        {
+        }
+
         /// <summary>
         /// Gets or sets the software info provider
         /// </summary>

@@ -41,6 +41,12 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
         #endregion
 
 
+        public GarrotroParameterTableDefinitionSource(GarrotroParameterTableDefinitionReader reader, IDriveLanguageService driveLanguageService) : base(reader)
+        {
+            ParametersProvider = reader;
+            DriveLanguageService = driveLanguageService;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IParameterSourceItem GetParameterItem(string address, DriveLanguageEnum driveLanguage, string parameterVersion)
         {

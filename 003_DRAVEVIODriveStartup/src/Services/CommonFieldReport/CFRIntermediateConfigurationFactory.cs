@@ -143,7 +143,7 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
             XmlNode valueDocument = null;
             // A value that parses as XML is copied in as child nodes; any other value, or XML with
             // no children, is stored as plain text.
-            if (configurationItem.Value.TryParseToXML(out valueDocument, _logger, "configurationItem.Value") &&
+            if (configurationItem.Value.TryParseToXML(ref valueDocument, _logger, "configurationItem.Value") &&
                 valueDocument != null && valueDocument.HasChildNodes)
             {
                 var nodeList = valueDocument.ChildNodes;

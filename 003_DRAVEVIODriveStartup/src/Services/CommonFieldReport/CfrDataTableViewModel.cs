@@ -492,7 +492,7 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
 
 			// Try to compare as numbers
 			double x = 0, y = 0;
-			if (StringUtils.TryParseDouble(valA, ref x) && StringUtils.TryParseDouble(valB, ref y))
+			if (StringUtils.TryParseDouble(valA, out x) && StringUtils.TryParseDouble(valB, out y))
 			{
 				return x.CompareTo(y);
 			}

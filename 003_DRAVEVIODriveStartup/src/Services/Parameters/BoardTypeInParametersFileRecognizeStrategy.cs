@@ -30,6 +30,12 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
             SoftwareInfoProvider = softwareInfoProvider;
             BoardPlatform = boardPlatform;
         }
+
+        public BoardTypeInParametersFileRecognizeStrategy(DriveParametersContainer boardParameters, ISoftwareInfoProvider softwareInfoProvider, BoardPlatformType boardPlatform, BoardTypeInParametersFileRecognizeStrategyPriorityEnum orderingPriority)
+            : this(boardParameters, softwareInfoProvider, boardPlatform)
+        {
+            OrderingPriority = orderingPriority;
+        }
         #endregion 
 
         #region Public

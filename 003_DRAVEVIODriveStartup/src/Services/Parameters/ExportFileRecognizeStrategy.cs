@@ -25,6 +25,16 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
         public ExportFileRecognizeStrategy()
         {
         }
+
+        /// <summary>
+        /// A strategy that recognizes <paramref name="recognizableFormat"/>, read by <paramref name="parametersSource"/>.
+        /// </summary>
+        protected ExportFileRecognizeStrategy(ExportFileFormatRecognizeStrategyPriorityEnum orderingPriority, ParametersExportFileFormatEnum recognizableFormat, IParameterSource parametersSource)
+        {
+            _orderingPriority = orderingPriority;
+            _recognizableFormat = recognizableFormat;
+            _parametersSource = parametersSource;
+        }
         #endregion
         #region Private properties and methods
 

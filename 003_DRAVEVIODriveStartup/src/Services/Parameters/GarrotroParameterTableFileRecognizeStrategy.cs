@@ -13,6 +13,12 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 	{
 		private IGarrotroParameterTableDefinitionSourceFactory garrotroParameterTableDefinitionSourceFactory;
 
+		public GarrotroParameterTableFileRecognizeStrategy(IGarrotroParameterTableDefinitionSourceFactory garrotroParameterTableDefinitionSourceFactory)
+			: base(ExportFileFormatRecognizeStrategyPriorityEnum.Lower, ParametersExportFileFormatEnum.GarrotroParameterTable, null)
+		{
+			this.garrotroParameterTableDefinitionSourceFactory = garrotroParameterTableDefinitionSourceFactory;
+		}
+
 		public override IParameterSource ParametersSource => GarrotroParameterTableDefinitionSourceFactory.Create();
 
 		protected IGarrotroParameterTableDefinitionSourceFactory GarrotroParameterTableDefinitionSourceFactory

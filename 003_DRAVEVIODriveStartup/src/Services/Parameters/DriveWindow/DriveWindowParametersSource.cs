@@ -12,6 +12,10 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters.DriveWindow
     [UrlSelector(typeof(DriveWindowFileUrlSelector), "DriveWindow Export")]
     public class DriveWindowParametersSource : ParametersSourceAdapter
     {
+        public DriveWindowParametersSource(DriveWindowExportReader reader) : base(reader)
+        {
+        }
+
         public ISoftwareInfoProvider SoftwareInfoProvider
         {
             // Both accessors cast ParametersProvider, so the provider must be a

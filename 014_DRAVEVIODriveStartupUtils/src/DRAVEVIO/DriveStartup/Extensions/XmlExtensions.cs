@@ -172,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Extensions
         /// when the rest starts with 0X and checks that the result is a valid XML name.
         /// If a name is empty or not valid, returns an empty string.
         /// </summary>
-        public static string PrepareForXMLName(string value, string prefix = "Index")
+        public static string PrepareForXMLName(this string value, string prefix = "Index")
         {
             string returnString;
             try
@@ -210,6 +210,20 @@ namespace DRAVEVIO.DriveStartup.Extensions
             }
 
             return returnString;
+        }
+
+        /// <summary>
+        /// The element that a path of names ("A/B") leads to under <paramref name="parent"/>;
+        /// elements of the path that are not there yet are made.
+        /// </summary>
+        public static XmlNode GenerateNodeFromXPath(XmlDocument document, XmlNode parent, string xPath)
+        {
+            XmlNode node = parent;
+            foreach (var name in xPath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                node = node.SelectSingleNode(name) ?? node.AppendChild(document.CreateElement(name));
+            }
+            return node;
         }
 
         /// <summary>
