@@ -25,6 +25,11 @@ namespace DRAVEVIO.DriveStartup.Connector
     /// </summary>
     public class DsDriveConnector : DriveConnector, IParameterPersister, IDriveConnectivityService, IChannelsBrowser, IParametersProvider, IDeviceConnectivityService
     {
+        public DsDriveConnector(global::Unity.IUnityContainer unity, DriveParametersContainer specialParameters, DriveConnectivity.BoardCreation.BoardFactory boardFactory, IDisplayFormatValueConverter displayFormatConverter, IDriveLanguageService driveLanguageService, IParameterFactory parameterFactory, IDSLoggerManager loggerManager, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, IDriveStatusTranslator driveStatusTranslator)
+            : base(unity, specialParameters, boardFactory, displayFormatConverter, driveLanguageService, parameterFactory, loggerManager, eventAggregator, driveStatusTranslator)
+        {
+        }
+
         /// <summary>
         /// Gets or sets the WizardEngine navigation service object.
         /// </summary>

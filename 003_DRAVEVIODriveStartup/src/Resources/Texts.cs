@@ -171,3 +171,97 @@ namespace DRAVEVIO.DriveStartup.Parameters.Properties
         public const string Parameters_ExceptionMessageDriveComposerExportReader = "{0} is not a Drive Composer parameters backup.";
     }
 }
+
+namespace DRAVEVIO.DriveStartup.Services.Package
+{
+    internal static class ConfigurationKey
+    {
+        /// <summary>Starts a data binding that is a path in the report's XML (as the CFR binder clears them).</summary>
+        public const string XmlRelative = @"\";
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
+{
+    /// <summary>The configuration items that hold a project's dongle ids and its software package.</summary>
+    internal static class ProjectManagementFileProvider
+    {
+        public const string c_dongleIdConfigurationKey = "ControlUnit.dongle";
+        public const string c_dongleIdsDelimiterChar = "; ";
+        public const string c_softwarePackageIdConfigurationKey = DRAVEVIO.Model.Project.ConfigurationItems.SoftwareVersion;
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.ProjectManager
+{
+    internal static class SaveLogicConst
+    {
+        public const string CONFIG_DONGLE_ID = "ControlUnit.dongle";
+        public const string CONFIG_DRIVETYPE = DRAVEVIO.Model.Project.ConfigurationItems.ChannelName;
+        public const string CONFIG_DRIVETYPE_API_VERSION = DRAVEVIO.Model.Project.ConfigurationItems.SoftwareVersion;
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Services
+{
+    /// <summary>Configuration item names the services read and set.</summary>
+    internal static class Constants
+    {
+        internal static class CfgKeys
+        {
+            internal static class DefaultConfigurationKeys
+            {
+                /// <summary>The item holding the dongle ids a device was identified on the bus with.</summary>
+                public const string IdentifyOnBusStepId = "IdentifyOnBus";
+            }
+
+            internal static class GeneralDeviceKeysEnum
+            {
+                public const string XML_MAPPED_CHANNEL_KEY = DRAVEVIO.Model.Project.ConfigurationItems.ChannelName;
+            }
+        }
+    }
+
+    internal static class WellKnownConfigurationNames
+    {
+        public const string MultiDriveAuxiliaryDriveIdentifier = "MultiDriveAuxiliaryDriveIdentifier";
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Services.Parameters
+{
+    /// <summary>Element names of a drive's parameters in an exported parameters file.</summary>
+    internal static class XmlParameters
+    {
+        public const string Id = "Id";
+        public const string Address = "Address";
+        public const string Value = "Value";
+        public const string DriveType = "DriveType";
+    }
+
+    internal static class ResourceKeys
+    {
+        /// <summary>What a strategy tells when it found the board's software but names no board type.</summary>
+        public const string DetectedRecognizeStatus = "Detected";
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Common.Services
+{
+    internal static class Constants
+    {
+        /// <summary>The software package version a blank board reports.</summary>
+        public const string BlankBoardMainSoftwarePackageVersionTypeCode = "BLANK";
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Services
+{
+    internal static class TextFileLogging
+    {
+        internal static class ApplicationLanguage
+        {
+            public const string TempTxtChangedApplicationLanguageLogMessage = "The application language is changed to {0}.";
+        }
+    }
+}

@@ -10,6 +10,10 @@ namespace DRAVEVIO.DriveStartup.Services
     public class ConfigpkgLanguage : IConfigpkgLanguage
     {
         
+        public ConfigpkgLanguage()
+        {
+        }
+
         public ConfigpkgLanguage(ConfigpkgLanguageEnum configpkgLanguageEnum, bool isConfigpkgDefault)
         {
             ConfigpkgLanguageEnum = configpkgLanguageEnum;

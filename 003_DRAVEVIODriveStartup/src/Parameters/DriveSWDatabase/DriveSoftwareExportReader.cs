@@ -315,7 +315,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
                     inactiveMeaning = inactiveBit == null ? string.Empty : inactiveBit.Meaning;
                 }
 
-                bits.Add(new BitDescription(activeBit.BitNumber)
+                bits.Add(new BitDescription(activeBit.BitNumber, activeBit.Name)
                 {
                     Name = activeBit.Name,
                     OnMeaning = activeMeaning,

@@ -252,7 +252,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.OPC
                     }
 
                     // loop through groups in a channel that represent folders in the OPC tools browser
-                    foreach (var group in m_groupBrowser.BrowseChannel(c).OrderBy(q => q, AlphanumericComparer.Default))
+                    foreach (var group in m_groupBrowser.BrowseChannel(c).OrderBy(q => q, new StringNaturalComparer()))
                     {
                         // loop through parameters in group
                         foreach (var par in m_groupBrowser.BrowseGroup(c, group, true).OrderBy(par => par.Address))

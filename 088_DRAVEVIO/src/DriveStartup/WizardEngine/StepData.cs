@@ -16,6 +16,19 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
     /// <typeparam name="T">The type of the element we're matching</typeparam>
     public class  MetaData<T>
     {
+        public MetaData()
+        {
+        }
+
+        /// <summary>
+        /// Data of <paramref name="element"/>, to be filled in.
+        /// </summary>
+        public MetaData(T element)
+        {
+            Element = element;
+            Data = new Dictionary<string, string>();
+        }
+
         /// <summary>
         /// Element in the step data
         /// </summary>
