@@ -265,3 +265,36 @@ namespace DRAVEVIO.DriveStartup.Services
         }
     }
 }
+
+namespace DRAVEVIO.DriveStartup.WizardEngine.P5.Base.Model
+{
+    /// <summary>Configuration item names of a multi-drive package's drives.</summary>
+    internal static class Constants
+    {
+        public const string DongleId = "ControlUnit.dongle";
+        public const string LineWithDongle = "LineWithDongle";
+        public const string P5PackageInstalled2 = "P5PackageInstalled2";
+        public const string IdentificationNumber2 = "IdentificationNumber2";
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
+{
+    /// <summary>The bodies of the requests to the common field report service ({0}, {1}: their arguments).</summary>
+    internal static class CommonFieldReportRequestType
+    {
+        public const string PARAMETER_LESS_METHOD_TEMPLATE = "<{0} />";
+        public const string CHECK_AUTHENTICATION = "CheckAuthentication";
+        public const string GET_CODES_BY_SERIAL_NO = "<GetCodesBySerialNo><serialNo>{0}</serialNo></GetCodesBySerialNo>";
+        public const string GET_CODES_BY_PRODUCTNAME_AND_RUNNING_NO = "<GetCodesByProductNameAndRunningNo><productName>{0}</productName><runningNo>{1}</runningNo></GetCodesByProductNameAndRunningNo>";
+        public const string GET_INSTALLED_BASE_BY_SERIAL_NO = "<GetInstalledBaseBySerialNo><serialNo>{0}</serialNo></GetInstalledBaseBySerialNo>";
+        public const string GET_INSTALLED_BASE_BY_PRODUCTNAME_AND_RUNNING_NO = "<GetInstalledBaseByProductNameAndRunningNo><productName>{0}</productName><runningNo>{1}</runningNo></GetInstalledBaseByProductNameAndRunningNo>";
+    }
+
+    internal static class CommonFieldReportApi
+    {
+        public const string MESSAGE_INTERMEDIATE_CONFIGURATION_NOT_CREATED = "The configuration for the request {0} could not be written.";
+        public const string MESSAGE_SCHEME_NOT_FOUND = "No package holds a scheme for the request {0}.";
+        public const string MESSAGE_SCHEME_FILE_NOT_EXIST = "The scheme file of the request {0} does not exist.";
+    }
+}

@@ -5,6 +5,10 @@ namespace DRAVEVIO.DriveStartup.Services.Api.CommonFieldReport
     public class CFRResponse<T>
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public CFRResponse(T value, bool isError, string message) : this(value, isError, message, null)
+        {
+        }
+
         public CFRResponse(T value, bool isError, string message, string rawResponse)
         {
             this.Value = value;

@@ -10,6 +10,12 @@ namespace DRAVEVIO.DriveStartup.Services.Api.CommonFieldReport
         public const string RowsNode = "rows";
         public const string RowValue = "item";
 
+        /// <summary>The table element that holds the header and the rows, as the view model writes them.</summary>
+        public const string XmlTableTag = RowsNode;
+        public const string HeaderValuesCollection = RowNode;
+        public const string RowValuesCollection = RowNode;
+        public const string CellValue = RowValue;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string XPathForHeaderValuesCollection()
         {

@@ -9,6 +9,10 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
     {
         public const string DefaultLanguageId = "en-US";
 
+        public const string ChinaId = Languages.zh_CN;
+        public const string USAId = Languages.en_US;
+        public const string PolandId = Languages.pl_PL;
+
         public static List<CultureInfo> GetAvailableCultureInfos()
         {
             List<CultureInfo> availableLanguages = new List<CultureInfo>();

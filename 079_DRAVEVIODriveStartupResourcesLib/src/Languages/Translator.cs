@@ -17,6 +17,17 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
 
         public static CultureInfo CurrentCultureInfo { get; set; }
 
+        /// <summary>
+        /// A text the protector keeps encrypted under a number; its table is not in the tree, so
+        /// there is no text.
+        /// </summary>
+        public static string Translate(int id) => string.Empty;
+
+        /// <summary>
+        /// The same encrypted text in the default language: no text here either.
+        /// </summary>
+        public static string ToDefaultLanguage(int id) => string.Empty;
+
         public static string Translate(this string key, CultureInfo cultureInfo)
         {
             try

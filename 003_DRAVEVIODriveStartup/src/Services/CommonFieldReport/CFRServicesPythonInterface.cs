@@ -5,6 +5,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Net;
 using System.Runtime.CompilerServices;
+using System.ServiceModel;
 using System.Text;
 using DRAVEVIO.Configuration;
 using DRAVEVIO.DriveStartup.Extensions;
