@@ -25,6 +25,9 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
         {
             this.loadingStrategy = loadingStrategy;
             this.savingStrategy = savingStrategy;
+            // The component types of the parameters are read from the steps definition schema, as
+            // the step designer's type extractor reads them; a schema set before stays.
+            XmlParameterSchemaReader.Schema = XmlParameterSchemaReader.Schema ?? DRAVEVIO.DriveStartup.ResourcesLib.Properties.Resources.StepsDefinitionSchema;
             Capabilities = ParameterSourceCapabilities.Update;
             SupportedDriveLanguagesList = new List<IDriveLanguageSourceItem> { new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.English, true)) };
         }
