@@ -86,7 +86,8 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
                 // Parameter 9907 holds the software identity in its default value. Without it, or
                 // without a SoftwareInfoProvider, the board type cannot be found and the load
                 // fails.
-                if (!parameters.TryGetValue("9907", out IParameter softwareParameter) || SoftwareInfoProvider == null)
+                IParameter softwareParameter = parameters.Values.FirstOrDefault(q => q.Address.GroupNumber == 99 && q.Address.Index == 7);
+                if (softwareParameter == null || SoftwareInfoProvider == null)
                 {
                     throw new Exception(string.Format(Resources.DriveSWBoardTypeCouldNotBeEstablished, filePath));
                 }

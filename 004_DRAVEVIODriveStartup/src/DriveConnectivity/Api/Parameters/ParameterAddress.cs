@@ -190,11 +190,11 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters
 
             // int.Parse relies on the validator's groups capturing only numeric text. The
             // validator decides which inputs reach this point; its groups are the address (the
-            // group number) and the name (the index).
+            // group number) and the name, whose leading digits are the index.
             int groupNumber = int.Parse(match.Groups[DrivePatternDefinitions.Groups.Addr].Value);
 
             string boardType = match.Groups[DrivePatternDefinitions.Groups.BoardType].Value;
-            int index = int.Parse(match.Groups[DrivePatternDefinitions.Groups.Name].Value);
+            int index = int.Parse(Regex.Match(match.Groups[DrivePatternDefinitions.Groups.Name].Value, @"^\d+").Value);
 
             // The board part is taken from the BoardType group and passed to the constructor as
             // the board identifier.
