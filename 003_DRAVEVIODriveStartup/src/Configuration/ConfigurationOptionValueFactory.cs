@@ -3,6 +3,7 @@ using System.Globalization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using Core.Lib.Extensions;
+using StringUtils = nameddecrypt.StringUtils;
 
 namespace DRAVEVIO.DriveStartup.Configuration
 {
@@ -42,7 +43,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
 			ParameterAddress address = default(ParameterAddress);
 			// Names that parse as parameter addresses are stored in unified form, so different
 			// spellings of one address map to the same key. Other names are only trimmed.
-			if (ParameterAddress.TryParse(name, ref address))
+			if (ParameterAddress.TryParse(name, out address))
 			{
 				configurationOptionValue = new ConfigurationOptionValue(address.UnifiedForm, value, relatedItems);
 			}

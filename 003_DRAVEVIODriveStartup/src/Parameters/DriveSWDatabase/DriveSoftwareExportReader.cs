@@ -62,7 +62,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
 
         protected IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.en, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.English, true));
         }
 
         public void Clear()
@@ -86,7 +86,8 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
                 // Parameter 9907 holds the software identity in its default value. Without it, or
                 // without a SoftwareInfoProvider, the board type cannot be found and the load
                 // fails.
-                if (!parameters.TryGetValue("9907", out IParameter softwareParameter) || SoftwareInfoProvider == null)
+                IParameter softwareParameter = parameters.Values.FirstOrDefault(q => q.Address.GroupNumber == 99 && q.Address.Index == 7);
+                if (softwareParameter == null || SoftwareInfoProvider == null)
                 {
                     throw new Exception(string.Format(Resources.DriveSWBoardTypeCouldNotBeEstablished, filePath));
                 }
@@ -315,7 +316,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
                     inactiveMeaning = inactiveBit == null ? string.Empty : inactiveBit.Meaning;
                 }
 
-                bits.Add(new BitDescription(activeBit.BitNumber)
+                bits.Add(new BitDescription(activeBit.BitNumber, activeBit.Name)
                 {
                     Name = activeBit.Name,
                     OnMeaning = activeMeaning,
@@ -384,7 +385,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// <returns></returns>
         public IParameter GetParameter(ParameterAddress addr)
         {
-            return GetParameter(addr, DriveLanguageEnum.en);
+            return GetParameter(addr, DriveLanguageEnum.English);
         }
 
         /// <summary>
@@ -420,7 +421,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// <returns></returns>
         public IParameter GetParameter(string address)
         {
-            return GetParameter(address, DriveLanguageEnum.en);
+            return GetParameter(address, DriveLanguageEnum.English);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using DRAVEVIO.DriveStartup.Parameters.Helpers;
 using System;
 
 namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
@@ -16,6 +15,10 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// some other type, so the accessors below would then throw.
         /// </summary>
         private new DriveSoftwareExportReader ParametersProvider => base.ParametersProvider as DriveSoftwareExportReader;
+
+        public DriveSoftwareParametersSource(DriveSoftwareExportReader reader) : base(reader)
+        {
+        }
 
         /// <summary>
         /// gets/sets the software info provider

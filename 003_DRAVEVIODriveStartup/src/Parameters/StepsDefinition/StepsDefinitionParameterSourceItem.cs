@@ -4,7 +4,6 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
     using System.ComponentModel;
     using System.Xml;
 
-    using Api.Parameters;
     using global::Core.Lib.Extensions;
     using DriveConnectivity.Api.Parameters;
     using DriveConnectivity.Parameters;
@@ -78,8 +77,8 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
             m_ComponentUniqueIdName = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ComponentUniqueIdName);
             m_possibleValues        = (EnumValue[])m_reader.GetPossibleValues();
             m_bit                   = (BitDescription[])m_reader.GetBitDescriptions();
-            // With no state attribute in the XML the row starts as Reused; an edit later moves it
-            // to Copied.
+            // With no state attribute in the XML the row starts as Released; an edit later moves it
+            // to Modyfied.
             m_state                 = ParseParameterState(m_reader);
             // m_parameter is fixed here from the address and name at construction. Later changes
             // to Name do not rebuild it.
@@ -110,7 +109,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.ChangeBitDescriptions(value))
                 {
                     m_bit = (BitDescription[])m_reader.GetBitDescriptions();
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -128,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ComponentUniqueIdName, value))
                 {
                     m_ComponentUniqueIdName = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ComponentUniqueIdName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -154,7 +153,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeDefaultValueAttributeName, value))
                 {
                     m_defaultValue = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeDefaultValueAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -168,7 +167,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeMaxAttributeName, value))
                 {
                     m_max = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeMaxAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -182,7 +181,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeMinAttributeName, value))
                 {
                     m_min = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeMinAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -196,7 +195,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeNameAttributeName, value))
                 {
                     m_name = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeNameAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -211,7 +210,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.ChangePossibleValues(value))
                 {
                     m_possibleValues = (EnumValue[])m_reader.GetPossibleValues();
-                    State            = ParameterState.Copied;
+                    State            = ParameterState.Modyfied;
                 }
             }
         }
@@ -222,7 +221,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
             get { return m_state; }
             set
             {
-                // An unchanged state writes nothing, so repeated edits that each set Copied touch
+                // An unchanged state writes nothing, so repeated edits that each set Modyfied touch
                 // the XML only once.
                 if (State == value)
                 {
@@ -258,7 +257,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 if (Changer.SetAttributeWithSchemaValidation(ParameterXmlTypeDefinitions.Default.ParameterNodeUnitAttributeName, value))
                 {
                     m_unit = (string)m_reader.GetAttributeValue(ParameterXmlTypeDefinitions.Default.ParameterNodeUnitAttributeName);
-                    State = ParameterState.Copied;
+                    State = ParameterState.Modyfied;
                 }
             }
         }
@@ -294,7 +293,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
                 return (ParameterState)Enum.Parse(typeof(ParameterState), value);
             }
 
-            return ParameterState.Reused;
+            return ParameterState.Released;
         }
     }
 }

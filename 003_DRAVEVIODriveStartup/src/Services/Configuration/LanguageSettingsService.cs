@@ -4,8 +4,8 @@ using System.Xml.Serialization;
 using System.Xml;
 using System.IO;
 using System.IO.IsolatedStorage;
-using Core.Lib.Librarian.Logging;
 using System.Linq;
+using DRAVEVIO.DriveStartup.Resources;
 
 namespace DRAVEVIO.DriveStartup.Services.Configuration
 {

@@ -13,6 +13,12 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 	{
 		private IGarrotroParameterTableDefinitionSourceFactory garrotroParameterTableDefinitionSourceFactory;
 
+		public GarrotroParameterTableFileRecognizeStrategy(IGarrotroParameterTableDefinitionSourceFactory garrotroParameterTableDefinitionSourceFactory)
+			: base(ExportFileFormatRecognizeStrategyPriorityEnum.Lower, ParametersExportFileFormatEnum.GarrotroParameterTable, null)
+		{
+			this.garrotroParameterTableDefinitionSourceFactory = garrotroParameterTableDefinitionSourceFactory;
+		}
+
 		public override IParameterSource ParametersSource => GarrotroParameterTableDefinitionSourceFactory.Create();
 
 		protected IGarrotroParameterTableDefinitionSourceFactory GarrotroParameterTableDefinitionSourceFactory
@@ -95,7 +101,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 				text = ReadLocationDisplayOrder(firstElement);
 				// The formatted text is thrown away. The call matters only because a missing
 				// element or a bad format throws here and makes the file unrecognised.
-				string.Format(Resources.FriendlyNamesOrder, firstElement.Element(Tags.ParentFriendlyNameElement).Value, firstElement.Element(Tags.FriendlyNameElement).Value, text);
+				string.Format(Resources.Resources.FriendlyNamesOrder, firstElement.Element(Tags.ParentFriendlyNameElement).Value, firstElement.Element(Tags.FriendlyNameElement).Value, text);
 			}
 			catch (Exception)
 			{
@@ -122,7 +128,7 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 							}
 							// Only a group whose ref id matches counts. The last match wins, and
 							// the result stays empty when none match.
-							result = string.Format(Resources.LocationDisplayOrder, current.Value);
+							result = string.Format(Resources.Resources.LocationDisplayOrder, current.Value);
 						}
 					}
 				}
