@@ -1,12 +1,6 @@
 using DRAVEVIO.DataStructures;
-using DRAVEVIO.DriveStartup.Components.Services.Device.Context;
-using DRAVEVIO.DriveStartup.Drive.Api;
-using DRAVEVIO.DriveStartup.DS.DataAccess.Services;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
-using DRAVEVIO.DriveStartup.Services.Api.ExcelImport;
-using DRAVEVIO.DriveStartup.Services.Api.IO;
-using DRAVEVIO.DriveStartup.Services.Helpers;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
@@ -20,10 +14,8 @@ using System.Reactive.Linq;
 using System.Windows;
 using ConfigurationStruct = DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Configuration;
-using DRAVEVIO.DriveStartup.Services.Helpers.States;
 using System.Runtime.CompilerServices;
 using Core.Lib.Extensions;
-using DRAVEVIO.DriveStartup.Services.Api.Version;
 using DRAVEVIO.WizardEngine.Api.Steps;
 
 namespace DRAVEVIO.DriveStartup.Configuration
@@ -229,7 +221,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
                     // The log lists the identifiers of all options in the batch, not only the one
                     // that failed.
                     string optionNames = String.Join(", ", optionsToProces.Select((p) => p.Identyfier).ToArray());
-                    m_loggerManager.LogError<Exception>(ex, "Error occurred in MatchConfigurationOptionsToConfigurationItemsBasedOnIdentyfier: Failed options are as follows:" +  optionNames);
+                    m_loggerManager.LogError(ex, "Error occurred in MatchConfigurationOptionsToConfigurationItemsBasedOnIdentyfier: Failed options are as follows:" +  optionNames);
                     // Unlike matching failures, any other exception aborts the whole batch after
                     // logging.
                     throw;
@@ -289,7 +281,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
         {
             Predicate<IWizardComponent> isContained = (c) => comb.Elements.Contains(c.Identyfier);
             // Read-only components on the step never make a combination apply.
-            return this.GetCurrentStep().ConfigurableComponents.Where(c => c.Mode == ControlMode.EditableControl).Any(c=> isContained(c));
+            return this.GetCurrentStep().ConfigurableComponents.Where(c => c.Mode == ControlMode.Write).Any(c=> isContained(c));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]  

@@ -17,7 +17,7 @@ namespace DRAVEVIO.DriveStartup.Connector
     using System.Linq;
     using System.Reactive;
     using System.Reactive.Linq;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using Parameter = DriveConnectivity.Parameters.Parameter;
 
     /// <summary>
@@ -25,6 +25,11 @@ namespace DRAVEVIO.DriveStartup.Connector
     /// </summary>
     public class DsDriveConnector : DriveConnector, IParameterPersister, IDriveConnectivityService, IChannelsBrowser, IParametersProvider, IDeviceConnectivityService
     {
+        public DsDriveConnector(global::Unity.IUnityContainer unity, DriveParametersContainer specialParameters, DriveConnectivity.BoardCreation.BoardFactory boardFactory, IDisplayFormatValueConverter displayFormatConverter, IDriveLanguageService driveLanguageService, IParameterFactory parameterFactory, IDSLoggerManager loggerManager, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, IDriveStatusTranslator driveStatusTranslator)
+            : base(unity, specialParameters, boardFactory, displayFormatConverter, driveLanguageService, parameterFactory, loggerManager, eventAggregator, driveStatusTranslator)
+        {
+        }
+
         /// <summary>
         /// Gets or sets the WizardEngine navigation service object.
         /// </summary>
@@ -190,7 +195,7 @@ namespace DRAVEVIO.DriveStartup.Connector
         public IParameter GetParameter(string address)
         {
             // Plain string lookups always use en_us.
-            return GetParameter(address, DriveLanguageEnum.en_us);
+            return GetParameter(address, DriveLanguageEnum.English_US);
         }
 
         /// <inheritdoc/>

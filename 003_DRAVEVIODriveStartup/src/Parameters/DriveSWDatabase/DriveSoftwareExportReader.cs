@@ -62,7 +62,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
 
         protected IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.en, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.English, true));
         }
 
         public void Clear()
@@ -315,7 +315,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
                     inactiveMeaning = inactiveBit == null ? string.Empty : inactiveBit.Meaning;
                 }
 
-                bits.Add(new BitDescription(activeBit.BitNumber)
+                bits.Add(new BitDescription(activeBit.BitNumber, activeBit.Name)
                 {
                     Name = activeBit.Name,
                     OnMeaning = activeMeaning,
@@ -384,7 +384,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// <returns></returns>
         public IParameter GetParameter(ParameterAddress addr)
         {
-            return GetParameter(addr, DriveLanguageEnum.en);
+            return GetParameter(addr, DriveLanguageEnum.English);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
         /// <returns></returns>
         public IParameter GetParameter(string address)
         {
-            return GetParameter(address, DriveLanguageEnum.en);
+            return GetParameter(address, DriveLanguageEnum.English);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
 using DRAVEVIO.DriveStartup.Packaging;
-using DRAVEVIO.DriveStartup.Services.Api.Ales;
 using DRAVEVIO.DriveStartup.Services.Api.Events;
 using DRAVEVIO.DriveStartup.Services.Api.ProjectManagement;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
@@ -173,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
             foreach(var package in packages)
             {
                 package.Downloaded = false;
-                package.Status = ConfigurationItemStatus.none;
+                package.Status = ConfigurationItemStatus.NotDownloaded;
             }
         }
 
