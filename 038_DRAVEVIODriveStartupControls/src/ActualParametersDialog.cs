@@ -27,6 +27,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Events;
 using Microsoft.Practices.Prism.PubSubEvents;
+using ToolStripMenuItem = DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem;
 using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator;
 using ReadWriteEventArgs = DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events.ReadWriteEventArgs;
 

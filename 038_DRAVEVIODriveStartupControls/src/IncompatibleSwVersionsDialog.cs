@@ -11,7 +11,6 @@ namespace DRAVEVIO.DriveStartup.Controls
   using DRAVEVIO.DriveStartup.Services.Api;
   using DRAVEVIO.DriveStartup.Utils;
   using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
-  using DRAVEVIO.StepDesigner.Core.Api;
 
   public class IncompatibleSwVersionsDialog : DialogBase, IIncompatibleSwVersionsDialog
   {

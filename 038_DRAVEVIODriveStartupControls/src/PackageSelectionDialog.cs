@@ -77,14 +77,14 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         public virtual IEnumerable<IChannelInfo> Channels { set => selectableTreeView.Channels = value; }
 
-        public virtual IEnumerable<WizardEngine.Api.Packaging.IPackage> Packages
+        public virtual IEnumerable<DRAVEVIO.WizardEngine.Api.Packaging.IPackage> Packages
         {
             // Setting this redraws the whole tree from the given packages; nothing is kept on the
             // dialog itself.
             set => selectableTreeView.DrawPackageTree(value);
         }
 
-        public virtual IEnumerable<WizardEngine.Api.Packaging.IPackage> SelectedPackages => selectableTreeView.SelectedPackages;
+        public virtual IEnumerable<DRAVEVIO.WizardEngine.Api.Packaging.IPackage> SelectedPackages => selectableTreeView.SelectedPackages;
 
         /**********************************************************************************************//**
         * @fn  protected override void OnShown(EventArgs e)

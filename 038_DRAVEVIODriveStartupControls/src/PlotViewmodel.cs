@@ -1,6 +1,6 @@
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Utils;
-using Core.Lib.Extensions.Extensions;
+using static Core.Lib.Extensions.Extensions;
 using Core.Lib.Extensions;
 using System.Windows;
 using static DRAVEVIO.DriveStartup.Controls.Ploting.PlotExtensions;

@@ -17,6 +17,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         /// </value>
         public virtual T Value { get; private set; }
 
+        public ValueTreeGridViewNode(T value)
+        {
+            Value = value;
+            // A value that tells of its changes redraws the grid (OnValueChanged).
+            if (value is INotifyPropertyChanged notifying)
+                notifying.PropertyChanged += OnValueChanged;
+        }
+
 
         private void OnValueChanged( object sender, PropertyChangedEventArgs e )
         {
@@ -54,6 +62,20 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         /// The converted value.
         /// </returns>
         /// <developernote>Subclasses may override this method to arbitrarily change the value; the default behavior is to use the TypeConverter of the given property.</developernote>
+        /// <summary>The value of the column-th property of T (null past the last one).</summary>
+        public virtual object GetValue(int column)
+        {
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(typeof(T));
+            return column < properties.Count ? properties[column].GetValue(Value) : null;
+        }
+
+        /// <summary>Sets the column-th property of T, the value converted by <see cref="ConvertValue"/>.</summary>
+        public virtual void SetValue(object value, int column)
+        {
+            PropertyDescriptor prop = TypeDescriptor.GetProperties(typeof(T))[column];
+            prop.SetValue(Value, ConvertValue(value, prop));
+        }
+
         protected virtual object ConvertValue(object value, PropertyDescriptor prop)
         {
             // Uses the property's TypeConverter; it throws when the converter cannot handle the

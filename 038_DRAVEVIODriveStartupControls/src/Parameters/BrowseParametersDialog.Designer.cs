@@ -16,7 +16,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this._parameterBrowser = new DRAVEVIO.DriveStartup.Controls.Parameters.ParameterBrowser();
+            this._parameterBrowser = new DRAVEVIO.DriveStartup.Controls.ParameterBrowser();
             this._labelParametersDisabled = new DRAVEVIO.DriveStartup.Forms.Label();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this._addWriteParameter = new System.Windows.Forms.ToolStripMenuItem();
@@ -78,7 +78,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
         #endregion
 
-        private Parameters.ParameterBrowser _parameterBrowser;
+        private Controls.ParameterBrowser _parameterBrowser;
         private Forms.Label _labelParametersDisabled;
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
         private System.Windows.Forms.ToolStripMenuItem _addWriteParameter;

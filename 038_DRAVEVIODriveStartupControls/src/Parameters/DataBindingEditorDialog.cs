@@ -8,6 +8,9 @@ using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
+using TextBox = DRAVEVIO.DriveStartup.Forms.TextBox;
+using Label = DRAVEVIO.DriveStartup.Forms.Label;
+using Button = DRAVEVIO.DriveStartup.Forms.Button;
 
 namespace DRAVEVIO.DriveStartup.Controls.Parameters
 {

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
+using ToolTip = DRAVEVIO.DriveStartup.Forms.ToolTip;
 using Label = DRAVEVIO.DriveStartup.Forms.Label;
 using Panel = DRAVEVIO.DriveStartup.Forms.Panel;
 using FlowLayoutPanel = DRAVEVIO.DriveStartup.Forms.FlowLayoutPanel;

@@ -12,6 +12,22 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         protected abstract void RegisterConverters();
 
+        protected BaseValueToPlotDecoder()
+        {
+            converters = new Dictionary<T, Func<FormattedValue, double>>();
+            RegisterConverters();
+        }
+
+        public abstract double Decode(FormattedValue value);
+
+        public abstract bool IsRegistered(FormattedValue value);
+
+        /// <summary>Decodes with the converter registered for the key; an unregistered key is decoded as a common value.</summary>
+        protected virtual double Decode(T key, FormattedValue value)
+        {
+            return converters.TryGetValue(key, out var converter) ? converter(value) : CommonDecoder(value);
+        }
+
         protected virtual double CommonDecoder(FormattedValue value)
         {
             if (value == null)

@@ -9,7 +9,6 @@ using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Resources;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api;
-using DRAVEVIO.StepDesigner.Core.Api;
 
 using Core.Lib.Extensions;
 

@@ -6,7 +6,6 @@ using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.Services.Api.Events;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
-using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Steps;
 using System;

@@ -1,7 +1,6 @@
 using DRAVEVIO.DataStructures;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
-using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using Action = System.Action;
 
 namespace DRAVEVIO.DriveStartup.Controls.Steps
 {

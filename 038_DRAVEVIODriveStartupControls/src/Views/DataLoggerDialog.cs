@@ -29,6 +29,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using SplitContainer = DRAVEVIO.DriveStartup.Forms.SplitContainer;
 
 namespace DRAVEVIO.DriveStartup.Controls.Views
 {

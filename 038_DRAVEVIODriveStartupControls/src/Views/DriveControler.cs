@@ -15,8 +15,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
     using Utils.Extensions.FormsExtensions;
     using DRAVEVIO.WizardEngine.Api.Events;
     using Controls.Api.Common;
-    using Core.Lib.Interface;
-    using Core.Services;
+    using global::Core.Lib.Interface;
+    using global::Core.Services;
     using ResourcesLib.Languages;
 
     using WizardEngine;
@@ -462,7 +462,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
                 return;
             }
 
-            this.activeDrive = new Core.Services.Drive(item.Board.Drive);
+            this.activeDrive = new global::Core.Services.Drive(item.Board.Drive);
             this.activeDrive.DriveInfoChanged += this.UpdateActiveDriveOnDriveInfoUpdated;
         }
 
@@ -483,7 +483,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             this.SetControlStates();
         }
 
-        private void UpdateActiveDriveOnDriveInfoUpdated(object sender, Core.Lib.Events.DriveItemChangedEventArgs eventArgs)
+        private void UpdateActiveDriveOnDriveInfoUpdated(object sender, global::Core.Lib.Events.DriveItemChangedEventArgs eventArgs)
         {
             this.SetControlStates();
         }

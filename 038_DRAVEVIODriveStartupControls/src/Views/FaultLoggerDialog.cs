@@ -16,6 +16,9 @@ using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Microsoft.Practices.Prism.PubSubEvents;
+using ToolStripSeparator = DRAVEVIO.DriveStartup.Forms.ToolStripSeparator;
+using ToolStripDropDownButton = DRAVEVIO.DriveStartup.Forms.ToolStripDropDownButton;
+using ToolStripButton = DRAVEVIO.DriveStartup.Forms.ToolStripButton;
 
 namespace DRAVEVIO.DriveStartup.Controls.Views
 {
