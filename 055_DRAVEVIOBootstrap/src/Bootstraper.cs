@@ -44,6 +44,16 @@ namespace DRAVEVIO.Bootstrap
         /// so that a package can forward registrations on the common container.
         /// </summary>
         public IContainer Container => m_container;
+
+        /// <summary>
+        /// The culture the application started with (see <see cref="InitCultureInfos"/>).
+        /// </summary>
+        public System.Globalization.CultureInfo StartupCulture { get; protected set; }
+
+        /// <summary>
+        /// The UI culture the application started with (see <see cref="InitCultureInfos"/>).
+        /// </summary>
+        public System.Globalization.CultureInfo StartupUICulture { get; protected set; }
         #endregion
 
         #region Public functions
@@ -90,6 +100,29 @@ namespace DRAVEVIO.Bootstrap
         }
         #endregion
         #region Protected functions
+
+        /// <summary>
+        /// Builds the container from the registrations of <see cref="ConfigureCustomServices"/>,
+        /// the modules, commands, views, package configurables and startup tasks.
+        /// </summary>
+        protected virtual IContainer BuildContainer()
+        {
+            ContainerBuilder builder = new ContainerBuilder();
+            ConfigureCustomServices(builder);
+            RegisterModules(builder);
+            RegisterCommands(builder);
+            RegisterViews(builder);
+            RegisterPackageConfigurables(builder);
+            RegisterAppStartupTasks(builder);
+            return builder.Build();
+        }
+
+        /// <summary>
+        /// Sets <see cref="StartupCulture"/> and <see cref="StartupUICulture"/>; by default nothing is taken.
+        /// </summary>
+        protected virtual void InitCultureInfos()
+        {
+        }
 
         /// <summary>
         /// Register custom services.

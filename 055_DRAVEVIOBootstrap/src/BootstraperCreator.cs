@@ -42,6 +42,22 @@ namespace DRAVEVIO.Bootstrap
 
         #endregion
 
+        public BootstraperCreator()
+        {
+        }
+
+        /// <summary>
+        /// Takes the cultures the application starts with and builds the container with the
+        /// default configuration; the Unity container and the logger are registered in it.
+        /// </summary>
+        public BootstraperCreator(IUnityContainer unity, IDSLoggerManager loggerManager, bool stepDefinitionValidation)
+        {
+            m_unity = unity;
+            m_loggerManager = loggerManager;
+            StepDefinitionValidation = stepDefinitionValidation;
+            InitCultureInfos();
+            m_container = BuildCreatedContainer();
+        }
 
         #region Public Methods
 

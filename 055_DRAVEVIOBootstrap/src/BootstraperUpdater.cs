@@ -3,6 +3,13 @@ using Module = Autofac.Module;
 
 namespace DRAVEVIO.Bootstrap {
     public class BootstraperUpdater : Bootstraper {
+        /// <summary>
+        /// Adds this bootstrapper's registrations to the application's container.
+        /// </summary>
+        protected BootstraperUpdater(IContainer container) : base(container) {
+            m_container = UpdateContainer(container);
+        }
+
         #region Private Methods
 
         /// <summary>
