@@ -25,6 +25,8 @@ using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using Autofac;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using Action = System.Action;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

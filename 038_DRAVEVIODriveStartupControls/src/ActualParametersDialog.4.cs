@@ -15,6 +15,7 @@ using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Scheduling;
 using DRAVEVIO.DriveStartup.WizardEngine;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -14,6 +14,7 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
+using ContextMenu = DRAVEVIO.DriveStartup.Forms.ContextMenu;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -9,6 +9,9 @@ using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Properties;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.Model.Drive;
+using DataGridViewTextBoxColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewTextBoxColumn;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using DataGridViewImageColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewImageColumn;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -9,6 +9,7 @@ using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using Action = System.Action;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -77,14 +77,14 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             uint inputValue;
             bool outOfLimits;
-            if ( Core.Lib.Converters.HexConverter.TryParseFromHex( Value, out inputValue ) )
+            if ( global::Core.Lib.Converters.HexConverter.TryParseFromHex( Value, out inputValue ) )
             {
                 uint minValue;
                 uint maxValue;
                 outOfLimits = !string.IsNullOrWhiteSpace( Min ) &&
                               !string.IsNullOrWhiteSpace( Max ) &&
-                              Core.Lib.Converters.HexConverter.TryParseFromHex( Min, out minValue ) &&
-                              Core.Lib.Converters.HexConverter.TryParseFromHex( Max, out maxValue ) &&
+                              global::Core.Lib.Converters.HexConverter.TryParseFromHex( Min, out minValue ) &&
+                              global::Core.Lib.Converters.HexConverter.TryParseFromHex( Max, out maxValue ) &&
                               ( inputValue < minValue || inputValue > maxValue );
             }
             else

@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Forms;
+using RowStyle = System.Windows.Forms.RowStyle;
+using ColumnStyle = System.Windows.Forms.ColumnStyle;
 using Button = DRAVEVIO.DriveStartup.Forms.Button;
 using Label = DRAVEVIO.DriveStartup.Forms.Label;
 using PictureBox = DRAVEVIO.DriveStartup.Forms.PictureBox;

@@ -45,8 +45,8 @@ namespace DRAVEVIO.DriveStartup.Controls
                 base.Max = value;
                 // Non-numeric text, including empty, removes the upper bound by using
                 // double.MaxValue; the raw text is still stored in base.Max.
-                InnerControl.Max = Core.Lib.Extensions.StringExtensions.IsNumber(value)
-                    ? Core.Lib.Utils.StringUtils.ParseDouble(value)
+                InnerControl.Max = global::Core.Lib.Extensions.StringExtensions.IsNumber(value)
+                    ? global::Core.Lib.Utils.StringUtils.ParseDouble(value)
                     : double.MaxValue;
             }
         }
@@ -59,8 +59,8 @@ namespace DRAVEVIO.DriveStartup.Controls
                 base.Min = value;
                 // Non-numeric text removes the lower bound via double.MinValue, so an empty Min
                 // never flags negative values.
-                InnerControl.Min = Core.Lib.Extensions.StringExtensions.IsNumber(value)
-                    ? Core.Lib.Utils.StringUtils.ParseDouble(value)
+                InnerControl.Min = global::Core.Lib.Extensions.StringExtensions.IsNumber(value)
+                    ? global::Core.Lib.Utils.StringUtils.ParseDouble(value)
                     : double.MinValue;
             }
         }
@@ -85,7 +85,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 if (string.IsNullOrEmpty(value))
                     InnerControl.Value = double.NaN;
-                else if (Core.Lib.Utils.StringUtils.TryParseDouble(value, out var result))
+                else if (global::Core.Lib.Utils.StringUtils.TryParseDouble(value, out var result))
                     InnerControl.Value = result;
             }
         }

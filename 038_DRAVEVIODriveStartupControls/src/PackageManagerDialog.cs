@@ -15,6 +15,8 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using Microsoft.Practices.Prism.PubSubEvents;
+using DataGridViewTextBoxColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewTextBoxColumn;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
 using DataGridViewTextBoxCell = DRAVEVIO.DriveStartup.Forms.DataGridViewTextBoxCell;
 using DataGridViewCellStyle = System.Windows.Forms.DataGridViewCellStyle;
 

@@ -6,6 +6,8 @@ using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Forms;
 using System;
 using System.Text.RegularExpressions;
+using RowStyle = System.Windows.Forms.RowStyle;
+using ColumnStyle = System.Windows.Forms.ColumnStyle;
 using ToolTip = DRAVEVIO.DriveStartup.Forms.ToolTip;
 
 namespace DRAVEVIO.DriveStartup.Controls

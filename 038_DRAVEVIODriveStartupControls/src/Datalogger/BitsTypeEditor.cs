@@ -42,12 +42,12 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
                     // Any missing link in the drive, parameter source or parameter chain leaves
                     // the bit list empty, and the dialog still opens with the current value.
                     if (model.VariableDefinition != null &&
-                        model.Parent?.Board?.Drive is Core.Lib.Interface.IDeviceDrive drive &&
-                        drive.GetParameterSource() is Core.Lib.Interface.IDriveParameterSource source &&
+                        model.Parent?.Board?.Drive is global::Core.Lib.Interface.IDeviceDrive drive &&
+                        drive.GetParameterSource() is global::Core.Lib.Interface.IDriveParameterSource source &&
                         source.GetParameterViewModel(
                             model.VariableDefinition.Group,
                             model.VariableDefinition.Index) is ParameterViewModel paramviewModel &&
-                        paramviewModel.Parameter is Core.Lib.Interface.IDriveParameter parameter)
+                        paramviewModel.Parameter is global::Core.Lib.Interface.IDriveParameter parameter)
                     {
                         bitNames = new List<string>(parameter.BitNames);
                     }

@@ -237,7 +237,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
                 var formattedValue = new FormattedValue { Value = parameter.Value.ToString() };
 
                 // take over data item
-                formattedValue.DataItem = (Core.Lib.Interface.IDataItem)parameter?.FormattedValue?.DataItem;
+                formattedValue.DataItem = (global::Core.Lib.Interface.IDataItem)parameter?.FormattedValue?.DataItem;
 
                 _parameterPersister.WriteValue(parameter, formattedValue);
             }

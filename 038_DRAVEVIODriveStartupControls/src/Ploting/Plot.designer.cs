@@ -17,6 +17,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     using DRAVEVIO.WizardEngine.Api;
     using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
     using Forms;
+    using ToolStripSeparator = DRAVEVIO.DriveStartup.Forms.ToolStripSeparator;
     using Utils = DRAVEVIO.DriveStartup.Utils;
 
     #endregion

@@ -13,6 +13,9 @@ using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using Core.Lib.Extensions;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
+using DataGridViewCheckBoxCell = System.Windows.Forms.DataGridViewCheckBoxCell;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {

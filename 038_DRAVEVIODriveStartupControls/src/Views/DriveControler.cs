@@ -21,6 +21,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
     using WizardEngine;
     using WizardEngine.Steps;
+    using Action = System.Action;
 
     /// <summary>
     /// The drive controller.

@@ -16,6 +16,8 @@ using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Microsoft.Practices.Prism.PubSubEvents;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using DataGridViewCellStyle = System.Windows.Forms.DataGridViewCellStyle;
 using ToolStripSeparator = DRAVEVIO.DriveStartup.Forms.ToolStripSeparator;
 using ToolStripDropDownButton = DRAVEVIO.DriveStartup.Forms.ToolStripDropDownButton;
 using ToolStripButton = DRAVEVIO.DriveStartup.Forms.ToolStripButton;

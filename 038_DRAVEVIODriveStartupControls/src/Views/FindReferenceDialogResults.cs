@@ -11,6 +11,7 @@ using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using Action = System.Action;
 using DataGridViewLinkColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewLinkColumn;
 
 namespace DRAVEVIO.DriveStartup.Controls.Views

@@ -23,6 +23,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.MessageList
     using DRAVEVIO.WizardEngine.Api.Steps;
 
     using Microsoft.Practices.Prism.PubSubEvents;
+    using DataGridViewCellStyle = System.Windows.Forms.DataGridViewCellStyle;
     using ToolStripSeparator = DRAVEVIO.DriveStartup.Forms.ToolStripSeparator;
     using ToolStripDropDownButton = DRAVEVIO.DriveStartup.Forms.ToolStripDropDownButton;
     using DataGridViewLinkColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewLinkColumn;
