@@ -84,7 +84,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             SuspendLayout();
             FlatAppearance.BorderSize = 0;
-            Image = Resources.paper_clip_black;
+            Image = Properties.Resources.paper_clip_black;
             ResumeLayout(false);
         }
 
@@ -208,11 +208,11 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             if (hasAttachments)
             {
-                Image = Resources.paper_clip_blue;
+                Image = Properties.Resources.paper_clip_blue;
             }
             else
             {
-                Image = Resources.paper_clip_black;
+                Image = Properties.Resources.paper_clip_black;
             }
         }
     }

@@ -108,7 +108,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                     {
                         Name = channel.Name,
                         PlatformType = channel.BoardPlatform.ToDrivePlatformType(),
-                        Image = Resources.AmcBoard,
+                        Image = Properties.Resources.AmcBoard,
                         DriveType = channel.DriveType,
                         ChannelNumber = channel.ChannelNumber,
                         NodeNumber = channel.NodeNumber

@@ -36,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 			this.SuspendLayout();
 
 			this.FlatAppearance.BorderSize = 0;
-			this.Image = Resources.CommentsControl;
+			this.Image = Properties.Resources.CommentsControl;
 
 			this.ResumeLayout(false);
 		}

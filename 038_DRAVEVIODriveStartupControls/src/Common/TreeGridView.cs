@@ -549,7 +549,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal virtual void AfterNodeCheckedChangedInternal(TreeGridViewNode node, bool check)
         {
-            OnAfterCheck(new TreeGridViewEventArgs(node, check ? TreeGridViewAction.Check : TreeGridViewAction.Uncheck));
+            OnAfterCheck(new TreeGridViewEventArgs(node, check ? TreeGridViewAction.Check : TreeGridViewAction.UnCheck));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -577,7 +577,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal virtual bool BeforeNodeCheckedChangedInternal(TreeGridViewNode node, bool check)
         {
-            var args = new TreeGridViewCancelEventArgs(node, check ? TreeGridViewAction.Check : TreeGridViewAction.Uncheck);
+            var args = new TreeGridViewCancelEventArgs(node, check ? TreeGridViewAction.Check : TreeGridViewAction.UnCheck);
             OnBeforeCheck(args);
             return args.Cancel;
         }

@@ -64,7 +64,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
                 m_clearDataMenuItem =
                     new ToolStripMenuItem(Translator.Translate(DataLoggerTranslations.ClearData))
                     {
-                        Image = Resources.clear
+                        Image = Properties.Resources.clear
                     };
                 m_clearDataMenuItem.Click += ClearDataMenuClick;
                 return new[]
@@ -313,13 +313,13 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 ChartExtensions.DefaultLegend(Chart).Enabled = false;
                 DisplayController = false;
-                btnControlSwitch.Image = Resources.PinOff;
+                btnControlSwitch.Image = Properties.Resources.PinOff;
             }
             else
             {
                 ChartExtensions.DefaultLegend(Chart).Enabled = true;
                 DisplayController = true;
-                btnControlSwitch.Image = Resources.PinOn;
+                btnControlSwitch.Image = Properties.Resources.PinOn;
                 UpdatePlotControlerLocation();
             }
         }

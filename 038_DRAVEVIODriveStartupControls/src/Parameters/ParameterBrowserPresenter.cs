@@ -35,7 +35,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         public ParameterBrowserPresenter(IGroupBrowser groupBrowser, IParameterBrowserView view, IDSLoggerManager loggerManager)
         {
             m_QueueBrowsingOperations = new Queue<BrowsingOperation>();
-            m_ProgressImage = Resources.Progress;
+            m_ProgressImage = Properties.Resources.Progress;
             m_LoggerManager = loggerManager;
             m_GroupBrowser = groupBrowser;
             SetupWorker();

@@ -33,7 +33,7 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
             errorInformationPanel.CreateHandle(LoggerManager);
             errorInformationPanel.Dock = DockStyle.Top;
             errorInformationPanel.Height = 50;
-            errorInformationPanel.Image = Resources.ErrorBig;
+            errorInformationPanel.Image = Properties.Resources.ErrorBig;
         }
 
         public virtual string ApplyCommandText

@@ -841,7 +841,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			// PbProgress
 			// 
 			PbProgress.Anchor = AnchorStyles.None;
-			PbProgress.Image = Resources.ProgressBig;
+			PbProgress.Image = Properties.Resources.ProgressBig;
 			PbProgress.Location = new Point(281, 136);
 			PbProgress.Name = "PbProgress";
 			PbProgress.Size = new Size(32, 32);

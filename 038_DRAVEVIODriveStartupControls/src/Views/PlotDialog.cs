@@ -499,7 +499,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
       maskPanel.Visible = false;
       progressPictureBox = new DRAVEVIO.DriveStartup.Forms.PictureBox();
       progressPictureBox.Anchor = AnchorStyles.None;
-      progressPictureBox.Image = Resources.ProgressBig;
+      progressPictureBox.Image = Properties.Resources.ProgressBig;
       progressPictureBox.Name = GetString(1780);
       progressPictureBox.Size = new Size(32, 32);
       progressPictureBox.TabIndex = 0;

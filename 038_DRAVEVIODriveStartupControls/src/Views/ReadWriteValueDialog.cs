@@ -696,19 +696,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
         private void SetErrorIcon(string message)
         {
-            pictureBox.Image = Resources.FaultActive;
+            pictureBox.Image = Properties.Resources.FaultActive;
             nameLabel.Text = message;
         }
 
         private void SetSuccessIcon(string message)
         {
-            pictureBox.Image = Resources.OkBig;
+            pictureBox.Image = Properties.Resources.OkBig;
             nameLabel.Text = message;
         }
 
         private void SetWarningIcon(string message)
         {
-            pictureBox.Image = Resources.WarningActive;
+            pictureBox.Image = Properties.Resources.WarningActive;
             nameLabel.Text = message;
         }
 

@@ -78,8 +78,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
             var parameterItem = view.ParameterItems[rowIndex];
             // The frame is 5 wider and 6 taller than the icon and starts 3 pixels further up-left,
             // so with a 16x16 icon it spans 21x22 around an image at offset (5,6).
-            var iconBound = new Rectangle(cellBounds.X + 2, cellBounds.Y + 3, Resources.PinOff.Width + 5,
-                Resources.PinOff.Height + 6);
+            var iconBound = new Rectangle(cellBounds.X + 2, cellBounds.Y + 3, Properties.Resources.PinOff.Width + 5,
+                Properties.Resources.PinOff.Height + 6);
 
             graphics.DrawRectangle(Pens.Black, iconBound);
 
@@ -89,9 +89,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
                 return;
             }
 
-            imageRectangle = new Rectangle(cellBounds.X + 5, cellBounds.Y + 6, Resources.PinOff.Width, Resources.PinOff.Height);
+            imageRectangle = new Rectangle(cellBounds.X + 5, cellBounds.Y + 6, Properties.Resources.PinOff.Width, Properties.Resources.PinOff.Height);
 
-            graphics.DrawImage(Resources.PinOff, imageRectangle);
+            graphics.DrawImage(Properties.Resources.PinOff, imageRectangle);
         }
 
         private bool EditedRowIndexIsValid(int rowIndex)

@@ -49,7 +49,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
         protected override Image GetPingImage()
         {
             if (!IsPinned) return emptyPinImage;
-            return Resources.PinOn;
+            return Properties.Resources.PinOn;
         }
 
         protected override void UpdateStatus()
@@ -92,25 +92,25 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
         {
             if (NotExist)
             {
-                return Resources.FaultActive;
+                return Properties.Resources.FaultActive;
             }
 
             if (DriveValue == null || DriveValue == FormattedValue.NaN)
             {
-                return Resources.Blocked;
+                return Properties.Resources.Blocked;
             }
 
             if (IsReadOnly)
             {
-                return Resources.Watch;
+                return Properties.Resources.Watch;
             }
 
             if (ProjectItem == null)
             {
-                return Resources.NoComparisionArg;
+                return Properties.Resources.NoComparisionArg;
             }
 
-            return IsValueEqualToProjectValue ? Resources.Equal : Resources.Different;
+            return IsValueEqualToProjectValue ? Properties.Resources.Equal : Properties.Resources.Different;
         }
 
 

@@ -19,7 +19,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.MessageList
         {
             // Error maps to the fault icon and Warning to the warning icon; every other type falls
             // through to the information icon. The icon is fixed here, at construction.
-            Image = messageInfo.Type == MessageType.Error ? Resources.FaultActive : (messageInfo.Type == MessageType.Warning) ? Resources.WarningActive : Resources.Information;
+            Image = messageInfo.Type == MessageType.Error ? Properties.Resources.FaultActive : (messageInfo.Type == MessageType.Warning) ? Properties.Resources.WarningActive : Properties.Resources.Information;
             _messageInfo = messageInfo;
         }
 

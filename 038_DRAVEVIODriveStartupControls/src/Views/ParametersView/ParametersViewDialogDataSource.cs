@@ -127,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             item.Address = configurationItem.Name;
             item.Name = pd.Description;
             // Only the downloaded state is shown, as an Ok mark or an empty text.
-            item.Downloaded = configurationItem.Downloaded ? Resources.Ok : Resources.Empty;
+            item.Downloaded = configurationItem.Downloaded ? Properties.Resources.Ok : Properties.Resources.Empty;
             item.Value = GetConfigurationItemValue(originalConfigurationItem, pd);
             item.Min = pd.Min;
             item.Max = pd.Max;
