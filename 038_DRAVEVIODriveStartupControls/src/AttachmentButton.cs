@@ -14,6 +14,7 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
+using ContextMenu = DRAVEVIO.DriveStartup.Forms.ContextMenu;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {
@@ -83,7 +84,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             SuspendLayout();
             FlatAppearance.BorderSize = 0;
-            Image = Resources.paper_clip_black;
+            Image = Properties.Resources.paper_clip_black;
             ResumeLayout(false);
         }
 
@@ -207,11 +208,11 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             if (hasAttachments)
             {
-                Image = Resources.paper_clip_blue;
+                Image = Properties.Resources.paper_clip_blue;
             }
             else
             {
-                Image = Resources.paper_clip_black;
+                Image = Properties.Resources.paper_clip_black;
             }
         }
     }

@@ -9,6 +9,9 @@ using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Properties;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.Model.Drive;
+using DataGridViewTextBoxColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewTextBoxColumn;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using DataGridViewImageColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewImageColumn;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {
@@ -105,7 +108,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                     {
                         Name = channel.Name,
                         PlatformType = channel.BoardPlatform.ToDrivePlatformType(),
-                        Image = Resources.AmcBoard,
+                        Image = Properties.Resources.AmcBoard,
                         DriveType = channel.DriveType,
                         ChannelNumber = channel.ChannelNumber,
                         NodeNumber = channel.NodeNumber

@@ -29,6 +29,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using SplitContainer = DRAVEVIO.DriveStartup.Forms.SplitContainer;
 
 namespace DRAVEVIO.DriveStartup.Controls.Views
 {
@@ -840,7 +841,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			// PbProgress
 			// 
 			PbProgress.Anchor = AnchorStyles.None;
-			PbProgress.Image = Resources.ProgressBig;
+			PbProgress.Image = Properties.Resources.ProgressBig;
 			PbProgress.Location = new Point(281, 136);
 			PbProgress.Name = "PbProgress";
 			PbProgress.Size = new Size(32, 32);
