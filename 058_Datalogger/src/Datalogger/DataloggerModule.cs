@@ -20,7 +20,7 @@ namespace Datalogger
   [ModuleDependency("RepositoryModule")]
   [ModuleDependency("DriveNavigationProModule")]
   [Module(ModuleName = "DataloggerModule")]
-  public class DataloggerModule : BaseModuleWithWindowActivator
+  public partial class DataloggerModule : BaseModuleWithWindowActivator
   {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Initialize()

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using static Core.Lib.Logger.LogManager;
 using Core.Bluetooth;
 
 namespace Datalogger.View
@@ -311,7 +310,7 @@ namespace Datalogger.View
                     {
                         if (_isActive != value)
                         {
-                            ActivityChanged(this, new Core.Lib.Events.ContentActiveEventArgs(value));
+                            ActivityChanged(this, new Core.Lib.Events.ContentActiveEventArgs { IsActive = value });
                         }
                     }
                 }
@@ -329,7 +328,7 @@ namespace Datalogger.View
 
                         if (null != this.ActivityChanged)
                         {
-                            ActivityChanged(this, new Core.Lib.Events.ContentActiveEventArgs(value));
+                            ActivityChanged(this, new Core.Lib.Events.ContentActiveEventArgs { IsActive = value });
                         }
                     }));
                 }
@@ -474,13 +473,13 @@ namespace Datalogger.View
             IUiDrive loSelectedDrive = null;
             DriveParameterSelectionViewModel selectionViewModel = unityContainer.Resolve<DriveParameterSelectionViewModel>();
 
-            // Only a drive matching both the node and the timelevel of the view model is kept. If
+            // Only a drive matching both the node and the channel of the view model is kept. If
             // several match, the last one wins, because continue does not end the loop.
             foreach (IUiDrive along in selectionViewModel.Drives)
             {
-                if (loView.DriveNode == along.DriveNode)
+                if (loView.Node == along.DriveNode)
                 {
-                    if (loView.TimelevelId == along.TimelevelId)
+                    if (loView.Channel == along.Channel)
                     {
                         loSelectedDrive = along;
                         continue;
@@ -496,7 +495,7 @@ namespace Datalogger.View
                 selectionViewModel.Drives.Add(loSelectedDrive);
             }
 
-            selectionViewModel.ExcludeDrives(false);
+            selectionViewModel.BitSelectionVisibility = false;
 
             // Each entry has the form "<fwCompVersion>.<index> <name>", built further down, for
             // example "3.1042 Speed". The text before the last space is split on '.' to recover 3
@@ -512,13 +511,13 @@ namespace Datalogger.View
 
                 // Parameter properties come from the Bluetooth link or the server, whichever
                 // source the view model is currently using.
-                if (loView.IsBluetoothConnection)
+                if (loView.IsBluetoothDrive)
                 {
-                    loParamPropDataVar = _bluetoothConnection.GetParameterProperties(loView.DriveNode, loView.TimelevelId, fwCompVersion, index);
+                    loParamPropDataVar = _bluetoothConnection.TestParameter(loView.Channel, loView.Node, fwCompVersion, index);
                 }
                 else
                 {
-                    loParamPropDataVar = _server.GetParameterProperties(loView.DriveNode, loView.TimelevelId, fwCompVersion, index);
+                    loParamPropDataVar = _server.TestParameter(loView.Channel, loView.Node, fwCompVersion, index);
                 }
 
                 loParaPropAdditionalData.Add(loParamPropDataVar);
@@ -553,7 +552,7 @@ namespace Datalogger.View
             {
                 // The same format is parsed back when the dialog is next opened, so the two places
                 // must stay in step.
-                var filterStr = $"{item.FwCompVersion}.{item.Index} {item.Name}";
+                var filterStr = $"{item.Group}.{item.Index} {item.Name}";
                 
                 SignalsList.Items.Add(filterStr);
             }
