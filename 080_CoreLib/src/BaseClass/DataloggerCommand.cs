@@ -16,6 +16,9 @@ namespace Core.Lib.BaseClass
         FillAndStore,
         Abort,
         StopDataLogger,
-        ClearDataLogger
+        ClearDataLogger,
+        // The data logger module sends these around stopping a DICO logger.
+        StartTriggering,
+        StopTriggering
     }
 }

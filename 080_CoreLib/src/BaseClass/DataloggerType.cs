@@ -19,6 +19,8 @@ namespace Core.Lib.BaseClass
         Filter = 1 << 5,
         Scope = 1 << 6,
         RealTimeMonitoringType = 1 << 7,
+        // The logger for which the data logger module sends StartTriggering before StopTriggering.
+        DICO = 1 << 8,
         All = MonitorLogger | DataLogger | Psl2Logger | SmallDataLogger | FactoryLogger | Filter | Scope | RealTimeMonitoringType,
     }
 }

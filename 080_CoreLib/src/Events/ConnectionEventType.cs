@@ -16,6 +16,8 @@ namespace Core.Lib.Events
         // A drive that lost its connection (Core Drive).
         Disconnected,
         // A parameter source to look at again after a pointer was edited.
-        DiscoveryEvent
+        DiscoveryEvent,
+        // A wireless link's connection, which the data logger view ignores.
+        BluetoothConnection
     }
 }
