@@ -170,10 +170,9 @@ namespace BitEditWindow
                 return;
             }
             cbIndex = 0;
-            // The index comes from the name "chkBit" + i by dropping the first four characters.
-            // For "chkBit5" that leaves "it5", so renaming the checkboxes means changing this
-            // parse as well.
-            cbIndex = Convert.ToInt32(cb.Name.Remove(0, 4));
+            // The index comes from the name "chkBit" + i by dropping those six characters, so
+            // renaming the checkboxes means changing this parse as well.
+            cbIndex = Convert.ToInt32(cb.Name.Remove(0, 6));
 
                           
             SetValue(cbIndex, true);
@@ -189,7 +188,7 @@ namespace BitEditWindow
                 return;
             }
             cbIndex = 0;
-            cbIndex = Convert.ToInt32(cb.Name.Remove(0, 4));
+            cbIndex = Convert.ToInt32(cb.Name.Remove(0, 6));
 
             SetValue(cbIndex, false);
         }
