@@ -20,6 +20,8 @@ namespace Core.Lib.Events
         // The active drive changed, and a drive's write access changed (the editor's module).
         ActiveDriveChange,
         AccessibilityChanged,
-        Authorized
+        Authorized,
+        // A wireless link's connection, which the data logger view ignores.
+        BluetoothConnection
     }
 }
