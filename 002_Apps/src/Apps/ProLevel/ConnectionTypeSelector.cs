@@ -38,8 +38,7 @@ namespace Apps.ProLevel
             // tool's start-up arguments it is skipped entirely.
             if (!args.ABStartUpGiven)
             {
-                // A failed check returns the fallback it wrote into result: Connect, without the
-                // licensed modules.
+                // A failed check returns the fallback it wrote into result: the serial connection.
                 if (!CheckLicense(parent, ref result))
                 {
                     return result;
@@ -52,7 +51,7 @@ namespace Apps.ProLevel
                 // StartUpMode.
                 if (!args.IsActive)
                 {
-                    return ConnectionEnum.Connect;
+                    return ConnectionEnum.Serial;
                 }
 
                 var mainWindow = Helpers.MainWindow;
@@ -66,13 +65,13 @@ namespace Apps.ProLevel
                 }
 
                 // Any start-up mode other than the enum default opens offline; the default mode
-                // connects.
+                // connects over serial.
                 if (args.StartUpMode != default(ABStartUpMode))
                 {
                     return ConnectionEnum.Offline;
                 }
 
-                return ConnectionEnum.Connect;
+                return ConnectionEnum.Serial;
             }
 
             // Only a null list counts as "no files"; an empty but non-null list still opens
@@ -100,7 +99,7 @@ namespace Apps.ProLevel
             // expired state).
             if (licenseStates == LicenseStates.Inactive)
             {
-                result = ConnectionEnum.Connect;
+                result = ConnectionEnum.Serial;
                 return false;
             }
 

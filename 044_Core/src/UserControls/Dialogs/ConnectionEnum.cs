@@ -10,6 +10,9 @@ namespace Core.UserControls.Dialogs
         Demo,
         Close,
         Offline,
-        OfflineVirtualDrives
+        OfflineVirtualDrives,
+        // A drive on the serial link only (no automatic connection), and a memory-chip recovery connection.
+        Serial,
+        Fb14
     }
 }
