@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows;
-using MonCtrlLib.Resources;
 using Core.Lib.UserControls.MessageWindowServices;
 
 namespace MonCtrlLib

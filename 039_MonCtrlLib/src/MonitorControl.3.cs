@@ -1,7 +1,3 @@
-using MonCtrlLib.ExportUtil;
-using MonCtrlLib.MVP;
-using MonCtrlLib.Presenter;
-using MonCtrlLib.View;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Windows;

@@ -1,14 +1,10 @@
 using Core.Lib.Interface;
-using Core.Lib.Tools;
 using Core.Lib.Utils;
-using MonCtrlLib.Common.Helper;
-using MonCtrlLib.Common.Utils;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Draw = System.Drawing;
-using static Core.Lib.Utils.DriveHelper;
 
 namespace MonCtrlLib
 {
@@ -211,12 +207,6 @@ namespace MonCtrlLib
         public void SelectAlignmentPosition2() => presenter.SelectAlignmentPosition2();
 
         public void Align() => presenter.Align();
-
-        /// <summary>
-        /// This is internal, so only code in this assembly can stop the monitor this way. The
-        /// public start, pause and stop path goes through the toolbox buttons.
-        /// </summary>
-        internal void StopMonitorExternal() => presenter.StopMonitorExternal();
 
         #region Eventhandler MonitorControl
 

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using MonitorLib;
-using static MonitorLib.Mccs;
 
 namespace MonCtrlLib
 {

@@ -3,12 +3,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
-using MccDevicesScreen.Extensions;
-using MonCtrlLib.Extensions;
-using MonCtrlLib.Interface;
-using MonCtrlLib.PresentationModels;
-using MonCtrlLib.Presenters;
-using MonCtrlLib.Services;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -127,11 +121,6 @@ namespace MonCtrlLib
         /// </summary>
         public LaunchSelectionDialog LaunchDialog { get => (LaunchSelectionDialog) monitorControlPresenter.LaunchDialog; set => monitorControlPresenter.LaunchDialog = value; }
 
-        public bool CanClose()
-        {
-            return monitorControlPresenter.CanClose();
-        }
-
         /// <summary>
         /// This is the only presenter-backed member that tolerates a missing presenter. The getter
         /// then returns null and the setter does nothing, which is why the type is a nullable bool.
@@ -149,46 +138,6 @@ namespace MonCtrlLib
             }
         }
         /// <summary>
-        /// ShutDown is expected before disposal so the presenter can stop monitoring. CanClose lets
-        /// the host ask first whether closing is allowed.
-        /// </summary>
-        public void ShutDown()
-        {
-            monitorControlPresenter.ShutDown();
-        }
-        /// <summary>
-        /// A hosting window should call this when its size changes, in addition to the Resize
-        /// handler of this control.
-        /// </summary>
-        public void HostSizeChanged()
-        {
-            monitorControlPresenter.HostSizeChanged();
-        }
-        public bool InitialiseMonitor()
-        {
-            return monitorControlPresenter.InitialiseMonitor();
-        }
-        public void OpenMonitorFile()
-        {
-            monitorControlPresenter.OpenMonitorFile();
-        }
-        /// <summary>
-        /// The return value comes from the presenter and reports whether the requested lock state
-        /// was applied.
-        /// </summary>
-        public bool LockMonitor(bool lockState)
-        {
-            return monitorControlPresenter.LockMonitor(lockState);
-        }
-        /// <summary>
-        /// Hosts call this after the drive connection is restored, so the presenter can resume
-        /// reading from the drives.
-        /// </summary>
-        public void DrivesReconnected()
-        {
-            monitorControlPresenter.DrivesReconnected();
-        }
-        /// <summary>
         /// This property is read-only here because the buffer length is owned and sized by the
         /// presenter.
         /// </summary>
@@ -198,22 +147,6 @@ namespace MonCtrlLib
             {
                 return monitorControlPresenter.DataBufferLength;
             }
-        }
-        /// <summary>
-        /// signal is passed through unchanged. Its valid range is whatever the presenter's signal
-        /// list allows.
-        /// </summary>
-        public void FetchDataIntoDisplayBuffer(int signal)
-        {
-            monitorControlPresenter.FetchDataIntoDisplayBuffer(signal);
-        }
-        public double GetMeasurementTimeInSeconds()
-        {
-            return monitorControlPresenter.GetMeasurementTimeInSeconds();
-        }
-        public double GetTemporaryFileSizeMB()
-        {
-            return monitorControlPresenter.GetTemporaryFileSizeMB();
         }
         /// <summary>
         /// These arrays are the presenter's own storage. Assigning a new array replaces it, and the
@@ -333,10 +266,6 @@ namespace MonCtrlLib
             get => (IDeviceDrive)monitorControlPresenter.DriveOfSignals;
             set => monitorControlPresenter.DriveOfSignals = value;
         }
-        public void ProcessConfiguration(string monitorConfiguration)
-        {
-            monitorControlPresenter.ProcessConfiguration(monitorConfiguration);
-        }
         /// <summary>
         /// This hard cast throws if the presenter's settings object does not implement
         /// IMonitorSetting.
@@ -363,18 +292,6 @@ namespace MonCtrlLib
         {
             monitorControlPresenter.SetSignals(signalList);
         }
-        public void AlignCancelled()
-        {
-            monitorControlPresenter.AlignCancelled();
-        }
-        public void SelectAlignmentPosition1()
-        {
-            monitorControlPresenter.SelectAlignmentPosition1();
-        }
-        public void SelectAlignmentPosition2()
-        {
-            monitorControlPresenter.SelectAlignmentPosition2();
-        }
         /// <summary>
         /// Both the configuration and the sample sets are passed by ref, so the presenter may
         /// replace the caller's objects. Callers should reread them after the call.
@@ -382,10 +299,6 @@ namespace MonCtrlLib
         public bool ShowDataloggerData(uint sampleInterval_us, ref DataloggerConfiguration conf, ref DataloggerSampleSets samplesets, DateTime startTime)
         {
            return monitorControlPresenter.ShowDataloggerData(sampleInterval_us, ref conf, ref samplesets, startTime);
-        }
-        public void Align()
-        {
-            monitorControlPresenter.Align();
         }
         /// <summary>
         /// This lets code outside the toolbar stop monitoring through the presenter, the same as
@@ -406,22 +319,6 @@ namespace MonCtrlLib
         private void pictureBoxSeries_DragDrop(object sender, DragEventArgs e)
         {
             monitorControlPresenter.PictureBoxSeries_DragDrop(sender, e);
-        }
-        private void MonitorControl_Load(object sender, EventArgs e)
-        {
-            monitorControlPresenter.MonitorControl_Load(sender, e);
-        }
-        private void chartCtrl_Paint(object sender, PaintEventArgs e)
-        {
-            monitorControlPresenter.ChartCtrl_Paint(sender, e);
-        }
-        private void chartCtrl_MouseDown(object sender, MouseEventArgs e)
-        {
-            monitorControlPresenter.ChartCtrl_MouseDown(sender, e);
-        }
-        private void hScrollBar_ValueChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.HScrollBar_ValueChanged(sender, e);
         }
         private void PanelMiniToolbox_VisibleChanged(object sender, EventArgs e)
         {
@@ -470,14 +367,6 @@ namespace MonCtrlLib
         private void VScrollBar_ValueChanged(object sender, EventArgs e)
         {
             monitorControlPresenter.VScrollBar_ValueChanged(sender, e);
-        }
-        /// <summary>
-        /// The paint timer is one of the hosted components. Its ticks drive repainting through the
-        /// presenter while monitoring runs.
-        /// </summary>
-        private void PaintTimer_Tick(object sender, EventArgs e)
-        {
-            monitorControlPresenter.PaintTimer_Tick(sender, e);
         }
         private void CursorCtrl_MouseDown(object sender, MouseEventArgs e)
         {
@@ -599,21 +488,9 @@ namespace MonCtrlLib
         {
             monitorControlPresenter.BtnSave_Click(sender, e);
         }
-        private void comboLineStyle_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.ComboLineStyle_SelectedIndexChanged(sender, e);
-        }
-        private void comboLineWidth_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.ComboLineWidth_SelectedIndexChanged(sender, e);
-        }
         private void checkBoxSignalVisible_CheckedChanged(object sender, EventArgs e)
         {
             monitorControlPresenter.CheckBoxSignalVisible_CheckedChanged(sender, e);
-        }
-        private void comboColor_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.ComboColor_SelectedIndexChanged(sender, e);
         }
         private void ToolboxButtonSignalList_Click(object sender, EventArgs e)
         {
@@ -670,10 +547,6 @@ namespace MonCtrlLib
         private void ToolboxButtonChangeDrive_Click(object sender, EventArgs e)
         {
             monitorControlPresenter.ToolboxButtonChangeDrive_Click(sender, e);
-        }
-        private void textBoxScaleX_KeyPress(object sender, KeyPressEventArgs e)
-        {
-            monitorControlPresenter.TextBoxScaleX_KeyPress(sender, e);
         }
     }
 }

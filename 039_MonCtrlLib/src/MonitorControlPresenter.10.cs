@@ -5,10 +5,8 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
-using Core.Lib.Enum;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
-using static Core.Lib.Services;
 
 namespace MonCtrlLib
 {

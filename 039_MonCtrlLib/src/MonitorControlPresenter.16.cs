@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Core.Lib.UserControls.MessageWindowServices;
-using Core.Lib.Utilities;
 using Core.Lib.Interface;
 
 namespace MonCtrlLib

@@ -2,8 +2,6 @@
 
 #region using
 
-using MonCtrl.Signal;
-using MonCtrl.Style;
 using System;
 using System.Windows.Forms;
 

@@ -1,13 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Core.Lib.Log;
-using Core.Lib.ExceptionHelper;
 using Core.Lib.Interface;
-using MAC.Core.Configuration.Model;
-using MAC.Core.DrawGraphControl.Model;
-using MAC.Core.MathSignalControl.View;
-using MonCtrlLib.Resource;
 
 namespace MonCtrlLib
 {

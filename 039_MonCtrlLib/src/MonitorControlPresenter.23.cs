@@ -3,13 +3,10 @@ using Core.Lib.Extensions;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Forms;
-using Core.Lib.GlobalObjects;
 using Core.Lib.Interface;
 using Core.Lib.UserControls;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Lib.UsageAnalytics;
-using IdentifyAnObject;
-using MonitorControlLib.PostActions;
 using static System.String;
 
 namespace MonCtrlLib

@@ -1,7 +1,6 @@
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using System;
-using Core.Lib.Helper;
 
 namespace MonCtrlLib {
     public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Core.Lib;
-using Core.Lib.Helper;
 using Core.Lib.Interface;
 
 namespace MonCtrlLib

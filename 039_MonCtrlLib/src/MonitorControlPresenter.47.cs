@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
-using MonCtrlLib.Domain;
 using MonCtrlLib.Properties;
 using Point = System.Drawing.Point;
 

@@ -1,4 +1,3 @@
-using Converter_CMon;
 using Core.Lib.BaseClass;
 using System;
 using System.Collections.Generic;
@@ -6,9 +5,7 @@ using System.Drawing;
 using System.IO.Abstractions;
 using System.Threading;
 using System.Windows.Forms;
-using static dlgZoom;
 
-using static MonCtrlLib.ClassModel;
 
 namespace MonCtrlLib
 {

@@ -1,9 +1,6 @@
 using Core.Lib;
 using Core.Lib.BaseClass;
-using Core.Lib.Event;
-using Core.Lib.FileExtension;
 using Core.Lib.Interface;
-using MonCtrlLib.Logging;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,5 @@
 using Core.Lib;
 using Core.Lib.BaseClass;
-using Core.Lib.Entities;
 using Core.Lib.Interface;
 using System;
 using System.Windows;

@@ -1,4 +1,3 @@
-using IOWrapping;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -7,17 +6,11 @@ using System.Threading;
 using System.Windows;
 using Core.Bluetooth;
 using Core.Lib;
-using Core.Lib.Attributes;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Model;
 using Core.Lib.UsageAnalytics;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Lib.Utils;
-using MonCtrlLib.UI.MonitorControl;
-using ServiceAccessWrapper;
-using DialogResult = MonCtrlLib.UI.MonitorControl.DialogResult;
-using MessageWindowService = Core.Lib.UserControls.MessageWindowServices.MessageWindowService;
 
 #pragma warning disable 618
 
