@@ -37,6 +37,14 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices.CommonFieldReport
         {
         }
 
+        public CfrWebserviceResponse(Exception error, WebServiceStatusCode statusCode) : this(error, statusCode, null, null)
+        {
+        }
+
+        public CfrWebserviceResponse(WebServiceStatusCode statusCode, string response) : this(null, statusCode, null, response)
+        {
+        }
+
         public Exception Error { get; set; }
 
         public bool IsError => Error != null;

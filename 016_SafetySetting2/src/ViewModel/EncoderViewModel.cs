@@ -1,22 +1,9 @@
 using System;
 using Microsoft.Practices.Prism.PubSubEvents;
-using SafetySetting2.Domain.AccessLevels;
-using SafetySetting2.Domain.ApplicationParameters;
-using SafetySetting2.Domain.BusinessLogic.Warnings;
-using SafetySetting2.Domain.Exceptions;
-using SafetySetting2.Domain.Models;
-using SafetySetting2.Domain.Services.ApplicationParameters;
-using SafetySetting2.Main.Views;
-using SafetySetting2.Main.Views.Cards;
-using SafetySetting2.Main.Views.Cards.WarningsExtensions;
-using SafetySetting2.Main.Views.Windows.Main;
+using Unity;
+using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
-using SafetySetting2.Services;
 using SafetySetting2.ViewModel.Attributes;
-using SafetySetting2.ViewModel.BusinessLogic;
-using SafetySetting2.ViewModel.Card;
-using SafetySetting2.ViewModel.Card.MemberExtensions;
-using SafetySetting2.ViewModel.Events;
 using SafetySetting2.View;
 
 namespace SafetySetting2.ViewModel
@@ -273,18 +260,8 @@ namespace SafetySetting2.ViewModel
         /// <summary>
         /// Creates new ViewModel of EncoderCard.
         /// </summary>
-        /// <param name="view">View</param>
-        /// <param name="service">Domain service</param>
-        /// <param name="updateService">Firmware update service</param>
-        /// <param name="eventAggregator">Event aggregator</param>
-        /// <param name="accessLevelService">Access level service</param>
-        /// <param name="bl">Business Logic manager</param>
-        /// <param name="warnings">Warnings service</param>
-        public EncoderViewModel(EncoderCardView view, IApplicationParametersService service,
-                                IFirmwareUpdateService updateService, IEventAggregator eventAggregator,
-                                IAccessLevelService accessLevelService, IBusinessLogicManager bl,
-                                IWarnings warnings)
-            : base(view, service, updateService, eventAggregator, accessLevelService, bl, warnings)
+        public EncoderViewModel(IUnityContainer container, ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
         {
         }
 

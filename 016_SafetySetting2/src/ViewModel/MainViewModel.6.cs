@@ -7,14 +7,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using Core.Lib.Events;
 using Core.Lib.Interface;
-using Core.Lib.Services;
 using Core.Lib.Threading;
 using Core.Modules.OpcServer.Wrapper;
 using SafetySetting2.Interfaces;
 using SafetySetting2.Managers;
 using SafetySetting2.Models;
 using SafetySetting2.View;
-using SafetySetting2.ViewModel.Cards;
 
 namespace SafetySetting2.ViewModel
 {
@@ -187,13 +185,6 @@ namespace SafetySetting2.ViewModel
         private void RefreshLocalizationOnDispatcher()
         {
             pn6ERpAunv.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
-        }
-
-        private async Task PrintReport(Window owner)
-        {
-            var settingsReport = new SafetyReport();
-            settingsReport.Load(Channel, Node, Parameters);
-            await ReportPreview.Preview(owner, settingsReport);
         }
 
         private void RaisePropertyChanged(string propertyName)

@@ -1,8 +1,8 @@
 using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
 using SafetySetting2.View;
-using SafetySetting2.Resource;
 using SafetySetting2.Interfaces;
+using SafetySetting2.Resource;
 
 namespace SafetySetting2.ViewModel
 {
@@ -12,6 +12,11 @@ namespace SafetySetting2.ViewModel
 	/// </summary>
 	class Sls4CardViewModel : SlsXCardViewModel<Sls4CardView>
 	{
+		public Sls4CardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+			: base(container, safetySettingsViewModel)
+		{
+		}
+
 		/// <summary>
 		/// Sets the "AutomationId" without the user defined index to identify the wizard page
 		/// </summary>

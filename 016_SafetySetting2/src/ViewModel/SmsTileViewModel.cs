@@ -1,11 +1,10 @@
 using SafetySetting2.Interfaces;
 using SafetySetting2.Models;
-using SafetySetting2.Resources;
-using SafetySetting2.Utilities;
 
 namespace SafetySetting2.ViewModel
 {
     using SafetySetting2.ViewModel.Attributes;
+    using static SafetySetting2.Resources;
 
     /// <summary>
     /// The tile reads and writes parameter 200, 71 through Enabled.

@@ -1,18 +1,21 @@
 using OxyPlot;
 using SafetySetting2.Interfaces;
-using SafetySetting2.Services;
 using SafetySetting2.Models;
 using SafetySetting2.ViewModel.Attributes;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System;
-using SafetySetting2.Helper;
 
 namespace SafetySetting2.ViewModel
 {
     internal class SseEmergencyStopCardViewModel : CardViewModel<View.SseEmergencyStopCardView>
     {
+        public SseEmergencyStopCardViewModel(Unity.IUnityContainer container, SafetySetting2.Interfaces.ISafetySettingsViewModel safetySettingsViewModel)
+            : base(container, safetySettingsViewModel)
+        {
+        }
+
         public override string AutomationId => "SseEMSCard";
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.ViewModel;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using FirmwareManager.Common.Models;
 using FirmwareManager.FirmwareLoader.Models;
 using FirmwareManager.FirmwareLoader.Resources.Strings;
@@ -239,9 +239,9 @@ namespace FirmwareManager.FirmwareLoader
             IsOnlyPackageBrowserVisible = true;
             PackageDetailsViewModel.ConfigureWithLpPackage(_packageSelector.SelectedFirmware?.PackageInfo);
             CompatibilityInfoViewModel.ClearConfiguration();
-            _messageWindowService.ShowDialog(DialogType.WarningMessage,
+            _messageWindowService.ShowDialog(DialogType.Warning,
                 new DialogConfiguration(_localizationProvider.GetTranslation("ErrorMessageInvalidPackage_Caption"),
-                    _localizationProvider.GetTranslation("ErrorMessageInvalidPackage_Message")));
+                    _localizationProvider.GetTranslation("ErrorMessageInvalidPackage_Message"), Guid.Empty));
         }
 
         private void OnPackageValid()

@@ -11,15 +11,11 @@ using System.Xml.Serialization;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.DriveStartup.Framework.MessageBox;
-using DRAVEVIO.DriveStartup.Framework;
 
 using System.Collections.Specialized;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-  [AlwaysEnabled]
-  [ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
   public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
   {
     /// <summary>

@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Controls.Api.Themes;
 using DRAVEVIO.DriveStartup.Controls.Common;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
@@ -17,8 +16,6 @@ using System.Windows.Forms.DataVisualization.Charting;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
-	[AlwaysEnabled]
-	[ToolboxBitmap(typeof(DRAVEVIO.DriveStartup.Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
 	public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
 	{
 		private Point m_lastMouseLocation = new Point(0, 0);

@@ -12,7 +12,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     using System.Windows.Forms;
     using System.Windows.Forms.DataVisualization.Charting;
     using DRAVEVIO.DriveStartup.Controls.Api.Common;
-    using DRAVEVIO.DriveStartup.Controls.API.Privates;
     using DRAVEVIO.DriveStartup.ResourcesLib;
     using DRAVEVIO.DriveStartup.WizardEngine;
     using DRAVEVIO.WizardEngine.Api;
@@ -26,8 +25,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
     #region Partial class
 
-    [AlwaysEnabled]
-    [ToolboxBitmap(typeof(Forms.Button), "Resources.DRAVEVIO.DriveStartup.Forms.Plot.bmp")]
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private int m_menuItemsInsertIndex;

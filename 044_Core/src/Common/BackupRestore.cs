@@ -1,9 +1,7 @@
 using Core.Backup;
 using Core.Bluetooth;
 using Core.Lib;
-using Core.Lib.Attributes;
 using Core.Lib.BaseClass;
-using Core.Lib.Enum;
 using Core.Lib.Interface;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Text;
 using System.Threading;
 using UffTool;
 using UffTool.UffSections;
-using static Core.Model.InstrumentInterfaceModel;
 
 namespace Core.Common
 {
@@ -53,6 +50,20 @@ namespace Core.Common
 			this.maxParameterReadTimeFromDrive = maxParameterReadTimeFromDrive;
 			Channel = channel;
 			Node = node;
+			ItemList = new List<BackupFileItem>();
+		}
+
+		/// <summary>
+		/// The form BackupCreator uses: no drive of its own, each run names the channel and node.
+		/// </summary>
+		public BackupRestore(IServer server, IBackupFileItemFactory backupFileItemFactory, ICustomLogger logger, ILocalizationProvider localizationProvider, int maxParameterReadTimeFromDrive, IBluetoothConnection bluetoothConnection)
+		{
+			this.server = server;
+			this.backupFileItemFactory = backupFileItemFactory;
+			this.logger = logger;
+			this.localizationProvider = localizationProvider;
+			this.maxParameterReadTimeFromDrive = maxParameterReadTimeFromDrive;
+			this.bluetoothConnection = bluetoothConnection;
 			ItemList = new List<BackupFileItem>();
 		}
 
@@ -786,7 +797,7 @@ namespace Core.Common
 				{
 					switch (item.SectionType)
 					{
-						case eUFFSectionType.RestoreReport:
+						case eUFFSectionType.UFFSEC_RESTORE_REPORT:
 							UffRestoreReport reportItem = item as UffRestoreReport;
 							// A nonzero outcome marks the restore as failed and names the group
 							// and index of the item.

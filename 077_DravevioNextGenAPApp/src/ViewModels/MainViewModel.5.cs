@@ -1,4 +1,5 @@
 using System;
+using Core.Lib.BaseClass;
 using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
@@ -9,51 +10,23 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Dravevio.NextGenAP.App.Converters;
 using Dravevio.NextGenAP.App.Extensions;
-using Dravevio.NextGenAP.App.Helpers;
 using Dravevio.NextGenAP.App.Messages;
-using Dravevio.NextGenAP.App.Messages.Service;
-using Dravevio.NextGenAP.App.Models;
-using Dravevio.NextGenAP.App.Models.Settings;
-using Dravevio.NextGenAP.App.Service.Model;
-using Dravevio.NextGenAP.Backup;
-using Dravevio.NextGenAP.Backup.Service;
-using Dravevio.NextGenAP.Constants;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
-using Dravevio.NextGenAP.Controls.Extensions;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs;
 using Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs.BooleanDiagramOutputs;
 using Dravevio.NextGenAP.Controls.Io;
 using Dravevio.NextGenAP.Controls.Io.ElementFactories;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider;
-using Dravevio.NextGenAP.Controls.Io.Resources;
 using Dravevio.NextGenAP.Controls.Models;
 using Dravevio.NextGenAP.Controls.SequenceElements;
-using Dravevio.NextGenAP.Controls.XmlProxies;
 using Dravevio.NextGenAP.Core;
-using Dravevio.NextGenAP.Core.DataStore;
-using Dravevio.NextGenAP.Core.Enumerations;
 using Dravevio.NextGenAP.Core.Extensions;
-using Dravevio.NextGenAP.Core.IO;
-using Dravevio.NextGenAP.Core.IO.Archive;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.History;
-using Dravevio.NextGenAP.Core.Models.Service;
-using Dravevio.NextGenAP.Serialization;
-using Dravevio.NextGenAP.Services.DriveManager;
-using Dravevio.NextGenAP.Services.Host.Actions;
-using Dravevio.NextGenAP.Services.Host.Exceptions;
-using Dravevio.NextGenAP.Services.Host.Models;
-using Dravevio.NextGenAP.Services.Host.Models.Input;
-using Dravevio.NextGenAP.Services.Host.Models.Output;
-using Dravevio.NextGenAP.ViewModels.ProductionContext;
 using Dravevio.Tools.Common.Localization;
 using Dravevio.Tools.Common.Messaging;
 using Core.Lib.Interface;
 using Ionic.Zip;
-using Dravevio.NextGenAP.Core.IO.Files.Blocks;
-using Dravevio.NextGenAP.App.ViewModels.Actions;
-using Dravevio.NextGenAP.App.Validation;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Dravevio.NextGenAP.App.ViewModels
@@ -149,9 +122,9 @@ try
                     // Progress is hidden before each error dialog so the dialog is not left under
                     // a running progress display.
                     HideProgress();
-                    string headerMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyBinary");
+                    string headerMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyBinary"];
                     Logger.Instance.Error(exception.ToString(), headerMessage);
-                    MessageBox.Show(headerMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(headerMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     return null;
                 }
                 // A binary that parsed but carries an engine version outside the supported list is
@@ -162,7 +135,7 @@ try
                     byte major = programBinaryParser.Header.EngineVersion.Major;
                     byte minor = programBinaryParser.Header.EngineVersion.Minor;
                     object[] versionArguments = new object[] { major, minor };
-                    MessageBox.Show(string.Format(LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyVersion"), versionArguments), LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                    MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyVersion"], versionArguments), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                     return null;
                 }
                 if (!DriveSettings.IsSimulation)
@@ -186,9 +159,9 @@ try
 catch (Exception exception2)
 {
     HideProgress();
-    string errorMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyHeader2");
+    string errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyHeader2"];
     Logger.Instance.Error(exception2.ToString(), errorMessage);
-    MessageBox.Show(errorMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+    MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
     return null;
 }
                     // Only blocks, system inputs, system outputs and states are copied; the state
@@ -212,7 +185,7 @@ catch (Exception exception2)
 }
 catch (Exception exception3)
 {
-    string headerMessage4 = LocalizationManager.Instance.GetString(this, "ProgramFileImport_ReadError");
+    string headerMessage4 = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_ReadError"];
     Logger.Instance.Error(exception3.ToString(), headerMessage4);
     return null;
 }
@@ -249,9 +222,9 @@ catch (Exception exception3)
             catch (Exception exception)
             {
                 HideProgress();
-                var errorMessage = LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupBodyHeader2");
+                var errorMessage = Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupBodyHeader2"];
                 Logger.Instance.Error(exception.ToString(), errorMessage);
-                MessageBox.Show(errorMessage, LocalizationManager.Instance.GetString(this, "ProgramFileImport_PopupTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(errorMessage, Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramFileImport_PopupTitle"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return null;
             }
 

@@ -7,28 +7,14 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
-using Dravevio.NextGenAP.Controls.IoView;
-using Dravevio.NextGenAP.Controls.Library.Controls;
 using Dravevio.Tools.Common.Localization;
-using Dravevio.NextGenAP.App.Models;
 using Dravevio.NextGenAP.Controls;
-using Dravevio.NextGenAP.Controls.Commands;
-using Dravevio.NextGenAP.Controls.Controls;
-using Dravevio.NextGenAP.Controls.Configuration;
 using Dravevio.NextGenAP.Controls.Converters;
 using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Io;
-using Dravevio.NextGenAP.Controls.Library.Controls.Selection;
-using Dravevio.NextGenAP.Controls.Library.Models;
 using Dravevio.NextGenAP.Controls.Messages;
-using Dravevio.NextGenAP.Controls.PropertyGrid;
-using Dravevio.NextGenAP.Controls.SequenceEditing;
 using Dravevio.NextGenAP.Controls.SequenceElements;
-using Dravevio.NextGenAP.Controls.Utils;
-using Dravevio.NextGenAP.Core.Commands;
-using Dravevio.NextGenAP.Core.Constants;
 using Dravevio.NextGenAP.Core.Converters;
-using Dravevio.NextGenAP.Core.Licenses;
 using Dravevio.NextGenAP.Core.Messages.APEngineStatus;
 using Dravevio.NextGenAP.Core.Messages.BlockConnections;
 using Dravevio.NextGenAP.Core.Messages.BlockDefinitionFile;
@@ -36,9 +22,6 @@ using Dravevio.NextGenAP.Core.Messages.DriveConnection;
 using Dravevio.NextGenAP.Core.Messages.Parameters;
 using Dravevio.NextGenAP.Core.Messages.ProgramFile;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Models.Io;
-using Dravevio.NextGenAP.Core.Models.IoView;
-using Dravevio.NextGenAP.Core.Module;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Microsoft.Practices.Prism.Commands;
@@ -51,26 +34,26 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         private void RegisterEventListeners()
         {
-            Messager.Subscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
-            Messager.Subscribe<ProgramFileReadMessage>(OnProgramFileRead);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EngineStatusResultMessage>(OnEngineStatusResultMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileReadMessage>(OnProgramFileReadMessage);
 
-            Messager.Subscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
-            Messager.Subscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
-            Messager.Subscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
-            Messager.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
-            Messager.Subscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockIoValueResultMessage>(OnBlockValueReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveParameterSelectedMessage>(SelectParameter);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestRunningModeResultMessage>(RequestRunningModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ParameterSelectionRequestMessage>(SelectParameterInit);
 
-            Messager.Subscribe<DriveConnectedMessage>(OnDriveConnected);
-            Messager.Subscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
-            Messager.Subscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
-            Messager.Subscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
-            Messager.Subscribe<EndEditModeResultMessage>(OnEndEditModeResult);
-            Messager.Subscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
-            Messager.Subscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
-            Messager.Subscribe<EraseProgramResultMessage>(OnEraseProgramResult);
-            Messager.Subscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
-            Messager.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
-            Messager.Subscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveConnectedMessage>(OnDriveConnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnsupportedDriveMessage>(OnUnsupportedDriveMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<BlockDefinitionFileReadMessage>(btbReadCommand);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EndEditModeResultMessage>(EndEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<RequestEditModeResultMessage>(RequestEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ActiveSequenceStateResultMessage>(OnActiveStateReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<EraseProgramResultMessage>(OnEraseProgramResultReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<ProgramFileWrittenMessage>(ProgramFileWrittenMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResultMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Subscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
         }
 
         private void OnDriveWritingLocked(DriveWritingLockMessage c)
@@ -103,7 +86,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 {
                     // Uses the channel and node stored in DriveSettings, not the ones carried by
                     // the message.
-                    Messager.Publish(
+                    Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(
                         new EngineStatusMessage(
                             this.DriveSettings.Channel, this.DriveSettings.DriveNode));
                 }
@@ -114,7 +97,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // result for the message's channel and node. Listeners of
                 // EngineStatusResultMessage, including OnEngineStatusReceived here, then react as
                 // if the drive had reported it.
-                Messager.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort>() { 16, 0 }));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new EngineStatusResultMessage(c.Channel, c.DriveNode, new List<ushort>() { 16, 0 }));
             }
         }
 
@@ -183,7 +166,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 // A real drive instead gets a block definition file read request, identified by
                 // DriveId and ApBlockFileId.
-                Messager.Publish(new BlockDefinitionFileReadingRequestMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, this.DriveSettings.DriveId, this.DriveSettings.ApBlockFileId));
+                Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new BlockDefinitionFileReadingRequestMessage(this.DriveSettings.Channel, this.DriveSettings.DriveNode, this.DriveSettings.DriveId, this.DriveSettings.ApBlockFileId));
             }
 
 			// Raised last, once the settings and the mode are final.
@@ -198,24 +181,24 @@ namespace Dravevio.NextGenAP.App.ViewModels
 		/// </summary>
 		internal void CleanUpMessager()
 		{
-            Messager.Unsubscribe<EndEditModeResultMessage>(OnEndEditModeResult);
-            Messager.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveSequenceStateResult);
-            Messager.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResult);
-            Messager.Unsubscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
-            Messager.Unsubscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
-            Messager.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResult);
-            Messager.Unsubscribe<ProgramFileReadMessage>(OnProgramFileRead);
-            Messager.Unsubscribe<BlockDefinitionFileReadMessage>(OnBlockDefinitionFileRead);
-            Messager.Unsubscribe<DriveParameterSelectedMessage>(OnDriveParameterSelected);
-            Messager.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
-            Messager.Unsubscribe<ProgramFileWrittenMessage>(OnProgramFileWritten);
-            Messager.Unsubscribe<UnsupportedDriveMessage>(OnDriveDetectionFailed);
-            Messager.Unsubscribe<BlockIoValueResultMessage>(OnBlockIoValueResult);
-            Messager.Unsubscribe<RequestEditModeResultMessage>(OnRequestEditModeResult);
-            Messager.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
-            Messager.Unsubscribe<RequestRunningModeResultMessage>(OnRequestRunningModeResult);
-            Messager.Unsubscribe<ParameterSelectionRequestMessage>(OnParameterSelectionRequest);
-            Messager.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EndEditModeResultMessage>(EndEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ActiveSequenceStateResultMessage>(OnActiveStateReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EraseProgramResultMessage>(OnEraseProgramResultReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveDisconnectedMessage>(OnDriveDisconnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveWritingLockMessage>(OnDriveWritingLocked);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnlockPasswordResultMessage>(OnUnlockPasswordResultMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileReadMessage>(OnProgramFileReadMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockDefinitionFileReadMessage>(btbReadCommand);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveParameterSelectedMessage>(SelectParameter);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ApProgramProtectionChangedMessage>(OnApProgramProtectionStatusChanged);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ProgramFileWrittenMessage>(ProgramFileWrittenMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<UnsupportedDriveMessage>(OnUnsupportedDriveMessage);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<BlockIoValueResultMessage>(OnBlockValueReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestEditModeResultMessage>(RequestEditModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<DriveConnectedMessage>(OnDriveConnected);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<RequestRunningModeResultMessage>(RequestRunningModeResultMessageReceived);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<ParameterSelectionRequestMessage>(SelectParameterInit);
+            Dravevio.Tools.Common.Messaging.Messager.Instance.Unsubscribe<EngineStatusResultMessage>(OnEngineStatusResultMessage);
         }
 
 		#region Sequence Editing

@@ -8,6 +8,14 @@ namespace Core.Lib.Events
         ParametersChanged,
         ParametersNotValid,
         ConnectedStatusChanged,
-        ConnectionShutdown
+        ConnectionShutdown,
+        DriveDestroy,
+        CommonConnect,
+        CommonDisconnect,
+        RescanRequest,
+        // A drive that lost its connection (Core Drive).
+        Disconnected,
+        // A parameter source to look at again after a pointer was edited.
+        DiscoveryEvent
     }
 }

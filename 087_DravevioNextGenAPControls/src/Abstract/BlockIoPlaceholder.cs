@@ -8,7 +8,6 @@ using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.IoGroups;
 using Dravevio.NextGenAP.Controls.Messages;
 using Dravevio.NextGenAP.Controls.Models.Events;
-using Dravevio.NextGenAP.Controls.Models.Interfaces;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.Tools.Common.Messaging;
@@ -57,7 +56,34 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             Messager.Instance.Subscribe<ConnectionHolderRemovedMessage>(this.OnConnectionHolderRemoved);
         }
 
+        /// <summary>
+        /// Builds the placeholder's own content; subclasses override it.
+        /// </summary>
+        protected virtual void InitializeContent()
+        {
+            Children.Add(_label);
+        }
+
+        /// <summary>The placeholder's name, shown beside it on the block.</summary>
+        private readonly System.Windows.Controls.TextBlock _label = new System.Windows.Controls.TextBlock();
+
+        internal Size MeasureTextBlockSize()
+        {
+            _label.Text = DisplayName;
+            _label.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+            return _label.DesiredSize;
+        }
+
+        internal void SetTextBlockLeft(double x) => System.Windows.Controls.Canvas.SetLeft(_label, x);
+
+        internal void SetTextBlockTop(double y) => System.Windows.Controls.Canvas.SetTop(_label, y);
+
         #region Properties
+
+        public BlockIoPlaceholderState State { get; set; }
+
+        /// <summary>Width the placeholder's element takes beside the block, such as a value shown next to it.</summary>
+        public double MaxAdditionalGraphicalWidth => IoElement?.DesiredSize.Width ?? 0d;
 
         private BaseIoElement _ioElement;
 
@@ -284,7 +310,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         {
             // Like the other shadow helpers, this reads the shared shadow instance, so all
             // placeholders of the same io element type draw through one object.
-            var element = _shadowInstanceIoElements[_ioElementType] as IDrawingInput;
+            var element = _shadowInstanceIoElements[_ioElementType] as IBlockIoPlaceholderDrawing;
             if (element == null)
             {
                 Logger.Instance.Error("Drawing the shadow instance failed because the io element doesn't implement the drawing interface.");
@@ -296,7 +322,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal PlaceholderDrawingData GetShadowInstanceInputData(Point pos)
         {
-            var element = _shadowInstanceIoElements[_ioElementType] as IDrawingInput;
+            var element = _shadowInstanceIoElements[_ioElementType] as IBlockIoPlaceholderDrawing;
             if (element == null)
             {
                 Logger.Instance.Error("Drawing the shadow instance failed because the io element doesn't implement the drawing interface.");
@@ -308,7 +334,7 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal void GetShadowInstanceBlockIoElementData(ref PathFigure path)
         {
-            var element = _shadowInstanceIoElements[_ioElementType] as IDrawingInput;
+            var element = _shadowInstanceIoElements[_ioElementType] as IBlockIoPlaceholderDrawing;
             if (element == null)
             {
                 Logger.Instance.Error("Drawing the shadow instance failed because the io element doesn't implement the drawing interface.");
@@ -454,6 +480,12 @@ namespace Dravevio.NextGenAP.Controls.Abstract
                 return bounds.GetRightCenter();
 
             return bounds.GetLeftCenter();
+        }
+
+        /// <summary>Stops listening for removed connection holders, for a placeholder that is dropped.</summary>
+        public void Unregister()
+        {
+            Messager.Instance.Unsubscribe<ConnectionHolderRemovedMessage>(this.OnConnectionHolderRemoved);
         }
 
         #region Implement BlockIoPlaceholder.OnConnectionHolderRemoved

@@ -5,7 +5,6 @@ using System.Windows.Data;
 namespace Dravevio.NextGenAP.Controls.Converters
 {
     using System.Runtime.CompilerServices;
-    using Dravevio.NextGenAP.Core.Helper;
 
     /// <summary>
     /// Shows null or blank values as a placeholder and turns that placeholder back into an empty
@@ -50,7 +49,7 @@ namespace Dravevio.NextGenAP.Controls.Converters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public EmptyStringValueConverter()
         {
-            this._displayDefault = GlobalizationHelper.GetString("CommonText_Null");
+            this._displayDefault = Dravevio.NextGenAP.Localization.Localization.GetString("CommonText_Null");
         }
 
        internal  static bool IsNullOrWhiteSpace(object value)

@@ -5,17 +5,12 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
-using Dravevio.NextGenAP.Common.Constants;
-using Dravevio.NextGenAP.Common.Enumeration;
-using Dravevio.NextGenAP.Common.Utilities;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.BlockElements;
 using Dravevio.NextGenAP.Controls.Models;
 using Dravevio.NextGenAP.Core.BaseClasses;
-using Dravevio.NextGenAP.Core.Messages.ApplicationLifecycle;
 using Dravevio.NextGenAP.Core.Messages.UserInterface;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Serialization.DiagramModels;
 
 namespace Dravevio.NextGenAP.Controls.Hosts
 {
@@ -75,7 +70,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             }
 
             // With no BaseElement children the page collapses to 0x0, even if connections exist.
-            if (Children.OfType<BaseElement>().Any() == false)
+            if (Items.OfType<BaseElement>().Any() == false)
             {
                 return new Size(0, 0);
             }
@@ -130,7 +125,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 // An input that is already connected and sits on a block is never offered that
                 // same block's placeholders.
-                if (ioElement.Placeholder != null && ioElement.Placeholder.Parent == p.Parent && ioElement.Position == BlockIoPlaceholderType.Input && ioElement.ConnectionKey != null) // BUGFIX 119580
+                if (ioElement.Placeholder != null && ioElement.Placeholder.Parent == p.Parent && ioElement.Placeholder.Type == BlockIoPlaceholderType.Input && GetConnections(ioElement).Any()) // BUGFIX 119580
                 {
                     return false;
                 }
@@ -165,7 +160,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 ///------------------------------------------------------------------------
 
                 Point point = ConvertBlockPointToHostPoint((BlockElement)placeholder.Parent, new Point(placeholder.X, placeholder.Y));
-                point = new Point(point.X + (placeholder.Size.Width / 2), point.Y + (placeholder.Size.Height / 2));
+                point = new Point(point.X + (placeholder.RenderSize.Width / 2), point.Y + (placeholder.RenderSize.Height / 2));
                 placeholdersPositions.Add(point);
             }
 
@@ -226,12 +221,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 }
 
                 return true;
-            }).Select(p => GetDiagramOutputPlaceholderFromBlockIoElement((BaseBlockIoElement)p))
+            }).Select(p => ((BaseBlockIoElement)p).DiagramOutputPlaceholder)
                 .ToList();
 
             // The cast assumes the current placeholder's Content is a BaseBlockIoElement with a
             // non-null Placeholder.
-            if (currentPlaceholder != null && ((BaseBlockIoElement)currentPlaceholder.Content).Placeholder.Parent != null)
+            if (currentPlaceholder != null && ((BaseBlockIoElement)currentPlaceholder.IoElement).Placeholder.Parent != null)
             {
                 availablePlaceholders.Add(currentPlaceholder);
             }
@@ -254,7 +249,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 /// Changing the attribute to 'half' of the placeholder's size will avoid the 
                 /// problem, because will check from the Corner of the placeholder.
                 ///------------------------------------------------------------------------
-                var blockIoElement = placeholder.Content as BaseBlockIoElement;
+                var blockIoElement = placeholder.IoElement as BaseBlockIoElement;
                 // Placeholders whose content is not a block I/O element are skipped. This is why
                 // the list can become empty even when candidates were found.
                 if (blockIoElement == null)
@@ -264,7 +259,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                 var block = (BlockElement)blockIoElement.Placeholder.Parent;
                 Point hostPoint = ConvertBlockPointToHostPoint(block, new Point(placeholder.X, placeholder.Y));
-                Point point = new Point(hostPoint.X + (placeholder.Size.Width / 2), hostPoint.Y + (placeholder.Size.Height / 2));
+                Point point = new Point(hostPoint.X + (placeholder.RenderSize.Width / 2), hostPoint.Y + (placeholder.RenderSize.Height / 2));
                 placeholdersPositions.Add(point);
             }
 

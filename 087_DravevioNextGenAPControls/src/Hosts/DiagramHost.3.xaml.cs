@@ -1,20 +1,9 @@
+using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.BlockElements;
-using Dravevio.NextGenAP.Controls.Contracts;
-using Dravevio.NextGenAP.Controls.DiagramFlow;
-using Dravevio.NextGenAP.Controls.Exceptions;
-using Dravevio.NextGenAP.Controls.Language.Block;
-using Dravevio.NextGenAP.Controls.Model;
-using Dravevio.NextGenAP.Controls.ProgramGridElements;
-using Dravevio.NextGenAP.Controls.SequenceTreeElements;
-using Dravevio.NextGenAP.Controls.ValueInverterElements;
 using Dravevio.NextGenAP.Core;
-using Dravevio.NextGenAP.Core.Data;
 using Dravevio.NextGenAP.Core.Interfaces;
-using Dravevio.Tools.Common.Core;
-using Dravevio.Tools.Common.FileParams.Data;
-using Dravevio.Tools.Common.Helpers;
 using Dravevio.Tools.Common.Localization;
 using Microsoft.Win32;
 using System;
@@ -37,7 +26,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         {
             // ToList takes a snapshot before setting IsOpened, so the loop does not run over the
             // live sequence while it changes.
-            GetAllValueInverters().ToList().ForEach(valueInverter => valueInverter.IsOpened = false);
+            GetAllValueInverters().ToList().ForEach(valueInverter => valueInverter.IsListOpen = false);
         }
 
         /// <summary>
@@ -52,7 +41,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             UnselectConnections();
             this.UnselectAllIoElements();
             UnselectAllValueInverters();
-            NotifySelectionChanged(null);
+            UpdateElementInspector();
         }
 
         /// <summary>
@@ -62,7 +51,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         private void UnselectBlocks()
         {
             // The current selection is reset even when no block is selected.
-            SelectedElement = null;
+            SelectedItem = null;
             foreach (var block in GetBlockElements())
             {
                 block.IsSelected = false;
@@ -75,8 +64,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UnselectConnections()
         {
-            SelectedElement = null;
-            foreach (var wire in GetConnections().OfType<BaseConnectionElement>())
+            SelectedItem = null;
+            foreach (var wire in Connections)
             {
                 wire.IsSelected = false;
             }
@@ -89,7 +78,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SelectItem(ISelectable selectable)
         {
-            MarkElementAsSelected(selectable, true);
+            selectable.IsSelected = true;
         }
 
         /// <summary>
@@ -103,19 +92,19 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 baseConnectionElement.IsSelected = true;
                 // The inverter at an end is selected only when that end is a BlockIoPlaceholder.
-                if (baseConnectionElement.GetInputSequence() is BlockIoPlaceholder startingPlaceholder)
+                if (baseConnectionElement.InputElement is BlockIoPlaceholder startingPlaceholder)
                 {
-                    startingPlaceholder.ValueInverterControl.IsSelected = true;
+                    (startingPlaceholder.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = true;
                 }
 
-                if (baseConnectionElement.GetOutputSequence() is BlockIoPlaceholder startingPlaceholder2)
+                if (baseConnectionElement.OutputElement is BlockIoPlaceholder startingPlaceholder2)
                 {
-                    startingPlaceholder2.ValueInverterControl.IsSelected = true;
+                    (startingPlaceholder2.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = true;
                 }
             }
             else
             {
-                TraceManager.TraceIfRelevantToEnvironment("Wrong parameter type.");
+                System.Diagnostics.Trace.TraceWarning("Wrong parameter type.");
             }
         }
 
@@ -129,22 +118,22 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             if (selectable is BaseBlockIoElement blockIo)
             {
                 blockIo.IsSelected = true;
-                var attached = GetConnections(blockIo.BaseElement).ToList();
+                var attached = GetConnections(blockIo).ToList();
                 if (attached.Any())
                 {
                     foreach (var baseConnectionElement in attached)
                     {
                         // Both ends of every connection on this element are selected along with
                         // the wire, so the whole attached hierarchy appears selected.
-                        baseConnectionElement.GetInputSequence().IsSelected = true;
-                        baseConnectionElement.GetOutputSequence().IsSelected = true;
+                        baseConnectionElement.InputElement.IsSelected = true;
+                        baseConnectionElement.OutputElement.IsSelected = true;
                         baseConnectionElement.IsSelected = true;
                     }
                 }
             }
             else
             {
-                TraceManager.TraceIfRelevantToEnvironment("Wrong parameter type.");
+                System.Diagnostics.Trace.TraceWarning("Wrong parameter type.");
             }
         }
 
@@ -160,25 +149,25 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 {
                     // Inputs without an inverter control are skipped entirely, so their own
                     // IsSelected flag is left as it is.
-                    if (input.ValueInverterControl is null)
+                    if ((input.IoElement as BooleanIoElement)?.ValueInverter is null)
                     {
                         continue;
                     }
 
                     input.IsSelected = false;
-                    input.ValueInverterControl.IsSelected = false;
-                    input.ValueInverterControl.IsAdditionalSelected = false;
+                    (input.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = false;
+                    (input.IoElement as BooleanIoElement)?.ValueInverter.IsAdditionalSelected = false;
                 }
 
                 var outputs = block.GetAdditionalOutputs().ToList();
                 // The main output is added to the additional outputs, so every output placeholder
                 // on the block is cleared in one loop.
-                outputs.Add(block.BlockOutputPlaceholder);
+                outputs.Add(block.OutputPlaceholder);
                 foreach (var output in outputs)
                 {
                     output.IsSelected = false;
-                    output.ValueInverterControl.IsSelected = false;
-                    output.ValueInverterControl.IsAdditionalSelected = false;
+                    (output.IoElement as BooleanIoElement)?.ValueInverter.IsSelected = false;
+                    (output.IoElement as BooleanIoElement)?.ValueInverter.IsAdditionalSelected = false;
                 }
             }
 
@@ -197,10 +186,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             foreach (var block in blockElements)
             {
                 var outputs = block.GetAdditionalOutputs().ToList();
-                outputs.Add(block.BlockOutputPlaceholder);
+                outputs.Add(block.OutputPlaceholder);
                 foreach (var valueInverter in outputs
-                             .Where(output => output.ValueInverterControl != null)
-                             .Select(output => output.ValueInverterControl))
+                             .Where(output => (output.IoElement as BooleanIoElement)?.ValueInverter != null)
+                             .Select(output => (output.IoElement as BooleanIoElement)?.ValueInverter))
                 {
                     valueInverter.IsSelected = false;
                     valueInverter.IsAdditionalSelected = false;
@@ -212,7 +201,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             {
                 // A cast rather than 'as': a non-null inverter control of another type throws here
                 // instead of being skipped.
-                var outputElement = (BaseDiagramOutputElement)ioElement.Placeholder.ValueInverterControl;
+                var outputElement = ioElement.DiagramOutputPlaceholder?.IoElement as BaseDiagramOutputElement;
                 if (outputElement == null)
                 {
                     continue;
@@ -275,7 +264,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             var duplicatedBlocks = new List<BlockElement>();
             // The cast fails with an exception if the controller's sequence host is some other
             // type; a null host takes the branch that uses only this diagram's blocks.
-            var sequenceHost = (SequenceHost)DiagramPageController.SequenceHost;
+            var sequenceHost = ParentSequenceState?.SequenceHost;
 
             if (sequenceHost != null)
             {

@@ -151,6 +151,11 @@ namespace FirmwareManager.FSO
             }
         }
 
+        /// <summary>Set for a drive reached over Bluetooth; this screen has no Bluetooth path of its own.</summary>
+        public bool IsBluetoothDrive { get; set; }
+
+        public void AttachToBluetoothDrive(int channel, int node) => AttachToDrive(channel, node);
+
         public void AttachToDrive(int channel, int node)
         {
             this.uiDriveContainer.AttachToDrive(channel, node);
@@ -304,7 +309,7 @@ namespace FirmwareManager.FSO
                 loginTextXPath,
                 "Core/Modules/UserCredentials/View/CancelButtonText",
                 "FirmwareManager/FSO/PasswordDialog/InvalidInput",
-                new InputRestrictions(InputType.Password, this.safetyAuthorizer.MaxFsoPasswordLength, this.safetyAuthorizer.MinFsoPasswordLength),
+                new InputRestrictions(InputType.Anything, this.safetyAuthorizer.MaxFsoPasswordLength, this.safetyAuthorizer.MinFsoPasswordLength),
                 new DelegateCommand(this.OnFsoPasswordDialogHyperlinkClicked));
         }
 

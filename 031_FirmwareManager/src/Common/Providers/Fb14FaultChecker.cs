@@ -31,48 +31,48 @@ namespace FirmwareManager.Common.Providers
             Dispose(disposing: true);
         }
 
-        public bool IsFb14Active(IDrive drive)
+        public bool IsFb14Active(IUiDrive drive)
         {
-            return ReadStatus(drive) == ServicePackStatus.FaultyFirmware;
+            return ReadStatus(drive) == ServicePackStatus.Required;
         }
 
-        public ServicePackStatus ReadStatus(IDrive drive)
+        public ServicePackStatus ReadStatus(IUiDrive drive)
         {
             // A missing drive, missing properties or a disconnected drive all yield NA, which
             // IsFb14Active treats as not faulty.
             if (drive == null)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             if (drive.DriveProperties == null)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             if (!drive.IsConnected)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
 
             ServicePackStatus status = CheckFirmware(drive);
-            if (status != ServicePackStatus.FaultyFirmware)
+            if (status != ServicePackStatus.Required)
             {
                 return status;
             }
 
             // Faulty firmware matters only on NOR memory; any other chipset is reported as Ok even
             // with the fault present.
-            bool NorChipset = drive.DriveProperties.MemoryChipsetType == MemoryChipsetType.NOR;
+            bool NorChipset = drive.DriveProperties.MemoryChipsetType == MemoryChipsetType.Winbond_FB14;
             if (!NorChipset)
             {
-                return ServicePackStatus.Ok;
+                return ServicePackStatus.NotRequired;
             }
             // A NOR drive counts as safe once the marker file exists; any non-null content, even
             // empty, is enough.
             if (driveFileSystem.ReadFileContent(drive.Channel, drive.DriveNode, "GLDRHW") != null)
             {
-                return ServicePackStatus.AffectedVolumeOk;
+                return ServicePackStatus.Installed;
             }
-            return ServicePackStatus.FaultyFirmware;
+            return ServicePackStatus.Required;
         }
 
         protected virtual void Dispose(bool disposing)
@@ -93,7 +93,7 @@ namespace FirmwareManager.Common.Providers
             }
         }
 
-        private ServicePackStatus CheckFirmware(IDrive drive)
+        private ServicePackStatus CheckFirmware(IUiDrive drive)
         {
             // The installed firmware is looked up with an exact database match first; only when
             // that gives no answer is the loading package tried, with a matching-or-similar
@@ -105,7 +105,7 @@ namespace FirmwareManager.Common.Providers
             }
             if (patchVersionCheck.HasValue)
             {
-                return patchVersionCheck.Value ? ServicePackStatus.Ok : ServicePackStatus.FaultyFirmware;
+                return patchVersionCheck.Value ? ServicePackStatus.NotRequired : ServicePackStatus.Required;
             }
 
             // The version threshold is a fallback for firmware the database does not list;
@@ -113,19 +113,19 @@ namespace FirmwareManager.Common.Providers
             Version swVersion = swVersionParser.ParseVersion(drive.DriveProperties.SystemSoftwareVersion);
             if (swVersion == null)
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             if (!IsFirmwareTypeRegistered(drive.DriveProperties.SystemSoftwareVersion))
             {
-                return ServicePackStatus.NA;
+                return ServicePackStatus.Unknown;
             }
             // Only major and minor are compared, so a build such as 2.70.9 still counts as faulty
             // while 2.71.0 counts as fixed.
             if (new Version(swVersion.Major, swVersion.Minor) >= FB14_FIX_VERSION)
             {
-                return ServicePackStatus.Ok;
+                return ServicePackStatus.NotRequired;
             }
-            return ServicePackStatus.FaultyFirmware;
+            return ServicePackStatus.Required;
         }
 
         private bool IsFirmwareTypeRegistered(string versionString)

@@ -18,7 +18,7 @@ using Core.Lib.ViewModel.Events;
 using Core.Modules.DrivesInstalledBase.Interfaces;
 using Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes;
 using Core.Modules.DrivesInstalledBase.Models;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -355,7 +355,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         /// <summary>
         /// Gets drive connected to firmware.
         /// </summary>
-        public IDrive Drive { get; private set; }
+        public IUiDrive Drive { get; private set; }
 
         /// <summary>
         /// Gets serial number of connected drive.
@@ -558,6 +558,11 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
         #region Public_Methods
 
+        /// <summary>Set for a drive reached over Bluetooth; this screen has no Bluetooth path of its own.</summary>
+        public bool IsBluetoothDrive { get; set; }
+
+        public void AttachToBluetoothDrive(int channel, int node) => AttachToDrive(channel, node);
+
         /// <summary>
         /// Attaches a drive to the viewmodel.
         /// </summary>
@@ -588,7 +593,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             {
                 messageWindowService.Show(DialogType.Warning, new DialogConfiguration(
                     localizationProvider.GetTranslation("IDS_CustomWindow_ServicePackInformation_Title"),
-                    localizationProvider.GetTranslation("IDS_CustomWindow_Information_ConfirmationButton")));
+                    localizationProvider.GetTranslation("IDS_CustomWindow_Information_ConfirmationButton"), Guid.Empty));
                 IsValid = false;
                 return;
             }
@@ -612,7 +617,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             BackupProgress.PropertyChanged += BackupProgressPropertyChangedHandler;
             FaultFixingProgress.PropertyChanged += FaultFixingProgressProgressPropertyChangedHandler;
 
-            var deviceInfoSerialNumber = Drive.GetDeviceInfo(Core.Lib.BaseClass.DevInfoCode.MARK_SERI)?.ValueString;
+            var deviceInfoSerialNumber = Drive.GetDeviceInfo(Core.Lib.BaseClass.DevInfoCode.SERIAL)?.ValueString;
             DriveSerialNumber = deviceInfoSerialNumber;
             OriginalSoftwareVersion = Drive.DriveProperties?.SystemSoftwareVersion;
 
@@ -658,18 +663,18 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             CanClose = true;
 
             // Any outcome other than Error, including warnings, counts as success: the report is
-            // sent with succeeded = true and subscribers receive Success.
+            // sent with succeeded = true and subscribers receive Succeeded.
             if (dialogType != DialogType.Error)
             {
                 WizardProgressState = FaultFixingProgressState.Done;
                 SendFirmwareUpdateReport(true);
-                PublishFirmwareUploadFinishedEvent(ProgressState.Success);
+                PublishFirmwareUploadFinishedEvent(ProgressState.Succeeded);
 
                 return;
             }
 
             // On the first upload failure that has a log file, the failure is only registered and
-            // subscribers receive None. The wizard stays where it is so the e-mail offer can be
+            // subscribers receive NotStarted. The wizard stays where it is so the e-mail offer can be
             // used. CanSendFailureEmail checks the register before this call registers the
             // failure, so the next failure of the same drive takes the path below.
             if (CanSendFailureEmail())
@@ -679,7 +684,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                     faultFixingFailureRegister.Failed(Drive.Channel, Drive.DriveNode, DriveSerialNumber);
                 }
 
-                PublishFirmwareUploadFinishedEvent(ProgressState.None);
+                PublishFirmwareUploadFinishedEvent(ProgressState.NotStarted);
 
                 return;
             }
@@ -693,9 +698,9 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             }
 
             // Only this path moves the wizard to Failed and sends a failure report; subscribers
-            // receive Info.
+            // receive Failed.
             HandleProcedureFailure();
-            PublishFirmwareUploadFinishedEvent(ProgressState.Info);
+            PublishFirmwareUploadFinishedEvent(ProgressState.Failed);
         }
 
         /// <summary>
@@ -709,7 +714,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
             DialogConfiguration dialogConfiguration = new DialogConfiguration(
                 string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingInformation_Title"), fbTag),
-                localizationProvider.GetTranslation("IDS_CustomWindow_Information_FinishInstallation_OKButton"),
+                localizationProvider.GetTranslation("IDS_CustomWindow_Information_FinishInstallation_OKButton"), Guid.Empty,
                 MessageBoxButton.OK,
                 new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, "IDS_Button_OK" } },
                 string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixing_Subtitle"), "Fault Fixing"));
@@ -723,7 +728,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                 {
                     dialogConfiguration = new DialogConfiguration(
                         string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingFailed_Title"), fbTag),
-                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"),
+                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"), Guid.Empty,
                         MessageBoxButton.OK,
                         new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, "IDS_Button_OK" } },
                         string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixing_Subtitle"), "Fault Fixing"));
@@ -732,7 +737,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                 {
                     dialogConfiguration = new DialogConfiguration(
                         string.Format(localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingFailed_SendEmail_Title"), fbTag),
-                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"),
+                        localizationProvider.GetTranslation("IDS_CustomWindow_BackupFailed_help_guide"), Guid.Empty,
                         MessageBoxButton.OK,
                         new Dictionary<MessageBoxResult, string> { { MessageBoxResult.OK, "IDS_Button_OK" } },
                         localizationProvider.GetTranslation("IDS_CustomWindow_FaultFixingFailed_SendEmail_Subtitle"));
@@ -926,7 +931,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             // Info is treated as a failure as well as Error. A warning-level result still counts
             // as a failed fix here, even though the dialog logic treats non-Error outcomes as
             // success.
-            if (((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Error || ((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Info)
+            if (((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Failed || ((IDeterminateProgressViewModel)e).ProgressState == ProgressState.Failed)
             {
                 return true;
             }
@@ -957,14 +962,14 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             // reported. If neither did, Backup is still returned as the fallback reason.
             if (CheckIfFixFailed(BackupProgress))
             {
-                return Reason.Backup;
+                return Reason.BackupFailed;
             }
             else if (CheckIfFixFailed(faultFixingProgress))
             {
-                return Reason.FaultFixing;
+                return Reason.UpdateFailed;
             }
 
-            return Reason.Backup;
+            return Reason.BackupFailed;
         }
 
         /// <summary>
@@ -1000,7 +1005,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             Reason reason = GetFailReason();
             string message = string.Empty;
 
-            if (reason == Reason.Backup)
+            if (reason == Reason.BackupFailed)
             {
                 message = "Fault Fixing data: backup failure.";
             }
@@ -1046,7 +1051,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         {
             string driveDescription = GetBatteryExchangeFailureMessage();
 
-            if (BackupProgress.ProgressState != ProgressState.Success)
+            if (BackupProgress.ProgressState != ProgressState.Succeeded)
             {
                 string errorMessage = "Backup failed: " + driveDescription;
                 logger.Error(errorMessage);
@@ -1068,7 +1073,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             string firmwareFileName = GetFirmwareFileName();
             string servicePack = "ServicePack: " + (string.IsNullOrEmpty(firmwareFileName) ? "<UNKNOWN>" : firmwareFileName);
 
-            if (FaultFixingProgress.ProgressState == ProgressState.Success)
+            if (FaultFixingProgress.ProgressState == ProgressState.Succeeded)
             {
                 string infoMessage = "Fault fixing succeeded: " + driveDescription + " " + servicePack;
                 logger.Info(infoMessage);
@@ -1146,7 +1151,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
             // InProgress and None are not final states, so nothing is logged or recorded until the
             // backup reaches a final state.
-            if (BackupProgress.ProgressState == ProgressState.InProgress || BackupProgress.ProgressState == ProgressState.None)
+            if (BackupProgress.ProgressState == ProgressState.InProgress || BackupProgress.ProgressState == ProgressState.NotStarted)
             {
                 return;
             }
@@ -1157,7 +1162,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
             // A successful backup hands over to the upload. ProcedureProgressState is switched
             // before StartWork so that the upload handler's phase check already passes when the
             // upload raises its first ProgressState change.
-            if (BackupProgress.ProgressState == ProgressState.Success)
+            if (BackupProgress.ProgressState == ProgressState.Succeeded)
             {
                 ProcedureProgressState = UpdateProcedureProgress.UpdateInProgress;
                 FaultFixingProgress.StartWork();
@@ -1185,7 +1190,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
                 return;
             }
 
-            if (FaultFixingProgress.ProgressState == ProgressState.InProgress || FaultFixingProgress.ProgressState == ProgressState.None)
+            if (FaultFixingProgress.ProgressState == ProgressState.InProgress || FaultFixingProgress.ProgressState == ProgressState.NotStarted)
             {
                 return;
             }
@@ -1234,7 +1239,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
 
             messageWindowService.Show(DialogType.Error, new DialogConfiguration(
                 localizationProvider.GetTranslation("IDS_DriveViewExtension_BackupParameter_FileNotFound_Title"),
-                localizationProvider.GetTranslation("IDS_DriveViewExtension_BackupParameter_FileNotFound_Message")));
+                localizationProvider.GetTranslation("IDS_DriveViewExtension_BackupParameter_FileNotFound_Message"), Guid.Empty));
         }
 
         /// <summary>
@@ -1242,7 +1247,7 @@ namespace FirmwareManager.FaultFixingUserInterface.ViewModels
         /// </summary>
         /// <param name="succeeded"> Indicates whether the procedure succeeded. </param>
         /// <param name="reason"> Reason of the failure. </param>
-        private async void SendFirmwareUpdateReport(bool succeeded, Reason reason = Reason.NotApplicable)
+        private async void SendFirmwareUpdateReport(bool succeeded, Reason reason = Reason.Unknown)
         {
             FirmwareUpdateReport report = firmwareReportFactory.Create(succeeded, OriginalSoftwareVersion, OriginalSoftwareVersion, GetFirmwareFileName(), true, reason, AcquireReportMessage(FaultFixingProgress), DriveSerialNumber);
             DIBDriveStructure dibData = DIBDriveStructure.Factory.Create(DriveSerialNumber, report);

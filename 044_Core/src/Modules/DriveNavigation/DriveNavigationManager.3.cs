@@ -9,7 +9,7 @@ using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Utils;
 using Core.UserControls.Dialogs;
-using Core.ViewModels;
+using Core.Lib.BaseClass;
 
 namespace Core.Modules.DriveNavigation
 {
@@ -33,14 +33,14 @@ namespace Core.Modules.DriveNavigation
         {
             // If no drive is active yet, the requested drive becomes the active one first. The
             // checks below then run against it.
-            var activeDrive = EGYZ27mQ83.GetActiveDrive();
+            var activeDrive = driveService.GetActiveDrive();
             if (activeDrive == null)
             {
-                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
-                activeDrive = EGYZ27mQ83.GetActiveDrive();
+                driveService.ChangeActiveDrive(drive.Channel, drive.DriveNode);
+                activeDrive = driveService.GetActiveDrive();
                 if (activeDrive != null)
                 {
-                    activeDrive.Active = true;
+                    activeDrive.PollActiveReference(true);
                 }
             }
 
@@ -51,38 +51,38 @@ namespace Core.Modules.DriveNavigation
 
             // In remote mode, choosing the drive that is already active is reported as no change
             // (false). Choosing any other drive switches to it.
-            if (activeDrive.IsInRemoteMode)
+            if (!activeDrive.IsLocal)
             {
-                if (activeDrive.DriveId == drive.Channel && activeDrive.NodeId == drive.DriveNode)
+                if (activeDrive.Channel == drive.Channel && activeDrive.DriveNode == drive.DriveNode)
                 {
                     return false;
                 }
 
-                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                driveService.ChangeActiveDrive(drive.Channel, drive.DriveNode);
                 return true;
             }
 
             // A connected drive with no status message can always be switched away from. Choosing
             // it again returns true.
-            if (activeDrive.IsConnected && string.IsNullOrEmpty(activeDrive.Status.Message))
+            if (activeDrive.IsConnected && string.IsNullOrEmpty(activeDrive.FaultCode))
             {
-                if (activeDrive.DriveId == drive.Channel && activeDrive.NodeId == drive.DriveNode)
+                if (activeDrive.Channel == drive.Channel && activeDrive.DriveNode == drive.DriveNode)
                 {
                     return true;
                 }
 
-                EGYZ27mQ83.UpdateActiveDrive(drive.Channel, drive.DriveNode);
+                driveService.ChangeActiveDrive(drive.Channel, drive.DriveNode);
                 return true;
             }
 
             // A disconnected drive, or one with a status message, keeps its place. The result is
             // true only when the same channel and node are chosen again.
-            if (activeDrive.DriveId != drive.Channel)
+            if (activeDrive.Channel != drive.Channel)
             {
                 return false;
             }
 
-            return activeDrive.NodeId == drive.DriveNode;
+            return activeDrive.DriveNode == drive.DriveNode;
         }
 
         /// <summary>
@@ -92,17 +92,17 @@ namespace Core.Modules.DriveNavigation
         {
             // Nothing happens without a Bluetooth drive, while it is disconnected, or once it is
             // already in remote mode.
-            if (EGYZ27mQ83.GetBluetoothDrive() == null)
+            if (driveService.AttachedBluetoothDrive == null)
                 return;
 
-            if (!EGYZ27mQ83.GetBluetoothDrive().IsConnected || EGYZ27mQ83.GetBluetoothDrive().IsInRemoteMode)
+            if (!driveService.AttachedBluetoothDrive.IsConnected || !driveService.AttachedBluetoothDrive.IsLocal)
                 return;
 
             var dialog = new DisconnectAllLocalDrivesDialog
             {
                 LocalDrives = new List<IUiDrive>
                 {
-                    EGYZ27mQ83.GetBluetoothDrive()
+                    driveService.AttachedBluetoothDrive
                 }
             };
 
@@ -111,12 +111,12 @@ namespace Core.Modules.DriveNavigation
             {
                 // Drives are disconnected only if the user confirms the dialog, and only those the
                 // dialog returns.
-                if (dialog.ShowDialogAndGetResult())
+                if (dialog.ShowDialog())
                 {
                     drives = dialog.GetDisconnectableDrives();
                     if (drives.Count > 0)
                     {
-                        drives.ForEach(uiDrive => uiDrive.Disconnect());
+                        drives.ForEach(uiDrive => driveService.GetOpcDrive(uiDrive.Channel, uiDrive.DriveNode)?.SetLocalControl(false));
                     }
                 }
             }
@@ -128,14 +128,14 @@ namespace Core.Modules.DriveNavigation
         {
             // The last two handlers are passed as null, so only the three authentication events
             // are forwarded.
-            EGYZ27mQ83.SubscribeToBluetoothEvents(authenticationFailureEvent, authenticationStartedEvent,
+            driveService.SubscribeToBluetoothEvents(authenticationFailureEvent, authenticationStartedEvent,
                 authenticationEndedEvent, null, null);
         }
 
 
         public void UpdateActiveDrive(int channel, int drivenode)
         {
-            EGYZ27mQ83.UpdateActiveDrive(channel, drivenode);
+            driveService.ChangeActiveDrive(channel, drivenode);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Core.Modules.DriveNavigation
             {
                 if (ex.GetType().Equals(typeof(System.ArgumentOutOfRangeException)))
                 {
-                    yAcZdaHT5B.LogError(Language.Resources.LoggingTextNavigationBarItemRestriction);
+                    logger.Error("The drive status index is past the end of the drive list.");
                     // Resets the index only when it has run past the end of the list, so the next
                     // call starts again at the first drive. No status request is made on this
                     // call.
@@ -183,14 +183,14 @@ namespace Core.Modules.DriveNavigation
                 return;
             }
 
-            var activeDrive = EGYZ27mQ83.GetActiveDrive();
+            var activeDrive = driveService.GetActiveDrive();
             if (activeDrive == null) return;
 
             // The active drive keeps its status running. The index just moves on to the next
             // drive.
-            if (activeDrive.DriveId == channel && activeDrive.NodeId == driveNode)
+            if (activeDrive.Channel == channel && activeDrive.DriveNode == driveNode)
             {
-                activeDrive.Active = true;
+                activeDrive.PollActiveReference(true);
                 bV2ZaxJn2t++;
                 if (bV2ZaxJn2t >= driveListSafe.Count)
                 {
@@ -199,19 +199,19 @@ namespace Core.Modules.DriveNavigation
                 return;
             }
 
-            currentDeviceDrive = EGYZ27mQ83.GetDeviceDrive(channel, driveNode);
+            currentDeviceDrive = driveService.GetOpcDrive(channel, driveNode);
             if (currentDeviceDrive == null) return;
 
             // Toggles polling for the drive at the index. A drive that is already requesting
             // status is stopped and marked inactive, and an idle one is started.
-            if (currentDeviceDrive.IsRequestingStatus)
+            if (currentDeviceDrive.IsUpdating)
             {
-                currentDeviceDrive.Active = false;
-                currentDeviceDrive.StopStatusRequest();
+                currentDeviceDrive.PollActiveReference(false);
+                currentDeviceDrive.StopUpdating();
             }
             else
             {
-                currentDeviceDrive.StartStatusRequest();
+                currentDeviceDrive.StartUpdating();
             }
 
             // Wraps backwards, so for index 0 the previous entry is the last one. With three
@@ -219,16 +219,16 @@ namespace Core.Modules.DriveNavigation
             var previousIndex = bV2ZaxJn2t != 0 ? bV2ZaxJn2t - 1 : driveListSafe.Count - 1;
             channel = driveListSafe.ElementAt(previousIndex).Channel;
             driveNode = driveListSafe.ElementAt(previousIndex).DriveNode;
-            previousDeviceDrive = EGYZ27mQ83.GetDeviceDrive(channel, driveNode);
+            previousDeviceDrive = driveService.GetOpcDrive(channel, driveNode);
 
-            activeDrive = EGYZ27mQ83.GetActiveDrive();
+            activeDrive = driveService.GetActiveDrive();
             // The previous drive's status polling is stopped only when it is not the active drive.
             // The active drive keeps its status request running while the others are polled in
             // turn.
-            if ((activeDrive.DriveId != channel || activeDrive.NodeId != driveNode) && previousDeviceDrive != null)
+            if ((activeDrive.Channel != channel || activeDrive.DriveNode != driveNode) && previousDeviceDrive != null)
             {
-                previousDeviceDrive.StopStatusRequest();
-                previousDeviceDrive.Active = false;
+                previousDeviceDrive.StopUpdating();
+                previousDeviceDrive.PollActiveReference(false);
             }
 
             // Moves to the next drive and wraps to 0 past the end. With two drives the index goes
@@ -266,17 +266,17 @@ namespace Core.Modules.DriveNavigation
 
                         // A drive with a status message gets the restricted action set instead of
                         // the registered one.
-                        if (string.IsNullOrEmpty(drive.Drive?.Status?.Message))
+                        if (string.IsNullOrEmpty(drive.Drive?.FaultCode))
                         {
-                            itemsToMerged = GetDriveActionsToUpdate(drive, GetRegisteredDriveActions()).OrderBy(x => x.Position).ToList();
+                            itemsToMerged = GetDriveActionsToUpdate(drive, RegisteredDriveActions).OrderBy(x => x.Position).ToList();
                         }
                         else
                         {
-                            itemsToMerged = GetDriveActionsToUpdate(drive, GetRestrictedDriveActions()).OrderBy(x => x.Position).ToList();
+                            itemsToMerged = GetDriveActionsToUpdate(drive, RegisteredFileDriveActions).OrderBy(x => x.Position).ToList();
                         }
 
-                        var serialNumber = drive.Drive.SerialNumber;
-                        var bluetoothSerialNumber = AttachedBluetoothDrive?.Drive?.SerialNumber;
+                        var serialNumber = drive.Drive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString;
+                        var bluetoothSerialNumber = AttachedBluetoothDrive?.Drive?.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString;
 
                         // The drive whose serial matches the attached Bluetooth drive gets only
                         // the actions that also exist at the same Position on the Bluetooth entry.
@@ -307,17 +307,17 @@ namespace Core.Modules.DriveNavigation
         private void OnBackupOrRestoreInProgress(BackupOrRestoreInProgressEventArgs e)
         {
             // The flag is set for a restore and cleared for a backup.
-            TiMZrCCNTS = e.IsBackup ? false : true;
+            canDriveRefreshStart = e.IsInProgress ? false : true;
         }
 
         private ObservableCollection<IDriveNavigationDrive> GetDriveList()
         {
-            lock (fQbZWkokYu)
+            lock (driveLock)
             {
                 // Returns a new collection, so callers can enumerate it without holding the lock.
                 // The result is null when there is no list.
-                return sR2ZHpTFOK != null
-                ? new ObservableCollection<IDriveNavigationDrive>(sR2ZHpTFOK)
+                return drives != null
+                ? new ObservableCollection<IDriveNavigationDrive>(drives)
                 : null;
             }
         }
@@ -344,7 +344,7 @@ namespace Core.Modules.DriveNavigation
             if (driveListSafe == null) return new List<IDriveNavigationDrive>();
 
             // The comparison is ordinal and case-sensitive.
-            return driveListSafe.Where(drive => drive.DriveName.Equals(driveType, StringComparison.Ordinal)).ToList();
+            return driveListSafe.Where(drive => drive.Type.Equals(driveType, StringComparison.Ordinal)).ToList();
         }
 
         private IDriveNavigationDriveItem GetExistingDriveNavigationDriveItem(IDriveNavigationDrive drive, string itemName)
@@ -374,16 +374,16 @@ namespace Core.Modules.DriveNavigation
                         // only when the module is visible for that drive.
                         if (drive is DriveNavigationDrive)
                         {
-                            if (VvYZlnBi8Z.IsModuleVisible(((DriveNavigationDrive)drive).Drive, registeredDriveAction.DriveItemId) == true)
+                            if (iconService.IsModuleVisible(((DriveNavigationDrive)drive).Drive, registeredDriveAction.DriveItemId) == true)
                             {
                                 itemsToMerged.Add(new DriveNavigationDriveItem
                                 {
                                     Name = registeredDriveAction.DriveItemName,
                                     Callback = registeredDriveAction.GeneralCallback,
                                     Parent = drive,
-                                    Icon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                                    ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                                    Position = VvYZlnBi8Z.GetModulePosition(registeredDriveAction.DriveItemId)
+                                    Icon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                                    ConnectionTypeIcon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                                    Position = iconService.GetModulePosition(registeredDriveAction.DriveItemId)
                                 });
                             }
                         }
@@ -396,7 +396,7 @@ namespace Core.Modules.DriveNavigation
                     // A targeted action uses the callback of the first registration whose
                     // DriveType matches the drive's connection type. Without such a match the
                     // drive does not get the action.
-                    var driveToMerge = registeredDriveAction.DrivesToRegister.FirstOrDefault(driveRegistredList => driveRegistredList.DriveType == drive.ConnectionType);
+                    var driveToMerge = registeredDriveAction.DrivesToRegister.FirstOrDefault(driveRegistredList => driveRegistredList.DriveName == drive.Type);
                     if (driveToMerge != null)
                     {
                         itemsToMerged.Add(new DriveNavigationDriveItem
@@ -404,9 +404,9 @@ namespace Core.Modules.DriveNavigation
                             Name = registeredDriveAction.DriveItemName,
                             Callback = driveToMerge.Callback,
                             Parent = drive,
-                            Icon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                            ConnectionTypeIcon = VvYZlnBi8Z.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
-                            Position = VvYZlnBi8Z.GetModulePosition(registeredDriveAction.DriveItemId)
+                            Icon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                            ConnectionTypeIcon = iconService.GetDriveItemIconByName(registeredDriveAction.DriveItemId),
+                            Position = iconService.GetModulePosition(registeredDriveAction.DriveItemId)
                         });
                     }
                 }

@@ -1,5 +1,4 @@
 using Core.Lib.Interface;
-using Core.Views;
 using log4net;
 using Unity;
 using Microsoft.Practices.Prism.Mvvm;
@@ -9,6 +8,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls.Primitives;
+using Core.Lib.BaseClass;
 
 namespace Core.Modules.DriveNavigation
 {

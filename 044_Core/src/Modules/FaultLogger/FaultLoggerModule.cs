@@ -5,7 +5,6 @@ using Core.Lib.Utils;
 using Core.Modules.StatusWindow;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.Prism.Regions;
 using Unity;
 using Core.Icons;
 using Core.Lib.Interface;
@@ -15,6 +14,17 @@ namespace Core.Modules.FaultLogger
     [Module(ModuleName = "FaultLoggerModule")]
     public partial class FaultLoggerModule : BaseModuleWithWindowActivator, IDisposable
     {
+        // The module's name, also the key of its drive navigation entry.
+        private const string Name = "FaultLoggerModule";
+        private string driveName;
+
+        public FaultLoggerModule(IUnityContainer container, ILocalizationProvider localizationProvider,
+            IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
+            IIconService iconService)
+            : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, Name)
+        {
+        }
+
         public override void Initialize()
         {
             base.Initialize();

@@ -1,9 +1,9 @@
 using System.Timers;
 using Core.Lib.BaseClass;
-using Core.Lib.Enums;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.Threading;
+using Core.Lib.UsageAnalytics;
 using Core.Lib.ViewModel;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
@@ -23,9 +23,18 @@ namespace Core.Modules.PSL2Logger
 
         #region Methods
 
-        public PSL2LoggerModule()
+        private readonly IUsageAnalyticsCollector usageAnalyticsCollector;
+
+        public PSL2LoggerModule(IUnityContainer container, IUsageAnalyticsCollector usageAnalyticsCollector)
+            : base(container, MODULE_NAME)
         {
-            ModuleName = MODULE_NAME;
+            this.usageAnalyticsCollector = usageAnalyticsCollector;
+        }
+
+        /// <summary>Hands the command to the menu (registered by the menubar module).</summary>
+        public override void Initialize()
+        {
+            Container.Resolve<IMenuBar>().Add(ModuleName, "$Core.MenuBar.Tools.PSL2Logger", new DelegateCommand<object>(ExecuteRunPSL2Logger), null, MenubarCategory.Tools, null);
         }
 
         /// <summary>
@@ -35,8 +44,8 @@ namespace Core.Modules.PSL2Logger
         private void RunPSL2Logger()
         {
             var dialog = new PSL2LoggerDialog(
-                ParentRegionName,
-                this,
+                Container.Resolve<IServer>(),
+                Container.Resolve<IDriveService>(),
                 Container.Resolve<IDispatcherProxy>(),
                 Container.Resolve<ILocalizationProvider>(),
                 Container.Resolve<ICustomLogger>());
@@ -44,7 +53,7 @@ namespace Core.Modules.PSL2Logger
             dialog.DialogWidth = 550;
             dialog.DialogHeight = 500;
             // Form data is published under this module's name before the window exists.
-            EventAggregator.PublishFormData(ModuleName);
+            usageAnalyticsCollector.PublishFormData(ModuleName);
             dialog.CreateCustomWindow();
         }
 

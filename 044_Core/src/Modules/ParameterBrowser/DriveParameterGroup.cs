@@ -1,5 +1,4 @@
 using Core.Lib.BaseClass;
-using Core.Lib.Enum.ParameterBrowser;
 using Core.Lib.Interface;
 using System;
 
@@ -8,6 +7,12 @@ namespace Core.Modules.ParameterBrowser
     public class DriveParameterGroup : DriveParameterGroupBase, IDriveParameterGroup
     {
         public DriveParameterGroup() : base() { }
+
+        public DriveParameterGroup(int index, string name) : base()
+        {
+            Index = index;
+            Name = name;
+        }
 
         public int Index { get; protected set; }
         public bool IsLoading { get; }

@@ -44,4 +44,15 @@ namespace Core.Modules.WindowManager
         private readonly WindowManagerViewModel windowManagerViewModel;
         #endregion
     }
+
+    // The region the shell holds the window manager in, and the module's log text.
+    internal static class RegionByName
+    {
+        public const string WINDOWMANAGERREGION = "WindowManagerRegion";
+    }
+
+    internal static class MessageRessources
+    {
+        public const string WindowManagerModuleLoad = "Loading the window manager module";
+    }
 }

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Core.Lib;
 using Core.Lib.Interface;
-using Core.Lib.Interface.DialogEnums;
+using static Core.Lib.Interface.DialogEnums;
 using Core.Lib.Localization;
 using Core.Utils;
 using Core.Utils.Interfaces;
@@ -31,6 +31,14 @@ namespace Core.UserControls.Dialogs
 
         private bool _close;
 
+        public ActivationDialog(ILicenseManager licenseManager, LocalizationProvider localizationProvider)
+        {
+            InitializeComponent();
+            _licenseManager = licenseManager;
+            _localizationProvider = localizationProvider;
+            _licenseTextBoxes = new List<TextBox> { k1, k2, k3, k4, k5, k6, k7 };
+        }
+
         public string ShowDialog()
         {
             // This variant hides Cancel and keeps _close false, so a failed submit leaves the
@@ -44,7 +52,7 @@ namespace Core.UserControls.Dialogs
             }
             GuideText.Text = _localizationProvider.GetTranslation("Activation_Guide_Import");
             register.Content = _localizationProvider.GetTranslation("Register_Btn");
-            ShowButtons = ButtonShowType.Default;
+            ShowButtons = ButtonShowType.None;
             SetValue(CanResizeWithGripProperty, false);
 
             PasteHandling();
@@ -58,7 +66,7 @@ namespace Core.UserControls.Dialogs
 
         public string ShowImportDialog()
         {
-            ShowButtons = ButtonShowType.Default;
+            ShowButtons = ButtonShowType.None;
             SetValue(CanResizeWithGripProperty, false);
 
             foreach (var licenseTextBox in _licenseTextBoxes)
@@ -182,7 +190,7 @@ namespace Core.UserControls.Dialogs
                 return false;
             }
             KeyState state = _licenseManager.IsLicenseKeyValid(buffer);
-            if (state != KeyState.Valid)
+            if (state != KeyState.OK)
             {
                 MessageBox.Show(_licenseManager.GetMessage(state));
                 return false;

@@ -1,4 +1,3 @@
-using DRAVEVIO.Drives.UIControls.PGSettingsEditor.Util;
 using log4net;
 using System;
 using System.Windows;
@@ -9,27 +8,14 @@ using System.Windows.Input;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
-using Core.ActiveDriveMonitoring.Configuration;
-using Core.UserControls.Customs;
 using Core.Utils;
-using Core.Dialogs;
 using Core.Lib.Interface;
-using Core.Lib.ControlLogView;
-using Core.Lib.Predefinitions;
 using Core.Controls;
-using Core.Controls.DocumentDockbar;
-using Core.Dialogs.CustomWindows;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using ProgressBar = System.Windows.Controls.ProgressBar;
 using Core.Events;
-using Core.LoadingDialog.Models;
-using Core.AssetManagement.Models;
-using Core.CompareDataSet.Models;
-using Core.AssetManagement.Services;
 using Core.Lib.BaseClass;
-using Core.AssetManagement.UserControls;
-using Core.Lib.Drive;
 using Core.Lib.Threading;
 using System.Text.RegularExpressions;
 
@@ -42,6 +28,21 @@ namespace Core.UserControls.Dialogs
     {
 
 	    #region Constructor
+
+        public PSL2LoggerDialog(IServer server, IDriveService driveService, IDispatcherProxy dispatcher,
+            ILocalizationProvider localizationProvider, ICustomLogger logger)
+        {
+            _server = server;
+            _driveService = driveService;
+            _dispatcher = dispatcher;
+            loc = localizationProvider;
+            _logger = logger;
+            InitializeComponent();
+            InitializeComponentText();
+            LoadDrives();
+            // BtnExit_Click takes this handler off again.
+            _driveService.UserAuthenticationStateChanged += _driveService_UserAuthenticationStateChanged;
+        }
 
 	    private readonly IDispatcherProxy _dispatcher;
         private readonly IDriveService _driveService;

@@ -4,11 +4,9 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Core.Entities;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
 using Core.Lib.Interface;
-using Core.Lib.Type;
 using Core.Lib.Utils;
 using Core.Utils;
 
@@ -34,6 +32,22 @@ namespace Core.UserControls.Dialogs
         private bool blockWhileRunning;
 
         #endregion Fields
+
+        /// <summary>
+        /// blockWhileRunning disables the toolbar and the active drive's controls while shown.
+        /// </summary>
+        public ProgressDialog(bool blockWhileRunning, ILocalizationProvider localizationProvider)
+        {
+            InitializeComponent();
+            this.BlockWhileRunning = blockWhileRunning;
+            this.localizationProvider = localizationProvider;
+            if (localizationProvider != null)
+            {
+                localizationProvider.LanguageChanging += this.localizationProvider_LanguageChanging;
+            }
+
+            this.UpdateLocalization();
+        }
 
         #region Properties
 

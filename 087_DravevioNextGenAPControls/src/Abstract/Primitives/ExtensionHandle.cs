@@ -47,12 +47,23 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
             this.Resources.MergedDictionaries.Add(ResourceDictionaries.ColorsAndBrushes);
             // Behaviors are attached once at construction; InitializeBehaviors adds to the
             // collection, so calling it again would attach a second drag behavior.
-            this.InitializeBehaviors(this.Behaviors);
+            this.InitializeBehaviors(this.GetBehaviors());
         }
 
         /// <summary>
         /// Gets or sets the input groups of the function.
         /// </summary>
+        /// <summary>Where the handle stands on its block.</summary>
+        public Point Position
+        {
+            get => new Point(X, Y);
+            set
+            {
+                X = value.X;
+                Y = value.Y;
+            }
+        }
+
         public List<AdditiveInputGroup> AdditiveInputGroups
         {
             get

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Input;
 using Dravevio.NextGenAP.Core.Models;
-using Dravevio.NextGenAP.Core.Controls.FlipBits;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Controls.Hosts;
 
@@ -121,7 +120,6 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
         /// </summary>
         public ValueInverter()
         {
-            InitializeComponent();
 
             InverterItems = new ObservableCollection<ValueInverterItem>();
 
@@ -246,11 +244,11 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
 
             if (SelectedItem.ValueType == ValueInverterType.Normal)
             {
-                SelectedItem.RenderNormalValue(pDrawingContext, pen, selectedItemBackground);
+                SelectedItem.DrawPasser(pDrawingContext, pen, selectedItemBackground);
             }
             else if (SelectedItem.ValueType == ValueInverterType.Inverted)
             {
-                SelectedItem.RenderInvertedValue(pDrawingContext, pen, selectedItemBackground);
+                SelectedItem.DrawInverted(pDrawingContext, pen, selectedItemBackground);
             }
         }
 

@@ -13,6 +13,17 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 {
    public partial class BlockPositionsAdorner : AccessableAdorner
    {
+      /// <summary>
+      /// Shows the free block positions on the current diagram host while a block is dragged.
+      /// </summary>
+      public BlockPositionsAdorner() : base(DiagramHostHelper.Resolve().GetHost())
+      {
+         hostElement = (FrameworkElement)AdornedElement;
+         AdornedElement.AddHandler(UIElement.DropEvent, new DragEventHandler(OnDrop));
+         AdornedElement.AddHandler(UIElement.DragOverEvent, new DragEventHandler(OnDragOver));
+         Unloaded += OnUnloaded;
+      }
+
       private FrameworkElement hostElement;
       private Point closestPosition;
       private bool isHighlighting;
@@ -68,7 +79,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             // The copy and its outline are built once per drag and reused for every slot.
             // ClearAdorner resets them so the next drag rebuilds them.
             placeholderElement = (BlockElement)DraggedBlockElement.ShallowCopy();
-            placeholderFigure = placeholderElement.GeneratePlaceholderPathFigure(out _);
+            placeholderFigure = placeholderElement.BuildOutlineFigure(0, out _);
          }
 
          foreach (var posPoint in DiagramHostHelper.Resolve().LastAvailableBlockPositions)

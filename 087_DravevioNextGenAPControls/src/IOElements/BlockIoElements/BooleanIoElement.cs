@@ -1,11 +1,9 @@
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Abstract.Primitives;
 using Dravevio.NextGenAP.Controls.BlockElements.IoPlaceholders;
-using Dravevio.NextGenAP.Controls.Common;
 using Dravevio.NextGenAP.Controls.Resources;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Core.Lib.Extensions;
-using Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,8 +59,8 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
 
         public BooleanIoElement()
         {
-            // This binds the checkbox's IsChecked to the element's IsChecked property.
-            Binding binding = new Binding(nameof(IsChecked)) { Source = this };
+            // This binds the checkbox's IsChecked to the element's Value.
+            Binding binding = new Binding(nameof(Value)) { Source = this };
             ToolTipService.SetPlacement(this, PlacementMode.Mouse);
 
             // The tooltip stays up for 360000 ms (six minutes) and appears after 600 ms, even when
@@ -72,6 +70,12 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
             ToolTipService.SetShowOnDisabled(this, true);
             ValueCheckBox.SetBinding(ToggleButton.IsCheckedProperty, binding);
             ValueCheckBox.DataContext = this;
+        }
+
+        public BooleanIoElement(string name, string shortName = null) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
         }
 
         public BooleanIoElement(string name, string shortName, IEnumerable<Type> allowedIoGroups)
@@ -100,7 +104,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
                 ValueInverter.Measure(constraint);
                 // This reserves the inverter's width plus a 3-unit gap. ArrangeOverride,
                 // GetPivotPoint and ArrangeViewer all use the same "+ 3".
-                result.Width += ValueInverter.DefaultInverterSize.Width + 3;
+                result.Width += ValueInverter.ValueSize.Width + 3;
             }
 
             // The tooltip is cleared on every measure pass.
@@ -202,7 +206,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements
             // The label is drawn only in TrueFalse display mode. A whitespace-only ShortName draws
             // no text, but it still gets the normal fill, because FillBrush tests only for null or
             // empty.
-            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == BooleanValueDisplayMode.TrueFalse)
+            if (!string.IsNullOrWhiteSpace(ShortName) && DisplayMode == IoDisplayMode.ShortName)
             {
                 var formattedText = new FormattedText(
                     ShortName, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight,

@@ -8,15 +8,20 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
     using System.Windows.Data;
     using System.Windows.Media;
     using Dravevio.NextGenAP.Controls.Resources;
+    using global::Core.Lib.Extensions;
     using Dravevio.NextGenAP.Core.BaseClasses;
-    using Dravevio.NextGenAP.Controls.Converter;
     using Dravevio.NextGenAP.Controls.IOElements.BlockIoElements;
     using Dravevio.NextGenAP.Controls.Abstract;
     using Dravevio.NextGenAP.Controls.Abstract.Primitives;
-    using Core.Lib.Extensions;
 
     public class BooleanDiagramOutput : BaseDiagramOutputElement<bool>
     {
+        public BooleanDiagramOutput(string name, string shortName) : this()
+        {
+            DisplayName = name;
+            ShortName = shortName;
+        }
+
         private static volatile BooleanIoElement _matchingBlockIoElement;
         private static volatile BooleanDiagramOutput _portCache;
         private static Size defaultPortSize;
@@ -56,7 +61,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
             // The checkbox's IsChecked is bound to this element through the property path below.
             this.ValueCheckBox.DataContext = this;
 
-            var valueBinding = new Binding(ResourceConstants.LangProperties);
+            var valueBinding = new Binding(nameof(Value));
             valueBinding.Source = this;
             this.ValueCheckBox.SetBinding(ToggleButton.IsCheckedProperty, valueBinding);
         }
@@ -131,7 +136,7 @@ namespace Dravevio.NextGenAP.Controls.IOElements.DiagramOutputs
             drawingContext.DrawGeometry(FillBrush, new Pen(BorderBrush, 1), new PathGeometry(new List<PathFigure>() { figure }));
 
             // The label is drawn only in block view and only when there is visible text.
-            if (!string.IsNullOrWhiteSpace(this.ShortName) && this.DisplayMode == EIoElementDisplayMode.BlockView)
+            if (!string.IsNullOrWhiteSpace(this.ShortName) && this.DisplayMode == IoDisplayMode.ShortName)
             {
                 integer = 11;
 

@@ -1,6 +1,6 @@
+using Dravevio.NextGenAP.Controls.Hosts;
 using Dravevio.NextGenAP.Controls.Abstract;
 using Dravevio.NextGenAP.Controls.Models.ConnectionFactory.PathAnalysis;
-using Dravevio.NextGenAP.Controls.Views.ConnectionsNew;
 using Dravevio.NextGenAP.Core.BaseClasses;
 using Dravevio.NextGenAP.Core.Models;
 using Dravevio.NextGenAP.Core.Models.Pathfinding;
@@ -24,6 +24,14 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
         /// </summary>
         /// <value>The pathfinder.</value>
         public Pathfinder Pathfinder { get; private set; }
+
+        private DiagramHost Host => (DiagramHost)_host;
+
+        public DiagramHostConnectionFactory(BaseConnectionHost host) : base(host)
+        {
+            Pathfinder = new Pathfinder();
+            crossPoints = new List<System.Windows.Point>();
+        }
 
         /// <summary>
         /// The cross points.

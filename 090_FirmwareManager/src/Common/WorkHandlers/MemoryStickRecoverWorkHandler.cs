@@ -1,7 +1,5 @@
 using Core;
 using Core.Common;
-using Core.DataLogging.Validation;
-using Core.Lib.Configuration;
 using Core.Lib.Events.ServicePack;
 using Core.Lib.Exceptions;
 using Core.Lib.Interface;
@@ -9,7 +7,6 @@ using Core.Lib.Localization;
 using Core.Lib.SerialPorts;
 using Core.Lib.UnicosLoader.Models;
 using Core.Lib.UserControls.MessageWindowServices;
-using Core.Lib.Utilities;
 using Core.Modules.DriveNavigation;
 using FirmwareManager.Common.Models;
 using FirmwareManager.Common.Providers;
@@ -23,7 +20,7 @@ namespace FirmwareManager.Common.WorkHandlers
     /// Recovers a drive over a serial port by uploading the memory-stick support package that
     /// matches the device's control board type.
     /// </summary>
-    public class MemoryStickRecoverWorkHandler : BaseFirmwareUploadWorkHandler
+    public class MemoryStickRecoverWorkHandler : BaseFirmwareUploadWorkHandler, IWorkHandler
     {
         private readonly SerialPortDevice affectedDevice;
 
@@ -63,11 +60,11 @@ namespace FirmwareManager.Common.WorkHandlers
             // usable port.
             if (ComPort.IsNullOrInvalid(AffectedPort))
             {
-                return new WorkHandlerResult(ProgressState.Error, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/NoDriveFound"));
+                return new WorkHandlerResult(ProgressState.Failed, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/NoDriveFound"));
             }
 
             var searchingMemorySpMessage = LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/SearchingMemorySP");
-            UpdateProgressWithStepOffset(searchingMemorySpMessage, includeInGlobalProgress: true);
+            UpdateProgressWithStepOffset(searchingMemorySpMessage, beforeUpload: true);
 
             // The package is looked up by control board type, so a package for another board is
             // never offered.
@@ -76,7 +73,7 @@ namespace FirmwareManager.Common.WorkHandlers
             // "not found" to be detected.
             if (packageAndPath == FirmwareInfoAndPath.Empty)
             {
-                return new WorkHandlerResult(ProgressState.Error, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/MemorySPNotFound"));
+                return new WorkHandlerResult(ProgressState.Failed, LocalizationProvider.GetTranslation("/FirmwareManager/FirmwareUploader/MemorySPNotFound"));
             }
 
             // The port is stored before the upload starts, so the setting is kept even if the

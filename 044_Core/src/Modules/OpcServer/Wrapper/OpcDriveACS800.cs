@@ -1,13 +1,10 @@
 namespace Core.Modules.OpcServer.Wrapper
 {
     using ActiproSoftware.Windows;
-    using Common.HelperClass;
-    using Core.Common.HelperClass;
     using Core.Lib.BaseClass;
     using Core.Lib.Interface;
     using Core.Modules.FaultLogger;
     using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
-    using Microsoft.Practices.Prism.Regions;
     using Unity;
     using System;
     using System.Windows;
@@ -175,7 +172,7 @@ namespace Core.Modules.OpcServer.Wrapper
             return new DevInfo(value, valueStr, displayFormat, code);
         }
 
-        public override FaultLogger GetFaultLogger()
+        public override Core.Lib.BaseClass.FaultLogger GetFaultLogger()
         {
             return new FaultLoggerACS800((IOpcGroup)OpcGroups.GetChild(FaultGroupName));
         }

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Core.Lib.BaseClass;
-using Core.UI.Themes;
 using Core.Lib;
 
 namespace Core.Modules.ParameterBrowser.Grid
@@ -18,7 +17,7 @@ namespace Core.Modules.ParameterBrowser.Grid
             {
                 ParameterViewModel editParam = (ParameterViewModel)param.OfflineParameterViewModel;
 
-                if (editParam != null && editParam.Type == DriveParameterType.Enum)
+                if (editParam != null && editParam.Type == DriveParameterType.DiscreteList)
                 {
                     // Enum values that are null or whitespace get 0 so the selector never shows
                     // empty; this writes into the offline view model itself.
@@ -35,7 +34,7 @@ namespace Core.Modules.ParameterBrowser.Grid
 
                     if (butt != null)
                     {
-                        butt.SetResourceReference(Button.StyleProperty, ThemeResources.TextButtonBrowserParameterStyleKey);
+                        butt.SetResourceReference(Button.StyleProperty, "DataGridValueColumnButtonStyle");
                     }
 
                     return (FrameworkElement)res;

@@ -1,6 +1,5 @@
 using Core.Events;
 using Core.Lib.BaseClass;
-using Core.Lib.Helpers;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.ParameterBrowser.ViewModel;
@@ -140,7 +139,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
             {
                 var message = mLocalizationProvider.GetTranslation("k1067");
                 var caption = mLocalizationProvider.GetTranslation("K1143");
-                mMessageWindowService.ShowDialog(DialogType.CustomMessageBox, new DialogConfiguration(caption, message, new Guid("2a0b149c-d279-44eb-a2f4-b9c1feb84aee"), MessageBoxButton.OK));
+                mMessageWindowService.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(caption, message, new Guid("2a0b149c-d279-44eb-a2f4-b9c1feb84aee"), MessageBoxButton.OK));
             }
         }
 
@@ -195,7 +194,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
             try
             {
                 // This is the LOCK that syncs the whole activity. A second call waits up to one second for it and is skipped otherwise.
-                if (Monitor.TryEnter(mGroupsAndParametersSyncLock, new TimeSpan(0, 0, 1)))
+                if (System.Threading.Monitor.TryEnter(mGroupsAndParametersSyncLock, new TimeSpan(0, 0, 1)))
                 {
                     try
                     {
@@ -205,7 +204,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
                     }
                     finally
                     {
-                        Monitor.Exit(mGroupsAndParametersSyncLock);
+                        System.Threading.Monitor.Exit(mGroupsAndParametersSyncLock);
                     }
                 }
             }

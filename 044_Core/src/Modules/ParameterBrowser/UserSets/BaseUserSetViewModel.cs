@@ -13,6 +13,7 @@ using Core.Lib.VirtualDrive;
 using Core.Lib.Threading;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Modules.ParameterBrowser.UserSets.Providers;
+using Core.Properties;
 using Core.Utils;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Commands;
@@ -431,11 +432,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
-                    null, parent);
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return false;
             }
             finally
@@ -547,11 +547,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
-                    null, parent);
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parent);
                 return false;
             }
             finally
@@ -724,22 +723,20 @@ namespace Core.Modules.ParameterBrowser.UserSets
                         this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_User_Set_AddingProgress)),
                         false, false, false, true) == false)
                 {
-                    this.MessageWindowService.ShowDialog(DialogType.Error,
+                    this.MessageWindowService.ShowDialog(DialogType.Failed,
                         new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                             this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                            new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
-                        null, parameter as Window);
+                            new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 }
             }
             catch (Exception ex)
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
-                    null, parameter as Window);
+                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
             }
             finally
             {
@@ -758,11 +755,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
             if (this.CanExecuteOperation(parameter) == false)
             {
                 this.Logger.Info(Resources.RP_UserSets_NotPossibleToCheckoutUserSet);
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_AddingNewUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))),
-                    null, parameter as Window);
+                        new Guid(nameof(Resources.RP_UserSets_AddUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 return;
             }
 
@@ -851,22 +847,20 @@ namespace Core.Modules.ParameterBrowser.UserSets
                         false, false, false, true)
                     == false)
                 {
-                    this.MessageWindowService.ShowDialog(DialogType.Error,
+                    this.MessageWindowService.ShowDialog(DialogType.Failed,
                         new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_RemovingOfUserSet_title)),
                             this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                            new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))),
-                        null, parameter as Window);
+                            new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 }
             }
             catch (Exception ex)
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.RP_UserSets_RemovingOfUserSet_title)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))),
-                    null, parameter as Window);
+                        new Guid(nameof(Resources.RP_UserSets_RemoveUserSet_Error))), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
             }
             finally
             {
@@ -904,11 +898,10 @@ namespace Core.Modules.ParameterBrowser.UserSets
             {
                 this.Logger.Error(ex.ToString());
 
-                this.MessageWindowService.ShowDialog(DialogType.Error,
+                this.MessageWindowService.ShowDialog(DialogType.Failed,
                     new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
                         this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
-                        new Guid(nameof(Resources.ParameterViewModel_Error_Title_One_Copy_Failed))),
-                    null, parameter as Window);
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
                 return false;
             }
             finally
@@ -969,8 +962,8 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 // The second argument is true only for GARROTRO and VIRTUAL sources. It is passed to
                 // the dialog unchanged.
                 if (this.copyParametersWindowProvider.ShowDialog(userSetsIdentifiers,
-                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.GARROTRO ||
-                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.VIRTUAL) != true)
+                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.Bluetooth ||
+                        this.MasterParametersSource.DriveProperties.SourceType == DataSourceType.VirtualDrive) != true)
                 {
                     this.logger.Info(Resources.Translation_Copy_Operation_Cancelled_Already);
                     return;

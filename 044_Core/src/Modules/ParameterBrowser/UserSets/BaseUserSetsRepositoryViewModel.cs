@@ -7,7 +7,6 @@ using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
 using Core.Modules.ParameterBrowser.Grid;
-using Core.Modules.ParameterBrowser.Utils;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Modules.ParameterBrowser.Views;
 using System.Threading.Tasks;
@@ -701,7 +700,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
         {
             // Builds a binding path that calls GetItemValue with the list position, so the
             // position must match the order returned by GetUserSetsParameters.
-            return $"GetItemValue({userSetsIndex}, \"{Resources.Translation.EmptyString}\")";
+            return $"GetItemValue({userSetsIndex}, \"{Translation.EmptyString}\")";
         }
 
         protected abstract IUserSetParametersSource CreateSource(int index);
@@ -742,7 +741,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
             // User Sets are only available in the Service version; any other version leaves the
             // repository disabled.
-            if (currentLanguageVersion != DriveUserVersion.Service) return false;
+            if (currentLanguageVersion != DriveUserVersion.Pro) return false;
 
             return true;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Core.Lib.Interface;
 using Core.Lib.VirtualDrive;
 
 namespace Core.Modules.ParameterBrowser.UserSets
@@ -7,6 +8,11 @@ namespace Core.Modules.ParameterBrowser.UserSets
     {
         private readonly object _lockObj = new object();
         private readonly List<int> _nodes;
+
+        public RunRequestHandler(ICustomLogger logger, int count) : base(logger, count)
+        {
+            _nodes = new List<int>();
+        }
 
         public List<int> Nodes => _nodes;
 
@@ -21,7 +27,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
         /// </summary>
         protected override bool HandleStatusChange(IVirtualDriveInstance instance)
         {
-            if (instance.Status != Core.Lib.VirtualDrive.VdStatus.RUNNING)
+            if (instance.Status != Core.Lib.VirtualDrive.VdStatus.Running)
             {
                 return false;
             }

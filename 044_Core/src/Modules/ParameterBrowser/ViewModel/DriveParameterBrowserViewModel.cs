@@ -1,6 +1,5 @@
 using Core.Bluetooth;
 using Core.Lib.BaseClass;
-using Core.Lib.BaseClass.Key;
 using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Lib.IniParsing;
@@ -29,13 +28,21 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         private readonly IIniFileHandler _iniFileHandler;
         private readonly IOnlineUserSetViewModel FileBrowser;
 
+        public DriveParameterBrowserViewModel(Core.Modules.ParameterBrowser.Views.ParameterBrowserView_V2 view, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, Core.Lib.Interface.IServer server, Core.Lib.Files.IFileNameGenerator fileNameGenerator, Core.Lib.Interface.ICustomLogger logger, Core.Lib.Interface.ILocalizationProvider localizationProvider, Core.Lib.Interface.IDriveAccessibilityService driveAccessibilityService, System.IO.Abstractions.IFileSystem fileSystem, Core.Interfaces.IPumpMessage pumpMessage, Core.Lib.Interface.IRepository repository, Core.Lib.Interface.IWindowManager windowManager, Core.Lib.UserControls.MessageWindowServices.IMessageWindowService messageWindowService, Core.Lib.App.IAppSettingsProvider appSettingsProvider, Core.Lib.Threading.IDispatcherProxy dispatcherProxy, Core.Modules.ParameterBrowser.UserSets.IBaseUserSetViewModel userSetMenuViewModel, Unity.IUnityContainer unityContainer, Core.Utils.Interfaces.IActionWithProgressProvider actionWithProgressProvider, Core.Modules.ParameterBrowser.GroupsAndParameters.IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, Core.Lib.UsageAnalytics.IUsageAnalyticsCollector usageAnalyticsCollector, Core.Bluetooth.IBluetoothConnection bluetoothConnection, Core.Lib.IniParsing.IIniFileHandler iniFileHandler, Core.Modules.ParameterBrowser.UserSets.IOnlineUserSetViewModel onlineUserSetViewModel)
+            : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection)
+        {
+            _iniFileHandler = iniFileHandler;
+            FileBrowser = onlineUserSetViewModel;
+        }
+
+
         public string SerializedState
         {
             get
             {
                 var parameterBrowserState = new ParameterBrowserState()
                 {
-                    DataSourceType = (int)DataSourceType.Online,
+                    DataSourceType = (int)DataSourceType.Drive,
                     Identifier = DriveName,
                     Channel = Channel,
                     DriveNode = DriveNode,
@@ -117,7 +124,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             else
             {
                 MessageWindowService.ShowDialog(
-                    DialogType.Error,
+                    DialogType.Failed,
                     new DialogConfiguration(
                         LocalizationProvider.GetTranslation("PreNotification"),
                         LocalizationProvider.GetTranslation("DriveConnectivityLostDetails"),
@@ -180,9 +187,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // Offline and ROM sources have no live link to wait on, so updating can be enabled
                 // at once.
-                if (DriveParameterSource.DriveProperties.SourceType == DataSourceType.LocalRom
-                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineDriveConfig
-                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineParameterFile)
+                if (DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineDrive
+                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.OfflineDrive
+                    || DriveParameterSource.DriveProperties.SourceType == DataSourceType.File)
                 {
                     this.ParameterBrowserView.CanEnableUpdating = true;
                 }
@@ -247,11 +254,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             userConsentMessage.Append(Environment.NewLine);
             userConsentMessage.Append(Environment.NewLine);
             userConsentMessage.Append(LocalizationProvider.GetTranslation("SaveParamWarning"));
-            MessageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(
+            MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                 userConsentMessage.ToString(),
                 LocalizationProvider.GetTranslation("CheckSystemStateSaveParameters"),
                 new Guid("91fbe472-d052-45ca-a6b4-84ace5408a05"),
-                MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Xaml, null, null, null),
+                MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.ScrollableMessage, null, null, null),
                 new List<TaskResult>
                 {
                     (TaskResult)(LocalizationProvider.GetTranslation("ExecuteBackupProcess") + Environment.NewLine),
@@ -284,7 +291,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             var opcConfigFile = Path.Combine(
                 ApplicationFoldersProvider.Instance.PublicDocumentsDriveWare,
-                Core.Lib.Utils.Constants.OpcConfigurationEditorConfigFileName);
+                Constants.OpcConfigurationEditorConfigFileName);
 
             // An empty string comes back when the file cannot be loaded, the key is blank or it
             // holds fewer than three comma-separated values; that empty value is still passed to
@@ -431,13 +438,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            if (e.EventType == ConnectionEventType.StatusChanged)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 View.IsActive = e.IsConnected;
                 return;
             }
 
-            if (e.EventType == ConnectionEventType.Removed)
+            if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
                 // A drive that was removed closes this window, since there is nothing left to
                 // show.
@@ -468,13 +475,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // A null argument is reported as handled so callers stop processing.
             if (e is null) return true;
-            if (e.EventType == ConnectionEventType.Connected)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 Reload();
                 return true;
 
             }
-            if (e.EventType == ConnectionEventType.Disconnected)
+            if (e.EventType == ConnectionEventType.ConnectionShutdown)
             {
                 if (ParameterBrowserView is null) return true;
                 // Polling is stopped and the view disabled synchronously on the UI thread before

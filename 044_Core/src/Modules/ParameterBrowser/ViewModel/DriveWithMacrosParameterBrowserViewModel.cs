@@ -6,13 +6,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Core.Common;
-using Core.Enums;
 using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
 using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
-using Core.UserControls.MessageWindowServices;
+using Core.Lib.UserControls.MessageWindowServices;
 using Core.Utils;
 using Core.Lib.Interface;
 using Core.Lib.Utils;
@@ -21,12 +20,20 @@ using Core.Utils.DriveLangTools;
 using Microsoft.Practices.Prism.Commands;
 using Unity;
 using Core.Lib.Events;
+using CompareItem = Core.Utils.CompareItem;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
     class DriveWithMacrosParameterBrowserViewModel : DriveParameterBrowserViewModel, IOfflineDriveSource
     {
         private IUnityContainer _container;
+
+        public DriveWithMacrosParameterBrowserViewModel(Core.Modules.ParameterBrowser.Views.ParameterBrowserView_V2 view, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, Core.Lib.Interface.IServer server, Core.Lib.Files.IFileNameGenerator fileNameGenerator, Core.Lib.Interface.ICustomLogger logger, Core.Lib.Interface.ILocalizationProvider localizationProvider, Core.Lib.Interface.IDriveAccessibilityService driveAccessibilityService, System.IO.Abstractions.IFileSystem fileSystem, Core.Interfaces.IPumpMessage pumpMessage, Core.Lib.Interface.IRepository repository, Core.Lib.Interface.IWindowManager windowManager, Core.Lib.UserControls.MessageWindowServices.IMessageWindowService messageWindowService, Core.Lib.App.IAppSettingsProvider appSettingsProvider, Core.Lib.Threading.IDispatcherProxy dispatcherProxy, Core.Modules.ParameterBrowser.UserSets.IBaseUserSetViewModel userSetMenuViewModel, Unity.IUnityContainer unityContainer, Core.Utils.Interfaces.IActionWithProgressProvider actionWithProgressProvider, Core.Modules.ParameterBrowser.GroupsAndParameters.IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, Core.Lib.UsageAnalytics.IUsageAnalyticsCollector usageAnalyticsCollector, Core.Bluetooth.IBluetoothConnection bluetoothConnection, Core.Lib.IniParsing.IIniFileHandler iniFileHandler, Core.Modules.ParameterBrowser.UserSets.IOnlineUserSetViewModel onlineUserSetViewModel)
+            : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection, iniFileHandler, onlineUserSetViewModel)
+        {
+            _container = unityContainer;
+        }
+
 
         #region Offline Support
         public IDriveParameterSource OfflineDriveParameterSource
@@ -76,7 +83,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
         #region Protected override functions
 
-        public override void SaveParameterSource(string fileName)
+        public override void SaveParameterSource(string fileName = null, bool isPartialBackup = false)
         {
             // Saving while offline macro edits have not been written to the drive asks for
             // confirmation first; anything but Yes cancels the save.
@@ -87,6 +94,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                 message,
                  title,
+                 new Guid("ecd0b3fb-7bd1-5e87-9462-ca73a8ff9ddb"),
                  System.Windows.MessageBoxButton.YesNo,
                  null,
                  null,
@@ -98,7 +106,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 }
             }
 
-            base.SaveParameterSource(fileName);
+            base.SaveParameterSource(fileName, isPartialBackup);
         }
 
         protected override bool CanDeleteMacro()
@@ -123,12 +131,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     OfflineDriveSelector.Instance.Server.RemoveDrive(OfflineDriveParameterSourceX80.DriveProperties.Name);
                 }
 
-                if (DriveParameterSource != null)
-                {
-                    if (((IDriveParameterSource)DriveParameterSource).OfflineDriveDescContext != null)
-                        ((IDriveParameterSource)DriveParameterSource).OfflineDriveDescContext.OfflineDriveParameterSource = null;
-
-                }
+                OfflineDriveParameterSourceX80 = null;
             }
             catch (Exception)
             {
@@ -153,7 +156,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
         }
 
-        protected override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
+        public override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
         {
             // Negative group indexes are ignored.
             if (groupIndex < 0)
@@ -232,7 +235,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // the source itself once parsing finishes.
             if (IsInitializingMacro) return;
 
-            if (e.EventType == ConnectionEventType.Opened)
+            if (e.EventType == ConnectionEventType.ConnectedStatusChanged)
             {
                 // Posted to the dispatcher because the connection event may arrive off the UI
                 // thread and the work rebuilds view groups.
@@ -260,6 +263,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                                 message,
                                 title,
+                                new Guid("ba775f05-6504-57b9-b869-c2d7d60cd5a0"),
                                 MessageBoxButton.OK,
                                 null,
                                 null,
@@ -318,6 +322,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                             MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                                 warningMsg,
                                 warningTitle,
+                                new Guid("54c2796d-7b97-51e3-8abe-bfdf3f79bf82"),
                                 MessageBoxButton.YesNo,
                                 null,
                                 null,
@@ -384,13 +389,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             List<MacroUFF.macroIndexMap> macroIndexMaps;
 
             #region BackUp
-            // Debug and NormalUser never write to the drive; ServiceUser needs a drive other than
-            // channel 0, node 0, and every other version resolves the restore helper and proceeds.
+            // Entry never writes to the drive; Pro needs a drive other than channel 0, node 0, and
+            // every other version resolves the restore helper and proceeds.
             switch (AppSettingsProvider.Version)
             {
-                case DriveUserVersion.Debug:
-                    return false;
-                case DriveUserVersion.ServiceUser:
+                case DriveUserVersion.Pro:
                     // Channel 0 with node 0 is treated as no drive chosen: the view is switched to
                     // the single available drive and the user is asked to select one before
                     // retrying.
@@ -398,15 +401,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     {
                         ParameterBrowserView.SelectTheOnlyDrive();
                         ParameterBrowserView.DriveChange();
-                        MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_SelectDrive_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
+                        MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_SelectDrive_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), new Guid("b0babafd-b173-5a42-91da-5de09ceba390"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                         return false;
                     }
 
                     backup = _container.Resolve<RestoreBackup>();
                     break;
-                case DriveUserVersion.NormalUser:
+                case DriveUserVersion.Entry:
                     backup = _container.Resolve<RestoreBackup>();
-                    MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
+                    MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_CopyOnlineMacroToOffine_Description), LocalizationProvider.GetTranslation(StringResources.Access_Denied), new Guid("069c8d8d-8421-528f-97e1-65c938f6ee9d"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                     return false;
 
                 default:
@@ -422,6 +425,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                         LocalizationProvider.GetTranslation(StringResources.Restore_Checksum_Compare_Error),
                         LocalizationProvider.GetTranslation(StringResources.MainWindow_cmbDrives_Warning),
+                        new Guid("c5a989ab-d413-5bfd-9c02-9a402d9c254f"),
                         MessageBoxButton.OK,
                         null,
                         null,
@@ -466,6 +470,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                         LocalizationProvider.GetTranslation(StringResources.Restore_Checksum_Compare_Error),
                         LocalizationProvider.GetTranslation(StringResources.MainWindow_cmbDrives_Warning),
+                        new Guid("2a720d00-b05a-5b4f-a7e4-b4e93d3e0891"),
                         MessageBoxButton.OK,
                         null,
                         null,
@@ -482,7 +487,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 var failmsgtitle = LocalizationProvider.GetTranslation(StringResources.MainWindow_cmbDrives_Warning);
                 var localizationFailMsg = LocalizationProvider.GetTranslation(StringResources.Restore_Checksum_Compare_Error);
-                MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(localizationFailMsg, failmsgtitle, MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
+                MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(localizationFailMsg, failmsgtitle, new Guid("55fbc801-1e2d-524c-ab23-c9ca11e26d7a"), MessageBoxButton.OK, null, null, ContentDisplayMethod.TaskResults));
                 Logger.Error(Constants.ACTION_FAILED + ex.Message);
 
                 return false;
@@ -496,7 +501,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             MemoryStream msMacro;
             byte[] data;
-            if (ServerInstance.ReadFile(Channel, DriveNode, "", DriveFileUtils.PrgFile, out data) != 0)
+            if (ServerInstance.ReadFile(Channel, DriveNode, "", DefaultPaths.MacroFileFieldBusLanguage, out data) != 0)
             {
                 msMacro = null;
             }
@@ -544,6 +549,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     MessageWindowService.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(
                             message,
                             title,
+                            new Guid("be0624f6-0318-5901-a0f5-8029cecb0d18"),
                             MessageBoxButton.YesNo,
                             null,
                             null,
@@ -604,7 +610,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // The progress dialog has no cancel button because the worker does not support
                 // cancellation.
-                ProgressDialog progressDialog = new ProgressDialog(false);
+                ProgressDialog progressDialog = new ProgressDialog(false, LocalizationProvider);
                 progressDialog.Description = Environment.NewLine + LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_LoadOfflineDriveParameterSource_Progress_Description);
                 progressDialog.CancelButtonVisibility = Visibility.Hidden;
                 progressDialog.ProgressBarVisibility = Visibility.Visible;
@@ -632,6 +638,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                             MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                                                 LocalizationProvider.GetTranslation(StringResources.M_DwMPBVM_LoadOfflineDriveParameterSource_ReferenceFileNotAvailable_Description),
                                                 LocalizationProvider.GetTranslation(StringResources.Access_Denied),
+                                                new Guid("f84847f8-6a14-5b72-953c-44143bfcd2f3"),
                                                 MessageBoxButton.OK,
                                                 null,
                                                 null,
@@ -696,7 +703,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                                     offSrc.IsMacroChangesDownloaded = true;
 
                                     IOfflineDriveDescContext desc = new OfflineDriveDescContext(offSrc);
-                                    ((IDriveParameterSource)DriveParameterSource).OfflineDriveDescContext = desc;
+                                    OfflineDriveParameterSourceX80 = (OfflineDriveParameterSourceX80)desc.OfflineDriveParameterSource;
                                     AttachDriveParameterSource(offSrc);
 
                                     // The checksum of the macro file as read from the drive is
@@ -730,6 +737,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                                 message,
                                 title,
+                                new Guid("5ad4c9df-3ecf-5d1d-b450-15b008919922"),
                                 MessageBoxButton.OK,
                                 null,
                                 null,
@@ -761,6 +769,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 MessageWindowService.ShowDialog(DialogType.Failed, new DialogConfiguration(
                         message,
                         title,
+                        new Guid("024c3aed-ca97-5641-b382-8bf378428ab9"),
                         MessageBoxButton.OK,
                         null,
                         null,

@@ -18,19 +18,31 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using BackupFileItem = Core.Backup.BackupFileItem;
+using Compressor = Core.Lib.Files.Zip.Compressor;
+using ZipStream = Core.Lib.Files.Zip.ZipStream;
 
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
     public class OfflineParameterBrowserViewModel : BaseParameterBrowserViewModel, IPrintable, IPrintableContentSelection, IOfflineDriveSource
     { 
-        private IBackupDataConverter backupDataConverter = new BackupDataConverter();
+        private IBackupDataConverter backupDataConverter;
 
         private IUnityContainer container = null;
 
         private string openedFileRef;
 
         private IOfflineUserSetViewModel _UserSetVM;
+
+        public OfflineParameterBrowserViewModel(Core.Modules.ParameterBrowser.Views.ParameterBrowserView_V2 view, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, Core.Lib.Interface.IServer server, Core.Lib.Files.IFileNameGenerator fileNameGenerator, Core.Lib.Interface.ICustomLogger logger, Core.Lib.Interface.ILocalizationProvider localizationProvider, Core.Lib.Interface.IDriveAccessibilityService driveAccessibilityService, System.IO.Abstractions.IFileSystem fileSystem, Core.Interfaces.IPumpMessage pumpMessage, Core.Lib.Interface.IRepository repository, Core.Lib.Interface.IWindowManager windowManager, Core.Lib.UserControls.MessageWindowServices.IMessageWindowService messageWindowService, Core.Lib.App.IAppSettingsProvider appSettingsProvider, Core.Lib.Threading.IDispatcherProxy dispatcherProxy, Core.Modules.ParameterBrowser.UserSets.IBaseUserSetViewModel userSetMenuViewModel, Unity.IUnityContainer unityContainer, Core.Utils.Interfaces.IActionWithProgressProvider actionWithProgressProvider, Core.Modules.ParameterBrowser.GroupsAndParameters.IGroupsAndParametersHandlerFactory groupsAndParametersHandlerFactory, Core.Lib.UsageAnalytics.IUsageAnalyticsCollector usageAnalyticsCollector, Core.Bluetooth.IBluetoothConnection bluetoothConnection, Core.Modules.ParameterBrowser.UserSets.IOfflineUserSetViewModel offlineUserSetViewModel)
+            : base(view, eventAggregator, server, fileNameGenerator, logger, localizationProvider, driveAccessibilityService, fileSystem, pumpMessage, repository, windowManager, messageWindowService, appSettingsProvider, dispatcherProxy, userSetMenuViewModel, unityContainer, actionWithProgressProvider, groupsAndParametersHandlerFactory, usageAnalyticsCollector, bluetoothConnection)
+        {
+            container = unityContainer;
+            backupDataConverter = unityContainer.Resolve<IBackupDataConverter>();
+            _UserSetVM = offlineUserSetViewModel;
+        }
+
         private bool viewIsInvisible = false;
 
         public override IDriveParameterSource DriveParameterSource
@@ -43,7 +55,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 base.DriveParameterSource = value;
                 // react on not null after successful reading of the offline drive
-                OfflineDriveParameterSourceX80 = DriveParameterSource as OfflineDriveParameterSourceX80;
+                OfflineDriveParameterSourceX80 = OriginalSource as OfflineDriveParameterSourceX80;
             }
         }
 
@@ -118,9 +130,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             ParameterBrowserView.DeleteMacroCommand = deleteMacroCommand;
         }
 
+        public override bool IsResetToDefaultEnabled()
+        {
+            return !(DriveInstance?.IsParameterSystemLocked ?? false);
+        }
+
         public bool IsMacroListEmpty()
         {
-            return DriveParameterSource.IsMacroListEmpty();
+            return OfflineDriveParameterSourceX80.IsMacroListEmpty();
         }
 
         /// <summary>
@@ -294,7 +311,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 zipStreams = new List<ZipStream>();
                 zipStreams.Add(new ZipStream() { FileName = "ParSeqPanel.xml", Stream = streamParameteringSequence }); // content of PSP-file as xml
 
-                string driveFamily = Core.Lib.Communication.Option.OptionInfo.ProductId;
+                string driveFamily = oDrive.Properties.DriveModel;
                 string driveVariant = (oDrive.Properties.ProductFamily);
                 // Only the text before the first space of the software version is used. For
                 // example "5.1 beta" gives "5.1". A version without spaces is kept whole.
@@ -343,7 +360,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     }
                     if (langBackupItem != null)
                     {
-                        DriveLangTools.LangENU_PAN langENU_PAN = new DriveLangTools.LangENU_PAN(Logger);
+                        Core.Utils.DriveLangTools.LangENU_PAN langENU_PAN = new Core.Utils.DriveLangTools.LangENU_PAN(Logger);
                         langENU_PAN.PopulateItemsFromLangFile(langBackupItem.Content);
 
                         // update the names in the lang file
@@ -544,7 +561,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             return DriveParameterSource != null;
         }
 
-        protected override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
+        public override void LoadGroupParamsFromOtherSources(int groupIndex, bool isGroupVisible)
         {
             if (groupIndex < 0)
             {
@@ -628,13 +645,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 return;
             }
 
-            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.None)
+            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
                 return;
             }
 
             // in VBUE the drive has to be selected online downstream
-            if ((AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.VBUE) && (Channel == 0) && (DriveNode == 0))
+            if ((AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Pro) && (Channel == 0) && (DriveNode == 0))
             {
                 // select the only visible drive
                 view.SelectTheOnlyDrive();
@@ -645,10 +662,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                     if ((Channel == 0) && (DriveNode == 0))
                     {
-                        MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                            new UserControls.MessageWindowServices.DialogConfiguration(
+                        MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                            new Lib.UserControls.MessageWindowServices.DialogConfiguration(
                                 LocalizationProvider.GetTranslation("SelectAndConnectDrive"),
-                                LocalizationProvider.GetTranslation("Failed")));
+                                LocalizationProvider.GetTranslation("Failed"), new Guid("7fb95b2a-aac5-500f-a1ca-62a7084b1ef4")));
                         return;
                     }
                 }
@@ -656,8 +673,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             if (!ParameterBrowserView.IsTransferToDriveEnabled)
             {
-                MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                    new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("RestoreFromOffline"), LocalizationProvider.GetTranslation("Failed")));
+                MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                    new Lib.UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("RestoreFromOffline"), LocalizationProvider.GetTranslation("Failed"), new Guid("ebf72146-ba22-5d56-b38b-5899e4c12822")));
                 return;
             }
 
@@ -665,10 +682,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // failure here is not caught by the try below.
             RestoreBackup restoreBackup = container.Resolve<RestoreBackup>();
 
-            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Standard)
+            if (AppSettingsProvider.Version == Lib.Utils.DriveUserVersion.Entry)
             {
-                MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                    new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("CouldNotLoadRestoreBackup"), LocalizationProvider.GetTranslation("Failed")));
+                MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                    new Lib.UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("CouldNotLoadRestoreBackup"), LocalizationProvider.GetTranslation("Failed"), new Guid("2cc8a199-baf6-569d-a82a-634f93abc9ca")));
                 return;
             }
 
@@ -684,7 +701,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                                         + subMsg1 + System.Environment.NewLine
                                         + subMsg2;
 
-                message.GetStringDrawingSize(ref nWidth, ref nHeight);
+                Core.Lib.Utils.ExtensionMethods.GetStringDrawingSize(message, out nWidth, out nHeight);
 
                 if (nWidth < 300) { nWidth = 300; }
 
@@ -707,7 +724,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
                 // Any download type other than these two leaves downloadMacroChanges false, as for
                 // a full restore.
-                if (mChangesDialog.DownloadType == MacroDownLoadType.MacroChanges)
+                if (mChangesDialog.DownloadType == MacroDownLoadType.MacrosOnly)
                 {
                     downloadMacroChanges = true;
                 }
@@ -725,7 +742,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     // populate UFF-file in A-zip-file
                     streamUFF = CreateMacroCust(oDrive, out List<MacroUFF.macroIndexMap> macroIdxMap);
 
-                    DriveLangTools.LangENU_PAN langENU_PAN = new DriveLangTools.LangENU_PAN(Logger);
+                    Core.Utils.DriveLangTools.LangENU_PAN langENU_PAN = new Core.Utils.DriveLangTools.LangENU_PAN(Logger);
 
                     IServer server = InstanceContainer.UnityContainer.Resolve(typeof(IServer)) as IServer;
                     if (server == null)
@@ -760,15 +777,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 if (downloadMacroChanges && result == 0)
                 {
                     //When macro Changes are successfully restored the Dynamic Parameters handling is done below
-                    DriveParameterSource.IsMacroChangesDownloaded = true;
+                    OfflineDriveParameterSourceX80.IsMacroChangesDownloaded = true;
                     UpdateMacroColumns();
                 }
             }
             catch (Exception ex)
             {
-                MessageWindowService.ShowDialog(UserControls.MessageWindowServices.DialogType.Failed,
-                    new UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("ErrorApplyAllRestore"),
-                        LocalizationProvider.GetTranslation("Failed")));
+                MessageWindowService.ShowDialog(Lib.UserControls.MessageWindowServices.DialogType.Failed,
+                    new Lib.UserControls.MessageWindowServices.DialogConfiguration(LocalizationProvider.GetTranslation("ErrorApplyAllRestore"),
+                        LocalizationProvider.GetTranslation("Failed"), new Guid("2f000042-f5ae-5799-9ebf-96756d620458")));
                 Logger.Error("ErrorApplyAllRestore: " + ex.Message);
             }
         }
@@ -856,9 +873,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // file was written.
             DispatcherProxy.Invoke(new Action(() =>
             {
-                if (DriveParameterSource != null)
+                if (OfflineDriveParameterSourceX80 != null)
                 {
-                    DriveParameterSource.IsMacroChangesDownloaded = true;
+                    OfflineDriveParameterSourceX80.IsMacroChangesDownloaded = true;
                 }
                 UpdateMacroColumns();
             }));
@@ -877,13 +894,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // queues a button refresh.
                 if (IsInitializingMacro) return;
 
-                if (e.EventType == Lib.Events.ConnectionEventType.Connect)
+                if (e.EventType == Lib.Events.ConnectionEventType.ConnectedStatusChanged)
                 {
                     DispatcherProxy.BeginInvoke(new Action(delegate { this.ParameterBrowserView.RefreshView(true); }));
                     return;
                 }
 
-                if (e.EventType == Lib.Events.ConnectionEventType.Changed)
+                if (e.EventType == Lib.Events.ConnectionEventType.ParametersChanged)
                 {
                     DispatcherProxy.BeginInvoke(new Action(delegate
                     {

@@ -18,8 +18,8 @@ using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.Views;
 using Core.UserControls.Dialogs;
 using Core.Utils;
-using Microsoft.Practices.Prism.Events;
 using Microsoft.Win32;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Core.Modules.ParameterBrowser.ViewModel
 {
@@ -143,7 +143,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 }
 
                 result = true;
-                if (dataSource.DriveProperties.SourceType == DataSourceType.OfflineFile)
+                if (dataSource.DriveProperties.SourceType == DataSourceType.OfflineDrive)
                 {
                     fileName = dataSource.DriveProperties.OrginalFileName;
                 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
-using Core.Lib.PubSub;
 using Core.UserControls.Dialogs;
 using Core.Utils;
 
@@ -69,7 +68,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
         }
 
-        public string BitListVisibility => GetBitPointer().PointerType != BitPointerType.ParameterBit
+        public string BitListVisibility => GetBitPointer().PointerType != BitPointerType.BitPointer
             ? "Collapsed"
             : "Visible";
 
@@ -118,7 +117,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
         }
 
-        public string ConstantBooleanSelectionVisibility => GetBitPointer().PointerType != BitPointerType.ParameterBit
+        public string ConstantBooleanSelectionVisibility => GetBitPointer().PointerType != BitPointerType.BitPointer
             ? "Collapsed"
             : "Visible";
 
@@ -170,7 +169,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// The width can only be edited for array-index pointers, even when the selector is
         /// visible.
         /// </summary>
-        public bool DatatypeValueEnabled => GetBitPointer().PointerType == BitPointerType.ParArrayIndex;
+        public bool DatatypeValueEnabled => GetBitPointer().PointerType == BitPointerType.IndexDatatypePointer;
 
         public IDriveParameterSource DriveParameterSource
         {
@@ -207,8 +206,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                return bitPointer.PointerType == BitPointerType.ParameterBit || 
-                       bitPointer.PointerType == BitPointerType.ParameterValue;
+                return bitPointer.PointerType == BitPointerType.BitPointer || 
+                       bitPointer.PointerType == BitPointerType.ParameterPointer;
             }
         }
 
@@ -216,14 +215,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         /// The null-conditional makes this false if GetBitPointer returns null. The other
         /// properties dereference its result directly.
         /// </summary>
-        public bool IsBitPointer => GetBitPointer()?.PointerType == BitPointerType.ParameterBit;
+        public bool IsBitPointer => GetBitPointer()?.PointerType == BitPointerType.BitPointer;
 
         public bool IsBooleanFalse
         {
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                return bitPointer.PointerType == BitPointerType.Boolean && !bitPointer.BooleanValue;
+                return bitPointer.PointerType == BitPointerType.BooleanType && !bitPointer.BooleanValue;
             }
         }
 
@@ -232,13 +231,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                return bitPointer.PointerType == BitPointerType.Boolean && bitPointer.BooleanValue;
+                return bitPointer.PointerType == BitPointerType.BooleanType && bitPointer.BooleanValue;
             }
         }
 
         public bool IsParameterPointer => IsBitPointer || IsValuePointer;
 
-        public bool IsValuePointer => GetBitPointer()?.PointerType == BitPointerType.ParameterValue;
+        public bool IsValuePointer => GetBitPointer()?.PointerType == BitPointerType.ParameterPointer;
 
         public string OriginalValue => (string)originalValueParameterViewModel.Value;
 
@@ -262,7 +261,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get
             {
                 BitPointer bitPointer = GetBitPointer();
-                if (bitPointer.PointerType == BitPointerType.ParArrayIndex)
+                if (bitPointer.PointerType == BitPointerType.IndexDatatypePointer)
                 {
                     // Only array-index pointers report their stored width. Every other type
                     // reports 0.
@@ -375,10 +374,10 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             switch (parameterNativeDataType)
             {
-                case ParameterNativeDataType.Integer16:
-                case ParameterNativeDataType.Unsigned16:
+                case ParameterNativeDataType.Int16:
+                case ParameterNativeDataType.UInt16:
                     return "16 bit";
-                case ParameterNativeDataType.Float32:
+                case ParameterNativeDataType.Float:
                     return "Float";
                 // Any unrecognised type falls back to 32 bit, which is the same result as a null
                 // parameter.
@@ -523,11 +522,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 // back to the raw object. Only InvalidCastException is caught here, so a
                 // FormatException from a non-numeric string still propagates.
                 double value = Convert.ToDouble(paraVm.ValueAsObject);
-                originalValueParameterViewModel.Value = value;
+                originalValueParameterViewModel.ValueAsObject = value;
             }
             catch (InvalidCastException)
             {
-                originalValueParameterViewModel.Value = paraVm.ValueAsObject;
+                originalValueParameterViewModel.ValueAsObject = paraVm.ValueAsObject;
             }
         }
 

@@ -1,13 +1,11 @@
 using Core.Lib.BaseClass;
 using Core.Lib.Events;
 using Core.Lib.Extensions;
-using Core.Lib.Helper.Language;
 using Core.Lib.Interface;
 using Core.Modules.CustomParameterBrowser;
 using Core.Modules.ParameterBrowser.Grid;
 using Core.Modules.ParameterBrowser.UserSets;
 using Core.Modules.ParameterBrowser.ViewModel;
-using Core.Support;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -82,11 +80,11 @@ namespace Core.Modules.ParameterBrowser.Views
 
                 if (!(column is UserSetValueColumn))
                 {
-                    column.Header = loc.GetLocalizedString(this, entryName);
+                    column.Header = loc.GetTranslation(this, entryName);
                     continue;
                 }
 
-                var header = (string)loc.GetLocalizedString(this, "NavigationParameters.ColumnHeaders.Value");
+                var header = (string)loc.GetTranslation(this, "NavigationParameters.ColumnHeaders.Value");
 
                 // The set number is the last character of the entry name, so only sets 0 to 9 can
                 // be told apart. If that character is not a digit, the number falls back to 0.

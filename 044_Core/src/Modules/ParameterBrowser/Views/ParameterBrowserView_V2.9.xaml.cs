@@ -7,11 +7,8 @@ using System.Windows.Markup;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib;
-using Core.Lib.Widgets.TreeGridControls;
-using Core.Helpers;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Events;
-using Core.Modules.ParameterBrowser.Models;
 using Core.UserControls;
 
 namespace Core.Modules.ParameterBrowser.Views
@@ -36,7 +33,7 @@ namespace Core.Modules.ParameterBrowser.Views
 					continue;
 				}
 
-				menuItem.Header = loc.GetLocalizedString(this, menuItem.Name.ToString());
+				menuItem.Header = loc.GetTranslation(this, menuItem.Name.ToString());
 
 				if (menuItem.Name.ToString() == ML.GetString(578))
 				{
@@ -83,14 +80,14 @@ namespace Core.Modules.ParameterBrowser.Views
 				{
 					IParameterBrowserDataSource selectedBrowserDataSource = GetSelectedBrowserDataSource(this);
 					DataSourceType dataSourceType = selectedBrowserDataSource.GetDataSourceType();
-					menuItem.IsEnabled = dataSourceType == DataSourceType.Project || dataSourceType == DataSourceType.Node;
+					menuItem.IsEnabled = dataSourceType == DataSourceType.File || dataSourceType == DataSourceType.Drive;
 				}
 
 				if (menuItem.Name.ToString() == ML.GetString(575))
 				{
 					IParameterBrowserDataSource selectedBrowserDataSource = GetSelectedBrowserDataSource(this);
 					DataSourceType dataSourceType = selectedBrowserDataSource.GetDataSourceType();
-					menuItem.IsEnabled = dataSourceType == DataSourceType.Project || dataSourceType == DataSourceType.Node;
+					menuItem.IsEnabled = dataSourceType == DataSourceType.File || dataSourceType == DataSourceType.Drive;
 				}
 
 				if (menuItem.Name.ToString() == ML.GetString(910) && CanChangeDriveItem)

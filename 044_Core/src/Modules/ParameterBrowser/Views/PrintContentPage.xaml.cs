@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Core.Lib.Utils;
-using Core.Lib.Utils.Logging;
 
 namespace Core.Modules.ParameterBrowser.Views
 {
@@ -18,6 +17,12 @@ namespace Core.Modules.ParameterBrowser.Views
         public bool PrintGroupPerPage { get; set; } = true;
         public List<int> PrintGroups { get; set; } = new List<int>();
         public bool PrintNotAtDefault { get; set; } = false;
+        public bool PrintFaultLogger { get; private set; }
+        public bool PrintEventLogger { get; private set; }
+
+        public void SelectFaultLogger(bool select) => PrintFaultLogger = select;
+
+        public void SelectEventLogger(bool select) => PrintEventLogger = select;
     }
 
     /// <summary>
