@@ -438,5 +438,21 @@ namespace MonCtrlLib
 
         /// <inheritdoc/>
         void vScrollBar_ValueChanged(object sender, EventArgs e);
+    
+        // Called by the view in these forms (MonitorControl.cs).
+        void Control_KeyDown(object sender, KeyEventArgs e, Action afterKeyDown);
+        void Control_KeyDown2(object sender, KeyEventArgs e, Action afterKeyDown);
+        void PanelMiniToolbox_VisibleChanged(object sender, EventArgs e);
+        void PanelToolbox_VisibleChanged(object sender, EventArgs e);
+        void LegendCtrl_MouseMove(object sender, MouseEventArgs e);
+        void LegendCtrl_MouseUp(object sender, MouseEventArgs e);
+        void TextBoxMinValue_TextChanged(object sender, EventArgs e);
+        void TextBoxMaxValue_TextChanged(object sender, EventArgs e);
+        void TextBoxAlarmLow_TextChanged(object sender, EventArgs e);
+        void TextBoxAlarmHigh_TextChanged(object sender, EventArgs e);
+        void TextBoxLevel_TextChanged(object sender, EventArgs e);
+        void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e);
+        void BtnSave_Click(object sender, EventArgs e);
+        void ToolboxButtonSaveAs_Click(object sender, EventArgs e);
     }
 }

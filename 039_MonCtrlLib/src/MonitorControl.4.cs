@@ -105,7 +105,7 @@ namespace MonCtrlLib
 			SuspendLayout();
 			// paintTimer
 			PaintTimer.Interval = 50;
-			PaintTimer.Tick += _paintTimer_Tick;
+			PaintTimer.Tick += PaintTimer_Tick;
 			// hScrollBar
 			hScrollBar.Anchor = AnchorStyles.None;
 			hScrollBar.Enabled = false;
@@ -114,8 +114,8 @@ namespace MonCtrlLib
 			hScrollBar.RightToLeft = RightToLeft.Yes;
 			hScrollBar.Size = new Size(977, 16);
 			hScrollBar.TabIndex = 2;
-			hScrollBar.Scroll += _hScrollBar_Scroll;
-			hScrollBar.ValueChanged += _hScrollBar_ValueChanged;
+			hScrollBar.Scroll += hScrollBar_Scroll;
+			hScrollBar.ValueChanged += hScrollBar_ValueChanged;
 			// textBoxMaxValue
 			textBoxMaxValue.Location = new Point(245, 372);
 			textBoxMaxValue.Margin = new Padding(4);
@@ -123,8 +123,8 @@ namespace MonCtrlLib
 			textBoxMaxValue.Size = new Size(95, 22);
 			textBoxMaxValue.TabIndex = 7;
 			textBoxMaxValue.TabStop = false;
-			textBoxMaxValue.KeyPress += _textBoxMaxValue_KeyPress;
-			textBoxMaxValue.Leave += _textBoxMaxValue_Leave;
+			textBoxMaxValue.KeyPress += textBoxMaxValue_KeyPress;
+			textBoxMaxValue.Leave += textBoxMaxValue_Leave;
 			// textBoxMinValue
 			textBoxMinValue.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 			textBoxMinValue.Location = new Point(245, 404);
@@ -133,15 +133,15 @@ namespace MonCtrlLib
 			textBoxMinValue.Size = new Size(95, 22);
 			textBoxMinValue.TabIndex = 22;
 			textBoxMinValue.TabStop = false;
-			textBoxMinValue.KeyPress += _textBoxMinValue_KeyPress;
-			textBoxMinValue.Leave += _textBoxMinValue_Leave;
+			textBoxMinValue.KeyPress += textBoxMinValue_KeyPress;
+			textBoxMinValue.Leave += textBoxMinValue_Leave;
 			// vScrollBar
 			vScrollBar.Anchor = AnchorStyles.Right;
 			vScrollBar.Location = new Point(1343, 105);
 			vScrollBar.Name = "vScrollBar";
 			vScrollBar.Size = new Size(16, 559);
 			vScrollBar.TabIndex = 39;
-			vScrollBar.ValueChanged += _vScrollBar_ValueChanged;
+			vScrollBar.ValueChanged += vScrollBar_ValueChanged;
 			// textBoxAlarmLow
 			textBoxAlarmLow.Location = new Point(245, 436);
 			textBoxAlarmLow.Margin = new Padding(4);
@@ -149,8 +149,8 @@ namespace MonCtrlLib
 			textBoxAlarmLow.Size = new Size(95, 22);
 			textBoxAlarmLow.TabIndex = 77;
 			textBoxAlarmLow.TabStop = false;
-			textBoxAlarmLow.KeyPress += _textBoxAlarmLow_KeyPress;
-			textBoxAlarmLow.Leave += _textBoxAlarmLow_Leave;
+			textBoxAlarmLow.KeyPress += textBoxAlarmLow_KeyPress;
+			textBoxAlarmLow.Leave += textBoxAlarmLow_Leave;
 			// textBoxAlarmHigh
 			textBoxAlarmHigh.Location = new Point(245, 468);
 			textBoxAlarmHigh.Margin = new Padding(4);
@@ -158,8 +158,8 @@ namespace MonCtrlLib
 			textBoxAlarmHigh.Size = new Size(95, 22);
 			textBoxAlarmHigh.TabIndex = 78;
 			textBoxAlarmHigh.TabStop = false;
-			textBoxAlarmHigh.KeyPress += _textBoxAlarmHigh_KeyPress;
-			textBoxAlarmHigh.Leave += _textBoxAlarmHigh_Leave;
+			textBoxAlarmHigh.KeyPress += textBoxAlarmHigh_KeyPress;
+			textBoxAlarmHigh.Leave += textBoxAlarmHigh_Leave;
 			// listViewLegend
 			listViewLegend.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			listViewLegend.BorderStyle = BorderStyle.FixedSingle;
@@ -176,11 +176,10 @@ namespace MonCtrlLib
 			listViewLegend.TabIndex = 76;
 			listViewLegend.UseCompatibleStateImageBehavior = false;
 			listViewLegend.View = View.Details;
-			listViewLegend.DrawColumnHeader += _listViewLegend_DrawColumnHeader;
-			listViewLegend.DrawSubItem += _listViewLegend_DrawSubItem;
-			listViewLegend.ItemSelectionChanged += _listViewLegend_ItemSelectionChanged;
-			listViewLegend.MouseDoubleClick += _listViewLegend_MouseDoubleClick;
-			listViewLegend.MouseDown += _listViewLegend_MouseDown;
+			listViewLegend.DrawColumnHeader += listViewLegend_DrawColumnHeader;
+			listViewLegend.DrawSubItem += listViewLegend_DrawSubItem;
+			listViewLegend.ItemSelectionChanged += listViewLegend_ItemSelectionChanged;
+			listViewLegend.MouseDown += listViewLegend_MouseDown;
 			// panelToolbox
 			panelToolbox.Anchor = AnchorStyles.Left;
 			panelToolbox.BackColor = SystemColors.Control;
@@ -205,7 +204,7 @@ namespace MonCtrlLib
 			panelToolbox.Name = "panelToolbox";
 			panelToolbox.Size = new Size(180, 548);
 			panelToolbox.TabIndex = 86;
-			panelToolbox.Click += _panelToolbox_Click;
+			panelToolbox.Click += panelToolbox_Click;
 			// toolboxButtonZoom
 			toolboxButtonZoom.BackColor = SystemColors.Control;
 			toolboxButtonZoom.BackgroundImage = Properties.Resources.Zoom;
@@ -216,7 +215,7 @@ namespace MonCtrlLib
 			toolboxButtonZoom.Size = new Size(24, 22);
 			toolboxButtonZoom.TabIndex = 32;
 			toolboxButtonZoom.UseVisualStyleBackColor = false;
-			toolboxButtonZoom.Click += _toolboxButtonZoom_Click;
+			toolboxButtonZoom.Click += toolboxButtonZoom_Click;
 			// toolboxButtonChangeDrive
 			toolboxButtonChangeDrive.BackColor = SystemColors.Control;
 			toolboxButtonChangeDrive.BackgroundImage = Properties.Resources.ChangeDrive;
@@ -237,7 +236,7 @@ namespace MonCtrlLib
 			toolboxAlignSignals.TabIndex = 30;
 			toolboxAlignSignals.Text = "";
 			toolboxAlignSignals.UseVisualStyleBackColor = true;
-			toolboxAlignSignals.Click += _toolboxAlignSignals_Click;
+			toolboxAlignSignals.Click += toolboxAlignSignals_Click;
 			// toolboxButtonExport
 			toolboxButtonExport.BackColor = SystemColors.Control;
 			toolboxButtonExport.BackgroundImage = (Image)resources.GetObject("toolboxButtonExport.BackgroundImage");
@@ -248,7 +247,7 @@ namespace MonCtrlLib
 			toolboxButtonExport.Size = new Size(24, 22);
 			toolboxButtonExport.TabIndex = 29;
 			toolboxButtonExport.UseVisualStyleBackColor = false;
-			toolboxButtonExport.Click += _toolboxButtonExport_Click;
+			toolboxButtonExport.Click += toolboxButtonExport_Click;
 			// toolboxButtonResetZoom
 			toolboxButtonResetZoom.BackColor = SystemColors.Control;
 			toolboxButtonResetZoom.BackgroundImage = (Image)resources.GetObject("toolboxButtonResetZoom.BackgroundImage");
@@ -259,7 +258,7 @@ namespace MonCtrlLib
 			toolboxButtonResetZoom.Size = new Size(24, 22);
 			toolboxButtonResetZoom.TabIndex = 12;
 			toolboxButtonResetZoom.UseVisualStyleBackColor = false;
-			toolboxButtonResetZoom.Click += _toolboxButtonResetZoom_Click;
+			toolboxButtonResetZoom.Click += toolboxButtonResetZoom_Click;
 			// toolboxButtonAddSignal
 			toolboxButtonAddSignal.BackColor = SystemColors.Control;
 			toolboxButtonAddSignal.BackgroundImage = (Image)resources.GetObject("toolboxButtonAddSignal.BackgroundImage");
@@ -270,7 +269,7 @@ namespace MonCtrlLib
 			toolboxButtonAddSignal.Size = new Size(24, 22);
 			toolboxButtonAddSignal.TabIndex = 28;
 			toolboxButtonAddSignal.UseVisualStyleBackColor = false;
-			toolboxButtonAddSignal.Click += _toolboxButtonAddSignal_Click;
+			toolboxButtonAddSignal.Click += toolboxButtonAddSignal_Click;
 			// toolboxButtonSignalList
 			toolboxButtonSignalList.BackColor = SystemColors.Control;
 			toolboxButtonSignalList.BackgroundImage = (Image)resources.GetObject("toolboxButtonSignalList.BackgroundImage");
@@ -281,7 +280,7 @@ namespace MonCtrlLib
 			toolboxButtonSignalList.Size = new Size(24, 22);
 			toolboxButtonSignalList.TabIndex = 27;
 			toolboxButtonSignalList.UseVisualStyleBackColor = false;
-			toolboxButtonSignalList.Click += _toolboxButtonSignalList_Click;
+			toolboxButtonSignalList.Click += toolboxButtonSignalList_Click;
 			// panelActiveSignal
 			panelActiveSignal.BackColor = SystemColors.Control;
 			panelActiveSignal.BorderStyle = BorderStyle.FixedSingle;
@@ -299,8 +298,8 @@ namespace MonCtrlLib
 			panelActiveSignal.Name = "panelActiveSignal";
 			panelActiveSignal.Size = new Size(167, 176);
 			panelActiveSignal.TabIndex = 26;
-			panelActiveSignal.Click += _panelActiveSignal_Click;
-			panelActiveSignal.Paint += _panelActiveSignal_Paint;
+			panelActiveSignal.Click += panelActiveSignal_Click;
+			panelActiveSignal.Paint += panelActiveSignal_Paint;
 			// comboBoxSearch
 			comboBoxSearch.FormattingEnabled = true;
 			comboBoxSearch.Location = new Point(19, 139);
@@ -332,7 +331,7 @@ namespace MonCtrlLib
 			toolboxButtonSearchForwards.Size = new Size(24, 22);
 			toolboxButtonSearchForwards.TabIndex = 24;
 			toolboxButtonSearchForwards.UseVisualStyleBackColor = false;
-			toolboxButtonSearchForwards.Click += _toolboxButtonSearchForwards_Click;
+			toolboxButtonSearchForwards.Click += toolboxButtonSearchForwards_Click;
 			// toolboxButtonSearchBackwards
 			toolboxButtonSearchBackwards.BackColor = SystemColors.Control;
 			toolboxButtonSearchBackwards.BackgroundImage = (Image)resources.GetObject("toolboxButtonSearchBackwards.BackgroundImage");
@@ -343,7 +342,7 @@ namespace MonCtrlLib
 			toolboxButtonSearchBackwards.Size = new Size(24, 22);
 			toolboxButtonSearchBackwards.TabIndex = 23;
 			toolboxButtonSearchBackwards.UseVisualStyleBackColor = false;
-			toolboxButtonSearchBackwards.Click += _toolboxButtonSearchBackwards_Click;
+			toolboxButtonSearchBackwards.Click += toolboxButtonSearchBackwards_Click;
 			// labelActiveSignal
 			labelActiveSignal.Location = new Point(4, 4);
 			labelActiveSignal.Margin = new Padding(4, 0, 4, 0);
@@ -359,7 +358,7 @@ namespace MonCtrlLib
 			comboActiveSignal.Name = "comboActiveSignal";
 			comboActiveSignal.Size = new Size(157, 24);
 			comboActiveSignal.TabIndex = 21;
-			comboActiveSignal.SelectedIndexChanged += _comboActiveSignal_SelectedIndexChanged;
+			comboActiveSignal.SelectedIndexChanged += comboActiveSignal_SelectedIndexChanged;
 			// toolboxButtonShowMeasuringPoints
 			toolboxButtonShowMeasuringPoints.BackColor = SystemColors.Control;
 			toolboxButtonShowMeasuringPoints.BackgroundImage = (Image)resources.GetObject("toolboxButtonShowMeasuringPoints.BackgroundImage");
@@ -370,7 +369,7 @@ namespace MonCtrlLib
 			toolboxButtonShowMeasuringPoints.Size = new Size(24, 22);
 			toolboxButtonShowMeasuringPoints.TabIndex = 10;
 			toolboxButtonShowMeasuringPoints.UseVisualStyleBackColor = false;
-			toolboxButtonShowMeasuringPoints.Click += _toolboxButtonShowMeasuringPoints_Click;
+			toolboxButtonShowMeasuringPoints.Click += toolboxButtonShowMeasuringPoints_Click;
 			// toolboxButtonShowValues
 			toolboxButtonShowValues.BackColor = SystemColors.Control;
 			toolboxButtonShowValues.BackgroundImage = (Image)resources.GetObject("toolboxButtonShowValues.BackgroundImage");
@@ -381,7 +380,7 @@ namespace MonCtrlLib
 			toolboxButtonShowValues.Size = new Size(24, 22);
 			toolboxButtonShowValues.TabIndex = 11;
 			toolboxButtonShowValues.UseVisualStyleBackColor = false;
-			toolboxButtonShowValues.Click += _toolboxButtonShowValues_Click;
+			toolboxButtonShowValues.Click += toolboxButtonShowValues_Click;
 			// panelMonitorControls
 			panelMonitorControls.BackColor = SystemColors.Control;
 			panelMonitorControls.BorderStyle = BorderStyle.FixedSingle;
@@ -394,7 +393,7 @@ namespace MonCtrlLib
 			panelMonitorControls.Name = "panelMonitorControls";
 			panelMonitorControls.Size = new Size(167, 64);
 			panelMonitorControls.TabIndex = 25;
-			panelMonitorControls.Click += _panelMonitorControls_Click;
+			panelMonitorControls.Click += panelMonitorControls_Click;
 			// checkBoxDisablePolling
 			checkBoxDisablePolling.AutoSize = true;
 			checkBoxDisablePolling.Enabled = false;
@@ -415,7 +414,7 @@ namespace MonCtrlLib
 			toolboxButtonPauseMonitor.Size = new Size(24, 22);
 			toolboxButtonPauseMonitor.TabIndex = 8;
 			toolboxButtonPauseMonitor.UseVisualStyleBackColor = false;
-			toolboxButtonPauseMonitor.Click += _toolboxButtonPauseMonitor_Click;
+			toolboxButtonPauseMonitor.Click += toolboxButtonPauseMonitor_Click;
 			// toolboxButtonStartMonitor
 			toolboxButtonStartMonitor.BackColor = SystemColors.Control;
 			toolboxButtonStartMonitor.BackgroundImage = (Image)resources.GetObject("toolboxButtonStartMonitor.BackgroundImage");
@@ -426,7 +425,7 @@ namespace MonCtrlLib
 			toolboxButtonStartMonitor.Size = new Size(24, 22);
 			toolboxButtonStartMonitor.TabIndex = 7;
 			toolboxButtonStartMonitor.UseVisualStyleBackColor = false;
-			toolboxButtonStartMonitor.Click += _toolboxButtonStartMonitor_Click;
+			toolboxButtonStartMonitor.Click += toolboxButtonStartMonitor_Click;
 			// toolboxButtonStopMonitor
 			toolboxButtonStopMonitor.BackColor = SystemColors.Control;
 			toolboxButtonStopMonitor.BackgroundImage = (Image)resources.GetObject("toolboxButtonStopMonitor.BackgroundImage");
@@ -437,7 +436,7 @@ namespace MonCtrlLib
 			toolboxButtonStopMonitor.Size = new Size(24, 22);
 			toolboxButtonStopMonitor.TabIndex = 9;
 			toolboxButtonStopMonitor.UseVisualStyleBackColor = false;
-			toolboxButtonStopMonitor.Click += _toolboxButtonStopMonitor_Click;
+			toolboxButtonStopMonitor.Click += toolboxButtonStopMonitor_Click;
 			// toolboxButtonAutoScale
 			toolboxButtonAutoScale.BackColor = Color.White;
 			toolboxButtonAutoScale.BackgroundImage = Properties.Resources.AutoScale;
@@ -452,7 +451,7 @@ namespace MonCtrlLib
 			toolboxButtonAutoScale.TabIndex = 23;
 			toolboxButtonAutoScale.Text = "";
 			toolboxButtonAutoScale.UseVisualStyleBackColor = false;
-			toolboxButtonAutoScale.Click += _toolboxButtonAutoScale_Click;
+			toolboxButtonAutoScale.Click += toolboxButtonAutoScale_Click;
 			// toolboxButtonCopyToClipboard
 			toolboxButtonCopyToClipboard.BackColor = SystemColors.Control;
 			toolboxButtonCopyToClipboard.BackgroundImage = (Image)resources.GetObject("toolboxButtonCopyToClipboard.BackgroundImage");
@@ -463,7 +462,7 @@ namespace MonCtrlLib
 			toolboxButtonCopyToClipboard.Size = new Size(24, 22);
 			toolboxButtonCopyToClipboard.TabIndex = 15;
 			toolboxButtonCopyToClipboard.UseVisualStyleBackColor = false;
-			toolboxButtonCopyToClipboard.Click += _toolboxButtonCopyToClipboard_Click;
+			toolboxButtonCopyToClipboard.Click += toolboxButtonCopyToClipboard_Click;
 			// toolboxButtonArithmeticSignals
 			toolboxButtonArithmeticSignals.BackColor = SystemColors.Control;
 			toolboxButtonArithmeticSignals.BackgroundImage = (Image)resources.GetObject("toolboxButtonArithmeticSignals.BackgroundImage");
@@ -474,7 +473,7 @@ namespace MonCtrlLib
 			toolboxButtonArithmeticSignals.Size = new Size(24, 22);
 			toolboxButtonArithmeticSignals.TabIndex = 6;
 			toolboxButtonArithmeticSignals.UseVisualStyleBackColor = false;
-			toolboxButtonArithmeticSignals.Click += _toolboxButtonArithmeticSignals_Click;
+			toolboxButtonArithmeticSignals.Click += toolboxButtonArithmeticSignals_Click;
 			// toolboxButtonMonitorConfiguration
 			toolboxButtonMonitorConfiguration.BackColor = SystemColors.Control;
 			toolboxButtonMonitorConfiguration.BackgroundImage = (Image)resources.GetObject("toolboxButtonMonitorConfiguration.BackgroundImage");
@@ -485,7 +484,7 @@ namespace MonCtrlLib
 			toolboxButtonMonitorConfiguration.Size = new Size(24, 22);
 			toolboxButtonMonitorConfiguration.TabIndex = 3;
 			toolboxButtonMonitorConfiguration.UseVisualStyleBackColor = false;
-			toolboxButtonMonitorConfiguration.Click += _toolboxButtonMonitorConfiguration_Click;
+			toolboxButtonMonitorConfiguration.Click += toolboxButtonMonitorConfiguration_Click;
 			// toolboxButtonChartConfiguration
 			toolboxButtonChartConfiguration.BackColor = SystemColors.Control;
 			toolboxButtonChartConfiguration.BackgroundImage = (Image)resources.GetObject("toolboxButtonChartConfiguration.BackgroundImage");
@@ -496,7 +495,7 @@ namespace MonCtrlLib
 			toolboxButtonChartConfiguration.Size = new Size(24, 22);
 			toolboxButtonChartConfiguration.TabIndex = 2;
 			toolboxButtonChartConfiguration.UseVisualStyleBackColor = false;
-			toolboxButtonChartConfiguration.Click += _toolboxButtonChartConfiguration_Click;
+			toolboxButtonChartConfiguration.Click += toolboxButtonChartConfiguration_Click;
 			// toolboxButtonSaveFile
 			toolboxButtonSaveFile.BackColor = SystemColors.Control;
 			toolboxButtonSaveFile.BackgroundImage = (Image)resources.GetObject("toolboxButtonSaveFile.BackgroundImage");
@@ -507,7 +506,7 @@ namespace MonCtrlLib
 			toolboxButtonSaveFile.Size = new Size(24, 22);
 			toolboxButtonSaveFile.TabIndex = 1;
 			toolboxButtonSaveFile.UseVisualStyleBackColor = false;
-			toolboxButtonSaveFile.Click += _toolboxButtonSaveFile_Click;
+			toolboxButtonSaveFile.Click += ToolboxButtonSaveFile_Click;
 			// toolboxButtonOpenFile
 			toolboxButtonOpenFile.BackColor = SystemColors.Control;
 			toolboxButtonOpenFile.BackgroundImage = (Image)resources.GetObject("toolboxButtonOpenFile.BackgroundImage");
@@ -518,7 +517,7 @@ namespace MonCtrlLib
 			toolboxButtonOpenFile.Size = new Size(24, 22);
 			toolboxButtonOpenFile.TabIndex = 0;
 			toolboxButtonOpenFile.UseVisualStyleBackColor = false;
-			toolboxButtonOpenFile.Click += _toolboxButtonOpenFile_Click;
+			toolboxButtonOpenFile.Click += toolboxButtonOpenFile_Click;
 			// labelLeftCursor
 			labelLeftCursor.AutoSize = true;
 			labelLeftCursor.BackColor = SystemColors.Control;
@@ -557,8 +556,7 @@ namespace MonCtrlLib
 			comboSignal.Name = "comboSignal";
 			comboSignal.Size = new Size(120, 24);
 			comboSignal.TabIndex = 28;
-			comboSignal.SelectedIndexChanged += _comboSignal_SelectedIndexChanged;
-			comboSignal.SelectionChangeCommitted += _comboSignal_SelectionChangeCommitted;
+			comboSignal.SelectedIndexChanged += comboSignal_SelectedIndexChanged;
 			// comboLineStyle
 			comboLineStyle.FormattingEnabled = true;
 			comboLineStyle.Location = new Point(253, 1);
@@ -566,8 +564,7 @@ namespace MonCtrlLib
 			comboLineStyle.Name = "comboLineStyle";
 			comboLineStyle.Size = new Size(120, 24);
 			comboLineStyle.TabIndex = 95;
-			comboLineStyle.SelectedIndexChanged += _comboLineStyle_SelectedIndexChanged;
-			comboLineStyle.SelectionChangeCommitted += _comboLineStyle_SelectionChangeCommitted;
+			comboLineStyle.SelectedIndexChanged += comboLineStyle_SelectedIndexChanged;
 			// comboLineWidth
 			comboLineWidth.FormattingEnabled = true;
 			comboLineWidth.Location = new Point(383, 1);
@@ -575,8 +572,7 @@ namespace MonCtrlLib
 			comboLineWidth.Name = "comboLineWidth";
 			comboLineWidth.Size = new Size(120, 24);
 			comboLineWidth.TabIndex = 96;
-			comboLineWidth.SelectedIndexChanged += _comboLineWidth_SelectedIndexChanged;
-			comboLineWidth.SelectionChangeCommitted += _comboLineWidth_SelectionChangeCommitted;
+			comboLineWidth.SelectedIndexChanged += comboLineWidth_SelectedIndexChanged;
 			// signalPanel
 			signalPanel.BackColor = Color.White;
 			signalPanel.Controls.Add(labelSignalX2X1);
@@ -615,9 +611,8 @@ namespace MonCtrlLib
 			comboColor.Name = "comboColor";
 			comboColor.Size = new Size(120, 23);
 			comboColor.TabIndex = 106;
-			comboColor.DrawItem += _comboColor_DrawItem;
-			comboColor.SelectedIndexChanged += _comboColor_SelectedIndexChanged;
-			comboColor.SelectionChangeCommitted += _comboColor_SelectionChangeCommitted;
+			comboColor.DrawItem += comboColor_DrawItem;
+			comboColor.SelectedIndexChanged += comboColor_SelectedIndexChanged;
 			// labelSignalY2Y1
 			labelSignalY2Y1.AutoSize = true;
 			labelSignalY2Y1.Location = new Point(996, 6);
@@ -683,7 +678,7 @@ namespace MonCtrlLib
 			checkBoxSignalVisible.TabIndex = 97;
 			checkBoxSignalVisible.Text = "";
 			checkBoxSignalVisible.UseVisualStyleBackColor = true;
-			checkBoxSignalVisible.CheckedChanged += _checkBoxSignalVisible_CheckedChanged;
+			checkBoxSignalVisible.CheckedChanged += checkBoxSignalVisible_CheckedChanged;
 			// labelLeftCursor2
 			labelLeftCursor2.AutoSize = true;
 			labelLeftCursor2.BackColor = SystemColors.Control;
@@ -740,8 +735,8 @@ namespace MonCtrlLib
 			textBoxScaleX.Name = "textBoxScaleX";
 			textBoxScaleX.Size = new Size(39, 22);
 			textBoxScaleX.TabIndex = 104;
-			textBoxScaleX.KeyDown += _textBoxScaleX_KeyDown;
-			textBoxScaleX.KeyPress += _textBoxScaleX_KeyPress;
+			textBoxScaleX.KeyDown += textBoxScaleX_KeyDown;
+			textBoxScaleX.KeyPress += textBoxScaleX_KeyPress;
 			// toolboxButtonShowControls
 			toolboxButtonShowControls.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 			toolboxButtonShowControls.BackColor = SystemColors.Control;
@@ -753,7 +748,7 @@ namespace MonCtrlLib
 			toolboxButtonShowControls.Size = new Size(24, 22);
 			toolboxButtonShowControls.TabIndex = 103;
 			toolboxButtonShowControls.UseVisualStyleBackColor = false;
-			toolboxButtonShowControls.Click += _toolboxButtonShowControls_Click;
+			toolboxButtonShowControls.Click += toolboxButtonShowControls_Click;
 			// toolboxButtonHideControls
 			toolboxButtonHideControls.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 			toolboxButtonHideControls.BackColor = SystemColors.Control;
@@ -765,7 +760,7 @@ namespace MonCtrlLib
 			toolboxButtonHideControls.Size = new Size(24, 22);
 			toolboxButtonHideControls.TabIndex = 102;
 			toolboxButtonHideControls.UseVisualStyleBackColor = false;
-			toolboxButtonHideControls.Click += _toolboxButtonHideControls_Click;
+			toolboxButtonHideControls.Click += toolboxButtonHideControls_Click;
 			// panelMiniToolbox
 			panelMiniToolbox.Controls.Add(miniToolboxButtonResetZoom);
 			panelMiniToolbox.Controls.Add(miniToolboxButtonStopMonitor);
@@ -786,7 +781,7 @@ namespace MonCtrlLib
 			miniToolboxButtonResetZoom.Size = new Size(24, 22);
 			miniToolboxButtonResetZoom.TabIndex = 3;
 			miniToolboxButtonResetZoom.UseVisualStyleBackColor = false;
-			miniToolboxButtonResetZoom.Click += _miniToolboxButtonResetZoom_Click;
+			miniToolboxButtonResetZoom.Click += miniToolboxButtonResetZoom_Click;
 			// miniToolboxButtonStopMonitor
 			miniToolboxButtonStopMonitor.BackColor = SystemColors.Control;
 			miniToolboxButtonStopMonitor.BackgroundImage = (Image)resources.GetObject("miniToolboxButtonStopMonitor.BackgroundImage");
@@ -797,7 +792,7 @@ namespace MonCtrlLib
 			miniToolboxButtonStopMonitor.Size = new Size(24, 22);
 			miniToolboxButtonStopMonitor.TabIndex = 2;
 			miniToolboxButtonStopMonitor.UseVisualStyleBackColor = false;
-			miniToolboxButtonStopMonitor.Click += _miniToolboxButtonStopMonitor_Click;
+			miniToolboxButtonStopMonitor.Click += miniToolboxButtonStopMonitor_Click;
 			// miniToolboxButtonPauseMonitor
 			miniToolboxButtonPauseMonitor.BackColor = SystemColors.Control;
 			miniToolboxButtonPauseMonitor.BackgroundImage = (Image)resources.GetObject("miniToolboxButtonPauseMonitor.BackgroundImage");
@@ -808,7 +803,7 @@ namespace MonCtrlLib
 			miniToolboxButtonPauseMonitor.Size = new Size(24, 22);
 			miniToolboxButtonPauseMonitor.TabIndex = 1;
 			miniToolboxButtonPauseMonitor.UseVisualStyleBackColor = false;
-			miniToolboxButtonPauseMonitor.Click += _miniToolboxButtonPauseMonitor_Click;
+			miniToolboxButtonPauseMonitor.Click += miniToolboxButtonPauseMonitor_Click;
 			// miniToolboxButtonStartMonitor
 			miniToolboxButtonStartMonitor.BackColor = SystemColors.Control;
 			miniToolboxButtonStartMonitor.BackgroundImage = (Image)resources.GetObject("miniToolboxButtonStartMonitor.BackgroundImage");
@@ -819,7 +814,7 @@ namespace MonCtrlLib
 			miniToolboxButtonStartMonitor.Size = new Size(24, 22);
 			miniToolboxButtonStartMonitor.TabIndex = 0;
 			miniToolboxButtonStartMonitor.UseVisualStyleBackColor = false;
-			miniToolboxButtonStartMonitor.Click += _miniToolboxButtonStartMonitor_Click;
+			miniToolboxButtonStartMonitor.Click += miniToolboxButtonStartMonitor_Click;
 			// vertScaleRight
 			vertScaleRight.Anchor = AnchorStyles.Right;
 			vertScaleRight.BackColor = SystemColors.Control;
@@ -829,8 +824,8 @@ namespace MonCtrlLib
 			vertScaleRight.Size = new Size(116, 548);
 			vertScaleRight.TabIndex = 89;
 			vertScaleRight.TabStop = false;
-			vertScaleRight.Paint += _vertScaleRight_Paint;
-			vertScaleRight.MouseDown += _vertScaleRight_MouseDown;
+			vertScaleRight.Paint += vertScaleRight_Paint;
+			vertScaleRight.MouseDown += vertScaleRight_MouseDown;
 			// splitCtrl
 			splitCtrl.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 			splitCtrl.BackColor = Color.White;
@@ -840,11 +835,11 @@ namespace MonCtrlLib
 			splitCtrl.Size = new Size(1364, 6);
 			splitCtrl.TabIndex = 83;
 			splitCtrl.TabStop = false;
-			splitCtrl.Paint += _splitCtrl_Paint;
-			splitCtrl.MouseEnter += _splitCtrl_MouseEnter;
-			splitCtrl.MouseLeave += _splitCtrl_MouseLeave;
-			splitCtrl.MouseMove += _splitCtrl_MouseMove;
-			splitCtrl.MouseUp += _splitCtrl_MouseUp;
+			splitCtrl.Paint += splitCtrl_Paint;
+			splitCtrl.MouseEnter += splitCtrl_MouseEnter;
+			splitCtrl.MouseLeave += splitCtrl_MouseLeave;
+			splitCtrl.MouseMove += splitCtrl_MouseMove;
+			splitCtrl.MouseUp += splitCtrl_MouseUp;
 			// cursorCtrl
 			cursorCtrl.Anchor = AnchorStyles.None;
 			cursorCtrl.BackColor = Color.White;
@@ -854,11 +849,11 @@ namespace MonCtrlLib
 			cursorCtrl.Size = new Size(1080, 12);
 			cursorCtrl.TabIndex = 6;
 			cursorCtrl.TabStop = false;
-			cursorCtrl.Paint += _cursorCtrl_Paint;
-			cursorCtrl.MouseDown += _cursorCtrl_MouseDown;
-			cursorCtrl.MouseLeave += _cursorCtrl_MouseLeave;
-			cursorCtrl.MouseMove += _cursorCtrl_MouseMove;
-			cursorCtrl.MouseUp += _cursorCtrl_MouseUp;
+			cursorCtrl.Paint += cursorCtrl_Paint;
+			cursorCtrl.MouseDown += cursorCtrl_MouseDown;
+			cursorCtrl.MouseLeave += cursorCtrl_MouseLeave;
+			cursorCtrl.MouseMove += cursorCtrl_MouseMove;
+			cursorCtrl.MouseUp += cursorCtrl_MouseUp;
 			// horzScale
 			horzScale.Anchor = AnchorStyles.Left;
 			horzScale.BackColor = SystemColors.ControlLight;
@@ -868,8 +863,8 @@ namespace MonCtrlLib
 			horzScale.Size = new Size(977, 25);
 			horzScale.TabIndex = 5;
 			horzScale.TabStop = false;
-			horzScale.Paint += _horzScale_Paint;
-			horzScale.MouseDown += _horzScale_MouseDown;
+			horzScale.Paint += horzScale_Paint;
+			horzScale.MouseDown += horzScale_MouseDown;
 			// chartCtrl
 			chartCtrl.Anchor = AnchorStyles.Left;
 			chartCtrl.BackColor = Color.White;
@@ -881,11 +876,10 @@ namespace MonCtrlLib
 			chartCtrl.Size = new Size(864, 544);
 			chartCtrl.TabIndex = 1;
 			chartCtrl.TabStop = false;
-			chartCtrl.DoubleClick += _chartCtrl_DoubleClick;
-			chartCtrl.Paint += _chartCtrl_Paint;
-			chartCtrl.MouseDown += _chartCtrl_MouseDown;
-			chartCtrl.MouseMove += _chartCtrl_MouseMove;
-			chartCtrl.MouseUp += _chartCtrl_MouseUp;
+			chartCtrl.Paint += chartCtrl_Paint;
+			chartCtrl.MouseDown += chartCtrl_MouseDown;
+			chartCtrl.MouseMove += chartCtrl_MouseMove;
+			chartCtrl.MouseUp += chartCtrl_MouseUp;
 			// vertScaleLeft
 			vertScaleLeft.Anchor = AnchorStyles.None;
 			vertScaleLeft.BackColor = SystemColors.Control;
@@ -895,8 +889,8 @@ namespace MonCtrlLib
 			vertScaleLeft.Size = new Size(128, 548);
 			vertScaleLeft.TabIndex = 43;
 			vertScaleLeft.TabStop = false;
-			vertScaleLeft.Paint += _vertScaleLeft_Paint;
-			vertScaleLeft.MouseDown += _vertScaleLeft_MouseDown;
+			vertScaleLeft.Paint += vertScaleLeft_Paint;
+			vertScaleLeft.MouseDown += vertScaleLeft_MouseDown;
 			// toolboxButtonCloseLegend
 			toolboxButtonCloseLegend.BackColor = SystemColors.Control;
 			toolboxButtonCloseLegend.BackgroundImage = (Image)resources.GetObject("toolboxButtonCloseLegend.BackgroundImage");
@@ -907,7 +901,7 @@ namespace MonCtrlLib
 			toolboxButtonCloseLegend.Size = new Size(24, 22);
 			toolboxButtonCloseLegend.TabIndex = 88;
 			toolboxButtonCloseLegend.UseVisualStyleBackColor = false;
-			toolboxButtonCloseLegend.Click += _toolboxButtonCloseLegend_Click;
+			toolboxButtonCloseLegend.Click += toolboxButtonCloseLegend_Click;
 			// toolboxButtonOpenLegend
 			toolboxButtonOpenLegend.BackColor = SystemColors.Control;
 			toolboxButtonOpenLegend.BackgroundImage = (Image)resources.GetObject("toolboxButtonOpenLegend.BackgroundImage");
@@ -918,7 +912,7 @@ namespace MonCtrlLib
 			toolboxButtonOpenLegend.Size = new Size(24, 22);
 			toolboxButtonOpenLegend.TabIndex = 87;
 			toolboxButtonOpenLegend.UseVisualStyleBackColor = false;
-			toolboxButtonOpenLegend.Click += _toolboxButtonOpenLegend_Click;
+			toolboxButtonOpenLegend.Click += toolboxButtonOpenLegend_Click;
 			// MonitorControl
 			AllowDrop = true;
 			AutoScaleDimensions = new SizeF(8f, 16f);
@@ -952,12 +946,11 @@ namespace MonCtrlLib
 			Margin = new Padding(4);
 			Name = "MonitorControl";
 			Size = new Size(1364, 725);
-			Load += _monitorControl_Load;
-			DragDrop += _monitorControl_DragDrop;
-			DragEnter += _monitorControl_DragEnter;
-			Paint += _monitorControl_Paint;
-			MouseWheel += _monitorControl_MouseWheel;
-			Resize += _monitorControl_Resize;
+			Load += MonitorControl_Load;
+			DragDrop += MonitorControl_DragDrop;
+			DragEnter += MonitorControl_DragEnter;
+			Paint += MonitorControl_Paint;
+			Resize += MonitorControl_Resize;
 			panelToolbox.ResumeLayout(false);
 			panelActiveSignal.ResumeLayout(false);
 			panelActiveSignal.PerformLayout();

@@ -208,7 +208,7 @@ namespace MonCtrlLib
             // Subscribing before InitializeComponent means MonitorUpdated events raised while the
             // controls are being built or injected are already forwarded to this control's
             // listeners.
-            monitorControlPresenter = presenter;
+            monitorControlPresenter = this.presenter = presenter;
             if (presenter != null)
             {
                 presenter.MonitorUpdated += Presenter_MonitorUpdated;
@@ -220,7 +220,7 @@ namespace MonCtrlLib
             InitialiseUiElements();
             if (presenter != null)
             {
-                presenter.InjectView(this);
+                presenter.Attach(this);
             }
             // The two combo boxes use different presenter key handlers, so keyboard behaviour for
             // the active-signal combo and the signal combo can differ.
@@ -239,7 +239,7 @@ namespace MonCtrlLib
         /// </summary>
         public void SaveConfiguration(string fileName)
         {
-            monitorControlPresenter.SaveMonitorConfiguration(fileName, true);
+            monitorControlPresenter.SaveConfiguration(fileName, true);
         }
         /// <summary>
         /// The event is raised again with the presenter's sender, not with this control, so
@@ -314,11 +314,11 @@ namespace MonCtrlLib
         /// </summary>
         private void pictureBoxSeries_DragEnter(object sender, DragEventArgs e)
         {
-            monitorControlPresenter.PictureBoxSeries_DragEnter(sender, e);
+            monitorControlPresenter.MonitorControl_DragEnter(sender, e);
         }
         private void pictureBoxSeries_DragDrop(object sender, DragEventArgs e)
         {
-            monitorControlPresenter.PictureBoxSeries_DragDrop(sender, e);
+            monitorControlPresenter.MonitorControl_DragDrop(sender, e);
         }
         private void PanelMiniToolbox_VisibleChanged(object sender, EventArgs e)
         {
@@ -330,7 +330,7 @@ namespace MonCtrlLib
         }
         private void UserControlMain_Resize(object sender, EventArgs e)
         {
-            monitorControlPresenter.UserControlMain_Resize(sender, e);
+            monitorControlPresenter.MonitorControl_Resize(sender, e);
         }
         private void LegendCtrl_MouseMove(object sender, MouseEventArgs e)
         {
@@ -342,7 +342,7 @@ namespace MonCtrlLib
         }
         private void VertScaleLeft_Paint(object sender, PaintEventArgs e)
         {
-            monitorControlPresenter.VertScaleLeft_Paint(sender, e);
+            monitorControlPresenter.vertScaleLeft_Paint(sender, e);
         }
         /// <summary>
         /// The callback lets the presenter run this view's hSync_CheckedChanged after it has
@@ -362,31 +362,31 @@ namespace MonCtrlLib
         }
         private void HorzScale_Paint(object sender, PaintEventArgs e)
         {
-            monitorControlPresenter.HorzScale_Paint(sender, e);
+            monitorControlPresenter.horzScale_Paint(sender, e);
         }
         private void VScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            monitorControlPresenter.VScrollBar_ValueChanged(sender, e);
+            monitorControlPresenter.vScrollBar_ValueChanged(sender, e);
         }
         private void CursorCtrl_MouseDown(object sender, MouseEventArgs e)
         {
-            monitorControlPresenter.CursorCtrl_MouseDown(sender, e);
+            monitorControlPresenter.cursorCtrl_MouseDown(sender, e);
         }
         private void CursorCtrl_MouseMove(object sender, MouseEventArgs e)
         {
-            monitorControlPresenter.CursorCtrl_MouseMove(sender, e);
+            monitorControlPresenter.cursorCtrl_MouseMove(sender, e);
         }
         private void CursorCtrl_MouseUp(object sender, MouseEventArgs e)
         {
-            monitorControlPresenter.CursorCtrl_MouseUp(sender, e);
+            monitorControlPresenter.cursorCtrl_MouseUp(sender, e);
         }
         private void TextBoxMinValue_KeyPress(object sender, KeyPressEventArgs e)
         {
-            monitorControlPresenter.TextBoxMinValue_KeyPress(sender, e);
+            monitorControlPresenter.textBoxMinValue_KeyPress(sender, e);
         }
         private void TextBoxMaxValue_KeyPress(object sender, KeyPressEventArgs e)
         {
-            monitorControlPresenter.TextBoxMaxValue_KeyPress(sender, e);
+            monitorControlPresenter.textBoxMaxValue_KeyPress(sender, e);
         }
         private void TextBoxMinValue_TextChanged(object sender, EventArgs e)
         {
@@ -398,7 +398,7 @@ namespace MonCtrlLib
         }
         private void VertScaleRight_Paint(object sender, PaintEventArgs e)
         {
-            monitorControlPresenter.VertScaleRight_Paint(sender, e);
+            monitorControlPresenter.vertScaleRight_Paint(sender, e);
         }
         private void TextBoxAlarmLow_TextChanged(object sender, EventArgs e)
         {
@@ -406,7 +406,7 @@ namespace MonCtrlLib
         }
         private void TextBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
         {
-            monitorControlPresenter.TextBoxAlarmLow_KeyPress(sender, e);
+            monitorControlPresenter.textBoxAlarmLow_KeyPress(sender, e);
         }
         private void TextBoxAlarmHigh_TextChanged(object sender, EventArgs e)
         {
@@ -414,7 +414,7 @@ namespace MonCtrlLib
         }
         private void TextBoxAlarmHigh_KeyPress(object sender, KeyPressEventArgs e)
         {
-            monitorControlPresenter.TextBoxAlarmHigh_KeyPress(sender, e);
+            monitorControlPresenter.textBoxAlarmHigh_KeyPress(sender, e);
         }
         private void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e)
         {
@@ -422,51 +422,51 @@ namespace MonCtrlLib
         }
         private void ComboActiveSignal_SelectedIndexChanged(object sender, EventArgs e)
         {
-            monitorControlPresenter.ComboActiveSignal_SelectedIndexChanged(sender, e);
+            monitorControlPresenter.comboActiveSignal_SelectedIndexChanged(sender, e);
         }
         private void ToolboxButtonStartMonitor_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonStartMonitor_Click(sender, e);
+            monitorControlPresenter.toolboxButtonStartMonitor_Click(sender, e);
         }
         private void ToolboxButtonPauseMonitor_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonPauseMonitor_Click(sender, e);
+            monitorControlPresenter.toolboxButtonPauseMonitor_Click(sender, e);
         }
         private void ToolboxButtonStopMonitor_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonStopMonitor_Click(sender, e);
+            monitorControlPresenter.toolboxButtonStopMonitor_Click(sender, e);
         }
         private void ToolboxButtonShowMeasuringPoints_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonShowMeasuringPoints_Click(sender, e);
+            monitorControlPresenter.toolboxButtonShowMeasuringPoints_Click(sender, e);
         }
         private void ToolboxButtonShowValues_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonShowValues_Click(sender, e);
+            monitorControlPresenter.toolboxButtonShowValues_Click(sender, e);
         }
         private void ToolboxButtonResetZoom_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonResetZoom_Click(sender, e);
+            monitorControlPresenter.toolboxButtonResetZoom_Click(sender, e);
         }
         private void ToolboxButtonCopyToClipboard_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonCopyToClipboard_Click(sender, e);
+            monitorControlPresenter.toolboxButtonCopyToClipboard_Click(sender, e);
         }
         private void ToolboxButtonOpenLegend_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonOpenLegend_Click(sender, e);
+            monitorControlPresenter.toolboxButtonOpenLegend_Click(sender, e);
         }
         private void ToolboxButtonCloseLegend_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonCloseLegend_Click(sender, e);
+            monitorControlPresenter.toolboxButtonCloseLegend_Click(sender, e);
         }
         private void ComboSignal_SelectedIndexChanged(object sender, EventArgs e)
         {
-            monitorControlPresenter.ComboSignal_SelectedIndexChanged(sender, e);
+            monitorControlPresenter.comboSignal_SelectedIndexChanged(sender, e);
         }
         private void ToolboxButtonAutoScale_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonAutoScale_Click(sender, e);
+            monitorControlPresenter.toolboxButtonAutoScale_Click(sender, e);
         }
         /// <summary>
         /// The presenter's search handlers take no arguments, so sender and event data are dropped
@@ -474,11 +474,11 @@ namespace MonCtrlLib
         /// </summary>
         private void ToolboxButtonSearchForwards_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonSearchForwards_Click();
+            monitorControlPresenter.toolboxButtonSearchForwards_Click(sender, e);
         }
         private void ToolboxButtonSearchBackwards_Click(object sender, EventArgs e)
         {
-           monitorControlPresenter.ToolboxButtonSearchBackwards_Click();
+           monitorControlPresenter.toolboxButtonSearchBackwards_Click(sender, e);
         }
         private void TextBoxLevel_TextChanged(object sender, EventArgs e)
         {
@@ -490,15 +490,15 @@ namespace MonCtrlLib
         }
         private void checkBoxSignalVisible_CheckedChanged(object sender, EventArgs e)
         {
-            monitorControlPresenter.CheckBoxSignalVisible_CheckedChanged(sender, e);
+            monitorControlPresenter.checkBoxVisible_CheckedChanged(sender, e);
         }
         private void ToolboxButtonSignalList_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonSignalList_Click(sender, e);
+            monitorControlPresenter.toolboxButtonSignalList_Click(sender, e);
         }
         private void ToolboxButtonAddSignal_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonAddSignal_Click(sender, e);
+            monitorControlPresenter.toolboxButtonAddSignal_Click(sender, e);
         }
         private void ToolboxButtonSaveAs_Click(object sender, EventArgs e)
         {
@@ -506,47 +506,47 @@ namespace MonCtrlLib
         }
         private void ToolboxButtonExport_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonExport_Click(sender, e);
+            monitorControlPresenter.toolboxButtonExport_Click(sender, e);
         }
         private void ToolboxButtonChartConfiguration_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonChartConfiguration_Click(sender, e);
+            monitorControlPresenter.toolboxButtonChartConfiguration_Click(sender, e);
         }
         private void ToolboxButtonMonitorConfiguration_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonMonitorConfiguration_Click(sender, e);
+            monitorControlPresenter.toolboxButtonMonitorConfiguration_Click(sender, e);
         }
         private void ToolboxButtonArithmeticSignals_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonArithmeticSignals_Click(sender, e);
+            monitorControlPresenter.toolboxButtonArithmeticSignals_Click(sender, e);
         }
         private void ToolboxButtonHideControls_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonHideControls_Click(sender, e);
+            monitorControlPresenter.toolboxButtonHideControls_Click(sender, e);
         }
         private void ToolboxButtonShowControls_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonShowControls_Click(sender, e);
+            monitorControlPresenter.toolboxButtonShowControls_Click(sender, e);
         }
         private void toolboxButtonOpenFile_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonOpenFile_Click(sender, e);
+            monitorControlPresenter.toolboxButtonOpen_Click(sender, e);
         }
         private void ToolboxButtonSaveFile_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonSaveFile_Click(sender, e);
+            monitorControlPresenter.toolboxButtonSave_Click(sender, e);
         }
         private void ToolboxAlignSignals_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxAlignSignals_Click(sender, e);
+            monitorControlPresenter.toolboxAlignSignals_Click(sender, e);
         }
         private void ToolboxButtonZoom_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonZoom_Click(sender, e);
+            monitorControlPresenter.toolboxButtonZoom_Click(sender, e);
         }
         private void ToolboxButtonChangeDrive_Click(object sender, EventArgs e)
         {
-            monitorControlPresenter.ToolboxButtonChangeDrive_Click(sender, e);
+            monitorControlPresenter.toolboxButtonChangeDrive_Click(sender, e);
         }
     }
 }
