@@ -20,6 +20,20 @@ namespace MonCtrlLib
 		private readonly IMessageWindowService messageWindowService;
 		private Pen pen;
 
+		public ChartPen(IMessageWindowService messageWindowService)
+		{
+			this.messageWindowService = messageWindowService;
+			pen = new Pen(Color.Black);
+		}
+
+		// Copies colour, dash style and width of the given pen into a pen of its own.
+		public ChartPen(IChartPen copyFrom, IMessageWindowService messageWindowService) : this(messageWindowService)
+		{
+			pen.Color = copyFrom.Color;
+			pen.DashStyle = copyFrom.DashStyle;
+			pen.Width = copyFrom.Width;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Dispose()
 		{

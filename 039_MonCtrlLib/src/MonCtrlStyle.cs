@@ -45,6 +45,19 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
   private IChartPen m_pnVerticalGridPen;
   private Font m_fntYScaleFont;
 
+  // The pens start as Restore's defaults.
+  public MonCtrlStyle(IMessageWindowService messageWindowService)
+  {
+    this.m_messageWindowService = messageWindowService;
+    this.m_pnAlarmedSignalPen = new ChartPen(messageWindowService) { Color = Color.Cyan, Width = 4f };
+    this.m_pnVerticalGridPen = new ChartPen(messageWindowService) { Color = Color.LightGray, DashStyle = DashStyle.Dot, Width = 2f };
+    this.m_pnHorizontalGridPen = new ChartPen(messageWindowService) { Color = Color.LightGray, DashStyle = DashStyle.Dot, Width = 2f };
+    this.m_pnTimeScaleLinePen = new ChartPen(messageWindowService) { Color = Color.Beige };
+    this.m_pnCursor1Pen = new ChartPen(messageWindowService) { Color = Color.DarkBlue, Width = 1f };
+    this.m_pnCursor2Pen = new ChartPen(messageWindowService) { Color = Color.DarkBlue, Width = 1f };
+    this.m_pnTriggerPen = new ChartPen(messageWindowService) { Color = Color.Red, DashStyle = DashStyle.Dash, Width = 2f };
+  }
+
   [LocalizedCategory("TXT_CHART")]
   [Description("")]
   public Color ChartBackGroundColor
