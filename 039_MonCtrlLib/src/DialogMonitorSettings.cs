@@ -174,7 +174,7 @@ namespace MonCtrlLib
                     }
 
                     this.monitorControl.SaveConfiguration(sfd.FileName);
-                    this._messageWindowService.ShowDialog(DialogType.MessageWindow, new DialogConfiguration(
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(
                         MonitorControl.GetLangString("ExportOperationSuccessful"),
                         string.Empty,
                         new Guid("179595d2-ab4b-4387-83a5-bc06fccdf418")));
@@ -292,7 +292,7 @@ namespace MonCtrlLib
             }
             catch
             {
-                this._messageWindowService.ShowDialog(DialogType.CancelWindow, new DialogConfiguration(
+                this._messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(
                     MonitorControl.GetLangString("ConfigFileWriteProtected") + this.SelectFile_tb.Text,
                     MonitorControl.GetLangString("InputMonitorValue"),
                     new Guid("fd43b393-18b8-486f-a58e-bd0f2f666734")));
@@ -352,7 +352,7 @@ namespace MonCtrlLib
 
                             if (deviceDrives != null && deviceDrives.Count != 0)
                             {
-                                this._messageWindowService.ShowDialog(DialogType.CancelWindow, new DialogConfiguration(
+                                this._messageWindowService.ShowDialog(DialogType.Warning, new DialogConfiguration(
                                         MonitorControl.GetLangString("MIntellimark2Ausgewahlt"),
                                         MonitorControl.GetLangString("LinkMIntellimarkAuswahlBoxAnzeigen"),
                                         new Guid("e314134d-6ee6-4a97-b225-5ac6b03d0f0e"),
@@ -423,7 +423,7 @@ namespace MonCtrlLib
                         }
                     }
 
-                    this._messageWindowService.ShowDialog(DialogType.MessageWindow, new DialogConfiguration(
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(
                         MonitorControl.GetLangString("ImportOperationSuccessful"),
                         string.Empty,
                         new Guid("ca045979-c465-403b-8e39-9971e5b94401")));

@@ -265,7 +265,7 @@ namespace MonCtrlLib
             if (_Thread == null || !_Thread.IsAlive)
                 return;
 
-            _confirmMessageService.ShowDialog(DialogType.Message, new DialogConfiguration(MonitorControl.GetLangString("Abort"),
+            _confirmMessageService.ShowDialog(DialogType.Question, new DialogConfiguration(MonitorControl.GetLangString("Abort"),
                       MonitorControl.GetLangString("Do you really want to abort the operation?"), 
                       MessageWindowServiceIds.GeneralMessageWindowSid, 
                       MessageBoxButton.YesNo));

@@ -40,7 +40,7 @@ namespace MonCtrlLib
                             // System.Drawing.Color.Transparent; any other zero-alpha colour falls
                             // through and reports false. The dialog is shown before returning, so
                             // callers receive true only after the user has closed it.
-                            messageWindowService.ShowDialog(DialogType.OK, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(MonitorControl.GetLangString(nameof(CommonStrings.Color_Is_Not_Fully_Transparant_Msg)), "", new Guid(CommonStrings.ED6BD7E0_E8D3_48F7_ADE2_693FD5D4800D), MessageBoxButton.OK));
+                            messageWindowService.ShowDialog(DialogType.Information, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(MonitorControl.GetLangString(nameof(CommonStrings.Color_Is_Not_Fully_Transparant_Msg)), "", new Guid(CommonStrings.ED6BD7E0_E8D3_48F7_ADE2_693FD5D4800D), MessageBoxButton.OK));
 
                             // color is fully transparent
                             return true;

@@ -1,0 +1,18 @@
+using System.Drawing;
+
+namespace MonCtrlLib.Properties
+{
+    /// <summary>
+    /// The library's images. They are not in the tree: each is null, and the buttons show no image.
+    /// </summary>
+    internal static class Resources
+    {
+        internal static Bitmap Zoom => null;
+        internal static Bitmap ChangeDrive => null;
+        internal static Bitmap ChangeDrive_16x16 => null;
+        internal static Bitmap AlignSignals => null;
+        internal static Bitmap Align2 => null;
+        internal static Bitmap AutoScale => null;
+        internal static Bitmap auto => null;
+    }
+}
