@@ -531,12 +531,12 @@ namespace MonCtrlLib
 
         /// <summary>
         /// This public method has the same signature as the protected Control.SetStyle and hides
-        /// it, which lets outside code change the style flags. It passes this as the target to a
-        /// three-argument SetStyle. The parameter named userPaint takes any ControlStyles value,
+        /// it, which lets outside code change the style flags. It calls the protected
+        /// Control.SetStyle. The parameter named userPaint takes any ControlStyles value,
         /// including combined flags, not only UserPaint.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetStyle(ControlStyles userPaint, bool value) { SetStyle(this, userPaint, value); }
+        public void SetStyle(ControlStyles userPaint, bool value) { base.SetStyle(userPaint, value); }
         #endregion
     }
 

@@ -146,7 +146,14 @@ namespace MonCtrlLib
         Time_12_24 = 42,
 
         /// <summary>Duration</summary>
-        Duration = 43
+        Duration = 43,
+
+        // Decimal display formats the signal value converter names.
+        optimized_dec = 44,
+        scientific = 45,
+        HH_MM_SS = 46,
+        MM_SS_MS = 47,
+        dd_HH_MM_SS = 48
     }
 
     /// <summary>

@@ -217,7 +217,7 @@ namespace MonCtrlLib
             // this view and relies on the fields that InitializeComponent creates and
             // InitialiseUiElements prepares.
             InitializeComponent();
-            InitialiseUiElements();
+            InitControl();
             if (presenter != null)
             {
                 presenter.Attach(this);

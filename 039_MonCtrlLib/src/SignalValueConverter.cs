@@ -22,7 +22,7 @@ namespace MonCtrlLib
             // The && binds tighter than ||, so float_format with at least one decimal is handled
             // like dec_format. Float with zero or fewer decimals falls through to the
             // culture-formatted output below.
-            if (userDisplayFormat == UserDisplayFormat.dec_format ||
+            if (userDisplayFormat == UserDisplayFormat.default_format ||
                 userDisplayFormat == UserDisplayFormat.float_format && numberOfDecimals > 0)
             {
                 return DecimalDisplayFormats.Contains(displayFormat)
@@ -46,7 +46,7 @@ namespace MonCtrlLib
                 return (-1, 0.0);
             // These branches mirror ConvertToString, so text that was produced for a given format
             // parses back under the same arguments.
-            if (userDisplayFormat == UserDisplayFormat.dec_format ||
+            if (userDisplayFormat == UserDisplayFormat.default_format ||
                 userDisplayFormat == UserDisplayFormat.float_format && numberOfDecimals > 0)
             {
                 return DecimalDisplayFormats.Contains(displayFormat)

@@ -10,7 +10,7 @@ namespace MonCtrlLib
   {
     #region == fields
 
-    private IList<IOpcDrive> mDriveList;
+    private IList<IDeviceDrive> mDriveList;
     private string mSelectedDrive;
 
     #endregion
@@ -30,7 +30,7 @@ namespace MonCtrlLib
 
     #region == public properties
 
-    public IList<IOpcDrive> DriveList
+    public IList<IDeviceDrive> DriveList
     {
       [MethodImpl( MethodImplOptions.NoInlining )]
       get => mDriveList;
