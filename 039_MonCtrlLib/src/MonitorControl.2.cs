@@ -255,131 +255,130 @@ namespace MonCtrlLib
 
         /// <summary>
         /// Every wrapper in this region has the (object, EventArgs-type) signature that event
-        /// subscription needs, and forwards the call with the controller field added as the first
-        /// argument. The field is read when the event fires, not when the handler is attached, so
-        /// replacing controller later redirects all events without resubscribing. If controller is
-        /// still null at that moment, null is what gets passed on.
+        /// subscription needs, and forwards the call to the presenter's handler. The field is read
+        /// when the event fires, not when the handler is attached, so replacing the presenter later
+        /// redirects all events without resubscribing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnStartAcquisitionSelected_(object c, MouseEventArgs e) { OnStartAcquisitionSelected(controller, c, e); }
+        private void OnStartAcquisitionSelected_(object c, MouseEventArgs e) { presenter.OnStartAcquisitionSelected(c, e); }
 
         /// <summary>
         /// The name OnCursorPain_ is used as written. Renaming it here means renaming the matching
         /// subscription as well, or the handler will no longer be found.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCursorPain_(object c, PaintEventArgs e) { OnCursorPain(controller, c, e); }
+        private void OnCursorPain_(object c, PaintEventArgs e) { presenter.cursorCtrl_Paint(c, e); }
 
         /// <summary>
         /// Mouse down, up and move on the control itself are forwarded separately from the cursor,
         /// scale and split mouse events further down.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMouseDown_(object c, MouseEventArgs e) { OnMouseDown(controller, c, e); }
+        private void OnMouseDown_(object c, MouseEventArgs e) { presenter.chartCtrl_MouseDown(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMouseUp_(object c, MouseEventArgs e) { OnMouseUp(controller, c, e); }
+        private void OnMouseUp_(object c, MouseEventArgs e) { presenter.chartCtrl_MouseUp(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSizeChanged_(object c, EventArgs e) { OnSizeChanged(controller, c, e); }
+        private void OnSizeChanged_(object c, EventArgs e) { presenter.chartCtrl_SizeChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMouseMove_(object c, MouseEventArgs e) { OnMouseMove(controller, c, e); }
+        private void OnMouseMove_(object c, MouseEventArgs e) { presenter.chartCtrl_MouseMove(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPicControlPaint_(object c, PaintEventArgs e) { OnPicControlPaint(controller, c, e); }
+        private void OnPicControlPaint_(object c, PaintEventArgs e) { presenter.chartCtrl_Paint(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCursorMouseDown_(object c, MouseEventArgs e) { OnCursorMouseDown(controller, c, e); }
+        private void OnCursorMouseDown_(object c, MouseEventArgs e) { presenter.cursorCtrl_MouseDown(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCursorMouseMove_(object c, MouseEventArgs e) { OnCursorMouseMove(controller, c, e); }
+        private void OnCursorMouseMove_(object c, MouseEventArgs e) { presenter.cursorCtrl_MouseMove(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCursorMouseLeave_(object c, EventArgs e) { OnCursorMouseLeave(controller, c, e); }
+        private void OnCursorMouseLeave_(object c, EventArgs e) { presenter.cursorCtrl_MouseLeave(c, e); }
 
         /// <summary>
         /// This runs on every tick of PaintTimer. A WinForms Timer raises Tick on the UI thread, so
         /// the forwarded call may touch the controls directly.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPaintTimerTick_(object c, EventArgs e) { OnPaintTimerTick(controller, c, e); }
+        private void OnPaintTimerTick_(object c, EventArgs e) { presenter.PaintTimer_Tick(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPaintHorzScale_(object c, PaintEventArgs e) { OnPaintHorzScale(controller, c, e); }
+        private void OnPaintHorzScale_(object c, PaintEventArgs e) { presenter.horzScale_Paint(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnHorzScaleMouseMove_(object c, MouseEventArgs e) { OnHorzScaleMouseMove(controller, c, e); }
+        private void OnHorzScaleMouseMove_(object c, MouseEventArgs e) { presenter.OnHorzScaleMouseMove(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPaintVertScale_(object c, PaintEventArgs e) { OnPaintVertScale(controller, c, e); }
+        private void OnPaintVertScale_(object c, PaintEventArgs e) { presenter.vertScaleLeft_Paint(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnOpenFileButtonClick_(object c, EventArgs e) { OnOpenFileButtonClick(controller, c, e); }
+        private void OnOpenFileButtonClick_(object c, EventArgs e) { presenter.toolboxButtonOpen_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnChartConfigButtonClick_(object c, EventArgs e) { OnChartConfigButtonClick(controller, c, e); }
+        private void OnChartConfigButtonClick_(object c, EventArgs e) { presenter.toolboxButtonChartConfiguration_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMonitorConfigButtonClick_(object c, EventArgs e) { OnMonitorConfigButtonClick(controller, c, e); }
+        private void OnMonitorConfigButtonClick_(object c, EventArgs e) { presenter.toolboxButtonMonitorConfiguration_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnArithmeticSignalsButtonClick_(object c, EventArgs e) { OnArithmeticSignalsButtonClick(controller, c, e); }
+        private void OnArithmeticSignalsButtonClick_(object c, EventArgs e) { presenter.toolboxButtonArithmeticSignals_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSaveFileButtonClick_(object c, EventArgs e) { OnSaveFileButtonClick(controller, c, e); }
+        private void OnSaveFileButtonClick_(object c, EventArgs e) { presenter.toolboxButtonSave_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnStartButtonClick_(object c, EventArgs e) { OnStartButtonClick(controller, c, e); }
+        private void OnStartButtonClick_(object c, EventArgs e) { presenter.toolboxButtonStartMonitor_Click(c, e); }
 
         /// <summary>
         /// Both KeyPress and KeyUp are forwarded for the level box. KeyPress lets the receiver set
         /// e.Handled to drop a character, and KeyUp fires after the key has been processed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLevelTextBoxKeyPress_(object c, KeyPressEventArgs e) { OnLevelTextBoxKeyPress(controller, c, e); }
+        private void OnLevelTextBoxKeyPress_(object c, KeyPressEventArgs e) { presenter.OnLevelTextBoxKeyPress(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLevelTextBoxKeyUp_(object c, KeyEventArgs e) { OnLevelTextBoxKeyUp(controller, c, e); }
+        private void OnLevelTextBoxKeyUp_(object c, KeyEventArgs e) { presenter.OnLevelTextBoxKeyUp(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnPauseButtonClick_(object c, EventArgs e) { OnPauseButtonClick(controller, c, e); }
+        private void OnPauseButtonClick_(object c, EventArgs e) { presenter.toolboxButtonPauseMonitor_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnStopButtonClick_(object c, EventArgs e) { OnStopButtonClick(controller, c, e); }
+        private void OnStopButtonClick_(object c, EventArgs e) { presenter.toolboxButtonStopMonitor_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnShowMeasuringPointsButtonClick_(object c, EventArgs e) { OnShowMeasuringPointsButtonClick(controller, c, e); }
+        private void OnShowMeasuringPointsButtonClick_(object c, EventArgs e) { presenter.toolboxButtonShowMeasuringPoints_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnActiveSignalDrawItem_(object c, DrawItemEventArgs e) { OnActiveSignalDrawItem(controller, c, e); }
+        private void OnActiveSignalDrawItem_(object c, DrawItemEventArgs e) { presenter.OnActiveSignalDrawItem(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnShowValuesButtonClick_(object c, EventArgs e) { OnShowValuesButtonClick(controller, c, e); }
+        private void OnShowValuesButtonClick_(object c, EventArgs e) { presenter.toolboxButtonShowValues_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnResetZoomButtonClick_(object c, EventArgs e) { OnResetZoomButtonClick(controller, c, e); }
+        private void OnResetZoomButtonClick_(object c, EventArgs e) { presenter.toolboxButtonResetZoom_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCopyToClipboardButtonClick_(object c, EventArgs e) { OnCopyToClipboardButtonClick(controller, c, e); }
+        private void OnCopyToClipboardButtonClick_(object c, EventArgs e) { presenter.toolboxButtonCopyToClipboard_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnOpenLegendButtonClick_(object c, EventArgs e) { OnOpenLegendButtonClick(controller, c, e); }
+        private void OnOpenLegendButtonClick_(object c, EventArgs e) { presenter.toolboxButtonOpenLegend_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnCloseLegendButtonClick_(object c, EventArgs e) { OnCloseLegendButtonClick(controller, c, e); }
+        private void OnCloseLegendButtonClick_(object c, EventArgs e) { presenter.toolboxButtonCloseLegend_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnActiveSignalChange_(object c, EventArgs e) { OnActiveSignalChange(controller, c, e); }
+        private void OnActiveSignalChange_(object c, EventArgs e) { presenter.comboActiveSignal_SelectedIndexChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAutoScaleButtonClick_(object c, EventArgs e) { OnAutoScaleButtonClick(controller, c, e); }
+        private void OnAutoScaleButtonClick_(object c, EventArgs e) { presenter.toolboxButtonAutoScale_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSearchForwardsButtonClick_(object c, EventArgs e) { OnSearchForwardsButtonClick(controller, c, e); }
+        private void OnSearchForwardsButtonClick_(object c, EventArgs e) { presenter.toolboxButtonSearchForwards_Click(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSearchBackwardsButtonClick_(object c, EventArgs e) { OnSearchBackwardsButtonClick(controller, c, e); }
+        private void OnSearchBackwardsButtonClick_(object c, EventArgs e) { presenter.toolboxButtonSearchBackwards_Click(c, e); }
 
         /// <summary>
         /// These two forward events not tied to the search buttons, separate from
@@ -387,144 +386,144 @@ namespace MonCtrlLib
         /// either is resubscribed.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSearchForwards_(object c, EventArgs e) { OnSearchForwards(controller, c, e); }
+        private void OnSearchForwards_(object c, EventArgs e) { presenter.OnSearchForwards(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSearchBackwards_(object c, EventArgs e) { OnSearchBackwards(controller, c, e); }
+        private void OnSearchBackwards_(object c, EventArgs e) { presenter.OnSearchBackwards(c, e); }
 
         /// <summary>
         /// Each of the max, min, alarm and level boxes has its Enter and Leave events forwarded as
         /// a pair, so the receiver can see when editing of that field begins and ends.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMaxValueEnter_(object c, EventArgs e) { OnMaxValueEnter(controller, c, e); }
+        private void OnMaxValueEnter_(object c, EventArgs e) { presenter.OnMaxValueEnter(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMaxValueLeave_(object c, EventArgs e) { OnMaxValueLeave(controller, c, e); }
+        private void OnMaxValueLeave_(object c, EventArgs e) { presenter.textBoxMaxValue_Leave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMinValueEnter_(object c, EventArgs e) { OnMinValueEnter(controller, c, e); }
+        private void OnMinValueEnter_(object c, EventArgs e) { presenter.OnMinValueEnter(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMinValueLeave_(object c, EventArgs e) { OnMinValueLeave(controller, c, e); }
+        private void OnMinValueLeave_(object c, EventArgs e) { presenter.textBoxMinValue_Leave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmLowEnter_(object c, EventArgs e) { OnAlarmLowEnter(controller, c, e); }
+        private void OnAlarmLowEnter_(object c, EventArgs e) { presenter.OnAlarmLowEnter(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmLowLeave_(object c, EventArgs e) { OnAlarmLowLeave(controller, c, e); }
+        private void OnAlarmLowLeave_(object c, EventArgs e) { presenter.textBoxAlarmLow_Leave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmHighEnter_(object c, EventArgs e) { OnAlarmHighEnter(controller, c, e); }
+        private void OnAlarmHighEnter_(object c, EventArgs e) { presenter.OnAlarmHighEnter(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmHighLeave_(object c, EventArgs e) { OnAlarmHighLeave(controller, c, e); }
+        private void OnAlarmHighLeave_(object c, EventArgs e) { presenter.textBoxAlarmHigh_Leave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLevelTextBoxEnter_(object c, EventArgs e) { OnLevelTextBoxEnter(controller, c, e); }
+        private void OnLevelTextBoxEnter_(object c, EventArgs e) { presenter.OnLevelTextBoxEnter(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLevelTextBoxLeave_(object c, EventArgs e) { OnLevelTextBoxLeave(controller, c, e); }
+        private void OnLevelTextBoxLeave_(object c, EventArgs e) { presenter.OnLevelTextBoxLeave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnVertScaleRightMouseLeave_(object c, EventArgs e) { OnVertScaleRightMouseLeave(controller, c, e); }
+        private void OnVertScaleRightMouseLeave_(object c, EventArgs e) { presenter.OnVertScaleRightMouseLeave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnVertScaleRightPaint_(object c, PaintEventArgs e) { OnVertScaleRightPaint(controller, c, e); }
+        private void OnVertScaleRightPaint_(object c, PaintEventArgs e) { presenter.vertScaleRight_Paint(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnVertScaleLeftMouseLeave_(object c, EventArgs e) { OnVertScaleLeftMouseLeave(controller, c, e); }
+        private void OnVertScaleLeftMouseLeave_(object c, EventArgs e) { presenter.OnVertScaleLeftMouseLeave(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnHorzScroll_(object c, ScrollEventArgs e) { OnHorzScroll(controller, c, e); }
+        private void OnHorzScroll_(object c, ScrollEventArgs e) { presenter.hScrollBar_Scroll(c, e); }
 
         /// <summary>
         /// TextChanged fires on every edit, including text set in code, so the receiver gets each
         /// intermediate value and not only the final one.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMaxValueTextChanged_(object c, EventArgs e) { OnMaxValueTextChanged(controller, c, e); }
+        private void OnMaxValueTextChanged_(object c, EventArgs e) { presenter.TextBoxMaxValue_TextChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMaxValueKeyPress_(object c, KeyPressEventArgs e) { OnMaxValueKeyPress(controller, c, e); }
+        private void OnMaxValueKeyPress_(object c, KeyPressEventArgs e) { presenter.textBoxMaxValue_KeyPress(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMinValueTextChanged_(object c, EventArgs e) { OnMinValueTextChanged(controller, c, e); }
+        private void OnMinValueTextChanged_(object c, EventArgs e) { presenter.TextBoxMinValue_TextChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMinValueKeyPress_(object c, KeyPressEventArgs e) { OnMinValueKeyPress(controller, c, e); }
+        private void OnMinValueKeyPress_(object c, KeyPressEventArgs e) { presenter.textBoxMinValue_KeyPress(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmLowTextChanged_(object c, EventArgs e) { OnAlarmLowTextChanged(controller, c, e); }
+        private void OnAlarmLowTextChanged_(object c, EventArgs e) { presenter.TextBoxAlarmLow_TextChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmHighTextChanged_(object c, EventArgs e) { OnAlarmHighTextChanged(controller, c, e); }
+        private void OnAlarmHighTextChanged_(object c, EventArgs e) { presenter.TextBoxAlarmHigh_TextChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmLowKeyPress_(object c, KeyPressEventArgs e) { OnAlarmLowKeyPress(controller, c, e); }
+        private void OnAlarmLowKeyPress_(object c, KeyPressEventArgs e) { presenter.textBoxAlarmLow_KeyPress(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLevelTextChanged_(object c, EventArgs e) { OnLevelTextChanged(controller, c, e); }
+        private void OnLevelTextChanged_(object c, EventArgs e) { presenter.TextBoxLevel_TextChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnAlarmHighKeyPress_(object c, KeyPressEventArgs e) { OnAlarmHighKeyPress(controller, c, e); }
+        private void OnAlarmHighKeyPress_(object c, KeyPressEventArgs e) { presenter.textBoxAlarmHigh_KeyPress(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSearchTextChanged_(object c, EventArgs e) { OnSearchTextChanged(controller, c, e); }
+        private void OnSearchTextChanged_(object c, EventArgs e) { presenter.OnSearchTextChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLegendDrawColumnHeader_(object c, DrawListViewColumnHeaderEventArgs e) { OnLegendDrawColumnHeader(controller, c, e); }
+        private void OnLegendDrawColumnHeader_(object c, DrawListViewColumnHeaderEventArgs e) { presenter.listViewLegend_DrawColumnHeader(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLegendDrawSubItem_(object c, DrawListViewSubItemEventArgs e) { OnLegendDrawSubItem(controller, c, e); }
+        private void OnLegendDrawSubItem_(object c, DrawListViewSubItemEventArgs e) { presenter.listViewLegend_DrawSubItem(c, e); }
 
         /// <summary>
         /// The selection-changed event is raised once for each item whose state changes, so a
         /// single click that moves the selection can produce two calls.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLegendItemSelectionChanged_(object c, ListViewItemSelectionChangedEventArgs e) { OnLegendItemSelectionChanged(controller, c, e); }
+        private void OnLegendItemSelectionChanged_(object c, ListViewItemSelectionChangedEventArgs e) { presenter.listViewLegend_ItemSelectionChanged(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSplitMouseDown_(object c, MouseEventArgs e) { OnSplitMouseDown(controller, c, e); }
+        private void OnSplitMouseDown_(object c, MouseEventArgs e) { presenter.OnSplitMouseDown(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSplitMouseMove_(object c, MouseEventArgs e) { OnSplitMouseMove(controller, c, e); }
+        private void OnSplitMouseMove_(object c, MouseEventArgs e) { presenter.splitCtrl_MouseMove(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSplitMouseLeave_(object c, EventArgs e) { OnSplitMouseLeave(controller, c, e); }
+        private void OnSplitMouseLeave_(object c, EventArgs e) { presenter.splitCtrl_MouseLeave(c, e); }
 
         /// <summary>
         /// Resize of the legend, toolbox, monitor-controls and active-signal panels is each
         /// forwarded separately, so each panel can be laid out when its own size changes.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLegendResize_(object c, EventArgs e) { OnLegendResize(controller, c, e); }
+        private void OnLegendResize_(object c, EventArgs e) { presenter.OnLegendResize(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnToolboxResize_(object c, EventArgs e) { OnToolboxResize(controller, c, e); }
+        private void OnToolboxResize_(object c, EventArgs e) { presenter.OnToolboxResize(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnMonitorControlsResize_(object c, EventArgs e) { OnMonitorControlsResize(controller, c, e); }
+        private void OnMonitorControlsResize_(object c, EventArgs e) { presenter.OnMonitorControlsResize(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnActiveSignalPanelResize_(object c, EventArgs e) { OnActiveSignalPanelResize(controller, c, e); }
+        private void OnActiveSignalPanelResize_(object c, EventArgs e) { presenter.OnActiveSignalPanelResize(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnLeftCursorLabelClick_(object c, EventArgs e) { OnLeftCursorLabelClick(controller, c, e); }
+        private void OnLeftCursorLabelClick_(object c, EventArgs e) { presenter.OnLeftCursorLabelClick(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnRightCursorLabelClick_(object c, EventArgs e) { OnRightCursorLabelClick(controller, c, e); }
+        private void OnRightCursorLabelClick_(object c, EventArgs e) { presenter.OnRightCursorLabelClick(c, e); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnSearchComboSelectedIndexChanged_(object c, EventArgs e) { OnSearchComboSelectedIndexChanged(controller, c, e); }
+        private void OnSearchComboSelectedIndexChanged_(object c, EventArgs e) { presenter.OnSearchComboSelectedIndexChanged(c, e); }
 
         /// <summary>
         /// The load event is forwarded like all the others, so setup that depends on the controller
         /// runs only when the control loads, not in the constructor.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnControlLoad_(object c, EventArgs e) { OnControlLoad(controller, c, e); }
+        private void OnControlLoad_(object c, EventArgs e) { presenter.MonitorControl_Load(c, e); }
         #endregion
 
         #region Methods
