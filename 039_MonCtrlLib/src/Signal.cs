@@ -27,7 +27,7 @@ namespace MonCtrlLib
             SignalPen = new ChartPen(messageWindowService);
             BitNames = bitNames;
 
-            ParDataType = dataItem.NativeDataType;
+            ParDataType = (ParDataType)dataItem.NativeDataType;
             // Integer drive types in this range map straight onto ParDataType by numeric value, so
             // both enums must keep the same order and values here.
             if (dataItem.Type >= DriveParameterType.int16 && dataItem.Type <= DriveParameterType.int32Const)
