@@ -65,9 +65,14 @@ namespace MonCtrlLib
             {
                 logger?.Warn("ReadConfiguration: " + exception.Message);
                 if (reportErrorToUser)
-                    messageWindowService?.ShowDialog(DialogType.Error, new DialogConfiguration(MonitorControl.GetLangString("ConfigFileRead"), exception.Message, Guid.Empty));
+                    ReportError(exception);
                 return null;
             }
+        }
+
+        private void ReportError(Exception exception)
+        {
+            messageWindowService?.ShowDialog(DialogType.Error, new DialogConfiguration(MonitorControl.GetLangString("ConfigFileRead"), exception.Message, Guid.Empty));
         }
 
         /// <summary>Reads the elements in the order and nesting the writer gives them.</summary>
