@@ -32,13 +32,13 @@ namespace MonCtrlLib
         {
             // The new file must have at least as many energy bins as the current settings, so
             // fewer bins returns false with no message.
-            if (numberEnergyBins < kBQGRInkuY.MonitorSettings.NumberEnergyBins)
+            if (numberEnergyBins < _model.MonitorSettings.NumberEnergyBins)
                 return false;
 
             if (!new FileInfo(filePath).Exists)
             {
-                R2uG2PPdTj.Info("The selected file was not found" + ": " + filePath);
-                QaZGBoW1Ix.ShowDialog(DialogType.Ok,
+                _logger.Info("The selected file was not found" + ": " + filePath);
+                _messageWindowService.ShowDialog(DialogType.Ok,
                     new DialogConfiguration("The selected file was not found" + ": " + filePath,
                         "Error", new Guid("3f6b2a41-8c1d-4e57-9a20-6d4e5b7c8a91")),
                     null, null);
@@ -47,17 +47,17 @@ namespace MonCtrlLib
 
             // Scales the source size by the ratio of new to current bins, e.g. a 40 MB file going
             // from 1024 to 4096 bins needs 40 * 4096 / 1024 = 160 MB.
-            double requiredSpaceMB = GetFileSizeMB(filePath) * numberEnergyBins / kBQGRInkuY.MonitorSettings.NumberEnergyBins;
+            double requiredSpaceMB = GetFileSizeMB(filePath) * numberEnergyBins / _model.MonitorSettings.NumberEnergyBins;
             // Free space is taken on the root of the full target path, so a relative new path is
             // measured on the drive it resolves to. The cast to int truncates toward zero.
-            int remainingSpaceMB = (int)(Utils.GetFreeSpaceMB(iokGMvgopW.Path.GetPathRoot(iokGMvgopW.Path.GetFullPath(newFilePath))) - requiredSpaceMB);
+            int remainingSpaceMB = (int)(Utils.GetFreeSpaceMB(_fileSystem.Path.GetPathRoot(_fileSystem.Path.GetFullPath(newFilePath))) - requiredSpaceMB);
 
             // Below 10 MB left after the conversion, the conversion is refused outright without
             // asking the user.
             if (remainingSpaceMB < 10)
             {
-                R2uG2PPdTj.Info("Not enough free space" + ": " + "There is not enough free space on the target disk to create the new file.");
-                QaZGBoW1Ix.ShowDialog(DialogType.Ok,
+                _logger.Info("Not enough free space" + ": " + "There is not enough free space on the target disk to create the new file.");
+                _messageWindowService.ShowDialog(DialogType.Ok,
                     new DialogConfiguration("There is not enough free space on the target disk to create the new file.",
                         "Not enough free space", new Guid("b1e7d3c9-2a64-4f08-8e15-7c92a0d4f6e3")),
                     null, null);
@@ -68,7 +68,7 @@ namespace MonCtrlLib
             // computed above.
             if (remainingSpaceMB < 100)
             {
-                QaZGBoW1Ix.ShowDialog(DialogType.YesNo,
+                _messageWindowService.ShowDialog(DialogType.YesNo,
                     new DialogConfiguration(
                         "Only" + " " + remainingSpaceMB.ToString() + " " + "MB of free space will remain on the target disk." +
                         "\r\n" + "Do you want to continue?",
@@ -77,14 +77,14 @@ namespace MonCtrlLib
 
                 // Only an explicit No stops here; any other dialog result goes on to the
                 // conversion.
-                if (QaZGBoW1Ix.DialogResult == System.Windows.MessageBoxResult.No)
+                if (_messageWindowService.DialogResult == System.Windows.MessageBoxResult.No)
                     return false;
             }
 
             // The converting thread reads both paths from the model, so they must be set before
             // the thread is started.
-            kBQGRInkuY.FilePath = filePath;
-            kBQGRInkuY.NewFilePath = newFilePath;
+            _model.FilePath = filePath;
+            _model.NewFilePath = newFilePath;
 
             WaitWindow.CanCancel = true;
             WaitWindow.Message = "Creating new file...";
@@ -99,22 +99,22 @@ namespace MonCtrlLib
 
             // An exception on the worker thread is stored in the model and reported here on the
             // calling side.
-            if (kBQGRInkuY.ConversionException != null)
+            if (_model.ConversionException != null)
             {
-                R2uG2PPdTj.Info("The conversion has failed." + ": " + kBQGRInkuY.ConversionException?.Message);
-                QaZGBoW1Ix.ShowDialog(DialogType.Ok,
+                _logger.Info("The conversion has failed." + ": " + _model.ConversionException?.Message);
+                _messageWindowService.ShowDialog(DialogType.Ok,
                     new DialogConfiguration(
-                        "The conversion has failed." + "\r\n" + "Details" + ": " + kBQGRInkuY.ConversionException.Message,
+                        "The conversion has failed." + "\r\n" + "Details" + ": " + _model.ConversionException.Message,
                         "Error", new Guid("5a0c9e27-d3b4-4f61-b8a2-19e6c7f3d054")),
                     null, null);
                 return false;
             }
 
             // A partly converted file counts as failure even though no exception was raised.
-            if (kBQGRInkuY.ConversionResult == ConversionResult.SomePacketsInvalid)
+            if (_model.ConversionResult == ConversionResult.SomePacketsInvalid)
             {
-                R2uG2PPdTj.Info("Some packets of the file could not be converted.");
-                QaZGBoW1Ix.ShowDialog(DialogType.Ok,
+                _logger.Info("Some packets of the file could not be converted.");
+                _messageWindowService.ShowDialog(DialogType.Ok,
                     new DialogConfiguration("Some packets of the file could not be converted.",
                         "Error", new Guid("ea037e61-467d-4630-a822-11bf4796f658")),
                     null, null);
@@ -123,7 +123,7 @@ namespace MonCtrlLib
 
             // The monitor is set back to idle only on success; every failure path leaves the state
             // unchanged.
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.MonitorState = MonitorState.idle;
             return true;
         }
 
@@ -136,29 +136,29 @@ namespace MonCtrlLib
             get
             {
                 // A negative model value maps to -1, as does a missing port object below.
-                if (kBQGRInkuY.Progress < 0d)
+                if (_model.Progress < 0d)
                     return -1;
-                if (kBQGRInkuY.Progress > 100d)
+                if (_model.Progress > 100d)
                 {
-                    if (YGYGTE29gB == null)
+                    if (_view == null)
                         return -1;
                     // Above 100 % the result is one more than BytesToRead, so it stays above the
                     // in-range maximum.
-                    return YGYGTE29gB.Port.BytesToRead + 1;
+                    return _view.Port.BytesToRead + 1;
                 }
-                if (YGYGTE29gB == null)
+                if (_view == null)
                     return -1;
                 // Converts percent to a byte position, e.g. 25 % of 400 bytes gives 100.
-                return (int)(kBQGRInkuY.Progress * (YGYGTE29gB.Port.BytesToRead / 100d));
+                return (int)(_model.Progress * (_view.Port.BytesToRead / 100d));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (YGYGTE29gB == null)
+                if (_view == null)
                     return;
                 // Stores the position as percent of BytesToRead; with BytesToRead at 0 the double
                 // division gives infinity or NaN instead of throwing.
-                kBQGRInkuY.Progress = 100d * value / YGYGTE29gB.Port.BytesToRead;
+                _model.Progress = 100d * value / _view.Port.BytesToRead;
             }
         }
 
@@ -170,42 +170,42 @@ namespace MonCtrlLib
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                if (kBQGRInkuY.ProgressP < 0d)
+                if (_model.ProgressP < 0d)
                     return -1;
-                if (kBQGRInkuY.ProgressP > 100d)
+                if (_model.ProgressP > 100d)
                 {
-                    if (YGYGTE29gB == null)
+                    if (_view == null)
                         return -1;
                     // Same mapping as Progress, applied to the model's ProgressP.
-                    return YGYGTE29gB.Port.BytesToRead + 1;
+                    return _view.Port.BytesToRead + 1;
                 }
-                if (YGYGTE29gB == null)
+                if (_view == null)
                     return -1;
-                return (int)(kBQGRInkuY.ProgressP * (YGYGTE29gB.Port.BytesToRead / 100d));
+                return (int)(_model.ProgressP * (_view.Port.BytesToRead / 100d));
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (YGYGTE29gB == null)
+                if (_view == null)
                     return;
-                kBQGRInkuY.ProgressP = 100d * value / YGYGTE29gB.Port.BytesToRead;
+                _model.ProgressP = 100d * value / _view.Port.BytesToRead;
             }
         }
 
         /// <summary>
         /// Gets current style of monitoring
         /// </summary>
-        public IMonCtrlStyle MonCtrlStyle => kBQGRInkuY.MonCtrlStyle;
+        public IMonCtrlStyle MonCtrlStyle => _model.MonCtrlStyle;
 
         /// <summary>
         /// Gets and sets settings of monitoring
         /// </summary>
         public IMonitorSetting MonitorSettings
         {
-            get => kBQGRInkuY.MonitorSettings;
+            get => _model.MonitorSettings;
             set
             {
-                kBQGRInkuY.MonitorSettings = value;
+                _model.MonitorSettings = value;
                 // Position, graph and signals are refreshed after every assignment, even when the
                 // same settings are set again.
                 setPosition();
@@ -220,8 +220,8 @@ namespace MonCtrlLib
         /// <value>The signals.</value>
 		public List<ISignal> Signals
         {
-			get => kBQGRInkuY.Signals;
-            set => kBQGRInkuY.Signals = value;
+			get => _model.Signals;
+            set => _model.Signals = value;
         }
 
         /// <summary>
@@ -230,8 +230,8 @@ namespace MonCtrlLib
         /// <value>The arithmetic signals.</value>
         public List<IArithmeticSignal> ArithmeticSignals
         {
-            get => kBQGRInkuY.ArithmeticSignals;
-            set => kBQGRInkuY.ArithmeticSignals = value;
+            get => _model.ArithmeticSignals;
+            set => _model.ArithmeticSignals = value;
         }
 
 		/// <summary>
@@ -239,14 +239,14 @@ namespace MonCtrlLib
 		/// </summary>
 		private void PrepareConfiguratingCommand()
 		{
-			if (YGYGTE29gB == null)
+			if (_view == null)
 				return;
 
             string cmd;
 
-			if (kBQGRInkuY.MonitorMode == MonitorMode.Monitor)
+			if (_model.MonitorMode == MonitorMode.Monitor)
 				cmd = "MODE 1\r\n"; // MONITOR
-			else if (kBQGRInkuY.MonitorMode == MonitorMode.LoggerData)
+			else if (_model.MonitorMode == MonitorMode.LoggerData)
 				cmd = "MODE 0\r\n";//LOGGER
 			else
 			{
@@ -254,12 +254,12 @@ namespace MonCtrlLib
 				// only, separated by single spaces, e.g. "FILES a.dat b.dat\r\n".
 				cmd = "FILES" + " ";
 
-				for (int i = 0; i < kBQGRInkuY.FilesOnMonitor.Count; i++)
+				for (int i = 0; i < _model.FilesOnMonitor.Count; i++)
 				{
 					if (i > 0)//			For more than 1 memory, add space.
 						cmd += " ";
 
-					cmd += iokGMvgopW.Path.GetFileName(kBQGRInkuY.FilesOnMonitor[i]);
+					cmd += _fileSystem.Path.GetFileName(_model.FilesOnMonitor[i]);
 				}
 
 				cmd += "\r\n";
@@ -267,10 +267,10 @@ namespace MonCtrlLib
 
 			// Sends only when the text differs from the last command, so repeated calls with an
 			// unchanged setup send nothing.
-			if (cmd != YGYGTE29gB.Device.Command)
+			if (cmd != _view.Device.Command)
 			{
-				YGYGTE29gB.Device.Command = cmd;
-				YGYGTE29gB.Device.SendCommand();
+				_view.Device.Command = cmd;
+				_view.Device.SendCommand();
 			}
 		}        
 
@@ -285,7 +285,7 @@ namespace MonCtrlLib
                 // The mutex is released after reading, so the flag is never accessed by two
                 // threads at once; it is not released if the read throws.
                 rREGF1Cx5w.WaitOne();
-                bool result = kBQGRInkuY.IsMonitoring;
+                bool result = _model.IsMonitoring;
                 rREGF1Cx5w.ReleaseMutex();
                 return result;
             }
@@ -294,12 +294,12 @@ namespace MonCtrlLib
             {
                 // Writes take the same mutex as reads.
                 rREGF1Cx5w.WaitOne();
-                kBQGRInkuY.IsMonitoring = value;
+                _model.IsMonitoring = value;
                 rREGF1Cx5w.ReleaseMutex();
             }
         }
 
-		public int MaxNumberOfSignals => kBQGRInkuY.MaxNumberOfSignals;
+		public int MaxNumberOfSignals => _model.MaxNumberOfSignals;
 
         /// <summary>
         /// Gets the sign cursor, created from the resources on first use
@@ -310,15 +310,15 @@ namespace MonCtrlLib
             {
                 // The cursor is created once and cached on the model; later calls return the same
                 // instance. The stream is disposed right after the cursor is built from it.
-                if (kBQGRInkuY.SignCursor == null)
+                if (_model.SignCursor == null)
                 {
                     using (MemoryStream memoryStream = new MemoryStream(Properties.Resources.SignCursor))
                     {
-                        kBQGRInkuY.SignCursor = new Cursor(memoryStream);
+                        _model.SignCursor = new Cursor(memoryStream);
                     }
                 }
 
-                return kBQGRInkuY.SignCursor;
+                return _model.SignCursor;
             }
         }
 	}

@@ -19,7 +19,7 @@ namespace MonCtrlLib
 		/// </summary>
 		public void MonitorControl_Load(object sender, EventArgs e)
 		{
-			if (YGYGTE29gB == null)
+			if (_view == null)
 			{
 				return;
 			}
@@ -27,138 +27,138 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (kBQGRInkuY.IsClosing)
+			if (_model.IsClosing)
 			{
 				return;
 			}
-			if (!kBQGRInkuY.IsInitialized)
+			if (!_model.IsInitialized)
 			{
-				if (kBQGRInkuY.ComposerVersion == ComposerVersion.Entry)
+				if (_model.ComposerVersion == ComposerVersion.Entry)
 				{
 					// Entry edition caps the sample buffer at 100000 and applies it at once. Line
 					// 160 applies the sample settings again after LoadSettings.
-					kBQGRInkuY.Settings.MaximumSamples = 100000;
+					_model.Settings.MaximumSamples = 100000;
 					UpdateSampleSettings();
 				}
-				kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+				_model.MonitorMode = MonitorMode.OnLineData;
 				ResetMonitor();
-				kBQGRInkuY.Samples = new MonitorSampleList();
-				kBQGRInkuY.SelectedSignalName = "";
-				kBQGRInkuY.MouseDownPosition = new Point(-1, -1);
-				kBQGRInkuY.TableUpdateInterval = kBQGRInkuY.DefaultMonitorUpdateInterval;
-				kBQGRInkuY.MonitorUpdateInterval = kBQGRInkuY.DefaultMonitorUpdateInterval;
-				kBQGRInkuY.PlotUpdateInterval = kBQGRInkuY.DefaultMonitorUpdateInterval;
-				kBQGRInkuY.LastMousePosition = new Point(-1, -1);
-				kBQGRInkuY.TimeWindow = kBQGRInkuY.DefaultTimeWindow;
-				kBQGRInkuY.DisplayedTimeWindow = kBQGRInkuY.DefaultTimeWindow;
+				_model.Samples = new MonitorSampleList();
+				_model.SelectedSignalName = "";
+				_model.MouseDownPosition = new Point(-1, -1);
+				_model.TableUpdateInterval = _model.DefaultMonitorUpdateInterval;
+				_model.MonitorUpdateInterval = _model.DefaultMonitorUpdateInterval;
+				_model.PlotUpdateInterval = _model.DefaultMonitorUpdateInterval;
+				_model.LastMousePosition = new Point(-1, -1);
+				_model.TimeWindow = _model.DefaultTimeWindow;
+				_model.DisplayedTimeWindow = _model.DefaultTimeWindow;
 				// UserPaint, AllPaintingInWmPaint and OptimizedDoubleBuffer together give
 				// double-buffered painting. ResizeRedraw repaints the whole control on resize.
-				YGYGTE29gB.SetStyle(ControlStyles.UserPaint, value: true);
-				YGYGTE29gB.SetStyle(ControlStyles.AllPaintingInWmPaint, value: true);
-				YGYGTE29gB.SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
-				YGYGTE29gB.SetStyle(ControlStyles.ResizeRedraw, value: true);
-				YGYGTE29gB.DataMonitor.BorderStyle = BorderStyle.None;
-				YGYGTE29gB.PlotPanel.BorderStyle = BorderStyle.Fixed3D;
-				YGYGTE29gB.LegendPanel.BorderStyle = BorderStyle.None;
-				YGYGTE29gB.MonitorTable.BorderStyle = BorderStyle.None;
-				YGYGTE29gB.TimeBaseComboBox.SelectedIndex = 0;
-				YGYGTE29gB.ScaleComboBox.SelectedIndex = 0;
+				_view.SetStyle(ControlStyles.UserPaint, value: true);
+				_view.SetStyle(ControlStyles.AllPaintingInWmPaint, value: true);
+				_view.SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
+				_view.SetStyle(ControlStyles.ResizeRedraw, value: true);
+				_view.DataMonitor.BorderStyle = BorderStyle.None;
+				_view.PlotPanel.BorderStyle = BorderStyle.Fixed3D;
+				_view.LegendPanel.BorderStyle = BorderStyle.None;
+				_view.MonitorTable.BorderStyle = BorderStyle.None;
+				_view.TimeBaseComboBox.SelectedIndex = 0;
+				_view.ScaleComboBox.SelectedIndex = 0;
 				// Every per-signal array is sized by NumberOfLabels, so index i refers to the same
 				// signal in all of them.
-				kBQGRInkuY.SignalCheckBoxes = new CheckBox[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.Rectangles = new CheckBox[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.DefaultLabels = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.Variables = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.ValueLabels = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.CursorLabels = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.Labels = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.UnitsLabels = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.ScaleLabels = new Label[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.ScaledSignalMaximums = new double[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.ScaledSignalMinimums = new double[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.SignalMaximums = new double[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.SignalMinimums = new double[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.SignalCheckBoxes = new CheckBox[kBQGRInkuY.NumberOfLabels];
-				kBQGRInkuY.Rectangles = new CheckBox[kBQGRInkuY.NumberOfLabels];
-				for (int i = 0; i < kBQGRInkuY.NumberOfLabels; i++)
+				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
+				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
+				_model.DefaultLabels = new Label[_model.NumberOfLabels];
+				_model.Variables = new Label[_model.NumberOfLabels];
+				_model.ValueLabels = new Label[_model.NumberOfLabels];
+				_model.CursorLabels = new Label[_model.NumberOfLabels];
+				_model.Labels = new Label[_model.NumberOfLabels];
+				_model.UnitsLabels = new Label[_model.NumberOfLabels];
+				_model.ScaleLabels = new Label[_model.NumberOfLabels];
+				_model.ScaledSignalMaximums = new double[_model.NumberOfLabels];
+				_model.ScaledSignalMinimums = new double[_model.NumberOfLabels];
+				_model.SignalMaximums = new double[_model.NumberOfLabels];
+				_model.SignalMinimums = new double[_model.NumberOfLabels];
+				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
+				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
+				for (int i = 0; i < _model.NumberOfLabels; i++)
 				{
 					// New checkboxes start at Left -30, left of the panel's client area, until
 					// layout code moves them into place.
-					kBQGRInkuY.SignalCheckBoxes[i] = new CheckBox
+					_model.SignalCheckBoxes[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
 						Left = -30,
 						Width = 14,
 						Height = 14,
 						Checked = true,
-						Parent = YGYGTE29gB.Panel1
+						Parent = _view.Panel1
 					};
-					kBQGRInkuY.SignalCheckBoxes[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
-					kBQGRInkuY.Rectangles[i] = new CheckBox
+					_model.SignalCheckBoxes[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
+					_model.Rectangles[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
 						Left = -30,
 						Width = 14,
 						Height = 14,
 						Checked = true,
-						Parent = YGYGTE29gB.Panel1
+						Parent = _view.Panel1
 					};
-					kBQGRInkuY.Rectangles[i].CheckedChanged += this.Rectangle_CheckedChanged;
-					kBQGRInkuY.Rectangles[i].Visible = true;
-					kBQGRInkuY.DefaultLabels[i] = new Label
+					_model.Rectangles[i].CheckedChanged += this.Rectangle_CheckedChanged;
+					_model.Rectangles[i].Visible = true;
+					_model.DefaultLabels[i] = new Label
 					{
-						Parent = YGYGTE29gB.Panel1,
+						Parent = _view.Panel1,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					kBQGRInkuY.DefaultLabels[i].MouseClick += this.Label_MouseClick;
-					kBQGRInkuY.Variables[i] = new Label
+					_model.DefaultLabels[i].MouseClick += this.Label_MouseClick;
+					_model.Variables[i] = new Label
 					{
-						Parent = YGYGTE29gB.Panel1,
+						Parent = _view.Panel1,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					kBQGRInkuY.Variables[i].MouseClick += this.Label_MouseClick;
-					kBQGRInkuY.ValueLabels[i] = new Label
+					_model.Variables[i].MouseClick += this.Label_MouseClick;
+					_model.ValueLabels[i] = new Label
 					{
-						Parent = YGYGTE29gB.Panel1,
+						Parent = _view.Panel1,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					kBQGRInkuY.ValueLabels[i].MouseClick += this.Label_MouseClick;
-					kBQGRInkuY.CursorLabels[i] = new Label
+					_model.ValueLabels[i].MouseClick += this.Label_MouseClick;
+					_model.CursorLabels[i] = new Label
 					{
-						Parent = YGYGTE29gB.Panel1,
+						Parent = _view.Panel1,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					kBQGRInkuY.CursorLabels[i].MouseClick += this.Label_MouseClick;
-					kBQGRInkuY.Labels[i] = new Label
+					_model.CursorLabels[i].MouseClick += this.Label_MouseClick;
+					_model.Labels[i] = new Label
 					{
-						Parent = YGYGTE29gB.MonitorTable,
+						Parent = _view.MonitorTable,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					kBQGRInkuY.UnitsLabels[i] = new Label
+					_model.UnitsLabels[i] = new Label
 					{
-						Parent = YGYGTE29gB.MonitorTable,
+						Parent = _view.MonitorTable,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					kBQGRInkuY.ScaleLabels[i] = new Label
+					_model.ScaleLabels[i] = new Label
 					{
-						Parent = YGYGTE29gB.MonitorTable,
+						Parent = _view.MonitorTable,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					kBQGRInkuY.ScaledSignalMaximums[i] = 0d;
-					kBQGRInkuY.ScaledSignalMinimums[i] = 0d;
-					kBQGRInkuY.ScaledSignalMaximums[i] = 0d;
-					kBQGRInkuY.ScaledSignalMinimums[i] = 0d;
-					kBQGRInkuY.SignalMaximums[i] = 0d;
-					kBQGRInkuY.SignalMinimums[i] = 0d;
-					kBQGRInkuY.SignalMaximums[i] = 0d;
-					kBQGRInkuY.SignalMinimums[i] = 0d;
+					_model.ScaledSignalMaximums[i] = 0d;
+					_model.ScaledSignalMinimums[i] = 0d;
+					_model.ScaledSignalMaximums[i] = 0d;
+					_model.ScaledSignalMinimums[i] = 0d;
+					_model.SignalMaximums[i] = 0d;
+					_model.SignalMinimums[i] = 0d;
+					_model.SignalMaximums[i] = 0d;
+					_model.SignalMinimums[i] = 0d;
 				}
-				YGYGTE29gB.AutoScaleCheckBox.Checked = true;
-				kBQGRInkuY.WiredSymbolUnits.Parent = YGYGTE29gB.DataMonitor;
-				kBQGRInkuY.WiredSymbolUnits.BackColor = Color.Transparent;
-				kBQGRInkuY.WiredSymbolUnits.Font = new Font("FONT_NAME", 10f, FontStyle.Bold);
-				kBQGRInkuY.WiredSymbolUnits.TextAlign = ContentAlignment.MiddleLeft;
-				kBQGRInkuY.WiredSymbolUnits.BringToFront();
+				_view.AutoScaleCheckBox.Checked = true;
+				_model.WiredSymbolUnits.Parent = _view.DataMonitor;
+				_model.WiredSymbolUnits.BackColor = Color.Transparent;
+				_model.WiredSymbolUnits.Font = new Font("FONT_NAME", 10f, FontStyle.Bold);
+				_model.WiredSymbolUnits.TextAlign = ContentAlignment.MiddleLeft;
+				_model.WiredSymbolUnits.BringToFront();
 				// LoadSettings runs after the Initialize calls, so stored settings override the
 				// defaults they set up. ApplyStyle and UpdateSampleSettings then act on the loaded
 				// values.
@@ -171,34 +171,34 @@ namespace MonCtrlLib
 				LoadSettings();
 				ApplyStyle();
 				UpdateSampleSettings();
-				YGYGTE29gB.StyleLabel.Text = MonCtrlStyle.Style.ToString();
-				kBQGRInkuY.UpdateThread = new Thread(MonitorThreadProc)
+				_view.StyleLabel.Text = MonCtrlStyle.Style.ToString();
+				_model.UpdateThread = new Thread(MonitorThreadProc)
 				{
 					Priority = ThreadPriority.Normal
 				};
-				YGYGTE29gB.TitleLabel.Text = TextResources.GetString("TITLE_TEXT");
+				_view.TitleLabel.Text = TextResources.GetString("TITLE_TEXT");
 				// Only the Pro edition asks for a data logger license. Other editions never get
 				// the logger and show the entry info label instead.
-				if (kBQGRInkuY.ComposerVersion == ComposerVersion.Pro)
+				if (_model.ComposerVersion == ComposerVersion.Pro)
 				{
-					kBQGRInkuY.DataLoggerAvailable = CheckDataLoggerLicense();
+					_model.DataLoggerAvailable = CheckDataLoggerLicense();
 				}
 				else
 				{
-					kBQGRInkuY.DataLoggerAvailable = false;
-					YGYGTE29gB.EntryInfoLabel.BringToFront();
+					_model.DataLoggerAvailable = false;
+					_view.EntryInfoLabel.BringToFront();
 				}
 				// The update thread starts before IsInitialized is set, so a second Load call
 				// cannot reach this block and start the same thread twice.
-				kBQGRInkuY.UpdateThread.Start();
-				kBQGRInkuY.IsInitialized = true;
+				_model.UpdateThread.Start();
+				_model.IsInitialized = true;
 				// The view is registered with the monitor manager only after IsInitialized is
 				// true. The manager is then refreshed and started.
-				GetMonitorManager().Register(YGYGTE29gB);
+				GetMonitorManager().Register(_view);
 				GetMonitorManager().Refresh();
 				GetMonitorManager().Start();
 			}
-			YGYGTE29gB.UpdateTimer.Enabled = true;
+			_view.UpdateTimer.Enabled = true;
 		}
 
 		private bool CheckDataLoggerLicense()
@@ -232,8 +232,8 @@ namespace MonCtrlLib
 					break;
 				}
 			}
-			kBQGRInkuY.DataLogger = deviceDrive.DataLogger;
-			if (kBQGRInkuY.DataLogger == null)
+			_model.DataLogger = deviceDrive.DataLogger;
+			if (_model.DataLogger == null)
 			{
 				return OPCServer.CheckLicense(26u);
 			}
@@ -247,7 +247,7 @@ namespace MonCtrlLib
 			// The list is created before the read so the ref struct carries a non-null TimeLevels
 			// list into ReadDataLoggerProperties.
 			dataloggerProperties.TimeLevels = new List<uint>();
-			((DataLogger)kBQGRInkuY.DataLogger).ReadDataLoggerProperties(kBQGRInkuY.DataloggerItemId, ref dataloggerProperties);
+			((DataLogger)_model.DataLogger).ReadDataLoggerProperties(_model.DataloggerItemId, ref dataloggerProperties);
 			// The license is checked against the signal count the logger reports, not against a
 			// fixed id.
 			return OPCServer.CheckLicense(dataloggerProperties.NumberOfSignals);

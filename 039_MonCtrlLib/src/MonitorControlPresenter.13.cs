@@ -28,12 +28,12 @@ namespace MonCtrlLib
 
             // The tick does nothing until the view is attached, and while any of the guards below
             // hold. This keeps a tick from running against a half-built or busy screen.
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
-            if (!LFFL9yyx478fMZbMFhQ(kBQGRInkuY))
+            if (!LFFL9yyx478fMZbMFhQ(_model))
             {
                 return;
             }
@@ -43,27 +43,27 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (dpHIPmtosiGGjjwH0YZ(kBQGRInkuY))
+            if (dpHIPmtosiGGjjwH0YZ(_model))
             {
                 return;
             }
 
             // This one-time setup after a load runs before the per-tick work. The flag is cleared
             // first, so the setup does not repeat on the next tick.
-            if (U3Z1Ovy7xNqwmpTwjOg(kBQGRInkuY))
+            if (U3Z1Ovy7xNqwmpTwjOg(_model))
             {
-                zDBjjhyCDWa5D3FCbbL(kBQGRInkuY, false);
+                zDBjjhyCDWa5D3FCbbL(_model, false);
 
                 // With signals present the default configuration is saved; without signals, the
                 // stored settings are applied instead.
-                if (UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals) != 0)
+                if (UwxBE8NkBL0cJulTCOF(_model.Signals) != 0)
                 {
                     SaveDefaultConfiguration(true);
                 }
                 else if (yt0WR7rIMT(true) != 0)
                 {
-                    dUfsvWNnZxeCjFoXh3A(kBQGRInkuY.ArithmeticSignals);
-                    N3VUFIaGl1olD2rCCVX(kBQGRInkuY.Signals);
+                    dUfsvWNnZxeCjFoXh3A(_model.ArithmeticSignals);
+                    N3VUFIaGl1olD2rCCVX(_model.Signals);
                 }
 
                 go0hesYXkl();
@@ -80,9 +80,9 @@ namespace MonCtrlLib
 
                 isDataloggingView = false;
 
-                if (gshdpnt9OdU673xJYS2(MtFUeJtLlOupg2srNco(iokGMvgopW), o6oWZKvH6u()))
+                if (gshdpnt9OdU673xJYS2(MtFUeJtLlOupg2srNco(_fileSystem), o6oWZKvH6u()))
                 {
-                    tokenData = TDaVgGyWmoUVfePadc8(MtFUeJtLlOupg2srNco(iokGMvgopW), o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
+                    tokenData = TDaVgGyWmoUVfePadc8(MtFUeJtLlOupg2srNco(_fileSystem), o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
 
                     if (tokenData.Length != 0)
                     {
@@ -98,40 +98,40 @@ namespace MonCtrlLib
                             }
                         }
 
-                        tmpData = nCv3fwyhrWtYL8mNg6C(MtFUeJtLlOupg2srNco(iokGMvgopW), data, MDrmLDNy8GE604ofLp1(18236));
+                        tmpData = nCv3fwyhrWtYL8mNg6C(MtFUeJtLlOupg2srNco(_fileSystem), data, MDrmLDNy8GE604ofLp1(18236));
 
                         // The reopen prompt is only shown when the chosen log actually holds data;
                         // an empty result skips it and leaves the normal view.
                         if (tmpData.Length != 0)
                         {
-                            QaZGBoW1Ix.ShowDialog(DialogType.Warning,
+                            _messageWindowService.ShowDialog(DialogType.Warning,
                                                     new DialogConfiguration(ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18268)),
                                                         ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18312)), new Guid(MDrmLDNy8GE604ofLp1(18364)),
                                                             MessageBoxButton.YesNo, null, null,
                                                             ContentDisplayMethod.CopyButton, null, null, null), null, null);
 
-                            if (VgZnlUNIrP8BGSljrW1(QaZGBoW1Ix) == MessageBoxResult.Yes)
+                            if (VgZnlUNIrP8BGSljrW1(_messageWindowService) == MessageBoxResult.Yes)
                             {
                                 CuLhL0U0j2();
                                 Emnh2tFCPG();
 
-                                if (UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals) > 0)
+                                if (UwxBE8NkBL0cJulTCOF(_model.Signals) > 0)
                                 {
                                     // The number of loaded values is divided by the signal count
                                     // to get the number of records. The guard above keeps this
                                     // division away from zero signals.
-                                    hSKv7WtawgGB5DH0yLX(kBQGRInkuY, tmpData.Length / UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals));
+                                    hSKv7WtawgGB5DH0yLX(_model, tmpData.Length / UwxBE8NkBL0cJulTCOF(_model.Signals));
                                 }
                                 else
                                 {
-                                    hSKv7WtawgGB5DH0yLX(kBQGRInkuY, 0);
+                                    hSKv7WtawgGB5DH0yLX(_model, 0);
                                 }
 
-                                g3hBuVtE1KrwR92DeVf(kBQGRInkuY, data);
+                                g3hBuVtE1KrwR92DeVf(_model, data);
                                 FetchDataIntoDisplayBuffer(-1);
                                 // After a log is reopened the monitor is left stopped, so the live
                                 // run does not draw over the loaded data.
-                                bD73PaNwcnok4ewh3m7(kBQGRInkuY, MonCtrlLib.MonitorState.stopped);
+                                bD73PaNwcnok4ewh3m7(_model, MonCtrlLib.MonitorState.stopped);
 
                                 isDataloggingView = true;
                             }
@@ -152,40 +152,40 @@ namespace MonCtrlLib
                 }
             }
 
-            if (rutDdhNWGEamH5if07w(kBQGRInkuY) > 0)
+            if (rutDdhNWGEamH5if07w(_model) > 0)
             {
                 // This counter is reduced each tick by the timer interval divided by 50. When it
                 // reaches zero or below, the flag is set and the follow-up action runs once,
                 // because the outer check then fails on later ticks.
-                i8Sre2NUXTaIcbli7Yj(kBQGRInkuY, rutDdhNWGEamH5if07w(kBQGRInkuY) - uDZS43yu5i3D0EpUDIL(ccGCcavh8TBlPv7iser(YGYGTE29gB)) / 50);
+                i8Sre2NUXTaIcbli7Yj(_model, rutDdhNWGEamH5if07w(_model) - uDZS43yu5i3D0EpUDIL(ccGCcavh8TBlPv7iser(_view)) / 50);
 
-                if (rutDdhNWGEamH5if07w(kBQGRInkuY) <= 0)
+                if (rutDdhNWGEamH5if07w(_model) <= 0)
                 {
-                    uXt2IeNCU5PbDr2ZLbS(YGYGTE29gB, true);
+                    uXt2IeNCU5PbDr2ZLbS(_view, true);
                     webWdaBgBk();
                 }
             }
 
-            if (mcHsKLy6jjh7tREW6vf(kBQGRInkuY))
+            if (mcHsKLy6jjh7tREW6vf(_model))
             {
-                CUgwlQyFZ4nF1VYjB6Q(YGYGTE29gB, false);
+                CUgwlQyFZ4nF1VYjB6Q(_view, false);
             }
             else
             {
-                CUgwlQyFZ4nF1VYjB6Q(YGYGTE29gB, true);
+                CUgwlQyFZ4nF1VYjB6Q(_view, true);
             }
 
             // Request codes 1 and 2 are reset to 0 before they are acted on, so each request is
             // handled once even if the handler raises the code again.
-            if (gnHcbeymZosqm0a4iuf(kBQGRInkuY) == 1)
+            if (gnHcbeymZosqm0a4iuf(_model) == 1)
             {
-                xAm8AQyqA4gUMU23Bl2(kBQGRInkuY, 0);
+                xAm8AQyqA4gUMU23Bl2(_model, 0);
                 cYLWHKE2bo(false);
             }
 
-            if (gnHcbeymZosqm0a4iuf(kBQGRInkuY) == 2)
+            if (gnHcbeymZosqm0a4iuf(_model) == 2)
             {
-                xAm8AQyqA4gUMU23Bl2(kBQGRInkuY, 0);
+                xAm8AQyqA4gUMU23Bl2(_model, 0);
                 cYLWHKE2bo(true);
             }
 
@@ -193,37 +193,37 @@ namespace MonCtrlLib
 
             // With no signals, these two panels stay hidden, because they would have nothing to
             // show.
-            if (UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals) == 0)
+            if (UwxBE8NkBL0cJulTCOF(_model.Signals) == 0)
             {
-                IOhUFaySvqOtObbIbA3(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB), false);
-                IOhUFaySvqOtObbIbA3(LKDrvGyQ8vGol7SEMeE(YGYGTE29gB), false);
+                IOhUFaySvqOtObbIbA3(KfVs1EvOLtxyxCci4Vm(_view), false);
+                IOhUFaySvqOtObbIbA3(LKDrvGyQ8vGol7SEMeE(_view), false);
             }
 
             dispstr = "";
 
             // Scheduled status is built only while idle, stopped, and not under manual control;
             // every other state clears the status display instead.
-            if (eWWxp6VJwOGeqyP7eSV(kBQGRInkuY) == 0 &&
-                YerJtCNvSAJ69QXgaPc(kBQGRInkuY) == MonCtrlLib.MonitorState.stopped &&
-                HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) != StartStopCondition.byHand)
+            if (eWWxp6VJwOGeqyP7eSV(_model) == 0 &&
+                YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.stopped &&
+                HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) != StartStopCondition.byHand)
             {
-                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) == StartStopCondition.byTime)
+                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime)
                 {
-                    BkRbyXvJgsSO2Nt7f00(UZVFp8vvNSmrKFKlOK4(kBQGRInkuY), Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(YGYGTE29gB)));
-                    AwRaO9LzrKNgQHPmxJs(UZVFp8vvNSmrKFKlOK4(kBQGRInkuY), i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(YGYGTE29gB)));
+                    BkRbyXvJgsSO2Nt7f00(UZVFp8vvNSmrKFKlOK4(_model), Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
+                    AwRaO9LzrKNgQHPmxJs(UZVFp8vvNSmrKFKlOK4(_model), i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
 
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92),
-                                                  LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)).ToString());
+                                                  LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(_model)).ToString());
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
                 }
 
-                if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) != StartStopCondition.byHand)
+                if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(_model)) != StartStopCondition.byHand)
                 {
                     // The duration is held in seconds and split into whole hours and leftover
                     // minutes; leftover seconds are dropped. Example: 5,430 seconds shows as 1
                     // hour and 30 minutes.
-                    ttLogHours = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) / 3600;
-                    ttLogMinutes = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) % 3600 / 60;
+                    ttLogHours = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)) / 3600;
+                    ttLogMinutes = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)) % 3600 / 60;
 
                     dispstr = RdiXXhtyF7LCpB7Daej(new string[]
                     {
@@ -238,33 +238,33 @@ namespace MonCtrlLib
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
                 }
 
-                OyUI9XVgZkKJU9mZGKP(UZVFp8vvNSmrKFKlOK4(kBQGRInkuY), dispstr);
-                bNHqF2y1Nj5LWl2RCoQ(UZVFp8vvNSmrKFKlOK4(kBQGRInkuY));
+                OyUI9XVgZkKJU9mZGKP(UZVFp8vvNSmrKFKlOK4(_model), dispstr);
+                bNHqF2y1Nj5LWl2RCoQ(UZVFp8vvNSmrKFKlOK4(_model));
 
                 // When the start time is reached, logging starts and the start condition is
                 // switched to manual, so later ticks do not start it again.
-                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) == StartStopCondition.byTime &&
-                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(kBQGRInkuY))))
+                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime &&
+                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(_model))))
                 {
                     LABWEQwBR5();
-                    Vj80slyoFS5ntdH5lme(SkrdwitsTjlOMZt0CGb(kBQGRInkuY), StartStopCondition.byHand);
+                    Vj80slyoFS5ntdH5lme(SkrdwitsTjlOMZt0CGb(_model), StartStopCondition.byHand);
                 }
             }
             else
             {
-                hg1PWlvwvtRJ5aMnycU(UZVFp8vvNSmrKFKlOK4(kBQGRInkuY));
+                hg1PWlvwvtRJ5aMnycU(UZVFp8vvNSmrKFKlOK4(_model));
 
-                if ((UuAEPkae7py5o7oZr6A(iXGtfYanc5Zu6jEgmqT(YGYGTE29gB)) == 0 &&
-                     YerJtCNvSAJ69QXgaPc(kBQGRInkuY) == MonCtrlLib.MonitorState.running) ||
-                    gj0G6ayPE64JapfjtKZ(kBQGRInkuY) != vEFFnKtqFa0Ftwfqjn4(kBQGRInkuY))
+                if ((UuAEPkae7py5o7oZr6A(iXGtfYanc5Zu6jEgmqT(_view)) == 0 &&
+                     YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.running) ||
+                    gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
                 {
-                    P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(YGYGTE29gB));
+                    P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
                 }
 
-                if (YerJtCNvSAJ69QXgaPc(kBQGRInkuY) == MonCtrlLib.MonitorState.running ||
-                    YerJtCNvSAJ69QXgaPc(kBQGRInkuY) == MonCtrlLib.MonitorState.paused)
+                if (YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.running ||
+                    YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.paused)
                 {
-                    if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) == StartStopCondition.byTime)
+                    if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime)
                     {
                         divider = 1000000;
 
@@ -272,22 +272,22 @@ namespace MonCtrlLib
                         // 1,000,000, compared with the set duration in seconds, so the interval
                         // appears to be held in microseconds. Example: 3,600 ticks at 1,000,000
                         // gives 3,600 seconds, which stops a one-hour run.
-                        if (h30ht2fqjf() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) / divider >= tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)))
+                        if (h30ht2fqjf() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / divider >= tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)))
                         {
                             Y2nWWrqKm6();
                             // The stop condition is switched to manual before the message box, so
                             // the modal dialog does not trigger the stop a second time if a tick
                             // arrives while it is open.
-                            ucHJ8hyTCBgh3gLNjU2(SkrdwitsTjlOMZt0CGb(kBQGRInkuY), StartStopCondition.byHand);
-                            y5idmGNFjqAeIw4imG1(R2uG2PPdTj, R67fB7N6bMGru1Zvq9l(FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18880))));
+                            ucHJ8hyTCBgh3gLNjU2(SkrdwitsTjlOMZt0CGb(_model), StartStopCondition.byHand);
+                            y5idmGNFjqAeIw4imG1(_logger, R67fB7N6bMGru1Zvq9l(FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18880))));
 
-                            QaZGBoW1Ix.ShowDialog(DialogType.Info,
+                            _messageWindowService.ShowDialog(DialogType.Info,
                                                     new DialogConfiguration(ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18880)),
                                                         ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18838)), new Guid(MDrmLDNy8GE604ofLp1(18938)),
                                                             MessageBoxButton.OK, null, null,
                                                             ContentDisplayMethod.CopyButton, null, null, null), null, null);
 
-                            P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(YGYGTE29gB));
+                            P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
                         }
                     }
                 }
@@ -295,95 +295,95 @@ namespace MonCtrlLib
 
             // A stored index past the end of the list is reset to -1, so the redraw below does not
             // use a position that no longer exists.
-            if (gj0G6ayPE64JapfjtKZ(kBQGRInkuY) >= cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB))))
+            if (gj0G6ayPE64JapfjtKZ(_model) >= cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
             {
-                FYQRypynrcJnVHyYFXv(kBQGRInkuY, -1);
+                FYQRypynrcJnVHyYFXv(_model, -1);
             }
 
             // When the selected position changes, the row at the old position and the row at the
             // new position are both redrawn. The value -1 means no row, and out-of-range indices
             // are skipped. The new position is then stored so the next tick only acts on a further
             // change.
-            if (gj0G6ayPE64JapfjtKZ(kBQGRInkuY) != vEFFnKtqFa0Ftwfqjn4(kBQGRInkuY))
+            if (gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
             {
                 d = new Rectangle(0, 0, 1, 1);
 
-                if (vEFFnKtqFa0Ftwfqjn4(kBQGRInkuY) != -1 &&
-                    vEFFnKtqFa0Ftwfqjn4(kBQGRInkuY) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB))))
+                if (vEFFnKtqFa0Ftwfqjn4(_model) != -1 &&
+                    vEFFnKtqFa0Ftwfqjn4(_model) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB)), vEFFnKtqFa0Ftwfqjn4(kBQGRInkuY))), 1));
-                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB), d);
+                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view)), vEFFnKtqFa0Ftwfqjn4(_model))), 1));
+                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(_view), d);
                 }
 
-                if (gj0G6ayPE64JapfjtKZ(kBQGRInkuY) != -1 &&
-                    gj0G6ayPE64JapfjtKZ(kBQGRInkuY) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB))))
+                if (gj0G6ayPE64JapfjtKZ(_model) != -1 &&
+                    gj0G6ayPE64JapfjtKZ(_model) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB)), gj0G6ayPE64JapfjtKZ(kBQGRInkuY))), 1));
-                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(YGYGTE29gB), d);
+                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view)), gj0G6ayPE64JapfjtKZ(_model))), 1));
+                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(_view), d);
                 }
 
-                FYQRypynrcJnVHyYFXv(kBQGRInkuY, vEFFnKtqFa0Ftwfqjn4(kBQGRInkuY));
+                FYQRypynrcJnVHyYFXv(_model, vEFFnKtqFa0Ftwfqjn4(_model));
             }
 
-            P9frbRNYf5tCwaHPOGV(m8x86vLpQuZ2BBnrjd8(YGYGTE29gB));
+            P9frbRNYf5tCwaHPOGV(m8x86vLpQuZ2BBnrjd8(_view));
             LQxW7mj8cQ(false);
             NpVhlCCQEF();
 
             // This flag is cleared at the end of the block, so relabeling and rebuilding the
             // legend run only once per request.
-            if (P8QdNaygcI4gA3PuW4W(kBQGRInkuY))
+            if (P8QdNaygcI4gA3PuW4W(_model))
             {
                 OYShcRfniq();
                 InitLegend(true);
-                OyUI9XVgZkKJU9mZGKP(MJDvquyZZ5slpi278VN(YGYGTE29gB), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014)));
-                OyUI9XVgZkKJU9mZGKP(IoCCt6yzre1DuDTdaV0(YGYGTE29gB), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052)));
-                OyUI9XVgZkKJU9mZGKP(ofcpApEJ9KAjGQMKUde(YGYGTE29gB), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076)));
-                OyUI9XVgZkKJU9mZGKP(w8pRJiEO6EmCghLj0A2(YGYGTE29gB), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100)));
+                OyUI9XVgZkKJU9mZGKP(MJDvquyZZ5slpi278VN(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014)));
+                OyUI9XVgZkKJU9mZGKP(IoCCt6yzre1DuDTdaV0(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052)));
+                OyUI9XVgZkKJU9mZGKP(ofcpApEJ9KAjGQMKUde(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076)));
+                OyUI9XVgZkKJU9mZGKP(w8pRJiEO6EmCghLj0A2(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100)));
                 UT5hjoa9qk();
-                Ust9bBE0r9Kr2ZHUquQ(kBQGRInkuY, false);
+                Ust9bBE0r9Kr2ZHUquQ(_model, false);
             }
 
             // The style is copied and its label updated only when the style has changed, which
             // avoids setting the text on every tick.
-            if (yOSHs0V42BuKBxUTFfH(kBQGRInkuY) != PRJD83t0KavaLxy3P0J(this.MonCtrlStyle))
+            if (yOSHs0V42BuKBxUTFfH(_model) != PRJD83t0KavaLxy3P0J(this.MonCtrlStyle))
             {
-                UF1hiJVYTWo9pQG4VSO(kBQGRInkuY, PRJD83t0KavaLxy3P0J(this.MonCtrlStyle));
-                OyUI9XVgZkKJU9mZGKP(FOdDEyV3D4hdO5TJFJN(YGYGTE29gB), oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(kBQGRInkuY)));
+                UF1hiJVYTWo9pQG4VSO(_model, PRJD83t0KavaLxy3P0J(this.MonCtrlStyle));
+                OyUI9XVgZkKJU9mZGKP(FOdDEyV3D4hdO5TJFJN(_view), oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(_model)));
             }
 
             // The overlay stays visible only when its bounds intersect none of the four panels;
             // any non-empty overlap hides it.
             isVisible = true;
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB))),
-                                       rZa7lPE5eGyUMuksxl7(xZJZB8EKPWmZKG3aRYu(YGYGTE29gB), p407kOEdJie2a3djB3J(xZJZB8EKPWmZKG3aRYu(YGYGTE29gB))));
+            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
+                                       rZa7lPE5eGyUMuksxl7(xZJZB8EKPWmZKG3aRYu(_view), p407kOEdJie2a3djB3J(xZJZB8EKPWmZKG3aRYu(_view))));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB))),
-                                       rZa7lPE5eGyUMuksxl7(HZ8A1dEA5hxnppHKBhK(YGYGTE29gB), p407kOEdJie2a3djB3J(HZ8A1dEA5hxnppHKBhK(YGYGTE29gB))));
+            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
+                                       rZa7lPE5eGyUMuksxl7(HZ8A1dEA5hxnppHKBhK(_view), p407kOEdJie2a3djB3J(HZ8A1dEA5hxnppHKBhK(_view))));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB))),
-                                       rZa7lPE5eGyUMuksxl7(hFBuUvEDswSAvdUr0xu(YGYGTE29gB), p407kOEdJie2a3djB3J(hFBuUvEDswSAvdUr0xu(YGYGTE29gB))));
+            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
+                                       rZa7lPE5eGyUMuksxl7(hFBuUvEDswSAvdUr0xu(_view), p407kOEdJie2a3djB3J(hFBuUvEDswSAvdUr0xu(_view))));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB))),
-                                       rZa7lPE5eGyUMuksxl7(axvhDXER809xH9eAvML(YGYGTE29gB), p407kOEdJie2a3djB3J(axvhDXER809xH9eAvML(YGYGTE29gB))));
+            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
+                                       rZa7lPE5eGyUMuksxl7(axvhDXER809xH9eAvML(_view), p407kOEdJie2a3djB3J(axvhDXER809xH9eAvML(_view))));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            IOhUFaySvqOtObbIbA3(GGV6w1LV0eC3ewHCDBQ(YGYGTE29gB), isVisible);
+            IOhUFaySvqOtObbIbA3(GGV6w1LV0eC3ewHCDBQ(_view), isVisible);
 
             // Datalogger data is handled last, after the display state for this tick has been
             // updated.

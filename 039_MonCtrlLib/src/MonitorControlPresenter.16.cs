@@ -11,98 +11,98 @@ namespace MonCtrlLib
         {
             // Every handler ignores events while the view is absent, TVNGQ70rM6 is set, or an
             // update is in progress.
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsUpdating) return;
+            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
 
             // scrolled back to the start of a paused chart: resume monitoring
-            if (YGYGTE29gB.HScrollBar.Value == 0 && kBQGRInkuY.State == MonitorState.paused)
+            if (_view.HScrollBar.Value == 0 && _model.State == MonitorState.paused)
             {
-                kBQGRInkuY.State = MonitorState.running;
+                _model.State = MonitorState.running;
             }
 
             // This runs after any state change, and both controls are then repainted.
             dP7WV1SUQX();
 
-            YGYGTE29gB.ChartCtrl.Invalidate();
-            YGYGTE29gB.ScaleCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
+            _view.ScaleCtrl.Invalidate();
         }
 
         public void hScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsUpdating) return;
+            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
 
-            if (YGYGTE29gB.HScrollBar.Value == 0)
+            if (_view.HScrollBar.Value == 0)
             {
                 // At the start of the chart, leftover horizontal drag slack is cleared.
-                kBQGRInkuY.ScrollSlack = 0;
+                _model.ScrollSlack = 0;
 
-                if (kBQGRInkuY.State == MonitorState.paused)
+                if (_model.State == MonitorState.paused)
                 {
-                    kBQGRInkuY.State = MonitorState.running;
+                    _model.State = MonitorState.running;
                 }
             }
-            else if (kBQGRInkuY.State == MonitorState.running)
+            else if (_model.State == MonitorState.running)
             {
                 // Any value other than 0 means the view has left the live edge, so monitoring
                 // pauses.
-                kBQGRInkuY.State = MonitorState.paused;
+                _model.State = MonitorState.paused;
             }
 
-            YGYGTE29gB.ChartCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         public void vScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsUpdating) return;
+            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
 
-            YGYGTE29gB.ChartCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         public void chartCtrl_SizeChanged(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsUpdating) return;
+            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
 
             // The first resize only records the height, which keeps the divisor below non-zero.
-            if (kBQGRInkuY.LastChartHeight == 0)
+            if (_model.LastChartHeight == 0)
             {
-                kBQGRInkuY.LastChartHeight = YGYGTE29gB.ChartCtrl.Height;
+                _model.LastChartHeight = _view.ChartCtrl.Height;
             }
 
-            if (kBQGRInkuY.LastChartHeight == YGYGTE29gB.ChartCtrl.Height) return;
+            if (_model.LastChartHeight == _view.ChartCtrl.Height) return;
 
             // adjust vertical scroll bar properties
-            int maximum = YGYGTE29gB.ChartCtrl.Height * YGYGTE29gB.VScrollBar.Maximum / kBQGRInkuY.LastChartHeight;
+            int maximum = _view.ChartCtrl.Height * _view.VScrollBar.Maximum / _model.LastChartHeight;
             // Both values scale by newHeight / LastChartHeight with integer division, which
             // truncates. For example, going from height 200 to 300 turns Maximum 400 into 600 and
             // Value 100 into 150.
-            int value = YGYGTE29gB.ChartCtrl.Height * YGYGTE29gB.VScrollBar.Value / kBQGRInkuY.LastChartHeight;
+            int value = _view.ChartCtrl.Height * _view.VScrollBar.Value / _model.LastChartHeight;
 
             // Value is zeroed before Maximum changes, so the old Value never lies outside the new
             // range while it is being set. WinForms throws ArgumentOutOfRangeException when Value
             // falls outside Minimum..Maximum.
-            YGYGTE29gB.VScrollBar.Value = 0;
-            YGYGTE29gB.VScrollBar.Maximum = maximum;
-            YGYGTE29gB.VScrollBar.Value = value;
+            _view.VScrollBar.Value = 0;
+            _view.VScrollBar.Maximum = maximum;
+            _view.VScrollBar.Value = value;
 
-            YGYGTE29gB.ChartCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
 
-            kBQGRInkuY.LastChartHeight = YGYGTE29gB.ChartCtrl.Height;
+            _model.LastChartHeight = _view.ChartCtrl.Height;
         }
 
         public void chartCtrl_MouseDown(object sender, MouseEventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsUpdating || e == null) return;
+            if (_view == null || TVNGQ70rM6 || _model.IsUpdating || e == null) return;
 
             // Left-click state is recorded only while channels exist and the point from X6kGGuZuL7
             // is below 1000 on both axes.
             if (e.Button == MouseButtons.Left &&
                 X6kGGuZuL7().X < 1000d &&
                 X6kGGuZuL7().Y < 1000d &&
-                kBQGRInkuY.ChannelCount > 0)
+                _model.ChannelCount > 0)
             {
-                if (kBQGRInkuY.IsChannelLimitReached)
+                if (_model.IsChannelLimitReached)
                 {
-                    R2uG2PPdTj.Information(_("Double-&Click&") + " " + _("to restore control defaults."));
-                    QaZGBoW1Ix.ShowDialog(
+                    _logger.Information(_("Double-&Click&") + " " + _("to restore control defaults."));
+                    _messageWindowService.ShowDialog(
                         DialogType.Information,
                         new DialogConfiguration(
                             _("to restore control defaults."),
@@ -121,117 +121,117 @@ namespace MonCtrlLib
                     return;
                 }
 
-                kBQGRInkuY.LeftDownLocation = e.Location;
-                kBQGRInkuY.LeftDragLocation = kBQGRInkuY.NoLocation;
-                kBQGRInkuY.RightDownLocation = kBQGRInkuY.NoLocation;
+                _model.LeftDownLocation = e.Location;
+                _model.LeftDragLocation = _model.NoLocation;
+                _model.RightDownLocation = _model.NoLocation;
             }
 
-            if (e.Button == MouseButtons.Right && YGYGTE29gB.HScrollBar.Enabled)
+            if (e.Button == MouseButtons.Right && _view.HScrollBar.Enabled)
             {
                 // start dragging the chart
-                kBQGRInkuY.LastMouseLocation = e.Location;
+                _model.LastMouseLocation = e.Location;
                 // The drag starts with no fractions carried over from an earlier drag.
-                kBQGRInkuY.MouseLocation = kBQGRInkuY.RightDownLocation;
-                kBQGRInkuY.HorizontalFraction = 0;
-                kBQGRInkuY.VerticalFraction = 0;
-                YGYGTE29gB.ChartCtrl.Cursor = BGwWjIV7cX();
+                _model.MouseLocation = _model.RightDownLocation;
+                _model.HorizontalFraction = 0;
+                _model.VerticalFraction = 0;
+                _view.ChartCtrl.Cursor = BGwWjIV7cX();
             }
 
-            YGYGTE29gB.ChartCtrl.Focus();
+            _view.ChartCtrl.Focus();
         }
 
         public void chartCtrl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsUpdating || e == null) return;
+            if (_view == null || TVNGQ70rM6 || _model.IsUpdating || e == null) return;
 
-            if (e.Button == MouseButtons.Left && kBQGRInkuY.LeftDragLocation != kBQGRInkuY.NoLocation)
+            if (e.Button == MouseButtons.Left && _model.LeftDragLocation != _model.NoLocation)
             {
-                kBQGRInkuY.LeftDragLocation = e.Location;
+                _model.LeftDragLocation = e.Location;
 
-                YGYGTE29gB.ChartCtrl.Invalidate();
-                YGYGTE29gB.ScaleCtrl.Invalidate();
+                _view.ChartCtrl.Invalidate();
+                _view.ScaleCtrl.Invalidate();
             }
 
             // Panning runs only for a right-button drag.
-            if (e.Button != MouseButtons.Right || kBQGRInkuY.LastMouseLocation == kBQGRInkuY.RightDownLocation) return;
+            if (e.Button != MouseButtons.Right || _model.LastMouseLocation == _model.RightDownLocation) return;
 
-            kBQGRInkuY.MouseLocation = e.Location;
+            _model.MouseLocation = e.Location;
 
             // scroll horizontal scroll bar of control
             double unitsPerPixel = GsUhbKXXDX();
             // HorizontalFraction carries the sub-unit remainder between moves, so slow drags still
             // add up to whole steps. For example, fraction 0.4, Value 10, 0.3 units per pixel and
             // a 2 px move give 11.0, so position 11 and remainder 0.
-            kBQGRInkuY.HorizontalFraction = kBQGRInkuY.HorizontalFraction + YGYGTE29gB.HScrollBar.Value +
-                unitsPerPixel * (kBQGRInkuY.MouseLocation.X - kBQGRInkuY.LastMouseLocation.X);
+            _model.HorizontalFraction = _model.HorizontalFraction + _view.HScrollBar.Value +
+                unitsPerPixel * (_model.MouseLocation.X - _model.LastMouseLocation.X);
 
             // The int cast truncates toward zero, and only the fractional part stays in
             // HorizontalFraction.
-            int position = (int)kBQGRInkuY.HorizontalFraction;
-            kBQGRInkuY.HorizontalFraction = kBQGRInkuY.HorizontalFraction - position;
+            int position = (int)_model.HorizontalFraction;
+            _model.HorizontalFraction = _model.HorizontalFraction - position;
 
             if (position < 0)
             {
                 position = 0;
             }
-            if (position > YGYGTE29gB.HScrollBar.Maximum - YGYGTE29gB.HScrollBar.LargeChange)
+            if (position > _view.HScrollBar.Maximum - _view.HScrollBar.LargeChange)
             {
                 // The upper clamp matches lastPosition, the furthest value the drag may reach.
-                position = YGYGTE29gB.HScrollBar.Maximum - YGYGTE29gB.HScrollBar.LargeChange + YGYGTE29gB.HScrollBar.SmallChange;
+                position = _view.HScrollBar.Maximum - _view.HScrollBar.LargeChange + _view.HScrollBar.SmallChange;
             }
 
-            int oldPosition = YGYGTE29gB.HScrollBar.Value;
-            YGYGTE29gB.HScrollBar.Value = position;
+            int oldPosition = _view.HScrollBar.Value;
+            _view.HScrollBar.Value = position;
 
             // ScrollSlack holds drag distance in pixels that the scroll bar has not yet absorbed.
             // Each unit the bar actually moved takes away 1/unitsPerPixel pixels of it.
-            kBQGRInkuY.ScrollSlack = kBQGRInkuY.ScrollSlack + kBQGRInkuY.LastMouseLocation.X - kBQGRInkuY.MouseLocation.X;
+            _model.ScrollSlack = _model.ScrollSlack + _model.LastMouseLocation.X - _model.MouseLocation.X;
 
             while (oldPosition > position)
             {
-                kBQGRInkuY.ScrollSlack = kBQGRInkuY.ScrollSlack - 1d / unitsPerPixel;
+                _model.ScrollSlack = _model.ScrollSlack - 1d / unitsPerPixel;
                 oldPosition--;
             }
             while (oldPosition < position)
             {
-                kBQGRInkuY.ScrollSlack = kBQGRInkuY.ScrollSlack + 1d / unitsPerPixel;
+                _model.ScrollSlack = _model.ScrollSlack + 1d / unitsPerPixel;
                 oldPosition++;
             }
 
             // Slack beyond one unit's worth of pixels turns into single-unit steps. A step is
             // skipped at 0, but its slack is still consumed.
-            while (kBQGRInkuY.ScrollSlack > 1d / unitsPerPixel)
+            while (_model.ScrollSlack > 1d / unitsPerPixel)
             {
-                kBQGRInkuY.ScrollSlack = kBQGRInkuY.ScrollSlack - 1d / unitsPerPixel;
-                if (YGYGTE29gB.HScrollBar.Value > 0)
+                _model.ScrollSlack = _model.ScrollSlack - 1d / unitsPerPixel;
+                if (_view.HScrollBar.Value > 0)
                 {
-                    YGYGTE29gB.HScrollBar.Value = YGYGTE29gB.HScrollBar.Value - 1;
+                    _view.HScrollBar.Value = _view.HScrollBar.Value - 1;
                 }
             }
 
-            int lastPosition = YGYGTE29gB.HScrollBar.Maximum - YGYGTE29gB.HScrollBar.LargeChange + YGYGTE29gB.HScrollBar.SmallChange;
-            while (kBQGRInkuY.ScrollSlack < -1d / unitsPerPixel)
+            int lastPosition = _view.HScrollBar.Maximum - _view.HScrollBar.LargeChange + _view.HScrollBar.SmallChange;
+            while (_model.ScrollSlack < -1d / unitsPerPixel)
             {
-                kBQGRInkuY.ScrollSlack = kBQGRInkuY.ScrollSlack + 1d / unitsPerPixel;
-                if (YGYGTE29gB.HScrollBar.Value < lastPosition)
+                _model.ScrollSlack = _model.ScrollSlack + 1d / unitsPerPixel;
+                if (_view.HScrollBar.Value < lastPosition)
                 {
-                    YGYGTE29gB.HScrollBar.Value = YGYGTE29gB.HScrollBar.Value + 1;
+                    _view.HScrollBar.Value = _view.HScrollBar.Value + 1;
                 }
             }
 
             // At the last position, negative slack cannot be used, so it is dropped rather than
             // left to build up.
-            if (YGYGTE29gB.HScrollBar.Value >= lastPosition && kBQGRInkuY.ScrollSlack < 0d)
+            if (_view.HScrollBar.Value >= lastPosition && _model.ScrollSlack < 0d)
             {
-                kBQGRInkuY.ScrollSlack = 0;
+                _model.ScrollSlack = 0;
             }
 
             // scroll vertical scroll bar of control
-            kBQGRInkuY.VerticalFraction = kBQGRInkuY.VerticalFraction + YGYGTE29gB.VScrollBar.Value +
-                (kBQGRInkuY.LastMouseLocation.Y - kBQGRInkuY.MouseLocation.Y);
+            _model.VerticalFraction = _model.VerticalFraction + _view.VScrollBar.Value +
+                (_model.LastMouseLocation.Y - _model.MouseLocation.Y);
 
-            position = (int)kBQGRInkuY.VerticalFraction;
-            kBQGRInkuY.VerticalFraction = kBQGRInkuY.VerticalFraction - position;
+            position = (int)_model.VerticalFraction;
+            _model.VerticalFraction = _model.VerticalFraction - position;
 
             if (position < 0)
             {
@@ -239,17 +239,17 @@ namespace MonCtrlLib
             }
             // The vertical scroll bar works in pixels, so the top row may go no lower than Maximum
             // minus the visible chart height.
-            if (position > YGYGTE29gB.VScrollBar.Maximum - YGYGTE29gB.ChartCtrl.Height)
+            if (position > _view.VScrollBar.Maximum - _view.ChartCtrl.Height)
             {
-                position = YGYGTE29gB.VScrollBar.Maximum - YGYGTE29gB.ChartCtrl.Height;
+                position = _view.VScrollBar.Maximum - _view.ChartCtrl.Height;
             }
 
-            YGYGTE29gB.VScrollBar.Value = position;
+            _view.VScrollBar.Value = position;
 
-            kBQGRInkuY.LastMouseLocation = kBQGRInkuY.MouseLocation;
+            _model.LastMouseLocation = _model.MouseLocation;
 
-            YGYGTE29gB.ChartCtrl.Invalidate();
-            YGYGTE29gB.ScaleCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
+            _view.ScaleCtrl.Invalidate();
         }
     }
 }

@@ -25,18 +25,18 @@ namespace MonCtrlLib
         {
             // Painting is skipped while loading, before initialization or while paused; the
             // previous image stays until the next invalidate.
-            if (YGYGTE29gB == null || e == null)
+            if (_view == null || e == null)
                 return;
 
-            if (TVNGQ70rM6 || kBQGRInkuY.IsLoading)
+            if (TVNGQ70rM6 || _model.IsLoading)
                 return;
 
-            if (!kBQGRInkuY.IsInitialized || kBQGRInkuY.IsPaused)
+            if (!_model.IsInitialized || _model.IsPaused)
                 return;
 
             // The width is one pixel wider than picMain so the background also covers the column
             // of the last grid line.
-            Rectangle borderRectangle = new Rectangle(0, 0, YGYGTE29gB.picMain.Width + 1, YGYGTE29gB.picMain.Height);
+            Rectangle borderRectangle = new Rectangle(0, 0, _view.picMain.Width + 1, _view.picMain.Height);
             SolidBrush backBrush = new SolidBrush(this.MonCtrlStyle.BackColor);
             e.Graphics.FillRectangle(backBrush, borderRectangle);
             backBrush.Dispose();
@@ -51,9 +51,9 @@ namespace MonCtrlLib
             // the current scale.
             UpdateScaleMarkers();
 
-            if (YGYGTE29gB.HScaleMarker.Visible)
+            if (_view.HScaleMarker.Visible)
             {
-                YGYGTE29gB.HScaleMarker.RefreshMarkerPosition();
+                _view.HScaleMarker.RefreshMarkerPosition();
             }
 
             // Runs gridPoints + 1 times, so both the left edge (i = 0) and the right edge (i =
@@ -64,8 +64,8 @@ namespace MonCtrlLib
                 // and gridPoints falls back to 10, so in that case points past the first land
                 // beyond the right edge. Width - 1 keeps the last line inside the control: with
                 // width 501 and HorzGridNum 4, lines sit at 0, 100, 200, 300, 400, 500.
-                Point bottomGridLoc = new Point(i * (YGYGTE29gB.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), YGYGTE29gB.picMain.Height);
-                Point topGridLoc = new Point(i * (YGYGTE29gB.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
+                Point bottomGridLoc = new Point(i * (_view.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), _view.picMain.Height);
+                Point topGridLoc = new Point(i * (_view.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
 
                 // No line is drawn at i = 0, since the left edge needs no grid line; its label is
                 // still drawn.
@@ -140,16 +140,16 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void horzScale_MouseDown(object sender, MouseEventArgs e)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
             if (this.TVNGQ70rM6)
                 return;
 
             // While loading, the click does not move focus to picMain.
-            if (!kBQGRInkuY.IsLoading)
+            if (!_model.IsLoading)
             {
-                YGYGTE29gB.picMain.Focus();
+                _view.picMain.Focus();
             }
         }
         #endregion
@@ -161,7 +161,7 @@ namespace MonCtrlLib
                 return;
 
             int selectedSignal = 0;
-            YGYGTE29gB.comboActiveSignal.Items.Clear();
+            _view.comboActiveSignal.Items.Clear();
 
             // Plain signals come first, then arithmetic signals, numbered after them
             // (Signals.Count + i), so SignalSettings must hold an entry for both. Only enabled
@@ -171,14 +171,14 @@ namespace MonCtrlLib
                 if (!this.kBQGRInkuY.SignalSettings[idx].IsEnabled)
                     continue;
 
-                YGYGTE29gB.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
+                _view.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
                 selectedSignal = idx;
 
                 // The combo selection follows SelectedSignalIndex only when that signal is
                 // enabled; otherwise no item is selected here.
                 if (idx == this.kBQGRInkuY.SelectedSignalIndex)
                 {
-                    YGYGTE29gB.comboActiveSignal.SelectedIndex = YGYGTE29gB.comboActiveSignal.Items.Count - 1;
+                    _view.comboActiveSignal.SelectedIndex = _view.comboActiveSignal.Items.Count - 1;
                 }
             }
 
@@ -189,21 +189,21 @@ namespace MonCtrlLib
                 if (!this.kBQGRInkuY.SignalSettings[signalNumber].IsEnabled)
                     continue;
 
-                YGYGTE29gB.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
+                _view.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
                 selectedSignal = signalNumber;
 
                 if (signalNumber == this.kBQGRInkuY.SelectedSignalIndex)
                 {
-                    YGYGTE29gB.comboActiveSignal.SelectedIndex = YGYGTE29gB.comboActiveSignal.Items.Count - 1;
+                    _view.comboActiveSignal.SelectedIndex = _view.comboActiveSignal.Items.Count - 1;
                 }
             }
 
             // With exactly one enabled signal it becomes the selected one, whatever
             // SelectedSignalIndex held before. With none, the combo stays empty.
-            if (YGYGTE29gB.comboActiveSignal.Items.Count == 1)
+            if (_view.comboActiveSignal.Items.Count == 1)
             {
                 this.kBQGRInkuY.SelectedSignalIndex = selectedSignal;
-                YGYGTE29gB.comboActiveSignal.SelectedIndex = 0;
+                _view.comboActiveSignal.SelectedIndex = 0;
             }
         }
 
@@ -215,19 +215,19 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void comboActiveSignal_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
             if (this.TVNGQ70rM6)
                 return;
 
-            if (kBQGRInkuY.IsLoading)
+            if (_model.IsLoading)
                 return;
 
             try
             {
                 // A missing selection or a key that does not parse falls back to signal 0.
-                kBQGRInkuY.SelectedSignalIndex = int.Parse(((KeyValuePair<string, string>)YGYGTE29gB.comboActiveSignal.SelectedItem).Key);
+                _model.SelectedSignalIndex = int.Parse(((KeyValuePair<string, string>)_view.comboActiveSignal.SelectedItem).Key);
             }
             catch (Exception)
             {
@@ -238,32 +238,32 @@ namespace MonCtrlLib
             // in place.
             try
             {
-                YGYGTE29gB.vertScale.Invalidate();
-                YGYGTE29gB.horzScale.Invalidate();
+                _view.vertScale.Invalidate();
+                _view.horzScale.Invalidate();
                 OpenLegend(true);
                 ClearViSig();
-                YGYGTE29gB.picLegend.Invalidate();
-                YGYGTE29gB.picCursor.Invalidate();
+                _view.picLegend.Invalidate();
+                _view.picCursor.Invalidate();
                 mcCutOff(true);
             }
             catch (Exception ex)
             {
-                R2uG2PPdTj.WriteEx($"Got error selecting Signal, {ex.Message}");
+                _logger.WriteEx($"Got error selecting Signal, {ex.Message}");
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadSignalValues()
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
-            YGYGTE29gB.comboSignalNum.Enabled = false;
-            YGYGTE29gB.comboSignalNum.Items.Clear();
-            YGYGTE29gB.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
-            YGYGTE29gB.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
-            YGYGTE29gB.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
-            YGYGTE29gB.comboSignalNum.SelectedIndex = 0;
+            _view.comboSignalNum.Enabled = false;
+            _view.comboSignalNum.Items.Clear();
+            _view.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
+            _view.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
+            _view.comboSignalNum.Items.Add(Constants.ExtractSignalPosition);
+            _view.comboSignalNum.SelectedIndex = 0;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void vertScaleLeft_Paint(object sender, PaintEventArgs e)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
@@ -19,7 +19,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (kBQGRInkuY.IsExtendedTempMonitor())
+            if (_model.IsExtendedTempMonitor())
             {
                 return;
             }
@@ -27,14 +27,14 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (kBQGRInkuY.IsScaleHidden())
+            if (_model.IsScaleHidden())
             {
                 return;
             }
             // The background is set before the empty-signal check, so an empty scale still shows
             // the style colour.
-            YGYGTE29gB.VertScaleLeft.BackColor = MonCtrlStyle.ScaleBackColor;
-            if (kBQGRInkuY.Signals.Count == 0)
+            _view.VertScaleLeft.BackColor = MonCtrlStyle.ScaleBackColor;
+            if (_model.Signals.Count == 0)
             {
                 return;
             }
@@ -48,15 +48,15 @@ namespace MonCtrlLib
             }
             int scaleWidth = 30;
 
-            int currentPanel = kBQGRInkuY.CurrentRightPanel;
+            int currentPanel = _model.CurrentRightPanel;
             Color color;
             // Panel indexes cover Signals first, then ArithmeticSignals. An index past both draws
             // no labels.
-            if (currentPanel < kBQGRInkuY.Signals.Count)
+            if (currentPanel < _model.Signals.Count)
             {
                 try
                 {
-                    color = Color.FromArgb(kBQGRInkuY.Signals[currentPanel].Color.ToArgb());
+                    color = Color.FromArgb(_model.Signals[currentPanel].Color.ToArgb());
                 }
                 catch
                 {
@@ -65,11 +65,11 @@ namespace MonCtrlLib
                     color = Color.Black;
                 }
             }
-            else if (currentPanel < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            else if (currentPanel < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
                 try
                 {
-                    color = Color.FromArgb(kBQGRInkuY.ArithmeticSignals[currentPanel - kBQGRInkuY.Signals.Count].Color.ToArgb());
+                    color = Color.FromArgb(_model.ArithmeticSignals[currentPanel - _model.Signals.Count].Color.ToArgb());
                 }
                 catch
                 {
@@ -84,7 +84,7 @@ namespace MonCtrlLib
             SolidBrush dataBrush = new SolidBrush(color);
             try
             {
-                Control scale = YGYGTE29gB.VertScaleLeft;
+                Control scale = _view.VertScaleLeft;
                 List<string> list = new List<string>();
                 // The first pass draws only the two end labels (j == 0 and j == steps), so they
                 // are listed first and keep their places; the second pass then skips them and any
@@ -101,13 +101,13 @@ namespace MonCtrlLib
                         // Labels are spaced evenly down the height. For example, a height of 200
                         // with VertScaleLeftStep 3 gives positions 0, 50, 100, 150 and 200.
                         double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.VertScaleLeftStep + 1);
-                        double value = GetScaleValue(kBQGRInkuY.CurrentRightPanel, position);
+                        double value = GetScaleValue(_model.CurrentRightPanel, position);
                         string text;
-                        if (kBQGRInkuY.CurrentRightPanel < kBQGRInkuY.Signals.Count)
+                        if (_model.CurrentRightPanel < _model.Signals.Count)
                         {
                             try
                             {
-                                text = kBQGRInkuY.Signals[kBQGRInkuY.CurrentRightPanel].GetValueString(value);
+                                text = _model.Signals[_model.CurrentRightPanel].GetValueString(value);
                             }
                             catch
                             {
@@ -118,7 +118,7 @@ namespace MonCtrlLib
                         {
                             try
                             {
-                                text = kBQGRInkuY.ArithmeticSignals[kBQGRInkuY.CurrentRightPanel - kBQGRInkuY.Signals.Count].GetValueString(value);
+                                text = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueString(value);
                             }
                             catch
                             {
@@ -182,7 +182,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void vertScaleLeft_MouseDown(object sender, MouseEventArgs e)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
@@ -190,13 +190,13 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (kBQGRInkuY.IsExtendedTempMonitor())
+            if (_model.IsExtendedTempMonitor())
             {
                 return;
             }
             // A click gives the scale keyboard focus, unless the same guards that stop painting
             // apply.
-            YGYGTE29gB.VertScaleLeft.Focus();
+            _view.VertScaleLeft.Focus();
         }
     }
 }

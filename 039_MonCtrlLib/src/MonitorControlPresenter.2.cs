@@ -17,21 +17,21 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     [MethodImpl(MethodImplOptions.NoInlining)]
     void DeleteTemporaryFiles()
     {
-        if (!iokGMvgopW.Directory.Exists(o6oWZKvH6u()))
+        if (!_fileSystem.Directory.Exists(o6oWZKvH6u()))
         {
             return;
         }
 
-        var tempDirList = iokGMvgopW.Directory.GetDirectories(o6oWZKvH6u());
+        var tempDirList = _fileSystem.Directory.GetDirectories(o6oWZKvH6u());
 
         foreach (var tempDir in tempDirList)
         {
             // The current temporary directory is kept unless DeleteCurrentTemporaryDirectory is
             // set. S9MhD9UUuE filters which subdirectories qualify.
-            if (iokGMvgopW.Directory.Exists(tempDir) && S9MhD9UUuE(tempDir) &&
-                (kBQGRInkuY.DeleteCurrentTemporaryDirectory || tempDir != kBQGRInkuY.TemporaryDirectory))
+            if (_fileSystem.Directory.Exists(tempDir) && S9MhD9UUuE(tempDir) &&
+                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.TemporaryDirectory))
             {
-                iokGMvgopW.Directory.Delete(tempDir, true);
+                _fileSystem.Directory.Delete(tempDir, true);
             }
         }
     }
@@ -47,11 +47,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         catch (ThreadAbortException)
         {
             // Aborting the thread is reported as a warning and is not treated as a deletion error.
-            R2uG2PPdTj.PassException(Resources.Warning_ThreadAbort);
+            _logger.PassException(Resources.Warning_ThreadAbort);
         }
         catch (Exception e)
         {
-            R2uG2PPdTj.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+            _logger.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
         }
     }
 
@@ -62,11 +62,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     {
         // Set before deleting because DeleteTemporaryFiles reads it, including when it runs on the
         // wait dialog's thread.
-        kBQGRInkuY.DeleteCurrentTemporaryDirectory = deleteCurrentDirectory;
+        _model.DeleteCurrentTemporaryDirectory = deleteCurrentDirectory;
 
         if (deleteWithNewThread)
         {
-            var dlgWait = CreateWaitDialog(QaZGBoW1Ix);
+            var dlgWait = CreateWaitDialog(_messageWindowService);
             try
             {
                 // Deletion cannot be cancelled from the dialog.
@@ -87,7 +87,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                R2uG2PPdTj.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+                _logger.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
             }
         }
     }
@@ -100,7 +100,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // range-checked.
         const double noValue = 9.87654321e+09;
 
-        lock (kBQGRInkuY.StoreExportDisplayLock)
+        lock (_model.StoreExportDisplayLock)
         {
             try
             {
@@ -108,13 +108,13 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
                 // Extra values beyond Signals.Count are ignored. Signals beyond
                 // signalValueListLength keep whatever their slot already holds.
-                for (var signalIndex = 0; signalIndex < signalValueListLength && signalIndex < kBQGRInkuY.Signals.Count; signalIndex++)
+                for (var signalIndex = 0; signalIndex < signalValueListLength && signalIndex < _model.Signals.Count; signalIndex++)
                 {
-                    kBQGRInkuY.ValueBuffer[signalIndex][kBQGRInkuY.NoOfReceivedPackages] = signalValueList[signalIndex];
+                    _model.ValueBuffer[signalIndex][_model.NoOfReceivedPackages] = signalValueList[signalIndex];
 
                     // A missing value on the signal that last violated its limits keeps the
                     // violation flag set. So a gap in the data does not clear an active violation.
-                    if (signalValueList[signalIndex] == noValue && signalIndex == kBQGRInkuY.LimitViolationSignalIndex)
+                    if (signalValueList[signalIndex] == noValue && signalIndex == _model.LimitViolationSignalIndex)
                     {
                         limitViolated = true;
                     }
@@ -123,10 +123,10 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     // limitViolated stops the later checks. Lower indices win. The check is
                     // strict, so values equal to MinimumValue or MaximumValue pass.
                     if (signalValueList[signalIndex] != noValue && !limitViolated &&
-                        (signalValueList[signalIndex] < kBQGRInkuY.Signals[signalIndex].MinimumValue ||
-                         signalValueList[signalIndex] > kBQGRInkuY.Signals[signalIndex].MaximumValue))
+                        (signalValueList[signalIndex] < _model.Signals[signalIndex].MinimumValue ||
+                         signalValueList[signalIndex] > _model.Signals[signalIndex].MaximumValue))
                     {
-                        kBQGRInkuY.LimitViolationSignalIndex = signalIndex;
+                        _model.LimitViolationSignalIndex = signalIndex;
                         limitViolated = true;
                     }
                 }
@@ -135,41 +135,41 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // Clears the stored index only when no signal in this package violated its
                     // limits and no gap kept the flag set.
-                    kBQGRInkuY.LimitViolationSignalIndex = -1;
+                    _model.LimitViolationSignalIndex = -1;
                 }
 
-                kBQGRInkuY.NoOfReceivedPackages++;
+                _model.NoOfReceivedPackages++;
 
-                if (kBQGRInkuY.NoOfReceivedPackages < DataBufferLength)
+                if (_model.NoOfReceivedPackages < DataBufferLength)
                 {
                     return;
                 }
 
-                kBQGRInkuY.NoOfReceivedPackages = 0;
+                _model.NoOfReceivedPackages = 0;
 
                 // The space check runs only when a buffer is full. It needs the reserve plus one
                 // temporary file per signal. When space is short, the full buffer is neither
                 // copied nor reset, and NoOfReceivedPackages is already 0, so the next packages
                 // overwrite it.
-                if (kBQGRInkuY.DiskSpace.FreeMegabytes <= kBQGRInkuY.DiskSpace.ReservedMegabytes + kBQGRInkuY.Signals.Count * GetTemporaryFileSizeMB())
+                if (_model.DiskSpace.FreeMegabytes <= _model.DiskSpace.ReservedMegabytes + _model.Signals.Count * GetTemporaryFileSizeMB())
                 {
-                    kBQGRInkuY.DiskSpaceExceeded = true;
-                    kBQGRInkuY.MonitorState = MonitorState.stopped;
+                    _model.DiskSpaceExceeded = true;
+                    _model.MonitorState = MonitorState.stopped;
                     return;
                 }
 
-                for (var itemIndex = 0; itemIndex < kBQGRInkuY.Signals.Count; itemIndex++)
+                for (var itemIndex = 0; itemIndex < _model.Signals.Count; itemIndex++)
                 {
                     for (var sampleIndex = 0; sampleIndex < DataBufferLength; sampleIndex++)
                     {
                         // Signals without a matching SaveItemList entry are still reset but never
                         // saved.
-                        if (itemIndex < kBQGRInkuY.SaveItemList.Count)
+                        if (itemIndex < _model.SaveItemList.Count)
                         {
-                            kBQGRInkuY.SaveItemList[itemIndex].Add(kBQGRInkuY.ValueBuffer[itemIndex][sampleIndex]);
+                            _model.SaveItemList[itemIndex].Add(_model.ValueBuffer[itemIndex][sampleIndex]);
                         }
 
-                        kBQGRInkuY.ValueBuffer[itemIndex][sampleIndex] = noValue;
+                        _model.ValueBuffer[itemIndex][sampleIndex] = noValue;
                     }
                 }
 
@@ -181,13 +181,13 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 }
                 else
                 {
-                    kBQGRInkuY.SaveEvent.Set();
+                    _model.SaveEvent.Set();
                 }
             }
             catch (Exception e)
             {
-                R2uG2PPdTj.PassException(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
-                QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(Resources.ErrorMsgHdr + Resources.Monitor_Exception + Resources.ErrorRetrievingData + Resources.ValidationErrHdr + e, Resources.CaptionError, new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
+                _logger.PassException(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(Resources.ErrorMsgHdr + Resources.Monitor_Exception + Resources.ErrorRetrievingData + Resources.ValidationErrHdr + e, Resources.CaptionError, new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
             }
         }
     }
@@ -198,88 +198,88 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     {
         var transferCount = 0;
 
-        while (transferCount < kBQGRInkuY.SaveItemList.Count)
+        while (transferCount < _model.SaveItemList.Count)
         {
-            string filePath = DIThuHK1oO(kBQGRInkuY.TemporaryDirectory, kBQGRInkuY.TemporaryFileNumber, transferCount);
+            string filePath = DIThuHK1oO(_model.TemporaryDirectory, _model.TemporaryFileNumber, transferCount);
             // FileMode.Create already truncates the file. The delete comes first so that a file
             // left from an earlier run is replaced.
-            iokGMvgopW.File.Delete(filePath);
+            _fileSystem.File.Delete(filePath);
 
             using (var fileStream = new FileStream(filePath, FileMode.Create))
             using (var binWriter = new BinaryWriter(fileStream))
             {
-                for (var j = 0; j < kBQGRInkuY.SaveItemList[transferCount].Count; j++)
+                for (var j = 0; j < _model.SaveItemList[transferCount].Count; j++)
                 {
-                    binWriter.Write(kBQGRInkuY.SaveItemList[transferCount][j]);
+                    binWriter.Write(_model.SaveItemList[transferCount][j]);
                 }
             }
 
-            kBQGRInkuY.SaveItemList[transferCount].Clear();
+            _model.SaveItemList[transferCount].Clear();
             transferCount++;
         }
 
         // The number advances once per flush, so all signals of one flush share a file number and
         // differ by index.
-        kBQGRInkuY.TemporaryFileNumber++;
+        _model.TemporaryFileNumber++;
     }
 
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void TemporaryFileWritingThread()
     {
-        while (!kBQGRInkuY.StopWriting)
+        while (!_model.StopWriting)
         {
-            kBQGRInkuY.SaveEvent.WaitOne();
+            _model.SaveEvent.WaitOne();
             var tempFilePath = string.Empty;
 
             // Rechecked after waking, because the stop path can set the event just to release this
             // thread.
-            if (TVNGQ70rM6 || kBQGRInkuY.StopWriting)
+            if (TVNGQ70rM6 || _model.StopWriting)
             {
                 return;
             }
 
             var tempFileNo = 0;
 
-            while (tempFileNo < kBQGRInkuY.SaveItemList.Count)
+            while (tempFileNo < _model.SaveItemList.Count)
             {
-                tempFilePath = DIThuHK1oO(kBQGRInkuY.TemporaryDirectory, kBQGRInkuY.TemporaryFileNumber, tempFileNo);
+                tempFilePath = DIThuHK1oO(_model.TemporaryDirectory, _model.TemporaryFileNumber, tempFileNo);
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.
-                if (TVNGQ70rM6 || kBQGRInkuY.StopWriting)
+                if (TVNGQ70rM6 || _model.StopWriting)
                 {
                     break;
                 }
 
                 try
                 {
-                    if (iokGMvgopW.File.Exists(tempFilePath))
+                    if (_fileSystem.File.Exists(tempFilePath))
                     {
-                        iokGMvgopW.File.Delete(tempFilePath);
+                        _fileSystem.File.Delete(tempFilePath);
                     }
                 }
                 catch (Exception e)
                 {
                     // A failed delete is only reported. FileMode.Create then tries to overwrite
                     // the file anyway.
-                    R2uG2PPdTj.PassException(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
+                    _logger.PassException(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
                 }
 
                 using (var fileStream = new FileStream(tempFilePath, FileMode.Create))
                 using (var binWriter = new BinaryWriter(fileStream))
                 {
-                    for (var j = 0; j < kBQGRInkuY.SaveItemList[tempFileNo].Count; j++)
+                    for (var j = 0; j < _model.SaveItemList[tempFileNo].Count; j++)
                     {
-                        binWriter.Write(kBQGRInkuY.SaveItemList[tempFileNo][j]);
+                        binWriter.Write(_model.SaveItemList[tempFileNo][j]);
                     }
                 }
 
-                kBQGRInkuY.SaveItemList[tempFileNo].Clear();
+                _model.SaveItemList[tempFileNo].Clear();
                 tempFileNo++;
             }
 
-            kBQGRInkuY.TemporaryFileNumber++;
+            _model.TemporaryFileNumber++;
         }
     }
     #pragma warning restore MA0051, S3776

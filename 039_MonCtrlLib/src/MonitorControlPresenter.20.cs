@@ -23,7 +23,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (monitorControlModel.DesignMode || disposedValue || monitorControlModel.IsEmptyVertScale)
+            if (_model.DesignMode || disposedValue || _model.IsEmptyVertScale)
             {
                 return;
             }
@@ -33,11 +33,11 @@ namespace MonCtrlLib
             int visibleCount = 0;
             // Checkboxes are indexed over plain signals first, then arithmetic signals, so this
             // count covers both lists.
-            for (int x = 0; x < monitorControlModel.Signals.Count + monitorControlModel.ArithmeticSignals.Count; x++)
+            for (int x = 0; x < _model.Signals.Count + _model.ArithmeticSignals.Count; x++)
             {
                 try
                 {
-                    if (monitorControlModel.SignalCheckBoxes[x].Checked)
+                    if (_model.SignalCheckBoxes[x].Checked)
                     {
                         visibleCount++;
                     }
@@ -65,13 +65,13 @@ namespace MonCtrlLib
             int requiredWidth = 30;
             // Counts only visible signals, so hidden ones leave no gap in the label stacks.
             int row = 0;
-            for (int y = 0; y < monitorControlModel.SignalCount; y++)
+            for (int y = 0; y < _model.SignalCount; y++)
             {
                 try
                 {
-                    var topLabel = monitorControlModel.TopLabels[y];
-                    var bottomLabel = monitorControlModel.BottomLabels[y];
-                    var middleLabel = monitorControlModel.MiddleLabels[y];
+                    var topLabel = _model.TopLabels[y];
+                    var bottomLabel = _model.BottomLabels[y];
+                    var middleLabel = _model.MiddleLabels[y];
 
                     topLabel.SetFontSize(fontSize);
                     topLabel.Left = 2;
@@ -90,7 +90,7 @@ namespace MonCtrlLib
 
                     // SignalCount can be larger than the two signal lists together; label sets
                     // past them are hidden.
-                    if (y < monitorControlModel.Signals.Count + monitorControlModel.ArithmeticSignals.Count && monitorControlModel.SignalCheckBoxes[y].Checked)
+                    if (y < _model.Signals.Count + _model.ArithmeticSignals.Count && _model.SignalCheckBoxes[y].Checked)
                     {
                         topLabel.Visible = true;
                         bottomLabel.Visible = true;
@@ -101,9 +101,9 @@ namespace MonCtrlLib
                         double bottomValue = GetValueAtPosition(y, monitorControl.ChartArea.Height);
                         double topValue = GetValueAtPosition(y, 0d);
 
-                        if (y < monitorControlModel.Signals.Count)
+                        if (y < _model.Signals.Count)
                         {
-                            var signal = monitorControlModel.Signals[y];
+                            var signal = _model.Signals[y];
                             topLabel.ForeColor = signal.Color.ToDrawingColor();
                             bottomLabel.ForeColor = signal.Color.ToDrawingColor();
                             middleLabel.ForeColor = signal.Color.ToDrawingColor();
@@ -116,7 +116,7 @@ namespace MonCtrlLib
                         {
                             // Arithmetic signals follow the plain signals, so their index is
                             // shifted by Signals.Count.
-                            var arithmeticSignal = monitorControlModel.ArithmeticSignals[y - monitorControlModel.Signals.Count];
+                            var arithmeticSignal = _model.ArithmeticSignals[y - _model.Signals.Count];
                             topLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
                             bottomLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
                             middleLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
@@ -187,7 +187,7 @@ namespace MonCtrlLib
             }
 
             // An empty scale never takes focus.
-            if (!monitorControlModel.IsEmptyVertScale)
+            if (!_model.IsEmptyVertScale)
             {
                 monitorControl.VertScaleRight.Focus();
             }

@@ -18,15 +18,15 @@ namespace MonCtrlLib
             int labelLeft;
             int labelWidth;
 
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
-            YGYGTE29gB.LeftCursorTimeLabel.Font = YGYGTE29gB.Font;
-            YGYGTE29gB.LeftCursorValueLabel.Font = YGYGTE29gB.Font;
-            YGYGTE29gB.RightCursorTimeLabel.Font = YGYGTE29gB.Font;
-            YGYGTE29gB.RightCursorValueLabel.Font = YGYGTE29gB.Font;
+            _view.LeftCursorTimeLabel.Font = _view.Font;
+            _view.LeftCursorValueLabel.Font = _view.Font;
+            _view.RightCursorTimeLabel.Font = _view.Font;
+            _view.RightCursorValueLabel.Font = _view.Font;
 
             #region 左方游標
             // The left labels are hidden only while the cursor sits left of the panel (x < 0); any
@@ -35,8 +35,8 @@ namespace MonCtrlLib
 
             if (GetLeftCursorX() < 0)
             {
-                YGYGTE29gB.LeftCursorTimeLabel.Visible = false;
-                YGYGTE29gB.LeftCursorValueLabel.Visible = false;
+                _view.LeftCursorTimeLabel.Visible = false;
+                _view.LeftCursorValueLabel.Visible = false;
             }
             else
             {
@@ -44,68 +44,68 @@ namespace MonCtrlLib
                 // since the last call; otherwise the old text stays and only the position below is
                 // recomputed.
                 if (forceRefresh ||
-                    leftTime != kBQGRInkuY.LastLeftCursorTime ||
-                    GetLeftCursorX() != kBQGRInkuY.LastLeftCursorX)
+                    leftTime != _model.LastLeftCursorTime ||
+                    GetLeftCursorX() != _model.LastLeftCursorX)
                 {
                     leftText = "";
 
                     // With no plain signals the time label text stays empty, even if arithmetic
                     // signals exist.
-                    if (kBQGRInkuY.Signals.Count > 0)
+                    if (_model.Signals.Count > 0)
                     {
                         // SelectedSignalIndex spans plain signals first, then arithmetic signals.
                         // With 3 signals, index 4 selects ArithmeticSignals[1].
-                        if (kBQGRInkuY.SelectedSignalIndex >= kBQGRInkuY.Signals.Count)
+                        if (_model.SelectedSignalIndex >= _model.Signals.Count)
                         {
-                            leftText = kBQGRInkuY.ArithmeticSignals[kBQGRInkuY.SelectedSignalIndex - kBQGRInkuY.Signals.Count].ToString();
+                            leftText = _model.ArithmeticSignals[_model.SelectedSignalIndex - _model.Signals.Count].ToString();
                         }
                         else
                         {
-                            leftText = kBQGRInkuY.Signals[kBQGRInkuY.SelectedSignalIndex].ToString();
+                            leftText = _model.Signals[_model.SelectedSignalIndex].ToString();
                         }
 
                         string[] chrs = new string[5];
 
                         chrs[0] = leftText;
                         chrs[1] = "-";
-                        chrs[2] = kBQGRInkuY.StartTime.AddSeconds(leftTime).ToShortDateString();
+                        chrs[2] = _model.StartTime.AddSeconds(leftTime).ToShortDateString();
                         chrs[3] = "-";
-                        chrs[4] = kBQGRInkuY.StartTime.AddSeconds(leftTime).ToLongTimeString();
+                        chrs[4] = _model.StartTime.AddSeconds(leftTime).ToLongTimeString();
 
                         leftText = String.Concat(chrs);
                     }
 
-                    YGYGTE29gB.LeftCursorTimeLabel.Text = leftText;
-                    YGYGTE29gB.LeftCursorTimeLabel.Top = 0;
-                    YGYGTE29gB.LeftCursorTimeLabel.Visible = true;
-                    YGYGTE29gB.LeftCursorTimeLabel.BackColor = Color.Transparent;
-                    YGYGTE29gB.LeftCursorTimeLabel.BorderStyle = BorderStyle.None;
+                    _view.LeftCursorTimeLabel.Text = leftText;
+                    _view.LeftCursorTimeLabel.Top = 0;
+                    _view.LeftCursorTimeLabel.Visible = true;
+                    _view.LeftCursorTimeLabel.BackColor = Color.Transparent;
+                    _view.LeftCursorTimeLabel.BorderStyle = BorderStyle.None;
 
-                    YGYGTE29gB.LeftCursorValueLabel.Top = YGYGTE29gB.LeftCursorTimeLabel.Bottom;
-                    YGYGTE29gB.LeftCursorValueLabel.Visible = true;
-                    YGYGTE29gB.LeftCursorValueLabel.BackColor = Color.Transparent;
-                    YGYGTE29gB.LeftCursorValueLabel.BorderStyle = BorderStyle.None;
+                    _view.LeftCursorValueLabel.Top = _view.LeftCursorTimeLabel.Bottom;
+                    _view.LeftCursorValueLabel.Visible = true;
+                    _view.LeftCursorValueLabel.BackColor = Color.Transparent;
+                    _view.LeftCursorValueLabel.BorderStyle = BorderStyle.None;
 
                     leftText = "";
                     leftText += FormatCursorTime(leftTime);
                     // LeftCursorValues is indexed with the same SelectedSignalIndex, so it must
                     // hold an entry for every plain and arithmetic signal.
-                    leftText = String.Concat(leftText, "", kBQGRInkuY.LeftCursorValues[kBQGRInkuY.SelectedSignalIndex].ToString());
+                    leftText = String.Concat(leftText, "", _model.LeftCursorValues[_model.SelectedSignalIndex].ToString());
 
-                    YGYGTE29gB.LeftCursorValueLabel.Text = leftText;
+                    _view.LeftCursorValueLabel.Text = leftText;
                 }
 
                 // The labels sit 10 px left of the cursor, aligned on the wider of the two. With
                 // GraphLeft 40, cursor x 100 and width 80, Left is 50.
                 labelLeft = 0;
 
-                if (YGYGTE29gB.LeftCursorTimeLabel.Width > YGYGTE29gB.LeftCursorValueLabel.Width)
+                if (_view.LeftCursorTimeLabel.Width > _view.LeftCursorValueLabel.Width)
                 {
-                    labelLeft = kBQGRInkuY.GraphLeft + GetLeftCursorX() - 10 - YGYGTE29gB.LeftCursorTimeLabel.Width;
+                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LeftCursorTimeLabel.Width;
                 }
                 else
                 {
-                    labelLeft = kBQGRInkuY.GraphLeft + GetLeftCursorX() - 10 - YGYGTE29gB.LeftCursorValueLabel.Width;
+                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LeftCursorValueLabel.Width;
                 }
 
                 // Clamped to 0 so the labels never start outside the chart's left edge.
@@ -114,8 +114,8 @@ namespace MonCtrlLib
                     labelLeft = 0;
                 }
 
-                YGYGTE29gB.LeftCursorTimeLabel.Left = labelLeft;
-                YGYGTE29gB.LeftCursorValueLabel.Left = labelLeft;
+                _view.LeftCursorTimeLabel.Left = labelLeft;
+                _view.LeftCursorValueLabel.Left = labelLeft;
             }
             #endregion
 
@@ -123,97 +123,97 @@ namespace MonCtrlLib
             rightTime = PositionToTime(GetRightCursorX());
 
             // The right labels are hidden once the cursor reaches or passes the panel width.
-            if (GetRightCursorX() >= YGYGTE29gB.GraphPanel.Width)
+            if (GetRightCursorX() >= _view.GraphPanel.Width)
             {
-                YGYGTE29gB.RightCursorTimeLabel.Visible = false;
-                YGYGTE29gB.RightCursorValueLabel.Visible = false;
+                _view.RightCursorTimeLabel.Visible = false;
+                _view.RightCursorValueLabel.Visible = false;
             }
             else
             {
                 // The left cursor's time and x also count here, because the right labels can be
                 // placed against the left cursor below.
                 if (forceRefresh ||
-                    rightTime != kBQGRInkuY.LastRightCursorTime ||
-                    leftTime != kBQGRInkuY.LastLeftCursorTime ||
-                    GetLeftCursorX() != kBQGRInkuY.LastLeftCursorX ||
-                    GetRightCursorX() != kBQGRInkuY.LastRightCursorX)
+                    rightTime != _model.LastRightCursorTime ||
+                    leftTime != _model.LastLeftCursorTime ||
+                    GetLeftCursorX() != _model.LastLeftCursorX ||
+                    GetRightCursorX() != _model.LastRightCursorX)
                 {
                     rightText = "";
 
-                    if (kBQGRInkuY.Signals.Count > 0)
+                    if (_model.Signals.Count > 0)
                     {
-                        if (kBQGRInkuY.SelectedSignalIndex >= kBQGRInkuY.Signals.Count)
+                        if (_model.SelectedSignalIndex >= _model.Signals.Count)
                         {
-                            rightText = kBQGRInkuY.ArithmeticSignals[kBQGRInkuY.SelectedSignalIndex - kBQGRInkuY.Signals.Count].ToString();
+                            rightText = _model.ArithmeticSignals[_model.SelectedSignalIndex - _model.Signals.Count].ToString();
                         }
                         else
                         {
-                            rightText = kBQGRInkuY.Signals[kBQGRInkuY.SelectedSignalIndex].ToString();
+                            rightText = _model.Signals[_model.SelectedSignalIndex].ToString();
                         }
 
                         string[] chrs = new string[5];
 
                         chrs[0] = rightText;
                         chrs[1] = "-";
-                        chrs[2] = kBQGRInkuY.StartTime.AddSeconds(rightTime).ToShortDateString();
+                        chrs[2] = _model.StartTime.AddSeconds(rightTime).ToShortDateString();
                         chrs[3] = "-";
-                        chrs[4] = kBQGRInkuY.StartTime.AddSeconds(rightTime).ToLongTimeString();
+                        chrs[4] = _model.StartTime.AddSeconds(rightTime).ToLongTimeString();
 
                         rightText = String.Concat(chrs);
                     }
 
-                    YGYGTE29gB.RightCursorTimeLabel.Text = rightText;
-                    YGYGTE29gB.RightCursorTimeLabel.Top = 0;
-                    YGYGTE29gB.RightCursorTimeLabel.Visible = true;
-                    YGYGTE29gB.RightCursorTimeLabel.BackColor = Color.Transparent;
-                    YGYGTE29gB.RightCursorTimeLabel.BorderStyle = BorderStyle.None;
+                    _view.RightCursorTimeLabel.Text = rightText;
+                    _view.RightCursorTimeLabel.Top = 0;
+                    _view.RightCursorTimeLabel.Visible = true;
+                    _view.RightCursorTimeLabel.BackColor = Color.Transparent;
+                    _view.RightCursorTimeLabel.BorderStyle = BorderStyle.None;
 
-                    YGYGTE29gB.RightCursorValueLabel.Top = YGYGTE29gB.RightCursorTimeLabel.Bottom;
-                    YGYGTE29gB.RightCursorValueLabel.Visible = true;
-                    YGYGTE29gB.RightCursorValueLabel.BackColor = Color.Transparent;
-                    YGYGTE29gB.RightCursorValueLabel.BorderStyle = BorderStyle.None;
+                    _view.RightCursorValueLabel.Top = _view.RightCursorTimeLabel.Bottom;
+                    _view.RightCursorValueLabel.Visible = true;
+                    _view.RightCursorValueLabel.BackColor = Color.Transparent;
+                    _view.RightCursorValueLabel.BorderStyle = BorderStyle.None;
 
                     rightText = "";
                     rightText += FormatCursorTime(rightTime);
-                    rightText = String.Concat(rightText, "", kBQGRInkuY.RightCursorValues[kBQGRInkuY.SelectedSignalIndex].ToString());
+                    rightText = String.Concat(rightText, "", _model.RightCursorValues[_model.SelectedSignalIndex].ToString());
 
-                    YGYGTE29gB.RightCursorValueLabel.Text = rightText;
+                    _view.RightCursorValueLabel.Text = rightText;
                 }
 
                 // The wider label sets the width used for placement.
-                labelWidth = YGYGTE29gB.RightCursorValueLabel.Width;
+                labelWidth = _view.RightCursorValueLabel.Width;
 
-                if (YGYGTE29gB.RightCursorTimeLabel.Width > YGYGTE29gB.RightCursorValueLabel.Width)
+                if (_view.RightCursorTimeLabel.Width > _view.RightCursorValueLabel.Width)
                 {
-                    labelWidth = YGYGTE29gB.RightCursorTimeLabel.Width;
+                    labelWidth = _view.RightCursorTimeLabel.Width;
                 }
 
                 // First choice: 10 px right of the cursor, if the space to the panel's right edge
                 // plus the right margin, minus 20 px of padding, fits the labels.
-                if (kBQGRInkuY.GraphRightMargin + YGYGTE29gB.GraphPanel.Width - GetRightCursorX() - 20 >= labelWidth)
+                if (_model.GraphRightMargin + _view.GraphPanel.Width - GetRightCursorX() - 20 >= labelWidth)
                 {
-                    YGYGTE29gB.RightCursorTimeLabel.Left = kBQGRInkuY.GraphLeft + GetRightCursorX() + 10;
+                    _view.RightCursorTimeLabel.Left = _model.GraphLeft + GetRightCursorX() + 10;
                 }
                 else if (GetRightCursorX() - GetLeftCursorX() - 20 >= labelWidth)
                 {
-                    YGYGTE29gB.RightCursorTimeLabel.Left = kBQGRInkuY.GraphLeft + GetRightCursorX() - 10 - labelWidth;
+                    _view.RightCursorTimeLabel.Left = _model.GraphLeft + GetRightCursorX() - 10 - labelWidth;
                 }
                 else
                 {
-                    YGYGTE29gB.RightCursorTimeLabel.Left = kBQGRInkuY.GraphLeft + GetRightCursorX() + 10;
+                    _view.RightCursorTimeLabel.Left = _model.GraphLeft + GetRightCursorX() + 10;
                 }
 
                 // Both right labels share one Left so they stay stacked in a column.
-                YGYGTE29gB.RightCursorValueLabel.Left = YGYGTE29gB.RightCursorTimeLabel.Left;
+                _view.RightCursorValueLabel.Left = _view.RightCursorTimeLabel.Left;
             }
             #endregion
 
             // Saving these after both sections lets the next call skip rebuilding text while
             // nothing has moved.
-            kBQGRInkuY.LastLeftCursorTime = leftTime;
-            kBQGRInkuY.LastRightCursorTime = rightTime;
-            kBQGRInkuY.LastLeftCursorX = GetLeftCursorX();
-            kBQGRInkuY.LastRightCursorX = GetRightCursorX();
+            _model.LastLeftCursorTime = leftTime;
+            _model.LastRightCursorTime = rightTime;
+            _model.LastLeftCursorX = GetLeftCursorX();
+            _model.LastRightCursorX = GetRightCursorX();
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace MonCtrlLib
         /// </summary>
         private string FormatCursorTime(double time)
         {
-            int interval = Convert.ToInt32(kBQGRInkuY.SamplingInterval);
+            int interval = Convert.ToInt32(_model.SamplingInterval);
 
             if (interval % 1000000 == 0)
             {
@@ -253,7 +253,7 @@ namespace MonCtrlLib
 
         public Core.Lib.Interface.IDeviceDrive DriveOfSignals
         {
-            get => (Core.Lib.Interface.IDeviceDrive) kBQGRInkuY.Signals_DriveOfSignals;
+            get => (Core.Lib.Interface.IDeviceDrive) _model.Signals_DriveOfSignals;
             set => this.kBQGRInkuY.Signals_DriveOfSignals = value;
         }
 
@@ -266,19 +266,19 @@ namespace MonCtrlLib
         /// </summary>
         public void toolboxButtonArithmeticSignals_Click(object sender, EventArgs e)
         {
-            if (YGYGTE29gB != null)
+            if (_view != null)
             {
                 if (TVNGQ70rM6)
                 {
                     return;
                 }
 
-                if (kBQGRInkuY.IsBusy)
+                if (_model.IsBusy)
                 {
                     return;
                 }
 
-                if (!YGYGTE29gB.ArithmeticSignalsButton.Enabled)
+                if (!_view.ArithmeticSignalsButton.Enabled)
                 {
                     return;
                 }

@@ -23,23 +23,23 @@ namespace MonCtrlLib
 		{
 			if (_monitorControl == null || _disposed)
 				return;
-			if (_mModel.IsBusy)
+			if (_model.IsBusy)
 				return;
 			if (!_monitorControl.ToolboxButtonShowMeasuringPoints.Enabled)
 				return;
 
 			// Each click toggles the flag, and the tooltip names the action the next click will
 			// perform.
-			if (_mModel.ShowMeasuringPoints)
+			if (_model.ShowMeasuringPoints)
 			{
-				_mModel.ShowMeasuringPoints = false;
-				_mModel.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
+				_model.ShowMeasuringPoints = false;
+				_model.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
 					Translation.Translate(@"Show measuring points"));
 			}
 			else
 			{
-				_mModel.ShowMeasuringPoints = true;
-				_mModel.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
+				_model.ShowMeasuringPoints = true;
+				_model.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
 					Translation.Translate(@"Hide measuring points"));
 			}
 
@@ -51,16 +51,16 @@ namespace MonCtrlLib
 		/// </summary>
 		private void DelCachedSignal()
 		{
-			if (_mModel.HasSignals)
+			if (_model.HasSignals)
 			{
-				string[] signals = new string[_mModel.Signals.Count];
+				string[] signals = new string[_model.Signals.Count];
 				// A signal without a ParentFactory leaves a null entry in the array handed to
 				// RemCachedSignals.
-				for (int i = 0; i < _mModel.Signals.Count; i++)
-					if (_mModel.Signals[i].ParentFactory != null)
+				for (int i = 0; i < _model.Signals.Count; i++)
+					if (_model.Signals[i].ParentFactory != null)
 					{
-						signals[i] = _mModel.Signals[i].ParentFactory.SenderTag + @"\" +
-						             _mModel.Signals[i].ParentFactory.Name + @"\" + _mModel.Signals[i].Name;
+						signals[i] = _model.Signals[i].ParentFactory.SenderTag + @"\" +
+						             _model.Signals[i].ParentFactory.Name + @"\" + _model.Signals[i].Name;
 					}
 
 				OPCServer.RemCachedSignals(signals);
@@ -77,7 +77,7 @@ namespace MonCtrlLib
 		{
 			if (_disposed)
 				return;
-			if (!_mModel.IsBusy)
+			if (!_model.IsBusy)
 				StartMonitoring();
 		}
 
@@ -106,11 +106,11 @@ namespace MonCtrlLib
 
 			// A paused monitor resumes from the newest data without resetting the diagram or
 			// restarting the server subscription.
-			if (_mModel.MonitorState == MonitorState.paused)
+			if (_model.MonitorState == MonitorState.paused)
 			{
 				_monitorControl.TimeScrollBar.Value = 0;
 				FetchDataIntoDisplayBuffer(-1);
-				_mModel.MonitorState = MonitorState.running;
+				_model.MonitorState = MonitorState.running;
 				return;
 			}
 
@@ -119,9 +119,9 @@ namespace MonCtrlLib
 			if (AskForSavingResults(true) == MessageBoxResult.Cancel)
 				return;
 
-			_mModel.MonitorMode = MonitorMode.OnLineData;
+			_model.MonitorMode = MonitorMode.OnLineData;
 			StopMonitor();
-			_mModel.MonitorState = MonitorState.idle;
+			_model.MonitorState = MonitorState.idle;
 			_monitorControl.Cursor = Cursors.WaitCursor;
 			// The saving prompt may move the cursor, so its position from before the prompt is put
 			// back.
@@ -130,26 +130,26 @@ namespace MonCtrlLib
 			// is checked again right after it.
 			System.Windows.Forms.Application.DoEvents();
 
-			if (_disposed || _mModel.IsBusy)
+			if (_disposed || _model.IsBusy)
 				return;
 
 			ResetDisplayBuffer();
-			_mModel.FilesOnMonitor.Clear();
+			_model.FilesOnMonitor.Clear();
 			ClearParameterDataOnScreen();
 			InitializeTimeAxis();
 			InitializeParameterTable();
 			_monitorControl.TimeScrollBar.Value = 0;
-			_mModel.ScrollPosition = 0;
+			_model.ScrollPosition = 0;
 			FetchDataIntoDisplayBuffer(-1);
 			SaveDefaultConfiguration(true);
 			TrendHelper.ApplyTimeRange(GetTimeRange());
 			_monitorControl.TimeScrollBar.Value = 0;
 			_monitorControl.Diagram.Refresh();
 
-			if (_mModel.MonitorState == MonitorState.idle && _mModel.HasSignals)
+			if (_model.MonitorState == MonitorState.idle && _model.HasSignals)
 			{
 				List<string> fileNames = new List<string>();
-				foreach (ISignal signal in _mModel.Signals)
+				foreach (ISignal signal in _model.Signals)
 				{
 					// A signal with neither factory yields an empty name, and the filter below
 					// drops it.
@@ -178,7 +178,7 @@ namespace MonCtrlLib
 				// The polling interval in milliseconds is divided by 1000, so the server gets
 				// whole seconds and any fraction is cut off; 2500 ms becomes 2, and anything under
 				// 1000 ms becomes 0.
-				if (OPCServer.StartMonitoring(items, (uint) _mModel.PollingInterval.MakeTimeSpan().TotalMilliseconds / 1000, ref respond))
+				if (OPCServer.StartMonitoring(items, (uint) _model.PollingInterval.MakeTimeSpan().TotalMilliseconds / 1000, ref respond))
 				{
 					// The checkbox setting decides whether the server cache is loaded or cleared
 					// once monitoring has started.
@@ -189,7 +189,7 @@ namespace MonCtrlLib
 				}
 				else
 				{
-					_mModel.MonitorState = MonitorState.idle;
+					_model.MonitorState = MonitorState.idle;
 					string message = Translation.Translate(@"Monitoring could not be started.") + @" " + respond;
 					_logger.Error(Translation.Translate(@"Monitoring could not be started.") + @" Server response: " + respond);
 					_messageWindowService.ShowDialog(DialogType.Error,
@@ -204,8 +204,8 @@ namespace MonCtrlLib
 
 			// This also runs after a failed start, which sets the state to running and resets the
 			// cursor.
-			_mModel.MonitorStartTime = DateTime.Now;
-			_mModel.MonitorState = MonitorState.running;
+			_model.MonitorStartTime = DateTime.Now;
+			_model.MonitorState = MonitorState.running;
 			_monitorControl.Cursor = Cursors.Default;
 		}
 	}

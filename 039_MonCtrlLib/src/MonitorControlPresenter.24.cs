@@ -33,19 +33,19 @@ namespace MonCtrlLib
 
             DataLogger dataLogger;
 
-            if (!kBQGRInkuY.IsConnected)
+            if (!_model.IsConnected)
             {
                 return;
             }
 
-            if (kBQGRInkuY.Signals.Count == 0)
+            if (_model.Signals.Count == 0)
             {
                 return;
             }
 
             // One display name per selected signal, indexed like Signals. Entries for signals
             // skipped below stay null.
-            buffer = new string[kBQGRInkuY.Signals.Count];
+            buffer = new string[_model.Signals.Count];
 
             MonitoredModuleIds = new List<int>();
             MonitoredDataLoggerIds = new List<int>();
@@ -56,7 +56,7 @@ namespace MonCtrlLib
 
             // Each distinct server/data logger pair gets exactly one configuration and a signal
             // counter starting at zero. Signals with neither Did nor Rid are ignored.
-            foreach (var signal in kBQGRInkuY.Signals)
+            foreach (var signal in _model.Signals)
             {
                 DataloggerConfiguration di;
 
@@ -113,26 +113,26 @@ namespace MonCtrlLib
             }
 
             //Setting DataLoggers UsedSignals Array
-            dataLoggerUsedSignals = new DataLoggerSignal[kBQGRInkuY.SignalCount];
+            dataLoggerUsedSignals = new DataLoggerSignal[_model.SignalCount];
 
-            for (i = 0; i < kBQGRInkuY.Signals.Count; i++)
+            for (i = 0; i < _model.Signals.Count; i++)
             {
                 dataLoggerUsedSignals[i] = new DataLoggerSignal();
 
-                if (kBQGRInkuY.Signals[i].Did != null)
+                if (_model.Signals[i].Did != null)
                 {
                     dataLoggerUsedSignals[i].Type = 1;
                     // The identifier goes in the high part and the instance in the low byte. For
                     // example, identifier 0x12 with instance 3 gives 0x1203.
-                    dataLoggerUsedSignals[i].Id = (uint)(256 * kBQGRInkuY.Signals[i].DoipDataIdentifier + kBQGRInkuY.Signals[i].DoipInstanceType);
+                    dataLoggerUsedSignals[i].Id = (uint)(256 * _model.Signals[i].DoipDataIdentifier + _model.Signals[i].DoipInstanceType);
                     dataLoggerUsedSignals[i].DataFormat = 8;
                 }
-                else if (kBQGRInkuY.Signals[i].Rid != null)
+                else if (_model.Signals[i].Rid != null)
                 {
                     dataLoggerUsedSignals[i].Type = 2;
                     // The module address is shifted into the top byte and the parameter id is
                     // added below it.
-                    dataLoggerUsedSignals[i].Id = (kBQGRInkuY.Signals[i].Rid.ModuleAddress << 24) + kBQGRInkuY.Signals[i].Rid.ParameterId;
+                    dataLoggerUsedSignals[i].Id = (_model.Signals[i].Rid.ModuleAddress << 24) + _model.Signals[i].Rid.ParameterId;
                     dataLoggerUsedSignals[i].DataFormat = 8;
                 }
                 else
@@ -143,7 +143,7 @@ namespace MonCtrlLib
                 // This key is built from the gateway address and the classification type, not from
                 // the Did/Rid ids used above. A signal is grouped only when the two keys produce
                 // the same string.
-                key = $"{kBQGRInkuY.Signals[i].DoipSignalGatewayAddress}_{kBQGRInkuY.Signals[i].DoipSignalClassificationType}";
+                key = $"{_model.Signals[i].DoipSignalGatewayAddress}_{_model.Signals[i].DoipSignalClassificationType}";
 
                 if (DataLoggerConfigSet.ContainsKey(key))
                 {
@@ -157,35 +157,35 @@ namespace MonCtrlLib
                 // selection order.
                 signalIndex = CurrentNumberOfSignals[key];
 
-                buffer[i] = $"{kBQGRInkuY.Signals[i].DoipSignalGatewayAddress}_{kBQGRInkuY.Signals[i].DoipSignalClassificationType}";
+                buffer[i] = $"{_model.Signals[i].DoipSignalGatewayAddress}_{_model.Signals[i].DoipSignalClassificationType}";
 
-                dataLogger = (DataLogger)OPCServer.CreateUserObject(kBQGRInkuY.Signals[i].DoipSignalGatewayAddress, kBQGRInkuY.Signals[i].DoipSignalClassificationType)?.Instance;
+                dataLogger = (DataLogger)OPCServer.CreateUserObject(_model.Signals[i].DoipSignalGatewayAddress, _model.Signals[i].DoipSignalClassificationType)?.Instance;
 
                 // When the logger already reports a signal count, the display name ends with the
                 // per-logger position. Otherwise it is named by identifier/instance or by the Rid
                 // name.
-                if (dataLogger != null && OPCServer.CreateUserObject(kBQGRInkuY.Signals[i].DoipSignalGatewayAddress, kBQGRInkuY.Signals[i].DoipSignalClassificationType).Configuration.NumberOfSignals > 0)
+                if (dataLogger != null && OPCServer.CreateUserObject(_model.Signals[i].DoipSignalGatewayAddress, _model.Signals[i].DoipSignalClassificationType).Configuration.NumberOfSignals > 0)
                 {
                     buffer[i] += "_" + signalIndex.ToString("D");
                 }
-                else if (kBQGRInkuY.Signals[i].Did != null)
+                else if (_model.Signals[i].Did != null)
                 {
-                    buffer[i] += $"_{kBQGRInkuY.Signals[i].DoipDataIdentifier}_{kBQGRInkuY.Signals[i].DoipInstanceType}";
+                    buffer[i] += $"_{_model.Signals[i].DoipDataIdentifier}_{_model.Signals[i].DoipInstanceType}";
                 }
-                else if (kBQGRInkuY.Signals[i].Rid != null)
+                else if (_model.Signals[i].Rid != null)
                 {
-                    buffer[i] += kBQGRInkuY.Signals[i].Rid.Name;
+                    buffer[i] += _model.Signals[i].Rid.Name;
                 }
 
                 signalIndex++;
                 CurrentNumberOfSignals[key] = signalIndex;
             }
 
-            signalNames = new string[kBQGRInkuY.Signals.Count];
+            signalNames = new string[_model.Signals.Count];
 
-            for (i = 0; i < kBQGRInkuY.Signals.Count; i++)
+            for (i = 0; i < _model.Signals.Count; i++)
             {
-                signalNames[i] = $"{kBQGRInkuY.Signals[i].DoipSignalGatewayAddress}_{kBQGRInkuY.Signals[i].DoipSignalClassificationType}";
+                signalNames[i] = $"{_model.Signals[i].DoipSignalGatewayAddress}_{_model.Signals[i].DoipSignalClassificationType}";
             }
 
             // Network Refresh and wait for 10ms
@@ -222,13 +222,13 @@ namespace MonCtrlLib
                 }
 
                 dataLogger = (DataLogger)OPCServer.CreateUserObject(serverId, dataLoggerId)?.Instance;
-                if (dataLogger != null && dataLogger.ReadDataLoggerProperties(kBQGRInkuY.DataLoggerIndex, ref dataloggerProperties) != -1)
+                if (dataLogger != null && dataLogger.ReadDataLoggerProperties(_model.DataLoggerIndex, ref dataloggerProperties) != -1)
                 {
                     var dataloggerConfiguration = DataLoggerConfigSet[key];
 
                     // Pads the signal table with empty entries (type, id and format all 0) up to
                     // the count the logger reports. The padding never goes past SignalCount.
-                    for (int i2 = dataloggerConfiguration.SignalTable.Count; i2 < dataloggerProperties.NumberOfSignals && i2 < kBQGRInkuY.SignalCount; i2++)
+                    for (int i2 = dataloggerConfiguration.SignalTable.Count; i2 < dataloggerProperties.NumberOfSignals && i2 < _model.SignalCount; i2++)
                     {
                         dataLoggerUsedSignals[i2] = new DataLoggerSignal {Type = 0, Id = 0, DataFormat = 0};
                         dataloggerConfiguration.SignalTable.Add(dataLoggerUsedSignals[i2]);
@@ -236,15 +236,15 @@ namespace MonCtrlLib
 
                     uint currentNumberOfUserSignals = 0;
 
-                    if (!kBQGRInkuY.DataLoggerPropertyGridControl.UseDefaultSamplingPeriod)
+                    if (!_model.DataLoggerPropertyGridControl.UseDefaultSamplingPeriod)
                     {
                         // This value is the requested sampling time. When the default is used, it
                         // is the signal count × 1000. For example, 4 signals give 4000.
-                        currentNumberOfUserSignals = (uint)kBQGRInkuY.DataLoggerPropertyGridControl.SamplingPeriod;
+                        currentNumberOfUserSignals = (uint)_model.DataLoggerPropertyGridControl.SamplingPeriod;
                     }
                     else
                     {
-                        currentNumberOfUserSignals = (uint)(kBQGRInkuY.Signals.Count * 1000);
+                        currentNumberOfUserSignals = (uint)(_model.Signals.Count * 1000);
                     }
 
                     uint lowerLevelId = 0;
@@ -321,17 +321,17 @@ namespace MonCtrlLib
 
                     // The logger is stopped and switched to configure mode before the new
                     // configuration is written.
-                    dataLogger.ConfigureDataLogger(kBQGRInkuY.DataLoggerIndex, DataloggerCommand.DataloggerCommandStop);
-                    dataLogger.ConfigureDataLogger(kBQGRInkuY.DataLoggerIndex, DataloggerCommand.DataloggerCommandConfigure);
-                    dataLogger.WriteDataLoggerConfiguration(kBQGRInkuY.DataLoggerIndex, ref dataloggerConfiguration);
+                    dataLogger.ConfigureDataLogger(_model.DataLoggerIndex, DataloggerCommand.DataloggerCommandStop);
+                    dataLogger.ConfigureDataLogger(_model.DataLoggerIndex, DataloggerCommand.DataloggerCommandConfigure);
+                    dataLogger.WriteDataLoggerConfiguration(_model.DataLoggerIndex, ref dataloggerConfiguration);
                 }
             }
 
             // A computed period is shown in the grid only when the default period is in use. A
             // user-entered period is left unchanged.
-            if (kBQGRInkuY.DataLoggerPropertyGridControl.UseDefaultSamplingPeriod)
+            if (_model.DataLoggerPropertyGridControl.UseDefaultSamplingPeriod)
             {
-                kBQGRInkuY.DataLoggerPropertyGridControl.SamplingPeriod = (int)samplingPeriod;
+                _model.DataLoggerPropertyGridControl.SamplingPeriod = (int)samplingPeriod;
             }
 
             // Signals configured must be refreshed to display
@@ -345,13 +345,13 @@ namespace MonCtrlLib
         private MessageBoxResult SuspendMonitoring()
         {
             // nothing to suspend while monitoring is idle
-            if (kBQGRInkuY.MonitorState == MonitorState.idle) return MessageBoxResult.Yes;
+            if (_model.MonitorState == MonitorState.idle) return MessageBoxResult.Yes;
             // ask user if monitoring should be suspended.
-            QaZGBoW1Ix.ShowDialog(
+            _messageWindowService.ShowDialog(
                 DialogType.Dialog,
                 new DialogConfiguration("MonitoringActive", "SuspendOperation", new Guid("FCF33F80-20B7-4FB6-BE88-70248DB2E9F6"), MessageBoxButton.YesNo));
             // test return status
-            if (QaZGBoW1Ix.MessageBoxResult != MessageBoxResult.Yes) return QaZGBoW1Ix.MessageBoxResult;
+            if (_messageWindowService.MessageBoxResult != MessageBoxResult.Yes) return _messageWindowService.MessageBoxResult;
 
             // These calls run only after the user has confirmed. Monitoring then falls back to
             // on-line data and is marked idle before the final call.
@@ -359,15 +359,15 @@ namespace MonCtrlLib
             Emnh2tFCPG();
             CuLhL0U0j2();
 
-            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+            _model.MonitorMode = MonitorMode.OnLineData;
 
             qZLW4EGDlO();
 
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.MonitorState = MonitorState.idle;
 
             yt0WR7rIMT(true);
 
-            return QaZGBoW1Ix.MessageBoxResult;
+            return _messageWindowService.MessageBoxResult;
         }
     }
 }

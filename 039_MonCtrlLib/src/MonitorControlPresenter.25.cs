@@ -30,13 +30,13 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (monitorControlModel.IsClosePending)
+            if (_model.IsClosePending)
             {
                 return;
             }
 
             // signals can only be added while the monitor is neither running nor paused
-            if (monitorControlModel.State == MonitorState.running || monitorControlModel.State == MonitorState.paused)
+            if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
             {
                 string caption = "Add Signal";
                 string message = "Signals can only be added while the monitor is stopped.";
@@ -75,9 +75,9 @@ namespace MonCtrlLib
 
             // The current parameters are passed in so the selection window opens with them
             // preselected.
-            for (int i = 0; i < monitorControlModel.Signals.Count; i++)
+            for (int i = 0; i < _model.Signals.Count; i++)
             {
-                paramList.Add(monitorControlModel.Signals[i].Parameter);
+                paramList.Add(_model.Signals[i].Parameter);
             }
 
             // invokes the Signals selection window
@@ -87,12 +87,12 @@ namespace MonCtrlLib
 
             // The current signals are saved before Clear so they can be restored or used as the
             // source of settings.
-            foreach (ISignal signal in monitorControlModel.Signals)
+            foreach (ISignal signal in _model.Signals)
             {
                 oldSignalsList.Add(signal);
             }
 
-            monitorControlModel.Signals.Clear();
+            _model.Signals.Clear();
 
             #endregion
 
@@ -117,22 +117,22 @@ namespace MonCtrlLib
 
                 // The colour is chosen from the current count, so the first added signal gets the
                 // colour for count 1, the second for count 2, and so on.
-                appendedSignal.Pen.Color = GetSignalColor(monitorControlModel.Signals.Count);
+                appendedSignal.Pen.Color = GetSignalColor(_model.Signals.Count);
             }
 
             #endregion
 
             // Starts from the model's own modified flag, so a change the model already recorded
             // counts even when the list below matches the old one.
-            bool signalsChanged = monitorControlModel.SignalsModified;
+            bool signalsChanged = _model.SignalsModified;
 
             // Same length is not enough: any position holding a different instance, including a
             // reordering, marks the list as changed.
-            if (oldSignalsList.Count == monitorControlModel.Signals.Count)
+            if (oldSignalsList.Count == _model.Signals.Count)
             {
                 for (int i = 0; i < oldSignalsList.Count; i++)
                 {
-                    if (!ReferenceEquals(oldSignalsList[i], monitorControlModel.Signals[i]))
+                    if (!ReferenceEquals(oldSignalsList[i], _model.Signals[i]))
                     {
                         signalsChanged = true;
                     }
@@ -148,7 +148,7 @@ namespace MonCtrlLib
             {
                 // Puts the saved instances back, which also undoes the Clear above, so an
                 // unchanged selection leaves the chart and buffers as they were.
-                monitorControlModel.Signals = oldSignalsList;
+                _model.Signals = oldSignalsList;
                 return;
             }
 
@@ -160,9 +160,9 @@ namespace MonCtrlLib
             {
                 ISignal oldSignal = oldSignalsList[i];
 
-                for (int j = 0; j < monitorControlModel.Signals.Count; j++)
+                for (int j = 0; j < _model.Signals.Count; j++)
                 {
-                    ISignal newSignal = monitorControlModel.Signals[j];
+                    ISignal newSignal = _model.Signals[j];
 
                     if (oldSignal.Name != newSignal.Name)
                     {
@@ -181,8 +181,8 @@ namespace MonCtrlLib
 
                     // ScaleValues and OffsetValues are indexed like Signals and must hold at least
                     // as many entries; they are kept in step with the copied settings.
-                    monitorControlModel.ScaleValues[j] = newSignal.Scale;
-                    monitorControlModel.OffsetValues[j] = newSignal.Offset;
+                    _model.ScaleValues[j] = newSignal.Scale;
+                    _model.OffsetValues[j] = newSignal.Offset;
                 }
             }
 
@@ -200,25 +200,25 @@ namespace MonCtrlLib
             {
                 arithmeticSignalsValid = true;
 
-                for (int i = 0; i < monitorControlModel.ArithmeticSignals.Count; i++)
+                for (int i = 0; i < _model.ArithmeticSignals.Count; i++)
                 {
-                    IArithmeticSignal arithmeticSignal = monitorControlModel.ArithmeticSignals[i];
+                    IArithmeticSignal arithmeticSignal = _model.ArithmeticSignals[i];
                     ISignal signal1 = null;
                     ISignal signal2 = null;
 
                     // Parents are matched by reference against the rebuilt list. A parent whose
                     // signal was recreated with the same name no longer matches, so its arithmetic
                     // signal is dropped.
-                    for (int j = 0; j < monitorControlModel.Signals.Count; j++)
+                    for (int j = 0; j < _model.Signals.Count; j++)
                     {
-                        if (arithmeticSignal.ParentSignal1 == monitorControlModel.Signals[j])
+                        if (arithmeticSignal.ParentSignal1 == _model.Signals[j])
                         {
-                            signal1 = monitorControlModel.Signals[j];
+                            signal1 = _model.Signals[j];
                         }
 
-                        if (arithmeticSignal.ParentSignal2 == monitorControlModel.Signals[j])
+                        if (arithmeticSignal.ParentSignal2 == _model.Signals[j])
                         {
-                            signal2 = monitorControlModel.Signals[j];
+                            signal2 = _model.Signals[j];
                         }
 
                         // Signal1 and Signal2 are only rebound once both parents are found; a
@@ -233,7 +233,7 @@ namespace MonCtrlLib
 
                     if (signal1 == null || signal2 == null)
                     {
-                        monitorControlModel.ArithmeticSignals.Remove(monitorControlModel.ArithmeticSignals[i]);
+                        _model.ArithmeticSignals.Remove(_model.ArithmeticSignals[i]);
                         arithmeticSignalsValid = false;
                         break;
                     }
@@ -262,14 +262,14 @@ namespace MonCtrlLib
 
             // When not stopped, the prompt is only shown for logger data whose logging has not
             // finished; otherwise No is returned without asking.
-            if (monitorControlModel.State != MonitorState.stopped)
+            if (_model.State != MonitorState.stopped)
             {
-                if (monitorControlModel.MonitorMode != MonitorMode.LoggerData)
+                if (_model.MonitorMode != MonitorMode.LoggerData)
                 {
                     return result;
                 }
 
-                if (monitorControlModel.LoggingFinished)
+                if (_model.LoggingFinished)
                 {
                     return result;
                 }
@@ -299,7 +299,7 @@ namespace MonCtrlLib
             if (result == MessageBoxResult.No)
             {
                 // Declining to save moves the monitor to idle.
-                monitorControlModel.State = MonitorState.idle;
+                _model.State = MonitorState.idle;
             }
 
             return result;
@@ -318,7 +318,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (monitorControlModel.IsClosePending)
+            if (_model.IsClosePending)
             {
                 return;
             }
@@ -340,10 +340,10 @@ namespace MonCtrlLib
                 return;
             }
 
-            monitorControlModel.State = MonitorState.paused;
+            _model.State = MonitorState.paused;
 
-            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor paused");
-            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor paused");
 
             monitorControl.Toolbox.Invalidate();
         }
@@ -355,7 +355,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (monitorControlModel.IsClosePending)
+            if (_model.IsClosePending)
             {
                 return;
             }
@@ -377,10 +377,10 @@ namespace MonCtrlLib
                 return;
             }
 
-            monitorControlModel.State = MonitorState.stopped;
+            _model.State = MonitorState.stopped;
 
-            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor stopped");
-            monitorControlModel.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor stopped");
 
             monitorControl.Toolbox.Invalidate();
 
@@ -409,7 +409,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (monitorControlModel.IsClosePending)
+            if (_model.IsClosePending)
             {
                 return;
             }

@@ -13,15 +13,15 @@ namespace MonCtrlLib
         /// </summary>
         private void ResetZoom()
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
-            if (!YGYGTE29gB.toolboxButtonResetZoom.Enabled)
+            if (!_view.toolboxButtonResetZoom.Enabled)
                 return;
 
             // The state is captured before the zoom reset so the restart check below can tell
             // whether the reset itself stopped a running online monitor.
-            var monitorState = kBQGRInkuY.MonitorState;
+            var monitorState = _model.MonitorState;
             // A zoom of exactly 1 on both axes means nothing is zoomed, so there is nothing to
             // reset or redraw.
             if (GetChartZoom().ZoomFactorX == 1d && GetChartZoom().ZoomFactorY == 1d)
@@ -31,140 +31,140 @@ namespace MonCtrlLib
 
             // Monitoring is restarted only when it was running before the reset and no longer is
             // afterwards, and only for online data.
-            if (kBQGRInkuY.MonitorMode == MonitorMode.OnLineData && monitorState == MonitorState.running &&
-                kBQGRInkuY.MonitorState != MonitorState.running)
+            if (_model.MonitorMode == MonitorMode.OnLineData && monitorState == MonitorState.running &&
+                _model.MonitorState != MonitorState.running)
             {
                 RestartMonitoring();
             }
 
             // The scroll position goes back to the start only when the whole measurement fits in
             // the visible time window.
-            if (GetMeasurementTimeInSeconds() <= kBQGRInkuY.MeasurementTime)
+            if (GetMeasurementTimeInSeconds() <= _model.MeasurementTime)
             {
-                YGYGTE29gB.scrollBarTime.Value = 0;
+                _view.scrollBarTime.Value = 0;
             }
 
             // The -1 argument is passed through unchanged; the buffer is refilled before the chart
             // is redrawn so the redraw shows data at the reset zoom.
             FetchDataIntoDisplayBuffer(-1);
-            YGYGTE29gB.chartControl.Refresh();
+            _view.chartControl.Refresh();
         }
 
         private void UpdateToolboxButtons()
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
-            if (kBQGRInkuY.MonitorState == MonitorState.paused || kBQGRInkuY.MonitorState == MonitorState.running)
+            if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
-                YGYGTE29gB.toolboxButtonLoadData.Enabled = false;
-                YGYGTE29gB.toolboxButtonScanWaveform.Enabled = false;
+                _view.toolboxButtonLoadData.Enabled = false;
+                _view.toolboxButtonScanWaveform.Enabled = false;
             }
             else
             {
-                YGYGTE29gB.toolboxButtonLoadData.Enabled = true;
-                YGYGTE29gB.toolboxButtonScanWaveform.Enabled =
-                    kBQGRInkuY.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.InCar;
+                _view.toolboxButtonLoadData.Enabled = true;
+                _view.toolboxButtonScanWaveform.Enabled =
+                    _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.InCar;
             }
 
-            YGYGTE29gB.toolboxButtonClose.Enabled = GetLoadedFileCount() != 0;
+            _view.toolboxButtonClose.Enabled = GetLoadedFileCount() != 0;
 
-            if (IsDemoOrOffline || kBQGRInkuY.IsLoading)
+            if (IsDemoOrOffline || _model.IsLoading)
             {
-                YGYGTE29gB.toolboxButtonPause.Enabled = false;
-                YGYGTE29gB.toolboxButtonStart.Enabled = false;
-                YGYGTE29gB.toolboxButtonStop.Enabled = false;
+                _view.toolboxButtonPause.Enabled = false;
+                _view.toolboxButtonStart.Enabled = false;
+                _view.toolboxButtonStop.Enabled = false;
             }
             else
             {
                 // Starting online monitoring needs at least one signal for which IsSignalReady
                 // holds.
-                bool quickStart = kBQGRInkuY.Signals.Count > 0 && kBQGRInkuY.Signals.Any(IsSignalReady);
+                bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalReady);
 
-                YGYGTE29gB.toolboxButtonPause.Enabled = kBQGRInkuY.MonitorState == MonitorState.running;
+                _view.toolboxButtonPause.Enabled = _model.MonitorState == MonitorState.running;
                 // InCar never enables Start; file data enables it in any state, online data only
                 // when a ready signal exists and monitoring is paused, empty or stopped.
-                YGYGTE29gB.toolboxButtonStart.Enabled =
+                _view.toolboxButtonStart.Enabled =
                     ComposerVersion != ComposerVersion.InCar &&
-                    (quickStart && kBQGRInkuY.MonitorMode == MonitorMode.OnLineData &&
-                     (kBQGRInkuY.MonitorState == MonitorState.paused ||
-                      kBQGRInkuY.MonitorState == MonitorState.empty ||
-                      kBQGRInkuY.MonitorState == MonitorState.stopped) ||
-                     kBQGRInkuY.MonitorMode == MonitorMode.FileData);
-                YGYGTE29gB.toolboxButtonStop.Enabled =
-                    kBQGRInkuY.MonitorState == MonitorState.paused || kBQGRInkuY.MonitorState == MonitorState.running;
+                    (quickStart && _model.MonitorMode == MonitorMode.OnLineData &&
+                     (_model.MonitorState == MonitorState.paused ||
+                      _model.MonitorState == MonitorState.empty ||
+                      _model.MonitorState == MonitorState.stopped) ||
+                     _model.MonitorMode == MonitorMode.FileData);
+                _view.toolboxButtonStop.Enabled =
+                    _model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running;
             }
 
-            YGYGTE29gB.toolboxLabelStart.Enabled = YGYGTE29gB.toolboxButtonStart.Enabled;
-            YGYGTE29gB.toolboxLabelPause.Enabled = YGYGTE29gB.toolboxButtonPause.Enabled;
-            YGYGTE29gB.toolboxLabelStop.Enabled = YGYGTE29gB.toolboxButtonStop.Enabled;
+            _view.toolboxLabelStart.Enabled = _view.toolboxButtonStart.Enabled;
+            _view.toolboxLabelPause.Enabled = _view.toolboxButtonPause.Enabled;
+            _view.toolboxLabelStop.Enabled = _view.toolboxButtonStop.Enabled;
 
-            YGYGTE29gB.toolboxButtonSaveData.Enabled =
-                kBQGRInkuY.MonitorMode != MonitorMode.OnLineData && kBQGRInkuY.DataPointCount > 0 ||
-                kBQGRInkuY.MonitorState == MonitorState.stopped && kBQGRInkuY.FilesOnMonitor.Count == 0;
-            YGYGTE29gB.toolboxButtonMonitorConfiguration.Enabled =
-                (kBQGRInkuY.MonitorState == MonitorState.empty || kBQGRInkuY.MonitorState == MonitorState.stopped) &&
+            _view.toolboxButtonSaveData.Enabled =
+                _model.MonitorMode != MonitorMode.OnLineData && _model.DataPointCount > 0 ||
+                _model.MonitorState == MonitorState.stopped && _model.FilesOnMonitor.Count == 0;
+            _view.toolboxButtonMonitorConfiguration.Enabled =
+                (_model.MonitorState == MonitorState.empty || _model.MonitorState == MonitorState.stopped) &&
                 ComposerVersion != ComposerVersion.InCar;
-            YGYGTE29gB.toolboxLabelMonitorConfiguration.Enabled = YGYGTE29gB.toolboxButtonMonitorConfiguration.Enabled;
-            YGYGTE29gB.toolboxButtonMarkers.Enabled = kBQGRInkuY.MarkerCount != 0;
+            _view.toolboxLabelMonitorConfiguration.Enabled = _view.toolboxButtonMonitorConfiguration.Enabled;
+            _view.toolboxButtonMarkers.Enabled = _model.MarkerCount != 0;
 
             // Auto scan is allowed only for sample intervals below 0.1 s; otherwise the button is
             // disabled and the auto scan flag is cleared so it cannot stay on while unavailable.
             if (GetSampleIntervalInSeconds() < 0.1)
             {
-                YGYGTE29gB.toolboxButtonAutoScan.Enabled = true;
+                _view.toolboxButtonAutoScan.Enabled = true;
             }
             else
             {
-                YGYGTE29gB.toolboxButtonAutoScan.Enabled = false;
-                kBQGRInkuY.AutoScan = false;
+                _view.toolboxButtonAutoScan.Enabled = false;
+                _model.AutoScan = false;
             }
 
-            YGYGTE29gB.toolboxButtonSelectSignals.Enabled = ComposerVersion != ComposerVersion.Entry;
+            _view.toolboxButtonSelectSignals.Enabled = ComposerVersion != ComposerVersion.Entry;
 
             // Live values need the capability and an interval below 0.033 s; otherwise showing
             // values is forced off as well as disabled.
-            if (kBQGRInkuY.CanShowValues && GetSampleIntervalInSeconds() < 0.033)
+            if (_model.CanShowValues && GetSampleIntervalInSeconds() < 0.033)
             {
-                YGYGTE29gB.toolboxButtonShowValues.Enabled = true;
+                _view.toolboxButtonShowValues.Enabled = true;
             }
             else
             {
-                YGYGTE29gB.toolboxButtonShowValues.Enabled = false;
-                kBQGRInkuY.ShowValues = false;
+                _view.toolboxButtonShowValues.Enabled = false;
+                _model.ShowValues = false;
             }
 
             // The cast assumes the selected item is a string; a null selection would make the
             // Length check below throw.
-            string cursorText = (string)YGYGTE29gB.comboBoxCursorTime.SelectedItem;
+            string cursorText = (string)_view.comboBoxCursorTime.SelectedItem;
             UpdateCursorText(cursorText);
 
-            bool canGoToCursor = cursorText.Length != 0 && YGYGTE29gB.scrollBarTime.Visible &&
-                                 YGYGTE29gB.comboBoxCursorPosition.SelectedIndex != -1;
+            bool canGoToCursor = cursorText.Length != 0 && _view.scrollBarTime.Visible &&
+                                 _view.comboBoxCursorPosition.SelectedIndex != -1;
             // Assigned only on change, so the label follows the button without redundant updates.
-            if (YGYGTE29gB.toolboxButtonGoToCursor.Enabled != canGoToCursor)
+            if (_view.toolboxButtonGoToCursor.Enabled != canGoToCursor)
             {
-                YGYGTE29gB.toolboxButtonGoToCursor.Enabled = canGoToCursor;
-                YGYGTE29gB.toolboxLabelGoToCursor.Enabled = YGYGTE29gB.toolboxButtonGoToCursor.Enabled;
+                _view.toolboxButtonGoToCursor.Enabled = canGoToCursor;
+                _view.toolboxLabelGoToCursor.Enabled = _view.toolboxButtonGoToCursor.Enabled;
             }
 
-            YGYGTE29gB.toolboxButtonCompareFiles.Enabled =
-                !kBQGRInkuY.IsComparing && kBQGRInkuY.MonitorMode == MonitorMode.FileData &&
-                kBQGRInkuY.FilesOnMonitor.Count >= 2;
+            _view.toolboxButtonCompareFiles.Enabled =
+                !_model.IsComparing && _model.MonitorMode == MonitorMode.FileData &&
+                _model.FilesOnMonitor.Count >= 2;
 
-            bool hasSignals = kBQGRInkuY.Signals.Count != 0;
-            YGYGTE29gB.toolboxButtonExport.Enabled = hasSignals;
-            YGYGTE29gB.toolboxLabelExport.Enabled = hasSignals;
+            bool hasSignals = _model.Signals.Count != 0;
+            _view.toolboxButtonExport.Enabled = hasSignals;
+            _view.toolboxLabelExport.Enabled = hasSignals;
 
             // Multi-drive needs the Pro edition, online data outside paused/running, more than one
             // drive from the server and at least one signal.
-            YGYGTE29gB.toolboxButtonMultiDrive.Enabled =
+            _view.toolboxButtonMultiDrive.Enabled =
                 ComposerVersion == ComposerVersion.Pro &&
-                kBQGRInkuY.MonitorMode == MonitorMode.OnLineData &&
-                kBQGRInkuY.MonitorState != MonitorState.paused &&
-                kBQGRInkuY.MonitorState != MonitorState.running &&
+                _model.MonitorMode == MonitorMode.OnLineData &&
+                _model.MonitorState != MonitorState.paused &&
+                _model.MonitorState != MonitorState.running &&
                 OPCServer != null && OPCServer.GetDrives() != null && OPCServer.GetDrives().Length > 1 &&
-                kBQGRInkuY.Signals.Count > 0;
+                _model.Signals.Count > 0;
         }
 
         /// <summary>
@@ -200,10 +200,10 @@ namespace MonCtrlLib
         /// </summary>
         public void toolboxButtonMonitorConfiguration_Click(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsBusy)
+            if (_view == null || TVNGQ70rM6 || _model.IsBusy)
                 return;
 
-            if (!YGYGTE29gB.toolboxButtonMonitorConfiguration.Enabled)
+            if (!_view.toolboxButtonMonitorConfiguration.Enabled)
                 return;
 
             if (ConfirmChangeSettings() != MessageBoxResult.Yes)
@@ -216,20 +216,20 @@ namespace MonCtrlLib
             StopPlayback();
             // The monitor is switched to idle and online mode before the dialog opens; the display
             // is cleared only when the mode actually changed from file data.
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.MonitorState = MonitorState.idle;
 
-            var prev = kBQGRInkuY.MonitorMode;
-            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
-            if (prev != kBQGRInkuY.MonitorMode)
+            var prev = _model.MonitorMode;
+            _model.MonitorMode = MonitorMode.OnLineData;
+            if (prev != _model.MonitorMode)
             {
                 ClearDisplay();
             }
 
-            kBQGRInkuY.MeasureTime = 0d;
+            _model.MeasureTime = 0d;
 
-            using (IDialogMonitorSettings dialogMonitorSettings = CreateDialogMonitorSettings.Invoke(QaZGBoW1Ix))
+            using (IDialogMonitorSettings dialogMonitorSettings = CreateDialogMonitorSettings.Invoke(_messageWindowService))
             {
-                dialogMonitorSettings.ConfigureLongSignalProperty(YGYGTE29gB);
+                dialogMonitorSettings.ConfigureLongSignalProperty(_view);
                 dialogMonitorSettings.ShowDialog();
             }
 
@@ -239,35 +239,35 @@ namespace MonCtrlLib
 
         public void toolboxButtonShowValues_Click(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsBusy)
+            if (_view == null || TVNGQ70rM6 || _model.IsBusy)
                 return;
 
-            if (!YGYGTE29gB.toolboxButtonShowValues.Enabled)
+            if (!_view.toolboxButtonShowValues.Enabled)
                 return;
 
             // The tooltip is updated after the toggle so it matches the new state.
-            kBQGRInkuY.ShowValues = !kBQGRInkuY.ShowValues;
+            _model.ShowValues = !_model.ShowValues;
 
-            if (!kBQGRInkuY.ShowValues)
-                kBQGRInkuY.ToolTip.SetToolTip(YGYGTE29gB.toolboxButtonShowValues, Translate(""));
+            if (!_model.ShowValues)
+                _model.ToolTip.SetToolTip(_view.toolboxButtonShowValues, Translate(""));
             else
-                kBQGRInkuY.ToolTip.SetToolTip(YGYGTE29gB.toolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.toolboxButtonShowValues, Translate(""));
 
-            YGYGTE29gB.chartControl.Refresh();
+            _view.chartControl.Refresh();
         }
 
         public void toolboxButtonChartConfiguration_Click(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsBusy)
+            if (_view == null || TVNGQ70rM6 || _model.IsBusy)
                 return;
 
-            if (!YGYGTE29gB.toolboxButtonChartConfiguration.Enabled)
+            if (!_view.toolboxButtonChartConfiguration.Enabled)
                 return;
 
             using (IDialogChartSetting dialogChartSetting = CreateDialogChartSettings.Invoke())
             {
                 dialogChartSetting.SetChartProperty(MonCtrlStyle);
-                dialogChartSetting.ConfigureLongSignalProperty(YGYGTE29gB);
+                dialogChartSetting.ConfigureLongSignalProperty(_view);
                 dialogChartSetting.ShowDialog();
             }
         }

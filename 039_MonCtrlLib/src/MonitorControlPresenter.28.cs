@@ -20,7 +20,7 @@ namespace MonCtrlLib
       // Ignored while TVNGQ70rM6 is set or a load is in progress.
       if (!TVNGQ70rM6)
       {
-        if (kBQGRInkuY.IsLoading)
+        if (_model.IsLoading)
         {
           return;
         }
@@ -38,7 +38,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (kBQGRInkuY.IsLoading)
+      if (_model.IsLoading)
       {
         return;
       }
@@ -47,7 +47,7 @@ namespace MonCtrlLib
 
     public void toolboxButtonSave_Click(object sender, EventArgs e)
     {
-      if (YGYGTE29gB == null)
+      if (_view == null)
       {
         return;
       }
@@ -55,11 +55,11 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (kBQGRInkuY.IsLoading)
+      if (_model.IsLoading)
       {
         return;
       }
-      if (YGYGTE29gB.SaveButton.Enabled)
+      if (_view.SaveButton.Enabled)
       {
         this.ShowTheSaveFileDialog();
       }
@@ -74,8 +74,8 @@ namespace MonCtrlLib
         else
           saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_OUTPUT_FILES;
         saveFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR_TITLE);
-        if (!string.IsNullOrEmpty(kBQGRInkuY.CallDirectory))
-          saveFileDialog.InitialDirectory = kBQGRInkuY.CallDirectory;
+        if (!string.IsNullOrEmpty(_model.CallDirectory))
+          saveFileDialog.InitialDirectory = _model.CallDirectory;
         if (saveFileDialog.ShowDialog() != DialogResult.OK)
           return false;
         if (string.IsNullOrEmpty(saveFileDialog.FileName))
@@ -100,7 +100,7 @@ namespace MonCtrlLib
     {
       if (!TVNGQ70rM6)
       {
-        if (kBQGRInkuY.IsLoading)
+        if (_model.IsLoading)
         {
           return;
         }
@@ -116,11 +116,11 @@ namespace MonCtrlLib
     {
       MonitorMode lastMonitorMode;
       MessageBoxResult result;
-      if (YGYGTE29gB == null)
+      if (_view == null)
       {
         return;
       }
-      if (!YGYGTE29gB.OpenButton.Enabled)
+      if (!_view.OpenButton.Enabled)
       {
         return;
       }
@@ -137,72 +137,72 @@ namespace MonCtrlLib
         else
           openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MON_READ_FILES;
         openFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_TYPE_TO_OPEN);
-        if (!string.IsNullOrEmpty(kBQGRInkuY.CallDirectory))
-          openFileDialog.InitialDirectory = kBQGRInkuY.CallDirectory;
+        if (!string.IsNullOrEmpty(_model.CallDirectory))
+          openFileDialog.InitialDirectory = _model.CallDirectory;
         if (openFileDialog.ShowDialog() == DialogResult.OK)
         {
           if (this.ComposerVersion == ComposerVersion.Entry)
           {
-            kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+            _model.CurrentMonitorMode = MonitorMode.OnLineData;
           }
           // Assumes the file name is at least 6 characters; a shorter name makes Substring throw.
           // A settings-file pick forces OnLineData, so the append prompt below is skipped and the
           // capture is replaced.
           if (openFileDialog.FileName.Substring(openFileDialog.FileName.Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
           {
-            kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+            _model.CurrentMonitorMode = MonitorMode.OnLineData;
           }
-          if (kBQGRInkuY.FilesOnMonitor.Count > 0)
+          if (_model.FilesOnMonitor.Count > 0)
           {
             // If the current capture came from a settings file, never append to it; force a fresh
             // open instead.
-            if (kBQGRInkuY.FilesOnMonitor[0].Substring(kBQGRInkuY.FilesOnMonitor[0].Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
+            if (_model.FilesOnMonitor[0].Substring(_model.FilesOnMonitor[0].Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
             {
-              kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+              _model.CurrentMonitorMode = MonitorMode.OnLineData;
             }
           }
 
-          lastMonitorMode = kBQGRInkuY.CurrentMonitorMode;
+          lastMonitorMode = _model.CurrentMonitorMode;
           switch (lastMonitorMode)
           {
             case MonitorMode.FileData:
               // In FileData mode the user chooses: Yes appends to the loaded capture, No replaces
               // it, Cancel leaves everything unchanged.
-              QaZGBoW1Ix.ShowDialog(DialogType.Question, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_OPEN_CAPTURE), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_USE_PREVIOUS_CAPTURE), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
-              result = QaZGBoW1Ix.Result;
+              _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_OPEN_CAPTURE), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_USE_PREVIOUS_CAPTURE), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+              result = _messageWindowService.Result;
 
               if (result == MessageBoxResult.Cancel)
                 return;
 
               if (result == MessageBoxResult.Yes)
               {
-                kBQGRInkuY.IsLoading = true;
+                _model.IsLoading = true;
                 // On a failed append, clear the display and buffers and fall back to OnLineData so
                 // no partial capture stays visible.
                 if (!this.OpenFileData(openFileDialog.FileName))
                 {
                   ClearDisplay();
                   ClearBuffers();
-                  kBQGRInkuY.CurrentMonitorMode = MonitorMode.OnLineData;
+                  _model.CurrentMonitorMode = MonitorMode.OnLineData;
                   ResetSettings();
                 }
                 // Whether or not the append worked, reset the scroll position and both zoom axes
                 // to 1 before refetching, so the view starts at the beginning of the data.
-                YGYGTE29gB.ScrollBar.Value = 0;
+                _view.ScrollBar.Value = 0;
                 GetZoomSettings().HorizontalZoom = 1d;
                 GetZoomSettings().VerticalZoom = 1d;
                 RefreshView();
                 FetchDataIntoDisplayBuffer(-1);
                 // Set after the fetch so the appended view is treated as file data even when the
                 // failure branch switched the mode to OnLineData.
-                kBQGRInkuY.CurrentMonitorMode = MonitorMode.FileData;
+                _model.CurrentMonitorMode = MonitorMode.FileData;
               }
               else if (result == MessageBoxResult.No)
               {
                 // Replacing the capture, so forget the previous file list before OpenNewFile
                 // records the new one.
-                kBQGRInkuY.FilesOnMonitor.Clear();
-                kBQGRInkuY.IsLoading = true;
+                _model.FilesOnMonitor.Clear();
+                _model.IsLoading = true;
                 if (!this.OpenNewFile(openFileDialog.FileName))
                 {
                   ClearDisplay();
@@ -214,7 +214,7 @@ namespace MonCtrlLib
               break;
             case MonitorMode.OnLineData:
             case MonitorMode.LoggerData:
-              kBQGRInkuY.IsLoading = true;
+              _model.IsLoading = true;
               if (!this.OpenNewFile(openFileDialog.FileName))
               {
                 ClearDisplay();
@@ -226,8 +226,8 @@ namespace MonCtrlLib
           }
 
           // Remember the chosen folder so the next open or save dialog starts there.
-          kBQGRInkuY.CallDirectory = iokGMvgopW.Path.GetDirectoryName(openFileDialog.FileName);
-          if (kBQGRInkuY.CurrentMonitorMode == MonitorMode.FileData)
+          _model.CallDirectory = _fileSystem.Path.GetDirectoryName(openFileDialog.FileName);
+          if (_model.CurrentMonitorMode == MonitorMode.FileData)
           {
             UpdateFileInfo();
           }
@@ -240,7 +240,7 @@ namespace MonCtrlLib
       UpdateToolboxButtons();
       UpdateMenuItems();
       OpenLegend(true);
-      kBQGRInkuY.IsLoading = false;
+      _model.IsLoading = false;
     }
 
     #endregion
@@ -308,7 +308,7 @@ namespace MonCtrlLib
             // An unknown header is logged and reported, and the method returns 0 with fileVersion
             // left at 0.
             this.R2uG2PPdTj.LogError(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
-            QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_ERROR), new System.Guid(Constants.mon_ctrl.GlobalConst.InvalidFileDialogId), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+            _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_ERROR), new System.Guid(Constants.mon_ctrl.GlobalConst.InvalidFileDialogId), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
             break;
         }
       }

@@ -23,14 +23,14 @@ namespace MonCtrlLib
         {
             // Returns without setting Effect, so the drag keeps its default effect instead of
             // being marked as refused.
-            if (TVNGQ70rM6 || kBQGRInkuY.IsLoadingFiles || e == null)
+            if (TVNGQ70rM6 || _model.IsLoadingFiles || e == null)
             {
                 return;
             }
 
             // Drops are refused while the monitor is paused or running, so recorded files never
             // mix into live acquisition.
-            if (kBQGRInkuY.MonitorState == MonitorState.paused || kBQGRInkuY.MonitorState == MonitorState.running)
+            if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
                 e.Effect = DragDropEffects.None;
                 return;
@@ -52,7 +52,7 @@ namespace MonCtrlLib
         /// <param name="e">EventArgs</param>
         public void MonitorControl_DragDrop(object sender, DragEventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsLoadingFiles || e == null)
+            if (_view == null || TVNGQ70rM6 || _model.IsLoadingFiles || e == null)
             {
                 return;
             }
@@ -75,15 +75,15 @@ namespace MonCtrlLib
 
                     // The add or replace question is only asked when files are already shown; in
                     // online mode the dropped files always replace.
-                    if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+                    if (_model.MonitorMode == MonitorMode.FileData)
                     {
-                        QaZGBoW1Ix.ShowDialog(
+                        _messageWindowService.ShowDialog(
                             DialogType.MessageBox,
                             new DialogConfiguration(Tools.LocalisationService.GetString("TMonCtrlPresenter_DropDialog_Caption"),
                             Tools.LocalisationService.GetString("TMonCtrlPresenter_DropDialog_Text"),
                             new Guid("CDBB3C75-367D-47FF-8F93-2A02A18FE7D5"), System.Windows.MessageBoxButton.YesNoCancel),
                             null);
-                        var messageResult = QaZGBoW1Ix.MessageBoxResult;
+                        var messageResult = _messageWindowService.MessageBoxResult;
 
                         if (messageResult == System.Windows.MessageBoxResult.Cancel)
                         {
@@ -105,7 +105,7 @@ namespace MonCtrlLib
                     // Set before the loop so that DragEnter and a second DragDrop ignore further
                     // drops while the files load. It is reset only at the end of the method, after
                     // the legend and toolbar are rebuilt.
-                    kBQGRInkuY.IsLoadingFiles = true;
+                    _model.IsLoadingFiles = true;
 
                     for (int i = 0; i < fileNames.Length; i++)
                     {
@@ -121,7 +121,7 @@ namespace MonCtrlLib
                             // Replace mode clears the file list before each open, but after the
                             // first success dataFiles turns true, so only the first dropped file
                             // replaces and the rest are added to it.
-                            kBQGRInkuY.FilesOnMonitor.Clear();
+                            _model.FilesOnMonitor.Clear();
                             fileOpened = OpenFileInMonitor(fileName);
                         }
 
@@ -132,7 +132,7 @@ namespace MonCtrlLib
                             CloseMonitorFiles();
                             ClearLegend();
                             ClearCommFrameList();
-                            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+                            _model.MonitorMode = MonitorMode.OnLineData;
                             break;
                         }
 
@@ -141,7 +141,7 @@ namespace MonCtrlLib
                         dataFiles = true;
                     }
 
-                    if (kBQGRInkuY.MonitorMode != MonitorMode.FileData)
+                    if (_model.MonitorMode != MonitorMode.FileData)
                     {
                         InitOnlineView();
                     }
@@ -153,7 +153,7 @@ namespace MonCtrlLib
 
                 // These resets also run when the data holds no file drop, so such a drop still
                 // rewinds scrolling and zoom.
-                YGYGTE29gB.GraphScrollBar.Value = 0;
+                _view.GraphScrollBar.Value = 0;
                 GetGraph().ZoomFactorX = 1d;
                 GetGraph().ZoomFactorY = 1d;
                 ClearLegend();
@@ -170,7 +170,7 @@ namespace MonCtrlLib
             LegendUtmBtnLanguage();
             UpdateToolbar();
             OpenLegend(true);
-            kBQGRInkuY.IsLoadingFiles = false;
+            _model.IsLoadingFiles = false;
         }
 
         /// <summary>
@@ -182,44 +182,44 @@ namespace MonCtrlLib
             ListViewItem[] lstItems;
             int i;
 
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
-            YGYGTE29gB.LgdSignalLstView.Items.Clear();
+            _view.LgdSignalLstView.Items.Clear();
 
             // Headers are rebuilt only on first use or after a language change; otherwise the
             // existing columns are kept and only the rows are refilled.
-            if ((YGYGTE29gB.LgdSignalLstView.Columns.Count == 0) || hasLanguageChanged)
+            if ((_view.LgdSignalLstView.Columns.Count == 0) || hasLanguageChanged)
             {
-                YGYGTE29gB.LgdSignalLstView.Columns.Clear(); //clear header
+                _view.LgdSignalLstView.Columns.Clear(); //clear header
 
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add("Column8", 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add("Column9", 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add("Column10", 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add("Column11", 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
-                YGYGTE29gB.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add("Column8", 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add("Column9", 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add("Column10", 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add("Column11", 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
+                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
             }
 
             // One row per signal followed by one row per arithmetic signal; e.g. 4 signals and 2
             // arithmetic signals give rows 0 to 3 for signals and rows 4 and 5 for arithmetic
             // signals.
-            lstItems = new ListViewItem[kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count]; //channel count of each ASDU, Size of Column
+            lstItems = new ListViewItem[_model.Signals.Count + _model.ArithmeticSignals.Count]; //channel count of each ASDU, Size of Column
 
-            for (i = 0; i < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count; i++)
+            for (i = 0; i < _model.Signals.Count + _model.ArithmeticSignals.Count; i++)
             {
-                if (i < kBQGRInkuY.Signals.Count) //semi-/discrete value messages only
+                if (i < _model.Signals.Count) //semi-/discrete value messages only
                 {
-                    ISignal itmTmpl = kBQGRInkuY.Signals[i];
+                    ISignal itmTmpl = _model.Signals[i];
 
                     lstItems[i] = new ListViewItem(itmTmpl.SignalDefinition);
                 }
@@ -227,7 +227,7 @@ namespace MonCtrlLib
                 {
                     // Index is shifted back by the signal count, so the first arithmetic signal is
                     // read at index 0.
-                    IArithmeticSignal asTmp = kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count];
+                    IArithmeticSignal asTmp = _model.ArithmeticSignals[i - _model.Signals.Count];
 
                     lstItems[i] = new ListViewItem(asTmp.AsName);
                 }
@@ -240,7 +240,7 @@ namespace MonCtrlLib
                 }
             }
 
-            YGYGTE29gB.LgdSignalLstView.Items.AddRange(lstItems);
+            _view.LgdSignalLstView.Items.AddRange(lstItems);
         }
         #endregion
     }

@@ -17,15 +17,15 @@ namespace MonCtrlLib
             // Ratio of the stored length to the target length. The start method only lets this run
             // when the stored length divides evenly by the target, so with 1000 stored and 250
             // target the ratio is 4 and each source file turns into 4 new files.
-            int timeLevelRatio = vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) / MKqZmutYyET5vhxgymu(kBQGRInkuY);
+            int timeLevelRatio = vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / MKqZmutYyET5vhxgymu(_model);
             BinaryWriter binaryWriter = null;
             hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
 
-            for (int fileIndex = 0; fileIndex < L0lSqgNzuwD3E7lxeUD(kBQGRInkuY); fileIndex++)
+            for (int fileIndex = 0; fileIndex < L0lSqgNzuwD3E7lxeUD(_model); fileIndex++)
             {
-                for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals); signalIndex++)
+                for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
                 {
-                    BinaryReader binaryReader = new BinaryReader((Stream)FDYC2Ytc4XafZodNjeK(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(kBQGRInkuY), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
+                    BinaryReader binaryReader = new BinaryReader((Stream)FDYC2Ytc4XafZodNjeK(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
                     int newFileCount = 0;
                     // Each source file holds DataBufferLength samples per signal, and every sample
                     // is stretched to timeLevelRatio slots. The loop therefore walks
@@ -67,7 +67,7 @@ namespace MonCtrlLib
                         // The percentage counts source samples consumed (j / timeLevelRatio)
                         // against the total across all files and signals, so it rises from 0
                         // towards 100 once over the whole conversion.
-                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals) * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (L0lSqgNzuwD3E7lxeUD(kBQGRInkuY) * UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals) * DataBufferLength)));
+                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * UwxBE8NkBL0cJulTCOF(_model.Signals) * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (L0lSqgNzuwD3E7lxeUD(_model) * UwxBE8NkBL0cJulTCOF(_model.Signals) * DataBufferLength)));
                     }
                     LfQ7OptzUKocEgo7OnJ(binaryReader);
                 }
@@ -81,15 +81,15 @@ namespace MonCtrlLib
                 binaryWriter = null;
             }
 
-            g3hBuVtE1KrwR92DeVf(kBQGRInkuY, newTemporaryPath);
+            g3hBuVtE1KrwR92DeVf(_model, newTemporaryPath);
             // The stored file count grows by the ratio because each source file was expanded into
             // timeLevelRatio files.
-            hSKv7WtawgGB5DH0yLX(kBQGRInkuY, timeLevelRatio * L0lSqgNzuwD3E7lxeUD(kBQGRInkuY));
+            hSKv7WtawgGB5DH0yLX(_model, timeLevelRatio * L0lSqgNzuwD3E7lxeUD(_model));
 
             // Holds the tail that does not fill a whole file. Slots that nothing writes keep the
             // 9.87654321e9 value, which is also used as filler when enlarging.
-            double[][] doubleArray = new double[UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals)][];
-            for (int j = 0; j < UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals); j++)
+            double[][] doubleArray = new double[UwxBE8NkBL0cJulTCOF(_model.Signals)][];
+            for (int j = 0; j < UwxBE8NkBL0cJulTCOF(_model.Signals); j++)
             {
                 doubleArray[j] = new double[DataBufferLength];
 
@@ -100,7 +100,7 @@ namespace MonCtrlLib
             }
 
             int addedFileCount = 0;
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
             {
                 // The counter is reset for each signal, so every signal numbers its added files
                 // from the same starting index and the count left after the loop applies to all
@@ -109,7 +109,7 @@ namespace MonCtrlLib
                 // Expands the in-memory buffer in the same way. Every full DataBufferLength block
                 // goes into a new file after the existing ones. A trailing partial block gets no
                 // writer and lands in doubleArray.
-                for (int j = 0; j < MYMxVotmslVJdEwSmZR(kBQGRInkuY) * timeLevelRatio; j++)
+                for (int j = 0; j < MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio; j++)
                 {
                     if (j % DataBufferLength == 0)
                     {
@@ -121,9 +121,9 @@ namespace MonCtrlLib
                         // A file is opened only when at least one full buffer remains. Otherwise
                         // the writer stays null and the rest falls through to the in-memory
                         // branch.
-                        if (MYMxVotmslVJdEwSmZR(kBQGRInkuY) * timeLevelRatio - j >= DataBufferLength)
+                        if (MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio - j >= DataBufferLength)
                         {
-                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(kBQGRInkuY), L0lSqgNzuwD3E7lxeUD(kBQGRInkuY) + addedFileCount, signalIndex);
+                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), L0lSqgNzuwD3E7lxeUD(_model) + addedFileCount, signalIndex);
                             addedFileCount++;
                             binaryWriter = new BinaryWriter((Stream)QKoWVqtg0NJIu5mRxNH(fileName, FileMode.Create));
                         }
@@ -132,21 +132,21 @@ namespace MonCtrlLib
                     if (binaryWriter != null)
                     {
                         if (j % timeLevelRatio == 0)
-                            xi2J6ctk4PbrgVoHgpy(binaryWriter, ((double[])((object[])VDqmaptV7j09AjxHF4u(kBQGRInkuY))[signalIndex])[j / timeLevelRatio]);
+                            xi2J6ctk4PbrgVoHgpy(binaryWriter, ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[j / timeLevelRatio]);
                         else
                             xi2J6ctk4PbrgVoHgpy(binaryWriter, 1.122334455667789e17);
                     }
                     else
                     {
                         if (j % timeLevelRatio == 0)
-                            doubleArray[signalIndex][j % DataBufferLength] = ((double[])((object[])VDqmaptV7j09AjxHF4u(kBQGRInkuY))[signalIndex])[j / timeLevelRatio];
+                            doubleArray[signalIndex][j % DataBufferLength] = ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[j / timeLevelRatio];
                         else
                             doubleArray[signalIndex][j % DataBufferLength] = 1.122334455667789e17;
                     }
                 }
             }
 
-            hSKv7WtawgGB5DH0yLX(kBQGRInkuY, L0lSqgNzuwD3E7lxeUD(kBQGRInkuY) + addedFileCount);
+            hSKv7WtawgGB5DH0yLX(_model, L0lSqgNzuwD3E7lxeUD(_model) + addedFileCount);
 
             if (binaryWriter != null)
             {
@@ -156,27 +156,27 @@ namespace MonCtrlLib
 
             // The full-buffer copy also clears stale data past the tail with the filler value. The
             // later copy writes only the first MYMxVotmslVJdEwSmZR elements.
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
             {
                 for (int k = 0; k < DataBufferLength; k++)
                 {
-                    ((double[])((object[])VDqmaptV7j09AjxHF4u(kBQGRInkuY))[signalIndex])[k] = doubleArray[signalIndex][k];
+                    ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[k] = doubleArray[signalIndex][k];
                 }
             }
 
             // The new in-memory length is the expanded length modulo the buffer size. That loop
             // reads it back, so it has to be set before the final copy.
-            d41Z1qtf2YnJuSWI7wY(kBQGRInkuY, MYMxVotmslVJdEwSmZR(kBQGRInkuY) * timeLevelRatio % DataBufferLength);
+            d41Z1qtf2YnJuSWI7wY(_model, MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio % DataBufferLength);
 
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
             {
-                for (int k = 0; k < MYMxVotmslVJdEwSmZR(kBQGRInkuY); k++)
+                for (int k = 0; k < MYMxVotmslVJdEwSmZR(_model); k++)
                 {
-                    ((double[])((object[])VDqmaptV7j09AjxHF4u(kBQGRInkuY))[signalIndex])[k] = doubleArray[signalIndex][k];
+                    ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[k] = doubleArray[signalIndex][k];
                 }
             }
 
-            OKPiaaaJQ2vrAIH6Qhj(SkrdwitsTjlOMZt0CGb(kBQGRInkuY), MKqZmutYyET5vhxgymu(kBQGRInkuY));
+            OKPiaaaJQ2vrAIH6Qhj(SkrdwitsTjlOMZt0CGb(_model), MKqZmutYyET5vhxgymu(_model));
             CuLhL0U0j2();
             // -1 is passed after the rates have been updated and the buffers rebuilt, so the
             // display reloads from the rewritten data.
@@ -213,31 +213,31 @@ namespace MonCtrlLib
             // Converting only shrinks the time length. A longer target is refused, an equal one
             // needs no work, and a target that does not divide the stored length is refused
             // because the ratio would not be whole.
-            if (monitorDataLength > vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)))
+            if (monitorDataLength > vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)))
                 return false;
 
-            if (monitorDataLength == vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)))
+            if (monitorDataLength == vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)))
                 return true;
 
-            if (vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) % monitorDataLength != 0)
+            if (vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) % monitorDataLength != 0)
                 return false;
 
             // The estimated size after conversion is the current temporary size times the ratio.
             // The conversion is refused if the free space left afterwards would fall below the
             // configured minimum.
-            double num = GetTotalSizeOfTemporaryFilesMB() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) / monitorDataLength;
-            if (pI2S2etpvgqkfcRUZLr(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)) - num < jQYAW6t869hRmiFcilQ(SkrdwitsTjlOMZt0CGb(kBQGRInkuY)))
+            double num = GetTotalSizeOfTemporaryFilesMB() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / monitorDataLength;
+            if (pI2S2etpvgqkfcRUZLr(SkrdwitsTjlOMZt0CGb(_model)) - num < jQYAW6t869hRmiFcilQ(SkrdwitsTjlOMZt0CGb(_model)))
             {
                 this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
 
-                QaZGBoW1Ix.ShowDialog
+                _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
                     ((string)ElvFxPNEGBP6S0pYfq7("Not Enough Disk Space"), (string)ElvFxPNEGBP6S0pYfq7("Not Enough disk space to keep temporary file"),
                      new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
                 return false;
             }
 
-            evEJcpa0efmKxN4vggT(kBQGRInkuY, monitorDataLength);
+            evEJcpa0efmKxN4vggT(_model, monitorDataLength);
             pePGmdtUf2ioXd0ICcI(no3GhuCBQS(), true);
             TjmxvSthsdsv8VfK1Oh(no3GhuCBQS(), FauQrFNuvHP55CBwvWO("Converting temporary files") + "...");
             Jld6h7tuSL3MbDOJXTe(no3GhuCBQS(), new ThreadStart(MonitorDataTimeLevelConvertingThread));
@@ -248,13 +248,13 @@ namespace MonCtrlLib
 
             // The worker thread records any exception on kBQGRInkuY, and it is read here once the
             // thread has finished.
-            if (NHxtXQadOYeNyBMyfO8(kBQGRInkuY) != null)
+            if (NHxtXQadOYeNyBMyfO8(_model) != null)
             {
-                this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + NHxtXQadOYeNyBMyfO8(kBQGRInkuY));
+                this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + NHxtXQadOYeNyBMyfO8(_model));
 
-                QaZGBoW1Ix.ShowDialog
+                _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
-                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + NHxtXQadOYeNyBMyfO8(kBQGRInkuY),
+                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + NHxtXQadOYeNyBMyfO8(_model),
                      (string)ElvFxPNEGBP6S0pYfq7("File Converting Failed"),
                      new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
                 return false;
@@ -267,18 +267,18 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnlargeMonitorData()
         {
-            double[] doubleArray = new double[KHvJT8tNAGXcwIwQOyZ(kBQGRInkuY)];
-            for (int i = 0; i < KHvJT8tNAGXcwIwQOyZ(kBQGRInkuY); i++)
+            double[] doubleArray = new double[KHvJT8tNAGXcwIwQOyZ(_model)];
+            for (int i = 0; i < KHvJT8tNAGXcwIwQOyZ(_model); i++)
                 doubleArray[i] = 9.87654321E+09;
 
             hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
             // totalCount is the number of blocks still needed. The loop relies on each nsXhUk5jp5
             // call raising h30ht2fqjf. If it does not, the loop never ends.
-            int totalCount = f6yGJ9a5hm2CoDipBNh(kBQGRInkuY) - h30ht2fqjf();
+            int totalCount = f6yGJ9a5hm2CoDipBNh(_model) - h30ht2fqjf();
             int addedCount = 0;
-            while (h30ht2fqjf() < f6yGJ9a5hm2CoDipBNh(kBQGRInkuY))
+            while (h30ht2fqjf() < f6yGJ9a5hm2CoDipBNh(_model))
             {
-                nsXhUk5jp5(doubleArray, UwxBE8NkBL0cJulTCOF(kBQGRInkuY.Signals), true);
+                nsXhUk5jp5(doubleArray, UwxBE8NkBL0cJulTCOF(_model.Signals), true);
                 addedCount++;
                 hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * addedCount / totalCount));
             }

@@ -24,17 +24,17 @@ namespace MonCtrlLib
 
             // Nothing is updated before the view exists, while paused, or while loading, so the
             // labels keep their last text.
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
-            if (kBQGRInkuY.IsPaused)
+            if (_model.IsPaused)
             {
                 return;
             }
 
-            if (kBQGRInkuY.IsLoading)
+            if (_model.IsLoading)
             {
                 return;
             }
@@ -46,9 +46,9 @@ namespace MonCtrlLib
             // The loop is bounded by the label panel, the signal count and the data rows together,
             // so no label or row is read past its end.
             for (int i = 0;
-                 i < YGYGTE29gB.SignalPanel.Controls.Count
-                 && i < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count
-                 && i <= kBQGRInkuY.Data.GetUpperBound(0);
+                 i < _view.SignalPanel.Controls.Count
+                 && i < _model.Signals.Count + _model.ArithmeticSignals.Count
+                 && i <= _model.Data.GetUpperBound(0);
                  i++)
             {
                 value1 = NoValue;
@@ -57,26 +57,26 @@ namespace MonCtrlLib
 
                 // Offset counts samples back from the newest one: pixels right of the cursor times
                 // samples per pixel, e.g. 2.5 samples/pixel with 40 pixels gives 100.
-                int offset1 = (int)(samplesPerPixel * (YGYGTE29gB.PlotArea.Width - GetFirstCursorPosition() - kBQGRInkuY.PlotOffset));
+                int offset1 = (int)(samplesPerPixel * (_view.PlotArea.Width - GetFirstCursorPosition() - _model.PlotOffset));
                 // The buffer is circular; the cursor sample sits offset samples behind the last
                 // written slot, wrapping once by BufferSize if negative.
-                int index = kBQGRInkuY.WriteIndex - offset1 - 1;
+                int index = _model.WriteIndex - offset1 - 1;
                 if (index < 0)
                 {
-                    index += kBQGRInkuY.BufferSize;
+                    index += _model.BufferSize;
                 }
 
                 // No value is read when the cursor reaches further back than the samples recorded
                 // so far, or when the wrapped index falls outside the data row.
-                if (index >= 0 && index <= kBQGRInkuY.Data.GetUpperBound(1) && kBQGRInkuY.SampleCount >= offset1)
+                if (index >= 0 && index <= _model.Data.GetUpperBound(1) && _model.SampleCount >= offset1)
                 {
-                    value1 = kBQGRInkuY.Data[i, index];
+                    value1 = _model.Data[i, index];
                     // Gap and empty markers are skipped by stepping to older samples, stopping at
                     // index 0 without wrapping past the start of the row.
                     while ((value1 == NoValue || value1 == GapValue) && index > 0)
                     {
                         index--;
-                        value1 = kBQGRInkuY.Data[i, index];
+                        value1 = _model.Data[i, index];
                     }
 
                     // If the search ends on a gap at index 0, it is shown as no value rather than
@@ -91,20 +91,20 @@ namespace MonCtrlLib
                     value1 = NoValue;
                 }
 
-                int offset2 = (int)(samplesPerPixel * (YGYGTE29gB.PlotArea.Width - GetSecondCursorPosition() - kBQGRInkuY.PlotOffset));
-                index = kBQGRInkuY.WriteIndex - offset2 - 1;
+                int offset2 = (int)(samplesPerPixel * (_view.PlotArea.Width - GetSecondCursorPosition() - _model.PlotOffset));
+                index = _model.WriteIndex - offset2 - 1;
                 if (index < 0)
                 {
-                    index += kBQGRInkuY.BufferSize;
+                    index += _model.BufferSize;
                 }
 
-                if (index >= 0 && index <= kBQGRInkuY.Data.GetUpperBound(1) && kBQGRInkuY.SampleCount >= offset2)
+                if (index >= 0 && index <= _model.Data.GetUpperBound(1) && _model.SampleCount >= offset2)
                 {
-                    value2 = kBQGRInkuY.Data[i, index];
+                    value2 = _model.Data[i, index];
                     while ((value2 == NoValue || value2 == GapValue) && index > 0)
                     {
                         index--;
-                        value2 = kBQGRInkuY.Data[i, index];
+                        value2 = _model.Data[i, index];
                     }
 
                     if (value2 == GapValue)
@@ -125,24 +125,24 @@ namespace MonCtrlLib
                 {
                     // Indexes below Signals.Count are measured signals; the rest map to arithmetic
                     // signals starting at 0.
-                    text = i < kBQGRInkuY.Signals.Count
-                        ? kBQGRInkuY.Signals[i].FormatValue(value1)
-                        : kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].FormatValue(value1);
+                    text = i < _model.Signals.Count
+                        ? _model.Signals[i].FormatValue(value1)
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value1);
                 }
 
-                kBQGRInkuY.Cursor1Labels[i].Text = text;
+                _model.Cursor1Labels[i].Text = text;
 
                 // value at the second cursor
                 text = "";
                 // The second cursor value is shown without checking the first cursor's position.
                 if (value2 != NoValue)
                 {
-                    text = i < kBQGRInkuY.Signals.Count
-                        ? kBQGRInkuY.Signals[i].FormatValue(value2)
-                        : kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].FormatValue(value2);
+                    text = i < _model.Signals.Count
+                        ? _model.Signals[i].FormatValue(value2)
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2);
                 }
 
-                kBQGRInkuY.Cursor2Labels[i].Text = text;
+                _model.Cursor2Labels[i].Text = text;
 
                 // difference between the cursors
                 text = "";
@@ -150,12 +150,12 @@ namespace MonCtrlLib
                 {
                     // The difference is formatted with the signal's own format, so it carries the
                     // same unit and precision as the values.
-                    text = i < kBQGRInkuY.Signals.Count
-                        ? kBQGRInkuY.Signals[i].FormatValue(value2 - value1)
-                        : kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].FormatValue(value2 - value1);
+                    text = i < _model.Signals.Count
+                        ? _model.Signals[i].FormatValue(value2 - value1)
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2 - value1);
                 }
 
-                kBQGRInkuY.DeltaLabels[i].Text = text;
+                _model.DeltaLabels[i].Text = text;
 
                 // time between the cursors
                 text = "";
@@ -166,7 +166,7 @@ namespace MonCtrlLib
                     // the first cursor time is not negative.
                     if (timeSpan > 0d && PositionToTime(GetFirstCursorPosition()) >= 0d)
                     {
-                        long sampleRate = Convert.ToInt64(kBQGRInkuY.SampleRate);
+                        long sampleRate = Convert.ToInt64(_model.SampleRate);
                         if (sampleRate % 1000000 == 0)
                         {
                             text = timeSpan.ToString("", CultureInfo.CurrentCulture);
@@ -198,7 +198,7 @@ namespace MonCtrlLib
                     }
                 }
 
-                kBQGRInkuY.TimeLabels[i].Text = text;
+                _model.TimeLabels[i].Text = text;
             }
         }
 
@@ -206,7 +206,7 @@ namespace MonCtrlLib
         void OnSignalLabelMouseClick(object sender, MouseEventArgs e)
         {
             // Clicks are ignored without a view, when TVNGQ70rM6 is set, or while locked.
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
@@ -216,32 +216,32 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (kBQGRInkuY.IsLocked)
+            if (_model.IsLocked)
             {
                 return;
             }
 
             Label label = (Label)sender;
             for (int index = 0;
-                 index < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count;
+                 index < _model.Signals.Count + _model.ArithmeticSignals.Count;
                  index++)
             {
                 // Any of the four labels in a row selects the signal of that row; the first match
                 // ends the search.
-                if (label == kBQGRInkuY.Cursor1Labels[index]
-                    || label == kBQGRInkuY.Cursor2Labels[index]
-                    || label == kBQGRInkuY.DeltaLabels[index]
-                    || label == kBQGRInkuY.TimeLabels[index])
+                if (label == _model.Cursor1Labels[index]
+                    || label == _model.Cursor2Labels[index]
+                    || label == _model.DeltaLabels[index]
+                    || label == _model.TimeLabels[index])
                 {
-                    kBQGRInkuY.SelectSignal(index);
+                    _model.SelectSignal(index);
                     // The panel is redrawn so the new selection shows at once.
-                    YGYGTE29gB.SignalPanel.Invalidate();
+                    _view.SignalPanel.Invalidate();
                     break;
                 }
             }
 
             // Focus goes back to the panel whether or not a signal was matched.
-            YGYGTE29gB.SignalPanel.Focus();
+            _view.SignalPanel.Focus();
         }
         #endregion //methodes
     }

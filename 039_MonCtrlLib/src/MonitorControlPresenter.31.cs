@@ -14,24 +14,24 @@ namespace MonCtrlLib
             int row;
             string text;
 
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
-            if (kBQGRInkuY.LegendUpdateSuspended)
+            if (_model.LegendUpdateSuspended)
                 return;
 
-            var listViewLegend = YGYGTE29gB.ListViewLegend;
+            var listViewLegend = _view.ListViewLegend;
             for (row = 0; row < listViewLegend.Items.Count; row++)
             {
                 // Rows beyond the physical plus arithmetic signals are left untouched. Physical
                 // signals fill the first rows and arithmetic ones follow, so row minus
                 // Signals.Count indexes ArithmeticSignals.
-                if (row >= kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count) break;
+                if (row >= _model.Signals.Count + _model.ArithmeticSignals.Count) break;
 
                 ListViewItem Item = listViewLegend.Items[row];
 
-                if (row < kBQGRInkuY.Signals.Count)
+                if (row < _model.Signals.Count)
                 {
-                    var signal = kBQGRInkuY.Signals[row];
+                    var signal = _model.Signals[row];
 
                     text = signal.FormatValue(signal.MinValue);
                     // Each cell is written only when its text changed, which avoids redrawing the
@@ -55,7 +55,7 @@ namespace MonCtrlLib
                 {
                     // Arithmetic rows show only min and max; their mean and last cells are not
                     // updated.
-                    var arithmeticSignal = kBQGRInkuY.ArithmeticSignals[row - kBQGRInkuY.Signals.Count];
+                    var arithmeticSignal = _model.ArithmeticSignals[row - _model.Signals.Count];
 
                     text = arithmeticSignal.FormatValue(arithmeticSignal.MinValue);
                     if (Item.SubItems[5].Text != text)
@@ -73,9 +73,9 @@ namespace MonCtrlLib
             int index;
             int kind;
 
-            if (YGYGTE29gB == null || TVNGQ70rM6)
+            if (_view == null || TVNGQ70rM6)
                 return;
-            if (kBQGRInkuY.IsReadOnly)
+            if (_model.IsReadOnly)
                 return;
             if (e == null)
                 return;
@@ -85,11 +85,11 @@ namespace MonCtrlLib
             index = 0;
             kind = 0;
             ListGetHitTest(new Point(e.X, e.Y), ref index, ref kind);
-            kBQGRInkuY.SelectedSignalIndex = index;
+            _model.SelectedSignalIndex = index;
 
             // SelectedSignalIndex is stored before this check, so a click on an arithmetic row or
             // empty space still changes the selection, to -1 for empty space.
-            if (index >= kBQGRInkuY.Signals.Count)
+            if (index >= _model.Signals.Count)
                 return;
 
             // Only a click on column 3 of a physical-signal row opens the mask dialog; the Entry
@@ -97,12 +97,12 @@ namespace MonCtrlLib
             // returned above.
             if (kind == 3 && ComposerVersion != ComposerVersion.Entry)
             {
-                IDialogSignalMask dialog = CreateDialogSignalMask(YGYGTE29gB, index);
+                IDialogSignalMask dialog = CreateDialogSignalMask(_view, index);
 
                 try
                 {
                     dialog.StartPosition = FormStartPosition.Manual;
-                    dialog.Location = YGYGTE29gB.PointToScreen(new Point(0, 0));
+                    dialog.Location = _view.PointToScreen(new Point(0, 0));
                     dialog.ShowDialog();
                 }
                 finally
@@ -113,13 +113,13 @@ namespace MonCtrlLib
                 // -1 is passed after the dialog closes so the display buffer is refilled and the
                 // graph repainted with the edited settings.
                 FetchDataIntoDisplayBuffer(-1);
-                YGYGTE29gB.GraphControl.Invalidate();
+                _view.GraphControl.Invalidate();
             }
 
             if (kind == 1)
             {
                 OpenLegend(false);
-                YGYGTE29gB.LegendSplitter.SplitterDistance = kBQGRInkuY.LegendSplitterDistance;
+                _view.LegendSplitter.SplitterDistance = _model.LegendSplitterDistance;
             }
         }
 
@@ -127,21 +127,21 @@ namespace MonCtrlLib
         {
             int row;
 
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
-            if (kBQGRInkuY.LegendUpdateSuspended)
+            if (_model.LegendUpdateSuspended)
                 return;
 
-            var listViewLegend = YGYGTE29gB.ListViewLegend;
+            var listViewLegend = _view.ListViewLegend;
             for (row = 0; row < listViewLegend.Items.Count; row++)
             {
-                if (row >= kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count) break;
+                if (row >= _model.Signals.Count + _model.ArithmeticSignals.Count) break;
 
                 ListViewItem Item = listViewLegend.Items[row];
 
-                if (row < kBQGRInkuY.Signals.Count)
+                if (row < _model.Signals.Count)
                 {
-                    var text = string.Format("{0}", kBQGRInkuY.Signals[row].Unit);
+                    var text = string.Format("{0}", _model.Signals[row].Unit);
                     if (Item.SubItems[3].Text != text)
                         Item.SubItems[3].Text = text;
                     continue;
@@ -163,12 +163,12 @@ namespace MonCtrlLib
             int x;
             int y;
 
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
             index = -1;
             kind = -1;
-            var listViewLegend = YGYGTE29gB.ListViewLegend;
+            var listViewLegend = _view.ListViewLegend;
             if (listViewLegend.Items.Count <= 0)
                 return;
 

@@ -16,14 +16,14 @@ namespace MonCtrlLib
         /// </summary>
         public void listViewLegend_MouseDown(object sender, MouseEventArgs e)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
             // No editing or format change while the monitor runs; a null event has no position to
             // hit-test.
-            if (TVNGQ70rM6 || kBQGRInkuY.IsRunning || e == null)
+            if (TVNGQ70rM6 || _model.IsRunning || e == null)
             {
                 return;
             }
@@ -35,32 +35,32 @@ namespace MonCtrlLib
             // 0 column 0 is then assumed.
             M8hWFWHMsS(new Point(e.X, e.Y), ref index, ref subitem);
             // Selection is updated for either button, even when no editor or menu follows.
-            kBQGRInkuY.SelectedIndex = index;
+            _model.SelectedIndex = index;
 
             if (e.Button == MouseButtons.Left)
             {
                 if (subitem == 5)
                 {
-                    ShowLegendEditBox(YGYGTE29gB.LegendEditBox5, index, subitem);
+                    ShowLegendEditBox(_view.LegendEditBox5, index, subitem);
                 }
                 else if (subitem == 6)
                 {
-                    ShowLegendEditBox(YGYGTE29gB.LegendEditBox6, index, subitem);
+                    ShowLegendEditBox(_view.LegendEditBox6, index, subitem);
                 }
                 else if (subitem == 11)
                 {
                     // Columns 11 and 12 only get an editor on rows that hold a signal; rows past
                     // the last signal leave the open editor as it is.
-                    if (index < kBQGRInkuY.Signals.Count)
+                    if (index < _model.Signals.Count)
                     {
-                        ShowLegendEditBox(YGYGTE29gB.LegendEditBox11, index, subitem);
+                        ShowLegendEditBox(_view.LegendEditBox11, index, subitem);
                     }
                 }
                 else if (subitem == 12)
                 {
-                    if (index < kBQGRInkuY.Signals.Count)
+                    if (index < _model.Signals.Count)
                     {
-                        ShowLegendEditBox(YGYGTE29gB.LegendEditBox12, index, subitem);
+                        ShowLegendEditBox(_view.LegendEditBox12, index, subitem);
                     }
                 }
                 else
@@ -78,14 +78,14 @@ namespace MonCtrlLib
             }
 
             // The format menu only applies to the name column of an existing signal.
-            if (subitem != 0 || index >= kBQGRInkuY.Signals.Count)
+            if (subitem != 0 || index >= _model.Signals.Count)
             {
                 return;
             }
 
             // Stored because the menu handlers get no row index; they read it back when an item is
             // chosen.
-            kBQGRInkuY.ContextMenuIndex = index;
+            _model.ContextMenuIndex = index;
 
             ContextMenu m = new ContextMenu();
 
@@ -95,7 +95,7 @@ namespace MonCtrlLib
             m.MenuItems.Add("Format: Float", FloatFormat_Click);
 
             // Item order is default, hexa, binary, float; the check indexes below depend on it.
-            UserDisplayFormat format = kBQGRInkuY.Signals[index].DisplayFormat;
+            UserDisplayFormat format = _model.Signals[index].DisplayFormat;
 
             switch (format)
             {
@@ -116,7 +116,7 @@ namespace MonCtrlLib
                     break;
             }
 
-            m.Show(YGYGTE29gB.LegendListView, new Point(e.X, e.Y));
+            m.Show(_view.LegendListView, new Point(e.X, e.Y));
         }
 
         private void ShowLegendEditBox(Control editBox, int index, int subitem)
@@ -124,10 +124,10 @@ namespace MonCtrlLib
             // At most one editor is visible; all but the requested one are hidden first.
             Control[] editBoxes =
             {
-                YGYGTE29gB.LegendEditBox5,
-                YGYGTE29gB.LegendEditBox6,
-                YGYGTE29gB.LegendEditBox11,
-                YGYGTE29gB.LegendEditBox12
+                _view.LegendEditBox5,
+                _view.LegendEditBox6,
+                _view.LegendEditBox11,
+                _view.LegendEditBox12
             };
 
             foreach (Control box in editBoxes)
@@ -145,8 +145,8 @@ namespace MonCtrlLib
 
             editBox.Show();
             // The editor starts with the cell's current text.
-            editBox.Text = YGYGTE29gB.LegendListView.Items[index].SubItems[subitem].Text;
-            YGYGTE29gB.LegendPanel.Invalidate();
+            editBox.Text = _view.LegendListView.Items[index].SubItems[subitem].Text;
+            _view.LegendPanel.Invalidate();
         }
 
         private void SetContextMenuSignalFormat(UserDisplayFormat format)
@@ -157,9 +157,9 @@ namespace MonCtrlLib
             }
 
             // A format picked after the monitor has started is dropped.
-            if (!kBQGRInkuY.IsRunning)
+            if (!_model.IsRunning)
             {
-                kBQGRInkuY.Signals[kBQGRInkuY.ContextMenuIndex].DisplayFormat = format;
+                _model.Signals[_model.ContextMenuIndex].DisplayFormat = format;
                 webWdaBgBk();
             }
         }
@@ -190,7 +190,7 @@ namespace MonCtrlLib
         /// </summary>
         private void Y3ZWrT1Xn2(object c, EventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsRunning)
+            if (_view == null || TVNGQ70rM6 || _model.IsRunning)
             {
                 return;
             }
@@ -202,36 +202,36 @@ namespace MonCtrlLib
             }
 
             // The monitor goes idle even if no signal is removed later.
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.MonitorState = MonitorState.idle;
 
-            if (kBQGRInkuY.SelectedIndex >= kBQGRInkuY.Signals.Count)
+            if (_model.SelectedIndex >= _model.Signals.Count)
             {
                 return;
             }
 
-            ISignal signal = kBQGRInkuY.Signals[kBQGRInkuY.SelectedIndex];
+            ISignal signal = _model.Signals[_model.SelectedIndex];
 
-            QaZGBoW1Ix.ShowDialog(DialogType.Question,
+            _messageWindowService.ShowDialog(DialogType.Question,
                 new DialogConfiguration(string.Concat(signal.Name, "", ""), "",
                     new Guid("00000000-0000-0000-0000-000000000000"), System.Windows.MessageBoxButton.YesNo,
                     null, null, default(ContentDisplayMethod), null, null, null),
                 null, null);
 
-            if (QaZGBoW1Ix.Result != System.Windows.MessageBoxResult.Yes)
+            if (_messageWindowService.Result != System.Windows.MessageBoxResult.Yes)
             {
                 return;
             }
 
             // Removal shifts later signals down by one, so the legend and labels must be rebuilt.
-            kBQGRInkuY.Signals.RemoveAt(kBQGRInkuY.SelectedIndex);
+            _model.Signals.RemoveAt(_model.SelectedIndex);
 
             CuLhL0U0j2();
 
             // Arithmetic signals are cleared because they may refer to positions that just
             // shifted.
-            kBQGRInkuY.ArithmeticSignals.Clear();
+            _model.ArithmeticSignals.Clear();
 
-            YGYGTE29gB.PlotPanel.Invalidate();
+            _view.PlotPanel.Invalidate();
 
             go0hesYXkl();
             UAdWQohKCo();
@@ -245,10 +245,10 @@ namespace MonCtrlLib
 
             // Copies each following label down one place; i + 1 reaches the old count, so the
             // label lists must hold at least one entry more than the signals.
-            for (int i = kBQGRInkuY.SelectedIndex; i < kBQGRInkuY.Signals.Count; i++)
+            for (int i = _model.SelectedIndex; i < _model.Signals.Count; i++)
             {
-                kBQGRInkuY.ValueLabels[i].Text = kBQGRInkuY.ValueLabels[i + 1].Text;
-                kBQGRInkuY.NameLabels[i].Text = kBQGRInkuY.NameLabels[i + 1].Text;
+                _model.ValueLabels[i].Text = _model.ValueLabels[i + 1].Text;
+                _model.NameLabels[i].Text = _model.NameLabels[i + 1].Text;
             }
         }
     }

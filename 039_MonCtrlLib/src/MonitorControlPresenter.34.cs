@@ -13,63 +13,63 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdjustLabels(bool select)
         {
-            if (YGYGTE29gB == null || kBQGRInkuY.IsDisposing || TVNGQ70rM6 || kBQGRInkuY.IsLoading)
+            if (_view == null || _model.IsDisposing || TVNGQ70rM6 || _model.IsLoading)
             {
                 return;
             }
 
-            ListView listView = YGYGTE29gB.ListViewSignals;
-            if (listView.Items.Count == 0 || kBQGRInkuY.IsUpdatingList)
+            ListView listView = _view.ListViewSignals;
+            if (listView.Items.Count == 0 || _model.IsUpdatingList)
             {
                 return;
             }
 
             Rectangle rect = listView.Items[0].Bounds;
-            int signalCount = kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count;
+            int signalCount = _model.Signals.Count + _model.ArithmeticSignals.Count;
 
             // Nothing is redrawn unless the caller forces it or the first row's bounds, the signal
             // count, the list size or the selection differ from the last pass; a scroll moves the
             // first row's bounds, so it always passes this check.
             if (!select
-                && rect == kBQGRInkuY.LastItemBounds
-                && kBQGRInkuY.LastSignalCount == signalCount
-                && kBQGRInkuY.LastHeight == listView.Height
-                && kBQGRInkuY.LastWidth == listView.Width
-                && kBQGRInkuY.SelectedIndex == kBQGRInkuY.LastSelectedIndex)
+                && rect == _model.LastItemBounds
+                && _model.LastSignalCount == signalCount
+                && _model.LastHeight == listView.Height
+                && _model.LastWidth == listView.Width
+                && _model.SelectedIndex == _model.LastSelectedIndex)
             {
                 return;
             }
 
             // The snapshot is stored before any control is moved, so the next call compares
             // against the state this pass lays out.
-            kBQGRInkuY.LastSelectedIndex = kBQGRInkuY.SelectedIndex;
-            kBQGRInkuY.LastHeight = listView.Height;
-            kBQGRInkuY.LastWidth = listView.Width;
-            kBQGRInkuY.LastItemBounds = rect;
-            kBQGRInkuY.LastSignalCount = signalCount;
+            _model.LastSelectedIndex = _model.SelectedIndex;
+            _model.LastHeight = listView.Height;
+            _model.LastWidth = listView.Width;
+            _model.LastItemBounds = rect;
+            _model.LastSignalCount = signalCount;
 
-            for (int row = 0; row < kBQGRInkuY.MaxRows; row++)
+            for (int row = 0; row < _model.MaxRows; row++)
             {
-                kBQGRInkuY.ValueLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                kBQGRInkuY.ValueLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                kBQGRInkuY.UnitLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                kBQGRInkuY.UnitLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                kBQGRInkuY.MinimumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                kBQGRInkuY.MinimumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                kBQGRInkuY.MaximumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                kBQGRInkuY.MaximumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                kBQGRInkuY.ValueLabels[row].Font = MonCtrlStyle.ValueFont;
+                _model.ValueLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                _model.ValueLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                _model.UnitLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                _model.UnitLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                _model.MinimumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                _model.MinimumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                _model.MaximumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
+                _model.MaximumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
+                _model.ValueLabels[row].Font = MonCtrlStyle.ValueFont;
 
                 // Overlay rows past the visible items or past the combined signal count are
                 // hidden, so stale controls from a longer list never stay on screen.
-                if (row >= listView.Items.Count || row >= kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+                if (row >= listView.Items.Count || row >= _model.Signals.Count + _model.ArithmeticSignals.Count)
                 {
-                    kBQGRInkuY.AlarmIcons[row].Visible = false;
-                    kBQGRInkuY.StatusIcons[row].Visible = false;
-                    kBQGRInkuY.ValueLabels[row].Visible = false;
-                    kBQGRInkuY.UnitLabels[row].Visible = false;
-                    kBQGRInkuY.MinimumLabels[row].Visible = false;
-                    kBQGRInkuY.MaximumLabels[row].Visible = false;
+                    _model.AlarmIcons[row].Visible = false;
+                    _model.StatusIcons[row].Visible = false;
+                    _model.ValueLabels[row].Visible = false;
+                    _model.UnitLabels[row].Visible = false;
+                    _model.MinimumLabels[row].Visible = false;
+                    _model.MaximumLabels[row].Visible = false;
                     continue;
                 }
 
@@ -77,31 +77,31 @@ namespace MonCtrlLib
                 {
                     rect = listView.Items[row].SubItems[column].Bounds;
 
-                    if (row == kBQGRInkuY.SelectedIndex)
+                    if (row == _model.SelectedIndex)
                     {
                         // Editors scrolled out of the visible area are hidden
                         if (rect.Top < 20 || rect.Top >= listView.Height)
                         {
-                            YGYGTE29gB.TextBoxScaleMin.Visible = false;
-                            YGYGTE29gB.TextBoxScaleMax.Visible = false;
-                            YGYGTE29gB.TextBoxAlarmLow.Visible = false;
-                            YGYGTE29gB.TextBoxAlarmHigh.Visible = false;
+                            _view.TextBoxScaleMin.Visible = false;
+                            _view.TextBoxScaleMax.Visible = false;
+                            _view.TextBoxAlarmLow.Visible = false;
+                            _view.TextBoxAlarmHigh.Visible = false;
                         }
 
                         Control editor = null;
                         switch (column)
                         {
                             case 5:
-                                editor = YGYGTE29gB.TextBoxScaleMin;
+                                editor = _view.TextBoxScaleMin;
                                 break;
                             case 6:
-                                editor = YGYGTE29gB.TextBoxScaleMax;
+                                editor = _view.TextBoxScaleMax;
                                 break;
                             case 11:
-                                editor = YGYGTE29gB.TextBoxAlarmLow;
+                                editor = _view.TextBoxAlarmLow;
                                 break;
                             case 12:
-                                editor = YGYGTE29gB.TextBoxAlarmHigh;
+                                editor = _view.TextBoxAlarmHigh;
                                 break;
                         }
 
@@ -123,11 +123,11 @@ namespace MonCtrlLib
                     // 2 = 12.
                     if (column == 2)
                     {
-                        icon = kBQGRInkuY.StatusIcons[row];
+                        icon = _model.StatusIcons[row];
                     }
                     else if (column == 4)
                     {
-                        icon = kBQGRInkuY.AlarmIcons[row];
+                        icon = _model.AlarmIcons[row];
                     }
 
                     if (icon != null)
@@ -145,16 +145,16 @@ namespace MonCtrlLib
                     switch (column)
                     {
                         case 7:
-                            label = kBQGRInkuY.ValueLabels[row];
+                            label = _model.ValueLabels[row];
                             break;
                         case 8:
-                            label = kBQGRInkuY.UnitLabels[row];
+                            label = _model.UnitLabels[row];
                             break;
                         case 9:
-                            label = kBQGRInkuY.MinimumLabels[row];
+                            label = _model.MinimumLabels[row];
                             break;
                         case 10:
-                            label = kBQGRInkuY.MaximumLabels[row];
+                            label = _model.MaximumLabels[row];
                             break;
                     }
 
@@ -183,7 +183,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void textBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (YGYGTE29gB == null || TVNGQ70rM6 || kBQGRInkuY.IsLoading || e == null)
+            if (_view == null || TVNGQ70rM6 || _model.IsLoading || e == null)
             {
                 return;
             }
@@ -191,16 +191,16 @@ namespace MonCtrlLib
             // Enter commits by hiding the box; no cancel is made, unlike Escape.
             if (e.KeyChar == '\r')
             {
-                YGYGTE29gB.TextBoxAlarmLow.Hide();
+                _view.TextBoxAlarmLow.Hide();
             }
 
             // Character 27 is Escape: the box is hidden, the edit is dropped and focus goes back
             // to the parent control.
             if (e.KeyChar == (char)27)
             {
-                YGYGTE29gB.TextBoxAlarmLow.Visible = false;
+                _view.TextBoxAlarmLow.Visible = false;
                 CancelEdit();
-                YGYGTE29gB.ParentControl.Focus();
+                _view.ParentControl.Focus();
             }
         }
     }

@@ -22,7 +22,7 @@ namespace MonCtrlLib
             // Leave also fires when a dialog takes focus or the box is hidden. These guards stop
             // re-entry while input is being corrected or the model is refreshing.
             if (_hasCorrectedInput) return;
-            if (_monitorControlModel.IsUpdating) return;
+            if (_model.IsUpdating) return;
 
             // The low-alarm box is hidden before parsing, so a failed parse returns with the
             // editor already gone. The high-alarm and max handlers hide their box only after a
@@ -32,13 +32,13 @@ namespace MonCtrlLib
             // Indices below Signals.Count select a regular signal. Higher indices select
             // ArithmeticSignals, offset by Signals.Count. With 4 regular signals, index 5 is
             // arithmetic entry 1.
-            if (_monitorControlModel.SignalIndex < _monitorControlModel.Signals.Count)
+            if (_model.SignalIndex < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_monitorControlModel.Signals[_monitorControlModel.SignalIndex].GetStringAsValue(
+                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
                         _monitorControl.txtAlarmLow.Text, out value) == 0)
                 {
-                    _monitorControlModel.Signals[_monitorControlModel.SignalIndex].AlarmLevelLow = value;
+                    _model.Signals[_model.SignalIndex].AlarmLevelLow = value;
                 }
                 else
                 {
@@ -57,10 +57,10 @@ namespace MonCtrlLib
                 }
             }
             // Arithmetic Signals
-            else if (_monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].
+            else if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].
                          GetStringAsValue(_monitorControl.txtAlarmLow.Text, out value) == 0)
             {
-                _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].AlarmLevelLow = value;
+                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].AlarmLevelLow = value;
             }
             else
             {
@@ -91,7 +91,7 @@ namespace MonCtrlLib
             if (e == null) return;
 
             if (_hasCorrectedInput) return;
-            if (_monitorControlModel.IsUpdating) return;
+            if (_model.IsUpdating) return;
 
             switch (e.KeyChar)
             {
@@ -122,15 +122,15 @@ namespace MonCtrlLib
 
             if (_monitorControl == null) return;
             if (_hasCorrectedInput) return;
-            if (_monitorControlModel.IsUpdating) return;
+            if (_model.IsUpdating) return;
 
-            if (_monitorControlModel.SignalIndex < _monitorControlModel.Signals.Count)
+            if (_model.SignalIndex < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_monitorControlModel.Signals[_monitorControlModel.SignalIndex].GetStringAsValue(
+                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
                         _monitorControl.txtAlarmHigh.Text, out value) == 0)
                 {
-                    _monitorControlModel.Signals[_monitorControlModel.SignalIndex].AlarmLevelHigh = value;
+                    _model.Signals[_model.SignalIndex].AlarmLevelHigh = value;
                 }
                 else
                 {
@@ -145,10 +145,10 @@ namespace MonCtrlLib
                 }
             }
             // Arithmetic Signals
-            else if (_monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].
+            else if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].
                          GetStringAsValue(_monitorControl.txtAlarmHigh.Text, out value) == 0)
             {
-                _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].AlarmLevelHigh = value;
+                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].AlarmLevelHigh = value;
             }
             else
             {
@@ -180,7 +180,7 @@ namespace MonCtrlLib
         {
             if (_monitorControl == null) return;
             if (_hasCorrectedInput) return;
-            if (_monitorControlModel.IsUpdating) return;
+            if (_model.IsUpdating) return;
             if (e == null) return;
 
             switch (e.KeyChar)
@@ -208,12 +208,12 @@ namespace MonCtrlLib
             
             if (_monitorControl == null) return;
             if (_hasCorrectedInput) return;
-            if (_monitorControlModel.IsUpdating) return;
+            if (_model.IsUpdating) return;
 
-            if (_monitorControlModel.SignalIndex < _monitorControlModel.Signals.Count)
+            if (_model.SignalIndex < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_monitorControlModel.Signals[_monitorControlModel.SignalIndex].GetStringAsValue(
+                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
                         _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
@@ -228,13 +228,13 @@ namespace MonCtrlLib
                     return;
                 }
 
-                var minVal = _monitorControlModel.Signals[_monitorControlModel.SignalIndex].MinValue;
+                var minVal = _model.Signals[_model.SignalIndex].MinValue;
                 // For a regular signal the max must lie strictly above the min. An equal or lower
                 // value shows an error, leaves MaxValue unchanged and still falls through to the
                 // shared tail below.
                 if (newMaxVal > minVal)
                 {
-                    _monitorControlModel.Signals[_monitorControlModel.SignalIndex].MaxValue = newMaxVal;
+                    _model.Signals[_model.SignalIndex].MaxValue = newMaxVal;
                 }
                 else
                 {
@@ -249,7 +249,7 @@ namespace MonCtrlLib
             // Arithmetic Signal
             else
             {
-                if (_monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].GetStringAsValue(
+                if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].GetStringAsValue(
                         _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
@@ -262,7 +262,7 @@ namespace MonCtrlLib
                     return;
                 }
 
-                var minVal = _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].MinValue;
+                var minVal = _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MinValue;
                 if (newMaxVal <= minVal)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
@@ -275,26 +275,26 @@ namespace MonCtrlLib
                     // For an arithmetic signal, a max at or below the current min is kept rather
                     // than rejected: the min is pulled down to two below it. For example, a typed
                     // max of 5 with a min of 8 leaves min 3 and max 5.
-                    _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].MinValue = newMaxVal - 2;
+                    _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MinValue = newMaxVal - 2;
 
-                    if (!_monitorControlModel.IsAutoScale)
+                    if (!_model.IsAutoScale)
                     {
                         // The per-index scale arrays are only written in manual scaling.
                         // SignalIndex indexes them directly, so it covers regular and arithmetic
                         // signals alike.
-                        _monitorControlModel.MinValues[_monitorControlModel.SignalIndex] = newMaxVal - 2;
+                        _model.MinValues[_model.SignalIndex] = newMaxVal - 2;
                     }
                 }
 
-                _monitorControlModel.ArithmeticSignals[_monitorControlModel.SignalIndex - _monitorControlModel.Signals.Count].MaxValue = newMaxVal;
+                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MaxValue = newMaxVal;
             }
 
             // This is reached for a regular signal even when the max was refused for being at or
             // below the min. So in manual scaling the scale array can take a value the signal
             // itself did not take.
-            if (!_monitorControlModel.IsAutoScale)
+            if (!_model.IsAutoScale)
             {
-                _monitorControlModel.MaxValues[_monitorControlModel.SignalIndex] = newMaxVal;
+                _model.MaxValues[_model.SignalIndex] = newMaxVal;
             }
 
             _monitorControl.txtMaxValue.Visible = false;
@@ -315,7 +315,7 @@ namespace MonCtrlLib
         {
             if (_monitorControl == null) return;
             if (_hasCorrectedInput) return;
-            if (_monitorControlModel.IsUpdating) return;
+            if (_model.IsUpdating) return;
             if (e == null) return;
 
             switch (e.KeyChar)

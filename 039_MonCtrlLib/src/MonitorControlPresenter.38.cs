@@ -16,47 +16,47 @@ namespace MonCtrlLib
         /// <param name="controlIsRunning"></param>
         private void StartSearch(bool controlIsRunning)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
             // Both search buttons stay disabled until the search has run. The validation and
             // closing checks above return without re-enabling them.
-            YGYGTE29gB.SearchButton.Enabled = false;
-            YGYGTE29gB.SearchClearButton.Enabled = false;
+            _view.SearchButton.Enabled = false;
+            _view.SearchClearButton.Enabled = false;
 
             double dSearchValue = 0d;
             try
             {
                 // A parse failure returns after the error dialog, so the 0 default is never
                 // searched for.
-                dSearchValue = YGYGTE29gB.SearchInput.Text.StringToDouble();
+                dSearchValue = _view.SearchInput.Text.StringToDouble();
             }
             catch (Exception ex)
             {
-                R2uG2PPdTj?.Error(SettingsManager.invalidNumberFormat + ": " + ex.Message);
-                QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.invalidNumberFormat, SettingsManager.invalidNumberFormatDetailledTryAgain, new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
+                _logger?.Error(SettingsManager.invalidNumberFormat + ": " + ex.Message);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.invalidNumberFormat, SettingsManager.invalidNumberFormatDetailledTryAgain, new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
                 return;
             }
 
-            if (YGYGTE29gB.ChannelSelection.Enabled
-                && YGYGTE29gB.ChannelSelection.SelectedIndex == 0)
+            if (_view.ChannelSelection.Enabled
+                && _view.ChannelSelection.SelectedIndex == 0)
             {
                 if (controlIsRunning)
                 {
                     // Passes one less than the combo box index, so combo index 3 gives 2; the call
                     // to OZhW0Ptcnl below uses the unshifted index.
-                    jVjWJfOIMO(YGYGTE29gB.ChannelComboBox.SelectedIndex - 1);
+                    jVjWJfOIMO(_view.ChannelComboBox.SelectedIndex - 1);
                 }
 
-                YGYGTE29gB.ChannelSelection.SelectedIndex = 1;
+                _view.ChannelSelection.SelectedIndex = 1;
 
                 // Only a running monitor is moved to paused; a stopped or already paused monitor
                 // keeps its state.
-                if (kBQGRInkuY.MonitorState == MonitorState.running)
+                if (_model.MonitorState == MonitorState.running)
                 {
-                    kBQGRInkuY.MonitorState = MonitorState.paused;
+                    _model.MonitorState = MonitorState.paused;
                 }
 
                 // DoEvents lets pending messages run, including the pause and selection change
@@ -69,17 +69,17 @@ namespace MonCtrlLib
                     return;
                 }
 
-                if (kBQGRInkuY.SettingsAreLoading)
+                if (_model.SettingsAreLoading)
                 {
                     return;
                 }
             }
 
-            OZhW0Ptcnl(YGYGTE29gB.ChannelComboBox.SelectedIndex);
-            SearchData(controlIsRunning, YGYGTE29gB.SearchRun.Checked, dSearchValue, YGYGTE29gB.SearchFromStart.Checked);
+            OZhW0Ptcnl(_view.ChannelComboBox.SelectedIndex);
+            SearchData(controlIsRunning, _view.SearchRun.Checked, dSearchValue, _view.SearchFromStart.Checked);
 
-            YGYGTE29gB.SearchButton.Enabled = true;
-            YGYGTE29gB.SearchClearButton.Enabled = true;
+            _view.SearchButton.Enabled = true;
+            _view.SearchClearButton.Enabled = true;
         }
 
         /// <summary>
@@ -89,18 +89,18 @@ namespace MonCtrlLib
         /// <param name="e"></param>
         public  void toolboxButtonCopyToClipboard_Click(object sender, EventArgs e)
         {
-            if (YGYGTE29gB != null)
+            if (_view != null)
             {
                 if (!TVNGQ70rM6)
                 {
-                    if (kBQGRInkuY.SettingsAreLoading)
+                    if (_model.SettingsAreLoading)
                     {
                         return;
                     }
 
                     // A hidden chart panel would yield a screen capture of whatever lies behind
                     // it, so no copy is made.
-                    if (!YGYGTE29gB.ChartPanel.Visible)
+                    if (!_view.ChartPanel.Visible)
                     {
                         return;
                     }
@@ -108,17 +108,17 @@ namespace MonCtrlLib
                     // The capture takes screen pixels at the view's top-left corner, sized
                     // ImageWidth by ImageHeight. Anything drawn over that area ends up in the
                     // image.
-                    Bitmap imageFromRenderTarget = new Bitmap(YGYGTE29gB.ImageWidth, YGYGTE29gB.ImageHeight);
+                    Bitmap imageFromRenderTarget = new Bitmap(_view.ImageWidth, _view.ImageHeight);
                     using (Graphics gr = Graphics.FromImage(imageFromRenderTarget))
                     {
-                        gr.CopyFromScreen(YGYGTE29gB.PointToScreen(new Point(0, 0)), new Point(0, 0),
-                            new Size(YGYGTE29gB.ImageWidth, YGYGTE29gB.ImageHeight));
+                        gr.CopyFromScreen(_view.PointToScreen(new Point(0, 0)), new Point(0, 0),
+                            new Size(_view.ImageWidth, _view.ImageHeight));
                     }
 
                     Clipboard.SetImage(imageFromRenderTarget);
 
-                    R2uG2PPdTj?.Info((SettingsManager.legendImageUnavailable ?? "") + "");
-                    QaZGBoW1Ix.ShowDialog(DialogType.Information, new DialogConfiguration(SettingsManager.legendImageUnavailable, SettingsManager.monitorIsNotRunning, new Guid("0CF05D45-8C51-452E-AFE2-97401B0E1F9C")));
+                    _logger?.Info((SettingsManager.legendImageUnavailable ?? "") + "");
+                    _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(SettingsManager.legendImageUnavailable, SettingsManager.monitorIsNotRunning, new Guid("0CF05D45-8C51-452E-AFE2-97401B0E1F9C")));
                 }
 
 
@@ -127,14 +127,14 @@ namespace MonCtrlLib
 
         public MonitorState MonitorState
         {
-            get => kBQGRInkuY.MonitorState;
-            set => kBQGRInkuY.MonitorState = value;
+            get => _model.MonitorState;
+            set => _model.MonitorState = value;
         }
 
         public MonitorMode MonitorMode
         {
-            get => kBQGRInkuY.MonitorMode;
-            set => kBQGRInkuY.MonitorMode = value;
+            get => _model.MonitorMode;
+            set => _model.MonitorMode = value;
         }
          
 
@@ -148,7 +148,7 @@ namespace MonCtrlLib
         {
             // Saving uses the current monitor settings, kBQGRInkuY. saveWhenNoSignals is passed
             // through unchanged.
-            return LTxGv33C1K.SaveConfiguration(fileName, kBQGRInkuY, saveWhenNoSignals);
+            return LTxGv33C1K.SaveConfiguration(fileName, _model, saveWhenNoSignals);
         }
 
         /// <summary>
@@ -157,22 +157,22 @@ namespace MonCtrlLib
         /// <param name="serializedConfiguration"></param>
         public void ProcessConfiguration(string serializedConfiguration)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
             // Settings load only when the monitor is neither running nor paused, so signal lists
             // are never replaced under an active run.
-            if (kBQGRInkuY.MonitorState == MonitorState.running
-                || kBQGRInkuY.MonitorState == MonitorState.paused)
+            if (_model.MonitorState == MonitorState.running
+                || _model.MonitorState == MonitorState.paused)
             {
-                R2uG2PPdTj?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
-                QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
+                _logger?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
                 return;
             }
 
-            IDialogWait fWait = CreateWaitDialog(QaZGBoW1Ix);
+            IDialogWait fWait = CreateWaitDialog(_messageWindowService);
             fWait.CanCancel = false;
             fWait.Message = SettingsManager.monitorSettingsLoading;
             fWait.Show();
@@ -181,9 +181,9 @@ namespace MonCtrlLib
             {
                 // While this flag is set, search, clipboard copy and the layout refresh all return
                 // early. It is reset in finally on every path.
-                kBQGRInkuY.SettingsAreLoading = true;
+                _model.SettingsAreLoading = true;
  
-                var config = LTxGv33C1K.ReadConfigurationSerialized(serializedConfiguration, kBQGRInkuY);
+                var config = LTxGv33C1K.ReadConfigurationSerialized(serializedConfiguration, _model);
 
                 if (config == null)
                 {
@@ -200,15 +200,15 @@ namespace MonCtrlLib
             {
                 // Exceptions are swallowed here after the signal lists are cleared. Execution then
                 // continues past finally into the rebuild steps.
-                kBQGRInkuY.ArithmeticSignals.Clear();
-                kBQGRInkuY.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
+                _model.Signals.Clear();
             }
             finally
             {
                 // The serialized configuration is dropped after each attempt, whether it succeeded
                 // or failed.
-                kBQGRInkuY.SerializedConfig = null;
-                kBQGRInkuY.SettingsAreLoading = false;
+                _model.SerializedConfig = null;
+                _model.SettingsAreLoading = false;
                 fWait.Close();
             }
 
@@ -216,7 +216,7 @@ namespace MonCtrlLib
             // returns for a null configuration or a nonzero error code skip it.
             Emnh2tFCPG();
             CuLhL0U0j2();
-            YGYGTE29gB.MonitorChart.Invalidate();
+            _view.MonitorChart.Invalidate();
             go0hesYXkl();
             UAdWQohKCo();
             InitLegend(false);
@@ -237,22 +237,22 @@ namespace MonCtrlLib
         /// </returns>
         public int ReadConfiguration(string sFileName, bool reportErrorToUser, bool showDialog = true)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return -1;
             }
 
-            if (kBQGRInkuY.MonitorState == MonitorState.running
-                || kBQGRInkuY.MonitorState == MonitorState.paused)
+            if (_model.MonitorState == MonitorState.running
+                || _model.MonitorState == MonitorState.paused)
             {
-                R2uG2PPdTj?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
-                QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
+                _logger?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
                 return -1;
             }
 
             // The wait dialog is always created and always closed in finally, even when showDialog
             // is false and it was never shown.
-            IDialogWait fWait = CreateWaitDialog(QaZGBoW1Ix);
+            IDialogWait fWait = CreateWaitDialog(_messageWindowService);
             fWait.CanCancel = false;
             fWait.Message = SettingsManager.monitorSettingsLoading;
 
@@ -263,9 +263,9 @@ namespace MonCtrlLib
 
             try
             {
-                kBQGRInkuY.SettingsAreLoading = true;
+                _model.SettingsAreLoading = true;
 
-                IMonitorConfiguration config = LTxGv33C1K.LoadConfiguration(sFileName, reportErrorToUser, kBQGRInkuY); 
+                IMonitorConfiguration config = LTxGv33C1K.LoadConfiguration(sFileName, reportErrorToUser, _model); 
                 if (config == null)
                 {
                     return -1;
@@ -281,8 +281,8 @@ namespace MonCtrlLib
             {
                 // A failed load clears both signal lists rather than keeping a partly applied
                 // configuration, and the exception ends in a -1 result.
-                kBQGRInkuY.ArithmeticSignals.Clear();
-                kBQGRInkuY.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
+                _model.Signals.Clear();
                 return -1;
             }
             finally
@@ -290,14 +290,14 @@ namespace MonCtrlLib
                 // The finally block runs on every exit, including the -1 and error-code returns,
                 // so the view and legend are rebuilt even when loading fails. A value returned
                 // from the try block is still the method's result.
-                kBQGRInkuY.SerializedConfig = null;
-                kBQGRInkuY.SettingsAreLoading = false;
+                _model.SerializedConfig = null;
+                _model.SettingsAreLoading = false;
 
                 fWait.Close();
 
                 Emnh2tFCPG();
                 CuLhL0U0j2();
-                YGYGTE29gB.MonitorChart.Invalidate();
+                _view.MonitorChart.Invalidate();
                 go0hesYXkl();
                 UAdWQohKCo();
                 InitLegend(false);
@@ -313,14 +313,14 @@ namespace MonCtrlLib
         /// </summary>
         private void RefreshDisplayLayout()
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return;
             }
 
             // The one-pixel shrink and restore forces the panel to lay itself out again. DoEvents
             // lets that layout pass run between the two width changes.
-            YGYGTE29gB.DisplayPanel.Width -= 1;
+            _view.DisplayPanel.Width -= 1;
 
             Application.DoEvents();
 
@@ -330,12 +330,12 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (kBQGRInkuY.SettingsAreLoading)
+            if (_model.SettingsAreLoading)
             {
                 return;
             }
 
-            YGYGTE29gB.DisplayPanel.Width += 1;
+            _view.DisplayPanel.Width += 1;
         }
 
         #endregion

@@ -16,43 +16,43 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // added; returns 0 on success.
         int rc = -1;
 
-        if (YGYGTE29gB == null)
+        if (_view == null)
         {
             return rc;
         }
 
-        kBQGRInkuY.Signals.Clear();
-        kBQGRInkuY.ArithmeticSignals.Clear();
-        kBQGRInkuY.DisplayRange = c.DisplayRange;
-        kBQGRInkuY.TriggerSettings.CopyFrom(c.TriggerSettings);
-        kBQGRInkuY.SamplingInterval = c.SamplingInterval;
+        _model.Signals.Clear();
+        _model.ArithmeticSignals.Clear();
+        _model.DisplayRange = c.DisplayRange;
+        _model.TriggerSettings.CopyFrom(c.TriggerSettings);
+        _model.SamplingInterval = c.SamplingInterval;
 
         // taking over the layout of the areas
-        for (int i = 0; i < kBQGRInkuY.NumberCurves; i++)
+        for (int i = 0; i < _model.NumberCurves; i++)
         {
             // Assumes c holds at least NumberCurves signal and curve areas, or the indexing
             // throws.
-            kBQGRInkuY.SignalAreas[i].Left = c.SignalAreas[i].Left;
-            kBQGRInkuY.SignalAreas[i].Top = c.SignalAreas[i].Top;
-            kBQGRInkuY.SignalAreas[i].Height = c.SignalAreas[i].Height;
-            kBQGRInkuY.SignalAreas[i].Width = c.SignalAreas[i].Width;
-            kBQGRInkuY.SignalAreas[i].Visible = c.SignalAreas[i].Visible;
-            kBQGRInkuY.SignalAreas[i].BackColor = c.SignalAreas[i].BackColor;
+            _model.SignalAreas[i].Left = c.SignalAreas[i].Left;
+            _model.SignalAreas[i].Top = c.SignalAreas[i].Top;
+            _model.SignalAreas[i].Height = c.SignalAreas[i].Height;
+            _model.SignalAreas[i].Width = c.SignalAreas[i].Width;
+            _model.SignalAreas[i].Visible = c.SignalAreas[i].Visible;
+            _model.SignalAreas[i].BackColor = c.SignalAreas[i].BackColor;
 
-            kBQGRInkuY.CurveAreas[i].Left = c.CurveAreas[i].Left;
-            kBQGRInkuY.CurveAreas[i].Top = c.CurveAreas[i].Top;
-            kBQGRInkuY.CurveAreas[i].Height = c.CurveAreas[i].Height;
-            kBQGRInkuY.CurveAreas[i].Width = c.CurveAreas[i].Width;
-            kBQGRInkuY.CurveAreas[i].Visible = c.CurveAreas[i].Visible;
-            kBQGRInkuY.CurveAreas[i].BackColor = c.CurveAreas[i].BackColor;
-            kBQGRInkuY.CurveAreas[i].ForeColor = c.CurveAreas[i].ForeColor;
+            _model.CurveAreas[i].Left = c.CurveAreas[i].Left;
+            _model.CurveAreas[i].Top = c.CurveAreas[i].Top;
+            _model.CurveAreas[i].Height = c.CurveAreas[i].Height;
+            _model.CurveAreas[i].Width = c.CurveAreas[i].Width;
+            _model.CurveAreas[i].Visible = c.CurveAreas[i].Visible;
+            _model.CurveAreas[i].BackColor = c.CurveAreas[i].BackColor;
+            _model.CurveAreas[i].ForeColor = c.CurveAreas[i].ForeColor;
         }
 
-        kBQGRInkuY.ArithmeticSignals = c.ArithmeticSignals;
+        _model.ArithmeticSignals = c.ArithmeticSignals;
 
         // With no signal slots, only the areas, ranges and arithmetic signals are applied and the
         // result is 0 without asking the user anything.
-        if (kBQGRInkuY.NumberSignals == 0)
+        if (_model.NumberSignals == 0)
         {
             return 0;
         }
@@ -75,17 +75,17 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 return rc;
             }
 
-            if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+            if (_model.MonitorMode == MonitorMode.FileData)
             {
                 // Recorded file data is cleared before the switch, so leftover file signals never
                 // mix with the live signal list built below.
-                kBQGRInkuY.Signals.Clear();
-                kBQGRInkuY.ArithmeticSignals.Clear();
+                _model.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
             }
 
             // The same condition is checked again because the clear above does not change the
             // mode; a No returns -1 and leaves the display in file mode with its signals cleared.
-            if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+            if (_model.MonitorMode == MonitorMode.FileData)
             {
                 this.QaZGBoW1Ix.ShowDialog(
                     DialogType.YesNo,
@@ -112,18 +112,18 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     return rc;
                 }
 
-                kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+                _model.MonitorMode = MonitorMode.OnLineData;
                 ApplyMonitorMode();
             }
 
-            kBQGRInkuY.ConditionMonitoring.Stop(StartStopCondition.byHand);
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            _model.MonitorState = MonitorState.idle;
 
             // After the dialog branch the mode is already live, so this switch only calls
             // ApplyMonitorMode when it really changes the mode.
-            MonitorMode previousMode = kBQGRInkuY.MonitorMode;
-            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
-            if (previousMode != kBQGRInkuY.MonitorMode)
+            MonitorMode previousMode = _model.MonitorMode;
+            _model.MonitorMode = MonitorMode.OnLineData;
+            if (previousMode != _model.MonitorMode)
             {
                 ApplyMonitorMode();
             }
@@ -135,28 +135,28 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 return rc;
             }
 
-            kBQGRInkuY.Signals.Add(signal);
+            _model.Signals.Add(signal);
 
             // Offsets and Factors are indexed by position in Signals, so this must run after the
             // Add; the first signal uses slot 0.
-            kBQGRInkuY.Offsets[kBQGRInkuY.Signals.Count - 1] = signal.Offset;
-            kBQGRInkuY.Factors[kBQGRInkuY.Signals.Count - 1] = signal.Factor;
+            _model.Offsets[_model.Signals.Count - 1] = signal.Offset;
+            _model.Factors[_model.Signals.Count - 1] = signal.Factor;
 
-            YGYGTE29gB.SignalListBox.Items.Add(new KeyValuePair<string, string>(("SignalChange").ToResString(kBQGRInkuY.Signals.Count - 1), ("Signal{1}: {2}").ToResString(kBQGRInkuY.Signals.Count - 1, signal.SignalString)));
+            _view.SignalListBox.Items.Add(new KeyValuePair<string, string>(("SignalChange").ToResString(_model.Signals.Count - 1), ("Signal{1}: {2}").ToResString(_model.Signals.Count - 1, signal.SignalString)));
 
             // Only the first signal added selects itself, so the list box and SelectedSignalIndex
             // both point to index 0.
-            if (kBQGRInkuY.Signals.Count == 1)
+            if (_model.Signals.Count == 1)
             {
-                YGYGTE29gB.SignalListBox.SelectedIndex = 0;
-                kBQGRInkuY.SelectedSignalIndex = 0;
+                _view.SignalListBox.SelectedIndex = 0;
+                _model.SelectedSignalIndex = 0;
             }
 
             // Monitoring is restarted after each added signal, so it runs with the signal list as
             // it is now.
-            kBQGRInkuY.ConditionMonitoring.Stop(StartStopCondition.byHand);
-            kBQGRInkuY.ConditionMonitoring.Start(StartStopCondition.byHand);
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            _model.ConditionMonitoring.Start(StartStopCondition.byHand);
+            _model.MonitorState = MonitorState.idle;
         }
 
         rc = 0;
@@ -167,7 +167,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void splitCtrl_MouseMove(object sender, MouseEventArgs e)
     {
-        if (YGYGTE29gB == null)
+        if (_view == null)
         {
             return;
         }
@@ -177,7 +177,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (kBQGRInkuY.IsLayoutLocked)
+        if (_model.IsLayoutLocked)
         {
             return;
         }
@@ -193,11 +193,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // dragging.
         if (e.Button != MouseButtons.Left)
         {
-            YGYGTE29gB.SplitControl.Cursor = Cursors.HSplit;
+            _view.SplitControl.Cursor = Cursors.HSplit;
             return;
         }
 
-        var legend = YGYGTE29gB.LegendListView;
+        var legend = _view.LegendListView;
 
         if (cursor.Y > 0)
         {
@@ -235,14 +235,14 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // The splitter is moved and repainted only when its top no longer matches the legend
         // bottom.
-        if (YGYGTE29gB.SplitControl.Top == legend.Bottom)
+        if (_view.SplitControl.Top == legend.Bottom)
         {
             return;
         }
 
-        YGYGTE29gB.SplitControl.Top = legend.Bottom;
+        _view.SplitControl.Top = legend.Bottom;
         legend.Invalidate();
-        YGYGTE29gB.SplitControl.Invalidate();
+        _view.SplitControl.Invalidate();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -250,7 +250,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     {
         Pen p;
         Pen frame;
-        if (YGYGTE29gB == null)
+        if (_view == null)
         {
             return;
         }
@@ -260,7 +260,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (kBQGRInkuY.IsLayoutLocked)
+        if (_model.IsLayoutLocked)
         {
             return;
         }
@@ -270,11 +270,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        var split = YGYGTE29gB.SplitControl;
+        var split = _view.SplitControl;
         // The splitter cannot be used while there are no signals.
-        split.Enabled = kBQGRInkuY.Signals.Count != 0;
+        split.Enabled = _model.Signals.Count != 0;
 
-        if (kBQGRInkuY.Monochrome)
+        if (_model.Monochrome)
         {
             frame = new Pen(Color.DarkGray);
             p = new Pen(Color.LightGray);
@@ -312,7 +312,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void splitCtrl_MouseEnter(object sender, EventArgs e)
     {
-        if (YGYGTE29gB == null)
+        if (_view == null)
         {
             return;
         }
@@ -322,13 +322,13 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (kBQGRInkuY.IsLayoutLocked)
+        if (_model.IsLayoutLocked)
         {
             return;
         }
 
-        kBQGRInkuY.IsSplitterHovered = true;
+        _model.IsSplitterHovered = true;
 
-        YGYGTE29gB.SplitControl.Invalidate();
+        _view.SplitControl.Invalidate();
     }
 }

@@ -18,7 +18,7 @@ namespace MonCtrlLib
         {
             // The background enlarging thread reads this length, so it must be set before Run
             // starts that thread.
-            kBQGRInkuY.NewDataBufferLength = newDataBufferLen;
+            _model.NewDataBufferLength = newDataBufferLen;
             GetProgressWindow().IsCancellable = true;
             GetProgressWindow().Message = "Enlarging monitor data...";
 
@@ -30,13 +30,13 @@ namespace MonCtrlLib
             if (GetProgressWindow().IsCancelled)
                 return false;
 
-            if (kBQGRInkuY.ThreadException == null)
+            if (_model.ThreadException == null)
                 return true;
 
-            R2uG2PPdTj.LogError($"MonitorControlPresenter.BackupCurMonitor: {kBQGRInkuY.ThreadException}");
-            QaZGBoW1Ix.ShowDialog(DialogType.Error,
+            _logger.LogError($"MonitorControlPresenter.BackupCurMonitor: {_model.ThreadException}");
+            _messageWindowService.ShowDialog(DialogType.Error,
                 new DialogConfiguration(
-                    $"Exception:\nEnlarging monitor data threw an exception: {kBQGRInkuY.ThreadException}",
+                    $"Exception:\nEnlarging monitor data threw an exception: {_model.ThreadException}",
                     "msgWindowHeader",
                     new Guid("3F2C7A1E-5B64-4D8A-9C0E-7A1B2D3C4E5F")));
             return false;
@@ -51,8 +51,8 @@ namespace MonCtrlLib
 
             // At most DataCycles.Count recordings are loaded. Cycles are resized only when the
             // file holds fewer than that.
-            var loadedCount = Math.Min(dataCount, kBQGRInkuY.DataCycles.Count);
-            if (loadedCount != kBQGRInkuY.DataCycles.Count && !ResizeDataCycles(loadedCount))
+            var loadedCount = Math.Min(dataCount, _model.DataCycles.Count);
+            if (loadedCount != _model.DataCycles.Count && !ResizeDataCycles(loadedCount))
                 return false;
 
             // The buffer length is scaled up when the file holds more recordings than are loaded.
@@ -70,16 +70,16 @@ namespace MonCtrlLib
 
             // When there are more recordings than cycles, the file is first converted into a temp
             // file that is loaded in place of the original.
-            if (dataCount > kBQGRInkuY.DataCycles.Count)
+            if (dataCount > _model.DataCycles.Count)
             {
                 try
                 {
-                    tempPath = iokGMvgopW.Path.GetTempFileName();
+                    tempPath = _fileSystem.Path.GetTempFileName();
                 }
                 catch (Exception e)
                 {
-                    R2uG2PPdTj.LogError($"MonitorControlPresenter.ReadMonitorDataFile: {e}");
-                    QaZGBoW1Ix.ShowDialog(DialogType.Error,
+                    _logger.LogError($"MonitorControlPresenter.ReadMonitorDataFile: {e}");
+                    _messageWindowService.ShowDialog(DialogType.Error,
                         new DialogConfiguration("Error", "Exception:\nGetting monitor name threw an exception.",
                             new Guid("B96C24EB-E904-40FF-A93C-0CC4960246B8")));
                     return false;
@@ -94,7 +94,7 @@ namespace MonCtrlLib
                 retVal = LoadMonitorDataFile(fileToLoad);
                 // The name is recorded whenever loading is attempted, even if LoadMonitorDataFile
                 // returns false.
-                kBQGRInkuY.FilesOnMonitor.Add(monitorName);
+                _model.FilesOnMonitor.Add(monitorName);
             }
 
             // The temp file is deleted on both the success and failure paths. A failed delete is
@@ -103,11 +103,11 @@ namespace MonCtrlLib
             {
                 try
                 {
-                    iokGMvgopW.File.Delete(tempPath);
+                    _fileSystem.File.Delete(tempPath);
                 }
                 catch (Exception e)
                 {
-                    R2uG2PPdTj.LogError($"MonitorControlPresenter.ReadMonitorDataFile, deleting {tempPath}: {e}");
+                    _logger.LogError($"MonitorControlPresenter.ReadMonitorDataFile, deleting {tempPath}: {e}");
                 }
             }
 
@@ -121,13 +121,13 @@ namespace MonCtrlLib
             var nbSigsToLoad = 0;
             int j;
 
-            kBQGRInkuY.LoadStatus = 0;
+            _model.LoadStatus = 0;
 
             try
             {
                 GetProgressWindow().Progress = 0;
 
-                using (var header = new BinaryReader(File.Open(kBQGRInkuY.CurMonitorPath, FileMode.Open, FileAccess.Read)))
+                using (var header = new BinaryReader(File.Open(_model.CurMonitorPath, FileMode.Open, FileAccess.Read)))
                 {
                     var futurMajorMinReq = header.ReadString();
 
@@ -145,7 +145,7 @@ namespace MonCtrlLib
                         case "2.7":
                             break;
                         default:
-                            kBQGRInkuY.LoadStatus = 1;
+                            _model.LoadStatus = 1;
                             return;
                     }
 
@@ -161,13 +161,13 @@ namespace MonCtrlLib
                     // Example: 10 signals and 2 arithmetic signals on screen, plus 5 and 1 from
                     // the file, gives 18. If MaxSignalCount is 16, only 16 - 10 - 2 = 4 file
                     // signals get loaded.
-                    int maxSignal = kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count + nbSigs + nbArithmSigs;
+                    int maxSignal = _model.Signals.Count + _model.ArithmeticSignals.Count + nbSigs + nbArithmSigs;
 
-                    if (maxSignal > kBQGRInkuY.MaxSignalCount)
+                    if (maxSignal > _model.MaxSignalCount)
                     {
                         newBackup = true;
 
-                        var maximumNbSignalSupported = kBQGRInkuY.MaxSignalCount - kBQGRInkuY.Signals.Count - kBQGRInkuY.ArithmeticSignals.Count;
+                        var maximumNbSignalSupported = _model.MaxSignalCount - _model.Signals.Count - _model.ArithmeticSignals.Count;
 
                         // Once the existing signals fill or exceed the limit, the difference is
                         // zero or negative, and no file signals are loaded.
@@ -188,7 +188,7 @@ namespace MonCtrlLib
                         // This is the signal count before this file's signals are appended.
                         // Arithmetic signal indices in the file are relative to the file's own
                         // signals, so this offset maps them onto the shared list.
-                        var offset = kBQGRInkuY.Signals.Count;
+                        var offset = _model.Signals.Count;
 
                         // Read signal info
                         for (var i = 0; i < nbSigs; i++)
@@ -229,7 +229,7 @@ namespace MonCtrlLib
 
                             if (i < nbSigsToLoad)
                             {
-                                var signal = new Signal(name, 0.0d, 0.0d, null, QaZGBoW1Ix)
+                                var signal = new Signal(name, 0.0d, 0.0d, null, _messageWindowService)
                                 {
                                     CellI = cellI,
                                     CellJ = cellJ,
@@ -247,23 +247,23 @@ namespace MonCtrlLib
                                 if (futurMajorMinReq == "2.6" || futurMajorMinReq == "2.7")
                                     signal.BitNames = signalPortsNames;
 
-                                kBQGRInkuY.Signals.Add(signal);
+                                _model.Signals.Add(signal);
                             }
                         }
 
                         // Read ArithmeticSignal info
                         for (var i = 0; i < nbArithmSigs; i++)
                         {
-                            var arithmSig = new ArithmeticSignal(QaZGBoW1Ix)
+                            var arithmSig = new ArithmeticSignal(_messageWindowService)
                             {
                                 Name = header.ReadString()
                             };
 
                             var signalIndex = header.ReadInt32();  // First signal index
-                            arithmSig.FirstSignal = kBQGRInkuY.Signals[signalIndex + offset];
+                            arithmSig.FirstSignal = _model.Signals[signalIndex + offset];
 
                             signalIndex = header.ReadInt32(); // Second signal index
-                            arithmSig.SecondSignal = kBQGRInkuY.Signals[signalIndex + offset];
+                            arithmSig.SecondSignal = _model.Signals[signalIndex + offset];
 
                             var ArithmeticOpString = header.ReadString();
 
@@ -294,7 +294,7 @@ namespace MonCtrlLib
                             arithmSig.YMax = header.ReadDouble();
                             arithmSig.YMin = header.ReadDouble();
 
-                            kBQGRInkuY.ArithmeticSignals.Add(arithmSig);
+                            _model.ArithmeticSignals.Add(arithmSig);
                         }
 
                         // Integer division counts only the full buffers. Example: 2500 samples
@@ -312,8 +312,8 @@ namespace MonCtrlLib
                             {
                                 // This buffer of DataBufferLength data is entirely below the monitor last data
                                 using (var dataFile = new BinaryWriter(new FileStream(
-                                    BuildMonitorBackupDataFileName(kBQGRInkuY.BackupFolder, backupFileIdx,
-                                        kBQGRInkuY.Signals.Count - nbSigsToLoad + j),
+                                    BuildMonitorBackupDataFileName(_model.BackupFolder, backupFileIdx,
+                                        _model.Signals.Count - nbSigsToLoad + j),
                                     FileMode.Create)))
                                 {
                                     for (var i = 0; i < DataBufferLength; i++)
@@ -323,20 +323,20 @@ namespace MonCtrlLib
                                 }
                             }
 
-                            var signalValueData = (object[])kBQGRInkuY.SignalValueData;
+                            var signalValueData = (object[])_model.SignalValueData;
 
                             // When the sample count fits inside the buffer count, the partial
                             // buffer is written to a file and the live buffer is marked empty.
                             // Otherwise the tail samples go straight into the live buffer.
-                            if (nbBackupFiles < kBQGRInkuY.DataBuffersCount)
+                            if (nbBackupFiles < _model.DataBuffersCount)
                             {
                                 // Last data on last buffer
                                 var lastDataIdx = nbSamples - nbBackupFiles * DataBufferLength;
 
                                 // This buffer of DataBufferLength data has a fraction of data below the monitor last data
                                 using (var dataFile = new BinaryWriter(new FileStream(
-                                    BuildMonitorBackupDataFileName(kBQGRInkuY.BackupFolder, nbBackupFiles,
-                                        kBQGRInkuY.Signals.Count - nbSigsToLoad + j),
+                                    BuildMonitorBackupDataFileName(_model.BackupFolder, nbBackupFiles,
+                                        _model.Signals.Count - nbSigsToLoad + j),
                                     FileMode.Create)))
                                 {
                                     for (var i = 0; i < DataBufferLength; i++)
@@ -357,13 +357,13 @@ namespace MonCtrlLib
 
                                 // The rest are null data
                                 for (backupFileIdx = nbBackupFiles + 1;
-                                     backupFileIdx < kBQGRInkuY.DataBuffersCount;
+                                     backupFileIdx < _model.DataBuffersCount;
                                      backupFileIdx++)
                                 {
                                     // Create data buffer file and fill it with null
                                     using (var dataFileStream = new BinaryWriter(new FileStream(
-                                        BuildMonitorBackupDataFileName(kBQGRInkuY.BackupFolder, backupFileIdx,
-                                            kBQGRInkuY.Signals.Count - nbSigsToLoad + j),
+                                        BuildMonitorBackupDataFileName(_model.BackupFolder, backupFileIdx,
+                                            _model.Signals.Count - nbSigsToLoad + j),
                                         FileMode.Create)))
                                     {
                                         for (var i = 0; i < DataBufferLength; i++)
@@ -374,32 +374,32 @@ namespace MonCtrlLib
                                 }
 
                                 //Initialize new data buffer with null data (no 0.0)
-                                if (signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j] == null)
-                                    signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j] =
+                                if (signalValueData[_model.Signals.Count - nbSigsToLoad + j] == null)
+                                    signalValueData[_model.Signals.Count - nbSigsToLoad + j] =
                                         new double[DataBufferLength];
                                 for (var i = 0; i < DataBufferLength; i++)
                                 {
-                                    ((double[])signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j])[i] =
+                                    ((double[])signalValueData[_model.Signals.Count - nbSigsToLoad + j])[i] =
                                         9.87654321e+09;
                                 }
                             }
                             else
                             {
                                 //Initialize new data buffer with data
-                                if (signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j] == null)
-                                    signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j] =
+                                if (signalValueData[_model.Signals.Count - nbSigsToLoad + j] == null)
+                                    signalValueData[_model.Signals.Count - nbSigsToLoad + j] =
                                         new double[DataBufferLength];
                                 var lastDataIdx = nbSamples - nbBackupFiles * DataBufferLength;
                                 for (var i = 0; i < DataBufferLength; i++)
                                 {
                                     if (i < lastDataIdx)
                                     {
-                                        ((double[])signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j])[i] =
+                                        ((double[])signalValueData[_model.Signals.Count - nbSigsToLoad + j])[i] =
                                             header.ReadDouble();
                                     }
                                     else
                                     {
-                                        ((double[])signalValueData[kBQGRInkuY.Signals.Count - nbSigsToLoad + j])[i] =
+                                        ((double[])signalValueData[_model.Signals.Count - nbSigsToLoad + j])[i] =
                                             9.87654321e+09;
                                     }
                                 }
@@ -416,8 +416,8 @@ namespace MonCtrlLib
             }
             catch (Exception e)
             {
-                R2uG2PPdTj.LogError($"MonitorControlPresenter.MonitorDataLoadingThread {kBQGRInkuY.CurMonitorPath}: {e}");
-                var ex1 = new Exception($"Exception:\nLoading monitor data {kBQGRInkuY.CurMonitorPath} threw an exception: {e}");
+                _logger.LogError($"MonitorControlPresenter.MonitorDataLoadingThread {_model.CurMonitorPath}: {e}");
+                var ex1 = new Exception($"Exception:\nLoading monitor data {_model.CurMonitorPath} threw an exception: {e}");
                 // Data keys 0 and 1 carry the message window kind and its ID, presumably read by
                 // whoever shows this exception to the user.
                 ex1.Data.Add(0, "msgWindowHeader");                                             // Message window flag

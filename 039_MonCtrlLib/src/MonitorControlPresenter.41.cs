@@ -11,27 +11,27 @@ namespace MonCtrlLib
         void populateLineStyleCombobox()
         {
             string[] nameArray;
-            if (YGYGTE29gB == null) return;
-            YGYGTE29gB.comboLineStyle.Items.Clear();
+            if (_view == null) return;
+            _view.comboLineStyle.Items.Clear();
             nameArray = Enum.GetNames(typeof(System.Drawing.Drawing2D.DashStyle));
             // Stops one short so that Custom, the last DashStyle name, is never offered. The
             // selection handler relies on the list positions equalling the enum values.
             for (int i = 0; i < (nameArray.Length - 1); i++)
             {
-                YGYGTE29gB.comboLineStyle.Items.Add(nameArray[i]);
+                _view.comboLineStyle.Items.Add(nameArray[i]);
             }
             RgbWtfnwya();
         }
 
         void populateLineWidthCombobox()
         {
-            if (YGYGTE29gB == null) return;
-            YGYGTE29gB.comboLineWidth.Items.Clear();
+            if (_view == null) return;
+            _view.comboLineWidth.Items.Clear();
             // Offers widths 1 to 5 as text. comboLineWidth_SelectedIndexChanged matches the
             // selected text against these same strings, so both ranges must change together.
             for (int i = 1; i < 6; i++)
             {
-                YGYGTE29gB.comboLineWidth.Items.Add(i.ToString());
+                _view.comboLineWidth.Items.Add(i.ToString());
             }
             DRmWuy9d2J();
         }
@@ -42,13 +42,13 @@ namespace MonCtrlLib
             string[] sLS;
             int i;
 
-            if (YGYGTE29gB == null) return;
+            if (_view == null) return;
             // While this flag is set or the model is loading, selection changes are not written
             // back to the signal.
             if (TVNGQ70rM6) return;
-            if (kBQGRInkuY.IsLoading) return;
+            if (_model.IsLoading) return;
 
-            iValues = YGYGTE29gB.comboSignal.SelectedIndex;
+            iValues = _view.comboSignal.SelectedIndex;
 
             if (iValues < 0)
             {
@@ -57,7 +57,7 @@ namespace MonCtrlLib
             // Signals and ArithmeticSignals share one index in comboSignal, ordinary signals
             // first. With 3 signals, index 4 refers to ArithmeticSignals[1]. Anything at or beyond
             // the combined count is ignored.
-            if (iValues >= kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            if (iValues >= _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
                 return;
             }
@@ -68,19 +68,19 @@ namespace MonCtrlLib
             // have the values 0 to 4 in name order.
             for (i = 0; i < (sLS.Length - 1); i++)
             {
-                if (sLS[i] == YGYGTE29gB.comboLineStyle.Text)
+                if (sLS[i] == _view.comboLineStyle.Text)
                 {
-                    if (iValues >= kBQGRInkuY.Signals.Count)
+                    if (iValues >= _model.Signals.Count)
                     {
-                        kBQGRInkuY.ArithmeticSignals[iValues - kBQGRInkuY.Signals.Count].GraphSettings.LineStyle = (DashStyle)i;
+                        _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.LineStyle = (DashStyle)i;
                     }
                     else
                     {
-                        kBQGRInkuY.Signals[iValues].GraphSettings.LineStyle = (DashStyle)i;
+                        _model.Signals[iValues].GraphSettings.LineStyle = (DashStyle)i;
                     }
                 }
             }
-            YGYGTE29gB.chartControl.Invalidate();
+            _view.chartControl.Invalidate();
         }
 
         public void comboLineWidth_SelectedIndexChanged(object sender, EventArgs e)
@@ -88,43 +88,43 @@ namespace MonCtrlLib
             int iValues;
             int iCntr;
 
-            if (YGYGTE29gB == null) return;
+            if (_view == null) return;
             if (TVNGQ70rM6) return;
-            if (kBQGRInkuY.IsLoading) return;
+            if (_model.IsLoading) return;
 
-            iValues = YGYGTE29gB.comboSignal.SelectedIndex;
-            if (iValues >= 0 & iValues < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            iValues = _view.comboSignal.SelectedIndex;
+            if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
                 for (iCntr = 1; iCntr < 6; iCntr++)
                 {
-                    if (iCntr.ToString() == YGYGTE29gB.comboLineWidth.Text)
+                    if (iCntr.ToString() == _view.comboLineWidth.Text)
                     {
                         // Same combined index as for the line style: at or past Signals.Count, the
                         // remainder selects the arithmetic signal.
-                        if (iValues >= kBQGRInkuY.Signals.Count)
+                        if (iValues >= _model.Signals.Count)
                         {
-                            kBQGRInkuY.ArithmeticSignals[iValues - kBQGRInkuY.Signals.Count].GraphSettings.LineWidth = iCntr;
+                            _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.LineWidth = iCntr;
                         }
                         else
                         {
-                            kBQGRInkuY.Signals[iValues].GraphSettings.LineWidth = iCntr;
+                            _model.Signals[iValues].GraphSettings.LineWidth = iCntr;
                         }
                     }
                 }
-                YGYGTE29gB.chartControl.Invalidate();
+                _view.chartControl.Invalidate();
             }
         }
 
         void PopulateColorCombobox()
         {
             PropertyInfo[] arrayPI;
-            if (YGYGTE29gB == null) return;
+            if (_view == null) return;
             arrayPI = typeof(Color).GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly);
             foreach (var propertyInfo in arrayPI)
             {
                 if (!propertyInfo.ToString().Contains("System.Drawing.Color"))
                 {
-                    YGYGTE29gB.comboColor.Items.Add(propertyInfo.Name);
+                    _view.comboColor.Items.Add(propertyInfo.Name);
                 }
             }
             load_color();
@@ -138,7 +138,7 @@ namespace MonCtrlLib
             Brush brush = null;
 
             if (TVNGQ70rM6) return;
-            if (kBQGRInkuY.IsLoading) return;
+            if (_model.IsLoading) return;
 
             if (!(e == null))
             {
@@ -159,7 +159,7 @@ namespace MonCtrlLib
             // The swatch is inset 5 pixels at the top and bottom. The name is drawn 22 pixels to
             // the right of the item's left edge.
             g.FillRectangle(brush, r.X, r.Y + 5, r.X + 20, r.Height - 10);
-            g.DrawString(name, kBQGRInkuY.Font, Brushes.Black, r.X + 22, r.Top);
+            g.DrawString(name, _model.Font, Brushes.Black, r.X + 22, r.Top);
             brush.Dispose();
         }
 
@@ -168,23 +168,23 @@ namespace MonCtrlLib
             int iValues;
             string valName;
 
-            if ((YGYGTE29gB == null) | TVNGQ70rM6) return;
-            if (kBQGRInkuY.IsLoading) return;
-            iValues = YGYGTE29gB.comboSignal.SelectedIndex;
-            if (iValues >= 0 & iValues < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count)
+            if ((_view == null) | TVNGQ70rM6) return;
+            if (_model.IsLoading) return;
+            iValues = _view.comboSignal.SelectedIndex;
+            if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
                 // The colour is applied by name through Color.FromName, so the list holds names
                 // rather than Color values.
-                valName = YGYGTE29gB.comboColor.SelectedItem.ToString();
-                if (iValues >= kBQGRInkuY.Signals.Count)
+                valName = _view.comboColor.SelectedItem.ToString();
+                if (iValues >= _model.Signals.Count)
                 {
-                    kBQGRInkuY.ArithmeticSignals[iValues - kBQGRInkuY.Signals.Count].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                    _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.PlottingPen.Color = Color.FromName(valName);
                 }
                 else
                 {
-                    kBQGRInkuY.Signals[iValues].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                    _model.Signals[iValues].GraphSettings.PlottingPen.Color = Color.FromName(valName);
                 }
-                YGYGTE29gB.chartControl.Invalidate();
+                _view.chartControl.Invalidate();
             }
         }
 
@@ -193,23 +193,23 @@ namespace MonCtrlLib
             int i;
             Color c;
             Color p;
-            if (YGYGTE29gB == null) return;
-            i = YGYGTE29gB.comboSignal.SelectedIndex;
+            if (_view == null) return;
+            i = _view.comboSignal.SelectedIndex;
 
-            if ((i >= 0) & (i < kBQGRInkuY.Signals.Count + kBQGRInkuY.ArithmeticSignals.Count))
+            if ((i >= 0) & (i < _model.Signals.Count + _model.ArithmeticSignals.Count))
             {
                 // Walks the list in order and stops at the first RGB match with the selected
                 // signal's pen colour.
-                for (int idx = 0; idx < YGYGTE29gB.comboColor.Items.Count; idx++)
+                for (int idx = 0; idx < _view.comboColor.Items.Count; idx++)
                 {
-                    c = Color.FromName(YGYGTE29gB.comboColor.Items[idx].ToString());
-                    if (i >= kBQGRInkuY.Signals.Count)
+                    c = Color.FromName(_view.comboColor.Items[idx].ToString());
+                    if (i >= _model.Signals.Count)
                     {
-                        p = kBQGRInkuY.ArithmeticSignals[i - kBQGRInkuY.Signals.Count].GraphSettings.PlottingPen.Color;
+                        p = _model.ArithmeticSignals[i - _model.Signals.Count].GraphSettings.PlottingPen.Color;
                     }
                     else
                     {
-                        p = kBQGRInkuY.Signals[i].GraphSettings.PlottingPen.Color;
+                        p = _model.Signals[i].GraphSettings.PlottingPen.Color;
                     }
 
                     // Only R, G and B are compared, so alpha and the colour's name play no part.
@@ -217,7 +217,7 @@ namespace MonCtrlLib
                     // selection stays as it is.
                     if (c.R == p.R && c.G == p.G && c.B == p.B)
                     {
-                        YGYGTE29gB.comboColor.SelectedIndex = idx;
+                        _view.comboColor.SelectedIndex = idx;
                         return;
                     }
                 }
@@ -228,15 +228,15 @@ namespace MonCtrlLib
         {
             Graphics g;
             Size size;
-            if (YGYGTE29gB == null) return;
+            if (_view == null) return;
             if (TVNGQ70rM6)
                 return;
-            if (kBQGRInkuY.IsLoading) return;
+            if (_model.IsLoading) return;
 
-            g = YGYGTE29gB.comboSignal.CreateGraphics();
-            size = g.MeasureString(YGYGTE29gB.comboSignal.Text, YGYGTE29gB.comboSignal.Font).ToSize();
+            g = _view.comboSignal.CreateGraphics();
+            size = g.MeasureString(_view.comboSignal.Text, _view.comboSignal.Font).ToSize();
             // Widens the box to the measured text plus 20 pixels, keeping its height.
-            YGYGTE29gB.comboSignal.Size = new Size(size.Width + 20, YGYGTE29gB.comboSignal.Height);
+            _view.comboSignal.Size = new Size(size.Width + 20, _view.comboSignal.Height);
             // The Graphics from CreateGraphics is disposed once the measuring is done.
             g.Dispose();
 
@@ -247,13 +247,13 @@ namespace MonCtrlLib
         {
             Graphics g;
             Size size;
-            if ((YGYGTE29gB == null) | TVNGQ70rM6) return;
-            if (kBQGRInkuY.IsLoading) return;
+            if ((_view == null) | TVNGQ70rM6) return;
+            if (_model.IsLoading) return;
 
-            g = YGYGTE29gB.comboColor.CreateGraphics();
-            size = g.MeasureString(YGYGTE29gB.comboColor.Text, YGYGTE29gB.comboSignal.Font).ToSize();
+            g = _view.comboColor.CreateGraphics();
+            size = g.MeasureString(_view.comboColor.Text, _view.comboSignal.Font).ToSize();
             // Adds 50 pixels to the measured text so the wider item, swatch included, still fits.
-            YGYGTE29gB.comboColor.Size = new Size(size.Width + 50, YGYGTE29gB.comboColor.Height);
+            _view.comboColor.Size = new Size(size.Width + 50, _view.comboColor.Height);
             g.Dispose();
 
             eWTW867Uxy();

@@ -28,16 +28,16 @@ namespace MonCtrlLib
         {
             // Width fitting is skipped while the view has no control, while the flag in the next
             // check is set, and during file playback.
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
             if (TVNGQ70rM6)
                 return;
-            if (kBQGRInkuY.IsFileData)
+            if (_model.IsFileData)
                 return;
-            var graphics = YGYGTE29gB.comboLineStyle.CreateGraphics();
-            var size = graphics.MeasureString(YGYGTE29gB.comboLineStyle.Text, YGYGTE29gB.ToolBar.Font).ToSize();
+            var graphics = _view.comboLineStyle.CreateGraphics();
+            var size = graphics.MeasureString(_view.comboLineStyle.Text, _view.ToolBar.Font).ToSize();
             // The extra 20 pixels leave room for the drop-down button beside the measured text.
-            YGYGTE29gB.comboLineStyle.Size = new Size(size.Width + 20, YGYGTE29gB.comboLineStyle.Height);
+            _view.comboLineStyle.Size = new Size(size.Width + 20, _view.comboLineStyle.Height);
             graphics.Dispose();
             // The toolbar is laid out again because the box width has just changed.
             UpdateToolbarLayout();
@@ -49,16 +49,16 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void comboLineWidth_TextChanged(object sender, EventArgs e)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
             if (TVNGQ70rM6)
                 return;
-            if (kBQGRInkuY.IsFileData)
+            if (_model.IsFileData)
                 return;
-            var graphics = YGYGTE29gB.comboLineWidth.CreateGraphics();
-            var size = graphics.MeasureString(YGYGTE29gB.comboLineWidth.Text, YGYGTE29gB.ToolBar.Font).ToSize();
+            var graphics = _view.comboLineWidth.CreateGraphics();
+            var size = graphics.MeasureString(_view.comboLineWidth.Text, _view.ToolBar.Font).ToSize();
             // The extra 20 pixels leave room for the drop-down button beside the measured text.
-            YGYGTE29gB.comboLineWidth.Size = new Size(size.Width + 20, YGYGTE29gB.comboLineWidth.Height);
+            _view.comboLineWidth.Size = new Size(size.Width + 20, _view.comboLineWidth.Height);
             graphics.Dispose();
             UpdateToolbarLayout();
         }
@@ -66,15 +66,15 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddParameters(List<ParameterBaseDTO> parameterDtoList)
         {
-            if (YGYGTE29gB == null)
+            if (_view == null)
                 return;
 
             // Adding signals while a recording is running or paused is refused with a warning, and
             // the signal list is left unchanged.
-            if (kBQGRInkuY.MonitorState == MonitorState.running || kBQGRInkuY.MonitorState == MonitorState.paused)
+            if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
             {
-                R2uG2PPdTj.Warn(GetLangString(MSG_MIBITEMEDDED) ?? "");
-                QaZGBoW1Ix.ShowDialog(DialogType.Warning,
+                _logger.Warn(GetLangString(MSG_MIBITEMEDDED) ?? "");
+                _messageWindowService.ShowDialog(DialogType.Warning,
                     new DialogConfiguration(
                             MonitorControl.GetLangString(MSG_MIBITEMEDDED),
                             MonitorControl.GetLangString(TX_BLMONITORCONTROLEMRORQ),
@@ -101,7 +101,7 @@ namespace MonCtrlLib
                     // The colour is taken from the signal count after the add, so each new signal
                     // gets the next colour in sequence; a parameter that was refused does not use
                     // up a colour.
-                    signal.SignalPen.Color = GetColor(kBQGRInkuY.Signals.Count);
+                    signal.SignalPen.Color = GetColor(_model.Signals.Count);
                 }
             }
 
@@ -109,7 +109,7 @@ namespace MonCtrlLib
             // rather than per parameter; this runs even when nothing was added.
             CreateMonitorList();
             RefreshMonitorList();
-            YGYGTE29gB.PanelActiveSignal.Invalidate();
+            _view.PanelActiveSignal.Invalidate();
             InitShowCaption();
             InitShowPanelSignals();
             InitLegend(false);
@@ -131,7 +131,7 @@ namespace MonCtrlLib
             AppParameterDTO appParameterDTO = null;
             List<string> paramStringRep = new List<string>();
 
-            if (YGYGTE29gB == null)
+            if (_view == null)
             {
                 return null;
             }
@@ -209,8 +209,8 @@ namespace MonCtrlLib
                     || parameterType == DriveParameterType.DOMAIN
                     || parameterType == DriveParameterType.BLOCK)
                 {
-                    R2uG2PPdTj.Info(GetLangString(OTTDMCHMAT) ?? "");
-                    QaZGBoW1Ix.ShowDialog(DialogType.Warning,
+                    _logger.Info(GetLangString(OTTDMCHMAT) ?? "");
+                    _messageWindowService.ShowDialog(DialogType.Warning,
                                             new DialogConfiguration(
                                                 MonitorControl.GetLangString(OTTDMCHMAT),
                                                 MonitorControl.GetLangString(MSG_ADOUCPSTDTTTCATNA),
@@ -239,35 +239,35 @@ namespace MonCtrlLib
             // Live signals cannot be mixed with file data, so the file signals are cleared before
             // the user is asked. If the user then answers No, those signals stay cleared and the
             // mode stays on file data.
-            if (kBQGRInkuY.MonitorMode == MonitorMode.FileData)
+            if (_model.MonitorMode == MonitorMode.FileData)
             {
-                kBQGRInkuY.Signals.Clear();
-                kBQGRInkuY.ArithmeticSignals.Clear();
+                _model.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
 
-                QaZGBoW1Ix.ShowDialog(DialogType.Question, new DialogConfiguration(
+                _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(
                                             MonitorControl.GetLangString(MSG_WARNINGPARAMETER) + " " + GetLangString(IAOARU),
                                             MonitorControl.GetLangString(TX_NSBLMOUIGBE),
                                             new Guid(MessageUserControlDialogCloseToken),
                                             MessageBoxButton.YesNo));
 
-                if (QaZGBoW1Ix.Result == MessageBoxResult.No)
+                if (_messageWindowService.Result == MessageBoxResult.No)
                 {
                     return null;
                 }
 
-                kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+                _model.MonitorMode = MonitorMode.OnLineData;
                 OnMonitorModeChanged();
             }
 
-            kBQGRInkuY.Trigger.StartCondition = StartStopCondition.byHand;
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.Trigger.StartCondition = StartStopCondition.byHand;
+            _model.MonitorState = MonitorState.idle;
 
             // The switch to online mode fires the mode-change handler only when the mode actually
             // changed, so a second notification is avoided after the file-data branch.
-            var previousMode = kBQGRInkuY.MonitorMode;
-            kBQGRInkuY.MonitorMode = MonitorMode.OnLineData;
+            var previousMode = _model.MonitorMode;
+            _model.MonitorMode = MonitorMode.OnLineData;
 
-            if (previousMode != kBQGRInkuY.MonitorMode)
+            if (previousMode != _model.MonitorMode)
             {
                 OnMonitorModeChanged();
             }
@@ -279,34 +279,34 @@ namespace MonCtrlLib
             }
 
             var signal = parameterDTO != null
-                ? new Signal(parameterDTO, parameter.DriveParameter, kBQGRInkuY.MonitorSettings, paramStringRep, QaZGBoW1Ix)
-                : new Signal(appParameterDTO, kBQGRInkuY.MonitorSettings, QaZGBoW1Ix);
+                ? new Signal(parameterDTO, parameter.DriveParameter, _model.MonitorSettings, paramStringRep, _messageWindowService)
+                : new Signal(appParameterDTO, _model.MonitorSettings, _messageWindowService);
 
             if (signal.Parameter == null)
             {
                 return null;
             }
 
-            kBQGRInkuY.Signals.Add(signal);
+            _model.Signals.Add(signal);
             // The offset and scale tables are indexed by signal position, so they must be written
             // right after the add while Count - 1 still points at the new signal.
-            kBQGRInkuY.SignalOffsets[kBQGRInkuY.Signals.Count - 1] = signal.Offset;
-            kBQGRInkuY.SignalScales[kBQGRInkuY.Signals.Count - 1] = signal.Scale;
+            _model.SignalOffsets[_model.Signals.Count - 1] = signal.Offset;
+            _model.SignalScales[_model.Signals.Count - 1] = signal.Scale;
 
-            YGYGTE29gB.comboSignal.Items.Add(new KeyValuePair<string, string>(
-                String.Format(FMT_SIGNALKEY, kBQGRInkuY.Signals.Count - 1),
-                String.Format(FMT_SIGNALVALUE, kBQGRInkuY.Signals.Count - 1, signal.Name)));
+            _view.comboSignal.Items.Add(new KeyValuePair<string, string>(
+                String.Format(FMT_SIGNALKEY, _model.Signals.Count - 1),
+                String.Format(FMT_SIGNALVALUE, _model.Signals.Count - 1, signal.Name)));
 
             // The first signal added becomes the active and selected one.
-            if (kBQGRInkuY.Signals.Count == 1)
+            if (_model.Signals.Count == 1)
             {
-                YGYGTE29gB.comboSignal.SelectedIndex = 0;
-                kBQGRInkuY.ActiveSignalIndex = 0;
+                _view.comboSignal.SelectedIndex = 0;
+                _model.ActiveSignalIndex = 0;
             }
 
-            kBQGRInkuY.Trigger.StartCondition = StartStopCondition.byHand;
-            kBQGRInkuY.Trigger.StopCondition = StartStopCondition.byHand;
-            kBQGRInkuY.MonitorState = MonitorState.idle;
+            _model.Trigger.StartCondition = StartStopCondition.byHand;
+            _model.Trigger.StopCondition = StartStopCondition.byHand;
+            _model.MonitorState = MonitorState.idle;
 
             if (saveConfiguration)
             {

@@ -19,39 +19,39 @@ namespace MonCtrlLib
                 return;
 
             // Reset signal list
-            while (_monitorControlModel.Signals.Count > 0)
-                _monitorControlModel.Signals.RemoveAt(0);
+            while (_model.Signals.Count > 0)
+                _model.Signals.RemoveAt(0);
 
             // Add new signals
             foreach (var t in signalList)
             {
-                _monitorControlModel.Signals.Add(t);
+                _model.Signals.Add(t);
 
                 // The limits are written at the index of the signal just added, so signal i always
                 // has ActualMin[i] and ActualMax[i].
-                _monitorControlModel.ActualMin[_monitorControlModel.Signals.Count - 1] =
+                _model.ActualMin[_model.Signals.Count - 1] =
                     t.MinValue;
-                _monitorControlModel.ActualMax[_monitorControlModel.Signals.Count - 1] =
+                _model.ActualMax[_model.Signals.Count - 1] =
                     t.MaxValue;
 
                 _monitorControl.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(
-                    $"{_monitorControlModel.Signals.Count - 1}",
-                    $"{_monitorControlModel.Signals.Count - 1} : {t.FaceName}"));
+                    $"{_model.Signals.Count - 1}",
+                    $"{_model.Signals.Count - 1} : {t.FaceName}"));
 
                 // Only the first signal added becomes the active signal, and the combo box is
                 // selected to match.
-                if (_monitorControlModel.Signals.Count != 1)
+                if (_model.Signals.Count != 1)
                     continue;
 
                 _monitorControl.ComboActiveSignal.SelectedIndex = 0;
-                _monitorControlModel.ActiveSignal = 0;
+                _model.ActiveSignal = 0;
             }
 
             SetSignalNames();
 
             // Arithmetic signals are cleared because they may depend on the signals that were
             // replaced.
-            _monitorControlModel.ArithmeticSignals.Clear();
+            _model.ArithmeticSignals.Clear();
 
             _monitorControl.PanelActiveSignal.Invalidate();
 
@@ -72,7 +72,7 @@ namespace MonCtrlLib
             var returnStatus = false;
 
             // Check whether no more than the maximum possible number of signals were added 
-            if (_monitorControlModel.Signals.Count < _monitorControlModel.MaxSignals) return returnStatus;
+            if (_model.Signals.Count < _model.MaxSignals) return returnStatus;
 
             _customLogger.LogDebug(LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED ?? "");
 
@@ -87,12 +87,12 @@ namespace MonCtrlLib
 
         public void textBoxScaleX_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_monitorControl == null || _movingSlider || _monitorControlModel.TVIsTimeBase || e == null)
+            if (_monitorControl == null || _movingSlider || _model.TVIsTimeBase || e == null)
                 return;
 
             // The flag is cleared on every key down and set again only for a rejected key, so
             // KeyPress sees the decision for this key alone.
-            _monitorControlModel.ExpandScaleX(false);
+            _model.ExpandScaleX(false);
 
             // Backspace is always accepted so the user can delete digits even when the box is
             // full.
@@ -109,13 +109,13 @@ namespace MonCtrlLib
                     if ((e.KeyCode < Keys.D0 || e.KeyCode > Keys.D9) &&
                         (e.KeyCode < Keys.NumPad0 || e.KeyCode > Keys.NumPad9))
                     {
-                        _monitorControlModel.ExpandScaleX(true);
+                        _model.ExpandScaleX(true);
                     }
                 }
                 else
                 {
                     // No more than three digits are allowed
-                    _monitorControlModel.ExpandScaleX(true);
+                    _model.ExpandScaleX(true);
                 }
             }
 
@@ -126,11 +126,11 @@ namespace MonCtrlLib
 
         public void textBoxScaleX_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_movingSlider || _monitorControlModel.TVIsTimeBase || e == null)
+            if (_movingSlider || _model.TVIsTimeBase || e == null)
                 return;
 
             // Swallow the character of a key that was rejected on key down
-            if (_monitorControlModel.ScaleXExpanded)
+            if (_model.ScaleXExpanded)
                 e.Handled = true;
         }
 
@@ -201,7 +201,7 @@ namespace MonCtrlLib
             if (!scrollBar.Enabled)
                 return;
 
-            if (_monitorControlModel.TvShowType == default && scrollBar.Value == 0)
+            if (_model.TvShowType == default && scrollBar.Value == 0)
                 return;
 
             // Scroll so that the time in the middle of the view stays the same

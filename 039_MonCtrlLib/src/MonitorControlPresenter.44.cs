@@ -24,11 +24,11 @@ namespace MonCtrlLib
             IDialogExportGraph dialogExportGraph;
             if (!TVNGQ70rM6)
             {
-                if ((YGYGTE29gB != null) && !kBQGRInkuY.IsEmpty)
+                if ((_view != null) && !_model.IsEmpty)
                 {
                     // Whole-range export is offered only when the monitor is neither running nor
                     // paused.
-                    allTime = (kBQGRInkuY.MonitorState != MonitorState.paused) && (kBQGRInkuY.MonitorState != MonitorState.running);
+                    allTime = (_model.MonitorState != MonitorState.paused) && (_model.MonitorState != MonitorState.running);
                     dialogExportGraph = CreateDialogExportGraph.Invoke(allTime);
                     try
                     {
@@ -37,16 +37,16 @@ namespace MonCtrlLib
                             bool restart = false;
                             // Pausing a running monitor freezes the data while it is saved;
                             // restart records that it must be resumed on every exit path below.
-                            if(kBQGRInkuY.MonitorState == MonitorState.running)
+                            if(_model.MonitorState == MonitorState.running)
                             {
-                                kBQGRInkuY.MonitorState = MonitorState.paused;
+                                _model.MonitorState = MonitorState.paused;
                                 restart = true;
-                                YGYGTE29gB.Cursor = System.Windows.Forms.Cursors.WaitCursor;
+                                _view.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                                 // DoEvents lets the pause and wait cursor take effect; the control
                                 // may be disposed or cleared meanwhile, so the state is checked
                                 // again.
                                 System.Windows.Forms.Application.DoEvents();
-                                if (TVNGQ70rM6 || kBQGRInkuY.IsEmpty)
+                                if (TVNGQ70rM6 || _model.IsEmpty)
                                 {
                                     // This early return leaves the monitor paused and the wait
                                     // cursor set.
@@ -54,9 +54,9 @@ namespace MonCtrlLib
                                 }
                             }
                             string sourceFile = String.Empty;
-                            if (kBQGRInkuY.FilesOnMonitor.Length > 0)
+                            if (_model.FilesOnMonitor.Length > 0)
                             {
-                                sourceFile = kBQGRInkuY.FilesOnMonitor[0];
+                                sourceFile = _model.FilesOnMonitor[0];
                             }
                             bool deleteSourceFile = false;
                             // A CSV export needs a recording file; without one the current data is
@@ -65,28 +65,28 @@ namespace MonCtrlLib
                             {
                                 
                                 // Given the outer check, this condition always holds.
-                                if(kBQGRInkuY.MonitorState == MonitorState.stopped || (kBQGRInkuY.MonitorState != MonitorState.stopped && String.IsNullOrEmpty(sourceFile)))
+                                if(_model.MonitorState == MonitorState.stopped || (_model.MonitorState != MonitorState.stopped && String.IsNullOrEmpty(sourceFile)))
                                 {
                                     // Export all informations
-                                    sourceFile = iokGMvgopW.Path.GetTempFileName();
+                                    sourceFile = _fileSystem.Path.GetTempFileName();
                                     deleteSourceFile = true;
                                     if (!SaveMonitorData(sourceFile, false, false, false))
                                     {
                                         try
                                         {
-                                            iokGMvgopW.File.Delete(sourceFile);
+                                            _fileSystem.File.Delete(sourceFile);
                                         }
                                         catch (Exception e1)
                                         {
-                                            R2uG2PPdTj.LogError(Resource.ON_CLOSING_EXCEPTION + sourceFile + " " +
+                                            _logger.LogError(Resource.ON_CLOSING_EXCEPTION + sourceFile + " " +
                                                 e1.Message);
                                         }
                                         // Every early return must undo the pause and cursor change
                                         // done above.
                                         if (restart)
                                         {
-                                            kBQGRInkuY.MonitorState = MonitorState.running;
-                                            YGYGTE29gB.Cursor = System.Windows.Forms.Cursors.Default;
+                                            _model.MonitorState = MonitorState.running;
+                                            _view.Cursor = System.Windows.Forms.Cursors.Default;
                                         }
                                         return;
                                     }
@@ -101,9 +101,9 @@ namespace MonCtrlLib
 
                             try
                             {
-                                if (!String.IsNullOrEmpty(kBQGRInkuY.RecentExportSaveAs))
+                                if (!String.IsNullOrEmpty(_model.RecentExportSaveAs))
                                 {
-                                    saveFileDialog.FileName = kBQGRInkuY.RecentExportSaveAs;
+                                    saveFileDialog.FileName = _model.RecentExportSaveAs;
                                 }
                                 if (saveFileDialog.ShowDialog() == DialogResult.OK)
                                 {
@@ -111,31 +111,31 @@ namespace MonCtrlLib
                                     {
                                         if (restart)
                                         {
-                                            kBQGRInkuY.MonitorState = MonitorState.running;
-                                            YGYGTE29gB.Cursor = System.Windows.Forms.Cursors.Default;
+                                            _model.MonitorState = MonitorState.running;
+                                            _view.Cursor = System.Windows.Forms.Cursors.Default;
                                         }
                                         return;
                                     }
                                     else
                                     {
                                         // to avoid sharing violation
-                                        if (iokGMvgopW.File.Exists(saveFileDialog.FileName))
+                                        if (_fileSystem.File.Exists(saveFileDialog.FileName))
                                         {
                                             try
                                             {
-                                                iokGMvgopW.File.Delete(saveFileDialog.FileName);
+                                                _fileSystem.File.Delete(saveFileDialog.FileName);
                                             }
                                             catch (Exception e2)
                                             {
-                                                R2uG2PPdTj.LogError(e2.Message + " " + saveFileDialog.FileName);
-                                                QaZGBoW1Ix.ShowDialog(DialogType.Error,
+                                                _logger.LogError(e2.Message + " " + saveFileDialog.FileName);
+                                                _messageWindowService.ShowDialog(DialogType.Error,
                                                     new DialogConfiguration(Resource.ERROR_DELETE_FILE,
                                                     Resource.ERROR_MESG, Guid.Parse("6f1c2a4e-3b5d-4e7f-9a8b-0c1d2e3f4a5b"),
                                                     MessageBoxButton.OK));
                                                 if (restart)
                                                 {
-                                                    kBQGRInkuY.MonitorState = MonitorState.running;
-                                                    YGYGTE29gB.Cursor = System.Windows.Forms.Cursors.Default;
+                                                    _model.MonitorState = MonitorState.running;
+                                                    _view.Cursor = System.Windows.Forms.Cursors.Default;
                                                 }
                                                 return;
                                             }
@@ -153,7 +153,7 @@ namespace MonCtrlLib
                                         if (dialogExportGraph.IsAllTime)
                                         {
                                             startTime = ConvertTime(0);
-                                            time = ConvertTime(YGYGTE29gB.TimeAxis.Maximum);
+                                            time = ConvertTime(_view.TimeAxis.Maximum);
                                         }
                                         else
                                         {
@@ -173,9 +173,9 @@ namespace MonCtrlLib
                                         ExportPng(saveFileDialog.FileName, startTime,
                                                             time, dialogExportGraph.Comment);
                                     }
-                                    R2uG2PPdTj.LogInformation((String.Concat(Resource.EXPORT_TO_FILE, " ",
+                                    _logger.LogInformation((String.Concat(Resource.EXPORT_TO_FILE, " ",
                                         saveFileDialog.FileName)));
-                                    QaZGBoW1Ix.ShowDialog(DialogType.Message,
+                                    _messageWindowService.ShowDialog(DialogType.Message,
                                         new DialogConfiguration(saveFileDialog.FileName,
                                         Resource.EXPORT_TO_FILE, Guid.Parse("40CFBCBB-E437-427B-A870-FE1EA4D0F9AD"),
                                         MessageBoxButton.OK));
@@ -190,12 +190,12 @@ namespace MonCtrlLib
                             {
                                 // Deleted only after the export finishes, since ExportFile reads
                                 // from this file.
-                                iokGMvgopW.File.Delete(sourceFile);//delete temporay file
+                                _fileSystem.File.Delete(sourceFile);//delete temporay file
                             }
                             if (restart)
                             {
-                                kBQGRInkuY.MonitorState = MonitorState.running;
-                                YGYGTE29gB.Cursor = System.Windows.Forms.Cursors.Default;
+                                _model.MonitorState = MonitorState.running;
+                                _view.Cursor = System.Windows.Forms.Cursors.Default;
                             }
                         }
                     }
@@ -257,8 +257,8 @@ namespace MonCtrlLib
                             }
                             else
                             {
-                                R2uG2PPdTj.LogError(Resource.INVALID_FILE_TYPE);
-                                QaZGBoW1Ix.ShowDialog(DialogType.Error, 
+                                _logger.LogError(Resource.INVALID_FILE_TYPE);
+                                _messageWindowService.ShowDialog(DialogType.Error, 
                                     new DialogConfiguration(Resource.INVALID_FILE_TYPE,
                                     Resource.ERROR_MESG, Guid.Parse("430b1d0f-993c-4c4a-859e-94a011a49b1e"),
                                     MessageBoxButton.OK));
@@ -315,15 +315,15 @@ namespace MonCtrlLib
                             r.ReadDouble();
                         }
                         // prepare writing files for signals
-                        names = new string[kBQGRInkuY.Signals.Count];
+                        names = new string[_model.Signals.Count];
                         // Each signal's samples are written to their own temp file so the CSV can
                         // be built row by row while reading all signals in parallel, without
                         // holding every column in memory. Signal count comes from the live
                         // monitor, not from signalcount in the file, so the two are assumed to
                         // agree.
-                        for (int i = 0; i < kBQGRInkuY.Signals.Count; i++)
+                        for (int i = 0; i < _model.Signals.Count; i++)
                         {
-                            names[i] = iokGMvgopW.Path.GetTempFileName();
+                            names[i] = _fileSystem.Path.GetTempFileName();
                             using (BinaryWriter w = new BinaryWriter(new FileStream(names[i], FileMode.Create)))
                             {
                                 for (int j = 0; j < rows; j++)
@@ -336,7 +336,7 @@ namespace MonCtrlLib
                     }
                     // prepare reading files for signals
                     BinaryReader[] br = new BinaryReader[names.Length];
-                    for (int i = 0; i < kBQGRInkuY.Signals.Count; i++)
+                    for (int i = 0; i < _model.Signals.Count; i++)
                     {
                         br[i] = new BinaryReader(File.Open(names[i], FileMode.Open, FileAccess.Read));
                     }
@@ -348,32 +348,32 @@ namespace MonCtrlLib
                         string s;
                         // TimeScale is divided by 1e6 per step, e.g. TimeScale 250000 gives t =
                         // 0.25 s at i = 1.
-                        Double t = kBQGRInkuY.Configuration.TimeScale * i / (1e6);
+                        Double t = _model.Configuration.TimeScale * i / (1e6);
 
                         // Decimals follow the trailing zeros of TimeScale: 1000000 gives F0,
                         // 250000 (divisible by 10000) gives F2 -> "0.25", and a scale with no
                         // trailing zero gives F6.
-                        if (kBQGRInkuY.Configuration.TimeScale % (1000000) == 0)
+                        if (_model.Configuration.TimeScale % (1000000) == 0)
                         {
                             s = t.ToString("F0", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (kBQGRInkuY.Configuration.TimeScale % (100000) == 0)
+                        else if (_model.Configuration.TimeScale % (100000) == 0)
                         {
                             s = t.ToString("F1", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (kBQGRInkuY.Configuration.TimeScale % (10000) == 0)
+                        else if (_model.Configuration.TimeScale % (10000) == 0)
                         {
                             s = t.ToString("F2", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (kBQGRInkuY.Configuration.TimeScale % (1000) == 0)
+                        else if (_model.Configuration.TimeScale % (1000) == 0)
                         {
                             s = t.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (kBQGRInkuY.Configuration.TimeScale % (100) == 0)
+                        else if (_model.Configuration.TimeScale % (100) == 0)
                         {
                             s = t.ToString("F4", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (kBQGRInkuY.Configuration.TimeScale % (10) == 0)
+                        else if (_model.Configuration.TimeScale % (10) == 0)
                         {
                             s = t.ToString("F5", System.Globalization.CultureInfo.CurrentUICulture);
                         }
@@ -383,7 +383,7 @@ namespace MonCtrlLib
                         }
 
                         sw.Write(s);
-                        for (int j = 0; j < kBQGRInkuY.Signals.Count; j++)
+                        for (int j = 0; j < _model.Signals.Count; j++)
                         {
                             double y = br[j].ReadDouble();
                             // Samples equal to these two values are written as empty cells instead
@@ -393,10 +393,10 @@ namespace MonCtrlLib
                                 // Precision 3 builds the format "0.000", so 1.5 becomes "1.500";
                                 // precision 0 keeps "0" and rounds to an integer.
                                 string format = "0";
-                                if (kBQGRInkuY.Signals[j].Precision > 0)
+                                if (_model.Signals[j].Precision > 0)
                                 {
                                     format += ".";
-                                    for (int k = 0; k < kBQGRInkuY.Signals[j].Precision; k++)
+                                    for (int k = 0; k < _model.Signals[j].Precision; k++)
                                     {
                                         format += "0";
                                     }
@@ -422,14 +422,14 @@ namespace MonCtrlLib
                     for (int i = 0; i < names.Length; i++)
                     {
                         br[i].Dispose();
-                        iokGMvgopW.File.Delete(names[i]);
+                        _fileSystem.File.Delete(names[i]);
                     }
                 }
             }
             catch (Exception e)
             {
-                R2uG2PPdTj.LogError((Resource.ERROR_EXPORT_TO_FILE + " " + e.Message));
-                QaZGBoW1Ix.ShowDialog(DialogType.Error, 
+                _logger.LogError((Resource.ERROR_EXPORT_TO_FILE + " " + e.Message));
+                _messageWindowService.ShowDialog(DialogType.Error, 
                     new DialogConfiguration(Resource.ERROR_EXPORT_TO_FILE + "\n" + 
                     Resource.EXCEPTION_OF_TYPE + " " + e.Message,
                     Resource.ERROR_MESG, Guid.Parse("586dbeaf-d646-4226-a5d5-c9af3e130a39"),

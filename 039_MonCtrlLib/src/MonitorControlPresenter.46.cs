@@ -25,8 +25,8 @@ namespace MonCtrlLib
             // Assuming LockDownTime and MonitorPosition are in seconds and SampleInterval in
             // microseconds, the 1e6 factor makes the result a count of samples; for example a 0.5
             // s difference at a 1000 us interval gives 500. The cast truncates toward zero.
-            int sampleOffset = (int)(1e6 * (monitorControlModel.LockDownTime - monitorControlModel.MonitorPosition)
-                / monitorControlModel.DataloggerConfiguration.SampleInterval);
+            int sampleOffset = (int)(1e6 * (_model.LockDownTime - _model.MonitorPosition)
+                / _model.DataloggerConfiguration.SampleInterval);
 
             // Find the range of sample sets in the file that holds the current sample set.
             int firstSampleSet = 0;
@@ -34,9 +34,9 @@ namespace MonCtrlLib
             // holds the current sample set, the range of the last counted file is used, and it
             // stays 0..-1 when no file has any.
             int lastSampleSet = -1;
-            for (int fileIndex = 0; fileIndex < monitorControlModel.FilesOnMonitor.Count; fileIndex++)
+            for (int fileIndex = 0; fileIndex < _model.FilesOnMonitor.Count; fileIndex++)
             {
-                int sampleSetCount = ReadFileHeader(monitorControlModel.FilesOnMonitor[fileIndex]);
+                int sampleSetCount = ReadFileHeader(_model.FilesOnMonitor[fileIndex]);
                 // A file whose header cannot be read returns 0, so it adds nothing to the running
                 // index and the range of the previous file is checked again.
                 if (sampleSetCount > 0)
@@ -45,33 +45,33 @@ namespace MonCtrlLib
                     lastSampleSet = firstSampleSet + sampleSetCount - 1;
                 }
 
-                if (monitorControlModel.CurrentSampleSet >= firstSampleSet
-                    && monitorControlModel.CurrentSampleSet <= lastSampleSet)
+                if (_model.CurrentSampleSet >= firstSampleSet
+                    && _model.CurrentSampleSet <= lastSampleSet)
                 {
                     break;
                 }
             }
 
-            int currentSampleSet = monitorControlModel.CurrentSampleSet;
+            int currentSampleSet = _model.CurrentSampleSet;
             // The list and the current sample set are saved first because loading the temporary
             // file replaces them in the model. They are restored afterwards so the view keeps
             // pointing at the original files.
-            List<string> copyOfFilesOnMonitor = new List<string>(monitorControlModel.FilesOnMonitor);
+            List<string> copyOfFilesOnMonitor = new List<string>(_model.FilesOnMonitor);
             string tempFile = fileSystem.Path.GetTempFileName();
 
             WriteSampleSets(tempFile, firstSampleSet, lastSampleSet, sampleOffset);
             // IsAligning stays set while the rewritten data is loaded and the display buffer is
             // cleared. It is reset before the buffer is refilled.
-            monitorControlModel.IsAligning = true;
+            _model.IsAligning = true;
             LoadSampleSets(tempFile);
             // The temporary file is deleted right after loading. If writing or loading throws, it
             // is left behind and IsAligning stays true.
             fileSystem.File.Delete(tempFile);
 
-            monitorControlModel.FilesOnMonitor = copyOfFilesOnMonitor;
-            monitorControlModel.CurrentSampleSet = currentSampleSet;
+            _model.FilesOnMonitor = copyOfFilesOnMonitor;
+            _model.CurrentSampleSet = currentSampleSet;
             ClearDisplayBuffer();
-            monitorControlModel.IsAligning = false;
+            _model.IsAligning = false;
             FetchDataIntoDisplayBuffer(-1);
             monitorControl.LegendPanel.Invalidate();
             UpdateChannels();
@@ -94,7 +94,7 @@ namespace MonCtrlLib
                     step /= 10;
 
                     time = TimeAtXPos(GetCursorX());
-                    while (time > monitorControlModel.LockDownTime && scrollBar.Value < scrollBar.Maximum)
+                    while (time > _model.LockDownTime && scrollBar.Value < scrollBar.Maximum)
                     {
                         if (scrollBar.Value + step <= scrollBar.Maximum)
                         {
@@ -109,7 +109,7 @@ namespace MonCtrlLib
                     }
 
                     time = TimeAtXPos(GetCursorX());
-                    while (time < monitorControlModel.LockDownTime && scrollBar.Value > 0)
+                    while (time < _model.LockDownTime && scrollBar.Value > 0)
                     {
                         if (scrollBar.Value - step >= 0)
                         {
@@ -129,12 +129,12 @@ namespace MonCtrlLib
             int x = GetCursorX();
             // Walking left and then right leaves the cursor on the first pixel at or after the
             // lock-down time. It stops at 0 or at the panel width when that time is out of view.
-            while (TimeAtXPos(x) > monitorControlModel.LockDownTime && x > 0)
+            while (TimeAtXPos(x) > _model.LockDownTime && x > 0)
             {
                 x--;
             }
 
-            while (TimeAtXPos(x) < monitorControlModel.LockDownTime && x < monitorControl.MonitorPanel.Width)
+            while (TimeAtXPos(x) < _model.LockDownTime && x < monitorControl.MonitorPanel.Width)
             {
                 x++;
             }
@@ -142,7 +142,7 @@ namespace MonCtrlLib
             SetCursorX(x);
             monitorControl.MonitorPanel.Invalidate();
             // Clearing LockDown means another Align call needs a new lock-down first.
-            monitorControlModel.LockDown = false;
+            _model.LockDown = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

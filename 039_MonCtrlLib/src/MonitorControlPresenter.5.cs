@@ -22,7 +22,7 @@ namespace MonCtrlLib
         protected void FileAddingThread()
         {
             // Clears any previous invalid-file state before this load attempt.
-            kBQGRInkuY.OnInvalidFile(null);
+            _model.OnInvalidFile(null);
 
             try
             {
@@ -31,14 +31,14 @@ namespace MonCtrlLib
             catch (ThreadAbortException)
             {
                 //beenden
-                R2uG2PPdTj.Log("Exception on FileAddingThread due to Thread Abort Exception. Exiting loop");
+                _logger.Log("Exception on FileAddingThread due to Thread Abort Exception. Exiting loop");
                 return;
             }
             catch (Exception ex)
             {
-                R2uG2PPdTj.Log("Exception from  worker thread.Retyring to add folder. Exception: " + ex.Message);
+                _logger.Log("Exception from  worker thread.Retyring to add folder. Exception: " + ex.Message);
                 // Stores the exception so LoadFile can report it through InvalidFileException.
-                kBQGRInkuY.OnInvalidFile(ex);
+                _model.OnInvalidFile(ex);
             }
 
             // Runs on every path except thread abort, so a failed attempt still waits before the
@@ -54,7 +54,7 @@ namespace MonCtrlLib
         /// -----------------------------------------------------------------------------------------
         private bool LoadFile(string fileName)
         {
-            kBQGRInkuY.Read(fileName);
+            _model.Read(fileName);
 
             no3GhuCBQS().IsBusy = true;
             no3GhuCBQS().StatusText = Application.Current.TryFindResource("LoadingFileStatus") as string;
@@ -62,42 +62,42 @@ namespace MonCtrlLib
             // worker, so they depend on what Read and the worker have set by this point.
             no3GhuCBQS().StartWorker(new ThreadStart(FileAddingThread));
 
-            if (kBQGRInkuY.InvalidFileException == null)
+            if (_model.InvalidFileException == null)
             {
-                if (kBQGRInkuY.FileVersion == 1)
+                if (_model.FileVersion == 1)
                 {
-                    R2uG2PPdTj.Log(Application.Current.TryFindResource("FileWarningCaption") as string ?? "");
+                    _logger.Log(Application.Current.TryFindResource("FileWarningCaption") as string ?? "");
 
-                    QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(
+                    _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                         (string)Application.Current.FindResource("FileWarningCaption"),
                         (string)Application.Current.FindResource("FileWarningMessage"),
                         new Guid("{9E5CE70B-F9F1-44A2-9DE6-7FD97D0C8177}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Default, null, null, null), null, null);
                 }
             }
-            else if ((string)kBQGRInkuY.InvalidFileException.Data[1] == "Critical")
+            else if ((string)_model.InvalidFileException.Data[1] == "Critical")
             {
-                R2uG2PPdTj.Log((string)kBQGRInkuY.InvalidFileException.Data[0] + " - " + kBQGRInkuY.InvalidFileException.Message);
+                _logger.Log((string)_model.InvalidFileException.Data[0] + " - " + _model.InvalidFileException.Message);
 
-                QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(
-                    kBQGRInkuY.InvalidFileException.Message,
-                    (string)kBQGRInkuY.InvalidFileException.Data[0],
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
+                    _model.InvalidFileException.Message,
+                    (string)_model.InvalidFileException.Data[0],
                     new Guid("{69145ADA-5F9F-4738-AE52-342604B32FF7}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Default, null, null, null), null, null);
 
                 // Removes all signals so that nothing from the rejected file remains in the
                 // display.
-                kBQGRInkuY.Signals.Clear();
-                kBQGRInkuY.ArithmeticSignals.Clear();
+                _model.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
                 Emnh2tFCPG();
                 CuLhL0U0j2();
                 return false;
             }
             else
             {
-                R2uG2PPdTj.Log((string)kBQGRInkuY.InvalidFileException.Data[0] + " - " + kBQGRInkuY.InvalidFileException.Message);
+                _logger.Log((string)_model.InvalidFileException.Data[0] + " - " + _model.InvalidFileException.Message);
 
-                QaZGBoW1Ix.ShowDialog(DialogType.Ok, new DialogConfiguration(
-                    kBQGRInkuY.InvalidFileException.Message,
-                    (string)kBQGRInkuY.InvalidFileException.Data[0],
+                _messageWindowService.ShowDialog(DialogType.Ok, new DialogConfiguration(
+                    _model.InvalidFileException.Message,
+                    (string)_model.InvalidFileException.Data[0],
                     new Guid("{3F2B8C41-7D0E-4A6B-9C15-2E8F4D7A6B90}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Default, null, null, null), null, null);
             }
 
@@ -125,26 +125,26 @@ namespace MonCtrlLib
             ArithmeticOperator.Operator op;
 
             //Make sure we are in an operational state
-            if (YGYGTE29gB == null)
+            if (_view == null)
                return;
 
-            kBQGRInkuY.BufferPosition = 0;
+            _model.BufferPosition = 0;
 
             //clear the buffer
-            for (i = 0; i <= kBQGRInkuY.DataDisplayBuffer.GetUpperBound(0); i++)
+            for (i = 0; i <= _model.DataDisplayBuffer.GetUpperBound(0); i++)
             {
-                for (j = 0; j <= kBQGRInkuY.DataDisplayBuffer.GetUpperBound(1); j++)
+                for (j = 0; j <= _model.DataDisplayBuffer.GetUpperBound(1); j++)
                 {
                     // Every cell starts as the "no data" marker, so samples that M52hQJXQbU does
                     // not fill stay marked and propagate into the arithmetic rows.
-                    kBQGRInkuY.DataDisplayBuffer[i, j] = 9.87654321e+009;
+                    _model.DataDisplayBuffer[i, j] = 9.87654321e+009;
                 }
             }
 
             // Pending DataRequests are held back from the window. With SampleCount 5000 and 2
             // pending requests, lastIndex is 4997.
-            if (YGYGTE29gB.DataRequests.Count > 0)
-                lastIndex = kBQGRInkuY.SampleCount - 1 - YGYGTE29gB.DataRequests.Count;
+            if (_view.DataRequests.Count > 0)
+                lastIndex = _model.SampleCount - 1 - _view.DataRequests.Count;
             else
                 lastIndex = h30ht2fqjf() - 1;
 
@@ -155,18 +155,18 @@ namespace MonCtrlLib
 
             // The window ends at lastIndex and covers at most DisplayLength samples, clamped at
             // the start of the data.
-            firstIndex = lastIndex - kBQGRInkuY.DisplayLength + 1;
+            firstIndex = lastIndex - _model.DisplayLength + 1;
             if (firstIndex < 0)
                 firstIndex = 0;
 
             //fill buffer with data
             M52hQJXQbU(firstIndex, lastIndex, signal);
 
-            kBQGRInkuY.BufferPosition = lastIndex - firstIndex;
-            if (kBQGRInkuY.BufferPosition >= kBQGRInkuY.DisplayLength)
-                kBQGRInkuY.BufferPosition = 0;
+            _model.BufferPosition = lastIndex - firstIndex;
+            if (_model.BufferPosition >= _model.DisplayLength)
+                _model.BufferPosition = 0;
 
-            kBQGRInkuY.ValidLength = lastIndex - firstIndex + 1;
+            _model.ValidLength = lastIndex - firstIndex + 1;
 
             // Arithmetic rows are only recomputed when all signals are fetched (-1). A
             // single-signal fetch leaves them holding the marker values written above.
@@ -174,71 +174,71 @@ namespace MonCtrlLib
                 return;
 
             // arithmetic signals operate on two data channels
-            for (n = 0; n < kBQGRInkuY.ArithmeticSignals.Count; n++)
+            for (n = 0; n < _model.ArithmeticSignals.Count; n++)
             {
                 // If Signal1 or Signal2 is not found in Signals, the channel stays 0 and the first
                 // channel's data is used. If a signal appears twice, the last match wins.
                 var channel1 = 0;
                 var channel2 = 0;
 
-                for (m = 0; m < kBQGRInkuY.Signals.Count; m++)
+                for (m = 0; m < _model.Signals.Count; m++)
                 {
-                    if (kBQGRInkuY.Signals[m] == kBQGRInkuY.ArithmeticSignals[n].Signal1)
+                    if (_model.Signals[m] == _model.ArithmeticSignals[n].Signal1)
                         channel1 = m;
-                    if (kBQGRInkuY.Signals[m] == kBQGRInkuY.ArithmeticSignals[n].Signal2)
+                    if (_model.Signals[m] == _model.ArithmeticSignals[n].Signal2)
                         channel2 = m;
                 }
 
                 // Arithmetic outputs are stored after all plain channels, so the buffer's first
                 // dimension must hold Signals.Count + ArithmeticSignals.Count rows. With 3
                 // signals, the second arithmetic signal (n = 1) goes to row 4.
-                var index = kBQGRInkuY.Signals.Count + n;
+                var index = _model.Signals.Count + n;
 
-                for (i = 0; i < kBQGRInkuY.DisplayLength; i++)
+                for (i = 0; i < _model.DisplayLength; i++)
                 {
                     // set output to 9.87654321e+009 if the requested data is not available
-                    if (kBQGRInkuY.DataDisplayBuffer[channel1, i] == 9.87654321e+009 ||
-                        kBQGRInkuY.DataDisplayBuffer[channel2, i] == 9.87654321e+009)
+                    if (_model.DataDisplayBuffer[channel1, i] == 9.87654321e+009 ||
+                        _model.DataDisplayBuffer[channel2, i] == 9.87654321e+009)
                     {
-                        kBQGRInkuY.DataDisplayBuffer[index, i] = 9.87654321e+009;
+                        _model.DataDisplayBuffer[index, i] = 9.87654321e+009;
                         continue;
                     }
 
-                    if (kBQGRInkuY.DataDisplayBuffer[channel1, i] == 1.122334455667789e+017 ||
-                        kBQGRInkuY.DataDisplayBuffer[channel2, i] == 1.122334455667789e+017)
+                    if (_model.DataDisplayBuffer[channel1, i] == 1.122334455667789e+017 ||
+                        _model.DataDisplayBuffer[channel2, i] == 1.122334455667789e+017)
                     {
-                        kBQGRInkuY.DataDisplayBuffer[index, i] = 1.122334455667789e+017;
+                        _model.DataDisplayBuffer[index, i] = 1.122334455667789e+017;
                         continue;
                     }
 
-                    op = kBQGRInkuY.ArithmeticSignals[n].Operator;
+                    op = _model.ArithmeticSignals[n].Operator;
 
                     switch (op)
                     {
                         case ArithmeticOperator.Operator.ADD:
-                            kBQGRInkuY.DataDisplayBuffer[index, i] =
-                                kBQGRInkuY.DataDisplayBuffer[channel1, i] + kBQGRInkuY.DataDisplayBuffer[channel2, i];
+                            _model.DataDisplayBuffer[index, i] =
+                                _model.DataDisplayBuffer[channel1, i] + _model.DataDisplayBuffer[channel2, i];
                             break;
                         case ArithmeticOperator.Operator.MUL:
-                            kBQGRInkuY.DataDisplayBuffer[index, i] =
-                                kBQGRInkuY.DataDisplayBuffer[channel1, i] * kBQGRInkuY.DataDisplayBuffer[channel2, i];
+                            _model.DataDisplayBuffer[index, i] =
+                                _model.DataDisplayBuffer[channel1, i] * _model.DataDisplayBuffer[channel2, i];
                             break;
                         case ArithmeticOperator.Operator.DIV:
                             // Dividing by zero would give Infinity or NaN in double arithmetic.
                             // Here it is marked as unavailable instead.
-                            if (kBQGRInkuY.DataDisplayBuffer[channel2, i] != 0)
+                            if (_model.DataDisplayBuffer[channel2, i] != 0)
                             {
-                                kBQGRInkuY.DataDisplayBuffer[index, i] =
-                                    kBQGRInkuY.DataDisplayBuffer[channel1, i] / kBQGRInkuY.DataDisplayBuffer[channel2, i];
+                                _model.DataDisplayBuffer[index, i] =
+                                    _model.DataDisplayBuffer[channel1, i] / _model.DataDisplayBuffer[channel2, i];
                             }
                             else
                             {
-                                kBQGRInkuY.DataDisplayBuffer[index, i] = 9.87654321e+009;
+                                _model.DataDisplayBuffer[index, i] = 9.87654321e+009;
                             }
                             break;
                         case ArithmeticOperator.Operator.SUB:
-                            kBQGRInkuY.DataDisplayBuffer[index, i] =
-                                kBQGRInkuY.DataDisplayBuffer[channel1, i] - kBQGRInkuY.DataDisplayBuffer[channel2, i];
+                            _model.DataDisplayBuffer[index, i] =
+                                _model.DataDisplayBuffer[channel1, i] - _model.DataDisplayBuffer[channel2, i];
                             break;
                     }
                 }

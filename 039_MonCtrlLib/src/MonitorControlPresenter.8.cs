@@ -17,9 +17,9 @@ namespace MonCtrlLib
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void FileReading()
 		{
-			kBQGRInkuY.ReadingState = FileReadingState.Ok;
+			_model.ReadingState = FileReadingState.Ok;
 			GetProgressWindow().Progress = 0;
-			BinaryReader reader = new BinaryReader(File.Open(kBQGRInkuY.FilePath, FileMode.Open, FileAccess.Read));
+			BinaryReader reader = new BinaryReader(File.Open(_model.FilePath, FileMode.Open, FileAccess.Read));
 			try
 			{
 				// The version header decides which optional fields follow. An unknown header stops
@@ -36,25 +36,25 @@ namespace MonCtrlLib
 					case "MPR_Composer6_V2":
 						break;
 					default:
-						kBQGRInkuY.ReadingState = FileReadingState.FormatError;
+						_model.ReadingState = FileReadingState.FormatError;
 						return;
 				}
 
 				// The header fields are read in the same order they appear in the file; this value
 				// is the sample count for each signal.
 				int number = reader.ReadInt32();
-				kBQGRInkuY.MeasurementDate = DateTime.FromBinary(reader.ReadInt64());
+				_model.MeasurementDate = DateTime.FromBinary(reader.ReadInt64());
 				int sigCount = reader.ReadInt32();
 				int arithSigCount = reader.ReadInt32();
-				kBQGRInkuY.Config.GridHorzCount = reader.ReadInt32();
+				_model.Config.GridHorzCount = reader.ReadInt32();
 
-				kBQGRInkuY.Signals.Clear();
-				kBQGRInkuY.ArithmeticSignals.Clear();
+				_model.Signals.Clear();
+				_model.ArithmeticSignals.Clear();
 
 				//Read Signal Data
 				for (int i = 0; i < sigCount; i++)
 				{
-					Signal signal = new Signal(reader.ReadString(), 0, 0, null, QaZGBoW1Ix);
+					Signal signal = new Signal(reader.ReadString(), 0, 0, null, _messageWindowService);
 					signal.Channel = reader.ReadInt32();
 					signal.SignalTypeIndex = reader.ReadInt32();
 					signal.Caption = reader.ReadString();
@@ -86,22 +86,22 @@ namespace MonCtrlLib
 							signal.BitNames = BitNames;
 						}
 					}
-					kBQGRInkuY.Signals.Add(signal);
+					_model.Signals.Add(signal);
 				}
 
 				//Read Arithmetic Signal Data
 				for (int i = 0; i < arithSigCount; i++)
 				{
-					ArithmeticSignal aSig = new ArithmeticSignal(QaZGBoW1Ix);
+					ArithmeticSignal aSig = new ArithmeticSignal(_messageWindowService);
 					aSig.Caption = reader.ReadString();
 					ArithmeticSignal aSigTemp = aSig;
 					int sig1 = reader.ReadInt32();
 					// The indices refer to signals already read from this file, so calculated
 					// channels must be read after the plain signals. An index outside that range
 					// throws and ends the load.
-					aSigTemp.SetSignal1(kBQGRInkuY.Signals[sig1]);
+					aSigTemp.SetSignal1(_model.Signals[sig1]);
 					int sig2 = reader.ReadInt32();
-					aSigTemp.SetSignal2(kBQGRInkuY.Signals[sig2]);
+					aSigTemp.SetSignal2(_model.Signals[sig2]);
 					string s1 = reader.ReadString();
 					if (s1 == ArithmeticOperator.Operator.ADD.ToString())
 					{
@@ -127,7 +127,7 @@ namespace MonCtrlLib
 					aSigTemp.Max = reader.ReadDouble();
 					aSigTemp.ZeroLevel = reader.ReadDouble();
 					aSigTemp.FullScale = reader.ReadDouble();
-					kBQGRInkuY.ArithmeticSignals.Add(aSig);
+					_model.ArithmeticSignals.Add(aSig);
 				}
 
 				//Create Data File
@@ -136,7 +136,7 @@ namespace MonCtrlLib
 				ResetCache();
 
 				//Read Data Info.
-				for (int i = 0; i < kBQGRInkuY.Signals.Count; i++)
+				for (int i = 0; i < _model.Signals.Count; i++)
 				{
 					// Every signal block holds the same sample count from the header, so each
 					// signal is split the same way. Example: with 25000 samples and a buffer of
@@ -148,7 +148,7 @@ namespace MonCtrlLib
 					// keeps one full buffer in memory instead of writing an empty remainder.
 					while (dataCount > DataBufferLength)
 					{
-						BinaryWriter writer = new BinaryWriter(new FileStream(GetBinaryFilePath(kBQGRInkuY.FolderPath, fileCount, i), FileMode.Create));
+						BinaryWriter writer = new BinaryWriter(new FileStream(GetBinaryFilePath(_model.FolderPath, fileCount, i), FileMode.Create));
 						try
 						{
 							for (int j = 0; j < DataBufferLength; j++)
@@ -158,7 +158,7 @@ namespace MonCtrlLib
 								// Progress is the share of all samples across all signals read so
 								// far, so it rises steadily from 0 toward 100 over the whole
 								// sample section.
-								GetProgressWindow().Progress = (int)(100.0 * (i * number + fileCount * DataBufferLength + j) / (kBQGRInkuY.Signals.Count * number));
+								GetProgressWindow().Progress = (int)(100.0 * (i * number + fileCount * DataBufferLength + j) / (_model.Signals.Count * number));
 							}
 						}
 						finally
@@ -173,24 +173,24 @@ namespace MonCtrlLib
 					}
 					for (int j = 0; j < dataCount; j++)
 					{
-						kBQGRInkuY.ImportedData[i][j] = reader.ReadDouble();
+						_model.ImportedData[i][j] = reader.ReadDouble();
 					}
 					// These are overwritten on every pass, so they end up holding the values of
 					// the last signal; this only agrees with the others because all signals share
 					// one sample count.
-					kBQGRInkuY.FileCount = fileCount;
-					kBQGRInkuY.ActiveBufferLength = dataCount;
+					_model.FileCount = fileCount;
+					_model.ActiveBufferLength = dataCount;
 				}
 
 				// Only these formats store the measurement time after the samples, so it must be
 				// read after the sample loop and never before it.
 				if (s == "Brivotra_v.1.5" || s == "Brivotra_v.1.6" || s == "MPR_Composer6_V1" || s == "MPR_Composer6_V2")
 				{
-					kBQGRInkuY.MeasurementTimeInSeconds = reader.ReadDouble();
+					_model.MeasurementTimeInSeconds = reader.ReadDouble();
 				}
 				else
 				{
-					kBQGRInkuY.MeasurementTimeInSeconds = 0;
+					_model.MeasurementTimeInSeconds = 0;
 				}
 
 				GetProgressWindow().Progress = 100;
@@ -237,20 +237,20 @@ namespace MonCtrlLib
 		{
 			// This is cleared first so that an exception from an earlier load cannot be reported
 			// for this one.
-			kBQGRInkuY.ReadingException = null;
+			_model.ReadingException = null;
 			try
 			{
 				FileReading();
 			}
 			catch (ThreadAbortException)
 			{
-				R2uG2PPdTj.Log("FileReadingThread Closed");
+				_logger.Log("FileReadingThread Closed");
 				return;
 			}
 			catch (Exception error)
 			{
-				R2uG2PPdTj.Log("File Read Exception Error:" + kBQGRInkuY.FilePath + "\n" + error);
-				kBQGRInkuY.ReadingException = error;
+				_logger.Log("File Read Exception Error:" + _model.FilePath + "\n" + error);
+				_model.ReadingException = error;
 			}
 
 			Thread.Sleep(3000);
@@ -266,30 +266,30 @@ namespace MonCtrlLib
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private bool loadFile(string path)
 		{
-			if (YGYGTE29gB == null)
+			if (_view == null)
 			{
 				return false;
 			}
 			FileInfo file = new FileInfo(path);
 			if (!file.Exists)
 			{
-				R2uG2PPdTj.Log(LanguageManager.GetText("File Load Done") + "\n" + path);
-				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Load Done") + "\n" + path, LanguageManager.Translate("Error"), new Guid("{140EF8E4-B527-437E-A031-777DF72B1E58}")));
+				_logger.Log(LanguageManager.GetText("File Load Done") + "\n" + path);
+				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Load Done") + "\n" + path, LanguageManager.Translate("Error"), new Guid("{140EF8E4-B527-437E-A031-777DF72B1E58}")));
 				return false;
 			}
 			// The file size is converted to MB, using 1048576 bytes per MB, so it can be compared
 			// with the configured free space figures.
 			double length = file.Length / 1048576.0;
-			if (kBQGRInkuY.Config.AvailableDiskSpaceInMB - length < kBQGRInkuY.Config.MinimumFreeDiskSpaceInMB)
+			if (_model.Config.AvailableDiskSpaceInMB - length < _model.Config.MinimumFreeDiskSpaceInMB)
 			{
-				R2uG2PPdTj.Log(LanguageManager.GetText("Error") + ": " + LanguageManager.GetText("Load Data File First"));
-				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("Error"), LanguageManager.Translate("Load Data File First"), new Guid("{E1D6F7F8-9AA4-42B2-8ACB-90C0A60EC318}")));
+				_logger.Log(LanguageManager.GetText("Error") + ": " + LanguageManager.GetText("Load Data File First"));
+				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("Error"), LanguageManager.Translate("Load Data File First"), new Guid("{E1D6F7F8-9AA4-42B2-8ACB-90C0A60EC318}")));
 				return false;
 			}
 
-			kBQGRInkuY.FileLoops = 0;
-			kBQGRInkuY.ComposerVersion = ComposerVersion;
-			kBQGRInkuY.FilePath = path;
+			_model.FileLoops = 0;
+			_model.ComposerVersion = ComposerVersion;
+			_model.FilePath = path;
 			GetProgressWindow().CanCancel = true;
 			GetProgressWindow().Title = LanguageManager.GetText("Loading File");
 			GetProgressWindow().Run(new ThreadStart(FileReadingThread));
@@ -297,28 +297,28 @@ namespace MonCtrlLib
 			// further down before the method returns false.
 			if (GetProgressWindow().IsCancelled)
 			{
-				kBQGRInkuY.MonitorMode = MonitorMode.FileData;
+				_model.MonitorMode = MonitorMode.FileData;
 			}
 
-			if (kBQGRInkuY.ReadingState == FileReadingState.ReadError)
+			if (_model.ReadingState == FileReadingState.ReadError)
 			{
-				R2uG2PPdTj.Log(LanguageManager.GetText("File Read Error") ?? string.Empty);
-				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Read Error"), LanguageManager.Translate("Error"), new Guid("{3C9A51E2-7B84-4D1F-9E26-A05B8F13C7D4}")));
+				_logger.Log(LanguageManager.GetText("File Read Error") ?? string.Empty);
+				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Read Error"), LanguageManager.Translate("Error"), new Guid("{3C9A51E2-7B84-4D1F-9E26-A05B8F13C7D4}")));
 			}
-			if (kBQGRInkuY.ReadingState == FileReadingState.FormatError)
+			if (_model.ReadingState == FileReadingState.FormatError)
 			{
-				R2uG2PPdTj.Log(LanguageManager.GetText("File Format Error") ?? string.Empty);
-				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Format Error"), LanguageManager.Translate("Error"), new Guid("{8F27D4B0-1E6C-4A93-B5D8-62C0E7A94F15}")));
+				_logger.Log(LanguageManager.GetText("File Format Error") ?? string.Empty);
+				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("File Format Error"), LanguageManager.Translate("Error"), new Guid("{8F27D4B0-1E6C-4A93-B5D8-62C0E7A94F15}")));
 			}
 
-			if (kBQGRInkuY.ReadingException != null)
+			if (_model.ReadingException != null)
 			{
-				R2uG2PPdTj.Log(LanguageManager.GetText("Load File Error") + "\n" + path);
-				QaZGBoW1Ix.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("Load File Error") + ": " + path + "\n" + LanguageManager.GetText("Description") + "\n" + kBQGRInkuY.ReadingException.ToString(), LanguageManager.Translate("Error"), new Guid("{D51B6E83-2A0F-4C7E-8D94-3F7A12B6E0C9}")));
+				_logger.Log(LanguageManager.GetText("Load File Error") + "\n" + path);
+				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(LanguageManager.Translate("Load File Error") + ": " + path + "\n" + LanguageManager.GetText("Description") + "\n" + _model.ReadingException.ToString(), LanguageManager.Translate("Error"), new Guid("{D51B6E83-2A0F-4C7E-8D94-3F7A12B6E0C9}")));
 				// After a failure the partly read signals and the data files are reset, so the
 				// display does not show a half-loaded recording.
-				kBQGRInkuY.Signals.Clear();
-				kBQGRInkuY.ArithmeticSignals.Clear();
+				_model.Signals.Clear();
+				_model.ArithmeticSignals.Clear();
 				InitialFileBinaryData();
 				ResetCache();
 			}
@@ -328,30 +328,30 @@ namespace MonCtrlLib
 			// gives 13; anything of 100 s or more keeps the current maximum.
 			if (measurementTime < 100)
 			{
-				kBQGRInkuY.MaxDisplayTime = (int)measurementTime + 1;
-				if (kBQGRInkuY.MaxDisplayTime > 100)
+				_model.MaxDisplayTime = (int)measurementTime + 1;
+				if (_model.MaxDisplayTime > 100)
 				{
-					kBQGRInkuY.MaxDisplayTime = 100;
+					_model.MaxDisplayTime = 100;
 				}
-				MonCtrlStyle.MaxTime = kBQGRInkuY.MaxDisplayTime;
-				YGYGTE29gB.MaxTimeLabel.Text = kBQGRInkuY.MaxDisplayTime.ToString();
+				MonCtrlStyle.MaxTime = _model.MaxDisplayTime;
+				_view.MaxTimeLabel.Text = _model.MaxDisplayTime.ToString();
 			}
-			YGYGTE29gB.TimeScrollBar.Value = 0;
+			_view.TimeScrollBar.Value = 0;
 			GetDisplayScale().Horizontal = 1d;
 			GetDisplayScale().Vertical = 1d;
-			kBQGRInkuY.DisplayBufferLength = GetDisplayBufferLength();
+			_model.DisplayBufferLength = GetDisplayBufferLength();
 			ResetCache();
 			FetchDataIntoDisplayBuffer(-1);
 
-			if (GetProgressWindow().IsCancelled || kBQGRInkuY.ReadingException != null)
+			if (GetProgressWindow().IsCancelled || _model.ReadingException != null)
 			{
-				kBQGRInkuY.Signals.Clear();
+				_model.Signals.Clear();
 				return false;
 			}
 
-			kBQGRInkuY.FilesOnMonitor.Clear();
-			kBQGRInkuY.FilesOnMonitor.Add(path);
-			kBQGRInkuY.MonitorMode = MonitorMode.FileData;
+			_model.FilesOnMonitor.Clear();
+			_model.FilesOnMonitor.Add(path);
+			_model.MonitorMode = MonitorMode.FileData;
 			return true;
 		}
 	}

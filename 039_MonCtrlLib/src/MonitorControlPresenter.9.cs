@@ -43,8 +43,8 @@ namespace MonCtrlLib
             int FillIndex = 0;
             int RestIndex = 0;
             string ext = "";
-            using (BinaryReader rd = new BinaryReader(File.Open(kBQGRInkuY.TildeFileName, FileMode.Open, FileAccess.Read)))
-                using (BinaryWriter wr = new BinaryWriter(File.Open(kBQGRInkuY.PATFileName, FileMode.Create)))
+            using (BinaryReader rd = new BinaryReader(File.Open(_model.TildeFileName, FileMode.Open, FileAccess.Read)))
+                using (BinaryWriter wr = new BinaryWriter(File.Open(_model.PATFileName, FileMode.Create)))
                 {
                     ext = rd.ReadString();
                     // Unknown headers end the conversion without error, leaving an empty output
@@ -78,11 +78,11 @@ namespace MonCtrlLib
                     // Header count is scaled to the downsampled length, e.g. DataCount 1000 and
                     // SampleCount 4 with divider 2 gives 2000; a zero divider throws here before
                     // any data is copied.
-                    wr.Write((DataCount * SampleCount) / kBQGRInkuY.Settings.SampleDivider);
+                    wr.Write((DataCount * SampleCount) / _model.Settings.SampleDivider);
                     wr.Write(TildesFileSize);
                     wr.Write(MonitorCount);
                     wr.Write(DataSetCount);
-                    wr.Write(kBQGRInkuY.Settings.SampleDivider);
+                    wr.Write(_model.Settings.SampleDivider);
 
                     // Channel records are copied field by field in stored order; any mismatch in
                     // field types shifts every later read.
@@ -135,8 +135,8 @@ namespace MonCtrlLib
                     BlockCount = (DataCount / DataBufferLength);
                     // Version and flags go after the tables, where the reader of the output format
                     // expects them before the sample data.
-                    wr.Write(kBQGRInkuY.PATFileVersion);
-                    wr.Write(kBQGRInkuY.PATFileFlags);
+                    wr.Write(_model.PATFileVersion);
+                    wr.Write(_model.PATFileFlags);
 
                     /* data, one channel after the other */
                     for (MonitorIndex = 0; (MonitorIndex < MonitorCount); MonitorIndex = (MonitorIndex + 1))
@@ -152,7 +152,7 @@ namespace MonCtrlLib
                                 // padding values, so with SampleCount 4 and divider 2 every sample
                                 // takes two slots; when the quotient is 1 or less no padding is
                                 // written.
-                                for (FillIndex = 1; (FillIndex < (SampleCount / kBQGRInkuY.Settings.SampleDivider)); FillIndex = (FillIndex + 1))
+                                for (FillIndex = 1; (FillIndex < (SampleCount / _model.Settings.SampleDivider)); FillIndex = (FillIndex + 1))
                                 {
                                     wr.Write(PaddingValue);
                                     DataIndex = (DataIndex + 1);
@@ -172,7 +172,7 @@ namespace MonCtrlLib
                         {
                             wr.Write(rd.ReadDouble());
                             DataIndex = (DataIndex + 1);
-                            for (FillIndex = 1; (FillIndex < (SampleCount / kBQGRInkuY.Settings.SampleDivider)); FillIndex = (FillIndex + 1))
+                            for (FillIndex = 1; (FillIndex < (SampleCount / _model.Settings.SampleDivider)); FillIndex = (FillIndex + 1))
                             {
                                 wr.Write(PaddingValue);
                                 DataIndex = (DataIndex + 1);
@@ -200,22 +200,22 @@ namespace MonCtrlLib
         protected void FileConvertingThread()
         {
             // Cleared first so a caller never sees the error left from an earlier run.
-            kBQGRInkuY.FileConvertingThreadException = null;
+            _model.FileConvertingThreadException = null;
             try
             {
                 TildeConvertingThreadEx();
             }
             catch (ThreadAbortException)
             {
-                R2uG2PPdTj.DebugInfo("FileConvertingThread: Conversion thread aborted");
+                _logger.DebugInfo("FileConvertingThread: Conversion thread aborted");
                 return;
             }
             catch (Exception ex)
             {
-                R2uG2PPdTj.DebugInfo(("FileConvertingThread: Conversion error occurred for file '" + kBQGRInkuY.TildeFileName + "'. Message: " + ex.Message));
+                _logger.DebugInfo(("FileConvertingThread: Conversion error occurred for file '" + _model.TildeFileName + "'. Message: " + ex.Message));
                 // Stored for the caller to inspect after the thread ends instead of throwing
                 // across threads.
-                kBQGRInkuY.FileConvertingThreadException = ex;
+                _model.FileConvertingThreadException = ex;
             }
 
             // Keeps the thread alive briefly after conversion; aborted runs return before this and
