@@ -48,11 +48,6 @@ namespace Core.Modules.ParameterBrowser.Views
             set => isCustomParameterWindow = value;
         }
 
-        public void ToggleEnableUpdatingCheckBox(bool enable)
-        {
-            EnableUpdatingCheckBox.IsChecked = enable;
-        }
-
         // Macro editing of the browsers that show the macros of an offline drive.
         public bool IsMacroEnabled { get; set; }
 

@@ -44,16 +44,16 @@ namespace Core.Modules.ParameterBrowser.Views
             // The format None clears the selection on every value; any other format selects them.
             bool isSelected = customDisplayFormatType != CustomDisplayFormatType.None;
 
-            if (item.Source != null)
+            if (item.ParameterViewModel != null)
             {
-                SetSelected(item.Source, isSelected);
-                SetDisplayFormat(item.Source, customDisplayFormatType);
+                SetSelected(item.ParameterViewModel, isSelected);
+                SetDisplayFormat(item.ParameterViewModel, customDisplayFormatType);
             }
 
-            if (item.Target != null)
+            if (item.OfflineParameterViewModel != null)
             {
-                SetSelected(item.Target, isSelected);
-                SetDisplayFormat(item.Target, customDisplayFormatType);
+                SetSelected(item.OfflineParameterViewModel, isSelected);
+                SetDisplayFormat(item.OfflineParameterViewModel, customDisplayFormatType);
             }
 
             if (item.UserSetViewModels == null)
@@ -85,8 +85,7 @@ namespace Core.Modules.ParameterBrowser.Views
             // list changes.
             SaveColumnDetails();
 
-            DriveParameterSelectionViewModel dataContext = wUMv66TTOH.Resolve<DriveParameterSelectionViewModel>();
-            dataContext.ShowSetSelection = false;
+            DriveParameterSelectionViewModel dataContext = _unityContainer.Resolve<DriveParameterSelectionViewModel>();
             // Parameters that are already checked are passed in so the dialog can show them as
             // preselected.
             List<ParameterBaseDTO> currentCheckedParameters = GetCheckedParameters();
@@ -94,14 +93,14 @@ namespace Core.Modules.ParameterBrowser.Views
             // A null result means the dialog was cancelled, and the list is left as it is.
             if (parameterBaseDtoList == null)
                 return;
-            if (tKFfYN5Oer == null)
+            if (changeParameterListHandler == null)
                 return;
-            tKFfYN5Oer((object)this, new ParameterEventArgs()
+            changeParameterListHandler((object)this, new ParameterEventArgs()
             {
                 Parameters = parameterBaseDtoList
             });
             // This flag is set only after the add event has been raised to a subscriber.
-            JQHvaK5DNu = true;
+            isCustomWindowModified = true;
         }
 
         private void AddSearchTextToHistory()
@@ -198,7 +197,7 @@ namespace Core.Modules.ParameterBrowser.Views
                 return;
             foreach (BrowserParameterItem parameter in GetBrowserParameterItems())
             {
-                CustomDisplayFormatType result = QwhvhB2fon.ConvertFromString(menuItem.Header?.ToString());
+                CustomDisplayFormatType result = customDisplayFormatTypeConverter.Convert(menuItem.Header?.ToString());
                 SetAllValuesDisplayType(parameter, result);
             }
         }
@@ -210,9 +209,9 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void ChangeDriveButton_Click(object sender, RoutedEventArgs e)
         {
-            ChangeDriveDialog changeDriveDialog1 = new ChangeDriveDialog(BFOvSnuMsm, string.Empty);
+            ChangeDriveDialog changeDriveDialog1 = new ChangeDriveDialog { SelectableDrives = driveService.GetAllConnectedDrives() };
 
-            if (!changeDriveDialog1.Open())
+            if (!changeDriveDialog1.ShowDialog())
                 return;
 
             IUiDrive drive1 = (IUiDrive)changeDriveDialog1.SelectedDrive;
@@ -220,35 +219,33 @@ namespace Core.Modules.ParameterBrowser.Views
             if (drive1 == null)
                 return;
 
-            // The OPC address is split into host and drive name, and these are passed on with the
-            // parameter IDs and set names so the list can be rebuilt for the other drive.
-            OpcAddress newDeviceSource = new OpcAddress((string)this.BFOvSnuMsm.CurrentDrive.Drive.OpcAddress);
-
             // With no subscriber to the drive-change event there is nothing to rebuild, so the
             // parameter list is not collected.
-            if (this.wJyfMyjWSZ == null)
+            if (this.changeDriveTargetHandler == null)
                 return;
 
             List<ParameterDTO> list = new List<ParameterDTO>();
             List<ParameterViewModel> offlineParameters = new List<ParameterViewModel>();
-            // Each item must have both Source and Target set, because their members are read
+            // Each item must have both view models set, because their members are read
             // without a null check.
             foreach (BrowserParameterItem parameter1 in GetBrowserParameterItems())
             {
-                // The Target view models go along unchanged as the offline parameters.
-                offlineParameters.Add(parameter1.Target);
+                // The offline view models go along unchanged as the offline parameters.
+                offlineParameters.Add(parameter1.OfflineParameterViewModel);
                 ParameterDTO parameterDto = new ParameterDTO();
-                parameterDto.Id = (uint) parameter1.Source.ParameterId;
-                parameterDto.SetName = parameter1.Source.Name;
-                parameterDto.DontAddToNotSupported = parameter1.Target.DontAddToNotSupported;
+                parameterDto.Group = parameter1.ParameterViewModel.Group;
+                parameterDto.Index = parameter1.ParameterViewModel.Index;
+                parameterDto.Name = parameter1.ParameterViewModel.Name;
                 list.Add(parameterDto);
             }
 
-            System.EventHandler<ChangeDriveEventArgs> eventHandler = this.wJyfMyjWSZ;
+            System.EventHandler<ChangeDriveEventArgs> eventHandler = this.changeDriveTargetHandler;
             ParameterBrowserView_V2 browserViewV2 = this;
             ChangeDriveEventArgs driveEventArgs = new ChangeDriveEventArgs();
-            driveEventArgs.OpcAddress = newDeviceSource.Host;
-            driveEventArgs.DriveName = newDeviceSource.DriveName;
+            // The chosen drive's channel and node, with the parameter names, let the list be
+            // rebuilt for the other drive.
+            driveEventArgs.Channel = drive1.Channel;
+            driveEventArgs.Node = drive1.DriveNode;
             driveEventArgs.Parameters = list;
             driveEventArgs.OfflineParameters = offlineParameters;
             eventHandler((object)browserViewV2, driveEventArgs);
@@ -304,8 +301,41 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 // Editing errors are logged and not rethrown, so a failed double-click leaves the
                 // view usable.
-                ixHv2NvJLh.Error("ParameterBrowserView_errorEditingParameter" + ex);
+                _logger.Error("ParameterBrowserView_errorEditingParameter" + ex);
             }
+        }
+
+        // Helpers the handlers above call, written on this version's members: a value is selected
+        // when it shows in its custom display format.
+        private static void SetSelected(ParameterViewModel viewModel, bool isSelected) => viewModel.UseCustomDisplayFormat = isSelected;
+
+        private static void SetDisplayFormat(ParameterViewModel viewModel, CustomDisplayFormatType format) => viewModel.CustomDisplayFormat = format;
+
+        private IEnumerable<BrowserParameterItem> GetBrowserParameterItems() => headerGrid.Items.OfType<BrowserParameterItem>().Where(item => !item.IsGroup).ToList();
+
+        /// <summary>
+        /// The parameters the browser lists, handed to the selection dialog as already chosen.
+        /// </summary>
+        private List<ParameterBaseDTO> GetCheckedParameters() => GetBrowserParameterItems().Select(item => (ParameterBaseDTO)new ParameterDTO
+        {
+            Name = item.ParameterViewModel.Name, Group = item.ParameterViewModel.Group, Index = item.ParameterViewModel.Index, Channel = item.Channel, Node = item.DriveNode
+        }).ToList();
+
+        private static bool IsCheckedParameter(List<BrowserParameterItem> checkedParameters, BrowserParameterItem item) => checkedParameters.Contains(item);
+
+        private static void SetCheckedState(List<BrowserParameterItem> checkedParameters, BrowserParameterItem item, Func<List<BrowserParameterItem>, BrowserParameterItem, bool> isChecked) => item.IsVisible = isChecked(checkedParameters, item);
+
+        private T GetItemFromEventArgs<T>(RoutedEventArgs e) where T : class => (e?.OriginalSource as FrameworkElement)?.DataContext as T;
+
+        private static bool CanEditParameter(BrowserParameterItem item) => !item.IsGroup && item.ParameterViewModel != null && !item.ParameterViewModel.IsLocked;
+
+        /// <summary>
+        /// Selects the row and opens its value for editing.
+        /// </summary>
+        private void AddParameterForEditing(BrowserParameterItem item)
+        {
+            headerGrid.SelectedItem = item;
+            headerGrid.BeginEdit();
         }
     }
 }
