@@ -33,6 +33,21 @@ namespace Core.Lib.BaseClass
 
         #endregion
 
+        public ParameterDTO()
+        {
+        }
+
+        public ParameterDTO(string sourceName, string type, string name, int group, int index, object valueAsObject, string value)
+        {
+            _sourceName = sourceName;
+            _type = type;
+            _name = name;
+            _group = group;
+            _index = index;
+            this.valueAsObject = valueAsObject;
+            _value = value;
+        }
+
         #region Public Properties
 
         /// <summary>
