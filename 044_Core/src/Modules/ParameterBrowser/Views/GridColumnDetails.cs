@@ -20,6 +20,8 @@ namespace Core.Modules.ParameterBrowser.Views
 
         public double CustomWidth { get; set; }
 
+        public double MinWidth { get; set; }
+
         #endregion
 
         #region Comparison Methods

@@ -33,13 +33,13 @@ namespace Core.Modules.ParameterBrowser.Views
         {
             // When the first check holds, the context menu state is forced to false. Otherwise it
             // depends on the second check.
-            if (!WATCHG9GhO())
+            if (!IsProjectLocked())
             {
-                hD7vcQnMpU(jBHC4j3A39());
+                UpdateResetMenuItem(CanEditSelection());
             }
             else
             {
-                hD7vcQnMpU(false);
+                UpdateResetMenuItem(false);
             }
         }
 
@@ -62,12 +62,12 @@ namespace Core.Modules.ParameterBrowser.Views
                 if (e.OriginalSource is TextBlock)
                 {
                     e.Handled = true;
-                    vUhvkkxecp(e);
+                    DataGrid_MouseDoubleClick(sender, e);
                 }
             }
             catch
             {
-                ixHv2NvJLh.Error(ModuleName + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(90644));
+                _logger.Error(ModuleName + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(90644));
             }
         }
 
@@ -82,12 +82,12 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 // The press position is taken relative to the window (null), so it can be compared
                 // with later mouse positions taken the same way.
-                kvZvzkF9hE = e.GetPosition(null);
-                YxICUjST2y(sender, e);
+                savedPoint = e.GetPosition(null);
+                Header_PreviewMouseLeftButtonDown(sender, e);
             }
             catch
             {
-                ixHv2NvJLh.Error(ModuleName + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(90692));
+                _logger.Error(ModuleName + btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(90692));
             }
         }
 
@@ -104,7 +104,7 @@ namespace Core.Modules.ParameterBrowser.Views
                 return;
             }
 
-            if (dbqv0GPl9P() == null)
+            if (GetViewModel() == null)
             {
                 return;
             }
@@ -114,7 +114,7 @@ namespace Core.Modules.ParameterBrowser.Views
             // must handle null for all three arguments.
             if (dataGrid.SelectedItems == null || dataGrid.SelectedItems.Count <= 0)
             {
-                dbqv0GPl9P().HandleSelectedParameters(null, null, null);
+                GetViewModel().HandleSelectedParameters(null, null, null);
                 return;
             }
 
@@ -155,7 +155,7 @@ namespace Core.Modules.ParameterBrowser.Views
                 }
             }
 
-            dbqv0GPl9P().HandleSelectedParameters(removedItems, addedItems, selectedItems);
+            GetViewModel().HandleSelectedParameters(addedItems, removedItems, selectedItems);
             // This is marked handled only after the data source has been notified. The early
             // returns leave the event unhandled.
             e.Handled = true;
@@ -172,13 +172,13 @@ namespace Core.Modules.ParameterBrowser.Views
         /// <param name="e">The event data.</param>
         private void SelectParametersClick(object sender, RoutedEventArgs e)
         {
-            List<ParameterBaseDTO> parameters = sBBC2QnISD();
+            List<ParameterBaseDTO> parameters = GetGridParameters();
             // The flag is set only when there is at least one subscriber. Without listeners the
             // parameters are gathered and then dropped.
-            if (XvXfI769XD != null)
+            if (deleteParametersHandler != null)
             {
-                XvXfI769XD.Invoke(this, new ParameterEventArgs { Parameters = parameters });
-                JQHvaK5DNu = true;
+                deleteParametersHandler.Invoke(this, new ParameterEventArgs { Parameters = parameters });
+                isCustomWindowModified = true;
             }
         }
 
@@ -189,7 +189,7 @@ namespace Core.Modules.ParameterBrowser.Views
         /// <param name="e">The event data.</param>
         private void UpdateButtonClick(object sender, RoutedEventArgs e)
         {
-            aEbvTgOkXD(false);
+            ReconnectDataSource?.Invoke();
         }
 
         /// <summary>
@@ -203,10 +203,10 @@ namespace Core.Modules.ParameterBrowser.Views
             // Only Drive and Parameter sources start an update. Any other type makes the click do
             // nothing.
             IParameterBrowserDataSource parameterBrowserDataSource = (IParameterBrowserDataSource)DataContext;
-            if (parameterBrowserDataSource.ParameterSource.DriveProperties.DataSourceType == DataSourceType.Drive
-                || parameterBrowserDataSource.ParameterSource.DriveProperties.DataSourceType == DataSourceType.File)
+            if (parameterBrowserDataSource.DriveParameterSource.DriveProperties.SourceType == DataSourceType.Drive
+                || parameterBrowserDataSource.DriveParameterSource.DriveProperties.SourceType == DataSourceType.File)
             {
-                aEbvTgOkXD(true);
+                ReconnectDataSource?.Invoke();
             }
         }
 
@@ -238,25 +238,25 @@ namespace Core.Modules.ParameterBrowser.Views
                     BindingOperations.SetBinding(checkBox, FrameworkElement.ToolTipProperty, bindingItem1);
                 }
 
-                if (dbqv0GPl9P() != null)
+                if (GetViewModel() != null)
                 {
                     // The checkbox state goes to the data source first and then to the updating
                     // listeners, so both hold the same flag before the items are changed.
-                    dbqv0GPl9P().IsEnableUpdatingOn = checkBox.IsChecked;
+                    GetViewModel().IsEnableUpdatingOn = checkBox.IsChecked;
                 }
 
-                if (vUQftDb4Q8 != null)
+                if (continuesItemUpdatingHandler != null)
                 {
-                    vUQftDb4Q8.Invoke(this, new ItemsUpdatingEventArgs { IsUpdatingEnabled = checkBox.IsChecked.Value });
+                    continuesItemUpdatingHandler.Invoke(this, new ItemsUpdatingEventArgs { IsUpdating = checkBox.IsChecked.Value });
                 }
 
                 // Select is set only on the items yielded from the grid's items, never on every
                 // source item. Null-marked items are skipped.
-                foreach (BrowserParameterItem browserParameterItem in orNCSuh72O(headerGrid.Items))
+                foreach (BrowserParameterItem browserParameterItem in GetAllSelectedParameter(headerGrid.Items))
                 {
                     if (!browserParameterItem.IsNull())
                     {
-                        browserParameterItem.Select = checkBox.IsChecked.Value;
+                        browserParameterItem.IsUpdating = checkBox.IsChecked.Value;
                     }
                 }
             }
@@ -264,7 +264,7 @@ namespace Core.Modules.ParameterBrowser.Views
             // After the selection changes, only the rows in the visible part of the grid are
             // passed on before the view refreshes.
             List<BrowserParameterItem> visibleItems = GetVisibleItems();
-            l7kCwMY27V(visibleItems);
+            VisibilityUpdate(visibleItems);
             RefreshView(true);
         }
 
@@ -281,16 +281,18 @@ namespace Core.Modules.ParameterBrowser.Views
                 return;
             }
 
-            if (MBNfDXAQRv != null)
+            if (expandingCollapsingParametersHandler != null)
             {
                 // The wait cursor is set here but not reset in this method. It stays until a
                 // listener resets it. Without listeners the cursor is left unchanged.
                 SetValue(CursorProperty, Cursors.Wait);
                 Core.Events.ParameterFilterEventArgs parameterFilterEventArgs = new Core.Events.ParameterFilterEventArgs();
+                // The view model expands every group when an expand/collapse event says IsFiltering.
                 // IsChecked is read with .Value. A three-state toggle in its indeterminate state
                 // would throw here.
-                parameterFilterEventArgs.ExpandAll = toggleButton.IsChecked.Value;
-                MBNfDXAQRv.Invoke(this, parameterFilterEventArgs);
+                parameterFilterEventArgs.CommandOriginator = Core.Events.ParameterFilterEventArgs.FilteringCommandOriginator.ExpandCollapse;
+                parameterFilterEventArgs.IsFiltering = toggleButton.IsChecked.Value;
+                expandingCollapsingParametersHandler.Invoke(this, parameterFilterEventArgs);
             }
         }
 
@@ -302,13 +304,13 @@ namespace Core.Modules.ParameterBrowser.Views
         private void FilterCheckboxClick(object sender, RoutedEventArgs e)
         {
             Core.Events.ParameterFilterEventArgs parameterFilterEventArgs = new Core.Events.ParameterFilterEventArgs();
-            parameterFilterEventArgs.Originator = Core.Events.ParameterFilterEventArgs.FilteringCommandOriginator.FilterText;
+            parameterFilterEventArgs.CommandOriginator = Core.Events.ParameterFilterEventArgs.FilteringCommandOriginator.FilterText;
             UpdateSearchSelection(parameterFilterEventArgs);
             // Unchecking the filter also collapses the expand toggle, so the expanded state never
             // outlives the filter.
             if (FilterCheckbox.IsChecked == true)
             {
-                D4JCoJabp7();
+                AddSearchTextToHistory();
             }
             else
             {
@@ -318,22 +320,27 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void UpdateSearchSelection(Core.Events.ParameterFilterEventArgs e)
         {
-            // The selection is compared with the localized string for the current language, so the
-            // match depends on the active culture.
-            if (object.Equals(ParameterSearchComboBox.SelectedItem, loc.GetTranslation(this, btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(89458))))
-            {
-                ParameterSearchComboBox.SelectedItem = ProgrammingView.CmdSearchText;
-            }
-            else
-            {
-                ParameterSearchComboBox.SelectedItem = ProgrammingView.CmdSearchAll;
-            }
-
-            lAUvnxlTUD(e);
+            // The search box showed its search mode here; those mode entries stand nowhere in this
+            // version, so the box keeps its text.
+            FilterChanged(e);
         }
         #endregion
 
         #region Support method
+
+        /// <summary>
+        /// Values are locked while the drive does not take writes.
+        /// </summary>
+        private bool IsProjectLocked() => !IsTransferToDriveEnabled;
+
+        /// <summary>
+        /// True when rows are selected and each of them can be edited.
+        /// </summary>
+        private bool CanEditSelection()
+        {
+            List<BrowserParameterItem> selected = GetSelectedBrowserParameters();
+            return selected.Count > 0 && selected.TrueForAll(CanEditParameter);
+        }
 
         /// <summary>
         /// Gets the items in the visible part of the list.
@@ -342,15 +349,15 @@ namespace Core.Modules.ParameterBrowser.Views
         private List<BrowserParameterItem> GetVisibleItems()
         {
             List<BrowserParameterItem> retList = new List<BrowserParameterItem>();
-            if (r4dvODQVVx != null)
+            if (_gridScrollviewer != null)
             {
                 // The vertical scrollbar is found by its template part name. The lookup assumes
                 // the template defines it, because vs is used without a null check.
-                ScrollBar vs = r4dvODQVVx.Template.FindName("PART_VerticalScrollBar", r4dvODQVVx) as ScrollBar;
+                ScrollBar vs = _gridScrollviewer.Template.FindName("PART_VerticalScrollBar", _gridScrollviewer) as ScrollBar;
                 double scrollBarPosition = vs.Value;
-                double actualListHeigth = r4dvODQVVx.ExtentHeight;
+                double actualListHeigth = _gridScrollviewer.ExtentHeight;
                 double viewporstSize = vs.ViewportSize;
-                List<BrowserParameterItem> tmpList = OEDCNG6hgj();
+                List<BrowserParameterItem> tmpList = GetAllSelectedParameter(headerGrid.Items);
                 int totalRecords = tmpList.Count;
                 // Average row height in extent units, e.g. an extent of 500 over 100 items gives 5
                 // per row. With zero items this divides by zero and yields Infinity or NaN, and

@@ -14,7 +14,6 @@ using Core.Modules.ParameterBrowser.ViewModel;
 using Core.UserControls;
 using Core.UserControls.Dialogs;
 using Microsoft.Practices.Prism.Commands;
-using Constants = Core.Model.Constants;
 using Button = System.Windows.Controls.Button;
 using DataGridColumn = System.Windows.Controls.DataGridColumn;
 using DataGridRow = System.Windows.Controls.DataGridRow;
@@ -27,6 +26,14 @@ namespace Core.Modules.ParameterBrowser.Views
 {
     public partial class ParameterBrowserView_V2 : ViewControl, IParameterBrowserView
     {
+        // Raised by the export and user-set menu entries; the view models of this version do not
+        // subscribe.
+        public event EventHandler<ParameterEventArgs> ExcelExport;
+        public event EventHandler<ParameterEventArgs> SaveAsDrivePending;
+
+        private DelegateCommand<object> _copyCommand;
+        private DelegateCommand<object> _pasteCommand;
+
         #region Action Handlers
 
         /// <summary>
@@ -40,7 +47,7 @@ namespace Core.Modules.ParameterBrowser.Views
                 return;
             }
 
-            if (DaTfQ7QAIm == null)
+            if (ExcelExport == null)
             {
                 return;
             }
@@ -48,8 +55,8 @@ namespace Core.Modules.ParameterBrowser.Views
             // The wait cursor covers collecting the checked items and running every export handler
             // synchronously.
             Cursor = Cursors.Wait;
-            var parameters = GetCheckedBrowserParameterItems();
-            DaTfQ7QAIm.Invoke(this, new ParameterEventArgs() { Parameters = parameters });
+            var parameters = GetCheckedParameters();
+            ExcelExport.Invoke(this, new ParameterEventArgs() { Parameters = parameters });
             Cursor = Cursors.Arrow;
         }
 
@@ -80,10 +87,10 @@ namespace Core.Modules.ParameterBrowser.Views
                     }
 
                     var extCol = (ExtDataGridColumn)columnAsTextColumn;
-                    // Headers are compared as objects, so a column matches only when ExtHeader is
+                    // Headers are compared as objects, so a column matches only when its Header is
                     // the same reference, or a type with overloaded equality, as the menu entry's
                     // header.
-                    if (extCol.ExtHeader != menuItem.Header)
+                    if (extCol.Header != menuItem.Header)
                     {
                         continue;
                     }
@@ -91,9 +98,9 @@ namespace Core.Modules.ParameterBrowser.Views
                     if (menuItem.IsChecked)
                     {
                         columnAsTextColumn.Visibility = Visibility.Visible;
-                        // Showing a column puts back its stored ExtWidth. Hiding it leaves the
+                        // Showing a column puts back its stored width. Hiding it leaves the
                         // width unchanged.
-                        columnAsTextColumn.Width = extCol.ExtWidth;
+                        columnAsTextColumn.Width = GetColumnWidth(extCol.ColumnName);
                     }
                     else
                     {
@@ -102,12 +109,9 @@ namespace Core.Modules.ParameterBrowser.Views
 
                     // The new state is saved under the column's Header, which must be a string or
                     // this cast throws.
-                    SaveColumnVisibility((string)extCol.Header, extCol.Visibility);
+                    SetColumnVisibility((string)extCol.Header, extCol.Visibility);
                 }
             }
-
-            // This runs even when headerGrid is null, so both helpers receive the null grid.
-            ColumnSelectVisibility(headerGrid, GetNameColumnVisibility(headerGrid));
         }
 
         private void mnuUserSets_Click(object a, RoutedEventArgs b)
@@ -137,7 +141,7 @@ namespace Core.Modules.ParameterBrowser.Views
             IEnumerable<BrowserParameterItem> viewModelParameters = GetViewModel()?.Parameters?.ToList();
             foreach (var headerParameter in viewModelParameters ?? headerGrid.Items.OfType<BrowserParameterItem>())
             {
-                SelectCheckboxesOnParameters(parameters, headerParameter, IsSameParameter);
+                SetCheckedState(parameters, headerParameter, IsCheckedParameter);
             }
         }
 
@@ -155,14 +159,14 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void OnCopyParametersToUserSetsDrive_ClickDirectly(object a, RoutedEventArgs b)
         {
-            var dialog = new CopyOffineParameters();
+            var dialog = new TorvimexMessageBox { DialogTitle = Title, MessageText = TransferToDriveTooltip };
             // The copy event is raised only when the dialog reports success.
             if (!dialog.CreateCustomWindow(null, true, true))
             {
                 return;
             }
 
-            F26f8mkS6c?.Invoke(this, new EventArgs());
+            copyOfflineValuesToDriveHandler?.Invoke(this, new EventArgs());
         }
 
         private void Header_PreviewMouseLeftButtonDown(object a, MouseButtonEventArgs b)
@@ -175,7 +179,7 @@ namespace Core.Modules.ParameterBrowser.Views
             }
             catch (Exception e)
             {
-                ixHv2NvJLh.LogError(CommonStrings.Method_HeaderMouseDown + GeneralUtilities.CreateMessageAndLog(e));
+                _logger.Error(BrowserStrings.ExceptionContext(nameof(Header_PreviewMouseLeftButtonDown), e.ToString()));
             }
         }
 
@@ -189,7 +193,32 @@ namespace Core.Modules.ParameterBrowser.Views
             // With no selected parameters, no save event is raised.
             if (parameters.Count > 0)
             {
-                NNofnFqBHE?.Invoke(this, new ParameterEventArgs() { Parameters = parameters });
+                SaveAsDrivePending?.Invoke(this, new ParameterEventArgs() { Parameters = parameters });
+            }
+        }
+
+        /// <summary>
+        /// Ctrl+C hands the selected parameters to the view model, which puts them on the
+        /// clipboard; Ctrl+V pastes them from there.
+        /// </summary>
+        private void ExecuteCopy(object parameter)
+        {
+            copyParameterHandler?.Invoke(this, new ParameterEventArgs { Parameters = GetSelectedParameters() });
+        }
+
+        private void ExecutePaste(object parameter)
+        {
+            PasteParametersFromClipboard();
+        }
+
+        /// <summary>
+        /// Shows or hides the user set columns.
+        /// </summary>
+        private void SetUserSetColumnsVisibility(bool isVisible)
+        {
+            foreach (var column in headerGrid.Columns.OfType<UserSetValueColumn>())
+            {
+                column.Visibility = isVisible ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -197,17 +226,17 @@ namespace Core.Modules.ParameterBrowser.Views
         {
             var copyCommand = new DelegateCommand<object>(ExecuteCopy);
             copyCommand.IsActive = true;
-            KXWvHcIL7k = copyCommand;
+            _copyCommand = copyCommand;
 
             // Copy is bound only on the grid, so Ctrl+C does nothing while focus is outside it.
-            var ctrlCInputBinding = new InputBinding(KXWvHcIL7k, new KeyGesture(Key.C, ModifierKeys.Control));
+            var ctrlCInputBinding = new InputBinding(_copyCommand, new KeyGesture(Key.C, ModifierKeys.Control));
             headerGrid.InputBindings.Add(ctrlCInputBinding);
 
             var pasteCommand = new DelegateCommand<object>(ExecutePaste);
             pasteCommand.IsActive = true;
-            ARlvZAnVtr = pasteCommand;
+            _pasteCommand = pasteCommand;
 
-            var ctrlVInputBinding = new InputBinding(ARlvZAnVtr, new KeyGesture(Key.V, ModifierKeys.Control));
+            var ctrlVInputBinding = new InputBinding(_pasteCommand, new KeyGesture(Key.V, ModifierKeys.Control));
             headerGrid.InputBindings.Add(ctrlVInputBinding);
             // Paste is bound on both the grid and the whole view, so Ctrl+V also works when focus
             // is elsewhere in the view.
@@ -231,21 +260,21 @@ namespace Core.Modules.ParameterBrowser.Views
             var fillStyle = (Style)Resources["FillColumnStyle"];
 
             // Column - Expander
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_expander, BaseParameterBrowserViewModel.ColumnExpanderId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnExpanderId), 25, GetColumnWidth(BaseParameterBrowserViewModel.ColumnExpanderId), columnHeaderStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnExpanderId, HorizontalAlignment.Left));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("IsExpanded", BaseParameterBrowserViewModel.ColumnExpanderId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnExpanderId), 25, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnExpanderId), columnHeaderStyle, "column_expander", HorizontalAlignment.Left));
 
             // Column - Index
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_index, BaseParameterBrowserViewModel.ColumnIndexId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnIndexId), 45, GetColumnWidth(BaseParameterBrowserViewModel.ColumnIndexId), indexStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnIndexId, HorizontalAlignment.Left));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("IndexText", BaseParameterBrowserViewModel.ColumnIndexId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnIndexId), 45, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnIndexId), indexStyle, "column_index", HorizontalAlignment.Left));
 
             // Column - Name
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_name, BaseParameterBrowserViewModel.ColumnNameId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnNameId), 160, GetColumnWidth(BaseParameterBrowserViewModel.ColumnNameId), nameStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnNameId, HorizontalAlignment.Left));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Name", BaseParameterBrowserViewModel.ColumnNameId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnNameId), 160, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnNameId), nameStyle, "column_name", HorizontalAlignment.Left));
 
             // Column - Current DriveParameter Value
-            var column = (ValueColumn)cSEvWEGl9K.CreateParameterValueColumn(UI.column_value, BaseParameterBrowserViewModel.ColumnValueId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnValueId), 120, GetColumnWidth(BaseParameterBrowserViewModel.ColumnValueId), cellStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnValueId);
+            var column = parameterColumnCreator.CreateValueColumn("ParameterViewModel.Value", BaseParameterBrowserViewModel.ColumnValueId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnValueId), 120, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnValueId), cellStyle, "column_value");
             // The order of the Add calls is the left-to-right display order.
             headerGrid.Columns.Add(column);
-            // The current value column and the user-set columns are also tracked in FUpvlPNmPf,
+            // The current value column and the user-set columns are also tracked in ParameterColumns,
             // while the offline column is not.
-            FUpvlPNmPf.Add(column);
+            ParameterColumns.Add(column);
 
             // UserSet Columns - DriveParameter Values
             IEnumerable<ValueColumn> paramUserSetColumns = null;
@@ -264,7 +293,7 @@ namespace Core.Modules.ParameterBrowser.Views
             if (paramUserSetColumns != null)
             {
                 LINQExtensions.AddRange(headerGrid.Columns, paramUserSetColumns);
-                FUpvlPNmPf.AddRange(paramUserSetColumns);
+                ParameterColumns.AddRange(paramUserSetColumns);
             }
 
             // Column - Offline value
@@ -272,23 +301,23 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 // The offline column exists only when IsOfflineValueColumnVisible is true at build
                 // time. Changing that flag later needs a rebuild of the columns.
-                headerGrid.Columns.Add(cSEvWEGl9K.CreateOfflineColumn(UI.offline, BaseParameterBrowserViewModel.ColumnOfflineValueId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnOfflineValueId), 105, GetColumnWidth(BaseParameterBrowserViewModel.ColumnOfflineValueId), cellStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnOfflineValueId));
+                headerGrid.Columns.Add(parameterColumnCreator.CreateOfflineValueColumn("OfflineParameterViewModel.Value", BaseParameterBrowserViewModel.ColumnOfflineValueId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnOfflineValueId), 105, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnOfflineValueId), cellStyle, "offline"));
             }
 
             // Column - Unit
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_unit, BaseParameterBrowserViewModel.ColumnUnitId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnUnitId), 50, GetColumnWidth(BaseParameterBrowserViewModel.ColumnUnitId), unitStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnUnitId, HorizontalAlignment.Center));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Unit", BaseParameterBrowserViewModel.ColumnUnitId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnUnitId), 50, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnUnitId), unitStyle, "column_unit", HorizontalAlignment.Center));
 
             // Column - min
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_min, BaseParameterBrowserViewModel.ColumnMinId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnMinId), 60, GetColumnWidth(BaseParameterBrowserViewModel.ColumnMinId), style, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnMinId, HorizontalAlignment.Right));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Min", BaseParameterBrowserViewModel.ColumnMinId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnMinId), 60, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnMinId), style, "column_min", HorizontalAlignment.Right));
 
             // Column - max
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.column_max, BaseParameterBrowserViewModel.ColumnMaxId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnMaxId), 60, GetColumnWidth(BaseParameterBrowserViewModel.ColumnMaxId), style, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnMaxId, HorizontalAlignment.Right));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Max", BaseParameterBrowserViewModel.ColumnMaxId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnMaxId), 60, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnMaxId), style, "column_max", HorizontalAlignment.Right));
 
             // Column - Default
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateColumn(UI.default_to_uppercase, BaseParameterBrowserViewModel.ColumnDefaultId, GetColumnMargin(BaseParameterBrowserViewModel.ColumnDefaultId), 105, GetColumnWidth(BaseParameterBrowserViewModel.ColumnDefaultId), defaultStyle, "VisibilityFixedColumn" + BaseParameterBrowserViewModel.ColumnDefaultId, HorizontalAlignment.Right));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateExtColumn("ParameterViewModel.Default", BaseParameterBrowserViewModel.ColumnDefaultId, GetColumnWidth(BaseParameterBrowserViewModel.ColumnDefaultId), 105, GetColumnVisibility(BaseParameterBrowserViewModel.ColumnDefaultId), defaultStyle, "default_to_uppercase", HorizontalAlignment.Right));
 
             // Column - Fill
-            headerGrid.Columns.Add(cSEvWEGl9K.CreateFillColumn("FillColumn", 1, Visibility.Visible, fillStyle));
+            headerGrid.Columns.Add(parameterColumnCreator.CreateEmptyColumn("FillColumn", 1, Visibility.Visible, fillStyle));
         }
 
         #endregion

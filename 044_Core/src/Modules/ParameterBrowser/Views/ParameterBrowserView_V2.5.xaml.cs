@@ -19,7 +19,6 @@ using Core.Lib.Interface;
 using Core.Utils;
 using Microsoft.Practices.Prism.PubSubEvents;
 
-using static Core.Services.WindowManager;
 
 namespace Core.Modules.ParameterBrowser.Views
 {
@@ -30,35 +29,35 @@ namespace Core.Modules.ParameterBrowser.Views
     {
         #region Conver parameter settings to list to export
         /// <summary>
-        /// Width for a named column, 50 when the column has no entry in bkUvjnM178; custom
+        /// Width for a named column, 50 when the column has no entry in sortableColumns; custom
         /// parameter windows use the column's default width instead of the determined one.
         /// </summary>
         private double GetColumnWidth(string columnName)
         {
             double defaultWidth = 50;
 
-            var existingColumn = bkUvjnM178.FirstOrDefault(i => i.ColumnName == columnName);
+            var existingColumn = sortableColumns.FirstOrDefault(i => i.ColumnName == columnName);
 
             if (existingColumn == null)
                 return defaultWidth;
 
             if (this.IsCustomParameterWindow)
-                return GetColumnDefaultWidth(existingColumn);
+                return existingColumn.CustomWidth;
 
-            return DetermineWidthForColumn(existingColumn);
+            return existingColumn.Width;
         }
 
         /// <summary>
-        /// A column with no entry in bkUvjnM178 stays visible; only a known column can be hidden.
+        /// A column with no entry in sortableColumns stays visible; only a known column can be hidden.
         /// </summary>
         private Visibility GetColumnVisibility(string columnName)
         {
             Visibility visible = Visibility.Visible;
-            var existingColumn = bkUvjnM178.FirstOrDefault(i => i.ColumnName == columnName);
+            var existingColumn = sortableColumns.FirstOrDefault(i => i.ColumnName == columnName);
             if (existingColumn == null)
                 return visible;
 
-            return DetermineVisibilityForColumn(existingColumn);
+            return existingColumn.Visibility;
         }
 
         /// <summary>
@@ -192,12 +191,10 @@ namespace Core.Modules.ParameterBrowser.Views
             Canvas driveInfoPage = new Canvas() { Width = document.DocumentPaginator.PageSize.Width, Height = document.DocumentPaginator.PageSize.Height };
             TextBlock tbdrive = new TextBlock()
             {
-                FontSize = GlobalHelper.ApplicationScaleSize * 70,
-                Text = $"{pSource.DriveProperties.Name}\n" +
-                $"{pSource.DriveProperties.Description}\n\n" +
-                $"{pSource.DriveProperties.FirmwareVersion}\n" +
-                $"{pSource.DriveProperties.Type} : {pSource.DriveProperties.Version.Major}.{pSource.DriveProperties.Version.Minor}.{pSource.DriveProperties.Version.Build}\n\n" +
-                $"{pSource.Description}"
+                FontSize = 70,
+                Text = $"{drive.DriveProperties.Name}\n\n" +
+                $"{drive.DriveProperties.SystemSoftwareVersion}\n" +
+                $"{drive.DriveProperties.DriveModel}"
             };
             driveInfoPage.Children.Add(tbdrive);
             firstPageD.Children.Add(driveInfoPage);
@@ -209,13 +206,13 @@ namespace Core.Modules.ParameterBrowser.Views
             Canvas paramPage = new Canvas() { Width = document.DocumentPaginator.PageSize.Width, Height = document.DocumentPaginator.PageSize.Height };
             // The parameter list is read from the concrete ParameterBrowserDataSource, which holds
             // every parameter in the source, not only the selected ones.
-            ParameterBrowserDataSource dataSource = this.DataContext as ParameterBrowserDataSource;
+            IParameterBrowserDataSource dataSource = this.DataContext as IParameterBrowserDataSource;
             ObservableCollection<BrowserParameterItem> paramCollection = dataSource.Parameters;
 
             TextBlock tbTitle = new TextBlock()
             {
                 Text = driveInfoPage?.Name.ToString(),
-                FontSize = GlobalHelper.ApplicationScaleSize * 36,
+                FontSize = 36,
                 Width = document.DocumentPaginator.PageSize.Width,
                 Height = 50
             };
@@ -223,8 +220,8 @@ namespace Core.Modules.ParameterBrowser.Views
 
             ListView lb = new ListView()
             {
-                Width = GlobalHelper.ApplicationScaleSize * 70,
-                FontSize = GlobalHelper.ApplicationScaleSize * 150,
+                Width = 70,
+                FontSize = 150,
                 Height = document.DocumentPaginator.PageSize.Height
 
             };
@@ -234,7 +231,7 @@ namespace Core.Modules.ParameterBrowser.Views
             foreach (var p in paramCollection)
             {
                 TextBlock txt = new TextBlock();
-                txt.Text = p.GetParameterEntryName((ParameterViewModel)p.Model);
+                txt.Text = p.ParameterViewModel.Name;
                 lbi = new ListViewItem();
                 lbi.Content = txt;
                 lb.Items.Add(lbi);
@@ -250,10 +247,24 @@ namespace Core.Modules.ParameterBrowser.Views
         {
             // Lists parameters whose model is marked selected; IsSelected is cast to bool, so a
             // model with no value throws here.
-            return ((IParameterBrowserDataSource)this.DataContext).Parameters.Where(p => (bool)p.Model.IsSelected).ToList();
+            return ((IParameterBrowserDataSource)this.DataContext).Parameters.Where(p => p.ParameterViewModel.UseCustomDisplayFormat).ToList();
         }
         #endregion
 
+        private bool IsKeyDown { get; set; }
+
+        private bool IsWholeRowSelected(BrowserParameterItem parameter)
+        {
+            return parameter != null && headerGrid.SelectedItems.Contains(parameter);
+        }
+
+        /// <summary>
+        /// Puts the parameter of the cell's row back to its default.
+        /// </summary>
+        private void ResetSettingsColumn(DataGridCell cell)
+        {
+            (cell?.DataContext as BrowserParameterItem)?.ParameterViewModel?.Parameter.SetToDefault();
+        }
         #region Events
         /// <summary>
         /// Opens the parameter manual at the entry matching the clicked parameter's group and name;
@@ -271,11 +282,11 @@ namespace Core.Modules.ParameterBrowser.Views
                 if (p == null)
                     return;
                 string group = mi.Header.ToString().Replace("_", string.Empty);
-                Tq5vmr597S.OpenPdf(group, FileUtils.AppProductSpecificPath + @"\Manuals\" + "Appendix B.pdf", "Type", p.Group.ToString(), "Name", p.Name.ToString());
+                pdfManual.OpenAppDirPdfFile(@"Manuals\" + "Appendix B.pdf");
             }
             catch (Exception ex)
             {
-                ixHv2NvJLh.Error(ex.Message + "\n" + ex.StackTrace);
+                _logger.Error(ex.Message + "\n" + ex.StackTrace);
             }
         }
 
@@ -287,14 +298,14 @@ namespace Core.Modules.ParameterBrowser.Views
                 DataGridCell cell = e.OriginalSource as DataGridCell;
                 var parameter = this.GetDataContext<BrowserParameterItem>(e);
 
-                // Keys that end with a selected whole row call SetSelected on the row's parameter.
+                // Keys that end with a selected whole row select the row's parameter.
                 switch (e.Key)
                 {
                     case Key.Left:
                         {
                             if (parameter != null)
                             {
-                                parameter.SetSelected();
+                                headerGrid.SelectedItem = parameter;
                             }
                             break;
                         }
@@ -307,7 +318,7 @@ namespace Core.Modules.ParameterBrowser.Views
                             {
                                 if (parameter != null)
                                 {
-                                    parameter.SetSelected();
+                                    headerGrid.SelectedItem = parameter;
                                     break;
                                 }
                             }
@@ -320,18 +331,18 @@ namespace Core.Modules.ParameterBrowser.Views
                             }
                             return;
                         }
-                    // Delete first raises XvXfI769XD with the exportable selected parameters, then
+                    // Delete first raises deleteParametersHandler with the exportable selected parameters, then
                     // toggles the row like any other key.
                     case Key.Delete:
                         {
-                            if (this.XvXfI769XD != null)
+                            if (this.deleteParametersHandler != null)
                             {
                                 List<ParameterBaseDTO> parameters = GetSelectedParameters();
-                                this.XvXfI769XD(this, new ParameterEventArgs { Parameters = parameters });
+                                this.deleteParametersHandler(this, new ParameterEventArgs { Parameters = parameters });
                             }
                             if (IsWholeRowSelected(parameter))
                             {
-                                parameter.SetSelected();
+                                headerGrid.SelectedItem = parameter;
                             }
                             break;
                         }
@@ -340,9 +351,9 @@ namespace Core.Modules.ParameterBrowser.Views
                     case Key.Add:
                     case Key.OemPlus:
                         {
-                            var currentSettingsCell = this.headerGrid.GetCurrentCell();
-                            var columnIndex = (int)currentSettingsCell.Column;
-                            var gridCell = (DataGridCell)this.headerGrid.GetCellControl(this.headerGrid.CurrentCellInfo.Row, columnIndex);
+                            var currentSettingsCell = this.headerGrid.CurrentCell;
+                            var columnIndex = currentSettingsCell.Column.DisplayIndex;
+                            var gridCell = (DataGridCell)this.headerGrid.GetCell(this.headerGrid.Items.IndexOf(currentSettingsCell.Item), columnIndex);
                             this.ResetSettingsColumn(gridCell);
                             break;
                         }
@@ -354,7 +365,7 @@ namespace Core.Modules.ParameterBrowser.Views
                             this.IsKeyDown = true;
                             if (IsWholeRowSelected(parameter))
                             {
-                                parameter.SetSelected();
+                                headerGrid.SelectedItem = parameter;
                             }
                             break;
                         }
@@ -362,7 +373,7 @@ namespace Core.Modules.ParameterBrowser.Views
                         {
                             if (IsWholeRowSelected(parameter))
                             {
-                                parameter.SetSelected();
+                                headerGrid.SelectedItem = parameter;
                             }
                             break;
                         }
@@ -370,7 +381,7 @@ namespace Core.Modules.ParameterBrowser.Views
             }
             catch
             {
-                this.ixHv2NvJLh.Error($"Error with key down event in {ModuleName}");
+                this._logger.Error($"Error with key down event in {ModuleName}");
             }
         }
         #endregion

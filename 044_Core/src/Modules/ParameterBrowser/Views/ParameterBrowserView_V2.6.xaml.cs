@@ -32,7 +32,7 @@ namespace Core.Modules.ParameterBrowser.Views
             }
             catch (Exception ex)
             {
-                ixHv2NvJLh.LogError("ExceptionHandling.HeaderGrid_CurrentCellChanged_logTitel" + ex.Print());
+                _logger.LogError("ExceptionHandling.HeaderGrid_CurrentCellChanged_logTitel" + ex.Print());
             }
         }
 
@@ -66,7 +66,7 @@ namespace Core.Modules.ParameterBrowser.Views
             }
             catch
             {
-                ixHv2NvJLh.LogError(ModuleName + ": ExceptionHandling.headerGrid_PreviewKeyUp_logTitel_1");
+                _logger.LogError(ModuleName + ": ExceptionHandling.headerGrid_PreviewKeyUp_logTitel_1");
             }
         }
 
@@ -107,19 +107,19 @@ namespace Core.Modules.ParameterBrowser.Views
 
             // The ScrollViewer is looked up and subscribed only once. Otherwise ScrollChanged
             // would get one more handler for every loaded row.
-            if (border == null || r4dvODQVVx != null)
+            if (border == null || _gridScrollviewer != null)
             {
                 return;
             }
 
-            r4dvODQVVx = border.Child as ScrollViewer;
+            _gridScrollviewer = border.Child as ScrollViewer;
 
-            if (r4dvODQVVx == null)
+            if (_gridScrollviewer == null)
             {
                 return;
             }
 
-            r4dvODQVVx.ScrollChanged += HeaderGrid_ScrollChanged;
+            _gridScrollviewer.ScrollChanged += HeaderGrid_ScrollChanged;
         }
 
         private void HeaderGrid_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -151,7 +151,7 @@ namespace Core.Modules.ParameterBrowser.Views
 
             // Only edits in the offline value column set this flag; row edits in other columns
             // leave it unchanged.
-            JQHvaK5DNu = true;
+            isCustomWindowModified = true;
         }
 
         private void HeaderGrid_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
@@ -198,7 +198,7 @@ namespace Core.Modules.ParameterBrowser.Views
             }
             catch
             {
-                ixHv2NvJLh.LogError(ModuleName + ": ExceptionHandling.HeaderGrid_BeginningEdit_logTitel");
+                _logger.LogError(ModuleName + ": ExceptionHandling.HeaderGrid_BeginningEdit_logTitel");
             }
         }
 

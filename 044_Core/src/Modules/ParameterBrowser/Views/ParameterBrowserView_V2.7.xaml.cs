@@ -21,15 +21,17 @@ namespace Core.Modules.ParameterBrowser.Views
 
     public partial class ParameterBrowserView_V2 : ViewControl, IParameterBrowserView, IViewWithClosing, IView, INotifyPropertyChanged
     {
+        private bool isColumnSetupDone;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitColumnSetup_clr()
         {
             // Runs once per instance: after a successful setup the flag is set and the list is
             // non-empty, so later calls keep the current layout instead of reloading the saved
             // settings.
-            if (ge3vd7hZBZ && bkUvjnM178.Count > 0) return;
+            if (isColumnSetupDone && sortableColumns.Count > 0) return;
             var userSetString = Properties.Settings.Default.ParameterBrowserColumnDefinition;
-            bkUvjnM178.Clear();
+            sortableColumns.Clear();
             try
             {
                 if (!string.IsNullOrEmpty(userSetString))
@@ -37,72 +39,72 @@ namespace Core.Modules.ParameterBrowser.Views
                     // A saved layout replaces the list entirely, so the default columns below and
                     // the user-set columns are not added; columns missing from the saved string
                     // stay absent.
-                    bkUvjnM178 = (List<GridColumnDetails>)JsonConvert.DeserializeObject(userSetString, bkUvjnM178.GetType());
+                    sortableColumns = (List<GridColumnDetails>)JsonConvert.DeserializeObject(userSetString, sortableColumns.GetType());
                 }
                 else
                 {
                     // Default layout: each column starts at its minimum width, so the first resize
                     // can only widen it. Expander, index, name and value are also excluded from
                     // the hide menu in BindColumns_clr.
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnExpanderId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnExpanderId,
                         MinWidth = 25,
                         Width = 25,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnIndexId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnIndexId,
                         MinWidth = 45,
                         Width = 45,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnNameId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnNameId,
                         MinWidth = 160,
                         Width = 160,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnValueId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnValueId,
                         MinWidth = 120,
                         Width = 120,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnUnitId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnUnitId,
                         MinWidth = 50,
                         Width = 50,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnMinId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnMinId,
                         MinWidth = 60,
                         Width = 60,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnMaxId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnMaxId,
                         MinWidth = 60,
                         Width = 60,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnDefaultId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnDefaultId,
                         MinWidth = 105,
                         Width = 105,
                         Visibility = Visibility.Visible
                     });
-                    bkUvjnM178.Add(new GridColumnDetails()
+                    sortableColumns.Add(new GridColumnDetails()
                     {
-                        GridColumnId = BaseParameterBrowserViewModel.ColumnOfflineValueId,
+                        ColumnName = BaseParameterBrowserViewModel.ColumnOfflineValueId,
                         MinWidth = 105,
                         Width = 105,
                         Visibility = Visibility.Visible
@@ -113,16 +115,16 @@ namespace Core.Modules.ParameterBrowser.Views
                     var userSetRepo = viewModel?.UserSetViewModel;
                     var userSetColumnDetails = userSetRepo?.GetUserSetColumnDetails(120);
                     if(userSetColumnDetails != null)
-                        bkUvjnM178.AddRange(userSetColumnDetails);
+                        sortableColumns.AddRange(userSetColumnDetails);
                 }
                 // Set only when setup finishes without an exception; a failed deserialize clears
                 // it and rethrows, so the next call tries the whole setup again.
-                ge3vd7hZBZ = true;
+                isColumnSetupDone = true;
             }
             catch (Exception e)
             {
-                ixHv2NvJLh.Error(BrowserStrings.ExceptionContext(nameof(InitColumnSetup_clr), e.ToString()));
-                ge3vd7hZBZ = false;
+                _logger.Error(BrowserStrings.ExceptionContext(nameof(InitColumnSetup_clr), e.ToString()));
+                isColumnSetupDone = false;
                 throw;
             }
         }
@@ -138,10 +140,10 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 // Expander, name, value and index columns are left out of the menu, so they cannot
                 // be hidden from here.
-                if (column.GridColumnId == BaseParameterBrowserViewModel.ColumnNameId) continue;
-                if (column.GridColumnId == BaseParameterBrowserViewModel.ColumnValueId) continue;
-                if (column.GridColumnId == BaseParameterBrowserViewModel.ColumnIndexId) continue;
-                if (column.GridColumnId == BaseParameterBrowserViewModel.ColumnExpanderId) continue;
+                if (column.ColumnName == BaseParameterBrowserViewModel.ColumnNameId) continue;
+                if (column.ColumnName == BaseParameterBrowserViewModel.ColumnValueId) continue;
+                if (column.ColumnName == BaseParameterBrowserViewModel.ColumnIndexId) continue;
+                if (column.ColumnName == BaseParameterBrowserViewModel.ColumnExpanderId) continue;
 
                 var item = new MenuItem();
                 item.Header = column.Header.ToString();
@@ -169,16 +171,16 @@ namespace Core.Modules.ParameterBrowser.Views
                 // The same handler serves both check and uncheck, so it has to read the item's new
                 // state itself. The handler is attached after IsChecked is set, so setting the
                 // start state does not fire it.
-                menuItem.Checked += ActiveParameterColumns_OnClick;
-                menuItem.Unchecked += ActiveParameterColumns_OnClick;
+                menuItem.Checked += mnuSelectColumns_Loaded;
+                menuItem.Unchecked += mnuSelectColumns_Loaded;
                 activeParameterColumns.Items.Add(menuItem);
             }
         }
 
         private void FilterNotAtDefault_OnClick(object sender, RoutedEventArgs e)
         {
-            var eArgs = new ParameterFilterEventArgs { FilterOriginator = ParameterFilterEventArgs.FilteringCommandOriginator.FilterNotAtDefault };
-            OnFilterNotAtDefault(eArgs);
+            var eArgs = new ParameterFilterEventArgs { CommandOriginator = ParameterFilterEventArgs.FilteringCommandOriginator.FilterNotAtDefault };
+            FilterChanged(eArgs);
             // Turning off the not-at-default filter also resets the expand toggle; turning it on
             // leaves the toggle unchanged.
             if (FilterNotAtDefault.IsChecked == false)
@@ -194,13 +196,13 @@ namespace Core.Modules.ParameterBrowser.Views
                 // Scrolling changes which rows are rendered, so live-update registration is
                 // recalculated from the displayed list. Errors are logged and swallowed so
                 // scrolling goes on.
-                var accumulatedCurrentRenderedParameters = GetDisplayedList();
+                var accumulatedCurrentRenderedParameters = GetVisibleItems();
                 VisibilityUpdate(accumulatedCurrentRenderedParameters);
                 
             }
             catch (Exception exception)
             {
-                ixHv2NvJLh.Error(BrowserStrings.ExceptionContext("headerGrid_OnLoaded", exception.ToString()));
+                _logger.Error(BrowserStrings.ExceptionContext("headerGrid_OnLoaded", exception.ToString()));
             }
         }
 
@@ -215,9 +217,9 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 SetValue(CursorProperty, Cursors.Wait);
                 FilterCheckbox.IsChecked = true;
-                var parameterFilterEventArgs = new ParameterFilterEventArgs { FilterOriginator = ParameterFilterEventArgs.FilteringCommandOriginator.FilterText };
-                OnFilterCommmand(parameterFilterEventArgs);
-                AfterFilterApplied();
+                var parameterFilterEventArgs = new ParameterFilterEventArgs { CommandOriginator = ParameterFilterEventArgs.FilteringCommandOriginator.FilterText };
+                FilterChanged(parameterFilterEventArgs);
+                RefreshView();
             }
             else if (e.Key == Key.Escape)
             {
@@ -256,6 +258,26 @@ namespace Core.Modules.ParameterBrowser.Views
             PasteParametersFromClipboard();
         }
 
+        /// <summary>
+        /// Hands the pasted parameters to the view model, which writes their values into the
+        /// parameters of this browser.
+        /// </summary>
+        private void PasteParameters(List<ParameterBaseDTO> parameters)
+        {
+            if (parameters != null)
+                parameterEnteredHandler?.Invoke(this, new Core.Lib.Events.ParameterEventArgs { Parameters = parameters });
+        }
+
+        /// <summary>
+        /// Live updates follow the displayed rows: every row is added to or removed from the
+        /// updater by whether it is among them and visible.
+        /// </summary>
+        private void VisibilityUpdate(List<BrowserParameterItem> displayed)
+        {
+            foreach (var item in headerGrid.Items.OfType<BrowserParameterItem>())
+                _VisibilityUpdate(displayed, item, (row, viewModel) => row.IsVisible);
+        }
+
         private void PasteParametersFromClipboard()
         {
             // The clipboard format is the full type name of the list, so only data placed under
@@ -279,7 +301,7 @@ namespace Core.Modules.ParameterBrowser.Views
             // Items no longer in the displayed list are removed from live updates.
             if (!data.Contains(o))
             {
-                InstanceContainer.ParameterUpdater.Remove(yprfKltOpR, o);
+                InstanceContainer.ParameterUpdater.Remove(_instanceIdentifierOnCreate, o);
                 return;
             }
 
@@ -292,7 +314,7 @@ namespace Core.Modules.ParameterBrowser.Views
             
             if (userSetVm == null)
             {
-                InstanceContainer.ParameterUpdater.Remove(yprfKltOpR, o);
+                InstanceContainer.ParameterUpdater.Remove(_instanceIdentifierOnCreate, o);
                 return;
             }           
 
@@ -300,11 +322,11 @@ namespace Core.Modules.ParameterBrowser.Views
             // than added.
             if (accumulateLogic != null && accumulateLogic(o,userSetVm))
             {
-                InstanceContainer.ParameterUpdater.Add(yprfKltOpR, o);
+                InstanceContainer.ParameterUpdater.Add(_instanceIdentifierOnCreate, o);
                 
             } else
             {
-                InstanceContainer.ParameterUpdater.Remove(yprfKltOpR, o);
+                InstanceContainer.ParameterUpdater.Remove(_instanceIdentifierOnCreate, o);
             }
         }
     }

@@ -19,9 +19,15 @@ namespace Core.Modules.ParameterBrowser.Views
 {
     public partial class ParameterBrowserView_V2 : ViewControl, IParameterBrowserView
     {
+        // Raised by the compare and default menu entries; the view models of this version do not
+        // subscribe.
+        public event EventHandler<ParameterEventArgs> CompareWithDefault;
+        public event EventHandler<EventArgs> CompareWithDefaultUnchecked;
+        public event EventHandler<ParameterEventArgs> DefaultAll;
+
         private void FilterChanged(ParameterFilterEventArgs filterEventArgs)
         {
-            if (Fx4fe2xDkN == null)
+            if (filterStatusChangedHandler == null)
             {
                 return;
             }
@@ -40,11 +46,11 @@ namespace Core.Modules.ParameterBrowser.Views
                 }
             }
             // IsChecked.Value throws if a checkbox is left in the indeterminate (null) state.
-            filterEventArgs.BrowserVisibility = FilterCheckbox.IsChecked.Value;
-            filterEventArgs.IsDefaultchk = FilterNotAtDefault.IsChecked.Value;
-            filterEventArgs.FilterText = searchText;
+            filterEventArgs.IsFiltering = FilterCheckbox.IsChecked.Value;
+            filterEventArgs.IsFilteringAtDefault = FilterNotAtDefault.IsChecked.Value;
+            filterEventArgs.SearchWord = searchText;
 
-            Fx4fe2xDkN.Invoke(this, filterEventArgs);
+            filterStatusChangedHandler.Invoke(this, filterEventArgs);
 
             // Expanding is allowed only while neither the visibility filter nor the not-at-default
             // filter is checked.
@@ -58,15 +64,15 @@ namespace Core.Modules.ParameterBrowser.Views
                 OnCompareWithDefault(parameterObjects);
                 // The compare state is set true even when no handler is subscribed, while the
                 // unchecked path below clears it only when a handler exists.
-                JQHvaK5DNu = true;
+                isCustomWindowModified = true;
             }
         }
 
         private void OnCompareWithDefault(List<ParameterBaseDTO> parameterObjects)
         {
-            if (MgffpFyG6r != null)
+            if (CompareWithDefault != null)
             {
-                MgffpFyG6r.Invoke(this, new ParameterEventArgs { Parameters = parameterObjects });
+                CompareWithDefault.Invoke(this, new ParameterEventArgs { Parameters = parameterObjects });
             }
         }
 
@@ -77,20 +83,20 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void OnCompareWithDefaultUnchecked()
         {
-            if (Hjnf9q2rIr != null)
+            if (CompareWithDefaultUnchecked != null)
             {
-                Hjnf9q2rIr.Invoke(this, new EventArgs());
-                JQHvaK5DNu = false;
+                CompareWithDefaultUnchecked.Invoke(this, new EventArgs());
+                isCustomWindowModified = false;
             }
         }
 
         private void ResetFilter()
         {
-            if (Fx4fe2xDkN != null)
+            if (filterStatusChangedHandler != null)
             {
                 // Sends a filter with empty text and the current visibility flag; the
                 // not-at-default flag is left at its default.
-                Fx4fe2xDkN.Invoke(this, new ParameterFilterEventArgs { BrowserVisibility = FilterCheckbox.IsChecked.Value, FilterText = string.Empty });
+                filterStatusChangedHandler.Invoke(this, new ParameterFilterEventArgs { IsFiltering = FilterCheckbox.IsChecked.Value, SearchWord = string.Empty });
             }
         }
 
@@ -109,18 +115,15 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 var param = selectedItems[0] as BrowserParameterItem;
 
-                if (param != null && param.IsGroupHeader)
+                if (param != null && param.IsGroup)
                 {
                     // The wait cursor is restored only on normal completion; an exception from a
                     // reset leaves it showing.
                     Cursor = Cursors.Wait;
 
-                    // The group's modified flag is cleared before its parameters are reset.
-                    param.ModelParent.IsModified = false;
-
-                    foreach (var parameter in ((IDriveParameterGroup)param.ModelParent).ParameterList)
+                    foreach (var parameter in param.Group.ParameterList)
                     {
-                        parameter.Parameter.ResetParameter();
+                        parameter.Parameter.SetToDefault();
                     }
 
                     Cursor = Cursors.Arrow;
@@ -132,9 +135,9 @@ namespace Core.Modules.ParameterBrowser.Views
             {
                 var item = selectedItem as BrowserParameterItem;
 
-                if (item != null && !item.IsGroupHeader)
+                if (item != null && !item.IsGroup)
                 {
-                    item.ViewModel.Parameter.ResetParameter();
+                    item.ParameterViewModel.Parameter.SetToDefault();
                 }
             }
         }
@@ -156,9 +159,12 @@ namespace Core.Modules.ParameterBrowser.Views
 
                         if (param != null)
                         {
-                            // ResetAll is reached through any selected item, so the reset is not
-                            // limited to that item.
-                            param.ViewModel.Parameter.ResetAll();
+                            // The reset is reached through any selected item, but it is not
+                            // limited to that item: every listed parameter goes to its default.
+                            foreach (var item in GetBrowserParameterItems())
+                            {
+                                item.ParameterViewModel.Parameter.SetToDefault();
+                            }
                         }
                     }
                 }
@@ -191,7 +197,7 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void DefaultAllMenu_Click(object sender, RoutedEventArgs e)
         {
-            if (azs == null || headerGrid.SelectedItems == null)
+            if (DefaultAll == null || headerGrid.SelectedItems == null)
             {
                 return;
             }
@@ -200,13 +206,13 @@ namespace Core.Modules.ParameterBrowser.Views
             // An empty selection raises no event.
             if (parameterObjects.Count > 0)
             {
-                azs.Invoke(this, new ParameterEventArgs { Parameters = parameterObjects });
+                DefaultAll.Invoke(this, new ParameterEventArgs { Parameters = parameterObjects });
             }
         }
 
         private void SetResetColumnVisibility(Visibility visibility)
         {
-            bkUvjnM178.ForEach(item => item.DefaultColumnVisibility = visibility);
+            sortableColumns.ForEach(item => item.Visibility = visibility);
         }
 
         private void UpdateResetMenuItem(bool isEnabled)
@@ -290,7 +296,7 @@ namespace Core.Modules.ParameterBrowser.Views
         private void SetColumnWidth(string columnName, double width)
         {
             // Only the first column with this name is changed; an unknown name is ignored.
-            GridColumnDetails column = bkUvjnM178.FirstOrDefault(item => item.ColumnName == columnName);
+            GridColumnDetails column = sortableColumns.FirstOrDefault(item => item.ColumnName == columnName);
             if (column == null)
             {
                 return;
@@ -309,10 +315,10 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private void SetColumnVisibility(string columnName, Visibility visibility)
         {
-            GridColumnDetails column = bkUvjnM178.FirstOrDefault(item => item.ColumnName == columnName);
+            GridColumnDetails column = sortableColumns.FirstOrDefault(item => item.ColumnName == columnName);
             if (column != null)
             {
-                column.DefaultColumnVisibility = visibility;
+                column.Visibility = visibility;
             }
         }
     }

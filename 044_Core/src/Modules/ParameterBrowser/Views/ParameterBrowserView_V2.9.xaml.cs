@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -13,16 +14,16 @@ using Core.UserControls;
 
 namespace Core.Modules.ParameterBrowser.Views
 {
-	public partial class ParameterBrowserView_V2 : ViewControl, IParameterBrowserView, IViewWithClosing, IView, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+	public partial class ParameterBrowserView_V2 : ViewControl, IParameterBrowserView, IViewWithClosing, IView, INotifyPropertyChanged
 	{
 		void UpdateContextMenuItems(ContextMenu cm)
 		{
-			List<BrowserParameterItem> selectedGridContextItem = GetSelectedGridContextItems();
+			List<BrowserParameterItem> selectedGridContextItem = GetSelectedBrowserParameters();
 			if (cm == null)
 			{
 				return;
 			}
-			BaseParameterBrowserViewModel vm = GetDataContext();
+			BaseParameterBrowserViewModel vm = GetViewModel();
 			BrowserParameterItem pp_item = cm.DataContext as BrowserParameterItem;
 
 			foreach (var item in cm.Items)
@@ -35,7 +36,7 @@ namespace Core.Modules.ParameterBrowser.Views
 
 				menuItem.Header = loc.GetTranslation(this, menuItem.Name.ToString());
 
-				if (menuItem.Name.ToString() == ML.GetString(578))
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(578))
 				{
 					if (!IsProjectLocked())
 					{
@@ -47,59 +48,59 @@ namespace Core.Modules.ParameterBrowser.Views
 					}
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(403) && IsCopyEnabled)
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(403) && IsCopyEnabled)
 				{
 					menuItem.IsEnabled = true;
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(447) && IsCopyEnabled)
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(447) && IsCopyEnabled)
 				{
 					menuItem.IsEnabled = true;
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(751))
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(751))
 				{
 					menuItem.IsEnabled = selectedGridContextItem.Count == 1;
 					if (vm != null && menuItem.IsEnabled)
 					{
-						menuItem.IsEnabled = vm.IsParameterEditable;
+						menuItem.IsEnabled = CanEditSelection();
 					}
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(801))
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(801))
 				{
 					menuItem.IsEnabled = true;
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(889) && CanDeleteParameter)
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(889) && CanDeleteParameter)
 				{
 					menuItem.IsEnabled = !IsProjectLocked();
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(404))
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(404))
 				{
-					IParameterBrowserDataSource selectedBrowserDataSource = GetSelectedBrowserDataSource(this);
-					DataSourceType dataSourceType = selectedBrowserDataSource.GetDataSourceType();
+					IParameterBrowserDataSource selectedBrowserDataSource = (IParameterBrowserDataSource)DataContext;
+					DataSourceType dataSourceType = selectedBrowserDataSource.DriveParameterSource.DriveProperties.SourceType;
 					menuItem.IsEnabled = dataSourceType == DataSourceType.File || dataSourceType == DataSourceType.Drive;
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(575))
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(575))
 				{
-					IParameterBrowserDataSource selectedBrowserDataSource = GetSelectedBrowserDataSource(this);
-					DataSourceType dataSourceType = selectedBrowserDataSource.GetDataSourceType();
+					IParameterBrowserDataSource selectedBrowserDataSource = (IParameterBrowserDataSource)DataContext;
+					DataSourceType dataSourceType = selectedBrowserDataSource.DriveParameterSource.DriveProperties.SourceType;
 					menuItem.IsEnabled = dataSourceType == DataSourceType.File || dataSourceType == DataSourceType.Drive;
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(910) && CanChangeDriveItem)
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(910) && CanChangeDriveItem)
 				{
 					menuItem.IsEnabled = true;
 				}
 
-				if (menuItem.Name.ToString() == ML.GetString(900)
-					|| menuItem.Name.ToString() == ML.GetString(470)
-					|| menuItem.Name.ToString() == ML.GetString(583)
-					|| menuItem.Name.ToString() == ML.GetString(487)
-					|| menuItem.Name.ToString() == ML.GetString(613))
+				if (menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(900)
+					|| menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(470)
+					|| menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(583)
+					|| menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(487)
+					|| menuItem.Name.ToString() == btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(613))
 				{
 					if (pp_item != null && selectedGridContextItem.Count == 1)
 					{
@@ -113,17 +114,36 @@ namespace Core.Modules.ParameterBrowser.Views
 			}
 		}
 
+		/// <summary>
+		/// A display-format entry is checked when the row's value shows in that format.
+		/// </summary>
+		private bool IsMenuItemChecked(string name, BrowserParameterItem item)
+		{
+			return item.ParameterViewModel != null && item.ParameterViewModel.UseCustomDisplayFormat && item.ParameterViewModel.CustomDisplayFormat == customDisplayFormatTypeConverter.Convert(name);
+		}
+
+		/// <summary>
+		/// A parameter row shows while the row of its group is opened.
+		/// </summary>
+		private static void UpdateGroupVisibility(List<BrowserParameterItem> items)
+		{
+			foreach (BrowserParameterItem item in items.Where(i => !i.IsGroup))
+			{
+				item.IsVisible = items.Any(g => g.IsGroup && g.Group == item.Group && g.IsExpanded);
+			}
+		}
+
 		private void GroupCheckBoxClick(BrowserParameterItem parameter)
 		{
 			parameter.IsVisible = !parameter.IsVisible;
 
-			EventHandler<GroupVisibilityEventArgs> handler = do1fqO7sGN;
+			EventHandler<GroupVisibilityEventArgs> handler = groupVisibilityChangingHandler;
 			if (handler != null)
 			{
 				GroupVisibilityEventArgs evt = new GroupVisibilityEventArgs();
-				evt.Parameter = parameter;
+				evt.ParameterItem = parameter;
 				evt.IsVisible = parameter.IsVisible;
-				evt.IsFilterNotAtDefaultChecked = FilterNotAtDefault.IsChecked.Value;
+				evt.IsFilteringAtDefault = FilterNotAtDefault.IsChecked.Value;
 
 				handler.Invoke(this, evt);
 			}
@@ -131,18 +151,18 @@ namespace Core.Modules.ParameterBrowser.Views
 
 		private void toggleParemeters(bool selectedValue)
 		{
-			foreach (BrowserParameterItem parameter in GetSelectedGridContextItems())
+			foreach (BrowserParameterItem parameter in GetSelectedBrowserParameters())
 			{
-				parameter.IsShowChildrenChecked = selectedValue;
+				parameter.IsExpanded = selectedValue;
 			}
 
-			PropertyChangedEventHandler handler = azr;
+			PropertyChangedEventHandler handler = propertyChangedHandler;
 			if (handler != null)
 			{
 				handler(this, new PropertyChangedEventArgs("FilterNotAtDefault"));
 			}
 
-			List<BrowserParameterItem> gridItems = GetGridItems();
+			List<BrowserParameterItem> gridItems = GetAllSelectedParameter(headerGrid.Items);
 			UpdateGroupVisibility(gridItems);
 			RefreshView(true);
 		}
@@ -167,29 +187,9 @@ namespace Core.Modules.ParameterBrowser.Views
 
 				if (packageParameters != null)
 				{
-					addPackageParamsToProject(packageParameters);
+					PasteParameters(packageParameters);
 				}
 			}
-		}
-
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		[System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		public void InitializeComponent()
-		{
-			if (b8wfc646eW)
-			{
-				return;
-			}
-			b8wfc646eW = true;
-			System.Uri resourceLocater = new System.Uri("/Core;component/views/parameterbrowser/parameterbrowserview_v2.xaml", System.UriKind.Relative);
-			System.Windows.Application.LoadComponent(this, resourceLocater);
-		}
-
-		[System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		internal System.Delegate _CreateDelegate(System.Type delegateType, string handler)
-		{
-			return System.Delegate.CreateDelegate(delegateType, this, handler);
 		}
 	}
 }

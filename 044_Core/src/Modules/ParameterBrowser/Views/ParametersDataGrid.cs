@@ -16,6 +16,17 @@ namespace Core.Modules.ParameterBrowser.Views
     public class ParametersDataGrid :
         System.Windows.Controls.DataGrid
     {
+        /// <summary>
+        /// The cell at a row and column index; null when the row is not generated or the column
+        /// is out of range.
+        /// </summary>
+        public DataGridCell GetCell(int rowIndex, int columnIndex)
+        {
+            if (columnIndex < 0 || columnIndex >= Columns.Count || !(ItemContainerGenerator.ContainerFromIndex(rowIndex) is DataGridRow row))
+                return null;
+            return Columns[columnIndex].GetCellContent(row)?.Parent as DataGridCell;
+        }
+
         protected override void OnExecutedCancelEdit(System.Windows.Input.ExecutedRoutedEventArgs e)
         {
             try
