@@ -250,7 +250,7 @@ namespace Core.Modules.ParameterBrowser.Views
                     continuesItemUpdatingHandler.Invoke(this, new ItemsUpdatingEventArgs { IsUpdating = checkBox.IsChecked.Value });
                 }
 
-                // Select is set only on the items yielded from the grid's items, never on every
+                // Updating is set only on the items yielded from the grid's items, never on every
                 // source item. Null-marked items are skipped.
                 foreach (BrowserParameterItem browserParameterItem in GetAllSelectedParameter(headerGrid.Items))
                 {

@@ -245,8 +245,8 @@ namespace Core.Modules.ParameterBrowser.Views
 
         private List<BrowserParameterItem> SelectedItems()
         {
-            // Lists parameters whose model is marked selected; IsSelected is cast to bool, so a
-            // model with no value throws here.
+            // Lists parameters whose value is marked selected (shown in a custom display format, as
+            // SetSelected marks it); a row without a view model throws here.
             return ((IParameterBrowserDataSource)this.DataContext).Parameters.Where(p => p.ParameterViewModel.UseCustomDisplayFormat).ToList();
         }
         #endregion
