@@ -115,6 +115,11 @@ namespace Core.Lib.BaseClass
             set => valueAsObject = value;
         }
 
+        /// <summary>
+        /// When set, a parameter the other drive lacks is not listed as not supported.
+        /// </summary>
+        public bool DontAddToNotSupported { get; set; }
+
         public bool IsBluetoothParam
         {
             get => isBluetoothParam;

@@ -324,6 +324,11 @@ namespace Core.Lib.BaseClass
         }
 
         /// <summary>
+        /// When set, this parameter is not listed as not supported where another drive lacks it.
+        /// </summary>
+        public bool DontAddToNotSupported { get; set; }
+
+        /// <summary>
         /// Gets or sets a value indicating whether to use the custom display format. If false the default display format is used
         /// </summary>
         public bool UseCustomDisplayFormat
