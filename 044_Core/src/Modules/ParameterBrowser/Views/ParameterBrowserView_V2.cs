@@ -236,6 +236,7 @@ namespace Core.Modules.ParameterBrowser.Views
                 parameterDto.Group = parameter1.ParameterViewModel.Group;
                 parameterDto.Index = parameter1.ParameterViewModel.Index;
                 parameterDto.Name = parameter1.ParameterViewModel.Name;
+                parameterDto.DontAddToNotSupported = parameter1.OfflineParameterViewModel.DontAddToNotSupported;
                 list.Add(parameterDto);
             }
 
