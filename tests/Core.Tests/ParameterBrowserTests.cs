@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Text;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Core.Modules.OpcServer.Wrapper;
+using Core.Modules.ParameterBrowser.Import;
+using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
+using Core.Utils;
+using Unity;
+using Xunit;
+
+namespace Core.Tests
+{
+    /// <summary>
+    /// The parameter browser's services over a saved parameter file and over the demo server
+    /// (FakeOpcServerFromFile), joined as the bootstrapper and the OPC server module join them.
+    /// RepositoryViewModel.Load itself cannot run under Mono (it names the WPF-typed localization
+    /// of InstanceContainer), so its ".drv" branch is taken here step by step.
+    /// </summary>
+    public sealed class ParameterBrowserTests : IDisposable
+    {
+        const string Header = "[DriveWindow 2.0 Properties]\nEndOfDataChain\nControlBoard\n<ProductFamily>;;;ACSM1\nEndOfDataChain\nGroup;10:Start\n";
+
+        readonly string dir = Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid().ToString("N"));
+        readonly IUnityContainer container = new UnityContainer();
+
+        public ParameterBrowserTests()
+        {
+            Directory.CreateDirectory(dir);
+            // BaseBootstrapper.ConfigureContainer
+            var logger = new CustomLoggerLog4Net();
+            Logger.Instance = logger;
+            container.RegisterInstance<ICustomLogger>(logger);
+        }
+
+        public void Dispose()
+        {
+            container.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        static DriveStudioFileData Read(string text)
+        {
+            var reader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(text)));
+            return new DriveWindowParameterFileReader().ReadParameterData(reader, "drive.drv");
+        }
+
+        static IDriveParameterSource Load(string rows)
+        {
+            // RepositoryViewModel.Load, ".drv"
+            var data = Read(Header + rows + "EndOfDataChain\n");
+            return new FileParameterSourceACSM1(data.ParameterGroupList, data.DriveProperties);
+        }
+
+        IServer DemoServer()
+        {
+            // OpcServerModule.CreateDemoServer, then Initialize registers the server.
+            IServer server = new FakeOpcServerFromFile(container, container.Resolve<ICustomLogger>(), dir);
+            container.RegisterInstance(server);
+            return container.Resolve<IServer>();
+        }
+
+        [Fact]
+        public void ParameterOfAFileIsReadAndWritten()
+        {
+            var source = Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n");
+
+            var parameter = source.GetParameterViewModel(10, 2);
+            Assert.Same(source, parameter.ParentParameterSource);
+            Assert.Equal("Speed ref", source.GetParameterName(10, 2));
+            Assert.Equal(120.0, parameter.ValueAsObject);
+
+            // What the value column hands over is text, converted by the drive type's view model.
+            parameter.Value = "750";
+
+            Assert.Equal(750.0, source.GetParameterViewModel(10, 2).ValueAsObject);
+            Assert.Null(source.GetParameterViewModel(10, 99));
+            Assert.Null(source.GetParameterViewModel(11, 2));
+        }
+
+        [Theory]
+        [InlineData("Par:Hex;<ParameterPrefix>.10.1;0;0xa0;0;1000;", 160.0)]
+        [InlineData("Par:Text;<ParameterPrefix>.10.1;0;abc;0;1;", "abc")]
+        [InlineData("Par:Short;<ParameterPrefix>.10.1;0;1;0;1", null)]
+        [InlineData("Par:BadNumber;<ParameterPrefix>.10.1;x;1;0;1;", null)]
+        [InlineData("NoColon;<ParameterPrefix>.10.1;0;5;0;9;", 5.0)]
+        public void FileRowsFollowTheParseRules(string row, object value)
+        {
+            var group = Read(Header + row + "\nEndOfDataChain\n").ParameterGroupList[0];
+
+            if (value == null)
+            {
+                Assert.Empty(group.ParameterList);
+                return;
+            }
+            var parameter = Assert.Single(group.ParameterList).Parameter;
+            Assert.Equal(value, parameter.Value);
+            Assert.Equal(row.StartsWith("Par:") ? row.Substring(4, row.IndexOf(';') - 4) : "", parameter.Name);
+        }
+
+        [Fact]
+        public void ValueListAndLimitsAreRead()
+        {
+            var parameter = Read(Header + "Par:Mode;<ParameterPrefix>.10.3;0;1;0;2;Off\tOn\tAuto;;1\nEndOfDataChain\n")
+                .ParameterGroupList[0].ParameterList[0].Parameter;
+
+            Assert.Equal(new[] { "Off", "On", "Auto" }, parameter.ParameterList.Values.ConvertAll(v => v.Name));
+            Assert.Equal(2u, parameter.ParameterList.Values[2].Value);
+            Assert.Equal(0.0, parameter.Min);
+            Assert.Equal(2.0, parameter.Max);
+            Assert.Equal(1, parameter.DisplayDecimals);
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("[Other tool Properties]\nGroup;10:Start\n")]
+        public void AFileWithoutTheToolsHeaderIsNoParameterFile(string text)
+        {
+            var error = Assert.Throws<ParameterFileException>(() => Read(text));
+            Assert.Equal(ParameterFileException.ErrorCode.NotParameterFile, error.Error);
+        }
+
+        [Theory]
+        [InlineData("{0}{1}Parameters.10.2", false)]
+        [InlineData("{0}{1}SerialChannel.Baud", true)]
+        [InlineData("no address", false)]
+        public void WritesWithoutAConnectedDriveAreRefusedButForOfflineSettings(string address, bool written)
+        {
+            var server = DemoServer();
+            var item = new DataItem { OpcAddress = address, Server = server };
+            IDriveParameter parameter = new OpcParameterAdapterACSX80(item);
+
+            parameter.Value = 42;
+
+            Assert.Equal(written, parameter.WriteResult);
+            Assert.Equal(written ? (object)42 : null, parameter.Value);
+        }
+
+        [Fact]
+        public void UnknownAddressesGiveNoItem()
+        {
+            var server = (IOpcServer)DemoServer();
+
+            Assert.Empty(server.GetDrives());
+            Assert.Null(server.GetDataItem("{0}{1}Unknown.Item"));
+            Assert.Null(server.GetDataItem(""));
+        }
+    }
+}
