@@ -132,6 +132,28 @@ namespace Core.Lib.BaseClass
         float7hz,
         float7hzrpm,
         float7rpm,
-        float7rpm_2
+        float7rpm_2,
+        // Types of the older parameter files the parameter converter reads (ParameterConverter rules).
+        Bit,
+        BitString,
+        DecLong,
+        DecWord,
+        Fixed16,
+        Fixed32,
+        Fixed8,
+        FloatLong,
+        FloatWord,
+        HexLong,
+        HexWord,
+        Latin1,
+        MaskedDecWord,
+        Signed,
+        Unsigned,
+        SignedShort,
+        UnsignedShort,
+        SignedLong,
+        UnsignedLong,
+        Password,
+        DateAndTime
     }
 }
