@@ -809,12 +809,12 @@ namespace ParameterConverter.View
             bool result;
             if (WorkerStatus)
             {
-                CustomDisplayDialog customDisplayDialog = new CustomDisplayDialog(new Microsoft.Practices.Prism.PubSubEvents.EventAggregator(), LocalizeText(TitleLocalization), LocalizeText(CancelMessageLocalization), 350, 150, false);
+                TorvimexMessageBox customDisplayDialog = new TorvimexMessageBox { DialogTitle = LocalizeText(TitleLocalization), MessageText = LocalizeText(CancelMessageLocalization), DialogWidth = 350, DialogHeight = 150 };
                 result = customDisplayDialog.CreateCustomWindow(null, true, true);
             }
             else
             {
-                CustomDisplayDialog customDisplayDialog = new CustomDisplayDialog(new Microsoft.Practices.Prism.PubSubEvents.EventAggregator(), LocalizeText(TitleLocalization), LocalizeText(ExitMessageLocalization), 350, 150, false);
+                TorvimexMessageBox customDisplayDialog = new TorvimexMessageBox { DialogTitle = LocalizeText(TitleLocalization), MessageText = LocalizeText(ExitMessageLocalization), DialogWidth = 350, DialogHeight = 150 };
                 result = customDisplayDialog.CreateCustomWindow(null, true, true);
             }
             if (result)
