@@ -35,7 +35,7 @@ namespace ParameterConverter.Common
             var applicationDirectory = Path.GetDirectoryName(codeBase);
             // Scripts are compiled against ParameterConverter.dll in the application folder, which
             // is where they get IMappingHandler.
-            compilerparams.ReferencedAssemblies.Add(applicationDirectory + "\\ParameterConverter.dll");
+            compilerparams.ReferencedAssemblies.Add(Path.Combine(applicationDirectory, "ParameterConverter.dll"));
             CompilerResults results = compiler.CompileAssemblyFromSource(compilerparams, scriptCode);
 
             IMappingHandler handler;
