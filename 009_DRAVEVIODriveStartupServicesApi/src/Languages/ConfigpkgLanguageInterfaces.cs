@@ -69,6 +69,8 @@ namespace DRAVEVIO.DriveStartup.Services.Api
     /// </summary>
     public interface IConfigpkgLanguageService
     {
+        bool IsCurrentPackageMultilanguage { get; }
+
         IConfigpkgLanguageSourceItem AddConfigpkgLanguage(IConfigpkgLanguageSourceItem configpkgLangaugeSourceItem);
 
         IConfigpkgLanguageSource ClearCurrentWorkingLanguageSource();
@@ -102,8 +104,6 @@ namespace DRAVEVIO.DriveStartup.Services.Api
         IConfigpkgLanguageSource SetCurrentWorkingLanguageSource(IConfigpkgLanguageSource configpkgLanguageSource);
 
         IConfigpkgLanguageSourceItem SetDefaultConfigpkgLanguage(IConfigpkgLanguageSourceItem configpkgLanguageSourceItem);
-
-        IConfigpkgLanguageSourceItem SetDefaultConfigpkgLanguage(ConfigpkgLanguageSettingsItemDTO configpkgLanguageSettingsItem);
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using DRAVEVIO.DriveStartup.Implementation;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects;
 using DRAVEVIO.DriveStartup.Services.Api.CommonFieldReport;
+using DRAVEVIO.DriveStartup.Services.CommonFieldReport;
 
 namespace DRAVEVIO.DS.DriveStartup.Python.Api
 {
@@ -22,7 +23,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api
       // Only "ds" is a single instance here, so every resolution of script variables hands scripts
       // the same object.
       builder.RegisterAsScriptVariable<DsPythonApi>( "ds" ).SingleInstance();
-      builder.RegisterType<CfrPythonApi>().As<ICfrPythonApi>().SingleInstance();
+      builder.RegisterType<CFRServicesPythonInterface>().As<ICFRServicesPythonInterface>().SingleInstance();
       builder.RegisterType<DsCommandPythonApi>().As<IDsCommandPythonApi>().SingleInstance();
       builder.RegisterType<DriveStartupPythonApiConfigurator>().As<IApplicationPythonApiConfigurator>();
       // The collected script variables are resolved once and shared for the lifetime of the

@@ -52,7 +52,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         /// them.
         /// </summary>
         private Lazy<ActualParametersDialog> _actualParametersDialog;
-        private Lazy<ICfrPythonApi> _cfrPythonApi;
+        private Lazy<ICFRServicesPythonInterface> _cfrPythonApi;
         private IConfigurationItemFactory _configurationItemFactory;
         private IDriveConnectivityService _driveService;
         private Lazy<IDsCommandPythonApi> _dsCommandPythonApi;
@@ -70,7 +70,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public DsPythonApi(Lazy<IDsCommandPythonApi> dsCommandPythonApi, Lazy<ActualParametersDialog> actualParametersDialog, Lazy<ICfrPythonApi> cfrPythonApi, IDriveConnectivityService driveConnectivityService, IFileSystem fileSystem, IProjectPathProvider pathProvider, Lazy<IProjectManagementService> projectManagement, IUIService uiService, IWizardMessageLogger messageLogger, Workspace workspace, INavigationService navigationService, ISelectionListContainersManager selectionListContainersManager, IViewManager viewManager, IConfigurationItemFactory configurationItemFactory, IPackageManagementService packageManagementService, IConfigurationManager configurationMngr, IUnityContainer unityContainer, IDSLoggerManager loggerManager)
+        public DsPythonApi(Lazy<IDsCommandPythonApi> dsCommandPythonApi, Lazy<ActualParametersDialog> actualParametersDialog, Lazy<ICFRServicesPythonInterface> cfrPythonApi, IDriveConnectivityService driveConnectivityService, IFileSystem fileSystem, IProjectPathProvider pathProvider, Lazy<IProjectManagementService> projectManagement, IUIService uiService, IWizardMessageLogger messageLogger, Workspace workspace, INavigationService navigationService, ISelectionListContainersManager selectionListContainersManager, IViewManager viewManager, IConfigurationItemFactory configurationItemFactory, IPackageManagementService packageManagementService, IConfigurationManager configurationMngr, IUnityContainer unityContainer, IDSLoggerManager loggerManager)
         {
             _loggerManager = loggerManager;
             _configurationItemFactory = configurationItemFactory;
@@ -115,7 +115,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
             // scripts must check for an empty result.
             if (!_fileSystem.File.Exists(filePath))
             {
-                _loggerManager.LogWarning(string.Format(Resources_Strings.AddFileToFolder, filePath));
+                _loggerManager.LogWarning(string.Format(Resources.Strings.AddFileToFolder, filePath));
                 return string.Empty;
             }
             var fileName = _fileSystem.Path.GetFileName(filePath);
@@ -386,7 +386,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public ICfrPythonApi FetchCfrPythonApi()
+        public ICFRServicesPythonInterface FetchCfrPythonApi()
         {
             return _cfrPythonApi.Value;
         }
@@ -470,11 +470,11 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
             // Indexes are probed from 1 upward until a name is free. The name is only returned,
             // not added to the configuration, so two calls in a row can return the same name.
             var index = 1;
-            var defaultDataBinding = string.Format(Resources_Strings.Attachment_Name_Format, stepId, NAME_CONFIGURATION_PROPERTY, index);
+            var defaultDataBinding = string.Format(Resources.Strings.Attachment_Name_Format, stepId, NAME_CONFIGURATION_PROPERTY, index);
             while (configuration.Contains(defaultDataBinding))
             {
                 index++;
-                defaultDataBinding = string.Format(Resources_Strings.Attachment_Name_Format, stepId, NAME_CONFIGURATION_PROPERTY, index);
+                defaultDataBinding = string.Format(Resources.Strings.Attachment_Name_Format, stepId, NAME_CONFIGURATION_PROPERTY, index);
             }
 
             return defaultDataBinding;

@@ -2,7 +2,6 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
 {
 	using System;
 	using System.Collections.Generic;
-	using DRAVEVIO.DriveStartup.CommonUtils;
 	using DRAVEVIO.DriveStartup.WizardEngine;
 	using DRAVEVIO.DriveStartup.WizardEngine.Api;
 	using DRAVEVIO.DriveStartup.WizardEngine.Configuration;

@@ -60,7 +60,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.Interfaces
         /// Fetches the Cfr API.
         /// </summary>
         /// <returns></returns>
-        ICfrPythonApi FetchCfrPythonApi();
+        ICFRServicesPythonInterface FetchCfrPythonApi();
 
         /// <summary>
         /// Configure if the current project is a multi project with multiple packages
