@@ -1,0 +1,53 @@
+using System.Collections.Specialized;
+using System.Configuration;
+using Autofac;
+using DRAVEVIO.DriveStartup.Implementation;
+using DRAVEVIO.DriveStartup.Utils.Encryption;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.MessageLoggers;
+using DRAVEVIO.DS.DriveStartup.Python.Api;
+using DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects;
+using Xunit;
+
+namespace WizardDrive.Tests
+{
+    public class PythonApiTests
+    {
+        public PythonApiTests()
+        {
+            // The libraries the evaluator hands to the scripts are a setting of its assembly.
+            var settings = (ApplicationSettingsBase)typeof(PythonExpressionEvaluator).Assembly
+                .GetType("DRAVEVIO.DriveStartup.Implementation.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["References"] = new StringCollection { System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "DRAVEVIO.WizardEngine.Api.dll") };
+        }
+
+        [Fact]
+        public void A_script_writes_to_the_wizard_message_list_through_DsMsg()
+        {
+            // Registered as the Python API module registers it; the evaluator gets the resolved script variables.
+            var builder = new ContainerBuilder();
+            builder.RegisterAsScriptVariable<MessageHandlerPyApi>("DsMsg");
+            builder.RegisterType<WizardMessageLogger>().As<IWizardMessageLogger>().SingleInstance();
+            using (var container = builder.Build())
+            using (var evaluator = new PythonExpressionEvaluator(container.ResolveScriptVariables(), new EncryptionService(), new QuietLogger()))
+            {
+                evaluator.Eval("DsMsg.AddError('Motor data missing', None)");
+
+                Assert.True(evaluator.Eval<bool>("DsMsg.ContainsErrors"));
+                Assert.Single(container.Resolve<IWizardMessageLogger>().Messages);
+            }
+        }
+
+        [Fact]
+        public void Without_a_step_scope_a_component_value_reads_empty_and_the_script_goes_on()
+        {
+            using (var evaluator = new PythonExpressionEvaluator(new ScriptVariable[0], new EncryptionService(), new QuietLogger()))
+            {
+                new DriveStartupPythonApiConfigurator(new QuietLogger()).ConfigurePackageVariables(evaluator);
+
+                Assert.Equal(string.Empty, evaluator.Eval<string>("DsComponents.GetComponentValue('speed')"));
+                Assert.Null(evaluator.Eval<object>("DsComponents.GetComponent('speed')"));
+            }
+        }
+    }
+}
