@@ -94,7 +94,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
 
         public IEnumerable<IConfigpkgLanguageSourceItem> ListAvailableConfigpkgLanguages()
         {
-            return _configpkgLanguageServicePyApiImplementation.ListAllPossibleConfigpkgLanguages();
+            return _configpkgLanguageServicePyApiImplementation.ListAvailableConfigpkgLanguages();
         }
 
         public IEnumerable<IConfigpkgLanguageSource> ListConfigpkgLanguageSources()
