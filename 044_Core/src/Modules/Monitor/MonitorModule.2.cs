@@ -11,6 +11,7 @@ using Core.Lib.ViewModel;
 using Core.Utils;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
+using Microsoft.Practices.Prism.Regions;
 using Unity;
 
 namespace Core.Modules.Monitor
@@ -22,6 +23,11 @@ namespace Core.Modules.Monitor
 
         private MonitorViewModel _monitorViewModel;
         private DelegateCommand<object> OpenFileMenuCommand;
+
+        public MonitorModule(IUnityContainer container)
+            : base(container, MODULE_NAME)
+        {
+        }
 
         #region Properties
         /// <summary>
@@ -45,7 +51,7 @@ namespace Core.Modules.Monitor
             _monitorViewModel.Initialize(ModuleName);
 
             // Create Monitor and add to region
-            IRegion mainWindowRegion = RegionManager.Regions[RegionNames.GetRegionName(0)];
+            IRegion mainWindowRegion = RegionManager.Regions["MainRegion"];
             mainWindowRegion.Add(_monitorViewModel.View);
 
             // Published last, so other code sees this instance only after the view is in the
@@ -90,7 +96,7 @@ namespace Core.Modules.Monitor
                 _monitorViewModel.PauseDataReading = pause;
             }
 
-            return _monitorViewModel != null && _monitorViewModel.PauseDataReading;
+            return _monitorViewModel != null && _monitorViewModel.PauseDataReading == true;
         }
 
         public void SetOfflineMode()
@@ -140,12 +146,12 @@ namespace Core.Modules.Monitor
             // Ctrl+M triggers the same command as the Open menu item.
             ib = new InputBinding(OpenFileMenuCommand, new KeyGesture(Key.M, ModifierKeys.Control));
 
-            MenuEntryRegistry.Add(
-                   GroupNames.Files,
-                   Strings.Open,
+            Container.Resolve<IMenuBar>().Add(
+                   ModuleName,
+                   "$Core.MenuBar.File.Open",
                    OpenFileMenuCommand,
                    ib,
-                   MenubarCategory.Files, null, "OpenDocumentBitmap.png");
+                   MenubarCategory.FileOpen, null, "OpenDocumentBitmap.png");
         }
 
         private void OpenFile()

@@ -120,7 +120,7 @@ namespace Core.Modules.Monitor
             // Register Monitor events
             _eventAggregator.GetEvent<WindowMonitorParameterAdd>().Subscribe(AddParameters, ThreadOption.PublisherThread, false);
             // All three skin size events share one handler. The skin name is ignored, and the
-            // monitor font is reapplied from FontSizeEnum.Monitor.
+            // monitor font is reapplied from FontSizeEnum.Normal (ChangeFont ignores it).
             _eventAggregator.GetEvent<WindowSkinMediumSize>().Subscribe(WindowSkinChanged, ThreadOption.PublisherThread, false);
             _eventAggregator.GetEvent<WindowSkinOverSize>().Subscribe(WindowSkinChanged, ThreadOption.PublisherThread, false);
             _eventAggregator.GetEvent<WindowSkinNormal>().Subscribe(WindowSkinChanged, ThreadOption.PublisherThread, false);
@@ -147,7 +147,7 @@ namespace Core.Modules.Monitor
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void WindowSkinChanged(string skin)
         {
-            _monitorView.ChangeFont(FontSizeEnum.Monitor);
+            _monitorView.ChangeFont(FontSizeEnum.Normal);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -239,9 +239,9 @@ namespace Core.Modules.Monitor
                 driveNames.Add(tmpDrive.Name);
                 driveTypes.Add(tmpDrive.Type);
                 driveModels.Add(tmpDrive.DriveModel);
-                // The serial entry becomes null when the drive has no device version info. The
+                // The serial entry becomes null when the drive has no serial number info. The
                 // lists still stay the same length.
-                driveSerialNumbers.Add(tmpDrive.GetDeviceInfo(DevInfoCode.DRV_DeviceVersion)?.ValueString);
+                driveSerialNumbers.Add(tmpDrive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString);
             }
 
             return driveNames;

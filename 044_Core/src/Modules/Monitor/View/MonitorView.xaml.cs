@@ -81,25 +81,25 @@ namespace Core.Modules.Monitor.View
       monitorControl = this.unityContainer.Resolve<MonitorControl>();
       windowFormHost.Child = monitorControl;
 
-      // Monitor and Offline application modes map to their matching composer versions; every other
-      // mode falls back to Standard.
+      // Entry and Pro application modes map to their matching composer versions; every other
+      // mode falls back to Demo.
       switch (FactoryInstanceContainer.ApplicationMode)
       {
-        case DriveUserVersion.Monitor:
+        case DriveUserVersion.Entry:
 
-          monitorControl.ComposerVersion = ComposerVersion.Monitor;
+          monitorControl.ComposerVersion = ComposerVersion.Entry;
 
           break;
 
-        case DriveUserVersion.Offline:
+        case DriveUserVersion.Pro:
 
-          monitorControl.ComposerVersion = ComposerVersion.Offline;
+          monitorControl.ComposerVersion = ComposerVersion.Pro;
 
           break;
 
         default:
 
-          monitorControl.ComposerVersion = ComposerVersion.Standard;
+          monitorControl.ComposerVersion = ComposerVersion.Demo;
 
           break;
       }
@@ -151,16 +151,16 @@ namespace Core.Modules.Monitor.View
       lastMonitorEventArgs = monitorArgs;
       switch (monitorArgs.Mode)
       {
-        case MonitorMode.Opening :
+        case MonitorMode.LoggerData :
           title = loc.GetTranslation("MON_File_StatusText_NoFile");
           break;
 
-        case MonitorMode.OPC:
+        case MonitorMode.OnLineData:
           title = loc.GetTranslation("MON_File_StatusText_Live");
           break;
 
         default:
-          // Any mode other than Opening and OPC counts as file playback; with null FileNames the
+          // Any mode other than LoggerData and OnLineData counts as file playback; with null FileNames the
           // title stays empty. Example: two files "C:\a\x.mon" and "D:\y.mon" give "<File text>:
           // x.mon, y.mon -".
           if (monitorArgs.FileNames != null)
@@ -327,9 +327,9 @@ namespace Core.Modules.Monitor.View
     {
       get
       {
-         // Inactive and Invalid are the only states treated as stopped; every other monitor state
+         // idle and stopped are the only states treated as stopped; every other monitor state
          // counts as running.
-         if (monitorControl.MonitorState == MonitorState.Inactive || monitorControl.MonitorState == MonitorState.Invalid)
+         if (monitorControl.MonitorState == MonitorState.idle || monitorControl.MonitorState == MonitorState.stopped)
          {
            return false;
          }
