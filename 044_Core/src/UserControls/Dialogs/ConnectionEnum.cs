@@ -13,6 +13,8 @@ namespace Core.UserControls.Dialogs
         OfflineVirtualDrives,
         // A drive on the serial link only (no automatic connection), and a memory-chip recovery connection.
         Serial,
-        Fb14
+        Fb14,
+        // A drive reached over Bluetooth.
+        Bluetooth
     }
 }
