@@ -9,8 +9,11 @@ namespace SafetySetting2 {
         
         public static string SafetySettingFileName;
         
+        public static string LedaHash;
+        
         static SafetyConstants() {
             SafetySettingFileName = "<safety-setting-file-name>";
+            LedaHash = "<leda-hash-file-name>";
         }
     }
     

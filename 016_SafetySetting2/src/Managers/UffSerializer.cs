@@ -152,7 +152,7 @@ namespace SafetySetting2.Managers
 
                     // Group and index are cast to byte, so only the low 8 bits are written. A
                     // group of 256 is written as 0.
-                    flags = new UffParFlag(FlagAttribute.Locked, (byte)param.Group);
+                    flags = new UffParFlag(FlagAttribute.param_set_wp_firmware, (byte)param.Group);
                 }
 
                 if (flags != null)
@@ -204,7 +204,7 @@ namespace SafetySetting2.Managers
                     UffEndAndNonUffData NonUffData = new UffEndAndNonUffData(false);
 
                     // HTML View
-                    Utils.CreateSafetyViewFile(viewModel?.VisibleParameters.ToList(), HTMLStream);
+                    Utils.CreateSafetyViewFile(viewModel?.VisibleParameters.ToList(), (MemoryStream)HTMLStream);
 
                     byte[] NonUffBinData = new byte[HTMLStream.Length];
                     // CreateSafetyView leaves the stream positioned at its end, so it is rewound
@@ -467,7 +467,7 @@ namespace SafetySetting2.Managers
                     byte u8Group = (byte)param.Group;
                     byte u8Param = (byte)param.Index;
                     int s32Value = 0;
-                    ValueDataType eDataType = ValueDataType.UnsignInt16Bit;
+                    ValueDataType eDataType = ValueDataType.U16;
                     byte dispType = param.UnitRaw;
                     byte dispFormat = param.DisplayFormatRaw;
                     double parseValue = 0;
@@ -525,18 +525,18 @@ namespace SafetySetting2.Managers
                         {
                             s32Value = Convert.ToInt32(param.ValueAsObject);
                             s32Value *= (int)Math.Pow(10, dispFormat);
-                            eDataType = ValueDataType.SignInt32Bit;
+                            eDataType = ValueDataType.E_EXT_I32;
 
                             // Each type follows the same pattern. If AddData reports the section
                             // full, the full section goes into the container, a new one is
                             // started, and the value is added again. A value that does not fit
                             // even an empty section aborts the export.
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -551,14 +551,14 @@ namespace SafetySetting2.Managers
                             int s32_temp = BitConverter.ToInt16(s16_bytes, 0);
                             s32_temp *= (int)Math.Pow(10, dispFormat);
                             s32Value = s32_temp;
-                            eDataType = ValueDataType.SignInt16Bit;
+                            eDataType = ValueDataType.Int16;
 
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -573,14 +573,14 @@ namespace SafetySetting2.Managers
                             int s32_temp = BitConverter.ToInt16(s16_bytes, 0);
                             s32_temp *= (int)Math.Pow(10, dispFormat);
                             s32Value = s32_temp;
-                            eDataType = ValueDataType.SignInt16Bit;
+                            eDataType = ValueDataType.Int16;
 
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -594,16 +594,16 @@ namespace SafetySetting2.Managers
                             s16_bytes = BitConverter.GetBytes(s16Value);
                             var s32_temp = BitConverter.ToInt16(s16_bytes, 0);
                             s32Value = s32_temp;
-                            eDataType = ValueDataType.SignInt16Bit;
+                            eDataType = ValueDataType.Int16;
 
                             // The first attempt passes the parameter's own unit and format. The
                             // retry passes the same values through the locals.
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, param.UnitRaw, param.DisplayFormatRaw))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, param.UnitRaw, param.DisplayFormatRaw))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -619,16 +619,16 @@ namespace SafetySetting2.Managers
                             u32_temp *= (uint)Math.Pow(10, dispFormat);
                             u16Value = u32_temp;
                             // The 16-bit unsigned value and the 32-bit unsigned value below are
-                            // both tagged SignInt16Bit in the file. Readers depend on this tag, so
+                            // both tagged Int16 in the file. Readers depend on this tag, so
                             // changing it changes how the value is read back.
-                            eDataType = ValueDataType.SignInt16Bit;
+                            eDataType = ValueDataType.Int16;
 
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -638,14 +638,14 @@ namespace SafetySetting2.Managers
                         if (param.ValueType == SafetyParameterType.UInt32)
                         {
                             uint u32Value = Convert.ToUInt32(param.ValueAsObject);
-                            eDataType = ValueDataType.SignInt16Bit;
+                            eDataType = ValueDataType.Int16;
                             u32Value *= (uint)Math.Pow(10, dispFormat);
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -659,15 +659,15 @@ namespace SafetySetting2.Managers
                                 parseValue = Double.NaN;
                             }
 
-                            eDataType = ValueDataType.IEEEFloat32Bit;
+                            eDataType = ValueDataType.E_EXT_FLOAT;
 
                             float fValue = (float)parseValue;
-                            if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
+                            if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
                             {
                                 UffC.AddUffSection(paramsStoreSection);
                                 paramsStoreSection = new UffParameterStoreSection((uint)0, (uint)0);
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
                                 {
                                     throw new Exception("Overflow");
                                 }
@@ -682,7 +682,7 @@ namespace SafetySetting2.Managers
             UffC.AddUffSection(paramsStoreSection);
 
             // Params FSO
-            if (safetyFileTarget == SafetyFuncSource.Cache)
+            if (safetyFileTarget == SafetyFuncSource.FSO)
             {
                 UffSafetyParamStoreSection paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
@@ -695,7 +695,7 @@ namespace SafetySetting2.Managers
                         byte u8Group = (byte)param.Group;
                         byte u8Param = (byte)param.Index;
                         int s32Value = 0;
-                        ValueDataType eDataType = ValueDataType.UnsignInt16Bit;
+                        ValueDataType eDataType = ValueDataType.U16;
                         byte dispType = param.UnitRaw;
                         byte dispFormat = param.DisplayFormatRaw;
                         double parseValue = 0;
@@ -750,14 +750,14 @@ namespace SafetySetting2.Managers
                             {
                                 s32Value = Convert.ToInt32(param.ValueAsObject);
                                 s32Value *= (int)Math.Pow(10, dispFormat);
-                                eDataType = ValueDataType.SignInt32Bit;
+                                eDataType = ValueDataType.E_EXT_I32;
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -772,14 +772,14 @@ namespace SafetySetting2.Managers
                                 int s32_temp = BitConverter.ToInt16(s16_bytes, 0);
                                 s32_temp *= (int)Math.Pow(10, dispFormat);
                                 s32Value = s32_temp;
-                                eDataType = ValueDataType.SignInt16Bit;
+                                eDataType = ValueDataType.Int16;
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -794,14 +794,14 @@ namespace SafetySetting2.Managers
                                 int s32_temp = BitConverter.ToInt16(s16_bytes, 0);
                                 s32_temp *= (int)Math.Pow(10, dispFormat);
                                 s32Value = s32_temp;
-                                eDataType = ValueDataType.SignInt16Bit;
+                                eDataType = ValueDataType.Int16;
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -815,14 +815,14 @@ namespace SafetySetting2.Managers
                                 s16_bytes = BitConverter.GetBytes(s16Value);
                                 var s32_temp = BitConverter.ToInt16(s16_bytes, 0);
                                 s32Value = s32_temp;
-                                eDataType = ValueDataType.SignInt16Bit;
+                                eDataType = ValueDataType.Int16;
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, param.UnitRaw, param.DisplayFormatRaw))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, param.UnitRaw, param.DisplayFormatRaw))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, s32Value, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -837,14 +837,14 @@ namespace SafetySetting2.Managers
                                 uint u32_temp = BitConverter.ToUInt16(u16_bytes, 0);
                                 u32_temp *= (uint)Math.Pow(10, dispFormat);
                                 u16Value = u32_temp;
-                                eDataType = ValueDataType.SignInt16Bit;
+                                eDataType = ValueDataType.Int16;
 
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u16Value, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -854,14 +854,14 @@ namespace SafetySetting2.Managers
                             if (param.ValueType == SafetyParameterType.UInt32)
                             {
                                 uint u32Value = Convert.ToUInt32(param.ValueAsObject);
-                                eDataType = ValueDataType.SignInt16Bit;
+                                eDataType = ValueDataType.Int16;
                                 u32Value *= (uint)Math.Pow(10, dispFormat);
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, u32Value, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -875,15 +875,15 @@ namespace SafetySetting2.Managers
                                     parseValue = Double.NaN;
                                 }
 
-                                eDataType = ValueDataType.IEEEFloat32Bit;
+                                eDataType = ValueDataType.E_EXT_FLOAT;
 
                                 float fValue = (float)parseValue;
-                                if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
+                                if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
                                 {
                                     UffC.AddUffSection(paramsFSOStoreSection);
                                     paramsFSOStoreSection = new UffSafetyParamStoreSection((uint)0, (uint)0);
 
-                                    if (eUffSecRetVal.ParOverflowStoreSectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
+                                    if (eUffSecRetVal.SectionFull == paramsFSOStoreSection.AddData(u8Param, u8Group, eDataType, 0, fValue, dispType, dispFormat))
                                     {
                                         throw new Exception("Overflow");
                                     }
@@ -997,7 +997,7 @@ namespace SafetySetting2.Managers
                                     {
                                         eElementType elementType = header.ElementType;
                                         SafetyParameterType genType;
-                                        if (elementType == eElementType.UFF_ELEMENT_GENINT)
+                                        if (elementType == eElementType.GenInt)
                                         {
                                             GenInt genInt = header as GenInt;
                                             if (genInt != null)
@@ -1018,7 +1018,7 @@ namespace SafetySetting2.Managers
                                                 }
                                             }
                                         }
-                                        else if (elementType == eElementType.UFF_ELEMENT_PAR16BIT)
+                                        else if (elementType == eElementType.Par16Bit)
                                         {
                                             Par16Bit par16Bit = header as Par16Bit;
                                             if (par16Bit != null)
@@ -1036,7 +1036,7 @@ namespace SafetySetting2.Managers
                                                 }
                                             }
                                         }
-                                        else if (elementType == eElementType.UFF_ELEMENT_FLOAT)
+                                        else if (elementType == eElementType.FloatingPoint)
                                         {
                                             FloatingPoint floatingPoint = header as FloatingPoint;
                                             if (floatingPoint != null)
@@ -1049,7 +1049,7 @@ namespace SafetySetting2.Managers
                                                 AddToSafetyOrder(viewModel, new SafetyFunctionGrpIndex { Group = floatingPoint.Group, Index = floatingPoint.ParamIndex });
                                             }
                                         }
-                                        else if (elementType == eElementType.UFF_ELEMENT_PACKEDBOOL)
+                                        else if (elementType == eElementType.PackedBool)
                                         {
                                             PackedBool packedBool = header as PackedBool;
                                             if (packedBool != null)
@@ -1098,7 +1098,7 @@ namespace SafetySetting2.Managers
                                 {
                                     eElementType elementType = header.ElementType;
 
-                                    if (elementType == eElementType.UFF_ELEMENT_LIST16)
+                                    if (elementType == eElementType.List16)
                                     {
                                         List16 list16 = header as List16;
                                         if (list16 != null)
@@ -1106,7 +1106,7 @@ namespace SafetySetting2.Managers
                                             AddListItems(viewModel, list16.ParIdx, list16.Values.ConvertToIntArray());
                                         }
                                     }
-                                    else if (elementType == eElementType.UFF_ELEMENT_LIST32)
+                                    else if (elementType == eElementType.List32)
                                     {
                                         List32 list32 = header as List32;
                                         if (list32 != null)
@@ -1143,7 +1143,7 @@ namespace SafetySetting2.Managers
                                     {
                                         eElementType elementType = header.ElementType;
                                         SafetyParameterType genType;
-                                        if (elementType == eElementType.UFF_ELEMENT_GENINT)
+                                        if (elementType == eElementType.GenInt)
                                         {
                                             GenInt genInt = header as GenInt;
                                             if (genInt != null)
@@ -1161,7 +1161,7 @@ namespace SafetySetting2.Managers
                                                 }
                                             }
                                         }
-                                        else if (elementType == eElementType.UFF_ELEMENT_PAR16BIT)
+                                        else if (elementType == eElementType.Par16Bit)
                                         {
                                             Par16Bit par16Bit = header as Par16Bit;
                                             if (par16Bit != null)
@@ -1179,7 +1179,7 @@ namespace SafetySetting2.Managers
                                                 }
                                             }
                                         }
-                                        else if (elementType == eElementType.UFF_ELEMENT_FLOAT)
+                                        else if (elementType == eElementType.FloatingPoint)
                                         {
                                             FloatingPoint floatingPoint = header as FloatingPoint;
                                             if (floatingPoint != null)
@@ -1189,7 +1189,7 @@ namespace SafetySetting2.Managers
                                                 AddToSafetyOrder(viewModel, new SafetyFunctionGrpIndex { Group = floatingPoint.Group, Index = floatingPoint.ParamIndex });
                                             }
                                         }
-                                        else if (elementType == eElementType.UFF_ELEMENT_PACKEDBOOL)
+                                        else if (elementType == eElementType.PackedBool)
                                         {
                                             PackedBool packedBool = header as PackedBool;
                                             if (packedBool != null)
@@ -1231,7 +1231,7 @@ namespace SafetySetting2.Managers
                                 {
                                     eElementType elementType = header.ElementType;
 
-                                    if (elementType == eElementType.UFF_ELEMENT_LIST16)
+                                    if (elementType == eElementType.List16)
                                     {
                                         List16 list16 = header as List16;
                                         if (list16 != null)
@@ -1239,7 +1239,7 @@ namespace SafetySetting2.Managers
                                             AddSafetyListItems(viewModel, list16.ParIdx, list16.Values.ConvertToIntArray());
                                         }
                                     }
-                                    else if (elementType == eElementType.UFF_ELEMENT_LIST32)
+                                    else if (elementType == eElementType.List32)
                                     {
                                         List32 list32 = header as List32;
                                         if (list32 != null)
@@ -1352,13 +1352,13 @@ namespace SafetySetting2.Managers
                                     s.Target = SafetyParameterTarget.Common;
                                     switch (paramdata.DataHeader.DataType)
                                     {
-                                        case ValueDataType.SignInt32Bit:
+                                        case ValueDataType.E_EXT_I32:
                                             // The 32-bit word is reinterpreted, not converted. For
                                             // example, 0xFFFFFFFF becomes -1.
                                             s.ValueAsObject = ToSigned32BitInt(paramdata.Data);
                                             s.Value = ToSigned32BitInt(paramdata.Data).ToString();
                                             break;
-                                        case ValueDataType.IEEEFloat32Bit:
+                                        case ValueDataType.E_EXT_FLOAT:
                                             // The word holds IEEE float bits and is reread as a
                                             // float. The display format sets the number of
                                             // decimals in the text.
@@ -1368,7 +1368,7 @@ namespace SafetySetting2.Managers
                                             s.Value = Core.Lib.Extensions.StringExtensions.ConvertToString(singleVal, (int)paramdata.DisplayFormat);
                                             break;
                                         default:
-                                            // Any other tag, including SignInt16Bit, keeps the raw
+                                            // Any other tag, including Int16, keeps the raw
                                             // unsigned word. A negative 16-bit value therefore
                                             // shows as its 32-bit unsigned form.
                                             s.ValueAsObject = paramdata.Data;
@@ -1401,11 +1401,11 @@ namespace SafetySetting2.Managers
                                     s.Target = SafetyParameterTarget.FSO;
                                     switch (paramdata.DataHeader.DataType)
                                     {
-                                        case ValueDataType.SignInt32Bit:
+                                        case ValueDataType.E_EXT_I32:
                                             s.ValueAsObject = ToSigned32BitInt(paramdata.Data);
                                             s.Value = ToSigned32BitInt(paramdata.Data).ToString();
                                             break;
-                                        case ValueDataType.IEEEFloat32Bit:
+                                        case ValueDataType.E_EXT_FLOAT:
                                             byte[] Float32Bytes = BitConverter.GetBytes(paramdata.Data);
                                             var singleVal = BitConverter.ToSingle(Float32Bytes, 0);
                                             s.ValueAsObject = singleVal;
@@ -1474,7 +1474,7 @@ namespace SafetySetting2.Managers
                                         {
                                             eElementType elementType = header.ElementType;
                                             SafetyParameterType genType;
-                                            if (elementType == eElementType.UFF_ELEMENT_GENINT)
+                                            if (elementType == eElementType.GenInt)
                                             {
                                                 GenInt genInt = header as GenInt;
                                                 if (genInt != null)
@@ -1486,7 +1486,7 @@ namespace SafetySetting2.Managers
                                                     }
                                                 }
                                             }
-                                            else if (elementType == eElementType.UFF_ELEMENT_PAR16BIT)
+                                            else if (elementType == eElementType.Par16Bit)
                                             {
                                                 Par16Bit par16Bit = header as Par16Bit;
                                                 if (par16Bit != null)
@@ -1498,7 +1498,7 @@ namespace SafetySetting2.Managers
                                                     }
                                                 }
                                             }
-                                            else if (elementType == eElementType.UFF_ELEMENT_FLOAT)
+                                            else if (elementType == eElementType.FloatingPoint)
                                             {
                                                 FloatingPoint floatingPoint = header as FloatingPoint;
                                                 if (floatingPoint != null)
@@ -1506,7 +1506,7 @@ namespace SafetySetting2.Managers
                                                     AddToSafetyOrder(viewModel, new SafetyFunctionGrpIndex { Group = floatingPoint.Group, Index = floatingPoint.ParamIndex });
                                                 }
                                             }
-                                            else if (elementType == eElementType.UFF_ELEMENT_PACKEDBOOL)
+                                            else if (elementType == eElementType.PackedBool)
                                             {
                                                 PackedBool packedBool = header as PackedBool;
                                                 if (packedBool != null)
@@ -1548,7 +1548,7 @@ namespace SafetySetting2.Managers
                                         {
                                             eElementType elementType = header.ElementType;
                                             SafetyParameterType genType;
-                                            if (elementType == eElementType.UFF_ELEMENT_GENINT)
+                                            if (elementType == eElementType.GenInt)
                                             {
                                                 GenInt genInt = header as GenInt;
                                                 if (genInt != null)
@@ -1560,7 +1560,7 @@ namespace SafetySetting2.Managers
                                                     }
                                                 }
                                             }
-                                            else if (elementType == eElementType.UFF_ELEMENT_PAR16BIT)
+                                            else if (elementType == eElementType.Par16Bit)
                                             {
                                                 Par16Bit par16Bit = header as Par16Bit;
                                                 if (par16Bit != null)
@@ -1572,7 +1572,7 @@ namespace SafetySetting2.Managers
                                                     }
                                                 }
                                             }
-                                            else if (elementType == eElementType.UFF_ELEMENT_FLOAT)
+                                            else if (elementType == eElementType.FloatingPoint)
                                             {
                                                 FloatingPoint floatingPoint = header as FloatingPoint;
                                                 if (floatingPoint != null)
@@ -1580,7 +1580,7 @@ namespace SafetySetting2.Managers
                                                     AddToSafetyOrder(viewModel, new SafetyFunctionGrpIndex { Group = floatingPoint.Group, Index = floatingPoint.ParamIndex });
                                                 }
                                             }
-                                            else if (elementType == eElementType.UFF_ELEMENT_PACKEDBOOL)
+                                            else if (elementType == eElementType.PackedBool)
                                             {
                                                 PackedBool packedBool = header as PackedBool;
                                                 if (packedBool != null)
@@ -1714,15 +1714,15 @@ namespace SafetySetting2.Managers
         {
             switch (type)
             {
-                case eInternalType.PAR_TYPE_INT16:
+                case eInternalType.int16:
                     return SafetyParameterType.Int16;
-                case eInternalType.PAR_TYPE_INT32:
+                case eInternalType.int32:
                     return SafetyParameterType.Int32;
-                case eInternalType.PAR_TYPE_UINT16:
+                case eInternalType.uint16:
                     return SafetyParameterType.UInt16;
-                case eInternalType.PAR_TYPE_UINT32:
+                case eInternalType.uint32:
                     return SafetyParameterType.UInt32;
-                case eInternalType.PAR_TYPE_FLOAT32:
+                case eInternalType.real32:
                     return SafetyParameterType.Real32;
                 default:
                     throw new Exception("Unknown parameter type:" + type.ToString());

@@ -14,15 +14,15 @@ namespace SafetySetting2.ViewModel
             string toolTip = null;
             // The first non-blank title is cached, so later calls without a file fall back to it
             // instead of a file-based title.
-            eOQtkgZIit = string.IsNullOrWhiteSpace(eOQtkgZIit) ? (string)xJbEHs6iyi.ActiveWindowTitle : eOQtkgZIit;
+            eOQtkgZIit = string.IsNullOrWhiteSpace(eOQtkgZIit) ? (string)_windowManager.ActiveWindowTitle : eOQtkgZIit;
             string text = eOQtkgZIit;
             if (loadFromFile && filePath != null)
             {
-                text = Path.GetFileName(filePath) + " - " + uYhEQXfmVG?.Name;
+                text = Path.GetFileName(filePath) + " - " + _currentUiDrive?.Name;
                 toolTip = filePath;
             }
-            xJbEHs6iyi.SetTitle(text, CurrentActiveWindowId, null);
-            xJbEHs6iyi.SetTabToolTip(toolTip, CurrentActiveWindowId);
+            _windowManager.SetTitle(text, CurrentActiveWindowId, null);
+            _windowManager.SetTabToolTip(toolTip, CurrentActiveWindowId);
         }
 
         /// <summary>
@@ -31,8 +31,8 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private async Task<bool> ModifyPasswordAsync(string oldPassword, string newPassword)
         {
-            EOrE9L6r9k.CreateDialog(X03EzREAjC.GetTranslation("WaitingSwitchingTips"), Visibility.Hidden, Visibility.Visible, false);
-            EOrE9L6r9k.Show();
+            _progressWindow.CreateDialog(_localizationProvider.GetTranslation("WaitingSwitchingTips"), Visibility.Hidden, Visibility.Visible, false);
+            _progressWindow.Show();
             string errorMessage = string.Empty;
             try
             {
@@ -40,28 +40,28 @@ namespace SafetySetting2.ViewModel
             }
             catch (Exception ex)
             {
-                BSJE2prulc.Error(string.Format("{0}", ex));
+                _logger.Error(string.Format("{0}", ex));
                 // errorMessage is still empty here unless an earlier step set it, so an exception
                 // always ends up as the generic failure text rather than an empty message that
                 // would count as success.
                 if (string.IsNullOrWhiteSpace(errorMessage))
                 {
-                    errorMessage = X03EzREAjC.GetTranslation("PasswordSwitchingFail");
+                    errorMessage = _localizationProvider.GetTranslation("PasswordSwitchingFail");
                 }
             }
             finally
             {
                 // Closed in finally so the progress dialog never stays open after a failure.
-                EOrE9L6r9k.Close();
+                _progressWindow.Close();
             }
             if (string.IsNullOrWhiteSpace(errorMessage))
             {
-                x21tFOvnYt.ShowDialog(X03EzREAjC.GetTranslation("PasswordSwitchSuccess"), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                _messageWindowProvider.ShowDialog(_localizationProvider.GetTranslation("PasswordSwitchSuccess"), "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return true;
             }
             else
             {
-                x21tFOvnYt.ShowDialog(errorMessage, X03EzREAjC.GetTranslation("AnotherProcedureAlreadyRunning"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                _messageWindowProvider.ShowDialog(errorMessage, _localizationProvider.GetTranslation("AnotherProcedureAlreadyRunning"), MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
         }
@@ -88,11 +88,11 @@ namespace SafetySetting2.ViewModel
         private async Task<bool> CheckAutoSafetyConfigAsync()
         {
             bool doCancel = false;
-            EOrE9L6r9k.CreateDialog(X03EzREAjC.GetTranslation("CheckAutoConfigFileText"), Visibility.Visible, false);
+            _progressWindow.CreateDialog(_localizationProvider.GetTranslation("CheckAutoConfigFileText"), Visibility.Visible, false);
             // The cancel handler flips a captured local that the background check reads by
             // reference, so a cancel is seen while it runs.
-            EOrE9L6r9k.CancelProcedure = () => doCancel = true;
-            EOrE9L6r9k.Show();
+            _progressWindow.CancelProcedure = () => doCancel = true;
+            _progressWindow.Show();
             bool isSuccess = false;
             try
             {
@@ -100,29 +100,29 @@ namespace SafetySetting2.ViewModel
             }
             catch (Exception ex)
             {
-                BSJE2prulc.Error(string.Format("{0}", ex));
+                _logger.Error(string.Format("{0}", ex));
                 isSuccess = false;
             }
             finally
             {
-                EOrE9L6r9k.Close();
+                _progressWindow.Close();
             }
             // A cancel takes precedence over the result: a check that succeeded but was cancelled
             // is reported as cancelled, and isSuccess is still returned unchanged.
             if (!doCancel && isSuccess)
             {
-                string translation = X03EzREAjC.GetTranslation("CheckAutoConfigFileSuccess");
-                x21tFOvnYt.ShowDialog(translation, "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                string translation = _localizationProvider.GetTranslation("CheckAutoConfigFileSuccess");
+                _messageWindowProvider.ShowDialog(translation, "", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
             else if (doCancel)
             {
-                string translation2 = X03EzREAjC.GetTranslation("ConfigFileCheckCanceled");
-                x21tFOvnYt.ShowDialog(translation2, "", MessageBoxButton.OK, MessageBoxImage.Hand);
+                string translation2 = _localizationProvider.GetTranslation("ConfigFileCheckCanceled");
+                _messageWindowProvider.ShowDialog(translation2, "", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
             else
             {
-                string translation3 = X03EzREAjC.GetTranslation("ConfigFileCheckFailed");
-                x21tFOvnYt.ShowDialog(translation3, "", MessageBoxButton.OK, MessageBoxImage.Hand);
+                string translation3 = _localizationProvider.GetTranslation("ConfigFileCheckFailed");
+                _messageWindowProvider.ShowDialog(translation3, "", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
             UDyk6MNm18(true);
             PA8kXx1Cts();

@@ -23,7 +23,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (InstanceContainer.MonitorModuleInstance.IsMonitorRunning)
                 {
-                    var result = MessageWindow.ShowDialog(Translation?.GetTranslation("85005"), Translation.GetTranslation("85011"),
+                    var result = _messageWindowProvider.ShowDialog(_localizationProvider?.GetTranslation("85005"), _localizationProvider.GetTranslation("85011"),
                         MessageBoxButton.YesNo, MessageBoxImage.Warning);
 
                     // Answering Yes cancels the save, so the warning works as a stop prompt rather
@@ -35,7 +35,7 @@ namespace SafetySetting2.ViewModel
                 }
 
                 //Set custom messages in view
-                PasswordWindow.NotificationMessage = Translation.GetTranslation("85014");
+                PasswordWindow.NotificationMessage = _localizationProvider.GetTranslation("85014");
 
                 if (!ShowPasswordWindow(owner))
                 {
@@ -104,8 +104,8 @@ namespace SafetySetting2.ViewModel
             {
                 return true;
             }
-            var caption = Translation.GetTranslation("85004");
-            MessageWindow.ShowDialog(message, caption,
+            var caption = _localizationProvider.GetTranslation("85004");
+            _messageWindowProvider.ShowDialog(message, caption,
                 MessageBoxButton.OK, MessageBoxImage.Stop);
             return false;
         }

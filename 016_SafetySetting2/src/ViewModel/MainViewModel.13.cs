@@ -15,8 +15,8 @@ namespace SafetySetting2.ViewModel
         {
             // The window is shown before the factory settings load, so it covers that work as well
             // as the upload.
-            ProgressWindow.CreateDialog(LocalizationProvider.GetTranslation("General_LoadingFactorySettings"), Visibility.Hidden, Visibility.Visible, false);
-            ProgressWindow.Show();
+            _progressWindow.CreateDialog(_localizationProvider.GetTranslation("General_LoadingFactorySettings"), Visibility.Hidden, Visibility.Visible, false);
+            _progressWindow.Show();
             LoadFactoryParameters();
             bool finance = await financeAvalibleAsync(owner);
             await CheckFirmware(owner, finance);
@@ -38,26 +38,26 @@ namespace SafetySetting2.ViewModel
             catch (ThreadAbortException)
             {
                 uploaded = false;
-                CustomLogger.Warn("Приостановка прошивки SAFET датчика");
+                _logger.Warn("Приостановка прошивки SAFET датчика");
             }
             catch (Exception ex)
             {
                 uploaded = false;
-                CustomLogger.Warn("\r\nException type: " + ex.GetType().ToString() + "\r\nException message: " + ex.Message);
+                _logger.Warn("\r\nException type: " + ex.GetType().ToString() + "\r\nException message: " + ex.Message);
             }
             finally
             {
                 // The progress window closes on every path, before any error dialog is shown, so
                 // the dialog never sits behind it.
-                ProgressWindow.Close();
+                _progressWindow.Close();
             }
 
             // Failure to upload turns the flow into reading parameters back instead of sending
             // them.
             if (!string.IsNullOrWhiteSpace(financeError))
             {
-                string headerFileNotFound = LocalizationProvider.GetTranslation("General_SAFETModuleDescriptionNotFound");
-                MessageWindowProvider.ShowDialog(financeError, headerFileNotFound, MessageBoxButton.OK, MessageBoxImage.Hand);
+                string headerFileNotFound = _localizationProvider.GetTranslation("General_SAFETModuleDescriptionNotFound");
+                _messageWindowProvider.ShowDialog(financeError, headerFileNotFound, MessageBoxButton.OK, MessageBoxImage.Hand);
                 uploaded = false;
                 return uploaded;
             }

@@ -39,33 +39,33 @@ namespace SafetySetting2.ViewModel
 
                 B9jtIx4or1 = value;
 
-                OnPropertyChanged(nameof(ChangePasswordTooltip));
+                RaisePropertyChanged(nameof(ChangePasswordTooltip));
             }
         }
 
         /// <summary>
         /// Channel is the Id of the drive's parent, while Node is the drive's own Id; both read
-        /// uYhEQXfmVG on every access.
+        /// _currentUiDrive on every access.
         /// </summary>
         public int Channel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => uYhEQXfmVG.GetDriveParent().Id;
+            get => _currentUiDrive.GetDriveParent().Id;
         }
 
         public Guid CurrentActiveWindowId
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => PS3t1rRWnt;
+            get => _fsoGuid;
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (PS3t1rRWnt == value)
+                if (_fsoGuid == value)
                     return;
 
-                PS3t1rRWnt = value;
+                _fsoGuid = value;
 
-                OnPropertyChanged(nameof(CurrentActiveWindowId));
+                RaisePropertyChanged(nameof(CurrentActiveWindowId));
             }
         }
 
@@ -77,21 +77,21 @@ namespace SafetySetting2.ViewModel
         public TileFilterTypes Filter
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => RTSEjjTyta;
+            get => _filter;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (RTSEjjTyta == value)
+                if (_filter == value)
                     return;
 
                 // Filtering runs before the change is raised, so a view that reacts to Filter
                 // already sees the refiltered tiles; SelectedFilter runs last, after listeners
                 // have the new value.
-                RTSEjjTyta = value;
+                _filter = value;
                 FilterTiles();
 
-                OnPropertyChanged(nameof(Filter));
+                RaisePropertyChanged(nameof(Filter));
                 SelectedFilter();
             }
         }
@@ -99,7 +99,7 @@ namespace SafetySetting2.ViewModel
         public ObservableCollection<FilterViewModel> Filters
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => oDJEhtuO6M;
+            get => _filterCategories;
         }
 
 
@@ -112,17 +112,17 @@ namespace SafetySetting2.ViewModel
         public IoDisplayStatusViewModel IoDisplayStatusViewModel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => pS6tbaFNhq;
+            get => _ioDisplayStatusViewModel;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (pS6tbaFNhq == value)
+                if (_ioDisplayStatusViewModel == value)
                     return;
 
-                pS6tbaFNhq = value;
+                _ioDisplayStatusViewModel = value;
 
-                OnPropertyChanged(nameof(IoDisplayStatusViewModel));
+                RaisePropertyChanged(nameof(IoDisplayStatusViewModel));
             }
         }
 
@@ -147,7 +147,7 @@ namespace SafetySetting2.ViewModel
                 // decides IsTilesViewSwitchChecked, so a bound tile switch learns of the change
                 // only if something else raises it.
                 ViewTypeSelector = value ? 1 : 0;
-                OnPropertyChanged(nameof(IsGridViewSwitchChecked));
+                RaisePropertyChanged(nameof(IsGridViewSwitchChecked));
             }
         }
 
@@ -164,7 +164,7 @@ namespace SafetySetting2.ViewModel
 
                 hwxtnEmWal = value;
 
-                OnPropertyChanged(nameof(IsGridViewSwitchEnabled));
+                RaisePropertyChanged(nameof(IsGridViewSwitchEnabled));
             }
         }
 
@@ -186,7 +186,7 @@ namespace SafetySetting2.ViewModel
                 // Setting false selects grid view (1), so unchecking the tile switch checks the
                 // grid switch.
                 ViewTypeSelector = value ? 0 : 1;
-                OnPropertyChanged(nameof(IsTilesViewSwitchChecked));
+                RaisePropertyChanged(nameof(IsTilesViewSwitchChecked));
             }
         }
 
@@ -203,7 +203,7 @@ namespace SafetySetting2.ViewModel
 
                 qibtyo574j = value;
 
-                OnPropertyChanged(nameof(IsTilesViewSwitchEnabled));
+                RaisePropertyChanged(nameof(IsTilesViewSwitchEnabled));
             }
         }
         /// <summary>
@@ -213,60 +213,60 @@ namespace SafetySetting2.ViewModel
         public DelegateCommand<object> LoadSettingsCommand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => OHWtf4DSpt;
+            get => _loadSettingsCommand;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                if (OHWtf4DSpt == value)
+                if (_loadSettingsCommand == value)
                     return;
 
-                OHWtf4DSpt = value;
+                _loadSettingsCommand = value;
 
-                OnPropertyChanged(nameof(LoadSettingsCommand));
+                RaisePropertyChanged(nameof(LoadSettingsCommand));
             }
         }
 
         public string LoadSettingsTooltip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => L9utpGT54v;
+            get => _loadSettingsTooltip;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (string.Equals(L9utpGT54v, value, StringComparison.Ordinal))
+                if (string.Equals(_loadSettingsTooltip, value, StringComparison.Ordinal))
                     return;
 
-                L9utpGT54v = value;
+                _loadSettingsTooltip = value;
 
-                OnPropertyChanged(nameof(LoadSettingsTooltip));
+                RaisePropertyChanged(nameof(LoadSettingsTooltip));
             }
         }
 
         public int Node
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => uYhEQXfmVG.Id;
+            get => _currentUiDrive.Id;
         }
-        public ParameterPropertiesReader ParameterPropertiesReader { [MethodImpl(MethodImplOptions.NoInlining)] get => uLetCkjLbY; }
+        public ParameterPropertiesReader ParameterPropertiesReader { [MethodImpl(MethodImplOptions.NoInlining)] get => _parameterPropertiesReader; }
 
         public List<SafetyParameter> Parameters
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => HsNtuY9H6T;
+            get => _parameters;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Lists are compared by reference, so changing items inside the same list raises
                 // no notification; only assigning a different list instance does.
-                if (HsNtuY9H6T == value)
+                if (_parameters == value)
                     return;
 
-                HsNtuY9H6T = value;
+                _parameters = value;
 
-                OnPropertyChanged(nameof(Parameters));
+                RaisePropertyChanged(nameof(Parameters));
             }
         }
 
@@ -287,127 +287,127 @@ namespace SafetySetting2.ViewModel
 
                 eq1tT8NXW1 = value;
 
-                OnPropertyChanged(nameof(ParametersInReadOnlyMode));
+                RaisePropertyChanged(nameof(ParametersInReadOnlyMode));
             }
         }
 
         public DelegateCommand<object> PrintReportCommand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => aAltDunseK;
+            get => _printReportCommand;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                if (aAltDunseK == value)
+                if (_printReportCommand == value)
                     return;
 
-                aAltDunseK = value;
+                _printReportCommand = value;
 
-                OnPropertyChanged(nameof(PrintReportCommand));
+                RaisePropertyChanged(nameof(PrintReportCommand));
             }
         }
 
         public string PrintTooltip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => VTItlJLwcn;
+            get => _printReportTooltip;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (string.Equals(VTItlJLwcn, value, StringComparison.Ordinal))
+                if (string.Equals(_printReportTooltip, value, StringComparison.Ordinal))
                     return;
 
-                VTItlJLwcn = value;
+                _printReportTooltip = value;
 
-                OnPropertyChanged(nameof(PrintTooltip));
+                RaisePropertyChanged(nameof(PrintTooltip));
             }
         }
         public DelegateCommand<object> ReadSettingsFromDriveCommand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => JnstXVELVu;
+            get => _readSettingsFromDriveCommand;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                if (JnstXVELVu == value)
+                if (_readSettingsFromDriveCommand == value)
                     return;
 
-                JnstXVELVu = value;
+                _readSettingsFromDriveCommand = value;
 
-                OnPropertyChanged(nameof(ReadSettingsFromDriveCommand));
+                RaisePropertyChanged(nameof(ReadSettingsFromDriveCommand));
             }
         }
 
         public string ReadSettingsTooltip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => tdBtd97KQ1;
+            get => _readSettingsTooltip;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (string.Equals(tdBtd97KQ1, value, StringComparison.Ordinal))
+                if (string.Equals(_readSettingsTooltip, value, StringComparison.Ordinal))
                     return;
 
-                tdBtd97KQ1 = value;
+                _readSettingsTooltip = value;
 
-                OnPropertyChanged(nameof(ReadSettingsTooltip));
+                RaisePropertyChanged(nameof(ReadSettingsTooltip));
             }
         }
 
         public DelegateCommand<object> RebootFsoCommand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => uA9taA6Gds;
+            get => _rebootFsoCommand;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                if (uA9taA6Gds == value)
+                if (_rebootFsoCommand == value)
                     return;
 
-                uA9taA6Gds = value;
+                _rebootFsoCommand = value;
 
-                OnPropertyChanged(nameof(RebootFsoCommand));
+                RaisePropertyChanged(nameof(RebootFsoCommand));
             }
         }
 
         public string RebootTooltip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => rZltBf0Q8s;
+            get => _rebootFsoTooltip;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (string.Equals(rZltBf0Q8s, value, StringComparison.Ordinal))
+                if (string.Equals(_rebootFsoTooltip, value, StringComparison.Ordinal))
                     return;
 
-                rZltBf0Q8s = value;
+                _rebootFsoTooltip = value;
 
-                OnPropertyChanged(nameof(RebootTooltip));
+                RaisePropertyChanged(nameof(RebootTooltip));
             }
         }
 
         public DateTime SafetyFileDateTime
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => JcjtUveV2k;
+            get => _safetyConfigurationCreated;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // DateTime equality compares ticks only, so a value that differs only in Kind
                 // counts as unchanged and raises nothing.
-                if (JcjtUveV2k == value)
+                if (_safetyConfigurationCreated == value)
                     return;
 
-                JcjtUveV2k = value;
+                _safetyConfigurationCreated = value;
 
-                OnPropertyChanged(nameof(SafetyFileDateTime));
+                RaisePropertyChanged(nameof(SafetyFileDateTime));
             }
         }
 
@@ -424,57 +424,57 @@ namespace SafetySetting2.ViewModel
 
                 KJftRESviI = value;
 
-                OnPropertyChanged(nameof(SafetyFileVersion));
+                RaisePropertyChanged(nameof(SafetyFileVersion));
             }
         }
-        public SafetyFunctionsManager SafetyFunctionsManager { [MethodImpl(MethodImplOptions.NoInlining)] get => QKmtgswqO5; }
+        public SafetyFunctionsManager SafetyFunctionsManager { [MethodImpl(MethodImplOptions.NoInlining)] get => _safetyFunctionsManager; }
 
         public List<SafetyFunctionGrpIndex> SafetyOrder
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => l0Zt66jjic;
+            get => _safetyFunctionGroupIndices;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (l0Zt66jjic == value)
+                if (_safetyFunctionGroupIndices == value)
                     return;
 
-                l0Zt66jjic = value;
+                _safetyFunctionGroupIndices = value;
 
-                OnPropertyChanged(nameof(SafetyOrder));
+                RaisePropertyChanged(nameof(SafetyOrder));
             }
         }
         public DelegateCommand<object> SaveSettingsCommand
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => kbetZrMwXB;
+            get => _saveSettingsCommand;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                if (kbetZrMwXB == value)
+                if (_saveSettingsCommand == value)
                     return;
 
-                kbetZrMwXB = value;
+                _saveSettingsCommand = value;
 
-                OnPropertyChanged(nameof(SaveSettingsCommand));
+                RaisePropertyChanged(nameof(SaveSettingsCommand));
             }
         }
 
         public string SaveSettingsTooltip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => S7pt8cklTA;
+            get => _saveSettingsTooltip;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (string.Equals(S7pt8cklTA, value, StringComparison.Ordinal))
+                if (string.Equals(_saveSettingsTooltip, value, StringComparison.Ordinal))
                     return;
 
-                S7pt8cklTA = value;
-                OnPropertyChanged(nameof(SaveSettingsTooltip));
+                _saveSettingsTooltip = value;
+                RaisePropertyChanged(nameof(SaveSettingsTooltip));
             }
         }
 
@@ -494,7 +494,7 @@ namespace SafetySetting2.ViewModel
             }
         }
 
-        public IServer Server { [MethodImpl(MethodImplOptions.NoInlining)] get => pUltEmGH2B; }
+        public IServer Server { [MethodImpl(MethodImplOptions.NoInlining)] get => _server; }
 
         public ObservableCollection<TileViewModel> Tiles
         {
@@ -517,7 +517,7 @@ namespace SafetySetting2.ViewModel
                 // AutoSize works on the collection just stored, before PropertyChanged fires, so
                 // bound views receive a collection that has already been sized.
                 AutoSize(tiles, true);
-                OnPropertyChanged(nameof(Tiles));
+                RaisePropertyChanged(nameof(Tiles));
             }
         }
         #endregion

@@ -44,7 +44,7 @@ namespace SafetySetting2.ViewModel
 				if (value != ssTE7bLP8E)
 				{
 					ssTE7bLP8E = value;
-					OnPropertyChanged("IsApplySettingsToDriveCommandEnabled");
+					RaisePropertyChanged("IsApplySettingsToDriveCommandEnabled");
 					ApplySettingsToDriveCommand?.RaiseCanExecuteChanged();
 				}
 			}
@@ -63,7 +63,7 @@ namespace SafetySetting2.ViewModel
 				if (value != lUSELdMbX5)
 				{
 					lUSELdMbX5 = value;
-					OnPropertyChanged("IsReadSettingsFromDriveCommandEnabled");
+					RaisePropertyChanged("IsReadSettingsFromDriveCommandEnabled");
 					ReadSettingsFromDriveCommand?.RaiseCanExecuteChanged();
 				}
 			}
@@ -82,7 +82,7 @@ namespace SafetySetting2.ViewModel
 				if (value != zxFEVKr06R)
 				{
 					zxFEVKr06R = value;
-					OnPropertyChanged("IsPrintReportCommandEnabled");
+					RaisePropertyChanged("IsPrintReportCommandEnabled");
 					PrintReportCommand?.RaiseCanExecuteChanged();
 				}
 			}
@@ -101,7 +101,7 @@ namespace SafetySetting2.ViewModel
 				if (value != Ug5E0vgbpZ)
 				{
 					Ug5E0vgbpZ = value;
-					OnPropertyChanged("IsRebootFsoCommandEnabled");
+					RaisePropertyChanged("IsRebootFsoCommandEnabled");
 					RebootFsoCommand?.RaiseCanExecuteChanged();
 				}
 			}
@@ -120,7 +120,7 @@ namespace SafetySetting2.ViewModel
 				if (value != TKoEGnZDou)
 				{
 					TKoEGnZDou = value;
-					OnPropertyChanged("IsChangePasswordCommandEnabled");
+					RaisePropertyChanged("IsChangePasswordCommandEnabled");
 					ChangePasswordCommand?.RaiseCanExecuteChanged();
 				}
 			}
@@ -131,15 +131,15 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return PphtJm04HE;
+				return _safetySettingsAuthor;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (!(PphtJm04HE == value))
+				if (!(_safetySettingsAuthor == value))
 				{
-					PphtJm04HE = value;
-					OnPropertyChanged("User");
+					_safetySettingsAuthor = value;
+					RaisePropertyChanged("User");
 				}
 			}
 		}
@@ -149,7 +149,7 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return aF6ttSJQqu;
+				return _view;
 			}
 		}
 
@@ -158,17 +158,17 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return NyAt2wcEnn;
+				return _viewTypeSelector;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (NyAt2wcEnn != value)
+				if (_viewTypeSelector != value)
 				{
-					NyAt2wcEnn = value;
-					OnPropertyChanged("ViewTypeSelector");
-					OnPropertyChanged("IsTileViewSelected");
-					OnPropertyChanged("IsGridViewSelected");
+					_viewTypeSelector = value;
+					RaisePropertyChanged("ViewTypeSelector");
+					RaisePropertyChanged("IsTileViewSelected");
+					RaisePropertyChanged("IsGridViewSelected");
 				}
 			}
 		}
@@ -178,15 +178,15 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return plIt98Wbn7;
+				return _parametersView;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (!(plIt98Wbn7 == value))
+				if (!(_parametersView == value))
 				{
-					plIt98Wbn7 = value;
-					OnPropertyChanged("VisibleParameters");
+					_parametersView = value;
+					RaisePropertyChanged("VisibleParameters");
 				}
 			}
 		}
@@ -208,7 +208,7 @@ namespace SafetySetting2.ViewModel
 				if (value != QUoEqJnDdI)
 				{
 					QUoEqJnDdI = value;
-					OnPropertyChanged("IsUiBlockingOperationOngoing");
+					RaisePropertyChanged("IsUiBlockingOperationOngoing");
 					ReadSettingsFromDriveCommand?.RaiseCanExecuteChanged();
 					ApplySettingsToDriveCommand?.RaiseCanExecuteChanged();
 					PrintReportCommand?.RaiseCanExecuteChanged();
@@ -231,14 +231,14 @@ namespace SafetySetting2.ViewModel
 			}
 			// Unsubscribe from the old drive before replacing it; otherwise its notifications
 			// would keep reaching this view model after a switch.
-			if (uYhEQXfmVG != null)
+			if (_currentUiDrive != null)
 			{
-				uYhEQXfmVG.DriveNotification -= UiDrivePropertyChanged;
+				_currentUiDrive.DriveNotification -= UiDrivePropertyChanged;
 			}
-			uYhEQXfmVG = uEfEYF0LJy.GetUiDrive(channel, drivenode);
-			if (uYhEQXfmVG != null)
+			_currentUiDrive = uEfEYF0LJy.GetUiDrive(channel, drivenode);
+			if (_currentUiDrive != null)
 			{
-				uYhEQXfmVG.DriveNotification += UiDrivePropertyChanged;
+				_currentUiDrive.DriveNotification += UiDrivePropertyChanged;
 			}
 			// Drive state must be refreshed before command states, since command availability
 			// depends on it.
@@ -258,11 +258,11 @@ namespace SafetySetting2.ViewModel
 				((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged += UsbDriveAuthenticationStateChanged;
 			}
 			// The IO status display receives the new drive and source even when either is null.
-			IoDisplayStatusViewModel.InitializeIUiDrive(uYhEQXfmVG);
+			IoDisplayStatusViewModel.InitializeIUiDrive(_currentUiDrive);
 			IoDisplayStatusViewModel.InitializeDriveParameterSource(usbESKobXN);
-			if (aF6ttSJQqu != null)
+			if (_view != null)
 			{
-				View.Title = pUltEmGH2B.GetDriveName(channel, drivenode);
+				View.Title = _server.GetDriveName(channel, drivenode);
 				View.Dispose = () => this;
 			}
 			GeMEOmik7H.AttachToDrive(channel, drivenode);
@@ -277,19 +277,19 @@ namespace SafetySetting2.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ExecuteSanityCheck(bool execute)
 		{
-			kSJE5hcRXR.ExecuteSanityCheck(execute);
+			_checker.ExecuteSanityCheck(execute);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool ExportToFile()
 		{
-			return WDIE4Y8w1u.ExportToFile(this);
+			return _safetySettingManager.ExportToFile(this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SanityChecker GetSanityChecker()
 		{
-			return kSJE5hcRXR;
+			return _checker;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,7 +326,7 @@ namespace SafetySetting2.ViewModel
 		public bool ImportSanityCheck(MemoryStream stream)
 		{
 			// A null stream is passed on as a null byte array rather than as an empty one.
-			return kSJE5hcRXR.ImportSanityCheck((stream != null) ? stream.ToArray() : null);
+			return _checker.ImportSanityCheck((stream != null) ? stream.ToArray() : null);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -353,9 +353,9 @@ namespace SafetySetting2.ViewModel
 			{
 				// The progress dialog is shown before any early return, so the finally block
 				// always has a dialog to close.
-				EOrE9L6r9k.Setup(X03EzREAjC.GetString("SafetySetting.MessageBox.ReadingParametersFromFso"), Visibility.Hidden, Visibility.Visible, false);
-				EOrE9L6r9k.SetButtonShowType(Core.Lib.Interface.DialogEnums.ButtonShowType.None);
-				EOrE9L6r9k.Show();
+				_progressWindow.Setup(_localizationProvider.GetTranslation("SafetySetting.MessageBox.ReadingParametersFromFso"), Visibility.Hidden, Visibility.Visible, false);
+				_progressWindow.SetButtonShowType(Core.Lib.Interface.DialogEnums.ButtonShowType.None);
+				_progressWindow.Show();
 				// If parameters are already visible, the view is not read again.
 				if (VisibleParameters.Count > 0)
 				{
@@ -384,7 +384,7 @@ namespace SafetySetting2.ViewModel
 			}
 			finally
 			{
-				EOrE9L6r9k.Close();
+				_progressWindow.Close();
 				// Runs on every exit path, including the early returns, so the command states
 				// match the state after the read.
 				UpdateCommandStates();
@@ -404,9 +404,9 @@ namespace SafetySetting2.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SelectVisibleParameters()
 		{
-			// Invoked through pn6ERpAunv so that UpdateVisibleParameters runs wherever that object
+			// Invoked through _dispatcherProxy so that UpdateVisibleParameters runs wherever that object
 			// dispatches it.
-			pn6ERpAunv.Invoke(new Action(UpdateVisibleParameters));
+			_dispatcherProxy.Invoke(new Action(UpdateVisibleParameters));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -16,13 +16,13 @@ namespace SafetySetting2.ViewModel
 
         public void UpdateSafetyParametersOrder(string uffFilepath)
         {
-            d08EsBmbrt.UpdateParametersOrder(uffFilepath, this);
+            _serializer.UpdateParametersOrder(uffFilepath, this);
         }
 
         public void UpdateSafetySettingsTabTitle(bool loadFromFile, string filePath = null)
         {
             string toolTip = string.Empty;
-            this.pn6ERpAunv.Invoke(() => SetSafetySettingsTabTitle(loadFromFile, filePath, toolTip));
+            this._dispatcherProxy.Invoke(() => SetSafetySettingsTabTitle(loadFromFile, filePath, toolTip));
         }
 
         internal bool CanCloseView() => !QUoEqJnDdI;
@@ -37,33 +37,33 @@ namespace SafetySetting2.ViewModel
             if (!disposing)
                 return;
 
-            EOrE9L6r9k.Dispose();
+            _progressWindow.Dispose();
             UnloadTiles();
             // Handlers are detached before the filters are disposed; ToList copies the collection
             // so the Clear afterwards does not affect the iteration.
-            oDJEhtuO6M.ToList().ForEach(fZJEFG3rwt);
-            oDJEhtuO6M.ToList().ForEach(filter => filter.Dispose());
-            oDJEhtuO6M.Clear();
+            _filterCategories.ToList().ForEach(fZJEFG3rwt);
+            _filterCategories.ToList().ForEach(filter => filter.Dispose());
+            _filterCategories.Clear();
             if (IoDisplayStatusViewModel != null)
             {
                 IoDisplayStatusViewModel.Dispose();
                 IoDisplayStatusViewModel = null;
             }
 
-            if (aF6ttSJQqu != null)
+            if (_view != null)
             {
                 // The view's DataContext and close callback are cleared so the view no longer
                 // holds references back into this view model.
-                aF6ttSJQqu.DataContext = null;
-                ((IViewWithClosing)aF6ttSJQqu).CanClose = null;
-                aF6ttSJQqu = null;
+                _view.DataContext = null;
+                ((IViewWithClosing)_view).CanClose = null;
+                _view = null;
             }
 
             DsDE8C5575.Clear();
-            if (X03EzREAjC != null)
+            if (_localizationProvider != null)
             {
-                X03EzREAjC.LanguageChanging -= MGpkNWvQiA;
-                X03EzREAjC = null;
+                _localizationProvider.LanguageChanging -= MGpkNWvQiA;
+                _localizationProvider = null;
             }
 
             if (usbESKobXN != null)
@@ -73,24 +73,24 @@ namespace SafetySetting2.ViewModel
                 usbESKobXN = null;
             }
 
-            if (kSJE5hcRXR != null)
+            if (_checker != null)
             {
-                kSJE5hcRXR.SanityCheckCompleted -= z5WkyVtmv7;
-                kSJE5hcRXR.Dispose();
-                kSJE5hcRXR = null;
+                _checker.SanityCheckCompleted -= z5WkyVtmv7;
+                _checker.Dispose();
+                _checker = null;
             }
 
-            if (uYhEQXfmVG != null)
+            if (_currentUiDrive != null)
             {
-                uYhEQXfmVG.DriveNotification -= eIrkt3kNrh;
-                uYhEQXfmVG = null;
+                _currentUiDrive.DriveNotification -= eIrkt3kNrh;
+                _currentUiDrive = null;
             }
 
             F0StWQXI0H?.Dispose();
             F0StWQXI0H = null;
             if (x21tFOvnYt != null)
             {
-                x21tFOvnYt.Dispose();
+                _messageWindowProvider.Dispose();
                 x21tFOvnYt = null;
             }
 
@@ -106,17 +106,17 @@ namespace SafetySetting2.ViewModel
                 bpJtmoDhYc = null;
             }
 
-            if (QKmtgswqO5 != null)
+            if (_safetyFunctionsManager != null)
             {
-                QKmtgswqO5.Dispose();
-                QKmtgswqO5 = null;
+                _safetyFunctionsManager.Dispose();
+                _safetyFunctionsManager = null;
             }
 
             uEfEYF0LJy = null;
-            pUltEmGH2B = null;
+            _server = null;
             JOitM2cthm = null;
-            fc = null;
-            uLetCkjLbY = null;
+            PropertyChanged = null;
+            _parameterPropertiesReader = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,13 +147,13 @@ namespace SafetySetting2.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SortParametersByGroup()
         {
-            var sanityChecker = kSJE5hcRXR;
+            var sanityChecker = _checker;
             Dictionary<int, string> dictionary = sanityChecker?.GroupsAndNames;
             if (dictionary != null)
             {
                 // The group names are rebuilt from scratch below; without clearing, Add would
                 // throw on a group already present from an earlier run.
-                kSJE5hcRXR.GroupsAndNames.Clear();
+                _checker.GroupsAndNames.Clear();
             }
 
             // The stable ordering that the header insertion below relies on comes from this sort:
@@ -172,13 +172,13 @@ namespace SafetySetting2.ViewModel
                 }
 
                 list.Add(safetyParameter.Group);
-                text = (string)uLetCkjLbY.GetGroupName(safetyParameter.Target, safetyParameter.Group);
+                text = (string)_parameterPropertiesReader.GetGroupName(safetyParameter.Target, safetyParameter.Group);
                 // Only FSO-target groups are registered with the sanity checker; other targets
                 // still get header rows. Add throws if two FSO parameters somehow produce the same
                 // group twice, which the list check prevents.
                 if (safetyParameter.Target == SafetyParameterTarget.FSO)
                 {
-                    kSJE5hcRXR.GroupsAndNames.Add(safetyParameter.Group, text);
+                    _checker.GroupsAndNames.Add(safetyParameter.Group, text);
                 }
 
                 // Insertion at i shifts the current parameter to i+1; the loop then reaches it
@@ -234,9 +234,9 @@ namespace SafetySetting2.ViewModel
         /// Apply also requires editable parameters and at least one tile, beyond the conditions
         /// shared with the other drive commands.
         /// </summary>
-        private bool CanApplySettingsToDrive(object parameter) => IsApplySettingsToDriveCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible && !ParametersInReadOnlyMode && tiles.Count > 0;
+        private bool CanApplySettingsToDrive(object parameter) => IsApplySettingsToDriveCommandEnabled && CardView == null && _driveState.IsAccessible && !ParametersInReadOnlyMode && tiles.Count > 0;
 
-        private bool CanChangePassword(object parameter) => IsChangePasswordCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+        private bool CanChangePassword(object parameter) => IsChangePasswordCommandEnabled && CardView == null && _driveState.IsAccessible;
 
         /// <summary>
         /// Wraps any command predicate so all commands are disabled while a UI-blocking operation
@@ -246,11 +246,11 @@ namespace SafetySetting2.ViewModel
 
         private bool IsCardViewClosed(object parameter) => CardView == null;
 
-        private bool CanPrintReport(object parameter) => IsPrintReportCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+        private bool CanPrintReport(object parameter) => IsPrintReportCommandEnabled && CardView == null && _driveState.IsAccessible;
 
-        private bool CanReadSettingsFromDrive(object parameter) => IsReadSettingsFromDriveCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+        private bool CanReadSettingsFromDrive(object parameter) => IsReadSettingsFromDriveCommandEnabled && CardView == null && _driveState.IsAccessible;
 
-        private bool CanRebootFso(object parameter) => IsRebootFsoCommandEnabled && CardView == null && T4lEr4uZDV.IsAccessible;
+        private bool CanRebootFso(object parameter) => IsRebootFsoCommandEnabled && CardView == null && _driveState.IsAccessible;
 
         private bool CanConfigureSettings(object parameter) => CanConfigure && CardView == null;
 
@@ -259,7 +259,7 @@ namespace SafetySetting2.ViewModel
         {
             // Unloading is marshalled through the invoker because tiles are UI-bound objects.
             if (tiles != null)
-                this.pn6ERpAunv.Invoke(Wn0ECRvXFC);
+                this._dispatcherProxy.Invoke(Wn0ECRvXFC);
         }
         #endregion Methods
 
@@ -300,7 +300,7 @@ namespace SafetySetting2.ViewModel
 
         #region Invocation Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool SaveParametersOrder() => d08EsBmbrt.Save(this);
+        private bool SaveParametersOrder() => _serializer.Save(this);
         #endregion Invocation Helpers
     }
 }

@@ -27,20 +27,20 @@ namespace SafetySetting2.ViewModel
         private bool Write(ref bool cancel)
         {
             string errMsg, msgCaption;
-            msgCaption = X03EzREAjC.GetString("SAFETY_PARAMETERS");
+            msgCaption = _localizationProvider.GetTranslation("SAFETY_PARAMETERS");
 
             // A general error message is only shown; unlike sanity errors it does not stop the
             // transfer.
-            errMsg = kSJE5hcRXR.GetErrorMessage();
+            errMsg = _checker.GetErrorMessage();
             if (!string.IsNullOrEmpty(errMsg))
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
 
             // With sanity errors the user decides whether to continue; No aborts before anything
             // is written.
-            if (kSJE5hcRXR.SanityErrors.Count() > 0)
+            if (_checker.SanityErrors.Count() > 0)
             {
-                errMsg = X03EzREAjC.GetString("SAFETY_SANITY_ERRORS_CONTINUE");
-                var continueResult = x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.YesNo,
+                errMsg = _localizationProvider.GetTranslation("SAFETY_SANITY_ERRORS_CONTINUE");
+                var continueResult = _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.YesNo,
                     MessageBoxImage.Hand);
                 if (continueResult == MessageBoxResult.No)
                     return false;
@@ -48,7 +48,7 @@ namespace SafetySetting2.ViewModel
 
             // Without an OpcServer nothing can be transferred, so the method returns false with no
             // message.
-            OpcServer theServer = pUltEmGH2B as OpcServer;
+            OpcServer theServer = _server as OpcServer;
             if (theServer == null)
                 return false;
 
@@ -60,16 +60,16 @@ namespace SafetySetting2.ViewModel
             var directory = Directory.GetParent(keyPath);
 
             // Writing is refused while a UFF file is open, before any file is created.
-            if (uYhEQXfmVG.IsUffFileOpen)
+            if (_currentUiDrive.IsUffFileOpen)
             {
-                errMsg = X03EzREAjC.GetString("ERROR_OPERATION_UNAVAILABLE_OPEN_UFF");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_OPERATION_UNAVAILABLE_OPEN_UFF");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
             if (!directory.Exists)
             {
-                x21tFOvnYt.ShowMessageWindow(X03EzREAjC.GetString("ERROR_DIRECTORY_NOT_FOUND") + keyPath, msgCaption,
+                _messageWindowProvider.ShowDialog(_localizationProvider.GetTranslation("ERROR_DIRECTORY_NOT_FOUND") + keyPath, msgCaption,
                     MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
@@ -79,20 +79,20 @@ namespace SafetySetting2.ViewModel
                 // The FSO settings are saved first because the parameter file is read again below
                 // and sent to the drive.
                 SaveInUffFlashProm(keyPath + "PARAM_DATA_FILE", true, SafetyFuncSource.FSO);
-                d08EsBmbrt.SerializeUff(keyPath + ".uff", this);
+                _serializer.SerializeUff(keyPath + ".uff", this);
                 // The serialized UFF is read back from disk and written to the drive as the basic
                 // key.
                 var uffData = File.ReadAllBytes(keyPath + ".uff");
                 if (theServer.WriteFile(Channel, Node, 0, "", "APPL_BASIC_O_KEY", uffData) != 0)
                 {
-                    errMsg = X03EzREAjC.GetString("ERROR_CHANGE_PASSWORD");
-                    x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
+                    _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                     return false;
                 }
             }
             catch (Exception ex)
             {
-                x21tFOvnYt.ShowMessageWindow(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _messageWindowProvider.ShowDialog(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -108,7 +108,7 @@ namespace SafetySetting2.ViewModel
             }
             catch (Exception ex)
             {
-                x21tFOvnYt.ShowMessageWindow(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _messageWindowProvider.ShowDialog(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -127,8 +127,8 @@ namespace SafetySetting2.ViewModel
 
             if (!written)
             {
-                errMsg = X03EzREAjC.GetString("ERROR_CHANGE_PASSWORD");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -136,9 +136,9 @@ namespace SafetySetting2.ViewModel
             // choose to continue, and anything but Yes aborts.
             if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_PARS_VALID_OK, SapMsg.SAP_TUCSO_PARS_VALID_OK))
             {
-                msgCaption = X03EzREAjC.GetString("SAFETY_PARAMETERS_VALIDATION");
-                errMsg = X03EzREAjC.GetString("SAFETY_PARAMETERS_NOT_VALID_CONTINUE");
-                var validResult = x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.YesNo,
+                msgCaption = _localizationProvider.GetTranslation("SAFETY_PARAMETERS_VALIDATION");
+                errMsg = _localizationProvider.GetTranslation("SAFETY_PARAMETERS_NOT_VALID_CONTINUE");
+                var validResult = _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.YesNo,
                     MessageBoxImage.Question);
                 if (validResult != MessageBoxResult.Yes)
                     return false;
@@ -150,8 +150,8 @@ namespace SafetySetting2.ViewModel
             byte[] readBack = null;
             if (theServer.ReadFile(Channel, Node, "SAFETY_PARAM", "PARAM_DATA_FILE", ref readBack) != 0)
             {
-                errMsg = X03EzREAjC.GetString("ERROR_READ_SAFETY_PARAMETERS");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_READ_SAFETY_PARAMETERS");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -160,16 +160,16 @@ namespace SafetySetting2.ViewModel
 
             if (readBack == null)
             {
-                errMsg = X03EzREAjC.GetString("ERROR_READ_SAFETY_PARAMETERS");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_READ_SAFETY_PARAMETERS");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
             // The transfer status is checked only after a successful, non-null read-back.
             if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
             {
-                errMsg = X03EzREAjC.GetString("ERROR_SAFETY_FILE_TRANSFER");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_SAFETY_FILE_TRANSFER");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -192,16 +192,16 @@ namespace SafetySetting2.ViewModel
 
             string resultMsg;
             if (identical)
-                resultMsg = X03EzREAjC.GetString("SAFETY_SETTINGS_VERIFIED");
+                resultMsg = _localizationProvider.GetTranslation("SAFETY_SETTINGS_VERIFIED");
             else
-                resultMsg = X03EzREAjC.GetString("SAFETY_SETTINGS_ERROR1");
+                resultMsg = _localizationProvider.GetTranslation("SAFETY_SETTINGS_ERROR1");
 
-            var questionCaption = X03EzREAjC.GetString("WARNING");
-            errMsg = X03EzREAjC.GetString("SAFETY_SETTINGS_ERROR2");
+            var questionCaption = _localizationProvider.GetTranslation("WARNING");
+            errMsg = _localizationProvider.GetTranslation("SAFETY_SETTINGS_ERROR2");
 
             // The user is asked to confirm even when the comparison failed; the key data is
             // written and the parameters activated only on Yes, whatever the verification result.
-            var result = x21tFOvnYt.ShowMessageWindow(resultMsg + " " + errMsg, questionCaption, MessageBoxButton.YesNo,
+            var result = _messageWindowProvider.ShowDialog(resultMsg + " " + errMsg, questionCaption, MessageBoxButton.YesNo,
                 MessageBoxImage.Question);
             if (result != MessageBoxResult.Yes)
             {
@@ -217,7 +217,7 @@ namespace SafetySetting2.ViewModel
             }
             catch (Exception ex)
             {
-                x21tFOvnYt.ShowMessageWindow(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _messageWindowProvider.ShowDialog(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -226,8 +226,8 @@ namespace SafetySetting2.ViewModel
 
             if (theServer.WriteFile(Channel, Node, 2, "SAFETY_PARAM", "KEY_DATA_FILE", keyData) != 0)
             {
-                errMsg = X03EzREAjC.GetString("ERROR_WRITE_KEY_DATA");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_WRITE_KEY_DATA");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -242,7 +242,7 @@ namespace SafetySetting2.ViewModel
             }
             catch (Exception ex)
             {
-                x21tFOvnYt.ShowMessageWindow(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _messageWindowProvider.ShowDialog(ex.ToString(), msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -251,8 +251,8 @@ namespace SafetySetting2.ViewModel
                 var driveData = File.ReadAllBytes(keyPath + "HARDWARESAFETYPARAMS");
                 if (theServer.WriteFile(Channel, Node, 0, "", "APPL_INFO_O_KEY", driveData) != 0)
                 {
-                    errMsg = X03EzREAjC.GetString("ERROR_CHANGE_PASSWORD");
-                    x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
+                    _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                     return false;
                 }
             }
@@ -260,17 +260,17 @@ namespace SafetySetting2.ViewModel
             {
                 // The exception is logged here, and the user sees the same message as for a
                 // rejected write.
-                BSJE2prulc.LogMessage($"Unable to write safety file to drive. Exception occurred: {ex}");
-                errMsg = X03EzREAjC.GetString("ERROR_CHANGE_PASSWORD");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _logger.LogMessage($"Unable to write safety file to drive. Exception occurred: {ex}");
+                errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
             if (!A3xghuqRjN())
             {
-                BSJE2prulc.LogMessage("Safety parameters could not be activated.");
-                errMsg = X03EzREAjC.GetString("ERROR_CHANGE_PASSWORD");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                _logger.LogMessage("Safety parameters could not be activated.");
+                errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -282,8 +282,8 @@ namespace SafetySetting2.ViewModel
             var activateItem = string.Format("{0}.{1}.SAFETY_PARAM_ACTIVATE", Channel, Node);
             if (theServer.WriteValue(activateItem, 1) != 0)
             {
-                errMsg = X03EzREAjC.GetString("ERROR_ACTIVATE_SAFETY_PARAMETERS");
-                x21tFOvnYt.ShowMessageWindow(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
+                errMsg = _localizationProvider.GetTranslation("ERROR_ACTIVATE_SAFETY_PARAMETERS");
+                _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
             }
 
@@ -322,7 +322,7 @@ namespace SafetySetting2.ViewModel
         /// <param name="source">Source of the safety functions.</param>
         private void SaveInUffFlashProm(string path, bool go, SafetyFuncSource source)
         {
-            WDIE4Y8w1u.Save(this, path, go, source);
+            _safetySettingManager.Save(this, path, go, source);
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace SafetySetting2.ViewModel
             // Under the All filter every filter entry is switched on again before the tiles are
             // refreshed.
             if (Filter == TileFilterTypes.All)
-                oDJEhtuO6M.ToList().ForEach(f => f.IsActivated = true);
+                _filterCategories.ToList().ForEach(f => f.IsActivated = true);
 
             tiles.ToList().ForEach(hxcEMqBEw6);
         }
@@ -350,29 +350,29 @@ namespace SafetySetting2.ViewModel
                 return;
 
             // Only one filter stays active at a time.
-            oDJEhtuO6M.Where(f => f != model).ToList().ForEach(f => f.IsActivated = false);
+            _filterCategories.Where(f => f != model).ToList().ForEach(f => f.IsActivated = false);
             Filter = model.Model;
         }
 
         private string GetCardView()
         {
-            return CardView != null ? X03EzREAjC.GetString("/SafetySetting2;component/UI/Views/SafetySettingView.xaml") : null;
+            return CardView != null ? _localizationProvider.GetTranslation("/SafetySetting2;component/UI/Views/SafetySettingView.xaml") : null;
         }
 
         private string GetSafetyCongiguredDate()
         {
-            return !T4lEr4uZDV.IsEmpty ? T4lEr4uZDV.ToString() : null;
+            return !_driveState.IsEmpty ? _driveState.ToString() : null;
         }
         
         private void Save(string path)
         {
-            d08EsBmbrt.Serialize(path, this);
+            _serializer.Serialize(path, this);
         }
         
         private void Read()
         {
             // After a read, the parameters are always editable again, whatever the read result.
-            CanConfigure = WDIE4Y8w1u.Read(this);
+            CanConfigure = _safetySettingManager.Read(this);
             ParametersInReadOnlyMode = false;
         }
         #endregion

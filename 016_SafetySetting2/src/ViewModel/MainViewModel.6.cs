@@ -24,7 +24,7 @@ namespace SafetySetting2.ViewModel
         {
             try
             {
-                var values = d08EsBmbrt.ImportValuesFromUff(uffFileName);
+                var values = _serializer.ImportValuesFromUff(uffFileName);
                 // A null result means nothing was imported, and the current values stay as they
                 // were.
                 if (values == null)
@@ -46,8 +46,8 @@ namespace SafetySetting2.ViewModel
             }
             catch
             {
-                BSJE2prulc.Error($@"{X03EzREAjC[LocalizationKeys.PartView]} {X03EzREAjC[LocalizationKeys.Import]}");
-                x21tFOvnYt.Show(X03EzREAjC[LocalizationKeys.Import]);
+                _logger.Error($@"{_localizationProvider[LocalizationKeys.PartView]} {_localizationProvider[LocalizationKeys.Import]}");
+                _messageWindowProvider.Show(_localizationProvider[LocalizationKeys.Import]);
             }
         }
 
@@ -55,7 +55,7 @@ namespace SafetySetting2.ViewModel
         {
             // The drive commands are enabled only against a real server. Both fake server types
             // disable them.
-            var isRealServer = !(pUltEmGH2B.GetType() == typeof(FakeOpcServer) || pUltEmGH2B.GetType() == typeof(FakeOpcServerFromFile));
+            var isRealServer = !(_server.GetType() == typeof(FakeOpcServer) || _server.GetType() == typeof(FakeOpcServerFromFile));
             UDyk6MNm18(false);
             IsRebootFsoCommandEnabled = IsChangePasswordCommandEnabled = IsApplySettingsToDriveCommandEnabled = IsReadSettingsFromDriveCommandEnabled = isRealServer;
         }
@@ -64,10 +64,10 @@ namespace SafetySetting2.ViewModel
         {
             // Only a real OpcServer can send the reboot command. Any other server implementation
             // gets the CannotReboot message.
-            var opcServer = pUltEmGH2B as OpcServer;
+            var opcServer = _server as OpcServer;
             if (opcServer == null)
             {
-                return X03EzREAjC[LocalizationKeys.CannotReboot];
+                return _localizationProvider[LocalizationKeys.CannotReboot];
             }
             // The cached files for this drive sit in the temp folder under Channel\Node. They are
             // removed before the reboot so stale parameter files are not reused afterwards. A
@@ -88,22 +88,22 @@ namespace SafetySetting2.ViewModel
             var item = $@"{OpcPermissions.OPC_Tucso_Cmd}[{Channel}:{Node}]";
             if (opcServer.WriteVarStringValue(item, password) != 0)
             {
-                return X03EzREAjC[LocalizationKeys.CannotReboot];
+                return _localizationProvider[LocalizationKeys.CannotReboot];
             }
             // The three acknowledgements are awaited in protocol order: password accepted, request
             // accepted, command acknowledged. Each failure returns its own message, and the first
             // failure stops the sequence.
             if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
             {
-                return X03EzREAjC[LocalizationKeys.RebootFailedPassword];
+                return _localizationProvider[LocalizationKeys.RebootFailedPassword];
             }
             if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_REQ_OK, SapMsg.SAP_TUCSO_REQ_OK))
             {
-                return X03EzREAjC[LocalizationKeys.RebootFailedRequest];
+                return _localizationProvider[LocalizationKeys.RebootFailedRequest];
             }
             if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_CMD_OK, SapMsg.SAP_TUCSO_CMD_OK))
             {
-                return X03EzREAjC[LocalizationKeys.RebootFailedAckCommand];
+                return _localizationProvider[LocalizationKeys.RebootFailedAckCommand];
             }
             // An empty string means success. Every failure path returns a localized message
             // instead.
@@ -114,13 +114,13 @@ namespace SafetySetting2.ViewModel
         {
             // The authentication dialog is shown through the dispatcher because this may be called
             // off the UI thread.
-            return pn6ERpAunv.Invoke<bool>(() => _safetyUserAuthentication.AuthenticateUserAndShowCardIfRequired(owner));
+            return _dispatcherProxy.Invoke<bool>(() => _safetyUserAuthentication.AuthenticateUserAndShowCardIfRequired(owner));
         }
 
         private void UiDrive_DriveNotificationEvent(object sender, DriveNotificationEventArgs e)
         {
             // Notifications from any drive other than the one this screen is bound to are ignored.
-            if (e?.Notification == null || !ReferenceEquals(uYhEQXfmVG, sender))
+            if (e?.Notification == null || !ReferenceEquals(_currentUiDrive, sender))
             {
                 return;
             }
@@ -184,12 +184,12 @@ namespace SafetySetting2.ViewModel
 
         private void RefreshLocalizationOnDispatcher()
         {
-            pn6ERpAunv.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
+            _dispatcherProxy.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
         }
 
         private void RaisePropertyChanged(string propertyName)
         {
-            fc?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
         private void UpdateViewTypeSelector(TileViewModel selectedTile, BaseCardView cardView, bool gridView)

@@ -44,14 +44,14 @@ namespace SafetySetting2.ViewModel
         {
             // The old filters are disposed before the collection is replaced, so they do not stay
             // live alongside the new ones.
-            if (oDJEhtuO6M != null) oDJEhtuO6M.ToList().ForEach(f => f.Dispose());
-            oDJEhtuO6M = new ObservableCollection<FilterViewModel>(D0fEJbuwmc.Create());
-            oDJEhtuO6M.ToList().ForEach(QBTEtJjsaj);
+            if (_filterCategories != null) _filterCategories.ToList().ForEach(f => f.Dispose());
+            _filterCategories = new ObservableCollection<FilterViewModel>(D0fEJbuwmc.Create());
+            _filterCategories.ToList().ForEach(QBTEtJjsaj);
         }
 
         private void ChangeVisibilityOfApplyMarkerInAllFilters()
         {
-            pn6ERpAunv.InvokeIfRequired(VUREmpHeLS);
+            _dispatcherProxy.InvokeIfRequired(VUREmpHeLS);
         }
 
         /// <summary>
@@ -61,25 +61,25 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private bool ConfirmChangePassword(object owner)
         {
-            var changeText = (string)X03EzREAjC.GetLocalizedValue("Change");
-            var text = (string)X03EzREAjC.GetLocalizedValue("OldToNewPasswordMessage");
-            var cancelText = (string)X03EzREAjC.GetLocalizedValue("Cancel");
+            var changeText = (string)_localizationProvider.GetTranslation("Change");
+            var text = (string)_localizationProvider.GetTranslation("OldToNewPasswordMessage");
+            var cancelText = (string)_localizationProvider.GetTranslation("Cancel");
 
-            var messageBoxResult = x21tFOvnYt.Show(owner as Window, text, changeText, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, cancelText);
+            var messageBoxResult = _messageWindowProvider.Show(owner as Window, text, changeText, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, cancelText);
             if (messageBoxResult != MessageBoxResult.OK)
                 return false;
 
-            if (!(pUltEmGH2B is OpcServer server))
+            if (!(_server is OpcServer server))
                 return false;
 
-            var caption = (string)X03EzREAjC.GetLocalizedValue("ChangePassword");
+            var caption = (string)_localizationProvider.GetTranslation("ChangePassword");
             var messageAddress = string.Format(Resources.ReadMessageAddress, Channel, Node);
 
             if (server.Write(messageAddress, 1) == 0)
                 return true;
 
-            var couldNotChangePasswordMessage = (string)X03EzREAjC.GetLocalizedValue("CouldNotChangePasswordMessage");
-            x21tFOvnYt.Show(couldNotChangePasswordMessage, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
+            var couldNotChangePasswordMessage = (string)_localizationProvider.GetTranslation("CouldNotChangePasswordMessage");
+            _messageWindowProvider.Show(couldNotChangePasswordMessage, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
 
             return false;
         }
@@ -91,7 +91,7 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private bool CheckResponseMessage(SapMsg responseMessage, SapMsg expectedResponseMessage)
         {
-            if (!(pUltEmGH2B is OpcServer server))
+            if (!(_server is OpcServer server))
                 return false;
 
             var responseMessageAddress = string.Format(Resources.ResponseMessageAddress, Channel, Node);
@@ -128,14 +128,14 @@ namespace SafetySetting2.ViewModel
             // Reached only after every retry ran out; the logged text names both awaited codes.
             faultReason = string.Concat(faultReason, responseMessage.ToString(), ",", expectedResponseMessage.ToString());
 
-            BSJE2prulc.Error(faultReason);
+            _logger.Error(faultReason);
 
             return false;
         }
 
         private void UpdateDriveAccessibility()
         {
-            T4lEr4uZDV = b1hEZmqTTs.Get(uYhEQXfmVG);
+            _driveState = _driveAccessibilityService.Get(_currentUiDrive);
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private string WritePasswordToDrive(string password)
         {
-            if (!(pUltEmGH2B is OpcServer server))
+            if (!(_server is OpcServer server))
                 return string.Empty;
 
             try
@@ -155,15 +155,15 @@ namespace SafetySetting2.ViewModel
                 // Order matters: write the password, wait for the drive to acknowledge the change,
                 // and only then write 1 to the message address.
                 if (server.Write(passwordAddress, password) != 0)
-                    return (string)X03EzREAjC.GetLocalizedValue("CanNotWriteToDriveText");
+                    return (string)_localizationProvider.GetTranslation("CanNotWriteToDriveText");
 
                 if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_CHANGE_OK, SapMsg.SAP_TUCSO_PASSWD_CHANGE_OK))
-                    return string.Concat(X03EzREAjC.GetLocalizedValue("CanNotWriteToDriveText"), " (2)");
+                    return string.Concat(_localizationProvider.GetTranslation("CanNotWriteToDriveText"), " (2)");
 
                 var messageAddress = string.Format(Resources.ReadMessageAddress, Channel, Node);
 
                 if (server.Write(messageAddress, 1) != 0)
-                    return (string)X03EzREAjC.GetLocalizedValue("CouldNotChangePasswordMessage");
+                    return (string)_localizationProvider.GetTranslation("CouldNotChangePasswordMessage");
             }
             catch (Exception exception)
             {
@@ -183,14 +183,14 @@ namespace SafetySetting2.ViewModel
 
         private void UpdateIsPrintReportCommandEnabled()
         {
-            pn6ERpAunv.InvokeIfRequired(X78EvrSYoH);
+            _dispatcherProxy.InvokeIfRequired(X78EvrSYoH);
         }
 
         private void UpdateApplySettingsTooltip()
         {
             if (!IsApplySettingsToDriveCommandEnabled)
             {
-                ApplySettingsTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                ApplySettingsTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -203,7 +203,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsChangePasswordCommandEnabled)
             {
-                ChangePasswordTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                ChangePasswordTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -240,7 +240,7 @@ namespace SafetySetting2.ViewModel
                     {
                         // FSO parameters take their display text from the reader by number and
                         // language; TUCON parameters use the list item's name.
-                        parameter.ValueProperty = uLetCkjLbY.Read(SafetyParameterTarget.FSO, parameter.Number.ToString(), parameter.LanguageId, parameterItem.ValueInParameterList);
+                        parameter.ValueProperty = _parameterPropertiesReader.Read(SafetyParameterTarget.FSO, parameter.Number.ToString(), parameter.LanguageId, parameterItem.ValueInParameterList);
                     }
                     else
                     {
@@ -264,7 +264,7 @@ namespace SafetySetting2.ViewModel
             // password are disabled.
             if (!IsPrintReportCommandEnabled && !IsChangePasswordCommandEnabled)
             {
-                PrintTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                PrintTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -275,7 +275,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsReadSettingsFromDriveCommandEnabled)
             {
-                ReadSettingsTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                ReadSettingsTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -286,7 +286,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsRebootFsoCommandEnabled)
             {
-                RebootTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                RebootTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -299,7 +299,7 @@ namespace SafetySetting2.ViewModel
             // explains that there are no settings to save.
             if (!CanConfigure)
             {
-                SaveSettingsTooltip = (string)X03EzREAjC.GetLocalizedValue("FileContainsNoSettings");
+                SaveSettingsTooltip = (string)_localizationProvider.GetTranslation("FileContainsNoSettings");
                 return;
             }
 

@@ -32,7 +32,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
             return "CommErr";
         }
 
-        if (_uiDrive.IsBusy)
+        if (_currentUiDrive.IsBusy)
         {
             return _localizationProvider.GetLocalization("DriveBusy");
         }
@@ -134,9 +134,9 @@ internal partial class MainViewModel : ISafetySettingsViewModel
 
         // A conversion failure is only logged; the method still goes on to validate the saved
         // files.
-        if (!_sanityChecker.TryConvert(backup))
+        if (!_checker.TryConvert(backup))
         {
-            _customLogger.LogError("Conversion of Data failed");
+            _logger.LogError("Conversion of Data failed");
         }
 
 
@@ -407,7 +407,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
                         }
                         catch (Exception e)
                         {
-                            _customLogger.LogError($"Failed {e.Message}");
+                            _logger.LogError($"Failed {e.Message}");
                         }
                     }
                 }
@@ -499,22 +499,22 @@ internal partial class MainViewModel : ISafetySettingsViewModel
 
         // Indexed access guards each item separately, so an error on one entry is logged and the
         // loop goes on with the rest.
-        for (var i = 0; i < _sanityChecker.SanityErrors.Count; i++)
+        for (var i = 0; i < _checker.SanityErrors.Count; i++)
         {
             try
             {
-                _sanityErrors.Add(_sanityChecker.SanityErrors[i]);
+                _sanityErrors.Add(_checker.SanityErrors[i]);
             }
             catch (Exception e)
             {
-                _customLogger.LogError("Error is occurred while adding Sanity errors.");
+                _logger.LogError("Error is occurred while adding Sanity errors.");
             }
         }
     }
 
     private bool ExecuteSafetyFileVerify()
     {
-        return _safetySettingsFileManager.VerifySafetyFile(this);
+        return _safetySettingManager.VerifySafetyFile(this);
     }
 
     private void InitializeTiles()

@@ -35,7 +35,7 @@ namespace SafetySetting2.ViewModel
 			{
 				mY3k9ZpPIn();
 				d5Ig4cr0Yc();
-				vKOOpE0In8uluiyx5pH(QKmtgswqO5, this);
+				vKOOpE0In8uluiyx5pH(_safetyFunctionsManager, this);
 				// Runs after the preparation calls above, so the visible parameters are chosen
 				// from state those calls have prepared.
 				SelectVisibleParameters();
@@ -44,7 +44,7 @@ namespace SafetySetting2.ViewModel
 			{
 				// The log entry holds the message plus the full exception text, stack trace
 				// included, and the exception does not propagate to the caller.
-				BSJE2prulc.Error(ex.Message + Environment.NewLine + ex);
+				_logger.Error(ex.Message + Environment.NewLine + ex);
 				return;
 			}
 			// Reached only when every preparation step above succeeded; after any exception the
