@@ -13,5 +13,6 @@ namespace SafetySetting2.Models
         /// the same.
         /// </summary>
         PackedBoolean,
+        None,
     }
 }

@@ -72,7 +72,7 @@ namespace SafetySetting2.ViewModel
         public Core.Lib.Interface.IDriveParameterSource DriveParameterSource
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return usbESKobXN; }
+            get { return _driveParameterSource; }
         }
         public TileFilterTypes Filter
         {

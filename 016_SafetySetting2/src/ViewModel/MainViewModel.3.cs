@@ -246,20 +246,20 @@ namespace SafetySetting2.ViewModel
 			UpdateCommandStates();
 			// The USB parameter source gets the same swap: drop the old handlers, look up the new
 			// source, and subscribe only when it is not null.
-			if (usbESKobXN != null)
+			if (_driveParameterSource != null)
 			{
-				usbESKobXN.ConnectionChanged -= UsbDriveConnectionStateChanged;
-				((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged -= UsbDriveAuthenticationStateChanged;
+				_driveParameterSource.ConnectionChanged -= UiDrive_ConnectionChangedEvent;
+				((IAuthenticatedDriveParameterSource)_driveParameterSource).UserAuthenticationStateChanged -= UiDrive_UserAuthenticationStateChanged;
 			}
-			usbESKobXN = JOitM2cthm.GetUsbDriveParameterSource(channel, drivenode);
-			if (usbESKobXN != null)
+			_driveParameterSource = _driveService.GetUsbDriveParameterSource(channel, drivenode);
+			if (_driveParameterSource != null)
 			{
-				usbESKobXN.ConnectionChanged += UsbDriveConnectionStateChanged;
-				((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged += UsbDriveAuthenticationStateChanged;
+				_driveParameterSource.ConnectionChanged += UiDrive_ConnectionChangedEvent;
+				((IAuthenticatedDriveParameterSource)_driveParameterSource).UserAuthenticationStateChanged += UiDrive_UserAuthenticationStateChanged;
 			}
 			// The IO status display receives the new drive and source even when either is null.
-			IoDisplayStatusViewModel.InitializeIUiDrive(_currentUiDrive);
-			IoDisplayStatusViewModel.InitializeDriveParameterSource(usbESKobXN);
+			IoDisplayStatusViewModel.AttachToDrive(_currentUiDrive);
+			IoDisplayStatusViewModel.SetDriveParametersSource(_driveParameterSource);
 			if (_view != null)
 			{
 				View.Title = _server.GetDriveName(channel, drivenode);

@@ -62,15 +62,15 @@ namespace SafetySetting2.ViewModel
             DsDE8C5575.Clear();
             if (_localizationProvider != null)
             {
-                _localizationProvider.LanguageChanging -= MGpkNWvQiA;
+                _localizationProvider.LanguageChanging -= LocalizationProvider_LanguageChanged;
                 _localizationProvider = null;
             }
 
-            if (usbESKobXN != null)
+            if (_driveParameterSource != null)
             {
-                usbESKobXN.ConnectionChanged -= aIfkm4tB2s;
-                ((IAuthenticatedDriveParameterSource)usbESKobXN).UserAuthenticationStateChanged -= TK2kcgYBcA;
-                usbESKobXN = null;
+                _driveParameterSource.ConnectionChanged -= UiDrive_ConnectionChangedEvent;
+                ((IAuthenticatedDriveParameterSource)_driveParameterSource).UserAuthenticationStateChanged -= UiDrive_UserAuthenticationStateChanged;
+                _driveParameterSource = null;
             }
 
             if (_checker != null)
@@ -114,7 +114,7 @@ namespace SafetySetting2.ViewModel
 
             uEfEYF0LJy = null;
             _server = null;
-            JOitM2cthm = null;
+            _driveService = null;
             PropertyChanged = null;
             _parameterPropertiesReader = null;
         }

@@ -167,7 +167,7 @@ namespace SafetySetting2.ViewModel
 
             // Subscribed so the view model can react to a language change; localized texts set
             // here, such as the window title, are read only once in this constructor.
-            localizationProvider.LanguageChanging += OnLanguageChanging;
+            localizationProvider.LanguageChanging += LocalizationProvider_LanguageChanged;
 
             IoDisplayStatusViewModel = ioDisplayStatusViewModel;
             _filterViewModelFactory = filterViewModelFactory;

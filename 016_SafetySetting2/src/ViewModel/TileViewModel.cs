@@ -368,7 +368,7 @@ namespace SafetySetting2.ViewModel
 			if (param == null)
 				return null;
 
-			if (param.ValueType != SafetyParameterType.Enum)
+			if (param.ValueType != SafetyParameterType.Enumerated)
 			{
 				param.Value = value.ToString();
 			}

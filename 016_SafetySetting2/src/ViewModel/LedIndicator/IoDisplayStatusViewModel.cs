@@ -682,7 +682,7 @@ namespace SafetySetting2.ViewModel.LedIndicator
                 }
                 else
                 {
-                    lastReadQuality = (ifLoggedIn ? FsoReadQuality.Good : FsoReadQuality.PartiallyGood);
+                    lastReadQuality = (ifLoggedIn ? FsoReadQuality.Good : FsoReadQuality.Poor);
                 }
 
                 OnPropertyChanged(collectionPropertyToNotify);
@@ -797,7 +797,7 @@ namespace SafetySetting2.ViewModel.LedIndicator
         {
             switch (arguments.EventType)
             {
-                case ConnectionEventType.Connected:
+                case ConnectionEventType.CommonConnect:
                     ResetDriveParameters();
                     InitializeDriveParameters();
                     break;
