@@ -24,15 +24,15 @@ namespace SafetySetting2.Managers {
             // windows again so the screen gets the same window instances, though each resolve
             // receives its own FixedSaveFilePath.
             container.Resolve<ISafetySettingsFileManager>(new ResolverOverride[] {
-                    new ParameterOverride(nameof(ISafetySettingsFileManager.ProgressWindow),progressWindow ),
-                    new ParameterOverride(nameof(ISafetySettingsFileManager.SaveFilePath),new FixedSaveFilePath(outputFilePath) ),
-                    new ParameterOverride(nameof(ISafetySettingsFileManager.MessageWindow),messageWindow ),
+                    new ParameterOverride("progressWindow",progressWindow ),
+                    new ParameterOverride("saveFileDialog",new FixedSaveFilePath(outputFilePath) ),
+                    new ParameterOverride("messageWindowProvider",messageWindow ),
                 });
 
             return container.Resolve<ISafetySettingsViewModel>(new ResolverOverride[] {
-                    new ParameterOverride(nameof(ISafetySettingsFileManager.ProgressWindow),progressWindow ),
-                    new ParameterOverride(nameof(ISafetySettingsFileManager.SaveFilePath),new FixedSaveFilePath(outputFilePath) ),
-                    new ParameterOverride(nameof(ISafetySettingsFileManager.MessageWindow),messageWindow ),
+                    new ParameterOverride("progressWindow",progressWindow ),
+                    new ParameterOverride("saveFileDialog",new FixedSaveFilePath(outputFilePath) ),
+                    new ParameterOverride("messageWindowProvider",messageWindow ),
                 });
         }
     }
