@@ -233,17 +233,17 @@ namespace SafetySetting2.ViewModel
 			// would keep reaching this view model after a switch.
 			if (_currentUiDrive != null)
 			{
-				_currentUiDrive.DriveNotification -= UiDrivePropertyChanged;
+				_currentUiDrive.DriveNotification -= UiDrive_DriveNotificationEvent;
 			}
-			_currentUiDrive = uEfEYF0LJy.GetUiDrive(channel, drivenode);
+			_currentUiDrive = _driveService.GetDrive(channel, drivenode);
 			if (_currentUiDrive != null)
 			{
-				_currentUiDrive.DriveNotification += UiDrivePropertyChanged;
+				_currentUiDrive.DriveNotification += UiDrive_DriveNotificationEvent;
 			}
 			// Drive state must be refreshed before command states, since command availability
 			// depends on it.
 			UpdateDriveState();
-			UpdateCommandStates();
+			NotifyCommandsCanExecuteChanged();
 			// The USB parameter source gets the same swap: drop the old handlers, look up the new
 			// source, and subscribe only when it is not null.
 			if (_driveParameterSource != null)
@@ -361,7 +361,7 @@ namespace SafetySetting2.ViewModel
 				{
 					return;
 				}
-				var (flag, list) = yRNEivQGIn.ReadSafetyView(Channel, Node);
+				var (flag, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
 				// On a failed read the current parameters are left untouched.
 				if (!flag)
 				{
@@ -387,7 +387,7 @@ namespace SafetySetting2.ViewModel
 				_progressWindow.Close();
 				// Runs on every exit path, including the early returns, so the command states
 				// match the state after the read.
-				UpdateCommandStates();
+				NotifyCommandsCanExecuteChanged();
 			}
 		}
 

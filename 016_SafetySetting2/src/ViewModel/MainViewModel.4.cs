@@ -41,7 +41,7 @@ namespace SafetySetting2.ViewModel
             UnloadTiles();
             // Handlers are detached before the filters are disposed; ToList copies the collection
             // so the Clear afterwards does not affect the iteration.
-            _filterCategories.ToList().ForEach(fZJEFG3rwt);
+            _filterCategories.ToList().ForEach(f => UpdateFilterSubscription(f, false));
             _filterCategories.ToList().ForEach(filter => filter.Dispose());
             _filterCategories.Clear();
             if (IoDisplayStatusViewModel != null)
@@ -82,16 +82,16 @@ namespace SafetySetting2.ViewModel
 
             if (_currentUiDrive != null)
             {
-                _currentUiDrive.DriveNotification -= eIrkt3kNrh;
+                _currentUiDrive.DriveNotification -= UiDrive_DriveNotificationEvent;
                 _currentUiDrive = null;
             }
 
             F0StWQXI0H?.Dispose();
             F0StWQXI0H = null;
-            if (x21tFOvnYt != null)
+            if (_messageWindowProvider != null)
             {
                 _messageWindowProvider.Dispose();
-                x21tFOvnYt = null;
+                _messageWindowProvider = null;
             }
 
             if (QaWEeI3N4y != null)
@@ -112,7 +112,7 @@ namespace SafetySetting2.ViewModel
                 _safetyFunctionsManager = null;
             }
 
-            uEfEYF0LJy = null;
+            _driveService = null;
             _server = null;
             _driveService = null;
             PropertyChanged = null;
@@ -290,11 +290,11 @@ namespace SafetySetting2.ViewModel
 
             if (subscribe)
             {
-                tileCollection.ToList().ForEach(np5EWHZYDY);
+                tileCollection.ToList().ForEach(SubscribeTile);
                 return;
             }
 
-            tileCollection.ToList().ForEach(vyqEoLPAw5);
+            tileCollection.ToList().ForEach(UnsubscribeTile);
         }
         #endregion Event Handling
 

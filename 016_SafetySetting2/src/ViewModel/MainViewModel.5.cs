@@ -335,7 +335,7 @@ namespace SafetySetting2.ViewModel
             if (Filter == TileFilterTypes.All)
                 _filterCategories.ToList().ForEach(f => f.IsActivated = true);
 
-            tiles.ToList().ForEach(hxcEMqBEw6);
+            tiles.ToList().ForEach(FilterTile);
         }
 
         /// <summary>

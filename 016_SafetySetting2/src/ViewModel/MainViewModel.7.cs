@@ -45,8 +45,8 @@ namespace SafetySetting2.ViewModel
             // The old filters are disposed before the collection is replaced, so they do not stay
             // live alongside the new ones.
             if (_filterCategories != null) _filterCategories.ToList().ForEach(f => f.Dispose());
-            _filterCategories = new ObservableCollection<FilterViewModel>(D0fEJbuwmc.Create());
-            _filterCategories.ToList().ForEach(QBTEtJjsaj);
+            _filterCategories = new ObservableCollection<FilterViewModel>(_filterViewModelFactory.Create());
+            _filterCategories.ToList().ForEach(f => UpdateFilterSubscription(f, true));
         }
 
         private void ChangeVisibilityOfApplyMarkerInAllFilters()
@@ -196,7 +196,7 @@ namespace SafetySetting2.ViewModel
 
             // Uses the first non-null reason text, otherwise an empty tooltip. The same chain is
             // used by the other command tooltips.
-            ApplySettingsTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            ApplySettingsTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateChangePasswordTooltip()
@@ -207,12 +207,12 @@ namespace SafetySetting2.ViewModel
                 return;
             }
 
-            ChangePasswordTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            ChangePasswordTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateLoadSettingsTooltip()
         {
-            LoadSettingsTooltip = eUDkFMm4PY() ?? string.Empty;
+            LoadSettingsTooltip = GetCardView() ?? string.Empty;
         }
 
         private void RefreshFilterForParameterWithValueInParameterList()
@@ -268,7 +268,7 @@ namespace SafetySetting2.ViewModel
                 return;
             }
 
-            PrintTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            PrintTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateReadSettingsTooltip()
@@ -279,7 +279,7 @@ namespace SafetySetting2.ViewModel
                 return;
             }
 
-            ReadSettingsTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            ReadSettingsTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateRebootTooltip()
@@ -290,7 +290,7 @@ namespace SafetySetting2.ViewModel
                 return;
             }
 
-            RebootTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            RebootTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateSaveSettingsTooltip()
@@ -303,7 +303,7 @@ namespace SafetySetting2.ViewModel
                 return;
             }
 
-            SaveSettingsTooltip = eUDkFMm4PY() ?? string.Empty;
+            SaveSettingsTooltip = GetCardView() ?? string.Empty;
         }
     }
 }

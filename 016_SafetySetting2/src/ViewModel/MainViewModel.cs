@@ -284,7 +284,7 @@ namespace SafetySetting2.ViewModel
                 RaisePropertyChanged(nameof(CanConfigure));
                 // Command availability depends on CanConfigure, so every command's state is
                 // refreshed after each real change; setting the same value does nothing.
-                UpdateCommandStates();
+                NotifyCommandsCanExecuteChanged();
             }
         }
 
