@@ -255,7 +255,7 @@ namespace SafetySetting2
 
             // On a serial connection only the defined check is made; the full support check is
             // skipped.
-            if (InstanceContainer.ConnectionOptions == ConnectionEnum.SERIAL)
+            if (InstanceContainer.ConnectionOptions == ConnectionEnum.Serial)
             {
                 return true;
             }

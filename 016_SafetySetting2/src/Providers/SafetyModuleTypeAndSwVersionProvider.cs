@@ -64,7 +64,7 @@ namespace SafetySetting2.Providers
             // The offline shortcut only applies in development mode with an Offliner connection.
             // Everywhere else, the parameter and firmware stages decide.
             if (Helpers.IsDevelopmentMode
-                && InstanceContainer.ConnectionOptions == ConnectionEnum.Offliner
+                && InstanceContainer.ConnectionOptions == ConnectionEnum.OfflineVirtualDrives
                )
             {
                 fsoType = GetOfflinerFsoType(drive);
@@ -139,7 +139,7 @@ namespace SafetySetting2.Providers
             var fsoVersion = string.Empty;
 
             if (Helpers.IsDevelopmentMode
-                && InstanceContainer.ConnectionOptions == ConnectionEnum.Offliner
+                && InstanceContainer.ConnectionOptions == ConnectionEnum.OfflineVirtualDrives
                )
             {
                 fsoVersion = GetFsoByCommToolVersion(drive);
@@ -283,7 +283,7 @@ namespace SafetySetting2.Providers
 
                 // The index must be non-negative and inside ValueList. This prevents an
                 // out-of-range read when the drive reports an unknown enum value.
-                if (parameterVm.Type == DriveParameterType.Enum &&
+                if (parameterVm.Type == DriveParameterType.DpEnum &&
                     parameterIntVal >= 0 &&
                     parameterVm.ValueList.Count > parameterIntVal
                    )

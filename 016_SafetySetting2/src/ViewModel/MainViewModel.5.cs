@@ -148,7 +148,7 @@ namespace SafetySetting2.ViewModel
                 return false;
 
             byte[] readBack = null;
-            if (theServer.ReadFile(Channel, Node, "SAFETY_PARAM", "PARAM_DATA_FILE", ref readBack) != 0)
+            if (theServer.ReadFile(Channel, Node, "SAFETY_PARAM", "PARAM_DATA_FILE", out readBack) != 0)
             {
                 errMsg = _localizationProvider.GetTranslation("ERROR_READ_SAFETY_PARAMETERS");
                 _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -260,7 +260,7 @@ namespace SafetySetting2.ViewModel
             {
                 // The exception is logged here, and the user sees the same message as for a
                 // rejected write.
-                _logger.LogMessage($"Unable to write safety file to drive. Exception occurred: {ex}");
+                _logger.Info($"Unable to write safety file to drive. Exception occurred: {ex}");
                 errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
                 _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;
@@ -268,7 +268,7 @@ namespace SafetySetting2.ViewModel
 
             if (!A3xghuqRjN())
             {
-                _logger.LogMessage("Safety parameters could not be activated.");
+                _logger.Info("Safety parameters could not be activated.");
                 errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");
                 _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
                 return false;

@@ -34,29 +34,29 @@ internal partial class MainViewModel : ISafetySettingsViewModel
 
         if (_currentUiDrive.IsBusy)
         {
-            return _localizationProvider.GetLocalization("DriveBusy");
+            return _localizationProvider.GetTranslation("DriveBusy");
         }
 
         // Only the parent directory of backupFile is checked; the files themselves are created
         // inside backupFile.
         if (!Directory.Exists(Path.GetDirectoryName(backupFile)))
         {
-            var pathError = _localizationProvider.GetLocalization("PathNotFound");
+            var pathError = _localizationProvider.GetTranslation("PathNotFound");
             return string.Format("{0}: {1}", pathError, backupFile);
         }
 
         byte[] backup = null;
 
-        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_MD", ref backup);
+        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_MD", out backup);
 
         if (backup == null)
         {
-            return _localizationProvider.GetLocalization("CommErr");
+            return _localizationProvider.GetTranslation("CommErr");
         }
 
         if (!CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
         {
-            return _localizationProvider.GetLocalization("FileTransErr");
+            return _localizationProvider.GetTranslation("FileTransErr");
         }
 
         // PAR_MD arrives with every byte inverted; XOR with 0xFF restores it before it is written
@@ -76,16 +76,16 @@ internal partial class MainViewModel : ISafetySettingsViewModel
 
         // The same buffer is reused for the key file; the null check below only detects a failed
         // read if ReadFile sets the reference to null on failure.
-        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_MD_KEY", ref backup);
+        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_MD_KEY", out backup);
 
         if (backup == null)
         {
-            return _localizationProvider.GetLocalization("CommErr");
+            return _localizationProvider.GetTranslation("CommErr");
         }
 
         if (!CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
         {
-            return _localizationProvider.GetLocalization("FileTransErr");
+            return _localizationProvider.GetTranslation("FileTransErr");
         }
 
         // Unlike PAR_MD, the key file is written exactly as received, with no byte inversion.
@@ -101,25 +101,25 @@ internal partial class MainViewModel : ISafetySettingsViewModel
 
         // The matrix read passes no folder and is not followed by a SAP response check; only a
         // null result is treated as a failure.
-        uctlClientWrapper.ReadFile(Channel, Node, "", "DS402HR_MATRIX", ref backup3);
+        uctlClientWrapper.ReadFile(Channel, Node, "", "DS402HR_MATRIX", out backup3);
 
         if (backup3 == null)
         {
-            return _localizationProvider.GetLocalization("CommErr");
+            return _localizationProvider.GetTranslation("CommErr");
         }
 
         byte[] backup2 = null;
 
-        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_FS", ref backup2);
+        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_FS", out backup2);
 
         if (backup2 == null)
         {
-            return _localizationProvider.GetLocalization("CommErr");
+            return _localizationProvider.GetTranslation("CommErr");
         }
 
         if (!CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
         {
-            return _localizationProvider.GetLocalization("FileTransErr");
+            return _localizationProvider.GetTranslation("FileTransErr");
         }
 
         // The LANSARA calculation needs both PAR_FS and the matrix, so it runs only after both reads
@@ -128,7 +128,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
 
         // The result of this read is not checked for null, and the SAP response below is ignored,
         // so a failed PAR_SN read does not stop the backup.
-        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_SN", ref backup);
+        uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_SN", out backup);
 
         CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK);
 
@@ -136,7 +136,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
         // files.
         if (!_checker.TryConvert(backup))
         {
-            _logger.LogError("Conversion of Data failed");
+            _logger.Error("Conversion of Data failed");
         }
 
 
@@ -407,7 +407,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
                         }
                         catch (Exception e)
                         {
-                            _logger.LogError($"Failed {e.Message}");
+                            _logger.Error($"Failed {e.Message}");
                         }
                     }
                 }
@@ -507,7 +507,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
             }
             catch (Exception e)
             {
-                _logger.LogError("Error is occurred while adding Sanity errors.");
+                _logger.Error("Error is occurred while adding Sanity errors.");
             }
         }
     }

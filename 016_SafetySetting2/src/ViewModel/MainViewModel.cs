@@ -160,10 +160,10 @@ namespace SafetySetting2.ViewModel
             // The password window and the change password window are both given the same minimum
             // length of 8, so the two dialogs accept the same passwords.
             passwordWindowProvider.MinimumPasswordLength = 8;
-            passwordWindowProvider.Title = localizationProvider.Get("STRING_14126");
+            passwordWindowProvider.Title = localizationProvider.GetTranslation("STRING_14126");
             changePasswordWindowProvider.MinimumPasswordLength = 8;
             // Both providers get the same localized owner text in one chained assignment.
-            _passwordProvider.Owner = _changePasswordWindowProvider.Owner = localizationProvider.Get("STRING_14192");
+            _passwordProvider.Owner = _changePasswordWindowProvider.Owner = localizationProvider.GetTranslation("STRING_14192");
 
             // Subscribed so the view model can react to a language change; localized texts set
             // here, such as the window title, are read only once in this constructor.

@@ -82,7 +82,7 @@ namespace SafetySetting2.ViewModel
                 // Warnings is raised along with the property.
                 if (InitialAllowedRange == value) return;
                 SetField(ref m_initialAllowedRange, value, OnValuePropertyChanged, nameof(InitialAllowedRange));
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(InitialAllowedRange));
             }
         }
@@ -109,7 +109,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (MaxTimeToZero == value) return;
                 SetField(ref m_maxTimeToZero, value, OnValuePropertyChanged, nameof(MaxTimeToZero));
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(MaxTimeToZero));
             }
         }
@@ -122,7 +122,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (MinTimeToZero == value) return;
                 SetField(ref m_minTimeToZero, value, OnValuePropertyChanged, nameof(MinTimeToZero));
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(MinTimeToZero));
             }
         }
@@ -171,7 +171,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (RampTimeToZero == value) return;
                 SetField(ref m_rampTimeToZero, value, OnValuePropertyChanged, nameof(RampTimeToZero));
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(RampTimeToZero));
             }
         }
@@ -201,10 +201,10 @@ namespace SafetySetting2.ViewModel
                 // A different selector changes the curve set, the axes and the unit labels, so all
                 // dependent properties are raised.
                 SetField(ref m_selector, value, OnSelectorSelectedPropertyChanged, nameof(Selector));
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(Points));
-                OnPropertyChanged(nameof(Prefix));
-                OnPropertyChanged(nameof(Postfix));
+                OnPropertyChanged("Prefix");
+                OnPropertyChanged("Postfix");
                 OnPropertyChanged(nameof(Selector));
             }
         }
@@ -220,8 +220,8 @@ namespace SafetySetting2.ViewModel
                 // Postfix are raised.
                 SetField(ref m_speedScaling, value, OnValuePropertyChanged, nameof(SpeedScaling));
                 OnPropertyChanged(nameof(Points));
-                OnPropertyChanged(nameof(Prefix));
-                OnPropertyChanged(nameof(Postfix));
+                OnPropertyChanged("Prefix");
+                OnPropertyChanged("Postfix");
                 OnPropertyChanged(nameof(SpeedScaling));
             }
         }
@@ -269,7 +269,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (TimeDelay == value) return;
                 SetField(ref m_timeDelay, value, OnValuePropertyChanged, nameof(TimeDelay));
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(TimeDelay));
             }
         }
@@ -474,10 +474,10 @@ namespace SafetySetting2.ViewModel
             {
                 // Runs even when a Clear call throws or there is no selection, so warnings and
                 // labels stay current either way.
-                OnPropertyChanged(nameof(Warnings));
+                OnPropertyChanged("Warnings");
                 OnPropertyChanged(nameof(Points));
-                OnPropertyChanged(nameof(Postfix));
-                OnPropertyChanged(nameof(Prefix));
+                OnPropertyChanged("Postfix");
+                OnPropertyChanged("Prefix");
                 // Each increment changes the value and raises a change notification. The view can
                 // use this to redraw after the point lists were changed in place, since those
                 // changes raise no notification of their own.
