@@ -222,7 +222,7 @@ namespace SafetySetting2.Managers
             {
                 // Only enum parameters that target all functions have a selection list shared
                 // across functions, so only these are narrowed.
-                if (parameter?.ValueNameList == null || parameter.ValueType != SafetyParameterType.Enumerated || parameter.Target != SafetyParameterTarget.All)
+                if (parameter?.ValueNameList == null || parameter.ValueType != SafetyParameterType.Enumerated || parameter.Target != SafetyParameterTarget.Common)
                 {
                     continue;
                 }

@@ -14,5 +14,6 @@ namespace SafetySetting2.Models
         /// </summary>
         PackedBoolean,
         None,
+        String,
     }
 }

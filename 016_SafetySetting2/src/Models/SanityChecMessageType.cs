@@ -4,6 +4,7 @@ namespace SafetySetting2.Models
     {
         Error,
         Value,
-        Generic
+        Generic,
+        None
     }
 }

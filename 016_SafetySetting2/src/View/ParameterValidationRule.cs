@@ -31,7 +31,7 @@ namespace SafetySetting2.View
 				return new ValidationResult(false, Resources.MessageInvalidParameterException);
 			}
 			// Check-type parameters skip the range test entirely, whatever their min and max.
-			if (par.ValueType == SafetyParameterType.Check)
+			if (par.ValueType == SafetyParameterType.PackedBoolean)
 			{
 				return ValidationResult.ValidResult;
 			}

@@ -141,7 +141,7 @@ namespace SafetySetting2.View
         {
             var driveParmeter = a;
 
-            if (driveParmeter.ValueType != SafetyParameterType.Enumeration)
+            if (driveParmeter.ValueType != SafetyParameterType.Enumerated)
                 return null;
 
             var cb1 = new ComboBox() {MinWidth = 140};

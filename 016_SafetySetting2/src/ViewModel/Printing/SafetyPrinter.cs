@@ -364,7 +364,7 @@ namespace SafetySetting2.ViewModel.Printing
                                     }
                                     else
                                     {
-                                        if (p.Target == SafetyParameterTarget.FSE)
+                                        if (p.Target == SafetyParameterTarget.FSO)
                                         {
                                             idxvalue = p.Group + "/" + p.Index;
                                         }
