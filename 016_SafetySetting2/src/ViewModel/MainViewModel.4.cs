@@ -273,12 +273,12 @@ namespace SafetySetting2.ViewModel
                 // leaves no handler attached; repeated true calls attach it more than once.
                 if (subscribe)
                 {
-                    filter.PropertyChanged += MEmgz95p0i;
+                    filter.PropertyChanged += ItemChecked;
                 }
 
                 if (!subscribe)
                 {
-                    filter.PropertyChanged -= MEmgz95p0i;
+                    filter.PropertyChanged -= ItemChecked;
                 }
             }
         }

@@ -333,7 +333,7 @@ namespace SafetySetting2.ViewModel
             // Under the All filter every filter entry is switched on again before the tiles are
             // refreshed.
             if (Filter == TileFilterTypes.All)
-                _filterCategories.ToList().ForEach(f => f.IsActivated = true);
+                _filterCategories.ToList().ForEach(f => f.IsSelected = true);
 
             tiles.ToList().ForEach(FilterTile);
         }
@@ -346,12 +346,12 @@ namespace SafetySetting2.ViewModel
             var model = sender as FilterViewModel;
             // Only a filter being switched on reacts; switching the others off below raises events
             // that return here.
-            if (model == null || eventArgs.PropertyName != "IsActivated" || !model.IsActivated)
+            if (model == null || eventArgs.PropertyName != "IsSelected" || !model.IsSelected)
                 return;
 
             // Only one filter stays active at a time.
-            _filterCategories.Where(f => f != model).ToList().ForEach(f => f.IsActivated = false);
-            Filter = model.Model;
+            _filterCategories.Where(f => f != model).ToList().ForEach(f => f.IsSelected = false);
+            Filter = model.Filter;
         }
 
         private string GetCardView()

@@ -51,7 +51,7 @@ namespace SafetySetting2.ViewModel
 
         private void ChangeVisibilityOfApplyMarkerInAllFilters()
         {
-            _dispatcherProxy.InvokeIfRequired(VUREmpHeLS);
+            _dispatcherProxy.Invoke(VUREmpHeLS);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace SafetySetting2.ViewModel
 
         private void UpdateIsPrintReportCommandEnabled()
         {
-            _dispatcherProxy.InvokeIfRequired(X78EvrSYoH);
+            _dispatcherProxy.Invoke(X78EvrSYoH);
         }
 
         private void UpdateApplySettingsTooltip()
