@@ -65,7 +65,7 @@ namespace SafetySetting2.ViewModel
             var text = (string)_localizationProvider.GetTranslation("OldToNewPasswordMessage");
             var cancelText = (string)_localizationProvider.GetTranslation("Cancel");
 
-            var messageBoxResult = _messageWindowProvider.Show(owner as Window, text, changeText, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, cancelText);
+            var messageBoxResult = _messageWindowProvider.ShowDialog(owner as Window, text, changeText, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, cancelText);
             if (messageBoxResult != MessageBoxResult.OK)
                 return false;
 
@@ -75,7 +75,7 @@ namespace SafetySetting2.ViewModel
             var caption = (string)_localizationProvider.GetTranslation("ChangePassword");
             var messageAddress = string.Format(Resources.ReadMessageAddress, Channel, Node);
 
-            if (server.Write(messageAddress, 1) == 0)
+            if (server.WriteValue(messageAddress, 1) == 0)
                 return true;
 
             var couldNotChangePasswordMessage = (string)_localizationProvider.GetTranslation("CouldNotChangePasswordMessage");
@@ -100,7 +100,7 @@ namespace SafetySetting2.ViewModel
             const int maxRetries = 10;
             for (var tryCount = 0; tryCount < maxRetries; tryCount++)
             {
-                var responseMessageObject = server.Read(responseMessageAddress);
+                var responseMessageObject = server.ReadValue(responseMessageAddress);
                 if (responseMessageObject == null)
                 {
                     // A null read means no response value yet; wait one second and retry, so the
@@ -154,7 +154,7 @@ namespace SafetySetting2.ViewModel
 
                 // Order matters: write the password, wait for the drive to acknowledge the change,
                 // and only then write 1 to the message address.
-                if (server.Write(passwordAddress, password) != 0)
+                if (server.WriteValue(passwordAddress, password) != 0)
                     return (string)_localizationProvider.GetTranslation("CanNotWriteToDriveText");
 
                 if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_CHANGE_OK, SapMsg.SAP_TUCSO_PASSWD_CHANGE_OK))
@@ -162,7 +162,7 @@ namespace SafetySetting2.ViewModel
 
                 var messageAddress = string.Format(Resources.ReadMessageAddress, Channel, Node);
 
-                if (server.Write(messageAddress, 1) != 0)
+                if (server.WriteValue(messageAddress, 1) != 0)
                     return (string)_localizationProvider.GetTranslation("CouldNotChangePasswordMessage");
             }
             catch (Exception exception)
