@@ -134,7 +134,7 @@ namespace SafetySetting2.ViewModel
 
             // Validation is checked right after the transfer; if it fails the user may still
             // choose to continue, and anything but Yes aborts.
-            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_PARS_VALID_OK, SapMsg.SAP_TUCSO_PARS_VALID_OK))
+            if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PARS_VALID_OK, SapMsg.SAP_TUCSO_PARS_VALID_OK))
             {
                 msgCaption = _localizationProvider.GetTranslation("SAFETY_PARAMETERS_VALIDATION");
                 errMsg = _localizationProvider.GetTranslation("SAFETY_PARAMETERS_NOT_VALID_CONTINUE");
@@ -166,7 +166,7 @@ namespace SafetySetting2.ViewModel
             }
 
             // The transfer status is checked only after a successful, non-null read-back.
-            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
+            if (!CheckResponseMessage(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
             {
                 errMsg = _localizationProvider.GetTranslation("ERROR_SAFETY_FILE_TRANSFER");
                 _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);

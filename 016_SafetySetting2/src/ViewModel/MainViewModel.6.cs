@@ -93,15 +93,15 @@ namespace SafetySetting2.ViewModel
             // The three acknowledgements are awaited in protocol order: password accepted, request
             // accepted, command acknowledged. Each failure returns its own message, and the first
             // failure stops the sequence.
-            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
+            if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
             {
                 return _localizationProvider[LocalizationKeys.RebootFailedPassword];
             }
-            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_REQ_OK, SapMsg.SAP_TUCSO_REQ_OK))
+            if (!CheckResponseMessage(SapMsg.SAP_TUCSO_REQ_OK, SapMsg.SAP_TUCSO_REQ_OK))
             {
                 return _localizationProvider[LocalizationKeys.RebootFailedRequest];
             }
-            if (!NvWkaiOiR8(SapMsg.SAP_TUCSO_CMD_OK, SapMsg.SAP_TUCSO_CMD_OK))
+            if (!CheckResponseMessage(SapMsg.SAP_TUCSO_CMD_OK, SapMsg.SAP_TUCSO_CMD_OK))
             {
                 return _localizationProvider[LocalizationKeys.RebootFailedAckCommand];
             }

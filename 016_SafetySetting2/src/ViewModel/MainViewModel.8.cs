@@ -54,7 +54,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
             return _localizationProvider.GetTranslation("CommErr");
         }
 
-        if (!CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
+        if (!CheckResponseMessage(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
         {
             return _localizationProvider.GetTranslation("FileTransErr");
         }
@@ -83,7 +83,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
             return _localizationProvider.GetTranslation("CommErr");
         }
 
-        if (!CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
+        if (!CheckResponseMessage(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
         {
             return _localizationProvider.GetTranslation("FileTransErr");
         }
@@ -117,7 +117,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
             return _localizationProvider.GetTranslation("CommErr");
         }
 
-        if (!CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
+        if (!CheckResponseMessage(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK))
         {
             return _localizationProvider.GetTranslation("FileTransErr");
         }
@@ -130,7 +130,7 @@ internal partial class MainViewModel : ISafetySettingsViewModel
         // so a failed PAR_SN read does not stop the backup.
         uctlClientWrapper.ReadFile(Channel, Node, "Parameter", "PAR_SN", out backup);
 
-        CheckSapResponse(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK);
+        CheckResponseMessage(SapMsg.SAP_TUCSO_FILE_TRANS_OK, SapMsg.SAP_TUCSO_FILE_TRANS_OK);
 
         // A conversion failure is only logged; the method still goes on to validate the saved
         // files.
@@ -460,13 +460,13 @@ internal partial class MainViewModel : ISafetySettingsViewModel
     private void SubscribeTile(TileViewModel tile)
     {
         tile.PropertyChanged += OnTilePropertyChanged;
-        tile.ViewVisibilityChanged += OnTileViewVisibilityChanged;
+        tile.ViewVisibilityChanged += UpdateViewTypeSelector;
     }
 
     private void UnsubscribeTile(TileViewModel tile)
     {
         tile.PropertyChanged -= OnTilePropertyChanged;
-        tile.ViewVisibilityChanged -= OnTileViewVisibilityChanged;
+        tile.ViewVisibilityChanged -= UpdateViewTypeSelector;
     }
 
     private void FilterTile(TileViewModel tile)
