@@ -128,18 +128,18 @@ namespace SafetySetting2.ViewModel
             {
                 return;
             }
-            pVskBHD8Ug();
-            xFskD5CRIf();
+            RefreshCanExecutes();
+            NotifyCommandsCanExecuteChanged();
         }
 
         private void UiDrive_ConnectionChangedEvent(object sender, ConnectionChangedEventArgs args)
         {
             try
             {
-                switch (args.Type)
+                switch (args.EventType)
                 {
-                    case ConnectionEventType.Connected:
-                        pVskBHD8Ug();
+                    case ConnectionEventType.CommonConnect:
+                        RefreshCanExecutes();
                         break;
 
                     case ConnectionEventType.Disconnected:
@@ -153,7 +153,7 @@ namespace SafetySetting2.ViewModel
             {
                 // The command state is refreshed in finally, so it runs for every event type and
                 // even if a handler throws.
-                xFskD5CRIf();
+                NotifyCommandsCanExecuteChanged();
             }
         }
 
@@ -165,7 +165,7 @@ namespace SafetySetting2.ViewModel
             {
                 View.IsConfiguring = false;
             }
-            xFskD5CRIf();
+            NotifyCommandsCanExecuteChanged();
         }
 
         private void LocalizationProvider_LanguageChanged(object sender, LanguageChangedEventArgs e)
@@ -174,7 +174,7 @@ namespace SafetySetting2.ViewModel
 
         private void UiDrive_StateChanged(object sender, EventArgs e)
         {
-            xFskD5CRIf();
+            NotifyCommandsCanExecuteChanged();
         }
 
         private void LocalizationProvider_CultureChanged(object sender, EventArgs e)
@@ -213,7 +213,7 @@ namespace SafetySetting2.ViewModel
                 // highlighted.
                 tiles?.ToList().ForEach(t => t.IsSelected = false);
             }
-            xFskD5CRIf();
+            NotifyCommandsCanExecuteChanged();
         }
 
         private void ViewTypeChanged_OnPropertyChanged(object owner, PropertyChangedEventArgs e)
