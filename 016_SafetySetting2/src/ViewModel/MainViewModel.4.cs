@@ -86,24 +86,24 @@ namespace SafetySetting2.ViewModel
                 _currentUiDrive = null;
             }
 
-            F0StWQXI0H?.Dispose();
-            F0StWQXI0H = null;
+            _passwordProvider?.Dispose();
+            _passwordProvider = null;
             if (_messageWindowProvider != null)
             {
                 _messageWindowProvider.Dispose();
                 _messageWindowProvider = null;
             }
 
-            if (QaWEeI3N4y != null)
+            if (_welcomeWindowProvider != null)
             {
-                QaWEeI3N4y.Dispose();
-                QaWEeI3N4y = null;
+                _welcomeWindowProvider.Dispose();
+                _welcomeWindowProvider = null;
             }
 
-            if (bpJtmoDhYc != null)
+            if (_changePasswordWindowProvider != null)
             {
-                bpJtmoDhYc.Dispose();
-                bpJtmoDhYc = null;
+                _changePasswordWindowProvider.Dispose();
+                _changePasswordWindowProvider = null;
             }
 
             if (_safetyFunctionsManager != null)

@@ -99,7 +99,7 @@ namespace SafetySetting2.ViewModel
         private string _serialNumber;
         private int _viewTypeSelector;
         private ObservableCollection<SafetyParameter> _parametersView = new ObservableCollection<SafetyParameter>();
-        private bool ssTE7bLP8E, lUSELdMbX5, Ug5E0vgbpZ, TKoEGnZDou, zxFEVKr06R, QUoEqJnDdI, AyftoskY9N, qibtyo574j, hwxtnEmWal, eq1tT8NXW1;
+        private bool EQDE6JTv1g, ssTE7bLP8E, lUSELdMbX5, Ug5E0vgbpZ, TKoEGnZDou, zxFEVKr06R, QUoEqJnDdI, AyftoskY9N, qibtyo574j, hwxtnEmWal, eq1tT8NXW1;
         private int KJftRESviI;
         private string eOQtkgZIit, B9jtIx4or1 = string.Empty;
 
