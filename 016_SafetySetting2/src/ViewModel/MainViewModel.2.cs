@@ -44,13 +44,13 @@ namespace SafetySetting2.ViewModel
         }
 
         /// <summary>
-        /// Channel is the Id of the drive's parent, while Node is the drive's own Id; both read
+        /// Channel and Node are the drive's channel and drive node; both read
         /// _currentUiDrive on every access.
         /// </summary>
         public int Channel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => _currentUiDrive.GetDriveParent().Id;
+            get => _currentUiDrive.Channel;
         }
 
         public Guid CurrentActiveWindowId
@@ -247,7 +247,7 @@ namespace SafetySetting2.ViewModel
         public int Node
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => _currentUiDrive.Id;
+            get => _currentUiDrive.DriveNode;
         }
         public ParameterPropertiesReader ParameterPropertiesReader { [MethodImpl(MethodImplOptions.NoInlining)] get => _parameterPropertiesReader; }
 

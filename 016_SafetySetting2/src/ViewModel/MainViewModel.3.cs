@@ -242,7 +242,7 @@ namespace SafetySetting2.ViewModel
 			}
 			// Drive state must be refreshed before command states, since command availability
 			// depends on it.
-			UpdateDriveState();
+			UpdateDriveAccessibility();
 			NotifyCommandsCanExecuteChanged();
 			// The USB parameter source gets the same swap: drop the old handlers, look up the new
 			// source, and subscribe only when it is not null.
@@ -353,7 +353,7 @@ namespace SafetySetting2.ViewModel
 			{
 				// The progress dialog is shown before any early return, so the finally block
 				// always has a dialog to close.
-				_progressWindow.Setup(_localizationProvider.GetTranslation("SafetySetting.MessageBox.ReadingParametersFromFso"), Visibility.Hidden, Visibility.Visible, false);
+				_progressWindow.CreateDialog(_localizationProvider.GetTranslation("SafetySetting.MessageBox.ReadingParametersFromFso"), Visibility.Hidden, Visibility.Visible, false);
 				_progressWindow.SetButtonShowType(Core.Lib.Interface.DialogEnums.ButtonShowType.None);
 				_progressWindow.Show();
 				// If parameters are already visible, the view is not read again.

@@ -135,7 +135,7 @@ namespace SafetySetting2.ViewModel
 
         private void UpdateDriveAccessibility()
         {
-            _driveState = _driveAccessibilityService.Get(_currentUiDrive);
+            _driveState = _driveAccessibilityService.CanWriteToDrive(_currentUiDrive);
         }
 
         /// <summary>
