@@ -265,7 +265,7 @@ namespace SafetySetting2.ViewModel
 				View.Title = _server.GetDriveName(channel, drivenode);
 				View.Dispose = () => this;
 			}
-			GeMEOmik7H.AttachToDrive(channel, drivenode);
+			_safetyPrinter.AttachToDrive(channel, drivenode);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
