@@ -1,5 +1,6 @@
 using Core.Lib.Interface;
 using SafetySetting2.Interfaces;
+using SafetySetting2.Models;
 
 namespace SafetySetting2.ViewModel
 {
@@ -7,6 +8,14 @@ namespace SafetySetting2.ViewModel
     {
         private readonly ILocalizationProvider _localizationProvider;
         private readonly ISafetySettingsViewModel _safetySettingsViewModel;
+
+        // Filed under the speed-limit filter like the SLS tiles it configures.
+        public SlsXGeneralSettingsTileViewModel(ISafetySettingsViewModel mainViewModel, ICardViewModel cardViewModel, ILocalizationProvider localizationProvider)
+            : base(mainViewModel, cardViewModel, TileFilterTypes.SpeedLimit | TileFilterTypes.All)
+        {
+            _safetySettingsViewModel = mainViewModel;
+            _localizationProvider = localizationProvider;
+        }
 
         public override string ActivationTileToolTip
         {
