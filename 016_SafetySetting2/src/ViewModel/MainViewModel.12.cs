@@ -35,7 +35,7 @@ namespace SafetySetting2.ViewModel
                 }
 
                 //Set custom messages in view
-                PasswordWindow.NotificationMessage = _localizationProvider.GetTranslation("85014");
+                _passwordProvider.NotificationMessage = _localizationProvider.GetTranslation("85014");
 
                 if (!ShowPasswordWindow(owner))
                 {
@@ -45,7 +45,7 @@ namespace SafetySetting2.ViewModel
             finally
             {
                 //Reset custom messages in view
-                PasswordWindow.NotificationMessage = string.Empty;
+                _passwordProvider.NotificationMessage = string.Empty;
             }
 
             // Runs only after the finally block has cleared the notification message, so the write
@@ -90,14 +90,14 @@ namespace SafetySetting2.ViewModel
 
         private bool ShowPasswordWindow(object owner)
         {
-            var result = PasswordWindow.ShowDialog(owner as Window);
+            var result = _passwordProvider.ShowDialog(owner as Window);
             // A null dialog result is not false, so only an explicit false counts as cancelled
             // here.
             if (result == false)
             {
                 return false;
             }
-            var password = PasswordWindow.Password;
+            var password = _passwordProvider.Password;
             var message = ValidatePassword(password);
             // An empty or whitespace validation message means the password was accepted.
             if (string.IsNullOrWhiteSpace(message))
