@@ -222,14 +222,14 @@ namespace SafetySetting2.View
             var horizontalHeaderAlignment = HorizontalAlignment.Left;
 
             CreateSafetyValueColumn(nameof(SafetyParameter.Index), 50, 40, Visibility.Visible, cellHeaderStyle, startIndexAndCenterHeaderAlignment, "DISPLAY_NAME_SAFETYPARAM_INDEX");
-            CreateSafetyValueColumn(nameof(SafetyParameter.ID), 50, 40, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "DISPLAY_NAME_SAFETYPARAM_ID");
-            CreateSafetyValueColumn(nameof(SafetyParameterDataGridViewModel.Name), 200, 200, Visibility.Visible, cellStyle, horizontalHeaderAlignment, "DISPLAY_NAME_GENERAL_NAME");
+            CreateSafetyValueColumn(nameof(SafetyParameter.Group), 50, 40, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "DISPLAY_NAME_SAFETYPARAM_ID");
+            CreateSafetyValueColumn(nameof(SafetyParameter.Name), 200, 200, Visibility.Visible, cellStyle, horizontalHeaderAlignment, "DISPLAY_NAME_GENERAL_NAME");
             CreateSafetyValueColumn(nameof(SafetyParameter.Value), 150, 150, Visibility.Visible, valueCellStyle, "GENERAL_TITLE_VALUE");
             CreateSafetyValueColumn(nameof(SafetyParameter.Unit), 60, 50, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "DISPLAY_NAME_SAFETYPARAM_UNIT");           
 
             CreateSafetyValueColumn(nameof(SafetyParameter.Min), 60, 50, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "DISPLAY_NAME_SAFETYPARAM_MIN");
             CreateSafetyValueColumn(nameof(SafetyParameter.Max), 60, 50, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "DISPLAY_NAME_SAFETYPARAM_MAX");
-            CreateSafetyValueColumn(nameof(SafetyParameter.Type), 150, 50, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "GENERAL_TITLE_VALUE_TYPE");
+            CreateSafetyValueColumn(nameof(SafetyParameter.ValueType), 150, 50, Visibility.Visible, cellStyle, startIndexAndCenterHeaderAlignment, "GENERAL_TITLE_VALUE_TYPE");
         }
 
         private void ParameterGrid_LoadingRow(object sender, DataGridRowEventArgs e)

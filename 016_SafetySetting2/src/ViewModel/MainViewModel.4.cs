@@ -183,16 +183,16 @@ namespace SafetySetting2.ViewModel
 
                 // Insertion at i shifts the current parameter to i+1; the loop then reaches it
                 // again and skips it because its group is already listed. Each new group therefore
-                // gets exactly one header row placed in front of its first member. The header's Id
-                // is the group number, so after the later Id sort it lands wherever that number
-                // falls among its members' Ids.
+                // gets exactly one header row placed in front of its first member. The header's Index
+                // is the group number, so after the later Index sort it lands wherever that number
+                // falls among its members' Indexes.
                 Parameters.Insert(i, new SafetyParameter
                 {
-                    Id = safetyParameter.Group,
-                    Parameter = true,
+                    Index = safetyParameter.Group,
+                    IsGroup = true,
                     Name = text,
                     Target = safetyParameter.Target,
-                    Type = SafetyParameterType.UInt16
+                    ValueType = SafetyParameterType.UInt16
                 });
             }
 
@@ -220,7 +220,7 @@ namespace SafetySetting2.ViewModel
                 }
 
                 // Within one group the rows, including the header, are ordered by Id ascending.
-                list3.Sort((SafetyParameter a, SafetyParameter b) => a.Id.CompareTo(b.Id));
+                list3.Sort((SafetyParameter a, SafetyParameter b) => a.Index.CompareTo(b.Index));
                 foreach (SafetyParameter item3 in list3)
                 {
                     Parameters.Add(item3);

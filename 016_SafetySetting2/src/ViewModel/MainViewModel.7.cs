@@ -219,7 +219,7 @@ namespace SafetySetting2.ViewModel
         {
             foreach (var parameter in Parameters)
             {
-                if (parameter.SafetyParameterType != SafetyParameterType.VALUELIST)
+                if (parameter.ValueType != SafetyParameterType.Enumerated)
                     continue;
 
                 // A list value that is not an integer string is skipped, and its display value is
