@@ -16,7 +16,7 @@ namespace SafetySetting2.ViewModel
 
         public void UpdateSafetyParametersOrder(string uffFilepath)
         {
-            _serializer.UpdateParametersOrder(uffFilepath, this);
+            _serializer.UpdateSafetyParametersOrder(uffFilepath, this);
         }
 
         public void UpdateSafetySettingsTabTitle(bool loadFromFile, string filePath = null)

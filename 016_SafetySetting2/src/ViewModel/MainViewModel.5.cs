@@ -79,7 +79,7 @@ namespace SafetySetting2.ViewModel
                 // The FSO settings are saved first because the parameter file is read again below
                 // and sent to the drive.
                 SaveInUffFlashProm(keyPath + "PARAM_DATA_FILE", true, SafetyFuncSource.FSO);
-                _serializer.SerializeUff(keyPath + ".uff", this);
+                _serializer.CreateLockFile(keyPath + ".uff", this);
                 // The serialized UFF is read back from disk and written to the drive as the basic
                 // key.
                 var uffData = File.ReadAllBytes(keyPath + ".uff");
