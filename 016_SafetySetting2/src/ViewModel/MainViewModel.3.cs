@@ -277,7 +277,7 @@ namespace SafetySetting2.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ExecuteSanityCheck(bool execute)
 		{
-			_checker.ExecuteSanityCheck(execute);
+			_checker.Execute(execute);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,7 +326,7 @@ namespace SafetySetting2.ViewModel
 		public bool ImportSanityCheck(MemoryStream stream)
 		{
 			// A null stream is passed on as a null byte array rather than as an empty one.
-			return _checker.ImportSanityCheck((stream != null) ? stream.ToArray() : null);
+			return _checker.LoadFromBuffer((stream != null) ? stream.ToArray() : null);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -31,7 +31,7 @@ namespace SafetySetting2.ViewModel
 
             // A general error message is only shown; unlike sanity errors it does not stop the
             // transfer.
-            errMsg = _checker.GetErrorMessage();
+            errMsg = _checker.MakeCheckerReadyIfPossible();
             if (!string.IsNullOrEmpty(errMsg))
                 _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
 
