@@ -322,7 +322,7 @@ namespace SafetySetting2.ViewModel
         /// <param name="source">Source of the safety functions.</param>
         private void SaveInUffFlashProm(string path, bool go, SafetyFuncSource source)
         {
-            _safetySettingManager.Save(this, path, go, source);
+            _safetySettingManager.ExportToUff(this, path, go, source);
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace SafetySetting2.ViewModel
         private void Read()
         {
             // After a read, the parameters are always editable again, whatever the read result.
-            CanConfigure = _safetySettingManager.Read(this);
+            CanConfigure = _safetySettingManager.ImportFromFile(this);
             ParametersInReadOnlyMode = false;
         }
         #endregion
