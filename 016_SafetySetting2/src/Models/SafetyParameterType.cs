@@ -13,5 +13,7 @@ namespace SafetySetting2.Models
         /// the same.
         /// </summary>
         PackedBoolean,
+        None,
+        String,
     }
 }

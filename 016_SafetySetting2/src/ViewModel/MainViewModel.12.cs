@@ -23,7 +23,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (InstanceContainer.MonitorModuleInstance.IsMonitorRunning)
                 {
-                    var result = MessageWindow.ShowDialog(Translation?.GetTranslation("85005"), Translation.GetTranslation("85011"),
+                    var result = _messageWindowProvider.ShowDialog(_localizationProvider?.GetTranslation("85005"), _localizationProvider.GetTranslation("85011"),
                         MessageBoxButton.YesNo, MessageBoxImage.Warning);
 
                     // Answering Yes cancels the save, so the warning works as a stop prompt rather
@@ -35,7 +35,7 @@ namespace SafetySetting2.ViewModel
                 }
 
                 //Set custom messages in view
-                PasswordWindow.NotificationMessage = Translation.GetTranslation("85014");
+                _passwordProvider.NotificationMessage = _localizationProvider.GetTranslation("85014");
 
                 if (!ShowPasswordWindow(owner))
                 {
@@ -45,7 +45,7 @@ namespace SafetySetting2.ViewModel
             finally
             {
                 //Reset custom messages in view
-                PasswordWindow.NotificationMessage = string.Empty;
+                _passwordProvider.NotificationMessage = string.Empty;
             }
 
             // Runs only after the finally block has cleared the notification message, so the write
@@ -90,22 +90,22 @@ namespace SafetySetting2.ViewModel
 
         private bool ShowPasswordWindow(object owner)
         {
-            var result = PasswordWindow.ShowDialog(owner as Window);
+            var result = _passwordProvider.ShowDialog(owner as Window);
             // A null dialog result is not false, so only an explicit false counts as cancelled
             // here.
             if (result == false)
             {
                 return false;
             }
-            var password = PasswordWindow.Password;
+            var password = _passwordProvider.Password;
             var message = ValidatePassword(password);
             // An empty or whitespace validation message means the password was accepted.
             if (string.IsNullOrWhiteSpace(message))
             {
                 return true;
             }
-            var caption = Translation.GetTranslation("85004");
-            MessageWindow.ShowDialog(message, caption,
+            var caption = _localizationProvider.GetTranslation("85004");
+            _messageWindowProvider.ShowDialog(message, caption,
                 MessageBoxButton.OK, MessageBoxImage.Stop);
             return false;
         }

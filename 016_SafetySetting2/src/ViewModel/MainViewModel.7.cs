@@ -44,14 +44,14 @@ namespace SafetySetting2.ViewModel
         {
             // The old filters are disposed before the collection is replaced, so they do not stay
             // live alongside the new ones.
-            if (oDJEhtuO6M != null) oDJEhtuO6M.ToList().ForEach(f => f.Dispose());
-            oDJEhtuO6M = new ObservableCollection<FilterViewModel>(D0fEJbuwmc.Create());
-            oDJEhtuO6M.ToList().ForEach(QBTEtJjsaj);
+            if (_filterCategories != null) _filterCategories.ToList().ForEach(f => f.Dispose());
+            _filterCategories = new ObservableCollection<FilterViewModel>(_filterViewModelFactory.Create());
+            _filterCategories.ToList().ForEach(f => UpdateFilterSubscription(f, true));
         }
 
         private void ChangeVisibilityOfApplyMarkerInAllFilters()
         {
-            pn6ERpAunv.InvokeIfRequired(VUREmpHeLS);
+            _dispatcherProxy.Invoke(VUREmpHeLS);
         }
 
         /// <summary>
@@ -61,25 +61,25 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private bool ConfirmChangePassword(object owner)
         {
-            var changeText = (string)X03EzREAjC.GetLocalizedValue("Change");
-            var text = (string)X03EzREAjC.GetLocalizedValue("OldToNewPasswordMessage");
-            var cancelText = (string)X03EzREAjC.GetLocalizedValue("Cancel");
+            var changeText = (string)_localizationProvider.GetTranslation("Change");
+            var text = (string)_localizationProvider.GetTranslation("OldToNewPasswordMessage");
+            var cancelText = (string)_localizationProvider.GetTranslation("Cancel");
 
-            var messageBoxResult = x21tFOvnYt.Show(owner as Window, text, changeText, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, cancelText);
+            var messageBoxResult = _messageWindowProvider.ShowDialog(owner as Window, text, changeText, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation, cancelText);
             if (messageBoxResult != MessageBoxResult.OK)
                 return false;
 
-            if (!(pUltEmGH2B is OpcServer server))
+            if (!(_server is OpcServer server))
                 return false;
 
-            var caption = (string)X03EzREAjC.GetLocalizedValue("ChangePassword");
+            var caption = (string)_localizationProvider.GetTranslation("ChangePassword");
             var messageAddress = string.Format(Resources.ReadMessageAddress, Channel, Node);
 
-            if (server.Write(messageAddress, 1) == 0)
+            if (server.WriteValue(messageAddress, 1) == 0)
                 return true;
 
-            var couldNotChangePasswordMessage = (string)X03EzREAjC.GetLocalizedValue("CouldNotChangePasswordMessage");
-            x21tFOvnYt.Show(couldNotChangePasswordMessage, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
+            var couldNotChangePasswordMessage = (string)_localizationProvider.GetTranslation("CouldNotChangePasswordMessage");
+            _messageWindowProvider.Show(couldNotChangePasswordMessage, caption, MessageBoxButton.OK, MessageBoxImage.Hand);
 
             return false;
         }
@@ -91,7 +91,7 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private bool CheckResponseMessage(SapMsg responseMessage, SapMsg expectedResponseMessage)
         {
-            if (!(pUltEmGH2B is OpcServer server))
+            if (!(_server is OpcServer server))
                 return false;
 
             var responseMessageAddress = string.Format(Resources.ResponseMessageAddress, Channel, Node);
@@ -100,7 +100,7 @@ namespace SafetySetting2.ViewModel
             const int maxRetries = 10;
             for (var tryCount = 0; tryCount < maxRetries; tryCount++)
             {
-                var responseMessageObject = server.Read(responseMessageAddress);
+                var responseMessageObject = server.ReadValue(responseMessageAddress);
                 if (responseMessageObject == null)
                 {
                     // A null read means no response value yet; wait one second and retry, so the
@@ -128,14 +128,14 @@ namespace SafetySetting2.ViewModel
             // Reached only after every retry ran out; the logged text names both awaited codes.
             faultReason = string.Concat(faultReason, responseMessage.ToString(), ",", expectedResponseMessage.ToString());
 
-            BSJE2prulc.Error(faultReason);
+            _logger.Error(faultReason);
 
             return false;
         }
 
         private void UpdateDriveAccessibility()
         {
-            T4lEr4uZDV = b1hEZmqTTs.Get(uYhEQXfmVG);
+            _driveState = _driveAccessibilityService.CanWriteToDrive(_currentUiDrive);
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private string WritePasswordToDrive(string password)
         {
-            if (!(pUltEmGH2B is OpcServer server))
+            if (!(_server is OpcServer server))
                 return string.Empty;
 
             try
@@ -154,16 +154,16 @@ namespace SafetySetting2.ViewModel
 
                 // Order matters: write the password, wait for the drive to acknowledge the change,
                 // and only then write 1 to the message address.
-                if (server.Write(passwordAddress, password) != 0)
-                    return (string)X03EzREAjC.GetLocalizedValue("CanNotWriteToDriveText");
+                if (server.WriteValue(passwordAddress, password) != 0)
+                    return (string)_localizationProvider.GetTranslation("CanNotWriteToDriveText");
 
                 if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_CHANGE_OK, SapMsg.SAP_TUCSO_PASSWD_CHANGE_OK))
-                    return string.Concat(X03EzREAjC.GetLocalizedValue("CanNotWriteToDriveText"), " (2)");
+                    return string.Concat(_localizationProvider.GetTranslation("CanNotWriteToDriveText"), " (2)");
 
                 var messageAddress = string.Format(Resources.ReadMessageAddress, Channel, Node);
 
-                if (server.Write(messageAddress, 1) != 0)
-                    return (string)X03EzREAjC.GetLocalizedValue("CouldNotChangePasswordMessage");
+                if (server.WriteValue(messageAddress, 1) != 0)
+                    return (string)_localizationProvider.GetTranslation("CouldNotChangePasswordMessage");
             }
             catch (Exception exception)
             {
@@ -183,43 +183,43 @@ namespace SafetySetting2.ViewModel
 
         private void UpdateIsPrintReportCommandEnabled()
         {
-            pn6ERpAunv.InvokeIfRequired(X78EvrSYoH);
+            _dispatcherProxy.Invoke(X78EvrSYoH);
         }
 
         private void UpdateApplySettingsTooltip()
         {
             if (!IsApplySettingsToDriveCommandEnabled)
             {
-                ApplySettingsTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                ApplySettingsTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
             // Uses the first non-null reason text, otherwise an empty tooltip. The same chain is
             // used by the other command tooltips.
-            ApplySettingsTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            ApplySettingsTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateChangePasswordTooltip()
         {
             if (!IsChangePasswordCommandEnabled)
             {
-                ChangePasswordTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                ChangePasswordTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
-            ChangePasswordTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            ChangePasswordTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateLoadSettingsTooltip()
         {
-            LoadSettingsTooltip = eUDkFMm4PY() ?? string.Empty;
+            LoadSettingsTooltip = GetCardView() ?? string.Empty;
         }
 
         private void RefreshFilterForParameterWithValueInParameterList()
         {
             foreach (var parameter in Parameters)
             {
-                if (parameter.SafetyParameterType != SafetyParameterType.VALUELIST)
+                if (parameter.ValueType != SafetyParameterType.Enumerated)
                     continue;
 
                 // A list value that is not an integer string is skipped, and its display value is
@@ -240,7 +240,7 @@ namespace SafetySetting2.ViewModel
                     {
                         // FSO parameters take their display text from the reader by number and
                         // language; TUCON parameters use the list item's name.
-                        parameter.ValueProperty = uLetCkjLbY.Read(SafetyParameterTarget.FSO, parameter.Number.ToString(), parameter.LanguageId, parameterItem.ValueInParameterList);
+                        parameter.ValueProperty = _parameterPropertiesReader.Read(SafetyParameterTarget.FSO, parameter.Number.ToString(), parameter.LanguageId, parameterItem.ValueInParameterList);
                     }
                     else
                     {
@@ -264,33 +264,33 @@ namespace SafetySetting2.ViewModel
             // password are disabled.
             if (!IsPrintReportCommandEnabled && !IsChangePasswordCommandEnabled)
             {
-                PrintTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                PrintTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
-            PrintTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            PrintTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateReadSettingsTooltip()
         {
             if (!IsReadSettingsFromDriveCommandEnabled)
             {
-                ReadSettingsTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                ReadSettingsTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
-            ReadSettingsTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            ReadSettingsTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateRebootTooltip()
         {
             if (!IsRebootFsoCommandEnabled)
             {
-                RebootTooltip = (string)X03EzREAjC.GetLocalizedValue("NotAccessible");
+                RebootTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
-            RebootTooltip = eUDkFMm4PY() ?? K2KkCUto2P() ?? string.Empty;
+            RebootTooltip = GetCardView() ?? GetSafetyCongiguredDate() ?? string.Empty;
         }
 
         private void UpdateSaveSettingsTooltip()
@@ -299,11 +299,11 @@ namespace SafetySetting2.ViewModel
             // explains that there are no settings to save.
             if (!CanConfigure)
             {
-                SaveSettingsTooltip = (string)X03EzREAjC.GetLocalizedValue("FileContainsNoSettings");
+                SaveSettingsTooltip = (string)_localizationProvider.GetTranslation("FileContainsNoSettings");
                 return;
             }
 
-            SaveSettingsTooltip = eUDkFMm4PY() ?? string.Empty;
+            SaveSettingsTooltip = GetCardView() ?? string.Empty;
         }
     }
 }

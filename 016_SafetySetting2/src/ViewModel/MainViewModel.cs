@@ -99,6 +99,9 @@ namespace SafetySetting2.ViewModel
         private string _serialNumber;
         private int _viewTypeSelector;
         private ObservableCollection<SafetyParameter> _parametersView = new ObservableCollection<SafetyParameter>();
+        private bool EQDE6JTv1g, ssTE7bLP8E, lUSELdMbX5, Ug5E0vgbpZ, TKoEGnZDou, zxFEVKr06R, QUoEqJnDdI, AyftoskY9N, qibtyo574j, hwxtnEmWal, eq1tT8NXW1;
+        private int KJftRESviI;
+        private string eOQtkgZIit, B9jtIx4or1 = string.Empty;
 
         #endregion
 
@@ -157,14 +160,14 @@ namespace SafetySetting2.ViewModel
             // The password window and the change password window are both given the same minimum
             // length of 8, so the two dialogs accept the same passwords.
             passwordWindowProvider.MinimumPasswordLength = 8;
-            passwordWindowProvider.Title = localizationProvider.Get("STRING_14126");
+            passwordWindowProvider.Title = localizationProvider.GetTranslation("STRING_14126");
             changePasswordWindowProvider.MinimumPasswordLength = 8;
             // Both providers get the same localized owner text in one chained assignment.
-            _passwordProvider.Owner = _changePasswordWindowProvider.Owner = localizationProvider.Get("STRING_14192");
+            _passwordProvider.Owner = _changePasswordWindowProvider.Owner = localizationProvider.GetTranslation("STRING_14192");
 
             // Subscribed so the view model can react to a language change; localized texts set
             // here, such as the window title, are read only once in this constructor.
-            localizationProvider.LanguageChanging += OnLanguageChanging;
+            localizationProvider.LanguageChanging += LocalizationProvider_LanguageChanged;
 
             IoDisplayStatusViewModel = ioDisplayStatusViewModel;
             _filterViewModelFactory = filterViewModelFactory;
@@ -281,7 +284,7 @@ namespace SafetySetting2.ViewModel
                 RaisePropertyChanged(nameof(CanConfigure));
                 // Command availability depends on CanConfigure, so every command's state is
                 // refreshed after each real change; setting the same value does nothing.
-                UpdateCommandStates();
+                NotifyCommandsCanExecuteChanged();
             }
         }
 
