@@ -14,7 +14,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// Static, so every Plot instance shares one lock and rebuilds of different plots run one
         /// at a time.
         /// </summary>
-        private static readonly object m_syncRoot = new object();
+        protected static readonly object m_syncRoot = new object();
 
         string IPlotView.Name
         {

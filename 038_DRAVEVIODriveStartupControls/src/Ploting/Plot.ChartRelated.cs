@@ -13,6 +13,37 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
     public partial class Plot
     {
+        // The fields the pieces use, each declared once; the other names the pieces read it under point at it.
+        protected System.ComponentModel.IContainer components;
+        private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip1;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStripGraph;
+        private ToolStripMenuItem xValsMenu, yValsMenu, addCursorToolStripMenuItem, removeCursorStripMenuItem, toolStripMenuItemExportToClipboard;
+        private ToolStripSeparator toolStripMenuItemSeparator2, toolStripMenuItemSeparator;
+        private ChartStub chart;
+        protected DRAVEVIO.DriveStartup.Forms.Button btnControlSwitch;
+        private BackgroundWorker bgWorker, bgWorker2;
+        protected DataItemCollection m_dataItems;
+        protected ChartCursorArea m_cursorArea;
+        protected PlotPrinter m_printer;
+        protected System.IO.Abstractions.IFileSystem m_fileSystem;
+        protected DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization.IPlotSerializationManager m_serializationManager;
+        protected DRAVEVIO.DriveStartup.IMemoryUtils m_memoryUtils;
+        private DRAVEVIO.DriveStartup.Utils.IDSLoggerManager m_loggerManager;
+        private static SaveFileDialog m_imageSaveDialog;
+        private static CommentsDialog m_commentsDialog;
+        private int m_xAxisLength;
+        private bool m_axisXLabelStyleFormatChanged;
+        private PointF m_contextMenuLocation = new PointF(float.NaN, float.NaN);
+        private string InfoLabel;
+        private Palette BackgroundPalette;
+        private Chart m_Chart => chart;
+        private Chart m_chart => chart;
+        private Chart chrtTrend => chart;
+        private Chart ActiveChart => chart;
+        private ChartArea TrendChartArea => ChartArea;
+        private System.Windows.Forms.ContextMenuStrip plotMenu => contextMenuStripGraph;
+        private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip => toolTip1;
+
 
         /// <summary>
         /// Builds the context menu, chart area, legend and title and the axis switch button; the
@@ -173,11 +204,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // 
             // bgWorker
             // 
-            this.bgWorker.DoWork += new DoWorkEventHandler(this.DuBgWorker);
+            this.bgWorker.DoWork += new DoWorkEventHandler(this.m_rqWorker_DoWork);
             // 
             // bgWorker2
             // 
-            this.bgWorker2.DoWork += new DoWorkEventHandler(this.DuBgWorker2);
+            this.bgWorker2.DoWork += new DoWorkEventHandler(this.m_rqWorker_DoWork2);
             // 
             // Plot
             // 

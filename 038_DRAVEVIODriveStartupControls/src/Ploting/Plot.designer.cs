@@ -125,7 +125,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 m_loggerManager = value;
 
                 if (chart != null)
-                    chart.LoggerManager = value;
+                    chart.SetLoggerManager(value);
               }
         } //LoggerManager..get/.set
 
@@ -187,13 +187,13 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         public virtual bool IsLoadingData
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return pnLoading.Visible; }
+            get { return bgWorker.IsBusy; }
         }
 
         public virtual bool IsUnLoadingData
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return pnUnLoading.Visible; }
+            get { return bgWorker2.IsBusy; }
         }
 
         public virtual Palette Palette
@@ -229,9 +229,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         public virtual string Title
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return pnTitle.Controls[0].Text; }
+            get { return chart.Titles[0].Text; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { pnTitle.Controls[0].Text = value; }
+            set { chart.Titles[0].Text = value; }
         }
 
         public virtual string Tooltip
