@@ -17,7 +17,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         protected System.ComponentModel.IContainer components;
         private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip1;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripGraph;
-        private ToolStripMenuItem xValsMenu, yValsMenu, addCursorToolStripMenuItem, removeCursorStripMenuItem, toolStripMenuItemExportToClipboard;
+        private ToolStripMenuItem xValsMenu, yValsMenu, toolStripMenuItemExportToClipboard;
+        protected ToolStripMenuItem addCursorToolStripMenuItem, removeCursorStripMenuItem;
         private ToolStripSeparator toolStripMenuItemSeparator2, toolStripMenuItemSeparator;
         private ChartStub chart;
         protected DRAVEVIO.DriveStartup.Forms.Button btnControlSwitch;
