@@ -30,6 +30,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         protected DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization.IPlotSerializationManager m_serializationManager;
         protected DRAVEVIO.DriveStartup.IMemoryUtils m_memoryUtils;
         private DRAVEVIO.DriveStartup.Utils.IDSLoggerManager m_loggerManager;
+        protected DRAVEVIO.DriveStartup.WizardEngine.IUIService m_uiService;
+        protected DRAVEVIO.DriveStartup.IMemoryInterruptManager m_memoryInterruptManager;
+        protected DRAVEVIO.DriveStartup.Services.Api.Device.IDeviceConnectivityService m_deviceConnectivityService;
+        protected ISignalsPlotSubscriptionManager m_plotSubscriptionManager;
         private static SaveFileDialog m_imageSaveDialog;
         private static CommentsDialog m_commentsDialog;
         private int m_xAxisLength;

@@ -11,6 +11,7 @@ using Core.Lib;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using Core.Lib.Extensions;
+using Cursor = System.Windows.Forms.Cursor;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
