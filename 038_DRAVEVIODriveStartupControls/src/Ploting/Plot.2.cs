@@ -32,8 +32,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		/// </summary>
 		public virtual void ZoomIn()
 		{
-			ZoomAxisIn(Chart.ChartArea.AxisX, m_contextMenuLocation.X);
-			ZoomAxisIn(Chart.ChartArea.AxisY, m_contextMenuLocation.Y);
+			ZoomAxisIn(ChartArea.AxisX, m_contextMenuLocation.X);
+			ZoomAxisIn(ChartArea.AxisY, m_contextMenuLocation.Y);
 		}
 
 		/// <summary>
@@ -234,7 +234,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			HitTestResult res = Chart.HitTest(e.X, e.Y, ChartElementType.LegendItem);
 			if (null != res && null == res.Object && !m_cursorArea.IsMovingPointsCoordinatorCursors(e))
 			{
-				double val = Chart.ChartArea.AxisX.PixelPositionToValue(e.X);
+				double val = ChartArea.AxisX.PixelPositionToValue(e.X);
 				SetCursorPosition(val);
 			}
 		}
@@ -267,7 +267,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			// A NaN menu location means no place was remembered, so the cursor is not moved.
 			if (!double.IsNaN(m_contextMenuLocation.X))
 			{
-				double val = Chart.ChartArea.AxisX.PixelPositionToValue(m_contextMenuLocation.X);
+				double val = ChartArea.AxisX.PixelPositionToValue(m_contextMenuLocation.X);
 				SetCursorPosition(val);
 			}
 		}

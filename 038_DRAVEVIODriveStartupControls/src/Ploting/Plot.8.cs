@@ -30,12 +30,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public bool SetXAxisBasedOnTime()
         {
-            if (!_plotDataForPlotting.Any())
-                throw new ArgumentNullException($"{nameof(_plotDataForPlotting)} is empty");
+            if (!m_dataItems.Any())
+                throw new ArgumentNullException($"{nameof(m_dataItems)} is empty");
 
             // Items that are null count as 10000 ms converted to seconds, so the axis never
             // shrinks below that length for them.
-            var lengthInSeconds = _plotDataForPlotting.Max(x => x?.EndingPoint ?? MathEx.MilisecondsToSeconds(10000));
+            var lengthInSeconds = m_dataItems.Max(x => x?.EndingPoint ?? MathEx.MilisecondsToSeconds(10000));
 
             this.SetZoomFactor(lengthInSeconds);
 
@@ -60,7 +60,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             double maxYValue = double.MinValue;
             double minYValue = double.MaxValue;
 
-            foreach (DataItem item in _plotDataForPlotting.Where(x => x.Series.Points.Any()))
+            foreach (DataItem item in m_dataItems.Where(x => x.Series.Points.Any()))
             {
                 maxYValue = Math.Max(maxYValue, item.MaxDisplayedY);
                 minYValue = Math.Min(minYValue, item.MinDisplayedY);
@@ -117,13 +117,13 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 if (string.IsNullOrWhiteSpace(toRemove.ParameterAddress.IdentifierForm))
                 {
                     var translationId = toRemove.TranslationId;
-                    found = _plotDataForPlotting.FirstOrDefault(x => x.ParameterAddress != null && !string.IsNullOrWhiteSpace(x.ParameterAddress.IdentifierForm) && x.IfTranslationIdMatch(translationId));
+                    found = m_dataItems.FirstOrDefault(x => x.ParameterAddress != null && !string.IsNullOrWhiteSpace(x.ParameterAddress.IdentifierForm) && x.IfTranslationIdMatch(translationId));
                 }
                 else
                 {
                     // Only the first match is marked; duplicate entries with the same address
                     // stay.
-                    found = _plotDataForPlotting.FirstOrDefault(x => x.ParameterAddress == toRemove.ParameterAddress);
+                    found = m_dataItems.FirstOrDefault(x => x.ParameterAddress == toRemove.ParameterAddress);
                 }
 
                 if (!(found is null))
@@ -148,7 +148,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
             _translationService.StartNewSession(list);
 
-            foreach(var dataItem in _plotDataForPlotting)
+            foreach(var dataItem in m_dataItems)
             {
                 if (!string.IsNullOrWhiteSpace(dataItem.TranslationId))
                 {

@@ -48,6 +48,34 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         private ChartArea TrendChartArea => ChartArea;
         private System.Windows.Forms.ContextMenuStrip plotMenu => contextMenuStripGraph;
         private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip => toolTip1;
+        private const string exportToClipboardMenuItemCaption = "Export to Clipboard";
+        private readonly List<DataItem> _plotDataForRemoval = new List<DataItem>();
+        private bool _coloringData;
+
+        private void btnControlSwitch_Click(object sender, EventArgs e) => SwitchPlotControler();
+
+        private void chart_MouseDown(object sender, MouseEventArgs e)
+        {
+            // Where the context menu opens: the zoom and cursor items act there.
+            if (e.Button == MouseButtons.Right)
+                m_contextMenuLocation = e.Location;
+            m_chart_MouseDown(sender, e);
+        }
+
+        private void removeCursorStripMenuItem_Click(object sender, EventArgs e)
+        {
+            m_cursorArea.IsHired = false;
+            Chart.Invalidate();
+        }
+
+        private void ExportToClipboard(object sender, EventArgs e)
+        {
+            using (var stream = new System.IO.MemoryStream())
+            {
+                Chart.SaveImage(stream, ChartImageFormat.Png);
+                Clipboard.SetImage(Image.FromStream(stream));
+            }
+        }
 
 
         /// <summary>
@@ -119,7 +147,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             this.addCursorToolStripMenuItem.Name = "addCursorToolStripMenuItem";
             this.addCursorToolStripMenuItem.Size = new Size(160, 22);
             this.addCursorToolStripMenuItem.Text = "Add Cursor";
-            this.addCursorToolStripMenuItem.Click += new EventHandler(this.addCursorToolStripMenuItem_Click);
+            this.addCursorToolStripMenuItem.Click += new EventHandler(this.SetCursorMenuItem_Click);
             // 
             // removeCursorStripMenuItem
             // 

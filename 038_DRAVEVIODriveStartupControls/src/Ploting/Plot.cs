@@ -47,12 +47,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             {
                 // Each series is emptied before the list itself is cleared, so nothing else still
                 // holding a series keeps its points.
-                for (int i = 0; i < m_series.Count; i++)
+                for (int i = 0; i < m_dataItems.Count; i++)
                 {
-                    m_series[i].Clear();
+                    m_dataItems[i].Clear();
                 }
 
-                m_series.Clear();
+                m_dataItems.Clear();
             };
 
             this.ThreadSafeInvoke(a);
@@ -151,12 +151,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// </summary>
         public virtual void SerializeAsync(SerializeArgument arg)
         {
-            m_serializeWorker.RunWorkerAsync(arg);
+            bgWorker2.RunWorkerAsync(arg);
         }
 
         public virtual void DeserializeAsync(DeserializeArgument arg)
         {
-            m_deserializeWorker.RunWorkerAsync(arg);
+            bgWorker.RunWorkerAsync(arg);
         }
 
         /// <summary>

@@ -81,8 +81,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             if (!DesignMode)
             {
                 m_dataItems = new DataItemCollection();
-                m_dataItems.CollectionChanged -= OnDataItemsCollectionChanged;
-                m_dataItems.CollectionChanged += OnDataItemsCollectionChanged;
+                m_dataItems.CollectionChanged -= OnDataItemsChanged;
+                m_dataItems.CollectionChanged += OnDataItemsChanged;
 
                 // Create the aggregation view structure
                 ReadOnlyDataItems =
@@ -95,10 +95,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 this.Chart.PostPaint -= ChartPostPaint;
                 this.Chart.PostPaint += ChartPostPaint;
 
-                this.Chart.AxisViewChanging -= OnChartAxisViewChanging;
-                this.Chart.AxisViewChanging += OnChartAxisViewChanging;
-                this.Chart.AxisViewChanged -= OnChartAxisViewChanged;
-                this.Chart.AxisViewChanged += OnChartAxisViewChanged;
+                this.Chart.AxisViewChanging -= m_chart_AxisViewChanged;
+                this.Chart.AxisViewChanging += m_chart_AxisViewChanged;
+                this.Chart.AxisViewChanged -= OnAxisViewChanged;
+                this.Chart.AxisViewChanged += OnAxisViewChanged;
 
                 this.Load -= OnPlotLoad;
                 this.Load += OnPlotLoad;
