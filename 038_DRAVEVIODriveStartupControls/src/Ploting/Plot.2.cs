@@ -154,7 +154,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		protected virtual double CalculateXMax()
 		{
 			// DefaultIfEmpty keeps Max from throwing on an empty collection.
-			return m_dataItems.DefaultIfEmpty().Max(item => item.End);
+			return m_dataItems.DefaultIfEmpty().Max(item => item.EndingPoint);
 		}
 
 		/// <summary>
@@ -214,8 +214,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		protected virtual void ChartPostPaint(object sender, ChartPaintEventArgs e)
 		{
 			var g = (ChartGraphics)e.ChartGraphics;
-			m_cursorArea.MarkAreas(g);
-			m_cursorArea.DrawingCursors(g);
+			m_cursorArea.Invalidate(g);
 		}
 
 		/// <summary>
@@ -232,7 +231,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			// Only a hit test that finds no legend item moves the cursor, and not while cursor
 			// points are being dragged.
 			HitTestResult res = Chart.HitTest(e.X, e.Y, ChartElementType.LegendItem);
-			if (null != res && null == res.Object && !m_cursorArea.IsMovingPointsCoordinatorCursors(e))
+			if (null != res && null == res.Object && !m_cursorArea.CursorAreaHitTest(e))
 			{
 				double val = ChartArea.AxisX.PixelPositionToValue(e.X);
 				SetCursorPosition(val);
@@ -257,8 +256,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
 		private void SetCursorPosition(double position)
 		{
-			m_cursorArea.ResetCursorPosition(position);
-			m_cursorArea.IsHired = true;
+			m_cursorArea.IndicatorAxisXPosition = position;
+			m_cursorArea.CursorEnabled = true;
 			Chart.Invalidate();
 		}
 

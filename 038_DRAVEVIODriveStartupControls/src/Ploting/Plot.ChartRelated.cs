@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
@@ -64,8 +65,67 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void removeCursorStripMenuItem_Click(object sender, EventArgs e)
         {
-            m_cursorArea.IsHired = false;
+            m_cursorArea.CursorEnabled = false;
             Chart.Invalidate();
+        }
+
+        // Zoom and axis helpers the pieces call, written from their callers.
+        private void PerformViewChange(Action change)
+        {
+            change();
+            OnViewChangedByUser();
+        }
+
+        private void ZoomAxis(Axis axis, double position, double size, DateTimeIntervalType sizeType)
+        {
+            axis.ScaleView.Zoom(position, size, sizeType, true);
+        }
+
+        private void ZoomAxisIn(Axis axis, float pixel)
+        {
+            if (float.IsNaN(pixel))
+                return;
+            double value = axis.PixelPositionToValue(pixel);
+            double size = (axis.ScaleView.ViewMaximum - axis.ScaleView.ViewMinimum) / 2;
+            PerformViewChange(() => ZoomAxis(axis, value - size / 2, size, DateTimeIntervalType.Auto));
+        }
+
+        private void ZoomOutOneLevel()
+        {
+            ChartArea.AxisX.ScaleView.ZoomReset(1);
+            ChartArea.AxisY.ScaleView.ZoomReset(1);
+        }
+
+        private void ResetZoom()
+        {
+            ChartArea.AxisX.ScaleView.ZoomReset(0);
+            ChartArea.AxisY.ScaleView.ZoomReset(0);
+        }
+
+        private void ResetAxisX()
+        {
+            ChartArea.AxisX.Minimum = double.NaN;
+            ChartArea.AxisX.Maximum = double.NaN;
+        }
+
+        private void ResetAxes()
+        {
+            ResetAxisX();
+            ChartArea.AxisY.Minimum = double.NaN;
+            ChartArea.AxisY.Maximum = double.NaN;
+        }
+
+        private double CalculateYMin() => m_dataItems.Min(item => item.MinDisplayedY);
+
+        private double CalculateYMax() => m_dataItems.Max(item => item.MaxDisplayedY);
+
+        private void AdjustYAxis(double yMin, double yMax)
+        {
+            if (yMin < yMax)
+            {
+                ChartArea.AxisY.Minimum = yMin;
+                ChartArea.AxisY.Maximum = yMax;
+            }
         }
 
         private void ExportToClipboard(object sender, EventArgs e)
