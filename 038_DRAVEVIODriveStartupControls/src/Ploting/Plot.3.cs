@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
@@ -161,7 +162,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void m_chart_Resize(object sender, EventArgs e)
         {
-            if (IsDesignMode)
+            if (DesignMode)
                 return;
 
             AjustTitlesForSize();
@@ -180,7 +181,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void OnZoomReset(object sender, EventArgs e)
         {
-            this.InvokeIfRequired(AdjustAxises);
+            this.InvokeOnGui(AdjustAxises);
             UpdateRanges();
         }
 
@@ -243,19 +244,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             DeserializeArgument arg = e.Argument as DeserializeArgument;
             if (arg == null)
                 return;
-            // The end-time callback runs before loading, outside the try block, so an exception it
-            // throws does not reach OnError or OnFinally.
-            if (arg.EndTime != null)
-                arg.EndTime();
+            // The begin callback runs before loading, outside the try block, so an exception it
+            // throws does not reach OnError or OnCompleted.
+            if (arg.OnBegin != null)
+                arg.OnBegin();
             try
             {
-                // Failures are logged and handed to OnError; OnFinally runs whether or not loading
+                // Failures are logged and handed to OnError; OnCompleted runs whether or not loading
                 // succeeded.
                 Deserialize(arg);
             }
             catch (Exception ex)
             {
-                Logger.LogException(ex);
+                LoggerManager.LogError(ex);
                 if (arg.OnError != null)
                 {
                     arg.OnError(ex);
@@ -263,9 +264,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
             finally
             {
-                if (arg.OnFinally != null)
+                if (arg.OnCompleted != null)
                 {
-                    arg.OnFinally();
+                    arg.OnCompleted();
                 }
             }
         }
@@ -275,17 +276,17 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             SerializeArgument arg = e.Argument as SerializeArgument;
             if (arg == null)
                 return;
-            if (arg.EndTime != null)
-                arg.EndTime();
+            if (arg.OnBegin != null)
+                arg.OnBegin();
             try
             {
                 // Same error handling as loading: log, report through OnError, then always call
-                // OnFinally.
+                // OnCompleted.
                 Serialize(arg);
             }
             catch (Exception ex)
             {
-                Logger.LogException(ex);
+                LoggerManager.LogError(ex);
                 if (arg.OnError != null)
                 {
                     arg.OnError(ex);
@@ -293,9 +294,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
             finally
             {
-                if (arg.OnFinally != null)
+                if (arg.OnCompleted != null)
                 {
-                    arg.OnFinally();
+                    arg.OnCompleted();
                 }
             }
         }
@@ -305,7 +306,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // The length is rounded to whole seconds and read on the calling thread, before being
             // applied on the UI thread.
             var lengthInSeconds = Convert.ToInt32(LengthInSeconds);
-            this.InvokeIfRequired(() => ApplyLengthInSeconds(lengthInSeconds));
+            this.InvokeOnGui(() => ApplyLengthInSeconds(lengthInSeconds));
         }
     }
 }

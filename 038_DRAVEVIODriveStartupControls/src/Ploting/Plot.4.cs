@@ -44,20 +44,20 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         private void exportToolStripButton_Click(object sender, EventArgs e)
         {
             // Clears the previous name, so the dialog does not offer the last export file again.
-            ExportFileDialog.FileName = string.Empty;
-            if (ExportFileDialog.ShowDialog() != DialogResult.OK)
+            SaveImageDialog.FileName = string.Empty;
+            if (SaveImageDialog.ShowDialog() != DialogResult.OK)
             {
                 return;
             }
 
             // Filter index 1 exports the data. Any other filter exports an image.
-            if (ExportFileDialog.FilterIndex != 1)
+            if (SaveImageDialog.FilterIndex != 1)
             {
-                ExportImage(ExportFileDialog.FileName);
+                SaveImage(SaveImageDialog.FileName);
             }
             else
             {
-                ExportData(ExportFileDialog.FileName, false);
+                SaveToTxtFile(SaveImageDialog.FileName);
             }
         }
         #endregion

@@ -6,6 +6,7 @@ using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Forms;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.Resources;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api;
@@ -37,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 this.Clear();
             };
 
-            this.ThreadSafeInvoke(a);
+            this.InvokeOnGui(a);
             SetThreshold(this);
         }
 
@@ -55,7 +56,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 m_dataItems.Clear();
             };
 
-            this.ThreadSafeInvoke(a);
+            this.InvokeOnGui(a);
         }
 
         public virtual void ClearDataItems()
