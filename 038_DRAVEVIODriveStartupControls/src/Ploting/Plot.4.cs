@@ -170,7 +170,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 return;
             }
 
-            TrendChartArea.AxisX.LabelStyle.Format = NormalTimeFormat;
+            TrendChartArea.AxisX.LabelStyle.Format = GetDefaultLabelStyleFormat();
             m_axisXLabelStyleFormatChanged = false;
         }
 
@@ -182,7 +182,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 return;
             }
 
-            TrendChartArea.AxisX.LabelStyle.Format = MilliSecondTimeFormat;
+            TrendChartArea.AxisX.LabelStyle.Format = GetLabelStyleFormat();
 
             m_axisXLabelStyleFormatChanged = true;
         }

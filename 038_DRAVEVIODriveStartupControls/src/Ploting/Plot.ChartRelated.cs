@@ -115,6 +115,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             ChartArea.AxisY.Maximum = double.NaN;
         }
 
+        // The X axis length is kept in milliseconds; the view shows it in seconds.
+        private void UpdateXAxis() => SetXAxisViewSize(m_xAxisLength / 1000d);
+
         private double CalculateYMin() => m_dataItems.Min(item => item.MinDisplayedY);
 
         private double CalculateYMax() => m_dataItems.Max(item => item.MaxDisplayedY);
