@@ -102,9 +102,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // A view size that fails the check is grown in place: zero becomes the full record
             // length on the X axis or 0.001 on others, and any other size is multiplied by ten
             // until it passes, so a zoom of 0.0002 becomes 0.002, then 0.02, and so on.
-            if (!PlotExtensions.IsValidViewSize(e))
+            if (!PlotExtensions.CalculateActualZoom(e))
             {
-                while (!PlotExtensions.IsValidViewSize(e))
+                while (!PlotExtensions.CalculateActualZoom(e))
                 {
                     if (e.NewSize == 0)
                     {

@@ -76,7 +76,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             lock (m_syncRoot)
             {
-                PlotExtensions.SaveToTxtFile(m_Chart, ReadOnlyDataItems, IsRightLeftSidesMode, fileName);
+                PlotExtensions.SaveToTxtFile(m_Chart, ReadOnlyDataItems, Stamp, fileName);
             }
         }
 
@@ -84,7 +84,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             lock (m_syncRoot)
             {
-                ReadOnlyDataItems.SaveIntervalsToTxtFile(fileName);
+                PlotExtensions.SaveIntervalsToTxtFile(ReadOnlyDataItems, fileName);
             }
         }
 
@@ -165,7 +165,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// </summary>
         public virtual int EstimatePlotSizeInMemoryInMB(int dataPointEstimatedSizeInByte = 60)
         {
-            return ReadOnlyDataItems.EstimatePlotSizeInMemoryInMB(dataPointEstimatedSizeInByte);
+            return PlotExtensions.EstimatePlotSizeInMemoryInMB(ReadOnlyDataItems, dataPointEstimatedSizeInByte);
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public virtual void OnDataItemAdded(DataItem item)
         {
-            var series = item.GetSeries();
+            var series = item.Series;
             m_Chart.Series.Add(series);
 
             DataItemsLegend.Add(item);
@@ -237,7 +237,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public virtual void OnDataItemRemoved(DataItem item)
         {
-            var series = item.GetSeries();
+            var series = item.Series;
 
             m_Chart.Series.Remove(series);
 
@@ -293,27 +293,27 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public virtual ITranslationEntry GetDataItemTranslation(DataItem dataItem, string translationId, string languageId)
         {
-            return dataItem.ConfigpkgTranslations.FirstOrDefault(translationEntry => string.Equals(translationEntry.SourceId, translationId) && string.Equals(translationEntry.TranslatedLanguageId, languageId));
+            return dataItem.ConfigpkgTranslations.FirstOrDefault(translationEntry => string.Equals(translationEntry.TranslationId, translationId) && string.Equals(translationEntry.LanguageId, languageId));
         }
 
         /// <summary>
         /// Adds or updates a translation on every data item whose TranslationId equals the entry's
-        /// SourceId. Returns false, changing nothing, when the entry is null, its content is empty,
-        /// its SourceId is not acceptable, or no data item matches.
+        /// TranslationId. Returns false, changing nothing, when the entry is null, its content is empty,
+        /// its TranslationId is not acceptable, or no data item matches.
         /// </summary>
         public virtual bool AddOrUpdateTranslation(ITranslationEntry translationEntry)
         {
-            if (translationEntry == null || string.IsNullOrEmpty(translationEntry.TranslatedContent))
+            if (translationEntry == null || string.IsNullOrEmpty(translationEntry.Value))
             {
                 return false;
             }
 
-            if (!IsTranslationIdAcceptable(translationEntry.SourceId))
+            if (!IsTranslationIdAcceptable(translationEntry.TranslationId))
             {
                 return false;
             }
 
-            var dataItems = GetDataItemsByTranslationId(translationEntry.SourceId);
+            var dataItems = GetDataItemsByTranslationId(translationEntry.TranslationId);
             if (dataItems == null || !dataItems.Any())
             {
                 return false;
@@ -324,13 +324,13 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 // An entry already stored for the same source and language is updated in place, so
                 // each item keeps at most one entry per source and language added through this
                 // method.
-                var existingEntry = GetDataItemTranslation(dataItem, translationEntry.SourceId, translationEntry.TranslatedLanguageId);
+                var existingEntry = GetDataItemTranslation(dataItem, translationEntry.TranslationId, translationEntry.LanguageId);
                 if (existingEntry != null)
                 {
-                    existingEntry.TranslatedContent = translationEntry.TranslatedContent;
-                    existingEntry.TranslatedBy = translationEntry.TranslatedBy;
+                    existingEntry.Value = translationEntry.Value;
+                    existingEntry.IfTranslated = translationEntry.IfTranslated;
                     // Local time is stamped here rather than copied from the incoming entry.
-                    existingEntry.ModifiedTime = DateTime.Now;
+                    existingEntry.TranslationTimestamp = DateTime.Now;
                 }
                 else
                 {
