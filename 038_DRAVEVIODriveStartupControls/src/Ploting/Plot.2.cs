@@ -17,6 +17,7 @@ using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Core.Lib.Extensions;
+using DRAVEVIO.DriveStartup.Utils;
 #pragma warning disable 803 // Since both rule TD004 and SP0007 cannot be disabled, we use #pragma to get rid of them.
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
@@ -372,14 +373,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 				// The file length in megabytes is the memory asked for before loading; the check
 				// runs before the file is opened, so a low-memory failure leaves no stream to
 				// close.
-				var memorySize = (int)m_fileSystem.FileInfo.FromFileName(dataFilePath).Length.ToMegabytes();
+				var memorySize = (int)m_fileSystem.FileInfo.FromFileName(dataFilePath).Length.ConvertBytesToMegabytes();
 				if (!m_memoryUtils.IsMemoryAvailable(memorySize))
 				{
 					throw new InsufficientMemoryException("Not enough memory to open the plot.");
 				}
 
 				stream = m_fileSystem.File.Open(dataFilePath, FileMode.Open, FileAccess.Read);
-				return m_serializationManager.Deserialize(stream);
+				return m_serializationManager.DeserializePlot(stream);
 			}
 			catch (Exception error)
 			{
@@ -455,9 +456,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		/// <param name="e">Event's argument.</param>
 		protected virtual void OnDataItemsCollectionChanged(NotifyCollectionChangedEventArgs e)
 		{
-			// IsEmpty is updated before the axes are refitted and before listeners are told, so
+			// HasAnyData is updated before the axes are refitted and before listeners are told, so
 			// handlers see the new state and fitted axes.
-			IsEmpty = CalculateIsEmpty();
+			HasAnyData = CheckIfHasAnyData();
 			// Prepare for specific Charting (such in TimePlot where as in X/Y Plot)
 			AdjustAxises();
 			// Raise DataItemsCollectionChanged
