@@ -205,7 +205,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     {
                         // Removed items are unsubscribed before their series is dropped, so later
                         // property changes from them no longer reach this plot.
-                        item.SubscribePropertyChanged(null);
+                        item.PropertyChanged -= OnDataSeriesPropertyChanged;
                         RemoveSeries(item);
                     }
                     break;
@@ -217,15 +217,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     {
                         // Every item added in one notification receives the same starting index.
                         item.Index = e.NewStartingIndex;
-                        item.SubscribePropertyChanged(this);
-                        AddSeries(item);
+                        item.PropertyChanged += OnDataSeriesPropertyChanged;
+                        OnDataItemAdded(item);
                     }
                     break;
             }
 
             // Listeners are notified after the series have been updated, whatever the action; Move
             // and Replace only pass the notification on.
-            RaiseDataItemsChanged(e);
+            OnDataItemsCollectionChanged(e);
         }
 
         private void OnDataSeriesPropertyChanged(object sender, EventArgs eventArgs)

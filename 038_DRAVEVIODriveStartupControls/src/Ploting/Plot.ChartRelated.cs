@@ -115,6 +115,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             ChartArea.AxisY.Maximum = double.NaN;
         }
 
+        // The recorded length in seconds: the latest end of the data items.
+        private double LengthInSeconds => CalculateXMax();
+
         // The X axis length is kept in milliseconds; the view shows it in seconds.
         private void UpdateXAxis() => SetXAxisViewSize(m_xAxisLength / 1000d);
 

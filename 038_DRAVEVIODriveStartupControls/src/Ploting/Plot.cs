@@ -96,7 +96,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
             foreach (DataItem dataItem in ReadOnlyDataItems)
             {
-                dataItem.TranslateToCurrentDriveLanguage(driveLanguageTranslationsProvider);
+                dataItem.FillDriveLanguageTranslations(driveLanguageTranslationsProvider);
             }
         }
 
