@@ -17,6 +17,7 @@ using DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Core.Lib.Extensions;
+using DRAVEVIO.DriveStartup.Utils;
 #pragma warning disable 803 // Since both rule TD004 and SP0007 cannot be disabled, we use #pragma to get rid of them.
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
@@ -32,8 +33,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		/// </summary>
 		public virtual void ZoomIn()
 		{
-			ZoomAxisIn(Chart.ChartArea.AxisX, m_contextMenuLocation.X);
-			ZoomAxisIn(Chart.ChartArea.AxisY, m_contextMenuLocation.Y);
+			ZoomAxisIn(ChartArea.AxisX, m_contextMenuLocation.X);
+			ZoomAxisIn(ChartArea.AxisY, m_contextMenuLocation.Y);
 		}
 
 		/// <summary>
@@ -154,7 +155,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		protected virtual double CalculateXMax()
 		{
 			// DefaultIfEmpty keeps Max from throwing on an empty collection.
-			return m_dataItems.DefaultIfEmpty().Max(item => item.End);
+			return m_dataItems.DefaultIfEmpty().Max(item => item.EndingPoint);
 		}
 
 		/// <summary>
@@ -214,8 +215,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		protected virtual void ChartPostPaint(object sender, ChartPaintEventArgs e)
 		{
 			var g = (ChartGraphics)e.ChartGraphics;
-			m_cursorArea.MarkAreas(g);
-			m_cursorArea.DrawingCursors(g);
+			m_cursorArea.Invalidate(g);
 		}
 
 		/// <summary>
@@ -232,9 +232,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			// Only a hit test that finds no legend item moves the cursor, and not while cursor
 			// points are being dragged.
 			HitTestResult res = Chart.HitTest(e.X, e.Y, ChartElementType.LegendItem);
-			if (null != res && null == res.Object && !m_cursorArea.IsMovingPointsCoordinatorCursors(e))
+			if (null != res && null == res.Object && !m_cursorArea.CursorAreaHitTest(e))
 			{
-				double val = Chart.ChartArea.AxisX.PixelPositionToValue(e.X);
+				double val = ChartArea.AxisX.PixelPositionToValue(e.X);
 				SetCursorPosition(val);
 			}
 		}
@@ -257,8 +257,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
 		private void SetCursorPosition(double position)
 		{
-			m_cursorArea.ResetCursorPosition(position);
-			m_cursorArea.IsHired = true;
+			m_cursorArea.IndicatorAxisXPosition = position;
+			m_cursorArea.CursorEnabled = true;
 			Chart.Invalidate();
 		}
 
@@ -267,7 +267,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			// A NaN menu location means no place was remembered, so the cursor is not moved.
 			if (!double.IsNaN(m_contextMenuLocation.X))
 			{
-				double val = Chart.ChartArea.AxisX.PixelPositionToValue(m_contextMenuLocation.X);
+				double val = ChartArea.AxisX.PixelPositionToValue(m_contextMenuLocation.X);
 				SetCursorPosition(val);
 			}
 		}
@@ -373,14 +373,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 				// The file length in megabytes is the memory asked for before loading; the check
 				// runs before the file is opened, so a low-memory failure leaves no stream to
 				// close.
-				var memorySize = (int)m_fileSystem.FileInfo.FromFileName(dataFilePath).Length.ToMegabytes();
+				var memorySize = (int)m_fileSystem.FileInfo.FromFileName(dataFilePath).Length.ConvertBytesToMegabytes();
 				if (!m_memoryUtils.IsMemoryAvailable(memorySize))
 				{
 					throw new InsufficientMemoryException("Not enough memory to open the plot.");
 				}
 
 				stream = m_fileSystem.File.Open(dataFilePath, FileMode.Open, FileAccess.Read);
-				return m_serializationManager.Deserialize(stream);
+				return m_serializationManager.DeserializePlot(stream);
 			}
 			catch (Exception error)
 			{
@@ -456,9 +456,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		/// <param name="e">Event's argument.</param>
 		protected virtual void OnDataItemsCollectionChanged(NotifyCollectionChangedEventArgs e)
 		{
-			// IsEmpty is updated before the axes are refitted and before listeners are told, so
+			// HasAnyData is updated before the axes are refitted and before listeners are told, so
 			// handlers see the new state and fitted axes.
-			IsEmpty = CalculateIsEmpty();
+			HasAnyData = CheckIfHasAnyData();
 			// Prepare for specific Charting (such in TimePlot where as in X/Y Plot)
 			AdjustAxises();
 			// Raise DataItemsCollectionChanged

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Common;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
@@ -85,12 +86,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             // With no data items this falls back to a default item, so the selector must tolerate
             // it; the same holds for the minimum below.
-            return m_dataItems.DefaultIfEmpty().Max(i => i.Maximum);
+            return m_dataItems.DefaultIfEmpty().Max(i => i.EndingPoint);
         }
 
         private double GetMinRangeValue()
         {
-            return m_dataItems.DefaultIfEmpty().Min(i => i.Minimum);
+            return m_dataItems.DefaultIfEmpty().Min(i => i.StartingPoint);
         }
 
         private void m_chart_AxisViewChanged(object sender, ViewEventArgs e)
@@ -101,9 +102,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // A view size that fails the check is grown in place: zero becomes the full record
             // length on the X axis or 0.001 on others, and any other size is multiplied by ten
             // until it passes, so a zoom of 0.0002 becomes 0.002, then 0.02, and so on.
-            if (!PlotExtensions.IsValidViewSize(e))
+            if (!PlotExtensions.CalculateActualZoom(e))
             {
-                while (!PlotExtensions.IsValidViewSize(e))
+                while (!PlotExtensions.CalculateActualZoom(e))
                 {
                     if (e.NewSize == 0)
                     {
@@ -161,7 +162,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void m_chart_Resize(object sender, EventArgs e)
         {
-            if (IsDesignMode)
+            if (DesignMode)
                 return;
 
             AjustTitlesForSize();
@@ -180,7 +181,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void OnZoomReset(object sender, EventArgs e)
         {
-            this.InvokeIfRequired(AdjustAxises);
+            this.InvokeOnGui(AdjustAxises);
             UpdateRanges();
         }
 
@@ -204,7 +205,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     {
                         // Removed items are unsubscribed before their series is dropped, so later
                         // property changes from them no longer reach this plot.
-                        item.SubscribePropertyChanged(null);
+                        item.PropertyChanged -= OnDataSeriesPropertyChanged;
                         RemoveSeries(item);
                     }
                     break;
@@ -216,15 +217,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     {
                         // Every item added in one notification receives the same starting index.
                         item.Index = e.NewStartingIndex;
-                        item.SubscribePropertyChanged(this);
-                        AddSeries(item);
+                        item.PropertyChanged += OnDataSeriesPropertyChanged;
+                        OnDataItemAdded(item);
                     }
                     break;
             }
 
             // Listeners are notified after the series have been updated, whatever the action; Move
             // and Replace only pass the notification on.
-            RaiseDataItemsChanged(e);
+            OnDataItemsCollectionChanged(e);
         }
 
         private void OnDataSeriesPropertyChanged(object sender, EventArgs eventArgs)
@@ -243,19 +244,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             DeserializeArgument arg = e.Argument as DeserializeArgument;
             if (arg == null)
                 return;
-            // The end-time callback runs before loading, outside the try block, so an exception it
-            // throws does not reach OnError or OnFinally.
-            if (arg.EndTime != null)
-                arg.EndTime();
+            // The begin callback runs before loading, outside the try block, so an exception it
+            // throws does not reach OnError or OnCompleted.
+            if (arg.OnBegin != null)
+                arg.OnBegin();
             try
             {
-                // Failures are logged and handed to OnError; OnFinally runs whether or not loading
+                // Failures are logged and handed to OnError; OnCompleted runs whether or not loading
                 // succeeded.
                 Deserialize(arg);
             }
             catch (Exception ex)
             {
-                Logger.LogException(ex);
+                LoggerManager.LogError(ex);
                 if (arg.OnError != null)
                 {
                     arg.OnError(ex);
@@ -263,9 +264,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
             finally
             {
-                if (arg.OnFinally != null)
+                if (arg.OnCompleted != null)
                 {
-                    arg.OnFinally();
+                    arg.OnCompleted();
                 }
             }
         }
@@ -275,17 +276,17 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             SerializeArgument arg = e.Argument as SerializeArgument;
             if (arg == null)
                 return;
-            if (arg.EndTime != null)
-                arg.EndTime();
+            if (arg.OnBegin != null)
+                arg.OnBegin();
             try
             {
                 // Same error handling as loading: log, report through OnError, then always call
-                // OnFinally.
+                // OnCompleted.
                 Serialize(arg);
             }
             catch (Exception ex)
             {
-                Logger.LogException(ex);
+                LoggerManager.LogError(ex);
                 if (arg.OnError != null)
                 {
                     arg.OnError(ex);
@@ -293,9 +294,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
             finally
             {
-                if (arg.OnFinally != null)
+                if (arg.OnCompleted != null)
                 {
-                    arg.OnFinally();
+                    arg.OnCompleted();
                 }
             }
         }
@@ -305,7 +306,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // The length is rounded to whole seconds and read on the calling thread, before being
             // applied on the UI thread.
             var lengthInSeconds = Convert.ToInt32(LengthInSeconds);
-            this.InvokeIfRequired(() => ApplyLengthInSeconds(lengthInSeconds));
+            this.InvokeOnGui(() => ApplyLengthInSeconds(lengthInSeconds));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
@@ -13,6 +14,135 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
     public partial class Plot
     {
+        // The fields the pieces use, each declared once; the other names the pieces read it under point at it.
+        protected System.ComponentModel.IContainer components;
+        private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip1;
+        private System.Windows.Forms.ContextMenuStrip contextMenuStripGraph;
+        private ToolStripMenuItem xValsMenu, yValsMenu, toolStripMenuItemExportToClipboard;
+        protected ToolStripMenuItem addCursorToolStripMenuItem, removeCursorStripMenuItem;
+        private ToolStripSeparator toolStripMenuItemSeparator2, toolStripMenuItemSeparator;
+        private ChartStub chart;
+        protected DRAVEVIO.DriveStartup.Forms.Button btnControlSwitch;
+        private BackgroundWorker bgWorker, bgWorker2;
+        protected DataItemCollection m_dataItems;
+        protected ChartCursorArea m_cursorArea;
+        protected PlotPrinter m_printer;
+        protected System.IO.Abstractions.IFileSystem m_fileSystem;
+        protected DRAVEVIO.DriveStartup.Controls.Api.Plotting.Serialization.IPlotSerializationManager m_serializationManager;
+        protected DRAVEVIO.DriveStartup.IMemoryUtils m_memoryUtils;
+        private DRAVEVIO.DriveStartup.Utils.IDSLoggerManager m_loggerManager;
+        protected DRAVEVIO.DriveStartup.WizardEngine.IUIService m_uiService;
+        protected DRAVEVIO.DriveStartup.IMemoryInterruptManager m_memoryInterruptManager;
+        protected DRAVEVIO.DriveStartup.Services.Api.Device.IDeviceConnectivityService m_deviceConnectivityService;
+        protected ISignalsPlotSubscriptionManager m_plotSubscriptionManager;
+        private static SaveFileDialog m_imageSaveDialog;
+        private static CommentsDialog m_commentsDialog;
+        private int m_xAxisLength;
+        private bool m_axisXLabelStyleFormatChanged;
+        private PointF m_contextMenuLocation = new PointF(float.NaN, float.NaN);
+        private string InfoLabel;
+        private Palette BackgroundPalette;
+        private Chart m_Chart => chart;
+        private Chart m_chart => chart;
+        private Chart chrtTrend => chart;
+        private Chart ActiveChart => chart;
+        private ChartArea TrendChartArea => ChartArea;
+        private System.Windows.Forms.ContextMenuStrip plotMenu => contextMenuStripGraph;
+        private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip => toolTip1;
+        private const string exportToClipboardMenuItemCaption = "Export to Clipboard";
+        private readonly List<DataItem> _plotDataForRemoval = new List<DataItem>();
+        private bool _coloringData;
+
+        private void btnControlSwitch_Click(object sender, EventArgs e) => SwitchPlotControler();
+
+        private void chart_MouseDown(object sender, MouseEventArgs e)
+        {
+            // Where the context menu opens: the zoom and cursor items act there.
+            if (e.Button == MouseButtons.Right)
+                m_contextMenuLocation = e.Location;
+            m_chart_MouseDown(sender, e);
+        }
+
+        private void removeCursorStripMenuItem_Click(object sender, EventArgs e)
+        {
+            m_cursorArea.CursorEnabled = false;
+            Chart.Invalidate();
+        }
+
+        // Zoom and axis helpers the pieces call, written from their callers.
+        private void PerformViewChange(Action change)
+        {
+            change();
+            OnViewChangedByUser();
+        }
+
+        private void ZoomAxis(Axis axis, double position, double size, DateTimeIntervalType sizeType)
+        {
+            axis.ScaleView.Zoom(position, size, sizeType, true);
+        }
+
+        private void ZoomAxisIn(Axis axis, float pixel)
+        {
+            if (float.IsNaN(pixel))
+                return;
+            double value = axis.PixelPositionToValue(pixel);
+            double size = (axis.ScaleView.ViewMaximum - axis.ScaleView.ViewMinimum) / 2;
+            PerformViewChange(() => ZoomAxis(axis, value - size / 2, size, DateTimeIntervalType.Auto));
+        }
+
+        private void ZoomOutOneLevel()
+        {
+            ChartArea.AxisX.ScaleView.ZoomReset(1);
+            ChartArea.AxisY.ScaleView.ZoomReset(1);
+        }
+
+        private void ResetZoom()
+        {
+            ChartArea.AxisX.ScaleView.ZoomReset(0);
+            ChartArea.AxisY.ScaleView.ZoomReset(0);
+        }
+
+        private void ResetAxisX()
+        {
+            ChartArea.AxisX.Minimum = double.NaN;
+            ChartArea.AxisX.Maximum = double.NaN;
+        }
+
+        private void ResetAxes()
+        {
+            ResetAxisX();
+            ChartArea.AxisY.Minimum = double.NaN;
+            ChartArea.AxisY.Maximum = double.NaN;
+        }
+
+        // The recorded length in seconds: the latest end of the data items.
+        private double LengthInSeconds => CalculateXMax();
+
+        // The X axis length is kept in milliseconds; the view shows it in seconds.
+        private void UpdateXAxis() => SetXAxisViewSize(m_xAxisLength / 1000d);
+
+        private double CalculateYMin() => m_dataItems.Min(item => item.MinDisplayedY);
+
+        private double CalculateYMax() => m_dataItems.Max(item => item.MaxDisplayedY);
+
+        private void AdjustYAxis(double yMin, double yMax)
+        {
+            if (yMin < yMax)
+            {
+                ChartArea.AxisY.Minimum = yMin;
+                ChartArea.AxisY.Maximum = yMax;
+            }
+        }
+
+        private void ExportToClipboard(object sender, EventArgs e)
+        {
+            using (var stream = new System.IO.MemoryStream())
+            {
+                Chart.SaveImage(stream, ChartImageFormat.Png);
+                Clipboard.SetImage(Image.FromStream(stream));
+            }
+        }
+
 
         /// <summary>
         /// Builds the context menu, chart area, legend and title and the axis switch button; the
@@ -83,7 +213,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             this.addCursorToolStripMenuItem.Name = "addCursorToolStripMenuItem";
             this.addCursorToolStripMenuItem.Size = new Size(160, 22);
             this.addCursorToolStripMenuItem.Text = "Add Cursor";
-            this.addCursorToolStripMenuItem.Click += new EventHandler(this.addCursorToolStripMenuItem_Click);
+            this.addCursorToolStripMenuItem.Click += new EventHandler(this.SetCursorMenuItem_Click);
             // 
             // removeCursorStripMenuItem
             // 
@@ -173,11 +303,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // 
             // bgWorker
             // 
-            this.bgWorker.DoWork += new DoWorkEventHandler(this.DuBgWorker);
+            this.bgWorker.DoWork += new DoWorkEventHandler(this.m_rqWorker_DoWork);
             // 
             // bgWorker2
             // 
-            this.bgWorker2.DoWork += new DoWorkEventHandler(this.DuBgWorker2);
+            this.bgWorker2.DoWork += new DoWorkEventHandler(this.m_rqWorker_DoWork2);
             // 
             // Plot
             // 
