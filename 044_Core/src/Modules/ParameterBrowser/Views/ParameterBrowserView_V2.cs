@@ -103,6 +103,12 @@ namespace Core.Modules.ParameterBrowser.Views
             isCustomWindowModified = true;
         }
 
+        private void SaveParametersToFile_Click(object sender, RoutedEventArgs e) => viewEventHandler?.Invoke(this, EventArgs.Empty);
+
+        private void CopyWindow_Click(object sender, RoutedEventArgs e) => copingWindowHandler?.Invoke(this, new ParameterEventArgs { Parameters = GetCheckedParameters() });
+
+        private void ParameterSearch_Click(object sender, RoutedEventArgs e) => RaiseFilterTextEvent();
+
         private void AddSearchTextToHistory()
         {
             // The localized placeholder text is not a real search, so it is never stored.
