@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using Autofac;
@@ -5,6 +7,7 @@ using DRAVEVIO.DriveStartup.Implementation;
 using DRAVEVIO.DriveStartup.Utils.Encryption;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.MessageLoggers;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DS.DriveStartup.Python.Api;
 using DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects;
 using Xunit;
@@ -28,6 +31,7 @@ namespace WizardDrive.Tests
             var builder = new ContainerBuilder();
             builder.RegisterAsScriptVariable<MessageHandlerPyApi>("DsMsg");
             builder.RegisterType<WizardMessageLogger>().As<IWizardMessageLogger>().SingleInstance();
+            builder.RegisterInstance<INavigationService>(new NoStepNavigator());
             using (var container = builder.Build())
             using (var evaluator = new PythonExpressionEvaluator(container.ResolveScriptVariables(), new EncryptionService(), new QuietLogger()))
             {
@@ -35,6 +39,9 @@ namespace WizardDrive.Tests
 
                 Assert.True(evaluator.Eval<bool>("DsMsg.ContainsErrors"));
                 Assert.Single(container.Resolve<IWizardMessageLogger>().Messages);
+                // Without a step the message goes to the navigator's current step (none here).
+                evaluator.Eval("DsMsg.AddWarning('Brake not checked')");
+                Assert.True(evaluator.Eval<bool>("DsMsg.ContainsWarnings"));
             }
         }
 
@@ -49,5 +56,17 @@ namespace WizardDrive.Tests
                 Assert.Null(evaluator.Eval<object>("DsComponents.GetComponent('speed')"));
             }
         }
+    }
+
+    // The wizard's navigator is a WPF control; this one stands on no step.
+    class NoStepNavigator : INavigationService
+    {
+        public event EventHandler StepChanged;
+        public IWizardStep CurrentStep { get; set; }
+        public IEnumerable<IWizardStep> RootSteps => null;
+        public void MoveTo(IWizardStep step) { }
+        public void Next() { }
+        public void Previous() { }
+        public string GetParentBoardType(IWizardStep step) => null;
     }
 }

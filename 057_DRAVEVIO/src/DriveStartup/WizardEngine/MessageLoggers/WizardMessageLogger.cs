@@ -11,6 +11,11 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.MessageLoggers
     {
         private readonly INavigationService _navigationService;
 
+        public WizardMessageLogger(INavigationService navigationService)
+        {
+            _navigationService = navigationService;
+        }
+
         #region IWizardMessageLogger
 
         public void AddError(string message, IWizardStep relatedStep)
