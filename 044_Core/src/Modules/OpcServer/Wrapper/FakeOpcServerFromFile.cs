@@ -145,7 +145,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 var oa = new OpcParameterAddress(opcAddress);
                 // to set correctly individual parameter label (would be null and early break in app libary)
                 var p = (Lib.BaseClass.ParameterViewModel)GetParameterViewModel(oa.DriveAddress, oa.GroupIndex, oa.ParameterIndex);
-                var dataItem = new DataItem() { OpcAddress = opcAddress };
+                var dataItem = new DataItem() { OpcAddress = opcAddress, Server = this };
                 if (p != null)
                 {
                     // A failure while reading the type or default is swallowed, so the item then
