@@ -127,7 +127,7 @@ public class OpcServerModule : IModule, IDisposable
 		string assemblyPath = fileSystem.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		// Relative to the executing assembly's folder, so the test data must be deployed beside
 		// it.
-		string testDataFolder = @"Resources\TestData";
+		string testDataFolder = fileSystem.Path.Combine("Resources", "TestData");
 		string filePath = fileSystem.Path.Combine(assemblyPath, testDataFolder);
 
 		return new FakeOpcServerFromFile(container, logger, filePath);
