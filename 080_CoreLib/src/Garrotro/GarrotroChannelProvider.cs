@@ -90,8 +90,8 @@ namespace Core.Lib.Garrotro
                 return GarrotroChannel.Empty;
             }
             // New channel.
-            return _unityContainer.Resolve<IGarrotroChannel>(new ParameterOverride(nameof(IGarrotroWrapperProxy), _garrotroWrapperProxy),
-                                               new ParameterOverride(nameof(channelNumber), channelNumber));
+            return _unityContainer.Resolve<IGarrotroChannel>(new ParameterOverride("garrotroWrapperProxy", _garrotroWrapperProxy),
+                                               new ParameterOverride("channel", channelNumber));
         }
 
         /// <inheritdoc />

@@ -185,6 +185,7 @@ namespace Core.Modules.ParameterBrowser
 
             Container.RegisterInstance<IFileParameterDataSource>(this);
             Container.RegisterInstance<IOnlineDriveInterface>(this);
+            Container.RegisterInstance<IParameterBrowserModuleOpenFile>(this);
 
             // Command-line files open before the progress provider is resolved and before the menu
             // item exists.
