@@ -81,9 +81,9 @@ namespace Core.Modules.ParameterBrowser.UserSets
             // channel and node, each narrowed to a byte.
             var backupRestore = _container.Resolve<IBackupRestore>(
                 new ParameterOverride("server", VirtualUserSetsManager.UserSetServer),
-                new ParameterOverride("backupTimeout", _appSettings.BackupTimeout),
-                new ParameterOverride("driveChannel", (byte)virtualDrive.Channel),
-                new ParameterOverride("driveSlaveAddress", (byte)virtualDrive.DriveNode));
+                new ParameterOverride("maxParameterReadTimeFromDrive", _appSettings.BackupTimeout),
+                new ParameterOverride("channel", (byte)virtualDrive.Channel),
+                new ParameterOverride("node", (byte)virtualDrive.DriveNode));
 
             var sourceItems = backupRestore.GetSupportedItems(allFiles, null);
             if (sourceItems == null)
