@@ -15,14 +15,14 @@ namespace Core.Modules.ParameterBrowser.UserSets
         public IUserSetRepositoryViewModel Create(IMasterParametersSource masterParametersSource, IUserSetModifiedStateTracker modifiedStateTracker)
         {
             IUserSetRepositoryViewModel userSetRepositoryViewModelNew;
-            // Only an OnlineMasterParameterSource gets the "VSE" registration; any other source,
-            // including null, falls through to "Default".
+            // Only an OnlineMasterParameterSource gets the online registration; any other source,
+            // including null, falls through to the offline one.
             if (masterParametersSource is OnlineMasterParameterSource)
             {
                 // The override names must match the constructor parameter names of the registered
                 // type, or Unity will not apply them.
                 userSetRepositoryViewModelNew = _container.Resolve<IUserSetRepositoryViewModel>(
-                    "VSE",
+                    nameof(OnlineUserSetsRepositoryViewModel),
                     new ParameterOverride("masterParametersSource", masterParametersSource),
                     new ParameterOverride("modifiedStateTracker", modifiedStateTracker)
                 );
@@ -30,21 +30,21 @@ namespace Core.Modules.ParameterBrowser.UserSets
             else
             {
                 userSetRepositoryViewModelNew = _container.Resolve<IUserSetRepositoryViewModel>(
-                    "Default",
+                    nameof(OfflineUserSetsRepositoryViewModel),
                     new ParameterOverride("masterParametersSource", masterParametersSource),
                     new ParameterOverride("modifiedStateTracker", modifiedStateTracker)
                 );
             }
 
-            // Initialize runs only on the named variants; CreateEmpty returns an uninitialized
-            // instance from the unnamed registration.
+            // Initialize runs only on these two; CreateEmpty returns an uninitialized empty
+            // instance.
             userSetRepositoryViewModelNew.Initialize();
             return userSetRepositoryViewModelNew;
         }
 
         public IUserSetRepositoryViewModel CreateEmpty()
         {
-            return _container.Resolve<IUserSetRepositoryViewModel>();
+            return _container.Resolve<IUserSetRepositoryViewModel>(nameof(EmptyUserSetsRepositoryViewModel));
         }
     }
 }
