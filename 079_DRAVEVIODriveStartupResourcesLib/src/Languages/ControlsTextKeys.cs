@@ -1,0 +1,117 @@
+namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
+{
+    // Keys of the texts the controls (038) look up with Translator; a key names its text.
+
+    public static class Texts
+    {
+        public const string Add = "Add";
+        public const string Apply = "Apply";
+        public const string ApplyToolTip = "ApplyToolTip";
+        public const string Cancel = "Cancel";
+        public const string CancelToolTip = "CancelToolTip";
+        public const string Cancel_Button = "Cancel_Button";
+        public const string Download = "Download";
+        public const string DownloadToolTip = "DownloadToolTip";
+        public const string ErrorInvalidDataDirectory = "ErrorInvalidDataDirectory";
+        public const string ErrorInvalidPlotIdentifier = "ErrorInvalidPlotIdentifier";
+        public const string MVDrivesPortalLink = "MVDrivesPortalLink";
+        public const string NoPackagesInfo = "NoPackagesInfo";
+        public const string Ok_Button = "Ok_Button";
+        public const string PackageFilePathTransation = "PackageFilePathTransation";
+        public const string Package_Manager = "Package_Manager";
+        public const string Path = "Path";
+        public const string PlotBufferSize_InfoText = "PlotBufferSize_InfoText";
+        public const string PlotBufferSize_Label = "PlotBufferSize_Label";
+        public const string PlotFileExtensionMxg = "PlotFileExtensionMxg";
+        public const string PlotInterval_Label = "PlotInterval_Label";
+        public const string PlotPropertyErrorBiggerZero = "PlotPropertyErrorBiggerZero";
+        public const string PlotPropertyErrorNoNumer = "PlotPropertyErrorNoNumer";
+        public const string PlotPropertyInformationText = "PlotPropertyInformationText";
+        public const string PlotPropertyInformationTitle = "PlotPropertyInformationTitle";
+        public const string PlotPropertyWindowTitle = "PlotPropertyWindowTitle";
+        public const string PlotTimeWindow_InfoText = "PlotTimeWindow_InfoText";
+        public const string PlotTimeWindow_InformationLabel = "PlotTimeWindow_InformationLabel";
+        public const string PlotWindowSample_InformationLabel = "PlotWindowSample_InformationLabel";
+        public const string ProjectUnloadCaption = "ProjectUnloadCaption";
+        public const string ProjectUnloadMessage = "ProjectUnloadMessage";
+        public const string Remove = "Remove";
+    }
+
+    public static class PackagingLanguageResources
+    {
+        public const string MissingSoftwareTypeMessage = "MissingSoftwareTypeMessage";
+        public const string PackageManagerDialog_OpenFileDialog_Filter = "PackageManagerDialog_OpenFileDialog_Filter";
+        public const string SaveQuestionCaption = "SaveQuestionCaption";
+        public const string SaveQuestionMessage = "SaveQuestionMessage";
+    }
+
+    public static class DataLoggerResources
+    {
+        public const string boardNotFound = "boardNotFound";
+        public const string configureComplete = "configureComplete";
+        public const string dataNotUploaded = "dataNotUploaded";
+        public const string manualUploadWarning = "manualUploadWarning";
+        public const string noDatalogger = "noDatalogger";
+        public const string unableSetData = "unableSetData";
+    }
+
+    public static class StringIds
+    {
+        public const string CumulativeOutputsNotAvailableForPlotting = "CumulativeOutputsNotAvailableForPlotting";
+        public const string MessagePlotParameterFailedToRead = "MessagePlotParameterFailedToRead";
+        public const string MessagePlotRestartDataLogging = "MessagePlotRestartDataLogging";
+        public const string MessagePlotSamplingIntervalChanged = "MessagePlotSamplingIntervalChanged";
+        public const string PlotDialogTitle = "PlotDialogTitle";
+    }
+
+    public static class Messages
+    {
+        public const string BUTTON_TOOLTIP_CLEAR = "BUTTON_TOOLTIP_CLEAR";
+        public const string BUTTON_TOOLTIP_COMMENTS = "BUTTON_TOOLTIP_COMMENTS";
+        public const string BUTTON_TOOLTIP_CONFIGURE = "BUTTON_TOOLTIP_CONFIGURE";
+        public const string BUTTON_TOOLTIP_START = "BUTTON_TOOLTIP_START";
+        public const string BUTTON_TOOLTIP_STOP = "BUTTON_TOOLTIP_STOP";
+        public const string BUTTON_TOOLTIP_TRIGGER = "BUTTON_TOOLTIP_TRIGGER";
+        public const string BUTTON_TOOLTIP_UPLOAD = "BUTTON_TOOLTIP_UPLOAD";
+    }
+
+    public static class LanguageKeys
+    {
+        public const string DifferentValue = "DifferentValue";
+        public const string NaN = "NaN";
+        public const string NotExistInDevice = "NotExistInDevice";
+        public const string NotExistInTheProject = "NotExistInTheProject";
+        public const string Ok = "Ok";
+        public const string ReadOnlyVariable = "ReadOnlyVariable";
+    }
+
+    public static class Language
+    {
+        public const string Com0001 = "Com0001";
+        public const string Com0045 = "Com0045";
+        public const string Com0046 = "Com0046";
+        public const string Com0047 = "Com0047";
+        public const string ConfirmationText = "ConfirmationText";
+        public const string LoadingDriveStatistics = "LoadingDriveStatistics";
+        public const string SavingDrive = "SavingDrive";
+    }
+
+    public static class ResourceString
+    {
+        public const string BTN_WRITE = "BTN_WRITE";
+        public const string FRM_WRITE_PARAMETER_VALUE = "FRM_WRITE_PARAMETER_VALUE";
+        public const string LABEL_DEFAULT_VALUE = "LABEL_DEFAULT_VALUE";
+        public const string LABEL_PARAMETER_NAME = "LABEL_PARAMETER_NAME";
+    }
+
+    public static class Resource
+    {
+        public const string StrControlBoards = "StrControlBoards";
+        public const string StrInformationPulsewidthModulatorSoftware = "StrInformationPulsewidthModulatorSoftware";
+        public const string StrNoConnection = "StrNoConnection";
+        public const string StrNoVersions = "StrNoVersions";
+        public const string StrPulsewidthModulatorVersion = "StrPulsewidthModulatorVersion";
+        public const string StrRevision = "StrRevision";
+        public const string StrSoftwareVersions = "StrSoftwareVersions";
+    }
+}
