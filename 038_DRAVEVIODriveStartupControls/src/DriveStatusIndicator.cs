@@ -10,6 +10,7 @@ using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using Action = System.Action;
+using Languages = DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {
