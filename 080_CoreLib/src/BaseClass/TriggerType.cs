@@ -1,7 +1,7 @@
 namespace Core.Lib.BaseClass
 {
     /// <summary>
-    /// Each value is a single distinct bit, from 0x1 to 0x40000, so values can be combined with OR
+    /// Each value is a single distinct bit, from 0x1 to 0x400000, so values can be combined with OR
     /// even though the enum is not marked Flags.
     /// </summary>
     public enum TriggerType
@@ -28,6 +28,11 @@ namespace Core.Lib.BaseClass
         EqualToLevel = 0x8000,
         AndMaskPattern = 0x10000,
         InsideWindow = 0x20000,
-        OutsideWindow = 0x40000
+        OutsideWindow = 0x40000,
+        // The data logger settings' kinds that no member above means (038 TriggerSettingsViewModel).
+        ON = 0x80000,
+        OFF = 0x100000,
+        P2P = 0x200000,
+        AuxFaultBit = 0x400000
     }
 }
