@@ -145,7 +145,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
         public virtual bool IsTimeLevelReadonly()
         {
-            return (Type == TriggerType.ON || Type == TriggerType.P2P || Type == TriggerType.OFF || Type == TriggerType.Manual);
+            return (Type == TriggerType.ON || Type == TriggerType.P2P || Type == TriggerType.OFF || Type == TriggerType.UserFired);
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
         public virtual bool IsVariableReadonly()
         {
-            if ((Type == TriggerType.ON) || (Type == TriggerType.P2P) || (Type == TriggerType.OFF) || (Type == TriggerType.Manual))
+            if ((Type == TriggerType.ON) || (Type == TriggerType.P2P) || (Type == TriggerType.OFF) || (Type == TriggerType.UserFired))
                 return true;
 
             return false;
@@ -317,10 +317,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
         /// </summary>
         public virtual bool IsHysteresisReadonly()
         {
-            if ((Type == TriggerType.ON) || (Type == TriggerType.P2P) || (Type == TriggerType.OFF) || (Type == TriggerType.Manual))
+            if ((Type == TriggerType.ON) || (Type == TriggerType.P2P) || (Type == TriggerType.OFF) || (Type == TriggerType.UserFired))
                 return true;
 
-            if (Type == TriggerType.BitExactlySet)
+            if (Type == TriggerType.AndMaskPattern)
                 return true;
 
             return false;
@@ -345,7 +345,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
         /// </summary>
         public virtual bool IsHysteresisHexadecimalBrowseable()
         {
-            return Type == TriggerType.BitExactlySet;
+            return Type == TriggerType.AndMaskPattern;
         }
 
         private bool IsHysteresisHexadecimalValid(string hexadecimal)
@@ -392,10 +392,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
         /// </summary>
         public virtual bool IsLevelReadonly()
         {
-            if ((Type == TriggerType.ON) || (Type == TriggerType.P2P) || (Type == TriggerType.OFF) || (Type == TriggerType.Manual))
+            if ((Type == TriggerType.ON) || (Type == TriggerType.P2P) || (Type == TriggerType.OFF) || (Type == TriggerType.UserFired))
                 return true;
 
-            if (Type == TriggerType.BitExactlySet)
+            if (Type == TriggerType.AndMaskPattern)
                 return true;
 
             return false;
@@ -411,10 +411,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             if (_ParametersignalDefinition == null)
                 return false;
 
-            if (Type == TriggerType.LevelRisingOnChange || Type == TriggerType.AuxFaultBit)
+            if (Type == TriggerType.RisingEdge || Type == TriggerType.AuxFaultBit)
                 return true;
 
-            return Type == TriggerType.BitExactlySet;
+            return Type == TriggerType.AndMaskPattern;
         }
 
         /// <summary>
@@ -481,7 +481,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
         public virtual bool IsLevelHexadecimalBrowseable()
         {
-            return Type == TriggerType.BitExactlySet;
+            return Type == TriggerType.AndMaskPattern;
         }
 
         private bool IsLevelHexadecimalValid(string hexadecimal)
