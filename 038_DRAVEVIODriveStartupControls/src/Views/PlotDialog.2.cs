@@ -26,6 +26,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
         /// </summary>
         private class DeviceSignalsPlot : SignalsPlot
         {
+            public DeviceSignalsPlot(IAddSignalManager addSignalManager, System.IO.Abstractions.IFileSystem fileSystem, ISignalsPlotSubscriptionManager plotSubscriptionManager, DRAVEVIO.DriveStartup.WizardEngine.IUIService uiService, IDeviceConnectivityService deviceConnectivityService, IMemoryInterruptManager memoryInterruptManager, Api.Plotting.Serialization.IPlotSerializationManager plotSerializationManager, IMemoryUtils memoryUtils, IDSLoggerManager loggerManager)
+                : base(addSignalManager, fileSystem, plotSubscriptionManager, uiService, deviceConnectivityService, memoryInterruptManager, plotSerializationManager, memoryUtils, loggerManager)
+            {
+            }
+
             /// <inheritdoc />
             public override void InitializeComponentText()
             {

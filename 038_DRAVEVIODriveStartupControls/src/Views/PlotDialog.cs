@@ -51,6 +51,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
     private DRAVEVIO.DriveStartup.Forms.Button toggleLegendButton;
     private DRAVEVIO.DriveStartup.Forms.VerticalLabel legendLabel;
     private PictureBox progressPictureBox;
+    private DeviceSignalsPlot z35EROpSrK;
 
     protected override void Dispose(bool disposing)
     {
@@ -118,7 +119,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
       });
       // The plot must exist before InitializeComponent, which adds it to the split container and
       // sets its properties.
-      z35EROpSrK = new JikBStjbKCbA4HryR2(addSignalManager, fileSystem, plotSubscriptionManager, uiService, deviceConnectivityService, memoryInterruptManager, plotSerializationManager, memoryUtils, loggerManager);
+      z35EROpSrK = new DeviceSignalsPlot(addSignalManager, fileSystem, plotSubscriptionManager, uiService, deviceConnectivityService, memoryInterruptManager, plotSerializationManager, memoryUtils, loggerManager);
       // Order matters here. Controls are built first, then wired to the plot and services, then
       // given translated texts, and only then subscribed to events.
       InitializeComponent();
