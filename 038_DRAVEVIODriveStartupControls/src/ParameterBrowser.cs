@@ -280,7 +280,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // The busy image is drawn only while the node is Calculating and a ProgressImage has
             // been set. It sits 3 pixels to the right of the text bounds, with its top aligned to
             // the node's top.
-            if (e.Node is BrowsableTreeNode p && p.State == NodeState.Calculating && this.ProgressImage != null)
+            if (e.Node is BrowsableTreeNode p && p.State == NodeState.Browsing && this.ProgressImage != null)
             {
                 var widthOff = e.Bounds.Width + e.Bounds.X + 3;
                 var point = new Point(widthOff, e.Bounds.Y);

@@ -46,10 +46,10 @@ namespace DRAVEVIO.DriveStartup.Controls
             this.MinimumSize = this.DefaultSize;
             this.MaximumSize = this.DefaultSize;
 
-            // Assigning Error first and then DoneSuccessfully at the end makes the final
+            // Assigning No first and then Unknown at the end makes the final
             // assignment a real change, so StateChanged fires and the control repaints once, as
             // long as the two members have different values.
-            this.State = CheckBoxThreeState.Error;
+            this.State = CheckBoxThreeState.No;
 
             //Set string formatter for checkbox
             stringFormatter = new StringFormat();
@@ -59,7 +59,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // the size stays fixed.
             this.setFont();
 
-            this.State = CheckBoxThreeState.DoneSuccessfully;
+            this.State = CheckBoxThreeState.Unknown;
         }
         /// <summary>
         /// Clean up any resources being used.
@@ -140,15 +140,15 @@ namespace DRAVEVIO.DriveStartup.Controls
             switch (this.State)
             {
                 //Empty checkbox is displayed.
-                case CheckBoxThreeState.Error:
+                case CheckBoxThreeState.No:
                     ControlPaint.DrawCheckBox(pe.Graphics, newRect, ButtonState.Flat);
                     break;
                 //Checked checkbox is displayed.
-                case CheckBoxThreeState.CleanInProgress:
+                case CheckBoxThreeState.Yes:
                     ControlPaint.DrawCheckBox(pe.Graphics, newRect, ButtonState.Checked | ButtonState.Flat);
                     break;
                 //Checkbox with a drawn mark is displayed.
-                case CheckBoxThreeState.DoneSuccessfully:
+                case CheckBoxThreeState.Unknown:
                     // Antialiasing is set only in this case because it is the only state that
                     // draws text.
                     pe.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
@@ -217,7 +217,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         }
 
         /// <summary>Gets or sets the state of the control.</summary>
-        /// <returns><see cref="CheckBoxThreeState.DoneSuccessfully" /> unless the <see cref="ThreeStateCheckBox.State" /> value is overridden in
+        /// <returns><see cref="CheckBoxThreeState.Unknown" /> unless the <see cref="ThreeStateCheckBox.State" /> value is overridden in
         /// a derived class.</returns>
         public virtual CheckBoxThreeState State
         {

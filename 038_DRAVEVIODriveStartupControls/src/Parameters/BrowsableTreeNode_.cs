@@ -38,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         {
             // Collapse first so the view does not show children while they are cleared.
             Collapse();
-            State = NodeState.NotInitialized;
+            State = NodeState.NotBrowsed;
             // Children are removed last, after the state says the node must be browsed again.
             Nodes.Clear();
         }

@@ -25,7 +25,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
             var node = Node as IBrowsableTreeNode;
 
-            if (node != null && node.State == NodeState.Loading)
+            if (node != null && node.State == NodeState.Browsing)
             {
                 if (ColumnIndex == 0)
                 {

@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             set
             {
                 base.State = value;
-                Image = (value == NodeState.Loaded) ? ImageResources.Folder : ImageResources.FolderDisabled;
+                Image = (value == NodeState.Browsed) ? ImageResources.Folder : ImageResources.FolderDisabled;
             }
         }
 
@@ -111,7 +111,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         protected virtual IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
             // The fallback language used when ListParameters is called without one.
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.Default, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.NotSelected, true));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
                 base.State = value;
                 switch (value)
                 {
-                    case NodeState.Success:
+                    case NodeState.Browsed:
                         ImageIndex = Images.Folder;
                         // The selected icon is set to the same index so the folder does not change
                         // look when the node is selected.
@@ -139,7 +139,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         protected virtual IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
             // A new item is built on each call, with the default language.
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.Default, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.NotSelected, true));
         }
     }
 }

@@ -104,7 +104,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         {
             // Toggles only nodes whose content has already been loaded. Other nodes are left to
             // selection-driven browsing.
-            if (e.Node.State == NodeState.Expanded)
+            if (e.Node.State == NodeState.Browsed)
             {
                 var node = e.Node as TreeGridViewNode;
                 if (node == null)
@@ -271,9 +271,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             }
 
             var node = a.Node;
-            // Only Flat nodes are queued. A node that is Browsing or Expanded is never fetched
+            // Only NotBrowsed nodes are queued. A node that is Browsing or Browsed is never fetched
             // twice by repeated selection.
-            if (node == null || node.State != NodeState.Flat)
+            if (node == null || node.State != NodeState.NotBrowsed)
             {
                 return;
             }
@@ -351,7 +351,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             var browsingOperation = (BrowsingOperation)e.UserState;
             // The state is set before the results are handed over, so the node never counts as
             // Browsing again.
-            browsingOperation.BrowsedNode.State = NodeState.Expanded;
+            browsingOperation.BrowsedNode.State = NodeState.Browsed;
             browsingOperation.BrowsedNode.OnBrowsingFinished(browsingOperation.Results);
             browsingOperation.BrowsedNode.Expand();
             View.InvalidateNode(browsingOperation.BrowsedNode);

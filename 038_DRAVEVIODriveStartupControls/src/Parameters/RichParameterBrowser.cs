@@ -234,7 +234,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
                 // The sort menu is offered only for nodes whose state is Loaded; for any other
                 // state the menu does not open. With no selected row the menu opens
                 // unconditionally.
-                if (selectedNode.State != NodeState.Loaded)
+                if (selectedNode.State != NodeState.Browsed)
                 {
                     e.Cancel = true;
                 }

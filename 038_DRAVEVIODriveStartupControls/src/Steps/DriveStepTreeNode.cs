@@ -104,11 +104,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
 
       switch (channel.ChannelStatus)
       {
-        case ChannelStatus.Ready:
+        case ChannelStatus.Running:
           return 5;
-        case ChannelStatus.Error:
+        case ChannelStatus.Failed:
           return 10;
-        case ChannelStatus.NotConnected:
+        case ChannelStatus.Disconnected:
           return 6;
         case ChannelStatus.Connected:
           return 5;

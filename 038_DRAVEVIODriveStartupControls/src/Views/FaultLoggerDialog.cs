@@ -334,19 +334,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             // deactivated falls through to the reset icon.
             if (faultType == FaultType.Fault || faultType == FaultType.Info)
             {
-                if (Channel.BoardPlatform == BoardPlatformType.ACx && fault.State == FaultState.FaultReset)
+                if (Channel.BoardPlatform == BoardPlatformType.ACx && fault.State == FaultState.Reset)
                     return Properties.Resources.FaultInactive;
-                else if (fault.State == FaultState.Activated)
+                else if (fault.State == FaultState.Active)
                     return Properties.Resources.FaultActive;
-                else if (fault.State == FaultState.Deactivated)
+                else if (fault.State == FaultState.Inactive)
                     return Properties.Resources.FaultInactive;
 
                 return Properties.Resources.FaultReset;
             }
 
-            if (fault.State == FaultState.Activated)
+            if (fault.State == FaultState.Active)
                 return Properties.Resources.WarningActive;
-            else if (fault.State == FaultState.Deactivated)
+            else if (fault.State == FaultState.Inactive)
                 return Properties.Resources.WarningInactive;
 
             return Properties.Resources.WarningReset;
@@ -359,7 +359,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             row.Type = GetFaultImage(a);
             row.FaultType = (int)a.Type;
             // Messages carry no meaningful state, so their State cell is left empty.
-            row.State = a.Type != FaultType.Message ? a.State.GetEnumLocalizedDisplayName() : string.Empty;
+            row.State = a.Type != FaultType.Event ? a.State.GetEnumLocalizedDisplayName() : string.Empty;
             row.Description = a.Description;
             row.FaultID = a.HexNumber;
             // The time format is fixed, so it does not follow the application's language.

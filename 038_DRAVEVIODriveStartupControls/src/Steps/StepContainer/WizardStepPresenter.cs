@@ -363,7 +363,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
 
             // Only ReadWrite components are polled by the timer. ReadOnly ones are read once,
             // through SetControlProperties.
-            this.readableComponents = step.ConfigurableComponents.Where(c => c.Mode == ControlMode.ReadWrite && ParameterAddress.IsValid(c.DataBinding));
+            this.readableComponents = step.ConfigurableComponents.Where(c => c.Mode == ControlMode.Write && ParameterAddress.IsValid(c.DataBinding));
 
             this.ResetTimer();
 
@@ -538,7 +538,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
         {
             // Reads ReadOnly and ReadWrite components once. When disconnected, InitializeNewValues
             // clears them instead of reading.
-            var settableComponents = this.CurrentStep.ConfigurableComponents.Where(c => (c.Mode == ControlMode.ReadOnly || c.Mode == ControlMode.ReadWrite) && ParameterAddress.IsValid(c.DataBinding));
+            var settableComponents = this.CurrentStep.ConfigurableComponents.Where(c => (c.Mode == ControlMode.Read || c.Mode == ControlMode.Write) && ParameterAddress.IsValid(c.DataBinding));
             this.InitializeNewValues(settableComponents.ToList());
         }
 
@@ -691,7 +691,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
 
             // On clearing, only ReadWrite components and components without a configuration item
             // are emptied. Other components keep their shown value.
-            components.Where(c => c != null && c.IsControlCreated && (c.Mode == ControlMode.ReadWrite || c.ConfigurationItem == null)).ForEach(c => c.Value = string.Empty);
+            components.Where(c => c != null && c.IsControlCreated && (c.Mode == ControlMode.Write || c.ConfigurationItem == null)).ForEach(c => c.Value = string.Empty);
         }
 
         /// <summary>Refresh step when device is disconnected.</summary>
@@ -765,7 +765,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
             // A batch with no channel info, or made only of channels leaving NotConnected (first
             // connection), neither re-reads values nor warns.
             if (events == null || events.All(x => x.EventArgs.Channel == null) ||
-                events.All(x => x.EventArgs.PreviousStatus == ChannelStatus.NotConnected))
+                events.All(x => x.EventArgs.PreviousStatus == ChannelStatus.Disconnected))
             {
                 return;
             }

@@ -46,7 +46,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
                 }
                 parameterItem.RawAddress = item.RawAddress;
 
-                if (channelInfo != null && channelInfo.ChannelStatus == ChannelStatus.Offline)
+                if (channelInfo != null && channelInfo.ChannelStatus == ChannelStatus.Disconnected)
                 {
                     MarkOffLineParameterItemNotExist(parameterItem);
                 }
@@ -89,7 +89,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
                         x.Address != null &&
                         x.Address.BoardIdentyfier == channel.ToBoardIdentifier()).ToList();
 
-            if(channel.ChannelStatus == ChannelStatus.Offline)
+            if(channel.ChannelStatus == ChannelStatus.Disconnected)
             {
                 foreach (BaseParameterItem item in initialList)
                 {
@@ -137,7 +137,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
             {
                 IChannelInfo channel = GetChannelInformation(step, parameter.Address);
 
-                if (channel != null && channel.ChannelStatus == ChannelStatus.Offline)
+                if (channel != null && channel.ChannelStatus == ChannelStatus.Disconnected)
                 {
                     value = FormattedValue.NaN;
                 }
