@@ -45,6 +45,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
         Connected = 8,
         Stopped = 9,
         Disconnected = 10,
+        // The passing states the step tree shows with their own icons (038 DriveStepTreeNode).
+        EstablishingConnection = 11,
+        Disconnecting = 12,
     }
 
     /// <summary>
