@@ -41,32 +41,32 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// </summary>
         protected override void RegisterConverters()
         {
-            RegisterConverter(DisplayFormatEnum._0X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._4X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._1X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._2X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._5X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._6X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._7X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._8X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._9X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._10X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._3X, base.CommonDecoder);
-            RegisterConverter(DisplayFormatEnum._37X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._38X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._39X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._40X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._41X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._42X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._43X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._34X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._35X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._36X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._20X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._21X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._22X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._23X, base.RawValueDecoder);
-            RegisterConverter(DisplayFormatEnum._31X, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals0, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals4, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals1, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals2, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals5, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals6, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals7, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals8, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals9, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals10, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.IntegerDecimals3, base.CommonDecoder);
+            RegisterConverter(DisplayFormatEnum.Version, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.StringID, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.StringAscii5, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.Date, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.ShortDate, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.Time, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.Duration, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.StringAscii, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.StringUtf8, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.ShortStringUtf8, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.PackedBooleanBin, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.PackedBooleanHex, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.Bin, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.Hex, base.RawValueDecoder);
+            RegisterConverter(DisplayFormatEnum.Hex8Mask, base.RawValueDecoder);
         }
     }
 }
