@@ -16,6 +16,19 @@ namespace DRAVEVIO.DriveStartup.Controls
 {
   public partial class DriveStatusIndicator : ToolStripControlHost, IWizardConnectable
   {
+    private readonly FlowLayoutPanel panel;
+    private readonly ToolTip toolTip = new ToolTip();
+    // Channels grouped by masked status, used when MergeSameStatuses is set.
+    private readonly Dictionary<int, List<IChannelInfo>> channelGroup = new Dictionary<int, List<IChannelInfo>>();
+    private IDriveConnectivityService driveConnectivityService;
+    private DriveConnectivity.Api.Parameters.DriveParametersContainer driveParams;
+    private ChannelStatusTranslator driveStatusTranslator;
+
+    public DriveStatusIndicator() : base(new FlowLayoutPanel { AutoSize = true, WrapContents = false })
+    {
+      panel = (FlowLayoutPanel)Control;
+    }
+
     public virtual void Connect(IWizardContext context)
     {
       // Detaches handlers from any earlier service, so calling Connect twice does not leave both
@@ -24,6 +37,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
       driveConnectivityService = context.Resolve<IDriveConnectivityService>();
       driveParams = context.Resolve<DriveConnectivity.Api.Parameters.DriveParametersContainer>();
+      driveStatusTranslator = new ChannelStatusTranslator(driveParams);
       // Draws the current state before subscribing, so the panel is filled even if no event ever
       // arrives.
       CheckConnection();
