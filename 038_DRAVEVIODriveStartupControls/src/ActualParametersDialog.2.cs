@@ -44,29 +44,29 @@ namespace DRAVEVIO.DriveStartup.Controls
             if (dropDownEditor != null)
                 dropDownEditor.ValueChanged -= OnActualParametersFilter;
 
-            if (OobmEnTrvp != null)
-                OobmEnTrvp.ConfigurationChanged -= OnConfigChanged;
+            if (_configuration != null)
+                _configuration.ConfigurationChanged -= OnConfigChanged;
 
-            if (EQCmUXyCgN != null)
-                EQCmUXyCgN.NavigationFinishedEvent -= OnContinueButtonClicked;
+            if (_navigationService != null)
+                _navigationService.NavigationFinishedEvent -= OnContinueButtonClicked;
 
-            if (RX4matNJ84 != null)
-                RX4matNJ84.Disconnecting -= OnDisconnect;
+            if (_driveConnector != null)
+                _driveConnector.Disconnecting -= OnDisconnect;
 
-            if (Xhim8MkEtu != null)
+            if (_listener != null)
             {
-                Xhim8MkEtu.Changed -= OnParameterValueChanged;
-                Xhim8MkEtu.Dispose();
+                _listener.Changed -= OnParameterValueChanged;
+                _listener.Dispose();
             }
 
-            if (DIemh9Rq7A != null)
-                DIemh9Rq7A.CellFormatting -= OnCellFormatting_Handler;
+            if (dataGridViewParameters != null)
+                dataGridViewParameters.CellFormatting -= OnCellFormatting_Handler;
 
-            if (Lq7mcqjpUb != null)
+            if (_refreshDataScheduler != null)
             {
-                Lq7mcqjpUb.Dispose();
+                _refreshDataScheduler.Dispose();
                 // Cleared so a second Dispose call skips it.
-                Lq7mcqjpUb = null;
+                _refreshDataScheduler = null;
             }
 
             // Released only on an explicit Dispose; the unsubscriptions above run on both paths.
@@ -102,7 +102,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 UC9mO1Ya96.Enabled = false;
 
                 var alreadyAddedParameters = new List<IParameter>();
-                var existingItems = GtJm439ZUu.ToArray();
+                var existingItems = _parameterItems.ToArray();
                 var newItems = new List<BaseParameterItem>();
 
                 var actualParameters = VPsmmKLtmS.GetSelectedParameters();
@@ -131,12 +131,12 @@ namespace DRAVEVIO.DriveStartup.Controls
 
                 // All new rows go in with one AddRange and one ResetBindings, so the grid rebuilds
                 // once rather than once per parameter.
-                DIemh9Rq7A.SuspendLayout();
+                dataGridViewParameters.SuspendLayout();
 
-                GtJm439ZUu.AddRange(newItems);
-                GtJm439ZUu.ResetBindings();
+                _parameterItems.AddRange(newItems);
+                _parameterItems.ResetBindings();
 
-                DIemh9Rq7A.ResumeLayout();
+                dataGridViewParameters.ResumeLayout();
 
                 // Names are reported only after the grid is updated, so the new rows already show
                 // while the message box is open.
@@ -164,20 +164,20 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             // Reads only the first selected row; the enabling logic in OnDeleteSelectedParameters
             // enables one action only when exactly one row is selected.
-            var item = (ParameterItem)DIemh9Rq7A.SelectedRows[0].DataBoundItem;
+            var item = (ParameterItem)dataGridViewParameters.SelectedRows[0].DataBoundItem;
 
-            Ys7muYenOp.DisplayFormat = item.DisplayFormat;
+            _displayFormatChooserDialog.DisplayFormat = item.DisplayFormat;
 
-            if (Ys7muYenOp.ShowDialog() != DialogResult.OK)
+            if (_displayFormatChooserDialog.ShowDialog() != DialogResult.OK)
                 return;
 
             // An unchanged format skips the row redraw.
-            if (item.DisplayFormat == Ys7muYenOp.DisplayFormat)
+            if (item.DisplayFormat == _displayFormatChooserDialog.DisplayFormat)
                 return;
 
-            item.DisplayFormat = Ys7muYenOp.DisplayFormat;
+            item.DisplayFormat = _displayFormatChooserDialog.DisplayFormat;
 
-            DIemh9Rq7A.InvalidateRow(DIemh9Rq7A.SelectedRows[0].Index);
+            dataGridViewParameters.InvalidateRow(dataGridViewParameters.SelectedRows[0].Index);
         }
 
         private void OnChannelStatusChanged(IList<EventPattern<ChannelStatusChangedEventArgs>> chs)
@@ -192,7 +192,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         private void OnConfigChanged(ConfigurationChangedEventArgs args)
         {
-            var internalParameter = GtJm439ZUu.FirstOrDefault(p => p.ID == args.Key);
+            var internalParameter = _parameterItems.FirstOrDefault(p => p.ID == args.Key);
 
             if (internalParameter != null)
             {
@@ -200,13 +200,13 @@ namespace DRAVEVIO.DriveStartup.Controls
 
                 // The whole grid is redrawn because the row index of the changed item is not
                 // looked up.
-                DIemh9Rq7A.Invalidate();
+                dataGridViewParameters.Invalidate();
             }
         }
 
         private void OnDeleteSelectedParameters(object sender, CancelEventArgs e)
         {
-            aHomGDepP8.Enabled = DIemh9Rq7A.SelectedRows.Count == 1;
+            aHomGDepP8.Enabled = dataGridViewParameters.SelectedRows.Count == 1;
             fl8m3OGylk.Enabled = GetSelectedParameterItems().Any();
         }
 
@@ -234,8 +234,8 @@ namespace DRAVEVIO.DriveStartup.Controls
                 // addresses.
                 if ((aNVmNOGopf.Filter & ActualParametersFilter.EnumActualDialogParameterFilter.Step) != 0)
                 {
-                    var stepParameters = H2HmvtZHgR.GetStepParameters(eOLm24tQoT);
-                    value.AddRange(zQomjiP4V8.GetStepParameters(stepParameters, H2HmvtZHgR, C6tm05PA2y));
+                    var stepParameters = _currentStep.GetStepParameters(eOLm24tQoT);
+                    value.AddRange(_parameterItemUpdater.GetStepParameters(stepParameters, _currentStep, _parameterItemDictionary));
                 }
 
                 if ((aNVmNOGopf.Filter & ActualParametersFilter.EnumActualDialogParameterFilter.Unknown) != 0)
@@ -245,9 +245,9 @@ namespace DRAVEVIO.DriveStartup.Controls
                     var alreadyAddedParameters = value.Select(p => p.Parameter.Address);
                     // Unknown parameters whose address is already listed by the step filter are
                     // left out, so no address appears twice.
-                    var unrecognized = C6tm05PA2y.Select(p => p.Value).Where(z => !alreadyAddedParameters.Contains(z.Parameter.Address));
+                    var unrecognized = _parameterItemDictionary.Select(p => p.Value).Where(z => !alreadyAddedParameters.Contains(z.Parameter.Address));
 
-                    zQomjiP4V8.UpdateUnknownDriveValues(unrecognized, showOnlyValuesChanged, ct);
+                    _parameterItemUpdater.UpdateUnknownDriveValues(unrecognized, showOnlyValuesChanged, ct);
 
                     value.AddRange(unrecognized);
                 }

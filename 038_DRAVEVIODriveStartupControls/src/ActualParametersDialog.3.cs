@@ -34,25 +34,25 @@ namespace DRAVEVIO.DriveStartup.Controls
   {
     private void InitializeReadWriteView()
     {
-      DIemh9Rq7A.DefaultCellStyle.Font = DefaultFont;
-      DIemh9Rq7A.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-      DIemh9Rq7A.BorderStyle = BorderStyle.None;
-      DIemh9Rq7A.CellBorderStyle = DataGridViewCellBorderStyle.None;
-      DIemh9Rq7A.DataSource = GtJm439ZUu;
+      dataGridViewParameters.DefaultCellStyle.Font = DefaultFont;
+      dataGridViewParameters.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+      dataGridViewParameters.BorderStyle = BorderStyle.None;
+      dataGridViewParameters.CellBorderStyle = DataGridViewCellBorderStyle.None;
+      dataGridViewParameters.DataSource = _parameterItems;
 
-      DIemh9Rq7A.Columns[""].Width = 20;
-      DIemh9Rq7A.Columns[""].Resizable = DataGridViewTriState.False;
-      DIemh9Rq7A.Columns[""].Width = 160;
-      DIemh9Rq7A.Columns[""].AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
-      DIemh9Rq7A.Columns[""].Width = 100;
-      DIemh9Rq7A.Columns[""].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-      DIemh9Rq7A.Columns[""].CellTemplate = new DataGridViewPinCell();
-      DIemh9Rq7A.Columns[""].Width = 20;
-      DIemh9Rq7A.Columns[""].Resizable = DataGridViewTriState.False;
+      dataGridViewParameters.Columns[""].Width = 20;
+      dataGridViewParameters.Columns[""].Resizable = DataGridViewTriState.False;
+      dataGridViewParameters.Columns[""].Width = 160;
+      dataGridViewParameters.Columns[""].AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
+      dataGridViewParameters.Columns[""].Width = 100;
+      dataGridViewParameters.Columns[""].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+      dataGridViewParameters.Columns[""].CellTemplate = new DataGridViewPinCell();
+      dataGridViewParameters.Columns[""].Width = 20;
+      dataGridViewParameters.Columns[""].Resizable = DataGridViewTriState.False;
 
-      DIemh9Rq7A.Columns[""].DisplayIndex = 0;
-      DIemh9Rq7A.Columns[""].DisplayIndex = 1;
-      DIemh9Rq7A.Columns[""].DisplayIndex = 2;
+      dataGridViewParameters.Columns[""].DisplayIndex = 0;
+      dataGridViewParameters.Columns[""].DisplayIndex = 1;
+      dataGridViewParameters.Columns[""].DisplayIndex = 2;
     }
 
     private void InitializeDataView()
@@ -83,44 +83,44 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private void NavigationService_SelectedItemChanged(object sender, EventArgs e)
     {
-      Lq7mcqjpUb.Stop();
+      _refreshDataScheduler.Stop();
       DJ72n4bpJy();
 
       // The handler is detached from the previous configuration first, so that configuration stops
       // calling this dialog once another item is selected.
-      if (OobmEnTrvp != null)
+      if (_configuration != null)
       {
-        OobmEnTrvp.ConfigurationChanged -= K9G2oyArpk;
+        _configuration.ConfigurationChanged -= K9G2oyArpk;
       }
 
       // When nothing is selected or the selection is the project itself, the handler stays
       // detached from every configuration and the stored configuration reference is left
       // unchanged.
-      if (EQCmUXyCgN.SelectedItem == null || EQCmUXyCgN.SelectedItem.IsProject)
+      if (_navigationService.SelectedItem == null || _navigationService.SelectedItem.IsProject)
       {
         return;
       }
 
-      OobmEnTrvp = (IConfiguration)EQCmUXyCgN.SelectedItem.Item;
+      _configuration = (IConfiguration)_navigationService.SelectedItem.Item;
       // Detaching before attaching keeps exactly one subscription, even when the same
       // configuration is selected again.
-      OobmEnTrvp.ConfigurationChanged -= K9G2oyArpk;
-      OobmEnTrvp.ConfigurationChanged += K9G2oyArpk;
+      _configuration.ConfigurationChanged -= K9G2oyArpk;
+      _configuration.ConfigurationChanged += K9G2oyArpk;
     }
 
     private void CurrentStepChanged(IWizardStep step)
     {
-      H2HmvtZHgR = step;
+      _currentStep = step;
 
       // Work pending on the scheduler is stopped before reloading, so reads that belong to the
       // previous step do not run against the new data.
-      Lq7mcqjpUb.Stop();
+      _refreshDataScheduler.Stop();
       ReloadData(false);
     }
 
     private void Read(ReadWriteEventArgs e)
     {
-      Lq7mcqjpUb.Invoke(token => ProcessRead(e, token), null);
+      _refreshDataScheduler.Invoke(token => ProcessRead(e, token), null);
     }
 
     private void Read(List<IChannelInfo> channels)
@@ -131,7 +131,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         return;
       }
 
-      Lq7mcqjpUb.Invoke(token => ProcessRead(channels, token), null);
+      _refreshDataScheduler.Invoke(token => ProcessRead(channels, token), null);
     }
 
     private void CloseButton_Click(object sender, EventArgs e)
@@ -143,7 +143,7 @@ namespace DRAVEVIO.DriveStartup.Controls
     {
       var text = string.Format("",
         DrivestartupResourceManager.GetString(""), (object)DrivesCommonManager.MenuTitleResourceManager);
-      DIemh9Rq7A.Text = text;
+      dataGridViewParameters.Text = text;
     }
 
     /// <summary>
@@ -152,11 +152,11 @@ namespace DRAVEVIO.DriveStartup.Controls
     /// </summary>
     private void ReadWriteView_SelectionChanged(object sender, EventArgs e)
     {
-      BaseParameterItem[] items = GtJm439ZUu.ToArray();
+      BaseParameterItem[] items = _parameterItems.ToArray();
 
-      if (DIemh9Rq7A.SelectedRows.Count != 1
-          || items[DIemh9Rq7A.SelectedRows[0].Index].DriveValue == null
-          || items[DIemh9Rq7A.SelectedRows[0].Index].IsPinned)
+      if (dataGridViewParameters.SelectedRows.Count != 1
+          || items[dataGridViewParameters.SelectedRows[0].Index].DriveValue == null
+          || items[dataGridViewParameters.SelectedRows[0].Index].IsPinned)
       {
         qSlmlpIXcN.Enabled = false;
       }
@@ -167,12 +167,12 @@ namespace DRAVEVIO.DriveStartup.Controls
 
       // The read below needs exactly one row, so with zero or several rows selected there is
       // nothing to read and the handler stops here.
-      if (DIemh9Rq7A.SelectedRows.Count != 1)
+      if (dataGridViewParameters.SelectedRows.Count != 1)
       {
         return;
       }
 
-      var item = (ParameterItem)DIemh9Rq7A.SelectedRows[0].DataBoundItem;
+      var item = (ParameterItem)dataGridViewParameters.SelectedRows[0].DataBoundItem;
       var address = (ParameterAddress)item.Address;
       try
       {
@@ -208,7 +208,7 @@ namespace DRAVEVIO.DriveStartup.Controls
     /// </summary>
     private void ApplyChangesToConfiguration(IEnumerable<BaseParameterItem> items)
     {
-      if (OobmEnTrvp == null)
+      if (_configuration == null)
       {
         return;
       }
@@ -216,7 +216,7 @@ namespace DRAVEVIO.DriveStartup.Controls
       {
         var i = item;
         var projectParamter =
-          OobmEnTrvp.SingleOrDefault(h => ParameterItemComparer.CompareParameterAddress(h, i));
+          _configuration.SingleOrDefault(h => ParameterItemComparer.CompareParameterAddress(h, i));
 
         item.ProjectItem = projectParamter;
       }
@@ -224,7 +224,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private IEnumerable<ParameterItem> GetSelectedItems()
     {
-      return DIemh9Rq7A.SelectedRows.OfType<DataGridViewRow>().Select(i => i.DataBoundItem as ParameterItem).Where(j => j != null);
+      return dataGridViewParameters.SelectedRows.OfType<DataGridViewRow>().Select(i => i.DataBoundItem as ParameterItem).Where(j => j != null);
     }
 
     private void deselect_Click(object sender, EventArgs e)
@@ -259,22 +259,22 @@ namespace DRAVEVIO.DriveStartup.Controls
         Cursor.Current = Cursors.WaitCursor;
         DJ72n4bpJy();
 
-        foreach (DataGridViewRow row in DIemh9Rq7A.SelectedRows)
+        foreach (DataGridViewRow row in dataGridViewParameters.SelectedRows)
         {
           // Rows without a bound index (-1) and items that have no drive value yet are skipped,
           // and their selection state stays as it was.
           int index = row.Index;
           if (index == -1) continue;
-          BaseParameterItem item = GtJm439ZUu[index];
+          BaseParameterItem item = _parameterItems[index];
           if (item == null) continue;
           if (item.DriveValue == null) continue;
           item.IsSelected = select;
-          oIR2VA20eL(DIemh9Rq7A, item, index);
+          oIR2VA20eL(dataGridViewParameters, item, index);
         }
         // Clearing the selection afterwards stops an immediate second click from toggling the same
         // rows again.
-        DIemh9Rq7A.ClearSelection();
-        flF2Dt0J04(GtJm439ZUu.ToArray());
+        dataGridViewParameters.ClearSelection();
+        flF2Dt0J04(_parameterItems.ToArray());
       }
       finally
       {
@@ -308,7 +308,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         // Each item is unpinned before it is removed from the list, so the pin table does not keep
         // items that are no longer shown.
         Unpin(selectedItem);
-        GtJm439ZUu.Remove(selectedItem);
+        _parameterItems.Remove(selectedItem);
       }
     }
 
@@ -331,9 +331,9 @@ namespace DRAVEVIO.DriveStartup.Controls
       }
 
       item.IsPinned = true;
-      if (C6tm05PA2y.ContainsKey((ParameterAddress)item.Address) == false)
+      if (_parameterItemDictionary.ContainsKey((ParameterAddress)item.Address) == false)
       {
-        C6tm05PA2y.Add((ParameterAddress)item.Address, item);
+        _parameterItemDictionary.Add((ParameterAddress)item.Address, item);
       }
     }
 

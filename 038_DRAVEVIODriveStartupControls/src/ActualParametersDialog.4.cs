@@ -31,11 +31,11 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             item.IsPinned = false;
             // Membership is checked by value, but removal goes by the item's ParameterInfo key.
-            if (!C6tm05PA2y.ContainsValue(item))
+            if (!_parameterItemDictionary.ContainsValue(item))
             {
                 return;
             }
-            C6tm05PA2y.Remove(item.ParameterInfo);
+            _parameterItemDictionary.Remove(item.ParameterInfo);
         }
 
         #endregion
@@ -53,13 +53,13 @@ namespace DRAVEVIO.DriveStartup.Controls
                 // The items are snapshotted before any unpinning, so each selected row's index
                 // keeps pointing at the same item while entries are removed. This relies on grid
                 // rows having the same order as the collection.
-                BaseParameterItem[] parameters = GtJm439ZUu.ToArray();
+                BaseParameterItem[] parameters = _parameterItems.ToArray();
 
-                foreach (DataGridViewRow entry in DIemh9Rq7A.SelectedRows)
+                foreach (DataGridViewRow entry in dataGridViewParameters.SelectedRows)
                 {
                     Unpin(parameters[entry.Index]);
                 }
-                DIemh9Rq7A.Update();
+                dataGridViewParameters.Update();
             }
             finally
             {
@@ -74,12 +74,12 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 FUPmFJivyu.Enabled = false;
                 BB6mHHe3pN.Enabled = false;
-                BaseParameterItem[] parameters = GtJm439ZUu.ToArray();
-                foreach (DataGridViewRow entry in DIemh9Rq7A.SelectedRows)
+                BaseParameterItem[] parameters = _parameterItems.ToArray();
+                foreach (DataGridViewRow entry in dataGridViewParameters.SelectedRows)
                 {
                     Unpin(parameters[entry.Index]);
                 }
-                DIemh9Rq7A.Update();
+                dataGridViewParameters.Update();
             }
             finally
             {
@@ -102,7 +102,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                     return;
                 }
 
-                Xhim8MkEtu.Listen(items);
+                _listener.Listen(items);
             }
             catch (Exception ex)
             {
@@ -114,7 +114,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             // The value update runs inside the Invoke call rather than directly on the thread that
             // raised the callback.
-            Lq7mcqjpUb.Invoke(c => { parameterItem.UpdateValue(formattedValue); }, null);
+            _refreshDataScheduler.Invoke(c => { parameterItem.UpdateValue(formattedValue); }, null);
         }
 
         private void UnloadActiveParameterController()
@@ -122,7 +122,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // A failing Dispose is only logged, so closing the dialog goes on.
             try
             {
-                Xhim8MkEtu.Dispose();
+                _listener.Dispose();
             }
             catch (Exception ex)
             {

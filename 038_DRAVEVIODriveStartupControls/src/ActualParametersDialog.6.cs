@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 return;
             }
 
-            if (Lq7mcqjpUb != null) Lq7mcqjpUb.Clear();
+            if (_refreshDataScheduler != null) _refreshDataScheduler.Clear();
 
             DJ72n4bpJy();
         }
@@ -57,7 +57,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         }
 
         /// <summary>
-        /// Does nothing when the Hcdmy8rLwd flag is set; otherwise every channel of RX4matNJ84 gets
+        /// Does nothing when the Hcdmy8rLwd flag is set; otherwise every channel of _driveConnector gets
         /// its offline values updated before the grid is refreshed.
         /// </summary>
         private void UpdateOfflineItemsValues(CancellationToken cancellationToken)
@@ -67,11 +67,11 @@ namespace DRAVEVIO.DriveStartup.Controls
                 return;
             }
 
-            foreach (var channel in RX4matNJ84.Channels)
+            foreach (var channel in _driveConnector.Channels)
             {
-                // A fresh list is copied from GtJm439ZUu for each channel, so each update call
+                // A fresh list is copied from _parameterItems for each channel, so each update call
                 // gets its own snapshot of the items.
-                zQomjiP4V8.UpdateOfflineItemsValues(GtJm439ZUu.ToList(), 
+                _parameterItemUpdater.UpdateOfflineItemsValues(_parameterItems.ToList(), 
                     channel, 
                     cancellationToken);
             }
@@ -83,18 +83,18 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         private void RefreshParameters()
         {
-            DIemh9Rq7A.Refresh();
+            dataGridViewParameters.Refresh();
         }
 
         private void ClearParameters()
         {
             // Layout is suspended so that clearing both collections causes only one relayout, when
             // it resumes.
-            DIemh9Rq7A.SuspendLayout();
+            dataGridViewParameters.SuspendLayout();
 
-            GtJm439ZUu.Clear();
-            C6tm05PA2y.Clear();
-            DIemh9Rq7A.ResumeLayout();
+            _parameterItems.Clear();
+            _parameterItemDictionary.Clear();
+            dataGridViewParameters.ResumeLayout();
         }
 
         private void RunViewAction()
