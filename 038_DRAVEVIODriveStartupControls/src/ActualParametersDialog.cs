@@ -316,5 +316,59 @@ namespace DRAVEVIO.DriveStartup.Controls
                 _parametersProvider.ReloadParametersAsync(updateParametersName);
             });
         }
+            /// <summary>
+        /// Builds the grid, its context menu and the toolstrip from the fields declared above; no
+        /// designer file of this version stands in the tree.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            components = new Container();
+            dataGridViewParameters = new DRAVEVIO.DriveStartup.Forms.DataGridView();
+            contextMenuStripParameters = new DRAVEVIO.DriveStartup.Forms.ContextMenuStrip();
+            createInputReferenceToolStripMenuItem = new ToolStripMenuItem();
+            groupByCategoryToolStripMenuItem = new ToolStripMenuItem();
+            toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
+            changedValuesToolStripMenuItem = new ToolStripMenuItem();
+            showBitmappedBitNamesToolStripMenuItem = new ToolStripMenuItem();
+            toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
+            readonlyToolStripMenuItem = new ToolStripMenuItem();
+            setDisplayFormatToolStripMenuItem = new ToolStripMenuItem();
+            toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
+            favoriteParametersToolStripMenuItem = new ToolStripMenuItem();
+            editToolStripMenuItem = new ToolStripMenuItem();
+            toolStripParameters = new DRAVEVIO.DriveStartup.Forms.ToolStrip();
+            toolStripButtonCreateInputReference = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            toolStripButtonGroupByCategory = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            toolStripSeparator3 = new DRAVEVIO.DriveStartup.Forms.ToolStripSeparator();
+            toolStripButtonChangedValues = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            toolStripButtonShowBitmappedBitNames = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            toolStripSeparator4 = new DRAVEVIO.DriveStartup.Forms.ToolStripSeparator();
+            toolStripButtonReadonly = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            toolStripDropDownButtonAccess = new DRAVEVIO.DriveStartup.Forms.ToolStripDropDownButton();
+            toolStripSeparator6 = new System.Windows.Forms.ToolStripSeparator();
+            toolStripButtonOpenInDriveComposer = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            toolStripSeparator7 = new System.Windows.Forms.ToolStripSeparator();
+            toolStripButtonAllParameters = new System.Windows.Forms.ToolStripButton();
+
+            contextMenuStripParameters.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                createInputReferenceToolStripMenuItem, groupByCategoryToolStripMenuItem, toolStripSeparator1,
+                changedValuesToolStripMenuItem, showBitmappedBitNamesToolStripMenuItem, toolStripSeparator2,
+                readonlyToolStripMenuItem, editToolStripMenuItem, setDisplayFormatToolStripMenuItem, toolStripSeparator5,
+                favoriteParametersToolStripMenuItem });
+            toolStripParameters.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+                toolStripButtonCreateInputReference, toolStripButtonGroupByCategory, toolStripSeparator3,
+                toolStripButtonChangedValues, toolStripButtonShowBitmappedBitNames, toolStripSeparator4,
+                toolStripButtonReadonly, toolStripDropDownButtonAccess, toolStripSeparator6,
+                toolStripButtonOpenInDriveComposer, toolStripSeparator7, toolStripButtonAllParameters });
+            dataGridViewParameters.AllowUserToAddRows = false;
+            dataGridViewParameters.AllowUserToDeleteRows = false;
+            dataGridViewParameters.ReadOnly = true;
+            dataGridViewParameters.RowHeadersVisible = false;
+            dataGridViewParameters.ContextMenuStrip = contextMenuStripParameters;
+            dataGridViewParameters.Dock = DockStyle.Fill;
+            Controls.Add(dataGridViewParameters);
+            Controls.Add(toolStripParameters);
+            Name = "ActualParametersDialog";
+        }
     }
 }
