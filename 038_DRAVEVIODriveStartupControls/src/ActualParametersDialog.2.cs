@@ -39,7 +39,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            var dropDownEditor = rIQmRD1noX?.DropDown as ToolStripDropDownEditor<ActualParametersFilter>;
+            var dropDownEditor = toolStripDropDownButtonAccess?.DropDown as ToolStripDropDownEditor<ActualParametersFilter>;
 
             if (dropDownEditor != null)
                 dropDownEditor.ValueChanged -= OnActualParametersFilter;
@@ -55,12 +55,12 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             if (_listener != null)
             {
-                _listener.Changed -= OnParameterValueChanged;
+                _listener.Changed -= UpdateValueCallback;
                 _listener.Dispose();
             }
 
             if (dataGridViewParameters != null)
-                dataGridViewParameters.CellFormatting -= OnCellFormatting_Handler;
+                dataGridViewParameters.CellFormatting -= ParametersGrid_CellFormatting;
 
             if (_refreshDataScheduler != null)
             {
@@ -218,7 +218,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             var editor = new ToolStripDropDownEditor<ActualParametersFilter>();
 
-            rIQmRD1noX.DropDown = editor;
+            toolStripDropDownButtonAccess.DropDown = editor;
             editor.ValueChanged += OnActualParametersFilter;
 
             return editor.Editor;

@@ -90,7 +90,7 @@ namespace DRAVEVIO.DriveStartup.Controls
       // calling this dialog once another item is selected.
       if (_configuration != null)
       {
-        _configuration.ConfigurationChanged -= K9G2oyArpk;
+        _configuration.ConfigurationChanged -= OnConfigChanged;
       }
 
       // When nothing is selected or the selection is the project itself, the handler stays
@@ -104,8 +104,8 @@ namespace DRAVEVIO.DriveStartup.Controls
       _configuration = (IConfiguration)_navigationService.SelectedItem.Item;
       // Detaching before attaching keeps exactly one subscription, even when the same
       // configuration is selected again.
-      _configuration.ConfigurationChanged -= K9G2oyArpk;
-      _configuration.ConfigurationChanged += K9G2oyArpk;
+      _configuration.ConfigurationChanged -= OnConfigChanged;
+      _configuration.ConfigurationChanged += OnConfigChanged;
     }
 
     private void CurrentStepChanged(IWizardStep step)

@@ -54,6 +54,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         private IConfiguration _configuration;
         private IWizardStep _currentStep;
         private bool _disposing;
+        private bool Hcdmy8rLwd;
         private IActualParametersListener _listener;
         private SubscriptionToken _sourceParametersResetSubscriptionToken;
         private SubscriptionToken _dongleIdSetSubscriptionToken;
@@ -111,11 +112,11 @@ namespace DRAVEVIO.DriveStartup.Controls
             InitializeComponent();
 
             _listener = listener;
-            _listener.Changed += _listener_Changed;
+            _listener.Changed += UpdateValueCallback;
             _parameterItemUpdater = parameterItemUpdater;
             _applicationLanguageChangedEvent = applicationLanguageChangedEvent;
 
-            // The item list is created before InitializeDataGridView, which receives it as the
+            // The item list is created before InitializeReadWriteView, which receives it as the
             // grid's data source.
             _parameterItems = new ConcurrentBindingList<BaseParameterItem>();
             _parameterItemDictionary = new Dictionary<ParameterAddress, BaseParameterItem>();
@@ -123,7 +124,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // removes without being rebuilt.
             _readOnlyParameterItems = new ReadOnlyCollection<BaseParameterItem>(_parameterItems);
 
-            InitializeDataGridView();
+            InitializeReadWriteView();
 
             _driveConnector = driveConnector;
             _navigationService = navigationService;
@@ -139,7 +140,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             _driveConnector.Disconnecting += OnDriveDisconnecting;
 
-            _filter = CreateFilter();
+            _filter = GetParameters();
 
             _displayFormatChooserDialog = new DisplayFormatChooserDialog();
 
@@ -150,22 +151,22 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             //Register for events
             _sourceParametersResetSubscriptionToken = _eventAggregator.GetEvent<DeviceDisconnectedEvent>().Subscribe(
-                OnDeviceDisconnected, ThreadOption.UIThread);
+                OnConnectionStatusChanged, ThreadOption.UIThread);
 
             _stepAppliedSubscriptionToken = _eventAggregator.GetEvent<StepAppliedEvent>().Subscribe(
-                OnAppliedWizardStep, ThreadOption.UIThread);
+                CurrentStepChanged, ThreadOption.UIThread);
 
             // Unlike the other subscriptions, this handler runs on a background thread.
-            // OnDisplayedWizardStep must not touch controls directly without marshalling to the UI
+            // WizardStateManager_CurrentStepChanged must not touch controls directly without marshalling to the UI
             // thread.
             _stepDisplayedSubscriptionToken = _eventAggregator.GetEvent<StepDisplayedEvent>().Subscribe(
-                OnDisplayedWizardStep, ThreadOption.BackgroundThread);
+                WizardStateManager_CurrentStepChanged, ThreadOption.BackgroundThread);
 
             _parameterWrittenSubscriptionToken = _eventAggregator.GetEvent<ValueWrittenEvent>().Subscribe(
-                OnParameterWritten, ThreadOption.UIThread);
+                Read, ThreadOption.UIThread);
 
             _dongleIdSetSubscriptionToken = _eventAggregator.GetEvent<DongleIdSetEvent>().Subscribe(
-                OnDongleIdSet, ThreadOption.UIThread);
+                DongleServices_DongleIdSet, ThreadOption.UIThread);
 
             // This handler runs on whatever thread the observable raises on. It does nothing in
             // design mode.
@@ -174,7 +175,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 {
                     if (!DesignMode)
                     {
-                        If_something_might_have_changed_in_the_channel();
+                        OnReloadRequested(sender);
                     }
                 });
 
@@ -190,18 +191,18 @@ namespace DRAVEVIO.DriveStartup.Controls
             // unreachable.
             _applicationLanguageChangedSubscriptionToken = _applicationLanguageChangedEvent
                 .Subscribe(
-                    OnApplicationLanguageChanged, ThreadOption.UIThread, true);
+                    ApplicationLanguageChangedHandler, ThreadOption.UIThread, true);
 
             // Channel status changes are collected until two seconds pass with no new change, then
-            // handed over as one batch, so a burst of status changes runs OnChannelsStatusChanged
+            // handed over as one batch, so a burst of status changes runs OnChannelStatusChanged
             // once rather than once per change.
             _channelStatusChangedDisposable = _driveConnector.ChannelStatusChangedObservable
                 .BufferUntilInactive(TimeSpan.FromSeconds(2))
                 .ObserveOn(SynchronizationContext.Current)
-                .Subscribe(OnChannelsStatusChanged);
+                .Subscribe(OnChannelStatusChanged);
 
             // CellFormatting is attached last, after the grid and its data source are set up.
-            dataGridViewParameters.CellFormatting += OnDataGridViewCellFormatting;
+            dataGridViewParameters.CellFormatting += ParametersGrid_CellFormatting;
         }
 
         public virtual event EventHandler<ReadWriteEventArgs> SelectedParameterChanged;
