@@ -732,7 +732,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             base.OnCellClick(e);
             if (e.RowIndex < 0 || e.ColumnIndex < 0)
                 return;
-            if (ExpandOn != TreeGridViewExpandOn.Click)
+            if (ExpandOn != TreeGridViewExpandOn.SingleClick)
                 return;
             node = GetNodeAtRow(e.RowIndex);
             if (node.IsExpandable)

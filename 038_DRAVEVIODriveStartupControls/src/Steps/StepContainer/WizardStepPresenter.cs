@@ -762,10 +762,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
             // Command state is refreshed for every batch, even the ones ignored below.
             this.RefreshCanApplyOrReadWriteCommand(this.CurrentStep);
 
-            // A batch with no channel info, or made only of channels leaving NotConnected (first
+            // A batch with no channel info, or made only of channels leaving Disconnected (first
             // connection), neither re-reads values nor warns.
             if (events == null || events.All(x => x.EventArgs.Channel == null) ||
-                events.All(x => x.EventArgs.PreviousStatus == ChannelStatus.Disconnected))
+                events.All(x => x.EventArgs.PreviousChannelStatus == ChannelStatus.Disconnected))
             {
                 return;
             }

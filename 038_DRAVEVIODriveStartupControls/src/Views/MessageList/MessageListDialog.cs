@@ -636,7 +636,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.MessageList
         {
             // The view is brought forward only when at least one message is not a success message.
             // An empty or all-success list leaves the current view as it is.
-            if (this.dataSource.Any(x => x.Type != MessageType.Success))
+            if (this.dataSource.Any(x => x.Type != MessageType.Information))
             {
                 this.viewManager.ShowView(this.Text);
             }
