@@ -300,6 +300,17 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             Nodes = new TreeGridViewNodeCollection(this);
             State = ExpandedState.Collapsed;
         }
+
+        public TreeGridViewNode(string text) : this()
+        {
+            Text = text;
+        }
+
+        // The root node of a grid.
+        public TreeGridViewNode(TreeGridView grid) : this()
+        {
+            Grid = grid;
+        }
         /// <summary>
         /// Sets the flag directly, skipping the has-children rule, the veto and the grid
         /// notifications.

@@ -12,6 +12,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Editors
     /// </summary>
     public partial class BitDescriptionCollectionEditor : CollectionEditor
     {
+        private System.ComponentModel.ITypeDescriptorContext context;
+        private ICollection<BitDescription> collection;
+        private CollectionForm collectionForm;
+
+        public BitDescriptionCollectionEditor(System.Type type) : base(type)
+        {
+        }
+
         /// <summary>
         /// Edit value
         /// </summary>
@@ -75,7 +83,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Editors
         protected override object CreateInstance(System.Type itemType)
         {
             // Create a bit description
-            var description = new BitDescription(GetNextBit());
+            var description = new BitDescription(GetNextBit(), null);
             // The default name follows the bit number, so bit 3 is named "Value3".
             description.Name = "Value" + description.BitNumber.ToString();
             return description;

@@ -10,6 +10,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     /// </summary>
     public class ChannelTreeNode : BrowsableTreeNode
     {
+        public ChannelTreeNode(string text) : base(text)
+        {
+        }
+
         public override void OnBrowsingFinished(System.Collections.Generic.IEnumerable<object> results)
         {
             // Returns without adding anything when the node has no child collection.

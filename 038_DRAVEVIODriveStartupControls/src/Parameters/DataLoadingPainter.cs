@@ -14,6 +14,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         private Image _Image;
 
         private Image Image { get { return _Image; } set { _Image = value; } }
+
+        public DataLoadingPainter(TreeGridView grid, Image image) : base(grid)
+        {
+            Image = image;
+        }
     
         /// <summary>
         /// Draws the loading image only in the first column and only while the node is in the
@@ -31,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
                 {
                     // The image starts after the measured text width plus a 5 px gap, e.g. 60 px
                     // of text puts it 65 px in from the cell's left edge.
-                    Size size = TextRenderer.MeasureText(node.Text, CellStyle.Font);
+                    Size size = TextRenderer.MeasureText(node.Text, PaintEventArgs.CellStyle.Font);
                     Rectangle rect = PaintEventArgs.CellBounds.TrimLeft(size.Width + 5);
                     DrawImage(Image, rect);
                 }

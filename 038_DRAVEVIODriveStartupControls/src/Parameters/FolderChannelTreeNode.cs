@@ -15,6 +15,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     /// </summary>
     internal class FolderChannelTreeNode : BrowsableTreeNode<Folder>
     {
+        public FolderChannelTreeNode(Folder value) : base(value)
+        {
+        }
+
 
         private ContextMenuStrip _GroupContextMenu;
 

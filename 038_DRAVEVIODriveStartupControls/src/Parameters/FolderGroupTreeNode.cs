@@ -20,6 +20,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     internal partial class FolderGroupTreeNode : BrowsableTreeNode<Folder>
         ,IParametersProvider
     {
+        public FolderGroupTreeNode(Folder value) : base(value)
+        {
+        }
+
         public override bool IsFolderNode => true;
 
         public override NodeState State

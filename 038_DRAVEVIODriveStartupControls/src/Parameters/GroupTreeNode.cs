@@ -12,6 +12,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 {
     public partial class GroupTreeNode : BrowsableTreeNode, IParametersProvider
     {
+        public GroupTreeNode(string text) : base(text)
+        {
+        }
+
         /// <summary>
         /// The folder icon follows the load state: only Success shows the enabled folder, every
         /// other state shows the disabled one.

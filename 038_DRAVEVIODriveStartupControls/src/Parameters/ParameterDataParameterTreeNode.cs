@@ -13,6 +13,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     /// </summary>
     internal class ParameterDataParameterTreeNode : ValueTreeGridViewNode<ParameterData>, IParametersProvider
     {
+        public ParameterDataParameterTreeNode(IParameter parameter) : base(new ParameterData(parameter))
+        {
+        }
+
         public virtual IParameter Parameter { get; private set; }
         
         protected virtual IDriveLanguageSourceItem GetDefaultDriveLanguage()
