@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     internal partial class FolderGroupTreeNode : BrowsableTreeNode<Folder>
         ,IParametersProvider
     {
-        public FolderGroupTreeNode(Folder value) : base(value)
+        public FolderGroupTreeNode(string name) : base(new Folder { Name = name })
         {
         }
 

@@ -23,6 +23,24 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
 		protected readonly IDSLoggerManager m_loggerManager;
 		private WizardStepsBrowser m_Browser;
 
+		public StepTreeNode(WizardStepsBrowser browser, DRAVEVIO.DataStructures.TreeNode<IWizardStep> node, IDSLoggerManager loggerManager)
+		{
+			m_Browser = browser;
+			m_Node = node;
+			m_loggerManager = loggerManager;
+			m_synchronizationContext = SynchronizationContext.Current;
+			// Detached again by OnBrowserCleared and Dispose.
+			m_Browser.Cleared += OnBrowserCleared;
+			if (m_Node?.Value != null)
+			{
+				m_Node.Value.EnabledChanged += OnStepEnabledChanged;
+				m_Node.Value.VisbleChanged += OnStepVisibleChanged;
+				m_Node.Value.StateChanged += OnStepStateChanged;
+				m_Node.Value.TranslatedTextsChanged += OnStepTranslatedTextsChanged;
+			}
+			UpdateIconAndFont();
+		}
+
 		public virtual bool IsDisposed { get; private set; }
 
 		public virtual IWizardStep Step => m_Node?.Value;
