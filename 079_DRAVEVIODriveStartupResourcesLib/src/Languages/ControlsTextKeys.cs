@@ -114,4 +114,10 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string StrRevision = "StrRevision";
         public const string StrSoftwareVersions = "StrSoftwareVersions";
     }
+
+    public static class LocalizableKey
+    {
+        public const string OnlineOption = "OnlineOption";
+        public const string Modified = "Modified";
+    }
 }
