@@ -8,6 +8,14 @@ namespace DRAVEVIO.DriveStartup.Controls
 {
     public class ActualParametersFilter : UserControl, IComponentTextInitialization
     {
+        // The bits of Filter.
+        [System.Flags]
+        public enum Filtering
+        {
+            Online = 1,
+            Modified = 2
+        }
+
         public ActualParametersFilter()
         {
             InitializeComponent();
