@@ -143,7 +143,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
 
             SetRowStyle(view, parameter, e.RowIndex);
-            view[@"ValueCol", e.RowIndex].ToolTipText = parameter.ToolTipText;
+            view[@"ValueCol", e.RowIndex].ToolTipText = parameter.TooltipText;
         }
 
         private void SetRowStyle(System.Windows.Forms.DataGridView sender, BaseParameterItem parameter, int index)

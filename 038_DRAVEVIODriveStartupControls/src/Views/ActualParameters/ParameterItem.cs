@@ -29,6 +29,16 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
         {
         }
 
+        public ParameterItem(IParameter parameter, bool readOnly, IDSLoggerManager loggerManager) : base(parameter, readOnly, loggerManager)
+        {
+        }
+
+        // A step item shown under its display name rather than its address.
+        public ParameterItem(ParameterAddress address, string displayName, bool readOnly, IDSLoggerManager loggerManager) : base(address, readOnly, loggerManager)
+        {
+            Parameter = displayName;
+        }
+
         [Browsable(false)]
         public virtual string TooltipText
         {
@@ -42,7 +52,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
                 // repeated status refreshes raise no event for it.
                 if (string.Equals(toolTipText, value, StringComparison.Ordinal)) return;
                 toolTipText = value;
-                OnPropertyChanged(ParameterItemPropertyKeys.TooltipTextKey);
+                OnPropertyChanged(nameof(TooltipText));
             }
         }
 
@@ -58,8 +68,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
             TooltipText = GetTooltipText();
             // The pin and status notifications are raised on every refresh, even when neither
             // value has changed.
-            OnPropertyChanged(ParameterItemPropertyKeys.PingKey);
-            OnPropertyChanged(StatusKey);
+            OnPropertyChanged(nameof(Pin));
+            OnPropertyChanged(nameof(Status));
         }
 
         /// <summary>
