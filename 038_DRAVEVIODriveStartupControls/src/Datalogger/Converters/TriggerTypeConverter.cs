@@ -12,6 +12,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.Converters
     /// </summary>
     public class TriggerTypeConverter : EnumConverter
     {
+        public TriggerTypeConverter() : base(typeof(TriggerType))
+        {
+        }
+
         #region Methods
 
         /// <summary>

@@ -595,7 +595,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 RefreshPlotData();
 
                 PropertiesChanged?.Invoke(this, new DataloggerChangedEventArgs(this, true, "MODEL_CONFIGURE"));
-                ModelConfigured?.Invoke(this, new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Auto));
+                ModelConfigured?.Invoke(this, new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Drive));
 
                 // Synchronized is set in finally from this flag, so any exception or early return
                 // leaves the model unsynchronized.
@@ -638,7 +638,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 // drive, so it is always marked unsynchronized.
                 Synchronized = false;
                 // For Configure Plots Data
-                ModelConfigured?.Invoke(this, new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Configure));
+                ModelConfigured?.Invoke(this, new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Deserialization));
                 // Trigger Signal Change
                 PropertiesChanged?.Invoke(this, new DataloggerChangedEventArgs(this, true, "MODEL_CONFIGURE"));
             }
@@ -670,7 +670,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 _suspendNotification = false;
                 Synchronized = false;
                 // For Configure Plots Data
-                ModelConfigured?.Invoke(this, new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Configure));
+                ModelConfigured?.Invoke(this, new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Deserialization));
                 // Trigger Signal Change
                 PropertiesChanged?.Invoke(this, new DataloggerChangedEventArgs(this, true, "MODEL_CONFIGURE"));
             }
@@ -855,7 +855,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             _viewModelConverter.CopyDataLoggerToModel(_dataloggerManager, this);
             RefreshPlotData();
 
-            ModelConfiguredEventArgs args = new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Auto);
+            ModelConfiguredEventArgs args = new ModelConfiguredEventArgs(ModelConfiguredEventArgs.ConfiguredMode.Drive);
             ModelConfigured?.Invoke(this, args);
 
             return true;
