@@ -120,4 +120,17 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string OnlineOption = "OnlineOption";
         public const string Modified = "Modified";
     }
+
+    public static class MC
+    {
+        public static class Core
+        {
+            public const string TRIGGER_NAME = "TRIGGER_NAME";
+        }
+
+        public static class DataLogger
+        {
+            public const string INVALID_PARAMETER = "INVALID_PARAMETER";
+        }
+    }
 }
