@@ -17,6 +17,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         #region private Members
 
         private readonly Chart _chart;
+        // The plot's chart area, as the plot designer names it.
+        private const string ChartAreaName = "ChartArea1";
         private PointF topLeft;
         private PointF downRight;
         private StringFormat _stringFormat;
