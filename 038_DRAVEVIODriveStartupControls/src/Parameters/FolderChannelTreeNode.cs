@@ -15,7 +15,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     /// </summary>
     internal class FolderChannelTreeNode : BrowsableTreeNode<Folder>
     {
-        public FolderChannelTreeNode(Folder value) : base(value)
+        public FolderChannelTreeNode(string name) : base(new Folder { Name = name })
         {
         }
 
