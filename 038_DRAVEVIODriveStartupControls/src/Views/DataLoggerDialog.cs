@@ -74,7 +74,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
 		[SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors", Justification = "Virtual methods called from constructor are there for inheritance and made virtual to comply rules.")]
 		public DataLoggerDialog(
-			IDriveConnectivityService deviceConnectivityService, 
+			IDeviceConnectivityService deviceConnectivityService, 
 			IParametersSelectorForChannel parametersSelector, 
 			IUIService uiService, 
 			IAddSignalManager addSignalManager, 
