@@ -70,7 +70,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 int max = 0;
                 // The panel flows right to left, so adding in reverse shows the options left to
                 // right in array order, with the first option added last.
-                foreach (DialogOption option in value.Reverse())
+                foreach (DialogOption option in Enumerable.Reverse(value))
                 {
                     Button btn = new Button();
                     btn.Text = option.DisplayString;

@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             navigationService.StepChanged += OnStepChanged;
             // The help service is optional; if it cannot be resolved the field stays null and the
             // icon remains disabled.
-            context.TryResolve<IHelpService>(ref helpService);
+            context.TryResolve<IHelpService>(out helpService);
             // Runs the state check once on connect so the icon reflects the step that is already
             // current, not only later step changes.
             OnStepChanged(null, EventArgs.Empty);

@@ -107,7 +107,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             this.SuspendLayout();
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.Name = Properties.Resources.Parameter;
+            this.Name = "NumericParameterControl";
             this.Size = new Size(337, 20);
             this.ResumeLayout(false);
             this.PerformLayout();
