@@ -63,7 +63,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.Converters
 				// A property without a PropertyOrderAttribute gets order 0.
 				orderPairs.Add(new PropertyOrderPair(propertyDescriptor.Name, displayOrder?.Order ?? 0));
 
-				if (propertyDescriptor.Name == nameof(DataLoggerSettingsViewModel.LoggingInterval))
+				if (propertyDescriptor.Name == nameof(DataLoggerSettingsViewModel.Interval))
 				{
 					var localizedDisplayNameAttribute =
 						propertyDescriptor.Attributes.OfType<LocalizedDisplayNameAttribute>().FirstOrDefault();
@@ -74,7 +74,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.Converters
 						localizedDisplayNameAttribute.OutsideName =
 							string.Format(Translator.Translate(localizedDisplayNameAttribute.ResourceName), 1);
 
-					UpdateReadOnlyIfExist(propertyDescriptor, nameof(DataLoggerSettingsViewModel.LoggingInterval),
+					UpdateReadOnlyIfExist(propertyDescriptor, nameof(DataLoggerSettingsViewModel.Interval),
 						() => model.IsIntervalReadonly(), model.Parent?.LoggerManager);
 				}
 
