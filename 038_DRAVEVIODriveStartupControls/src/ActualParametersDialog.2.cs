@@ -187,7 +187,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             if ((chs == null) || (chs.All(p => p.EventArgs.ChannelId == DriveChannel.Control)) || (chs.All(p => p.EventArgs.ChannelId == DriveChannel.Unknown)))
                 return;
 
-            UpdateChannelsInfo(chs.Select(p => p.EventArgs.ChannelInfo).ToList());
+            Read(chs.Select(p => p.EventArgs.Channel).ToList());
         }
 
         private void OnConfigChanged(ConfigurationChangedEventArgs args)
