@@ -83,7 +83,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private void NavigationService_SelectedItemChanged(object sender, EventArgs e)
     {
-      _refreshDataScheduler.Stop();
+      _refreshDataScheduler.Clear();
       DJ72n4bpJy();
 
       // The handler is detached from the previous configuration first, so that configuration stops
@@ -114,7 +114,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
       // Work pending on the scheduler is stopped before reloading, so reads that belong to the
       // previous step do not run against the new data.
-      _refreshDataScheduler.Stop();
+      _refreshDataScheduler.Clear();
       ReloadData(false);
     }
 
