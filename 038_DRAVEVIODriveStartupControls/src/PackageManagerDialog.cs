@@ -8,7 +8,6 @@ using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.ResourcesLib;
 using DRAVEVIO.DriveStartup.ResourcesLib.Properties;
-using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using Languages = DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;

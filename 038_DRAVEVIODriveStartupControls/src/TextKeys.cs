@@ -1,8 +1,8 @@
-namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
+namespace DRAVEVIO.DriveStartup.Controls
 {
-    // Keys of the texts the controls (038) look up with Translator; a key names its text.
+    // Keys of the texts the controls look up with Translator; a key names its text.
 
-    public static class Texts
+    internal static class Texts
     {
         public const string Add = "Add";
         public const string Apply = "Apply";
@@ -37,7 +37,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string Remove = "Remove";
     }
 
-    public static class PackagingLanguageResources
+    internal static class PackagingLanguageResources
     {
         public const string MissingSoftwareTypeMessage = "MissingSoftwareTypeMessage";
         public const string PackageManagerDialog_OpenFileDialog_Filter = "PackageManagerDialog_OpenFileDialog_Filter";
@@ -45,7 +45,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string SaveQuestionMessage = "SaveQuestionMessage";
     }
 
-    public static class DataLoggerResources
+    internal static class DataLoggerResources
     {
         public const string boardNotFound = "boardNotFound";
         public const string configureComplete = "configureComplete";
@@ -55,7 +55,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string unableSetData = "unableSetData";
     }
 
-    public static class StringIds
+    internal static class StringIds
     {
         public const string CumulativeOutputsNotAvailableForPlotting = "CumulativeOutputsNotAvailableForPlotting";
         public const string MessagePlotParameterFailedToRead = "MessagePlotParameterFailedToRead";
@@ -64,7 +64,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string PlotDialogTitle = "PlotDialogTitle";
     }
 
-    public static class Messages
+    internal static class Messages
     {
         public const string BUTTON_TOOLTIP_CLEAR = "BUTTON_TOOLTIP_CLEAR";
         public const string BUTTON_TOOLTIP_COMMENTS = "BUTTON_TOOLTIP_COMMENTS";
@@ -75,7 +75,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string BUTTON_TOOLTIP_UPLOAD = "BUTTON_TOOLTIP_UPLOAD";
     }
 
-    public static class LanguageKeys
+    internal static class LanguageKeys
     {
         public const string DifferentValue = "DifferentValue";
         public const string NaN = "NaN";
@@ -85,7 +85,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string ReadOnlyVariable = "ReadOnlyVariable";
     }
 
-    public static class Language
+    internal static class Language
     {
         public const string Com0001 = "Com0001";
         public const string Com0045 = "Com0045";
@@ -96,7 +96,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string SavingDrive = "SavingDrive";
     }
 
-    public static class ResourceString
+    internal static class ResourceString
     {
         public const string BTN_WRITE = "BTN_WRITE";
         public const string FRM_WRITE_PARAMETER_VALUE = "FRM_WRITE_PARAMETER_VALUE";
@@ -104,7 +104,7 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string LABEL_PARAMETER_NAME = "LABEL_PARAMETER_NAME";
     }
 
-    public static class Resource
+    internal static class Resource
     {
         public const string StrControlBoards = "StrControlBoards";
         public const string StrInformationPulsewidthModulatorSoftware = "StrInformationPulsewidthModulatorSoftware";
@@ -115,20 +115,20 @@ namespace DRAVEVIO.DriveStartup.ResourcesLib.Languages
         public const string StrSoftwareVersions = "StrSoftwareVersions";
     }
 
-    public static class LocalizableKey
+    internal static class LocalizableKey
     {
         public const string OnlineOption = "OnlineOption";
         public const string Modified = "Modified";
     }
 
-    public static class MC
+    internal static class MC
     {
-        public static class Core
+        internal static class Core
         {
             public const string TRIGGER_NAME = "TRIGGER_NAME";
         }
 
-        public static class DataLogger
+        internal static class DataLogger
         {
             public const string INVALID_PARAMETER = "INVALID_PARAMETER";
         }
