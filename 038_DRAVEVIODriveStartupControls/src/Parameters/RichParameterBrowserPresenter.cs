@@ -14,6 +14,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     {
         private readonly ICommandRepository _commandRepository;
 
+        public RichParameterBrowserPresenter(DRAVEVIO.DriveStartup.DriveConnectivity.Api.DriveConnectivity.IGroupBrowser groupBrowser, IParameterBrowserView view, ICommandRepository commandRepository,
+            Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, IParametersProvider parametersProvider, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(groupBrowser, view, loggerManager)
+        {
+            _commandRepository = commandRepository;
+            eventAggregator.GetEvent<ValueWrittenEvent>().Subscribe(OnParameterReadWrite, Microsoft.Practices.Prism.PubSubEvents.ThreadOption.UIThread);
+        }
+
         public override void OnParameterDoubleClick(ParameterEventArgs args)
         {
             base.OnParameterDoubleClick(args);
