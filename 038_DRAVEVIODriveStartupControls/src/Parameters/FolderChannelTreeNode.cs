@@ -15,6 +15,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     /// </summary>
     internal class FolderChannelTreeNode : BrowsableTreeNode<Folder>
     {
+        public FolderChannelTreeNode(string name) : base(new Folder { Name = name })
+        {
+        }
+
 
         private ContextMenuStrip _GroupContextMenu;
 

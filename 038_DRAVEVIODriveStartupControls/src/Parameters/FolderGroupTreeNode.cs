@@ -20,6 +20,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     internal partial class FolderGroupTreeNode : BrowsableTreeNode<Folder>
         ,IParametersProvider
     {
+        public FolderGroupTreeNode(string name) : base(new Folder { Name = name })
+        {
+        }
+
         public override bool IsFolderNode => true;
 
         public override NodeState State
@@ -29,7 +33,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             set
             {
                 base.State = value;
-                Image = (value == NodeState.Loaded) ? ImageResources.Folder : ImageResources.FolderDisabled;
+                Image = (value == NodeState.Browsed) ? ImageResources.Folder : ImageResources.FolderDisabled;
             }
         }
 
@@ -111,7 +115,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         protected virtual IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
             // The fallback language used when ListParameters is called without one.
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.Default, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.NotSelected, true));
         }
     }
 }

@@ -12,6 +12,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 {
     public partial class GroupTreeNode : BrowsableTreeNode, IParametersProvider
     {
+        public GroupTreeNode(string text) : base(text)
+        {
+        }
+
         /// <summary>
         /// The folder icon follows the load state: only Success shows the enabled folder, every
         /// other state shows the disabled one.
@@ -26,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
                 base.State = value;
                 switch (value)
                 {
-                    case NodeState.Success:
+                    case NodeState.Browsed:
                         ImageIndex = Images.Folder;
                         // The selected icon is set to the same index so the folder does not change
                         // look when the node is selected.
@@ -139,7 +143,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         protected virtual IDriveLanguageSourceItem GetDefaultDriveLanguage()
         {
             // A new item is built on each call, with the default language.
-            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.Default, true));
+            return new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.NotSelected, true));
         }
     }
 }
