@@ -206,7 +206,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                         // Removed items are unsubscribed before their series is dropped, so later
                         // property changes from them no longer reach this plot.
                         item.PropertyChanged -= OnDataSeriesPropertyChanged;
-                        RemoveSeries(item);
+                        OnDataItemRemoved(item);
                     }
                     break;
                 case NotifyCollectionChangedAction.Reset:

@@ -149,7 +149,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// chart is added after the button so the docked chart fills the rest while the button
         /// stays in the corner.
         /// </summary>
-        private void InitializeComponent()
+        protected void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Plot));

@@ -125,7 +125,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             foreach (var dataItem in ReadOnlyDataItems)
             {
-                dataItem.CultureChanged(configpkgLanguageEnum);
+                dataItem.OnConfigpkgLanguageChanged(configpkgLanguageEnum);
             }
         }
 
@@ -133,7 +133,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             foreach (var dataItem in ReadOnlyDataItems)
             {
-                dataItem.DriveLanguageCultureChanged(driveLanguageEnum);
+                dataItem.OnDriveLanguageChanged(driveLanguageEnum);
             }
         }
 
@@ -203,7 +203,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             lock (m_syncRoot)
             {
-                m_dataItems.RemoveRange(items);
+                foreach (var item in items.ToList())
+                    m_dataItems.Remove(item);
             }
         }
 
@@ -224,12 +225,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
             // Removing each handler before adding it keeps exactly one subscription, even when the
             // same item is added more than once.
-            item.XAxisUnitVisibleChanged -= OnXAxisUnitVisibleChanged;
-            item.XAxisUnitVisibleChanged += OnXAxisUnitVisibleChanged;
-            item.YAxisUnitVisibleChanged -= OnYAxisUnitVisibleChanged;
-            item.YAxisUnitVisibleChanged += OnYAxisUnitVisibleChanged;
-            item.LegendVisibleChanged -= OnLegendVisibleChanged;
-            item.LegendVisibleChanged += OnLegendVisibleChanged;
+            item.PropertyChanged -= OnDataSeriesPropertyChanged;
+            item.PropertyChanged += OnDataSeriesPropertyChanged;
 
             // Thresholds are recalculated after each added series so they reflect the new data.
             SetThreshold(this);
@@ -241,9 +238,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
             m_Chart.Series.Remove(series);
 
-            item.XAxisUnitVisibleChanged -= OnXAxisUnitVisibleChanged;
-            item.YAxisUnitVisibleChanged -= OnYAxisUnitVisibleChanged;
-            item.LegendVisibleChanged -= OnLegendVisibleChanged;
+            item.PropertyChanged -= OnDataSeriesPropertyChanged;
         }
 
         /// <summary>
@@ -267,7 +262,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             {
                 if (m_printer != null)
                 {
-                    m_printer.SaveToBitmap(fileName, silent);
+                    m_printer.PrintToBitmap(fileName, silent);
                 }
             }
         }
@@ -288,7 +283,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public virtual IEnumerable<DataItem> GetDataItemsByTranslationId(string translationId)
         {
-            return ReadOnlyDataItems.Where(dataItem => string.Equals(dataItem.TranslationId, translationId));
+            return ReadOnlyDataItems.Where(dataItem => dataItem.IfTranslationIdMatch(translationId));
         }
 
         public virtual ITranslationEntry GetDataItemTranslation(DataItem dataItem, string translationId, string languageId)
