@@ -467,7 +467,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.MemoryAllocationResult))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.StatusData))
             {
                 RaiseStatusChanged();
             }

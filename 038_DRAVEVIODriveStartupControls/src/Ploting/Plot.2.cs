@@ -280,7 +280,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			// data do not count.
 			if (m_dataItems.Count > 0)
 			{
-				return m_dataItems.Any(dataItem => dataItem.DataRef.Count > 0);
+				return m_dataItems.Any(dataItem => dataItem.Data.Count > 0);
 			}
 
 			return false;

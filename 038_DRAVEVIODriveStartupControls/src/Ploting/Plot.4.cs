@@ -133,8 +133,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // leaves their range unclamped.
             if (axis.AxisName == AxisName.X || axis.AxisName == AxisName.X2)
             {
-                axisMinValue = XAxisMinimumLimit;
-                axisMaxValue = XAxisMaximumLimit;
+                axisMinValue = GetMinRangeValue();
+                axisMaxValue = GetMaxRangeValue();
             }
             else
             {

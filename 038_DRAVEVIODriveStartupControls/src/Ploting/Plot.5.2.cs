@@ -35,7 +35,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 chart.SuspendLayout();
                 try
                 {
-                    ToolTipContent = string.Empty;
+                    Tooltip = string.Empty;
                     m_dataItems.Clear();
                     InitializeChart();
                     chart.Invalidate();
