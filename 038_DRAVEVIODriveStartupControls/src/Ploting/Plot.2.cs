@@ -103,20 +103,20 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 				return;
 			}
 
-			double fixedSize = ViewSettings.XAxisFixedSize;
+			double fixedSize = m_xAxisLength / 1000d;
 			if (fixedSize > 0)
 			{
 				double position = double.NaN;
 				double size = fixedSize;
-				var min = ValueAdapter.GetValue(dataMin);
-				var max = ValueAdapter.GetValue(dataMax);
+				var min = dataMin;
+				var max = dataMax;
 				// Only when the data outruns the fixed window (for example max 12 with a window of
 				// 10) are the axis limits widened; the view position and size are read first and
 				// written back after setting Minimum and Maximum so the visible window keeps its
 				// place and width.
 				if (max > fixedSize)
 				{
-					PrepareFixedSizeView();
+					UpdateXAxis();
 					position = ChartArea.AxisX.ScaleView.Position;
 					size = ChartArea.AxisX.ScaleView.Size;
 					ChartArea.AxisX.Minimum = min;
@@ -132,7 +132,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 				// so the latest values stay visible.
 				if (ChartArea.AxisX.ScaleView.IsZoomed)
 				{
-					var max = ValueAdapter.GetValue(dataMax);
+					var max = dataMax;
 					ChartArea.AxisX.ScaleView.Size = double.NaN;
 					ChartArea.AxisX.ScaleView.Position = max;
 				}
@@ -141,7 +141,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 					// Unzoomed, the axis spans the full data from CalculateXMin to the data end
 					// and any size limits on the view are cleared.
 					ChartArea.AxisX.Minimum = CalculateXMin();
-					ChartArea.AxisX.Maximum = ValueAdapter.GetValue(dataMax);
+					ChartArea.AxisX.Maximum = dataMax;
 					ChartArea.AxisX.ScaleView.Size = double.NaN;
 					ChartArea.AxisX.ScaleView.MinSize = double.NaN;
 				}
@@ -176,8 +176,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		{
 			if (!double.IsNaN(startPoint) && !double.IsNaN(endPoint))
 			{
-				var end = ValueAdapter.GetValue(endPoint);
-				var start = ValueAdapter.GetValue(startPoint);
+				var end = endPoint;
+				var start = startPoint;
 				var length = end - start;
 				// The zoom is reset first so the new view replaces the current one instead of
 				// stacking on the zoom history.
@@ -195,8 +195,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		{
 			if (!double.IsNaN(startPoint) && !double.IsNaN(endPoint))
 			{
-				var end = ValueAdapter.GetValue(endPoint);
-				var start = ValueAdapter.GetValue(startPoint);
+				var end = endPoint;
+				var start = startPoint;
 				var length = end - start;
 				// As for the horizontal axis, the previous zoom is dropped before applying the new
 				// range.
