@@ -145,8 +145,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void OnAxisViewChanged(object sender, ViewEventArgs e)
         {
-            UpdateZoomSlider();
-            ForceScreenShotRedraw();
+            OnViewChangedByUser();
+            Chart.Invalidate();
         }
 
         private void m_chart_MouseDown(object sender, MouseEventArgs e)

@@ -39,7 +39,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     m_dataItems.Clear();
                     InitializeChart();
                     chart.Invalidate();
-                    ApplyPlotSettings();
+                    AdjustAxises();
                     Refresh();
                 }
                 finally
@@ -55,7 +55,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// </summary>
         private void RedrawPlot()
         {
-            UpdatePlotData();
+            m_dataItems.FlushItemsData();
             Invalidate();
             chart.Invalidate();
             Update();

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using Cursor = System.Windows.Forms.DataVisualization.Charting.Cursor;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Point = System.Drawing.Point;
@@ -133,6 +134,34 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 ChartArea.AxisY.Maximum = yMax;
             }
         }
+
+        // The chart's starting state (constructor, RefreshUI): no series, axes reset, the X view of the set length.
+        private void InitializeChart()
+        {
+            RemoveAllSeries();
+            ResetAxes();
+            UpdateXAxis();
+        }
+
+        // Texts are translated once the control is loaded.
+        private void OnPlotLoad(object sender, EventArgs e) => InitializeComponentText();
+
+        // The context menu's X / Y items zoom that axis in where the menu was opened.
+        private void xValsMenu_Click(object sender, EventArgs e) => ZoomAxisIn(ChartArea.AxisX, m_contextMenuLocation.X);
+
+        private void yValsMenu_Click(object sender, EventArgs e) => ZoomAxisIn(ChartArea.AxisY, m_contextMenuLocation.Y);
+
+        // Mouse input on the chart is passed on as the plot's own.
+        private void chart_Click(object sender, EventArgs e) => OnClick(e);
+
+        private void chart_MouseMove(object sender, MouseEventArgs e) => OnMouseMove(e);
+
+        private void HandleMouseDown(MouseEventArgs e) => OnMouseDown(e);
+
+        // A changed item is redrawn with its scale and offset (DataItem leaves that to its view); the axes follow.
+        private void UpdateSeries(DataItem dataItem) => dataItem.ApplyScaleAndOffset();
+
+        private void UpdateRanges() => this.InvokeOnGui(AdjustAxises);
 
         private void ExportToClipboard(object sender, EventArgs e)
         {
