@@ -101,7 +101,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void InvokeRefreshPlot()
         {
-            Invoke(new Action(RefreshPlot));
+            Invoke(new Action(RedrawPlot));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -127,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             interval = Math.Abs(axis.ScaleView.ViewMaximum - axis.ScaleView.ViewMinimum);
             // Puts the cursor one quarter into the new view. With an interval of 40 and the cursor
             // at 100, the view starts at 90 and ends at 130.
-            point = GetCursorPosition(axis, index) - interval / 4d;
+            point = m_cursorArea.IndicatorAxisXPosition - interval / 4d;
 
             // Only the X axes are clamped to the configured limits. Passing NaN for the other axes
             // leaves their range unclamped.
