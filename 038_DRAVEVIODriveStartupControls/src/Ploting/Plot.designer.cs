@@ -52,7 +52,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 #region SaveFileDialog's Filter
                 m_imageSaveDialog = new SaveFileDialog
                 {
-                    Filter = Languages.Translator.Translate(Resources.SaveImageDialogFilter)
+                    Filter = ResourcesLib.Languages.Translator.Translate(Resources.SaveImageDialogFilter)
                 };
                 #endregion
 
