@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using Cursor = System.Windows.Forms.DataVisualization.Charting.Cursor;
 using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 using Point = System.Drawing.Point;
@@ -158,10 +157,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void HandleMouseDown(MouseEventArgs e) => OnMouseDown(e);
 
-        // A changed item is redrawn with its scale and offset (DataItem leaves that to its view); the axes follow.
-        private void UpdateSeries(DataItem dataItem) => dataItem.ApplyScaleAndOffset();
+        // A changed item is drawn again. Items notify also on each cursor move (Current), so nothing
+        // heavier runs here: the axes are fitted by the data flush and the zoom reset.
+        private void UpdateSeries(DataItem dataItem) => Chart.Invalidate();
 
-        private void UpdateRanges() => this.InvokeOnGui(AdjustAxises);
+        private void UpdateRanges() => Invalidate();
 
         private void ExportToClipboard(object sender, EventArgs e)
         {
