@@ -700,7 +700,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             Chart.Invalidate();
         }
 
-        private void InitializeControllerComponent()
+        protected void InitializeControllerComponent()
         {
             m_controller = new DataLoggerController();
             SuspendLayout();

@@ -178,7 +178,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// chart is added after the button so the docked chart fills the rest while the button
         /// stays in the corner.
         /// </summary>
-        protected void InitializeComponent()
+        private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Plot));
