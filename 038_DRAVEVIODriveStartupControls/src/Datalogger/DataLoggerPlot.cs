@@ -467,7 +467,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.StatusData))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.Status))
             {
                 RaiseStatusChanged();
             }
@@ -475,7 +475,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.TriggerStatus))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.TriggeredBy))
             {
                 RaiseStatusChanged();
             }
