@@ -163,6 +163,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void UpdateRanges() => Invalidate();
 
+        // The memory threshold follows the plot's estimated size, as the monitoring flush sets it (raised only).
+        private static void SetThreshold(Plot plot) => plot.m_memoryInterruptManager?.SetMinAvailableMemoryInMBIfLower(plot.EstimatePlotSizeInMemoryInMB());
+
         private void ExportToClipboard(object sender, EventArgs e)
         {
             using (var stream = new System.IO.MemoryStream())
