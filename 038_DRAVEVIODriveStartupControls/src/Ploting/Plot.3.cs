@@ -306,7 +306,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // The length is rounded to whole seconds and read on the calling thread, before being
             // applied on the UI thread.
             var lengthInSeconds = Convert.ToInt32(LengthInSeconds);
-            this.InvokeOnGui(() => ApplyLengthInSeconds(lengthInSeconds));
+            this.InvokeOnGui(() => XAxisLength = lengthInSeconds * 1000);
         }
     }
 }
