@@ -467,7 +467,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.MemoryAllocationResult))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.Status))
             {
                 RaiseStatusChanged();
             }
@@ -475,7 +475,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.TriggerStatus))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.TriggeredBy))
             {
                 RaiseStatusChanged();
             }
@@ -700,7 +700,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             Chart.Invalidate();
         }
 
-        private void InitializeControllerComponent()
+        protected void InitializeControllerComponent()
         {
             m_controller = new DataLoggerController();
             SuspendLayout();

@@ -145,8 +145,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void OnAxisViewChanged(object sender, ViewEventArgs e)
         {
-            UpdateZoomSlider();
-            ForceScreenShotRedraw();
+            OnViewChangedByUser();
+            Chart.Invalidate();
         }
 
         private void m_chart_MouseDown(object sender, MouseEventArgs e)
@@ -206,7 +206,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                         // Removed items are unsubscribed before their series is dropped, so later
                         // property changes from them no longer reach this plot.
                         item.PropertyChanged -= OnDataSeriesPropertyChanged;
-                        RemoveSeries(item);
+                        OnDataItemRemoved(item);
                     }
                     break;
                 case NotifyCollectionChangedAction.Reset:
@@ -306,7 +306,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // The length is rounded to whole seconds and read on the calling thread, before being
             // applied on the UI thread.
             var lengthInSeconds = Convert.ToInt32(LengthInSeconds);
-            this.InvokeOnGui(() => ApplyLengthInSeconds(lengthInSeconds));
+            this.InvokeOnGui(() => XAxisLength = lengthInSeconds * 1000);
         }
     }
 }

@@ -35,11 +35,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 chart.SuspendLayout();
                 try
                 {
-                    ToolTipContent = string.Empty;
+                    Tooltip = string.Empty;
                     m_dataItems.Clear();
                     InitializeChart();
                     chart.Invalidate();
-                    ApplyPlotSettings();
+                    AdjustAxises();
                     Refresh();
                 }
                 finally
@@ -55,7 +55,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// </summary>
         private void RedrawPlot()
         {
-            UpdatePlotData();
+            m_dataItems.FlushItemsData();
             Invalidate();
             chart.Invalidate();
             Update();

@@ -134,6 +134,38 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
         }
 
+        // The chart's starting state (constructor, RefreshUI): no series, axes reset, the X view of the set length.
+        private void InitializeChart()
+        {
+            RemoveAllSeries();
+            ResetAxes();
+            UpdateXAxis();
+        }
+
+        // Texts are translated once the control is loaded.
+        private void OnPlotLoad(object sender, EventArgs e) => InitializeComponentText();
+
+        // The context menu's X / Y items zoom that axis in where the menu was opened.
+        private void xValsMenu_Click(object sender, EventArgs e) => ZoomAxisIn(ChartArea.AxisX, m_contextMenuLocation.X);
+
+        private void yValsMenu_Click(object sender, EventArgs e) => ZoomAxisIn(ChartArea.AxisY, m_contextMenuLocation.Y);
+
+        // Mouse input on the chart is passed on as the plot's own.
+        private void chart_Click(object sender, EventArgs e) => OnClick(e);
+
+        private void chart_MouseMove(object sender, MouseEventArgs e) => OnMouseMove(e);
+
+        private void HandleMouseDown(MouseEventArgs e) => OnMouseDown(e);
+
+        // A changed item is drawn again. Items notify also on each cursor move (Current), so nothing
+        // heavier runs here: the axes are fitted by the data flush and the zoom reset.
+        private void UpdateSeries(DataItem dataItem) => Chart.Invalidate();
+
+        private void UpdateRanges() => Invalidate();
+
+        // The memory threshold follows the plot's estimated size, as the monitoring flush sets it (raised only).
+        private static void SetThreshold(Plot plot) => plot.m_memoryInterruptManager?.SetMinAvailableMemoryInMBIfLower(plot.EstimatePlotSizeInMemoryInMB());
+
         private void ExportToClipboard(object sender, EventArgs e)
         {
             using (var stream = new System.IO.MemoryStream())
