@@ -49,7 +49,7 @@ namespace SafetySetting2.ViewModel
         private IUiDrive _currentUiDrive;
         private IDriveParameterSource _driveParameterSource;
         private IDriveService _driveService;
-        private DriveAccessibility _driveState = DriveAccessibility.Disabled;
+        private DriveAccessibility _driveState = new DriveAccessibility(false);
         private TileFilterTypes _filter = TileFilterTypes.All;
         private ObservableCollection<FilterViewModel> _filterCategories = new ObservableCollection<FilterViewModel>();
         private bool _isConnectorReady;
@@ -186,16 +186,16 @@ namespace SafetySetting2.ViewModel
             // Events are hooked up and the drive state is set up before the commands exist; the
             // command properties are still null at this point, so neither step may rely on them.
             SubscribeToEvents();
-            InitializeDriveState();
+            UpdateDriveAccessibility();
 
             // Each command pairs an action with a can-execute check, and UpdateCommandStates is
             // what refreshes their enabled state, for example when CanConfigure changes.
-            LoadSettingsCommand = new DelegateCommand<object>(LoadSettings, CanLoadSettings);
-            SaveSettingsCommand = new DelegateCommand<object>(SaveSettings, CanSaveSettings);
-            ReadSettingsFromDriveCommand = new DelegateCommand<object>(ReadSettingsFromDrive, CanReadSettingsFromDrive);
-            ApplySettingsToDriveCommand = new DelegateCommand<object>(ApplySettingsToDrive, CanApplySettingsToDrive);
-            PrintReportCommand = new DelegateCommand<object>(PrintReport, CanPrintReport);
-            ChangePasswordCommand = new DelegateCommand<object>(ChangePassword, CanChangePassword);
+            LoadSettingsCommand = new DelegateCommand<object>(_ => Read(), CanConfigureSettings);
+            SaveSettingsCommand = new DelegateCommand<object>(_ => ExportToFile(), IsCardViewClosed);
+            ReadSettingsFromDriveCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, DownloadSafetySettingsAsync), CanReadSettingsFromDrive);
+            ApplySettingsToDriveCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, UploadSafetySettingsAsync), CanApplySettingsToDrive);
+            PrintReportCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, PrintSafetySettings), CanPrintReport);
+            ChangePasswordCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, OnChangePasswordCommandAsync), CanChangePassword);
             RebootFsoCommand = new DelegateCommand<object>(RebootFso, CanRebootFso);
 
             // Sets the initial view type to 0 before a view is attached.
