@@ -222,7 +222,7 @@ namespace SafetySetting2.Providers
             {
                 // A drive without a module is reported as NoModule rather than empty. This stops
                 // the caller from substituting the generic "FSO" default.
-                case FsoModuleType.NotPresent:
+                case FsoModuleType.UnknownOrNotSupported:
                     return LogicalSafetyEnum.NoModule.ToString();
 
                 case FsoModuleType.V22:

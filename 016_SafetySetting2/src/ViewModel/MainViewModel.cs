@@ -157,13 +157,13 @@ namespace SafetySetting2.ViewModel
             _passwordProvider = passwordWindowProvider;
             _windowManager = windowManager;
 
-            // The password window and the change password window are both given the same minimum
+            // The password window and the change password window are both given the same maximum
             // length of 8, so the two dialogs accept the same passwords.
-            passwordWindowProvider.MinimumPasswordLength = 8;
+            passwordWindowProvider.MaxLength = 8;
             passwordWindowProvider.Title = localizationProvider.GetTranslation("STRING_14126");
-            changePasswordWindowProvider.MinimumPasswordLength = 8;
-            // Both providers get the same localized owner text in one chained assignment.
-            _passwordProvider.Owner = _changePasswordWindowProvider.Owner = localizationProvider.GetTranslation("STRING_14192");
+            changePasswordWindowProvider.MaxLength = 8;
+            // Both providers get the same localized validation error text in one chained assignment.
+            _passwordProvider.ValidationErrorMessage = _changePasswordWindowProvider.ValidationErrorMessage = localizationProvider.GetTranslation("STRING_14192");
 
             // Subscribed so the view model can react to a language change; localized texts set
             // here, such as the window title, are read only once in this constructor.
@@ -180,8 +180,8 @@ namespace SafetySetting2.ViewModel
 
             // Both calls hand over the same parameter properties reader, so they must run after it
             // is created above and before any command can print or read history.
-            _safetyConfigurationReader.CompileHistoryProperties(_parameterPropertiesReader);
-            safetyPrinter.Initialize(_parameterPropertiesReader);
+            _safetyConfigurationReader.ParameterPropertiesReader = _parameterPropertiesReader;
+            safetyPrinter.ParameterPropertiesReader = _parameterPropertiesReader;
 
             // Events are hooked up and the drive state is set up before the commands exist; the
             // command properties are still null at this point, so neither step may rely on them.
@@ -211,12 +211,12 @@ namespace SafetySetting2.ViewModel
                 // them on their first read.
                 view.DataContext = this;
 
-                if (view.SanityErrorsView != null)
+                if (view.Errors != null)
                 {
                     // The errors list is bound to a single collection that is never replaced, so
                     // updates to its contents show up in the view without the binding being set
                     // again.
-                    view.SanityErrorsView.ItemsSource = _sanityErrors;
+                    view.Errors.ItemsSource = _sanityErrors;
                 }
 
                 // Gives the view a fixed automation id so UI automation can locate it.

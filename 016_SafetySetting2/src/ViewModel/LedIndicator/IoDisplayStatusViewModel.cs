@@ -528,7 +528,7 @@ namespace SafetySetting2.ViewModel.LedIndicator
             {
                 var dataType = parameter.ValueAsObject?.GetType() ?? typeof(object);
 
-                if (parameter.Type == DriveParameterType.UInt32 || parameter.Type == DriveParameterType.Int32 || parameter.Parameter.BitMask)
+                if (parameter.Type == DriveParameterType.Decimal || parameter.Parameter.BitMask)
                 {
                     if (!dataType.IsCastableTo(typeof(uint)))
                     {

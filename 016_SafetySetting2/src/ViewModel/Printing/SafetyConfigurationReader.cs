@@ -226,7 +226,7 @@ namespace SafetySetting2.ViewModel.Printing
             _progressDialog.CreateDialog(_localizationProvider.GetTranslation(@"正在获取监控面板安全界面参数..."), System.Windows.Visibility.Hidden, System.Windows.Visibility.Visible, false);
             // No buttons are offered, so the dialog cannot be cancelled and closes only when the
             // read finishes.
-            _progressDialog.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.NoButton;
+            _progressDialog.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.None;
             _progressDialog.Show();
             try
             {
