@@ -77,7 +77,7 @@ namespace SafetySetting2.ViewModel
             {
                 return result;
             }
-            result = await Task.Run(() => QOlkRI5dJA(newPassword));
+            result = await Task.Run(() => WritePasswordToDrive(newPassword));
             if (!string.IsNullOrWhiteSpace(result))
             {
                 return result;
@@ -96,7 +96,7 @@ namespace SafetySetting2.ViewModel
             bool isSuccess = false;
             try
             {
-                isSuccess = await Task.Run(() => Burg7Rj0K2(ref doCancel));
+                isSuccess = await Task.Run(() => Write(ref doCancel));
             }
             catch (Exception ex)
             {
@@ -124,7 +124,7 @@ namespace SafetySetting2.ViewModel
                 string translation3 = _localizationProvider.GetTranslation("ConfigFileCheckFailed");
                 _messageWindowProvider.ShowDialog(translation3, "", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
-            UDyk6MNm18(true);
+            UpdateIsPrintReportCommandEnabled(true);
             PA8kXx1Cts();
             return isSuccess;
         }

@@ -37,7 +37,7 @@ namespace SafetySetting2.ViewModel
             if (!disposing)
                 return;
 
-            _progressWindow.Dispose();
+            _progressWindow.Close();
             UnloadTiles();
             // Handlers are detached before the filters are disposed; ToList copies the collection
             // so the Clear afterwards does not affect the iteration.
@@ -75,7 +75,7 @@ namespace SafetySetting2.ViewModel
 
             if (_checker != null)
             {
-                _checker.SanityCheckCompleted -= z5WkyVtmv7;
+                _checker.UpdateUIRequestEvent -= OnSanityErrorsUpdated;
                 _checker.Dispose();
                 _checker = null;
             }

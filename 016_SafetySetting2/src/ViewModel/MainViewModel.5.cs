@@ -361,7 +361,7 @@ namespace SafetySetting2.ViewModel
 
         private string GetSafetyCongiguredDate()
         {
-            return !_driveState.IsEmpty ? _driveState.ToString() : null;
+            return !string.IsNullOrEmpty(_driveState.Description) ? _driveState.ToString() : null;
         }
         
         private void Save(string path)

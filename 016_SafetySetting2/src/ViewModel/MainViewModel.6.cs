@@ -56,7 +56,7 @@ namespace SafetySetting2.ViewModel
             // The drive commands are enabled only against a real server. Both fake server types
             // disable them.
             var isRealServer = !(_server.GetType() == typeof(FakeOpcServer) || _server.GetType() == typeof(FakeOpcServerFromFile));
-            UDyk6MNm18(false);
+            UpdateIsPrintReportCommandEnabled(false);
             IsRebootFsoCommandEnabled = IsChangePasswordCommandEnabled = IsApplySettingsToDriveCommandEnabled = IsReadSettingsFromDriveCommandEnabled = isRealServer;
         }
 
@@ -170,6 +170,16 @@ namespace SafetySetting2.ViewModel
 
         private void LocalizationProvider_LanguageChanged(object sender, LanguageChangedEventArgs e)
         {
+        }
+
+        private void OnSanityErrorsUpdated(object sender, EventArgs e)
+        {
+            // The shown list mirrors the checker's current errors.
+            _dispatcherProxy.Invoke(new Action(() =>
+            {
+                _sanityErrors.Clear();
+                _checker.SanityErrors.ForEach(_sanityErrors.Add);
+            }), Array.Empty<object>());
         }
 
         private void UiDrive_StateChanged(object sender, EventArgs e)

@@ -87,7 +87,7 @@ namespace SafetySetting2.ViewModel
         /// <summary>
         /// Polls the drive's response address until it reports one of the two awaited codes.
         /// Returns false if the server is not an OpcServer, on a password failure while awaiting
-        /// SAPRET_OK, or after ten tries.
+        /// SAP_TUCSO_PASSWD_OK, or after ten tries.
         /// </summary>
         private bool CheckResponseMessage(SapMsg responseMessage, SapMsg expectedResponseMessage)
         {
@@ -112,14 +112,14 @@ namespace SafetySetting2.ViewModel
                 var responseMessageValue = Convert.ToInt32(responseMessageObject);
                 // A value that does not parse as a SapMsg is treated as SAPRET_FAIL, so it never
                 // matches and the loop keeps polling.
-                var receivedMessage = LEQgO0NXks<SapMsg>(responseMessageValue.ToString(), SapMsg.SAPRET_FAIL);
+                var receivedMessage = ParseEnum<SapMsg>(responseMessageValue.ToString(), SapMsg.SAPRET_FAIL);
 
                 if (receivedMessage == responseMessage || receivedMessage == expectedResponseMessage)
                     return true;
 
-                // When waiting for a plain OK, a password failure is final: stop at once instead
+                // When waiting for the password OK, a password failure is final: stop at once instead
                 // of polling out the remaining retries.
-                if (responseMessage == SapMsg.SAPRET_OK && receivedMessage == SapMsg.SAP_TUCSO_PASSWD_FAIL)
+                if (responseMessage == SapMsg.SAP_TUCSO_PASSWD_OK && receivedMessage == SapMsg.SAP_TUCSO_PASSWD_FAIL)
                     return false;
 
                 System.Threading.Thread.Sleep(1000);

@@ -152,7 +152,7 @@ namespace SafetySetting2.ViewModel
             _checker = new SanityChecker(this, logger, localizationProvider, messageWindowProvider);
             // Subscribed before any settings are loaded so that no sanity result raised by the
             // checker is missed.
-            _checker.SanityErrorsUpdated += OnSanityErrorsUpdated;
+            _checker.UpdateUIRequestEvent += OnSanityErrorsUpdated;
 
             _passwordProvider = passwordWindowProvider;
             _windowManager = windowManager;
