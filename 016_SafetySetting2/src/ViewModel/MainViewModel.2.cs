@@ -89,7 +89,7 @@ namespace SafetySetting2.ViewModel
                 // already sees the refiltered tiles; SelectedFilter runs last, after listeners
                 // have the new value.
                 _filter = value;
-                FilterTiles();
+                SetFilters();
 
                 RaisePropertyChanged(nameof(Filter));
                 SelectedFilter();
@@ -106,7 +106,7 @@ namespace SafetySetting2.ViewModel
         public IGridViewEditionHandler GridViewEditionHandler
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => S2Etxk90Yu;
+            get => _gridViewEditionHandler;
         }
 
         public IoDisplayStatusViewModel IoDisplayStatusViewModel
@@ -489,8 +489,8 @@ namespace SafetySetting2.ViewModel
             {
                 var statusDriveInfo = new StatusDriveDTO();
                 statusDriveInfo.Channel = Channel;
-                statusDriveInfo.Node = Node;
-                return statusDriveInfo.Serialize();
+                statusDriveInfo.DriveNode = Node;
+                return Core.Lib.Utils.ClassSerializer.Serialize(statusDriveInfo);
             }
         }
 
@@ -507,16 +507,16 @@ namespace SafetySetting2.ViewModel
                 if (tiles == value)
                     return;
 
-                // FilterTiles and SortTiles run while the backing field still holds the previous
+                // SetFilters and SortTiles run while the backing field still holds the previous
                 // collection, so they act on the old tiles rather than on the incoming value,
                 // which is stored afterwards without being filtered or sorted here.
-                FilterTiles();
+                SetFilters();
                 SortTiles();
                 tiles = value;
 
-                // AutoSize works on the collection just stored, before PropertyChanged fires, so
-                // bound views receive a collection that has already been sized.
-                AutoSize(tiles, true);
+                // The subscription works on the collection just stored, before PropertyChanged fires, so
+                // bound views receive a collection that is already subscribed.
+                UpdateTilesSubscription(tiles, true);
                 RaisePropertyChanged(nameof(Tiles));
             }
         }

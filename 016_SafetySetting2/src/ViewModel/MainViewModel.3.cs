@@ -312,7 +312,7 @@ namespace SafetySetting2.ViewModel
 					// Iterates over a snapshot copy of the tiles.
 					tiles.ToList().ForEach(delegate(TileViewModel t)
 					{
-						t.OnTimePropertyChanged();
+						t.RefreshTitlesView();
 					});
 				}
 			}
@@ -337,7 +337,7 @@ namespace SafetySetting2.ViewModel
 			{
 				foreach (TileViewModel tile in tiles)
 				{
-					if (tile is ISlsTileViewmodel && tile.IsTileActive)
+					if (tile is ISlsTileViewmodel && tile.Enabled)
 					{
 						return true;
 					}

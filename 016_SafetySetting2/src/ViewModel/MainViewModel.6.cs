@@ -228,7 +228,7 @@ namespace SafetySetting2.ViewModel
 
         private void ViewTypeChanged_OnPropertyChanged(object owner, PropertyChangedEventArgs e)
         {
-            // AyftoskY9N guards against re-entry. SelectVisibleParameters and RefreshVisibility
+            // AyftoskY9N guards against re-entry. SelectVisibleParameters and RefreshTitlesView
             // can raise the same property changes again, and the flag stops that from recursing.
             if (ParametersInReadOnlyMode || AyftoskY9N)
             {
@@ -243,7 +243,7 @@ namespace SafetySetting2.ViewModel
             {
                 AyftoskY9N = true;
                 SelectVisibleParameters();
-                tiles?.ToList().ForEach(t => t.RefreshVisibility());
+                tiles?.ToList().ForEach(t => t.RefreshTitlesView());
             }
             finally
             {
