@@ -60,7 +60,7 @@ namespace SafetySetting2.ViewModel
             ResetParameterState();
             // Loading runs on a worker thread; the mode and command updates below run only after
             // it completes.
-            await Task.Run(new Action(LoadParameters));
+            await Task.Run(new Action(Read));
             ParametersInReadOnlyMode = false;
             if (!CanConfigure)
             {
@@ -70,7 +70,7 @@ namespace SafetySetting2.ViewModel
             {
                 ApplyConfigurationMode();
             }
-            RefreshCommands();
+            RefreshCanExecutes();
         }
 
         private async Task ExecuteSynchronizedTaskAsync(object sender, Func<object, Task> actionToExecute)

@@ -22,7 +22,7 @@ namespace SafetySetting2.ViewModel
         public void UpdateSafetySettingsTabTitle(bool loadFromFile, string filePath = null)
         {
             string toolTip = string.Empty;
-            this._dispatcherProxy.Invoke(() => SetSafetySettingsTabTitle(loadFromFile, filePath, toolTip));
+            this._dispatcherProxy.Invoke(() => UpdateWindowTitle(loadFromFile, filePath));
         }
 
         internal bool CanCloseView() => !QUoEqJnDdI;

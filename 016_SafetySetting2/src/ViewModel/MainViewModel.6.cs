@@ -179,7 +179,7 @@ namespace SafetySetting2.ViewModel
             {
                 _sanityErrors.Clear();
                 _checker.SanityErrors.ForEach(_sanityErrors.Add);
-            }), Array.Empty<object>());
+            }));
         }
 
         private void UiDrive_StateChanged(object sender, EventArgs e)
