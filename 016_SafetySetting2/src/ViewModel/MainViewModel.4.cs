@@ -296,6 +296,12 @@ namespace SafetySetting2.ViewModel
 
             tileCollection.ToList().ForEach(UnsubscribeTile);
         }
+
+        private void SubscribeTile(TileViewModel tile) => tile.ViewVisibilityChanged += UpdateViewTypeSelector;
+
+        private void UnsubscribeTile(TileViewModel tile) => tile.ViewVisibilityChanged -= UpdateViewTypeSelector;
+
+        private void FilterTile(TileViewModel tile) => tile?.Filter(Filter);
         #endregion Event Handling
 
         #region Invocation Helpers
