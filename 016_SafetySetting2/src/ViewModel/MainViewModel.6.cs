@@ -34,8 +34,8 @@ namespace SafetySetting2.ViewModel
                 if (values.Item1 != null)
                 {
                     User = values.Item1.User;
-                    SafetyFileVersion = CurrentVersionReader.GetCurrentVersion(values.Item1);
-                    SafetyFileDateTime = values.Item1.DateTime;
+                    SafetyFileVersion = values.Item1.SafetyFileVersion;
+                    SafetyFileDateTime = values.Item1.SafetyFileDateTime;
                 }
                 if (values.Item2 != null)
                 {
@@ -46,8 +46,8 @@ namespace SafetySetting2.ViewModel
             }
             catch
             {
-                _logger.Error($@"{_localizationProvider[LocalizationKeys.PartView]} {_localizationProvider[LocalizationKeys.Import]}");
-                _messageWindowProvider.Show(_localizationProvider[LocalizationKeys.Import]);
+                _logger.Error($@"{_localizationProvider.GetTranslation(LocalizationKeys.PartView)} {_localizationProvider.GetTranslation(LocalizationKeys.Import)}");
+                _messageWindowProvider.Show(_localizationProvider.GetTranslation(LocalizationKeys.Import));
             }
         }
 
@@ -67,7 +67,7 @@ namespace SafetySetting2.ViewModel
             var opcServer = _server as OpcServer;
             if (opcServer == null)
             {
-                return _localizationProvider[LocalizationKeys.CannotReboot];
+                return _localizationProvider.GetTranslation(LocalizationKeys.CannotReboot);
             }
             // The cached files for this drive sit in the temp folder under Channel\Node. They are
             // removed before the reboot so stale parameter files are not reused afterwards. A
@@ -88,22 +88,22 @@ namespace SafetySetting2.ViewModel
             var item = $@"{OpcPermissions.OPC_Tucso_Cmd}[{Channel}:{Node}]";
             if (opcServer.WriteVarStringValue(item, password) != 0)
             {
-                return _localizationProvider[LocalizationKeys.CannotReboot];
+                return _localizationProvider.GetTranslation(LocalizationKeys.CannotReboot);
             }
             // The three acknowledgements are awaited in protocol order: password accepted, request
             // accepted, command acknowledged. Each failure returns its own message, and the first
             // failure stops the sequence.
             if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
             {
-                return _localizationProvider[LocalizationKeys.RebootFailedPassword];
+                return _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedPassword);
             }
             if (!CheckResponseMessage(SapMsg.SAP_TUCSO_REQ_OK, SapMsg.SAP_TUCSO_REQ_OK))
             {
-                return _localizationProvider[LocalizationKeys.RebootFailedRequest];
+                return _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedRequest);
             }
             if (!CheckResponseMessage(SapMsg.SAP_TUCSO_CMD_OK, SapMsg.SAP_TUCSO_CMD_OK))
             {
-                return _localizationProvider[LocalizationKeys.RebootFailedAckCommand];
+                return _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedAckCommand);
             }
             // An empty string means success. Every failure path returns a localized message
             // instead.
