@@ -182,6 +182,14 @@ namespace Core.Lib.Utils
                 return md5.ComputeHash(stream);
         }
 
+        /// <summary>The message of the innermost exception.</summary>
+        public static string GetInnerException(Exception exception)
+        {
+            while (exception.InnerException != null)
+                exception = exception.InnerException;
+            return exception.Message;
+        }
+
         /// <param name="src"></param>
         /// <returns></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
