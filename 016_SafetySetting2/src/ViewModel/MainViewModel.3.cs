@@ -244,14 +244,14 @@ namespace SafetySetting2.ViewModel
 			// depends on it.
 			UpdateDriveAccessibility();
 			NotifyCommandsCanExecuteChanged();
-			// The USB parameter source gets the same swap: drop the old handlers, look up the new
+			// The parameter source gets the same swap: drop the old handlers, look up the new
 			// source, and subscribe only when it is not null.
 			if (_driveParameterSource != null)
 			{
 				_driveParameterSource.ConnectionChanged -= UiDrive_ConnectionChangedEvent;
 				((IAuthenticatedDriveParameterSource)_driveParameterSource).UserAuthenticationStateChanged -= UiDrive_UserAuthenticationStateChanged;
 			}
-			_driveParameterSource = _driveService.GetUsbDriveParameterSource(channel, drivenode);
+			_driveParameterSource = _server.GetParameterSource(channel, drivenode);
 			if (_driveParameterSource != null)
 			{
 				_driveParameterSource.ConnectionChanged += UiDrive_ConnectionChangedEvent;
@@ -354,7 +354,7 @@ namespace SafetySetting2.ViewModel
 				// The progress dialog is shown before any early return, so the finally block
 				// always has a dialog to close.
 				_progressWindow.CreateDialog(_localizationProvider.GetTranslation("SafetySetting.MessageBox.ReadingParametersFromFso"), Visibility.Hidden, Visibility.Visible, false);
-				_progressWindow.SetButtonShowType(Core.Lib.Interface.DialogEnums.ButtonShowType.None);
+				_progressWindow.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.None;
 				_progressWindow.Show();
 				// If parameters are already visible, the view is not read again.
 				if (VisibleParameters.Count > 0)
