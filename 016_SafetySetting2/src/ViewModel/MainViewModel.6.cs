@@ -194,7 +194,7 @@ namespace SafetySetting2.ViewModel
 
         private void RefreshLocalizationOnDispatcher()
         {
-            _dispatcherProxy.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
+            _dispatcherProxy.Invoke(NotifyCommandsCanExecuteChanged);
         }
 
         private void RaisePropertyChanged(string propertyName)
