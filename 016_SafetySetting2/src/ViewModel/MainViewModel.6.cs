@@ -172,6 +172,12 @@ namespace SafetySetting2.ViewModel
         {
         }
 
+        private void SubscribeToEvents()
+        {
+            // The view type handler follows this view model's own ViewTypeSelector/IsGridView changes.
+            PropertyChanged += ViewTypeChanged_OnPropertyChanged;
+        }
+
         private void OnSanityErrorsUpdated(object sender, EventArgs e)
         {
             // The shown list mirrors the checker's current errors.
