@@ -7,6 +7,10 @@ namespace Core.Lib.Utils
 {
     public static class RegistryUtils
     {
+        /// <summary>Registry value naming the safety settings' working folder, and that folder's own name.</summary>
+        public const string AnalogScriptingPath = "AnalogScriptingPath";
+        public const string FirmwareSpsCompose = "FirmwareSpsCompose";
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<string> GetModulesPaths()
         {
