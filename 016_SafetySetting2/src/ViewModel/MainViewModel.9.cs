@@ -35,7 +35,7 @@ namespace SafetySetting2.ViewModel
 			{
 				mY3k9ZpPIn();
 				d5Ig4cr0Yc();
-				vKOOpE0In8uluiyx5pH(_safetyFunctionsManager, this);
+				_safetyFunctionsManager.UpdateViewModel(this);
 				// Runs after the preparation calls above, so the visible parameters are chosen
 				// from state those calls have prepared.
 				SelectVisibleParameters();

@@ -196,7 +196,13 @@ namespace SafetySetting2.ViewModel
             ApplySettingsToDriveCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, UploadSafetySettingsAsync), CanApplySettingsToDrive);
             PrintReportCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, PrintSafetySettings), CanPrintReport);
             ChangePasswordCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, OnChangePasswordCommandAsync), CanChangePassword);
-            RebootFsoCommand = new DelegateCommand<object>(RebootFso, CanRebootFso);
+            // The reboot asks for the safety password first and shows the drive's refusal, if any.
+            RebootFsoCommand = new DelegateCommand<object>(o =>
+            {
+                if (!_passwordProvider.ShowDialog(o as System.Windows.Window)) return;
+                var message = RebootFso(_passwordProvider.Password);
+                if (!string.IsNullOrEmpty(message)) _messageWindowProvider.Show(message);
+            }, CanRebootFso);
 
             // Sets the initial view type to 0 before a view is attached.
             ViewTypeSelector = 0;
