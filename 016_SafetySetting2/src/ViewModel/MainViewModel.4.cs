@@ -22,7 +22,7 @@ namespace SafetySetting2.ViewModel
         public void UpdateSafetySettingsTabTitle(bool loadFromFile, string filePath = null)
         {
             string toolTip = string.Empty;
-            this._dispatcherProxy.Invoke(() => SetSafetySettingsTabTitle(loadFromFile, filePath, toolTip));
+            this._dispatcherProxy.Invoke(() => UpdateWindowTitle(loadFromFile, filePath));
         }
 
         internal bool CanCloseView() => !QUoEqJnDdI;
@@ -37,7 +37,7 @@ namespace SafetySetting2.ViewModel
             if (!disposing)
                 return;
 
-            _progressWindow.Dispose();
+            _progressWindow.Close();
             UnloadTiles();
             // Handlers are detached before the filters are disposed; ToList copies the collection
             // so the Clear afterwards does not affect the iteration.
@@ -75,7 +75,7 @@ namespace SafetySetting2.ViewModel
 
             if (_checker != null)
             {
-                _checker.SanityCheckCompleted -= z5WkyVtmv7;
+                _checker.UpdateUIRequestEvent -= OnSanityErrorsUpdated;
                 _checker.Dispose();
                 _checker = null;
             }
@@ -296,6 +296,12 @@ namespace SafetySetting2.ViewModel
 
             tileCollection.ToList().ForEach(UnsubscribeTile);
         }
+
+        private void SubscribeTile(TileViewModel tile) => tile.ViewVisibilityChanged += UpdateViewTypeSelector;
+
+        private void UnsubscribeTile(TileViewModel tile) => tile.ViewVisibilityChanged -= UpdateViewTypeSelector;
+
+        private void FilterTile(TileViewModel tile) => tile?.Filter(Filter);
         #endregion Event Handling
 
         #region Invocation Helpers

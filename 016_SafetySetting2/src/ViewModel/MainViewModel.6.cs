@@ -34,8 +34,8 @@ namespace SafetySetting2.ViewModel
                 if (values.Item1 != null)
                 {
                     User = values.Item1.User;
-                    SafetyFileVersion = CurrentVersionReader.GetCurrentVersion(values.Item1);
-                    SafetyFileDateTime = values.Item1.DateTime;
+                    SafetyFileVersion = values.Item1.SafetyFileVersion;
+                    SafetyFileDateTime = values.Item1.SafetyFileDateTime;
                 }
                 if (values.Item2 != null)
                 {
@@ -46,8 +46,8 @@ namespace SafetySetting2.ViewModel
             }
             catch
             {
-                _logger.Error($@"{_localizationProvider[LocalizationKeys.PartView]} {_localizationProvider[LocalizationKeys.Import]}");
-                _messageWindowProvider.Show(_localizationProvider[LocalizationKeys.Import]);
+                _logger.Error($@"{_localizationProvider.GetTranslation(LocalizationKeys.PartView)} {_localizationProvider.GetTranslation(LocalizationKeys.Import)}");
+                _messageWindowProvider.Show(_localizationProvider.GetTranslation(LocalizationKeys.Import));
             }
         }
 
@@ -56,7 +56,7 @@ namespace SafetySetting2.ViewModel
             // The drive commands are enabled only against a real server. Both fake server types
             // disable them.
             var isRealServer = !(_server.GetType() == typeof(FakeOpcServer) || _server.GetType() == typeof(FakeOpcServerFromFile));
-            UDyk6MNm18(false);
+            UpdateIsPrintReportCommandEnabled(false);
             IsRebootFsoCommandEnabled = IsChangePasswordCommandEnabled = IsApplySettingsToDriveCommandEnabled = IsReadSettingsFromDriveCommandEnabled = isRealServer;
         }
 
@@ -67,7 +67,7 @@ namespace SafetySetting2.ViewModel
             var opcServer = _server as OpcServer;
             if (opcServer == null)
             {
-                return _localizationProvider[LocalizationKeys.CannotReboot];
+                return _localizationProvider.GetTranslation(LocalizationKeys.CannotReboot);
             }
             // The cached files for this drive sit in the temp folder under Channel\Node. They are
             // removed before the reboot so stale parameter files are not reused afterwards. A
@@ -88,22 +88,22 @@ namespace SafetySetting2.ViewModel
             var item = $@"{OpcPermissions.OPC_Tucso_Cmd}[{Channel}:{Node}]";
             if (opcServer.WriteVarStringValue(item, password) != 0)
             {
-                return _localizationProvider[LocalizationKeys.CannotReboot];
+                return _localizationProvider.GetTranslation(LocalizationKeys.CannotReboot);
             }
             // The three acknowledgements are awaited in protocol order: password accepted, request
             // accepted, command acknowledged. Each failure returns its own message, and the first
             // failure stops the sequence.
             if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
             {
-                return _localizationProvider[LocalizationKeys.RebootFailedPassword];
+                return _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedPassword);
             }
             if (!CheckResponseMessage(SapMsg.SAP_TUCSO_REQ_OK, SapMsg.SAP_TUCSO_REQ_OK))
             {
-                return _localizationProvider[LocalizationKeys.RebootFailedRequest];
+                return _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedRequest);
             }
             if (!CheckResponseMessage(SapMsg.SAP_TUCSO_CMD_OK, SapMsg.SAP_TUCSO_CMD_OK))
             {
-                return _localizationProvider[LocalizationKeys.RebootFailedAckCommand];
+                return _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedAckCommand);
             }
             // An empty string means success. Every failure path returns a localized message
             // instead.
@@ -172,6 +172,22 @@ namespace SafetySetting2.ViewModel
         {
         }
 
+        private void SubscribeToEvents()
+        {
+            // The view type handler follows this view model's own ViewTypeSelector/IsGridView changes.
+            PropertyChanged += ViewTypeChanged_OnPropertyChanged;
+        }
+
+        private void OnSanityErrorsUpdated(object sender, EventArgs e)
+        {
+            // The shown list mirrors the checker's current errors.
+            _dispatcherProxy.Invoke(new Action(() =>
+            {
+                _sanityErrors.Clear();
+                _checker.SanityErrors.ForEach(_sanityErrors.Add);
+            }));
+        }
+
         private void UiDrive_StateChanged(object sender, EventArgs e)
         {
             NotifyCommandsCanExecuteChanged();
@@ -184,7 +200,7 @@ namespace SafetySetting2.ViewModel
 
         private void RefreshLocalizationOnDispatcher()
         {
-            _dispatcherProxy.Invoke(new Action(DbrEkquBRZ), Array.Empty<object>());
+            _dispatcherProxy.Invoke(NotifyCommandsCanExecuteChanged);
         }
 
         private void RaisePropertyChanged(string propertyName)
@@ -218,7 +234,7 @@ namespace SafetySetting2.ViewModel
 
         private void ViewTypeChanged_OnPropertyChanged(object owner, PropertyChangedEventArgs e)
         {
-            // AyftoskY9N guards against re-entry. SelectVisibleParameters and RefreshVisibility
+            // AyftoskY9N guards against re-entry. SelectVisibleParameters and RefreshTitlesView
             // can raise the same property changes again, and the flag stops that from recursing.
             if (ParametersInReadOnlyMode || AyftoskY9N)
             {
@@ -233,7 +249,7 @@ namespace SafetySetting2.ViewModel
             {
                 AyftoskY9N = true;
                 SelectVisibleParameters();
-                tiles?.ToList().ForEach(t => t.RefreshVisibility());
+                tiles?.ToList().ForEach(t => t.RefreshTitlesView());
             }
             finally
             {

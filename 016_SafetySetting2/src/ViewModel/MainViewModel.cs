@@ -49,7 +49,7 @@ namespace SafetySetting2.ViewModel
         private IUiDrive _currentUiDrive;
         private IDriveParameterSource _driveParameterSource;
         private IDriveService _driveService;
-        private DriveAccessibility _driveState = DriveAccessibility.Disabled;
+        private DriveAccessibility _driveState = new DriveAccessibility(false);
         private TileFilterTypes _filter = TileFilterTypes.All;
         private ObservableCollection<FilterViewModel> _filterCategories = new ObservableCollection<FilterViewModel>();
         private bool _isConnectorReady;
@@ -152,18 +152,18 @@ namespace SafetySetting2.ViewModel
             _checker = new SanityChecker(this, logger, localizationProvider, messageWindowProvider);
             // Subscribed before any settings are loaded so that no sanity result raised by the
             // checker is missed.
-            _checker.SanityErrorsUpdated += OnSanityErrorsUpdated;
+            _checker.UpdateUIRequestEvent += OnSanityErrorsUpdated;
 
             _passwordProvider = passwordWindowProvider;
             _windowManager = windowManager;
 
-            // The password window and the change password window are both given the same minimum
+            // The password window and the change password window are both given the same maximum
             // length of 8, so the two dialogs accept the same passwords.
-            passwordWindowProvider.MinimumPasswordLength = 8;
+            passwordWindowProvider.MaxLength = 8;
             passwordWindowProvider.Title = localizationProvider.GetTranslation("STRING_14126");
-            changePasswordWindowProvider.MinimumPasswordLength = 8;
-            // Both providers get the same localized owner text in one chained assignment.
-            _passwordProvider.Owner = _changePasswordWindowProvider.Owner = localizationProvider.GetTranslation("STRING_14192");
+            changePasswordWindowProvider.MaxLength = 8;
+            // Both providers get the same localized validation error text in one chained assignment.
+            _passwordProvider.ValidationErrorMessage = _changePasswordWindowProvider.ValidationErrorMessage = localizationProvider.GetTranslation("STRING_14192");
 
             // Subscribed so the view model can react to a language change; localized texts set
             // here, such as the window title, are read only once in this constructor.
@@ -180,23 +180,29 @@ namespace SafetySetting2.ViewModel
 
             // Both calls hand over the same parameter properties reader, so they must run after it
             // is created above and before any command can print or read history.
-            _safetyConfigurationReader.CompileHistoryProperties(_parameterPropertiesReader);
-            safetyPrinter.Initialize(_parameterPropertiesReader);
+            _safetyConfigurationReader.ParameterPropertiesReader = _parameterPropertiesReader;
+            safetyPrinter.ParameterPropertiesReader = _parameterPropertiesReader;
 
             // Events are hooked up and the drive state is set up before the commands exist; the
             // command properties are still null at this point, so neither step may rely on them.
             SubscribeToEvents();
-            InitializeDriveState();
+            UpdateDriveAccessibility();
 
             // Each command pairs an action with a can-execute check, and UpdateCommandStates is
             // what refreshes their enabled state, for example when CanConfigure changes.
-            LoadSettingsCommand = new DelegateCommand<object>(LoadSettings, CanLoadSettings);
-            SaveSettingsCommand = new DelegateCommand<object>(SaveSettings, CanSaveSettings);
-            ReadSettingsFromDriveCommand = new DelegateCommand<object>(ReadSettingsFromDrive, CanReadSettingsFromDrive);
-            ApplySettingsToDriveCommand = new DelegateCommand<object>(ApplySettingsToDrive, CanApplySettingsToDrive);
-            PrintReportCommand = new DelegateCommand<object>(PrintReport, CanPrintReport);
-            ChangePasswordCommand = new DelegateCommand<object>(ChangePassword, CanChangePassword);
-            RebootFsoCommand = new DelegateCommand<object>(RebootFso, CanRebootFso);
+            LoadSettingsCommand = new DelegateCommand<object>(_ => Read(), CanConfigureSettings);
+            SaveSettingsCommand = new DelegateCommand<object>(_ => ExportToFile(), IsCardViewClosed);
+            ReadSettingsFromDriveCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, DownloadSafetySettingsAsync), CanReadSettingsFromDrive);
+            ApplySettingsToDriveCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, UploadSafetySettingsAsync), CanApplySettingsToDrive);
+            PrintReportCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, PrintSafetySettings), CanPrintReport);
+            ChangePasswordCommand = new DelegateCommand<object>(o => ExecuteSynchronizedTaskAsync(o, OnChangePasswordCommandAsync), CanChangePassword);
+            // The reboot asks for the safety password first and shows the drive's refusal, if any.
+            RebootFsoCommand = new DelegateCommand<object>(o =>
+            {
+                if (!_passwordProvider.ShowDialog(o as System.Windows.Window)) return;
+                var message = RebootFso(_passwordProvider.Password);
+                if (!string.IsNullOrEmpty(message)) _messageWindowProvider.Show(message);
+            }, CanRebootFso);
 
             // Sets the initial view type to 0 before a view is attached.
             ViewTypeSelector = 0;
@@ -211,12 +217,12 @@ namespace SafetySetting2.ViewModel
                 // them on their first read.
                 view.DataContext = this;
 
-                if (view.SanityErrorsView != null)
+                if (view.Errors != null)
                 {
                     // The errors list is bound to a single collection that is never replaced, so
                     // updates to its contents show up in the view without the binding being set
                     // again.
-                    view.SanityErrorsView.ItemsSource = _sanityErrors;
+                    view.Errors.ItemsSource = _sanityErrors;
                 }
 
                 // Gives the view a fixed automation id so UI automation can locate it.
