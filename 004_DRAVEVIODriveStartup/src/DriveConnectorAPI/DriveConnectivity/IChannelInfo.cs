@@ -16,7 +16,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity
         NVRAM = 2,
         DRAVEVIO_Drive = 3,
         UnicosFpga = 4,
-        BCU = 5
+        BCU = 5,
+        // The kind written into a data logger plot's properties (no board).
+        cloud = 6
     }
 
     /// <summary>
