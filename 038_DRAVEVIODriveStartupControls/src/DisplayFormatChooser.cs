@@ -18,13 +18,13 @@ namespace DRAVEVIO.DriveStartup.Controls
             InitializeComponentText();
             // Tags must be set before SelectedFormat is used, because both the getter and the
             // setter cast each Tag to DisplayFormat.
-            rdFormatFullTextName.Tag = DisplayFormat.ServiceInfo;
-            rdDetailed.Tag = DisplayFormat.Detailed;
-            rdWithServiceId.Tag = DisplayFormat.Invariant;
+            rdFormatFullTextName.Tag = DisplayFormat.Default;
+            rdDetailed.Tag = DisplayFormat.FloatingPoint;
+            rdWithServiceId.Tag = DisplayFormat.Binary16;
             rdHexadecimal.Tag = DisplayFormat.Hexadecimal;
-            rdDecimal.Tag = DisplayFormat.Decimal;
-            rdWithAsterisks.Tag = DisplayFormat.WithAsterisks;
-            SelectedFormat = DisplayFormat.ServiceInfo;
+            rdDecimal.Tag = DisplayFormat.Integer;
+            rdWithAsterisks.Tag = DisplayFormat.Binary32;
+            SelectedFormat = DisplayFormat.Default;
         }
 
         public virtual void InitializeComponentText()

@@ -306,7 +306,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             this.parametersTreeView.Name = "FQiN9DSn3w";
             this.parametersTreeView.SelectedImageIndex = 0;
             this.parametersTreeView.SelectedNodes = new System.Windows.Forms.TreeNode[0];
-            this.parametersTreeView.SelectionMode = DRAVEVIO.DriveStartup.Forms.ESelectionMode.Multiple;
+            this.parametersTreeView.SelectionMode = DRAVEVIO.DriveStartup.Forms.ESelectionMode.All;
             this.parametersTreeView.Size = new System.Drawing.Size(219, 236);
             this.parametersTreeView.TabIndex = 0;
             this.parametersTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.OnParametersAfterSelect);

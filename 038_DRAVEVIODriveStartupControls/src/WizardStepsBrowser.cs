@@ -671,7 +671,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // In WIZARD mode the dialog offers no Yes button, so the save command cannot be
             // reached from here. The other modes add Yes, which is enabled only while the save
             // command can execute.
-            if (this.Context.Resolve<DRAVEVIO.Model.DriveStartupMode>() == DRAVEVIO.Model.DriveStartupMode.WIZARD)
+            if (this.Context.Resolve<DRAVEVIO.Model.DriveStartupMode>() == DRAVEVIO.Model.DriveStartupMode.Production)
             {
                 result = ConfirmationDialog.ShowDialog(this.Parent, message, caption, SystemIcons.Question,
                                     new Tuple<string, DialogResult, bool>(DRAVEVIO.DriveStartup.ResourcesLib.Languages.Translator.Translate("ok"), DialogResult.OK, okCommand.CanExecute),

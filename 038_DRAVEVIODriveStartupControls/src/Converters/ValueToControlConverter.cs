@@ -19,9 +19,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Converters
                 throw new ArgumentNullException(nameof(value));
             }
 
-            // In Dec format the stored text holds binary digits, parsed base 2: "101" returns "5".
+            // In packed boolean binary format the stored text holds binary digits, parsed base 2: "101" returns "5".
             // Non-binary text throws FormatException.
-            if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.Dec)
+            if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.PackedBooleanBin)
             {
                 intValue = Convert.ToInt32((string) value.Value, 2);
                 return intValue.ToString();

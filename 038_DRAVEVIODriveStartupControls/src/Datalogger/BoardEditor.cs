@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 foreach (Board board in connectivityProvider.DriveConnectivityService.Boards)
                 {
-                    if (board?.Channel != null && board.Channel.BoardPlatform == BoardPlatformType.Physical)
+                    if (board?.Channel != null && board.Channel.BoardPlatform == BoardPlatformType.DRAVEVIO_Drive)
                     {
                         EnumValue item = new EnumValue(board.Channel.ToBoardIdentifier(), board.Channel.Name);
                         int index = list.Items.Add(item);

@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
                 foreach (IChannelInfo channel in ((IDriveConnectivityService)dcProvider.DriveConnectivityService).Channels)
                 {
                     // Channels of any other board platform are never offered.
-                    if (channel.BoardPlatform != BoardPlatformType.ControlUnit)
+                    if (channel.BoardPlatform != BoardPlatformType.BCU)
                     {
                         continue;
                     }

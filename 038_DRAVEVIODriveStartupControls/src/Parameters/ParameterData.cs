@@ -82,13 +82,13 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
                 if (ev != null)
                 {
-                    return ev.ToString(DisplayFormat.Display);
+                    return ev.ToString(DisplayFormat.Default);
                 }
 
                 // no value found for a certain index, return unchanged value
             }
 
-            return parameter.Value.ToString(DisplayFormat.Display);
+            return parameter.Value.ToString(DisplayFormat.Default);
         }
 
     }

@@ -51,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 }
                 else
                 {
-                    return GetDecoder(BoardPlatformType.Common);
+                    return GetDecoder(BoardPlatformType.Unknown);
                 }
             }
 
@@ -70,7 +70,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
             if (channel == null)
             {
-                return GetDecoder(BoardPlatformType.Common);
+                return GetDecoder(BoardPlatformType.Unknown);
             }
 
             _decoderCache.TryAdd(boardIdentifier, channel.BoardPlatform);

@@ -99,7 +99,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
       if (channel == null)
         return 7;
       // Classic boards always show image 5, whatever their channel status.
-      if (channel.BoardPlatform == BoardPlatformType.Classic)
+      if (channel.BoardPlatform == BoardPlatformType.DRAVEVIO_Drive)
         return 5;
 
       switch (channel.ChannelStatus)

@@ -513,7 +513,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			CbDataLoggers.Items.Add(DataLoggerComboBoxItem.Empty);
 			// A null model, settings or board passes a null drive to the manager. Only imported
 			// loggers are counted.
-			var count = _dataLoggerManager.GetDataloggersCount(((IDataLoggerSettingsViewModel)Model?.Settings)?.Board?.Drive, DataloggerType.Imported);
+			var count = _dataLoggerManager.GetDataloggersCount(((IDataLoggerSettingsViewModel)Model?.Settings)?.Board?.Drive, DataloggerType.DataLogger);
 			for (var i = 0; i < count; i++)
 			{
 				// Combo position i+1 holds logger index i, after the Empty entry. The name lookup

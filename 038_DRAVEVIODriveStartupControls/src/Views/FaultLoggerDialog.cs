@@ -332,9 +332,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             // Faults and infos use fault icons, and every other type uses warning icons. On ACx
             // boards a FaultReset state counts as inactive. Any state other than activated or
             // deactivated falls through to the reset icon.
-            if (faultType == FaultType.Fault || faultType == FaultType.Info)
+            if (faultType == FaultType.Fault || faultType == FaultType.Event)
             {
-                if (Channel.BoardPlatform == BoardPlatformType.ACx && fault.State == FaultState.Reset)
+                if (Channel.BoardPlatform == BoardPlatformType.DRAVEVIO_Drive && fault.State == FaultState.Reset)
                     return Properties.Resources.FaultInactive;
                 else if (fault.State == FaultState.Active)
                     return Properties.Resources.FaultActive;

@@ -346,9 +346,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             {
                 DisplayFormatEnum displayFormat = CurrentValue.DisplayUnit.DisplayFormat;
 
-                if (displayFormat == DisplayFormatEnum.ParameterAccessTypeBoolean
-                    || displayFormat == DisplayFormatEnum.DriveEnumerate
-                    || displayFormat == DisplayFormatEnum.DriveEnumerateWithL)
+                if (displayFormat == DisplayFormatEnum.Bool
+                    || displayFormat == DisplayFormatEnum.Enumeration
+                    || displayFormat == DisplayFormatEnum.MultiSelect)
                 {
                     style = ComboBoxStyle.DropDown;
                 }

@@ -684,7 +684,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             {
                 Board board = Settings == null ? null : Settings.Board;
                 IDeviceDrive device = board != null ? board.Drive : null;
-                dataLoggerCount = manager.GetDataloggersCount(device, DataloggerType.New);
+                dataLoggerCount = manager.GetDataloggersCount(device, DataloggerType.DataLogger);
             }
 
             return dataLoggerCount;

@@ -136,10 +136,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
 
                 switch (ProjectItem.ValueType)
                 {
-                    case ConfigurationItemValueType.String:
+                    case ConfigurationItemValueType.Default:
                     case ConfigurationItemValueType.Integer:
                         return ValueUtils.CompareValues(ProjectValue, DriveValue.Value, true);
-                    case ConfigurationItemValueType.Decimal:
+                    case ConfigurationItemValueType.FloatingPoint:
                         return ValueUtils.CompareValues(ProjectValue, DriveValue.RawValue.ToString(), true);
                     default:
                         return false;
