@@ -289,7 +289,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
 		private void MVDrivesPortalLinkLabelLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			System.Diagnostics.Process.Start(Resources.MVDrivesPortalAddress);
+			System.Diagnostics.Process.Start(Texts.MVDrivesPortalAddress);
 		}
 
 		private void DataGridView_SelectionChanged(object sender, EventArgs e)

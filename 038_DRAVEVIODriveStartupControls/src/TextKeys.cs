@@ -6,6 +6,8 @@ namespace DRAVEVIO.DriveStartup.Controls
     {
         public const string Add = "Add";
         public const string Apply = "Apply";
+        public const string ButtonCancel = "ButtonCancel";
+        public const string Button_N_s = "Button_N_s";
         public const string ApplyToolTip = "ApplyToolTip";
         public const string Cancel = "Cancel";
         public const string CancelToolTip = "CancelToolTip";
@@ -14,9 +16,11 @@ namespace DRAVEVIO.DriveStartup.Controls
         public const string DownloadToolTip = "DownloadToolTip";
         public const string ErrorInvalidDataDirectory = "ErrorInvalidDataDirectory";
         public const string ErrorInvalidPlotIdentifier = "ErrorInvalidPlotIdentifier";
+        public const string MVDrivesPortalAddress = "MVDrivesPortalAddress";
         public const string MVDrivesPortalLink = "MVDrivesPortalLink";
         public const string NoPackagesInfo = "NoPackagesInfo";
         public const string Ok_Button = "Ok_Button";
+        public const string OpenFileDialog_Message_UsedAfterDisposed = "OpenFileDialog_Message_UsedAfterDisposed";
         public const string PackageFilePathTransation = "PackageFilePathTransation";
         public const string Package_Manager = "Package_Manager";
         public const string Path = "Path";
@@ -35,6 +39,55 @@ namespace DRAVEVIO.DriveStartup.Controls
         public const string ProjectUnloadCaption = "ProjectUnloadCaption";
         public const string ProjectUnloadMessage = "ProjectUnloadMessage";
         public const string Remove = "Remove";
+        public const string TitleOnlineParameters = "TitleOnlineParameters";
+    }
+
+    internal static class Global
+    {
+        public const string Id = "Id";
+    }
+
+    internal static class Localization
+    {
+        public const string dataLoggerNumberBaseFormat = "dataLoggerNumberBaseFormat";
+        public const string dataLoggerNumberBaseText = "dataLoggerNumberBaseText";
+        public const string notAvailableText = "notAvailableText";
+    }
+
+    internal static class ToolTipMessages
+    {
+        public const string PlotMemoryLimitExceeded = "PlotMemoryLimitExceeded";
+        public const string PlotSizeMemoryError = "PlotSizeMemoryError";
+    }
+
+    internal static class EventLogStrings
+    {
+        public const string Time = "Time";
+    }
+
+    internal static class ParameterControlsResources
+    {
+        public const string ERROR_MESSAGE_WORKERPROGRESSCHANGED = "ERROR_MESSAGE_WORKERPROGRESSCHANGED";
+    }
+
+    internal static class ParameterCommandConstants
+    {
+        public const string RefDescPrefix = "RefDescPrefix";
+    }
+
+    // Keys of a step's configuration items.
+    internal static class StepConstants
+    {
+        public const string IDENTIFIER = "IDENTIFIER";
+    }
+
+    // A signal's parameter: its display form (the parameter's short form) and its OPC item,
+    // board + "Par." + relative address, as ParameterAddress builds it.
+    internal static class BindingConstants
+    {
+        public const string ParameterDisplayFormat = "S";
+        public const string ParameterOpcFormat = "{0}{1}.{2}";
+        public const string OPCDATAITEMNAME = "Par";
     }
 
     internal static class PackagingLanguageResources
@@ -131,6 +184,26 @@ namespace DRAVEVIO.DriveStartup.Controls
         internal static class DataLogger
         {
             public const string INVALID_PARAMETER = "INVALID_PARAMETER";
+        }
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Controls.Properties
+{
+    internal static class CommonResourcesLib
+    {
+        public const string Common_ColumnHeader_Name = "Common_ColumnHeader_Name";
+    }
+}
+
+namespace DRAVEVIO.DriveStartup.Controls.Steps
+{
+    internal static class Constants
+    {
+        // Keys of the drive connection settings in a step's configuration.
+        internal static class DriveConnectionSettingsKeys
+        {
+            public const string Id = "Id";
         }
     }
 }

@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 // Index i is shown as number i+1, so the first logger is stored as 0 and displayed
                 // as 1.
-                Tuple<ushort, string> item = new Tuple<ushort, string>((ushort)i, string.Format(Resources.Button_N_s, "", (i+1)));
+                Tuple<ushort, string> item = new Tuple<ushort, string>((ushort)i, string.Format(Texts.Button_N_s, "", (i+1)));
                 int index = list.Items.Add(item);
                 if (value == null)
                     continue;

@@ -97,8 +97,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             if (IsDisposed)
                 return;
 
-            Text = Translator.Translate(Resources.Resources.TitleOnlineParameters);
-            this.cancelButton.Text = Translator.Translate(Resources.Resources.ButtonCancel);
+            Text = Translator.Translate(Texts.TitleOnlineParameters);
+            this.cancelButton.Text = Translator.Translate(Texts.ButtonCancel);
         }
 
         protected override void Dispose(bool disposing)

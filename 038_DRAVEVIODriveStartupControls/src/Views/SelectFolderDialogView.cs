@@ -75,7 +75,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             if(this.disposed)
             {
                 // Reuses the open-file dialog's localized message key.
-                throw new InvalidOperationException(DRAVEVIO.DriveStartup.ResourcesLib.Resources.SafeGetString(nameof(DRAVEVIO.DriveStartup.ResourcesLib.Resources.OpenFileDialog_Message_UsedAfterDisposed)));
+                throw new InvalidOperationException(DRAVEVIO.DriveStartup.ResourcesLib.Languages.Translator.Translate(Texts.OpenFileDialog_Message_UsedAfterDisposed));
             }
         }
 

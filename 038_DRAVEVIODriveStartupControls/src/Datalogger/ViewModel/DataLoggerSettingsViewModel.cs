@@ -210,7 +210,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                     return TriggerTypeConverter.GetTranslation(trigger.Type);
                 }
 
-                return $"{Translator.Translate(ResourcesLib.Constants.Global.Id)} {_status.TriggeredBy}";
+                return $"{Translator.Translate(Global.Id)} {_status.TriggeredBy}";
             }
         }
 

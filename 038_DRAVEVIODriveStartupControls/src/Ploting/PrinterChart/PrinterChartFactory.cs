@@ -121,11 +121,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.PrinterChart
             }
             else
             {
-                m_log.LogInformation(nameof(DRAVEVIO.DriveStartup.Controls.Resources.ToolTipMessages.PlotMemoryLimitExceeded));
+                m_log.LogInformation(nameof(ToolTipMessages.PlotMemoryLimitExceeded));
                 // With silent set, the shortage is only logged and the user sees no error.
                 if (!silent)
                 {
-                    m_uiService.ShowError(Translator.Translate(nameof(DRAVEVIO.DriveStartup.Controls.Resources.ToolTipMessages.PlotSizeMemoryError)));
+                    m_uiService.ShowError(Translator.Translate(nameof(ToolTipMessages.PlotSizeMemoryError)));
                 }
             }
 
@@ -135,7 +135,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.PrinterChart
             var area = chart.Chart.DefaultArea();
             if (area != null && area.AxisX != null)
             {
-                area.AxisX.Title = Translator.Translate(nameof(DRAVEVIO.DriveStartup.Controls.Resources.EventLogStrings.Time) + "\n(ms)");
+                area.AxisX.Title = Translator.Translate(nameof(EventLogStrings.Time) + "\n(ms)");
             }
 
             CopyAxes(m_plot.Chart.DefaultArea(), chart.Chart.DefaultArea());
