@@ -281,6 +281,27 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         }
 
+        private void RefreshLayout()
+        {
+            flowLayoutPanel.PerformLayout();
+        }
+
+        protected virtual void OnCommentsChanged(EventArgs e)
+        {
+            commentsToolTip.SetToolTip(commentsPictureBox, _comments);
+            CommentsChanged?.Invoke(this, e);
+        }
+
+        // The shared dialog edits this control's comments; OK takes them over.
+        private void CommentsPictureBox_Click(object sender, EventArgs e)
+        {
+            commentsDialog.Comments = Comments;
+            if (commentsDialog.ShowDialog(this) == DialogResult.OK)
+            {
+                Comments = commentsDialog.Comments;
+            }
+        }
+
         private void DisposeInnerControl()
         {
             this.innerControl.Dispose();

@@ -174,6 +174,15 @@ namespace DRAVEVIO.DriveStartup.Controls
         public const string Modified = "Modified";
     }
 
+    internal static class M
+    {
+        // Keys under which a step keeps data in its configuration (after the step's identifier).
+        internal static class DataStorageKeys
+        {
+            public const string ElementComment = "ElementComment";
+        }
+    }
+
     internal static class MC
     {
         internal static class Core

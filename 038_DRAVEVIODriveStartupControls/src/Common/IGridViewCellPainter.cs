@@ -8,5 +8,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
     public interface IGridViewCellPainter
     {
         TreeGlyphsPainter TreeGlyphsPainter { get; set; }
+
+        void Paint(TreeDataGridViewCellPaintingEventArgs e);
     }
 }

@@ -148,7 +148,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             UpdateBorderPen();
             // Outside the designer, an alpha of 20 out of 255 gives a faint white overlay on top
             // of the focused row; in design mode the overlay is plain opaque white.
-            FocusOverlayColor = Funnelweb.Diagnostics.DesignTimeHelper.IsInDesignMode ? Color.White : Color.FromArgb(20, Color.White);
+            FocusOverlayColor = System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime ? Color.White : Color.FromArgb(20, Color.White);
         }
     }
 }

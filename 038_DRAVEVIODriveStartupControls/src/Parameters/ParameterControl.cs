@@ -201,7 +201,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             }
         }
 
-        private void InitializeComponent()
+        protected void InitializeComponent()
         {
             components = new Container();
             toolTip = new ToolTip(components);

@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             base.OnParameterDoubleClick(args);
             // Runs after the base handling, passing the parameter's address to the stored
             // show-linked-text command.
-            _commandRepository.GetCommand(Commands.ShowLinkedTextId).Execute(args.Parameter.Address);
+            _commandRepository.GetCommand(Steps.StepContainer.CommandIds.ShowLinkedTextId).Execute(args.Parameter.Address);
         }
 
         private void OnParameterReadWrite(ReadWriteEventArgs a)

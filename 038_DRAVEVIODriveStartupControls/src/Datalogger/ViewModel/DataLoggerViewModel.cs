@@ -203,7 +203,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(parameter.Channel.FullPath), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -456,7 +456,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(parameter.Channel.FullPath), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };

@@ -9,5 +9,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
         public const string NextStepCommandId = "CommandNextWizardStep";
         public const string CancelStepCommandId = "CommandCancelWizardStep";
         public const string ReadStepCommandId = "CommandReadWizardStep";
+        public const string ShowLinkedTextId = "CommandShowLinkedText";
     }
 }

@@ -281,7 +281,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
 
             foreach (IConfiguration configItem in _configurationMngr.GetAll())
             {
-                ParameterAddressMapping mapping = configItem.GetMapping();
+                ParameterAddressMapping mapping = ConfigurationHelper.GetMapping(configItem);
                 // Single throws when the configuration has no "Identyfier" item or more than one.
                 // This sits outside the per-item try, so the exception leaves GetData and no rows
                 // are returned.
@@ -327,7 +327,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
 
             foreach (IConfiguration configItem in _configurationMngr.GetAll())
             {
-                ParameterAddressMapping mapping = configItem.GetMapping();
+                ParameterAddressMapping mapping = ConfigurationHelper.GetMapping(configItem);
                 string driveIdentifier = configItem.Single(x => x.Name == "Identyfier").Value;
                 var paramaterDescProvider = _parametersDescriptionProviderFactory.Get(driveIdentifier);
 
