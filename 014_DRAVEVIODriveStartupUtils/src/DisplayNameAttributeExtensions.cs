@@ -20,5 +20,22 @@ namespace DRAVEVIO.DriveStartup.Utils
             FieldInfo fieldInfo = attribute.GetType().GetField("_displayName", BindingFlags.NonPublic | BindingFlags.Instance);
             fieldInfo.SetValue(attribute, value);
         }
+
+        public static void SetValue(this BrowsableAttribute attribute, bool value) => SetFlag(attribute, value);
+
+        public static void SetValue(this ReadOnlyAttribute attribute, bool value) => SetFlag(attribute, value);
+
+        // These attributes keep their one flag in their only private bool field.
+        private static void SetFlag(System.Attribute attribute, bool value)
+        {
+            foreach (FieldInfo field in attribute.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                if (field.FieldType == typeof(bool))
+                {
+                    field.SetValue(attribute, value);
+                    return;
+                }
+            }
+        }
     }
 }
