@@ -60,7 +60,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             parametersTreeView.SelectedNodes
                 .OfType<IParametersProvider>()
                 .SelectMany(p => p.ListParameters())
-                .Distinct((p1, p2) => p1.Address == p2.Address)
+                .Distinct(p => p.Address)
                 .ToArray();
 
         #endregion

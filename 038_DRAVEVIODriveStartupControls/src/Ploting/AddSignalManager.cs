@@ -127,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                         {
                             continue;
                         }
-                        var formattedValue = _deviceConnectivityService.Read(par.Address.ToOpcParameterFormat(par.Channel));
+                        var formattedValue = _deviceConnectivityService.Read(new[] { par.Address.ToOpcParameterFormat(par.Channel) })?.Values.FirstOrDefault();
                         if (formattedValue == null)
                         {
                             continue;

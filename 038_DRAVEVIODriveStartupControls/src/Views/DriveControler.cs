@@ -283,7 +283,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
                 // The handler is removed before Dispose, so the disposed drive cannot call back
                 // into this control.
                 this.activeDrive.DriveInfoChanged -= this.UpdateActiveDriveOnDriveInfoUpdated;
-                this.activeDrive.Dispose();
+                (this.activeDrive as IDisposable)?.Dispose();
             }
 
             // The field is nulled even when it was already null, leaving one consistent "no drive"

@@ -432,8 +432,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                         // source leaves min and max null and the level is accepted.
                         var parameter = Parent?.Board?.Drive?.GetParameterSource()
                                                                 ?.GetParameterViewModel(VariableDefinition.Group, VariableDefinition.Index)?.Parameter;
-                        double? min = parameter?.Min;
-                        double? max = parameter?.Max;
+                        double? min = (parameter?.Min as IConvertible)?.ToDouble(null);
+                        double? max = (parameter?.Max as IConvertible)?.ToDouble(null);
 
                         if (min.HasValue && level < min.Value)
                             return false;

@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.Serialization
             // Estimated average size of one plot data item in memory, used only for the check
             // below.
             var eachPlotDataItemAverageSizeInBytes = 60;
-            var itemsSizeInMB = model.Items.EstimatePlotSizeInMemoryInMB(eachPlotDataItemAverageSizeInBytes);
+            var itemsSizeInMB = PlotExtensions.EstimatePlotSizeInMemoryInMB(model.Items, eachPlotDataItemAverageSizeInBytes);
 
             // Checked before cloning so a plot too large for free memory fails with
             // InsufficientMemoryException rather than doubling its item data.
@@ -40,7 +40,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.Serialization
             result.MetaData = model.Metadata;
             // Items are cloned so the result holds no references into the deserialized model; a
             // missing item list becomes an empty list, never null.
-            result.Items = model.Items != null ? model.Items.Select(item => item.Clone()).ToList() : new List<DataItem>();
+            result.Items = model.Items != null ? model.Items.Select(item => (DataItem)item.Clone()).ToList() : new List<DataItem>();
 
             return result;
         }

@@ -110,7 +110,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
 				// Null items and items not marked online are skipped and keep their state.
 				if (param != null && param.IsOnline)
 				{
-					var opcAddress = param.Address.ToOpcFormat();
+					var opcAddress = param.Address.ToOpcFormat(null);
 					var board = _driveConnector.Boards.FirstOrDefault(x => x.Channel.ChannelNumber == opcAddress.ChannelNumber && x.Channel.NodeNumber == opcAddress.NodeNumber);
 					// Each failure below marks the list item offline so the list does not show it
 					// as live.
