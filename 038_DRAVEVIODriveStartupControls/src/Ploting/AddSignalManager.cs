@@ -61,8 +61,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // Sums data items over every running plot plus the target plot, whether or not it
             // runs; Distinct keeps a running target from being counted twice. For example, running
             // plots with 3 and 2 items and a stopped target with 4 give 9 signals.
-            return _signalsPlots.Where(p => p.IsRunning || p == plot).Distinct()
-                         .Sum(p => p.ReadOnlyDataItems.Count).GetMinimalSamplingInterval();
+            return PlotExtensions.GetMinimalSamplingInterval(_signalsPlots.Where(p => p.IsRunning || p == plot).Distinct()
+                         .Sum(p => p.ReadOnlyDataItems.Count));
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// </summary>
         public virtual int CalculateSamplingInterval()
         {
-            return _signalsPlots.Where(plot => plot.IsRunning).Sum(plot => plot.ReadOnlyDataItems.Count).GetMinimalSamplingInterval();
+            return PlotExtensions.GetMinimalSamplingInterval(_signalsPlots.Where(plot => plot.IsRunning).Sum(plot => plot.ReadOnlyDataItems.Count));
         }
 
         /// <summary>
