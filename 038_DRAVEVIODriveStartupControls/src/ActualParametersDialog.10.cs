@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         private void _refreshOnlineParameter(string parameterForm, FormattedValue value, CancellationToken cancellationToken)
         {
-            if (_isClosing)
+            if (_disposing)
             {
                 return;
             }
@@ -37,11 +37,11 @@ namespace DRAVEVIO.DriveStartup.Controls
             // Matches by parameter form; only the first item with that form is refreshed, and an
             // unknown form updates nothing.
             var parameterItem =
-                _parameters.FirstOrDefault(p => p.Address.ParameterForm == parameterForm);
+                _parameterItems.FirstOrDefault(p => p.Address.ParameterForm == parameterForm);
 
             // The closing flag is checked again, and only items still marked online take live
             // values.
-            if (parameterItem != null && !_isClosing && parameterItem.IsOnline)
+            if (parameterItem != null && !_disposing && parameterItem.IsOnline)
             {
                 _parameterItemUpdater.UpdateValue(parameterItem, _currentStep, value);
             }

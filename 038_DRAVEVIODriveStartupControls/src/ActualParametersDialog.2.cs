@@ -42,16 +42,16 @@ namespace DRAVEVIO.DriveStartup.Controls
             var dropDownEditor = toolStripDropDownButtonAccess?.DropDown as ToolStripDropDownEditor<ActualParametersFilter>;
 
             if (dropDownEditor != null)
-                dropDownEditor.ValueChanged -= OnActualParametersFilter;
+                dropDownEditor.Apply -= OnActualParametersFilter;
 
             if (_configuration != null)
                 _configuration.ConfigurationChanged -= OnConfigChanged;
 
             if (_navigationService != null)
-                _navigationService.NavigationFinishedEvent -= OnContinueButtonClicked;
+                _navigationService.StepChanged -= NavigationService_SelectedItemChanged;
 
             if (_driveConnector != null)
-                _driveConnector.Disconnecting -= OnDisconnect;
+                _driveConnector.Disconnecting -= OnDriveDisconnecting;
 
             if (_listener != null)
             {
@@ -70,8 +70,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
 
             // Released only on an explicit Dispose; the unsubscriptions above run on both paths.
-            if (disposing && VSKmIWwan8 != null)
-                VSKmIWwan8.Dispose();
+            if (disposing && components != null)
+                components.Dispose();
 
             base.Dispose(disposing);
         }
@@ -80,14 +80,14 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             // Copied to a local first, so a handler removed between the null check and the call
             // cannot cause a null invocation.
-            var handler = u6ZmsOunp5;
+            var handler = SelectedParameterChanged;
             if (handler != null)
                 handler(this, e);
         }
 
         private void OnActualParameterClick(object o, EventArgs eventargs)
         {
-            var dialog = VPsmmKLtmS as ScalableForm;
+            var dialog = _parametersSelector as ScalableForm;
 
             // Any result other than OK, or a selector that is not a ScalableForm, leaves the list
             // unchanged.
@@ -105,26 +105,26 @@ namespace DRAVEVIO.DriveStartup.Controls
                 var existingItems = _parameterItems.ToArray();
                 var newItems = new List<BaseParameterItem>();
 
-                var actualParameters = VPsmmKLtmS.GetSelectedParameters();
+                var actualParameters = _parametersSelector.SelectedParameters;
 
                 foreach (var par in actualParameters)
                 {
                     // Checked against the snapshot taken before the loop, keyed by address.
-                    var foundExisting = existingItems.Any(p => p.Parameter.Address.Equals(par.Address));
+                    var foundExisting = existingItems.Any(p => p.Address.Equals(par.Address));
                     if (foundExisting)
                     {
                         alreadyAddedParameters.Add(par);
                         continue;
                     }
 
-                    var dp = eOLm24tQoT.GetParameterForAddress(par.Address);
+                    var dp = _parametersProvider.GetParameter(par.Address);
 
                     // Addresses the drive cannot resolve are skipped and are not listed in the
                     // message below.
                     if (dp == null) continue;
 
                     var item = new ParameterItem(dp, m_loggerManager);
-                    item.SetValueAndDisplayFormat(dp.DisplayFormat);
+                    item.UpdateParameter(dp);
 
                     newItems.Add(item);
                 }
@@ -166,25 +166,25 @@ namespace DRAVEVIO.DriveStartup.Controls
             // enables one action only when exactly one row is selected.
             var item = (ParameterItem)dataGridViewParameters.SelectedRows[0].DataBoundItem;
 
-            _displayFormatChooserDialog.DisplayFormat = item.DisplayFormat;
+            _displayFormatChooserDialog.SelectedFormat = item.DisplayFormat;
 
             if (_displayFormatChooserDialog.ShowDialog() != DialogResult.OK)
                 return;
 
             // An unchanged format skips the row redraw.
-            if (item.DisplayFormat == _displayFormatChooserDialog.DisplayFormat)
+            if (item.DisplayFormat == _displayFormatChooserDialog.SelectedFormat)
                 return;
 
-            item.DisplayFormat = _displayFormatChooserDialog.DisplayFormat;
+            item.DisplayFormat = _displayFormatChooserDialog.SelectedFormat;
 
             dataGridViewParameters.InvalidateRow(dataGridViewParameters.SelectedRows[0].Index);
         }
 
         private void OnChannelStatusChanged(IList<EventPattern<ChannelStatusChangedEventArgs>> chs)
         {
-            // A batch is ignored only when every change is on the Control channel or every change
-            // is on the Unknown channel; a mixed batch is passed on in full.
-            if ((chs == null) || (chs.All(p => p.EventArgs.ChannelId == DriveChannel.Control)) || (chs.All(p => p.EventArgs.ChannelId == DriveChannel.Unknown)))
+            // A batch is ignored only when every change is on a control unit board or every change
+            // is on an unknown board; a mixed batch is passed on in full.
+            if ((chs == null) || (chs.All(p => p.EventArgs.Channel.BoardPlatform == BoardPlatformType.BCU)) || (chs.All(p => p.EventArgs.Channel.BoardPlatform == BoardPlatformType.Unknown)))
                 return;
 
             Read(chs.Select(p => p.EventArgs.Channel).ToList());
@@ -192,11 +192,11 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         private void OnConfigChanged(ConfigurationChangedEventArgs args)
         {
-            var internalParameter = _parameterItems.FirstOrDefault(p => p.ID == args.Key);
+            var internalParameter = _parameterItems.FirstOrDefault(p => p.ProjectItem != null && p.ProjectItem.Name == args.Item.Name);
 
             if (internalParameter != null)
             {
-                internalParameter.Configuration = args.Value;
+                internalParameter.ProjectItem = args.Item;
 
                 // The whole grid is redrawn because the row index of the changed item is not
                 // looked up.
@@ -206,8 +206,8 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         private void OnDeleteSelectedParameters(object sender, CancelEventArgs e)
         {
-            aHomGDepP8.Enabled = dataGridViewParameters.SelectedRows.Count == 1;
-            fl8m3OGylk.Enabled = GetSelectedParameterItems().Any();
+            setDisplayFormatToolStripMenuItem.Enabled = dataGridViewParameters.SelectedRows.Count == 1;
+            fl8m3OGylk.Enabled = GetSelectedItems().Any();
         }
 
         /// <summary>
@@ -219,9 +219,15 @@ namespace DRAVEVIO.DriveStartup.Controls
             var editor = new ToolStripDropDownEditor<ActualParametersFilter>();
 
             toolStripDropDownButtonAccess.DropDown = editor;
-            editor.ValueChanged += OnActualParametersFilter;
+            editor.Apply += OnActualParametersFilter;
 
             return editor.Editor;
+        }
+
+        // An applied filter reloads the list.
+        private void OnActualParametersFilter(object sender, EventArgs e)
+        {
+            ReloadData();
         }
 
         private List<BaseParameterItem> GetParametersList(bool showOnlyValuesChanged, CancellationToken ct)
@@ -232,27 +238,27 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 // Step parameters are collected first so the Unknown pass below can exclude their
                 // addresses.
-                if ((aNVmNOGopf.Filter & ActualParametersFilter.EnumActualDialogParameterFilter.Step) != 0)
+                if ((_filter.Filter & (int)ActualParametersFilter.Filtering.Online) != 0)
                 {
-                    var stepParameters = _currentStep.GetStepParameters(eOLm24tQoT);
+                    var stepParameters = DRAVEVIO.DriveStartup.Services.DriveStartupStepHelper.GetStepParameters(_currentStep, _parametersProvider);
                     value.AddRange(_parameterItemUpdater.GetStepParameters(stepParameters, _currentStep, _parameterItemDictionary));
                 }
 
-                if ((aNVmNOGopf.Filter & ActualParametersFilter.EnumActualDialogParameterFilter.Unknown) != 0)
+                if ((_filter.Filter & (int)ActualParametersFilter.Filtering.Modified) != 0)
                 {
                     // Address lookups here stay lazy, so they always reflect the current contents
                     // of value.
-                    var alreadyAddedParameters = value.Select(p => p.Parameter.Address);
+                    var alreadyAddedParameters = value.Select(p => p.Address);
                     // Unknown parameters whose address is already listed by the step filter are
                     // left out, so no address appears twice.
-                    var unrecognized = _parameterItemDictionary.Select(p => p.Value).Where(z => !alreadyAddedParameters.Contains(z.Parameter.Address));
+                    var unrecognized = _parameterItemDictionary.Select(p => p.Value).Where(z => !alreadyAddedParameters.Contains(z.Address));
 
                     _parameterItemUpdater.UpdateUnknownDriveValues(unrecognized, showOnlyValuesChanged, ct);
 
                     value.AddRange(unrecognized);
                 }
 
-                PrepareParametersList(value);
+                ApplyChangesToConfiguration(value);
             }
             catch (Exception ex)
             {

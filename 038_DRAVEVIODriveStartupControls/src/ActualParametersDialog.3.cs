@@ -57,13 +57,13 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private void InitializeDataView()
     {
-      DJ72n4bpJy();
-      Invoke(new Action(tuNmKAuiy2));
+      RefreshParameters();
+      Invoke(new Action(RefreshData));
     }
 
     private void ActualParametersDialog_Activated(object sender, EventArgs e)
     {
-      DJ72n4bpJy();
+      RefreshParameters();
     }
 
     private void DongleServices_DongleIdSet(DongleIdSetEventArgument e)
@@ -78,13 +78,13 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private void WizardStateManager_CurrentStepChanged(IWizardStep newStep)
     {
-      BeginInvoke(new Action(rW2m5kVRrl));
+      BeginInvoke(new Action(() => CurrentStepChanged(newStep)));
     }
 
     private void NavigationService_SelectedItemChanged(object sender, EventArgs e)
     {
       _refreshDataScheduler.Clear();
-      DJ72n4bpJy();
+      RefreshParameters();
 
       // The handler is detached from the previous configuration first, so that configuration stops
       // calling this dialog once another item is selected.
@@ -96,12 +96,12 @@ namespace DRAVEVIO.DriveStartup.Controls
       // When nothing is selected or the selection is the project itself, the handler stays
       // detached from every configuration and the stored configuration reference is left
       // unchanged.
-      if (_navigationService.SelectedItem == null || _navigationService.SelectedItem.IsProject)
+      if (_navigationService.CurrentStep == null)
       {
         return;
       }
 
-      _configuration = (IConfiguration)_navigationService.SelectedItem.Item;
+      _configuration = _navigationService.CurrentStep.Configuration;
       // Detaching before attaching keeps exactly one subscription, even when the same
       // configuration is selected again.
       _configuration.ConfigurationChanged -= OnConfigChanged;
@@ -120,7 +120,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private void Read(ReadWriteEventArgs e)
     {
-      _refreshDataScheduler.Invoke(token => ProcessRead(e, token), null);
+      _refreshDataScheduler.Invoke(token => _refreshOnlineParameter(e.Address.ParameterForm, e.Value, token), null);
     }
 
     private void Read(List<IChannelInfo> channels)
@@ -131,7 +131,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         return;
       }
 
-      _refreshDataScheduler.Invoke(token => ProcessRead(channels, token), null);
+      _refreshDataScheduler.Invoke(token => UpdateOfflineItemsValues(token), null);
     }
 
     private void CloseButton_Click(object sender, EventArgs e)
@@ -142,7 +142,7 @@ namespace DRAVEVIO.DriveStartup.Controls
     private void UpdateHeaderText(object sender, EventArgs e)
     {
       var text = string.Format("",
-        DrivestartupResourceManager.GetString(""), (object)DrivesCommonManager.MenuTitleResourceManager);
+        Properties.Resources.ResourceManager.GetString(""));
       dataGridViewParameters.Text = text;
     }
 
@@ -158,11 +158,11 @@ namespace DRAVEVIO.DriveStartup.Controls
           || items[dataGridViewParameters.SelectedRows[0].Index].DriveValue == null
           || items[dataGridViewParameters.SelectedRows[0].Index].IsPinned)
       {
-        qSlmlpIXcN.Enabled = false;
+        editToolStripMenuItem.Enabled = false;
       }
       else
       {
-        qSlmlpIXcN.Enabled = true;
+        editToolStripMenuItem.Enabled = true;
       }
 
       // The read below needs exactly one row, so with zero or several rows selected there is
@@ -183,7 +183,7 @@ namespace DRAVEVIO.DriveStartup.Controls
           // the selection change passes without a read and without an error.
           if (OpcAddress.TryParse(item.Address.ToString(), out oAddress))
           {
-            OnReadDriveParameter(
+            OnSelectedParameterChanged(
               new ReadWriteEventArgs((FormattedValue)item.DriveValue, address, oAddress, item.DriveValue.ToString()));
           }
         }
@@ -194,10 +194,10 @@ namespace DRAVEVIO.DriveStartup.Controls
         messageParts[0] = "e.Address:  ";
         messageParts[1] = address == null ? null : address.ToString();
         messageParts[2] = "e.DriveValue:  ";
-        messageParts[3] = item.DriveValueText;
+        messageParts[3] = item.DisplayValue;
         messageParts[4] = ex.ToString();
 
-        m_loggerManager.Exception(ex, string.Concat(messageParts));
+        m_loggerManager.LogError(ex, string.Concat(messageParts));
         throw;
       }
     }
@@ -216,7 +216,7 @@ namespace DRAVEVIO.DriveStartup.Controls
       {
         var i = item;
         var projectParamter =
-          _configuration.SingleOrDefault(h => ParameterItemComparer.CompareParameterAddress(h, i));
+          _configuration.SingleOrDefault(h => h.Name == i.Address.ToString());
 
         item.ProjectItem = projectParamter;
       }
@@ -257,7 +257,7 @@ namespace DRAVEVIO.DriveStartup.Controls
       {
         Hcdmy8rLwd = true;
         Cursor.Current = Cursors.WaitCursor;
-        DJ72n4bpJy();
+        RefreshParameters();
 
         foreach (DataGridViewRow row in dataGridViewParameters.SelectedRows)
         {
@@ -268,13 +268,13 @@ namespace DRAVEVIO.DriveStartup.Controls
           BaseParameterItem item = _parameterItems[index];
           if (item == null) continue;
           if (item.DriveValue == null) continue;
-          item.IsSelected = select;
-          oIR2VA20eL(dataGridViewParameters, item, index);
+          item.IsPinned = select;
+          SetRowStyle(dataGridViewParameters, item, index);
         }
         // Clearing the selection afterwards stops an immediate second click from toggling the same
         // rows again.
         dataGridViewParameters.ClearSelection();
-        flF2Dt0J04(_parameterItems.ToArray());
+        ListenPinedParameters(_parameterItems.ToArray());
       }
       finally
       {

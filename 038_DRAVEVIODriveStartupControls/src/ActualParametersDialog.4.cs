@@ -30,12 +30,12 @@ namespace DRAVEVIO.DriveStartup.Controls
         public virtual void Unpin(BaseParameterItem item)
         {
             item.IsPinned = false;
-            // Membership is checked by value, but removal goes by the item's ParameterInfo key.
+            // Membership is checked by value, but removal goes by the item's address key.
             if (!_parameterItemDictionary.ContainsValue(item))
             {
                 return;
             }
-            _parameterItemDictionary.Remove(item.ParameterInfo);
+            _parameterItemDictionary.Remove(item.Address);
         }
 
         #endregion
@@ -97,7 +97,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             try
             {
-                if (!items.Any(p => p.ParameterGroupInfo == null))
+                if (!items.Any(p => p.DriveValue == null))
                 {
                     return;
                 }
@@ -114,7 +114,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             // The value update runs inside the Invoke call rather than directly on the thread that
             // raised the callback.
-            _refreshDataScheduler.Invoke(c => { parameterItem.UpdateValue(formattedValue); }, null);
+            _refreshDataScheduler.Invoke(c => { _parameterItemUpdater.SetDriveValue(parameterItem, formattedValue); }, null);
         }
 
         private void UnloadActiveParameterController()
@@ -170,7 +170,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // Rows under local control are greyed and return early, so they skip the alternating
             // colours below.
-            if (parameter.IsLocalControl)
+            if (parameter.IsReadOnly)
             {
                 cell.Style.BackColor = Color.LightGray;
                 cell.Style.ForeColor = Color.Gray;

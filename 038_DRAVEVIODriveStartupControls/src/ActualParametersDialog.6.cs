@@ -18,10 +18,10 @@ namespace DRAVEVIO.DriveStartup.Controls
     {
         private void OnConnectionStatusChanged(ConnectionStatus obj)
         {
-            TXA2IYcqZY();
+            ReloadData();
         }
 
-        private void OnDeviceDisconnected(EventPattern<EventArgs> eventPattern)
+        private void OnDriveDisconnecting(object sender, EventArgs e)
         {
             // Events can still arrive after the dialog is disposed, so they are ignored here.
             if (IsDisposed)
@@ -31,7 +31,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             if (_refreshDataScheduler != null) _refreshDataScheduler.Clear();
 
-            DJ72n4bpJy();
+            RefreshParameters();
         }
 
         private void OnReloadRequested(EventPattern<EventArgs> eventPattern)

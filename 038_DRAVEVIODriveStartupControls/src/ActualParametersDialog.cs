@@ -21,6 +21,8 @@ using DRAVEVIO.DriveStartup.Services.Api.Drive;
 using DRAVEVIO.DriveStartup.Services.Api.Events;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
+using global::Core.Lib.Extensions;
 using DRAVEVIO.DriveStartup.Utils.Scheduling;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
@@ -92,6 +94,10 @@ namespace DRAVEVIO.DriveStartup.Controls
         private ToolStripMenuItem favoriteParametersToolStripMenuItem;
         private System.Windows.Forms.ToolStripButton toolStripButtonAllParameters;
         private ToolStripMenuItem editToolStripMenuItem;
+        // The menu item and button pairs that the add, select, deselect and unpin handlers of the
+        // pieces disable while they run; this version's menu and toolstrip hold none of them.
+        private System.Windows.Forms.ToolStripItem FcbmkbdFGf, UC9mO1Ya96, fl8m3OGylk, Y86mT2shG6, B4MmSHR7Fq,
+            uPUmXA7WT8, hWvm7XhIq0, GTkmZ0UWGg, dcGmeIrvKQ, FUPmFJivyu, BB6mHHe3pN;
 
         public ActualParametersDialog(IDriveConnectivityService driveConnector,
             INavigationService navigationService,
@@ -184,7 +190,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // channel status handlers will not run on the thread that owns the controls.
             _reloadParametersFinishedSubscriptionToken = _driveConnector.ReloadParametersFinishedObservable
                 .ObserveOn(SynchronizationContext.Current)
-                .Subscribe(sender => this.PerformAction(ReloadParameterCompleted));
+                .Subscribe(sender => ReloadData());
 
             // The last argument asks for a strong reference to the handler, so this subscription
             // stays alive until its token is unsubscribed, even if the dialog is otherwise
@@ -293,12 +299,12 @@ namespace DRAVEVIO.DriveStartup.Controls
                     return;
                 }
 
-                _parametersProvider.RefreshParameterValues();
+                UpdateOfflineItemsValues(cancellationToken);
             });
         }
 
         /// <summary>
-        /// Starts a full reload of the parameter list through the provider. Pass true to also
+        /// Starts a full reload of the parameter list (step and pinned parameters, as filtered). Pass true to also
         /// refresh parameter names, for example after a language change. It does nothing once
         /// disposing has started.
         /// </summary>
@@ -311,10 +317,14 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             _refreshDataScheduler.Invoke(cancellationToken =>
             {
-                // The call is made but its result is not awaited. The scheduled action finishes as
-                // soon as the reload has started, and completion is reported through
-                // ReloadParametersFinishedObservable.
-                _parametersProvider.ReloadParametersAsync(updateParametersName);
+                // The list is built off the UI thread and swapped in on it.
+                var items = GetParametersList(updateParametersName, cancellationToken);
+                this.InvokeOnGui(() =>
+                {
+                    _parameterItems.Clear();
+                    _parameterItems.AddRange(items);
+                    _parameterItems.ResetBindings();
+                });
             });
         }
             /// <summary>

@@ -42,6 +42,11 @@ namespace DRAVEVIO.DriveStartup.Controls
         public const string TitleOnlineParameters = "TitleOnlineParameters";
     }
 
+    internal static class LogIds
+    {
+        public const string AC_ACTUALPARAMDIALOG_GETPARAMETERSLIST = "AC_ACTUALPARAMDIALOG_GETPARAMETERSLIST";
+    }
+
     internal static class Global
     {
         public const string Id = "Id";
