@@ -93,9 +93,8 @@ namespace DRAVEVIO.DriveStartup.Controls
         _configuration.ConfigurationChanged -= OnConfigChanged;
       }
 
-      // When nothing is selected or the selection is the project itself, the handler stays
-      // detached from every configuration and the stored configuration reference is left
-      // unchanged.
+      // When no step is current, the handler stays detached from every configuration and the
+      // stored configuration reference is left unchanged.
       if (_navigationService.CurrentStep == null)
       {
         return;

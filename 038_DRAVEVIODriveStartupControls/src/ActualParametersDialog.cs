@@ -145,6 +145,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             _currentStep = (IWizardStep) _navigationService.CurrentStep;
 
             _driveConnector.Disconnecting += OnDriveDisconnecting;
+            _navigationService.StepChanged += NavigationService_SelectedItemChanged;
 
             _filter = GetParameters();
 
