@@ -668,7 +668,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             DialogResult result;
 
-            // In WIZARD mode the dialog offers no Yes button, so the save command cannot be
+            // In Production mode the dialog offers no Yes button, so the save command cannot be
             // reached from here. The other modes add Yes, which is enabled only while the save
             // command can execute.
             if (this.Context.Resolve<DRAVEVIO.Model.DriveStartupMode>() == DRAVEVIO.Model.DriveStartupMode.Production)

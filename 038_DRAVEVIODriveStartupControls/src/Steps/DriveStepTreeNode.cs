@@ -98,7 +98,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
       // Index 7 is the same icon SetNotConfiguredIcon uses.
       if (channel == null)
         return 7;
-      // Classic boards always show image 5, whatever their channel status.
+      // Drive boards always show image 5, whatever their channel status.
       if (channel.BoardPlatform == BoardPlatformType.DRAVEVIO_Drive)
         return 5;
 

@@ -511,7 +511,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 		{
 			CbDataLoggers.Items.Clear();
 			CbDataLoggers.Items.Add(DataLoggerComboBoxItem.Empty);
-			// A null model, settings or board passes a null drive to the manager. Only imported
+			// A null model, settings or board passes a null drive to the manager. Only data
 			// loggers are counted.
 			var count = _dataLoggerManager.GetDataloggersCount(((IDataLoggerSettingsViewModel)Model?.Settings)?.Board?.Drive, DataloggerType.DataLogger);
 			for (var i = 0; i < count; i++)

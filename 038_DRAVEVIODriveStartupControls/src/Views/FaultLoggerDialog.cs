@@ -329,7 +329,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
         {
             FaultType faultType = fault.Type;
 
-            // Faults and infos use fault icons, and every other type uses warning icons. On ACx
+            // Faults and events use fault icons, and every other type uses warning icons. On drive
             // boards a FaultReset state counts as inactive. Any state other than activated or
             // deactivated falls through to the reset icon.
             if (faultType == FaultType.Fault || faultType == FaultType.Event)

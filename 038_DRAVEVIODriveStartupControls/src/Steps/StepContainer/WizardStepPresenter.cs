@@ -596,7 +596,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
             // Apply also needs every board used by the step to be on a channel that is not
             // Disconnected.
             this.commandRepository.GetCommand(CommandIds.ApplyStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && this.AreStepBoardsConnected();
-            // Next is never enabled in Jump mode, whatever the step state.
+            // Next is never enabled in Commissioning mode, whatever the step state.
             this.commandRepository.GetCommand(CommandIds.NextStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && !(((IWizardContext)step.Context).Resolve<DriveStartupMode>() == DriveStartupMode.Commissioning);
             this.commandRepository.GetCommand(CommandIds.CancelStepCommandId).CanExecute = step.CanCancel && !step.IsReadOnly && step.Enabled;
         }
