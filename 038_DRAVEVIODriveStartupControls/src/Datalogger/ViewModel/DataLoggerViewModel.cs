@@ -203,7 +203,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(parameter.Channel.FullPath), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -456,7 +456,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(parameter.Channel.FullPath), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -684,7 +684,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             {
                 Board board = Settings == null ? null : Settings.Board;
                 IDeviceDrive device = board != null ? board.Drive : null;
-                dataLoggerCount = manager.GetDataloggersCount(device, DataloggerType.New);
+                dataLoggerCount = manager.GetDataloggersCount(device, DataloggerType.DataLogger);
             }
 
             return dataLoggerCount;
