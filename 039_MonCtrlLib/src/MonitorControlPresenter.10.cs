@@ -99,12 +99,12 @@ namespace MonCtrlLib
 
             // An exception on the worker thread is stored in the model and reported here on the
             // calling side.
-            if (_model.ConversionException != null)
+            if (_model.FileConvertingException != null)
             {
-                _logger.Info("The conversion has failed." + ": " + _model.ConversionException?.Message);
+                _logger.Info("The conversion has failed." + ": " + _model.FileConvertingException?.Message);
                 _messageWindowService.ShowDialog(DialogType.Ok,
                     new DialogConfiguration(
-                        "The conversion has failed." + "\r\n" + "Details" + ": " + _model.ConversionException.Message,
+                        "The conversion has failed." + "\r\n" + "Details" + ": " + _model.FileConvertingException.Message,
                         "Error", new Guid("5a0c9e27-d3b4-4f61-b8a2-19e6c7f3d054")),
                     null, null);
                 return false;

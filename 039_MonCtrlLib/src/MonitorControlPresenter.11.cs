@@ -76,8 +76,8 @@ namespace MonCtrlLib
 				_model.ScaleLabels = new Label[_model.NumberOfLabels];
 				_model.ScaledSignalMaximums = new double[_model.NumberOfLabels];
 				_model.ScaledSignalMinimums = new double[_model.NumberOfLabels];
-				_model.SignalMaximums = new double[_model.NumberOfLabels];
-				_model.SignalMinimums = new double[_model.NumberOfLabels];
+				_model.SignalMax = new double[_model.NumberOfLabels];
+				_model.SignalMin = new double[_model.NumberOfLabels];
 				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
 				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
 				for (int i = 0; i < _model.NumberOfLabels; i++)
@@ -148,10 +148,10 @@ namespace MonCtrlLib
 					_model.ScaledSignalMinimums[i] = 0d;
 					_model.ScaledSignalMaximums[i] = 0d;
 					_model.ScaledSignalMinimums[i] = 0d;
-					_model.SignalMaximums[i] = 0d;
-					_model.SignalMinimums[i] = 0d;
-					_model.SignalMaximums[i] = 0d;
-					_model.SignalMinimums[i] = 0d;
+					_model.SignalMax[i] = 0d;
+					_model.SignalMin[i] = 0d;
+					_model.SignalMax[i] = 0d;
+					_model.SignalMin[i] = 0d;
 				}
 				_view.AutoScaleCheckBox.Checked = true;
 				_model.WiredSymbolUnits.Parent = _view.DataMonitor;

@@ -14,9 +14,9 @@ namespace MonCtrlLib
             if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
 
             // scrolled back to the start of a paused chart: resume monitoring
-            if (_view.HScrollBar.Value == 0 && _model.State == MonitorState.paused)
+            if (_view.HScrollBar.Value == 0 && _model.MonitorState == MonitorState.paused)
             {
-                _model.State = MonitorState.running;
+                _model.MonitorState = MonitorState.running;
             }
 
             // This runs after any state change, and both controls are then repainted.
@@ -35,16 +35,16 @@ namespace MonCtrlLib
                 // At the start of the chart, leftover horizontal drag slack is cleared.
                 _model.ScrollSlack = 0;
 
-                if (_model.State == MonitorState.paused)
+                if (_model.MonitorState == MonitorState.paused)
                 {
-                    _model.State = MonitorState.running;
+                    _model.MonitorState = MonitorState.running;
                 }
             }
-            else if (_model.State == MonitorState.running)
+            else if (_model.MonitorState == MonitorState.running)
             {
                 // Any value other than 0 means the view has left the live edge, so monitoring
                 // pauses.
-                _model.State = MonitorState.paused;
+                _model.MonitorState = MonitorState.paused;
             }
 
             _view.ChartCtrl.Invalidate();

@@ -227,7 +227,7 @@ namespace MonCtrlLib
             try
             {
                 // A missing selection or a key that does not parse falls back to signal 0.
-                _model.SelectedSignalIndex = int.Parse(((KeyValuePair<string, string>)_view.comboActiveSignal.SelectedItem).Key);
+                _model.SelectedSignal = int.Parse(((KeyValuePair<string, string>)_view.comboActiveSignal.SelectedItem).Key);
             }
             catch (Exception)
             {

@@ -16,7 +16,7 @@ namespace MonCtrlLib
             Pen darkRulerPen;
             Brush firstCursorBrush;
             Brush secondCursorBrush;
-            if (_view == null || _disposed || _model.Locked) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
             if (e == null || _model.HideCursors) return;
 
             // The strip is repositioned on every paint so it follows Position and ScrollOffset.
@@ -71,7 +71,7 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseDown(object sender, MouseEventArgs e)
         {
             if (_view == null) return;
-            if (!_disposed && !_model.Locked)
+            if (!_disposed && !_model.IsLocked)
             {
                 // Capture is taken only when a marker is hovered, so a drag keeps getting
                 // MouseMove events after the pointer leaves the strip.
@@ -87,7 +87,7 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseLeave(object sender, EventArgs e)
         {
             if (_view == null) return;
-            if (!_disposed && !_model.Locked)
+            if (!_disposed && !_model.IsLocked)
             {
                 // Leaving the control drops the hover highlight; during a captured drag this can
                 // also end the drag.
@@ -100,7 +100,7 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseMove(object sender, MouseEventArgs e)
         {
             Point pt;
-            if (_view == null || _disposed || _model.Locked) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
             if (e == null) return;
 
             // The pointer is read from the screen and mapped into GraphCtrl coordinates, not taken
@@ -164,7 +164,7 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseUp(object sender, MouseEventArgs e)
         {
             if (_view == null) return;
-            if (_disposed || _model.Locked) return;
+            if (_disposed || _model.IsLocked) return;
             _view.CursorCtrl.Cursor = Cursors.Default;
             // Capture is released and the state cleared so the next move starts from hit-testing.
             _view.CursorCtrl.Capture = false;

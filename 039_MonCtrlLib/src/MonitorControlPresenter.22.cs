@@ -55,13 +55,13 @@ namespace MonCtrlLib
                     {
                         // SelectedSignalIndex spans plain signals first, then arithmetic signals.
                         // With 3 signals, index 4 selects ArithmeticSignals[1].
-                        if (_model.SelectedSignalIndex >= _model.Signals.Count)
+                        if (_model.SelectedSignal >= _model.Signals.Count)
                         {
-                            leftText = _model.ArithmeticSignals[_model.SelectedSignalIndex - _model.Signals.Count].ToString();
+                            leftText = _model.ArithmeticSignals[_model.SelectedSignal - _model.Signals.Count].ToString();
                         }
                         else
                         {
-                            leftText = _model.Signals[_model.SelectedSignalIndex].ToString();
+                            leftText = _model.Signals[_model.SelectedSignal].ToString();
                         }
 
                         string[] chrs = new string[5];
@@ -90,7 +90,7 @@ namespace MonCtrlLib
                     leftText += FormatCursorTime(leftTime);
                     // LeftCursorValues is indexed with the same SelectedSignalIndex, so it must
                     // hold an entry for every plain and arithmetic signal.
-                    leftText = String.Concat(leftText, "", _model.LeftCursorValues[_model.SelectedSignalIndex].ToString());
+                    leftText = String.Concat(leftText, "", _model.LeftCursorValues[_model.SelectedSignal].ToString());
 
                     _view.LeftCursorValueLabel.Text = leftText;
                 }
@@ -142,13 +142,13 @@ namespace MonCtrlLib
 
                     if (_model.Signals.Count > 0)
                     {
-                        if (_model.SelectedSignalIndex >= _model.Signals.Count)
+                        if (_model.SelectedSignal >= _model.Signals.Count)
                         {
-                            rightText = _model.ArithmeticSignals[_model.SelectedSignalIndex - _model.Signals.Count].ToString();
+                            rightText = _model.ArithmeticSignals[_model.SelectedSignal - _model.Signals.Count].ToString();
                         }
                         else
                         {
-                            rightText = _model.Signals[_model.SelectedSignalIndex].ToString();
+                            rightText = _model.Signals[_model.SelectedSignal].ToString();
                         }
 
                         string[] chrs = new string[5];
@@ -175,7 +175,7 @@ namespace MonCtrlLib
 
                     rightText = "";
                     rightText += FormatCursorTime(rightTime);
-                    rightText = String.Concat(rightText, "", _model.RightCursorValues[_model.SelectedSignalIndex].ToString());
+                    rightText = String.Concat(rightText, "", _model.RightCursorValues[_model.SelectedSignal].ToString());
 
                     _view.RightCursorValueLabel.Text = rightText;
                 }

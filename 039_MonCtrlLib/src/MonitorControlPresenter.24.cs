@@ -222,7 +222,7 @@ namespace MonCtrlLib
                 }
 
                 dataLogger = (DataLogger)OPCServer.CreateUserObject(serverId, dataLoggerId)?.Instance;
-                if (dataLogger != null && dataLogger.ReadDataLoggerProperties(_model.DataLoggerIndex, ref dataloggerProperties) != -1)
+                if (dataLogger != null && dataLogger.ReadDataLoggerProperties(_model.LoggerId, ref dataloggerProperties) != -1)
                 {
                     var dataloggerConfiguration = DataLoggerConfigSet[key];
 
@@ -321,9 +321,9 @@ namespace MonCtrlLib
 
                     // The logger is stopped and switched to configure mode before the new
                     // configuration is written.
-                    dataLogger.ConfigureDataLogger(_model.DataLoggerIndex, DataloggerCommand.DataloggerCommandStop);
-                    dataLogger.ConfigureDataLogger(_model.DataLoggerIndex, DataloggerCommand.DataloggerCommandConfigure);
-                    dataLogger.WriteDataLoggerConfiguration(_model.DataLoggerIndex, ref dataloggerConfiguration);
+                    dataLogger.ConfigureDataLogger(_model.LoggerId, DataloggerCommand.DataloggerCommandStop);
+                    dataLogger.ConfigureDataLogger(_model.LoggerId, DataloggerCommand.DataloggerCommandConfigure);
+                    dataLogger.WriteDataLoggerConfiguration(_model.LoggerId, ref dataloggerConfiguration);
                 }
             }
 

@@ -36,7 +36,7 @@ namespace MonCtrlLib
             }
 
             // signals can only be added while the monitor is neither running nor paused
-            if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
+            if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
             {
                 string caption = "Add Signal";
                 string message = "Signals can only be added while the monitor is stopped.";
@@ -262,7 +262,7 @@ namespace MonCtrlLib
 
             // When not stopped, the prompt is only shown for logger data whose logging has not
             // finished; otherwise No is returned without asking.
-            if (_model.State != MonitorState.stopped)
+            if (_model.MonitorState != MonitorState.stopped)
             {
                 if (_model.MonitorMode != MonitorMode.LoggerData)
                 {
@@ -299,7 +299,7 @@ namespace MonCtrlLib
             if (result == MessageBoxResult.No)
             {
                 // Declining to save moves the monitor to idle.
-                _model.State = MonitorState.idle;
+                _model.MonitorState = MonitorState.idle;
             }
 
             return result;
@@ -340,7 +340,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            _model.State = MonitorState.paused;
+            _model.MonitorState = MonitorState.paused;
 
             _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor paused");
             _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor paused");
@@ -377,7 +377,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            _model.State = MonitorState.stopped;
+            _model.MonitorState = MonitorState.stopped;
 
             _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor stopped");
             _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor stopped");

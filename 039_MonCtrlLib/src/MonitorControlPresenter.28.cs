@@ -74,8 +74,8 @@ namespace MonCtrlLib
         else
           saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_OUTPUT_FILES;
         saveFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR_TITLE);
-        if (!string.IsNullOrEmpty(_model.CallDirectory))
-          saveFileDialog.InitialDirectory = _model.CallDirectory;
+        if (!string.IsNullOrEmpty(_model.FileDirectory))
+          saveFileDialog.InitialDirectory = _model.FileDirectory;
         if (saveFileDialog.ShowDialog() != DialogResult.OK)
           return false;
         if (string.IsNullOrEmpty(saveFileDialog.FileName))
@@ -137,20 +137,20 @@ namespace MonCtrlLib
         else
           openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MON_READ_FILES;
         openFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_TYPE_TO_OPEN);
-        if (!string.IsNullOrEmpty(_model.CallDirectory))
-          openFileDialog.InitialDirectory = _model.CallDirectory;
+        if (!string.IsNullOrEmpty(_model.FileDirectory))
+          openFileDialog.InitialDirectory = _model.FileDirectory;
         if (openFileDialog.ShowDialog() == DialogResult.OK)
         {
           if (this.ComposerVersion == ComposerVersion.Entry)
           {
-            _model.CurrentMonitorMode = MonitorMode.OnLineData;
+            _model.MonitorMode = MonitorMode.OnLineData;
           }
           // Assumes the file name is at least 6 characters; a shorter name makes Substring throw.
           // A settings-file pick forces OnLineData, so the append prompt below is skipped and the
           // capture is replaced.
           if (openFileDialog.FileName.Substring(openFileDialog.FileName.Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
           {
-            _model.CurrentMonitorMode = MonitorMode.OnLineData;
+            _model.MonitorMode = MonitorMode.OnLineData;
           }
           if (_model.FilesOnMonitor.Count > 0)
           {
@@ -158,11 +158,11 @@ namespace MonCtrlLib
             // open instead.
             if (_model.FilesOnMonitor[0].Substring(_model.FilesOnMonitor[0].Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
             {
-              _model.CurrentMonitorMode = MonitorMode.OnLineData;
+              _model.MonitorMode = MonitorMode.OnLineData;
             }
           }
 
-          lastMonitorMode = _model.CurrentMonitorMode;
+          lastMonitorMode = _model.MonitorMode;
           switch (lastMonitorMode)
           {
             case MonitorMode.FileData:
@@ -183,7 +183,7 @@ namespace MonCtrlLib
                 {
                   ClearDisplay();
                   ClearBuffers();
-                  _model.CurrentMonitorMode = MonitorMode.OnLineData;
+                  _model.MonitorMode = MonitorMode.OnLineData;
                   ResetSettings();
                 }
                 // Whether or not the append worked, reset the scroll position and both zoom axes
@@ -195,7 +195,7 @@ namespace MonCtrlLib
                 FetchDataIntoDisplayBuffer(-1);
                 // Set after the fetch so the appended view is treated as file data even when the
                 // failure branch switched the mode to OnLineData.
-                _model.CurrentMonitorMode = MonitorMode.FileData;
+                _model.MonitorMode = MonitorMode.FileData;
               }
               else if (result == MessageBoxResult.No)
               {
@@ -226,8 +226,8 @@ namespace MonCtrlLib
           }
 
           // Remember the chosen folder so the next open or save dialog starts there.
-          _model.CallDirectory = _fileSystem.Path.GetDirectoryName(openFileDialog.FileName);
-          if (_model.CurrentMonitorMode == MonitorMode.FileData)
+          _model.FileDirectory = _fileSystem.Path.GetDirectoryName(openFileDialog.FileName);
+          if (_model.MonitorMode == MonitorMode.FileData)
           {
             UpdateFileInfo();
           }

@@ -48,7 +48,7 @@ namespace MonCtrlLib
             for (int i = 0;
                  i < _view.SignalPanel.Controls.Count
                  && i < _model.Signals.Count + _model.ArithmeticSignals.Count
-                 && i <= _model.Data.GetUpperBound(0);
+                 && i <= _model.DisplayBuffer.GetUpperBound(0);
                  i++)
             {
                 value1 = NoValue;
@@ -68,15 +68,15 @@ namespace MonCtrlLib
 
                 // No value is read when the cursor reaches further back than the samples recorded
                 // so far, or when the wrapped index falls outside the data row.
-                if (index >= 0 && index <= _model.Data.GetUpperBound(1) && _model.SampleCount >= offset1)
+                if (index >= 0 && index <= _model.DisplayBuffer.GetUpperBound(1) && _model.SampleCount >= offset1)
                 {
-                    value1 = _model.Data[i, index];
+                    value1 = _model.DisplayBuffer[i, index];
                     // Gap and empty markers are skipped by stepping to older samples, stopping at
                     // index 0 without wrapping past the start of the row.
                     while ((value1 == NoValue || value1 == GapValue) && index > 0)
                     {
                         index--;
-                        value1 = _model.Data[i, index];
+                        value1 = _model.DisplayBuffer[i, index];
                     }
 
                     // If the search ends on a gap at index 0, it is shown as no value rather than
@@ -98,13 +98,13 @@ namespace MonCtrlLib
                     index += _model.BufferSize;
                 }
 
-                if (index >= 0 && index <= _model.Data.GetUpperBound(1) && _model.SampleCount >= offset2)
+                if (index >= 0 && index <= _model.DisplayBuffer.GetUpperBound(1) && _model.SampleCount >= offset2)
                 {
-                    value2 = _model.Data[i, index];
+                    value2 = _model.DisplayBuffer[i, index];
                     while ((value2 == NoValue || value2 == GapValue) && index > 0)
                     {
                         index--;
-                        value2 = _model.Data[i, index];
+                        value2 = _model.DisplayBuffer[i, index];
                     }
 
                     if (value2 == GapValue)

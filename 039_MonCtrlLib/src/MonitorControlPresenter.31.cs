@@ -85,7 +85,7 @@ namespace MonCtrlLib
             index = 0;
             kind = 0;
             ListGetHitTest(new Point(e.X, e.Y), ref index, ref kind);
-            _model.SelectedSignalIndex = index;
+            _model.SelectedSignal = index;
 
             // SelectedSignalIndex is stored before this check, so a click on an arithmetic row or
             // empty space still changes the selection, to -1 for empty space.

@@ -32,13 +32,13 @@ namespace MonCtrlLib
             // Indices below Signals.Count select a regular signal. Higher indices select
             // ArithmeticSignals, offset by Signals.Count. With 4 regular signals, index 5 is
             // arithmetic entry 1.
-            if (_model.SignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
+                if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _monitorControl.txtAlarmLow.Text, out value) == 0)
                 {
-                    _model.Signals[_model.SignalIndex].AlarmLevelLow = value;
+                    _model.Signals[_model.ActiveSignal].AlarmLevelLow = value;
                 }
                 else
                 {
@@ -57,10 +57,10 @@ namespace MonCtrlLib
                 }
             }
             // Arithmetic Signals
-            else if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].
+            else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
                          GetStringAsValue(_monitorControl.txtAlarmLow.Text, out value) == 0)
             {
-                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].AlarmLevelLow = value;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelLow = value;
             }
             else
             {
@@ -124,13 +124,13 @@ namespace MonCtrlLib
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
 
-            if (_model.SignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
+                if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _monitorControl.txtAlarmHigh.Text, out value) == 0)
                 {
-                    _model.Signals[_model.SignalIndex].AlarmLevelHigh = value;
+                    _model.Signals[_model.ActiveSignal].AlarmLevelHigh = value;
                 }
                 else
                 {
@@ -145,10 +145,10 @@ namespace MonCtrlLib
                 }
             }
             // Arithmetic Signals
-            else if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].
+            else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
                          GetStringAsValue(_monitorControl.txtAlarmHigh.Text, out value) == 0)
             {
-                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].AlarmLevelHigh = value;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelHigh = value;
             }
             else
             {
@@ -210,10 +210,10 @@ namespace MonCtrlLib
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
 
-            if (_model.SignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
+                if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
@@ -228,13 +228,13 @@ namespace MonCtrlLib
                     return;
                 }
 
-                var minVal = _model.Signals[_model.SignalIndex].MinValue;
+                var minVal = _model.Signals[_model.ActiveSignal].MinValue;
                 // For a regular signal the max must lie strictly above the min. An equal or lower
                 // value shows an error, leaves MaxValue unchanged and still falls through to the
                 // shared tail below.
                 if (newMaxVal > minVal)
                 {
-                    _model.Signals[_model.SignalIndex].MaxValue = newMaxVal;
+                    _model.Signals[_model.ActiveSignal].MaxValue = newMaxVal;
                 }
                 else
                 {
@@ -249,7 +249,7 @@ namespace MonCtrlLib
             // Arithmetic Signal
             else
             {
-                if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].GetStringAsValue(
+                if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].GetStringAsValue(
                         _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
@@ -262,7 +262,7 @@ namespace MonCtrlLib
                     return;
                 }
 
-                var minVal = _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MinValue;
+                var minVal = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue;
                 if (newMaxVal <= minVal)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
@@ -275,18 +275,18 @@ namespace MonCtrlLib
                     // For an arithmetic signal, a max at or below the current min is kept rather
                     // than rejected: the min is pulled down to two below it. For example, a typed
                     // max of 5 with a min of 8 leaves min 3 and max 5.
-                    _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MinValue = newMaxVal - 2;
+                    _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue = newMaxVal - 2;
 
                     if (!_model.IsAutoScale)
                     {
                         // The per-index scale arrays are only written in manual scaling.
                         // SignalIndex indexes them directly, so it covers regular and arithmetic
                         // signals alike.
-                        _model.MinValues[_model.SignalIndex] = newMaxVal - 2;
+                        _model.MinValues[_model.ActiveSignal] = newMaxVal - 2;
                     }
                 }
 
-                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MaxValue = newMaxVal;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MaxValue = newMaxVal;
             }
 
             // This is reached for a regular signal even when the max was refused for being at or
@@ -294,7 +294,7 @@ namespace MonCtrlLib
             // itself did not take.
             if (!_model.IsAutoScale)
             {
-                _model.MaxValues[_model.SignalIndex] = newMaxVal;
+                _model.MaxValues[_model.ActiveSignal] = newMaxVal;
             }
 
             _monitorControl.txtMaxValue.Visible = false;

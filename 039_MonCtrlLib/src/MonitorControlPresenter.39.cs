@@ -149,7 +149,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             if (_model.Signals.Count == 1)
             {
                 _view.SignalListBox.SelectedIndex = 0;
-                _model.SelectedSignalIndex = 0;
+                _model.SelectedSignal = 0;
             }
 
             // Monitoring is restarted after each added signal, so it runs with the signal list as

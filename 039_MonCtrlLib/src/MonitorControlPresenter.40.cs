@@ -34,21 +34,21 @@ namespace MonCtrlLib
             var x = _view.panelActivePens.Right + 2;
             // An out-of-range active index is reset to the first signal here, inside the paint
             // handler, so the model can change while the panel repaints.
-            if (_model.ActiveSignalIndex >= _model.Signals.Count + _model.ArithmeticSignals.Count)
+            if (_model.ActiveSignal >= _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
-                _model.ActiveSignalIndex = 0;
+                _model.ActiveSignal = 0;
             }
             // Plain signals take colour and dash style from their Pen, while arithmetic signals
             // keep them directly on DrawingSetting.
-            if (_model.ActiveSignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
-                pen = new Pen(_model.Signals[_model.ActiveSignalIndex].DrawingSetting.Pen.Color, _model.Signals[_model.ActiveSignalIndex].DrawingSetting.Width);
-                pen.DashStyle = _model.Signals[_model.ActiveSignalIndex].DrawingSetting.Pen.DashStyle;
+                pen = new Pen(_model.Signals[_model.ActiveSignal].DrawingSetting.Pen.Color, _model.Signals[_model.ActiveSignal].DrawingSetting.Width);
+                pen.DashStyle = _model.Signals[_model.ActiveSignal].DrawingSetting.Pen.DashStyle;
             }
             else
             {
-                pen = new Pen(_model.ArithmeticSignals[_model.ActiveSignalIndex - _model.Signals.Count].DrawingSetting.Color, _model.ArithmeticSignals[_model.ActiveSignalIndex - _model.Signals.Count].DrawingSetting.Width);
-                pen.DashStyle = _model.ArithmeticSignals[_model.ActiveSignalIndex - _model.Signals.Count].DrawingSetting.DashStyle;
+                pen = new Pen(_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].DrawingSetting.Color, _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].DrawingSetting.Width);
+                pen.DashStyle = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].DrawingSetting.DashStyle;
             }
             // The sample line is 30 px long.
             e.Graphics.DrawLine(pen, new Point(x, y), new Point(x + 30, y));

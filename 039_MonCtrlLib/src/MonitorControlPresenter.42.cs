@@ -301,7 +301,7 @@ namespace MonCtrlLib
             if (_model.Signals.Count == 1)
             {
                 _view.comboSignal.SelectedIndex = 0;
-                _model.ActiveSignalIndex = 0;
+                _model.ActiveSignal = 0;
             }
 
             _model.Trigger.StartCondition = StartStopCondition.byHand;

@@ -67,11 +67,11 @@ namespace MonCtrlLib
                             int j;
                             // Bounded by both the signal list and the array's first dimension, so
                             // a mismatch between them never indexes past either.
-                            for (j = 0; j < _model.Signals.Count && j <= _model.Data.GetUpperBound(0); j++) {
+                            for (j = 0; j < _model.Signals.Count && j <= _model.DisplayBuffer.GetUpperBound(0); j++) {
                                 // An index outside the stored columns writes no cell at all, which
                                 // leaves that row with fewer fields than the header.
-                                if (index < 0 || index > _model.Data.GetUpperBound(1)) continue;
-                                double value = _model.Data[j, index];
+                                if (index < 0 || index > _model.DisplayBuffer.GetUpperBound(1)) continue;
+                                double value = _model.DisplayBuffer[j, index];
                                 // These two exact sentinel values are written as empty cells
                                 // instead of formatted numbers.
                                 if (value == 9.87654321e+09 || value == 1.122334455667789e+17)
@@ -141,9 +141,9 @@ namespace MonCtrlLib
             // is already active.
             if (_firstDrawing) return;
             if (_model.IsRunning) return;
-            if (_model.AlignInProgress) return;
+            if (_model.AlignmentRunning) return;
 
-            _model.AlignInProgress = true;
+            _model.AlignmentRunning = true;
             // Both markers are reset to zero before their times are pushed to the control.
             ScrollTo(_matchbox.TrackBar.Value + 1);
             _model.SavePosition1(0);
@@ -157,7 +157,7 @@ namespace MonCtrlLib
 
         public void AlignCancelled()
         {
-            _model.AlignInProgress = false;
+            _model.AlignmentRunning = false;
             GetMonitorControl().ShowPulses();
         }
 

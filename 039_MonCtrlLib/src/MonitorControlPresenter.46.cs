@@ -62,7 +62,7 @@ namespace MonCtrlLib
             WriteSampleSets(tempFile, firstSampleSet, lastSampleSet, sampleOffset);
             // IsAligning stays set while the rewritten data is loaded and the display buffer is
             // cleared. It is reset before the buffer is refilled.
-            _model.IsAligning = true;
+            _model.AlignmentRunning = true;
             LoadSampleSets(tempFile);
             // The temporary file is deleted right after loading. If writing or loading throws, it
             // is left behind and IsAligning stays true.
@@ -71,7 +71,7 @@ namespace MonCtrlLib
             _model.FilesOnMonitor = copyOfFilesOnMonitor;
             _model.CurrentSampleSet = currentSampleSet;
             ClearDisplayBuffer();
-            _model.IsAligning = false;
+            _model.AlignmentRunning = false;
             FetchDataIntoDisplayBuffer(-1);
             monitorControl.LegendPanel.Invalidate();
             UpdateChannels();

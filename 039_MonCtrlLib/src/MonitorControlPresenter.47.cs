@@ -31,23 +31,23 @@ namespace MonCtrlLib
 
         IDialogAlignSignals DialogAlignSignals
         {
-            get { return _model.DialogAlignSignals ?? (_model.DialogAlignSignals = CreateDialogAlignSignals(_view)); }
+            get { return _model.DlgAlignSignals ?? (_model.DlgAlignSignals = CreateDialogAlignSignals(_view)); }
         }
 
         private IDialogArithmeticSignals DialogArithmeticSignals
         {
-            get { return _model.DialogArithmeticSignals ?? (_model.DialogArithmeticSignals = CreateDialogArithmeticSignals(_view, _widget)); }
+            get { return _model.DlgArithmeticSignals ?? (_model.DlgArithmeticSignals = CreateDialogArithmeticSignals(_view, _widget)); }
         }
 
 
         private IDialogSearchData DialogSearchData
         {
-            get { return _model.DialogSearchData ?? (_model.DialogSearchData = CreateDialogSearchData(_view)); }
+            get { return _model.DlgSearchData ?? (_model.DlgSearchData = CreateDialogSearchData(_view)); }
         }
 
         private IDialogWait DialogWait
         {
-            get { return _model.DialogWait ?? (_model.DialogWait = CreateWaitDialog(_widget)); }
+            get { return _model.WaitDialog ?? (_model.WaitDialog = CreateWaitDialog(_widget)); }
         }
 
         private IDialogZoom DialogZoom

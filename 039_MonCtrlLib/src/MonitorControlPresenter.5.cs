@@ -62,7 +62,7 @@ namespace MonCtrlLib
             // worker, so they depend on what Read and the worker have set by this point.
             no3GhuCBQS().StartWorker(new ThreadStart(FileAddingThread));
 
-            if (_model.InvalidFileException == null)
+            if (_model.ReadingException == null)
             {
                 if (_model.FileVersion == 1)
                 {
@@ -74,13 +74,13 @@ namespace MonCtrlLib
                         new Guid("{9E5CE70B-F9F1-44A2-9DE6-7FD97D0C8177}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Default, null, null, null), null, null);
                 }
             }
-            else if ((string)_model.InvalidFileException.Data[1] == "Critical")
+            else if ((string)_model.ReadingException.Data[1] == "Critical")
             {
-                _logger.Log((string)_model.InvalidFileException.Data[0] + " - " + _model.InvalidFileException.Message);
+                _logger.Log((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                    _model.InvalidFileException.Message,
-                    (string)_model.InvalidFileException.Data[0],
+                    _model.ReadingException.Message,
+                    (string)_model.ReadingException.Data[0],
                     new Guid("{69145ADA-5F9F-4738-AE52-342604B32FF7}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Default, null, null, null), null, null);
 
                 // Removes all signals so that nothing from the rejected file remains in the
@@ -93,11 +93,11 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Log((string)_model.InvalidFileException.Data[0] + " - " + _model.InvalidFileException.Message);
+                _logger.Log((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
 
                 _messageWindowService.ShowDialog(DialogType.Ok, new DialogConfiguration(
-                    _model.InvalidFileException.Message,
-                    (string)_model.InvalidFileException.Data[0],
+                    _model.ReadingException.Message,
+                    (string)_model.ReadingException.Data[0],
                     new Guid("{3F2B8C41-7D0E-4A6B-9C15-2E8F4D7A6B90}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Default, null, null, null), null, null);
             }
 
@@ -131,13 +131,13 @@ namespace MonCtrlLib
             _model.BufferPosition = 0;
 
             //clear the buffer
-            for (i = 0; i <= _model.DataDisplayBuffer.GetUpperBound(0); i++)
+            for (i = 0; i <= _model.DisplayBuffer.GetUpperBound(0); i++)
             {
-                for (j = 0; j <= _model.DataDisplayBuffer.GetUpperBound(1); j++)
+                for (j = 0; j <= _model.DisplayBuffer.GetUpperBound(1); j++)
                 {
                     // Every cell starts as the "no data" marker, so samples that M52hQJXQbU does
                     // not fill stay marked and propagate into the arithmetic rows.
-                    _model.DataDisplayBuffer[i, j] = 9.87654321e+009;
+                    _model.DisplayBuffer[i, j] = 9.87654321e+009;
                 }
             }
 
@@ -197,17 +197,17 @@ namespace MonCtrlLib
                 for (i = 0; i < _model.DisplayLength; i++)
                 {
                     // set output to 9.87654321e+009 if the requested data is not available
-                    if (_model.DataDisplayBuffer[channel1, i] == 9.87654321e+009 ||
-                        _model.DataDisplayBuffer[channel2, i] == 9.87654321e+009)
+                    if (_model.DisplayBuffer[channel1, i] == 9.87654321e+009 ||
+                        _model.DisplayBuffer[channel2, i] == 9.87654321e+009)
                     {
-                        _model.DataDisplayBuffer[index, i] = 9.87654321e+009;
+                        _model.DisplayBuffer[index, i] = 9.87654321e+009;
                         continue;
                     }
 
-                    if (_model.DataDisplayBuffer[channel1, i] == 1.122334455667789e+017 ||
-                        _model.DataDisplayBuffer[channel2, i] == 1.122334455667789e+017)
+                    if (_model.DisplayBuffer[channel1, i] == 1.122334455667789e+017 ||
+                        _model.DisplayBuffer[channel2, i] == 1.122334455667789e+017)
                     {
-                        _model.DataDisplayBuffer[index, i] = 1.122334455667789e+017;
+                        _model.DisplayBuffer[index, i] = 1.122334455667789e+017;
                         continue;
                     }
 
@@ -216,29 +216,29 @@ namespace MonCtrlLib
                     switch (op)
                     {
                         case ArithmeticOperator.Operator.ADD:
-                            _model.DataDisplayBuffer[index, i] =
-                                _model.DataDisplayBuffer[channel1, i] + _model.DataDisplayBuffer[channel2, i];
+                            _model.DisplayBuffer[index, i] =
+                                _model.DisplayBuffer[channel1, i] + _model.DisplayBuffer[channel2, i];
                             break;
                         case ArithmeticOperator.Operator.MUL:
-                            _model.DataDisplayBuffer[index, i] =
-                                _model.DataDisplayBuffer[channel1, i] * _model.DataDisplayBuffer[channel2, i];
+                            _model.DisplayBuffer[index, i] =
+                                _model.DisplayBuffer[channel1, i] * _model.DisplayBuffer[channel2, i];
                             break;
                         case ArithmeticOperator.Operator.DIV:
                             // Dividing by zero would give Infinity or NaN in double arithmetic.
                             // Here it is marked as unavailable instead.
-                            if (_model.DataDisplayBuffer[channel2, i] != 0)
+                            if (_model.DisplayBuffer[channel2, i] != 0)
                             {
-                                _model.DataDisplayBuffer[index, i] =
-                                    _model.DataDisplayBuffer[channel1, i] / _model.DataDisplayBuffer[channel2, i];
+                                _model.DisplayBuffer[index, i] =
+                                    _model.DisplayBuffer[channel1, i] / _model.DisplayBuffer[channel2, i];
                             }
                             else
                             {
-                                _model.DataDisplayBuffer[index, i] = 9.87654321e+009;
+                                _model.DisplayBuffer[index, i] = 9.87654321e+009;
                             }
                             break;
                         case ArithmeticOperator.Operator.SUB:
-                            _model.DataDisplayBuffer[index, i] =
-                                _model.DataDisplayBuffer[channel1, i] - _model.DataDisplayBuffer[channel2, i];
+                            _model.DisplayBuffer[index, i] =
+                                _model.DisplayBuffer[channel1, i] - _model.DisplayBuffer[channel2, i];
                             break;
                     }
                 }

@@ -207,7 +207,7 @@ namespace MonCtrlLib
 				_logger.LogError("Saving of binary file failed - clean up temp files for {0}" + _model.FilePath + "? " + ex2.ToString());
 				// The exception is kept so that SaveFileWithProgress can report it after the
 				// progress window closes.
-				_model.SaveException = ex2;
+				_model.FileSavingException = ex2;
             }
 			Thread.Sleep(3000);
 		}
@@ -217,7 +217,7 @@ namespace MonCtrlLib
 		{
             // The previous result is cleared first, so a stale exception does not turn a later
             // successful save into an error.
-            _model.SaveException = null;
+            _model.FileSavingException = null;
             // Requires at least 100 MB left on the target drive beyond the size of the temporary
             // files before writing starts.
             if (GetFreeSpaceMB(_fileSystem.Directory.GetDirectoryRoot(directory)) - GetTotalSizeOfTemporaryFilesMB() < 100d)
@@ -258,18 +258,18 @@ namespace MonCtrlLib
             {
                 return false;
             }
-            if (_model.SaveException == null)
+            if (_model.FileSavingException == null)
             {
                 return true;
             }
             _logger.LogError(Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "  " +
-                                _model.SaveException?.ToString() + "? " + _model.FilePath);
+                                _model.FileSavingException?.ToString() + "? " + _model.FilePath);
             _messageWindowService.ShowDialog(
                 DialogType.RetryCancelDialog,
                 new DialogConfiguration(
                     Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath +
                     Resources.ResourceManager.GetString("MSG_LOG_FAILGETNEWIMAGESIZE") + "? " +
-                    _model.SaveException.ToString(),
+                    _model.FileSavingException.ToString(),
                     Resources.ResourceManager.GetString("DISPLAYNAME_MSG_OK"),
                     new Guid("{BF8D792E-9E9B-4374-B878-0EF714CAE2BD}"),
                     MessageBoxButton.OK,

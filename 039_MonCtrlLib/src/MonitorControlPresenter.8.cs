@@ -339,7 +339,7 @@ namespace MonCtrlLib
 			_view.TimeScrollBar.Value = 0;
 			GetDisplayScale().Horizontal = 1d;
 			GetDisplayScale().Vertical = 1d;
-			_model.DisplayBufferLength = GetDisplayBufferLength();
+			_model.DisplayBufferLen = GetDisplayBufferLength();
 			ResetCache();
 			FetchDataIntoDisplayBuffer(-1);
 

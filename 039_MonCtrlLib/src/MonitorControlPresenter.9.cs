@@ -200,7 +200,7 @@ namespace MonCtrlLib
         protected void FileConvertingThread()
         {
             // Cleared first so a caller never sees the error left from an earlier run.
-            _model.FileConvertingThreadException = null;
+            _model.FileConvertingException = null;
             try
             {
                 TildeConvertingThreadEx();
@@ -215,7 +215,7 @@ namespace MonCtrlLib
                 _logger.DebugInfo(("FileConvertingThread: Conversion error occurred for file '" + _model.TildeFileName + "'. Message: " + ex.Message));
                 // Stored for the caller to inspect after the thread ends instead of throwing
                 // across threads.
-                _model.FileConvertingThreadException = ex;
+                _model.FileConvertingException = ex;
             }
 
             // Keeps the thread alive briefly after conversion; aborted runs return before this and

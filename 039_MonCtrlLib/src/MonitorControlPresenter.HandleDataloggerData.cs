@@ -32,7 +32,7 @@ namespace MonCtrlLib
             // must clear it too.
             _model.IsHandlingDataloggerData = true;
 
-            if (_model.DataloggerData == null)
+            if (_model.DataLoggerData == null)
             {
                 _model.IsHandlingDataloggerData = false;
 
@@ -42,14 +42,14 @@ namespace MonCtrlLib
             // Cancelling drops the pending recording, so it is not offered again.
             if (AskToClearMonitor(true) == MessageBoxResult.Cancel)
             {
-                _model.DataloggerData = null;
+                _model.DataLoggerData = null;
                 _model.IsHandlingDataloggerData = false;
 
                 return false;
             }
 
             _model.IsLoadingDataloggerData = true;
-            _model.State = MonitorState.idle;
+            _model.MonitorState = MonitorState.idle;
 
             // The previous mode is kept so ApplyMonitorMode only runs when the switch to
             // OnLineData changes something. The signals are rebuilt in that mode.
@@ -68,20 +68,20 @@ namespace MonCtrlLib
 
             // SampleTime is truncated to int for the signal buffer but used unrounded in the time
             // calculations below.
-            _model.SignalBuffer.SetSampleTime((int)_model.DataloggerData.SampleTime);
+            _model.SignalBuffer.SetSampleTime((int)_model.DataLoggerData.SampleTime);
 
-            if (((DataloggerConfiguration)_model.DataloggerData.Configuration).SignalDTOTable.Count == 0)
+            if (((DataloggerConfiguration)_model.DataLoggerData.Configuration).SignalDTOTable.Count == 0)
             {
-                _model.DataloggerData = null;
+                _model.DataLoggerData = null;
                 _model.IsHandlingDataloggerData = false;
                 _model.IsLoadingDataloggerData = false;
 
                 return false;
             }
 
-            foreach (ParameterDTO parameter in ((DataloggerConfiguration)_model.DataloggerData.Configuration).SignalDTOTable)
+            foreach (ParameterDTO parameter in ((DataloggerConfiguration)_model.DataLoggerData.Configuration).SignalDTOTable)
             {
-                AddParameter(parameter, false, (IDriveParameterSource)_model.DataloggerData.Configuration.DriveParameterSourceData);
+                AddParameter(parameter, false, (IDriveParameterSource)_model.DataLoggerData.Configuration.DriveParameterSourceData);
             }
 
             // Colors start at index 1. LegendEntries is indexed in step with Signals, so both must
@@ -101,7 +101,7 @@ namespace MonCtrlLib
             {
                 sampleValues = new double[_model.Signals.Count];
 
-                dataloggerSampleSets = _model.DataloggerData.SampleSets;
+                dataloggerSampleSets = _model.DataLoggerData.SampleSets;
 
                 if (dataloggerSampleSets.SampleSet[0].Samples != null)
                 {
@@ -131,12 +131,12 @@ namespace MonCtrlLib
 
             if (measurementTime <= 0)
             {
-                dataloggerSampleSets = _model.DataloggerData.SampleSets;
+                dataloggerSampleSets = _model.DataLoggerData.SampleSets;
 
                 // Without samples no duration can be derived, so loading stops here.
                 if (dataloggerSampleSets.SampleSet[0].Samples == null)
                 {
-                    _model.DataloggerData = null;
+                    _model.DataLoggerData = null;
                     _model.IsHandlingDataloggerData = false;
                     _model.IsLoadingDataloggerData = false;
 
@@ -145,14 +145,14 @@ namespace MonCtrlLib
 
                 // Samples times SampleTime, minus the trigger offset, divided by 1e6. For example,
                 // 1000 samples at 500 with an offset of 100 gives (500000 - 50000) / 1e6 = 0.45.
-                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataloggerData.SampleTime;
-                double triggerOffset = _model.DataloggerData.Configuration.SamplingOffset * _model.DataloggerData.SampleTime;
+                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataLoggerData.SampleTime;
+                double triggerOffset = _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.SampleTime;
 
                 _model.MeasurementTime = (measurementEnd - triggerOffset) / 1000000.0;
             }
             else
             {
-                _model.MeasurementTime = measurementTime - _model.DataloggerData.Configuration.SamplingOffset * _model.DataloggerData.SampleTime / 1000000.0;
+                _model.MeasurementTime = measurementTime - _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.SampleTime / 1000000.0;
             }
 
             // This uses the raw measurement time, not the offset-corrected one. For example, 0.45
@@ -189,7 +189,7 @@ namespace MonCtrlLib
             // All load flags are cleared and the data released, so the next recording is handled
             // from scratch.
             _model.IsLoadingDataloggerData = false;
-            _model.DataloggerData = null;
+            _model.DataLoggerData = null;
             _model.IsHandlingDataloggerData = false;
             _model.HasNewDataloggerData = false;
 

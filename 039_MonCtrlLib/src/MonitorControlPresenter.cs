@@ -116,8 +116,8 @@ namespace MonCtrlLib
                 // TermEvent is an auto-reset event, so each Set releases a single wait and then
                 // resets itself.
                 _model.TermEvent = new AutoResetEvent(false);
-                _model.DataReadThread = new Thread(ReadData);
-                _model.DataReadThread.Start();
+                _model.DataReadingThread = new Thread(ReadData);
+                _model.DataReadingThread.Start();
             }
         }
 
@@ -184,16 +184,16 @@ namespace MonCtrlLib
 
         public bool IsDemoOrOffline
         {
-            get => _model.IsDemoOrOffline;
+            get => _model.IsDemoOrOffLine;
             set
             {
                 // Monitors are cleared only on the change from demo/offline to live, so that demo
                 // data is not kept for live monitoring. Setting the same value again clears
                 // nothing.
-                if (_model.IsDemoOrOffline && !value)
+                if (_model.IsDemoOrOffLine && !value)
                     ClearMonitors(true);
 
-                _model.IsDemoOrOffline = value;
+                _model.IsDemoOrOffLine = value;
             }
         }
 
