@@ -36,7 +36,7 @@ namespace MonCtrlLib
 
             // The width is one pixel wider than picMain so the background also covers the column
             // of the last grid line.
-            Rectangle borderRectangle = new Rectangle(0, 0, _view.picMain.Width + 1, _view.picMain.Height);
+            Rectangle borderRectangle = new Rectangle(0, 0, _view.ChartCtrl.Width + 1, _view.ChartCtrl.Height);
             SolidBrush backBrush = new SolidBrush(this.MonCtrlStyle.BackColor);
             e.Graphics.FillRectangle(backBrush, borderRectangle);
             backBrush.Dispose();
@@ -64,8 +64,8 @@ namespace MonCtrlLib
                 // and gridPoints falls back to 10, so in that case points past the first land
                 // beyond the right edge. Width - 1 keeps the last line inside the control: with
                 // width 501 and HorzGridNum 4, lines sit at 0, 100, 200, 300, 400, 500.
-                Point bottomGridLoc = new Point(i * (_view.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), _view.picMain.Height);
-                Point topGridLoc = new Point(i * (_view.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
+                Point bottomGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), _view.ChartCtrl.Height);
+                Point topGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
 
                 // No line is drawn at i = 0, since the left edge needs no grid line; its label is
                 // still drawn.
@@ -149,7 +149,7 @@ namespace MonCtrlLib
             // While loading, the click does not move focus to picMain.
             if (!_model.IsLoading)
             {
-                _view.picMain.Focus();
+                _view.ChartCtrl.Focus();
             }
         }
         #endregion
@@ -161,7 +161,7 @@ namespace MonCtrlLib
                 return;
 
             int selectedSignal = 0;
-            _view.comboActiveSignal.Items.Clear();
+            _view.ComboActiveSignal.Items.Clear();
 
             // Plain signals come first, then arithmetic signals, numbered after them
             // (Signals.Count + i), so SignalSettings must hold an entry for both. Only enabled
@@ -171,14 +171,14 @@ namespace MonCtrlLib
                 if (!this.kBQGRInkuY.SignalSettings[idx].IsEnabled)
                     continue;
 
-                _view.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
                 selectedSignal = idx;
 
                 // The combo selection follows SelectedSignalIndex only when that signal is
                 // enabled; otherwise no item is selected here.
                 if (idx == this.kBQGRInkuY.SelectedSignalIndex)
                 {
-                    _view.comboActiveSignal.SelectedIndex = _view.comboActiveSignal.Items.Count - 1;
+                    _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
             }
 
@@ -189,21 +189,21 @@ namespace MonCtrlLib
                 if (!this.kBQGRInkuY.SignalSettings[signalNumber].IsEnabled)
                     continue;
 
-                _view.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
                 selectedSignal = signalNumber;
 
                 if (signalNumber == this.kBQGRInkuY.SelectedSignalIndex)
                 {
-                    _view.comboActiveSignal.SelectedIndex = _view.comboActiveSignal.Items.Count - 1;
+                    _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
             }
 
             // With exactly one enabled signal it becomes the selected one, whatever
             // SelectedSignalIndex held before. With none, the combo stays empty.
-            if (_view.comboActiveSignal.Items.Count == 1)
+            if (_view.ComboActiveSignal.Items.Count == 1)
             {
                 this.kBQGRInkuY.SelectedSignalIndex = selectedSignal;
-                _view.comboActiveSignal.SelectedIndex = 0;
+                _view.ComboActiveSignal.SelectedIndex = 0;
             }
         }
 
@@ -227,7 +227,7 @@ namespace MonCtrlLib
             try
             {
                 // A missing selection or a key that does not parse falls back to signal 0.
-                _model.SelectedSignal = int.Parse(((KeyValuePair<string, string>)_view.comboActiveSignal.SelectedItem).Key);
+                _model.SelectedSignal = int.Parse(((KeyValuePair<string, string>)_view.ComboActiveSignal.SelectedItem).Key);
             }
             catch (Exception)
             {
@@ -238,12 +238,12 @@ namespace MonCtrlLib
             // in place.
             try
             {
-                _view.vertScale.Invalidate();
-                _view.horzScale.Invalidate();
+                _view.VertScaleLeft.Invalidate();
+                _view.HorzScale.Invalidate();
                 OpenLegend(true);
                 ClearViSig();
                 _view.picLegend.Invalidate();
-                _view.picCursor.Invalidate();
+                _view.CursorCtrl.Invalidate();
                 mcCutOff(true);
             }
             catch (Exception ex)

@@ -20,8 +20,8 @@ namespace MonCtrlLib
             if (e == null || _model.HideCursors) return;
 
             // The strip is repositioned on every paint so it follows Position and ScrollOffset.
-            _view.CursorCtrl.Left = _view.GraphCtrl.Width + _model.Position + _model.ScrollOffset;
-            _view.CursorCtrl.Width = _view.GraphCtrl.Right - _model.Position;
+            _view.CursorCtrl.Left = _view.ChartCtrl.Width + _model.Position + _model.ScrollOffset;
+            _view.CursorCtrl.Width = _view.ChartCtrl.Right - _model.Position;
             int height = 3 + _view.CaptionCtrl.Height + _view.RulerCtrl.Height;
             // Height is set only when it changes, since setting it raises another paint and
             // ResizeCursorArea need not rerun each time.
@@ -106,7 +106,7 @@ namespace MonCtrlLib
             // The pointer is read from the screen and mapped into GraphCtrl coordinates, not taken
             // from e, so marker positions compare in graph space even though the event comes from
             // CursorCtrl.
-            pt = _view.GraphCtrl.PointToClient(Cursor.Position);
+            pt = _view.ChartCtrl.PointToClient(Cursor.Position);
             // With no left button held, only hit-testing happens: a marker counts as hovered when
             // the pointer is within 5 pixels of it, and the second marker wins when both are that
             // close.
@@ -135,7 +135,7 @@ namespace MonCtrlLib
                     SetFirstCursor(pt.X);
                     // Outside the graph the first marker goes to -1, and the second goes to the
                     // graph width, so each parks just beyond its own edge.
-                    if (GetFirstCursor() < 0 || GetFirstCursor() >= _view.GraphCtrl.Width)
+                    if (GetFirstCursor() < 0 || GetFirstCursor() >= _view.ChartCtrl.Width)
                         SetFirstCursor(-1);
                     // Clamping against the other marker comes after the range check, so the
                     // markers never cross; they stay at least one pixel apart, e.g. second at 40
@@ -146,8 +146,8 @@ namespace MonCtrlLib
                 if (_model.MouseState == 2)
                 {
                     SetSecondCursor(pt.X);
-                    if (GetSecondCursor() < 0 || GetSecondCursor() >= _view.GraphCtrl.Width)
-                        SetSecondCursor(_view.GraphCtrl.Width);
+                    if (GetSecondCursor() < 0 || GetSecondCursor() >= _view.ChartCtrl.Width)
+                        SetSecondCursor(_view.ChartCtrl.Width);
                     if (GetFirstCursor() > GetSecondCursor())
                         SetSecondCursor(GetFirstCursor() + 1);
                 }
@@ -157,7 +157,7 @@ namespace MonCtrlLib
                 _view.CursorCtrl.Cursor = Cursors.Default;
             }
             _view.CursorCtrl.Invalidate();
-            _view.GraphCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

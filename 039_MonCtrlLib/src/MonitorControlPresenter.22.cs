@@ -23,10 +23,10 @@ namespace MonCtrlLib
                 return;
             }
 
-            _view.LeftCursorTimeLabel.Font = _view.Font;
-            _view.LeftCursorValueLabel.Font = _view.Font;
-            _view.RightCursorTimeLabel.Font = _view.Font;
-            _view.RightCursorValueLabel.Font = _view.Font;
+            _view.LabelLeftCursor.Font = _view.Font;
+            _view.LabelLeftCursor2.Font = _view.Font;
+            _view.LabelRightCursor.Font = _view.Font;
+            _view.LabelRightCursor2.Font = _view.Font;
 
             #region 左方游標
             // The left labels are hidden only while the cursor sits left of the panel (x < 0); any
@@ -35,8 +35,8 @@ namespace MonCtrlLib
 
             if (GetLeftCursorX() < 0)
             {
-                _view.LeftCursorTimeLabel.Visible = false;
-                _view.LeftCursorValueLabel.Visible = false;
+                _view.LabelLeftCursor.Visible = false;
+                _view.LabelLeftCursor2.Visible = false;
             }
             else
             {
@@ -75,16 +75,16 @@ namespace MonCtrlLib
                         leftText = String.Concat(chrs);
                     }
 
-                    _view.LeftCursorTimeLabel.Text = leftText;
-                    _view.LeftCursorTimeLabel.Top = 0;
-                    _view.LeftCursorTimeLabel.Visible = true;
-                    _view.LeftCursorTimeLabel.BackColor = Color.Transparent;
-                    _view.LeftCursorTimeLabel.BorderStyle = BorderStyle.None;
+                    _view.LabelLeftCursor.Text = leftText;
+                    _view.LabelLeftCursor.Top = 0;
+                    _view.LabelLeftCursor.Visible = true;
+                    _view.LabelLeftCursor.BackColor = Color.Transparent;
+                    _view.LabelLeftCursor.BorderStyle = BorderStyle.None;
 
-                    _view.LeftCursorValueLabel.Top = _view.LeftCursorTimeLabel.Bottom;
-                    _view.LeftCursorValueLabel.Visible = true;
-                    _view.LeftCursorValueLabel.BackColor = Color.Transparent;
-                    _view.LeftCursorValueLabel.BorderStyle = BorderStyle.None;
+                    _view.LabelLeftCursor2.Top = _view.LabelLeftCursor.Bottom;
+                    _view.LabelLeftCursor2.Visible = true;
+                    _view.LabelLeftCursor2.BackColor = Color.Transparent;
+                    _view.LabelLeftCursor2.BorderStyle = BorderStyle.None;
 
                     leftText = "";
                     leftText += FormatCursorTime(leftTime);
@@ -92,20 +92,20 @@ namespace MonCtrlLib
                     // hold an entry for every plain and arithmetic signal.
                     leftText = String.Concat(leftText, "", _model.LeftCursorValues[_model.SelectedSignal].ToString());
 
-                    _view.LeftCursorValueLabel.Text = leftText;
+                    _view.LabelLeftCursor2.Text = leftText;
                 }
 
                 // The labels sit 10 px left of the cursor, aligned on the wider of the two. With
                 // GraphLeft 40, cursor x 100 and width 80, Left is 50.
                 labelLeft = 0;
 
-                if (_view.LeftCursorTimeLabel.Width > _view.LeftCursorValueLabel.Width)
+                if (_view.LabelLeftCursor.Width > _view.LabelLeftCursor2.Width)
                 {
-                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LeftCursorTimeLabel.Width;
+                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LabelLeftCursor.Width;
                 }
                 else
                 {
-                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LeftCursorValueLabel.Width;
+                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LabelLeftCursor2.Width;
                 }
 
                 // Clamped to 0 so the labels never start outside the chart's left edge.
@@ -114,8 +114,8 @@ namespace MonCtrlLib
                     labelLeft = 0;
                 }
 
-                _view.LeftCursorTimeLabel.Left = labelLeft;
-                _view.LeftCursorValueLabel.Left = labelLeft;
+                _view.LabelLeftCursor.Left = labelLeft;
+                _view.LabelLeftCursor2.Left = labelLeft;
             }
             #endregion
 
@@ -125,8 +125,8 @@ namespace MonCtrlLib
             // The right labels are hidden once the cursor reaches or passes the panel width.
             if (GetRightCursorX() >= _view.GraphPanel.Width)
             {
-                _view.RightCursorTimeLabel.Visible = false;
-                _view.RightCursorValueLabel.Visible = false;
+                _view.LabelRightCursor.Visible = false;
+                _view.LabelRightCursor2.Visible = false;
             }
             else
             {
@@ -162,49 +162,49 @@ namespace MonCtrlLib
                         rightText = String.Concat(chrs);
                     }
 
-                    _view.RightCursorTimeLabel.Text = rightText;
-                    _view.RightCursorTimeLabel.Top = 0;
-                    _view.RightCursorTimeLabel.Visible = true;
-                    _view.RightCursorTimeLabel.BackColor = Color.Transparent;
-                    _view.RightCursorTimeLabel.BorderStyle = BorderStyle.None;
+                    _view.LabelRightCursor.Text = rightText;
+                    _view.LabelRightCursor.Top = 0;
+                    _view.LabelRightCursor.Visible = true;
+                    _view.LabelRightCursor.BackColor = Color.Transparent;
+                    _view.LabelRightCursor.BorderStyle = BorderStyle.None;
 
-                    _view.RightCursorValueLabel.Top = _view.RightCursorTimeLabel.Bottom;
-                    _view.RightCursorValueLabel.Visible = true;
-                    _view.RightCursorValueLabel.BackColor = Color.Transparent;
-                    _view.RightCursorValueLabel.BorderStyle = BorderStyle.None;
+                    _view.LabelRightCursor2.Top = _view.LabelRightCursor.Bottom;
+                    _view.LabelRightCursor2.Visible = true;
+                    _view.LabelRightCursor2.BackColor = Color.Transparent;
+                    _view.LabelRightCursor2.BorderStyle = BorderStyle.None;
 
                     rightText = "";
                     rightText += FormatCursorTime(rightTime);
                     rightText = String.Concat(rightText, "", _model.RightCursorValues[_model.SelectedSignal].ToString());
 
-                    _view.RightCursorValueLabel.Text = rightText;
+                    _view.LabelRightCursor2.Text = rightText;
                 }
 
                 // The wider label sets the width used for placement.
-                labelWidth = _view.RightCursorValueLabel.Width;
+                labelWidth = _view.LabelRightCursor2.Width;
 
-                if (_view.RightCursorTimeLabel.Width > _view.RightCursorValueLabel.Width)
+                if (_view.LabelRightCursor.Width > _view.LabelRightCursor2.Width)
                 {
-                    labelWidth = _view.RightCursorTimeLabel.Width;
+                    labelWidth = _view.LabelRightCursor.Width;
                 }
 
                 // First choice: 10 px right of the cursor, if the space to the panel's right edge
                 // plus the right margin, minus 20 px of padding, fits the labels.
                 if (_model.GraphRightMargin + _view.GraphPanel.Width - GetRightCursorX() - 20 >= labelWidth)
                 {
-                    _view.RightCursorTimeLabel.Left = _model.GraphLeft + GetRightCursorX() + 10;
+                    _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() + 10;
                 }
                 else if (GetRightCursorX() - GetLeftCursorX() - 20 >= labelWidth)
                 {
-                    _view.RightCursorTimeLabel.Left = _model.GraphLeft + GetRightCursorX() - 10 - labelWidth;
+                    _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() - 10 - labelWidth;
                 }
                 else
                 {
-                    _view.RightCursorTimeLabel.Left = _model.GraphLeft + GetRightCursorX() + 10;
+                    _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() + 10;
                 }
 
                 // Both right labels share one Left so they stay stacked in a column.
-                _view.RightCursorValueLabel.Left = _view.RightCursorTimeLabel.Left;
+                _view.LabelRightCursor2.Left = _view.LabelRightCursor.Left;
             }
             #endregion
 
@@ -278,7 +278,7 @@ namespace MonCtrlLib
                     return;
                 }
 
-                if (!_view.ArithmeticSignalsButton.Enabled)
+                if (!_view.ToolboxButtonArithmeticSignals.Enabled)
                 {
                     return;
                 }

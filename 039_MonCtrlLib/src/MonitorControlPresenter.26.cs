@@ -16,7 +16,7 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            if (!_view.toolboxButtonResetZoom.Enabled)
+            if (!_view.ToolboxButtonResetZoom.Enabled)
                 return;
 
             // The state is captured before the zoom reset so the restart check below can tell
@@ -41,13 +41,13 @@ namespace MonCtrlLib
             // the visible time window.
             if (GetMeasurementTimeInSeconds() <= _model.MeasurementTime)
             {
-                _view.scrollBarTime.Value = 0;
+                _view.HScrollBar.Value = 0;
             }
 
             // The -1 argument is passed through unchanged; the buffer is refilled before the chart
             // is redrawn so the redraw shows data at the reset zoom.
             FetchDataIntoDisplayBuffer(-1);
-            _view.chartControl.Refresh();
+            _view.ChartCtrl.Refresh();
         }
 
         private void UpdateToolboxButtons()
@@ -57,12 +57,12 @@ namespace MonCtrlLib
 
             if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
-                _view.toolboxButtonLoadData.Enabled = false;
+                _view.ToolboxButtonOpenFile.Enabled = false;
                 _view.toolboxButtonScanWaveform.Enabled = false;
             }
             else
             {
-                _view.toolboxButtonLoadData.Enabled = true;
+                _view.ToolboxButtonOpenFile.Enabled = true;
                 _view.toolboxButtonScanWaveform.Enabled =
                     _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.InCar;
             }
@@ -71,9 +71,9 @@ namespace MonCtrlLib
 
             if (IsDemoOrOffline || _model.IsLoading)
             {
-                _view.toolboxButtonPause.Enabled = false;
-                _view.toolboxButtonStart.Enabled = false;
-                _view.toolboxButtonStop.Enabled = false;
+                _view.ToolboxButtonPauseMonitor.Enabled = false;
+                _view.ToolboxButtonStartMonitor.Enabled = false;
+                _view.ToolboxButtonStopMonitor.Enabled = false;
             }
             else
             {
@@ -81,31 +81,31 @@ namespace MonCtrlLib
                 // holds.
                 bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalReady);
 
-                _view.toolboxButtonPause.Enabled = _model.MonitorState == MonitorState.running;
+                _view.ToolboxButtonPauseMonitor.Enabled = _model.MonitorState == MonitorState.running;
                 // InCar never enables Start; file data enables it in any state, online data only
                 // when a ready signal exists and monitoring is paused, empty or stopped.
-                _view.toolboxButtonStart.Enabled =
+                _view.ToolboxButtonStartMonitor.Enabled =
                     ComposerVersion != ComposerVersion.InCar &&
                     (quickStart && _model.MonitorMode == MonitorMode.OnLineData &&
                      (_model.MonitorState == MonitorState.paused ||
                       _model.MonitorState == MonitorState.empty ||
                       _model.MonitorState == MonitorState.stopped) ||
                      _model.MonitorMode == MonitorMode.FileData);
-                _view.toolboxButtonStop.Enabled =
+                _view.ToolboxButtonStopMonitor.Enabled =
                     _model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running;
             }
 
-            _view.toolboxLabelStart.Enabled = _view.toolboxButtonStart.Enabled;
-            _view.toolboxLabelPause.Enabled = _view.toolboxButtonPause.Enabled;
-            _view.toolboxLabelStop.Enabled = _view.toolboxButtonStop.Enabled;
+            _view.toolboxLabelStart.Enabled = _view.ToolboxButtonStartMonitor.Enabled;
+            _view.toolboxLabelPause.Enabled = _view.ToolboxButtonPauseMonitor.Enabled;
+            _view.toolboxLabelStop.Enabled = _view.ToolboxButtonStopMonitor.Enabled;
 
-            _view.toolboxButtonSaveData.Enabled =
+            _view.ToolboxButtonSaveFile.Enabled =
                 _model.MonitorMode != MonitorMode.OnLineData && _model.DataPointCount > 0 ||
                 _model.MonitorState == MonitorState.stopped && _model.FilesOnMonitor.Count == 0;
-            _view.toolboxButtonMonitorConfiguration.Enabled =
+            _view.ToolboxButtonMonitorConfiguration.Enabled =
                 (_model.MonitorState == MonitorState.empty || _model.MonitorState == MonitorState.stopped) &&
                 ComposerVersion != ComposerVersion.InCar;
-            _view.toolboxLabelMonitorConfiguration.Enabled = _view.toolboxButtonMonitorConfiguration.Enabled;
+            _view.toolboxLabelMonitorConfiguration.Enabled = _view.ToolboxButtonMonitorConfiguration.Enabled;
             _view.toolboxButtonMarkers.Enabled = _model.MarkerCount != 0;
 
             // Auto scan is allowed only for sample intervals below 0.1 s; otherwise the button is
@@ -120,17 +120,17 @@ namespace MonCtrlLib
                 _model.AutoScan = false;
             }
 
-            _view.toolboxButtonSelectSignals.Enabled = ComposerVersion != ComposerVersion.Entry;
+            _view.ToolboxButtonSignalList.Enabled = ComposerVersion != ComposerVersion.Entry;
 
             // Live values need the capability and an interval below 0.033 s; otherwise showing
             // values is forced off as well as disabled.
             if (_model.CanShowValues && GetSampleIntervalInSeconds() < 0.033)
             {
-                _view.toolboxButtonShowValues.Enabled = true;
+                _view.ToolboxButtonShowValues.Enabled = true;
             }
             else
             {
-                _view.toolboxButtonShowValues.Enabled = false;
+                _view.ToolboxButtonShowValues.Enabled = false;
                 _model.ShowValues = false;
             }
 
@@ -139,7 +139,7 @@ namespace MonCtrlLib
             string cursorText = (string)_view.comboBoxCursorTime.SelectedItem;
             UpdateCursorText(cursorText);
 
-            bool canGoToCursor = cursorText.Length != 0 && _view.scrollBarTime.Visible &&
+            bool canGoToCursor = cursorText.Length != 0 && _view.HScrollBar.Visible &&
                                  _view.comboBoxCursorPosition.SelectedIndex != -1;
             // Assigned only on change, so the label follows the button without redundant updates.
             if (_view.toolboxButtonGoToCursor.Enabled != canGoToCursor)
@@ -153,7 +153,7 @@ namespace MonCtrlLib
                 _model.FilesOnMonitor.Count >= 2;
 
             bool hasSignals = _model.Signals.Count != 0;
-            _view.toolboxButtonExport.Enabled = hasSignals;
+            _view.ToolboxButtonExport.Enabled = hasSignals;
             _view.toolboxLabelExport.Enabled = hasSignals;
 
             // Multi-drive needs the Pro edition, online data outside paused/running, more than one
@@ -203,7 +203,7 @@ namespace MonCtrlLib
             if (_view == null || TVNGQ70rM6 || _model.IsBusy)
                 return;
 
-            if (!_view.toolboxButtonMonitorConfiguration.Enabled)
+            if (!_view.ToolboxButtonMonitorConfiguration.Enabled)
                 return;
 
             if (ConfirmChangeSettings() != MessageBoxResult.Yes)
@@ -242,18 +242,18 @@ namespace MonCtrlLib
             if (_view == null || TVNGQ70rM6 || _model.IsBusy)
                 return;
 
-            if (!_view.toolboxButtonShowValues.Enabled)
+            if (!_view.ToolboxButtonShowValues.Enabled)
                 return;
 
             // The tooltip is updated after the toggle so it matches the new state.
             _model.ShowValues = !_model.ShowValues;
 
             if (!_model.ShowValues)
-                _model.ToolTip.SetToolTip(_view.toolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
             else
-                _model.ToolTip.SetToolTip(_view.toolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
 
-            _view.chartControl.Refresh();
+            _view.ChartCtrl.Refresh();
         }
 
         public void toolboxButtonChartConfiguration_Click(object sender, EventArgs e)
@@ -261,7 +261,7 @@ namespace MonCtrlLib
             if (_view == null || TVNGQ70rM6 || _model.IsBusy)
                 return;
 
-            if (!_view.toolboxButtonChartConfiguration.Enabled)
+            if (!_view.ToolboxButtonChartConfiguration.Enabled)
                 return;
 
             using (IDialogChartSetting dialogChartSetting = CreateDialogChartSettings.Invoke())

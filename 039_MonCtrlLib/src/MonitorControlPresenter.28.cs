@@ -59,7 +59,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (_view.SaveButton.Enabled)
+      if (_view.ToolboxButtonSaveFile.Enabled)
       {
         this.ShowTheSaveFileDialog();
       }
@@ -120,7 +120,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (!_view.OpenButton.Enabled)
+      if (!_view.ToolboxButtonOpenFile.Enabled)
       {
         return;
       }
@@ -188,7 +188,7 @@ namespace MonCtrlLib
                 }
                 // Whether or not the append worked, reset the scroll position and both zoom axes
                 // to 1 before refetching, so the view starts at the beginning of the data.
-                _view.ScrollBar.Value = 0;
+                _view.HScrollBar.Value = 0;
                 GetZoomSettings().HorizontalZoom = 1d;
                 GetZoomSettings().VerticalZoom = 1d;
                 RefreshView();

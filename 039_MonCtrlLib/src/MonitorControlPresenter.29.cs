@@ -153,7 +153,7 @@ namespace MonCtrlLib
 
                 // These resets also run when the data holds no file drop, so such a drop still
                 // rewinds scrolling and zoom.
-                _view.GraphScrollBar.Value = 0;
+                _view.HScrollBar.Value = 0;
                 GetGraph().ZoomFactorX = 1d;
                 GetGraph().ZoomFactorY = 1d;
                 ClearLegend();
@@ -187,27 +187,27 @@ namespace MonCtrlLib
                 return;
             }
 
-            _view.LgdSignalLstView.Items.Clear();
+            _view.ListViewLegend.Items.Clear();
 
             // Headers are rebuilt only on first use or after a language change; otherwise the
             // existing columns are kept and only the rows are refilled.
-            if ((_view.LgdSignalLstView.Columns.Count == 0) || hasLanguageChanged)
+            if ((_view.ListViewLegend.Columns.Count == 0) || hasLanguageChanged)
             {
-                _view.LgdSignalLstView.Columns.Clear(); //clear header
+                _view.ListViewLegend.Columns.Clear(); //clear header
 
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add("Column8", 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add("Column9", 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add("Column10", 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add("Column11", 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
-                _view.LgdSignalLstView.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add("Column8", 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add("Column9", 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add("Column10", 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add("Column11", 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
             }
 
             // One row per signal followed by one row per arithmetic signal; e.g. 4 signals and 2
@@ -240,7 +240,7 @@ namespace MonCtrlLib
                 }
             }
 
-            _view.LgdSignalLstView.Items.AddRange(lstItems);
+            _view.ListViewLegend.Items.AddRange(lstItems);
         }
         #endregion
     }

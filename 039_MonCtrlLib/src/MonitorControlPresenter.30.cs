@@ -57,7 +57,7 @@ namespace MonCtrlLib
 
                 // Offset counts samples back from the newest one: pixels right of the cursor times
                 // samples per pixel, e.g. 2.5 samples/pixel with 40 pixels gives 100.
-                int offset1 = (int)(samplesPerPixel * (_view.PlotArea.Width - GetFirstCursorPosition() - _model.PlotOffset));
+                int offset1 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetFirstCursorPosition() - _model.PlotOffset));
                 // The buffer is circular; the cursor sample sits offset samples behind the last
                 // written slot, wrapping once by BufferSize if negative.
                 int index = _model.WriteIndex - offset1 - 1;
@@ -91,7 +91,7 @@ namespace MonCtrlLib
                     value1 = NoValue;
                 }
 
-                int offset2 = (int)(samplesPerPixel * (_view.PlotArea.Width - GetSecondCursorPosition() - _model.PlotOffset));
+                int offset2 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetSecondCursorPosition() - _model.PlotOffset));
                 index = _model.WriteIndex - offset2 - 1;
                 if (index < 0)
                 {

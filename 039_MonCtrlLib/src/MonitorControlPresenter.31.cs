@@ -113,7 +113,7 @@ namespace MonCtrlLib
                 // -1 is passed after the dialog closes so the display buffer is refilled and the
                 // graph repainted with the edited settings.
                 FetchDataIntoDisplayBuffer(-1);
-                _view.GraphControl.Invalidate();
+                _view.ChartCtrl.Invalidate();
             }
 
             if (kind == 1)

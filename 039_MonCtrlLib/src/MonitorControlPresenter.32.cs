@@ -116,7 +116,7 @@ namespace MonCtrlLib
                     break;
             }
 
-            m.Show(_view.LegendListView, new Point(e.X, e.Y));
+            m.Show(_view.ListViewLegend, new Point(e.X, e.Y));
         }
 
         private void ShowLegendEditBox(Control editBox, int index, int subitem)
@@ -145,7 +145,7 @@ namespace MonCtrlLib
 
             editBox.Show();
             // The editor starts with the cell's current text.
-            editBox.Text = _view.LegendListView.Items[index].SubItems[subitem].Text;
+            editBox.Text = _view.ListViewLegend.Items[index].SubItems[subitem].Text;
             _view.LegendPanel.Invalidate();
         }
 

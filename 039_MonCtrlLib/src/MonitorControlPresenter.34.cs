@@ -18,7 +18,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            ListView listView = _view.ListViewSignals;
+            ListView listView = _view.ListViewLegend;
             if (listView.Items.Count == 0 || _model.IsUpdatingList)
             {
                 return;
@@ -82,8 +82,8 @@ namespace MonCtrlLib
                         // Editors scrolled out of the visible area are hidden
                         if (rect.Top < 20 || rect.Top >= listView.Height)
                         {
-                            _view.TextBoxScaleMin.Visible = false;
-                            _view.TextBoxScaleMax.Visible = false;
+                            _view.TextBoxMinValue.Visible = false;
+                            _view.TextBoxMaxValue.Visible = false;
                             _view.TextBoxAlarmLow.Visible = false;
                             _view.TextBoxAlarmHigh.Visible = false;
                         }
@@ -92,10 +92,10 @@ namespace MonCtrlLib
                         switch (column)
                         {
                             case 5:
-                                editor = _view.TextBoxScaleMin;
+                                editor = _view.TextBoxMinValue;
                                 break;
                             case 6:
-                                editor = _view.TextBoxScaleMax;
+                                editor = _view.TextBoxMaxValue;
                                 break;
                             case 11:
                                 editor = _view.TextBoxAlarmLow;

@@ -216,7 +216,7 @@ namespace MonCtrlLib
             // returns for a null configuration or a nonzero error code skip it.
             Emnh2tFCPG();
             CuLhL0U0j2();
-            _view.MonitorChart.Invalidate();
+            _view.ChartCtrl.Invalidate();
             go0hesYXkl();
             UAdWQohKCo();
             InitLegend(false);
@@ -297,7 +297,7 @@ namespace MonCtrlLib
 
                 Emnh2tFCPG();
                 CuLhL0U0j2();
-                _view.MonitorChart.Invalidate();
+                _view.ChartCtrl.Invalidate();
                 go0hesYXkl();
                 UAdWQohKCo();
                 InitLegend(false);

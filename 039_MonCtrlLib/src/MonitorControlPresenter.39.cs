@@ -193,11 +193,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // dragging.
         if (e.Button != MouseButtons.Left)
         {
-            _view.SplitControl.Cursor = Cursors.HSplit;
+            _view.SplitCtrl.Cursor = Cursors.HSplit;
             return;
         }
 
-        var legend = _view.LegendListView;
+        var legend = _view.ListViewLegend;
 
         if (cursor.Y > 0)
         {
@@ -235,14 +235,14 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // The splitter is moved and repainted only when its top no longer matches the legend
         // bottom.
-        if (_view.SplitControl.Top == legend.Bottom)
+        if (_view.SplitCtrl.Top == legend.Bottom)
         {
             return;
         }
 
-        _view.SplitControl.Top = legend.Bottom;
+        _view.SplitCtrl.Top = legend.Bottom;
         legend.Invalidate();
-        _view.SplitControl.Invalidate();
+        _view.SplitCtrl.Invalidate();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -270,7 +270,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        var split = _view.SplitControl;
+        var split = _view.SplitCtrl;
         // The splitter cannot be used while there are no signals.
         split.Enabled = _model.Signals.Count != 0;
 
@@ -329,6 +329,6 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         _model.IsSplitterHovered = true;
 
-        _view.SplitControl.Invalidate();
+        _view.SplitCtrl.Invalidate();
     }
 }

@@ -68,12 +68,12 @@ namespace MonCtrlLib
             if (RequestReInit) return;
             if (_model.IsBusy) return;
 
-            var index = _view.comboSignal.SelectedIndex;
+            var index = _view.ComboSignal.SelectedIndex;
             if (index < 0) return;
             // CheckBoxes is indexed with the combined index, so it must hold one entry per plain
             // and arithmetic signal in combo order.
             if (index >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
-            _model.CheckBoxes[index].Checked = _view.checkBoxVisible.Checked;
+            _model.CheckBoxes[index].Checked = _view.CheckBoxSignalVisible.Checked;
         }
         #endregion Event handler
 
@@ -84,22 +84,22 @@ namespace MonCtrlLib
         private void RenewComboBoxSignals()
         {
             if (_view == null) return;
-            _view.comboSignal.Items.Clear();
+            _view.ComboSignal.Items.Clear();
             for (int i = 0; i < _model.Signals.Count; i++)
             {
                 // Plain signals are added as key/value pairs and arithmetic signals as bare names,
                 // so combo items are not of one type; the combo order must match the combined
                 // index.
-                _view.comboSignal.Items.Add(new KeyValuePair<string, string>(string.Format("Signal {0}", i), _model.Signals[i].Name ?? ""));
+                _view.ComboSignal.Items.Add(new KeyValuePair<string, string>(string.Format("Signal {0}", i), _model.Signals[i].Name ?? ""));
             }
             foreach (var item in _model.ArithmeticSignals)
             {
-                _view.comboSignal.Items.Add(item.Name);
+                _view.ComboSignal.Items.Add(item.Name);
             }
             // With no plain signals the selection is left unset, so the handlers that read
             // SelectedIndex see -1 and do nothing.
             if (_model.Signals.Count <= 0) return;
-            _view.comboSignal.SelectedIndex = 0;
+            _view.ComboSignal.SelectedIndex = 0;
         }
 
         /// <summary>
@@ -112,12 +112,12 @@ namespace MonCtrlLib
             string rangeMin;
             string rangeMax;
             if (_view == null) return;
-            var id = _view.comboSignal.SelectedIndex;
+            var id = _view.ComboSignal.SelectedIndex;
             if (id < 0) return;
             if (id >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
             try
             {
-                _view.checkBoxVisible.Checked = _model.CheckBoxes[id].Checked;
+                _view.CheckBoxSignalVisible.Checked = _model.CheckBoxes[id].Checked;
                 // A null rangeMin marks a signal with no range, so the range fields are hidden.
                 rangeMin = null;
                 rangeMax = null;
@@ -135,8 +135,8 @@ namespace MonCtrlLib
                     minValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.MinValues[id]);
                     maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.MaxValues[id]);
                 }
-                _view.textMinValue.Text = string.Concat(Global.GetText("MinValue"), ": ", minValue);
-                _view.textMaxValue.Text = string.Concat(Global.GetText("MaxValue"), ": ", maxValue);
+                _view.LabelSignalMin.Text = string.Concat(Global.GetText("MinValue"), ": ", minValue);
+                _view.LabelSignalMax.Text = string.Concat(Global.GetText("MaxValue"), ": ", maxValue);
                 if (rangeMin != null)
                 {
                     _view.textRangeMin.Text = string.Concat(Global.GetText("RangeMin"), ": ", rangeMin);
@@ -162,13 +162,13 @@ namespace MonCtrlLib
             }
             // Each field is placed 4 px right of the previous one, in this order, so each line
             // depends on the Right of the control placed before it.
-            _view.panelActiveSignal.Left = _view.comboSignal.Right + 4;
-            _view.textDrawingStyle.Left = _view.panelActiveSignal.Right + 4;
+            _view.PanelActiveSignal.Left = _view.ComboSignal.Right + 4;
+            _view.textDrawingStyle.Left = _view.PanelActiveSignal.Right + 4;
             _view.textSignalWidth.Left = _view.textDrawingStyle.Right + 4;
-            _view.checkBoxVisible.Left = _view.textSignalWidth.Right + 4;
-            _view.textMinValue.Left = _view.checkBoxVisible.Right + 4;
-            _view.textMaxValue.Left = _view.textMinValue.Right + 4;
-            _view.textRangeMin.Left = _view.textMaxValue.Right + 4;
+            _view.CheckBoxSignalVisible.Left = _view.textSignalWidth.Right + 4;
+            _view.LabelSignalMin.Left = _view.CheckBoxSignalVisible.Right + 4;
+            _view.LabelSignalMax.Left = _view.LabelSignalMin.Right + 4;
+            _view.textRangeMin.Left = _view.LabelSignalMax.Right + 4;
             _view.textRangeMax.Left = _view.textRangeMin.Right + 4;
             _view.textAverage.Left = _view.textRangeMax.Right + 4;
             _view.textRms.Left = _view.textAverage.Right + 4;
@@ -199,7 +199,7 @@ namespace MonCtrlLib
         private void RenewDrawingStyle()
         {
             if (_view == null) return;
-            var index = _view.comboSignal.SelectedIndex;
+            var index = _view.ComboSignal.SelectedIndex;
             if (index < 0) return;
             if (index >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
             System.Drawing.Drawing2D.DashStyle dashStyle;
@@ -220,7 +220,7 @@ namespace MonCtrlLib
         private void RenewDrawingWidth()
         {
             if (_view == null) return;
-            var index = _view.comboSignal.SelectedIndex;
+            var index = _view.ComboSignal.SelectedIndex;
             if (index < 0) return;
             if (index >= _model.Signals.Count + _model.ArithmeticSignals.Count) return;
             float width;

@@ -12,13 +12,13 @@ namespace MonCtrlLib
         {
             string[] nameArray;
             if (_view == null) return;
-            _view.comboLineStyle.Items.Clear();
+            _view.ComboLineStyle.Items.Clear();
             nameArray = Enum.GetNames(typeof(System.Drawing.Drawing2D.DashStyle));
             // Stops one short so that Custom, the last DashStyle name, is never offered. The
             // selection handler relies on the list positions equalling the enum values.
             for (int i = 0; i < (nameArray.Length - 1); i++)
             {
-                _view.comboLineStyle.Items.Add(nameArray[i]);
+                _view.ComboLineStyle.Items.Add(nameArray[i]);
             }
             RgbWtfnwya();
         }
@@ -26,12 +26,12 @@ namespace MonCtrlLib
         void populateLineWidthCombobox()
         {
             if (_view == null) return;
-            _view.comboLineWidth.Items.Clear();
+            _view.ComboLineWidth.Items.Clear();
             // Offers widths 1 to 5 as text. comboLineWidth_SelectedIndexChanged matches the
             // selected text against these same strings, so both ranges must change together.
             for (int i = 1; i < 6; i++)
             {
-                _view.comboLineWidth.Items.Add(i.ToString());
+                _view.ComboLineWidth.Items.Add(i.ToString());
             }
             DRmWuy9d2J();
         }
@@ -48,7 +48,7 @@ namespace MonCtrlLib
             if (TVNGQ70rM6) return;
             if (_model.IsLoading) return;
 
-            iValues = _view.comboSignal.SelectedIndex;
+            iValues = _view.ComboSignal.SelectedIndex;
 
             if (iValues < 0)
             {
@@ -68,7 +68,7 @@ namespace MonCtrlLib
             // have the values 0 to 4 in name order.
             for (i = 0; i < (sLS.Length - 1); i++)
             {
-                if (sLS[i] == _view.comboLineStyle.Text)
+                if (sLS[i] == _view.ComboLineStyle.Text)
                 {
                     if (iValues >= _model.Signals.Count)
                     {
@@ -80,7 +80,7 @@ namespace MonCtrlLib
                     }
                 }
             }
-            _view.chartControl.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         public void comboLineWidth_SelectedIndexChanged(object sender, EventArgs e)
@@ -92,12 +92,12 @@ namespace MonCtrlLib
             if (TVNGQ70rM6) return;
             if (_model.IsLoading) return;
 
-            iValues = _view.comboSignal.SelectedIndex;
+            iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
                 for (iCntr = 1; iCntr < 6; iCntr++)
                 {
-                    if (iCntr.ToString() == _view.comboLineWidth.Text)
+                    if (iCntr.ToString() == _view.ComboLineWidth.Text)
                     {
                         // Same combined index as for the line style: at or past Signals.Count, the
                         // remainder selects the arithmetic signal.
@@ -111,7 +111,7 @@ namespace MonCtrlLib
                         }
                     }
                 }
-                _view.chartControl.Invalidate();
+                _view.ChartCtrl.Invalidate();
             }
         }
 
@@ -124,7 +124,7 @@ namespace MonCtrlLib
             {
                 if (!propertyInfo.ToString().Contains("System.Drawing.Color"))
                 {
-                    _view.comboColor.Items.Add(propertyInfo.Name);
+                    _view.ComboColor.Items.Add(propertyInfo.Name);
                 }
             }
             load_color();
@@ -170,12 +170,12 @@ namespace MonCtrlLib
 
             if ((_view == null) | TVNGQ70rM6) return;
             if (_model.IsLoading) return;
-            iValues = _view.comboSignal.SelectedIndex;
+            iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
                 // The colour is applied by name through Color.FromName, so the list holds names
                 // rather than Color values.
-                valName = _view.comboColor.SelectedItem.ToString();
+                valName = _view.ComboColor.SelectedItem.ToString();
                 if (iValues >= _model.Signals.Count)
                 {
                     _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.PlottingPen.Color = Color.FromName(valName);
@@ -184,7 +184,7 @@ namespace MonCtrlLib
                 {
                     _model.Signals[iValues].GraphSettings.PlottingPen.Color = Color.FromName(valName);
                 }
-                _view.chartControl.Invalidate();
+                _view.ChartCtrl.Invalidate();
             }
         }
 
@@ -194,15 +194,15 @@ namespace MonCtrlLib
             Color c;
             Color p;
             if (_view == null) return;
-            i = _view.comboSignal.SelectedIndex;
+            i = _view.ComboSignal.SelectedIndex;
 
             if ((i >= 0) & (i < _model.Signals.Count + _model.ArithmeticSignals.Count))
             {
                 // Walks the list in order and stops at the first RGB match with the selected
                 // signal's pen colour.
-                for (int idx = 0; idx < _view.comboColor.Items.Count; idx++)
+                for (int idx = 0; idx < _view.ComboColor.Items.Count; idx++)
                 {
-                    c = Color.FromName(_view.comboColor.Items[idx].ToString());
+                    c = Color.FromName(_view.ComboColor.Items[idx].ToString());
                     if (i >= _model.Signals.Count)
                     {
                         p = _model.ArithmeticSignals[i - _model.Signals.Count].GraphSettings.PlottingPen.Color;
@@ -217,7 +217,7 @@ namespace MonCtrlLib
                     // selection stays as it is.
                     if (c.R == p.R && c.G == p.G && c.B == p.B)
                     {
-                        _view.comboColor.SelectedIndex = idx;
+                        _view.ComboColor.SelectedIndex = idx;
                         return;
                     }
                 }
@@ -233,10 +233,10 @@ namespace MonCtrlLib
                 return;
             if (_model.IsLoading) return;
 
-            g = _view.comboSignal.CreateGraphics();
-            size = g.MeasureString(_view.comboSignal.Text, _view.comboSignal.Font).ToSize();
+            g = _view.ComboSignal.CreateGraphics();
+            size = g.MeasureString(_view.ComboSignal.Text, _view.ComboSignal.Font).ToSize();
             // Widens the box to the measured text plus 20 pixels, keeping its height.
-            _view.comboSignal.Size = new Size(size.Width + 20, _view.comboSignal.Height);
+            _view.ComboSignal.Size = new Size(size.Width + 20, _view.ComboSignal.Height);
             // The Graphics from CreateGraphics is disposed once the measuring is done.
             g.Dispose();
 
@@ -250,10 +250,10 @@ namespace MonCtrlLib
             if ((_view == null) | TVNGQ70rM6) return;
             if (_model.IsLoading) return;
 
-            g = _view.comboColor.CreateGraphics();
-            size = g.MeasureString(_view.comboColor.Text, _view.comboSignal.Font).ToSize();
+            g = _view.ComboColor.CreateGraphics();
+            size = g.MeasureString(_view.ComboColor.Text, _view.ComboSignal.Font).ToSize();
             // Adds 50 pixels to the measured text so the wider item, swatch included, still fits.
-            _view.comboColor.Size = new Size(size.Width + 50, _view.comboColor.Height);
+            _view.ComboColor.Size = new Size(size.Width + 50, _view.ComboColor.Height);
             g.Dispose();
 
             eWTW867Uxy();

@@ -34,10 +34,10 @@ namespace MonCtrlLib
                 return;
             if (_model.IsFileData)
                 return;
-            var graphics = _view.comboLineStyle.CreateGraphics();
-            var size = graphics.MeasureString(_view.comboLineStyle.Text, _view.ToolBar.Font).ToSize();
+            var graphics = _view.ComboLineStyle.CreateGraphics();
+            var size = graphics.MeasureString(_view.ComboLineStyle.Text, _view.PanelToolbox.Font).ToSize();
             // The extra 20 pixels leave room for the drop-down button beside the measured text.
-            _view.comboLineStyle.Size = new Size(size.Width + 20, _view.comboLineStyle.Height);
+            _view.ComboLineStyle.Size = new Size(size.Width + 20, _view.ComboLineStyle.Height);
             graphics.Dispose();
             // The toolbar is laid out again because the box width has just changed.
             UpdateToolbarLayout();
@@ -55,10 +55,10 @@ namespace MonCtrlLib
                 return;
             if (_model.IsFileData)
                 return;
-            var graphics = _view.comboLineWidth.CreateGraphics();
-            var size = graphics.MeasureString(_view.comboLineWidth.Text, _view.ToolBar.Font).ToSize();
+            var graphics = _view.ComboLineWidth.CreateGraphics();
+            var size = graphics.MeasureString(_view.ComboLineWidth.Text, _view.PanelToolbox.Font).ToSize();
             // The extra 20 pixels leave room for the drop-down button beside the measured text.
-            _view.comboLineWidth.Size = new Size(size.Width + 20, _view.comboLineWidth.Height);
+            _view.ComboLineWidth.Size = new Size(size.Width + 20, _view.ComboLineWidth.Height);
             graphics.Dispose();
             UpdateToolbarLayout();
         }
@@ -293,14 +293,14 @@ namespace MonCtrlLib
             _model.SignalOffsets[_model.Signals.Count - 1] = signal.Offset;
             _model.SignalScales[_model.Signals.Count - 1] = signal.Scale;
 
-            _view.comboSignal.Items.Add(new KeyValuePair<string, string>(
+            _view.ComboSignal.Items.Add(new KeyValuePair<string, string>(
                 String.Format(FMT_SIGNALKEY, _model.Signals.Count - 1),
                 String.Format(FMT_SIGNALVALUE, _model.Signals.Count - 1, signal.Name)));
 
             // The first signal added becomes the active and selected one.
             if (_model.Signals.Count == 1)
             {
-                _view.comboSignal.SelectedIndex = 0;
+                _view.ComboSignal.SelectedIndex = 0;
                 _model.ActiveSignal = 0;
             }
 

@@ -336,7 +336,7 @@ namespace MonCtrlLib
 				MonCtrlStyle.MaxTime = _model.MaxDisplayTime;
 				_view.MaxTimeLabel.Text = _model.MaxDisplayTime.ToString();
 			}
-			_view.TimeScrollBar.Value = 0;
+			_view.HScrollBar.Value = 0;
 			GetDisplayScale().Horizontal = 1d;
 			GetDisplayScale().Vertical = 1d;
 			_model.DisplayBufferLen = GetDisplayBufferLength();
