@@ -11,50 +11,50 @@ namespace MonCtrlLib
 		public double[] ActualMin
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (double[])this.kBQGRInkuY.ActualMin; }
+			get { return (double[])this._model.ActualMin; }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.kBQGRInkuY.ActualMin = value; }
+			set { this._model.ActualMin = value; }
 		}
 
 		public double[] ActualMax
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (double[])this.kBQGRInkuY.ActualMax; }
+			get { return (double[])this._model.ActualMax; }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.kBQGRInkuY.ActualMax = value; }
+			set { this._model.ActualMax = value; }
 		}
 
 		public bool ShowMeasuringPoints
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return this.kBQGRInkuY.ShowMeasuringPoints; }
+			get { return this._model.ShowMeasuringPoints; }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.kBQGRInkuY.ShowMeasuringPoints = value; }
+			set { this._model.ShowMeasuringPoints = value; }
 		}
 
 		public bool ShowMeasuringPointValues
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return this.kBQGRInkuY.ShowMeasuringPointValues; }
+			get { return this._model.ShowMeasuringPointValues; }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			set { this.kBQGRInkuY.ShowMeasuringPointValues = value; }
+			set { this._model.ShowMeasuringPointValues = value; }
 		}
 		#endregion
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private double GetYAxisScale()
 		{
-			if (this.YGYGTE29gB == null)
+			if (this._view == null)
 			{
 				return 1.0;
 			}
 			else
 			{
-				return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this.kBQGRInkuY.Timing.Timebase * X6kGGuZuL7().StepSize * this.YGYGTE29gB.Settings.DataSize));
+				return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this._model.Timing.Timebase * X6kGGuZuL7().StepSize * this._view.Settings.DataSize));
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace MonCtrlLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private double GetYAxisScaleWithoutRange()
 		{
-			return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this.kBQGRInkuY.Timing.Timebase * X6kGGuZuL7().StepSize));
+			return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this._model.Timing.Timebase * X6kGGuZuL7().StepSize));
 		}
 
 
@@ -78,18 +78,18 @@ namespace MonCtrlLib
 			double x;
 			double y;
 
-			if (this.YGYGTE29gB == null)
+			if (this._view == null)
 			{
 				return 0;
 			}
-			if (this.kBQGRInkuY.Signals.Count == 0)
+			if (this._model.Signals.Count == 0)
 			{
 				return 0; // keine Daten verfuegbar
 			}
 
-			i = X6kGGuZuL7().ZoomFactor * this.YGYGTE29gB.Settings.TimeOffsetSec;
+			i = X6kGGuZuL7().ZoomFactor * this._view.Settings.TimeOffsetSec;
 			o = this.ActualMax[c] - this.ActualMin[c];
-			s = Convert.ToInt32(this.YGYGTE29gB.Delay);
+			s = Convert.ToInt32(this._view.Delay);
 			x = this.ActualMin[c];
 			y = this.ActualMax[c];
 
@@ -112,7 +112,7 @@ namespace MonCtrlLib
 
 			// Maps time e linearly from y at e = 0 down to x at e = TimeOffsetSec. TimeOffsetSec
 			// must not be zero.
-			return x + (y - x) * (this.YGYGTE29gB.Settings.TimeOffsetSec - e) / this.YGYGTE29gB.Settings.TimeOffsetSec;
+			return x + (y - x) * (this._view.Settings.TimeOffsetSec - e) / this._view.Settings.TimeOffsetSec;
 		}
 
 		/// <summary>
@@ -122,27 +122,27 @@ namespace MonCtrlLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private int GetRasterDivisor()
 		{
-			if ((this.kBQGRInkuY.Timing.Timebase % 1000000) == 0)
+			if ((this._model.Timing.Timebase % 1000000) == 0)
 			{
 				return 0;
 			}
-			if ((this.kBQGRInkuY.Timing.Timebase % 100000) == 0)
+			if ((this._model.Timing.Timebase % 100000) == 0)
 			{
 				return 10;
 			}
-			if ((this.kBQGRInkuY.Timing.Timebase % 10000) == 0)
+			if ((this._model.Timing.Timebase % 10000) == 0)
 			{
 				return 100;
 			}
-			if ((this.kBQGRInkuY.Timing.Timebase % 1000) == 0)
+			if ((this._model.Timing.Timebase % 1000) == 0)
 			{
 				return 1000;
 			}
-			if ((this.kBQGRInkuY.Timing.Timebase % 100) == 0)
+			if ((this._model.Timing.Timebase % 100) == 0)
 			{
 				return 10000;
 			}
-			if ((this.kBQGRInkuY.Timing.Timebase % 10) == 0)
+			if ((this._model.Timing.Timebase % 10) == 0)
 			{
 				return 100000;
 			}
@@ -201,25 +201,25 @@ namespace MonCtrlLib
 			double o;
 			double s;
 
-			if (this.YGYGTE29gB == null)
+			if (this._view == null)
 			{
 				return 0;
 			}
 
 			e = 0;
-			if (this.YGYGTE29gB.TriggerPosition.HasValue)
+			if (this._view.TriggerPosition.HasValue)
 			{
-				e = Convert.ToInt32(this.YGYGTE29gB.TriggerPosition);
+				e = Convert.ToInt32(this._view.TriggerPosition);
 			}
 
 			i = 1000000.0;
-			o = this.kBQGRInkuY.DataCount;
+			o = this._model.DataCount;
 			s = this.MonCtrlStyle.ViewHeight;
 
 			// The newest sample, at index DataCount - 1 less the trigger position, is converted
 			// from Timebase units by dividing by 1e6. The offset of the position within the view
 			// is then subtracted.
-			return this.kBQGRInkuY.Timing.Timebase * (o - 1 - e) / i - (this.YGYGTE29gB.Settings.DataSize - c) * s / (this.YGYGTE29gB.Settings.DataSize * X6kGGuZuL7().StepSize);
+			return this._model.Timing.Timebase * (o - 1 - e) / i - (this._view.Settings.DataSize - c) * s / (this._view.Settings.DataSize * X6kGGuZuL7().StepSize);
 		}
 
 		/// <summary>
@@ -231,16 +231,16 @@ namespace MonCtrlLib
 			int c;
 			double e;
 
-			for (c = 0; c < this.kBQGRInkuY.ChannelCount && c < this.kBQGRInkuY.Signals.Count; c++)
+			for (c = 0; c < this._model.ChannelCount && c < this._model.Signals.Count; c++)
 			{
-				if (((double[])this.kBQGRInkuY.MinValues)[c] > ((double[])this.kBQGRInkuY.MaxValues)[c])
+				if (((double[])this._model.MinValues)[c] > ((double[])this._model.MaxValues)[c])
 				{
 					Y_Korrektur(c);
 				}
 
 				// This is checked again because Y_Korrektur can leave the range inverted, either
 				// when there is no data or when no values were read.
-				if (((double[])this.kBQGRInkuY.MinValues)[c] > ((double[])this.kBQGRInkuY.MaxValues)[c])
+				if (((double[])this._model.MinValues)[c] > ((double[])this._model.MaxValues)[c])
 				{
 					continue;
 				}
@@ -248,9 +248,9 @@ namespace MonCtrlLib
 				// Pads the range by 1% on each side, then widens it to at least 2.0 around its
 				// centre. For min 0 and max 1, the padding gives -0.01 to 1.01, which is widened
 				// to -0.5 to 1.5.
-				e = ((double[])this.kBQGRInkuY.MaxValues)[c] - ((double[])this.kBQGRInkuY.MinValues)[c];
-				this.ActualMin[c] = ((double[])this.kBQGRInkuY.MinValues)[c] - 0.01 * e;
-				this.ActualMax[c] = ((double[])this.kBQGRInkuY.MaxValues)[c] + 0.01 * e;
+				e = ((double[])this._model.MaxValues)[c] - ((double[])this._model.MinValues)[c];
+				this.ActualMin[c] = ((double[])this._model.MinValues)[c] - 0.01 * e;
+				this.ActualMax[c] = ((double[])this._model.MaxValues)[c] + 0.01 * e;
 
 				e = this.ActualMax[c] - this.ActualMin[c];
 				if (e < 2.0)
@@ -273,29 +273,29 @@ namespace MonCtrlLib
 			int e;
 			int i;
 
-			if (this.kBQGRInkuY.DataCount == 0)
+			if (this._model.DataCount == 0)
 			{
 				return;
 			}
 
-			double[] minValues = (double[])this.kBQGRInkuY.MinValues;
-			double[] maxValues = (double[])this.kBQGRInkuY.MaxValues;
+			double[] minValues = (double[])this._model.MinValues;
+			double[] maxValues = (double[])this._model.MaxValues;
 
 			// These sentinels lose to any real value, so after at least one read min <= max. If
 			// YHeight is zero or less they stay inverted, and Y_Skalierung skips the channel.
 			minValues[c] = 9.99999E9;
 			maxValues[c] = -9.99999E9;
 
-			i = this.kBQGRInkuY.YMinRange;
-			e = this.kBQGRInkuY.YHeight;
+			i = this._model.YMinRange;
+			e = this._model.YHeight;
 			while (e > 0)
 			{
 				if (i < 0)
 				{
-					i = this.kBQGRInkuY.ValueCount - 1;
+					i = this._model.ValueCount - 1;
 				}
 
-				double value = this.kBQGRInkuY.DataFilesHandler.GetCurrentBoardedRangeMeasuringValues(c, i);
+				double value = this._model.DataFilesHandler.GetCurrentBoardedRangeMeasuringValues(c, i);
 				if (value > maxValues[c])
 				{
 					maxValues[c] = value;
@@ -364,9 +364,9 @@ namespace MonCtrlLib
 		{
 			int i;
 
-			for (i = 0; i < this.kBQGRInkuY.Signals.Count; i++)
+			for (i = 0; i < this._model.Signals.Count; i++)
 			{
-				if (this.kBQGRInkuY.Signals[i].rGBSignalColor.Color.Equals(c))
+				if (this._model.Signals[i].rGBSignalColor.Color.Equals(c))
 				{
 					return true;
 				}

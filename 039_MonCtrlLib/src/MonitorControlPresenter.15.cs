@@ -35,11 +35,11 @@ namespace MonCtrlLib
 
             IntPtr waitEvent = NativeMethods.CreateEvent(new IntPtr(0), true, false, null);
             PerformanceMeasure stopwatch = new PerformanceMeasure();
-            int lastPeriod = Convert.ToInt32(monitor.SamplePeriod);
+            int lastPeriod = Convert.ToInt32(_model.SamplePeriod);
             long tick = 0L;
-            ushort[] addresses = new ushort[monitor.MaxSignalCount];
-            uint[] rawValues = new uint[monitor.MaxSignalCount];
-            double[] values = new double[monitor.MaxSignalCount];
+            ushort[] addresses = new ushort[_model.MaxSignalCount];
+            uint[] rawValues = new uint[_model.MaxSignalCount];
+            double[] values = new double[_model.MaxSignalCount];
 
             // With no composer version set, nothing is read and the method goes straight to
             // cleanup.
@@ -55,7 +55,7 @@ namespace MonCtrlLib
                     // Wait until the deadline of the next tick. The product is divided by 1000
                     // before comparing with milliseconds, so SamplePeriod 5000 gives deadlines at
                     // 5, 10, 15 ms and so on after the stopwatch start.
-                    while (stopwatch.ElapsedMilliseconds < (tick + 1L) * Convert.ToInt32(monitor.SamplePeriod) / 1000L)
+                    while (stopwatch.ElapsedMilliseconds < (tick + 1L) * Convert.ToInt32(_model.SamplePeriod) / 1000L)
                     {
                         if (IsStopRequested())
                         {
@@ -63,9 +63,9 @@ namespace MonCtrlLib
                         }
                         // A changed sample period restarts the schedule at tick 0, so deadlines
                         // are not computed from ticks counted under the old period.
-                        if (lastPeriod != Convert.ToInt32(monitor.SamplePeriod))
+                        if (lastPeriod != Convert.ToInt32(_model.SamplePeriod))
                         {
-                            lastPeriod = Convert.ToInt32(monitor.SamplePeriod);
+                            lastPeriod = Convert.ToInt32(_model.SamplePeriod);
                             stopwatch.Restart();
                             tick = 0L;
                         }
@@ -76,42 +76,42 @@ namespace MonCtrlLib
                     tick++;
 
                     // verpasste Takte ohne Daten ausgeben
-                    while (stopwatch.ElapsedMilliseconds > (tick + 1L) * Convert.ToInt32(monitor.SamplePeriod) / 1000L)
+                    while (stopwatch.ElapsedMilliseconds > (tick + 1L) * Convert.ToInt32(_model.SamplePeriod) / 1000L)
                     {
                         if (IsStopRequested())
                         {
                             break;
                         }
                         tick++;
-                        for (int k = 0; k < monitor.Signals.Length; k++)
+                        for (int k = 0; k < _model.Signals.Length; k++)
                         {
                             values[k] = noDataValue;
                         }
-                        if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                        if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
                         {
-                            PublishValues(values, monitor.Signals.Length, false);
-                            StoreValues(values, monitor.Signals.Length);
+                            PublishValues(values, _model.Signals.Length, false);
+                            StoreValues(values, _model.Signals.Length);
                         }
                     }
                     if (IsStopRequested())
                     {
                         break;
                     }
-                    if (monitor.Signals.Length <= 0)
+                    if (_model.Signals.Length <= 0)
                     {
                         continue;
                     }
 
-                    if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                    if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
                     {
-                        for (int k = 0; k < monitor.Signals.Length; k++)
+                        for (int k = 0; k < _model.Signals.Length; k++)
                         {
                             values[k] = noDataValue;
                         }
 
                         List<bool> handled = new List<bool>();
                         bool allHandled = true;
-                        for (int k = 0; k < monitor.Signals.Length; k++)
+                        for (int k = 0; k < _model.Signals.Length; k++)
                         {
                             handled.Add(false);
                             allHandled = false;
@@ -119,7 +119,7 @@ namespace MonCtrlLib
 
                         while (!allHandled)
                         {
-                            for (int k = 0; k < monitor.MaxSignalCount; k++)
+                            for (int k = 0; k < _model.MaxSignalCount; k++)
                             {
                                 addresses[k] = 0;
                             }
@@ -139,21 +139,21 @@ namespace MonCtrlLib
                                 {
                                     leader = k;
                                 }
-                                if (Equals(monitor.Signals[leader].Channel.Name, monitor.Signals[k].Channel.Name))
+                                if (Equals(_model.Signals[leader].Channel.Name, _model.Signals[k].Channel.Name))
                                 {
                                     handled[k] = true;
                                     // The address is built from two bytes, for example high 0x12
                                     // and low 0x34 give 0x1234 (4660).
-                                    addresses[groupCount] = (ushort)(monitor.Signals[k].AddressHigh * 256 + monitor.Signals[k].AddressLow);
+                                    addresses[groupCount] = (ushort)(_model.Signals[k].AddressHigh * 256 + _model.Signals[k].AddressLow);
                                     groupCount++;
                                 }
                             }
 
                             int result = -1;
-                            var leaderChannel = monitor.Signals[leader].Channel;
+                            var leaderChannel = _model.Signals[leader].Channel;
                             // The first signal's channel decides the read path for every group,
                             // not the leader's channel.
-                            if (monitor.Signals.FirstOrDefault().Channel.IsLocal)
+                            if (_model.Signals.FirstOrDefault().Channel.IsLocal)
                             {
                                 result = connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
                             }
@@ -174,11 +174,11 @@ namespace MonCtrlLib
                                 // Results are mapped back by walking the signals in the same order
                                 // the addresses were packed, so rawValues[read] belongs to the
                                 // read-th member of the group.
-                                for (int k = 0; k < monitor.Signals.Length && read < groupCount; k++)
+                                for (int k = 0; k < _model.Signals.Length && read < groupCount; k++)
                                 {
-                                    if (Equals(monitor.Signals[k].Channel.Name, monitor.Signals[leader].Channel.Name))
+                                    if (Equals(_model.Signals[k].Channel.Name, _model.Signals[leader].Channel.Name))
                                     {
-                                        values[k] = monitor.Signals[k].ScaleRawValue(rawValues[read]);
+                                        values[k] = _model.Signals[k].ScaleRawValue(rawValues[read]);
                                         read++;
                                     }
                                 }
@@ -200,14 +200,14 @@ namespace MonCtrlLib
                     NativeMethods.SwitchToThread();
 
                     // Values are published here only in the default output mode.
-                    if (monitor.OutputMode != default)
+                    if (_model.OutputMode != default)
                     {
                         continue;
                     }
-                    if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                    if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
                     {
-                        PublishValues(values, monitor.Signals.Length, false);
-                        StoreValues(values, monitor.Signals.Length);
+                        PublishValues(values, _model.Signals.Length, false);
+                        StoreValues(values, _model.Signals.Length);
                     }
                 }
             }
@@ -226,10 +226,10 @@ namespace MonCtrlLib
                     }
                     // A lost connection is retried every 100 ms until it succeeds or a stop is
                     // requested.
-                    if (!monitor.IsConnected && !IsSimulation)
+                    if (!_model.IsConnected && !IsSimulation)
                     {
                         Thread.Sleep(100);
-                        monitor.Connect(GetConnectionSettings());
+                        _model.Connect(GetConnectionSettings());
                         continue;
                     }
                     if (IsStopRequested())
@@ -237,27 +237,27 @@ namespace MonCtrlLib
                         break;
                     }
 
-                    if (monitor.Signals.Length > 0
-                        && (monitor.State == MonitorState.running || monitor.State == MonitorState.paused))
+                    if (_model.Signals.Length > 0
+                        && (_model.State == MonitorState.running || _model.State == MonitorState.paused))
                     {
                         MonitorSampleList sampleList = new MonitorSampleList();
                         OPCServer.GetMonitoringSamples(ref sampleList);
-                        monitor.AddSamples(sampleList);
+                        _model.AddSamples(sampleList);
                         List<MonitoringSamplesContainer> containers = sampleList.Items;
 
                         // Only when the server delivered no samples and every signal can be read
                         // directly are the devices read in groups, the same way as in the timed
                         // mode.
-                        if (containers.Count == 0 && monitor.Signals.All(IsDirectlyReadable))
+                        if (containers.Count == 0 && _model.Signals.All(IsDirectlyReadable))
                         {
-                            for (int k = 0; k < monitor.Signals.Length; k++)
+                            for (int k = 0; k < _model.Signals.Length; k++)
                             {
                                 values[k] = noDataValue;
                             }
 
                             List<bool> handled = new List<bool>();
                             bool allHandled = true;
-                            for (int k = 0; k < monitor.Signals.Length; k++)
+                            for (int k = 0; k < _model.Signals.Length; k++)
                             {
                                 handled.Add(false);
                                 allHandled = false;
@@ -265,7 +265,7 @@ namespace MonCtrlLib
 
                             while (!allHandled)
                             {
-                                for (int k = 0; k < monitor.MaxSignalCount; k++)
+                                for (int k = 0; k < _model.MaxSignalCount; k++)
                                 {
                                     addresses[k] = 0;
                                 }
@@ -282,23 +282,23 @@ namespace MonCtrlLib
                                     {
                                         leader = k;
                                     }
-                                    if (Equals(monitor.Signals[leader].Channel.Name, monitor.Signals[k].Channel.Name))
+                                    if (Equals(_model.Signals[leader].Channel.Name, _model.Signals[k].Channel.Name))
                                     {
                                         handled[k] = true;
-                                        addresses[groupCount] = (ushort)(monitor.Signals[k].AddressHigh * 256 + monitor.Signals[k].AddressLow);
+                                        addresses[groupCount] = (ushort)(_model.Signals[k].AddressHigh * 256 + _model.Signals[k].AddressLow);
                                         groupCount++;
                                     }
                                 }
 
-                                var leaderChannel = monitor.Signals[leader].Channel;
+                                var leaderChannel = _model.Signals[leader].Channel;
                                 if (connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues) == 0)
                                 {
                                     int read = 0;
-                                    for (int k = 0; k < monitor.Signals.Length && read < groupCount; k++)
+                                    for (int k = 0; k < _model.Signals.Length && read < groupCount; k++)
                                     {
-                                        if (Equals(monitor.Signals[k].Channel.Name, monitor.Signals[leader].Channel.Name))
+                                        if (Equals(_model.Signals[k].Channel.Name, _model.Signals[leader].Channel.Name))
                                         {
-                                            values[k] = monitor.Signals[k].ScaleRawValue(rawValues[read]);
+                                            values[k] = _model.Signals[k].ScaleRawValue(rawValues[read]);
                                             read++;
                                         }
                                     }
@@ -316,11 +316,11 @@ namespace MonCtrlLib
 
                             NativeMethods.SwitchToThread();
 
-                            if (monitor.OutputMode == default
-                                && (monitor.State == MonitorState.running || monitor.State == MonitorState.paused))
+                            if (_model.OutputMode == default
+                                && (_model.State == MonitorState.running || _model.State == MonitorState.paused))
                             {
-                                PublishValues(values, monitor.Signals.Length, false);
-                                StoreValues(values, monitor.Signals.Length);
+                                PublishValues(values, _model.Signals.Length, false);
+                                StoreValues(values, _model.Signals.Length);
                             }
                         }
                         else
@@ -336,7 +336,7 @@ namespace MonCtrlLib
                                 // decides which frame it belongs to. A container with no valid
                                 // timestamp is skipped.
                                 long lastTimeStamp = 0L;
-                                for (int k = 0; k < container.SampleSet.Length && k < monitor.Signals.Length; k++)
+                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
                                 {
                                     if (!container.SampleSet[k].NoData && container.SampleSet[k].TimeStamps > lastTimeStamp)
                                     {
@@ -355,11 +355,11 @@ namespace MonCtrlLib
                                     // A timestamp is turned into a frame number by dividing by 10
                                     // times the sample period. For example, period 1000 and
                                     // timestamp 250000 give frame 25.
-                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(monitor.SamplePeriod));
+                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(_model.SamplePeriod));
                                 }
-                                long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(monitor.SamplePeriod));
+                                long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(_model.SamplePeriod));
 
-                                for (int k = 0; k < container.SampleSet.Length && k < monitor.Signals.Length; k++)
+                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
                                 {
                                     values[k] = noDataValue;
                                 }
@@ -368,10 +368,10 @@ namespace MonCtrlLib
                                 while (frameIndex < targetFrame - 1L)
                                 {
                                     frameIndex++;
-                                    if (monitor.State == MonitorState.running || monitor.State == MonitorState.paused)
+                                    if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
                                     {
-                                        PublishValues(values, monitor.Signals.Length, false);
-                                        StoreValues(values, monitor.Signals.Length);
+                                        PublishValues(values, _model.Signals.Length, false);
+                                        StoreValues(values, _model.Signals.Length);
                                         tick++;
                                     }
                                 }
@@ -379,7 +379,7 @@ namespace MonCtrlLib
                                 frameIndex++;
 
                                 bool hasNewData = false;
-                                for (int k = 0; k < container.SampleSet.Length && k < monitor.Signals.Length; k++)
+                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
                                 {
                                     if (container.SampleSet[k].NoData)
                                     {
@@ -395,7 +395,7 @@ namespace MonCtrlLib
                                     }
                                 }
 
-                                if (monitor.State != MonitorState.running && monitor.State != MonitorState.paused)
+                                if (_model.State != MonitorState.running && _model.State != MonitorState.paused)
                                 {
                                     continue;
                                 }
@@ -405,8 +405,8 @@ namespace MonCtrlLib
                                 {
                                     continue;
                                 }
-                                PublishValues(values, monitor.Signals.Length, false);
-                                StoreValues(values, monitor.Signals.Length);
+                                PublishValues(values, _model.Signals.Length, false);
+                                StoreValues(values, _model.Signals.Length);
                                 tick++;
                             }
                         }
@@ -419,7 +419,7 @@ namespace MonCtrlLib
                         // instead of filling the idle time.
                         MonitorSampleList discardedSamples = new MonitorSampleList();
                         OPCServer.GetMonitoringSamples(ref discardedSamples);
-                        monitor.AddSamples(discardedSamples);
+                        _model.AddSamples(discardedSamples);
                         Thread.Sleep(10);
                         tick = 0L;
                     }

@@ -79,27 +79,27 @@ namespace MonCtrlLib
 
                 // Every branch formats with "#,#0" in the invariant culture, so labels get comma
                 // group separators and no decimals whatever the scale.
-                if (this.kBQGRInkuY.HorizontalScale % 1000000 == 0)
+                if (this._model.HorizontalScale % 1000000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 100000 == 0)
+                else if (this._model.HorizontalScale % 100000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 10000 == 0)
+                else if (this._model.HorizontalScale % 10000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 1000 == 0)
+                else if (this._model.HorizontalScale % 1000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 100 == 0)
+                else if (this._model.HorizontalScale % 100 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 10 == 0)
+                else if (this._model.HorizontalScale % 10 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
@@ -157,7 +157,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void GraphSignalRenderer()
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
                 return;
 
             int selectedSignal = 0;
@@ -166,33 +166,33 @@ namespace MonCtrlLib
             // Plain signals come first, then arithmetic signals, numbered after them
             // (Signals.Count + i), so SignalSettings must hold an entry for both. Only enabled
             // ones are listed; each item key holds the overall signal number as text.
-            for (int idx = 0; idx < this.kBQGRInkuY.Signals.Count; idx++)
+            for (int idx = 0; idx < this._model.Signals.Count; idx++)
             {
-                if (!this.kBQGRInkuY.SignalSettings[idx].IsEnabled)
+                if (!this._model.SignalSettings[idx].IsEnabled)
                     continue;
 
-                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this._model.Signals[idx].Description)));
                 selectedSignal = idx;
 
                 // The combo selection follows SelectedSignalIndex only when that signal is
                 // enabled; otherwise no item is selected here.
-                if (idx == this.kBQGRInkuY.SelectedSignalIndex)
+                if (idx == this._model.SelectedSignalIndex)
                 {
                     _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
             }
 
-            for (int i = 0; i < this.kBQGRInkuY.ArithmeticSignals.Count; i++)
+            for (int i = 0; i < this._model.ArithmeticSignals.Count; i++)
             {
-                int signalNumber = this.kBQGRInkuY.Signals.Count + i;
+                int signalNumber = this._model.Signals.Count + i;
 
-                if (!this.kBQGRInkuY.SignalSettings[signalNumber].IsEnabled)
+                if (!this._model.SignalSettings[signalNumber].IsEnabled)
                     continue;
 
-                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this._model.ArithmeticSignals[i].Description)));
                 selectedSignal = signalNumber;
 
-                if (signalNumber == this.kBQGRInkuY.SelectedSignalIndex)
+                if (signalNumber == this._model.SelectedSignalIndex)
                 {
                     _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
@@ -202,7 +202,7 @@ namespace MonCtrlLib
             // SelectedSignalIndex held before. With none, the combo stays empty.
             if (_view.ComboActiveSignal.Items.Count == 1)
             {
-                this.kBQGRInkuY.SelectedSignalIndex = selectedSignal;
+                this._model.SelectedSignalIndex = selectedSignal;
                 _view.ComboActiveSignal.SelectedIndex = 0;
             }
         }
@@ -231,7 +231,7 @@ namespace MonCtrlLib
             }
             catch (Exception)
             {
-                this.kBQGRInkuY.SelectedSignalIndex = 0;
+                this._model.SelectedSignalIndex = 0;
             }
 
             // Redraw errors are logged, not thrown, so a failed refresh leaves the new selection

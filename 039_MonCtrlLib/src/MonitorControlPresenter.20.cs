@@ -13,7 +13,7 @@ namespace MonCtrlLib
     {
         public void vertScaleRight_Paint(object sender, PaintEventArgs e)
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
@@ -28,7 +28,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            monitorControl.VertScaleRight.Font = MonCtrlStyle.CstmFont;
+            _view.VertScaleRight.Font = MonCtrlStyle.CstmFont;
 
             int visibleCount = 0;
             // Checkboxes are indexed over plain signals first, then arithmetic signals, so this
@@ -54,7 +54,7 @@ namespace MonCtrlLib
                 // Each visible signal takes three rows (top, middle, bottom) in a 10 px smaller
                 // height. For example, a 100 px scale with 4 visible signals gets (100 - 10) / 12
                 // = 7; a 310 px scale with 2 gets 50, which is then capped at 14.
-                fontSize = (monitorControl.VertScaleRight.Height - 10) / (3 * visibleCount);
+                fontSize = (_view.VertScaleRight.Height - 10) / (3 * visibleCount);
             }
 
             if (fontSize > 14)
@@ -81,12 +81,12 @@ namespace MonCtrlLib
                     bottomLabel.Left = 2;
                     // Bottom labels form a stack that ends 2 px above the lower edge, one row per
                     // visible signal.
-                    bottomLabel.Top = monitorControl.VertScaleRight.Height - 2 - visibleCount * bottomLabel.Height + row * bottomLabel.Height;
+                    bottomLabel.Top = _view.VertScaleRight.Height - 2 - visibleCount * bottomLabel.Height + row * bottomLabel.Height;
 
                     middleLabel.SetFontSize(fontSize);
                     middleLabel.Left = 2;
                     // Middle labels form a stack centred vertically on the scale.
-                    middleLabel.Top = monitorControl.VertScaleRight.Height / 2 - visibleCount * middleLabel.Height / 2 + row * middleLabel.Height;
+                    middleLabel.Top = _view.VertScaleRight.Height / 2 - visibleCount * middleLabel.Height / 2 + row * middleLabel.Height;
 
                     // SignalCount can be larger than the two signal lists together; label sets
                     // past them are hidden.
@@ -98,7 +98,7 @@ namespace MonCtrlLib
 
                         // Pixel 0 is the top of the chart area and its height is the bottom, so
                         // these are the values at the two edges.
-                        double bottomValue = GetValueAtPosition(y, monitorControl.ChartArea.Height);
+                        double bottomValue = GetValueAtPosition(y, _view.ChartArea.Height);
                         double topValue = GetValueAtPosition(y, 0d);
 
                         if (y < _model.Signals.Count)
@@ -167,16 +167,16 @@ namespace MonCtrlLib
 
             // The scale grows whenever labels need more room but shrinks only when it has more
             // than 10 px to spare, so small changes in text width do not resize it on every paint.
-            if (monitorControl.VertScaleRight.Width < requiredWidth || monitorControl.VertScaleRight.Width - requiredWidth > 10)
+            if (_view.VertScaleRight.Width < requiredWidth || _view.VertScaleRight.Width - requiredWidth > 10)
             {
-                monitorControl.VertScaleRight.Width = requiredWidth;
+                _view.VertScaleRight.Width = requiredWidth;
                 UpdateScaleLayout();
             }
         }
 
         public void vertScaleRight_MouseDown(object sender, MouseEventArgs e)
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
@@ -189,7 +189,7 @@ namespace MonCtrlLib
             // An empty scale never takes focus.
             if (!_model.IsEmptyVertScale)
             {
-                monitorControl.VertScaleRight.Focus();
+                _view.VertScaleRight.Focus();
             }
         }
     }

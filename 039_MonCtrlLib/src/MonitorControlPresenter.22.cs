@@ -254,7 +254,7 @@ namespace MonCtrlLib
         public Core.Lib.Interface.IDeviceDrive DriveOfSignals
         {
             get => (Core.Lib.Interface.IDeviceDrive) _model.Signals_DriveOfSignals;
-            set => this.kBQGRInkuY.Signals_DriveOfSignals = value;
+            set => this._model.Signals_DriveOfSignals = value;
         }
 
         #endregion

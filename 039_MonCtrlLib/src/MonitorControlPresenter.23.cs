@@ -21,11 +21,11 @@ namespace MonCtrlLib
 		/// </summary>
 		public void toolboxButtonShowMeasuringPoints_Click(object sender, EventArgs e)
 		{
-			if (_monitorControl == null || _disposed)
+			if (_view == null || _disposed)
 				return;
 			if (_model.IsBusy)
 				return;
-			if (!_monitorControl.ToolboxButtonShowMeasuringPoints.Enabled)
+			if (!_view.ToolboxButtonShowMeasuringPoints.Enabled)
 				return;
 
 			// Each click toggles the flag, and the tooltip names the action the next click will
@@ -33,17 +33,17 @@ namespace MonCtrlLib
 			if (_model.ShowMeasuringPoints)
 			{
 				_model.ShowMeasuringPoints = false;
-				_model.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
+				_model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints,
 					Translation.Translate(@"Show measuring points"));
 			}
 			else
 			{
 				_model.ShowMeasuringPoints = true;
-				_model.ToolTip.SetToolTip(_monitorControl.ToolboxButtonShowMeasuringPoints,
+				_model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints,
 					Translation.Translate(@"Hide measuring points"));
 			}
 
-			_monitorControl.Diagram.Refresh();
+			_view.Diagram.Refresh();
 		}
 
 		/// <summary>
@@ -86,9 +86,9 @@ namespace MonCtrlLib
 		/// </summary>
 		private void StartMonitoring()
 		{
-			if (_monitorControl == null)
+			if (_view == null)
 				return;
-			if (!_monitorControl.ToolboxButtonStartMonitor.Enabled)
+			if (!_view.ToolboxButtonStartMonitor.Enabled)
 				return;
 			if (ConfirmStartMonitoring() == MessageBoxResult.Yes)
 				ShowOnlineLineDiagram();
@@ -99,7 +99,7 @@ namespace MonCtrlLib
 		/// </summary>
 		private void ShowOnlineLineDiagram()
 		{
-			if (_monitorControl == null)
+			if (_view == null)
 				return;
 
 			_usageCollector.PublishFormData("Start monitoring");
@@ -108,7 +108,7 @@ namespace MonCtrlLib
 			// restarting the server subscription.
 			if (_model.MonitorState == MonitorState.paused)
 			{
-				_monitorControl.TimeScrollBar.Value = 0;
+				_view.TimeScrollBar.Value = 0;
 				FetchDataIntoDisplayBuffer(-1);
 				_model.MonitorState = MonitorState.running;
 				return;
@@ -122,7 +122,7 @@ namespace MonCtrlLib
 			_model.MonitorMode = MonitorMode.OnLineData;
 			StopMonitor();
 			_model.MonitorState = MonitorState.idle;
-			_monitorControl.Cursor = Cursors.WaitCursor;
+			_view.Cursor = Cursors.WaitCursor;
 			// The saving prompt may move the cursor, so its position from before the prompt is put
 			// back.
 			Cursor.Position = mousePosition;
@@ -138,13 +138,13 @@ namespace MonCtrlLib
 			ClearParameterDataOnScreen();
 			InitializeTimeAxis();
 			InitializeParameterTable();
-			_monitorControl.TimeScrollBar.Value = 0;
+			_view.TimeScrollBar.Value = 0;
 			_model.ScrollPosition = 0;
 			FetchDataIntoDisplayBuffer(-1);
 			SaveDefaultConfiguration(true);
 			TrendHelper.ApplyTimeRange(GetTimeRange());
-			_monitorControl.TimeScrollBar.Value = 0;
-			_monitorControl.Diagram.Refresh();
+			_view.TimeScrollBar.Value = 0;
+			_view.Diagram.Refresh();
 
 			if (_model.MonitorState == MonitorState.idle && _model.HasSignals)
 			{
@@ -182,7 +182,7 @@ namespace MonCtrlLib
 				{
 					// The checkbox setting decides whether the server cache is loaded or cleared
 					// once monitoring has started.
-					if (_monitorControl.AutoAdjustCheckBox.Checked)
+					if (_view.AutoAdjustCheckBox.Checked)
 						OPCServer.LoadCache();
 					else
 						OPCServer.ClearCache();
@@ -206,7 +206,7 @@ namespace MonCtrlLib
 			// cursor.
 			_model.MonitorStartTime = DateTime.Now;
 			_model.MonitorState = MonitorState.running;
-			_monitorControl.Cursor = Cursors.Default;
+			_view.Cursor = Cursors.Default;
 		}
 	}
 }

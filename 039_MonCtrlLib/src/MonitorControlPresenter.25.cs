@@ -20,7 +20,7 @@ namespace MonCtrlLib
         /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
         public void toolboxButtonAddSignal_Click(object sender, EventArgs e)
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
@@ -246,7 +246,7 @@ namespace MonCtrlLib
             // then the axes, legend, grid and toolbox are rebuilt and the configuration is saved.
             ReinitializeSignalData();
             ResetSignalBuffers();
-            monitorControl.Chart.Invalidate();
+            _view.Chart.Invalidate();
             UpdateAxes();
             UpdateCounters();
             InitLegend(false);
@@ -328,24 +328,24 @@ namespace MonCtrlLib
 
         private void pauseMonitor()
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
 
             // The state of the Pause button acts as the guard, so pausing is ignored whenever the
             // toolbox has it disabled.
-            if (!monitorControl.PauseButton.Enabled)
+            if (!_view.PauseButton.Enabled)
             {
                 return;
             }
 
             _model.MonitorState = MonitorState.paused;
 
-            _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor paused");
-            _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(_view.StartButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor paused");
 
-            monitorControl.Toolbox.Invalidate();
+            _view.Toolbox.Invalidate();
         }
 
         public void toolboxButtonStopMonitor_Click(object sender, EventArgs e)
@@ -365,24 +365,24 @@ namespace MonCtrlLib
         
         void StopMonitor()
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
 
             // Stopping is likewise ignored while the Stop button is disabled, including calls
             // through StopMonitorExternal.
-            if (!monitorControl.StopButton.Enabled)
+            if (!_view.StopButton.Enabled)
             {
                 return;
             }
 
             _model.MonitorState = MonitorState.stopped;
 
-            _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor stopped");
-            _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(_view.StartButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor stopped");
 
-            monitorControl.Toolbox.Invalidate();
+            _view.Toolbox.Invalidate();
 
             // Unlike pausing, stopping also refreshes the monitor buttons after the state change.
             UpdateMonitorButtons();

@@ -13,7 +13,7 @@ namespace MonCtrlLib
         {
             // These three guards are shared by the toolbar handlers: nothing happens before the
             // control is set up, while the flag is set, or while the state is locked.
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -23,47 +23,47 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsLocked())
+            if (this._model.IsLocked())
             {
                 return;
             }
 
             // autoscaling is not available
-            if (!this.YGYGTE29gB.toolboxButtonAutoScale.Enabled)
+            if (!this._view.toolboxButtonAutoScale.Enabled)
             {
-                this.YGYGTE29gB.toolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
-                this.kBQGRInkuY.ChangeControlButtonState(false);
+                this._view.toolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
+                this._model.ChangeControlButtonState(false);
                 this.X6kGGuZuL7().AutoScaleItem.Enabled = true;
                 return;
             }
 
             // The state is flipped first; every following branch reads the new state from
             // IsControlButtonPanelList.
-            this.kBQGRInkuY.ChangeControlButtonState(!this.kBQGRInkuY.IsControlButtonPanelList());
-            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this.kBQGRInkuY.IsControlButtonPanelList();
+            this._model.ChangeControlButtonState(!this._model.IsControlButtonPanelList());
+            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this._model.IsControlButtonPanelList();
 
-            if (this.kBQGRInkuY.IsControlButtonPanelList())
+            if (this._model.IsControlButtonPanelList())
             {
-                this.YGYGTE29gB.toolboxButtonAutoScale.Image = Resources.AutoScaleOn;
+                this._view.toolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.X6kGGuZuL7().Opacity = 1d;
-                this.kBQGRInkuY.ToolTip.SetToolTip(this.YGYGTE29gB.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
+                this._model.ToolTip.SetToolTip(this._view.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
                 this.PiHhg5Av6i();
-                this.YGYGTE29gB.plotPanel.Refresh();
+                this._view.plotPanel.Refresh();
             }
             else
             {
-                this.YGYGTE29gB.toolboxButtonAutoScale.Image = Resources.AutoScaleOff;
-                this.kBQGRInkuY.ToolTip.SetToolTip(this.YGYGTE29gB.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
+                this._view.toolboxButtonAutoScale.Image = Resources.AutoScaleOff;
+                this._model.ToolTip.SetToolTip(this._view.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
                 this.WG6hSVwler();
             }
 
             // Both branches change the axes, so axes, legend and toolbox are redrawn after either.
-            this.YGYGTE29gB.xAxisPanel.Refresh();
-            this.YGYGTE29gB.yAxisPanel.Refresh();
+            this._view.xAxisPanel.Refresh();
+            this._view.yAxisPanel.Refresh();
             this.OpenLegend(true);
             this.webWdaBgBk();
-            this.YGYGTE29gB.legendPanel.Refresh();
-            this.YGYGTE29gB.toolboxPanel.Refresh();
+            this._view.legendPanel.Refresh();
+            this._view.toolboxPanel.Refresh();
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace MonCtrlLib
         public void SaveDefaultConfiguration(bool saveWhenNoSignals)
         {
             // The configuration is only saved while monitoring is stopped.
-            if (this.kBQGRInkuY.State != MonitorState.Stopped)
+            if (this._model.State != MonitorState.Stopped)
             {
                 return;
             }
@@ -127,7 +127,7 @@ namespace MonCtrlLib
         public void toolboxButtonSignalList_Click(object sender, EventArgs e)
         {
             // test if monitorcontrol is set up
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -137,20 +137,20 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsLocked())
+            if (this._model.IsLocked())
             {
                 return;
             }
 
             // number of rows to show
             int _sizeItems = 1 + (int)Math.Floor(this.cI1hZyGcwa());
-            if (this.kBQGRInkuY.SampleCount < _sizeItems)
+            if (this._model.SampleCount < _sizeItems)
             {
-                _sizeItems = this.kBQGRInkuY.SampleCount;
+                _sizeItems = this._model.SampleCount;
             }
 
             // time of the newest row
-            double _time = this.uSThqdL6rT(this.YGYGTE29gB.plotPanel.Width);
+            double _time = this.uSThqdL6rT(this._view.plotPanel.Width);
 
             // With no samples there is nothing to list, so no form is opened.
             if (_sizeItems < 1)
@@ -160,35 +160,35 @@ namespace MonCtrlLib
 
             // Only one signal list window is kept; an earlier one is disposed before it is
             // replaced.
-            if (this.kBQGRInkuY.SignalListForm != null)
+            if (this._model.SignalListForm != null)
             {
-                this.kBQGRInkuY.SignalListForm.Dispose();
+                this._model.SignalListForm.Dispose();
             }
-            this.kBQGRInkuY.SignalListForm = new NumericSignalList();
-            this.kBQGRInkuY.SignalListForm.Show();
-            this.kBQGRInkuY.SignalListForm.Cursor = Cursors.WaitCursor;
+            this._model.SignalListForm = new NumericSignalList();
+            this._model.SignalListForm.Show();
+            this._model.SignalListForm.Cursor = Cursors.WaitCursor;
             Cursor.Position = new Point(
-                this.kBQGRInkuY.SignalListForm.Left + this.kBQGRInkuY.SignalListForm.Width / 2,
-                this.kBQGRInkuY.SignalListForm.Top + this.kBQGRInkuY.SignalListForm.Height / 2);
+                this._model.SignalListForm.Left + this._model.SignalListForm.Width / 2,
+                this._model.SignalListForm.Top + this._model.SignalListForm.Height / 2);
 
             //get the list view
-            ListView _listView = this.kBQGRInkuY.SignalListForm.GetListView();
-            this.kBQGRInkuY.SignalListForm.Text = Resources.SignalList;
+            ListView _listView = this._model.SignalListForm.GetListView();
+            this._model.SignalListForm.Text = Resources.SignalList;
             // add paramaters
             _listView.Columns.Add(Resources.Label, 70, HorizontalAlignment.Left);
-            for (int i = 0; i < this.kBQGRInkuY.Signals.Count; i++)
+            for (int i = 0; i < this._model.Signals.Count; i++)
             {
-                _listView.Columns.Add(this.kBQGRInkuY.Signals[i].MyName, 100, HorizontalAlignment.Left);
+                _listView.Columns.Add(this._model.Signals[i].MyName, 100, HorizontalAlignment.Left);
             }
 
             // The button is disabled while the rows are built so a second click cannot start
             // another build, and enabled again at the end.
-            this.YGYGTE29gB.toolboxButtonSignalList.Enabled = false;
+            this._view.toolboxButtonSignalList.Enabled = false;
 
             // Create items in List
             ListViewItem[] _items = new ListViewItem[_sizeItems];
             int _row = 0;
-            int _sampleIndex = this.kBQGRInkuY.CurrentIndex;
+            int _sampleIndex = this._model.CurrentIndex;
 
             while (_sizeItems > 0)
             {
@@ -197,7 +197,7 @@ namespace MonCtrlLib
                 _items[_row] = new ListViewItem("");
                 _items[_row].SubItems.Add("");
 
-                var _interval = this.kBQGRInkuY.Sampling.IntervalMicroseconds;
+                var _interval = this._model.Sampling.IntervalMicroseconds;
                 // The decimals shown follow the sampling interval in microseconds: an interval of
                 // 250000 (not a multiple of 1000000 but of 10000) gives two decimals, so 1.25 s
                 // prints as "1.25" instead of being rounded.
@@ -237,17 +237,17 @@ namespace MonCtrlLib
                     break;
                 }
 
-                for (int _signal = 0; _signal < this.kBQGRInkuY.Signals.Count; _signal++)
+                for (int _signal = 0; _signal < this._model.Signals.Count; _signal++)
                 {
                     // SignalData may hold fewer rows than there are signals; the remaining columns
                     // of this row are then left without a sub item.
-                    if (_signal > this.kBQGRInkuY.SignalData.GetUpperBound(0))
+                    if (_signal > this._model.SignalData.GetUpperBound(0))
                     {
                         break;
                     }
 
                     _items[_row].SubItems.Add("");
-                    double _value = this.kBQGRInkuY.SignalData[_signal, _sampleIndex];
+                    double _value = this._model.SignalData[_signal, _sampleIndex];
                     // These two exact values are treated as markers for a missing sample and are
                     // shown as an empty cell rather than as a number.
                     if (_value == 9.87654321e+09 || _value == 1.122334455667789E+17)
@@ -258,7 +258,7 @@ namespace MonCtrlLib
                     else
                     {
                         // change the value in the listview
-                        _items[_row].SubItems[_signal + 1].Text = this.kBQGRInkuY.Signals[_signal].FormatValue(_value);
+                        _items[_row].SubItems[_signal + 1].Text = this._model.Signals[_signal].FormatValue(_value);
                     }
                 }
 
@@ -266,27 +266,27 @@ namespace MonCtrlLib
                 _row++;
                 // Each row steps back one sampling interval in time and one slot in the ring
                 // buffer, so row 0 is the newest sample and later rows are older.
-                _time -= this.kBQGRInkuY.Sampling.IntervalMicroseconds / 1e6;
+                _time -= this._model.Sampling.IntervalMicroseconds / 1e6;
                 _sampleIndex--;
                 // The sample buffer is circular: going below index 0 wraps to BufferLength - 1,
                 // the slot written before it.
                 if (_sampleIndex < 0)
                 {
-                    _sampleIndex = this.kBQGRInkuY.BufferLength - 1;
+                    _sampleIndex = this._model.BufferLength - 1;
                 }
                 _sizeItems--;
             }
 
             _listView.Items.AddRange(_items);
-            this.kBQGRInkuY.SignalListForm.Cursor = Cursors.Default;
-            this.YGYGTE29gB.toolboxButtonSignalList.Enabled = true;
+            this._model.SignalListForm.Cursor = Cursors.Default;
+            this._view.toolboxButtonSignalList.Enabled = true;
         }
         /// <summary>
         /// this method shows the control panels
         /// </summary>
         public void toolboxButtonShowControls_Click(object sender, EventArgs e)
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -295,11 +295,11 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (this.kBQGRInkuY.IsLocked())
+            if (this._model.IsLocked())
             {
                 return;
             }
-            this.YGYGTE29gB.controlButtonPanel.Visible = true;
+            this._view.controlButtonPanel.Visible = true;
             this.webWdaBgBk();
         }
         /// <summary>
@@ -308,7 +308,7 @@ namespace MonCtrlLib
         public void toolboxButtonHideControls_Click(object sender, EventArgs e)
         {
             // if monitorControl is set
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -319,13 +319,13 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsLocked())
+            if (this._model.IsLocked())
             {
                 return;
             }
 
             // Hide the control panel
-            this.YGYGTE29gB.controlButtonPanel.Visible = false;
+            this._view.controlButtonPanel.Visible = false;
             this.webWdaBgBk();
         }
 
@@ -338,7 +338,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (this.kBQGRInkuY.IsLocked())
+            if (this._model.IsLocked())
             {
                 return;
             }
@@ -354,7 +354,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (this.kBQGRInkuY.IsLocked())
+            if (this._model.IsLocked())
             {
                 return;
             }

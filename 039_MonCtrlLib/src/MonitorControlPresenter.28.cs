@@ -87,10 +87,10 @@ namespace MonCtrlLib
         {
           this.R2uG2PPdTj.LogInformation(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
           FormsMessageBox.Show(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED), Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-          this.kBQGRInkuY.FilesOnMonitor.Clear();
-          this.kBQGRInkuY.FilesOnMonitor.Add(saveFileDialog.FileName);
-          this.kBQGRInkuY.MonitorState = MonitorState.idle;
-          this.kBQGRInkuY.IdleState = true;
+          this._model.FilesOnMonitor.Clear();
+          this._model.FilesOnMonitor.Add(saveFileDialog.FileName);
+          this._model.MonitorState = MonitorState.idle;
+          this._model.IdleState = true;
         }
         return saved;
       }

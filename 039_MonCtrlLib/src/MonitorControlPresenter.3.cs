@@ -188,7 +188,7 @@ namespace MonCtrlLib
         {
             // Clears the stored error first, so the caller's check afterwards only sees an
             // exception from this run.
-            YZHoptaO6UB121JXa1w(this.kBQGRInkuY, null);
+            YZHoptaO6UB121JXa1w(this._model, null);
             try
             {
                 this.ConvertMonitorDataTimeLevel();
@@ -202,7 +202,7 @@ namespace MonCtrlLib
             catch (Exception ex)
             {
                 this.R2uG2PPdTj.Warn("throw unexpected exception=" + (object)ex);
-                YZHoptaO6UB121JXa1w(this.kBQGRInkuY, ex);
+                YZHoptaO6UB121JXa1w(this._model, ex);
             }
             kOiWuvNlR5x0QVn3mwM(3000);
         }
@@ -290,7 +290,7 @@ namespace MonCtrlLib
         {
             // Clears the previous error before enlarging, in the same way as the conversion
             // thread.
-            IFO3UZaKSEDZC5Hv4eV(this.kBQGRInkuY, null);
+            IFO3UZaKSEDZC5Hv4eV(this._model, null);
             try
             {
                 this.EnlargeMonitorData();
@@ -302,7 +302,7 @@ namespace MonCtrlLib
             catch (Exception ex)
             {
                 this.R2uG2PPdTj.Warn("throw unexpected exception=" + (object)ex);
-                IFO3UZaKSEDZC5Hv4eV(this.kBQGRInkuY, ex);
+                IFO3UZaKSEDZC5Hv4eV(this._model, ex);
             }
         }
     }

@@ -21,7 +21,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void listViewLegend_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -31,7 +31,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsPrinting)
+            if (this._model.IsPrinting)
             {
                 return;
             }
@@ -41,12 +41,12 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsUpdatingLegend)
+            if (this._model.IsUpdatingLegend)
             {
                 return;
             }
 
-            this.YGYGTE29gB.ListViewLegend.BackColor = this.MonCtrlStyle.LegendBackColor;
+            this._view.ListViewLegend.BackColor = this.MonCtrlStyle.LegendBackColor;
 
             TextFormatFlags flags = TextFormatFlags.Default;
             Rectangle bounds = e.Bounds;
@@ -78,22 +78,22 @@ namespace MonCtrlLib
                     Pen pen = null;
                     // The selected row takes precedence over the signal's own style, so the
                     // highlighted line always uses SelectedSignalStyle.
-                    if (e.ItemIndex == this.kBQGRInkuY.SelectedItemIndex)
+                    if (e.ItemIndex == this._model.SelectedItemIndex)
                     {
                         Pen selectedPen = new Pen(this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Color, this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Width);
                         selectedPen.DashStyle = this.MonCtrlStyle.SelectedSignalStyle.LineStyle.DashStyle;
                         pen = selectedPen;
                     }
-                    else if (e.ItemIndex < this.kBQGRInkuY.Signals.Count)
+                    else if (e.ItemIndex < this._model.Signals.Count)
                     {
-                        ISignal signal = this.kBQGRInkuY.Signals[e.ItemIndex];
+                        ISignal signal = this._model.Signals[e.ItemIndex];
                         Pen signalPen = new Pen(signal.Style.LineStyle.Color, signal.Style.LineStyle.Width);
                         signalPen.DashStyle = signal.Style.LineStyle.DashStyle;
                         pen = signalPen;
                     }
-                    else if (e.ItemIndex < this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count)
+                    else if (e.ItemIndex < this._model.Signals.Count + this._model.ArithmeticSignals.Count)
                     {
-                        IArithmeticSignal arithmeticSignal = this.kBQGRInkuY.ArithmeticSignals[e.ItemIndex - this.kBQGRInkuY.Signals.Count];
+                        IArithmeticSignal arithmeticSignal = this._model.ArithmeticSignals[e.ItemIndex - this._model.Signals.Count];
                         // Unlike plain signals, the arithmetic pen takes no width from the style
                         // and keeps the default width of 1.
                         Pen arithmeticPen = new Pen(arithmeticSignal.Style.LineStyle.Color);
@@ -119,7 +119,7 @@ namespace MonCtrlLib
                 // the control's own grid does not double these borders.
                 SolidBrush cellBackBrush = new SolidBrush(this.MonCtrlStyle.LegendCellBackColor);
                 e.SubItem.ForeColor = this.MonCtrlStyle.LegendForeColor;
-                this.YGYGTE29gB.ListViewLegend.GridLines = false;
+                this._view.ListViewLegend.GridLines = false;
 
                 using (Pen borderPen = new Pen(this.MonCtrlStyle.LegendBorderColor))
                 {
@@ -147,7 +147,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsPrinting)
+            if (this._model.IsPrinting)
             {
                 return;
             }
@@ -193,7 +193,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void checkBoxColor_CheckedChanged(object c, EventArgs e)
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -203,7 +203,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsPrinting)
+            if (this._model.IsPrinting)
             {
                 return;
             }
@@ -212,9 +212,9 @@ namespace MonCtrlLib
 
             // Position pos indexes CheckBoxColor and CheckBoxControl over the combined signal and
             // arithmetic-signal range, in the same order as the legend rows.
-            for (int pos = 0; pos < this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count; pos++)
+            for (int pos = 0; pos < this._model.Signals.Count + this._model.ArithmeticSignals.Count; pos++)
             {
-                if (checkBox != this.kBQGRInkuY.CheckBoxColor[pos])
+                if (checkBox != this._model.CheckBoxColor[pos])
                 {
                     continue;
                 }
@@ -223,31 +223,31 @@ namespace MonCtrlLib
                 // become checked again here.
                 if (checkBox.Checked)
                 {
-                    this.kBQGRInkuY.CheckBoxControl[pos].Enabled = true;
+                    this._model.CheckBoxControl[pos].Enabled = true;
                     continue;
                 }
 
                 // When the unchecked signal holds the control selection, the selection is moved
                 // forward, wrapping to 0, until a checked color box is found.
-                if (this.kBQGRInkuY.ControlCheckedCheckBoxId == pos)
+                if (this._model.ControlCheckedCheckBoxId == pos)
                 {
                     // The loop is bounded by the signal count. If every color box is unchecked, it
                     // stops after one full cycle, leaving the selection on the last index it
                     // visited.
-                    for (int step = 0; step < this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count; step++)
+                    for (int step = 0; step < this._model.Signals.Count + this._model.ArithmeticSignals.Count; step++)
                     {
-                        this.kBQGRInkuY.ControlCheckedCheckBoxId = this.kBQGRInkuY.ControlCheckedCheckBoxId + 1;
+                        this._model.ControlCheckedCheckBoxId = this._model.ControlCheckedCheckBoxId + 1;
 
-                        if (this.kBQGRInkuY.ControlCheckedCheckBoxId >= this.kBQGRInkuY.Signals.Count + this.kBQGRInkuY.ArithmeticSignals.Count)
+                        if (this._model.ControlCheckedCheckBoxId >= this._model.Signals.Count + this._model.ArithmeticSignals.Count)
                         {
-                            this.kBQGRInkuY.ControlCheckedCheckBoxId = 0;
+                            this._model.ControlCheckedCheckBoxId = 0;
                         }
 
                         // The legend highlight follows the moved selection, so the selected sample
                         // line matches the control target.
-                        this.kBQGRInkuY.SelectedItemIndex = this.kBQGRInkuY.ControlCheckedCheckBoxId;
+                        this._model.SelectedItemIndex = this._model.ControlCheckedCheckBoxId;
 
-                        if (this.kBQGRInkuY.CheckBoxColor[this.kBQGRInkuY.ControlCheckedCheckBoxId].Checked)
+                        if (this._model.CheckBoxColor[this._model.ControlCheckedCheckBoxId].Checked)
                         {
                             break;
                         }
@@ -256,16 +256,16 @@ namespace MonCtrlLib
 
                 // An unchecked signal cannot stay a control target. Its control box is cleared and
                 // disabled.
-                this.kBQGRInkuY.CheckBoxControl[pos].Checked = false;
-                this.kBQGRInkuY.CheckBoxControl[pos].Enabled = false;
+                this._model.CheckBoxControl[pos].Checked = false;
+                this._model.CheckBoxControl[pos].Enabled = false;
             }
 
             // The table is rebuilt before the panels are refreshed, so the graph, legend and scale
             // repaint from the updated state.
             this.UpdateTable();
-            this.YGYGTE29gB.PanelGraph.Refresh();
-            this.YGYGTE29gB.ListViewLegend.Refresh();
-            this.YGYGTE29gB.PanelScale.Refresh();
+            this._view.PanelGraph.Refresh();
+            this._view.ListViewLegend.Refresh();
+            this._view.PanelScale.Refresh();
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void checkBoxShowValues_CheckedChanged(object c, EventArgs e)
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -286,13 +286,13 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsPrinting)
+            if (this._model.IsPrinting)
             {
                 return;
             }
 
             this.UpdateValues();
-            this.YGYGTE29gB.PanelValues.Refresh();
+            this._view.PanelValues.Refresh();
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void listViewLegend_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
@@ -313,7 +313,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.kBQGRInkuY.IsPrinting)
+            if (this._model.IsPrinting)
             {
                 return;
             }
@@ -325,8 +325,8 @@ namespace MonCtrlLib
 
             // The selected index drives the highlighted sample line and the graph. It is set on
             // both select and deselect events, using the changed item's index.
-            this.kBQGRInkuY.SelectedItemIndex = e.Item.Index;
-            this.YGYGTE29gB.PanelGraph.Refresh();
+            this._model.SelectedItemIndex = e.Item.Index;
+            this._view.PanelGraph.Refresh();
         }
     }
 }

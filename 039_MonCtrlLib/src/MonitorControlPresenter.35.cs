@@ -18,7 +18,7 @@ namespace MonCtrlLib
         {
             var value = 0.0;
 
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             // Leave also fires when a dialog takes focus or the box is hidden. These guards stop
             // re-entry while input is being corrected or the model is refreshing.
             if (_hasCorrectedInput) return;
@@ -27,7 +27,7 @@ namespace MonCtrlLib
             // The low-alarm box is hidden before parsing, so a failed parse returns with the
             // editor already gone. The high-alarm and max handlers hide their box only after a
             // successful apply.
-            _monitorControl.txtAlarmLow.Visible = false;
+            _view.txtAlarmLow.Visible = false;
 
             // Indices below Signals.Count select a regular signal. Higher indices select
             // ArithmeticSignals, offset by Signals.Count. With 4 regular signals, index 5 is
@@ -36,7 +36,7 @@ namespace MonCtrlLib
             {
                 // Regular Signals
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
-                        _monitorControl.txtAlarmLow.Text, out value) == 0)
+                        _view.txtAlarmLow.Text, out value) == 0)
                 {
                     _model.Signals[_model.ActiveSignal].AlarmLevelLow = value;
                 }
@@ -58,7 +58,7 @@ namespace MonCtrlLib
             }
             // Arithmetic Signals
             else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
-                         GetStringAsValue(_monitorControl.txtAlarmLow.Text, out value) == 0)
+                         GetStringAsValue(_view.txtAlarmLow.Text, out value) == 0)
             {
                 _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelLow = value;
             }
@@ -76,7 +76,7 @@ namespace MonCtrlLib
 
             // SetAllValuesOk runs before the panel is repainted, so the redraw sees the new state.
             SetAllValuesOk();
-            _monitorControl.pnlMonitor.Invalidate();
+            _view.pnlMonitor.Invalidate();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace MonCtrlLib
             object sender,
             KeyPressEventArgs e)
         {
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (e == null) return;
 
             if (_hasCorrectedInput) return;
@@ -96,15 +96,15 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _monitorControl.txtAlarmHigh.Visible = false;
+                    _view.txtAlarmHigh.Visible = false;
                     SetAllValuesOk();
-                    _monitorControl.pnlMonitor.Invalidate();
+                    _view.pnlMonitor.Invalidate();
                     break;
                 case (char)Keys.Enter:
                 {
                     // Hiding the box triggers Leave, which does the parsing. Applying the value
                     // here as well would apply it twice.
-                    _monitorControl.txtAlarmHigh.Hide();
+                    _view.txtAlarmHigh.Hide();
                     break;
                 }
             }
@@ -120,7 +120,7 @@ namespace MonCtrlLib
         {
             var value = 0.0;
 
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
 
@@ -128,7 +128,7 @@ namespace MonCtrlLib
             {
                 // Regular Signals
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
-                        _monitorControl.txtAlarmHigh.Text, out value) == 0)
+                        _view.txtAlarmHigh.Text, out value) == 0)
                 {
                     _model.Signals[_model.ActiveSignal].AlarmLevelHigh = value;
                 }
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             }
             // Arithmetic Signals
             else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
-                         GetStringAsValue(_monitorControl.txtAlarmHigh.Text, out value) == 0)
+                         GetStringAsValue(_view.txtAlarmHigh.Text, out value) == 0)
             {
                 _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelHigh = value;
             }
@@ -162,9 +162,9 @@ namespace MonCtrlLib
                 return;
             }
 
-            _monitorControl.txtAlarmHigh.Visible = false;
+            _view.txtAlarmHigh.Visible = false;
             SetAllValuesOk();
-            _monitorControl.pnlMonitor.Invalidate();
+            _view.pnlMonitor.Invalidate();
         }
 
         #endregion
@@ -178,7 +178,7 @@ namespace MonCtrlLib
             object sender,
             KeyPressEventArgs e)
         {
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
             if (e == null) return;
@@ -186,12 +186,12 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _monitorControl.txtMaxValue.Visible = false;
+                    _view.txtMaxValue.Visible = false;
                     SetAllValuesOk();
-                    _monitorControl.pnlMonitor.Invalidate();
+                    _view.pnlMonitor.Invalidate();
                     break;
                 case (char)Keys.Enter:
-                    _monitorControl.txtMaxValue.Hide();
+                    _view.txtMaxValue.Hide();
                     break;
             }
         }
@@ -206,7 +206,7 @@ namespace MonCtrlLib
         {
             var newMaxVal = 0.0;
             
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
 
@@ -214,7 +214,7 @@ namespace MonCtrlLib
             {
                 // Regular Signals
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
-                        _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
+                        _view.txtMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
 
@@ -250,7 +250,7 @@ namespace MonCtrlLib
             else
             {
                 if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].GetStringAsValue(
-                        _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
+                        _view.txtMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
 
@@ -297,12 +297,12 @@ namespace MonCtrlLib
                 _model.MaxValues[_model.ActiveSignal] = newMaxVal;
             }
 
-            _monitorControl.txtMaxValue.Visible = false;
+            _view.txtMaxValue.Visible = false;
             SetAllValuesOk();
-            _monitorControl.pnlMonitor.Invalidate();
+            _view.pnlMonitor.Invalidate();
             // The scale panel is repainted only here, because a new max changes the axis. The
             // alarm and Escape paths repaint only the monitor.
-            _monitorControl.pnlScale.Invalidate();
+            _view.pnlScale.Invalidate();
         }
         #endregion
 
@@ -313,7 +313,7 @@ namespace MonCtrlLib
         /// </summary>
         public void textBoxMinValue_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
             if (e == null) return;
@@ -321,13 +321,13 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _monitorControl.txtMinValue.Visible = false;
+                    _view.txtMinValue.Visible = false;
                     SetAllValuesOk();
-                    _monitorControl.pnlMonitor.Invalidate();
+                    _view.pnlMonitor.Invalidate();
                     break;
                 case (char)Keys.Enter:
                 {
-                    _monitorControl.txtMinValue.Hide();
+                    _view.txtMinValue.Hide();
                     break;
                 }
             }

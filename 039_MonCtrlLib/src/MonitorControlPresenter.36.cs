@@ -17,68 +17,68 @@ namespace MonCtrlLib {
 
             // Skips work while the model itself writes the GUI, so programmatic text changes do
             // not trigger validation.
-            if (this.monCtrl == null || this.isDisposed || this.model.IsUpdatingGui)
+            if (this._view == null || this.isDisposed || this._model.IsUpdatingGui)
                 return;
 
             // Regions index measured signals first, then calculated signals, so a region at or
             // past Signals.Count maps to ArithmeticSignals[region - Signals.Count].
-            if (this.model.SelectedRegion < this.model.Signals.Count)
+            if (this._model.SelectedRegion < this._model.Signals.Count)
             {
-                if (this.model.Signals[this.model.SelectedRegion].GetStringAsValue(this.monCtrl.SelectedMode.No, out minValue) != 0)
+                if (this._model.Signals[this._model.SelectedRegion].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
                     logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
-                    this.messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
                     return;
                 }
                 // For a measured signal a minimum at or above the maximum is rejected and MinValue
                 // keeps its old value, yet the code below still runs with the rejected number.
-                if (minValue >= this.model.Signals[this.model.SelectedRegion].MaxValue)
+                if (minValue >= this._model.Signals[this._model.SelectedRegion].MaxValue)
                 {
                     logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
-                    this.messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
                 }
                 else
                 {
-                    this.model.Signals[this.model.SelectedRegion].MinValue = minValue;
+                    this._model.Signals[this._model.SelectedRegion].MinValue = minValue;
                 }
             }
             else
             {
-                if (this.model.ArithmeticSignals[this.model.SelectedRegion - this.model.Signals.Count].GetStringAsValue(this.monCtrl.SelectedMode.No, out minValue) != 0)
+                if (this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
                     logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
-                    this.messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
                     return;
                 }
 
-                if (minValue >= this.model.ArithmeticSignals[this.model.SelectedRegion - this.model.Signals.Count].MaxValue)
+                if (minValue >= this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue)
                 {
                     logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
-                    this.messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
                     // For a calculated signal a too-high minimum is still accepted; the maximum is
                     // pushed to minimum + 2 so that minimum stays below it, e.g. min 10 gives max
                     // 12.
-                    this.model.ArithmeticSignals[this.model.SelectedRegion - this.model.Signals.Count].MaxValue = minValue + 2d;
-                    if (!this.model.IsAutoScaleActive)
-                        this.model.MaxValues[this.model.SelectedRegion] = minValue + 2d;
+                    this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue = minValue + 2d;
+                    if (!this._model.IsAutoScaleActive)
+                        this._model.MaxValues[this._model.SelectedRegion] = minValue + 2d;
                 }
-                this.model.ArithmeticSignals[this.model.SelectedRegion - this.model.Signals.Count].MinValue = minValue;
+                this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MinValue = minValue;
             }
 
             // Manual scale limits are stored per region only when autoscaling is off.
-            if (!this.model.IsAutoScaleActive)
-                this.model.MinValues[this.model.SelectedRegion] = minValue;
+            if (!this._model.IsAutoScaleActive)
+                this._model.MinValues[this._model.SelectedRegion] = minValue;
 
             // Scaling, chart and legend are refreshed only after a parsable entry; unparsable
             // input returns earlier.
-            this.monCtrl.SelectedMode.IsModified = false;
+            this._view.SelectedMode.IsModified = false;
             this.UpdateScaling();
-            this.monCtrl.ChartControl.Refresh();
-            this.monCtrl.LegendControl.Refresh();
+            this._view.ChartControl.Refresh();
+            this._view.LegendControl.Refresh();
         }
 
         #endregion public methods
@@ -86,9 +86,9 @@ namespace MonCtrlLib {
         public bool AbortSearching
         {
 
-            get => this.model.AbortSearching;
+            get => this._model.AbortSearching;
 
-            set => this.model.AbortSearching = value;
+            set => this._model.AbortSearching = value;
         }
 
 

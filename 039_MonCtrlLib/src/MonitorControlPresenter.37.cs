@@ -22,65 +22,65 @@ namespace MonCtrlLib
 			const double invalidValue = 9876543210.0;
 			const double gapValue = 1.122334455667789E+17;
 
-			if (this.monitorControl == null)
+			if (this._view == null)
 			{
 				return;
 			}
-			if (this.monitorControlModel.IsSearching)
+			if (this._model.IsSearching)
 			{
 				return;
 			}
 			// Only an upper bound is checked; iSignal is assumed to be zero or more.
-			if (iSignal > this.monitorControlModel.Data.GetUpperBound(0))
+			if (iSignal > this._model.Data.GetUpperBound(0))
 			{
 				return;
 			}
-			if (!this.monitorControl.HScrollBar.Enabled)
+			if (!this._view.HScrollBar.Enabled)
 			{
 				return;
 			}
 
 			// Must be set before the loop so a second call made from DoEvents below returns at
 			// once.
-			this.monitorControlModel.IsSearching = true;
-			this.monitorControlModel.StopSearch = false;
+			this._model.IsSearching = true;
+			this._model.StopSearch = false;
 
 			while (true)
 			{
 				// StopSearch is read once per page, so a stop request takes effect only after the
 				// current page has been scanned.
-				if (this.monitorControlModel.StopSearch)
+				if (this._model.StopSearch)
 				{
 					this.GetParentForm().Refresh();
-					this.monitorControlModel.IsSearching = false;
+					this._model.IsSearching = false;
 					this.FetchDataIntoDisplayBuffer(-1);
-					this.monitorControl.PlotArea.Invalidate();
+					this._view.PlotArea.Invalidate();
 					return;
 				}
 
 				double pointsPerPixel = this.GetPointsPerPixel();
 				// Example: a plot 501 pixels wide with a 20 pixel offset at 2 points per pixel
 				// gives (501 - 1 - 20) * 2 = 960 visible points.
-				int visiblePoints = (int)((this.monitorControl.PlotArea.Width - 1 - this.GetPlotOffset()) * pointsPerPixel);
-				int start = this.monitorControlModel.DataCount - 1 - visiblePoints;
+				int visiblePoints = (int)((this._view.PlotArea.Width - 1 - this.GetPlotOffset()) * pointsPerPixel);
+				int start = this._model.DataCount - 1 - visiblePoints;
 				// Start is kept at 1 or more and below BufferLength so data[iSignal, start] stays
 				// in range.
 				if (start < 1)
 				{
 					start = 1;
 				}
-				if (start >= this.monitorControlModel.BufferLength)
+				if (start >= this._model.BufferLength)
 				{
-					start = this.monitorControlModel.BufferLength - 1;
+					start = this._model.BufferLength - 1;
 				}
-				int first = this.monitorControlModel.DataCount - 1 - (int)(pointsPerPixel * this.monitorControl.PlotArea.Width);
+				int first = this._model.DataCount - 1 - (int)(pointsPerPixel * this._view.PlotArea.Width);
 				if (first < 0)
 				{
 					first = 0;
 				}
 
-				double[,] data = this.monitorControlModel.Data;
-				ScrollBar scrollBar = this.monitorControl.HScrollBar;
+				double[,] data = this._model.Data;
+				ScrollBar scrollBar = this._view.HScrollBar;
 
 				if (backwards)
 				{
@@ -109,14 +109,14 @@ namespace MonCtrlLib
 							int position = (int)((y - first) / pointsPerPixel);
 							// A hit at the pixel already marked is ignored so that repeated
 							// searches move on to the next crossing.
-							if (position != this.monitorControlModel.SearchPosition)
+							if (position != this._model.SearchPosition)
 							{
-								this.monitorControlModel.SearchPosition = position;
+								this._model.SearchPosition = position;
 								this.SetSearchCursor(position);
-								this.monitorControlModel.IsSearching = false;
+								this._model.IsSearching = false;
 								this.FetchDataIntoDisplayBuffer(-1);
-								this.monitorControl.PlotArea.Invalidate();
-								this.monitorControl.InfoArea.Invalidate();
+								this._view.PlotArea.Invalidate();
+								this._view.InfoArea.Invalidate();
 								this.GetParentForm().Refresh();
 								return;
 							}
@@ -139,15 +139,15 @@ namespace MonCtrlLib
 					}
 					else
 					{
-						this.monitorControlModel.IsSearching = false;
+						this._model.IsSearching = false;
 						this.FetchDataIntoDisplayBuffer(-1);
-						this.monitorControl.PlotArea.Invalidate();
+						this._view.PlotArea.Invalidate();
 						this.SetSearchCursor(-1);
-						this.monitorControl.InfoArea.Invalidate();
+						this._view.InfoArea.Invalidate();
 						this.GetParentForm().Refresh();
 						return;
 					}
-					this.SetSearchCursor(this.monitorControl.PlotArea.Width);
+					this.SetSearchCursor(this._view.PlotArea.Width);
 				}
 				else
 				{
@@ -157,7 +157,7 @@ namespace MonCtrlLib
 					{
 						x = 1;
 					}
-					for (; x < this.monitorControlModel.DataCount; x++)
+					for (; x < this._model.DataCount; x++)
 					{
 						if (x > data.GetUpperBound(1))
 						{
@@ -175,14 +175,14 @@ namespace MonCtrlLib
 						if (IsTriggerCrossing(previous, value, dLevel, trigger))
 						{
 							int position = (int)((x - first) / pointsPerPixel);
-							if (position != this.monitorControlModel.SearchPosition)
+							if (position != this._model.SearchPosition)
 							{
-								this.monitorControlModel.SearchPosition = position;
+								this._model.SearchPosition = position;
 								this.SetSearchCursor(position);
-								this.monitorControlModel.IsSearching = false;
+								this._model.IsSearching = false;
 								this.FetchDataIntoDisplayBuffer(-1);
-								this.monitorControl.PlotArea.Invalidate();
-								this.monitorControl.InfoArea.Invalidate();
+								this._view.PlotArea.Invalidate();
+								this._view.InfoArea.Invalidate();
 								this.GetParentForm().Refresh();
 								return;
 							}
@@ -203,17 +203,17 @@ namespace MonCtrlLib
 					}
 					else
 					{
-						this.monitorControlModel.IsSearching = false;
+						this._model.IsSearching = false;
 						this.FetchDataIntoDisplayBuffer(-1);
 						this.SetSearchCursor(-1);
-						this.monitorControl.PlotArea.Invalidate();
-						this.monitorControl.InfoArea.Invalidate();
+						this._view.PlotArea.Invalidate();
+						this._view.InfoArea.Invalidate();
 						this.GetParentForm().Refresh();
 						return;
 					}
 				}
 
-				this.monitorControl.TimeAxis.Invalidate();
+				this._view.TimeAxis.Invalidate();
 				this.FetchDataIntoDisplayBuffer(iSignal);
 				this.GetParentForm().Update();
 				// Lets the new page paint and lets a stop request be handled; this can re-enter
@@ -223,7 +223,7 @@ namespace MonCtrlLib
 				{
 					return;
 				}
-				if (this.monitorControlModel.IsOnline)
+				if (this._model.IsOnline)
 				{
 					return;
 				}
@@ -265,7 +265,7 @@ namespace MonCtrlLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void toolboxButtonSearchBackwards_Click(object sender, EventArgs e)
 		{
-			if (this.monitorControl == null)
+			if (this._view == null)
 			{
 				return;
 			}
@@ -273,13 +273,13 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this.monitorControlModel.IsOnline)
+			if (this._model.IsOnline)
 			{
 				return;
 			}
-			if (this.monitorControl.SearchBackwardsButton.Enabled)
+			if (this._view.SearchBackwardsButton.Enabled)
 			{
-				this.monitorControlModel.StartSearch(2);
+				this._model.StartSearch(2);
 			}
 		}
 
@@ -289,7 +289,7 @@ namespace MonCtrlLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void toolboxButtonSearchForwards_Click(object sender, EventArgs e)
 		{
-			if (this.monitorControl == null)
+			if (this._view == null)
 			{
 				return;
 			}
@@ -297,13 +297,13 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this.monitorControlModel.IsOnline)
+			if (this._model.IsOnline)
 			{
 				return;
 			}
-			if (this.monitorControl.SearchForwardsButton.Enabled)
+			if (this._view.SearchForwardsButton.Enabled)
 			{
-				this.monitorControlModel.StartSearch(1);
+				this._model.StartSearch(1);
 			}
 		}
 	}

@@ -15,7 +15,7 @@ namespace MonCtrlLib
         public void SetSignals(List<ISignal> signalList)
         {
             // Without a view or a list the current signals are kept.
-            if (_monitorControl == null || signalList == null)
+            if (_view == null || signalList == null)
                 return;
 
             // Reset signal list
@@ -34,7 +34,7 @@ namespace MonCtrlLib
                 _model.ActualMax[_model.Signals.Count - 1] =
                     t.MaxValue;
 
-                _monitorControl.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(
                     $"{_model.Signals.Count - 1}",
                     $"{_model.Signals.Count - 1} : {t.FaceName}"));
 
@@ -43,7 +43,7 @@ namespace MonCtrlLib
                 if (_model.Signals.Count != 1)
                     continue;
 
-                _monitorControl.ComboActiveSignal.SelectedIndex = 0;
+                _view.ComboActiveSignal.SelectedIndex = 0;
                 _model.ActiveSignal = 0;
             }
 
@@ -53,7 +53,7 @@ namespace MonCtrlLib
             // replaced.
             _model.ArithmeticSignals.Clear();
 
-            _monitorControl.PanelActiveSignal.Invalidate();
+            _view.PanelActiveSignal.Invalidate();
 
             InitGraphControls();
             InitContextMenu();
@@ -87,7 +87,7 @@ namespace MonCtrlLib
 
         public void textBoxScaleX_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_monitorControl == null || _movingSlider || _model.TVIsTimeBase || e == null)
+            if (_view == null || _movingSlider || _model.TVIsTimeBase || e == null)
                 return;
 
             // The flag is cleared on every key down and set again only for a rejected key, so
@@ -98,7 +98,7 @@ namespace MonCtrlLib
             // full.
             if (e.KeyCode != Keys.Back)
             {
-                var textBox = _monitorControl.textBoxScaleX;
+                var textBox = _view.textBoxScaleX;
 
                 // Any key is accepted while fewer than three digits are typed or while a selection
                 // will be overwritten. Otherwise the text already holds three digits, the most
@@ -136,7 +136,7 @@ namespace MonCtrlLib
 
         private void UpdateView()
         {
-            if (_monitorControl == null)
+            if (_view == null)
                 return;
 
             var iNewZoom = 0;
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             {
                 // Empty or non-numeric text, or a value outside the Int32 range, throws here. The
                 // dialog is shown and the zoom is left unchanged.
-                iNewZoom = Convert.ToInt32(_monitorControl.textBoxScaleX.Text);
+                iNewZoom = Convert.ToInt32(_view.textBoxScaleX.Text);
             }
             catch (Exception ex)
             {
@@ -179,14 +179,14 @@ namespace MonCtrlLib
                 return;
 
             // Time in the middle of the view before zooming
-            var dEndPosition = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+            var dEndPosition = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
 
             MonCtrlStyle.TvPixelsPerValue = iNewZoom;
-            _monitorControl.textBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
+            _view.textBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
 
             ResetView();
             FetchDataIntoDisplayBuffer(-1);
-            _monitorControl.PanelGraph.Invalidate();
+            _view.PanelGraph.Invalidate();
 
             InitGraphControls();
             InitContextMenu();
@@ -194,7 +194,7 @@ namespace MonCtrlLib
             OpenLegend(true);
             InitMarker();
 
-            var scrollBar = _monitorControl.hScrollBarTime;
+            var scrollBar = _view.hScrollBarTime;
 
             // A disabled scroll bar means all the data fits in the view, so there is nothing to
             // realign.
@@ -213,7 +213,7 @@ namespace MonCtrlLib
             {
                 iStep /= 10;
 
-                var dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                var dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
                 // Each loop also stops at the scroll bar limits, so it ends even when the target
                 // time cannot be reached.
                 while (dTime > dEndPosition && scrollBar.Value < scrollBar.Maximum)
@@ -221,16 +221,16 @@ namespace MonCtrlLib
                     scrollBar.Value = scrollBar.Value + iStep <= scrollBar.Maximum
                         ? scrollBar.Value + iStep
                         : scrollBar.Maximum;
-                    dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
                 }
 
-                dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
                 while (dTime < dEndPosition && scrollBar.Value > 0)
                 {
                     scrollBar.Value = scrollBar.Value - iStep >= 0
                         ? scrollBar.Value - iStep
                         : 0;
-                    dTime = PositionToTime(_monitorControl.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
                 }
             }
 

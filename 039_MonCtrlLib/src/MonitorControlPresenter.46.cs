@@ -15,7 +15,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Align()
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
@@ -73,7 +73,7 @@ namespace MonCtrlLib
             ClearDisplayBuffer();
             _model.AlignmentRunning = false;
             FetchDataIntoDisplayBuffer(-1);
-            monitorControl.LegendPanel.Invalidate();
+            _view.LegendPanel.Invalidate();
             UpdateChannels();
             UpdateScrollBar();
             InitLegend(false);
@@ -81,7 +81,7 @@ namespace MonCtrlLib
             UpdateDisplay();
 
             // Scroll until the time at the cursor matches the lock-down time, in ever finer steps.
-            var scrollBar = monitorControl.HScrollBar;
+            var scrollBar = _view.HScrollBar;
             if (scrollBar.Visible)
             {
                 // Each pass divides the step by ten, giving 100, 10 and then 1. Every pass first
@@ -134,13 +134,13 @@ namespace MonCtrlLib
                 x--;
             }
 
-            while (TimeAtXPos(x) < _model.LockDownTime && x < monitorControl.MonitorPanel.Width)
+            while (TimeAtXPos(x) < _model.LockDownTime && x < _view.MonitorPanel.Width)
             {
                 x++;
             }
 
             SetCursorX(x);
-            monitorControl.MonitorPanel.Invalidate();
+            _view.MonitorPanel.Invalidate();
             // Clearing LockDown means another Align call needs a new lock-down first.
             _model.LockDown = false;
         }
@@ -176,9 +176,9 @@ namespace MonCtrlLib
                             break;
 
                         default:
-                            this.logger.LogError(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
+                            this._logger.LogError(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
 
-                            this.messageWindowService.ShowDialog(
+                            this._messageWindowService.ShowDialog(
                                 DialogType.Error,
                                 new DialogConfiguration(
                                     (string)ResourceHelper.GetResource("UnknownFileFormat"),
@@ -191,7 +191,7 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                this.logger.LogError("Error reading the header of file " + filename + ": " + ex.Message);
+                this._logger.LogError("Error reading the header of file " + filename + ": " + ex.Message);
                 headerSize = 0;
             }
 
@@ -210,16 +210,16 @@ namespace MonCtrlLib
         {
             // Data is taken only once. A second call returns false and leaves the stored data and
             // start time unchanged.
-            if (this.monitorControlModel.DataLoggerData != null)
+            if (this._model.DataLoggerData != null)
             {
                 return false;
             }
 
-            this.monitorControlModel.StartTime = startTime;
+            this._model.StartTime = startTime;
 
             var localConf = new DataLoggerData(sampleInterval_us, conf, samplesets);
 
-            this.monitorControlModel.DataLoggerData = localConf;
+            this._model.DataLoggerData = localConf;
 
             return true;
         }

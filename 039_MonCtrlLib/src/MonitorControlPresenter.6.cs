@@ -21,7 +21,7 @@ namespace MonCtrlLib
             double dataValue = 0d;
             try
             {
-                for (int iSignal = 0; iSignal < this.kBQGRInkuY.Signals.Count; iSignal++)
+                for (int iSignal = 0; iSignal < this._model.Signals.Count; iSignal++)
                 {
                     if (signalIndex != -1 && iSignal != signalIndex)
                     {
@@ -51,9 +51,9 @@ namespace MonCtrlLib
                             int indexDataBatch = position / DataBufferLength;
                             // Batches before IndexMeasurement are read from disk; the current
                             // batch has no open reader and is read from the buffer.
-                            if (indexDataBatch < this.kBQGRInkuY.IndexMeasurement)
+                            if (indexDataBatch < this._model.IndexMeasurement)
                             {
-                                binaryReader = new BinaryReader(File.Open(GenerateTxtFileName(this.kBQGRInkuY.FileName, indexDataBatch, iSignal), FileMode.Open, FileAccess.Read));
+                                binaryReader = new BinaryReader(File.Open(GenerateTxtFileName(this._model.FileName, indexDataBatch, iSignal), FileMode.Open, FileAccess.Read));
                             }
                         }
                         if (binaryReader is not null)
@@ -76,24 +76,24 @@ namespace MonCtrlLib
                             {
                                 position = firstDataPosition;
                             }
-                            dataValue = this.kBQGRInkuY.DataBuffer[iSignal][position % DataBufferLength];
+                            dataValue = this._model.DataBuffer[iSignal][position % DataBufferLength];
                         }
 
                         // Values that equal either marker constant, and signals whose mask keeps
                         // all bits, are stored unchanged; the masking below would lose the
                         // fraction and change the marker values.
-                        if (this.kBQGRInkuY.Signals[iSignal].BitMask == uint.MaxValue
+                        if (this._model.Signals[iSignal].BitMask == uint.MaxValue
                             || dataValue == 9.87654321e+09
                             || dataValue == 1.122334455667789e+17)
                         {
-                            this.kBQGRInkuY.MeasurementData[iSignal, dataIndex] = dataValue;
+                            this._model.MeasurementData[iSignal, dataIndex] = dataValue;
                         }
                         else
                         {
                             // Masking works on the value truncated to an unsigned integer, so only
                             // the selected bits remain; e.g. 13.7 with mask 0x6 gives 13 & 6 = 4.
-                            uint data = (uint)dataValue & this.kBQGRInkuY.Signals[iSignal].BitMask;
-                            this.kBQGRInkuY.MeasurementData[iSignal, dataIndex] = data;
+                            uint data = (uint)dataValue & this._model.Signals[iSignal].BitMask;
+                            this._model.MeasurementData[iSignal, dataIndex] = data;
                         }
                         dataIndex++;
                         position++;
@@ -128,53 +128,53 @@ namespace MonCtrlLib
             double argument1;
             double argument2;
             ArithmeticOperator.Operator op;
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
             {
                 return;
             }
             // New values are only stored while running without errors, so the index and count do
             // not advance otherwise.
-            if (this.kBQGRInkuY.ErrorState != ErrorState.noError
-                || this.YGYGTE29gB.Plot.ErrorCount != 0
-                || this.kBQGRInkuY.MonitorState != MonitorState.running)
+            if (this._model.ErrorState != ErrorState.noError
+                || this._view.Plot.ErrorCount != 0
+                || this._model.MonitorState != MonitorState.running)
             {
                 return;
             }
 
             // The data array is used as a ring: the index is advanced before writing and wraps to
             // 0 at DataLength.
-            this.kBQGRInkuY.DataIndex++;
-            if (this.kBQGRInkuY.DataIndex >= this.kBQGRInkuY.DataLength)
+            this._model.DataIndex++;
+            if (this._model.DataIndex >= this._model.DataLength)
             {
-                this.kBQGRInkuY.DataIndex = 0;
+                this._model.DataIndex = 0;
             }
             // ValidDataCount grows until the ring is full and then stays at DataLength.
-            if (this.kBQGRInkuY.ValidDataCount < this.kBQGRInkuY.DataLength)
+            if (this._model.ValidDataCount < this._model.DataLength)
             {
-                this.kBQGRInkuY.ValidDataCount++;
+                this._model.ValidDataCount++;
             }
 
-            for (int iSignal = 0; iSignal < numberOfValues && iSignal < this.kBQGRInkuY.Signals.Count && iSignal <= this.kBQGRInkuY.MeasurementData.GetLength(0); iSignal++)
+            for (int iSignal = 0; iSignal < numberOfValues && iSignal < this._model.Signals.Count && iSignal <= this._model.MeasurementData.GetLength(0); iSignal++)
             {
-                if (this.kBQGRInkuY.Signals[iSignal].BitMask == uint.MaxValue
+                if (this._model.Signals[iSignal].BitMask == uint.MaxValue
                     || data[iSignal] == 9.87654321e+09
                     || data[iSignal] == 1.122334455667789e+17)
                 {
-                    this.kBQGRInkuY.MeasurementData[iSignal, this.kBQGRInkuY.DataIndex] = data[iSignal];
+                    this._model.MeasurementData[iSignal, this._model.DataIndex] = data[iSignal];
                 }
                 else
                 {
-                    bitMask = (uint)data[iSignal] & this.kBQGRInkuY.Signals[iSignal].BitMask;
-                    this.kBQGRInkuY.MeasurementData[iSignal, this.kBQGRInkuY.DataIndex] = bitMask;
+                    bitMask = (uint)data[iSignal] & this._model.Signals[iSignal].BitMask;
+                    this._model.MeasurementData[iSignal, this._model.DataIndex] = bitMask;
                 }
             }
 
-            for (startIndexArithmeticSignals = 0; startIndexArithmeticSignals < this.kBQGRInkuY.ArithmeticSignals.Count; startIndexArithmeticSignals++)
+            for (startIndexArithmeticSignals = 0; startIndexArithmeticSignals < this._model.ArithmeticSignals.Count; startIndexArithmeticSignals++)
             {
                 // Arithmetic signals occupy the rows after the physical signals, in the order of
                 // ArithmeticSignals.
-                int row = this.kBQGRInkuY.Signals.Count + startIndexArithmeticSignals;
-                if (row > this.kBQGRInkuY.MeasurementData.GetLength(0))
+                int row = this._model.Signals.Count + startIndexArithmeticSignals;
+                if (row > this._model.MeasurementData.GetLength(0))
                 {
                     return;
                 }
@@ -182,13 +182,13 @@ namespace MonCtrlLib
                 indexSignal2 = 0;
                 // An operand not found among the signals keeps index 0, so the first signal is
                 // used in its place; when a signal occurs twice, the last match wins.
-                for (int iSignal = 0; iSignal < this.kBQGRInkuY.Signals.Count; iSignal++)
+                for (int iSignal = 0; iSignal < this._model.Signals.Count; iSignal++)
                 {
-                    if (this.kBQGRInkuY.Signals[iSignal] == this.kBQGRInkuY.ArithmeticSignals[startIndexArithmeticSignals].Signal1)
+                    if (this._model.Signals[iSignal] == this._model.ArithmeticSignals[startIndexArithmeticSignals].Signal1)
                     {
                         indexSignal1 = iSignal;
                     }
-                    if (this.kBQGRInkuY.Signals[iSignal] == this.kBQGRInkuY.ArithmeticSignals[startIndexArithmeticSignals].Signal2)
+                    if (this._model.Signals[iSignal] == this._model.ArithmeticSignals[startIndexArithmeticSignals].Signal2)
                     {
                         indexSignal2 = iSignal;
                     }
@@ -198,18 +198,18 @@ namespace MonCtrlLib
                 // computed with.
                 if (data[indexSignal1] == 9.87654321e+09 || data[indexSignal2] == 9.87654321e+09)
                 {
-                    this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = 9.87654321e+09;
+                    this._model.MeasurementData[row, this._model.DataIndex] = 9.87654321e+09;
                     continue;
                 }
                 if (data[indexSignal1] == 1.122334455667789e+17 || data[indexSignal2] == 1.122334455667789e+17)
                 {
-                    this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = 1.122334455667789e+17;
+                    this._model.MeasurementData[row, this._model.DataIndex] = 1.122334455667789e+17;
                     continue;
                 }
 
                 argument1 = data[indexSignal1];
                 argument2 = data[indexSignal2];
-                op = this.kBQGRInkuY.ArithmeticSignals[startIndexArithmeticSignals].Operator;
+                op = this._model.ArithmeticSignals[startIndexArithmeticSignals].Operator;
                 switch (op)
                 {
                     case ArithmeticOperator.Operator.DIV:
@@ -217,23 +217,23 @@ namespace MonCtrlLib
                         // it.
                         if (argument2 != 0d)
                         {
-                            this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = argument1 / argument2;
+                            this._model.MeasurementData[row, this._model.DataIndex] = argument1 / argument2;
                         }
                         else
                         {
-                            this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = 9.87654321e+09;
+                            this._model.MeasurementData[row, this._model.DataIndex] = 9.87654321e+09;
                         }
                         break;
 
                     case ArithmeticOperator.Operator.SUB:
-                        this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = argument1 - argument2;
+                        this._model.MeasurementData[row, this._model.DataIndex] = argument1 - argument2;
                         break;
 
                     case ArithmeticOperator.Operator.ADD:
-                        this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = argument1 + argument2;
+                        this._model.MeasurementData[row, this._model.DataIndex] = argument1 + argument2;
                         break;
                     case ArithmeticOperator.Operator.MUL:
-                        this.kBQGRInkuY.MeasurementData[row, this.kBQGRInkuY.DataIndex] = argument1 * argument2;
+                        this._model.MeasurementData[row, this._model.DataIndex] = argument1 * argument2;
                         break;
                 }
             }
@@ -243,14 +243,14 @@ namespace MonCtrlLib
         {
             // Global sample index: full batches times the buffer length plus the position within
             // the current batch.
-            return this.kBQGRInkuY.IndexMeasurement * DataBufferLength + this.kBQGRInkuY.IndexCurrentDataBatch;
+            return this._model.IndexMeasurement * DataBufferLength + this._model.IndexCurrentDataBatch;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public double GetMeasurementTimeInSeconds()
         {
             // Delay is divided by 1e6, so it is taken as microseconds per sample; e.g. 500 at
             // index 4000 gives 2 seconds.
-            return this.kBQGRInkuY.Settings.Delay * this.GetMeasurementIndex() / 1e+06;
+            return this._model.Settings.Delay * this.GetMeasurementIndex() / 1e+06;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GenerateTxtFileName(string fileName, int indexDataBatch, int iSignal)

@@ -18,7 +18,7 @@ namespace MonCtrlLib
             int sampleIndex;
             int signalIndex;
 
-            if (_monitorControl == null)
+            if (_view == null)
             {
                 return false;
             }
@@ -168,7 +168,7 @@ namespace MonCtrlLib
 
                 MonCtrlStyle.XScaleN = _model.TimeRange;
 
-                _monitorControl.TimeRangeTextBox.Text = _model.TimeRange.ToString();
+                _view.TimeRangeTextBox.Text = _model.TimeRange.ToString();
             }
 
             // changing to data acquisition time based presentation
