@@ -58,7 +58,7 @@ namespace MonCtrlLib
 				_view.SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
 				_view.SetStyle(ControlStyles.ResizeRedraw, value: true);
 				_view.DataMonitor.BorderStyle = BorderStyle.None;
-				_view.PlotPanel.BorderStyle = BorderStyle.Fixed3D;
+				_view.ChartCtrl.BorderStyle = BorderStyle.Fixed3D;
 				_view.LegendPanel.BorderStyle = BorderStyle.None;
 				_view.MonitorTable.BorderStyle = BorderStyle.None;
 				_view.TimeBaseComboBox.SelectedIndex = 0;

@@ -152,7 +152,7 @@ namespace MonCtrlLib {
         if (TVNGQ70rM6) return;
         if (!_model.IsSuspended)
         {
-            _view.PanelMonitor.Focus();
+            _view.ChartCtrl.Focus();
         }
     }
 

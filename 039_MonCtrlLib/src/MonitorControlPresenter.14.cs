@@ -233,14 +233,14 @@ namespace MonCtrlLib
 
 			for (c = 0; c < this._model.ChannelCount && c < this._model.Signals.Count; c++)
 			{
-				if (((double[])this._model.MinValues)[c] > ((double[])this._model.MaxValues)[c])
+				if (((double[])this._model.ActualMin)[c] > ((double[])this._model.ActualMax)[c])
 				{
 					Y_Korrektur(c);
 				}
 
 				// This is checked again because Y_Korrektur can leave the range inverted, either
 				// when there is no data or when no values were read.
-				if (((double[])this._model.MinValues)[c] > ((double[])this._model.MaxValues)[c])
+				if (((double[])this._model.ActualMin)[c] > ((double[])this._model.ActualMax)[c])
 				{
 					continue;
 				}
@@ -248,9 +248,9 @@ namespace MonCtrlLib
 				// Pads the range by 1% on each side, then widens it to at least 2.0 around its
 				// centre. For min 0 and max 1, the padding gives -0.01 to 1.01, which is widened
 				// to -0.5 to 1.5.
-				e = ((double[])this._model.MaxValues)[c] - ((double[])this._model.MinValues)[c];
-				this.ActualMin[c] = ((double[])this._model.MinValues)[c] - 0.01 * e;
-				this.ActualMax[c] = ((double[])this._model.MaxValues)[c] + 0.01 * e;
+				e = ((double[])this._model.ActualMax)[c] - ((double[])this._model.ActualMin)[c];
+				this.ActualMin[c] = ((double[])this._model.ActualMin)[c] - 0.01 * e;
+				this.ActualMax[c] = ((double[])this._model.ActualMax)[c] + 0.01 * e;
 
 				e = this.ActualMax[c] - this.ActualMin[c];
 				if (e < 2.0)
@@ -278,8 +278,8 @@ namespace MonCtrlLib
 				return;
 			}
 
-			double[] minValues = (double[])this._model.MinValues;
-			double[] maxValues = (double[])this._model.MaxValues;
+			double[] minValues = (double[])this._model.ActualMin;
+			double[] maxValues = (double[])this._model.ActualMax;
 
 			// These sentinels lose to any real value, so after at least one read min <= max. If
 			// YHeight is zero or less they stay inverted, and Y_Skalierung skips the channel.

@@ -37,9 +37,9 @@ namespace MonCtrlLib
             PerformanceMeasure stopwatch = new PerformanceMeasure();
             int lastPeriod = Convert.ToInt32(_model.SamplePeriod);
             long tick = 0L;
-            ushort[] addresses = new ushort[_model.MaxSignalCount];
-            uint[] rawValues = new uint[_model.MaxSignalCount];
-            double[] values = new double[_model.MaxSignalCount];
+            ushort[] addresses = new ushort[_model.MaxNumberOfSignals];
+            uint[] rawValues = new uint[_model.MaxNumberOfSignals];
+            double[] values = new double[_model.MaxNumberOfSignals];
 
             // With no composer version set, nothing is read and the method goes straight to
             // cleanup.
@@ -87,7 +87,7 @@ namespace MonCtrlLib
                         {
                             values[k] = noDataValue;
                         }
-                        if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
+                        if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                         {
                             PublishValues(values, _model.Signals.Length, false);
                             StoreValues(values, _model.Signals.Length);
@@ -102,7 +102,7 @@ namespace MonCtrlLib
                         continue;
                     }
 
-                    if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
+                    if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                     {
                         for (int k = 0; k < _model.Signals.Length; k++)
                         {
@@ -119,7 +119,7 @@ namespace MonCtrlLib
 
                         while (!allHandled)
                         {
-                            for (int k = 0; k < _model.MaxSignalCount; k++)
+                            for (int k = 0; k < _model.MaxNumberOfSignals; k++)
                             {
                                 addresses[k] = 0;
                             }
@@ -204,7 +204,7 @@ namespace MonCtrlLib
                     {
                         continue;
                     }
-                    if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
+                    if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                     {
                         PublishValues(values, _model.Signals.Length, false);
                         StoreValues(values, _model.Signals.Length);
@@ -238,7 +238,7 @@ namespace MonCtrlLib
                     }
 
                     if (_model.Signals.Length > 0
-                        && (_model.State == MonitorState.running || _model.State == MonitorState.paused))
+                        && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
                     {
                         MonitorSampleList sampleList = new MonitorSampleList();
                         OPCServer.GetMonitoringSamples(ref sampleList);
@@ -265,7 +265,7 @@ namespace MonCtrlLib
 
                             while (!allHandled)
                             {
-                                for (int k = 0; k < _model.MaxSignalCount; k++)
+                                for (int k = 0; k < _model.MaxNumberOfSignals; k++)
                                 {
                                     addresses[k] = 0;
                                 }
@@ -317,7 +317,7 @@ namespace MonCtrlLib
                             NativeMethods.SwitchToThread();
 
                             if (_model.OutputMode == default
-                                && (_model.State == MonitorState.running || _model.State == MonitorState.paused))
+                                && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
                             {
                                 PublishValues(values, _model.Signals.Length, false);
                                 StoreValues(values, _model.Signals.Length);
@@ -368,7 +368,7 @@ namespace MonCtrlLib
                                 while (frameIndex < targetFrame - 1L)
                                 {
                                     frameIndex++;
-                                    if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
+                                    if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                                     {
                                         PublishValues(values, _model.Signals.Length, false);
                                         StoreValues(values, _model.Signals.Length);
@@ -395,7 +395,7 @@ namespace MonCtrlLib
                                     }
                                 }
 
-                                if (_model.State != MonitorState.running && _model.State != MonitorState.paused)
+                                if (_model.MonitorState != MonitorState.running && _model.MonitorState != MonitorState.paused)
                                 {
                                     continue;
                                 }

@@ -176,7 +176,7 @@ namespace MonCtrlLib
 
                 // The combo selection follows SelectedSignalIndex only when that signal is
                 // enabled; otherwise no item is selected here.
-                if (idx == this._model.SelectedSignalIndex)
+                if (idx == this._model.SelectedSignal)
                 {
                     _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
@@ -192,7 +192,7 @@ namespace MonCtrlLib
                 _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this._model.ArithmeticSignals[i].Description)));
                 selectedSignal = signalNumber;
 
-                if (signalNumber == this._model.SelectedSignalIndex)
+                if (signalNumber == this._model.SelectedSignal)
                 {
                     _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
@@ -202,7 +202,7 @@ namespace MonCtrlLib
             // SelectedSignalIndex held before. With none, the combo stays empty.
             if (_view.ComboActiveSignal.Items.Count == 1)
             {
-                this._model.SelectedSignalIndex = selectedSignal;
+                this._model.SelectedSignal = selectedSignal;
                 _view.ComboActiveSignal.SelectedIndex = 0;
             }
         }
@@ -231,7 +231,7 @@ namespace MonCtrlLib
             }
             catch (Exception)
             {
-                this._model.SelectedSignalIndex = 0;
+                this._model.SelectedSignal = 0;
             }
 
             // Redraw errors are logged, not thrown, so a failed refresh leaves the new selection

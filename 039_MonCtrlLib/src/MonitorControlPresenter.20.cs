@@ -98,7 +98,7 @@ namespace MonCtrlLib
 
                         // Pixel 0 is the top of the chart area and its height is the bottom, so
                         // these are the values at the two edges.
-                        double bottomValue = GetValueAtPosition(y, _view.ChartArea.Height);
+                        double bottomValue = GetValueAtPosition(y, _view.ChartCtrl.Height);
                         double topValue = GetValueAtPosition(y, 0d);
 
                         if (y < _model.Signals.Count)

@@ -123,7 +123,7 @@ namespace MonCtrlLib
             rightTime = PositionToTime(GetRightCursorX());
 
             // The right labels are hidden once the cursor reaches or passes the panel width.
-            if (GetRightCursorX() >= _view.GraphPanel.Width)
+            if (GetRightCursorX() >= _view.ChartCtrl.Width)
             {
                 _view.LabelRightCursor.Visible = false;
                 _view.LabelRightCursor2.Visible = false;
@@ -190,7 +190,7 @@ namespace MonCtrlLib
 
                 // First choice: 10 px right of the cursor, if the space to the panel's right edge
                 // plus the right margin, minus 20 px of padding, fits the labels.
-                if (_model.GraphRightMargin + _view.GraphPanel.Width - GetRightCursorX() - 20 >= labelWidth)
+                if (_model.GraphRightMargin + _view.ChartCtrl.Width - GetRightCursorX() - 20 >= labelWidth)
                 {
                     _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() + 10;
                 }
@@ -253,8 +253,8 @@ namespace MonCtrlLib
 
         public Core.Lib.Interface.IDeviceDrive DriveOfSignals
         {
-            get => (Core.Lib.Interface.IDeviceDrive) _model.Signals_DriveOfSignals;
-            set => this._model.Signals_DriveOfSignals = value;
+            get => (Core.Lib.Interface.IDeviceDrive) _model.DriveOfSignals;
+            set => this._model.DriveOfSignals = value;
         }
 
         #endregion

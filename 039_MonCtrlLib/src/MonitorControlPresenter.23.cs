@@ -43,7 +43,7 @@ namespace MonCtrlLib
 					Translation.Translate(@"Hide measuring points"));
 			}
 
-			_view.Diagram.Refresh();
+			_view.ChartCtrl.Refresh();
 		}
 
 		/// <summary>
@@ -108,7 +108,7 @@ namespace MonCtrlLib
 			// restarting the server subscription.
 			if (_model.MonitorState == MonitorState.paused)
 			{
-				_view.TimeScrollBar.Value = 0;
+				_view.HScrollBar.Value = 0;
 				FetchDataIntoDisplayBuffer(-1);
 				_model.MonitorState = MonitorState.running;
 				return;
@@ -138,13 +138,13 @@ namespace MonCtrlLib
 			ClearParameterDataOnScreen();
 			InitializeTimeAxis();
 			InitializeParameterTable();
-			_view.TimeScrollBar.Value = 0;
+			_view.HScrollBar.Value = 0;
 			_model.ScrollPosition = 0;
 			FetchDataIntoDisplayBuffer(-1);
 			SaveDefaultConfiguration(true);
 			TrendHelper.ApplyTimeRange(GetTimeRange());
-			_view.TimeScrollBar.Value = 0;
-			_view.Diagram.Refresh();
+			_view.HScrollBar.Value = 0;
+			_view.ChartCtrl.Refresh();
 
 			if (_model.MonitorState == MonitorState.idle && _model.HasSignals)
 			{

@@ -246,7 +246,7 @@ namespace MonCtrlLib
             // then the axes, legend, grid and toolbox are rebuilt and the configuration is saved.
             ReinitializeSignalData();
             ResetSignalBuffers();
-            _view.Chart.Invalidate();
+            _view.ChartCtrl.Invalidate();
             UpdateAxes();
             UpdateCounters();
             InitLegend(false);
@@ -335,17 +335,17 @@ namespace MonCtrlLib
 
             // The state of the Pause button acts as the guard, so pausing is ignored whenever the
             // toolbox has it disabled.
-            if (!_view.PauseButton.Enabled)
+            if (!_view.ToolboxButtonPauseMonitor.Enabled)
             {
                 return;
             }
 
             _model.MonitorState = MonitorState.paused;
 
-            _model.ToolTip.SetToolTip(_view.StartButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor paused");
             _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor paused");
 
-            _view.Toolbox.Invalidate();
+            _view.PanelToolbox.Invalidate();
         }
 
         public void toolboxButtonStopMonitor_Click(object sender, EventArgs e)
@@ -372,17 +372,17 @@ namespace MonCtrlLib
 
             // Stopping is likewise ignored while the Stop button is disabled, including calls
             // through StopMonitorExternal.
-            if (!_view.StopButton.Enabled)
+            if (!_view.ToolboxButtonStopMonitor.Enabled)
             {
                 return;
             }
 
             _model.MonitorState = MonitorState.stopped;
 
-            _model.ToolTip.SetToolTip(_view.StartButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor stopped");
             _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor stopped");
 
-            _view.Toolbox.Invalidate();
+            _view.PanelToolbox.Invalidate();
 
             // Unlike pausing, stopping also refreshes the monitor buttons after the state change.
             UpdateMonitorButtons();

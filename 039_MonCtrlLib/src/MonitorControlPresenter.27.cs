@@ -29,9 +29,9 @@ namespace MonCtrlLib
             }
 
             // autoscaling is not available
-            if (!this._view.toolboxButtonAutoScale.Enabled)
+            if (!this._view.ToolboxButtonAutoScale.Enabled)
             {
-                this._view.toolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
+                this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
                 this._model.ChangeControlButtonState(false);
                 this.X6kGGuZuL7().AutoScaleItem.Enabled = true;
                 return;
@@ -44,16 +44,16 @@ namespace MonCtrlLib
 
             if (this._model.IsControlButtonPanelList())
             {
-                this._view.toolboxButtonAutoScale.Image = Resources.AutoScaleOn;
+                this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.X6kGGuZuL7().Opacity = 1d;
-                this._model.ToolTip.SetToolTip(this._view.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
+                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
                 this.PiHhg5Av6i();
-                this._view.plotPanel.Refresh();
+                this._view.ChartCtrl.Refresh();
             }
             else
             {
-                this._view.toolboxButtonAutoScale.Image = Resources.AutoScaleOff;
-                this._model.ToolTip.SetToolTip(this._view.toolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
+                this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOff;
+                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
                 this.WG6hSVwler();
             }
 
@@ -63,7 +63,7 @@ namespace MonCtrlLib
             this.OpenLegend(true);
             this.webWdaBgBk();
             this._view.legendPanel.Refresh();
-            this._view.toolboxPanel.Refresh();
+            this._view.PanelToolbox.Refresh();
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace MonCtrlLib
         public void SaveDefaultConfiguration(bool saveWhenNoSignals)
         {
             // The configuration is only saved while monitoring is stopped.
-            if (this._model.State != MonitorState.Stopped)
+            if (this._model.MonitorState != MonitorState.Stopped)
             {
                 return;
             }
@@ -150,7 +150,7 @@ namespace MonCtrlLib
             }
 
             // time of the newest row
-            double _time = this.uSThqdL6rT(this._view.plotPanel.Width);
+            double _time = this.uSThqdL6rT(this._view.ChartCtrl.Width);
 
             // With no samples there is nothing to list, so no form is opened.
             if (_sizeItems < 1)
@@ -183,7 +183,7 @@ namespace MonCtrlLib
 
             // The button is disabled while the rows are built so a second click cannot start
             // another build, and enabled again at the end.
-            this._view.toolboxButtonSignalList.Enabled = false;
+            this._view.ToolboxButtonSignalList.Enabled = false;
 
             // Create items in List
             ListViewItem[] _items = new ListViewItem[_sizeItems];
@@ -279,7 +279,7 @@ namespace MonCtrlLib
 
             _listView.Items.AddRange(_items);
             this._model.SignalListForm.Cursor = Cursors.Default;
-            this._view.toolboxButtonSignalList.Enabled = true;
+            this._view.ToolboxButtonSignalList.Enabled = true;
         }
         /// <summary>
         /// this method shows the control panels
@@ -299,7 +299,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            this._view.controlButtonPanel.Visible = true;
+            this._view.PanelMonitorControls.Visible = true;
             this.webWdaBgBk();
         }
         /// <summary>
@@ -325,7 +325,7 @@ namespace MonCtrlLib
             }
 
             // Hide the control panel
-            this._view.controlButtonPanel.Visible = false;
+            this._view.PanelMonitorControls.Visible = false;
             this.webWdaBgBk();
         }
 

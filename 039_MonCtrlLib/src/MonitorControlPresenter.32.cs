@@ -231,7 +231,7 @@ namespace MonCtrlLib
             // shifted.
             _model.ArithmeticSignals.Clear();
 
-            _view.PlotPanel.Invalidate();
+            _view.ChartCtrl.Invalidate();
 
             go0hesYXkl();
             UAdWQohKCo();

@@ -263,7 +263,7 @@ namespace MonCtrlLib
             // The table is rebuilt before the panels are refreshed, so the graph, legend and scale
             // repaint from the updated state.
             this.UpdateTable();
-            this._view.PanelGraph.Refresh();
+            this._view.ChartCtrl.Refresh();
             this._view.ListViewLegend.Refresh();
             this._view.PanelScale.Refresh();
         }
@@ -326,7 +326,7 @@ namespace MonCtrlLib
             // The selected index drives the highlighted sample line and the graph. It is set on
             // both select and deselect events, using the changed item's index.
             this._model.SelectedItemIndex = e.Item.Index;
-            this._view.PanelGraph.Refresh();
+            this._view.ChartCtrl.Refresh();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace MonCtrlLib
             // The low-alarm box is hidden before parsing, so a failed parse returns with the
             // editor already gone. The high-alarm and max handlers hide their box only after a
             // successful apply.
-            _view.txtAlarmLow.Visible = false;
+            _view.TextBoxAlarmLow.Visible = false;
 
             // Indices below Signals.Count select a regular signal. Higher indices select
             // ArithmeticSignals, offset by Signals.Count. With 4 regular signals, index 5 is
@@ -36,7 +36,7 @@ namespace MonCtrlLib
             {
                 // Regular Signals
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
-                        _view.txtAlarmLow.Text, out value) == 0)
+                        _view.TextBoxAlarmLow.Text, out value) == 0)
                 {
                     _model.Signals[_model.ActiveSignal].AlarmLevelLow = value;
                 }
@@ -58,7 +58,7 @@ namespace MonCtrlLib
             }
             // Arithmetic Signals
             else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
-                         GetStringAsValue(_view.txtAlarmLow.Text, out value) == 0)
+                         GetStringAsValue(_view.TextBoxAlarmLow.Text, out value) == 0)
             {
                 _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelLow = value;
             }
@@ -76,7 +76,7 @@ namespace MonCtrlLib
 
             // SetAllValuesOk runs before the panel is repainted, so the redraw sees the new state.
             SetAllValuesOk();
-            _view.pnlMonitor.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         /// <summary>
@@ -96,15 +96,15 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _view.txtAlarmHigh.Visible = false;
+                    _view.TextBoxAlarmHigh.Visible = false;
                     SetAllValuesOk();
-                    _view.pnlMonitor.Invalidate();
+                    _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
                 {
                     // Hiding the box triggers Leave, which does the parsing. Applying the value
                     // here as well would apply it twice.
-                    _view.txtAlarmHigh.Hide();
+                    _view.TextBoxAlarmHigh.Hide();
                     break;
                 }
             }
@@ -128,7 +128,7 @@ namespace MonCtrlLib
             {
                 // Regular Signals
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
-                        _view.txtAlarmHigh.Text, out value) == 0)
+                        _view.TextBoxAlarmHigh.Text, out value) == 0)
                 {
                     _model.Signals[_model.ActiveSignal].AlarmLevelHigh = value;
                 }
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             }
             // Arithmetic Signals
             else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
-                         GetStringAsValue(_view.txtAlarmHigh.Text, out value) == 0)
+                         GetStringAsValue(_view.TextBoxAlarmHigh.Text, out value) == 0)
             {
                 _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelHigh = value;
             }
@@ -162,9 +162,9 @@ namespace MonCtrlLib
                 return;
             }
 
-            _view.txtAlarmHigh.Visible = false;
+            _view.TextBoxAlarmHigh.Visible = false;
             SetAllValuesOk();
-            _view.pnlMonitor.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         #endregion
@@ -186,12 +186,12 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _view.txtMaxValue.Visible = false;
+                    _view.TextBoxMaxValue.Visible = false;
                     SetAllValuesOk();
-                    _view.pnlMonitor.Invalidate();
+                    _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
-                    _view.txtMaxValue.Hide();
+                    _view.TextBoxMaxValue.Hide();
                     break;
             }
         }
@@ -214,7 +214,7 @@ namespace MonCtrlLib
             {
                 // Regular Signals
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
-                        _view.txtMaxValue.Text, out newMaxVal) != 0)
+                        _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
 
@@ -250,7 +250,7 @@ namespace MonCtrlLib
             else
             {
                 if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].GetStringAsValue(
-                        _view.txtMaxValue.Text, out newMaxVal) != 0)
+                        _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
 
@@ -277,12 +277,12 @@ namespace MonCtrlLib
                     // max of 5 with a min of 8 leaves min 3 and max 5.
                     _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue = newMaxVal - 2;
 
-                    if (!_model.IsAutoScale)
+                    if (!_model.AutoScale)
                     {
                         // The per-index scale arrays are only written in manual scaling.
                         // SignalIndex indexes them directly, so it covers regular and arithmetic
                         // signals alike.
-                        _model.MinValues[_model.ActiveSignal] = newMaxVal - 2;
+                        _model.ActualMin[_model.ActiveSignal] = newMaxVal - 2;
                     }
                 }
 
@@ -292,14 +292,14 @@ namespace MonCtrlLib
             // This is reached for a regular signal even when the max was refused for being at or
             // below the min. So in manual scaling the scale array can take a value the signal
             // itself did not take.
-            if (!_model.IsAutoScale)
+            if (!_model.AutoScale)
             {
-                _model.MaxValues[_model.ActiveSignal] = newMaxVal;
+                _model.ActualMax[_model.ActiveSignal] = newMaxVal;
             }
 
-            _view.txtMaxValue.Visible = false;
+            _view.TextBoxMaxValue.Visible = false;
             SetAllValuesOk();
-            _view.pnlMonitor.Invalidate();
+            _view.ChartCtrl.Invalidate();
             // The scale panel is repainted only here, because a new max changes the axis. The
             // alarm and Escape paths repaint only the monitor.
             _view.pnlScale.Invalidate();
@@ -321,13 +321,13 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _view.txtMinValue.Visible = false;
+                    _view.TextBoxMinValue.Visible = false;
                     SetAllValuesOk();
-                    _view.pnlMonitor.Invalidate();
+                    _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
                 {
-                    _view.txtMinValue.Hide();
+                    _view.TextBoxMinValue.Hide();
                     break;
                 }
             }

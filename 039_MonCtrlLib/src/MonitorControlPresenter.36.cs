@@ -63,21 +63,21 @@ namespace MonCtrlLib {
                     // pushed to minimum + 2 so that minimum stays below it, e.g. min 10 gives max
                     // 12.
                     this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue = minValue + 2d;
-                    if (!this._model.IsAutoScaleActive)
-                        this._model.MaxValues[this._model.SelectedRegion] = minValue + 2d;
+                    if (!this._model.AutoScale)
+                        this._model.ActualMax[this._model.SelectedRegion] = minValue + 2d;
                 }
                 this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MinValue = minValue;
             }
 
             // Manual scale limits are stored per region only when autoscaling is off.
-            if (!this._model.IsAutoScaleActive)
-                this._model.MinValues[this._model.SelectedRegion] = minValue;
+            if (!this._model.AutoScale)
+                this._model.ActualMin[this._model.SelectedRegion] = minValue;
 
             // Scaling, chart and legend are refreshed only after a parsable entry; unparsable
             // input returns earlier.
             this._view.SelectedMode.IsModified = false;
             this.UpdateScaling();
-            this._view.ChartControl.Refresh();
+            this._view.ChartCtrl.Refresh();
             this._view.LegendControl.Refresh();
         }
 

@@ -26,7 +26,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this._model.IsSearching)
+			if (this._model.SearchingInProgress)
 			{
 				return;
 			}
@@ -42,26 +42,26 @@ namespace MonCtrlLib
 
 			// Must be set before the loop so a second call made from DoEvents below returns at
 			// once.
-			this._model.IsSearching = true;
-			this._model.StopSearch = false;
+			this._model.SearchingInProgress = true;
+			this._model.AbortSearching = false;
 
 			while (true)
 			{
 				// StopSearch is read once per page, so a stop request takes effect only after the
 				// current page has been scanned.
-				if (this._model.StopSearch)
+				if (this._model.AbortSearching)
 				{
 					this.GetParentForm().Refresh();
-					this._model.IsSearching = false;
+					this._model.SearchingInProgress = false;
 					this.FetchDataIntoDisplayBuffer(-1);
-					this._view.PlotArea.Invalidate();
+					this._view.ChartCtrl.Invalidate();
 					return;
 				}
 
 				double pointsPerPixel = this.GetPointsPerPixel();
 				// Example: a plot 501 pixels wide with a 20 pixel offset at 2 points per pixel
 				// gives (501 - 1 - 20) * 2 = 960 visible points.
-				int visiblePoints = (int)((this._view.PlotArea.Width - 1 - this.GetPlotOffset()) * pointsPerPixel);
+				int visiblePoints = (int)((this._view.ChartCtrl.Width - 1 - this.GetPlotOffset()) * pointsPerPixel);
 				int start = this._model.DataCount - 1 - visiblePoints;
 				// Start is kept at 1 or more and below BufferLength so data[iSignal, start] stays
 				// in range.
@@ -73,7 +73,7 @@ namespace MonCtrlLib
 				{
 					start = this._model.BufferLength - 1;
 				}
-				int first = this._model.DataCount - 1 - (int)(pointsPerPixel * this._view.PlotArea.Width);
+				int first = this._model.DataCount - 1 - (int)(pointsPerPixel * this._view.ChartCtrl.Width);
 				if (first < 0)
 				{
 					first = 0;
@@ -113,9 +113,9 @@ namespace MonCtrlLib
 							{
 								this._model.SearchPosition = position;
 								this.SetSearchCursor(position);
-								this._model.IsSearching = false;
+								this._model.SearchingInProgress = false;
 								this.FetchDataIntoDisplayBuffer(-1);
-								this._view.PlotArea.Invalidate();
+								this._view.ChartCtrl.Invalidate();
 								this._view.InfoArea.Invalidate();
 								this.GetParentForm().Refresh();
 								return;
@@ -139,15 +139,15 @@ namespace MonCtrlLib
 					}
 					else
 					{
-						this._model.IsSearching = false;
+						this._model.SearchingInProgress = false;
 						this.FetchDataIntoDisplayBuffer(-1);
-						this._view.PlotArea.Invalidate();
+						this._view.ChartCtrl.Invalidate();
 						this.SetSearchCursor(-1);
 						this._view.InfoArea.Invalidate();
 						this.GetParentForm().Refresh();
 						return;
 					}
-					this.SetSearchCursor(this._view.PlotArea.Width);
+					this.SetSearchCursor(this._view.ChartCtrl.Width);
 				}
 				else
 				{
@@ -179,9 +179,9 @@ namespace MonCtrlLib
 							{
 								this._model.SearchPosition = position;
 								this.SetSearchCursor(position);
-								this._model.IsSearching = false;
+								this._model.SearchingInProgress = false;
 								this.FetchDataIntoDisplayBuffer(-1);
-								this._view.PlotArea.Invalidate();
+								this._view.ChartCtrl.Invalidate();
 								this._view.InfoArea.Invalidate();
 								this.GetParentForm().Refresh();
 								return;
@@ -203,10 +203,10 @@ namespace MonCtrlLib
 					}
 					else
 					{
-						this._model.IsSearching = false;
+						this._model.SearchingInProgress = false;
 						this.FetchDataIntoDisplayBuffer(-1);
 						this.SetSearchCursor(-1);
-						this._view.PlotArea.Invalidate();
+						this._view.ChartCtrl.Invalidate();
 						this._view.InfoArea.Invalidate();
 						this.GetParentForm().Refresh();
 						return;
@@ -277,7 +277,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this._view.SearchBackwardsButton.Enabled)
+			if (this._view.ToolboxButtonSearchBackwards.Enabled)
 			{
 				this._model.StartSearch(2);
 			}
@@ -301,7 +301,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this._view.SearchForwardsButton.Enabled)
+			if (this._view.ToolboxButtonSearchForwards.Enabled)
 			{
 				this._model.StartSearch(1);
 			}

@@ -177,7 +177,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (_model.IsLayoutLocked)
+        if (_model.IsLocked)
         {
             return;
         }
@@ -260,7 +260,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (_model.IsLayoutLocked)
+        if (_model.IsLocked)
         {
             return;
         }
@@ -322,7 +322,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (_model.IsLayoutLocked)
+        if (_model.IsLocked)
         {
             return;
         }

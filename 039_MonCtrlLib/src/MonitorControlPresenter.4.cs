@@ -30,13 +30,13 @@ namespace MonCtrlLib
             if (GetProgressWindow().IsCancelled)
                 return false;
 
-            if (_model.ThreadException == null)
+            if (_model.DataEnlargingException == null)
                 return true;
 
-            _logger.LogError($"MonitorControlPresenter.BackupCurMonitor: {_model.ThreadException}");
+            _logger.LogError($"MonitorControlPresenter.BackupCurMonitor: {_model.DataEnlargingException}");
             _messageWindowService.ShowDialog(DialogType.Error,
                 new DialogConfiguration(
-                    $"Exception:\nEnlarging monitor data threw an exception: {_model.ThreadException}",
+                    $"Exception:\nEnlarging monitor data threw an exception: {_model.DataEnlargingException}",
                     "msgWindowHeader",
                     new Guid("3F2C7A1E-5B64-4D8A-9C0E-7A1B2D3C4E5F")));
             return false;
@@ -163,11 +163,11 @@ namespace MonCtrlLib
                     // signals get loaded.
                     int maxSignal = _model.Signals.Count + _model.ArithmeticSignals.Count + nbSigs + nbArithmSigs;
 
-                    if (maxSignal > _model.MaxSignalCount)
+                    if (maxSignal > _model.MaxNumberOfSignals)
                     {
                         newBackup = true;
 
-                        var maximumNbSignalSupported = _model.MaxSignalCount - _model.Signals.Count - _model.ArithmeticSignals.Count;
+                        var maximumNbSignalSupported = _model.MaxNumberOfSignals - _model.Signals.Count - _model.ArithmeticSignals.Count;
 
                         // Once the existing signals fill or exceed the limit, the difference is
                         // zero or negative, and no file signals are loaded.

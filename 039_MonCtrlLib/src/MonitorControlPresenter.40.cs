@@ -125,15 +125,15 @@ namespace MonCtrlLib
                 {
                     // MinValues and MaxValues use the combined index, but the arithmetic branch
                     // formats them with the arithmetic signal's own ValueToString.
-                    minValue = _model.Signals[id].ValueToString(_model.MinValues[id]);
-                    maxValue = _model.Signals[id].ValueToString(_model.MaxValues[id]);
+                    minValue = _model.Signals[id].ValueToString(_model.ActualMin[id]);
+                    maxValue = _model.Signals[id].ValueToString(_model.ActualMax[id]);
                     rangeMin = _model.Signals[id].ValueToString(_model.Signals[id].Minimum);
                     rangeMax = _model.Signals[id].ValueToString(_model.Signals[id].Maximum);
                 }
                 else
                 {
-                    minValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.MinValues[id]);
-                    maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.MaxValues[id]);
+                    minValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.ActualMin[id]);
+                    maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.ActualMax[id]);
                 }
                 _view.LabelSignalMin.Text = string.Concat(Global.GetText("MinValue"), ": ", minValue);
                 _view.LabelSignalMax.Text = string.Concat(Global.GetText("MaxValue"), ": ", maxValue);

@@ -98,7 +98,7 @@ namespace MonCtrlLib
             // full.
             if (e.KeyCode != Keys.Back)
             {
-                var textBox = _view.textBoxScaleX;
+                var textBox = _view.TextBoxScaleX;
 
                 // Any key is accepted while fewer than three digits are typed or while a selection
                 // will be overwritten. Otherwise the text already holds three digits, the most
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             {
                 // Empty or non-numeric text, or a value outside the Int32 range, throws here. The
                 // dialog is shown and the zoom is left unchanged.
-                iNewZoom = Convert.ToInt32(_view.textBoxScaleX.Text);
+                iNewZoom = Convert.ToInt32(_view.TextBoxScaleX.Text);
             }
             catch (Exception ex)
             {
@@ -182,11 +182,11 @@ namespace MonCtrlLib
             var dEndPosition = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
 
             MonCtrlStyle.TvPixelsPerValue = iNewZoom;
-            _view.textBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
+            _view.TextBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
 
             ResetView();
             FetchDataIntoDisplayBuffer(-1);
-            _view.PanelGraph.Invalidate();
+            _view.ChartCtrl.Invalidate();
 
             InitGraphControls();
             InitContextMenu();
@@ -194,7 +194,7 @@ namespace MonCtrlLib
             OpenLegend(true);
             InitMarker();
 
-            var scrollBar = _view.hScrollBarTime;
+            var scrollBar = _view.HScrollBar;
 
             // A disabled scroll bar means all the data fits in the view, so there is nothing to
             // realign.

@@ -134,13 +134,13 @@ namespace MonCtrlLib
                 x--;
             }
 
-            while (TimeAtXPos(x) < _model.LockDownTime && x < _view.MonitorPanel.Width)
+            while (TimeAtXPos(x) < _model.LockDownTime && x < _view.ChartCtrl.Width)
             {
                 x++;
             }
 
             SetCursorX(x);
-            _view.MonitorPanel.Invalidate();
+            _view.ChartCtrl.Invalidate();
             // Clearing LockDown means another Align call needs a new lock-down first.
             _model.LockDown = false;
         }
