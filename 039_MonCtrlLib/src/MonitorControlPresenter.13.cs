@@ -56,7 +56,7 @@ namespace MonCtrlLib
 
                 // With signals present the default configuration is saved; without signals, the
                 // stored settings are applied instead.
-                if (UwxBE8NkBL0cJulTCOF(_model.Signals) != 0)
+                if (_model.Signals.Count != 0)
                 {
                     SaveDefaultConfiguration(true);
                 }
@@ -115,12 +115,12 @@ namespace MonCtrlLib
                                 CuLhL0U0j2();
                                 Emnh2tFCPG();
 
-                                if (UwxBE8NkBL0cJulTCOF(_model.Signals) > 0)
+                                if (_model.Signals.Count > 0)
                                 {
                                     // The number of loaded values is divided by the signal count
                                     // to get the number of records. The guard above keeps this
                                     // division away from zero signals.
-                                    hSKv7WtawgGB5DH0yLX(_model, tmpData.Length / UwxBE8NkBL0cJulTCOF(_model.Signals));
+                                    hSKv7WtawgGB5DH0yLX(_model, tmpData.Length / _model.Signals.Count);
                                 }
                                 else
                                 {
@@ -193,7 +193,7 @@ namespace MonCtrlLib
 
             // With no signals, these two panels stay hidden, because they would have nothing to
             // show.
-            if (UwxBE8NkBL0cJulTCOF(_model.Signals) == 0)
+            if (_model.Signals.Count == 0)
             {
                 IOhUFaySvqOtObbIbA3(KfVs1EvOLtxyxCci4Vm(_view), false);
                 IOhUFaySvqOtObbIbA3(LKDrvGyQ8vGol7SEMeE(_view), false);
@@ -204,26 +204,26 @@ namespace MonCtrlLib
             // Scheduled status is built only while idle, stopped, and not under manual control;
             // every other state clears the status display instead.
             if (eWWxp6VJwOGeqyP7eSV(_model) == 0 &&
-                YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.stopped &&
-                HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) != StartStopCondition.byHand)
+                _model.MonitorState == MonCtrlLib.MonitorState.stopped &&
+                _model.MonitorSettings.StartCondition != StartStopCondition.byHand)
             {
-                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime)
+                if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime)
                 {
                     BkRbyXvJgsSO2Nt7f00(UZVFp8vvNSmrKFKlOK4(_model), Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
                     AwRaO9LzrKNgQHPmxJs(UZVFp8vvNSmrKFKlOK4(_model), i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
 
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92),
-                                                  LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(_model)).ToString());
+                                                  _model.MonitorSettings.StartTime.ToString());
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
                 }
 
-                if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(_model)) != StartStopCondition.byHand)
+                if (_model.MonitorSettings.StopCondition != StartStopCondition.byHand)
                 {
                     // The duration is held in seconds and split into whole hours and leftover
                     // minutes; leftover seconds are dropped. Example: 5,430 seconds shows as 1
                     // hour and 30 minutes.
-                    ttLogHours = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)) / 3600;
-                    ttLogMinutes = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)) % 3600 / 60;
+                    ttLogHours = _model.MonitorSettings.MeasurementDurationInSeconds / 3600;
+                    ttLogMinutes = _model.MonitorSettings.MeasurementDurationInSeconds % 3600 / 60;
 
                     dispstr = RdiXXhtyF7LCpB7Daej(new string[]
                     {
@@ -243,11 +243,11 @@ namespace MonCtrlLib
 
                 // When the start time is reached, logging starts and the start condition is
                 // switched to manual, so later ticks do not start it again.
-                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime &&
-                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(_model))))
+                if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime &&
+                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), _model.MonitorSettings.StartTime))
                 {
                     LABWEQwBR5();
-                    Vj80slyoFS5ntdH5lme(SkrdwitsTjlOMZt0CGb(_model), StartStopCondition.byHand);
+                    _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
                 }
             }
             else
@@ -255,16 +255,16 @@ namespace MonCtrlLib
                 hg1PWlvwvtRJ5aMnycU(UZVFp8vvNSmrKFKlOK4(_model));
 
                 if ((UuAEPkae7py5o7oZr6A(iXGtfYanc5Zu6jEgmqT(_view)) == 0 &&
-                     YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.running) ||
+                     _model.MonitorState == MonCtrlLib.MonitorState.running) ||
                     gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
                 {
                     P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
                 }
 
-                if (YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.running ||
-                    YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.paused)
+                if (_model.MonitorState == MonCtrlLib.MonitorState.running ||
+                    _model.MonitorState == MonCtrlLib.MonitorState.paused)
                 {
-                    if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime)
+                    if (_model.MonitorSettings.StopCondition == StartStopCondition.byTime)
                     {
                         divider = 1000000;
 
@@ -272,13 +272,13 @@ namespace MonCtrlLib
                         // 1,000,000, compared with the set duration in seconds, so the interval
                         // appears to be held in microseconds. Example: 3,600 ticks at 1,000,000
                         // gives 3,600 seconds, which stops a one-hour run.
-                        if (h30ht2fqjf() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / divider >= tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)))
+                        if (h30ht2fqjf() * _model.MonitorSettings.SampleInterval / divider >= _model.MonitorSettings.MeasurementDurationInSeconds)
                         {
                             Y2nWWrqKm6();
                             // The stop condition is switched to manual before the message box, so
                             // the modal dialog does not trigger the stop a second time if a tick
                             // arrives while it is open.
-                            ucHJ8hyTCBgh3gLNjU2(SkrdwitsTjlOMZt0CGb(_model), StartStopCondition.byHand);
+                            _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
                             y5idmGNFjqAeIw4imG1(_logger, R67fB7N6bMGru1Zvq9l(FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18880))));
 
                             _messageWindowService.ShowDialog(DialogType.Info,

@@ -17,13 +17,13 @@ namespace MonCtrlLib
             // Ratio of the stored length to the target length. The start method only lets this run
             // when the stored length divides evenly by the target, so with 1000 stored and 250
             // target the ratio is 4 and each source file turns into 4 new files.
-            int timeLevelRatio = vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / MKqZmutYyET5vhxgymu(_model);
+            int timeLevelRatio = _model.MonitorSettings.SampleInterval / MKqZmutYyET5vhxgymu(_model);
             BinaryWriter binaryWriter = null;
             hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
 
             for (int fileIndex = 0; fileIndex < L0lSqgNzuwD3E7lxeUD(_model); fileIndex++)
             {
-                for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+                for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
                 {
                     BinaryReader binaryReader = new BinaryReader((Stream)FDYC2Ytc4XafZodNjeK(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
                     int newFileCount = 0;
@@ -67,7 +67,7 @@ namespace MonCtrlLib
                         // The percentage counts source samples consumed (j / timeLevelRatio)
                         // against the total across all files and signals, so it rises from 0
                         // towards 100 once over the whole conversion.
-                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * UwxBE8NkBL0cJulTCOF(_model.Signals) * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (L0lSqgNzuwD3E7lxeUD(_model) * UwxBE8NkBL0cJulTCOF(_model.Signals) * DataBufferLength)));
+                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * _model.Signals.Count * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (L0lSqgNzuwD3E7lxeUD(_model) * _model.Signals.Count * DataBufferLength)));
                     }
                     LfQ7OptzUKocEgo7OnJ(binaryReader);
                 }
@@ -88,8 +88,8 @@ namespace MonCtrlLib
 
             // Holds the tail that does not fill a whole file. Slots that nothing writes keep the
             // 9.87654321e9 value, which is also used as filler when enlarging.
-            double[][] doubleArray = new double[UwxBE8NkBL0cJulTCOF(_model.Signals)][];
-            for (int j = 0; j < UwxBE8NkBL0cJulTCOF(_model.Signals); j++)
+            double[][] doubleArray = new double[_model.Signals.Count][];
+            for (int j = 0; j < _model.Signals.Count; j++)
             {
                 doubleArray[j] = new double[DataBufferLength];
 
@@ -100,7 +100,7 @@ namespace MonCtrlLib
             }
 
             int addedFileCount = 0;
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
                 // The counter is reset for each signal, so every signal numbers its added files
                 // from the same starting index and the count left after the loop applies to all
@@ -156,7 +156,7 @@ namespace MonCtrlLib
 
             // The full-buffer copy also clears stale data past the tail with the filler value. The
             // later copy writes only the first MYMxVotmslVJdEwSmZR elements.
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
                 for (int k = 0; k < DataBufferLength; k++)
                 {
@@ -168,7 +168,7 @@ namespace MonCtrlLib
             // reads it back, so it has to be set before the final copy.
             d41Z1qtf2YnJuSWI7wY(_model, MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio % DataBufferLength);
 
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
                 for (int k = 0; k < MYMxVotmslVJdEwSmZR(_model); k++)
                 {
@@ -176,7 +176,7 @@ namespace MonCtrlLib
                 }
             }
 
-            OKPiaaaJQ2vrAIH6Qhj(SkrdwitsTjlOMZt0CGb(_model), MKqZmutYyET5vhxgymu(_model));
+            OKPiaaaJQ2vrAIH6Qhj(_model.MonitorSettings, MKqZmutYyET5vhxgymu(_model));
             CuLhL0U0j2();
             // -1 is passed after the rates have been updated and the buffers rebuilt, so the
             // display reloads from the rewritten data.
@@ -213,20 +213,20 @@ namespace MonCtrlLib
             // Converting only shrinks the time length. A longer target is refused, an equal one
             // needs no work, and a target that does not divide the stored length is refused
             // because the ratio would not be whole.
-            if (monitorDataLength > vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)))
+            if (monitorDataLength > _model.MonitorSettings.SampleInterval)
                 return false;
 
-            if (monitorDataLength == vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)))
+            if (monitorDataLength == _model.MonitorSettings.SampleInterval)
                 return true;
 
-            if (vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) % monitorDataLength != 0)
+            if (_model.MonitorSettings.SampleInterval % monitorDataLength != 0)
                 return false;
 
             // The estimated size after conversion is the current temporary size times the ratio.
             // The conversion is refused if the free space left afterwards would fall below the
             // configured minimum.
-            double num = GetTotalSizeOfTemporaryFilesMB() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / monitorDataLength;
-            if (pI2S2etpvgqkfcRUZLr(SkrdwitsTjlOMZt0CGb(_model)) - num < jQYAW6t869hRmiFcilQ(SkrdwitsTjlOMZt0CGb(_model)))
+            double num = GetTotalSizeOfTemporaryFilesMB() * _model.MonitorSettings.SampleInterval / monitorDataLength;
+            if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() - num < _model.MonitorSettings.MinimumFreeDiskSpace)
             {
                 this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
 
@@ -278,7 +278,7 @@ namespace MonCtrlLib
             int addedCount = 0;
             while (h30ht2fqjf() < f6yGJ9a5hm2CoDipBNh(_model))
             {
-                nsXhUk5jp5(doubleArray, UwxBE8NkBL0cJulTCOF(_model.Signals), true);
+                nsXhUk5jp5(doubleArray, _model.Signals.Count, true);
                 addedCount++;
                 hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * addedCount / totalCount));
             }

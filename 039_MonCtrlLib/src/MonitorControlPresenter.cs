@@ -33,6 +33,9 @@ namespace MonCtrlLib
         private static Dictionary<string, string> _translations;
         private static readonly Mutex _mutex = new();
 
+        // The protector's string lookup, called by number (hidden strings: no text).
+        private static string MDrmLDNy8GE604ofLp1(int id) => btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
+
         public MonitorState MonitorState { get; set; }
 
         /* Monitoring view events */
