@@ -12,7 +12,7 @@ namespace MonCtrlLib
 	public partial class MonitorControlPresenter
 	{
 		/// <summary>
-		/// Load handler. It returns early when the view is missing, when TVNGQ70rM6 is set or when
+		/// Load handler. It returns early when the view is missing, when _disposed is set or when
 		/// the presenter is closing. The one-time setup runs only while IsInitialized is false.
 		/// Every Load call that passes the guards, including later ones, re-enables the update
 		/// timer.
@@ -23,7 +23,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (TVNGQ70rM6)
+			if (_disposed)
 			{
 				return;
 			}

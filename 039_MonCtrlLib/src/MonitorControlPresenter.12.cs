@@ -65,9 +65,9 @@ namespace MonCtrlLib {
     public void MonitorControl_Paint(object sender, PaintEventArgs e)
     {
         if (_view == null) return;
-        // While TVNGQ70rM6 is set or the model is suspended, painting is skipped and the
+        // While _disposed is set or the model is suspended, painting is skipped and the
         // background is left as it was.
-        if (TVNGQ70rM6) return;
+        if (_disposed) return;
         if (_model.IsSuspended) return;
         if (e == null) return;
         // The brush is created once on first paint and reused afterwards, so later changes to the
@@ -84,7 +84,7 @@ namespace MonCtrlLib {
     public void panelToolbox_Click(object sender, EventArgs e)
     {
         if (_view == null) return;
-        if (TVNGQ70rM6) return;
+        if (_disposed) return;
         // Focus moves only while the model is not suspended, so clicks during suspension leave
         // focus where it is.
         if (!_model.IsSuspended)
@@ -97,7 +97,7 @@ namespace MonCtrlLib {
     public void panelMonitorControls_Click(object sender, EventArgs e)
     {
         if (_view == null) return;
-        if (TVNGQ70rM6) return;
+        if (_disposed) return;
         if (!_model.IsSuspended)
         {
             _view.PanelMonitorControls.Focus();
@@ -108,7 +108,7 @@ namespace MonCtrlLib {
     public void panelActiveSignal_Click(object sender, EventArgs e)
     {
         if (_view == null) return;
-        if (TVNGQ70rM6) return;
+        if (_disposed) return;
         if (!_model.IsSuspended)
         {
             _view.PanelActiveSignal.Focus();
@@ -149,7 +149,7 @@ namespace MonCtrlLib {
     {
         // Unlike the panel click handlers, this one does not check the view for null, so it
         // assumes the view is already set.
-        if (TVNGQ70rM6) return;
+        if (_disposed) return;
         if (!_model.IsSuspended)
         {
             _view.ChartCtrl.Focus();

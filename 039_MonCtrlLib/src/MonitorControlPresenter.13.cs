@@ -38,7 +38,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }

@@ -28,7 +28,7 @@ namespace MonCtrlLib
             if (_view == null || e == null)
                 return;
 
-            if (TVNGQ70rM6 || _model.IsLoading)
+            if (_disposed || _model.IsLoading)
                 return;
 
             if (!_model.IsInitialized || _model.IsPaused)
@@ -143,7 +143,7 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
                 return;
 
             // While loading, the click does not move focus to picMain.
@@ -218,7 +218,7 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
                 return;
 
             if (_model.IsLoading)

@@ -15,7 +15,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }
@@ -186,7 +186,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }

@@ -234,7 +234,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             // Rechecked after waking, because the stop path can set the event just to release this
             // thread.
-            if (TVNGQ70rM6 || _model.StopWriting)
+            if (_disposed || _model.StopWriting)
             {
                 return;
             }
@@ -247,7 +247,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.
-                if (TVNGQ70rM6 || _model.StopWriting)
+                if (_disposed || _model.StopWriting)
                 {
                     break;
                 }

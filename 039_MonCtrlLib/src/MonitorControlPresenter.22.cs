@@ -261,14 +261,14 @@ namespace MonCtrlLib
 
         #region ArithmeticSignals
         /// <summary>
-        /// The dialog opens only when the view exists, TVNGQ70rM6 is false, the model is not busy
+        /// The dialog opens only when the view exists, _disposed is false, the model is not busy
         /// and the button is enabled.
         /// </summary>
         public void toolboxButtonArithmeticSignals_Click(object sender, EventArgs e)
         {
             if (_view != null)
             {
-                if (TVNGQ70rM6)
+                if (_disposed)
                 {
                     return;
                 }

@@ -200,7 +200,7 @@ namespace MonCtrlLib
         /// </summary>
         public void toolboxButtonMonitorConfiguration_Click(object sender, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsBusy)
+            if (_view == null || _disposed || _model.IsBusy)
                 return;
 
             if (!_view.ToolboxButtonMonitorConfiguration.Enabled)
@@ -239,7 +239,7 @@ namespace MonCtrlLib
 
         public void toolboxButtonShowValues_Click(object sender, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsBusy)
+            if (_view == null || _disposed || _model.IsBusy)
                 return;
 
             if (!_view.ToolboxButtonShowValues.Enabled)
@@ -258,7 +258,7 @@ namespace MonCtrlLib
 
         public void toolboxButtonChartConfiguration_Click(object sender, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsBusy)
+            if (_view == null || _disposed || _model.IsBusy)
                 return;
 
             if (!_view.ToolboxButtonChartConfiguration.Enabled)

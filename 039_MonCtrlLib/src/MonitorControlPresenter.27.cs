@@ -18,7 +18,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -132,7 +132,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -291,7 +291,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -314,7 +314,7 @@ namespace MonCtrlLib
             }
 
             //If if we are currently running
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -334,7 +334,7 @@ namespace MonCtrlLib
         /// </summary>
         public void miniToolboxButtonStartMonitor_Click(object sender, EventArgs e)
         {
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -350,7 +350,7 @@ namespace MonCtrlLib
         /// </summary>
         public void miniToolboxButtonPauseMonitor_Click(object sender, EventArgs e)
         {
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }

@@ -17,8 +17,8 @@ namespace MonCtrlLib
 
     public void miniToolboxButtonStopMonitor_Click(object sender, System.EventArgs e)
     {
-      // Ignored while TVNGQ70rM6 is set or a load is in progress.
-      if (!TVNGQ70rM6)
+      // Ignored while _disposed is set or a load is in progress.
+      if (!_disposed)
       {
         if (_model.IsLoading)
         {
@@ -34,7 +34,7 @@ namespace MonCtrlLib
 
     public void miniToolboxButtonResetZoom_Click(object sender, EventArgs e)
     {
-      if (TVNGQ70rM6)
+      if (_disposed)
       {
         return;
       }
@@ -51,7 +51,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (TVNGQ70rM6)
+      if (_disposed)
       {
         return;
       }
@@ -98,7 +98,7 @@ namespace MonCtrlLib
 
     public void toolboxButtonOpen_Click(object sender, EventArgs e)
     {
-      if (!TVNGQ70rM6)
+      if (!_disposed)
       {
         if (_model.IsLoading)
         {

@@ -23,7 +23,7 @@ namespace MonCtrlLib
         {
             // Returns without setting Effect, so the drag keeps its default effect instead of
             // being marked as refused.
-            if (TVNGQ70rM6 || _model.IsLoadingFiles || e == null)
+            if (_disposed || _model.IsLoadingFiles || e == null)
             {
                 return;
             }
@@ -52,7 +52,7 @@ namespace MonCtrlLib
         /// <param name="e">EventArgs</param>
         public void MonitorControl_DragDrop(object sender, DragEventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsLoadingFiles || e == null)
+            if (_view == null || _disposed || _model.IsLoadingFiles || e == null)
             {
                 return;
             }

@@ -205,13 +205,13 @@ namespace MonCtrlLib
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void OnSignalLabelMouseClick(object sender, MouseEventArgs e)
         {
-            // Clicks are ignored without a view, when TVNGQ70rM6 is set, or while locked.
+            // Clicks are ignored without a view, when _disposed is set, or while locked.
             if (_view == null)
             {
                 return;
             }
 
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }

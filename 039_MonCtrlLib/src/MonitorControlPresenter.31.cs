@@ -73,7 +73,7 @@ namespace MonCtrlLib
             int index;
             int kind;
 
-            if (_view == null || TVNGQ70rM6)
+            if (_view == null || _disposed)
                 return;
             if (_model.IsReadOnly)
                 return;

@@ -23,7 +23,7 @@ namespace MonCtrlLib
 
             // No editing or format change while the monitor runs; a null event has no position to
             // hit-test.
-            if (TVNGQ70rM6 || _model.IsRunning || e == null)
+            if (_disposed || _model.IsRunning || e == null)
             {
                 return;
             }
@@ -151,7 +151,7 @@ namespace MonCtrlLib
 
         private void SetContextMenuSignalFormat(UserDisplayFormat format)
         {
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }
@@ -190,7 +190,7 @@ namespace MonCtrlLib
         /// </summary>
         private void Y3ZWrT1Xn2(object c, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsRunning)
+            if (_view == null || _disposed || _model.IsRunning)
             {
                 return;
             }

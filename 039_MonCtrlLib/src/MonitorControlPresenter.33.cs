@@ -26,7 +26,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -142,7 +142,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void listViewLegend_DrawColumnHeader(object sender, DrawListViewColumnHeaderEventArgs e)
         {
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -198,7 +198,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -281,7 +281,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }
@@ -308,7 +308,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
             {
                 return;
             }

@@ -13,7 +13,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdjustLabels(bool select)
         {
-            if (_view == null || _model.IsDisposing || TVNGQ70rM6 || _model.IsLoading)
+            if (_view == null || _model.IsDisposing || _disposed || _model.IsLoading)
             {
                 return;
             }
@@ -183,7 +183,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void textBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsLoading || e == null)
+            if (_view == null || _disposed || _model.IsLoading || e == null)
             {
                 return;
             }

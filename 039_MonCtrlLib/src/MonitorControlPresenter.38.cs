@@ -64,7 +64,7 @@ namespace MonCtrlLib
                 // before searching.
                 Application.DoEvents();
 
-                if (TVNGQ70rM6)
+                if (_disposed)
                 {
                     return;
                 }
@@ -91,7 +91,7 @@ namespace MonCtrlLib
         {
             if (_view != null)
             {
-                if (!TVNGQ70rM6)
+                if (!_disposed)
                 {
                     if (_model.SettingsAreLoading)
                     {
@@ -325,7 +325,7 @@ namespace MonCtrlLib
             Application.DoEvents();
 
             // If the view is closing or settings are loading, the width stays one pixel short.
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }

@@ -172,7 +172,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (TVNGQ70rM6)
+        if (_disposed)
         {
             return;
         }
@@ -255,7 +255,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (TVNGQ70rM6)
+        if (_disposed)
         {
             return;
         }
@@ -317,7 +317,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (TVNGQ70rM6)
+        if (_disposed)
         {
             return;
         }

@@ -45,7 +45,7 @@ namespace MonCtrlLib
             if (_view == null) return;
             // While this flag is set or the model is loading, selection changes are not written
             // back to the signal.
-            if (TVNGQ70rM6) return;
+            if (_disposed) return;
             if (_model.IsLoading) return;
 
             iValues = _view.ComboSignal.SelectedIndex;
@@ -89,7 +89,7 @@ namespace MonCtrlLib
             int iCntr;
 
             if (_view == null) return;
-            if (TVNGQ70rM6) return;
+            if (_disposed) return;
             if (_model.IsLoading) return;
 
             iValues = _view.ComboSignal.SelectedIndex;
@@ -137,7 +137,7 @@ namespace MonCtrlLib
             string name;
             Brush brush = null;
 
-            if (TVNGQ70rM6) return;
+            if (_disposed) return;
             if (_model.IsLoading) return;
 
             if (!(e == null))
@@ -168,7 +168,7 @@ namespace MonCtrlLib
             int iValues;
             string valName;
 
-            if ((_view == null) | TVNGQ70rM6) return;
+            if ((_view == null) | _disposed) return;
             if (_model.IsLoading) return;
             iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
@@ -229,7 +229,7 @@ namespace MonCtrlLib
             Graphics g;
             Size size;
             if (_view == null) return;
-            if (TVNGQ70rM6)
+            if (_disposed)
                 return;
             if (_model.IsLoading) return;
 
@@ -247,7 +247,7 @@ namespace MonCtrlLib
         {
             Graphics g;
             Size size;
-            if ((_view == null) | TVNGQ70rM6) return;
+            if ((_view == null) | _disposed) return;
             if (_model.IsLoading) return;
 
             g = _view.ComboColor.CreateGraphics();

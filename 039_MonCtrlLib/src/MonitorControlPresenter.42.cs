@@ -30,7 +30,7 @@ namespace MonCtrlLib
             // check is set, and during file playback.
             if (_view == null)
                 return;
-            if (TVNGQ70rM6)
+            if (_disposed)
                 return;
             if (_model.IsFileData)
                 return;
@@ -51,7 +51,7 @@ namespace MonCtrlLib
         {
             if (_view == null)
                 return;
-            if (TVNGQ70rM6)
+            if (_disposed)
                 return;
             if (_model.IsFileData)
                 return;

@@ -22,7 +22,7 @@ namespace MonCtrlLib
         {
             bool allTime; ;
             IDialogExportGraph dialogExportGraph;
-            if (!TVNGQ70rM6)
+            if (!_disposed)
             {
                 if ((_view != null) && !_model.IsEmpty)
                 {
@@ -46,7 +46,7 @@ namespace MonCtrlLib
                                 // may be disposed or cleared meanwhile, so the state is checked
                                 // again.
                                 System.Windows.Forms.Application.DoEvents();
-                                if (TVNGQ70rM6 || _model.IsEmpty)
+                                if (_disposed || _model.IsEmpty)
                                 {
                                     // This early return leaves the monitor paused and the wait
                                     // cursor set.
