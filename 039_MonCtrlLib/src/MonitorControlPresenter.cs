@@ -36,8 +36,6 @@ namespace MonCtrlLib
         // The protector's string lookup, called by number (hidden strings: no text).
         private static string MDrmLDNy8GE604ofLp1(int id) => btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
 
-        public MonitorState MonitorState { get; set; }
-
         /* Monitoring view events */
         public event EventHandler<MonitorUpdatedEventArgs> MonitorUpdated;
 
