@@ -123,8 +123,8 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     // limitViolated stops the later checks. Lower indices win. The check is
                     // strict, so values equal to MinimumValue or MaximumValue pass.
                     if (signalValueList[signalIndex] != noValue && !limitViolated &&
-                        (signalValueList[signalIndex] < _model.Signals[signalIndex].MinimumValue ||
-                         signalValueList[signalIndex] > _model.Signals[signalIndex].MaximumValue))
+                        (signalValueList[signalIndex] < _model.Signals[signalIndex].MinValue ||
+                         signalValueList[signalIndex] > _model.Signals[signalIndex].MaxValue))
                     {
                         _model.LimitViolationSignalIndex = signalIndex;
                         limitViolated = true;

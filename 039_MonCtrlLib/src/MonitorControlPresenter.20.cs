@@ -107,10 +107,10 @@ namespace MonCtrlLib
                             topLabel.ForeColor = signal.Color.ToDrawingColor();
                             bottomLabel.ForeColor = signal.Color.ToDrawingColor();
                             middleLabel.ForeColor = signal.Color.ToDrawingColor();
-                            bottomLabel.Text = signal.FormatValue(bottomValue);
-                            topLabel.Text = signal.FormatValue(topValue);
+                            bottomLabel.Text = signal.GetValueAsString(bottomValue);
+                            topLabel.Text = signal.GetValueAsString(topValue);
                             // The middle label shows the average of the top and bottom values.
-                            middleLabel.Text = signal.FormatValue((bottomValue + topValue) / 2d);
+                            middleLabel.Text = signal.GetValueAsString((bottomValue + topValue) / 2d);
                         }
                         else
                         {

@@ -117,7 +117,7 @@ namespace MonCtrlLib
 
                 // The colour is chosen from the current count, so the first added signal gets the
                 // colour for count 1, the second for count 2, and so on.
-                appendedSignal.Pen.Color = GetSignalColor(_model.Signals.Count);
+                appendedSignal.SignalPen.Color = GetSignalColor(_model.Signals.Count);
             }
 
             #endregion
@@ -177,7 +177,7 @@ namespace MonCtrlLib
                     newSignal.AxisIndex = oldSignal.AxisIndex;
                     // Taking over the old pen also drops the colour assigned while adding, so kept
                     // signals keep their previous colour.
-                    newSignal.Pen = oldSignal.Pen;
+                    newSignal.SignalPen = oldSignal.SignalPen;
 
                     // ScaleValues and OffsetValues are indexed like Signals and must hold at least
                     // as many entries; they are kept in step with the copied settings.
@@ -211,12 +211,12 @@ namespace MonCtrlLib
                     // signal is dropped.
                     for (int j = 0; j < _model.Signals.Count; j++)
                     {
-                        if (arithmeticSignal.ParentSignal1 == _model.Signals[j])
+                        if (arithmeticSignal.SignalA == _model.Signals[j])
                         {
                             signal1 = _model.Signals[j];
                         }
 
-                        if (arithmeticSignal.ParentSignal2 == _model.Signals[j])
+                        if (arithmeticSignal.SignalB == _model.Signals[j])
                         {
                             signal2 = _model.Signals[j];
                         }
@@ -225,8 +225,8 @@ namespace MonCtrlLib
                         // partial match leaves them unchanged before the entry is removed.
                         if (signal1 != null && signal2 != null)
                         {
-                            arithmeticSignal.Signal1 = signal1;
-                            arithmeticSignal.Signal2 = signal2;
+                            arithmeticSignal.SignalA = signal1;
+                            arithmeticSignal.SignalB = signal2;
                             break;
                         }
                     }

@@ -189,9 +189,9 @@ namespace MonCtrlLib
             }
 
             if (Y90GIXE4SB.ConnectedDevice != null)
-                return Y90GIXE4SB.Server.IsSignalAccessible(signal.Signal_Index, signal.AccessLevel);
+                return Y90GIXE4SB.Server.IsSignalAccessible(signal.Index, signal.AccessLevel);
 
-            return server.IsSignalAccessible(signal.Signal_Index, signal.AccessLevel);
+            return server.IsSignalAccessible(signal.Index, signal.AccessLevel);
         }
 
         /// <summary>

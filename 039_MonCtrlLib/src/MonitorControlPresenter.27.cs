@@ -258,7 +258,7 @@ namespace MonCtrlLib
                     else
                     {
                         // change the value in the listview
-                        _items[_row].SubItems[_signal + 1].Text = this._model.Signals[_signal].FormatValue(_value);
+                        _items[_row].SubItems[_signal + 1].Text = this._model.Signals[_signal].GetValueAsString(_value);
                     }
                 }
 

@@ -126,7 +126,7 @@ namespace MonCtrlLib
                     // Indexes below Signals.Count are measured signals; the rest map to arithmetic
                     // signals starting at 0.
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].FormatValue(value1)
+                        ? _model.Signals[i].GetValueAsString(value1)
                         : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value1);
                 }
 
@@ -138,7 +138,7 @@ namespace MonCtrlLib
                 if (value2 != NoValue)
                 {
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].FormatValue(value2)
+                        ? _model.Signals[i].GetValueAsString(value2)
                         : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2);
                 }
 
@@ -151,7 +151,7 @@ namespace MonCtrlLib
                     // The difference is formatted with the signal's own format, so it carries the
                     // same unit and precision as the values.
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].FormatValue(value2 - value1)
+                        ? _model.Signals[i].GetValueAsString(value2 - value1)
                         : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2 - value1);
                 }
 

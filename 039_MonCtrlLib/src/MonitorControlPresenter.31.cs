@@ -33,21 +33,21 @@ namespace MonCtrlLib
                 {
                     var signal = _model.Signals[row];
 
-                    text = signal.FormatValue(signal.MinValue);
+                    text = signal.GetValueAsString(signal.MinValue);
                     // Each cell is written only when its text changed, which avoids redrawing the
                     // ListView on every refresh.
                     if (Item.SubItems[5].Text != text)
                         Item.SubItems[5].Text = text;
 
-                    text = signal.FormatValue(signal.MaxValue);
+                    text = signal.GetValueAsString(signal.MaxValue);
                     if (Item.SubItems[6].Text != text)
                         Item.SubItems[6].Text = text;
 
-                    text = signal.FormatValue(signal.MeanValue);
+                    text = signal.GetValueAsString(signal.MeanValue);
                     if (Item.SubItems[11].Text != text)
                         Item.SubItems[11].Text = text;
 
-                    text = signal.FormatValue(signal.LastValue);
+                    text = signal.GetValueAsString(signal.LastValue);
                     if (Item.SubItems[12].Text != text)
                         Item.SubItems[12].Text = text;
                 }

@@ -38,7 +38,7 @@ namespace MonCtrlLib
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _view.TextBoxAlarmLow.Text, out value) == 0)
                 {
-                    _model.Signals[_model.ActiveSignal].AlarmLevelLow = value;
+                    _model.Signals[_model.ActiveSignal].AlarmLimitLow = value;
                 }
                 else
                 {
@@ -60,7 +60,7 @@ namespace MonCtrlLib
             else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
                          GetStringAsValue(_view.TextBoxAlarmLow.Text, out value) == 0)
             {
-                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelLow = value;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLow = value;
             }
             else
             {
@@ -130,7 +130,7 @@ namespace MonCtrlLib
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _view.TextBoxAlarmHigh.Text, out value) == 0)
                 {
-                    _model.Signals[_model.ActiveSignal].AlarmLevelHigh = value;
+                    _model.Signals[_model.ActiveSignal].AlarmLimitHigh = value;
                 }
                 else
                 {
@@ -148,7 +148,7 @@ namespace MonCtrlLib
             else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
                          GetStringAsValue(_view.TextBoxAlarmHigh.Text, out value) == 0)
             {
-                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLevelHigh = value;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmHigh = value;
             }
             else
             {

@@ -236,9 +236,9 @@ namespace MonCtrlLib
                                     Pattern = pattern,
                                     Format = format,
                                 };
-                                signal.Pen.Color = color;
-                                signal.Pen.DashStyle = style;
-                                signal.Pen.Width = weight;
+                                signal.SignalPen.Color = color;
+                                signal.SignalPen.DashStyle = style;
+                                signal.SignalPen.Width = weight;
                                 signal.YScaleFactor = yScaleFactor;
                                 signal.YOffset = yOffset;
                                 signal.YMin = yMin;
@@ -260,10 +260,10 @@ namespace MonCtrlLib
                             };
 
                             var signalIndex = header.ReadInt32();  // First signal index
-                            arithmSig.FirstSignal = _model.Signals[signalIndex + offset];
+                            arithmSig.SignalA = _model.Signals[signalIndex + offset];
 
                             signalIndex = header.ReadInt32(); // Second signal index
-                            arithmSig.SecondSignal = _model.Signals[signalIndex + offset];
+                            arithmSig.SignalB = _model.Signals[signalIndex + offset];
 
                             var ArithmeticOpString = header.ReadString();
 
@@ -286,9 +286,9 @@ namespace MonCtrlLib
                                 arithmSig.ArithmeticOpSign = ArithmeticOperator.Operator.MUL;
                             }
 
-                            arithmSig.Pen.Color = Color.FromArgb(int.Parse(header.ReadString()));
-                            arithmSig.Pen.DashStyle = (DashStyle)header.ReadInt32();
-                            arithmSig.Pen.Width = (float)header.ReadDouble();
+                            arithmSig.SignalPen.Color = Color.FromArgb(int.Parse(header.ReadString()));
+                            arithmSig.SignalPen.DashStyle = (DashStyle)header.ReadInt32();
+                            arithmSig.SignalPen.Width = (float)header.ReadDouble();
                             arithmSig.YScaleFactor = header.ReadDouble();
                             arithmSig.YOffset = header.ReadDouble();
                             arithmSig.YMax = header.ReadDouble();

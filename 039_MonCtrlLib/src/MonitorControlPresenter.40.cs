@@ -125,10 +125,10 @@ namespace MonCtrlLib
                 {
                     // MinValues and MaxValues use the combined index, but the arithmetic branch
                     // formats them with the arithmetic signal's own ValueToString.
-                    minValue = _model.Signals[id].ValueToString(_model.ActualMin[id]);
-                    maxValue = _model.Signals[id].ValueToString(_model.ActualMax[id]);
-                    rangeMin = _model.Signals[id].ValueToString(_model.Signals[id].Minimum);
-                    rangeMax = _model.Signals[id].ValueToString(_model.Signals[id].Maximum);
+                    minValue = _model.Signals[id].GetValueAsString(_model.ActualMin[id]);
+                    maxValue = _model.Signals[id].GetValueAsString(_model.ActualMax[id]);
+                    rangeMin = _model.Signals[id].GetValueAsString(_model.Signals[id].MinValue);
+                    rangeMax = _model.Signals[id].GetValueAsString(_model.Signals[id].MaxValue);
                 }
                 else
                 {

@@ -393,10 +393,10 @@ namespace MonCtrlLib
                                 // Precision 3 builds the format "0.000", so 1.5 becomes "1.500";
                                 // precision 0 keeps "0" and rounds to an integer.
                                 string format = "0";
-                                if (_model.Signals[j].Precision > 0)
+                                if (_model.Signals[j].NumberOfDecimals > 0)
                                 {
                                     format += ".";
-                                    for (int k = 0; k < _model.Signals[j].Precision; k++)
+                                    for (int k = 0; k < _model.Signals[j].NumberOfDecimals; k++)
                                     {
                                         format += "0";
                                     }

@@ -77,7 +77,7 @@ namespace MonCtrlLib
                                 if (value == 9.87654321e+09 || value == 1.122334455667789e+17)
                                     temp = "";
                                 else
-                                    temp = _model.Signals[j].FormatValue(value);
+                                    temp = _model.Signals[j].GetValueAsString(value);
                                 c.Write("," + temp);
                             }
 

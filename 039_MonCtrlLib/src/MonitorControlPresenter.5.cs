@@ -183,9 +183,9 @@ namespace MonCtrlLib
 
                 for (m = 0; m < _model.Signals.Count; m++)
                 {
-                    if (_model.Signals[m] == _model.ArithmeticSignals[n].Signal1)
+                    if (_model.Signals[m] == _model.ArithmeticSignals[n].SignalA)
                         channel1 = m;
-                    if (_model.Signals[m] == _model.ArithmeticSignals[n].Signal2)
+                    if (_model.Signals[m] == _model.ArithmeticSignals[n].SignalB)
                         channel2 = m;
                 }
 
@@ -211,7 +211,7 @@ namespace MonCtrlLib
                         continue;
                     }
 
-                    op = _model.ArithmeticSignals[n].Operator;
+                    op = _model.ArithmeticSignals[n].ArithmeticOper;
 
                     switch (op)
                     {

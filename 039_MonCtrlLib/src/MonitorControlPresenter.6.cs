@@ -82,7 +82,7 @@ namespace MonCtrlLib
                         // Values that equal either marker constant, and signals whose mask keeps
                         // all bits, are stored unchanged; the masking below would lose the
                         // fraction and change the marker values.
-                        if (this._model.Signals[iSignal].BitMask == uint.MaxValue
+                        if (this._model.Signals[iSignal].Mask == uint.MaxValue
                             || dataValue == 9.87654321e+09
                             || dataValue == 1.122334455667789e+17)
                         {
@@ -92,7 +92,7 @@ namespace MonCtrlLib
                         {
                             // Masking works on the value truncated to an unsigned integer, so only
                             // the selected bits remain; e.g. 13.7 with mask 0x6 gives 13 & 6 = 4.
-                            uint data = (uint)dataValue & this._model.Signals[iSignal].BitMask;
+                            uint data = (uint)dataValue & this._model.Signals[iSignal].Mask;
                             this._model.MeasurementData[iSignal, dataIndex] = data;
                         }
                         dataIndex++;
@@ -156,7 +156,7 @@ namespace MonCtrlLib
 
             for (int iSignal = 0; iSignal < numberOfValues && iSignal < this._model.Signals.Count && iSignal <= this._model.MeasurementData.GetLength(0); iSignal++)
             {
-                if (this._model.Signals[iSignal].BitMask == uint.MaxValue
+                if (this._model.Signals[iSignal].Mask == uint.MaxValue
                     || data[iSignal] == 9.87654321e+09
                     || data[iSignal] == 1.122334455667789e+17)
                 {
@@ -164,7 +164,7 @@ namespace MonCtrlLib
                 }
                 else
                 {
-                    bitMask = (uint)data[iSignal] & this._model.Signals[iSignal].BitMask;
+                    bitMask = (uint)data[iSignal] & this._model.Signals[iSignal].Mask;
                     this._model.MeasurementData[iSignal, this._model.DataIndex] = bitMask;
                 }
             }
@@ -184,11 +184,11 @@ namespace MonCtrlLib
                 // used in its place; when a signal occurs twice, the last match wins.
                 for (int iSignal = 0; iSignal < this._model.Signals.Count; iSignal++)
                 {
-                    if (this._model.Signals[iSignal] == this._model.ArithmeticSignals[startIndexArithmeticSignals].Signal1)
+                    if (this._model.Signals[iSignal] == this._model.ArithmeticSignals[startIndexArithmeticSignals].SignalA)
                     {
                         indexSignal1 = iSignal;
                     }
-                    if (this._model.Signals[iSignal] == this._model.ArithmeticSignals[startIndexArithmeticSignals].Signal2)
+                    if (this._model.Signals[iSignal] == this._model.ArithmeticSignals[startIndexArithmeticSignals].SignalB)
                     {
                         indexSignal2 = iSignal;
                     }
@@ -209,7 +209,7 @@ namespace MonCtrlLib
 
                 argument1 = data[indexSignal1];
                 argument2 = data[indexSignal2];
-                op = this._model.ArithmeticSignals[startIndexArithmeticSignals].Operator;
+                op = this._model.ArithmeticSignals[startIndexArithmeticSignals].ArithmeticOper;
                 switch (op)
                 {
                     case ArithmeticOperator.Operator.DIV:

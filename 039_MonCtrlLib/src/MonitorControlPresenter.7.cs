@@ -81,13 +81,13 @@ namespace MonCtrlLib
                 }
                 for (int k = 0; k < _model.ArithmeticSignals.Count; k++)
                 {
-                    wrt.Write(_model.ArithmeticSignals[k].SignalName);
+                    wrt.Write(_model.ArithmeticSignals[k].Name);
                     // Arithmetic signals store their operands as indices into the Signals list
                     // just written, not as copies. If an operand is not found in that list, no
                     // index is written and the record becomes shorter.
                     for (int l = 0; l < _model.Signals.Count; l++)
                     {
-                        if (_model.ArithmeticSignals[k].FirstSignal == _model.Signals[l])
+                        if (_model.ArithmeticSignals[k].SignalA == _model.Signals[l])
                         {
                             wrt.Write(l);
                             break;
@@ -95,13 +95,13 @@ namespace MonCtrlLib
                     }
                     for (int m = 0; m < _model.Signals.Count; m++)
                     {
-                        if (_model.ArithmeticSignals[k].SecondSignal == _model.Signals[m])
+                        if (_model.ArithmeticSignals[k].SignalB == _model.Signals[m])
                         {
                             wrt.Write(m);
                             break;
                         }
                     }
-                    wrt.Write(_model.ArithmeticSignals[k].Operator.ToString());
+                    wrt.Write(_model.ArithmeticSignals[k].ArithmeticOper.ToString());
                     wrt.Write(_model.ArithmeticSignals[k].DisplaySettings.LineColor.ToArgb().ToString());
                     wrt.Write((int)_model.ArithmeticSignals[k].DisplaySettings.LineStyle);
                     wrt.Write(_model.ArithmeticSignals[k].DisplaySettings.LineWidth);

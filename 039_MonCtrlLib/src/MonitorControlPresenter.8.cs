@@ -61,11 +61,11 @@ namespace MonCtrlLib
 					signal.DisplayFormat = (DisplayFormat)reader.ReadInt32();
 					Signal signal2 = signal;
 					Color Col = convert(reader.ReadString());
-					signal2.Pen.Color = Col;
-					signal2.Pen.DashStyle = (DashStyle)reader.ReadInt32();
-					signal2.Pen.Width = (float)reader.ReadDouble();
-					signal2.Min = reader.ReadDouble();
-					signal2.Max = reader.ReadDouble();
+					signal2.SignalPen.Color = Col;
+					signal2.SignalPen.DashStyle = (DashStyle)reader.ReadInt32();
+					signal2.SignalPen.Width = (float)reader.ReadDouble();
+					signal2.MinValue = reader.ReadDouble();
+					signal2.MaxValue = reader.ReadDouble();
 					signal2.ZeroLevel = reader.ReadDouble();
 					signal2.FullScale = reader.ReadDouble();
 					signal2.Unit = reader.ReadString();
@@ -120,11 +120,11 @@ namespace MonCtrlLib
 						// Any operator text that is not ADD, SUB or DIV falls through to MUL.
 						aSigTemp.SetOperator(ArithmeticOperator.Operator.MUL);
 					}
-					aSigTemp.Pen.Color = convert(reader.ReadString());
-					aSigTemp.Pen.DashStyle = (DashStyle)reader.ReadInt32();
-					aSigTemp.Pen.Width = (float)reader.ReadDouble();
-					aSigTemp.Min = reader.ReadDouble();
-					aSigTemp.Max = reader.ReadDouble();
+					aSigTemp.SignalPen.Color = convert(reader.ReadString());
+					aSigTemp.SignalPen.DashStyle = (DashStyle)reader.ReadInt32();
+					aSigTemp.SignalPen.Width = (float)reader.ReadDouble();
+					aSigTemp.MinValue = reader.ReadDouble();
+					aSigTemp.MaxValue = reader.ReadDouble();
 					aSigTemp.ZeroLevel = reader.ReadDouble();
 					aSigTemp.FullScale = reader.ReadDouble();
 					_model.ArithmeticSignals.Add(aSig);
