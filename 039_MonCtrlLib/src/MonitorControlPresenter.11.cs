@@ -65,7 +65,7 @@ namespace MonCtrlLib
 				_view.ScaleComboBox.SelectedIndex = 0;
 				// Every per-signal array is sized by NumberOfLabels, so index i refers to the same
 				// signal in all of them.
-				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
+				_model.CheckBoxShowSignal = new CheckBox[_model.NumberOfLabels];
 				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
 				_model.DefaultLabels = new Label[_model.NumberOfLabels];
 				_model.Variables = new Label[_model.NumberOfLabels];
@@ -78,13 +78,13 @@ namespace MonCtrlLib
 				_model.ScaledSignalMinimums = new double[_model.NumberOfLabels];
 				_model.SignalMax = new double[_model.NumberOfLabels];
 				_model.SignalMin = new double[_model.NumberOfLabels];
-				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
+				_model.CheckBoxShowSignal = new CheckBox[_model.NumberOfLabels];
 				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
 				for (int i = 0; i < _model.NumberOfLabels; i++)
 				{
 					// New checkboxes start at Left -30, left of the panel's client area, until
 					// layout code moves them into place.
-					_model.SignalCheckBoxes[i] = new CheckBox
+					_model.CheckBoxShowSignal[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
 						Left = -30,
@@ -93,7 +93,7 @@ namespace MonCtrlLib
 						Checked = true,
 						Parent = _view.Panel1
 					};
-					_model.SignalCheckBoxes[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
+					_model.CheckBoxShowSignal[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
 					_model.Rectangles[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),

@@ -37,7 +37,7 @@ namespace MonCtrlLib
             {
                 try
                 {
-                    if (_model.SignalCheckBoxes[x].Checked)
+                    if (_model.CheckBoxShowSignal[x].Checked)
                     {
                         visibleCount++;
                     }
@@ -90,7 +90,7 @@ namespace MonCtrlLib
 
                     // SignalCount can be larger than the two signal lists together; label sets
                     // past them are hidden.
-                    if (y < _model.Signals.Count + _model.ArithmeticSignals.Count && _model.SignalCheckBoxes[y].Checked)
+                    if (y < _model.Signals.Count + _model.ArithmeticSignals.Count && _model.CheckBoxShowSignal[y].Checked)
                     {
                         topLabel.Visible = true;
                         bottomLabel.Visible = true;

@@ -48,9 +48,9 @@ namespace MonCtrlLib
             // The highlighted marker is the one MouseState names: 1 for the first, 2 for the
             // second.
             if (_model.MouseState == 1)
-                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorHighlightColor);
+                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorActiveHandleColor);
             else
-                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorColor);
+                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorHandleColor);
             e.Graphics.FillPolygon(firstCursorBrush, cursorPoly);
             firstCursorBrush.Dispose();
 
@@ -60,9 +60,9 @@ namespace MonCtrlLib
             e.Graphics.DrawPolygon(darkRulerPen, cursorPoly);
             darkRulerPen.Dispose();
             if (_model.MouseState == 2)
-                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorHighlightColor);
+                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorActiveHandleColor);
             else
-                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorColor);
+                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorHandleColor);
             e.Graphics.FillPolygon(secondCursorBrush, cursorPoly);
             secondCursorBrush.Dispose();
         }

@@ -35,7 +35,7 @@ namespace MonCtrlLib
             // 0 column 0 is then assumed.
             M8hWFWHMsS(new Point(e.X, e.Y), ref index, ref subitem);
             // Selection is updated for either button, even when no editor or menu follows.
-            _model.SelectedIndex = index;
+            _model.SelectedSignal = index;
 
             if (e.Button == MouseButtons.Left)
             {
@@ -204,12 +204,12 @@ namespace MonCtrlLib
             // The monitor goes idle even if no signal is removed later.
             _model.MonitorState = MonitorState.idle;
 
-            if (_model.SelectedIndex >= _model.Signals.Count)
+            if (_model.SelectedSignal >= _model.Signals.Count)
             {
                 return;
             }
 
-            ISignal signal = _model.Signals[_model.SelectedIndex];
+            ISignal signal = _model.Signals[_model.SelectedSignal];
 
             _messageWindowService.ShowDialog(DialogType.Question,
                 new DialogConfiguration(string.Concat(signal.Name, "", ""), "",
@@ -223,7 +223,7 @@ namespace MonCtrlLib
             }
 
             // Removal shifts later signals down by one, so the legend and labels must be rebuilt.
-            _model.Signals.RemoveAt(_model.SelectedIndex);
+            _model.Signals.RemoveAt(_model.SelectedSignal);
 
             CuLhL0U0j2();
 
@@ -245,7 +245,7 @@ namespace MonCtrlLib
 
             // Copies each following label down one place; i + 1 reaches the old count, so the
             // label lists must hold at least one entry more than the signals.
-            for (int i = _model.SelectedIndex; i < _model.Signals.Count; i++)
+            for (int i = _model.SelectedSignal; i < _model.Signals.Count; i++)
             {
                 _model.ValueLabels[i].Text = _model.ValueLabels[i + 1].Text;
                 _model.NameLabels[i].Text = _model.NameLabels[i + 1].Text;

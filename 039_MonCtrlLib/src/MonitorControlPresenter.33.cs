@@ -46,7 +46,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            this._view.ListViewLegend.BackColor = this.MonCtrlStyle.LegendBackColor;
+            this._view.ListViewLegend.BackColor = this.MonCtrlStyle.LegendBackGroundColor;
 
             TextFormatFlags flags = TextFormatFlags.Default;
             Rectangle bounds = e.Bounds;
@@ -78,7 +78,7 @@ namespace MonCtrlLib
                     Pen pen = null;
                     // The selected row takes precedence over the signal's own style, so the
                     // highlighted line always uses SelectedSignalStyle.
-                    if (e.ItemIndex == this._model.SelectedItemIndex)
+                    if (e.ItemIndex == this._model.SelectedSignal)
                     {
                         Pen selectedPen = new Pen(this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Color, this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Width);
                         selectedPen.DashStyle = this.MonCtrlStyle.SelectedSignalStyle.LineStyle.DashStyle;
@@ -118,7 +118,7 @@ namespace MonCtrlLib
                 // Text columns get a filled cell with a drawn border. GridLines is turned off so
                 // the control's own grid does not double these borders.
                 SolidBrush cellBackBrush = new SolidBrush(this.MonCtrlStyle.LegendCellBackColor);
-                e.SubItem.ForeColor = this.MonCtrlStyle.LegendForeColor;
+                e.SubItem.ForeColor = this.MonCtrlStyle.LegendTextColor;
                 this._view.ListViewLegend.GridLines = false;
 
                 using (Pen borderPen = new Pen(this.MonCtrlStyle.LegendBorderColor))
@@ -181,7 +181,7 @@ namespace MonCtrlLib
                     return;
                 }
 
-                e.Graphics.DrawString(e.Header.Text, this.MonCtrlStyle.LegendHeaderFont, Brushes.Black, e.Bounds, sf);
+                e.Graphics.DrawString(e.Header.Text, this.MonCtrlStyle.LegendTitleFont, Brushes.Black, e.Bounds, sf);
             }
         }
 
@@ -245,7 +245,7 @@ namespace MonCtrlLib
 
                         // The legend highlight follows the moved selection, so the selected sample
                         // line matches the control target.
-                        this._model.SelectedItemIndex = this._model.ControlCheckedCheckBoxId;
+                        this._model.SelectedSignal = this._model.ControlCheckedCheckBoxId;
 
                         if (this._model.CheckBoxColor[this._model.ControlCheckedCheckBoxId].Checked)
                         {
@@ -325,7 +325,7 @@ namespace MonCtrlLib
 
             // The selected index drives the highlighted sample line and the graph. It is set on
             // both select and deselect events, using the changed item's index.
-            this._model.SelectedItemIndex = e.Item.Index;
+            this._model.SelectedSignal = e.Item.Index;
             this._view.ChartCtrl.Refresh();
         }
     }

@@ -35,14 +35,14 @@ namespace MonCtrlLib
                 && _model.LastSignalCount == signalCount
                 && _model.LastHeight == listView.Height
                 && _model.LastWidth == listView.Width
-                && _model.SelectedIndex == _model.LastSelectedIndex)
+                && _model.SelectedSignal == _model.LastSelectedIndex)
             {
                 return;
             }
 
             // The snapshot is stored before any control is moved, so the next call compares
             // against the state this pass lays out.
-            _model.LastSelectedIndex = _model.SelectedIndex;
+            _model.LastSelectedIndex = _model.SelectedSignal;
             _model.LastHeight = listView.Height;
             _model.LastWidth = listView.Width;
             _model.LastItemBounds = rect;
@@ -77,7 +77,7 @@ namespace MonCtrlLib
                 {
                     rect = listView.Items[row].SubItems[column].Bounds;
 
-                    if (row == _model.SelectedIndex)
+                    if (row == _model.SelectedSignal)
                     {
                         // Editors scrolled out of the visible area are hidden
                         if (rect.Top < 20 || rect.Top >= listView.Height)

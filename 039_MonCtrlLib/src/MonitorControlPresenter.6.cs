@@ -86,14 +86,14 @@ namespace MonCtrlLib
                             || dataValue == 9.87654321e+09
                             || dataValue == 1.122334455667789e+17)
                         {
-                            this._model.MeasurementData[iSignal, dataIndex] = dataValue;
+                            this._model.DisplayBuffer[iSignal, dataIndex] = dataValue;
                         }
                         else
                         {
                             // Masking works on the value truncated to an unsigned integer, so only
                             // the selected bits remain; e.g. 13.7 with mask 0x6 gives 13 & 6 = 4.
                             uint data = (uint)dataValue & this._model.Signals[iSignal].Mask;
-                            this._model.MeasurementData[iSignal, dataIndex] = data;
+                            this._model.DisplayBuffer[iSignal, dataIndex] = data;
                         }
                         dataIndex++;
                         position++;
@@ -143,29 +143,29 @@ namespace MonCtrlLib
 
             // The data array is used as a ring: the index is advanced before writing and wraps to
             // 0 at DataLength.
-            this._model.DataIndex++;
-            if (this._model.DataIndex >= this._model.DataLength)
+            this._model.DisplayBufferFillIndex++;
+            if (this._model.DisplayBufferFillIndex >= this._model.DisplayBufferLen)
             {
-                this._model.DataIndex = 0;
+                this._model.DisplayBufferFillIndex = 0;
             }
             // ValidDataCount grows until the ring is full and then stays at DataLength.
-            if (this._model.ValidDataCount < this._model.DataLength)
+            if (this._model.DisplayBufferDataCounter < this._model.DisplayBufferLen)
             {
-                this._model.ValidDataCount++;
+                this._model.DisplayBufferDataCounter++;
             }
 
-            for (int iSignal = 0; iSignal < numberOfValues && iSignal < this._model.Signals.Count && iSignal <= this._model.MeasurementData.GetLength(0); iSignal++)
+            for (int iSignal = 0; iSignal < numberOfValues && iSignal < this._model.Signals.Count && iSignal <= this._model.DisplayBuffer.GetLength(0); iSignal++)
             {
                 if (this._model.Signals[iSignal].Mask == uint.MaxValue
                     || data[iSignal] == 9.87654321e+09
                     || data[iSignal] == 1.122334455667789e+17)
                 {
-                    this._model.MeasurementData[iSignal, this._model.DataIndex] = data[iSignal];
+                    this._model.DisplayBuffer[iSignal, this._model.DisplayBufferFillIndex] = data[iSignal];
                 }
                 else
                 {
                     bitMask = (uint)data[iSignal] & this._model.Signals[iSignal].Mask;
-                    this._model.MeasurementData[iSignal, this._model.DataIndex] = bitMask;
+                    this._model.DisplayBuffer[iSignal, this._model.DisplayBufferFillIndex] = bitMask;
                 }
             }
 
@@ -174,7 +174,7 @@ namespace MonCtrlLib
                 // Arithmetic signals occupy the rows after the physical signals, in the order of
                 // ArithmeticSignals.
                 int row = this._model.Signals.Count + startIndexArithmeticSignals;
-                if (row > this._model.MeasurementData.GetLength(0))
+                if (row > this._model.DisplayBuffer.GetLength(0))
                 {
                     return;
                 }
@@ -198,12 +198,12 @@ namespace MonCtrlLib
                 // computed with.
                 if (data[indexSignal1] == 9.87654321e+09 || data[indexSignal2] == 9.87654321e+09)
                 {
-                    this._model.MeasurementData[row, this._model.DataIndex] = 9.87654321e+09;
+                    this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = 9.87654321e+09;
                     continue;
                 }
                 if (data[indexSignal1] == 1.122334455667789e+17 || data[indexSignal2] == 1.122334455667789e+17)
                 {
-                    this._model.MeasurementData[row, this._model.DataIndex] = 1.122334455667789e+17;
+                    this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = 1.122334455667789e+17;
                     continue;
                 }
 
@@ -217,23 +217,23 @@ namespace MonCtrlLib
                         // it.
                         if (argument2 != 0d)
                         {
-                            this._model.MeasurementData[row, this._model.DataIndex] = argument1 / argument2;
+                            this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = argument1 / argument2;
                         }
                         else
                         {
-                            this._model.MeasurementData[row, this._model.DataIndex] = 9.87654321e+09;
+                            this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = 9.87654321e+09;
                         }
                         break;
 
                     case ArithmeticOperator.Operator.SUB:
-                        this._model.MeasurementData[row, this._model.DataIndex] = argument1 - argument2;
+                        this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = argument1 - argument2;
                         break;
 
                     case ArithmeticOperator.Operator.ADD:
-                        this._model.MeasurementData[row, this._model.DataIndex] = argument1 + argument2;
+                        this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = argument1 + argument2;
                         break;
                     case ArithmeticOperator.Operator.MUL:
-                        this._model.MeasurementData[row, this._model.DataIndex] = argument1 * argument2;
+                        this._model.DisplayBuffer[row, this._model.DisplayBufferFillIndex] = argument1 * argument2;
                         break;
                 }
             }
