@@ -284,18 +284,18 @@ namespace MonCtrlLib
             {
                 // The mutex is released after reading, so the flag is never accessed by two
                 // threads at once; it is not released if the read throws.
-                rREGF1Cx5w.WaitOne();
+                _mutex.WaitOne();
                 bool result = _model.IsMonitoring;
-                rREGF1Cx5w.ReleaseMutex();
+                _mutex.ReleaseMutex();
                 return result;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Writes take the same mutex as reads.
-                rREGF1Cx5w.WaitOne();
+                _mutex.WaitOne();
                 _model.IsMonitoring = value;
-                rREGF1Cx5w.ReleaseMutex();
+                _mutex.ReleaseMutex();
             }
         }
 

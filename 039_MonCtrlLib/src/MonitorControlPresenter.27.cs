@@ -81,14 +81,14 @@ namespace MonCtrlLib
             // than Entry and Pro save nothing.
             if (this.ComposerVersion == ComposerVersion.Entry)
             {
-                string _X = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                string _X = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
                 // call SaveConfiguration with the new configuration, and if we want to save all the current settings
                 SaveConfiguration(_X, saveWhenNoSignals);
             }
 
             if (this.ComposerVersion == ComposerVersion.Pro)
             {
-                string _Y = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                string _Y = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
                 // call SaveConfiguration with the new configuration, and if we want to save all the current settings
                 SaveConfiguration(_Y, saveWhenNoSignals);
             }
@@ -104,13 +104,13 @@ namespace MonCtrlLib
             {
                 case ComposerVersion.Entry:
                     {
-                        string _X = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                        string _X = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
 
                         return ReadConfiguration(_X, false, reading);
                     }
                 case ComposerVersion.Pro:
                     {
-                        string _Y = this.iokGMvgopW.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                        string _Y = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
 
                         // The Pro file is always read with the third argument true, whatever was
                         // passed in reading.

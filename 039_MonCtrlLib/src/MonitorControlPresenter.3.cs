@@ -195,13 +195,13 @@ namespace MonCtrlLib
             }
             catch (ThreadAbortException ex)
             {
-                this.R2uG2PPdTj.Warn("abort monitor file converting thread");
+                this._logger.Warn("abort monitor file converting thread");
                 // On abort the method returns right away and skips the trailing delay.
                 return;
             }
             catch (Exception ex)
             {
-                this.R2uG2PPdTj.Warn("throw unexpected exception=" + (object)ex);
+                this._logger.Warn("throw unexpected exception=" + (object)ex);
                 YZHoptaO6UB121JXa1w(this._model, ex);
             }
             kOiWuvNlR5x0QVn3mwM(3000);
@@ -228,7 +228,7 @@ namespace MonCtrlLib
             double num = GetTotalSizeOfTemporaryFilesMB() * _model.MonitorSettings.SampleInterval / monitorDataLength;
             if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() - num < _model.MonitorSettings.MinimumFreeDiskSpace)
             {
-                this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
+                this._logger.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
@@ -250,7 +250,7 @@ namespace MonCtrlLib
             // thread has finished.
             if (NHxtXQadOYeNyBMyfO8(_model) != null)
             {
-                this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + NHxtXQadOYeNyBMyfO8(_model));
+                this._logger.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + NHxtXQadOYeNyBMyfO8(_model));
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
@@ -297,11 +297,11 @@ namespace MonCtrlLib
             }
             catch (ThreadAbortException ex)
             {
-                this.R2uG2PPdTj.Warn("aborted monitor data enlarging thread");
+                this._logger.Warn("aborted monitor data enlarging thread");
             }
             catch (Exception ex)
             {
-                this.R2uG2PPdTj.Warn("throw unexpected exception=" + (object)ex);
+                this._logger.Warn("throw unexpected exception=" + (object)ex);
                 IFO3UZaKSEDZC5Hv4eV(this._model, ex);
             }
         }

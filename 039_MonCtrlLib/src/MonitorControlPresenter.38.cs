@@ -148,7 +148,7 @@ namespace MonCtrlLib
         {
             // Saving uses the current monitor settings, kBQGRInkuY. saveWhenNoSignals is passed
             // through unchanged.
-            return LTxGv33C1K.SaveConfiguration(fileName, _model, saveWhenNoSignals);
+            return _configurationProvider.SaveConfiguration(fileName, _model, saveWhenNoSignals);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace MonCtrlLib
                 // early. It is reset in finally on every path.
                 _model.SettingsAreLoading = true;
  
-                var config = LTxGv33C1K.ReadConfigurationSerialized(serializedConfiguration, _model);
+                var config = _configurationProvider.ReadConfigurationSerialized(serializedConfiguration, _model);
 
                 if (config == null)
                 {
@@ -265,7 +265,7 @@ namespace MonCtrlLib
             {
                 _model.SettingsAreLoading = true;
 
-                IMonitorConfiguration config = LTxGv33C1K.LoadConfiguration(sFileName, reportErrorToUser, _model); 
+                IMonitorConfiguration config = _configurationProvider.LoadConfiguration(sFileName, reportErrorToUser, _model); 
                 if (config == null)
                 {
                     return -1;

@@ -87,7 +87,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             // mode; a No returns -1 and leaves the display in file mode with its signals cleared.
             if (_model.MonitorMode == MonitorMode.FileData)
             {
-                this.QaZGBoW1Ix.ShowDialog(
+                this._messageWindowService.ShowDialog(
                     DialogType.YesNo,
                     new DialogConfiguration(
                         string.Concat(
@@ -107,7 +107,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     null
                 );
 
-                if (this.QaZGBoW1Ix.LastDialogResult == System.Windows.MessageBoxResult.No)
+                if (this._messageWindowService.LastDialogResult == System.Windows.MessageBoxResult.No)
                 {
                     return rc;
                 }

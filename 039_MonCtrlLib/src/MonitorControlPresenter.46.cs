@@ -57,7 +57,7 @@ namespace MonCtrlLib
             // file replaces them in the model. They are restored afterwards so the view keeps
             // pointing at the original files.
             List<string> copyOfFilesOnMonitor = new List<string>(_model.FilesOnMonitor);
-            string tempFile = fileSystem.Path.GetTempFileName();
+            string tempFile = _fileSystem.Path.GetTempFileName();
 
             WriteSampleSets(tempFile, firstSampleSet, lastSampleSet, sampleOffset);
             // IsAligning stays set while the rewritten data is loaded and the display buffer is
@@ -66,7 +66,7 @@ namespace MonCtrlLib
             LoadSampleSets(tempFile);
             // The temporary file is deleted right after loading. If writing or loading throws, it
             // is left behind and IsAligning stays true.
-            fileSystem.File.Delete(tempFile);
+            _fileSystem.File.Delete(tempFile);
 
             _model.FilesOnMonitor = copyOfFilesOnMonitor;
             _model.CurrentSampleSet = currentSampleSet;

@@ -109,8 +109,8 @@ namespace MonCtrlLib
             }
             catch (Exception exception)
             {
-                this.R2uG2PPdTj.LogError(string.Concat("".Translate(), "", exception.Message));
-                this.QaZGBoW1Ix.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { "".Translate(), "", "".Translate(), "", exception.Message }), "".Translate(), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
+                this._logger.LogError(string.Concat("".Translate(), "", exception.Message));
+                this._messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { "".Translate(), "", "".Translate(), "", exception.Message }), "".Translate(), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
             }
         }
         /// <summary>  
