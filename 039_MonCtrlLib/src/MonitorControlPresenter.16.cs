@@ -101,7 +101,7 @@ namespace MonCtrlLib
             {
                 if (_model.IsChannelLimitReached)
                 {
-                    _logger.Information(_("Double-&Click&") + " " + _("to restore control defaults."));
+                    _logger.Info(_("Double-&Click&") + " " + _("to restore control defaults."));
                     _messageWindowService.ShowDialog(
                         DialogType.Information,
                         new DialogConfiguration(

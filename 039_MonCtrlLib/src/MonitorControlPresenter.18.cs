@@ -248,7 +248,7 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                _logger.WriteEx($"Got error selecting Signal, {ex.Message}");
+                _logger.Error($"Got error selecting Signal, {ex.Message}");
             }
         }
 

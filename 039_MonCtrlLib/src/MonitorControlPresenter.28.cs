@@ -85,7 +85,7 @@ namespace MonCtrlLib
         bool saved = this.SaveFile(saveFileDialog.FileName, 0, 0, 0);
         if (saved)
         {
-          this._logger.LogInformation(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
+          this._logger.Info(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
           FormsMessageBox.Show(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED), Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           this._model.FilesOnMonitor.Clear();
           this._model.FilesOnMonitor.Add(saveFileDialog.FileName);
@@ -307,7 +307,7 @@ namespace MonCtrlLib
           default:
             // An unknown header is logged and reported, and the method returns 0 with fileVersion
             // left at 0.
-            this._logger.LogError(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
+            this._logger.Error(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
             _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_ERROR), new System.Guid(Constants.mon_ctrl.GlobalConst.InvalidFileDialogId), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
             break;
         }

@@ -33,7 +33,7 @@ namespace MonCtrlLib
             if (_model.DataEnlargingException == null)
                 return true;
 
-            _logger.LogError($"MonitorControlPresenter.BackupCurMonitor: {_model.DataEnlargingException}");
+            _logger.Error($"MonitorControlPresenter.BackupCurMonitor: {_model.DataEnlargingException}");
             _messageWindowService.ShowDialog(DialogType.Error,
                 new DialogConfiguration(
                     $"Exception:\nEnlarging monitor data threw an exception: {_model.DataEnlargingException}",
@@ -78,7 +78,7 @@ namespace MonCtrlLib
                 }
                 catch (Exception e)
                 {
-                    _logger.LogError($"MonitorControlPresenter.ReadMonitorDataFile: {e}");
+                    _logger.Error($"MonitorControlPresenter.ReadMonitorDataFile: {e}");
                     _messageWindowService.ShowDialog(DialogType.Error,
                         new DialogConfiguration("Error", "Exception:\nGetting monitor name threw an exception.",
                             new Guid("B96C24EB-E904-40FF-A93C-0CC4960246B8")));
@@ -107,7 +107,7 @@ namespace MonCtrlLib
                 }
                 catch (Exception e)
                 {
-                    _logger.LogError($"MonitorControlPresenter.ReadMonitorDataFile, deleting {tempPath}: {e}");
+                    _logger.Error($"MonitorControlPresenter.ReadMonitorDataFile, deleting {tempPath}: {e}");
                 }
             }
 
@@ -416,7 +416,7 @@ namespace MonCtrlLib
             }
             catch (Exception e)
             {
-                _logger.LogError($"MonitorControlPresenter.MonitorDataLoadingThread {_model.CurMonitorPath}: {e}");
+                _logger.Error($"MonitorControlPresenter.MonitorDataLoadingThread {_model.CurMonitorPath}: {e}");
                 var ex1 = new Exception($"Exception:\nLoading monitor data {_model.CurMonitorPath} threw an exception: {e}");
                 // Data keys 0 and 1 carry the message window kind and its ID, presumably read by
                 // whoever shows this exception to the user.

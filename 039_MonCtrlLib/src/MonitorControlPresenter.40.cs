@@ -158,7 +158,7 @@ namespace MonCtrlLib
             {
                 // An indexing or formatting error is only logged. The layout below still runs, so
                 // the row keeps its positions even when some texts are stale.
-                _logger.WriteError("Unexpected error detected" + ex.Message);
+                _logger.Error("Unexpected error detected" + ex.Message);
             }
             // Each field is placed 4 px right of the previous one, in this order, so each line
             // depends on the Right of the control placed before it.

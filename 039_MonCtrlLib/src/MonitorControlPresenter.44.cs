@@ -78,7 +78,7 @@ namespace MonCtrlLib
                                         }
                                         catch (Exception e1)
                                         {
-                                            _logger.LogError(Resource.ON_CLOSING_EXCEPTION + sourceFile + " " +
+                                            _logger.Error(Resource.ON_CLOSING_EXCEPTION + sourceFile + " " +
                                                 e1.Message);
                                         }
                                         // Every early return must undo the pause and cursor change
@@ -127,7 +127,7 @@ namespace MonCtrlLib
                                             }
                                             catch (Exception e2)
                                             {
-                                                _logger.LogError(e2.Message + " " + saveFileDialog.FileName);
+                                                _logger.Error(e2.Message + " " + saveFileDialog.FileName);
                                                 _messageWindowService.ShowDialog(DialogType.Error,
                                                     new DialogConfiguration(Resource.ERROR_DELETE_FILE,
                                                     Resource.ERROR_MESG, Guid.Parse("6f1c2a4e-3b5d-4e7f-9a8b-0c1d2e3f4a5b"),
@@ -173,7 +173,7 @@ namespace MonCtrlLib
                                         ExportPng(saveFileDialog.FileName, startTime,
                                                             time, dialogExportGraph.Comment);
                                     }
-                                    _logger.LogInformation((String.Concat(Resource.EXPORT_TO_FILE, " ",
+                                    _logger.Info((String.Concat(Resource.EXPORT_TO_FILE, " ",
                                         saveFileDialog.FileName)));
                                     _messageWindowService.ShowDialog(DialogType.Message,
                                         new DialogConfiguration(saveFileDialog.FileName,
@@ -257,7 +257,7 @@ namespace MonCtrlLib
                             }
                             else
                             {
-                                _logger.LogError(Resource.INVALID_FILE_TYPE);
+                                _logger.Error(Resource.INVALID_FILE_TYPE);
                                 _messageWindowService.ShowDialog(DialogType.Error, 
                                     new DialogConfiguration(Resource.INVALID_FILE_TYPE,
                                     Resource.ERROR_MESG, Guid.Parse("430b1d0f-993c-4c4a-859e-94a011a49b1e"),
@@ -428,7 +428,7 @@ namespace MonCtrlLib
             }
             catch (Exception e)
             {
-                _logger.LogError((Resource.ERROR_EXPORT_TO_FILE + " " + e.Message));
+                _logger.Error((Resource.ERROR_EXPORT_TO_FILE + " " + e.Message));
                 _messageWindowService.ShowDialog(DialogType.Error, 
                     new DialogConfiguration(Resource.ERROR_EXPORT_TO_FILE + "\n" + 
                     Resource.EXCEPTION_OF_TYPE + " " + e.Message,

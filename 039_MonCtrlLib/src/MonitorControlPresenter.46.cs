@@ -176,7 +176,7 @@ namespace MonCtrlLib
                             break;
 
                         default:
-                            this._logger.LogError(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
+                            this._logger.Error(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
 
                             this._messageWindowService.ShowDialog(
                                 DialogType.Error,
@@ -191,7 +191,7 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                this._logger.LogError("Error reading the header of file " + filename + ": " + ex.Message);
+                this._logger.Error("Error reading the header of file " + filename + ": " + ex.Message);
                 headerSize = 0;
             }
 

@@ -109,7 +109,7 @@ namespace MonCtrlLib
             }
             catch (Exception exception)
             {
-                this._logger.LogError(string.Concat("".Translate(), "", exception.Message));
+                this._logger.Error(string.Concat("".Translate(), "", exception.Message));
                 this._messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { "".Translate(), "", "".Translate(), "", exception.Message }), "".Translate(), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
             }
         }

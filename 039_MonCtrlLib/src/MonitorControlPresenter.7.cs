@@ -191,20 +191,20 @@ namespace MonCtrlLib
 				SaveFileInternal();
 			}
 			catch (ThreadAbortException) {
-				_logger.LogError("Saving of binary file thread aborted - clean up temp files");
+				_logger.Error("Saving of binary file thread aborted - clean up temp files");
 				try
 				{
 					_fileSystem.File.Delete(_model.FilePath);
 				}
 				catch (Exception ex)
 				{
-					_logger.LogError("Deletion of stale rolling memory backup file failed for {0} err: " + _model.FilePath + "? " + ex.ToString());
+					_logger.Error("Deletion of stale rolling memory backup file failed for {0} err: " + _model.FilePath + "? " + ex.ToString());
                 }
                 return;
 			}
 			catch (Exception ex2)
 			{
-				_logger.LogError("Saving of binary file failed - clean up temp files for {0}" + _model.FilePath + "? " + ex2.ToString());
+				_logger.Error("Saving of binary file failed - clean up temp files for {0}" + _model.FilePath + "? " + ex2.ToString());
 				// The exception is kept so that SaveFileWithProgress can report it after the
 				// progress window closes.
 				_model.FileSavingException = ex2;
@@ -222,7 +222,7 @@ namespace MonCtrlLib
             // files before writing starts.
             if (GetFreeSpaceMB(_fileSystem.Directory.GetDirectoryRoot(directory)) - GetTotalSizeOfTemporaryFilesMB() < 100d)
             {
-                _logger.LogError(Resources.ResourceManager.GetString("MSG_MYDOCUMENTSTEXT") + "  " +
+                _logger.Error(Resources.ResourceManager.GetString("MSG_MYDOCUMENTSTEXT") + "  " +
                                     Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath);
                 _messageWindowService.ShowDialog(
                     DialogType.RetryCancelDialog,
@@ -262,7 +262,7 @@ namespace MonCtrlLib
             {
                 return true;
             }
-            _logger.LogError(Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "  " +
+            _logger.Error(Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "  " +
                                 _model.FileSavingException?.ToString() + "? " + _model.FilePath);
             _messageWindowService.ShowDialog(
                 DialogType.RetryCancelDialog,

@@ -207,12 +207,12 @@ namespace MonCtrlLib
             }
             catch (ThreadAbortException)
             {
-                _logger.DebugInfo("FileConvertingThread: Conversion thread aborted");
+                _logger.Debug("FileConvertingThread: Conversion thread aborted");
                 return;
             }
             catch (Exception ex)
             {
-                _logger.DebugInfo(("FileConvertingThread: Conversion error occurred for file '" + _model.TildeFileName + "'. Message: " + ex.Message));
+                _logger.Debug(("FileConvertingThread: Conversion error occurred for file '" + _model.TildeFileName + "'. Message: " + ex.Message));
                 // Stored for the caller to inspect after the thread ends instead of throwing
                 // across threads.
                 _model.FileConvertingException = ex;
