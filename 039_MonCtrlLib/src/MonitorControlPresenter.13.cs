@@ -80,9 +80,9 @@ namespace MonCtrlLib
 
                 isDataloggingView = false;
 
-                if (gshdpnt9OdU673xJYS2(MtFUeJtLlOupg2srNco(_fileSystem), o6oWZKvH6u()))
+                if (gshdpnt9OdU673xJYS2(_fileSystem.Directory, o6oWZKvH6u()))
                 {
-                    tokenData = TDaVgGyWmoUVfePadc8(MtFUeJtLlOupg2srNco(_fileSystem), o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
+                    tokenData = TDaVgGyWmoUVfePadc8(_fileSystem.Directory, o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
 
                     if (tokenData.Length != 0)
                     {
@@ -98,7 +98,7 @@ namespace MonCtrlLib
                             }
                         }
 
-                        tmpData = nCv3fwyhrWtYL8mNg6C(MtFUeJtLlOupg2srNco(_fileSystem), data, MDrmLDNy8GE604ofLp1(18236));
+                        tmpData = nCv3fwyhrWtYL8mNg6C(_fileSystem.Directory, data, MDrmLDNy8GE604ofLp1(18236));
 
                         // The reopen prompt is only shown when the chosen log actually holds data;
                         // an empty result skips it and leaves the normal view.
@@ -110,7 +110,7 @@ namespace MonCtrlLib
                                                             MessageBoxButton.YesNo, null, null,
                                                             ContentDisplayMethod.CopyButton, null, null, null), null, null);
 
-                            if (VgZnlUNIrP8BGSljrW1(_messageWindowService) == MessageBoxResult.Yes)
+                            if (_messageWindowService.Result == MessageBoxResult.Yes)
                             {
                                 CuLhL0U0j2();
                                 Emnh2tFCPG();
@@ -120,11 +120,11 @@ namespace MonCtrlLib
                                     // The number of loaded values is divided by the signal count
                                     // to get the number of records. The guard above keeps this
                                     // division away from zero signals.
-                                    hSKv7WtawgGB5DH0yLX(_model, tmpData.Length / _model.Signals.Count);
+                                    _model.NumberOfFiles = tmpData.Length / _model.Signals.Count;
                                 }
                                 else
                                 {
-                                    hSKv7WtawgGB5DH0yLX(_model, 0);
+                                    _model.NumberOfFiles = 0;
                                 }
 
                                 g3hBuVtE1KrwR92DeVf(_model, data);

@@ -17,15 +17,15 @@ namespace MonCtrlLib
             // Ratio of the stored length to the target length. The start method only lets this run
             // when the stored length divides evenly by the target, so with 1000 stored and 250
             // target the ratio is 4 and each source file turns into 4 new files.
-            int timeLevelRatio = _model.MonitorSettings.SampleInterval / MKqZmutYyET5vhxgymu(_model);
+            int timeLevelRatio = _model.MonitorSettings.SampleInterval / _model.LevelToConvertInto;
             BinaryWriter binaryWriter = null;
             hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
 
-            for (int fileIndex = 0; fileIndex < L0lSqgNzuwD3E7lxeUD(_model); fileIndex++)
+            for (int fileIndex = 0; fileIndex < _model.NumberOfFiles; fileIndex++)
             {
                 for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
                 {
-                    BinaryReader binaryReader = new BinaryReader((Stream)FDYC2Ytc4XafZodNjeK(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
+                    BinaryReader binaryReader = new BinaryReader((Stream)_fileSystem.File.Open(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
                     int newFileCount = 0;
                     // Each source file holds DataBufferLength samples per signal, and every sample
                     // is stretched to timeLevelRatio slots. The loop therefore walks
@@ -41,35 +41,35 @@ namespace MonCtrlLib
                         {
                             if (binaryWriter != null)
                             {
-                                q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                                binaryWriter.Close();
                                 binaryWriter = null;
                             }
                             string fileName = DIThuHK1oO(newTemporaryPath, timeLevelRatio * fileIndex + newFileCount, signalIndex);
                             newFileCount++;
-                            binaryWriter = new BinaryWriter((Stream)QKoWVqtg0NJIu5mRxNH(fileName, FileMode.Create));
+                            binaryWriter = new BinaryWriter((Stream)_fileSystem.File.Open(fileName, FileMode.Create));
                         }
 
                         if (binaryWriter != null)
                         {
                             if (j % timeLevelRatio == 0)
                             {
-                                double value = GuRLpItZgZ4Kq4vHA25(binaryReader);
-                                xi2J6ctk4PbrgVoHgpy(binaryWriter, value);
+                                double value = binaryReader.ReadDouble();
+                                binaryWriter.Write(value);
                             }
                             else
                             {
                                 // Gap slots between real samples get this marker value so they can
                                 // be told apart from measured data.
-                                xi2J6ctk4PbrgVoHgpy(binaryWriter, 1.122334455667789e17);
+                                binaryWriter.Write(1.122334455667789e17);
                             }
                         }
 
                         // The percentage counts source samples consumed (j / timeLevelRatio)
                         // against the total across all files and signals, so it rises from 0
                         // towards 100 once over the whole conversion.
-                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * _model.Signals.Count * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (L0lSqgNzuwD3E7lxeUD(_model) * _model.Signals.Count * DataBufferLength)));
+                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * _model.Signals.Count * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (_model.NumberOfFiles * _model.Signals.Count * DataBufferLength)));
                     }
-                    LfQ7OptzUKocEgo7OnJ(binaryReader);
+                    binaryReader.Close();
                 }
             }
 
@@ -77,14 +77,14 @@ namespace MonCtrlLib
             // reaches.
             if (binaryWriter != null)
             {
-                q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                binaryWriter.Close();
                 binaryWriter = null;
             }
 
             g3hBuVtE1KrwR92DeVf(_model, newTemporaryPath);
             // The stored file count grows by the ratio because each source file was expanded into
             // timeLevelRatio files.
-            hSKv7WtawgGB5DH0yLX(_model, timeLevelRatio * L0lSqgNzuwD3E7lxeUD(_model));
+            _model.NumberOfFiles = timeLevelRatio * _model.NumberOfFiles;
 
             // Holds the tail that does not fill a whole file. Slots that nothing writes keep the
             // 9.87654321e9 value, which is also used as filler when enlarging.
@@ -109,48 +109,48 @@ namespace MonCtrlLib
                 // Expands the in-memory buffer in the same way. Every full DataBufferLength block
                 // goes into a new file after the existing ones. A trailing partial block gets no
                 // writer and lands in doubleArray.
-                for (int j = 0; j < MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio; j++)
+                for (int j = 0; j < _model.DataBufferFillIndex * timeLevelRatio; j++)
                 {
                     if (j % DataBufferLength == 0)
                     {
                         if (binaryWriter != null)
                         {
-                            q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                            binaryWriter.Close();
                             binaryWriter = null;
                         }
                         // A file is opened only when at least one full buffer remains. Otherwise
                         // the writer stays null and the rest falls through to the in-memory
                         // branch.
-                        if (MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio - j >= DataBufferLength)
+                        if (_model.DataBufferFillIndex * timeLevelRatio - j >= DataBufferLength)
                         {
-                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), L0lSqgNzuwD3E7lxeUD(_model) + addedFileCount, signalIndex);
+                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), _model.NumberOfFiles + addedFileCount, signalIndex);
                             addedFileCount++;
-                            binaryWriter = new BinaryWriter((Stream)QKoWVqtg0NJIu5mRxNH(fileName, FileMode.Create));
+                            binaryWriter = new BinaryWriter((Stream)_fileSystem.File.Open(fileName, FileMode.Create));
                         }
                     }
 
                     if (binaryWriter != null)
                     {
                         if (j % timeLevelRatio == 0)
-                            xi2J6ctk4PbrgVoHgpy(binaryWriter, ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[j / timeLevelRatio]);
+                            binaryWriter.Write(((double[])((object[])_model.DataBuffer)[signalIndex])[j / timeLevelRatio]);
                         else
-                            xi2J6ctk4PbrgVoHgpy(binaryWriter, 1.122334455667789e17);
+                            binaryWriter.Write(1.122334455667789e17);
                     }
                     else
                     {
                         if (j % timeLevelRatio == 0)
-                            doubleArray[signalIndex][j % DataBufferLength] = ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[j / timeLevelRatio];
+                            doubleArray[signalIndex][j % DataBufferLength] = ((double[])((object[])_model.DataBuffer)[signalIndex])[j / timeLevelRatio];
                         else
                             doubleArray[signalIndex][j % DataBufferLength] = 1.122334455667789e17;
                     }
                 }
             }
 
-            hSKv7WtawgGB5DH0yLX(_model, L0lSqgNzuwD3E7lxeUD(_model) + addedFileCount);
+            _model.NumberOfFiles = _model.NumberOfFiles + addedFileCount;
 
             if (binaryWriter != null)
             {
-                q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                binaryWriter.Close();
                 binaryWriter = null;
             }
 
@@ -160,23 +160,23 @@ namespace MonCtrlLib
             {
                 for (int k = 0; k < DataBufferLength; k++)
                 {
-                    ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[k] = doubleArray[signalIndex][k];
+                    ((double[])((object[])_model.DataBuffer)[signalIndex])[k] = doubleArray[signalIndex][k];
                 }
             }
 
             // The new in-memory length is the expanded length modulo the buffer size. That loop
             // reads it back, so it has to be set before the final copy.
-            d41Z1qtf2YnJuSWI7wY(_model, MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio % DataBufferLength);
+            d41Z1qtf2YnJuSWI7wY(_model, _model.DataBufferFillIndex * timeLevelRatio % DataBufferLength);
 
             for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
-                for (int k = 0; k < MYMxVotmslVJdEwSmZR(_model); k++)
+                for (int k = 0; k < _model.DataBufferFillIndex; k++)
                 {
-                    ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[k] = doubleArray[signalIndex][k];
+                    ((double[])((object[])_model.DataBuffer)[signalIndex])[k] = doubleArray[signalIndex][k];
                 }
             }
 
-            OKPiaaaJQ2vrAIH6Qhj(_model.MonitorSettings, MKqZmutYyET5vhxgymu(_model));
+            OKPiaaaJQ2vrAIH6Qhj(_model.MonitorSettings, _model.LevelToConvertInto);
             CuLhL0U0j2();
             // -1 is passed after the rates have been updated and the buffers rebuilt, so the
             // display reloads from the rewritten data.
