@@ -62,19 +62,19 @@ namespace MonCtrlLib
             if (_view == null || _disposed || _model.IsUpdating) return;
 
             // The first resize only records the height, which keeps the divisor below non-zero.
-            if (_model.LastChartHeight == 0)
+            if (_model.OldHeight == 0)
             {
-                _model.LastChartHeight = _view.ChartCtrl.Height;
+                _model.OldHeight = _view.ChartCtrl.Height;
             }
 
-            if (_model.LastChartHeight == _view.ChartCtrl.Height) return;
+            if (_model.OldHeight == _view.ChartCtrl.Height) return;
 
             // adjust vertical scroll bar properties
-            int maximum = _view.ChartCtrl.Height * _view.VScrollBar.Maximum / _model.LastChartHeight;
+            int maximum = _view.ChartCtrl.Height * _view.VScrollBar.Maximum / _model.OldHeight;
             // Both values scale by newHeight / LastChartHeight with integer division, which
             // truncates. For example, going from height 200 to 300 turns Maximum 400 into 600 and
             // Value 100 into 150.
-            int value = _view.ChartCtrl.Height * _view.VScrollBar.Value / _model.LastChartHeight;
+            int value = _view.ChartCtrl.Height * _view.VScrollBar.Value / _model.OldHeight;
 
             // Value is zeroed before Maximum changes, so the old Value never lies outside the new
             // range while it is being set. WinForms throws ArgumentOutOfRangeException when Value
@@ -85,7 +85,7 @@ namespace MonCtrlLib
 
             _view.ChartCtrl.Invalidate();
 
-            _model.LastChartHeight = _view.ChartCtrl.Height;
+            _model.OldHeight = _view.ChartCtrl.Height;
         }
 
         public void chartCtrl_MouseDown(object sender, MouseEventArgs e)

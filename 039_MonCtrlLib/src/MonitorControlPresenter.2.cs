@@ -110,7 +110,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 // signalValueListLength keep whatever their slot already holds.
                 for (var signalIndex = 0; signalIndex < signalValueListLength && signalIndex < _model.Signals.Count; signalIndex++)
                 {
-                    _model.ValueBuffer[signalIndex][_model.NoOfReceivedPackages] = signalValueList[signalIndex];
+                    _model.DataBuffer[signalIndex][_model.DataBufferFillIndex] = signalValueList[signalIndex];
 
                     // A missing value on the signal that last violated its limits keeps the
                     // violation flag set. So a gap in the data does not clear an active violation.
@@ -138,14 +138,14 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     _model.LimitViolationSignalIndex = -1;
                 }
 
-                _model.NoOfReceivedPackages++;
+                _model.DataBufferFillIndex++;
 
-                if (_model.NoOfReceivedPackages < DataBufferLength)
+                if (_model.DataBufferFillIndex < DataBufferLength)
                 {
                     return;
                 }
 
-                _model.NoOfReceivedPackages = 0;
+                _model.DataBufferFillIndex = 0;
 
                 // The space check runs only when a buffer is full. It needs the reserve plus one
                 // temporary file per signal. When space is short, the full buffer is neither
@@ -166,10 +166,10 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                         // saved.
                         if (itemIndex < _model.SaveItemList.Count)
                         {
-                            _model.SaveItemList[itemIndex].Add(_model.ValueBuffer[itemIndex][sampleIndex]);
+                            _model.SaveItemList[itemIndex].Add(_model.DataBuffer[itemIndex][sampleIndex]);
                         }
 
-                        _model.ValueBuffer[itemIndex][sampleIndex] = noValue;
+                        _model.DataBuffer[itemIndex][sampleIndex] = noValue;
                     }
                 }
 

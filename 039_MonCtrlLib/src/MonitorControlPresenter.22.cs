@@ -44,8 +44,8 @@ namespace MonCtrlLib
                 // since the last call; otherwise the old text stays and only the position below is
                 // recomputed.
                 if (forceRefresh ||
-                    leftTime != _model.LastLeftCursorTime ||
-                    GetLeftCursorX() != _model.LastLeftCursorX)
+                    leftTime != _model.OldSecondsLeft ||
+                    GetLeftCursorX() != _model.OldCursorLeft)
                 {
                     leftText = "";
 
@@ -133,10 +133,10 @@ namespace MonCtrlLib
                 // The left cursor's time and x also count here, because the right labels can be
                 // placed against the left cursor below.
                 if (forceRefresh ||
-                    rightTime != _model.LastRightCursorTime ||
-                    leftTime != _model.LastLeftCursorTime ||
-                    GetLeftCursorX() != _model.LastLeftCursorX ||
-                    GetRightCursorX() != _model.LastRightCursorX)
+                    rightTime != _model.OldSecondsRight ||
+                    leftTime != _model.OldSecondsLeft ||
+                    GetLeftCursorX() != _model.OldCursorLeft ||
+                    GetRightCursorX() != _model.OldCursorRight)
                 {
                     rightText = "";
 
@@ -210,10 +210,10 @@ namespace MonCtrlLib
 
             // Saving these after both sections lets the next call skip rebuilding text while
             // nothing has moved.
-            _model.LastLeftCursorTime = leftTime;
-            _model.LastRightCursorTime = rightTime;
-            _model.LastLeftCursorX = GetLeftCursorX();
-            _model.LastRightCursorX = GetRightCursorX();
+            _model.OldSecondsLeft = leftTime;
+            _model.OldSecondsRight = rightTime;
+            _model.OldCursorLeft = GetLeftCursorX();
+            _model.OldCursorRight = GetRightCursorX();
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace MonCtrlLib
 
                 iCustomLogger.LogInfo(caption + " : " + message);
 
-                messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Information,
+                _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Information,
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
                         message,
                         caption,
@@ -275,14 +275,14 @@ namespace MonCtrlLib
                 }
             }
 
-            messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.TaskDialog,
+            _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.TaskDialog,
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
                         "The monitor is set to state 'Running'. Do you want to Pause the monitor",
                         "Stop Monitor",
                         Guid.Parse(MonitorControlConstants.PauseMonitorMsg),
                         allowCancel ? System.Windows.MessageBoxButton.YesNoCancel : System.Windows.MessageBoxButton.YesNo), null, null);
 
-            result = messageWindowService.Result;
+            result = _messageWindowService.Result;
 
             if (result == MessageBoxResult.Cancel)
             {

@@ -33,8 +33,8 @@ namespace MonCtrlLib
             if (!select
                 && rect == _model.LastItemBounds
                 && _model.LastSignalCount == signalCount
-                && _model.LastHeight == listView.Height
-                && _model.LastWidth == listView.Width
+                && _model.ListViewHeight == listView.Height
+                && _model.ListViewWidth == listView.Width
                 && _model.SelectedSignal == _model.LastSelectedIndex)
             {
                 return;
@@ -43,8 +43,8 @@ namespace MonCtrlLib
             // The snapshot is stored before any control is moved, so the next call compares
             // against the state this pass lays out.
             _model.LastSelectedIndex = _model.SelectedSignal;
-            _model.LastHeight = listView.Height;
-            _model.LastWidth = listView.Width;
+            _model.ListViewHeight = listView.Height;
+            _model.ListViewWidth = listView.Width;
             _model.LastItemBounds = rect;
             _model.LastSignalCount = signalCount;
 

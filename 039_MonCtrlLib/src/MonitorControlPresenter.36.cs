@@ -17,7 +17,7 @@ namespace MonCtrlLib {
 
             // Skips work while the model itself writes the GUI, so programmatic text changes do
             // not trigger validation.
-            if (this._view == null || this.isDisposed || this._model.IsUpdatingGui)
+            if (this._view == null || this._disposed || this._model.IsUpdatingGui)
                 return;
 
             // Regions index measured signals first, then calculated signals, so a region at or
@@ -26,7 +26,7 @@ namespace MonCtrlLib {
             {
                 if (this._model.Signals[this._model.SelectedRegion].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
-                    logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
+                    _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
                     return;
@@ -35,7 +35,7 @@ namespace MonCtrlLib {
                 // keeps its old value, yet the code below still runs with the rejected number.
                 if (minValue >= this._model.Signals[this._model.SelectedRegion].MaxValue)
                 {
-                    logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
+                    _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
                 }
@@ -48,7 +48,7 @@ namespace MonCtrlLib {
             {
                 if (this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
-                    logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
+                    _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
                     return;
@@ -56,7 +56,7 @@ namespace MonCtrlLib {
 
                 if (minValue >= this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue)
                 {
-                    logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
+                    _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
                     // For a calculated signal a too-high minimum is still accepted; the maximum is

@@ -127,7 +127,7 @@ namespace MonCtrlLib
             {
                 GetProgressWindow().Progress = 0;
 
-                using (var header = new BinaryReader(File.Open(_model.CurMonitorPath, FileMode.Open, FileAccess.Read)))
+                using (var header = new BinaryReader(File.Open(_model.NameOfFileToRead, FileMode.Open, FileAccess.Read)))
                 {
                     var futurMajorMinReq = header.ReadString();
 
@@ -416,8 +416,8 @@ namespace MonCtrlLib
             }
             catch (Exception e)
             {
-                _logger.Error($"MonitorControlPresenter.MonitorDataLoadingThread {_model.CurMonitorPath}: {e}");
-                var ex1 = new Exception($"Exception:\nLoading monitor data {_model.CurMonitorPath} threw an exception: {e}");
+                _logger.Error($"MonitorControlPresenter.MonitorDataLoadingThread {_model.NameOfFileToRead}: {e}");
+                var ex1 = new Exception($"Exception:\nLoading monitor data {_model.NameOfFileToRead} threw an exception: {e}");
                 // Data keys 0 and 1 carry the message window kind and its ID, presumably read by
                 // whoever shows this exception to the user.
                 ex1.Data.Add(0, "msgWindowHeader");                                             // Message window flag
