@@ -38,7 +38,7 @@ namespace MonCtrlLib
             if (!new FileInfo(filePath).Exists)
             {
                 _logger.Info("The selected file was not found" + ": " + filePath);
-                _messageWindowService.ShowDialog(DialogType.Ok,
+                _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration("The selected file was not found" + ": " + filePath,
                         "Error", new Guid("3f6b2a41-8c1d-4e57-9a20-6d4e5b7c8a91")),
                     null, null);
@@ -57,7 +57,7 @@ namespace MonCtrlLib
             if (remainingSpaceMB < 10)
             {
                 _logger.Info("Not enough free space" + ": " + "There is not enough free space on the target disk to create the new file.");
-                _messageWindowService.ShowDialog(DialogType.Ok,
+                _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration("There is not enough free space on the target disk to create the new file.",
                         "Not enough free space", new Guid("b1e7d3c9-2a64-4f08-8e15-7c92a0d4f6e3")),
                     null, null);
@@ -102,7 +102,7 @@ namespace MonCtrlLib
             if (_model.FileConvertingException != null)
             {
                 _logger.Info("The conversion has failed." + ": " + _model.FileConvertingException?.Message);
-                _messageWindowService.ShowDialog(DialogType.Ok,
+                _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration(
                         "The conversion has failed." + "\r\n" + "Details" + ": " + _model.FileConvertingException.Message,
                         "Error", new Guid("5a0c9e27-d3b4-4f61-b8a2-19e6c7f3d054")),
@@ -114,7 +114,7 @@ namespace MonCtrlLib
             if (_model.ConversionResult == ConversionResult.SomePacketsInvalid)
             {
                 _logger.Info("Some packets of the file could not be converted.");
-                _messageWindowService.ShowDialog(DialogType.Ok,
+                _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration("Some packets of the file could not be converted.",
                         "Error", new Guid("ea037e61-467d-4630-a822-11bf4796f658")),
                     null, null);

@@ -281,7 +281,7 @@ namespace MonCtrlLib
                             _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
                             y5idmGNFjqAeIw4imG1(_logger, R67fB7N6bMGru1Zvq9l(FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18880))));
 
-                            _messageWindowService.ShowDialog(DialogType.Info,
+                            _messageWindowService.ShowDialog(DialogType.Information,
                                                     new DialogConfiguration(ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18880)),
                                                         ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18838)), new Guid(MDrmLDNy8GE604ofLp1(18938)),
                                                             MessageBoxButton.OK, null, null,

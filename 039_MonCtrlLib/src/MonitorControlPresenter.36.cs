@@ -27,7 +27,7 @@ namespace MonCtrlLib {
                 if (this._model.Signals[this._model.SelectedRegion].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
                     return;
                 }
@@ -36,7 +36,7 @@ namespace MonCtrlLib {
                 if (minValue >= this._model.Signals[this._model.SelectedRegion].MaxValue)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
                 }
                 else
@@ -49,7 +49,7 @@ namespace MonCtrlLib {
                 if (this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
                     return;
                 }
@@ -57,7 +57,7 @@ namespace MonCtrlLib {
                 if (minValue >= this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Info, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
                         new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
                     // For a calculated signal a too-high minimum is still accepted; the maximum is
                     // pushed to minimum + 2 so that minimum stays below it, e.g. min 10 gives max

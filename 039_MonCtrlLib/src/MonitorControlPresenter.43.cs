@@ -76,7 +76,7 @@ namespace MonCtrlLib
 
             _customLogger.LogDebug(LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED ?? "");
 
-            _messageWindowService.ShowDialog(DialogType.OK,
+            _messageWindowService.ShowDialog(DialogType.Information,
                 new DialogConfiguration((string)LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED,
                     (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
                     new Guid("e84b15d2-11eb-71fc-8336-00204820030b"), MessageBoxButton.OK));
@@ -151,7 +151,7 @@ namespace MonCtrlLib
             catch (Exception ex)
             {
                 _customLogger.LogDebug(string.Concat(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM, ": ", ex.Message));
-                _messageWindowService.ShowDialog(DialogType.OK,
+                _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
                         (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
                         new Guid("963e2679-b337-3a90-2f1b-5db31813701d"), MessageBoxButton.OK));
@@ -162,7 +162,7 @@ namespace MonCtrlLib
             if (iNewZoom < 1 || iNewZoom > 120)
             {
                 _customLogger.LogDebug(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM ?? "");
-                _messageWindowService.ShowDialog(DialogType.OK,
+                _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
                         (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
                         new Guid("874c876b-64d1-494d-867a-5234a0a020ea"), MessageBoxButton.OK));

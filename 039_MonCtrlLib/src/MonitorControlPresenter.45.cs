@@ -105,7 +105,7 @@ namespace MonCtrlLib
                         MessageBoxButton.OK,
                         null,
                         null,
-                        ContentDisplayMethod.Default,
+                        ContentDisplayMethod.Text,
                         null,
                         null,
                         null),

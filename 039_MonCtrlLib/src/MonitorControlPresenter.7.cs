@@ -233,7 +233,7 @@ namespace MonCtrlLib
                         MessageBoxButton.OK,
                         null,
                         null,
-                        ContentDisplayMethod.MessageOnly,
+                        ContentDisplayMethod.Text,
                         null,
                         null,
                         null
@@ -275,7 +275,7 @@ namespace MonCtrlLib
                     MessageBoxButton.OK,
                     null,
                     null,
-                    ContentDisplayMethod.MessageOnly,
+                    ContentDisplayMethod.Text,
                     null,
                     null,
                     null

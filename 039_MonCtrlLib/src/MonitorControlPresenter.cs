@@ -322,7 +322,7 @@ namespace MonCtrlLib
             if (_model.ControlsState == MonitorState.paused || _model.ControlsState == MonitorState.running)
             {
                 _logger.Log(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
-                _messageWindowService.ShowDialog(DialogType.OK, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
+                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
             }
             else
             {
