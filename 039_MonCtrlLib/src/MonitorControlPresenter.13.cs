@@ -195,8 +195,8 @@ namespace MonCtrlLib
             // show.
             if (_model.Signals.Count == 0)
             {
-                IOhUFaySvqOtObbIbA3(KfVs1EvOLtxyxCci4Vm(_view), false);
-                IOhUFaySvqOtObbIbA3(LKDrvGyQ8vGol7SEMeE(_view), false);
+                _view.ListViewLegend.Visible = false;
+                LKDrvGyQ8vGol7SEMeE(_view).Visible = false;
             }
 
             dispstr = "";
@@ -209,8 +209,8 @@ namespace MonCtrlLib
             {
                 if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime)
                 {
-                    BkRbyXvJgsSO2Nt7f00(UZVFp8vvNSmrKFKlOK4(_model), Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
-                    AwRaO9LzrKNgQHPmxJs(UZVFp8vvNSmrKFKlOK4(_model), i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
+                    BkRbyXvJgsSO2Nt7f00(_model.MessageLabel, Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
+                    AwRaO9LzrKNgQHPmxJs(_model.MessageLabel, i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
 
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92),
                                                   _model.MonitorSettings.StartTime.ToString());
@@ -238,8 +238,8 @@ namespace MonCtrlLib
                     dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
                 }
 
-                OyUI9XVgZkKJU9mZGKP(UZVFp8vvNSmrKFKlOK4(_model), dispstr);
-                bNHqF2y1Nj5LWl2RCoQ(UZVFp8vvNSmrKFKlOK4(_model));
+                _model.MessageLabel.Text = dispstr;
+                bNHqF2y1Nj5LWl2RCoQ(_model.MessageLabel);
 
                 // When the start time is reached, logging starts and the start condition is
                 // switched to manual, so later ticks do not start it again.
@@ -252,11 +252,11 @@ namespace MonCtrlLib
             }
             else
             {
-                hg1PWlvwvtRJ5aMnycU(UZVFp8vvNSmrKFKlOK4(_model));
+                hg1PWlvwvtRJ5aMnycU(_model.MessageLabel);
 
                 if ((UuAEPkae7py5o7oZr6A(iXGtfYanc5Zu6jEgmqT(_view)) == 0 &&
                      _model.MonitorState == MonCtrlLib.MonitorState.running) ||
-                    gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
+                    _model.OldSelectedSignal != _model.SelectedSignal)
                 {
                     P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
                 }
@@ -295,34 +295,34 @@ namespace MonCtrlLib
 
             // A stored index past the end of the list is reset to -1, so the redraw below does not
             // use a position that no longer exists.
-            if (gj0G6ayPE64JapfjtKZ(_model) >= cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
+            if (_model.OldSelectedSignal >= _view.ListViewLegend.Items.Count)
             {
-                FYQRypynrcJnVHyYFXv(_model, -1);
+                _model.OldSelectedSignal = -1;
             }
 
             // When the selected position changes, the row at the old position and the row at the
             // new position are both redrawn. The value -1 means no row, and out-of-range indices
             // are skipped. The new position is then stored so the next tick only acts on a further
             // change.
-            if (gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
+            if (_model.OldSelectedSignal != _model.SelectedSignal)
             {
                 d = new Rectangle(0, 0, 1, 1);
 
-                if (vEFFnKtqFa0Ftwfqjn4(_model) != -1 &&
-                    vEFFnKtqFa0Ftwfqjn4(_model) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
+                if (_model.SelectedSignal != -1 &&
+                    _model.SelectedSignal < _view.ListViewLegend.Items.Count)
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view)), vEFFnKtqFa0Ftwfqjn4(_model))), 1));
-                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(_view), d);
+                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(_view.ListViewLegend.Items[_model.SelectedSignal].Bounds, 1));
+                    _view.ListViewLegend.Invalidate(d);
                 }
 
-                if (gj0G6ayPE64JapfjtKZ(_model) != -1 &&
-                    gj0G6ayPE64JapfjtKZ(_model) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
+                if (_model.OldSelectedSignal != -1 &&
+                    _model.OldSelectedSignal < _view.ListViewLegend.Items.Count)
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view)), gj0G6ayPE64JapfjtKZ(_model))), 1));
-                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(_view), d);
+                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(_view.ListViewLegend.Items[_model.OldSelectedSignal].Bounds, 1));
+                    _view.ListViewLegend.Invalidate(d);
                 }
 
-                FYQRypynrcJnVHyYFXv(_model, vEFFnKtqFa0Ftwfqjn4(_model));
+                _model.OldSelectedSignal = _model.SelectedSignal;
             }
 
             P9frbRNYf5tCwaHPOGV(m8x86vLpQuZ2BBnrjd8(_view));
@@ -335,10 +335,10 @@ namespace MonCtrlLib
             {
                 OYShcRfniq();
                 InitLegend(true);
-                OyUI9XVgZkKJU9mZGKP(MJDvquyZZ5slpi278VN(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014)));
-                OyUI9XVgZkKJU9mZGKP(IoCCt6yzre1DuDTdaV0(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052)));
-                OyUI9XVgZkKJU9mZGKP(ofcpApEJ9KAjGQMKUde(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076)));
-                OyUI9XVgZkKJU9mZGKP(w8pRJiEO6EmCghLj0A2(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100)));
+                MJDvquyZZ5slpi278VN(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014));
+                IoCCt6yzre1DuDTdaV0(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052));
+                ofcpApEJ9KAjGQMKUde(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076));
+                w8pRJiEO6EmCghLj0A2(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100));
                 UT5hjoa9qk();
                 Ust9bBE0r9Kr2ZHUquQ(_model, false);
             }
@@ -348,42 +348,38 @@ namespace MonCtrlLib
             if (yOSHs0V42BuKBxUTFfH(_model) != PRJD83t0KavaLxy3P0J(this.MonCtrlStyle))
             {
                 UF1hiJVYTWo9pQG4VSO(_model, PRJD83t0KavaLxy3P0J(this.MonCtrlStyle));
-                OyUI9XVgZkKJU9mZGKP(FOdDEyV3D4hdO5TJFJN(_view), oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(_model)));
+                FOdDEyV3D4hdO5TJFJN(_view).Text = oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(_model));
             }
 
             // The overlay stays visible only when its bounds intersect none of the four panels;
             // any non-empty overlap hides it.
             isVisible = true;
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(xZJZB8EKPWmZKG3aRYu(_view), p407kOEdJie2a3djB3J(xZJZB8EKPWmZKG3aRYu(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), xZJZB8EKPWmZKG3aRYu(_view).RectangleToScreen(xZJZB8EKPWmZKG3aRYu(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(HZ8A1dEA5hxnppHKBhK(_view), p407kOEdJie2a3djB3J(HZ8A1dEA5hxnppHKBhK(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), HZ8A1dEA5hxnppHKBhK(_view).RectangleToScreen(HZ8A1dEA5hxnppHKBhK(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(hFBuUvEDswSAvdUr0xu(_view), p407kOEdJie2a3djB3J(hFBuUvEDswSAvdUr0xu(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), hFBuUvEDswSAvdUr0xu(_view).RectangleToScreen(hFBuUvEDswSAvdUr0xu(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(axvhDXER809xH9eAvML(_view), p407kOEdJie2a3djB3J(axvhDXER809xH9eAvML(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), axvhDXER809xH9eAvML(_view).RectangleToScreen(axvhDXER809xH9eAvML(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            IOhUFaySvqOtObbIbA3(GGV6w1LV0eC3ewHCDBQ(_view), isVisible);
+            GGV6w1LV0eC3ewHCDBQ(_view).Visible = isVisible;
 
             // Datalogger data is handled last, after the display state for this tick has been
             // updated.
