@@ -212,9 +212,8 @@ namespace MonCtrlLib
                     BkRbyXvJgsSO2Nt7f00(_model.MessageLabel, Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
                     AwRaO9LzrKNgQHPmxJs(_model.MessageLabel, i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
 
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92),
-                                                  _model.MonitorSettings.StartTime.ToString());
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92), _model.MonitorSettings.StartTime.ToString());
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
                 }
 
                 if (_model.MonitorSettings.StopCondition != StartStopCondition.byHand)
@@ -231,11 +230,11 @@ namespace MonCtrlLib
                         ttLogHours.ToString(), MDrmLDNy8GE604ofLp1(92), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18704)), MDrmLDNy8GE604ofLp1(92),
                         ttLogMinutes.ToString(), MDrmLDNy8GE604ofLp1(92), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18732)), MDrmLDNy8GE604ofLp1(6)
                     });
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(16426), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18764)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(16426), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18764)), MDrmLDNy8GE604ofLp1(6));
                 }
                 else
                 {
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
                 }
 
                 _model.MessageLabel.Text = dispstr;

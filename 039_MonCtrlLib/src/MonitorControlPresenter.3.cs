@@ -188,7 +188,7 @@ namespace MonCtrlLib
         {
             // Clears the stored error first, so the caller's check afterwards only sees an
             // exception from this run.
-            YZHoptaO6UB121JXa1w(this._model, null);
+            this._model.TimeLevelConvertingException = null;
             try
             {
                 this.ConvertMonitorDataTimeLevel();
@@ -202,9 +202,9 @@ namespace MonCtrlLib
             catch (Exception ex)
             {
                 this._logger.Warn("throw unexpected exception=" + (object)ex);
-                YZHoptaO6UB121JXa1w(this._model, ex);
+                this._model.TimeLevelConvertingException = ex;
             }
-            kOiWuvNlR5x0QVn3mwM(3000);
+            Thread.Sleep(3000);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -248,13 +248,13 @@ namespace MonCtrlLib
 
             // The worker thread records any exception on kBQGRInkuY, and it is read here once the
             // thread has finished.
-            if (NHxtXQadOYeNyBMyfO8(_model) != null)
+            if (_model.FileConvertingException != null)
             {
-                this._logger.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + NHxtXQadOYeNyBMyfO8(_model));
+                this._logger.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + _model.FileConvertingException);
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
-                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + NHxtXQadOYeNyBMyfO8(_model),
+                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + _model.FileConvertingException,
                      (string)ElvFxPNEGBP6S0pYfq7("File Converting Failed"),
                      new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
                 return false;
@@ -290,7 +290,7 @@ namespace MonCtrlLib
         {
             // Clears the previous error before enlarging, in the same way as the conversion
             // thread.
-            IFO3UZaKSEDZC5Hv4eV(this._model, null);
+            this._model.DataEnlargingException = null;
             try
             {
                 this.EnlargeMonitorData();
@@ -302,7 +302,7 @@ namespace MonCtrlLib
             catch (Exception ex)
             {
                 this._logger.Warn("throw unexpected exception=" + (object)ex);
-                IFO3UZaKSEDZC5Hv4eV(this._model, ex);
+                this._model.DataEnlargingException = ex;
             }
         }
     }
