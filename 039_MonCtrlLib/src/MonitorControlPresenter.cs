@@ -63,22 +63,22 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate passing in IMonitorControl holding the original Monitor data
         /// </summary>
-        private Func<IMonitorControl, IDialogAlignSignals> _createDialogAlignSignals = _ => new DialogAlignSignals();
+        private Func<IMonitorControl, IDialogAlignSignals> _createDialogAlignSignals = m => new DialogAlignSignals(m);
 
         /// <summary>
         /// Delegate passing in IMonitorControl holding the Monitor data to be searched
         /// </summary>
-        private Func<IMonitorControl, IDialogSearchData> _createDialogSearchData = _ => new DialogSearchData();
+        private Func<IMonitorControl, IDialogSearchData> _createDialogSearchData = m => new DialogSearchData(m);
 
         /// <summary>
         /// Delegate passing in IMonitorControl holding the Monitor data to be manipulated
         /// </summary>
-        private Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> _createDialogArithmeticSignals = (_, _) => new DialogArithmeticSignals();
+        private Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> _createDialogArithmeticSignals = (m, s) => new DialogArithmeticSignals(m, s);
 
         /// <summary>
         /// Delegate to return a IDialogMonitorSettings
         /// </summary>
-        private Func<IMessageWindowService, IDialogMonitorSettings> _createMonitorSettings = _ => new DialogMonitorSettings();
+        private Func<IMessageWindowService, IDialogMonitorSettings> _createMonitorSettings = s => new DialogMonitorSettings(s);
 
         /// <summary>
         /// Delegate returning a IDialogChartSetting
@@ -88,12 +88,12 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate passing in IMessageWindowService returning IDialogWait
         /// </summary>
-        private Func<IMessageWindowService, IDialogWait> _createDialogWait = _ => new DialogWait();
+        private Func<IMessageWindowService, IDialogWait> _createDialogWait = s => new DialogWait(s);
 
         /// <summary>
         /// Delegate passing in IMessageWindowService reurning IDialogZoom
         /// </summary>
-        private Func<IMessageWindowService, IDialogZoom> _createDialogZoom = _ => new DialogZoom();
+        private Func<IMessageWindowService, IDialogZoom> _createDialogZoom = s => new DialogZoom(s);
 
         public MonitorControlPresenter(ICustomLogger logger, IMessageWindowService messageWindowService, IMonitorControlModel model, IMonitorControlConfigurationProvider configurationProvider, IFileSystem fileSystem,
             IUsageAnalyticsCollector usageAnalyticsCollector, IBluetoothConnection bluetoothConnection)
