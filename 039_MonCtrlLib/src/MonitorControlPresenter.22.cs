@@ -31,7 +31,7 @@ namespace MonCtrlLib
             #region 左方游標
             // The left labels are hidden only while the cursor sits left of the panel (x < 0); any
             // x from 0 upward shows them.
-            leftTime = PositionToTime(GetLeftCursorX());
+            leftTime = GetTimeAtPosition(GetLeftCursorX());
 
             if (GetLeftCursorX() < 0)
             {
@@ -120,7 +120,7 @@ namespace MonCtrlLib
             #endregion
 
             #region 右方游標
-            rightTime = PositionToTime(GetRightCursorX());
+            rightTime = GetTimeAtPosition(GetRightCursorX());
 
             // The right labels are hidden once the cursor reaches or passes the panel width.
             if (GetRightCursorX() >= _view.ChartCtrl.Width)

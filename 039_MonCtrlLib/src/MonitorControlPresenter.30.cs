@@ -161,10 +161,10 @@ namespace MonCtrlLib
                 text = "";
                 if (GetFirstCursorPosition() >= 0)
                 {
-                    double timeSpan = PositionToTime(GetSecondCursorPosition()) - PositionToTime(GetFirstCursorPosition());
+                    double timeSpan = GetTimeAtPosition(GetSecondCursorPosition()) - GetTimeAtPosition(GetFirstCursorPosition());
                     // The time is shown only when the second cursor lies later than the first and
                     // the first cursor time is not negative.
-                    if (timeSpan > 0d && PositionToTime(GetFirstCursorPosition()) >= 0d)
+                    if (timeSpan > 0d && GetTimeAtPosition(GetFirstCursorPosition()) >= 0d)
                     {
                         long sampleRate = Convert.ToInt64(_model.SampleRate);
                         if (sampleRate % 1000000 == 0)

@@ -179,7 +179,7 @@ namespace MonCtrlLib
                 return;
 
             // Time in the middle of the view before zooming
-            var dEndPosition = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
+            var dEndPosition = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
 
             MonCtrlStyle.TvPixelsPerValue = iNewZoom;
             _view.TextBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
@@ -213,7 +213,7 @@ namespace MonCtrlLib
             {
                 iStep /= 10;
 
-                var dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
+                var dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
                 // Each loop also stops at the scroll bar limits, so it ends even when the target
                 // time cannot be reached.
                 while (dTime > dEndPosition && scrollBar.Value < scrollBar.Maximum)
@@ -221,27 +221,27 @@ namespace MonCtrlLib
                     scrollBar.Value = scrollBar.Value + iStep <= scrollBar.Maximum
                         ? scrollBar.Value + iStep
                         : scrollBar.Maximum;
-                    dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
                 }
 
-                dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
+                dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
                 while (dTime < dEndPosition && scrollBar.Value > 0)
                 {
                     scrollBar.Value = scrollBar.Value - iStep >= 0
                         ? scrollBar.Value - iStep
                         : 0;
-                    dTime = PositionToTime(_view.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
                 }
             }
 
             // Make sure the view does not start before time zero
-            var dStartTime = PositionToTime(0d);
+            var dStartTime = GetTimeAtPosition(0d);
             // Steps back one unit at a time after the coarse search, which may have left the first
             // visible time below zero.
             while (dStartTime < 0d && scrollBar.Value > 0)
             {
                 scrollBar.Value -= 1;
-                dStartTime = PositionToTime(0d);
+                dStartTime = GetTimeAtPosition(0d);
             }
         }
     }

@@ -17,8 +17,8 @@ namespace MonCtrlLib
 
             if (_matchbox == null) return;
 
-            firstTime = PositionToTime(0);
-            lastTime = PositionToTime(_matchbox.TrackBar.Value);
+            firstTime = GetTimeAtPosition(0);
+            lastTime = GetTimeAtPosition(_matchbox.TrackBar.Value);
             if (firstTime < 0) firstTime = 0;
             if (lastTime < 0) lastTime = 0;
 
@@ -163,14 +163,14 @@ namespace MonCtrlLib
 
         public void SelectAlignmentPosition1()
         {
-            _model.SavePosition1(PositionToTime(alignGetMeasurement()));
+            _model.SavePosition1(GetTimeAtPosition(alignGetMeasurement()));
             GetMonitorControl().SetAlignmentStartTime(
                 _model.A1());
         }
 
         public void SelectAlignmentPosition2()
         {
-            _model.SavePosition2(PositionToTime(alignGetMeasurement()));
+            _model.SavePosition2(GetTimeAtPosition(alignGetMeasurement()));
             GetMonitorControl().SetAlignmentEndTime(_model.A2());
         }
     }
