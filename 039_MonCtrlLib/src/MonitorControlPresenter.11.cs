@@ -12,7 +12,7 @@ namespace MonCtrlLib
 	public partial class MonitorControlPresenter
 	{
 		/// <summary>
-		/// Load handler. It returns early when the view is missing, when TVNGQ70rM6 is set or when
+		/// Load handler. It returns early when the view is missing, when _disposed is set or when
 		/// the presenter is closing. The one-time setup runs only while IsInitialized is false.
 		/// Every Load call that passes the guards, including later ones, re-enables the update
 		/// timer.
@@ -23,7 +23,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (TVNGQ70rM6)
+			if (_disposed)
 			{
 				return;
 			}
@@ -58,14 +58,14 @@ namespace MonCtrlLib
 				_view.SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
 				_view.SetStyle(ControlStyles.ResizeRedraw, value: true);
 				_view.DataMonitor.BorderStyle = BorderStyle.None;
-				_view.PlotPanel.BorderStyle = BorderStyle.Fixed3D;
+				_view.ChartCtrl.BorderStyle = BorderStyle.Fixed3D;
 				_view.LegendPanel.BorderStyle = BorderStyle.None;
 				_view.MonitorTable.BorderStyle = BorderStyle.None;
 				_view.TimeBaseComboBox.SelectedIndex = 0;
 				_view.ScaleComboBox.SelectedIndex = 0;
 				// Every per-signal array is sized by NumberOfLabels, so index i refers to the same
 				// signal in all of them.
-				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
+				_model.CheckBoxShowSignal = new CheckBox[_model.NumberOfLabels];
 				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
 				_model.DefaultLabels = new Label[_model.NumberOfLabels];
 				_model.Variables = new Label[_model.NumberOfLabels];
@@ -76,15 +76,15 @@ namespace MonCtrlLib
 				_model.ScaleLabels = new Label[_model.NumberOfLabels];
 				_model.ScaledSignalMaximums = new double[_model.NumberOfLabels];
 				_model.ScaledSignalMinimums = new double[_model.NumberOfLabels];
-				_model.SignalMaximums = new double[_model.NumberOfLabels];
-				_model.SignalMinimums = new double[_model.NumberOfLabels];
-				_model.SignalCheckBoxes = new CheckBox[_model.NumberOfLabels];
+				_model.SignalMax = new double[_model.NumberOfLabels];
+				_model.SignalMin = new double[_model.NumberOfLabels];
+				_model.CheckBoxShowSignal = new CheckBox[_model.NumberOfLabels];
 				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
 				for (int i = 0; i < _model.NumberOfLabels; i++)
 				{
 					// New checkboxes start at Left -30, left of the panel's client area, until
 					// layout code moves them into place.
-					_model.SignalCheckBoxes[i] = new CheckBox
+					_model.CheckBoxShowSignal[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
 						Left = -30,
@@ -93,7 +93,7 @@ namespace MonCtrlLib
 						Checked = true,
 						Parent = _view.Panel1
 					};
-					_model.SignalCheckBoxes[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
+					_model.CheckBoxShowSignal[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
 					_model.Rectangles[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
@@ -148,10 +148,10 @@ namespace MonCtrlLib
 					_model.ScaledSignalMinimums[i] = 0d;
 					_model.ScaledSignalMaximums[i] = 0d;
 					_model.ScaledSignalMinimums[i] = 0d;
-					_model.SignalMaximums[i] = 0d;
-					_model.SignalMinimums[i] = 0d;
-					_model.SignalMaximums[i] = 0d;
-					_model.SignalMinimums[i] = 0d;
+					_model.SignalMax[i] = 0d;
+					_model.SignalMin[i] = 0d;
+					_model.SignalMax[i] = 0d;
+					_model.SignalMin[i] = 0d;
 				}
 				_view.AutoScaleCheckBox.Checked = true;
 				_model.WiredSymbolUnits.Parent = _view.DataMonitor;
@@ -176,7 +176,7 @@ namespace MonCtrlLib
 				{
 					Priority = ThreadPriority.Normal
 				};
-				_view.TitleLabel.Text = TextResources.GetString("TITLE_TEXT");
+				_view.LabelTitle.Text = TextResources.GetString("TITLE_TEXT");
 				// Only the Pro edition asks for a data logger license. Other editions never get
 				// the logger and show the entry info label instead.
 				if (_model.ComposerVersion == ComposerVersion.Pro)

@@ -38,7 +38,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }
@@ -56,7 +56,7 @@ namespace MonCtrlLib
 
                 // With signals present the default configuration is saved; without signals, the
                 // stored settings are applied instead.
-                if (UwxBE8NkBL0cJulTCOF(_model.Signals) != 0)
+                if (_model.Signals.Count != 0)
                 {
                     SaveDefaultConfiguration(true);
                 }
@@ -80,9 +80,9 @@ namespace MonCtrlLib
 
                 isDataloggingView = false;
 
-                if (gshdpnt9OdU673xJYS2(MtFUeJtLlOupg2srNco(_fileSystem), o6oWZKvH6u()))
+                if (gshdpnt9OdU673xJYS2(_fileSystem.Directory, o6oWZKvH6u()))
                 {
-                    tokenData = TDaVgGyWmoUVfePadc8(MtFUeJtLlOupg2srNco(_fileSystem), o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
+                    tokenData = TDaVgGyWmoUVfePadc8(_fileSystem.Directory, o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
 
                     if (tokenData.Length != 0)
                     {
@@ -98,7 +98,7 @@ namespace MonCtrlLib
                             }
                         }
 
-                        tmpData = nCv3fwyhrWtYL8mNg6C(MtFUeJtLlOupg2srNco(_fileSystem), data, MDrmLDNy8GE604ofLp1(18236));
+                        tmpData = nCv3fwyhrWtYL8mNg6C(_fileSystem.Directory, data, MDrmLDNy8GE604ofLp1(18236));
 
                         // The reopen prompt is only shown when the chosen log actually holds data;
                         // an empty result skips it and leaves the normal view.
@@ -110,21 +110,21 @@ namespace MonCtrlLib
                                                             MessageBoxButton.YesNo, null, null,
                                                             ContentDisplayMethod.CopyButton, null, null, null), null, null);
 
-                            if (VgZnlUNIrP8BGSljrW1(_messageWindowService) == MessageBoxResult.Yes)
+                            if (_messageWindowService.Result == MessageBoxResult.Yes)
                             {
                                 CuLhL0U0j2();
                                 Emnh2tFCPG();
 
-                                if (UwxBE8NkBL0cJulTCOF(_model.Signals) > 0)
+                                if (_model.Signals.Count > 0)
                                 {
                                     // The number of loaded values is divided by the signal count
                                     // to get the number of records. The guard above keeps this
                                     // division away from zero signals.
-                                    hSKv7WtawgGB5DH0yLX(_model, tmpData.Length / UwxBE8NkBL0cJulTCOF(_model.Signals));
+                                    _model.NumberOfFiles = tmpData.Length / _model.Signals.Count;
                                 }
                                 else
                                 {
-                                    hSKv7WtawgGB5DH0yLX(_model, 0);
+                                    _model.NumberOfFiles = 0;
                                 }
 
                                 g3hBuVtE1KrwR92DeVf(_model, data);
@@ -193,10 +193,10 @@ namespace MonCtrlLib
 
             // With no signals, these two panels stay hidden, because they would have nothing to
             // show.
-            if (UwxBE8NkBL0cJulTCOF(_model.Signals) == 0)
+            if (_model.Signals.Count == 0)
             {
-                IOhUFaySvqOtObbIbA3(KfVs1EvOLtxyxCci4Vm(_view), false);
-                IOhUFaySvqOtObbIbA3(LKDrvGyQ8vGol7SEMeE(_view), false);
+                _view.ListViewLegend.Visible = false;
+                LKDrvGyQ8vGol7SEMeE(_view).Visible = false;
             }
 
             dispstr = "";
@@ -204,26 +204,25 @@ namespace MonCtrlLib
             // Scheduled status is built only while idle, stopped, and not under manual control;
             // every other state clears the status display instead.
             if (eWWxp6VJwOGeqyP7eSV(_model) == 0 &&
-                YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.stopped &&
-                HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) != StartStopCondition.byHand)
+                _model.MonitorState == MonCtrlLib.MonitorState.stopped &&
+                _model.MonitorSettings.StartCondition != StartStopCondition.byHand)
             {
-                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime)
+                if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime)
                 {
-                    BkRbyXvJgsSO2Nt7f00(UZVFp8vvNSmrKFKlOK4(_model), Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
-                    AwRaO9LzrKNgQHPmxJs(UZVFp8vvNSmrKFKlOK4(_model), i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
+                    BkRbyXvJgsSO2Nt7f00(_model.MessageLabel, Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
+                    AwRaO9LzrKNgQHPmxJs(_model.MessageLabel, i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
 
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92),
-                                                  LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(_model)).ToString());
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92), _model.MonitorSettings.StartTime.ToString());
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
                 }
 
-                if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(_model)) != StartStopCondition.byHand)
+                if (_model.MonitorSettings.StopCondition != StartStopCondition.byHand)
                 {
                     // The duration is held in seconds and split into whole hours and leftover
                     // minutes; leftover seconds are dropped. Example: 5,430 seconds shows as 1
                     // hour and 30 minutes.
-                    ttLogHours = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)) / 3600;
-                    ttLogMinutes = tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)) % 3600 / 60;
+                    ttLogHours = _model.MonitorSettings.MeasurementDurationInSeconds / 3600;
+                    ttLogMinutes = _model.MonitorSettings.MeasurementDurationInSeconds % 3600 / 60;
 
                     dispstr = RdiXXhtyF7LCpB7Daej(new string[]
                     {
@@ -231,40 +230,40 @@ namespace MonCtrlLib
                         ttLogHours.ToString(), MDrmLDNy8GE604ofLp1(92), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18704)), MDrmLDNy8GE604ofLp1(92),
                         ttLogMinutes.ToString(), MDrmLDNy8GE604ofLp1(92), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18732)), MDrmLDNy8GE604ofLp1(6)
                     });
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(16426), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18764)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(16426), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18764)), MDrmLDNy8GE604ofLp1(6));
                 }
                 else
                 {
-                    dispstr = kkPum9NZN97bmtS0aE8(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
                 }
 
-                OyUI9XVgZkKJU9mZGKP(UZVFp8vvNSmrKFKlOK4(_model), dispstr);
-                bNHqF2y1Nj5LWl2RCoQ(UZVFp8vvNSmrKFKlOK4(_model));
+                _model.MessageLabel.Text = dispstr;
+                bNHqF2y1Nj5LWl2RCoQ(_model.MessageLabel);
 
                 // When the start time is reached, logging starts and the start condition is
                 // switched to manual, so later ticks do not start it again.
-                if (HLBmUrybLwB4uaYYFxW(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime &&
-                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), LrfiYWy87w7EjbVX21h(SkrdwitsTjlOMZt0CGb(_model))))
+                if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime &&
+                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), _model.MonitorSettings.StartTime))
                 {
                     LABWEQwBR5();
-                    Vj80slyoFS5ntdH5lme(SkrdwitsTjlOMZt0CGb(_model), StartStopCondition.byHand);
+                    _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
                 }
             }
             else
             {
-                hg1PWlvwvtRJ5aMnycU(UZVFp8vvNSmrKFKlOK4(_model));
+                hg1PWlvwvtRJ5aMnycU(_model.MessageLabel);
 
                 if ((UuAEPkae7py5o7oZr6A(iXGtfYanc5Zu6jEgmqT(_view)) == 0 &&
-                     YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.running) ||
-                    gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
+                     _model.MonitorState == MonCtrlLib.MonitorState.running) ||
+                    _model.OldSelectedSignal != _model.SelectedSignal)
                 {
                     P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
                 }
 
-                if (YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.running ||
-                    YerJtCNvSAJ69QXgaPc(_model) == MonCtrlLib.MonitorState.paused)
+                if (_model.MonitorState == MonCtrlLib.MonitorState.running ||
+                    _model.MonitorState == MonCtrlLib.MonitorState.paused)
                 {
-                    if (E9bnpfyj77YskqkbeiB(SkrdwitsTjlOMZt0CGb(_model)) == StartStopCondition.byTime)
+                    if (_model.MonitorSettings.StopCondition == StartStopCondition.byTime)
                     {
                         divider = 1000000;
 
@@ -272,16 +271,16 @@ namespace MonCtrlLib
                         // 1,000,000, compared with the set duration in seconds, so the interval
                         // appears to be held in microseconds. Example: 3,600 ticks at 1,000,000
                         // gives 3,600 seconds, which stops a one-hour run.
-                        if (h30ht2fqjf() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / divider >= tAAS1OyXGgrEeDdCPs0(SkrdwitsTjlOMZt0CGb(_model)))
+                        if (h30ht2fqjf() * _model.MonitorSettings.SampleInterval / divider >= _model.MonitorSettings.MeasurementDurationInSeconds)
                         {
                             Y2nWWrqKm6();
                             // The stop condition is switched to manual before the message box, so
                             // the modal dialog does not trigger the stop a second time if a tick
                             // arrives while it is open.
-                            ucHJ8hyTCBgh3gLNjU2(SkrdwitsTjlOMZt0CGb(_model), StartStopCondition.byHand);
+                            _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
                             y5idmGNFjqAeIw4imG1(_logger, R67fB7N6bMGru1Zvq9l(FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18880))));
 
-                            _messageWindowService.ShowDialog(DialogType.Info,
+                            _messageWindowService.ShowDialog(DialogType.Information,
                                                     new DialogConfiguration(ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18880)),
                                                         ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18838)), new Guid(MDrmLDNy8GE604ofLp1(18938)),
                                                             MessageBoxButton.OK, null, null,
@@ -295,34 +294,34 @@ namespace MonCtrlLib
 
             // A stored index past the end of the list is reset to -1, so the redraw below does not
             // use a position that no longer exists.
-            if (gj0G6ayPE64JapfjtKZ(_model) >= cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
+            if (_model.OldSelectedSignal >= _view.ListViewLegend.Items.Count)
             {
-                FYQRypynrcJnVHyYFXv(_model, -1);
+                _model.OldSelectedSignal = -1;
             }
 
             // When the selected position changes, the row at the old position and the row at the
             // new position are both redrawn. The value -1 means no row, and out-of-range indices
             // are skipped. The new position is then stored so the next tick only acts on a further
             // change.
-            if (gj0G6ayPE64JapfjtKZ(_model) != vEFFnKtqFa0Ftwfqjn4(_model))
+            if (_model.OldSelectedSignal != _model.SelectedSignal)
             {
                 d = new Rectangle(0, 0, 1, 1);
 
-                if (vEFFnKtqFa0Ftwfqjn4(_model) != -1 &&
-                    vEFFnKtqFa0Ftwfqjn4(_model) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
+                if (_model.SelectedSignal != -1 &&
+                    _model.SelectedSignal < _view.ListViewLegend.Items.Count)
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view)), vEFFnKtqFa0Ftwfqjn4(_model))), 1));
-                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(_view), d);
+                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(_view.ListViewLegend.Items[_model.SelectedSignal].Bounds, 1));
+                    _view.ListViewLegend.Invalidate(d);
                 }
 
-                if (gj0G6ayPE64JapfjtKZ(_model) != -1 &&
-                    gj0G6ayPE64JapfjtKZ(_model) < cex2lcykZXX6Ah6tSrI(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view))))
+                if (_model.OldSelectedSignal != -1 &&
+                    _model.OldSelectedSignal < _view.ListViewLegend.Items.Count)
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(uj3aSTyY0klyKXlfZkl(dFWxNwye1mbJNKLl9je(OP57l4yGyeOK6GCYPeh(KfVs1EvOLtxyxCci4Vm(_view)), gj0G6ayPE64JapfjtKZ(_model))), 1));
-                    MytSeJy31boQg4j8GFJ(KfVs1EvOLtxyxCci4Vm(_view), d);
+                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(_view.ListViewLegend.Items[_model.OldSelectedSignal].Bounds, 1));
+                    _view.ListViewLegend.Invalidate(d);
                 }
 
-                FYQRypynrcJnVHyYFXv(_model, vEFFnKtqFa0Ftwfqjn4(_model));
+                _model.OldSelectedSignal = _model.SelectedSignal;
             }
 
             P9frbRNYf5tCwaHPOGV(m8x86vLpQuZ2BBnrjd8(_view));
@@ -335,10 +334,10 @@ namespace MonCtrlLib
             {
                 OYShcRfniq();
                 InitLegend(true);
-                OyUI9XVgZkKJU9mZGKP(MJDvquyZZ5slpi278VN(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014)));
-                OyUI9XVgZkKJU9mZGKP(IoCCt6yzre1DuDTdaV0(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052)));
-                OyUI9XVgZkKJU9mZGKP(ofcpApEJ9KAjGQMKUde(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076)));
-                OyUI9XVgZkKJU9mZGKP(w8pRJiEO6EmCghLj0A2(_view), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100)));
+                MJDvquyZZ5slpi278VN(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014));
+                IoCCt6yzre1DuDTdaV0(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052));
+                ofcpApEJ9KAjGQMKUde(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076));
+                w8pRJiEO6EmCghLj0A2(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100));
                 UT5hjoa9qk();
                 Ust9bBE0r9Kr2ZHUquQ(_model, false);
             }
@@ -348,42 +347,38 @@ namespace MonCtrlLib
             if (yOSHs0V42BuKBxUTFfH(_model) != PRJD83t0KavaLxy3P0J(this.MonCtrlStyle))
             {
                 UF1hiJVYTWo9pQG4VSO(_model, PRJD83t0KavaLxy3P0J(this.MonCtrlStyle));
-                OyUI9XVgZkKJU9mZGKP(FOdDEyV3D4hdO5TJFJN(_view), oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(_model)));
+                FOdDEyV3D4hdO5TJFJN(_view).Text = oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(_model));
             }
 
             // The overlay stays visible only when its bounds intersect none of the four panels;
             // any non-empty overlap hides it.
             isVisible = true;
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(xZJZB8EKPWmZKG3aRYu(_view), p407kOEdJie2a3djB3J(xZJZB8EKPWmZKG3aRYu(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), xZJZB8EKPWmZKG3aRYu(_view).RectangleToScreen(xZJZB8EKPWmZKG3aRYu(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(HZ8A1dEA5hxnppHKBhK(_view), p407kOEdJie2a3djB3J(HZ8A1dEA5hxnppHKBhK(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), HZ8A1dEA5hxnppHKBhK(_view).RectangleToScreen(HZ8A1dEA5hxnppHKBhK(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(hFBuUvEDswSAvdUr0xu(_view), p407kOEdJie2a3djB3J(hFBuUvEDswSAvdUr0xu(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), hFBuUvEDswSAvdUr0xu(_view).RectangleToScreen(hFBuUvEDswSAvdUr0xu(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = sBGHWkEHwA08ZVTcN0T(rZa7lPE5eGyUMuksxl7(GGV6w1LV0eC3ewHCDBQ(_view), p407kOEdJie2a3djB3J(GGV6w1LV0eC3ewHCDBQ(_view))),
-                                       rZa7lPE5eGyUMuksxl7(axvhDXER809xH9eAvML(_view), p407kOEdJie2a3djB3J(axvhDXER809xH9eAvML(_view))));
+            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), axvhDXER809xH9eAvML(_view).RectangleToScreen(axvhDXER809xH9eAvML(_view).ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            IOhUFaySvqOtObbIbA3(GGV6w1LV0eC3ewHCDBQ(_view), isVisible);
+            GGV6w1LV0eC3ewHCDBQ(_view).Visible = isVisible;
 
             // Datalogger data is handled last, after the display state for this tick has been
             // updated.

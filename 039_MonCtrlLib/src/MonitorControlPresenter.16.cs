@@ -9,14 +9,14 @@ namespace MonCtrlLib
     {
         public void hScrollBar_Scroll(object sender, ScrollEventArgs e)
         {
-            // Every handler ignores events while the view is absent, TVNGQ70rM6 is set, or an
+            // Every handler ignores events while the view is absent, _disposed is set, or an
             // update is in progress.
-            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsUpdating) return;
 
             // scrolled back to the start of a paused chart: resume monitoring
-            if (_view.HScrollBar.Value == 0 && _model.State == MonitorState.paused)
+            if (_view.HScrollBar.Value == 0 && _model.MonitorState == MonitorState.paused)
             {
-                _model.State = MonitorState.running;
+                _model.MonitorState = MonitorState.running;
             }
 
             // This runs after any state change, and both controls are then repainted.
@@ -28,23 +28,23 @@ namespace MonCtrlLib
 
         public void hScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsUpdating) return;
 
             if (_view.HScrollBar.Value == 0)
             {
                 // At the start of the chart, leftover horizontal drag slack is cleared.
                 _model.ScrollSlack = 0;
 
-                if (_model.State == MonitorState.paused)
+                if (_model.MonitorState == MonitorState.paused)
                 {
-                    _model.State = MonitorState.running;
+                    _model.MonitorState = MonitorState.running;
                 }
             }
-            else if (_model.State == MonitorState.running)
+            else if (_model.MonitorState == MonitorState.running)
             {
                 // Any value other than 0 means the view has left the live edge, so monitoring
                 // pauses.
-                _model.State = MonitorState.paused;
+                _model.MonitorState = MonitorState.paused;
             }
 
             _view.ChartCtrl.Invalidate();
@@ -52,29 +52,29 @@ namespace MonCtrlLib
 
         public void vScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsUpdating) return;
 
             _view.ChartCtrl.Invalidate();
         }
 
         public void chartCtrl_SizeChanged(object sender, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsUpdating) return;
 
             // The first resize only records the height, which keeps the divisor below non-zero.
-            if (_model.LastChartHeight == 0)
+            if (_model.OldHeight == 0)
             {
-                _model.LastChartHeight = _view.ChartCtrl.Height;
+                _model.OldHeight = _view.ChartCtrl.Height;
             }
 
-            if (_model.LastChartHeight == _view.ChartCtrl.Height) return;
+            if (_model.OldHeight == _view.ChartCtrl.Height) return;
 
             // adjust vertical scroll bar properties
-            int maximum = _view.ChartCtrl.Height * _view.VScrollBar.Maximum / _model.LastChartHeight;
+            int maximum = _view.ChartCtrl.Height * _view.VScrollBar.Maximum / _model.OldHeight;
             // Both values scale by newHeight / LastChartHeight with integer division, which
             // truncates. For example, going from height 200 to 300 turns Maximum 400 into 600 and
             // Value 100 into 150.
-            int value = _view.ChartCtrl.Height * _view.VScrollBar.Value / _model.LastChartHeight;
+            int value = _view.ChartCtrl.Height * _view.VScrollBar.Value / _model.OldHeight;
 
             // Value is zeroed before Maximum changes, so the old Value never lies outside the new
             // range while it is being set. WinForms throws ArgumentOutOfRangeException when Value
@@ -85,12 +85,12 @@ namespace MonCtrlLib
 
             _view.ChartCtrl.Invalidate();
 
-            _model.LastChartHeight = _view.ChartCtrl.Height;
+            _model.OldHeight = _view.ChartCtrl.Height;
         }
 
         public void chartCtrl_MouseDown(object sender, MouseEventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsUpdating || e == null) return;
+            if (_view == null || _disposed || _model.IsUpdating || e == null) return;
 
             // Left-click state is recorded only while channels exist and the point from X6kGGuZuL7
             // is below 1000 on both axes.
@@ -101,7 +101,7 @@ namespace MonCtrlLib
             {
                 if (_model.IsChannelLimitReached)
                 {
-                    _logger.Information(_("Double-&Click&") + " " + _("to restore control defaults."));
+                    _logger.Info(_("Double-&Click&") + " " + _("to restore control defaults."));
                     _messageWindowService.ShowDialog(
                         DialogType.Information,
                         new DialogConfiguration(
@@ -142,7 +142,7 @@ namespace MonCtrlLib
 
         public void chartCtrl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsUpdating || e == null) return;
+            if (_view == null || _disposed || _model.IsUpdating || e == null) return;
 
             if (e.Button == MouseButtons.Left && _model.LeftDragLocation != _model.NoLocation)
             {

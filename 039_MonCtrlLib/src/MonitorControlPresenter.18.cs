@@ -28,7 +28,7 @@ namespace MonCtrlLib
             if (_view == null || e == null)
                 return;
 
-            if (TVNGQ70rM6 || _model.IsLoading)
+            if (_disposed || _model.IsLoading)
                 return;
 
             if (!_model.IsInitialized || _model.IsPaused)
@@ -36,7 +36,7 @@ namespace MonCtrlLib
 
             // The width is one pixel wider than picMain so the background also covers the column
             // of the last grid line.
-            Rectangle borderRectangle = new Rectangle(0, 0, _view.picMain.Width + 1, _view.picMain.Height);
+            Rectangle borderRectangle = new Rectangle(0, 0, _view.ChartCtrl.Width + 1, _view.ChartCtrl.Height);
             SolidBrush backBrush = new SolidBrush(this.MonCtrlStyle.BackColor);
             e.Graphics.FillRectangle(backBrush, borderRectangle);
             backBrush.Dispose();
@@ -64,8 +64,8 @@ namespace MonCtrlLib
                 // and gridPoints falls back to 10, so in that case points past the first land
                 // beyond the right edge. Width - 1 keeps the last line inside the control: with
                 // width 501 and HorzGridNum 4, lines sit at 0, 100, 200, 300, 400, 500.
-                Point bottomGridLoc = new Point(i * (_view.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), _view.picMain.Height);
-                Point topGridLoc = new Point(i * (_view.picMain.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
+                Point bottomGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), _view.ChartCtrl.Height);
+                Point topGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
 
                 // No line is drawn at i = 0, since the left edge needs no grid line; its label is
                 // still drawn.
@@ -79,27 +79,27 @@ namespace MonCtrlLib
 
                 // Every branch formats with "#,#0" in the invariant culture, so labels get comma
                 // group separators and no decimals whatever the scale.
-                if (this.kBQGRInkuY.HorizontalScale % 1000000 == 0)
+                if (this._model.HorizontalScale % 1000000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 100000 == 0)
+                else if (this._model.HorizontalScale % 100000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 10000 == 0)
+                else if (this._model.HorizontalScale % 10000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 1000 == 0)
+                else if (this._model.HorizontalScale % 1000 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 100 == 0)
+                else if (this._model.HorizontalScale % 100 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
-                else if (this.kBQGRInkuY.HorizontalScale % 10 == 0)
+                else if (this._model.HorizontalScale % 10 == 0)
                 {
                     scaleValue = unboundedScale.ToString("#,#0", CultureInfo.InvariantCulture);
                 }
@@ -143,13 +143,13 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
                 return;
 
             // While loading, the click does not move focus to picMain.
             if (!_model.IsLoading)
             {
-                _view.picMain.Focus();
+                _view.ChartCtrl.Focus();
             }
         }
         #endregion
@@ -157,53 +157,53 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void GraphSignalRenderer()
         {
-            if (this.YGYGTE29gB == null)
+            if (this._view == null)
                 return;
 
             int selectedSignal = 0;
-            _view.comboActiveSignal.Items.Clear();
+            _view.ComboActiveSignal.Items.Clear();
 
             // Plain signals come first, then arithmetic signals, numbered after them
             // (Signals.Count + i), so SignalSettings must hold an entry for both. Only enabled
             // ones are listed; each item key holds the overall signal number as text.
-            for (int idx = 0; idx < this.kBQGRInkuY.Signals.Count; idx++)
+            for (int idx = 0; idx < this._model.Signals.Count; idx++)
             {
-                if (!this.kBQGRInkuY.SignalSettings[idx].IsEnabled)
+                if (!this._model.SignalSettings[idx].IsEnabled)
                     continue;
 
-                _view.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this.kBQGRInkuY.Signals[idx].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this._model.Signals[idx].Description)));
                 selectedSignal = idx;
 
                 // The combo selection follows SelectedSignalIndex only when that signal is
                 // enabled; otherwise no item is selected here.
-                if (idx == this.kBQGRInkuY.SelectedSignalIndex)
+                if (idx == this._model.SelectedSignal)
                 {
-                    _view.comboActiveSignal.SelectedIndex = _view.comboActiveSignal.Items.Count - 1;
+                    _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
             }
 
-            for (int i = 0; i < this.kBQGRInkuY.ArithmeticSignals.Count; i++)
+            for (int i = 0; i < this._model.ArithmeticSignals.Count; i++)
             {
-                int signalNumber = this.kBQGRInkuY.Signals.Count + i;
+                int signalNumber = this._model.Signals.Count + i;
 
-                if (!this.kBQGRInkuY.SignalSettings[signalNumber].IsEnabled)
+                if (!this._model.SignalSettings[signalNumber].IsEnabled)
                     continue;
 
-                _view.comboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this.kBQGRInkuY.ArithmeticSignals[i].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this._model.ArithmeticSignals[i].Description)));
                 selectedSignal = signalNumber;
 
-                if (signalNumber == this.kBQGRInkuY.SelectedSignalIndex)
+                if (signalNumber == this._model.SelectedSignal)
                 {
-                    _view.comboActiveSignal.SelectedIndex = _view.comboActiveSignal.Items.Count - 1;
+                    _view.ComboActiveSignal.SelectedIndex = _view.ComboActiveSignal.Items.Count - 1;
                 }
             }
 
             // With exactly one enabled signal it becomes the selected one, whatever
             // SelectedSignalIndex held before. With none, the combo stays empty.
-            if (_view.comboActiveSignal.Items.Count == 1)
+            if (_view.ComboActiveSignal.Items.Count == 1)
             {
-                this.kBQGRInkuY.SelectedSignalIndex = selectedSignal;
-                _view.comboActiveSignal.SelectedIndex = 0;
+                this._model.SelectedSignal = selectedSignal;
+                _view.ComboActiveSignal.SelectedIndex = 0;
             }
         }
 
@@ -218,7 +218,7 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            if (this.TVNGQ70rM6)
+            if (this._disposed)
                 return;
 
             if (_model.IsLoading)
@@ -227,28 +227,28 @@ namespace MonCtrlLib
             try
             {
                 // A missing selection or a key that does not parse falls back to signal 0.
-                _model.SelectedSignalIndex = int.Parse(((KeyValuePair<string, string>)_view.comboActiveSignal.SelectedItem).Key);
+                _model.SelectedSignal = int.Parse(((KeyValuePair<string, string>)_view.ComboActiveSignal.SelectedItem).Key);
             }
             catch (Exception)
             {
-                this.kBQGRInkuY.SelectedSignalIndex = 0;
+                this._model.SelectedSignal = 0;
             }
 
             // Redraw errors are logged, not thrown, so a failed refresh leaves the new selection
             // in place.
             try
             {
-                _view.vertScale.Invalidate();
-                _view.horzScale.Invalidate();
+                _view.VertScaleLeft.Invalidate();
+                _view.HorzScale.Invalidate();
                 OpenLegend(true);
                 ClearViSig();
                 _view.picLegend.Invalidate();
-                _view.picCursor.Invalidate();
+                _view.CursorCtrl.Invalidate();
                 mcCutOff(true);
             }
             catch (Exception ex)
             {
-                _logger.WriteEx($"Got error selecting Signal, {ex.Message}");
+                _logger.Error($"Got error selecting Signal, {ex.Message}");
             }
         }
 

@@ -47,11 +47,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         catch (ThreadAbortException)
         {
             // Aborting the thread is reported as a warning and is not treated as a deletion error.
-            _logger.PassException(Resources.Warning_ThreadAbort);
+            _logger.Error(Resources.Warning_ThreadAbort);
         }
         catch (Exception e)
         {
-            _logger.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+            _logger.Error(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
         }
     }
 
@@ -87,7 +87,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.PassException(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+                _logger.Error(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
             }
         }
     }
@@ -110,7 +110,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 // signalValueListLength keep whatever their slot already holds.
                 for (var signalIndex = 0; signalIndex < signalValueListLength && signalIndex < _model.Signals.Count; signalIndex++)
                 {
-                    _model.ValueBuffer[signalIndex][_model.NoOfReceivedPackages] = signalValueList[signalIndex];
+                    _model.DataBuffer[signalIndex][_model.DataBufferFillIndex] = signalValueList[signalIndex];
 
                     // A missing value on the signal that last violated its limits keeps the
                     // violation flag set. So a gap in the data does not clear an active violation.
@@ -123,8 +123,8 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     // limitViolated stops the later checks. Lower indices win. The check is
                     // strict, so values equal to MinimumValue or MaximumValue pass.
                     if (signalValueList[signalIndex] != noValue && !limitViolated &&
-                        (signalValueList[signalIndex] < _model.Signals[signalIndex].MinimumValue ||
-                         signalValueList[signalIndex] > _model.Signals[signalIndex].MaximumValue))
+                        (signalValueList[signalIndex] < _model.Signals[signalIndex].MinValue ||
+                         signalValueList[signalIndex] > _model.Signals[signalIndex].MaxValue))
                     {
                         _model.LimitViolationSignalIndex = signalIndex;
                         limitViolated = true;
@@ -138,14 +138,14 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     _model.LimitViolationSignalIndex = -1;
                 }
 
-                _model.NoOfReceivedPackages++;
+                _model.DataBufferFillIndex++;
 
-                if (_model.NoOfReceivedPackages < DataBufferLength)
+                if (_model.DataBufferFillIndex < DataBufferLength)
                 {
                     return;
                 }
 
-                _model.NoOfReceivedPackages = 0;
+                _model.DataBufferFillIndex = 0;
 
                 // The space check runs only when a buffer is full. It needs the reserve plus one
                 // temporary file per signal. When space is short, the full buffer is neither
@@ -166,10 +166,10 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                         // saved.
                         if (itemIndex < _model.SaveItemList.Count)
                         {
-                            _model.SaveItemList[itemIndex].Add(_model.ValueBuffer[itemIndex][sampleIndex]);
+                            _model.SaveItemList[itemIndex].Add(_model.DataBuffer[itemIndex][sampleIndex]);
                         }
 
-                        _model.ValueBuffer[itemIndex][sampleIndex] = noValue;
+                        _model.DataBuffer[itemIndex][sampleIndex] = noValue;
                     }
                 }
 
@@ -186,7 +186,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.PassException(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
+                _logger.Error(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(Resources.ErrorMsgHdr + Resources.Monitor_Exception + Resources.ErrorRetrievingData + Resources.ValidationErrHdr + e, Resources.CaptionError, new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
             }
         }
@@ -234,7 +234,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             // Rechecked after waking, because the stop path can set the event just to release this
             // thread.
-            if (TVNGQ70rM6 || _model.StopWriting)
+            if (_disposed || _model.StopWriting)
             {
                 return;
             }
@@ -247,7 +247,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.
-                if (TVNGQ70rM6 || _model.StopWriting)
+                if (_disposed || _model.StopWriting)
                 {
                     break;
                 }
@@ -263,7 +263,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // A failed delete is only reported. FileMode.Create then tries to overwrite
                     // the file anyway.
-                    _logger.PassException(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
+                    _logger.Error(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
                 }
 
                 using (var fileStream = new FileStream(tempFilePath, FileMode.Create))

@@ -16,12 +16,12 @@ namespace MonCtrlLib
             Pen darkRulerPen;
             Brush firstCursorBrush;
             Brush secondCursorBrush;
-            if (_view == null || _disposed || _model.Locked) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
             if (e == null || _model.HideCursors) return;
 
             // The strip is repositioned on every paint so it follows Position and ScrollOffset.
-            _view.CursorCtrl.Left = _view.GraphCtrl.Width + _model.Position + _model.ScrollOffset;
-            _view.CursorCtrl.Width = _view.GraphCtrl.Right - _model.Position;
+            _view.CursorCtrl.Left = _view.ChartCtrl.Width + _model.Position + _model.ScrollOffset;
+            _view.CursorCtrl.Width = _view.ChartCtrl.Right - _model.Position;
             int height = 3 + _view.CaptionCtrl.Height + _view.RulerCtrl.Height;
             // Height is set only when it changes, since setting it raises another paint and
             // ResizeCursorArea need not rerun each time.
@@ -48,9 +48,9 @@ namespace MonCtrlLib
             // The highlighted marker is the one MouseState names: 1 for the first, 2 for the
             // second.
             if (_model.MouseState == 1)
-                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorHighlightColor);
+                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorActiveHandleColor);
             else
-                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorColor);
+                firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorHandleColor);
             e.Graphics.FillPolygon(firstCursorBrush, cursorPoly);
             firstCursorBrush.Dispose();
 
@@ -60,9 +60,9 @@ namespace MonCtrlLib
             e.Graphics.DrawPolygon(darkRulerPen, cursorPoly);
             darkRulerPen.Dispose();
             if (_model.MouseState == 2)
-                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorHighlightColor);
+                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorActiveHandleColor);
             else
-                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorColor);
+                secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorHandleColor);
             e.Graphics.FillPolygon(secondCursorBrush, cursorPoly);
             secondCursorBrush.Dispose();
         }
@@ -71,7 +71,7 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseDown(object sender, MouseEventArgs e)
         {
             if (_view == null) return;
-            if (!_disposed && !_model.Locked)
+            if (!_disposed && !_model.IsLocked)
             {
                 // Capture is taken only when a marker is hovered, so a drag keeps getting
                 // MouseMove events after the pointer leaves the strip.
@@ -87,7 +87,7 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseLeave(object sender, EventArgs e)
         {
             if (_view == null) return;
-            if (!_disposed && !_model.Locked)
+            if (!_disposed && !_model.IsLocked)
             {
                 // Leaving the control drops the hover highlight; during a captured drag this can
                 // also end the drag.
@@ -100,13 +100,13 @@ namespace MonCtrlLib
         public void cursorCtrl_MouseMove(object sender, MouseEventArgs e)
         {
             Point pt;
-            if (_view == null || _disposed || _model.Locked) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
             if (e == null) return;
 
             // The pointer is read from the screen and mapped into GraphCtrl coordinates, not taken
             // from e, so marker positions compare in graph space even though the event comes from
             // CursorCtrl.
-            pt = _view.GraphCtrl.PointToClient(Cursor.Position);
+            pt = _view.ChartCtrl.PointToClient(Cursor.Position);
             // With no left button held, only hit-testing happens: a marker counts as hovered when
             // the pointer is within 5 pixels of it, and the second marker wins when both are that
             // close.
@@ -135,7 +135,7 @@ namespace MonCtrlLib
                     SetFirstCursor(pt.X);
                     // Outside the graph the first marker goes to -1, and the second goes to the
                     // graph width, so each parks just beyond its own edge.
-                    if (GetFirstCursor() < 0 || GetFirstCursor() >= _view.GraphCtrl.Width)
+                    if (GetFirstCursor() < 0 || GetFirstCursor() >= _view.ChartCtrl.Width)
                         SetFirstCursor(-1);
                     // Clamping against the other marker comes after the range check, so the
                     // markers never cross; they stay at least one pixel apart, e.g. second at 40
@@ -146,8 +146,8 @@ namespace MonCtrlLib
                 if (_model.MouseState == 2)
                 {
                     SetSecondCursor(pt.X);
-                    if (GetSecondCursor() < 0 || GetSecondCursor() >= _view.GraphCtrl.Width)
-                        SetSecondCursor(_view.GraphCtrl.Width);
+                    if (GetSecondCursor() < 0 || GetSecondCursor() >= _view.ChartCtrl.Width)
+                        SetSecondCursor(_view.ChartCtrl.Width);
                     if (GetFirstCursor() > GetSecondCursor())
                         SetSecondCursor(GetFirstCursor() + 1);
                 }
@@ -157,14 +157,14 @@ namespace MonCtrlLib
                 _view.CursorCtrl.Cursor = Cursors.Default;
             }
             _view.CursorCtrl.Invalidate();
-            _view.GraphCtrl.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void cursorCtrl_MouseUp(object sender, MouseEventArgs e)
         {
             if (_view == null) return;
-            if (_disposed || _model.Locked) return;
+            if (_disposed || _model.IsLocked) return;
             _view.CursorCtrl.Cursor = Cursors.Default;
             // Capture is released and the state cleared so the next move starts from hit-testing.
             _view.CursorCtrl.Capture = false;

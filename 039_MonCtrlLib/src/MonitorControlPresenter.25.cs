@@ -20,7 +20,7 @@ namespace MonCtrlLib
         /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
         public void toolboxButtonAddSignal_Click(object sender, EventArgs e)
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
@@ -36,14 +36,14 @@ namespace MonCtrlLib
             }
 
             // signals can only be added while the monitor is neither running nor paused
-            if (_model.State == MonitorState.running || _model.State == MonitorState.paused)
+            if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
             {
                 string caption = "Add Signal";
                 string message = "Signals can only be added while the monitor is stopped.";
 
                 iCustomLogger.LogInfo(caption + " : " + message);
 
-                messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Information,
+                _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Information,
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
                         message,
                         caption,
@@ -117,7 +117,7 @@ namespace MonCtrlLib
 
                 // The colour is chosen from the current count, so the first added signal gets the
                 // colour for count 1, the second for count 2, and so on.
-                appendedSignal.Pen.Color = GetSignalColor(_model.Signals.Count);
+                appendedSignal.SignalPen.Color = GetSignalColor(_model.Signals.Count);
             }
 
             #endregion
@@ -177,7 +177,7 @@ namespace MonCtrlLib
                     newSignal.AxisIndex = oldSignal.AxisIndex;
                     // Taking over the old pen also drops the colour assigned while adding, so kept
                     // signals keep their previous colour.
-                    newSignal.Pen = oldSignal.Pen;
+                    newSignal.SignalPen = oldSignal.SignalPen;
 
                     // ScaleValues and OffsetValues are indexed like Signals and must hold at least
                     // as many entries; they are kept in step with the copied settings.
@@ -211,12 +211,12 @@ namespace MonCtrlLib
                     // signal is dropped.
                     for (int j = 0; j < _model.Signals.Count; j++)
                     {
-                        if (arithmeticSignal.ParentSignal1 == _model.Signals[j])
+                        if (arithmeticSignal.SignalA == _model.Signals[j])
                         {
                             signal1 = _model.Signals[j];
                         }
 
-                        if (arithmeticSignal.ParentSignal2 == _model.Signals[j])
+                        if (arithmeticSignal.SignalB == _model.Signals[j])
                         {
                             signal2 = _model.Signals[j];
                         }
@@ -225,8 +225,8 @@ namespace MonCtrlLib
                         // partial match leaves them unchanged before the entry is removed.
                         if (signal1 != null && signal2 != null)
                         {
-                            arithmeticSignal.Signal1 = signal1;
-                            arithmeticSignal.Signal2 = signal2;
+                            arithmeticSignal.SignalA = signal1;
+                            arithmeticSignal.SignalB = signal2;
                             break;
                         }
                     }
@@ -246,7 +246,7 @@ namespace MonCtrlLib
             // then the axes, legend, grid and toolbox are rebuilt and the configuration is saved.
             ReinitializeSignalData();
             ResetSignalBuffers();
-            monitorControl.Chart.Invalidate();
+            _view.ChartCtrl.Invalidate();
             UpdateAxes();
             UpdateCounters();
             InitLegend(false);
@@ -262,7 +262,7 @@ namespace MonCtrlLib
 
             // When not stopped, the prompt is only shown for logger data whose logging has not
             // finished; otherwise No is returned without asking.
-            if (_model.State != MonitorState.stopped)
+            if (_model.MonitorState != MonitorState.stopped)
             {
                 if (_model.MonitorMode != MonitorMode.LoggerData)
                 {
@@ -275,14 +275,14 @@ namespace MonCtrlLib
                 }
             }
 
-            messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.TaskDialog,
+            _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.TaskDialog,
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
                         "The monitor is set to state 'Running'. Do you want to Pause the monitor",
                         "Stop Monitor",
                         Guid.Parse(MonitorControlConstants.PauseMonitorMsg),
                         allowCancel ? System.Windows.MessageBoxButton.YesNoCancel : System.Windows.MessageBoxButton.YesNo), null, null);
 
-            result = messageWindowService.Result;
+            result = _messageWindowService.Result;
 
             if (result == MessageBoxResult.Cancel)
             {
@@ -299,7 +299,7 @@ namespace MonCtrlLib
             if (result == MessageBoxResult.No)
             {
                 // Declining to save moves the monitor to idle.
-                _model.State = MonitorState.idle;
+                _model.MonitorState = MonitorState.idle;
             }
 
             return result;
@@ -328,24 +328,24 @@ namespace MonCtrlLib
 
         private void pauseMonitor()
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
 
             // The state of the Pause button acts as the guard, so pausing is ignored whenever the
             // toolbox has it disabled.
-            if (!monitorControl.PauseButton.Enabled)
+            if (!_view.ToolboxButtonPauseMonitor.Enabled)
             {
                 return;
             }
 
-            _model.State = MonitorState.paused;
+            _model.MonitorState = MonitorState.paused;
 
-            _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor paused");
-            _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor paused");
+            _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor paused");
 
-            monitorControl.Toolbox.Invalidate();
+            _view.PanelToolbox.Invalidate();
         }
 
         public void toolboxButtonStopMonitor_Click(object sender, EventArgs e)
@@ -365,24 +365,24 @@ namespace MonCtrlLib
         
         void StopMonitor()
         {
-            if (monitorControl == null)
+            if (_view == null)
             {
                 return;
             }
 
             // Stopping is likewise ignored while the Stop button is disabled, including calls
             // through StopMonitorExternal.
-            if (!monitorControl.StopButton.Enabled)
+            if (!_view.ToolboxButtonStopMonitor.Enabled)
             {
                 return;
             }
 
-            _model.State = MonitorState.stopped;
+            _model.MonitorState = MonitorState.stopped;
 
-            _model.ToolTip.SetToolTip(monitorControl.StartButton, "Monitor stopped");
-            _model.ToolTip.SetToolTip(monitorControl.StartLoggingButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor stopped");
+            _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor stopped");
 
-            monitorControl.Toolbox.Invalidate();
+            _view.PanelToolbox.Invalidate();
 
             // Unlike pausing, stopping also refreshes the monitor buttons after the state change.
             UpdateMonitorButtons();

@@ -17,8 +17,8 @@ namespace MonCtrlLib
 
     public void miniToolboxButtonStopMonitor_Click(object sender, System.EventArgs e)
     {
-      // Ignored while TVNGQ70rM6 is set or a load is in progress.
-      if (!TVNGQ70rM6)
+      // Ignored while _disposed is set or a load is in progress.
+      if (!_disposed)
       {
         if (_model.IsLoading)
         {
@@ -34,7 +34,7 @@ namespace MonCtrlLib
 
     public void miniToolboxButtonResetZoom_Click(object sender, EventArgs e)
     {
-      if (TVNGQ70rM6)
+      if (_disposed)
       {
         return;
       }
@@ -51,7 +51,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (TVNGQ70rM6)
+      if (_disposed)
       {
         return;
       }
@@ -59,7 +59,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (_view.SaveButton.Enabled)
+      if (_view.ToolboxButtonSaveFile.Enabled)
       {
         this.ShowTheSaveFileDialog();
       }
@@ -74,8 +74,8 @@ namespace MonCtrlLib
         else
           saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_OUTPUT_FILES;
         saveFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR_TITLE);
-        if (!string.IsNullOrEmpty(_model.CallDirectory))
-          saveFileDialog.InitialDirectory = _model.CallDirectory;
+        if (!string.IsNullOrEmpty(_model.FileDirectory))
+          saveFileDialog.InitialDirectory = _model.FileDirectory;
         if (saveFileDialog.ShowDialog() != DialogResult.OK)
           return false;
         if (string.IsNullOrEmpty(saveFileDialog.FileName))
@@ -85,12 +85,12 @@ namespace MonCtrlLib
         bool saved = this.SaveFile(saveFileDialog.FileName, 0, 0, 0);
         if (saved)
         {
-          this.R2uG2PPdTj.LogInformation(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
+          this._logger.Info(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
           FormsMessageBox.Show(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED), Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-          this.kBQGRInkuY.FilesOnMonitor.Clear();
-          this.kBQGRInkuY.FilesOnMonitor.Add(saveFileDialog.FileName);
-          this.kBQGRInkuY.MonitorState = MonitorState.idle;
-          this.kBQGRInkuY.IdleState = true;
+          this._model.FilesOnMonitor.Clear();
+          this._model.FilesOnMonitor.Add(saveFileDialog.FileName);
+          this._model.MonitorState = MonitorState.idle;
+          this._model.IdleState = true;
         }
         return saved;
       }
@@ -98,7 +98,7 @@ namespace MonCtrlLib
 
     public void toolboxButtonOpen_Click(object sender, EventArgs e)
     {
-      if (!TVNGQ70rM6)
+      if (!_disposed)
       {
         if (_model.IsLoading)
         {
@@ -120,7 +120,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (!_view.OpenButton.Enabled)
+      if (!_view.ToolboxButtonOpenFile.Enabled)
       {
         return;
       }
@@ -137,20 +137,20 @@ namespace MonCtrlLib
         else
           openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MON_READ_FILES;
         openFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_TYPE_TO_OPEN);
-        if (!string.IsNullOrEmpty(_model.CallDirectory))
-          openFileDialog.InitialDirectory = _model.CallDirectory;
+        if (!string.IsNullOrEmpty(_model.FileDirectory))
+          openFileDialog.InitialDirectory = _model.FileDirectory;
         if (openFileDialog.ShowDialog() == DialogResult.OK)
         {
           if (this.ComposerVersion == ComposerVersion.Entry)
           {
-            _model.CurrentMonitorMode = MonitorMode.OnLineData;
+            _model.MonitorMode = MonitorMode.OnLineData;
           }
           // Assumes the file name is at least 6 characters; a shorter name makes Substring throw.
           // A settings-file pick forces OnLineData, so the append prompt below is skipped and the
           // capture is replaced.
           if (openFileDialog.FileName.Substring(openFileDialog.FileName.Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
           {
-            _model.CurrentMonitorMode = MonitorMode.OnLineData;
+            _model.MonitorMode = MonitorMode.OnLineData;
           }
           if (_model.FilesOnMonitor.Count > 0)
           {
@@ -158,11 +158,11 @@ namespace MonCtrlLib
             // open instead.
             if (_model.FilesOnMonitor[0].Substring(_model.FilesOnMonitor[0].Length - 6, 6) == mon_ctrl50.Constants.MonitorSettingsFileExtension)
             {
-              _model.CurrentMonitorMode = MonitorMode.OnLineData;
+              _model.MonitorMode = MonitorMode.OnLineData;
             }
           }
 
-          lastMonitorMode = _model.CurrentMonitorMode;
+          lastMonitorMode = _model.MonitorMode;
           switch (lastMonitorMode)
           {
             case MonitorMode.FileData:
@@ -183,19 +183,19 @@ namespace MonCtrlLib
                 {
                   ClearDisplay();
                   ClearBuffers();
-                  _model.CurrentMonitorMode = MonitorMode.OnLineData;
+                  _model.MonitorMode = MonitorMode.OnLineData;
                   ResetSettings();
                 }
                 // Whether or not the append worked, reset the scroll position and both zoom axes
                 // to 1 before refetching, so the view starts at the beginning of the data.
-                _view.ScrollBar.Value = 0;
+                _view.HScrollBar.Value = 0;
                 GetZoomSettings().HorizontalZoom = 1d;
                 GetZoomSettings().VerticalZoom = 1d;
                 RefreshView();
                 FetchDataIntoDisplayBuffer(-1);
                 // Set after the fetch so the appended view is treated as file data even when the
                 // failure branch switched the mode to OnLineData.
-                _model.CurrentMonitorMode = MonitorMode.FileData;
+                _model.MonitorMode = MonitorMode.FileData;
               }
               else if (result == MessageBoxResult.No)
               {
@@ -226,8 +226,8 @@ namespace MonCtrlLib
           }
 
           // Remember the chosen folder so the next open or save dialog starts there.
-          _model.CallDirectory = _fileSystem.Path.GetDirectoryName(openFileDialog.FileName);
-          if (_model.CurrentMonitorMode == MonitorMode.FileData)
+          _model.FileDirectory = _fileSystem.Path.GetDirectoryName(openFileDialog.FileName);
+          if (_model.MonitorMode == MonitorMode.FileData)
           {
             UpdateFileInfo();
           }
@@ -307,7 +307,7 @@ namespace MonCtrlLib
           default:
             // An unknown header is logged and reported, and the method returns 0 with fileVersion
             // left at 0.
-            this.R2uG2PPdTj.LogError(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
+            this._logger.Error(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
             _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_ERROR), new System.Guid(Constants.mon_ctrl.GlobalConst.InvalidFileDialogId), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
             break;
         }

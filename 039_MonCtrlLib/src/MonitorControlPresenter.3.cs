@@ -17,15 +17,15 @@ namespace MonCtrlLib
             // Ratio of the stored length to the target length. The start method only lets this run
             // when the stored length divides evenly by the target, so with 1000 stored and 250
             // target the ratio is 4 and each source file turns into 4 new files.
-            int timeLevelRatio = vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / MKqZmutYyET5vhxgymu(_model);
+            int timeLevelRatio = _model.MonitorSettings.SampleInterval / _model.LevelToConvertInto;
             BinaryWriter binaryWriter = null;
             hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
 
-            for (int fileIndex = 0; fileIndex < L0lSqgNzuwD3E7lxeUD(_model); fileIndex++)
+            for (int fileIndex = 0; fileIndex < _model.NumberOfFiles; fileIndex++)
             {
-                for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+                for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
                 {
-                    BinaryReader binaryReader = new BinaryReader((Stream)FDYC2Ytc4XafZodNjeK(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
+                    BinaryReader binaryReader = new BinaryReader((Stream)_fileSystem.File.Open(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
                     int newFileCount = 0;
                     // Each source file holds DataBufferLength samples per signal, and every sample
                     // is stretched to timeLevelRatio slots. The loop therefore walks
@@ -41,35 +41,35 @@ namespace MonCtrlLib
                         {
                             if (binaryWriter != null)
                             {
-                                q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                                binaryWriter.Close();
                                 binaryWriter = null;
                             }
                             string fileName = DIThuHK1oO(newTemporaryPath, timeLevelRatio * fileIndex + newFileCount, signalIndex);
                             newFileCount++;
-                            binaryWriter = new BinaryWriter((Stream)QKoWVqtg0NJIu5mRxNH(fileName, FileMode.Create));
+                            binaryWriter = new BinaryWriter((Stream)_fileSystem.File.Open(fileName, FileMode.Create));
                         }
 
                         if (binaryWriter != null)
                         {
                             if (j % timeLevelRatio == 0)
                             {
-                                double value = GuRLpItZgZ4Kq4vHA25(binaryReader);
-                                xi2J6ctk4PbrgVoHgpy(binaryWriter, value);
+                                double value = binaryReader.ReadDouble();
+                                binaryWriter.Write(value);
                             }
                             else
                             {
                                 // Gap slots between real samples get this marker value so they can
                                 // be told apart from measured data.
-                                xi2J6ctk4PbrgVoHgpy(binaryWriter, 1.122334455667789e17);
+                                binaryWriter.Write(1.122334455667789e17);
                             }
                         }
 
                         // The percentage counts source samples consumed (j / timeLevelRatio)
                         // against the total across all files and signals, so it rises from 0
                         // towards 100 once over the whole conversion.
-                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * UwxBE8NkBL0cJulTCOF(_model.Signals) * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (L0lSqgNzuwD3E7lxeUD(_model) * UwxBE8NkBL0cJulTCOF(_model.Signals) * DataBufferLength)));
+                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * _model.Signals.Count * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (_model.NumberOfFiles * _model.Signals.Count * DataBufferLength)));
                     }
-                    LfQ7OptzUKocEgo7OnJ(binaryReader);
+                    binaryReader.Close();
                 }
             }
 
@@ -77,19 +77,19 @@ namespace MonCtrlLib
             // reaches.
             if (binaryWriter != null)
             {
-                q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                binaryWriter.Close();
                 binaryWriter = null;
             }
 
             g3hBuVtE1KrwR92DeVf(_model, newTemporaryPath);
             // The stored file count grows by the ratio because each source file was expanded into
             // timeLevelRatio files.
-            hSKv7WtawgGB5DH0yLX(_model, timeLevelRatio * L0lSqgNzuwD3E7lxeUD(_model));
+            _model.NumberOfFiles = timeLevelRatio * _model.NumberOfFiles;
 
             // Holds the tail that does not fill a whole file. Slots that nothing writes keep the
             // 9.87654321e9 value, which is also used as filler when enlarging.
-            double[][] doubleArray = new double[UwxBE8NkBL0cJulTCOF(_model.Signals)][];
-            for (int j = 0; j < UwxBE8NkBL0cJulTCOF(_model.Signals); j++)
+            double[][] doubleArray = new double[_model.Signals.Count][];
+            for (int j = 0; j < _model.Signals.Count; j++)
             {
                 doubleArray[j] = new double[DataBufferLength];
 
@@ -100,7 +100,7 @@ namespace MonCtrlLib
             }
 
             int addedFileCount = 0;
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
                 // The counter is reset for each signal, so every signal numbers its added files
                 // from the same starting index and the count left after the loop applies to all
@@ -109,74 +109,74 @@ namespace MonCtrlLib
                 // Expands the in-memory buffer in the same way. Every full DataBufferLength block
                 // goes into a new file after the existing ones. A trailing partial block gets no
                 // writer and lands in doubleArray.
-                for (int j = 0; j < MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio; j++)
+                for (int j = 0; j < _model.DataBufferFillIndex * timeLevelRatio; j++)
                 {
                     if (j % DataBufferLength == 0)
                     {
                         if (binaryWriter != null)
                         {
-                            q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                            binaryWriter.Close();
                             binaryWriter = null;
                         }
                         // A file is opened only when at least one full buffer remains. Otherwise
                         // the writer stays null and the rest falls through to the in-memory
                         // branch.
-                        if (MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio - j >= DataBufferLength)
+                        if (_model.DataBufferFillIndex * timeLevelRatio - j >= DataBufferLength)
                         {
-                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), L0lSqgNzuwD3E7lxeUD(_model) + addedFileCount, signalIndex);
+                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), _model.NumberOfFiles + addedFileCount, signalIndex);
                             addedFileCount++;
-                            binaryWriter = new BinaryWriter((Stream)QKoWVqtg0NJIu5mRxNH(fileName, FileMode.Create));
+                            binaryWriter = new BinaryWriter((Stream)_fileSystem.File.Open(fileName, FileMode.Create));
                         }
                     }
 
                     if (binaryWriter != null)
                     {
                         if (j % timeLevelRatio == 0)
-                            xi2J6ctk4PbrgVoHgpy(binaryWriter, ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[j / timeLevelRatio]);
+                            binaryWriter.Write(((double[])((object[])_model.DataBuffer)[signalIndex])[j / timeLevelRatio]);
                         else
-                            xi2J6ctk4PbrgVoHgpy(binaryWriter, 1.122334455667789e17);
+                            binaryWriter.Write(1.122334455667789e17);
                     }
                     else
                     {
                         if (j % timeLevelRatio == 0)
-                            doubleArray[signalIndex][j % DataBufferLength] = ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[j / timeLevelRatio];
+                            doubleArray[signalIndex][j % DataBufferLength] = ((double[])((object[])_model.DataBuffer)[signalIndex])[j / timeLevelRatio];
                         else
                             doubleArray[signalIndex][j % DataBufferLength] = 1.122334455667789e17;
                     }
                 }
             }
 
-            hSKv7WtawgGB5DH0yLX(_model, L0lSqgNzuwD3E7lxeUD(_model) + addedFileCount);
+            _model.NumberOfFiles = _model.NumberOfFiles + addedFileCount;
 
             if (binaryWriter != null)
             {
-                q6G5PGt3Zdjm51LBLyD(binaryWriter);
+                binaryWriter.Close();
                 binaryWriter = null;
             }
 
             // The full-buffer copy also clears stale data past the tail with the filler value. The
             // later copy writes only the first MYMxVotmslVJdEwSmZR elements.
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
                 for (int k = 0; k < DataBufferLength; k++)
                 {
-                    ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[k] = doubleArray[signalIndex][k];
+                    ((double[])((object[])_model.DataBuffer)[signalIndex])[k] = doubleArray[signalIndex][k];
                 }
             }
 
             // The new in-memory length is the expanded length modulo the buffer size. That loop
             // reads it back, so it has to be set before the final copy.
-            d41Z1qtf2YnJuSWI7wY(_model, MYMxVotmslVJdEwSmZR(_model) * timeLevelRatio % DataBufferLength);
+            d41Z1qtf2YnJuSWI7wY(_model, _model.DataBufferFillIndex * timeLevelRatio % DataBufferLength);
 
-            for (int signalIndex = 0; signalIndex < UwxBE8NkBL0cJulTCOF(_model.Signals); signalIndex++)
+            for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
-                for (int k = 0; k < MYMxVotmslVJdEwSmZR(_model); k++)
+                for (int k = 0; k < _model.DataBufferFillIndex; k++)
                 {
-                    ((double[])((object[])VDqmaptV7j09AjxHF4u(_model))[signalIndex])[k] = doubleArray[signalIndex][k];
+                    ((double[])((object[])_model.DataBuffer)[signalIndex])[k] = doubleArray[signalIndex][k];
                 }
             }
 
-            OKPiaaaJQ2vrAIH6Qhj(SkrdwitsTjlOMZt0CGb(_model), MKqZmutYyET5vhxgymu(_model));
+            OKPiaaaJQ2vrAIH6Qhj(_model.MonitorSettings, _model.LevelToConvertInto);
             CuLhL0U0j2();
             // -1 is passed after the rates have been updated and the buffers rebuilt, so the
             // display reloads from the rewritten data.
@@ -188,23 +188,23 @@ namespace MonCtrlLib
         {
             // Clears the stored error first, so the caller's check afterwards only sees an
             // exception from this run.
-            YZHoptaO6UB121JXa1w(this.kBQGRInkuY, null);
+            this._model.TimeLevelConvertingException = null;
             try
             {
                 this.ConvertMonitorDataTimeLevel();
             }
             catch (ThreadAbortException ex)
             {
-                this.R2uG2PPdTj.Warn("abort monitor file converting thread");
+                this._logger.Warn("abort monitor file converting thread");
                 // On abort the method returns right away and skips the trailing delay.
                 return;
             }
             catch (Exception ex)
             {
-                this.R2uG2PPdTj.Warn("throw unexpected exception=" + (object)ex);
-                YZHoptaO6UB121JXa1w(this.kBQGRInkuY, ex);
+                this._logger.Warn("throw unexpected exception=" + (object)ex);
+                this._model.TimeLevelConvertingException = ex;
             }
-            kOiWuvNlR5x0QVn3mwM(3000);
+            Thread.Sleep(3000);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -213,22 +213,22 @@ namespace MonCtrlLib
             // Converting only shrinks the time length. A longer target is refused, an equal one
             // needs no work, and a target that does not divide the stored length is refused
             // because the ratio would not be whole.
-            if (monitorDataLength > vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)))
+            if (monitorDataLength > _model.MonitorSettings.SampleInterval)
                 return false;
 
-            if (monitorDataLength == vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)))
+            if (monitorDataLength == _model.MonitorSettings.SampleInterval)
                 return true;
 
-            if (vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) % monitorDataLength != 0)
+            if (_model.MonitorSettings.SampleInterval % monitorDataLength != 0)
                 return false;
 
             // The estimated size after conversion is the current temporary size times the ratio.
             // The conversion is refused if the free space left afterwards would fall below the
             // configured minimum.
-            double num = GetTotalSizeOfTemporaryFilesMB() * vSK7K9tdInxyaX9uxRw(SkrdwitsTjlOMZt0CGb(_model)) / monitorDataLength;
-            if (pI2S2etpvgqkfcRUZLr(SkrdwitsTjlOMZt0CGb(_model)) - num < jQYAW6t869hRmiFcilQ(SkrdwitsTjlOMZt0CGb(_model)))
+            double num = GetTotalSizeOfTemporaryFilesMB() * _model.MonitorSettings.SampleInterval / monitorDataLength;
+            if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() - num < _model.MonitorSettings.MinimumFreeDiskSpace)
             {
-                this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
+                this._logger.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
@@ -248,13 +248,13 @@ namespace MonCtrlLib
 
             // The worker thread records any exception on kBQGRInkuY, and it is read here once the
             // thread has finished.
-            if (NHxtXQadOYeNyBMyfO8(_model) != null)
+            if (_model.FileConvertingException != null)
             {
-                this.R2uG2PPdTj.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + NHxtXQadOYeNyBMyfO8(_model));
+                this._logger.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + _model.FileConvertingException);
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
-                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + NHxtXQadOYeNyBMyfO8(_model),
+                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + _model.FileConvertingException,
                      (string)ElvFxPNEGBP6S0pYfq7("File Converting Failed"),
                      new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
                 return false;
@@ -278,7 +278,7 @@ namespace MonCtrlLib
             int addedCount = 0;
             while (h30ht2fqjf() < f6yGJ9a5hm2CoDipBNh(_model))
             {
-                nsXhUk5jp5(doubleArray, UwxBE8NkBL0cJulTCOF(_model.Signals), true);
+                nsXhUk5jp5(doubleArray, _model.Signals.Count, true);
                 addedCount++;
                 hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * addedCount / totalCount));
             }
@@ -290,19 +290,19 @@ namespace MonCtrlLib
         {
             // Clears the previous error before enlarging, in the same way as the conversion
             // thread.
-            IFO3UZaKSEDZC5Hv4eV(this.kBQGRInkuY, null);
+            this._model.DataEnlargingException = null;
             try
             {
                 this.EnlargeMonitorData();
             }
             catch (ThreadAbortException ex)
             {
-                this.R2uG2PPdTj.Warn("aborted monitor data enlarging thread");
+                this._logger.Warn("aborted monitor data enlarging thread");
             }
             catch (Exception ex)
             {
-                this.R2uG2PPdTj.Warn("throw unexpected exception=" + (object)ex);
-                IFO3UZaKSEDZC5Hv4eV(this.kBQGRInkuY, ex);
+                this._logger.Warn("throw unexpected exception=" + (object)ex);
+                this._model.DataEnlargingException = ex;
             }
         }
     }

@@ -48,7 +48,7 @@ namespace MonCtrlLib
             for (int i = 0;
                  i < _view.SignalPanel.Controls.Count
                  && i < _model.Signals.Count + _model.ArithmeticSignals.Count
-                 && i <= _model.Data.GetUpperBound(0);
+                 && i <= _model.DisplayBuffer.GetUpperBound(0);
                  i++)
             {
                 value1 = NoValue;
@@ -57,7 +57,7 @@ namespace MonCtrlLib
 
                 // Offset counts samples back from the newest one: pixels right of the cursor times
                 // samples per pixel, e.g. 2.5 samples/pixel with 40 pixels gives 100.
-                int offset1 = (int)(samplesPerPixel * (_view.PlotArea.Width - GetFirstCursorPosition() - _model.PlotOffset));
+                int offset1 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetFirstCursorPosition() - _model.PlotOffset));
                 // The buffer is circular; the cursor sample sits offset samples behind the last
                 // written slot, wrapping once by BufferSize if negative.
                 int index = _model.WriteIndex - offset1 - 1;
@@ -68,15 +68,15 @@ namespace MonCtrlLib
 
                 // No value is read when the cursor reaches further back than the samples recorded
                 // so far, or when the wrapped index falls outside the data row.
-                if (index >= 0 && index <= _model.Data.GetUpperBound(1) && _model.SampleCount >= offset1)
+                if (index >= 0 && index <= _model.DisplayBuffer.GetUpperBound(1) && _model.SampleCount >= offset1)
                 {
-                    value1 = _model.Data[i, index];
+                    value1 = _model.DisplayBuffer[i, index];
                     // Gap and empty markers are skipped by stepping to older samples, stopping at
                     // index 0 without wrapping past the start of the row.
                     while ((value1 == NoValue || value1 == GapValue) && index > 0)
                     {
                         index--;
-                        value1 = _model.Data[i, index];
+                        value1 = _model.DisplayBuffer[i, index];
                     }
 
                     // If the search ends on a gap at index 0, it is shown as no value rather than
@@ -91,20 +91,20 @@ namespace MonCtrlLib
                     value1 = NoValue;
                 }
 
-                int offset2 = (int)(samplesPerPixel * (_view.PlotArea.Width - GetSecondCursorPosition() - _model.PlotOffset));
+                int offset2 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetSecondCursorPosition() - _model.PlotOffset));
                 index = _model.WriteIndex - offset2 - 1;
                 if (index < 0)
                 {
                     index += _model.BufferSize;
                 }
 
-                if (index >= 0 && index <= _model.Data.GetUpperBound(1) && _model.SampleCount >= offset2)
+                if (index >= 0 && index <= _model.DisplayBuffer.GetUpperBound(1) && _model.SampleCount >= offset2)
                 {
-                    value2 = _model.Data[i, index];
+                    value2 = _model.DisplayBuffer[i, index];
                     while ((value2 == NoValue || value2 == GapValue) && index > 0)
                     {
                         index--;
-                        value2 = _model.Data[i, index];
+                        value2 = _model.DisplayBuffer[i, index];
                     }
 
                     if (value2 == GapValue)
@@ -126,7 +126,7 @@ namespace MonCtrlLib
                     // Indexes below Signals.Count are measured signals; the rest map to arithmetic
                     // signals starting at 0.
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].FormatValue(value1)
+                        ? _model.Signals[i].GetValueAsString(value1)
                         : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value1);
                 }
 
@@ -138,7 +138,7 @@ namespace MonCtrlLib
                 if (value2 != NoValue)
                 {
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].FormatValue(value2)
+                        ? _model.Signals[i].GetValueAsString(value2)
                         : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2);
                 }
 
@@ -151,7 +151,7 @@ namespace MonCtrlLib
                     // The difference is formatted with the signal's own format, so it carries the
                     // same unit and precision as the values.
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].FormatValue(value2 - value1)
+                        ? _model.Signals[i].GetValueAsString(value2 - value1)
                         : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2 - value1);
                 }
 
@@ -161,10 +161,10 @@ namespace MonCtrlLib
                 text = "";
                 if (GetFirstCursorPosition() >= 0)
                 {
-                    double timeSpan = PositionToTime(GetSecondCursorPosition()) - PositionToTime(GetFirstCursorPosition());
+                    double timeSpan = GetTimeAtPosition(GetSecondCursorPosition()) - GetTimeAtPosition(GetFirstCursorPosition());
                     // The time is shown only when the second cursor lies later than the first and
                     // the first cursor time is not negative.
-                    if (timeSpan > 0d && PositionToTime(GetFirstCursorPosition()) >= 0d)
+                    if (timeSpan > 0d && GetTimeAtPosition(GetFirstCursorPosition()) >= 0d)
                     {
                         long sampleRate = Convert.ToInt64(_model.SampleRate);
                         if (sampleRate % 1000000 == 0)
@@ -205,13 +205,13 @@ namespace MonCtrlLib
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         void OnSignalLabelMouseClick(object sender, MouseEventArgs e)
         {
-            // Clicks are ignored without a view, when TVNGQ70rM6 is set, or while locked.
+            // Clicks are ignored without a view, when _disposed is set, or while locked.
             if (_view == null)
             {
                 return;
             }
 
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }

@@ -33,21 +33,21 @@ namespace MonCtrlLib
                 {
                     var signal = _model.Signals[row];
 
-                    text = signal.FormatValue(signal.MinValue);
+                    text = signal.GetValueAsString(signal.MinValue);
                     // Each cell is written only when its text changed, which avoids redrawing the
                     // ListView on every refresh.
                     if (Item.SubItems[5].Text != text)
                         Item.SubItems[5].Text = text;
 
-                    text = signal.FormatValue(signal.MaxValue);
+                    text = signal.GetValueAsString(signal.MaxValue);
                     if (Item.SubItems[6].Text != text)
                         Item.SubItems[6].Text = text;
 
-                    text = signal.FormatValue(signal.MeanValue);
+                    text = signal.GetValueAsString(signal.MeanValue);
                     if (Item.SubItems[11].Text != text)
                         Item.SubItems[11].Text = text;
 
-                    text = signal.FormatValue(signal.LastValue);
+                    text = signal.GetValueAsString(signal.LastValue);
                     if (Item.SubItems[12].Text != text)
                         Item.SubItems[12].Text = text;
                 }
@@ -73,7 +73,7 @@ namespace MonCtrlLib
             int index;
             int kind;
 
-            if (_view == null || TVNGQ70rM6)
+            if (_view == null || _disposed)
                 return;
             if (_model.IsReadOnly)
                 return;
@@ -85,7 +85,7 @@ namespace MonCtrlLib
             index = 0;
             kind = 0;
             ListGetHitTest(new Point(e.X, e.Y), ref index, ref kind);
-            _model.SelectedSignalIndex = index;
+            _model.SelectedSignal = index;
 
             // SelectedSignalIndex is stored before this check, so a click on an arithmetic row or
             // empty space still changes the selection, to -1 for empty space.
@@ -113,7 +113,7 @@ namespace MonCtrlLib
                 // -1 is passed after the dialog closes so the display buffer is refilled and the
                 // graph repainted with the edited settings.
                 FetchDataIntoDisplayBuffer(-1);
-                _view.GraphControl.Invalidate();
+                _view.ChartCtrl.Invalidate();
             }
 
             if (kind == 1)

@@ -23,7 +23,7 @@ namespace MonCtrlLib
 
             // No editing or format change while the monitor runs; a null event has no position to
             // hit-test.
-            if (TVNGQ70rM6 || _model.IsRunning || e == null)
+            if (_disposed || _model.IsRunning || e == null)
             {
                 return;
             }
@@ -35,7 +35,7 @@ namespace MonCtrlLib
             // 0 column 0 is then assumed.
             M8hWFWHMsS(new Point(e.X, e.Y), ref index, ref subitem);
             // Selection is updated for either button, even when no editor or menu follows.
-            _model.SelectedIndex = index;
+            _model.SelectedSignal = index;
 
             if (e.Button == MouseButtons.Left)
             {
@@ -116,7 +116,7 @@ namespace MonCtrlLib
                     break;
             }
 
-            m.Show(_view.LegendListView, new Point(e.X, e.Y));
+            m.Show(_view.ListViewLegend, new Point(e.X, e.Y));
         }
 
         private void ShowLegendEditBox(Control editBox, int index, int subitem)
@@ -145,13 +145,13 @@ namespace MonCtrlLib
 
             editBox.Show();
             // The editor starts with the cell's current text.
-            editBox.Text = _view.LegendListView.Items[index].SubItems[subitem].Text;
+            editBox.Text = _view.ListViewLegend.Items[index].SubItems[subitem].Text;
             _view.LegendPanel.Invalidate();
         }
 
         private void SetContextMenuSignalFormat(UserDisplayFormat format)
         {
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }
@@ -190,7 +190,7 @@ namespace MonCtrlLib
         /// </summary>
         private void Y3ZWrT1Xn2(object c, EventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsRunning)
+            if (_view == null || _disposed || _model.IsRunning)
             {
                 return;
             }
@@ -204,12 +204,12 @@ namespace MonCtrlLib
             // The monitor goes idle even if no signal is removed later.
             _model.MonitorState = MonitorState.idle;
 
-            if (_model.SelectedIndex >= _model.Signals.Count)
+            if (_model.SelectedSignal >= _model.Signals.Count)
             {
                 return;
             }
 
-            ISignal signal = _model.Signals[_model.SelectedIndex];
+            ISignal signal = _model.Signals[_model.SelectedSignal];
 
             _messageWindowService.ShowDialog(DialogType.Question,
                 new DialogConfiguration(string.Concat(signal.Name, "", ""), "",
@@ -223,7 +223,7 @@ namespace MonCtrlLib
             }
 
             // Removal shifts later signals down by one, so the legend and labels must be rebuilt.
-            _model.Signals.RemoveAt(_model.SelectedIndex);
+            _model.Signals.RemoveAt(_model.SelectedSignal);
 
             CuLhL0U0j2();
 
@@ -231,7 +231,7 @@ namespace MonCtrlLib
             // shifted.
             _model.ArithmeticSignals.Clear();
 
-            _view.PlotPanel.Invalidate();
+            _view.ChartCtrl.Invalidate();
 
             go0hesYXkl();
             UAdWQohKCo();
@@ -245,7 +245,7 @@ namespace MonCtrlLib
 
             // Copies each following label down one place; i + 1 reaches the old count, so the
             // label lists must hold at least one entry more than the signals.
-            for (int i = _model.SelectedIndex; i < _model.Signals.Count; i++)
+            for (int i = _model.SelectedSignal; i < _model.Signals.Count; i++)
             {
                 _model.ValueLabels[i].Text = _model.ValueLabels[i + 1].Text;
                 _model.NameLabels[i].Text = _model.NameLabels[i + 1].Text;

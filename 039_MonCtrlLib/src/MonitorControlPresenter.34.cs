@@ -13,12 +13,12 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdjustLabels(bool select)
         {
-            if (_view == null || _model.IsDisposing || TVNGQ70rM6 || _model.IsLoading)
+            if (_view == null || _model.IsDisposing || _disposed || _model.IsLoading)
             {
                 return;
             }
 
-            ListView listView = _view.ListViewSignals;
+            ListView listView = _view.ListViewLegend;
             if (listView.Items.Count == 0 || _model.IsUpdatingList)
             {
                 return;
@@ -33,18 +33,18 @@ namespace MonCtrlLib
             if (!select
                 && rect == _model.LastItemBounds
                 && _model.LastSignalCount == signalCount
-                && _model.LastHeight == listView.Height
-                && _model.LastWidth == listView.Width
-                && _model.SelectedIndex == _model.LastSelectedIndex)
+                && _model.ListViewHeight == listView.Height
+                && _model.ListViewWidth == listView.Width
+                && _model.SelectedSignal == _model.LastSelectedIndex)
             {
                 return;
             }
 
             // The snapshot is stored before any control is moved, so the next call compares
             // against the state this pass lays out.
-            _model.LastSelectedIndex = _model.SelectedIndex;
-            _model.LastHeight = listView.Height;
-            _model.LastWidth = listView.Width;
+            _model.LastSelectedIndex = _model.SelectedSignal;
+            _model.ListViewHeight = listView.Height;
+            _model.ListViewWidth = listView.Width;
             _model.LastItemBounds = rect;
             _model.LastSignalCount = signalCount;
 
@@ -77,13 +77,13 @@ namespace MonCtrlLib
                 {
                     rect = listView.Items[row].SubItems[column].Bounds;
 
-                    if (row == _model.SelectedIndex)
+                    if (row == _model.SelectedSignal)
                     {
                         // Editors scrolled out of the visible area are hidden
                         if (rect.Top < 20 || rect.Top >= listView.Height)
                         {
-                            _view.TextBoxScaleMin.Visible = false;
-                            _view.TextBoxScaleMax.Visible = false;
+                            _view.TextBoxMinValue.Visible = false;
+                            _view.TextBoxMaxValue.Visible = false;
                             _view.TextBoxAlarmLow.Visible = false;
                             _view.TextBoxAlarmHigh.Visible = false;
                         }
@@ -92,10 +92,10 @@ namespace MonCtrlLib
                         switch (column)
                         {
                             case 5:
-                                editor = _view.TextBoxScaleMin;
+                                editor = _view.TextBoxMinValue;
                                 break;
                             case 6:
-                                editor = _view.TextBoxScaleMax;
+                                editor = _view.TextBoxMaxValue;
                                 break;
                             case 11:
                                 editor = _view.TextBoxAlarmLow;
@@ -183,7 +183,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void textBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_view == null || TVNGQ70rM6 || _model.IsLoading || e == null)
+            if (_view == null || _disposed || _model.IsLoading || e == null)
             {
                 return;
             }

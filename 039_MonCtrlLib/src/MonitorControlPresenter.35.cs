@@ -18,7 +18,7 @@ namespace MonCtrlLib
         {
             var value = 0.0;
 
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             // Leave also fires when a dialog takes focus or the box is hidden. These guards stop
             // re-entry while input is being corrected or the model is refreshing.
             if (_hasCorrectedInput) return;
@@ -27,18 +27,18 @@ namespace MonCtrlLib
             // The low-alarm box is hidden before parsing, so a failed parse returns with the
             // editor already gone. The high-alarm and max handlers hide their box only after a
             // successful apply.
-            _monitorControl.txtAlarmLow.Visible = false;
+            _view.TextBoxAlarmLow.Visible = false;
 
             // Indices below Signals.Count select a regular signal. Higher indices select
             // ArithmeticSignals, offset by Signals.Count. With 4 regular signals, index 5 is
             // arithmetic entry 1.
-            if (_model.SignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
-                        _monitorControl.txtAlarmLow.Text, out value) == 0)
+                if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
+                        _view.TextBoxAlarmLow.Text, out value) == 0)
                 {
-                    _model.Signals[_model.SignalIndex].AlarmLevelLow = value;
+                    _model.Signals[_model.ActiveSignal].AlarmLimitLow = value;
                 }
                 else
                 {
@@ -57,10 +57,10 @@ namespace MonCtrlLib
                 }
             }
             // Arithmetic Signals
-            else if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].
-                         GetStringAsValue(_monitorControl.txtAlarmLow.Text, out value) == 0)
+            else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
+                         GetStringAsValue(_view.TextBoxAlarmLow.Text, out value) == 0)
             {
-                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].AlarmLevelLow = value;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmLow = value;
             }
             else
             {
@@ -76,7 +76,7 @@ namespace MonCtrlLib
 
             // SetAllValuesOk runs before the panel is repainted, so the redraw sees the new state.
             SetAllValuesOk();
-            _monitorControl.pnlMonitor.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace MonCtrlLib
             object sender,
             KeyPressEventArgs e)
         {
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (e == null) return;
 
             if (_hasCorrectedInput) return;
@@ -96,15 +96,15 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _monitorControl.txtAlarmHigh.Visible = false;
+                    _view.TextBoxAlarmHigh.Visible = false;
                     SetAllValuesOk();
-                    _monitorControl.pnlMonitor.Invalidate();
+                    _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
                 {
                     // Hiding the box triggers Leave, which does the parsing. Applying the value
                     // here as well would apply it twice.
-                    _monitorControl.txtAlarmHigh.Hide();
+                    _view.TextBoxAlarmHigh.Hide();
                     break;
                 }
             }
@@ -120,17 +120,17 @@ namespace MonCtrlLib
         {
             var value = 0.0;
 
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
 
-            if (_model.SignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
-                        _monitorControl.txtAlarmHigh.Text, out value) == 0)
+                if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
+                        _view.TextBoxAlarmHigh.Text, out value) == 0)
                 {
-                    _model.Signals[_model.SignalIndex].AlarmLevelHigh = value;
+                    _model.Signals[_model.ActiveSignal].AlarmLimitHigh = value;
                 }
                 else
                 {
@@ -145,10 +145,10 @@ namespace MonCtrlLib
                 }
             }
             // Arithmetic Signals
-            else if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].
-                         GetStringAsValue(_monitorControl.txtAlarmHigh.Text, out value) == 0)
+            else if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].
+                         GetStringAsValue(_view.TextBoxAlarmHigh.Text, out value) == 0)
             {
-                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].AlarmLevelHigh = value;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].AlarmHigh = value;
             }
             else
             {
@@ -162,9 +162,9 @@ namespace MonCtrlLib
                 return;
             }
 
-            _monitorControl.txtAlarmHigh.Visible = false;
+            _view.TextBoxAlarmHigh.Visible = false;
             SetAllValuesOk();
-            _monitorControl.pnlMonitor.Invalidate();
+            _view.ChartCtrl.Invalidate();
         }
 
         #endregion
@@ -178,7 +178,7 @@ namespace MonCtrlLib
             object sender,
             KeyPressEventArgs e)
         {
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
             if (e == null) return;
@@ -186,12 +186,12 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _monitorControl.txtMaxValue.Visible = false;
+                    _view.TextBoxMaxValue.Visible = false;
                     SetAllValuesOk();
-                    _monitorControl.pnlMonitor.Invalidate();
+                    _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
-                    _monitorControl.txtMaxValue.Hide();
+                    _view.TextBoxMaxValue.Hide();
                     break;
             }
         }
@@ -206,15 +206,15 @@ namespace MonCtrlLib
         {
             var newMaxVal = 0.0;
             
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
 
-            if (_model.SignalIndex < _model.Signals.Count)
+            if (_model.ActiveSignal < _model.Signals.Count)
             {
                 // Regular Signals
-                if (_model.Signals[_model.SignalIndex].GetStringAsValue(
-                        _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
+                if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
+                        _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
 
@@ -228,13 +228,13 @@ namespace MonCtrlLib
                     return;
                 }
 
-                var minVal = _model.Signals[_model.SignalIndex].MinValue;
+                var minVal = _model.Signals[_model.ActiveSignal].MinValue;
                 // For a regular signal the max must lie strictly above the min. An equal or lower
                 // value shows an error, leaves MaxValue unchanged and still falls through to the
                 // shared tail below.
                 if (newMaxVal > minVal)
                 {
-                    _model.Signals[_model.SignalIndex].MaxValue = newMaxVal;
+                    _model.Signals[_model.ActiveSignal].MaxValue = newMaxVal;
                 }
                 else
                 {
@@ -249,8 +249,8 @@ namespace MonCtrlLib
             // Arithmetic Signal
             else
             {
-                if (_model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].GetStringAsValue(
-                        _monitorControl.txtMaxValue.Text, out newMaxVal) != 0)
+                if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].GetStringAsValue(
+                        _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
 
@@ -262,7 +262,7 @@ namespace MonCtrlLib
                     return;
                 }
 
-                var minVal = _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MinValue;
+                var minVal = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue;
                 if (newMaxVal <= minVal)
                 {
                     _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
@@ -275,34 +275,34 @@ namespace MonCtrlLib
                     // For an arithmetic signal, a max at or below the current min is kept rather
                     // than rejected: the min is pulled down to two below it. For example, a typed
                     // max of 5 with a min of 8 leaves min 3 and max 5.
-                    _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MinValue = newMaxVal - 2;
+                    _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue = newMaxVal - 2;
 
-                    if (!_model.IsAutoScale)
+                    if (!_model.AutoScale)
                     {
                         // The per-index scale arrays are only written in manual scaling.
                         // SignalIndex indexes them directly, so it covers regular and arithmetic
                         // signals alike.
-                        _model.MinValues[_model.SignalIndex] = newMaxVal - 2;
+                        _model.ActualMin[_model.ActiveSignal] = newMaxVal - 2;
                     }
                 }
 
-                _model.ArithmeticSignals[_model.SignalIndex - _model.Signals.Count].MaxValue = newMaxVal;
+                _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MaxValue = newMaxVal;
             }
 
             // This is reached for a regular signal even when the max was refused for being at or
             // below the min. So in manual scaling the scale array can take a value the signal
             // itself did not take.
-            if (!_model.IsAutoScale)
+            if (!_model.AutoScale)
             {
-                _model.MaxValues[_model.SignalIndex] = newMaxVal;
+                _model.ActualMax[_model.ActiveSignal] = newMaxVal;
             }
 
-            _monitorControl.txtMaxValue.Visible = false;
+            _view.TextBoxMaxValue.Visible = false;
             SetAllValuesOk();
-            _monitorControl.pnlMonitor.Invalidate();
+            _view.ChartCtrl.Invalidate();
             // The scale panel is repainted only here, because a new max changes the axis. The
             // alarm and Escape paths repaint only the monitor.
-            _monitorControl.pnlScale.Invalidate();
+            _view.pnlScale.Invalidate();
         }
         #endregion
 
@@ -313,7 +313,7 @@ namespace MonCtrlLib
         /// </summary>
         public void textBoxMinValue_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_monitorControl == null) return;
+            if (_view == null) return;
             if (_hasCorrectedInput) return;
             if (_model.IsUpdating) return;
             if (e == null) return;
@@ -321,13 +321,13 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
-                    _monitorControl.txtMinValue.Visible = false;
+                    _view.TextBoxMinValue.Visible = false;
                     SetAllValuesOk();
-                    _monitorControl.pnlMonitor.Invalidate();
+                    _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
                 {
-                    _monitorControl.txtMinValue.Hide();
+                    _view.TextBoxMinValue.Hide();
                     break;
                 }
             }

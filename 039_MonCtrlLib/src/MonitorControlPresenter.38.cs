@@ -64,7 +64,7 @@ namespace MonCtrlLib
                 // before searching.
                 Application.DoEvents();
 
-                if (TVNGQ70rM6)
+                if (_disposed)
                 {
                     return;
                 }
@@ -91,7 +91,7 @@ namespace MonCtrlLib
         {
             if (_view != null)
             {
-                if (!TVNGQ70rM6)
+                if (!_disposed)
                 {
                     if (_model.SettingsAreLoading)
                     {
@@ -148,7 +148,7 @@ namespace MonCtrlLib
         {
             // Saving uses the current monitor settings, kBQGRInkuY. saveWhenNoSignals is passed
             // through unchanged.
-            return LTxGv33C1K.SaveConfiguration(fileName, _model, saveWhenNoSignals);
+            return _configurationProvider.SaveConfiguration(fileName, _model, saveWhenNoSignals);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace MonCtrlLib
                 // early. It is reset in finally on every path.
                 _model.SettingsAreLoading = true;
  
-                var config = LTxGv33C1K.ReadConfigurationSerialized(serializedConfiguration, _model);
+                var config = _configurationProvider.ReadConfigurationSerialized(serializedConfiguration, _model);
 
                 if (config == null)
                 {
@@ -216,7 +216,7 @@ namespace MonCtrlLib
             // returns for a null configuration or a nonzero error code skip it.
             Emnh2tFCPG();
             CuLhL0U0j2();
-            _view.MonitorChart.Invalidate();
+            _view.ChartCtrl.Invalidate();
             go0hesYXkl();
             UAdWQohKCo();
             InitLegend(false);
@@ -265,7 +265,7 @@ namespace MonCtrlLib
             {
                 _model.SettingsAreLoading = true;
 
-                IMonitorConfiguration config = LTxGv33C1K.LoadConfiguration(sFileName, reportErrorToUser, _model); 
+                IMonitorConfiguration config = _configurationProvider.LoadConfiguration(sFileName, reportErrorToUser, _model); 
                 if (config == null)
                 {
                     return -1;
@@ -297,7 +297,7 @@ namespace MonCtrlLib
 
                 Emnh2tFCPG();
                 CuLhL0U0j2();
-                _view.MonitorChart.Invalidate();
+                _view.ChartCtrl.Invalidate();
                 go0hesYXkl();
                 UAdWQohKCo();
                 InitLegend(false);
@@ -325,7 +325,7 @@ namespace MonCtrlLib
             Application.DoEvents();
 
             // If the view is closing or settings are loading, the width stays one pixel short.
-            if (TVNGQ70rM6)
+            if (_disposed)
             {
                 return;
             }

@@ -87,7 +87,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             // mode; a No returns -1 and leaves the display in file mode with its signals cleared.
             if (_model.MonitorMode == MonitorMode.FileData)
             {
-                this.QaZGBoW1Ix.ShowDialog(
+                this._messageWindowService.ShowDialog(
                     DialogType.YesNo,
                     new DialogConfiguration(
                         string.Concat(
@@ -107,7 +107,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     null
                 );
 
-                if (this.QaZGBoW1Ix.LastDialogResult == System.Windows.MessageBoxResult.No)
+                if (this._messageWindowService.LastDialogResult == System.Windows.MessageBoxResult.No)
                 {
                     return rc;
                 }
@@ -149,7 +149,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             if (_model.Signals.Count == 1)
             {
                 _view.SignalListBox.SelectedIndex = 0;
-                _model.SelectedSignalIndex = 0;
+                _model.SelectedSignal = 0;
             }
 
             // Monitoring is restarted after each added signal, so it runs with the signal list as
@@ -172,12 +172,12 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (TVNGQ70rM6)
+        if (_disposed)
         {
             return;
         }
 
-        if (_model.IsLayoutLocked)
+        if (_model.IsLocked)
         {
             return;
         }
@@ -193,11 +193,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // dragging.
         if (e.Button != MouseButtons.Left)
         {
-            _view.SplitControl.Cursor = Cursors.HSplit;
+            _view.SplitCtrl.Cursor = Cursors.HSplit;
             return;
         }
 
-        var legend = _view.LegendListView;
+        var legend = _view.ListViewLegend;
 
         if (cursor.Y > 0)
         {
@@ -235,14 +235,14 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // The splitter is moved and repainted only when its top no longer matches the legend
         // bottom.
-        if (_view.SplitControl.Top == legend.Bottom)
+        if (_view.SplitCtrl.Top == legend.Bottom)
         {
             return;
         }
 
-        _view.SplitControl.Top = legend.Bottom;
+        _view.SplitCtrl.Top = legend.Bottom;
         legend.Invalidate();
-        _view.SplitControl.Invalidate();
+        _view.SplitCtrl.Invalidate();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -255,12 +255,12 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (TVNGQ70rM6)
+        if (_disposed)
         {
             return;
         }
 
-        if (_model.IsLayoutLocked)
+        if (_model.IsLocked)
         {
             return;
         }
@@ -270,7 +270,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        var split = _view.SplitControl;
+        var split = _view.SplitCtrl;
         // The splitter cannot be used while there are no signals.
         split.Enabled = _model.Signals.Count != 0;
 
@@ -317,18 +317,18 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             return;
         }
 
-        if (TVNGQ70rM6)
+        if (_disposed)
         {
             return;
         }
 
-        if (_model.IsLayoutLocked)
+        if (_model.IsLocked)
         {
             return;
         }
 
         _model.IsSplitterHovered = true;
 
-        _view.SplitControl.Invalidate();
+        _view.SplitCtrl.Invalidate();
     }
 }

@@ -30,13 +30,13 @@ namespace MonCtrlLib
             if (GetProgressWindow().IsCancelled)
                 return false;
 
-            if (_model.ThreadException == null)
+            if (_model.DataEnlargingException == null)
                 return true;
 
-            _logger.LogError($"MonitorControlPresenter.BackupCurMonitor: {_model.ThreadException}");
+            _logger.Error($"MonitorControlPresenter.BackupCurMonitor: {_model.DataEnlargingException}");
             _messageWindowService.ShowDialog(DialogType.Error,
                 new DialogConfiguration(
-                    $"Exception:\nEnlarging monitor data threw an exception: {_model.ThreadException}",
+                    $"Exception:\nEnlarging monitor data threw an exception: {_model.DataEnlargingException}",
                     "msgWindowHeader",
                     new Guid("3F2C7A1E-5B64-4D8A-9C0E-7A1B2D3C4E5F")));
             return false;
@@ -78,7 +78,7 @@ namespace MonCtrlLib
                 }
                 catch (Exception e)
                 {
-                    _logger.LogError($"MonitorControlPresenter.ReadMonitorDataFile: {e}");
+                    _logger.Error($"MonitorControlPresenter.ReadMonitorDataFile: {e}");
                     _messageWindowService.ShowDialog(DialogType.Error,
                         new DialogConfiguration("Error", "Exception:\nGetting monitor name threw an exception.",
                             new Guid("B96C24EB-E904-40FF-A93C-0CC4960246B8")));
@@ -107,7 +107,7 @@ namespace MonCtrlLib
                 }
                 catch (Exception e)
                 {
-                    _logger.LogError($"MonitorControlPresenter.ReadMonitorDataFile, deleting {tempPath}: {e}");
+                    _logger.Error($"MonitorControlPresenter.ReadMonitorDataFile, deleting {tempPath}: {e}");
                 }
             }
 
@@ -127,7 +127,7 @@ namespace MonCtrlLib
             {
                 GetProgressWindow().Progress = 0;
 
-                using (var header = new BinaryReader(File.Open(_model.CurMonitorPath, FileMode.Open, FileAccess.Read)))
+                using (var header = new BinaryReader(File.Open(_model.NameOfFileToRead, FileMode.Open, FileAccess.Read)))
                 {
                     var futurMajorMinReq = header.ReadString();
 
@@ -163,11 +163,11 @@ namespace MonCtrlLib
                     // signals get loaded.
                     int maxSignal = _model.Signals.Count + _model.ArithmeticSignals.Count + nbSigs + nbArithmSigs;
 
-                    if (maxSignal > _model.MaxSignalCount)
+                    if (maxSignal > _model.MaxNumberOfSignals)
                     {
                         newBackup = true;
 
-                        var maximumNbSignalSupported = _model.MaxSignalCount - _model.Signals.Count - _model.ArithmeticSignals.Count;
+                        var maximumNbSignalSupported = _model.MaxNumberOfSignals - _model.Signals.Count - _model.ArithmeticSignals.Count;
 
                         // Once the existing signals fill or exceed the limit, the difference is
                         // zero or negative, and no file signals are loaded.
@@ -236,9 +236,9 @@ namespace MonCtrlLib
                                     Pattern = pattern,
                                     Format = format,
                                 };
-                                signal.Pen.Color = color;
-                                signal.Pen.DashStyle = style;
-                                signal.Pen.Width = weight;
+                                signal.SignalPen.Color = color;
+                                signal.SignalPen.DashStyle = style;
+                                signal.SignalPen.Width = weight;
                                 signal.YScaleFactor = yScaleFactor;
                                 signal.YOffset = yOffset;
                                 signal.YMin = yMin;
@@ -260,10 +260,10 @@ namespace MonCtrlLib
                             };
 
                             var signalIndex = header.ReadInt32();  // First signal index
-                            arithmSig.FirstSignal = _model.Signals[signalIndex + offset];
+                            arithmSig.SignalA = _model.Signals[signalIndex + offset];
 
                             signalIndex = header.ReadInt32(); // Second signal index
-                            arithmSig.SecondSignal = _model.Signals[signalIndex + offset];
+                            arithmSig.SignalB = _model.Signals[signalIndex + offset];
 
                             var ArithmeticOpString = header.ReadString();
 
@@ -286,9 +286,9 @@ namespace MonCtrlLib
                                 arithmSig.ArithmeticOpSign = ArithmeticOperator.Operator.MUL;
                             }
 
-                            arithmSig.Pen.Color = Color.FromArgb(int.Parse(header.ReadString()));
-                            arithmSig.Pen.DashStyle = (DashStyle)header.ReadInt32();
-                            arithmSig.Pen.Width = (float)header.ReadDouble();
+                            arithmSig.SignalPen.Color = Color.FromArgb(int.Parse(header.ReadString()));
+                            arithmSig.SignalPen.DashStyle = (DashStyle)header.ReadInt32();
+                            arithmSig.SignalPen.Width = (float)header.ReadDouble();
                             arithmSig.YScaleFactor = header.ReadDouble();
                             arithmSig.YOffset = header.ReadDouble();
                             arithmSig.YMax = header.ReadDouble();
@@ -416,8 +416,8 @@ namespace MonCtrlLib
             }
             catch (Exception e)
             {
-                _logger.LogError($"MonitorControlPresenter.MonitorDataLoadingThread {_model.CurMonitorPath}: {e}");
-                var ex1 = new Exception($"Exception:\nLoading monitor data {_model.CurMonitorPath} threw an exception: {e}");
+                _logger.Error($"MonitorControlPresenter.MonitorDataLoadingThread {_model.NameOfFileToRead}: {e}");
+                var ex1 = new Exception($"Exception:\nLoading monitor data {_model.NameOfFileToRead} threw an exception: {e}");
                 // Data keys 0 and 1 carry the message window kind and its ID, presumably read by
                 // whoever shows this exception to the user.
                 ex1.Data.Add(0, "msgWindowHeader");                                             // Message window flag

@@ -17,8 +17,8 @@ namespace MonCtrlLib
 
             if (_matchbox == null) return;
 
-            firstTime = PositionToTime(0);
-            lastTime = PositionToTime(_matchbox.TrackBar.Value);
+            firstTime = GetTimeAtPosition(0);
+            lastTime = GetTimeAtPosition(_matchbox.TrackBar.Value);
             if (firstTime < 0) firstTime = 0;
             if (lastTime < 0) lastTime = 0;
 
@@ -67,17 +67,17 @@ namespace MonCtrlLib
                             int j;
                             // Bounded by both the signal list and the array's first dimension, so
                             // a mismatch between them never indexes past either.
-                            for (j = 0; j < _model.Signals.Count && j <= _model.Data.GetUpperBound(0); j++) {
+                            for (j = 0; j < _model.Signals.Count && j <= _model.DisplayBuffer.GetUpperBound(0); j++) {
                                 // An index outside the stored columns writes no cell at all, which
                                 // leaves that row with fewer fields than the header.
-                                if (index < 0 || index > _model.Data.GetUpperBound(1)) continue;
-                                double value = _model.Data[j, index];
+                                if (index < 0 || index > _model.DisplayBuffer.GetUpperBound(1)) continue;
+                                double value = _model.DisplayBuffer[j, index];
                                 // These two exact sentinel values are written as empty cells
                                 // instead of formatted numbers.
                                 if (value == 9.87654321e+09 || value == 1.122334455667789e+17)
                                     temp = "";
                                 else
-                                    temp = _model.Signals[j].FormatValue(value);
+                                    temp = _model.Signals[j].GetValueAsString(value);
                                 c.Write("," + temp);
                             }
 
@@ -105,7 +105,7 @@ namespace MonCtrlLib
                         MessageBoxButton.OK,
                         null,
                         null,
-                        ContentDisplayMethod.Default,
+                        ContentDisplayMethod.Text,
                         null,
                         null,
                         null),
@@ -141,9 +141,9 @@ namespace MonCtrlLib
             // is already active.
             if (_firstDrawing) return;
             if (_model.IsRunning) return;
-            if (_model.AlignInProgress) return;
+            if (_model.AlignmentRunning) return;
 
-            _model.AlignInProgress = true;
+            _model.AlignmentRunning = true;
             // Both markers are reset to zero before their times are pushed to the control.
             ScrollTo(_matchbox.TrackBar.Value + 1);
             _model.SavePosition1(0);
@@ -157,20 +157,20 @@ namespace MonCtrlLib
 
         public void AlignCancelled()
         {
-            _model.AlignInProgress = false;
+            _model.AlignmentRunning = false;
             GetMonitorControl().ShowPulses();
         }
 
         public void SelectAlignmentPosition1()
         {
-            _model.SavePosition1(PositionToTime(alignGetMeasurement()));
+            _model.SavePosition1(GetTimeAtPosition(alignGetMeasurement()));
             GetMonitorControl().SetAlignmentStartTime(
                 _model.A1());
         }
 
         public void SelectAlignmentPosition2()
         {
-            _model.SavePosition2(PositionToTime(alignGetMeasurement()));
+            _model.SavePosition2(GetTimeAtPosition(alignGetMeasurement()));
             GetMonitorControl().SetAlignmentEndTime(_model.A2());
         }
     }

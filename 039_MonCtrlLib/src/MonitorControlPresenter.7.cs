@@ -81,13 +81,13 @@ namespace MonCtrlLib
                 }
                 for (int k = 0; k < _model.ArithmeticSignals.Count; k++)
                 {
-                    wrt.Write(_model.ArithmeticSignals[k].SignalName);
+                    wrt.Write(_model.ArithmeticSignals[k].Name);
                     // Arithmetic signals store their operands as indices into the Signals list
                     // just written, not as copies. If an operand is not found in that list, no
                     // index is written and the record becomes shorter.
                     for (int l = 0; l < _model.Signals.Count; l++)
                     {
-                        if (_model.ArithmeticSignals[k].FirstSignal == _model.Signals[l])
+                        if (_model.ArithmeticSignals[k].SignalA == _model.Signals[l])
                         {
                             wrt.Write(l);
                             break;
@@ -95,13 +95,13 @@ namespace MonCtrlLib
                     }
                     for (int m = 0; m < _model.Signals.Count; m++)
                     {
-                        if (_model.ArithmeticSignals[k].SecondSignal == _model.Signals[m])
+                        if (_model.ArithmeticSignals[k].SignalB == _model.Signals[m])
                         {
                             wrt.Write(m);
                             break;
                         }
                     }
-                    wrt.Write(_model.ArithmeticSignals[k].Operator.ToString());
+                    wrt.Write(_model.ArithmeticSignals[k].ArithmeticOper.ToString());
                     wrt.Write(_model.ArithmeticSignals[k].DisplaySettings.LineColor.ToArgb().ToString());
                     wrt.Write((int)_model.ArithmeticSignals[k].DisplaySettings.LineStyle);
                     wrt.Write(_model.ArithmeticSignals[k].DisplaySettings.LineWidth);
@@ -191,23 +191,23 @@ namespace MonCtrlLib
 				SaveFileInternal();
 			}
 			catch (ThreadAbortException) {
-				_logger.LogError("Saving of binary file thread aborted - clean up temp files");
+				_logger.Error("Saving of binary file thread aborted - clean up temp files");
 				try
 				{
 					_fileSystem.File.Delete(_model.FilePath);
 				}
 				catch (Exception ex)
 				{
-					_logger.LogError("Deletion of stale rolling memory backup file failed for {0} err: " + _model.FilePath + "? " + ex.ToString());
+					_logger.Error("Deletion of stale rolling memory backup file failed for {0} err: " + _model.FilePath + "? " + ex.ToString());
                 }
                 return;
 			}
 			catch (Exception ex2)
 			{
-				_logger.LogError("Saving of binary file failed - clean up temp files for {0}" + _model.FilePath + "? " + ex2.ToString());
+				_logger.Error("Saving of binary file failed - clean up temp files for {0}" + _model.FilePath + "? " + ex2.ToString());
 				// The exception is kept so that SaveFileWithProgress can report it after the
 				// progress window closes.
-				_model.SaveException = ex2;
+				_model.FileSavingException = ex2;
             }
 			Thread.Sleep(3000);
 		}
@@ -217,12 +217,12 @@ namespace MonCtrlLib
 		{
             // The previous result is cleared first, so a stale exception does not turn a later
             // successful save into an error.
-            _model.SaveException = null;
+            _model.FileSavingException = null;
             // Requires at least 100 MB left on the target drive beyond the size of the temporary
             // files before writing starts.
             if (GetFreeSpaceMB(_fileSystem.Directory.GetDirectoryRoot(directory)) - GetTotalSizeOfTemporaryFilesMB() < 100d)
             {
-                _logger.LogError(Resources.ResourceManager.GetString("MSG_MYDOCUMENTSTEXT") + "  " +
+                _logger.Error(Resources.ResourceManager.GetString("MSG_MYDOCUMENTSTEXT") + "  " +
                                     Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath);
                 _messageWindowService.ShowDialog(
                     DialogType.RetryCancelDialog,
@@ -233,7 +233,7 @@ namespace MonCtrlLib
                         MessageBoxButton.OK,
                         null,
                         null,
-                        ContentDisplayMethod.MessageOnly,
+                        ContentDisplayMethod.Text,
                         null,
                         null,
                         null
@@ -258,24 +258,24 @@ namespace MonCtrlLib
             {
                 return false;
             }
-            if (_model.SaveException == null)
+            if (_model.FileSavingException == null)
             {
                 return true;
             }
-            _logger.LogError(Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "  " +
-                                _model.SaveException?.ToString() + "? " + _model.FilePath);
+            _logger.Error(Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "  " +
+                                _model.FileSavingException?.ToString() + "? " + _model.FilePath);
             _messageWindowService.ShowDialog(
                 DialogType.RetryCancelDialog,
                 new DialogConfiguration(
                     Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath +
                     Resources.ResourceManager.GetString("MSG_LOG_FAILGETNEWIMAGESIZE") + "? " +
-                    _model.SaveException.ToString(),
+                    _model.FileSavingException.ToString(),
                     Resources.ResourceManager.GetString("DISPLAYNAME_MSG_OK"),
                     new Guid("{BF8D792E-9E9B-4374-B878-0EF714CAE2BD}"),
                     MessageBoxButton.OK,
                     null,
                     null,
-                    ContentDisplayMethod.MessageOnly,
+                    ContentDisplayMethod.Text,
                     null,
                     null,
                     null

@@ -200,22 +200,22 @@ namespace MonCtrlLib
         protected void FileConvertingThread()
         {
             // Cleared first so a caller never sees the error left from an earlier run.
-            _model.FileConvertingThreadException = null;
+            _model.FileConvertingException = null;
             try
             {
                 TildeConvertingThreadEx();
             }
             catch (ThreadAbortException)
             {
-                _logger.DebugInfo("FileConvertingThread: Conversion thread aborted");
+                _logger.Debug("FileConvertingThread: Conversion thread aborted");
                 return;
             }
             catch (Exception ex)
             {
-                _logger.DebugInfo(("FileConvertingThread: Conversion error occurred for file '" + _model.TildeFileName + "'. Message: " + ex.Message));
+                _logger.Debug(("FileConvertingThread: Conversion error occurred for file '" + _model.TildeFileName + "'. Message: " + ex.Message));
                 // Stored for the caller to inspect after the thread ends instead of throwing
                 // across threads.
-                _model.FileConvertingThreadException = ex;
+                _model.FileConvertingException = ex;
             }
 
             // Keeps the thread alive briefly after conversion; aborted runs return before this and

@@ -33,7 +33,8 @@ namespace MonCtrlLib
         private static Dictionary<string, string> _translations;
         private static readonly Mutex _mutex = new();
 
-        public MonitorState MonitorState { get; set; }
+        // The protector's string lookup, called by number (hidden strings: no text).
+        private static string MDrmLDNy8GE604ofLp1(int id) => btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
 
         /* Monitoring view events */
         public event EventHandler<MonitorUpdatedEventArgs> MonitorUpdated;
@@ -62,22 +63,22 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate passing in IMonitorControl holding the original Monitor data
         /// </summary>
-        private Func<IMonitorControl, IDialogAlignSignals> _createDialogAlignSignals = _ => new DialogAlignSignals();
+        private Func<IMonitorControl, IDialogAlignSignals> _createDialogAlignSignals = m => new DialogAlignSignals(m);
 
         /// <summary>
         /// Delegate passing in IMonitorControl holding the Monitor data to be searched
         /// </summary>
-        private Func<IMonitorControl, IDialogSearchData> _createDialogSearchData = _ => new DialogSearchData();
+        private Func<IMonitorControl, IDialogSearchData> _createDialogSearchData = m => new DialogSearchData(m);
 
         /// <summary>
         /// Delegate passing in IMonitorControl holding the Monitor data to be manipulated
         /// </summary>
-        private Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> _createDialogArithmeticSignals = (_, _) => new DialogArithmeticSignals();
+        private Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> _createDialogArithmeticSignals = (m, s) => new DialogArithmeticSignals(m, s);
 
         /// <summary>
         /// Delegate to return a IDialogMonitorSettings
         /// </summary>
-        private Func<IMessageWindowService, IDialogMonitorSettings> _createMonitorSettings = _ => new DialogMonitorSettings();
+        private Func<IMessageWindowService, IDialogMonitorSettings> _createMonitorSettings = s => new DialogMonitorSettings(s);
 
         /// <summary>
         /// Delegate returning a IDialogChartSetting
@@ -87,12 +88,12 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate passing in IMessageWindowService returning IDialogWait
         /// </summary>
-        private Func<IMessageWindowService, IDialogWait> _createDialogWait = _ => new DialogWait();
+        private Func<IMessageWindowService, IDialogWait> _createDialogWait = s => new DialogWait(s);
 
         /// <summary>
         /// Delegate passing in IMessageWindowService reurning IDialogZoom
         /// </summary>
-        private Func<IMessageWindowService, IDialogZoom> _createDialogZoom = _ => new DialogZoom();
+        private Func<IMessageWindowService, IDialogZoom> _createDialogZoom = s => new DialogZoom(s);
 
         public MonitorControlPresenter(ICustomLogger logger, IMessageWindowService messageWindowService, IMonitorControlModel model, IMonitorControlConfigurationProvider configurationProvider, IFileSystem fileSystem,
             IUsageAnalyticsCollector usageAnalyticsCollector, IBluetoothConnection bluetoothConnection)
@@ -116,8 +117,8 @@ namespace MonCtrlLib
                 // TermEvent is an auto-reset event, so each Set releases a single wait and then
                 // resets itself.
                 _model.TermEvent = new AutoResetEvent(false);
-                _model.DataReadThread = new Thread(ReadData);
-                _model.DataReadThread.Start();
+                _model.DataReadingThread = new Thread(ReadData);
+                _model.DataReadingThread.Start();
             }
         }
 
@@ -184,16 +185,16 @@ namespace MonCtrlLib
 
         public bool IsDemoOrOffline
         {
-            get => _model.IsDemoOrOffline;
+            get => _model.IsDemoOrOffLine;
             set
             {
                 // Monitors are cleared only on the change from demo/offline to live, so that demo
                 // data is not kept for live monitoring. Setting the same value again clears
                 // nothing.
-                if (_model.IsDemoOrOffline && !value)
+                if (_model.IsDemoOrOffLine && !value)
                     ClearMonitors(true);
 
-                _model.IsDemoOrOffline = value;
+                _model.IsDemoOrOffLine = value;
             }
         }
 
@@ -321,7 +322,7 @@ namespace MonCtrlLib
             if (_model.ControlsState == MonitorState.paused || _model.ControlsState == MonitorState.running)
             {
                 _logger.Log(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
-                _messageWindowService.ShowDialog(DialogType.OK, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
+                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
             }
             else
             {
