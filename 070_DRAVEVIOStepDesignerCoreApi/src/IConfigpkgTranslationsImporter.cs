@@ -1,5 +1,4 @@
 using DRAVEVIO.DriveStartup.StepDesigner.Editors;
-using DRAVEVIO.DriveStartup.Translation;
 using System.Collections.Generic;
 
 namespace DRAVEVIO.StepDesigner.Core.Api

@@ -1,5 +1,4 @@
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
-using Core.Lib.DataValidation;
 
 namespace DRAVEVIO.StepDesigner.Core.Api
 {

@@ -1,10 +1,5 @@
 using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Services.Api.ConfigpkgLangauge;
-using DRAVEVIO.DriveStartup.StepDesigner.Attributes;
-using DRAVEVIO.DriveStartup.StepDesigner.Dtos;
-using DRAVEVIO.DriveStartup.StepDesigner.Gui.Editors;
-using DRAVEVIO.DriveStartup.StepDesigner.Gui.PropertiesEditors;
-using DRAVEVIO.DriveStartup.StepDesigner.Util;
 using DRAVEVIO.DriveStartup.StepDesigner.Util.Language;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
@@ -60,7 +55,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
                 // translation lookup until a non-blank text comes back.
                 if (string.IsNullOrWhiteSpace(m_englishText))
                 {
-                    m_englishText = m_configpkgTranslationService.Translate(GlobalTranslationId, ConfigpkgLanguageEnum.EN);
+                    m_englishText = m_configpkgTranslationService.Translate(GlobalTranslationId, ConfigpkgLanguageEnum.English);
                 }
                 return m_englishText;
             }

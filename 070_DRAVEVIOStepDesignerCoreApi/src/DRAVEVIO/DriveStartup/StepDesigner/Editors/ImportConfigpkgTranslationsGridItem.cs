@@ -40,7 +40,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
       this.Value = translatedText;
       // The three ids receive whatever the provider writes even when parsing fails; IsEmpty
       // records the failure.
-      this.IsEmpty = !provider.TryParseTranslationId(this.GlobalTranslationId, out this.stepId, out this.componentId, out this.translationId1);
+      this.IsEmpty = !provider.TryParseTranslationId(this.GlobalTranslationId, ref this.stepId, ref this.componentId, ref this.translationId1);
       this.EnglishText = englishText;
       // Rows are preselected for import only when the translation differs from the English text,
       // using an ordinal-sensitive, case-sensitive culture compare; two nulls compare equal, so
