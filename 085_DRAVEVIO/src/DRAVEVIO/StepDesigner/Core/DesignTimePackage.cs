@@ -2,7 +2,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.DriveStartup.WizardEngine.ExpressionEvaluator;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
 using DRAVEVIO.Model;
 using DRAVEVIO.WizardEngine.Api.Packaging;

@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.Services.Projects;
 using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.StepDesigner.Core.Api.Components.Creation;
 using DRAVEVIO.StepDesigner.Core.Api.Projects;

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using DRAVEVIO.Configuration;
-using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Api;
 using DRAVEVIO.DriveStartup.Utils;
 using Autofac;
 

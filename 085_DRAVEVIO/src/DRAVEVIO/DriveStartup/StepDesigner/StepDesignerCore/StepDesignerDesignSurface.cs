@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
-using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.ToolBox;
 using DRAVEVIO.StepDesigner.Core.Api.Clipboard;
 using System.Runtime.CompilerServices;
 

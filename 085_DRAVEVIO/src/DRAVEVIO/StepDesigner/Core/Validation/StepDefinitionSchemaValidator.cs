@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.ResourcesLib.Properties;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.StepDesigner.Core.Api.Validation;
 

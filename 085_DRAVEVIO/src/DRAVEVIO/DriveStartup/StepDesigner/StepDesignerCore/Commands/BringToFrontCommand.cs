@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
-using DRAVEVIO.StepDesigner.Common;
 using DRAVEVIO.StepDesigner.Core.Api;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands
