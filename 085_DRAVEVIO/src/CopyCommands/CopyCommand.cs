@@ -9,7 +9,7 @@ namespace CopyCommands
     /// As with paste, IsEnabled follows ClipboardHandler.CanCopy only at the moment Refresh is
     /// called.
     /// </summary>
-    internal class CopyCommand : AbstractCommand
+    internal partial class CopyCommand : AbstractCommand
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Refresh()

@@ -6,7 +6,7 @@ using System;
 
 namespace CutCommands
 {
-    internal class CutCommand : AbstractCommand
+    internal partial class CutCommand : AbstractCommand
     {
         public override void Refresh()
         {

@@ -6,7 +6,7 @@ using System;
 
 namespace DeleteCommands
 {
-    internal class DeleteCommand : AbstractCommand
+    internal partial class DeleteCommand : AbstractCommand
     {
         public override void Refresh()
         {

@@ -5,7 +5,7 @@ namespace EmptyCommands
     /// <summary>
     /// A command whose Refresh leaves its state unchanged.
     /// </summary>
-    class NoOpCommand : AbstractCommand
+    partial class NoOpCommand : AbstractCommand
     {
         public override void Refresh()
         {

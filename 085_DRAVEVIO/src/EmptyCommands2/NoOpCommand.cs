@@ -2,7 +2,7 @@ using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
 
 namespace EmptyCommands2
 {
-    internal class NoOpCommand : AbstractCommand
+    internal partial class NoOpCommand : AbstractCommand
     {
         /// <summary>
         /// Refresh leaves IsEnabled unchanged, and no Execute override is given.

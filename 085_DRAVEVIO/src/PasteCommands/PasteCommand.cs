@@ -9,7 +9,7 @@ namespace PasteCommands
     /// Enabled state is read from the clipboard handler only when Refresh runs, so it stays stale
     /// until Refresh is called again.
     /// </summary>
-    internal class PasteCommand : AbstractCommand
+    internal partial class PasteCommand : AbstractCommand
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Refresh()

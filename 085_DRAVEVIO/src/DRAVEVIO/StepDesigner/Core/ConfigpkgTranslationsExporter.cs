@@ -2,6 +2,7 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.StepDesigner.Editors;
 using DRAVEVIO.DriveStartup.Utils.Exports;
 using DRAVEVIO.StepDesigner.Core.Api;
+using DRAVEVIO.StepDesigner.Core.Properties;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,7 +11,7 @@ using System.Windows.Forms;
 
 namespace DRAVEVIO.StepDesigner.Core
 {
-    public class ConfigpkgTranslationsExporter : ResxToWordExporter, IConfigpkgTranslationsExporter
+    public partial class ConfigpkgTranslationsExporter : ResxToWordExporter, IConfigpkgTranslationsExporter
     {
         /// <summary>
         /// Writes the translations to a temporary resx file, converts it to the Word document and

@@ -2,6 +2,7 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.StepDesigner.Editors;
 using DRAVEVIO.DriveStartup.Utils.Exports;
 using DRAVEVIO.StepDesigner.Core.Api;
+using DRAVEVIO.StepDesigner.Core.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

@@ -71,7 +71,7 @@ namespace DRAVEVIO.StepDesigner.Core
                 .SingleInstance();
 
             builder.RegisterType<ComponentAmountVerifier>()
-                .Keyed<IComponentVerifier>(ComponentVerifierType.Amount)
+                .Keyed<IComponentVerifier>(ComponentVerifierType.AmountComponentOnStep)
                 .SingleInstance();
         }
     }

@@ -20,8 +20,8 @@ namespace DRAVEVIO.StepDesigner.Core.Validation
     /// </summary>
     public bool Validate(ICollection<IWizardStep> rootSteps)
     {
-      var idVerificationResult = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.IdVerifier).Verify(rootSteps);
-      var amountVerifierResult = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.AmountVerifier).Verify(rootSteps);
+      var idVerificationResult = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.ComponentId).Verify(rootSteps);
+      var amountVerifierResult = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.AmountComponentOnStep).Verify(rootSteps);
       var componentAssemblyName = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.AssemblyStorage).Verify(rootSteps);
 
       return idVerificationResult && amountVerifierResult && componentAssemblyName;

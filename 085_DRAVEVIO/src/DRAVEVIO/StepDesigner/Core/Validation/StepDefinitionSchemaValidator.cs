@@ -1,3 +1,4 @@
+using DRAVEVIO.DriveStartup.ResourcesLib.Properties;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.StepDesigner.Core.Api.Validation;
 

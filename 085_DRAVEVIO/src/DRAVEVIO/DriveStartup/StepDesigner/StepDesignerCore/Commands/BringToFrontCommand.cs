@@ -12,7 +12,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands
     /// Brings each selected control to the top of its parent's z-order and moves its wizard
     /// component to the head of the owning list, so the two orders agree.
     /// </summary>
-    public class BringToFrontCommand: AbstractCommand
+    public partial class BringToFrontCommand: AbstractCommand
     {
         private readonly DesignerEngine designerEngine;
 

@@ -1,0 +1,15 @@
+namespace DRAVEVIO.StepDesigner.Core.Properties
+{
+    /// <summary>
+    /// The texts the translation import/export reads: keys for the translator, and the separator
+    /// of the ids that share one English text.
+    /// </summary>
+    internal partial class Resources
+    {
+        internal static string DocumentIsCorrupted => "DocumentIsCorrupted";
+
+        internal static string ExportTranslations => "ExportTranslations";
+
+        internal static string Separator => ";";
+    }
+}
