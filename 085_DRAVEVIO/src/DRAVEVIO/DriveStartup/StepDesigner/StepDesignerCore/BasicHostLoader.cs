@@ -1,3 +1,4 @@
+using DRAVEVIO.DriveStartup.WindowsControlLibrary;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using Core.Lib.Extensions;

@@ -1,3 +1,4 @@
+using DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 
@@ -5,6 +6,10 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
 {
     public class DesignerComponentFactory : WizardComponentFactory
     {
+        public DesignerComponentFactory(WizardComponentsParser parser) : base(parser)
+        {
+        }
+
         /// <summary>
         /// Every component made through this factory is switched to design mode before it is
         /// returned, so components created in the designer always run in design mode.

@@ -7,6 +7,7 @@ using DRAVEVIO.StepDesigner.Core.Properties;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands
 {
+    using Resources = DRAVEVIO.StepDesigner.Core.Properties.Resources;
     /// <summary>
     /// Holds logic for generating an Edit menu containing cut/copy/paste
     /// </summary>
