@@ -2,6 +2,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.ExpressionEvaluator;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
 using DRAVEVIO.Model;
 using DRAVEVIO.WizardEngine.Api.Packaging;
@@ -25,11 +26,11 @@ namespace DRAVEVIO.StepDesigner.Core
         }
 
         /// <summary>
-        /// Always edits the advanced step set; returns null when no definition has that mode and
+        /// Always edits the advanced (commissioning) step set; returns null when no definition has that mode and
         /// throws when more than one does.
         /// </summary>
         public override ConfigurationFile StepsDefinition =>
-            ApplicationConfiguration.StepsDefinitions.SingleOrDefault(sd => sd.Mode == DriveStartupMode.Advanced);
+            ApplicationConfiguration.StepsDefinitions.SingleOrDefault(sd => sd.Mode == DriveStartupMode.Commissioning);
 
         public override IPackage Clone()
         {

@@ -15,16 +15,15 @@ namespace DRAVEVIO.StepDesigner.Core.Validation
     }
 
     /// <summary>
-    /// All three verifiers always run, even after one fails, so the user sees every prompt and the
+    /// Both verifiers always run, even after one fails, so the user sees every prompt and the
     /// id verifier may already have changed components before the result is combined.
     /// </summary>
     public bool Validate(ICollection<IWizardStep> rootSteps)
     {
       var idVerificationResult = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.ComponentId).Verify(rootSteps);
       var amountVerifierResult = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.AmountComponentOnStep).Verify(rootSteps);
-      var componentAssemblyName = _componentVerifierFactory.CreateVerifier(ComponentVerifierType.AssemblyStorage).Verify(rootSteps);
 
-      return idVerificationResult && amountVerifierResult && componentAssemblyName;
+      return idVerificationResult && amountVerifierResult;
     }
   }
 }
