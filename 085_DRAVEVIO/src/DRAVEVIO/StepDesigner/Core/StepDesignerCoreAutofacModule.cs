@@ -1,4 +1,3 @@
-using DRAVEVIO.DriveStartup.Services.Projects;
 using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.StepDesigner.Core.Api.Components.Creation;
 using DRAVEVIO.StepDesigner.Core.Api.Projects;
@@ -72,7 +71,7 @@ namespace DRAVEVIO.StepDesigner.Core
                 .SingleInstance();
 
             builder.RegisterType<ComponentAmountVerifier>()
-                .Keyed<IComponentVerifier>(ComponentVerifierType.Amount)
+                .Keyed<IComponentVerifier>(ComponentVerifierType.AmountComponentOnStep)
                 .SingleInstance();
         }
     }
