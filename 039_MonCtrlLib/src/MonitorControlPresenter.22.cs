@@ -31,9 +31,9 @@ namespace MonCtrlLib
             #region 左方游標
             // The left labels are hidden only while the cursor sits left of the panel (x < 0); any
             // x from 0 upward shows them.
-            leftTime = GetTimeAtPosition(GetLeftCursorX());
+            leftTime = GetTimeAtPosition(GetFirstCursor());
 
-            if (GetLeftCursorX() < 0)
+            if (GetFirstCursor() < 0)
             {
                 _view.LabelLeftCursor.Visible = false;
                 _view.LabelLeftCursor2.Visible = false;
@@ -45,7 +45,7 @@ namespace MonCtrlLib
                 // recomputed.
                 if (forceRefresh ||
                     leftTime != _model.OldSecondsLeft ||
-                    GetLeftCursorX() != _model.OldCursorLeft)
+                    GetFirstCursor() != _model.OldCursorLeft)
                 {
                     leftText = "";
 
@@ -101,11 +101,11 @@ namespace MonCtrlLib
 
                 if (_view.LabelLeftCursor.Width > _view.LabelLeftCursor2.Width)
                 {
-                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LabelLeftCursor.Width;
+                    labelLeft = _model.GraphLeft + GetFirstCursor() - 10 - _view.LabelLeftCursor.Width;
                 }
                 else
                 {
-                    labelLeft = _model.GraphLeft + GetLeftCursorX() - 10 - _view.LabelLeftCursor2.Width;
+                    labelLeft = _model.GraphLeft + GetFirstCursor() - 10 - _view.LabelLeftCursor2.Width;
                 }
 
                 // Clamped to 0 so the labels never start outside the chart's left edge.
@@ -120,10 +120,10 @@ namespace MonCtrlLib
             #endregion
 
             #region 右方游標
-            rightTime = GetTimeAtPosition(GetRightCursorX());
+            rightTime = GetTimeAtPosition(GetSecondCursor());
 
             // The right labels are hidden once the cursor reaches or passes the panel width.
-            if (GetRightCursorX() >= _view.ChartCtrl.Width)
+            if (GetSecondCursor() >= _view.ChartCtrl.Width)
             {
                 _view.LabelRightCursor.Visible = false;
                 _view.LabelRightCursor2.Visible = false;
@@ -135,8 +135,8 @@ namespace MonCtrlLib
                 if (forceRefresh ||
                     rightTime != _model.OldSecondsRight ||
                     leftTime != _model.OldSecondsLeft ||
-                    GetLeftCursorX() != _model.OldCursorLeft ||
-                    GetRightCursorX() != _model.OldCursorRight)
+                    GetFirstCursor() != _model.OldCursorLeft ||
+                    GetSecondCursor() != _model.OldCursorRight)
                 {
                     rightText = "";
 
@@ -190,17 +190,17 @@ namespace MonCtrlLib
 
                 // First choice: 10 px right of the cursor, if the space to the panel's right edge
                 // plus the right margin, minus 20 px of padding, fits the labels.
-                if (_model.GraphRightMargin + _view.ChartCtrl.Width - GetRightCursorX() - 20 >= labelWidth)
+                if (_model.GraphRightMargin + _view.ChartCtrl.Width - GetSecondCursor() - 20 >= labelWidth)
                 {
-                    _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() + 10;
+                    _view.LabelRightCursor.Left = _model.GraphLeft + GetSecondCursor() + 10;
                 }
-                else if (GetRightCursorX() - GetLeftCursorX() - 20 >= labelWidth)
+                else if (GetSecondCursor() - GetFirstCursor() - 20 >= labelWidth)
                 {
-                    _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() - 10 - labelWidth;
+                    _view.LabelRightCursor.Left = _model.GraphLeft + GetSecondCursor() - 10 - labelWidth;
                 }
                 else
                 {
-                    _view.LabelRightCursor.Left = _model.GraphLeft + GetRightCursorX() + 10;
+                    _view.LabelRightCursor.Left = _model.GraphLeft + GetSecondCursor() + 10;
                 }
 
                 // Both right labels share one Left so they stay stacked in a column.
@@ -212,8 +212,8 @@ namespace MonCtrlLib
             // nothing has moved.
             _model.OldSecondsLeft = leftTime;
             _model.OldSecondsRight = rightTime;
-            _model.OldCursorLeft = GetLeftCursorX();
-            _model.OldCursorRight = GetRightCursorX();
+            _model.OldCursorLeft = GetFirstCursor();
+            _model.OldCursorRight = GetSecondCursor();
         }
 
         /// <summary>

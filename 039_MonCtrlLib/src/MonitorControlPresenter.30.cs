@@ -57,7 +57,7 @@ namespace MonCtrlLib
 
                 // Offset counts samples back from the newest one: pixels right of the cursor times
                 // samples per pixel, e.g. 2.5 samples/pixel with 40 pixels gives 100.
-                int offset1 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetFirstCursorPosition() - _model.PlotOffset));
+                int offset1 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetFirstCursor() - _model.PlotOffset));
                 // The buffer is circular; the cursor sample sits offset samples behind the last
                 // written slot, wrapping once by BufferSize if negative.
                 int index = _model.WriteIndex - offset1 - 1;
@@ -91,7 +91,7 @@ namespace MonCtrlLib
                     value1 = NoValue;
                 }
 
-                int offset2 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetSecondCursorPosition() - _model.PlotOffset));
+                int offset2 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetSecondCursor() - _model.PlotOffset));
                 index = _model.WriteIndex - offset2 - 1;
                 if (index < 0)
                 {
@@ -121,7 +121,7 @@ namespace MonCtrlLib
                 text = "";
                 // A negative first cursor position means the first cursor is not shown, so its
                 // value, the difference and the time stay blank.
-                if (GetFirstCursorPosition() >= 0 && value1 != NoValue)
+                if (GetFirstCursor() >= 0 && value1 != NoValue)
                 {
                     // Indexes below Signals.Count are measured signals; the rest map to arithmetic
                     // signals starting at 0.
@@ -146,7 +146,7 @@ namespace MonCtrlLib
 
                 // difference between the cursors
                 text = "";
-                if (GetFirstCursorPosition() >= 0 && value1 != NoValue && value2 != NoValue)
+                if (GetFirstCursor() >= 0 && value1 != NoValue && value2 != NoValue)
                 {
                     // The difference is formatted with the signal's own format, so it carries the
                     // same unit and precision as the values.
@@ -159,12 +159,12 @@ namespace MonCtrlLib
 
                 // time between the cursors
                 text = "";
-                if (GetFirstCursorPosition() >= 0)
+                if (GetFirstCursor() >= 0)
                 {
-                    double timeSpan = GetTimeAtPosition(GetSecondCursorPosition()) - GetTimeAtPosition(GetFirstCursorPosition());
+                    double timeSpan = GetTimeAtPosition(GetSecondCursor()) - GetTimeAtPosition(GetFirstCursor());
                     // The time is shown only when the second cursor lies later than the first and
                     // the first cursor time is not negative.
-                    if (timeSpan > 0d && GetTimeAtPosition(GetFirstCursorPosition()) >= 0d)
+                    if (timeSpan > 0d && GetTimeAtPosition(GetFirstCursor()) >= 0d)
                     {
                         long sampleRate = Convert.ToInt64(_model.SampleRate);
                         if (sampleRate % 1000000 == 0)

@@ -19,15 +19,15 @@ namespace MonCtrlLib
             // The background enlarging thread reads this length, so it must be set before Run
             // starts that thread.
             _model.NewDataBufferLength = newDataBufferLen;
-            GetProgressWindow().IsCancellable = true;
-            GetProgressWindow().Message = "Enlarging monitor data...";
+            GetProgressWindow().AbortPossible = true;
+            GetProgressWindow().InfoMessage = "Enlarging monitor data...";
 
             // Start long running process in background thread
-            GetProgressWindow().Run(new ThreadStart(MonitorDataEnlargingThread));
+            GetProgressWindow().ShowModeless(new ThreadStart(MonitorDataEnlargingThread));
 
             // Cancellation is checked first, so a cancelled run returns false even if the thread
             // also recorded an exception.
-            if (GetProgressWindow().IsCancelled)
+            if (GetProgressWindow().Aborted)
                 return false;
 
             if (_model.DataEnlargingException == null)

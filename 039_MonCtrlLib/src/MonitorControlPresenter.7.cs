@@ -17,7 +17,7 @@ namespace MonCtrlLib
         private void SaveFileInternal()
         {
             BinaryWriter wrt = null;
-            GetProgressDialog().Progress = 0;
+            GetProgressWindow().Progress = 0;
             // The target is created or truncated before the try block, so a failure on open leaves
             // no writer to dispose.
             wrt = new BinaryWriter(new FileStream(_model.FilePath, FileMode.Create));
@@ -154,7 +154,7 @@ namespace MonCtrlLib
                     // The first half of the progress range is reached once the memory files for
                     // this signal are copied; the second half once the in-memory buffer and
                     // padding are written. With 4 signals, signal index 1 reports 25 then 50.
-                    GetProgressDialog().Progress = 50 * (n + 1) / _model.Signals.Count;
+                    GetProgressWindow().Progress = 50 * (n + 1) / _model.Signals.Count;
                     for (int s = 0; s < _model.CurrentBufferCount && o < num; s++, o++)
                     {
                         if (o >= 0)
@@ -167,7 +167,7 @@ namespace MonCtrlLib
                     {
                         wrt.Write(9.87654321e+09);
                     }
-                    GetProgressDialog().Progress = 100 * (n + 1) / _model.Signals.Count;
+                    GetProgressWindow().Progress = 100 * (n + 1) / _model.Signals.Count;
                 }
                 // The recorded length follows the last sample block, so it can only be read after
                 // all signal blocks.
@@ -248,13 +248,13 @@ namespace MonCtrlLib
             _model.Format = format;
             _model.ComposerVersion = ComposerVersion;
             _model.FilePath = directory;
-            GetProgressDialog().CanCancel = true;
-            GetProgressDialog().Title = Resources.ResourceManager.GetString("MSG_FREESPACETITLE");
+            GetProgressWindow().AbortPossible = true;
+            GetProgressWindow().Title = Resources.ResourceManager.GetString("MSG_FREESPACETITLE");
             // Start runs FileSavingThread and returns once the window is finished. Cancellation is
             // checked first and returns false without a message, because the aborted thread has
             // already removed the file.
-            GetProgressDialog().Start(new ThreadStart(FileSavingThread));
-            if (GetProgressDialog().Cancelled)
+            GetProgressWindow().ShowModeless(new ThreadStart(FileSavingThread));
+            if (GetProgressWindow().Aborted)
             {
                 return false;
             }

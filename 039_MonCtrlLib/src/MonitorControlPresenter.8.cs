@@ -290,12 +290,12 @@ namespace MonCtrlLib
 			_model.FileLoops = 0;
 			_model.ComposerVersion = ComposerVersion;
 			_model.FilePath = path;
-			GetProgressWindow().CanCancel = true;
+			GetProgressWindow().AbortPossible = true;
 			GetProgressWindow().Title = LanguageManager.GetText("Loading File");
-			GetProgressWindow().Run(new ThreadStart(FileReadingThread));
+			GetProgressWindow().ShowModeless(new ThreadStart(FileReadingThread));
 			// A cancelled load still switches the monitor to file data. The signals are cleared
 			// further down before the method returns false.
-			if (GetProgressWindow().IsCancelled)
+			if (GetProgressWindow().Aborted)
 			{
 				_model.MonitorMode = MonitorMode.FileData;
 			}
@@ -343,7 +343,7 @@ namespace MonCtrlLib
 			ResetCache();
 			FetchDataIntoDisplayBuffer(-1);
 
-			if (GetProgressWindow().IsCancelled || _model.ReadingException != null)
+			if (GetProgressWindow().Aborted || _model.ReadingException != null)
 			{
 				_model.Signals.Clear();
 				return false;

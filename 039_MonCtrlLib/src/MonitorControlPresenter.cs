@@ -341,5 +341,60 @@ namespace MonCtrlLib
             // Return visibility state of virtual meter section.
             return _model.LockMonitor;
         }
+    
+        /// <summary>Samples each signal's block of DataBuffer holds</summary>
+        public int DataBufferLength
+        {
+            get { return _model.DataBuffer == null || _model.DataBuffer.Length == 0 || _model.DataBuffer[0] == null ? 0 : _model.DataBuffer[0].Length; }
+        }
+
+        private int GetDataBufferLength()
+        {
+            return DataBufferLength;
+        }
+
+        // The two cursors are kept in the model as percent of the chart width.
+        private int GetFirstCursor()
+        {
+            return (int)(_model.CursorLeftPercent * _view.ChartCtrl.Width / 100.0);
+        }
+
+        private int GetSecondCursor()
+        {
+            return (int)(_model.CursorRightPercent * _view.ChartCtrl.Width / 100.0);
+        }
+
+        private void SetFirstCursor(int x)
+        {
+            if (_view.ChartCtrl.Width > 0) _model.CursorLeftPercent = 100.0 * x / _view.ChartCtrl.Width;
+        }
+
+        private void SetSecondCursor(int x)
+        {
+            if (_view.ChartCtrl.Width > 0) _model.CursorRightPercent = 100.0 * x / _view.ChartCtrl.Width;
+        }
+
+        private IDialogWait GetProgressWindow()
+        {
+            return DialogWait;
+        }
+
+        public void toolboxButtonOpenLegend_Click(object sender, EventArgs e)
+        {
+            OpenLegend(true);
+        }
+
+        public void toolboxButtonCloseLegend_Click(object sender, EventArgs e)
+        {
+            OpenLegend(false);
+        }
+
+        /// <summary>Shows (open) or hides the legend list, with the toolbox button that does the other</summary>
+        public void OpenLegend(bool open)
+        {
+            _view.ListViewLegend.Visible = open && _model.Signals.Count > 0;
+            _view.ToolboxButtonOpenLegend.Visible = !open;
+            _view.ToolboxButtonCloseLegend.Visible = open;
+        }
     }
 }
