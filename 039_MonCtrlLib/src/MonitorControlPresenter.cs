@@ -117,7 +117,7 @@ namespace MonCtrlLib
                 // TermEvent is an auto-reset event, so each Set releases a single wait and then
                 // resets itself.
                 _model.TermEvent = new AutoResetEvent(false);
-                _model.DataReadingThread = new Thread(ReadData);
+                _model.DataReadingThread = new Thread(RunMonitoringLoop);
                 _model.DataReadingThread.Start();
             }
         }
