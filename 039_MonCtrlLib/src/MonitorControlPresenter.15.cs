@@ -35,7 +35,7 @@ namespace MonCtrlLib
 
             IntPtr waitEvent = NativeMethods.CreateEvent(new IntPtr(0), true, false, null);
             PerformanceMeasure stopwatch = new PerformanceMeasure();
-            int lastPeriod = Convert.ToInt32(_model.SamplePeriod);
+            int lastPeriod = Convert.ToInt32(_model.MonitorSettings.SampleInterval);
             long tick = 0L;
             ushort[] addresses = new ushort[_model.MaxNumberOfSignals];
             uint[] rawValues = new uint[_model.MaxNumberOfSignals];
@@ -53,9 +53,9 @@ namespace MonCtrlLib
                 while (!IsStopRequested())
                 {
                     // Wait until the deadline of the next tick. The product is divided by 1000
-                    // before comparing with milliseconds, so SamplePeriod 5000 gives deadlines at
+                    // before comparing with milliseconds, so SampleInterval 5000 gives deadlines at
                     // 5, 10, 15 ms and so on after the stopwatch start.
-                    while (stopwatch.ElapsedMilliseconds < (tick + 1L) * Convert.ToInt32(_model.SamplePeriod) / 1000L)
+                    while (stopwatch.ElapsedMilliseconds < (tick + 1L) * Convert.ToInt32(_model.MonitorSettings.SampleInterval) / 1000L)
                     {
                         if (IsStopRequested())
                         {
@@ -63,9 +63,9 @@ namespace MonCtrlLib
                         }
                         // A changed sample period restarts the schedule at tick 0, so deadlines
                         // are not computed from ticks counted under the old period.
-                        if (lastPeriod != Convert.ToInt32(_model.SamplePeriod))
+                        if (lastPeriod != Convert.ToInt32(_model.MonitorSettings.SampleInterval))
                         {
-                            lastPeriod = Convert.ToInt32(_model.SamplePeriod);
+                            lastPeriod = Convert.ToInt32(_model.MonitorSettings.SampleInterval);
                             stopwatch.Restart();
                             tick = 0L;
                         }
@@ -76,7 +76,7 @@ namespace MonCtrlLib
                     tick++;
 
                     // verpasste Takte ohne Daten ausgeben
-                    while (stopwatch.ElapsedMilliseconds > (tick + 1L) * Convert.ToInt32(_model.SamplePeriod) / 1000L)
+                    while (stopwatch.ElapsedMilliseconds > (tick + 1L) * Convert.ToInt32(_model.MonitorSettings.SampleInterval) / 1000L)
                     {
                         if (IsStopRequested())
                         {
@@ -355,9 +355,9 @@ namespace MonCtrlLib
                                     // A timestamp is turned into a frame number by dividing by 10
                                     // times the sample period. For example, period 1000 and
                                     // timestamp 250000 give frame 25.
-                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(_model.SamplePeriod));
+                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(_model.MonitorSettings.SampleInterval));
                                 }
-                                long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(_model.SamplePeriod));
+                                long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(_model.MonitorSettings.SampleInterval));
 
                                 for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
                                 {

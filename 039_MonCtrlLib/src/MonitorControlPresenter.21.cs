@@ -47,7 +47,7 @@ namespace MonCtrlLib
             e.Graphics.DrawPolygon(darkRulerPen, cursorPoly);
             // The highlighted marker is the one MouseState names: 1 for the first, 2 for the
             // second.
-            if (_model.MouseState == 1)
+            if (_model.CursorSelected == 1)
                 firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorActiveHandleColor);
             else
                 firstCursorBrush = new SolidBrush(MonCtrlStyle.CursorHandleColor);
@@ -59,7 +59,7 @@ namespace MonCtrlLib
             cursorPoly[2] = new Point(_model.Position + GetSecondCursor() + 5, _view.CursorCtrl.Height - 12);
             e.Graphics.DrawPolygon(darkRulerPen, cursorPoly);
             darkRulerPen.Dispose();
-            if (_model.MouseState == 2)
+            if (_model.CursorSelected == 2)
                 secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorActiveHandleColor);
             else
                 secondCursorBrush = new SolidBrush(MonCtrlStyle.CursorHandleColor);
@@ -75,7 +75,7 @@ namespace MonCtrlLib
             {
                 // Capture is taken only when a marker is hovered, so a drag keeps getting
                 // MouseMove events after the pointer leaves the strip.
-                if (_model.MouseState > 0)
+                if (_model.CursorSelected > 0)
                 {
                     _view.CursorCtrl.Capture = true;
                 }
@@ -91,7 +91,7 @@ namespace MonCtrlLib
             {
                 // Leaving the control drops the hover highlight; during a captured drag this can
                 // also end the drag.
-                _model.MouseState = 0;
+                _model.CursorSelected = 0;
                 _view.CursorCtrl.Invalidate();
             }
         }
@@ -114,23 +114,23 @@ namespace MonCtrlLib
             {
                 if (Math.Abs(pt.X - GetSecondCursor()) < 6)
                 {
-                    _model.MouseState = 2;
+                    _model.CursorSelected = 2;
                     _view.CursorCtrl.Cursor = Cursors.SizeWE;
                 }
                 else if (Math.Abs(pt.X - GetFirstCursor()) < 6)
                 {
-                    _model.MouseState = 1;
+                    _model.CursorSelected = 1;
                     _view.CursorCtrl.Cursor = Cursors.SizeWE;
                 }
                 else
                 {
-                    _model.MouseState = 0;
+                    _model.CursorSelected = 0;
                     _view.CursorCtrl.Cursor = Cursors.Arrow;
                 }
             }
-            else if (_model.MouseState != 0)
+            else if (_model.CursorSelected != 0)
             {
-                if (_model.MouseState == 1)
+                if (_model.CursorSelected == 1)
                 {
                     SetFirstCursor(pt.X);
                     // Outside the graph the first marker goes to -1, and the second goes to the
@@ -143,7 +143,7 @@ namespace MonCtrlLib
                     if (GetFirstCursor() > GetSecondCursor())
                         SetFirstCursor(GetSecondCursor() - 1);
                 }
-                if (_model.MouseState == 2)
+                if (_model.CursorSelected == 2)
                 {
                     SetSecondCursor(pt.X);
                     if (GetSecondCursor() < 0 || GetSecondCursor() >= _view.ChartCtrl.Width)
@@ -152,7 +152,7 @@ namespace MonCtrlLib
                         SetSecondCursor(GetFirstCursor() + 1);
                 }
             }
-            if (_model.MouseState == 0)
+            if (_model.CursorSelected == 0)
             {
                 _view.CursorCtrl.Cursor = Cursors.Default;
             }
@@ -168,7 +168,7 @@ namespace MonCtrlLib
             _view.CursorCtrl.Cursor = Cursors.Default;
             // Capture is released and the state cleared so the next move starts from hit-testing.
             _view.CursorCtrl.Capture = false;
-            _model.MouseState = 0;
+            _model.CursorSelected = 0;
             _view.CursorCtrl.Invalidate();
         }
     }

@@ -374,6 +374,17 @@ namespace MonCtrlLib
             if (_view.ChartCtrl.Width > 0) _model.CursorRightPercent = 100.0 * x / _view.ChartCtrl.Width;
         }
 
+        // SampleInterval is kept in microseconds (ms x 1000).
+        private double GetSampleIntervalInSeconds()
+        {
+            return _model.MonitorSettings.SampleInterval / 1e6;
+        }
+
+        private bool IsStopRequested()
+        {
+            return _model.StopDataReadingThread;
+        }
+
         private IDialogWait GetProgressWindow()
         {
             return DialogWait;
