@@ -24,10 +24,10 @@ namespace MonCtrlLib
             var monitorState = _model.MonitorState;
             // A zoom of exactly 1 on both axes means nothing is zoomed, so there is nothing to
             // reset or redraw.
-            if (GetChartZoom().ZoomFactorX == 1d && GetChartZoom().ZoomFactorY == 1d)
+            if (DialogZoom.ZoomFactorX == 1d && DialogZoom.ZoomFactorY == 1d)
                 return;
 
-            GetChartZoom().Reset();
+            DialogZoom.ResetZoom();
 
             // Monitoring is restarted only when it was running before the reset and no longer is
             // afterwards, and only for online data.
@@ -212,7 +212,7 @@ namespace MonCtrlLib
             if (AskToSaveData(true) == MessageBoxResult.Cancel)
                 return;
 
-            GetChartZoom().Reset();
+            DialogZoom.ResetZoom();
             StopPlayback();
             // The monitor is switched to idle and online mode before the dialog opens; the display
             // is cleared only when the mode actually changed from file data.

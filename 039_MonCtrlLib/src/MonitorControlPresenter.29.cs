@@ -154,8 +154,8 @@ namespace MonCtrlLib
                 // These resets also run when the data holds no file drop, so such a drop still
                 // rewinds scrolling and zoom.
                 _view.HScrollBar.Value = 0;
-                GetGraph().ZoomFactorX = 1d;
-                GetGraph().ZoomFactorY = 1d;
+                DialogZoom.ZoomFactorX = 1d;
+                DialogZoom.ZoomFactorY = 1d;
                 ClearLegend();
                 FetchDataIntoDisplayBuffer(-1); //read the first channel item of recon file
             }

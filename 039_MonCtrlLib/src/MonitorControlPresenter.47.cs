@@ -36,7 +36,7 @@ namespace MonCtrlLib
 
         private IDialogArithmeticSignals DialogArithmeticSignals
         {
-            get { return _model.DlgArithmeticSignals ?? (_model.DlgArithmeticSignals = CreateDialogArithmeticSignals(_view, _widget)); }
+            get { return _model.DlgArithmeticSignals ?? (_model.DlgArithmeticSignals = CreateDialogArithmeticSignals(_view, _messageWindowService)); }
         }
 
 
@@ -47,12 +47,12 @@ namespace MonCtrlLib
 
         private IDialogWait DialogWait
         {
-            get { return _model.WaitDialog ?? (_model.WaitDialog = CreateWaitDialog(_widget)); }
+            get { return _model.WaitDialog ?? (_model.WaitDialog = CreateWaitDialog(_messageWindowService)); }
         }
 
         private IDialogZoom DialogZoom
         {
-            get { return _model.DialogZoom ?? (_model.DialogZoom = CreateDialogZoom(_widget)); }
+            get { return _model.DialogZoom ?? (_model.DialogZoom = CreateDialogZoom(_messageWindowService)); }
         }
 
         #endregion
@@ -82,8 +82,8 @@ namespace MonCtrlLib
                 // the whole drive change.
                 if (driveId != s.DriveType * 1000 + s.DriveId)
                 {
-                    _widget.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
-                    if (_widget.LastResult == MessageBoxResult.Cancel)
+                    _messageWindowService.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
+                    if (_messageWindowService.LastResult == MessageBoxResult.Cancel)
                         return;
                 }
             }
