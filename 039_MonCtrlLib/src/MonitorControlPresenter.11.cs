@@ -63,24 +63,24 @@ namespace MonCtrlLib
 				_view.MonitorTable.BorderStyle = BorderStyle.None;
 				_view.TimeBaseComboBox.SelectedIndex = 0;
 				_view.ScaleComboBox.SelectedIndex = 0;
-				// Every per-signal array is sized by NumberOfLabels, so index i refers to the same
+				// Every per-signal array is sized by MaxNumberOfSignals, so index i refers to the same
 				// signal in all of them.
-				_model.CheckBoxShowSignal = new CheckBox[_model.NumberOfLabels];
-				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
-				_model.DefaultLabels = new Label[_model.NumberOfLabels];
-				_model.Variables = new Label[_model.NumberOfLabels];
-				_model.ValueLabels = new Label[_model.NumberOfLabels];
-				_model.CursorLabels = new Label[_model.NumberOfLabels];
-				_model.Labels = new Label[_model.NumberOfLabels];
-				_model.UnitsLabels = new Label[_model.NumberOfLabels];
-				_model.ScaleLabels = new Label[_model.NumberOfLabels];
-				_model.ScaledSignalMaximums = new double[_model.NumberOfLabels];
-				_model.ScaledSignalMinimums = new double[_model.NumberOfLabels];
-				_model.SignalMax = new double[_model.NumberOfLabels];
-				_model.SignalMin = new double[_model.NumberOfLabels];
-				_model.CheckBoxShowSignal = new CheckBox[_model.NumberOfLabels];
-				_model.Rectangles = new CheckBox[_model.NumberOfLabels];
-				for (int i = 0; i < _model.NumberOfLabels; i++)
+				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
+				_model.Rectangles = new CheckBox[_model.MaxNumberOfSignals];
+				_model.DefaultLabels = new Label[_model.MaxNumberOfSignals];
+				_model.Variables = new Label[_model.MaxNumberOfSignals];
+				_model.ValueLabels = new Label[_model.MaxNumberOfSignals];
+				_model.CursorLabels = new Label[_model.MaxNumberOfSignals];
+				_model.Labels = new Label[_model.MaxNumberOfSignals];
+				_model.UnitsLabels = new Label[_model.MaxNumberOfSignals];
+				_model.ScaleLabels = new Label[_model.MaxNumberOfSignals];
+				_model.ScaledSignalMaximums = new double[_model.MaxNumberOfSignals];
+				_model.ScaledSignalMinimums = new double[_model.MaxNumberOfSignals];
+				_model.SignalMax = new double[_model.MaxNumberOfSignals];
+				_model.SignalMin = new double[_model.MaxNumberOfSignals];
+				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
+				_model.Rectangles = new CheckBox[_model.MaxNumberOfSignals];
+				for (int i = 0; i < _model.MaxNumberOfSignals; i++)
 				{
 					// New checkboxes start at Left -30, left of the panel's client area, until
 					// layout code moves them into place.

@@ -11,7 +11,7 @@ namespace MonCtrlLib
         {
             // Every handler ignores events while the view is absent, _disposed is set, or an
             // update is in progress.
-            if (_view == null || _disposed || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
 
             // scrolled back to the start of a paused chart: resume monitoring
             if (_view.HScrollBar.Value == 0 && _model.MonitorState == MonitorState.paused)
@@ -28,7 +28,7 @@ namespace MonCtrlLib
 
         public void hScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
 
             if (_view.HScrollBar.Value == 0)
             {
@@ -52,14 +52,14 @@ namespace MonCtrlLib
 
         public void vScrollBar_ValueChanged(object sender, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
 
             _view.ChartCtrl.Invalidate();
         }
 
         public void chartCtrl_SizeChanged(object sender, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsUpdating) return;
+            if (_view == null || _disposed || _model.IsLocked) return;
 
             // The first resize only records the height, which keeps the divisor below non-zero.
             if (_model.OldHeight == 0)
@@ -90,7 +90,7 @@ namespace MonCtrlLib
 
         public void chartCtrl_MouseDown(object sender, MouseEventArgs e)
         {
-            if (_view == null || _disposed || _model.IsUpdating || e == null) return;
+            if (_view == null || _disposed || _model.IsLocked || e == null) return;
 
             // Left-click state is recorded only while channels exist and the point from X6kGGuZuL7
             // is below 1000 on both axes.
@@ -142,7 +142,7 @@ namespace MonCtrlLib
 
         public void chartCtrl_MouseMove(object sender, MouseEventArgs e)
         {
-            if (_view == null || _disposed || _model.IsUpdating || e == null) return;
+            if (_view == null || _disposed || _model.IsLocked || e == null) return;
 
             if (e.Button == MouseButtons.Left && _model.LeftDragLocation != _model.NoLocation)
             {

@@ -23,7 +23,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this._model.IsLocked())
+            if (this._model.IsLocked)
             {
                 return;
             }
@@ -137,7 +137,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this._model.IsLocked())
+            if (this._model.IsLocked)
             {
                 return;
             }
@@ -295,7 +295,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (this._model.IsLocked())
+            if (this._model.IsLocked)
             {
                 return;
             }
@@ -319,7 +319,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (this._model.IsLocked())
+            if (this._model.IsLocked)
             {
                 return;
             }
@@ -338,7 +338,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (this._model.IsLocked())
+            if (this._model.IsLocked)
             {
                 return;
             }
@@ -354,7 +354,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (this._model.IsLocked())
+            if (this._model.IsLocked)
             {
                 return;
             }

@@ -22,9 +22,9 @@ namespace MonCtrlLib {
 
             // Regions index measured signals first, then calculated signals, so a region at or
             // past Signals.Count maps to ArithmeticSignals[region - Signals.Count].
-            if (this._model.SelectedRegion < this._model.Signals.Count)
+            if (this._model.SelectedSignal < this._model.Signals.Count)
             {
-                if (this._model.Signals[this._model.SelectedRegion].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
+                if (this._model.Signals[this._model.SelectedSignal].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
@@ -33,7 +33,7 @@ namespace MonCtrlLib {
                 }
                 // For a measured signal a minimum at or above the maximum is rejected and MinValue
                 // keeps its old value, yet the code below still runs with the rejected number.
-                if (minValue >= this._model.Signals[this._model.SelectedRegion].MaxValue)
+                if (minValue >= this._model.Signals[this._model.SelectedSignal].MaxValue)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
@@ -41,12 +41,12 @@ namespace MonCtrlLib {
                 }
                 else
                 {
-                    this._model.Signals[this._model.SelectedRegion].MinValue = minValue;
+                    this._model.Signals[this._model.SelectedSignal].MinValue = minValue;
                 }
             }
             else
             {
-                if (this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
+                if (this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
@@ -54,7 +54,7 @@ namespace MonCtrlLib {
                     return;
                 }
 
-                if (minValue >= this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue)
+                if (minValue >= this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].MaxValue)
                 {
                     _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
@@ -62,16 +62,16 @@ namespace MonCtrlLib {
                     // For a calculated signal a too-high minimum is still accepted; the maximum is
                     // pushed to minimum + 2 so that minimum stays below it, e.g. min 10 gives max
                     // 12.
-                    this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MaxValue = minValue + 2d;
+                    this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].MaxValue = minValue + 2d;
                     if (!this._model.AutoScale)
-                        this._model.ActualMax[this._model.SelectedRegion] = minValue + 2d;
+                        this._model.ActualMax[this._model.SelectedSignal] = minValue + 2d;
                 }
-                this._model.ArithmeticSignals[this._model.SelectedRegion - this._model.Signals.Count].MinValue = minValue;
+                this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].MinValue = minValue;
             }
 
             // Manual scale limits are stored per region only when autoscaling is off.
             if (!this._model.AutoScale)
-                this._model.ActualMin[this._model.SelectedRegion] = minValue;
+                this._model.ActualMin[this._model.SelectedSignal] = minValue;
 
             // Scaling, chart and legend are refreshed only after a parsable entry; unparsable
             // input returns earlier.
