@@ -40,8 +40,7 @@ namespace MonCtrlLib
                 _logger.Info("The selected file was not found" + ": " + filePath);
                 _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration("The selected file was not found" + ": " + filePath,
-                        "Error", new Guid("3f6b2a41-8c1d-4e57-9a20-6d4e5b7c8a91")),
-                    null, null);
+                        "Error", new Guid("3f6b2a41-8c1d-4e57-9a20-6d4e5b7c8a91")));
                 return false;
             }
 
@@ -59,8 +58,7 @@ namespace MonCtrlLib
                 _logger.Info("Not enough free space" + ": " + "There is not enough free space on the target disk to create the new file.");
                 _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration("There is not enough free space on the target disk to create the new file.",
-                        "Not enough free space", new Guid("b1e7d3c9-2a64-4f08-8e15-7c92a0d4f6e3")),
-                    null, null);
+                        "Not enough free space", new Guid("b1e7d3c9-2a64-4f08-8e15-7c92a0d4f6e3")));
                 return false;
             }
 
@@ -72,8 +70,7 @@ namespace MonCtrlLib
                     new DialogConfiguration(
                         "Only" + " " + remainingSpaceMB.ToString() + " " + "MB of free space will remain on the target disk." +
                         "\r\n" + "Do you want to continue?",
-                        "Warning", new Guid("df84a9d8-4565-4f85-a5d4-8f992b26e392")),
-                    null, null);
+                        "Warning", new Guid("df84a9d8-4565-4f85-a5d4-8f992b26e392")));
 
                 // Only an explicit No stops here; any other dialog result goes on to the
                 // conversion.
@@ -105,8 +102,7 @@ namespace MonCtrlLib
                 _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration(
                         "The conversion has failed." + "\r\n" + "Details" + ": " + _model.FileConvertingException.Message,
-                        "Error", new Guid("5a0c9e27-d3b4-4f61-b8a2-19e6c7f3d054")),
-                    null, null);
+                        "Error", new Guid("5a0c9e27-d3b4-4f61-b8a2-19e6c7f3d054")));
                 return false;
             }
 
@@ -116,8 +112,7 @@ namespace MonCtrlLib
                 _logger.Info("Some packets of the file could not be converted.");
                 _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration("Some packets of the file could not be converted.",
-                        "Error", new Guid("ea037e61-467d-4630-a822-11bf4796f658")),
-                    null, null);
+                        "Error", new Guid("ea037e61-467d-4630-a822-11bf4796f658")));
                 return false;
             }
 

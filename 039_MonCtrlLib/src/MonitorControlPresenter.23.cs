@@ -194,8 +194,7 @@ namespace MonCtrlLib
 					_logger.Error(Translation.Translate(@"Monitoring could not be started.") + @" Server response: " + respond);
 					_messageWindowService.ShowDialog(DialogType.Error,
 						new DialogConfiguration(message, "", new Guid("5b1a6c3e-0000-4000-8000-000000000001"),
-							MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null),
-						null, null);
+							MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
 					// The cached signals are removed after a failed start so that none remain from
 					// the attempt.
 					DelCachedSignal();

@@ -48,7 +48,7 @@ namespace MonCtrlLib
                         message,
                         caption,
                         Guid.Parse("00000000-0000-0000-0000-000000000000"),
-                        System.Windows.MessageBoxButton.OK), null, null);
+                        System.Windows.MessageBoxButton.OK));
                 return;
             }
 

@@ -214,8 +214,7 @@ namespace MonCtrlLib
             _messageWindowService.ShowDialog(DialogType.Question,
                 new DialogConfiguration(string.Concat(signal.Name, "", ""), "",
                     new Guid("00000000-0000-0000-0000-000000000000"), System.Windows.MessageBoxButton.YesNo,
-                    null, null, default(ContentDisplayMethod), null, null, null),
-                null, null);
+                    null, null, default(ContentDisplayMethod), null, null, null));
 
             if (_messageWindowService.Result != System.Windows.MessageBoxResult.Yes)
             {

@@ -71,7 +71,7 @@ namespace MonCtrlLib
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                         (string)Application.Current.FindResource("FileWarningCaption"),
                         (string)Application.Current.FindResource("FileWarningMessage"),
-                        new Guid("{9E5CE70B-F9F1-44A2-9DE6-7FD97D0C8177}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+                        new Guid("{9E5CE70B-F9F1-44A2-9DE6-7FD97D0C8177}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
                 }
             }
             else if ((string)_model.ReadingException.Data[1] == "Critical")
@@ -81,7 +81,7 @@ namespace MonCtrlLib
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                     _model.ReadingException.Message,
                     (string)_model.ReadingException.Data[0],
-                    new Guid("{69145ADA-5F9F-4738-AE52-342604B32FF7}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+                    new Guid("{69145ADA-5F9F-4738-AE52-342604B32FF7}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
 
                 // Removes all signals so that nothing from the rejected file remains in the
                 // display.
@@ -98,7 +98,7 @@ namespace MonCtrlLib
                 _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(
                     _model.ReadingException.Message,
                     (string)_model.ReadingException.Data[0],
-                    new Guid("{3F2B8C41-7D0E-4A6B-9C15-2E8F4D7A6B90}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+                    new Guid("{3F2B8C41-7D0E-4A6B-9C15-2E8F4D7A6B90}"), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
             }
 
             // While the worker is still processing, the legend is not built and the caller
