@@ -54,7 +54,7 @@ namespace MonCtrlLib
 			}
 			else
 			{
-				return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this._model.Timing.Timebase * X6kGGuZuL7().StepSize * this._view.Settings.DataSize));
+				return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this._model.MonitorSettings.SampleInterval * X6kGGuZuL7().StepSize * this._view.Settings.DataSize));
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace MonCtrlLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private double GetYAxisScaleWithoutRange()
 		{
-			return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this._model.Timing.Timebase * X6kGGuZuL7().StepSize));
+			return (1000000.0 * this.MonCtrlStyle.ViewHeight / (this._model.MonitorSettings.SampleInterval * X6kGGuZuL7().StepSize));
 		}
 
 
@@ -122,27 +122,27 @@ namespace MonCtrlLib
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private int GetRasterDivisor()
 		{
-			if ((this._model.Timing.Timebase % 1000000) == 0)
+			if ((this._model.MonitorSettings.SampleInterval % 1000000) == 0)
 			{
 				return 0;
 			}
-			if ((this._model.Timing.Timebase % 100000) == 0)
+			if ((this._model.MonitorSettings.SampleInterval % 100000) == 0)
 			{
 				return 10;
 			}
-			if ((this._model.Timing.Timebase % 10000) == 0)
+			if ((this._model.MonitorSettings.SampleInterval % 10000) == 0)
 			{
 				return 100;
 			}
-			if ((this._model.Timing.Timebase % 1000) == 0)
+			if ((this._model.MonitorSettings.SampleInterval % 1000) == 0)
 			{
 				return 1000;
 			}
-			if ((this._model.Timing.Timebase % 100) == 0)
+			if ((this._model.MonitorSettings.SampleInterval % 100) == 0)
 			{
 				return 10000;
 			}
-			if ((this._model.Timing.Timebase % 10) == 0)
+			if ((this._model.MonitorSettings.SampleInterval % 10) == 0)
 			{
 				return 100000;
 			}
@@ -219,7 +219,7 @@ namespace MonCtrlLib
 			// The newest sample, at index DataCount - 1 less the trigger position, is converted
 			// from Timebase units by dividing by 1e6. The offset of the position within the view
 			// is then subtracted.
-			return this._model.Timing.Timebase * (o - 1 - e) / i - (this._view.Settings.DataSize - c) * s / (this._view.Settings.DataSize * X6kGGuZuL7().StepSize);
+			return this._model.MonitorSettings.SampleInterval * (o - 1 - e) / i - (this._view.Settings.DataSize - c) * s / (this._view.Settings.DataSize * X6kGGuZuL7().StepSize);
 		}
 
 		/// <summary>

@@ -22,7 +22,7 @@ namespace MonCtrlLib
             // Leave also fires when a dialog takes focus or the box is hidden. These guards stop
             // re-entry while input is being corrected or the model is refreshing.
             if (_hasCorrectedInput) return;
-            if (_model.IsUpdating) return;
+            if (_model.IsLocked) return;
 
             // The low-alarm box is hidden before parsing, so a failed parse returns with the
             // editor already gone. The high-alarm and max handlers hide their box only after a
@@ -91,7 +91,7 @@ namespace MonCtrlLib
             if (e == null) return;
 
             if (_hasCorrectedInput) return;
-            if (_model.IsUpdating) return;
+            if (_model.IsLocked) return;
 
             switch (e.KeyChar)
             {
@@ -122,7 +122,7 @@ namespace MonCtrlLib
 
             if (_view == null) return;
             if (_hasCorrectedInput) return;
-            if (_model.IsUpdating) return;
+            if (_model.IsLocked) return;
 
             if (_model.ActiveSignal < _model.Signals.Count)
             {
@@ -180,7 +180,7 @@ namespace MonCtrlLib
         {
             if (_view == null) return;
             if (_hasCorrectedInput) return;
-            if (_model.IsUpdating) return;
+            if (_model.IsLocked) return;
             if (e == null) return;
 
             switch (e.KeyChar)
@@ -208,7 +208,7 @@ namespace MonCtrlLib
             
             if (_view == null) return;
             if (_hasCorrectedInput) return;
-            if (_model.IsUpdating) return;
+            if (_model.IsLocked) return;
 
             if (_model.ActiveSignal < _model.Signals.Count)
             {
@@ -315,7 +315,7 @@ namespace MonCtrlLib
         {
             if (_view == null) return;
             if (_hasCorrectedInput) return;
-            if (_model.IsUpdating) return;
+            if (_model.IsLocked) return;
             if (e == null) return;
 
             switch (e.KeyChar)

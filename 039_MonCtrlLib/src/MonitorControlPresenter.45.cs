@@ -29,7 +29,7 @@ namespace MonCtrlLib
                     // Sample count over the visible span; the 1e6 factor means TimePeriod is in
                     // micro-units of the time axis, e.g. span 2.0 with TimePeriod 1000 gives 2000
                     // samples. The cast truncates any partial sample.
-                    int remaining = (int)(1e6 * (lastTime - firstTime) / _model.Settings.TimePeriod);
+                    int remaining = (int)(1e6 * (lastTime - firstTime) / _model.MonitorSettings.SampleInterval);
                     // Steps back from the newest write position so the walk ends at CurrentIndex;
                     // a negative result wraps to the tail of the ring buffer.
                     int index = _model.CurrentIndex - remaining;
@@ -40,7 +40,7 @@ namespace MonCtrlLib
                     while (remaining > 0) {
                         // Time is rebuilt from the sample count rather than summed, so rounding
                         // error does not grow along the row sequence.
-                        double t = firstTime + (double)_model.Settings.TimePeriod * sample / 1e6;
+                        double t = firstTime + (double)_model.MonitorSettings.SampleInterval * sample / 1e6;
                         sample++;
                         // Rows outside the requested range are skipped but the buffer index still
                         // advances below, keeping time and data aligned.
@@ -48,17 +48,17 @@ namespace MonCtrlLib
                             string temp;
                             // Decimal places follow the trailing zeros of TimePeriod, e.g. 250000
                             // prints one decimal and 1500 prints three.
-                            if (_model.Settings.TimePeriod % 1000000 == 0)
+                            if (_model.MonitorSettings.SampleInterval % 1000000 == 0)
                                 temp = t.ToString("0", CultureInfo.InvariantCulture);
-                            else if (_model.Settings.TimePeriod % 100000 == 0)
+                            else if (_model.MonitorSettings.SampleInterval % 100000 == 0)
                                 temp = t.ToString("0.0", CultureInfo.InvariantCulture);
-                            else if (_model.Settings.TimePeriod % 10000 == 0)
+                            else if (_model.MonitorSettings.SampleInterval % 10000 == 0)
                                 temp = t.ToString("0.00", CultureInfo.InvariantCulture);
-                            else if (_model.Settings.TimePeriod % 1000 == 0)
+                            else if (_model.MonitorSettings.SampleInterval % 1000 == 0)
                                 temp = t.ToString("0.000", CultureInfo.InvariantCulture);
-                            else if (_model.Settings.TimePeriod % 100 == 0)
+                            else if (_model.MonitorSettings.SampleInterval % 100 == 0)
                                 temp = t.ToString("0.0000", CultureInfo.InvariantCulture);
-                            else if (_model.Settings.TimePeriod % 10 == 0)
+                            else if (_model.MonitorSettings.SampleInterval % 10 == 0)
                                 temp = t.ToString("0.00000", CultureInfo.InvariantCulture);
                             else
                                 temp = t.ToString("0.000000", CultureInfo.InvariantCulture);
@@ -124,7 +124,7 @@ namespace MonCtrlLib
             c.Write("$Settings,");
             c.Write("Resolution".Localize() + " " + resolution);
             c.WriteLine();
-            c.Write("$Timeperiod".Localize() + "," + _model.Settings.TimePeriod.ToString());
+            c.Write("$Timeperiod".Localize() + "," + _model.MonitorSettings.SampleInterval.ToString());
             c.WriteLine();
             ss = "tTime".Localize();
             for (i = 0; i < _model.Signals.Count; i++)

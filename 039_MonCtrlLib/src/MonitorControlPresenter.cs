@@ -336,10 +336,10 @@ namespace MonCtrlLib
         /// </summary>
         public bool LockMonitor(bool lockState)
         {
-            _model.LockMonitor = lockState;
+            _model.IsLocked = lockState;
 
             // Return visibility state of virtual meter section.
-            return _model.LockMonitor;
+            return _model.IsLocked;
         }
     
         /// <summary>Samples each signal's block of DataBuffer holds</summary>
