@@ -83,35 +83,35 @@ namespace MonCtrlLib
                             break;
                         }
                         tick++;
-                        for (int k = 0; k < _model.Signals.Length; k++)
+                        for (int k = 0; k < _model.Signals.Count; k++)
                         {
                             values[k] = noDataValue;
                         }
                         if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                         {
-                            PublishValues(values, _model.Signals.Length, false);
-                            StoreValues(values, _model.Signals.Length);
+                            PublishValues(values, _model.Signals.Count, false);
+                            StoreValues(values, _model.Signals.Count);
                         }
                     }
                     if (IsStopRequested())
                     {
                         break;
                     }
-                    if (_model.Signals.Length <= 0)
+                    if (_model.Signals.Count <= 0)
                     {
                         continue;
                     }
 
                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                     {
-                        for (int k = 0; k < _model.Signals.Length; k++)
+                        for (int k = 0; k < _model.Signals.Count; k++)
                         {
                             values[k] = noDataValue;
                         }
 
                         List<bool> handled = new List<bool>();
                         bool allHandled = true;
-                        for (int k = 0; k < _model.Signals.Length; k++)
+                        for (int k = 0; k < _model.Signals.Count; k++)
                         {
                             handled.Add(false);
                             allHandled = false;
@@ -174,7 +174,7 @@ namespace MonCtrlLib
                                 // Results are mapped back by walking the signals in the same order
                                 // the addresses were packed, so rawValues[read] belongs to the
                                 // read-th member of the group.
-                                for (int k = 0; k < _model.Signals.Length && read < groupCount; k++)
+                                for (int k = 0; k < _model.Signals.Count && read < groupCount; k++)
                                 {
                                     if (Equals(_model.Signals[k].Channel.Name, _model.Signals[leader].Channel.Name))
                                     {
@@ -206,8 +206,8 @@ namespace MonCtrlLib
                     }
                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                     {
-                        PublishValues(values, _model.Signals.Length, false);
-                        StoreValues(values, _model.Signals.Length);
+                        PublishValues(values, _model.Signals.Count, false);
+                        StoreValues(values, _model.Signals.Count);
                     }
                 }
             }
@@ -237,7 +237,7 @@ namespace MonCtrlLib
                         break;
                     }
 
-                    if (_model.Signals.Length > 0
+                    if (_model.Signals.Count > 0
                         && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
                     {
                         MonitorSampleList sampleList = new MonitorSampleList();
@@ -250,14 +250,14 @@ namespace MonCtrlLib
                         // mode.
                         if (containers.Count == 0 && _model.Signals.All(IsDirectlyReadable))
                         {
-                            for (int k = 0; k < _model.Signals.Length; k++)
+                            for (int k = 0; k < _model.Signals.Count; k++)
                             {
                                 values[k] = noDataValue;
                             }
 
                             List<bool> handled = new List<bool>();
                             bool allHandled = true;
-                            for (int k = 0; k < _model.Signals.Length; k++)
+                            for (int k = 0; k < _model.Signals.Count; k++)
                             {
                                 handled.Add(false);
                                 allHandled = false;
@@ -294,7 +294,7 @@ namespace MonCtrlLib
                                 if (connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues) == 0)
                                 {
                                     int read = 0;
-                                    for (int k = 0; k < _model.Signals.Length && read < groupCount; k++)
+                                    for (int k = 0; k < _model.Signals.Count && read < groupCount; k++)
                                     {
                                         if (Equals(_model.Signals[k].Channel.Name, _model.Signals[leader].Channel.Name))
                                         {
@@ -319,8 +319,8 @@ namespace MonCtrlLib
                             if (_model.OutputMode == default
                                 && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
                             {
-                                PublishValues(values, _model.Signals.Length, false);
-                                StoreValues(values, _model.Signals.Length);
+                                PublishValues(values, _model.Signals.Count, false);
+                                StoreValues(values, _model.Signals.Count);
                             }
                         }
                         else
@@ -336,7 +336,7 @@ namespace MonCtrlLib
                                 // decides which frame it belongs to. A container with no valid
                                 // timestamp is skipped.
                                 long lastTimeStamp = 0L;
-                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
+                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Count; k++)
                                 {
                                     if (!container.SampleSet[k].NoData && container.SampleSet[k].TimeStamps > lastTimeStamp)
                                     {
@@ -359,7 +359,7 @@ namespace MonCtrlLib
                                 }
                                 long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(_model.MonitorSettings.SampleInterval));
 
-                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
+                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Count; k++)
                                 {
                                     values[k] = noDataValue;
                                 }
@@ -370,8 +370,8 @@ namespace MonCtrlLib
                                     frameIndex++;
                                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                                     {
-                                        PublishValues(values, _model.Signals.Length, false);
-                                        StoreValues(values, _model.Signals.Length);
+                                        PublishValues(values, _model.Signals.Count, false);
+                                        StoreValues(values, _model.Signals.Count);
                                         tick++;
                                     }
                                 }
@@ -379,7 +379,7 @@ namespace MonCtrlLib
                                 frameIndex++;
 
                                 bool hasNewData = false;
-                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Length; k++)
+                                for (int k = 0; k < container.SampleSet.Length && k < _model.Signals.Count; k++)
                                 {
                                     if (container.SampleSet[k].NoData)
                                     {
@@ -405,8 +405,8 @@ namespace MonCtrlLib
                                 {
                                     continue;
                                 }
-                                PublishValues(values, _model.Signals.Length, false);
-                                StoreValues(values, _model.Signals.Length);
+                                PublishValues(values, _model.Signals.Count, false);
+                                StoreValues(values, _model.Signals.Count);
                                 tick++;
                             }
                         }
