@@ -33,7 +33,7 @@ namespace MonCtrlLib
             }
             // The background is set before the empty-signal check, so an empty scale still shows
             // the style colour.
-            _view.VertScaleLeft.BackColor = MonCtrlStyle.ScaleBackColor;
+            _view.VertScaleLeft.BackColor = MonCtrlStyle.YScaleBackgroundColor;
             if (_model.Signals.Count == 0)
             {
                 return;
@@ -137,16 +137,16 @@ namespace MonCtrlLib
                         if (!flag)
                         {
                             list.Add(text);
-                            SizeF sizeF = e.Graphics.MeasureString(text, MonCtrlStyle.SensorTextFont);
+                            SizeF sizeF = e.Graphics.MeasureString(text, MonCtrlStyle.YScaleFont);
                             // The last label sits on the bottom edge, so it is lifted by the font
                             // height plus 3 px to keep it inside the control.
                             if (j == steps)
                             {
-                                e.Graphics.DrawString(text, MonCtrlStyle.SensorTextFont, dataBrush, p.X - sizeF.Width - 3f, p.Y - MonCtrlStyle.SensorTextFont.Height - 3);
+                                e.Graphics.DrawString(text, MonCtrlStyle.YScaleFont, dataBrush, p.X - sizeF.Width - 3f, p.Y - MonCtrlStyle.YScaleFont.Height - 3);
                             }
                             else
                             {
-                                e.Graphics.DrawString(text, MonCtrlStyle.SensorTextFont, dataBrush, p.X - sizeF.Width - 3f, p.Y);
+                                e.Graphics.DrawString(text, MonCtrlStyle.YScaleFont, dataBrush, p.X - sizeF.Width - 3f, p.Y);
                             }
                             // Each label needs its text width plus 10 px. scaleWidth starts at 30,
                             // so the scale is never asked to be narrower than that.

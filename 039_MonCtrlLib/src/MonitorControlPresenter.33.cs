@@ -71,7 +71,7 @@ namespace MonCtrlLib
                 // returns early, so no cell text or border is drawn for it.
                 if (e.ColumnIndex == 1)
                 {
-                    SolidBrush lineBackBrush = new SolidBrush(this.MonCtrlStyle.LegendLineBackColor);
+                    SolidBrush lineBackBrush = new SolidBrush(this.MonCtrlStyle.LegendBackGroundColor);
                     e.Graphics.FillRectangle(lineBackBrush, bounds);
                     lineBackBrush.Dispose();
 
@@ -117,11 +117,11 @@ namespace MonCtrlLib
 
                 // Text columns get a filled cell with a drawn border. GridLines is turned off so
                 // the control's own grid does not double these borders.
-                SolidBrush cellBackBrush = new SolidBrush(this.MonCtrlStyle.LegendCellBackColor);
+                SolidBrush cellBackBrush = new SolidBrush(this.MonCtrlStyle.LegendBackGroundColor);
                 e.SubItem.ForeColor = this.MonCtrlStyle.LegendTextColor;
                 this._view.ListViewLegend.GridLines = false;
 
-                using (Pen borderPen = new Pen(this.MonCtrlStyle.LegendBorderColor))
+                using (Pen borderPen = new Pen(this.MonCtrlStyle.LegendGridColor))
                 {
                     e.Graphics.FillRectangle(cellBackBrush, bounds);
                     e.Graphics.DrawRectangle(borderPen, bounds);
