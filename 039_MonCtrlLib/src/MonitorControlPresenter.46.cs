@@ -93,7 +93,7 @@ namespace MonCtrlLib
                 {
                     step /= 10;
 
-                    time = TimeAtXPos(GetCursorX());
+                    time = GetTimeAtPosition(GetCursorX());
                     while (time > _model.LockDownTime && scrollBar.Value < scrollBar.Maximum)
                     {
                         if (scrollBar.Value + step <= scrollBar.Maximum)
@@ -105,10 +105,10 @@ namespace MonCtrlLib
                             scrollBar.Value = scrollBar.Maximum;
                         }
 
-                        time = TimeAtXPos(GetCursorX());
+                        time = GetTimeAtPosition(GetCursorX());
                     }
 
-                    time = TimeAtXPos(GetCursorX());
+                    time = GetTimeAtPosition(GetCursorX());
                     while (time < _model.LockDownTime && scrollBar.Value > 0)
                     {
                         if (scrollBar.Value - step >= 0)
@@ -120,7 +120,7 @@ namespace MonCtrlLib
                             scrollBar.Value = 0;
                         }
 
-                        time = TimeAtXPos(GetCursorX());
+                        time = GetTimeAtPosition(GetCursorX());
                     }
                 }
             }
@@ -129,12 +129,12 @@ namespace MonCtrlLib
             int x = GetCursorX();
             // Walking left and then right leaves the cursor on the first pixel at or after the
             // lock-down time. It stops at 0 or at the panel width when that time is out of view.
-            while (TimeAtXPos(x) > _model.LockDownTime && x > 0)
+            while (GetTimeAtPosition(x) > _model.LockDownTime && x > 0)
             {
                 x--;
             }
 
-            while (TimeAtXPos(x) < _model.LockDownTime && x < _view.ChartCtrl.Width)
+            while (GetTimeAtPosition(x) < _model.LockDownTime && x < _view.ChartCtrl.Width)
             {
                 x++;
             }
