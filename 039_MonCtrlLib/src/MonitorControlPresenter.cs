@@ -348,6 +348,22 @@ namespace MonCtrlLib
             get { return _model.DataBuffer == null || _model.DataBuffer.Length == 0 || _model.DataBuffer[0] == null ? 0 : _model.DataBuffer[0].Length; }
         }
 
+        public double GetFileSizeMB(string sFile)
+        {
+            return _fileSystem.FileInfo.FromFileName(sFile).Length / 1048576.0;
+        }
+
+        /// <summary>One temporary file holds one DataBuffer block of one signal</summary>
+        public double GetTemporaryFileSizeMB()
+        {
+            return DataBufferLength * (double)sizeof(double) / 1048576.0;
+        }
+
+        public double GetTotalSizeOfTemporaryFilesMB()
+        {
+            return _model.NumberOfFiles * _model.Signals.Count * GetTemporaryFileSizeMB();
+        }
+
         private int GetDataBufferLength()
         {
             return DataBufferLength;
