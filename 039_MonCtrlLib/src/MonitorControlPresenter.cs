@@ -117,7 +117,7 @@ namespace MonCtrlLib
                 // TermEvent is an auto-reset event, so each Set releases a single wait and then
                 // resets itself.
                 _model.TermEvent = new AutoResetEvent(false);
-                _model.DataReadingThread = new Thread(ReadData);
+                _model.DataReadingThread = new Thread(RunMonitoringLoop);
                 _model.DataReadingThread.Start();
             }
         }
@@ -336,10 +336,92 @@ namespace MonCtrlLib
         /// </summary>
         public bool LockMonitor(bool lockState)
         {
-            _model.LockMonitor = lockState;
+            _model.IsLocked = lockState;
 
             // Return visibility state of virtual meter section.
-            return _model.LockMonitor;
+            return _model.IsLocked;
+        }
+    
+        /// <summary>Samples each signal's block of DataBuffer holds</summary>
+        public int DataBufferLength
+        {
+            get { return _model.DataBuffer == null || _model.DataBuffer.Length == 0 || _model.DataBuffer[0] == null ? 0 : _model.DataBuffer[0].Length; }
+        }
+
+        public double GetFileSizeMB(string sFile)
+        {
+            return _fileSystem.FileInfo.FromFileName(sFile).Length / 1048576.0;
+        }
+
+        /// <summary>One temporary file holds one DataBuffer block of one signal</summary>
+        public double GetTemporaryFileSizeMB()
+        {
+            return DataBufferLength * (double)sizeof(double) / 1048576.0;
+        }
+
+        public double GetTotalSizeOfTemporaryFilesMB()
+        {
+            return _model.NumberOfFiles * _model.Signals.Count * GetTemporaryFileSizeMB();
+        }
+
+        private int GetDataBufferLength()
+        {
+            return DataBufferLength;
+        }
+
+        // The two cursors are kept in the model as percent of the chart width.
+        private int GetFirstCursor()
+        {
+            return (int)(_model.CursorLeftPercent * _view.ChartCtrl.Width / 100.0);
+        }
+
+        private int GetSecondCursor()
+        {
+            return (int)(_model.CursorRightPercent * _view.ChartCtrl.Width / 100.0);
+        }
+
+        private void SetFirstCursor(int x)
+        {
+            if (_view.ChartCtrl.Width > 0) _model.CursorLeftPercent = 100.0 * x / _view.ChartCtrl.Width;
+        }
+
+        private void SetSecondCursor(int x)
+        {
+            if (_view.ChartCtrl.Width > 0) _model.CursorRightPercent = 100.0 * x / _view.ChartCtrl.Width;
+        }
+
+        // SampleInterval is kept in microseconds (ms x 1000).
+        private double GetSampleIntervalInSeconds()
+        {
+            return _model.MonitorSettings.SampleInterval / 1e6;
+        }
+
+        private bool IsStopRequested()
+        {
+            return _model.StopDataReadingThread;
+        }
+
+        private IDialogWait GetProgressWindow()
+        {
+            return DialogWait;
+        }
+
+        public void toolboxButtonOpenLegend_Click(object sender, EventArgs e)
+        {
+            OpenLegend(true);
+        }
+
+        public void toolboxButtonCloseLegend_Click(object sender, EventArgs e)
+        {
+            OpenLegend(false);
+        }
+
+        /// <summary>Shows (open) or hides the legend list, with the toolbox button that does the other</summary>
+        public void OpenLegend(bool open)
+        {
+            _view.ListViewLegend.Visible = open && _model.Signals.Count > 0;
+            _view.ToolboxButtonOpenLegend.Visible = !open;
+            _view.ToolboxButtonCloseLegend.Visible = open;
         }
     }
 }
