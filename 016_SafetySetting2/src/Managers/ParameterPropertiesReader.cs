@@ -52,7 +52,7 @@ namespace SafetySetting2.Managers
                 // becomes the lowest byte of the address.
                 var val = BitConverter.ToUInt32(id, 0);
 
-                var nodeId = string.Format(OpcServer.OPCNODE, this.viewModel.Channel, this.viewModel.Node, val);
+                var nodeId = string.Format("{0}.{1}.{2}", this.viewModel.Channel, this.viewModel.Node, val);
 
                 var answ = ((OpcServer)this.viewModel.Server).ReadValue(nodeId) as string;
 
@@ -105,7 +105,7 @@ namespace SafetySetting2.Managers
 
                 UInt64 val = BitConverter.ToUInt64(id, 0);
 
-                var nodeId = string.Format(OpcServer.OPCNODE, this.viewModel.Channel, this.viewModel.Node, val);
+                var nodeId = string.Format("{0}.{1}.{2}", this.viewModel.Channel, this.viewModel.Node, val);
 
                 var answ = ((OpcServer)this.viewModel.Server).ReadValue(nodeId) as string;
 
@@ -142,7 +142,7 @@ namespace SafetySetting2.Managers
                     // other methods throw instead.
                     var val = (UInt32)(((0xFF & index) << 24) + ((0xFF & @group) << 16) + 1);
 
-                    var nodeId = string.Format(OpcServer.OPCNODE, this.viewModel.Channel, this.viewModel.Node, val);
+                    var nodeId = string.Format("{0}.{1}.{2}", this.viewModel.Channel, this.viewModel.Node, val);
 
                     answ = ((OpcServer)this.viewModel.Server).ReadValue(nodeId) as string;
                 }
@@ -152,7 +152,7 @@ namespace SafetySetting2.Managers
                     // 0x05030081.
                     var val = (UInt32)(((0xFF & index) << 24) + ((0xFF & @group) << 16) + 0x81);
 
-                    var nodeId = string.Format(OpcServer.OPCNODE, this.viewModel.Channel, this.viewModel.Node, val);
+                    var nodeId = string.Format("{0}.{1}.{2}", this.viewModel.Channel, this.viewModel.Node, val);
 
                     answ = ((OpcServer)this.viewModel.Server).ReadValue(nodeId) as string;
                 }
@@ -195,7 +195,7 @@ namespace SafetySetting2.Managers
                 // little-endian hardware.
                 var val = BitConverter.ToUInt32(addr, 0);
 
-                var nodeId = string.Format(OpcServer.OPCNODE, this.viewModel.Channel, this.viewModel.Node, val);
+                var nodeId = string.Format("{0}.{1}.{2}", this.viewModel.Channel, this.viewModel.Node, val);
 
                 var answ = ((OpcServer)this.viewModel.Server).ReadValue(nodeId) as string;
 

@@ -225,10 +225,10 @@ namespace SafetySetting2.Providers
                 case FsoModuleType.UnknownOrNotSupported:
                     return LogicalSafetyEnum.NoModule.ToString();
 
-                case FsoModuleType.V22:
+                case FsoModuleType.Fso21:
                     return LogicalSafetyEnum.FSO22.ToString();
 
-                // Any module type other than NotPresent or V22 yields an empty string, which lets
+                // Any module type other than NotPresent or Fso21 yields an empty string, which lets
                 // the default stage apply.
                 default:
                     _logger.Warn("Fso type is not supported for module type " + fsoType.ToString());

@@ -43,6 +43,9 @@ namespace SafetySetting2.View
             InitializeComponent();
         }
 
+        // Puts a localization provider under the "LP" key that Localization reads.
+        private static void SetupMultiLanguageSupport(FrameworkElement element) => element.Resources["LP"] = new Core.Lib.Localization.LocalizationProvider();
+
         public void InitializeLocalizationProvider(Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator)
         {
             this.eventAggregator = eventAggregator;

@@ -17,6 +17,9 @@ namespace SafetySetting2.View
 		/// <summary>
 		/// Null when no "Localization" resource is found or it is not an ILocalizationProvider.
 		/// </summary>
+		// Puts a localization provider under the "Localization" key that Localization reads.
+		private void XmlMerge() => Resources["Localization"] = new Core.Lib.Localization.LocalizationProvider();
+
 		public ILocalizationProvider Localization =>
 			this.TryFindResource("Localization") as ILocalizationProvider;
 

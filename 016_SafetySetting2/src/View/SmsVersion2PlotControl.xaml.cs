@@ -19,7 +19,7 @@ namespace SafetySetting2.View
             // TryFindResource walks up the element tree, so this yields null until the control
             // sits under an element that defines the localization resource, and it looks the
             // resource up again on every read.
-            get { return TryFindResource(LocalizationExtension.LocalizationManagerObject) as ILocalizationProvider; }
+            get { return TryFindResource("LocalizationProvider") as ILocalizationProvider; }
         }
 
         public void InitializeLocalizationProvider(IEventAggregator eventAggregator)

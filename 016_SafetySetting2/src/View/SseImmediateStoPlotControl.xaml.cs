@@ -18,7 +18,7 @@ namespace SafetySetting2.View
         {
             // Resolved through the resource tree on each read; null when no resource under this
             // key is reachable.
-            get { return this.TryFindResource(Core.Lib.Constants.LocalizationProviderResourceKey) as Core.Lib.Interface.ILocalizationProvider; }
+            get { return this.TryFindResource("LocalizationProvider") as Core.Lib.Interface.ILocalizationProvider; }
         }
 
         public void InitializeLocalizationProvider(IEventAggregator eventAggregator)

@@ -19,7 +19,7 @@ namespace SafetySetting2.View
         {
             // Looked up through the resource tree on each read, so it yields null until a resource
             // under this key is reachable.
-            get { return this.TryFindResource(Core.Lib.Constants.LocalizationProviderResourceKey) as Core.Lib.Interface.ILocalizationProvider; }
+            get { return this.TryFindResource("LocalizationProvider") as Core.Lib.Interface.ILocalizationProvider; }
         }
 
         public void InitializeLocalizationProvider(IEventAggregator eventAggregator)

@@ -18,7 +18,7 @@ namespace SafetySetting2.View
         {
             // The lookup depends on where the control sits in the tree, so a null result before
             // the control is added to that tree does not mean the resource is absent.
-            get { return TryFindResource(LocalizationExtension.LocalizationManagerObject) as ILocalizationProvider; }
+            get { return TryFindResource("LocalizationProvider") as ILocalizationProvider; }
         }
 
         public void InitializeLocalizationProvider(IEventAggregator eventAggregator)

@@ -69,7 +69,7 @@ namespace SafetySetting2.ViewModel
             {
                 if (!IsZeroTestRequired()) return false;
 
-                return ZeroSpeedWithEncoder.VisibleOnUI;
+                return ZeroSpeedWithEncoder.IsVisible;
             }
         }
 
@@ -456,7 +456,7 @@ namespace SafetySetting2.ViewModel
             // read.
             if 
                 (
-                  GetParameter(BusFamilyID.PL_SAFESIL_IF_SAFETY_0104_01__0, LocalID.PF_SS_SEM02_S033_AIMCP_ZSP_TST_REQ) is not SafetyParameter qualityStopSrmId104_233 || 
+                  GetParameter(200, 233) is not SafetyParameter qualityStopSrmId104_233 || 
                   IsParameterSetTo(qualityStopSrmId104_233, 0)
                 )
             {
@@ -465,7 +465,7 @@ namespace SafetySetting2.ViewModel
 
             if
               (
-                GetParameter(BusFamilyID.PL_SAFESIL_IF_SAFETY_0059_01__0, LocalID.PF_SS_CONTROL_0_UNITS_SRM_MON_ZERO001_CTRL) is not SafetyParameter qualityStopSrmId59_1 ||
+                GetParameter(89, 1) is not SafetyParameter qualityStopSrmId59_1 ||
                 IsParameterSetTo(qualityStopSrmId59_1, 0)
               )
             {
