@@ -224,33 +224,33 @@ namespace SafetySetting2.ViewModel
 
                 // A list value that is not an integer string is skipped, and its display value is
                 // left unchanged.
-                if (!int.TryParse((string)parameter.ValueInParameterList, out var valueInParameterList))
+                if (!int.TryParse(parameter.Value, out var valueInParameterList))
                     continue;
 
                 foreach (var parameterItem in parameter.ValueNameList)
                 {
-                    if (parameterItem.ValueInParameterList != valueInParameterList)
+                    if (parameterItem.Value != valueInParameterList)
                         continue;
 
-                    if (parameter.Target == SafetyParameterTarget.TUCON)
+                    if (parameter.Target == SafetyParameterTarget.Common)
                     {
-                        parameter.ValueProperty = parameterItem.Name;
+                        parameter.Value = parameterItem.Name;
                     }
                     else if (parameter.Target == SafetyParameterTarget.FSO)
                     {
                         // FSO parameters take their display text from the reader by number and
-                        // language; TUCON parameters use the list item's name.
-                        parameter.ValueProperty = _parameterPropertiesReader.Read(SafetyParameterTarget.FSO, parameter.Number.ToString(), parameter.LanguageId, parameterItem.ValueInParameterList);
+                        // language; Common parameters use the list item's name.
+                        parameter.Value = _parameterPropertiesReader.GetListItemName(SafetyParameterTarget.FSO, parameter.Group, parameter.Index, parameterItem.Value);
                     }
                     else
                     {
-                        parameter.ValueProperty = @"Kein Safety Parameter";
+                        parameter.Value = @"Kein Safety Parameter";
                     }
 
                     // The second assignment overwrites the first with the same number, now taken
                     // from the matching list item.
-                    parameter.ValueInParameterList = valueInParameterList;
-                    parameter.ValueInParameterList = parameterItem.ValueInParameterList;
+                    parameter.RawValue = (uint)valueInParameterList;
+                    parameter.RawValue = (uint)parameterItem.Value;
 
                     // Only the first matching list entry is applied.
                     break;
