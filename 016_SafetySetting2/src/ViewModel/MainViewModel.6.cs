@@ -83,10 +83,8 @@ namespace SafetySetting2.ViewModel
                 {
                 }
             }
-            // The command item is addressed per drive as [Channel:Node], so the password write
-            // reaches only the drive this screen is bound to.
-            var item = $@"{OpcPermissions.OPC_Tucso_Cmd}[{Channel}:{Node}]";
-            if (opcServer.WriteVarStringValue(item, password) != 0)
+            // The password goes to the FSO login item of this drive only.
+            if (!opcServer.LoginToFSOModule(Channel, Node, password))
             {
                 return _localizationProvider.GetTranslation(LocalizationKeys.CannotReboot);
             }
@@ -114,7 +112,7 @@ namespace SafetySetting2.ViewModel
         {
             // The authentication dialog is shown through the dispatcher because this may be called
             // off the UI thread.
-            return _dispatcherProxy.Invoke<bool>(() => _safetyUserAuthentication.AuthenticateUserAndShowCardIfRequired(owner));
+            return _dispatcherProxy.Invoke<bool>(() => ShowPasswordWindow(owner));
         }
 
         private void UiDrive_DriveNotificationEvent(object sender, DriveNotificationEventArgs e)
@@ -124,7 +122,7 @@ namespace SafetySetting2.ViewModel
             {
                 return;
             }
-            if (!DriveNotificationTypes.RequiresReauthentication(e.NotificationType))
+            if (e.Notification.Code != Core.Lib.BaseClass.DriveNotification.RadiusUserAuthenticationStateChangedCode && e.Notification.Code != Core.Lib.BaseClass.DriveNotification.UserLockStateChangedCode)
             {
                 return;
             }
@@ -145,7 +143,7 @@ namespace SafetySetting2.ViewModel
                     case ConnectionEventType.Disconnected:
                         // On disconnect, configuring mode follows the connection flag, which
                         // normally clears it.
-                        View.IsConfiguring = args.IsConnected;
+                        CanConfigure = args.IsConnected;
                         break;
                 }
             }
@@ -161,9 +159,9 @@ namespace SafetySetting2.ViewModel
         {
             // Configuring mode is left when the event arrives without arguments or when
             // configuration is no longer allowed.
-            if (args == null || !args.IsConfigurationEnabled)
+            if (args == null || !args.IsUserAuthenticated)
             {
-                View.IsConfiguring = false;
+                CanConfigure = false;
             }
             NotifyCommandsCanExecuteChanged();
         }
@@ -240,7 +238,7 @@ namespace SafetySetting2.ViewModel
             {
                 return;
             }
-            if (e.PropertyName != nameof(ViewTypeSelector) && e.PropertyName != PropertyNames.IsGridView)
+            if (e.PropertyName != nameof(ViewTypeSelector) && e.PropertyName != nameof(IsGridViewSwitchChecked))
             {
                 return;
             }

@@ -224,6 +224,9 @@ namespace SafetySetting2.ViewModel
 			}
 		}
 
+		// Cleared by the main view model when the tile view is shown again.
+		public bool IsSelected { get; set; }
+
 		public bool IsReadOnly
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
