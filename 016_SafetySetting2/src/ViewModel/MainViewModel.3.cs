@@ -262,7 +262,7 @@ namespace SafetySetting2.ViewModel
 			IoDisplayStatusViewModel.SetDriveParametersSource(_driveParameterSource);
 			if (_view != null)
 			{
-				View.Title = _server.GetDriveName(channel, drivenode);
+				_windowManager.SetTitle(_currentUiDrive?.Name, CurrentActiveWindowId, null);
 				View.Dispose = () => this;
 			}
 			_safetyPrinter.AttachToDrive(channel, drivenode);

@@ -59,7 +59,7 @@ namespace SafetySetting2.ViewModel
                 _view = null;
             }
 
-            DsDE8C5575.Clear();
+            _sanityErrors.Clear();
             if (_localizationProvider != null)
             {
                 _localizationProvider.LanguageChanging -= LocalizationProvider_LanguageChanged;

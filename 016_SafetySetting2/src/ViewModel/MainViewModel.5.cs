@@ -54,13 +54,13 @@ namespace SafetySetting2.ViewModel
 
             // The key path ends in a dot and each file name is appended to it, e.g. channel 1,
             // node 3 gives "...1.3.PARAM_DATA_FILE".
-            var keyPath = ConfigStorage.CfgSubDir + Channel.ToString() + "." + Node.ToString() + ".";
+            var keyPath = Utils.GetSSWorkingFolder() + @"\" + Channel.ToString() + "." + Node.ToString() + ".";
             // The parent of the key path is checked rather than the path itself, since the files
             // named from it may not exist yet.
             var directory = Directory.GetParent(keyPath);
 
             // Writing is refused while a UFF file is open, before any file is created.
-            if (_currentUiDrive.IsUffFileOpen)
+            if (_server is FakeOpcServerFromFile)
             {
                 errMsg = _localizationProvider.GetTranslation("ERROR_OPERATION_UNAVAILABLE_OPEN_UFF");
                 _messageWindowProvider.ShowDialog(errMsg, msgCaption, MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -266,7 +266,7 @@ namespace SafetySetting2.ViewModel
                 return false;
             }
 
-            if (!A3xghuqRjN())
+            if (!CheckResponseMessage(SapMsg.SAP_TUCSO_PASSWD_OK, SapMsg.SAP_TUCSO_PASSWD_OK))
             {
                 _logger.Info("Safety parameters could not be activated.");
                 errMsg = _localizationProvider.GetTranslation("ERROR_CHANGE_PASSWORD");

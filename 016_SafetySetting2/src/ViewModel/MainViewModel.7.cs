@@ -51,7 +51,7 @@ namespace SafetySetting2.ViewModel
 
         private void ChangeVisibilityOfApplyMarkerInAllFilters()
         {
-            _dispatcherProxy.Invoke(VUREmpHeLS);
+            _dispatcherProxy.Invoke(SetFilters);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace SafetySetting2.ViewModel
 
         private void UpdateIsPrintReportCommandEnabled()
         {
-            _dispatcherProxy.Invoke(X78EvrSYoH);
+            _dispatcherProxy.Invoke(NotifyCommandsCanExecuteChanged);
         }
 
         private void UpdateApplySettingsTooltip()

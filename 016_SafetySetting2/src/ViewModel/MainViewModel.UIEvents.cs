@@ -17,14 +17,14 @@ partial class MainViewModel : ISafetySettingsViewModel
     private async Task UploadSafetySettingsAsync(object owner)
     {
         // A declined confirmation returns before BeginOperation, so nothing is started or cleared.
-        if (!ConfirmUpload(owner))
+        if (!ShowPasswordWindow(owner))
         {
             return;
         }
 
         BeginOperation();
         ClearSerialOrSkiPageContent(false);
-        await WriteSettingsToDriveAsync(owner);
+        await CheckAutoSafetyConfigAsync();
         // The safety module type and version are re-read only after the write completes, because
         // the upload can change them; the report printer uses these values.
         await IoDisplayStatusViewModel.UpdateFsoTypeAndVersionAsync(true);
@@ -35,13 +35,13 @@ partial class MainViewModel : ISafetySettingsViewModel
     {
         BeginOperation();
         // Runs on a worker thread so the UI stays responsive during the download.
-        await Task.Run(() => DownloadSafetySettings(owner));
+        await Task.Run(ReadSafetyView);
     }
 
     private async Task ReloadSafetySettingsAsync()
     {
         BeginOperation();
-        await Task.Run<bool>(LoadSafetySerialSettings);
+        await Task.Run(Read);
     }
 
     private async Task PrintReport(Window owner)
