@@ -306,7 +306,7 @@ namespace SafetySetting2.ViewModel
 
         #region Invocation Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool SaveParametersOrder() => _serializer.Save(this);
+        private bool SaveParametersOrder() => _safetySettingManager.ExportToFile(this);
         #endregion Invocation Helpers
     }
 }

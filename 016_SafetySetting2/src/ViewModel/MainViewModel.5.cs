@@ -310,7 +310,6 @@ namespace SafetySetting2.ViewModel
 
         private async Task AssignParameterSetChoiceSelectionHandler(object sender, Func<object, Task> actionToExecute)
         {
-            (sender as TileViewModel).Model.ChoiceSelectionHandler = actionToExecute;
             await actionToExecute(sender);
         }
 
@@ -366,7 +365,7 @@ namespace SafetySetting2.ViewModel
         
         private void Save(string path)
         {
-            _serializer.Serialize(path, this);
+            _serializer.CreateLockFile(path, this);
         }
         
         private void Read()
