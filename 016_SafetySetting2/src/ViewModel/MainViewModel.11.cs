@@ -72,7 +72,7 @@ namespace SafetySetting2.ViewModel
         /// </summary>
         private async Task<string> ChangePasswordAsync(string oldPassword, string newPassword)
         {
-            string result = await Task.Run(() => LEAkktXdSD(oldPassword));
+            string result = await Task.Run(() => ValidatePassword(oldPassword));
             if (!string.IsNullOrWhiteSpace(result))
             {
                 return result;

@@ -52,7 +52,7 @@ namespace SafetySetting2.ViewModel
             // never happens with the save prompt text still set.
             ResetParameterState();
             //Write safety settings to file
-            await WriteSafetySettingsToFileAsync(owner);
+            ExportToFile();
         }
 
         private async Task ReloadParametersAsync()
@@ -87,6 +87,13 @@ namespace SafetySetting2.ViewModel
                 IsUiBlockingOperationOngoing = false;
             }
         }
+
+        // The safety module checks the password: the login write and its acknowledgement; blank
+        // means accepted.
+        private string ValidatePassword(string password) =>
+            _server is Core.Modules.OpcServer.Wrapper.OpcServer server && server.LoginToFSOModule(Channel, Node, password)
+            && CheckResponseMessage(Models.SapMsg.SAP_TUCSO_PASSWD_OK, Models.SapMsg.SAP_TUCSO_PASSWD_OK)
+                ? string.Empty : _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedPassword);
 
         private bool ShowPasswordWindow(object owner)
         {

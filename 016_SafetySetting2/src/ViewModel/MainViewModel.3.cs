@@ -401,6 +401,21 @@ namespace SafetySetting2.ViewModel
 			return ReadSettingsFromDriveAsync(owner).Result;
 		}
 
+		// Reads the drive's safety view; on success its list becomes Parameters.
+		private System.Threading.Tasks.Task<bool> ReadSettingsFromDriveAsync(object owner) => System.Threading.Tasks.Task.Run(() =>
+		{
+			var (flag, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
+			if (flag) Parameters = list;
+			return flag;
+		});
+
+		// The parameters not hidden are the visible ones.
+		private void UpdateVisibleParameters()
+		{
+			VisibleParameters.Clear();
+			Parameters.Where(p => !p.IsHidden).ToList().ForEach(VisibleParameters.Add);
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SelectVisibleParameters()
 		{

@@ -259,7 +259,12 @@ namespace SafetySetting2.ViewModel
         {
             // Unloading is marshalled through the invoker because tiles are UI-bound objects.
             if (tiles != null)
-                this._dispatcherProxy.Invoke(Wn0ECRvXFC);
+                this._dispatcherProxy.Invoke(() =>
+                {
+                    UpdateTilesSubscription(tiles, false);
+                    tiles.ToList().ForEach(t => t.Dispose());
+                    tiles.Clear();
+                });
         }
         #endregion Methods
 
