@@ -125,7 +125,7 @@ namespace SafetySetting2.ViewModel
                 _messageWindowProvider.ShowDialog(translation3, "", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
             UpdateIsPrintReportCommandEnabled(true);
-            PA8kXx1Cts();
+            UpdateDriveAccessibility();
             return isSuccess;
         }
     }

@@ -50,26 +50,16 @@ namespace SafetySetting2.ViewModel
 
             // Runs only after the finally block has cleared the notification message, so the write
             // never happens with the save prompt text still set.
-            ResetParameterState();
             //Write safety settings to file
             ExportToFile();
         }
 
         private async Task ReloadParametersAsync()
         {
-            ResetParameterState();
-            // Loading runs on a worker thread; the mode and command updates below run only after
+            // Loading runs on a worker thread; the read-only flag and command updates below run only after
             // it completes.
             await Task.Run(new Action(Read));
             ParametersInReadOnlyMode = false;
-            if (!CanConfigure)
-            {
-                ApplyRestrictedMode();
-            }
-            else
-            {
-                ApplyConfigurationMode();
-            }
             RefreshCanExecutes();
         }
 

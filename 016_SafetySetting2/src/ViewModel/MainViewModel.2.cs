@@ -507,11 +507,10 @@ namespace SafetySetting2.ViewModel
                 if (tiles == value)
                     return;
 
-                // SetFilters and SortTiles run while the backing field still holds the previous
-                // collection, so they act on the old tiles rather than on the incoming value,
-                // which is stored afterwards without being filtered or sorted here.
+                // SetFilters runs while the backing field still holds the previous collection, so
+                // it acts on the old tiles rather than on the incoming value, which is stored
+                // afterwards without being filtered here.
                 SetFilters();
-                SortTiles();
                 tiles = value;
 
                 // The subscription works on the collection just stored, before PropertyChanged fires, so

@@ -380,7 +380,7 @@ namespace SafetySetting2.ViewModel
 				}
 				// Parameters read from the safety view are shown read-only.
 				ParametersInReadOnlyMode = true;
-				UpdateParameterViews();
+				HandleGridViewParametersChanged(this);
 			}
 			finally
 			{
@@ -395,7 +395,6 @@ namespace SafetySetting2.ViewModel
 		public bool ReadSettingsFromDriveWithoutLogging(object owner)
 		{
 			SyncParameters();
-			SetLogging(false);
 			// Blocks the calling thread on the async read; if that task needs this same thread to
 			// finish, it will not complete.
 			return ReadSettingsFromDriveAsync(owner).Result;
@@ -408,6 +407,15 @@ namespace SafetySetting2.ViewModel
 			if (flag) Parameters = list;
 			return flag;
 		});
+
+		// Brings the safety LED in line with the parameters.
+		private void SyncParameters() => UpdateSafetyLed(Parameters);
+
+		// Under a single filter its entry is the selected one (under All, SetFilters selected every entry).
+		private void SelectedFilter()
+		{
+			if (Filter != TileFilterTypes.All) _filterCategories.ToList().ForEach(f => f.IsSelected = f.Filter == Filter);
+		}
 
 		// The parameters not hidden are the visible ones.
 		private void UpdateVisibleParameters()

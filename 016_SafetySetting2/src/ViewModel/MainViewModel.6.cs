@@ -242,7 +242,7 @@ namespace SafetySetting2.ViewModel
             {
                 return;
             }
-            IZJkUF9kIJ();
+            SyncParameters();
             try
             {
                 AyftoskY9N = true;

@@ -25,7 +25,7 @@ namespace SafetySetting2.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnPrimaryAction()
         {
-            IZJkUF9kIJ();
+            SyncParameters();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -33,11 +33,8 @@ namespace SafetySetting2.ViewModel
 		{
 			try
 			{
-				mY3k9ZpPIn();
-				d5Ig4cr0Yc();
 				_safetyFunctionsManager.UpdateViewModel(this);
-				// Runs after the preparation calls above, so the visible parameters are chosen
-				// from state those calls have prepared.
+				// Runs after the update above, so the visible parameters are chosen from it.
 				SelectVisibleParameters();
 			}
 			catch (Exception ex)
@@ -56,7 +53,6 @@ namespace SafetySetting2.ViewModel
 		[MethodImpl(MethodImplOptions.NoInlining)]
         private void OnSecondaryAction()
 		{
-			e17kZRffG5();
 		}
 	}
 }

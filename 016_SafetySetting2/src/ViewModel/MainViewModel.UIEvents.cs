@@ -10,20 +10,19 @@ partial class MainViewModel : ISafetySettingsViewModel
 {
     private async Task PrintSafetySettings(object owner)
     {
-        BeginOperation();
+        IsUiBlockingOperationOngoing = true;
         await PrintReport(owner as Window);
     }
 
     private async Task UploadSafetySettingsAsync(object owner)
     {
-        // A declined confirmation returns before BeginOperation, so nothing is started or cleared.
+        // A declined confirmation returns before anything is started.
         if (!ShowPasswordWindow(owner))
         {
             return;
         }
 
-        BeginOperation();
-        ClearSerialOrSkiPageContent(false);
+        IsUiBlockingOperationOngoing = true;
         await CheckAutoSafetyConfigAsync();
         // The safety module type and version are re-read only after the write completes, because
         // the upload can change them; the report printer uses these values.
@@ -33,14 +32,14 @@ partial class MainViewModel : ISafetySettingsViewModel
 
     private async Task DownloadSafetySettingsAsync(object owner)
     {
-        BeginOperation();
+        IsUiBlockingOperationOngoing = true;
         // Runs on a worker thread so the UI stays responsive during the download.
         await Task.Run(ReadSafetyView);
     }
 
     private async Task ReloadSafetySettingsAsync()
     {
-        BeginOperation();
+        IsUiBlockingOperationOngoing = true;
         await Task.Run(Read);
     }
 
