@@ -50,26 +50,16 @@ namespace SafetySetting2.ViewModel
 
             // Runs only after the finally block has cleared the notification message, so the write
             // never happens with the save prompt text still set.
-            ResetParameterState();
             //Write safety settings to file
-            await WriteSafetySettingsToFileAsync(owner);
+            ExportToFile();
         }
 
         private async Task ReloadParametersAsync()
         {
-            ResetParameterState();
-            // Loading runs on a worker thread; the mode and command updates below run only after
+            // Loading runs on a worker thread; the read-only flag and command updates below run only after
             // it completes.
             await Task.Run(new Action(Read));
             ParametersInReadOnlyMode = false;
-            if (!CanConfigure)
-            {
-                ApplyRestrictedMode();
-            }
-            else
-            {
-                ApplyConfigurationMode();
-            }
             RefreshCanExecutes();
         }
 
@@ -87,6 +77,13 @@ namespace SafetySetting2.ViewModel
                 IsUiBlockingOperationOngoing = false;
             }
         }
+
+        // The safety module checks the password: the login write and its acknowledgement; blank
+        // means accepted.
+        private string ValidatePassword(string password) =>
+            _server is Core.Modules.OpcServer.Wrapper.OpcServer server && server.LoginToFSOModule(Channel, Node, password)
+            && CheckResponseMessage(Models.SapMsg.SAP_TUCSO_PASSWD_OK, Models.SapMsg.SAP_TUCSO_PASSWD_OK)
+                ? string.Empty : _localizationProvider.GetTranslation(LocalizationKeys.RebootFailedPassword);
 
         private bool ShowPasswordWindow(object owner)
         {

@@ -262,7 +262,7 @@ namespace SafetySetting2.ViewModel
 			IoDisplayStatusViewModel.SetDriveParametersSource(_driveParameterSource);
 			if (_view != null)
 			{
-				View.Title = _server.GetDriveName(channel, drivenode);
+				_windowManager.SetTitle(_currentUiDrive?.Name, CurrentActiveWindowId, null);
 				View.Dispose = () => this;
 			}
 			_safetyPrinter.AttachToDrive(channel, drivenode);
@@ -380,7 +380,7 @@ namespace SafetySetting2.ViewModel
 				}
 				// Parameters read from the safety view are shown read-only.
 				ParametersInReadOnlyMode = true;
-				UpdateParameterViews();
+				HandleGridViewParametersChanged(this);
 			}
 			finally
 			{
@@ -395,10 +395,33 @@ namespace SafetySetting2.ViewModel
 		public bool ReadSettingsFromDriveWithoutLogging(object owner)
 		{
 			SyncParameters();
-			SetLogging(false);
 			// Blocks the calling thread on the async read; if that task needs this same thread to
 			// finish, it will not complete.
 			return ReadSettingsFromDriveAsync(owner).Result;
+		}
+
+		// Reads the drive's safety view; on success its list becomes Parameters.
+		private System.Threading.Tasks.Task<bool> ReadSettingsFromDriveAsync(object owner) => System.Threading.Tasks.Task.Run(() =>
+		{
+			var (flag, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
+			if (flag) Parameters = list;
+			return flag;
+		});
+
+		// Brings the safety LED in line with the parameters.
+		private void SyncParameters() => UpdateSafetyLed(Parameters);
+
+		// Under a single filter its entry is the selected one (under All, SetFilters selected every entry).
+		private void SelectedFilter()
+		{
+			if (Filter != TileFilterTypes.All) _filterCategories.ToList().ForEach(f => f.IsSelected = f.Filter == Filter);
+		}
+
+		// The parameters not hidden are the visible ones.
+		private void UpdateVisibleParameters()
+		{
+			VisibleParameters.Clear();
+			Parameters.Where(p => !p.IsHidden).ToList().ForEach(VisibleParameters.Add);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -59,7 +59,7 @@ namespace SafetySetting2.ViewModel
                 _view = null;
             }
 
-            DsDE8C5575.Clear();
+            _sanityErrors.Clear();
             if (_localizationProvider != null)
             {
                 _localizationProvider.LanguageChanging -= LocalizationProvider_LanguageChanged;
@@ -259,7 +259,12 @@ namespace SafetySetting2.ViewModel
         {
             // Unloading is marshalled through the invoker because tiles are UI-bound objects.
             if (tiles != null)
-                this._dispatcherProxy.Invoke(Wn0ECRvXFC);
+                this._dispatcherProxy.Invoke(() =>
+                {
+                    UpdateTilesSubscription(tiles, false);
+                    tiles.ToList().ForEach(t => t.Dispose());
+                    tiles.Clear();
+                });
         }
         #endregion Methods
 
@@ -306,7 +311,7 @@ namespace SafetySetting2.ViewModel
 
         #region Invocation Helpers
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool SaveParametersOrder() => _serializer.Save(this);
+        private bool SaveParametersOrder() => _safetySettingManager.ExportToFile(this);
         #endregion Invocation Helpers
     }
 }
