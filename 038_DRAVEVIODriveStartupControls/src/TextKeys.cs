@@ -5,6 +5,15 @@ namespace DRAVEVIO.DriveStartup.Controls
     internal static class Texts
     {
         public const string Add = "Add";
+        public const string Plot_TitleVariable = "Plot_TitleVariable";
+        public const string PlotDataGridItemUnitName = "PlotDataGridItemUnitName";
+        public const string PlotDataGridItemDecimalName = "PlotDataGridItemDecimalName";
+        public const string Plot_TitleColor = "Plot_TitleColor";
+        public const string Plot_TitleYAxis = "Plot_TitleYAxis";
+        public const string Plot_TitleLineWidth = "Plot_TitleLineWidth";
+        public const string Plot_AddParameter = "Plot_AddParameter";
+        public const string SaveImageDialogFilter = "SaveImageDialogFilter";
+        public const string XAxisLengthShouldBeGTEQ0 = "XAxisLengthShouldBeGTEQ0";
         public const string Apply = "Apply";
         public const string ButtonCancel = "ButtonCancel";
         public const string Button_N_s = "Button_N_s";
@@ -40,6 +49,92 @@ namespace DRAVEVIO.DriveStartup.Controls
         public const string ProjectUnloadMessage = "ProjectUnloadMessage";
         public const string Remove = "Remove";
         public const string TitleOnlineParameters = "TitleOnlineParameters";
+    }
+
+    internal static class PlotRes
+    {
+        public const string ZommInPlotToolStripMenuItem = "ZommInPlotToolStripMenuItem";
+        public const string AutoScaleX = "AutoScaleX";
+        public const string CursorIntervalToolStripMenuItem = "CursorIntervalToolStripMenuItem";
+        public const string RemoveCursorToolStripMenuItem = "RemoveCursorToolStripMenuItem";
+        public const string cmdAddAnchoring = "cmdAddAnchoring";
+        public const string TimeTitle = "TimeTitle";
+    }
+
+    internal static class HardTranslationEntryKeys
+    {
+        public const string DataPointHighlighter = "DataPointHighlighter";
+    }
+
+    internal static class DataLoggerTranslations
+    {
+        public const string ClearData = "ClearData";
+    }
+
+    internal static class PROTOMANLOCALIZATION
+    {
+        public const string DeleteMeasurement = "DeleteMeasurement";
+        public const string LoadMeasurement = "LoadMeasurement";
+        public const string LoadMeasurementPlaceholder = "LoadMeasurementPlaceholder";
+        public const string LoadSelectedMeasurement = "LoadSelectedMeasurement";
+        public const string NoMeasurementDaveData = "NoMeasurementDaveData";
+        public const string SavePlotAsTooltip = "SavePlotAsTooltip";
+        public const string TEXTLOADING_STUFF = "TEXTLOADING_STUFF";
+    }
+
+    // Names of a saved plot's custom properties.
+    internal static class XSerializationNameProvider
+    {
+        public const string BufferSize = "BufferSize";
+        public const string SamplingInterval = "SamplingInterval";
+        public const string XRange = "XRange";
+    }
+
+    internal static class MessageConstants
+    {
+        public const string PLOTTING_FAILED_TO_SUBSCRIBE_TO_SIGNALS = "PLOTTING_FAILED_TO_SUBSCRIBE_TO_SIGNALS";
+        public const string PLOTTING_FAILED_TO_SUBSCRIBE_TO_SIGNALS_TITLE = "PLOTTING_FAILED_TO_SUBSCRIBE_TO_SIGNALS_TITLE";
+        public const string PLOTTING_RESETED = "PLOTTING_RESETED";
+    }
+
+    internal static class LoggingConstants
+    {
+        public const string DURING_PLOT_SIGNALS_USED = "DURING_PLOT_SIGNALS_USED";
+    }
+
+    internal static class PlotTexts
+    {
+        public const string CurrentAmplitude = "CurrentAmplitude";
+    }
+
+    internal static class IntervalTexts
+    {
+        public const string IntervalFormat = "IntervalFormat";
+        public const string IntervalSeries = "IntervalSeries";
+    }
+
+    internal static class TxtFilesTooltip
+    {
+        public const string SignalsNumberTooltip = "SignalsNumberTooltip";
+        public const string TraceNameTooltip = "TraceNameTooltip";
+        public const string WarnInSyncTxtFilesWithString = "WarnInSyncTxtFilesWithString";
+    }
+
+    internal static class TxtFilesHeader
+    {
+        public const string WarnInSyncTxtFilesWithString = "WarnInSyncTxtFilesWithString";
+    }
+
+    internal static class WIN32TraceContants
+    {
+        public const string COMMA = ",";
+        public const string RN = "\r\n";
+        public const string WINTRACE_SERVICE = "WINTRACE_SERVICE";
+    }
+
+    internal static class TextKeyExtensions
+    {
+        public static string TranslatedString(this string key) => ResourcesLib.Languages.Translator.Translate(key);
     }
 
     internal static class LogIds

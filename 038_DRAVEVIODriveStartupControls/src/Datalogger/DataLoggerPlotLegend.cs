@@ -66,7 +66,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
             var col = new DataGridViewButtonColumn
             {
                 HeaderText = string.Empty,
-                Name = Resources.Plot_TitleVariable,
+                Name = Texts.Plot_TitleVariable,
                 Text = string.Empty,
                 Width = 20,
                 UseColumnTextForButtonValue = true,
@@ -242,12 +242,12 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
             // Display indices 1 to 6 give this order: unit, variable button, Y axis, line width,
             // color, decimals. The lookups use column names from resources, so a renamed column
             // throws here.
-            dataGridView.Columns[Resources.Plot_TitleVariable].DisplayIndex = 2;
-            dataGridView.Columns[Resources.PlotDataGridItemUnitName].DisplayIndex = 1;
-            dataGridView.Columns[Resources.PlotDataGridItemDecimalName].DisplayIndex = 6;
-            dataGridView.Columns[Resources.Plot_TitleColor].DisplayIndex = 5;
-            dataGridView.Columns[Resources.Plot_TitleYAxis].DisplayIndex = 3;
-            dataGridView.Columns[Resources.Plot_TitleLineWidth].DisplayIndex = 4;
+            dataGridView.Columns[Texts.Plot_TitleVariable].DisplayIndex = 2;
+            dataGridView.Columns[Texts.PlotDataGridItemUnitName].DisplayIndex = 1;
+            dataGridView.Columns[Texts.PlotDataGridItemDecimalName].DisplayIndex = 6;
+            dataGridView.Columns[Texts.Plot_TitleColor].DisplayIndex = 5;
+            dataGridView.Columns[Texts.Plot_TitleYAxis].DisplayIndex = 3;
+            dataGridView.Columns[Texts.Plot_TitleLineWidth].DisplayIndex = 4;
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
         private IEnumerable<ToolStripItem> GetAddParameterMenu() {
             if (m_mnuItemAddParameter == null) {
                 m_mnuItemAddParameter = new ToolStripMenuItem {
-                    Text = Translator.Translate(Resources.Plot_AddParameter),
+                    Text = Translator.Translate(Texts.Plot_AddParameter),
                     Image = Properties.Resources.AddParameterP
                 };
                 m_mnuItemAddParameter.Click += this.OnParameterAddButtonClicked;

@@ -29,6 +29,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     public partial class Plot : UserControl, ITooltipControl, IPlotView, IComponentTextInitialization
     {
         private int m_menuItemsInsertIndex;
+        private System.Drawing.Image Img_PleaseWait;
 
         protected static CommentsDialog CommentsDialog
         {
@@ -52,7 +53,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 #region SaveFileDialog's Filter
                 m_imageSaveDialog = new SaveFileDialog
                 {
-                    Filter = ResourcesLib.Languages.Translator.Translate(Resources.SaveImageDialogFilter)
+                    Filter = ResourcesLib.Languages.Translator.Translate(Texts.SaveImageDialogFilter)
                 };
                 #endregion
 
@@ -76,7 +77,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             m_menuItemsInsertIndex = plotMenu.Items.Count;
 
             // Loading image to display when nothing inside
-            Img_PleaseWait = ResourceLib.Icon2;
+            Img_PleaseWait = Properties.Resources.Progress;
 
             if (!DesignMode)
             {
@@ -254,7 +255,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             set
             {
                 if (m_xAxisLength < 0)
-                    throw new ArgumentException(Resources.XAxisLengthShouldBeGTEQ0);
+                    throw new ArgumentException(Texts.XAxisLengthShouldBeGTEQ0);
 
                 m_xAxisLength = value;
                 UpdateXAxis();

@@ -8,6 +8,7 @@ using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using Core.Lib;
+using DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel;
 using System.Windows.Forms.DataVisualization.Charting;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using Core.Lib.Extensions;

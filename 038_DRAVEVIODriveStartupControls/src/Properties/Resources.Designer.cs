@@ -780,6 +780,27 @@ namespace DRAVEVIO.DriveStartup.Controls.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap XValues {
+            get {
+                object obj = ResourceManager.GetObject("XValues", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap Y2Axis {
+            get {
+                object obj = ResourceManager.GetObject("Y2Axis", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap YValues {
+            get {
+                object obj = ResourceManager.GetObject("YValues", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
