@@ -32,6 +32,17 @@ namespace Core.Lib.Extensions
         }
 
         /// <summary>
+        /// Removes the items from the collection.
+        /// </summary>
+        public static void RemoveRange<T>(this ICollection<T> list, IEnumerable<T> items)
+        {
+            foreach (T item in items.ToList())
+            {
+                list.Remove(item);
+            }
+        }
+
+        /// <summary>
         /// Whether the sequence holds any item (a null sequence holds none).
         /// </summary>
         public static bool IsNotEmpty<T>(this IEnumerable<T> source)
