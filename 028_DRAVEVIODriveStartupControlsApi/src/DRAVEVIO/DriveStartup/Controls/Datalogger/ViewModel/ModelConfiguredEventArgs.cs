@@ -16,7 +16,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
         public enum ConfiguredMode
         {
             Drive,
-            Deserialization
+            Deserialization,
+            Resized
         }
 
         public ConfiguredMode Mode { get; private set; }
