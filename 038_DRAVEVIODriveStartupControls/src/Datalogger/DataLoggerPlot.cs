@@ -471,7 +471,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.MemoryAllocationStatus))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.Status))
             {
                 RaiseStatusChanged();
             }
@@ -479,11 +479,11 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.PretriggerStatus))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.PostTriggerTime))
             {
                 RaiseStatusChanged();
             }
-            if (args.PropertyName == nameof(IDataLoggerViewModel.Samples))
+            if (args.PropertyName == nameof(IDataLoggerSettingsViewModel.Interval))
             {
                 RaiseStatusChanged();
             }
@@ -495,7 +495,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             {
                 RaiseStatusChanged();
             }
-            if (e.PropertyName == nameof(IDataLoggerViewModel.MemoryAllocationResult))
+            if (e.PropertyName == nameof(IDataLoggerViewModel.AvailableSignalsCount))
             {
                 RaiseStatusChanged();
             }

@@ -42,7 +42,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
         public override void Connect(IPlotView plot, IDSLoggerManager loggerManager) {
             // Single selection keeps CurrentCell the only row that delete and change act on, since
             // the view model is addressed by one row index.
-            if (dataGridView is DataGridViewExtended datagridview) {
+            if (dataGridView is DRAVEVIO.DriveStartup.Forms.DataGridView datagridview) {
                 datagridview.MultiSelect = false;
             }
 

@@ -11,6 +11,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     /// </summary>
     public class DataGridViewColorColumn : DataGridViewColumn
     {
+        // The legend's column: one row per item, bound to the item's own colour.
+        public DataGridViewColorColumn()
+            : base(new DataGridViewColorCell())
+        {
+            DataPropertyName = Name = nameof(Api.Plotting.DataItem.Color);
+            MinimumWidth = CommonDefaults.ColorColumnMidWidth;
+        }
+
         public DataGridViewColorColumn(Api.Plotting.DataItem item)
             : base(new DataGridViewColorCell())
         {

@@ -105,10 +105,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             dataGridView.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             dataGridView.BorderStyle = System.Windows.Forms.BorderStyle.None;
             dataGridView.CellBorderStyle = DataGridViewCellBorderStyle.None;
-            // IsVisibleInLegend is removed from the generated columns, and AdjustColumnsWidth
+            // Enabled is removed from the generated columns, and AdjustColumnsWidth
             // returns early unless that column exists again, so AddSpecificColumns in a subclass
             // must add it back for the width adjustment to run.
-            dataGridView.Columns.Remove(dataGridView.Columns[nameof(DataItem.IsVisibleInLegend)]);
+            dataGridView.Columns.Remove(dataGridView.Columns[nameof(DataItem.Enabled)]);
             // The colour column goes in at index 0 and shifts every generated column one place to
             // the right.
             dataGridView.Columns.Insert(0, new DataGridViewColorColumn());
@@ -125,12 +125,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 }
             }
             // Display order is set after the widths, and SetColumnsOrder needs the Name,
-            // CurrentValue, DisplayFormat, SymbolType and Expression columns to exist.
+            // Current, DisplayFormat, Scale and Offset columns to exist.
             SetColumnsOrder();
-            dataGridView.Columns[nameof(DataItem.CurrentValue)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-            // Expression fills the remaining width but never shrinks below its attribute width.
-            dataGridView.Columns[nameof(DataItem.Expression)].MinimumWidth = dataGridView.Columns[nameof(DataItem.Expression)].Width;
-            dataGridView.Columns[nameof(DataItem.Expression)].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            dataGridView.Columns[nameof(DataItem.Current)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+            // Offset fills the remaining width but never shrinks below its attribute width.
+            dataGridView.Columns[nameof(DataItem.Offset)].MinimumWidth = dataGridView.Columns[nameof(DataItem.Offset)].Width;
+            dataGridView.Columns[nameof(DataItem.Offset)].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
             // Turned off only after all columns are set up, so later rebinding does not regenerate
             // or reorder them.
             dataGridView.AutoGenerateColumns = false;
@@ -154,24 +154,24 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             {
                 return;
             }
-            if (dataGridView.Columns[nameof(DataItem.CurrentValue)] == null
-                || dataGridView.Columns[nameof(DataItem.IsVisibleInLegend)] == null
-                || dataGridView.Columns[nameof(DataItem.Name)] == null)
+            if (dataGridView.Columns[nameof(DataItem.Current)] == null
+                || dataGridView.Columns[nameof(DataItem.Enabled)] == null
+                || dataGridView.Columns[nameof(DataItem.TranslatedDisplayName)] == null)
             {
                 return;
             }
             // The visibility column width is kept here and put back at the end, because
             // AutoResizeColumns would otherwise change it.
-            var a = dataGridView.Columns[nameof(DataItem.IsVisibleInLegend)].Width;
-            dataGridView.Columns[nameof(DataItem.IsVisibleInLegend)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+            var a = dataGridView.Columns[nameof(DataItem.Enabled)].Width;
+            dataGridView.Columns[nameof(DataItem.Enabled)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
             // Auto-size is switched on for a moment so the columns size to their content, then
             // switched off so they keep that width and do not size again on every update.
-            dataGridView.Columns[nameof(DataItem.CurrentValue)].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
-            dataGridView.Columns[nameof(DataItem.Name)].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
-            dataGridView.Columns[nameof(DataItem.CurrentValue)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-            dataGridView.Columns[nameof(DataItem.Name)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+            dataGridView.Columns[nameof(DataItem.Current)].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
+            dataGridView.Columns[nameof(DataItem.TranslatedDisplayName)].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
+            dataGridView.Columns[nameof(DataItem.Current)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
+            dataGridView.Columns[nameof(DataItem.TranslatedDisplayName)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
             dataGridView.AutoResizeColumns();
-            dataGridView.Columns[nameof(DataItem.IsVisibleInLegend)].Width = a;
+            dataGridView.Columns[nameof(DataItem.Enabled)].Width = a;
         }
 
         protected virtual bool CanDelete()
@@ -309,11 +309,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         protected virtual void SetColumnsOrder()
         {
-            dataGridView.Columns[nameof(DataItem.Name)].DisplayIndex = 1;
-            dataGridView.Columns[nameof(DataItem.CurrentValue)].DisplayIndex = 2;
+            dataGridView.Columns[nameof(DataItem.TranslatedDisplayName)].DisplayIndex = 1;
+            dataGridView.Columns[nameof(DataItem.Current)].DisplayIndex = 2;
             dataGridView.Columns[nameof(DataItem.DisplayFormat)].DisplayIndex = 3;
-            dataGridView.Columns[nameof(DataItem.SymbolType)].DisplayIndex = 4;
-            dataGridView.Columns[nameof(DataItem.Expression)].DisplayIndex = 5;
+            dataGridView.Columns[nameof(DataItem.Scale)].DisplayIndex = 4;
+            dataGridView.Columns[nameof(DataItem.Offset)].DisplayIndex = 5;
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 return;
             }
             int num = -1;
-            DataGridViewColumn column = dataGridView.Columns[nameof(DataItem.CurrentValue)];
+            DataGridViewColumn column = dataGridView.Columns[nameof(DataItem.Current)];
             if (column != null)
             {
                 num = column.Index;
