@@ -35,6 +35,8 @@ namespace DRAVEVIO.DriveStartup.Services.Api.Device
 
         Tuple<bool, string> ParameterPresenceAndDescription(IAddress driveAddress);
 
+        bool IsReadableNow(IAddress driveAddress);
+
         Dictionary<string, FormattedValue> Read(IEnumerable<IAddress> address);
 
         ParameterProperties GetParameterProperties(OpcAddress opcAddress);
