@@ -27,6 +27,22 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public virtual event PropertyChangedEventHandler PropertyChanged;
 
+        public SignalsPlot(IAddSignalManager addSignalManager, System.IO.Abstractions.IFileSystem fileSystem, ISignalsPlotSubscriptionManager plotSubscriptionManager, DRAVEVIO.DriveStartup.WizardEngine.IUIService uiService, IDeviceConnectivityService deviceConnectivityService, DRAVEVIO.DriveStartup.IMemoryInterruptManager memoryInterruptManager, IPlotSerializationManager plotSerializationManager, DRAVEVIO.DriveStartup.IMemoryUtils memoryUtils, IDSLoggerManager loggerManager)
+        {
+            _signalManager = addSignalManager;
+            m_fileSystem = fileSystem;
+            m_plotSubscriptionManager = plotSubscriptionManager;
+            m_uiService = uiService;
+            m_deviceConnectivityService = deviceConnectivityService;
+            m_memoryInterruptManager = memoryInterruptManager;
+            m_serializationManager = plotSerializationManager;
+            m_memoryUtils = memoryUtils;
+            LoggerManager = loggerManager;
+            AddMenuItems(SpecificMenuItems);
+            _signalManager.RegisterPlot(this);
+        }
+
+
         public virtual bool AddingSignalsEnabled
         {
             set { mi_addSignal.Enabled = value; }

@@ -46,7 +46,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			ISignalsMonitoringService signalsMonitoringService,
 			IDSLoggerManager loggerManager)
 		{
-			Extensions.CheckNotNull(new { deviceConnectivityService, uiService });
+			global::Core.Lib.Extensions.Extensions.CheckNotNull(new { deviceConnectivityService, uiService });
 
 			_deviceConnectivityService = deviceConnectivityService;
 			_uiService = uiService;
