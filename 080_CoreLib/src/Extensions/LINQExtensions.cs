@@ -43,6 +43,35 @@ namespace Core.Lib.Extensions
         }
 
         /// <summary>
+        /// The spans of consecutive items between the items that match the separator (indices in
+        /// the sequence); separators belong to no span.
+        /// </summary>
+        public static List<Range> FindRanges<T>(this IEnumerable<T> source, Func<T, bool> isSeparator)
+        {
+            var ranges = new List<Range>();
+            Range current = null;
+            int i = 0;
+            foreach (T item in source)
+            {
+                if (isSeparator(item))
+                {
+                    current = null;
+                }
+                else if (current == null)
+                {
+                    current = new Range(i, i);
+                    ranges.Add(current);
+                }
+                else
+                {
+                    current.End = i;
+                }
+                i++;
+            }
+            return ranges;
+        }
+
+        /// <summary>
         /// Whether the sequence holds any item (a null sequence holds none).
         /// </summary>
         public static bool IsNotEmpty<T>(this IEnumerable<T> source)
