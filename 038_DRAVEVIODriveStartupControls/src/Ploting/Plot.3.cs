@@ -160,6 +160,25 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             m_dragStartPoint = ScreenToChartPoint(e);
         }
 
+        private PointF m_dragStartPoint;
+
+        // The mouse position in the values of the main axes.
+        private PointF ScreenToChartPoint(MouseEventArgs e) =>
+            new PointF((float)ChartArea.AxisX.PixelPositionToValue(e.X), (float)ChartArea.AxisY.PixelPositionToValue(e.Y));
+
+        // Titles are shown only while the chart is taller than the space they take.
+        private void AjustTitlesForSize()
+        {
+            foreach (Title title in m_Chart.Titles)
+                title.Visible = m_Chart.Height > 2 * title.Font.Height;
+        }
+
+        private void ApplyFont()
+        {
+            foreach (Title title in m_Chart.Titles)
+                title.Font = Font;
+        }
+
         private void m_chart_Resize(object sender, EventArgs e)
         {
             if (DesignMode)
@@ -170,8 +189,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void ResetZoomRange()
         {
-            m_zoomSlider.Selection.Reset();
-            ZoomRange = FullRange;
+            ResetZoom();
         }
 
         private void Plot_FontChanged(object sender, EventArgs e)

@@ -34,6 +34,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             ActiveChart.ChartAreas[0].AxisX2.Minimum = 0d;
         }
 
+        private static void SetCursorLine(ChartCursorArea area, bool enabled) => area.CursorEnabled = enabled;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_cursorArea_MouseLeave(object sender, EventArgs e)
         {
@@ -78,7 +80,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisplayItem(DataItem item)
         {
-            UpdatePlotSeriesSettingForItem(item);
+            UpdateSeries(item);
 
             // Clears the fixed Y maximum and the cached auto values, so the axis scales to the
             // data of the newly displayed item.
@@ -193,7 +195,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // Layout is suspended while the axis configuration is shown, so the control does not
             // lay itself out on every change.
             SuspendLayout();
-            ShowAxisConfiguration();
+            AdjustAxises();
             ResumeLayout();
         }
         #endregion
@@ -205,7 +207,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         private void manualAxisYConf_Changed(object sender, EventArgs e)
         {
             SuspendLayout();
-            ApplyManualAxisConfiguration();
+            AdjustAxises();
             ResumeLayout();
         }
         #endregion

@@ -19,6 +19,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         private DRAVEVIO.DriveStartup.Forms.ToolTip toolTip1;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripGraph;
         private ToolStripMenuItem xValsMenu, yValsMenu, toolStripMenuItemExportToClipboard;
+        // Items of another version's menu that this menu does not show; only their texts are set.
+        private ToolStripMenuItem zoomInMenuStripButton = new ToolStripMenuItem(), AutoScaleX = new ToolStripMenuItem(), AddAnchoringMenuItem = new ToolStripMenuItem();
+        private readonly List<DataItem> DataItemsLegend = new List<DataItem>();
         protected ToolStripMenuItem addCursorToolStripMenuItem, removeCursorStripMenuItem;
         private ToolStripSeparator toolStripMenuItemSeparator2, toolStripMenuItemSeparator;
         private ChartStub chart;

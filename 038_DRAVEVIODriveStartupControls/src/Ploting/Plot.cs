@@ -237,6 +237,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             var series = item.Series;
 
             m_Chart.Series.Remove(series);
+            DataItemsLegend.Remove(item);
 
             item.PropertyChanged -= OnDataSeriesPropertyChanged;
         }
