@@ -27,6 +27,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         public virtual event PropertyChangedEventHandler PropertyChanged;
 
+        // For the designer and the components that create plots generically (new()).
+        public SignalsPlot()
+        {
+        }
+
         public SignalsPlot(IAddSignalManager addSignalManager, System.IO.Abstractions.IFileSystem fileSystem, ISignalsPlotSubscriptionManager plotSubscriptionManager, DRAVEVIO.DriveStartup.WizardEngine.IUIService uiService, IDeviceConnectivityService deviceConnectivityService, DRAVEVIO.DriveStartup.IMemoryInterruptManager memoryInterruptManager, IPlotSerializationManager plotSerializationManager, DRAVEVIO.DriveStartup.IMemoryUtils memoryUtils, IDSLoggerManager loggerManager)
         {
             _signalManager = addSignalManager;
