@@ -172,8 +172,8 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         private Point m_location = ComponentDefaults.Location;
         private Padding m_margin = ComponentDefaults.Margin;
         private ControlMode m_mode = ComponentDefaults.Mode;
-        private Action m_onRefresh;
-        private Action m_readValuesFromDrive;
+        private System.Action m_onRefresh;
+        private System.Action m_readValuesFromDrive;
         private Point? m_relativeLocation;
         private int m_row = ComponentDefaults.Row;
         private int m_rowSpan = ComponentDefaults.RowSpan;
@@ -707,7 +707,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         public virtual List<IAction> OnInitialize => m_listOnInitializeActions;
 
         [Browsable(false)]
-        public virtual Action OnRefresh
+        public virtual System.Action OnRefresh
         {
             get => m_onRefresh;
             set
@@ -745,7 +745,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         public virtual List<string> PropertiesIncludedInTranslation => m_propertiesIncludedInTranslation;
 
         [Browsable(false)]
-        public virtual Action ReadValuesFromDrive
+        public virtual System.Action ReadValuesFromDrive
         {
             get => m_readValuesFromDrive;
             set

@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             public const float Level = 0;
             public const uint TimeLevel = 0;
             public const ushort TriggerIndex = 0;
-            public const Core.Lib.BaseClass.TriggerType Type = Core.Lib.BaseClass.TriggerType.Binary;
+            public const global::Core.Lib.BaseClass.TriggerType Type = global::Core.Lib.BaseClass.TriggerType.Binary;
             public const string Variable = "";
         }
 
@@ -143,13 +143,13 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             }
         }
 
-        private Core.Lib.BaseClass.TriggerType type;
+        private global::Core.Lib.BaseClass.TriggerType type;
         [DefaultValue(DataLoggerTriggerComponentConfigDefaults.Type)]
         [DRAVEVIO.DriveStartup.Utils.PropertyOrder(DataLoggerTriggerComponentConfigOrdering._0_Type)]
         [Editor(typeof(DRAVEVIO.DriveStartup.Controls.DataLogger.TriggerTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverter(typeof(DRAVEVIO.DriveStartup.Controls.Datalogger.Converters.TriggerTypeConverter))]
         [Browsable(true)]
-        public virtual Core.Lib.BaseClass.TriggerType Type
+        public virtual global::Core.Lib.BaseClass.TriggerType Type
         {
             get
             {

@@ -16,7 +16,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DriveStartup.Components.Configs;
-using Core.Lib.Extensions;
+using global::Core.Lib.Extensions;
 
 /// <summary>
 /// Defines the <see cref="DsPlotConfigurator" />.
