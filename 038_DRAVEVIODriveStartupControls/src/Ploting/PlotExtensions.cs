@@ -390,7 +390,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static int GetMinimalSamplingInterval(int signalsCount)
+        public static int GetMinimalSamplingInterval(this int signalsCount)
         {
             // The minimal interval is one more than the signal count. For example, 4 signals give
             // 5.
