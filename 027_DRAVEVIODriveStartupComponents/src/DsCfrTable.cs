@@ -16,6 +16,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using Core.Lib.Utils;
+using DataGridView = DRAVEVIO.DriveStartup.Forms.DataGridView;
 
 namespace DRAVEVIO.DriveStartup.Components
 {

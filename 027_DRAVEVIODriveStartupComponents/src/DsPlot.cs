@@ -23,6 +23,7 @@ namespace DRAVEVIO.DriveStartup.Components
     using global::Core.Lib.Extensions;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Services.Api;
+    using DRAVEVIO.DriveStartup.Components.Configurators;
 
     /// <summary>
     /// Signals plot component

@@ -59,7 +59,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             public const DateTimePickerFormat DatePickerFormat = DateTimePickerFormat.Custom;
             public const DockStyle Dock = DockStyle.None;
             public const bool Masked = false;
-            public const ControlMode Mode = ControlMode.Editable;
+            public const ControlMode Mode = ControlMode.Write;
             public const int Row = -1;
             public const int RowSpan = 1;
             public const bool ValueRequired = true;
@@ -659,7 +659,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 
         protected internal virtual bool ShouldSerializeMode()
         {
-            return Mode != ControlMode.Editable;
+            return Mode != ControlMode.Write;
         }
 
         [XmlAttribute("OnApply")]

@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             public const float Level = 0;
             public const uint TimeLevel = 0;
             public const ushort TriggerIndex = 0;
-            public const global::Core.Lib.BaseClass.TriggerType Type = global::Core.Lib.BaseClass.TriggerType.Binary;
+            public const global::Core.Lib.BaseClass.TriggerType Type = global::Core.Lib.BaseClass.TriggerType.AndMaskPattern;
             public const string Variable = "";
         }
 

@@ -25,7 +25,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// InfoPanelWidth has no DefaultValue attribute, so ShouldSerializeInfoPanelWidth alone
         /// decides whether it is written out.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [PropertyOrder(DsBinaryTextBoxOrdering._230_InfoPanelWidth)]
         public virtual int? InfoPanelWidth
         {
@@ -51,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         /// Maximum allowed value.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [DefaultValue(DsBinaryTextBoxDefaults.Max)]
         [PropertyOrder(DsBinaryTextBoxOrdering._12_Max)]
         public virtual string Max
@@ -69,7 +69,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         /// Minimum allowed value.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [DefaultValue(DsBinaryTextBoxDefaults.Min)]
         [PropertyOrder(DsBinaryTextBoxOrdering._14_Min)]
         public virtual string Min
@@ -95,7 +95,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// Unit of the value to be used in UI. The parameter value will not be changed.
         /// Translation to the language in the current project can be set in the field next to text field.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [DefaultValue(DsBinaryTextBoxDefaults.Unit)]
         [PropertyOrder(DsBinaryTextBoxOrdering._16_Unit)]
         public virtual string Unit

@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         /// Sets whether the grid has a scrollbar.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [DefaultValue(DsGridLayoutConfigDefaults.AutoScroll)]
         [TypeConverter(typeof(LowerCaseBooleanConverter))]
         [PropertyOrder(DsGridLayoutOrdering._106_AutoScroll)]
@@ -47,7 +47,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         /// Sets the number of columns the grid layout will have.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [DefaultValue(DsGridLayoutConfigDefaults.Columns)]
         [PropertyOrder(DsGridLayoutOrdering._108_Columns)]
         public virtual string Columns
@@ -92,7 +92,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         /// Sets the number of rows the grid layout will have.
         /// </summary>
-        [Category(ConfigurationCategory)]
+        [Category(ConfigCategory)]
         [DefaultValue(DsGridLayoutConfigDefaults.Rows)]
         [PropertyOrder(DsGridLayoutOrdering._110_Rows)]
         public virtual string Rows
@@ -149,7 +149,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             /// </summary>
             public const string Columns = "";
             public const DockStyle Dock = DockStyle.Fill;
-            public const ControlMode Mode = ControlMode.AutoLayout;
+            public const ControlMode Mode = ControlMode.Static;
             public const string Rows = "";
         }
         #pragma warning restore 1591

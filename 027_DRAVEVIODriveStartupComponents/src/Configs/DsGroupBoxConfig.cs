@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             /// Changing this default changes how every saved config without a Mode entry is read
             /// back.
             /// </summary>
-            public const ControlMode Mode = ControlMode.ReadOnly;
+            public const ControlMode Mode = ControlMode.Read;
 
             #endregion
         }

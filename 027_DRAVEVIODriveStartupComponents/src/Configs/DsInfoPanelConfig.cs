@@ -87,7 +87,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 
         protected static class DsInfoPanelConfigDefaults
         {
-            public const ControlMode Mode = ControlMode.ReadOnly;
+            public const ControlMode Mode = ControlMode.Read;
             public const string Text = "";
         }
 

@@ -7,14 +7,14 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
     {
         protected static class DsLabelConfigDefaults
         {
-            public const ControlMode Mode = ControlMode.Both;
+            public const ControlMode Mode = ControlMode.Write;
         }
 
         protected internal override bool ShouldSerializeMode()
         {
             // Mode is saved only when it differs from Both, the value DsLabelConfigDefaults.Mode
             // gives for labels.
-            return Mode != ControlMode.Both;
+            return Mode != ControlMode.Write;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         {
             public const int Height = 1;
             public const AnchorStyles Anchor = AnchorStyles.Left | AnchorStyles.Right;
-            public const ControlMode Mode = ControlMode.All;
+            public const ControlMode Mode = ControlMode.Static;
         }
 
         #endregion
@@ -31,7 +31,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// </summary>
         protected internal override bool ShouldSerializeMode()
         {
-            return Mode != ControlMode.All;
+            return Mode != ControlMode.Static;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
     {
         protected static class DsTabPageConfigDefaults
         {
-            public const ControlMode Mode = ControlMode.Both;
+            public const ControlMode Mode = ControlMode.Write;
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// </summary>
         protected internal override bool ShouldSerializeMode()
         {
-            return Mode != ControlMode.Both;
+            return Mode != ControlMode.Write;
         }
 
         protected internal override bool ShouldSerializeWidth()

@@ -21,7 +21,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         protected static class ImageComponentConfigDefaults
         {
             public const string Path = "";
-            public const ControlMode Mode = ControlMode.PLC;
+            public const ControlMode Mode = ControlMode.Static;
         }
 
         private string _path;

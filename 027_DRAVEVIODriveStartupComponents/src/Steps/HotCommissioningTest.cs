@@ -20,6 +20,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.StepDesigner.Core;
 using DRAVEVIO.StepDesigner.Core.Api;
+using DRAVEVIO.DriveStartup.Components.Steps.Configurators;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.Events;
 using DRAVEVIO.WizardEngine.Api.Steps;
