@@ -21,6 +21,7 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Reporting;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
+using Item = DRAVEVIO.DriveStartup.Controls.Common.ImageChooser.Item;
 
 namespace DRAVEVIO.DriveStartup.Components
 {

@@ -34,6 +34,7 @@ using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using Core.Lib.Extensions;
 
 using Microsoft.Practices.Prism.PubSubEvents;
+using Item = DRAVEVIO.DriveStartup.Controls.Common.ImageChooser.Item;
 
 namespace DRAVEVIO.DriveStartup.Components
 {

@@ -24,7 +24,6 @@ namespace DRAVEVIO.DriveStartup.Components
     {
         private bool _enabled;
 
-        private bool _visible;
 
         private void ApplyControlMode()
         {

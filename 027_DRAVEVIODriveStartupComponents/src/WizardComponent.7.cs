@@ -20,7 +20,6 @@ namespace DRAVEVIO.DriveStartup.Components
     /// <summary>
     /// Designer class for WPA Wizard Wizard Component. Provides basic implementation of PropertyChanged event raise
     /// </summary>
-    [ComponentConfigurator(typeof(XmlWizardComponentConfigurator<WizardComponent>))]
     public abstract partial class WizardComponent : IWizardConnectable, IWizardComponent, IDisposable
     {
         #region helpers

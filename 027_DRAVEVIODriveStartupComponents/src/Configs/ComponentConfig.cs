@@ -351,7 +351,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         [DisplayName("Translations")]
         [Editor(TranslationsEditorType, typeof(UITypeEditor))]
         [XmlArrayItem("Translations")]
-        public virtual List<ITranslationEntry> ConfigpkgTranslations => m_listConfigpkgTranslations;
+        public virtual List<ITranslationEntry> ConfigpkgTranslations { get => m_listConfigpkgTranslations; set => m_listConfigpkgTranslations = value; }
 
         [Browsable(false)]
         [XmlIgnore]

@@ -18,7 +18,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 
             public const string Name = "";
 
-            public const DCWizardDataGridViewColumnType Type = DCWizardDataGridViewColumnType.UnboundText;
+            public const DCWizardDataGridViewColumnType Type = DCWizardDataGridViewColumnType.String;
         }
 
         protected static class DCWizardGridViewColumnConfigOrdering
@@ -61,7 +61,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             _DataBinding = "";
             possibleValues = new ObservableCollection<EnumValue>();
             _Enabled = true;
-            type = DCWizardDataGridViewColumnType.UnboundText;
+            type = DCWizardDataGridViewColumnType.String;
             possibleValues.CollectionChanged += OnPossibleValuesCollectionChanged;
         }
 
@@ -149,7 +149,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         }
 
         [TypeConverter(typeof(EnumConverter))]
-        [DefaultValue(DCWizardDataGridViewColumnType.UnboundText)]
+        [DefaultValue(DCWizardDataGridViewColumnType.String)]
         [PropertyOrder(DCWizardGridViewColumnConfigOrdering._6_Type)]
         public virtual DCWizardDataGridViewColumnType Type
         {

@@ -16,7 +16,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         protected static class GridViewColumnConfigDefaults
         {
             public const string Name = "";
-            public const DRAVEVIO.Model.Configuration.DataGridViewColumnType Type = DRAVEVIO.Model.Configuration.DataGridViewColumnType.TextBox;
+            public const DRAVEVIO.Model.Configuration.DataGridViewColumnType Type = DRAVEVIO.Model.Configuration.DataGridViewColumnType.String;
             public const bool Visible = true;
         }
 

@@ -137,7 +137,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// Builds "Signal@" plus the address identifier, with "/Bit" and the bit number when Bit is
         /// zero or more; for Bit 3 the suffix is "/Bit3", and a negative Bit gives no suffix.
         /// </summary>
-        private string PrepareTranslatedName(Parameters.ParameterAddress address, DataItemConfig item)
+        private string PrepareTranslatedName(DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.ParameterAddress address, DataItemConfig item)
         {
             var suffix = item.Bit >= 0 ? string.Format("/Bit{0}", item.Bit) : string.Empty;
             return string.Format("{0}@{1}{2}", "Signal", address.IdentifierForm, suffix);

@@ -3,12 +3,10 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
     using System.Collections.Generic;
     using System.Linq;
     using DriveConnectivity.Api.Parameters;
-    using UI.WinForms;
     using Utils;
     using WizardEngine;
     using WizardEngine.Api;
 
-    using WpfModel;
     using WizardEngine.Conditions;
 
     /// <summary>
