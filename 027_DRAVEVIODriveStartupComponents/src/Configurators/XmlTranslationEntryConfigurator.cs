@@ -43,6 +43,11 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 			PostConfigure(component);
 		}
 
+		public virtual void ConfigureLazy(ITranslationEntry translation, params object[] args)
+		{
+			Configure(translation, args);
+		}
+
 		protected virtual T Component => component;
 
 		public virtual XElement Serialize(ITranslationEntry translation, XElement parent, XDocument document, ITypeDescriptionProvider typeDescriptionProvider)

@@ -127,6 +127,9 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
             MappAttributesFromXml(component.Config, xComponent, comment);
 
+            foreach (XmlNode xNode in xComponent.ChildNodes.OfType<XmlElement>())
+                DeserializeConfigNode((T)component, xNode);
+
             ReadConditions(component, xComponent);
 
             ReadActions(component, xComponent);
