@@ -97,7 +97,7 @@ namespace DRAVEVIO.DriveStartup.Components
 		{
 			base.InitializeFromConfig();
 
-			InnerControl.Enabled = Config.Mode == ControlMode.Writable;
+			InnerControl.Enabled = Config.Mode == ControlMode.Write;
 			InnerControl.Format = DateTimePickerFormat.Custom;
 			InnerControl.CustomFormat = string.Empty;
 

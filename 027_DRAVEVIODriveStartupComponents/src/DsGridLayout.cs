@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Components
             _isInitialized = true;
             Config.AutoScroll = true;
             Config.Dock = DockStyle.Fill;
-            Config.Mode = ControlMode.Edit;
+            Config.Mode = ControlMode.Write;
         }
 
         public override string Value

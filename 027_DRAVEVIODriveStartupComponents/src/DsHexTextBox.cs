@@ -234,7 +234,7 @@ namespace DRAVEVIO.DriveStartup.Components
             InnerControl.DefaultValue = Config.TranslatedDefaultValue;
             // Disabled and ReadOnly both map to a read-only inner control; no other mode blocks
             // editing here.
-            InnerControl.ReadOnly = Config.Mode == ControlMode.ReadOnly || Config.Mode == ControlMode.Disabled;
+            InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.Disabled;
             Control.InnerControl.SetInfoPanelWidth(Config.InfoPanelWidth);
         }
 

@@ -73,7 +73,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // Only fields whose mode is ReadOnly or the default mode get a label colour override.
             // Other modes keep the label's own disabled rendering.
-            if (base.Config.Mode == default(ControlMode) || base.Config.Mode == ControlMode.ReadOnly)
+            if (base.Config.Mode == default(ControlMode) || base.Config.Mode == ControlMode.Read)
             {
                 // Before the control exists there is no label to colour, so nothing happens.
                 // InitializeControl runs this again once the control has been created.

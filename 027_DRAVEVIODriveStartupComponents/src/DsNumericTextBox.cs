@@ -127,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Components {
       InnerControl.Unit = Config.TranslatedUnit;
       InnerControl.DefaultValue = Config.TranslatedDefaultValue;
       // Disabled mode also makes the input read-only.
-      InnerControl.ReadOnly = Config.Mode == ControlMode.ReadOnly || Config.Mode == ControlMode.Disabled;
+      InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.Disabled;
       Control.InnerControl.SetInfoPanelWidth(Config.InfoPanelWidth);
     }
 

@@ -179,7 +179,7 @@ namespace DRAVEVIO.DriveStartup.Components
       this.InnerControl.Unit = this.Config.TranslatedUnit;
       this.InnerControl.DefaultValue = this.Config.TranslatedDefaultValue;
       // Disabled mode is also shown as read-only, so neither mode accepts typing.
-      this.InnerControl.ReadOnly = this.Config.Mode == ControlMode.ReadOnly || this.Config.Mode == ControlMode.Disabled;
+      this.InnerControl.ReadOnly = this.Config.Mode == ControlMode.Read || this.Config.Mode == ControlMode.Disabled;
       this.Control.InnerControl.SetInfoPanelWidth(this.Config.InfoPanelWidth);
     }
 

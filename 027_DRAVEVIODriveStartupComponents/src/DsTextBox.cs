@@ -84,7 +84,7 @@ namespace DRAVEVIO.DriveStartup.Components
             base.InitializeFromConfig();
             // Disabled mode is also shown as read-only, so the text stays selectable but not
             // editable.
-            InnerControl.ReadOnly = Config.Mode == ControlMode.ReadOnly ||
+            InnerControl.ReadOnly = Config.Mode == ControlMode.Read ||
                                     Config.Mode == ControlMode.Disabled;
             InnerControl.UseSystemPasswordChar = Config.Masked;
         }

@@ -116,7 +116,7 @@ namespace DRAVEVIO.DriveStartup.Components
         protected virtual void OnConfigurationChanged(ConfigurationChangedEventArgs e)
         {
             // Only a change aimed at this component's name is applied, and only in Edit mode.
-            if (e.ComponentConfig.Name == ComponentName && ControlMode == ControlMode.Edit)
+            if (e.ComponentConfig.Name == ComponentName && ControlMode == ControlMode.Write)
             {
                 ApplyConfiguration(e.ComponentConfig.Configuration);
             }
@@ -319,7 +319,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // Configuration entries are created or removed only while the step is edited or
             // designed.
-            if (ControlMode != ControlMode.Edit && ControlMode != ControlMode.Design)
+            if (ControlMode != ControlMode.Write && ControlMode != ControlMode.Design)
                 return null;
 
             // Entries are kept only for components that start visible or are associated; for any

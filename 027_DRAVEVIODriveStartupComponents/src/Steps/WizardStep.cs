@@ -628,7 +628,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         public virtual void Reset()
         {
             // Only editable components are reset to their default values.
-            foreach (var component in this.ConfigurableComponents.Where(c => c.Mode == ControlMode.Editable))
+            foreach (var component in this.ConfigurableComponents.Where(c => c.Mode == ControlMode.Write))
             {
                 component.Value = component.TranslatedDefaultValue;
             }
@@ -650,7 +650,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             {
                 if (!string.IsNullOrEmpty(componentGroup.Key))
                 {
-                    var remainingComponents = componentGroup.Where(c => c.IsControlCreated && c.Control.Visible && c.Mode == ControlMode.Editable);
+                    var remainingComponents = componentGroup.Where(c => c.IsControlCreated && c.Control.Visible && c.Mode == ControlMode.Write);
                     var count = remainingComponents.Count();
 
                     // More than one visible, editable component bound to the same item is reported
