@@ -81,12 +81,12 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             // list itself.
             if (list == (object)DataItems)
             {
-                Parameters.ParameterAddress address = null;
+                DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.ParameterAddress address = null;
                 string translatedName = null;
 
                 foreach (var i in DataItems)
                 {
-                    bool success = Parameters.ParameterAddress.TryParse(i.DataBinding, out address);
+                    bool success = DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.ParameterAddress.TryParse(i.DataBinding, out address);
 
                     // Items whose binding does not parse as a parameter address are skipped and
                     // get no translation.
