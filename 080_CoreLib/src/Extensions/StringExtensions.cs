@@ -19,12 +19,12 @@ namespace Core.Lib.Extensions
         private static readonly Regex IntegerPattern = new Regex(@"^[-+]?[0-9]+$");
 
         /// <summary>
-        /// Text of a hidden string by its id. The hidden-string table is not in the tree: nothing is
-        /// decoded here and every read throws.
+        /// Text of a hidden string by its id, through the obfuscator runtime's lookup (not in the tree: its
+        /// stand-in gives no text).
         /// </summary>
         public static string getTxtFor(int id)
         {
-            throw new NotSupportedException("Hidden string " + id + " is not in the source tree.");
+            return btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(id);
         }
 
         public static string AddDecimals(this string str, int decimals)
