@@ -7,6 +7,9 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using DataGridViewTextBoxColumn = DRAVEVIO.DriveStartup.Forms.DataGridViewTextBoxColumn;
 
 namespace DRAVEVIO.ParameterComparer.Controls
 {

@@ -1,6 +1,5 @@
 using DRAVEVIO.DriveStartup.Parameters;
 using DRAVEVIO.DS.DriveStartup.Core.Api;
-using DRAVEVIO.DriveStartup.CommonUtils;
 using Autofac;
 using System;
 using System.Collections.Generic;
@@ -109,6 +108,27 @@ namespace DRAVEVIO.ParameterComparer.Controls
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// Offers each registered loader that names its URL selector in both type lists.
+        /// </summary>
+        public NewComparisonDialog(ILifetimeScope container)
+        {
+            InitializeComponent();
+            this.container = container;
+            foreach (var loader in container.Resolve<IEnumerable<T>>())
+            {
+                var attribute = loader.GetType().GetCustomAttributes(typeof(UrlSelectorAttribute), true).OfType<UrlSelectorAttribute>().FirstOrDefault();
+                if (attribute == null) { continue; }
+                cboSourceType.Items.Add(new ComboBoxItem(loader.GetType(), attribute));
+                cboTargetType.Items.Add(new ComboBoxItem(loader.GetType(), attribute));
+            }
+            if (cboSourceType.Items.Count > 0)
+            {
+                cboSourceType.SelectedIndex = 0;
+                cboTargetType.SelectedIndex = 0;
+            }
+        }
 
         /// <summary>
         /// Keeps the dialog open when loading failed and the user should try again.
@@ -259,6 +279,14 @@ namespace DRAVEVIO.ParameterComparer.Controls
         /// </summary>
         protected class ComboBoxItem
         {
+            public ComboBoxItem(Type parameterSourceType, UrlSelectorAttribute selector)
+            {
+                Name = selector.Description;
+                ParameterSourceType = parameterSourceType;
+                SelectorType = selector.SelectorType;
+                UrlTbxEnabled = selector.UrlEnabled;
+            }
+
             public string Name { get; private set; }
 
             public Type ParameterSourceType { get; private set; }
