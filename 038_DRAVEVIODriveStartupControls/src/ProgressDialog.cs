@@ -269,6 +269,16 @@ namespace DRAVEVIO.DriveStartup.Controls
         }
 
         /// <summary>
+        /// Asynchronously called method and return value, with progress notification.
+        /// </summary>
+        public virtual T ShowDialog<T>(Func<T> func, INotifyProgress progressNotyfier)
+        {
+            var result = default(T);
+            this.ShowDialog(() => { result = func(); }, progressNotyfier);
+            return result;
+        }
+
+        /// <summary>
         /// Show dialog with supporting progrees notification.
         /// </summary>
         /// <param name="a">Method be called.</param>
