@@ -12,6 +12,11 @@ namespace DRAVEVIO.DriveStartup.Parameters
 	public class ParameterSourceItem : IParameterSourceItem
 	{
 		/// <summary>
+		/// Joins an item's sub-keys into one comparison key.
+		/// </summary>
+		public const string ParameterAddressDelimiter = ".";
+
+		/// <summary>
 		/// Column positions, matching the ColumnIndex values on the properties below.
 		/// </summary>
 		public class ColumnIndexes
