@@ -4,7 +4,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters
     /// The values 0, 1 and 2 are fixed, so Released is the default of an unset field. The member
     /// name Modyfied is public, and callers must use it as spelled.
     /// </summary>
-    public enum ParameterState { Released = 0, Modyfied = 1, Accepted = 2, NotConfigured = 3 }
+    public enum ParameterState { Released = 0, Modyfied = 1, Accepted = 2, NotConfigured = 3, Forbidden = 4, GeneratedFromMotorNameplateData = 5 }
 
     /// <summary>
     /// Represents the source item of a parameter definition.
