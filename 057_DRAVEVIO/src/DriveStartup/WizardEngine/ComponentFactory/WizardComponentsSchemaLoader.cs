@@ -30,6 +30,14 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory
         private readonly string _schemaString;
 
         /// <param name="schemaString">XSD with components configurators</param>
+        /// <summary>
+        /// Reads the components of the steps definition schema that ResourcesLib carries.
+        /// </summary>
+        public WizardComponentsSchemaLoader(IDSLoggerManager loggerManager)
+            : this(DRAVEVIO.DriveStartup.ResourcesLib.Properties.Resources.StepsDefinitionSchema, loggerManager)
+        {
+        }
+
         public WizardComponentsSchemaLoader(string schemaString, IDSLoggerManager loggerManager)
         {
             _types = new Dictionary<string, Type>();
