@@ -1,5 +1,8 @@
 namespace DRAVEVIO.ParameterComparer {
     internal class ComparerArguments : DRAVEVIO.DriveStartup.Utils.Arguments {
+        public ComparerArguments(string[] args) : base(args, "SourceDataSource") {
+        }
+
         /// <summary>
         /// Reads the raw argument; check HasFilter first, since the indexer's result for an
         /// undefined key depends on the base Arguments class.

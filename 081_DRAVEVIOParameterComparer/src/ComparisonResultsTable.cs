@@ -15,7 +15,7 @@ namespace DRAVEVIO.ParameterComparer
     /// result's Source and ReferenceGrid shows its Target. Row i in either grid is always
     /// _comparisonResults[i].
     /// </summary>
-    public class ComparisonResultsTable : ParameterComparer.Controls.BaseComparisonTable
+    public class ComparisonResultsTable : Controls.BaseComparisonTable
     {
         // Fields
         private ComparisonResult[] _comparisonResults;
@@ -147,7 +147,7 @@ namespace DRAVEVIO.ParameterComparer
                 // before it to search.
                 if (num < this._comparisonResults.Count())
                 {
-                    IEnumerable<ComparisonResult> source = from x in this._comparisonResults.Reverse().Skip(num)
+                    IEnumerable<ComparisonResult> source = from x in Enumerable.Reverse(this._comparisonResults).Skip(num)
                         where x.MismatchType == MismatchType.Property
                         select x;
                     ComparisonResult lastDiff = this.GetFirstDifference(source);

@@ -8,6 +8,7 @@ using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Parameters;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.ParameterComparer.Properties;
 
 
 namespace DRAVEVIO.ParameterComparer
@@ -201,8 +202,8 @@ namespace DRAVEVIO.ParameterComparer
 
             // Source-only results have no Target and the other results have a Target, so one of
             // the two addresses is always present to sort on.
-            string xKey = (x.Source != null ? x.Source.Address : x.Target.Address);
-            string yKey = (y.Source != null ? y.Source.Address : y.Target.Address);
+            string xKey = ((IParameterSourceItem)(x.Source ?? x.Target)).Address;
+            string yKey = ((IParameterSourceItem)(y.Source ?? y.Target)).Address;
 
             // Sorts numeric parts of addresses by their value rather than character by character.
             return AlphanumericComparer.Default.Compare(xKey, yKey);

@@ -142,7 +142,7 @@ namespace DRAVEVIO.ParameterComparer
 
       // The software info file path is computed once, when the singleton is first resolved; later
       // changes to the config path are not seen.
-      builder.Register(ctx => new SoftwareInfoProvider(Path.Combine(FileUtils.GetConfigPath(null), Resources.SWINFO_FILENAME)))
+      builder.Register(ctx => new SoftwareInfoProvider(Path.Combine(FileUtils.GetConfigPath(null), Properties.Resources.SWINFO_FILENAME)))
         .As<DRAVEVIO.DriveStartup.DriveConnectorAPI.Software.ISoftwareInfoProvider>()
         .SingleInstance();
 
@@ -177,7 +177,7 @@ namespace DRAVEVIO.ParameterComparer
       // Recently used parameters are keyed by their unified address form, so two parameter objects
       // with the same address count as one entry.
       builder.Register(ctx => new RecentlyUsedService<IParameter>(param => param.Address.UnifiedForm,
-                new RecentlyUsedService.LastRecentlyUsedPolicy(), ctx.Resolve<IDSLoggerManager>()))
+                new DRAVEVIO.DriveStartup.WizardEngine.RecentlyUsedService.LastRecentlyUsedPolicy(), ctx.Resolve<IDSLoggerManager>()))
         .As<IRecentlyUsedService<IParameter>>()
         .SingleInstance();
 

@@ -34,13 +34,14 @@ namespace DRAVEVIO.ParameterComparer
 		private bool disposed;
 		private ParameterComparerShell parameterComparerShell;
 		private IUnityContainer unityContainer;
+		private ComparerArguments startupParameters;
 
 		public ParameterComparerModule(IUnityContainer unity)
 		{
 			unityContainer = unity;
 			// Created in the constructor, so logging works before Start and after the window
 			// closes.
-			moduleLoggerManager = new DSLoggerManager("ParameterComparerModule.log", ParameterComparer.Resources.ParameterComparer, new System.IO.Abstractions.FileSystem());
+			moduleLoggerManager = new DSLoggerManager("ParameterComparerModule.log", Resources.ParameterComparer, new System.IO.Abstractions.FileSystem());
 		}
 
 		public event EventHandler ParameterComparerClosed;
@@ -153,13 +154,13 @@ namespace DRAVEVIO.ParameterComparer
 			return parameterSource;
 		}
 
-		private StartupParameters CreateStartupParameters(string[] args)
+		private ComparerArguments CreateStartupParameters(string[] args)
 		{
-			StartupParameters startupParameters;
+			ComparerArguments startupParameters;
 
 			try
 			{
-				startupParameters = new StartupParameters(args);
+				startupParameters = new ComparerArguments(args);
 			}
 			catch (Exception ex)
 			{
@@ -238,19 +239,19 @@ namespace DRAVEVIO.ParameterComparer
 			// parameters pass both checks.
 			Action action = () => { };
 
-			if (startupParameters.dH06dqnGN() && startupParameters.hKNxdg2fnr())
+			if (startupParameters.HasSourceDataSourceType() && startupParameters.HasTargetDataSourceType())
 			{
 				IParameterSource sourceParamSource = GetParameterSourceByTypeName(startupParameters.SourceDataSourceType);
 				IParameterSource targetParamSource = GetParameterSourceByTypeName(startupParameters.TargetDataSourceType);
 
 				// Sources are loaded here, when the form is first shown, and only the compare and
 				// filter are deferred to the returned action.
-				if (startupParameters.FESlEjIv7())
+				if (startupParameters.HasSourceDataSource())
 				{
 					sourceParamSource.Load(startupParameters.SourceDataSource);
 				}
 
-				if (startupParameters.zJsxsuIeYV())
+				if (startupParameters.HasTargetDataSource())
 				{
 					targetParamSource.Load(startupParameters.TargetDataSource);
 				}
@@ -266,7 +267,7 @@ namespace DRAVEVIO.ParameterComparer
 								TargetProvider = targetParamSource
 							});
 
-						if (startupParameters.EbdKTOMG6())
+						if (startupParameters.HasFilter())
 						{
 							container.Resolve<FilterParametersCommand>().Execute(
 								new FilterParametersCommandArgument
@@ -321,7 +322,7 @@ namespace DRAVEVIO.ParameterComparer
 			{
 				MainTitle = string.Empty,
 				SubTitle = string.Empty,
-				BackGroundImage = Resources.Hc0HgAaDtI()
+				BackGroundImage = Resources.GetImage5()
 			};
 			SplashScreen.ShowSplashScreen(visualProperties);
 		}

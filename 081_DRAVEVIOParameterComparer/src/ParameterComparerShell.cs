@@ -379,7 +379,7 @@ namespace DRAVEVIO.ParameterComparer
             // 
             // loadValuesFromDriveToolStripMenuItem
             // 
-            this.loadValuesFromDriveToolStripMenuItem.Image = Resources.Sx4HV5GlSH();
+            this.loadValuesFromDriveToolStripMenuItem.Image = Resources.GetImage1();
             this.loadValuesFromDriveToolStripMenuItem.Name = "loadValuesFromDriveToolStripMenuItem";
             this.loadValuesFromDriveToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
             this.loadValuesFromDriveToolStripMenuItem.Text = "Load values from drive";
@@ -458,7 +458,9 @@ namespace DRAVEVIO.ParameterComparer
             // 
             this.viewsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
 				this.objectsWithChangesToolStripMenuItem,
-				this.objetsWithChangesAndEqualsToolStripMenuItem});
+				this.objetsWithChangesAndEqualsToolStripMenuItem,
+				this.compareByAddressMenuItem,
+				this.compareByNameMenuItem});
             this.viewsToolStripMenuItem.Name = "viewsToolStripMenuItem";
             this.viewsToolStripMenuItem.Size = new System.Drawing.Size(84, 20);
             this.viewsToolStripMenuItem.Text = "Views";
@@ -474,6 +476,9 @@ namespace DRAVEVIO.ParameterComparer
             this.objetsWithChangesAndEqualsToolStripMenuItem.Name = "objetsWithChangesAndEqualsToolStripMenuItem";
             this.objetsWithChangesAndEqualsToolStripMenuItem.Size = new System.Drawing.Size(132, 22);
             this.objetsWithChangesAndEqualsToolStripMenuItem.Text = "Objects with changes and their equals objects";
+            // The comparison key: the comparison command checks the one in use.
+            this.compareByAddressMenuItem.Text = "Compare by address";
+            this.compareByNameMenuItem.Text = "Compare by name";
             // 
             // helpToolStripMenuItem
             // 
@@ -534,7 +539,7 @@ namespace DRAVEVIO.ParameterComparer
             // _copyButton
             // 
             this._copyButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this._copyButton.Image = Resources.YUkHbhOUkc();
+            this._copyButton.Image = Resources.GetImage2();
             this._copyButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this._copyButton.Name = "_copyButton";
             this._copyButton.Size = new System.Drawing.Size(23, 22);
@@ -543,7 +548,7 @@ namespace DRAVEVIO.ParameterComparer
             // _selectAllButton
             // 
             this._selectAllButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-            this._selectAllButton.Image = Resources.nrqHhA9HuS();
+            this._selectAllButton.Image = Resources.GetImage3();
             this._selectAllButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this._selectAllButton.Name = "_selectAllButton";
             this._selectAllButton.Size = new System.Drawing.Size(23, 22);
@@ -593,7 +598,7 @@ namespace DRAVEVIO.ParameterComparer
             // 
             this._functionsAssignedToObjectButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
             this._functionsAssignedToObjectButton.Enabled = false;
-            this._functionsAssignedToObjectButton.Image = Resources.ekaHdTv9SK();
+            this._functionsAssignedToObjectButton.Image = Resources.GetImage4();
             this._functionsAssignedToObjectButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this._functionsAssignedToObjectButton.Name = "_functionsAssignedToObjectButton";
             this._functionsAssignedToObjectButton.Size = new System.Drawing.Size(23, 22);
@@ -649,14 +654,14 @@ namespace DRAVEVIO.ParameterComparer
             // 
             // _copyContextMenuItem
             // 
-            this._copyContextMenuItem.Image = Resources.YUkHbhOUkc();
+            this._copyContextMenuItem.Image = Resources.GetImage2();
             this._copyContextMenuItem.Name = "_copyContextMenuItem";
             this._copyContextMenuItem.Size = new System.Drawing.Size(176, 22);
             this._copyContextMenuItem.Text = "Copy";
             // 
             // _selectAllContextMenuItem
             // 
-            this._selectAllContextMenuItem.Image = Resources.nrqHhA9HuS();
+            this._selectAllContextMenuItem.Image = Resources.GetImage3();
             this._selectAllContextMenuItem.Name = "_selectAllContextMenuItem";
             this._selectAllContextMenuItem.Size = new System.Drawing.Size(176, 22);
             this._selectAllContextMenuItem.Text = "Select All";
@@ -675,7 +680,7 @@ namespace DRAVEVIO.ParameterComparer
             // 
             // _menuFunctionsAssignedToObject
             // 
-            this._menuFunctionsAssignedToObject.Image = Resources.ekaHdTv9SK();
+            this._menuFunctionsAssignedToObject.Image = Resources.GetImage4();
             this._menuFunctionsAssignedToObject.Name = "_menuFunctionsAssignedToObject";
             this._menuFunctionsAssignedToObject.Size = new System.Drawing.Size(176, 22);
             this._menuFunctionsAssignedToObject.Text = "Functions assigned to Object";
@@ -700,22 +705,13 @@ namespace DRAVEVIO.ParameterComparer
             // 
             this._commandExtender.CommandRepository = null;
             this._commandExtender.CommandSource = typeof(ParameterComparerCommands);
-            this._commandExtender.SetCommandId(this.loadValuesFromDriveToolStripMenuItem, "LoadValues");
-            this._commandExtender.SetCommandId(this.undoToolStripMenuItem, "Undo");
-            this._commandExtender.SetCommandId(this.redoToolStripMenuItem, "Redo");
-            this._commandExtender.SetCommandId(this.reloadValuesFromDriveToolStripMenuItem, "ReloadValues");
-            this._commandExtender.SetCommandId(this._copyButton, "SelectAll");
-            this._commandExtender.SetCommandId(this._selectAllButton, "Copy");
-            this._commandExtender.SetCommandId(this._undoButton, "Undo");
-            this._commandExtender.SetCommandId(this._redoButton, "Redo");
-            this._commandExtender.SetCommandId(this._reloadValuesButton, "ReloadValues");
-            this._commandExtender.SetCommandId(this._functionsAssignedToObjectButton, "ViewFunctionAssignedToObject");
-            this._commandExtender.SetCommandId(this._replaceWizardButton, "ReplaceWizard");
-            this._commandExtender.SetCommandId(this._reloadValuesContextMenuItem, "ReloadValues");
-            this._commandExtender.SetCommandId(this._menuFunctionsAssignedToObject, "ViewFunctionAssignedToObject");
-            this._commandExtender.SetCommandId(this._copyContextMenuItem, "Copy");
-            this._commandExtender.SetCommandId(this._selectAllContextMenuItem, "SelectAll");
-            this._commandExtender.SetCommandId(this.markDifferentParametersToolStripMenuItem, "MarkParameterGroupsDifferent");
+            // The ids name the commands of ParameterComparerCommands; items for which the comparer has no command
+            // (reload values, copy, select all, functions assigned, replace, mark groups) stay unbound.
+            this._commandExtender.SetCommandId(this.loadValuesFromDriveToolStripMenuItem, ParameterComparerCommands.LoadAndCompare);
+            this._commandExtender.SetCommandId(this.undoToolStripMenuItem, ParameterComparerCommands.Undo);
+            this._commandExtender.SetCommandId(this.redoToolStripMenuItem, ParameterComparerCommands.Redo);
+            this._commandExtender.SetCommandId(this._undoButton, ParameterComparerCommands.Undo);
+            this._commandExtender.SetCommandId(this._redoButton, ParameterComparerCommands.Redo);
             // 
             // ParameterComparerShell
             // 
@@ -962,6 +958,10 @@ namespace DRAVEVIO.ParameterComparer
         /// The objects with changes and their equals objects menu item.
         /// </summary>
 		internal global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem objetsWithChangesAndEqualsToolStripMenuItem;
+
+		internal readonly ToolStripMenuItem compareByAddressMenuItem = new ToolStripMenuItem { Checked = true };
+
+		internal readonly ToolStripMenuItem compareByNameMenuItem = new ToolStripMenuItem();
 
         /// <summary>
         /// The separator in the edit menu.

@@ -38,6 +38,15 @@ namespace DRAVEVIO.ParameterComparer
 			base.Dispose(disposing);
 		}
 
+		/// <summary>
+		/// Shows the given sub-results, the dialog sized to them.
+		/// </summary>
+		internal void UpdateGrid(ComparisonResult[] results)
+		{
+			ComparisonResults = results;
+			NormalizeShakingEffect();
+		}
+
 		internal void NormalizeShakingEffect()
 		{
 			Size size = this.comparisonResultsTable.InnerGridSize;

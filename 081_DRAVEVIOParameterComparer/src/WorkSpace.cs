@@ -11,8 +11,6 @@ namespace DRAVEVIO.ParameterComparer
     {
         public Workspace(ILifetimeScope container)
         {
-            // The DataManager instance is not kept here.
-            _ = new DataManager(this);
             Container = container;
         }
 

@@ -2,7 +2,6 @@ using System;
 
 using DRAVEVIO.DriveStartup.Commands;
 using DRAVEVIO.DriveStartup.Parameters;
-using DRAVEVIO.ParameterComparer.API;
 using DRAVEVIO.ParameterComparer.Controls;
 
 using GuiLabs.Undo;
@@ -18,6 +17,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </remarks>    
     public class AcceptCommand : BaseCommand
     {
+        public AcceptCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.Accept, workspace, loggerManager)
+        {
+        }
+
         #region Private Constants
 
         /// <summary>
@@ -47,7 +51,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
                     // so it is skipped; an empty selection records no action.
                     if (result.MismatchType == MismatchType.OnlySource)
                         continue;
-                    var action = new AcceptAction(result);
+                    var action = new ReconcileAction(result);
                     Workspace.ActionManager.RecordAction(action);
                 }
             }

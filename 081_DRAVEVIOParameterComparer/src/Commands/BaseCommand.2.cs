@@ -11,6 +11,12 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public abstract class BaseCommand : Command
     {
+        protected BaseCommand(string commandId, Workspace workspace, IDSLoggerManager loggerManager)
+            : base(commandId, loggerManager)
+        {
+            Workspace = workspace;
+        }
+
         #region Protected Properties
 
         /// <summary>
@@ -107,7 +113,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
         /// <summary>
         /// Gets the text stored under the given identifier
         /// </summary>
-        private static string GetString(int id)
+        protected static string GetString(int id)
         {
             return (string)ldrc8HVAF7ZeT8OnTu.OMBY5dJS1IEdks0HYI.CJFKpfB6T2(id);
         }

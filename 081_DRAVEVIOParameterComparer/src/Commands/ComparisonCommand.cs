@@ -7,6 +7,15 @@ namespace DRAVEVIO.ParameterComparer.Commands
 {
     public partial class ComparisonCommand : BaseCommand
     {
+        private readonly ParameterComparer m_parameterComparer;
+        private ProgressDialog m_comparisonProgress;
+
+        public ComparisonCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager, ParameterComparer parameterComparer)
+            : base(ParameterComparerCommands.Comparison, workspace, loggerManager)
+        {
+            m_parameterComparer = parameterComparer;
+        }
+
         private ComparisonResult[] Compare()
         {
             return m_parameterComparer.Compare(Workspace.Shell.Source,
@@ -65,8 +74,8 @@ namespace DRAVEVIO.ParameterComparer.Commands
             Workspace.Shell.MarkerBar.ComparisonResults = Workspace.Shell.ComparisonResults;
             // Counts results that have a source entry; a row present only on the reference side is
             // not counted.
-            Workspace.Shell.ComparisonResultsTable.SourceStatus = Workspace.Shell.ComparisonResults.Count(cr => cr.Source != null).ToString() + StringResource.Localize(6064);
-            Workspace.Shell.ComparisonResultsTable.ReferenceStatus = Workspace.Shell.ComparisonResults.Count(cr => cr.Target != null).ToString() + StringResource.Localize(6064);
+            Workspace.Shell.ComparisonResultsTable.SourceStatus = Workspace.Shell.ComparisonResults.Count(cr => cr.Source != null).ToString() + GetString(6064);
+            Workspace.Shell.ComparisonResultsTable.ReferenceStatus = Workspace.Shell.ComparisonResults.Count(cr => cr.Target != null).ToString() + GetString(6064);
             // Marks the rows the table currently shows on the marker bar, so both reflect the same
             // range after new results are set.
             Workspace.Shell.MarkerBar.Select(Workspace.Shell.ComparisonResultsTable.FirstDisplayedScrollingRowIndex, 

@@ -1,5 +1,6 @@
 using DRAVEVIO.DriveStartup.Forms;
 using DRAVEVIO.DriveStartup.Parameters;
+using DRAVEVIO.ParameterComparer.Controls;
 using GuiLabs.Undo;
 using System;
 using System.ComponentModel;
@@ -9,6 +10,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
 {
     public class EditParameterValueCommand : BaseCommand
     {
+        public EditParameterValueCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.EditParameterValue, workspace, loggerManager)
+        {
+        }
+
         private EditParameterValueDialog editParameterValueDialog;
 
         private EditParameterValueDialog EditParameterValueDialog
@@ -47,11 +53,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
 
             EditParameterValueDialog.Value = property.GetValue(targetItem) as string ?? string.Empty;
 
-            EditParameterValueDialog.Text = LocStrings.Strings.EditParameterValueCommandActualValueDialogTitle +
+            EditParameterValueDialog.Text = Properties.Resources.EditParameterValueCommandActualValueDialogTitle +
                                             property.DisplayName;
             if (this.EditParameterValueDialog.ShowDialog() == DialogResult.OK)
             {
-                IAction action = new ChangeParameterValueActionWithDataSource(comparisonResult, property,
+                IAction action = new AcceptRejectValuesEdit(comparisonResult, property,
                     this.EditParameterValueDialog.Value);
                 Workspace.ActionManager.RecordAction(action);
                 UpdateCommandsExecution();
@@ -61,7 +67,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
 
         private void Item_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            if ((Workspace.Shell.Target.Capabilities & ParameterSourceCapabilities.WriteSingleValue) == ParameterSourceCapabilities.WriteSingleValue)
+            if ((Workspace.Shell.Target.Capabilities & ParameterSourceCapabilities.Update) == ParameterSourceCapabilities.Update)
             {
                 Workspace.Commands.GetCommand<EditParameterValueCommand>().Execute(null);
             }

@@ -10,6 +10,13 @@ namespace DRAVEVIO.ParameterComparer.Commands {
     using DRAVEVIO.ParameterComparer.Properties;
 
     public class EditSettingsCommand : DRAVEVIO.DriveStartup.Commands.Command {
+        public EditSettingsCommand(IParameterComparerHost formSite, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.EditSettings, loggerManager) {
+            FormSite = formSite;
+        }
+
+        private IParameterComparerHost FormSite { get; }
+
         public override void Execute(object parameter) {
             // Single() throws if no SettingsDialog, or more than one, is registered in the UI
             // extension sites.
@@ -23,6 +30,13 @@ namespace DRAVEVIO.ParameterComparer.Commands {
     /// Signs a user-chosen steps definition file in place with the configured private key.
     /// </summary>
     public class SingFileCommand : DRAVEVIO.DriveStartup.Commands.Command {
+        public SingFileCommand(IParameterComparerHost formSite, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.SignFile, loggerManager) {
+            FormSite = formSite;
+        }
+
+        private IParameterComparerHost FormSite { get; }
+
         public override void Execute(object parameter) {
             StepsDefinitionFileUrlSelector selector = new StepsDefinitionFileUrlSelector();
             if (selector.Display() != DialogResult.OK) {

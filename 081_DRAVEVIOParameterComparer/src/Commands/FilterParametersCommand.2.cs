@@ -7,7 +7,6 @@ using Core.Lib;
 using Microsoft.Practices.Prism.Modularity;
 
 using DRAVEVIO.DriveStartup.Commands;
-using DRAVEVIO.DriveStartup.Compare;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Parameters;
 using DRAVEVIO.DriveStartup.Parameters.StepsDefinition;
@@ -21,6 +20,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class FilterParametersCommand : BaseCommand
     {
+        public FilterParametersCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.FilterParameters, workspace, loggerManager)
+        {
+        }
+
         
         #region Command implementation
 

@@ -6,6 +6,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
 {
     public class LoadAndCompareCommand : BaseCommand
     {
+        public LoadAndCompareCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.LoadAndCompare, workspace, loggerManager)
+        {
+        }
+
         public override void Execute(object parameter)
         {
             // Nothing is loaded unless pending changes were saved or dismissed, so a new
@@ -70,8 +75,8 @@ namespace DRAVEVIO.ParameterComparer.Commands
                 // before any sources were loaded.
                 Workspace.Commands.GetCommand<ComparisonCommand>().CanExecute = true;
                 Workspace.Commands.GetCommand<ComparisonCommand>().Execute(null);
-                Workspace.Shell.ComparisonResultsTable.SourceTitle = Resources.Strings.Source_Text + " " + sourceUrl;
-                Workspace.Shell.ComparisonResultsTable.ReferenceTitle = Resources.Strings.Target_Text + " " + targetUrl;
+                Workspace.Shell.ComparisonResultsTable.SourceTitle = Properties.Resources.Source_Text + " " + sourceUrl;
+                Workspace.Shell.ComparisonResultsTable.ReferenceTitle = Properties.Resources.Target_Text + " " + targetUrl;
                 Workspace.Commands.GetCommand<UpdateCommand>().CanExecute = (Workspace.Shell.Target.Capabilities & ParameterSourceCapabilities.Update) != 0;
                 // Accept is enabled only when the freshly compared table already has selected rows
                 // and the target supports Accept; it is set after the comparison runs, so it
@@ -82,7 +87,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, Resources.Strings.Error_Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, Properties.Resources.Error_Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

@@ -11,6 +11,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class MakeReleaseCommand : BaseCommand
     {
+        public MakeReleaseCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.MakeRelease, workspace, loggerManager)
+        {
+        }
+
         #region Command implementation
 
         public override void Execute(object parameter)

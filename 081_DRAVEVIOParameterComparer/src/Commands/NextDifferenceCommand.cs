@@ -7,6 +7,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class NextDifferenceCommand : BaseCommand
     {
+        public NextDifferenceCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.NextDifference, workspace, loggerManager)
+        {
+        }
+
         public override void Execute(object parameter)
         {
             Workspace.Shell.ComparisonResultsTable.GoToNextDifference();

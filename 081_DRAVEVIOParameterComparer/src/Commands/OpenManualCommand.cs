@@ -11,6 +11,17 @@ namespace DRAVEVIO.ParameterComparer.Commands
 {
     public partial class OpenManualCommand : Command
     {
+        public OpenManualCommand(IFileSystem fileSystem, DRAVEVIO.DriveStartup.WizardEngine.IHelpService manualService, IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.OpenManual, loggerManager)
+        {
+            FileSystem = fileSystem;
+            ManualService = manualService;
+        }
+
+        private IFileSystem FileSystem { get; }
+
+        private DRAVEVIO.DriveStartup.WizardEngine.IHelpService ManualService { get; }
+
         public override void Execute(object parameter)
         {
             try

@@ -7,6 +7,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class PreviousDifferenceCommand : BaseCommand
     {
+        public PreviousDifferenceCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.PreviousDifference, workspace, loggerManager)
+        {
+        }
+
         public override void Execute(object parameter)
         {
             Workspace.Shell.ComparisonResultsTable.GoPreviousDifference();

@@ -11,6 +11,16 @@ namespace DRAVEVIO.ParameterComparer.Commands
 {
     public partial class ReadWriteParameterCommand : BaseCommand
     {
+        private DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService DeviceConnectivityService { get; }
+        private IDriveConnector DriveConnector { get; }
+
+        public ReadWriteParameterCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager, DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService deviceConnectivityService, IDriveConnector driveConnector)
+            : base(ParameterComparerCommands.ReadWriteParameter, workspace, loggerManager)
+        {
+            DeviceConnectivityService = deviceConnectivityService;
+            DriveConnector = driveConnector;
+        }
+
         private ProgressDialog progressDialog;
         private ReadWriteValueDialog valueDialog;
 

@@ -9,6 +9,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class RedoCommand : BaseCommand
     {
+        public RedoCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.Redo, workspace, loggerManager)
+        {
+        }
+
         /// <summary>
         /// Executes the command.
         /// </summary>

@@ -14,6 +14,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class SaveChangesCommand : BaseCommand
     {
+        public SaveChangesCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.SaveChanges, workspace, loggerManager)
+        {
+        }
+
         public override void Execute(object parameter)
         {
             // Saving proceeds directly only when the configured key file exists on disk.
@@ -31,7 +36,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
 
             // Single throws unless exactly one settings dialog is registered among the extension
             // sites.
-            if (_workspace.UIExtensionSites.OfType<SettingsDialog>().Single().ShowDialog() != DialogResult.OK)
+            if (Workspace.Shell.UIExtensionSites.OfType<SettingsDialog>().Single().ShowDialog() != DialogResult.OK)
             {
                 MessageBox.Show(LOC.ChangesNotSavedMessage, LOC.ChangesNotSavedCaption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;

@@ -9,6 +9,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class UndoCommand : BaseCommand
     {
+        public UndoCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.Undo, workspace, loggerManager)
+        {
+        }
+
 
         public override void Execute(object parameter)
         {

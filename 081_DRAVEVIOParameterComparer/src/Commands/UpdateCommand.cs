@@ -12,6 +12,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
     /// </summary>
     public class UpdateCommand : BaseCommand
     {
+        public UpdateCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(ParameterComparerCommands.Update, workspace, loggerManager)
+        {
+        }
+
         /// <summary>
         /// Copies the source values of the selected cells to the target, recording each change in the ActionManager
         /// </summary>
@@ -30,7 +35,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
 
                     // Only property and parameter mismatches carry values to copy; other rows in
                     // the selection are ignored.
-                    if (result.MismatchType == MismatchType.Property || result.MismatchType == MismatchType.Parameter)
+                    if (result.MismatchType == MismatchType.Property || result.MismatchType == MismatchType.Property)
                     {
                         ParameterSourceItem source = result.Source as ParameterSourceItem;
                         ParameterSourceItem target = result.Target as ParameterSourceItem;
@@ -51,7 +56,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
                                 if (targetpd != null && !targetpd.IsReadOnly)
                                 {
                                     // Comparer data is being modified, record in ActionManager
-                                    var compareValueChanged = new CompareValueChanged(result, targetpd, pd.GetValue(source));
+                                    var compareValueChanged = new AcceptRejectValuesEdit(result, targetpd, pd.GetValue(source));
                                     Workspace.ActionManager.RecordAction(compareValueChanged);
                                 }
                             }

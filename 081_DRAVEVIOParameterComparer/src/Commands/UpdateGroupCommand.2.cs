@@ -18,6 +18,18 @@ namespace DRAVEVIO.ParameterComparer.Commands
 {
     public partial class UpdateGroupCommand : BaseCommand
     {
+        private readonly DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService connectivityService;
+        private readonly IDriveConnector driveConnector;
+        private readonly DRAVEVIO.DriveStartup.DriveConnectivity.Api.DriveConnectivity.IGroupBrowser groupBrowser;
+
+        public UpdateGroupCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager, DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService connectivityService, IDriveConnector driveConnector, DRAVEVIO.DriveStartup.DriveConnectivity.Api.DriveConnectivity.IGroupBrowser groupBrowser)
+            : base(ParameterComparerCommands.UpdateGroup, workspace, loggerManager)
+        {
+            this.connectivityService = connectivityService;
+            this.driveConnector = driveConnector;
+            this.groupBrowser = groupBrowser;
+        }
+
         ProgressDialog progressDialog;
         /// <summary>
         /// The dialog is created on first use and reused by every later step of Execute.

@@ -78,12 +78,12 @@ namespace DRAVEVIO.ParameterComparer.Plugins
 								_writeMenu
 			});
 			_piMenu.Size = new Size(89, 20);
-			_piMenu.Text = Characters.Value(1723);
+			_piMenu.Text = (string)Resources.DecodeString(1723);
 			_readMenu.Size = new Size(152, 22);
-			_readMenu.Text = Resources.TextVeteranResult();
-			_readMenu.Image = Resources.ReadWriteParameterImage;
+			_readMenu.Text = Resources.GetText1();
+			_readMenu.Image = Resources.GetImage6();
 			_writeMenu.Size = new Size(152, 22);
-			_writeMenu.Text = Resources.Stale();
+			_writeMenu.Text = Resources.GetText2();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

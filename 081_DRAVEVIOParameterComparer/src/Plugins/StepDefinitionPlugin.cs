@@ -129,7 +129,7 @@ namespace DRAVEVIO.ParameterComparer.Plugins
             releaseToolStripMenuItem.Text = DRAVEVIO.ParameterComparer.Properties.Resources.MenuItemLabelMakeRelease;
 
             exportToolStripMenuItem = new DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
-            exportToolStripMenuItem.Image = global::DRAVEVIO.ParameterComparer.Properties.Resources.forward;
+            exportToolStripMenuItem.Image = global::DRAVEVIO.ParameterComparer.Properties.Resources.GetImage7();
             exportToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
             exportToolStripMenuItem.Text = DRAVEVIO.ParameterComparer.Properties.Resources.MenuItemLabelExportSingFile;
 

@@ -5,7 +5,7 @@ namespace DRAVEVIO.ParameterComparer.Properties
 
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
 	[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-	internal class Resources
+	internal partial class Resources
 	{
 		private static object resourceMan;
 

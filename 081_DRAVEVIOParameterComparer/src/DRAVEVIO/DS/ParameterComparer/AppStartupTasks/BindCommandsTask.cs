@@ -27,15 +27,15 @@ namespace DRAVEVIO.DS.ParameterComparer.AppStartupTasks
 
         public void Execute()
         {
-            shell.BindCommands(commandRepository);
+            shell.SetCommandRepository(commandRepository);
             // The manual button passes its own Tag as the command parameter, so whatever the
             // designer stored there reaches OpenManualCommand.
-            shell.toolStripButtonOpenManual.BindTo(((ICommandRepository)shell.Commands).GetCommand<OpenManualCommand>(), shell.toolStripButtonOpenManual.Tag);
+            shell.userManualToolStripMenuItem.BindTo(((ICommandRepository)shell.Commands).GetCommand<OpenManualCommand>(), shell.userManualToolStripMenuItem.Tag);
 
             // Both sort buttons share one ComparisonCommand; only the ComparisonKeyType argument
             // tells address sorting from name sorting.
-            shell.sortByAddressToolStripButton.BindTo(((ICommandRepository)shell.Commands).GetCommand<ComparisonCommand>(), ComparisonKeyType.Address);
-            shell.sortByNameToolStripButton.BindTo(((ICommandRepository)shell.Commands).GetCommand<ComparisonCommand>(), ComparisonKeyType.Name);
+            shell.compareByAddressMenuItem.BindTo(((ICommandRepository)shell.Commands).GetCommand<ComparisonCommand>(), ComparisonKeyType.Address);
+            shell.compareByNameMenuItem.BindTo(((ICommandRepository)shell.Commands).GetCommand<ComparisonCommand>(), ComparisonKeyType.Name);
 
             // Editing commands start disabled because no comparison exists yet; whatever later
             // produces a comparison has to enable them again.

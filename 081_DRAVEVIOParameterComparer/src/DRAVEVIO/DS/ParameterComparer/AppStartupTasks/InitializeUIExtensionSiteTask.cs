@@ -25,7 +25,7 @@ namespace DRAVEVIO.DS.ParameterComparer.AppStartupTasks
         {
             List<IUIExtensionSite> extensionSites = new List<IUIExtensionSite>()
             {
-                new MenuExtensionSite(this.shell.mainMenuStrip),
+                new MenuExtensionSite(this.shell.menuStrip1),
                 new SettingsDialog()
             };
             // Replaces the shell's site list as a whole; the menu strip and the settings dialog
