@@ -3,10 +3,12 @@ using System.Runtime.CompilerServices;
 using Core.Lib.BaseClass;
 using Microsoft.Practices.Prism.Modularity;
 using DRAVEVIO.ParameterComparer;
+using Unity;
+using Unity.Lifetime;
 
 namespace ParameterComparerLauncherModule
 {
-    [ModuleAttribute(ModuleName = "ParameterComparerLauncherModule")]
+    [Module(ModuleName = "ParameterComparerLauncherModule")]
     public partial class ParameterComparerLauncherModule : ModuleBase, IDisposable
     {
         /// <summary>
@@ -42,6 +44,11 @@ namespace ParameterComparerLauncherModule
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Initialize()
         {
+            // The hosted comparer and its launcher go into the shell's container, where the step
+            // designer and the comparer itself resolve the launcher.
+            Container.RegisterType<IParameterComparerModule, ParameterComparerModule>(new ContainerControlledLifetimeManager());
+            WrBK6O1it = Container.Resolve<ParameterComparerLauncher>();
+            Container.RegisterInstance((IParameterComparerLauncher)WrBK6O1it);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
