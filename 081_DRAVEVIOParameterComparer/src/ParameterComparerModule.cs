@@ -95,8 +95,11 @@ namespace DRAVEVIO.ParameterComparer
 			moduleLoggerManager.LogInformation("Starting with parameters: {0}", startupParameters);
 
 			// The splash screen is shown before the slower container build and closes when the
-			// shell loads.
-			ShowSplashScreen();
+			// shell loads; the launcher's -noSplashScreen option leaves it out.
+			if (startupParameters?.NoSplashScreen() != true)
+			{
+				ShowSplashScreen();
+			}
 
 			CreateContainer();
 
