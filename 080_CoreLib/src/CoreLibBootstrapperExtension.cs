@@ -82,6 +82,7 @@ namespace Core.Lib
             Container.RegisterType<ILanguageConverter, LanguageConverter>();
 
             Container.RegisterType<IControlBoardAndUnitNameConverter, ControlBoardAndUnitNameConverter>();
+            Container.RegisterType<IDriveFeaturesVerifier, DriveFeaturesVerifier>();
             Container.RegisterType<IDataloggerPropertiesConverter, DataloggerPropertiesConverter>();
             Container.RegisterType<IDeviceNameToTypeParser, DeviceNameToTypeParser>();
             Container.RegisterType<IDriveAuthenticationResolver, DriveAuthenticationResolver>();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
@@ -59,6 +60,16 @@ namespace Core.Tests
             IServer server = new FakeOpcServerFromFile(container, container.Resolve<ICustomLogger>(), dir);
             container.RegisterInstance(server);
             return container.Resolve<IServer>();
+        }
+
+        [Fact]
+        public void AcsX80DrivePropertiesCreatorResolvesThroughTheBootstrapperRegistrations()
+        {
+            // BaseBootstrapper adds CoreLibBootstrapperExtension; CoreBootstrapperExtension registers the creator.
+            container.AddNewExtension<CoreLibBootstrapperExtension>();
+            container.RegisterType<IDrivePropertiesCreatorACSX80, DrivePropertiesCreatorACSX80>();
+
+            Assert.IsType<DrivePropertiesCreatorACSX80>(container.Resolve<IDrivePropertiesCreatorACSX80>());
         }
 
         [Fact]

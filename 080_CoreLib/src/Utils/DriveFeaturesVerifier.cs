@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Core.Lib.BaseClass;
+using Core.Lib.Extensions;
 using Core.Lib.Interface;
 
 namespace Core.Lib.Utils
@@ -17,9 +18,9 @@ namespace Core.Lib.Utils
         /// </summary>
         private readonly HashSet<string> unsupportedBconVersions = new HashSet<string>
                                                 {
-                                                    Logger.Instance.CustomType6, 
-                                                    Logger.Instance.CustomType10,
-                                                    Logger.Instance.CustomType11
+                                                    StringExtensions.getTxtFor(6), 
+                                                    StringExtensions.getTxtFor(10),
+                                                    StringExtensions.getTxtFor(11)
                                                 };
         private IControlBoardAndUnitNameConverter controlBoardAndUnitNameConverter;
         private HashSet<int> EepromChipsetValues = new HashSet<int>
