@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
+using System.IO.Abstractions;
+using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using Autofac;
 using DRAVEVIO.DriveStartup.Implementation;
 using DRAVEVIO.DriveStartup.Utils.Encryption;
@@ -42,6 +44,21 @@ namespace WizardDrive.Tests
                 // Without a step the message goes to the navigator's current step (none here).
                 evaluator.Eval("DsMsg.AddWarning('Brake not checked')");
                 Assert.True(evaluator.Eval<bool>("DsMsg.ContainsWarnings"));
+            }
+        }
+
+        [Fact]
+        public void A_script_reuses_or_names_the_attachment_binding_of_a_file_through_ds()
+        {
+            // The module's "ds" object; this call needs only its file system.
+            var logger = new QuietLogger();
+            var ds = new DsPythonApi(null, null, null, null, new FileSystem(), null, null, null, null, null, null, null, null, null, null, null, null, logger);
+            var config = new DRAVEVIO.DriveStartup.Configuration.Configuration(new ConfigurationItemFactory(), null, new NoStepNavigator(), logger);
+            config.Set("motor_objectName_1", "Att/plate.pdf");
+            using (var evaluator = new PythonExpressionEvaluator(new[] { new ScriptVariable("ds", ds), new ScriptVariable("cfg", config) }, new EncryptionService(), logger))
+            {
+                Assert.Equal("motor_objectName_1", evaluator.Eval<string>("ds.GetOrCreateAttachementDataBindingForFile('/x/plate.pdf', 'motor', cfg)"));
+                Assert.Equal("motor_objectName_2", evaluator.Eval<string>("ds.GetOrCreateAttachementDataBindingForFile('/x/wiring.pdf', 'motor', cfg)"));
             }
         }
 

@@ -4,6 +4,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using App.OperationWizard;
 using DRAVEVIO.DriveStartup.Commands;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Controls.Views.MessageList;
@@ -197,7 +198,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
                 // same fallback: with no project location, or on error, the input is returned as
                 // given.
                 var location = _projectManagement?.Value?.CurrentProject?.Location;
-                return location != null ? _fileSystem.GetAbsolutePath(_fileSystem.Path.GetDirectoryName(_projectManagement.Value.CurrentProject.Location), filePath) : filePath;
+                return location != null ? FileExtensions.GetAbsolutePath(_fileSystem, _fileSystem.Path.GetDirectoryName(_projectManagement.Value.CurrentProject.Location), filePath) : filePath;
             }
             catch
             {
