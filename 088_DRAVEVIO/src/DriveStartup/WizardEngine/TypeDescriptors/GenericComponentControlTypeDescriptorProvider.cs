@@ -14,6 +14,14 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.TypeDescriptors
     {
         private IComponentConfig _config;
 
+        /// <summary>
+        /// Wraps the descriptors of <paramref name="parent"/> with <paramref name="config"/>.
+        /// </summary>
+        public GenericComponentControlTypeDescriptorProvider(TypeDescriptionProvider parent, IComponentConfig config) : base(parent)
+        {
+            _config = config;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Dispose()
         {
