@@ -17,6 +17,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DriveStartup.WizardEngine.TypeDescriptors;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using System.Linq.Expressions;
+using Core.Lib.Extensions;
 
 namespace DRAVEVIO.DriveStartup.Components
 {
@@ -109,22 +110,32 @@ namespace DRAVEVIO.DriveStartup.Components
             // raised through this event also reaches _EnabledChanged.
             EnabledChanged += _EnabledChanged;
 
-            // Starts with null translation and translation-file services, so these members are set
-            // before any real service is assigned.
-            SetTypeDescriptor(new NullDriveLanguageTranslationsProvider());
+            // Starts with an empty config of the component's own kind and null translation and
+            // translation-file services, so these members are set before any real service is
+            // assigned.
+            Config = CreateConfig();
+            DriveLanguageTranslationsProvider = new NullDriveLanguageTranslationsProvider();
 
             configDefaultTranslationFile = new NullConfigpkgTranslationService();
 
-            // Each mapping reads and writes the same property of the current Control. The lambdas
-            // read Control only when the mapper runs them, so they follow any later change of the
-            // control.
-            Mapper.RegisterMapping<Point>(() => Control.Location, () => Control.Location);
+            // Each mapping writes a property of the current Control from the config (the text
+            // keeps the control's own). The lambdas read Control only when the mapper runs them,
+            // so they follow any later change of the control.
+            Mapper.RegisterMapping<Point>(() => Control.Location, GetLocation);
             Mapper.RegisterMapping<string>(() => Control.Text, () => Control.Text);
-            Mapper.RegisterMapping<Padding>(() => Control.Margin, () => Control.Margin);
-            Mapper.RegisterMapping<DockStyle>(() => Control.Dock, () => Control.Dock);
-            Mapper.RegisterMapping<AnchorStyles>(() => Control.Anchor, () => Control.Anchor);
-            Mapper.RegisterMapping<int>(() => Control.Width, () => Control.Width);
-            Mapper.RegisterMapping<int>(() => Control.Height, () => Control.Height);
+            Mapper.RegisterMapping<Padding>(() => Control.Margin, Get_Padding);
+            Mapper.RegisterMapping<DockStyle>(() => Control.Dock, Get_ConfigDock);
+            Mapper.RegisterMapping<AnchorStyles>(() => Control.Anchor, Get_ConfigAnchor);
+            Mapper.RegisterMapping<int>(() => Control.Width, Get_ContextualDisplayWidth);
+            Mapper.RegisterMapping<int>(() => Control.Height, Get_ContextualDisplayHeight);
+        }
+
+        /// <summary>
+        /// Child controls are enabled only with their parent, so they follow its change.
+        /// </summary>
+        private void _EnabledChanged(object sender, EventArgs e)
+        {
+            ChildComponents?.ForEach(c => (c as WizardComponent)?.disableIfNotAlwaysEnable());
         }
 
         /// <summary>
@@ -187,10 +198,9 @@ namespace DRAVEVIO.DriveStartup.Components
         [Browsable(false)]
         public virtual int Column
         {
-            // Column is stored on the control, not on the component, so it needs Control to be
-            // set.
-            get => Control.Column;
-            set => Control.Column = value;
+            // Column is stored in the config.
+            get => Config.Column;
+            set => Config.Column = value;
         }
 
         /// <summary>
@@ -198,9 +208,9 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         public virtual string Comment
         {
-            // Comment is stored on the control, so reading or writing it needs Control to be set.
-            set => Control.Comment = value;
-            get => Control.Comment;
+            // Comment is stored in the config.
+            set => Config.Comment = value;
+            get => Config.Comment;
         }
 
         /// <summary>
@@ -217,7 +227,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 // instance again leaves exactly one subscription.
                 if (_config != null)
                 {
-                    _config.PropertyChanged -= _config_onPropertyChanged;
+                    _config.PropertyChanged -= ConfigurationChanged;
                 }
 
                 _config = value;
@@ -226,7 +236,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 // subscription.
                 if (_config != null)
                 {
-                    _config.PropertyChanged += _config_onPropertyChanged;
+                    _config.PropertyChanged += ConfigurationChanged;
                 }
             }
         }

@@ -13,6 +13,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 using Core.Lib.Extensions;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 
 namespace DRAVEVIO.DriveStartup.Components
 {
@@ -31,7 +32,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                if (this.Config() == null)
+                if (Config == null)
                 {
                     throw new InvalidOperationException(
                         "Component has to be attached to a ConfigPkg before being able to get a the configuration item.");
@@ -40,25 +41,25 @@ namespace DRAVEVIO.DriveStartup.Components
                 // The null check above throws when no config is attached at all; an attached but
                 // unconfigured component instead yields null, so callers must handle both
                 // outcomes.
-                return !IsConfigured ? null : this.Config().ConfigurationItem;
+                return !IsConfigured || !IsDataBound ? null : Configuration[DataBinding];
             }
         }
 
         /// <summary>
         ///     The configpkg language enum of the currently selected language in the wizard
         /// </summary>
-        public virtual int CurrentConfigpkgLanguageEnum => Config().CurrentConfigpkgLanguageEnum;
+        public virtual int CurrentConfigpkgLanguageEnum => Config.CurrentConfigpkgLanguageEnum;
 
         /// <summary>
         ///     The drive language enum of the currently selected language for the wizard
         /// </summary>
-        public virtual int CurrentDriveLanguageEnum => Config().CurrentDriveLanguageEnum;
+        public virtual int CurrentDriveLanguageEnum => Config.CurrentDriveLanguageEnum;
 
         /// <summary>
         ///     Indicator if the component is connected to a digital connector.
         /// </summary>
         [Browsable(false)]
-        public virtual bool IsConnected => Connector != null;
+        public virtual bool IsConnected => Context != null;
 
         /// <summary>
         ///     Indicator if the component's controls are created.
@@ -69,21 +70,34 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <summary>
         ///     Indicator if data has been assigned to the component.
         /// </summary>
-        public virtual bool IsDataBound => !string.IsNullOrEmpty(DataPath);
+        public virtual bool IsDataBound => !string.IsNullOrEmpty(DataBinding);
 
         /// <summary>
         ///     Indicator if component currently is in the design mode.
         /// </summary>
         public virtual bool IsDesignMode
         {
-            get => PQqKCCrCGM;
-            set => PQqKCCrCGM = value;
+            get => _isInDesignerMode;
+            set => SetIsDesignMode(value);
         }
+
+        /// <summary>
+        ///     Indicator if the component has been given its configuration (see <see cref="Connect" />).
+        /// </summary>
+        private bool IsConfigured => Configuration != null;
+
+        private bool phyeXG71uo;
+
+        /// <summary>
+        ///     Set while the component is displayed or loaded, so that the value set meanwhile raises no
+        ///     <see cref="ValueChanged" />.
+        /// </summary>
+        private bool wZAKp2PZJa;
 
         /// <summary>
         ///     Indicator if currently bound to a drive.
         /// </summary>
-        public virtual bool IsDriveBound => DataPath.IsDrivePath();
+        public virtual bool IsDriveBound => ParameterAddress.IsValid(DataBinding);
 
         /// <summary>
         ///     Indicator if the component is displayed.
@@ -101,16 +115,16 @@ namespace DRAVEVIO.DriveStartup.Components
         [Browsable(false)]
         public virtual int Row
         {
-            get => Config().Row;
-            set => Config().Row = value;
+            get => Config.Row;
+            set => Config.Row = value;
         }
 
         /// <summary>
         ///     Manager for this component. This is only used for components added dynamically through
         ///     <see cref="WizardComponentCollection.AddControl" />.
         /// </summary>
-        protected internal virtual IComponentScope<IWizardComponent> ComponentManager { get => ooAe4Bwqmp;
-            set => ooAe4Bwqmp = value; }
+        protected internal virtual IComponentScope<IWizardComponent> ComponentManager { get => _scope;
+            set => _scope = value; }
 
         /// <summary>
         ///     Indicator of whether component should have its value cleared after Disconnect
@@ -136,7 +150,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <returns>Success of the translation configuration</returns>
         public virtual bool AddOrUpdateTranslation(string translation, string translationId, string languageId, bool ifTranslated)
         {
-            return TransHelpers.AddOrUpdateTranslation(Config(), this, translation, translationId, languageId, ifTranslated);
+            return Config.AddOrUpdateTranslation(this, translation, translationId, languageId, ifTranslated);
         }
 
         /// <summary>
@@ -151,12 +165,12 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // The config is cloned rather than shared, so edits to the clone's config do not
             // affect this instance.
-            clone.SetConfig((IComponentConfig) Config().Clone());
+            clone.Config = (IComponentConfig) Config.Clone();
             clone.IsDesignMode = IsDesignMode;
 
             // Each element is cloned individually so the two components never share entries in
             // this list.
-            clone.K1OKSq0DA4.AddRange(K1OKSq0DA4.Select(x => x.Clone()));
+            clone._children.AddRange(_children.Select(x => x.Clone()));
 
             return clone;
         }
@@ -180,10 +194,9 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </returns>
         public virtual bool IsWritingToProject()
         {
-            // Both conditions must hold: the data path must be writable and the mode must be
-            // Backup or Offline; Online mode never writes to the project.
-            return DataPath.IsWritablePath() && (ControlMode == ControlMode.Backup
-                            || ControlMode == ControlMode.Offline);
+            // Both conditions must hold: the data path must be bound to the project rather than to
+            // a drive parameter, and the mode must be Write; read modes never write to the project.
+            return IsDataBound && !IsDriveBound && Mode == ControlMode.Write;
         }
 
         /// <summary>
@@ -195,7 +208,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // Returns true only when the component is required and also has a value; an optional
             // component always yields false.
-            return Required && IsFilledIn();
+            return ValueRequired && IsFilledIn();
         }
 
         /// <summary>
@@ -204,7 +217,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <returns>Text representation of the component.</returns>
         public override string ToString()
         {
-            return $"{GetType().Name} : Connector: {Connector?.Name} : IsConfigured: {IsConfigured}";
+            return $"{GetType().Name} : Connector: {Context} : IsConfigured: {IsConfigured}";
         }
 
         /// <summary>
@@ -255,7 +268,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         protected virtual void InitializeFromConfig()
         {
-            Mapper.SetValues(Control, Config());
+            Mapper.Mapp(Control, Config);
         }
 
         /// <summary>
@@ -304,9 +317,9 @@ namespace DRAVEVIO.DriveStartup.Components
         protected virtual void OnEnabledChanged(EventArgs e)
         {
             // The helper runs only on a transition to disabled, before listeners are notified.
-            if (!IsEnabled)
+            if (!Enabled)
             {
-                qsbKhwyrrV();
+                ApplyControlMode();
             }
 
             OnEnabledChanged();
@@ -318,7 +331,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <param name="component">The added component.</param>
         public virtual void ChildComponentAdded(IWizardComponent component)
         {
-            this.AcceptScopeFor(component);
+            OnChildComponentAdded(component);
         }
 
         /// <summary>
@@ -336,7 +349,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // wizard actions.
             if (!IsDesignMode)
             {
-                VxsKkwseYH(OnValueChangeActions);
+                Evaluate(OnValueChangeActions);
             }
 
             // Actions above still run when this flag is set; only the public event is suppressed.
@@ -345,7 +358,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 return;
             }
 
-            WIxKVxvnOe?.Invoke(this, e);
+            ValueChanged?.Invoke(this, e);
         }
 
         /// <summary>
@@ -354,9 +367,9 @@ namespace DRAVEVIO.DriveStartup.Components
         protected virtual void OnVisibleChanged(EventArgs e)
         {
             // The helper runs only for components that are not required, on any visibility change.
-            if (!Required)
+            if (!ValueRequired)
             {
-                qsbKhwyrrV();
+                ApplyControlMode();
             }
 
             OnVisibleChanged();
@@ -375,9 +388,9 @@ namespace DRAVEVIO.DriveStartup.Components
                 return;
             }
 
-            if (Parent != null)
+            if (ParentComponent != null)
             {
-                Parent.PrepareEvaluation(evaluator);
+                ParentComponent.PrepareEvaluation(evaluator);
             }
         }
 
@@ -410,7 +423,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // All conditions are evaluated before combining, because Select is consumed fully by
             // All only until the first false; evaluation therefore stops at the first failing
             // condition.
-            return conditions.Select(YFiKJk1Xq4).All(x => x);
+            return conditions.Select(EvaluateCondition).All(x => x);
         }
 
         /// <summary>
@@ -418,7 +431,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         private void Wireup()
         {
-            Controller.SetControlMode(this);
+            ApplyControlMode();
         }
 
         /// <summary>
@@ -428,15 +441,14 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <param name="e"><see cref="EventArgs" /> instance.</param>
         private void Controller_ControlModeChanged(object c, EventArgs e)
         {
-            var mode = ((IWizardComponent)c).ControlMode;
-            // Online and Offline modes are filtered out here; only the remaining modes are
-            // forwarded to OnControlModeChanged.
-            if (mode == ControlMode.Online || mode == ControlMode.Offline)
+            var mode = ((IWizardComponent)c).Mode;
+            // Read and Write modes are filtered out here; only the remaining modes are applied.
+            if (mode == ControlMode.Read || mode == ControlMode.Write)
             {
                 return;
             }
 
-            OnControlModeChanged(e);
+            ApplyControlMode();
         }
 
         /// <summary>
@@ -448,17 +460,17 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // Display updates are applied only while the component is shown, but mapped properties
             // are updated below regardless of display state.
-            if (IsDisplayed && !bUWKPREqBp(e))
+            if (IsDisplayed && !MapConfigProperty(e))
             {
                 if (e.PropertyName.Equals("ChildComponentActive"))
                 {
-                    UpdateChildComponents();
+                    DisplaySubComponents();
                 }
                 else
                 {
                     // The refresh is marshalled onto the GUI thread, since the property change may
                     // be raised from another thread.
-                    Control.BeginInvokeOnGui(JwLK7mHiyN);
+                    Control.BeginInvokeOnGui(ResizeWizardComponent);
                 }
             }
 
@@ -471,7 +483,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <param name="c">object instance within the control</param>
         private void UpdateMappedProperties(PropertyChangedEventArgs c)
         {
-            if (Config() == null)
+            if (Config == null)
             {
                 return;
             }
@@ -483,23 +495,23 @@ namespace DRAVEVIO.DriveStartup.Components
                 return;
             }
 
-            var propDescriptor = TypeDescriptor.GetProperties(Config()).Find(c.PropertyName, true);
+            var propDescriptor = TypeDescriptor.GetProperties(Config).Find(c.PropertyName, true);
             if (propDescriptor == null)
             {
                 return;
             }
 
-            var value = propDescriptor.GetValue(Config());
+            var value = propDescriptor.GetValue(Config);
             if (c.PropertyName == "<translated property>")
             {
-                IQFKHI5lg8.GetTranslation(this);
+                configDefaultTranslationFile.RenameTranslationsForComponent(this);
             }
 
             // Translations are updated for every property change, not only for the translated
             // property handled above.
-            TransHelpers.UpdateTranslation(Config(), this, c.PropertyName, "<translation id>", false);
+            Config.AddOrUpdateTranslation(this, c.PropertyName, "<translation id>", false);
             // Update the translations
-            IQFKHI5lg8.AddTranslations((IList<ITranslationEntry>)Config().ConfigpkgTranslations);
+            configDefaultTranslationFile.AddTranslations(Config.ConfigpkgTranslations);
 
             if (!IsDisplayed)
             {
@@ -524,7 +536,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         private void OnEnabledChanged()
         {
-            DcBKtGmWSo?.Invoke(this, EventArgs.Empty);
+            EnabledChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -532,7 +544,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         private void OnVisibleChanged()
         {
-            fP1KzLTnk3?.Invoke(this, EventArgs.Empty);
+            VisbleChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -542,7 +554,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <param name="e">Event Arguments</param>
         private void OnClicked(object c, EventArgs e)
         {
-            VxsKkwseYH(OnClickActions);
+            Evaluate(OnClickActions);
         }
     }
 }

@@ -24,13 +24,25 @@ namespace DRAVEVIO.DriveStartup.Components
     {
         private bool _enabled;
 
+        /// <summary>
+        /// Texts of this class (its resource entries are not in the tree).
+        /// </summary>
+        private static class Resources
+        {
+            internal const string ProvideValueGreaterThanZeroForColumnSpan = "Provide a value greater than zero for the column span.";
+            internal const string ProvideValueGreaterThanZeroForRowSpan = "Provide a value greater than zero for the row span.";
+            internal const string ExceptionElementNull = "value";
+            internal const string PleaseSelect = "Please select";
+            internal const string NothingSelected = "Nothing selected";
+        }
+
 
         private void ApplyControlMode()
         {
             // A forced value from configuration is only pushed in design mode and only for
-            // ControlMode.ForceSet; every other case leaves the control's value untouched.
-            if (this.IsDesignMode() && Mode == ControlMode.ForceSet)
-                SetValue(GetConfigValue());
+            // ControlMode.Write; every other case leaves the control's value untouched.
+            if (IsDesignMode && Mode == ControlMode.Write)
+                Value = GetConfigValue();
         }
 
         private void Evaluate(IEnumerable<IAction> actions)
@@ -47,12 +59,12 @@ namespace DRAVEVIO.DriveStartup.Components
 
             this.PrepareEvaluation(ExpressionEvalutor);
 
-            actions.ForEach(action => action.Execute(ExpressionEvalutor));
+            actions.ForEach(action => action.Run(ExpressionEvalutor));
         }
 
         private bool MapConfigProperty(PropertyChangedEventArgs e)
         {
-            return Mapper.MapProperty(e.PropertyName, Control, Config);
+            return Mapper.Mapp(e.PropertyName, Control, Config);
         }
 
         [Browsable(false)]
@@ -60,7 +72,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return this.K1OKSq0DA4;
+                return _children;
             }
         }
 
@@ -69,7 +81,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.PropertyPane.Columnspan;
+                return Config.ColumnSpan;
             }
             set
             {
@@ -80,33 +92,33 @@ namespace DRAVEVIO.DriveStartup.Components
                 else if (value == 1)
                     return;
 
-                Config.PropertyPane.Columnspan = value;
+                Config.ColumnSpan = value;
             }
         }
 
         [Browsable(false)]
         public virtual IWizardContext Context
         {
-            get { return WtseK4Jfhi; }
-            set { WtseK4Jfhi = value; }
+            get { return _wizardContext; }
+            set { _wizardContext = value; }
         }
 
         [Browsable(false)]
         public virtual Control Control
         {
-            get { return RyXeeedqdh; }
-            protected set { RyXeeedqdh = value; }
+            get { return _control; }
+            protected set { _control = value; }
         }
 
         public virtual string DataBinding
         {
             get
             {
-                return Config.Mapping.DataBinding;
+                return Config.DataBinding;
             }
             protected internal set
             {
-                Config.Mapping.DataBinding = value;
+                Config.DataBinding = value;
             }
         }
 
@@ -114,11 +126,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.Mapping.DefaultValue;
+                return Config.DefaultValue;
             }
             set
             {
-                Config.Mapping.DefaultValue = value;
+                Config.DefaultValue = value;
             }
         }
 
@@ -126,11 +138,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.Common.Description;
+                return Config.Description;
             }
             set
             {
-                Config.Common.Description = value;
+                Config.Description = value;
             }
         }
 
@@ -138,11 +150,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.Common.DisplayName;
+                return Config.DisplayName;
             }
             set
             {
-                Config.Common.DisplayName = value;
+                Config.DisplayName = value;
             }
         }
 
@@ -160,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 if (_enabled != value)
                 {
                     _enabled = value;
-                    OnEnabledStatusChanged(value);
+                    disableIfNotAlwaysEnable();
 
                     OnEnabledChanged(EventArgs.Empty);
                 }
@@ -172,11 +184,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.UniqeName;
+                return Config.Id;
             }
             set
             {
-                Config.UniqeName = value;
+                Config.Id = value;
             }
         }
 
@@ -184,11 +196,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.Common.ControlMode;
+                return Config.Mode;
             }
             set
             {
-                Config.Common.ControlMode = value;
+                Config.Mode = value;
             }
         }
 
@@ -197,14 +209,13 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                // A non-empty GUID means the text comes from the translation table; Guid.Empty
-                // falls back to the plain default value. The same rule applies to the description
-                // and display name.
-                return (Config.DefaultValueGuid != Guid.Empty) ? this.GetLabelStringFromTranslation(Config.DefaultValueGuid) : Config.Mapping.DefaultValue;
+                // The config gives the translated text, or the plain one where no translation
+                // stands. The same rule applies to the description and display name.
+                return Config.TranslatedDefaultValue;
             }
             set
             {
-                this.SetTranslatedValueTo(Config.DefaultValueGuid, value, Config.ConfigpkgTranslations);
+                Config.UpdateTranslatedDefaultValue(value, this);
             }
         }
 
@@ -213,11 +224,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return (Config.DescriptionGuid != Guid.Empty) ? this.GetLabelStringFromTranslation(Config.DescriptionGuid) : Config.Common.Description;
+                return Config.TranslatedDescription;
             }
             set
             {
-                this.SetTranslatedValueTo(Config.DescriptionGuid, value, Config.ConfigpkgTranslations);
+                Config.UpdateTranslatedDescription(value, this);
             }
         }
 
@@ -226,11 +237,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return (Config.DisplayNameGuid != Guid.Empty) ? this.GetLabelStringFromTranslation(Config.DisplayNameGuid) : Config.Common.DisplayName;
+                return Config.TranslatedDisplayName;
             }
             set
             {
-                this.SetTranslatedValueTo(Config.DisplayNameGuid, value, Config.ConfigpkgTranslations);
+                Config.UpdateTranslatedDisplayName(value, this);
             }
         }
 
@@ -250,22 +261,22 @@ namespace DRAVEVIO.DriveStartup.Components
         [Browsable(false)]
         public virtual IPackage Package
         {
-            get { return Q2weARZTqy; }
-            set { Q2weARZTqy = value; }
+            get { return _package; }
+            set { _package = value; }
         }
 
         [Browsable(false)]
         public virtual IWizardComponent ParentComponent
         {
-            get { return a87emaRH8W; }
-            set { a87emaRH8W = value; }
+            get { return _parentComponent; }
+            set { _parentComponent = value; }
         }
 
         [Browsable(false)]
         public virtual IWizardStep ParentStep
         {
-            get { return D5He8PH1bf; }
-            set { D5He8PH1bf = value; }
+            get { return _wizardStep; }
+            set { _wizardStep = value; }
         }
 
         [Browsable(false)]
@@ -273,7 +284,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.PropertyPane.Rowspan;
+                return Config.RowSpan;
             }
             set
             {
@@ -284,7 +295,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 else if (value == 1)
                     return;
 
-                Config.PropertyPane.Rowspan = value;
+                Config.RowSpan = value;
             }
         }
 
@@ -295,7 +306,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // A null formatted string becomes an empty string, so callers always get a non-null
             // text to place in the control.
-            return (value.FormattedStringWithoutUnits != null) ? value.FormattedStringWithoutUnits : string.Empty;
+            return (value.Value != null) ? value.Value : string.Empty;
         }
 
         protected virtual string GetConfigValue()
@@ -305,7 +316,7 @@ namespace DRAVEVIO.DriveStartup.Components
             if (ConfigurationItem != null)
                 return ConfigurationItem.Value;
             else if (Config != null)
-                return Config.Mapping.DefaultValue;
+                return Config.DefaultValue;
             return string.Empty;
         }
 
@@ -315,7 +326,7 @@ namespace DRAVEVIO.DriveStartup.Components
             if (item == null)
                 return;
 
-            SetValue(item.Value);
+            Value = item.Value;
         }
 
         public virtual ConfigurationItemValueType ValueType
@@ -332,11 +343,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.Validation.ValueRequired;
+                return Config.ValueRequired;
             }
             set
             {
-                Config.Validation.ValueRequired = value;
+                Config.ValueRequired = value;
             }
         }
 
@@ -353,7 +364,8 @@ namespace DRAVEVIO.DriveStartup.Components
                 if (_visible != value)
                 {
                     _visible = value;
-                    OnVisibleStatusChanged(value);
+                    if (Control != null)
+                        Control.Visible = value;
 
                     OnVisibleChanged(EventArgs.Empty);
                 }
@@ -364,11 +376,11 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             get
             {
-                return Config.Mapping.WriteDefault;
+                return Config.WriteDefault;
             }
             set
             {
-                Config.Mapping.WriteDefault = value;
+                Config.WriteDefault = value;
             }
         }
 
@@ -393,15 +405,18 @@ namespace DRAVEVIO.DriveStartup.Components
 
         public virtual string TranslatedValueMeaningBuilder(string val)
         {
-            return this.GetStringTranslationByProperty(val);
+            return ValueMeaningBuilder(val);
         }
 
         protected internal virtual void OnChildComponentAdded(IWizardComponent component)
         {
             // Removing the handler before adding it keeps exactly one subscription when the same
             // child is added more than once.
-            component.DestroyedEvent -= RegisterChildComponentHandler;
-            component.DestroyedEvent += RegisterChildComponentHandler;
+            if (component is WizardComponent child)
+            {
+                child.DestroyedEvent -= RegisterChildComponentHandler;
+                child.DestroyedEvent += RegisterChildComponentHandler;
+            }
 
             component.ParentComponent = this;
 
@@ -411,11 +426,23 @@ namespace DRAVEVIO.DriveStartup.Components
                 component.ParentStep = this.ParentStep;
         }
 
+        /// <summary>
+        /// Raised by <see cref="Dispose"/> before the component's links are cleared.
+        /// </summary>
+        public event EventHandler DestroyedEvent;
+
+        protected virtual void OnDestroyed() => DestroyedEvent?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>
+        /// A destroyed child leaves the component scope.
+        /// </summary>
+        private void RegisterChildComponentHandler(object sender, EventArgs e) => ComponentManager?.UnRegisterComponent((IWizardComponent)sender);
+
         public virtual bool IsDestroyed
         {
             get
             {
-                if (Wq8KiMYBq8 != null)
+                if (_configuration != null)
                     return false;
 
                 if (this.Context != null)
@@ -433,13 +460,13 @@ namespace DRAVEVIO.DriveStartup.Components
                 if (this.ParentComponent != null)
                     return false;
 
-                if (K1OKSq0DA4 != null)
+                if (_children != null)
                     return false;
 
                 // Every link must already be null and the config must be the shared Empty
                 // instance; Dispose sets the config to Empty rather than null, so a null config
                 // does not count as destroyed.
-                return LAQKG9nf9w == ComponentConfig.Empty;
+                return _config == ComponentConfig.Empty;
             }
         }
 
@@ -449,9 +476,9 @@ namespace DRAVEVIO.DriveStartup.Components
             // can still read this component's parent, step and config before they are cleared.
             OnDestroyed();
 
-            if ((K1OKSq0DA4 != null))
+            if ((_children != null))
             {
-                foreach (var childComponent in K1OKSq0DA4)
+                foreach (var childComponent in _children)
                 {
                     if (childComponent == null)
                         continue;
@@ -460,50 +487,49 @@ namespace DRAVEVIO.DriveStartup.Components
                     childComponent.Dispose();
                 }
 
-                this.K1OKSq0DA4.Clear();
+                this._children.Clear();
             }
 
             // Children are disposed and the list cleared before the list reference is nulled, so
             // each child runs its own teardown while this component is still fully linked;
             // ComponentManager is nulled later, so it must still be set here or the unregister
             // call throws.
-            this.K1OKSq0DA4 = null;
+            this._children = null;
 
-            if (LAQKG9nf9w != null)
+            if (_config != null)
             {
                 // The change handler is detached before the nested config is disposed, so
                 // disposing it cannot call back into OnConfigChanged on a half-torn-down
                 // component.
-                LAQKG9nf9w.PropertyChanged -= OnConfigChanged;
+                _config.PropertyChanged -= ConfigurationChanged;
 
-                LAQKG9nf9w.DisposeNestIfCan();
+                _config.Destroy();
             }
 
             // The config becomes the shared Empty instance rather than null, which is what
             // IsDestroyed checks for.
-            LAQKG9nf9w = ComponentConfig.Empty;
+            _config = ComponentConfig.Empty;
 
-            dUKK5MGG6H.Clear();
+            _dynamicProperties.Clear();
 
             this.Control = null;
             this.Context = null;
 
-            // Mapper is disposed here but is not cleared, so the same instance must not be used
-            // again after Dispose.
-            this.Mapper.Dispose();
+            // Mapper is cleared here, so the same instance maps nothing after Dispose.
+            this.Mapper.Clear();
 
-            DcBKtGmWSo = null;
-            WIxKVxvnOe = null;
-            LuoKgNvbOr = null;
-            fP1KzLTnk3 = null;
+            EnabledChanged = null;
+            ValueChanged = null;
+            TranslatedTextsChanged = null;
+            VisbleChanged = null;
 
             ComponentManager = null;
-            IQFKHI5lg8 = null;
+            configDefaultTranslationFile = null;
 
             this.Package = null;
             this.ParentComponent = null;
 
-            Wq8KiMYBq8 = null;
+            _configuration = null;
 
             this.ParentStep = null;
 

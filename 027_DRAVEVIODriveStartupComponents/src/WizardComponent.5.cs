@@ -27,41 +27,41 @@ namespace DRAVEVIO.DriveStartup.Components
 
             m_loggerManager = context.Resolve<IDSLoggerManager>();
 
-            if (Configuration != null)
-                Configuration.LoggerManager = m_loggerManager;
+            if (Config != null)
+                Config.LoggerManager = m_loggerManager;
 
             ComponentManager = context.Resolve<IComponentScope<IWizardComponent>>();
             var config = context.Resolve<IConfigurationManager>();
 
-            Configuration = config.GetComponentConfiguration(this);
-            IQFKHI5lg8 = context.Resolve<IConfigpkgTranslationService>();
+            Configuration = config.GetConfiguration(this);
+            configDefaultTranslationFile = context.Resolve<IConfigpkgTranslationService>();
 
-            // Package and Device may already be set; they are resolved only when missing.
+            // Package may already be set; it is resolved only when missing.
             if (Package == null)
                 Package = context.Resolve<IPackage>();
 
             if (Package == null)
             {
-                // A missing Package or Device is logged before throwing, so Connect fails before
+                // A missing Package or expression evaluator is logged before throwing, so Connect fails before
                 // any child is connected.
-                m_loggerManager.Error(nameof(Package));
+                m_loggerManager.LogError(nameof(Package));
                 throw new Exception(nameof(Package));
             }
 
-            if (Device == null)
-                Device = Package.Device;
+            if (ExpressionEvalutor == null)
+                ExpressionEvalutor = Package.ExpressionEvaluator;
 
-            if (Device == null)
+            if (ExpressionEvalutor == null)
             {
-                m_loggerManager.Error(nameof(Device));
-                throw new Exception(nameof(Device));
+                m_loggerManager.LogError(nameof(ExpressionEvalutor));
+                throw new Exception(nameof(ExpressionEvalutor));
             }
 
             var configpkgLanguageService = context.Resolve<IConfigpkgLanguageService>();
             var driveLanguageService = context.Resolve<IDriveLanguageService>();
-            // The language ids are stored as int on the configuration.
-            Configuration.ConfigpkgLanguageId = (int)configpkgLanguageService.CurrentLanguage.Id;
-            Configuration.DriveLanguageId = (int)driveLanguageService.CurrentLanguage.Id;
+            // The languages are handed to the config as int.
+            Config.OnConfigpkgLanguageChanged((int)configpkgLanguageService.GetCurrentWorkingConfigpkgLanguage().ConfigpkgLanguageEnum);
+            Config.OnDriveLanguageChanged((int)driveLanguageService.GetDriveDefaultLanguage().DriveLanguageEnum);
 
             // Each child is registered with the component scope before it connects with the same
             // context.
@@ -84,22 +84,22 @@ namespace DRAVEVIO.DriveStartup.Components
             // This flag is true only while Display runs.
             wZAKp2PZJa = true;
 
-            CreateControl();
+            CreateControlInternal();
             RunOnDisplayActions();
-            UpdateControl();
+            InitializeControl();
 
             if (ParentComponent != null)
             {
-                AttachToParent();
+                ParentComponent.AddControl(this);
             }
 
-            // Called once with a null property name before any subscription, so the component
-            // matches the current value even when change tracking is off.
-            OnConfigurationChanged(ConfigurationItem, null);
+            // Called once before any subscription, so the component matches the current value
+            // even when change tracking is off.
+            DRAVEVIO.WizardEngine.Api.Steps.Extensions.UpdateValue(this, Configuration, Control);
 
-            if (ComponentSettings.TrackConfigurationChanges)
+            if (_trackWizardStepVariableReferences)
             {
-                ConfigurationItem.PropertyChanged += OnConfigurationChanged;
+                Configuration.ConfigurationChanged += OnConfigurationChanged;
             }
 
             // IsDisplayed is set before the event handlers are attached and the control is shown.
@@ -107,7 +107,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             AttachToEvents();
             RefreshTranslatedTexts();
-            ShowControl();
+            Control.Show();
 
             wZAKp2PZJa = false;
         }
@@ -116,30 +116,28 @@ namespace DRAVEVIO.DriveStartup.Components
         public virtual void Hide()
         {
             // Hide can be called more than once; later calls do nothing.
-            if (IsHidden)
+            if (!IsDisplayed)
                 return;
 
             IsDisplayed = false;
 
             // Removing a handler that was never added is a no-op, so this is harmless when
             // tracking was off.
-            ConfigurationItem.PropertyChanged -= OnConfigurationChanged;
+            Configuration.ConfigurationChanged -= OnConfigurationChanged;
 
-            OnBeforeHide();
-            ResetDisplayState();
+            executeOnHideActionsIfNecessary();
+            removeComponentTypeDescriptionProvider();
 
             // Children are hidden before the parent's control is disposed.
             ChildComponents.ForEach(x => x.Hide());
 
-            OnAfterHide();
-
-            if (HasControl)
+            if (IsControlCreated)
             {
                 DetachFromEvents();
-                GetControl().Dispose();
-                // Clearing the reference makes HasControl false, so the next Display builds a new
-                // control.
-                SetControl(null);
+                Control.Dispose();
+                // Clearing the reference makes IsControlCreated false, so the next Display builds
+                // a new control.
+                Control = null;
             }
         }
 
@@ -149,7 +147,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             ExecutePythonMethods();
 
-            if (IsDisabledInHelmUser)
+            if (_isReadOnly)
                 return;
 
             UpdateDynamicProperties();
@@ -165,10 +163,9 @@ namespace DRAVEVIO.DriveStartup.Components
                 }
             }
 
-            // Pending changes are cleared only after this component and its displayed children
-            // have refreshed, so each change is consumed by one pass. The early return above skips
-            // this, so changes are kept while disabled in the Helm user mode.
-            Configuration.PendingChanges.Clear();
+            // The config's refresh callback runs only after this component and its displayed
+            // children have refreshed. The early return above skips it while read-only.
+            Config.OnRefresh?.Invoke();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -196,9 +193,9 @@ namespace DRAVEVIO.DriveStartup.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void RefreshTranslatedTexts()
         {
-            if (GetControl() != null)
+            if (Control != null)
             {
-                GetControl().Text = DisplayText;
+                Control.Text = TranslatedDisplayName;
             }
         }
 
@@ -206,9 +203,9 @@ namespace DRAVEVIO.DriveStartup.Components
         public virtual void RunDisplayConditions()
         {
             // When there are no display conditions, visibility is left as it is.
-            if (!IsDisabledInHelmUser && System.Linq.Enumerable.Any(DisplayConditions))
+            if (!_isReadOnly && System.Linq.Enumerable.Any(DisplayConditions))
             {
-                SetVisible(RunConditions(DisplayConditions));
+                Visible = RunConditions(DisplayConditions);
             }
         }
 
@@ -216,23 +213,23 @@ namespace DRAVEVIO.DriveStartup.Components
         public virtual void RunEnableConditions()
         {
             // When there are no enable conditions, the enabled state is left as it is.
-            if (!IsDisabledInHelmUser && System.Linq.Enumerable.Any(EnableConditions))
+            if (!_isReadOnly && System.Linq.Enumerable.Any(EnableConditions))
             {
-                SetEnabled(RunConditions(EnableConditions));
+                Enabled = RunConditions(EnableConditions);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual ConfigurationItem SaveValueAndCheckMode()
         {
-            var configItem = GetConfigurationItem();
+            var configItem = ConfigurationItem;
 
-            // The item is marked for commit with an Ok status only in PCTool mode; in other modes
-            // it is returned unchanged.
-            if (configItem != null && GetControlMode() == ControlMode.PCTool)
+            // The item is marked as still to be downloaded only in Write mode; in other modes it
+            // is returned unchanged.
+            if (configItem != null && Mode == ControlMode.Write)
             {
-                configItem.CommitOnApply = true;
-                configItem.Status = ConfigurationItemStatus.Ok;
+                configItem.Downloaded = false;
+                configItem.Status = ConfigurationItemStatus.NotDownloaded;
             }
 
             return configItem;
@@ -242,34 +239,34 @@ namespace DRAVEVIO.DriveStartup.Components
         public virtual bool RunOnApplyActions()
         {
             SaveValueAndCheckMode();
-            RunActions(OnApplyActions);
+            Evaluate(OnApplyActions);
             // This always reports success; failures inside the actions are not reflected here.
             return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public virtual void RunOnDisplayActions() { if (!IsDisabledInHelmUser) RunActions(OnDisplayActions); }
+        public virtual void RunOnDisplayActions() { if (!_isReadOnly) Evaluate(OnDisplayActions); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public virtual void RunOnInitializeActions() { if (!IsDisabledInHelmUser) RunActions(OnInitializeActions); }
+        public virtual void RunOnInitializeActions() { if (!_isReadOnly) Evaluate(OnInitializeActions); }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void UpdateDynamicProperties()
         {
-            if (IsDisabledInHelmUser)
+            if (_isReadOnly)
                 return;
 
             // A value set in the configuration overrides the component's default enabled and
             // visible state.
-            SetEnabled(Configuration.enabled.Value.HasValue ? Configuration.enabled.Value.Value : Ja1KdcrrxT);
-            SetVisible(Configuration.visible.Value.HasValue ? Configuration.visible.Value.Value : U8PKLZ3iUe);
+            Enabled = Config.enabled.Value.HasValue ? Config.enabled.Value.Value : _enabled;
+            Visible = Config.visible.Value.HasValue ? Config.visible.Value.Value : _visible;
 
-            // Dynamic properties are read only from a connected device and only when some are
+            // Dynamic properties are evaluated only with a live evaluator and only when some are
             // defined.
-            if (Device != null && !Device.IsDisconnected && System.Linq.Enumerable.Any(dUKK5MGG6H))
+            if (ExpressionEvalutor != null && !ExpressionEvalutor.IsDisposed && System.Linq.Enumerable.Any(_dynamicProperties))
             {
-                PrepareDynamicProperties(Device);
-                dUKK5MGG6H.Values.ForEach(UpdateDynamicProperty);
+                PrepareEvaluation(ExpressionEvalutor);
+                _dynamicProperties.Values.ForEach(UpdateDynamicProperty);
             }
         }
 
@@ -284,31 +281,38 @@ namespace DRAVEVIO.DriveStartup.Components
             {
                 // Removing the handler before adding it keeps exactly one subscription when
                 // Display runs more than once on the same control.
-                GetControl().Click -= OnControlClick;
-                GetControl().Click += OnControlClick;
+                Control.Click -= OnClicked;
+                Control.Click += OnClicked;
             }
 
-            if (IsDisabledInHelmUser)
+            if (_isReadOnly)
             {
                 // The same remove-then-add pattern stops the hover handlers from stacking up.
-                GetControl().MouseEnter -= OnControlMouseEnter;
-                GetControl().MouseLeave -= OnControlMouseLeave;
-                GetControl().MouseEnter += OnControlMouseEnter;
-                GetControl().MouseLeave += OnControlMouseLeave;
+                Control.MouseEnter -= OnControlMouseEnter;
+                Control.MouseLeave -= OnControlMouseLeave;
+                Control.MouseEnter += OnControlMouseEnter;
+                Control.MouseLeave += OnControlMouseLeave;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual System.Windows.Forms.Control CreateControlWithDefaults()
         {
-            CreateControl();
-            // The control takes the component's name before UpdateControl runs.
-            GetControl().Name = Name;
+            CreateControlInternal();
+            // The control takes the component's name before InitializeControl runs.
+            Control.Name = Identyfier;
 
-            UpdateControl();
+            InitializeControl();
 
-            return GetControl();
+            return Control;
         }
+
+        /// <summary>
+        /// A read-only component shows the not-allowed cursor while the mouse is over it.
+        /// </summary>
+        private void OnControlMouseEnter(object sender, EventArgs e) => Control.Cursor = Cursors.No;
+
+        private void OnControlMouseLeave(object sender, EventArgs e) => Control.Cursor = Cursors.Default;
 
         #endregion Methods (protected)
     }

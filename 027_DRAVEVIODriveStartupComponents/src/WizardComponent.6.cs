@@ -41,18 +41,18 @@ namespace DRAVEVIO.DriveStartup.Components
 		[Category("Conditions and Actions")]
 		public virtual List<IAction> OnValueChangeActions => Config.OnValueChangeActions;
 
-		protected internal virtual Dictionary<string, DynamicProperty> DynamicProperties => dUKK5MGG6H;
+		protected internal virtual Dictionary<string, DynamicProperty> DynamicProperties => _dynamicProperties;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual ConfigurationItemInfo CreateTranslatedConfigurationItemInfo()
 		{
-			// A missing Name, Wq8KiMYBq8 or ConfigurationItem, or a clone of the wrong type,
-			// yields null instead of an item.
-			if (string.IsNullOrEmpty(Name))
+			// A missing Identyfier, Configuration or ConfigurationItem, or a clone of the wrong
+			// type, yields null instead of an item.
+			if (string.IsNullOrEmpty(Identyfier))
 			{
 				return null;
 			}
-			if (Wq8KiMYBq8 == null)
+			if (Configuration == null)
 			{
 				return null;
 			}
@@ -60,15 +60,15 @@ namespace DRAVEVIO.DriveStartup.Components
 			{
 				return null;
 			}
-			// The clone is translated rather than ConfigurationItem itself, so the stored text
-			// stays untranslated.
+			// The clone is translated rather than ConfigurationItem itself, so the stored value
+			// meaning stays untranslated.
 			ConfigurationItem configurationItem = ConfigurationItem.Clone() as ConfigurationItem;
 			if (configurationItem == null)
 			{
 				return null;
 			}
-			configurationItem.Text = FindTranslationForText(configurationItem.Text);
-			return configurationItem.Cast<ConfigurationItemInfo>();
+			configurationItem.ValueMeaning = TranslatedValueMeaningBuilder(configurationItem.Value);
+			return ConfigurationItemInfo.Create(configurationItem);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -76,24 +76,38 @@ namespace DRAVEVIO.DriveStartup.Components
 		{
 			// The condition is set on this component first, then the flag is pushed to every
 			// child, whose own setters pass it further down.
-			SetIsDesignModeCondition();
+			_isInDesignerMode = value;
 			ChildComponents.ForEach(delegate (IWizardComponent c)
 			{
 				c.IsDesignMode = value;
 			});
 		}
 
+		private bool _isContainerTypeComponent;
+
+		/// <summary>
+		/// Tells whether the component holds other components; its children get the same flag.
+		/// </summary>
+		public virtual bool IsContainerTypeComponent
+		{
+			get => _isContainerTypeComponent;
+			set
+			{
+				_isContainerTypeComponent = value;
+				OnContainerTypeChanged(value);
+			}
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void OnContainerTypeChanged(bool value)
 		{
-			// The control may not exist yet, but children still receive the flag.
-			if (Control != null)
-			{
-				Control.IsUserCreated(value);
-			}
+			// Children receive the flag too.
 			ChildComponents.ForEach(delegate (IWizardComponent c)
 			{
-				c.IsContainerTypeComponent = value;
+				if (c is WizardComponent component)
+				{
+					component.IsContainerTypeComponent = value;
+				}
 			});
 		}
 
@@ -117,8 +131,8 @@ namespace DRAVEVIO.DriveStartup.Components
 				return;
 			}
 			// A relative offset is kept only when the parent is the designer's root control or the
-			// component's Parent is a DsTabPage. Any other parent clears it.
-			if (parent != rootControl && !(Parent is DsTabPage))
+			// component's ParentComponent is a DsTabPage. Any other parent clears it.
+			if (parent != rootControl && !(ParentComponent is DsTabPage))
 			{
 				Config.RelativeLocation = null;
 				return;
@@ -151,13 +165,13 @@ namespace DRAVEVIO.DriveStartup.Components
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void UpdateTranslatedText(string translatedText)
 		{
-			Config.SetText(translatedText, this);
+			Config.UpdateTranslatedDisplayName(translatedText, this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual string FetchTranslatedDefaultValue()
 		{
-			return (string)Config.Value;
+			return Config.FetchTranslatedDefaultValue();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -169,7 +183,7 @@ namespace DRAVEVIO.DriveStartup.Components
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual string FetchTranslatedDisplayName()
 		{
-			return (string)Config.Text;
+			return Config.FetchTranslatedDisplayName();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -187,37 +201,37 @@ namespace DRAVEVIO.DriveStartup.Components
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void UpdateTranslatedDefaultValue(string translatedText)
 		{
-			Config.SetValue(translatedText, this);
+			Config.UpdateTranslatedDefaultValue(translatedText, this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void UpdateTranslatedDescription(string translatedText)
 		{
-			Config.SetDescription(translatedText, this);
+			Config.UpdateTranslatedDescription(translatedText, this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void UpdateTranslatedDisplayName(string translatedText)
 		{
-			Config.SetText(translatedText, this);
+			Config.UpdateTranslatedDisplayName(translatedText, this);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Point GetLocation()
 		{
-			return GetValue(Control.Location, ConvertLocation(Config.Location));
+			return GetValue(Control.Location, GetParentOffset(Config.Location));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string Get_Guid()
 		{
-			return (string)Config.Guid;
+			return Config.Id;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private Padding Get_Padding()
 		{
-			return GetValue(Control.Padding, Config.Padding);
+			return GetValue(Control.Margin, Config.Margin);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -257,27 +271,27 @@ namespace DRAVEVIO.DriveStartup.Components
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool EvaluateCondition(ICondition c)
 		{
-			// Conditions, actions and dynamic properties are all evaluated against the same
-			// ScopeObject.
-			return c.EvaluateResult(ScopeObject);
+			// Conditions, actions and dynamic properties are all evaluated by the same
+			// ExpressionEvalutor.
+			return c.Evaluate(ExpressionEvalutor);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ResizeWizardComponent(Control c)
 		{
-			ResizeComponent();
+			InitializeFromConfig();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void PerformAction(IAction c)
 		{
-			c.PerformAction(ScopeObject);
+			c.Run(ExpressionEvalutor);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void UpdateDynamicProperty(DynamicProperty c)
 		{
-			c.UpdateProperty(ScopeObject);
+			c.Update(ExpressionEvalutor);
 		}
 	}
 }

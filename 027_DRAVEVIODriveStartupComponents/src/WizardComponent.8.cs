@@ -404,7 +404,7 @@ namespace DRAVEVIO.DriveStartup.Components
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void InvokeAction(object action)
 		{
-			((Action)action).Invoke();
+			((System.Action)action).Invoke();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

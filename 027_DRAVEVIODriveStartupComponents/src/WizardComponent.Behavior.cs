@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // The same conditions are used here as when attaching, so that only handlers that were
             // added are removed.
             if (this.OnClickActions.Any() && Control != null)
-                Control.Click -= Control_Click;
+                Control.Click -= OnClicked;
 
             if (this.HasBackPieceGraphics && Control != null)
             {
@@ -43,6 +43,21 @@ namespace DRAVEVIO.DriveStartup.Components
         void Control_SizeChanged(object sender, EventArgs e)
         {
             UpdateBackPieceGraphics();
+        }
+
+        void Control_LocationChanged(object sender, EventArgs e)
+        {
+            UpdateBackPieceGraphics();
+        }
+
+        /// <summary>
+        /// Components that draw a back piece behind their control say so and redraw it here when
+        /// the control moves or resizes; the base component draws none.
+        /// </summary>
+        protected virtual bool HasBackPieceGraphics => false;
+
+        protected virtual void UpdateBackPieceGraphics()
+        {
         }
 
         /// <summary>
@@ -59,9 +74,9 @@ namespace DRAVEVIO.DriveStartup.Components
         protected virtual IDriveLanguageTranslationsProvider DriveLanguageTranslationsProvider
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return (IDriveLanguageTranslationsProvider)Configuration.DriveLanguageTranslationsProvider; }
+            get { return Config.DriveLanguageTranslationsProvider; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { Configuration.DriveLanguageTranslationsProvider = value; }
+            set { Config.DriveLanguageTranslationsProvider = value; }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,7 +85,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // first remove any previously resigter type descriptor provider.
             removeComponentTypeDescriptionProvider();
             this.m_typeDescriptorProvider =
-                new GenericComponentControlTypeDescriptorProvider(TypeDescriptor.GetProvider(Control.GetType()), Configuration);
+                new GenericComponentControlTypeDescriptorProvider(TypeDescriptor.GetProvider(Control.GetType()), Config);
             TypeDescriptor.AddProvider(this.m_typeDescriptorProvider, Control);
         }
 
@@ -100,11 +115,11 @@ namespace DRAVEVIO.DriveStartup.Components
             // The type descriptor provider is registered before the control is updated from
             // configuration, so that property lookups during the update go through it.
             createComponentTypeDescriptorProvider();
-            UpdateControlFromConfiguration();
+            InitializeFromConfig();
             disableIfNotAlwaysEnable();
             // Visibility is set after enabling and before events are attached, so handlers do not
             // see the initial state being set.
-            Control.Visible = IsInitiallyVisible;
+            Control.Visible = Visible;
             AttachToEvents();
         }
 
@@ -115,10 +130,10 @@ namespace DRAVEVIO.DriveStartup.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void OnConfigurationChanged(ConfigurationChangedEventArgs e)
         {
-            // Only a change aimed at this component's name is applied, and only in Edit mode.
-            if (e.ComponentConfig.Name == ComponentName && ControlMode == ControlMode.Write)
+            // Only a change of this component's item is applied, and only in Write mode.
+            if (e.Item.Name == DataBinding && Mode == ControlMode.Write)
             {
-                ApplyConfiguration(e.ComponentConfig.Configuration);
+                SetValue(e.Item);
             }
         }
 
@@ -131,12 +146,12 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // An unchanged language returns early, which also stops the recursion into children
             // from repeating work.
-            if (ConfigpkgLanguage == configpkgLanguageEnum) { return; }
+            if (CurrentConfigpkgLanguageEnum == configpkgLanguageEnum) { return; }
             // The language is stored before translating, so that the translation reads the new
             // value.
-            Configuration.ConfigpkgLanguage = configpkgLanguageEnum;
-            translateTextRelatedProperties();
-            LuoKgNvbOr(this, null);
+            Config.OnConfigpkgLanguageChanged(configpkgLanguageEnum);
+            RefreshTranslatedTexts();
+            TranslatedTextsChanged?.Invoke(this, null);
             ChildComponents.ForEach(childComponents => childComponents.OnConfigpkgLanguageChanged(configpkgLanguageEnum));
         }
 
@@ -158,10 +173,10 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // As with the package language, the new value is stored before translating and then
             // passed on to every child.
-            if (DriveLanguage == driveLanguageEnum) { return; }
-            Configuration.DriveLanguage = driveLanguageEnum;
-            translateTextRelatedProperties();
-            LuoKgNvbOr(this, null);
+            if (CurrentDriveLanguageEnum == driveLanguageEnum) { return; }
+            Config.OnDriveLanguageChanged(driveLanguageEnum);
+            RefreshTranslatedTexts();
+            TranslatedTextsChanged?.Invoke(this, null);
             ChildComponents.ForEach(childComponents => childComponents.OnDriveLanguageChanged(driveLanguageEnum));
         }
 
@@ -174,10 +189,10 @@ namespace DRAVEVIO.DriveStartup.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual int SetTabOrder(int tabOrder = 1)
         {
-            // Children are ordered by their current TabIndex first, with the STEP_COMPONENTS entry
-            // of their configuration item used only to break ties between equal indexes.
+            // Children are ordered by their current TabIndex first, with their row used only to
+            // break ties between equal indexes.
             var orderedChildren =
-                ChildComponents.OrderBy(c => c.Control.TabIndex).ThenBy(c => c.ConfigurationItem[CommonUtils.STEP_COMPONENTS]).ToList();
+                ChildComponents.OrderBy(c => c.Control.TabIndex).ThenBy(c => c.Row).ToList();
 
             // Set the tab order for the current from the method parameter.
             this.Control.TabIndex = tabOrder++;
@@ -225,29 +240,29 @@ namespace DRAVEVIO.DriveStartup.Components
             {
                 case DockStyle.Top:
                 case DockStyle.Bottom:
-                    if (Configuration.Height != Control.Height)
-                        Configuration.Height = Control.Height;
-                    if (Configuration.Width.HasValue)
-                        Configuration.Width = null;
+                    if (Config.Height != Control.Height)
+                        Config.Height = Control.Height;
+                    if (Config.Width.HasValue)
+                        Config.Width = null;
                     break;
                 case DockStyle.Left:
                 case DockStyle.Right:
-                    if (Configuration.Width != Control.Width)
-                        Configuration.Width = Control.Width;
-                    if (Configuration.Height.HasValue)
-                        Configuration.Height = null;
+                    if (Config.Width != Control.Width)
+                        Config.Width = Control.Width;
+                    if (Config.Height.HasValue)
+                        Config.Height = null;
                     break;
                 case DockStyle.Fill:
-                    if (Configuration.Height.HasValue)
-                        Configuration.Height = null;
-                    if (Configuration.Width.HasValue)
-                        Configuration.Width = null;
+                    if (Config.Height.HasValue)
+                        Config.Height = null;
+                    if (Config.Width.HasValue)
+                        Config.Width = null;
                     break;
                 // None and any other dock style store both dimensions, unconditionally, even when
                 // they are unchanged.
                 default:
-                    Configuration.Height = Control.Height;
-                    Configuration.Width = Control.Width;
+                    Config.Height = Control.Height;
+                    Config.Width = Control.Width;
                     break;
             }
         }
@@ -262,7 +277,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // enabled whatever the component or its parent says; other controls are enabled only
             // when both the component and any parent are enabled.
             if (!this.Control.GetType().GetCustomAttributes(typeof (AlwaysEnabledAttribute), true).Any())
-                this.Control.Enabled = IsEnabled && (ParentControlComponent != null ? ParentControlComponent.Enabled : true);
+                this.Control.Enabled = Enabled && (ParentComponent != null ? ParentComponent.Enabled : true);
             else
                 this.Control.Enabled = true;
         }
@@ -279,8 +294,8 @@ namespace DRAVEVIO.DriveStartup.Components
                 // and the configuration item are applied to the initialized control.
                 CreateControlInternal();
                 InitializeControl();
-                InitializeDataBindings();
-                ApplyConfigurationItem(ConfigurationItem, null);
+                UpdateDynamicProperties();
+                SetValue(ConfigurationItem);
             }
             finally
             {
@@ -294,7 +309,7 @@ namespace DRAVEVIO.DriveStartup.Components
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CreateControlInternal()
         {
-            CreateControl(GetControlConfiguration());
+            Control = CreateControl();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -302,7 +317,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // Hide actions run only for components without back piece graphics.
             if (!HasBackPieceGraphics)
-                ExecuteActions(Configuration.OnHideActions);
+                Evaluate(OnHideActions);
         }
 
         /// <summary>
@@ -314,30 +329,30 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // Without a name there is no key to look up or create an entry under, so nothing is
             // done.
-            if (string.IsNullOrEmpty(ComponentName))
+            if (string.IsNullOrEmpty(DataBinding))
                 return null;
 
             // Configuration entries are created or removed only while the step is edited or
             // designed.
-            if (ControlMode != ControlMode.Write && ControlMode != ControlMode.Design)
+            if (Mode != ControlMode.Write && !IsDesignMode)
                 return null;
 
-            // Entries are kept only for components that start visible or are associated; for any
-            // other component an existing entry with this name is removed, and null is returned.
-            bool createInternalSections = IsInitiallyVisible || IsAssociatedComponent;
+            // Entries are kept only for components that are visible or write their default; for
+            // any other component an existing entry with this name is removed, and null is returned.
+            bool createInternalSections = Visible || WriteDefault;
             if (!createInternalSections)
             {
-                var existingItem = (ConfigurationItem)ConfigurationItem[ComponentName];
+                var existingItem = Configuration[DataBinding];
                 if (existingItem != null)
-                    ((ICollection<ConfigurationItem>)ConfigurationItem).Remove(existingItem);
+                    Configuration.Remove(existingItem);
                 return null;
             }
 
-            // TabOrder and DisplayName are set after creation so that an entry returned by the
-            // helper always carries the current values.
-            var configurationItem = CommonUtils.CreateComponentConfigurationItem(ConfigurationItem, ComponentName, ComponentPath, CategoryDisplayName);
-            configurationItem.TabOrder = TabOrder;
-            configurationItem.DisplayName = CategoryDisplayName;
+            // ValueMeaning and ValueType are set after creation so that an entry returned by
+            // Set always carries the current values.
+            var configurationItem = Configuration.Set(DataBinding, Value, ValueType);
+            configurationItem.ValueMeaning = ValueMeaning;
+            configurationItem.ValueType = ValueType;
 
             return configurationItem;
         }
