@@ -176,7 +176,7 @@ namespace MonCtrlLib
 				{
 					Priority = ThreadPriority.Normal
 				};
-				_view.LabelTitle.Text = TextResources.GetString("TITLE_TEXT");
+				_view.LabelTitle.Text = GetLangString("TITLE_TEXT");
 				// Only the Pro edition asks for a data logger license. Other editions never get
 				// the logger and show the entry info label instead.
 				if (_model.ComposerVersion == ComposerVersion.Pro)

@@ -47,11 +47,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         catch (ThreadAbortException)
         {
             // Aborting the thread is reported as a warning and is not treated as a deletion error.
-            _logger.Error(Resources.Warning_ThreadAbort);
+            _logger.Error(GetLangString("Warning_ThreadAbort"));
         }
         catch (Exception e)
         {
-            _logger.Error(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+            _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + o6oWZKvH6u() + GetLangString("ValidationErrHdr") + e);
         }
     }
 
@@ -71,7 +71,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             {
                 // Deletion cannot be cancelled from the dialog.
                 dlgWait.CancelButtonVisible = false;
-                dlgWait.SubLabel = Properties.Resources.Wait_FilesDelete;
+                dlgWait.SubLabel = GetLangString("Wait_FilesDelete");
                 dlgWait.StartWaiting(new ThreadStart(TemporaryFileDeletingThread));
             }
             finally
@@ -87,7 +87,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.Error(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+                _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + o6oWZKvH6u() + GetLangString("ValidationErrHdr") + e);
             }
         }
     }
@@ -186,8 +186,8 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.Error(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(Resources.ErrorMsgHdr + Resources.Monitor_Exception + Resources.ErrorRetrievingData + Resources.ValidationErrHdr + e, Resources.CaptionError, new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
+                _logger.Error(GetLangString("ErrorMsgHdr") + GetLangString("ValidationErrHdr") + e);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("ErrorMsgHdr") + GetLangString("Monitor_Exception") + GetLangString("ErrorRetrievingData") + GetLangString("ValidationErrHdr") + e, GetLangString("CaptionError"), new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
             }
         }
     }
@@ -263,7 +263,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // A failed delete is only reported. FileMode.Create then tries to overwrite
                     // the file anyway.
-                    _logger.Error(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
+                    _logger.Error(Error.E00003006ExceptionCreatingDirectory + tempFilePath + GetLangString("ValidationErrHdr") + e);
                 }
 
                 using (var fileStream = new FileStream(tempFilePath, FileMode.Create))

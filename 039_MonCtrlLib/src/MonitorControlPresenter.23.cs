@@ -34,13 +34,13 @@ namespace MonCtrlLib
 			{
 				_model.ShowMeasuringPoints = false;
 				_model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints,
-					Translation.Translate(@"Show measuring points"));
+					GetLangString(@"Show measuring points"));
 			}
 			else
 			{
 				_model.ShowMeasuringPoints = true;
 				_model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints,
-					Translation.Translate(@"Hide measuring points"));
+					GetLangString(@"Hide measuring points"));
 			}
 
 			_view.ChartCtrl.Refresh();
@@ -190,8 +190,8 @@ namespace MonCtrlLib
 				else
 				{
 					_model.MonitorState = MonitorState.idle;
-					string message = Translation.Translate(@"Monitoring could not be started.") + @" " + respond;
-					_logger.Error(Translation.Translate(@"Monitoring could not be started.") + @" Server response: " + respond);
+					string message = GetLangString(@"Monitoring could not be started.") + @" " + respond;
+					_logger.Error(GetLangString(@"Monitoring could not be started.") + @" Server response: " + respond);
 					_messageWindowService.ShowDialog(DialogType.Error,
 						new DialogConfiguration(message, "", new Guid("5b1a6c3e-0000-4000-8000-000000000001"),
 							MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));

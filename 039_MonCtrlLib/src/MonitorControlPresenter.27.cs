@@ -46,14 +46,14 @@ namespace MonCtrlLib
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.X6kGGuZuL7().Opacity = 1d;
-                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
+                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleFailed"));
                 this.PiHhg5Av6i();
                 this._view.ChartCtrl.Refresh();
             }
             else
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOff;
-                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
+                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleDisabled"));
                 this.WG6hSVwler();
             }
 
@@ -173,9 +173,9 @@ namespace MonCtrlLib
 
             //get the list view
             ListView _listView = this._model.SignalListForm.GetListView();
-            this._model.SignalListForm.Text = Resources.SignalList;
+            this._model.SignalListForm.Text = GetLangString("SignalList");
             // add paramaters
-            _listView.Columns.Add(Resources.Label, 70, HorizontalAlignment.Left);
+            _listView.Columns.Add(GetLangString("Label"), 70, HorizontalAlignment.Left);
             for (int i = 0; i < this._model.Signals.Count; i++)
             {
                 _listView.Columns.Add(this._model.Signals[i].MyName, 100, HorizontalAlignment.Left);

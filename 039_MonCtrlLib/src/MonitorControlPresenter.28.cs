@@ -70,10 +70,10 @@ namespace MonCtrlLib
       using (SaveFileDialog saveFileDialog = new SaveFileDialog())
       {
         if (this.ComposerVersion == ComposerVersion.Entry)
-          saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_FOR_MONITOR_FILES;
+          saveFileDialog.Filter = GetLangString("IDS_MONITOR_FOR_MONITOR_FILES");
         else
-          saveFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_OUTPUT_FILES;
-        saveFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR_TITLE);
+          saveFileDialog.Filter = GetLangString("IDS_MONITOR_OUTPUT_FILES");
+        saveFileDialog.Title = GetLangString("IDS_SAVE_MONITOR_TITLE");
         if (!string.IsNullOrEmpty(_model.FileDirectory))
           saveFileDialog.InitialDirectory = _model.FileDirectory;
         if (saveFileDialog.ShowDialog() != DialogResult.OK)
@@ -85,8 +85,8 @@ namespace MonCtrlLib
         bool saved = this.SaveFile(saveFileDialog.FileName, 0, 0, 0);
         if (saved)
         {
-          this._logger.Info(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED) ?? "");
-          FormsMessageBox.Show(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_FILE_SAVED), Constants.mon_ctrl.GlobalConst.IDS_SAVE_MONITOR, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+          this._logger.Info(GetLangString("IDS_FILE_SAVED") ?? "");
+          FormsMessageBox.Show(GetLangString("IDS_FILE_SAVED"), GetLangString("IDS_SAVE_MONITOR"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
           this._model.FilesOnMonitor.Clear();
           this._model.FilesOnMonitor.Add(saveFileDialog.FileName);
           this._model.MonitorState = MonitorState.idle;
@@ -133,10 +133,10 @@ namespace MonCtrlLib
       using (OpenFileDialog openFileDialog = new OpenFileDialog())
       {
         if (this.ComposerVersion == ComposerVersion.Entry)
-          openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MONITOR_FOR_MONITOR_FILES;
+          openFileDialog.Filter = GetLangString("IDS_MONITOR_FOR_MONITOR_FILES");
         else
-          openFileDialog.Filter = Constants.mon_ctrl.GlobalConst.IDS_MON_READ_FILES;
-        openFileDialog.Title = ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_TYPE_TO_OPEN);
+          openFileDialog.Filter = GetLangString("IDS_MON_READ_FILES");
+        openFileDialog.Title = GetLangString("IDS_TYPE_TO_OPEN");
         if (!string.IsNullOrEmpty(_model.FileDirectory))
           openFileDialog.InitialDirectory = _model.FileDirectory;
         if (openFileDialog.ShowDialog() == DialogResult.OK)
@@ -168,7 +168,7 @@ namespace MonCtrlLib
             case MonitorMode.FileData:
               // In FileData mode the user chooses: Yes appends to the loaded capture, No replaces
               // it, Cancel leaves everything unchanged.
-              _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_OPEN_CAPTURE), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_USE_PREVIOUS_CAPTURE), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+              _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(GetLangString("IDS_OPEN_CAPTURE"), GetLangString("IDS_USE_PREVIOUS_CAPTURE"), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
               result = _messageWindowService.Result;
 
               if (result == MessageBoxResult.Cancel)
@@ -307,8 +307,8 @@ namespace MonCtrlLib
           default:
             // An unknown header is logged and reported, and the method returns 0 with fileVersion
             // left at 0.
-            this._logger.Error(ResourceHelper.GetString(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT) ?? "");
-            _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration((string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_INVALID_FILE_FORMAT), (string)ResourceHelper.FindResource(Constants.mon_ctrl.GlobalConst.IDS_ERROR), new System.Guid(Constants.mon_ctrl.GlobalConst.InvalidFileDialogId), MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+            this._logger.Error(GetLangString("IDS_INVALID_FILE_FORMAT") ?? "");
+            _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("IDS_INVALID_FILE_FORMAT"), GetLangString("IDS_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
             break;
         }
       }

@@ -79,8 +79,8 @@ namespace MonCtrlLib
                     {
                         _messageWindowService.ShowDialog(
                             DialogType.MessageBox,
-                            new DialogConfiguration(Tools.LocalisationService.GetString("TMonCtrlPresenter_DropDialog_Caption"),
-                            Tools.LocalisationService.GetString("TMonCtrlPresenter_DropDialog_Text"),
+                            new DialogConfiguration(GetLangString("TMonCtrlPresenter_DropDialog_Caption"),
+                            GetLangString("TMonCtrlPresenter_DropDialog_Text"),
                             new Guid("CDBB3C75-367D-47FF-8F93-2A02A18FE7D5"), System.Windows.MessageBoxButton.YesNoCancel),
                             null);
                         var messageResult = _messageWindowService.MessageBoxResult;
@@ -195,19 +195,19 @@ namespace MonCtrlLib
             {
                 _view.ListViewLegend.Columns.Clear(); //clear header
 
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column8", 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column9", 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column10", 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column11", 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
             }
 
             // One row per signal followed by one row per arithmetic signal; e.g. 4 signals and 2

@@ -44,12 +44,12 @@ namespace MonCtrlLib
                 {
                     // The same message text is logged and shown. The null guard keeps the logger
                     // from receiving null when no text is found for the code.
-                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low") ?? "");
+                    _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm low") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                        ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low"),
-                        ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                        new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmLowHint)), MessageBoxButton.OK), null, null);
+                        string.Format(GetLangString("AlarmWrongInput"), "Alarm low"),
+                        GetLangString("ErrorMessage"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                     // Returning here skips the redraw and SetAllValuesOk, so the view keeps its
                     // previous state.
@@ -64,12 +64,12 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low") ?? "");
+                _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm low") ?? "");
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                    ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm low"),
-                    ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                    new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmLowHint)), MessageBoxButton.OK), null, null);
+                    string.Format(GetLangString("AlarmWrongInput"), "Alarm low"),
+                    GetLangString("ErrorMessage"),
+                    MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                 return;
             }
@@ -134,12 +134,12 @@ namespace MonCtrlLib
                 }
                 else
                 {
-                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high") ?? "");
+                    _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm high") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                            ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high"),
-                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmHighHint)), MessageBoxButton.OK), null, null);
+                            string.Format(GetLangString("AlarmWrongInput"), "Alarm high"),
+                            GetLangString("ErrorMessage"),
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                     return;
                 }
@@ -152,12 +152,12 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Write(ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high") ?? "");
+                _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm high") ?? "");
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                        ErrorCodes.Text((int)ErrorCodes.AlarmWrongInput, "Alarm high"),
-                        ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                        new Guid(ErrorCodes.Text((int)ErrorCodes.SignalAlarmHighHint)), MessageBoxButton.OK), null, null);
+                        string.Format(GetLangString("AlarmWrongInput"), "Alarm high"),
+                        GetLangString("ErrorMessage"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                 return;
             }
@@ -216,12 +216,12 @@ namespace MonCtrlLib
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
-                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
+                    _logger.Write(GetLangString("MaxWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                            ErrorCodes.Text((int)ErrorCodes.MaxWrongInput),
-                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxHint)), MessageBoxButton.OK), null, null);
+                            GetLangString("MaxWrongInput"),
+                            GetLangString("ErrorMessage"),
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                     // A parse failure returns before any model change, unlike the min/max conflict
                     // branch, which falls through.
@@ -238,12 +238,12 @@ namespace MonCtrlLib
                 }
                 else
                 {
-                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
+                    _logger.Write(GetLangString("MaxMinWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                            ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput),
-                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxLowerMin)), MessageBoxButton.OK), null, null);
+                            GetLangString("MaxMinWrongInput"),
+                            GetLangString("ErrorMessage"),
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
                 }
             }
             // Arithmetic Signal
@@ -252,12 +252,12 @@ namespace MonCtrlLib
                 if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].GetStringAsValue(
                         _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
-                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxWrongInput) ?? "");
+                    _logger.Write(GetLangString("MaxWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                            ErrorCodes.Text((int)ErrorCodes.MaxWrongInput),
-                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxHint)), MessageBoxButton.OK), null, null);
+                            GetLangString("MaxWrongInput"),
+                            GetLangString("ErrorMessage"),
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                     return;
                 }
@@ -265,12 +265,12 @@ namespace MonCtrlLib
                 var minVal = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue;
                 if (newMaxVal <= minVal)
                 {
-                    _logger.Write(ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput) ?? "");
+                    _logger.Write(GetLangString("MaxMinWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
-                            ErrorCodes.Text((int)ErrorCodes.MaxMinWrongInput),
-                            ErrorCodes.Text((int)ErrorCodes.ErrorMessage),
-                            new Guid(ErrorCodes.Text((int)ErrorCodes.SignalMaxLowerMin)), MessageBoxButton.OK), null, null);
+                            GetLangString("MaxMinWrongInput"),
+                            GetLangString("ErrorMessage"),
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
 
                     // For an arithmetic signal, a max at or below the current min is kept rather
                     // than rejected: the min is pulled down to two below it. For example, a typed

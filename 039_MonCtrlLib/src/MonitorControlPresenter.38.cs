@@ -35,8 +35,8 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                _logger?.Error(SettingsManager.invalidNumberFormat + ": " + ex.Message);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.invalidNumberFormat, SettingsManager.invalidNumberFormatDetailledTryAgain, new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
+                _logger?.Error(GetLangString("invalidNumberFormat") + ": " + ex.Message);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("invalidNumberFormat"), GetLangString("invalidNumberFormatDetailledTryAgain"), new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
                 return;
             }
 
@@ -117,8 +117,8 @@ namespace MonCtrlLib
 
                     Clipboard.SetImage(imageFromRenderTarget);
 
-                    _logger?.Info((SettingsManager.legendImageUnavailable ?? "") + "");
-                    _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(SettingsManager.legendImageUnavailable, SettingsManager.monitorIsNotRunning, new Guid("0CF05D45-8C51-452E-AFE2-97401B0E1F9C")));
+                    _logger?.Info((GetLangString("legendImageUnavailable") ?? "") + "");
+                    _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("legendImageUnavailable"), GetLangString("monitorIsNotRunning"), new Guid("0CF05D45-8C51-452E-AFE2-97401B0E1F9C")));
                 }
 
 
@@ -167,14 +167,14 @@ namespace MonCtrlLib
             if (_model.MonitorState == MonitorState.running
                 || _model.MonitorState == MonitorState.paused)
             {
-                _logger?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
+                _logger?.Error(GetLangString("monitorSettingsLoadingFileDetailled") + "PauseMonitoringForSettingsLoad" + GetLangString("monitorSettingsLoadingFile"));
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("monitorSettingsLoadingFile"), GetLangString("monitorSettingsLoadingFileDetailled"), new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
                 return;
             }
 
             IDialogWait fWait = CreateWaitDialog(_messageWindowService);
             fWait.CanCancel = false;
-            fWait.Message = SettingsManager.monitorSettingsLoading;
+            fWait.Message = GetLangString("monitorSettingsLoading");
             fWait.Show();
 
             try
@@ -245,8 +245,8 @@ namespace MonCtrlLib
             if (_model.MonitorState == MonitorState.running
                 || _model.MonitorState == MonitorState.paused)
             {
-                _logger?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
+                _logger?.Error(GetLangString("monitorSettingsLoadingFileDetailled") + "PauseMonitoringForSettingsLoad" + GetLangString("monitorSettingsLoadingFile"));
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("monitorSettingsLoadingFile"), GetLangString("monitorSettingsLoadingFileDetailled"), new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
                 return -1;
             }
 
@@ -254,7 +254,7 @@ namespace MonCtrlLib
             // is false and it was never shown.
             IDialogWait fWait = CreateWaitDialog(_messageWindowService);
             fWait.CanCancel = false;
-            fWait.Message = SettingsManager.monitorSettingsLoading;
+            fWait.Message = GetLangString("monitorSettingsLoading");
 
             if (showDialog)
             {

@@ -95,7 +95,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                             "\r\n",
                             LocalizedText.GetQuestion($"{nameof(MonCtrlLib)}.Question_SwitchToOnlineMonitoring")),
                         LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Title_NonExistentSignalSelected)}"),
-                        new Guid(Resources.Resources.ID_YesNoDialog),
+                        MessageWindowServiceIds.GeneralMessageWindowSid,
                         System.Windows.MessageBoxButton.YesNo,
                         null,
                         null,

@@ -135,12 +135,12 @@ namespace MonCtrlLib
                     minValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.ActualMin[id]);
                     maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.ActualMax[id]);
                 }
-                _view.LabelSignalMin.Text = string.Concat(Global.GetText("MinValue"), ": ", minValue);
-                _view.LabelSignalMax.Text = string.Concat(Global.GetText("MaxValue"), ": ", maxValue);
+                _view.LabelSignalMin.Text = string.Concat(GetLangString("MinValue"), ": ", minValue);
+                _view.LabelSignalMax.Text = string.Concat(GetLangString("MaxValue"), ": ", maxValue);
                 if (rangeMin != null)
                 {
-                    _view.textRangeMin.Text = string.Concat(Global.GetText("RangeMin"), ": ", rangeMin);
-                    _view.textRangeMax.Text = string.Concat(Global.GetText("RangeMax"), ": ", rangeMax);
+                    _view.textRangeMin.Text = string.Concat(GetLangString("RangeMin"), ": ", rangeMin);
+                    _view.textRangeMax.Text = string.Concat(GetLangString("RangeMax"), ": ", rangeMax);
                 }
                 else
                 {

@@ -74,11 +74,11 @@ namespace MonCtrlLib
             // Check whether no more than the maximum possible number of signals were added 
             if (_model.Signals.Count < _model.MaxSignals) return returnStatus;
 
-            _customLogger.LogDebug(LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED ?? "");
+            _customLogger.LogDebug(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED") ?? "");
 
             _messageWindowService.ShowDialog(DialogType.Information,
-                new DialogConfiguration((string)LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED,
-                    (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                new DialogConfiguration(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED"),
+                    GetLangString("STRING_WIN_SPEC_TITLE"),
                     new Guid("e84b15d2-11eb-71fc-8336-00204820030b"), MessageBoxButton.OK));
             returnStatus = true;
 
@@ -150,10 +150,10 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                _customLogger.LogDebug(string.Concat(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM, ": ", ex.Message));
+                _customLogger.LogDebug(string.Concat(GetLangString("STRING_ERR_INCORRECT_ZOOM"), ": ", ex.Message));
                 _messageWindowService.ShowDialog(DialogType.Information,
-                    new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
-                        (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                    new DialogConfiguration(GetLangString("STRING_ERR_INCORRECT_ZOOM"),
+                        GetLangString("STRING_WIN_SPEC_TITLE"),
                         new Guid("963e2679-b337-3a90-2f1b-5db31813701d"), MessageBoxButton.OK));
                 return;
             }
@@ -161,10 +161,10 @@ namespace MonCtrlLib
             // Limit the zoom to the range from 1 to 120
             if (iNewZoom < 1 || iNewZoom > 120)
             {
-                _customLogger.LogDebug(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM ?? "");
+                _customLogger.LogDebug(GetLangString("STRING_ERR_INCORRECT_ZOOM") ?? "");
                 _messageWindowService.ShowDialog(DialogType.Information,
-                    new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
-                        (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                    new DialogConfiguration(GetLangString("STRING_ERR_INCORRECT_ZOOM"),
+                        GetLangString("STRING_WIN_SPEC_TITLE"),
                         new Guid("874c876b-64d1-494d-867a-5234a0a020ea"), MessageBoxButton.OK));
 
                 // Out-of-range input is clamped to the nearest limit, e.g. 0 becomes 1 and 500

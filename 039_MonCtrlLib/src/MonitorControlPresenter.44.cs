@@ -78,7 +78,7 @@ namespace MonCtrlLib
                                         }
                                         catch (Exception e1)
                                         {
-                                            _logger.Error(Resource.ON_CLOSING_EXCEPTION + sourceFile + " " +
+                                            _logger.Error(GetLangString("ON_CLOSING_EXCEPTION") + sourceFile + " " +
                                                 e1.Message);
                                         }
                                         // Every early return must undo the pause and cursor change
@@ -96,7 +96,7 @@ namespace MonCtrlLib
                             SaveFileDialog saveFileDialog = new SaveFileDialog()
                             {
 
-                                Filter = Resource.FILTER_FILESCSV
+                                Filter = GetLangString("FILTER_FILESCSV")
                             };
 
                             try
@@ -129,8 +129,8 @@ namespace MonCtrlLib
                                             {
                                                 _logger.Error(e2.Message + " " + saveFileDialog.FileName);
                                                 _messageWindowService.ShowDialog(DialogType.Error,
-                                                    new DialogConfiguration(Resource.ERROR_DELETE_FILE,
-                                                    Resource.ERROR_MESG, Guid.Parse("6f1c2a4e-3b5d-4e7f-9a8b-0c1d2e3f4a5b"),
+                                                    new DialogConfiguration(GetLangString("ERROR_DELETE_FILE"),
+                                                    GetLangString("ERROR_MESG"), Guid.Parse("6f1c2a4e-3b5d-4e7f-9a8b-0c1d2e3f4a5b"),
                                                     MessageBoxButton.OK));
                                                 if (restart)
                                                 {
@@ -173,11 +173,11 @@ namespace MonCtrlLib
                                         ExportPng(saveFileDialog.FileName, startTime,
                                                             time, dialogExportGraph.Comment);
                                     }
-                                    _logger.Info((String.Concat(Resource.EXPORT_TO_FILE, " ",
+                                    _logger.Info((String.Concat(GetLangString("EXPORT_TO_FILE"), " ",
                                         saveFileDialog.FileName)));
                                     _messageWindowService.ShowDialog(DialogType.Message,
                                         new DialogConfiguration(saveFileDialog.FileName,
-                                        Resource.EXPORT_TO_FILE, Guid.Parse("40CFBCBB-E437-427B-A870-FE1EA4D0F9AD"),
+                                        GetLangString("EXPORT_TO_FILE"), Guid.Parse("40CFBCBB-E437-427B-A870-FE1EA4D0F9AD"),
                                         MessageBoxButton.OK));
                                 }
                             }
@@ -257,10 +257,10 @@ namespace MonCtrlLib
                             }
                             else
                             {
-                                _logger.Error(Resource.INVALID_FILE_TYPE);
+                                _logger.Error(GetLangString("INVALID_FILE_TYPE"));
                                 _messageWindowService.ShowDialog(DialogType.Error, 
-                                    new DialogConfiguration(Resource.INVALID_FILE_TYPE,
-                                    Resource.ERROR_MESG, Guid.Parse("430b1d0f-993c-4c4a-859e-94a011a49b1e"),
+                                    new DialogConfiguration(GetLangString("INVALID_FILE_TYPE"),
+                                    GetLangString("ERROR_MESG"), Guid.Parse("430b1d0f-993c-4c4a-859e-94a011a49b1e"),
                                     MessageBoxButton.OK));
                                 return;
                             }
@@ -428,11 +428,11 @@ namespace MonCtrlLib
             }
             catch (Exception e)
             {
-                _logger.Error((Resource.ERROR_EXPORT_TO_FILE + " " + e.Message));
+                _logger.Error((GetLangString("ERROR_EXPORT_TO_FILE") + " " + e.Message));
                 _messageWindowService.ShowDialog(DialogType.Error, 
-                    new DialogConfiguration(Resource.ERROR_EXPORT_TO_FILE + "\n" + 
-                    Resource.EXCEPTION_OF_TYPE + " " + e.Message,
-                    Resource.ERROR_MESG, Guid.Parse("586dbeaf-d646-4226-a5d5-c9af3e130a39"),
+                    new DialogConfiguration(GetLangString("ERROR_EXPORT_TO_FILE") + "\n" + 
+                    GetLangString("EXCEPTION_OF_TYPE") + " " + e.Message,
+                    GetLangString("ERROR_MESG"), Guid.Parse("586dbeaf-d646-4226-a5d5-c9af3e130a39"),
                     MessageBoxButton.OK));
             }
         }

@@ -176,13 +176,13 @@ namespace MonCtrlLib
                             break;
 
                         default:
-                            this._logger.Error(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
+                            this._logger.Error(GetLangString("UnknownFileFormat") ?? string.Empty);
 
                             this._messageWindowService.ShowDialog(
                                 DialogType.Error,
                                 new DialogConfiguration(
-                                    (string)ResourceHelper.GetResource("UnknownFileFormat"),
-                                    (string)ResourceHelper.GetResource("ErrorTitle"),
+                                    GetLangString("UnknownFileFormat"),
+                                    GetLangString("ErrorTitle"),
                                     new Guid("00000000-0000-0000-0000-000000000000"),
                                     MessageBoxButton.OK));
                             break;

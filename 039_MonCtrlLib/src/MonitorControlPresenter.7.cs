@@ -222,13 +222,13 @@ namespace MonCtrlLib
             // files before writing starts.
             if (GetFreeSpaceMB(_fileSystem.Directory.GetDirectoryRoot(directory)) - GetTotalSizeOfTemporaryFilesMB() < 100d)
             {
-                _logger.Error(Resources.ResourceManager.GetString("MSG_MYDOCUMENTSTEXT") + "  " +
-                                    Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath);
+                _logger.Error(GetLangString("MSG_MYDOCUMENTSTEXT") + "  " +
+                                    GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath);
                 _messageWindowService.ShowDialog(
                     DialogType.RetryCancelDialog,
                     new DialogConfiguration(
-                        Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath,
-                        Resources.ResourceManager.GetString("MSG_MYDOCUMENTSTEXT"),
+                        GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath,
+                        GetLangString("MSG_MYDOCUMENTSTEXT"),
                         new Guid("{BF8D792E-9E9B-4374-B878-0EF714CAE2BD}"),
                         MessageBoxButton.OK,
                         null,
@@ -249,7 +249,7 @@ namespace MonCtrlLib
             _model.ComposerVersion = ComposerVersion;
             _model.FilePath = directory;
             GetProgressWindow().AbortPossible = true;
-            GetProgressWindow().Title = Resources.ResourceManager.GetString("MSG_FREESPACETITLE");
+            GetProgressWindow().Title = GetLangString("MSG_FREESPACETITLE");
             // Start runs FileSavingThread and returns once the window is finished. Cancellation is
             // checked first and returns false without a message, because the aborted thread has
             // already removed the file.
@@ -262,15 +262,15 @@ namespace MonCtrlLib
             {
                 return true;
             }
-            _logger.Error(Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "  " +
+            _logger.Error(GetLangString("MSG_LOG_ERROR") + "  " +
                                 _model.FileSavingException?.ToString() + "? " + _model.FilePath);
             _messageWindowService.ShowDialog(
                 DialogType.RetryCancelDialog,
                 new DialogConfiguration(
-                    Resources.ResourceManager.GetString("MSG_LOG_ERROR") + "? " + _model.FilePath +
-                    Resources.ResourceManager.GetString("MSG_LOG_FAILGETNEWIMAGESIZE") + "? " +
+                    GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath +
+                    GetLangString("MSG_LOG_FAILGETNEWIMAGESIZE") + "? " +
                     _model.FileSavingException.ToString(),
-                    Resources.ResourceManager.GetString("DISPLAYNAME_MSG_OK"),
+                    GetLangString("DISPLAYNAME_MSG_OK"),
                     new Guid("{BF8D792E-9E9B-4374-B878-0EF714CAE2BD}"),
                     MessageBoxButton.OK,
                     null,

@@ -169,7 +169,7 @@ namespace MonCtrlLib
         internal static string GetLangString(string sKey)
         {
             if (_translations == null)
-                return MonitorControlResource.ResourceManager?.GetString(sKey);
+                return Strings.ResourceManager?.GetString(sKey);
 
             if (_translations.ContainsKey(sKey))
                 return _translations[sKey];
@@ -218,7 +218,7 @@ namespace MonCtrlLib
             // Check if monitors are running and if so... stop
             if (_model != null && (_model.ControlsState == MonitorState.running || _model.ControlsState == MonitorState.paused))
             {
-                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_LEAVE_TIP_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.YesNo), null);
+                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.YesNo), null);
 
                 // Any result other than No, including a dialog closed without an answer, is
                 // treated as consent to leave.
@@ -322,7 +322,7 @@ namespace MonCtrlLib
             if (_model.ControlsState == MonitorState.paused || _model.ControlsState == MonitorState.running)
             {
                 _logger.Log(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
-                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
+                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null);
             }
             else
             {
