@@ -74,7 +74,7 @@ namespace MonCtrlLib
 
                 // Only an explicit No stops here; any other dialog result goes on to the
                 // conversion.
-                if (_messageWindowService.DialogResult == System.Windows.MessageBoxResult.No)
+                if (_messageWindowService.Result == System.Windows.MessageBoxResult.No)
                     return false;
             }
 

@@ -68,7 +68,7 @@ namespace MonCtrlLib {
         // While _disposed is set or the model is suspended, painting is skipped and the
         // background is left as it was.
         if (_disposed) return;
-        if (_model.IsSuspended) return;
+        if (_model.IsLocked) return;
         if (e == null) return;
         // The brush is created once on first paint and reused afterwards, so later changes to the
         // system control colour are not picked up by this path.
@@ -87,7 +87,7 @@ namespace MonCtrlLib {
         if (_disposed) return;
         // Focus moves only while the model is not suspended, so clicks during suspension leave
         // focus where it is.
-        if (!_model.IsSuspended)
+        if (!_model.IsLocked)
         {
             _view.PanelToolbox.Focus();
         }
@@ -98,7 +98,7 @@ namespace MonCtrlLib {
     {
         if (_view == null) return;
         if (_disposed) return;
-        if (!_model.IsSuspended)
+        if (!_model.IsLocked)
         {
             _view.PanelMonitorControls.Focus();
         }
@@ -109,7 +109,7 @@ namespace MonCtrlLib {
     {
         if (_view == null) return;
         if (_disposed) return;
-        if (!_model.IsSuspended)
+        if (!_model.IsLocked)
         {
             _view.PanelActiveSignal.Focus();
         }
@@ -150,7 +150,7 @@ namespace MonCtrlLib {
         // Unlike the panel click handlers, this one does not check the view for null, so it
         // assumes the view is already set.
         if (_disposed) return;
-        if (!_model.IsSuspended)
+        if (!_model.IsLocked)
         {
             _view.ChartCtrl.Focus();
         }

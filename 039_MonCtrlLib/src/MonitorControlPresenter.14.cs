@@ -231,7 +231,7 @@ namespace MonCtrlLib
 			int c;
 			double e;
 
-			for (c = 0; c < this._model.ChannelCount && c < this._model.Signals.Count; c++)
+			for (c = 0; c < this._model.MaxNumberOfSignals && c < this._model.Signals.Count; c++)
 			{
 				if (((double[])this._model.ActualMin)[c] > ((double[])this._model.ActualMax)[c])
 				{

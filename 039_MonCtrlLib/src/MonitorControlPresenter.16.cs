@@ -97,7 +97,7 @@ namespace MonCtrlLib
             if (e.Button == MouseButtons.Left &&
                 X6kGGuZuL7().X < 1000d &&
                 X6kGGuZuL7().Y < 1000d &&
-                _model.ChannelCount > 0)
+                _model.MaxNumberOfSignals > 0)
             {
                 if (_model.IsChannelLimitReached)
                 {

@@ -28,23 +28,23 @@ namespace MonCtrlLib
             if (_view == null || e == null)
                 return;
 
-            if (_disposed || _model.IsLoading)
+            if (_disposed || _model.IsLocked)
                 return;
 
-            if (!_model.IsInitialized || _model.IsPaused)
+            if (!_model.IsInitialized || (_model.MonitorState == MonitorState.paused))
                 return;
 
             // The width is one pixel wider than picMain so the background also covers the column
             // of the last grid line.
             Rectangle borderRectangle = new Rectangle(0, 0, _view.ChartCtrl.Width + 1, _view.ChartCtrl.Height);
-            SolidBrush backBrush = new SolidBrush(this.MonCtrlStyle.BackColor);
+            SolidBrush backBrush = new SolidBrush(this.MonCtrlStyle.TimeScaleBackgroundColor);
             e.Graphics.FillRectangle(backBrush, borderRectangle);
             backBrush.Dispose();
 
             int gridPoints = 10;
-            if (this.MonCtrlStyle.HorzGridNum > 0)
+            if (this.MonCtrlStyle.VerticalGridLines > 0)
             {
-                gridPoints = this.MonCtrlStyle.HorzGridNum + 1;
+                gridPoints = this.MonCtrlStyle.VerticalGridLines + 1;
             }
 
             // Markers are updated before the marker position refresh and the labels, so both use
@@ -64,8 +64,8 @@ namespace MonCtrlLib
                 // and gridPoints falls back to 10, so in that case points past the first land
                 // beyond the right edge. Width - 1 keeps the last line inside the control: with
                 // width 501 and HorzGridNum 4, lines sit at 0, 100, 200, 300, 400, 500.
-                Point bottomGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), _view.ChartCtrl.Height);
-                Point topGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.HorzGridNum + 1), 0);
+                Point bottomGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.VerticalGridLines + 1), _view.ChartCtrl.Height);
+                Point topGridLoc = new Point(i * (_view.ChartCtrl.Width - 1) / (this.MonCtrlStyle.VerticalGridLines + 1), 0);
 
                 // No line is drawn at i = 0, since the left edge needs no grid line; its label is
                 // still drawn.
@@ -118,15 +118,15 @@ namespace MonCtrlLib
                 // grid line.
                 if (i != gridPoints)
                 {
-                    SolidBrush textBrush = new SolidBrush(this.MonCtrlStyle.ForeColor);
-                    DrawVertText(e.Graphics, scaleValue, this.MonCtrlStyle.Font, textBrush, topGridLoc.X, 1.0F);
+                    SolidBrush textBrush = new SolidBrush(this.MonCtrlStyle.TimeScaleTextColor);
+                    DrawVertText(e.Graphics, scaleValue, this.MonCtrlStyle.TimeScaleFont, textBrush, topGridLoc.X, 1.0F);
                     textBrush.Dispose();
                 }
                 else
                 {
-                    SizeF scaleSize = e.Graphics.MeasureString(scaleValue, this.MonCtrlStyle.Font);
-                    SolidBrush foreBrush = new SolidBrush(this.MonCtrlStyle.ForeColor);
-                    DrawVertText(e.Graphics, scaleValue, this.MonCtrlStyle.Font, foreBrush, topGridLoc.X - scaleSize.Width - 3f, 1.0F);
+                    SizeF scaleSize = e.Graphics.MeasureString(scaleValue, this.MonCtrlStyle.TimeScaleFont);
+                    SolidBrush foreBrush = new SolidBrush(this.MonCtrlStyle.TimeScaleTextColor);
+                    DrawVertText(e.Graphics, scaleValue, this.MonCtrlStyle.TimeScaleFont, foreBrush, topGridLoc.X - scaleSize.Width - 3f, 1.0F);
                     foreBrush.Dispose();
                 }
             }
@@ -147,7 +147,7 @@ namespace MonCtrlLib
                 return;
 
             // While loading, the click does not move focus to picMain.
-            if (!_model.IsLoading)
+            if (!_model.IsLocked)
             {
                 _view.ChartCtrl.Focus();
             }
@@ -221,7 +221,7 @@ namespace MonCtrlLib
             if (this._disposed)
                 return;
 
-            if (_model.IsLoading)
+            if (_model.IsLocked)
                 return;
 
             try

@@ -42,9 +42,9 @@ namespace MonCtrlLib
             // With no configured step, 4 is used. Otherwise VertScaleLeftStep + 1 intervals give
             // one more label than intervals, for example 3 → 4 intervals and 5 labels.
             int steps = 4;
-            if (MonCtrlStyle.VertScaleLeftStep > 0)
+            if (MonCtrlStyle.HorizontalGridLines > 0)
             {
-                steps = MonCtrlStyle.VertScaleLeftStep + 1;
+                steps = MonCtrlStyle.HorizontalGridLines + 1;
             }
             int scaleWidth = 30;
 
@@ -97,10 +97,10 @@ namespace MonCtrlLib
                         {
                             continue;
                         }
-                        Point p = new Point(scale.Width, j * scale.Height / (MonCtrlStyle.VertScaleLeftStep + 1));
+                        Point p = new Point(scale.Width, j * scale.Height / (MonCtrlStyle.HorizontalGridLines + 1));
                         // Labels are spaced evenly down the height. For example, a height of 200
                         // with VertScaleLeftStep 3 gives positions 0, 50, 100, 150 and 200.
-                        double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.VertScaleLeftStep + 1);
+                        double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.HorizontalGridLines + 1);
                         double value = GetScaleValue(_model.CurrentRightPanel, position);
                         string text;
                         if (_model.CurrentRightPanel < _model.Signals.Count)

@@ -29,7 +29,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             // The current temporary directory is kept unless DeleteCurrentTemporaryDirectory is
             // set. S9MhD9UUuE filters which subdirectories qualify.
             if (_fileSystem.Directory.Exists(tempDir) && S9MhD9UUuE(tempDir) &&
-                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.TemporaryDirectory))
+                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.MonitorSettings.PathOfTemporaryFiles))
             {
                 _fileSystem.Directory.Delete(tempDir, true);
             }
@@ -70,8 +70,8 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             try
             {
                 // Deletion cannot be cancelled from the dialog.
-                dlgWait.CancelButtonVisible = false;
-                dlgWait.SubLabel = GetLangString("Wait_FilesDelete");
+                dlgWait.AbortPossible = false;
+                dlgWait.InfoMessage = GetLangString("Wait_FilesDelete");
                 dlgWait.StartWaiting(new ThreadStart(TemporaryFileDeletingThread));
             }
             finally
@@ -200,7 +200,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         while (transferCount < _model.SaveItemList.Count)
         {
-            string filePath = DIThuHK1oO(_model.TemporaryDirectory, _model.TemporaryFileNumber, transferCount);
+            string filePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.TemporaryFileNumber, transferCount);
             // FileMode.Create already truncates the file. The delete comes first so that a file
             // left from an earlier run is replaced.
             _fileSystem.File.Delete(filePath);
@@ -243,7 +243,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             while (tempFileNo < _model.SaveItemList.Count)
             {
-                tempFilePath = DIThuHK1oO(_model.TemporaryDirectory, _model.TemporaryFileNumber, tempFileNo);
+                tempFilePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.TemporaryFileNumber, tempFileNo);
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.

@@ -28,7 +28,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            _view.VertScaleRight.Font = MonCtrlStyle.CstmFont;
+            _view.VertScaleRight.Font = MonCtrlStyle.YScaleFont;
 
             int visibleCount = 0;
             // Checkboxes are indexed over plain signals first, then arithmetic signals, so this
@@ -65,7 +65,7 @@ namespace MonCtrlLib
             int requiredWidth = 30;
             // Counts only visible signals, so hidden ones leave no gap in the label stacks.
             int row = 0;
-            for (int y = 0; y < _model.SignalCount; y++)
+            for (int y = 0; y < _model.Signals.Count; y++)
             {
                 try
                 {

@@ -30,9 +30,9 @@ namespace MonCtrlLib
                 _view.CursorCtrl.Height = height;
                 ResizeCursorArea();
             }
-            _view.CursorCtrl.BackColor = MonCtrlStyle.BackColor;
+            _view.CursorCtrl.BackColor = MonCtrlStyle.CursorControlBackgroundColor;
 
-            rulerPen = new Pen(MonCtrlStyle.BorderColor);
+            rulerPen = new Pen(MonCtrlStyle.CursorControlRectColor);
             e.Graphics.DrawRectangle(rulerPen, 0, 0, _view.CursorCtrl.Width, _view.CursorCtrl.Height);
             rulerPen.Dispose();
 

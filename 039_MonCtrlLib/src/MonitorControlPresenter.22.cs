@@ -101,11 +101,11 @@ namespace MonCtrlLib
 
                 if (_view.LabelLeftCursor.Width > _view.LabelLeftCursor2.Width)
                 {
-                    labelLeft = _model.GraphLeft + GetFirstCursor() - 10 - _view.LabelLeftCursor.Width;
+                    labelLeft = _view.ChartCtrl.Left + GetFirstCursor() - 10 - _view.LabelLeftCursor.Width;
                 }
                 else
                 {
-                    labelLeft = _model.GraphLeft + GetFirstCursor() - 10 - _view.LabelLeftCursor2.Width;
+                    labelLeft = _view.ChartCtrl.Left + GetFirstCursor() - 10 - _view.LabelLeftCursor2.Width;
                 }
 
                 // Clamped to 0 so the labels never start outside the chart's left edge.
@@ -192,15 +192,15 @@ namespace MonCtrlLib
                 // plus the right margin, minus 20 px of padding, fits the labels.
                 if (_model.GraphRightMargin + _view.ChartCtrl.Width - GetSecondCursor() - 20 >= labelWidth)
                 {
-                    _view.LabelRightCursor.Left = _model.GraphLeft + GetSecondCursor() + 10;
+                    _view.LabelRightCursor.Left = _view.ChartCtrl.Left + GetSecondCursor() + 10;
                 }
                 else if (GetSecondCursor() - GetFirstCursor() - 20 >= labelWidth)
                 {
-                    _view.LabelRightCursor.Left = _model.GraphLeft + GetSecondCursor() - 10 - labelWidth;
+                    _view.LabelRightCursor.Left = _view.ChartCtrl.Left + GetSecondCursor() - 10 - labelWidth;
                 }
                 else
                 {
-                    _view.LabelRightCursor.Left = _model.GraphLeft + GetSecondCursor() + 10;
+                    _view.LabelRightCursor.Left = _view.ChartCtrl.Left + GetSecondCursor() + 10;
                 }
 
                 // Both right labels share one Left so they stay stacked in a column.
@@ -222,7 +222,7 @@ namespace MonCtrlLib
         /// </summary>
         private string FormatCursorTime(double time)
         {
-            int interval = Convert.ToInt32(_model.SamplingInterval);
+            int interval = Convert.ToInt32(_model.MonitorSettings.SampleInterval);
 
             if (interval % 1000000 == 0)
             {
@@ -273,7 +273,7 @@ namespace MonCtrlLib
                     return;
                 }
 
-                if (_model.IsBusy)
+                if (_model.IsLocked)
                 {
                     return;
                 }

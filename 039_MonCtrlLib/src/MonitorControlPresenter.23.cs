@@ -23,7 +23,7 @@ namespace MonCtrlLib
 		{
 			if (_view == null || _disposed)
 				return;
-			if (_model.IsBusy)
+			if (_model.IsLocked)
 				return;
 			if (!_view.ToolboxButtonShowMeasuringPoints.Enabled)
 				return;
@@ -51,7 +51,7 @@ namespace MonCtrlLib
 		/// </summary>
 		private void DelCachedSignal()
 		{
-			if (_model.HasSignals)
+			if ((_model.Signals.Count > 0))
 			{
 				string[] signals = new string[_model.Signals.Count];
 				// A signal without a ParentFactory leaves a null entry in the array handed to
@@ -77,7 +77,7 @@ namespace MonCtrlLib
 		{
 			if (_disposed)
 				return;
-			if (!_model.IsBusy)
+			if (!_model.IsLocked)
 				StartMonitoring();
 		}
 
@@ -130,7 +130,7 @@ namespace MonCtrlLib
 			// is checked again right after it.
 			System.Windows.Forms.Application.DoEvents();
 
-			if (_disposed || _model.IsBusy)
+			if (_disposed || _model.IsLocked)
 				return;
 
 			ResetDisplayBuffer();
@@ -146,7 +146,7 @@ namespace MonCtrlLib
 			_view.HScrollBar.Value = 0;
 			_view.ChartCtrl.Refresh();
 
-			if (_model.MonitorState == MonitorState.idle && _model.HasSignals)
+			if (_model.MonitorState == MonitorState.idle && (_model.Signals.Count > 0))
 			{
 				List<string> fileNames = new List<string>();
 				foreach (ISignal signal in _model.Signals)
@@ -203,7 +203,7 @@ namespace MonCtrlLib
 
 			// This also runs after a failed start, which sets the state to running and resets the
 			// cursor.
-			_model.MonitorStartTime = DateTime.Now;
+			_model.StartTime = DateTime.Now;
 			_model.MonitorState = MonitorState.running;
 			_view.Cursor = Cursors.Default;
 		}

@@ -69,7 +69,7 @@ namespace MonCtrlLib
 
             _view.toolboxButtonClose.Enabled = GetLoadedFileCount() != 0;
 
-            if (IsDemoOrOffline || _model.IsLoading)
+            if (IsDemoOrOffline || _model.IsLocked)
             {
                 _view.ToolboxButtonPauseMonitor.Enabled = false;
                 _view.ToolboxButtonStartMonitor.Enabled = false;
@@ -131,7 +131,7 @@ namespace MonCtrlLib
             else
             {
                 _view.ToolboxButtonShowValues.Enabled = false;
-                _model.ShowValues = false;
+                _model.ShowMeasuringPointValues = false;
             }
 
             // The cast assumes the selected item is a string; a null selection would make the
@@ -200,7 +200,7 @@ namespace MonCtrlLib
         /// </summary>
         public void toolboxButtonMonitorConfiguration_Click(object sender, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsBusy)
+            if (_view == null || _disposed || _model.IsLocked)
                 return;
 
             if (!_view.ToolboxButtonMonitorConfiguration.Enabled)
@@ -239,16 +239,16 @@ namespace MonCtrlLib
 
         public void toolboxButtonShowValues_Click(object sender, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsBusy)
+            if (_view == null || _disposed || _model.IsLocked)
                 return;
 
             if (!_view.ToolboxButtonShowValues.Enabled)
                 return;
 
             // The tooltip is updated after the toggle so it matches the new state.
-            _model.ShowValues = !_model.ShowValues;
+            _model.ShowMeasuringPointValues = !_model.ShowMeasuringPointValues;
 
-            if (!_model.ShowValues)
+            if (!_model.ShowMeasuringPointValues)
                 _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
             else
                 _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
@@ -258,7 +258,7 @@ namespace MonCtrlLib
 
         public void toolboxButtonChartConfiguration_Click(object sender, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsBusy)
+            if (_view == null || _disposed || _model.IsLocked)
                 return;
 
             if (!_view.ToolboxButtonChartConfiguration.Enabled)

@@ -241,13 +241,13 @@ namespace MonCtrlLib
                 {
                     // SignalData may hold fewer rows than there are signals; the remaining columns
                     // of this row are then left without a sub item.
-                    if (_signal > this._model.SignalData.GetUpperBound(0))
+                    if (_signal > this._model.DisplayBuffer.GetUpperBound(0))
                     {
                         break;
                     }
 
                     _items[_row].SubItems.Add("");
-                    double _value = this._model.SignalData[_signal, _sampleIndex];
+                    double _value = this._model.DisplayBuffer[_signal, _sampleIndex];
                     // These two exact values are treated as markers for a missing sample and are
                     // shown as an empty cell rather than as a number.
                     if (_value == 9.87654321e+09 || _value == 1.122334455667789E+17)

@@ -20,7 +20,7 @@ namespace MonCtrlLib
       // Ignored while _disposed is set or a load is in progress.
       if (!_disposed)
       {
-        if (_model.IsLoading)
+        if (_model.IsLocked)
         {
           return;
         }
@@ -38,7 +38,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (_model.IsLoading)
+      if (_model.IsLocked)
       {
         return;
       }
@@ -55,7 +55,7 @@ namespace MonCtrlLib
       {
         return;
       }
-      if (_model.IsLoading)
+      if (_model.IsLocked)
       {
         return;
       }
@@ -100,7 +100,7 @@ namespace MonCtrlLib
     {
       if (!_disposed)
       {
-        if (_model.IsLoading)
+        if (_model.IsLocked)
         {
           return;
         }
@@ -168,7 +168,7 @@ namespace MonCtrlLib
             case MonitorMode.FileData:
               // In FileData mode the user chooses: Yes appends to the loaded capture, No replaces
               // it, Cancel leaves everything unchanged.
-              _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(GetLangString("IDS_OPEN_CAPTURE"), GetLangString("IDS_USE_PREVIOUS_CAPTURE"), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+              _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(GetLangString("IDS_OPEN_CAPTURE"), GetLangString("IDS_USE_PREVIOUS_CAPTURE"), new System.Guid("a593f3b2-0d8f-462d-a577-9cdb30081ecd"), MessageBoxButton.YesNoCancel, null, null, ContentDisplayMethod.Text, null, null, null));
               result = _messageWindowService.Result;
 
               if (result == MessageBoxResult.Cancel)
@@ -176,7 +176,7 @@ namespace MonCtrlLib
 
               if (result == MessageBoxResult.Yes)
               {
-                _model.IsLoading = true;
+                _model.IsLocked = true;
                 // On a failed append, clear the display and buffers and fall back to OnLineData so
                 // no partial capture stays visible.
                 if (!this.OpenFileData(openFileDialog.FileName))
@@ -202,7 +202,7 @@ namespace MonCtrlLib
                 // Replacing the capture, so forget the previous file list before OpenNewFile
                 // records the new one.
                 _model.FilesOnMonitor.Clear();
-                _model.IsLoading = true;
+                _model.IsLocked = true;
                 if (!this.OpenNewFile(openFileDialog.FileName))
                 {
                   ClearDisplay();
@@ -214,7 +214,7 @@ namespace MonCtrlLib
               break;
             case MonitorMode.OnLineData:
             case MonitorMode.LoggerData:
-              _model.IsLoading = true;
+              _model.IsLocked = true;
               if (!this.OpenNewFile(openFileDialog.FileName))
               {
                 ClearDisplay();
@@ -240,7 +240,7 @@ namespace MonCtrlLib
       UpdateToolboxButtons();
       UpdateMenuItems();
       OpenLegend(true);
-      _model.IsLoading = false;
+      _model.IsLocked = false;
     }
 
     #endregion
@@ -308,7 +308,7 @@ namespace MonCtrlLib
             // An unknown header is logged and reported, and the method returns 0 with fileVersion
             // left at 0.
             this._logger.Error(GetLangString("IDS_INVALID_FILE_FORMAT") ?? "");
-            _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("IDS_INVALID_FILE_FORMAT"), GetLangString("IDS_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null), null, null);
+            _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("IDS_INVALID_FILE_FORMAT"), GetLangString("IDS_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
             break;
         }
       }

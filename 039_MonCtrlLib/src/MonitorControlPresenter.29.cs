@@ -83,7 +83,7 @@ namespace MonCtrlLib
                             GetLangString("TMonCtrlPresenter_DropDialog_Text"),
                             new Guid("CDBB3C75-367D-47FF-8F93-2A02A18FE7D5"), System.Windows.MessageBoxButton.YesNoCancel),
                             null);
-                        var messageResult = _messageWindowService.MessageBoxResult;
+                        var messageResult = _messageWindowService.Result;
 
                         if (messageResult == System.Windows.MessageBoxResult.Cancel)
                         {

@@ -29,12 +29,12 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.IsPaused)
+            if ((_model.MonitorState == MonitorState.paused))
             {
                 return;
             }
 
-            if (_model.IsLoading)
+            if (_model.IsLocked)
             {
                 return;
             }

@@ -23,7 +23,7 @@ namespace MonCtrlLib
 
             // No editing or format change while the monitor runs; a null event has no position to
             // hit-test.
-            if (_disposed || _model.IsRunning || e == null)
+            if (_disposed || (_model.MonitorState == MonitorState.running) || e == null)
             {
                 return;
             }
@@ -157,7 +157,7 @@ namespace MonCtrlLib
             }
 
             // A format picked after the monitor has started is dropped.
-            if (!_model.IsRunning)
+            if (!(_model.MonitorState == MonitorState.running))
             {
                 _model.Signals[_model.ContextMenuIndex].DisplayFormat = format;
                 webWdaBgBk();
@@ -190,7 +190,7 @@ namespace MonCtrlLib
         /// </summary>
         private void Y3ZWrT1Xn2(object c, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsRunning)
+            if (_view == null || _disposed || (_model.MonitorState == MonitorState.running))
             {
                 return;
             }

@@ -13,7 +13,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdjustLabels(bool select)
         {
-            if (_view == null || _model.IsDisposing || _disposed || _model.IsLoading)
+            if (_view == null || _model.IsDisposing || _disposed || _model.IsLocked)
             {
                 return;
             }
@@ -50,15 +50,15 @@ namespace MonCtrlLib
 
             for (int row = 0; row < _model.MaxRows; row++)
             {
-                _model.ValueLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                _model.ValueLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                _model.UnitLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                _model.UnitLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                _model.MinimumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                _model.MinimumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                _model.MaximumLabels[row].BackColor = MonCtrlStyle.LabelBackColor;
-                _model.MaximumLabels[row].ForeColor = MonCtrlStyle.LabelForeColor;
-                _model.ValueLabels[row].Font = MonCtrlStyle.ValueFont;
+                _model.ValueLabels[row].BackColor = MonCtrlStyle.LegendBackGroundColor;
+                _model.ValueLabels[row].ForeColor = MonCtrlStyle.LegendTextColor;
+                _model.UnitLabels[row].BackColor = MonCtrlStyle.LegendBackGroundColor;
+                _model.UnitLabels[row].ForeColor = MonCtrlStyle.LegendTextColor;
+                _model.MinimumLabels[row].BackColor = MonCtrlStyle.LegendBackGroundColor;
+                _model.MinimumLabels[row].ForeColor = MonCtrlStyle.LegendTextColor;
+                _model.MaximumLabels[row].BackColor = MonCtrlStyle.LegendBackGroundColor;
+                _model.MaximumLabels[row].ForeColor = MonCtrlStyle.LegendTextColor;
+                _model.ValueLabels[row].Font = MonCtrlStyle.LegendTextFont;
 
                 // Overlay rows past the visible items or past the combined signal count are
                 // hidden, so stale controls from a longer list never stay on screen.
@@ -183,7 +183,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void textBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_view == null || _disposed || _model.IsLoading || e == null)
+            if (_view == null || _disposed || _model.IsLocked || e == null)
             {
                 return;
             }

@@ -44,12 +44,12 @@ namespace MonCtrlLib
                 {
                     // The same message text is logged and shown. The null guard keeps the logger
                     // from receiving null when no text is found for the code.
-                    _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm low") ?? "");
+                    _logger.Error(string.Format(GetLangString("AlarmWrongInput"), "Alarm low") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                         string.Format(GetLangString("AlarmWrongInput"), "Alarm low"),
                         GetLangString("ErrorMessage"),
-                        MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                        MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                     // Returning here skips the redraw and SetAllValuesOk, so the view keeps its
                     // previous state.
@@ -64,12 +64,12 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm low") ?? "");
+                _logger.Error(string.Format(GetLangString("AlarmWrongInput"), "Alarm low") ?? "");
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                     string.Format(GetLangString("AlarmWrongInput"), "Alarm low"),
                     GetLangString("ErrorMessage"),
-                    MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                    MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                 return;
             }
@@ -134,12 +134,12 @@ namespace MonCtrlLib
                 }
                 else
                 {
-                    _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm high") ?? "");
+                    _logger.Error(string.Format(GetLangString("AlarmWrongInput"), "Alarm high") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                             string.Format(GetLangString("AlarmWrongInput"), "Alarm high"),
                             GetLangString("ErrorMessage"),
-                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                     return;
                 }
@@ -152,12 +152,12 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Write(string.Format(GetLangString("AlarmWrongInput"), "Alarm high") ?? "");
+                _logger.Error(string.Format(GetLangString("AlarmWrongInput"), "Alarm high") ?? "");
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                         string.Format(GetLangString("AlarmWrongInput"), "Alarm high"),
                         GetLangString("ErrorMessage"),
-                        MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                        MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                 return;
             }
@@ -216,12 +216,12 @@ namespace MonCtrlLib
                 if (_model.Signals[_model.ActiveSignal].GetStringAsValue(
                         _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
-                    _logger.Write(GetLangString("MaxWrongInput") ?? "");
+                    _logger.Error(GetLangString("MaxWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                             GetLangString("MaxWrongInput"),
                             GetLangString("ErrorMessage"),
-                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                     // A parse failure returns before any model change, unlike the min/max conflict
                     // branch, which falls through.
@@ -238,12 +238,12 @@ namespace MonCtrlLib
                 }
                 else
                 {
-                    _logger.Write(GetLangString("MaxMinWrongInput") ?? "");
+                    _logger.Error(GetLangString("MaxMinWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                             GetLangString("MaxMinWrongInput"),
                             GetLangString("ErrorMessage"),
-                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
                 }
             }
             // Arithmetic Signal
@@ -252,12 +252,12 @@ namespace MonCtrlLib
                 if (_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].GetStringAsValue(
                         _view.TextBoxMaxValue.Text, out newMaxVal) != 0)
                 {
-                    _logger.Write(GetLangString("MaxWrongInput") ?? "");
+                    _logger.Error(GetLangString("MaxWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                             GetLangString("MaxWrongInput"),
                             GetLangString("ErrorMessage"),
-                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                     return;
                 }
@@ -265,12 +265,12 @@ namespace MonCtrlLib
                 var minVal = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MinValue;
                 if (newMaxVal <= minVal)
                 {
-                    _logger.Write(GetLangString("MaxMinWrongInput") ?? "");
+                    _logger.Error(GetLangString("MaxMinWrongInput") ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                             GetLangString("MaxMinWrongInput"),
                             GetLangString("ErrorMessage"),
-                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null, null);
+                            MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
                     // For an arithmetic signal, a max at or below the current min is kept rather
                     // than rejected: the min is pulled down to two below it. For example, a typed

@@ -26,18 +26,18 @@ namespace MonCtrlLib {
             {
                 if (this._model.Signals[this._model.SelectedSignal].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
-                    _logger.WriteIntoFile(GetLangString("InvalidMinValue") ?? "");
+                    _logger.Error(GetLangString("InvalidMinValue") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("InvalidMinValue"), GetLangString("AdministratorHintText"),
-                        MessageWindowServiceIds.GeneralMessageWindowSid), null, null);
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                     return;
                 }
                 // For a measured signal a minimum at or above the maximum is rejected and MinValue
                 // keeps its old value, yet the code below still runs with the rejected number.
                 if (minValue >= this._model.Signals[this._model.SelectedSignal].MaxValue)
                 {
-                    _logger.WriteIntoFile(GetLangString("MinValueToHigh") ?? "");
+                    _logger.Error(GetLangString("MinValueToHigh") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("MinValueToHigh"), GetLangString("AdministratorHintText"),
-                        MessageWindowServiceIds.GeneralMessageWindowSid), null, null);
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                 }
                 else
                 {
@@ -48,17 +48,17 @@ namespace MonCtrlLib {
             {
                 if (this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
-                    _logger.WriteIntoFile(GetLangString("InvalidMinValue") ?? "");
+                    _logger.Error(GetLangString("InvalidMinValue") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("InvalidMinValue"), GetLangString("AdministratorHintText"),
-                        MessageWindowServiceIds.GeneralMessageWindowSid), null, null);
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                     return;
                 }
 
                 if (minValue >= this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].MaxValue)
                 {
-                    _logger.WriteIntoFile(GetLangString("MinValueToHigh") ?? "");
+                    _logger.Error(GetLangString("MinValueToHigh") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("MinValueToHigh"), GetLangString("AdministratorHintText"),
-                        MessageWindowServiceIds.GeneralMessageWindowSid), null, null);
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                     // For a calculated signal a too-high minimum is still accepted; the maximum is
                     // pushed to minimum + 2 so that minimum stays below it, e.g. min 10 gives max
                     // 12.

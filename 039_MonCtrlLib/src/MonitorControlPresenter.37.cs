@@ -31,7 +31,7 @@ namespace MonCtrlLib
 				return;
 			}
 			// Only an upper bound is checked; iSignal is assumed to be zero or more.
-			if (iSignal > this._model.Data.GetUpperBound(0))
+			if (iSignal > this._model.DisplayBuffer.GetUpperBound(0))
 			{
 				return;
 			}
@@ -79,7 +79,7 @@ namespace MonCtrlLib
 					first = 0;
 				}
 
-				double[,] data = this._model.Data;
+				double[,] data = this._model.DisplayBuffer;
 				ScrollBar scrollBar = this._view.HScrollBar;
 
 				if (backwards)
@@ -223,7 +223,7 @@ namespace MonCtrlLib
 				{
 					return;
 				}
-				if (this._model.IsOnline)
+				if ((this._model.MonitorMode == MonitorMode.OnLineData))
 				{
 					return;
 				}
@@ -273,7 +273,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this._model.IsOnline)
+			if ((this._model.MonitorMode == MonitorMode.OnLineData))
 			{
 				return;
 			}
@@ -297,7 +297,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this._model.IsOnline)
+			if ((this._model.MonitorMode == MonitorMode.OnLineData))
 			{
 				return;
 			}

@@ -173,8 +173,8 @@ namespace MonCtrlLib
             }
 
             IDialogWait fWait = CreateWaitDialog(_messageWindowService);
-            fWait.CanCancel = false;
-            fWait.Message = GetLangString("monitorSettingsLoading");
+            fWait.AbortPossible = false;
+            fWait.InfoMessage = GetLangString("monitorSettingsLoading");
             fWait.Show();
 
             try
@@ -253,8 +253,8 @@ namespace MonCtrlLib
             // The wait dialog is always created and always closed in finally, even when showDialog
             // is false and it was never shown.
             IDialogWait fWait = CreateWaitDialog(_messageWindowService);
-            fWait.CanCancel = false;
-            fWait.Message = GetLangString("monitorSettingsLoading");
+            fWait.AbortPossible = false;
+            fWait.InfoMessage = GetLangString("monitorSettingsLoading");
 
             if (showDialog)
             {

@@ -25,7 +25,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         _model.ArithmeticSignals.Clear();
         _model.DisplayRange = c.DisplayRange;
         _model.TriggerSettings.CopyFrom(c.TriggerSettings);
-        _model.SamplingInterval = c.SamplingInterval;
+        _model.MonitorSettings.SampleInterval = c.SamplingInterval;
 
         // taking over the layout of the areas
         for (int i = 0; i < _model.NumberCurves; i++)
@@ -52,7 +52,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // With no signal slots, only the areas, ranges and arithmetic signals are applied and the
         // result is 0 without asking the user anything.
-        if (_model.NumberSignals == 0)
+        if (_model.Signals.Count == 0)
         {
             return 0;
         }
@@ -107,7 +107,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     null
                 );
 
-                if (this._messageWindowService.LastDialogResult == System.Windows.MessageBoxResult.No)
+                if (this._messageWindowService.Result == System.Windows.MessageBoxResult.No)
                 {
                     return rc;
                 }

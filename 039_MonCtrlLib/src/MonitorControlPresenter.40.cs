@@ -24,7 +24,7 @@ namespace MonCtrlLib
             if (_view == null) return;
             if (e == null) return;
             if (RequestReInit) return;
-            if (_model.IsBusy) return;
+            if (_model.IsLocked) return;
             // Nothing is drawn when there are no plain signals, even if arithmetic signals exist.
             if (_model.Signals.Count == 0) return;
             Pen pen;
@@ -66,7 +66,7 @@ namespace MonCtrlLib
         {
             if (_view == null) return;
             if (RequestReInit) return;
-            if (_model.IsBusy) return;
+            if (_model.IsLocked) return;
 
             var index = _view.ComboSignal.SelectedIndex;
             if (index < 0) return;
@@ -184,7 +184,7 @@ namespace MonCtrlLib
         public void comboSignal_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (RequestReInit) return;
-            if (_model.IsBusy) return;
+            if (_model.IsLocked) return;
             // The panel texts and layout are renewed before the style and width texts, and the
             // sample line is repainted last.
             RenewSignalPanel();

@@ -46,7 +46,7 @@ namespace MonCtrlLib
             // While this flag is set or the model is loading, selection changes are not written
             // back to the signal.
             if (_disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             iValues = _view.ComboSignal.SelectedIndex;
 
@@ -90,7 +90,7 @@ namespace MonCtrlLib
 
             if (_view == null) return;
             if (_disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
@@ -138,7 +138,7 @@ namespace MonCtrlLib
             Brush brush = null;
 
             if (_disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             if (!(e == null))
             {
@@ -169,7 +169,7 @@ namespace MonCtrlLib
             string valName;
 
             if ((_view == null) | _disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
             iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
@@ -231,7 +231,7 @@ namespace MonCtrlLib
             if (_view == null) return;
             if (_disposed)
                 return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             g = _view.ComboSignal.CreateGraphics();
             size = g.MeasureString(_view.ComboSignal.Text, _view.ComboSignal.Font).ToSize();
@@ -248,7 +248,7 @@ namespace MonCtrlLib
             Graphics g;
             Size size;
             if ((_view == null) | _disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             g = _view.ComboColor.CreateGraphics();
             size = g.MeasureString(_view.ComboColor.Text, _view.ComboSignal.Font).ToSize();

@@ -32,7 +32,7 @@ namespace MonCtrlLib
                 return;
             if (_disposed)
                 return;
-            if (_model.IsFileData)
+            if ((_model.MonitorMode == MonitorMode.FileData))
                 return;
             var graphics = _view.ComboLineStyle.CreateGraphics();
             var size = graphics.MeasureString(_view.ComboLineStyle.Text, _view.PanelToolbox.Font).ToSize();
@@ -53,7 +53,7 @@ namespace MonCtrlLib
                 return;
             if (_disposed)
                 return;
-            if (_model.IsFileData)
+            if ((_model.MonitorMode == MonitorMode.FileData))
                 return;
             var graphics = _view.ComboLineWidth.CreateGraphics();
             var size = graphics.MeasureString(_view.ComboLineWidth.Text, _view.PanelToolbox.Font).ToSize();

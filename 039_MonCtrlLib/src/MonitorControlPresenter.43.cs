@@ -72,7 +72,7 @@ namespace MonCtrlLib
             var returnStatus = false;
 
             // Check whether no more than the maximum possible number of signals were added 
-            if (_model.Signals.Count < _model.MaxSignals) return returnStatus;
+            if (_model.Signals.Count < _model.MaxNumberOfSignals) return returnStatus;
 
             _customLogger.LogDebug(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED") ?? "");
 

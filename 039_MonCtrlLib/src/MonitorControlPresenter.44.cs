@@ -24,7 +24,7 @@ namespace MonCtrlLib
             IDialogExportGraph dialogExportGraph;
             if (!_disposed)
             {
-                if ((_view != null) && !_model.IsEmpty)
+                if ((_view != null) && !(_model.Signals.Count == 0))
                 {
                     // Whole-range export is offered only when the monitor is neither running nor
                     // paused.
@@ -46,7 +46,7 @@ namespace MonCtrlLib
                                 // may be disposed or cleared meanwhile, so the state is checked
                                 // again.
                                 System.Windows.Forms.Application.DoEvents();
-                                if (_disposed || _model.IsEmpty)
+                                if (_disposed || (_model.Signals.Count == 0))
                                 {
                                     // This early return leaves the monitor paused and the wait
                                     // cursor set.

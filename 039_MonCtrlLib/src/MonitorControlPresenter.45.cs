@@ -140,7 +140,7 @@ namespace MonCtrlLib
             // Alignment is refused during the first drawing, while acquisition runs, or when one
             // is already active.
             if (_firstDrawing) return;
-            if (_model.IsRunning) return;
+            if ((_model.MonitorState == MonitorState.running)) return;
             if (_model.AlignmentRunning) return;
 
             _model.AlignmentRunning = true;

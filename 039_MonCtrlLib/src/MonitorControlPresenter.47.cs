@@ -67,7 +67,7 @@ namespace MonCtrlLib
             if (_disposed)
                 return;
 
-            if (_model.IsMonitorRunning)
+            if ((_model.MonitorState == MonitorState.running))
                 return;
 
             int driveId = 0;
@@ -83,7 +83,7 @@ namespace MonCtrlLib
                 if (driveId != s.DriveType * 1000 + s.DriveId)
                 {
                     _messageWindowService.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
-                    if (_messageWindowService.LastResult == MessageBoxResult.Cancel)
+                    if (_messageWindowService.Result == MessageBoxResult.Cancel)
                         return;
                 }
             }
@@ -214,7 +214,7 @@ namespace MonCtrlLib
     {
             if (_view == null) return;
             if (_disposed) return;
-            if (_model.IsMonitorRunning) return;
+            if ((_model.MonitorState == MonitorState.running)) return;
 
             Point p = DialogZoom.FormLocation;
             // X == 0 is treated as "never positioned". The first time, the dialog opens at the

@@ -31,12 +31,12 @@ namespace MonCtrlLib
             catch (ThreadAbortException)
             {
                 //beenden
-                _logger.Log("Exception on FileAddingThread due to Thread Abort Exception. Exiting loop");
+                _logger.Error("Exception on FileAddingThread due to Thread Abort Exception. Exiting loop");
                 return;
             }
             catch (Exception ex)
             {
-                _logger.Log("Exception from  worker thread.Retyring to add folder. Exception: " + ex.Message);
+                _logger.Error("Exception from  worker thread.Retyring to add folder. Exception: " + ex.Message);
                 // Stores the exception so LoadFile can report it through InvalidFileException.
                 _model.OnInvalidFile(ex);
             }
@@ -66,7 +66,7 @@ namespace MonCtrlLib
             {
                 if (_model.FileVersion == 1)
                 {
-                    _logger.Log(Application.Current.TryFindResource("FileWarningCaption") as string ?? "");
+                    _logger.Error(Application.Current.TryFindResource("FileWarningCaption") as string ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                         (string)Application.Current.FindResource("FileWarningCaption"),
@@ -76,7 +76,7 @@ namespace MonCtrlLib
             }
             else if ((string)_model.ReadingException.Data[1] == "Critical")
             {
-                _logger.Log((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
+                _logger.Error((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                     _model.ReadingException.Message,
@@ -93,7 +93,7 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Log((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
+                _logger.Error((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
 
                 _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(
                     _model.ReadingException.Message,

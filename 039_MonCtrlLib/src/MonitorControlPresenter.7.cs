@@ -249,7 +249,7 @@ namespace MonCtrlLib
             _model.ComposerVersion = ComposerVersion;
             _model.FilePath = directory;
             GetProgressWindow().AbortPossible = true;
-            GetProgressWindow().Title = GetLangString("MSG_FREESPACETITLE");
+            GetProgressWindow().InfoMessage = GetLangString("MSG_FREESPACETITLE");
             // Start runs FileSavingThread and returns once the window is finished. Cancellation is
             // checked first and returns false without a message, because the aborted thread has
             // already removed the file.

@@ -244,12 +244,12 @@ namespace MonCtrlLib
 			}
 			catch (ThreadAbortException)
 			{
-				_logger.Log("FileReadingThread Closed");
+				_logger.Error("FileReadingThread Closed");
 				return;
 			}
 			catch (Exception error)
 			{
-				_logger.Log("File Read Exception Error:" + _model.FilePath + "\n" + error);
+				_logger.Error("File Read Exception Error:" + _model.FilePath + "\n" + error);
 				_model.ReadingException = error;
 			}
 
@@ -273,7 +273,7 @@ namespace MonCtrlLib
 			FileInfo file = new FileInfo(path);
 			if (!file.Exists)
 			{
-				_logger.Log(GetLangString("File Load Done") + "\n" + path);
+				_logger.Error(GetLangString("File Load Done") + "\n" + path);
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("File Load Done") + "\n" + path, GetLangString("Error"), new Guid("{140EF8E4-B527-437E-A031-777DF72B1E58}")));
 				return false;
 			}
@@ -282,7 +282,7 @@ namespace MonCtrlLib
 			double length = file.Length / 1048576.0;
 			if (_model.Config.AvailableDiskSpaceInMB - length < _model.Config.MinimumFreeDiskSpaceInMB)
 			{
-				_logger.Log(GetLangString("Error") + ": " + GetLangString("Load Data File First"));
+				_logger.Error(GetLangString("Error") + ": " + GetLangString("Load Data File First"));
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("Error"), GetLangString("Load Data File First"), new Guid("{E1D6F7F8-9AA4-42B2-8ACB-90C0A60EC318}")));
 				return false;
 			}
@@ -291,7 +291,7 @@ namespace MonCtrlLib
 			_model.ComposerVersion = ComposerVersion;
 			_model.FilePath = path;
 			GetProgressWindow().AbortPossible = true;
-			GetProgressWindow().Title = GetLangString("Loading File");
+			GetProgressWindow().InfoMessage = GetLangString("Loading File");
 			GetProgressWindow().ShowModeless(new ThreadStart(FileReadingThread));
 			// A cancelled load still switches the monitor to file data. The signals are cleared
 			// further down before the method returns false.
@@ -302,18 +302,18 @@ namespace MonCtrlLib
 
 			if (_model.ReadingState == FileReadingState.ReadError)
 			{
-				_logger.Log(GetLangString("File Read Error") ?? string.Empty);
+				_logger.Error(GetLangString("File Read Error") ?? string.Empty);
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("File Read Error"), GetLangString("Error"), new Guid("{3C9A51E2-7B84-4D1F-9E26-A05B8F13C7D4}")));
 			}
 			if (_model.ReadingState == FileReadingState.FormatError)
 			{
-				_logger.Log(GetLangString("File Format Error") ?? string.Empty);
+				_logger.Error(GetLangString("File Format Error") ?? string.Empty);
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("File Format Error"), GetLangString("Error"), new Guid("{8F27D4B0-1E6C-4A93-B5D8-62C0E7A94F15}")));
 			}
 
 			if (_model.ReadingException != null)
 			{
-				_logger.Log(GetLangString("Load File Error") + "\n" + path);
+				_logger.Error(GetLangString("Load File Error") + "\n" + path);
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("Load File Error") + ": " + path + "\n" + GetLangString("Description") + "\n" + _model.ReadingException.ToString(), GetLangString("Error"), new Guid("{D51B6E83-2A0F-4C7E-8D94-3F7A12B6E0C9}")));
 				// After a failure the partly read signals and the data files are reset, so the
 				// display does not show a half-loaded recording.

@@ -216,16 +216,16 @@ namespace MonCtrlLib
         public bool CanClose()
         {
             // Check if monitors are running and if so... stop
-            if (_model != null && (_model.ControlsState == MonitorState.running || _model.ControlsState == MonitorState.paused))
+            if (_model != null && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
             {
-                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.YesNo), null);
+                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.YesNo));
 
                 // Any result other than No, including a dialog closed without an answer, is
                 // treated as consent to leave.
                 if (MessageBoxResult.No == _messageWindowService.Result)
                     return false;
 
-                _model.ControlsState = MonitorState.stopped;
+                _model.MonitorState = MonitorState.stopped;
                 StopAndClearTimers();
             }
 
@@ -319,10 +319,10 @@ namespace MonCtrlLib
         {
             // Opening a file is refused while monitoring is running or paused. The refusal is
             // logged and shown, so loaded data cannot replace a live session.
-            if (_model.ControlsState == MonitorState.paused || _model.ControlsState == MonitorState.running)
+            if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
-                _logger.Log(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
-                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK), null);
+                _logger.Error(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
+                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
             }
             else
             {
