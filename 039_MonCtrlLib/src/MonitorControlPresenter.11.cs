@@ -27,7 +27,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (_model.IsClosing)
+			if (_model.IfApplicationIsShuttingDown)
 			{
 				return;
 			}
@@ -74,8 +74,8 @@ namespace MonCtrlLib
 				_model.Labels = new Label[_model.MaxNumberOfSignals];
 				_model.UnitsLabels = new Label[_model.MaxNumberOfSignals];
 				_model.ScaleLabels = new Label[_model.MaxNumberOfSignals];
-				_model.ScaledSignalMaximums = new double[_model.MaxNumberOfSignals];
-				_model.ScaledSignalMinimums = new double[_model.MaxNumberOfSignals];
+				_model.ActualMax = new double[_model.MaxNumberOfSignals];
+				_model.ActualMin = new double[_model.MaxNumberOfSignals];
 				_model.SignalMax = new double[_model.MaxNumberOfSignals];
 				_model.SignalMin = new double[_model.MaxNumberOfSignals];
 				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
@@ -144,10 +144,10 @@ namespace MonCtrlLib
 						Parent = _view.MonitorTable,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					_model.ScaledSignalMaximums[i] = 0d;
-					_model.ScaledSignalMinimums[i] = 0d;
-					_model.ScaledSignalMaximums[i] = 0d;
-					_model.ScaledSignalMinimums[i] = 0d;
+					_model.ActualMax[i] = 0d;
+					_model.ActualMin[i] = 0d;
+					_model.ActualMax[i] = 0d;
+					_model.ActualMin[i] = 0d;
 					_model.SignalMax[i] = 0d;
 					_model.SignalMin[i] = 0d;
 					_model.SignalMax[i] = 0d;

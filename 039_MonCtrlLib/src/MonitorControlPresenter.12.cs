@@ -72,12 +72,12 @@ namespace MonCtrlLib {
         if (e == null) return;
         // The brush is created once on first paint and reused afterwards, so later changes to the
         // system control colour are not picked up by this path.
-        if (_model.BackgroundBrush == null)
+        if (_model.MonitorBackBrush == null)
         {
-            _model.BackgroundBrush = new SolidBrush(SystemColors.Control);
+            _model.MonitorBackBrush = new SolidBrush(SystemColors.Control);
         }
         // Fills the whole client area from the origin, using the view's current size.
-        e.Graphics.FillRectangle(_model.BackgroundBrush, 0, 0, _view.Width, _view.Height);
+        e.Graphics.FillRectangle(_model.MonitorBackBrush, 0, 0, _view.Width, _view.Height);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

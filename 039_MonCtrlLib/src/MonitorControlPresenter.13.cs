@@ -6,7 +6,6 @@ using Core.Lib.UserControls.MessageWindowServices;
 
 namespace MonCtrlLib
 {
-    [ExcludeFromCodeCoverage]
     public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
     {
         /// <summary>

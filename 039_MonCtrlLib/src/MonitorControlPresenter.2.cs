@@ -6,7 +6,6 @@ using global::System.Runtime.CompilerServices;
 using global::System.Threading;
 using global::System.Windows;
 using global::Core.Lib.UserControls.MessageWindowServices;
-using Error = MonCtrlLib.Properties.Error;
 using Resources = MonCtrlLib.Properties.Resources;
 
 
@@ -100,7 +99,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // range-checked.
         const double noValue = 9.87654321e+09;
 
-        lock (_model.StoreExportDisplayLock)
+        lock (_model.DatabufferLock)
         {
             try
             {
@@ -114,7 +113,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
                     // A missing value on the signal that last violated its limits keeps the
                     // violation flag set. So a gap in the data does not clear an active violation.
-                    if (signalValueList[signalIndex] == noValue && signalIndex == _model.LimitViolationSignalIndex)
+                    if (signalValueList[signalIndex] == noValue && signalIndex == _model.AlarmedSignal)
                     {
                         limitViolated = true;
                     }
@@ -126,7 +125,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                         (signalValueList[signalIndex] < _model.Signals[signalIndex].MinValue ||
                          signalValueList[signalIndex] > _model.Signals[signalIndex].MaxValue))
                     {
-                        _model.LimitViolationSignalIndex = signalIndex;
+                        _model.AlarmedSignal = signalIndex;
                         limitViolated = true;
                     }
                 }
@@ -135,7 +134,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // Clears the stored index only when no signal in this package violated its
                     // limits and no gap kept the flag set.
-                    _model.LimitViolationSignalIndex = -1;
+                    _model.AlarmedSignal = -1;
                 }
 
                 _model.DataBufferFillIndex++;
@@ -200,7 +199,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         while (transferCount < _model.SaveItemList.Count)
         {
-            string filePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.TemporaryFileNumber, transferCount);
+            string filePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, transferCount);
             // FileMode.Create already truncates the file. The delete comes first so that a file
             // left from an earlier run is replaced.
             _fileSystem.File.Delete(filePath);
@@ -220,7 +219,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // The number advances once per flush, so all signals of one flush share a file number and
         // differ by index.
-        _model.TemporaryFileNumber++;
+        _model.NumberOfFiles++;
     }
 
 
@@ -243,7 +242,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             while (tempFileNo < _model.SaveItemList.Count)
             {
-                tempFilePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.TemporaryFileNumber, tempFileNo);
+                tempFilePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, tempFileNo);
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.
@@ -263,7 +262,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // A failed delete is only reported. FileMode.Create then tries to overwrite
                     // the file anyway.
-                    _logger.Error(Error.E00003006ExceptionCreatingDirectory + tempFilePath + GetLangString("ValidationErrHdr") + e);
+                    _logger.Error(GetLangString("E00003006ExceptionCreatingDirectory") + tempFilePath + GetLangString("ValidationErrHdr") + e);
                 }
 
                 using (var fileStream = new FileStream(tempFilePath, FileMode.Create))
@@ -279,7 +278,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 tempFileNo++;
             }
 
-            _model.TemporaryFileNumber++;
+            _model.NumberOfFiles++;
         }
     }
     #pragma warning restore MA0051, S3776

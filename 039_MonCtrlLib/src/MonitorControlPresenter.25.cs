@@ -30,7 +30,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.IsClosePending)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }
@@ -318,7 +318,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.IsClosePending)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }
@@ -355,7 +355,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.IsClosePending)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }
@@ -409,7 +409,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.IsClosePending)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }

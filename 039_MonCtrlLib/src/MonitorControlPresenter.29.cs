@@ -23,7 +23,7 @@ namespace MonCtrlLib
         {
             // Returns without setting Effect, so the drag keeps its default effect instead of
             // being marked as refused.
-            if (_disposed || _model.IsLoadingFiles || e == null)
+            if (_disposed || _model.IsLocked || e == null)
             {
                 return;
             }
@@ -52,7 +52,7 @@ namespace MonCtrlLib
         /// <param name="e">EventArgs</param>
         public void MonitorControl_DragDrop(object sender, DragEventArgs e)
         {
-            if (_view == null || _disposed || _model.IsLoadingFiles || e == null)
+            if (_view == null || _disposed || _model.IsLocked || e == null)
             {
                 return;
             }
@@ -105,7 +105,7 @@ namespace MonCtrlLib
                     // Set before the loop so that DragEnter and a second DragDrop ignore further
                     // drops while the files load. It is reset only at the end of the method, after
                     // the legend and toolbar are rebuilt.
-                    _model.IsLoadingFiles = true;
+                    _model.IsLocked = true;
 
                     for (int i = 0; i < fileNames.Length; i++)
                     {
@@ -170,7 +170,7 @@ namespace MonCtrlLib
             LegendUtmBtnLanguage();
             UpdateToolbar();
             OpenLegend(true);
-            _model.IsLoadingFiles = false;
+            _model.IsLocked = false;
         }
 
         /// <summary>

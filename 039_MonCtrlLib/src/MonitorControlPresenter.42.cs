@@ -259,7 +259,7 @@ namespace MonCtrlLib
                 OnMonitorModeChanged();
             }
 
-            _model.Trigger.StartCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
 
             // The switch to online mode fires the mode-change handler only when the mode actually
@@ -304,8 +304,8 @@ namespace MonCtrlLib
                 _model.ActiveSignal = 0;
             }
 
-            _model.Trigger.StartCondition = StartStopCondition.byHand;
-            _model.Trigger.StopCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
 
             if (saveConfiguration)

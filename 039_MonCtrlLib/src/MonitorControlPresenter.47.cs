@@ -236,7 +236,7 @@ namespace MonCtrlLib
             }
         }
 
-        private void StartMonitoring()
+        private void RaiseMonitoringStarted()
         {
             if (MonitorUpdated != null)
             {

@@ -160,7 +160,7 @@ namespace MonCtrlLib
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void SetTimeScaleLength(object model, int value)
+        internal static void SetModelTimeScaleLength(object model, int value)
         {
             ((IMonitorControlModel)model).TimeScalelength = value;
         }

@@ -128,7 +128,7 @@ namespace MonCtrlLib
             if (_view == null)
                return;
 
-            _model.BufferPosition = 0;
+            _model.DisplayBufferFillIndex = 0;
 
             //clear the buffer
             for (i = 0; i <= _model.DisplayBuffer.GetUpperBound(0); i++)
@@ -155,16 +155,16 @@ namespace MonCtrlLib
 
             // The window ends at lastIndex and covers at most DisplayLength samples, clamped at
             // the start of the data.
-            firstIndex = lastIndex - _model.DisplayLength + 1;
+            firstIndex = lastIndex - _model.DisplayBufferLen + 1;
             if (firstIndex < 0)
                 firstIndex = 0;
 
             //fill buffer with data
             M52hQJXQbU(firstIndex, lastIndex, signal);
 
-            _model.BufferPosition = lastIndex - firstIndex;
-            if (_model.BufferPosition >= _model.DisplayLength)
-                _model.BufferPosition = 0;
+            _model.DisplayBufferFillIndex = lastIndex - firstIndex;
+            if (_model.DisplayBufferFillIndex >= _model.DisplayBufferLen)
+                _model.DisplayBufferFillIndex = 0;
 
             _model.ValidLength = lastIndex - firstIndex + 1;
 
@@ -194,7 +194,7 @@ namespace MonCtrlLib
                 // signals, the second arithmetic signal (n = 1) goes to row 4.
                 var index = _model.Signals.Count + n;
 
-                for (i = 0; i < _model.DisplayLength; i++)
+                for (i = 0; i < _model.DisplayBufferLen; i++)
                 {
                     // set output to 9.87654321e+009 if the requested data is not available
                     if (_model.DisplayBuffer[channel1, i] == 9.87654321e+009 ||

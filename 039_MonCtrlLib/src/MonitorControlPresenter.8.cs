@@ -328,13 +328,13 @@ namespace MonCtrlLib
 			// gives 13; anything of 100 s or more keeps the current maximum.
 			if (measurementTime < 100)
 			{
-				_model.MaxDisplayTime = (int)measurementTime + 1;
-				if (_model.MaxDisplayTime > 100)
+				_model.XAxisLength = (int)measurementTime + 1;
+				if (_model.XAxisLength > 100)
 				{
-					_model.MaxDisplayTime = 100;
+					_model.XAxisLength = 100;
 				}
-				MonCtrlStyle.MaxTime = _model.MaxDisplayTime;
-				_view.MaxTimeLabel.Text = _model.MaxDisplayTime.ToString();
+				MonCtrlStyle.TimeScaleLength = _model.XAxisLength;
+				_view.MaxTimeLabel.Text = _model.XAxisLength.ToString();
 			}
 			_view.HScrollBar.Value = 0;
 			GetDisplayScale().Horizontal = 1d;

@@ -23,18 +23,18 @@ namespace MonCtrlLib
                 return false;
             }
 
-            if (_model.IsHandlingDataloggerData)
+            if (_model.DlogDataRead_running)
             {
                 return false;
             }
 
             // Reentrancy guard. Every return after this point resets the flag, so a new exit path
             // must clear it too.
-            _model.IsHandlingDataloggerData = true;
+            _model.DlogDataRead_running = true;
 
             if (_model.DataLoggerData == null)
             {
-                _model.IsHandlingDataloggerData = false;
+                _model.DlogDataRead_running = false;
 
                 return true;
             }
@@ -43,12 +43,12 @@ namespace MonCtrlLib
             if (AskToClearMonitor(true) == MessageBoxResult.Cancel)
             {
                 _model.DataLoggerData = null;
-                _model.IsHandlingDataloggerData = false;
+                _model.DlogDataRead_running = false;
 
                 return false;
             }
 
-            _model.IsLoadingDataloggerData = true;
+            _model.DlogDataRead_running = true;
             _model.MonitorState = MonitorState.idle;
 
             // The previous mode is kept so ApplyMonitorMode only runs when the switch to
@@ -73,8 +73,8 @@ namespace MonCtrlLib
             if (((DataloggerConfiguration)_model.DataLoggerData.Configuration).SignalDTOTable.Count == 0)
             {
                 _model.DataLoggerData = null;
-                _model.IsHandlingDataloggerData = false;
-                _model.IsLoadingDataloggerData = false;
+                _model.DlogDataRead_running = false;
+                _model.DlogDataRead_running = false;
 
                 return false;
             }
@@ -137,8 +137,8 @@ namespace MonCtrlLib
                 if (dataloggerSampleSets.SampleSet[0].Samples == null)
                 {
                     _model.DataLoggerData = null;
-                    _model.IsHandlingDataloggerData = false;
-                    _model.IsLoadingDataloggerData = false;
+                    _model.DlogDataRead_running = false;
+                    _model.DlogDataRead_running = false;
 
                     return false;
                 }
@@ -159,16 +159,16 @@ namespace MonCtrlLib
             // gives a range of 1 and 99.5 gives 100. Longer recordings keep the current range.
             if (measurementTime < 100)
             {
-                _model.TimeRange = (int)measurementTime + 1;
+                _model.XAxisLength = (int)measurementTime + 1;
 
-                if (_model.TimeRange > 100)
+                if (_model.XAxisLength > 100)
                 {
-                    _model.TimeRange = 100;
+                    _model.XAxisLength = 100;
                 }
 
-                MonCtrlStyle.XScaleN = _model.TimeRange;
+                MonCtrlStyle.TimeScaleLength = _model.XAxisLength;
 
-                _view.TimeRangeTextBox.Text = _model.TimeRange.ToString();
+                _view.TimeRangeTextBox.Text = _model.XAxisLength.ToString();
             }
 
             // changing to data acquisition time based presentation
@@ -188,9 +188,9 @@ namespace MonCtrlLib
 
             // All load flags are cleared and the data released, so the next recording is handled
             // from scratch.
-            _model.IsLoadingDataloggerData = false;
+            _model.DlogDataRead_running = false;
             _model.DataLoggerData = null;
-            _model.IsHandlingDataloggerData = false;
+            _model.DlogDataRead_running = false;
             _model.HasNewDataloggerData = false;
 
             return true;

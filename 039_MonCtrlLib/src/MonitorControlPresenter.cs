@@ -43,7 +43,7 @@ namespace MonCtrlLib
         /// Delegate passing in a value indicating whether the export should be in a short form facilitating the exporting of a single buffered image.
         /// Returns an IDialogExportGraph.
         /// </summary>
-        private Func<bool, IDialogExportGraph> _createDialogExportGraph = _ => new DialogExportGraph2();
+        private Func<bool, IDialogExportGraph> _createDialogExportGraph = shortForm => new DialogExportGraph(!shortForm);
 
         /// <summary>
         /// Delegate passing in IMonitorControl & the current monitor control count
@@ -258,7 +258,7 @@ namespace MonCtrlLib
 
             // Set the terminate flag before signalling TermEvent, so the read thread sees the
             // shutdown request when it wakes.
-            _model.ApplicationTerminating = true;
+            _model.IfApplicationIsShuttingDown = true;
             _model.TermEvent.Set();
 
             ResetCursor(true);

@@ -6,7 +6,7 @@ using Core.Lib.Interface;
 
 namespace MonCtrlLib
 {
-  public partial class DialogSelecetDrive : Form
+  public partial class DialogSelecetDrive : Form, IDialogSelecetDrive
   {
     #region == fields
 
