@@ -1319,6 +1319,12 @@ namespace MonCtrlLib
         /// <summary>Gets or sets a value if visible</summary>
         bool Visible { get; set; }
 
+        /// <summary>Gets the font (the presenter sets the cursor labels with it)</summary>
+        Font Font { get; }
+
+        /// <summary>Gets the client area</summary>
+        Rectangle ClientRectangle { get; }
+
         /// <summary>Converts the client coordinates of a given point to screen coordinates.</summary>
         Point PointToScreen(Point point);
 

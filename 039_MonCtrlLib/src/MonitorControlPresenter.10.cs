@@ -83,15 +83,15 @@ namespace MonCtrlLib
             _model.FilePath = filePath;
             _model.NewFilePath = newFilePath;
 
-            WaitWindow.CanCancel = true;
-            WaitWindow.Message = "Creating new file...";
+            GetProgressWindow().AbortPossible = true;
+            GetProgressWindow().InfoMessage = "Creating new file...";
             // Run returns only after FileConvertingThread has ended or the user cancelled, so the
             // results below are read after the work is over.
-            WaitWindow.Run(new ThreadStart(FileConvertingThread));
+            GetProgressWindow().ShowModeless(new ThreadStart(FileConvertingThread));
 
             // A cancelled conversion returns false without any message; a failure or invalid
             // packets are only checked when not cancelled.
-            if (WaitWindow.IsCancelled)
+            if (GetProgressWindow().IsCancelled)
                 return false;
 
             // An exception on the worker thread is stored in the model and reported here on the
@@ -204,7 +204,7 @@ namespace MonCtrlLib
                 // Position, graph and signals are refreshed after every assignment, even when the
                 // same settings are set again.
                 setPosition();
-                redrawGraph();
+                RefreshView();
                 updateSignals();
             }
         }

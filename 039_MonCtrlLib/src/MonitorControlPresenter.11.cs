@@ -59,7 +59,7 @@ namespace MonCtrlLib
 				_view.SetStyle(ControlStyles.ResizeRedraw, value: true);
 				_view.DataMonitor.BorderStyle = BorderStyle.None;
 				_view.ChartCtrl.BorderStyle = BorderStyle.Fixed3D;
-				_view.LegendPanel.BorderStyle = BorderStyle.None;
+				_view.ListViewLegend.BorderStyle = BorderStyle.None;
 				_view.MonitorTable.BorderStyle = BorderStyle.None;
 				_view.TimeBaseComboBox.SelectedIndex = 0;
 				_view.ScaleComboBox.SelectedIndex = 0;
@@ -198,7 +198,7 @@ namespace MonCtrlLib
 				GetMonitorManager().Refresh();
 				GetMonitorManager().Start();
 			}
-			_view.UpdateTimer.Enabled = true;
+			_view.PaintTimer.Enabled = true;
 		}
 
 		private bool CheckDataLoggerLicense()

@@ -366,7 +366,7 @@ namespace MonCtrlLib
 
 			for (i = 0; i < this._model.Signals.Count; i++)
 			{
-				if (this._model.Signals[i].rGBSignalColor.Color.Equals(c))
+				if (this._model.Signals[i].SignalPen.Color.Equals(c))
 				{
 					return true;
 				}

@@ -171,7 +171,7 @@ namespace MonCtrlLib
                 if (!this._model.SignalSettings[idx].IsEnabled)
                     continue;
 
-                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this._model.Signals[idx].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", idx), string.Format("[{0}] {1}", idx, this._model.Signals[idx].Name)));
                 selectedSignal = idx;
 
                 // The combo selection follows SelectedSignalIndex only when that signal is
@@ -189,7 +189,7 @@ namespace MonCtrlLib
                 if (!this._model.SignalSettings[signalNumber].IsEnabled)
                     continue;
 
-                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this._model.ArithmeticSignals[i].Description)));
+                _view.ComboActiveSignal.Items.Add(new KeyValuePair<string, string>(string.Format("{0}", signalNumber), string.Format("[{0}] {1}", signalNumber, this._model.ArithmeticSignals[i].Name)));
                 selectedSignal = signalNumber;
 
                 if (signalNumber == this._model.SelectedSignal)
@@ -242,7 +242,7 @@ namespace MonCtrlLib
                 _view.HorzScale.Invalidate();
                 OpenLegend(true);
                 ClearViSig();
-                _view.picLegend.Invalidate();
+                _view.ListViewLegend.Invalidate();
                 _view.CursorCtrl.Invalidate();
                 mcCutOff(true);
             }

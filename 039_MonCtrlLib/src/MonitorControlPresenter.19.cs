@@ -56,7 +56,7 @@ namespace MonCtrlLib
             {
                 try
                 {
-                    color = Color.FromArgb(_model.Signals[currentPanel].Color.ToArgb());
+                    color = Color.FromArgb(_model.Signals[currentPanel].SignalPen.Color.ToArgb());
                 }
                 catch
                 {
@@ -69,7 +69,7 @@ namespace MonCtrlLib
             {
                 try
                 {
-                    color = Color.FromArgb(_model.ArithmeticSignals[currentPanel - _model.Signals.Count].Color.ToArgb());
+                    color = Color.FromArgb(_model.ArithmeticSignals[currentPanel - _model.Signals.Count].SignalPen.Color.ToArgb());
                 }
                 catch
                 {
@@ -107,7 +107,7 @@ namespace MonCtrlLib
                         {
                             try
                             {
-                                text = _model.Signals[_model.CurrentRightPanel].GetValueString(value);
+                                text = _model.Signals[_model.CurrentRightPanel].GetValueAsString(value);
                             }
                             catch
                             {
@@ -118,7 +118,7 @@ namespace MonCtrlLib
                         {
                             try
                             {
-                                text = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueString(value);
+                                text = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueAsString(value);
                             }
                             catch
                             {

@@ -104,9 +104,9 @@ namespace MonCtrlLib
                         if (y < _model.Signals.Count)
                         {
                             var signal = _model.Signals[y];
-                            topLabel.ForeColor = signal.Color.ToDrawingColor();
-                            bottomLabel.ForeColor = signal.Color.ToDrawingColor();
-                            middleLabel.ForeColor = signal.Color.ToDrawingColor();
+                            topLabel.ForeColor = signal.SignalPen.Color.ToDrawingColor();
+                            bottomLabel.ForeColor = signal.SignalPen.Color.ToDrawingColor();
+                            middleLabel.ForeColor = signal.SignalPen.Color.ToDrawingColor();
                             bottomLabel.Text = signal.GetValueAsString(bottomValue);
                             topLabel.Text = signal.GetValueAsString(topValue);
                             // The middle label shows the average of the top and bottom values.
@@ -117,12 +117,12 @@ namespace MonCtrlLib
                             // Arithmetic signals follow the plain signals, so their index is
                             // shifted by Signals.Count.
                             var arithmeticSignal = _model.ArithmeticSignals[y - _model.Signals.Count];
-                            topLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
-                            bottomLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
-                            middleLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
-                            bottomLabel.Text = arithmeticSignal.FormatValue(bottomValue);
-                            topLabel.Text = arithmeticSignal.FormatValue(topValue);
-                            middleLabel.Text = arithmeticSignal.FormatValue((bottomValue + topValue) / 2d);
+                            topLabel.ForeColor = arithmeticSignal.SignalPen.Color.ToDrawingColor();
+                            bottomLabel.ForeColor = arithmeticSignal.SignalPen.Color.ToDrawingColor();
+                            middleLabel.ForeColor = arithmeticSignal.SignalPen.Color.ToDrawingColor();
+                            bottomLabel.Text = arithmeticSignal.GetValueAsString(bottomValue);
+                            topLabel.Text = arithmeticSignal.GetValueAsString(topValue);
+                            middleLabel.Text = arithmeticSignal.GetValueAsString((bottomValue + topValue) / 2d);
                         }
 
                         // Each label gets 10 px padding beyond its measured text, and the scale

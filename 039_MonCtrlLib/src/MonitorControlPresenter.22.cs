@@ -295,13 +295,13 @@ namespace MonCtrlLib
 
                     FetchDataIntoDisplayBuffer(-1);
 
-                    RefreshGraph();
+                    RefreshView();
                 }
 
                 // These run whether or not the dialog returned OK, so the toolbar and legend are
                 // refreshed even after a cancel.
                 CloseArithmeticSignalsForm();
-                UpdateToolStrip();
+                UpdateToolboxButtons();
                 InitLegend(false);
             }
         }

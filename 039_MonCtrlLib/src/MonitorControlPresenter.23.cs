@@ -102,7 +102,7 @@ namespace MonCtrlLib
 			if (_view == null)
 				return;
 
-			_usageCollector.PublishFormData("Start monitoring");
+			_usageAnalyticsCollector.PublishFormData("Start monitoring");
 
 			// A paused monitor resumes from the newest data without resetting the diagram or
 			// restarting the server subscription.
@@ -116,7 +116,7 @@ namespace MonCtrlLib
 
 			System.Drawing.Point mousePosition = Cursor.Position;
 			// Cancel in the saving prompt leaves the current monitoring state unchanged.
-			if (AskForSavingResults(true) == MessageBoxResult.Cancel)
+			if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
 				return;
 
 			_model.MonitorMode = MonitorMode.OnLineData;
@@ -133,7 +133,7 @@ namespace MonCtrlLib
 			if (_disposed || _model.IsLocked)
 				return;
 
-			ResetDisplayBuffer();
+			ClearDisplay();
 			_model.FilesOnMonitor.Clear();
 			ClearParameterDataOnScreen();
 			InitializeTimeAxis();

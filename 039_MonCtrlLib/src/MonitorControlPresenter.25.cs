@@ -25,7 +25,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (closeNotificationreceived)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }
@@ -41,7 +41,7 @@ namespace MonCtrlLib
                 string caption = "Add Signal";
                 string message = "Signals can only be added while the monitor is stopped.";
 
-                iCustomLogger.LogInfo(caption + " : " + message);
+                _logger.Info(caption + " : " + message);
 
                 _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Information,
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
@@ -245,14 +245,14 @@ namespace MonCtrlLib
             // Signal data is reinitialised before the buffers are reset and the chart is redrawn,
             // then the axes, legend, grid and toolbox are rebuilt and the configuration is saved.
             ReinitializeSignalData();
-            ResetSignalBuffers();
+            ClearBuffers();
             _view.ChartCtrl.Invalidate();
             UpdateAxes();
             UpdateCounters();
             InitLegend(false);
             OpenLegend(true);
             RefreshSignalGrid();
-            UpdateToolboxState(true);
+            UpdateToolboxButtons();
             SaveDefaultConfiguration(true);
         }
 
@@ -313,7 +313,7 @@ namespace MonCtrlLib
         public void toolboxButtonPauseMonitor_Click(object sender, EventArgs e)
         {
             // Toolbox actions are ignored once closing has been notified or is pending.
-            if (closeNotificationreceived)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }
@@ -343,14 +343,14 @@ namespace MonCtrlLib
             _model.MonitorState = MonitorState.paused;
 
             _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor paused");
-            _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor paused");
+            _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor paused");
 
             _view.PanelToolbox.Invalidate();
         }
 
         public void toolboxButtonStopMonitor_Click(object sender, EventArgs e)
         {
-            if (closeNotificationreceived)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }
@@ -380,12 +380,12 @@ namespace MonCtrlLib
             _model.MonitorState = MonitorState.stopped;
 
             _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor stopped");
-            _model.ToolTip.SetToolTip(_view.StartLoggingButton, "Monitor stopped");
+            _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, "Monitor stopped");
 
             _view.PanelToolbox.Invalidate();
 
             // Unlike pausing, stopping also refreshes the monitor buttons after the state change.
-            UpdateMonitorButtons();
+            UpdateToolboxButtons();
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace MonCtrlLib
         /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
         public void toolboxButtonResetZoom_Click(object sender, EventArgs e)
         {
-            if (closeNotificationreceived)
+            if (_model.IfApplicationIsShuttingDown)
             {
                 return;
             }

@@ -209,7 +209,7 @@ namespace MonCtrlLib
             if (ConfirmChangeSettings() != MessageBoxResult.Yes)
                 return;
 
-            if (AskToSaveData(true) == MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
                 return;
 
             DialogZoom.ResetZoom();

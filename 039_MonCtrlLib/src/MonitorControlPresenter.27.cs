@@ -58,11 +58,11 @@ namespace MonCtrlLib
             }
 
             // Both branches change the axes, so axes, legend and toolbox are redrawn after either.
-            this._view.xAxisPanel.Refresh();
-            this._view.yAxisPanel.Refresh();
+            this._view.HorzScale.Refresh();
+            this._view.VertScaleLeft.Refresh();
             this.OpenLegend(true);
             this.webWdaBgBk();
-            this._view.legendPanel.Refresh();
+            this._view.ListViewLegend.Refresh();
             this._view.PanelToolbox.Refresh();
         }
 
@@ -178,7 +178,7 @@ namespace MonCtrlLib
             _listView.Columns.Add(GetLangString("Label"), 70, HorizontalAlignment.Left);
             for (int i = 0; i < this._model.Signals.Count; i++)
             {
-                _listView.Columns.Add(this._model.Signals[i].MyName, 100, HorizontalAlignment.Left);
+                _listView.Columns.Add(this._model.Signals[i].Name, 100, HorizontalAlignment.Left);
             }
 
             // The button is disabled while the rows are built so a second click cannot start

@@ -126,7 +126,7 @@ namespace MonCtrlLib
       }
       // Gives the user a chance to save or cancel before the current capture is replaced; Cancel
       // aborts the open.
-      if (CheckIfYouWantToCancelSave(true) == MessageBoxResult.Cancel)
+      if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
       {
         return;
       }

@@ -68,7 +68,7 @@ namespace MonCtrlLib
 
                     // Runs before the add or replace question, so cancelling here leaves the open
                     // files and the loading flag untouched.
-                    if (QuerySaveChanges(true) == System.Windows.MessageBoxResult.Cancel)
+                    if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
                     {
                         return;
                     }
@@ -168,7 +168,7 @@ namespace MonCtrlLib
             InitLegend(false);
             InitChList();
             LegendUtmBtnLanguage();
-            UpdateToolbar();
+            UpdateToolboxButtons();
             OpenLegend(true);
             _model.IsLocked = false;
         }
@@ -229,7 +229,7 @@ namespace MonCtrlLib
                     // read at index 0.
                     IArithmeticSignal asTmp = _model.ArithmeticSignals[i - _model.Signals.Count];
 
-                    lstItems[i] = new ListViewItem(asTmp.AsName);
+                    lstItems[i] = new ListViewItem(asTmp.Name);
                 }
 
                 // The item text fills the first column, and 12 empty sub-items fill the other 12

@@ -127,7 +127,7 @@ namespace MonCtrlLib
                     // signals starting at 0.
                     text = i < _model.Signals.Count
                         ? _model.Signals[i].GetValueAsString(value1)
-                        : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value1);
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(value1);
                 }
 
                 _model.Cursor1Labels[i].Text = text;
@@ -139,7 +139,7 @@ namespace MonCtrlLib
                 {
                     text = i < _model.Signals.Count
                         ? _model.Signals[i].GetValueAsString(value2)
-                        : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2);
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(value2);
                 }
 
                 _model.Cursor2Labels[i].Text = text;
@@ -152,7 +152,7 @@ namespace MonCtrlLib
                     // same unit and precision as the values.
                     text = i < _model.Signals.Count
                         ? _model.Signals[i].GetValueAsString(value2 - value1)
-                        : _model.ArithmeticSignals[i - _model.Signals.Count].FormatValue(value2 - value1);
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(value2 - value1);
                 }
 
                 _model.DeltaLabels[i].Text = text;

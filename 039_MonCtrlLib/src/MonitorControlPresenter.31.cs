@@ -57,11 +57,11 @@ namespace MonCtrlLib
                     // updated.
                     var arithmeticSignal = _model.ArithmeticSignals[row - _model.Signals.Count];
 
-                    text = arithmeticSignal.FormatValue(arithmeticSignal.MinValue);
+                    text = arithmeticSignal.GetValueAsString(arithmeticSignal.MinValue);
                     if (Item.SubItems[5].Text != text)
                         Item.SubItems[5].Text = text;
 
-                    text = arithmeticSignal.FormatValue(arithmeticSignal.MaxValue);
+                    text = arithmeticSignal.GetValueAsString(arithmeticSignal.MaxValue);
                     if (Item.SubItems[6].Text != text)
                         Item.SubItems[6].Text = text;
                 }

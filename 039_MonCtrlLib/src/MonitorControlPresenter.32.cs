@@ -146,7 +146,7 @@ namespace MonCtrlLib
             editBox.Show();
             // The editor starts with the cell's current text.
             editBox.Text = _view.ListViewLegend.Items[index].SubItems[subitem].Text;
-            _view.LegendPanel.Invalidate();
+            _view.ListViewLegend.Invalidate();
         }
 
         private void SetContextMenuSignalFormat(UserDisplayFormat format)
@@ -196,7 +196,7 @@ namespace MonCtrlLib
             }
 
             // Cancel on the first prompt aborts before the monitor state is changed.
-            if (hYCWoYSShS(true) == System.Windows.MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
             {
                 return;
             }

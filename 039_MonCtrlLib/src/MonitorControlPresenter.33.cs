@@ -87,8 +87,8 @@ namespace MonCtrlLib
                     else if (e.ItemIndex < this._model.Signals.Count)
                     {
                         ISignal signal = this._model.Signals[e.ItemIndex];
-                        Pen signalPen = new Pen(signal.Style.LineStyle.Color, signal.Style.LineStyle.Width);
-                        signalPen.DashStyle = signal.Style.LineStyle.DashStyle;
+                        Pen signalPen = new Pen(signal.SignalPen.Color, signal.SignalPen.Width);
+                        signalPen.DashStyle = signal.SignalPen.DashStyle;
                         pen = signalPen;
                     }
                     else if (e.ItemIndex < this._model.Signals.Count + this._model.ArithmeticSignals.Count)
@@ -96,8 +96,8 @@ namespace MonCtrlLib
                         IArithmeticSignal arithmeticSignal = this._model.ArithmeticSignals[e.ItemIndex - this._model.Signals.Count];
                         // Unlike plain signals, the arithmetic pen takes no width from the style
                         // and keeps the default width of 1.
-                        Pen arithmeticPen = new Pen(arithmeticSignal.Style.LineStyle.Color);
-                        arithmeticPen.DashStyle = arithmeticSignal.Style.LineStyle.DashStyle;
+                        Pen arithmeticPen = new Pen(arithmeticSignal.SignalPen.Color);
+                        arithmeticPen.DashStyle = arithmeticSignal.SignalPen.DashStyle;
                         pen = arithmeticPen;
                     }
 
@@ -265,7 +265,7 @@ namespace MonCtrlLib
             this.UpdateTable();
             this._view.ChartCtrl.Refresh();
             this._view.ListViewLegend.Refresh();
-            this._view.PanelScale.Refresh();
+            this._view.VertScaleLeft.Refresh();
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace MonCtrlLib
             _view.ChartCtrl.Invalidate();
             // The scale panel is repainted only here, because a new max changes the axis. The
             // alarm and Escape paths repaint only the monitor.
-            _view.pnlScale.Invalidate();
+            _view.VertScaleLeft.Invalidate();
         }
         #endregion
 

@@ -78,7 +78,7 @@ namespace MonCtrlLib {
             this._view.SelectedMode.IsModified = false;
             this.UpdateScaling();
             this._view.ChartCtrl.Refresh();
-            this._view.LegendControl.Refresh();
+            this._view.ListViewLegend.Refresh();
         }
 
         #endregion public methods

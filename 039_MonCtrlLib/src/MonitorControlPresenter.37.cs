@@ -213,7 +213,7 @@ namespace MonCtrlLib
 					}
 				}
 
-				this._view.TimeAxis.Invalidate();
+				this._view.HorzScale.Invalidate();
 				this.FetchDataIntoDisplayBuffer(iSignal);
 				this.GetParentForm().Update();
 				// Lets the new page paint and lets a stop request be handled; this can re-enter

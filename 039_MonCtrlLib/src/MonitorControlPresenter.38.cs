@@ -31,7 +31,7 @@ namespace MonCtrlLib
             {
                 // A parse failure returns after the error dialog, so the 0 default is never
                 // searched for.
-                dSearchValue = _view.SearchInput.Text.StringToDouble();
+                dSearchValue = _view.TextBoxLevel.Text.StringToDouble();
             }
             catch (Exception ex)
             {
@@ -100,7 +100,7 @@ namespace MonCtrlLib
 
                     // A hidden chart panel would yield a screen capture of whatever lies behind
                     // it, so no copy is made.
-                    if (!_view.ChartPanel.Visible)
+                    if (!_view.ChartCtrl.Visible)
                     {
                         return;
                     }
@@ -108,11 +108,11 @@ namespace MonCtrlLib
                     // The capture takes screen pixels at the view's top-left corner, sized
                     // ImageWidth by ImageHeight. Anything drawn over that area ends up in the
                     // image.
-                    Bitmap imageFromRenderTarget = new Bitmap(_view.ImageWidth, _view.ImageHeight);
+                    Bitmap imageFromRenderTarget = new Bitmap(_view.ChartCtrl.Width, _view.ChartCtrl.Height);
                     using (Graphics gr = Graphics.FromImage(imageFromRenderTarget))
                     {
                         gr.CopyFromScreen(_view.PointToScreen(new Point(0, 0)), new Point(0, 0),
-                            new Size(_view.ImageWidth, _view.ImageHeight));
+                            new Size(_view.ChartCtrl.Width, _view.ChartCtrl.Height));
                     }
 
                     Clipboard.SetImage(imageFromRenderTarget);
@@ -320,7 +320,7 @@ namespace MonCtrlLib
 
             // The one-pixel shrink and restore forces the panel to lay itself out again. DoEvents
             // lets that layout pass run between the two width changes.
-            _view.DisplayPanel.Width -= 1;
+            _view.ChartCtrl.Width -= 1;
 
             Application.DoEvents();
 
@@ -335,7 +335,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            _view.DisplayPanel.Width += 1;
+            _view.ChartCtrl.Width += 1;
         }
 
         #endregion

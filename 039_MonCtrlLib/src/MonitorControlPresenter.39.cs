@@ -70,7 +70,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             // Asked again for every non-null signal in the setup, so a Cancel on any signal
             // returns -1 with only the signals before it applied.
-            if (ConfirmDiscardData(true) == System.Windows.MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
             {
                 return rc;
             }

@@ -30,8 +30,8 @@ namespace MonCtrlLib
             Pen pen;
             // The sample line sits vertically centred on panelActivePens and starts 2 px to its
             // right.
-            var y = _view.panelActivePens.Top + _view.panelActivePens.Height / 2;
-            var x = _view.panelActivePens.Right + 2;
+            var y = _view.PanelActiveSignal.Top + _view.PanelActiveSignal.Height / 2;
+            var x = _view.PanelActiveSignal.Right + 2;
             // An out-of-range active index is reset to the first signal here, inside the paint
             // handler, so the model can change while the panel repaints.
             if (_model.ActiveSignal >= _model.Signals.Count + _model.ArithmeticSignals.Count)
@@ -42,13 +42,13 @@ namespace MonCtrlLib
             // keep them directly on DrawingSetting.
             if (_model.ActiveSignal < _model.Signals.Count)
             {
-                pen = new Pen(_model.Signals[_model.ActiveSignal].DrawingSetting.Pen.Color, _model.Signals[_model.ActiveSignal].DrawingSetting.Width);
-                pen.DashStyle = _model.Signals[_model.ActiveSignal].DrawingSetting.Pen.DashStyle;
+                pen = new Pen(_model.Signals[_model.ActiveSignal].SignalPen.Pen.Color, _model.Signals[_model.ActiveSignal].SignalPen.Width);
+                pen.DashStyle = _model.Signals[_model.ActiveSignal].SignalPen.Pen.DashStyle;
             }
             else
             {
-                pen = new Pen(_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].DrawingSetting.Color, _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].DrawingSetting.Width);
-                pen.DashStyle = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].DrawingSetting.DashStyle;
+                pen = new Pen(_model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].SignalPen.Color, _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].SignalPen.Width);
+                pen.DashStyle = _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].SignalPen.DashStyle;
             }
             // The sample line is 30 px long.
             e.Graphics.DrawLine(pen, new Point(x, y), new Point(x + 30, y));
@@ -132,8 +132,8 @@ namespace MonCtrlLib
                 }
                 else
                 {
-                    minValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.ActualMin[id]);
-                    maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].ValueToString(_model.ActualMax[id]);
+                    minValue = _model.ArithmeticSignals[id - _model.Signals.Count].GetValueAsString(_model.ActualMin[id]);
+                    maxValue = _model.ArithmeticSignals[id - _model.Signals.Count].GetValueAsString(_model.ActualMax[id]);
                 }
                 _view.LabelSignalMin.Text = string.Concat(GetLangString("MinValue"), ": ", minValue);
                 _view.LabelSignalMax.Text = string.Concat(GetLangString("MaxValue"), ": ", maxValue);
@@ -163,9 +163,9 @@ namespace MonCtrlLib
             // Each field is placed 4 px right of the previous one, in this order, so each line
             // depends on the Right of the control placed before it.
             _view.PanelActiveSignal.Left = _view.ComboSignal.Right + 4;
-            _view.textDrawingStyle.Left = _view.PanelActiveSignal.Right + 4;
-            _view.textSignalWidth.Left = _view.textDrawingStyle.Right + 4;
-            _view.CheckBoxSignalVisible.Left = _view.textSignalWidth.Right + 4;
+            _view.ComboLineStyle.Left = _view.PanelActiveSignal.Right + 4;
+            _view.ComboLineWidth.Left = _view.ComboLineStyle.Right + 4;
+            _view.CheckBoxSignalVisible.Left = _view.ComboLineWidth.Right + 4;
             _view.LabelSignalMin.Left = _view.CheckBoxSignalVisible.Right + 4;
             _view.LabelSignalMax.Left = _view.LabelSignalMin.Right + 4;
             _view.textRangeMin.Left = _view.LabelSignalMax.Right + 4;
@@ -205,13 +205,13 @@ namespace MonCtrlLib
             System.Drawing.Drawing2D.DashStyle dashStyle;
             if (index < _model.Signals.Count)
             {
-                dashStyle = _model.Signals[index].DrawingSetting.Pen.DashStyle;
+                dashStyle = _model.Signals[index].SignalPen.Pen.DashStyle;
             }
             else
             {
-                dashStyle = _model.ArithmeticSignals[index - _model.Signals.Count].DrawingSetting.DashStyle;
+                dashStyle = _model.ArithmeticSignals[index - _model.Signals.Count].SignalPen.DashStyle;
             }
-            _view.textDrawingStyle.Text = dashStyle.ToString();
+            _view.ComboLineStyle.Text = dashStyle.ToString();
         }
 
         /// <summary>
@@ -226,14 +226,14 @@ namespace MonCtrlLib
             float width;
             if (index < _model.Signals.Count)
             {
-                width = _model.Signals[index].DrawingSetting.Pen.Width;
+                width = _model.Signals[index].SignalPen.Pen.Width;
             }
             else
             {
-                width = _model.ArithmeticSignals[index - _model.Signals.Count].DrawingSetting.Width;
+                width = _model.ArithmeticSignals[index - _model.Signals.Count].SignalPen.Width;
             }
             // The width is truncated, not rounded, so 2.7 is shown as "2px".
-            _view.textSignalWidth.Text = ((int)width).ToString() + "px";
+            _view.ComboLineWidth.Text = ((int)width).ToString() + "px";
         }
         #endregion Private method
         #endregion Communication between view and model

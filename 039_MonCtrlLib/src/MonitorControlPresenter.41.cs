@@ -72,11 +72,11 @@ namespace MonCtrlLib
                 {
                     if (iValues >= _model.Signals.Count)
                     {
-                        _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.LineStyle = (DashStyle)i;
+                        _model.ArithmeticSignals[iValues - _model.Signals.Count].SignalPen.DashStyle = (DashStyle)i;
                     }
                     else
                     {
-                        _model.Signals[iValues].GraphSettings.LineStyle = (DashStyle)i;
+                        _model.Signals[iValues].SignalPen.DashStyle = (DashStyle)i;
                     }
                 }
             }
@@ -103,11 +103,11 @@ namespace MonCtrlLib
                         // remainder selects the arithmetic signal.
                         if (iValues >= _model.Signals.Count)
                         {
-                            _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.LineWidth = iCntr;
+                            _model.ArithmeticSignals[iValues - _model.Signals.Count].SignalPen.Width = iCntr;
                         }
                         else
                         {
-                            _model.Signals[iValues].GraphSettings.LineWidth = iCntr;
+                            _model.Signals[iValues].SignalPen.Width = iCntr;
                         }
                     }
                 }
@@ -178,11 +178,11 @@ namespace MonCtrlLib
                 valName = _view.ComboColor.SelectedItem.ToString();
                 if (iValues >= _model.Signals.Count)
                 {
-                    _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                    _model.ArithmeticSignals[iValues - _model.Signals.Count].SignalPen.Color = Color.FromName(valName);
                 }
                 else
                 {
-                    _model.Signals[iValues].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                    _model.Signals[iValues].SignalPen.Color = Color.FromName(valName);
                 }
                 _view.ChartCtrl.Invalidate();
             }
@@ -205,11 +205,11 @@ namespace MonCtrlLib
                     c = Color.FromName(_view.ComboColor.Items[idx].ToString());
                     if (i >= _model.Signals.Count)
                     {
-                        p = _model.ArithmeticSignals[i - _model.Signals.Count].GraphSettings.PlottingPen.Color;
+                        p = _model.ArithmeticSignals[i - _model.Signals.Count].SignalPen.Color;
                     }
                     else
                     {
-                        p = _model.Signals[i].GraphSettings.PlottingPen.Color;
+                        p = _model.Signals[i].SignalPen.Color;
                     }
 
                     // Only R, G and B are compared, so alpha and the colour's name play no part.

@@ -74,7 +74,7 @@ namespace MonCtrlLib
             // Check whether no more than the maximum possible number of signals were added 
             if (_model.Signals.Count < _model.MaxNumberOfSignals) return returnStatus;
 
-            _customLogger.LogDebug(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED") ?? "");
+            _logger.Debug(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED") ?? "");
 
             _messageWindowService.ShowDialog(DialogType.Information,
                 new DialogConfiguration(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED"),
@@ -150,7 +150,7 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                _customLogger.LogDebug(string.Concat(GetLangString("STRING_ERR_INCORRECT_ZOOM"), ": ", ex.Message));
+                _logger.Debug(string.Concat(GetLangString("STRING_ERR_INCORRECT_ZOOM"), ": ", ex.Message));
                 _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration(GetLangString("STRING_ERR_INCORRECT_ZOOM"),
                         GetLangString("STRING_WIN_SPEC_TITLE"),
@@ -161,7 +161,7 @@ namespace MonCtrlLib
             // Limit the zoom to the range from 1 to 120
             if (iNewZoom < 1 || iNewZoom > 120)
             {
-                _customLogger.LogDebug(GetLangString("STRING_ERR_INCORRECT_ZOOM") ?? "");
+                _logger.Debug(GetLangString("STRING_ERR_INCORRECT_ZOOM") ?? "");
                 _messageWindowService.ShowDialog(DialogType.Information,
                     new DialogConfiguration(GetLangString("STRING_ERR_INCORRECT_ZOOM"),
                         GetLangString("STRING_WIN_SPEC_TITLE"),
@@ -179,7 +179,7 @@ namespace MonCtrlLib
                 return;
 
             // Time in the middle of the view before zooming
-            var dEndPosition = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+            var dEndPosition = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
 
             MonCtrlStyle.TvPixelsPerValue = iNewZoom;
             _view.TextBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
@@ -213,7 +213,7 @@ namespace MonCtrlLib
             {
                 iStep /= 10;
 
-                var dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                var dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 // Each loop also stops at the scroll bar limits, so it ends even when the target
                 // time cannot be reached.
                 while (dTime > dEndPosition && scrollBar.Value < scrollBar.Maximum)
@@ -221,16 +221,16 @@ namespace MonCtrlLib
                     scrollBar.Value = scrollBar.Value + iStep <= scrollBar.Maximum
                         ? scrollBar.Value + iStep
                         : scrollBar.Maximum;
-                    dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 }
 
-                dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 while (dTime < dEndPosition && scrollBar.Value > 0)
                 {
                     scrollBar.Value = scrollBar.Value - iStep >= 0
                         ? scrollBar.Value - iStep
                         : 0;
-                    dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 }
             }
 

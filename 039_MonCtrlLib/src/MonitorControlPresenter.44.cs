@@ -153,7 +153,7 @@ namespace MonCtrlLib
                                         if (dialogExportGraph.IsAllTime)
                                         {
                                             startTime = ConvertTime(0);
-                                            time = ConvertTime(_view.TimeAxis.Maximum);
+                                            time = ConvertTime(_view.HorzScale.Maximum);
                                         }
                                         else
                                         {

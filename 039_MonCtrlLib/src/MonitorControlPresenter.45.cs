@@ -96,7 +96,7 @@ namespace MonCtrlLib
             catch (Exception ex) {
                 // Any failure, including opening the file, is logged and reported; a partly
                 // written file is left as is.
-                _customLogger.WriteLine("Error".Localize() + " " + DebugReportMethodException(ex));
+                _logger.WriteLine("Error".Localize() + " " + DebugReportMethodException(ex));
                 _messageWindowService.ShowDialog(DialogType.Error,
                     new DialogConfiguration(
                         "Error".LocalizeTitle() + " " + "File:".Localize() + " " + DebugReportMethodException(ex),
@@ -128,7 +128,7 @@ namespace MonCtrlLib
             c.WriteLine();
             ss = "tTime".Localize();
             for (i = 0; i < _model.Signals.Count; i++)
-                ss = ss + "," + _model.Signals[i].Title;
+                ss = ss + "," + _model.Signals[i].Name;
             c.Write(ss);
             c.WriteLine();
         }
@@ -149,29 +149,29 @@ namespace MonCtrlLib
             _model.SavePosition1(0);
             _model.SavePosition2(0);
 
-            GetMonitorControl().SetAlignmentStartTime(
+            _view.SetAlignmentStartTime(
                 _model.A1());
-            GetMonitorControl().SetAlignmentEndTime(_model.A2());
-            GetMonitorControl().ShowAlignment();
+            _view.SetAlignmentEndTime(_model.A2());
+            _view.ShowAlignment();
         }
 
         public void AlignCancelled()
         {
             _model.AlignmentRunning = false;
-            GetMonitorControl().ShowPulses();
+            _view.ShowPulses();
         }
 
         public void SelectAlignmentPosition1()
         {
             _model.SavePosition1(GetTimeAtPosition(alignGetMeasurement()));
-            GetMonitorControl().SetAlignmentStartTime(
+            _view.SetAlignmentStartTime(
                 _model.A1());
         }
 
         public void SelectAlignmentPosition2()
         {
             _model.SavePosition2(GetTimeAtPosition(alignGetMeasurement()));
-            GetMonitorControl().SetAlignmentEndTime(_model.A2());
+            _view.SetAlignmentEndTime(_model.A2());
         }
     }
 }

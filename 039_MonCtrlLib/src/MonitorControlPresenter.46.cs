@@ -70,15 +70,15 @@ namespace MonCtrlLib
 
             _model.FilesOnMonitor = copyOfFilesOnMonitor;
             _model.CurrentSampleSet = currentSampleSet;
-            ClearDisplayBuffer();
+            ClearDisplay();
             _model.AlignmentRunning = false;
             FetchDataIntoDisplayBuffer(-1);
-            _view.LegendPanel.Invalidate();
+            _view.ListViewLegend.Invalidate();
             UpdateChannels();
             UpdateScrollBar();
             InitLegend(false);
             OpenLegend(true);
-            UpdateDisplay();
+            RefreshView();
 
             // Scroll until the time at the cursor matches the lock-down time, in ever finer steps.
             var scrollBar = _view.HScrollBar;

@@ -76,11 +76,11 @@ namespace MonCtrlLib
                 if (s.ElementName == null)
                     continue;
                 if (driveId == 0)
-                    driveId = s.DriveType * 1000 + s.DriveId;
+                    driveId = s.DriveType * 1000 + s.DriveNode;
                 // The prompt is shown for every signal whose drive differs from the reference, so
                 // several foreign signals can raise it several times. Cancel on any of them aborts
                 // the whole drive change.
-                if (driveId != s.DriveType * 1000 + s.DriveId)
+                if (driveId != s.DriveType * 1000 + s.DriveNode)
                 {
                     _messageWindowService.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
                     if (_messageWindowService.Result == MessageBoxResult.Cancel)
@@ -88,7 +88,7 @@ namespace MonCtrlLib
                 }
             }
 
-            if (QuerySaveChanges(true) == MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
                 return;
 
             IDeviceDrive selectedDrive = null;
@@ -101,7 +101,7 @@ namespace MonCtrlLib
                 // whether or not that signal has an ElementName.
                 if (this._model.Signals.Count() > 0 &&
                     drive.Type == this._model.Signals[0].DriveType && 
-                    drive.Id == this._model.Signals[0].DriveId)
+                    drive.Id == this._model.Signals[0].DriveNode)
                 {
                     selectedDrive = drive;
                     break;
@@ -181,7 +181,7 @@ namespace MonCtrlLib
                     for (int index1 = 0; index1 < _model.Signals.Count(); ++index1)
                         for (int index2 = index1 + 1; index2 < _model.Signals.Count(); ++index2)
                             if ((_model.Signals[index1].DriveType == _model.Signals[index2].DriveType)
-                              && (_model.Signals[index1].DriveId == _model.Signals[index2].DriveId)
+                              && (_model.Signals[index1].DriveNode == _model.Signals[index2].DriveNode)
                               && (_model.Signals[index1].dataSet == _model.Signals[index2].dataSet)
                               && (_model.Signals[index1].Attribute == _model.Signals[index2].Attribute))
                                 delList.Add(_model.Signals[index2]);
@@ -202,10 +202,10 @@ namespace MonCtrlLib
             // steps see the idle online state.
             StopMonitoring();
             _model.MonitorState = MonitorState.idle;
-            ClearChartData();
+            ClearDisplay();
             UpdateSignalTable();
             ResetChartAxes();
-            UpdateToolbox();
+            UpdateToolboxButtons();
             InitLegend(false);
             OpenLegend(true);
         }

@@ -56,9 +56,9 @@ namespace MonCtrlLib
                     wrt.Write((int)_model.Signals[i].SignalType);
                     // The colour is written as the decimal string of its ARGB value, not as an
                     // int.
-                    wrt.Write(_model.Signals[i].DisplaySettings.LineColor.ToArgb().ToString());
-                    wrt.Write((int)_model.Signals[i].DisplaySettings.LineStyle);
-                    wrt.Write(_model.Signals[i].DisplaySettings.LineWidth);
+                    wrt.Write(_model.Signals[i].SignalPen.Color.ToArgb().ToString());
+                    wrt.Write((int)_model.Signals[i].SignalPen.DashStyle);
+                    wrt.Write(_model.Signals[i].SignalPen.Width);
                     wrt.Write(_model.Signals[i].MinValue);
                     wrt.Write(_model.Signals[i].MaxValue);
                     wrt.Write(_model.Signals[i].Offset);
@@ -102,9 +102,9 @@ namespace MonCtrlLib
                         }
                     }
                     wrt.Write(_model.ArithmeticSignals[k].ArithmeticOper.ToString());
-                    wrt.Write(_model.ArithmeticSignals[k].DisplaySettings.LineColor.ToArgb().ToString());
-                    wrt.Write((int)_model.ArithmeticSignals[k].DisplaySettings.LineStyle);
-                    wrt.Write(_model.ArithmeticSignals[k].DisplaySettings.LineWidth);
+                    wrt.Write(_model.ArithmeticSignals[k].SignalPen.Color.ToArgb().ToString());
+                    wrt.Write((int)_model.ArithmeticSignals[k].SignalPen.DashStyle);
+                    wrt.Write(_model.ArithmeticSignals[k].SignalPen.Width);
                     wrt.Write(_model.ArithmeticSignals[k].MinValue);
                     wrt.Write(_model.ArithmeticSignals[k].MaxValue);
                     wrt.Write(_model.ArithmeticSignals[k].Offset);

@@ -334,7 +334,7 @@ namespace MonCtrlLib
 					_model.XAxisLength = 100;
 				}
 				MonCtrlStyle.TimeScaleLength = _model.XAxisLength;
-				_view.MaxTimeLabel.Text = _model.XAxisLength.ToString();
+				_view.TextBoxScaleX.Text = _model.XAxisLength.ToString();
 			}
 			_view.HScrollBar.Value = 0;
 			GetDisplayScale().Horizontal = 1d;

@@ -40,7 +40,7 @@ namespace MonCtrlLib
             }
 
             // Cancelling drops the pending recording, so it is not offered again.
-            if (AskToClearMonitor(true) == MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
             {
                 _model.DataLoggerData = null;
                 _model.DlogDataRead_running = false;
@@ -93,7 +93,7 @@ namespace MonCtrlLib
                 _model.LegendEntries[i].IsVisible = true;
             }
 
-            ResetDisplayBuffer();
+            ClearDisplay();
 
             InitDisplayBuffer();
 
@@ -168,7 +168,7 @@ namespace MonCtrlLib
 
                 MonCtrlStyle.TimeScaleLength = _model.XAxisLength;
 
-                _view.TimeRangeTextBox.Text = _model.XAxisLength.ToString();
+                _view.TextBoxScaleX.Text = _model.XAxisLength.ToString();
             }
 
             // changing to data acquisition time based presentation
@@ -180,7 +180,7 @@ namespace MonCtrlLib
 
             UpdateScaling();
 
-            RefreshDisplay();
+            RefreshView();
 
             InitLegend(false);
 

@@ -423,5 +423,47 @@ namespace MonCtrlLib
             _view.ToolboxButtonOpenLegend.Visible = !open;
             _view.ToolboxButtonCloseLegend.Visible = open;
         }
+
+        /// <summary>Repaints the chart, its scales and the cursor bar</summary>
+        private void RefreshView()
+        {
+            if (_view == null)
+                return;
+            _view.ChartCtrl.Invalidate();
+            _view.HorzScale.Invalidate();
+            _view.VertScaleLeft.Invalidate();
+            _view.VertScaleRight.Invalidate();
+            _view.CursorCtrl.Invalidate();
+        }
+
+        /// <summary>Empties the display buffer (marked as no data) and repaints</summary>
+        private void ClearDisplay()
+        {
+            lock (_model.DatabufferLock)
+            {
+                if (_model.DisplayBuffer != null)
+                    for (int i = 0; i < _model.DisplayBuffer.GetLength(0); i++)
+                        for (int j = 0; j < _model.DisplayBuffer.GetLength(1); j++)
+                            _model.DisplayBuffer[i, j] = MonitorControlModel.NO_DATA;
+                _model.DisplayBufferFillIndex = 0;
+                _model.DisplayBufferDataCounter = 0;
+            }
+            RefreshView();
+        }
+
+        /// <summary>Empties the receive buffer and forgets its temporary files</summary>
+        private void ClearBuffers()
+        {
+            lock (_model.DatabufferLock)
+            {
+                if (_model.DataBuffer != null)
+                    foreach (double[] signalData in _model.DataBuffer)
+                        if (signalData != null)
+                            for (int j = 0; j < signalData.Length; j++)
+                                signalData[j] = MonitorControlModel.NO_DATA;
+                _model.DataBufferFillIndex = 0;
+                _model.NumberOfFiles = 0;
+            }
+        }
     }
 }
