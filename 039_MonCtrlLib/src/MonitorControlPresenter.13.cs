@@ -32,7 +32,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (!LFFL9yyx478fMZbMFhQ(_model))
+            if (!_model.IsInitialized)
             {
                 return;
             }
@@ -42,16 +42,16 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (dpHIPmtosiGGjjwH0YZ(_model))
+            if (_model.IsLocked)
             {
                 return;
             }
 
             // This one-time setup after a load runs before the per-tick work. The flag is cleared
             // first, so the setup does not repeat on the next tick.
-            if (U3Z1Ovy7xNqwmpTwjOg(_model))
+            if (_model.FirstTime)
             {
-                zDBjjhyCDWa5D3FCbbL(_model, false);
+                _model.FirstTime = false;
 
                 // With signals present the default configuration is saved; without signals, the
                 // stored settings are applied instead.
@@ -59,10 +59,10 @@ namespace MonCtrlLib
                 {
                     SaveDefaultConfiguration(true);
                 }
-                else if (yt0WR7rIMT(true) != 0)
+                else if (ReadClick2Xml(true) != 0)
                 {
-                    dUfsvWNnZxeCjFoXh3A(_model.ArithmeticSignals);
-                    N3VUFIaGl1olD2rCCVX(_model.Signals);
+                    _model.ArithmeticSignals.Clear();
+                    _model.Signals.Clear();
                 }
 
                 go0hesYXkl();
@@ -79,9 +79,9 @@ namespace MonCtrlLib
 
                 isDataloggingView = false;
 
-                if (gshdpnt9OdU673xJYS2(_fileSystem.Directory, o6oWZKvH6u()))
+                if (_fileSystem.Directory.Exists(_model.MonitorSettings.PathOfTemporaryFiles))
                 {
-                    tokenData = TDaVgGyWmoUVfePadc8(_fileSystem.Directory, o6oWZKvH6u(), MDrmLDNy8GE604ofLp1(18192));
+                    tokenData = _fileSystem.Directory.GetDirectories(_model.MonitorSettings.PathOfTemporaryFiles, MDrmLDNy8GE604ofLp1(18192));
 
                     if (tokenData.Length != 0)
                     {
@@ -91,23 +91,23 @@ namespace MonCtrlLib
                         // newest by that ordering is the one offered to reopen.
                         for (nDataSetPosition = 0; nDataSetPosition < tokenData.Length; nDataSetPosition++)
                         {
-                            if (FvhJIPyUvFea1e18tZ7(data, tokenData[nDataSetPosition]) < 0)
+                            if (string.Compare(data, tokenData[nDataSetPosition]) < 0)
                             {
                                 data = tokenData[nDataSetPosition];
                             }
                         }
 
-                        tmpData = nCv3fwyhrWtYL8mNg6C(_fileSystem.Directory, data, MDrmLDNy8GE604ofLp1(18236));
+                        tmpData = _fileSystem.Directory.GetFiles(data, MDrmLDNy8GE604ofLp1(18236));
 
                         // The reopen prompt is only shown when the chosen log actually holds data;
                         // an empty result skips it and leaves the normal view.
                         if (tmpData.Length != 0)
                         {
                             _messageWindowService.ShowDialog(DialogType.Warning,
-                                                    new DialogConfiguration(ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18268)),
-                                                        ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18312)), new Guid(MDrmLDNy8GE604ofLp1(18364)),
+                                                    new DialogConfiguration(GetLangString(MDrmLDNy8GE604ofLp1(18268)),
+                                                        GetLangString(MDrmLDNy8GE604ofLp1(18312)), new Guid(MDrmLDNy8GE604ofLp1(18364)),
                                                             MessageBoxButton.YesNo, null, null,
-                                                            ContentDisplayMethod.CopyButton, null, null, null), null, null);
+                                                            ContentDisplayMethod.Text, null, null, null), null, null);
 
                             if (_messageWindowService.Result == MessageBoxResult.Yes)
                             {
@@ -130,7 +130,7 @@ namespace MonCtrlLib
                                 FetchDataIntoDisplayBuffer(-1);
                                 // After a log is reopened the monitor is left stopped, so the live
                                 // run does not draw over the loaded data.
-                                bD73PaNwcnok4ewh3m7(_model, MonCtrlLib.MonitorState.stopped);
+                                _model.MonitorState = MonCtrlLib.MonitorState.stopped;
 
                                 isDataloggingView = true;
                             }
@@ -151,40 +151,40 @@ namespace MonCtrlLib
                 }
             }
 
-            if (rutDdhNWGEamH5if07w(_model) > 0)
+            if (_model.SizeChanging > 0)
             {
                 // This counter is reduced each tick by the timer interval divided by 50. When it
                 // reaches zero or below, the flag is set and the follow-up action runs once,
                 // because the outer check then fails on later ticks.
-                i8Sre2NUXTaIcbli7Yj(_model, rutDdhNWGEamH5if07w(_model) - uDZS43yu5i3D0EpUDIL(ccGCcavh8TBlPv7iser(_view)) / 50);
+                _model.SizeChanging = _model.SizeChanging - _view.PaintTimer.Interval / 50;
 
-                if (rutDdhNWGEamH5if07w(_model) <= 0)
+                if (_model.SizeChanging <= 0)
                 {
                     uXt2IeNCU5PbDr2ZLbS(_view, true);
                     webWdaBgBk();
                 }
             }
 
-            if (mcHsKLy6jjh7tREW6vf(_model))
+            if (_model.IsLocked)
             {
-                CUgwlQyFZ4nF1VYjB6Q(_view, false);
+                _view.Enabled = false;
             }
             else
             {
-                CUgwlQyFZ4nF1VYjB6Q(_view, true);
+                _view.Enabled = true;
             }
 
             // Request codes 1 and 2 are reset to 0 before they are acted on, so each request is
             // handled once even if the handler raises the code again.
-            if (gnHcbeymZosqm0a4iuf(_model) == 1)
+            if (_model.AskedToSearch == 1)
             {
-                xAm8AQyqA4gUMU23Bl2(_model, 0);
+                _model.AskedToSearch = 0;
                 cYLWHKE2bo(false);
             }
 
-            if (gnHcbeymZosqm0a4iuf(_model) == 2)
+            if (_model.AskedToSearch == 2)
             {
-                xAm8AQyqA4gUMU23Bl2(_model, 0);
+                _model.AskedToSearch = 0;
                 cYLWHKE2bo(true);
             }
 
@@ -208,11 +208,11 @@ namespace MonCtrlLib
             {
                 if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime)
                 {
-                    BkRbyXvJgsSO2Nt7f00(_model.MessageLabel, Tag8M6Lic6XebBZhBi5(uP6ruiLrJbPs9CL1qep(_view)));
-                    AwRaO9LzrKNgQHPmxJs(_model.MessageLabel, i9eYaPypIP8uy3dxXuF(uP6ruiLrJbPs9CL1qep(_view)));
+                    _model.MessageLabel.BackColor = _view.ChartCtrl.BackColor;
+                    _model.MessageLabel.ForeColor = _view.ChartCtrl.ForeColor;
 
-                    dispstr = string.Concat(dispstr, FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92), _model.MonitorSettings.StartTime.ToString());
-                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18122), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, GetLangString(MDrmLDNy8GE604ofLp1(18440)), MDrmLDNy8GE604ofLp1(92), _model.MonitorSettings.StartTime.ToString());
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18122), GetLangString(MDrmLDNy8GE604ofLp1(18494)), MDrmLDNy8GE604ofLp1(6));
                 }
 
                 if (_model.MonitorSettings.StopCondition != StartStopCondition.byHand)
@@ -223,40 +223,40 @@ namespace MonCtrlLib
                     ttLogHours = _model.MonitorSettings.MeasurementDurationInSeconds / 3600;
                     ttLogMinutes = _model.MonitorSettings.MeasurementDurationInSeconds % 3600 / 60;
 
-                    dispstr = RdiXXhtyF7LCpB7Daej(new string[]
+                    dispstr = string.Concat(new string[]
                     {
-                        dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18652)), MDrmLDNy8GE604ofLp1(92),
-                        ttLogHours.ToString(), MDrmLDNy8GE604ofLp1(92), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18704)), MDrmLDNy8GE604ofLp1(92),
-                        ttLogMinutes.ToString(), MDrmLDNy8GE604ofLp1(92), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18732)), MDrmLDNy8GE604ofLp1(6)
+                        dispstr, MDrmLDNy8GE604ofLp1(18568), GetLangString(MDrmLDNy8GE604ofLp1(18652)), MDrmLDNy8GE604ofLp1(92),
+                        ttLogHours.ToString(), MDrmLDNy8GE604ofLp1(92), GetLangString(MDrmLDNy8GE604ofLp1(18704)), MDrmLDNy8GE604ofLp1(92),
+                        ttLogMinutes.ToString(), MDrmLDNy8GE604ofLp1(92), GetLangString(MDrmLDNy8GE604ofLp1(18732)), MDrmLDNy8GE604ofLp1(6)
                     });
-                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(16426), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18764)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(16426), GetLangString(MDrmLDNy8GE604ofLp1(18764)), MDrmLDNy8GE604ofLp1(6));
                 }
                 else
                 {
-                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18568), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
+                    dispstr = string.Concat(dispstr, MDrmLDNy8GE604ofLp1(18568), GetLangString(MDrmLDNy8GE604ofLp1(18576)), MDrmLDNy8GE604ofLp1(6));
                 }
 
                 _model.MessageLabel.Text = dispstr;
-                bNHqF2y1Nj5LWl2RCoQ(_model.MessageLabel);
+                _model.MessageLabel.Show();
 
                 // When the start time is reached, logging starts and the start condition is
                 // switched to manual, so later ticks do not start it again.
                 if (_model.MonitorSettings.StartCondition == StartStopCondition.byTime &&
-                    MbtZInyMLZiYY4QUCGo(Kbhe5QtIlxwPkFwhy6h(), _model.MonitorSettings.StartTime))
+                    DateTime.Now >= _model.MonitorSettings.StartTime)
                 {
-                    LABWEQwBR5();
+                    ShowOnlineLineDiagram();
                     _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
                 }
             }
             else
             {
-                hg1PWlvwvtRJ5aMnycU(_model.MessageLabel);
+                _model.MessageLabel.Hide();
 
-                if ((UuAEPkae7py5o7oZr6A(iXGtfYanc5Zu6jEgmqT(_view)) == 0 &&
+                if ((_view.HScrollBar.Value == 0 &&
                      _model.MonitorState == MonCtrlLib.MonitorState.running) ||
                     _model.OldSelectedSignal != _model.SelectedSignal)
                 {
-                    P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
+                    _view.ChartCtrl.Invalidate();
                 }
 
                 if (_model.MonitorState == MonCtrlLib.MonitorState.running ||
@@ -270,22 +270,22 @@ namespace MonCtrlLib
                         // 1,000,000, compared with the set duration in seconds, so the interval
                         // appears to be held in microseconds. Example: 3,600 ticks at 1,000,000
                         // gives 3,600 seconds, which stops a one-hour run.
-                        if (h30ht2fqjf() * _model.MonitorSettings.SampleInterval / divider >= _model.MonitorSettings.MeasurementDurationInSeconds)
+                        if (GetMeasurementIndex() * _model.MonitorSettings.SampleInterval / divider >= _model.MonitorSettings.MeasurementDurationInSeconds)
                         {
-                            Y2nWWrqKm6();
+                            StopMonitorExternal();
                             // The stop condition is switched to manual before the message box, so
                             // the modal dialog does not trigger the stop a second time if a tick
                             // arrives while it is open.
                             _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
-                            y5idmGNFjqAeIw4imG1(_logger, R67fB7N6bMGru1Zvq9l(FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(18880))));
+                            _logger.Info(string.Concat(GetLangString(MDrmLDNy8GE604ofLp1(18838)), MDrmLDNy8GE604ofLp1(11778), GetLangString(MDrmLDNy8GE604ofLp1(18880))));
 
                             _messageWindowService.ShowDialog(DialogType.Information,
-                                                    new DialogConfiguration(ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18880)),
-                                                        ElvFxPNEGBP6S0pYfq7(MDrmLDNy8GE604ofLp1(18838)), new Guid(MDrmLDNy8GE604ofLp1(18938)),
+                                                    new DialogConfiguration(GetLangString(MDrmLDNy8GE604ofLp1(18880)),
+                                                        GetLangString(MDrmLDNy8GE604ofLp1(18838)), new Guid(MDrmLDNy8GE604ofLp1(18938)),
                                                             MessageBoxButton.OK, null, null,
-                                                            ContentDisplayMethod.CopyButton, null, null, null), null, null);
+                                                            ContentDisplayMethod.Text, null, null, null), null, null);
 
-                            P9frbRNYf5tCwaHPOGV(uP6ruiLrJbPs9CL1qep(_view));
+                            _view.ChartCtrl.Invalidate();
                         }
                     }
                 }
@@ -323,22 +323,22 @@ namespace MonCtrlLib
                 _model.OldSelectedSignal = _model.SelectedSignal;
             }
 
-            P9frbRNYf5tCwaHPOGV(m8x86vLpQuZ2BBnrjd8(_view));
+            m8x86vLpQuZ2BBnrjd8(_view).Invalidate();
             LQxW7mj8cQ(false);
             NpVhlCCQEF();
 
             // This flag is cleared at the end of the block, so relabeling and rebuilding the
             // legend run only once per request.
-            if (P8QdNaygcI4gA3PuW4W(_model))
+            if (_model.LanguageChanged)
             {
-                OYShcRfniq();
+                InitializeToolTips();
                 InitLegend(true);
-                MJDvquyZZ5slpi278VN(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19014));
-                IoCCt6yzre1DuDTdaV0(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19052));
-                ofcpApEJ9KAjGQMKUde(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19076));
-                w8pRJiEO6EmCghLj0A2(_view).Text = FauQrFNuvHP55CBwvWO(MDrmLDNy8GE604ofLp1(19100));
+                MJDvquyZZ5slpi278VN(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19014));
+                IoCCt6yzre1DuDTdaV0(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
+                ofcpApEJ9KAjGQMKUde(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
+                w8pRJiEO6EmCghLj0A2(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19100));
                 UT5hjoa9qk();
-                Ust9bBE0r9Kr2ZHUquQ(_model, false);
+                _model.LanguageChanged = false;
             }
 
             // The style is copied and its label updated only when the style has changed, which

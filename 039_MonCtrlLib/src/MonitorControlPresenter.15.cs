@@ -89,7 +89,7 @@ namespace MonCtrlLib
                         }
                         if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                         {
-                            PublishValues(values, _model.Signals.Count, false);
+                            StoreSignalValues(values, _model.Signals.Count, false);
                             StoreValues(values, _model.Signals.Count);
                         }
                     }
@@ -206,7 +206,7 @@ namespace MonCtrlLib
                     }
                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                     {
-                        PublishValues(values, _model.Signals.Count, false);
+                        StoreSignalValues(values, _model.Signals.Count, false);
                         StoreValues(values, _model.Signals.Count);
                     }
                 }
@@ -319,7 +319,7 @@ namespace MonCtrlLib
                             if (_model.OutputMode == default
                                 && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
                             {
-                                PublishValues(values, _model.Signals.Count, false);
+                                StoreSignalValues(values, _model.Signals.Count, false);
                                 StoreValues(values, _model.Signals.Count);
                             }
                         }
@@ -370,7 +370,7 @@ namespace MonCtrlLib
                                     frameIndex++;
                                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                                     {
-                                        PublishValues(values, _model.Signals.Count, false);
+                                        StoreSignalValues(values, _model.Signals.Count, false);
                                         StoreValues(values, _model.Signals.Count);
                                         tick++;
                                     }
@@ -405,7 +405,7 @@ namespace MonCtrlLib
                                 {
                                     continue;
                                 }
-                                PublishValues(values, _model.Signals.Count, false);
+                                StoreSignalValues(values, _model.Signals.Count, false);
                                 StoreValues(values, _model.Signals.Count);
                                 tick++;
                             }

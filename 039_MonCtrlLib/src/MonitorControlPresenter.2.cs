@@ -16,12 +16,12 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     [MethodImpl(MethodImplOptions.NoInlining)]
     void DeleteTemporaryFiles()
     {
-        if (!_fileSystem.Directory.Exists(o6oWZKvH6u()))
+        if (!_fileSystem.Directory.Exists(_model.MonitorSettings.PathOfTemporaryFiles))
         {
             return;
         }
 
-        var tempDirList = _fileSystem.Directory.GetDirectories(o6oWZKvH6u());
+        var tempDirList = _fileSystem.Directory.GetDirectories(_model.MonitorSettings.PathOfTemporaryFiles);
 
         foreach (var tempDir in tempDirList)
         {
@@ -50,7 +50,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         }
         catch (Exception e)
         {
-            _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + o6oWZKvH6u() + GetLangString("ValidationErrHdr") + e);
+            _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + _model.MonitorSettings.PathOfTemporaryFiles + GetLangString("ValidationErrHdr") + e);
         }
     }
 
@@ -86,7 +86,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + o6oWZKvH6u() + GetLangString("ValidationErrHdr") + e);
+                _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + _model.MonitorSettings.PathOfTemporaryFiles + GetLangString("ValidationErrHdr") + e);
             }
         }
     }
@@ -199,7 +199,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         while (transferCount < _model.SaveItemList.Count)
         {
-            string filePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, transferCount);
+            string filePath = GenerateTxtFileName(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, transferCount);
             // FileMode.Create already truncates the file. The delete comes first so that a file
             // left from an earlier run is replaced.
             _fileSystem.File.Delete(filePath);
@@ -242,7 +242,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             while (tempFileNo < _model.SaveItemList.Count)
             {
-                tempFilePath = DIThuHK1oO(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, tempFileNo);
+                tempFilePath = GenerateTxtFileName(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, tempFileNo);
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.

@@ -365,7 +365,7 @@ namespace MonCtrlLib
 
             _model.MonitorState = MonitorState.idle;
 
-            yt0WR7rIMT(true);
+            ReadClick2Xml(true);
 
             return _messageWindowService.MessageBoxResult;
         }

@@ -19,13 +19,13 @@ namespace MonCtrlLib
             // target the ratio is 4 and each source file turns into 4 new files.
             int timeLevelRatio = _model.MonitorSettings.SampleInterval / _model.LevelToConvertInto;
             BinaryWriter binaryWriter = null;
-            hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
+            GetProgressWindow().Progress = 0;
 
             for (int fileIndex = 0; fileIndex < _model.NumberOfFiles; fileIndex++)
             {
                 for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
                 {
-                    BinaryReader binaryReader = new BinaryReader((Stream)_fileSystem.File.Open(DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
+                    BinaryReader binaryReader = new BinaryReader((Stream)_fileSystem.File.Open(GenerateTxtFileName((string)_model.MonitorSettings.PathOfTemporaryFiles, fileIndex, signalIndex), FileMode.Open, FileAccess.Read));
                     int newFileCount = 0;
                     // Each source file holds DataBufferLength samples per signal, and every sample
                     // is stretched to timeLevelRatio slots. The loop therefore walks
@@ -44,7 +44,7 @@ namespace MonCtrlLib
                                 binaryWriter.Close();
                                 binaryWriter = null;
                             }
-                            string fileName = DIThuHK1oO(newTemporaryPath, timeLevelRatio * fileIndex + newFileCount, signalIndex);
+                            string fileName = GenerateTxtFileName(newTemporaryPath, timeLevelRatio * fileIndex + newFileCount, signalIndex);
                             newFileCount++;
                             binaryWriter = new BinaryWriter((Stream)_fileSystem.File.Open(fileName, FileMode.Create));
                         }
@@ -67,7 +67,7 @@ namespace MonCtrlLib
                         // The percentage counts source samples consumed (j / timeLevelRatio)
                         // against the total across all files and signals, so it rises from 0
                         // towards 100 once over the whole conversion.
-                        hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * (fileIndex * _model.Signals.Count * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (_model.NumberOfFiles * _model.Signals.Count * DataBufferLength)));
+                        GetProgressWindow().Progress = (int)(100d * (fileIndex * _model.Signals.Count * DataBufferLength + signalIndex * DataBufferLength + j / timeLevelRatio) / (_model.NumberOfFiles * _model.Signals.Count * DataBufferLength));
                     }
                     binaryReader.Close();
                 }
@@ -123,7 +123,7 @@ namespace MonCtrlLib
                         // branch.
                         if (_model.DataBufferFillIndex * timeLevelRatio - j >= DataBufferLength)
                         {
-                            string fileName = DIThuHK1oO((string)PwD93tN4Exy5B657wUe(_model), _model.NumberOfFiles + addedFileCount, signalIndex);
+                            string fileName = GenerateTxtFileName((string)_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles + addedFileCount, signalIndex);
                             addedFileCount++;
                             binaryWriter = new BinaryWriter((Stream)_fileSystem.File.Open(fileName, FileMode.Create));
                         }
@@ -166,7 +166,7 @@ namespace MonCtrlLib
 
             // The new in-memory length is the expanded length modulo the buffer size. That loop
             // reads it back, so it has to be set before the final copy.
-            d41Z1qtf2YnJuSWI7wY(_model, _model.DataBufferFillIndex * timeLevelRatio % DataBufferLength);
+            _model.DataBufferFillIndex = _model.DataBufferFillIndex * timeLevelRatio % DataBufferLength;
 
             for (int signalIndex = 0; signalIndex < _model.Signals.Count; signalIndex++)
             {
@@ -176,7 +176,7 @@ namespace MonCtrlLib
                 }
             }
 
-            OKPiaaaJQ2vrAIH6Qhj(_model.MonitorSettings, _model.LevelToConvertInto);
+            _model.MonitorSettings.SampleInterval = _model.LevelToConvertInto;
             CuLhL0U0j2();
             // -1 is passed after the rates have been updated and the buffers rebuilt, so the
             // display reloads from the rewritten data.
@@ -228,34 +228,34 @@ namespace MonCtrlLib
             double num = GetTotalSizeOfTemporaryFilesMB() * _model.MonitorSettings.SampleInterval / monitorDataLength;
             if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() - num < _model.MonitorSettings.MinimumFreeDiskSpace)
             {
-                this._logger.Warn(FauQrFNuvHP55CBwvWO("Not Enough Disk Space") + ": " + FauQrFNuvHP55CBwvWO("Not Enough disk space to keep temporary file"));
+                this._logger.Warn(GetLangString("Not Enough Disk Space") + ": " + GetLangString("Not Enough disk space to keep temporary file"));
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
-                    ((string)ElvFxPNEGBP6S0pYfq7("Not Enough Disk Space"), (string)ElvFxPNEGBP6S0pYfq7("Not Enough disk space to keep temporary file"),
+                    ((string)GetLangString("Not Enough Disk Space"), (string)GetLangString("Not Enough disk space to keep temporary file"),
                      new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
                 return false;
             }
 
-            evEJcpa0efmKxN4vggT(_model, monitorDataLength);
-            pePGmdtUf2ioXd0ICcI(no3GhuCBQS(), true);
-            TjmxvSthsdsv8VfK1Oh(no3GhuCBQS(), FauQrFNuvHP55CBwvWO("Converting temporary files") + "...");
-            Jld6h7tuSL3MbDOJXTe(no3GhuCBQS(), new ThreadStart(MonitorDataTimeLevelConvertingThread));
+            _model.LevelToConvertInto = monitorDataLength;
+            GetProgressWindow().AbortPossible = true;
+            GetProgressWindow().InfoMessage = GetLangString("Converting temporary files") + "...";
+            GetProgressWindow().ShowModeless(new ThreadStart(MonitorDataTimeLevelConvertingThread));
             // If this reports true, the conversion is treated as not completed and false is
             // returned.
-            if (qcw1ajasxjeyiyLO7Vg(no3GhuCBQS()))
+            if (GetProgressWindow().Aborted)
                 return false;
 
             // The worker thread records any exception on kBQGRInkuY, and it is read here once the
             // thread has finished.
             if (_model.FileConvertingException != null)
             {
-                this._logger.Warn(FauQrFNuvHP55CBwvWO("File converting failed") + ": " + _model.FileConvertingException);
+                this._logger.Warn(GetLangString("File converting failed") + ": " + _model.FileConvertingException);
 
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
-                    ((string)ElvFxPNEGBP6S0pYfq7("File converting failed") + "\r\n" + (string)FauQrFNuvHP55CBwvWO("Unexpected exception") + ": " + _model.FileConvertingException,
-                     (string)ElvFxPNEGBP6S0pYfq7("File Converting Failed"),
+                    ((string)GetLangString("File converting failed") + "\r\n" + (string)GetLangString("Unexpected exception") + ": " + _model.FileConvertingException,
+                     (string)GetLangString("File Converting Failed"),
                      new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
                 return false;
             }
@@ -267,22 +267,22 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnlargeMonitorData()
         {
-            double[] doubleArray = new double[KHvJT8tNAGXcwIwQOyZ(_model)];
-            for (int i = 0; i < KHvJT8tNAGXcwIwQOyZ(_model); i++)
+            double[] doubleArray = new double[_model.Signals.Count];
+            for (int i = 0; i < _model.Signals.Count; i++)
                 doubleArray[i] = 9.87654321E+09;
 
-            hX5swAt435cTjd8BeAH(no3GhuCBQS(), 0);
+            GetProgressWindow().Progress = 0;
             // totalCount is the number of blocks still needed. The loop relies on each nsXhUk5jp5
             // call raising h30ht2fqjf. If it does not, the loop never ends.
-            int totalCount = f6yGJ9a5hm2CoDipBNh(_model) - h30ht2fqjf();
+            int totalCount = _model.NumberOfMeasurements - GetMeasurementIndex();
             int addedCount = 0;
-            while (h30ht2fqjf() < f6yGJ9a5hm2CoDipBNh(_model))
+            while (GetMeasurementIndex() < _model.NumberOfMeasurements)
             {
-                nsXhUk5jp5(doubleArray, _model.Signals.Count, true);
+                StoreSignalValues(doubleArray, _model.Signals.Count, true);
                 addedCount++;
-                hX5swAt435cTjd8BeAH(no3GhuCBQS(), (int)(100d * addedCount / totalCount));
+                GetProgressWindow().Progress = (int)(100d * addedCount / totalCount);
             }
-            hX5swAt435cTjd8BeAH(no3GhuCBQS(), 100);
+            GetProgressWindow().Progress = 100;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -279,7 +279,7 @@ namespace MonCtrlLib
 			}
 			if (this._view.ToolboxButtonSearchBackwards.Enabled)
 			{
-				this._model.StartSearch(2);
+				this._model.AskedToSearch = 2;
 			}
 		}
 
@@ -303,7 +303,7 @@ namespace MonCtrlLib
 			}
 			if (this._view.ToolboxButtonSearchForwards.Enabled)
 			{
-				this._model.StartSearch(1);
+				this._model.AskedToSearch = 1;
 			}
 		}
 	}

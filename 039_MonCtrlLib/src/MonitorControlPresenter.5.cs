@@ -56,11 +56,11 @@ namespace MonCtrlLib
         {
             _model.Read(fileName);
 
-            no3GhuCBQS().IsBusy = true;
-            no3GhuCBQS().StatusText = Application.Current.TryFindResource("LoadingFileStatus") as string;
+            GetProgressWindow().IsBusy = true;
+            GetProgressWindow().StatusText = Application.Current.TryFindResource("LoadingFileStatus") as string;
             // The checks below read InvalidFileException and FileVersion right after starting the
             // worker, so they depend on what Read and the worker have set by this point.
-            no3GhuCBQS().StartWorker(new ThreadStart(FileAddingThread));
+            GetProgressWindow().StartWorker(new ThreadStart(FileAddingThread));
 
             if (_model.ReadingException == null)
             {
@@ -103,7 +103,7 @@ namespace MonCtrlLib
 
             // While the worker is still processing, the legend is not built and the caller
             // receives false.
-            if (no3GhuCBQS().IsProcessing)
+            if (GetProgressWindow().IsProcessing)
                 return false;
 
             InitLegend(false);
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             if (_view.DataRequests.Count > 0)
                 lastIndex = _model.SampleCount - 1 - _view.DataRequests.Count;
             else
-                lastIndex = h30ht2fqjf() - 1;
+                lastIndex = GetMeasurementIndex() - 1;
 
             // A single sample, or none, leaves the buffer fully marked as empty with
             // BufferPosition 0.

@@ -122,7 +122,7 @@ namespace MonCtrlLib
                             }
                         }
 
-                        AddSamplesToDisplayBuffer(sampleValues, _model.Signals.Count, true);
+                        StoreSignalValues(sampleValues, _model.Signals.Count, true);
                     }
                 }
             }
