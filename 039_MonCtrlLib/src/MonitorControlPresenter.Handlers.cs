@@ -1,0 +1,108 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace MonCtrlLib
+{
+    // Handlers the view forwards to that no piece holds, written from the view's calls.
+    public partial class MonitorControlPresenter
+    {
+        public void BtnSave_Click(object sender, EventArgs e) => toolboxButtonSave_Click(sender, e);
+
+        public void ToolboxButtonSaveAs_Click(object sender, EventArgs e) => toolboxButtonSave_Click(sender, e);
+
+        public void OnSearchForwards(object sender, EventArgs e) => toolboxButtonSearchForwards_Click(sender, e);
+
+        public void OnSearchBackwards(object sender, EventArgs e) => toolboxButtonSearchBackwards_Click(sender, e);
+
+        public void OnStartAcquisitionSelected(object sender, MouseEventArgs e) => toolboxButtonStartMonitor_Click(sender, e);
+
+        public void MonitorControl_Resize(object sender, EventArgs e) => HostSizeChanged();
+
+        /// <summary>The active signal is chosen from the list only; typed characters are dropped.</summary>
+        public void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e) => e.Handled = true;
+
+        /// <summary>The view's callback (its scroll sync) runs once the key has been handled.</summary>
+        public void Control_KeyDown(object sender, KeyEventArgs e, Action afterKeyDown)
+        {
+            if (_view == null || _disposed || _model.IsLocked)
+                return;
+            afterKeyDown?.Invoke();
+        }
+
+        public void Control_KeyDown2(object sender, KeyEventArgs e, Action afterKeyDown) => Control_KeyDown(sender, e, afterKeyDown);
+
+        public void splitCtrl_MouseLeave(object sender, EventArgs e)
+        {
+            if (_view == null || _disposed)
+                return;
+            _model.IsSplitterHovered = false;
+            _view.SplitCtrl.Cursor = Cursors.Default;
+            _view.SplitCtrl.Invalidate();
+        }
+
+        /// <summary>The legend was resized while dragging; the chart is laid out anew.</summary>
+        public void splitCtrl_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (_view == null || _disposed || _model.IsLocked)
+                return;
+            RefreshView();
+        }
+
+        /// <summary>Ends the left (zoom) or right (pan) drag chartCtrl_MouseDown started.</summary>
+        public void chartCtrl_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (_view == null || _disposed || _model.IsLocked || e == null)
+                return;
+            if (e.Button == MouseButtons.Left)
+                _model.LeftDragLocation = _model.NoLocation;
+            if (e.Button == MouseButtons.Right)
+            {
+                _model.RightDownLocation = _model.NoLocation;
+                _model.LastMouseLocation = _model.RightDownLocation;
+                _view.ChartCtrl.Cursor = Cursors.Default;
+            }
+            RefreshView();
+        }
+
+        /// <summary>
+        /// Draws the chart: background, grid, and each signal's display buffer (oldest sample at the
+        /// fill index) scaled from its minimum to its maximum; no-data slots break the line.
+        /// </summary>
+        public void chartCtrl_Paint(object sender, PaintEventArgs e)
+        {
+            if (_view == null || _disposed || e == null)
+                return;
+            IMonCtrlStyle style = MonCtrlStyle;
+            int w = _view.ChartCtrl.Width, h = _view.ChartCtrl.Height;
+            e.Graphics.Clear(style.ChartBackGroundColor);
+            for (int i = 1; i <= style.HorizontalGridLines; i++)
+                e.Graphics.DrawLine(style.HorizontalGridPen.Pen, 0, i * h / (style.HorizontalGridLines + 1), w, i * h / (style.HorizontalGridLines + 1));
+            for (int i = 1; i <= style.VerticalGridLines; i++)
+                e.Graphics.DrawLine(style.VerticalGridPen.Pen, i * w / (style.VerticalGridLines + 1), 0, i * w / (style.VerticalGridLines + 1), h);
+            double[,] buffer = _model.DisplayBuffer;
+            if (buffer == null)
+                return;
+            int count = Math.Min(_model.DisplayBufferLen, buffer.GetLength(1));
+            for (int s = 0; s < _model.Signals.Count && s < buffer.GetLength(0) && count > 1; s++)
+            {
+                ISignal signal = _model.Signals[s];
+                double range = signal.MaxValue - signal.MinValue;
+                PointF? last = null;
+                for (int j = 0; j < count && range > 0; j++)
+                {
+                    double v = buffer[s, (_model.DisplayBufferFillIndex + j) % count];
+                    if (v == MonitorControlModel.NO_DATA || v == MonitorControlModel.DATA_MISSING)
+                    {
+                        last = null;
+                        continue;
+                    }
+                    PointF p = new PointF((float)(j * (w - 1.0) / (count - 1)), (float)((signal.MaxValue - v) * (h - 1) / range));
+                    if (last != null)
+                        e.Graphics.DrawLine(signal.SignalPen.Pen, last.Value, p);
+                    last = p;
+                }
+            }
+        }
+    }
+}
