@@ -91,7 +91,7 @@ namespace MonCtrlLib
 
             // A cancelled conversion returns false without any message; a failure or invalid
             // packets are only checked when not cancelled.
-            if (GetProgressWindow().IsCancelled)
+            if (GetProgressWindow().Aborted)
                 return false;
 
             // An exception on the worker thread is stored in the model and reported here on the
@@ -239,7 +239,7 @@ namespace MonCtrlLib
 
             string cmd;
 
-			if (_model.MonitorMode == MonitorMode.Monitor)
+			if (_model.MonitorMode == MonitorMode.OnLineData)
 				cmd = "MODE 1\r\n"; // MONITOR
 			else if (_model.MonitorMode == MonitorMode.LoggerData)
 				cmd = "MODE 0\r\n";//LOGGER

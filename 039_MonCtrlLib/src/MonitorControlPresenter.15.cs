@@ -55,7 +55,7 @@ namespace MonCtrlLib
                     // Wait until the deadline of the next tick. The product is divided by 1000
                     // before comparing with milliseconds, so SampleInterval 5000 gives deadlines at
                     // 5, 10, 15 ms and so on after the stopwatch start.
-                    while (stopwatch.ElapsedMilliseconds < (tick + 1L) * Convert.ToInt32(_model.MonitorSettings.SampleInterval) / 1000L)
+                    while (stopwatch.GetElapsedTime() < (tick + 1L) * Convert.ToInt32(_model.MonitorSettings.SampleInterval) / 1000L)
                     {
                         if (IsStopRequested())
                         {
@@ -66,7 +66,7 @@ namespace MonCtrlLib
                         if (lastPeriod != Convert.ToInt32(_model.MonitorSettings.SampleInterval))
                         {
                             lastPeriod = Convert.ToInt32(_model.MonitorSettings.SampleInterval);
-                            stopwatch.Restart();
+                            stopwatch.Reset();
                             tick = 0L;
                         }
                         // Nothing here sets this event, so the wait always times out and acts as a
@@ -76,7 +76,7 @@ namespace MonCtrlLib
                     tick++;
 
                     // verpasste Takte ohne Daten ausgeben
-                    while (stopwatch.ElapsedMilliseconds > (tick + 1L) * Convert.ToInt32(_model.MonitorSettings.SampleInterval) / 1000L)
+                    while (stopwatch.GetElapsedTime() > (tick + 1L) * Convert.ToInt32(_model.MonitorSettings.SampleInterval) / 1000L)
                     {
                         if (IsStopRequested())
                         {

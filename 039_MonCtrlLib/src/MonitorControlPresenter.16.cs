@@ -23,7 +23,7 @@ namespace MonCtrlLib
             dP7WV1SUQX();
 
             _view.ChartCtrl.Invalidate();
-            _view.ScaleCtrl.Invalidate();
+            _view.VertScaleLeft.Invalidate();
         }
 
         public void hScrollBar_ValueChanged(object sender, EventArgs e)
@@ -101,12 +101,12 @@ namespace MonCtrlLib
             {
                 if (_model.IsChannelLimitReached)
                 {
-                    _logger.Info(_("Double-&Click&") + " " + _("to restore control defaults."));
+                    _logger.Info(GetLangString("Double-&Click&") + " " + GetLangString("to restore control defaults."));
                     _messageWindowService.ShowDialog(
                         DialogType.Information,
                         new DialogConfiguration(
-                            _("to restore control defaults."),
-                            _("Double-&Click&"),
+                            GetLangString("to restore control defaults."),
+                            GetLangString("Double-&Click&"),
                             new Guid("00000000-0000-0000-0000-000000000000"),
                             System.Windows.MessageBoxButton.OK,
                             null,
@@ -149,7 +149,7 @@ namespace MonCtrlLib
                 _model.LeftDragLocation = e.Location;
 
                 _view.ChartCtrl.Invalidate();
-                _view.ScaleCtrl.Invalidate();
+                _view.VertScaleLeft.Invalidate();
             }
 
             // Panning runs only for a right-button drag.
@@ -249,7 +249,7 @@ namespace MonCtrlLib
             _model.LastMouseLocation = _model.MouseLocation;
 
             _view.ChartCtrl.Invalidate();
-            _view.ScaleCtrl.Invalidate();
+            _view.VertScaleLeft.Invalidate();
         }
     }
 }

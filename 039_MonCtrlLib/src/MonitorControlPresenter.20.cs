@@ -104,9 +104,9 @@ namespace MonCtrlLib
                         if (y < _model.Signals.Count)
                         {
                             var signal = _model.Signals[y];
-                            topLabel.ForeColor = signal.SignalPen.Color.ToDrawingColor();
-                            bottomLabel.ForeColor = signal.SignalPen.Color.ToDrawingColor();
-                            middleLabel.ForeColor = signal.SignalPen.Color.ToDrawingColor();
+                            topLabel.ForeColor = signal.SignalPen.Color;
+                            bottomLabel.ForeColor = signal.SignalPen.Color;
+                            middleLabel.ForeColor = signal.SignalPen.Color;
                             bottomLabel.Text = signal.GetValueAsString(bottomValue);
                             topLabel.Text = signal.GetValueAsString(topValue);
                             // The middle label shows the average of the top and bottom values.
@@ -117,9 +117,9 @@ namespace MonCtrlLib
                             // Arithmetic signals follow the plain signals, so their index is
                             // shifted by Signals.Count.
                             var arithmeticSignal = _model.ArithmeticSignals[y - _model.Signals.Count];
-                            topLabel.ForeColor = arithmeticSignal.SignalPen.Color.ToDrawingColor();
-                            bottomLabel.ForeColor = arithmeticSignal.SignalPen.Color.ToDrawingColor();
-                            middleLabel.ForeColor = arithmeticSignal.SignalPen.Color.ToDrawingColor();
+                            topLabel.ForeColor = arithmeticSignal.SignalPen.Color;
+                            bottomLabel.ForeColor = arithmeticSignal.SignalPen.Color;
+                            middleLabel.ForeColor = arithmeticSignal.SignalPen.Color;
                             bottomLabel.Text = arithmeticSignal.GetValueAsString(bottomValue);
                             topLabel.Text = arithmeticSignal.GetValueAsString(topValue);
                             middleLabel.Text = arithmeticSignal.GetValueAsString((bottomValue + topValue) / 2d);

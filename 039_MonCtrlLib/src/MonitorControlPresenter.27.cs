@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Resources = MonCtrlLib.Properties.Resources;
 
 namespace MonCtrlLib
 {

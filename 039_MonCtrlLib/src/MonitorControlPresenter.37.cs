@@ -51,7 +51,7 @@ namespace MonCtrlLib
 				// current page has been scanned.
 				if (this._model.AbortSearching)
 				{
-					this.GetParentForm().Refresh();
+					_view.ChartCtrl.Refresh();
 					this._model.SearchingInProgress = false;
 					this.FetchDataIntoDisplayBuffer(-1);
 					this._view.ChartCtrl.Invalidate();
@@ -112,12 +112,12 @@ namespace MonCtrlLib
 							if (position != this._model.SearchPosition)
 							{
 								this._model.SearchPosition = position;
-								this.SetSearchCursor(position);
+								this.SetFirstCursor(position);
 								this._model.SearchingInProgress = false;
 								this.FetchDataIntoDisplayBuffer(-1);
 								this._view.ChartCtrl.Invalidate();
-								this._view.InfoArea.Invalidate();
-								this.GetParentForm().Refresh();
+								this._view.CursorCtrl.Invalidate();
+								_view.ChartCtrl.Refresh();
 								return;
 							}
 						}
@@ -142,12 +142,12 @@ namespace MonCtrlLib
 						this._model.SearchingInProgress = false;
 						this.FetchDataIntoDisplayBuffer(-1);
 						this._view.ChartCtrl.Invalidate();
-						this.SetSearchCursor(-1);
-						this._view.InfoArea.Invalidate();
-						this.GetParentForm().Refresh();
+						this.SetFirstCursor(-1);
+						this._view.CursorCtrl.Invalidate();
+						_view.ChartCtrl.Refresh();
 						return;
 					}
-					this.SetSearchCursor(this._view.ChartCtrl.Width);
+					this.SetFirstCursor(this._view.ChartCtrl.Width);
 				}
 				else
 				{
@@ -178,12 +178,12 @@ namespace MonCtrlLib
 							if (position != this._model.SearchPosition)
 							{
 								this._model.SearchPosition = position;
-								this.SetSearchCursor(position);
+								this.SetFirstCursor(position);
 								this._model.SearchingInProgress = false;
 								this.FetchDataIntoDisplayBuffer(-1);
 								this._view.ChartCtrl.Invalidate();
-								this._view.InfoArea.Invalidate();
-								this.GetParentForm().Refresh();
+								this._view.CursorCtrl.Invalidate();
+								_view.ChartCtrl.Refresh();
 								return;
 							}
 						}
@@ -194,28 +194,28 @@ namespace MonCtrlLib
 					if (scrollBar.Value >= step)
 					{
 						scrollBar.Value = scrollBar.Value - step;
-						this.SetSearchCursor(0);
+						this.SetFirstCursor(0);
 					}
 					else if (scrollBar.Value >= 2)
 					{
-						this.SetSearchCursor(0);
+						this.SetFirstCursor(0);
 						scrollBar.Value = 0;
 					}
 					else
 					{
 						this._model.SearchingInProgress = false;
 						this.FetchDataIntoDisplayBuffer(-1);
-						this.SetSearchCursor(-1);
+						this.SetFirstCursor(-1);
 						this._view.ChartCtrl.Invalidate();
-						this._view.InfoArea.Invalidate();
-						this.GetParentForm().Refresh();
+						this._view.CursorCtrl.Invalidate();
+						_view.ChartCtrl.Refresh();
 						return;
 					}
 				}
 
 				this._view.HorzScale.Invalidate();
 				this.FetchDataIntoDisplayBuffer(iSignal);
-				this.GetParentForm().Update();
+				_view.ChartCtrl.Update();
 				// Lets the new page paint and lets a stop request be handled; this can re-enter
 				// the presenter.
 				Application.DoEvents();

@@ -91,10 +91,10 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     DialogType.YesNo,
                     new DialogConfiguration(
                         string.Concat(
-                            LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Message_NonExistentSignalSelected)}"),
+                            GetLangString("Message_NonExistentSignalSelected"),
                             "\r\n",
-                            LocalizedText.GetQuestion($"{nameof(MonCtrlLib)}.Question_SwitchToOnlineMonitoring")),
-                        LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Title_NonExistentSignalSelected)}"),
+                            GetLangString("Question_SwitchToOnlineMonitoring")),
+                        GetLangString("Title_NonExistentSignalSelected"),
                         MessageWindowServiceIds.GeneralMessageWindowSid,
                         System.Windows.MessageBoxButton.YesNo,
                         null,

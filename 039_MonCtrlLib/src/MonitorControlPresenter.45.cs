@@ -96,11 +96,11 @@ namespace MonCtrlLib
             catch (Exception ex) {
                 // Any failure, including opening the file, is logged and reported; a partly
                 // written file is left as is.
-                _logger.WriteLine("Error".Localize() + " " + DebugReportMethodException(ex));
+                _logger.WriteLine(GetLangString("Error") + " " + DebugReportMethodException(ex));
                 _messageWindowService.ShowDialog(DialogType.Error,
                     new DialogConfiguration(
-                        "Error".LocalizeTitle() + " " + "File:".Localize() + " " + DebugReportMethodException(ex),
-                        "Stage Control".LocalizeTitle(),
+                        GetLangString("Error") + " " + GetLangString("File:") + " " + DebugReportMethodException(ex),
+                        GetLangString("Stage Control"),
                         new Guid("5a1e3c7d-2b4f-4e8a-9c6d-0f1e2d3c4b5a"),
                         MessageBoxButton.OK,
                         null,
@@ -122,11 +122,11 @@ namespace MonCtrlLib
             // Header is two settings lines then a column line whose order matches the per-signal
             // cells written for each row.
             c.Write("$Settings,");
-            c.Write("Resolution".Localize() + " " + resolution);
+            c.Write(GetLangString("Resolution") + " " + resolution);
             c.WriteLine();
-            c.Write("$Timeperiod".Localize() + "," + _model.MonitorSettings.SampleInterval.ToString());
+            c.Write(GetLangString("$Timeperiod") + "," + _model.MonitorSettings.SampleInterval.ToString());
             c.WriteLine();
-            ss = "tTime".Localize();
+            ss = GetLangString("tTime");
             for (i = 0; i < _model.Signals.Count; i++)
                 ss = ss + "," + _model.Signals[i].Name;
             c.Write(ss);

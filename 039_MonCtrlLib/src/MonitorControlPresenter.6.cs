@@ -109,8 +109,8 @@ namespace MonCtrlLib
             }
             catch (Exception exception)
             {
-                this._logger.Error(string.Concat("".Translate(), "", exception.Message));
-                this._messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { "".Translate(), "", "".Translate(), "", exception.Message }), "".Translate(), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
+                this._logger.Error(string.Concat(GetLangString(""), "", exception.Message));
+                this._messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { GetLangString(""), "", GetLangString(""), "", exception.Message }), GetLangString(""), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
             }
         }
         /// <summary>  

@@ -14,5 +14,8 @@ namespace MonCtrlLib.Properties
         internal static Bitmap Align2 => null;
         internal static Bitmap AutoScale => null;
         internal static Bitmap auto => null;
+        internal static Bitmap AutoScaleInactive => null;
+        internal static Bitmap AutoScaleOn => null;
+        internal static Bitmap AutoScaleOff => null;
     }
 }
