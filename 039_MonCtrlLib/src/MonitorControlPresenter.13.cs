@@ -107,7 +107,7 @@ namespace MonCtrlLib
                                                     new DialogConfiguration(GetLangString(MDrmLDNy8GE604ofLp1(18268)),
                                                         GetLangString(MDrmLDNy8GE604ofLp1(18312)), new Guid(MDrmLDNy8GE604ofLp1(18364)),
                                                             MessageBoxButton.YesNo, null, null,
-                                                            ContentDisplayMethod.Text, null, null, null), null, null);
+                                                            ContentDisplayMethod.Text, null, null, null));
 
                             if (_messageWindowService.Result == MessageBoxResult.Yes)
                             {
@@ -283,7 +283,7 @@ namespace MonCtrlLib
                                                     new DialogConfiguration(GetLangString(MDrmLDNy8GE604ofLp1(18880)),
                                                         GetLangString(MDrmLDNy8GE604ofLp1(18838)), new Guid(MDrmLDNy8GE604ofLp1(18938)),
                                                             MessageBoxButton.OK, null, null,
-                                                            ContentDisplayMethod.Text, null, null, null), null, null);
+                                                            ContentDisplayMethod.Text, null, null, null));
 
                             _view.ChartCtrl.Invalidate();
                         }

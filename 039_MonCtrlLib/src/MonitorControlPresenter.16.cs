@@ -114,9 +114,7 @@ namespace MonCtrlLib
                             ContentDisplayMethod.Text,
                             null,
                             null,
-                            null),
-                        null,
-                        null);
+                            null));
                     // Returning here leaves the left-button drag state unchanged.
                     return;
                 }

@@ -23,7 +23,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.DesignMode || disposedValue || _model.IsEmptyVertScale)
+            if (_model.DesignMode || _disposed || _model.IsEmptyVertScale)
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (disposedValue)
+            if (_disposed)
             {
                 return;
             }

@@ -117,7 +117,7 @@ namespace MonCtrlLib
 
                 // The colour is chosen from the current count, so the first added signal gets the
                 // colour for count 1, the second for count 2, and so on.
-                appendedSignal.SignalPen.Color = GetSignalColor(_model.Signals.Count);
+                appendedSignal.SignalPen.Color = GetCurveColor(_model.Signals.Count);
             }
 
             #endregion

@@ -189,8 +189,8 @@ namespace MonCtrlLib
                 // Whether or not the append worked, reset the scroll position and both zoom axes
                 // to 1 before refetching, so the view starts at the beginning of the data.
                 _view.HScrollBar.Value = 0;
-                GetZoomSettings().HorizontalZoom = 1d;
-                GetZoomSettings().VerticalZoom = 1d;
+                DialogZoom.ZoomFactorX = 1d;
+                DialogZoom.ZoomFactorY = 1d;
                 RefreshView();
                 FetchDataIntoDisplayBuffer(-1);
                 // Set after the fetch so the appended view is treated as file data even when the

@@ -233,7 +233,7 @@ namespace MonCtrlLib
                 _messageWindowService.ShowDialog
                   (DialogType.Information, new DialogConfiguration
                     ((string)GetLangString("Not Enough Disk Space"), (string)GetLangString("Not Enough disk space to keep temporary file"),
-                     new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
+                     new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null));
                 return false;
             }
 
@@ -256,7 +256,7 @@ namespace MonCtrlLib
                   (DialogType.Information, new DialogConfiguration
                     ((string)GetLangString("File converting failed") + "\r\n" + (string)GetLangString("Unexpected exception") + ": " + _model.FileConvertingException,
                      (string)GetLangString("File Converting Failed"),
-                     new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
+                     new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null));
                 return false;
             }
 

@@ -102,10 +102,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                         ContentDisplayMethod.Text,
                         null,
                         null,
-                        null),
-                    null,
-                    null
-                );
+                        null));
 
                 if (this._messageWindowService.Result == System.Windows.MessageBoxResult.No)
                 {

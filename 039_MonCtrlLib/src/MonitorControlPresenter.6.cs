@@ -110,7 +110,7 @@ namespace MonCtrlLib
             catch (Exception exception)
             {
                 this._logger.Error(string.Concat(GetLangString(""), "", exception.Message));
-                this._messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { GetLangString(""), "", GetLangString(""), "", exception.Message }), GetLangString(""), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null), null, null);
+                this._messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(string.Concat(new[] { GetLangString(""), "", GetLangString(""), "", exception.Message }), GetLangString(""), Guid.Empty, MessageBoxButton.OK, null, null, default(ContentDisplayMethod), null, null, null));
             }
         }
         /// <summary>  

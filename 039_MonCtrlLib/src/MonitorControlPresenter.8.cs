@@ -216,14 +216,14 @@ namespace MonCtrlLib
 			// instead of failing the load.
 			if (string.IsNullOrEmpty(c))
 			{
-				return GetDefaultColor(1);
+				return GetCurveColor(1);
 			}
 			int intColor;
 			if (Int32.TryParse(c, out intColor))
 			{
 				return Color.FromArgb(intColor);
 			}
-			return GetDefaultColor(1);
+			return GetCurveColor(1);
 		}
 
 
@@ -337,8 +337,8 @@ namespace MonCtrlLib
 				_view.TextBoxScaleX.Text = _model.XAxisLength.ToString();
 			}
 			_view.HScrollBar.Value = 0;
-			GetDisplayScale().Horizontal = 1d;
-			GetDisplayScale().Vertical = 1d;
+			DialogZoom.ZoomFactorX = 1d;
+			DialogZoom.ZoomFactorY = 1d;
 			_model.DisplayBufferLen = GetDisplayBufferLength();
 			ResetCache();
 			FetchDataIntoDisplayBuffer(-1);

@@ -88,7 +88,7 @@ namespace MonCtrlLib
             // hold the same count after AddParameter.
             for (i = 0; i < _model.Signals.Count; i++)
             {
-                _model.Signals[i].Style.Color = GetSignalColor(i + 1);
+                _model.Signals[i].Style.Color = GetCurveColor(i + 1);
 
                 _model.LegendEntries[i].IsVisible = true;
             }

@@ -65,6 +65,16 @@ namespace MonCtrlLib
             RefreshView();
         }
 
+        /// <summary>Draws text turned by 90 degrees (the time scale's labels)</summary>
+        private static void DrawVertText(Graphics g, string text, Font font, Brush brush, float x, float y)
+        {
+            using (StringFormat format = new StringFormat(StringFormatFlags.DirectionVertical))
+                g.DrawString(text, font, brush, x, y, format);
+        }
+
+        /// <summary>Guard the edit boxes' handlers read (input being corrected); no piece sets it.</summary>
+        private bool _hasCorrectedInput;
+
         /// <summary>
         /// Draws the chart: background, grid, and each signal's display buffer (oldest sample at the
         /// fill index) scaled from its minimum to its maximum; no-data slots break the line.
