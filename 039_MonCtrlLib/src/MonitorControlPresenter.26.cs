@@ -88,7 +88,7 @@ namespace MonCtrlLib
                     ComposerVersion != ComposerVersion.InCar &&
                     (quickStart && _model.MonitorMode == MonitorMode.OnLineData &&
                      (_model.MonitorState == MonitorState.paused ||
-                      _model.MonitorState == MonitorState.empty ||
+                      _model.MonitorState == MonitorState.idle ||
                       _model.MonitorState == MonitorState.stopped) ||
                      _model.MonitorMode == MonitorMode.FileData);
                 _view.ToolboxButtonStopMonitor.Enabled =
@@ -103,7 +103,7 @@ namespace MonCtrlLib
                 _model.MonitorMode != MonitorMode.OnLineData && _model.DataPointCount > 0 ||
                 _model.MonitorState == MonitorState.stopped && _model.FilesOnMonitor.Count == 0;
             _view.ToolboxButtonMonitorConfiguration.Enabled =
-                (_model.MonitorState == MonitorState.empty || _model.MonitorState == MonitorState.stopped) &&
+                (_model.MonitorState == MonitorState.idle || _model.MonitorState == MonitorState.stopped) &&
                 ComposerVersion != ComposerVersion.InCar;
             _view.toolboxLabelMonitorConfiguration.Enabled = _view.ToolboxButtonMonitorConfiguration.Enabled;
             _view.toolboxButtonMarkers.Enabled = _model.MarkerCount != 0;

@@ -73,7 +73,7 @@ namespace MonCtrlLib
         public void SaveDefaultConfiguration(bool saveWhenNoSignals)
         {
             // The configuration is only saved while monitoring is stopped.
-            if (this._model.MonitorState != MonitorState.Stopped)
+            if (this._model.MonitorState != MonitorState.stopped)
             {
                 return;
             }

@@ -219,7 +219,7 @@ namespace MonCtrlLib
 				// Lets the new page paint and lets a stop request be handled; this can re-enter
 				// the presenter.
 				Application.DoEvents();
-				if (this.m_bNoPlot)
+				if ((_model.Signals.Count == 0))
 				{
 					return;
 				}
@@ -269,7 +269,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this.m_bNoPlot)
+			if ((_model.Signals.Count == 0))
 			{
 				return;
 			}
@@ -293,7 +293,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this.m_bNoPlot)
+			if ((_model.Signals.Count == 0))
 			{
 				return;
 			}

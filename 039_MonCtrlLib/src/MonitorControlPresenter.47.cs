@@ -111,7 +111,7 @@ namespace MonCtrlLib
             IDialogSelecetDrive selectDriveDialog = CreateDialogSelecetDrive();
             try
             {
-                selectDriveDialog.FormLocation = _view.PointToScreen(_view.ClientRectangle.Location);
+                selectDriveDialog.Location = _view.PointToScreen(_view.ClientRectangle.Location);
                 if (selectedDrive != null)
                     selectDriveDialog.SelectedDrive = selectedDrive.Text;
                 selectDriveDialog.DriveList = drives;
@@ -136,7 +136,7 @@ namespace MonCtrlLib
                     IDlgWait waitDialog = CreateDialogWait();
                     try
                     {
-                        waitDialog.FormLocation = selectDriveDialog.FormLocation;
+                        waitDialog.FormLocation = selectDriveDialog.Location;
                         waitDialog.InfoText = Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText");
                         waitDialog.Show();
                         foreach (ISignal signal in _model.Signals)
@@ -216,12 +216,12 @@ namespace MonCtrlLib
             if (_disposed) return;
             if ((_model.MonitorState == MonitorState.running)) return;
 
-            Point p = DialogZoom.FormLocation;
+            Point p = DialogZoom.Location;
             // X == 0 is treated as "never positioned". The first time, the dialog opens at the
             // view's top-left corner in screen coordinates, and later openings keep their last
             // location.
             if (p.X == 0)
-                DialogZoom.FormLocation = _view.PointToScreen(new Point(0, 0));
+                DialogZoom.Location = _view.PointToScreen(new Point(0, 0));
 
             this.DialogZoom.ShowDialog();
         }
