@@ -71,7 +71,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 // Deletion cannot be cancelled from the dialog.
                 dlgWait.AbortPossible = false;
                 dlgWait.InfoMessage = GetLangString("Wait_FilesDelete");
-                dlgWait.StartWaiting(new ThreadStart(TemporaryFileDeletingThread));
+                dlgWait.ShowModeless(new ThreadStart(TemporaryFileDeletingThread));
             }
             finally
             {
@@ -150,7 +150,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 // temporary file per signal. When space is short, the full buffer is neither
                 // copied nor reset, and NoOfReceivedPackages is already 0, so the next packages
                 // overwrite it.
-                if (_model.DiskSpace.FreeMegabytes <= _model.DiskSpace.ReservedMegabytes + _model.Signals.Count * GetTemporaryFileSizeMB())
+                if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() <= _model.MonitorSettings.MinimumFreeDiskSpace + _model.Signals.Count * GetTemporaryFileSizeMB())
                 {
                     _model.DiskSpaceExceeded = true;
                     _model.MonitorState = MonitorState.stopped;

@@ -285,9 +285,9 @@ namespace MonCtrlLib
 
                 // LoadSignals runs before ShowDialog so the dialog starts from the current signal
                 // set.
-                GetArithmeticSignalsForm().LoadSignals();
+                DialogArithmeticSignals.UpdateSignals();
 
-                if (GetArithmeticSignalsForm().ShowDialog() == DialogResult.OK)
+                if (DialogArithmeticSignals.ShowDialog() == DialogResult.OK)
                 {
                     // The new signals are applied first, then the display buffer is refilled and
                     // the graph redrawn, so the redraw sees data for them.

@@ -250,7 +250,7 @@ namespace MonCtrlLib
         {
             // Delay is divided by 1e6, so it is taken as microseconds per sample; e.g. 500 at
             // index 4000 gives 2 seconds.
-            return this._model.Settings.Delay * this.GetMeasurementIndex() / 1e+06;
+            return this._model.MonitorSettings.SampleInterval * this.GetMeasurementIndex() / 1e+06;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GenerateTxtFileName(string fileName, int indexDataBatch, int iSignal)
@@ -266,7 +266,7 @@ namespace MonCtrlLib
         {
             int startOfFileName;
             char first;
-            if (!c.StartsWith(GetDataDirectory()))
+            if (!c.StartsWith(_model.MonitorSettings.PathOfTemporaryFiles))
             {
                 return false;
             }
