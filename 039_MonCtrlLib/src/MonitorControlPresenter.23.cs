@@ -23,7 +23,7 @@ namespace MonCtrlLib
 		{
 			if (_view == null || _disposed)
 				return;
-			if (_model.IsBusy)
+			if (_model.IsLocked)
 				return;
 			if (!_view.ToolboxButtonShowMeasuringPoints.Enabled)
 				return;
@@ -34,13 +34,13 @@ namespace MonCtrlLib
 			{
 				_model.ShowMeasuringPoints = false;
 				_model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints,
-					Translation.Translate(@"Show measuring points"));
+					GetLangString(@"Show measuring points"));
 			}
 			else
 			{
 				_model.ShowMeasuringPoints = true;
 				_model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints,
-					Translation.Translate(@"Hide measuring points"));
+					GetLangString(@"Hide measuring points"));
 			}
 
 			_view.ChartCtrl.Refresh();
@@ -51,7 +51,7 @@ namespace MonCtrlLib
 		/// </summary>
 		private void DelCachedSignal()
 		{
-			if (_model.HasSignals)
+			if ((_model.Signals.Count > 0))
 			{
 				string[] signals = new string[_model.Signals.Count];
 				// A signal without a ParentFactory leaves a null entry in the array handed to
@@ -77,7 +77,7 @@ namespace MonCtrlLib
 		{
 			if (_disposed)
 				return;
-			if (!_model.IsBusy)
+			if (!_model.IsLocked)
 				StartMonitoring();
 		}
 
@@ -102,7 +102,7 @@ namespace MonCtrlLib
 			if (_view == null)
 				return;
 
-			_usageCollector.PublishFormData("Start monitoring");
+			_usageAnalyticsCollector.PublishFormData("Start monitoring");
 
 			// A paused monitor resumes from the newest data without resetting the diagram or
 			// restarting the server subscription.
@@ -116,7 +116,7 @@ namespace MonCtrlLib
 
 			System.Drawing.Point mousePosition = Cursor.Position;
 			// Cancel in the saving prompt leaves the current monitoring state unchanged.
-			if (AskForSavingResults(true) == MessageBoxResult.Cancel)
+			if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
 				return;
 
 			_model.MonitorMode = MonitorMode.OnLineData;
@@ -130,10 +130,10 @@ namespace MonCtrlLib
 			// is checked again right after it.
 			System.Windows.Forms.Application.DoEvents();
 
-			if (_disposed || _model.IsBusy)
+			if (_disposed || _model.IsLocked)
 				return;
 
-			ResetDisplayBuffer();
+			ClearDisplay();
 			_model.FilesOnMonitor.Clear();
 			ClearParameterDataOnScreen();
 			InitializeTimeAxis();
@@ -146,7 +146,7 @@ namespace MonCtrlLib
 			_view.HScrollBar.Value = 0;
 			_view.ChartCtrl.Refresh();
 
-			if (_model.MonitorState == MonitorState.idle && _model.HasSignals)
+			if (_model.MonitorState == MonitorState.idle && (_model.Signals.Count > 0))
 			{
 				List<string> fileNames = new List<string>();
 				foreach (ISignal signal in _model.Signals)
@@ -190,8 +190,8 @@ namespace MonCtrlLib
 				else
 				{
 					_model.MonitorState = MonitorState.idle;
-					string message = Translation.Translate(@"Monitoring could not be started.") + @" " + respond;
-					_logger.Error(Translation.Translate(@"Monitoring could not be started.") + @" Server response: " + respond);
+					string message = GetLangString(@"Monitoring could not be started.") + @" " + respond;
+					_logger.Error(GetLangString(@"Monitoring could not be started.") + @" Server response: " + respond);
 					_messageWindowService.ShowDialog(DialogType.Error,
 						new DialogConfiguration(message, "", new Guid("5b1a6c3e-0000-4000-8000-000000000001"),
 							MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
@@ -203,7 +203,7 @@ namespace MonCtrlLib
 
 			// This also runs after a failed start, which sets the state to running and resets the
 			// cursor.
-			_model.MonitorStartTime = DateTime.Now;
+			_model.StartTime = DateTime.Now;
 			_model.MonitorState = MonitorState.running;
 			_view.Cursor = Cursors.Default;
 		}

@@ -31,12 +31,12 @@ namespace MonCtrlLib
             {
                 // A parse failure returns after the error dialog, so the 0 default is never
                 // searched for.
-                dSearchValue = _view.SearchInput.Text.StringToDouble();
+                dSearchValue = _view.TextBoxLevel.Text.StringToDouble();
             }
             catch (Exception ex)
             {
-                _logger?.Error(SettingsManager.invalidNumberFormat + ": " + ex.Message);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.invalidNumberFormat, SettingsManager.invalidNumberFormatDetailledTryAgain, new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
+                _logger?.Error(GetLangString("invalidNumberFormat") + ": " + ex.Message);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("invalidNumberFormat"), GetLangString("invalidNumberFormatDetailledTryAgain"), new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
                 return;
             }
 
@@ -100,7 +100,7 @@ namespace MonCtrlLib
 
                     // A hidden chart panel would yield a screen capture of whatever lies behind
                     // it, so no copy is made.
-                    if (!_view.ChartPanel.Visible)
+                    if (!_view.ChartCtrl.Visible)
                     {
                         return;
                     }
@@ -108,17 +108,17 @@ namespace MonCtrlLib
                     // The capture takes screen pixels at the view's top-left corner, sized
                     // ImageWidth by ImageHeight. Anything drawn over that area ends up in the
                     // image.
-                    Bitmap imageFromRenderTarget = new Bitmap(_view.ImageWidth, _view.ImageHeight);
+                    Bitmap imageFromRenderTarget = new Bitmap(_view.ChartCtrl.Width, _view.ChartCtrl.Height);
                     using (Graphics gr = Graphics.FromImage(imageFromRenderTarget))
                     {
                         gr.CopyFromScreen(_view.PointToScreen(new Point(0, 0)), new Point(0, 0),
-                            new Size(_view.ImageWidth, _view.ImageHeight));
+                            new Size(_view.ChartCtrl.Width, _view.ChartCtrl.Height));
                     }
 
                     Clipboard.SetImage(imageFromRenderTarget);
 
-                    _logger?.Info((SettingsManager.legendImageUnavailable ?? "") + "");
-                    _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(SettingsManager.legendImageUnavailable, SettingsManager.monitorIsNotRunning, new Guid("0CF05D45-8C51-452E-AFE2-97401B0E1F9C")));
+                    _logger?.Info((GetLangString("legendImageUnavailable") ?? "") + "");
+                    _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("legendImageUnavailable"), GetLangString("monitorIsNotRunning"), new Guid("0CF05D45-8C51-452E-AFE2-97401B0E1F9C")));
                 }
 
 
@@ -167,14 +167,14 @@ namespace MonCtrlLib
             if (_model.MonitorState == MonitorState.running
                 || _model.MonitorState == MonitorState.paused)
             {
-                _logger?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
+                _logger?.Error(GetLangString("monitorSettingsLoadingFileDetailled") + "PauseMonitoringForSettingsLoad" + GetLangString("monitorSettingsLoadingFile"));
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("monitorSettingsLoadingFile"), GetLangString("monitorSettingsLoadingFileDetailled"), new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
                 return;
             }
 
             IDialogWait fWait = CreateWaitDialog(_messageWindowService);
-            fWait.CanCancel = false;
-            fWait.Message = SettingsManager.monitorSettingsLoading;
+            fWait.AbortPossible = false;
+            fWait.InfoMessage = GetLangString("monitorSettingsLoading");
             fWait.Show();
 
             try
@@ -245,16 +245,16 @@ namespace MonCtrlLib
             if (_model.MonitorState == MonitorState.running
                 || _model.MonitorState == MonitorState.paused)
             {
-                _logger?.Error(SettingsManager.monitorSettingsLoadingFileDetailled + "PauseMonitoringForSettingsLoad" + SettingsManager.monitorSettingsLoadingFile);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(SettingsManager.monitorSettingsLoadingFile, SettingsManager.monitorSettingsLoadingFileDetailled, new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
+                _logger?.Error(GetLangString("monitorSettingsLoadingFileDetailled") + "PauseMonitoringForSettingsLoad" + GetLangString("monitorSettingsLoadingFile"));
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("monitorSettingsLoadingFile"), GetLangString("monitorSettingsLoadingFileDetailled"), new Guid("67F2F90F-75D1-4E1C-9415-583724BC3604")));
                 return -1;
             }
 
             // The wait dialog is always created and always closed in finally, even when showDialog
             // is false and it was never shown.
             IDialogWait fWait = CreateWaitDialog(_messageWindowService);
-            fWait.CanCancel = false;
-            fWait.Message = SettingsManager.monitorSettingsLoading;
+            fWait.AbortPossible = false;
+            fWait.InfoMessage = GetLangString("monitorSettingsLoading");
 
             if (showDialog)
             {
@@ -320,7 +320,7 @@ namespace MonCtrlLib
 
             // The one-pixel shrink and restore forces the panel to lay itself out again. DoEvents
             // lets that layout pass run between the two width changes.
-            _view.DisplayPanel.Width -= 1;
+            _view.ChartCtrl.Width -= 1;
 
             Application.DoEvents();
 
@@ -335,7 +335,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            _view.DisplayPanel.Width += 1;
+            _view.ChartCtrl.Width += 1;
         }
 
         #endregion

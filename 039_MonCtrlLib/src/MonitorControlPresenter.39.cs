@@ -25,7 +25,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         _model.ArithmeticSignals.Clear();
         _model.DisplayRange = c.DisplayRange;
         _model.TriggerSettings.CopyFrom(c.TriggerSettings);
-        _model.SamplingInterval = c.SamplingInterval;
+        _model.MonitorSettings.SampleInterval = c.SamplingInterval;
 
         // taking over the layout of the areas
         for (int i = 0; i < _model.NumberCurves; i++)
@@ -52,7 +52,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // With no signal slots, only the areas, ranges and arithmetic signals are applied and the
         // result is 0 without asking the user anything.
-        if (_model.NumberSignals == 0)
+        if (_model.Signals.Count == 0)
         {
             return 0;
         }
@@ -70,7 +70,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             // Asked again for every non-null signal in the setup, so a Cancel on any signal
             // returns -1 with only the signals before it applied.
-            if (ConfirmDiscardData(true) == System.Windows.MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
             {
                 return rc;
             }
@@ -91,23 +91,20 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                     DialogType.YesNo,
                     new DialogConfiguration(
                         string.Concat(
-                            LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Message_NonExistentSignalSelected)}"),
+                            GetLangString("Message_NonExistentSignalSelected"),
                             "\r\n",
-                            LocalizedText.GetQuestion($"{nameof(MonCtrlLib)}.Question_SwitchToOnlineMonitoring")),
-                        LocalizedText.Get($"{nameof(MonCtrlLib)}.{nameof(Resources.Resources.Title_NonExistentSignalSelected)}"),
-                        new Guid(Resources.Resources.ID_YesNoDialog),
+                            GetLangString("Question_SwitchToOnlineMonitoring")),
+                        GetLangString("Title_NonExistentSignalSelected"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid,
                         System.Windows.MessageBoxButton.YesNo,
                         null,
                         null,
                         ContentDisplayMethod.Text,
                         null,
                         null,
-                        null),
-                    null,
-                    null
-                );
+                        null));
 
-                if (this._messageWindowService.LastDialogResult == System.Windows.MessageBoxResult.No)
+                if (this._messageWindowService.Result == System.Windows.MessageBoxResult.No)
                 {
                     return rc;
                 }

@@ -72,13 +72,13 @@ namespace MonCtrlLib
             var returnStatus = false;
 
             // Check whether no more than the maximum possible number of signals were added 
-            if (_model.Signals.Count < _model.MaxSignals) return returnStatus;
+            if (_model.Signals.Count < _model.MaxNumberOfSignals) return returnStatus;
 
-            _customLogger.LogDebug(LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED ?? "");
+            _logger.Debug(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED") ?? "");
 
             _messageWindowService.ShowDialog(DialogType.Information,
-                new DialogConfiguration((string)LocalizedStrings.STRING_ERR_TOO_MANY_SIGNALS_ADDED,
-                    (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                new DialogConfiguration(GetLangString("STRING_ERR_TOO_MANY_SIGNALS_ADDED"),
+                    GetLangString("STRING_WIN_SPEC_TITLE"),
                     new Guid("e84b15d2-11eb-71fc-8336-00204820030b"), MessageBoxButton.OK));
             returnStatus = true;
 
@@ -150,10 +150,10 @@ namespace MonCtrlLib
             }
             catch (Exception ex)
             {
-                _customLogger.LogDebug(string.Concat(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM, ": ", ex.Message));
+                _logger.Debug(string.Concat(GetLangString("STRING_ERR_INCORRECT_ZOOM"), ": ", ex.Message));
                 _messageWindowService.ShowDialog(DialogType.Information,
-                    new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
-                        (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                    new DialogConfiguration(GetLangString("STRING_ERR_INCORRECT_ZOOM"),
+                        GetLangString("STRING_WIN_SPEC_TITLE"),
                         new Guid("963e2679-b337-3a90-2f1b-5db31813701d"), MessageBoxButton.OK));
                 return;
             }
@@ -161,10 +161,10 @@ namespace MonCtrlLib
             // Limit the zoom to the range from 1 to 120
             if (iNewZoom < 1 || iNewZoom > 120)
             {
-                _customLogger.LogDebug(LocalizedStrings.STRING_ERR_INCORRECT_ZOOM ?? "");
+                _logger.Debug(GetLangString("STRING_ERR_INCORRECT_ZOOM") ?? "");
                 _messageWindowService.ShowDialog(DialogType.Information,
-                    new DialogConfiguration((string)LocalizedStrings.STRING_ERR_INCORRECT_ZOOM,
-                        (string)LocalizedStrings.STRING_WIN_SPEC_TITLE,
+                    new DialogConfiguration(GetLangString("STRING_ERR_INCORRECT_ZOOM"),
+                        GetLangString("STRING_WIN_SPEC_TITLE"),
                         new Guid("874c876b-64d1-494d-867a-5234a0a020ea"), MessageBoxButton.OK));
 
                 // Out-of-range input is clamped to the nearest limit, e.g. 0 becomes 1 and 500
@@ -179,7 +179,7 @@ namespace MonCtrlLib
                 return;
 
             // Time in the middle of the view before zooming
-            var dEndPosition = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+            var dEndPosition = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
 
             MonCtrlStyle.TvPixelsPerValue = iNewZoom;
             _view.TextBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
@@ -213,7 +213,7 @@ namespace MonCtrlLib
             {
                 iStep /= 10;
 
-                var dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                var dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 // Each loop also stops at the scroll bar limits, so it ends even when the target
                 // time cannot be reached.
                 while (dTime > dEndPosition && scrollBar.Value < scrollBar.Maximum)
@@ -221,16 +221,16 @@ namespace MonCtrlLib
                     scrollBar.Value = scrollBar.Value + iStep <= scrollBar.Maximum
                         ? scrollBar.Value + iStep
                         : scrollBar.Maximum;
-                    dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 }
 
-                dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 while (dTime < dEndPosition && scrollBar.Value > 0)
                 {
                     scrollBar.Value = scrollBar.Value - iStep >= 0
                         ? scrollBar.Value - iStep
                         : 0;
-                    dTime = GetTimeAtPosition(_view.liveSeekBarBaseSlider.Maximum / 2);
+                    dTime = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
                 }
             }
 
