@@ -19,6 +19,8 @@ namespace Core.Lib.BaseClass
         ClearDataLogger,
         // The data logger module sends these around stopping a DICO logger.
         StartTriggering,
-        StopTriggering
+        StopTriggering,
+        // The data logger module sends this before it reads a logger's recorded data.
+        Read
     }
 }

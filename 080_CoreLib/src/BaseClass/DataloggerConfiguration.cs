@@ -95,6 +95,9 @@ namespace Core.Lib.BaseClass
         public string TargetFile { get; set; }
 
         public uint Trigger { get; set; }
+
+        /// <summary>A sample holds one 4-byte value of each signal.</summary>
+        public uint BytesPerSample => 4u * (uint)SignalTable.Count;
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace Core.Lib.BaseClass
 {
     /// <summary>
-    /// Each value is a single distinct bit, from 0x1 to 0x400000, so values can be combined with OR
+    /// Each value is a single distinct bit, from 0x1 to 0x800000, so values can be combined with OR
     /// even though the enum is not marked Flags.
     /// </summary>
     public enum TriggerType
@@ -33,6 +33,8 @@ namespace Core.Lib.BaseClass
         ON = 0x80000,
         OFF = 0x100000,
         P2P = 0x200000,
-        AuxFaultBit = 0x400000
+        AuxFaultBit = 0x400000,
+        // The data logger screen's trigger on an AND of events (058 DataloggerView), which no member above means.
+        AndEvent = 0x800000
     }
 }
