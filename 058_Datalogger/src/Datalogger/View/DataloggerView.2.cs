@@ -27,57 +27,57 @@ namespace Datalogger.View
             if (TriggerTypeSel.SelectedItem == null)
                 return;
 
-            selection = (Core.Lib.BaseClass.TriggerType)TriggerTypeSel.SelectedItem;
+            selection = ((TriggerComboType)TriggerTypeSel.SelectedItem).ID;
             command = SelectedTriggerCommand();
             send = ConstructTriggerValue(command, selection, (string)TriggerLevel.Value);
             // The command packs the register in the upper bits and the command id in the low byte,
             // e.g. 0x0312 (786) gives register 3 and command id 18.
             register = (int)command / 256;
             commandId = (int)command & 255;
-            lvm = GetDataContext() as DataloggerViewModel;
+            lvm = DataContext as DataloggerViewModel;
             try
             {
                 List<string> bitNames = new List<string>();
 
-                if (lvm.UseBluetooth)
+                if (lvm.IsBluetoothDrive)
                 {
-                    bitNames = ((IDriveParameter)SZ3uaX9Zku.DeviceDrive.Configuration.GetParameter(register, commandId).Parameter).BitNames;
+                    bitNames = _bluetoothConnection.ServerInstance.GetBitNames(lvm.Channel, lvm.Node, register, commandId);
                 }
                 else
                 {
-                    bitNames = ((IDriveParameter)eCjuEiq4xP.GetDeviceDriveInterface(lvm.GetBundle(), lvm.ConnectedDevice).Configuration.GetParameter(register, commandId).Parameter).BitNames;
+                    bitNames = _server.GetBitNames(lvm.Channel, lvm.Node, register, commandId);
                 }
 
                 // The bit editor works on 32 bits, matching the uint width of the trigger value.
                 dlg = new BitEditWindow.BitEditWnd(loc, 32, send, bitNames);
                 dlg.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                 dlg.Owner = Window.GetWindow(this);
-                dlg.Title = loc.GetString(958);
+                dlg.Title = loc.GetTranslation((string)DataloggerModule.GetString(958));
                 result = dlg.ShowDialog();
                 if (result == true)
                 {
                     // Both level and hysteresis are filled from the same edited value.
-                    TriggerLevel.Value = FormatTriggerLevel(command, selection, dlg.Value);
-                    TriggerHysteresis.Value = FormatTriggerLevel(command, selection, dlg.Value);
+                    TriggerLevel.Value = FormatTriggerLevel(command, selection, dlg.SelectionValue);
+                    TriggerHysteresis.Value = FormatTriggerLevel(command, selection, dlg.SelectionValue);
                 }
             }
             catch
             {
-                MessageBox.Show(loc.GetString(1006));
+                MessageBox.Show(loc.GetTranslation((string)DataloggerModule.GetString(1006)));
             }
         }
 
         private void StopBtn_Click(object sender, RoutedEventArgs e)
         {
-            DataloggerViewModel lvm = GetDataContext() as DataloggerViewModel;
-            int cmd = SelectedLogger();
+            DataloggerViewModel lvm = DataContext as DataloggerViewModel;
+            int cmd = GetSelectedLoggerIndex();
 
             // A negative value from SelectedLogger means nothing is selected, and no command is
             // sent.
             if (cmd >= 0)
             {
-                lvm.SendDataloggerCommand((uint)cmd, DataloggerCommand.STOP);
-                UpdateLoggerState();
+                lvm.WriteDataloggerCommand((uint)cmd, DataloggerCommand.Stop);
+                DataLoggerStatusUpdate();
                 // GPS time sync is turned off only on stop; starting leaves it as it is.
                 IsSyncGPSTime(false);
             }
@@ -85,36 +85,36 @@ namespace Datalogger.View
 
         private void StartBtn_Click(object sender, RoutedEventArgs e)
         {
-            DataloggerViewModel lvm = GetDataContext() as DataloggerViewModel;
-            int cmd = SelectedLogger();
+            DataloggerViewModel lvm = DataContext as DataloggerViewModel;
+            int cmd = GetSelectedLoggerIndex();
 
             if (cmd >= 0)
             {
-                lvm.SendDataloggerCommand((uint)cmd, DataloggerCommand.START);
-                UpdateLoggerState();
+                lvm.WriteDataloggerCommand((uint)cmd, DataloggerCommand.Start);
+                DataLoggerStatusUpdate();
             }
         }
 
         private void ReadFlashBtn_Click(object sender, RoutedEventArgs e)
         {
-            DataloggerViewModel lvm = GetDataContext() as DataloggerViewModel;
-            int selectedLoggerId = SelectedLogger();
+            DataloggerViewModel lvm = DataContext as DataloggerViewModel;
+            int selectedLoggerId = GetSelectedLoggerIndex();
 
             if (selectedLoggerId < 0)
                 return;
 
-            lvm.SendDataloggerCommand((uint)selectedLoggerId, DataloggerCommand.READ);
+            lvm.WriteDataloggerCommand((uint)selectedLoggerId, DataloggerCommand.Read);
 
             ProgressDialog pd = null;
-            // The progress dialog is only shown when VPqut86Df0 is above 1000000; below that the
+            // The progress dialog is only shown when TimeLevel is above 1000000; below that the
             // read runs with no visible progress.
-            if (VPqut86Df0 > 1000000)
+            if (TimeLevel > 1000000)
             {
                 pd = new ProgressDialog(false, (ILocalizationProvider)loc);
-                pd.Title = loc.GetString(1086);
-                pd.CloseVisibile = Visibility.Hidden;
-                pd.BackButtonVisibile = Visibility.Visible;
-                pd.Show();
+                pd.DialogTitle = loc.GetTranslation((string)DataloggerModule.GetString(1086));
+                pd.DisableCloseButton = true;
+                pd.CancelButtonVisibility = Visibility.Visible;
+                pd.CreateCustomWindow();
             }
 
             BackgroundWorker bw = new BackgroundWorker();
@@ -143,27 +143,27 @@ namespace Datalogger.View
             DataloggerConfiguration configuration;
             int i;
 
-            // -1 is returned when no RTC logger is found or the configuration count is zero.
+            // -1 is returned when no data logger is found or the configuration count is zero.
             e = -1;
-            lvm = GetDataContext() as DataloggerViewModel;
-            if (lvm.UseBluetooth)
+            lvm = DataContext as DataloggerViewModel;
+            if (lvm.IsBluetoothDrive)
             {
-                device = (IDeviceDrive)SZ3uaX9Zku.DeviceDrive;
+                device = _bluetoothConnection.ActiveDrive;
             }
             else
             {
-                device = eCjuEiq4xP.GetDeviceDriveInterface(lvm.GetBundle(), lvm.ConnectedDevice);
+                device = _server.GetDrive(lvm.Channel, lvm.Node);
             }
 
             count = 0;
-            count = device.Configuration.ConfigCount;
+            count = device.Properties.NumberOfDataloggers;
             properties = new DataloggerProperties();
             configuration = new DataloggerConfiguration();
-            //find RTC
+            //find the data logger
             for (i = 0; i < count; i++)
             {
                 lvm.loggerConfContainer.getConfiguration((uint)i, ref properties, ref configuration);
-                if (properties.LoggerType == DataloggerType.RTC)
+                if (properties.LoggerType == DataloggerType.DataLogger)
                 {
                     e = i;
                     break;
@@ -177,7 +177,7 @@ namespace Datalogger.View
             DataloggerViewModel lvm;
             ProgressDialog pd;
 
-            lvm = GetDataContext() as DataloggerViewModel;
+            lvm = DataContext as DataloggerViewModel;
             if (lvm == null)
                 return;
 
@@ -186,11 +186,10 @@ namespace Datalogger.View
             if (reload || lvm.loggerConfContainer == null)
             {
                 pd = new ProgressDialog(false, (ILocalizationProvider)loc);
-                pd.Title = loc.GetString(1142);
-                pd.CloseVisibile = Visibility.Hidden;
-                pd.BackButtonVisibile = Visibility.Visible;
-                pd.Show();
-                pd.Activate();
+                pd.DialogTitle = loc.GetTranslation((string)DataloggerModule.GetString(1142));
+                pd.DisableCloseButton = true;
+                pd.CancelButtonVisibility = Visibility.Visible;
+                pd.CreateCustomWindow();
 
                 BackgroundWorker bw = new BackgroundWorker();
                 bw.WorkerReportsProgress = false;
@@ -210,18 +209,18 @@ namespace Datalogger.View
             DataloggerViewModel lvm;
             DataloggerProperties properties;
             DataloggerConfiguration configuration;
-            DataloggerListBoxItem selectionTemplate;
+            DataloggerChannelData selectionTemplate;
             uint i;
             string name;
 
-            lvm = GetDataContext() as DataloggerViewModel;
-            if (lvm.UseBluetooth)
+            lvm = DataContext as DataloggerViewModel;
+            if (lvm.IsBluetoothDrive)
             {
-                lvm.SyncLoggerData(SZ3uaX9Zku);
+                lvm.DataloggerProperties(_bluetoothConnection);
             }
             else
             {
-                lvm.SyncLoggerData(eCjuEiq4xP);
+                lvm.DataloggerProperties(_server);
             }
 
             properties = new DataloggerProperties();
@@ -229,35 +228,33 @@ namespace Datalogger.View
             // reference.
             properties.TimeLevels = new List<uint>();
             configuration = new DataloggerConfiguration();
-            selectionTemplate = new DataloggerListBoxItem();
 
             // Both the command lookup and the list box are cleared together so that list indexes
             // and dictionary entries stay in step.
-            kT9uWbE6kK.Clear();
+            _dictChannel.Clear();
             LoggerSelection.Items.Clear();
-            for (i = 0; i < lvm.loggerConfContainer.getNumOfConfigurations(); i++)
+            for (i = 0; i < lvm.loggerConfContainer.numLoggerConfigurations(); i++)
             {
                 lvm.loggerConfContainer.getConfiguration(i, ref properties, ref configuration);
                 name = TranslateLoggerType(properties.LoggerType);
                 // Only the first configuration for a given command is kept; later duplicates with
                 // the same command are skipped.
-                if (!kT9uWbE6kK.ContainsKey(configuration.Command))
+                if (!_dictChannel.ContainsKey(configuration.LoggerID))
                 {
-                    // Only RTC loggers are listed in LoggerSelection; other logger types are read
+                    // Only data loggers are listed in LoggerSelection; other logger types are read
                     // but not shown.
-                    if (properties.LoggerType == DataloggerType.RTC)
+                    if (properties.LoggerType == DataloggerType.DataLogger)
                     {
-                        // The same selectionTemplate instance is reused on every pass, so every
-                        // dictionary entry added here refers to one object and holds the values of
-                        // the last RTC logger added.
+                        // A new entry for each logger listed, so each keeps its own list index.
+                        selectionTemplate = new DataloggerChannelData();
                         selectionTemplate.index = LoggerSelection.Items.Add(name);
                         selectionTemplate.Content = name;
-                        selectionTemplate.dataloggerType = DataloggerType.RTC;
-                        selectionTemplate.command = configuration.Command;
-                        kT9uWbE6kK.Add(selectionTemplate.command, selectionTemplate);
-                        // intervalMultiplier ends up showing the multiplier of the last RTC logger
+                        selectionTemplate.dataloggerType = DataloggerType.DataLogger;
+                        selectionTemplate.command = configuration.LoggerID;
+                        _dictChannel.Add(selectionTemplate.command, selectionTemplate);
+                        // intervalMultiplier ends up showing the multiplier of the last data logger
                         // listed.
-                        intervalMultiplier.Value = (int)configuration.IntervalMultiplier;
+                        intervalMultiplier.Value = (int)configuration.Multiplier;
                     }
                 }
             }

@@ -31,13 +31,13 @@ namespace Datalogger.View
 
             // The parameter source depends on the connection type; both are queried with the same
             // device, node, group and index.
-            if (vm.UseBluetooth)
+            if (vm.IsBluetoothDrive)
             {
-                parameter = SZ3uaX9Zku.GetParameter(vm.DeviceId, vm.NodeId, group, index);
+                parameter = _bluetoothConnection.TestParameter(vm.Channel, vm.Node, group, index);
             }
             else
             {
-                parameter = eCjuEiq4xP.GetParameter(vm.DeviceId, vm.NodeId, group, index);
+                parameter = _server.TestParameter(vm.Channel, vm.Node, group, index);
             }
 
             // With no known parameter the raw group.index is shown, e.g. "Signal 3.18".
@@ -56,7 +56,7 @@ namespace Datalogger.View
             string loggerProps = "";
             DataloggerProperties dLogProps = new DataloggerProperties();
             DataloggerConfiguration dLogConf = new DataloggerConfiguration();
-            int dLoggerIndex = LoggerSelection.SelectedIndex;
+            int dLoggerIndex = GetSelectedLoggerIndex();
 
             // No logger is selected, so nothing is computed and the displayed text is left as it
             // was.
@@ -65,7 +65,7 @@ namespace Datalogger.View
                 return;
             }
 
-            vm.loggerConfContainer.getConfiguration(kT9uWbE6kK[(uint)dLoggerIndex].id, ref dLogProps, ref dLogConf);
+            vm.loggerConfContainer.getConfiguration(_dictChannel[(uint)dLoggerIndex].command, ref dLogProps, ref dLogConf);
 
             double logDuration = 0;
             try
@@ -82,7 +82,7 @@ namespace Datalogger.View
             {
                 logDuration = 0;
             }
-            var msg = loc.GetValue("MonSignalsView.DataLoggingSpec");
+            var msg = loc.GetTranslation("MonSignalsView.DataLoggingSpec");
             // Rounds to three decimals, and the invariant culture keeps a dot as the decimal
             // separator.
             loggerProps = string.Format(CultureInfo.InvariantCulture, "{0} {1}", msg, Math.Round(logDuration * 1000) / 1000);
@@ -93,16 +93,16 @@ namespace Datalogger.View
             dLogProps.TimeLevels = new List<uint>();
             vm.loggerConfContainer.getProps((uint)dLoggerIndex, ref dLogProps);
 
-            // TimeDivLevel indexes TimeLevels, so it must be below the count or the indexing would
+            // TimeLevel indexes TimeLevels, so it must be below the count or the indexing would
             // throw.
-            if (dLogProps.TimeLevels.Count <= dLogConf.TimeDivLevel)
+            if (dLogProps.TimeLevels.Count <= dLogConf.TimeLevel)
             {
-                VPqut86Df0 = 1000000; // Fallback if info is invalid
+                TimeLevel = 1000000; // Fallback if info is invalid
                 return;
             }
             else
             {
-                VPqut86Df0 = (uint)dLogConf.SampleRateMultiplyFactor * dLogConf.BytesPerSample * dLogProps.TimeLevels[(int)dLogConf.TimeDivLevel];
+                TimeLevel = (uint)dLogConf.Multiplier * dLogConf.BytesPerSample * dLogProps.TimeLevels[(int)dLogConf.TimeLevel];
             }
         }
 
@@ -116,12 +116,12 @@ namespace Datalogger.View
             string loggerInfo = "";
 
             // No logger is selected, so the buttons and text keep their previous state.
-            int dLoggerIndex = LoggerSelection.SelectedIndex;
+            int dLoggerIndex = GetSelectedLoggerIndex();
             if (dLoggerIndex < 0)
             {
                 return;
             }
-            dLogStatus = vm.getRecData(kT9uWbE6kK[(uint)dLoggerIndex].id);
+            dLogStatus = vm.DataLoggerStatus(_dictChannel[(uint)dLoggerIndex].command);
 
             //
             //  Modify GUI depending on data.
@@ -145,11 +145,11 @@ namespace Datalogger.View
 
             if (dLogStatus.Running)
             {
-                loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.Running")}\n";
+                loggerInfo = $"{loggerInfo}{loc.GetTranslation("MonSignalsView.Running")}\n";
             }
             else
             {
-                loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.Stopped")}\n";
+                loggerInfo = $"{loggerInfo}{loc.GetTranslation("MonSignalsView.Stopped")}\n";
             }
 
             if (dLogStatus.Triggered)
@@ -159,28 +159,28 @@ namespace Datalogger.View
 
                 if (vm.loggerConfContainer.getTriggerSettings(dLogStatus.TriggeredBy, ref dLogTrigger))
                 {
-                    triggeredBy = dLogTrigger.ToString3();
+                    triggeredBy = dLogTrigger.Type.ToString();
                 }
-                loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.TriggeredBy", triggeredBy)}\n";
+                loggerInfo = $"{loggerInfo}{string.Format(loc.GetTranslation("MonSignalsView.TriggeredBy"), triggeredBy)}\n";
 
                 // A time equal to 1980-01-01 00:00:00 is treated as unset and shown as "Invalid";
                 // "u" formats a valid time as sortable universal text.
                 if (dLogStatus.StartTime.CompareTo(new DateTime(1980, 1, 1)) != 0)
                 {
-                    loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.StartTime", dLogStatus.StartTime.ToString("u", System.Globalization.CultureInfo.InvariantCulture))}\n";
+                    loggerInfo = $"{loggerInfo}{string.Format(loc.GetTranslation("MonSignalsView.StartTime"), dLogStatus.StartTime.ToString("u", System.Globalization.CultureInfo.InvariantCulture))}\n";
                 }
                 else
                 {
-                    loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.StartTime", "Invalid")}\n";
+                    loggerInfo = $"{loggerInfo}{string.Format(loc.GetTranslation("MonSignalsView.StartTime"), "Invalid")}\n";
                 }
                 if (dLogStatus.StopTime.CompareTo(new DateTime(1980, 1, 1)) != 0)
                 {
                     // The stop time line has no trailing newline because it is the last line.
-                    loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.StopTime", dLogStatus.StopTime.ToString("u", System.Globalization.CultureInfo.InvariantCulture))}";
+                    loggerInfo = $"{loggerInfo}{string.Format(loc.GetTranslation("MonSignalsView.StopTime"), dLogStatus.StopTime.ToString("u", System.Globalization.CultureInfo.InvariantCulture))}";
                 }
                 else
                 {
-                    loggerInfo = $"{loggerInfo}{loc.GetValue("MonSignalsView.StopTime", "Invalid")}";
+                    loggerInfo = $"{loggerInfo}{string.Format(loc.GetTranslation("MonSignalsView.StopTime"), "Invalid")}";
                 }
             }
             this.LoggerInfoText.Text = loggerInfo;
@@ -199,8 +199,8 @@ namespace Datalogger.View
                 // These types need no signal, level or hysteresis, so those inputs are disabled
                 // and their labels cleared.
                 case TriggerType.AndEvent:
-                case TriggerType.bitMaskOn:
-                case TriggerType.bitMaskOff:
+                case TriggerType.ON:
+                case TriggerType.OFF:
                     this.TriggerSignal.IsEnabled = false;
                     this.TriggerLevel.IsEnabled = false;
                     this.TriggerHysteresis.IsEnabled = false;
@@ -217,15 +217,15 @@ namespace Datalogger.View
                     break;
 
                 // signal trigger with level and hysteresis
-                case TriggerType.smallerSignal:
+                case TriggerType.BelowLevel:
                 // Compare triggers use a numeric level and hysteresis, so the bit editors stay
                 // hidden.
-                case TriggerType.largerSignal:
+                case TriggerType.AboveLevel:
                     this.TriggerSignal.IsEnabled = true;
                     this.TriggerLevel.IsEnabled = true;
                     this.TriggerHysteresis.IsEnabled = true;
-                    this.labelTriggerLevel.Content = loc.GetValue("MonSignalsView.TriggerLevel");
-                    this.labelTriggerHyst.Content = loc.GetValue("MonSignalsView.TriggerHyst");
+                    this.labelTriggerLevel.Content = loc.GetTranslation("MonSignalsView.TriggerLevel");
+                    this.labelTriggerHyst.Content = loc.GetTranslation("MonSignalsView.TriggerHyst");
                     this.AddSignalButton.IsEnabled = true;
                     this.BitEditLevel.IsEnabled = false;
                     this.BitEditHysteresis.IsEnabled = false;
@@ -237,14 +237,14 @@ namespace Datalogger.View
                     break;
 
                 // bit mask trigger
-                case TriggerType.bitMaskChange:
+                case TriggerType.AndMaskPattern:
                     // The level and hysteresis fields are relabelled as bit mask and change mask,
                     // and the bit editors are shown for them.
                     this.TriggerSignal.IsEnabled = true;
                     this.TriggerLevel.IsEnabled = true;
                     this.TriggerHysteresis.IsEnabled = true;
-                    this.labelTriggerLevel.Content = loc.GetValue("MonSignalsView.TriggerBitMask");
-                    this.labelTriggerHyst.Content = loc.GetValue("MonSignalsView.TriggerChangeMask");
+                    this.labelTriggerLevel.Content = loc.GetTranslation("MonSignalsView.TriggerBitMask");
+                    this.labelTriggerHyst.Content = loc.GetTranslation("MonSignalsView.TriggerChangeMask");
                     this.AddSignalButton.IsEnabled = true;
                     this.BitEditLevel.IsEnabled = true;
                     this.BitEditHysteresis.IsEnabled = true;

@@ -3,18 +3,19 @@ using Core.Lib.Events;
 using Datalogger.ViewModel;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Controls;
 
 namespace Datalogger.View
 {
-    // The view's members that DataloggerView.cs calls and no built piece declares, written from their
-    // callers and from the view's other pieces (texts keys, the logging duration).
+    // The view's members that its built pieces call and none declares, written from their callers and
+    // from the view's other pieces (texts keys); the handlers wired to the controls.
     public partial class DataloggerView
     {
         /// <summary>
-        /// Binds the local collections into the GUI (step 2 of the pattern in the class comment) and
-        /// shows the texts.
+        /// Binds the local collections into the GUI (step 2 of the pattern in the class comment), wires
+        /// the handlers (the layout is built in code, with no XAML to name them) and shows the texts.
         /// </summary>
         private void InitializeViewData()
         {
@@ -23,6 +24,12 @@ namespace Datalogger.View
             TriggerTypeSel.ItemsSource = _triggerTypeCombo;
             TriggerTimelevel.ItemsSource = _timelevelComboData;
             TriggerIndex.DisplayMemberPath = TriggerTypeSel.DisplayMemberPath = TriggerTimelevel.DisplayMemberPath = "name";
+            DLogStart.Click += StartBtn_Click;
+            DLogStop.Click += StopBtn_Click;
+            DlogShowData.Click += ReadFlashBtn_Click;
+            BitEditLevel.Click += GetCommandBtn_Click;
+            LoggerSelection.SelectionChanged += (s, e) => { DataLoggerStatusUpdate(); updateDataloggerConfigInfo(); };
+            Loaded += (s, e) => PopulateFromDevice();
             ApplyTexts();
         }
 
@@ -47,46 +54,82 @@ namespace Datalogger.View
         }
 
         /// <summary>
-        /// The selected logger slot's position in the list, which is its key in the view model's
-        /// container; -1 when none is selected.
+        /// The selected logger's id, its key in the logger list and in the view model's container;
+        /// -1 when none is selected.
         /// </summary>
         private int GetSelectedLoggerIndex()
         {
-            return LoggerSelection.SelectedIndex;
+            foreach (var entry in _dictChannel)
+                if (entry.Value.index == LoggerSelection.SelectedIndex)
+                    return (int)entry.Key;
+            return -1;
         }
 
         /// <summary>
-        /// Shows how long the selected logger can record: buffer size times the multiplier, 4 bytes a
-        /// value, shared by the signals, times the sampling interval in microseconds.
+        /// The signal the trigger reads, packed as group * 256 + index from the "group.index name"
+        /// text the view shows for a signal; 0 when none is chosen.
         /// </summary>
-        private void UpdateSignalsInfo()
+        private uint SelectedTriggerCommand()
         {
-            int loggerIndex = GetSelectedLoggerIndex();
-            DataloggerViewModel vm = DataContext as DataloggerViewModel;
-            if (loggerIndex < 0 || vm?.loggerConfContainer == null)
-                return;
+            string[] parts = TriggerSignal.Text.Split(' ')[0].Split('.');
+            uint group, index;
+            return parts.Length == 2 && uint.TryParse(parts[0], out group) && uint.TryParse(parts[1], out index) ? group * 256 + index : 0;
+        }
 
-            DataloggerProperties props = new DataloggerProperties { TimeLevels = new List<uint>() };
-            vm.loggerConfContainer.getProps((uint)loggerIndex, ref props);
-            double logDuration = 0;
-            try
+        // The level text as the bits the bit editor shows, and back.
+        private uint ConstructTriggerValue(uint command, TriggerType type, string text)
+        {
+            uint value;
+            return uint.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
+        }
+
+        private string FormatTriggerLevel(uint command, TriggerType type, uint value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        // Whether the logger's time follows GPS time; nothing in the suite syncs it yet.
+        private bool syncGpsTime;
+
+        private void IsSyncGPSTime(bool sync)
+        {
+            syncGpsTime = sync;
+        }
+
+        // The logger type's caption in the logger list: its translation, else its name.
+        private string TranslateLoggerType(DataloggerType type)
+        {
+            string text = loc?.GetTranslation(type.ToString());
+            return string.IsNullOrEmpty(text) ? type.ToString() : text;
+        }
+
+        // The workers hand the reads to the UI thread: the view model shows dialogs and the list is a control.
+        private void UpdateLoggersWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            Dispatcher.Invoke(new Action(UpdateLoggers));
+        }
+
+        // Reads the selected logger's samples and shows them from its start time.
+        private void ReadFlashWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            Dispatcher.Invoke(new Action(() =>
             {
-                long? totalBufferSize = props.BufferSize * intervalMultiplier.Value;
-                logDuration = totalBufferSize.Value / 4d / SignalsList.Items.Count * int.Parse(SamplingIntervalSelection.SelectedItem.ToString(), CultureInfo.InvariantCulture) / 1000000;
-            }
-            catch
-            {
-                logDuration = 0;
-            }
-            LoggerPropsText.Text = string.Format(CultureInfo.InvariantCulture, "{0} {1}", loc?.GetTranslation("MonSignalsView.DataLoggingSpec"), Math.Round(logDuration * 1000) / 1000);
+                DataloggerViewModel vm = (DataloggerViewModel)DataContext;
+                int id = GetSelectedLoggerIndex();
+                vm.ShowDatalogger(_server, (ushort)id, vm.DataLoggerStatus((uint)id).StartTime);
+            }));
         }
     }
 
     /// <summary>
-    /// A logger channel's entry in the view's channel table (declared in DataloggerView.cs; no built
-    /// piece reads its members).
+    /// A logger's entry in the view's logger list (declared in DataloggerView.cs): its position in
+    /// the list, caption, type and id, written from UpdateLoggers.
     /// </summary>
     public class DataloggerChannelData
     {
+        public int index;
+        public string Content;
+        public DataloggerType dataloggerType;
+        public uint command;
     }
 }

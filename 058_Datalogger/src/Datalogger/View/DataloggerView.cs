@@ -559,7 +559,7 @@ namespace Datalogger.View
 
             // The signals info is refreshed after the list is rebuilt, so it reflects the new
             // count.
-            UpdateSignalsInfo();
+            updateDataloggerConfigInfo();
         }                       
         #endregion Trigger Data
 
