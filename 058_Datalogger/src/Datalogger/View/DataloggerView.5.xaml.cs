@@ -5,13 +5,11 @@ using System.Windows;
 using System.Windows.Controls;
 using ActiproSoftware.Windows.Controls.Editors;
 using Core.Lib.BaseClass;
-using Core.Lib.Bootstrappers.Container;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
 using Core.Lib.Utils;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Datalogger.ViewModel;
-using Datalogger.Wrapper;
 
 namespace Datalogger.View
 {
@@ -24,9 +22,9 @@ namespace Datalogger.View
 
         private void OnDlogTrigger(object sender, DoWorkEventArgs e)
         {
-            // The TimeSpan constructor takes 100-ns ticks, so interval_multiplier 500000 gives 0.5
+            // The TimeSpan constructor takes 100-ns ticks, so TimeLevel 500000 gives 0.5
             // s, plus one fixed second, 1.5 s in all.
-            Thread.Sleep(new TimeSpan((long)(interval_multiplier * 10u)) + new TimeSpan(0, 0, 1));
+            Thread.Sleep(new TimeSpan((long)(TimeLevel * 10u)) + new TimeSpan(0, 0, 1));
         }
 
         private void DlTriggerProgress_DoWork(object sender, DoWorkEventArgs e)
@@ -36,7 +34,7 @@ namespace Datalogger.View
             Application.Current.Dispatcher.Invoke(
                 new Action(() =>
                 {
-                    RefreshRecordingData();
+                    DataLoggerStatusUpdate();
                     RefreshTriggers();
                 }));
         }

@@ -30,6 +30,20 @@ namespace Datalogger.View
             BitEditLevel.Click += GetCommandBtn_Click;
             LoggerSelection.SelectionChanged += (s, e) => { DataLoggerStatusUpdate(); updateDataloggerConfigInfo(); };
             Loaded += (s, e) => PopulateFromDevice();
+            RefreshTriggerList.Click += (s, e) => RefreshTriggers();
+            DLogTrigger.Click += (s, e) =>
+            {
+                // Fires the selected logger's trigger, then reads its state and the triggers again
+                // once the logger has had time to record.
+                int id = GetSelectedLoggerIndex();
+                if (id < 0)
+                    return;
+                ((DataloggerViewModel)DataContext).WriteDataloggerCommand((uint)id, DataloggerCommand.Trigger);
+                BackgroundWorker bw = new BackgroundWorker();
+                bw.DoWork += OnDlogTrigger;
+                bw.DoWork += DlTriggerProgress_DoWork;
+                bw.RunWorkerAsync();
+            };
             ApplyTexts();
         }
 
@@ -107,6 +121,16 @@ namespace Datalogger.View
         private void UpdateLoggersWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             Dispatcher.Invoke(new Action(UpdateLoggers));
+        }
+
+        // Reads the triggers' properties and settings from the drive again.
+        private void RefreshTriggers()
+        {
+            DataloggerViewModel vm = (DataloggerViewModel)DataContext;
+            if (vm.IsBluetoothDrive)
+                vm.TriggerProperties(_bluetoothConnection);
+            else
+                vm.TriggerProperties(_server);
         }
 
         // Reads the selected logger's samples and shows them from its start time.
