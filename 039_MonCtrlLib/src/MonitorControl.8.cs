@@ -1319,6 +1319,12 @@ namespace MonCtrlLib
         /// <summary>Gets or sets a value if visible</summary>
         bool Visible { get; set; }
 
+        /// <summary>Gets the font (the presenter sets the cursor labels with it)</summary>
+        Font Font { get; }
+
+        /// <summary>Gets the client area</summary>
+        Rectangle ClientRectangle { get; }
+
         /// <summary>Converts the client coordinates of a given point to screen coordinates.</summary>
         Point PointToScreen(Point point);
 
@@ -1821,6 +1827,164 @@ namespace MonCtrlLib
 
         /// <summary>Gets or sets the x-axis length when transparent logging</summary>
         int XAxisLength { get; set; }
+
+        // State the presenter's pieces read and write (written from those callers).
+        double ScrollSlack { get; set; }
+        NumericSignalList SignalListForm { get; set; }
+        Label[] ValueLabels { get; set; }
+        Label[] DefaultLabels { get; set; }
+        Label[] Variables { get; set; }
+        Label[] CursorLabels { get; set; }
+        Label[] Labels { get; set; }
+        Label[] UnitsLabels { get; set; }
+        Label[] ScaleLabels { get; set; }
+        Label[] UnitLabels { get; set; }
+        Label[] MinimumLabels { get; set; }
+        Label[] MaximumLabels { get; set; }
+        Label[] NameLabels { get; set; }
+        Label[] TimeLabels { get; set; }
+        Label[] DeltaLabels { get; set; }
+        Label[] Cursor1Labels { get; set; }
+        Label[] Cursor2Labels { get; set; }
+        Label[] TopLabels { get; set; }
+        Label[] MiddleLabels { get; set; }
+        Label[] BottomLabels { get; set; }
+        Label WiredSymbolUnits { get; set; }
+        CheckBox[] Rectangles { get; set; }
+        CheckBox[] CheckBoxControl { get; set; }
+        CheckBox[] CheckBoxColor { get; set; }
+        CheckBox[] CheckBoxes { get; set; }
+        Control[] StatusIcons { get; set; }
+        Control[] AlarmIcons { get; set; }
+        int Position { get; set; }
+        bool SettingsAreLoading { get; set; }
+        int ControlCheckedCheckBoxId { get; set; }
+        double VerticalFraction { get; set; }
+        double HorizontalFraction { get; set; }
+        Point MouseLocation { get; set; }
+        Point LastMouseLocation { get; set; }
+        Point RightDownLocation { get; set; }
+        Point LeftDragLocation { get; set; }
+        Point LeftDownLocation { get; set; }
+        Point NoLocation { get; set; }
+        Point MouseDownPosition { get; set; }
+        Point LastMousePosition { get; set; }
+        int HorizontalScale { get; set; }
+        int SampleCount { get; set; }
+        double LockDownTime { get; set; }
+        double MonitorPosition { get; set; }
+        bool IsPrinting { get; set; }
+        int DataCount { get; set; }
+        int CurrentRightPanel { get; set; }
+        int AdditionalTriggerSkipIndex { get; set; }
+        int SearchPosition { get; set; }
+        double ProgressP { get; set; }
+        double Progress { get; set; }
+        int CurrentSampleSet { get; set; }
+        int BufferSize { get; set; }
+        int BufferLength { get; set; }
+        bool StopWriting { get; set; }
+        Cursor SignCursor { get; set; }
+        double MeasurementTime { get; set; }
+        int DefaultMonitorUpdateInterval { get; set; }
+        int MonitorUpdateInterval { get; set; }
+        int PlotUpdateInterval { get; set; }
+        int TableUpdateInterval { get; set; }
+        double DefaultTimeWindow { get; set; }
+        double TimeWindow { get; set; }
+        double DisplayedTimeWindow { get; set; }
+        string BackupFolder { get; set; }
+        int WriteIndex { get; set; }
+        Thread UpdateThread { get; set; }
+        string TildeFileName { get; set; }
+        AutoResetEvent TermEvent { get; set; }
+        AutoResetEvent SaveEvent { get; set; }
+        bool TVIsTimeBase { get; set; }
+        string SerializedConfig { get; set; }
+        string RecentExportSaveAs { get; set; }
+        int PlotOffset { get; set; }
+        int PanelSizeMonitor { get; set; }
+        double MeasurementTimeInSeconds { get; set; }
+        int LoadStatus { get; set; }
+        bool LegendUpdateSuspended { get; set; }
+        int LastSignalCount { get; set; }
+        int LastSelectedIndex { get; set; }
+        Rectangle LastItemBounds { get; set; }
+        bool IsMonitoring { get; set; }
+        bool IsEmptyVertScale { get; set; }
+        bool DesignMode { get; set; }
+        int IndexMeasurement { get; set; }
+        int IndexCurrentDataBatch { get; set; }
+        bool DeleteCurrentTemporaryDirectory { get; set; }
+        IDisposable DataReader { get; set; }
+        bool DataLoggerAvailable { get; set; }
+        int DataBuffersCount { get; set; }
+        int CurrentIndex { get; set; }
+        int ContextMenuIndex { get; set; }
+        int ValidLength { get; set; }
+        DateTime TriggerTime { get; set; }
+        string SelectedSignalName { get; set; }
+        int ScrollPosition { get; set; }
+        int ScrollOffset { get; set; }
+        bool ScaleXExpanded { get; set; }
+        double[] ScaleValues { get; set; }
+        double[] OffsetValues { get; set; }
+        double[] SignalScales { get; set; }
+        double[] SignalOffsets { get; set; }
+        double[] Offsets { get; set; }
+        double[] Factors { get; set; }
+        double SampleRate { get; set; }
+        double[] RmsValues { get; set; }
+        double[] PeakValues { get; set; }
+        double[] AverageValues { get; set; }
+        double[] CurrentValues { get; set; }
+        double[] LeftCursorValues { get; set; }
+        double[] RightCursorValues { get; set; }
+        int RecordedLength { get; set; }
+        int PATFileVersion { get; set; }
+        string PATFileName { get; set; }
+        int PATFileFlags { get; set; }
+        int NumberCurves { get; set; }
+        string NewFilePath { get; set; }
+        int NewDataBufferLength { get; set; }
+        bool Monochrome { get; set; }
+        string MemoryPath { get; set; }
+        int MemoryFileCount { get; set; }
+        DateTime MeasurementDate { get; set; }
+        double MeasureTime { get; set; }
+        int MaxRows { get; set; }
+        int MarkerCount { get; set; }
+        bool LoggingFinished { get; set; }
+        bool LockDown { get; set; }
+        int LegendSplitterDistance { get; set; }
+        int FirstSignalToDisplay { get; set; }
+        int LastSignalToDisplay { get; set; }
+        bool IsUpdatingList { get; set; }
+        bool IsUpdatingLegend { get; set; }
+        bool IsSplitterHovered { get; set; }
+        bool IsReadOnly { get; set; }
+        bool IsDisposing { get; set; }
+        bool IsConnected { get; set; }
+        bool IsComparing { get; set; }
+        bool IsChannelLimitReached { get; set; }
+        double[][] ImportedData { get; set; }
+        bool IdleState { get; set; }
+        bool HideCursors { get; set; }
+        bool HasNewDataloggerData { get; set; }
+        int GraphRightMargin { get; set; }
+        Font Font { get; set; }
+        string FolderPath { get; set; }
+        int FileVersion { get; set; }
+        string FileName { get; set; }
+        int FileLoops { get; set; }
+        int FileCount { get; set; }
+        bool DiskSpaceExceeded { get; set; }
+        int DataPointCount { get; set; }
+        int CurrentBufferCount { get; set; }
+        double[][] CurrentBuffer { get; set; }
+        bool CanShowValues { get; set; }
+        bool AutoScan { get; set; }
+        int ActiveBufferLength { get; set; }
 
     }
 }

@@ -32,7 +32,7 @@ namespace MonCtrlLib
                 return;
             if (_disposed)
                 return;
-            if (_model.IsFileData)
+            if ((_model.MonitorMode == MonitorMode.FileData))
                 return;
             var graphics = _view.ComboLineStyle.CreateGraphics();
             var size = graphics.MeasureString(_view.ComboLineStyle.Text, _view.PanelToolbox.Font).ToSize();
@@ -53,7 +53,7 @@ namespace MonCtrlLib
                 return;
             if (_disposed)
                 return;
-            if (_model.IsFileData)
+            if ((_model.MonitorMode == MonitorMode.FileData))
                 return;
             var graphics = _view.ComboLineWidth.CreateGraphics();
             var size = graphics.MeasureString(_view.ComboLineWidth.Text, _view.PanelToolbox.Font).ToSize();
@@ -259,7 +259,7 @@ namespace MonCtrlLib
                 OnMonitorModeChanged();
             }
 
-            _model.Trigger.StartCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
 
             // The switch to online mode fires the mode-change handler only when the mode actually
@@ -304,8 +304,8 @@ namespace MonCtrlLib
                 _model.ActiveSignal = 0;
             }
 
-            _model.Trigger.StartCondition = StartStopCondition.byHand;
-            _model.Trigger.StopCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
 
             if (saveConfiguration)

@@ -67,7 +67,7 @@ namespace MonCtrlLib
             if (_disposed)
                 return;
 
-            if (_model.IsMonitorRunning)
+            if ((_model.MonitorState == MonitorState.running))
                 return;
 
             int driveId = 0;
@@ -76,19 +76,19 @@ namespace MonCtrlLib
                 if (s.ElementName == null)
                     continue;
                 if (driveId == 0)
-                    driveId = s.DriveType * 1000 + s.DriveId;
+                    driveId = s.DriveType * 1000 + s.DriveNode;
                 // The prompt is shown for every signal whose drive differs from the reference, so
                 // several foreign signals can raise it several times. Cancel on any of them aborts
                 // the whole drive change.
-                if (driveId != s.DriveType * 1000 + s.DriveId)
+                if (driveId != s.DriveType * 1000 + s.DriveNode)
                 {
                     _messageWindowService.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
-                    if (_messageWindowService.LastResult == MessageBoxResult.Cancel)
+                    if (_messageWindowService.Result == MessageBoxResult.Cancel)
                         return;
                 }
             }
 
-            if (QuerySaveChanges(true) == MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
                 return;
 
             IDeviceDrive selectedDrive = null;
@@ -101,7 +101,7 @@ namespace MonCtrlLib
                 // whether or not that signal has an ElementName.
                 if (this._model.Signals.Count() > 0 &&
                     drive.Type == this._model.Signals[0].DriveType && 
-                    drive.Id == this._model.Signals[0].DriveId)
+                    drive.Id == this._model.Signals[0].DriveNode)
                 {
                     selectedDrive = drive;
                     break;
@@ -111,7 +111,7 @@ namespace MonCtrlLib
             IDialogSelecetDrive selectDriveDialog = CreateDialogSelecetDrive();
             try
             {
-                selectDriveDialog.FormLocation = _view.PointToScreen(_view.ClientRectangle.Location);
+                selectDriveDialog.Location = _view.PointToScreen(_view.ClientRectangle.Location);
                 if (selectedDrive != null)
                     selectDriveDialog.SelectedDrive = selectedDrive.Text;
                 selectDriveDialog.DriveList = drives;
@@ -136,7 +136,7 @@ namespace MonCtrlLib
                     IDlgWait waitDialog = CreateDialogWait();
                     try
                     {
-                        waitDialog.FormLocation = selectDriveDialog.FormLocation;
+                        waitDialog.FormLocation = selectDriveDialog.Location;
                         waitDialog.InfoText = Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText");
                         waitDialog.Show();
                         foreach (ISignal signal in _model.Signals)
@@ -181,7 +181,7 @@ namespace MonCtrlLib
                     for (int index1 = 0; index1 < _model.Signals.Count(); ++index1)
                         for (int index2 = index1 + 1; index2 < _model.Signals.Count(); ++index2)
                             if ((_model.Signals[index1].DriveType == _model.Signals[index2].DriveType)
-                              && (_model.Signals[index1].DriveId == _model.Signals[index2].DriveId)
+                              && (_model.Signals[index1].DriveNode == _model.Signals[index2].DriveNode)
                               && (_model.Signals[index1].dataSet == _model.Signals[index2].dataSet)
                               && (_model.Signals[index1].Attribute == _model.Signals[index2].Attribute))
                                 delList.Add(_model.Signals[index2]);
@@ -202,10 +202,10 @@ namespace MonCtrlLib
             // steps see the idle online state.
             StopMonitoring();
             _model.MonitorState = MonitorState.idle;
-            ClearChartData();
+            ClearDisplay();
             UpdateSignalTable();
             ResetChartAxes();
-            UpdateToolbox();
+            UpdateToolboxButtons();
             InitLegend(false);
             OpenLegend(true);
         }
@@ -214,14 +214,14 @@ namespace MonCtrlLib
     {
             if (_view == null) return;
             if (_disposed) return;
-            if (_model.IsMonitorRunning) return;
+            if ((_model.MonitorState == MonitorState.running)) return;
 
-            Point p = DialogZoom.FormLocation;
+            Point p = DialogZoom.Location;
             // X == 0 is treated as "never positioned". The first time, the dialog opens at the
             // view's top-left corner in screen coordinates, and later openings keep their last
             // location.
             if (p.X == 0)
-                DialogZoom.FormLocation = _view.PointToScreen(new Point(0, 0));
+                DialogZoom.Location = _view.PointToScreen(new Point(0, 0));
 
             this.DialogZoom.ShowDialog();
         }
@@ -236,7 +236,7 @@ namespace MonCtrlLib
             }
         }
 
-        private void StartMonitoring()
+        private void RaiseMonitoringStarted()
         {
             if (MonitorUpdated != null)
             {
