@@ -8,7 +8,6 @@ using DRAVEVIO.DriveStartup.StepDesigner.Controls.XmlFileEditorControl;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.StepDesigner.Core.Api.Clipboard;
-using DRAVEVIO.StepDesigner.Core.Api.ContentSaver;
 using DRAVEVIO.StepDesigner.Core.Api.Projects;
 using DRAVEVIO.StepDesigner.Core.Projects;
 using Core.Lib.Extensions;

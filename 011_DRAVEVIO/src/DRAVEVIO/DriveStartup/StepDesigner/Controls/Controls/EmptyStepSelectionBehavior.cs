@@ -20,6 +20,13 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
     private readonly DesignerSelectionChangedEvent _selectionChanged;
     private readonly IWizardStep _step;
 
+    public EmptyStepSelectionBehavior(BehaviorService behaviorService, IWizardStep step, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator aggregator)
+      : base(true, behaviorService)
+    {
+      _step = step;
+      _selectionChanged = aggregator.GetEvent<DesignerSelectionChangedEvent>();
+    }
+
     /// <inheritdoc />
     public override bool OnMouseDown(Glyph g, MouseButtons button, System.Drawing.Point mouseLoc)
     {

@@ -36,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
           return typeof(LabeledControl<StringParameterControl>);
         case ParameterDisplayFormat.Binary:
           return typeof(LabeledControl<BinaryParameterControl>);
-        case ParameterDisplayFormat.Decimal:
+        case ParameterDisplayFormat.Numeric:
           return typeof(LabeledControl<NumericParameterControl>);
         case ParameterDisplayFormat.Hex:
           return typeof(LabeledControl<HexParameterControl>);

@@ -21,6 +21,16 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
         private readonly IToolboxService _toolboxService;
         private readonly IWizardComponentConfiguratorProvider _componentConfiguratorProvider;
 
+        public ParameterDragAndDropBehavior(IToolboxService toolboxService, BehaviorService behaviorService, IWizardStep selectedStep,
+            IWizardComponentConfiguratorProvider componentConfiguratorProvider, IDSLoggerManager logger)
+            : base(true, behaviorService)
+        {
+            _toolboxService = toolboxService;
+            _selectedStep = selectedStep;
+            _componentConfiguratorProvider = componentConfiguratorProvider;
+            _logger = logger;
+        }
+
         public override void OnDragEnter(Glyph g, DragEventArgs e)
         {
             // Both parameter types are tried in turn; each call returns early when the drag data
@@ -164,14 +174,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
 
             if (g.Readable)
             {
-                e.Config.Mode = ControlMode.ReadOnly;
+                e.Config.Mode = ControlMode.Read;
             }
-            // A writeable parameter always ends up ReadWrite, even when it is also readable,
+            // A writeable parameter always ends up Write, even when it is also readable,
             // because this check runs after the read-only one; a parameter that is neither keeps
             // the control's existing mode.
             if (g.Writeable)
             {
-                e.Config.Mode = ControlMode.ReadWrite;
+                e.Config.Mode = ControlMode.Write;
             }
         }
 

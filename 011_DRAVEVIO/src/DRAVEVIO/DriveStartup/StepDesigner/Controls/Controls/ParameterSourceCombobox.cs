@@ -24,7 +24,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
                 this.Items.Add(item);
                 // If several items match, the last one wins; with no match, the first item stays
                 // selected.
-                if (item.Name.Equals(Components.Resources.Parameters))
+                if (item.Name.Equals(Resources.Parameters))
                 {
                     index = Items.IndexOf(item);
                 }

@@ -11,6 +11,10 @@ using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using Autofac;
 using Core.Lib.Extensions;
+using ColumnStyle = System.Windows.Forms.ColumnStyle;
+using IContainer = System.ComponentModel.IContainer;
+using RadioButton = DRAVEVIO.DriveStartup.Forms.RadioButton;
+using RowStyle = System.Windows.Forms.RowStyle;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Forms
 {
@@ -169,6 +173,11 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Forms
                 StepType = stepType;
                 Text = text;
                 Width = 250;
+            }
+
+            internal StepRadioButton(string text, Type stepType, bool isChecked) : this(text, stepType)
+            {
+                Checked = isChecked;
             }
 
             public Type StepType { get; private set; }
