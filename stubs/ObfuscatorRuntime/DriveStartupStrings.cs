@@ -47,3 +47,12 @@ namespace nameddecrypt
         public static string Get(int id) => string.Empty;
     }
 }
+
+// The string lookup of DRAVEVIO.DriveStartup.StepDesigner.Editors (control names).
+namespace oLuSYDhhXVXlkiJAZQ
+{
+    public static class sr8L6e2oqB3NQ2Ja1c
+    {
+        public static object Hl2AqWJ562(int id) => string.Empty;
+    }
+}
