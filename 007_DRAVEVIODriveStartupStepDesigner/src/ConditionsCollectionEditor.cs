@@ -117,6 +117,13 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             {
                 _owner = owner;
                 _serviceProvider = serviceProvider;
+                DropDownMenu = new ContextMenu(new[]
+                {
+                    new MenuItem("Drive is connected", miAddIsConnectedCondition_Click),
+                    new MenuItem("Python code", miAddPythonCodeCondition_Click),
+                    new MenuItem("Component value", miAddValueCondition_Click),
+                    new MenuItem("Step state", miAddStepStateCondition_Click)
+                });
             }
 
             protected override string GetDisplayTextForItem(object e)

@@ -12,6 +12,11 @@ using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.WizardEngine.Api;
 using Button = DRAVEVIO.DriveStartup.Forms.Button;
 using Label = DRAVEVIO.DriveStartup.Forms.Label;
+using ContextMenu = System.Windows.Forms.ContextMenu;
+using DataGridViewCheckBoxCell = System.Windows.Forms.DataGridViewCheckBoxCell;
+using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
+using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
+using MenuItem = System.Windows.Forms.MenuItem;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 {

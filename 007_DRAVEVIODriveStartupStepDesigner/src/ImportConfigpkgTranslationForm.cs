@@ -16,9 +16,10 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
     using DRAVEVIO.DriveStartup.Utils.Exports;
     using DRAVEVIO.WizardEngine.Api.ProjectManagement;
     using DRAVEVIO.DriveStartup.Controls.Api.Common;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
     using DRAVEVIO.DriveStartup.Controls;
+    using DataGridViewRow = System.Windows.Forms.DataGridViewRow;
 
     public partial class ImportConfigpkgTranslationForm : ScalableForm, IComponentTextInitialization
     {
@@ -321,14 +322,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
             foreach (IConfigpkgLanguageSourceItem item in this.configpkgLanguageService.ListAllPossibleConfigpkgLanguages())
             {
-                if (item.ConfigpkgLanguageEnum == ConfigpkgLanguageEnum.NotSet)
+                if (item.ConfigpkgLanguageEnum == ConfigpkgLanguageEnum.NotSelected)
                 {
                     continue;
                 }
 
                 // Language selection is this method's precondition. The handler is detached while
                 // the list is cleared and refilled so that clearing does not fire it against an
-                // empty list. NotSet and English are never offered as targets.
+                // empty list. NotSelected and English are never offered as targets.
                 if (item.ConfigpkgLanguageEnum == ConfigpkgLanguageEnum.English)
                 {
                     continue;

@@ -111,10 +111,10 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
         private IEnumerable<MenuItem> CreateStandardConfigpkgLanguageList()
         {
-            // The EMPTY language is left out of the Add menu. Each menu item's handler captures
+            // The NotSelected language is left out of the Add menu. Each menu item's handler captures
             // its own language item.
             return configpkgLanguageService.ListAvailableConfigpkgLanguages()
-                .Where(q => q.ConfigpkgLanguageEnum != ConfigpkgLanguageEnum.EMPTY)
+                .Where(q => q.ConfigpkgLanguageEnum != ConfigpkgLanguageEnum.NotSelected)
                 .Select(q => new MenuItem(q.DisplayName, (s, e) => AddConfigpkgLanguage(q)));            
         }
 

@@ -1,5 +1,4 @@
 using Core.Lib.Extensions;
-using DRAVEVIO.DriveStartup.Common.Interfaces;
 using DRAVEVIO.DriveStartup.Components;
 using DRAVEVIO.DriveStartup.Services;
 using DRAVEVIO.DriveStartup.WizardEngine;
@@ -19,6 +18,20 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 {
     public partial class TranslationsCollectionEditor : CollectionEditor
     {
+        public delegate void CollectionChangedEventHandler(object sender, object instance, object value);
+
+        private const string DuplicateEntryTitle = "Duplicate translations";
+        private const string DuplicateEntryMessage = "Some translation IDs have more than one entry for a language. Keep them?";
+
+        private ITypeDescriptorContext m_typeDescriptionContext;
+        private ICollection<ITranslationEntry> m_collectionBeingEdited;
+        private IComponentConfig m_parent;
+        private string m_componentId;
+
+        public TranslationsCollectionEditor(Type type) : base(type)
+        {
+        }
+
         public event CollectionChangedEventHandler CollectionChanged;
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
@@ -149,6 +162,12 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
         private partial class TranslationsEditorForm : ConfigpkgTranslationsEditorForm
         {
+            public TranslationsEditorForm(TranslationsCollectionEditor owner, IServiceProvider provider,
+                IConfigpkgLanguageService configpkgLanguageService, IConfigpkgTranslationService configpkgTranslationService)
+                : base(configpkgLanguageService, configpkgTranslationService)
+            {
+            }
+
             protected override string GetDisplayTextForItem(object item)
             {
                 // Anything that is not a translation entry is listed with empty text.
