@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.IO.Abstractions;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using DRAVEVIO.DriveStartup.Conditions;
+using DRAVEVIO.DriveStartup.Controls;
+using DRAVEVIO.DriveStartup.Controls.Parameters;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Parameters;
+using DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls;
+using DRAVEVIO.Model.Parameters;
+using DRAVEVIO.DriveStartup.StepDesigner.Controls;
+using DRAVEVIO.DriveStartup.StepDesigner.Editors;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using DRAVEVIO.StepDesigner.Core;
+using DRAVEVIO.StepDesigner.Core.Projects;
+using Xunit;
+
+namespace StepDesignerEditors.Tests
+{
+    public class StepDesignerEditorsTests
+    {
+        [Fact]
+        public void The_conditions_editor_adds_the_condition_picked_from_its_add_menu()
+        {
+            var conditions = new List<ICondition>();
+            var editor = new ConditionsCollectionEditor();
+            object changed = null;
+            editor.CollectionChanged += (sender, instance, value) => changed = value;
+            var dialogs = new EditorService(form =>
+            {
+                var add = form.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<DRAVEVIO.DriveStartup.Forms.DropDownButton>().Single();
+                add.DropDownMenu.MenuItems[1].PerformClick();
+                return DialogResult.OK;
+            });
+
+            Assert.Same(conditions, editor.EditValue(new Context(), dialogs, conditions));
+            Assert.IsType<PythonCodeCondition>(Assert.Single(conditions));
+            Assert.Same(conditions, changed);
+        }
+
+        [Fact]
+        public void The_xml_editor_shows_the_project_file_and_flags_edits()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "<Steps />");
+                var subject = new ProjectWatchingSubject { FilePath = file };
+                var editor = new XmlFileEditor
+                {
+                    FileSystem = new FileSystem(),
+                    StepsPersister = new WizardStepsPersister(null, null, null, null),
+                    Subject = subject
+                };
+                subject.Attach(editor);
+                subject.Notify();
+                Assert.Equal("<Steps />", editor.GetContent());
+                Assert.False(editor.ContentModified);
+
+                editor.Controls[0].Text = "<Steps></Steps>";
+                Assert.True(editor.ContentModified);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Theory]
+        [InlineData(ParameterDisplayFormat.Numeric, typeof(LabeledControl<NumericParameterControl>))]
+        [InlineData(ParameterDisplayFormat.Hex, typeof(LabeledControl<HexParameterControl>))]
+        [InlineData(ParameterDisplayFormat.Boolean, typeof(LabeledControl<DRAVEVIO.DriveStartup.Forms.TextBox>))]
+        public void A_dropped_parameter_gets_the_control_of_its_display_format(ParameterDisplayFormat format, Type control)
+        {
+            var parameter = new Parameter(1, 2, "Speed") { ParameterDisplayFormat = format };
+            Assert.Equal(control, ParameterControlTypeResolver.GetControlType(parameter));
+            Assert.Equal(typeof(LabeledControl<ComboBoxParameterControl>),
+                ParameterControlTypeResolver.GetControlType(new EnumParameter(parameter, new EnumValue[0])));
+        }
+
+        private class EditorService : IWindowsFormsEditorService, IServiceProvider
+        {
+            private readonly Func<Form, DialogResult> show;
+
+            public EditorService(Func<Form, DialogResult> show) => this.show = show;
+
+            public object GetService(Type serviceType) => serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+
+            public DialogResult ShowDialog(Form dialog) => show(dialog);
+
+            public void CloseDropDown() { }
+
+            public void DropDownControl(Control control) { }
+        }
+
+        private class Context : ITypeDescriptorContext
+        {
+            public object Instance { get; } = new object();
+            public PropertyDescriptor PropertyDescriptor => TypeDescriptor.GetProperties(typeof(Context))["Instance"];
+            public IContainer Container => null;
+            public object GetService(Type serviceType) => null;
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() => true;
+        }
+    }
+}
