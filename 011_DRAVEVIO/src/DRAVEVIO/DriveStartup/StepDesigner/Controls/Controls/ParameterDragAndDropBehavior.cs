@@ -131,7 +131,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
             IEnumParameter enumParameter = (IEnumParameter)g;
             // A new list is built so that the control does not hold the parameter's own
             // collection.
-            comboBox.Config.PossibleValues.Value = new System.Collections.Generic.List<EnumValue>(enumParameter.PossibleValues);
+            comboBox.Config.PossibleValues.ValueAsObject = new System.Collections.Generic.List<EnumValue>(enumParameter.PossibleValues);
         }
 
         private void OnTextBoxParameterDragDrop(IWizardComponent e, IParameter g)
