@@ -6,6 +6,7 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using DRAVEVIO.DriveStartup.Components;
 using DRAVEVIO.DriveStartup.Conditions;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Controls.Parameters;
@@ -18,6 +19,7 @@ using DRAVEVIO.DriveStartup.StepDesigner.Editors;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.StepDesigner.Core;
 using DRAVEVIO.StepDesigner.Core.Projects;
+using DRAVEVIO.WizardEngine.Api;
 using Xunit;
 
 namespace StepDesignerEditors.Tests
@@ -41,6 +43,21 @@ namespace StepDesignerEditors.Tests
             Assert.Same(conditions, editor.EditValue(new Context(), dialogs, conditions));
             Assert.IsType<PythonCodeCondition>(Assert.Single(conditions));
             Assert.Same(conditions, changed);
+        }
+
+        [Fact]
+        public void The_translations_editor_hands_the_entries_back_ordered_by_language()
+        {
+            var entries = new List<ITranslationEntry>
+            {
+                new TranslationEntry("Hallo", "Title", 3, "de-DE", true, DateTime.Now, null),
+                new TranslationEntry("Hello", "Title", 1, "en-US", true, DateTime.Now, null)
+            };
+            var editor = new TranslationsCollectionEditor(typeof(List<ITranslationEntry>));
+
+            var result = (List<ITranslationEntry>)editor.EditValue(new Context(), null, entries);
+
+            Assert.Equal(new[] { 1, 3 }, result.Select(e => e.LanguageEnum));
         }
 
         [Fact]
