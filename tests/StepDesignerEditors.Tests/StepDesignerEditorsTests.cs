@@ -88,6 +88,21 @@ namespace StepDesignerEditors.Tests
             }
         }
 
+        [Fact]
+        public void The_toolbox_hands_the_picked_component_to_the_designer_then_returns_to_the_pointer()
+        {
+            var toolbox = new DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox { Items = new[] { typeof(Button) } };
+            var item = Assert.Single(toolbox.GetToolboxItems().Cast<System.Drawing.Design.ToolboxItem>());
+            Assert.Null(toolbox.GetSelectedToolboxItem());
+
+            toolbox.SetSelectedToolboxItem(item);
+            Assert.Same(item, toolbox.GetSelectedToolboxItem());
+            Assert.Same(item, toolbox.DeserializeToolboxItem(toolbox.SerializeToolboxItem(item)));
+
+            toolbox.SelectedToolboxItemUsed();
+            Assert.Null(toolbox.GetSelectedToolboxItem());
+        }
+
         [Theory]
         [InlineData(ParameterDisplayFormat.Numeric, typeof(LabeledControl<NumericParameterControl>))]
         [InlineData(ParameterDisplayFormat.Hex, typeof(LabeledControl<HexParameterControl>))]
