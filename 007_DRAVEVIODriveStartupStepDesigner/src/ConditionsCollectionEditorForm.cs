@@ -30,7 +30,6 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             Controls.Add(_editorPanel);
             Controls.Add(_itemsList);
             Controls.Add(buttons);
-            AcceptButton = okButton;
             CancelButton = cancelButton;
             ClientSize = new Size(640, 400);
             StartPosition = FormStartPosition.CenterParent;

@@ -46,6 +46,27 @@ namespace StepDesignerEditors.Tests
         }
 
         [Fact]
+        public void The_actions_editor_adds_an_action_and_the_code_editor_hands_back_the_edited_script()
+        {
+            var actions = new List<IAction>();
+            var dialogs = new EditorService(form =>
+            {
+                form.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<DRAVEVIO.DriveStartup.Forms.DropDownButton>().Single()
+                    .DropDownMenu.MenuItems[0].PerformClick();
+                return DialogResult.OK;
+            });
+            new ActionsCollectionEditor().EditValue(new Context(), dialogs, actions);
+            Assert.Single(actions);
+
+            var script = new CodeEditor().EditValue(new Context(), new EditorService(form =>
+            {
+                form.Controls.OfType<DRAVEVIO.DriveStartup.StepDesigner.Editors.Conditions.PythonCodeEditor>().Single().Text = "x = 1";
+                return DialogResult.OK;
+            }), "x = 0");
+            Assert.Equal("x = 1", script);
+        }
+
+        [Fact]
         public void The_translations_editor_hands_the_entries_back_ordered_by_language()
         {
             var entries = new List<ITranslationEntry>
