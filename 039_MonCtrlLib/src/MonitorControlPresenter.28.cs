@@ -82,7 +82,7 @@ namespace MonCtrlLib
           return false;
         // A successful save makes the saved file the only entry in FilesOnMonitor and puts the
         // monitor into the idle state.
-        bool saved = this.SaveFile(saveFileDialog.FileName, 0, 0, 0);
+        bool saved = this.SaveFileWithProgress(saveFileDialog.FileName, 0, 0, 0);
         if (saved)
         {
           this._logger.Info(GetLangString("IDS_FILE_SAVED") ?? "");
@@ -177,9 +177,10 @@ namespace MonCtrlLib
               if (result == MessageBoxResult.Yes)
               {
                 _model.IsLocked = true;
+                // The one reader built (loadFile) replaces the loaded signals; no appending reader stands.
                 // On a failed append, clear the display and buffers and fall back to OnLineData so
                 // no partial capture stays visible.
-                if (!this.OpenFileData(openFileDialog.FileName))
+                if (!this.loadFile(openFileDialog.FileName))
                 {
                   ClearDisplay();
                   ClearBuffers();
@@ -199,11 +200,11 @@ namespace MonCtrlLib
               }
               else if (result == MessageBoxResult.No)
               {
-                // Replacing the capture, so forget the previous file list before OpenNewFile
+                // Replacing the capture, so forget the previous file list before loadFile
                 // records the new one.
                 _model.FilesOnMonitor.Clear();
                 _model.IsLocked = true;
-                if (!this.OpenNewFile(openFileDialog.FileName))
+                if (!this.loadFile(openFileDialog.FileName))
                 {
                   ClearDisplay();
                   RefreshView();
@@ -215,7 +216,7 @@ namespace MonCtrlLib
             case MonitorMode.OnLineData:
             case MonitorMode.LoggerData:
               _model.IsLocked = true;
-              if (!this.OpenNewFile(openFileDialog.FileName))
+              if (!this.loadFile(openFileDialog.FileName))
               {
                 ClearDisplay();
                 RefreshView();

@@ -114,7 +114,8 @@ namespace MonCtrlLib
 
                         if (dataFiles == true)
                         {
-                            fileOpened = AddFileToMonitor(fileName);
+                            // The one reader built (loadFile) replaces the loaded signals; no appending reader stands.
+                            fileOpened = loadFile(fileName);
                         }
                         else
                         {
@@ -122,7 +123,7 @@ namespace MonCtrlLib
                             // first success dataFiles turns true, so only the first dropped file
                             // replaces and the rest are added to it.
                             _model.FilesOnMonitor.Clear();
-                            fileOpened = OpenFileInMonitor(fileName);
+                            fileOpened = loadFile(fileName);
                         }
 
                         if (!fileOpened)

@@ -326,7 +326,7 @@ namespace MonCtrlLib
             }
             else
             {
-                SelectAndLoadMonitorFile();
+                OpenFile();
             }
         }
 
