@@ -236,19 +236,6 @@ namespace MonCtrlLib
             }
         }
 
-        private void RaiseMonitoringStarted()
-        {
-            if (MonitorUpdated != null)
-            {
-                var args = new MonitorUpdatedEventArgs
-                {
-                    MonitorState = _model.MonitorState,
-                    FileNames = _model.FilesOnMonitor,
-                };
-
-                MonitorUpdated(_view, args);
-            }
-        }
         #endregion
 
         #region IDisposable Implementation
@@ -278,15 +265,7 @@ namespace MonCtrlLib
 
         #region Private Methods
 
-        private void ResetMonitorUnits()
-        {
-            SetMonitorUnits(false);
-        }
 
-        private bool IsSignalValid(ISignal signal)
-        {
-            return ValidateSignal(signal);
-        }
 
         static MonitorControlPresenter()
         {

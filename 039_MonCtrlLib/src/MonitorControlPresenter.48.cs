@@ -265,10 +265,6 @@ namespace MonCtrlLib
             return (Cursor)first == (Cursor)second;
         }
 
-        internal static object GetPanCursorResource()
-        {
-            return MonCtrlLib.Properties.Resources.cursor_pan;
-        }
 
         internal static void SetPanCursor(object model, object cursor)
         {
