@@ -442,42 +442,12 @@ namespace MonCtrlLib
         // Called by the view in these forms (MonitorControl.cs).
         void Control_KeyDown(object sender, KeyEventArgs e, Action afterKeyDown);
         void Control_KeyDown2(object sender, KeyEventArgs e, Action afterKeyDown);
-        void PanelMiniToolbox_VisibleChanged(object sender, EventArgs e);
-        void PanelToolbox_VisibleChanged(object sender, EventArgs e);
-        void LegendCtrl_MouseMove(object sender, MouseEventArgs e);
-        void LegendCtrl_MouseUp(object sender, MouseEventArgs e);
-        void TextBoxMinValue_TextChanged(object sender, EventArgs e);
-        void TextBoxMaxValue_TextChanged(object sender, EventArgs e);
-        void TextBoxAlarmLow_TextChanged(object sender, EventArgs e);
-        void TextBoxAlarmHigh_TextChanged(object sender, EventArgs e);
-        void TextBoxLevel_TextChanged(object sender, EventArgs e);
         void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e);
         void BtnSave_Click(object sender, EventArgs e);
         void ToolboxButtonSaveAs_Click(object sender, EventArgs e);
         // Called by the view's event wrappers (MonitorControl.2.cs).
         void OnStartAcquisitionSelected(object sender, MouseEventArgs e);
-        void OnHorzScaleMouseMove(object sender, MouseEventArgs e);
-        void OnLevelTextBoxKeyPress(object sender, KeyPressEventArgs e);
-        void OnLevelTextBoxKeyUp(object sender, KeyEventArgs e);
-        void OnActiveSignalDrawItem(object sender, DrawItemEventArgs e);
         void OnSearchForwards(object sender, EventArgs e);
         void OnSearchBackwards(object sender, EventArgs e);
-        void OnMaxValueEnter(object sender, EventArgs e);
-        void OnMinValueEnter(object sender, EventArgs e);
-        void OnAlarmLowEnter(object sender, EventArgs e);
-        void OnAlarmHighEnter(object sender, EventArgs e);
-        void OnLevelTextBoxEnter(object sender, EventArgs e);
-        void OnLevelTextBoxLeave(object sender, EventArgs e);
-        void OnVertScaleRightMouseLeave(object sender, EventArgs e);
-        void OnVertScaleLeftMouseLeave(object sender, EventArgs e);
-        void OnSearchTextChanged(object sender, EventArgs e);
-        void OnSplitMouseDown(object sender, MouseEventArgs e);
-        void OnLegendResize(object sender, EventArgs e);
-        void OnToolboxResize(object sender, EventArgs e);
-        void OnMonitorControlsResize(object sender, EventArgs e);
-        void OnActiveSignalPanelResize(object sender, EventArgs e);
-        void OnLeftCursorLabelClick(object sender, EventArgs e);
-        void OnRightCursorLabelClick(object sender, EventArgs e);
-        void OnSearchComboSelectedIndexChanged(object sender, EventArgs e);
     }
 }

@@ -320,25 +320,9 @@ namespace MonCtrlLib
         {
             monitorControlPresenter.MonitorControl_DragDrop(sender, e);
         }
-        private void PanelMiniToolbox_VisibleChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.PanelMiniToolbox_VisibleChanged(sender, e);
-        }
-        private void PanelToolbox_VisibleChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.PanelToolbox_VisibleChanged(sender, e);
-        }
         private void UserControlMain_Resize(object sender, EventArgs e)
         {
             monitorControlPresenter.MonitorControl_Resize(sender, e);
-        }
-        private void LegendCtrl_MouseMove(object sender, MouseEventArgs e)
-        {
-            monitorControlPresenter.LegendCtrl_MouseMove(sender, e);
-        }
-        private void LegendCtrl_MouseUp(object sender, MouseEventArgs e)
-        {
-            monitorControlPresenter.LegendCtrl_MouseUp(sender, e);
         }
         private void VertScaleLeft_Paint(object sender, PaintEventArgs e)
         {
@@ -388,29 +372,13 @@ namespace MonCtrlLib
         {
             monitorControlPresenter.textBoxMaxValue_KeyPress(sender, e);
         }
-        private void TextBoxMinValue_TextChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.TextBoxMinValue_TextChanged(sender, e);
-        }
-        private void TextBoxMaxValue_TextChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.TextBoxMaxValue_TextChanged(sender, e);
-        }
         private void VertScaleRight_Paint(object sender, PaintEventArgs e)
         {
             monitorControlPresenter.vertScaleRight_Paint(sender, e);
         }
-        private void TextBoxAlarmLow_TextChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.TextBoxAlarmLow_TextChanged(sender, e);
-        }
         private void TextBoxAlarmLow_KeyPress(object sender, KeyPressEventArgs e)
         {
             monitorControlPresenter.textBoxAlarmLow_KeyPress(sender, e);
-        }
-        private void TextBoxAlarmHigh_TextChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.TextBoxAlarmHigh_TextChanged(sender, e);
         }
         private void TextBoxAlarmHigh_KeyPress(object sender, KeyPressEventArgs e)
         {
@@ -479,10 +447,6 @@ namespace MonCtrlLib
         private void ToolboxButtonSearchBackwards_Click(object sender, EventArgs e)
         {
            monitorControlPresenter.toolboxButtonSearchBackwards_Click(sender, e);
-        }
-        private void TextBoxLevel_TextChanged(object sender, EventArgs e)
-        {
-            monitorControlPresenter.TextBoxLevel_TextChanged(sender, e);
         }
         private void BtnSave_Click(object sender, EventArgs e)
         {

@@ -163,5 +163,70 @@ namespace MonCtrlLib
 			}
 		}        
 
+        /// <summary>
+        /// Gets and sets current progress position; the model keeps it in %
+        /// </summary>
+        private int Progress
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                // A negative model value maps to -1, as does a missing port object below.
+                if (_model.Progress < 0d)
+                    return -1;
+                if (_model.Progress > 100d)
+                {
+                    if (_view == null)
+                        return -1;
+                    // Above 100 % the result is one more than BytesToRead, so it stays above the
+                    // in-range maximum.
+                    return _view.Port.BytesToRead + 1;
+                }
+                if (_view == null)
+                    return -1;
+                // Converts percent to a byte position, e.g. 25 % of 400 bytes gives 100.
+                return (int)(_model.Progress * (_view.Port.BytesToRead / 100d));
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (_view == null)
+                    return;
+                // Stores the position as percent of BytesToRead; with BytesToRead at 0 the double
+                // division gives infinity or NaN instead of throwing.
+                _model.Progress = 100d * value / _view.Port.BytesToRead;
+            }
+        }
+
+        /// <summary>
+        /// Gets and sets current progress position; the model keeps it in %
+        /// </summary>
+        private int ProgressP
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (_model.ProgressP < 0d)
+                    return -1;
+                if (_model.ProgressP > 100d)
+                {
+                    if (_view == null)
+                        return -1;
+                    // Same mapping as Progress, applied to the model's ProgressP.
+                    return _view.Port.BytesToRead + 1;
+                }
+                if (_view == null)
+                    return -1;
+                return (int)(_model.ProgressP * (_view.Port.BytesToRead / 100d));
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if (_view == null)
+                    return;
+                _model.ProgressP = 100d * value / _view.Port.BytesToRead;
+            }
+        }
+
     }
 }

@@ -19,6 +19,32 @@ namespace MonCtrlLib
 
         public void MonitorControl_Resize(object sender, EventArgs e) => HostSizeChanged();
 
+        /// <summary>
+        /// Removes the signals whose drive is gone (the way 035's MonitorControl.DrivesReconnected does), stopping a
+        /// running monitor first, then rebuilds the legend and toolbar and saves the configuration.
+        /// </summary>
+        public void DrivesReconnected()
+        {
+            bool changed = false;
+            for (int i = _model.Signals.Count - 1; i >= 0; i--)
+            {
+                if (OPCServer?.GetDrive(_model.Signals[i].Channel, _model.Signals[i].Node) != null)
+                    continue;
+                if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
+                    StopMonitorExternal();
+                if (_model.MonitorState == MonitorState.stopped)
+                    _model.MonitorState = MonitorState.idle;
+                _model.MonitorMode = MonitorMode.OnLineData;
+                _model.Signals.RemoveAt(i);
+                changed = true;
+            }
+            if (!changed)
+                return;
+            InitLegend(false);
+            UpdateToolboxButtons();
+            SaveDefaultConfiguration(false);
+        }
+
         /// <summary>The active signal is chosen from the list only; typed characters are dropped.</summary>
         public void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e) => e.Handled = true;
 
