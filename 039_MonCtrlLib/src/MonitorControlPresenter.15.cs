@@ -90,7 +90,7 @@ namespace MonCtrlLib
                         if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                         {
                             StoreSignalValues(values, _model.Signals.Count, false);
-                            StoreValues(values, _model.Signals.Count);
+                            AddArithmeticSignalsData(values, _model.Signals.Count);
                         }
                     }
                     if (IsStopRequested())
@@ -139,31 +139,31 @@ namespace MonCtrlLib
                                 {
                                     leader = k;
                                 }
-                                if (Equals(_model.Signals[leader].Channel.Name, _model.Signals[k].Channel.Name))
+                                if (Equals(_model.Signals[leader].ParameterDto.SourceName, _model.Signals[k].ParameterDto.SourceName))
                                 {
                                     handled[k] = true;
                                     // The address is built from two bytes, for example high 0x12
                                     // and low 0x34 give 0x1234 (4660).
-                                    addresses[groupCount] = (ushort)(_model.Signals[k].AddressHigh * 256 + _model.Signals[k].AddressLow);
+                                    addresses[groupCount] = (ushort)(_model.Signals[k].Group * 256 + _model.Signals[k].Index);
                                     groupCount++;
                                 }
                             }
 
                             int result = -1;
-                            var leaderChannel = _model.Signals[leader].Channel;
+                            var leaderChannel = _model.Signals[leader].ParameterDto;
                             // The first signal's channel decides the read path for every group,
                             // not the leader's channel.
-                            if (_model.Signals.FirstOrDefault().Channel.IsLocal)
+                            if (_model.Signals.FirstOrDefault().ParameterDto.IsBluetoothDrive)
                             {
-                                result = connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
+                                result = connection.Server.ReadValues(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
                             else if (connection.Session == null)
                             {
-                                result = OPCServer.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
+                                result = OPCServer.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
                             else
                             {
-                                result = connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues);
+                                result = connection.Server.ReadValues(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
 
                             // On a nonzero result the group's values stay at the placeholder set
@@ -176,9 +176,9 @@ namespace MonCtrlLib
                                 // read-th member of the group.
                                 for (int k = 0; k < _model.Signals.Count && read < groupCount; k++)
                                 {
-                                    if (Equals(_model.Signals[k].Channel.Name, _model.Signals[leader].Channel.Name))
+                                    if (Equals(_model.Signals[k].ParameterDto.SourceName, _model.Signals[leader].ParameterDto.SourceName))
                                     {
-                                        values[k] = _model.Signals[k].ScaleRawValue(rawValues[read]);
+                                        values[k] = _model.Signals[k].ConvertRawValueToReal(rawValues[read]);
                                         read++;
                                     }
                                 }
@@ -200,14 +200,14 @@ namespace MonCtrlLib
                     NativeMethods.SwitchToThread();
 
                     // Values are published here only in the default output mode.
-                    if (_model.OutputMode != default)
+                    if (_model.MonitorMode != default)
                     {
                         continue;
                     }
                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                     {
                         StoreSignalValues(values, _model.Signals.Count, false);
-                        StoreValues(values, _model.Signals.Count);
+                        AddArithmeticSignalsData(values, _model.Signals.Count);
                     }
                 }
             }
@@ -219,14 +219,14 @@ namespace MonCtrlLib
                 {
                     // While reading is paused, the loop only polls every 100 ms. In simulation the
                     // pause is ignored.
-                    if (PauseDataReading == true && !IsSimulation)
+                    if (PauseDataReading == true && !IsDemoOrOffline)
                     {
                         Thread.Sleep(100);
                         continue;
                     }
                     // A lost connection is retried every 100 ms until it succeeds or a stop is
                     // requested.
-                    if (!_model.IsConnected && !IsSimulation)
+                    if (!_model.IsConnected && !IsDemoOrOffline)
                     {
                         Thread.Sleep(100);
                         _model.Connect(GetConnectionSettings());
@@ -242,7 +242,7 @@ namespace MonCtrlLib
                     {
                         MonitorSampleList sampleList = new MonitorSampleList();
                         OPCServer.GetMonitoringSamples(ref sampleList);
-                        _model.AddSamples(sampleList);
+                        _model.Samples = sampleList;
                         List<MonitoringSamplesContainer> containers = sampleList.Items;
 
                         // Only when the server delivered no samples and every signal can be read
@@ -282,23 +282,23 @@ namespace MonCtrlLib
                                     {
                                         leader = k;
                                     }
-                                    if (Equals(_model.Signals[leader].Channel.Name, _model.Signals[k].Channel.Name))
+                                    if (Equals(_model.Signals[leader].ParameterDto.SourceName, _model.Signals[k].ParameterDto.SourceName))
                                     {
                                         handled[k] = true;
-                                        addresses[groupCount] = (ushort)(_model.Signals[k].AddressHigh * 256 + _model.Signals[k].AddressLow);
+                                        addresses[groupCount] = (ushort)(_model.Signals[k].Group * 256 + _model.Signals[k].Index);
                                         groupCount++;
                                     }
                                 }
 
-                                var leaderChannel = _model.Signals[leader].Channel;
-                                if (connection.Server.ReadValues(leaderChannel.DeviceId, leaderChannel.Port, groupCount, addresses, rawValues) == 0)
+                                var leaderChannel = _model.Signals[leader].ParameterDto;
+                                if (connection.Server.ReadValues(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues) == 0)
                                 {
                                     int read = 0;
                                     for (int k = 0; k < _model.Signals.Count && read < groupCount; k++)
                                     {
-                                        if (Equals(_model.Signals[k].Channel.Name, _model.Signals[leader].Channel.Name))
+                                        if (Equals(_model.Signals[k].ParameterDto.SourceName, _model.Signals[leader].ParameterDto.SourceName))
                                         {
-                                            values[k] = _model.Signals[k].ScaleRawValue(rawValues[read]);
+                                            values[k] = _model.Signals[k].ConvertRawValueToReal(rawValues[read]);
                                             read++;
                                         }
                                     }
@@ -316,18 +316,18 @@ namespace MonCtrlLib
 
                             NativeMethods.SwitchToThread();
 
-                            if (_model.OutputMode == default
+                            if (_model.MonitorMode == default
                                 && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
                             {
                                 StoreSignalValues(values, _model.Signals.Count, false);
-                                StoreValues(values, _model.Signals.Count);
+                                AddArithmeticSignalsData(values, _model.Signals.Count);
                             }
                         }
                         else
                         {
                             foreach (MonitoringSamplesContainer container in containers)
                             {
-                                if (!container.HasSamples)
+                                if (!container.DataAvailable)
                                 {
                                     continue;
                                 }
@@ -371,7 +371,7 @@ namespace MonCtrlLib
                                     if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
                                     {
                                         StoreSignalValues(values, _model.Signals.Count, false);
-                                        StoreValues(values, _model.Signals.Count);
+                                        AddArithmeticSignalsData(values, _model.Signals.Count);
                                         tick++;
                                     }
                                 }
@@ -406,7 +406,7 @@ namespace MonCtrlLib
                                     continue;
                                 }
                                 StoreSignalValues(values, _model.Signals.Count, false);
-                                StoreValues(values, _model.Signals.Count);
+                                AddArithmeticSignalsData(values, _model.Signals.Count);
                                 tick++;
                             }
                         }
@@ -419,7 +419,7 @@ namespace MonCtrlLib
                         // instead of filling the idle time.
                         MonitorSampleList discardedSamples = new MonitorSampleList();
                         OPCServer.GetMonitoringSamples(ref discardedSamples);
-                        _model.AddSamples(discardedSamples);
+                        _model.Samples = discardedSamples;
                         Thread.Sleep(10);
                         tick = 0L;
                     }
@@ -432,7 +432,7 @@ namespace MonCtrlLib
             // stays in effect for the whole system.
             NativeMethods.timeEndPeriod(timeCaps.wPeriodMin);
             // Reached only after a stop request, or directly when no composer version is set.
-            SetRunning(false);
+            _model.StopDataReadingThread = false;
         }
 
         #endregion
