@@ -36,6 +36,8 @@ namespace MonCtrlLib
             SignalPen = new ChartPen(copyFrom.SignalPen, messageWindowService);
             MaxValue = copyFrom.MaxValue;
             MinValue = copyFrom.MinValue;
+            Offset = copyFrom.Offset;
+            Scale = copyFrom.Scale;
             AlarmHigh = copyFrom.AlarmHigh;
             AlarmLow = copyFrom.AlarmLow;
             NumberOfDecimals = copyFrom.NumberOfDecimals;
@@ -46,6 +48,8 @@ namespace MonCtrlLib
         public ArithmeticOperator.Operator ArithmeticOper { get; set; }
         public double MaxValue { get; set; }
         public double MinValue { get; set; }
+        public double Offset { get; set; }
+        public double Scale { get; set; }
         public string Name { get; set; }
         public int NumberOfDecimals { get; set; }
         public ISignal SignalA { get; set; }

@@ -45,6 +45,12 @@ namespace MonCtrlLib
         /// <inheritdoc/>
         double MinValue { get; set; }
 
+        /// <summary>Offset and scale the monitor file carries per signal (written from the presenter's callers).</summary>
+        double Offset { get; set; }
+
+        /// <inheritdoc cref="Offset"/>
+        double Scale { get; set; }
+
         /// <inheritdoc/>
         string Name { get; set; }
 

@@ -181,6 +181,9 @@ namespace MonCtrlLib
         /// Min Value
         /// </summary>
         double MinValue { get; set; }
+        /// <summary>Offset and scale the monitor file carries per arithmetic signal (written from the presenter's callers).</summary>
+        double Offset { get; set; }
+        double Scale { get; set; }
         /// <summary>
         /// Name
         /// </summary>
@@ -1974,6 +1977,7 @@ namespace MonCtrlLib
         int GraphRightMargin { get; set; }
         Font Font { get; set; }
         string FolderPath { get; set; }
+        FileReadingState ReadingState { get; set; }
         int FileVersion { get; set; }
         string FileName { get; set; }
         int FileLoops { get; set; }

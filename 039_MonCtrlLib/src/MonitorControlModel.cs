@@ -861,6 +861,7 @@ namespace MonCtrlLib
       public int GraphRightMargin { get; set; }
       public Font Font { get; set; }
       public string FolderPath { get; set; }
+      public FileReadingState ReadingState { get; set; }
       public int FileVersion { get; set; }
       public string FileName { get; set; }
       public int FileLoops { get; set; }

@@ -275,7 +275,7 @@ namespace MonCtrlLib
                 }
             }
 
-            _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.TaskDialog,
+            _messageWindowService.ShowDialog(Core.Lib.UserControls.MessageWindowServices.DialogType.Question,
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
                         "The monitor is set to state 'Running'. Do you want to Pause the monitor",
                         "Stop Monitor",

@@ -78,11 +78,11 @@ namespace MonCtrlLib
                     if (_model.MonitorMode == MonitorMode.FileData)
                     {
                         _messageWindowService.ShowDialog(
-                            DialogType.MessageBox,
+                            DialogType.Question,
                             new DialogConfiguration(GetLangString("TMonCtrlPresenter_DropDialog_Caption"),
                             GetLangString("TMonCtrlPresenter_DropDialog_Text"),
                             new Guid("CDBB3C75-367D-47FF-8F93-2A02A18FE7D5"), System.Windows.MessageBoxButton.YesNoCancel),
-                            null);
+                            (string)null);
                         var messageResult = _messageWindowService.Result;
 
                         if (messageResult == System.Windows.MessageBoxResult.Cancel)

@@ -175,7 +175,7 @@ namespace MonCtrlLib
                                     }
                                     _logger.Info((String.Concat(GetLangString("EXPORT_TO_FILE"), " ",
                                         saveFileDialog.FileName)));
-                                    _messageWindowService.ShowDialog(DialogType.Message,
+                                    _messageWindowService.ShowDialog(DialogType.Information,
                                         new DialogConfiguration(saveFileDialog.FileName,
                                         GetLangString("EXPORT_TO_FILE"), Guid.Parse("40CFBCBB-E437-427B-A870-FE1EA4D0F9AD"),
                                         MessageBoxButton.OK));

@@ -82,7 +82,7 @@ namespace MonCtrlLib
                 // the whole drive change.
                 if (driveId != s.DriveType * 1000 + s.DriveNode)
                 {
-                    _messageWindowService.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
+                    _messageWindowService.ShowDialog(DialogType.Confirmation, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
                     if (_messageWindowService.Result == MessageBoxResult.Cancel)
                         return;
                 }

@@ -62,7 +62,7 @@ namespace MonCtrlLib
                     wrt.Write(_model.Signals[i].MinValue);
                     wrt.Write(_model.Signals[i].MaxValue);
                     wrt.Write(_model.Signals[i].Offset);
-                    wrt.Write(_model.Signals[i].Factor);
+                    wrt.Write(_model.Signals[i].Scale);
                     wrt.Write(_model.Signals[i].Unit);
                     // A null BitNames list is written as a count of 0, so a reader always finds a
                     // count here.
@@ -108,7 +108,7 @@ namespace MonCtrlLib
                     wrt.Write(_model.ArithmeticSignals[k].MinValue);
                     wrt.Write(_model.ArithmeticSignals[k].MaxValue);
                     wrt.Write(_model.ArithmeticSignals[k].Offset);
-                    wrt.Write(_model.ArithmeticSignals[k].Factor);
+                    wrt.Write(_model.ArithmeticSignals[k].Scale);
                 }
                 for (int n = 0; n < _model.Signals.Count; n++)
                 {
@@ -135,7 +135,7 @@ namespace MonCtrlLib
                     }
                     for (int q = 0; q < _model.MemoryFileCount; q++)
                     {
-                        using (BinaryReader binaryReader = new BinaryReader(new FileStream(GetMemoryFilePath(_model.MemoryPath, q, n), FileMode.Open, FileAccess.Read)))
+                        using (BinaryReader binaryReader = new BinaryReader(new FileStream(GenerateTxtFileName(_model.MemoryPath, q, n), FileMode.Open, FileAccess.Read)))
                         {
                             for (int r = 0; r < DataBufferLength && o < num; r++)
                             {
@@ -225,7 +225,7 @@ namespace MonCtrlLib
                 _logger.Error(GetLangString("MSG_MYDOCUMENTSTEXT") + "  " +
                                     GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath);
                 _messageWindowService.ShowDialog(
-                    DialogType.RetryCancelDialog,
+                    DialogType.Error,
                     new DialogConfiguration(
                         GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath,
                         GetLangString("MSG_MYDOCUMENTSTEXT"),
@@ -238,7 +238,7 @@ namespace MonCtrlLib
                         null,
                         null
                     ),
-                    null,
+                    (string)null,
                     null
                 );
                 return false;
@@ -265,7 +265,7 @@ namespace MonCtrlLib
             _logger.Error(GetLangString("MSG_LOG_ERROR") + "  " +
                                 _model.FileSavingException?.ToString() + "? " + _model.FilePath);
             _messageWindowService.ShowDialog(
-                DialogType.RetryCancelDialog,
+                DialogType.Error,
                 new DialogConfiguration(
                     GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath +
                     GetLangString("MSG_LOG_FAILGETNEWIMAGESIZE") + "? " +
@@ -280,7 +280,7 @@ namespace MonCtrlLib
                     null,
                     null
                 ),
-                null,
+                (string)null,
                 null
             );
             return false;

@@ -46,7 +46,7 @@ namespace MonCtrlLib
 				_model.MeasurementDate = DateTime.FromBinary(reader.ReadInt64());
 				int sigCount = reader.ReadInt32();
 				int arithSigCount = reader.ReadInt32();
-				_model.Config.GridHorzCount = reader.ReadInt32();
+				_model.MonCtrlStyle.HorizontalGridLines = reader.ReadInt32();
 
 				_model.Signals.Clear();
 				_model.ArithmeticSignals.Clear();
@@ -57,7 +57,7 @@ namespace MonCtrlLib
 					Signal signal = new Signal(reader.ReadString(), 0, 0, null, _messageWindowService);
 					signal.Channel = reader.ReadInt32();
 					signal.SignalTypeIndex = reader.ReadInt32();
-					signal.Caption = reader.ReadString();
+					signal.FaceName = reader.ReadString();
 					signal.DisplayFormat = (DisplayFormat)reader.ReadInt32();
 					Signal signal2 = signal;
 					Color Col = convert(reader.ReadString());
@@ -66,8 +66,8 @@ namespace MonCtrlLib
 					signal2.SignalPen.Width = (float)reader.ReadDouble();
 					signal2.MinValue = reader.ReadDouble();
 					signal2.MaxValue = reader.ReadDouble();
-					signal2.ZeroLevel = reader.ReadDouble();
-					signal2.FullScale = reader.ReadDouble();
+					signal2.Offset = reader.ReadDouble();
+					signal2.Scale = reader.ReadDouble();
 					signal2.Unit = reader.ReadString();
 					// Bit names exist only in the Composer6 formats. A count of zero or less reads
 					// nothing more and leaves the signal's bit names as they were.
@@ -93,40 +93,40 @@ namespace MonCtrlLib
 				for (int i = 0; i < arithSigCount; i++)
 				{
 					ArithmeticSignal aSig = new ArithmeticSignal(_messageWindowService);
-					aSig.Caption = reader.ReadString();
+					aSig.Name = reader.ReadString();
 					ArithmeticSignal aSigTemp = aSig;
 					int sig1 = reader.ReadInt32();
 					// The indices refer to signals already read from this file, so calculated
 					// channels must be read after the plain signals. An index outside that range
 					// throws and ends the load.
-					aSigTemp.SetSignal1(_model.Signals[sig1]);
+					aSigTemp.SignalA = _model.Signals[sig1];
 					int sig2 = reader.ReadInt32();
-					aSigTemp.SetSignal2(_model.Signals[sig2]);
+					aSigTemp.SignalB = _model.Signals[sig2];
 					string s1 = reader.ReadString();
 					if (s1 == ArithmeticOperator.Operator.ADD.ToString())
 					{
-						aSigTemp.SetOperator(ArithmeticOperator.Operator.ADD);
+						aSigTemp.ArithmeticOper = ArithmeticOperator.Operator.ADD;
 					}
 					else if (s1 == ArithmeticOperator.Operator.SUB.ToString())
 					{
-						aSigTemp.SetOperator(ArithmeticOperator.Operator.SUB);
+						aSigTemp.ArithmeticOper = ArithmeticOperator.Operator.SUB;
 					}
 					else if (s1 == ArithmeticOperator.Operator.DIV.ToString())
 					{
-						aSigTemp.SetOperator(ArithmeticOperator.Operator.DIV);
+						aSigTemp.ArithmeticOper = ArithmeticOperator.Operator.DIV;
 					}
 					else
 					{
 						// Any operator text that is not ADD, SUB or DIV falls through to MUL.
-						aSigTemp.SetOperator(ArithmeticOperator.Operator.MUL);
+						aSigTemp.ArithmeticOper = ArithmeticOperator.Operator.MUL;
 					}
 					aSigTemp.SignalPen.Color = convert(reader.ReadString());
 					aSigTemp.SignalPen.DashStyle = (DashStyle)reader.ReadInt32();
 					aSigTemp.SignalPen.Width = (float)reader.ReadDouble();
 					aSigTemp.MinValue = reader.ReadDouble();
 					aSigTemp.MaxValue = reader.ReadDouble();
-					aSigTemp.ZeroLevel = reader.ReadDouble();
-					aSigTemp.FullScale = reader.ReadDouble();
+					aSigTemp.Offset = reader.ReadDouble();
+					aSigTemp.Scale = reader.ReadDouble();
 					_model.ArithmeticSignals.Add(aSig);
 				}
 
@@ -148,7 +148,7 @@ namespace MonCtrlLib
 					// keeps one full buffer in memory instead of writing an empty remainder.
 					while (dataCount > DataBufferLength)
 					{
-						BinaryWriter writer = new BinaryWriter(new FileStream(GetBinaryFilePath(_model.FolderPath, fileCount, i), FileMode.Create));
+						BinaryWriter writer = new BinaryWriter(new FileStream(GenerateTxtFileName(_model.FolderPath, fileCount, i), FileMode.Create));
 						try
 						{
 							for (int j = 0; j < DataBufferLength; j++)
@@ -280,7 +280,7 @@ namespace MonCtrlLib
 			// The file size is converted to MB, using 1048576 bytes per MB, so it can be compared
 			// with the configured free space figures.
 			double length = file.Length / 1048576.0;
-			if (_model.Config.AvailableDiskSpaceInMB - length < _model.Config.MinimumFreeDiskSpaceInMB)
+			if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() - length < _model.MonitorSettings.MinimumFreeDiskSpace)
 			{
 				_logger.Error(GetLangString("Error") + ": " + GetLangString("Load Data File First"));
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("Error"), GetLangString("Load Data File First"), new Guid("{E1D6F7F8-9AA4-42B2-8ACB-90C0A60EC318}")));

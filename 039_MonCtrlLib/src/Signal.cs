@@ -235,6 +235,12 @@ namespace MonCtrlLib
         public double MaxValue { get; set; }
 
         /// <inheritdoc/>
+        public double Offset { get; set; }
+
+        /// <inheritdoc/>
+        public double Scale { get; set; }
+
+        /// <inheritdoc/>
         public List<string> BitNames { get; set; }
 
         /// <inheritdoc/>
