@@ -163,7 +163,7 @@ namespace MonCtrlLib
                 _model.MonitorMode == MonitorMode.OnLineData &&
                 _model.MonitorState != MonitorState.paused &&
                 _model.MonitorState != MonitorState.running &&
-                OPCServer != null && OPCServer.GetDrives() != null && OPCServer.GetDrives().Length > 1 &&
+                OPCServer != null && OPCServer.GetDrives() != null && OPCServer.GetDrives().Count > 1 &&
                 _model.Signals.Count > 0;
         }
 

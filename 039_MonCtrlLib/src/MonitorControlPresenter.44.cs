@@ -54,7 +54,7 @@ namespace MonCtrlLib
                                 }
                             }
                             string sourceFile = String.Empty;
-                            if (_model.FilesOnMonitor.Length > 0)
+                            if (_model.FilesOnMonitor.Count > 0)
                             {
                                 sourceFile = _model.FilesOnMonitor[0];
                             }

@@ -136,8 +136,8 @@ namespace MonCtrlLib
                     IDlgWait waitDialog = CreateDialogWait();
                     try
                     {
-                        waitDialog.FormLocation = selectDriveDialog.Location;
-                        waitDialog.InfoText = Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText");
+                        waitDialog.Location = selectDriveDialog.Location;
+                        waitDialog.SetWaitText(Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText"));
                         waitDialog.Show();
                         foreach (ISignal signal in _model.Signals)
                         {
@@ -232,7 +232,7 @@ namespace MonCtrlLib
             // call is not guarded against.
             if (MonitorUpdated != null)
             {
-                MonitorUpdated(_view, new MonitorUpdatedEventArgs { MonitorState = _model.MonitorState });
+                MonitorUpdated(_view, new MonitorUpdatedEventArgs { Mode = _model.MonitorMode });
             }
         }
 
