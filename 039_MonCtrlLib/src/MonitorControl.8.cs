@@ -1978,6 +1978,9 @@ namespace MonCtrlLib
         Font Font { get; set; }
         string FolderPath { get; set; }
         FileReadingState ReadingState { get; set; }
+        int FileSize { get; set; }
+        int FileNumbers { get; set; }
+        int Format { get; set; }
         int FileVersion { get; set; }
         string FileName { get; set; }
         int FileLoops { get; set; }

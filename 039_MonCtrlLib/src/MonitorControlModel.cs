@@ -862,6 +862,9 @@ namespace MonCtrlLib
       public Font Font { get; set; }
       public string FolderPath { get; set; }
       public FileReadingState ReadingState { get; set; }
+      public int FileSize { get; set; }
+      public int FileNumbers { get; set; }
+      public int Format { get; set; }
       public int FileVersion { get; set; }
       public string FileName { get; set; }
       public int FileLoops { get; set; }

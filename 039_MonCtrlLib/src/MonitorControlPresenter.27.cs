@@ -198,7 +198,7 @@ namespace MonCtrlLib
                 _items[_row] = new ListViewItem("");
                 _items[_row].SubItems.Add("");
 
-                var _interval = this._model.Sampling.IntervalMicroseconds;
+                var _interval = this._model.MonitorSettings.SampleInterval;
                 // The decimals shown follow the sampling interval in microseconds: an interval of
                 // 250000 (not a multiple of 1000000 but of 10000) gives two decimals, so 1.25 s
                 // prints as "1.25" instead of being rounded.
@@ -267,7 +267,7 @@ namespace MonCtrlLib
                 _row++;
                 // Each row steps back one sampling interval in time and one slot in the ring
                 // buffer, so row 0 is the newest sample and later rows are older.
-                _time -= this._model.Sampling.IntervalMicroseconds / 1e6;
+                _time -= this._model.MonitorSettings.SampleInterval / 1e6;
                 _sampleIndex--;
                 // The sample buffer is circular: going below index 0 wraps to BufferLength - 1,
                 // the slot written before it.

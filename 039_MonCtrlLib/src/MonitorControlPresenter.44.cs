@@ -348,32 +348,32 @@ namespace MonCtrlLib
                         string s;
                         // TimeScale is divided by 1e6 per step, e.g. TimeScale 250000 gives t =
                         // 0.25 s at i = 1.
-                        Double t = _model.Configuration.TimeScale * i / (1e6);
+                        Double t = _model.MonitorSettings.SampleInterval * i / (1e6);
 
                         // Decimals follow the trailing zeros of TimeScale: 1000000 gives F0,
                         // 250000 (divisible by 10000) gives F2 -> "0.25", and a scale with no
                         // trailing zero gives F6.
-                        if (_model.Configuration.TimeScale % (1000000) == 0)
+                        if (_model.MonitorSettings.SampleInterval % (1000000) == 0)
                         {
                             s = t.ToString("F0", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (_model.Configuration.TimeScale % (100000) == 0)
+                        else if (_model.MonitorSettings.SampleInterval % (100000) == 0)
                         {
                             s = t.ToString("F1", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (_model.Configuration.TimeScale % (10000) == 0)
+                        else if (_model.MonitorSettings.SampleInterval % (10000) == 0)
                         {
                             s = t.ToString("F2", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (_model.Configuration.TimeScale % (1000) == 0)
+                        else if (_model.MonitorSettings.SampleInterval % (1000) == 0)
                         {
                             s = t.ToString("F3", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (_model.Configuration.TimeScale % (100) == 0)
+                        else if (_model.MonitorSettings.SampleInterval % (100) == 0)
                         {
                             s = t.ToString("F4", System.Globalization.CultureInfo.CurrentUICulture);
                         }
-                        else if (_model.Configuration.TimeScale % (10) == 0)
+                        else if (_model.MonitorSettings.SampleInterval % (10) == 0)
                         {
                             s = t.ToString("F5", System.Globalization.CultureInfo.CurrentUICulture);
                         }

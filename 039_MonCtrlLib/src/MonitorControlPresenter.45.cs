@@ -43,12 +43,12 @@ namespace MonCtrlLib
             _model.AlignmentRunning = true;
             // Both markers are reset to zero before their times are pushed to the control.
             ScrollTo(_matchbox.TrackBar.Value + 1);
-            _model.SavePosition1(0);
-            _model.SavePosition2(0);
+            _model.AlignmentPosition1 = 0;
+            _model.AlignmentPosition2 = 0;
 
             _view.SetAlignmentStartTime(
-                _model.A1());
-            _view.SetAlignmentEndTime(_model.A2());
+                _model.AlignmentPosition1);
+            _view.SetAlignmentEndTime(_model.AlignmentPosition2);
             _view.ShowAlignment();
         }
 
@@ -60,15 +60,15 @@ namespace MonCtrlLib
 
         public void SelectAlignmentPosition1()
         {
-            _model.SavePosition1(GetTimeAtPosition(alignGetMeasurement()));
+            _model.AlignmentPosition1 = GetTimeAtPosition(alignGetMeasurement());
             _view.SetAlignmentStartTime(
-                _model.A1());
+                _model.AlignmentPosition1);
         }
 
         public void SelectAlignmentPosition2()
         {
-            _model.SavePosition2(GetTimeAtPosition(alignGetMeasurement()));
-            _view.SetAlignmentEndTime(_model.A2());
+            _model.AlignmentPosition2 = GetTimeAtPosition(alignGetMeasurement());
+            _view.SetAlignmentEndTime(_model.AlignmentPosition2);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace MonCtrlLib
             // microseconds, the 1e6 factor makes the result a count of samples; for example a 0.5
             // s difference at a 1000 us interval gives 500. The cast truncates toward zero.
             int sampleOffset = (int)(1e6 * (_model.LockDownTime - _model.MonitorPosition)
-                / _model.DataloggerConfiguration.SampleInterval);
+                / _model.DataLoggerData.sampleInterval_us);
 
             // Find the range of sample sets in the file that holds the current sample set.
             int firstSampleSet = 0;

@@ -46,7 +46,7 @@ namespace MonCtrlLib
                 wrt.Write(_model.TriggerTime.ToBinary());
                 wrt.Write(_model.Signals.Count);
                 wrt.Write(_model.ArithmeticSignals.Count);
-                wrt.Write(_model.TriggerSettings.SkipIndex);
+                wrt.Write(_model.MonCtrlStyle.HorizontalGridLines);
                 for (int i = 0; i < _model.Signals.Count; i++)
                 {
                     wrt.Write(_model.Signals[i].CanID);

@@ -68,9 +68,9 @@ namespace MonCtrlLib
 
             // SampleTime is truncated to int for the signal buffer but used unrounded in the time
             // calculations below.
-            _model.SignalBuffer.SetSampleTime((int)_model.DataLoggerData.SampleTime);
+            _model.SignalBuffer.SetSampleTime((int)_model.DataLoggerData.sampleInterval_us);
 
-            if (((DataloggerConfiguration)_model.DataLoggerData.Configuration).SignalDTOTable.Count == 0)
+            if (((DataloggerConfiguration)_model.DataLoggerData.conf).SignalDTOTable.Count == 0)
             {
                 _model.DataLoggerData = null;
                 _model.DlogDataRead_running = false;
@@ -79,16 +79,16 @@ namespace MonCtrlLib
                 return false;
             }
 
-            foreach (ParameterDTO parameter in ((DataloggerConfiguration)_model.DataLoggerData.Configuration).SignalDTOTable)
+            foreach (ParameterDTO parameter in ((DataloggerConfiguration)_model.DataLoggerData.conf).SignalDTOTable)
             {
-                AddParameter(parameter, false, (IDriveParameterSource)_model.DataLoggerData.Configuration.DriveParameterSourceData);
+                AddParameter(parameter, false, (IDriveParameterSource)_model.DataLoggerData.conf.DriveParameterSource);
             }
 
             // Colors start at index 1. LegendEntries is indexed in step with Signals, so both must
             // hold the same count after AddParameter.
             for (i = 0; i < _model.Signals.Count; i++)
             {
-                _model.Signals[i].Style.Color = GetCurveColor(i + 1);
+                _model.Signals[i].SignalPen.Color = GetCurveColor(i + 1);
 
                 _model.LegendEntries[i].IsVisible = true;
             }
@@ -101,7 +101,7 @@ namespace MonCtrlLib
             {
                 sampleValues = new double[_model.Signals.Count];
 
-                dataloggerSampleSets = _model.DataLoggerData.SampleSets;
+                dataloggerSampleSets = _model.DataLoggerData.samplesets;
 
                 if (dataloggerSampleSets.SampleSet[0].Samples != null)
                 {
@@ -131,7 +131,7 @@ namespace MonCtrlLib
 
             if (measurementTime <= 0)
             {
-                dataloggerSampleSets = _model.DataLoggerData.SampleSets;
+                dataloggerSampleSets = _model.DataLoggerData.samplesets;
 
                 // Without samples no duration can be derived, so loading stops here.
                 if (dataloggerSampleSets.SampleSet[0].Samples == null)
@@ -145,14 +145,14 @@ namespace MonCtrlLib
 
                 // Samples times SampleTime, minus the trigger offset, divided by 1e6. For example,
                 // 1000 samples at 500 with an offset of 100 gives (500000 - 50000) / 1e6 = 0.45.
-                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataLoggerData.SampleTime;
-                double triggerOffset = _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.SampleTime;
+                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataLoggerData.sampleInterval_us;
+                double triggerOffset = _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.sampleInterval_us;
 
                 _model.MeasurementTime = (measurementEnd - triggerOffset) / 1000000.0;
             }
             else
             {
-                _model.MeasurementTime = measurementTime - _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.SampleTime / 1000000.0;
+                _model.MeasurementTime = measurementTime - _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.sampleInterval_us / 1000000.0;
             }
 
             // This uses the raw measurement time, not the offset-corrected one. For example, 0.45
