@@ -233,7 +233,7 @@ namespace MonCtrlLib
                     || label == _model.DeltaLabels[index]
                     || label == _model.TimeLabels[index])
                 {
-                    _model.SelectSignal(index);
+                    _model.SelectedSignal = index;
                     // The panel is redrawn so the new selection shows at once.
                     _view.SignalPanel.Invalidate();
                     break;

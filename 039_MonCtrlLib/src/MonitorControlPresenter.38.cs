@@ -112,7 +112,7 @@ namespace MonCtrlLib
                 // early. It is reset in finally on every path.
                 _model.SettingsAreLoading = true;
  
-                var config = _configurationProvider.ReadConfigurationSerialized(serializedConfiguration, _model);
+                var config = _configurationProvider.ProcessConfiguration(serializedConfiguration, _model);
 
                 if (config == null)
                 {
@@ -120,7 +120,7 @@ namespace MonCtrlLib
                 }
 
                 // Check for Configuration Errors 
-                if (fZsWmMgHyd(config) != 0)
+                if (Monitor(config) != 0)
                 {
                     return;
                 }
@@ -194,13 +194,13 @@ namespace MonCtrlLib
             {
                 _model.SettingsAreLoading = true;
 
-                IMonitorConfiguration config = _configurationProvider.LoadConfiguration(sFileName, reportErrorToUser, _model); 
+                IMonitorConfiguration config = _configurationProvider.ReadConfiguration(sFileName, reportErrorToUser, _model); 
                 if (config == null)
                 {
                     return -1;
                 }
 
-                int iReturn = fZsWmMgHyd(config);
+                int iReturn = Monitor(config);
                 if (iReturn != 0)
                 {
                     return iReturn;

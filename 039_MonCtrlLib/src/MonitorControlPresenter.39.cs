@@ -9,6 +9,157 @@ using Core.Lib.UserControls.MessageWindowServices;
 
 public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
 {
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private int Monitor(IMonitorConfiguration c)
+    {
+        // Returns -1 when the view is missing, on Cancel or No, or when too many signals are
+        // added; returns 0 on success.
+        int rc = -1;
+
+        if (_view == null)
+        {
+            return rc;
+        }
+
+        _model.Signals.Clear();
+        _model.ArithmeticSignals.Clear();
+        _model.DisplayRange = c.DisplayRange;
+        _model.TriggerSettings.CopyFrom(c.TriggerSettings);
+        _model.MonitorSettings.SampleInterval = c.MonitorSettings.SampleInterval;
+
+        // taking over the layout of the areas
+        for (int i = 0; i < _model.NumberCurves; i++)
+        {
+            // Assumes c holds at least NumberCurves signal and curve areas, or the indexing
+            // throws.
+            _model.SignalAreas[i].Left = c.SignalAreas[i].Left;
+            _model.SignalAreas[i].Top = c.SignalAreas[i].Top;
+            _model.SignalAreas[i].Height = c.SignalAreas[i].Height;
+            _model.SignalAreas[i].Width = c.SignalAreas[i].Width;
+            _model.SignalAreas[i].Visible = c.SignalAreas[i].Visible;
+            _model.SignalAreas[i].BackColor = c.SignalAreas[i].BackColor;
+
+            _model.CurveAreas[i].Left = c.CurveAreas[i].Left;
+            _model.CurveAreas[i].Top = c.CurveAreas[i].Top;
+            _model.CurveAreas[i].Height = c.CurveAreas[i].Height;
+            _model.CurveAreas[i].Width = c.CurveAreas[i].Width;
+            _model.CurveAreas[i].Visible = c.CurveAreas[i].Visible;
+            _model.CurveAreas[i].BackColor = c.CurveAreas[i].BackColor;
+            _model.CurveAreas[i].ForeColor = c.CurveAreas[i].ForeColor;
+        }
+
+        _model.ArithmeticSignals = c.ArithmeticSignals;
+
+        // With no signal slots, only the areas, ranges and arithmetic signals are applied and the
+        // result is 0 without asking the user anything.
+        if (_model.Signals.Count == 0)
+        {
+            return 0;
+        }
+
+        // taking over the signal
+        var enumerator = c.Signals.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            var signal = enumerator.Current;
+
+            if (signal == null)
+            {
+                continue;
+            }
+
+            // Asked again for every non-null signal in the setup, so a Cancel on any signal
+            // returns -1 with only the signals before it applied.
+            if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
+            {
+                return rc;
+            }
+
+            if (_model.MonitorMode == MonitorMode.FileData)
+            {
+                // Recorded file data is cleared before the switch, so leftover file signals never
+                // mix with the live signal list built below.
+                _model.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
+            }
+
+            // The same condition is checked again because the clear above does not change the
+            // mode; a No returns -1 and leaves the display in file mode with its signals cleared.
+            if (_model.MonitorMode == MonitorMode.FileData)
+            {
+                this._messageWindowService.ShowDialog(
+                    DialogType.YesNo,
+                    new DialogConfiguration(
+                        string.Concat(
+                            GetLangString("Message_NonExistentSignalSelected"),
+                            "\r\n",
+                            GetLangString("Question_SwitchToOnlineMonitoring")),
+                        GetLangString("Title_NonExistentSignalSelected"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid,
+                        System.Windows.MessageBoxButton.YesNo,
+                        null,
+                        null,
+                        ContentDisplayMethod.Text,
+                        null,
+                        null,
+                        null));
+
+                if (this._messageWindowService.Result == System.Windows.MessageBoxResult.No)
+                {
+                    return rc;
+                }
+
+                _model.MonitorMode = MonitorMode.OnLineData;
+                ApplyMonitorMode();
+            }
+
+            _model.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            _model.MonitorState = MonitorState.idle;
+
+            // After the dialog branch the mode is already live, so this switch only calls
+            // ApplyMonitorMode when it really changes the mode.
+            MonitorMode previousMode = _model.MonitorMode;
+            _model.MonitorMode = MonitorMode.OnLineData;
+            if (previousMode != _model.MonitorMode)
+            {
+                ApplyMonitorMode();
+            }
+
+            // When the signal limit is exceeded, the method stops with -1 and keeps the signals
+            // added so far.
+            if (CheckAndDisplayExcessSignalsAddition())
+            {
+                return rc;
+            }
+
+            _model.Signals.Add(signal);
+
+            // Offsets and Factors are indexed by position in Signals, so this must run after the
+            // Add; the first signal uses slot 0.
+            _model.Offsets[_model.Signals.Count - 1] = signal.Offset;
+            _model.Factors[_model.Signals.Count - 1] = signal.Scale;
+
+            _view.SignalListBox.Items.Add(new KeyValuePair<string, string>(("SignalChange").ToResString(_model.Signals.Count - 1), ("Signal{1}: {2}").ToResString(_model.Signals.Count - 1, signal.SignalString)));
+
+            // Only the first signal added selects itself, so the list box and SelectedSignalIndex
+            // both point to index 0.
+            if (_model.Signals.Count == 1)
+            {
+                _view.SignalListBox.SelectedIndex = 0;
+                _model.SelectedSignal = 0;
+            }
+
+            // Monitoring is restarted after each added signal, so it runs with the signal list as
+            // it is now.
+            _model.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            _model.ConditionMonitoring.Start(StartStopCondition.byHand);
+            _model.MonitorState = MonitorState.idle;
+        }
+
+        rc = 0;
+
+        return rc;
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void splitCtrl_MouseMove(object sender, MouseEventArgs e)
