@@ -136,7 +136,7 @@ namespace MonCtrlLib
                 return null;
             }
 
-            if (ComposerVersion == ComposerVersion.None)
+            if (ComposerVersion == default(ComposerVersion))
             {
                 return null;
             }
@@ -152,8 +152,8 @@ namespace MonCtrlLib
             {
                 if (parSource != null)
                 {
-                    parameter = parSource.GetParameter(parameterDTO.Id, parameterDTO.Index);
-                    paramStringRep = parSource.GetParameterBitNames(parameterDTO.Id, parameterDTO.Index);
+                    parameter = parSource.GetParameterViewModel(parameterDTO.Group, parameterDTO.Index);
+                    paramStringRep = parSource.GetParameterBitNames(parameterDTO.Group, parameterDTO.Index);
                 }
                 else
                 {
@@ -161,7 +161,7 @@ namespace MonCtrlLib
 
                     // A Bluetooth parameter always reads from the connected device and leaves demo
                     // or offline mode.
-                    if (parameterBaseDTO.IsBluetoothParameter)
+                    if (parameterBaseDTO.IsBluetoothDrive)
                     {
                         parSourceDrive = Y90GIXE4SB.ConnectedDevice;
                         IsDemoOrOffline = false;
@@ -173,7 +173,7 @@ namespace MonCtrlLib
                     }
                     else
                     {
-                        parSourceDrive = OPCServer.GetDrive(parameterDTO.DriveName, parameterDTO.DriveAddress);
+                        parSourceDrive = OPCServer.GetDrive(parameterDTO.Channel, parameterDTO.Node);
                     }
 
                     if (parSourceDrive == null)
@@ -183,7 +183,7 @@ namespace MonCtrlLib
 
                     // The parameter source may be null; the null result is caught by the next
                     // check.
-                    parameter = parSourceDrive.ParameterSource?.GetParameter(parameterDTO.Id, parameterDTO.Index);
+                    parameter = parSourceDrive.GetParameterSource()?.GetParameterViewModel(parameterDTO.Group, parameterDTO.Index);
 
                     if (parameter == null)
                     {
@@ -191,7 +191,7 @@ namespace MonCtrlLib
                     }
 
                     // Bit names may be null here if the drive has no parameter source.
-                    paramStringRep = parSourceDrive.ParameterSource?.GetParameterBitNames(parameterDTO.Id, parameterDTO.Index);
+                    paramStringRep = parSourceDrive.GetParameterSource()?.GetParameterBitNames(parameterDTO.Group, parameterDTO.Index);
                 }
 
                 if (parameter == null)
@@ -199,7 +199,7 @@ namespace MonCtrlLib
                     return null;
                 }
 
-                var parameterType = parameter.DriveParameter.ParameterType;
+                var parameterType = parameter.Parameter.Type;
 
                 // Only scalar types can be plotted, so string, array, struct, domain and block
                 // parameters are rejected with a warning.
@@ -231,7 +231,7 @@ namespace MonCtrlLib
 
             // Any running recording must be stopped first; if the user cancels that, nothing is
             // added.
-            if (QueryStopMonitor(true) == MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
             {
                 return null;
             }
@@ -279,8 +279,8 @@ namespace MonCtrlLib
             }
 
             var signal = parameterDTO != null
-                ? new Signal(parameterDTO, parameter.DriveParameter, _model.MonitorSettings, paramStringRep, _messageWindowService)
-                : new Signal(appParameterDTO, _model.MonitorSettings, _messageWindowService);
+                ? new Signal(parameterDTO, parameter.Parameter, _model.UseMonitorLogger, paramStringRep, _messageWindowService)
+                : new Signal(appParameterDTO, _model.UseMonitorLogger, _messageWindowService);
 
             if (signal.Parameter == null)
             {
