@@ -95,7 +95,7 @@ namespace MonCtrlLib
             m.MenuItems.Add("Format: Float", FloatFormat_Click);
 
             // Item order is default, hexa, binary, float; the check indexes below depend on it.
-            UserDisplayFormat format = _model.Signals[index].DisplayFormat;
+            UserDisplayFormat format = _model.Signals[index].UserDisplayFormat;
 
             switch (format)
             {
@@ -159,7 +159,7 @@ namespace MonCtrlLib
             // A format picked after the monitor has started is dropped.
             if (!(_model.MonitorState == MonitorState.running))
             {
-                _model.Signals[_model.ContextMenuIndex].DisplayFormat = format;
+                _model.Signals[_model.ContextMenuIndex].UserDisplayFormat = format;
                 webWdaBgBk();
             }
         }

@@ -144,13 +144,13 @@ namespace MonCtrlLib
                                     if (dialogExportGraph.ComboBoxCsvRadioButtonChecked)
                                     {
                                         ExportFile(sourceFile, saveFileDialog.FileName,
-                                            dialogExportGraph.Comment);
+                                            dialogExportGraph.TextBoxComment.Text);
                                     }
                                     else
                                     {
                                         double startTime;
                                         double time;
-                                        if (dialogExportGraph.IsAllTime)
+                                        if (dialogExportGraph.RadioButtonAllSamples.Checked)
                                         {
                                             startTime = ConvertTime(0);
                                             time = ConvertTime(_view.HorzScale.Maximum);
@@ -171,7 +171,7 @@ namespace MonCtrlLib
                                             time = 0;
                                         }
                                         ExportPng(saveFileDialog.FileName, startTime,
-                                                            time, dialogExportGraph.Comment);
+                                                            time, dialogExportGraph.TextBoxComment.Text);
                                     }
                                     _logger.Info((String.Concat(GetLangString("EXPORT_TO_FILE"), " ",
                                         saveFileDialog.FileName)));

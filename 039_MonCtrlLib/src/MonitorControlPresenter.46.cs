@@ -93,7 +93,7 @@ namespace MonCtrlLib
                 {
                     step /= 10;
 
-                    time = GetTimeAtPosition(GetCursorX());
+                    time = GetTimeAtPosition(GetFirstCursor());
                     while (time > _model.LockDownTime && scrollBar.Value < scrollBar.Maximum)
                     {
                         if (scrollBar.Value + step <= scrollBar.Maximum)
@@ -105,10 +105,10 @@ namespace MonCtrlLib
                             scrollBar.Value = scrollBar.Maximum;
                         }
 
-                        time = GetTimeAtPosition(GetCursorX());
+                        time = GetTimeAtPosition(GetFirstCursor());
                     }
 
-                    time = GetTimeAtPosition(GetCursorX());
+                    time = GetTimeAtPosition(GetFirstCursor());
                     while (time < _model.LockDownTime && scrollBar.Value > 0)
                     {
                         if (scrollBar.Value - step >= 0)
@@ -120,13 +120,13 @@ namespace MonCtrlLib
                             scrollBar.Value = 0;
                         }
 
-                        time = GetTimeAtPosition(GetCursorX());
+                        time = GetTimeAtPosition(GetFirstCursor());
                     }
                 }
             }
 
             // Move the cursor onto the lock-down time.
-            int x = GetCursorX();
+            int x = GetFirstCursor();
             // Walking left and then right leaves the cursor on the first pixel at or after the
             // lock-down time. It stops at 0 or at the panel width when that time is out of view.
             while (GetTimeAtPosition(x) > _model.LockDownTime && x > 0)
@@ -139,7 +139,7 @@ namespace MonCtrlLib
                 x++;
             }
 
-            SetCursorX(x);
+            SetFirstCursor(x);
             _view.ChartCtrl.Invalidate();
             // Clearing LockDown means another Align call needs a new lock-down first.
             _model.LockDown = false;
