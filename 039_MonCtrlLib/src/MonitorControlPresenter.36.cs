@@ -24,7 +24,7 @@ namespace MonCtrlLib {
             // past Signals.Count maps to ArithmeticSignals[region - Signals.Count].
             if (this._model.SelectedSignal < this._model.Signals.Count)
             {
-                if (this._model.Signals[this._model.SelectedSignal].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
+                if (this._model.Signals[this._model.SelectedSignal].GetStringAsValue(this._view.TextBoxMinValue.Text, out minValue) != 0)
                 {
                     _logger.Error(GetLangString("InvalidMinValue") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("InvalidMinValue"), GetLangString("AdministratorHintText"),
@@ -46,7 +46,7 @@ namespace MonCtrlLib {
             }
             else
             {
-                if (this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
+                if (this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].GetStringAsValue(this._view.TextBoxMinValue.Text, out minValue) != 0)
                 {
                     _logger.Error(GetLangString("InvalidMinValue") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("InvalidMinValue"), GetLangString("AdministratorHintText"),
@@ -75,7 +75,7 @@ namespace MonCtrlLib {
 
             // Scaling, chart and legend are refreshed only after a parsable entry; unparsable
             // input returns earlier.
-            this._view.SelectedMode.IsModified = false;
+            this._view.TextBoxMinValue.Modified = false;
             this.UpdateScaling();
             this._view.ChartCtrl.Refresh();
             this._view.ListViewLegend.Refresh();
