@@ -71,7 +71,7 @@ namespace MonCtrlLib
                 // still drawn.
                 if (i > 0)
                 {
-                    e.Graphics.DrawLine(new Pen(this.MonCtrlStyle.GridColor), bottomGridLoc, topGridLoc);
+                    e.Graphics.DrawLine(new Pen(this.MonCtrlStyle.VerticalGridPen.Color), bottomGridLoc, topGridLoc);
                 }
 
                 double unboundedScale = CalcHScale(bottomGridLoc.X);
