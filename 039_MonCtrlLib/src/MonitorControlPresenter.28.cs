@@ -82,7 +82,7 @@ namespace MonCtrlLib
           return false;
         // A successful save makes the saved file the only entry in FilesOnMonitor and puts the
         // monitor into the idle state.
-        bool saved = this.SaveFile(saveFileDialog.FileName, 0, 0, 0);
+        bool saved = this.SaveFileWithProgress(saveFileDialog.FileName, 0, 0, 0);
         if (saved)
         {
           this._logger.Info(GetLangString("IDS_FILE_SAVED") ?? "");
@@ -177,9 +177,10 @@ namespace MonCtrlLib
               if (result == MessageBoxResult.Yes)
               {
                 _model.IsLocked = true;
+                // The one reader built (loadFile) replaces the loaded signals; no appending reader stands.
                 // On a failed append, clear the display and buffers and fall back to OnLineData so
                 // no partial capture stays visible.
-                if (!this.OpenFileData(openFileDialog.FileName))
+                if (!this.loadFile(openFileDialog.FileName))
                 {
                   ClearDisplay();
                   ClearBuffers();
@@ -199,11 +200,11 @@ namespace MonCtrlLib
               }
               else if (result == MessageBoxResult.No)
               {
-                // Replacing the capture, so forget the previous file list before OpenNewFile
+                // Replacing the capture, so forget the previous file list before loadFile
                 // records the new one.
                 _model.FilesOnMonitor.Clear();
                 _model.IsLocked = true;
-                if (!this.OpenNewFile(openFileDialog.FileName))
+                if (!this.loadFile(openFileDialog.FileName))
                 {
                   ClearDisplay();
                   RefreshView();
@@ -215,7 +216,7 @@ namespace MonCtrlLib
             case MonitorMode.OnLineData:
             case MonitorMode.LoggerData:
               _model.IsLocked = true;
-              if (!this.OpenNewFile(openFileDialog.FileName))
+              if (!this.loadFile(openFileDialog.FileName))
               {
                 ClearDisplay();
                 RefreshView();
@@ -278,41 +279,5 @@ namespace MonCtrlLib
 
     #endregion
 
-    private int ReadFileHeader(string fileName, out int fileVersion)
-    {
-      fileVersion = 0;
-      int result = 0;
-      // The header is a length-prefixed string as written by BinaryWriter.Write(string); a file
-      // that is too short throws EndOfStreamException here.
-      using (BinaryReader binaryReader = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read)))
-      {
-        string header = binaryReader.ReadString();
-        switch (header)
-        {
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_1:
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_2:
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_3:
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_4:
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_5:
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_6:
-          case Constants.mon_ctrl.GlobalConst.FILE_HEADER_7:
-            // Field layout after a known header: version, one skipped byte, two skipped ints, then
-            // the value returned.
-            fileVersion = binaryReader.ReadInt32();
-            binaryReader.ReadByte();
-            binaryReader.ReadInt32();
-            binaryReader.ReadInt32();
-            result = binaryReader.ReadInt32();
-            break;
-          default:
-            // An unknown header is logged and reported, and the method returns 0 with fileVersion
-            // left at 0.
-            this._logger.Error(GetLangString("IDS_INVALID_FILE_FORMAT") ?? "");
-            _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("IDS_INVALID_FILE_FORMAT"), GetLangString("IDS_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
-            break;
-        }
-      }
-      return result;
-    }
   }
 }

@@ -25,7 +25,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         _model.ArithmeticSignals.Clear();
         _model.DisplayRange = c.DisplayRange;
         _model.TriggerSettings.CopyFrom(c.TriggerSettings);
-        _model.MonitorSettings.SampleInterval = c.SamplingInterval;
+        _model.MonitorSettings.SampleInterval = c.MonitorSettings.SampleInterval;
 
         // taking over the layout of the areas
         for (int i = 0; i < _model.NumberCurves; i++)
@@ -137,7 +137,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             // Offsets and Factors are indexed by position in Signals, so this must run after the
             // Add; the first signal uses slot 0.
             _model.Offsets[_model.Signals.Count - 1] = signal.Offset;
-            _model.Factors[_model.Signals.Count - 1] = signal.Factor;
+            _model.Factors[_model.Signals.Count - 1] = signal.Scale;
 
             _view.SignalListBox.Items.Add(new KeyValuePair<string, string>(("SignalChange").ToResString(_model.Signals.Count - 1), ("Signal{1}: {2}").ToResString(_model.Signals.Count - 1, signal.SignalString)));
 

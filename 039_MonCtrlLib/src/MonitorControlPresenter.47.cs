@@ -82,7 +82,7 @@ namespace MonCtrlLib
                 // the whole drive change.
                 if (driveId != s.DriveType * 1000 + s.DriveNode)
                 {
-                    _messageWindowService.ShowDialog(DialogType.OkCancel, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
+                    _messageWindowService.ShowDialog(DialogType.Confirmation, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
                     if (_messageWindowService.Result == MessageBoxResult.Cancel)
                         return;
                 }
@@ -136,8 +136,8 @@ namespace MonCtrlLib
                     IDlgWait waitDialog = CreateDialogWait();
                     try
                     {
-                        waitDialog.FormLocation = selectDriveDialog.Location;
-                        waitDialog.InfoText = Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText");
+                        waitDialog.Location = selectDriveDialog.Location;
+                        waitDialog.SetWaitText(Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText"));
                         waitDialog.Show();
                         foreach (ISignal signal in _model.Signals)
                         {
@@ -232,23 +232,10 @@ namespace MonCtrlLib
             // call is not guarded against.
             if (MonitorUpdated != null)
             {
-                MonitorUpdated(_view, new MonitorUpdatedEventArgs { MonitorState = _model.MonitorState });
+                MonitorUpdated(_view, new MonitorUpdatedEventArgs { Mode = _model.MonitorMode });
             }
         }
 
-        private void RaiseMonitoringStarted()
-        {
-            if (MonitorUpdated != null)
-            {
-                var args = new MonitorUpdatedEventArgs
-                {
-                    MonitorState = _model.MonitorState,
-                    FileNames = _model.FilesOnMonitor,
-                };
-
-                MonitorUpdated(_view, args);
-            }
-        }
         #endregion
 
         #region IDisposable Implementation
@@ -278,15 +265,7 @@ namespace MonCtrlLib
 
         #region Private Methods
 
-        private void ResetMonitorUnits()
-        {
-            SetMonitorUnits(false);
-        }
 
-        private bool IsSignalValid(ISignal signal)
-        {
-            return ValidateSignal(signal);
-        }
 
         static MonitorControlPresenter()
         {
