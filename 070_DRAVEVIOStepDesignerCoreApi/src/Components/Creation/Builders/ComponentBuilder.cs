@@ -11,6 +11,12 @@ namespace DRAVEVIO.StepDesigner.Core.Api.Components.Creation.Builders
         private readonly IComponentContext _context;
         private readonly INavigationService _navigationService;
 
+        protected ComponentBuilder(IComponentContext context, INavigationService navigationService)
+        {
+            _context = context;
+            _navigationService = navigationService;
+        }
+
         /// <summary>
         /// Order matters: the instance is resolved, then customised by the subclass, then given
         /// injected properties, design mode and a wizard context.
