@@ -15,6 +15,8 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         Applied,
         RequiresInput,
         Failed,
-        None
+        None,
+        OpenXmlFile,
+        SaveXmlFile
     }
 }
