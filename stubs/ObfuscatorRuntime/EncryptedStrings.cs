@@ -20,6 +20,10 @@ namespace cJxwT5Abi5ieaPFhYb
         public static void RbFBEmJz3gicO()
         {
         }
+
+        public static void d3Dx1PSzTwx51()
+        {
+        }
     }
 }
 
