@@ -23,7 +23,7 @@ public partial class DsBinaryTextBox : DsLabeledComponent<BinaryParameterControl
 public DsBinaryTextBox()
 {
 cJxwT5Abi5ieaPFhYb.VGBw0HDkD6ecRxNgrT.d3Dx1PSzTwx51();
-CTXgCCGDp77AMULax0N(this);
+// The protector's proxy of the base constructor call stood here; the base constructor runs by itself.
 }
 public override string Value
 {
@@ -101,10 +101,10 @@ if (item == null)
 return;
 }
 // Delta items are shown in binary; if parsing fails the raw item value is shown unchanged.
-if (item.ValueType == DRAVEVIO.Model.Configuration.ConfigurationItemValueType.Delta)
+if (item.ValueType == DRAVEVIO.Model.Configuration.ConfigurationItemValueType.Binary16)
 {
 string binary = string.Empty;
-if (UIntConverter.TryParseToBinary((string)item.Value, ref binary))
+if (UIntConverter.TryParseToBinary((string)item.Value, out binary))
 {
 Value = binary;
 return;
@@ -141,7 +141,7 @@ InnerControl.Max = Config.Max;
 InnerControl.Unit = Config.TranslatedUnit;
 InnerControl.DefaultValue = Config.TranslatedDefaultValue;
 // WriteReadBack is read-only as well as Read, so the field is editable only in the other modes.
-InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.WriteReadBack;
+InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.ReadOnce;
 ((ParameterControl<BinaryTextBox>) base.Control.InnerControl).SetInfoPanelWidth(base.Config.InfoPanelWidth);
 }
 private void OnInnerControlValueChanged(object sender, EventArgs e)

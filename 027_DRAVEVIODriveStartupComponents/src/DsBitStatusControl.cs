@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         public DsBitStatusControl()
         {
-            Config.Mode = ControlMode.Status;
+            Config.Mode = ControlMode.Read;
 
             // Register mapping
             Mapper.RegisterMapping(() => Control.BitDescription, () => WizardComponent.GetValue<string>(Control.BitDescription, Config.TranslatedDisplayName));
@@ -72,7 +72,7 @@ namespace DRAVEVIO.DriveStartup.Components
         public override string ConvertValueToControlFormatValue(FormattedValue value)
         {
             // The drive value is handed over in binary form.
-            return value.ConvertToBinary();
+            return ValueToControlConverter.ConvertToBinary(value);
         }
 
         /// <inheritdoc/>

@@ -49,7 +49,7 @@ namespace DRAVEVIO.DriveStartup.Components
             }
         }
 
-        public override ConfigurationItemValueType ValueType => ConfigurationItemValueType.Binary;
+        public override ConfigurationItemValueType ValueType => ConfigurationItemValueType.Binary16;
 
         /// <inheritdoc/>
         public override string ConvertValueToControlFormatValue(FormattedValue value)
@@ -124,7 +124,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // A number item may hold decimal, binary or hexadecimal text; each is normalised to
             // decimal before it reaches the Value setter.
-            if (item.ValueType == ConfigurationItemValueType.Number)
+            if (item.ValueType == ConfigurationItemValueType.Integer)
             {
                 // Decimal is tried first, so text such as "101" is read as one hundred and one,
                 // not as binary five.

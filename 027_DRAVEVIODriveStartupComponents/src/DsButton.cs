@@ -14,7 +14,7 @@ namespace DRAVEVIO.DriveStartup.Components
             : base()
         {
             // A button holds no drive value, so it is put in custom mode.
-            Config.Mode = ControlMode.Custom;
+            Config.Mode = ControlMode.Static;
         }
 
         /// <inheritdoc/>

@@ -355,10 +355,10 @@ namespace DRAVEVIO.DriveStartup.Components
             // The grid must not sort on its own; sorting goes through the view model so the data
             // source order and the sort glyph stay consistent.
             foreach (var column in dataGridView.Columns)
-                ((DataGridViewColumn)column).SortMode = DataGridViewColumnSortMode.Programmatic;
+                ((System.Windows.Forms.DataGridViewColumn)column).SortMode = DataGridViewColumnSortMode.Programmatic;
 
             // Blue underlined text in the link cell
-            foreach (DataGridViewRow dataGridViewRow in dataGridView.Rows)
+            foreach (System.Windows.Forms.DataGridViewRow dataGridViewRow in dataGridView.Rows)
             {
                 // Cells holding a hyperlink are replaced with link cells so they are drawn as
                 // links. Each replacement puts a new cell object at that index of the row.

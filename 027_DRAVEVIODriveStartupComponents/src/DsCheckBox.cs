@@ -31,7 +31,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 if (IsControlCreated)
                 {
                     //For checkbox, return the boolean value for True/False. 
-                    return InnerControl.Checked ? StringUtils.SelectedString : StringUtils.DeSelectedString;
+                    return InnerControl.Checked ? bool.TrueString : bool.FalseString;
                 }
                 else
                 {

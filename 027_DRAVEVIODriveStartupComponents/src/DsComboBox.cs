@@ -38,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 base.Enabled = value;
                 // Enabled can never become true while the mode is ReadOnly or Disabled, whatever
                 // the caller sets.
-                if (Enabled && (Config.Mode == ControlMode.Read || Config.Mode == ControlMode.Disabled))
+                if (Enabled && (Config.Mode == ControlMode.Read || Config.Mode == ControlMode.ReadOnce))
                 {
                     base.Enabled = false;
                 }
@@ -311,7 +311,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
         private bool IsEditable()
         {
-            return Enabled && Config.Mode != ControlMode.Read && Config.Mode != ControlMode.Disabled;
+            return Enabled && Config.Mode != ControlMode.Read && Config.Mode != ControlMode.ReadOnce;
         }
 
         private EnumValue ByValueOf(string val, CollectionDynamicProperty<List<EnumValue>> possibleValues)

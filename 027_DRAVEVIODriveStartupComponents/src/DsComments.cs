@@ -103,7 +103,7 @@ namespace DRAVEVIO.DriveStartup.Components
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void updateCommentsForConfigurationParameter()
         {
-            if (Config.ConfigpkgTranslations.Any((ITranslationEntry entry) => string.Equals(entry.TranslationId, DefaultEntriesController.CommentsDisplayNameId) && string.Equals(entry.Value, Control.Comments))
+            if (Config.ConfigpkgTranslations.Any((ITranslationEntry entry) => string.Equals(entry.TranslationId, "DefaultValue") && string.Equals(entry.Value, Control.Comments))
                 && base.ConfigurationItem == null)
             {
                 Control.Comments = Config.TranslatedDefaultValue;

@@ -70,5 +70,13 @@ namespace DRAVEVIO.DriveStartup.Components
             // Migrate the V1 message to V2 message
             MigrateMessageV1ToV2(component);
         }
+
+        /// <summary>
+        /// The V2 property takes the V1 one's place, with no conditional keys yet.
+        /// </summary>
+        private void MigrateMessageV1ToV2(T component)
+        {
+            component.Configuration.Set(ComponentProperties.PROFILE_CONDITIONAL_MESSAGE_KEYS, string.Empty);
+        }
     }
 }

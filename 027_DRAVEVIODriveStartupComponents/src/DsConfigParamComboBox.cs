@@ -267,7 +267,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 return;
             }
 
-            this.Config.PossibleValues.Value = ItemCollector(item);
+            this.Config.PossibleValues.ValueAsObject = ItemCollector(item);
             this.Config.DefaultValue = item.DefaultValue.Value;
             // Binding to the option identifier ties the chosen value to this configuration option.
             this.Config.DataBinding = item.Identyfier;

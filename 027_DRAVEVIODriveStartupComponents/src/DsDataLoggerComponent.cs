@@ -62,7 +62,7 @@ namespace DRAVEVIO.DriveStartup.Components
         public DsDataLoggerComponent()
         {
             // Always initialize api dialog model!
-            Model = new DataLoggerViewModel((IDeviceConnectivityService)null, null, null, null, null, null, null,null, false , false);
+            Model = new DataLoggerViewModel((DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService)null, null, null, null, null, null, null,null, false , false);
         }
 
         #endregion
@@ -146,7 +146,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             var plot = new DsDataLoggerPlot();
 
-            plot.Initialize(m_uiService, m_fileSystem, m_memoryInterruptManager, m_memoryUtils, m_connectivityService, m_plotSerializationManager, Model, m_loggerManager);
+            plot.Initialize(m_uiService, m_fileSystem, m_memoryInterruptManager, m_memoryUtils, (IDeviceConnectivityService)m_connectivityService, m_plotSerializationManager, Model, m_loggerManager);
 
             return plot;
         }

@@ -83,7 +83,7 @@ namespace DRAVEVIO.DriveStartup.Components
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void updateValueForConfigurationParameter()
         {
-            if (Config.ConfigpkgTranslations.Any((ITranslationEntry entry) => string.Equals(entry.TranslationId, DefaultEntriesController.CommentsDisplayNameId) && string.Equals(entry.Value, InnerControl.FileName))
+            if (Config.ConfigpkgTranslations.Any((ITranslationEntry entry) => string.Equals(entry.TranslationId, "DefaultValue") && string.Equals(entry.Value, InnerControl.FileName))
                 && base.ConfigurationItem == null)
             {
                 InnerControl.FileName = Config.TranslatedDefaultValue;

@@ -14,6 +14,15 @@ namespace DRAVEVIO.DriveStartup.Components
     where T : Control, new()
     where TConfig : ComponentConfig, new()
 {
+        /// <summary>
+        /// The component keeps the size its configuration defines instead of being docked into its
+        /// cell.
+        /// </summary>
+        protected virtual void ChangeComponentWidthBehaviourToUseADefinedSize()
+        {
+            Config.Dock = System.Windows.Forms.DockStyle.None;
+        }
+
         public virtual TConfig Config
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

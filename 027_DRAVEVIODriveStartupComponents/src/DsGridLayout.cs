@@ -15,7 +15,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 namespace DRAVEVIO.DriveStartup.Components
 {
     [ComponentConfigurator(typeof(DsGridLayoutConfigurator))]
-    public class DsGridLayout : DsGenericComponent<TableLayoutPanel, DsGridLayoutConfig>
+    public class DsGridLayout : DsGenericComponent<DRAVEVIO.DriveStartup.Controls.TableLayoutPanel, DsGridLayoutConfig>
     
     {
         /// <summary>

@@ -16,7 +16,7 @@ namespace DRAVEVIO.DriveStartup.Components
     {
         public DsGroupBox()
         {
-            Config.Mode = ControlMode.DesignMode;
+            Config.Mode = ControlMode.Static;
         }
 
         public override string Value

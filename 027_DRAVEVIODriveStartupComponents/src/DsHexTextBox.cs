@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         public DsHexTextBox()
         {
-            Helper.AdjustComboboxOnLanguageChange(this);
+            CommonWizardInitialization();
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // A hex-typed item is normalised through HexConverter first; if parsing fails the raw
             // string is still shown instead of being dropped.
-            if (item.ValueType == ConfigurationItemValueType.HexNumber)
+            if (item.ValueType == ConfigurationItemValueType.Hexadecimal)
             {
                 string value = string.Empty;
                 if (HexConverter.TryParseToHex((string)item.Value, out value))
@@ -234,7 +234,7 @@ namespace DRAVEVIO.DriveStartup.Components
             InnerControl.DefaultValue = Config.TranslatedDefaultValue;
             // Disabled and ReadOnly both map to a read-only inner control; no other mode blocks
             // editing here.
-            InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.Disabled;
+            InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.ReadOnce;
             Control.InnerControl.SetInfoPanelWidth(Config.InfoPanelWidth);
         }
 

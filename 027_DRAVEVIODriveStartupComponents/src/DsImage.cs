@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
         public DsImage()
         {
-            Config.Mode = ControlMode.DesignMode;
+            Config.Mode = ControlMode.Static;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
                 var packageMgmt = Context.Resolve<IProjectManagementService>();
 
-                var version = Configuration[PackagesNamingHelper.DriveStartupComponentVersion];
+                var version = Configuration[ConfigurationConstants.PackageVersion];
                 // First throws when no current package has a version equal to the component
                 // version; the image path then sits under that package's subfolder.
                 var imgPath = Path.Combine(Path.Combine(packageMgmt.CurrentPackages.First(pckg => pckg.Version == version.Value).Path, PackageSubfolder), path);

@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // The panel only displays text, so it runs as a widget rather than binding to a drive
             // value.
-            Config.Mode = ControlMode.Widget;
+            Config.Mode = ControlMode.Static;
 
             // Register mapping
             Mapper.RegisterMapping(() => Control.Title, () => Config.TranslatedDisplayName, "mapping-placeholder");

@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Components
         public DsIntStatusControl()
         {
             _valueMeaning = string.Empty;
-            Config.Mode = ControlMode.Normal;
+            Config.Mode = ControlMode.Read;
         }
 
 

@@ -11,7 +11,7 @@ namespace DRAVEVIO.DriveStartup.Components
     {
         public DsLabel()
         {
-            Config.Mode = ControlMode.Normal;
+            Config.Mode = ControlMode.Read;
             // The label text is assigned directly through Value rather than taken from a
             // configuration item.
             Config.ManuallyPopulated = true;

@@ -24,6 +24,14 @@ namespace DRAVEVIO.DriveStartup.Components
                 UpdateLabelDisabledColor();
             }
         }
+        /// <summary>
+        /// Set-up every labelled parameter box shares: its tooltip follows the configured
+        /// description.
+        /// </summary>
+        protected virtual void CommonWizardInitialization()
+        {
+            Mapper.RegisterMapping(() => Control.Tooltip, () => Config.Description);
+        }
         public virtual T InnerControl
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -41,7 +49,7 @@ namespace DRAVEVIO.DriveStartup.Components
         protected virtual void AdjustControlWidth()
         {
             // A null configured width keeps the control's current width.
-            base.Control.ControlWidth = (base.Config.ControlWidth ?? base.Control.ControlWidth);
+            base.Control.InnerControl.Width = (base.Config.ControlWidth ?? base.Control.InnerControl.Width);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void AdjustLabelSize()
@@ -56,7 +64,7 @@ namespace DRAVEVIO.DriveStartup.Components
         protected override void InitializeControl()
         {
             base.InitializeControl();
-            base.Control.Initialize();
+            base.Control.PerformLayout();
             UpdateLabelDisabledColor();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

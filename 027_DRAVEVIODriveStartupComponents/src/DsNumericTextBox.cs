@@ -127,7 +127,7 @@ namespace DRAVEVIO.DriveStartup.Components {
       InnerControl.Unit = Config.TranslatedUnit;
       InnerControl.DefaultValue = Config.TranslatedDefaultValue;
       // Disabled mode also makes the input read-only.
-      InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.Disabled;
+      InnerControl.ReadOnly = Config.Mode == ControlMode.Read || Config.Mode == ControlMode.ReadOnce;
       Control.InnerControl.SetInfoPanelWidth(Config.InfoPanelWidth);
     }
 
@@ -138,7 +138,7 @@ namespace DRAVEVIO.DriveStartup.Components {
     private void DefaultInitialization() {
       // The default is applied only when the control still shows the configured default
       // translation and nothing is bound, so a value the user typed is not overwritten.
-      if (Config.ConfigpkgTranslations.Any(c => string.Equals(c.TranslationId, ResourcesLib.components.DefaultValue) && string.Equals(c.Value, InnerControl.Value))) {
+      if (Config.ConfigpkgTranslations.Any(c => string.Equals(c.TranslationId, "DefaultValue") && string.Equals(c.Value, InnerControl.Value))) {
         if (ConfigurationItem == null) {
           InnerControl.Value = Config.TranslatedDefaultValue;
         }

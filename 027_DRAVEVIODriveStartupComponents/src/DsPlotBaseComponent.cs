@@ -133,7 +133,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
                 m_plotsListItem = new ToolStripMenuItem
                                   {
-                                      Text = Translator.Translate(TextConstants.Plots), Image = Resources.PlotList
+                                      Text = Translator.Translate(TextConstants.Plots), Image = Properties.Resources.PlotList
                                   };
                 m_plotsListItem.Click += LoadPlotFromFile;
                 toolStripItemCollection.Add(m_plotsListItem);
@@ -148,7 +148,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 m_addToReportItem = new ToolStripMenuItem
                                     {
                                         Text = Translator.Translate(TextConstants.AttachPlotToReport),
-                                        Image = Resources.AttachPlot
+                                        Image = Properties.Resources.AttachPlot
                                     };
                 m_addToReportItem.Click += AddPlotToReport;
                 toolStripItemCollection.Add(m_addToReportItem);
@@ -313,7 +313,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // When a path mapping is configured, every item takes its board from the mapping and
             // the channel matching below is skipped.
-            if (Configuration.Contains(ConfigParameters.SilverlightPath))
+            if (Configuration.Contains(ConfigurationConstants.DetectedBoardsConfigurationItemName))
             {
                 var mapping = ConfigurationHelper.GetMapping(Configuration);
 
@@ -507,6 +507,40 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // An empty relative path counts as no plots folder, even if the main folder exists.
             return !String.IsNullOrEmpty(m_currentPlotsDirRelativePath) && m_fileSystem.Directory.Exists(m_fileSystem.Path.Combine(m_mainPlotsDirAbsolutePath, m_currentPlotsDirRelativePath));
+        }
+
+        /// <summary>
+        /// Saves the plot as shown under the next free number and lists it, attached, among the
+        /// other plots the report takes.
+        /// </summary>
+        private void AddPlotToReport(object sender, EventArgs e)
+        {
+            m_otherPlotsCurrentNumber++;
+            var value = SavePlot(m_otherPlotsCurrentNumber.ToString(), false);
+            m_otherPlots.Add(new Item(m_otherPlotsCurrentNumber, value, m_fileSystem.Path.Combine(m_mainPlotsDirAbsolutePath, value), true));
+            OnValueChanged(e);
+        }
+
+        /// <summary>
+        /// A plot without data items leaves no configuration item behind; with clearValue its
+        /// value is emptied as well.
+        /// </summary>
+        protected virtual void RemovePlotIfEmpty(bool clearValue)
+        {
+            if (!IsControlCreated || Control.ReadOnlyDataItems.Count > 0 || string.IsNullOrEmpty(DataBinding))
+            {
+                return;
+            }
+
+            if (Configuration[DataBinding] != null)
+            {
+                Configuration.Remove(Configuration[DataBinding]);
+            }
+
+            if (clearValue)
+            {
+                Value = string.Empty;
+            }
         }
 
         private void LoadPlotFromFile(object sender, EventArgs e)

@@ -41,11 +41,11 @@ namespace DRAVEVIO.DriveStartup.Components
           ret = (string)this.GetConfigValue();
         }
 
-        // A null or empty text is reported as the translated empty-value token, never as an empty
-        // string.
+        // A null or empty text is reported as the empty value (string.Empty, as the numeric box
+        // does), never as null.
         if (string.IsNullOrEmpty(ret))
         {
-          return (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.TOKENS_STRING_EMPTYVALUE);
+          return string.Empty;
         }
 
         return ret;
@@ -53,9 +53,8 @@ namespace DRAVEVIO.DriveStartup.Components
 
       set
       {
-        // Inverse of the getter: the empty-value token is written back as an empty string, so
-        // reading and writing the token round-trips.
-        this.InnerControl.Value = value == (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.TOKENS_STRING_EMPTYVALUE) ? string.Empty : value;
+        // Inverse of the getter: the empty value is written back as an empty string.
+        this.InnerControl.Value = value == string.Empty ? string.Empty : value;
       }
     }
 
@@ -138,10 +137,10 @@ namespace DRAVEVIO.DriveStartup.Components
     /// <returns>The translated value</returns>
     public override string TranslatedValueMeaningBuilder(string val)
     {
-      // The empty token yields an empty string rather than the token followed by a unit, e.g. "5"
-      // gives "5" + separator + unit.
-      return val != (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.TOKENS_STRING_EMPTYVALUE) ?
-        val + (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.TOKENS_STRING_SEPARATOR) + this.Config.TranslatedUnit :
+      // An empty value yields an empty string rather than a lone unit, e.g. "5" gives "5" +
+      // separator + unit.
+      return val != string.Empty ?
+        val + " " + this.Config.TranslatedUnit :
         string.Empty;
     }
 
@@ -153,8 +152,8 @@ namespace DRAVEVIO.DriveStartup.Components
     public override string ValueMeaningBuilder(string val)
     {
       // Same as the translated form but uses the raw unit, for monitor output.
-      return val != (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.TOKENS_STRING_EMPTYVALUE) ?
-        val + (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.TOKENS_STRING_SEPARATOR) + this.Config.Unit :
+      return val != string.Empty ?
+        val + " " + this.Config.Unit :
         string.Empty;
     }
 
@@ -173,13 +172,13 @@ namespace DRAVEVIO.DriveStartup.Components
     protected override void InitializeFromConfig()
     {
       base.InitializeFromConfig();
-      this.InnerControl.Name = this.Identyfier + (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.NAME_POSTFIX);
+      this.InnerControl.Name = this.Identyfier + "TextBox";
       this.InnerControl.Min = this.Config.Min;
       this.InnerControl.Max = this.Config.Max;
       this.InnerControl.Unit = this.Config.TranslatedUnit;
       this.InnerControl.DefaultValue = this.Config.TranslatedDefaultValue;
       // Disabled mode is also shown as read-only, so neither mode accepts typing.
-      this.InnerControl.ReadOnly = this.Config.Mode == ControlMode.Read || this.Config.Mode == ControlMode.Disabled;
+      this.InnerControl.ReadOnly = this.Config.Mode == ControlMode.Read || this.Config.Mode == ControlMode.ReadOnce;
       this.Control.InnerControl.SetInfoPanelWidth(this.Config.InfoPanelWidth);
     }
 
@@ -195,7 +194,7 @@ namespace DRAVEVIO.DriveStartup.Components
     {
       // Only a value equal to an English translation of the package counts as an untranslated
       // default; anything else is left untouched.
-      if (!System.Linq.Enumerable.Any(this.Config.ConfigpkgTranslations, (c) => string.Equals(c.TranslationId, (string)DRAVEVIO.DriveStartup.WizardEngine.Messages.GetMessage<string>(MessageIds.LCID_EN)) && string.Equals(c.Value, this.InnerControl.Value)))
+      if (!System.Linq.Enumerable.Any(this.Config.ConfigpkgTranslations, (c) => string.Equals(c.TranslationId, "DefaultValue") && string.Equals(c.Value, this.InnerControl.Value)))
       {
         return;
       }

@@ -12,7 +12,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // Dock TabControl on parent
             Config.Dock = System.Windows.Forms.DockStyle.Fill;
 
-            Config.Mode = WizardEngine.Steps.ControlMode.Both;
+            Config.Mode = WizardEngine.Steps.ControlMode.Write;
 
             // Keeps the tab control's tooltip bound to the configured description.
             Mapper.RegisterMapping(() => Control.Tooltip, () => Config.Description);

@@ -85,7 +85,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // Disabled mode is also shown as read-only, so the text stays selectable but not
             // editable.
             InnerControl.ReadOnly = Config.Mode == ControlMode.Read ||
-                                    Config.Mode == ControlMode.Disabled;
+                                    Config.Mode == ControlMode.ReadOnce;
             InnerControl.UseSystemPasswordChar = Config.Masked;
         }
 
@@ -99,7 +99,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // The translated default replaces the text only when the text still equals an
             // untranslated enum default and no configuration item is bound, so typed values
             // survive a language change.
-            if (Config.ConfigpkgTranslations.Any(c => string.Equals(c.TranslationId, ComId.TranslationId.EnumDefaultValue) &&
+            if (Config.ConfigpkgTranslations.Any(c => string.Equals(c.TranslationId, "DefaultValue") &&
                                                       string.Equals(c.Value, InnerControl.Text)) &&
                 ConfigurationItem == null)
             {

@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Components
       {
         if (IsControlCreated)
         {
-          if (InnerControl.State != CheckBoxThreeState.NoInit)
+          if (InnerControl.State != CheckBoxThreeState.Unknown)
           {
             return InnerControl.State.ToString();
           }
@@ -42,7 +42,7 @@ namespace DRAVEVIO.DriveStartup.Components
           // back into the unspecified text rather than its enum name.
           if (string.IsNullOrEmpty(value) || value == TranslationIdDisplayValues.UnSpecifiedValuesString)
           {
-              InnerControl.State = CheckBoxThreeState.NoInit;
+              InnerControl.State = CheckBoxThreeState.Unknown;
           }
           else
           {

@@ -87,7 +87,7 @@ namespace DRAVEVIO.DriveStartup.Components
                     {
                         values.Add(CreateEnumValueFromNode(chConfigElementNode));
                     }
-                    enumComponent.PossibleValues.Value = values;
+                    enumComponent.PossibleValues.ValueAsObject = values;
                     // Runs after the list is assigned so an override sees the freshly loaded
                     // values.
                     AddEnglishTranslationsForPossibleValues(component);

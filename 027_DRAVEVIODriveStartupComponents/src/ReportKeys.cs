@@ -15,5 +15,21 @@ namespace DRAVEVIO.DriveStartup.Components
             public const string ImageElement = "Image";
             public const string ParagraphElement = "Paragraph";
         }
+
+        // Element names and paths of a plot's data items and start/stop conditions.
+        internal static class EElements
+        {
+            public const string DataItems = Configurators.XmlConsts.DataItemList;
+            public const string DataItem = Configurators.XmlConsts.DataItem;
+            public const string DataItemOnDemandConfig = Configurators.XmlConsts.DataItemDataPath;
+            public const string StartConditionsElm = "ns:StartConditions/ns:Condition";
+            public const string StopConditionsElm = "ns:StopConditions/ns:Condition";
+        }
+
+        internal static class PlotSerializationConstants
+        {
+            // File name of a step's plot.
+            public const string RooPlotExtension = "Root";
+        }
     }
 }

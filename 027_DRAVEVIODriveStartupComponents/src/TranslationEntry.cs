@@ -33,6 +33,10 @@ namespace DRAVEVIO.DriveStartup.Components
         /// <param name="languageId"></param>
         /// <param name="ifTranslated"></param>
         /// <param name="translationTimestamp"></param>
+        /// <summary>An empty entry: no text, id or language.</summary>
+        public TranslationEntry()
+        { }
+
         public TranslationEntry(string translation, string translationId, string languageId, bool ifTranslated, DateTime translationTimestamp)
             : this(translation, translationId, 0, languageId, ifTranslated, translationTimestamp, null)
         { }

@@ -28,6 +28,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         public virtual System.Collections.ObjectModel.ObservableCollection<BitDescription> BitDescriptions
         {
             get { return _bitDescriptions; }
+            set { _bitDescriptions = value; }
         }
 
         [Category("Configuration")]
@@ -137,7 +138,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 
         private string GetBitResourceId(int bit)
         {
-            return string.Format(Resources.DeviceConfigurationResources.BitIdFormat, bit);
+            return string.Format(DeviceConfigurationResourcesLib.BitIdFormat, bit);
         }
         #endregion
     }

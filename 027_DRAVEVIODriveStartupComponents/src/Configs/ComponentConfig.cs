@@ -1037,8 +1037,8 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             if (translationEntry == null)
             {
                 translationEntry = new TranslationEntry(translation: translation, translationId: translationId,
-                    languageId: languageId, ifTranslated: ifTranslated, timestamp: DateTime.Now,
-                    parentObject: component);
+                    languageId: languageId, ifTranslated: ifTranslated, translationTimestamp: DateTime.Now,
+                    ownerComponent: component);
                 ConfigpkgTranslations.Add(translationEntry);
 
                 return true;
@@ -1437,7 +1437,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             // is stamped with local time.
             translationEntry = new TranslationEntry(translation: translatedText, translationId: propertyName,
                 languageId: LanguageHelper.GetCultureInfoByLcid(CurrentConfigpkgLcid).Name, ifTranslated: false,
-                timestamp: DateTime.Now, parentObject: owner);
+                translationTimestamp: DateTime.Now, ownerComponent: owner);
             ConfigpkgTranslations.Add(translationEntry);
         }
         #endregion

@@ -193,7 +193,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// </summary>
         public virtual bool ShouldSerializePossibleValues()
         {
-            return (Type == DCWizardDataGridViewColumnType.ComboBox
+            return (Type == DCWizardDataGridViewColumnType.DropDown
                     && PossibleValues != null
                     && PossibleValues.Count != 0);
         }

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
@@ -145,7 +146,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             }
 
             CollectionDynamicProperty<List<EnumValue>> allTranslationsCollection = new CollectionDynamicProperty<List<EnumValue>>();
-            allTranslationsCollection.Value = FetchTranslatedCollection(englishValuesCollection);
+            allTranslationsCollection.ValueAsObject = FetchTranslatedCollection(englishValuesCollection);
 
             return allTranslationsCollection;
         }

@@ -109,7 +109,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         public override object Clone()
         {
             PlotBasedComponentConfig retCfg = (PlotBasedComponentConfig)base.Clone();
-            retCfg.DataItems = new ObservableCollection<DataItemConfig>();
+            retCfg.m_DataItems = new ObservableCollection<DataItemConfig>();
             retCfg.DataItems.AddRange(DataItems.Select(item => (DataItemConfig)item.Clone()));
             return retCfg;
         }

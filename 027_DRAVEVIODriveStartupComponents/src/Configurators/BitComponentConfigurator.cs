@@ -25,6 +25,13 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
         {
         }
 
+        /// <summary>Reads the bit descriptions of a component: every element below it with a bit number.</summary>
+        protected virtual System.Collections.ObjectModel.ObservableCollection<BitDescription> ReadBitDescriptions(XmlNode xComponent)
+        {
+            return new System.Collections.ObjectModel.ObservableCollection<BitDescription>(
+                xComponent.SelectNodes(".//*[@nr]").Cast<XmlNode>().Select(CreateBitDescriptionFromNode));
+        }
+
         /// <summary>Creates the <see cref="BitDescription"/> from node.</summary>
         /// <param name="xNode">The XML node.</param>
         /// <returns>The new <see cref="BitDescription"/> object which contains the bit number and its label</returns>

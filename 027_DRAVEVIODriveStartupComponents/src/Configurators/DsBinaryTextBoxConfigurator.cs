@@ -21,7 +21,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
         {
             base.AddEnglishTranslations(component);
             // The unit is also given an English translation alongside the base texts.
-            component.Config.AddOrUpdateTranslation(component, ((DsBinaryTextBox)component).Config.Unit, "Unit", CultureCode.En_GB, false);
+            component.Config.AddOrUpdateTranslation(component, ((DsBinaryTextBox)component).Config.Unit, "Unit", ResourcesLib.Languages.Languages.en_GB, false);
         }
 
         protected override void ConfigureFromParameterDefinition(DsBinaryTextBox component, IParameter parameter)

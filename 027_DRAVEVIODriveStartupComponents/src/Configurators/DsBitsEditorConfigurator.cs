@@ -25,7 +25,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
     {
       foreach ( var bd in ( (DsBitsEditor) component ).Config.BitDescriptions )
       {
-        component.Config.AddOrUpdateTranslation( component, bd.Name, string.Format( StringConstants.StepDesignerWizardEditor_TheBit__string, bd.BitNumber ), StringConstants.Type_English_string, false );
+        component.Config.AddOrUpdateTranslation( component, bd.Name, string.Format( DeviceConfigurationResourcesLib.BitNTranslationIdformat, bd.BitNumber ), ResourcesLib.Languages.Languages.en_GB, false );
       }
     }
 

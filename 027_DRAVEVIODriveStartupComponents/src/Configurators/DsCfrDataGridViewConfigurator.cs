@@ -138,7 +138,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             }
             // Possible values are written only for combobox columns; other column types get no
             // range element.
-            if (((DCWizardGridViewColumnConfig) column).Type != DCWizardDataGridViewColumnType.DCW_COMBOBOX)
+            if (((DCWizardGridViewColumnConfig) column).Type != DCWizardDataGridViewColumnType.DropDown)
             {
                 return null;
             }
@@ -197,7 +197,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             string text = null;
             // When the Type attribute is present, it becomes the constructor value and the inner
             // text becomes Name.
-            if (c.GetAttributeValue("Type", ref text))
+            if (c.GetAttributeValue("Type", out text))
             {
                 return new EnumValue(text) { Name = c.InnerText};
 

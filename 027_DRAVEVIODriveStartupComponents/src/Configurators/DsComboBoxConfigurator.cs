@@ -21,7 +21,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
     {
       foreach ( var enumValue in ( (DsComboBox) component ).Config.PossibleValues.Value )
       {
-        component.Config.AddOrUpdateTranslation( component, enumValue.Name, string.Format( StringConstants.StepDesignerWizardEditor_Item0_string, enumValue.Value ), StringConstants.Type_English_string, false );
+        component.Config.AddOrUpdateTranslation( component, enumValue.Name, string.Format( "VALUE_{0}", enumValue.Value ), ResourcesLib.Languages.Languages.en_GB, false );
       }
     }
 
@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
       var comboBox = (DsComboBox) component;
       // The sequence is copied into a list once, so later reads do not enumerate the caller's
       // sequence again.
-      comboBox.Config.PossibleValues.Value = possibleValue.ToList();
+      comboBox.Config.PossibleValues.ValueAsObject = possibleValue.ToList();
       // Refreshed after the new values are stored so that the shown texts match the new list.
       comboBox.RefreshTranslatedTexts();
     }

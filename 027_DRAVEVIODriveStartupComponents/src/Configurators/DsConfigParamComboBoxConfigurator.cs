@@ -49,7 +49,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
         /// <param name="possibleValue">Possible values.</param>
         protected override void ApplyPossibleValues(IWizardComponent component, IEnumerable<EnumValue> possibleValue)
         {
-            ((DsConfigParamComboBox)component).Config.PossibleValues.Value = possibleValue.ToList();
+            ((DsConfigParamComboBox)component).Config.PossibleValues.ValueAsObject = possibleValue.ToList();
         }
     }
 }

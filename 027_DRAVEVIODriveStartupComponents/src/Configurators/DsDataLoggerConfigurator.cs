@@ -43,7 +43,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
                 // unchanged.
                 component.Config.AddOrUpdateTranslation(component, dataItem.DisplayName,
                     GetTranslationValue(parameterAddress, dataItem),
-                    component.Resources.Localizer.CurrentLanguage, false);
+                    (ResourcesLib.Languages.Translator.CurrentCultureInfo ?? System.Threading.Thread.CurrentThread.CurrentUICulture).Name, false);
             }
         }
 
@@ -144,7 +144,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             // Any negative bit gives an empty bit part, so the translated name then shows only the
             // parameter identifier.
             string bit = dataItemConfig.Bit < 0 ? string.Empty : string.Format("Bit {0}", dataItemConfig.Bit);
-            return string.Format(Resources.Strings.DsDataloggerComponentEditor_DataItems_TranslationValue, parameterAddress.IdentifierForm, bit);
+            return string.Format(Strings.DsDataloggerComponentEditor_DataItems_TranslationValue, parameterAddress.IdentifierForm, bit);
         }
 
         #region Deserialization

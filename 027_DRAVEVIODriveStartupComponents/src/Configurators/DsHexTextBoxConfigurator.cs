@@ -23,7 +23,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
             // Registers the unit text as translatable; the component is cast, so it must be a
             // DsHexTextBox.
-            component.Config.AddOrUpdateTranslation(component, ((DsHexTextBox)component).Config.Unit, TransIndexes.UNIT_TEXT, Translations.UNIT_COMMENT, false);
+            component.Config.AddOrUpdateTranslation(component, ((DsHexTextBox)component).Config.Unit, "Unit", ResourcesLib.Languages.Languages.en_GB, false);
         }
 
         protected override void ConfigureFromParameterDefinition(DsHexTextBox component, IParameter parameter)

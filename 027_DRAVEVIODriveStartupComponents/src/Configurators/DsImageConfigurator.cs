@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
       base.AddEnglishTranslations( component );
       // The image path is used as the translation key, and its English default is the message
       // shown when the resource image cannot be found.
-      component.Config.AddOrUpdateTranslation( component, ((ImageComponentConfig) ((DsImage) component).Config).Path, "DSImage resource image not found", StringConstants.Type_English_string, false );
+      component.Config.AddOrUpdateTranslation( component, ((ImageComponentConfig) ((DsImage) component).Config).Path, "DSImage resource image not found", ResourcesLib.Languages.Languages.en_GB, false );
     }
   }
 }

@@ -28,7 +28,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             // for translators, after the base entries are added.
             component.Config.AddOrUpdateTranslation(component, ((DsInfoPanel)component).Config.Text, 
                 "DsInfoPanel body text created by Designer.", 
-                TranslationContexts.WizardNamespace,false);
+                ResourcesLib.Languages.Languages.en_GB,false);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             foreach (BitDescription bitDescription in ((DsIntStatusControl)component).Config.BitDescriptions )
             {
                 component.Config.AddOrUpdateTranslation(component, bitDescription.Name, GetBitTranslationText(bitDescription.BitNumber), 
-                    TranslationContexts.WizardNamespace,false);
+                    ResourcesLib.Languages.Languages.en_GB,false);
             }
         }
 
@@ -72,7 +72,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
         {
             // The bit number fills the format placeholder, so bit 3 gets the shared text with 3
             // inserted.
-            return string.Format(TranslationDesignerText.KEY_DSCONTROLBASECONFIGURATOR_TRANSLATEBIT, bitNumber);
+            return string.Format(DeviceConfigurationResourcesLib.BitNTranslationIdformat, bitNumber);
         }
     }
 }

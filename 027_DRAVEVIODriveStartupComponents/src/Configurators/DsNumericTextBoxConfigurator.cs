@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             base.AddEnglishTranslations(component);
 
             // The cast assumes this configurator only receives DsNumericTextBox components.
-            component.Config.AddOrUpdateTranslation(component, ((DsNumericTextBox)component).Config.Unit, TransIndexes.UNIT_TEXT, Translations.UNIT_COMMENT, false);
+            component.Config.AddOrUpdateTranslation(component, ((DsNumericTextBox)component).Config.Unit, "Unit", ResourcesLib.Languages.Languages.en_GB, false);
         }
 
         protected override void ConfigureFromParameterDefinition(DsNumericTextBox component, IParameter parameter)

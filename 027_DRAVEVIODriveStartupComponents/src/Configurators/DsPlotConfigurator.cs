@@ -87,7 +87,7 @@ public class DsPlotConfigurator : XmlWizardComponentConfigurator<DsPlot>
                 dataItemCollection.Add(xDataItem);
             }
 
-            xComponent.Add(new XElement(ns + Constants.EElements.DataItems, dataItemCollection));
+            xComponent.Add(new XElement(ns + DRAVEVIO.DriveStartup.Components.Constants.EElements.DataItems, dataItemCollection));
         }
 
         return xComponent;
@@ -98,9 +98,9 @@ public class DsPlotConfigurator : XmlWizardComponentConfigurator<DsPlot>
     {
         base.ConfigureFromXml(component, xComponent);
 
-        this.FillCollection(((DsPlot)component).Config.DataItems, xComponent.SelectNodes(Constants.EElements.DataItemOnDemandConfig, this.NamespaceManager), (n) => new DataItemConfig());
+        this.FillCollection(((DsPlot)component).Config.DataItems, xComponent.SelectNodes(DRAVEVIO.DriveStartup.Components.Constants.EElements.DataItemOnDemandConfig, this.NamespaceManager), (n) => new DataItemConfig());
 
-        this.FillCollection(((DsPlot)component).Config.StartConditions, xComponent.SelectNodes(Constants.EElements.StartConditionsElm, this.NamespaceManager), (c) =>
+        this.FillCollection(((DsPlot)component).Config.StartConditions, xComponent.SelectNodes(DRAVEVIO.DriveStartup.Components.Constants.EElements.StartConditionsElm, this.NamespaceManager), (c) =>
         {
             // The condition's own expression text doubles as its description.
             MonitoringCondtion condition = new MonitoringCondtion(c.InnerText, this.ExpressionEvaluator);
@@ -108,7 +108,7 @@ public class DsPlotConfigurator : XmlWizardComponentConfigurator<DsPlot>
             return condition;
         });
 
-        this.FillCollection(((DsPlot)component).Config.StopConditions, xComponent.SelectNodes(Constants.EElements.StopConditionsElm, this.NamespaceManager), (c) =>
+        this.FillCollection(((DsPlot)component).Config.StopConditions, xComponent.SelectNodes(DRAVEVIO.DriveStartup.Components.Constants.EElements.StopConditionsElm, this.NamespaceManager), (c) =>
         {
             MonitoringCondtion condition = new MonitoringCondtion(c.InnerText, this.ExpressionEvaluator);
             condition.Description = condition.Expression;
@@ -146,7 +146,7 @@ public class DsPlotConfigurator : XmlWizardComponentConfigurator<DsPlot>
             return null;
         }
 
-        XElement xDataItem = new XElement(ns + Constants.EElements.DataItem);
+        XElement xDataItem = new XElement(ns + DRAVEVIO.DriveStartup.Components.Constants.EElements.DataItem);
         // Properties are written in their ordering sequence so the attribute order in the XML is
         // stable.
         PropertyDescriptorCollection properties = OrderingHelper.GetPropertiesOrdered(dataItem, int.MaxValue);

@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 			// formatted Value as its English text.
 			foreach (EnumValue item in ((DynamicProperty<List<EnumValue>>)((DsTextBox)component).Config.PossibleValues).Value)
 			{
-				component.Config.AddOrUpdateTranslation(component, item.Name, string.Format(ComponentsResources.Configurator_ParameterValueTranslation, item.Value), ComponentsResources.CommonTranslationCategory);
+				component.Config.AddOrUpdateTranslation(component, item.Name, string.Format(ComponentsResources.Configurator_ParameterValueTranslation, item.Value), ComponentsResources.CommonTranslationCategory, false);
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 		/// </summary>
 		protected override void ApplyPossibleValues(IWizardComponent component, IEnumerable<EnumValue> possibleValues)
 		{
-			((DynamicProperty<List<EnumValue>>)((DsTextBox)component).Config.PossibleValues).Value = possibleValues.ToList();
+			((DynamicProperty<List<EnumValue>>)((DsTextBox)component).Config.PossibleValues).ValueAsObject = possibleValues.ToList();
 		}
 	}
 }

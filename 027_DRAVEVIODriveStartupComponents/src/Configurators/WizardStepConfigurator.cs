@@ -28,10 +28,10 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 			{
 				// Only steps get the manual file and manual page entries; other components skip
 				// straight to their conditions.
-				component.Config.AddOrUpdateTranslation(component, ((IWizardStep)component).ManualFileName, ComponentsResources.Configurator_ManualFile, ComponentsResources.CommonTranslationCategory);
+				component.Config.AddOrUpdateTranslation(component, ((IWizardStep)component).ManualFileName, ComponentsResources.Configurator_ManualFile, ComponentsResources.CommonTranslationCategory, false);
 				// The key is the manual page formatted into the Configurator_Manual pattern, so
 				// each page number gives its own entry.
-				component.Config.AddOrUpdateTranslation(component, String.Format(ComponentsResources.Configurator_Manual, ((IWizardStep)component).ManualPage), ComponentsResources.Configurator_TranslationList, ComponentsResources.CommonTranslationCategory);
+				component.Config.AddOrUpdateTranslation(component, String.Format(ComponentsResources.Configurator_Manual, ((IWizardStep)component).ManualPage), ComponentsResources.Configurator_TranslationList, ComponentsResources.CommonTranslationCategory, false);
 			}
 			// A null condition list is skipped. Only conditions that provide a description add a
 			// translation, keyed by that description.
@@ -41,7 +41,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 				{
 					if (condition is IConditionDescriptionProvider)
 					{
-						component.Config.AddOrUpdateTranslation(component, (condition as IConditionDescriptionProvider).Description, ComponentsResources.Configurator_ConditionDescription, ComponentsResources.CommonTranslationCategory);
+						component.Config.AddOrUpdateTranslation(component, (condition as IConditionDescriptionProvider).Description, ComponentsResources.Configurator_ConditionDescription, ComponentsResources.CommonTranslationCategory, false);
 					}
 				}
 			}
@@ -59,7 +59,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 		protected override void ReadConditions(IWizardComponent component, XmlNode xComponent)
 		{
 			base.ReadConditions(component, xComponent);
-			XmlNodeList node = xComponent.SelectNodes(ConfigurationDeclarations.ActionsConditionAttribute, NamespaceManager);
+			XmlNodeList node = xComponent.SelectNodes(ConditionsQuery + "OnNavigating", NamespaceManager);
 			try
 			{
 				// The cast assumes the config is an IStepConfig; if it is not, the exception takes

@@ -50,13 +50,19 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
 		protected virtual T Component => component;
 
+		// The argument at the index, as the type the caller expects.
+		private static TArg GetArg<TArg>(int index, object[] args)
+		{
+			return (TArg)args[index];
+		}
+
 		public virtual XElement Serialize(ITranslationEntry translation, XElement parent, XDocument document, ITypeDescriptionProvider typeDescriptionProvider)
 		{
 			// The element takes its name from the type description and its namespace from the
 			// document root, and the entry's Value becomes its text content.
 			string value = typeDescriptionProvider.GetTypeDescription(translation.GetType()).XmlElementName;
 			XNamespace @namespace = document.Root.Name.Namespace;
-			document.Root.GetNamespaceOfPrefix(XmlAttributesMapper.XmlSchemaInstancePrefix);
+			document.Root.GetNamespaceOfPrefix("xsi");
 			XElement xElement = new XElement(@namespace + value, (object)translation.Value);
 			AttachPropertiesToNode(translation, xElement);
 			return xElement;
@@ -77,7 +83,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
 		protected virtual void ConfigureFromXml(T translation, XmlNode xTranslation)
 		{
-			MappAttributesFromXml(translation, xTranslation);
+			MappAttributesFromXml(translation, xTranslation, GetComments(xTranslation));
 		}
 
 		protected virtual void PostConfigure(T component)

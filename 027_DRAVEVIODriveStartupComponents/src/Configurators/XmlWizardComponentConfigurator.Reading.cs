@@ -5,6 +5,7 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using DRAVEVIO.WizardEngine.Api;
 
 namespace DRAVEVIO.DriveStartup.Components.Configurators
 {

@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
         protected const string OnNavigatingConditions = "ns:Conditions/ns:OnNavigating";
         protected const string TranslationsQuery = "ns:Translations/ns:TranslationEntry";
-        protected readonly string englishLanguageId = CultureCode.En_GB;
+        protected readonly string englishLanguageId = ResourcesLib.Languages.Languages.en_GB;
         private IEnumerable<IConditionSerializer> _conditionsSerializers;
         private XmlNamespaceManager _namespaceManager;
 
@@ -142,7 +142,8 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
         protected virtual TranslationEntry CreateTranslationEntryFromXml(XmlNode xNode)
         {
-            return new TranslationEntry(xNode.InnerText);
+            return new TranslationEntry(xNode.InnerText, xNode.Attributes["translationId"], xNode.Attributes["languageEnum"],
+                xNode.Attributes["languageId"], xNode.Attributes["ifTranslated"], xNode.Attributes["translationTimestamp"]);
         }
 
         protected virtual void PostConfigure(T component)

@@ -10,6 +10,11 @@ namespace DRAVEVIO.DriveStartup.Components.Editors
     /// </summary>
     public class DataItemEditor : CollectionEditor
     {
+        // The designer creates the editor with the type of the collection it edits.
+        public DataItemEditor(System.Type type) : base(type)
+        {
+        }
+
         /// <summary>
         /// Called by the editor udpate function to create a new object for the collection.
         /// This metod also sets the default parameters for the new object.

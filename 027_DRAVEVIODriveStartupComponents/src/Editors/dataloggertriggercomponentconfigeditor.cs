@@ -10,6 +10,11 @@ namespace DRAVEVIO.DriveStartup.Components.Editors
     /// </summary>
     public class DataLoggerTriggerComponentConfigEditor : CollectionEditor
     {
+        // The designer creates the editor with the type of the collection it edits.
+        public DataLoggerTriggerComponentConfigEditor(Type type) : base(type)
+        {
+        }
+
         /// <summary>
         /// Creates an empty instance of the <paramref name="itemType"/>.
         /// </summary>

@@ -106,7 +106,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             // Values without a meaning are shown by their raw value alone.
             var enumValues = configOption.PosibleValues.Select(pv => string.IsNullOrEmpty(pv.ValueMeaning) ? new EnumValue(pv.Value) : new EnumValue(pv.Value, pv.ValueMeaning));
 
-            currentControl.Config.PossibleValues.Value = enumValues.ToList();
+            currentControl.Config.PossibleValues.ValueAsObject = enumValues.ToList();
             currentControl.Config.ControlWidth = 350;
 
             currentControl.TranslatedDisplayName = configOption.Identyfier;

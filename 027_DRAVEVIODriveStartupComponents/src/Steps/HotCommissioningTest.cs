@@ -195,14 +195,14 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             if (!MessageLogger.ContainsErrors)
             {
                 // The parameter descriptions depend on the configured drive type.
-                var driveType = Configuration[ConfigurationKeys.DriveType].Value;
+                var driveType = Configuration[ConfigurationConstants.FileType].Value;
                 var descriptionProvider = ParametersDescriptionProvider.Get(driveType);
 
-                ConfigurationDownloader.Download(ConfigurationHelper.GetMapping(Configuration), GetTestValueItems(), DownloadOptions.ForceUpdate, descriptionProvider);
+                ConfigurationDownloader.Download(ConfigurationHelper.GetMapping(Configuration), GetTestValueItems(), DownloadOptions.OnlySpecifiedParameters, descriptionProvider);
 
                 // Shows the download messages to the user before the logger is cleared at the end
                 // of this method.
-                _commandRepository.GetCommand(CommandNames.ShowMessages).Execute(MessageLogger.Messages.ToArray());
+                _commandRepository.GetCommand(DriveStartupCommands.DisplayMessages).Execute(MessageLogger.Messages.ToArray());
                 // Set only when the download logged no errors. A failed apply leaves the flag
                 // clear, so the next Display or reconnect while displayed tries again.
                 _testValuesApplied = !MessageLogger.ContainsErrors;
@@ -227,12 +227,12 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             MessageLogger.Clear();
             UIService.ShowStatus(Translator.Translate(ResourceKeys.HctRestoringOriginalValuesMessage));
 
-            var driveType = Configuration[ConfigurationKeys.DriveType].Value;
+            var driveType = Configuration[ConfigurationConstants.FileType].Value;
             var descriptionProvider = ParametersDescriptionProvider.Get(driveType);
 
-            ConfigurationDownloader.Download(ConfigurationHelper.GetMapping(Configuration), GetOriginalValueItems(), DownloadOptions.ForceUpdate, descriptionProvider);
+            ConfigurationDownloader.Download(ConfigurationHelper.GetMapping(Configuration), GetOriginalValueItems(), DownloadOptions.OnlySpecifiedParameters, descriptionProvider);
 
-            _commandRepository.GetCommand(CommandNames.ShowMessages).Execute(MessageLogger.Messages.ToArray());
+            _commandRepository.GetCommand(DriveStartupCommands.DisplayMessages).Execute(MessageLogger.Messages.ToArray());
             // The flag stays set when the restore reports errors, so a later Hide, disconnect or
             // reconnect tries the restore again.
             _testValuesApplied = MessageLogger.ContainsErrors;

@@ -437,13 +437,13 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         private bool AreSubstepsValid()
         {
             // Hidden and read-only substeps are ignored. An empty set counts as valid.
-            return this.m_subSteps.Where(substep => substep.Visible && !substep.IsReadOnly).All(substep => substep.State == WizardStepState.Valid);
+            return this.m_subSteps.Where(substep => substep.Visible && !substep.IsReadOnly).All(substep => substep.State == WizardStepState.Completed);
         }
         public virtual void Apply()
         {
             // Apply and Save differ only in whether StepApplied may be raised.
             this.MessageLogger.Clear();
-            OnApply(new ApplyEventArgs(true), true);
+            OnApply(new ApplyEventArgs(true, string.Empty), true);
             this.CanCancel = false;
         }
         public virtual void Cancel()
@@ -550,7 +550,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         public virtual void HideOnTree()
         {
             Visible = false;
-            DynamicProperty<bool?> d = new DynamicProperty<bool?>() { Value = false };
+            DynamicProperty<bool?> d = new DynamicProperty<bool?>() { ValueAsObject = false };
             Config.visible = d;
         }
         public virtual void Initialize()
@@ -620,7 +620,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         public virtual void RefreshState()
         {
             // Steps that are None or Invalid keep their state. Only other states are recomputed.
-            if (this.State == WizardStepState.None || this.State == WizardStepState.Invalid)
+            if (this.State == WizardStepState.None || this.State == WizardStepState.Error)
                 return;
 
             ForceRefreshState();
@@ -692,7 +692,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         public virtual void Save()
         {
             this.MessageLogger.Clear();
-            this.OnApply(new ApplyEventArgs(true), false);
+            this.OnApply(new ApplyEventArgs(true, string.Empty), false);
             this.CanCancel = false;
         }
 
@@ -772,7 +772,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             this.UpdateStepStatus(state);
 
             // Success reflects only a Valid final state. Warning counts as failure.
-            e.Success = this.State == WizardStepState.Valid;
+            e.Success = this.State == WizardStepState.Completed;
         }
         protected virtual void OnCanApplyChanged(EventArgs e)
         {
@@ -811,13 +811,13 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             // parent below Valid.
             foreach (var substep in this.SubSteps.Where(substep => substep.Visible && !substep.IsReadOnly))
             {
-                if (substep.State == WizardStepState.Valid)
+                if (substep.State == WizardStepState.Completed)
                     finishedSubstepCounter++;
 
-                if (substep.State == WizardStepState.Invalid)
+                if (substep.State == WizardStepState.Error)
                     invalidSubstepsCounter++;
 
-                if (substep.State == WizardStepState.Warning)
+                if (substep.State == WizardStepState.Uncompleted)
                     warningSubstepsCounter++;
 
                 substepsCounter++;
@@ -828,7 +828,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             // becomes Valid.
             if (finishedSubstepCounter == substepsCounter)
             {
-                this.State = WizardStepState.Valid;
+                this.State = WizardStepState.Completed;
                 return;
             }
 
@@ -836,13 +836,13 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             // others are Warning or Valid.
             if (invalidSubstepsCounter > 0)
             {
-                this.State = WizardStepState.Invalid;
+                this.State = WizardStepState.Error;
                 return;
             }
 
             if (warningSubstepsCounter > 0)
             {
-                this.State = WizardStepState.Warning;
+                this.State = WizardStepState.Uncompleted;
                 return;
             }
 
@@ -850,7 +850,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             // as a mix that includes Warning substeps.
             if (finishedSubstepCounter > 0)
             {
-                this.State = WizardStepState.Warning;
+                this.State = WizardStepState.Uncompleted;
                 return;
             }
 
@@ -898,23 +898,23 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         {
             if (this.MessageLogger.ContainsErrors)
             {
-                this.State = WizardStepState.Invalid;
+                this.State = WizardStepState.Error;
                 return;
             }
 
             if (!result)
             {
-                this.State = WizardStepState.Warning;
+                this.State = WizardStepState.Uncompleted;
                 return;
             }
 
             if (!AreSubstepsValid())
             {
-                this.State = WizardStepState.Warning;
+                this.State = WizardStepState.Uncompleted;
                 return;
             }
 
-            this.State = WizardStepState.Valid;
+            this.State = WizardStepState.Completed;
         }
         #endregion
 

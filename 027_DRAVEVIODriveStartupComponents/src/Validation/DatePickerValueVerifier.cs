@@ -75,7 +75,7 @@ namespace DRAVEVIO.DriveStartup.Components.Validation
 		    DateTime date;
 		    // Both the exact parse against the configured format and the range check must pass; a
 		    // value like "31.02.2024" fails at parsing before the range is consulted.
-		    return x.DefaultValue.TryParseDateExact(x.Config.DateFormat, out date) && x.IsDatePickerValidDate(date);
+		    return global::Core.Lib.Utils.StringUtils.TryParseDateExact(x.DefaultValue, x.Config.DateFormat, out date) && x.IsDatePickerValidDate(date);
 		}
 
 		private ICollection<IWizardComponent> GetAllComponents(IEnumerable<IWizardStep> rootSteps)
