@@ -28,6 +28,12 @@ namespace DRAVEVIO.DriveStartup.Controls
         }
         #endregion commentDialog
 
+        public LabeledControl()
+        {
+            innerControl = new T();
+            InitializeComponent();
+        }
+
         private System.ComponentModel.IContainer components;
         private DRAVEVIO.DriveStartup.Forms.Label label;
         public DRAVEVIO.DriveStartup.Forms.Panel commentsPannel;
