@@ -49,6 +49,12 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         private IUIService m_uiService;
         private string value;
 
+        protected WizardStep()
+        {
+            // The step owns its sub-steps' collection; adding one hooks the sub-step to this step.
+            this.m_subSteps = new WizardStepCollection(this);
+        }
+
         public virtual event EventHandler CanApplyChanged
         {
             add
