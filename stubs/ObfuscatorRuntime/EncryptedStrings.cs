@@ -29,3 +29,12 @@ public static class UiT4jqutQ7c1Incx00
 {
     public static string VUO6KNutQ7cd8UH4sgT(string encrypted) => string.Empty;
 }
+
+// The lookup the step designer's launcher module calls for its menu label.
+namespace ResourceProvider
+{
+    public static class cKMBcU8qMfTg4UY9nm
+    {
+        public static string gm6p5MxjB(int id) => string.Empty;
+    }
+}
