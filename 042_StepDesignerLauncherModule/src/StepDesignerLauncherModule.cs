@@ -1,7 +1,5 @@
 using DRAVEVIO.StepDesigner.Core.Api;
-using Core.Lib.AttributeUtils;
 using Core.Lib.BaseClass;
-using Core.Lib.Behaviors;
 using Core.Lib.Events;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Commands;

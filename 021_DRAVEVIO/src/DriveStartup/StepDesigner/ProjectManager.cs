@@ -8,7 +8,6 @@ using DRAVEVIO.StepDesigner.Core.Projects;
 using DRAVEVIO.WizardEngine.Api.Events;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
-using DRAVEVIO.WizardEngine.Api.Static;
 using DRAVEVIO.WizardEngine.Api.Steps;
 using Autofac;
 using Core.Lib.Extensions;

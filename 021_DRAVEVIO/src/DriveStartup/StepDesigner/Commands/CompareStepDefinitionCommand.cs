@@ -4,7 +4,6 @@ using DRAVEVIO.DriveStartup.StepDesigner.Properties;
 using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
-using Core.Logging;
 using Microsoft.Practices.Prism.Modularity;
 using System;
 using System.ComponentModel;

@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
         readonly private ISaveStepDefinitionValidationStrategy _saveStepDefinitionValidationStrategy;
         readonly private IWizardConfigurationProvider _wizardConfigurationProvider;
 
-        public XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
+        public Controls.XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
 
         public override void Execute(object parameter)
         {

@@ -1,4 +1,4 @@
-using DRAVEVIO.DriveStartup.BusinessUtils.Messages;
+using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.Commands;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.StepDesigner.Controls;
@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
         private readonly IWizardStepsLoader _wizardStepsLoader;
         private readonly IWziardStepsPersister _wziardStepsPersister;
 
-        public XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
+        public Controls.XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
 
         public override void Execute(object parameter)
         {

@@ -4,7 +4,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard
     using DRAVEVIO.DriveStartup.Components.Configs;
     using DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Interface;
     using DRAVEVIO.DriveStartup.WizardEngine.Api;
-    using Core.CustomWizard.Models;
+    using global::Core.CustomWizard.Models;
     using DriveConnectivity.Api.Parameters;
 
     public class WizardTableConfigurationConverter : IWizardTableConfigurationConverter
