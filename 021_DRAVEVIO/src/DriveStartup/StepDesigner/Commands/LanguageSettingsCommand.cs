@@ -3,6 +3,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 	using System;
 	using System.Windows.Forms;
 	using DRAVEVIO.DriveStartup.Commands;
+	using DRAVEVIO.DriveStartup.Utils;
 	using DRAVEVIO.DriveStartup.Controls.Views;
 	using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 	using DRAVEVIO.DriveStartup.Services.Api;
@@ -14,6 +15,17 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 	/// </summary>
 	public class LanguageSettingsCommand : Command
 	{
+		public LanguageSettingsCommand(Lazy<IUIService> userInterfaceService, ConfigpkgDefaultLanguageChangedEvent configpkgDefaultLanguageChangedEvent, IConfigpkgLanguageService configpkgLanguageService,
+			DriveDefaultLanguageChangedEvent driveDefaultLanguageChangedEvent, IDriveLanguageService driveLanguageService, IEventAggregator eventAggregator, IDSLoggerManager loggerManager)
+			: base(StepDesignerCommands.LanguageSettings, loggerManager)
+		{
+			this.userInterfaceService = userInterfaceService;
+			this.configpkgDefaultLanguageChangedEvent = configpkgDefaultLanguageChangedEvent;
+			this.configpkgLanguageService = configpkgLanguageService;
+			this.driveDefaultLanguageChangedEvent = driveDefaultLanguageChangedEvent;
+			this.driveLanguageService = driveLanguageService;
+			this.eventAggregator = eventAggregator;
+		}
 		#region Fields
 		private readonly Lazy<IUIService> userInterfaceService;
 

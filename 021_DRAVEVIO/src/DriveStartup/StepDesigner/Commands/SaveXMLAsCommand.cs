@@ -23,6 +23,19 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 	/// </summary>
 	public class SaveXMLAsCommand : Command
 	{
+		public SaveXMLAsCommand(IFileSystem fileSystem, IDesignerProjectManager designerProjectManager, IStepDefinitionSchemaValidator oldStepDefinitionSchemaValidator, ServiceFactory<IUIService> userInterfaceService,
+			ISaveStepDefinitionValidationStrategy saveValidationStrategy, IVersioning versioningService, IWizardStepsLoader wizardStepsLoader, IWziardStepsPersister wziardStepsPersister, IDSLoggerManager loggerManager)
+			: base(StepDesignerCommands.SaveXMLAsCommand, loggerManager)
+		{
+			this.fileSystem = fileSystem;
+			this.designerProjectManager = designerProjectManager;
+			this.oldStepDefinitionSchemaValidator = oldStepDefinitionSchemaValidator;
+			this.userInterfaceService = userInterfaceService;
+			this.saveValidationStrategy = saveValidationStrategy;
+			this.versioningService = versioningService;
+			this.wizardStepsLoader = wizardStepsLoader;
+			this.wziardStepsPersister = wziardStepsPersister;
+		}
 		#region Begin Fields
 
 		private readonly IFileSystem fileSystem;

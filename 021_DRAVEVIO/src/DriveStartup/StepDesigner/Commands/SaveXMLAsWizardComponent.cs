@@ -23,6 +23,17 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     public class SaveXMLAsWizardComponent : Command
     {
+        public SaveXMLAsWizardComponent(ICustomWizardConverter customWizardConverter, IFileSystem fileSystem, INavigationService navigationService, ServiceFactory<IUIService> uiService,
+            ISaveStepDefinitionValidationStrategy saveStepDefinitionValidationStrategy, IWizardConfigurationProvider wizardConfigurationProvider, IDSLoggerManager loggerManager)
+            : base(StepDesignerCommands.SaveXMLAsWizardComponent, loggerManager)
+        {
+            _customWizardConverter = customWizardConverter;
+            _fileSystem = fileSystem;
+            _navigationService = navigationService;
+            _uiService = uiService;
+            _saveStepDefinitionValidationStrategy = saveStepDefinitionValidationStrategy;
+            _wizardConfigurationProvider = wizardConfigurationProvider;
+        }
         readonly private ICustomWizardConverter _customWizardConverter;
         private readonly IFileSystem _fileSystem;
         readonly private INavigationService _navigationService;

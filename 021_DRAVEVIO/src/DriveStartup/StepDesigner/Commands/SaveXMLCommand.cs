@@ -21,6 +21,21 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     public class SaveXMLCommand : Command
     {
+        public SaveXMLCommand(IDesignerProjectManager designerProjectManager, IStepDefinitionSchemaValidator stepDefinitionSchemaValidator, ServiceFactory<IUIService> uiService,
+            ISaveStepDefinitionValidationStrategy saveStepDefinitionValidationStrategy, IVersioning versioning, IWizardStepsLoader wizardStepsLoader, IWziardStepsPersister wziardStepsPersister, IDSLoggerManager loggerManager)
+            : base(StepDesignerCommands.SaveXMLCommand, loggerManager)
+        {
+            _designerProjectManager = designerProjectManager;
+            _stepDefinitionSchemaValidator = stepDefinitionSchemaValidator;
+            _uiService = uiService;
+            _saveStepDefinitionValidationStrategy = saveStepDefinitionValidationStrategy;
+            _versioning = versioning;
+            _wizardStepsLoader = wizardStepsLoader;
+            _wziardStepsPersister = wziardStepsPersister;
+            // Enabled while a file is open (see IsAnyProjectIsOpened); Dispose detaches the handler.
+            CanExecute = !string.IsNullOrEmpty(_designerProjectManager.CurrentFile);
+            _designerProjectManager.PropertyChanged += IsAnyProjectIsOpened;
+        }
         private readonly IDesignerProjectManager _designerProjectManager;
         private readonly IStepDefinitionSchemaValidator _stepDefinitionSchemaValidator;
         private readonly ServiceFactory<IUIService> _uiService;
