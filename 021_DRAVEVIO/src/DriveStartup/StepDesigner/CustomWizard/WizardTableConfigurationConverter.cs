@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard
             var e = new WizardTableConfiguration(c.Id)
             {
                 Type = WizardControlTypes.Table,
-                HeadingLevel = HeadingLevels.H2,
+                HeadingLevel = HeadingLevels.SubHeader,
                 Caption = c.TranslatedDisplayName,
                 IsEditable = c.enabled.Value ?? true,
                 IsMandatory = c.ValueRequired
@@ -68,10 +68,10 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard
             var type = column.Type;
             if (type == DRAVEVIO.Model.Configuration.DCWizardDataGridViewColumnType.CheckBox)
             {
-                return new WizardTableColumnConfiguration(position) { Type = WizardControlTypes.BinaryChoice };
+                return new WizardTableColumnConfiguration(position) { Type = WizardControlTypes.CheckBox };
             }
 
-            if (type == DRAVEVIO.Model.Configuration.DCWizardDataGridViewColumnType.ComboBox)
+            if (type == DRAVEVIO.Model.Configuration.DCWizardDataGridViewColumnType.DropDown)
             {
                 var c = new WizardTableDropDownColumnConfiguration(position);
                 foreach (var value in column.PossibleValues)
@@ -89,7 +89,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard
                 case DRAVEVIO.Model.Configuration.DCWizardDataGridViewColumnType.Numeric:
                     return new WizardTableColumnConfiguration(position) { Type = WizardControlTypes.Numeric };
                 case DRAVEVIO.Model.Configuration.DCWizardDataGridViewColumnType.Date:
-                    return new WizardTableColumnConfiguration(position) { Type = WizardControlTypes.Date };
+                    return new WizardTableColumnConfiguration(position) { Type = WizardControlTypes.DateTime };
                 // Any column type not handled above is shown as a text input.
                 default:
                     return new WizardTableColumnConfiguration(position) { Type = WizardControlTypes.Text };

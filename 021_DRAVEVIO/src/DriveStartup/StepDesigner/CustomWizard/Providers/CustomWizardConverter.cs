@@ -32,16 +32,16 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Providers
 	    private readonly Dictionary<Type, WizardControlTypes> _controlTypeMapper = new Dictionary
 	    <Type, WizardControlTypes>
 	    {
-	        {typeof(DsComments), WizardControlTypes.HtmlLabel},
-	        {typeof(DsNumericTextBox), WizardControlTypes.NumericTextBox},
-	        {typeof(DsDatePicker), WizardControlTypes.DatePicker},
+	        {typeof(DsComments), WizardControlTypes.Story},
+	        {typeof(DsNumericTextBox), WizardControlTypes.Numeric},
+	        {typeof(DsDatePicker), WizardControlTypes.DateTime},
 	        {typeof(DsCheckBox), WizardControlTypes.CheckBox },
 	        {typeof(DsThreeStateCheckBox), WizardControlTypes.CheckBox },
-	        {typeof(DsFileChooser), WizardControlTypes.FileReference },
-	        {typeof(DsTextBox), WizardControlTypes.TextBox },
-	        {typeof(DsBinaryTextBox), WizardControlTypes.TextBox },
-	        {typeof(DsHexTextBox), WizardControlTypes.TextBox },
-	        {typeof(DsStringTextBox), WizardControlTypes.TextBox },
+	        {typeof(DsFileChooser), WizardControlTypes.FileChooser },
+	        {typeof(DsTextBox), WizardControlTypes.Text },
+	        {typeof(DsBinaryTextBox), WizardControlTypes.Text },
+	        {typeof(DsHexTextBox), WizardControlTypes.Text },
+	        {typeof(DsStringTextBox), WizardControlTypes.Text },
 	        {typeof(DsComboBox), WizardControlTypes.DropDown }
 	    };
 
@@ -160,7 +160,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Providers
 	    {
 	        WizardComponentConfiguration wizardComponent = null;
 
-	        if (type == WizardControlTypes.FileReference)
+	        if (type == WizardControlTypes.FileChooser)
 	        {
 	            var fileChooserConfig = new WizardFileChooserConfiguration();
                 fileChooserConfig.Type = type;
@@ -358,25 +358,25 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Providers
 	    {
 	        if (level >= 2)
 	        {
-	            return HeadingLevels.H1;
+	            return HeadingLevels.Header;
 	        }
 	        if (level == 1 && index == 1)
 	        {
-	            return HeadingLevels.H1;
+	            return HeadingLevels.Header;
 	        }
 	        if (level == 1 && index >= 2)
 	        {
-	            return HeadingLevels.H2;
+	            return HeadingLevels.SubHeader;
 	        }
 	        if (level == 0 && index >= 2)
 	        {
-	            return HeadingLevels.H3;
+	            return HeadingLevels.Normal;
 	        }
 	        if (level == 0 && index == 1)
 	        {
-	            return HeadingLevels.H2;
+	            return HeadingLevels.SubHeader;
 	        }
-	        return HeadingLevels.H1;
+	        return HeadingLevels.Header;
 	    }
 
         /// <summary>
