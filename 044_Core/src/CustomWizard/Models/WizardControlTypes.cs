@@ -13,6 +13,8 @@ namespace Core.CustomWizard.Models
     DateTime,
     Table,
     FileChooser,
-    DropDown
+    DropDown,
+    // A component that the custom wizard shows with no control of its own.
+    None
   }
 }

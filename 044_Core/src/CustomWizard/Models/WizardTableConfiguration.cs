@@ -14,6 +14,14 @@ namespace Core.CustomWizard.Models
         private static readonly WizardTableConfiguration empty = new WizardTableConfiguration();
         public static WizardTableConfiguration Empty => empty;
 
+        public WizardTableConfiguration()
+        {
+        }
+
+        public WizardTableConfiguration(string id) : base(id)
+        {
+        }
+
         public List<WizardTableColumnConfiguration> Columns { get; set; }
 
         public override object Clone()
