@@ -31,6 +31,11 @@ namespace DRAVEVIO.Model
         /// <summary>
         /// Packages of the previous generation of the start-up wizard; they are no longer loaded.
         /// </summary>
-        DS2 = 4
+        DS2 = 4,
+
+        /// <summary>
+        /// Safe: the definition the step designer tests a step with
+        /// </summary>
+        Safe = 5
     }
 }
