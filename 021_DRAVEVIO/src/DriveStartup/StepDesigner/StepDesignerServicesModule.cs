@@ -450,8 +450,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             builder.RegisterType<ParameterFactory>().As<IParameterFactory>().SingleInstance();
 
             // Registers the enum value directly. Every consumer of DriveStartupMode in this
-            // container gets Anonymous.
-            builder.Register(x=>DriveStartupMode.Anonymous);
+            // container gets Undefined (no mode).
+            builder.Register(x=>DriveStartupMode.Undefined);
 
             builder.RegisterType<XmlIoManager>().As<IXmlIoManager>().SingleInstance();
 
