@@ -10,6 +10,11 @@ namespace DRAVEVIO.DriveStartup.Forms
         private Func<TreeNode, Color> getSelectionFrontColor;
         readonly bool originalOwnerDrawnMethod;
         TreeView treeView;
+        /// <summary>Every node keeps the tree's text colour, selected or not.</summary>
+        public DisabledTreeViewColorChanger(TreeView treeView) : this(treeView, node => treeView.ForeColor, node => treeView.ForeColor)
+        {
+        }
+
         public DisabledTreeViewColorChanger(TreeView treeView, Func<TreeNode, Color> getNoSelectionFront, Func<TreeNode, Color> getSelectionFrontColor)
         {
             this.treeView = treeView;
