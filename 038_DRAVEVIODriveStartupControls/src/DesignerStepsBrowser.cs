@@ -23,6 +23,7 @@ using System.Runtime.CompilerServices;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using IntegerExtensions = DRAVEVIO.DriveStartup.Utils.Extensions.IntegerExtensions.IntegerExtensions;
+using ToolStripMenuItem = DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem;
 
 namespace DRAVEVIO.DriveStartup.Controls
 {

@@ -2,6 +2,11 @@ namespace DRAVEVIO.DriveStartup.Controls
 {
     // Keys of the texts the controls look up with Translator; a key names its text.
 
+    internal static class AppResourcesTranslationsNames
+    {
+        public const string Delete = "Delete";
+    }
+
     internal static class Texts
     {
         public const string Add = "Add";

@@ -1,4 +1,5 @@
 using DRAVEVIO.DriveStartup.Controls.Common;
+using DRAVEVIO.DriveStartup.Controls.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DriveConnectivity;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;

@@ -1,0 +1,43 @@
+using System.Linq;
+using System.Windows.Forms;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using Microsoft.Practices.Prism.PubSubEvents;
+
+namespace DRAVEVIO.DriveStartup.Controls.Views
+{
+    /// <summary>
+    /// The language settings of the designer and the start-up tool: the default drive language and the
+    /// default language of the configuration package; OK sets both.
+    /// </summary>
+    public class LanguageSettingsDialog : DRAVEVIO.DriveStartup.Forms.ScalableForm
+    {
+        private readonly ComboBox driveLanguages = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "DisplayName" };
+        private readonly ComboBox configpkgLanguages = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "DisplayName" };
+
+        public LanguageSettingsDialog(IEventAggregator eventAggregator, DriveDefaultLanguageChangedEvent driveDefaultLanguageChangedEvent, IDriveLanguageService driveLanguageService,
+            ConfigpkgDefaultLanguageChangedEvent configpkgDefaultLanguageChangedEvent, IConfigpkgLanguageService configpkgLanguageService, IUIService uiService)
+        {
+            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+            Controls.Add(configpkgLanguages);
+            Controls.Add(driveLanguages);
+            Controls.Add(ok);
+            AcceptButton = ok;
+            driveLanguages.Items.AddRange(driveLanguageService.ListAvailableDriveLanguages().ToArray());
+            driveLanguages.SelectedItem = driveLanguages.Items.Cast<IDriveLanguageSourceItem>().FirstOrDefault(x => x.Name == driveLanguageService.GetDriveDefaultLanguage()?.Name);
+            configpkgLanguages.Items.AddRange(configpkgLanguageService.ListAvailableConfigpkgLanguages().ToArray());
+            configpkgLanguages.SelectedItem = configpkgLanguages.Items.Cast<IConfigpkgLanguageSourceItem>().FirstOrDefault(x => x.LanguageId == configpkgLanguageService.GetDefaultConfigpkgLanguage()?.LanguageId);
+            FormClosed += (s, e) =>
+            {
+                if (DialogResult != DialogResult.OK)
+                    return;
+                // The services publish the default-language events themselves.
+                if (driveLanguages.SelectedItem is IDriveLanguageSourceItem drive)
+                    driveLanguageService.SetDriveDefaultLanguage(drive);
+                if (configpkgLanguages.SelectedItem is IConfigpkgLanguageSourceItem configpkg)
+                    configpkgLanguageService.SetDefaultConfigpkgLanguage(configpkg);
+            };
+        }
+    }
+}
