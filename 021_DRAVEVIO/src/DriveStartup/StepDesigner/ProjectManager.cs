@@ -443,7 +443,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
                 // Invoke runs synchronously on the GUI thread, so the reload finishes before the
                 // watcher is restarted. Load errors are shown to the user rather than passed back
                 // to the watcher.
-                mainForm.Invoke(new Action(delegate ()
+                mainForm.Invoke(new System.Action(delegate ()
                 {
                     try
                     {

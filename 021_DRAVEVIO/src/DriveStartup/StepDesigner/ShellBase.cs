@@ -28,6 +28,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             FormClosing += ShellFormClosing;
         }
 
+        /// <summary>The shell as the designer's container builds it: events, the container and the log.</summary>
+        public ShellBase(IEventAggregator eventAggregator, IComponentContext context, IDSLoggerManager loggerManager) : this()
+        {
+            EventAggregator = eventAggregator;
+            Context = context;
+            m_loggerManager = loggerManager;
+        }
+
         public ScalableForm MainForm => this;
 
         /// <summary>

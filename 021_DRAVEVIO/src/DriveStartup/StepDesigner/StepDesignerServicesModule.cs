@@ -363,7 +363,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
 
             // Entries are keyed by the string itself, and the last-recently-used policy decides
             // the order.
-            builder.Register(c => new RecentlyUsedService<string>(f => f, new RecentlyUsedService.LastRecentlyUsedPolicy(), c.Resolve<IDSLoggerManager>()))
+            builder.Register(c => new RecentlyUsedService<string>(f => f, new WizardEngine.RecentlyUsedService.LastRecentlyUsedPolicy(), c.Resolve<IDSLoggerManager>()))
                 .As<IRecentlyUsedService<string>>()
                 .SingleInstance();
 

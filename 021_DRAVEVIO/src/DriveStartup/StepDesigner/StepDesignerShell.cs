@@ -36,6 +36,7 @@ using DRAVEVIO.DriveStartup.ViewManager;
 using DRAVEVIO.StepDesigner.Core.Api.Projects;
 using DRAVEVIO.StepDesigner.Core.Projects;
 using DRAVEVIO.StepDesigner.Core.Api.Clipboard;
+using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner
 {
@@ -463,6 +464,17 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             IClipboardHandler handler = GetActiveDesignsurfaceClipboardHandler();
             // The handler is looked up once and shared by every menu item in this pass.
             this.menu.Items.OfType<ToolStripMenuItem>().Descendants(x => x.DropDownItems.OfType<ToolStripMenuItem>()).ForEach(x => RefreshClipboardToolStripItem(x, handler));
+        }
+
+        /// <summary>The timer's pass: a clipboard item refreshes against the handler it last got.</summary>
+        private void RefreshClipboardToolStripItem(ToolStripMenuItem item)
+        {
+            (item as ClipboardToolStripitem)?.Refresh();
+        }
+
+        private void RefreshClipboardToolStripItem(ToolStripMenuItem item, IClipboardHandler handler)
+        {
+            (item as ClipboardToolStripitem)?.Refresh(handler);
         }
 
         private void mdiTabControl_SelectedIndexChanged(object sender, EventArgs e)

@@ -35,8 +35,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.AppShutdownTaks
             // The UI service is resolved here, at closing time, rather than taken in the
             // constructor.
             var dialogResult = _componentContext.Resolve<IUIService>().ShowMessage(
-                Resources.InformationalMessage_Save_Project,
-                Resources.Application_Exit,
+                Properties.Resources.InformationalMessage_Save_Project,
+                Properties.Resources.Application_Exit,
                 MessageBoxButtons.YesNoCancel,
                 MessageBoxIcon.Question);
 

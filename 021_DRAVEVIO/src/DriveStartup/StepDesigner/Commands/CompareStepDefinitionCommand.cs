@@ -102,7 +102,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     private void ShowMessage()
     {
-      UIService.ShowError(Resources.NO_COMPARE_BINARIES_FOUND);
+      UIService.ShowError(Properties.Resources.NO_COMPARE_BINARIES_FOUND);
     }
 
     #endregion private methods
