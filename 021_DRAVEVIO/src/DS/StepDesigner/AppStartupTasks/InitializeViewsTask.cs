@@ -50,7 +50,7 @@ namespace DRAVEVIO.DS.StepDesigner.AppStartupTasks
                     .SetWidth(200)
                     .SetDocking(ViewArea.Right)
                     .SetAutoHide(false)
-                    .SetImage(Resources.PropertiesHS)
+                    .SetImage(DRAVEVIO.DriveStartup.StepDesigner.Properties.Resources.PropertiesHS)
                     .ShowInMenu(shell.viewsToolStripMenuItem, Keys.F4)
                     .Configure();
 

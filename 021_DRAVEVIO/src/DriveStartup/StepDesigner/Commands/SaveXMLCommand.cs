@@ -71,7 +71,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
                     return;
 
                 // Status is always forced to Release, whatever the loaded content said.
-                string stringStr = _wziardStepsPersister.PersistToString(wizardSteps, new DefinitionConfig() { Status = StepDefinitionStatus.Release, Version = version });
+                string stringStr = _wziardStepsPersister.PersistToString(wizardSteps, new DefinitionConfig() { Status = DefinitionConfig.ReleaseMode, Version = version });
 
                 // The editor shows the regenerated text, and that text, not the user's original
                 // input, is what gets stored.

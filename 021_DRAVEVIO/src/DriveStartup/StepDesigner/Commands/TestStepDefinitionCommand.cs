@@ -308,7 +308,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
             IsNoneAssignedMode = false;
 
             string currentFile = projectManager.CurrentFile;
-            DirectoryInfoBase directory = fileSystem.DirectoryInfo.FromDirectoryName(fileSystem.Path.GetDirectoryName(projectManager.CurrentFile));
+            IDirectoryInfo directory = fileSystem.DirectoryInfo.FromDirectoryName(fileSystem.Path.GetDirectoryName(projectManager.CurrentFile));
             string parentDirectory = null;
             if (directory.Parent != null)
             {
