@@ -27,7 +27,7 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (_model.IsClosing)
+			if (_model.IfApplicationIsShuttingDown)
 			{
 				return;
 			}
@@ -59,7 +59,7 @@ namespace MonCtrlLib
 				_view.SetStyle(ControlStyles.ResizeRedraw, value: true);
 				_view.DataMonitor.BorderStyle = BorderStyle.None;
 				_view.ChartCtrl.BorderStyle = BorderStyle.Fixed3D;
-				_view.LegendPanel.BorderStyle = BorderStyle.None;
+				_view.ListViewLegend.BorderStyle = BorderStyle.None;
 				_view.MonitorTable.BorderStyle = BorderStyle.None;
 				_view.TimeBaseComboBox.SelectedIndex = 0;
 				_view.ScaleComboBox.SelectedIndex = 0;
@@ -74,8 +74,8 @@ namespace MonCtrlLib
 				_model.Labels = new Label[_model.MaxNumberOfSignals];
 				_model.UnitsLabels = new Label[_model.MaxNumberOfSignals];
 				_model.ScaleLabels = new Label[_model.MaxNumberOfSignals];
-				_model.ScaledSignalMaximums = new double[_model.MaxNumberOfSignals];
-				_model.ScaledSignalMinimums = new double[_model.MaxNumberOfSignals];
+				_model.ActualMax = new double[_model.MaxNumberOfSignals];
+				_model.ActualMin = new double[_model.MaxNumberOfSignals];
 				_model.SignalMax = new double[_model.MaxNumberOfSignals];
 				_model.SignalMin = new double[_model.MaxNumberOfSignals];
 				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
@@ -144,10 +144,10 @@ namespace MonCtrlLib
 						Parent = _view.MonitorTable,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					_model.ScaledSignalMaximums[i] = 0d;
-					_model.ScaledSignalMinimums[i] = 0d;
-					_model.ScaledSignalMaximums[i] = 0d;
-					_model.ScaledSignalMinimums[i] = 0d;
+					_model.ActualMax[i] = 0d;
+					_model.ActualMin[i] = 0d;
+					_model.ActualMax[i] = 0d;
+					_model.ActualMin[i] = 0d;
 					_model.SignalMax[i] = 0d;
 					_model.SignalMin[i] = 0d;
 					_model.SignalMax[i] = 0d;
@@ -176,7 +176,7 @@ namespace MonCtrlLib
 				{
 					Priority = ThreadPriority.Normal
 				};
-				_view.LabelTitle.Text = TextResources.GetString("TITLE_TEXT");
+				_view.LabelTitle.Text = GetLangString("TITLE_TEXT");
 				// Only the Pro edition asks for a data logger license. Other editions never get
 				// the logger and show the entry info label instead.
 				if (_model.ComposerVersion == ComposerVersion.Pro)
@@ -198,7 +198,7 @@ namespace MonCtrlLib
 				GetMonitorManager().Refresh();
 				GetMonitorManager().Start();
 			}
-			_view.UpdateTimer.Enabled = true;
+			_view.PaintTimer.Enabled = true;
 		}
 
 		private bool CheckDataLoggerLicense()

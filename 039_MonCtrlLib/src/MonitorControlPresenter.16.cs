@@ -23,7 +23,7 @@ namespace MonCtrlLib
             dP7WV1SUQX();
 
             _view.ChartCtrl.Invalidate();
-            _view.ScaleCtrl.Invalidate();
+            _view.VertScaleLeft.Invalidate();
         }
 
         public void hScrollBar_ValueChanged(object sender, EventArgs e)
@@ -97,16 +97,16 @@ namespace MonCtrlLib
             if (e.Button == MouseButtons.Left &&
                 X6kGGuZuL7().X < 1000d &&
                 X6kGGuZuL7().Y < 1000d &&
-                _model.ChannelCount > 0)
+                _model.MaxNumberOfSignals > 0)
             {
                 if (_model.IsChannelLimitReached)
                 {
-                    _logger.Info(_("Double-&Click&") + " " + _("to restore control defaults."));
+                    _logger.Info(GetLangString("Double-&Click&") + " " + GetLangString("to restore control defaults."));
                     _messageWindowService.ShowDialog(
                         DialogType.Information,
                         new DialogConfiguration(
-                            _("to restore control defaults."),
-                            _("Double-&Click&"),
+                            GetLangString("to restore control defaults."),
+                            GetLangString("Double-&Click&"),
                             new Guid("00000000-0000-0000-0000-000000000000"),
                             System.Windows.MessageBoxButton.OK,
                             null,
@@ -114,9 +114,7 @@ namespace MonCtrlLib
                             ContentDisplayMethod.Text,
                             null,
                             null,
-                            null),
-                        null,
-                        null);
+                            null));
                     // Returning here leaves the left-button drag state unchanged.
                     return;
                 }
@@ -149,7 +147,7 @@ namespace MonCtrlLib
                 _model.LeftDragLocation = e.Location;
 
                 _view.ChartCtrl.Invalidate();
-                _view.ScaleCtrl.Invalidate();
+                _view.VertScaleLeft.Invalidate();
             }
 
             // Panning runs only for a right-button drag.
@@ -249,7 +247,7 @@ namespace MonCtrlLib
             _model.LastMouseLocation = _model.MouseLocation;
 
             _view.ChartCtrl.Invalidate();
-            _view.ScaleCtrl.Invalidate();
+            _view.VertScaleLeft.Invalidate();
         }
     }
 }

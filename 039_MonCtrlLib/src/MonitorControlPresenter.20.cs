@@ -23,12 +23,12 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (_model.DesignMode || disposedValue || _model.IsEmptyVertScale)
+            if (_model.DesignMode || _disposed || _model.IsEmptyVertScale)
             {
                 return;
             }
 
-            _view.VertScaleRight.Font = MonCtrlStyle.CstmFont;
+            _view.VertScaleRight.Font = MonCtrlStyle.YScaleFont;
 
             int visibleCount = 0;
             // Checkboxes are indexed over plain signals first, then arithmetic signals, so this
@@ -65,7 +65,7 @@ namespace MonCtrlLib
             int requiredWidth = 30;
             // Counts only visible signals, so hidden ones leave no gap in the label stacks.
             int row = 0;
-            for (int y = 0; y < _model.SignalCount; y++)
+            for (int y = 0; y < _model.Signals.Count; y++)
             {
                 try
                 {
@@ -104,9 +104,9 @@ namespace MonCtrlLib
                         if (y < _model.Signals.Count)
                         {
                             var signal = _model.Signals[y];
-                            topLabel.ForeColor = signal.Color.ToDrawingColor();
-                            bottomLabel.ForeColor = signal.Color.ToDrawingColor();
-                            middleLabel.ForeColor = signal.Color.ToDrawingColor();
+                            topLabel.ForeColor = signal.SignalPen.Color;
+                            bottomLabel.ForeColor = signal.SignalPen.Color;
+                            middleLabel.ForeColor = signal.SignalPen.Color;
                             bottomLabel.Text = signal.GetValueAsString(bottomValue);
                             topLabel.Text = signal.GetValueAsString(topValue);
                             // The middle label shows the average of the top and bottom values.
@@ -117,12 +117,12 @@ namespace MonCtrlLib
                             // Arithmetic signals follow the plain signals, so their index is
                             // shifted by Signals.Count.
                             var arithmeticSignal = _model.ArithmeticSignals[y - _model.Signals.Count];
-                            topLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
-                            bottomLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
-                            middleLabel.ForeColor = arithmeticSignal.Color.ToDrawingColor();
-                            bottomLabel.Text = arithmeticSignal.FormatValue(bottomValue);
-                            topLabel.Text = arithmeticSignal.FormatValue(topValue);
-                            middleLabel.Text = arithmeticSignal.FormatValue((bottomValue + topValue) / 2d);
+                            topLabel.ForeColor = arithmeticSignal.SignalPen.Color;
+                            bottomLabel.ForeColor = arithmeticSignal.SignalPen.Color;
+                            middleLabel.ForeColor = arithmeticSignal.SignalPen.Color;
+                            bottomLabel.Text = arithmeticSignal.GetValueAsString(bottomValue);
+                            topLabel.Text = arithmeticSignal.GetValueAsString(topValue);
+                            middleLabel.Text = arithmeticSignal.GetValueAsString((bottomValue + topValue) / 2d);
                         }
 
                         // Each label gets 10 px padding beyond its measured text, and the scale
@@ -181,7 +181,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            if (disposedValue)
+            if (_disposed)
             {
                 return;
             }

@@ -23,7 +23,7 @@ namespace MonCtrlLib
         {
             // Returns without setting Effect, so the drag keeps its default effect instead of
             // being marked as refused.
-            if (_disposed || _model.IsLoadingFiles || e == null)
+            if (_disposed || _model.IsLocked || e == null)
             {
                 return;
             }
@@ -52,7 +52,7 @@ namespace MonCtrlLib
         /// <param name="e">EventArgs</param>
         public void MonitorControl_DragDrop(object sender, DragEventArgs e)
         {
-            if (_view == null || _disposed || _model.IsLoadingFiles || e == null)
+            if (_view == null || _disposed || _model.IsLocked || e == null)
             {
                 return;
             }
@@ -68,7 +68,7 @@ namespace MonCtrlLib
 
                     // Runs before the add or replace question, so cancelling here leaves the open
                     // files and the loading flag untouched.
-                    if (QuerySaveChanges(true) == System.Windows.MessageBoxResult.Cancel)
+                    if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
                     {
                         return;
                     }
@@ -79,11 +79,11 @@ namespace MonCtrlLib
                     {
                         _messageWindowService.ShowDialog(
                             DialogType.MessageBox,
-                            new DialogConfiguration(Tools.LocalisationService.GetString("TMonCtrlPresenter_DropDialog_Caption"),
-                            Tools.LocalisationService.GetString("TMonCtrlPresenter_DropDialog_Text"),
+                            new DialogConfiguration(GetLangString("TMonCtrlPresenter_DropDialog_Caption"),
+                            GetLangString("TMonCtrlPresenter_DropDialog_Text"),
                             new Guid("CDBB3C75-367D-47FF-8F93-2A02A18FE7D5"), System.Windows.MessageBoxButton.YesNoCancel),
                             null);
-                        var messageResult = _messageWindowService.MessageBoxResult;
+                        var messageResult = _messageWindowService.Result;
 
                         if (messageResult == System.Windows.MessageBoxResult.Cancel)
                         {
@@ -105,7 +105,7 @@ namespace MonCtrlLib
                     // Set before the loop so that DragEnter and a second DragDrop ignore further
                     // drops while the files load. It is reset only at the end of the method, after
                     // the legend and toolbar are rebuilt.
-                    _model.IsLoadingFiles = true;
+                    _model.IsLocked = true;
 
                     for (int i = 0; i < fileNames.Length; i++)
                     {
@@ -168,9 +168,9 @@ namespace MonCtrlLib
             InitLegend(false);
             InitChList();
             LegendUtmBtnLanguage();
-            UpdateToolbar();
+            UpdateToolboxButtons();
             OpenLegend(true);
-            _model.IsLoadingFiles = false;
+            _model.IsLocked = false;
         }
 
         /// <summary>
@@ -195,19 +195,19 @@ namespace MonCtrlLib
             {
                 _view.ListViewLegend.Columns.Clear(); //clear header
 
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Signal"), 300, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_ChName"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Phase"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_SampledValue"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Column5"), 50, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Quality"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Meas"), 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column8", 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column9", 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column10", 100, HorizontalAlignment.Center);
                 _view.ListViewLegend.Columns.Add("Column11", 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
-                _view.ListViewLegend.Columns.Add(Tools.LocalisationService.GetString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Column12"), 100, HorizontalAlignment.Center);
+                _view.ListViewLegend.Columns.Add(GetLangString("TMonCtrl_Column13"), 100, HorizontalAlignment.Center);
             }
 
             // One row per signal followed by one row per arithmetic signal; e.g. 4 signals and 2
@@ -229,7 +229,7 @@ namespace MonCtrlLib
                     // read at index 0.
                     IArithmeticSignal asTmp = _model.ArithmeticSignals[i - _model.Signals.Count];
 
-                    lstItems[i] = new ListViewItem(asTmp.AsName);
+                    lstItems[i] = new ListViewItem(asTmp.Name);
                 }
 
                 // The item text fills the first column, and 12 empty sub-items fill the other 12

@@ -17,7 +17,7 @@ namespace MonCtrlLib {
 
             // Skips work while the model itself writes the GUI, so programmatic text changes do
             // not trigger validation.
-            if (this._view == null || this._disposed || this._model.IsUpdatingGui)
+            if (this._view == null || this._disposed || this._model.IsLocked)
                 return;
 
             // Regions index measured signals first, then calculated signals, so a region at or
@@ -26,18 +26,18 @@ namespace MonCtrlLib {
             {
                 if (this._model.Signals[this._model.SelectedSignal].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
-                    _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
-                        new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
+                    _logger.Error(GetLangString("InvalidMinValue") ?? "");
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("InvalidMinValue"), GetLangString("AdministratorHintText"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                     return;
                 }
                 // For a measured signal a minimum at or above the maximum is rejected and MinValue
                 // keeps its old value, yet the code below still runs with the rejected number.
                 if (minValue >= this._model.Signals[this._model.SelectedSignal].MaxValue)
                 {
-                    _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
-                        new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
+                    _logger.Error(GetLangString("MinValueToHigh") ?? "");
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("MinValueToHigh"), GetLangString("AdministratorHintText"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                 }
                 else
                 {
@@ -48,17 +48,17 @@ namespace MonCtrlLib {
             {
                 if (this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].GetStringAsValue(this._view.SelectedMode.No, out minValue) != 0)
                 {
-                    _logger.WriteIntoFile(ErrorOutputText.InvalidMinValue ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.InvalidMinValue, ConstantValues.AdministratorHintText,
-                        new Guid(ConstantValues.MessageWindowInstanceGuidInvalidValue)), null, null);
+                    _logger.Error(GetLangString("InvalidMinValue") ?? "");
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("InvalidMinValue"), GetLangString("AdministratorHintText"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                     return;
                 }
 
                 if (minValue >= this._model.ArithmeticSignals[this._model.SelectedSignal - this._model.Signals.Count].MaxValue)
                 {
-                    _logger.WriteIntoFile(ErrorOutputText.MinValueToHigh ?? "");
-                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(ErrorOutputText.MinValueToHigh, ConstantValues.AdministratorHintText,
-                        new Guid(ConstantValues.MessageWindowInstanceGuidMonitorControl)), null, null);
+                    _logger.Error(GetLangString("MinValueToHigh") ?? "");
+                    this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("MinValueToHigh"), GetLangString("AdministratorHintText"),
+                        MessageWindowServiceIds.GeneralMessageWindowSid));
                     // For a calculated signal a too-high minimum is still accepted; the maximum is
                     // pushed to minimum + 2 so that minimum stays below it, e.g. min 10 gives max
                     // 12.
@@ -78,7 +78,7 @@ namespace MonCtrlLib {
             this._view.SelectedMode.IsModified = false;
             this.UpdateScaling();
             this._view.ChartCtrl.Refresh();
-            this._view.LegendControl.Refresh();
+            this._view.ListViewLegend.Refresh();
         }
 
         #endregion public methods

@@ -46,7 +46,7 @@ namespace MonCtrlLib
             // While this flag is set or the model is loading, selection changes are not written
             // back to the signal.
             if (_disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             iValues = _view.ComboSignal.SelectedIndex;
 
@@ -72,11 +72,11 @@ namespace MonCtrlLib
                 {
                     if (iValues >= _model.Signals.Count)
                     {
-                        _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.LineStyle = (DashStyle)i;
+                        _model.ArithmeticSignals[iValues - _model.Signals.Count].SignalPen.DashStyle = (DashStyle)i;
                     }
                     else
                     {
-                        _model.Signals[iValues].GraphSettings.LineStyle = (DashStyle)i;
+                        _model.Signals[iValues].SignalPen.DashStyle = (DashStyle)i;
                     }
                 }
             }
@@ -90,7 +90,7 @@ namespace MonCtrlLib
 
             if (_view == null) return;
             if (_disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
@@ -103,11 +103,11 @@ namespace MonCtrlLib
                         // remainder selects the arithmetic signal.
                         if (iValues >= _model.Signals.Count)
                         {
-                            _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.LineWidth = iCntr;
+                            _model.ArithmeticSignals[iValues - _model.Signals.Count].SignalPen.Width = iCntr;
                         }
                         else
                         {
-                            _model.Signals[iValues].GraphSettings.LineWidth = iCntr;
+                            _model.Signals[iValues].SignalPen.Width = iCntr;
                         }
                     }
                 }
@@ -138,7 +138,7 @@ namespace MonCtrlLib
             Brush brush = null;
 
             if (_disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             if (!(e == null))
             {
@@ -169,7 +169,7 @@ namespace MonCtrlLib
             string valName;
 
             if ((_view == null) | _disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
             iValues = _view.ComboSignal.SelectedIndex;
             if (iValues >= 0 & iValues < _model.Signals.Count + _model.ArithmeticSignals.Count)
             {
@@ -178,11 +178,11 @@ namespace MonCtrlLib
                 valName = _view.ComboColor.SelectedItem.ToString();
                 if (iValues >= _model.Signals.Count)
                 {
-                    _model.ArithmeticSignals[iValues - _model.Signals.Count].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                    _model.ArithmeticSignals[iValues - _model.Signals.Count].SignalPen.Color = Color.FromName(valName);
                 }
                 else
                 {
-                    _model.Signals[iValues].GraphSettings.PlottingPen.Color = Color.FromName(valName);
+                    _model.Signals[iValues].SignalPen.Color = Color.FromName(valName);
                 }
                 _view.ChartCtrl.Invalidate();
             }
@@ -205,11 +205,11 @@ namespace MonCtrlLib
                     c = Color.FromName(_view.ComboColor.Items[idx].ToString());
                     if (i >= _model.Signals.Count)
                     {
-                        p = _model.ArithmeticSignals[i - _model.Signals.Count].GraphSettings.PlottingPen.Color;
+                        p = _model.ArithmeticSignals[i - _model.Signals.Count].SignalPen.Color;
                     }
                     else
                     {
-                        p = _model.Signals[i].GraphSettings.PlottingPen.Color;
+                        p = _model.Signals[i].SignalPen.Color;
                     }
 
                     // Only R, G and B are compared, so alpha and the colour's name play no part.
@@ -231,7 +231,7 @@ namespace MonCtrlLib
             if (_view == null) return;
             if (_disposed)
                 return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             g = _view.ComboSignal.CreateGraphics();
             size = g.MeasureString(_view.ComboSignal.Text, _view.ComboSignal.Font).ToSize();
@@ -248,7 +248,7 @@ namespace MonCtrlLib
             Graphics g;
             Size size;
             if ((_view == null) | _disposed) return;
-            if (_model.IsLoading) return;
+            if (_model.IsLocked) return;
 
             g = _view.ComboColor.CreateGraphics();
             size = g.MeasureString(_view.ComboColor.Text, _view.ComboSignal.Font).ToSize();

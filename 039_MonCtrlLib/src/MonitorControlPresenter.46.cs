@@ -70,15 +70,15 @@ namespace MonCtrlLib
 
             _model.FilesOnMonitor = copyOfFilesOnMonitor;
             _model.CurrentSampleSet = currentSampleSet;
-            ClearDisplayBuffer();
+            ClearDisplay();
             _model.AlignmentRunning = false;
             FetchDataIntoDisplayBuffer(-1);
-            _view.LegendPanel.Invalidate();
+            _view.ListViewLegend.Invalidate();
             UpdateChannels();
             UpdateScrollBar();
             InitLegend(false);
             OpenLegend(true);
-            UpdateDisplay();
+            RefreshView();
 
             // Scroll until the time at the cursor matches the lock-down time, in ever finer steps.
             var scrollBar = _view.HScrollBar;
@@ -176,13 +176,13 @@ namespace MonCtrlLib
                             break;
 
                         default:
-                            this._logger.Error(ResourceHelper.GetString("UnknownFileFormat") ?? string.Empty);
+                            this._logger.Error(GetLangString("UnknownFileFormat") ?? string.Empty);
 
                             this._messageWindowService.ShowDialog(
                                 DialogType.Error,
                                 new DialogConfiguration(
-                                    (string)ResourceHelper.GetResource("UnknownFileFormat"),
-                                    (string)ResourceHelper.GetResource("ErrorTitle"),
+                                    GetLangString("UnknownFileFormat"),
+                                    GetLangString("ErrorTitle"),
                                     new Guid("00000000-0000-0000-0000-000000000000"),
                                     MessageBoxButton.OK));
                             break;

@@ -31,12 +31,12 @@ namespace MonCtrlLib
             catch (ThreadAbortException)
             {
                 //beenden
-                _logger.Log("Exception on FileAddingThread due to Thread Abort Exception. Exiting loop");
+                _logger.Error("Exception on FileAddingThread due to Thread Abort Exception. Exiting loop");
                 return;
             }
             catch (Exception ex)
             {
-                _logger.Log("Exception from  worker thread.Retyring to add folder. Exception: " + ex.Message);
+                _logger.Error("Exception from  worker thread.Retyring to add folder. Exception: " + ex.Message);
                 // Stores the exception so LoadFile can report it through InvalidFileException.
                 _model.OnInvalidFile(ex);
             }
@@ -56,17 +56,17 @@ namespace MonCtrlLib
         {
             _model.Read(fileName);
 
-            no3GhuCBQS().IsBusy = true;
-            no3GhuCBQS().StatusText = Application.Current.TryFindResource("LoadingFileStatus") as string;
+            GetProgressWindow().IsBusy = true;
+            GetProgressWindow().StatusText = Application.Current.TryFindResource("LoadingFileStatus") as string;
             // The checks below read InvalidFileException and FileVersion right after starting the
             // worker, so they depend on what Read and the worker have set by this point.
-            no3GhuCBQS().StartWorker(new ThreadStart(FileAddingThread));
+            GetProgressWindow().StartWorker(new ThreadStart(FileAddingThread));
 
             if (_model.ReadingException == null)
             {
                 if (_model.FileVersion == 1)
                 {
-                    _logger.Log(Application.Current.TryFindResource("FileWarningCaption") as string ?? "");
+                    _logger.Error(Application.Current.TryFindResource("FileWarningCaption") as string ?? "");
 
                     _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                         (string)Application.Current.FindResource("FileWarningCaption"),
@@ -76,7 +76,7 @@ namespace MonCtrlLib
             }
             else if ((string)_model.ReadingException.Data[1] == "Critical")
             {
-                _logger.Log((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
+                _logger.Error((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
 
                 _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(
                     _model.ReadingException.Message,
@@ -93,7 +93,7 @@ namespace MonCtrlLib
             }
             else
             {
-                _logger.Log((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
+                _logger.Error((string)_model.ReadingException.Data[0] + " - " + _model.ReadingException.Message);
 
                 _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(
                     _model.ReadingException.Message,
@@ -103,7 +103,7 @@ namespace MonCtrlLib
 
             // While the worker is still processing, the legend is not built and the caller
             // receives false.
-            if (no3GhuCBQS().IsProcessing)
+            if (GetProgressWindow().IsProcessing)
                 return false;
 
             InitLegend(false);
@@ -128,7 +128,7 @@ namespace MonCtrlLib
             if (_view == null)
                return;
 
-            _model.BufferPosition = 0;
+            _model.DisplayBufferFillIndex = 0;
 
             //clear the buffer
             for (i = 0; i <= _model.DisplayBuffer.GetUpperBound(0); i++)
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             if (_view.DataRequests.Count > 0)
                 lastIndex = _model.SampleCount - 1 - _view.DataRequests.Count;
             else
-                lastIndex = h30ht2fqjf() - 1;
+                lastIndex = GetMeasurementIndex() - 1;
 
             // A single sample, or none, leaves the buffer fully marked as empty with
             // BufferPosition 0.
@@ -155,16 +155,16 @@ namespace MonCtrlLib
 
             // The window ends at lastIndex and covers at most DisplayLength samples, clamped at
             // the start of the data.
-            firstIndex = lastIndex - _model.DisplayLength + 1;
+            firstIndex = lastIndex - _model.DisplayBufferLen + 1;
             if (firstIndex < 0)
                 firstIndex = 0;
 
             //fill buffer with data
             M52hQJXQbU(firstIndex, lastIndex, signal);
 
-            _model.BufferPosition = lastIndex - firstIndex;
-            if (_model.BufferPosition >= _model.DisplayLength)
-                _model.BufferPosition = 0;
+            _model.DisplayBufferFillIndex = lastIndex - firstIndex;
+            if (_model.DisplayBufferFillIndex >= _model.DisplayBufferLen)
+                _model.DisplayBufferFillIndex = 0;
 
             _model.ValidLength = lastIndex - firstIndex + 1;
 
@@ -194,7 +194,7 @@ namespace MonCtrlLib
                 // signals, the second arithmetic signal (n = 1) goes to row 4.
                 var index = _model.Signals.Count + n;
 
-                for (i = 0; i < _model.DisplayLength; i++)
+                for (i = 0; i < _model.DisplayBufferLen; i++)
                 {
                     // set output to 9.87654321e+009 if the requested data is not available
                     if (_model.DisplayBuffer[channel1, i] == 9.87654321e+009 ||
