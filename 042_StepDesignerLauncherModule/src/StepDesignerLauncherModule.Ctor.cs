@@ -32,8 +32,8 @@ namespace StepDesignerLauncherModule
 			container.RegisterType<IStepDesignerModule, StepDesignerModule>(new ContainerControlledLifetimeManager());
 			stepDesignerLauncher = new StepDesignerLauncher(container.Resolve<IStepDesignerModule>());
 			container.RegisterInstance(stepDesignerLauncher);
-			launchCommand = new DelegateCommand<object>(OnLaunch);
-			// Without a licence the entry stays inactive.
+			// Without a step designer licence the entry stays disabled and inactive.
+			launchCommand = new DelegateCommand<object>(OnLaunch, o => IsLicensed(this.licenseProvider));
 			SetCommandActive(launchCommand, IsLicensed(licenseProvider));
 			languageService.LanguageChanging += OnLanguageChanging;
 			menuItem = menuBar;
