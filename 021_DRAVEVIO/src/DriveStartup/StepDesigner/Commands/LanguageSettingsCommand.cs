@@ -26,6 +26,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 			this.driveLanguageService = driveLanguageService;
 			this.eventAggregator = eventAggregator;
 		}
+
 		#region Fields
 		private readonly Lazy<IUIService> userInterfaceService;
 

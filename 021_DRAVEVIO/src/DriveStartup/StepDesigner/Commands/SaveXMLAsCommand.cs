@@ -36,6 +36,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 			this.wizardStepsLoader = wizardStepsLoader;
 			this.wziardStepsPersister = wziardStepsPersister;
 		}
+
 		#region Begin Fields
 
 		private readonly IFileSystem fileSystem;

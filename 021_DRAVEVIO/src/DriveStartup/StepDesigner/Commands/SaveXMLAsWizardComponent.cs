@@ -34,6 +34,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
             _saveStepDefinitionValidationStrategy = saveStepDefinitionValidationStrategy;
             _wizardConfigurationProvider = wizardConfigurationProvider;
         }
+
         readonly private ICustomWizardConverter _customWizardConverter;
         private readonly IFileSystem _fileSystem;
         readonly private INavigationService _navigationService;

@@ -36,6 +36,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
             CanExecute = !string.IsNullOrEmpty(_designerProjectManager.CurrentFile);
             _designerProjectManager.PropertyChanged += IsAnyProjectIsOpened;
         }
+
         private readonly IDesignerProjectManager _designerProjectManager;
         private readonly IStepDefinitionSchemaValidator _stepDefinitionSchemaValidator;
         private readonly ServiceFactory<IUIService> _uiService;

@@ -8,10 +8,11 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Services
   /// </summary>
   public class ConfigurationMock : ConfigurationBase
   {
-      public ConfigurationMock(IConfigurationItemFactory itemFactory, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
-        : base(itemFactory, loggerManager)
-      {
-      }
+    public ConfigurationMock(IConfigurationItemFactory itemFactory, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+      : base(itemFactory, loggerManager)
+    {
+    }
+
     #region Methods
 
     /// <inheritdoc />
