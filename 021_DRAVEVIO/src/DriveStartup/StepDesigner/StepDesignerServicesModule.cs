@@ -363,7 +363,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
 
             // Entries are keyed by the string itself, and the last-recently-used policy decides
             // the order.
-            builder.Register(c => new RecentlyUsedService<string>(f => f, new RecentlyUsedService.LastRecentlyUsedPolicy(), c.Resolve<IDSLoggerManager>()))
+            builder.Register(c => new RecentlyUsedService<string>(f => f, new WizardEngine.RecentlyUsedService.LastRecentlyUsedPolicy(), c.Resolve<IDSLoggerManager>()))
                 .As<IRecentlyUsedService<string>>()
                 .SingleInstance();
 
@@ -450,8 +450,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             builder.RegisterType<ParameterFactory>().As<IParameterFactory>().SingleInstance();
 
             // Registers the enum value directly. Every consumer of DriveStartupMode in this
-            // container gets Anonymous.
-            builder.Register(x=>DriveStartupMode.Anonymous);
+            // container gets Undefined (no mode).
+            builder.Register(x=>DriveStartupMode.Undefined);
 
             builder.RegisterType<XmlIoManager>().As<IXmlIoManager>().SingleInstance();
 

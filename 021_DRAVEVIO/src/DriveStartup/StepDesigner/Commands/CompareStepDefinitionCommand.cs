@@ -4,7 +4,6 @@ using DRAVEVIO.DriveStartup.StepDesigner.Properties;
 using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
-using Core.Logging;
 using Microsoft.Practices.Prism.Modularity;
 using System;
 using System.ComponentModel;
@@ -103,7 +102,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     private void ShowMessage()
     {
-      UIService.ShowError(Resources.NO_COMPARE_BINARIES_FOUND);
+      UIService.ShowError(Properties.Resources.NO_COMPARE_BINARIES_FOUND);
     }
 
     #endregion private methods

@@ -23,6 +23,18 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     public class SaveXMLAsWizardComponent : Command
     {
+        public SaveXMLAsWizardComponent(ICustomWizardConverter customWizardConverter, IFileSystem fileSystem, INavigationService navigationService, ServiceFactory<IUIService> uiService,
+            ISaveStepDefinitionValidationStrategy saveStepDefinitionValidationStrategy, IWizardConfigurationProvider wizardConfigurationProvider, IDSLoggerManager loggerManager)
+            : base(StepDesignerCommands.SaveXMLAsWizardComponent, loggerManager)
+        {
+            _customWizardConverter = customWizardConverter;
+            _fileSystem = fileSystem;
+            _navigationService = navigationService;
+            _uiService = uiService;
+            _saveStepDefinitionValidationStrategy = saveStepDefinitionValidationStrategy;
+            _wizardConfigurationProvider = wizardConfigurationProvider;
+        }
+
         readonly private ICustomWizardConverter _customWizardConverter;
         private readonly IFileSystem _fileSystem;
         readonly private INavigationService _navigationService;
@@ -30,7 +42,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
         readonly private ISaveStepDefinitionValidationStrategy _saveStepDefinitionValidationStrategy;
         readonly private IWizardConfigurationProvider _wizardConfigurationProvider;
 
-        public XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
+        public Controls.XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
 
         public override void Execute(object parameter)
         {

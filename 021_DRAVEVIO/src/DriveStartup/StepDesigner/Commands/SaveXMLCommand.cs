@@ -1,4 +1,4 @@
-using DRAVEVIO.DriveStartup.BusinessUtils.Messages;
+using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.Commands;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.StepDesigner.Controls;
@@ -21,6 +21,22 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     public class SaveXMLCommand : Command
     {
+        public SaveXMLCommand(IDesignerProjectManager designerProjectManager, IStepDefinitionSchemaValidator stepDefinitionSchemaValidator, ServiceFactory<IUIService> uiService,
+            ISaveStepDefinitionValidationStrategy saveStepDefinitionValidationStrategy, IVersioning versioning, IWizardStepsLoader wizardStepsLoader, IWziardStepsPersister wziardStepsPersister, IDSLoggerManager loggerManager)
+            : base(StepDesignerCommands.SaveXMLCommand, loggerManager)
+        {
+            _designerProjectManager = designerProjectManager;
+            _stepDefinitionSchemaValidator = stepDefinitionSchemaValidator;
+            _uiService = uiService;
+            _saveStepDefinitionValidationStrategy = saveStepDefinitionValidationStrategy;
+            _versioning = versioning;
+            _wizardStepsLoader = wizardStepsLoader;
+            _wziardStepsPersister = wziardStepsPersister;
+            // Enabled while a file is open (see IsAnyProjectIsOpened); Dispose detaches the handler.
+            CanExecute = !string.IsNullOrEmpty(_designerProjectManager.CurrentFile);
+            _designerProjectManager.PropertyChanged += IsAnyProjectIsOpened;
+        }
+
         private readonly IDesignerProjectManager _designerProjectManager;
         private readonly IStepDefinitionSchemaValidator _stepDefinitionSchemaValidator;
         private readonly ServiceFactory<IUIService> _uiService;
@@ -29,7 +45,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
         private readonly IWizardStepsLoader _wizardStepsLoader;
         private readonly IWziardStepsPersister _wziardStepsPersister;
 
-        public XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
+        public Controls.XmlFileEditorControl.IXmlFileEditorView Editor { get; set; }
 
         public override void Execute(object parameter)
         {
@@ -56,7 +72,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
                     return;
 
                 // Status is always forced to Release, whatever the loaded content said.
-                string stringStr = _wziardStepsPersister.PersistToString(wizardSteps, new DefinitionConfig() { Status = StepDefinitionStatus.Release, Version = version });
+                string stringStr = _wziardStepsPersister.PersistToString(wizardSteps, new DefinitionConfig() { Status = DefinitionConfig.ReleaseMode, Version = version });
 
                 // The editor shows the regenerated text, and that text, not the user's original
                 // input, is what gets stored.
