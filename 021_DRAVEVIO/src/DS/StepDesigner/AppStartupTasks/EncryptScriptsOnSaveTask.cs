@@ -8,6 +8,9 @@ using Core.Lib.Extensions;
 
 namespace DRAVEVIO.DS.StepDesigner.AppStartupTasks
 {
+    // 011 holds a root namespace "Resources" (its hidden-string lookup); this file means its own texts.
+    using Resources = DRAVEVIO.DriveStartup.StepDesigner.Properties.Resources;
+
     /// <summary>
     /// Not an IStartupTask itself; HookUpEncryptFileTask creates one instance per subscription and
     /// routes each project save to Execute.
