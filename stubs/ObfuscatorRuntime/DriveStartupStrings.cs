@@ -47,3 +47,12 @@ namespace nameddecrypt
         public static string Get(int id) => string.Empty;
     }
 }
+
+// The protector's string lookup of the start-up wizard's launcher module (029): no text.
+namespace xk1WctK3HMhsbjcVhZ
+{
+    public static class xhXDFQlu3sju6LyqWN
+    {
+        public static string A5FPnPbaF(int id) => string.Empty;
+    }
+}
