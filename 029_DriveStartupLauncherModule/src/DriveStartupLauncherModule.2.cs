@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DRAVEVIO.DS.DriveStartup.Core.Api;
 using Core.Lib.BaseClass;
+using Core.Lib.Interface;
 using Core.Lib.Localization;
 using Core.Lib.Events;
 using Core.Services;
@@ -11,6 +12,10 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Modularity;
 using DRAVEVIO.DS.DriveStartup.Core.Constants;
 using System.Reflection;
+using DRAVEVIO.DriveStartup;
+using log4net;
+using Unity;
+using Unity.Lifetime;
 
 namespace DriveStartupLauncherModule
 {
@@ -20,6 +25,33 @@ namespace DriveStartupLauncherModule
     [ModuleDependency(nameof(ModuleNames.OpcServerModule))]
     public partial class DriveStartupLauncherModule : ModuleBase, IDisposable
     {
+        private readonly ILog _logger = LogManager.GetLogger(typeof(DriveStartupLauncherModule));
+        private readonly ILicenseProvider _licenseProvider;
+        private LocalizationProvider _languageProvider;
+        private IDriveStartupLauncher _driveStartupLauncher;
+        private DelegateCommand<object> _launchCommand;
+        private string _menuItem;
+
+        /// <summary>
+        /// The launcher is made over the wizard's module (one per shell) and handed to the shell's
+        /// container, where the step designer takes it; the Tools menu gets the launch entry.
+        /// </summary>
+        public DriveStartupLauncherModule(IUnityContainer container, IMenuBar menuBar, ILicenseProvider licenseProvider, LocalizationProvider languageProvider)
+            : base(container, "DriveStartupLauncherModule")
+        {
+            _licenseProvider = licenseProvider;
+            _languageProvider = languageProvider;
+            _languageProvider.LanguageChanging += LanguageProvider_LanguageChanged;
+
+            container.RegisterType<IDriveStartupModule, DriveStartupModule>(new ContainerControlledLifetimeManager());
+            _driveStartupLauncher = container.Resolve<DriveStartupLauncher>();
+            container.RegisterInstance<IDriveStartupLauncher>(_driveStartupLauncher);
+
+            _launchCommand = new DelegateCommand<object>(AddDriveStartupToMenu) { IsActive = true };
+            _menuItem = "/Localization/" + ModuleName + "/LaunchDriveStartup";
+            menuBar?.Add(ModuleName, _menuItem, _launchCommand, null, MenubarCategory.Tools, null);
+        }
+
         /// <summary>
         /// The module keeps no state to restore between sessions.
         /// </summary>
@@ -78,9 +110,9 @@ namespace DriveStartupLauncherModule
                 return;
             }
 
-            // Only the first archive or snapshot on the command line is launched; any further
-            // matching files are ignored, and with none the tool is not started at start-up.
-            var fileToOpen = GlobalInfo.Args?.FilesToOpen?.FirstOrDefault(x => x.AssociatedFile == AssociatedFiles.ParametersArchive || x.AssociatedFile == AssociatedFiles.ParametersSnapshot);
+            // Only the first start-up project (.pddz, or the older .pdd) on the command line is
+            // launched; any further matching files are ignored, and with none the tool is not started at start-up.
+            var fileToOpen = GlobalInfo.Args?.FilesToOpen?.FirstOrDefault(x => x.AssociatedFile == AssociatedFiles.DriveStartupProjectFile || x.AssociatedFile == AssociatedFiles.OldDriveStartupProjectFile);
             if (fileToOpen is null)
             {
                 return;
