@@ -5,5 +5,8 @@ namespace ResourceAccess
     public static class StringTable
     {
         public static string ol99ukmDA(int id) => string.Empty;
+
+        // The same table read by the start-up wizard's step-info command (012).
+        public static object Get(int id) => string.Empty;
     }
 }
