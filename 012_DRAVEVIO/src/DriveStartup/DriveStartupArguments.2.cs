@@ -13,6 +13,25 @@ namespace DRAVEVIO.DriveStartup
     /// </summary>
     public partial class DriveStartupArguments : Arguments
     {
+        // Argument names (given as "-name value"; a first value without a name is the project file)
+        // and the two user modes.
+        private const string NEW_PROJECT_PATH = "newProject";
+        private const string PACKAGE = "package";
+        private const string PROJECT_FILE = "project";
+        private const string PROJECT_STEP_TO_OPEN = "step";
+        private const string STEP_DEFINITION_FILE_VALIDATION = "stepDefinitionValidation";
+        private const string USERMODE = "mode";
+        private const string COMMISSIONING = "Commissioning";
+        private const string PRODUCTION = "Production";
+
+        /// <summary>
+        /// Parses the start arguments; an unknown mode counts as commissioning (see UserMode).
+        /// </summary>
+        public DriveStartupArguments(string[] args)
+            : base(args, PROJECT_FILE)
+        {
+        }
+
         /// <summary>
         /// Gets a value indicating whether this instance is new project path specified.
         /// </summary>

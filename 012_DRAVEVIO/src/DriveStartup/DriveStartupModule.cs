@@ -359,7 +359,7 @@ namespace DRAVEVIO.DriveStartup
             SplashScreen.VisualProperties START_SCREEN_SETTINGS = new SplashScreen.VisualProperties();
 
             START_SCREEN_SETTINGS.SubTitle = string.Empty;
-            START_SCREEN_SETTINGS.BackGroundImage = Resources.Splash;
+            START_SCREEN_SETTINGS.BackGroundImage = Properties.Resources.Splash;
 
             SplashScreen.ShowSplashScreen(START_SCREEN_SETTINGS);
         }
@@ -369,7 +369,7 @@ namespace DRAVEVIO.DriveStartup
             IRecentlyUsedService<ProjectInfo> recentlyUsedInfo = null;
             // The container may already be disposed, and the service may not be registered; in
             // either case nothing is saved.
-            if (_container != null && _container.TryResolve(ref recentlyUsedInfo))
+            if (_container != null && _container.TryResolve(out recentlyUsedInfo))
             {
                 recentlyUsedInfo.Save();
             }

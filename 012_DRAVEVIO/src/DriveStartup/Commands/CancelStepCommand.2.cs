@@ -1,11 +1,20 @@
 namespace DRAVEVIO.DriveStartup.Commands
 {
     using WizardEngine;
+    using DRAVEVIO.DriveStartup.Utils;
     /// <summary>
     /// Represents a command to cancel the current step.
     /// </summary>
     public class CancelStepCommand : Command
     {       
+        private readonly Workspace m_workspace;
+
+        public CancelStepCommand(Workspace workspace, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.Cancel, loggerManager)
+        {
+            m_workspace = workspace;
+        }
+
 
         /// <summary>
         /// Executes the command parameter. Cancels the current step of the workspace navigator.

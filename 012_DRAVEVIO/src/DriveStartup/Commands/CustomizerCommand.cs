@@ -13,6 +13,16 @@ namespace DRAVEVIO.DriveStartup.Commands
 {
 	public class CustomizerCommand : Command
 	{
+		public CustomizerCommand(IFileService fileService, DRAVEVIO.WizardEngine.Api.Reporting.IReportTemplateMerger reportTemplateMerger,
+			Lazy<IUIService> uiService, Workspace workspace, IDSLoggerManager loggerManager)
+			: base(DriveStartupCommands.ReportCustomizer, loggerManager)
+		{
+			_fileService = fileService;
+			_reportTemplateMerger = reportTemplateMerger;
+			_uiService = uiService;
+			_workspace = workspace;
+		}
+
 		private readonly IFileService _fileService;
 		private readonly DRAVEVIO.WizardEngine.Api.Reporting.IReportTemplateMerger _reportTemplateMerger;
 		private readonly Lazy<IUIService> _uiService;

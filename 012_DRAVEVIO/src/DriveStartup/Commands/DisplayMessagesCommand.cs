@@ -14,6 +14,14 @@ namespace DRAVEVIO.DriveStartup.Commands
 	/// </summary>
 	public class DisplayMessagesCommand : Command
 	{
+		private readonly IViewManager View;
+
+		public DisplayMessagesCommand(IViewManager viewManager, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+			: base(DriveStartupCommands.DisplayMessages, loggerManager)
+		{
+			View = viewManager;
+		}
+
 		/// <summary>
 		/// The messages are set via BeginInvokeOnGui, so Execute returns before the dialog shows
 		/// them.

@@ -33,6 +33,23 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class DownloadAllParametersCommand : Command
     {
+        public DownloadAllParametersCommand(IConfigurationDownloaderService configurationDownloaderService, IConfigurationManager configurationManager,
+            IWizardMessageLogger wizardMessageLogger, IParametersDescriptionProviderFactory parametersDescriptionProviderFactory,
+            IProjectFileLoader projectFileLoader, IComponentScopeManager<IWizardStep> componentScopeManager, IViewManager viewManager,
+            Workspace workManager, IEventAggregator eventAggregator, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.DownloadAllParameters, loggerManager)
+        {
+            m_configurationDownloaderService = configurationDownloaderService;
+            _configurationManager = configurationManager;
+            m_wizardMessageLogger = wizardMessageLogger;
+            _parametersDescriptionProviderFactory = parametersDescriptionProviderFactory;
+            _projectFileLoader = projectFileLoader;
+            _componentScopeManager = componentScopeManager;
+            m_viewManager = viewManager;
+            _workManager = workManager;
+            Initialize(eventAggregator);
+        }
+
         public override void Execute(object parameter)
         {            
             // The download runs only once the user agrees. Cancelling returns before the timer,

@@ -22,6 +22,17 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class GetDsSupportFileCommand : Command
     {
+        public GetDsSupportFileCommand(IFileSystem fileSystem, ServiceFactory<IProjectManagementService> projectManagementService, IUIService uiService,
+            IZipFileService zipFileService, IShell shell, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.ReportBug, loggerManager)
+        {
+            _fileSystem = fileSystem;
+            _projectManagementService = projectManagementService;
+            _uiService = uiService;
+            _zipFileService = zipFileService;
+            _shell = shell;
+        }
+
         private readonly IFileSystem _fileSystem;
         protected internal static readonly ImageFormat screenshotImageFormat = ImageFormat.Png;
         protected internal const string screenshotFileExtenstionWithDot = ".png";

@@ -11,11 +11,20 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
 using System;
+using ResourceAccess;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
     public class ShowMessageCommand : Command
     {
+        private readonly IUIService UIService;
+
+        public ShowMessageCommand(IUIService uiService, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.ShowMessage, loggerManager)
+        {
+            UIService = uiService;
+        }
+
         public override void Execute(object parameter)
         {
             string message = parameter as string;
@@ -33,6 +42,14 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class ShowStepInfoCommand : Command
     {
+        private readonly INavigationService NavigationService;
+
+        public ShowStepInfoCommand(INavigationService navigationService, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.ShowStepInfo, loggerManager)
+        {
+            NavigationService = navigationService;
+        }
+
         public override void Execute(object parameter)
         {
             IWizardStep currentStep = ((INavigationService)NavigationService).CurrentStep;

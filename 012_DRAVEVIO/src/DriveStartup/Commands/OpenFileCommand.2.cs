@@ -13,6 +13,11 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// <seealso cref="DRAVEVIO.DriveStartup.Commands.Command" />
     public class OpenFileCommand : Command
     {
+        public OpenFileCommand(DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.OpenFile, loggerManager)
+        {
+        }
+
         /// <summary>
         /// Executes the specified parameter.
         /// </summary>

@@ -8,6 +8,14 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public partial class OpenManualCommand : Command
     {
+        private readonly DRAVEVIO.DriveStartup.WizardEngine.IHelpService m_manualViewer;
+
+        public OpenManualCommand(DRAVEVIO.DriveStartup.WizardEngine.IHelpService manualViewer, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.OpenManual, loggerManager)
+        {
+            m_manualViewer = manualViewer;
+        }
+
         /// <inheritdoc/>
         public override void Execute(object parameter)
         {

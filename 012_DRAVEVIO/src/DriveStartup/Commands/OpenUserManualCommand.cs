@@ -12,6 +12,17 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public partial class OpenUserManualCommand : Command
     {
+        private readonly DRAVEVIO.DriveStartup.WizardEngine.IHelpService m_manualViewer;
+        private readonly IApplicationConfigurationProvider m_applicationConfiguration;
+
+        public OpenUserManualCommand(DRAVEVIO.DriveStartup.WizardEngine.IHelpService manualViewer, IApplicationConfigurationProvider applicationConfiguration,
+            IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.OpenUserManual, loggerManager)
+        {
+            m_manualViewer = manualViewer;
+            m_applicationConfiguration = applicationConfiguration;
+        }
+
         /// <inheritdoc/>
         public override void Execute(object parameter)
         {

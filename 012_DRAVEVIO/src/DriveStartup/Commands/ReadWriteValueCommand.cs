@@ -12,6 +12,14 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class ReadWriteValueCommand : Command
     {
+        private readonly IWizardContext Container;
+
+        public ReadWriteValueCommand(IWizardContext context, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.ReadWriteValue, loggerManager)
+        {
+            Container = context;
+        }
+
         /// <inheritdoc />
         /// <summary>
         /// define what is to execute

@@ -10,6 +10,14 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class ResetStepCommand : Command
     {
+        private readonly Workspace Workspace;
+
+        public ResetStepCommand(Workspace workspace, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.Reset, loggerManager)
+        {
+            Workspace = workspace;
+        }
+
         /// <summary>
         /// Command Execution 
         /// </summary>

@@ -1,3 +1,4 @@
+using Language = DRAVEVIO.DriveStartup.Resources.Language;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Exports;
@@ -12,6 +13,16 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public partial class ResxToWordCommand : Command
     {
+        private readonly IResxToWordExporter m_resxToWordExporter;
+        private readonly IUIService UI;
+
+        public ResxToWordCommand(IResxToWordExporter resxToWordExporter, IUIService uiService, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.ResxToWord, loggerManager)
+        {
+            m_resxToWordExporter = resxToWordExporter;
+            UI = uiService;
+        }
+
         /// <inheritdoc />
         /// <summary>
         /// define what is to execute

@@ -21,6 +21,19 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class SaveSetStepCommand : Command
     {
+        public SaveSetStepCommand(IEventAggregator eventAggregator, SaveStepCommandHelper saveStepCommandHelper, IProjectFileLoader projectFileLoader,
+            IComponentScopeManager<IWizardStep> componentScopeManager, IWizardStepLinkedStepManager stepLinkManager, Workspace workspace,
+            DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.SaveSetStep, loggerManager)
+        {
+            this.eventAggregator = eventAggregator;
+            this.saveStepCommandHelper = saveStepCommandHelper;
+            this.projectFileLoader = projectFileLoader;
+            this.componentScopeManager = componentScopeManager;
+            this.stepLinkManager = stepLinkManager;
+            this.workspace = workspace;
+        }
+
         #region Fields
 
         /// <summary>

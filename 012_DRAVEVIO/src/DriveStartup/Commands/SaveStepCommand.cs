@@ -22,6 +22,19 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class SaveStepCommand : Command
     {
+        public SaveStepCommand(IEventAggregator eventAggregator, SaveStepCommandHelper saveStepCommandHelper, IProjectFileLoader projectFileLoader,
+            IComponentScopeManager<IWizardStep> componentScopeManager, IWizardStepLinkedStepManager wizardStepLinkedStepManager, Workspace workspace,
+            IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.Save, loggerManager)
+        {
+            m_eventAggregator = eventAggregator;
+            m_saveStepCommandHelper = saveStepCommandHelper;
+            m_projectFileLoader = projectFileLoader;
+            m_componentScopeManager = componentScopeManager;
+            m_wizardStepLinkedStepManager = wizardStepLinkedStepManager;
+            m_workspace = workspace;
+        }
+
         private readonly IEventAggregator m_eventAggregator;
         private readonly SaveStepCommandHelper m_saveStepCommandHelper;
         private readonly IProjectFileLoader m_projectFileLoader;

@@ -13,6 +13,16 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class WordToResxCommand : Command
     {
+        private readonly IResxToWordExporter _resxExporter;
+        private readonly IUIService m_uiService;
+
+        public WordToResxCommand(IResxToWordExporter resxExporter, IUIService uiService, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.WordToResx, loggerManager)
+        {
+            _resxExporter = resxExporter;
+            m_uiService = uiService;
+        }
+
         /// <summary>
         /// Executes custom command.
         /// </summary>

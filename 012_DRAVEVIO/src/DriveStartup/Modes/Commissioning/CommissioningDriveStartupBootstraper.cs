@@ -6,6 +6,11 @@ namespace DRAVEVIO.DriveStartup.Modes.Commissioning
 {
 	public class CommissioningDriveStartupBootstraper : BootstraperUpdater
     {
+        public CommissioningDriveStartupBootstraper(IContainer container)
+            : base(container)
+        {
+        }
+
         protected override void ConfigureCustomServices(ContainerBuilder builder)
         {
 			base.ConfigureCustomServices(builder);

@@ -1,5 +1,11 @@
 using DRAVEVIO.DriveStartup.Commands;
+using DRAVEVIO.DriveStartup.Controls;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Services.Api.Drive;
+using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.Events;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace DRAVEVIO.DriveStartup.Modes.Commissioning
 {
@@ -13,6 +19,31 @@ namespace DRAVEVIO.DriveStartup.Modes.Commissioning
 
         private readonly IRecentlyUsedService<ProjectInfo> recentlyUsedService;
         private System.ComponentModel.IContainer components;
+
+        /// <summary>
+        /// The title follows the loaded project, and the recent-projects menu is rebuilt each time
+        /// a project is loaded.
+        /// </summary>
+        public CommissioningDriveStartupShell(IRecentlyUsedService<ProjectInfo> recentlyUsedService, IWizardContext context,
+            IDriveConnectivityService iDriveConnectivityService,
+            IEventAggregator eventAggregator,
+            IConfigpkgLanguageService configpkgLanguageService,
+            ConfigpkgWorkingLanguageChangedEvent configpkgLanguageChangedEvent,
+            ConfigpkgLanguageSourceChangedEvent configpkgLanguageSourceChangedEvent,
+            ApplicationLanguageChangedEvent applicationLanguageChangedEvent,
+            IDSLoggerManager loggerManager,
+            DriveStatusIndicator driveStatusIndicator)
+            : base(context, iDriveConnectivityService, eventAggregator, configpkgLanguageService, configpkgLanguageChangedEvent,
+                  configpkgLanguageSourceChangedEvent, applicationLanguageChangedEvent, loggerManager, driveStatusIndicator)
+        {
+            this.context = context;
+            this.recentlyUsedService = recentlyUsedService;
+            InitializeComponent();
+
+            eventAggregator.GetEvent<ProjectLoadedEvent>().Subscribe(LoadProject, ThreadOption.UIThread);
+            eventAggregator.GetEvent<ProjectLoadedEvent>().Subscribe(OnProjectLoadedEvent, ThreadOption.UIThread);
+            eventAggregator.GetEvent<ProjectUnloadedEvent>().Subscribe(OnProjectUnLoadedEvent, ThreadOption.UIThread);
+        }
 
         private void LoadProject(ProjectInfo projectInfo)
         {

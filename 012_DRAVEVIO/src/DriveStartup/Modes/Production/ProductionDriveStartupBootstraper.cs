@@ -9,6 +9,11 @@ namespace DRAVEVIO.DriveStartup.Modes.Production
 {
 	class ProductionDriveStartupBootstraper : BootstraperUpdater
 	{
+		public ProductionDriveStartupBootstraper(IContainer container)
+			: base(container)
+		{
+		}
+
 		protected override void ConfigureCustomServices(ContainerBuilder builder)
 		{
 			base.ConfigureCustomServices(builder);

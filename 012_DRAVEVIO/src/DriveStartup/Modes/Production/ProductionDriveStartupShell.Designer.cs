@@ -1,7 +1,14 @@
 using System.Linq;
 using System.Windows.Forms;
 using Core.Lib.Extensions;
+using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Services.Api.Drive;
+using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.WizardEngine.Api.Events;
+using Microsoft.Practices.Prism.PubSubEvents;
 using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
 
 namespace DRAVEVIO.DriveStartup.Modes.Production
@@ -9,6 +16,23 @@ namespace DRAVEVIO.DriveStartup.Modes.Production
     public class ProductionDriveStartupShell : DriveStartupShellBase
     {
         private System.ComponentModel.IContainer components = null;
+
+        public ProductionDriveStartupShell(IWizardContext context,
+            IDriveConnectivityService iDriveConnectivityService,
+            IEventAggregator eventAggregator,
+            IConfigpkgLanguageService configpkgLanguageService,
+            ConfigpkgWorkingLanguageChangedEvent configpkgLanguageChangedEvent,
+            ConfigpkgLanguageSourceChangedEvent configpkgLanguageSourceChangedEvent,
+            ApplicationLanguageChangedEvent applicationLanguageChangedEvent,
+            IDSLoggerManager loggerManager,
+            DriveStatusIndicator driveStatusIndicator)
+            : base(context, iDriveConnectivityService, eventAggregator, configpkgLanguageService, configpkgLanguageChangedEvent,
+                  configpkgLanguageSourceChangedEvent, applicationLanguageChangedEvent, loggerManager, driveStatusIndicator)
+        {
+            InitializeComponent();
+            AddReportToolStripMenuItem();
+            ShowOnlyReportAndAddPramters();
+        }
 
         /// <summary> 
         /// Clean up any resources being used.
