@@ -139,7 +139,7 @@ namespace DRAVEVIO.DriveStartup
 
             builder.RegisterType<PackageManager>().As<IPackageManagementService>()
                 .PropertiesAutowired().SingleInstance();
-            builder.RegisterType<ProjectManager>().As<IProjectManagementService>().SingleInstance()
+            builder.RegisterType<Services.ProjectManagement.ProjectManager>().As<IProjectManagementService>().SingleInstance()
                 .PropertiesAutowired();
             builder.RegisterGeneratedFactory<ServiceFactory<IProjectManagementService>>().SingleInstance();
             // The package list is captured the first time it is resolved and kept as a singleton,
@@ -192,7 +192,7 @@ namespace DRAVEVIO.DriveStartup
             // from the config folder of the executing assembly combined with the file name from
             // resources.
             builder.Register(c => new SoftwareInfoProvider(
-                Path.Combine(FileUtils.GetConfigPath(Assembly.GetExecutingAssembly() ?? Assembly.GetEntryAssembly()), Resources.NameOfHmiSoftwareFile)))
+                Path.Combine(FileUtils.GetConfigPath(Assembly.GetExecutingAssembly() ?? Assembly.GetEntryAssembly()), Properties.Resources.NameOfHmiSoftwareFile)))
                 .As<ISoftwareInfoProvider>().SingleInstance();
             // The repository directory is matched by parameter name and type; it resolves to the
             // "Repo\DDF" folder under the bin path of the executing assembly, falling back to the

@@ -503,6 +503,12 @@ namespace DRAVEVIO.DriveStartup
             MemoryConsumer.Consume(5);
         }
 
+        /// <summary>Debug menu: names the control that has the focus.</summary>
+        private void CheckSelect(object sender, EventArgs e)
+        {
+            MessageBox.Show(this.ActiveControl?.Name ?? string.Empty);
+        }
+
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void HandleControlsCounterClick(object sender, EventArgs e)
         {

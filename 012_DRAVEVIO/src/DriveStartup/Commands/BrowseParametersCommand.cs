@@ -6,11 +6,30 @@ using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Autofac;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
     public partial class BrowseParametersCommand : Command
     {
+        private readonly ILifetimeScope AutofacHost;
+        private readonly IUIService m_uiService;
+        private readonly DeviceConnectedEvent m_deviceConnectedEvent;
+        private readonly DeviceDisconnectedEvent m_deviceDisconnectedEvent;
+        private RichParameterBrowserDialog m_dialog;
+
+        /// <summary>Browsing follows the drive connection: enabled while a drive is connected.</summary>
+        public BrowseParametersCommand(ILifetimeScope autofacHost, IUIService uiService, IEventAggregator eventAggregator, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.BrowseParameters, loggerManager)
+        {
+            AutofacHost = autofacHost;
+            m_uiService = uiService;
+            m_deviceConnectedEvent = eventAggregator.GetEvent<DeviceConnectedEvent>();
+            m_deviceConnectedEvent.Subscribe(OnConnectionStatusChanged, ThreadOption.UIThread);
+            m_deviceDisconnectedEvent = eventAggregator.GetEvent<DeviceDisconnectedEvent>();
+            m_deviceDisconnectedEvent.Subscribe(OnConnectionStatusChanged, ThreadOption.UIThread);
+        }
+
         public RichParameterBrowserDialog Dialog
         {
             get

@@ -1,11 +1,18 @@
 using Microsoft.Practices.Prism.PubSubEvents;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Events;
+using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
     public class CloseProjectCommand : ProjectCommand
     {
+        public CloseProjectCommand(Workspace workspace, IProjectFileLoader projectFileLoader, IEventAggregator eventAggregator, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.CloseProject, workspace, projectFileLoader, loggerManager)
+        {
+            Commands_EventAggregatorLoaded(eventAggregator);
+        }
+
         /// <summary>
         /// The argument selects whether to prompt for saving: null or true prompts first, and false
         /// unloads without asking. Any other non-bool value throws an invalid cast.

@@ -126,7 +126,7 @@ namespace DRAVEVIO.DriveStartup.Commands
 
             // Only a successful validation creates the project without asking; every other result
             // goes through a warning dialog.
-            if (connectionResult == ConnectionValidationResult.Success)
+            if (connectionResult == ConnectionValidationResult.Ok)
             {
                 FinallyCreateNewProject(newProject);
                 return;

@@ -10,7 +10,6 @@ using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
-using DRAVEVIO.DriveStartup.Services.Api.ReportGenerator;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.ViewManager;
 using DRAVEVIO.DriveStartup.WizardEngine;

@@ -7,8 +7,8 @@ namespace DRAVEVIO.DriveStartup.Commands
     using DRAVEVIO.DriveStartup.Services.Api.Device;
     using DRAVEVIO.DriveStartup.Utils;
     using DRAVEVIO.DriveStartup.WizardEngine;
-    using Core.Lib.Interface;
-    using Core.Modules.ParameterBrowser.ViewModel;
+    using global::Core.Lib.Interface;
+    using global::Core.Modules.ParameterBrowser.ViewModel;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Unity;
     using System;

@@ -6,11 +6,31 @@ using DRAVEVIO.DriveStartup.Utils.Processes;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
     public class OpenDailyReportCommand : Command
     {
+        private readonly IFileSystem m_fileSystem;
+        private readonly INavigationService m_navigationService;
+        private readonly IProcessStarterFactory m_processStarterFactory;
+        private readonly IProjectManagementService m_projectManagementService;
+        private readonly IProjectPathProvider m_projectPathProvider;
+        private readonly Workspace m_workspace;
+
+        public OpenDailyReportCommand(IFileSystem fileSystem, INavigationService navigationService, IProcessStarterFactory processStarterFactory,
+            IProjectManagementService projectManagementService, IProjectPathProvider projectPathProvider, Workspace workspace, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.OpenDailyReport, loggerManager)
+        {
+            m_fileSystem = fileSystem;
+            m_navigationService = navigationService;
+            m_processStarterFactory = processStarterFactory;
+            m_projectManagementService = projectManagementService;
+            m_projectPathProvider = projectPathProvider;
+            m_workspace = workspace;
+        }
+
         public override void Execute(object parameter)
         {
             ConfigurationFile confFile = parameter as ConfigurationFile;

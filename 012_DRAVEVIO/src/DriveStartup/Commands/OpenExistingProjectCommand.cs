@@ -232,9 +232,9 @@ namespace DRAVEVIO.DriveStartup.Commands
 
             // Loads straight away only when both the board check and the configuration check
             // succeed. Every other combination goes through the dialog in ValidateConfigValues.
-            if (packageValidation == ConnectionValidationResult.Success)
+            if (packageValidation == ConnectionValidationResult.Ok)
             {
-                if (configOperationResult == ConfigurationValidatorResult.Success)
+                if (configOperationResult == ConfigurationValidatorResult.Ok)
                 {
                     DisplayStatusAndRunWithProgress(fileName, () => LoadFile(fileName));
                     return;

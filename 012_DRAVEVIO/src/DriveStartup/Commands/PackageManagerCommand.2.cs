@@ -1,6 +1,8 @@
 using System;
 using DRAVEVIO.DriveStartup.Controls;
+using DRAVEVIO.DriveStartup.Services.Api;
 using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 
@@ -14,6 +16,18 @@ namespace DRAVEVIO.DriveStartup.Commands
     {
         private IPackageManagementService m_packageManagementService;
         private IProjectManagementService m_projectManagementService;
+        private IUIService m_uiService;
+        private ApplicationLanguageChangedEvent m_applicationLanguageChangedEvent;
+
+        public PackageManagerCommand(IPackageManagementService packageManagementService, IProjectManagementService projectManagementService,
+            IUIService uiService, ApplicationLanguageChangedEvent applicationLanguageChangedEvent, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.PackageManager, loggerManager)
+        {
+            m_packageManagementService = packageManagementService;
+            m_projectManagementService = projectManagementService;
+            m_uiService = uiService;
+            m_applicationLanguageChangedEvent = applicationLanguageChangedEvent;
+        }
 
         /// <summary>
         /// Executes the specified parameter.
@@ -46,7 +60,7 @@ namespace DRAVEVIO.DriveStartup.Commands
 
         private PackageManagerDialog InitializePackageManager()
         {
-            var packageManagementController = new PackageManagerDialog(m_packageManagementService, m_projectManagementService, m_tileManager, m_viewManager, m_loggerManager);
+            var packageManagementController = new PackageManagerDialog(m_packageManagementService, m_uiService, m_applicationLanguageChangedEvent, m_projectManagementService, m_loggerManager);
             // The dialog needs the package extension set before it is shown.
             packageManagementController.PackageFileExtension = DSConstants.PackageFileExtension;
             return packageManagementController;
@@ -63,18 +77,18 @@ namespace DRAVEVIO.DriveStartup.Commands
             base.Dispose(disposing);
             if (disposing)
             {
-                m_tileManager = null;
+                m_uiService = null;
                 if (m_packageManagementService != null)
                 {
                     // The package service is released without Dispose, unlike the project service
                     // below.
                     m_packageManagementService = null;
                 }
-                m_viewManager = null;
+                m_applicationLanguageChangedEvent = null;
                 if (m_projectManagementService != null)
                 {
                     // Only the project management service is disposed here.
-                    m_projectManagementService.Dispose();
+                    (m_projectManagementService as IDisposable)?.Dispose();
                     m_projectManagementService = null;
                 }
             }

@@ -2,6 +2,8 @@ using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using System.Windows.Forms;
+using DRAVEVIO.DriveStartup.WizardEngine.Events;
+using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
@@ -11,6 +13,18 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public abstract class ProjectCommand : Command
     {
+        protected readonly Workspace m_workspace;
+        protected readonly IProjectFileLoader m_projectFileLoader;
+        protected ProjectLoadedEvent m_projectLoadedEvent;
+        protected ProjectUnloadedEvent m_projectUnloadedEvent;
+
+        protected ProjectCommand(string commandId, Workspace workspace, IProjectFileLoader projectFileLoader, IDSLoggerManager loggerManager)
+            : base(commandId, loggerManager)
+        {
+            m_workspace = workspace;
+            m_projectFileLoader = projectFileLoader;
+        }
+
         /// <summary>
         /// Determines whether the project is opened
         /// </summary>

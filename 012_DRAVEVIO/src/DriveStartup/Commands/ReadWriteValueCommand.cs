@@ -12,9 +12,9 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class ReadWriteValueCommand : Command
     {
-        private readonly IWizardContext Container;
+        private readonly ILifetimeScope Container;
 
-        public ReadWriteValueCommand(IWizardContext context, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+        public ReadWriteValueCommand(ILifetimeScope context, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
             : base(DriveStartupCommands.ReadWriteValue, loggerManager)
         {
             Container = context;

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Microsoft.Practices.Prism.PubSubEvents;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Events;
+using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
@@ -11,6 +12,12 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class SaveProjectCommand : ProjectCommand
     {
+        public SaveProjectCommand(Workspace workspace, IProjectFileLoader projectFileLoader, IEventAggregator eventAggregator, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.SaveProject, workspace, projectFileLoader, loggerManager)
+        {
+            SubscribeToProjectEvents(eventAggregator);
+        }
+
         /// <summary>
         /// Created on first use and reused for every later save, so the user's last folder and file
         /// name carry over between saves; released in Dispose.
@@ -58,7 +65,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 text = saveProjectDlg.FileName;
             }
 
-            LikY6BimPL.SaveProjectToFile(text);
+            m_projectFileLoader.SaveProjectToFile(text);
         }
 
         /// <summary>

@@ -10,10 +10,9 @@ namespace DRAVEVIO.DriveStartup.Commands
     using DRAVEVIO.WizardEngine.Steps;
     using System;
     using System.Linq;
-    using DRAVEVIO.WizardEngine.Steps.Events;
     using Microsoft.Practices.Prism.PubSubEvents;
     using System.Windows.Forms;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using DRAVEVIO.DriveStartup.Controls.Views.MessageList;
 
     /// <summary>

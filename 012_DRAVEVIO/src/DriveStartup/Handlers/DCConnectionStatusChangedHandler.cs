@@ -77,6 +77,12 @@ namespace DRAVEVIO.DriveStartup.Handlers
             UpdateCurrentlyRunningStrategyAfterProjectStatusChanged(null);
         }
 
+        /// <summary>No strategy runs until Initialize picks one from the project state.</summary>
+        private void InitializeStrategies()
+        {
+            currentlyRunningStrategy = null;
+        }
+
         /// <summary>
         /// Must run before any event arrives: currentlyRunningStrategy stays null until here, and
         /// the handlers dereference it without a check.

@@ -15,6 +15,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System.Windows.Forms;
 using System.IO;
+using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 
 namespace DRAVEVIO.DriveStartup.Handlers
 {
@@ -24,6 +25,29 @@ namespace DRAVEVIO.DriveStartup.Handlers
     /// </summary>
     public class FirstTimeConnectionStrategyWithProject : ConnectionAndProjectHandlingStrategyBase
     {
+        public FirstTimeConnectionStrategyWithProject(IProjectManagementService projectManagementService,
+            IAbstractConnectionValidatorFactory connectionValidatorFactory, IApplicationConfigurationProvider applicationConfigurationProvider,
+            IConfigurationManager configurationManager, IConfigurationValidator configurationValidator, IWizardContext wizardContext,
+            IDriveConnectivityService driveConnectivityService, IDriveConnector driveConnector, IDriveStartupModeProvider driveStartupModeProvider,
+            IEventAggregator eventAggregator, GoOnlineShowResultDialogFlag goOnlineShowResultDialogFlag,
+            IIncompatibleSwVersionsDialog incompatibleSwVersionsDialog, IDSLoggerManager logger, IUIService uiService)
+            : base(projectManagementService)
+        {
+            m_connectionValidatorFactory = connectionValidatorFactory;
+            m_applicationConfigurationProvider = applicationConfigurationProvider;
+            m_configurationManager = configurationManager;
+            m_configurationValidator = configurationValidator;
+            m_wizardContext = wizardContext;
+            m_driveConnectivityService = driveConnectivityService;
+            m_driveConnector = driveConnector;
+            m_driveStartupModeProvider = driveStartupModeProvider;
+            m_eventAggregator = eventAggregator;
+            m_goOnlineShowResultDialogFlag = goOnlineShowResultDialogFlag;
+            m_incompatibleSwVersionsDialog = incompatibleSwVersionsDialog;
+            m_logger = logger;
+            m_uiService = uiService;
+        }
+
         protected DeviceConnectedEvent m_deviceConnectedEvent;
         protected DeviceDisconnectedEvent m_deviceDisconnectedEvent;
         private readonly IAbstractConnectionValidatorFactory m_connectionValidatorFactory;
@@ -72,22 +96,22 @@ namespace DRAVEVIO.DriveStartup.Handlers
 
             // Board mismatches take priority: configuration results are ignored whenever the
             // connection check fails.
-            if (connectionValidationResult != ConnectionValidationResult.Success)
+            if (connectionValidationResult != ConnectionValidationResult.Ok)
             {
                 HandleConnectionValidationErrors(connectionValidationResult, currentPackage);
                 return;
             }
 
-            if (configurationValidatorResult == ConfigurationValidatorResult.Success)
+            if (configurationValidatorResult == ConfigurationValidatorResult.Ok)
                 return;
 
             // A configuration that needs recovery is reported through the wrong-version dialog,
             // since the connection check has already passed here.
-            if (configurationValidatorResult == ConfigurationValidatorResult.RecoveryRequired)
+            if (configurationValidatorResult == ConfigurationValidatorResult.WrongSw)
                 connectionValidationResult = ConnectionValidationResult.WrongVersionOfBoards;
 
             // Any other non-success configuration result reaches here with
-            // connectionValidationResult still Success, which the switch below rejects with
+            // connectionValidationResult still Ok, which the switch below rejects with
             // ArgumentOutOfRangeException.
             HandleConnectionValidationErrors(connectionValidationResult, currentPackage);
         }
@@ -196,7 +220,7 @@ namespace DRAVEVIO.DriveStartup.Handlers
                     errorHandler = wrongVersionOfBoardsHandler;
                     break;
                 default:
-                    // Success and any other value are not mismatches, so reaching here is an
+                    // Ok and any other value are not mismatches, so reaching here is an
                     // error.
                     throw new System.ArgumentOutOfRangeException("Wrong connection state");
             }

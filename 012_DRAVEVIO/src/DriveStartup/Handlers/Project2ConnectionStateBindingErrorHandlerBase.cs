@@ -18,8 +18,9 @@ namespace DRAVEVIO.DriveStartup.Handlers
         /// The base class never assigns this field, so ShowConnectionError needs it set first.
         /// </summary>
         protected IIncompatibleSwVersionsDialog errorHandlingDialog;
-        public Project2ConnectionStateBindingErrorHandlerBase(IDriveConnectivityService driveConnectivity)
+        public Project2ConnectionStateBindingErrorHandlerBase(IIncompatibleSwVersionsDialog dialog, IDriveConnectivityService driveConnectivity)
         {
+            errorHandlingDialog = dialog;
             m_driveConnector = driveConnectivity;
         }
 

@@ -9,8 +9,8 @@ namespace DRAVEVIO.DriveStartup.Handlers
 {
     public class WrongNumberOfBoardsCaseHandler : Project2ConnectionStateBindingErrorHandlerBase
     {
-        public WrongNumberOfBoardsCaseHandler(IDriveConnectivityService driveConnectivity)
-            : base(driveConnectivity)
+        public WrongNumberOfBoardsCaseHandler(IIncompatibleSwVersionsDialog dialog, IDriveConnectivityService driveConnectivity)
+            : base(dialog, driveConnectivity)
         {
         }
 

@@ -9,8 +9,8 @@ namespace DRAVEVIO.DriveStartup.Handlers
 {
     public class WrongTypeOfBoardsCaseHandler : Project2ConnectionStateBindingErrorHandlerBase
     {
-        public WrongTypeOfBoardsCaseHandler(IDriveConnectivityService driveConnectivity)
-            : base(driveConnectivity)
+        public WrongTypeOfBoardsCaseHandler(IIncompatibleSwVersionsDialog dialog, IDriveConnectivityService driveConnectivity)
+            : base(dialog, driveConnectivity)
         {
         }
 

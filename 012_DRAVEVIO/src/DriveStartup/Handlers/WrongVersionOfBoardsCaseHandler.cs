@@ -9,8 +9,8 @@ namespace DRAVEVIO.DriveStartup.Handlers
 {
     public class WrongVersionOfBoardsCaseHandler : Project2ConnectionStateBindingErrorHandlerBase
     {
-        public WrongVersionOfBoardsCaseHandler(IDriveConnectivityService driveConnectivity)
-            : base(driveConnectivity)
+        public WrongVersionOfBoardsCaseHandler(IIncompatibleSwVersionsDialog dialog, IDriveConnectivityService driveConnectivity)
+            : base(dialog, driveConnectivity)
         {
         }
 

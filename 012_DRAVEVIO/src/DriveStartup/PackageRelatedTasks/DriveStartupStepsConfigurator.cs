@@ -56,13 +56,13 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
                     step.ConfigurationChangedHandler = new MultiDriveConfigurationChangedHandlerStrategy();
                     // Looked up from the container by multiplicity; a missing registration for a
                     // key fails here.
-                    step.StepCompletitionCheckStrategy = this.strategies[PackageMultiplicity.Multi];
+                    step.StepCompletitionCheckStrategy = this.strategies[PackageMultiplicity.MultiDrive];
                 }
                 else
                 {
                     step.ComponentCompletitionCheckStrategy = new SingleDriveComponentCompletitionCheckStrategy();
                     step.ConfigurationChangedHandler = new SingleDriveConfigurationChangedHandlerStrategy();
-                    step.StepCompletitionCheckStrategy = this.strategies[PackageMultiplicity.Single];
+                    step.StepCompletitionCheckStrategy = this.strategies[PackageMultiplicity.SingleDrive];
                 }
             });
         }

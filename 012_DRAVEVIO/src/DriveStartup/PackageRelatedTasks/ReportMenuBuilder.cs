@@ -129,7 +129,7 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
             {
                 // Daily reports are skipped here because AddGeneratedReports lists them
                 // afterwards.
-                if(config != null && config.ReportType != ReportType.DailyReport)
+                if(config != null && config.ReportType != ReportType.Daily)
                 {
                     CreateToolStripMenuItem<CreateReportCommand>(config);
                     numOfReports++;
@@ -168,7 +168,7 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
                 .Distinct(p => p.Version)
                 .Where(p => p.ApplicationConfiguration != null && p.ApplicationConfiguration.Reports != null) 
                 .SelectMany(p => p.ApplicationConfiguration.Reports) 
-                .Where(c => c.ReportType == ReportType.DailyReport);
+                .Where(c => c.ReportType == ReportType.Daily);
         }
 
         /// <summary>

@@ -328,6 +328,16 @@ namespace DRAVEVIO.DriveStartup.Properties
             }
         }
 
+        /// <summary>Logged for each control the wizard context is connected to; {0} the control.</summary>
+        public static string ConnectedWizardContextToControlLogMessage => "Wizard context connected to {0}";
+
+        /// <summary>Joins the lines of a parameter-description export file.</summary>
+        public static string exportFileDelimiter => System.Environment.NewLine;
+
+        public static string NameOfHmiSoftwareFile => ResourceManager.GetString("NameOfHmiSoftwareFile", resourceCulture);
+
+        public static string DCT_PlotDialog_TitleCurves => ResourceManager.GetString("DCT_PlotDialog_TitleCurves", resourceCulture);
+
         public static System.Drawing.Bitmap Splash
         {
             get

@@ -6,6 +6,7 @@ using DRAVEVIO.Bootstrap;
 using DRAVEVIO.DriveStartup.Core.Api.Parameters;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.Parameters;
+using DRAVEVIO.DriveStartup.Properties;
 using DRAVEVIO.DriveStartup.Services.Api.Parameters;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;

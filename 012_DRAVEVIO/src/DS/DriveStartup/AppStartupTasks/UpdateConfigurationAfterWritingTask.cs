@@ -152,10 +152,10 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
                 var owner = configurationItem.Owner;
                 // Set may return a different item instance, so the owner read above is written
                 // back onto the returned item. Otherwise the write would lose the item's owner.
-                configurationItem = configuration.Set(str, formattedValue.Value, ConfigurationItemValueType.String);
+                configurationItem = configuration.Set(str, formattedValue.Value, ConfigurationItemValueType.Default);
                 configurationItem.ValueMeaning = args.ValueMeaning;
                 configurationItem.Downloaded = true;
-                configurationItem.Status = ConfigurationItemStatus.Edited;
+                configurationItem.Status = ConfigurationItemStatus.Downloaded;
                 configurationItem.Owner = owner;
             }
             catch (Exception)

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DRAVEVIO.Configuration.Settings.Storage;
 using DRAVEVIO.DriveStartup.Controls.Views;
-using DRAVEVIO.DriveStartup.Utils.FormsLoader;
-using DRAVEVIO.DriveStartup.Utils.ServiceLocator;
 using DRAVEVIO.DriveStartup.ViewManager;
 using DRAVEVIO.DriveStartup.WizardEngine;
 
@@ -35,7 +33,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.ViewManager
 			{
 				// Each iteration resolves its own PlotDialog from the context.
 				var plotDialog = _context.Resolve<PlotDialog>();
-				plotDialog.Initialize(i, settingsStoragePath, $"{Resources.DCT_PlotDialog_TitleCurves} {i}");
+				plotDialog.Initialize(i, settingsStoragePath, $"{Properties.Resources.DCT_PlotDialog_TitleCurves} {i}");
 				yield return plotDialog;
 			}
 		}

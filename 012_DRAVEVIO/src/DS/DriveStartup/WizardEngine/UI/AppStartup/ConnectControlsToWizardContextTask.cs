@@ -4,7 +4,7 @@ using DRAVEVIO.Bootstrap;
 using DRAVEVIO.DriveStartup;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using DRAVEVIO.DriveStartup.WizardEngine.ConditionEvaluator;
+using Resources = DRAVEVIO.DriveStartup.Properties.Resources;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DS.DriveStartup.Core.Api;
 using System.Linq;
