@@ -7,6 +7,7 @@ using Core.Lib.Extensions;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Services.Api.ProjectManagement;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
@@ -19,12 +20,44 @@ using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using DRAVEVIO.WizardEngine.Api.Reporting;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Extensions = DRAVEVIO.WizardEngine.Api.Steps.Extensions;
+using StepExtensions = DRAVEVIO.WizardEngine.Api.Steps.Extensions;
 
 namespace DRAVEVIO.DriveStartup.Commands
 {
     public partial class CreateReportCommand : Command
     {
+        private IApplicationLanguageService m_applicationLanguageService;
+        private IConfigpkgLanguageService m_configpkgLanguageService;
+        private IDriveLanguageService m_driveLanguageService;
+        private IEventAggregator m_eventAggregator;
+        private INavigationService m_navigationService;
+        private IProjectFileLoader m_projectFileLoader;
+        private IProjectPathProvider m_projectPathProvider;
+        private SaveFileDialog m_saveFileDialog;
+        private IWizardMessageLogger m_stepMessageLogger;
+        private IUIService m_uiService;
+        private Workspace m_workspace;
+
+        /// <summary>Reports can be made while a project is loaded.</summary>
+        public CreateReportCommand(IApplicationLanguageService applicationLanguageService, IConfigpkgLanguageService configpkgLanguageService,
+            IDriveLanguageService driveLanguageService, IEventAggregator eventAggregator, INavigationService navigationService,
+            IProjectFileLoader projectFileLoader, IProjectPathProvider projectPathProvider, IWizardMessageLogger stepMessageLogger,
+            IUIService uiService, Workspace workspace, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.CreateReport, loggerManager)
+        {
+            m_applicationLanguageService = applicationLanguageService;
+            m_configpkgLanguageService = configpkgLanguageService;
+            m_driveLanguageService = driveLanguageService;
+            m_eventAggregator = eventAggregator;
+            m_navigationService = navigationService;
+            m_projectFileLoader = projectFileLoader;
+            m_projectPathProvider = projectPathProvider;
+            m_stepMessageLogger = stepMessageLogger;
+            m_uiService = uiService;
+            m_workspace = workspace;
+            SubscribeEvents();
+        }
+
         #region Properties
 
         /// <summary>
@@ -259,7 +292,7 @@ namespace DRAVEVIO.DriveStartup.Commands
             m_navigationService.RootSteps
                 .Where(step => step.State != default(WizardStepState))
                 .Descendants(step => step.Children)
-                .ToArray()
+                .ToList()
                 .ForEach(this.PrepareStepForReport);
         }
 
@@ -341,8 +374,8 @@ namespace DRAVEVIO.DriveStartup.Commands
         private void PrepareStepForReport(IWizardStep step)
         {
             // Controls are created with no parent when the UI service has already been released.
-            Extensions.CreateAllControls(step, m_uiService != null ? m_uiService.BaseControl : null);
-            Extensions.PrepareNeededForReport(step);
+            StepExtensions.CreateAllControls(step, m_uiService != null ? m_uiService.BaseControl : null);
+            StepExtensions.PrepareNeededForReport(step);
         }
 
         internal static string GetString(int id)

@@ -15,10 +15,48 @@ namespace DRAVEVIO.DriveStartup.Commands
     using System.Collections.Generic;
     using System.Linq;
     using System.Reactive;
+    using System.Reactive.Linq;
+    using DRAVEVIO.DriveStartup.Services.Api;
+    using DRAVEVIO.DriveStartup.Services.Api.Drive;
     using System.Windows.Forms;
 
     public partial class ExportParametersCommand : Command
     {
+        private readonly IChannelsBrowser m_channelsBrowser;
+        private readonly IUnityContainer m_container;
+        private readonly IDriveConnectivityService m_driveConnectivityService;
+        private readonly IUIService m_uiService;
+        private readonly DeviceConnectedEvent m_deviceConnectedEvent;
+        private readonly DeviceDisconnectedEvent m_deviceDisconnectedEvent;
+        private readonly ConnectionLostEvent m_connectionLostEvent;
+        private readonly ConnectionRestoredEvent m_connectionRestoredEvent;
+        private bool m_isUpdatingCanExecute;
+
+        /// <summary>
+        /// Export is possible while a drive is connected; channel-status changes are taken in batches
+        /// of a second.
+        /// </summary>
+        public ExportParametersCommand(IChannelsBrowser channelsBrowser, IUnityContainer container, IDriveConnectivityService driveConnectivityService,
+            IUIService uiService, IEventAggregator eventAggregator, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.ExportParameters, loggerManager)
+        {
+            m_channelsBrowser = channelsBrowser;
+            m_container = container;
+            m_driveConnectivityService = driveConnectivityService;
+            m_uiService = uiService;
+            m_deviceConnectedEvent = eventAggregator.GetEvent<DeviceConnectedEvent>();
+            m_deviceConnectedEvent.Subscribe(OnDeviceConnectionChanged, ThreadOption.UIThread);
+            m_deviceDisconnectedEvent = eventAggregator.GetEvent<DeviceDisconnectedEvent>();
+            m_deviceDisconnectedEvent.Subscribe(OnDeviceConnectionChanged, ThreadOption.UIThread);
+            m_connectionLostEvent = eventAggregator.GetEvent<ConnectionLostEvent>();
+            m_connectionLostEvent.Subscribe(OnConnectionLost, ThreadOption.UIThread);
+            m_connectionRestoredEvent = eventAggregator.GetEvent<ConnectionRestoredEvent>();
+            m_connectionRestoredEvent.Subscribe(OnConnectionRestored, ThreadOption.UIThread);
+            System.Reactive.Linq.Observable.FromEventPattern<ChannelStatusChangedEventArgs>(
+                    h => driveConnectivityService.ChannelStatusChanged += h, h => driveConnectivityService.ChannelStatusChanged -= h)
+                .Buffer(TimeSpan.FromSeconds(1)).Subscribe(OnChannelStatusChanged);
+        }
+
         #region public methods
         /// <summary>
         /// Do the actual export of the parameters
@@ -126,7 +164,7 @@ namespace DRAVEVIO.DriveStartup.Commands
             // An empty batch, a batch whose events all lack a channel, or one whose events all
             // have the default previous status carries no scan information, so only the connection
             // state decides.
-            if (list == null || list.All(x => x.EventArgs.Channel == null) || list.All(x => x.EventArgs.PreviousStatus == default(ChannelStatus)))
+            if (list == null || list.All(x => x.EventArgs.Channel == null) || list.All(x => x.EventArgs.PreviousChannelStatus == default(ChannelStatus)))
             {
                 this.CanExecute = m_driveConnectivityService.IsConnectedToDevice;
                 return;
@@ -144,9 +182,9 @@ namespace DRAVEVIO.DriveStartup.Commands
                 this.m_isUpdatingCanExecute = true;
 
                 // The prefixed, distinct names are only counted. The command is re-enabled only
-                // when no channel in the batch reached Scanned.
+                // when no channel in the batch reached Connected.
                 if (!list
-                    .Where(x => x.EventArgs != null && x.EventArgs.Channel != null && x.EventArgs.Channel.ChannelStatus == ChannelStatus.Scanned)
+                    .Where(x => x.EventArgs != null && x.EventArgs.Channel != null && x.EventArgs.Channel.ChannelStatus == ChannelStatus.Connected)
                     .Select(x => "TRC_" + x.EventArgs.Channel.Name + "TRC_")
                     .Distinct().ToArray().Any())
                 {

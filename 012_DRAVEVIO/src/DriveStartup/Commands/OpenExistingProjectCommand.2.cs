@@ -7,6 +7,9 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using DRAVEVIO.Model;
 using System;
+using DRAVEVIO.DriveStartup.Controls;
+using DRAVEVIO.DriveStartup.Services.Api.Drive;
+using DRAVEVIO.DriveStartup.Utils;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -22,6 +25,31 @@ namespace DRAVEVIO.DriveStartup.Commands
 {
     public partial class OpenExistingProjectCommand : ProjectCommand
     {
+        private readonly ServiceFactory<IConfiguration> m_configurationFactory;
+        private readonly IConfigurationValidator m_configurationValidator;
+        private readonly IAbstractConnectionValidatorFactory m_connectionValidatorFactory;
+        private readonly IDriveConnectivityService m_deviceConnectivityService;
+        private readonly IDriveStartupModeProvider m_modeProvider;
+        private readonly IIncompatibleSwVersionsDialog m_packageService;
+        private readonly IProjectFileLoader m_projectLoader;
+        private readonly IProjectSerializer m_projectSerializer;
+
+        public OpenExistingProjectCommand(Workspace workspace, IProjectFileLoader projectFileLoader, IProjectSerializer projectSerializer,
+            ServiceFactory<IConfiguration> configurationFactory, IConfigurationValidator configurationValidator,
+            IAbstractConnectionValidatorFactory connectionValidatorFactory, IDriveConnectivityService deviceConnectivityService,
+            IDriveStartupModeProvider modeProvider, IIncompatibleSwVersionsDialog incompatibleSwVersionsDialog, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.OpenProject, workspace, projectFileLoader, loggerManager)
+        {
+            m_projectLoader = projectFileLoader;
+            m_projectSerializer = projectSerializer;
+            m_configurationFactory = configurationFactory;
+            m_configurationValidator = configurationValidator;
+            m_connectionValidatorFactory = connectionValidatorFactory;
+            m_deviceConnectivityService = deviceConnectivityService;
+            m_modeProvider = modeProvider;
+            m_packageService = incompatibleSwVersionsDialog;
+        }
+
         public override void Execute(object parameter)
         {
             LogUsage(parameter);
@@ -43,7 +71,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 // file dialog leaves the current project open.
                 if (IsProjectOpened)
                 {
-                    var closeCommand = m_workspace.Commands.GetCommand(ApplicationCommands.CloseProject);
+                    var closeCommand = m_workspace.Commands.GetCommand(DriveStartupCommands.CloseProject);
                     closeCommand.Execute();
                 }
 
@@ -189,15 +217,15 @@ namespace DRAVEVIO.DriveStartup.Commands
             var configurations = GetProjectConfigurations(projectToLoad);
             var configurationValidationResult = m_configurationValidator.Validate(m_deviceConnectivityService.Channels, configurations);
 
-            if (connectionValidationResult == ConnectionValidationResult.Valid)
+            if (connectionValidationResult == ConnectionValidationResult.Ok)
             {
-                if (configurationValidationResult == ConfigurationValidatorResult.Valid)
+                if (configurationValidationResult == ConfigurationValidatorResult.Ok)
                 {
                     RunWithProgress(fileName, () => LoadFile(fileName));
                     return;
                 }
 
-                if (configurationValidationResult == ConfigurationValidatorResult.VersionMismatch)
+                if (configurationValidationResult == ConfigurationValidatorResult.WrongSw)
                 {
                     // With the boards valid, a configuration version mismatch is treated as a
                     // board version problem so the same dialog handles it. Any other failed

@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using DRAVEVIO.DriveStartup.Communication;
+using DRAVEVIO.DriveStartup.Services.Api.Drive;
+using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Download;
 using DRAVEVIO.DriveStartup.Packaging;
@@ -26,6 +27,31 @@ namespace DRAVEVIO.DriveStartup.Commands
 {
     public partial class SelectPackageCommand : Command
     {
+        private readonly Workspace m_workspace;
+        private readonly IDriveConnectivityService m_deviceConnectivityService;
+        private readonly IDriveStartupModeProvider m_driveStartupModeProvider;
+        private readonly IAbstractConnectionValidatorFactory m_connectionValidatorFactory;
+        private readonly IIncompatibleSwVersionsDialog m_incompatibleSwVersionsDialog;
+        private readonly IPackageManagementService m_generalReferences;
+        private readonly IUIService m_selectPackageFeatures;
+        private readonly System.Windows.Input.ICommand m_linkPackageCommand;
+
+        /// <summary>A package's link in the line-up window opens the linked file.</summary>
+        public SelectPackageCommand(Workspace workspace, IDriveConnectivityService deviceConnectivityService, IDriveStartupModeProvider driveStartupModeProvider,
+            IAbstractConnectionValidatorFactory connectionValidatorFactory, IIncompatibleSwVersionsDialog incompatibleSwVersionsDialog,
+            IPackageManagementService packageManagementService, IUIService uiService, OpenFileCommand openFileCommand, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.SelectPackage, loggerManager)
+        {
+            m_workspace = workspace;
+            m_deviceConnectivityService = deviceConnectivityService;
+            m_driveStartupModeProvider = driveStartupModeProvider;
+            m_connectionValidatorFactory = connectionValidatorFactory;
+            m_incompatibleSwVersionsDialog = incompatibleSwVersionsDialog;
+            m_generalReferences = packageManagementService;
+            m_selectPackageFeatures = uiService;
+            m_linkPackageCommand = new DRAVEVIO.DriveStartup.WpfControls.Commands.RelayCommand(openFileCommand.Execute);
+        }
+
         public override void Execute(object parameter)
         {
             LogUsage(parameter);
@@ -133,10 +159,10 @@ namespace DRAVEVIO.DriveStartup.Commands
 
             switch (validationResult)
             {
-                case ConnectionValidationResult.IncorrectVersionDetected:
+                case ConnectionValidationResult.WrongVersionOfBoards:
                     ShowIncorrectVersionWarningAndInstall(packageInfos);
                     break;
-                case ConnectionValidationResult.IncorrectProjectTypeDetected:
+                case ConnectionValidationResult.WrongTypeOfBoards:
                     ShowIncorrectProjectTypeWarningAndInstall(packageInfos);
                     break;
                 default:
