@@ -16,6 +16,9 @@ namespace DRAVEVIO.WizardEngine.Api.Configuration
         PowerUp = 0x00000010,
         Recipe = 0x00000020,
         DownloadChangedParameters = 0x00000040,
-        DownloadSkippedParameters = 0x00000080
+        DownloadSkippedParameters = 0x00000080,
+        // Download-all writes the values to the drive at once (RealTime) and to its parameter file (FileIO).
+        RealTime = 0x00000100,
+        FileIO = 0x00000200
     }
 }
