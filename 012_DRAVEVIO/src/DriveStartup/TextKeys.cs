@@ -119,3 +119,12 @@ namespace DRAVEVIO.DriveStartup.Resources
         public const string Resx_ExportFileError = nameof(Resx_ExportFileError);
     }
 }
+
+namespace DRAVEVIO.DriveStartup
+{
+    /// <summary>Translation keys of the progress texts.</summary>
+    internal static class BaseResources
+    {
+        public const string Progress_CreatingNewProject = nameof(Progress_CreatingNewProject);
+    }
+}

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Packaging;
+using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api.Device;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
@@ -21,6 +23,29 @@ namespace DRAVEVIO.DriveStartup.Commands
 {
     public partial class CreateNewProjectCommand : ProjectCommand
     {
+        private readonly IAbstractConnectionValidatorFactory m_connectionValidatorFactory;
+        private readonly IDriveConnectivityService m_driveConnectivityService;
+        private readonly IIncompatibleSwVersionsDialog m_driveSolutionCb;
+        private readonly Control m_mainForm;
+        private readonly IDriveStartupModeProvider m_modeProvider;
+        private readonly OpenFileCommand m_openFileCommand;
+        private readonly IPackageManagementService m_packageManagementService;
+
+        public CreateNewProjectCommand(Workspace workspace, IProjectFileLoader projectFileLoader, IAbstractConnectionValidatorFactory connectionValidatorFactory,
+            IDriveConnectivityService driveConnectivityService, IIncompatibleSwVersionsDialog driveSolutionCb, DriveStartupShellBase mainForm,
+            IDriveStartupModeProvider modeProvider, OpenFileCommand openFileCommand, IPackageManagementService packageManagementService,
+            IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.CreteProject, workspace, projectFileLoader, loggerManager)
+        {
+            m_connectionValidatorFactory = connectionValidatorFactory;
+            m_driveConnectivityService = driveConnectivityService;
+            m_driveSolutionCb = driveSolutionCb;
+            m_mainForm = mainForm;
+            m_modeProvider = modeProvider;
+            m_openFileCommand = openFileCommand;
+            m_packageManagementService = packageManagementService;
+        }
+
         public override void Execute(object parameter)
         {
             ProjectInfo newProject = null;
@@ -43,7 +68,7 @@ namespace DRAVEVIO.DriveStartup.Commands
             // An open project is closed through the "New" command only after the user has
             // confirmed, so cancelling the dialog leaves the current project untouched.
             if (IsProjectOpened)
-                Workspace.Commands.GetCommand("New").Execute();
+                Workspace.Commands.GetCommand(DriveStartupCommands.CloseProject).Execute();
 
             CreateProject(newProject);
         }
@@ -149,15 +174,15 @@ namespace DRAVEVIO.DriveStartup.Commands
 
             switch (connectionResult)
             {
-                case ConnectionValidationResult.Incompatible:
+                case ConnectionValidationResult.WrongVersionOfBoards:
                     IncompatibleSolutionFlow(newProject);
                     break;
-                case ConnectionValidationResult.MissingSolution:
+                case ConnectionValidationResult.WrongNumberOfBoards:
                     MissingSolutionFlow(newProject);
                     break;
                 // A drive whose type cannot be determined gets the same OK/Cancel warning as an
                 // incompatible solution, and creation goes ahead only on OK.
-                case ConnectionValidationResult.DriveTypeDisconnected:
+                case ConnectionValidationResult.WrongTypeOfBoards:
                     UnknownDriveTypeFlow(newProject);
                     break;
                 // Success is handled before this switch is reached, so any other value means a
@@ -266,13 +291,13 @@ namespace DRAVEVIO.DriveStartup.Commands
                     if (Workspace.ProjectManager.IsProjectPresent && Workspace.ProjectManager.IsDirty)
                     {
                         m_loggerManager.LogWarning("Project is saved , Hence creating New Project with blank project ");
-                        Workspace.Commands.GetCommand("New").Execute(false);
+                        Workspace.Commands.GetCommand(DriveStartupCommands.CloseProject).Execute(false);
                     }
                 }
                 else
                 {
                     m_loggerManager.LogWarning("Creating New Project with Blank Project ");
-                    Workspace.Commands.GetCommand("New").Execute(false);
+                    Workspace.Commands.GetCommand(DriveStartupCommands.CloseProject).Execute(false);
                 }
             }
             catch (DirectoryNotFoundException)
@@ -290,13 +315,13 @@ namespace DRAVEVIO.DriveStartup.Commands
                     if (Workspace.ProjectManager.IsProjectPresent && Workspace.ProjectManager.IsDirty)
                     {
                         m_loggerManager.LogWarning("Project is saved , Hence creating New Project with blank project ");
-                        Workspace.Commands.GetCommand("New").Execute(false);
+                        Workspace.Commands.GetCommand(DriveStartupCommands.CloseProject).Execute(false);
                     }
                 }
                 else
                 {
                     m_loggerManager.LogWarning("Creating New Project with Blank Project ");
-                    Workspace.Commands.GetCommand("New").Execute(false);
+                    Workspace.Commands.GetCommand(DriveStartupCommands.CloseProject).Execute(false);
                 }
             }
             catch (Exception ex)
@@ -308,7 +333,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 if (Workspace.ProjectManager.IsProjectPresent && Workspace.ProjectManager.IsDirty)
                 {
                     m_loggerManager.LogWarning("Project is saved , Hence creating New Project with blank project ");
-                    Workspace.Commands.GetCommand("New").Execute(false);
+                    Workspace.Commands.GetCommand(DriveStartupCommands.CloseProject).Execute(false);
                 }
             }
         }

@@ -249,9 +249,9 @@ namespace DRAVEVIO.DriveStartup.Commands
             m_workspace.UIService.RunWithProgress(notifier =>
             {
                 notifier.Notify(Translator.Translate(GetString(19028)));
-                // Filter index is 1-based in SaveFileDialog, so the first filter entry yields raw
-                // XML and every other entry yields PDF.
-                ReportFormat format = this.SaveFileDialog.FilterIndex == 1 ? ReportFormat.RawXml : ReportFormat.Pdf;
+                // Filter index is 1-based in SaveFileDialog, so the first filter entry yields a
+                // document (Docx) and every other entry yields PDF.
+                ReportFormat format = this.SaveFileDialog.FilterIndex == 1 ? ReportFormat.Docx : ReportFormat.Pdf;
 
                 reportingService.CreateReport(m_workspace.ProjectManager.CurrentProject, filePath, templateFile, format);
             });

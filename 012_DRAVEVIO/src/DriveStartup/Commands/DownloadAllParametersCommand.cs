@@ -256,7 +256,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 {
                     // A step still in progress has its pending values applied. Every other step
                     // only recomputes its state from the project.
-                    if (step.State == WizardStepState.InProgress)
+                    if (step.State == WizardStepState.Uncompleted)
                         step.Apply();
                     else
                         step.RefreshState();

@@ -2,6 +2,7 @@ namespace DRAVEVIO.DriveStartup.Commands
 {
     using DRAVEVIO.DriveStartup.Controls;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
+    using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DriveConnectivity;
     using DRAVEVIO.DriveStartup.DriveConnectorAPI.DriveConnectivity;
     using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
     using DRAVEVIO.DriveStartup.Services.Api.Device;

@@ -77,7 +77,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 m_projectFileLoader.SaveProjectToFile(m_workspace.ProjectManager.CurrentFile);
 
                 // For a step in the Warning state, this replaces the text SetStatus just showed.
-                if (currentStep.State == WizardStepState.Warning)
+                if (currentStep.State == WizardStepState.Uncompleted)
                 {
                     m_workspace.UIService.ShowStatus(Translator.Translate(TranslatorKeyDictionary.READYWITHWARNING));
                 }

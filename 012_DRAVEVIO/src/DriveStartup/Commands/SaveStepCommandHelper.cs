@@ -14,21 +14,21 @@ namespace DRAVEVIO.DriveStartup.Commands
     public class SaveStepCommandHelper
     {
         /// <summary>
-        /// Default leaves the status line unchanged. A state not listed here throws
+        /// None leaves the status line unchanged. A state not listed here throws
         /// ArgumentOutOfRangeException.
         /// </summary>
         public void SetStatus(Workspace workspace, IWizardStep currentStep, IStepMessageLogger messageLogger)
         {
             switch (currentStep.State)
             {
-                case WizardStepState.Default:
+                case WizardStepState.None:
                     return;
                 
-                case WizardStepState.Ok:
+                case WizardStepState.Completed:
                     workspace.UIService.ShowStatus(GenerateWarningString(messageLogger));
                     return;
 
-                case WizardStepState.Warning:
+                case WizardStepState.Uncompleted:
                     workspace.UIService.ShowStatus(Translator.Translate(TranslatorKeyDictionary.READY));
                     return;
 
