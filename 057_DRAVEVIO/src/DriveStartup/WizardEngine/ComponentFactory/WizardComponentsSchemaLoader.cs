@@ -29,12 +29,6 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory
 
         private readonly string _schemaString;
 
-        /// <summary>Reads the components from the steps-definition schema of the resources library.</summary>
-        public WizardComponentsSchemaLoader(IDSLoggerManager loggerManager)
-            : this(ResourcesLib.Properties.Resources.StepsDefinitionSchema, loggerManager)
-        {
-        }
-
         /// <param name="schemaString">XSD with components configurators</param>
         public WizardComponentsSchemaLoader(string schemaString, IDSLoggerManager loggerManager)
         {
