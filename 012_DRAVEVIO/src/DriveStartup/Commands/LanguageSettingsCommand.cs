@@ -15,6 +15,21 @@ namespace DRAVEVIO.DriveStartup.Commands
   /// </summary>
   public class LanguageSettingsCommand : Command
   {
+      public LanguageSettingsCommand(Lazy<IUIService> uiService, IApplicationLanguageService applicationLanguageService,
+          ConfigpkgDefaultLanguageChangedEvent configpkgDefaultLanguageChangedEvent, IConfigpkgLanguageService configpkgLanguageService,
+          DriveDefaultLanguageChangedEvent defaultLanguageChangedEvent, IDriveLanguageService driveLanguageService, IEventAggregator eventAggregator,
+          DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+          : base(DriveStartupCommands.LanguageSettings, loggerManager)
+      {
+          this.uiService = uiService;
+          this.applicationLanguageService = applicationLanguageService;
+          this.configpkgDefaultLanguageChangedEvent = configpkgDefaultLanguageChangedEvent;
+          this.configpkgLanguageService = configpkgLanguageService;
+          this.defaultLanguageChangedEvent = defaultLanguageChangedEvent;
+          this.driveLanguageService = driveLanguageService;
+          this.eventAggregator = eventAggregator;
+      }
+
     /// <summary>
     /// The UI service
     /// </summary>
