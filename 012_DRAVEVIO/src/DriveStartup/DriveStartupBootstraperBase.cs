@@ -83,6 +83,7 @@ using DRAVEVIO.WizardEngine.Api.SelectionLists;
 using DRAVEVIO.WizardEngine.Api.Steps;
 using DRAVEVIO.WizardEngine.CommonBoardStructure;
 using DRAVEVIO.WizardEngine.ProjectManagement;
+using DRAVEVIO.WizardEngine.Reporting;
 using DRAVEVIO.WizardEngine.SelectionLists;
 using DRAVEVIO.WizardEngine.Steps;
 using Autofac;

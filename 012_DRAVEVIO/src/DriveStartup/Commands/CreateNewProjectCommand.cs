@@ -28,7 +28,7 @@ namespace DRAVEVIO.DriveStartup.Commands
         private readonly IIncompatibleSwVersionsDialog m_driveSolutionCb;
         private readonly Control m_mainForm;
         private readonly IDriveStartupModeProvider m_modeProvider;
-        private readonly OpenFileCommand m_openFileCommand;
+        private readonly System.Windows.Input.ICommand m_openFileCommand;
         private readonly IPackageManagementService m_packageManagementService;
 
         public CreateNewProjectCommand(Workspace workspace, IProjectFileLoader projectFileLoader, IAbstractConnectionValidatorFactory connectionValidatorFactory,
@@ -42,7 +42,7 @@ namespace DRAVEVIO.DriveStartup.Commands
             m_driveSolutionCb = driveSolutionCb;
             m_mainForm = mainForm;
             m_modeProvider = modeProvider;
-            m_openFileCommand = openFileCommand;
+            m_openFileCommand = new DRAVEVIO.DriveStartup.WpfControls.Commands.RelayCommand(openFileCommand.Execute);
             m_packageManagementService = packageManagementService;
         }
 
@@ -109,6 +109,30 @@ namespace DRAVEVIO.DriveStartup.Commands
         /// Communication with the drive is closed before the project is created, once the user has
         /// accepted a mismatch warning.
         /// </summary>
+        /// <summary>
+        /// The new project from the window's choices: the project file (name plus extension) in the
+        /// chosen location, or in a folder of the project's name there, with the chosen package as
+        /// its one, primary package.
+        /// </summary>
+        private ProjectInfo OnResultOfCustomizationMethod(NewProjectWindowViewModel model)
+        {
+            string directory = model.CreateDirectoryForProject ? Path.Combine(model.ProjectLocation, model.ProjectName) : model.ProjectLocation;
+            return new DRAVEVIO.DriveStartup.Services.ProjectManager.DriveStartupProjectInfo
+            {
+                Name = model.ProjectName,
+                Location = Path.Combine(directory, model.ProjectName),
+                PackagesInformations =
+                {
+                    new PackageInformation
+                    {
+                        PackageVersion = model.SelectedPackage.Version,
+                        Package = model.SelectedPackage,
+                        IsPrimary = true
+                    }
+                }
+            };
+        }
+
         private void CloseCommunicationAndCreateProject(ProjectInfo newProject)
         {
             m_driveConnectivityService.CloseCommunication();
