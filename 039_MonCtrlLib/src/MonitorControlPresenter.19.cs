@@ -42,9 +42,9 @@ namespace MonCtrlLib
             // With no configured step, 4 is used. Otherwise VertScaleLeftStep + 1 intervals give
             // one more label than intervals, for example 3 → 4 intervals and 5 labels.
             int steps = 4;
-            if (MonCtrlStyle.VertScaleLeftStep > 0)
+            if (MonCtrlStyle.HorizontalGridLines > 0)
             {
-                steps = MonCtrlStyle.VertScaleLeftStep + 1;
+                steps = MonCtrlStyle.HorizontalGridLines + 1;
             }
             int scaleWidth = 30;
 
@@ -56,7 +56,7 @@ namespace MonCtrlLib
             {
                 try
                 {
-                    color = Color.FromArgb(_model.Signals[currentPanel].Color.ToArgb());
+                    color = Color.FromArgb(_model.Signals[currentPanel].SignalPen.Color.ToArgb());
                 }
                 catch
                 {
@@ -69,7 +69,7 @@ namespace MonCtrlLib
             {
                 try
                 {
-                    color = Color.FromArgb(_model.ArithmeticSignals[currentPanel - _model.Signals.Count].Color.ToArgb());
+                    color = Color.FromArgb(_model.ArithmeticSignals[currentPanel - _model.Signals.Count].SignalPen.Color.ToArgb());
                 }
                 catch
                 {
@@ -97,17 +97,17 @@ namespace MonCtrlLib
                         {
                             continue;
                         }
-                        Point p = new Point(scale.Width, j * scale.Height / (MonCtrlStyle.VertScaleLeftStep + 1));
+                        Point p = new Point(scale.Width, j * scale.Height / (MonCtrlStyle.HorizontalGridLines + 1));
                         // Labels are spaced evenly down the height. For example, a height of 200
                         // with VertScaleLeftStep 3 gives positions 0, 50, 100, 150 and 200.
-                        double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.VertScaleLeftStep + 1);
+                        double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.HorizontalGridLines + 1);
                         double value = GetScaleValue(_model.CurrentRightPanel, position);
                         string text;
                         if (_model.CurrentRightPanel < _model.Signals.Count)
                         {
                             try
                             {
-                                text = _model.Signals[_model.CurrentRightPanel].GetValueString(value);
+                                text = _model.Signals[_model.CurrentRightPanel].GetValueAsString(value);
                             }
                             catch
                             {
@@ -118,7 +118,7 @@ namespace MonCtrlLib
                         {
                             try
                             {
-                                text = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueString(value);
+                                text = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueAsString(value);
                             }
                             catch
                             {

@@ -6,7 +6,6 @@ using global::System.Runtime.CompilerServices;
 using global::System.Threading;
 using global::System.Windows;
 using global::Core.Lib.UserControls.MessageWindowServices;
-using Error = MonCtrlLib.Properties.Error;
 using Resources = MonCtrlLib.Properties.Resources;
 
 
@@ -17,19 +16,19 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
     [MethodImpl(MethodImplOptions.NoInlining)]
     void DeleteTemporaryFiles()
     {
-        if (!_fileSystem.Directory.Exists(o6oWZKvH6u()))
+        if (!_fileSystem.Directory.Exists(_model.MonitorSettings.PathOfTemporaryFiles))
         {
             return;
         }
 
-        var tempDirList = _fileSystem.Directory.GetDirectories(o6oWZKvH6u());
+        var tempDirList = _fileSystem.Directory.GetDirectories(_model.MonitorSettings.PathOfTemporaryFiles);
 
         foreach (var tempDir in tempDirList)
         {
             // The current temporary directory is kept unless DeleteCurrentTemporaryDirectory is
             // set. S9MhD9UUuE filters which subdirectories qualify.
             if (_fileSystem.Directory.Exists(tempDir) && S9MhD9UUuE(tempDir) &&
-                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.TemporaryDirectory))
+                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.MonitorSettings.PathOfTemporaryFiles))
             {
                 _fileSystem.Directory.Delete(tempDir, true);
             }
@@ -47,11 +46,11 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         catch (ThreadAbortException)
         {
             // Aborting the thread is reported as a warning and is not treated as a deletion error.
-            _logger.Error(Resources.Warning_ThreadAbort);
+            _logger.Error(GetLangString("Warning_ThreadAbort"));
         }
         catch (Exception e)
         {
-            _logger.Error(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+            _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + _model.MonitorSettings.PathOfTemporaryFiles + GetLangString("ValidationErrHdr") + e);
         }
     }
 
@@ -70,9 +69,9 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             try
             {
                 // Deletion cannot be cancelled from the dialog.
-                dlgWait.CancelButtonVisible = false;
-                dlgWait.SubLabel = Properties.Resources.Wait_FilesDelete;
-                dlgWait.StartWaiting(new ThreadStart(TemporaryFileDeletingThread));
+                dlgWait.AbortPossible = false;
+                dlgWait.InfoMessage = GetLangString("Wait_FilesDelete");
+                dlgWait.ShowModeless(new ThreadStart(TemporaryFileDeletingThread));
             }
             finally
             {
@@ -87,7 +86,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.Error(Resources.Monitor_AttemptingToDeleteTempDirectory + o6oWZKvH6u() + Resources.ValidationErrHdr + e);
+                _logger.Error(GetLangString("Monitor_AttemptingToDeleteTempDirectory") + _model.MonitorSettings.PathOfTemporaryFiles + GetLangString("ValidationErrHdr") + e);
             }
         }
     }
@@ -100,7 +99,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // range-checked.
         const double noValue = 9.87654321e+09;
 
-        lock (_model.StoreExportDisplayLock)
+        lock (_model.DatabufferLock)
         {
             try
             {
@@ -114,7 +113,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
                     // A missing value on the signal that last violated its limits keeps the
                     // violation flag set. So a gap in the data does not clear an active violation.
-                    if (signalValueList[signalIndex] == noValue && signalIndex == _model.LimitViolationSignalIndex)
+                    if (signalValueList[signalIndex] == noValue && signalIndex == _model.AlarmedSignal)
                     {
                         limitViolated = true;
                     }
@@ -126,7 +125,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                         (signalValueList[signalIndex] < _model.Signals[signalIndex].MinValue ||
                          signalValueList[signalIndex] > _model.Signals[signalIndex].MaxValue))
                     {
-                        _model.LimitViolationSignalIndex = signalIndex;
+                        _model.AlarmedSignal = signalIndex;
                         limitViolated = true;
                     }
                 }
@@ -135,7 +134,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // Clears the stored index only when no signal in this package violated its
                     // limits and no gap kept the flag set.
-                    _model.LimitViolationSignalIndex = -1;
+                    _model.AlarmedSignal = -1;
                 }
 
                 _model.DataBufferFillIndex++;
@@ -151,7 +150,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 // temporary file per signal. When space is short, the full buffer is neither
                 // copied nor reset, and NoOfReceivedPackages is already 0, so the next packages
                 // overwrite it.
-                if (_model.DiskSpace.FreeMegabytes <= _model.DiskSpace.ReservedMegabytes + _model.Signals.Count * GetTemporaryFileSizeMB())
+                if (_model.MonitorSettings.GetFreeDiskSpaceForTemporaryFilesMB() <= _model.MonitorSettings.MinimumFreeDiskSpace + _model.Signals.Count * GetTemporaryFileSizeMB())
                 {
                     _model.DiskSpaceExceeded = true;
                     _model.MonitorState = MonitorState.stopped;
@@ -186,8 +185,8 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             }
             catch (Exception e)
             {
-                _logger.Error(Resources.ErrorMsgHdr + Resources.ValidationErrHdr + e);
-                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(Resources.ErrorMsgHdr + Resources.Monitor_Exception + Resources.ErrorRetrievingData + Resources.ValidationErrHdr + e, Resources.CaptionError, new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
+                _logger.Error(GetLangString("ErrorMsgHdr") + GetLangString("ValidationErrHdr") + e);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("ErrorMsgHdr") + GetLangString("Monitor_Exception") + GetLangString("ErrorRetrievingData") + GetLangString("ValidationErrHdr") + e, GetLangString("CaptionError"), new Guid("6F33FFFA-C50C-4B67-8C61-B6EDF67B4E03"), MessageBoxButton.OK));
             }
         }
     }
@@ -200,7 +199,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         while (transferCount < _model.SaveItemList.Count)
         {
-            string filePath = DIThuHK1oO(_model.TemporaryDirectory, _model.TemporaryFileNumber, transferCount);
+            string filePath = GenerateTxtFileName(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, transferCount);
             // FileMode.Create already truncates the file. The delete comes first so that a file
             // left from an earlier run is replaced.
             _fileSystem.File.Delete(filePath);
@@ -220,7 +219,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         // The number advances once per flush, so all signals of one flush share a file number and
         // differ by index.
-        _model.TemporaryFileNumber++;
+        _model.NumberOfFiles++;
     }
 
 
@@ -243,7 +242,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             while (tempFileNo < _model.SaveItemList.Count)
             {
-                tempFilePath = DIThuHK1oO(_model.TemporaryDirectory, _model.TemporaryFileNumber, tempFileNo);
+                tempFilePath = GenerateTxtFileName(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, tempFileNo);
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.
@@ -263,7 +262,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 {
                     // A failed delete is only reported. FileMode.Create then tries to overwrite
                     // the file anyway.
-                    _logger.Error(Error.E00003006ExceptionCreatingDirectory + tempFilePath + Resources.ValidationErrHdr + e);
+                    _logger.Error(GetLangString("E00003006ExceptionCreatingDirectory") + tempFilePath + GetLangString("ValidationErrHdr") + e);
                 }
 
                 using (var fileStream = new FileStream(tempFilePath, FileMode.Create))
@@ -279,7 +278,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 tempFileNo++;
             }
 
-            _model.TemporaryFileNumber++;
+            _model.NumberOfFiles++;
         }
     }
     #pragma warning restore MA0051, S3776

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Resources = MonCtrlLib.Properties.Resources;
 
 namespace MonCtrlLib
 {
@@ -46,23 +47,23 @@ namespace MonCtrlLib
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.X6kGGuZuL7().Opacity = 1d;
-                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleFailed", Resources.Culture));
+                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleFailed"));
                 this.PiHhg5Av6i();
                 this._view.ChartCtrl.Refresh();
             }
             else
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOff;
-                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, Resources.ResourceManager.GetString("AutoscaleDisabled", Resources.Culture));
+                this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleDisabled"));
                 this.WG6hSVwler();
             }
 
             // Both branches change the axes, so axes, legend and toolbox are redrawn after either.
-            this._view.xAxisPanel.Refresh();
-            this._view.yAxisPanel.Refresh();
+            this._view.HorzScale.Refresh();
+            this._view.VertScaleLeft.Refresh();
             this.OpenLegend(true);
             this.webWdaBgBk();
-            this._view.legendPanel.Refresh();
+            this._view.ListViewLegend.Refresh();
             this._view.PanelToolbox.Refresh();
         }
 
@@ -72,7 +73,7 @@ namespace MonCtrlLib
         public void SaveDefaultConfiguration(bool saveWhenNoSignals)
         {
             // The configuration is only saved while monitoring is stopped.
-            if (this._model.MonitorState != MonitorState.Stopped)
+            if (this._model.MonitorState != MonitorState.stopped)
             {
                 return;
             }
@@ -173,12 +174,12 @@ namespace MonCtrlLib
 
             //get the list view
             ListView _listView = this._model.SignalListForm.GetListView();
-            this._model.SignalListForm.Text = Resources.SignalList;
+            this._model.SignalListForm.Text = GetLangString("SignalList");
             // add paramaters
-            _listView.Columns.Add(Resources.Label, 70, HorizontalAlignment.Left);
+            _listView.Columns.Add(GetLangString("Label"), 70, HorizontalAlignment.Left);
             for (int i = 0; i < this._model.Signals.Count; i++)
             {
-                _listView.Columns.Add(this._model.Signals[i].MyName, 100, HorizontalAlignment.Left);
+                _listView.Columns.Add(this._model.Signals[i].Name, 100, HorizontalAlignment.Left);
             }
 
             // The button is disabled while the rows are built so a second click cannot start
@@ -241,13 +242,13 @@ namespace MonCtrlLib
                 {
                     // SignalData may hold fewer rows than there are signals; the remaining columns
                     // of this row are then left without a sub item.
-                    if (_signal > this._model.SignalData.GetUpperBound(0))
+                    if (_signal > this._model.DisplayBuffer.GetUpperBound(0))
                     {
                         break;
                     }
 
                     _items[_row].SubItems.Add("");
-                    double _value = this._model.SignalData[_signal, _sampleIndex];
+                    double _value = this._model.DisplayBuffer[_signal, _sampleIndex];
                     // These two exact values are treated as markers for a missing sample and are
                     // shown as an empty cell rather than as a number.
                     if (_value == 9.87654321e+09 || _value == 1.122334455667789E+17)

@@ -23,7 +23,7 @@ namespace MonCtrlLib
 
             // No editing or format change while the monitor runs; a null event has no position to
             // hit-test.
-            if (_disposed || _model.IsRunning || e == null)
+            if (_disposed || (_model.MonitorState == MonitorState.running) || e == null)
             {
                 return;
             }
@@ -146,7 +146,7 @@ namespace MonCtrlLib
             editBox.Show();
             // The editor starts with the cell's current text.
             editBox.Text = _view.ListViewLegend.Items[index].SubItems[subitem].Text;
-            _view.LegendPanel.Invalidate();
+            _view.ListViewLegend.Invalidate();
         }
 
         private void SetContextMenuSignalFormat(UserDisplayFormat format)
@@ -157,7 +157,7 @@ namespace MonCtrlLib
             }
 
             // A format picked after the monitor has started is dropped.
-            if (!_model.IsRunning)
+            if (!(_model.MonitorState == MonitorState.running))
             {
                 _model.Signals[_model.ContextMenuIndex].DisplayFormat = format;
                 webWdaBgBk();
@@ -190,13 +190,13 @@ namespace MonCtrlLib
         /// </summary>
         private void Y3ZWrT1Xn2(object c, EventArgs e)
         {
-            if (_view == null || _disposed || _model.IsRunning)
+            if (_view == null || _disposed || (_model.MonitorState == MonitorState.running))
             {
                 return;
             }
 
             // Cancel on the first prompt aborts before the monitor state is changed.
-            if (hYCWoYSShS(true) == System.Windows.MessageBoxResult.Cancel)
+            if (ProcessExternalPause(true) == System.Windows.MessageBoxResult.Cancel)
             {
                 return;
             }

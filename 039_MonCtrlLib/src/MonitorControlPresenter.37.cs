@@ -31,7 +31,7 @@ namespace MonCtrlLib
 				return;
 			}
 			// Only an upper bound is checked; iSignal is assumed to be zero or more.
-			if (iSignal > this._model.Data.GetUpperBound(0))
+			if (iSignal > this._model.DisplayBuffer.GetUpperBound(0))
 			{
 				return;
 			}
@@ -51,7 +51,7 @@ namespace MonCtrlLib
 				// current page has been scanned.
 				if (this._model.AbortSearching)
 				{
-					this.GetParentForm().Refresh();
+					_view.ChartCtrl.Refresh();
 					this._model.SearchingInProgress = false;
 					this.FetchDataIntoDisplayBuffer(-1);
 					this._view.ChartCtrl.Invalidate();
@@ -79,7 +79,7 @@ namespace MonCtrlLib
 					first = 0;
 				}
 
-				double[,] data = this._model.Data;
+				double[,] data = this._model.DisplayBuffer;
 				ScrollBar scrollBar = this._view.HScrollBar;
 
 				if (backwards)
@@ -112,12 +112,12 @@ namespace MonCtrlLib
 							if (position != this._model.SearchPosition)
 							{
 								this._model.SearchPosition = position;
-								this.SetSearchCursor(position);
+								this.SetFirstCursor(position);
 								this._model.SearchingInProgress = false;
 								this.FetchDataIntoDisplayBuffer(-1);
 								this._view.ChartCtrl.Invalidate();
-								this._view.InfoArea.Invalidate();
-								this.GetParentForm().Refresh();
+								this._view.CursorCtrl.Invalidate();
+								_view.ChartCtrl.Refresh();
 								return;
 							}
 						}
@@ -142,12 +142,12 @@ namespace MonCtrlLib
 						this._model.SearchingInProgress = false;
 						this.FetchDataIntoDisplayBuffer(-1);
 						this._view.ChartCtrl.Invalidate();
-						this.SetSearchCursor(-1);
-						this._view.InfoArea.Invalidate();
-						this.GetParentForm().Refresh();
+						this.SetFirstCursor(-1);
+						this._view.CursorCtrl.Invalidate();
+						_view.ChartCtrl.Refresh();
 						return;
 					}
-					this.SetSearchCursor(this._view.ChartCtrl.Width);
+					this.SetFirstCursor(this._view.ChartCtrl.Width);
 				}
 				else
 				{
@@ -178,12 +178,12 @@ namespace MonCtrlLib
 							if (position != this._model.SearchPosition)
 							{
 								this._model.SearchPosition = position;
-								this.SetSearchCursor(position);
+								this.SetFirstCursor(position);
 								this._model.SearchingInProgress = false;
 								this.FetchDataIntoDisplayBuffer(-1);
 								this._view.ChartCtrl.Invalidate();
-								this._view.InfoArea.Invalidate();
-								this.GetParentForm().Refresh();
+								this._view.CursorCtrl.Invalidate();
+								_view.ChartCtrl.Refresh();
 								return;
 							}
 						}
@@ -194,36 +194,36 @@ namespace MonCtrlLib
 					if (scrollBar.Value >= step)
 					{
 						scrollBar.Value = scrollBar.Value - step;
-						this.SetSearchCursor(0);
+						this.SetFirstCursor(0);
 					}
 					else if (scrollBar.Value >= 2)
 					{
-						this.SetSearchCursor(0);
+						this.SetFirstCursor(0);
 						scrollBar.Value = 0;
 					}
 					else
 					{
 						this._model.SearchingInProgress = false;
 						this.FetchDataIntoDisplayBuffer(-1);
-						this.SetSearchCursor(-1);
+						this.SetFirstCursor(-1);
 						this._view.ChartCtrl.Invalidate();
-						this._view.InfoArea.Invalidate();
-						this.GetParentForm().Refresh();
+						this._view.CursorCtrl.Invalidate();
+						_view.ChartCtrl.Refresh();
 						return;
 					}
 				}
 
-				this._view.TimeAxis.Invalidate();
+				this._view.HorzScale.Invalidate();
 				this.FetchDataIntoDisplayBuffer(iSignal);
-				this.GetParentForm().Update();
+				_view.ChartCtrl.Update();
 				// Lets the new page paint and lets a stop request be handled; this can re-enter
 				// the presenter.
 				Application.DoEvents();
-				if (this.m_bNoPlot)
+				if ((_model.Signals.Count == 0))
 				{
 					return;
 				}
-				if (this._model.IsOnline)
+				if ((this._model.MonitorMode == MonitorMode.OnLineData))
 				{
 					return;
 				}
@@ -269,17 +269,17 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this.m_bNoPlot)
+			if ((_model.Signals.Count == 0))
 			{
 				return;
 			}
-			if (this._model.IsOnline)
+			if ((this._model.MonitorMode == MonitorMode.OnLineData))
 			{
 				return;
 			}
 			if (this._view.ToolboxButtonSearchBackwards.Enabled)
 			{
-				this._model.StartSearch(2);
+				this._model.AskedToSearch = 2;
 			}
 		}
 
@@ -293,17 +293,17 @@ namespace MonCtrlLib
 			{
 				return;
 			}
-			if (this.m_bNoPlot)
+			if ((_model.Signals.Count == 0))
 			{
 				return;
 			}
-			if (this._model.IsOnline)
+			if ((this._model.MonitorMode == MonitorMode.OnLineData))
 			{
 				return;
 			}
 			if (this._view.ToolboxButtonSearchForwards.Enabled)
 			{
-				this._model.StartSearch(1);
+				this._model.AskedToSearch = 1;
 			}
 		}
 	}

@@ -96,11 +96,11 @@ namespace MonCtrlLib
             catch (Exception ex) {
                 // Any failure, including opening the file, is logged and reported; a partly
                 // written file is left as is.
-                _customLogger.WriteLine("Error".Localize() + " " + DebugReportMethodException(ex));
+                _logger.WriteLine(GetLangString("Error") + " " + DebugReportMethodException(ex));
                 _messageWindowService.ShowDialog(DialogType.Error,
                     new DialogConfiguration(
-                        "Error".LocalizeTitle() + " " + "File:".Localize() + " " + DebugReportMethodException(ex),
-                        "Stage Control".LocalizeTitle(),
+                        GetLangString("Error") + " " + GetLangString("File:") + " " + DebugReportMethodException(ex),
+                        GetLangString("Stage Control"),
                         new Guid("5a1e3c7d-2b4f-4e8a-9c6d-0f1e2d3c4b5a"),
                         MessageBoxButton.OK,
                         null,
@@ -122,13 +122,13 @@ namespace MonCtrlLib
             // Header is two settings lines then a column line whose order matches the per-signal
             // cells written for each row.
             c.Write("$Settings,");
-            c.Write("Resolution".Localize() + " " + resolution);
+            c.Write(GetLangString("Resolution") + " " + resolution);
             c.WriteLine();
-            c.Write("$Timeperiod".Localize() + "," + _model.MonitorSettings.SampleInterval.ToString());
+            c.Write(GetLangString("$Timeperiod") + "," + _model.MonitorSettings.SampleInterval.ToString());
             c.WriteLine();
-            ss = "tTime".Localize();
+            ss = GetLangString("tTime");
             for (i = 0; i < _model.Signals.Count; i++)
-                ss = ss + "," + _model.Signals[i].Title;
+                ss = ss + "," + _model.Signals[i].Name;
             c.Write(ss);
             c.WriteLine();
         }
@@ -140,7 +140,7 @@ namespace MonCtrlLib
             // Alignment is refused during the first drawing, while acquisition runs, or when one
             // is already active.
             if (_firstDrawing) return;
-            if (_model.IsRunning) return;
+            if ((_model.MonitorState == MonitorState.running)) return;
             if (_model.AlignmentRunning) return;
 
             _model.AlignmentRunning = true;
@@ -149,29 +149,29 @@ namespace MonCtrlLib
             _model.SavePosition1(0);
             _model.SavePosition2(0);
 
-            GetMonitorControl().SetAlignmentStartTime(
+            _view.SetAlignmentStartTime(
                 _model.A1());
-            GetMonitorControl().SetAlignmentEndTime(_model.A2());
-            GetMonitorControl().ShowAlignment();
+            _view.SetAlignmentEndTime(_model.A2());
+            _view.ShowAlignment();
         }
 
         public void AlignCancelled()
         {
             _model.AlignmentRunning = false;
-            GetMonitorControl().ShowPulses();
+            _view.ShowPulses();
         }
 
         public void SelectAlignmentPosition1()
         {
             _model.SavePosition1(GetTimeAtPosition(alignGetMeasurement()));
-            GetMonitorControl().SetAlignmentStartTime(
+            _view.SetAlignmentStartTime(
                 _model.A1());
         }
 
         public void SelectAlignmentPosition2()
         {
             _model.SavePosition2(GetTimeAtPosition(alignGetMeasurement()));
-            GetMonitorControl().SetAlignmentEndTime(_model.A2());
+            _view.SetAlignmentEndTime(_model.A2());
         }
     }
 }

@@ -43,7 +43,7 @@ namespace MonCtrlLib
         /// Delegate passing in a value indicating whether the export should be in a short form facilitating the exporting of a single buffered image.
         /// Returns an IDialogExportGraph.
         /// </summary>
-        private Func<bool, IDialogExportGraph> _createDialogExportGraph = _ => new DialogExportGraph2();
+        private Func<bool, IDialogExportGraph> _createDialogExportGraph = shortForm => new DialogExportGraph(!shortForm);
 
         /// <summary>
         /// Delegate passing in IMonitorControl & the current monitor control count
@@ -169,7 +169,7 @@ namespace MonCtrlLib
         internal static string GetLangString(string sKey)
         {
             if (_translations == null)
-                return MonitorControlResource.ResourceManager?.GetString(sKey);
+                return Strings.ResourceManager?.GetString(sKey);
 
             if (_translations.ContainsKey(sKey))
                 return _translations[sKey];
@@ -216,16 +216,16 @@ namespace MonCtrlLib
         public bool CanClose()
         {
             // Check if monitors are running and if so... stop
-            if (_model != null && (_model.ControlsState == MonitorState.running || _model.ControlsState == MonitorState.paused))
+            if (_model != null && (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused))
             {
-                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_LEAVE_TIP_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.YesNo), null);
+                _messageWindowService.ShowDialog(DialogType.YesNo, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_LEAVETIP"), MonitorControlPresenter.GetLangString("LIT_LEAVETIP_DETAILED"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.YesNo));
 
                 // Any result other than No, including a dialog closed without an answer, is
                 // treated as consent to leave.
                 if (MessageBoxResult.No == _messageWindowService.Result)
                     return false;
 
-                _model.ControlsState = MonitorState.stopped;
+                _model.MonitorState = MonitorState.stopped;
                 StopAndClearTimers();
             }
 
@@ -258,7 +258,7 @@ namespace MonCtrlLib
 
             // Set the terminate flag before signalling TermEvent, so the read thread sees the
             // shutdown request when it wakes.
-            _model.ApplicationTerminating = true;
+            _model.IfApplicationIsShuttingDown = true;
             _model.TermEvent.Set();
 
             ResetCursor(true);
@@ -319,10 +319,10 @@ namespace MonCtrlLib
         {
             // Opening a file is refused while monitoring is running or paused. The refusal is
             // logged and shown, so loaded data cannot replace a live session.
-            if (_model.ControlsState == MonitorState.paused || _model.ControlsState == MonitorState.running)
+            if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
-                _logger.Log(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
-                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), new Guid(MonCtrl.MONITOR_CONTROL_VIEW_OPEN_WHILE_PUASED_ERROR_MESSAGE_BOX_IDENTIFICATION), MessageBoxButton.OK), null);
+                _logger.Error(MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR") + ": " + MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"));
+                _messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControlPresenter.GetLangString("LIT_FILE_INFORMATION"), MonitorControlPresenter.GetLangString("LIT_MONITOR_FILE_OPEN_ERROR"), MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
             }
             else
             {
@@ -422,6 +422,48 @@ namespace MonCtrlLib
             _view.ListViewLegend.Visible = open && _model.Signals.Count > 0;
             _view.ToolboxButtonOpenLegend.Visible = !open;
             _view.ToolboxButtonCloseLegend.Visible = open;
+        }
+
+        /// <summary>Repaints the chart, its scales and the cursor bar</summary>
+        private void RefreshView()
+        {
+            if (_view == null)
+                return;
+            _view.ChartCtrl.Invalidate();
+            _view.HorzScale.Invalidate();
+            _view.VertScaleLeft.Invalidate();
+            _view.VertScaleRight.Invalidate();
+            _view.CursorCtrl.Invalidate();
+        }
+
+        /// <summary>Empties the display buffer (marked as no data) and repaints</summary>
+        private void ClearDisplay()
+        {
+            lock (_model.DatabufferLock)
+            {
+                if (_model.DisplayBuffer != null)
+                    for (int i = 0; i < _model.DisplayBuffer.GetLength(0); i++)
+                        for (int j = 0; j < _model.DisplayBuffer.GetLength(1); j++)
+                            _model.DisplayBuffer[i, j] = MonitorControlModel.NO_DATA;
+                _model.DisplayBufferFillIndex = 0;
+                _model.DisplayBufferDataCounter = 0;
+            }
+            RefreshView();
+        }
+
+        /// <summary>Empties the receive buffer and forgets its temporary files</summary>
+        private void ClearBuffers()
+        {
+            lock (_model.DatabufferLock)
+            {
+                if (_model.DataBuffer != null)
+                    foreach (double[] signalData in _model.DataBuffer)
+                        if (signalData != null)
+                            for (int j = 0; j < signalData.Length; j++)
+                                signalData[j] = MonitorControlModel.NO_DATA;
+                _model.DataBufferFillIndex = 0;
+                _model.NumberOfFiles = 0;
+            }
         }
     }
 }

@@ -48,6 +48,15 @@ namespace nameddecrypt
     }
 }
 
+// The string lookup of DRAVEVIO.DriveStartup.StepDesigner.Editors (control names).
+namespace oLuSYDhhXVXlkiJAZQ
+{
+    public static class sr8L6e2oqB3NQ2Ja1c
+    {
+        public static object Hl2AqWJ562(int id) => string.Empty;
+    }
+}
+
 // The protector's string lookup of the start-up wizard's launcher module (029): no text.
 namespace xk1WctK3HMhsbjcVhZ
 {
