@@ -29,12 +29,6 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory
 
         private readonly string _schemaString;
 
-        /// <summary>Reads the components from the steps definition schema (the applications' and the container's form).</summary>
-        public WizardComponentsSchemaLoader(IDSLoggerManager loggerManager)
-            : this(DRAVEVIO.DriveStartup.ResourcesLib.Properties.Resources.StepsDefinitionSchema, loggerManager)
-        {
-        }
-
         /// <param name="schemaString">XSD with components configurators</param>
         /// <summary>
         /// Reads the components of the steps definition schema that ResourcesLib carries.
