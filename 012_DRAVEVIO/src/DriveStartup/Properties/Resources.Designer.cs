@@ -334,6 +334,9 @@ namespace DRAVEVIO.DriveStartup.Properties
         /// <summary>Joins the lines of a parameter-description export file.</summary>
         public static string exportFileDelimiter => System.Environment.NewLine;
 
+        /// <summary>The log browser's menu icon (null: the image is not in the tree).</summary>
+        public static System.Drawing.Icon Paste => (System.Drawing.Icon)ResourceManager.GetObject("Paste", resourceCulture);
+
         public static string NameOfHmiSoftwareFile => ResourceManager.GetString("NameOfHmiSoftwareFile", resourceCulture);
 
         public static string DCT_PlotDialog_TitleCurves => ResourceManager.GetString("DCT_PlotDialog_TitleCurves", resourceCulture);

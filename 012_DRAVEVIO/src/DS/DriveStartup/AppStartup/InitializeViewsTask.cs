@@ -411,7 +411,7 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartup
 
         logDownloaderView
           .SetDocking(ViewArea.Bottom)
-          .SetImage(ResourcesLib.Properties.Resources.Paste.ToBitmap())
+          .SetImage(DRAVEVIO.DriveStartup.Properties.Resources.Paste?.ToBitmap())
           .ShowInMenu(this.shell.viewToolStripMenuItem, Keys.Alt | Keys.O)
           .ShowIf(() => true)
           .AddEvents(new Events

@@ -6,7 +6,6 @@ using DRAVEVIO.Bootstrap;
 using DRAVEVIO.DriveStartup.Core.Api.Parameters;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.Parameters;
-using DRAVEVIO.DriveStartup.Properties;
 using DRAVEVIO.DriveStartup.Services.Api.Parameters;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine.Packaging;
@@ -124,7 +123,7 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
                     continue;
                 }
 
-                ((IParameterLoader)parameterSource).Load(string.Join(Resources.exportFileDelimiter, parametersDescriptions.ToArray()));
+                ((IParameterLoader)parameterSource).Load(string.Join(DRAVEVIO.DriveStartup.Properties.Resources.exportFileDelimiter, parametersDescriptions.ToArray()));
 
                 // The provider and the source are registered under the same package version and
                 // share one loaded parameter source, so lookups by version stay paired.

@@ -4,7 +4,6 @@ using DRAVEVIO.Bootstrap;
 using DRAVEVIO.DriveStartup;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.WizardEngine;
-using Resources = DRAVEVIO.DriveStartup.Properties.Resources;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DS.DriveStartup.Core.Api;
 using System.Linq;
@@ -61,7 +60,7 @@ namespace DRAVEVIO.DS.DriveStartup.WizardEngine.UI.AppStartup
             IWizardConnectable connectable = control as IWizardConnectable;
             if (connectable != null)
             {
-                loggerManager.LogImportantInfo(Resources.ConnectedWizardContextToControlLogMessage, connectable);
+                loggerManager.LogImportantInfo(DRAVEVIO.DriveStartup.Properties.Resources.ConnectedWizardContextToControlLogMessage, connectable);
                 connectable.Connect(context);
             }
 
@@ -80,7 +79,7 @@ namespace DRAVEVIO.DS.DriveStartup.WizardEngine.UI.AppStartup
             // skipped by OfType, and drop-down children are not reached.
             foreach (IWizardConnectable item in statusStrip.Items.OfType<IWizardConnectable>())
             {
-                loggerManager.LogImportantInfo(Resources.ConnectedWizardContextToControlLogMessage, item);
+                loggerManager.LogImportantInfo(DRAVEVIO.DriveStartup.Properties.Resources.ConnectedWizardContextToControlLogMessage, item);
                 item.Connect(context);
             }
         }
