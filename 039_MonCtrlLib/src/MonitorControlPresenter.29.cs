@@ -78,11 +78,11 @@ namespace MonCtrlLib
                     if (_model.MonitorMode == MonitorMode.FileData)
                     {
                         _messageWindowService.ShowDialog(
-                            DialogType.MessageBox,
+                            DialogType.Question,
                             new DialogConfiguration(GetLangString("TMonCtrlPresenter_DropDialog_Caption"),
                             GetLangString("TMonCtrlPresenter_DropDialog_Text"),
                             new Guid("CDBB3C75-367D-47FF-8F93-2A02A18FE7D5"), System.Windows.MessageBoxButton.YesNoCancel),
-                            null);
+                            (string)null);
                         var messageResult = _messageWindowService.Result;
 
                         if (messageResult == System.Windows.MessageBoxResult.Cancel)
@@ -114,7 +114,8 @@ namespace MonCtrlLib
 
                         if (dataFiles == true)
                         {
-                            fileOpened = AddFileToMonitor(fileName);
+                            // The one reader built (loadFile) replaces the loaded signals; no appending reader stands.
+                            fileOpened = loadFile(fileName);
                         }
                         else
                         {
@@ -122,7 +123,7 @@ namespace MonCtrlLib
                             // first success dataFiles turns true, so only the first dropped file
                             // replaces and the rest are added to it.
                             _model.FilesOnMonitor.Clear();
-                            fileOpened = OpenFileInMonitor(fileName);
+                            fileOpened = loadFile(fileName);
                         }
 
                         if (!fileOpened)
