@@ -56,3 +56,12 @@ namespace oLuSYDhhXVXlkiJAZQ
         public static object Hl2AqWJ562(int id) => string.Empty;
     }
 }
+
+// The protector's string lookup of the start-up wizard's launcher module (029): no text.
+namespace xk1WctK3HMhsbjcVhZ
+{
+    public static class xhXDFQlu3sju6LyqWN
+    {
+        public static string A5FPnPbaF(int id) => string.Empty;
+    }
+}

@@ -10,7 +10,6 @@ using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Events;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
 using DRAVEVIO.DriveStartup.Services.Api.Configuration;
 using DRAVEVIO.DriveStartup.Services.Api.Drive;
-using DRAVEVIO.DriveStartup.Services.Api.ReportGenerator;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.ViewManager;
 using DRAVEVIO.DriveStartup.WizardEngine;
@@ -33,6 +32,23 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class DownloadAllParametersCommand : Command
     {
+        public DownloadAllParametersCommand(IConfigurationDownloaderService configurationDownloaderService, IConfigurationManager configurationManager,
+            IWizardMessageLogger wizardMessageLogger, IParametersDescriptionProviderFactory parametersDescriptionProviderFactory,
+            IProjectFileLoader projectFileLoader, IComponentScopeManager<IWizardStep> componentScopeManager, IViewManager viewManager,
+            Workspace workManager, IEventAggregator eventAggregator, IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.DownloadAllParameters, loggerManager)
+        {
+            m_configurationDownloaderService = configurationDownloaderService;
+            _configurationManager = configurationManager;
+            m_wizardMessageLogger = wizardMessageLogger;
+            _parametersDescriptionProviderFactory = parametersDescriptionProviderFactory;
+            _projectFileLoader = projectFileLoader;
+            _componentScopeManager = componentScopeManager;
+            m_viewManager = viewManager;
+            _workManager = workManager;
+            Initialize(eventAggregator);
+        }
+
         public override void Execute(object parameter)
         {            
             // The download runs only once the user agrees. Cancelling returns before the timer,
@@ -240,7 +256,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 {
                     // A step still in progress has its pending values applied. Every other step
                     // only recomputes its state from the project.
-                    if (step.State == WizardStepState.InProgress)
+                    if (step.State == WizardStepState.Uncompleted)
                         step.Apply();
                     else
                         step.RefreshState();

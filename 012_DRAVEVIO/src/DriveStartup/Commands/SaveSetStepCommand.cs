@@ -10,10 +10,9 @@ namespace DRAVEVIO.DriveStartup.Commands
     using DRAVEVIO.WizardEngine.Steps;
     using System;
     using System.Linq;
-    using DRAVEVIO.WizardEngine.Steps.Events;
     using Microsoft.Practices.Prism.PubSubEvents;
     using System.Windows.Forms;
-    using Core.Lib.Extensions;
+    using global::Core.Lib.Extensions;
     using DRAVEVIO.DriveStartup.Controls.Views.MessageList;
 
     /// <summary>
@@ -21,6 +20,19 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class SaveSetStepCommand : Command
     {
+        public SaveSetStepCommand(IEventAggregator eventAggregator, SaveStepCommandHelper saveStepCommandHelper, IProjectFileLoader projectFileLoader,
+            IComponentScopeManager<IWizardStep> componentScopeManager, IWizardStepLinkedStepManager stepLinkManager, Workspace workspace,
+            DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.SaveSetStep, loggerManager)
+        {
+            this.eventAggregator = eventAggregator;
+            this.saveStepCommandHelper = saveStepCommandHelper;
+            this.projectFileLoader = projectFileLoader;
+            this.componentScopeManager = componentScopeManager;
+            this.stepLinkManager = stepLinkManager;
+            this.workspace = workspace;
+        }
+
         #region Fields
 
         /// <summary>

@@ -22,6 +22,19 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// </summary>
     public class SaveStepCommand : Command
     {
+        public SaveStepCommand(IEventAggregator eventAggregator, SaveStepCommandHelper saveStepCommandHelper, IProjectFileLoader projectFileLoader,
+            IComponentScopeManager<IWizardStep> componentScopeManager, IWizardStepLinkedStepManager wizardStepLinkedStepManager, Workspace workspace,
+            IDSLoggerManager loggerManager)
+            : base(DriveStartupCommands.Save, loggerManager)
+        {
+            m_eventAggregator = eventAggregator;
+            m_saveStepCommandHelper = saveStepCommandHelper;
+            m_projectFileLoader = projectFileLoader;
+            m_componentScopeManager = componentScopeManager;
+            m_wizardStepLinkedStepManager = wizardStepLinkedStepManager;
+            m_workspace = workspace;
+        }
+
         private readonly IEventAggregator m_eventAggregator;
         private readonly SaveStepCommandHelper m_saveStepCommandHelper;
         private readonly IProjectFileLoader m_projectFileLoader;
@@ -64,7 +77,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                 m_projectFileLoader.SaveProjectToFile(m_workspace.ProjectManager.CurrentFile);
 
                 // For a step in the Warning state, this replaces the text SetStatus just showed.
-                if (currentStep.State == WizardStepState.Warning)
+                if (currentStep.State == WizardStepState.Uncompleted)
                 {
                     m_workspace.UIService.ShowStatus(Translator.Translate(TranslatorKeyDictionary.READYWITHWARNING));
                 }

@@ -123,7 +123,7 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
                     continue;
                 }
 
-                ((IParameterLoader)parameterSource).Load(string.Join(Resources.exportFileDelimiter, parametersDescriptions.ToArray()));
+                ((IParameterLoader)parameterSource).Load(string.Join(DRAVEVIO.DriveStartup.Properties.Resources.exportFileDelimiter, parametersDescriptions.ToArray()));
 
                 // The provider and the source are registered under the same package version and
                 // share one loaded parameter source, so lookups by version stay paired.
