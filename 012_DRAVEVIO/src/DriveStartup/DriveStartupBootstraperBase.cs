@@ -441,8 +441,7 @@ namespace DRAVEVIO.DriveStartup
             builder.RegisterModule(new DriveStartupControlsAutofacModule());
             builder.RegisterModule(new DriveStartupServicesAutofacModule());
             builder.RegisterModule(new DriveStartupWizardEngineAutofacModule());
-            // 084's DriveStartupCoreAutofacModule is left out of the build (it registers classes that stand
-            // nowhere); it joins here once it builds: builder.RegisterModule(new DriveStartupCoreAutofacModule());
+            builder.RegisterModule(new DriveStartupCoreAutofacModule());
             builder.RegisterModule(new DataAccessAutofacModule());
             builder.RegisterModule(new SecurityAutofacModule());
             builder.RegisterModule(new VersioningAutofacModule());
