@@ -87,6 +87,9 @@ namespace DRAVEVIO.DriveStartup
         public const string ResxToWord = "ResxToWord";
         public const string WordToResx = "WordToResx";
 
+        // The step designer, started from the File menu.
+        public const string StepDesigner = "StepDesigner";
+
         #endregion
     }
 }
