@@ -1242,24 +1242,22 @@ namespace DRAVEVIO.DriveStartup
             // 
             this.commandExtender.CommandRepository = null;
             this.commandExtender.CommandSource = typeof(DriveStartupCommands);
-            this.commandExtender.SetCommandId(this.newToolStripMenuItem, "NewProject");
-            this.commandExtender.SetCommandId(this.openToolStripMenuItem, "OpenProject");
-            this.commandExtender.SetCommandId(this.packageManagerToolStripMenuItem, "PackageManager");
-            this.commandExtender.SetCommandId(this.downloadAllToolStripMenuItem, "DownloadAll");
-            this.commandExtender.SetCommandId(this.newToolStripButton, "NewProject");
-            this.commandExtender.SetCommandId(this.openToolStripButton, "OpenProject");
-            this.commandExtender.SetCommandId(this.downloadAllToolStripButton, "DownloadAll");
-            this.commandExtender.SetCommandId(this.stepDesignerToolStripMenuItem, "StepDesigner");
-            this.commandExtender.SetCommandId(this.saveToolStripMenuItem, "SaveProject");
-            this.commandExtender.SetCommandId(this.onlineHelpToolStripMenuItem, "OnlineHelp");
-            this.commandExtender.SetCommandId(this.parameterListToolStripMenuItem, "ParameterList");
-            this.commandExtender.SetCommandId(this.feedbackToolStripMenuItem, "Feedback");
-            this.commandExtender.SetCommandId(this.sendIssuesToolStripMenuItem, "SendIssues");
-            this.commandExtender.SetCommandId(this.viewReportsToolStripMenuItem, "ViewReports");
-            this.commandExtender.SetCommandId(this.saveParametersToolStripMenuItem, "SaveParameters");
-            this.commandExtender.SetCommandId(this.packagesToolStripMenuItem, "Packages");
-            this.commandExtender.SetCommandId(this.aboutToolStripMenuItem, "About");
-            this.commandExtender.SetCommandId(this.backupManagerToolStripMenuItem, "BackupManager");
+            // The ids name the commands of DriveStartupCommands; items for which the wizard has no command
+            // (feedback, view reports, and the debug menu's about and backup manager) stay unbound.
+            this.commandExtender.SetCommandId(this.newToolStripMenuItem, DriveStartupCommands.CreteProject);
+            this.commandExtender.SetCommandId(this.openToolStripMenuItem, DriveStartupCommands.OpenProject);
+            this.commandExtender.SetCommandId(this.packageManagerToolStripMenuItem, DriveStartupCommands.PackageManager);
+            this.commandExtender.SetCommandId(this.downloadAllToolStripMenuItem, DriveStartupCommands.DownloadAllParameters);
+            this.commandExtender.SetCommandId(this.newToolStripButton, DriveStartupCommands.CreteProject);
+            this.commandExtender.SetCommandId(this.openToolStripButton, DriveStartupCommands.OpenProject);
+            this.commandExtender.SetCommandId(this.downloadAllToolStripButton, DriveStartupCommands.DownloadAllParameters);
+            this.commandExtender.SetCommandId(this.stepDesignerToolStripMenuItem, DriveStartupCommands.StepDesigner);
+            this.commandExtender.SetCommandId(this.saveToolStripMenuItem, DriveStartupCommands.SaveProject);
+            this.commandExtender.SetCommandId(this.onlineHelpToolStripMenuItem, DriveStartupCommands.OpenUserManual);
+            this.commandExtender.SetCommandId(this.parameterListToolStripMenuItem, DriveStartupCommands.BrowseParameters);
+            this.commandExtender.SetCommandId(this.sendIssuesToolStripMenuItem, DriveStartupCommands.ReportBug);
+            this.commandExtender.SetCommandId(this.saveParametersToolStripMenuItem, DriveStartupCommands.ExportParameters);
+            this.commandExtender.SetCommandId(this.packagesToolStripMenuItem, DriveStartupCommands.SelectPackage);
             // 
             // DriveStartupShellBase
             // 

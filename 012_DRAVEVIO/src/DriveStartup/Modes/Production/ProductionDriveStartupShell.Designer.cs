@@ -69,7 +69,7 @@ namespace DRAVEVIO.DriveStartup.Modes.Production
 
             var reportToolStripMenuItem = new ToolStripMenuItem(Translator.Translate("M_REPORTS"));
 
-            this.CommandExtender.SetCommandId(reportToolStripMenuItem, "cmdPackageRelated.CreateDocumentView");
+            this.CommandExtender.SetCommandId(reportToolStripMenuItem, DriveStartupCommands.ReportCustomizer);
 
             this.fileToolStripMenuItem.DropDownItems.Insert(this.fileToolStripMenuItem.DropDownItems.Count - 1, reportToolStripMenuItem);
         }
