@@ -8,10 +8,11 @@ using Core.Lib.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
 {
-    public class DesignerNavigationService : NavigationService<IWizardStep>, INavigationServiceManager
+    public class DesignerNavigationService : NavigationService<IWizardStep>, INavigationService, INavigationServiceManager
     {
         /// <summary>
         /// An empty default handler lets the event be raised without a null check.
@@ -22,6 +23,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
 
         private readonly StepRegisterdEvent stepRegisterdEvent;
         private readonly StepUnregisteredEvent stepUnregisteredEvent;
+
+        /// <summary>Takes the step events from the aggregator; root steps follow the working configpkg language.</summary>
+        public DesignerNavigationService(IEventAggregator eventAggregator, ConfigpkgWorkingLanguageChangedEvent configpkgLanguageChangedEvent)
+        {
+            stepRegisterdEvent = eventAggregator.GetEvent<StepRegisterdEvent>();
+            stepUnregisteredEvent = eventAggregator.GetEvent<StepUnregisteredEvent>();
+            configpkgLanguageChangedEvent.Subscribe(PublishConfigpkgLanguageChangedEvent, true);
+        }
 
         public IEnumerable<IWizardStep> RootSteps {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

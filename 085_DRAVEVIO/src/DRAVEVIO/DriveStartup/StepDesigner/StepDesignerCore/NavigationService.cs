@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
         private readonly IDSLoggerManager _logger =
            IoC.Container.Resolve<IDSLoggerManager>();
 
-        protected List<T> Elements;
+        protected List<T> Elements = new List<T>();
         private T _CurrentStep;
 
         /// <summary>
