@@ -156,6 +156,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             builder.RegisterModule(new StepDesignerServicesModule(LogManager));
 
             container = builder.Build();
+            StepDesignerCore.IoC.Container = container;
 
             // The language is set only after Build, because the language service is resolved from
             // the finished container.

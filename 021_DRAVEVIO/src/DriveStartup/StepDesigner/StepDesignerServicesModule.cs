@@ -346,11 +346,11 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
                 .SingleInstance();
 
             // The ResolvedParameter matches only a string constructor parameter named exactly
-            // "configDirectory". Renaming that parameter in the provider would stop the match and
+            // "file". Renaming that parameter in the provider would stop the match and
             // leave the directory unresolved.
             builder.RegisterType<ModuleConfigurationFileProvider>()
                 .WithParameter(new ResolvedParameter(
-                    (p, ctx) => p.ParameterType == typeof(string) && p.Name == "configDirectory",
+                    (p, ctx) => p.ParameterType == typeof(string) && p.Name == "file",
                     (p, ctx) => Path.Combine(
                         FileUtils.GetBinPath(Assembly.GetExecutingAssembly() ?? Assembly.GetEntryAssembly()),
                         "Configuration")))
