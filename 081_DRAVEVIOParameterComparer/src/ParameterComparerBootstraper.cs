@@ -228,10 +228,10 @@ namespace DRAVEVIO.ParameterComparer
       RegisterParameterSources(builder);
 
       // The log configuration file is looked up next to the executing assembly's binaries;
-      // matching by type string and the name logConfigurationFile means only that constructor
+      // matching by type string and the name file (the provider's) means only that constructor
       // argument receives it.
       builder.RegisterType<ModuleConfigurationFileProvider>().WithParameter(
-              new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(string) && pi.Name == "logConfigurationFile",
+              new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(string) && pi.Name == "file",
                   (pi, ctx) => Path.Combine(FileUtils.GetBinPath(Assembly.GetExecutingAssembly() ?? Assembly.GetEntryAssembly()), "Core.ResourceObjects.LogConfigurationFile")))
           .As<IModuleConfigurationFileProvider>().SingleInstance();
 

@@ -194,11 +194,11 @@ namespace DRAVEVIO.DriveStartup
             builder.Register(c => new SoftwareInfoProvider(
                 Path.Combine(FileUtils.GetConfigPath(Assembly.GetExecutingAssembly() ?? Assembly.GetEntryAssembly()), Properties.Resources.NameOfHmiSoftwareFile)))
                 .As<ISoftwareInfoProvider>().SingleInstance();
-            // The repository directory is matched by parameter name and type; it resolves to the
+            // The repository directory is matched by parameter name ("file", the provider's) and type; it resolves to the
             // "Repo\DDF" folder under the bin path of the executing assembly, falling back to the
             // entry assembly.
             builder.RegisterType<ModuleConfigurationFileProvider>()
-                .WithParameter(new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(string) && pi.Name == "repositoryDir",
+                .WithParameter(new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(string) && pi.Name == "file",
                     (pi, ctx) => Path.Combine(FileUtils.GetBinPath(Assembly.GetExecutingAssembly() ?? Assembly.GetEntryAssembly()), @"Repo\DDF")))
                 .As<IModuleConfigurationFileProvider>()
                 .SingleInstance();
