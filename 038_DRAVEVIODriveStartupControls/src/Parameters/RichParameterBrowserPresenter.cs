@@ -7,7 +7,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     using DRAVEVIO.WizardEngine.Api;
 
     /// <summary>
-    /// Extends the base browser so a double-click also shows the parameter's linked text, and a
+    /// Extends the base browser so a double-click also opens the parameter's read/write dialog, and a
     /// read or write event refreshes the displayed parameter.
     /// </summary>
     public class RichParameterBrowserPresenter : ParameterBrowserPresenter
@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         {
             base.OnParameterDoubleClick(args);
             // Runs after the base handling, passing the parameter's address to the stored
-            // show-linked-text command.
+            // show-linked-text command (the read/write value command).
             _commandRepository.GetCommand(Steps.StepContainer.CommandIds.ShowLinkedTextId).Execute(args.Parameter.Address);
         }
 

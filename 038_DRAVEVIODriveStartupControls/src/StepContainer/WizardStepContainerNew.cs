@@ -399,12 +399,13 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
             // 
             commandExtender.CommandRepository = null;
             commandExtender.CommandSource = typeof(DriveStartupCommands);
-            commandExtender.SetCommandId(PreviousButton, "CommandPreviousWizardStep");
-            commandExtender.SetCommandId(CancelButton, "CommandCancelWizardStep");
-            commandExtender.SetCommandId(RedoButton, "CommandUndoWizardStep");
-            commandExtender.SetCommandId(NextButton, "CommandNextWizardStep");
-            commandExtender.SetCommandId(ApplyButton, "CommandApplyWizardStep");
-            commandExtender.SetCommandId(HelpButton, "CommandHelpWizardStep");
+            // Previous is the navigation command WizardStepsBrowser.Connect adds; the others are the step commands.
+            commandExtender.SetCommandId(PreviousButton, "Previous");
+            commandExtender.SetCommandId(CancelButton, DriveStartupCommands.Cancel);
+            commandExtender.SetCommandId(RedoButton, DriveStartupCommands.Reset);
+            commandExtender.SetCommandId(NextButton, DriveStartupCommands.Save);
+            commandExtender.SetCommandId(ApplyButton, DriveStartupCommands.SaveSetStep);
+            commandExtender.SetCommandId(HelpButton, DriveStartupCommands.ShowStepInfo);
             // 
             // WizardStepContainerNew
             // 
