@@ -5,6 +5,8 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup;
 using DRAVEVIO.DriveStartup.Commands;
+using DRAVEVIO.DriveStartup.Controls.StepContainer;
+using DRAVEVIO.DriveStartup.Controls.Steps.StepContainer;
 using DRAVEVIO.DriveStartup.Modes.Production;
 using Xunit;
 
@@ -49,6 +51,23 @@ namespace DriveStartupApp.Tests
 
             Assert.Equal(15, ids.Length);
             Assert.All(ids, id => extender.SetCommandId(new ToolStripButton(), id));
+        }
+
+        [Fact]
+        public void EveryIdTheStepContainerAndPresentersUseNamesACommandOfTheWizard()
+        {
+            // The wizard's commands plus the navigation commands WizardStepsBrowser.Connect adds.
+            var commands = typeof(DriveStartupModule).Assembly.GetExportedTypes()
+                .Where(t => typeof(ICommand).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType)
+                .Select(MadeAsFarAsItGoes)
+                .Concat(new[] { "Next", "Previous" }.Select(id => new ActionCommand(id, null, null)));
+            var repository = new CommandRepository(commands);
+            var ids = BoundIds(typeof(WizardStepContainerNew), "InitializeComponent")
+                .Concat(typeof(WizardStepContainerNew).Assembly.GetType(typeof(WizardStepPresenter).Namespace + ".CommandIds")
+                    .GetFields().Select(f => (string)f.GetRawConstantValue())).ToArray();
+
+            Assert.Equal(11, ids.Length);
+            Assert.All(ids, id => Assert.True(repository.CommandExist(id), id));
         }
     }
 }
