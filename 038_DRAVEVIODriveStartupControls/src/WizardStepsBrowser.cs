@@ -661,8 +661,8 @@ namespace DRAVEVIO.DriveStartup.Controls
                 return false;
             }
 
-            DRAVEVIO.DriveStartup.Commands.ICommand okCommand = this.commandRepository.GetCommand("OkCommand");
-            DRAVEVIO.DriveStartup.Commands.ICommand saveCommand = this.commandRepository.GetCommand("SaveCommand");
+            DRAVEVIO.DriveStartup.Commands.ICommand okCommand = this.commandRepository.GetCommand(DriveStartupCommands.SaveSetStep);
+            DRAVEVIO.DriveStartup.Commands.ICommand saveCommand = this.commandRepository.GetCommand(DriveStartupCommands.Save);
             string message = DRAVEVIO.DriveStartup.ResourcesLib.Languages.Translator.Translate("CloseConfirmationMessage");
             string caption = DRAVEVIO.DriveStartup.ResourcesLib.Languages.Translator.Translate("CloseConfirmationCaption");
 
@@ -901,11 +901,9 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             this.commandExtender.CommandRepository = null;
             this.commandExtender.CommandSource = typeof(DriveStartupCommands);
-            this.commandExtender.SetCommandId(this.okToolStripMenuItem, "OkCommand");
-            this.commandExtender.SetCommandId(this.saveToolStripMenuItem, "SaveCommand");
-            this.commandExtender.SetCommandId(this.applyToolStripMenuItem, "ApplyCommand");
-            this.commandExtender.SetCommandId(this.skipTuningToolStripMenuItem, "SkipTuningCommand");
-            this.commandExtender.SetCommandId(this.skipToolStripMenuItem, "SkipCommand");
+            this.commandExtender.SetCommandId(this.okToolStripMenuItem, DriveStartupCommands.SaveSetStep);
+            this.commandExtender.SetCommandId(this.saveToolStripMenuItem, DriveStartupCommands.Save);
+            this.commandExtender.SetCommandId(this.applyToolStripMenuItem, DriveStartupCommands.SaveSetStep);
 
             this.Controls.Add(this.treeView);
             this.Name = "WizardStepsBrowser";

@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using DRAVEVIO.DriveStartup;
 using DRAVEVIO.DriveStartup.Commands;
+using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.Controls.StepContainer;
 using DRAVEVIO.DriveStartup.Controls.Steps.StepContainer;
 using DRAVEVIO.DriveStartup.Modes.Production;
@@ -54,7 +55,7 @@ namespace DriveStartupApp.Tests
         }
 
         [Fact]
-        public void EveryIdTheStepContainerAndPresentersUseNamesACommandOfTheWizard()
+        public void EveryIdTheStepContainerBrowserAndPresentersUseNamesACommandOfTheWizard()
         {
             // The wizard's commands plus the navigation commands WizardStepsBrowser.Connect adds.
             var commands = typeof(DriveStartupModule).Assembly.GetExportedTypes()
@@ -63,10 +64,11 @@ namespace DriveStartupApp.Tests
                 .Concat(new[] { "Next", "Previous" }.Select(id => new ActionCommand(id, null, null)));
             var repository = new CommandRepository(commands);
             var ids = BoundIds(typeof(WizardStepContainerNew), "InitializeComponent")
+                .Concat(BoundIds(typeof(WizardStepsBrowser), "InitializeComponent"))
                 .Concat(typeof(WizardStepContainerNew).Assembly.GetType(typeof(WizardStepPresenter).Namespace + ".CommandIds")
                     .GetFields().Select(f => (string)f.GetRawConstantValue())).ToArray();
 
-            Assert.Equal(11, ids.Length);
+            Assert.Equal(14, ids.Length);
             Assert.All(ids, id => Assert.True(repository.CommandExist(id), id));
         }
     }
