@@ -58,7 +58,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         ///     OnNavigating conditions
         /// </summary>
-        private List<ICondition> _onNavigating;
+        private List<ICondition> _onNavigating = new List<ICondition>();
 
         /// <summary>
         ///     Is this a general page
