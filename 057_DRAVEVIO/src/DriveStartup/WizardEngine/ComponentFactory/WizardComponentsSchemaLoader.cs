@@ -97,12 +97,13 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory
                 xmlSchemaSet.Compile();
 
                 // Only concrete types deriving directly from one of the three base types count;
-                // deeper descendants are skipped.
+                // deeper descendants are skipped. The base types and the clrType attribute carry the
+                // names the schema's other readers (type descriptions, parameters) read.
                 components = xmlSchemaSet.GlobalTypes.Values.OfType<XmlSchemaComplexType>()
                     .Where(x => !x.IsAbstract && x.BaseXmlSchemaType != null &&
-                                (x.BaseXmlSchemaType.Name == "BaseComponentType1" ||
-                                 x.BaseXmlSchemaType.Name == "BaseComponentType2" ||
-                                 x.BaseXmlSchemaType.Name == "BaseComponentType3"))
+                                (x.BaseXmlSchemaType.Name == "BaseTypeA" ||
+                                 x.BaseXmlSchemaType.Name == "BaseTypeB" ||
+                                 x.BaseXmlSchemaType.Name == "BaseTypeC"))
                     .ToList();
             }
 
@@ -115,10 +116,10 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory
         private void ParseComponent(XmlSchemaComplexType component)
         {
             // A missing attribute is logged and skipped, unlike an unloadable type, which throws.
-            var configName = component.UnhandledAttributes?.FirstOrDefault(x => x.LocalName == "Implementation");
+            var configName = component.UnhandledAttributes?.FirstOrDefault(x => x.LocalName == "clrType");
             if (configName == null)
             {
-                _loggerManager.LogError("Implementation attribute is not set for " + component.Name);
+                _loggerManager.LogError("clrType attribute is not set for " + component.Name);
                 return;
             }
             try
