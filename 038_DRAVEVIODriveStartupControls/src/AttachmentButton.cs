@@ -65,7 +65,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             uiService = context.Resolve<IUIService>();
             fileSystem = context.Resolve<IFileSystem>();
             projectPathProvider = context.Resolve<IProjectPathProvider>();
-            attachCommand = context.Resolve<ICommandRepository>().GetCommand("ATTACH_FILE");
+            attachCommand = context.Resolve<ICommandRepository>().GetCommand(DriveStartupCommands.SaveProject);
         }
 
         /// <inheritdoc/>
