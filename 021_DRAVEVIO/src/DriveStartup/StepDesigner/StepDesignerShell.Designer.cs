@@ -1,3 +1,4 @@
+using DRAVEVIO.DriveStartup.StepDesigner.Commands;
 using DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls;
 
 namespace DRAVEVIO.DriveStartup.StepDesigner
@@ -510,25 +511,20 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             // 
             this.commandExtender.CommandRepository = null;
             this.commandExtender.CommandSource = typeof(DRAVEVIO.DriveStartup.StepDesigner.Commands.StepDesignerCommands);
-            this.commandExtender.SetCommandId(this.btnCompare, "Parameters.Compare");
-            this.commandExtender.SetCommandId(this.miSave, "Project.Save.XML");
-            this.commandExtender.SetCommandId(this.btnSave, "Project.Save.XML");
-            this.commandExtender.SetCommandId(this.miSafetyModule, "Module.DataObjects.All");
-            this.commandExtender.SetCommandId(this.btnOpen, "Project.Open.XML");
-            this.commandExtender.SetCommandId(this.miOpen, "Project.Open.XML");
-            this.commandExtender.SetCommandId(this.btnNewDocument, "Projects.New");
-            this.commandExtender.SetCommandId(this.miNew, "Projects.New");
-            this.commandExtender.SetCommandId(this.btnRun, "StepDesignerStartStop");
-            this.commandExtender.SetCommandId(this.saveAsToolStripMenuItem, "Project.Save.XML.As");
-            this.commandExtender.SetCommandId(this.miConfiguration, "Project.Save.Configuration");
-            this.commandExtender.SetCommandId(this.miBackup, "Project.Save.Backup");
-            this.commandExtender.SetCommandId(this.miParameters, "Project.Save.Parameters");
-            this.commandExtender.SetCommandId(this.btnProtect, "Project.Protect");
-            this.commandExtender.SetCommandId(this.miProtect, "Tools.Protect");
-            this.commandExtender.SetCommandId(this.miChangeLog, "Module.ChangeLog");
-            this.commandExtender.SetCommandId(this.miHelp, "Help.Contents");
-            this.commandExtender.SetCommandId(this.miTransferLog, "Module.TransferLog");
-            this.commandExtender.SetCommandId(this.exportCurrentLCAppToXmlToolStripMenuItem, "Project.Export.LCApp");
+            // Items for which the designer has no command (safety module, save parameters/configuration/backup,
+            // change log, transfer log, export LC app) stay unbound.
+            this.commandExtender.SetCommandId(this.btnCompare, StepDesignerCommands.CompareStepDefinitionCommand);
+            this.commandExtender.SetCommandId(this.miSave, StepDesignerCommands.SaveStepDefinition);
+            this.commandExtender.SetCommandId(this.btnSave, StepDesignerCommands.SaveStepDefinition);
+            this.commandExtender.SetCommandId(this.btnOpen, StepDesignerCommands.OpenStepDefinition);
+            this.commandExtender.SetCommandId(this.miOpen, StepDesignerCommands.OpenStepDefinition);
+            this.commandExtender.SetCommandId(this.btnNewDocument, StepDesignerCommands.NewStepDefinition);
+            this.commandExtender.SetCommandId(this.miNew, StepDesignerCommands.NewStepDefinition);
+            this.commandExtender.SetCommandId(this.btnRun, StepDesignerCommands.TestStepDefinitionCommand);
+            this.commandExtender.SetCommandId(this.saveAsToolStripMenuItem, StepDesignerCommands.SaveStepDefinitionAs);
+            this.commandExtender.SetCommandId(this.btnProtect, StepDesignerCommands.EncryptFile);
+            this.commandExtender.SetCommandId(this.miProtect, StepDesignerCommands.EncryptFile);
+            this.commandExtender.SetCommandId(this.miHelp, StepDesignerCommands.OpenManual);
             // 
             // statusStrip1
             // 

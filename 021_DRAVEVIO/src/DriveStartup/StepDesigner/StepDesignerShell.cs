@@ -330,9 +330,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
                 item.Text = Path.GetFileName(fullFilename);
                 item.Click += (s, ee) =>
                 {
-                    // A recent file is opened through the same "Project.Open.XML" command as the
+                    // A recent file is opened through the same OpenStepDefinition command as the
                     // Open button.
-                    Context.Resolve<ICommandRepository>().GetCommand("Project.Open.XML").Execute(fullFilename);
+                    Context.Resolve<ICommandRepository>().GetCommand(StepDesignerCommands.OpenStepDefinition).Execute(fullFilename);
                 };
                 item.ToolTipText = fullFilename;
                 miOpenRecent.DropDownItems.Add(item);

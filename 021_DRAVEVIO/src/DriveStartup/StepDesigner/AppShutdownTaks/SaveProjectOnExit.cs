@@ -1,5 +1,6 @@
 using DRAVEVIO.Bootstrap;
 using DRAVEVIO.DriveStartup.Commands;
+using DRAVEVIO.DriveStartup.StepDesigner.Commands;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.WizardEngine.Api.Events;
@@ -65,11 +66,11 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.AppShutdownTaks
             // A project with no file name yet goes through Save As so the user can pick one.
             if (string.IsNullOrEmpty(_projectManager.CurrentFile))
             {
-                _commandRepository.GetCommand("FileSaveAs").Execute();
+                _commandRepository.GetCommand(StepDesignerCommands.SaveStepDefinitionAs).Execute();
                 return;
             }
 
-            _commandRepository.GetCommand("FileSave").Execute();
+            _commandRepository.GetCommand(StepDesignerCommands.SaveStepDefinition).Execute();
         }
     }
 }
