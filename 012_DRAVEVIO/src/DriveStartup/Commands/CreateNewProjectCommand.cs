@@ -309,7 +309,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                         MessageBoxIcon.Exclamation) == DialogResult.Yes)
                 {
                     m_loggerManager.LogWarning("Executing the save as command");
-                    Workspace.Commands.GetCommand("SaveAs").Execute();
+                    Workspace.Commands.GetCommand(DriveStartupCommands.SaveProject).Execute();
                     // After save-as, a project that is still present and dirty is replaced by a
                     // blank one.
                     if (Workspace.ProjectManager.IsProjectPresent && Workspace.ProjectManager.IsDirty)
@@ -334,7 +334,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                         MessageBoxIcon.Exclamation) == DialogResult.Yes)
                 {
                     m_loggerManager.LogWarning("Executing the save as command");
-                    Workspace.Commands.GetCommand("SaveAs").Execute();
+                    Workspace.Commands.GetCommand(DriveStartupCommands.SaveProject).Execute();
 
                     if (Workspace.ProjectManager.IsProjectPresent && Workspace.ProjectManager.IsDirty)
                     {
