@@ -39,7 +39,7 @@ namespace ParameterComparer.Tests
         }
 
         private static string Step(string id, string binding, string value) =>
-            "<Step Type='Numeric' id='" + id + "' DataBinding='" + binding + "' DisplayName='" + id + "' DefaultValue='" + value + "'/>";
+            "<Component Type='Numeric' id='" + id + "' DataBinding='" + binding + "' DisplayName='" + id + "' DefaultValue='" + value + "'/>";
 
         private ComparisonResult[] Compare() => new DRAVEVIO.ParameterComparer.ParameterComparer().Compare(
             Load("source.xml", Step("speed", "P.1.12", "5") + Step("ramp", "P.1.13", "2") + Step("torque", "P.1.14", "9")),

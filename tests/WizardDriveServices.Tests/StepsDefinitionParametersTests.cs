@@ -41,7 +41,7 @@ namespace WizardDrive.Tests
             File.WriteAllText(keyFile, new DSACryptoServiceProvider().ToXmlString(true));
             File.WriteAllText(file,
                 "<StepsDefinition xmlns='http://tempuri.org/StepsDefinition.xsd'><Steps>" +
-                "<Component Type='Page' id='page1'><Step Type='Numeric' id='speed' DataBinding='P.1.12' DisplayName='Speed' DefaultValue='5'/></Component>" +
+                "<Component Type='Page' id='page1'><Component Type='Numeric' id='speed' DataBinding='P.1.12' DisplayName='Speed' DefaultValue='5'/></Component>" +
                 "</Steps></StepsDefinition>");
 
             var source = Source(keyFile);
@@ -58,10 +58,10 @@ namespace WizardDrive.Tests
             Assert.Equal(ParameterState.Modyfied, item.State);
             source.CommitChanges();
 
-            // The file is saved signed, the steps inside as changed.
+            // The file is saved signed, the parameter inside as changed.
             var saved = XDocument.Load(file).Root;
             Assert.Equal("signed", saved.Name.LocalName);
-            var step = saved.Descendants().Single(e => e.Name.LocalName == "Step");
+            var step = saved.Descendants().Single(e => (string)e.Attribute("id") == "speed");
             Assert.Equal("7.5", (string)step.Attribute("DefaultValue"));
             Assert.Equal("Modyfied", (string)step.Attribute("State"));
         }

@@ -175,7 +175,7 @@ namespace DRAVEVIO.WizardEngine.Steps.XmlParsing
         /// <param name="traverseInfo">Traverse info for the parent node</param>
         private void NavigateChildComponents(XmlTraverseInfo traverseInfo)
         {
-            var nList = traverseInfo.CurrentNode.SelectNodes("ns:Step", NamespaceMgr);
+            var nList = traverseInfo.CurrentNode.SelectNodes("ns:Component", NamespaceMgr);
             foreach (XmlNode node in (XmlNodeList)nList)
             {
                 // The tag is read after OnBeginVisitStep has run, so children get the parent's Tag
@@ -214,8 +214,8 @@ namespace DRAVEVIO.WizardEngine.Steps.XmlParsing
 
         #region Navigate XML node
         /// <summary>
-        /// Order per step: begin, child Step nodes as components, end, then child Step nodes as
-        /// steps. Nested steps therefore begin only after their parent's OnEndVisitStep, so step
+        /// Order per step: begin, child Component nodes as components, end, then child Step nodes
+        /// as steps. Nested steps therefore begin only after their parent's OnEndVisitStep, so step
         /// begin/end calls do not nest.
         /// </summary>
         private void VisitStep(XmlTraverseInfo traverseInfo)
