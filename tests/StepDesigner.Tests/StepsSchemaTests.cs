@@ -1,8 +1,9 @@
 using System.IO;
 using System.IO.Abstractions;
-using System.Xml;
+using DRAVEVIO.WizardEngine.Api.Steps;
 using Autofac;
 using DRAVEVIO.DriveStartup.Components;
+using DRAVEVIO.DriveStartup.Conditions;
 using DRAVEVIO.DriveStartup.Components.Steps;
 using DRAVEVIO.DriveStartup.StepDesigner;
 using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore;
@@ -13,7 +14,6 @@ using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.StepDesigner.Core.Api.Projects;
 using DRAVEVIO.WizardEngine.Api;
-using DRAVEVIO.WizardEngine.Steps.XmlParsing;
 using Xunit;
 
 namespace StepDesigner.Tests
@@ -21,7 +21,7 @@ namespace StepDesigner.Tests
     public class StepsSchemaTests
     {
         [Fact]
-        public void A_step_with_a_label_is_saved_checked_against_the_schema_and_its_label_read_back()
+        public void A_step_with_a_label_and_a_sub_step_saved_by_the_designer_is_checked_against_the_schema_and_loaded_by_the_wizard()
         {
             var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
             var builder = new ContainerBuilder();
@@ -33,21 +33,21 @@ namespace StepDesigner.Tests
             Assert.Equal(typeof(DsLabel), labelType);
 
             var step = new GenericWizardStep();
-            step.ChildComponents.Add(new DsLabel { DisplayName = "Motor data" });
+            var label = new DsLabel { DisplayName = "Motor data" };
+            label.DisplayConditions.Add(new PythonCodeCondition("drive.ready"));
+            step.ChildComponents.Add(label);
+            step.SubSteps.Add(new GenericWizardStep { ParentComponent = step });
             container.Resolve<INavigationServiceManager>().Register(step);
             string file = Path.GetTempFileName();
             container.Resolve<IWziardStepsPersister>().Persist(file, new DefinitionConfig { Version = "1.0", Status = DefinitionConfig.ReleaseMode });
 
-            // Saved as the designer's validator wants it; the label's element names its type, whose configurator reads it.
-            var doc = new LoadXmlStrategy(new SchemaUtils()).LoadXml(file);
+            // Read back as the wizard (and the designer reopening the file) loads it.
+            var loaded = Assert.Single(container.Resolve<IWizardStepsLoader>().LoadSteps(file));
             File.Delete(file);
-            var ns = new XmlNamespaceManager(doc.NameTable);
-            ns.AddNamespace("ns", doc.DocumentElement.NamespaceURI);
-            XmlElement saved = (XmlElement)doc.SelectSingleNode("//ns:ChildComponents/*", ns);
-            Assert.True(types.TryGetValue(saved.GetAttribute("type", "http://www.w3.org/2001/XMLSchema-instance"), out var readType));
-            var label = (DsLabel)System.Activator.CreateInstance(readType);
-            container.Resolve<IWizardComponentConfiguratorProvider>().GetConfigurator(readType).Configure(label, saved, ns, null);
-            Assert.Equal("Motor data", label.DisplayName);
+            Assert.IsType<GenericWizardStep>(Assert.Single(Assert.IsType<GenericWizardStep>(loaded).SubSteps));
+            var read = Assert.IsType<DsLabel>(Assert.Single(loaded.ChildComponents));
+            Assert.Equal("Motor data", read.DisplayName);
+            Assert.Equal("drive.ready", Assert.Single(read.DisplayConditions).Expression);
         }
     }
 }

@@ -58,9 +58,9 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
 		public virtual XElement Serialize(ITranslationEntry translation, XElement parent, XDocument document, ITypeDescriptionProvider typeDescriptionProvider)
 		{
-			// The element takes its name from the type description and its namespace from the
-			// document root, and the entry's Value becomes its text content.
-			string value = typeDescriptionProvider.GetTypeDescription(translation.GetType()).XmlElementName;
+			// The element takes its type's name (TranslationEntry, as the reader takes it) and its
+			// namespace from the document root, and the entry's Value becomes its text content.
+			string value = typeDescriptionProvider.GetTypeDescription(translation.GetType()).Name;
 			XNamespace @namespace = document.Root.Name.Namespace;
 			document.Root.GetNamespaceOfPrefix("xsi");
 			XElement xElement = new XElement(@namespace + value, (object)translation.Value);

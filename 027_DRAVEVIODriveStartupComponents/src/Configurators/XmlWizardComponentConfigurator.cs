@@ -98,17 +98,11 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
         {
             var typeDescr = typeDescriptionProvider.GetTypeDescription(component.GetType());
 
-            var elementName = typeDescr.XmlElementName;
-
             XNamespace aw = document.Root.Name.Namespace;
-            XNamespace xsi = document.Root.GetNamespaceOfPrefix("xsi");
 
-            // Both label kinds are written under the TextGroup element name; xsi:type still
-            // carries the real type name.
-            if (elementName == "LabelUg" || elementName == "LabelBox")
-                elementName = "TextGroup";
-
-            var xComponent = new XElement(aw + elementName, new XAttribute(xsi + "type", typeDescr.Name));
+            // A Component element whose Type names the component's type, as the steps reader
+            // takes it (the persister renames a sub-step's element to Step).
+            var xComponent = new XElement(aw + "Component", new XAttribute("Type", typeDescr.Name));
 
             SetPropertyValues(component, xComponent);
 

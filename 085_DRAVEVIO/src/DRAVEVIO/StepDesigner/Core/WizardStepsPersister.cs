@@ -65,7 +65,7 @@ namespace DRAVEVIO.StepDesigner.Core
 			XDocument document = CreateDocumentOfStepDefinition(config);
 			// Root steps come from the navigation service rather than from config. Config supplies
 			// only the root attributes.
-			createStepDefinition(navigationService.RootSteps, document.Root, document);
+			createStepDefinition(navigationService.RootSteps, document.Root.Elements().First(), document);
 
 			#region Schema Validation
 			// Validation runs before SaveDocument, so the target file is created and truncated
@@ -87,7 +87,7 @@ namespace DRAVEVIO.StepDesigner.Core
 		public string PersistToString(ICollection<IWizardStep> wizardSteps, DefinitionConfig definitionConfig)
 		{
 			XDocument document = CreateDocumentOfStepDefinition(definitionConfig);
-			createStepDefinition(wizardSteps, document.Root, document);
+			createStepDefinition(wizardSteps, document.Root.Elements().First(), document);
 
 			return document.ToString();
 		}
@@ -98,6 +98,7 @@ namespace DRAVEVIO.StepDesigner.Core
 			// Version and Status are written in no namespace, while the root element itself uses
 			// the wizard schema namespace.
 			XElement stepDefinitionElement = new XElement(System.Xml.Linq.XNamespace.Get(StringHelper.WizardSchemaNameSpace) + StringHelper.StepsDefinition, new XAttribute(System.Xml.Linq.XNamespace.Xmlns + StringHelper.SchemaInstance, System.Xml.Linq.XNamespace.Get(StringHelper.WizardSchemaInstanceNameSpace).NamespaceName), new XAttribute(System.Xml.Linq.XNamespace.Get(StringHelper.WizardSchemaInstanceNameSpace) + StringHelper.SchemaLocation, StringHelper.WizardSchemaName), new XAttribute(System.Xml.Linq.XNamespace.None + StringHelper.Version, c.Version), new XAttribute(System.Xml.Linq.XNamespace.None + StringHelper.Status, c.Status));
+			stepDefinitionElement.Add(new XElement(stepDefinitionElement.Name.Namespace + "Steps"));
 			stepDefinitionDocument.Add(stepDefinitionElement);
 			return stepDefinitionDocument;
 		}
@@ -138,20 +139,20 @@ namespace DRAVEVIO.StepDesigner.Core
 
 		private static void serializeActions(IWizardComponent c, XElement e, XDocument g)
 		{
-			// With no actions of any kind, no Json element is created at all.
+			// With no actions of any kind, no Actions element is created at all.
 			if (!c.OnClickActions.Any() && !c.OnValueChangeActions.Any() && !c.OnHideActions.Any()
 				&& !c.OnDisplayActions.Any() && !c.OnApplyActions.Any() && !c.OnInitializeActions.Any())
 			{
 				return;
 			}
 
-			XElement actionsElement = new XElement(g.Root.Name.Namespace + "Json");
-			addActions(c.OnClickActions, "OnClickActions", actionsElement, g);
-			addActions(c.OnValueChangeActions, "OnValueChangeActions", actionsElement, g);
-			addActions(c.OnHideActions, "OnHideActions", actionsElement, g);
-			addActions(c.OnDisplayActions, "OnDisplayActions", actionsElement, g);
-			addActions(c.OnApplyActions, "OnApplyActions", actionsElement, g);
-			addActions(c.OnInitializeActions, "OnInitializeActions", actionsElement, g);
+			XElement actionsElement = new XElement(g.Root.Name.Namespace + "Actions");
+			addActions(c.OnClickActions, "OnClick", actionsElement, g);
+			addActions(c.OnValueChangeActions, "OnValueChange", actionsElement, g);
+			addActions(c.OnHideActions, "OnHide", actionsElement, g);
+			addActions(c.OnDisplayActions, "OnDisplay", actionsElement, g);
+			addActions(c.OnApplyActions, "OnApply", actionsElement, g);
+			addActions(c.OnInitializeActions, "OnInitialize", actionsElement, g);
 			e.AddFirst(actionsElement);
 		}
 
@@ -189,10 +190,10 @@ namespace DRAVEVIO.StepDesigner.Core
 		}
 
 		/// <summary>
-		/// When defaultView is true (top-level steps), children are wrapped in a ChildComponents
-		/// element that goes first. When it is false (nested components), children are appended
-		/// straight into currentElement after its existing content. Nested calls always pass false,
-		/// so only the step's direct children are wrapped.
+		/// When defaultView is true, children are wrapped in a ChildComponents element that goes
+		/// first. When it is false, as every caller passes (the steps reader takes a step's and a
+		/// component's children straight inside it), children are appended straight into
+		/// currentElement after its existing content.
 		/// </summary>
 		private void serializeChildrenComponent(IEnumerable<IWizardComponent> childelements, XElement currentElement, XDocument doc, bool defaultView)
 		{
@@ -267,20 +268,20 @@ namespace DRAVEVIO.StepDesigner.Core
 		private void serializeConfigs(IWizardComponent c, XElement e, XDocument g)
 		{
 			// OnNavigatingConditions count only for steps. Other components need display or enable
-			// conditions to get a ConfigurationCondition element.
+			// conditions to get a Conditions element.
 			if (!c.DisplayConditions.Any() && !c.EnableConditions.Any()
 				&& !(c is IWizardStep && (c as IWizardStep).OnNavigatingConditions.Any()))
 			{
 				return;
 			}
 
-			XElement childElement = new XElement(g.Root.Name.Namespace + "ConfigurationCondition");
-			addConditions(c.DisplayConditions, "DisplayConditions", childElement, g);
-			addConditions(c.EnableConditions, "EnableConditions", childElement, g);
+			XElement childElement = new XElement(g.Root.Name.Namespace + "Conditions");
+			addConditions(c.DisplayConditions, "ToDisplay", childElement, g);
+			addConditions(c.EnableConditions, "ToEnable", childElement, g);
 
 			if (c is IWizardStep)
 			{
-				addConditions((c as IWizardStep).OnNavigatingConditions, "OnNavigatingConditions", childElement, g);
+				addConditions((c as IWizardStep).OnNavigatingConditions, "OnNavigating", childElement, g);
 			}
 
 			e.AddFirst(childElement);
@@ -312,7 +313,7 @@ namespace DRAVEVIO.StepDesigner.Core
 			if (configpkgTranslations.Count == 0)
 				return;
 
-			XElement translationsElement = new XElement(doc.Root.Name.Namespace + "ConfigpkgTranslations");
+			XElement translationsElement = new XElement(doc.Root.Name.Namespace + "Translations");
 			addTranslations(configpkgTranslations, "TranslationEntry", translationsElement, doc);
 
 			// The wrapper is attached only if at least one entry survived both the filter and a
@@ -324,10 +325,9 @@ namespace DRAVEVIO.StepDesigner.Core
 		}
 
 		/// <summary>
-		/// The four AddFirst calls below run in reverse of the final order, so a component element
-		/// starts with ConfigpkgTranslations, then ConfigurationCondition, then Json, then
-		/// ChildComponents (top-level steps only), followed by its own content. Reordering these
-		/// calls reorders the output.
+		/// The three AddFirst calls below run in reverse of the final order, so a component element
+		/// starts with Translations, then Conditions, then Actions, followed by its own content and
+		/// its child components. Reordering these calls reorders the output.
 		/// </summary>
 		private void serializeComponent(IWizardComponent c, XDocument doc, XElement element, bool defaultView)
 		{
@@ -351,7 +351,10 @@ namespace DRAVEVIO.StepDesigner.Core
 			{
 				XElement childElement = ((IComponentSerializer)context.Resolve<IWizardComponentConfiguratorProvider>().GetConfigurator(wizardStep.GetType()))
 						.Serialize(wizardStep, null, stepDefinitionDocument, typeDescriptionProvider);
-				serializeComponent(wizardStep, stepDefinitionDocument, childElement, true);
+				// A step inside a step is a Step element; the top-level ones are Components of Steps.
+				if (stepsDefinitionElement.Name.LocalName != "Steps")
+					childElement.Name = stepsDefinitionElement.Name.Namespace + "Step";
+				serializeComponent(wizardStep, stepDefinitionDocument, childElement, false);
 				addComments(wizardStep, stepsDefinitionElement);
 				stepsDefinitionElement.Add(childElement);
 				createStepDefinition(wizardStep.SubSteps, childElement, stepDefinitionDocument);
