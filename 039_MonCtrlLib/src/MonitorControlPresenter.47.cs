@@ -73,16 +73,16 @@ namespace MonCtrlLib
             int driveId = 0;
             foreach (ISignal s in this._model.Signals)
             {
-                if (s.ElementName == null)
+                if (s.ParameterDto == null)
                     continue;
                 if (driveId == 0)
-                    driveId = s.DriveType * 1000 + s.DriveNode;
+                    driveId = s.Channel * 1000 + s.DriveNode;
                 // The prompt is shown for every signal whose drive differs from the reference, so
                 // several foreign signals can raise it several times. Cancel on any of them aborts
                 // the whole drive change.
-                if (driveId != s.DriveType * 1000 + s.DriveNode)
+                if (driveId != s.Channel * 1000 + s.DriveNode)
                 {
-                    _messageWindowService.ShowDialog(DialogType.Confirmation, new DialogConfiguration((string)Resources.ResourceManager.GetObject("DialogTitle"), (string)Resources.ResourceManager.GetObject("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
+                    _messageWindowService.ShowDialog(DialogType.Confirmation, new DialogConfiguration(GetLangString("DialogTitle"), GetLangString("msgOpenNewFile"), Guid.NewGuid(), MessageBoxButton.OKCancel));
                     if (_messageWindowService.Result == MessageBoxResult.Cancel)
                         return;
                 }
@@ -98,10 +98,10 @@ namespace MonCtrlLib
             foreach (IDeviceDrive drive in drives)
             {
                 // The drive preselected in the dialog is the one of the first signal in the list,
-                // whether or not that signal has an ElementName.
+                // whether or not that signal has a drive parameter.
                 if (this._model.Signals.Count() > 0 &&
-                    drive.Type == this._model.Signals[0].DriveType && 
-                    drive.Id == this._model.Signals[0].DriveNode)
+                    drive.Channel == this._model.Signals[0].Channel && 
+                    drive.DriveNode == this._model.Signals[0].DriveNode)
                 {
                     selectedDrive = drive;
                     break;
@@ -113,7 +113,7 @@ namespace MonCtrlLib
             {
                 selectDriveDialog.Location = _view.PointToScreen(_view.ClientRectangle.Location);
                 if (selectedDrive != null)
-                    selectDriveDialog.SelectedDrive = selectedDrive.Text;
+                    selectDriveDialog.SelectedDrive = selectedDrive.Name;
                 selectDriveDialog.DriveList = drives;
 
                 if (DialogResult.OK == selectDriveDialog.ShowDialog())
@@ -123,7 +123,7 @@ namespace MonCtrlLib
                     {
                         // No break here: when several drives share the same Text, the last match
                         // wins.
-                        if (d.Text == selectDriveDialog.SelectedDrive)
+                        if (d.Name == selectDriveDialog.SelectedDrive)
                         {
                             selectedDevice = d;
                         }
@@ -137,29 +137,29 @@ namespace MonCtrlLib
                     try
                     {
                         waitDialog.Location = selectDriveDialog.Location;
-                        waitDialog.SetWaitText(Resources.ResourceManager.GetString("MonitorControl.WaitForm.lblInfoText"));
+                        waitDialog.SetWaitText(GetLangString("MonitorControl.WaitForm.lblInfoText"));
                         waitDialog.Show();
                         foreach (ISignal signal in _model.Signals)
                         {
-                            // Signals with no ElementName are not bound to a drive parameter.
-                            // Those that carry a Formula are kept unchanged; those with neither
+                            // Signals with no ParameterDto are not bound to a drive parameter.
+                            // Those that carry an app parameter are kept unchanged; those with neither
                             // are dropped.
-                            if (signal.ElementName == null)
+                            if (signal.ParameterDto == null)
                             {
-                                if (signal.Formula == null)
+                                if (signal.AppParameterDto == null)
                                     delList.Add(signal);
                                 continue;
                             }
-                            // Re-resolves the signal's dataSet and Attribute on the chosen drive.
+                            // Re-resolves the signal's group and index on the chosen drive.
                             // A null result means the drive lacks that variable, so the signal is
                             // dropped.
-                            ParameterDTO sym = this.OPCServer.GetVarHandle(selectedDevice.Type, selectedDevice.Id, signal.dataSet, signal.Attribute);
+                            ParameterDTO sym = this.OPCServer.TestParameter(selectedDevice.Channel, selectedDevice.DriveNode, signal.Group, signal.Index);
                             if (sym == null)
                             {
                                 delList.Add(signal);
                                 continue;
                             }
-                            signal.Parameter = sym;
+                            signal.ParameterDto = sym;
                         }
                     }
                     finally
@@ -174,16 +174,16 @@ namespace MonCtrlLib
                         _model.Signals.Remove(signal);
                     delList.Clear();
 
-                    // Pairwise O(n²) scan for signals with the same drive, dataSet and Attribute.
+                    // Pairwise O(n²) scan for signals with the same drive, group and index.
                     // The later entry of each pair is marked, so the first occurrence survives. An
                     // entry duplicated several times can be added to delList more than once, and
                     // each extra Remove call is made again.
                     for (int index1 = 0; index1 < _model.Signals.Count(); ++index1)
                         for (int index2 = index1 + 1; index2 < _model.Signals.Count(); ++index2)
-                            if ((_model.Signals[index1].DriveType == _model.Signals[index2].DriveType)
+                            if ((_model.Signals[index1].Channel == _model.Signals[index2].Channel)
                               && (_model.Signals[index1].DriveNode == _model.Signals[index2].DriveNode)
-                              && (_model.Signals[index1].dataSet == _model.Signals[index2].dataSet)
-                              && (_model.Signals[index1].Attribute == _model.Signals[index2].Attribute))
+                              && (_model.Signals[index1].Group == _model.Signals[index2].Group)
+                              && (_model.Signals[index1].Index == _model.Signals[index2].Index))
                                 delList.Add(_model.Signals[index2]);
                     foreach (ISignal signal in delList)
                         _model.Signals.Remove(signal);
