@@ -62,6 +62,9 @@ namespace MonCtrlLib
 
         /// <inheritdoc/>
         ParameterDTO ParameterDto { get; set; }
+
+        /// <summary>The parameter the signal shows: its drive parameter, else its application parameter</summary>
+        ParameterBaseDTO Parameter { get; }
         
         /// <inheritdoc/>
         ParDataType ParDataType { get; set; }

@@ -184,12 +184,12 @@ namespace MonCtrlLib
             var sensor = signal.Sensor;
             if (sensor != null && sensor.IsBluetoothSensor)
             {
-                var device = Y90GIXE4SB.ConnectedDevice;
+                var device = _bluetoothConnection.ActiveDrive;
                 return device != null && device.IsConnected;
             }
 
-            if (Y90GIXE4SB.ConnectedDevice != null)
-                return Y90GIXE4SB.Server.IsSignalAccessible(signal.Index, signal.AccessLevel);
+            if (_bluetoothConnection.ActiveDrive != null)
+                return _bluetoothConnection.ServerInstance.IsSignalAccessible(signal.Index, signal.AccessLevel);
 
             return server.IsSignalAccessible(signal.Index, signal.AccessLevel);
         }

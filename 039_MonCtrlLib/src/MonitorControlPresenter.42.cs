@@ -73,12 +73,12 @@ namespace MonCtrlLib
             // the signal list is left unchanged.
             if (_model.MonitorState == MonitorState.running || _model.MonitorState == MonitorState.paused)
             {
-                _logger.Warn(GetLangString(MSG_MIBITEMEDDED) ?? "");
+                _logger.Warn(GetLangString("MSG_MIBITEMEDDED") ?? "");
                 _messageWindowService.ShowDialog(DialogType.Warning,
                     new DialogConfiguration(
-                            MonitorControl.GetLangString(MSG_MIBITEMEDDED),
-                            MonitorControl.GetLangString(TX_BLMONITORCONTROLEMRORQ),
-                            new Guid(MessageUserControlDialogCloseToken),
+                            MonitorControl.GetLangString("MSG_MIBITEMEDDED"),
+                            MonitorControl.GetLangString("TX_BLMONITORCONTROLEMRORQ"),
+                            MessageWindowServiceIds.GeneralMessageWindowSid,
                         MessageBoxButton.OK));
                 return;
             }
@@ -163,13 +163,13 @@ namespace MonCtrlLib
                     // or offline mode.
                     if (parameterBaseDTO.IsBluetoothDrive)
                     {
-                        parSourceDrive = Y90GIXE4SB.ConnectedDevice;
+                        parSourceDrive = _bluetoothConnection.ActiveDrive;
                         IsDemoOrOffline = false;
                         NvaGahigWU = true;
                     }
-                    else if (ComposerVersion == ComposerVersion.Entry && Y90GIXE4SB.ConnectedDevice != null)
+                    else if (ComposerVersion == ComposerVersion.Entry && _bluetoothConnection.ActiveDrive != null)
                     {
-                        parSourceDrive = Y90GIXE4SB.ConnectedDevice;
+                        parSourceDrive = _bluetoothConnection.ActiveDrive;
                     }
                     else
                     {
@@ -209,12 +209,12 @@ namespace MonCtrlLib
                     || parameterType == DriveParameterType.DOMAIN
                     || parameterType == DriveParameterType.BLOCK)
                 {
-                    _logger.Info(GetLangString(OTTDMCHMAT) ?? "");
+                    _logger.Info(GetLangString("OTTDMCHMAT") ?? "");
                     _messageWindowService.ShowDialog(DialogType.Warning,
                                             new DialogConfiguration(
-                                                MonitorControl.GetLangString(OTTDMCHMAT),
-                                                MonitorControl.GetLangString(MSG_ADOUCPSTDTTTCATNA),
-                                                new Guid(MessageUserControlDialogCloseToken),
+                                                MonitorControl.GetLangString("OTTDMCHMAT"),
+                                                MonitorControl.GetLangString("MSG_ADOUCPSTDTTTCATNA"),
+                                                MessageWindowServiceIds.GeneralMessageWindowSid,
                                             MessageBoxButton.OK));
                     return null;
                 }
@@ -245,9 +245,9 @@ namespace MonCtrlLib
                 _model.ArithmeticSignals.Clear();
 
                 _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(
-                                            MonitorControl.GetLangString(MSG_WARNINGPARAMETER) + " " + GetLangString(IAOARU),
-                                            MonitorControl.GetLangString(TX_NSBLMOUIGBE),
-                                            new Guid(MessageUserControlDialogCloseToken),
+                                            MonitorControl.GetLangString("MSG_WARNINGPARAMETER") + " " + GetLangString("IAOARU"),
+                                            MonitorControl.GetLangString("TX_NSBLMOUIGBE"),
+                                            MessageWindowServiceIds.GeneralMessageWindowSid,
                                             MessageBoxButton.YesNo));
 
                 if (_messageWindowService.Result == MessageBoxResult.No)
@@ -294,8 +294,8 @@ namespace MonCtrlLib
             _model.SignalScales[_model.Signals.Count - 1] = signal.Scale;
 
             _view.ComboSignal.Items.Add(new KeyValuePair<string, string>(
-                String.Format(FMT_SIGNALKEY, _model.Signals.Count - 1),
-                String.Format(FMT_SIGNALVALUE, _model.Signals.Count - 1, signal.Name)));
+                String.Format("Signal {0}", _model.Signals.Count - 1),
+                String.Format("{1}", _model.Signals.Count - 1, signal.Name)));
 
             // The first signal added becomes the active and selected one.
             if (_model.Signals.Count == 1)

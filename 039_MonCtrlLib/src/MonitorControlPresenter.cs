@@ -131,11 +131,11 @@ namespace MonCtrlLib
         {
             // Authentication that ends without a device leaves the current server binding
             // untouched.
-            if (e?.Device == null)
+            if (e?.DeviceDrive == null)
                 return;
 
             // Bind the bluetooth serial connection to the monitors.
-            _model.OPCServer = _bluetoothConnection.BluetoothSerialAccessWrapper;
+            _model.OPCServer = _bluetoothConnection.ServerInstance;
 
             // Notify the overall app that the serial port has changed.
             Application.Current.Dispatcher.Invoke(() => _view?.RestartSerialPort());

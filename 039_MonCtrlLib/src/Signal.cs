@@ -325,6 +325,9 @@ namespace MonCtrlLib
         public ParameterDTO ParameterDto { get; set; }
 
         /// <inheritdoc/>
+        public ParameterBaseDTO Parameter => (ParameterBaseDTO)ParameterDto ?? AppParameterDto;
+
+        /// <inheritdoc/>
         public int NumberOfDecimals
         {
             get
