@@ -113,7 +113,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 ApplyMonitorMode();
             }
 
-            _model.ConditionMonitoring.Stop(StartStopCondition.byHand);
+            _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
 
             // After the dialog branch the mode is already live, so this switch only calls
@@ -139,20 +139,19 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             _model.Offsets[_model.Signals.Count - 1] = signal.Offset;
             _model.Factors[_model.Signals.Count - 1] = signal.Scale;
 
-            _view.SignalListBox.Items.Add(new KeyValuePair<string, string>(("SignalChange").ToResString(_model.Signals.Count - 1), ("Signal{1}: {2}").ToResString(_model.Signals.Count - 1, signal.SignalString)));
+            _view.ComboSignal.Items.Add(new KeyValuePair<string, string>(string.Format("Signal {0}", _model.Signals.Count - 1), signal.Name));
 
-            // Only the first signal added selects itself, so the list box and SelectedSignalIndex
+            // Only the first signal added selects itself, so the signal combo and SelectedSignal
             // both point to index 0.
             if (_model.Signals.Count == 1)
             {
-                _view.SignalListBox.SelectedIndex = 0;
+                _view.ComboSignal.SelectedIndex = 0;
                 _model.SelectedSignal = 0;
             }
 
-            // Monitoring is restarted after each added signal, so it runs with the signal list as
-            // it is now.
-            _model.ConditionMonitoring.Stop(StartStopCondition.byHand);
-            _model.ConditionMonitoring.Start(StartStopCondition.byHand);
+            // After each added signal monitoring starts and stops by hand, as AddParameter sets it.
+            _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
+            _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
         }
 
