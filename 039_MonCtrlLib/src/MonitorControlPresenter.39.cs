@@ -110,19 +110,19 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
                 }
 
                 _model.MonitorMode = MonitorMode.OnLineData;
-                ApplyMonitorMode();
+                StopMonitoring();
             }
 
             _model.MonitorSettings.StopCondition = StartStopCondition.byHand;
             _model.MonitorState = MonitorState.idle;
 
-            // After the dialog branch the mode is already live, so this switch only calls
-            // ApplyMonitorMode when it really changes the mode.
+            // After the dialog branch the mode is already live, so this switch only raises
+            // the monitor-updated event (StopMonitoring) when it really changes the mode.
             MonitorMode previousMode = _model.MonitorMode;
             _model.MonitorMode = MonitorMode.OnLineData;
             if (previousMode != _model.MonitorMode)
             {
-                ApplyMonitorMode();
+                StopMonitoring();
             }
 
             // When the signal limit is exceeded, the method stops with -1 and keeps the signals

@@ -101,7 +101,7 @@ namespace MonCtrlLib
                     // The colour is taken from the signal count after the add, so each new signal
                     // gets the next colour in sequence; a parameter that was refused does not use
                     // up a colour.
-                    signal.SignalPen.Color = GetColor(_model.Signals.Count);
+                    signal.SignalPen.Color = GetCurveColor(_model.Signals.Count);
                 }
             }
 
@@ -256,7 +256,7 @@ namespace MonCtrlLib
                 }
 
                 _model.MonitorMode = MonitorMode.OnLineData;
-                OnMonitorModeChanged();
+                StopMonitoring();
             }
 
             _model.MonitorSettings.StartCondition = StartStopCondition.byHand;
@@ -269,7 +269,7 @@ namespace MonCtrlLib
 
             if (previousMode != _model.MonitorMode)
             {
-                OnMonitorModeChanged();
+                StopMonitoring();
             }
 
             //Check, maximum reached

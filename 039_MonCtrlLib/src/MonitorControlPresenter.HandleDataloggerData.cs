@@ -51,7 +51,7 @@ namespace MonCtrlLib
             _model.DlogDataRead_running = true;
             _model.MonitorState = MonitorState.idle;
 
-            // The previous mode is kept so ApplyMonitorMode only runs when the switch to
+            // The previous mode is kept so the monitor-updated event (StopMonitoring) is only raised when the switch to
             // OnLineData changes something. The signals are rebuilt in that mode.
             MonitorMode monitorMode = _model.MonitorMode;
 
@@ -59,7 +59,7 @@ namespace MonCtrlLib
 
             if (monitorMode != _model.MonitorMode)
             {
-                ApplyMonitorMode();
+                StopMonitoring();
             }
 
             _model.Signals.Clear();
@@ -174,7 +174,7 @@ namespace MonCtrlLib
             // changing to data acquisition time based presentation
             _model.MonitorMode = MonitorMode.LoggerData;
 
-            ApplyMonitorMode();
+            StopMonitoring();
 
             FetchDataIntoDisplayBuffer(-1);
 
