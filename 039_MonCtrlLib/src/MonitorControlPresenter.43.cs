@@ -92,7 +92,7 @@ namespace MonCtrlLib
 
             // The flag is cleared on every key down and set again only for a rejected key, so
             // KeyPress sees the decision for this key alone.
-            _model.ExpandScaleX(false);
+            _model.ScaleXExpanded = false;
 
             // Backspace is always accepted so the user can delete digits even when the box is
             // full.
@@ -109,13 +109,13 @@ namespace MonCtrlLib
                     if ((e.KeyCode < Keys.D0 || e.KeyCode > Keys.D9) &&
                         (e.KeyCode < Keys.NumPad0 || e.KeyCode > Keys.NumPad9))
                     {
-                        _model.ExpandScaleX(true);
+                        _model.ScaleXExpanded = true;
                     }
                 }
                 else
                 {
                     // No more than three digits are allowed
-                    _model.ExpandScaleX(true);
+                    _model.ScaleXExpanded = true;
                 }
             }
 
@@ -175,14 +175,14 @@ namespace MonCtrlLib
             }
 
             // Nothing is redrawn when the zoom is unchanged and valid.
-            if (MonCtrlStyle.TvPixelsPerValue == iNewZoom && !zoomCorrected)
+            if (MonCtrlStyle.TimeScaleLength == iNewZoom && !zoomCorrected)
                 return;
 
             // Time in the middle of the view before zooming
             var dEndPosition = GetTimeAtPosition(_view.HScrollBar.Maximum / 2);
 
-            MonCtrlStyle.TvPixelsPerValue = iNewZoom;
-            _view.TextBoxScaleX.Text = MonCtrlStyle.TvPixelsPerValue.ToString();
+            MonCtrlStyle.TimeScaleLength = iNewZoom;
+            _view.TextBoxScaleX.Text = MonCtrlStyle.TimeScaleLength.ToString();
 
             ResetView();
             FetchDataIntoDisplayBuffer(-1);
