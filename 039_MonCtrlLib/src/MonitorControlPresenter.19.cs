@@ -101,7 +101,7 @@ namespace MonCtrlLib
                         // Labels are spaced evenly down the height. For example, a height of 200
                         // with VertScaleLeftStep 3 gives positions 0, 50, 100, 150 and 200.
                         double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.HorizontalGridLines + 1);
-                        double value = GetScaleValue(_model.CurrentRightPanel, position);
+                        double value = GetValueAtPosition(_model.CurrentRightPanel, position);
                         string text;
                         if (_model.CurrentRightPanel < _model.Signals.Count)
                         {

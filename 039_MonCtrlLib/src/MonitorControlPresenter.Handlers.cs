@@ -101,6 +101,23 @@ namespace MonCtrlLib
         /// <summary>Guard the edit boxes' handlers read (input being corrected); no piece sets it.</summary>
         private bool _hasCorrectedInput;
 
+        /// <summary>The value of a signal (arithmetic ones after the others) at a height of the chart, as chartCtrl_Paint draws it: its maximum at the top, its minimum at the bottom.</summary>
+        private double GetValueAtPosition(int signal, double y)
+        {
+            double min, max;
+            if (signal < _model.Signals.Count)
+            {
+                min = _model.Signals[signal].MinValue;
+                max = _model.Signals[signal].MaxValue;
+            }
+            else
+            {
+                min = _model.ArithmeticSignals[signal - _model.Signals.Count].MinValue;
+                max = _model.ArithmeticSignals[signal - _model.Signals.Count].MaxValue;
+            }
+            return max - y * (max - min) / (_view.ChartCtrl.Height - 1);
+        }
+
         /// <summary>
         /// Draws the chart: background, grid, and each signal's display buffer (oldest sample at the
         /// fill index) scaled from its minimum to its maximum; no-data slots break the line.
