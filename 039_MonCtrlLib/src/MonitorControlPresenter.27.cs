@@ -33,17 +33,17 @@ namespace MonCtrlLib
             if (!this._view.ToolboxButtonAutoScale.Enabled)
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
-                this._model.ChangeControlButtonState(false);
+                this._model.AutoScale = false;
                 this.X6kGGuZuL7().AutoScaleItem.Enabled = true;
                 return;
             }
 
             // The state is flipped first; every following branch reads the new state from
-            // IsControlButtonPanelList.
-            this._model.ChangeControlButtonState(!this._model.IsControlButtonPanelList());
-            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this._model.IsControlButtonPanelList();
+            // the model's AutoScale.
+            this._model.AutoScale = !this._model.AutoScale;
+            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this._model.AutoScale;
 
-            if (this._model.IsControlButtonPanelList())
+            if (this._model.AutoScale)
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.X6kGGuZuL7().Opacity = 1d;
