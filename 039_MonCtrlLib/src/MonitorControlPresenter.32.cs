@@ -41,11 +41,11 @@ namespace MonCtrlLib
             {
                 if (subitem == 5)
                 {
-                    ShowLegendEditBox(_view.LegendEditBox5, index, subitem);
+                    ShowLegendEditBox(_view.TextBoxMinValue, index, subitem);
                 }
                 else if (subitem == 6)
                 {
-                    ShowLegendEditBox(_view.LegendEditBox6, index, subitem);
+                    ShowLegendEditBox(_view.TextBoxMaxValue, index, subitem);
                 }
                 else if (subitem == 11)
                 {
@@ -53,14 +53,14 @@ namespace MonCtrlLib
                     // the last signal leave the open editor as it is.
                     if (index < _model.Signals.Count)
                     {
-                        ShowLegendEditBox(_view.LegendEditBox11, index, subitem);
+                        ShowLegendEditBox(_view.TextBoxAlarmLow, index, subitem);
                     }
                 }
                 else if (subitem == 12)
                 {
                     if (index < _model.Signals.Count)
                     {
-                        ShowLegendEditBox(_view.LegendEditBox12, index, subitem);
+                        ShowLegendEditBox(_view.TextBoxAlarmHigh, index, subitem);
                     }
                 }
                 else
@@ -124,10 +124,10 @@ namespace MonCtrlLib
             // At most one editor is visible; all but the requested one are hidden first.
             Control[] editBoxes =
             {
-                _view.LegendEditBox5,
-                _view.LegendEditBox6,
-                _view.LegendEditBox11,
-                _view.LegendEditBox12
+                _view.TextBoxMinValue,
+                _view.TextBoxMaxValue,
+                _view.TextBoxAlarmLow,
+                _view.TextBoxAlarmHigh
             };
 
             foreach (Control box in editBoxes)

@@ -220,7 +220,7 @@ namespace MonCtrlLib
             _model.FileSavingException = null;
             // Requires at least 100 MB left on the target drive beyond the size of the temporary
             // files before writing starts.
-            if (GetFreeSpaceMB(_fileSystem.Directory.GetDirectoryRoot(directory)) - GetTotalSizeOfTemporaryFilesMB() < 100d)
+            if (MonitorSetting.GetFreeDiskSpaceMB(_fileSystem.Directory.GetDirectoryRoot(directory)) - GetTotalSizeOfTemporaryFilesMB() < 100d)
             {
                 _logger.Error(GetLangString("MSG_MYDOCUMENTSTEXT") + "  " +
                                     GetLangString("MSG_LOG_ERROR") + "? " + _model.FilePath);
