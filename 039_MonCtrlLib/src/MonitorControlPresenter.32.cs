@@ -33,7 +33,7 @@ namespace MonCtrlLib
 
             // Fills index and subitem from the click point; both stay 0 if nothing is hit, so row
             // 0 column 0 is then assumed.
-            M8hWFWHMsS(new Point(e.X, e.Y), ref index, ref subitem);
+            ListGetHitTest(new Point(e.X, e.Y), ref index, ref subitem);
             // Selection is updated for either button, even when no editor or menu follows.
             _model.SelectedSignal = index;
 
