@@ -228,5 +228,26 @@ namespace MonCtrlLib
             }
         }
 
+        /// <summary>
+        /// Gets the sign cursor, created from the resources on first use
+        /// </summary>
+        private Cursor SignCursor
+        {
+            get
+            {
+                // The cursor is created once and cached on the model; later calls return the same
+                // instance. The stream is disposed right after the cursor is built from it.
+                if (_model.SignCursor == null)
+                {
+                    using (MemoryStream memoryStream = new MemoryStream(Properties.Resources.SignCursor))
+                    {
+                        _model.SignCursor = new Cursor(memoryStream);
+                    }
+                }
+
+                return _model.SignCursor;
+            }
+        }
+
     }
 }
