@@ -175,10 +175,9 @@ namespace MonCtrlLib
 
 				string respond = "";
 
-				// The polling interval in milliseconds is divided by 1000, so the server gets
-				// whole seconds and any fraction is cut off; 2500 ms becomes 2, and anything under
-				// 1000 ms becomes 0.
-				if (OPCServer.StartMonitoring(items, (uint) _model.PollingInterval.MakeTimeSpan().TotalMilliseconds / 1000, ref respond))
+				// The sample interval (microseconds) is divided by 1000, so the server gets whole
+				// milliseconds and any fraction is cut off, as 035 passes it.
+				if (OPCServer.StartMonitoring(items, (uint)_model.MonitorSettings.SampleInterval / 1000, ref respond))
 				{
 					// The checkbox setting decides whether the server cache is loaded or cleared
 					// once monitoring has started.
