@@ -279,7 +279,7 @@ namespace MonCtrlLib
                     new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(
                         "The monitor is set to state 'Running'. Do you want to Pause the monitor",
                         "Stop Monitor",
-                        Guid.Parse(MonitorControlConstants.PauseMonitorMsg),
+                        MessageWindowServiceIds.GeneralMessageWindowSid,
                         allowCancel ? System.Windows.MessageBoxButton.YesNoCancel : System.Windows.MessageBoxButton.YesNo), null, null);
 
             result = _messageWindowService.Result;
@@ -293,7 +293,7 @@ namespace MonCtrlLib
             {
                 // A failed save is reported as Cancel so callers treat it like the operator
                 // backing out.
-                return SaveMonitorData() ? result : MessageBoxResult.Cancel;
+                return ShowTheSaveFileDialog() ? result : MessageBoxResult.Cancel;
             }
 
             if (result == MessageBoxResult.No)

@@ -229,9 +229,9 @@ namespace MonCtrlLib
                 StopAndClearTimers();
             }
 
-            // Reached both when nothing was running and after a confirmed stop, so comparison mode
-            // is always switched off once the control is allowed to close.
-            SetComparisonMonitorControl(false);
+            // Reached both when nothing was running and after a confirmed stop: unsaved logger data
+            // is offered for saving (without Cancel) before the control closes.
+            ProcessExternalPause(false);
             return true;
         }
 
@@ -292,7 +292,7 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            _view.RaiseOnResizeMonitor(false);
+            _view.Visible = false;
 
             // Keeps the monitor panel size at a floor of 10. A value of 4, for example, becomes
             // 10, while 25 is left as it is.
@@ -305,12 +305,11 @@ namespace MonCtrlLib
         }
 
         /// <summary>
-        /// Always returns true, so a caller cannot tell from the result whether the stop took
-        /// effect.
+        /// Always returns true; it only sets the model's initialized flag the paint timer waits for.
         /// </summary>
         public bool InitialiseMonitor()
         {
-            _model.Stop(true);
+            _model.IsInitialized = true;
 
             return true;
         }
