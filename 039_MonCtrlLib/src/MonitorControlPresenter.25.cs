@@ -280,7 +280,7 @@ namespace MonCtrlLib
                         "The monitor is set to state 'Running'. Do you want to Pause the monitor",
                         "Stop Monitor",
                         MessageWindowServiceIds.GeneralMessageWindowSid,
-                        allowCancel ? System.Windows.MessageBoxButton.YesNoCancel : System.Windows.MessageBoxButton.YesNo), null, null);
+                        allowCancel ? System.Windows.MessageBoxButton.YesNoCancel : System.Windows.MessageBoxButton.YesNo));
 
             result = _messageWindowService.Result;
 
