@@ -17,7 +17,7 @@ namespace MonCtrlLib
     /// Wait dialog that runs a job on a worker thread and shows its progress and status text. The
     /// job reports through Progress and InfoMessage, which are polled from the UI thread.
     /// </summary>
-    internal class DialogWait : Form, IDialogWait
+    internal class DialogWait : Form, IDialogWait, IDlgWait
     {
         /// <summary>
         /// Static mutexes are shared by every DialogWait instance, so two dialogs serialize on the
@@ -116,6 +116,9 @@ namespace MonCtrlLib
                 abortPossibleMutex.ReleaseMutex();
             }
         }
+
+        /// <summary>The text shown while waiting (IDlgWait's form of InfoMessage)</summary>
+        public void SetWaitText(string text) => InfoMessage = text;
 
         /// <summary>
         /// Null means no new status; the label keeps its current text.

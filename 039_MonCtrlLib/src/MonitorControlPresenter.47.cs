@@ -14,17 +14,17 @@ namespace MonCtrlLib
 {
     public partial class MonitorControlPresenter : IMonitorControlPresenter, IDisposable
     {
-        internal Func<bool, IDialogExportGraph> CreateDialogExportGraph { get; set; }
-        internal Func<IMonitorControl, int, IDialogSignalMask> CreateDialogSignalMask { get; set; }
-        internal Func<IDialogSelecetDrive> CreateDialogSelecetDrive { get; set; }
-        internal Func<IDlgWait> CreateDialogWait { get; set; }
-        internal Func<IMonitorControl, IDialogAlignSignals> CreateDialogAlignSignals { get; set; }
-        internal Func<IMonitorControl, IDialogSearchData> CreateDialogSearchData { get; set; }
-        internal Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> CreateDialogArithmeticSignals { get; set; }
-        internal Func<IMessageWindowService, IDialogMonitorSettings> CreateDialogMonitorSettings { get; set; }
-        internal Func<IDialogChartSetting> CreateDialogChartSettings { get; set; }
-        internal Func<IMessageWindowService, IDialogWait> CreateWaitDialog { get; set; }
-        internal Func<IMessageWindowService, IDialogZoom> CreateDialogZoom { get; set; }
+        internal Func<bool, IDialogExportGraph> CreateDialogExportGraph { get => _createDialogExportGraph; set => _createDialogExportGraph = value; }
+        internal Func<IMonitorControl, int, IDialogSignalMask> CreateDialogSignalMask { get => _createDialogSignalMask; set => _createDialogSignalMask = value; }
+        internal Func<IDialogSelecetDrive> CreateDialogSelecetDrive { get => _createDialogSelectDrive; set => _createDialogSelectDrive = value; }
+        internal Func<IDlgWait> CreateDialogWait { get => _createDlgWait; set => _createDlgWait = value; }
+        internal Func<IMonitorControl, IDialogAlignSignals> CreateDialogAlignSignals { get => _createDialogAlignSignals; set => _createDialogAlignSignals = value; }
+        internal Func<IMonitorControl, IDialogSearchData> CreateDialogSearchData { get => _createDialogSearchData; set => _createDialogSearchData = value; }
+        internal Func<IMonitorControl, IMessageWindowService, IDialogArithmeticSignals> CreateDialogArithmeticSignals { get => _createDialogArithmeticSignals; set => _createDialogArithmeticSignals = value; }
+        internal Func<IMessageWindowService, IDialogMonitorSettings> CreateDialogMonitorSettings { get => _createMonitorSettings; set => _createMonitorSettings = value; }
+        internal Func<IDialogChartSetting> CreateDialogChartSettings { get => _createDialogChartSettings; set => _createDialogChartSettings = value; }
+        internal Func<IMessageWindowService, IDialogWait> CreateWaitDialog { get => _createDialogWait; set => _createDialogWait = value; }
+        internal Func<IMessageWindowService, IDialogZoom> CreateDialogZoom { get => _createDialogZoom; set => _createDialogZoom = value; }
 
         #region private Lazy dialogs
 

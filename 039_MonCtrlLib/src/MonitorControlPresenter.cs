@@ -58,7 +58,7 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate to return a IDlgWait
         /// </summary>
-        private Func<IDlgWait> _createDlgWait = () => new DlgWait();
+        private Func<IDlgWait> _createDlgWait = () => new DialogWait(null);
 
         /// <summary>
         /// Delegate passing in IMonitorControl holding the original Monitor data
