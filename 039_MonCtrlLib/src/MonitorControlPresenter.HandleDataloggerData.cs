@@ -84,13 +84,13 @@ namespace MonCtrlLib
                 AddParameter(parameter, false, (IDriveParameterSource)_model.DataLoggerData.conf.DriveParameterSource);
             }
 
-            // Colors start at index 1. LegendEntries is indexed in step with Signals, so both must
-            // hold the same count after AddParameter.
+            // Colors start at index 1; each signal is shown (its CheckBoxShowSignal entry, indexed
+            // in step with Signals).
             for (i = 0; i < _model.Signals.Count; i++)
             {
                 _model.Signals[i].SignalPen.Color = GetCurveColor(i + 1);
 
-                _model.LegendEntries[i].IsVisible = true;
+                _model.CheckBoxShowSignal[i].Checked = true;
             }
 
             ClearDisplay();
