@@ -61,7 +61,7 @@ namespace MonCtrlLib
 				double pointsPerPixel = this.GetPointsPerPixel();
 				// Example: a plot 501 pixels wide with a 20 pixel offset at 2 points per pixel
 				// gives (501 - 1 - 20) * 2 = 960 visible points.
-				int visiblePoints = (int)((this._view.ChartCtrl.Width - 1 - this.GetPlotOffset()) * pointsPerPixel);
+				int visiblePoints = (int)((this._view.ChartCtrl.Width - 1 - this._model.PlotOffset) * pointsPerPixel);
 				int start = this._model.DataCount - 1 - visiblePoints;
 				// Start is kept at 1 or more and below BufferLength so data[iSignal, start] stays
 				// in range.
