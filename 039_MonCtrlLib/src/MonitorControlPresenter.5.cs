@@ -40,7 +40,7 @@ namespace MonCtrlLib
             {
                 for (j = 0; j <= _model.DisplayBuffer.GetUpperBound(1); j++)
                 {
-                    // Every cell starts as the "no data" marker, so samples that M52hQJXQbU does
+                    // Every cell starts as the "no data" marker, so samples that ReadHardDiskMonitoringData does
                     // not fill stay marked and propagate into the arithmetic rows.
                     _model.DisplayBuffer[i, j] = 9.87654321e+009;
                 }
@@ -65,7 +65,7 @@ namespace MonCtrlLib
                 firstIndex = 0;
 
             //fill buffer with data
-            M52hQJXQbU(firstIndex, lastIndex, signal);
+            ReadHardDiskMonitoringData(firstIndex, lastIndex, signal);
 
             _model.DisplayBufferFillIndex = lastIndex - firstIndex;
             if (_model.DisplayBufferFillIndex >= _model.DisplayBufferLen)
