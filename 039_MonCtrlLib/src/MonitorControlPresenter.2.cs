@@ -26,8 +26,8 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         foreach (var tempDir in tempDirList)
         {
             // The current temporary directory is kept unless DeleteCurrentTemporaryDirectory is
-            // set. S9MhD9UUuE filters which subdirectories qualify.
-            if (_fileSystem.Directory.Exists(tempDir) && S9MhD9UUuE(tempDir) &&
+            // set. IsMeasurementFileName filters which subdirectories qualify.
+            if (_fileSystem.Directory.Exists(tempDir) && IsMeasurementFileName(tempDir) &&
                 (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.MonitorSettings.PathOfTemporaryFiles))
             {
                 _fileSystem.Directory.Delete(tempDir, true);
