@@ -138,15 +138,15 @@ namespace MonCtrlLib
                     }
                 }
 
-                // The flag set above decides which view is restored; the extra step below runs
-                // only when no log was reopened.
+                // Old temporary files are deleted; the current directory too unless a log was
+                // reopened from it above. The extra step below runs only when no log was reopened.
                 if (isDataloggingView)
                 {
-                    NcFh5VdNO1(false, false);
+                    StopAndDeleteTemporaryFiles(false, false);
                 }
                 else
                 {
-                    NcFh5VdNO1(false, true);
+                    StopAndDeleteTemporaryFiles(false, true);
                     GRPhIDKvPw();
                 }
             }

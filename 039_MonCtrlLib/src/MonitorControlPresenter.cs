@@ -279,9 +279,9 @@ namespace MonCtrlLib
             if (_model.DataReader != null)
                 _model.DataReader.Dispose();
 
-            // Monitors are stopped before the default configuration is saved. Both run even when
-            // the wait loop gave up early.
-            Stop(false, true);
+            // The temporary files, the current directory's included, are deleted (on this thread)
+            // before the default configuration is saved. Both run even when the wait loop gave up early.
+            StopAndDeleteTemporaryFiles(false, true);
 
             SaveDefaultConfiguration(false);
         }
