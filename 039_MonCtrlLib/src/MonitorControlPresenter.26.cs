@@ -229,7 +229,7 @@ namespace MonCtrlLib
 
             using (IDialogMonitorSettings dialogMonitorSettings = CreateDialogMonitorSettings.Invoke(_messageWindowService))
             {
-                dialogMonitorSettings.ConfigureLongSignalProperty(_view);
+                dialogMonitorSettings.SetMonitorControl(_view);
                 dialogMonitorSettings.ShowDialog();
             }
 
@@ -249,9 +249,9 @@ namespace MonCtrlLib
             _model.ShowMeasuringPointValues = !_model.ShowMeasuringPointValues;
 
             if (!_model.ShowMeasuringPointValues)
-                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, GetLangString(""));
             else
-                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, GetLangString(""));
 
             _view.ChartCtrl.Refresh();
         }
@@ -266,8 +266,8 @@ namespace MonCtrlLib
 
             using (IDialogChartSetting dialogChartSetting = CreateDialogChartSettings.Invoke())
             {
-                dialogChartSetting.SetChartProperty(MonCtrlStyle);
-                dialogChartSetting.ConfigureLongSignalProperty(_view);
+                dialogChartSetting.SelectPropertyGrid(MonCtrlStyle);
+                dialogChartSetting.SetMonitorControl(_view);
                 dialogChartSetting.ShowDialog();
             }
         }
