@@ -41,15 +41,15 @@ namespace MonCtrlLib
             if (_model.AlignmentRunning) return;
 
             _model.AlignmentRunning = true;
-            // Both markers are reset to zero before their times are pushed to the control.
+            // Both markers are reset to zero before their times are pushed to the alignment dialog, which is then shown.
             ScrollTo(_matchbox.TrackBar.Value + 1);
             _model.AlignmentPosition1 = 0;
             _model.AlignmentPosition2 = 0;
 
-            _view.SetAlignmentStartTime(
+            DialogAlignSignals.SetAlignmentPosition1(
                 _model.AlignmentPosition1);
-            _view.SetAlignmentEndTime(_model.AlignmentPosition2);
-            _view.ShowAlignment();
+            DialogAlignSignals.SetAlignmentPosition2(_model.AlignmentPosition2);
+            DialogAlignSignals.Show();
         }
 
         public void AlignCancelled()
@@ -60,15 +60,15 @@ namespace MonCtrlLib
 
         public void SelectAlignmentPosition1()
         {
-            _model.AlignmentPosition1 = GetTimeAtPosition(alignGetMeasurement());
-            _view.SetAlignmentStartTime(
+            _model.AlignmentPosition1 = GetTimeAtPosition(GetFirstCursor());
+            DialogAlignSignals.SetAlignmentPosition1(
                 _model.AlignmentPosition1);
         }
 
         public void SelectAlignmentPosition2()
         {
-            _model.AlignmentPosition2 = GetTimeAtPosition(alignGetMeasurement());
-            _view.SetAlignmentEndTime(_model.AlignmentPosition2);
+            _model.AlignmentPosition2 = GetTimeAtPosition(GetFirstCursor());
+            DialogAlignSignals.SetAlignmentPosition2(_model.AlignmentPosition2);
         }
     }
 }
