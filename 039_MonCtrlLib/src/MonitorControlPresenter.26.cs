@@ -77,9 +77,9 @@ namespace MonCtrlLib
             }
             else
             {
-                // Starting online monitoring needs at least one signal for which IsSignalReady
+                // Starting online monitoring needs at least one signal for which IsSignalAccessible
                 // holds.
-                bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalReady);
+                bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalAccessible);
 
                 _view.ToolboxButtonPauseMonitor.Enabled = _model.MonitorState == MonitorState.running;
                 // InCar never enables Start; file data enables it in any state, online data only
@@ -168,9 +168,10 @@ namespace MonCtrlLib
         }
 
         /// <summary>
-        /// Without a server every non-null signal counts as accessible; Bluetooth sensors depend
-        /// only on the connected device, and when a device is connected its server decides instead
-        /// of the OPC server.
+        /// Without a server every non-null signal counts as accessible; Bluetooth drive parameters
+        /// depend only on the connected device; otherwise the user must be authenticated on the
+        /// signal's drive, asked of the Bluetooth device's server while one is connected, else of
+        /// the OPC server.
         /// </summary>
         private bool IsSignalAccessible(ISignal signal)
         {
@@ -181,17 +182,17 @@ namespace MonCtrlLib
             if (server == null)
                 return true;
 
-            var sensor = signal.Sensor;
-            if (sensor != null && sensor.IsBluetoothSensor)
+            var sensor = signal.ParameterDto;
+            if (sensor != null && sensor.IsBluetoothDrive)
             {
                 var device = _bluetoothConnection.ActiveDrive;
                 return device != null && device.IsConnected;
             }
 
             if (_bluetoothConnection.ActiveDrive != null)
-                return _bluetoothConnection.ServerInstance.IsSignalAccessible(signal.Index, signal.AccessLevel);
+                return _bluetoothConnection.ServerInstance.IsUserAuthenticated(signal.Channel, signal.DriveNode);
 
-            return server.IsSignalAccessible(signal.Index, signal.AccessLevel);
+            return server.IsUserAuthenticated(signal.Channel, signal.DriveNode);
         }
 
         /// <summary>
