@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Core.Lib.Utils;
 using Resources = MonCtrlLib.Properties.Resources;
 
 namespace MonCtrlLib
@@ -82,14 +83,14 @@ namespace MonCtrlLib
             // than Entry and Pro save nothing.
             if (this.ComposerVersion == ComposerVersion.Entry)
             {
-                string _X = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                string _X = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileName);
                 // call SaveConfiguration with the new configuration, and if we want to save all the current settings
                 SaveConfiguration(_X, saveWhenNoSignals);
             }
 
             if (this.ComposerVersion == ComposerVersion.Pro)
             {
-                string _Y = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                string _Y = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileNamePro);
                 // call SaveConfiguration with the new configuration, and if we want to save all the current settings
                 SaveConfiguration(_Y, saveWhenNoSignals);
             }
@@ -105,13 +106,13 @@ namespace MonCtrlLib
             {
                 case ComposerVersion.Entry:
                     {
-                        string _X = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                        string _X = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileName);
 
                         return ReadConfiguration(_X, false, reading);
                     }
                 case ComposerVersion.Pro:
                     {
-                        string _Y = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                        string _Y = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileNamePro);
 
                         // The Pro file is always read with the third argument true, whatever was
                         // passed in reading.
@@ -173,7 +174,7 @@ namespace MonCtrlLib
                 this._model.SignalListForm.Top + this._model.SignalListForm.Height / 2);
 
             //get the list view
-            ListView _listView = this._model.SignalListForm.GetListView();
+            ListView _listView = this._model.SignalListForm.ListViewSignals;
             this._model.SignalListForm.Text = GetLangString("SignalList");
             // add paramaters
             _listView.Columns.Add(GetLangString("Label"), 70, HorizontalAlignment.Left);
