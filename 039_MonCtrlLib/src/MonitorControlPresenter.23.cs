@@ -47,7 +47,7 @@ namespace MonCtrlLib
 		}
 
 		/// <summary>
-		/// Removes all signals of the model from the server cache.
+		/// Removes all signals of the model from the server's monitoring.
 		/// </summary>
 		private void DelCachedSignal()
 		{
@@ -55,7 +55,7 @@ namespace MonCtrlLib
 			{
 				string[] signals = new string[_model.Signals.Count];
 				// A signal without a ParentFactory leaves a null entry in the array handed to
-				// RemCachedSignals.
+				// StopMonitoring.
 				for (int i = 0; i < _model.Signals.Count; i++)
 					if (_model.Signals[i].ParentFactory != null)
 					{
@@ -63,11 +63,11 @@ namespace MonCtrlLib
 						             _model.Signals[i].ParentFactory.Name + @"\" + _model.Signals[i].Name;
 					}
 
-				OPCServer.RemCachedSignals(signals);
+				OPCServer.StopMonitoring(signals);
 			}
 
-			// The cache is cleared even when the model has no signals.
-			OPCServer.ClearCache();
+			// The monitored items are cleared even when the model has no signals.
+			OPCServer.ClearItemsFromMonitoring();
 		}
 
 		/// <summary>
