@@ -232,7 +232,7 @@ namespace MonCtrlLib
 					break;
 				}
 			}
-			_model.DataLogger = deviceDrive.DataLogger;
+			_model.DataLogger = deviceDrive.GetDataLogger();
 			if (_model.DataLogger == null)
 			{
 				return OPCServer.CheckLicense(26u);
