@@ -77,9 +77,9 @@ namespace MonCtrlLib
             }
             else
             {
-                // Starting online monitoring needs at least one signal for which IsSignalReady
+                // Starting online monitoring needs at least one signal for which IsSignalAccessible
                 // holds.
-                bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalReady);
+                bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalAccessible);
 
                 _view.ToolboxButtonPauseMonitor.Enabled = _model.MonitorState == MonitorState.running;
                 // InCar never enables Start; file data enables it in any state, online data only
@@ -168,9 +168,10 @@ namespace MonCtrlLib
         }
 
         /// <summary>
-        /// Without a server every non-null signal counts as accessible; Bluetooth sensors depend
-        /// only on the connected device, and when a device is connected its server decides instead
-        /// of the OPC server.
+        /// Without a server every non-null signal counts as accessible; Bluetooth drive parameters
+        /// depend only on the connected device; otherwise the user must be authenticated on the
+        /// signal's drive, asked of the Bluetooth device's server while one is connected, else of
+        /// the OPC server.
         /// </summary>
         private bool IsSignalAccessible(ISignal signal)
         {
@@ -181,17 +182,17 @@ namespace MonCtrlLib
             if (server == null)
                 return true;
 
-            var sensor = signal.Sensor;
-            if (sensor != null && sensor.IsBluetoothSensor)
+            var sensor = signal.ParameterDto;
+            if (sensor != null && sensor.IsBluetoothDrive)
             {
-                var device = Y90GIXE4SB.ConnectedDevice;
+                var device = _bluetoothConnection.ActiveDrive;
                 return device != null && device.IsConnected;
             }
 
-            if (Y90GIXE4SB.ConnectedDevice != null)
-                return Y90GIXE4SB.Server.IsSignalAccessible(signal.Index, signal.AccessLevel);
+            if (_bluetoothConnection.ActiveDrive != null)
+                return _bluetoothConnection.ServerInstance.IsUserAuthenticated(signal.Channel, signal.DriveNode);
 
-            return server.IsSignalAccessible(signal.Index, signal.AccessLevel);
+            return server.IsUserAuthenticated(signal.Channel, signal.DriveNode);
         }
 
         /// <summary>
@@ -229,7 +230,7 @@ namespace MonCtrlLib
 
             using (IDialogMonitorSettings dialogMonitorSettings = CreateDialogMonitorSettings.Invoke(_messageWindowService))
             {
-                dialogMonitorSettings.ConfigureLongSignalProperty(_view);
+                dialogMonitorSettings.SetMonitorControl(_view);
                 dialogMonitorSettings.ShowDialog();
             }
 
@@ -249,9 +250,9 @@ namespace MonCtrlLib
             _model.ShowMeasuringPointValues = !_model.ShowMeasuringPointValues;
 
             if (!_model.ShowMeasuringPointValues)
-                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, GetLangString(""));
             else
-                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, Translate(""));
+                _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, GetLangString(""));
 
             _view.ChartCtrl.Refresh();
         }
@@ -266,8 +267,8 @@ namespace MonCtrlLib
 
             using (IDialogChartSetting dialogChartSetting = CreateDialogChartSettings.Invoke())
             {
-                dialogChartSetting.SetChartProperty(MonCtrlStyle);
-                dialogChartSetting.ConfigureLongSignalProperty(_view);
+                dialogChartSetting.SelectPropertyGrid(MonCtrlStyle);
+                dialogChartSetting.SetMonitorControl(_view);
                 dialogChartSetting.ShowDialog();
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Core.Lib.Utils;
 using Resources = MonCtrlLib.Properties.Resources;
 
 namespace MonCtrlLib
@@ -33,17 +34,17 @@ namespace MonCtrlLib
             if (!this._view.ToolboxButtonAutoScale.Enabled)
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
-                this._model.ChangeControlButtonState(false);
+                this._model.AutoScale = false;
                 this.X6kGGuZuL7().AutoScaleItem.Enabled = true;
                 return;
             }
 
             // The state is flipped first; every following branch reads the new state from
-            // IsControlButtonPanelList.
-            this._model.ChangeControlButtonState(!this._model.IsControlButtonPanelList());
-            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this._model.IsControlButtonPanelList();
+            // the model's AutoScale.
+            this._model.AutoScale = !this._model.AutoScale;
+            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this._model.AutoScale;
 
-            if (this._model.IsControlButtonPanelList())
+            if (this._model.AutoScale)
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.X6kGGuZuL7().Opacity = 1d;
@@ -82,14 +83,14 @@ namespace MonCtrlLib
             // than Entry and Pro save nothing.
             if (this.ComposerVersion == ComposerVersion.Entry)
             {
-                string _X = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                string _X = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileName);
                 // call SaveConfiguration with the new configuration, and if we want to save all the current settings
                 SaveConfiguration(_X, saveWhenNoSignals);
             }
 
             if (this.ComposerVersion == ComposerVersion.Pro)
             {
-                string _Y = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                string _Y = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileNamePro);
                 // call SaveConfiguration with the new configuration, and if we want to save all the current settings
                 SaveConfiguration(_Y, saveWhenNoSignals);
             }
@@ -105,13 +106,13 @@ namespace MonCtrlLib
             {
                 case ComposerVersion.Entry:
                     {
-                        string _X = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileName);
+                        string _X = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileName);
 
                         return ReadConfiguration(_X, false, reading);
                     }
                 case ComposerVersion.Pro:
                     {
-                        string _Y = this._fileSystem.Path.Combine(WindowsFromModel.GetConfigurationFolderPath(), Resources.ConfigurationFileNamePro);
+                        string _Y = this._fileSystem.Path.Combine(ApplicationFoldersProvider.Instance.ComposerDocuments, Resources.ConfigurationFileNamePro);
 
                         // The Pro file is always read with the third argument true, whatever was
                         // passed in reading.
@@ -173,7 +174,7 @@ namespace MonCtrlLib
                 this._model.SignalListForm.Top + this._model.SignalListForm.Height / 2);
 
             //get the list view
-            ListView _listView = this._model.SignalListForm.GetListView();
+            ListView _listView = this._model.SignalListForm.ListViewSignals;
             this._model.SignalListForm.Text = GetLangString("SignalList");
             // add paramaters
             _listView.Columns.Add(GetLangString("Label"), 70, HorizontalAlignment.Left);

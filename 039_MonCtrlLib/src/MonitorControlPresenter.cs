@@ -58,7 +58,7 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate to return a IDlgWait
         /// </summary>
-        private Func<IDlgWait> _createDlgWait = () => new DlgWait();
+        private Func<IDlgWait> _createDlgWait = () => new DialogWait(null);
 
         /// <summary>
         /// Delegate passing in IMonitorControl holding the original Monitor data
@@ -131,11 +131,11 @@ namespace MonCtrlLib
         {
             // Authentication that ends without a device leaves the current server binding
             // untouched.
-            if (e?.Device == null)
+            if (e?.DeviceDrive == null)
                 return;
 
             // Bind the bluetooth serial connection to the monitors.
-            _model.OPCServer = _bluetoothConnection.BluetoothSerialAccessWrapper;
+            _model.OPCServer = _bluetoothConnection.ServerInstance;
 
             // Notify the overall app that the serial port has changed.
             Application.Current.Dispatcher.Invoke(() => _view?.RestartSerialPort());
@@ -229,9 +229,9 @@ namespace MonCtrlLib
                 StopAndClearTimers();
             }
 
-            // Reached both when nothing was running and after a confirmed stop, so comparison mode
-            // is always switched off once the control is allowed to close.
-            SetComparisonMonitorControl(false);
+            // Reached both when nothing was running and after a confirmed stop: unsaved logger data
+            // is offered for saving (without Cancel) before the control closes.
+            ProcessExternalPause(false);
             return true;
         }
 
@@ -279,9 +279,9 @@ namespace MonCtrlLib
             if (_model.DataReader != null)
                 _model.DataReader.Dispose();
 
-            // Monitors are stopped before the default configuration is saved. Both run even when
-            // the wait loop gave up early.
-            Stop(false, true);
+            // The temporary files, the current directory's included, are deleted (on this thread)
+            // before the default configuration is saved. Both run even when the wait loop gave up early.
+            StopAndDeleteTemporaryFiles(false, true);
 
             SaveDefaultConfiguration(false);
         }
@@ -292,7 +292,7 @@ namespace MonCtrlLib
             if (_view == null)
                 return;
 
-            _view.RaiseOnResizeMonitor(false);
+            _view.Visible = false;
 
             // Keeps the monitor panel size at a floor of 10. A value of 4, for example, becomes
             // 10, while 25 is left as it is.
@@ -305,12 +305,11 @@ namespace MonCtrlLib
         }
 
         /// <summary>
-        /// Always returns true, so a caller cannot tell from the result whether the stop took
-        /// effect.
+        /// Always returns true; it only sets the model's initialized flag the paint timer waits for.
         /// </summary>
         public bool InitialiseMonitor()
         {
-            _model.Stop(true);
+            _model.IsInitialized = true;
 
             return true;
         }
