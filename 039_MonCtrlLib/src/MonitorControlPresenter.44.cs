@@ -59,9 +59,9 @@ namespace MonCtrlLib
                                 sourceFile = _model.FilesOnMonitor[0];
                             }
                             bool deleteSourceFile = false;
-                            // A CSV export needs a recording file; without one the current data is
+                            // All samples go to CSV from a recording file; without one the current data is
                             // first saved to a temp file, which is deleted afterwards.
-                            if (dialogExportGraph.ComboBoxCsvRadioButtonChecked && String.IsNullOrEmpty(sourceFile))
+                            if (dialogExportGraph.RadioButtonAllSamples.Checked && String.IsNullOrEmpty(sourceFile))
                             {
                                 
                                 // Given the outer check, this condition always holds.
@@ -70,7 +70,7 @@ namespace MonCtrlLib
                                     // Export all informations
                                     sourceFile = _fileSystem.Path.GetTempFileName();
                                     deleteSourceFile = true;
-                                    if (!SaveMonitorData(sourceFile, false, false, false))
+                                    if (!SaveFileWithProgress(sourceFile, 0, 0, 0))
                                     {
                                         try
                                         {
@@ -141,7 +141,7 @@ namespace MonCtrlLib
                                             }
                                         }
                                     }
-                                    if (dialogExportGraph.ComboBoxCsvRadioButtonChecked)
+                                    if (dialogExportGraph.RadioButtonAllSamples.Checked)
                                     {
                                         ExportFile(sourceFile, saveFileDialog.FileName,
                                             dialogExportGraph.TextBoxComment.Text);
@@ -150,15 +150,15 @@ namespace MonCtrlLib
                                     {
                                         double startTime;
                                         double time;
-                                        if (dialogExportGraph.RadioButtonAllSamples.Checked)
+                                        if (dialogExportGraph.RadioButtonVisibleSamples.Checked)
                                         {
-                                            startTime = ConvertTime(0);
-                                            time = ConvertTime(_view.HorzScale.Maximum);
+                                            startTime = GetTimeAtPosition(0);
+                                            time = GetTimeAtPosition(_view.ChartCtrl.Width);
                                         }
                                         else
                                         {
-                                            startTime = ConvertTime(GetStartTime());
-                                            time = ConvertTime(GetEndTime());
+                                            startTime = GetTimeAtPosition(GetFirstCursor());
+                                            time = GetTimeAtPosition(GetSecondCursor());
                                         }
                                         // Negative converted times are clamped to 0 so the image
                                         // range never starts before the recording.
