@@ -155,7 +155,7 @@ namespace MonCtrlLib
                             // not the leader's channel.
                             if (_model.Signals.FirstOrDefault().ParameterDto.IsBluetoothDrive)
                             {
-                                result = connection.Server.ReadValues(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
+                                result = _bluetoothConnection.ServerInstance.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
                             else if (connection.Session == null)
                             {
