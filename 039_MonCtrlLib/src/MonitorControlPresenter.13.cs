@@ -72,8 +72,8 @@ namespace MonCtrlLib
                 UT5hjoa9qk();
                 uf1WNaXjfv();
                 WG6hSVwler();
-                Emnh2tFCPG();
-                CuLhL0U0j2();
+                ReinitializeSignalData();
+                ClearBuffers();
                 InitLegend(false);
                 OpenLegend(true);
 
@@ -111,8 +111,8 @@ namespace MonCtrlLib
 
                             if (_messageWindowService.Result == MessageBoxResult.Yes)
                             {
-                                CuLhL0U0j2();
-                                Emnh2tFCPG();
+                                ClearBuffers();
+                                ReinitializeSignalData();
 
                                 if (_model.Signals.Count > 0)
                                 {

@@ -130,8 +130,8 @@ namespace MonCtrlLib
                         {
                             // A failed open discards every file opened so far in this drop and
                             // falls back to online mode; the remaining names are not tried.
-                            CloseMonitorFiles();
-                            ClearLegend();
+                            ReinitializeSignalData();
+                            ClearBuffers();
                             ClearCommFrameList();
                             _model.MonitorMode = MonitorMode.OnLineData;
                             break;
@@ -157,7 +157,7 @@ namespace MonCtrlLib
                 _view.HScrollBar.Value = 0;
                 DialogZoom.ZoomFactorX = 1d;
                 DialogZoom.ZoomFactorY = 1d;
-                ClearLegend();
+                ClearBuffers();
                 FetchDataIntoDisplayBuffer(-1); //read the first channel item of recon file
             }
             catch (Exception)

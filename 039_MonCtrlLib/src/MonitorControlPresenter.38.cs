@@ -143,8 +143,8 @@ namespace MonCtrlLib
 
             // The rebuild runs only when the try block finishes or the catch block runs. The early
             // returns for a null configuration or a nonzero error code skip it.
-            Emnh2tFCPG();
-            CuLhL0U0j2();
+            ReinitializeSignalData();
+            ClearBuffers();
             _view.ChartCtrl.Invalidate();
             go0hesYXkl();
             UAdWQohKCo();
@@ -224,8 +224,8 @@ namespace MonCtrlLib
 
                 fWait.Close();
 
-                Emnh2tFCPG();
-                CuLhL0U0j2();
+                ReinitializeSignalData();
+                ClearBuffers();
                 _view.ChartCtrl.Invalidate();
                 go0hesYXkl();
                 UAdWQohKCo();

@@ -450,6 +450,28 @@ namespace MonCtrlLib
             RefreshView();
         }
 
+        /// <summary>Creates each signal's receive buffer, filled with the empty value, and the
+        /// signals' lists for the writer (as 035's same step: 28800 samples for Entry, else 180000)</summary>
+        private void ReinitializeSignalData()
+        {
+            lock (_model.DatabufferLock)
+            {
+                int length = _model.ComposerVersion == ComposerVersion.Entry ? 28800 : 180000;
+                _model.SaveItemList = new List<List<double>>();
+                for (int i = 0; i < _model.Signals.Count; i++)
+                    _model.SaveItemList.Add(new List<double>());
+                _model.DataBufferFillIndex = 0;
+                _model.DataBuffer = new double[_model.MaxNumberOfSignals][];
+                _model.NumberOfFiles = 0;
+                for (int i = 0; i < _model.Signals.Count && i < _model.MaxNumberOfSignals; i++)
+                {
+                    _model.DataBuffer[i] = new double[length];
+                    for (int j = 0; j < length; j++)
+                        _model.DataBuffer[i][j] = MonitorControlModel.NO_DATA;
+                }
+            }
+        }
+
         /// <summary>Empties the receive buffer and forgets its temporary files</summary>
         private void ClearBuffers()
         {
