@@ -144,11 +144,11 @@ namespace MonCtrlLib
 
                     if (_model.MonitorMode != MonitorMode.FileData)
                     {
-                        InitOnlineView();
+                        StopMonitoring();
                     }
                     else
                     {
-                        InitFileView();
+                        UpdateFileInfo();
                     }
                 }
 

@@ -236,6 +236,16 @@ namespace MonCtrlLib
             }
         }
 
+        /// <summary>Raises MonitorUpdated with the mode and the files on the monitor (as 035 does
+        /// after files are opened or dropped in file mode)</summary>
+        private void UpdateFileInfo()
+        {
+            if (MonitorUpdated != null)
+            {
+                MonitorUpdated(_view, new MonitorUpdatedEventArgs { Mode = _model.MonitorMode, FileNames = _model.FilesOnMonitor });
+            }
+        }
+
         #endregion
 
         #region IDisposable Implementation
