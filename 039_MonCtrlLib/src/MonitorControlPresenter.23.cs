@@ -135,14 +135,14 @@ namespace MonCtrlLib
 
 			ClearDisplay();
 			_model.FilesOnMonitor.Clear();
-			ClearParameterDataOnScreen();
-			InitializeTimeAxis();
+			ReinitializeSignalData();
+			ClearBuffers();
 			InitializeParameterTable();
 			_view.HScrollBar.Value = 0;
 			_model.ScrollPosition = 0;
 			FetchDataIntoDisplayBuffer(-1);
 			SaveDefaultConfiguration(true);
-			TrendHelper.ApplyTimeRange(GetTimeRange());
+			DialogZoom.ResetZoom();
 			_view.HScrollBar.Value = 0;
 			_view.ChartCtrl.Refresh();
 
@@ -179,12 +179,12 @@ namespace MonCtrlLib
 				// milliseconds and any fraction is cut off, as 035 passes it.
 				if (OPCServer.StartMonitoring(items, (uint)_model.MonitorSettings.SampleInterval / 1000, ref respond))
 				{
-					// The checkbox setting decides whether the server cache is loaded or cleared
-					// once monitoring has started.
-					if (_view.AutoAdjustCheckBox.Checked)
-						OPCServer.LoadCache();
+					// The disable-polling checkbox decides whether the server's polling stops or
+					// resumes once monitoring has started.
+					if (_view.CheckBoxDisablePolling.Checked)
+						OPCServer.StopPollingItems();
 					else
-						OPCServer.ClearCache();
+						OPCServer.ResumePollingItems();
 				}
 				else
 				{
