@@ -247,8 +247,8 @@ namespace MonCtrlLib
             ReinitializeSignalData();
             ClearBuffers();
             _view.ChartCtrl.Invalidate();
-            UpdateAxes();
-            UpdateCounters();
+            GraphSignalRenderer();
+            RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
             RefreshSignalGrid();

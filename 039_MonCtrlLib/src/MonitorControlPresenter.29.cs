@@ -168,7 +168,7 @@ namespace MonCtrlLib
             // the legend, channel list and toolbar always match the current signal lists.
             InitLegend(false);
             InitChList();
-            LegendUtmBtnLanguage();
+            GraphSignalRenderer();
             UpdateToolboxButtons();
             OpenLegend(true);
             _model.IsLocked = false;

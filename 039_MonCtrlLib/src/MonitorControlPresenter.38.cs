@@ -146,8 +146,8 @@ namespace MonCtrlLib
             ReinitializeSignalData();
             ClearBuffers();
             _view.ChartCtrl.Invalidate();
-            go0hesYXkl();
-            UAdWQohKCo();
+            GraphSignalRenderer();
+            RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
             webWdaBgBk();
@@ -227,8 +227,8 @@ namespace MonCtrlLib
                 ReinitializeSignalData();
                 ClearBuffers();
                 _view.ChartCtrl.Invalidate();
-                go0hesYXkl();
-                UAdWQohKCo();
+                GraphSignalRenderer();
+                RenewComboBoxSignals();
                 InitLegend(false);
                 OpenLegend(true);
                 webWdaBgBk();
