@@ -34,7 +34,7 @@ namespace MonCtrlLib
             if (_model.MonitorMode == MonitorMode.OnLineData && monitorState == MonitorState.running &&
                 _model.MonitorState != MonitorState.running)
             {
-                RestartMonitoring();
+                ShowOnlineLineDiagram();
             }
 
             // The scroll position goes back to the start only when the whole measurement fits in
@@ -64,7 +64,7 @@ namespace MonCtrlLib
             {
                 _view.ToolboxButtonOpenFile.Enabled = true;
                 _view.toolboxButtonScanWaveform.Enabled =
-                    _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.InCar;
+                    _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.Demo;
             }
 
             _view.toolboxButtonClose.Enabled = GetLoadedFileCount() != 0;
@@ -82,10 +82,10 @@ namespace MonCtrlLib
                 bool quickStart = _model.Signals.Count > 0 && _model.Signals.Any(IsSignalAccessible);
 
                 _view.ToolboxButtonPauseMonitor.Enabled = _model.MonitorState == MonitorState.running;
-                // InCar never enables Start; file data enables it in any state, online data only
+                // Demo never enables Start; file data enables it in any state, online data only
                 // when a ready signal exists and monitoring is paused, empty or stopped.
                 _view.ToolboxButtonStartMonitor.Enabled =
-                    ComposerVersion != ComposerVersion.InCar &&
+                    ComposerVersion != ComposerVersion.Demo &&
                     (quickStart && _model.MonitorMode == MonitorMode.OnLineData &&
                      (_model.MonitorState == MonitorState.paused ||
                       _model.MonitorState == MonitorState.idle ||
@@ -95,36 +95,36 @@ namespace MonCtrlLib
                     _model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running;
             }
 
-            _view.toolboxLabelStart.Enabled = _view.ToolboxButtonStartMonitor.Enabled;
-            _view.toolboxLabelPause.Enabled = _view.ToolboxButtonPauseMonitor.Enabled;
-            _view.toolboxLabelStop.Enabled = _view.ToolboxButtonStopMonitor.Enabled;
+            _view.MiniToolboxButtonStartMonitor.Enabled = _view.ToolboxButtonStartMonitor.Enabled;
+            _view.MiniToolboxButtonPauseMonitor.Enabled = _view.ToolboxButtonPauseMonitor.Enabled;
+            _view.MiniToolboxButtonStopMonitor.Enabled = _view.ToolboxButtonStopMonitor.Enabled;
 
             _view.ToolboxButtonSaveFile.Enabled =
                 _model.MonitorMode != MonitorMode.OnLineData && _model.DataPointCount > 0 ||
                 _model.MonitorState == MonitorState.stopped && _model.FilesOnMonitor.Count == 0;
             _view.ToolboxButtonMonitorConfiguration.Enabled =
                 (_model.MonitorState == MonitorState.idle || _model.MonitorState == MonitorState.stopped) &&
-                ComposerVersion != ComposerVersion.InCar;
-            _view.toolboxLabelMonitorConfiguration.Enabled = _view.ToolboxButtonMonitorConfiguration.Enabled;
-            _view.toolboxButtonMarkers.Enabled = _model.MarkerCount != 0;
+                ComposerVersion != ComposerVersion.Demo;
+            _view.CheckBoxDisablePolling.Enabled = _view.ToolboxButtonMonitorConfiguration.Enabled;
+            _view.ToolboxButtonAutoScale.Enabled = _model.MarkerCount != 0;
 
-            // Auto scan is allowed only for sample intervals below 0.1 s; otherwise the button is
-            // disabled and the auto scan flag is cleared so it cannot stay on while unavailable.
+            // Measuring points are allowed only for sample intervals below 0.1 s; otherwise the button
+            // is disabled and the flag is cleared so it cannot stay on while unavailable.
             if (GetSampleIntervalInSeconds() < 0.1)
             {
-                _view.toolboxButtonAutoScan.Enabled = true;
+                _view.ToolboxButtonShowMeasuringPoints.Enabled = true;
             }
             else
             {
-                _view.toolboxButtonAutoScan.Enabled = false;
-                _model.AutoScan = false;
+                _view.ToolboxButtonShowMeasuringPoints.Enabled = false;
+                _model.ShowMeasuringPoints = false;
             }
 
             _view.ToolboxButtonSignalList.Enabled = ComposerVersion != ComposerVersion.Entry;
 
-            // Live values need the capability and an interval below 0.033 s; otherwise showing
-            // values is forced off as well as disabled.
-            if (_model.CanShowValues && GetSampleIntervalInSeconds() < 0.033)
+            // Live values need measuring points shown and an interval below 0.033 s; otherwise
+            // showing values is forced off as well as disabled.
+            if (_model.ShowMeasuringPoints && GetSampleIntervalInSeconds() < 0.033)
             {
                 _view.ToolboxButtonShowValues.Enabled = true;
             }
