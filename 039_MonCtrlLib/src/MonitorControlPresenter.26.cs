@@ -134,18 +134,18 @@ namespace MonCtrlLib
                 _model.ShowMeasuringPointValues = false;
             }
 
-            // The cast assumes the selected item is a string; a null selection would make the
-            // Length check below throw.
-            string cursorText = (string)_view.comboBoxCursorTime.SelectedItem;
+            // The search level box's text; searching needs it, a visible scroll bar and a selected
+            // active signal.
+            string cursorText = _view.TextBoxLevel.Text;
             UpdateCursorText(cursorText);
 
             bool canGoToCursor = cursorText.Length != 0 && _view.HScrollBar.Visible &&
-                                 _view.comboBoxCursorPosition.SelectedIndex != -1;
-            // Assigned only on change, so the label follows the button without redundant updates.
-            if (_view.toolboxButtonGoToCursor.Enabled != canGoToCursor)
+                                 _view.ComboActiveSignal.SelectedIndex != -1;
+            // Assigned only on change; the forward button follows the backward one.
+            if (_view.ToolboxButtonSearchBackwards.Enabled != canGoToCursor)
             {
-                _view.toolboxButtonGoToCursor.Enabled = canGoToCursor;
-                _view.toolboxLabelGoToCursor.Enabled = _view.toolboxButtonGoToCursor.Enabled;
+                _view.ToolboxButtonSearchBackwards.Enabled = canGoToCursor;
+                _view.ToolboxButtonSearchForwards.Enabled = _view.ToolboxButtonSearchBackwards.Enabled;
             }
 
             _view.toolboxButtonCompareFiles.Enabled =
@@ -214,7 +214,7 @@ namespace MonCtrlLib
                 return;
 
             DialogZoom.ResetZoom();
-            StopPlayback();
+            ReinitializeSignalData();
             // The monitor is switched to idle and online mode before the dialog opens; the display
             // is cleared only when the mode actually changed from file data.
             _model.MonitorState = MonitorState.idle;
