@@ -139,20 +139,20 @@ namespace MonCtrlLib
                 _view.LabelSignalMax.Text = string.Concat(GetLangString("MaxValue"), ": ", maxValue);
                 if (rangeMin != null)
                 {
-                    _view.textRangeMin.Text = string.Concat(GetLangString("RangeMin"), ": ", rangeMin);
-                    _view.textRangeMax.Text = string.Concat(GetLangString("RangeMax"), ": ", rangeMax);
+                    _view.LabelSignalAlarmLow.Text = string.Concat(GetLangString("RangeMin"), ": ", rangeMin);
+                    _view.LabelSignalAlarmHigh.Text = string.Concat(GetLangString("RangeMax"), ": ", rangeMax);
                 }
                 else
                 {
                     // The range fields are only hidden here and never made visible again in this
                     // method. The layout below still places them, so their width stays in the row.
-                    _view.textRangeMin.Visible = false;
-                    _view.textRangeMax.Visible = false;
+                    _view.LabelSignalAlarmLow.Visible = false;
+                    _view.LabelSignalAlarmHigh.Visible = false;
                 }
-                _view.textAverage.Text = "Avg: " + _model.AverageValues[id].ToString();
-                _view.textRms.Text = "Rms: " + _model.RmsValues[id].ToString();
-                _view.textPeak.Text = "Peak: " + _model.PeakValues[id].ToString();
-                _view.textCurrent.Text = "Current: " + _model.CurrentValues[id].ToString();
+                _view.LabelSignalY1.Text = "Avg: " + _model.AverageValues[id].ToString();
+                _view.LabelSignalY2.Text = "Rms: " + _model.RmsValues[id].ToString();
+                _view.LabelSignalY2Y1.Text = "Peak: " + _model.PeakValues[id].ToString();
+                _view.LabelSignalX2X1.Text = "Current: " + _model.CurrentValues[id].ToString();
             }
             catch (Exception ex)
             {
@@ -162,18 +162,18 @@ namespace MonCtrlLib
             }
             // Each field is placed 4 px right of the previous one, in this order, so each line
             // depends on the Right of the control placed before it.
-            _view.PanelActiveSignal.Left = _view.ComboSignal.Right + 4;
-            _view.ComboLineStyle.Left = _view.PanelActiveSignal.Right + 4;
+            _view.ComboColor.Left = _view.ComboSignal.Right + 4;
+            _view.ComboLineStyle.Left = _view.ComboColor.Right + 4;
             _view.ComboLineWidth.Left = _view.ComboLineStyle.Right + 4;
             _view.CheckBoxSignalVisible.Left = _view.ComboLineWidth.Right + 4;
             _view.LabelSignalMin.Left = _view.CheckBoxSignalVisible.Right + 4;
             _view.LabelSignalMax.Left = _view.LabelSignalMin.Right + 4;
-            _view.textRangeMin.Left = _view.LabelSignalMax.Right + 4;
-            _view.textRangeMax.Left = _view.textRangeMin.Right + 4;
-            _view.textAverage.Left = _view.textRangeMax.Right + 4;
-            _view.textRms.Left = _view.textAverage.Right + 4;
-            _view.textPeak.Left = _view.textRms.Right + 4;
-            _view.textCurrent.Left = _view.textPeak.Right + 4;
+            _view.LabelSignalAlarmLow.Left = _view.LabelSignalMax.Right + 4;
+            _view.LabelSignalAlarmHigh.Left = _view.LabelSignalAlarmLow.Right + 4;
+            _view.LabelSignalY1.Left = _view.LabelSignalAlarmHigh.Right + 4;
+            _view.LabelSignalY2.Left = _view.LabelSignalY1.Right + 4;
+            _view.LabelSignalY2Y1.Left = _view.LabelSignalY2.Right + 4;
+            _view.LabelSignalX2X1.Left = _view.LabelSignalY2Y1.Right + 4;
         }
 
         /// <summary>
