@@ -186,11 +186,11 @@ namespace MonCtrlLib
             if (RequestReInit) return;
             if (_model.IsLocked) return;
             // The panel texts and layout are renewed before the style and width texts, and the
-            // sample line is repainted last.
+            // colour entry is selected last.
             RenewSignalPanel();
             RenewDrawingStyle();
             RenewDrawingWidth();
-            RefreshActiveSignalPanel();
+            load_color();
         }
 
         /// <summary>
