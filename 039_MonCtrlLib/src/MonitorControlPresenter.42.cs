@@ -107,11 +107,11 @@ namespace MonCtrlLib
 
             // The list, captions, legend and default configuration are rebuilt once after the loop
             // rather than per parameter; this runs even when nothing was added.
-            CreateMonitorList();
-            RefreshMonitorList();
+            ReinitializeSignalData();
+            ClearBuffers();
             _view.PanelActiveSignal.Invalidate();
-            InitShowCaption();
-            InitShowPanelSignals();
+            GraphSignalRenderer();
+            RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
             UpdateShowCaption();
