@@ -65,12 +65,12 @@ namespace MonCtrlLib
                     _model.Signals.Clear();
                 }
 
-                go0hesYXkl();
-                UAdWQohKCo();
-                zr5WD34w9N();
-                LC6WkEHjiP();
+                GraphSignalRenderer();
+                RenewComboBoxSignals();
+                populateLineStyleCombobox();
+                populateLineWidthCombobox();
                 UT5hjoa9qk();
-                uf1WNaXjfv();
+                PopulateColorCombobox();
                 WG6hSVwler();
                 ReinitializeSignalData();
                 ClearBuffers();

@@ -87,6 +87,34 @@ namespace MonCtrlLib
             }
         }
 
+        void populateLineStyleCombobox()
+        {
+            string[] nameArray;
+            if (_view == null) return;
+            _view.ComboLineStyle.Items.Clear();
+            nameArray = Enum.GetNames(typeof(System.Drawing.Drawing2D.DashStyle));
+            // Stops one short so that Custom, the last DashStyle name, is never offered. The
+            // selection handler relies on the list positions equalling the enum values.
+            for (int i = 0; i < (nameArray.Length - 1); i++)
+            {
+                _view.ComboLineStyle.Items.Add(nameArray[i]);
+            }
+            RenewDrawingStyle();
+        }
+
+        void populateLineWidthCombobox()
+        {
+            if (_view == null) return;
+            _view.ComboLineWidth.Items.Clear();
+            // Offers widths 1 to 5 as text. comboLineWidth_SelectedIndexChanged matches the
+            // selected text against these same strings, so both ranges must change together.
+            for (int i = 1; i < 6; i++)
+            {
+                _view.ComboLineWidth.Items.Add(i.ToString());
+            }
+            RenewDrawingWidth();
+        }
+
         void PopulateColorCombobox()
         {
             PropertyInfo[] arrayPI;
