@@ -35,13 +35,13 @@ namespace MonCtrlLib
 			{
 				if (_model.ComposerVersion == ComposerVersion.Entry)
 				{
-					// Entry edition caps the sample buffer at 100000 and applies it at once. Line
-					// 160 applies the sample settings again after LoadSettings.
-					_model.Settings.MaximumSamples = 100000;
-					UpdateSampleSettings();
+					// Entry edition sets a sample interval of 100000 and clears the buffers at once;
+					// they are rebuilt again after LoadSettings.
+					_model.MonitorSettings.SampleInterval = 100000;
+					ClearBuffers();
 				}
 				_model.MonitorMode = MonitorMode.OnLineData;
-				ResetMonitor();
+				StopMonitoring();
 				_model.Samples = new MonitorSampleList();
 				_model.SelectedSignalName = "";
 				_model.MouseDownPosition = new Point(-1, -1);
@@ -91,7 +91,7 @@ namespace MonCtrlLib
 						Width = 14,
 						Height = 14,
 						Checked = true,
-						Parent = _view.Panel1
+						Parent = _view.ListViewLegend
 					};
 					_model.CheckBoxShowSignal[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
 					_model.Rectangles[i] = new CheckBox
@@ -101,31 +101,31 @@ namespace MonCtrlLib
 						Width = 14,
 						Height = 14,
 						Checked = true,
-						Parent = _view.Panel1
+						Parent = _view.ListViewLegend
 					};
 					_model.Rectangles[i].CheckedChanged += this.Rectangle_CheckedChanged;
 					_model.Rectangles[i].Visible = true;
 					_model.DefaultLabels[i] = new Label
 					{
-						Parent = _view.Panel1,
+						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
 					_model.DefaultLabels[i].MouseClick += this.Label_MouseClick;
 					_model.Variables[i] = new Label
 					{
-						Parent = _view.Panel1,
+						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
 					_model.Variables[i].MouseClick += this.Label_MouseClick;
 					_model.ValueLabels[i] = new Label
 					{
-						Parent = _view.Panel1,
+						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
 					_model.ValueLabels[i].MouseClick += this.Label_MouseClick;
 					_model.CursorLabels[i] = new Label
 					{
-						Parent = _view.Panel1,
+						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
 					_model.CursorLabels[i].MouseClick += this.Label_MouseClick;
@@ -153,26 +153,25 @@ namespace MonCtrlLib
 					_model.SignalMax[i] = 0d;
 					_model.SignalMin[i] = 0d;
 				}
-				_view.AutoScaleCheckBox.Checked = true;
+				_view.CheckBoxSignalVisible.Checked = true;
 				_model.WiredSymbolUnits.Parent = _view.DataMonitor;
 				_model.WiredSymbolUnits.BackColor = Color.Transparent;
 				_model.WiredSymbolUnits.Font = new Font("FONT_NAME", 10f, FontStyle.Bold);
 				_model.WiredSymbolUnits.TextAlign = ContentAlignment.MiddleLeft;
 				_model.WiredSymbolUnits.BringToFront();
 				// LoadSettings runs after the Initialize calls, so stored settings override the
-				// defaults they set up. ApplyStyle and UpdateSampleSettings then act on the loaded
-				// values.
-				InitializeTable();
-				InitializeLegend();
+				// defaults they set up; the buffers are then rebuilt for the loaded values.
+				GraphSignalRenderer();
+				RenewComboBoxSignals();
 				InitializeCursors();
 				InitializeScales();
 				InitializeMenus();
 				InitializeToolTips();
 				LoadSettings();
-				ApplyStyle();
-				UpdateSampleSettings();
-				_view.StyleLabel.Text = MonCtrlStyle.Style.ToString();
-				_model.UpdateThread = new Thread(MonitorThreadProc)
+				ReinitializeSignalData();
+				ClearBuffers();
+				_view.TextBoxScaleX.Text = MonCtrlStyle.TimeScaleLength.ToString();
+				_model.UpdateThread = new Thread(RunMonitoringLoop)
 				{
 					Priority = ThreadPriority.Normal
 				};
