@@ -110,25 +110,25 @@ namespace MonCtrlLib
 						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					_model.DefaultLabels[i].MouseClick += this.Label_MouseClick;
+					_model.DefaultLabels[i].MouseClick += this.OnSignalLabelMouseClick;
 					_model.Variables[i] = new Label
 					{
 						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					_model.Variables[i].MouseClick += this.Label_MouseClick;
+					_model.Variables[i].MouseClick += this.OnSignalLabelMouseClick;
 					_model.ValueLabels[i] = new Label
 					{
 						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					_model.ValueLabels[i].MouseClick += this.Label_MouseClick;
+					_model.ValueLabels[i].MouseClick += this.OnSignalLabelMouseClick;
 					_model.CursorLabels[i] = new Label
 					{
 						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					_model.CursorLabels[i].MouseClick += this.Label_MouseClick;
+					_model.CursorLabels[i].MouseClick += this.OnSignalLabelMouseClick;
 					_model.Labels[i] = new Label
 					{
 						Parent = _view.MonitorTable,
