@@ -160,7 +160,7 @@ namespace MonCtrlLib
 
                 if (_model.SizeChanging <= 0)
                 {
-                    uXt2IeNCU5PbDr2ZLbS(_view, true);
+                    _view.Visible = true;
                     webWdaBgBk();
                 }
             }
@@ -202,7 +202,7 @@ namespace MonCtrlLib
 
             // Scheduled status is built only while idle, stopped, and not under manual control;
             // every other state clears the status display instead.
-            if (eWWxp6VJwOGeqyP7eSV(_model) == 0 &&
+            if ((int)_model.MonitorMode == 0 &&
                 _model.MonitorState == MonCtrlLib.MonitorState.stopped &&
                 _model.MonitorSettings.StartCondition != StartStopCondition.byHand)
             {
