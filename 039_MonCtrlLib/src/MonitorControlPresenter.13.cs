@@ -298,10 +298,9 @@ namespace MonCtrlLib
                 _model.OldSelectedSignal = -1;
             }
 
-            // When the selected position changes, the row at the old position and the row at the
-            // new position are both redrawn. The value -1 means no row, and out-of-range indices
-            // are skipped. The new position is then stored so the next tick only acts on a further
-            // change.
+            // When the selected position changes, the second cell of the old and of the new row is
+            // redrawn. The value -1 means no row, and out-of-range indices are skipped. The new
+            // position is then stored so the next tick only acts on a further change.
             if (_model.OldSelectedSignal != _model.SelectedSignal)
             {
                 d = new Rectangle(0, 0, 1, 1);
@@ -309,14 +308,14 @@ namespace MonCtrlLib
                 if (_model.SelectedSignal != -1 &&
                     _model.SelectedSignal < _view.ListViewLegend.Items.Count)
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(_view.ListViewLegend.Items[_model.SelectedSignal].Bounds, 1));
+                    d = _view.ListViewLegend.Items[_model.SelectedSignal].SubItems[1].Bounds;
                     _view.ListViewLegend.Invalidate(d);
                 }
 
                 if (_model.OldSelectedSignal != -1 &&
                     _model.OldSelectedSignal < _view.ListViewLegend.Items.Count)
                 {
-                    d = vf34pGycijjAi16PGqk(tL0Gfky4rdTcDt0ssf0(_view.ListViewLegend.Items[_model.OldSelectedSignal].Bounds, 1));
+                    d = _view.ListViewLegend.Items[_model.OldSelectedSignal].SubItems[1].Bounds;
                     _view.ListViewLegend.Invalidate(d);
                 }
 
@@ -341,12 +340,12 @@ namespace MonCtrlLib
                 _model.LanguageChanged = false;
             }
 
-            // The style is copied and its label updated only when the style has changed, which
-            // avoids setting the text on every tick.
-            if (yOSHs0V42BuKBxUTFfH(_model) != PRJD83t0KavaLxy3P0J(this.MonCtrlStyle))
+            // The style's time scale length is copied and the X-scale box updated only when it has
+            // changed, which avoids setting the text on every tick.
+            if (GetTimeScaleLength(_model) != this.MonCtrlStyle.TimeScaleLength)
             {
-                UF1hiJVYTWo9pQG4VSO(_model, PRJD83t0KavaLxy3P0J(this.MonCtrlStyle));
-                FOdDEyV3D4hdO5TJFJN(_view).Text = oj1xiMEs64I4GBCxB7W(yOSHs0V42BuKBxUTFfH(_model));
+                SetModelTimeScaleLength(_model, this.MonCtrlStyle.TimeScaleLength);
+                _view.TextBoxScaleX.Text = GetTimeScaleLength(_model).ToString();
             }
 
             // The overlay stays visible only when its bounds intersect none of the four panels;
