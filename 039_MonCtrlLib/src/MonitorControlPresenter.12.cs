@@ -24,41 +24,41 @@ namespace MonCtrlLib {
         // Clears earlier hints first so that calling this again replaces texts instead of stacking
         // stale ones.
         _model.ToolTip.RemoveAll();
-        _model.ToolTip.SetToolTip(_view.Control01, GetLangString("ToolTip_16910"));
-        _model.ToolTip.SetToolTip(_view.Control02, GetLangString("ToolTip_16956"));
-        _model.ToolTip.SetToolTip(_view.Control03, GetLangString("ToolTip_17008"));
-        _model.ToolTip.SetToolTip(_view.Control04, GetLangString("ToolTip_17074"));
-        _model.ToolTip.SetToolTip(_view.Control05, GetLangString("ToolTip_17124"));
-        _model.ToolTip.SetToolTip(_view.Control06, GetLangString("ToolTip_1008"));
-        _model.ToolTip.SetToolTip(_view.Control07, GetLangString("ToolTip_17178"));
-        _model.ToolTip.SetToolTip(_view.Control08, GetLangString("ToolTip_17216"));
-        _model.ToolTip.SetToolTip(_view.Control09, GetLangString("ToolTip_17252"));
-        _model.ToolTip.SetToolTip(_view.Control10, GetLangString("ToolTip_17306"));
-        _model.ToolTip.SetToolTip(_view.Control11, GetLangString("ToolTip_17378"));
-        _model.ToolTip.SetToolTip(_view.Control12, GetLangString("ToolTip_17410"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonOpenFile, GetLangString("ToolTip_16910"));
+        _model.ToolTip.SetToolTip(_view.ComboActiveSignal, GetLangString("ToolTip_16956"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonSaveFile, GetLangString("ToolTip_17008"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonChartConfiguration, GetLangString("ToolTip_17074"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonMonitorConfiguration, GetLangString("ToolTip_17124"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonArithmeticSignals, GetLangString("ToolTip_1008"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonPauseMonitor, GetLangString("ToolTip_17178"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonStopMonitor, GetLangString("ToolTip_17216"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonShowMeasuringPoints, GetLangString("ToolTip_17252"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, GetLangString("ToolTip_17306"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonResetZoom, GetLangString("ToolTip_17378"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonSignalList, GetLangString("ToolTip_17410"));
         _model.ToolTip.SetToolTip(_view.Control13, GetLangString("ToolTip_17470"));
-        _model.ToolTip.SetToolTip(_view.Control14, GetLangString("ToolTip_17502"));
-        _model.ToolTip.SetToolTip(_view.Control15, GetLangString("ToolTip_17574"));
-        _model.ToolTip.SetToolTip(_view.Control16, GetLangString("ToolTip_17608"));
-        _model.ToolTip.SetToolTip(_view.Control17, GetLangString("ToolTip_17644"));
-        _model.ToolTip.SetToolTip(_view.Control18, GetLangString("ToolTip_17694"));
-        _model.ToolTip.SetToolTip(_view.Control19, GetLangString("ToolTip_17736"));
-        _model.ToolTip.SetToolTip(_view.Control20, GetLangString("ToolTip_17780"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonCopyToClipboard, GetLangString("ToolTip_17502"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonOpenLegend, GetLangString("ToolTip_17574"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonCloseLegend, GetLangString("ToolTip_17608"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonAutoScale, GetLangString("ToolTip_17644"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonSearchForwards, GetLangString("ToolTip_17694"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonSearchBackwards, GetLangString("ToolTip_17736"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonChangeDrive, GetLangString("ToolTip_17780"));
         _model.ToolTip.SetToolTip(_view.Control21, GetLangString("ToolTip_17834"));
-        _model.ToolTip.SetToolTip(_view.Control22, GetLangString("ToolTip_17886"));
-        _model.ToolTip.SetToolTip(_view.Control23, GetLangString("ToolTip_17924"));
-        _model.ToolTip.SetToolTip(_view.Control24, GetLangString("ToolTip_17970"));
+        _model.ToolTip.SetToolTip(_view.ComboSignal, GetLangString("ToolTip_17886"));
+        _model.ToolTip.SetToolTip(_view.ComboLineStyle, GetLangString("ToolTip_17924"));
+        _model.ToolTip.SetToolTip(_view.ComboLineWidth, GetLangString("ToolTip_17970"));
         _model.ToolTip.SetToolTip(_view.Control25, GetLangString("ToolTip_2658"));
-        _model.ToolTip.SetToolTip(_view.Control26, GetLangString("ToolTip_18016"));
-        _model.ToolTip.SetToolTip(_view.Control27, GetLangString("ToolTip_18016"));
-        _model.ToolTip.SetToolTip(_view.Control28, GetLangString("ToolTip_17178"));
-        _model.ToolTip.SetToolTip(_view.Control29, GetLangString("ToolTip_17216"));
-        _model.ToolTip.SetToolTip(_view.Control30, GetLangString("ToolTip_17378"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, GetLangString("ToolTip_18016"));
+        _model.ToolTip.SetToolTip(_view.MiniToolboxButtonStartMonitor, GetLangString("ToolTip_18016"));
+        _model.ToolTip.SetToolTip(_view.MiniToolboxButtonPauseMonitor, GetLangString("ToolTip_17178"));
+        _model.ToolTip.SetToolTip(_view.MiniToolboxButtonStopMonitor, GetLangString("ToolTip_17216"));
+        _model.ToolTip.SetToolTip(_view.MiniToolboxButtonResetZoom, GetLangString("ToolTip_17378"));
         _model.ToolTip.SetToolTip(_view.Control31, GetLangString("ToolTip_12"));
-        _model.ToolTip.SetToolTip(_view.Control17, GetLangString("ToolTip_17644"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonAutoScale, GetLangString("ToolTip_17644"));
         // Only the ToolTip keys go through translation; the literal pieces in between are appended
         // unchanged.
-        _model.ToolTip.SetToolTip(_view.Control32, GetLangString("ToolTip_18054") + "Text_18122" + GetLangString("ToolTip_18130") + "Text_6");
+        _model.ToolTip.SetToolTip(_view.ListViewLegend, GetLangString("ToolTip_18054") + "Text_18122" + GetLangString("ToolTip_18130") + "Text_6");
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -120,7 +120,7 @@ namespace MonCtrlLib
                 _model.ShowMeasuringPoints = false;
             }
 
-            _view.ToolboxButtonSignalList.Enabled = ComposerVersion != ComposerVersion.Entry;
+            _view.ToolboxButtonArithmeticSignals.Enabled = ComposerVersion != ComposerVersion.Entry;
 
             // Live values need measuring points shown and an interval below 0.033 s; otherwise
             // showing values is forced off as well as disabled.
