@@ -35,19 +35,19 @@ namespace MonCtrlLib
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleInactive;
                 this._model.AutoScale = false;
-                this.X6kGGuZuL7().AutoScaleItem.Enabled = true;
+                this.DialogZoom.ComboZoomY.Enabled = true;
                 return;
             }
 
             // The state is flipped first; every following branch reads the new state from
             // the model's AutoScale.
             this._model.AutoScale = !this._model.AutoScale;
-            this.X6kGGuZuL7().AutoScaleItem.Enabled = !this._model.AutoScale;
+            this.DialogZoom.ComboZoomY.Enabled = !this._model.AutoScale;
 
             if (this._model.AutoScale)
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
-                this.X6kGGuZuL7().Opacity = 1d;
+                this.DialogZoom.ZoomFactorY = 1d;
                 this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleFailed"));
                 this.PiHhg5Av6i();
                 this._view.ChartCtrl.Refresh();
