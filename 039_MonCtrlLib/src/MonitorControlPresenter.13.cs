@@ -71,7 +71,7 @@ namespace MonCtrlLib
                 populateLineWidthCombobox();
                 UT5hjoa9qk();
                 PopulateColorCombobox();
-                WG6hSVwler();
+                InitChList();
                 ReinitializeSignalData();
                 ClearBuffers();
                 InitLegend(false);

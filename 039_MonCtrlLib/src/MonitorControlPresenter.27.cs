@@ -56,7 +56,7 @@ namespace MonCtrlLib
             {
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOff;
                 this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleDisabled"));
-                this.WG6hSVwler();
+                this.InitChList();
             }
 
             // Both branches change the axes, so axes, legend and toolbox are redrawn after either.

@@ -472,6 +472,25 @@ namespace MonCtrlLib
             }
         }
 
+        /// <summary>Takes each signal's and arithmetic signal's range (MinValue, MaxValue) into
+        /// ActualMin/ActualMax by the combined index (as 035's same step)</summary>
+        private void InitChList()
+        {
+            for (int i = 0; i < _model.Signals.Count + _model.ArithmeticSignals.Count; i++)
+            {
+                if (i < _model.Signals.Count)
+                {
+                    _model.ActualMin[i] = _model.Signals[i].MinValue;
+                    _model.ActualMax[i] = _model.Signals[i].MaxValue;
+                }
+                else
+                {
+                    _model.ActualMin[i] = _model.ArithmeticSignals[i - _model.Signals.Count].MinValue;
+                    _model.ActualMax[i] = _model.ArithmeticSignals[i - _model.Signals.Count].MaxValue;
+                }
+            }
+        }
+
         /// <summary>Empties the receive buffer and forgets its temporary files</summary>
         private void ClearBuffers()
         {
