@@ -23,7 +23,7 @@ namespace MonCtrlLib
             // index 4 is ArithmeticSignals[1].
             if (_view == null) return;
             if (e == null) return;
-            if (RequestReInit) return;
+            if (_disposed) return;
             if (_model.IsLocked) return;
             // Nothing is drawn when there are no plain signals, even if arithmetic signals exist.
             if (_model.Signals.Count == 0) return;
@@ -65,7 +65,7 @@ namespace MonCtrlLib
         public void checkBoxVisible_CheckedChanged(object sender, EventArgs e)
         {
             if (_view == null) return;
-            if (RequestReInit) return;
+            if (_disposed) return;
             if (_model.IsLocked) return;
 
             var index = _view.ComboSignal.SelectedIndex;
@@ -183,7 +183,7 @@ namespace MonCtrlLib
         /// <param name="e"></param>
         public void comboSignal_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (RequestReInit) return;
+            if (_disposed) return;
             if (_model.IsLocked) return;
             // The panel texts and layout are renewed before the style and width texts, and the
             // colour entry is selected last.

@@ -240,7 +240,7 @@ namespace MonCtrlLib
             // The Graphics from CreateGraphics is disposed once the measuring is done.
             g.Dispose();
 
-            eWTW867Uxy();
+            RenewSignalPanel();
         }
 
         public void comboColor_TextChanged(object sender, EventArgs e)
@@ -256,7 +256,7 @@ namespace MonCtrlLib
             _view.ComboColor.Size = new Size(size.Width + 50, _view.ComboColor.Height);
             g.Dispose();
 
-            eWTW867Uxy();
+            RenewSignalPanel();
         }
     }
 }

@@ -39,8 +39,8 @@ namespace MonCtrlLib
             // The extra 20 pixels leave room for the drop-down button beside the measured text.
             _view.ComboLineStyle.Size = new Size(size.Width + 20, _view.ComboLineStyle.Height);
             graphics.Dispose();
-            // The toolbar is laid out again because the box width has just changed.
-            UpdateToolbarLayout();
+            // The signal row is laid out again because the box width has just changed.
+            RenewSignalPanel();
         }
         /// <summary>
         /// Fits the width of the combo box to its text,
@@ -60,7 +60,7 @@ namespace MonCtrlLib
             // The extra 20 pixels leave room for the drop-down button beside the measured text.
             _view.ComboLineWidth.Size = new Size(size.Width + 20, _view.ComboLineWidth.Height);
             graphics.Dispose();
-            UpdateToolbarLayout();
+            RenewSignalPanel();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
