@@ -160,6 +160,20 @@ namespace MonCtrlLib
 			return this._model.MonitorSettings.SampleInterval * (o - 1 - e) / i - (this._view.Settings.DataSize - c) * s / (this._view.Settings.DataSize * X6kGGuZuL7().StepSize);
 		}
 
+		/// <summary>
+		/// Samples per chart pixel: the time scale (s) in sample intervals (us) over the X zoom
+		/// and the chart width. The scroll step is the same without the width.
+		/// </summary>
+		private double GetSamplesPerPixel()
+		{
+			return GetScrollStep() / this._view.ChartCtrl.Width;
+		}
+
+		private double GetScrollStep()
+		{
+			return 1e6 * this.MonCtrlStyle.TimeScaleLength / (this._model.MonitorSettings.SampleInterval * DialogZoom.ZoomFactorX);
+		}
+
 
 
 

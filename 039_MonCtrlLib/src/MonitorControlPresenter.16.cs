@@ -156,7 +156,7 @@ namespace MonCtrlLib
             _model.MouseLocation = e.Location;
 
             // scroll horizontal scroll bar of control
-            double unitsPerPixel = GsUhbKXXDX();
+            double unitsPerPixel = GetSamplesPerPixel();
             // HorizontalFraction carries the sub-unit remainder between moves, so slow drags still
             // add up to whole steps. For example, fraction 0.4, Value 10, 0.3 units per pixel and
             // a 2 px move give 11.0, so position 11 and remainder 0.

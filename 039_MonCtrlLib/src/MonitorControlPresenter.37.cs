@@ -58,7 +58,7 @@ namespace MonCtrlLib
 					return;
 				}
 
-				double pointsPerPixel = this.GetPointsPerPixel();
+				double pointsPerPixel = this.GetSamplesPerPixel();
 				// Example: a plot 501 pixels wide with a 20 pixel offset at 2 points per pixel
 				// gives (501 - 1 - 20) * 2 = 960 visible points.
 				int visiblePoints = (int)((this._view.ChartCtrl.Width - 1 - this._model.PlotOffset) * pointsPerPixel);
