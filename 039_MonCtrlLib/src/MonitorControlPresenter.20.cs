@@ -73,17 +73,17 @@ namespace MonCtrlLib
                     var bottomLabel = _model.BottomLabels[y];
                     var middleLabel = _model.MiddleLabels[y];
 
-                    topLabel.SetFontSize(fontSize);
+                    topLabel.Height = fontSize;
                     topLabel.Left = 2;
                     topLabel.Top = 2 + row * topLabel.Height;
 
-                    bottomLabel.SetFontSize(fontSize);
+                    bottomLabel.Height = fontSize;
                     bottomLabel.Left = 2;
                     // Bottom labels form a stack that ends 2 px above the lower edge, one row per
                     // visible signal.
                     bottomLabel.Top = _view.VertScaleRight.Height - 2 - visibleCount * bottomLabel.Height + row * bottomLabel.Height;
 
-                    middleLabel.SetFontSize(fontSize);
+                    middleLabel.Height = fontSize;
                     middleLabel.Left = 2;
                     // Middle labels form a stack centred vertically on the scale.
                     middleLabel.Top = _view.VertScaleRight.Height / 2 - visibleCount * middleLabel.Height / 2 + row * middleLabel.Height;
