@@ -39,5 +39,12 @@ namespace MonCtrlLib
             SetMonitorUnits(false);
         }
 
+        static MonitorControlPresenter()
+        {
+            _signalPath = null;
+            // Static fields are reset once per AppDomain, before the first instance or static
+            // member is used, and are shared by all presenters.
+            _imageFolderMutex = new Mutex();
+        }
     }
 }

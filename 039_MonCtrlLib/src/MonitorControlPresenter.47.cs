@@ -277,14 +277,6 @@ namespace MonCtrlLib
 
 
 
-        static MonitorControlPresenter()
-        {
-            _signalPath = null;
-            // Static fields are reset once per AppDomain, before the first instance or static
-            // member is used, and are shared by all presenters.
-            _imageFolderMutex = new Mutex();
-        }
-
         #endregion
     }
 }
