@@ -335,7 +335,7 @@ namespace MonCtrlLib
                 MJDvquyZZ5slpi278VN(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19014));
                 IoCCt6yzre1DuDTdaV0(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
                 ofcpApEJ9KAjGQMKUde(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
-                w8pRJiEO6EmCghLj0A2(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19100));
+                _view.CheckBoxDisablePolling.Text = GetLangString(MDrmLDNy8GE604ofLp1(19100));
                 UT5hjoa9qk();
                 _model.LanguageChanged = false;
             }
@@ -348,35 +348,35 @@ namespace MonCtrlLib
                 _view.TextBoxScaleX.Text = GetTimeScaleLength(_model).ToString();
             }
 
-            // The overlay stays visible only when its bounds intersect none of the four panels;
-            // any non-empty overlap hides it.
+            // The title stays visible only when its bounds intersect none of the four cursor
+            // labels; any non-empty overlap hides it.
             isVisible = true;
 
-            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), xZJZB8EKPWmZKG3aRYu(_view).RectangleToScreen(xZJZB8EKPWmZKG3aRYu(_view).ClientRectangle));
+            rect = Rectangle.Intersect(_view.LabelTitle.RectangleToScreen(_view.LabelTitle.ClientRectangle), _view.LabelLeftCursor.RectangleToScreen(_view.LabelLeftCursor.ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), HZ8A1dEA5hxnppHKBhK(_view).RectangleToScreen(HZ8A1dEA5hxnppHKBhK(_view).ClientRectangle));
+            rect = Rectangle.Intersect(_view.LabelTitle.RectangleToScreen(_view.LabelTitle.ClientRectangle), _view.LabelLeftCursor2.RectangleToScreen(_view.LabelLeftCursor2.ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), hFBuUvEDswSAvdUr0xu(_view).RectangleToScreen(hFBuUvEDswSAvdUr0xu(_view).ClientRectangle));
+            rect = Rectangle.Intersect(_view.LabelTitle.RectangleToScreen(_view.LabelTitle.ClientRectangle), _view.LabelRightCursor.RectangleToScreen(_view.LabelRightCursor.ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            rect = Rectangle.Intersect(GGV6w1LV0eC3ewHCDBQ(_view).RectangleToScreen(GGV6w1LV0eC3ewHCDBQ(_view).ClientRectangle), axvhDXER809xH9eAvML(_view).RectangleToScreen(axvhDXER809xH9eAvML(_view).ClientRectangle));
+            rect = Rectangle.Intersect(_view.LabelTitle.RectangleToScreen(_view.LabelTitle.ClientRectangle), _view.LabelRightCursor2.RectangleToScreen(_view.LabelRightCursor2.ClientRectangle));
             if (!rect.IsEmpty)
             {
                 isVisible = false;
             }
 
-            GGV6w1LV0eC3ewHCDBQ(_view).Visible = isVisible;
+            _view.LabelTitle.Visible = isVisible;
 
             // Datalogger data is handled last, after the display state for this tick has been
             // updated.
