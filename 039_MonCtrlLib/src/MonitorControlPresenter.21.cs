@@ -22,7 +22,7 @@ namespace MonCtrlLib
             // The strip is repositioned on every paint so it follows Position and ScrollOffset.
             _view.CursorCtrl.Left = _view.ChartCtrl.Width + _model.Position + _model.ScrollOffset;
             _view.CursorCtrl.Width = _view.ChartCtrl.Right - _model.Position;
-            int height = 3 + _view.CaptionCtrl.Height + _view.RulerCtrl.Height;
+            int height = 3 + _view.LabelLeftCursor.Height + _view.LabelLeftCursor2.Height;
             // Height is set only when it changes, since setting it raises another paint and
             // ResizeCursorArea need not rerun each time.
             if (_view.CursorCtrl.Height != height)
