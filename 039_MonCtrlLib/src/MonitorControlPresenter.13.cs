@@ -323,7 +323,7 @@ namespace MonCtrlLib
             }
 
             m8x86vLpQuZ2BBnrjd8(_view).Invalidate();
-            LQxW7mj8cQ(false);
+            AdjustLabels(false);
             NpVhlCCQEF();
 
             // This flag is cleared at the end of the block, so relabeling and rebuilding the

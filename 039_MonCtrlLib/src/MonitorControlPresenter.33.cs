@@ -77,11 +77,11 @@ namespace MonCtrlLib
 
                     Pen pen = null;
                     // The selected row takes precedence over the signal's own style, so the
-                    // highlighted line always uses SelectedSignalStyle.
+                    // highlighted line always uses AlarmedSignalPen.
                     if (e.ItemIndex == this._model.SelectedSignal)
                     {
-                        Pen selectedPen = new Pen(this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Color, this.MonCtrlStyle.SelectedSignalStyle.LineStyle.Width);
-                        selectedPen.DashStyle = this.MonCtrlStyle.SelectedSignalStyle.LineStyle.DashStyle;
+                        Pen selectedPen = new Pen(this.MonCtrlStyle.AlarmedSignalPen.Color, this.MonCtrlStyle.AlarmedSignalPen.Width);
+                        selectedPen.DashStyle = this.MonCtrlStyle.AlarmedSignalPen.DashStyle;
                         pen = selectedPen;
                     }
                     else if (e.ItemIndex < this._model.Signals.Count)
@@ -157,8 +157,8 @@ namespace MonCtrlLib
                 return;
             }
 
-            // The header is redrawn through DrawHeader before each column header is painted.
-            this.DrawHeader(false);
+            // The legend's row controls are laid out again (AdjustLabels) before each column header is painted.
+            this.AdjustLabels(false);
 
             using (StringFormat sf = new StringFormat())
             {
