@@ -195,7 +195,7 @@ namespace MonCtrlLib
             if (_model.Signals.Count == 0)
             {
                 _view.ListViewLegend.Visible = false;
-                LKDrvGyQ8vGol7SEMeE(_view).Visible = false;
+                _view.SignalPanel.Visible = false;
             }
 
             dispstr = "";
