@@ -131,9 +131,9 @@ namespace MonCtrlLib
 				}
 
 				//Create Data File
-				InitialFileBinaryData();
+				ReinitializeSignalData();
 				CreateSignalBinaryFiles();
-				ResetCache();
+				ClearBuffers();
 
 				//Read Data Info.
 				for (int i = 0; i < _model.Signals.Count; i++)
@@ -319,8 +319,8 @@ namespace MonCtrlLib
 				// display does not show a half-loaded recording.
 				_model.Signals.Clear();
 				_model.ArithmeticSignals.Clear();
-				InitialFileBinaryData();
-				ResetCache();
+				ReinitializeSignalData();
+				ClearBuffers();
 			}
 
 			double measurementTime = GetMeasurementTimeInSeconds();
@@ -340,7 +340,7 @@ namespace MonCtrlLib
 			DialogZoom.ZoomFactorX = 1d;
 			DialogZoom.ZoomFactorY = 1d;
 			_model.DisplayBufferLen = GetDisplayBufferLength();
-			ResetCache();
+			ClearBuffers();
 			FetchDataIntoDisplayBuffer(-1);
 
 			if (GetProgressWindow().Aborted || _model.ReadingException != null)
