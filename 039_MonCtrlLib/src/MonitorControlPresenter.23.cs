@@ -95,6 +95,33 @@ namespace MonCtrlLib
 		}
 
 		/// <summary>
+		/// Outside online data asks whether the data service is left and the original setting
+		/// restored; Yes rebuilds the buffers and returns to online data, idle (035's confirmation
+		/// before the start, the signal selection and the monitor settings).
+		/// </summary>
+		private MessageBoxResult ConfirmStartMonitoring()
+		{
+			if (_model.MonitorMode == MonitorMode.OnLineData)
+				return MessageBoxResult.Yes;
+
+			_messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(
+				"Do you want to disable the data service\nand restore the original setting?",
+				"There are some settings changed when in the monitor.",
+				MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.YesNo));
+			MessageBoxResult result = _messageWindowService.Result;
+			if (result == MessageBoxResult.Yes)
+			{
+				ReinitializeSignalData();
+				ClearBuffers();
+				_model.MonitorMode = MonitorMode.OnLineData;
+				StopMonitoring();
+				_model.MonitorState = MonitorState.idle;
+				ReadClick2Xml(true);
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// Show 'online' line diagram. 
 		/// </summary>
 		private void ShowOnlineLineDiagram()

@@ -54,7 +54,7 @@ namespace MonCtrlLib
 
             // The operator must answer Yes here, then get past the pause prompt, before the
             // selection window opens.
-            if (ConfirmAddSignals() != MessageBoxResult.Yes)
+            if (ConfirmStartMonitoring() != MessageBoxResult.Yes)
             {
                 return;
             }

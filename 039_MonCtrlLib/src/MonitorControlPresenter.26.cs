@@ -207,7 +207,7 @@ namespace MonCtrlLib
             if (!_view.ToolboxButtonMonitorConfiguration.Enabled)
                 return;
 
-            if (ConfirmChangeSettings() != MessageBoxResult.Yes)
+            if (ConfirmStartMonitoring() != MessageBoxResult.Yes)
                 return;
 
             if (ProcessExternalPause(true) == MessageBoxResult.Cancel)
