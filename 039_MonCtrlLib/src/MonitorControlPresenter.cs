@@ -188,11 +188,10 @@ namespace MonCtrlLib
             get => _model.IsDemoOrOffLine;
             set
             {
-                // Monitors are cleared only on the change from demo/offline to live, so that demo
-                // data is not kept for live monitoring. Setting the same value again clears
-                // nothing.
+                // The default configuration is read again only on the change from demo/offline
+                // to live. Setting the same value again reads nothing.
                 if (_model.IsDemoOrOffLine && !value)
-                    ClearMonitors(true);
+                    ReadClick2Xml(true);
 
                 _model.IsDemoOrOffLine = value;
             }
@@ -226,7 +225,7 @@ namespace MonCtrlLib
                     return false;
 
                 _model.MonitorState = MonitorState.stopped;
-                StopAndClearTimers();
+                DelCachedSignal();
             }
 
             // Reached both when nothing was running and after a confirmed stop: unsaved logger data
