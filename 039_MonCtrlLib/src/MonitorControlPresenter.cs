@@ -260,12 +260,12 @@ namespace MonCtrlLib
             _model.IfApplicationIsShuttingDown = true;
             _model.TermEvent.Set();
 
-            ResetCursor(true);
+            _model.StopDataReadingThread = true;
 
-            // Wait at most about three seconds for background work to drain: 30 passes of 100 ms
-            // each. The loop checks the count before sleeping, so shutdown goes ahead even if work
-            // is still pending after that.
-            while (PerformBackgroundWork())
+            // Wait at most about three seconds for the reading thread to clear the stop request as
+            // it ends: 30 passes of 100 ms each. The loop checks the count before sleeping, so
+            // shutdown goes ahead even if the thread has not ended after that.
+            while (IsStopRequested())
             {
                 if (loopCount++ >= maxLoopCount)
                     break;
