@@ -344,7 +344,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            this.LABWEQwBR5();
+            this.StartMonitoring();
         }
 
         /// <summary>
@@ -360,7 +360,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            this.fTWWh6hNxH();
+            this.pauseMonitor();
         }
     }
 }
