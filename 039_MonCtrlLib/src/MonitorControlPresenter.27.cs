@@ -145,14 +145,14 @@ namespace MonCtrlLib
             }
 
             // number of rows to show
-            int _sizeItems = 1 + (int)Math.Floor(this.cI1hZyGcwa());
+            int _sizeItems = 1 + (int)Math.Floor(this.GetScrollStep());
             if (this._model.SampleCount < _sizeItems)
             {
                 _sizeItems = this._model.SampleCount;
             }
 
             // time of the newest row
-            double _time = this.uSThqdL6rT(this._view.ChartCtrl.Width);
+            double _time = this.GetTimeAtPosition(this._view.ChartCtrl.Width);
 
             // With no samples there is nothing to list, so no form is opened.
             if (_sizeItems < 1)
