@@ -152,12 +152,12 @@ namespace MonCtrlLib
 
 			i = 1000000.0;
 			o = this._model.DataCount;
-			s = this.MonCtrlStyle.ViewHeight;
+			s = this.MonCtrlStyle.TimeScaleLength;
 
 			// The newest sample, at index DataCount - 1 less the trigger position, is converted
 			// from Timebase units by dividing by 1e6. The offset of the position within the view
 			// is then subtracted.
-			return this._model.MonitorSettings.SampleInterval * (o - 1 - e) / i - (this._view.Settings.DataSize - c) * s / (this._view.Settings.DataSize * X6kGGuZuL7().StepSize);
+			return this._model.MonitorSettings.SampleInterval * (o - 1 - e) / i - (this._view.ChartCtrl.Width - c) * s / (this._view.ChartCtrl.Width * DialogZoom.ZoomFactorX);
 		}
 
 		/// <summary>

@@ -92,11 +92,11 @@ namespace MonCtrlLib
         {
             if (_view == null || _disposed || _model.IsLocked || e == null) return;
 
-            // Left-click state is recorded only while channels exist and the point from X6kGGuZuL7
-            // is below 1000 on both axes.
+            // Left-click state is recorded only while channels exist and both zoom factors are
+            // below 1000.
             if (e.Button == MouseButtons.Left &&
-                X6kGGuZuL7().X < 1000d &&
-                X6kGGuZuL7().Y < 1000d &&
+                DialogZoom.ZoomFactorX < 1000d &&
+                DialogZoom.ZoomFactorY < 1000d &&
                 _model.MaxNumberOfSignals > 0)
             {
                 if (_model.IsChannelLimitReached)
