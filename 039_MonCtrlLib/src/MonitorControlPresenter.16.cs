@@ -20,7 +20,7 @@ namespace MonCtrlLib
             }
 
             // This runs after any state change, and both controls are then repainted.
-            dP7WV1SUQX();
+            UpdateView();
 
             _view.ChartCtrl.Invalidate();
             _view.VertScaleLeft.Invalidate();
