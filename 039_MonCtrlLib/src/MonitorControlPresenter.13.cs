@@ -322,7 +322,7 @@ namespace MonCtrlLib
                 _model.OldSelectedSignal = _model.SelectedSignal;
             }
 
-            m8x86vLpQuZ2BBnrjd8(_view).Invalidate();
+            _view.HorzScale.Invalidate();
             AdjustLabels(false);
             NpVhlCCQEF();
 
