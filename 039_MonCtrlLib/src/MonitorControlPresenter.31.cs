@@ -65,6 +65,64 @@ namespace MonCtrlLib
             }
         }
 
+        private void UpdateLegendValues()
+        {
+            int row;
+            string text;
+
+            if (_view == null)
+                return;
+            if (_model.LegendUpdateSuspended)
+                return;
+
+            var listViewLegend = _view.ListViewLegend;
+            for (row = 0; row < listViewLegend.Items.Count; row++)
+            {
+                // Rows beyond the physical plus arithmetic signals are left untouched. Physical
+                // signals fill the first rows and arithmetic ones follow, so row minus
+                // Signals.Count indexes ArithmeticSignals.
+                if (row >= _model.Signals.Count + _model.ArithmeticSignals.Count) break;
+
+                ListViewItem Item = listViewLegend.Items[row];
+
+                if (row < _model.Signals.Count)
+                {
+                    var signal = _model.Signals[row];
+
+                    text = signal.GetValueAsString(signal.MinValue);
+                    // Each cell is written only when its text changed, which avoids redrawing the
+                    // ListView on every refresh.
+                    if (Item.SubItems[5].Text != text)
+                        Item.SubItems[5].Text = text;
+
+                    text = signal.GetValueAsString(signal.MaxValue);
+                    if (Item.SubItems[6].Text != text)
+                        Item.SubItems[6].Text = text;
+
+                    text = signal.GetValueAsString(signal.AlarmLimitLow);
+                    if (Item.SubItems[11].Text != text)
+                        Item.SubItems[11].Text = text;
+
+                    text = signal.GetValueAsString(signal.AlarmLimitHigh);
+                    if (Item.SubItems[12].Text != text)
+                        Item.SubItems[12].Text = text;
+                }
+                else
+                {
+                    // Arithmetic rows show only min and max; their alarm cells are not updated.
+                    var arithmeticSignal = _model.ArithmeticSignals[row - _model.Signals.Count];
+
+                    text = arithmeticSignal.GetValueAsString(arithmeticSignal.MinValue);
+                    if (Item.SubItems[5].Text != text)
+                        Item.SubItems[5].Text = text;
+
+                    text = arithmeticSignal.GetValueAsString(arithmeticSignal.MaxValue);
+                    if (Item.SubItems[6].Text != text)
+                        Item.SubItems[6].Text = text;
+                }
+            }
+        }
+
         private void UpdateLegendUnits()
         {
             int row;

@@ -51,7 +51,7 @@ namespace MonCtrlLib
                         GetLangString("ErrorMessage"),
                         MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
-                    // Returning here skips the redraw and SetAllValuesOk, so the view keeps its
+                    // Returning here skips the redraw and UpdateLegendValues, so the view keeps its
                     // previous state.
                     return;
                 }
@@ -74,8 +74,8 @@ namespace MonCtrlLib
                 return;
             }
 
-            // SetAllValuesOk runs before the panel is repainted, so the redraw sees the new state.
-            SetAllValuesOk();
+            // UpdateLegendValues runs before the panel is repainted, so the redraw sees the new state.
+            UpdateLegendValues();
             _view.ChartCtrl.Invalidate();
         }
 
@@ -97,7 +97,7 @@ namespace MonCtrlLib
             {
                 case (char)Keys.Escape:
                     _view.TextBoxAlarmHigh.Visible = false;
-                    SetAllValuesOk();
+                    UpdateLegendValues();
                     _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
@@ -163,7 +163,7 @@ namespace MonCtrlLib
             }
 
             _view.TextBoxAlarmHigh.Visible = false;
-            SetAllValuesOk();
+            UpdateLegendValues();
             _view.ChartCtrl.Invalidate();
         }
 
@@ -187,7 +187,7 @@ namespace MonCtrlLib
             {
                 case (char)Keys.Escape:
                     _view.TextBoxMaxValue.Visible = false;
-                    SetAllValuesOk();
+                    UpdateLegendValues();
                     _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
@@ -298,7 +298,7 @@ namespace MonCtrlLib
             }
 
             _view.TextBoxMaxValue.Visible = false;
-            SetAllValuesOk();
+            UpdateLegendValues();
             _view.ChartCtrl.Invalidate();
             // The scale panel is repainted only here, because a new max changes the axis. The
             // alarm and Escape paths repaint only the monitor.
@@ -322,7 +322,7 @@ namespace MonCtrlLib
             {
                 case (char)Keys.Escape:
                     _view.TextBoxMinValue.Visible = false;
-                    SetAllValuesOk();
+                    UpdateLegendValues();
                     _view.ChartCtrl.Invalidate();
                     break;
                 case (char)Keys.Enter:
