@@ -199,7 +199,7 @@ namespace MonCtrlLib
             if (e.KeyChar == (char)27)
             {
                 _view.TextBoxAlarmLow.Visible = false;
-                CancelEdit();
+                UpdateLegendValues();
                 _view.ParentControl.Focus();
             }
         }
