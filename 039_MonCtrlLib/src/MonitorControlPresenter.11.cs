@@ -177,7 +177,7 @@ namespace MonCtrlLib
 				};
 				_view.LabelTitle.Text = GetLangString("TITLE_TEXT");
 				// Only the Pro edition asks for a data logger license. Other editions never get
-				// the logger and show the entry info label instead.
+				// the logger and hide the align button instead.
 				if (_model.ComposerVersion == ComposerVersion.Pro)
 				{
 					_model.DataLoggerAvailable = CheckDataLoggerLicense();
@@ -185,7 +185,7 @@ namespace MonCtrlLib
 				else
 				{
 					_model.DataLoggerAvailable = false;
-					_view.EntryInfoLabel.BringToFront();
+					_view.ToolboxAlignSignals.Hide();
 				}
 				// The update thread starts before IsInitialized is set, so a second Load call
 				// cannot reach this block and start the same thread twice.

@@ -54,7 +54,7 @@ namespace MonCtrlLib {
         _model.ToolTip.SetToolTip(_view.MiniToolboxButtonPauseMonitor, GetLangString("ToolTip_17178"));
         _model.ToolTip.SetToolTip(_view.MiniToolboxButtonStopMonitor, GetLangString("ToolTip_17216"));
         _model.ToolTip.SetToolTip(_view.MiniToolboxButtonResetZoom, GetLangString("ToolTip_17378"));
-        _model.ToolTip.SetToolTip(_view.Control31, GetLangString("ToolTip_12"));
+        _model.ToolTip.SetToolTip(_view.ToolboxAlignSignals, GetLangString("ToolTip_12"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonAutoScale, GetLangString("ToolTip_17644"));
         // Only the ToolTip keys go through translation; the literal pieces in between are appended
         // unchanged.

@@ -148,8 +148,8 @@ namespace MonCtrlLib
                 _view.ToolboxButtonSearchForwards.Enabled = _view.ToolboxButtonSearchBackwards.Enabled;
             }
 
-            _view.toolboxButtonCompareFiles.Enabled =
-                !_model.IsComparing && _model.MonitorMode == MonitorMode.FileData &&
+            _view.ToolboxAlignSignals.Enabled =
+                !_model.AlignmentRunning && _model.MonitorMode == MonitorMode.FileData &&
                 _model.FilesOnMonitor.Count >= 2;
 
             bool hasSignals = _model.Signals.Count != 0;

@@ -41,8 +41,9 @@ namespace MonCtrlLib
             if (_model.AlignmentRunning) return;
 
             _model.AlignmentRunning = true;
-            // Both markers are reset to zero before their times are pushed to the alignment dialog, which is then shown.
-            ScrollTo(_matchbox.TrackBar.Value + 1);
+            // The second cursor goes one pixel past the chart's right edge; both markers are reset
+            // to zero before their times are pushed to the alignment dialog, which is then shown.
+            SetSecondCursor(_view.ChartCtrl.Width + 1);
             _model.AlignmentPosition1 = 0;
             _model.AlignmentPosition2 = 0;
 
@@ -55,7 +56,7 @@ namespace MonCtrlLib
         public void AlignCancelled()
         {
             _model.AlignmentRunning = false;
-            _view.ShowPulses();
+            DialogAlignSignals.Hide();
         }
 
         public void SelectAlignmentPosition1()
