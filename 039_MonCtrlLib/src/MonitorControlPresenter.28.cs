@@ -185,7 +185,7 @@ namespace MonCtrlLib
                   ClearDisplay();
                   ClearBuffers();
                   _model.MonitorMode = MonitorMode.OnLineData;
-                  ResetSettings();
+                  StopMonitoring();
                 }
                 // Whether or not the append worked, reset the scroll position and both zoom axes
                 // to 1 before refetching, so the view starts at the beginning of the data.
