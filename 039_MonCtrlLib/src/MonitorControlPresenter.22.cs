@@ -289,9 +289,9 @@ namespace MonCtrlLib
 
                 if (DialogArithmeticSignals.ShowDialog() == DialogResult.OK)
                 {
-                    // The new signals are applied first, then the display buffer is refilled and
-                    // the graph redrawn, so the redraw sees data for them.
-                    ApplyArithmeticSignals();
+                    // The buffers are reset first, then the display buffer is refilled and the
+                    // graph redrawn, so the redraw sees data for the new signals.
+                    ClearBuffers();
 
                     FetchDataIntoDisplayBuffer(-1);
 
