@@ -201,7 +201,7 @@ namespace MonCtrlLib
             if (!scrollBar.Enabled)
                 return;
 
-            if (_model.TvShowType == default && scrollBar.Value == 0)
+            if (_model.MonitorMode == MonitorMode.OnLineData && scrollBar.Value == 0)
                 return;
 
             // Scroll so that the time in the middle of the view stays the same
