@@ -170,7 +170,7 @@ namespace MonCtrlLib
                                         {
                                             time = 0;
                                         }
-                                        ExportPng(saveFileDialog.FileName, startTime,
+                                        ShowData(saveFileDialog.FileName, startTime,
                                                             time, dialogExportGraph.TextBoxComment.Text);
                                     }
                                     _logger.Info((String.Concat(GetLangString("EXPORT_TO_FILE"), " ",
