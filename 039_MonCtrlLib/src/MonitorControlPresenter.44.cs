@@ -223,7 +223,7 @@ namespace MonCtrlLib
                     sw.WriteLine(comment);
                     string[] names = null;
 
-                    GetExportProgress().Value = 0;
+                    GetProgressWindow().Progress = 0;
                     // The recording is parsed in strict read order: header counts, event records,
                     // signal records, then one block of rows doubles per signal. Any layout change
                     // must keep this sequence or every later read is misaligned.
