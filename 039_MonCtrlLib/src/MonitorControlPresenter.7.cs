@@ -49,11 +49,11 @@ namespace MonCtrlLib
                 wrt.Write(_model.MonCtrlStyle.HorizontalGridLines);
                 for (int i = 0; i < _model.Signals.Count; i++)
                 {
-                    wrt.Write(_model.Signals[i].CanID);
-                    wrt.Write(_model.Signals[i].DataPosition);
-                    wrt.Write(_model.Signals[i].DataLength);
                     wrt.Write(_model.Signals[i].Name);
-                    wrt.Write((int)_model.Signals[i].SignalType);
+                    wrt.Write(_model.Signals[i].Group);
+                    wrt.Write(_model.Signals[i].Index);
+                    wrt.Write(_model.Signals[i].FaceName);
+                    wrt.Write((int)_model.Signals[i].DisplayFormat);
                     // The colour is written as the decimal string of its ARGB value, not as an
                     // int.
                     wrt.Write(_model.Signals[i].SignalPen.Color.ToArgb().ToString());

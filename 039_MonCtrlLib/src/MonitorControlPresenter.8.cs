@@ -55,8 +55,8 @@ namespace MonCtrlLib
 				for (int i = 0; i < sigCount; i++)
 				{
 					Signal signal = new Signal(reader.ReadString(), 0, 0, null, _messageWindowService);
-					signal.Channel = reader.ReadInt32();
-					signal.SignalTypeIndex = reader.ReadInt32();
+					signal.Group = reader.ReadInt32();
+					signal.Index = reader.ReadInt32();
 					signal.FaceName = reader.ReadString();
 					signal.DisplayFormat = (DisplayFormat)reader.ReadInt32();
 					Signal signal2 = signal;
