@@ -192,7 +192,7 @@ namespace MonCtrlLib
                 ClearViSig();
                 _view.ListViewLegend.Invalidate();
                 _view.CursorCtrl.Invalidate();
-                mcCutOff(true);
+                UpdateCursorLabels(true);
             }
             catch (Exception ex)
             {
