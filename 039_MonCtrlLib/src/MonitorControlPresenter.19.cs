@@ -19,7 +19,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (_model.IsExtendedTempMonitor())
+            if (_model.IsLocked)
             {
                 return;
             }
@@ -27,7 +27,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (_model.IsScaleHidden())
+            if (_model.IsEmptyVertScale)
             {
                 return;
             }
@@ -190,7 +190,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            if (_model.IsExtendedTempMonitor())
+            if (_model.IsLocked)
             {
                 return;
             }
