@@ -54,13 +54,12 @@ namespace MonCtrlLib
 			if ((_model.Signals.Count > 0))
 			{
 				string[] signals = new string[_model.Signals.Count];
-				// A signal without a ParentFactory leaves a null entry in the array handed to
-				// StopMonitoring.
+				// A signal without a drive parameter leaves a null entry in the array handed to
+				// StopMonitoring; the others name their drive as channel-node, the server's format.
 				for (int i = 0; i < _model.Signals.Count; i++)
-					if (_model.Signals[i].ParentFactory != null)
+					if (_model.Signals[i].ParameterDto != null)
 					{
-						signals[i] = _model.Signals[i].ParentFactory.SenderTag + @"\" +
-						             _model.Signals[i].ParentFactory.Name + @"\" + _model.Signals[i].Name;
+						signals[i] = _model.Signals[i].ParameterDto.Channel + "-" + _model.Signals[i].ParameterDto.Node;
 					}
 
 				OPCServer.StopMonitoring(signals);
@@ -178,12 +177,12 @@ namespace MonCtrlLib
 				List<string> fileNames = new List<string>();
 				foreach (ISignal signal in _model.Signals)
 				{
-					// A signal with neither factory yields an empty name, and the filter below
-					// drops it.
-					string itemName = (signal.ParentFactory != null)
-						? signal.ParentFactory.SenderTag + @"\" + signal.ParentFactory.Name + @"\" + signal.Name
-						: (signal.SignalFactory != null)
-							? signal.SignalFactory.SenderTag + @"\" + signal.SignalFactory.Name + @"\" + signal.Name
+					// Each item names the signal's drive as channel-node (the server's format); a
+					// signal with neither parameter yields an empty name, and the filter below drops it.
+					string itemName = (signal.ParameterDto != null)
+						? signal.ParameterDto.Channel + "-" + signal.ParameterDto.Node
+						: (signal.AppParameterDto != null)
+							? signal.AppParameterDto.Channel + "-" + signal.AppParameterDto.Node
 							: string.Empty;
 
 					// only unique file names are collected
