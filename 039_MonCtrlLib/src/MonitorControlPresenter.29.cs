@@ -222,7 +222,7 @@ namespace MonCtrlLib
                 {
                     ISignal itmTmpl = _model.Signals[i];
 
-                    lstItems[i] = new ListViewItem(itmTmpl.SignalDefinition);
+                    lstItems[i] = new ListViewItem(itmTmpl.FaceName);
                 }
                 else //Arithmetic signals
                 {
