@@ -156,9 +156,9 @@ namespace MonCtrlLib
             _view.ToolboxButtonExport.Enabled = hasSignals;
             _view.toolboxLabelExport.Enabled = hasSignals;
 
-            // Multi-drive needs the Pro edition, online data outside paused/running, more than one
+            // Changing the drive needs the Pro edition, online data outside paused/running, more than one
             // drive from the server and at least one signal.
-            _view.toolboxButtonMultiDrive.Enabled =
+            _view.ToolboxButtonChangeDrive.Enabled =
                 ComposerVersion == ComposerVersion.Pro &&
                 _model.MonitorMode == MonitorMode.OnLineData &&
                 _model.MonitorState != MonitorState.paused &&
