@@ -414,7 +414,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            ResetZoomRestoreLimits();
+            ResetZoom();
         }
 
         #endregion Public Methods
