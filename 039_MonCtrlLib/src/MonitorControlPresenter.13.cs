@@ -179,13 +179,13 @@ namespace MonCtrlLib
             if (_model.AskedToSearch == 1)
             {
                 _model.AskedToSearch = 0;
-                cYLWHKE2bo(false);
+                StartSearch(false);
             }
 
             if (_model.AskedToSearch == 2)
             {
                 _model.AskedToSearch = 0;
-                cYLWHKE2bo(true);
+                StartSearch(true);
             }
 
             VNeWTsjW9j();

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using Core.Lib.UserControls.MessageWindowServices;
 
@@ -235,6 +236,78 @@ namespace MonCtrlLib
             }
 
             return 0;
+        }
+
+        /// <summary>
+        /// Reads the search level entered by the user and starts the search on the active signal,
+        /// backwards when controlIsRunning is set (035's search start)
+        /// </summary>
+        /// <param name="controlIsRunning"></param>
+        private void StartSearch(bool controlIsRunning)
+        {
+            if (_view == null)
+            {
+                return;
+            }
+
+            // Both search buttons stay disabled until the search has run. The validation and
+            // closing checks above return without re-enabling them.
+            _view.ToolboxButtonSearchBackwards.Enabled = false;
+            _view.ToolboxButtonSearchForwards.Enabled = false;
+
+            double dSearchValue = 0d;
+            try
+            {
+                // A parse failure returns after the error dialog, so the 0 default is never
+                // searched for.
+                dSearchValue = _view.TextBoxLevel.Text.ConvertToDouble();
+            }
+            catch (Exception ex)
+            {
+                _logger?.Error(GetLangString("invalidNumberFormat") + ": " + ex.Message);
+                _messageWindowService.ShowDialog(DialogType.Error, new DialogConfiguration(GetLangString("invalidNumberFormat"), GetLangString("invalidNumberFormatDetailledTryAgain"), new Guid("E9F57F45-DAD2-4A39-8556-55954D5A0E83")));
+                return;
+            }
+
+            if (_view.HScrollBar.Visible
+                && _view.HScrollBar.Value == 0)
+            {
+                if (controlIsRunning)
+                {
+                    // A backward search starts from the first cursor at the chart's right edge.
+                    SetFirstCursor(_view.ChartCtrl.Width - 1);
+                }
+
+                _view.HScrollBar.Value = 1;
+
+                // Only a running monitor is moved to paused; a stopped or already paused monitor
+                // keeps its state.
+                if (_model.MonitorState == MonitorState.running)
+                {
+                    _model.MonitorState = MonitorState.paused;
+                }
+
+                // DoEvents lets pending messages run, including the pause and selection change
+                // above, so the closing and loading flags can change here and are checked again
+                // before searching.
+                Application.DoEvents();
+
+                if (_disposed)
+                {
+                    return;
+                }
+
+                if (_model.SettingsAreLoading)
+                {
+                    return;
+                }
+            }
+
+            SetSecondCursor(_view.ChartCtrl.Width);
+            SearchData(controlIsRunning, _view.ComboActiveSignal.SelectedIndex, dSearchValue, _view.ComboBoxSearch.SelectedIndex);
+
+            _view.ToolboxButtonSearchBackwards.Enabled = true;
+            _view.ToolboxButtonSearchForwards.Enabled = true;
         }
 
         /// <summary>
