@@ -76,7 +76,7 @@ namespace MonCtrlLib {
             // Scaling, chart and legend are refreshed only after a parsable entry; unparsable
             // input returns earlier.
             this._view.TextBoxMinValue.Modified = false;
-            this.UpdateScaling();
+            this.UpdateLegendValues();
             this._view.ChartCtrl.Refresh();
             this._view.ListViewLegend.Refresh();
         }

@@ -178,7 +178,7 @@ namespace MonCtrlLib
 
             FetchDataIntoDisplayBuffer(-1);
 
-            UpdateScaling();
+            UpdateLegendValues();
 
             RefreshView();
 
