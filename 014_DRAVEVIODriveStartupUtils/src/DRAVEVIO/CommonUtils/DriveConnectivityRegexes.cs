@@ -8,6 +8,9 @@ namespace DRAVEVIO.CommonUtils
     /// </summary>
     public static class DriveConnectivityRegexes
     {
+        /// <summary>An OPC board identifier "64/2": channel/node.</summary>
+        public const string OPCBoardChannelNodeString = @"^\s*(?<channel>\d+)\s*/\s*(?<node>\d+)\s*$";
+
         public static readonly Regex ChannelNodeRegex;
 
         public static readonly Regex DriveChannelNodeRegex;

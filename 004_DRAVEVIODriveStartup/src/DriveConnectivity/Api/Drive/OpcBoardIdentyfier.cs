@@ -53,7 +53,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
         {
             // Passing null here is not checked, unlike Parse, so the outcome depends on
             // Regex.IsMatch.
-            return Regex.IsMatch(identyfier, Main.DriveConnectivityRegexes.OPCBoardChannelNodeString);
+            return Regex.IsMatch(identyfier, DRAVEVIO.CommonUtils.DriveConnectivityRegexes.OPCBoardChannelNodeString);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
                 throw new ArgumentNullException(nameof(identyfier));
             }
 
-            Match matches = Regex.Match(identyfier, Main.DriveConnectivityRegexes.OPCBoardChannelNodeString);
+            Match matches = Regex.Match(identyfier, DRAVEVIO.CommonUtils.DriveConnectivityRegexes.OPCBoardChannelNodeString);
 
             if (!matches.Success)
             {
