@@ -114,7 +114,7 @@ namespace MonCtrlLib
             RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            UpdateShowCaption();
+            LayoutControls();
             SaveDefaultConfiguration(true);
         }
 

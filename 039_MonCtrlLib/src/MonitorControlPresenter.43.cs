@@ -47,7 +47,7 @@ namespace MonCtrlLib
                 _model.ActiveSignal = 0;
             }
 
-            SetSignalNames();
+            ClearBuffers();
 
             // Arithmetic signals are cleared because they may depend on the signals that were
             // replaced.
@@ -55,11 +55,11 @@ namespace MonCtrlLib
 
             _view.PanelActiveSignal.Invalidate();
 
-            InitGraphControls();
-            InitContextMenu();
+            GraphSignalRenderer();
+            RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            InitMarker();
+            LayoutControls();
         }
 
         /// <summary>
@@ -184,15 +184,15 @@ namespace MonCtrlLib
             MonCtrlStyle.TimeScaleLength = iNewZoom;
             _view.TextBoxScaleX.Text = MonCtrlStyle.TimeScaleLength.ToString();
 
-            ResetView();
+            ClearDisplay();
             FetchDataIntoDisplayBuffer(-1);
             _view.ChartCtrl.Invalidate();
 
-            InitGraphControls();
-            InitContextMenu();
+            GraphSignalRenderer();
+            RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            InitMarker();
+            LayoutControls();
 
             var scrollBar = _view.HScrollBar;
 
@@ -243,6 +243,64 @@ namespace MonCtrlLib
                 scrollBar.Value -= 1;
                 dStartTime = GetTimeAtPosition(0d);
             }
+        }
+
+        /// <summary>
+        /// Lays the controls out around the chart (035's layout step): the toolbox or its mini bar on the
+        /// left, the legend, splitter and cursor bar above, the left scale, the right scale (shown while a
+        /// signal's scale box is ticked) and the scroll bar beside it, the time scale and scroll bar below.
+        /// </summary>
+        private void LayoutControls()
+        {
+            if (_view == null)
+                return;
+            var v = _view;
+            bool anyChecked = false;
+            v.PanelMiniToolbox.Left = 0;
+            v.PanelMiniToolbox.Visible = !v.PanelToolbox.Visible;
+            v.HScrollBar.Top = v.Height - v.HScrollBar.Height - 3;
+            v.HorzScale.Top = v.HScrollBar.Top - v.HorzScale.Height;
+            v.VertScaleLeft.Left = v.PanelToolbox.Visible ? v.PanelToolbox.Right : v.PanelMiniToolbox.Right;
+            v.PanelScaleX.Width = v.PanelToolbox.Visible ? v.PanelToolbox.Width + 3 : v.ToolboxButtonShowControls.Width + 6;
+            v.ChartCtrl.Left = v.VertScaleLeft.Right;
+            v.HorzScale.Left = v.ChartCtrl.Left;
+            v.HScrollBar.Left = v.ChartCtrl.Left;
+            v.SignalPanel.Top = v.ListViewLegend.Top;
+            // The right scale is shown only while at least one signal has its scale box ticked.
+            for (int i = 0; i < _model.Signals.Count + _model.ArithmeticSignals.Count && !anyChecked; i++)
+                anyChecked = _model.CheckBoxShowSignal?[i].Checked == true;
+            v.VertScaleRight.Visible = anyChecked;
+            v.ChartCtrl.Width = v.Width - 1 - (anyChecked ? v.VertScaleRight.Width : 0) - v.VScrollBar.Width - v.ChartCtrl.Left;
+            v.ListViewLegend.Width = v.ClientRectangle.Right - v.ListViewLegend.Left - 1;
+            v.HScrollBar.Width = v.ChartCtrl.Width;
+            v.HorzScale.Width = v.ChartCtrl.Width;
+            v.SplitCtrl.Top = v.ListViewLegend.Bottom;
+            v.CursorCtrl.Top = v.ListViewLegend.Visible ? v.SplitCtrl.Bottom + 5 : v.SignalPanel.Bottom;
+            // The chart's top follows the cursor bar, which follows the legend or the signal panel,
+            // and the chart fills the gap down to the time scale.
+            v.ChartCtrl.Top = v.CursorCtrl.Bottom;
+            v.ChartCtrl.Height = v.HorzScale.Top - v.ChartCtrl.Top;
+            v.VertScaleLeft.Top = v.ChartCtrl.Top;
+            v.VertScaleLeft.Height = v.ChartCtrl.Height;
+            v.VertScaleRight.Left = v.ChartCtrl.Right;
+            v.VertScaleRight.Top = v.ChartCtrl.Top;
+            v.VertScaleRight.Height = v.ChartCtrl.Height;
+            v.VScrollBar.Top = v.ChartCtrl.Top;
+            v.VScrollBar.Height = v.ChartCtrl.Height;
+            v.ToolboxButtonCloseLegend.Top = v.ToolboxButtonOpenLegend.Top;
+            v.ToolboxButtonCloseLegend.Left = v.ToolboxButtonOpenLegend.Left;
+            v.PanelToolbox.Top = v.ChartCtrl.Top;
+            v.PanelMiniToolbox.Top = v.ChartCtrl.Top;
+            // The chart's margins to the control's edges, which the cursor bar and labels are placed by.
+            _model.Position = v.ChartCtrl.Left;
+            _model.GraphRightMargin = v.Width - v.ChartCtrl.Right;
+            v.PanelScaleX.Top = v.HorzScale.Top + 3;
+            v.PanelToolbox.Height = v.PanelScaleX.Top - v.PanelToolbox.Top - 10;
+            v.PanelMiniToolbox.Height = v.PanelToolbox.Height;
+            v.LabelTitle.Left = v.ClientRectangle.Left + (v.Width - v.LabelTitle.Width) / 2;
+            v.LabelTitle.Top = v.CursorCtrl.Top + 5;
+            v.CursorCtrl.Invalidate();
+            v.ChartCtrl.Invalidate();
         }
     }
 }
