@@ -340,10 +340,10 @@ namespace MonCtrlLib
                     {
                         br[i] = new BinaryReader(File.Open(names[i], FileMode.Open, FileAccess.Read));
                     }
-                    // Row count comes from GetEventCount, not from rows in the file; if it exceeds
-                    // rows, ReadDouble hits end of stream and the catch below reports the export
-                    // as failed.
-                    for (Int64 i = 0; i < GetEventCount(); i++)
+                    // Row count comes from the samples measured (GetMeasurementIndex), not from rows
+                    // in the file; if it exceeds rows, ReadDouble hits end of stream and the catch
+                    // below reports the export as failed.
+                    for (Int64 i = 0; i < GetMeasurementIndex(); i++)
                     {
                         string s;
                         // TimeScale is divided by 1e6 per step, e.g. TimeScale 250000 gives t =

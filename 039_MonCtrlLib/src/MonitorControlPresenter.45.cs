@@ -134,11 +134,11 @@ namespace MonCtrlLib
 
         public void toolboxAlignSignals_Click(object sender, EventArgs e)
         {
-            if (_matchbox == null) return;
+            if (_view == null) return;
 
             // Alignment is refused during the first drawing, while acquisition runs, or when one
             // is already active.
-            if (_firstDrawing) return;
+            if (_model.FirstTime) return;
             if ((_model.MonitorState == MonitorState.running)) return;
             if (_model.AlignmentRunning) return;
 

@@ -203,8 +203,8 @@ namespace MonCtrlLib
             StopMonitoring();
             _model.MonitorState = MonitorState.idle;
             ClearDisplay();
-            UpdateSignalTable();
-            ResetChartAxes();
+            ReinitializeSignalData();
+            InitChList();
             UpdateToolboxButtons();
             InitLegend(false);
             OpenLegend(true);
