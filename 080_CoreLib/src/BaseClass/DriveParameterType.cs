@@ -154,6 +154,11 @@ namespace Core.Lib.BaseClass
         SignedLong,
         UnsignedLong,
         Password,
-        DateAndTime
+        DateAndTime,
+        // Compound and block types, which hold no single value a monitor can plot (MonCtrlLib AddParameter).
+        ARRAY,
+        STRUCT,
+        DOMAIN,
+        BLOCK
     }
 }
