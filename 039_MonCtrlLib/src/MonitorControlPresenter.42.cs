@@ -203,7 +203,11 @@ namespace MonCtrlLib
 
                 // Only scalar types can be plotted, so string, array, struct, domain and block
                 // parameters are rejected with a warning.
-                if (parameterType == DriveParameterType.STRING
+                if (parameterType == DriveParameterType.StringASCII
+                    || parameterType == DriveParameterType.StringUTF8
+                    || parameterType == DriveParameterType.ShortStringUTF8
+                    || parameterType == DriveParameterType.StringAscii5
+                    || parameterType == DriveParameterType.StringID
                     || parameterType == DriveParameterType.ARRAY
                     || parameterType == DriveParameterType.STRUCT
                     || parameterType == DriveParameterType.DOMAIN
