@@ -160,12 +160,13 @@ namespace MonCtrlLib
                     IDeviceDrive parSourceDrive;
 
                     // A Bluetooth parameter always reads from the connected device and leaves demo
-                    // or offline mode.
+                    // or offline mode; the device is connected, so the reading loop does not try the
+                    // server connection.
                     if (parameterBaseDTO.IsBluetoothDrive)
                     {
                         parSourceDrive = _bluetoothConnection.ActiveDrive;
                         IsDemoOrOffline = false;
-                        NvaGahigWU = true;
+                        _model.IsConnected = true;
                     }
                     else if (ComposerVersion == ComposerVersion.Entry && _bluetoothConnection.ActiveDrive != null)
                     {
@@ -317,11 +318,11 @@ namespace MonCtrlLib
                 SaveDefaultConfiguration(true);
             }
 
-            // Application parameters need the signal selection refreshed; drive parameters do not
-            // in this path.
+            // Application parameters have the display laid out again (the one-pixel shrink and
+            // restore); drive parameters do not in this path.
             if (appParameterDTO != null)
             {
-                UpdateSignalSelection();
+                RefreshDisplayLayout();
             }
 
             return signal;
