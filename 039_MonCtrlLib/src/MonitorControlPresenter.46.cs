@@ -20,7 +20,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            Trace.WriteLine(GetAlignmentInfo());
+            DialogAlignSignals.Hide();
 
             // Assuming LockDownTime and MonitorPosition are in seconds and SampleInterval in
             // microseconds, the 1e6 factor makes the result a count of samples; for example a 0.5
@@ -59,11 +59,11 @@ namespace MonCtrlLib
             List<string> copyOfFilesOnMonitor = new List<string>(_model.FilesOnMonitor);
             string tempFile = _fileSystem.Path.GetTempFileName();
 
-            WriteSampleSets(tempFile, firstSampleSet, lastSampleSet, sampleOffset);
+            SaveFileWithProgress(tempFile, firstSampleSet, lastSampleSet, sampleOffset);
             // IsAligning stays set while the rewritten data is loaded and the display buffer is
             // cleared. It is reset before the buffer is refilled.
             _model.AlignmentRunning = true;
-            LoadSampleSets(tempFile);
+            loadFile(tempFile);
             // The temporary file is deleted right after loading. If writing or loading throws, it
             // is left behind and IsAligning stays true.
             _fileSystem.File.Delete(tempFile);
@@ -74,8 +74,8 @@ namespace MonCtrlLib
             _model.AlignmentRunning = false;
             FetchDataIntoDisplayBuffer(-1);
             _view.ListViewLegend.Invalidate();
-            UpdateChannels();
-            UpdateScrollBar();
+            InitChList();
+            GraphSignalRenderer();
             InitLegend(false);
             OpenLegend(true);
             RefreshView();
