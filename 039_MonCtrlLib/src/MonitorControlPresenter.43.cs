@@ -87,7 +87,7 @@ namespace MonCtrlLib
 
         public void textBoxScaleX_KeyDown(object sender, KeyEventArgs e)
         {
-            if (_view == null || _movingSlider || _model.TVIsTimeBase || e == null)
+            if (_view == null || _hasCorrectedInput || _model.TVIsTimeBase || e == null)
                 return;
 
             // The flag is cleared on every key down and set again only for a rejected key, so
@@ -126,7 +126,7 @@ namespace MonCtrlLib
 
         public void textBoxScaleX_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (_movingSlider || _model.TVIsTimeBase || e == null)
+            if (_hasCorrectedInput || _model.TVIsTimeBase || e == null)
                 return;
 
             // Swallow the character of a key that was rejected on key down
