@@ -22,16 +22,16 @@ namespace MonCtrlLib
 
             DialogAlignSignals.Hide();
 
-            // Assuming LockDownTime and MonitorPosition are in seconds and SampleInterval in
-            // microseconds, the 1e6 factor makes the result a count of samples; for example a 0.5
-            // s difference at a 1000 us interval gives 500. The cast truncates toward zero.
-            int sampleOffset = (int)(1e6 * (_model.LockDownTime - _model.MonitorPosition)
-                / _model.DataLoggerData.sampleInterval_us);
+            // The two alignment positions are in seconds and SampleInterval in microseconds, so
+            // the 1e6 factor makes the result a count of samples; for example a 0.5 s difference
+            // at a 1000 us interval gives 500. The cast truncates toward zero.
+            int sampleOffset = (int)(1e6 * (_model.AlignmentPosition2 - _model.AlignmentPosition1)
+                / _model.MonitorSettings.SampleInterval);
 
-            // Find the range of sample sets in the file that holds the current sample set.
+            // Find the range of signals in the file that holds the selected signal.
             int firstSampleSet = 0;
-            // Starting at -1 makes the first file with sample sets begin at index 0. If no file
-            // holds the current sample set, the range of the last counted file is used, and it
+            // Starting at -1 makes the first file with signals begin at index 0. If no file
+            // holds the selected signal, the range of the last counted file is used, and it
             // stays 0..-1 when no file has any.
             int lastSampleSet = -1;
             for (int fileIndex = 0; fileIndex < _model.FilesOnMonitor.Count; fileIndex++)
@@ -45,15 +45,15 @@ namespace MonCtrlLib
                     lastSampleSet = firstSampleSet + sampleSetCount - 1;
                 }
 
-                if (_model.CurrentSampleSet >= firstSampleSet
-                    && _model.CurrentSampleSet <= lastSampleSet)
+                if (_model.SelectedSignal >= firstSampleSet
+                    && _model.SelectedSignal <= lastSampleSet)
                 {
                     break;
                 }
             }
 
-            int currentSampleSet = _model.CurrentSampleSet;
-            // The list and the current sample set are saved first because loading the temporary
+            int currentSampleSet = _model.SelectedSignal;
+            // The list and the selected signal are saved first because loading the temporary
             // file replaces them in the model. They are restored afterwards so the view keeps
             // pointing at the original files.
             List<string> copyOfFilesOnMonitor = new List<string>(_model.FilesOnMonitor);
@@ -69,7 +69,7 @@ namespace MonCtrlLib
             _fileSystem.File.Delete(tempFile);
 
             _model.FilesOnMonitor = copyOfFilesOnMonitor;
-            _model.CurrentSampleSet = currentSampleSet;
+            _model.SelectedSignal = currentSampleSet;
             ClearDisplay();
             _model.AlignmentRunning = false;
             FetchDataIntoDisplayBuffer(-1);
@@ -80,7 +80,7 @@ namespace MonCtrlLib
             OpenLegend(true);
             RefreshView();
 
-            // Scroll until the time at the cursor matches the lock-down time, in ever finer steps.
+            // Scroll until the time at the cursor matches the second position, in ever finer steps.
             var scrollBar = _view.HScrollBar;
             if (scrollBar.Visible)
             {
@@ -94,7 +94,7 @@ namespace MonCtrlLib
                     step /= 10;
 
                     time = GetTimeAtPosition(GetFirstCursor());
-                    while (time > _model.LockDownTime && scrollBar.Value < scrollBar.Maximum)
+                    while (time > _model.AlignmentPosition2 && scrollBar.Value < scrollBar.Maximum)
                     {
                         if (scrollBar.Value + step <= scrollBar.Maximum)
                         {
@@ -109,7 +109,7 @@ namespace MonCtrlLib
                     }
 
                     time = GetTimeAtPosition(GetFirstCursor());
-                    while (time < _model.LockDownTime && scrollBar.Value > 0)
+                    while (time < _model.AlignmentPosition2 && scrollBar.Value > 0)
                     {
                         if (scrollBar.Value - step >= 0)
                         {
@@ -125,16 +125,16 @@ namespace MonCtrlLib
                 }
             }
 
-            // Move the cursor onto the lock-down time.
+            // Move the cursor onto the second position.
             int x = GetFirstCursor();
             // Walking left and then right leaves the cursor on the first pixel at or after the
-            // lock-down time. It stops at 0 or at the panel width when that time is out of view.
-            while (GetTimeAtPosition(x) > _model.LockDownTime && x > 0)
+            // second position. It stops at 0 or at the panel width when that time is out of view.
+            while (GetTimeAtPosition(x) > _model.AlignmentPosition2 && x > 0)
             {
                 x--;
             }
 
-            while (GetTimeAtPosition(x) < _model.LockDownTime && x < _view.ChartCtrl.Width)
+            while (GetTimeAtPosition(x) < _model.AlignmentPosition2 && x < _view.ChartCtrl.Width)
             {
                 x++;
             }
@@ -148,7 +148,7 @@ namespace MonCtrlLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int ReadFileHeader(string filename)
         {
-            // The return value is the count of sample sets in the file, read from the header. It
+            // The return value is the count of signals in the file, read from the header. It
             // is 0 when the signature is unknown or reading fails, and callers treat that as an
             // empty file.
             int headerSize = 0;
