@@ -161,13 +161,13 @@ namespace MonCtrlLib
 
                     switch (signature)
                     {
-                        case "SAMPLESET_SIGNATURE_A":
-                        case "SAMPLESET_SIGNATURE_B":
-                        case "SAMPLESET_SIGNATURE_C":
-                        case "SAMPLESET_SIGNATURE_D":
-                        case "SAMPLESET_SIGNATURE_E":
-                        case "SAMPLESET_SIGNATURE_F":
-                        case "SAMPLESET_SIGNATURE_G":
+                        case "Brivotra@MPR_v.1.0":
+                        case "Brivotra@MPR_v.1.1":
+                        case "Brivotra@PRE_v.1.2":
+                        case "Brivotra_v.1.5":
+                        case "Brivotra_v.1.6":
+                        case "MPR_Composer6_V1":
+                        case "MPR_Composer6_V2":
                             // These header fields are read only to move past them to the count
                             // field.
                             binReader.ReadInt32();
