@@ -144,17 +144,13 @@ namespace MonCtrlLib
 				return 0;
 			}
 
-			e = 0;
-			if (this._view.TriggerPosition.HasValue)
-			{
-				e = Convert.ToInt32(this._view.TriggerPosition);
-			}
+			e = this._view.HScrollBar.Value;
 
 			i = 1000000.0;
 			o = this._model.DataCount;
 			s = this.MonCtrlStyle.TimeScaleLength;
 
-			// The newest sample, at index DataCount - 1 less the trigger position, is converted
+			// The newest sample, at index DataCount - 1 less the scroll position, is converted
 			// from Timebase units by dividing by 1e6. The offset of the position within the view
 			// is then subtracted.
 			return this._model.MonitorSettings.SampleInterval * (o - 1 - e) / i - (this._view.ChartCtrl.Width - c) * s / (this._view.ChartCtrl.Width * DialogZoom.ZoomFactorX);
