@@ -332,9 +332,9 @@ namespace MonCtrlLib
             {
                 InitializeToolTips();
                 InitLegend(true);
-                MJDvquyZZ5slpi278VN(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19014));
-                IoCCt6yzre1DuDTdaV0(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
-                ofcpApEJ9KAjGQMKUde(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
+                _view.LabelActiveSignal.Text = GetLangString(MDrmLDNy8GE604ofLp1(19014));
+                _view.LabelScaleX.Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
+                _view.LabelSearch.Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
                 _view.CheckBoxDisablePolling.Text = GetLangString(MDrmLDNy8GE604ofLp1(19100));
                 UT5hjoa9qk();
                 _model.LanguageChanged = false;
