@@ -132,11 +132,9 @@ namespace MonCtrlLib
             {
                 return;
             }
-            // New values are only stored while running without errors, so the index and count do
-            // not advance otherwise.
-            if (this._model.ErrorState != ErrorState.noError
-                || this._view.Plot.ErrorCount != 0
-                || this._model.MonitorState != MonitorState.running)
+            // New values are only stored while running, so the index and count do not advance
+            // otherwise.
+            if (this._model.MonitorState != MonitorState.running)
             {
                 return;
             }
