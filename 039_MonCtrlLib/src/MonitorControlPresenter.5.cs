@@ -46,12 +46,8 @@ namespace MonCtrlLib
                 }
             }
 
-            // Pending DataRequests are held back from the window. With SampleCount 5000 and 2
-            // pending requests, lastIndex is 4997.
-            if (_view.DataRequests.Count > 0)
-                lastIndex = _model.SampleCount - 1 - _view.DataRequests.Count;
-            else
-                lastIndex = GetMeasurementIndex() - 1;
+            // The window ends at the newest measured sample.
+            lastIndex = GetMeasurementIndex() - 1;
 
             // A single sample, or none, leaves the buffer fully marked as empty with
             // BufferPosition 0.
