@@ -47,14 +47,7 @@ namespace MonCtrlLib
                 gridPoints = this.MonCtrlStyle.VerticalGridLines + 1;
             }
 
-            // Markers are updated before the marker position refresh and the labels, so both use
-            // the current scale.
-            UpdateScaleMarkers();
-
-            if (_view.HScaleMarker.Visible)
-            {
-                _view.HScaleMarker.RefreshMarkerPosition();
-            }
+            GetSamplesPerPixel();
 
             // Runs gridPoints + 1 times, so both the left edge (i = 0) and the right edge (i =
             // gridPoints) get a label.
@@ -74,7 +67,7 @@ namespace MonCtrlLib
                     e.Graphics.DrawLine(new Pen(this.MonCtrlStyle.VerticalGridPen.Color), bottomGridLoc, topGridLoc);
                 }
 
-                double unboundedScale = CalcHScale(bottomGridLoc.X);
+                double unboundedScale = GetLowerRasterTime(bottomGridLoc.X);
                 string scaleValue;
 
                 // Every branch formats with "#,#0" in the invariant culture, so labels get comma
