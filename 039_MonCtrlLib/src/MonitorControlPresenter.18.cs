@@ -182,7 +182,7 @@ namespace MonCtrlLib
                 _view.VertScaleLeft.Invalidate();
                 _view.HorzScale.Invalidate();
                 OpenLegend(true);
-                ClearViSig();
+                _view.ChartCtrl.Invalidate();
                 _view.ListViewLegend.Invalidate();
                 _view.CursorCtrl.Invalidate();
                 UpdateCursorLabels(true);
