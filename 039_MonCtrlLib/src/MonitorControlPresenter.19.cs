@@ -111,7 +111,7 @@ namespace MonCtrlLib
                             }
                             catch
                             {
-                                text = MonCtrlStyle.NoneString;
+                                text = "";
                             }
                         }
                         else
@@ -122,7 +122,7 @@ namespace MonCtrlLib
                             }
                             catch
                             {
-                                text = MonCtrlStyle.NoneString;
+                                text = "";
                             }
                         }
 
