@@ -17,5 +17,7 @@ namespace MonCtrlLib.Properties
         internal static Bitmap AutoScaleInactive => null;
         internal static Bitmap AutoScaleOn => null;
         internal static Bitmap AutoScaleOff => null;
+        // The chart's drag cursor (a .cur file's bytes), absent like the images.
+        internal static byte[] cursor_pan => null;
     }
 }
