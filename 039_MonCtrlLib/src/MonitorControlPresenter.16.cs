@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Lib.Interface;
@@ -132,7 +133,7 @@ namespace MonCtrlLib
                 _model.MouseLocation = _model.RightDownLocation;
                 _model.HorizontalFraction = 0;
                 _model.VerticalFraction = 0;
-                _view.ChartCtrl.Cursor = BGwWjIV7cX();
+                _view.ChartCtrl.Cursor = GetDragCursor();
             }
 
             _view.ChartCtrl.Focus();
@@ -248,6 +249,22 @@ namespace MonCtrlLib
 
             _view.ChartCtrl.Invalidate();
             _view.VertScaleLeft.Invalidate();
+        }
+
+        /// <summary>
+        /// The drag hand cursor, built once from the resource and kept on the model. While the
+        /// resource is absent there is none, and the chart keeps its own cursor.
+        /// </summary>
+        private Cursor GetDragCursor()
+        {
+            if (_model.PanCursor == null && Properties.Resources.cursor_pan != null)
+            {
+                using (var stream = new MemoryStream(Properties.Resources.cursor_pan))
+                {
+                    _model.PanCursor = new Cursor(stream);
+                }
+            }
+            return _model.PanCursor;
         }
     }
 }
