@@ -126,7 +126,7 @@ namespace MonCtrlLib
                                     _model.NumberOfFiles = 0;
                                 }
 
-                                g3hBuVtE1KrwR92DeVf(_model, data);
+                                _model.FileName = data;
                                 FetchDataIntoDisplayBuffer(-1);
                                 // After a log is reopened the monitor is left stopped, so the live
                                 // run does not draw over the loaded data.
