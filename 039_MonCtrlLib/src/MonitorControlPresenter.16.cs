@@ -100,7 +100,7 @@ namespace MonCtrlLib
                 DialogZoom.ZoomFactorY < 1000d &&
                 _model.MaxNumberOfSignals > 0)
             {
-                if (_model.IsChannelLimitReached)
+                if (_model.AutoScale)
                 {
                     _logger.Info(GetLangString("Double-&Click&") + " " + GetLangString("to restore control defaults."));
                     _messageWindowService.ShowDialog(
