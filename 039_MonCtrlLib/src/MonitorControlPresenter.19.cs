@@ -163,13 +163,13 @@ namespace MonCtrlLib
                 if (scaleWidth > scale.Width)
                 {
                     scale.Width = scaleWidth;
-                    // The width has changed, so the scale is refreshed to redraw at the new size.
-                    RefreshScale();
+                    // The width has changed, so the layout is refreshed for the new size.
+                    RefreshDisplayLayout();
                 }
                 else if (scale.Width - scaleWidth > 10)
                 {
                     scale.Width = scaleWidth;
-                    RefreshScale();
+                    RefreshDisplayLayout();
                 }
             }
             finally

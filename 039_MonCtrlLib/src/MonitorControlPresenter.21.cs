@@ -24,11 +24,11 @@ namespace MonCtrlLib
             _view.CursorCtrl.Width = _view.ChartCtrl.Right - _model.Position;
             int height = 3 + _view.LabelLeftCursor.Height + _view.LabelLeftCursor2.Height;
             // Height is set only when it changes, since setting it raises another paint and
-            // ResizeCursorArea need not rerun each time.
+            // the layout refresh need not rerun each time.
             if (_view.CursorCtrl.Height != height)
             {
                 _view.CursorCtrl.Height = height;
-                ResizeCursorArea();
+                RefreshDisplayLayout();
             }
             _view.CursorCtrl.BackColor = MonCtrlStyle.CursorControlBackgroundColor;
 
