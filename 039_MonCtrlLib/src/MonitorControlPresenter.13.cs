@@ -188,7 +188,11 @@ namespace MonCtrlLib
                 StartSearch(true);
             }
 
-            VNeWTsjW9j();
+            // While auto-scaling is on, each tick takes the ranges from the displayed values.
+            if (_model.AutoScale)
+            {
+                AutoScaleSignals();
+            }
 
             // With no signals, these two panels stay hidden, because they would have nothing to
             // show.
