@@ -147,7 +147,7 @@ namespace MonCtrlLib
                 else
                 {
                     StopAndDeleteTemporaryFiles(false, true);
-                    InitializeTemporaryDirectory();
+                    InitializeLogFile();
                 }
             }
 
@@ -385,45 +385,6 @@ namespace MonCtrlLib
             // Datalogger data is handled last, after the display state for this tick has been
             // updated.
             HandleDataloggerData();
-        }
-
-        /// <summary>
-        /// Prepares the temporary data folder of this run: old folders and the current one are
-        /// deleted, the temporary files' folder is created, and a new folder named by the start
-        /// time (digits and underscores, as IsMeasurementFileName accepts) becomes the current one.
-        /// </summary>
-        private void InitializeTemporaryDirectory()
-        {
-            string root = _model.MonitorSettings.PathOfTemporaryFiles;
-            string folder;
-
-            StopAndDeleteTemporaryFiles(false, true);
-            try
-            {
-                if (!string.IsNullOrEmpty(_model.FileName) && _fileSystem.Directory.Exists(_model.FileName))
-                {
-                    _fileSystem.Directory.Delete(_model.FileName, true);
-                }
-            }
-            catch
-            {
-            }
-
-            // A creation failure is only reported; the folder name is still taken.
-            folder = _fileSystem.Path.Combine(root, DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss"));
-            while (_fileSystem.Directory.Exists(folder))
-            {
-                folder = folder + "_";
-            }
-            try
-            {
-                _fileSystem.Directory.CreateDirectory(folder);
-            }
-            catch (Exception e)
-            {
-                _logger.Error(e.Message);
-            }
-            _model.FileName = folder;
         }
     }
 }
