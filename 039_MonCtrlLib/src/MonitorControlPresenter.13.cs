@@ -126,7 +126,7 @@ namespace MonCtrlLib
                                     _model.NumberOfFiles = 0;
                                 }
 
-                                g3hBuVtE1KrwR92DeVf(_model, data);
+                                _model.FileName = data;
                                 FetchDataIntoDisplayBuffer(-1);
                                 // After a log is reopened the monitor is left stopped, so the live
                                 // run does not draw over the loaded data.
@@ -147,7 +147,7 @@ namespace MonCtrlLib
                 else
                 {
                     StopAndDeleteTemporaryFiles(false, true);
-                    GRPhIDKvPw();
+                    InitializeLogFile();
                 }
             }
 
@@ -188,7 +188,11 @@ namespace MonCtrlLib
                 StartSearch(true);
             }
 
-            VNeWTsjW9j();
+            // While auto-scaling is on, each tick takes the ranges from the displayed values.
+            if (_model.AutoScale)
+            {
+                AutoScaleSignals();
+            }
 
             // With no signals, these two panels stay hidden, because they would have nothing to
             // show.
@@ -332,9 +336,9 @@ namespace MonCtrlLib
             {
                 InitializeToolTips();
                 InitLegend(true);
-                MJDvquyZZ5slpi278VN(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19014));
-                IoCCt6yzre1DuDTdaV0(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
-                ofcpApEJ9KAjGQMKUde(_view).Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
+                _view.LabelActiveSignal.Text = GetLangString(MDrmLDNy8GE604ofLp1(19014));
+                _view.LabelScaleX.Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
+                _view.LabelSearch.Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
                 _view.CheckBoxDisablePolling.Text = GetLangString(MDrmLDNy8GE604ofLp1(19100));
                 UT5hjoa9qk();
                 _model.LanguageChanged = false;
