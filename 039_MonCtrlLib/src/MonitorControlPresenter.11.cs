@@ -57,12 +57,12 @@ namespace MonCtrlLib
 				_view.SetStyle(ControlStyles.AllPaintingInWmPaint, value: true);
 				_view.SetStyle(ControlStyles.OptimizedDoubleBuffer, value: true);
 				_view.SetStyle(ControlStyles.ResizeRedraw, value: true);
-				_view.DataMonitor.BorderStyle = BorderStyle.None;
-				_view.ChartCtrl.BorderStyle = BorderStyle.Fixed3D;
+				_view.ChartCtrl.BorderStyle = BorderStyle.None;
+				_view.HorzScale.BorderStyle = BorderStyle.Fixed3D;
 				_view.ListViewLegend.BorderStyle = BorderStyle.None;
-				_view.MonitorTable.BorderStyle = BorderStyle.None;
-				_view.TimeBaseComboBox.SelectedIndex = 0;
-				_view.ScaleComboBox.SelectedIndex = 0;
+				_view.VertScaleRight.BorderStyle = BorderStyle.None;
+				_view.HScrollBar.Value = 0;
+				_view.VScrollBar.Value = 0;
 				// Every per-signal array is sized by MaxNumberOfSignals, so index i refers to the same
 				// signal in all of them.
 				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
@@ -131,17 +131,17 @@ namespace MonCtrlLib
 					_model.CursorLabels[i].MouseClick += this.OnSignalLabelMouseClick;
 					_model.Labels[i] = new Label
 					{
-						Parent = _view.MonitorTable,
+						Parent = _view.VertScaleRight,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
 					_model.UnitsLabels[i] = new Label
 					{
-						Parent = _view.MonitorTable,
+						Parent = _view.VertScaleRight,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
 					_model.ScaleLabels[i] = new Label
 					{
-						Parent = _view.MonitorTable,
+						Parent = _view.VertScaleRight,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
 					_model.ActualMax[i] = 0d;
@@ -154,7 +154,7 @@ namespace MonCtrlLib
 					_model.SignalMin[i] = 0d;
 				}
 				_view.CheckBoxSignalVisible.Checked = true;
-				_model.WiredSymbolUnits.Parent = _view.DataMonitor;
+				_model.WiredSymbolUnits.Parent = _view.ChartCtrl;
 				_model.WiredSymbolUnits.BackColor = Color.Transparent;
 				_model.WiredSymbolUnits.Font = new Font("FONT_NAME", 10f, FontStyle.Bold);
 				_model.WiredSymbolUnits.TextAlign = ContentAlignment.MiddleLeft;
