@@ -191,11 +191,11 @@ namespace MonCtrlLib
 				// cannot reach this block and start the same thread twice.
 				_model.UpdateThread.Start();
 				_model.IsInitialized = true;
-				// The view is registered with the monitor manager only after IsInitialized is
-				// true. The manager is then refreshed and started.
-				GetMonitorManager().Register(_view);
-				GetMonitorManager().Refresh();
-				GetMonitorManager().Start();
+				// The zoom dialog is attached to the view only after IsInitialized is true, then
+				// shown and hidden once so that it is created while staying hidden.
+				DialogZoom.MonitorCtrl = _view;
+				DialogZoom.Show();
+				DialogZoom.Hide();
 			}
 			_view.PaintTimer.Enabled = true;
 		}
