@@ -159,15 +159,15 @@ namespace MonCtrlLib
 				_model.WiredSymbolUnits.Font = new Font("FONT_NAME", 10f, FontStyle.Bold);
 				_model.WiredSymbolUnits.TextAlign = ContentAlignment.MiddleLeft;
 				_model.WiredSymbolUnits.BringToFront();
-				// LoadSettings runs after the Initialize calls, so stored settings override the
-				// defaults they set up; the buffers are then rebuilt for the loaded values.
+				// The signal combos and the line style/width combos are filled, the signals' ranges
+				// taken (InitChList), and the buffers then rebuilt.
 				GraphSignalRenderer();
 				RenewComboBoxSignals();
-				InitializeCursors();
-				InitializeScales();
+				populateLineStyleCombobox();
+				populateLineWidthCombobox();
 				InitializeMenus();
 				InitializeToolTips();
-				LoadSettings();
+				InitChList();
 				ReinitializeSignalData();
 				ClearBuffers();
 				_view.TextBoxScaleX.Text = MonCtrlStyle.TimeScaleLength.ToString();
