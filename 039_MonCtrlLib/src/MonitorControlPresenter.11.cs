@@ -176,8 +176,8 @@ namespace MonCtrlLib
 					Priority = ThreadPriority.Normal
 				};
 				_view.LabelTitle.Text = GetLangString("TITLE_TEXT");
-				// Only the Pro edition asks for a data logger license. Other editions never get
-				// the logger and hide the align button instead.
+				// Only the Pro edition asks the server for the data logger's buffers. Other editions
+				// never get the logger and hide the align button instead.
 				if (_model.ComposerVersion == ComposerVersion.Pro)
 				{
 					_model.DataLoggerAvailable = CheckDataLoggerLicense();
@@ -221,12 +221,12 @@ namespace MonCtrlLib
 			{
 				return false;
 			}
-			// This picks the first drive whose CensusBCFind is above zero. If none has one, the
-			// loop leaves the last drive in the list selected, not drives[0].
+			// This picks the first drive with a data logger (NumberOfDataloggers above zero). If
+			// none has one, the loop leaves the last drive in the list selected, not drives[0].
 			foreach (Core.Lib.Interface.IDeviceDrive current in drives)
 			{
 				deviceDrive = current;
-				if (current.GetObjectDesc().CensusBCFind > 0)
+				if (current.Properties.NumberOfDataloggers > 0)
 				{
 					break;
 				}
@@ -234,22 +234,22 @@ namespace MonCtrlLib
 			_model.DataLogger = deviceDrive.GetDataLogger();
 			if (_model.DataLogger == null)
 			{
-				return OPCServer.CheckLicense(26u);
+				return OPCServer.InitMonitoringBuffers(26u);
 			}
-			// A selected drive with no positive CensusBCFind means no drive had one, so the
-			// license check falls back to the same fixed id as when there is no data logger.
-			if (deviceDrive.GetObjectDesc().CensusBCFind <= 0)
+			// A selected drive with no data logger means no drive had one, so the buffers
+			// fall back to the same fixed 26 signals as when there is no data logger.
+			if (deviceDrive.Properties.NumberOfDataloggers <= 0)
 			{
-				return OPCServer.CheckLicense(26u);
+				return OPCServer.InitMonitoringBuffers(26u);
 			}
 			DataloggerProperties dataloggerProperties = default(DataloggerProperties);
 			// The list is created before the read so the ref struct carries a non-null TimeLevels
 			// list into ReadDataLoggerProperties.
 			dataloggerProperties.TimeLevels = new List<uint>();
-			((DataLogger)_model.DataLogger).ReadDataLoggerProperties(_model.DataloggerItemId, ref dataloggerProperties);
-			// The license is checked against the signal count the logger reports, not against a
-			// fixed id.
-			return OPCServer.CheckLicense(dataloggerProperties.NumberOfSignals);
+			((DataLogger)_model.DataLogger).ReadDataLoggerProperties(_model.LoggerId, ref dataloggerProperties);
+			// The server's buffers are sized for the signal count the logger reports, not the
+			// fixed 26.
+			return OPCServer.InitMonitoringBuffers(dataloggerProperties.NumberOfSignals);
 		}
 	}
 }
