@@ -4,6 +4,7 @@ using Core.Lib.Interface;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -93,7 +94,7 @@ namespace MonCtrlLib
 						Checked = true,
 						Parent = _view.ListViewLegend
 					};
-					_model.CheckBoxShowSignal[i].CheckedChanged += this.SignalCheckBox_CheckedChanged;
+					_model.CheckBoxShowSignal[i].CheckedChanged += this.checkBoxColor_CheckedChanged;
 					_model.Rectangles[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
@@ -103,7 +104,7 @@ namespace MonCtrlLib
 						Checked = true,
 						Parent = _view.ListViewLegend
 					};
-					_model.Rectangles[i].CheckedChanged += this.Rectangle_CheckedChanged;
+					_model.Rectangles[i].CheckedChanged += this.checkBoxShowValues_CheckedChanged;
 					_model.Rectangles[i].Visible = true;
 					_model.DefaultLabels[i] = new Label
 					{
@@ -251,5 +252,115 @@ namespace MonCtrlLib
 			// fixed 26.
 			return OPCServer.InitMonitoringBuffers(dataloggerProperties.NumberOfSignals);
 		}
+
+        /// <summary>
+        /// Handles a change of the show values checkbox.
+        /// </summary>
+        /// <param name="c">The checkbox.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void checkBoxShowValues_CheckedChanged(object c, EventArgs e)
+        {
+            if (this._view == null)
+            {
+                return;
+            }
+
+            if (this._disposed)
+            {
+                return;
+            }
+
+            if (this._model.IsPrinting)
+            {
+                return;
+            }
+
+            this.RefreshDisplayLayout();
+            this._view.VertScaleRight.Refresh();
+        }
+
+        /// <summary>
+        /// Handles a change of a signal color checkbox.
+        /// </summary>
+        /// <param name="c">The checkbox.</param>
+        /// <param name="e">The event arguments.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void checkBoxColor_CheckedChanged(object c, EventArgs e)
+        {
+            if (this._view == null)
+            {
+                return;
+            }
+
+            if (this._disposed)
+            {
+                return;
+            }
+
+            if (this._model.IsPrinting)
+            {
+                return;
+            }
+
+            CheckBox checkBox = (CheckBox)c;
+
+            // Position pos indexes CheckBoxShowSignal and Rectangles over the combined signal and
+            // arithmetic-signal range, in the same order as the legend rows.
+            for (int pos = 0; pos < this._model.Signals.Count + this._model.ArithmeticSignals.Count; pos++)
+            {
+                if (checkBox != this._model.CheckBoxShowSignal[pos])
+                {
+                    continue;
+                }
+
+                // Re-checking only re-enables the control checkbox. The control checkbox does not
+                // become checked again here.
+                if (checkBox.Checked)
+                {
+                    this._model.Rectangles[pos].Enabled = true;
+                    continue;
+                }
+
+                // When the unchecked signal holds the control selection, the selection is moved
+                // forward, wrapping to 0, until a checked show box is found.
+                if (this._model.ControlCheckedCheckBoxId == pos)
+                {
+                    // The loop is bounded by the signal count. If every show box is unchecked, it
+                    // stops after one full cycle, leaving the selection on the last index it
+                    // visited.
+                    for (int step = 0; step < this._model.Signals.Count + this._model.ArithmeticSignals.Count; step++)
+                    {
+                        this._model.ControlCheckedCheckBoxId = this._model.ControlCheckedCheckBoxId + 1;
+
+                        if (this._model.ControlCheckedCheckBoxId >= this._model.Signals.Count + this._model.ArithmeticSignals.Count)
+                        {
+                            this._model.ControlCheckedCheckBoxId = 0;
+                        }
+
+                        // The legend highlight follows the moved selection, so the selected sample
+                        // line matches the control target.
+                        this._model.SelectedSignal = this._model.ControlCheckedCheckBoxId;
+
+                        if (this._model.CheckBoxShowSignal[this._model.ControlCheckedCheckBoxId].Checked)
+                        {
+                            break;
+                        }
+                    }
+                }
+
+                // An unchecked signal cannot stay a control target. Its control box is cleared and
+                // disabled.
+                this._model.Rectangles[pos].Checked = false;
+                this._model.Rectangles[pos].Enabled = false;
+            }
+
+            // The active-signal combo is rebuilt before the panels are refreshed, so the graph,
+            // legend and scale repaint from the updated state.
+            this.GraphSignalRenderer();
+            this._view.ChartCtrl.Refresh();
+            this._view.ListViewLegend.Refresh();
+            this._view.VertScaleLeft.Refresh();
+        }
 	}
 }
