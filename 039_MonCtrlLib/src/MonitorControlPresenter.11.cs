@@ -66,25 +66,38 @@ namespace MonCtrlLib
 				_view.VScrollBar.Value = 0;
 				// Every per-signal array is sized by MaxNumberOfSignals, so index i refers to the same
 				// signal in all of them.
+				_model.CheckBoxes = new CheckBox[_model.MaxNumberOfSignals];
 				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
-				_model.Rectangles = new CheckBox[_model.MaxNumberOfSignals];
-				_model.DefaultLabels = new Label[_model.MaxNumberOfSignals];
-				_model.Variables = new Label[_model.MaxNumberOfSignals];
 				_model.ValueLabels = new Label[_model.MaxNumberOfSignals];
-				_model.CursorLabels = new Label[_model.MaxNumberOfSignals];
-				_model.Labels = new Label[_model.MaxNumberOfSignals];
-				_model.UnitsLabels = new Label[_model.MaxNumberOfSignals];
-				_model.ScaleLabels = new Label[_model.MaxNumberOfSignals];
+				_model.UnitLabels = new Label[_model.MaxNumberOfSignals];
+				_model.MinimumLabels = new Label[_model.MaxNumberOfSignals];
+				_model.MaximumLabels = new Label[_model.MaxNumberOfSignals];
+				_model.BottomLabels = new Label[_model.MaxNumberOfSignals];
+				_model.TopLabels = new Label[_model.MaxNumberOfSignals];
+				_model.MiddleLabels = new Label[_model.MaxNumberOfSignals];
 				_model.ActualMax = new double[_model.MaxNumberOfSignals];
 				_model.ActualMin = new double[_model.MaxNumberOfSignals];
 				_model.SignalMax = new double[_model.MaxNumberOfSignals];
 				_model.SignalMin = new double[_model.MaxNumberOfSignals];
+				_model.CheckBoxes = new CheckBox[_model.MaxNumberOfSignals];
 				_model.CheckBoxShowSignal = new CheckBox[_model.MaxNumberOfSignals];
-				_model.Rectangles = new CheckBox[_model.MaxNumberOfSignals];
+				// The legend's layout reads the two boxes of a row as its status and alarm icons.
+				_model.StatusIcons = _model.CheckBoxes;
+				_model.AlarmIcons = _model.CheckBoxShowSignal;
 				for (int i = 0; i < _model.MaxNumberOfSignals; i++)
 				{
 					// New checkboxes start at Left -30, left of the panel's client area, until
 					// layout code moves them into place.
+					_model.CheckBoxes[i] = new CheckBox
+					{
+						Text = (i + 1).ToString(),
+						Left = -30,
+						Width = 14,
+						Height = 14,
+						Checked = true,
+						Parent = _view.ListViewLegend
+					};
+					_model.CheckBoxes[i].CheckedChanged += this.checkBoxColor_CheckedChanged;
 					_model.CheckBoxShowSignal[i] = new CheckBox
 					{
 						Text = (i + 1).ToString(),
@@ -94,53 +107,43 @@ namespace MonCtrlLib
 						Checked = true,
 						Parent = _view.ListViewLegend
 					};
-					_model.CheckBoxShowSignal[i].CheckedChanged += this.checkBoxColor_CheckedChanged;
-					_model.Rectangles[i] = new CheckBox
-					{
-						Text = (i + 1).ToString(),
-						Left = -30,
-						Width = 14,
-						Height = 14,
-						Checked = true,
-						Parent = _view.ListViewLegend
-					};
-					_model.Rectangles[i].CheckedChanged += this.checkBoxShowValues_CheckedChanged;
-					_model.Rectangles[i].Visible = true;
-					_model.DefaultLabels[i] = new Label
-					{
-						Parent = _view.ListViewLegend,
-						TextAlign = ContentAlignment.MiddleCenter
-					};
-					_model.DefaultLabels[i].MouseClick += this.OnSignalLabelMouseClick;
-					_model.Variables[i] = new Label
-					{
-						Parent = _view.ListViewLegend,
-						TextAlign = ContentAlignment.MiddleCenter
-					};
-					_model.Variables[i].MouseClick += this.OnSignalLabelMouseClick;
+					_model.CheckBoxShowSignal[i].CheckedChanged += this.checkBoxShowValues_CheckedChanged;
+					_model.CheckBoxShowSignal[i].Visible = true;
 					_model.ValueLabels[i] = new Label
 					{
 						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
 					_model.ValueLabels[i].MouseClick += this.OnSignalLabelMouseClick;
-					_model.CursorLabels[i] = new Label
+					_model.UnitLabels[i] = new Label
 					{
 						Parent = _view.ListViewLegend,
 						TextAlign = ContentAlignment.MiddleCenter
 					};
-					_model.CursorLabels[i].MouseClick += this.OnSignalLabelMouseClick;
-					_model.Labels[i] = new Label
+					_model.UnitLabels[i].MouseClick += this.OnSignalLabelMouseClick;
+					_model.MinimumLabels[i] = new Label
+					{
+						Parent = _view.ListViewLegend,
+						TextAlign = ContentAlignment.MiddleCenter
+					};
+					_model.MinimumLabels[i].MouseClick += this.OnSignalLabelMouseClick;
+					_model.MaximumLabels[i] = new Label
+					{
+						Parent = _view.ListViewLegend,
+						TextAlign = ContentAlignment.MiddleCenter
+					};
+					_model.MaximumLabels[i].MouseClick += this.OnSignalLabelMouseClick;
+					_model.BottomLabels[i] = new Label
 					{
 						Parent = _view.VertScaleRight,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					_model.UnitsLabels[i] = new Label
+					_model.TopLabels[i] = new Label
 					{
 						Parent = _view.VertScaleRight,
 						TextAlign = ContentAlignment.MiddleLeft
 					};
-					_model.ScaleLabels[i] = new Label
+					_model.MiddleLabels[i] = new Label
 					{
 						Parent = _view.VertScaleRight,
 						TextAlign = ContentAlignment.MiddleLeft
@@ -305,11 +308,11 @@ namespace MonCtrlLib
 
             CheckBox checkBox = (CheckBox)c;
 
-            // Position pos indexes CheckBoxShowSignal and Rectangles over the combined signal and
+            // Position pos indexes CheckBoxes and CheckBoxShowSignal over the combined signal and
             // arithmetic-signal range, in the same order as the legend rows.
             for (int pos = 0; pos < this._model.Signals.Count + this._model.ArithmeticSignals.Count; pos++)
             {
-                if (checkBox != this._model.CheckBoxShowSignal[pos])
+                if (checkBox != this._model.CheckBoxes[pos])
                 {
                     continue;
                 }
@@ -318,7 +321,7 @@ namespace MonCtrlLib
                 // become checked again here.
                 if (checkBox.Checked)
                 {
-                    this._model.Rectangles[pos].Enabled = true;
+                    this._model.CheckBoxShowSignal[pos].Enabled = true;
                     continue;
                 }
 
@@ -342,7 +345,7 @@ namespace MonCtrlLib
                         // line matches the control target.
                         this._model.SelectedSignal = this._model.ControlCheckedCheckBoxId;
 
-                        if (this._model.CheckBoxShowSignal[this._model.ControlCheckedCheckBoxId].Checked)
+                        if (this._model.CheckBoxes[this._model.ControlCheckedCheckBoxId].Checked)
                         {
                             break;
                         }
@@ -351,8 +354,8 @@ namespace MonCtrlLib
 
                 // An unchecked signal cannot stay a control target. Its control box is cleared and
                 // disabled.
-                this._model.Rectangles[pos].Checked = false;
-                this._model.Rectangles[pos].Enabled = false;
+                this._model.CheckBoxShowSignal[pos].Checked = false;
+                this._model.CheckBoxShowSignal[pos].Enabled = false;
             }
 
             // The active-signal combo is rebuilt before the panels are refreshed, so the graph,
