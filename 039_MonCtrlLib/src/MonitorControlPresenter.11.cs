@@ -325,27 +325,23 @@ namespace MonCtrlLib
                     continue;
                 }
 
-                // When the unchecked signal holds the control selection, the selection is moved
+                // When the unchecked signal is the active one, the selection is moved
                 // forward, wrapping to 0, until a checked show box is found.
-                if (this._model.ControlCheckedCheckBoxId == pos)
+                if (this._model.SelectedSignal == pos)
                 {
                     // The loop is bounded by the signal count. If every show box is unchecked, it
                     // stops after one full cycle, leaving the selection on the last index it
                     // visited.
                     for (int step = 0; step < this._model.Signals.Count + this._model.ArithmeticSignals.Count; step++)
                     {
-                        this._model.ControlCheckedCheckBoxId = this._model.ControlCheckedCheckBoxId + 1;
+                        this._model.SelectedSignal = this._model.SelectedSignal + 1;
 
-                        if (this._model.ControlCheckedCheckBoxId >= this._model.Signals.Count + this._model.ArithmeticSignals.Count)
+                        if (this._model.SelectedSignal >= this._model.Signals.Count + this._model.ArithmeticSignals.Count)
                         {
-                            this._model.ControlCheckedCheckBoxId = 0;
+                            this._model.SelectedSignal = 0;
                         }
 
-                        // The legend highlight follows the moved selection, so the selected sample
-                        // line matches the control target.
-                        this._model.SelectedSignal = this._model.ControlCheckedCheckBoxId;
-
-                        if (this._model.CheckBoxes[this._model.ControlCheckedCheckBoxId].Checked)
+                        if (this._model.CheckBoxes[this._model.SelectedSignal].Checked)
                         {
                             break;
                         }
