@@ -36,7 +36,7 @@ namespace MonCtrlLib {
         _model.ToolTip.SetToolTip(_view.ToolboxButtonShowValues, GetLangString("ToolTip_17306"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonResetZoom, GetLangString("ToolTip_17378"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonSignalList, GetLangString("ToolTip_17410"));
-        _model.ToolTip.SetToolTip(_view.Control13, GetLangString("ToolTip_17470"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonAddSignal, GetLangString("ToolTip_17470"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonCopyToClipboard, GetLangString("ToolTip_17502"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonOpenLegend, GetLangString("ToolTip_17574"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonCloseLegend, GetLangString("ToolTip_17608"));
@@ -44,11 +44,11 @@ namespace MonCtrlLib {
         _model.ToolTip.SetToolTip(_view.ToolboxButtonSearchForwards, GetLangString("ToolTip_17694"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonSearchBackwards, GetLangString("ToolTip_17736"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonChangeDrive, GetLangString("ToolTip_17780"));
-        _model.ToolTip.SetToolTip(_view.Control21, GetLangString("ToolTip_17834"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonZoom, GetLangString("ToolTip_17834"));
         _model.ToolTip.SetToolTip(_view.ComboSignal, GetLangString("ToolTip_17886"));
         _model.ToolTip.SetToolTip(_view.ComboLineStyle, GetLangString("ToolTip_17924"));
         _model.ToolTip.SetToolTip(_view.ComboLineWidth, GetLangString("ToolTip_17970"));
-        _model.ToolTip.SetToolTip(_view.Control25, GetLangString("ToolTip_2658"));
+        _model.ToolTip.SetToolTip(_view.ToolboxButtonExport, GetLangString("ToolTip_2658"));
         _model.ToolTip.SetToolTip(_view.ToolboxButtonStartMonitor, GetLangString("ToolTip_18016"));
         _model.ToolTip.SetToolTip(_view.MiniToolboxButtonStartMonitor, GetLangString("ToolTip_18016"));
         _model.ToolTip.SetToolTip(_view.MiniToolboxButtonPauseMonitor, GetLangString("ToolTip_17178"));
