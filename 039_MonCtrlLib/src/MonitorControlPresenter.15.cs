@@ -157,13 +157,13 @@ namespace MonCtrlLib
                             {
                                 result = _bluetoothConnection.ServerInstance.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
-                            else if (connection.Session == null)
+                            else if (_bluetoothConnection.ActiveDrive == null)
                             {
                                 result = OPCServer.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
                             else
                             {
-                                result = connection.Server.ReadValues(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
+                                result = _bluetoothConnection.ServerInstance.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
 
                             // On a nonzero result the group's values stay at the placeholder set
@@ -245,10 +245,10 @@ namespace MonCtrlLib
                         _model.Samples = sampleList;
                         List<MonitoringSamplesContainer> containers = sampleList.Items;
 
-                        // Only when the server delivered no samples and every signal can be read
-                        // directly are the devices read in groups, the same way as in the timed
-                        // mode.
-                        if (containers.Count == 0 && _model.Signals.All(IsDirectlyReadable))
+                        // Only when the server delivered no samples and every signal is a Bluetooth
+                        // drive's (read directly from the Bluetooth server) are the devices read in
+                        // groups, the same way as in the timed mode.
+                        if (containers.Count == 0 && _model.Signals.All(s => s.ParameterDto.IsBluetoothDrive))
                         {
                             for (int k = 0; k < _model.Signals.Count; k++)
                             {
@@ -291,7 +291,7 @@ namespace MonCtrlLib
                                 }
 
                                 var leaderChannel = _model.Signals[leader].ParameterDto;
-                                if (connection.Server.ReadValues(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues) == 0)
+                                if (_bluetoothConnection.ServerInstance.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues) == 0)
                                 {
                                     int read = 0;
                                     for (int k = 0; k < _model.Signals.Count && read < groupCount; k++)
