@@ -224,12 +224,12 @@ namespace MonCtrlLib
                         Thread.Sleep(100);
                         continue;
                     }
-                    // A lost connection is retried every 100 ms until it succeeds or a stop is
-                    // requested.
-                    if (!_model.IsConnected && !IsDemoOrOffline)
+                    // Without the data logger's buffers the set-up is retried every 100 ms until
+                    // it succeeds or a stop is requested.
+                    if (!_model.DataLoggerAvailable && !IsDemoOrOffline)
                     {
                         Thread.Sleep(100);
-                        _model.Connect(GetConnectionSettings());
+                        _model.DataLoggerAvailable = CheckDataLoggerLicense();
                         continue;
                     }
                     if (IsStopRequested())
