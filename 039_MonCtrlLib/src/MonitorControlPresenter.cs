@@ -46,9 +46,9 @@ namespace MonCtrlLib
         private Func<bool, IDialogExportGraph> _createDialogExportGraph = shortForm => new DialogExportGraph(!shortForm);
 
         /// <summary>
-        /// Delegate passing in IMonitorControl & the current monitor control count
+        /// Delegate passing in IMonitorControl & the index of the signal whose mask is edited
         /// </summary>
-        private Func<IMonitorControl, int, IDialogSignalMask> _createDialogSignalMask = (_, _) => new DialogSignalMask();
+        private Func<IMonitorControl, int, IDialogSignalMask> _createDialogSignalMask = (m, i) => new DialogSignalMask(m, i);
 
         /// <summary>
         /// Delegate to return a IDialogSelecetDrive
