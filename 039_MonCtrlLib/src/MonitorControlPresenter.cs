@@ -490,7 +490,8 @@ namespace MonCtrlLib
             }
         }
 
-        /// <summary>Empties the receive buffer and forgets its temporary files</summary>
+        /// <summary>Empties the receive buffer and forgets its temporary files, then creates the
+        /// display buffer anew (InitDisplayBuffer, 035's InitializeSignalTable at this step)</summary>
         private void ClearBuffers()
         {
             lock (_model.DatabufferLock)
@@ -502,6 +503,24 @@ namespace MonCtrlLib
                                 signalData[j] = MonitorControlModel.NO_DATA;
                 _model.DataBufferFillIndex = 0;
                 _model.NumberOfFiles = 0;
+            }
+            InitDisplayBuffer();
+        }
+
+        /// <summary>Creates the display buffer, filled with the empty value: a ring of the samples
+        /// of one time scale plus 30 columns, one row per signal and arithmetic signal (as 035's
+        /// InitializeSignalTable; a zero sample interval throws there too)</summary>
+        private void InitDisplayBuffer()
+        {
+            lock (_model.DatabufferLock)
+            {
+                _model.DisplayBufferFillIndex = 0;
+                _model.DisplayBufferDataCounter = 0;
+                _model.DisplayBufferLen = 30 + 1000000 * MonCtrlStyle.TimeScaleLength / _model.MonitorSettings.SampleInterval;
+                _model.DisplayBuffer = new double[_model.Signals.Count + _model.ArithmeticSignals.Count, _model.DisplayBufferLen];
+                for (int i = 0; i < _model.DisplayBuffer.GetLength(0); i++)
+                    for (int j = 0; j < _model.DisplayBufferLen; j++)
+                        _model.DisplayBuffer[i, j] = MonitorControlModel.NO_DATA;
             }
         }
     }
