@@ -66,9 +66,9 @@ namespace MonCtrlLib
 
             _model.ArithmeticSignals.Clear();
 
-            // SampleTime is truncated to int for the signal buffer but used unrounded in the time
-            // calculations below.
-            _model.SignalBuffer.SetSampleTime((int)_model.DataLoggerData.sampleInterval_us);
+            // The sample interval is truncated to int for the monitor settings but used unrounded in
+            // the time calculations below.
+            _model.MonitorSettings.SampleInterval = (int)_model.DataLoggerData.sampleInterval_us;
 
             if (((DataloggerConfiguration)_model.DataLoggerData.conf).SignalDTOTable.Count == 0)
             {
