@@ -146,13 +146,13 @@ namespace MonCtrlLib
                 // Samples times SampleTime, minus the trigger offset, divided by 1e6. For example,
                 // 1000 samples at 500 with an offset of 100 gives (500000 - 50000) / 1e6 = 0.45.
                 double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataLoggerData.sampleInterval_us;
-                double triggerOffset = _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.sampleInterval_us;
+                double triggerOffset = _model.DataLoggerData.conf.SamplingOffset * _model.DataLoggerData.sampleInterval_us;
 
                 _model.MeasurementTime = (measurementEnd - triggerOffset) / 1000000.0;
             }
             else
             {
-                _model.MeasurementTime = measurementTime - _model.DataLoggerData.Configuration.SamplingOffset * _model.DataLoggerData.sampleInterval_us / 1000000.0;
+                _model.MeasurementTime = measurementTime - _model.DataLoggerData.conf.SamplingOffset * _model.DataLoggerData.sampleInterval_us / 1000000.0;
             }
 
             // This uses the raw measurement time, not the offset-corrected one. For example, 0.45
