@@ -175,10 +175,6 @@ namespace MonCtrlLib
 				ReinitializeSignalData();
 				ClearBuffers();
 				_view.TextBoxScaleX.Text = MonCtrlStyle.TimeScaleLength.ToString();
-				_model.UpdateThread = new Thread(RunMonitoringLoop)
-				{
-					Priority = ThreadPriority.Normal
-				};
 				_view.LabelTitle.Text = GetLangString("TITLE_TEXT");
 				// Only the Pro edition asks the server for the data logger's buffers. Other editions
 				// never get the logger and hide the align button instead.
@@ -191,9 +187,6 @@ namespace MonCtrlLib
 					_model.DataLoggerAvailable = false;
 					_view.ToolboxAlignSignals.Hide();
 				}
-				// The update thread starts before IsInitialized is set, so a second Load call
-				// cannot reach this block and start the same thread twice.
-				_model.UpdateThread.Start();
 				_model.IsInitialized = true;
 				// The zoom dialog is attached to the view only after IsInitialized is true, then
 				// shown and hidden once so that it is created while staying hidden.
