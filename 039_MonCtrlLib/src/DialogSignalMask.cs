@@ -28,8 +28,8 @@ namespace MonCtrlLib
                 bitBoxes[i].Enabled = i < 16 || (signal.ParDataType != ParDataType.U16 && signal.ParDataType != ParDataType.I16);
                 bitsPanel.Controls.Add(bitBoxes[i]);
             }
-            Button okButton = new Button { Location = new Point(191, 240), Size = new Size(75, 23), Text = MonitorControlPresenter.GetLangString("btnOk") };
-            Button cancelButton = new Button { Location = new Point(560, 240), Size = new Size(75, 23), Text = MonitorControlPresenter.GetLangString("btnCancel") };
+            Button okButton = new Button { Location = new Point(191, 240), Size = new Size(75, 23), Text = MonitorControl.GetLangString("btnOk") };
+            Button cancelButton = new Button { Location = new Point(560, 240), Size = new Size(75, 23), Text = MonitorControl.GetLangString("btnCancel") };
             Button selectAllButton = new Button { Location = new Point(778, 63), Size = new Size(75, 23) };
             Button clearAllButton = new Button { Location = new Point(778, 171), Size = new Size(75, 23) };
             okButton.Click += OkButton_Click;
