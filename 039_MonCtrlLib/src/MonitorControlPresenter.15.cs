@@ -157,7 +157,7 @@ namespace MonCtrlLib
                             {
                                 result = _bluetoothConnection.ServerInstance.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
-                            else if (_bluetoothConnection.ActiveDrive == null)
+                            else if (_bluetoothConnection?.ActiveDrive == null)
                             {
                                 result = OPCServer.GetDataItems(leaderChannel.Channel, leaderChannel.Node, groupCount, addresses, rawValues);
                             }
