@@ -298,9 +298,9 @@ namespace MonCtrlLib
                     RefreshView();
                 }
 
-                // These run whether or not the dialog returned OK, so the toolbar and legend are
-                // refreshed even after a cancel.
-                CloseArithmeticSignalsForm();
+                // These run whether or not the dialog returned OK: the dialog is dropped (the next
+                // click builds it anew), and the toolbar and legend are refreshed even after a cancel.
+                _model.DlgArithmeticSignals = null;
                 UpdateToolboxButtons();
                 InitLegend(false);
             }
