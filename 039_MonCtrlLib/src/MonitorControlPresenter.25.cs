@@ -122,9 +122,9 @@ namespace MonCtrlLib
 
             #endregion
 
-            // Starts from the model's own modified flag, so a change the model already recorded
-            // counts even when the list below matches the old one.
-            bool signalsChanged = _model.SignalsModified;
+            // Starts from the server-connected flag, so while connected the selection always
+            // counts as changed, even when the list below matches the old one.
+            bool signalsChanged = _model.IsConnected;
 
             // Same length is not enough: any position holding a different instance, including a
             // reordering, marks the list as changed.
@@ -154,8 +154,8 @@ namespace MonCtrlLib
 
             #region Take over the settings of signals already present
 
-            // Settings carry over by name, so a signal kept in the selection keeps its address,
-            // scaling, axis and pen even though AddParameter built a new instance.
+            // Settings carry over by name, so a signal kept in the selection keeps its format,
+            // limits, mask, scaling and pen even though AddParameter built a new instance.
             for (int i = 0; i < oldSignalsList.Count; i++)
             {
                 ISignal oldSignal = oldSignalsList[i];
@@ -169,12 +169,13 @@ namespace MonCtrlLib
                         continue;
                     }
 
-                    newSignal.Address = oldSignal.Address;
-                    newSignal.VariableReference = oldSignal.VariableReference;
+                    newSignal.DisplayFormat = oldSignal.DisplayFormat;
+                    newSignal.Mask = oldSignal.Mask;
                     newSignal.Unit = oldSignal.Unit;
                     newSignal.Offset = oldSignal.Offset;
                     newSignal.Scale = oldSignal.Scale;
-                    newSignal.AxisIndex = oldSignal.AxisIndex;
+                    newSignal.MaxValue = oldSignal.MaxValue;
+                    newSignal.MinValue = oldSignal.MinValue;
                     // Taking over the old pen also drops the colour assigned while adding, so kept
                     // signals keep their previous colour.
                     newSignal.SignalPen = oldSignal.SignalPen;
@@ -251,7 +252,7 @@ namespace MonCtrlLib
             RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            RefreshSignalGrid();
+            AdjustLabels(true);
             UpdateToolboxButtons();
             SaveDefaultConfiguration(true);
         }
