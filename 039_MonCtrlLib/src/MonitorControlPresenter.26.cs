@@ -58,12 +58,12 @@ namespace MonCtrlLib
             if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
                 _view.ToolboxButtonOpenFile.Enabled = false;
-                _view.toolboxButtonScanWaveform.Enabled = false;
+                _view.ToolboxButtonAddSignal.Enabled = false;
             }
             else
             {
                 _view.ToolboxButtonOpenFile.Enabled = true;
-                _view.toolboxButtonScanWaveform.Enabled =
+                _view.ToolboxButtonAddSignal.Enabled =
                     _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.Demo;
             }
 
@@ -154,7 +154,7 @@ namespace MonCtrlLib
 
             bool hasSignals = _model.Signals.Count != 0;
             _view.ToolboxButtonExport.Enabled = hasSignals;
-            _view.toolboxLabelExport.Enabled = hasSignals;
+            _view.ToolboxButtonOpenLegend.Enabled = hasSignals;
 
             // Changing the drive needs the Pro edition, online data outside paused/running, more than one
             // drive from the server and at least one signal.
