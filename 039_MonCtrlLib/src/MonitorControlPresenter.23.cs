@@ -121,6 +121,38 @@ namespace MonCtrlLib
 		}
 
 		/// <summary>
+		/// Prepares a new folder for this run's data: the old folders and the current one are
+		/// deleted, and a folder of the temporary-files path named by date and time (digits and
+		/// underscores, the names IsMeasurementFileName takes for measurement folders) is created
+		/// and becomes the current one (FileName, where the display reader reads the batch files).
+		/// </summary>
+		private void InitializeLogFile()
+		{
+			StopAndDeleteTemporaryFiles(false, true);
+			try
+			{
+				if (!IsNullOrEmpty(_model.FileName) && _fileSystem.Directory.Exists(_model.FileName))
+					_fileSystem.Directory.Delete(_model.FileName, true);
+			}
+			catch
+			{
+			}
+			string folder = _fileSystem.Path.Combine(_model.MonitorSettings.PathOfTemporaryFiles, DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss"));
+			// Runs started within the same second get trailing underscores until the name is unique.
+			while (_fileSystem.Directory.Exists(folder))
+				folder += "_";
+			try
+			{
+				_fileSystem.Directory.CreateDirectory(folder);
+			}
+			catch (Exception e)
+			{
+				_logger.Error(GetLangString("E00003006ExceptionCreatingDirectory") + folder + GetLangString("ValidationErrHdr") + e);
+			}
+			_model.FileName = folder;
+		}
+
+		/// <summary>
 		/// Show 'online' line diagram. 
 		/// </summary>
 		private void ShowOnlineLineDiagram()
@@ -163,7 +195,7 @@ namespace MonCtrlLib
 			_model.FilesOnMonitor.Clear();
 			ReinitializeSignalData();
 			ClearBuffers();
-			InitializeParameterTable();
+			InitializeLogFile();
 			_view.HScrollBar.Value = 0;
 			_model.ScrollPosition = 0;
 			FetchDataIntoDisplayBuffer(-1);

@@ -90,15 +90,15 @@ namespace MonCtrlLib
                             return;
                         }
 
-                        // Yes adds the dropped files to the ones already open; No drops the frame
-                        // lists and replaces the open files.
+                        // Yes adds the dropped files to the ones already open; No starts a new data
+                        // folder and replaces the open files.
                         if (messageResult == System.Windows.MessageBoxResult.Yes)
                         {
                             dataFiles = true;
                         }
                         else if (messageResult == System.Windows.MessageBoxResult.No)
                         {
-                            ClearCommFrameList(); //Clears lists of communication frame and frame header, frame types, frame valid flags of NIC
+                            InitializeLogFile();
                         }
                     }
 
@@ -132,7 +132,7 @@ namespace MonCtrlLib
                             // falls back to online mode; the remaining names are not tried.
                             ReinitializeSignalData();
                             ClearBuffers();
-                            ClearCommFrameList();
+                            InitializeLogFile();
                             _model.MonitorMode = MonitorMode.OnLineData;
                             break;
                         }

@@ -132,7 +132,7 @@ namespace MonCtrlLib
 
 				//Create Data File
 				ReinitializeSignalData();
-				CreateSignalBinaryFiles();
+				InitializeLogFile();
 				ClearBuffers();
 
 				//Read Data Info.
