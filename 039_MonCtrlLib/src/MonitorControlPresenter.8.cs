@@ -148,7 +148,7 @@ namespace MonCtrlLib
 					// keeps one full buffer in memory instead of writing an empty remainder.
 					while (dataCount > DataBufferLength)
 					{
-						BinaryWriter writer = new BinaryWriter(new FileStream(GenerateTxtFileName(_model.FolderPath, fileCount, i), FileMode.Create));
+						BinaryWriter writer = new BinaryWriter(new FileStream(GenerateTxtFileName(_model.FileName, fileCount, i), FileMode.Create));
 						try
 						{
 							for (int j = 0; j < DataBufferLength; j++)
@@ -173,13 +173,13 @@ namespace MonCtrlLib
 					}
 					for (int j = 0; j < dataCount; j++)
 					{
-						_model.ImportedData[i][j] = reader.ReadDouble();
+						_model.DataBuffer[i][j] = reader.ReadDouble();
 					}
 					// These are overwritten on every pass, so they end up holding the values of
 					// the last signal; this only agrees with the others because all signals share
 					// one sample count.
-					_model.FileCount = fileCount;
-					_model.ActiveBufferLength = dataCount;
+					_model.IndexMeasurement = fileCount;
+					_model.IndexCurrentDataBatch = dataCount;
 				}
 
 				// Only these formats store the measurement time after the samples, so it must be
@@ -339,7 +339,7 @@ namespace MonCtrlLib
 			_view.HScrollBar.Value = 0;
 			DialogZoom.ZoomFactorX = 1d;
 			DialogZoom.ZoomFactorY = 1d;
-			_model.DisplayBufferLen = GetDisplayBufferLength();
+			_model.DisplayBufferLen = GetMeasurementIndex();
 			ClearBuffers();
 			FetchDataIntoDisplayBuffer(-1);
 
