@@ -35,9 +35,9 @@ namespace MonCtrlLib
                 }
                 int num = 0;
                 // Sample count written per signal. A negative AdditionalTriggerSkipIndex shortens
-                // it: buffer length 1000 with skip index -200 gives 800. It is clamped at zero so
+                // it: 1000 samples with skip index -200 give 800. It is clamped at zero so
                 // a large negative skip never writes a negative count.
-                num = ((_model.AdditionalTriggerSkipIndex < 0) ? (GetDataBufferLength() + _model.AdditionalTriggerSkipIndex) : GetDataBufferLength());
+                num = ((_model.AdditionalTriggerSkipIndex < 0) ? (GetMeasurementIndex() + _model.AdditionalTriggerSkipIndex) : GetMeasurementIndex());
                 if (num < 0)
                 {
                     num = 0;
@@ -133,9 +133,9 @@ namespace MonCtrlLib
                             o++;
                         }
                     }
-                    for (int q = 0; q < _model.MemoryFileCount; q++)
+                    for (int q = 0; q < _model.IndexMeasurement; q++)
                     {
-                        using (BinaryReader binaryReader = new BinaryReader(new FileStream(GenerateTxtFileName(_model.MemoryPath, q, n), FileMode.Open, FileAccess.Read)))
+                        using (BinaryReader binaryReader = new BinaryReader(new FileStream(GenerateTxtFileName(_model.FileName, q, n), FileMode.Open, FileAccess.Read)))
                         {
                             for (int r = 0; r < DataBufferLength && o < num; r++)
                             {
@@ -155,14 +155,14 @@ namespace MonCtrlLib
                     // this signal are copied; the second half once the in-memory buffer and
                     // padding are written. With 4 signals, signal index 1 reports 25 then 50.
                     GetProgressWindow().Progress = 50 * (n + 1) / _model.Signals.Count;
-                    for (int s = 0; s < _model.CurrentBufferCount && o < num; s++, o++)
+                    for (int s = 0; s < _model.IndexCurrentDataBatch && o < num; s++, o++)
                     {
                         if (o >= 0)
                         {
-                            wrt.Write(_model.CurrentBuffer[n][s]);
+                            wrt.Write(_model.DataBuffer[n][s]);
                         }
                     }
-                    GetDataBufferLength();
+                    GetMeasurementIndex();
                     for (; o < num; o++)
                     {
                         wrt.Write(9.87654321e+09);
