@@ -61,7 +61,7 @@ namespace MonCtrlLib
             if (kind == 1)
             {
                 OpenLegend(false);
-                _view.LegendSplitter.SplitterDistance = _model.LegendSplitterDistance;
+                _view.ComboSignal.SelectedIndex = _model.SelectedSignal;
             }
         }
 
