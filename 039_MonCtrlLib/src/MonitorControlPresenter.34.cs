@@ -194,13 +194,13 @@ namespace MonCtrlLib
                 _view.TextBoxAlarmLow.Hide();
             }
 
-            // Character 27 is Escape: the box is hidden, the edit is dropped and focus goes back
-            // to the parent control.
+            // Character 27 is Escape: the box is hidden, the edit is dropped and the chart is
+            // redrawn.
             if (e.KeyChar == (char)27)
             {
                 _view.TextBoxAlarmLow.Visible = false;
                 UpdateLegendValues();
-                _view.ParentControl.Focus();
+                _view.ChartCtrl.Invalidate();
             }
         }
     }
