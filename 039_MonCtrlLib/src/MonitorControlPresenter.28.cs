@@ -235,11 +235,11 @@ namespace MonCtrlLib
         }
       }
 
-      // Runs on every path that reaches the dialog, including a dialog cancel, so the toolbar,
-      // menus and legend are refreshed and IsLoading is always cleared.
-      RefreshTitle();
+      // Runs on every path that reaches the dialog, including a dialog cancel, so the ranges,
+      // toolbar, signal combo and legend are refreshed and IsLocked is always cleared.
+      InitChList();
       UpdateToolboxButtons();
-      UpdateMenuItems();
+      RenewComboBoxSignals();
       OpenLegend(true);
       _model.IsLocked = false;
     }
