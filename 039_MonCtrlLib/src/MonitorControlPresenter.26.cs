@@ -67,7 +67,7 @@ namespace MonCtrlLib
                     _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.Demo;
             }
 
-            _view.toolboxButtonClose.Enabled = GetLoadedFileCount() != 0;
+            _view.ToolboxButtonExport.Enabled = GetLoadedFileCount() != 0;
 
             if (IsDemoOrOffline || _model.IsLocked)
             {
@@ -153,7 +153,7 @@ namespace MonCtrlLib
                 _model.FilesOnMonitor.Count >= 2;
 
             bool hasSignals = _model.Signals.Count != 0;
-            _view.ToolboxButtonExport.Enabled = hasSignals;
+            _view.ToolboxButtonCloseLegend.Enabled = hasSignals;
             _view.ToolboxButtonOpenLegend.Enabled = hasSignals;
 
             // Changing the drive needs the Pro edition, online data outside paused/running, more than one
