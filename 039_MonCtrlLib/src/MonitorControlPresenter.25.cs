@@ -180,10 +180,10 @@ namespace MonCtrlLib
                     // signals keep their previous colour.
                     newSignal.SignalPen = oldSignal.SignalPen;
 
-                    // ScaleValues and OffsetValues are indexed like Signals and must hold at least
-                    // as many entries; they are kept in step with the copied settings.
-                    _model.ScaleValues[j] = newSignal.Scale;
-                    _model.OffsetValues[j] = newSignal.Offset;
+                    // The displayed range (ActualMin/ActualMax, indexed like Signals) is kept in
+                    // step with the copied limits.
+                    _model.ActualMin[j] = newSignal.MinValue;
+                    _model.ActualMax[j] = newSignal.MaxValue;
                 }
             }
 
