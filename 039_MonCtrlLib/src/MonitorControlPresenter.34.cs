@@ -48,7 +48,7 @@ namespace MonCtrlLib
             _model.LastItemBounds = rect;
             _model.LastSignalCount = signalCount;
 
-            for (int row = 0; row < _model.MaxRows; row++)
+            for (int row = 0; row < _model.MaxNumberOfSignals; row++)
             {
                 _model.ValueLabels[row].BackColor = MonCtrlStyle.LegendBackGroundColor;
                 _model.ValueLabels[row].ForeColor = MonCtrlStyle.LegendTextColor;
