@@ -88,9 +88,9 @@ namespace MonCtrlLib
 
                     leftText = "";
                     leftText += FormatCursorTime(leftTime);
-                    // LeftCursorValues is indexed with the same SelectedSignalIndex, so it must
-                    // hold an entry for every plain and arithmetic signal.
-                    leftText = String.Concat(leftText, "", _model.LeftCursorValues[_model.SelectedSignal].ToString());
+                    // The selected row's value at this cursor is the text of its legend label
+                    // (ValueLabels, column 7; UnitLabels, column 8, for the right cursor).
+                    leftText = String.Concat(leftText, "", _model.ValueLabels[_model.SelectedSignal].Text);
 
                     _view.LabelLeftCursor2.Text = leftText;
                 }
@@ -175,7 +175,7 @@ namespace MonCtrlLib
 
                     rightText = "";
                     rightText += FormatCursorTime(rightTime);
-                    rightText = String.Concat(rightText, "", _model.RightCursorValues[_model.SelectedSignal].ToString());
+                    rightText = String.Concat(rightText, "", _model.UnitLabels[_model.SelectedSignal].Text);
 
                     _view.LabelRightCursor2.Text = rightText;
                 }
