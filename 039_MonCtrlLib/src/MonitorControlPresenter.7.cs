@@ -43,10 +43,10 @@ namespace MonCtrlLib
                     num = 0;
                 }
                 wrt.Write(num);
-                wrt.Write(_model.TriggerTime.ToBinary());
+                wrt.Write(_model.StartTime.ToBinary());
                 wrt.Write(_model.Signals.Count);
                 wrt.Write(_model.ArithmeticSignals.Count);
-                wrt.Write(_model.MonCtrlStyle.HorizontalGridLines);
+                wrt.Write(_model.MonitorSettings.SampleInterval);
                 for (int i = 0; i < _model.Signals.Count; i++)
                 {
                     wrt.Write(_model.Signals[i].Name);
@@ -169,9 +169,9 @@ namespace MonCtrlLib
                     }
                     GetProgressWindow().Progress = 100 * (n + 1) / _model.Signals.Count;
                 }
-                // The recorded length follows the last sample block, so it can only be read after
+                // The measurement time follows the last sample block, so it can only be read after
                 // all signal blocks.
-                wrt.Write(_model.RecordedLength);
+                wrt.Write(_model.MeasurementTimeInSeconds);
                 wrt.Flush();
             }
             finally
@@ -243,9 +243,9 @@ namespace MonCtrlLib
                 );
                 return false;
             }
-            _model.FileSize = Size;
-            _model.FileNumbers = filenumbers;
-            _model.Format = format;
+            _model.FirstSignalToDisplay = Size;
+            _model.LastSignalToDisplay = filenumbers;
+            _model.AdditionalTriggerSkipIndex = format;
             _model.ComposerVersion = ComposerVersion;
             _model.FilePath = directory;
             GetProgressWindow().AbortPossible = true;

@@ -43,10 +43,10 @@ namespace MonCtrlLib
 				// The header fields are read in the same order they appear in the file; this value
 				// is the sample count for each signal.
 				int number = reader.ReadInt32();
-				_model.MeasurementDate = DateTime.FromBinary(reader.ReadInt64());
+				_model.StartTime = DateTime.FromBinary(reader.ReadInt64());
 				int sigCount = reader.ReadInt32();
 				int arithSigCount = reader.ReadInt32();
-				_model.MonCtrlStyle.HorizontalGridLines = reader.ReadInt32();
+				_model.MonitorSettings.SampleInterval = reader.ReadInt32();
 
 				_model.Signals.Clear();
 				_model.ArithmeticSignals.Clear();
