@@ -197,7 +197,7 @@ namespace MonCtrlLib
 			ClearBuffers();
 			InitializeLogFile();
 			_view.HScrollBar.Value = 0;
-			_model.ScrollPosition = 0;
+			_model.SampleCount = 0;
 			FetchDataIntoDisplayBuffer(-1);
 			SaveDefaultConfiguration(true);
 			DialogZoom.ResetZoom();

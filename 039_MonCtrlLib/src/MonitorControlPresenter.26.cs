@@ -106,7 +106,7 @@ namespace MonCtrlLib
                 (_model.MonitorState == MonitorState.idle || _model.MonitorState == MonitorState.stopped) &&
                 ComposerVersion != ComposerVersion.Demo;
             _view.CheckBoxDisablePolling.Enabled = _view.ToolboxButtonMonitorConfiguration.Enabled;
-            _view.ToolboxButtonAutoScale.Enabled = _model.MarkerCount != 0;
+            _view.ToolboxButtonAutoScale.Enabled = _model.SampleCount != 0;
 
             // Measuring points are allowed only for sample intervals below 0.1 s; otherwise the button
             // is disabled and the flag is cleared so it cannot stay on while unavailable.

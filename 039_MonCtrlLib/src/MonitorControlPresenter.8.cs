@@ -339,7 +339,7 @@ namespace MonCtrlLib
 			_view.HScrollBar.Value = 0;
 			DialogZoom.ZoomFactorX = 1d;
 			DialogZoom.ZoomFactorY = 1d;
-			_model.DisplayBufferLen = GetMeasurementIndex();
+			_model.SampleCount = GetMeasurementIndex();
 			ClearBuffers();
 			FetchDataIntoDisplayBuffer(-1);
 
