@@ -261,8 +261,8 @@ namespace MonCtrlLib
         {
             MessageBoxResult result = MessageBoxResult.No;
 
-            // When not stopped, the prompt is only shown for logger data whose logging has not
-            // finished; otherwise No is returned without asking.
+            // When not stopped, the prompt is only shown for logger data while IdleState (set by a
+            // completed save) is false; otherwise No is returned without asking.
             if (_model.MonitorState != MonitorState.stopped)
             {
                 if (_model.MonitorMode != MonitorMode.LoggerData)
@@ -270,7 +270,7 @@ namespace MonCtrlLib
                     return result;
                 }
 
-                if (_model.LoggingFinished)
+                if (_model.IdleState)
                 {
                     return result;
                 }

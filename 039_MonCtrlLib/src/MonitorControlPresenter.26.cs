@@ -100,7 +100,7 @@ namespace MonCtrlLib
             _view.MiniToolboxButtonStopMonitor.Enabled = _view.ToolboxButtonStopMonitor.Enabled;
 
             _view.ToolboxButtonSaveFile.Enabled =
-                _model.MonitorMode != MonitorMode.OnLineData && _model.DataPointCount > 0 ||
+                _model.MonitorMode != MonitorMode.OnLineData && _model.IndexCurrentDataBatch > 0 ||
                 _model.MonitorState == MonitorState.stopped && _model.FilesOnMonitor.Count == 0;
             _view.ToolboxButtonMonitorConfiguration.Enabled =
                 (_model.MonitorState == MonitorState.idle || _model.MonitorState == MonitorState.stopped) &&

@@ -72,7 +72,7 @@ namespace MonCtrlLib
 
             if (_view == null)
                 return;
-            if (_model.LegendUpdateSuspended)
+            if (_model.IsLocked)
                 return;
 
             var listViewLegend = _view.ListViewLegend;
@@ -129,7 +129,7 @@ namespace MonCtrlLib
 
             if (_view == null)
                 return;
-            if (_model.LegendUpdateSuspended)
+            if (_model.IsLocked)
                 return;
 
             var listViewLegend = _view.ListViewLegend;

@@ -19,7 +19,7 @@ namespace MonCtrlLib
             }
 
             ListView listView = _view.ListViewLegend;
-            if (listView.Items.Count == 0 || _model.IsUpdatingList)
+            if (listView.Items.Count == 0 || _model.IsSplitterHovered)
             {
                 return;
             }
