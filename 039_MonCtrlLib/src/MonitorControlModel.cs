@@ -855,7 +855,7 @@ namespace MonCtrlLib
       public bool IsComparing { get; set; }
       public bool IsChannelLimitReached { get; set; }
       public double[][] ImportedData { get; set; }
-      public bool IdleState { get; set; }
+      public bool IdleState { get; set; } = true;
       public bool HideCursors { get; set; }
       public bool HasNewDataloggerData { get; set; }
       public int GraphRightMargin { get; set; }
