@@ -122,9 +122,9 @@ namespace MonCtrlLib
 
             #endregion
 
-            // Starts from the server-connected flag, so while connected the selection always
-            // counts as changed, even when the list below matches the old one.
-            bool signalsChanged = _model.IsConnected;
+            // Starts from the data-logger flag, so while the logger's buffers are set up the
+            // selection always counts as changed, even when the list below matches the old one.
+            bool signalsChanged = _model.DataLoggerAvailable;
 
             // Same length is not enough: any position holding a different instance, including a
             // reordering, marks the list as changed.
