@@ -122,9 +122,9 @@ namespace MonCtrlLib
 
             #endregion
 
-            // Starts from the model's own modified flag, so a change the model already recorded
-            // counts even when the list below matches the old one.
-            bool signalsChanged = _model.SignalsModified;
+            // Starts from the data-logger flag, so while the logger's buffers are set up the
+            // selection always counts as changed, even when the list below matches the old one.
+            bool signalsChanged = _model.DataLoggerAvailable;
 
             // Same length is not enough: any position holding a different instance, including a
             // reordering, marks the list as changed.
@@ -154,8 +154,8 @@ namespace MonCtrlLib
 
             #region Take over the settings of signals already present
 
-            // Settings carry over by name, so a signal kept in the selection keeps its address,
-            // scaling, axis and pen even though AddParameter built a new instance.
+            // Settings carry over by name, so a signal kept in the selection keeps its format,
+            // limits, mask, scaling and pen even though AddParameter built a new instance.
             for (int i = 0; i < oldSignalsList.Count; i++)
             {
                 ISignal oldSignal = oldSignalsList[i];
@@ -169,20 +169,21 @@ namespace MonCtrlLib
                         continue;
                     }
 
-                    newSignal.Address = oldSignal.Address;
-                    newSignal.VariableReference = oldSignal.VariableReference;
+                    newSignal.DisplayFormat = oldSignal.DisplayFormat;
+                    newSignal.Mask = oldSignal.Mask;
                     newSignal.Unit = oldSignal.Unit;
                     newSignal.Offset = oldSignal.Offset;
                     newSignal.Scale = oldSignal.Scale;
-                    newSignal.AxisIndex = oldSignal.AxisIndex;
+                    newSignal.MaxValue = oldSignal.MaxValue;
+                    newSignal.MinValue = oldSignal.MinValue;
                     // Taking over the old pen also drops the colour assigned while adding, so kept
                     // signals keep their previous colour.
                     newSignal.SignalPen = oldSignal.SignalPen;
 
-                    // ScaleValues and OffsetValues are indexed like Signals and must hold at least
-                    // as many entries; they are kept in step with the copied settings.
-                    _model.ScaleValues[j] = newSignal.Scale;
-                    _model.OffsetValues[j] = newSignal.Offset;
+                    // The displayed range (ActualMin/ActualMax, indexed like Signals) is kept in
+                    // step with the copied limits.
+                    _model.ActualMin[j] = newSignal.MinValue;
+                    _model.ActualMax[j] = newSignal.MaxValue;
                 }
             }
 
@@ -251,7 +252,7 @@ namespace MonCtrlLib
             RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            RefreshSignalGrid();
+            AdjustLabels(true);
             UpdateToolboxButtons();
             SaveDefaultConfiguration(true);
         }
@@ -260,8 +261,8 @@ namespace MonCtrlLib
         {
             MessageBoxResult result = MessageBoxResult.No;
 
-            // When not stopped, the prompt is only shown for logger data whose logging has not
-            // finished; otherwise No is returned without asking.
+            // When not stopped, the prompt is only shown for logger data while IdleState (set by a
+            // completed save) is false; otherwise No is returned without asking.
             if (_model.MonitorState != MonitorState.stopped)
             {
                 if (_model.MonitorMode != MonitorMode.LoggerData)
@@ -269,7 +270,7 @@ namespace MonCtrlLib
                     return result;
                 }
 
-                if (_model.LoggingFinished)
+                if (_model.IdleState)
                 {
                     return result;
                 }

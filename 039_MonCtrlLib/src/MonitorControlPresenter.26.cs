@@ -58,16 +58,16 @@ namespace MonCtrlLib
             if (_model.MonitorState == MonitorState.paused || _model.MonitorState == MonitorState.running)
             {
                 _view.ToolboxButtonOpenFile.Enabled = false;
-                _view.toolboxButtonScanWaveform.Enabled = false;
+                _view.ToolboxButtonAddSignal.Enabled = false;
             }
             else
             {
                 _view.ToolboxButtonOpenFile.Enabled = true;
-                _view.toolboxButtonScanWaveform.Enabled =
+                _view.ToolboxButtonAddSignal.Enabled =
                     _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.Demo;
             }
 
-            _view.toolboxButtonClose.Enabled = GetLoadedFileCount() != 0;
+            _view.ToolboxButtonExport.Enabled = GetLoadedFileCount() != 0;
 
             if (IsDemoOrOffline || _model.IsLocked)
             {
@@ -100,13 +100,13 @@ namespace MonCtrlLib
             _view.MiniToolboxButtonStopMonitor.Enabled = _view.ToolboxButtonStopMonitor.Enabled;
 
             _view.ToolboxButtonSaveFile.Enabled =
-                _model.MonitorMode != MonitorMode.OnLineData && _model.DataPointCount > 0 ||
+                _model.MonitorMode != MonitorMode.OnLineData && _model.IndexCurrentDataBatch > 0 ||
                 _model.MonitorState == MonitorState.stopped && _model.FilesOnMonitor.Count == 0;
             _view.ToolboxButtonMonitorConfiguration.Enabled =
                 (_model.MonitorState == MonitorState.idle || _model.MonitorState == MonitorState.stopped) &&
                 ComposerVersion != ComposerVersion.Demo;
             _view.CheckBoxDisablePolling.Enabled = _view.ToolboxButtonMonitorConfiguration.Enabled;
-            _view.ToolboxButtonAutoScale.Enabled = _model.MarkerCount != 0;
+            _view.ToolboxButtonAutoScale.Enabled = _model.SampleCount != 0;
 
             // Measuring points are allowed only for sample intervals below 0.1 s; otherwise the button
             // is disabled and the flag is cleared so it cannot stay on while unavailable.
@@ -153,8 +153,8 @@ namespace MonCtrlLib
                 _model.FilesOnMonitor.Count >= 2;
 
             bool hasSignals = _model.Signals.Count != 0;
-            _view.ToolboxButtonExport.Enabled = hasSignals;
-            _view.toolboxLabelExport.Enabled = hasSignals;
+            _view.ToolboxButtonCloseLegend.Enabled = hasSignals;
+            _view.ToolboxButtonOpenLegend.Enabled = hasSignals;
 
             // Changing the drive needs the Pro edition, online data outside paused/running, more than one
             // drive from the server and at least one signal.

@@ -19,7 +19,7 @@ namespace MonCtrlLib
             }
 
             ListView listView = _view.ListViewLegend;
-            if (listView.Items.Count == 0 || _model.IsUpdatingList)
+            if (listView.Items.Count == 0 || _model.IsSplitterHovered)
             {
                 return;
             }
@@ -48,7 +48,7 @@ namespace MonCtrlLib
             _model.LastItemBounds = rect;
             _model.LastSignalCount = signalCount;
 
-            for (int row = 0; row < _model.MaxRows; row++)
+            for (int row = 0; row < _model.MaxNumberOfSignals; row++)
             {
                 _model.ValueLabels[row].BackColor = MonCtrlStyle.LegendBackGroundColor;
                 _model.ValueLabels[row].ForeColor = MonCtrlStyle.LegendTextColor;
@@ -194,13 +194,13 @@ namespace MonCtrlLib
                 _view.TextBoxAlarmLow.Hide();
             }
 
-            // Character 27 is Escape: the box is hidden, the edit is dropped and focus goes back
-            // to the parent control.
+            // Character 27 is Escape: the box is hidden, the edit is dropped and the chart is
+            // redrawn.
             if (e.KeyChar == (char)27)
             {
                 _view.TextBoxAlarmLow.Visible = false;
                 UpdateLegendValues();
-                _view.ParentControl.Focus();
+                _view.ChartCtrl.Invalidate();
             }
         }
     }
