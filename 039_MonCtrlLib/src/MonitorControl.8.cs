@@ -1103,6 +1103,11 @@ namespace MonCtrlLib
         ComboBox ComboBoxSearch { get; }
 
         /// <summary>
+        /// Tells the host that the monitors now read through another (serial) connection.
+        /// </summary>
+        void RestartSerialPort();
+
+        /// <summary>
         ///  Textbox for entering a value to be searched
         /// </summary>
         TextBox TextBoxLevel { get; }

@@ -251,6 +251,15 @@ namespace MonCtrlLib
         }
 
         /// <summary>
+        /// The one notice this view gives its host is MonitorUpdated: raised with the current mode
+        /// when the monitors are bound to another (serial) connection.
+        /// </summary>
+        public void RestartSerialPort()
+        {
+            MonitorUpdated?.Invoke(this, new MonitorUpdatedEventArgs { Mode = MonitorMode });
+        }
+
+        /// <summary>
         /// This is the only member that keeps its own state instead of forwarding to the presenter,
         /// so assigning it does not reach the presenter.
         /// </summary>

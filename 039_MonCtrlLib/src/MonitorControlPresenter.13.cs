@@ -69,7 +69,7 @@ namespace MonCtrlLib
                 RenewComboBoxSignals();
                 populateLineStyleCombobox();
                 populateLineWidthCombobox();
-                UT5hjoa9qk();
+                InitializeMenus();
                 PopulateColorCombobox();
                 InitChList();
                 ReinitializeSignalData();
@@ -328,7 +328,7 @@ namespace MonCtrlLib
 
             _view.HorzScale.Invalidate();
             AdjustLabels(false);
-            NpVhlCCQEF();
+            UpdateFileInfo();
 
             // This flag is cleared at the end of the block, so relabeling and rebuilding the
             // legend run only once per request.
@@ -340,7 +340,7 @@ namespace MonCtrlLib
                 _view.LabelScaleX.Text = GetLangString(MDrmLDNy8GE604ofLp1(19052));
                 _view.LabelSearch.Text = GetLangString(MDrmLDNy8GE604ofLp1(19076));
                 _view.CheckBoxDisablePolling.Text = GetLangString(MDrmLDNy8GE604ofLp1(19100));
-                UT5hjoa9qk();
+                InitializeMenus();
                 _model.LanguageChanged = false;
             }
 

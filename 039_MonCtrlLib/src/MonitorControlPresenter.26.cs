@@ -67,7 +67,7 @@ namespace MonCtrlLib
                     _model.MonitorMode == MonitorMode.OnLineData && ComposerVersion != ComposerVersion.Demo;
             }
 
-            _view.ToolboxButtonExport.Enabled = GetLoadedFileCount() != 0;
+            _view.ToolboxButtonExport.Enabled = _model.FilesOnMonitor.Count != 0;
 
             if (IsDemoOrOffline || _model.IsLocked)
             {
@@ -137,7 +137,6 @@ namespace MonCtrlLib
             // The search level box's text; searching needs it, a visible scroll bar and a selected
             // active signal.
             string cursorText = _view.TextBoxLevel.Text;
-            UpdateCursorText(cursorText);
 
             bool canGoToCursor = cursorText.Length != 0 && _view.HScrollBar.Visible &&
                                  _view.ComboActiveSignal.SelectedIndex != -1;

@@ -115,6 +115,20 @@ namespace MonCtrlLib
             RenewDrawingWidth();
         }
 
+        /// <summary>
+        /// Fills the search box with its three edges in the order SearchData reads the index (035's
+        /// same step). Their texts are hidden strings whose ids this version does not show: none given.
+        /// </summary>
+        void InitializeMenus()
+        {
+            if (_view == null) return;
+            _view.ComboBoxSearch.Sorted = false;
+            _view.ComboBoxSearch.Items.Clear();
+            for (int i = 0; i < 3; i++)
+                _view.ComboBoxSearch.Items.Add(string.Empty);
+            _view.ComboBoxSearch.SelectedIndex = 0;
+        }
+
         void PopulateColorCombobox()
         {
             PropertyInfo[] arrayPI;

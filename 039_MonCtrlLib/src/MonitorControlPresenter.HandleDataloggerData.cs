@@ -146,13 +146,13 @@ namespace MonCtrlLib
                 // Samples times SampleTime, minus the trigger offset, divided by 1e6. For example,
                 // 1000 samples at 500 with an offset of 100 gives (500000 - 50000) / 1e6 = 0.45.
                 double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataLoggerData.sampleInterval_us;
-                double triggerOffset = _model.DataLoggerData.conf.SamplingOffset * _model.DataLoggerData.sampleInterval_us;
+                double triggerOffset = GetPreTriggerSampleCount() * _model.DataLoggerData.sampleInterval_us;
 
                 _model.MeasurementTime = (measurementEnd - triggerOffset) / 1000000.0;
             }
             else
             {
-                _model.MeasurementTime = measurementTime - _model.DataLoggerData.conf.SamplingOffset * _model.DataLoggerData.sampleInterval_us / 1000000.0;
+                _model.MeasurementTime = measurementTime - GetPreTriggerSampleCount() * _model.DataLoggerData.sampleInterval_us / 1000000.0;
             }
 
             // This uses the raw measurement time, not the offset-corrected one. For example, 0.45
@@ -194,6 +194,18 @@ namespace MonCtrlLib
             _model.HasNewDataloggerData = false;
 
             return true;
+        }
+
+        /// <summary>
+        /// The samples before the trigger: the longest sample set less the post-trigger count, so the
+        /// trigger stands at time 0 (as 038's data-logger view counts them).
+        /// </summary>
+        private long GetPreTriggerSampleCount()
+        {
+            long longest = 0;
+            foreach (var set in _model.DataLoggerData.samplesets.SampleSet)
+                longest = Math.Max(longest, set.Samples?.Length ?? 0);
+            return longest - _model.DataLoggerData.conf.PostTriggerCount;
         }
         #endregion Methods
     }

@@ -35,3 +35,16 @@ namespace MonCtrlLib
         public const string DeclNeuEingabe = "MonitorSettings";
     }
 }
+
+namespace mon_ctrl50
+{
+    /// <summary>
+    /// The extension (six characters with its dot) by which the open step tells a monitor settings
+    /// file from a data file. Another build names it only as a hidden string: no text here, so no
+    /// opened file is taken for a settings file.
+    /// </summary>
+    internal static class Constants
+    {
+        internal static readonly string MonitorSettingsFileExtension = string.Empty;
+    }
+}
