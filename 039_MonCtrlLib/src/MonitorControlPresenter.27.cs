@@ -63,7 +63,7 @@ namespace MonCtrlLib
             this._view.HorzScale.Refresh();
             this._view.VertScaleLeft.Refresh();
             this.OpenLegend(true);
-            this.webWdaBgBk();
+            this.RefreshDisplayLayout();
             this._view.ListViewLegend.Refresh();
             this._view.PanelToolbox.Refresh();
         }
@@ -302,7 +302,7 @@ namespace MonCtrlLib
                 return;
             }
             this._view.PanelMonitorControls.Visible = true;
-            this.webWdaBgBk();
+            this.RefreshDisplayLayout();
         }
         /// <summary>
         /// Hides the control panels
@@ -328,7 +328,7 @@ namespace MonCtrlLib
 
             // Hide the control panel
             this._view.PanelMonitorControls.Visible = false;
-            this.webWdaBgBk();
+            this.RefreshDisplayLayout();
         }
 
         /// <summary>

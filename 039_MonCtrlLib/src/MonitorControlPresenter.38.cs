@@ -151,7 +151,7 @@ namespace MonCtrlLib
             RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            webWdaBgBk();
+            RefreshDisplayLayout();
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace MonCtrlLib
                 RenewComboBoxSignals();
                 InitLegend(false);
                 OpenLegend(true);
-                webWdaBgBk();
+                RefreshDisplayLayout();
             }
 
             return 0;
