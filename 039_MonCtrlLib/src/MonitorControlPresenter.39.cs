@@ -23,35 +23,21 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         _model.Signals.Clear();
         _model.ArithmeticSignals.Clear();
-        _model.DisplayRange = c.DisplayRange;
-        _model.TriggerSettings.CopyFrom(c.TriggerSettings);
+        _model.MonCtrlStyle.Restore(c.MonCtrlStyle);
+        _model.MonitorSettings.PathOfTemporaryFiles = c.MonitorSettings.PathOfTemporaryFiles;
         _model.MonitorSettings.SampleInterval = c.MonitorSettings.SampleInterval;
+        _model.StartTime = c.StartTime;
 
-        // taking over the layout of the areas
-        for (int i = 0; i < _model.NumberCurves; i++)
+        // taking over the signals' show boxes; entries past the control's slots are skipped
+        for (int i = 0; i < c.MaxNumberOfSignals && i < _model.MaxNumberOfSignals; i++)
         {
-            // Assumes c holds at least NumberCurves signal and curve areas, or the indexing
-            // throws.
-            _model.SignalAreas[i].Left = c.SignalAreas[i].Left;
-            _model.SignalAreas[i].Top = c.SignalAreas[i].Top;
-            _model.SignalAreas[i].Height = c.SignalAreas[i].Height;
-            _model.SignalAreas[i].Width = c.SignalAreas[i].Width;
-            _model.SignalAreas[i].Visible = c.SignalAreas[i].Visible;
-            _model.SignalAreas[i].BackColor = c.SignalAreas[i].BackColor;
-
-            _model.CurveAreas[i].Left = c.CurveAreas[i].Left;
-            _model.CurveAreas[i].Top = c.CurveAreas[i].Top;
-            _model.CurveAreas[i].Height = c.CurveAreas[i].Height;
-            _model.CurveAreas[i].Width = c.CurveAreas[i].Width;
-            _model.CurveAreas[i].Visible = c.CurveAreas[i].Visible;
-            _model.CurveAreas[i].BackColor = c.CurveAreas[i].BackColor;
-            _model.CurveAreas[i].ForeColor = c.CurveAreas[i].ForeColor;
+            _model.CheckBoxShowSignal[i].Checked = c.CheckBoxShowSignal[i].Checked;
         }
 
         _model.ArithmeticSignals = c.ArithmeticSignals;
 
-        // With no signal slots, only the areas, ranges and arithmetic signals are applied and the
-        // result is 0 without asking the user anything.
+        // With no signal slots, only the style, settings, show boxes and arithmetic signals are
+        // applied and the result is 0 without asking the user anything.
         if (_model.Signals.Count == 0)
         {
             return 0;
