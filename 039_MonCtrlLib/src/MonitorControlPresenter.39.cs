@@ -36,9 +36,9 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         _model.ArithmeticSignals = c.ArithmeticSignals;
 
-        // With no signal slots, only the style, settings, show boxes and arithmetic signals are
-        // applied and the result is 0 without asking the user anything.
-        if (_model.Signals.Count == 0)
+        // With no signals in the configuration, only the style, settings, show boxes and arithmetic
+        // signals are applied and the result is 0 without asking the user anything.
+        if (c.Signals.Count == 0)
         {
             return 0;
         }
