@@ -256,7 +256,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         // The splitter cannot be used while there are no signals.
         split.Enabled = _model.Signals.Count != 0;
 
-        if (_model.Monochrome)
+        if (_model.IsSplitterHovered)
         {
             frame = new Pen(Color.DarkGray);
             p = new Pen(Color.LightGray);
@@ -264,7 +264,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         else
         {
             frame = new Pen(Color.DarkGray);
-            p = new Pen(MonCtrlLib.UserSettings.ScreenSplitLineColor);
+            p = new Pen(Color.White);
         }
 
         // drawing lines
