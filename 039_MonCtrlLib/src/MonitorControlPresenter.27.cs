@@ -49,7 +49,7 @@ namespace MonCtrlLib
                 this._view.ToolboxButtonAutoScale.Image = Resources.AutoScaleOn;
                 this.DialogZoom.ZoomFactorY = 1d;
                 this._model.ToolTip.SetToolTip(this._view.ToolboxButtonAutoScale, GetLangString("AutoscaleFailed"));
-                this.PiHhg5Av6i();
+                this.AutoScaleSignals();
                 this._view.ChartCtrl.Refresh();
             }
             else
@@ -66,6 +66,41 @@ namespace MonCtrlLib
             this.RefreshDisplayLayout();
             this._view.ListViewLegend.Refresh();
             this._view.PanelToolbox.Refresh();
+        }
+
+        /// <summary>
+        /// Takes each signal's range (ActualMin/ActualMax, by the combined index) from the values the
+        /// display buffer holds, empty slots skipped; a signal without values keeps its range
+        /// </summary>
+        private void AutoScaleSignals()
+        {
+            double[,] buffer = this._model.DisplayBuffer;
+            if (buffer == null)
+            {
+                return;
+            }
+
+            int count = Math.Min(this._model.DisplayBufferLen, buffer.GetLength(1));
+            for (int i = 0; i < buffer.GetLength(0) && i < this._model.Signals.Count + this._model.ArithmeticSignals.Count; i++)
+            {
+                double min = double.MaxValue;
+                double max = double.MinValue;
+                for (int j = 0; j < count; j++)
+                {
+                    double value = buffer[i, j];
+                    if (value != MonitorControlModel.NO_DATA && value != MonitorControlModel.DATA_MISSING)
+                    {
+                        min = Math.Min(min, value);
+                        max = Math.Max(max, value);
+                    }
+                }
+
+                if (min <= max)
+                {
+                    this._model.ActualMin[i] = min;
+                    this._model.ActualMax[i] = max;
+                }
+            }
         }
 
         /// <summary>
