@@ -32,10 +32,10 @@ namespace MonCtrlLib
             set
             {
                 _model.MonitorSettings = value;
-                // Position, graph and signals are refreshed after every assignment, even when the
-                // same settings are set again.
-                setPosition();
-                RefreshView();
+                // The signals' buffers are rebuilt after every assignment, even when the same
+                // settings are set again.
+                ReinitializeSignalData();
+                ClearBuffers();
                 updateSignals();
             }
         }
