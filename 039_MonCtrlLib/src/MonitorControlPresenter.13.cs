@@ -161,7 +161,7 @@ namespace MonCtrlLib
                 if (_model.SizeChanging <= 0)
                 {
                     _view.Visible = true;
-                    RefreshDisplayLayout();
+                    LayoutControls();
                 }
             }
 

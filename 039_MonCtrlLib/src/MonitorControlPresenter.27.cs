@@ -63,7 +63,7 @@ namespace MonCtrlLib
             this._view.HorzScale.Refresh();
             this._view.VertScaleLeft.Refresh();
             this.OpenLegend(true);
-            this.RefreshDisplayLayout();
+            this.LayoutControls();
             this._view.ListViewLegend.Refresh();
             this._view.PanelToolbox.Refresh();
         }
@@ -337,7 +337,7 @@ namespace MonCtrlLib
                 return;
             }
             this._view.PanelMonitorControls.Visible = true;
-            this.RefreshDisplayLayout();
+            this.LayoutControls();
         }
         /// <summary>
         /// Hides the control panels
@@ -363,7 +363,7 @@ namespace MonCtrlLib
 
             // Hide the control panel
             this._view.PanelMonitorControls.Visible = false;
-            this.RefreshDisplayLayout();
+            this.LayoutControls();
         }
 
         /// <summary>

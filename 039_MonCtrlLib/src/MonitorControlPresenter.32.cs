@@ -160,7 +160,7 @@ namespace MonCtrlLib
             if (!(_model.MonitorState == MonitorState.running))
             {
                 _model.Signals[_model.ContextMenuIndex].UserDisplayFormat = format;
-                RefreshDisplayLayout();
+                LayoutControls();
             }
         }
 

@@ -151,7 +151,7 @@ namespace MonCtrlLib
             RenewComboBoxSignals();
             InitLegend(false);
             OpenLegend(true);
-            RefreshDisplayLayout();
+            LayoutControls();
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace MonCtrlLib
                 RenewComboBoxSignals();
                 InitLegend(false);
                 OpenLegend(true);
-                RefreshDisplayLayout();
+                LayoutControls();
             }
 
             return 0;
