@@ -336,7 +336,7 @@ namespace MonCtrlLib
             {
                 return;
             }
-            this._view.PanelMonitorControls.Visible = true;
+            this._view.PanelToolbox.Visible = true;
             this.LayoutControls();
         }
         /// <summary>
@@ -362,7 +362,7 @@ namespace MonCtrlLib
             }
 
             // Hide the control panel
-            this._view.PanelMonitorControls.Visible = false;
+            this._view.PanelToolbox.Visible = false;
             this.LayoutControls();
         }
 
