@@ -32,11 +32,11 @@ namespace MonCtrlLib
             set
             {
                 _model.MonitorSettings = value;
-                // The signals' buffers are rebuilt after every assignment, even when the same
-                // settings are set again.
+                // The signals' buffers are rebuilt and a new data folder prepared after every
+                // assignment, even when the same settings are set again.
                 ReinitializeSignalData();
                 ClearBuffers();
-                updateSignals();
+                InitializeLogFile();
             }
         }
 
