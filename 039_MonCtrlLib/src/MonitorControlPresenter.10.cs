@@ -32,11 +32,11 @@ namespace MonCtrlLib
             set
             {
                 _model.MonitorSettings = value;
-                // Position, graph and signals are refreshed after every assignment, even when the
-                // same settings are set again.
-                setPosition();
-                RefreshView();
-                updateSignals();
+                // The signals' buffers are rebuilt and a new data folder prepared after every
+                // assignment, even when the same settings are set again.
+                ReinitializeSignalData();
+                ClearBuffers();
+                InitializeLogFile();
             }
         }
 
