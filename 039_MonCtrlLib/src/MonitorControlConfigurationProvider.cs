@@ -36,7 +36,7 @@ namespace MonCtrlLib
         public IMonitorConfiguration GetMonitorConfiguration(IMonitorControlModel model)
         {
             return new MonitorConfiguration(logger, model.StartTime, model.MonCtrlStyle, model.MonitorSettings, model.Signals,
-                model.MaxNumberOfSignals, model.ArithmeticSignals, model.CheckBoxShowSignal, model.CheckBoxScaleValue);
+                model.MaxNumberOfSignals, model.ArithmeticSignals, model.CheckBoxShowSignal, model.CheckBoxes);
         }
 
         public bool SaveConfiguration(string fileName, IMonitorControlModel model, bool saveWhenNoSignals)

@@ -272,7 +272,7 @@ namespace MonCtrlLib
                 return;
             }
 
-            this.RefreshDisplayLayout();
+            this.LayoutControls();
             this._view.VertScaleRight.Refresh();
         }
 

@@ -164,12 +164,12 @@ namespace MonCtrlLib
                 {
                     scale.Width = scaleWidth;
                     // The width has changed, so the layout is refreshed for the new size.
-                    RefreshDisplayLayout();
+                    LayoutControls();
                 }
                 else if (scale.Width - scaleWidth > 10)
                 {
                     scale.Width = scaleWidth;
-                    RefreshDisplayLayout();
+                    LayoutControls();
                 }
             }
             finally

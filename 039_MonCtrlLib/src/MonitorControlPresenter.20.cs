@@ -170,7 +170,7 @@ namespace MonCtrlLib
             if (_view.VertScaleRight.Width < requiredWidth || _view.VertScaleRight.Width - requiredWidth > 10)
             {
                 _view.VertScaleRight.Width = requiredWidth;
-                RefreshDisplayLayout();
+                LayoutControls();
             }
         }
 

@@ -28,7 +28,7 @@ namespace MonCtrlLib
             if (_view.CursorCtrl.Height != height)
             {
                 _view.CursorCtrl.Height = height;
-                RefreshDisplayLayout();
+                LayoutControls();
             }
             _view.CursorCtrl.BackColor = MonCtrlStyle.CursorControlBackgroundColor;
 

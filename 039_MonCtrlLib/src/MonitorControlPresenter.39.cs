@@ -32,6 +32,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
         for (int i = 0; i < c.MaxNumberOfSignals && i < _model.MaxNumberOfSignals; i++)
         {
             _model.CheckBoxShowSignal[i].Checked = c.CheckBoxShowSignal[i].Checked;
+            _model.CheckBoxes[i].Checked = c.CheckBoxScaleValue[i].Checked;
         }
 
         _model.ArithmeticSignals = c.ArithmeticSignals;

@@ -418,6 +418,14 @@ namespace Core
       this.Container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
       #endregion
 
+      #region Monitor
+
+      // The monitor view resolves its MonitorControl, which takes its presenter, model and configuration provider.
+      this.Container.RegisterType<MonCtrlLib.IMonitorControlPresenter, MonCtrlLib.MonitorControlPresenter>();
+      this.Container.RegisterType<MonCtrlLib.IMonitorControlModel, MonCtrlLib.MonitorControlModel>();
+      this.Container.RegisterType<MonCtrlLib.IMonitorControlConfigurationProvider, MonCtrlLib.MonitorControlConfigurationProvider>();
+      #endregion
+
       #region MessageWindowViewModel
 
       this.Container.RegisterType<IMessageWindowViewModel, MessageWindowViewModel>();

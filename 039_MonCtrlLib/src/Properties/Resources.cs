@@ -4,7 +4,7 @@ namespace MonCtrlLib.Properties
 {
     /// <summary>
     /// The library's images (not in the tree: each is null, and the buttons show no image) and the
-    /// monitor file's headers.
+    /// monitor file's headers and default configuration files.
     /// </summary>
     internal static class Resources
     {
@@ -24,5 +24,9 @@ namespace MonCtrlLib.Properties
         // (the ones after which it reads the bit names the writer writes), in the reader's order.
         internal static string MAGIC_FILE_HIDDENDATAHANDLING => "MPR_Composer6_V1";
         internal static string MAGIC_FILE_HIDDENDATAHANDLING_COMP => "MPR_Composer6_V2";
+        // The configuration the monitor saves and reads back by itself, one file per edition, in the
+        // configuration files' format (*.mon, as the settings dialog saves them).
+        internal static string ConfigurationFileName => "MonitorConfiguration.mon";
+        internal static string ConfigurationFileNamePro => "MonitorConfigurationPro.mon";
     }
 }
