@@ -151,14 +151,14 @@ namespace MonCtrlLib
                 }
             }
 
-            if (_model.SizeChanging > 0)
+            if (_model.PanelSizeMonitor > 0)
             {
                 // This counter is reduced each tick by the timer interval divided by 50. When it
                 // reaches zero or below, the flag is set and the follow-up action runs once,
                 // because the outer check then fails on later ticks.
-                _model.SizeChanging = _model.SizeChanging - _view.PaintTimer.Interval / 50;
+                _model.PanelSizeMonitor = _model.PanelSizeMonitor - _view.PaintTimer.Interval / 50;
 
-                if (_model.SizeChanging <= 0)
+                if (_model.PanelSizeMonitor <= 0)
                 {
                     _view.Visible = true;
                     LayoutControls();

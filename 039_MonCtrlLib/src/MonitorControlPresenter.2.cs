@@ -28,7 +28,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
             // The current temporary directory is kept unless DeleteCurrentTemporaryDirectory is
             // set. IsMeasurementFileName filters which subdirectories qualify.
             if (_fileSystem.Directory.Exists(tempDir) && IsMeasurementFileName(tempDir) &&
-                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.MonitorSettings.PathOfTemporaryFiles))
+                (_model.DeleteCurrentTemporaryDirectory || tempDir != _model.FileName))
             {
                 _fileSystem.Directory.Delete(tempDir, true);
             }
@@ -199,7 +199,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
         while (transferCount < _model.SaveItemList.Count)
         {
-            string filePath = GenerateTxtFileName(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, transferCount);
+            string filePath = GenerateTxtFileName(_model.FileName, _model.NumberOfFiles, transferCount);
             // FileMode.Create already truncates the file. The delete comes first so that a file
             // left from an earlier run is replaced.
             _fileSystem.File.Delete(filePath);
@@ -242,7 +242,7 @@ public partial class MonitorControlPresenter : IMonitorControlPresenter, IDispos
 
             while (tempFileNo < _model.SaveItemList.Count)
             {
-                tempFilePath = GenerateTxtFileName(_model.MonitorSettings.PathOfTemporaryFiles, _model.NumberOfFiles, tempFileNo);
+                tempFilePath = GenerateTxtFileName(_model.FileName, _model.NumberOfFiles, tempFileNo);
 
                 // Breaking here skips the remaining files, but TemporaryFileNumber still advances
                 // below.
