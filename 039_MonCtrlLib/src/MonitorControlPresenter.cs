@@ -48,7 +48,7 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate passing in IMonitorControl & the index of the signal whose mask is edited
         /// </summary>
-        private Func<IMonitorControl, int, IDialogSignalMask> _createDialogSignalMask = (m, i) => new DialogSignalMask(m, i);
+        private Func<IMonitorControl, int, IDialogSignalMask> _createDialogSignalMask = (m, i) => new MonitorSettingsUI.MonitorSettingsForm(m, i);
 
         /// <summary>
         /// Delegate to return a IDialogSelecetDrive

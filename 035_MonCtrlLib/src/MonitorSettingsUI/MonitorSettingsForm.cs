@@ -5,13 +5,14 @@ using System.Drawing;
 using System.Windows.Forms;
 using MonCtrlLib;
 using k5ssueAkIxqIam2jng;
+using static k5ssueAkIxqIam2jng.FormHooks;
 
 namespace MonitorSettingsUI
 {
-    internal partial class MonitorSettingsForm : Form
+    internal partial class MonitorSettingsForm : Form, IDialogSignalMask
     {
         private int parameterIndex;
-        private MonitorControl monitorControl;
+        private IMonitorControl monitorControl;
         private IContainer components;
         private Button okButton;
         private Button cancelButton;
@@ -51,7 +52,7 @@ namespace MonitorSettingsUI
         private Button selectAllButton;
         private Button clearAllButton;
 
-        internal MonitorSettingsForm(MonitorControl control, int index)
+        internal MonitorSettingsForm(IMonitorControl control, int index)
         {
             InitializeApplication();
             PrepareForm(this);
@@ -60,15 +61,15 @@ namespace MonitorSettingsUI
             InitializeComponent();
             parameterIndex = index;
             monitorControl = control;
-            List<string> list = monitorControl.GetSignals()[index].GetTags();
+            List<string> list = monitorControl.Signals[index].BitNames;
             // The title is the translated caption, then a separator, then the signal's own label.
-            Text = string.Concat(MonitorControl.Translate(LookupText(2950)), LookupText(92), control.GetSignals()[index].BuildLabel());
-            selectAllButton.Text = MonitorControl.Translate(LookupText(2990));
-            clearAllButton.Text = MonitorControl.Translate(LookupText(3022));
-            okButton.Text = MonitorControl.Translate(LookupText(1906));
-            cancelButton.Text = MonitorControl.Translate(LookupText(194));
+            Text = string.Concat(MonitorControl.GetLangString(LookupText(2950)), LookupText(92), control.Signals[index].Name);
+            selectAllButton.Text = MonitorControl.GetLangString(LookupText(2990));
+            clearAllButton.Text = MonitorControl.GetLangString(LookupText(3022));
+            okButton.Text = MonitorControl.GetLangString(LookupText(1906));
+            cancelButton.Text = MonitorControl.GetLangString(LookupText(194));
             FormBorderStyle = FormBorderStyle.FixedDialog;
-            uint mask = control.GetSignals()[index].Mask;
+            uint mask = control.Signals[index].Mask;
             CheckBox[] bitBoxes = GetBitCheckBoxes();
             if (list != null && list.Count > 0)
             {
@@ -88,10 +89,10 @@ namespace MonitorSettingsUI
                 // bit00 and bit02 and leaves the rest clear.
                 bitBoxes[i].Checked = (mask & (1U << i)) != 0U;
             }
-            ParameterDataType dataType = control.GetSignals()[index].ParDataType;
+            ParDataType dataType = control.Signals[index].ParDataType;
             // For 16-bit parameter types, checkboxes 16 to 31 are disabled so the user cannot
             // toggle them. They still show whatever the mask holds in those bits.
-            if (dataType == ParameterDataType.UInt16 || dataType == ParameterDataType.Int16)
+            if (dataType == ParDataType.U16 || dataType == ParDataType.I16)
             {
                 for (int i = 16; i < bitBoxes.Length; i++)
                 {
@@ -140,7 +141,7 @@ namespace MonitorSettingsUI
             }
             // The mask is written back only here, on OK. Cancel closes without touching the stored
             // mask.
-            monitorControl.GetSignals()[parameterIndex].Mask = mask;
+            monitorControl.Signals[parameterIndex].Mask = mask;
             Close();
         }
 
