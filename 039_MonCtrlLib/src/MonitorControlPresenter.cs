@@ -83,7 +83,7 @@ namespace MonCtrlLib
         /// <summary>
         /// Delegate returning a IDialogChartSetting
         /// </summary>
-        private Func<IDialogChartSetting> _createDialogChartSettings = () => new DialogChartSetting();
+        private Func<IDialogChartSetting> _createDialogChartSettings = () => new PropertyInspector.InspectorForm();
 
         /// <summary>
         /// Delegate passing in IMessageWindowService returning IDialogWait

@@ -1,16 +1,17 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using App.Charting;
+using MonCtrlLib;
+using static k5ssueAkIxqIam2jng.FormHooks;
 
 namespace PropertyInspector {
-    internal partial class InspectorForm : System.Windows.Forms.Form {
+    internal partial class InspectorForm : System.Windows.Forms.Form, IDialogChartSetting {
         /// <summary>
         /// Fields are typed as object and every member access goes through the static helpers
         /// below, which cast to the real WinForms or chart type; a wrong cast shows up only when
         /// that helper runs.
         /// </summary>
-        private object monitorControl, components, propertyGrid, closeButton, applyButton;
+        private object monitorControl, components, propertyGrid, closeButton, applyButton, savedStyle;
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal InspectorForm() {
             // Warmup runs before InitializeComponent, so it happens before any control is created
@@ -20,30 +21,31 @@ namespace PropertyInspector {
             InitializeComponent();
         }
         /// <summary>
-        /// Write-only; must be set before ShowItem or any grid edit, since the value-changed and
+        /// Write-only; must be set before SelectPropertyGrid or any grid edit, since the value-changed and
         /// apply handlers cast this field to Control.
         /// </summary>
-        internal MonCtrlLib.MonitorControl MonitorControl { [MethodImpl(MethodImplOptions.NoInlining)] set { monitorControl = value; } }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void ShowItem(ChartAppearance o) {
-            // CaptureAppearance runs before the grid gets the object, so the appearance is
+        public void SetMonitorControl(IMonitorControl value) { monitorControl = value; }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SelectPropertyGrid(IMonCtrlStyle o) {
+            // Clone runs before the grid gets the object, so the appearance is
             // captured before any edit can reach it.
-            PrepareItem(o); SetSelectedObject(propertyGrid, o);
+            savedStyle = PrepareItem(o); SetSelectedObject(propertyGrid, o);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ApplyButtonClick(object sender, System.EventArgs e) {
-            // When the grid holds no ChartAppearance, as after ShowItem was never called, nothing
+            // When the grid holds no style, as after SelectPropertyGrid was never called, nothing
             // is committed or redrawn and the dialog still closes.
-            ChartAppearance u = GetSelectedObject(propertyGrid) as ChartAppearance;
+            IMonCtrlStyle u = GetSelectedObject(propertyGrid) as IMonCtrlStyle;
             if (u != null) {
                 // Commit runs before the invalidations so the repaint of the monitor control and
                 // this form draws the applied settings.
-                CommitItem(u);
+                CommitItem(u, savedStyle);
                 InvalidateControl(monitorControl, true);
                 InvalidateView(this, true);
             }
             // Reassigning the same object makes the grid re-read its values, so it reflects
-            // anything ApplyAppearance changed before the form closes.
+            // anything Restore changed before the form closes.
             SetSelectedObject(propertyGrid, u);
             CloseForm(this);
         }
@@ -123,13 +125,13 @@ namespace PropertyInspector {
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void RunStartup() { Bootstrap.Startup.Warmup(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void PrepareItem(object o) { ((ChartAppearance)o).CaptureAppearance(); }
+        internal static object PrepareItem(object o) { return ((IMonCtrlStyle)o).Clone(); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void SetSelectedObject(object o, object s) { ((System.Windows.Forms.PropertyGrid)o).SelectedObject = s; }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetSelectedObject(object o) { return ((System.Windows.Forms.PropertyGrid)o).SelectedObject; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void CommitItem(object o) { ((ChartAppearance)o).ApplyAppearance(); }
+        internal static void CommitItem(object o, object s) { ((IMonCtrlStyle)o).Restore((IMonCtrlStyle)s); }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void InvalidateControl(object o, bool s) { ((System.Windows.Forms.Control)o).Invalidate(s); }
         [MethodImpl(MethodImplOptions.NoInlining)]
