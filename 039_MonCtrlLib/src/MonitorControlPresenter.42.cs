@@ -202,17 +202,13 @@ namespace MonCtrlLib
 
                 var parameterType = parameter.Parameter.Type;
 
-                // Only scalar types can be plotted, so string, array, struct, domain and block
-                // parameters are rejected with a warning.
+                // Only scalar types can be plotted, so string parameters are rejected with a warning
+                // (this version's parameter types hold no array, struct, domain or block type).
                 if (parameterType == DriveParameterType.StringASCII
                     || parameterType == DriveParameterType.StringUTF8
                     || parameterType == DriveParameterType.ShortStringUTF8
                     || parameterType == DriveParameterType.StringAscii5
-                    || parameterType == DriveParameterType.StringID
-                    || parameterType == DriveParameterType.ARRAY
-                    || parameterType == DriveParameterType.STRUCT
-                    || parameterType == DriveParameterType.DOMAIN
-                    || parameterType == DriveParameterType.BLOCK)
+                    || parameterType == DriveParameterType.StringID)
                 {
                     _logger.Info(GetLangString("OTTDMCHMAT") ?? "");
                     _messageWindowService.ShowDialog(DialogType.Warning,

@@ -154,11 +154,6 @@ namespace Core.Lib.BaseClass
         SignedLong,
         UnsignedLong,
         Password,
-        DateAndTime,
-        // Compound and block types, which hold no single value a monitor can plot (MonCtrlLib AddParameter).
-        ARRAY,
-        STRUCT,
-        DOMAIN,
-        BLOCK
+        DateAndTime
     }
 }
