@@ -104,23 +104,15 @@ namespace MonCtrlLib
         /// <summary>The value of a signal (arithmetic ones after the others) at a height of the chart, as chartCtrl_Paint draws it: its maximum at the top, its minimum at the bottom.</summary>
         private double GetValueAtPosition(int signal, double y)
         {
-            double min, max;
-            if (signal < _model.Signals.Count)
-            {
-                min = _model.Signals[signal].MinValue;
-                max = _model.Signals[signal].MaxValue;
-            }
-            else
-            {
-                min = _model.ArithmeticSignals[signal - _model.Signals.Count].MinValue;
-                max = _model.ArithmeticSignals[signal - _model.Signals.Count].MaxValue;
-            }
+            // The displayed range (ActualMin/ActualMax, by the combined index), which the limit
+            // boxes, the zoom and the auto-scale set.
+            double min = _model.ActualMin[signal], max = _model.ActualMax[signal];
             return max - y * (max - min) / (_view.ChartCtrl.Height - 1);
         }
 
         /// <summary>
         /// Draws the chart: background, grid, and each signal's display buffer (oldest sample at the
-        /// fill index) scaled from its minimum to its maximum; no-data slots break the line.
+        /// fill index) scaled over its displayed range; no-data slots break the line.
         /// </summary>
         public void chartCtrl_Paint(object sender, PaintEventArgs e)
         {
@@ -140,7 +132,7 @@ namespace MonCtrlLib
             for (int s = 0; s < _model.Signals.Count && s < buffer.GetLength(0) && count > 1; s++)
             {
                 ISignal signal = _model.Signals[s];
-                double range = signal.MaxValue - signal.MinValue;
+                double range = _model.ActualMax[s] - _model.ActualMin[s];
                 PointF? last = null;
                 for (int j = 0; j < count && range > 0; j++)
                 {
@@ -150,7 +142,7 @@ namespace MonCtrlLib
                         last = null;
                         continue;
                     }
-                    PointF p = new PointF((float)(j * (w - 1.0) / (count - 1)), (float)((signal.MaxValue - v) * (h - 1) / range));
+                    PointF p = new PointF((float)(j * (w - 1.0) / (count - 1)), (float)((_model.ActualMax[s] - v) * (h - 1) / range));
                     if (last != null)
                         e.Graphics.DrawLine(signal.SignalPen.Pen, last.Value, p);
                     last = p;

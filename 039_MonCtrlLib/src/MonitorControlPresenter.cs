@@ -514,14 +514,11 @@ namespace MonCtrlLib
         {
             lock (_model.DatabufferLock)
             {
-                _model.DisplayBufferFillIndex = 0;
-                _model.DisplayBufferDataCounter = 0;
                 _model.DisplayBufferLen = 30 + 1000000 * MonCtrlStyle.TimeScaleLength / _model.MonitorSettings.SampleInterval;
                 _model.DisplayBuffer = new double[_model.Signals.Count + _model.ArithmeticSignals.Count, _model.DisplayBufferLen];
-                for (int i = 0; i < _model.DisplayBuffer.GetLength(0); i++)
-                    for (int j = 0; j < _model.DisplayBufferLen; j++)
-                        _model.DisplayBuffer[i, j] = MonitorControlModel.NO_DATA;
             }
+            // Filled with the empty value and its indexes reset by the display's clear step.
+            ClearDisplay();
         }
     }
 }
