@@ -6,6 +6,7 @@ using Xunit;
 
 namespace EDSExporter.Tests
 {
+    [Collection("Templates")]
     public class EdsExportTests
     {
         static EDSDriveParameter Param(int group, int index, string name, ParameterNativeDataType type,
@@ -62,10 +63,11 @@ namespace EDSExporter.Tests
         [Fact]
         public void MissingTemplateFailsWithItsPath()
         {
-            var exporter = new ExporterFactory().GetExporter(ExporterType.ControlNet);
+            // Only the generic CANopen text template ships; an HES880 drive reads a template of its own.
+            var exporter = new ExporterFactory().GetExporter(ExporterType.CANOpen);
             var e = Assert.Throws<FileNotFoundException>(() =>
-                exporter.Export(Path.GetTempFileName(), new List<EDSParameterGroup>(), new EdsHeaderData()));
-            Assert.EndsWith("ControlNetHeader.txt", e.Message);
+                exporter.Export(Path.GetTempFileName(), new List<EDSParameterGroup>(), new EdsHeaderData { Drive = "HES880" }));
+            Assert.EndsWith("CANOpenHeader_HES880.txt", e.Message);
         }
 
         [Theory]
