@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Core.Modules.OpcServer.Wrapper;
+using Core.Utils;
+using Unity;
+using Xunit;
+
+namespace Core.Tests
+{
+    /// <summary>
+    /// The demo server over the drive files shipped in Core's Resources/TestData (copied beside
+    /// Core.dll), as OpcServerModule.CreateDemoServer builds it and Initialize registers it.
+    /// </summary>
+    public sealed class DemoServerTests : IDisposable
+    {
+        static readonly string Shipped = Path.Combine(Path.GetDirectoryName(typeof(FakeOpcServerFromFile).Assembly.Location), "Resources", "TestData");
+
+        readonly string dir = Path.Combine(Path.GetTempPath(), "demoserver-" + Guid.NewGuid().ToString("N"));
+        readonly IUnityContainer container = new UnityContainer();
+
+        public DemoServerTests()
+        {
+            var logger = new CustomLoggerLog4Net();
+            Logger.Instance = logger;
+            container.RegisterInstance<ICustomLogger>(logger);
+            // The drive files only: the parameter file goes through RepositoryViewModel.Load, which
+            // names InstanceContainer's WPF-typed localization and so does not run under Mono.
+            Directory.CreateDirectory(dir);
+            foreach (var file in Directory.GetFiles(Shipped, "*.xml"))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+        }
+
+        public void Dispose()
+        {
+            container.Dispose();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void DemoServerListsTheShippedDrivesAndReadsAndWritesTheirValues()
+        {
+            var server = new FakeOpcServerFromFile(container, container.Resolve<ICustomLogger>(), dir);
+            container.RegisterInstance<IServer>(server);
+            try
+            {
+                var drives = server.GetDrives().Cast<FakeOpcDrive>().ToList();
+                Assert.Equal(new[] { "Demo drive 1 (0.1)", "Demo drive 2 (0.2)" }, drives.Select(d => d.Name).OrderBy(n => n));
+                var drive = drives.Single(d => d.DriveNode == 2);
+                Assert.Same(drive, server.GetDrive(0, 2));
+                Assert.Equal("DCT880", drive.Properties.ProductFamily);
+                Assert.Equal("(0.2)", drive.GetDriveAddress());
+
+                Assert.Equal(new object[] { false, "Demo drive 1" }, server.ReadValues(new[] { "{0}{1}Status.Running", "{0}{1}Info.Drive Name" }, false));
+
+                // The control toolbar's start writes through the item, which the server lets through
+                // for a connected drive and echoes back.
+                drive.Start();
+                var start = drive.OpcGroups.GetChild("Control").GetItem("Start");
+                Assert.Equal(ParameterWriteResult.Success, start.LastWriteError);
+                Assert.Equal(true, start.Value);
+                Assert.Same(start, server.GetDataItem("{0}{2}Control.Start"));
+            }
+            finally
+            {
+                server.ShutDown();
+            }
+        }
+    }
+}
