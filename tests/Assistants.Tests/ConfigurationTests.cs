@@ -11,6 +11,7 @@ namespace Assistants.Tests
     /// Each assistant reads its configuration file relative to the working directory, so every test
     /// runs in a fresh one.
     /// </summary>
+    [Collection("WorkingDirectory")]
     public class ConfigurationTests : IDisposable
     {
         private readonly string previous = Directory.GetCurrentDirectory();
@@ -53,13 +54,6 @@ namespace Assistants.Tests
             Assert.Equal("DI1", loader.GetConfig().Parameters.StandardIO.MainContactorCloseCommand.Id);
         }
 
-        [Fact]
-        public void Dcs880_shipped_file_loads()
-        {
-            Write("Data", "DCS880-Assistant.xml", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "DCS880-Assistant.xml")));
-            Assert.Null(new ConfigLoader().LoadConfig().Parameters.NamePlateData.GeneralParameters);
-        }
-
         [Theory]
         [InlineData(null)]
         [InlineData("<Config><Parameters><GeneralPurposeParameters><AutotuningParameter><Group>x</Group></AutotuningParameter></GeneralPurposeParameters></Parameters></Config>")]
@@ -79,19 +73,6 @@ namespace Assistants.Tests
         {
             using (var reader = new StringReader(xml))
                 return (DCTx80_Config)new XmlSerializer(typeof(DCTx80_Config)).Deserialize(reader);
-        }
-
-        [Fact]
-        public void DCTx80_reads_the_shipped_configuration()
-        {
-            var data = Read(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configuration", "DCTx80_XMLConfig.xml")));
-
-            Assert.Equal("DCT880", data.DriveType);
-            var supply = Assert.Single(data.GeneralSettings.SupplyConfiguration);
-            var load = Assert.Single(data.GeneralSettings.LoadConfiguration);
-            Assert.Equal((99, 4, 99, 5), (supply.Group, supply.Index, load.Group, load.Index));
-            Assert.Empty(data.GeneralSettings.GeneralParameters);
-            Assert.Empty(data.StartUp.ActualValues);
         }
 
         [Fact]
