@@ -450,6 +450,7 @@ namespace Core
       #region IConnectionSelectionDialog
 
       this.Container.RegisterType<IConnectionSelectionDialog, ConnectionSelectionDialog>();
+      this.Container.RegisterType<IFirstTimeDialog, FirstTimeDialog>();
       #endregion
 
       #region DisclaimerDialog
