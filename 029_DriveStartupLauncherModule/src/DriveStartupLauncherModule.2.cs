@@ -27,7 +27,7 @@ namespace DriveStartupLauncherModule
     {
         private readonly ILog _logger = LogManager.GetLogger(typeof(DriveStartupLauncherModule));
         private readonly ILicenseProvider _licenseProvider;
-        private LocalizationProvider _languageProvider;
+        private ILocalizationProvider _languageProvider;
         private IDriveStartupLauncher _driveStartupLauncher;
         private DelegateCommand<object> _launchCommand;
         private string _menuItem;
@@ -36,7 +36,7 @@ namespace DriveStartupLauncherModule
         /// The launcher is made over the wizard's module (one per shell) and handed to the shell's
         /// container, where the step designer takes it; the Tools menu gets the launch entry.
         /// </summary>
-        public DriveStartupLauncherModule(IUnityContainer container, IMenuBar menuBar, ILicenseProvider licenseProvider, LocalizationProvider languageProvider)
+        public DriveStartupLauncherModule(IUnityContainer container, IMenuBar menuBar, ILicenseProvider licenseProvider, ILocalizationProvider languageProvider)
             : base(container, "DriveStartupLauncherModule")
         {
             _licenseProvider = licenseProvider;
@@ -47,7 +47,8 @@ namespace DriveStartupLauncherModule
             _driveStartupLauncher = container.Resolve<DriveStartupLauncher>();
             container.RegisterInstance<IDriveStartupLauncher>(_driveStartupLauncher);
 
-            _launchCommand = new DelegateCommand<object>(AddDriveStartupToMenu) { IsActive = true };
+            // Without a control start-up licence the entry stays disabled and inactive.
+            _launchCommand = new DelegateCommand<object>(AddDriveStartupToMenu, o => _licenseProvider.IsControlStartupLicensed) { IsActive = _licenseProvider.IsControlStartupLicensed };
             _menuItem = "/Localization/" + ModuleName + "/LaunchDriveStartup";
             menuBar?.Add(ModuleName, _menuItem, _launchCommand, null, MenubarCategory.Tools, null);
         }
