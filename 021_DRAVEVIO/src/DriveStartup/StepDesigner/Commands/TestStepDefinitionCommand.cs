@@ -79,7 +79,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 
         public bool IsDriveStartupInstalled()
         {
-            return moduleCatalog.Modules.Any(module => string.Equals(module.ModuleName, "DriveStartup"));
+            return moduleCatalog.Modules.Any(module => string.Equals(module.ModuleName, "DriveStartupLauncherModule"));
         }
 
         public void LaunchDriveStartup(string mode, string packagePath, bool deletePackageFile)
