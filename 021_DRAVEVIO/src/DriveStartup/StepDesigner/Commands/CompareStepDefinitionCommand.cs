@@ -1,8 +1,10 @@
 using DRAVEVIO.DriveStartup.Commands;
+using DRAVEVIO.DriveStartup.Parameters.StepsDefinition;
 using DRAVEVIO.DriveStartup.StepDesigner.Api;
 using DRAVEVIO.DriveStartup.StepDesigner.Properties;
 using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore;
 using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.ParameterComparer;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using Microsoft.Practices.Prism.Modularity;
 using System;
@@ -27,9 +29,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
 
       try
       {
-        // The comparer depends on the DriveStartupActualDeviceWizard module; when it is not in the
+        // The comparer's launcher comes with the ParameterComparerLauncherModule; when it is not in the
         // catalog, the user gets an error message instead of an exception.
-        if (m_moduleCatalog.Modules.Any(q => string.Equals(q.ModuleName, "DriveStartupActualDeviceWizard")))
+        if (m_moduleCatalog.Modules.Any(q => string.Equals(q.ModuleName, "ParameterComparerLauncherModule")))
         {
           if (projectManagementService.IsProjectPresent)
           {
@@ -64,18 +66,21 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
     /// </summary>
     private void ExecuteCommand()
     {
-      // Both titles are passed empty to the launcher.
-      string source_title = "";
+      // The designer loads its files with their signature removed, unvalidated (and tests them in the
+      // wizard so): the comparer loads the step definition the same way.
+      string step_definition_validation = ArgumentValues.CommandLineArgusValueFalse;
+      // The comparer's filter keeps the rows of the steps whose id starts with the current step's.
       string step_definition_path = navigationService.CurrentStep.Identyfier;
       string ctvFilePath = projectManagementService.CurrentFile;
-      string target_title = "";
+      // The project file is read by the comparer's step definition parameter source.
+      string target_type = nameof(StepsDefinitionParametersSource);
       // Cast assumes ParameterSource holds a string; any other type throws InvalidCastException,
       // which Execute logs and rethrows.
       string parameter_source = (string)StepDesignerContext.ParameterSource;
       // Throws NullReferenceException when no parameter source type is selected; OnContextChanged
       // disables the command in that state.
       string parameter_source_type = StepDesignerContext.ParameterSourceType.Name;
-      _parameterComparerLauncher.Launch(source_title, step_definition_path, parameter_source, parameter_source_type, ctvFilePath, target_title);
+      _parameterComparerLauncher.Launch(step_definition_validation, step_definition_path, parameter_source, parameter_source_type, ctvFilePath, target_type);
     }
 
     /// <summary>
