@@ -26,7 +26,7 @@ namespace StepDesigner.Tests
                 persister.Persist(file, content);
                 string opened = persister.Load(file);
                 Assert.Equal(content, opened);
-                Assert.Contains("Version=\"1.2\"", opened);
+                Assert.Contains("version=\"1.2\"", opened);
                 Assert.Contains("Status=\"Release\"", opened);
             }
             finally

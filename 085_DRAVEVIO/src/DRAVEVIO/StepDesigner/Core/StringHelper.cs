@@ -12,7 +12,7 @@ namespace DRAVEVIO.StepDesigner.Core
         internal const string StepsDefinition = "StepsDefinition";
         internal const string SchemaInstance = "xsi";
         internal const string SchemaLocation = "schemaLocation";
-        internal const string Version = "Version";
+        internal const string Version = "version";
         internal const string Status = "Status";
     }
 }
