@@ -53,7 +53,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       driveAccessibility = DriveAccessibility.Unlocked;
 
-      messageWindowService = messageWindowService;
+      this.messageWindowService = messageWindowService;
 
       var assembly = typeof(MainViewModel).Assembly;
       ViewDialogFactory.AddAdditionalAssembyToCatalog(assembly);
