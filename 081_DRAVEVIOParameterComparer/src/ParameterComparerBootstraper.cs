@@ -76,8 +76,10 @@ namespace DRAVEVIO.ParameterComparer
 
       builder.RegisterType<SchemaUtils>().As<ISchemaUtils>().InstancePerDependency();
 
+      // One shell serves as itself, as the host of the plug-ins and as the shell of the UI service.
       builder.RegisterType<ParameterComparerShell>()
         .As<ParameterComparerShell>()
+        .As<IParameterComparerHost>()
         .As<DRAVEVIO.DriveStartup.Forms.IShell>()
         .SingleInstance();
 
@@ -159,14 +161,6 @@ namespace DRAVEVIO.ParameterComparer
 
       builder.RegisterType<Bootstrap.StartupExecutor>().As<Bootstrap.IAppStarter>().SingleInstance();
 
-      // ParameterComparerShell is registered twice; each RegisterType with SingleInstance creates
-      // its own singleton, so resolving IShell and IParameterComparerHost can yield two separate
-      // shell objects.
-      builder.RegisterType<ParameterComparerShell>()
-        .As<IParameterComparerHost>()
-        .AsSelf()
-        .SingleInstance();
-
       builder.RegisterType<ParameterComparer>()
         .SingleInstance();
 
@@ -197,10 +191,11 @@ namespace DRAVEVIO.ParameterComparer
 
       builder.RegisterType<System.IO.Abstractions.FileSystem>().As<System.IO.Abstractions.IFileSystem>().SingleInstance();
 
-      // Registered only under a name, so it never answers a plain IParametersProvider request;
-      // ParametersProvider pulls it in by that name.
+      // Registered under a name, so it never answers a plain IParametersProvider request
+      // (ParametersProvider pulls it in by that name), and as itself for DriveSoftwareParametersSource.
       builder.RegisterType<DriveSoftwareExportReader>()
         .Named<IParametersProvider>("ParametersProviderKey")
+        .As<DriveSoftwareExportReader>()
         .SingleInstance();
 
       builder.RegisterType<DRAVEVIO.DriveStartup.Services.Parameters.SingleParameterDownloader>().As<IParametersDownloader>()
