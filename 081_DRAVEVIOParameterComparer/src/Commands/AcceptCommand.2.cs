@@ -20,6 +20,8 @@ namespace DRAVEVIO.ParameterComparer.Commands
         public AcceptCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
             : base(ParameterComparerCommands.Accept, workspace, loggerManager)
         {
+            // The results table hands its selection changes on each time it is given results.
+            workspace.Shell.ComparisonResultsTable.SelectionChanged += OnSelectionChanged;
         }
 
         #region Private Constants

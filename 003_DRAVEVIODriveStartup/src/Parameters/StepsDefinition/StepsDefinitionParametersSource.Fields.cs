@@ -28,7 +28,8 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
             // The component types of the parameters are read from the steps definition schema, as
             // the step designer's type extractor reads them; a schema set before stays.
             XmlParameterSchemaReader.Schema = XmlParameterSchemaReader.Schema ?? DRAVEVIO.DriveStartup.ResourcesLib.Properties.Resources.StepsDefinitionSchema;
-            Capabilities = ParameterSourceCapabilities.Update;
+            // Its items take copied values and are accepted (their State), as the comparer's Update and Accept do.
+            Capabilities = ParameterSourceCapabilities.Update | ParameterSourceCapabilities.Accept;
             SupportedDriveLanguagesList = new List<IDriveLanguageSourceItem> { new DriveLanguageSourceItem(new DriveLanguage(DriveLanguageEnum.English, true)) };
         }
 
