@@ -4,8 +4,8 @@ using log4net;
 namespace DRAVEVIO.DriveStartup.Utils.Encryption
 {
     /// <summary>
-    /// Unwraps a signed XML file by replacing the whole document with the content inside its first
-    /// Signature element.
+    /// Unwraps a signed XML file by replacing the whole document with the content inside its signed
+    /// root, as <see cref="SignedXMLLoader"/> writes it.
     /// </summary>
     public class XmlSignature
     {
@@ -14,7 +14,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Encryption
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(filePath);
-            // Overwrites the source file. Without a Signature element, the loaded document is
+            // Overwrites the source file. Without a signed root, the loaded document is
             // saved back unchanged.
             RemoveXmlSignature(doc).Save(filePath);
         }
@@ -24,9 +24,8 @@ namespace DRAVEVIO.DriveStartup.Utils.Encryption
         {
             XmlNode signatureNode;
 
-            // Matches a Signature element in any namespace or prefix, anywhere in the document.
-            // Only the first in document order is used.
-            signatureNode = doc.SelectSingleNode("//*[local-name()='Signature']");
+            // The signed root that SignedXMLLoader.SaveXmlFile wraps the content in.
+            signatureNode = doc.SelectSingleNode("signed");
             if (signatureNode != null)
             {
                 doc = new XmlDocument();
