@@ -16,30 +16,22 @@ namespace ParameterComparer.Tests
 {
     public class ParameterComparerTests
     {
-        // A numeric component as the designer's schema gives it.
-        private const string Schema =
-            "<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema' xmlns='http://tempuri.org/StepsDefinition.xsd' targetNamespace='http://tempuri.org/StepsDefinition.xsd'>" +
-            "<xs:complexType name='BaseTypeA'><xs:attribute name='DataBinding' type='xs:string'/><xs:attribute name='State' type='xs:string'/></xs:complexType>" +
-            "<xs:complexType name='Numeric'><xs:complexContent><xs:extension base='BaseTypeA'>" +
-            "<xs:attribute name='DisplayName' type='xs:string'/><xs:attribute name='DefaultValue' type='xs:double'/>" +
-            "</xs:extension></xs:complexContent></xs:complexType></xs:schema>";
-
         private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
-        // A steps definition loaded as the comparer's container builds its sources (signature stripped).
+        // A steps definition loaded as the comparer's container builds its sources (signature stripped), its
+        // component types read from the steps definition schema.
         private IParameterSource Load(string name, string steps)
         {
             Directory.CreateDirectory(folder);
             var file = Path.Combine(folder, name);
             File.WriteAllText(file, "<StepsDefinition xmlns='http://tempuri.org/StepsDefinition.xsd'><Steps><Component Type='Page' id='page1'>" + steps + "</Component></Steps></StepsDefinition>");
-            XmlParameterSchemaReader.Schema = Schema;
             var source = new StepsDefinitionParametersSource(new RemoveXmlSingatureStrategy(new LoadXmlStrategy(new SchemaUtils())), new SaveAndSignXmlStrategy(() => file + ".key"), new QuietLogger());
             source.Load(file);
             return source;
         }
 
         private static string Step(string id, string binding, string value) =>
-            "<Component Type='Numeric' id='" + id + "' DataBinding='" + binding + "' DisplayName='" + id + "' DefaultValue='" + value + "'/>";
+            "<Component Type='DsNumericTextBox' id='" + id + "' DataBinding='" + binding + "' DisplayName='" + id + "' DefaultValue='" + value + "'/>";
 
         private ComparisonResult[] Compare() => new DRAVEVIO.ParameterComparer.ParameterComparer().Compare(
             Load("source.xml", Step("speed", "P.1.12", "5") + Step("ramp", "P.1.13", "2") + Step("torque", "P.1.14", "9")),
