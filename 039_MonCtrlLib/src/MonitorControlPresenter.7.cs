@@ -58,7 +58,7 @@ namespace MonCtrlLib
                     // int.
                     wrt.Write(_model.Signals[i].SignalPen.Color.ToArgb().ToString());
                     wrt.Write((int)_model.Signals[i].SignalPen.DashStyle);
-                    wrt.Write(_model.Signals[i].SignalPen.Width);
+                    wrt.Write((double)_model.Signals[i].SignalPen.Width);
                     wrt.Write(_model.Signals[i].MinValue);
                     wrt.Write(_model.Signals[i].MaxValue);
                     wrt.Write(_model.Signals[i].Offset);
@@ -104,7 +104,7 @@ namespace MonCtrlLib
                     wrt.Write(_model.ArithmeticSignals[k].ArithmeticOper.ToString());
                     wrt.Write(_model.ArithmeticSignals[k].SignalPen.Color.ToArgb().ToString());
                     wrt.Write((int)_model.ArithmeticSignals[k].SignalPen.DashStyle);
-                    wrt.Write(_model.ArithmeticSignals[k].SignalPen.Width);
+                    wrt.Write((double)_model.ArithmeticSignals[k].SignalPen.Width);
                     wrt.Write(_model.ArithmeticSignals[k].MinValue);
                     wrt.Write(_model.ArithmeticSignals[k].MaxValue);
                     wrt.Write(_model.ArithmeticSignals[k].Offset);

@@ -340,7 +340,7 @@ namespace MonCtrlLib
 			DialogZoom.ZoomFactorX = 1d;
 			DialogZoom.ZoomFactorY = 1d;
 			_model.SampleCount = GetMeasurementIndex();
-			ClearBuffers();
+			InitDisplayBuffer();
 			FetchDataIntoDisplayBuffer(-1);
 
 			if (GetProgressWindow().Aborted || _model.ReadingException != null)
