@@ -145,6 +145,7 @@ namespace FirmwareManager
 
             fsoUpdateDriveSelector = Container.Resolve<IFsoUpdateDriveSelector>();
             base.Initialize();
+            InitializeFirmwareLoader();
             InitializeFsoFirmwareLoader();
             // Fault fixing is tried before the recovery check, so when an Fb14 drive is connected
             // the recovery launch that follows can also open its window.
