@@ -149,7 +149,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // The cast throws InvalidCastException unless the drive was built with a
             // FakeOpcServerFromFile; the parameterless constructor leaves the server unset.
             var server = (FakeOpcServerFromFile)base.server;
-            var localControlDataItemSimIvoke = (IDataItem)OpcGroups.GetChild("SYSTEMDATA").GetItem("LOCALSTATUS");
+            var localControlDataItemSimIvoke = (IDataItem)OpcGroups.GetChild("SYSTEM DATA").GetItem("LOCALSTATUS");
             server.SimulateOnlineDataChange(localControlDataItemSimIvoke.OpcAddress, value);
         }
 
