@@ -250,9 +250,8 @@ namespace Core.Modules.ParameterBrowser.Import
                 return int.Parse(value.Substring(2), NumberStyles.HexNumber);
             }
 
-            // Dots become commas before parsing with the current culture, e.g. "1.5" is handed
-            // over as "1,5".
-            if (!double.TryParse(value.Replace(".", ","), out returnvalue))
+            // The file writes a dot as the decimal separator, whatever the system's culture.
+            if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out returnvalue))
             {
                 throw new ParameterFileException("Value could not be parsed as number " + value,
                     ParameterFileException.ErrorCode.InvalidParameterValue);
