@@ -208,7 +208,7 @@ namespace Core.Modules.ParameterBrowser.Import
 
                 line = line.Trim();
 
-                if (line.ToLowerInvariant().StartsWith(dspHeader) && line.ToLowerInvariant().EndsWith(expectedParameterSource)) {
+                if (line.ToLowerInvariant().StartsWith(dspHeader.ToLowerInvariant()) && line.ToLowerInvariant().EndsWith(expectedParameterSource.ToLowerInvariant())) {
                     return true;
                 }
             }
