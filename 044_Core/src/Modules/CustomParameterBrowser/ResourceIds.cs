@@ -8,7 +8,7 @@ namespace Core.Modules.CustomParameterBrowser
         public const string CloseCustomWindowKey = nameof(CloseCustomWindowKey);
         public const string CloseCustomWindowMenuId = nameof(CloseCustomWindowMenuId);
         public const string FileKey = "CustomParamSetFilter";
-        public const string FileExtensionCustomParam = "*.custom";
+        public const string FileExtensionCustomParam = "*.cps";
     }
 
     /// <summary>Menu groups several modules share.</summary>
