@@ -41,8 +41,8 @@ namespace Core.Modules.DriveNavigation
             {
                 var closeMsg = _Core_Localization_.Localization.GetTranslation("LocalizationStrings:Main:ImportedFile:Item:Close");
                 var closeMsgTooltip = _Core_Localization_.Localization.GetTranslation("LocalizationStrings:Main:ImportedFile:Item:Close:Tooltip");
-                // Only the trend and spectrum modules produce an entry; any other module name adds
-                // nothing.
+                // Only the trend, spectrum and support package modules produce an entry; any other
+                // module name adds nothing.
                 if (moduleName == "TrendSignalsModule")
                 {
                     var fileInfo = new System.IO.FileInfo(filePath);
@@ -87,7 +87,7 @@ namespace Core.Modules.DriveNavigation
                         FileDrives.Add(newDrive);
                     }
                 }
-                else if (moduleName == "SpectrumAnalyzerModule" && !string.IsNullOrWhiteSpace(sourceFile))
+                else if ((moduleName == "SpectrumAnalyzerModule" || moduleName == "SupportPackageModule") && !string.IsNullOrWhiteSpace(sourceFile))
                 {
                     var fileName = "LocalizationStrings:Main:SharedStrings:Imported";
                     // The text after the last backslash becomes the drive name; for
