@@ -29,6 +29,13 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
         private string boardType;
         private XDocument content;
 
+        public DriveComposerExportReader(IParameterFactory parFactory, DRAVEVIO.DriveStartup.Services.Parameters.IBoardTypeInParametersFileRecognizer boardTypeRecognizer)
+        {
+            this.parFactory = parFactory;
+            this.boardTypeRecognizer = boardTypeRecognizer;
+            parameters = new Dictionary<string, DriveConnectivity.Api.Parameters.IParameter>();
+        }
+
         private ISoftwareInfoProvider softwareInfoProvider;
         public ISoftwareInfoProvider SoftwareInfoProvider { get => softwareInfoProvider; set => softwareInfoProvider = value; }
 
