@@ -36,7 +36,7 @@ namespace Core.Modules.Repository {
         public IDriveParameterSource Load(FileInfo file) {
             IDriveParameterSource result = null;
 
-            // Extension match ignores case, so ".DSP" and ".dsp" take the same branch; any
+            // Extension match ignores case, so ".ZIP" and ".zip" take the same branch; any
             // extension not listed throws.
             switch (file.Extension.ToLowerInvariant()) {
                 case ".archive":
@@ -52,9 +52,12 @@ namespace Core.Modules.Repository {
                         result = null;
                     }
                     break;
+                case ".zip":
                 case ".dsp":
-                    // The Drive Studio parameter file (a text file with "#DSP" headers), which the
-                    // browser's open dialogs offer and its restore puts back into the navigation.
+                    // A ".zip" here is read with the drive-studio reader, not the archive reader
+                    // used for ".archive"; so is the Drive Studio parameter file (a text file with
+                    // "#DSP" headers), which the browser's open dialogs offer and its restore puts
+                    // back into the navigation.
                     var dst = (DriveStudioFileData)(new DriveStudioParameterFileReader(Logger.Instance)).ReadParameterData(file.FullName);
                     result = new FileParameterSourceACSM1(dst.ParameterGroupList, dst.DriveProperties);
 

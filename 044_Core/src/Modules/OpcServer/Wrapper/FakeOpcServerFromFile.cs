@@ -61,7 +61,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 drives.Add(drive);
             }
 
-            var parameterFile = Directory.GetFiles(filePath).FirstOrDefault(f => new[] { ".archive", ".dsp", ".drv", ".uff" }.Contains(Path.GetExtension(f).ToLowerInvariant()));
+            var parameterFile = Directory.GetFiles(filePath).FirstOrDefault(f => new[] { ".archive", ".zip", ".drv", ".uff" }.Contains(Path.GetExtension(f).ToLowerInvariant()));
             if (parameterFile != null)
             {
                 rootParameter = new RepositoryViewModel(this).Load(new FileInfo(parameterFile));
