@@ -80,7 +80,7 @@ namespace DRAVEVIO.Configuration
     {
         public const string DriveStartupSectionGroupName = "DriveStartup";
 
-        public const string BoardParametersSectionName = "DriveStartup/BoardConnectivity";
+        public const string BoardParametersSectionName = SectionNames.BoardConnectivity;
     }
 
     /// <summary>
