@@ -18,8 +18,8 @@ namespace Core.Lib.Utils
         {
             this.DriveFileLocation = string.Empty;
             // Swaps the assembly file name for the relative data path. The match is
-            // case-sensitive, so the assembly's file name must read exactly "Core.Lib.DLL".
-            this.DriveFileLocation = Assembly.GetExecutingAssembly().Location.Replace("Core.Lib.DLL", "Data/DriveSupport.dat");
+            // case-sensitive: the built file's name, "Core.Lib.dll".
+            this.DriveFileLocation = Assembly.GetExecutingAssembly().Location.Replace("Core.Lib.dll", "Data/DriveSupport.dat");
             // Loads the data once, at construction. Later queries only read the in-memory result.
             this.ReadDatFileIntoObject();
         }
