@@ -7,7 +7,9 @@ using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Construction.Creators;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Construction.Strategies;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Validation;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Validation.Formal;
+using DRAVEVIO.DS.DriveStartup.Core.Api.Settings;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Validation;
+using DRAVEVIO.DS.DriveStartup.Core.Api.Validation.Configuration;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Validation.Connection;
 using DRAVEVIO.DS.DriveStartup.Core.Configuration;
 using DRAVEVIO.DS.DriveStartup.Core.Packages;
@@ -16,17 +18,23 @@ using DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Creators;
 using DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Strategies;
 using DRAVEVIO.DS.DriveStartup.Core.Packages.Validation;
 using DRAVEVIO.DS.DriveStartup.Core.Packages.Validation.Formal;
+using DRAVEVIO.DS.DriveStartup.Core.Settings;
+using DRAVEVIO.DS.DriveStartup.Core.Settings.Storage;
 using DRAVEVIO.DS.DriveStartup.Core.Validation;
+using DRAVEVIO.DS.DriveStartup.Core.Validation.Configuration;
 using DRAVEVIO.DS.DriveStartup.Core.Validation.Connection;
+using DRAVEVIO.Configuration.Settings.Storage;
+using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.WizardEngine.Api;
 using DRAVEVIO.WizardEngine.Api.Configuration;
 
 namespace DRAVEVIO.DS.DriveStartup.Core
 {
     /// <summary>
-    /// Registers the drive startup core services: packaging and the configuration downloader (the migration and
-    /// validation services it also registered stand nowhere in the tree). Lifetimes and explicit parameter bindings
-    /// decide which instance each consumer receives.
+    /// Registers the drive startup core services: the mode, settings, decryption, connection and configuration
+    /// validation, packaging and the configuration downloader (the migration and other validation services it also
+    /// registered stand nowhere in the tree). Lifetimes and explicit parameter bindings decide which instance each
+    /// consumer receives.
     /// </summary>
     public class DriveStartupCoreAutofacModule : Module
     {
@@ -47,6 +55,24 @@ namespace DRAVEVIO.DS.DriveStartup.Core
         /// </summary>
         protected override void Load(ContainerBuilder builder)
         {
+            // The mode comes from the DriveStartupMode that the mode's bootstrapper registers.
+            builder.RegisterType<DriveStartupModeProvider>().As<IDriveStartupModeProvider>().SingleInstance();
+
+            // One settings file for the container: the provider keeps the settings it read. Its folder is named
+            // by the company, product and major version of the wizard's assembly.
+            builder.RegisterType<AssemblyInfoProvider>().As<IAssemblyInfoProvider>().SingleInstance();
+            builder.RegisterType<DriveStartupAppDataSettingsStorageProvider>().As<IProductAppDataSettingsStorageProvider>()
+                .SingleInstance();
+            builder.RegisterType<MajorVersionedDsAppDataSettingsStorageProvider>()
+                .As<IVersionedProductAppDataSettingsStorageProvider>().SingleInstance();
+            builder.RegisterType<DriveStartupAppDataSettingsProvider>().As<IAppDataSettingsProvider>().SingleInstance();
+            builder.RegisterType<InstalledPackagesManager>().As<IInstalledPackagesManager>().SingleInstance();
+
+            builder.RegisterType<FileDecryptionService>().As<IFileDecryptionService>().SingleInstance();
+            builder.RegisterType<XsdSchemaValidator>().As<IXsdSchemaValidator>().SingleInstance();
+            builder.RegisterType<ConfigurationValidator>().As<IConfigurationValidator>().SingleInstance();
+
+            RegisterConnectionValidation(builder);
             RegisterPackaging(builder);
 
             // RegisterType without As exposes the downloader only as its own concrete type, so
@@ -67,6 +93,40 @@ namespace DRAVEVIO.DS.DriveStartup.Core
                 // itself.
                 args.Instance.SuppressedErrorTypes = SuppressedDownloadErrors;
             }
+        }
+
+        /// <summary>
+        /// Registers the connection validators under their own types and one validator factory per mode, keyed by
+        /// the mode that AbstractConnectionValidatorFactory is asked for. The factories' validators are matched by
+        /// parameter name, so renaming a parameter stops its binding.
+        /// </summary>
+        private void RegisterConnectionValidation(ContainerBuilder builder)
+        {
+            builder.RegisterType<LooseConnectionValidator>().AsSelf().SingleInstance();
+            builder.RegisterType<StrictConnectionValidator>().AsSelf().SingleInstance();
+            builder.RegisterType<MultidriveConnectionValidator>().AsSelf().SingleInstance();
+            builder.RegisterType<NoSoftwarePackageConnectionValidator>().AsSelf().SingleInstance();
+
+            builder.RegisterType<CommissioningConnectionValidatorFactory>()
+                .Keyed<IConnectionValidatorFactory>(DriveStartupMode.Commissioning)
+                .WithParameter((p, ctx) => p.Name == "looseConnectionValidator",
+                               (p, ctx) => ctx.Resolve<LooseConnectionValidator>())
+                .WithParameter((p, ctx) => p.Name == "strictConnectionValidator",
+                               (p, ctx) => ctx.Resolve<StrictConnectionValidator>())
+                .WithParameter((p, ctx) => p.Name == "multidriveConnectionValidator",
+                               (p, ctx) => ctx.Resolve<MultidriveConnectionValidator>())
+                .WithParameter((p, ctx) => p.Name == "noSoftwareConnectionValidator",
+                               (p, ctx) => ctx.Resolve<NoSoftwarePackageConnectionValidator>())
+                .SingleInstance();
+
+            builder.RegisterType<ProductionConnectionValidatorFactory>()
+                .Keyed<IConnectionValidatorFactory>(DriveStartupMode.Production)
+                .WithParameter((p, ctx) => p.Name == "looseConnectionValidator",
+                               (p, ctx) => ctx.Resolve<LooseConnectionValidator>())
+                .SingleInstance();
+
+            builder.RegisterType<AbstractConnectionValidatorFactory>().As<IAbstractConnectionValidatorFactory>()
+                .SingleInstance();
         }
 
         /// <summary>

@@ -25,6 +25,18 @@ namespace DRAVEVIO.DS.DriveStartup.Core
         private SymmetricAlgorithm aes = null;
         #endregion
 
+        /// <summary>
+        /// The key and initial vector of the encrypted files are not set here, so decrypting one fails; a file whose
+        /// extension is not configured as encrypted is read as it is.
+        /// </summary>
+        public FileDecryptionService(IApplicationConfigurationProvider applicationConfiguration, IFileSystem fileSystem, IDSLoggerManager dsLoggerManager)
+        {
+            this.applicationConfiguration = applicationConfiguration;
+            this.fileSystem = fileSystem;
+            this.dsLoggerManager = dsLoggerManager;
+            tempFilesCreated = new List<string>();
+        }
+
         #region Cleanup
 
         /// <summary>
