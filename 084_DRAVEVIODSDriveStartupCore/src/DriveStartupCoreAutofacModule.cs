@@ -2,6 +2,7 @@ using Autofac;
 using Autofac.Core;
 using DRAVEVIO.Model;
 using DRAVEVIO.DS.DriveStartup.Core.Api;
+using DRAVEVIO.DS.DriveStartup.Core.Api.Configuration;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Construction.Creators;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging.Construction.Strategies;
@@ -75,9 +76,11 @@ namespace DRAVEVIO.DS.DriveStartup.Core
             RegisterConnectionValidation(builder);
             RegisterPackaging(builder);
 
-            // RegisterType without As exposes the downloader only as its own concrete type, so
-            // consumers must depend on ConfigurationDownloader itself.
+            // Exposed as itself and as the interface its consumers (the downloader service, the step-applied
+            // handler, the download result handler) take.
             builder.RegisterType<ConfigurationDownloader>()
+                .AsSelf()
+                .As<IConfigurationDownloader>()
                 .OnActivated(OnConfigurationDownloaderActivated);
         }
 
