@@ -215,13 +215,13 @@ namespace DRAVEVIO.DriveStartup
                 .Named<IParametersProvider>("factoryParametersSource")
                 .SingleInstance();
             builder.RegisterType<SingleParameterDownloader>().As<IParametersDownloader>().InstancePerDependency();
-            // The two IParametersProvider constructor arguments are told apart by parameter name,
-            // so renaming "offlineParametersProvider" or "factoryParametersProvider" in
-            // ParametersProvider silently stops these bindings from matching.
+            // The two IParametersProvider constructor arguments are told apart by parameter name
+            // (ParametersProvider's "onlineProvider" and "offlineProvider"): online, the drive
+            // connector (registered by the name "PparProvider"); offline, the drive software export.
             builder.RegisterType<ParametersProvider>()
-                .WithParameter(new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(IParametersProvider) && pi.Name == "offlineParametersProvider",
-                    (pi, ctx) => ctx.ResolveNamed<IParametersProvider>("offlineDeviceParametersSource")))
-                .WithParameter(new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(IParametersProvider) && pi.Name == "factoryParametersProvider",
+                .WithParameter(new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(IParametersProvider) && pi.Name == "onlineProvider",
+                    (pi, ctx) => ctx.ResolveNamed<IParametersProvider>("PparProvider")))
+                .WithParameter(new ResolvedParameter((pi, ctx) => pi.ParameterType == typeof(IParametersProvider) && pi.Name == "offlineProvider",
                     (pi, ctx) => ctx.ResolveNamed<IParametersProvider>("factoryParametersSource")))
                 .As<IParametersProvider>()
                 .SingleInstance()
