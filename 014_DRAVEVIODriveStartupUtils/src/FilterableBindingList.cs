@@ -7,7 +7,7 @@ using Core.Lib.Extensions;
 namespace DRAVEVIO.DriveStartup.Utils {
     public class FilterableBindingList<T>: BindingList<T>
     {
-        private readonly IList<T> _unboundList;
+        private readonly IList<T> _unboundList = new List<T>();
         
         public void ApplyFilter(Predicate<T> predicate)
         {

@@ -18,7 +18,7 @@ namespace DRAVEVIO.DriveStartup.Forms
         public event TreeViewEventHandler AfterNodeRemove;
         public event TreeViewCancelEventHandler BeforeNodeRemove;
 
-        private ArrayList selectedNodes;
+        private ArrayList selectedNodes = new ArrayList();
         private bool enableMultiSelection = false;
         private bool enableKeyDeleting = false;
         private ESelectionMode selectionMode;

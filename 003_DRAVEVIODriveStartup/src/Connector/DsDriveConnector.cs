@@ -28,6 +28,10 @@ namespace DRAVEVIO.DriveStartup.Connector
         public DsDriveConnector(global::Unity.IUnityContainer unity, DriveParametersContainer specialParameters, DriveConnectivity.BoardCreation.BoardFactory boardFactory, IDisplayFormatValueConverter displayFormatConverter, IDriveLanguageService driveLanguageService, IParameterFactory parameterFactory, IDSLoggerManager loggerManager, Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, IDriveStatusTranslator driveStatusTranslator)
             : base(unity, specialParameters, boardFactory, displayFormatConverter, driveLanguageService, parameterFactory, loggerManager, eventAggregator, driveStatusTranslator)
         {
+            ChannelStatusChangedObservable = Observable.FromEventPattern<ChannelStatusChangedEventArgs>(h => ChannelStatusChanged += h, h => ChannelStatusChanged -= h);
+            ConnectionStatusChangedObservable = Observable.FromEventPattern<EventArgs>(h => ConnectionStatusChanged += h, h => ConnectionStatusChanged -= h);
+            ReloadParametersFinishedObservable = Observable.FromEventPattern<EventArgs>(h => ReloadParametersFinished += h, h => ReloadParametersFinished -= h);
+            ReloadSubscriptionRequestObservable = Observable.FromEventPattern<EventArgs>(h => ReloadSubscriptionRequest += h, h => ReloadSubscriptionRequest -= h);
         }
 
         /// <summary>

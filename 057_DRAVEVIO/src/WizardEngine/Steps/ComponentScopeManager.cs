@@ -19,6 +19,16 @@ namespace DRAVEVIO.WizardEngine.Steps
         private readonly Dictionary<String, IComponentScope<T>> scopes;
 
         /// <summary>
+        /// Starts with the global scope only, as Reset leaves it.
+        /// </summary>
+        public ComponentScopeManager(IDSLoggerManager loggerManager)
+        {
+            this.loggerManager = loggerManager;
+            scopes = new Dictionary<String, IComponentScope<T>>();
+            Reset();
+        }
+
+        /// <summary>
         /// Create a new scope to contain these componentes
         /// </summary>
         public IComponentScope<T> CreateComponentScope(string id)
