@@ -21,6 +21,13 @@ namespace Crownwood.DotNetMagic.Docking
     {
         internal WindowContentTabbed(Content content)
         {
+            // A view that is a form (the wizard's dialogs shown as views) is held as a child, not a top-level window.
+            if (content.Control is Form form)
+            {
+                form.TopLevel = false;
+                form.FormBorderStyle = FormBorderStyle.None;
+                form.Visible = true;
+            }
             content.Control.Dock = DockStyle.Fill;
             Controls.Add(content.Control);
         }

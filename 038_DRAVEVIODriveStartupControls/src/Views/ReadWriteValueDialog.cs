@@ -762,7 +762,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
         {
             // The selection is remembered before the list is rebuilt, because Clear drops it. It
             // is restored by board identifier, since the items are new objects. Otherwise the
-            // first channel is selected.
+            // first channel is selected; with no channel (no drive connected) none is.
             var selectedItem = ChannelBox.SelectedItem as ChannelComboBoxItem;
             ChannelBox.Items.Clear();
 
@@ -780,7 +780,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
                 selectedIndex = item != null && ChannelBox.Items.IndexOf(item) >= 0 ? ChannelBox.Items.IndexOf(item) : 0;
             }
 
-            ChannelBox.SelectedIndex = selectedIndex;
+            ChannelBox.SelectedIndex = ChannelBox.Items.Count > 0 ? selectedIndex : -1;
         }
 
         /// <summary>
