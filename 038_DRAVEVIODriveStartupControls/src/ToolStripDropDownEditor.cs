@@ -15,6 +15,16 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         public virtual event EventHandler Apply = delegate { };
 
+        /// <summary>
+        /// The drop-down holds a container with a new editor; the container's Apply button closes it and raises Apply.
+        /// </summary>
+        public ToolStripDropDownEditor()
+        {
+            this.editorContainer = new EditorContainer { Editor = new TEditor() };
+            this.editorContainer.Apply += InternalOnApply;
+            Items.Add(new ToolStripControlHost(this.editorContainer));
+        }
+
         public virtual void InitializeComponentText()
         {
             // Returns quietly after disposal so a late text refresh does not reach a disposed
