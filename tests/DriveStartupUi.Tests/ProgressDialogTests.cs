@@ -4,6 +4,9 @@ using DRAVEVIO.DriveStartup;
 using DRAVEVIO.DriveStartup.Forms;
 using Xunit;
 
+// The progress dialog runs a modal loop: WinForms under Mono takes one UI thread at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DriveStartupUi.Tests
 {
     public class ProgressDialogTests
