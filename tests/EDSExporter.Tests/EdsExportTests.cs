@@ -20,15 +20,9 @@ namespace EDSExporter.Tests
             });
         }
 
-        // Templates are read from the exporter assembly's folder.
-        static void Template(string name, string text) =>
-            File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(IExporter).Assembly.Location), name), text);
-
         [Fact]
         public void CanOpenExportWritesTheHeaderAndOneObjectPerFilledGroup()
         {
-            Template("CANOpenHeader.txt",
-                "[FileInfo]\nDescription=%@description@%\n[ManufacturerObjects]\nSupportedObjects=%@supportedobjectcount@%\n1=0x2000\n%@manufacturerobjects@%\n");
             var speed = new EDSParameterGroup { GroupIndex = 1, Name = "Speed" };
             speed.AddParameter(Param(1, 2, "Ramp", ParameterNativeDataType.Int16, -1, 1, 1, -100.0, 100.0, 125));
             speed.AddParameter(Param(1, 10, "Mode", ParameterNativeDataType.None, 0x8000, 8, 0, 0u, 5u, 3u, true));
@@ -43,7 +37,8 @@ namespace EDSExporter.Tests
             File.Delete(file);
             Assert.Equal("ACS880_Speed_filerev1.0.EDS", Path.GetFileName(file));
             Assert.Contains("Description=EDS file for FCAN-01 and ACS880 Speed", eds);
-            Assert.Contains("SupportedObjects=2\n1=0x2000\n2=0x4001\n", eds);
+            // The shipped header data fixes no manufacturer objects: only the filled group is listed.
+            Assert.Contains("[ManufacturerObjects]\nSupportedObjects=1\n1=0x4001\n", eds);
             Assert.DoesNotContain("[4002]", eds);
             Assert.Contains("[4001]\nSubNumber=0x3\nParameterName=Group 1 Speed", eds);
             Assert.Contains("[4001Sub0]\nParameterName=Number Of Entries\nObjectType=0x007\nDataType=0x005\nLowLimit=0x002\nHighLimit=0xB\nDefaultValue=0xA", eds);
@@ -58,16 +53,6 @@ namespace EDSExporter.Tests
         public void FactoryGivesTheExporterOfTheType(ExporterType type, string option)
         {
             Assert.Equal(option, new ExporterFactory().GetExporter(type)?.GetOptionName());
-        }
-
-        [Fact]
-        public void MissingTemplateFailsWithItsPath()
-        {
-            // Only the generic CANopen text template ships; an HES880 drive reads a template of its own.
-            var exporter = new ExporterFactory().GetExporter(ExporterType.CANOpen);
-            var e = Assert.Throws<FileNotFoundException>(() =>
-                exporter.Export(Path.GetTempFileName(), new List<EDSParameterGroup>(), new EdsHeaderData { Drive = "HES880" }));
-            Assert.EndsWith("CANOpenHeader_HES880.txt", e.Message);
         }
 
         [Theory]

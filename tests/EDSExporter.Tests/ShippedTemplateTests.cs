@@ -15,7 +15,9 @@ namespace EDSExporter.Tests
     public class ShippedTemplateTests
     {
         [Theory]
-        [InlineData(ExporterType.CANOpen)]
+        // The CANopen header comes from the XML header data (preferred over the text template):
+        // only its object list writes the mandatory objects with a hex count.
+        [InlineData(ExporterType.CANOpen, "[MandatoryObjects]\nSupportedObjects=0x2\n1=0x1000\n2=0x1001\n")]
         [InlineData(ExporterType.DeviceNet)]
         [InlineData(ExporterType.EtherCAT)]
         [InlineData(ExporterType.PowerLink)]
@@ -23,7 +25,7 @@ namespace EDSExporter.Tests
         [InlineData(ExporterType.ControlNet)]
         [InlineData(ExporterType.SREA01)]
         [InlineData(ExporterType.SREA50)]
-        public void EachFieldbusTypeExportsAParameterListThroughItsShippedTemplate(ExporterType type)
+        public void EachFieldbusTypeExportsAParameterListThroughItsShippedTemplate(ExporterType type, string fromTemplate = null)
         {
             var group = new EDSParameterGroup { GroupIndex = 23, Name = "Speed reference ramp" };
             group.AddParameter(new EDSDriveParameter(new DriveParameter
@@ -47,6 +49,8 @@ namespace EDSExporter.Tests
                     string text = File.ReadAllText(file);
                     Assert.Contains("Acceleration", text);
                     Assert.DoesNotContain("%@", text);
+                    if (fromTemplate != null)
+                        Assert.Contains(fromTemplate, text.Replace("\r", ""));
                 }
             }
             finally
