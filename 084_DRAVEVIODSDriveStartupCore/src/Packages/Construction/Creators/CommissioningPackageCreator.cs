@@ -14,10 +14,10 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Creators
     /// A service that creates commissioning drive startup packages.
     /// </summary>
     /// <summary>
-    /// What the mode creators share: the package file read as XML, and the container that gives
-    /// them the current mode.
+    /// What the mode creators share: the package file read as XML into the mode's package type (whose steps
+    /// definition is the mode's), and the container that gives them the current mode.
     /// </summary>
-    public abstract class ModePackageCreator : DriveStartupPackageCreator
+    public abstract class ModePackageCreator<TPackage> : DriveStartupPackageCreator where TPackage : DriveStartupPackage
     {
         private readonly IFileSystem fileSystem;
         private readonly ILifetimeScope scope;
@@ -35,12 +35,12 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Creators
         {
             using (var stream = fileSystem.File.OpenRead(packagePath))
             {
-                return (DriveStartupPackage)new XmlSerializer(typeof(DriveStartupPackage)).Deserialize(stream);
+                return (DriveStartupPackage)new XmlSerializer(typeof(TPackage)).Deserialize(stream);
             }
         }
     }
 
-    public class CommissioningPackageCreator : ModePackageCreator
+    public class CommissioningPackageCreator : ModePackageCreator<DRAVEVIO.DriveStartup.Api.Packaging.CommissioningModePackage>
     {
         public CommissioningPackageCreator(IFileSystem fileSystem, IXmlIoManager xmlIoManager, ILifetimeScope scope)
             : base(fileSystem, xmlIoManager, scope)
@@ -65,7 +65,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Construction.Creators
     /// <summary>
     /// A service that creates production drive startup packages.
     /// </summary>
-    public class ProductionPackageCreator : ModePackageCreator
+    public class ProductionPackageCreator : ModePackageCreator<DRAVEVIO.DriveStartup.Core.Api.Packaging.ProductionModePackage>
     {
         public ProductionPackageCreator(IFileSystem fileSystem, IXmlIoManager xmlIoManager, ILifetimeScope scope)
             : base(fileSystem, xmlIoManager, scope)
