@@ -104,7 +104,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Configurators
                 List<IWizardStep> allStepsRecursive = substeps.Descendants(x => x.SubSteps).ToList();
 
                 var configuration = RegisterForSingleConfiguration(allStepsRecursive, configurationIdentifier);
-                configuration.Set("PackageVersion", package.Version);
+                configuration.Set(ConfigurationConstants.PackageVersion, package.Version);
                 configuration.Set("PackageSource", packageInfo[packageIndex].Identyfier);
                 configuration.Identyfier = configurationIdentifier;
 
