@@ -375,12 +375,12 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
                 var pi = this.CurrentProject.PackagesInformations[i];
 
                 // The group id is the package version plus how many earlier packages share that
-                // version, so two packages of version "2.1" get "2.1-0" and "2.1-1"; it must match
-                // the id built in CreateConfigurationItems or saved data will not be found on
-                // load.
+                // version, built as the steps configurator builds the id of the package's scope and
+                // configuration; it must match the id built in CreateConfigurationItems or saved
+                // data will not be found on load.
                 int count = this.CurrentProject.PackagesInformations.Take(i).Count(item => item.PackageVersion == pi.PackageVersion);
 
-                string stepsDefinitionGroupId = pi.PackageVersion + "-" + count.ToString();
+                string stepsDefinitionGroupId = ConfigurationHelper.BuildIdentyfier(pi.PackageVersion, count);
 
                 var pckgInfo = new PackageInfo
                 {
@@ -873,7 +873,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
                     // must stay in step.
                     int count = project.Packages.Take(i).Count(item => item.PackageVersion == pi.PackageVersion);
 
-                    string stepsDefinitionGroupId = pi.PackageVersion + "-" + count.ToString();
+                    string stepsDefinitionGroupId = ConfigurationHelper.BuildIdentyfier(pi.PackageVersion, count);
 
                     // Selection lists load before the board structure because
                     // LoadCommonBoardStructure adds its cabinet lists to the same selection list
