@@ -112,7 +112,8 @@ namespace DRAVEVIO.DriveStartup.Commands
         /// <summary>
         /// The new project from the window's choices: the project file (name plus extension) in the
         /// chosen location, or in a folder of the project's name there, with the chosen package as
-        /// its one, primary package.
+        /// its one, primary package and the version of its steps definition (which opening the saved
+        /// project checks against the package's required version).
         /// </summary>
         private ProjectInfo OnResultOfCustomizationMethod(NewProjectWindowViewModel model)
         {
@@ -126,6 +127,7 @@ namespace DRAVEVIO.DriveStartup.Commands
                     new PackageInformation
                     {
                         PackageVersion = model.SelectedPackage.Version,
+                        StepsDefinitionVersion = model.SelectedPackage.StepsDefinition.Version,
                         Package = model.SelectedPackage,
                         IsPrimary = true
                     }
