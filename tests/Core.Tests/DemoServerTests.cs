@@ -71,5 +71,19 @@ namespace Core.Tests
                 server.ShutDown();
             }
         }
+
+        [Fact]
+        public void LocalControlSwitchesOnAShippedDemoDrive()
+        {
+            var server = new FakeOpcServerFromFile(container, container.Resolve<ICustomLogger>(), dir);
+            server.ShutDown();
+            var drive = (FakeOpcDrive)server.GetDrive(0, 1);
+
+            drive.SetLocalControl(true);
+
+            var item = drive.OpcGroups.GetChild("SYSTEM DATA").GetItem("LOCALSTATUS");
+            Assert.True(item.OnLine);
+            Assert.Equal(new object[] { true }, server.ReadValues(new[] { item.OpcAddress }, false));
+        }
     }
 }

@@ -1,7 +1,4 @@
 using System;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Windows.Input;
 using Core.Lib.Interface;
 using Core.Services;
@@ -9,6 +6,7 @@ using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Unity;
 using Unity.Lifetime;
+using Tests.Shared;
 using Xunit;
 
 namespace DriveStartupApp.Tests
@@ -43,24 +41,6 @@ namespace DriveStartupApp.Tests
             DelegateCommand<object> licensed = ToolsEntry(true);
             Assert.True(((ICommand)licensed).CanExecute(null));
             Assert.True(licensed.IsActive);
-        }
-
-        /// <summary>An interface's stand-in whose calls are answered by member name (else the return type's default).</summary>
-        private sealed class Fake<T> : RealProxy
-        {
-            private readonly Func<string, object[], object> answer;
-
-            private Fake(Func<string, object[], object> answer) : base(typeof(T)) => this.answer = answer;
-
-            public static T Of(Func<string, object[], object> answer) => (T)new Fake<T>(answer).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                Type type = ((MethodInfo)call.MethodBase).ReturnType;
-                object result = answer(call.MethodName, call.Args) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

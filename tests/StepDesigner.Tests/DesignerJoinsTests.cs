@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using System.Collections.Generic;
 using DRAVEVIO.DriveStartup.Parameters.OPC;
 using DRAVEVIO.DriveStartup.StepDesigner.Api;
 using DRAVEVIO.DriveStartup.StepDesigner.Commands;
@@ -17,6 +15,7 @@ using DRAVEVIO.StepDesigner.Core.Api;
 using DRAVEVIO.WizardEngine.Api.ProjectManagement;
 using Core.Lib.UsageAnalytics;
 using Microsoft.Practices.Prism.Modularity;
+using Tests.Shared;
 using Xunit;
 
 namespace StepDesigner.Tests
@@ -90,24 +89,6 @@ namespace StepDesigner.Tests
             finally
             {
                 File.Delete(file);
-            }
-        }
-
-        /// <summary>An interface's stand-in whose calls are answered by member name (else the return type's default).</summary>
-        private sealed class Fake<T> : RealProxy
-        {
-            private readonly Func<string, object[], object> answer;
-
-            private Fake(Func<string, object[], object> answer) : base(typeof(T)) => this.answer = answer;
-
-            public static T Of(Func<string, object[], object> answer) => (T)new Fake<T>(answer).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                Type type = ((MethodInfo)call.MethodBase).ReturnType;
-                object result = answer(call.MethodName, call.Args) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
     }
