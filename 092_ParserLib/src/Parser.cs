@@ -1,34 +1,48 @@
-// Stands in for ParserLib, the library of parsers that read older drive parameter files (one parser per drive
-// type, found through ParserFactory) and the ACS550 negative-index rules. The parsers and their file formats are
-// not in the tree: no file is recognised here, so the converter reports that the file's version was not found.
-using Core.Lib.BaseClass;
 using Core.Modules.ParameterBrowser.Import;
 
 namespace ParserLib
 {
-    public class Parser
+    /// <summary>
+    /// Reads the parameter file of one older drive type: what it found (versions, parameters) stays on the parser
+    /// after <see cref="HasFoundInformation"/> returned true.
+    /// </summary>
+    public abstract class Parser
     {
+        /// <summary>The drive's software version that the file names.</summary>
         public string SoftwareVersion { get; protected set; } = string.Empty;
+
+        /// <summary>The drive's product (family) that the file names, at least as long as the drive type's name,
+        /// which it starts with (the converter matches its first six characters).</summary>
         public string ProductVersion { get; protected set; } = string.Empty;
+
+        /// <summary>The parameter groups read, each parameter with group, index, name, value, type and value names.</summary>
         public DriveStudioFileData DriveData { get; protected set; }
+
+        /// <summary>True when the file was written by this suite rather than by the drive's own tool.</summary>
         public bool IsFromDriveComposer { get; protected set; }
 
-        /// <summary>True when the file is of this parser's drive type and its versions and parameters were read.</summary>
-        public virtual bool HasFoundInformation(string fileName) => false;
+        /// <summary>True when the file is of this parser's drive type and its versions and parameters were read;
+        /// any other file, or one that cannot be read, gives false (never an exception).</summary>
+        public abstract bool HasFoundInformation(string fileName);
     }
 
+    /// <summary>The parsers, one per drive type; the converter tries each in turn.</summary>
     public static class ParserFactory
     {
         /// <summary>The highest drive type index; Get serves 0 up to this one.</summary>
-        public static int SupportedDriveTypesCount => 0;
+        public static int SupportedDriveTypesCount => 1;
 
-        public static Parser Get(int driveType) => new Parser();
-    }
-
-    public static class DwpACS550Parser
-    {
-        public static object ACS550_UpdateSourceParamIndexforNegativeIndex(string driveName, DriveParameter source, object ruleResult) => ruleResult;
-
-        public static object ACS550_ResetNegativeIndexParam(DriveParameter source, object ruleResult) => ruleResult;
+        public static Parser Get(int driveType)
+        {
+            switch (driveType)
+            {
+                case 0:
+                    return new DwpParser(DwpParser.ACS800);
+                case 1:
+                    return new DwpACS550Parser();
+                default:
+                    throw new System.ArgumentOutOfRangeException(nameof(driveType), driveType, "No parser for this drive type.");
+            }
+        }
     }
 }
