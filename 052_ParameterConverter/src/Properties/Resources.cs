@@ -7,6 +7,7 @@ namespace ParameterConverter.Properties
     {
         public const string Dcparams = ".dcparams";
         public const string Dcparamsbak = ".dcparamsbak";
+        public const string Csv = ".csv";
         public const string DPCDb3 = "\\ParameterConverter.db3";
         public const string ACS800FileAccepted = "File accepted";
         public const string ACS880FileAccepted = "File accepted";

@@ -371,9 +371,9 @@ namespace ParameterConverter.View {
                 if (!string.IsNullOrEmpty(GlobalProperties.OutputFileName)
                     && GlobalProperties.InputFileExtension.Equals(".dcparams")
                     && GlobalProperties.OutputFileExtension.Equals(".dcparamsbak")) {
-                    GlobalProperties.OutputFileName.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
+                    GlobalProperties.OutputFileName = GlobalProperties.OutputFileName.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
+                    txtSaveTarget.Text = txtSaveTarget.Text.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
                     GlobalProperties.OutputFileExtension = GlobalProperties.InputFileExtension;
-                    txtSaveTarget.Text.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
                 }
                 StartXmlThread();
             }
@@ -440,9 +440,9 @@ namespace ParameterConverter.View {
                 if (GlobalProperties.InputDCFilePath != GlobalProperties.OutputFileName) {                    
                     if (GlobalProperties.InputFileExtension.Equals(".dcparams")
                     && GlobalProperties.OutputFileExtension.Equals(".dcparamsbak")) {
-                        GlobalProperties.OutputFileName.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
+                        GlobalProperties.OutputFileName = GlobalProperties.OutputFileName.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
+                        txtSaveTarget.Text = txtSaveTarget.Text.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
                         GlobalProperties.OutputFileExtension = GlobalProperties.InputFileExtension;
-                        txtSaveTarget.Text.Replace(GlobalProperties.OutputFileExtension, GlobalProperties.InputFileExtension);
                     }
                     GlobalProperties.IsEnableNext = true;
                     txtSaveTarget.BorderBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.LightGray);

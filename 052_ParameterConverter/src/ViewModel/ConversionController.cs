@@ -765,6 +765,13 @@ namespace ParameterConverter.ViewModel
                 worker.ReportProgress(currentState.CurrentProgress, currentState);
                 Thread.Sleep(1);
             }
+            else if (GlobalProperties.OutputFileExtension == Resources.Csv)
+            {
+                writer.WriteParametersToCsvFile(ParameterFileContent1, GlobalProperties.OutputFileName);
+                currentState.CurrentProgress = currentState.CurrentProgress + 10;
+                worker.ReportProgress(currentState.CurrentProgress, currentState);
+                Thread.Sleep(1);
+            }
 
             currentState.CurrentProgress = 100;
             worker.ReportProgress(currentState.CurrentProgress, currentState);
