@@ -44,11 +44,11 @@ namespace Core.Properties
         public string DibErrorCode { get => (string)this[nameof(DibErrorCode)]; set => this[nameof(DibErrorCode)] = value; }
 
         [global::System.Configuration.ApplicationScopedSetting]
-        [global::System.Configuration.DefaultSettingValue("")]
+        [global::System.Configuration.DefaultSettingValue("http://localhost:8625")]
         public string DibServerUrlRest { get => (string)this[nameof(DibServerUrlRest)]; set => this[nameof(DibServerUrlRest)] = value; }
 
         [global::System.Configuration.ApplicationScopedSetting]
-        [global::System.Configuration.DefaultSettingValue("")]
+        [global::System.Configuration.DefaultSettingValue("dibSettings")]
         public string DibSettingsName { get => (string)this[nameof(DibSettingsName)]; set => this[nameof(DibSettingsName)] = value; }
 
         [global::System.Configuration.UserScopedSetting]

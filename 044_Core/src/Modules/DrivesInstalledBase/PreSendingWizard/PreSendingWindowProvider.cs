@@ -21,6 +21,16 @@ namespace Core.Modules.DrivesInstalledBase.PreSendingWizard
 
         #endregion
 
+        public PreSendingWindowProvider(Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, IDibSettingsProvider settingsProvider,
+            IAuthenticationViewModel authenticationViewModel, IGdprViewModel gdprViewModel, IRegionSelectorViewModel regionSelectorViewModel)
+        {
+            this.eventAggregator = eventAggregator;
+            this.settingsProvider = settingsProvider;
+            this.authenticationViewModel = authenticationViewModel;
+            this.gdprViewModel = gdprViewModel;
+            this.regionSelectorViewModel = regionSelectorViewModel;
+        }
+
         #region Public Properties
         public IAuthenticationViewModel AuthenticationViewModel
         {

@@ -17,6 +17,12 @@ namespace Core.Modules.DrivesInstalledBase.Providers
         BaseWindowProvider<DibAuthenticationWindow>, IDibAuthenticationProvider
     {
         private IDibSettingsProvider configurationProvider;
+
+        public DibAuthenticationProvider(Microsoft.Practices.Prism.PubSubEvents.IEventAggregator eventAggregator, IDibSettingsProvider configurationProvider)
+        {
+            this.eventAggregator = eventAggregator;
+            this.configurationProvider = configurationProvider;
+        }
         
         public DelegateCommand<object> CloseCommand { get; private set; }
 
