@@ -36,7 +36,7 @@ namespace SafetySetting2
 
         internal static class StringResources
         {
-            public const string DriveWindowTitle = "Safety Settings";
+            public const string DriveWindowTitle = nameof(DriveWindowTitle);
             public const string Print = nameof(Print);
             // Drive, channel, node and view-model type of a window.
             public const string SafetySettingsWindowID = "{0}|{1}|{2}|{3}";

@@ -796,9 +796,10 @@ namespace Core.Lib.Localization
                 return null;
             }
 
-            // Dots become path steps from any depth, e.g. "Shell.GUI.Title" becomes
-            // "//Shell/GUI/Title".
-            return xmlElement.SelectNodes("//" + xpath.Replace(".", "/"));
+            // Dots and colons become path steps from any depth, e.g. "Shell.GUI.Title" or
+            // "Shell:GUI:Title" becomes "//Shell/GUI/Title"; a path written from the root
+            // ("/Shell/GUI/Title") is searched the same way.
+            return xmlElement.SelectNodes("//" + xpath.TrimStart('/').Replace(".", "/").Replace(":", "/"));
         }
 
         /// <summary>
