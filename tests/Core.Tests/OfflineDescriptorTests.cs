@@ -1,8 +1,16 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
+using Core.Backup;
+using Core.Lib;
+using Core.Lib.BaseClass;
+using Core.Lib.Interface;
+using Core.Modules.OfflineModules.OfflineDrive;
 using Core.Modules.OfflineModules.OfflineDriveContainer;
+using Core.Utils;
 using Ionic.Zip;
 using Xunit;
 
@@ -19,6 +27,39 @@ namespace Core.Tests
         [Fact]
         public void ShippedDescriptorReadsAsTheSelectorReadsIt()
         {
+            var item = ShippedDescriptor();
+            // What the dialog's list shows.
+            Assert.Equal("DCS880|DCS8 v1.0|", item.ToString());
+        }
+
+        /// <summary>
+        /// What "Create offline drive" makes of the shipped descriptor (OfflineDriveServer.AddDrive), and what its
+        /// save reads from the package: the drive's parameters and its default backup.
+        /// </summary>
+        [Fact]
+        public void OfflineDriveIsMadeFromTheShippedDescriptor()
+        {
+            Logger.Instance = new CustomLoggerLog4Net();
+            var drive = new OfflineDriveX80(ShippedDescriptor(), "DCS880__DCS8 v1.0__#$%.1");
+
+            // The port name from the version text ("DCS8" + "1" + "0" + "0").
+            Assert.Equal("DCS8100", drive.Properties.ChannelAddress);
+            // The groups that the drive hands to its parameter source (OfflineDriveParameterSourceX80, whose
+            // WPF-typed field does not load under Mono), read from the package's table of contents and parameter table.
+            var groupList = (List<IDriveParameterGroup>)typeof(OfflineDriveX80).GetMethod("GetDriveOfflineParameterDescriptions", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(drive, null);
+            var groups = groupList.ToDictionary(g => g.Index, g => g.ParameterList.Select(p => p.Index).ToArray());
+            Assert.Equal(new[] { 11, 12 }, groups[30]);
+            Assert.Equal(new[] { 2, 3, 11 }, groups[99]);
+            // "100,0" with one decimal is held scaled, as the drive holds it.
+            Assert.Equal(1000.0, groupList.Single(g => g.Index == 99).ParameterList.First().Parameter.Value);
+
+            // SaveOfflineDrive reads the package's backup (the first entry named after the family) as backup items.
+            var backup = (MemoryStream)typeof(OfflineDriveX80).GetMethod("GetBackupContainer", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(drive, null);
+            Assert.NotNull(new BackupDataConverter(null).Decode(backup.ToArray()));
+        }
+
+        static OfflineDriveItemRef ShippedDescriptor()
+        {
             var root = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(typeof(OfflineDriveSelector).Assembly.Location), "OfflineDescriptor"));
             var file = Assert.Single(root.EnumerateDirectories().SelectMany(sub => sub.GetFiles("*.offs")));
 
@@ -29,15 +70,13 @@ namespace Core.Tests
                 m.Seek(0, SeekOrigin.Begin);
                 var desObj = Assert.IsType<OfflineDriveDescriptor>(new XmlSerializer(typeof(OfflineDriveDescriptor)).Deserialize(XmlReader.Create(m)));
 
-                var item = new OfflineDriveItemRef
+                return new OfflineDriveItemRef
                 {
                     Family = desObj.Compatibility.Family,
                     Software = desObj.Compatibility.Software,
                     Variant = desObj.Compatibility.Variant,
                     FileRef = file.FullName
                 };
-                // What the dialog's list shows.
-                Assert.Equal("DCS880|1.0|", item.ToString());
             }
         }
     }

@@ -59,7 +59,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 							ValueListItem valueListItem = new ValueListItem();
 							// Rows without an explicit selection value use their row index as the
 							// value.
-							if (!current.selection_value.HasValue)
+							if (!current.selection_valueSpecified)
 							{
 								valueListItem.Value = System.Convert.ToUInt32(current.index);
 							}

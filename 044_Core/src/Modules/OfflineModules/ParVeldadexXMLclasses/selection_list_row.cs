@@ -21,7 +21,10 @@ namespace Core.Modules.OfflineModules.ParVeldadexXMLclasses
         public int index;
 
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public int? selection_value;
+        public int selection_value;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool selection_valueSpecified;
 
         [System.Xml.Serialization.XmlAttributeAttribute()]
         public bool inverted;
