@@ -85,5 +85,22 @@ namespace Core.Tests
             Assert.True(item.OnLine);
             Assert.Equal(new object[] { true }, server.ReadValues(new[] { item.OpcAddress }, false));
         }
+
+        [Fact]
+        public void FaultLoggerReadsTheShippedEntriesOfADemoDrive()
+        {
+            var server = new FakeOpcServerFromFile(container, container.Resolve<ICustomLogger>(), dir);
+            server.ShutDown();
+            // What the fault logger's view model reads from the drive it is attached to.
+            var drive = (FakeOpcDrive)server.GetDrive(0, 2);
+            var messages = drive.GetFaultLogger().GetMessages();
+
+            Assert.Equal(new[] { "A7EE", "3210" }, messages.Select(m => m.Fault));
+            Assert.All(messages, m => Assert.Equal(drive.Name, m.Drive));
+            var active = Assert.IsType<Core.Modules.FaultLogger.FaultLogMessageACS800>(messages[0]);
+            Assert.Equal("Active", active.Status);
+            Assert.Equal("Warning: ", active.Type);
+            Assert.Equal(new TimeSpan(0, 8, 15, 30, 250), active.DriveTime);
+        }
     }
 }
