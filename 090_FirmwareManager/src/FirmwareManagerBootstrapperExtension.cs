@@ -32,6 +32,7 @@ namespace FirmwareManager
             Container.RegisterType<ISwCompatibilityDBReader, SwCompatibilityDBReader>();
             Container.RegisterType<IDataDirectoryManager, DataDirectoryManager>();
             Container.RegisterType<ISwCompatibilityDbContextFactory, SwCompatibilityDbContextFactory>();
+            Container.RegisterType<IDbContextDataProvider<SwCompatibilityDbContext>, SwCompatibilityDataProvider>();
             Container.RegisterType<ICompatibilityFinder, CompatibilityFinder>();
             Container.RegisterType<Common.Providers.IDeterminateProgressViewModelProvider, Common.Providers.DeterminateProgressViewModelProvider>();
             Container.RegisterType<IFaultFixingSettingsViewModel, FaultFixingSettingsViewModel>();

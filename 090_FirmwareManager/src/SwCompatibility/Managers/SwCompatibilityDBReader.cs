@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using FirmwareManager.SwCompatibility.DbModels;
+using FirmwareManager.SwCompatibility.Interfaces;
+using FirmwareManager.SwCompatibility.Managers.Initializers;
+using Unity;
 using Firmware = FirmwareManager.SwCompatibility.DbModels.Firmware;
 
 namespace FirmwareManager.SwCompatibility.Managers
@@ -19,11 +22,14 @@ namespace FirmwareManager.SwCompatibility.Managers
         /// </summary>
         private const string firmwareTypeCommonLastCharacter = "X";
         private Interfaces.ISwCompatibilityDbContextFactory dbContextFactory;
+        private readonly IDatabaseInitializerFactory<SwCompatibilityDbContext> initializerFactory;
         private bool disposedValue;
 
-        public SwCompatibilityDBReader(Interfaces.ISwCompatibilityDbContextFactory dbContextFactory)
+        public SwCompatibilityDBReader(Interfaces.ISwCompatibilityDbContextFactory dbContextFactory,
+            [Dependency(nameof(DatabaseInitializationStrategy.CreateIfNotExists))] IDatabaseInitializerFactory<SwCompatibilityDbContext> initializerFactory)
         {
             this.dbContextFactory = dbContextFactory;
+            this.initializerFactory = initializerFactory;
         }
 
         public void Dispose()
@@ -44,7 +50,7 @@ namespace FirmwareManager.SwCompatibility.Managers
 
             var versionStr = version.ToString();
 
-            using (var context = dbContextFactory.Create())
+            using (var context = dbContextFactory.Create(initializerFactory))
             {
                 var entity = context.Firmwares
                     .Where(x => string.Equals(x.Type.ToLower(), type.ToLower())
@@ -112,7 +118,7 @@ namespace FirmwareManager.SwCompatibility.Managers
                 return GetCompatibles(driveType, equipmentType, equipmentName, firmwareType, firmwareVersion, includeSubtypes);
             }
 
-            using (var context = dbContextFactory.Create())
+            using (var context = dbContextFactory.Create(initializerFactory))
             {
                 var queryable = (IQueryable<Compatibility>)context.Compatibilities;
                 // Without the includes, the navigation properties of the returned entities would
@@ -147,7 +153,7 @@ namespace FirmwareManager.SwCompatibility.Managers
                 return false;
             }
 
-            using (var context = dbContextFactory.Create())
+            using (var context = dbContextFactory.Create(initializerFactory))
             {
                 string commonType = GetCommonType(type);
                 List<Firmware> commonTypeFirmwares 
@@ -159,7 +165,7 @@ namespace FirmwareManager.SwCompatibility.Managers
 
         protected internal List<Compatibility> GetCompatibles(string driveType, EquipmentGroup equipmentType, string equipmentName, string firmwareType, string firmwareVersion, bool includeSubtypes)
         {
-            using (var context = dbContextFactory.Create())
+            using (var context = dbContextFactory.Create(initializerFactory))
             {
                 var queryable = (IQueryable<Compatibility>)context.Compatibilities;
                 if (includeSubtypes)
