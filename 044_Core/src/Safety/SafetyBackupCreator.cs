@@ -6,10 +6,10 @@ namespace Core.Safety
 {
     public class SafetyBackupCreator : ISafetyBackupCreator
     {
-        private readonly EventAggregator _eventAggregator;
+        private readonly IEventAggregator _eventAggregator;
         private readonly ICustomLogger _logger;
 
-        public SafetyBackupCreator(EventAggregator eventAggregator, ICustomLogger logger)
+        public SafetyBackupCreator(IEventAggregator eventAggregator, ICustomLogger logger)
         {
             _eventAggregator = eventAggregator;
             _logger = logger;
