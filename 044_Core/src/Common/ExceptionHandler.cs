@@ -87,6 +87,7 @@ namespace Core.Common
             // File.Create overwrites, so each sent report replaces the previous attachment file of
             // the same name.
             string path = this._fileSystem.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "DRAVALIX", fileName);
+            this._fileSystem.Directory.CreateDirectory(this._fileSystem.Path.GetDirectoryName(path));
 
             using (Stream stream = this._fileSystem.File.Create(path))
             {
@@ -124,6 +125,7 @@ namespace Core.Common
             // File.CreateText truncates, so this file holds only the most recent exception;
             // earlier ones survive only in the Logger output.
             var path = this._fileSystem.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "DRAVALIX", this.ExceptionLogPath);
+            this._fileSystem.Directory.CreateDirectory(this._fileSystem.Path.GetDirectoryName(path));
 
             streamWriter = this._fileSystem.File.CreateText(path);
 
@@ -162,17 +164,16 @@ namespace Core.Common
             {
                 // send email
                 var email = new EmailDefinition(
+                    "support@company.example",
                     "DRAVALIX CUSTOMER REPORT: TrackIQ Drive Exception",
-                    this.ReportedExceptionLogPath,
                     key,
-                    null, // To
+                    null, // Attachments
                     null, // Cc
                     null); // Bcc
 
-                // The subject line doubles as the attachment file name, so it must stay free of
-                // characters that Path.Combine or File.Create reject; the report reaches the
-                // recipient only as this attachment, so a failure here skips the send.
-                string getExceptionFile = this.CreateExceptionFile(content, "DRAVALIX CUSTOMER REPORT: TrackIQ Drive Exception");
+                // The report reaches the recipient only as this attachment, so a failure here
+                // skips the send.
+                string getExceptionFile = this.CreateExceptionFile(content, this.ReportedExceptionLogPath);
 
                 email.Attachments.Add(getExceptionFile);
 
