@@ -52,6 +52,7 @@ namespace SafetySetting2
             backupEventAggregator.GetEvent<SafetyBackupRequestEvent>().Subscribe(OnSafetyBackupRequest);
             printCommand = new DelegateCommand<object>(OnPrint);
             safetySettingsMenu.Add(ModuleName, Resources.StringResources.Print, printCommand, null, MenubarCategory.File, null);
+            container.AddNewExtension<SafetySettingBootstrapperExtension>();
         }
     }
 }
