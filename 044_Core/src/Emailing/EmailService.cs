@@ -136,8 +136,8 @@ namespace Core.Emailing
             if (this.m_PendingDatasetDefinition == null || this.m_MessageWindowService.Result != System.Windows.MessageBoxResult.Yes)
                 return;
 
-            // The package is written as "MessagePackage" inside the ComposerDocuments folder.
-            this.m_EmailZipSerializer.Serialize(this.m_PendingDatasetDefinition, this.m_FileSystem.Path.Combine(this.m_ApplicationFoldersProvider.ComposerDocuments, "MessagePackage"), null);
+            // The package is written into the offline e-mails folder inside ComposerDocuments, where the start-up sender looks.
+            this.m_EmailZipSerializer.Serialize(this.m_PendingDatasetDefinition, this.m_FileSystem.Path.Combine(this.m_ApplicationFoldersProvider.ComposerDocuments, Core.Lib.Resources.Strings.OfflineEmailsStorage), null);
         }
 
         private void CleanSubjectAndLogValues()
