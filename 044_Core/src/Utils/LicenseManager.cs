@@ -211,9 +211,9 @@ namespace Core.Utils
                 };
             string key = (string)activationDialog.ShowImportDialog();
 
-            // The import dialog returns the literal "Cancel" when the user aborts. That is
+            // The import dialog returns CancelResult when the user aborts. That is
             // different from an empty string, which leads on to the file picker.
-            if (key == @"Cancel")
+            if (key == ActivationDialog.CancelResult)
             {
                 return;
             }
