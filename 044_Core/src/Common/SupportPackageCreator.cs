@@ -609,10 +609,10 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
       return;
     }
 
-    // The progress window closes before the save dialog appears. Saving then continues off the UI
-    // thread.
+    // The progress window closes before the save dialog appears. Saving then continues on the UI
+    // thread, through the dispatcher, as the save dialog requires.
     CloseProgressDialog();
-    Task.Run(() => SavePackage(readFiles));
+    dispatcherProxy.BeginInvoke(new Action(() => SavePackage(readFiles)));
   }
 
   [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -622,7 +622,7 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
       var saveFileDialog = new SaveFileDialog();
       saveFileDialog.CheckFileExists = false;
       saveFileDialog.OverwritePrompt = true;
-      saveFileDialog.Filter = zipFilePath;
+      saveFileDialog.Filter = zipFilePath + " (*.zip)|*.zip";
       saveFileDialog.AddExtension = true;
       SaveFileDialog saveFileDialog1 = saveFileDialog;   
       bool? nullable = saveFileDialog1.ShowDialog();  
