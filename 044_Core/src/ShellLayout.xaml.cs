@@ -421,7 +421,7 @@ namespace Core
                         }
                     }
 
-                    if (fileInfo.Extension.ToLower() == ".xml")
+                    if (fileInfo.Extension.ToLower() == ".cps")
                     {
                         var customParameterBrowser =
                             _container.Resolve(typeof(CustomParameterBrowserModule)) as CustomParameterBrowserModule;
