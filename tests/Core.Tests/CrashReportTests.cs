@@ -13,8 +13,9 @@ namespace Core.Tests
     /// <summary>
     /// The Pro shell's crash handler (made as App.OnStartup makes it, with the error dialog and the mail
     /// sender standing in) on a fresh folder: Mono gives no common documents folder, so the handler's
-    /// DRAVALIX folder falls in the working directory, made new here.
+    /// DRAVALIX folder falls in the working directory, made new here (so it runs when no other test does).
     /// </summary>
+    [Collection(nameof(CrashReportTests))]
     public sealed class CrashReportTests : IDisposable
     {
         private readonly string previousDirectory = Environment.CurrentDirectory;
@@ -53,5 +54,10 @@ namespace Core.Tests
             Assert.Equal("VerticalGlaze_Exceptions_Reported.log", Path.GetFileName(attachment));
             Assert.Contains("drive lost", File.ReadAllText(attachment));
         }
+    }
+
+    [CollectionDefinition(nameof(CrashReportTests), DisableParallelization = true)]
+    public sealed class CrashReportCollection
+    {
     }
 }

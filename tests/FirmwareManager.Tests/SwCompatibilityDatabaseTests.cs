@@ -23,6 +23,8 @@ namespace FirmwareManager.Tests
     /// Under Mono the database is opened through the package's Linux SQLite interop, which this project
     /// copies beside the tests (see its project file).
     /// </summary>
+    // One test changes the working directory, so these run when no other test does.
+    [Collection(nameof(SwCompatibilityDatabaseTests))]
     public class SwCompatibilityDatabaseTests
     {
         private static IConfigurationSettingsProvider ShellSettings()
@@ -85,5 +87,10 @@ namespace FirmwareManager.Tests
                 Directory.Delete(workingDirectory, true);
             }
         }
+    }
+
+    [CollectionDefinition(nameof(SwCompatibilityDatabaseTests), DisableParallelization = true)]
+    public sealed class SwCompatibilityDatabaseCollection
+    {
     }
 }
