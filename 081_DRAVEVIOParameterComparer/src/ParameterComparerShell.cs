@@ -319,6 +319,10 @@ namespace DRAVEVIO.ParameterComparer
             this.reloadValuesFromDriveToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
             this.toolStripSeparator12 = new ToolStripSeparator();
             this.markDifferentParametersToolStripMenuItem = new ToolStripMenuItem();
+            this.acceptToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
+            this.nextDifferenceToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
+            this.previousDifferenceToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
+            this.saveChangesToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
             this.viewsToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
             this.objectsWithChangesToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
             this.objetsWithChangesAndEqualsToolStripMenuItem = new global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem();
@@ -338,6 +342,8 @@ namespace DRAVEVIO.ParameterComparer
             this._functionsAssignedToObjectButton = new global::DRAVEVIO.DriveStartup.Forms.ToolStripButton();
             this._replaceWizardButton = new global::DRAVEVIO.DriveStartup.Forms.ToolStripButton();
             this.toolStripSeparator3 = new ToolStripSeparator();
+            this._previousDifferenceButton = new global::DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            this._nextDifferenceButton = new global::DRAVEVIO.DriveStartup.Forms.ToolStripButton();
             this.ToolBarPanel = new global::DRAVEVIO.DriveStartup.Forms.Panel();
             this._markerBar = new ParameterComparerMarkerBar();
             this._menuContextComparisonTable = new global::DRAVEVIO.DriveStartup.Forms.ContextMenuStrip();
@@ -404,7 +410,11 @@ namespace DRAVEVIO.ParameterComparer
 				this.toolStripSeparator11,
 				this.reloadValuesFromDriveToolStripMenuItem,
 				this.toolStripSeparator12,
-				this.markDifferentParametersToolStripMenuItem});
+				this.markDifferentParametersToolStripMenuItem,
+				this.acceptToolStripMenuItem,
+				this.nextDifferenceToolStripMenuItem,
+				this.previousDifferenceToolStripMenuItem,
+				this.saveChangesToolStripMenuItem});
             this.editToolStripMenuItem.Name = "editToolStripMenuItem";
             this.editToolStripMenuItem.ShortcutKeys = Keys.Z | Keys.Control;
             this.editToolStripMenuItem.Size = new System.Drawing.Size(39, 20);
@@ -453,6 +463,19 @@ namespace DRAVEVIO.ParameterComparer
             this.markDifferentParametersToolStripMenuItem.Name = "markDifferentParametersToolStripMenuItem";
             this.markDifferentParametersToolStripMenuItem.Size = new System.Drawing.Size(144, 22);
             this.markDifferentParametersToolStripMenuItem.Text = "Mark parameter groups different";
+            // 
+            // acceptToolStripMenuItem, nextDifferenceToolStripMenuItem, previousDifferenceToolStripMenuItem, saveChangesToolStripMenuItem
+            // 
+            this.acceptToolStripMenuItem.Enabled = false;
+            this.acceptToolStripMenuItem.Name = "acceptToolStripMenuItem";
+            this.acceptToolStripMenuItem.Text = "Accept";
+            this.nextDifferenceToolStripMenuItem.Name = "nextDifferenceToolStripMenuItem";
+            this.nextDifferenceToolStripMenuItem.Text = "Next difference";
+            this.previousDifferenceToolStripMenuItem.Name = "previousDifferenceToolStripMenuItem";
+            this.previousDifferenceToolStripMenuItem.Text = "Previous difference";
+            this.saveChangesToolStripMenuItem.Enabled = false;
+            this.saveChangesToolStripMenuItem.Name = "saveChangesToolStripMenuItem";
+            this.saveChangesToolStripMenuItem.Text = "Save changes";
             // 
             // viewsToolStripMenuItem
             // 
@@ -517,7 +540,9 @@ namespace DRAVEVIO.ParameterComparer
 				this._reloadValuesButton,
 				this._functionsAssignedToObjectButton,
 				this._replaceWizardButton,
-				this.toolStripSeparator3});
+				this.toolStripSeparator3,
+				this._previousDifferenceButton,
+				this._nextDifferenceButton});
             this.GroupsToolStrip.Location = new System.Drawing.Point(0, 24);
             this.GroupsToolStrip.Name = "GroupsToolStrip";
             this.GroupsToolStrip.Size = new System.Drawing.Size(581, 25);
@@ -619,6 +644,13 @@ namespace DRAVEVIO.ParameterComparer
             this.toolStripSeparator3.Name = "toolStripSeparator3";
             this.toolStripSeparator3.Size = new System.Drawing.Size(6, 25);
             // 
+            // _previousDifferenceButton, _nextDifferenceButton
+            // 
+            this._previousDifferenceButton.Name = "_previousDifferenceButton";
+            this._previousDifferenceButton.Text = "Previous difference";
+            this._nextDifferenceButton.Name = "_nextDifferenceButton";
+            this._nextDifferenceButton.Text = "Next difference";
+            // 
             // ToolBarPanel
             // 
             this.ToolBarPanel.AutoSize = true;
@@ -712,6 +744,12 @@ namespace DRAVEVIO.ParameterComparer
             this._commandExtender.SetCommandId(this.redoToolStripMenuItem, ParameterComparerCommands.Redo);
             this._commandExtender.SetCommandId(this._undoButton, ParameterComparerCommands.Undo);
             this._commandExtender.SetCommandId(this._redoButton, ParameterComparerCommands.Redo);
+            this._commandExtender.SetCommandId(this.acceptToolStripMenuItem, ParameterComparerCommands.Accept);
+            this._commandExtender.SetCommandId(this.nextDifferenceToolStripMenuItem, ParameterComparerCommands.NextDifference);
+            this._commandExtender.SetCommandId(this.previousDifferenceToolStripMenuItem, ParameterComparerCommands.PreviousDifference);
+            this._commandExtender.SetCommandId(this.saveChangesToolStripMenuItem, ParameterComparerCommands.SaveChanges);
+            this._commandExtender.SetCommandId(this._nextDifferenceButton, ParameterComparerCommands.NextDifference);
+            this._commandExtender.SetCommandId(this._previousDifferenceButton, ParameterComparerCommands.PreviousDifference);
             // 
             // ParameterComparerShell
             // 
@@ -973,6 +1011,16 @@ namespace DRAVEVIO.ParameterComparer
         /// The menu item used to mark different parameters. 
         /// </summary>
         private ToolStripMenuItem markDifferentParametersToolStripMenuItem;
+
+        /// <summary>
+        /// The accept, next difference, previous difference and save changes menu items.
+        /// </summary>
+        internal global::DRAVEVIO.DriveStartup.Forms.ToolStripMenuItem acceptToolStripMenuItem, nextDifferenceToolStripMenuItem, previousDifferenceToolStripMenuItem, saveChangesToolStripMenuItem;
+
+        /// <summary>
+        /// The previous and next difference buttons.
+        /// </summary>
+        internal global::DRAVEVIO.DriveStartup.Forms.ToolStripButton _previousDifferenceButton, _nextDifferenceButton;
         #endregion
     }
 }

@@ -13,6 +13,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
         public EditParameterValueCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
             : base(ParameterComparerCommands.EditParameterValue, workspace, loggerManager)
         {
+            workspace.Shell.ComparisonResultsTable.ReferenceGrid.CellDoubleClick += Item_CellDoubleClick;
         }
 
         private EditParameterValueDialog editParameterValueDialog;

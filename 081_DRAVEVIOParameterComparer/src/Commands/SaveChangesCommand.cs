@@ -17,6 +17,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
         public SaveChangesCommand(Workspace workspace, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
             : base(ParameterComparerCommands.SaveChanges, workspace, loggerManager)
         {
+            workspace.Shell.FormClosing += _workspace_Shell_FormClosing;
         }
 
         public override void Execute(object parameter)

@@ -57,7 +57,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
                 }
             });
 
-            var sources = GetOpcSources(Workspace.Shell.Source, Workspace.Shell.Source).ToList();
+            var sources = GetOpcSources(Workspace.Shell.Source, Workspace.Shell.Target).ToList();
 
             // Distinct ensures a channel held by several sources is browsed and listed only once.
             var allChannels = sources.SelectMany(x => x.Channels).Distinct().ToList();
