@@ -1,65 +1,129 @@
-using System.Collections.Generic;
+using System;
 using System.IO;
+using System.IO.Abstractions;
 using System.Linq;
 using System.Xml.Linq;
 using Autofac;
-using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
+using DRAVEVIO.Configuration;
+using DRAVEVIO.DriveStartup.DriveConnectivity;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
-using DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Parameters;
+using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.Implementation;
 using DRAVEVIO.DriveStartup.Parameters.DriveWindow;
 using DRAVEVIO.DriveStartup.Services;
-using DRAVEVIO.DriveStartup.Services.Parameters;
+using DRAVEVIO.DriveStartup.Services.Parameters.DriveWindow;
+using DRAVEVIO.DriveStartup.Utils;
 using Ionic.Zip;
 using Xunit;
 
 namespace WizardDrive.Tests
 {
-    public class DriveComposerExportTests
+    /// <summary>
+    /// The three parameter-file readers as the wizard's modules register them, with the board recognizer they register,
+    /// on the shipped configuration (Repo\DDF: the software package version parameter; config\SoftwareTypes.xml: the
+    /// demo drive's software). Each file holds two parameters, one of them that version, which names the board type.
+    /// </summary>
+    public class DriveComposerExportTests : IDisposable
     {
-        // The board type the software version of the export names (the recognizer's strategies read
-        // it through the board parameters' configuration, which is not in the tree).
-        private class Board : IBoardTypeInParametersFileRecognizer
+        private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly IContainer container;
+
+        public DriveComposerExportTests()
         {
-            public string RecognizeBoardType(XElement driveElement, IEnumerable<XElement> driveParameters) => "ZCU-14";
+            Directory.CreateDirectory(folder);
+            var logger = new QuietLogger();
+            var builder = new ContainerBuilder();
+            builder.RegisterModule(new ConfigurationAutofacModule(logger));
+            builder.RegisterModule<DriveConnectivityAutofacModule>();
+            builder.RegisterModule<DriveStartupServicesAutofacModule>();
+            // What the wizard's bootstrapper registers beside them: its module file, logger, parameter factory and software types.
+            builder.RegisterInstance<IModuleConfigurationFileProvider>(new ModuleConfigurationFileProvider(new FileSystem(), Path.Combine(Bin, "Repo", "DDF")));
+            builder.RegisterInstance<IDSLoggerManager>(logger);
+            builder.RegisterType<ParameterFactory>().As<IParameterFactory>().SingleInstance();
+            builder.RegisterInstance<ISoftwareInfoProvider>(new SoftwareInfoProvider(Path.Combine(Bin, "config", "SoftwareTypes.xml")));
+            container = builder.Build();
         }
 
-        private static XElement Parameter(string group, string index, string type) =>
-            new XElement("Root", new XElement("RID", "P"), new XElement("PID", group), new XElement("GID", index),
-                new XElement("NTP", new XAttribute("NM", type)), new XElement("RW", "true"), new XElement("Min", "0"), new XElement("Max", "100"));
+        public void Dispose()
+        {
+            container.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        // The software package version parameter (P.7.5) as a parameters file lists it: its address and raw value.
+        private static object[] Version() => new object[] { new XElement("Address", "7.5."), new XElement("RawValue", "DCS880 1.0") };
 
         [Fact]
         public void AnExportOfTwoParametersReadsBoth()
         {
-            var file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dcext");
-            var document = new XElement("Document", new XElement("xLPT"),
-                new XElement("DriveProgram", Parameter("46", "1 Speed", "int32"), Parameter("99", "7 Version", "uint16")));
+            var file = Path.Combine(folder, "drive.dcext");
+            var document = new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram",
+                Parameter("46", "1 Speed", "int32", "true"), Parameter("7", "5 Version", "string11", "false", Version())));
             using (var zip = new ZipFile())
             {
                 zip.AddEntry(@"XMLs\XLPT\DocumentStructures.xml", document.ToString());
                 zip.Save(file);
             }
-
-            // DriveStartupServicesAutofacModule registers the reader; the parameter factory is the
-            // one the start-up bootstrapper registers beside it.
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<DriveStartupServicesAutofacModule>();
-            var logger = new QuietLogger();
-            var resolver = new DisplayFormatEnumResolver(logger);
-            builder.RegisterInstance<IParameterFactory>(new ParameterFactory(new DisplayFormatValueConverter(new DisplayUnitFactory(resolver), logger), resolver));
-            builder.RegisterInstance<IBoardTypeInParametersFileRecognizer>(new Board());
-            var reader = builder.Build().Resolve<DriveComposerExportReader>();
-            var softwareTypes = Path.GetTempFileName();
-            File.WriteAllText(softwareTypes, "<SoftwareTypes><SoftwareType prefix='AINF' boardType='ZCU-14' driveType='ACS880' boardPlatform='Unicos' /></SoftwareTypes>");
-            reader.SoftwareInfoProvider = new SoftwareInfoProvider(softwareTypes);
+            var reader = container.Resolve<DriveComposerExportReader>();
+            reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
 
             reader.Load(file);
 
-            Assert.Equal(new[] { "ZCU-14.46.1", "ZCU-14.99.7" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
-            Assert.Equal(typeof(int), reader.GetParameter("ZCU-14.46.1").DataType);
-            File.Delete(file);
-            File.Delete(softwareTypes);
+            Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
+            Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1").DataType);
         }
+
+        private static XElement Parameter(string group, string index, string type, string writeable, params object[] more) =>
+            new XElement("Root", new XElement("RID", "P"), new XElement("PID", group), new XElement("GID", index),
+                new XElement("NTP", new XAttribute("NM", type)), new XElement("RW", writeable), new XElement("Min", "0"), new XElement("Max", "100"), more);
+
+        [Fact]
+        public void ADriveWindowExportOfTwoParametersReadsBoth()
+        {
+            var file = Path.Combine(folder, "drive.dwx");
+            new XElement("DriveWindow", new XElement("Zip", new XElement("Store",
+                new XElement("item", new XElement("File", "DRAVEVIOApplication.d2p"),
+                    Entry("P.46.1 Speed", "DINT", "true", "0"), Entry("P.7.5 Version", "TEXT", "false", "", Version())),
+                new XElement("item", new XElement("File", "GlobalApplication.d2p"))))).Save(file);
+            var reader = container.Resolve<DriveWindowExportReader>();
+            reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
+
+            reader.Load(file);
+
+            Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
+            Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1").DataType);
+        }
+
+        private static XElement Entry(string name, string type, string access, string value, params object[] more) =>
+            new XElement("Entry", new XAttribute("Visibility", "true"), new XAttribute("Access", access),
+                new XElement("File", name), new XElement("Type", type), new XElement("DefaultValue", value), more);
+
+        [Fact]
+        public void AParameterTableOfTwoParametersReadsBoth()
+        {
+            var file = Path.Combine(folder, "drive.ddf");
+            new XElement("ddf", new XElement("drive_info"),
+                new XElement("param_groups",
+                    new XElement("param_group", new XElement("valueText", "P.46"), new XElement("parameters", TableParameter("1", "Speed", "int32", "rw"))),
+                    new XElement("param_group", new XElement("valueText", "P.7"), new XElement("parameters", TableParameter("5", "Version", "string", "read_only", Version())))),
+                new XElement("enum_lists"), new XElement("units"), new XElement("parameter_families")).Save(file);
+            // The language service serves the reader's lookups without a language, not its Load.
+            var reader = container.Resolve<GarrotroParameterTableDefinitionReader>(TypedParameter.From<IDriveLanguageService>(null));
+            reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
+
+            reader.Load(file);
+
+            Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
+            Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1", DriveLanguageEnum.English).DataType);
+        }
+
+        private static XElement TableParameter(string index, string text, string type, string access, params object[] more) =>
+            new XElement("parameter", new XElement("valueText", index), new XElement("value_type", "int_value"),
+                new XElement("int_value", new XElement("min", "0"), new XElement("max", "100")),
+                new XElement("data_type", type), new XElement("access", access),
+                new XElement("long_text", new XElement("text_loc", new XAttribute("id", "lc1033"), text)), more);
     }
 }

@@ -68,6 +68,15 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
 
         #endregion
 
+        public GarrotroParameterTableDefinitionReader(IDriveLanguageService driveLanguageService, IParameterFactory parameterFactory, DriveParametersContainer parametersContainer, IBoardTypeInParametersFileRecognizer boardTypeInParametersFileRecognizer)
+        {
+            m_driveLanguageService = driveLanguageService;
+            m_parameterFactory = parameterFactory;
+            _parametersContainer = parametersContainer;
+            _boardTypeInParametersFileRecognizer = boardTypeInParametersFileRecognizer;
+            m_translator = new GarrotroDriveLanguageSourceItemTranslator();
+        }
+
         #region IVersionedParametersProvider
         /// <summary>
         /// Enumerates the parameters of the given language, skipping the ignored groups
@@ -184,13 +193,13 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
         {
             // English is registered under "lc1033" before anything else, so it is available even
             // when the file has no language list. Every later fallback lookup in this class uses
-            // this id.
+            // this id, and its parameters carry it as their language id, by which LoadParameters keys their versions.
             m_translator.RegisterNumbered(
                 "lc1033",
                 new DriveLanguageSourceItem(
                     new DriveLanguage(
                         DriveLanguageEnum.English,
-                        true)));
+                        true) { LanguageId = "lc1033" }));
 
             // The language table is the enum_list whose refType is "language". If there is none,
             // English stays the only registered language.

@@ -28,6 +28,14 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters.DriveWindow
 
 		private XDocument Doc;
 
+		public DriveWindowExportReader(IParameterFactory parameterFactory , DriveParametersContainer driveParametersContainer , IBoardTypeInParametersFileRecognizer boardRecognizer)
+		{
+			m_parameterFactory = parameterFactory;
+			m_driveParametersContainer = driveParametersContainer;
+			m_boardRecognizer = boardRecognizer;
+			m_parametersCache = new Dictionary<string , IParameter>();
+		}
+
 		public ISoftwareInfoProvider SoftwareInfoProvider { get; set; }
 
 		protected IDriveLanguageSourceItem GetDefaultDriveLanguage()
