@@ -52,7 +52,7 @@ namespace DriveStartupApp.Tests
         {
             var provider = new SoftwareInfoProvider(Path.Combine(Bin, "config", "SoftwareTypes.xml"));
 
-            Assert.Empty(provider.GetSoftwares());
+            Assert.Equal("DCSDEMO", Assert.Single(provider.GetSoftwares()).BoardType);
             Assert.Null(provider.GetSoftwareByBoardType("any"));
         }
 

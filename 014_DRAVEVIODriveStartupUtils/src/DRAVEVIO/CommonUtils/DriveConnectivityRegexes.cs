@@ -8,8 +8,8 @@ namespace DRAVEVIO.CommonUtils
     /// </summary>
     public static class DriveConnectivityRegexes
     {
-        /// <summary>An OPC board identifier "64/2": channel/node.</summary>
-        public const string OPCBoardChannelNodeString = @"^\s*(?<channel>\d+)\s*/\s*(?<node>\d+)\s*$";
+        /// <summary>An OPC board identifier "64/2": channel/node, or "{ch64}\{n2}" as the parameter and drive addresses build it.</summary>
+        public const string OPCBoardChannelNodeString = @"^\s*((?<channel>\d+)\s*/\s*(?<node>\d+)|\{ch(?<channel>\d+)\}\\\{n(?<node>\d+)\})\s*$";
 
         public static readonly Regex ChannelNodeRegex;
 
