@@ -25,8 +25,9 @@ namespace DRAVEVIO.CommonUtils
             ChannelNodeRegex = new Regex(@"^\\Channels\\(?<channelName>[^\\]+)$");
             // The channel identifier is the prefix with a digit from 1 to 4 and an alphanumeric
             // name. The device path is zero or more backslash segments, so a bare identifier also
-            // matches.
-            DriveChannelNodeRegex = new Regex(@"^(?<channelIdentifier>DRAVEVIO\.DriveOpcDa\.[1-4]\.[a-zA-Z0-9]+)(?<devicePath>(\\[^\\]+)*)$");
+            // matches. A drive's name gives its name, channel and node, which FullOpcBoardIdentifier
+            // reads: "Name [64/2]" as that identifier writes it, or "Name (64.2)" as the OPC drive names itself.
+            DriveChannelNodeRegex = new Regex(@"^(?<channelIdentifier>DRAVEVIO\.DriveOpcDa\.[1-4]\.[a-zA-Z0-9]+)(?<devicePath>(\\[^\\]+)*)$|^(?<name>.*?)\s*(\[\s*(?<channel>\d+)\s*/\s*(?<node>\d+)\s*\]|\((?<channel>\d+)\.(?<node>\d+)\))$");
 
             // Two or three dot-free parts separated by dots. The member name is optional, and a
             // fourth part makes the match fail.

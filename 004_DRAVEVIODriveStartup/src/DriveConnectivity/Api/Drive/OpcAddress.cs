@@ -115,7 +115,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
             return string.Equals(Address, ((OpcAddress)obj).Address);
         }
 
-        public virtual string GetFullAddress() => $"{BoardIdentyfier}{Address}";
+        /// <summary>
+        /// The address the OPC server reads: its braced "{channel}{node}item" form.
+        /// </summary>
+        public virtual string GetFullAddress() => $"{{{ChannelNumber}}}{{{NodeNumber}}}{Address}";
 
         public virtual string GetFullRelativeAddress()
         {
