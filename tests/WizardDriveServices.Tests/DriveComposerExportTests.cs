@@ -4,10 +4,13 @@ using System.IO.Abstractions;
 using System.Linq;
 using System.Xml.Linq;
 using Autofac;
+using Core.Modules.OpcServer.Wrapper;
 using DRAVEVIO.Configuration;
 using DRAVEVIO.DriveStartup.DriveConnectivity;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+using DRAVEVIO.DriveStartup.DriveConnectivity.BoardCreation;
+using DRAVEVIO.DriveStartup.DriveConnectivity.BoardCreation.Boards;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Parameters;
 using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.Implementation;
@@ -24,6 +27,7 @@ namespace WizardDrive.Tests
     /// The three parameter-file readers as the wizard's modules register them, with the board recognizer they register,
     /// on the shipped configuration (Repo\DDF: the software package version parameter; config\SoftwareTypes.xml: the
     /// demo drive's software). Each file holds two parameters, one of them that version, which names the board type.
+    /// The board builder they register reads that version from each demo drive of Core's demo server.
     /// </summary>
     public class DriveComposerExportTests : IDisposable
     {
@@ -118,6 +122,25 @@ namespace WizardDrive.Tests
 
             Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
             Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1", DriveLanguageEnum.English).DataType);
+        }
+
+        [Fact]
+        public void TheDemoServersDrivesGetTheDemoBoard()
+        {
+            // Core's demo server over its shipped drive files (beside Core.dll), as its demo mode makes it.
+            foreach (var file in Directory.GetFiles(Path.Combine(Bin, "Resources", "TestData"), "*.xml"))
+            {
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            }
+            Core.Lib.BaseClass.Logger.Instance = new Core.Utils.CustomLoggerLog4Net();
+            var server = new FakeOpcServerFromFile(new Unity.UnityContainer(), Core.Lib.BaseClass.Logger.Instance, folder);
+            server.ShutDown();
+
+            var boards = server.GetDrives().Select(d => container.Resolve<BoardFactory>().CreateBoard(d, server)).ToList();
+
+            Assert.All(boards, b => Assert.IsType<UnicosBoard>(b));
+            Assert.Equal(new[] { "DCSDEMO 0/1 DCS8 v1.0", "DCSDEMO 0/2 DCS8 v1.0" },
+                boards.Select(b => $"{b.Channel.BoardType} {b.Channel.ChannelNumber}/{b.Channel.NodeNumber} {b.Channel.SoftwareVersion}").OrderBy(b => b));
         }
 
         private static XElement TableParameter(string index, string text, string type, string access, params object[] more) =>

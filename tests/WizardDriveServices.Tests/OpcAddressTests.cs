@@ -9,10 +9,11 @@ namespace WizardDrive.Tests
         [Fact]
         public void AParameterFormsItsOpcAddressOnTheChannelItIsReadOn()
         {
-            // As the board builder reads the configured software package version parameter of a drive (channel 0, node 0).
+            // As the board builder reads the configured software package version parameter of a drive (channel 0, node 0), in the
+            // braced form the OPC server reads.
             var channel = new ChannelInfo("drive");
 
-            Assert.Equal("0/0Par.7.5", ParameterAddress.Parse("P.7.5").ToOpcParameterFormat(channel).GetFullAddress());
+            Assert.Equal("{0}{0}Par.7.5", ParameterAddress.Parse("P.7.5").ToOpcParameterFormat(channel).GetFullAddress());
         }
     }
 }
