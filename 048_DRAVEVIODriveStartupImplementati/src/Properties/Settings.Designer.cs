@@ -20,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.Implementation.Properties {
 <ArrayOfString xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
   <string>DRAVEVIO.WizardEngine.dll</string>
   <string>DRAVEVIO.WizardEngine.Api.dll</string>
-  <string>DRAVEVIO.DriveStartup.CommonUtils.dll</string>
+  <string>DRAVEVIO.DriveStartup.Utils.dll</string>
   <string>DRAVEVIO.DS.DriveStartup.Core.Api.dll</string>
   <string>DRAVEVIO.DriveStartup.DriveConnectivity.Api.dll</string>
   <string>DRAVEVIO.DriveStartup.DriveConnectivity.dll</string>
@@ -33,7 +33,7 @@ namespace DRAVEVIO.DriveStartup.Implementation.Properties {
   <string>DRAVEVIO.DriveStartup.Services.dll</string>
   <string>DRAVEVIO.DriveStartup.Services.Api.dll</string>
   <string>DRAVEVIO.DriveStartup.Components.dll</string>
-  <string>DRAVEVIO.DriveStartup.CommonUtils.dll</string>
+  <string>DRAVEVIO.DriveStartup.Utils.dll</string>
 </ArrayOfString>")]
         public global::System.Collections.Specialized.StringCollection References {
             get {
