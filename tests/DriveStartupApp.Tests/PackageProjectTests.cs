@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
@@ -10,10 +11,13 @@ using DRAVEVIO.DriveStartup.DriveConnectorAPI.Software;
 using DRAVEVIO.DriveStartup.Implementation;
 using DRAVEVIO.DriveStartup.Packaging;
 using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.Utils.Encryption;
 using DRAVEVIO.DriveStartup.Utils.Xml;
 using DRAVEVIO.DriveStartup.Versioning;
+using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DS.DriveStartup.Core;
 using DRAVEVIO.DS.DriveStartup.Core.Api.Packaging;
+using DRAVEVIO.DS.DriveStartup.Python.Api;
 using DRAVEVIO.Model;
 using DRAVEVIO.WizardEngine.Api.Packaging;
 using DRAVEVIO.WizardEngine.ProjectManagement;
@@ -45,7 +49,7 @@ namespace DriveStartupApp.Tests
                 Directory.Delete(appData, true);
         }
 
-        private static IContainer Container()
+        private static IContainer Container(Action<ContainerBuilder> more = null)
         {
             Assert.NotNull(typeof(DriveStartupModule).Assembly);
             var builder = new ContainerBuilder();
@@ -61,13 +65,14 @@ namespace DriveStartupApp.Tests
             builder.Register(c => new SoftwareInfoProvider(Path.Combine(Bin, "config", "SoftwareTypes.xml")))
                 .As<ISoftwareInfoProvider>().SingleInstance();
             builder.RegisterType<PackageManager>().As<IPackageManagementService>().SingleInstance();
+            more?.Invoke(builder);
             return builder.Build();
         }
 
         [Fact]
         public void ShippedPackageInstalledThroughThePackageManagerIsListedOnTheNextStart()
         {
-            string file = Path.Combine(Bin, "Repo", "Packages", "Commissioning", "Commissioning.dsp");
+            string file = Path.Combine(Bin, "Repo", "Packages", "Commissioning", "Commissioning.dspack");
             using (var container = Container())
             {
                 var packages = container.Resolve<IPackageManagementService>();
@@ -87,6 +92,36 @@ namespace DriveStartupApp.Tests
                 Assert.Equal("1.0", package.Version);
                 Assert.Equal(Path.Combine(Path.GetDirectoryName(file), "Steps.xml"), package.StepsDefinition.FullPath);
                 Assert.Same(package, packages.GetPackageByVersion("1.0"));
+            }
+        }
+
+        [Fact]
+        public void ShippedPackagesEvaluatorIsMadeAsTheContainerMakesItAndAnswersTheStepImportLines()
+        {
+            string file = Path.Combine(Bin, "Repo", "Packages", "Commissioning", "Commissioning.dspack");
+            using (var container = Container(b =>
+            {
+                // As the wizard's bootstrapper registers the Python API and the package configurators.
+                b.RegisterModule(new DriveStartupPythonApiAutofacModule());
+                b.RegisterType<EncryptionService>().As<IEncryptionService>();
+                b.RegisterType<PythonExpressionEvaluatorConfigurator>();
+                // The API objects handed to the scripts take the wizard's UI services (its shell): none here.
+                b.RegisterInstance<IEnumerable<ScriptVariable>>(new ScriptVariable[0]);
+            }))
+            {
+                var packages = container.Resolve<IPackageManagementService>();
+                packages.AddPackage(file);
+                var package = Assert.Single(packages.GetPackagesForCurrentMode());
+
+                // Made with 048's References setting as shipped, then 043's scripts run around the package's.
+                var evaluator = container.Resolve<PythonExpressionEvaluatorConfigurator>().Configure(package);
+                Assert.Same(evaluator, ((DriveStartupPackage)package).ExpressionEvaluator);
+
+                evaluator.Eval("import sys");
+                evaluator.Eval("from System import *");
+                Assert.Equal(3, evaluator.Eval<int>("Math.Abs(-3)"));
+                Assert.Equal("sys", evaluator.Eval<string>("sys.__name__"));
+                evaluator.Dispose();
             }
         }
     }
