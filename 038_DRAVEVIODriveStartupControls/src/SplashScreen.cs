@@ -177,7 +177,12 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// <param name="newStatus">The new status.</param>
         public static void SetStatus(string newStatus)
         {
-            SetStatus(newStatus);
+            // The splash runs on its own thread; with none shown there is no status to set.
+            SplashScreen splash = form;
+            if (splash != null && splash.IsHandleCreated)
+            {
+                splash.BeginInvoke(new Action(() => splash.labelStatus.Text = newStatus));
+            }
         }
 
         /// <summary>
