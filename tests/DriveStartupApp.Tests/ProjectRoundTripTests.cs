@@ -172,6 +172,8 @@ namespace DriveStartupApp.Tests
 
             using (var container = new Wizard().Build())
             {
+                // Refused while its package is not installed.
+                Assert.Throws<InvalidOperationException>(() => container.Resolve<IProjectFileLoader>().LoadFile(file, null));
                 container.Resolve<IPackageManagementService>().AddPackage(package);
                 Assert.NotNull(container.Resolve<IProjectFileLoader>().LoadFile(file, null));
 
