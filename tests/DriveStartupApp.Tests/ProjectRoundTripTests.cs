@@ -162,6 +162,8 @@ namespace DriveStartupApp.Tests
                 step = Assert.Single(container.Resolve<WizardStepsConfigurator>().RootSteps);
                 Assert.Equal("SpeedLimits", step.Identyfier);
                 Assert.Equal(new[] { "MinimumSpeed", "MaximumSpeed" }, step.ChildComponents.Select(c => c.Identyfier).ToArray());
+                // The context the step keeps still resolves (Display and Apply resolve through it).
+                Assert.Same(step.Package, step.Context.Resolve<DRAVEVIO.WizardEngine.Api.Packaging.IPackage>());
 
                 // The step run up to its apply, which downloads its items to a drive (none here).
                 step.Initialize();

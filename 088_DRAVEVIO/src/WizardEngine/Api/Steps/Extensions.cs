@@ -22,10 +22,10 @@ namespace DRAVEVIO.WizardEngine.Api.Steps
     {
         public static void Connect(this IWizardStep step, ILifetimeScope container)
         {
-            // The registrations go into a child scope that is disposed when this method returns,
-            // so the step and its package are visible only while the context is resolved and never
-            // added to the outer container.
-            using (ILifetimeScope child = container.BeginLifetimeScope())
+            // The registrations go into a child scope, so the step and its package are never added
+            // to the outer container. The scope lives on with the context resolved from it, which
+            // the step keeps and resolves through (disposed here, every later resolve threw).
+            ILifetimeScope child = container.BeginLifetimeScope();
             {
                 ContainerBuilder containerBuilder = new ContainerBuilder();
                 // ExternallyOwned keeps the child scope from disposing the step and its package
