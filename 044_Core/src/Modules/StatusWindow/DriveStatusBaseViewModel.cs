@@ -35,6 +35,20 @@ namespace Core.Modules.StatusWindow
         private ObservableCollection<StatusDeviceItem> productAll;
         private string userUnlockedTooltip;
 
+        protected DriveStatusBaseViewModel(StatusInfoView statusView, ILocalizationProvider localizationProvider, ICustomLogger logger, IDriveAdapterContainer driveAdapterContainer)
+        {
+            this.statusView = statusView;
+            LocalizationProvider = localizationProvider;
+            Logger = logger;
+            DriveAdapterContainer = driveAdapterContainer;
+            applCodeList = new DevInfoCode[0];
+            prodCodeList = new DevInfoCode[0];
+            prodMore = new DevInfoCode[0];
+            InitializeCollections();
+            RegisterEvents();
+            LocalizationProvider.LanguageChanging += OnLocalizationProvider_LanguageChanging;
+        }
+
         public ObservableCollection<StatusDeviceItem> ApplicationItems
         {
             get

@@ -9,6 +9,7 @@ using Core.Lib.UserControls.MessageWindowServices;
 using Core.Lib.Utils;
 using Core.Lib.ViewModel;
 using Core.Lib.ViewModel.Events;
+using Core.Modules.StatusWindow.View;
 using Core.Modules.StatusWindow.ViewModel;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
@@ -38,6 +39,29 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
   private IUiDrive driveSource;
   private IDriveFileSystem driveFileSystem;
   private bool isBluetoothDrive;
+
+  public DriveStatusViewModel(
+    StatusInfoView statusView,
+    ILocalizationProvider localizationProvider,
+    ICustomLogger logger,
+    IDriveAdapterContainer driveAdapterContainer,
+    IDriveAccessibilityService driveAccessibilityService,
+    IDriveService driveService,
+    IEventAggregator eventAggregator,
+    IMessageWindowService messageWindow,
+    IServer server,
+    IBluetoothConnection blDriveConnection,
+    IDriveFileSystem driveFileSystem)
+    : base(statusView, localizationProvider, logger, driveAdapterContainer)
+  {
+    this.driveAccessibilityService = driveAccessibilityService;
+    this.driveService = driveService;
+    this.eventAggregator = eventAggregator;
+    this.messageWindow = messageWindow;
+    this.server = server;
+    this.blDriveConnection = blDriveConnection;
+    this.driveFileSystem = driveFileSystem;
+  }
 
   /// <summary>
   /// Gets or sets the name of the actual drive.

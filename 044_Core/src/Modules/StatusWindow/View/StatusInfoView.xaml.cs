@@ -14,6 +14,11 @@ namespace Core.Modules.StatusWindow.View
     /// </summary>
     public partial class StatusInfoView : IView
     {
+        public StatusInfoView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Each "More" visibility property defaults to Collapsed, so its button stays hidden until
         /// the owner sets it to Visible; the XAML binds to these by name through MainControl.
