@@ -5,7 +5,9 @@ using System.Linq;
 using System.Windows;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
+using Core.Lib.Utils;
 using Core.Lib.Xml;
+using Core.Modules.StatusWindow.View;
 using Core.Modules.StatusWindow.ViewModel;
 
 namespace Core.Modules.StatusWindow
@@ -29,6 +31,14 @@ namespace Core.Modules.StatusWindow
         private IXmlDataProvider m_XmlFileProvider;
 
         #endregion
+
+        public DriveStatusOfflineViewModel(StatusInfoView statusView, ILocalizationProvider localizationProvider, ICustomLogger logger,
+            IDriveAdapterContainer driveAdapterContainer, IFileSystem fileSystem, IXmlDataProvider xmlFileProvider)
+            : base(statusView, localizationProvider, logger, driveAdapterContainer)
+        {
+            m_FileSystem = fileSystem;
+            m_XmlFileProvider = xmlFileProvider;
+        }
 
         #region Properties
 
