@@ -29,6 +29,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         private ObservableCollection<BitPointerGroup> groupList;
         private ObservableCollection<ParameterBaseDTO> selectedParameters;
 
+        public DriveParameterSelectionViewModel(IDriveService driveService, IServer storageCommunicationCore)
+        {
+            this.driveService = driveService;
+            this.storageCommunicationCore = storageCommunicationCore;
+            SelectedParameters = new ObservableCollection<ParameterBaseDTO>();
+            this.driveService.UserAuthenticationStateChanged += this.OnUserAuthenticationStateChanged;
+            this.UpdateAndChangeSelectableDrives();
+        }
+
         public bool BitSelectionVisibility
         {
             get => bitSelectionVisibility;
