@@ -15,6 +15,7 @@ using Core.Lib.BaseClass;
 using Core.Lib.Files.Dialog;
 using Core.Lib.Interface;
 using Core.Lib.Localization;
+using Core.Lib.OperatingSystem;
 using Core.Lib.UsageAnalytics;
 using Core.Lib.UserControls.MessageWindowServices;
 using Core.Lib.UserControls.NotificationBoxServices;
@@ -95,6 +96,7 @@ namespace Core
 
       this.Container.RegisterType<IDibPrintRequester, DibPrintRequester>();
       this.Container.RegisterType<IDriveFileSystem, DriveFileSystem>();
+      this.Container.RegisterType<IClipboardManager, ClipboardManager>();
       // This is the System.IO.Abstractions wrapper over the real disk. Consumers take IFileSystem
       // so the disk can be replaced in tests.
       this.Container.RegisterType<IFileSystem, FileSystem>();

@@ -28,6 +28,13 @@ namespace Core.Modules.FaultLogger.View
         private LocalizationProvider loc;
         private readonly IClipboardManager clipboardManager;
         private bool ascending = true;
+
+        public FaultLoggerView(IClipboardManager clipboardManager)
+        {
+            InitializeComponent();
+            this.clipboardManager = clipboardManager;
+        }
+
         /// <summary>
         /// Rows are held by the CollectionViewSource resource, not by DataContext. Sorting works
         /// only when this is an ObservableCollection&lt;FaultLogMessage&gt;.
