@@ -5,6 +5,7 @@ using Core.UserControls;
 using Core.UserControls.Dialogs;
 using DCS880_Assistant.Model;
 using DCS880_Assistant.View.Components;
+using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -19,6 +20,20 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
     {
         public AISettings(AssistantViewModel assistant) : base(assistant)
         {
+            AnalogInput1 = new ObservableCollection<Control>();
+            AI1ActualValue = new ObservableCollection<Control>();
+            AnalogInput2 = new ObservableCollection<Control>();
+            AI2ActualValue = new ObservableCollection<Control>();
+            AI3AttachedParameter = new ObservableCollection<Control>();
+            AnalogInput3 = new ObservableCollection<Control>();
+            AI3ActualValue = new ObservableCollection<Control>();
+            _allAnalogInputs = new[] { AnalogInput1, AI1ActualValue, AnalogInput2, AI2ActualValue, AI3AttachedParameter, AnalogInput3, AI3ActualValue };
+            NavigationCommands = new SubdialogNavigationCommands
+            {
+                Cancel = new DelegateCommand(ExitPage),
+                OK = new DelegateCommand(ApplyAnalogInputSettings),
+                ShowHelp = new DelegateCommand(ShowHelp)
+            };
         }
 
         private readonly ObservableCollection<Control>[] _allAnalogInputs;

@@ -8,6 +8,7 @@ using Core.Lib.Interface;
 using Core.Modules.ParameterBrowser.ViewModel;
 using DCS880_Assistant.Model;
 using DCS880_Assistant.View.Components;
+using Microsoft.Practices.Prism.Commands;
 using Core.Lib.BaseClass;
 using Core.Lib.Utils;
 using Core.UserControls.Dialogs;
@@ -22,6 +23,24 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
     {
         public AOSettings(AssistantViewModel assistant) : base(assistant)
         {
+            AO1Source = new ObservableCollection<Control>();
+            AO1Misc = new ObservableCollection<Control>();
+            AO1ActualValue = new ObservableCollection<Control>();
+            AO2Source = new ObservableCollection<Control>();
+            AO2Misc = new ObservableCollection<Control>();
+            AO2ActualValue = new ObservableCollection<Control>();
+            _settingsList = new[]
+            {
+                new[] { AO1Source, AO1Misc, AO1ActualValue },
+                new[] { AO2Source, AO2Misc, AO2ActualValue }
+            };
+            _settingsList2 = new[] { AO1Source, AO1Misc, AO1ActualValue, AO2Source, AO2Misc, AO2ActualValue };
+            NavigationCommands = new SubdialogNavigationCommands
+            {
+                Cancel = new DelegateCommand(GotoPageTwo),
+                OK = new DelegateCommand(ApplySettings),
+                ShowHelp = new DelegateCommand(ShowHelp)
+            };
         }
 
         #region privateclassvars

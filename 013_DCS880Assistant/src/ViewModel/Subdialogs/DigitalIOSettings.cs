@@ -9,6 +9,7 @@ using Core.Lib.Extensions;
 using Core.Lib.Interface;
 using DCS880_Assistant.Model;
 using DCS880_Assistant.View.Components;
+using Microsoft.Practices.Prism.Commands;
 
 namespace DCS880_Assistant.ViewModel.Subdialogs
 {
@@ -16,6 +17,17 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 	{
 	    public DigitalIOSettings(AssistantViewModel assistant) : base(assistant)
 	    {
+			DigitalInputOutputFunctions = new ObservableCollection<Control>();
+			DigitalInputs = new ObservableCollection<DigitalInputSettings>();
+			DigitalInputsOutputsUsedAsInputs = new ObservableCollection<DigitalInputSettings>();
+			DigitalInputsOutputsUsedAsOutputs = new ObservableCollection<DigitalOutputSettings>();
+			RelayOutputs = new ObservableCollection<DigitalOutputSettings>();
+			NavigationCommands = new SubdialogNavigationCommands
+			{
+				Cancel = new DelegateCommand(GoBack),
+				OK = new DelegateCommand(SaveChanges),
+				ShowHelp = new DelegateCommand(ShowHelp)
+			};
 	    }
 
 		public ObservableCollection<Control> DigitalInputOutputFunctions { get; set; }
