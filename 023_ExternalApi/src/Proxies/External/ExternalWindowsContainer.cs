@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using ExternalApi.Interfaces;
+using Core.Lib.Interface;
 using Core.Lib.Utils;
 
 namespace ExternalApi.Proxies.External
@@ -12,10 +13,10 @@ namespace ExternalApi.Proxies.External
     internal class ExternalWindowsContainer : IWindowsContainer
     {
         // Fields
-        private WindowHelper _WindowHelper;
+        private IWindowMetadataCollector _WindowHelper;
 
         // Contructor
-        public ExternalWindowsContainer(WindowHelper windowHelper)
+        public ExternalWindowsContainer(IWindowMetadataCollector windowHelper)
         {
             _WindowHelper = windowHelper;
         }
