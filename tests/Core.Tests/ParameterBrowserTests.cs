@@ -1,14 +1,22 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
+using Core.Bluetooth;
 using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Modules.ParameterBrowser.Import;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
+using Core.Modules.ParameterBrowser.ViewModel;
+using Core.Services;
 using Core.Utils;
+using Core.Utils.Interfaces;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Tests.Shared;
 using Unity;
+using Unity.Lifetime;
 using Xunit;
 
 namespace Core.Tests
@@ -88,6 +96,38 @@ namespace Core.Tests
             Assert.Equal(750.0, source.GetParameterViewModel(10, 2).ValueAsObject);
             Assert.Null(source.GetParameterViewModel(10, 99));
             Assert.Null(source.GetParameterViewModel(11, 2));
+        }
+
+        [Fact]
+        public void ParameterSelectionListsTheAuthenticatedDrivesAndTheFirstOnesGroups()
+        {
+            // The shipped demo drives cannot be listed under Mono (the drive service wraps each in
+            // a Drive, which asks FakeOpcDrive for its parameter source, which reads the WPF-typed
+            // Helpers), so the server hands out drives that answer as a connected drive does.
+            var source = Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n");
+            IDeviceDrive Drive(int node, bool authenticated) => Fake<IDeviceDrive>.Of((n, a) =>
+                n == "get_Name" ? "Drive " + node : n == "get_DriveNode" ? node : n == "get_IsUserAuthenticated" ? authenticated
+                : n == "GetParameterSource" ? source : (object)null);
+            var drives = new[] { Drive(1, false), Drive(2, true), Drive(3, true) };
+            container.RegisterInstance(Fake<IServer>.Of((n, a) =>
+                n == "GetDrives" ? drives.ToList() : n == "GetParameterSource" && (int)a[1] == 2 ? source : null));
+            // CoreBootstrapperExtension's drive services (the TLS check and certificate manager only
+            // answer dialogs; the active drive service names the WPF-typed InstanceContainer).
+            container.RegisterInstance<IEventAggregator>(new EventAggregator());
+            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
+            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
+            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
+            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
+
+            // What the monitor's add signal and the browser's Add parameter resolve (Unity's own
+            // build looks at its dialog methods, which name WPF types that Mono lacks).
+            var selection = new DriveParameterSelectionViewModel(container.Resolve<IDriveService>(), container.Resolve<IServer>());
+
+            Assert.Equal(new[] { "Drive 2", "Drive 3" }, selection.Drives.Select(d => d.Name));
+            Assert.Same(source, selection.DriveParameterSource);
+            Assert.Equal(new[] { 10 }, selection.GroupList.Select(g => g.Index));
+            Assert.Empty(selection.SelectedParameters);
         }
 
         [Theory]
