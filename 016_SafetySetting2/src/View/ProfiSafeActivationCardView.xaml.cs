@@ -6,5 +6,9 @@ namespace SafetySetting2.View
 {
     public partial class ProfiSafeActivationCardView : BaseCardView
     {
+        public ProfiSafeActivationCardView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -5,5 +5,9 @@ namespace SafetySetting2.View {
     /// ProfiSafeVariableSlsCardView
     /// </summary>
     public partial class ProfiSafeVariableSlsCardView : SafetySetting2.View.BaseCardView {
+        
+        public ProfiSafeVariableSlsCardView() {
+            this.InitializeComponent();
+        }
     }
 }

@@ -6,6 +6,10 @@ namespace SafetySetting2.View {
     /// </summary>
     public partial class SlsXGeneralSettingsCardView : SafetySetting2.View.BaseCardView {
         
+        public SlsXGeneralSettingsCardView() {
+            this.InitializeComponent();
+        }
+        
         /// <summary>
         /// ViewModel is only a typed view of DataContext; a DataContext that does not implement
         /// ICardViewModel reads back as null.

@@ -6,6 +6,11 @@ namespace SafetySetting2.View
 {
 	public partial class SmsCardView : BaseCardView
 	{
+		public SmsCardView()
+		{
+			InitializeComponent();
+		}
+
 		public void SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			var data = this.DataContext as SmsCardViewModel;

@@ -5,5 +5,9 @@ namespace SafetySetting2.View
 	/// </summary>
 	public partial class SsmCardView : BaseCardView
 	{
+		public SsmCardView()
+		{
+			InitializeComponent();
+		}
     }
 }
