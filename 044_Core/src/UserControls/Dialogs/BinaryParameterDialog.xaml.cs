@@ -27,6 +27,11 @@ namespace Core.UserControls.Dialogs
 
         public new event PropertyChangedEventHandler PropertyChanged;
 
+        public BinaryParameterDialog()
+        {
+            InitializeComponent();
+        }
+
         #region Functions
 
         /// <summary>

@@ -11,6 +11,11 @@ namespace Core.UserControls.Dialogs
     /// </summary>
     public partial class ChangePasswordDialog : ModalDialogControl
     {
+        public ChangePasswordDialog()
+        {
+            InitializeComponent();
+        }
+
         public string OldPassword
         {
             get { return this.OldPasswordBox.Password; }

@@ -8,6 +8,11 @@ namespace Core.UserControls.Dialogs
 		private ConnectionEnum choice = ConnectionEnum.Close;
 		private readonly Core.Lib.Interface.ILocalizationProvider _localization = null;
 
+		public ConnectionSelectionDialog()
+		{
+			InitializeComponent();
+		}
+
 		public ConnectionEnum ShowDialog(int height)
 		{
 			// Reset on every call so a dialog closed without a button, such as by the window's own

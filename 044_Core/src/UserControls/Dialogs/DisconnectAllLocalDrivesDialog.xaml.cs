@@ -9,6 +9,12 @@ namespace Core.UserControls.Dialogs
 	{
 		private Lib.Localization.LocalizationProvider loc;
 
+		public DisconnectAllLocalDrivesDialog()
+		{
+			InitializeComponent();
+			Initialize();
+		}
+
 		public List<IUiDrive> LocalDrives { get; set; }
 
 		/// <summary>

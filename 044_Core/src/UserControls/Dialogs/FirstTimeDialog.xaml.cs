@@ -13,6 +13,11 @@ namespace Core.UserControls.Dialogs
     /// </summary>
     public partial class FirstTimeDialog : ModalDialogControl, IFirstTimeDialog
     {
+        public FirstTimeDialog()
+        {
+            this.InitializeComponent();
+        }
+
         /// <summary>
         /// shows the dialog and saves com port to settings.
         /// </summary>

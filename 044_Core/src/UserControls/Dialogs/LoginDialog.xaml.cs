@@ -9,6 +9,10 @@ namespace Core.UserControls.Dialogs
     /// </summary>
     public partial class LoginDialog : ModalDialogControl
     {
+        public LoginDialog()
+        {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Both values are read live from the controls, so they reflect whatever is typed at the

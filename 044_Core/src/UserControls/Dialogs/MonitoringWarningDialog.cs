@@ -20,6 +20,11 @@ namespace Core.UserControls.Dialogs
         /// </summary>
         MonitorWarningOptions _result;
 
+        public MonitoringWarningDialog()
+        {
+            InitializeComponent();
+        }
+
         public MonitorWarningOptions ShowDialog(string title, string message, string cancelText, string continueText, string stopText)
         {
             // Newline counting runs after this replace, so each "\n" in the message counts as one

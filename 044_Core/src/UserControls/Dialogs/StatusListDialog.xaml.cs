@@ -2,5 +2,9 @@ namespace Core.UserControls.Dialogs
 {
     public partial class StatusListDialog : ModalDialogControl
     {
+        public StatusListDialog()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -8,6 +8,10 @@ namespace Core.UserControls.Dialogs
     /// </summary>
     public partial class TorvimexMessageBox : ModalDialogControl
     {
+        public TorvimexMessageBox()
+        {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Returns the result of CreateCustomWindow unchanged.

@@ -19,6 +19,10 @@ namespace Core.Modules.BackupRestore.View
     /// </summary>
     public partial class BackupSingleView : UserControls.ViewControl, IViewWithClosing, IView
     {
+        public BackupSingleView()
+        {
+            InitializeComponent();
+        }
 
 
         #region private properties

@@ -10,5 +10,9 @@ namespace Core.Modules.DrivesInstalledBase.Views
     /// </summary>
     public partial class ComponentsTabPage : BaseTabPage
     {
+        public ComponentsTabPage()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -20,6 +20,11 @@ namespace Core.Modules.DrivesInstalledBase.Views
     /// </summary>
     public partial class RegisterDriveView : ViewControl, IViewWithClosing
     {
+        public RegisterDriveView()
+        {
+            InitializeComponent();
+        }
+
         private bool _hasFocus;
 
         public override bool HasFocus

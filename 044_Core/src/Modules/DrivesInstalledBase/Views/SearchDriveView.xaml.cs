@@ -14,6 +14,11 @@ namespace Core.Modules.DrivesInstalledBase.Views
     /// </summary>
     public partial class SearchDriveView : ViewControl, IViewWithClosing, IView, IComponentConnector
     {
+        public SearchDriveView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Explicit implementation of IView.DataContext; it forwards to the element's own
         /// DataContext, so a value set through IView reaches the bindings and the four tab pages

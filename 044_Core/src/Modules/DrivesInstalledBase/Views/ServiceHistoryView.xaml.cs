@@ -8,5 +8,9 @@ namespace Core.Modules.DrivesInstalledBase.Views
     /// </summary>
     public partial class ServiceHistoryTabPage : BaseTabPage
     {
+        public ServiceHistoryTabPage()
+        {
+            InitializeComponent();
+        }
     }
 }

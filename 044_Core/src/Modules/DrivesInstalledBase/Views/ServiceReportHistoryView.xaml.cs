@@ -8,5 +8,9 @@ namespace Core.Modules.DrivesInstalledBase.Views
     /// </summary>
     public partial class ProductInfoTabPage : BaseTabPage
     {
+        public ProductInfoTabPage()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -14,6 +14,11 @@ namespace Core.Modules.DrivesInstalledBase.Views
     /// </summary>
     public partial class ServiceReportingView : ViewControl, IViewWithClosing, IView, IComponentConnector
     {
+        public ServiceReportingView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Explicit IView.DataContext that forwards to the FrameworkElement property, so a view
         /// model assigned through the interface becomes the binding source of this view.
