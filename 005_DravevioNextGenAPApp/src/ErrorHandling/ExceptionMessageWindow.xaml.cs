@@ -6,6 +6,17 @@ namespace Dravevio.NextGenAP.App.ErrorHandling
     using System.Windows;
 
     /// <summary>
+    /// Shows the ExceptionModel it is given as DataContext
+    /// </summary>
+    public partial class ExceptionMessageWindow : Window
+    {
+        public ExceptionMessageWindow()
+        {
+            InitializeComponent();
+        }
+    }
+
+    /// <summary>
     /// Shows an ExceptionMessageWindow for a given error
     /// </summary>
     public static class ExceptionNotifyer

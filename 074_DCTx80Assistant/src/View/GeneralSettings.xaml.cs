@@ -11,6 +11,11 @@ namespace DCTx80_Assistant.View
     /// </summary>
     public partial class GeneralSettings : BaseView
     {
+        public GeneralSettings()
+        {
+            this.InitializeComponent();
+        }
+
         #region PUBLIC METHODS
         /// <summary>
         /// Every caption is fetched again on each call, so switching language relabels the screen

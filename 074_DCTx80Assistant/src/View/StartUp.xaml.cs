@@ -4,6 +4,11 @@ namespace DCTx80_Assistant.View;
 
 public partial class StartUp : BaseView
 {
+	public StartUp()
+	{
+		InitializeComponent();
+	}
+
 	/// <summary>
 	/// Re-reads every caption from the localization service, so calling it again after a language
 	/// switch replaces all visible texts; each key must exist in every language table.

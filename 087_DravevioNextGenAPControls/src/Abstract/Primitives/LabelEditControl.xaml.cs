@@ -4,6 +4,11 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
 {
     public partial class LabelEditControl : LabelControl
     {
+        public LabelEditControl()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// The raised z-order persists; neither method lowers the other element back down.
         /// </summary>
