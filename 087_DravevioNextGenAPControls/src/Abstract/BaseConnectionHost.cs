@@ -62,6 +62,8 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         /// </summary>
         protected BaseConnectionHost() : base()
         {
+            SelectExecutesDictionary = new Dictionary<Type, OnSelectExecute>();
+            NonSelectExecutesDictionary = new Dictionary<Type, OnNonSelectExecute>();
         }
 
         /// <summary>
@@ -357,8 +359,6 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         /// <returns>The select delegate.</returns>
         protected OnSelectExecute GetSelectionDelegate(Type elementType)
         {
-            // The dictionary is only read here and never created in this class, so a subclass must
-            // assign it before any selection lookup runs.
             if (SelectExecutesDictionary.ContainsKey(elementType))
             {
                 return SelectExecutesDictionary[elementType];
@@ -380,8 +380,6 @@ namespace Dravevio.NextGenAP.Controls.Abstract
         /// <returns>The non select delegate.</returns>
         protected OnNonSelectExecute GetNonSelectionDelegate(Type elementType)
         {
-            // As with the selection dictionary, a subclass must assign this before the lookup is
-            // used.
             if (NonSelectExecutesDictionary.ContainsKey(elementType))
             {
                 return NonSelectExecutesDictionary[elementType];

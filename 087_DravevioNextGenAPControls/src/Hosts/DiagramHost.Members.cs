@@ -21,6 +21,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public DiagramHost()
         {
             ConnectionFactory = new Models.ConnectionFactory.DiagramHostConnectionFactory(this);
+            ConnectionsWaitingRefresh = new System.Collections.Generic.List<Abstract.BaseConnectionElement>();
         }
 
         private static double CalculateDistance(Point a, Point b)
