@@ -28,11 +28,12 @@ namespace CorePro.Modules.DriveNavigation
         public override void Initialize()
         {
             Unity.RegisterType<IDriveNavigationView, DriveNavigationViewPro>();
+            // Unity keeps a lifetime per registration: the concrete type is the one shared
+            // manager, and both interfaces map to it.
+            Unity.RegisterType<DriveNavigationManager>(new ContainerControlledLifetimeManager());
             Unity.RegisterType<IDriveNavigationManager, DriveNavigationManager>(new ContainerControlledLifetimeManager());
             Unity.RegisterType<IDriveNavigationRegisterCallback, DriveNavigationManager>();
 
-            // Resolving the concrete type gives a new manager, separate from the
-            // container-controlled instance registered for the interface above.
             driveNavigationManager = Unity.Resolve<DriveNavigationManager>();
             driveNavigationManager.LoadDrivesFromOpcServer();
 

@@ -45,15 +45,14 @@ namespace Core.Modules.DriveNavigation
         protected virtual void InitializeModule<T>()
             where T : DriveNavigationViewModel
         {
-            // One shared manager instance; the register-callback mapping below has no lifetime
-            // manager, so it resolves a new instance each time.
+            // Unity keeps a lifetime per registration: the concrete type is the one shared
+            // manager, and both interfaces map to it.
+            Container.RegisterType<DriveNavigationManager>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IDriveNavigationManager, DriveNavigationManager>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IDriveNavigationRegisterCallback, DriveNavigationManager>();
             Container.RegisterType<IBluetoothDriveNavigationViewModel, BluetoothDriveNavigationViewModel>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IDriveNavigationViewModelAux, DriveNavigationViewModelAux>(new ContainerControlledLifetimeManager());
 
-            // Resolves the concrete type, not the interface, so this object may differ from the
-            // container-held singleton.
             driveNavigationManager = Container.Resolve<DriveNavigationManager>();
             // Drives are loaded before the view model is resolved, so the tree can be filled when
             // its view is built.
