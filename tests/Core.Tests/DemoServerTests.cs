@@ -5,8 +5,12 @@ using Core.Lib;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
+using Core.Safety;
+using Core.Services;
 using Core.Utils;
+using Tests.Shared;
 using Unity;
+using Unity.Lifetime;
 using Xunit;
 
 namespace Core.Tests
@@ -70,6 +74,48 @@ namespace Core.Tests
             {
                 server.ShutDown();
             }
+        }
+
+        /// <summary>
+        /// The drive tree shows a module's item on a drive only where the icon service (as Core registers it) gives the
+        /// item's id a position and lets it through; the ids are those the modules add through the register callback.
+        /// </summary>
+        [Fact]
+        public void TheModulesDriveItemsAreShownOnEachDemoDrive()
+        {
+            var texts = Fake<ILocalizationProvider>.Of((name, args) => name == "GetTranslation" ? "[" + args[0] + "]" : null);
+            container.RegisterInstance(texts);
+            container.RegisterInstance(Fake<Core.Lib.Utils.IDriveAdapterContainer>.Of((name, args) => null));
+            // The icons play no part in the rule (and their container's members are WPF-typed).
+            container.RegisterFactory<IIconContainer>(c => null);
+            container.RegisterInstance(Fake<IFsoSupportVerifier>.Of((name, args) => null));
+            container.RegisterType<IIconService, IconService>(new ContainerControlledLifetimeManager());
+            var server = new FakeOpcServerFromFile(container, container.Resolve<ICustomLogger>(), dir);
+            server.ShutDown();
+            var icons = container.Resolve<IIconService>();
+
+            var ids = new[]
+            {
+                "FaultLoggerModule", "StrAktuellerZustand", "EnergyLoggerModule", "/GraphicalHost/WindowTitle", texts.GetTranslation("DriveWindowTitle"),
+                "DriveNavigationBrowser", "BackupRestorePro", "BackupRestoreEntryModule", texts.GetTranslation("DCS880_AssistantModule"),
+                texts.GetTranslation("DCTX80_ASSISTANT"), "/DrivesInstalledBase/CreateServiceReport", "/DrivesInstalledBase/DriveName_DIP",
+                "/DrivesInstalledBase/DriveName_DIB", "/DrivesInstalledBase/DriveName_BLUETOOTHDRIVE", "DriveDisconnectionItem", "NextgenAp"
+            };
+            // Each demo drive as the tree's items hold it (Core's Drive over the demo drive, which does not load under
+            // Mono: its parameter source reads the WPF-typed Helpers), by the type and name the demo drive gives.
+            var drives = server.GetDrives().Cast<FakeOpcDrive>()
+                .Select(d => Fake<IUiDrive>.Of((name, args) => name == "get_Type" ? d.Type : name == "get_Name" ? d.Name : null)).ToList();
+            Assert.Equal(2, drives.Count);
+            foreach (var drive in drives)
+            {
+                Assert.All(ids, id => Assert.True(icons.IsModuleVisible(drive, id), id + " on " + drive.Name));
+                // An id with no position stays hidden.
+                Assert.False(icons.IsModuleVisible(drive, "NoSuchModule"));
+            }
+
+            // Each has its own place in the tree, and with no drive the items are hidden.
+            Assert.Equal(ids.Length, ids.Select(icons.GetModulePosition).Distinct().Count());
+            Assert.False(icons.IsModuleVisible(null, "FaultLoggerModule"));
         }
 
         [Fact]

@@ -180,6 +180,25 @@ namespace Core.Services
             //EVENT_LOGGER
             RegisterModuleVisibility("PART_EVENTLOGGER", 170, IsValidDriveItem);
 
+            // The items that the modules add through the register callback, under the ids they
+            // pass (the firmware loader registers its own, 190).
+            RegisterModuleVisibility("FaultLoggerModule", 200, IsValidDriveItem);
+            RegisterModuleVisibility("StrAktuellerZustand", 210, IsValidDriveItem);
+            RegisterModuleVisibility("EnergyLoggerModule", 220, IsValidDriveItem);
+            RegisterModuleVisibility("/GraphicalHost/WindowTitle", 230, IsValidDriveItem);
+            RegisterModuleVisibility(localizationProvider.GetTranslation("DriveWindowTitle"), 240, IsValidDriveItem);
+            RegisterModuleVisibility("DriveNavigationBrowser", 250, IsValidDriveItem);
+            RegisterModuleVisibility("BackupRestorePro", 260, IsValidDriveItem);
+            RegisterModuleVisibility("BackupRestoreEntryModule", 261, IsValidDriveItem);
+            RegisterModuleVisibility(localizationProvider.GetTranslation("DCS880_AssistantModule"), 270, IsValidDriveItem);
+            RegisterModuleVisibility(localizationProvider.GetTranslation("DCTX80_ASSISTANT"), 271, IsValidDriveItem);
+            RegisterModuleVisibility("/DrivesInstalledBase/CreateServiceReport", 280, IsValidDriveItem);
+            RegisterModuleVisibility("/DrivesInstalledBase/DriveName_DIP", 281, IsValidDriveItem);
+            RegisterModuleVisibility("/DrivesInstalledBase/DriveName_DIB", 282, IsValidDriveItem);
+            RegisterModuleVisibility("/DrivesInstalledBase/DriveName_BLUETOOTHDRIVE", 283, IsValidDriveItem);
+            RegisterModuleVisibility("DriveDisconnectionItem", 290, IsValidDriveItem);
+            RegisterModuleVisibility("NextgenAp", 300, IsValidDriveItem);
+
             // These three accept both Alx and APIEvo source types, unlike the API Evo module
             // below, and do not exclude demo drives.
             RegisterModuleVisibility("MODULE_ASSISTANTCONTROLS_EVO", 180, IsAlxDrive);
