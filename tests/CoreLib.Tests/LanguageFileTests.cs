@@ -16,7 +16,7 @@ namespace CoreLib.Tests
         static string Translate(XmlDocument document, string key)
         {
             // LocalizationProvider.GetXmlNodeListByPath, and GetTranslation's first node.
-            var node = document.DocumentElement.SelectNodes("//" + key.TrimStart('/').Replace(".", "/").Replace(":", "/")).Cast<XmlNode>().FirstOrDefault();
+            var node = document.DocumentElement.SelectNodes("//" + key.TrimStart('/', '$').Replace(".", "/").Replace(":", "/")).Cast<XmlNode>().FirstOrDefault();
             return node == null ? string.Empty : node.InnerText;
         }
 
@@ -39,6 +39,30 @@ namespace CoreLib.Tests
                 .Select(item => Translate(document, "LocalizationStrings:Main:ImportedFile:Item:" + item)).ToArray();
             Assert.Equal(new[] { "Open", "Compare with", "Detailed view", "Close" }, items);
             Assert.Equal("Close the imported file", Translate(document, "LocalizationStrings:Main:ImportedFile:Item:Close:Tooltip"));
+        }
+
+        [Fact]
+        public void ShippedLanguageFileNamesTheMenuItems()
+        {
+            var document = new XmlDocument();
+            document.Load(Path.Combine(Path.GetDirectoryName(typeof(ILocalizationProvider).Assembly.Location), "Local", "en_en.xml"));
+
+            // The "$" keys of the Help, File, Tools and Edit items (044 HelpAboutViewModel, ApplicationParameterModule,
+            // PSL2LoggerModule, MonitorModule; 045's print items) and of the support package's message: a menu header
+            // and its items are one key apart, and each gets its own text.
+            var keys = new[] { "Help", "Help.Documentation", "Help.Help", "Help.CreateSupportPackage", "Help.ImportLicense", "Help.CheckForUpdates",
+                "Help.LicensingFAQ", "Help.ReportProblem", "About", "Settings", "Exit", "File.Open", "Tools.ApplicationParameter", "Tools.PSL2Logger",
+                "Edit.Print", "Edit.PrintPreview" };
+            Assert.Equal(new[] { "Help", "Documentation", "Help", "Create support package", "Import license", "Check for updates", "Licensing FAQ",
+                "Report a problem", "About", "Settings", "Exit", "Open", "Application parameters", "PSL2 logger", "Print", "Print preview" },
+                keys.Select(key => Translate(document, "$Core.MenuBar." + key)));
+            Assert.Equal("No drive is active. Select a drive first.", Translate(document, "$Core.SupportPackage.NoActiveDrive"));
+            Assert.Equal("Support package", Translate(document, "$Core.SupportPackage.NoActiveDrive.Title"));
+
+            // 044 MenuBarViewModel's settings items: the language file's own language and the three font sizes.
+            Assert.Equal("English", Translate(document, "/settingsmenu/selectlanguage/language[@code='en_en']"));
+            Assert.Equal(new[] { "Medium", "Large", "Extra large" }, new[] { "Medium", "Large", "ExtraLarge" }
+                .Select(size => Translate(document, "/settingsmenu/selectfontsize/fontsize[@code='" + size + "']")));
         }
     }
 }

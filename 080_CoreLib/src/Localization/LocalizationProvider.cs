@@ -798,8 +798,8 @@ namespace Core.Lib.Localization
 
             // Dots and colons become path steps from any depth, e.g. "Shell.GUI.Title" or
             // "Shell:GUI:Title" becomes "//Shell/GUI/Title"; a path written from the root
-            // ("/Shell/GUI/Title") is searched the same way.
-            return xmlElement.SelectNodes("//" + xpath.TrimStart('/').Replace(".", "/").Replace(":", "/"));
+            // ("/Shell/GUI/Title") or marked with "$" ("$Shell.GUI.Title") is searched the same way.
+            return xmlElement.SelectNodes("//" + xpath.TrimStart('/', '$').Replace(".", "/").Replace(":", "/"));
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace Core.Modules.Menubar
                 var flag = GetFlag(item);
                 // The language code is both the command parameter, which CommandHandle publishes,
                 // and part of the translation path. The flag path goes in the automationId slot.
-                this.Add("Home", "/settingsmenu/selectlanguage/language[@code='" + item, command, null, MenubarCategory.EditLanguage, item, flag);
+                this.Add("Home", "/settingsmenu/selectlanguage/language[@code='" + item + "']", command, null, MenubarCategory.EditLanguage, item, flag);
             }
         }
 
