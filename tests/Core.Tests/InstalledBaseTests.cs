@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.CustomWizard.Providers;
+using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.Xml;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
@@ -63,14 +64,19 @@ namespace Core.Tests
         {
             string code = SignIn();
 
+            var serialNumbers = new List<string>();
             foreach (var drive in DemoDrives())
             {
-                var serialNumber = (string)drive.OpcGroups.GetChild("Info").GetItem("Serial Number").Value;
+                // The drive item's search asks the drive for its serial number (the drive service's Drive hands the call to
+                // the demo drive; Drive itself does not load under Mono, its parameter source reads the WPF-typed Helpers).
+                var serialNumber = drive.GetDeviceInfo(DevInfoCode.SERIAL).ValueString;
+                serialNumbers.Add(serialNumber);
                 var found = await Call(Requests.CreateDriveRestParameters(code, serialNumber, new DIBuserProfile()));
                 Assert.Equal(RestResponseCode.Ok, found.Code);
                 Assert.Equal(serialNumber, found.Data.SerialNumber);
                 Assert.Equal(drive.Properties.Kind, found.Data.ShortTypeCode);
             }
+            Assert.Equal(new[] { "DEMO00001", "DEMO00002" }, serialNumbers.OrderBy(n => n));
 
             var unknown = await Call(Requests.CreateDriveRestParameters(code, "NOSUCHDRIVE", new DIBuserProfile()));
             Assert.Equal(RestResponseCode.Error, unknown.Code);

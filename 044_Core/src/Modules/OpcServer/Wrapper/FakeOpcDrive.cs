@@ -66,8 +66,15 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             string nameString = null;
 
-            // Only the drive-type name is overridden, and only in development mode; every other
-            // case goes to the base implementation.
+            // The demo drive answers its serial number from its Info group.
+            if (code == DevInfoCode.SERIAL)
+            {
+                nameString = OpcGroups.GetChild("Info").GetItem("Serial Number")?.Value as string;
+                return new DevInfo(nameString, nameString, 0, DevInfoCode.SERIAL);
+            }
+
+            // The drive-type name is overridden only in development mode; every other case goes
+            // to the base implementation.
             if (Core.Lib.Utils.Helpers.IsDevelopmentMode)
             {
                 if (code == DevInfoCode.PRD_TYPE)
