@@ -7,11 +7,14 @@ using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using Core.CustomWizard.Interfaces;
 using Core.CustomWizard.Providers;
 using Core.Lib.BaseClass;
 using Core.Lib.Interface;
 using Core.Lib.Xml;
+using Core.Modules.DrivesInstalledBase.Interfaces.ExternalTypes;
 using Core.Modules.DrivesInstalledBase.Interfaces.Rest;
+using Core.Modules.DrivesInstalledBase.Models;
 using Core.Modules.DrivesInstalledBase.PreSendingWizard;
 using Core.Modules.DrivesInstalledBase.Providers.Rest;
 using Core.Modules.OpcServer.Wrapper;
@@ -47,6 +50,15 @@ namespace Core.Tests
             container.RegisterType(typeof(IDibRestRequestFactory), core.GetType("Core.Modules.DrivesInstalledBase.Providers.Rest.DibRestRequestFactory", true));
             container.RegisterType(typeof(IRestResponseFactory), core.GetType("Core.Modules.DrivesInstalledBase.Providers.Rest.RestResponseFactory", true));
             // The client factory's settings (the section's DibServerUrlRest) serve only its Create, which the connector does not call.
+            // The service report's event factories and the wizard's value provider.
+            foreach (var name in new[] { "DriveComposerServiceEventFactory", "ServiceEventEndCustomerFactory", "ServiceEventFieldServiceEngineerFactory",
+                "ServiceEventSiteFactory", "ServiceEventWarrantyFactory", "ServiceEventFaultFactory", "OnSiteActivitiesFactory", "CommissioningFactory",
+                "FaultFactory", "AttachmentFactory", "ServiceEventServiceProviderFactory", "MaterialCodeInstalledFactory", "ServiceEventReplacedPartFactory" })
+            {
+                var factory = core.GetType("Core.Modules.DrivesInstalledBase.Providers.ExternalTypes." + name, true);
+                container.RegisterType(factory.GetInterfaces().Single(i => string.Equals(i.Name, "I" + name, StringComparison.OrdinalIgnoreCase)), factory);
+            }
+            container.RegisterType(typeof(IWizardComponentValueProvider), core.GetType("Core.CustomWizard.Providers.WizardComponentValueProvider", true));
             container.RegisterInstance((IRestClientFactory)Activator.CreateInstance(core.GetType("Core.Modules.DrivesInstalledBase.Providers.Rest.DibRestClientFactory", true),
                 BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { null }, null));
         }
@@ -93,7 +105,13 @@ namespace Core.Tests
         {
             string code = SignIn();
             var serialNumber = (string)DemoDrives().First().OpcGroups.GetChild("Info").GetItem("Serial Number").Value;
-            var serviceEvent = new DriveComposerServiceEvent { SerialNumber = serialNumber, EventType = "Maintenance", Description = "Fan replaced", ReportingDate = new DateTime(2026, 12, 13, 10, 30, 0) };
+            // The service report's wizard on the template downloaded, its fields filled in, made into the event as ServiceEventDibSender does.
+            var configuration = await Template(code);
+            var values = new Dictionary<string, string> { { "SerialNumber", serialNumber }, { "EventType", "Maintenance" }, { "ReportingDate", "2026-12-13T10:30:00" }, { "Description", "Fan replaced" } };
+            configuration.Pages[0].Components.ForEach(c => c.Value = values[c.DataTarget.Split('/')[1]]);
+            var factory = container.Resolve<IDriveComposerServiceEventFactory>();
+            factory.Initialize(container.Resolve<IWizardComponentValueProvider>(), DibSenderInputArgs.Factory.Create(configuration, DIBDriveStructure.Factory.Create(serialNumber)));
+            var serviceEvent = factory.Create();
 
             var sent = await Call(Requests.CreateServiceEventRestParameters(code, serviceEvent, new DIBuserProfile()));
             Assert.Equal(RestResponseCode.Ok, sent.Code);
@@ -102,22 +120,27 @@ namespace Core.Tests
             var listed = await Call(Requests.CreateDriveComposerServiceEventsRestParameters(code, serialNumber, new DIBuserProfile()));
             Assert.Equal(RestResponseCode.Ok, listed.Code);
             var kept = Assert.Single(listed.Data);
-            Assert.Equal(new object[] { serialNumber, "Maintenance", "Fan replaced", serviceEvent.ReportingDate }, new object[] { kept.SerialNumber, kept.EventType, kept.Description, kept.ReportingDate });
+            Assert.Equal(new object[] { serialNumber, "Maintenance", "Fan replaced", new DateTime(2026, 12, 13, 10, 30, 0) }, new object[] { kept.SerialNumber, kept.EventType, kept.Description, kept.ReportingDate });
         }
 
         [Fact]
         public async Task TheServiceReportTemplateDownloadedIsReadAsItsWizardConfigurations()
         {
-            var template = await Call(Requests.CreateTemplateFileRestParameters(SignIn(), new DIBuserProfile()));
+            var configuration = await Template(SignIn());
+
+            Assert.Equal(new[] { "ServiceReport", "en" }, new[] { configuration.FileName, configuration.LangIdentifier });
+            Assert.NotEmpty(configuration.Pages);
+        }
+
+        /// <summary>The service report's template as the wizard reads it from the service.</summary>
+        async Task<Core.CustomWizard.Models.WizardConfiguration> Template(string code)
+        {
+            var template = await Call(Requests.CreateTemplateFileRestParameters(code, new DIBuserProfile()));
             Assert.Equal(RestResponseCode.Ok, template.Code);
 
             var logger = container.Resolve<ICustomLogger>();
             var fileSystem = new FileSystem();
-            var configurations = new WizardConfigurationProvider(fileSystem, logger, new XmlDataProvider(fileSystem, new XmlReaderProvider(), new XmlWriterProvider(), logger), null).LoadFromZip(template.Data);
-
-            var configuration = Assert.Single(configurations);
-            Assert.Equal(new[] { "ServiceReport", "en" }, new[] { configuration.FileName, configuration.LangIdentifier });
-            Assert.NotEmpty(configuration.Pages);
+            return Assert.Single(new WizardConfigurationProvider(fileSystem, logger, new XmlDataProvider(fileSystem, new XmlReaderProvider(), new XmlWriterProvider(), logger), null).LoadFromZip(template.Data));
         }
 
         /// <summary>

@@ -31,6 +31,25 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
         private IServiceEventReplacedPartFactory _serviceEventReplacedPartFactory;
         #endregion
 
+        public DriveComposerServiceEventFactory(IServiceEventEndCustomerFactory serviceEventEndCustomerFactory,
+            IServiceEventFieldServiceEngineerFactory serviceEventFieldServiceEngineerFactory,
+            IServiceEventSiteFactory serviceEventSiteFactory, IServiceEventWarrantyFactory serviceEventWarrantyFactory,
+            IServiceEventFaultFactory serviceEventFaultFactory, IOnsiteActivitiesFactory onsiteActivitiesFactory,
+            IServiceEventServiceProviderFactory serviceEventServiceProviderFactory,
+            IMaterialCodeInstalledFactory materialCodeInstalledFactory,
+            IServiceEventReplacedPartFactory serviceEventReplacedPartFactory)
+        {
+            _serviceEventEndCustomerFactory = serviceEventEndCustomerFactory;
+            _serviceEventFieldServiceEngineerFactory = serviceEventFieldServiceEngineerFactory;
+            _serviceEventSiteFactory = serviceEventSiteFactory;
+            _serviceEventWarrantyFactory = serviceEventWarrantyFactory;
+            _serviceEventFaultFactory = serviceEventFaultFactory;
+            _onsiteActivitiesFactory = onsiteActivitiesFactory;
+            _serviceEventServiceProviderFactory = serviceEventServiceProviderFactory;
+            _materialCodeInstalledFactory = materialCodeInstalledFactory;
+            _serviceEventReplacedPartFactory = serviceEventReplacedPartFactory;
+        }
+
         /// <summary>
         /// This method is generating the DriveComposerServiceEvent object.
         /// </summary>

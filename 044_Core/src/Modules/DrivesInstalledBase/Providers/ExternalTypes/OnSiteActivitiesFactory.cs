@@ -18,6 +18,13 @@ namespace Core.Modules.DrivesInstalledBase.Providers.ExternalTypes
         private ICommissioningFactory _commissioningFactory;
         private IFaultFactory _faultFactory;
 
+        public OnSiteActivitiesFactory(IAttachmentFactory attachmentFactory, ICommissioningFactory commissioningFactory, IFaultFactory faultFactory)
+        {
+            _attachmentFactory = attachmentFactory;
+            _commissioningFactory = commissioningFactory;
+            _faultFactory = faultFactory;
+        }
+
         public OnSiteActivities Create()
         {
             // Before Initialize has run, this returns null and never touches the child factories.
