@@ -9,16 +9,16 @@ using Newtonsoft.Json.Linq;
 namespace FirmwareManager.SwCompatibility.Managers
 {
     /// <summary>
-    /// Seeds a newly created compatibility database from the data file shipped beside it (the
-    /// database's file name with the .json extension): one list per table, named as the context's
-    /// sets, each entry in its entity's own shape.
+    /// Seeds a newly created compatibility database from the data file shipped beside the shell
+    /// (the database's file name with the .json extension, in the application's base directory):
+    /// one list per table, named as the context's sets, each entry in its entity's own shape.
     /// </summary>
     internal class SwCompatibilityDataProvider : IDbContextDataProvider<SwCompatibilityDbContext>
     {
         public void Initialize(SwCompatibilityDbContext context)
         {
             string databaseFile = new SQLiteConnectionStringBuilder(context.Database.Connection.ConnectionString).DataSource;
-            JObject data = JObject.Parse(File.ReadAllText(Path.ChangeExtension(databaseFile, ".json")));
+            JObject data = JObject.Parse(File.ReadAllText(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, Path.ChangeExtension(Path.GetFileName(databaseFile), ".json"))));
 
             context.ControlPrograms.AddRange(data[nameof(context.ControlPrograms)].ToObject<List<ControlProgram>>());
             context.ControlProgramTypes.AddRange(data[nameof(context.ControlProgramTypes)].ToObject<List<ControlProgramType>>());
