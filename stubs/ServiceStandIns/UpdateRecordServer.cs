@@ -1,11 +1,12 @@
 // Stands in for the maker's web location of the update record that 044 Modules/UpdateCheck reads
-// (DriveComposerMetaDataReader over HttpReader): serves the files of a folder as they are, over HTTP on loopback.
+// (DriveComposerMetaDataReader over HttpReader): serves the files of a folder over HTTP on loopback.
 // The folder shipped beside it (UpdateRecord) holds the location list that securedSettings key
 // DriveComposerMetaRecordLocation.URL names (a JSON list of {CDN, Storage, Token}) and the DriveComposerMetaRecord
-// XML those point to.
+// XML those point to; {BaseAddress} in them is served as the stand-in's own address.
 using System;
 using System.IO;
 using System.Net;
+using System.Text;
 
 namespace ServiceStandIns
 {
@@ -28,7 +29,7 @@ namespace ServiceStandIns
             }
 
             string type = Path.GetExtension(path).ToLowerInvariant() == ".json" ? "application/json" : Path.GetExtension(path).ToLowerInvariant() == ".xml" ? "application/xml" : "application/octet-stream";
-            Reply(context, 200, type, File.ReadAllBytes(path));
+            Reply(context, 200, type, type != "application/octet-stream" ? Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace("{BaseAddress}", BaseAddress)) : File.ReadAllBytes(path));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Shells.Tests
     /// (stubs/ServiceStandIns): the update checker, its record reader, HTTP reader and XML provider as Core and
     /// Core.Lib register them, the record's location from the Pro shell's configuration (this project's) through
     /// Core's secured-section provider, and each shell's program info as its bootstrapper makes it. The stand-in
-    /// serves its shipped record files on a free loopback port in place of the configured one.
+    /// serves its shipped record files, under its own address, on a free loopback port in place of the configured one.
     /// </summary>
     public sealed class UpdateCheckTests : IDisposable
     {
@@ -46,7 +46,7 @@ namespace Shells.Tests
             Directory.CreateDirectory(dir);
             foreach (var file in Directory.GetFiles(Path.Combine(Here, "UpdateRecord")))
             {
-                File.WriteAllText(Path.Combine(dir, Path.GetFileName(file)), File.ReadAllText(file).Replace(new Uri(location).Authority, "localhost:" + server.Port));
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
             }
 
             server.Start();
@@ -81,7 +81,8 @@ namespace Shells.Tests
             Assert.True(await checker.IsNewerVersionAvailableAsync());
 
             var update = XDocument.Load(Path.Combine(dir, "DriveComposerMetaRecord.xml")).Descendants("Update").Single(u => (string)u.Element("Type") == type);
-            Assert.Equal((string)update.Element("Url"), checker.UpdatePackageDownloadLink);
+            // The stand-in names its own address in the location list and the record.
+            Assert.Equal(((string)update.Element("Url")).Replace("{BaseAddress}", server.BaseAddress), checker.UpdatePackageDownloadLink);
             Assert.True(new Version((string)update.Element("Version")) > checker.CurrentDCVersion);
 
             // The shell's own configuration names the record read here.
