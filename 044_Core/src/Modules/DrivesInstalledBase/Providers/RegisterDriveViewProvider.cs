@@ -14,8 +14,10 @@ namespace Core.Modules.DrivesInstalledBase.Providers
     /// </summary>
     public class RegisterDriveViewProvider : RegisterDriveViewModel, IDriveViewModel
     {
-        public RegisterDriveViewProvider(IDriveService driveService, Core.Properties.ICoreSettings settings) : base(driveService, settings)
+        public RegisterDriveViewProvider(IDriveService driveService, Core.Properties.ICoreSettings settings, RegisterDriveView view) : base(driveService, settings)
         {
+            this.theview = view;
+            this.theview.DataContext = this;
         }
 
         public string SerializedState
@@ -39,9 +41,6 @@ namespace Core.Modules.DrivesInstalledBase.Providers
         }
 
 
-        /// <summary>
-        /// Never assigned in this class, so View stays null unless a derived or base type sets it.
-        /// </summary>
         private RegisterDriveView theview;
 
 
