@@ -185,5 +185,55 @@ namespace DriveStartupApp.Tests
                 Assert.Equal("Line4", container.Resolve<IProjectManagementService>().CurrentProject.Name);
             }
         }
+
+        /// <summary>
+        /// A package beside the shipped one whose step holds a signals plot and a CFR table: creating a project from it
+        /// configures both from their XML and connects the plot to the wizard's services.
+        /// </summary>
+        [Fact]
+        public void StepWithAPlotAndACfrTableIsConfiguredAndConnected()
+        {
+            string pkgDir = Path.Combine(dir, "Plots");
+            Directory.CreateDirectory(pkgDir);
+            string package = Path.Combine(pkgDir, "Commissioning.dspack");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Repo", "Packages", "Commissioning", "Commissioning.dspack"), package);
+            File.WriteAllText(Path.Combine(pkgDir, "Steps.xml"),
+                "<StepsDefinition version=\"1.0\" xmlns=\"http://tempuri.org/StepsDefinition.xsd\"><Steps>" +
+                "<Component Type=\"GenericWizardStep\" id=\"Tuning\" displayName=\"Tuning\">" +
+                "<Component Type=\"DsPlot\" id=\"Speed\" dataBinding=\"SpeedPlot\" displayName=\"Speed\">" +
+                "<DataItems><DataItem dataBinding=\"{bcu}01.01\" displayName=\"Speed\" /></DataItems>" +
+                "<StartConditions><Condition>true</Condition></StartConditions></Component>" +
+                "<Component Type=\"DsCfrTable\" id=\"Records\" displayName=\"Records\">" +
+                "<Columns><Column name=\"Time\" /><Column name=\"Value\" /></Columns></Component>" +
+                "</Component></Steps></StepsDefinition>");
+            SynchronizationContext.SetSynchronizationContext(null);
+            using (var container = new Wizard().Build())
+            {
+                // The plot's signal subscriptions go through Core's monitor, which is left out under Mono.
+                var core = new ContainerBuilder();
+                core.RegisterInstance(Fake<DRAVEVIO.DriveStartup.Controls.Api.Plotting.ISignalsPlotSubscriptionManager>.Of((name, args) => null));
+                core.Update(container);
+                var packages = container.Resolve<IPackageManagementService>();
+                packages.AddPackage(package);
+                var shipped = Assert.IsAssignableFrom<DriveStartupPackage>(Assert.Single(packages.GetPackagesForCurrentMode()));
+                container.Resolve<IProjectManagementService>().CreateNewProject(new DriveStartupProjectInfo
+                {
+                    Name = "Line5",
+                    Location = Path.Combine(dir, "Line5.dsproj"),
+                    PackagesInformations =
+                    {
+                        new PackageInformation { PackageVersion = shipped.Version, StepsDefinitionVersion = shipped.StepsDefinition.Version, Package = shipped, IsPrimary = true }
+                    }
+                });
+
+                var step = Assert.Single(container.Resolve<WizardStepsConfigurator>().RootSteps);
+                var plot = Assert.IsType<DRAVEVIO.DriveStartup.Components.DsPlot>(step.ChildComponents.First());
+                var table = Assert.IsType<DRAVEVIO.DriveStartup.Components.DsCfrTable>(step.ChildComponents.Last());
+                Assert.Equal("{bcu}01.01", Assert.Single(plot.Config.DataItems).DataBinding);
+                Assert.Equal("true", Assert.Single(plot.Config.StartConditions).Description);
+                Assert.Empty(plot.Config.StopConditions);
+                Assert.Equal(2, table.Config.Columns.Count);
+            }
+        }
     }
 }

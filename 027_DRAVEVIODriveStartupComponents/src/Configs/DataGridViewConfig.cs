@@ -20,6 +20,14 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         private ObservableCollection<DCWizardGridViewColumnConfig> dcWizardColumns;
         private bool _AllowEdit;
         
+        public DataGridViewConfig()
+        {
+            _Columns = new ObservableCollection<GridViewColumnConfig>();
+            _Columns.CollectionChanged += OnColumnsChanged;
+            dcWizardColumns = new ObservableCollection<DCWizardGridViewColumnConfig>();
+            dcWizardColumns.CollectionChanged += OnDCWizardColumnsChanged;
+        }
+        
         [TypeConverter(typeof(DRAVEVIO.DriveStartup.WizardEngine.LowerCaseBooleanConverter))]
         [DefaultValue(false)]
         [Category("Configuration")]

@@ -32,6 +32,13 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 
         protected ObservableCollection<DataItemConfig> m_DataItems;
 
+        public PlotBasedComponentConfig()
+        {
+            _displayControler = PlotBasedComponentConfigDefaults.DisplayControler;
+            m_DataItems = new ObservableCollection<DataItemConfig>();
+            m_DataItems.CollectionChanged += DataItems_CollectionChanged;
+        }
+
         [Browsable(true)]
         [Category(PlotBasedComponentConfigDefaults.ConfigurationCategory)]
         public virtual ObservableCollection<DataItemConfig> DataItems

@@ -9,6 +9,12 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 {
     public class PlotComponentConfig : PlotBasedComponentConfig
     {
+        public PlotComponentConfig()
+        {
+            _startConditions = new List<IMonitoringCondition>();
+            _stopConditions = new List<IMonitoringCondition>();
+        }
+
         private int _samplingInterval;
 
         [Category("Parameters")]
@@ -36,8 +42,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         }
 
         /// <summary>
-        /// Not shown in the property grid; the collections are edited elsewhere and may be null
-        /// until assigned.
+        /// Not shown in the property grid; the collections are edited elsewhere.
         /// </summary>
         private ICollection<IMonitoringCondition> _startConditions;
 
@@ -84,8 +89,6 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             var c = (PlotComponentConfig)base.Clone();
             // Assigned through the setter, so the copy raises a change notification for each list.
             c.StopConditions = new List<IMonitoringCondition>();
-            // Throws if StopConditions or StartConditions is null, so both must be assigned before
-            // cloning.
             c.StopConditions.AddRange(StopConditions.Select(condition => (IMonitoringCondition)condition.Clone()));
 
             c.StartConditions = new List<IMonitoringCondition>();

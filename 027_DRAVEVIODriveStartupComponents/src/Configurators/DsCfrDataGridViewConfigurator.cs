@@ -67,10 +67,10 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
             // Each matching node produces a fresh GridViewColumnConfig; the factory does not read
             // the node.
-            this.FillCollection(gridViewComponent.Config.Columns, xComponent.SelectNodes("set:Columns/set:Column", this.NamespaceManager), x => new GridViewColumnConfig());
+            this.FillCollection(gridViewComponent.Config.Columns, xComponent.SelectNodes("ns:Columns/ns:Column", this.NamespaceManager), x => new GridViewColumnConfig());
             // Wizard columns are built by ReadDCWizardColumnConfig, which also loads each column's
             // possible values.
-            this.FillCollection(gridViewComponent.Config.DCWizardColumns, xComponent.SelectNodes("set:Columns/set:DCWizardColumn", this.NamespaceManager), this.ReadDCWizardColumnConfig);
+            this.FillCollection(gridViewComponent.Config.DCWizardColumns, xComponent.SelectNodes("ns:Columns/ns:DCWizardColumn", this.NamespaceManager), this.ReadDCWizardColumnConfig);
         }
         /// <summary>
         /// Creates the wizard columns configuration element.
@@ -180,7 +180,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             var fields = new DCWizardGridViewColumnConfig();
             // Only the possible values are read from the node; the other properties keep the
             // defaults of a new DCWizardGridViewColumnConfig.
-            this.FillCollection(fields.PossibleValues, c.SelectNodes("set:PossibleValues", this.NamespaceManager), ReadEnumValue);
+            this.FillCollection(fields.PossibleValues, c.SelectNodes("ns:PossibleValues", this.NamespaceManager), ReadEnumValue);
             return fields;
         }
         /// <summary>
