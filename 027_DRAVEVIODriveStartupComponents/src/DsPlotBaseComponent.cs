@@ -171,6 +171,37 @@ namespace DRAVEVIO.DriveStartup.Components
             Control.Clear();
         }
 
+        public override void Connect(IWizardContext context)
+        {
+            base.Connect(context);
+            m_connectivityService = context.Resolve<IDriveConnectivityService>();
+            m_fileSystem = context.Resolve<IFileSystem>();
+            m_plotSerializationManager = context.Resolve<IPlotSerializationManager>();
+            m_pathProvider = context.Resolve<IProjectPathProvider>();
+            m_memoryUtils = context.Resolve<IMemoryUtils>();
+            m_memoryInterruptManager = context.Resolve<IMemoryInterruptManager>();
+            m_plotSubscriptionManager = context.Resolve<ISignalsPlotSubscriptionManager>();
+            m_uiService = context.Resolve<IUIService>();
+            m_eventAggregator = context.Resolve<IEventAggregator>();
+
+            m_applicationLanguageChangedEvent = m_eventAggregator.GetEvent<ApplicationLanguageChangedEvent>();
+            m_applicationLanguageChangedEvent.Subscribe(OnLanguageChange);
+            m_dongleIdSetEvent = m_eventAggregator.GetEvent<DongleIdSetEvent>();
+            m_dongleIdSetEvent.Subscribe(OnDongleIdSetEvent);
+            m_connectivityService.ConnectionStatusChanged -= ConnectivityServiceOnConnectionStatusChanged;
+            m_connectivityService.ConnectionStatusChanged += ConnectivityServiceOnConnectionStatusChanged;
+
+            m_otherPlots = new List<Item>();
+            // The designer has no project file, so there are no plot folders.
+            if (IsDesignMode || !context.TryResolve(out m_projectManager))
+            {
+                return;
+            }
+
+            m_mainPlotsDirAbsolutePath = MainPlotPath(m_projectManager);
+            m_currentPlotsDirRelativePath = CurrentPlotPath();
+        }
+
         public override void Disconnect()
         {
             base.Disconnect();
