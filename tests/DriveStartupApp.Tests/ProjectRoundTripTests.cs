@@ -67,7 +67,7 @@ namespace DriveStartupApp.Tests
         /// with a plain form for the commissioning shell and without Core's monitor
         /// instance, whose InstanceContainer has WPF-typed fields: no WPF under Mono.
         /// </summary>
-        private sealed class Wizard : DriveStartupBootstraperBase
+        internal sealed class Wizard : DriveStartupBootstraperBase
         {
             public IContainer Build()
             {

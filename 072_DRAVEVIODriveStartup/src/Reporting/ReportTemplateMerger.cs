@@ -17,7 +17,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
         private readonly IFileSystem fileSystem;
         private readonly IDSLoggerManager loggerManager;
 
-        public ReportTemplateMerger(IDSLoggerManager loggerManager)
+        public ReportTemplateMerger(IFileSystem fileSystem, IDSLoggerManager loggerManager)
         {
             this.mergeAssemblyAttributes = (IList<string>)new List<string>()
             {
@@ -26,6 +26,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
               "ImagePath",
               "FilePath"
             };
+            this.fileSystem = fileSystem;
             this.loggerManager = loggerManager;
         }
 
