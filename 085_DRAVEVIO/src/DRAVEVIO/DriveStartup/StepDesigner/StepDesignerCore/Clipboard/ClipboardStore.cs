@@ -9,7 +9,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Clipboard
     /// </summary>
     public class ClipboardStore<T>
     {
-        private readonly List<T> _localClipboard;
+        private readonly List<T> _localClipboard = new List<T>();
 
         internal bool IsEmpty()
         {
