@@ -41,6 +41,16 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
         #endregion
 
+        public ParameterControl()
+        {
+            InitializeComponent();
+
+            MinValueLabel.TextChanged += MinValueLabelTextChanged;
+            MinMaxLabel.TextChanged += MinMaxLabelTextChanged;
+            UnitLabel.TextChanged += UnitLabelTextChanged;
+            InnerControl.Resize += OnInnerControlResize;
+        }
+
         #region Properties
 
         public virtual string DefaultValue
