@@ -217,6 +217,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             this.label = new DRAVEVIO.DriveStartup.Forms.Label();
             this.commentsToolTip = new DRAVEVIO.DriveStartup.Forms.ToolTip(this.components);
             this.toolTip = new DRAVEVIO.DriveStartup.Forms.ToolTip(this.components);
+            this.flowLayoutPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.commentsPannel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.commentsPictureBox)).BeginInit();
             this.SuspendLayout();
