@@ -11,6 +11,7 @@ namespace DRAVEVIO.DriveStartup.Controls
   using DRAVEVIO.DriveStartup.Services.Api;
   using DRAVEVIO.DriveStartup.Utils;
   using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
+  using Microsoft.Practices.Prism.PubSubEvents;
 
   public class IncompatibleSwVersionsDialog : DialogBase, IIncompatibleSwVersionsDialog
   {
@@ -21,6 +22,15 @@ namespace DRAVEVIO.DriveStartup.Controls
     private System.ComponentModel.IContainer components;
 
     private PackagesDescriptionBox packsDescBox;
+
+    public IncompatibleSwVersionsDialog(ApplicationLanguageChangedEvent applicationLanguageChangedEvent)
+    {
+      this.InitializeComponent();
+      this.InitializePackagesDescriptionBox();
+      this.InitializeSoftwareInformationBox();
+      this.applicationLanguageChangedEvent = applicationLanguageChangedEvent;
+      this.applicationLanguageChangedEvent.Subscribe(HandleApplicationLanguageChangedEvent, ThreadOption.UIThread, true);
+    }
 
     /// <summary>
     /// Refreshes the text of both boxes and every control that supports text initialization, so an
@@ -55,8 +65,6 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     public IEnumerable<IChannelInfo> Channels
     {
-      // Requires InitializeSoftwareInformationBox to have run first, or this setter throws a
-      // NullReferenceException.
       set { this.softwareInfoPanel.Channels = value; }
     }
 
@@ -76,7 +84,6 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     public DriveStartupPackage[] Packages
     {
-      // Requires InitializePackagesDescriptionBox to have run first.
       set { this.packsDescBox.Package = value; }
     }
 
