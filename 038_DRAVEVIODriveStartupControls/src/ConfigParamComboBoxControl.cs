@@ -19,7 +19,6 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         public ConfigParamComboBoxControl()
         {
-            InitializeComponent();
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows.Forms;
 using DRAVEVIO.DriveStartup.Controls;
 using Xunit;
 
@@ -21,6 +23,16 @@ namespace DriveStartupUi.Tests
                 control.SetInfoPanelWidth(100);
                 control.InnerControl.Width = 200;
                 Assert.Equal(300, control.Width);
+            }
+        }
+
+        [Fact]
+        public void ComboParameterIsBuiltOnceAroundItsBox()
+        {
+            using (var control = new DRAVEVIO.DriveStartup.Controls.Parameters.ComboBoxParameterControl())
+            {
+                Assert.Same(control, Assert.Single(control.Controls.Cast<Control>()).Parent);
+                Assert.Same(control.Controls[0], control.InnerControl.Parent);
             }
         }
     }

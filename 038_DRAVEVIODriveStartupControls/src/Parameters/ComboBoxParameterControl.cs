@@ -11,12 +11,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     public partial class ComboBoxParameterControl : ParameterControl<DRAVEVIO.DriveStartup.Forms.ComboBox>
     {
         /// <summary>
-        /// Designer-generated setup builds the child controls; further construction logic belongs
-        /// after this call.
+        /// The base constructor builds the child controls.
         /// </summary>
         public ComboBoxParameterControl()
         {
-            InitializeComponent();
         }
     }
 }
