@@ -24,6 +24,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         public virtual event EventHandler<MonitoringEventArgs> MonitoringStoped;
         #endregion
 
+        public PlotWithMonitoring()
+        {
+            InitializeComponent();
+            m_startConditions = new List<IMonitoringCondition>();
+            m_stopConditions = new List<IMonitoringCondition>();
+            m_timer = new Timer();
+            m_timer.Tick += OnTimerTick;
+        }
+
         #region IPlotWithMonitoringView Members
 
         public virtual bool ControlerEnabled
