@@ -124,8 +124,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                         c.Width = columnWidthAttribute.ColumnWidth;
                 }
             }
-            // Display order is set after the widths, and SetColumnsOrder needs the Name,
-            // Current, DisplayFormat, Scale and Offset columns to exist.
+            // Display order is set after the widths, and SetColumnsOrder needs the
+            // TranslatedDisplayName, Current, Scale and Offset columns to exist.
             SetColumnsOrder();
             dataGridView.Columns[nameof(DataItem.Current)].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
             // Offset fills the remaining width but never shrinks below its attribute width.
@@ -311,7 +311,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             dataGridView.Columns[nameof(DataItem.TranslatedDisplayName)].DisplayIndex = 1;
             dataGridView.Columns[nameof(DataItem.Current)].DisplayIndex = 2;
-            dataGridView.Columns[nameof(DataItem.DisplayFormat)].DisplayIndex = 3;
             dataGridView.Columns[nameof(DataItem.Scale)].DisplayIndex = 4;
             dataGridView.Columns[nameof(DataItem.Offset)].DisplayIndex = 5;
         }
