@@ -39,6 +39,13 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
         /// <inheritdoc />
         public virtual event EventHandler<DataLoggerControllerStatusEventArgs> StatusChanged;
 
+        public DataLoggerPlot()
+        {
+            InitializeControllerComponent();
+            m_cursor = new ChartVerticalLine(Chart);
+            AddMenuItems(SpecificMenuItems);
+        }
+
         public virtual bool ControllerEnabled
         {
             get { return m_controller.Enabled; }
@@ -700,7 +707,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             Chart.Invalidate();
         }
 
-        protected void InitializeControllerComponent()
+        private void InitializeControllerComponent()
         {
             m_controller = new DataLoggerController();
             SuspendLayout();

@@ -26,6 +26,6 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
         public virtual void UnMask() { }
 
         /// <summary>Initializes a new instance of the DsDataLoggerPlot class.</summary>
-        public DsDataLoggerPlot() => base.InitializeControllerComponent();
+        public DsDataLoggerPlot() { }
     }
 }
