@@ -239,15 +239,10 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
         /// Sets the columns order.
         /// </summary>
         protected override void SetColumnsOrder() {
-            // Display indices 1 to 6 give this order: unit, variable button, Y axis, line width,
-            // color, decimals. The lookups use column names from resources, so a renamed column
-            // throws here.
+            // The variable button goes to display index 2 and the colour to 5; the data item has
+            // no unit, decimals, Y axis or line width column. A renamed column throws here.
             dataGridView.Columns[Texts.Plot_TitleVariable].DisplayIndex = 2;
-            dataGridView.Columns[Texts.PlotDataGridItemUnitName].DisplayIndex = 1;
-            dataGridView.Columns[Texts.PlotDataGridItemDecimalName].DisplayIndex = 6;
-            dataGridView.Columns[Texts.Plot_TitleColor].DisplayIndex = 5;
-            dataGridView.Columns[Texts.Plot_TitleYAxis].DisplayIndex = 3;
-            dataGridView.Columns[Texts.Plot_TitleLineWidth].DisplayIndex = 4;
+            dataGridView.Columns[nameof(DataItem.Color)].DisplayIndex = 5;
         }
 
         /// <summary>
