@@ -40,19 +40,19 @@ namespace DRAVEVIO.DriveStartup.Controls
       dataGridViewParameters.CellBorderStyle = DataGridViewCellBorderStyle.None;
       dataGridViewParameters.DataSource = _parameterItems;
 
-      dataGridViewParameters.Columns[""].Width = 20;
-      dataGridViewParameters.Columns[""].Resizable = DataGridViewTriState.False;
-      dataGridViewParameters.Columns[""].Width = 160;
-      dataGridViewParameters.Columns[""].AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
-      dataGridViewParameters.Columns[""].Width = 100;
-      dataGridViewParameters.Columns[""].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
-      dataGridViewParameters.Columns[""].CellTemplate = new DataGridViewPinCell();
-      dataGridViewParameters.Columns[""].Width = 20;
-      dataGridViewParameters.Columns[""].Resizable = DataGridViewTriState.False;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Status)].Width = 20;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Status)].Resizable = DataGridViewTriState.False;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Parameter)].Width = 160;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Parameter)].AutoSizeMode = DataGridViewAutoSizeColumnMode.NotSet;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.DisplayValue)].Width = 100;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.DisplayValue)].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Pin)].CellTemplate = new DataGridViewPinCell();
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Pin)].Width = 20;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Pin)].Resizable = DataGridViewTriState.False;
 
-      dataGridViewParameters.Columns[""].DisplayIndex = 0;
-      dataGridViewParameters.Columns[""].DisplayIndex = 1;
-      dataGridViewParameters.Columns[""].DisplayIndex = 2;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Status)].DisplayIndex = 0;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Board)].DisplayIndex = 1;
+      dataGridViewParameters.Columns[nameof(BaseParameterItem.Parameter)].DisplayIndex = 2;
     }
 
     private void InitializeDataView()
