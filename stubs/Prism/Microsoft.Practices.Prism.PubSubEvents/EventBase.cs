@@ -84,7 +84,8 @@ namespace Microsoft.Practices.Prism.PubSubEvents
                         SynchronizationContext.Post(_ => Invoke(action, args), null);
                         break;
                     case ThreadOption.BackgroundThread:
-                        ThreadPool.QueueUserWorkItem(_ => Invoke(action, args));
+                        // As Prism's own task: a subscriber's exception stays on the pool and does not end the program.
+                        ThreadPool.QueueUserWorkItem(_ => { try { Invoke(action, args); } catch (Exception) { } });
                         break;
                     default:
                         Invoke(action, args);
