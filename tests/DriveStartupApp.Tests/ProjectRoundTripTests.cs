@@ -134,6 +134,43 @@ namespace DriveStartupApp.Tests
             return null;
         }
 
+        /// <summary>
+        /// File > New as the new-project window's result gives it: the wizard's own command makes the project behind
+        /// its progress dialog (its worker loads the package and configures the steps) and saves it at once. The
+        /// shell, only the owner of that window, is not made (WPF-typed Core under Mono).
+        /// </summary>
+        [Fact]
+        public void NewCommandMakesTheProjectBehindItsProgressDialogAndSavesIt()
+        {
+            string package = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Repo", "Packages", "Commissioning", "Commissioning.dspack");
+            string file = Path.Combine(dir, "Line5.dsproj");
+            // Mono's WinForms context posts through one control, made on the first thread that used it (an earlier
+            // test's splash thread, ended since): made again here, as .NET's context posts to the thread that makes it.
+            var post = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            if (post != null)
+            {
+                var control = new Control();
+                control.CreateControl();
+                post.SetValue(null, control);
+            }
+            using (var container = new Wizard().Build())
+            {
+                var packages = container.Resolve<IPackageManagementService>();
+                packages.AddPackage(package);
+                var shipped = Assert.IsAssignableFrom<DriveStartupPackage>(Assert.Single(packages.GetPackagesForCurrentMode()));
+                var command = container.Resolve<DRAVEVIO.DriveStartup.Commands.CreateNewProjectCommand>(new TypedParameter(typeof(DriveStartupShellBase), null));
+                command.Execute(new DriveStartupProjectInfo
+                {
+                    Name = "Line5",
+                    Location = file,
+                    PackagesInformations = { new PackageInformation { PackageVersion = shipped.Version, StepsDefinitionVersion = shipped.StepsDefinition.Version, Package = shipped, IsPrimary = true } }
+                });
+
+                Assert.Equal("SpeedLimits", Assert.Single(container.Resolve<WizardStepsConfigurator>().RootSteps).Identyfier);
+                Assert.True(File.Exists(file));
+            }
+        }
+
         [Fact]
         public void ProjectFromTheShippedPackageIsCreatedSavedAndReopenedWithItsStep()
         {
