@@ -100,11 +100,10 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
 
         private static Control GetControlInstance(IWizardComponent component)
         {
-            // The control comes from a non-public instance method named GetControlInstance on the
-            // component's runtime type, looked up by name, so renaming that method breaks this
-            // call at runtime.
+            // The control comes from the component's protected CreateControlWithDefaults, looked up
+            // by name, so renaming that method breaks this call at runtime.
             return (Control)component.GetType()
-                .GetMethod("GetControlInstance", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetMethod("CreateControlWithDefaults", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(component, null);
         }
     }

@@ -1,0 +1,54 @@
+using System.IO;
+using System.IO.Abstractions;
+using System.Reflection;
+using System.Windows.Forms;
+using Autofac;
+using DRAVEVIO.DriveStartup.Components;
+using DRAVEVIO.DriveStartup.Components.Steps;
+using DRAVEVIO.DriveStartup.StepDesigner;
+using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore;
+using DRAVEVIO.DriveStartup.Utils;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.StepDesigner.Core.Api;
+using DRAVEVIO.WizardEngine.Api;
+using Core.Lib.Interface;
+using Core.Utils;
+using Tests.Shared;
+using Unity;
+using Unity.Lifetime;
+using Xunit;
+
+namespace StepDesigner.Tests
+{
+    public class DesignerToolboxDropTests
+    {
+        [Fact]
+        public void AToolboxTypeDroppedOnAStepsSurfaceBecomesAComponentOfTheStepWithItsNamedControl()
+        {
+            // The designer's own container, built as the clipboard test builds it.
+            var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance<IDSLoggerManager>(log);
+            builder.RegisterModule(new StepDesignerServicesModule(log));
+            builder.RegisterInstance(new DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox()).As<DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox>().As<System.Drawing.Design.IToolboxService>();
+            var unity = new UnityContainer();
+            unity.RegisterType<IDriveLanguages, DriveLanguages>(new ContainerControlledLifetimeManager());
+            builder.RegisterInstance<IUnityContainer>(unity);
+            builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
+            var container = IoC.Container = builder.Build();
+            var step = new GenericWizardStep();
+            container.Resolve<INavigationServiceManager>().Register(step);
+            container.Resolve<INavigationService>().MoveTo(step);
+            var surface = (StepDesignerDesignSurface)container.Resolve<ICacheingDesignSurfaceManager>().GetDesignSurface(step);
+
+            // A toolbox drop: .NET's designer host creates the toolbox type through the surface's CreateInstance
+            // (Mono's host does not, so the test calls it as that host does).
+            var control = (Control)typeof(StepDesignerDesignSurface).GetMethod("CreateInstance", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(surface, new object[] { typeof(DRAVEVIO.DriveStartup.Forms.Label) });
+
+            var label = Assert.IsType<DsLabel>(Assert.Single(step.ChildComponents));
+            Assert.Same(label.Control, control);
+            Assert.Equal(label.Identyfier, control.Name);
+        }
+    }
+}
