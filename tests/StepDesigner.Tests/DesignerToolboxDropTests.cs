@@ -22,8 +22,10 @@ namespace StepDesigner.Tests
 {
     public class DesignerToolboxDropTests
     {
-        [Fact]
-        public void AToolboxTypeDroppedOnAStepsSurfaceBecomesAComponentOfTheStepWithItsNamedControl()
+        [Theory]
+        [InlineData(typeof(DRAVEVIO.DriveStartup.Forms.Label), typeof(DsLabel))]
+        [InlineData(typeof(DRAVEVIO.DriveStartup.Controls.BitStatusControls.BitsEditor), typeof(DsBitsEditor))]
+        public void AToolboxTypeDroppedOnAStepsSurfaceBecomesAComponentOfTheStepWithItsNamedControl(System.Type toolboxType, System.Type componentType)
         {
             // The designer's own container, built as the clipboard test builds it.
             var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
@@ -44,11 +46,12 @@ namespace StepDesigner.Tests
             // A toolbox drop: .NET's designer host creates the toolbox type through the surface's CreateInstance
             // (Mono's host does not, so the test calls it as that host does).
             var control = (Control)typeof(StepDesignerDesignSurface).GetMethod("CreateInstance", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(surface, new object[] { typeof(DRAVEVIO.DriveStartup.Forms.Label) });
+                .Invoke(surface, new object[] { toolboxType });
 
-            var label = Assert.IsType<DsLabel>(Assert.Single(step.ChildComponents));
-            Assert.Same(label.Control, control);
-            Assert.Equal(label.Identyfier, control.Name);
+            var component = Assert.Single(step.ChildComponents);
+            Assert.IsType(componentType, component);
+            Assert.Same(component.Control, control);
+            Assert.Equal(component.Identyfier, control.Name);
         }
     }
 }

@@ -103,9 +103,9 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             return config;
         }
 
-        private System.Collections.ObjectModel.ObservableCollection<BitDescription> _bitDescriptions;
-        private int _bitCount;
-        private int _bitsInColumn;
+        private System.Collections.ObjectModel.ObservableCollection<BitDescription> _bitDescriptions = new System.Collections.ObjectModel.ObservableCollection<BitDescription>();
+        private int _bitCount = BitComponentDefaults.DefaultBitCount;
+        private int _bitsInColumn = BitComponentDefaults.DefaultBitsInColumn;
 
         #endregion
         #region IBitComponentConfig Members
