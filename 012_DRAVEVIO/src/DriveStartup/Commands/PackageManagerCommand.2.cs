@@ -80,15 +80,13 @@ namespace DRAVEVIO.DriveStartup.Commands
                 m_uiService = null;
                 if (m_packageManagementService != null)
                 {
-                    // The package service is released without Dispose, unlike the project service
+                    // The package service is released without Dispose, as is the project service
                     // below.
                     m_packageManagementService = null;
                 }
                 m_applicationLanguageChangedEvent = null;
                 if (m_projectManagementService != null)
                 {
-                    // Only the project management service is disposed here.
-                    (m_projectManagementService as IDisposable)?.Dispose();
                     m_projectManagementService = null;
                 }
             }
