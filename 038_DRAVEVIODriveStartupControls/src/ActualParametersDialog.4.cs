@@ -143,7 +143,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
 
             SetRowStyle(view, parameter, e.RowIndex);
-            view[@"ValueCol", e.RowIndex].ToolTipText = parameter.TooltipText;
+            view[nameof(BaseParameterItem.DisplayValue), e.RowIndex].ToolTipText = parameter.TooltipText;
         }
 
         private void SetRowStyle(System.Windows.Forms.DataGridView sender, BaseParameterItem parameter, int index)
@@ -162,7 +162,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 return;
             }
 
-            DataGridViewCell cell = sender[@"PriorityCol", index];
+            DataGridViewCell cell = sender[nameof(BaseParameterItem.Status), index];
             if (cell == null)
             {
                 return;
@@ -190,7 +190,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             cell.Style.ForeColor = Color.Black;
 
-            DataGridViewCell cell2 = sender[@"ValueCol", index];
+            DataGridViewCell cell2 = sender[nameof(BaseParameterItem.DisplayValue), index];
             // The selection colour is copied from the value cell, so a selected row highlights the
             // priority cell in the same colour.
             cell.Style.SelectionBackColor = cell2.Style.SelectionBackColor;
