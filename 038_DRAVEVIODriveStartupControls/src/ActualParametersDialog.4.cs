@@ -74,10 +74,9 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 FUPmFJivyu.Enabled = false;
                 BB6mHHe3pN.Enabled = false;
-                BaseParameterItem[] parameters = _parameterItems.ToArray();
-                foreach (DataGridViewRow entry in dataGridViewParameters.SelectedRows)
+                foreach (BaseParameterItem parameter in _parameterItems.ToArray())
                 {
-                    Unpin(parameters[entry.Index]);
+                    Unpin(parameter);
                 }
                 dataGridViewParameters.Update();
             }
