@@ -74,10 +74,9 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 FUPmFJivyu.Enabled = false;
                 BB6mHHe3pN.Enabled = false;
-                BaseParameterItem[] parameters = _parameterItems.ToArray();
-                foreach (DataGridViewRow entry in dataGridViewParameters.SelectedRows)
+                foreach (BaseParameterItem parameter in _parameterItems.ToArray())
                 {
-                    Unpin(parameters[entry.Index]);
+                    Unpin(parameter);
                 }
                 dataGridViewParameters.Update();
             }
@@ -143,7 +142,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
 
             SetRowStyle(view, parameter, e.RowIndex);
-            view[@"ValueCol", e.RowIndex].ToolTipText = parameter.TooltipText;
+            view[nameof(BaseParameterItem.DisplayValue), e.RowIndex].ToolTipText = parameter.TooltipText;
         }
 
         private void SetRowStyle(System.Windows.Forms.DataGridView sender, BaseParameterItem parameter, int index)
@@ -162,7 +161,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 return;
             }
 
-            DataGridViewCell cell = sender[@"PriorityCol", index];
+            DataGridViewCell cell = sender[nameof(BaseParameterItem.Status), index];
             if (cell == null)
             {
                 return;
@@ -190,7 +189,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             cell.Style.ForeColor = Color.Black;
 
-            DataGridViewCell cell2 = sender[@"ValueCol", index];
+            DataGridViewCell cell2 = sender[nameof(BaseParameterItem.DisplayValue), index];
             // The selection colour is copied from the value cell, so a selected row highlights the
             // priority cell in the same colour.
             cell.Style.SelectionBackColor = cell2.Style.SelectionBackColor;
