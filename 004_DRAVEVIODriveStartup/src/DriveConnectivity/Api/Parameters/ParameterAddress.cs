@@ -78,10 +78,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters
 
                 if (!string.IsNullOrWhiteSpace(BoardIdentyfier))
                 {
-                    // Keeps the identifier minus its first and last characters, so it must be at
-                    // least two characters long. A one-character identifier makes Substring throw,
-                    // and null or whitespace leaves the board part empty.
-                    address = BoardIdentyfier.Substring(1, BoardIdentyfier.Length - 2);
+                    // A board wrapped in braces, such as "{ch1}\{n1}", loses its outer two; any other
+                    // board, such as the one-character "P" of a parsed address, is kept as it is.
+                    // Null or whitespace leaves the board part empty.
+                    address = BoardIdentyfier.StartsWith("{") && BoardIdentyfier.EndsWith("}") ? BoardIdentyfier.Substring(1, BoardIdentyfier.Length - 2) : BoardIdentyfier;
                 }
 
                 return string.Format("{0}.{1}.{2}", address, this.GroupNumber, this.Index);
