@@ -28,6 +28,14 @@ public abstract class BaseDragBehavior<T> : BaseDragBehavior where T : BaseEleme
 
     #endregion
 
+    protected BaseDragBehavior()
+    {
+        _onGiveFeedBack = new GiveFeedbackEventHandler(OnGiveFeedback);
+        _onMouseMove = new MouseEventHandler(OnMouseMove);
+        _onMouseDown = new MouseButtonEventHandler(OnMouseDown);
+        _onMouseUp = new MouseButtonEventHandler(OnMouseUp);
+    }
+
     #region Methods
 
     protected abstract void SendRequestToGetDataObject(MouseEventArgs mouseEventArgs,
