@@ -24,6 +24,7 @@ namespace DCS880_Assistant.View.Pages
 		public _3_FieldCurrentController(DCS880_Assistant.ViewModel.Pages._3_FieldCurrentController viewModel) : base(viewModel.Assistant)
 		{
 			// Built by the assistant with its page view model, as every page view is.
+			this.viewModel = viewModel;
 			InitializeComponent();
 			DataContext = viewModel;
 			viewModel.AutotuningFinished += OnAutotuningFinished;
