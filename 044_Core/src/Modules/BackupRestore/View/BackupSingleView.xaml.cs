@@ -22,6 +22,7 @@ namespace Core.Modules.BackupRestore.View
         public BackupSingleView()
         {
             InitializeComponent();
+            InstanceContainer.Localization.LanguageChanging += OnLanguageChanged;
         }
 
 
