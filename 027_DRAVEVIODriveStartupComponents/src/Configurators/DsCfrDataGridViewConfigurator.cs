@@ -36,19 +36,16 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             var config = component.Config as DsCfrTableConfig;
             if (config != null)
             {
-                // The Columns element is written only when at least one column exists.
-                if (config.Columns.Any())
+                IList<XElement> wizardColumns = CreateGridViewPossibleValuesElement(config, elementNamespace);
+                // The Columns element, which holds the columns and the wizard columns, is written
+                // only when at least one of them exists.
+                if (config.Columns.Any() || wizardColumns != null)
                 {
                     node.Add(new XElement(elementNamespace + "Columns",
-                        config.Columns.Select(column => new XElement(elementNamespace + "Parameter",
+                        config.Columns.Select(column => new XElement(elementNamespace + "Column",
                                                                      new XAttribute("Name", column.Name),
-                                                                     new XAttribute("Visible", column.Visible)))));
-                }
-
-                XElement columns = CreateGridViewPossibleValuesElement(config, elementNamespace);
-                if (columns != null)
-                {
-                    node.Add(columns);
+                                                                     new XAttribute("Visible", column.Visible))),
+                        wizardColumns));
                 }
             }
 
@@ -73,11 +70,11 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             this.FillCollection(gridViewComponent.Config.DCWizardColumns, xComponent.SelectNodes("ns:Columns/ns:DCWizardColumn", this.NamespaceManager), this.ReadDCWizardColumnConfig);
         }
         /// <summary>
-        /// Creates the wizard columns configuration element.
+        /// Creates the wizard column configuration elements.
         /// </summary>
         /// <param name="column">The grid view configuration.</param>
         /// <param name="elementNamespace">The element namespace.</param>
-        private static XElement CreateGridViewPossibleValuesElement(object column, XNamespace elementNamespace)
+        private static IList<XElement> CreateGridViewPossibleValuesElement(object column, XNamespace elementNamespace)
         {
             if (column == null)
             {
@@ -89,7 +86,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             {
                 return null;
             }
-            // An empty list yields no Parameters element at all.
+            // An empty list yields no wizard column elements at all.
             if (((DataGridViewConfig) column).DCWizardColumns.Count == 0)
             {
                 return null;
@@ -102,26 +99,26 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
                 if (enumValue != null)
                 {
                     // CreateGridViewRangesElement may return null; the XElement constructor
-                    // ignores that, so the Parameter element is written without ranges.
-                    valuesConfig.Add(new XElement(elementNamespace + "Parameter", new XAttribute("Name", enumValue.Name),
-                                                 new XAttribute("TextField", enumValue.DataBinding),
-                                                 new XAttribute("DataType", enumValue.Type),
+                    // ignores that, so the DCWizardColumn element is written without ranges.
+                    valuesConfig.Add(new XElement(elementNamespace + "DCWizardColumn", new XAttribute("Name", enumValue.Name),
+                                                 new XAttribute("DataBinding", enumValue.DataBinding),
+                                                 new XAttribute("Type", enumValue.Type),
                                                  new XAttribute("Enabled", enumValue.Enabled),
                                                  CreateGridViewRangesElement(enumValue, elementNamespace)));
                 }
 
             }
 
-            return new XElement(elementNamespace + "Parameters", valuesConfig);
+            return valuesConfig;
         }
 
         
         /// <summary>
-        /// Creates the values range configuration element.
+        /// Creates the values range configuration elements.
         /// </summary>
         /// <param name="column">The column.</param>
         /// <param name="elementNamespace">The element namespace.</param>
-        private static XElement CreateGridViewRangesElement(object column, XNamespace elementNamespace)
+        private static IList<XElement> CreateGridViewRangesElement(object column, XNamespace elementNamespace)
         {
             if (column == null)
             {
@@ -170,9 +167,9 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
                         }));
             }
 
-            // Returning null keeps an empty PossibleValues wrapper out of the output, because
-            // XElement ignores null content.
-            return (possibleValuesConfig.Count > 0) ? new XElement(elementNamespace + "PossibleValues", possibleValuesConfig) : null;
+            // The elements become direct children of the column element, as ReadDCWizardColumnConfig
+            // reads them.
+            return possibleValuesConfig;
         }
 
         private DCWizardGridViewColumnConfig ReadDCWizardColumnConfig(XmlNode c)
