@@ -57,7 +57,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         /// List of triggers
         /// </summary>
-        private ObservableCollection<DataLoggerTriggerComponentConfig> triggers;
+        private ObservableCollection<DataLoggerTriggerComponentConfig> triggers = new ObservableCollection<DataLoggerTriggerComponentConfig>();
         /// <summary>
         /// Reference to the board identifier
         /// </summary>

@@ -19,6 +19,11 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         private string _TabName;
         private string _DataBinding;
         
+        public DsConfigParamComboBoxConfig()
+        {
+            AllowUnknown = DsConfigParamComboBoxDefaults.AllowUnknown;
+        }
+        
         [Category("Configuration")]
         public virtual string TabName {
             get {

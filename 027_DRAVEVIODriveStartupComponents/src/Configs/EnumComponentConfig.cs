@@ -20,6 +20,12 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
     {
         private CollectionDynamicProperty<List<EnumValue>> possibleValues;
 
+        public EnumComponentConfig()
+        {
+            possibleValues = new EnumValuesDynamicProperty();
+            possibleValues.PropertyChanged += OnPossibleValuesPropertyChanged;
+        }
+
         [Category("Configuration")]
         [TypeConverter(typeof(DynamicPropertyConverter))]
         [PropertyOrder(20)]

@@ -40,7 +40,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
       var elementNamespace = document.Root.Name.Namespace;
       // Each bit becomes a BitDescription element with its number as an attribute and its name as
       // the text.
-      var bitDescriptions = ( component as DsBitsEditor ).Config.BitDescriptions.Cast<BitDescription>().Select( bd => new XElement( elementNamespace + "BitDescription", new XAttribute( "BitNumber", bd.BitNumber ), bd.Name ) );
+      var bitDescriptions = ( component as DsBitsEditor ).Config.BitDescriptions.Cast<BitDescription>().Select( bd => new XElement( elementNamespace + "BitDescription", new XAttribute( "nr", bd.BitNumber ), bd.Name ) );
       el.Add( new XElement( elementNamespace + "BitDescriptions", bitDescriptions ) );
 
       return el;

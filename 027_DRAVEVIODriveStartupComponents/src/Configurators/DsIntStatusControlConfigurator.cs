@@ -44,10 +44,10 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             {
                 foreach (BitDescription bit in intStatusControl.Config.BitDescriptions)
                 {
-                    // Each bit is written as a Bit element with its number in the index attribute
+                    // Each bit is written as a Bit element with its number in the nr attribute
                     // and its name as the text.
                     xBitDef.Add(new XElement(document.Root.Name.Namespace + "Bit",
-                        new XAttribute("index", bit.BitNumber), 
+                        new XAttribute("nr", bit.BitNumber), 
                         bit.Name));
                 }
 

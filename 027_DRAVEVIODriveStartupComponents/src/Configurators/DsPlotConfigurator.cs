@@ -90,6 +90,18 @@ public class DsPlotConfigurator : XmlWizardComponentConfigurator<DsPlot>
             xComponent.Add(new XElement(ns + DRAVEVIO.DriveStartup.Components.Constants.EElements.DataItems, dataItemCollection));
         }
 
+        // The start and stop conditions are written as the reader takes them: each expression as
+        // the text of a Condition element.
+        if (((DsPlot)component).Config.StartConditions.Any())
+        {
+            xComponent.Add(new XElement(ns + "StartConditions", ((DsPlot)component).Config.StartConditions.Select(c => new XElement(ns + "Condition", ((MonitoringCondtion)c).Expression))));
+        }
+
+        if (((DsPlot)component).Config.StopConditions.Any())
+        {
+            xComponent.Add(new XElement(ns + "StopConditions", ((DsPlot)component).Config.StopConditions.Select(c => new XElement(ns + "Condition", ((MonitoringCondtion)c).Expression))));
+        }
+
         return xComponent;
     }
 

@@ -5,7 +5,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
 {
     public class HotCommissioningTestConfig : StepConfig
     {
-        private List<ParameterSetting> _ParameterSettings;
+        private List<ParameterSetting> _ParameterSettings = new List<ParameterSetting>();
 
 
         public virtual List<ParameterSetting> ParameterSettings

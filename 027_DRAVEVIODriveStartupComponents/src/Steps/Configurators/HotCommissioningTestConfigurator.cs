@@ -50,11 +50,11 @@ namespace DRAVEVIO.DriveStartup.Components.Steps.Configurators
 		protected override void ConfigureFromXml(IWizardComponent component, XmlNode xComponent)
 		{
 			base.ConfigureFromXml(component, xComponent);
-			// Rebuilds the list from the ParameterSetting nodes under Config; the "d" prefix must
-			// be bound in NamespaceManager.
+			// Rebuilds the list from the ParameterSetting nodes that Serialize writes under the
+			// component.
 			FillCollection(
 				((HotCommissioningTest)component).Config.ParameterSettings,
-				xComponent.SelectNodes("d:Config/d:ParameterSettings/d:ParameterSetting", NamespaceManager),
+				xComponent.SelectNodes("ns:ParameterSettings/ns:ParameterSetting", NamespaceManager),
 				x => new ParameterSetting());
 		}
 	}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+using Core.Lib.BaseClass;
+using DRAVEVIO.DriveStartup.Components;
+using DRAVEVIO.DriveStartup.Components.Configs;
+using DRAVEVIO.DriveStartup.Components.Steps;
+using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.Api;
+using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using Tests.Shared;
+using Xunit;
+
+namespace Components.Tests
+{
+    // What a component's configurator saves, a new instance reads back through the same configurator
+    // (as the step designer saves a step and the designer and the wizard load it).
+    public class ConfiguratorRoundTripTests
+    {
+        private static readonly XNamespace Ns = "http://tempuri.org/StepsDefinition.xsd";
+
+        private static object Configurator(Type componentType) => Activator.CreateInstance(
+            WizardComponentFactory.GetConfiguratorType(componentType), null, null, new IConditionSerializer[0]);
+
+        private static IWizardComponent Load(Type type, string componentXml)
+        {
+            var xml = new XmlDocument();
+            xml.LoadXml($"<StepsDefinition xmlns=\"{Ns}\">{componentXml}</StepsDefinition>");
+            var read = (IWizardComponent)Activator.CreateInstance(type);
+            ((IWizardComponentConfigurator)Configurator(type)).Configure(read, xml.DocumentElement.FirstChild);
+            return read;
+        }
+
+        private static T Reload<T>(T component) where T : IWizardComponent
+        {
+            var document = new XDocument(new XElement(Ns + "StepsDefinition"));
+            var types = Fake<ITypeDescriptionProvider>.Of((name, args) => new TypeDescription((Type)args[0], ((Type)args[0]).Name, null));
+            var saved = ((IComponentSerializer)Configurator(component.GetType())).Serialize(component, null, document, types);
+            return (T)Load(component.GetType(), saved.ToString());
+        }
+
+        [Fact]
+        public void Combo_box_keeps_its_possible_values()
+        {
+            var box = new DsComboBox();
+            box.Config.PossibleValues.ValueAsObject = new List<EnumValue> { new EnumValue("1", "One"), new EnumValue("2", "Two") };
+
+            var read = Reload(box).Config.PossibleValues.Value;
+
+            Assert.Equal(new[] { "1=One", "2=Two" }, read.Select(v => v.Value + "=" + v.Name));
+        }
+
+        [Fact]
+        public void Config_param_combo_box_keeps_allow_unknown()
+        {
+            var box = new DsConfigParamComboBox();
+            box.Config.AllowUnknown = true;
+
+            Assert.True(Reload(box).Config.AllowUnknown);
+        }
+
+        [Theory]
+        [InlineData(typeof(DsBitsEditor))]
+        [InlineData(typeof(DsIntStatusControl))]
+        public void Bit_components_keep_their_bit_descriptions(Type type)
+        {
+            var component = (IWizardComponent)Activator.CreateInstance(type);
+            ((BitComponentConfig)component.Config).BitDescriptions.Add(new BitDescription(3, "Ready"));
+
+            var bit = Assert.Single(((BitComponentConfig)Reload(component).Config).BitDescriptions);
+            Assert.Equal((3, "Ready"), (bit.BitNumber, bit.Name));
+        }
+
+        [Fact]
+        public void Hot_commissioning_test_keeps_its_parameter_settings()
+        {
+            var step = new HotCommissioningTest();
+            step.Config.ParameterSettings.Add(new ParameterSetting { Address = "1.01.2", Value = "5" });
+
+            var setting = Assert.Single(Reload(step).Config.ParameterSettings);
+            Assert.Equal(("1.01.2", "5"), (setting.Address, setting.Value));
+        }
+
+        [Fact]
+        public void Plot_keeps_its_start_and_stop_conditions_and_a_parameter_data_item()
+        {
+            var plot = (DsPlot)Load(typeof(DsPlot), "<Component><StartConditions><Condition>speed &gt; 10</Condition></StartConditions>"
+                + "<StopConditions><Condition>speed &lt; 5</Condition></StopConditions></Component>");
+            plot.Config.DataItems.Add(new DataItemConfig { DataBinding = "1.01.2", DisplayName = "Speed" });
+
+            var read = Reload(plot).Config;
+
+            Assert.Equal("speed > 10", Assert.Single(read.StartConditions).Description);
+            Assert.Equal("speed < 5", Assert.Single(read.StopConditions).Description);
+            Assert.Equal("Speed", Assert.Single(read.DataItems).DisplayName);
+        }
+
+        [Fact]
+        public void Data_logger_keeps_its_trigger()
+        {
+            var logger = new DsDataLoggerComponent();
+            logger.Config.Triggers.Add(new DataLoggerTriggerComponentConfig
+                { Hysteresis = 1.5f, Level = 2.5f, TimeLevel = 3, TriggerIndex = 2, Variable = "Par.1.1", Type = TriggerType.RisingEdge });
+
+            var t = Assert.Single(Reload(logger).Config.Triggers);
+            Assert.Equal((1.5f, 2.5f, 3u, (ushort)2, "Par.1.1", TriggerType.RisingEdge), (t.Hysteresis, t.Level, t.TimeLevel, t.TriggerIndex, t.Variable, t.Type));
+        }
+    }
+}
