@@ -110,7 +110,7 @@ namespace DRAVEVIO.DriveStartup.Components
             // A missing ifTranslated attribute counts as false. A present attribute must parse as
             // "true" or "false".
             IfTranslated = ifTranslated != null && bool.Parse(ifTranslated.InnerText);
-            TranslationTimestamp = translationTimestamp == null ? DateTime.MinValue : DateTime.Parse(translationTimestamp.InnerText);
+            TranslationTimestamp = translationTimestamp == null ? DateTime.MinValue : DateTime.Parse(translationTimestamp.InnerText, CultureInfo.InvariantCulture);
             OwnerComponent = ownerComponent;
             Value = translation;
             SetLanguageId();

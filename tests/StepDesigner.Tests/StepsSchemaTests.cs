@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.IO.Abstractions;
 using DRAVEVIO.WizardEngine.Api.Steps;
 using Autofac;
@@ -48,6 +49,36 @@ namespace StepDesigner.Tests
             var read = Assert.IsType<DsLabel>(Assert.Single(loaded.ChildComponents));
             Assert.Equal("Motor data", read.DisplayName);
             Assert.Equal("drive.ready", Assert.Single(read.DisplayConditions).Expression);
+        }
+
+        [Fact]
+        public void A_step_with_a_described_condition_and_a_translation_dated_31_December_saved_by_the_designer_loads_under_de_DE()
+        {
+            var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance<IDSLoggerManager>(log);
+            builder.RegisterModule(new StepDesignerServicesModule(log));
+            var container = IoC.Container = builder.Build();
+
+            var step = new GenericWizardStep { DisplayName = "Motor" };
+            step.EnableConditions.Add(new PythonCodeCondition("drive.ready", "Drive is ready"));
+            var dated = new System.DateTime(2020, 12, 31, 13, 14, 15);
+            step.Config.ConfigpkgTranslations.Add(new TranslationEntry("Silnik", "", "pl-PL", true, dated, step));
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                string content = container.Resolve<IWziardStepsPersister>().PersistToString(new IWizardStep[] { step }, new DefinitionConfig { Version = "1.0", Status = DefinitionConfig.ReleaseMode });
+
+                var loaded = Assert.Single(container.Resolve<IWizardStepsLoader>().LoadStepsFromContent(content));
+                var condition = Assert.IsType<PythonCodeCondition>(Assert.Single(loaded.EnableConditions));
+                Assert.Equal(("drive.ready", "Drive is ready"), (condition.Expression, condition.Description));
+                Assert.Equal(dated, loaded.Config.ConfigpkgTranslations.Single(t => t.LanguageId == "pl-PL").TranslationTimestamp);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -35,6 +35,13 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
 
         protected virtual ICondition CreateConditionFromXml(XmlNode xNode)
         {
+            // An element child (a described Python condition's code) goes to the XElement overloads.
+            var xElement = xNode.ChildNodes.OfType<XmlElement>().FirstOrDefault();
+            if (xElement != null)
+            {
+                var element = System.Xml.Linq.XElement.Parse(xElement.OuterXml);
+                return ConditionsSerializers.First(s => s.CanDeserialize(element)).Deserialize(element);
+            }
             var serializer = ConditionsSerializers.First(s => s.CanDeserialize(xNode.InnerText));
             return serializer.Deserialize(xNode.InnerText);
         }
