@@ -12,6 +12,7 @@ using DRAVEVIO.DriveStartup.WizardEngine;
 using DRAVEVIO.DriveStartup.WizardEngine.Api;
 using DRAVEVIO.DriveStartup.WizardEngine.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
+using DRAVEVIO.Model.Configuration;
 using Tests.Shared;
 using Xunit;
 
@@ -52,6 +53,26 @@ namespace Components.Tests
             var read = Reload(box).Config.PossibleValues.Value;
 
             Assert.Equal(new[] { "1=One", "2=Two" }, read.Select(v => v.Value + "=" + v.Name));
+        }
+
+        [Fact]
+        public void Cfr_table_keeps_its_columns_and_wizard_columns()
+        {
+            var table = new DsCfrTable();
+            table.Config.Columns.Add(new GridViewColumnConfig { Name = "A", Visible = false });
+            var result = new DCWizardGridViewColumnConfig { Name = "Result", DataBinding = "x.y", Type = DCWizardDataGridViewColumnType.DropDown, Enabled = false };
+            result.PossibleValues.Add(new EnumValue("1", "Pass"));
+            result.PossibleValues.Add(new EnumValue("0", "Fail"));
+            table.Config.DCWizardColumns.Add(result);
+
+            var read = Reload(table).Config;
+
+            var column = Assert.Single(read.Columns);
+            Assert.Equal(("A", false), (column.Name, column.Visible));
+            var wizardColumn = Assert.Single(read.DCWizardColumns);
+            Assert.Equal(("Result", "x.y", DCWizardDataGridViewColumnType.DropDown, false, "1=Pass|0=Fail"),
+                (wizardColumn.Name, wizardColumn.DataBinding, wizardColumn.Type, wizardColumn.Enabled,
+                    string.Join("|", wizardColumn.PossibleValues.Select(v => v.Value + "=" + v.Name))));
         }
 
         [Fact]
