@@ -21,14 +21,20 @@ namespace StepDesigner.Tests
 {
     public class StepsSchemaTests
     {
-        [Fact]
-        public void A_step_with_a_label_and_a_sub_step_saved_by_the_designer_is_checked_against_the_schema_and_loaded_by_the_wizard()
+        // The step designer's services, as the designer registers them.
+        private static IContainer DesignerContainer()
         {
             var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
             var builder = new ContainerBuilder();
             builder.RegisterInstance<IDSLoggerManager>(log);
             builder.RegisterModule(new StepDesignerServicesModule(log));
-            var container = IoC.Container = builder.Build();
+            return IoC.Container = builder.Build();
+        }
+
+        [Fact]
+        public void A_step_with_a_label_and_a_sub_step_saved_by_the_designer_is_checked_against_the_schema_and_loaded_by_the_wizard()
+        {
+            var container = DesignerContainer();
             var types = container.Resolve<WizardComponentsSchemaLoader>();
             Assert.True(types.TryGetValue("DsLabel", out var labelType));
             Assert.Equal(typeof(DsLabel), labelType);
@@ -54,11 +60,7 @@ namespace StepDesigner.Tests
         [Fact]
         public void A_step_with_a_described_condition_and_a_translation_dated_31_December_saved_by_the_designer_loads_under_de_DE()
         {
-            var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
-            var builder = new ContainerBuilder();
-            builder.RegisterInstance<IDSLoggerManager>(log);
-            builder.RegisterModule(new StepDesignerServicesModule(log));
-            var container = IoC.Container = builder.Build();
+            var container = DesignerContainer();
 
             var step = new GenericWizardStep { DisplayName = "Motor" };
             step.EnableConditions.Add(new PythonCodeCondition("drive.ready", "Drive is ready"));
