@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
 using Core.Lib.BaseClass;
@@ -118,6 +119,27 @@ namespace Components.Tests
             Assert.Equal("speed > 10", Assert.Single(read.StartConditions).Description);
             Assert.Equal("speed < 5", Assert.Single(read.StopConditions).Description);
             Assert.Equal("Speed", Assert.Single(read.DataItems).DisplayName);
+        }
+
+        [Fact]
+        public void New_date_picker_keeps_its_declared_format()
+        {
+            var read = Reload(new DsDatePicker()).Config;
+
+            Assert.Equal((DateTimePickerFormat.Custom, "dd.MM.yyyy"), (read.Format, read.DateFormat));
+        }
+
+        // The writer leaves out a setting equal to its declared default, so what is read back is where the field starts.
+        [Fact]
+        public void Step_settings_set_to_their_declared_defaults_come_back()
+        {
+            var step = new CustomConfigParamStep();
+            step.Config.ManualPage = -1;
+            step.Config.RemoveEmptyColumns = true;
+
+            var read = Reload(step).Config;
+
+            Assert.Equal((-1, true), (read.ManualPage, read.RemoveEmptyColumns));
         }
 
         [Fact]

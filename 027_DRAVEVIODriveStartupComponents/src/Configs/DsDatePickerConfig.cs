@@ -19,12 +19,11 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
             public const int _14_Format = 14;
         }
         
-        private string _DateFormat;
-        private DateTimePickerFormat _Format;
+        private string _DateFormat = "dd.MM.yyyy";
+        private DateTimePickerFormat _Format = DateTimePickerFormat.Custom;
         
         /// <summary>
-        /// The field starts null, not this declared default, so a new instance serializes
-        /// DateFormat unless it is assigned.
+        /// The field starts at this declared default.
         /// </summary>
         [DefaultValue("dd.MM.yyyy")]
         [Category("Configuration")]
@@ -44,8 +43,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         }
         
         /// <summary>
-        /// Custom is the declared default, but the field starts at the enum's zero value, so a new
-        /// instance reports a non-default Format until it is set.
+        /// The field starts at Custom, the declared default.
         /// </summary>
         [DefaultValue(DateTimePickerFormat.Custom)]
         [Category("Configuration")]

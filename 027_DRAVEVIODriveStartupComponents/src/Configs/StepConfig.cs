@@ -78,7 +78,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         /// <summary>
         ///     The page in the manual that is to be opened for this step
         /// </summary>
-        private int _manualPage;
+        private int _manualPage = StepDefaults.ManualPage;
 
         /// <summary>
         ///     Order value for Legacy WW Displayer pages

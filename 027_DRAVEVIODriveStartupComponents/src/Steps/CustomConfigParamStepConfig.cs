@@ -38,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
             public const string FilePath = "";
         }	
 
-        private bool _removeEmptyColumns;
+        private bool _removeEmptyColumns = CustomConfigParamStepDefaults.RemoveEmptyColumns;
         private string _board;
         private string _filePath;
 
