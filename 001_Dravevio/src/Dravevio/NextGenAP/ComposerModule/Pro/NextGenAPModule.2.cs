@@ -272,7 +272,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 // The block library version is passed on as a nullable unsigned value, so a missing
                 // reading arrives as null rather than 0.
                 _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, out profileRevision, out dataLength);
-                Messager.Instance.Publish(new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion, (uint?)profileRevision, IsBluetooth)
+                Messager.Instance.Publish(new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion, profileRevision == null ? (uint?)null : Convert.ToUInt32(profileRevision), IsBluetooth)
                 {
                     DriveProperties = parameterSource.DriveProperties
                 });
