@@ -222,14 +222,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                     parameterSource.ConnectionChanged -= OnConnectionChanged;
             }
 
-            // This unhooks and clears the shared localization service on closing any drive window,
-            // so later language changes no longer update the navigation item.
-            if (_localizationService != null)
-            {
-                _localizationService.LanguageChanging -= OnLanguageChanging;
-                _localizationService = null;
-            }
-
             var view = _viewDictionary.GetView(driveItem.Channel, driveItem.Node);
 
             if (view != null)
