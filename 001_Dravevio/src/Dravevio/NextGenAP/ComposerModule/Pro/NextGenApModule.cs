@@ -553,14 +553,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                     driveParameterSource.ConnectionChanged -= OnConnectionChanged;
             }
 
-            if (_localizationProvider != null)
-            {
-                // Every window close detaches the language handler and clears the provider, not
-                // just the last window.
-                _localizationProvider.LanguageChanging -= OnLanguageChanging;
-                _localizationProvider = null;
-            }
-
             var view = _adaptiveProgramDictionary.GetView(driveItem.Channel, driveItem.DriveNode);
             if (view != null)
                 view.ActivityChanged -= OnViewActivityChanged;
