@@ -55,6 +55,10 @@ namespace DRAVEVIO.DriveStartup.Configuration
 
 			// When several options share the identifier, the last one is used.
 			ConfigurationOption opt = ConfigurationOptionsProvider.ListOptions<ConfigurationOption>().LastOrDefault(e => e.Identyfier == optionIdentyfier);
+			if (opt == null)
+			{
+				return String.Empty;
+			}
 
 			foreach (var itemGroup in GetItemsOfConfigurationOptions(new[] { opt }).GroupBy(c => c.Name))
 			{
