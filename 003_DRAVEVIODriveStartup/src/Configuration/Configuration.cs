@@ -70,9 +70,12 @@ namespace DRAVEVIO.DriveStartup.Configuration
         public string GetInitialValue(string item, string optionIdentyfier)
         {
             m_loggerManager.DebugLog("!!!!!!!!!!!!option is null for item: " + item);
-            // If no option has this identifier, option is null and a one-element array holding
-            // null is passed to the matching below.
+            // If no option has this identifier, option is null and "0" is returned.
             ConfigurationStruct.ConfigurationOption option = providerOfOptions.ListOptions<ConfigurationStruct.ConfigurationOption>().LastOrDefault(opt => opt.Identyfier == optionIdentyfier);
+            if (option == null)
+            {
+                return "0";
+            }
             IEnumerable<IGrouping<string, ConfigurationItem>> itemsGrup = MatchConfigurationOptionsToConfigurationItems(new ConfigurationStruct.ConfigurationOption[] { option }).GroupBy(x => x.Name);
 
             foreach (var itemGroup in itemsGrup)
