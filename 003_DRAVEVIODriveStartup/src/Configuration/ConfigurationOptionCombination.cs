@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -39,7 +40,7 @@ namespace DRAVEVIO.DriveStartup.Configuration
 
             var configValuesAsString = matchedConfigItems.Select(item => item.Value).ToArray();
 
-            if (matchedConfigItems.Count != Elements.Length)
+            if (matchedConfigItems.Count == 0 || !string.Equals(string.Join(CombinationSeparator.ToString(), matchedConfigItems.Select(c => c.Name)), Identyfier, StringComparison.OrdinalIgnoreCase))
             {
                 LogFailConfigurationMatch(matchedConfigItems);
                 return ConfigurationOptionValue.Empty;
