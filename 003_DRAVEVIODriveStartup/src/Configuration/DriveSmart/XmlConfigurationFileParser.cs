@@ -88,7 +88,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.DriveSmart
             ProcessDriveSmartNonLocalizationParameters(xmlNodeList2);
             XmlNodeList xmlNodeList3 = xmlDocument.SelectNodes("//ds:ParameterDownload/ds:Parameter[ds:Value]", _xmlNamespaceManager);
             ProcessDriveSmartNonLocalizationParameters(xmlNodeList3);
-            XmlNodeList xmlNodeList4 = xmlDocument.SelectNodes("//ds:ScalarFunctionsList/ds:ScalarFunction[ds:Parameters/Parameter[ds:Value]]", _xmlNamespaceManager);
+            XmlNodeList xmlNodeList4 = xmlDocument.SelectNodes("//ds:ScalarFunctionsList/ds:ScalarFunction[ds:Parameters/ds:Parameter[ds:Value]]", _xmlNamespaceManager);
             ProcessDriveSmartNonLocalizationParameters(xmlNodeList4);
             // The caller gets the live list, not a copy, so the next ParseFile call empties what
             // an earlier caller holds.
