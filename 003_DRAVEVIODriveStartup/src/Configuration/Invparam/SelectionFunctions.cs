@@ -38,6 +38,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.Invparam
         private static string Avg(out int index, params string[] values)
         {
             double avg = 0;
+            var count = 0;
             // Avg never picks a single candidate, so its index always stays -1.
             index = -1;
             for (var i = 0; i < values.Length; i++)
@@ -46,10 +47,17 @@ namespace DRAVEVIO.DriveStartup.Configuration.Invparam
                 if (StringUtils.TryParseDouble(values[i], out currentVal))
                 {
                     avg += currentVal;
+                    count++;
                 }
             }
 
-            avg = avg / values.Length;
+            // No entry parsed, so the result is an empty string, as in Min and Max.
+            if (count == 0)
+            {
+                return string.Empty;
+            }
+
+            avg = avg / count;
             // The result is formatted with the current culture.
             return avg.ToString();
         }
