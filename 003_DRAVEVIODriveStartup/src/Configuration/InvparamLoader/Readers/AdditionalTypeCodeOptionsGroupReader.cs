@@ -34,8 +34,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
         /// <returns>An instance of configuration option collection or null if the worksheet is null</returns>
         public override IEnumerable<ConfigurationOption> Read(IWorksheet worksheet, object tag)
         {
-            // A null worksheet and a tab without a template both yield null rather than an empty
-            // list, so callers must check for null.
+            // A null worksheet yields null, while a tab without a template yields an empty list.
             if (worksheet == null)
             {
                 m_loggerManager.DebugLog(InvparamLoaderResources.AdditionalTypeCodeOptionsGroupReader_WorksheetIsNull);
@@ -47,7 +46,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
             if (optionTemplate == null)
             {
                 m_loggerManager.DebugLog(InvparamLoaderResources.AdditionalTypeCodeOptionsGroupReader_NoAdditionalOptionsTemplate);
-                return null;
+                return new List<ConfigurationOption>();
             }
             List<ConfigurationOption> resultList = new List<ConfigurationOption>();
             // Always attempts exactly eight copies, with counter values 0 through 7 passed to the
