@@ -39,9 +39,9 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
             foreach (Match match in indexesToChange.Matches(oldIdentifier))
             {
                 int index;
-                // A match that still holds "!" or "{" fails to parse and is skipped, so its number
+                // A match whose digits fail to parse is skipped, so its number
                 // is left out of the result.
-                if (!int.TryParse(match.Value, out index))
+                if (!int.TryParse(match.Groups[1].Value, out index))
                 {
                     m_loggerManager.DebugLog("BaseTypeCodeOptionsGroupReader | GenerateNewIdentifier | Couldn't parse string " + match.Value + " as " + typeof(int).Name);
                     continue;
