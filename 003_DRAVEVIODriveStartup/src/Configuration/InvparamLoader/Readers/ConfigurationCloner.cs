@@ -60,7 +60,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
             ++motorIndex;
             // Every "M1" in the value is replaced, and the invariant culture keeps the digits
             // culture-neutral.
-            var name = option.Value.Replace("M1", motorIndex.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            var name = option.Value.Replace("M1", "M" + motorIndex.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 
             List<ConfigurationOptionValue> clonedChildren = new List<ConfigurationOptionValue>();
