@@ -51,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
 
                 m_loggerManager.DebugLog(DiagnosticMessages.Reader_NumberAddressesFound,
                     statusAddresses.Count, worksheet.Name);
-                currentRow = SkipComments(worksheet, currentRow, true);
+                currentRow = SkipComments(worksheet, currentRow + 1, true);
 
                 // Read the other rows of config option.
                 string name;
