@@ -187,9 +187,8 @@ namespace DRAVEVIO.DriveStartup.Configuration.TypeCode
                 throw new InvalidTypeCodeException(string.Format(Translator.Translate("Not all options are present in type code: - {0}"), option.Identyfier));
             }
 
-            // The value is read from a group named by the identifier; the pattern defines no named
-            // groups, so this holds only when the identifier is a group number.
-            string value = matchCollection[0].Groups[option.Identyfier].Value;
+            // The value is the matched text that follows the identifier.
+            string value = matchCollection[0].Value.Substring(option.Identyfier.Length);
             _configurationItems.Add(CreateConfigurationItem(IdentifyConfigurationValue(option, value)));
             return value;
         }
