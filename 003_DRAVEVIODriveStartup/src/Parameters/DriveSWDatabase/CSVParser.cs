@@ -152,14 +152,13 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveSWDatabase
             List<string> ret = new List<string>();
             do
             {
-                MoveNext();
+                if (!MoveNext() && ret.Count == 0)
+                    return null;
                 ret.Add(Text);
             }
             while (!AtEndOfLine && !AtEndOfBuffer);
-            // When the buffer ends, the fields read on that last line are dropped and null is
-            // returned. A final record without a trailing line break is therefore not returned.
-            if (AtEndOfBuffer)
-                return null;
+            // Null is returned only when no field could start on this line. A final record
+            // without a trailing line break is still returned.
             return ret.ToArray();
         }
         /// <summary>
