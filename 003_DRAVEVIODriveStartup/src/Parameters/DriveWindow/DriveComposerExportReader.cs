@@ -81,7 +81,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
                     throw new Exception("Unknown board type");
                 }
 
-                foreach (var par in drivesAndMotors)
+                foreach (var par in drivesAndMotors.Where(e => e.Element("RID") != null))
                 {
 
                     IParameter parameter = CreateParameter(par, boardType);
