@@ -43,9 +43,9 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
         /// <returns>hash code</returns>
         public int GetHashCode(IDriveLanguageSourceItem obj)
         {
-            // Hashes DisplayName, which Equals never compares, so two items judged equal can hash
-            // differently in hash-based collections.
-            return obj.DisplayName.GetHashCode();
+            // Equals matches on either the language enum or the name, so neither field alone can be
+            // hashed; a constant keeps items judged equal in the same bucket.
+            return 0;
         }
     }
 }
