@@ -231,7 +231,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
                 if (driveLanguageEnum != DriveLanguageEnum.NotSelected)
                 {
                     m_translator.RegisterNumbered(
-                        cultureName,
+                        "lc" + lcId.ToString(CultureInfo.InvariantCulture),
                         new DriveLanguageSourceItem(
                             new DriveLanguage(
                                 driveLanguageEnum,
