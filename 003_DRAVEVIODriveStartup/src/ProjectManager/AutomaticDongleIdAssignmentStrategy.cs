@@ -43,9 +43,13 @@ namespace DRAVEVIO.DriveStartup.ProjectManager
                 // they already hold.
                 if (!string.IsNullOrEmpty(version))
                 {
-                    // First throws InvalidOperationException when no remaining drive has this
-                    // version, so the loop stops there and the event below is never published.
-                    var drive = chlist.First(ch => ch.SoftwareVersion == version);
+                    // When no remaining drive has this version the configuration is skipped and
+                    // keeps whatever dongle id it already holds.
+                    var drive = chlist.FirstOrDefault(ch => ch.SoftwareVersion == version);
+                    if (drive == null)
+                    {
+                        continue;
+                    }
                     config.Set(SaveLogicConst.CONFIG_DONGLE_ID, drive.DongleId);
                     liAssignedDongles.Add(drive.DongleId);
                     ConfigurationHelper.StoreConfigurationOpcAddress(config, drive.BoardType, drive.ChannelNumber, drive.NodeNumber);
