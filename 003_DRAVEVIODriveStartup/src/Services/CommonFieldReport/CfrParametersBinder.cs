@@ -61,9 +61,9 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
                 }
 
                 // Elements with child markup keep that markup as the value; text-only nodes give
-                // the same string either way, and an empty element falls back to InnerText, which
-                // is also empty.
-                string value = string.IsNullOrEmpty(node.InnerXml) ? node.InnerText : node.InnerXml;
+                // their unescaped InnerText, and an empty element gives InnerText, which is also
+                // empty.
+                string value = node.ChildNodes.OfType<XmlElement>().Any() ? node.InnerXml : node.InnerText;
 
                 SetConfigurationValue(component.Configuration, component.DataBinding, value);
             }
