@@ -248,10 +248,9 @@ namespace DRAVEVIO.DriveStartup.Services
 
         public void ProjectChanged()
         {
-            // Assumes the default language has already been set or loaded; if it is still null
-            // this dereference throws. English is skipped because the working language already
-            // starts as the US English fallback.
-            if (this.configpkgDefaultLanguage.ConfigpkgLanguageEnum != ConfigpkgLanguageEnum.English
+            // Resolves the default lazily when it has not been set or loaded yet. English is
+            // skipped because the working language already starts as the US English fallback.
+            if (this.GetDefaultConfigpkgLanguage().ConfigpkgLanguageEnum != ConfigpkgLanguageEnum.English
                 && this.ListAvailableConfigpkgLanguages().Any(a => { return a.ConfigpkgLanguageEnum == this.configpkgDefaultLanguage.ConfigpkgLanguageEnum; }))
             {
                 this.SetCurrentWorkingConfigpkgLanguage(this.configpkgDefaultLanguage);
@@ -297,7 +296,8 @@ namespace DRAVEVIO.DriveStartup.Services
             // Keeps the current working language when the new source offers the same enum;
             // otherwise picks the source's flagged default, then its first item, and leaves null
             // when the source is empty.
-            if (!configpkgLanguageSource.GetConfigpkgLanguageItems().Any(a => { return a.ConfigpkgLanguageEnum == this.configpkgCurrentWorkingLanguage.ConfigpkgLanguageEnum; }))
+            if (this.configpkgCurrentWorkingLanguage == null
+                || !configpkgLanguageSource.GetConfigpkgLanguageItems().Any(a => { return a.ConfigpkgLanguageEnum == this.configpkgCurrentWorkingLanguage.ConfigpkgLanguageEnum; }))
             {
                 if (configpkgLanguageSource.GetConfigpkgLanguageItems().Any(a => { return a.IsConfigpkgDefault; }))
                 {
@@ -323,9 +323,9 @@ namespace DRAVEVIO.DriveStartup.Services
             this.m_loggerManager.LogInformation(string.Format("Setting Current Working Language to Default language as {0} not found in current configpkg", configpkgLanguageSourceItem.Name));
             this.configpkgDefaultLanguageChangedEvent.Publish(new ConfigpkgLanguageChangedEventArgument(configpkgLanguageSourceItem));
 
-            // Assumes a working language already exists, which the constructor guarantees until
-            // Dispose clears it.
-            if (this.configpkgCurrentWorkingLanguage.ConfigpkgLanguageEnum != configpkgLanguageSourceItem.ConfigpkgLanguageEnum)
+            // A working language left null by an empty language source is set here as well.
+            if (this.configpkgCurrentWorkingLanguage == null
+                || this.configpkgCurrentWorkingLanguage.ConfigpkgLanguageEnum != configpkgLanguageSourceItem.ConfigpkgLanguageEnum)
             {
                 // If the chosen default is missing from the current package, working falls back to
                 // US English, but the stored default keeps the requested value, so it can be
