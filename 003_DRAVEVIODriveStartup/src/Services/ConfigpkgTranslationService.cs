@@ -47,7 +47,7 @@ namespace DRAVEVIO.DriveStartup.Services
 
         /// <summary>
         /// The default and working languages and the working language source are read once here.
-        /// Later changes in the language service do not reach this instance.
+        /// Translate without a language reads the current working language from the language service.
         /// </summary>
         public ConfigpkgTranslationService(
             IEnumerable<IConfigpkgLanguageSource> configpkgLanguageSources, IEventAggregator eventAggregator,
@@ -185,10 +185,11 @@ namespace DRAVEVIO.DriveStartup.Services
             // from the translation id provider for the component's current identifier. Entries
             // whose owner or parent step now has a blank identifier are skipped and lost once the
             // old keys are removed.
-            translationsToUpdate.Select(q => translations[q]).ForEach(q => AddTranslations(q.FetchAllTranslations()));
-            // Old keys are removed only after re-adding. If a new id equals an old one, the
-            // re-added entry is stored under that key and then removed here.
+            var itemsToUpdate = translationsToUpdate.Select(q => translations[q]).ToList();
+            // Old keys are removed before re-adding, so a new id equal to an old one keeps its
+            // re-added entries.
             translationsToUpdate.ForEach(q => translations.Remove(q));
+            itemsToUpdate.ForEach(q => AddTranslations(q.FetchAllTranslations()));
             // Children are handled after the parent, each by its own recursive call, so a whole
             // subtree of components is stored again under new ids.
             component.ChildComponents.ForEach(q => RenameTranslationsForComponent(q));
@@ -196,8 +197,8 @@ namespace DRAVEVIO.DriveStartup.Services
 
         public string Translate(string translationId)
         {
-            // Uses the working language captured at construction.
-            var result = Translate(translationId, currentWorkingConfigpkgLanguage.ConfigpkgLanguageEnum);
+            // Uses the current working language of the language service.
+            var result = Translate(translationId, configpkgLanguageService.GetCurrentWorkingConfigpkgLanguage().ConfigpkgLanguageEnum);
             return result;
         }
 
