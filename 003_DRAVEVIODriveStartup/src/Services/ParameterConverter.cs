@@ -19,7 +19,7 @@ namespace DRAVEVIO.DriveStartup.Services
         case ConfigurationItemValueType.Integer:
           if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.Hex)
           {
-            return UIntConverter.ToBinary((string)currentValue.Value);
+            return HexConverter.ToHex((string)currentValue.Value);
           }
 
           if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.Hex8Mask)
