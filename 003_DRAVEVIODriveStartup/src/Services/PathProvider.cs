@@ -45,7 +45,7 @@ namespace DRAVEVIO.DriveStartup.Services
       const string OriginalFolder = "_original";
 
       var originalFile = this.filesystem.Path.GetFileName(file);
-      return this.filesystem.Path.Combine(projectName + OriginalFolder, originalFile);
+      return this.filesystem.Path.Combine(projectName + "_attachments" + OriginalFolder, originalFile);
     }
 
     public string GetFullPath(string projectLocation, string projectRelativePath)
