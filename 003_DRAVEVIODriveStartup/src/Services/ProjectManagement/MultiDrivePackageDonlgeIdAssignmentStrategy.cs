@@ -37,14 +37,14 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
 
         public bool AssignDongles(IEnumerable<IChannelInfo> channels, IConfigurationManager configurationManager, IProjectManagementService projectManagementService)
         {
-            // Every channel must match the DongleId of some configuration; a channel whose
+            // Every channel must match one of the DongleIds of some configuration; a channel whose
             // DongleId is null never matches, because configurations with a blank DongleId are
             // excluded.
-            bool allChannelsConfigured = channels.All(q => configurationManager.GetAll().Any(c => c.Contains(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId) && !string.IsNullOrWhiteSpace(c.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId)) && string.Equals(q.DongleId, c.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId))));
-            // The reverse check: every configuration must carry a DongleId that equals a non-blank
+            bool allChannelsConfigured = channels.All(q => configurationManager.GetAll().Any(c => c.Contains(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId) && ContainsDongleId(c.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId), q.DongleId)));
+            // The reverse check: every configuration must carry DongleIds that each equal a non-blank
             // channel DongleId. Both checks are needed, because one alone allows extra unmatched
             // drives on the other side.
-            bool installedPackages = configurationManager.GetAll().All(c => c.Contains(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId) && channels.Any(ch => !string.IsNullOrWhiteSpace(ch.DongleId) && string.Equals(ch.DongleId, c.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId))));
+            bool installedPackages = configurationManager.GetAll().All(c => c.Contains(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId) && !string.IsNullOrWhiteSpace(c.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId)) && c.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId).Split(',').All(id => channels.Any(ch => !string.IsNullOrWhiteSpace(ch.DongleId) && string.Equals(ch.DongleId, id))));
 
             // All dongle IDs from configurations are represented as online drives.
             if (allChannelsConfigured & installedPackages)
@@ -154,8 +154,8 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
                 string configDongleId = config.GetIfExists(DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId);
                 if (!string.IsNullOrWhiteSpace(configDongleId))
                 {
-                    // The match uses ordinal string equality, the same as in AssignDongles.
-                    IChannelInfo channel = channels.FirstOrDefault(x => x.DongleId == configDongleId);
+                    // The match uses ordinal equality against each listed ID, the same as in AssignDongles.
+                    IChannelInfo channel = channels.FirstOrDefault(x => ContainsDongleId(configDongleId, x.DongleId));
 
                     // Clearing Owner on the returned item follows the Set call; the line name is
                     // the matched channel's Name.
@@ -195,6 +195,11 @@ namespace DRAVEVIO.DriveStartup.Services.ProjectManagement
         private bool HasLineWithDongleId(IConfiguration c)
         {
             return c[DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId] != null && !string.IsNullOrEmpty(c[DriveStartup.WizardEngine.P5.Base.Model.Constants.DongleId].Value);
+        }
+
+        private static bool ContainsDongleId(string storedDongleIds, string dongleId)
+        {
+            return !string.IsNullOrWhiteSpace(storedDongleIds) && !string.IsNullOrWhiteSpace(dongleId) && storedDongleIds.Split(',').Contains(dongleId);
         }
 
         private bool ConfirmIncosistenDrives(ICollection<AssignDongleIdWindowItem> selected)
