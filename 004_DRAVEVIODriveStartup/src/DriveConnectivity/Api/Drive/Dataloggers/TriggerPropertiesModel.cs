@@ -133,17 +133,17 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Dataloggers
                 return false;
             }
 
-            if (!object.Equals(this.AcceptableDataloggers, model.AcceptableDataloggers))
+            if (!ListsEqual(this.AcceptableDataloggers, model.AcceptableDataloggers))
             {
                 return false;
             }
 
-            if (!object.Equals(this.AvailableTimeLevels, model.AvailableTimeLevels))
+            if (!ListsEqual(this.AvailableTimeLevels, model.AvailableTimeLevels))
             {
                 return false;
             }
 
-            if (!object.Equals(this.AvailableTriggers, model.AvailableTriggers))
+            if (!ListsEqual(this.AvailableTriggers, model.AvailableTriggers))
             {
                 return false;
             }
@@ -169,7 +169,36 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Dataloggers
         {
             // Combines the three lists and the Offline flag with the usual 17 and 23
             // multiply-and-add pattern.
-            return ((((((17 * 23) + AcceptableDataloggers.GetHashCode()) * 23) + AvailableTimeLevels.GetHashCode()) * 23) + AvailableTriggers.GetHashCode()) * 23 + this.Offline.GetHashCode();
+            return ((((((17 * 23) + ListHash(AcceptableDataloggers)) * 23) + ListHash(AvailableTimeLevels)) * 23) + ListHash(AvailableTriggers)) * 23 + this.Offline.GetHashCode();
+        }
+
+        private static bool ListsEqual<T>(List<T> first, List<T> second)
+        {
+            if (object.ReferenceEquals(first, second))
+            {
+                return true;
+            }
+
+            if (first == null || second == null)
+            {
+                return false;
+            }
+
+            return first.SequenceEqual(second);
+        }
+
+        private static int ListHash<T>(List<T> list)
+        {
+            unchecked
+            {
+                int hash = 17;
+                foreach (T item in list)
+                {
+                    hash = (hash * 23) + (item == null ? 0 : item.GetHashCode());
+                }
+
+                return hash;
+            }
         }
     }
 }
