@@ -79,7 +79,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
                 // Board, group and index, then optionally a space and a name, with or without a
                 // unit. The trailing "$" makes the whole tail optional, so a bare address also
                 // matches.
-                return string.Format("{0} ({1}|{2})?$", BuildFcsParameterUnitAddress(), text, arg);
+                return string.Format("{0}( ({1}|{2})?)?$", BuildFcsParameterUnitAddress(), text, arg);
             }
 
             static string BuildGroupNumber()
