@@ -111,7 +111,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Faults
                 // Parse and remove State.
                 var state = FaultState.Active;
                 // A match needs the whole buffer to equal a state description, or to start with
-                // the Unknown state's description, a space and that description.
+                // that description and a space (unless the text starts with the Unknown state's
+                // description and a space), or with the Unknown state's description, a space and
+                // that description.
                 if (!TryParseToEnum(buffer, ref state))
                 {
                     loggerManager.DebugLog($"{message}{Resource.FaultStateReadError}");
@@ -262,6 +264,8 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Faults
             foreach (Enum i in Enum.GetValues(typeof(TEnum)))
             {
                 if (string.Compare((string)message, i.GetEnumDescription(), true) == 0
+                     || (((string)message).StartsWith($"{i.GetEnumDescription()} ", StringComparison.InvariantCultureIgnoreCase)
+                         && !((string)message).StartsWith($"{FaultState.Unknown.GetEnumDescription()} ", StringComparison.InvariantCultureIgnoreCase))
                      || ((string)message).StartsWith($"{FaultState.Unknown.GetEnumDescription()} {i.GetEnumDescription()}",
                                                                               StringComparison.InvariantCultureIgnoreCase))
                 {
