@@ -128,10 +128,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
         }
 
         /// <summary>
-        /// Hashing is by reference while Equals compares by value, so two equal addresses can end
-        /// up in different hash buckets.
+        /// Hashing uses Address, which Equals also compares, so equal addresses share a hash code.
         /// </summary>
-        public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
+        public override int GetHashCode() => Address?.GetHashCode() ?? 0;
 
         public virtual OpcAddress Suffix(string suffix)
         {
@@ -156,14 +155,19 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
                 return false;
             }
             GroupCollection groups = OpcAddressRegex.Match(rawAddress).Groups;
-            // Only the regex passed to this method is used for matching; addressFormat is a
-            // String.Format template that gets the path as {0} and "col_path_suffix" as {1}. That
-            // group is not defined in OpcAddressRegex, so it always gives an empty string.
+            // Matching uses OpcAddressRegex; the address is the captured path followed by
+            // "col_path_suffix". That group is not defined in OpcAddressRegex, so it always gives
+            // an empty string.
             string boardIdentyfier = $"router://{groups["col_board_id"]}:{groups["col_board_id_migration"]}";
-            string address = string.Format(addressFormat, groups["col_path"], groups["col_path_suffix"]);
-            // The regex only guarantees digits in the migration group; int.Parse throws on a board
-            // id that is not numeric and on values beyond Int32.
-            opcAddress = new OpcAddress(boardIdentyfier, address, int.Parse(groups["col_board_id"].Value), int.Parse(groups["col_board_id_migration"].Value));
+            string address = string.Concat(groups["col_path"].Value, groups["col_path_suffix"].Value);
+            // The regex only guarantees digits in the migration group; a board id that is not
+            // numeric or a value beyond Int32 makes the parse fail.
+            if (!int.TryParse(groups["col_board_id"].Value, out int channelNumber) || !int.TryParse(groups["col_board_id_migration"].Value, out int nodeNumber))
+            {
+                opcAddress = null;
+                return false;
+            }
+            opcAddress = new OpcAddress(boardIdentyfier, address, channelNumber, nodeNumber);
             return true;
         }
 
