@@ -15,7 +15,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.DriveLangauge
 		/// </summary>
 		private static readonly IDictionary<string, DriveLanguageEnum> _mapToEnum = new Dictionary<string, DriveLanguageEnum>()
 		{
-			{"0406", DriveLanguageEnum.English },
+			{"0409", DriveLanguageEnum.English },
 			{"1000", DriveLanguageEnum.English },
 			{"1001", DriveLanguageEnum.English },
 			{"1002", DriveLanguageEnum.Chinese },
