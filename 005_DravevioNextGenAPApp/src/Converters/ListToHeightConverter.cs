@@ -13,7 +13,7 @@ namespace Dravevio.NextGenAP.App.Converters
         {
             // Value must be a boxed int; null or other types throw. Example: 0 gives 0, 5 gives
             // 130, and -1 also gives 130.
-            return (int)value == 0 ? 0 : 130;
+            return (int)value == 0 ? 0.0 : 130.0;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
