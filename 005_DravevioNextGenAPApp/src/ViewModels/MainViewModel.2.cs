@@ -193,7 +193,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             var sequenceStates = sequenceHost.GetSequenceElements().OfType<SequenceStateElement>().ToList();
             foreach (var sequenceState in sequenceStates)
             {
-                if (sequenceState.NestedDiagramHost == null) continue;
+                if (sequenceState.NestedDiagramHost == null || ReferenceEquals(sequenceState, sequenceHost.SelectedState)) continue;
                 var blockElements = ((DiagramHost)sequenceState.NestedDiagramHost).GetBlockElements();
                 childCount += blockElements.Count();
             }
@@ -205,7 +205,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The block count sums the blocks nested in every sequence state, plus those of the
             // selected state's nested diagram. A selected state that is also in the state list is
-            // therefore counted twice.
+            // counted only once.
             if (CurrentBlockCount > (int)FJpqplroBF)
             {
                 // Only a count strictly above the limit turns the count red and sets the flag. For
