@@ -321,9 +321,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         var programBinaryParser = new ProgramBinaryParser();
                         try
                         {
-                            // The binary parser is given a copy of the blocks file buffer, while
-                            // the program entry goes to the block factory below.
-                            using (var programBinaryStream = new MemoryStream(blockFileStream.ToArray()))
+                            // The binary parser is given a copy of the program entry buffer, while
+                            // the blocks file goes to the block factory below.
+                            using (var programBinaryStream = new MemoryStream(programStream.ToArray()))
                             {
                                 programBinaryParser.Deserialize(programBinaryStream);
                             }
@@ -357,7 +357,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                         // are copied into the result.
                         if (!DriveSettings.IsOffline)
                         {
-                            blockFileFactory.Load(programStream.ToArray());
+                            blockFileFactory.Load(blockFileStream.ToArray());
                             xmaqMuVLGr = blockFileFactory.ByteCount;
                         }
                         else
@@ -366,7 +366,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                             {
                                 blockFileFactory.ItemParts = programBinaryParser.SoftwareIdentificationBlock.Version;
 
-                                OXoq9ExfxN = (byte[])blockFileFactory.GetProgram(programStream.ToArray());
+                                OXoq9ExfxN = (byte[])blockFileFactory.GetProgram(blockFileStream.ToArray());
                                 xmaqMuVLGr = blockFileFactory.ByteCount;
                             }
                             catch (Exception exception)
