@@ -169,10 +169,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                     //Determine the number of horizontal pages needed for this diagram at this scale
                     int pagesAcross = 0, pagesDown = 0;
-                    // At PrintingScale._100 the diagram is always printed on exactly one page,
-                    // whatever its size. Every other scale, FitPage included, computes the page
-                    // grid from the scaled size.
-                    if (this.hnjqRT4UIU == PrintingScale._100)
+                    // At PrintingScale.FitPage the diagram is scaled to fit, so it is printed on
+                    // exactly one page. Every other scale computes the page grid from the scaled
+                    // size.
+                    if (this.hnjqRT4UIU == PrintingScale.FitPage)
                     {
                         pagesAcross = 1;
                         pagesDown = 1;
