@@ -291,6 +291,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
                 try
                 {
                     this.ExportToFile(this.filePathTextBox.Text);
+                    this.DialogResult = DialogResult.OK;
                     this.Close();
                 }
                 catch (Exception)
@@ -695,7 +696,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             // 
             // exportButton
             // 
-            this.exportButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.exportButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.exportButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.exportButton.Location = new System.Drawing.Point(3, 3);
             this.exportButton.Name = "exportButton";
