@@ -220,29 +220,33 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
         private void btOk_Click(object sender, EventArgs e)
         {
-            // Items are taken from the current view, so the All/Marked filter decides which rows
-            // are passed on. Rows that are unlinked, null or IsEmpty add nothing.
+            // Items are taken from the current view, and only rows marked for import are passed
+            // on. Rows that are unlinked, null or IsEmpty add nothing.
+            bool anyAdded = false;
             foreach (ImportConfigpkgTranslationsGridItem item in this.m_viewItems)
             {
-                if (item == null)
+                if (item == null || !item.Import)
                 {
                     continue;
                 }
 
                 if (item.Step != null && item.Component == null)
                 {
-                    this.AddTranslation(item.Step, item);
+                    anyAdded |= this.AddTranslation(item.Step, item);
                 }
                 else if (item.Component != null)
                 {
-                    this.AddTranslation(item.Component, item);
+                    anyAdded |= this.AddTranslation(item.Component, item);
                 }
             }
 
             // The project is flagged as changed whether or not any AddTranslation call succeeded.
             this.projectMgmtServ.MarkProjectDirty();
 
-            this.uiService.ShowMessage(Translator.Translate(Tokens.TOKEN_SDE_NOTHING_TO_IMPORT));
+            if (!anyAdded)
+            {
+                this.uiService.ShowMessage(Translator.Translate(Tokens.TOKEN_SDE_NOTHING_TO_IMPORT));
+            }
 
             this.DialogResult = DialogResult.OK;
             this.Close();
