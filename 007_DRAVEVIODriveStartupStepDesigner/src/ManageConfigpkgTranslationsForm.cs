@@ -20,6 +20,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
         private string componentId_;
         private string name_;
         private string description_;
+        private readonly List<TranslationEntryListItem> editedItems_ = new List<TranslationEntryListItem>();
 
         public ManageConfigpkgTranslationsForm(IConfigpkgLanguageService configpkgLanguageService)
         {
@@ -42,8 +43,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             {
                 // The list is a new copy, so adding entries never changes the caller's list, but
                 // the entries themselves are the same objects, so edits made through the property
-                // grid reach the caller's entries. A null value throws here.
+                // grid reach the caller's entries when OK is pressed. A null value throws here.
                 m_originalCollection = value;
+                editedItems_.Clear();
                 this.m_collection = new List<ITranslationEntry>();
                 foreach (ITranslationEntry entry in m_originalCollection)
                 {
@@ -193,6 +195,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
         private void ApplyChanges()
         {
+            foreach (TranslationEntryListItem item in editedItems_)
+            {
+                ITranslationEntry entry = m_collection.Where(s => s.LanguageEnum == item.LanguageEnum).FirstOrDefault();
+                entry.Value = item.Value;
+                entry.IfTranslated = item.IfTranslated;
+                entry.TranslationTimestamp = item.TranslationTimestamp;
+            }
+            editedItems_.Clear();
         }
 
         private void cancelButton_Click(object sender, EventArgs e)
@@ -281,13 +291,13 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
         private void propertyGrid1_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
         {
             // The grid edits the list box wrapper, not the entry, so the changed values are copied
-            // back to the entry with the same LanguageEnum. This depends on every list item having
-            // a matching entry in m_collection, which the setter and AddItem keep true.
+            // back to the entry with the same LanguageEnum when OK is pressed. This depends on every
+            // list item having a matching entry in m_collection, which the setter and AddItem keep true.
             TranslationEntryListItem item = (TranslationEntryListItem)propertyGrid1.SelectedObject;
-            ITranslationEntry entry = m_collection.Where(s => s.LanguageEnum == item.LanguageEnum).FirstOrDefault();
-            entry.Value = item.Value;
-            entry.IfTranslated = item.IfTranslated;
-            entry.TranslationTimestamp = item.TranslationTimestamp;
+            if (!editedItems_.Contains(item))
+            {
+                editedItems_.Add(item);
+            }
         }
     }
 }
