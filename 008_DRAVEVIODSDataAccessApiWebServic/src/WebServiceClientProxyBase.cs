@@ -73,7 +73,14 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices
                 object obj = this._syncDisposeObject;
                 lock (obj)
                 {
-                    this.CloseChannel();
+                    try
+                    {
+                        this.CloseChannel();
+                    }
+                    catch (Exception exception) when (exception is CommunicationException || exception is TimeoutException)
+                    {
+                        (this._channel as ICommunicationObject).Abort();
+                    }
                     if (this._channelFactory != null)
                     {
                         ((IDisposable)this._channelFactory).Dispose();
