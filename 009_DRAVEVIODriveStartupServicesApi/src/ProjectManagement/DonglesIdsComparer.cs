@@ -52,7 +52,7 @@ namespace DRAVEVIO.DriveStartup.Services.Api.ProjectManagement
 
         private static bool CompareDongleIdsInMdpMode(ICollection<string> selectedDongles, ICollection<string> configDongles, int configsDefined)
         {
-            if (selectedDongles.Count() != configsDefined)
+            if (selectedDongles == null || selectedDongles.Count() != configsDefined)
             {
                 return false;
             }
