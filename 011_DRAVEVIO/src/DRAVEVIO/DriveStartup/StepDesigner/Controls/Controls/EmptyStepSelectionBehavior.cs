@@ -41,8 +41,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls
           IComponent control = (IComponent)controlBodyGlyph.RelatedComponent;
           ISelectionService selectionService = (ISelectionService)control.Site
             .GetService(typeof(ISelectionService));
-          // Publishes only when the clicked panel is already the primary selection, so the step
-          // config is raised for the component the designer has just selected.
+          // The clicked panel is made the primary selection first, so the step config is raised
+          // for the component the designer has just selected.
+          selectionService.SetSelectedComponents(new object[] { control }, SelectionTypes.Primary);
           if (selectionService.PrimarySelection == control)
           {
             _selectionChanged.Publish(new DesignerSelectionChangedEventArgs(_step.Config));
