@@ -26,6 +26,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Forms
     private readonly Queue _logData = Queue.Synchronized(new Queue());
     private bool _isLogging;
     private Thread _uiThread;
+    private readonly object _threadLock = new object();
 
     public LogBrowserForm(ApplicationLanguageChangedEvent applicationLanguageChangedEvent)
     {
@@ -172,12 +173,15 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Forms
       }
       // A running worker is left alone because it drains the shared queue itself. Only a finished
       // or unstarted thread is replaced, since a Thread object cannot be started twice.
-      if (_uiThread.IsAlive)
+      lock (_threadLock)
       {
-        return;
+        if (_uiThread.IsAlive)
+        {
+          return;
+        }
+        CreateLoggingThread();
+        _uiThread.Start(new StopToken { ShouldStop = false });
       }
-      CreateLoggingThread();
-      _uiThread.Start(new StopToken { ShouldStop = false });
     }
 
     private void StopLogging()
