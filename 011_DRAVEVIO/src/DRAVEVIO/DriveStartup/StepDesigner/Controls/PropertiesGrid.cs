@@ -23,6 +23,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls
         public PropertiesGrid(IEventAggregator eventAggregator, IConfigpkgLanguageService configpkgLanguageService)
         {
             m_eventAggregator = eventAggregator;
+            m_configpkgLanguageService = configpkgLanguageService;
             this.HelpVisible = false;
 
             // Handlers run on the UI thread because they set SelectedObject on this control.
