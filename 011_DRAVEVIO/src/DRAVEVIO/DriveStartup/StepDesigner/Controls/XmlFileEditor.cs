@@ -233,14 +233,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls
         }
 
         /// <summary>
-        /// Records the text shown before the swap as the baseline for change tracking. Setting Text
+        /// Records the new content as the baseline for change tracking. Setting Text
         /// raises TextChanged, which compares against this baseline and re-runs validation.
         /// </summary>
         private void UpdateTextWithoutModifyingIt(string content)
         {
             txtLog.InvokeOnGui<TextEditorControl>(ctrl =>
             {
-                originalContent = ctrl.Text;
+                originalContent = content;
                 ctrl.Text = content;
                 ctrl.Refresh();
             });
@@ -279,8 +279,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls
             }
 
             UpdateTextWithoutModifyingIt(content);
-            // Forced after loading because the TextChanged comparison uses the text displayed
-            // before the load, not the loaded file.
+            // Forced after loading because TextChanged may not fire when the loaded text matches
+            // the text already displayed.
             ContentModified = false;
         }
 
