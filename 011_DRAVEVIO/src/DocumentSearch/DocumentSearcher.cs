@@ -50,7 +50,7 @@ namespace DocumentSearch
             var result = Regex.Match(document, pattern, RegexOptions.Multiline);
             if (result.Success)
             {
-                var firstLineIndex = document.IndexOf(result.Captures[0].Value);
+                var firstLineIndex = result.Captures[0].Index;
                 // Counting segments gives a 1-based line: a match at offset 0 gives line 1.
                 var firstLine = document.Substring(0, firstLineIndex).Split('\n').Length;
                 var lines = result.Captures[0].Value.Split('\n');
