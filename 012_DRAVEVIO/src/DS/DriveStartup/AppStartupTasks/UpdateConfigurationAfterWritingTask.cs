@@ -79,19 +79,18 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
                 var regExpChannelMapping = DriveConnectivityRegexes.ProjectConfigurationRelativeChannelNodeRegex;
 
                 // Only the first ';'-separated entry of each mapping is checked. A blank first
-                // entry stops the whole search with null, so later configurations and the
-                // first-wizard fallback are never reached.
-                if (string.IsNullOrWhiteSpace(channelMappingString)) return null;
+                // entry skips this configuration.
+                if (string.IsNullOrWhiteSpace(channelMappingString)) continue;
 
                 var matchControlStatusSetting = regExpChannelMapping.Match(channelMappingString);
                 int restartControlNodeNumber;
                 int restartControlChannelNumber;
 
-                // A first entry that does not match the channel/node pattern also ends the search
-                // with null.
-                if (!matchControlStatusSetting.Success) return null;
+                // A first entry that does not match the channel/node pattern also skips this
+                // configuration.
+                if (!matchControlStatusSetting.Success) continue;
 
-                // Non-numeric captures only skip this configuration, unlike the two cases above.
+                // Non-numeric captures also skip this configuration.
                 if (!int.TryParse(matchControlStatusSetting.Groups["ChannelCapture"].Value, out restartControlChannelNumber)) continue;
                 if (!int.TryParse(matchControlStatusSetting.Groups["NodeCapture"].Value, out restartControlNodeNumber)) continue;
 
