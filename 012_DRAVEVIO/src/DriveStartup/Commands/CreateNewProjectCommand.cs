@@ -239,8 +239,7 @@ namespace DRAVEVIO.DriveStartup.Commands
         }
 
         /// <summary>
-        /// Unlike the other two flows, this one never creates the project: the dialog's result is
-        /// ignored, so the command ends here whatever the user picks.
+        /// Like the other two flows, the project is created only when the user confirms the dialog.
         /// </summary>
         private void MissingSolutionFlow(ProjectInfo newProject)
         {
@@ -251,7 +250,8 @@ namespace DRAVEVIO.DriveStartup.Commands
             // This overwrites the package list already set by PrepareSolutionDialog with a fresh
             // lookup built from the same project packages.
             m_driveSolutionCb.Packages = activePackages.OfType<DriveStartupPackage>().ToArray();
-            m_driveSolutionCb.ShowDialog();
+            if (m_driveSolutionCb.ShowDialog() == DialogResult.OK)
+                CloseCommunicationAndCreateProject(newProject);
         }
 
         private void PrepareSolutionDialog(IPackage[] activePackages)
