@@ -48,6 +48,7 @@ namespace DRAVEVIO.DriveStartup.Commands
 						// ends quietly with no report.
 						if (reportMergerModel == null || string.IsNullOrWhiteSpace(reportMergerModel.TemplateFilePath) || string.IsNullOrWhiteSpace(reportMergerModel.ConfigId))
 						{
+							customizerDialog.ShowWpfWindowOwner();
 							return;
 						}
 
@@ -68,7 +69,7 @@ namespace DRAVEVIO.DriveStartup.Commands
 							}
 						}
 					}
-					// Skipped on the early return above.
+					// The early return above restores the owner itself.
 					customizerDialog.ShowWpfWindowOwner();
 				}
 			}
