@@ -142,13 +142,13 @@ namespace DRAVEVIO.DriveStartup.Commands
             if (string.IsNullOrWhiteSpace(channelName)) channelName = "Not found";
 
             // Matches in both directions, so a channel name that contains either the key or the
-            // value of a mapping address counts as a hit. Single throws when more than one address
-            // matches, which would stop the download before it starts.
+            // value of a mapping address counts as a hit. When more than one address matches, the
+            // first one is logged.
             var channelKnobEnabled =
                 mapping.Addresses.Where(q => channelName.Contains(q.Key) || channelName.Contains(q.Value))
                     .Select(v => v.Value)
                     .DefaultIfEmpty()
-                    .Single();
+                    .First();
 
             if (string.IsNullOrWhiteSpace(channelKnobEnabled)) channelKnobEnabled = "Not found";
 
