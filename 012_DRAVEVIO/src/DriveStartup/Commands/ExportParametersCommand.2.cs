@@ -19,7 +19,7 @@ namespace DRAVEVIO.DriveStartup.Commands
     /// <summary>
     /// Defines the <see cref="ExportParametersCommand" />.
     /// </summary>
-    public class ExportParametersCommand : Command
+    public partial class ExportParametersCommand : Command
     {
         /// <summary>
         /// Executes the export parameter operation
