@@ -55,8 +55,8 @@ namespace DRAVEVIO.DriveStartup.Commands
                 }
                 using (SaveFileDialog saveFileDialog = new SaveFileDialog())
                 {
-                    saveFileDialog.DefaultExt = Language.Resx_ExportFileExtension;
-                    saveFileDialog.Filter = Translator.Translate($"{Language.Resx_ExportFileExtention} (*.resx)|*.resx");
+                    saveFileDialog.DefaultExt = "docx";
+                    saveFileDialog.Filter = "Word (*.docx)|*.docx";
                     if (saveFileDialog.ShowDialog() != DialogResult.OK)
                     {
                         return;
