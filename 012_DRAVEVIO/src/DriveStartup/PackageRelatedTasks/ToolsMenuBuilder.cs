@@ -33,7 +33,7 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
                 var tools = package.ApplicationConfiguration.Tools;
 
                 if (tools == null || !tools.Any()) {
-                    return;
+                    continue;
                 }
                 foreach (var tool in  tools) {
                     var path = Path.Combine(package.Path, tool.Path);
