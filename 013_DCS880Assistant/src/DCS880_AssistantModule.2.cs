@@ -79,6 +79,7 @@ namespace DCS880_Assistant
                 return;
             }
 
+            IsLocalDrive = m.IsLocal;
             IView c = CreateView(m);
             if (c != null)
                 ShowView(c, m);
@@ -91,7 +92,7 @@ namespace DCS880_Assistant
                 return;
 
             // Set before CreateView because the view model is constructed with IsLocalDrive; the
-            // drive action path does not update it.
+            // drive action path sets it the same way.
             IsLocalDrive = drive.IsLocal;
             IView view = CreateView(drive);
             if (view != null)
