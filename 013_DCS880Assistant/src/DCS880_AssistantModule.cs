@@ -92,6 +92,7 @@ namespace DCS880_Assistant
                 return;
             }
 
+            isLocalDrive = d.IsLocal;
             IView dashboard = InitDashboard(d);
 
             if (dashboard == null)
