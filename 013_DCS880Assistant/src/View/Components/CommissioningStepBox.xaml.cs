@@ -80,7 +80,7 @@ namespace DCS880_Assistant.View.Components
                                         new PropertyMetadata(new bool?(),
                                                             (c, e) =>
                                                             {
-                                                                ((CommissioningStepBox)c).StepCompleted = (bool)e.NewValue;
+                                                                ((CommissioningStepBox)c).StepCompleted = (bool?)e.NewValue;
                                                                 ((CommissioningStepBox)c).UpdateStepColors();
                                                             }));
 
@@ -212,9 +212,10 @@ namespace DCS880_Assistant.View.Components
                 return (Style)Resources["Step_Enabled_TextBlock"];
             }
 
-            // Reaching this point means the step is before the current one. Steps 1, 2 and 5 are
-            // then shown as done; the others are shown as enabled.
-            if (step == 1 || step == 2 || step == 5)
+            // Reaching this point means the step is before the current one, or a later step marked
+            // Current. Steps 1, 2 and 5 before the current one are then shown as done; the others
+            // are shown as enabled.
+            if (step < Step && (step == 1 || step == 2 || step == 5))
             {
                 StepStatus[step] = StepState.Done;
                 return (Style)Resources["Step_Done_TextBlock"];
