@@ -113,11 +113,10 @@ namespace DCS880_Assistant.View.Components
             PointerEditorViewModel dialog = new PointerEditorViewModel(selectedPointer);
             dialog.ShowBitPointerEditorDialog((Window)Helpers.MainWindow);
 
-            object ptr = dialog.OriginalValueAsObject;
+            object ptr = selectedPointer.ValueAsObject;
+            // The editor's result is written back from the clone to the original parameter.
+            originalParameter.ValueAsObject = ptr;
             ((ComboBox)c).Text = originalParameter.Value;
-            // The editor's result is written back only to the clone, not to the original
-            // parameter.
-            selectedPointer.ValueAsObject = ptr;
         }
     }
 }
