@@ -43,9 +43,10 @@ namespace DCS880_Assistant.View.Components
         {
             var viewModel = (ParameterViewModel)DataContext;
             viewModel.PropertyChanged -= ViewModelOnPropertyChanged;
-            // Dispose assumes the constructor subscribed; it unsubscribes from the reference so
+            // When a reference was given, Dispose unsubscribes from it so
             // that parameter does not keep this control alive.
-            _comparedToParameterRef.PropertyChanged -= ViewModelOnPropertyChanged;
+            if (_comparedToParameterRef != null)
+                _comparedToParameterRef.PropertyChanged -= ViewModelOnPropertyChanged;
         }
 
         private void UpdateColor()
