@@ -112,11 +112,11 @@ namespace DCS880_Assistant.View.Components
 
                         if (_showHelpButton)
                         {
-                            // Of the eight columns, 4 to 6 go and the button moves to 4, taking
+                            // Of the eight columns, 5 and 6 go and the button moves to 4, taking
                             // column 6's width; 7 shifts down to 5, leaving six columns.
                             Grid.SetColumn(HelpButton, 4);
                             Panel.ColumnDefinitions[4].Width = Panel.ColumnDefinitions[6].Width;
-                            Panel.ColumnDefinitions.RemoveRange(4, 3);
+                            Panel.ColumnDefinitions.RemoveRange(5, 2);
                         }
                         else
                         {
