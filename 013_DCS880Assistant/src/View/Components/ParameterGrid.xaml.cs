@@ -67,8 +67,11 @@ namespace DCS880_Assistant.View.Components
 			{
 				this.ActualValueHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "ActualValue");
 				this.UnitHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Unit");
-				this.MinHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Minimum");
-				this.MaxHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Maximum");
+				if (this.MinHeaderRow != null && this.MaxHeaderRow != null)
+				{
+					this.MinHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Minimum");
+					this.MaxHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Maximum");
+				}
 			}
 		}
 
