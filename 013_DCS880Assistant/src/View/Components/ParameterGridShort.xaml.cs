@@ -55,6 +55,7 @@ namespace DCS880_Assistant.View.Components
 
         public ParameterGridShort()
         {
+            SetValue(ParametersProperty, new ObservableCollection<Control>());
             InitializeComponent();
             // Captions are filled once here. After a language switch, UpdateLanguage must be
             // called again to refresh them.
