@@ -110,8 +110,8 @@ namespace DCS880_Assistant.View.Pages
         {
             ParameterViewModel ao1Value = (ParameterViewModel)MV.StandardAnalogOutputs[0].StatusParameter;
             ParameterViewModel ao2Value = (ParameterViewModel)MV.StandardAnalogOutputs[1].StatusParameter;
-            AO1Value.Text = string.Format("2_IO.AO_Actual_Real_Unit", ao1Value.Value, ao1Value.Unit);
-            AO2Value.Text = string.Format("2_IO.AO_Actual_Real_Unit", ao2Value.Value, ao2Value.Unit);
+            AO1Value.Text = string.Format(Localize("2_IO.AO_Actual_Real_Unit"), ao1Value.Value, ao1Value.Unit);
+            AO2Value.Text = string.Format(Localize("2_IO.AO_Actual_Real_Unit"), ao2Value.Value, ao2Value.Unit);
         }
     }
 }
