@@ -148,7 +148,7 @@ namespace DCS880_Assistant.View.Pages {
                     return;
                 }
 
-                Binding bindingProgress = new Binding(nameof(viewModel.AutotuningProgressParameter)) {
+                Binding bindingProgress = new Binding("ValueAsObject") {
                     Source = progressParameter, Mode = BindingMode.OneWay
                 };
 
