@@ -728,6 +728,11 @@ namespace DCS880_Assistant.ViewModel
                 return false;
             }
 
+            if (currentPageIndex == 0 && ActiveCommissioningSteps.All(s => s == StepEnableState.Disabled))
+            {
+                return true;
+            }
+
             pageIndex = PreviousEnabledPage;
             if (pageIndex.HasValue)
             {
