@@ -76,7 +76,7 @@ namespace DCS880_Assistant.ViewModel
 
         public bool IsAtDefault
         {
-            get { return _value == DefaultValue; }
+            get { return Equals(_value, DefaultValue); }
         }
         public bool IsList
         {
@@ -176,8 +176,8 @@ namespace DCS880_Assistant.ViewModel
             get { return _value; }
             set
             {
-                // Only this setter raises PropertyChanged. SetToDefault and RefreshValue change
-                // _value without notifying.
+                // This setter raises PropertyChanged. SetToDefault and RefreshValue change
+                // _value directly and raise it themselves.
                 _value = value;
                 OnPropertyChanged(nameof(Value));
             }
@@ -209,6 +209,7 @@ namespace DCS880_Assistant.ViewModel
         public void SetToDefault()
         {
             _value = DefaultValue;
+            OnPropertyChanged(nameof(Value));
         }
 
         #region Value access
@@ -245,7 +246,7 @@ namespace DCS880_Assistant.ViewModel
                         return true;
                     }
                 }
-                return _value != _valueInDrive;
+                return !Equals(_value, _valueInDrive);
             }
         }
 
@@ -273,6 +274,7 @@ namespace DCS880_Assistant.ViewModel
             _value = _parameter.Value;
             // The reloaded value becomes the new baseline that IsChanged compares against.
             _valueInDrive = _value;
+            OnPropertyChanged(nameof(Value));
         }
 
         #endregion
@@ -300,7 +302,7 @@ namespace DCS880_Assistant.ViewModel
 
                 MessageBox.Show(string.Format("No informative comments found in the NXP Parameter INFO source text.\n\n" +
                                             "Parameter: {0}\n\n" +
-                                            "Instructions:\n{1}", typeGuess, Name, instruction),
+                                            "Instructions:\n{1}", Name, instruction),
                                 comment);
             };
             worker.RunWorkerAsync();
