@@ -16,11 +16,10 @@ namespace DCS880_Assistant.ViewModel
         #region -- Private Members --
 
         /// <summary>
-        /// Static, so the cached fault code and its text are shared by every adapter, not kept per
-        /// drive.
+        /// The cached fault code and its text are kept per adapter, so per drive.
         /// </summary>
-        private static string _lastFaultCode = string.Empty;
-        private static string _resultString  = string.Empty;
+        private string _lastFaultCode = string.Empty;
+        private string _resultString  = string.Empty;
        
         private IList<FaultLogMessage> _drFaultMessages;
         private IUiDrive _drive;
