@@ -181,7 +181,7 @@ namespace DCS880_Assistant.ViewModel.Pages
 		private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			CloseLoadingWindow();
-			if (!(bool)e.Result)
+			if (e.Error != null || !(bool)e.Result)
 			{
 				Assistant.CloseWindow(true);
 			}
