@@ -56,7 +56,7 @@ namespace DCS880_Assistant.ViewModel.Pages
         /// Releases every item built during loading, then the base page. Digital, STO and relay
         /// entries are controls whose DataContext is the IOParameter, so their parameters are
         /// reached through DataContext. Analog inputs are disposed as items themselves. The single
-        /// parameters are set in LoadSingleIOParameters, so they must be loaded before this runs.
+        /// parameters are set in LoadSingleIOParameters, so they stay unset if loading failed first.
         /// </summary>
         public override void Dispose(Guid windowID)
         {
@@ -84,9 +84,15 @@ namespace DCS880_Assistant.ViewModel.Pages
                 item.Dispose();
             }
 
-            STOCurrentDetection.Dispose();
+            if (STOCurrentDetection != null)
+            {
+                STOCurrentDetection.Dispose();
+            }
 
-            MainContactorCloseCommand.Dispose();
+            if (MainContactorCloseCommand != null)
+            {
+                MainContactorCloseCommand.Dispose();
+            }
 
 
             base.Dispose(windowID);
