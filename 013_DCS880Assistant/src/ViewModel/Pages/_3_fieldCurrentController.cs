@@ -357,9 +357,9 @@ namespace DCS880_Assistant.ViewModel.Pages
         private void OnLoadPageCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             CloseLoadingWindow();
-            // e.Result is cast unboxed, so an exception thrown in LoadPageData, which leaves
-            // Result unset, would throw here instead of closing the window.
-            if (!(bool)e.Result)
+            // e.Error is checked before e.Result is read, so an exception thrown in LoadPageData,
+            // which leaves Result unset, also closes the window.
+            if (e.Error != null || !(bool)e.Result)
             {
                 Assistant.CloseWindow(true);
             }
