@@ -151,6 +151,10 @@ namespace DCS880_Assistant.ViewModel.Pages
             {
                 Logger.Instance.Error("Unable to cast parameter value: " + exc.Message);
             }
+            catch (FormatException exc)
+            {
+                Logger.Instance.Error("Unable to parse parameter value: " + exc.Message);
+            }
         }
 
         private void SetGeneralParameterEnabledState(bool enabled = true)
@@ -282,7 +286,11 @@ namespace DCS880_Assistant.ViewModel.Pages
         private void BackgroundWorker_ArmatureCurrentController_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             CloseLoadingWindow();
-            if (!Convert.ToBoolean(e.Result))
+            if (e.Error != null)
+            {
+                Logger.Instance.Error("Error loading parameters: " + e.Error.Message);
+            }
+            if (e.Error != null || !Convert.ToBoolean(e.Result))
             {
                 // Any load failure closes the assistant window instead of showing a partial page.
                 Assistant.CloseWindow(true);
