@@ -220,7 +220,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 CloseLoadingWindow();
 
                 /* Loading fail */
-                if (!(bool)e.Result)
+                if (e.Error != null || !(bool)e.Result)
                     Assistant.CloseWindow(true);
             };
             oBgW.RunWorkerAsync();
