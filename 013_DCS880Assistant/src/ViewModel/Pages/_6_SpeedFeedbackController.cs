@@ -292,6 +292,7 @@ namespace DCS880_Assistant.ViewModel.Pages
 
             // The fault path ends here. The view is told to re-enable every option, not just those
             // allowed by the condition.
+            this.ReenableParametersBasedOnCondition(true);
             this.ReenableAllParameters?.Invoke(this, new EventArgs());
         }
 
@@ -604,7 +605,7 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             this.CloseLoadingWindow();
             // Any load failure closes the wizard window rather than showing a partly filled page.
-            if ((bool)e.Result == false)
+            if (e.Error != null || (bool)e.Result == false)
             {
                 this.Assistant.CloseWindow(true);
             }
