@@ -319,9 +319,12 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             CloseLoadingWindow();
 
-            // e.Result is set on every path of DoWork_LoadDataSet, but an exception thrown there
-            // would make reading Result throw here.
-            if ((bool)e.Result == false)
+            // e.Result is set on every path of DoWork_LoadDataSet; an exception thrown there is
+            // checked first, because reading Result would throw it here.
+            if (e.Error != null)
+                Logger.Instance.Error($"Speed controller load failed: {e.Error.Message}");
+
+            if (e.Error != null || (bool)e.Result == false)
                 Assistant.CloseWindow(true);
         }
         private void CheckAutotuningIsFinished()
