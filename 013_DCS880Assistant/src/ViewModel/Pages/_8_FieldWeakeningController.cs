@@ -438,7 +438,7 @@ namespace DCS880_Assistant.ViewModel.Pages
             CloseLoadingWindow();
             // e.Result is always set by LoadData, so the cast to bool holds whenever LoadData
             // finishes without an exception.
-            if (!(bool)e.Result)
+            if (e.Error != null || !(bool)e.Result)
             {
                 Assistant.CloseWindow(true);
             }
@@ -496,7 +496,11 @@ namespace DCS880_Assistant.ViewModel.Pages
                 // Only a successful first step chains into the second one. The running flag stays
                 // set, so navigation stays disabled across both steps.
                 Dialog(1);
-                StartFluxLinearizationAutotuning();
+                if (!StartFluxLinearizationAutotuning())
+                {
+                    AutotuningFinished?.Invoke(this, new BoolEventArgs(false));
+                    AdaptGui();
+                }
             }));
         }
 
