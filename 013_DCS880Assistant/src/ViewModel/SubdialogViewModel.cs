@@ -293,8 +293,8 @@ namespace DCS880_Assistant.ViewModel
                 parameterView.Value = inputID;
                 return;
             }
-            string codeIO = inputID + "I/O";
-            // Falls back to the first value whose Name starts with inputID + "I/O"; First throws
+            string codeIO = inputID.Substring(0, 2);
+            // Falls back to the first value whose Name starts with the 2-character input code; First throws
             // InvalidOperationException when no such value exists, and that is not caught here, so
             // an unmatched input code aborts the whole save.
             parameterView.Value = valueList.First(v => v.Name.StartsWith(codeIO)).Name;
