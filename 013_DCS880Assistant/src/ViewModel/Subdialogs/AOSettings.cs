@@ -487,8 +487,9 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
             if (tag.SelectedIndex != 0)
                 return;
 
-            // Assumes the AO2 source parameter handled here is the first entry in AO2Source.
-            var parameterViewModel = (ParameterViewModel)((ConfigurationParameter)AO2Source[0].DataContext).Parameter;
+            // Uses the AO2 source control whose combo box raised the event.
+            var sourceControl = AO2Source.OfType<ConfigurationParameterControl>().First(c => ReferenceEquals(c.ValueComboBox, tag));
+            var parameterViewModel = (ParameterViewModel)((ConfigurationParameter)sourceControl.DataContext).Parameter;
             var editedParameter = (ParameterViewModel)Clone(parameterViewModel);
 
             new PointerEditorViewModel(editedParameter).ShowBitPointerEditorDialog(Helpers.MainWindow);
