@@ -33,10 +33,10 @@ namespace DRAVEVIO.DriveStartup.Utils
         protected readonly StringDictionary m_argValues;
 
         /// <summary>
-        /// Matches a dash followed by word characters anywhere in the item, so a value such as
-        /// "a-b" also counts as an option.
+        /// Matches a dash followed by word characters at the start of the item, so a value such as
+        /// "a-b" does not count as an option.
         /// </summary>
-        private static readonly Regex m_OptionRegex = new Regex(@"-\w+");
+        private static readonly Regex m_OptionRegex = new Regex(@"^-\w+");
         private readonly ArgumentValueConstraint[] m_argumentConstraints;
 
         protected Arguments(string[] args, string defaultArgName, params ArgumentValueConstraint[] constraints)
