@@ -53,11 +53,17 @@ namespace DRAVEVIO.DriveStartup.Extensions
                 // Both paths are normalised to the primary separator first, so mixed separators
                 // still match the base.
                 var baseDirInfo = basePath.Replace(fileSystem.Path.AltDirectorySeparatorChar, fileSystem.Path.DirectorySeparatorChar);
-                // Every occurrence of the base is removed, not just the leading one, and the match
+                // Only a leading base that ends at a folder boundary is removed, and the match
                 // is case-sensitive. For example, base C:\a and path C:\a\b.txt give b.txt. Outer
                 // separators are then trimmed.
-                return absolutePath.Replace(fileSystem.Path.AltDirectorySeparatorChar, fileSystem.Path.DirectorySeparatorChar)
-                    .Replace(baseDirInfo, string.Empty)
+                var absDir = absolutePath.Replace(fileSystem.Path.AltDirectorySeparatorChar, fileSystem.Path.DirectorySeparatorChar);
+                var baseTrimmed = baseDirInfo.TrimEnd(fileSystem.Path.DirectorySeparatorChar);
+                if (absDir == baseTrimmed || absDir.StartsWith(baseTrimmed + fileSystem.Path.DirectorySeparatorChar, StringComparison.Ordinal))
+                {
+                    absDir = absDir.Substring(baseTrimmed.Length);
+                }
+
+                return absDir
                     .Trim(fileSystem.Path.AltDirectorySeparatorChar)
                     .Trim(fileSystem.Path.DirectorySeparatorChar);
             }
