@@ -255,9 +255,9 @@ namespace DRAVEVIO.DriveStartup.Extensions
                 var doc = new XmlDocument();
                 const string closingDiv = "</div>";
 
-                // A fragment starting with an encoded-looking closing div is HTML-decoded first,
+                // A fragment ending with an HTML-encoded closing div is HTML-decoded first,
                 // so escaped markup can still pass the checks below.
-                if (xmlString.StartsWith(closingDiv))
+                if (xmlString.EndsWith(WebUtility.HtmlEncode(closingDiv)))
                 {
                     xmlString = WebUtility.HtmlDecode(xmlString);
                 }
