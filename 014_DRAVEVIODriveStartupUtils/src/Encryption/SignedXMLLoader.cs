@@ -195,7 +195,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Encryption
                 if(childrenNode.Name.Equals("document"))
                     return childrenNode.OuterXml.Trim();
             }
-            return inXmlDoc.DocumentElement.FirstChild.OuterXml;
+            return inXmlDoc.DocumentElement.InnerXml.Trim();
         }
 
         private static string ReadFile(string path)
