@@ -67,7 +67,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Extensions.AssemblyExtensions
         {
             // Abstract types are skipped. Interfaces count as abstract, so they never match
             // either.
-            if (candidateType.IsAbstract)
+            if (candidateType.IsAbstract || candidateType.ContainsGenericParameters)
             {
                 closedGenericImplementation = null;
                 return false;
