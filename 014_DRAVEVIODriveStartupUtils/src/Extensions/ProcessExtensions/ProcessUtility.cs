@@ -1,5 +1,6 @@
 namespace DRAVEVIO.DriveStartup.Utils.Extensions.ProcessExtensions
 {
+    using System;
     using System.Collections;
     using System.Diagnostics;
     using Win = NativeExecuter.Win32Native;
@@ -87,12 +88,21 @@ namespace DRAVEVIO.DriveStartup.Utils.Extensions.ProcessExtensions
             for (int i = 0; i < childIds.Length; i++)
             {
                 int childId = childIds[i];
-                // GetProcessById throws if a child has already exited between listing and killing,
-                // which stops the remaining kills.
-                using (Process childProcess = Process.GetProcessById(childId))
+                // A child that has already exited between listing and killing is skipped,
+                // so the remaining kills still run.
+                try
                 {
-                    loggerManager.LogInformation("Begin kill the:" + childId.ToString());
-                    childProcess.Kill();
+                    using (Process childProcess = Process.GetProcessById(childId))
+                    {
+                        loggerManager.LogInformation("Begin kill the:" + childId.ToString());
+                        childProcess.Kill();
+                    }
+                }
+                catch (ArgumentException)
+                {
+                }
+                catch (InvalidOperationException)
+                {
                 }
             }
 
