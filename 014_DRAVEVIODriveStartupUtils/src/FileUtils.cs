@@ -147,13 +147,22 @@ namespace DRAVEVIO.DriveStartup.Utils
         {
             bool result = true;
 
-            // The guard tests the temporary folder, not path, so before GetTempPath has run, or
-            // after Dispose has cleared the field, nothing is deleted and true is returned.
-            if (!string.IsNullOrWhiteSpace(this.myTempFolder) && this.fileSystem.Directory.Exists(this.myTempFolder))
+            // A blank or missing path is left alone and true is returned.
+            if (!string.IsNullOrWhiteSpace(path) && this.fileSystem.Directory.Exists(path))
             {
                 // Subdirectories are emptied first because TryDeleteDirectory removes only empty
                 // directories; the results of these nested calls are not added to result.
-                string[] topDirectories = this.fileSystem.Directory.GetDirectories(path);
+                string[] topDirectories;
+
+                try
+                {
+                    topDirectories = this.fileSystem.Directory.GetDirectories(path);
+                }
+                catch (Exception e)
+                {
+                    this.loggerManager.LogError(e, $"Failed to delete \"{path}\"");
+                    return false;
+                }
 
                 for (int i = 0; i < topDirectories.Length; ++i)
                 {
@@ -161,7 +170,17 @@ namespace DRAVEVIO.DriveStartup.Utils
                     this.DeleteDirectoryRecursively(dir);
                 }
 
-                string[] files = this.fileSystem.Directory.GetFiles(path);
+                string[] files;
+
+                try
+                {
+                    files = this.fileSystem.Directory.GetFiles(path);
+                }
+                catch (Exception e)
+                {
+                    this.loggerManager.LogError(e, $"Failed to delete \"{path}\"");
+                    return false;
+                }
 
                 for (int i = 0; i < files.Length; ++i)
                 {
@@ -184,8 +203,7 @@ namespace DRAVEVIO.DriveStartup.Utils
         {
             if (!string.IsNullOrWhiteSpace(this.myTempFolder) && this.fileSystem.Directory.Exists(this.myTempFolder))
             {
-                // The field is cleared only after the delete, since DeleteDirectoryRecursively
-                // does nothing once myTempFolder is empty.
+                // The field is cleared after the delete, so a later GetTempPath makes a new folder.
                 this.DeleteDirectoryRecursively(this.myTempFolder);
                 this.myTempFolder = string.Empty;
             }
