@@ -144,6 +144,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Scheduling
             }
             try
             {
+                CancellationToken token = m_token;
                 Task task = m_schedulerFactory.StartNew(() =>
                 {
                     // The token is read when the task body runs, not when it was queued, so a
@@ -167,8 +168,8 @@ namespace DRAVEVIO.DriveStartup.Utils.Scheduling
 
                     // Run the additional continueWith action if its defined
                     if (continueWithAction != null
-                        && m_token != CancellationToken.None
-                        && !m_token.IsCancellationRequested)
+                        && token != CancellationToken.None
+                        && !token.IsCancellationRequested)
                     {
                         continueWithAction(t);
                     }
@@ -201,6 +202,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Scheduling
             {
                 // Same scheduling rules as the non-generic overload; a skipped body yields
                 // default(TResult) to the continuation.
+                CancellationToken token = m_token;
                 Task<TResult> task = m_schedulerFactory.StartNew(() =>
                 {
                     if (m_token == CancellationToken.None
@@ -221,8 +223,8 @@ namespace DRAVEVIO.DriveStartup.Utils.Scheduling
 
                     // Run the additional continueWith action if its defined
                     if (continueWithAction != null
-                        && m_token != CancellationToken.None
-                        && !m_token.IsCancellationRequested)
+                        && token != CancellationToken.None
+                        && !token.IsCancellationRequested)
                     {
                         continueWithAction(t);
                     }
