@@ -363,7 +363,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ElementFactories
                 if (BinaryHelper.GetMajor(ApEngineVersion) > 1)
                 {
                     outputs.Add(new ParameterNumericDiagramOutput(StringLiterals.IoElements_ParameterNumericIoElement, StringLiterals.IoElements_Input));
-                    outputs.Add(new ParameterBooleanDiagramOutput(StringLiterals.IoElements_ParameterNumericIoElement, StringLiterals.IoElements_Constant));
+                    outputs.Add(new ParameterBooleanDiagramOutput(StringLiterals.IoElements_ParameterBooleanIoElement, StringLiterals.IoElements_Constant));
                 }
 
                 CompletePinGroups(outputs, mParser.OutputGroups);
