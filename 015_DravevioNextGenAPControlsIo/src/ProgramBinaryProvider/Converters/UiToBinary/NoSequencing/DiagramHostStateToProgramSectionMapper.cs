@@ -12,7 +12,7 @@ public class DiagramHostStateToProgramSectionMapper : MappingResolver<DiagramHos
     /// <summary>
     /// Key of the mapper property holding the IO sequence numbers.
     /// </summary>
-    private const string SequencePropertyKey = "SEQUENCE_PROPERTY_KEY";
+    private const string SequencePropertyKey = "ioMappings";
 
     #region Overrides of MappingResolver<DiagramHostState,ProgramSection>
 
