@@ -151,7 +151,12 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.C
             }
 
             //string
-            writer.Write(this.Text);
+            writer.Write(this.GetWrittenText());
+        }
+
+        private string GetWrittenText()
+        {
+            return this.TextLen == 0 ? string.Empty : this.Text.Substring(0, this.TextLen);
         }
 
         /// <summary>
@@ -168,7 +173,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.C
                             BinaryHelper.GetNumberOf32BitBlocks(this.ExecutionId) +
                             BinaryHelper.GetNumberOf32BitBlocks(this.PinNumber) +
                             BinaryHelper.GetNumberOf32BitBlocks(this.TextLen) +
-                            BinaryHelper.GetNumberOf32BitBlocks(this.Text));
+                            BinaryHelper.GetNumberOf32BitBlocks(this.GetWrittenText()));
         }
 
         /// <summary>
