@@ -56,16 +56,23 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.D
         /// </summary>
         private void SetDisplayFormat(double b)
         {
-            var s = b.ToString(@"#####.#######################################", CultureInfo.CurrentUICulture).TrimEnd(new char[] { '0' });
+            var s = b.ToString(@"#####.#######################################", CultureInfo.CurrentUICulture);
             var sSeparterLoc = s.IndexOf(CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator, StringComparison.CurrentCulture);
+            if (sSeparterLoc >= 0)
+            {
+                s = s.TrimEnd(new char[] { '0' });
+            }
             int n = 0;
-            // A value under 1 formats with no leading digit, so the separator sits at index 0 and
-            // the decimal count stays 0.
-            if (sSeparterLoc > 0)
+            // A value under 1 formats with no leading digit, so the separator can sit at index 0.
+            if (sSeparterLoc >= 0)
             {
                 n = s.Length - sSeparterLoc - 1;
             }
             s = s.Replace(CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator, string.Empty);
+            if (s.Length == 0)
+            {
+                s = "0";
+            }
             // Throws when the scaled digits do not fit an Int32.
             if (!int.TryParse(s, NumberStyles.Float, CultureInfo.CurrentUICulture, out var val))
             {
