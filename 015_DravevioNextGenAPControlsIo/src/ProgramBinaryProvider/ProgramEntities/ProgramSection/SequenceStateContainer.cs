@@ -129,9 +129,10 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.P
                 }
 
                 // A non-block header ends this state; its 4 bytes have already been read and are
-                // not rewound.
+                // rewound so the caller reads that header again.
                 if (containerType != ContainerType.Block)
                 {
+                    reader.BaseStream.Seek(-4, SeekOrigin.Current);
                     return;
                 }
 
