@@ -284,7 +284,8 @@ namespace Dravevio.NextGenAP.Controls.Io.StateProvider
                 // The selected inverter item is stored as its int ValueType. On restore it is
                 // matched against InverterItems by that int, and if nothing matches, SelectedItem
                 // becomes null.
-                ioState.ValueInverterType = (int)(boolIo.ValueInverter.SelectedItem as ValueInverterItem).ValueType;
+                if (boolIo.ValueInverter.SelectedItem is ValueInverterItem selectedInverterItem)
+                    ioState.ValueInverterType = (int)selectedInverterItem.ValueType;
             }
 
             ioState.HasLabel = ioElement.HasLabel;
