@@ -60,6 +60,7 @@ namespace Dravevio.NextGenAP.Controls.Io.StateProvider.Entities
         /// <summary>
         /// One group of additive inputs; its Inputs list likewise starts empty.
         /// </summary>
+        [Serializable]
         public class InputGroupState
         {
             public InputGroupState()
@@ -73,6 +74,7 @@ namespace Dravevio.NextGenAP.Controls.Io.StateProvider.Entities
         /// <summary>
         /// Type is kept as a plain int here, not an enum.
         /// </summary>
+        [Serializable]
         public class InputState
         {
             public string Name { get; set; }
