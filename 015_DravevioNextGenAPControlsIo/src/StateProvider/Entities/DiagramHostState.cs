@@ -54,9 +54,10 @@ namespace Dravevio.NextGenAP.Controls.Io.StateProvider.Entities
         public double Y { get; set; }
     }
     /// <summary>
-    /// Unlike its neighbours, this class has no [Serializable] attribute, so BinaryFormatter throws
-    /// on any graph that reaches an IoState, including DiagramHostState.StandAloneInputStates.
+    /// Like its neighbours, this class carries the [Serializable] attribute, so BinaryFormatter can
+    /// handle graphs that reach an IoState, including DiagramHostState.StandAloneInputStates.
     /// </summary>
+    [Serializable]
     public class IoState
     {
         public string DisplayName { get; set; }
