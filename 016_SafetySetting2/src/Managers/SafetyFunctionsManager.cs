@@ -121,6 +121,7 @@ namespace SafetySetting2.Managers
 
             ////Update CommonDriveFSO safety functions
             _commonDriveFSOSafetyFuncs.Clear();
+            _parametersToWatch.Clear();
 
             // Empty streams are the normal result of loading a package without safety definitions,
             // for example when Reset ran but no file paths were given. A null stream follows a
@@ -357,6 +358,7 @@ namespace SafetySetting2.Managers
                 // inside show/hide sections. A line is parsed only while at least one flag is set,
                 // and the value of func[0] when an entry is read decides its IsCommon.
                 bool[] func = new bool[2] { false, false };
+                uint partition = 0;
 
                 // Disposing the reader also disposes the stream it reads, so the stream cannot be
                 // reused after this method.
@@ -399,7 +401,6 @@ namespace SafetySetting2.Managers
                         if (func[0] || func[1])
                         {
                             line = line.Trim();
-                            uint partition = 0;
                             if (line.StartsWith("NODE") && line.EndsWith(")"))
                             {
                                 // node
@@ -410,9 +411,9 @@ namespace SafetySetting2.Managers
                                 startIndex = line.IndexOf("NODE");
                                 endIndex = line.IndexOf(")");
 
-                                if (startIndex > 0 && endIndex > startIndex)
+                                if (startIndex >= 0 && endIndex > startIndex)
                                 {
-                                    length = endIndex - (startIndex + 5);
+                                    length = endIndex - (startIndex + 6);
                                     try
                                     {
                                         // The number is taken from 6 characters after "NODE" up to
