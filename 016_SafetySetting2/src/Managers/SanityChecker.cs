@@ -248,7 +248,11 @@ namespace SafetySetting2.Managers
         {
             if (string.IsNullOrEmpty(message))
             {
-                this.SanityErrors.Add(new SanityErrorItem { Message = "Empty sanity check message.", MessageType = SanityChecMessageType.Error });
+                lock (this.sanityCheckLock)
+                {
+                    this.SanityErrors.Add(new SanityErrorItem { Message = "Empty sanity check message.", MessageType = SanityChecMessageType.Error });
+                }
+
                 return;
             }
 
@@ -281,7 +285,7 @@ namespace SafetySetting2.Managers
                                     nodeString = this.GetCanForHumanShort(canId);
                                 }
                             }
-                            else if (part.Contains("Group"))
+                            else if (part.Contains("Group") && !part.Contains("Parameter Group ID") && !part.Contains("Group NAME"))
                             {
                                 var subs = part.Split(':');
                                 if (subs.Length > 1)
@@ -416,7 +420,10 @@ namespace SafetySetting2.Managers
                 result = message;
             }
 
-            this.SanityErrors.Add(new SanityErrorItem { Message = result, MessageType = msgType });
+            lock (this.sanityCheckLock)
+            {
+                this.SanityErrors.Add(new SanityErrorItem { Message = result, MessageType = msgType });
+            }
         }
 
         /// <summary>
