@@ -235,7 +235,7 @@ namespace SafetySetting2.Managers
                                 0,
                                 "",
                                 SafetyConstants.SafetySettingFileName,
-                                ((MemoryStream)OSPStream1).GetBuffer());
+                                ((MemoryStream)OSPStream1).ToArray());
                         }
                         catch (Exception ex)
                         {
