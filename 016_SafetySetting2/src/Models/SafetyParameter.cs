@@ -70,6 +70,7 @@ namespace SafetySetting2.Models
             this.IsGroup = p.IsGroup;
             this.IsHidden = p.IsHidden;
             this.IsReadOnly = p.IsReadOnly;
+            this.IsValid = p.IsValid;
             this.Max = p.Max;
             this.Min = p.Min;
             this.Name = p.Name;
