@@ -98,9 +98,9 @@ namespace SafetySetting2
                 return null;
             }
 
-            // The restore key comes from the translated tile title, so it differs from the key
-            // that TryAddTileAndModel builds for a window opened from the navigation tile.
-            Guid driveKey = this.GetWindowId((string)this.language.GetTranslation(TILE_TITLE_KEY));
+            // The restore key is built the same way as for a window opened from the navigation
+            // tile, so each drive keeps its own window.
+            Guid driveKey = this.TryAddTileAndModel(activeDrive.Name, driveinfo.Channel, driveinfo.DriveNode, typeof(MainViewModel).ToString());
 
             if (!this.EnsureViewModelCreated<MainViewModel>(driveKey, activeDrive.Name, driveinfo.Channel, driveinfo.DriveNode, TILE_TITLE_KEY))
             {
