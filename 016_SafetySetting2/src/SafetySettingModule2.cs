@@ -138,9 +138,9 @@ namespace SafetySetting2
                 return null;
             }
 
-            // The id here is built from the translated title alone, unlike ShowWindow, which keys
-            // on drive, channel, node and view-model type.
-            var windowId = GetWindowId((string)languageService.GetTranslation(Resources.StringResources.DriveWindowTitle));
+            // The id here is built like ShowWindow's, keyed on drive, channel, node and
+            // view-model type.
+            var windowId = GetDriveWindowId(drive.Name, driveinfo.Channel, driveinfo.DriveNode, typeof(MainViewModel).ToString());
 
             // EnsureViewModel returns false when the view model has no view; the entry stays in
             // the dictionary, so a later call reuses it rather than resolving again.
