@@ -11,9 +11,10 @@ namespace SafetySetting2.View.Controls
     {
         public ScrolledButtons()
         {
-            // This subscription holds a reference to the control until the dispatcher shuts down.
-            // DispatcherShutdownStarted then removes both handlers.
-            Dispatcher.ShutdownStarted += DispatcherShutdownStarted;
+            // While the control is loaded, the dispatcher subscription holds a reference to it.
+            // Unloaded removes it, and DispatcherShutdownStarted removes both handlers.
+            Loaded += ScrolledButtons_Loaded;
+            Unloaded += ScrolledButtons_Unloaded;
 
             InitializeComponent();
             // Runs before any layout, while ScrollableWidth is still 0, so both arrows start
@@ -92,6 +93,17 @@ namespace SafetySetting2.View.Controls
             }
 
             SelectedItemChanged(sender, e);
+        }
+
+        private void ScrolledButtons_Loaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= DispatcherShutdownStarted;
+            Dispatcher.ShutdownStarted += DispatcherShutdownStarted;
+        }
+
+        private void ScrolledButtons_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Dispatcher.ShutdownStarted -= DispatcherShutdownStarted;
         }
 
         private void DispatcherShutdownStarted(object sender, EventArgs e)
