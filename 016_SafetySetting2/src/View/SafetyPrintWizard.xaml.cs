@@ -471,7 +471,7 @@ namespace SafetySetting2.View
             FileStream stream;
             try
             {
-                stream = new FileStream(filePath, FileMode.Open);
+                stream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             }
             catch (Exception ex)
             {
@@ -589,6 +589,34 @@ namespace SafetySetting2.View
 
         private void OnWizardFinish(object sender, RoutedEventArgs e)
         {
+            bool missing = false;
+            foreach (WizardControlEntry entry in this.controlEntries)
+            {
+                if (entry.PageName != this.wizard.SelectedPage.Name || !entry.IsMandatory)
+                {
+                    continue;
+                }
+
+                var control = WpfTreeStructureExplorer.FindUIElement(this.wizard.SelectedPage, entry.ControlName) as Control;
+                if (control == null)
+                {
+                    continue;
+                }
+
+                bool filled = control.GetType() == typeof(DoubleEditBox) ? ((DoubleEditBox)control).Value.HasValue
+                    : control.GetType() == typeof(DateTimeEditBox) ? ((DateTimeEditBox)control).Value.HasValue
+                    : control.GetType() == typeof(CheckBox) ? ((CheckBox)control).IsChecked.HasValue
+                    : control.GetType() != typeof(TextBox) || !string.IsNullOrWhiteSpace(((TextBox)control).Text);
+                control.Background = filled ? this.normalBrush : this.filledButNotCompliant;
+                missing |= !filled;
+            }
+
+            if (missing)
+            {
+                e.Handled = true;
+                return;
+            }
+
             // Only the page showing at Finish is read here; the other pages' values were already
             // captured by OnSelectedPageChanged as they were left.
             foreach (WizardControlEntry entry in this.controlEntries)
@@ -699,6 +727,7 @@ namespace SafetySetting2.View
             if (this.isNextSkip && e.OldSelectedPage.Name == this.prvSeelctedItemId)
             {
                 e.Cancel = true;
+                this.isNextSkip = false;
                 return;
             }
 
