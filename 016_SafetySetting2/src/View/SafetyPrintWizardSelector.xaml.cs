@@ -70,7 +70,7 @@ namespace SafetySetting2.View
 
             var openFileDlg = new OpenFileDialog();
             openFileDlg.CheckFileExists = true;
-            openFileDlg.Filter = nameof(Properties.Resources.SafePrint_TemplateFileExtensions);
+            openFileDlg.Filter = Properties.Resources.SafePrint_TemplateFileExtensions;
             var result = openFileDlg.ShowDialog();
             // ShowDialog returns a nullable bool; only an explicit true counts as a chosen file.
             if (result == true)
