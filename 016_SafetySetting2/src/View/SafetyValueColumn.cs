@@ -18,17 +18,20 @@ namespace SafetySetting2.View
         public static readonly DependencyProperty VerticalAlignmentProperty = DependencyProperty.Register("VerticalAlignment", typeof(VerticalAlignment), typeof(SafetyValueColumn), new UIPropertyMetadata(VerticalAlignment.Stretch));
         public SafetyValueColumn()
         {
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
             // Keeps ColumnWidth in step with the column's Width so bindings on ColumnWidth see
             // resizes.
-            var descriptor = DependencyPropertyDescriptor.FromProperty(WidthProperty, typeof(SafetyValueColumn));
-            if (descriptor != null)
-                descriptor.AddValueChanged(this, delegate { ColumnWidth = Width.Value; });
+            if (e.Property == WidthProperty)
+                ColumnWidth = Width.Value;
 
             // A collapsed column reports a width of 0 through ColumnWidth. Becoming visible again
             // restores Width.Value.
-            descriptor = DependencyPropertyDescriptor.FromProperty(VisibilityProperty, typeof(SafetyValueColumn));
-            if (descriptor != null)
-                descriptor.AddValueChanged(this, delegate { ColumnWidth = Visibility == Visibility.Collapsed ? 0 : Width.Value; });
+            else if (e.Property == VisibilityProperty)
+                ColumnWidth = Visibility == Visibility.Collapsed ? 0 : Width.Value;
         }
 
         public string ColumnName
