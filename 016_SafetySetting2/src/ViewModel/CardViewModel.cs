@@ -37,7 +37,7 @@ namespace SafetySetting2.ViewModel
         private ILimitedValueModelManager _limitedValueModelManager;
         private ISafetySettingsViewModel _safetySettingsViewModel;
         private IMessageWindowService _messageWindowService;
-        private List<SafetyParameter> _safetyLedParameters;
+        private List<SafetyParameter> _safetyLedParameters = new List<SafetyParameter>();
 
         private readonly string _activationTileToolTipTextParamter;
         private readonly string _titleKey;
