@@ -37,9 +37,8 @@ internal partial class MainViewModel : ISafetySettingsViewModel
             return _localizationProvider.GetTranslation("DriveBusy");
         }
 
-        // Only the parent directory of backupFile is checked; the files themselves are created
-        // inside backupFile.
-        if (!Directory.Exists(Path.GetDirectoryName(backupFile)))
+        // backupFile itself is checked, because the files are created inside it.
+        if (!Directory.Exists(backupFile))
         {
             var pathError = _localizationProvider.GetTranslation("PathNotFound");
             return string.Format("{0}: {1}", pathError, backupFile);
