@@ -322,10 +322,11 @@ namespace SafetySetting2.ViewModel.Printing
                                 row.Arrange(new Rect(0, 0, cnt.ActualWidth, rowheigth));
                                 row.FontWeight = FontWeights.Bold;
 
-                                // The count comes from the height left on this page. For example,
-                                // 600 units of height at 30 per row gives 20 rows. With 45 visible
-                                // parameters the pages then take 20, 20 and 5.
-                                var itemsPerPage = (int) (leftHeigth / rowheigth);
+                                // The count comes from the height left on this page after the
+                                // header row. For example, 600 units of height at 30 per row gives
+                                // 19 rows. With 45 visible parameters the pages then take 19, 19
+                                // and 7.
+                                var itemsPerPage = (int) ((leftHeigth - rowheigth) / rowheigth);
                                 var idxvalue = string.Empty;
 
                                 // Takes a full page while more remain than fit, and otherwise only
@@ -534,7 +535,7 @@ namespace SafetySetting2.ViewModel.Printing
                                     case "Logo":
                                     {
                                         var caption = Utils.WizardTranslationItem(wizardItem.Caption);
-                                        var value = wizardItem.Value.ToString();
+                                        var value = Convert.ToString(wizardItem.Value);
 
                                         var sp = new StackPanel
                                         {
@@ -594,7 +595,7 @@ namespace SafetySetting2.ViewModel.Printing
                                         {
                                             Margin = new Thickness(marsize),
                                             Width = vc.Width - marsize * 2,
-                                            Text = wizardItem.Value.ToString()
+                                            Text = Convert.ToString(wizardItem.Value)
                                         };
 
                                         sp.Children.Add(label1);
