@@ -414,9 +414,9 @@ namespace SafetySetting2.ViewModel
                 Points = CurveFactory.BuildSlsxTimeCurve(SpeedScaling.Value, RampTimeToZero.Value, TimeAxisMaximum, LimitPositive.Value);
                 TripLimitPositivePoints = CurveFactory.BuildHorizontalLine(RampTimeToZero.Value, TimeAxisMaximum, TripLimitPositive.Value);
                 LimitPositivePoints = CurveFactory.BuildHorizontalLine(RampTimeToZero.Value, TimeAxisMaximum, LimitPositive.Value);
-                // The vertical marker is placed at RampTimeToZero and spans the full height of the
+                // The vertical marker is placed at TimeDelay and spans the full height of the
                 // Y axis.
-                TimeDelayPoints = CurveFactory.BuildVerticalLine(YAxisMinimum, YAxisMaximum, RampTimeToZero.Value);
+                TimeDelayPoints = CurveFactory.BuildVerticalLine(YAxisMinimum, YAxisMaximum, TimeDelay.Value);
             }
         }
         /// <summary>
