@@ -529,6 +529,10 @@ namespace SafetySetting2.ViewModel
             // Selector names are localized, so the items are rebuilt in the new language; this
             // clears the list, so the selected item must be set again from the scheme.
             FillSelectorValues();
+            if (Selector != null)
+            {
+                UpdateSelectorFromMonitoringMethod();
+            }
         }
 
         /// <inheritdoc />
