@@ -347,9 +347,9 @@ namespace SafetySetting2.ViewModel
             inputB = null;
             this.DisposeField(ref output, null);
             output = null;
-            this.DisposeField(ref monitoringMethod, OnCollectionModelSelectedPropertyChanged);
+            this.DisposeField(ref monitoringMethod, OnMonitoringMethodPropertyChanged);
             monitoringMethod = null;
-            this.DisposeField(ref speedScaling, base.OnLimitedValueModelValuePropertyChanged);
+            this.DisposeField(ref speedScaling, OnLimitedValueModelValuePropertyChanged);
             speedScaling = null;
             this.DisposeField(ref initialAllowedRange, OnLimitedValueModelValuePropertyChanged);
             initialAllowedRange = null;
@@ -493,17 +493,17 @@ namespace SafetySetting2.ViewModel
         {
             try
             {
-                RampCurvePoints.Clear();
-                TimeCurvePoints.Clear();
+                RampCurvePoints?.Clear();
+                TimeCurvePoints?.Clear();
                 // Each list is replaced by a new instance, so the reference comparison in the
                 // setter always raises a change.
                 RampCurvePoints = BuildRampCurvePoints();
                 TimeCurvePoints = BuildTimeCurvePoints();
-                ContourPoints.Clear();
+                ContourPoints?.Clear();
                 ContourPoints = BuildContourPoints();
-                RampZeroSpeedHorizontalLinePoints.Clear();
+                RampZeroSpeedHorizontalLinePoints?.Clear();
                 RampZeroSpeedHorizontalLinePoints = BuildRampZeroSpeedHorizontalLinePoints();
-                TimeZeroSpeedHorizontalLinePoints.Clear();
+                TimeZeroSpeedHorizontalLinePoints?.Clear();
                 TimeZeroSpeedHorizontalLinePoints = BuildTimeZeroSpeedHorizontalLinePoints();
             }
             finally
