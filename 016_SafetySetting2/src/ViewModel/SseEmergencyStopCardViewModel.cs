@@ -443,7 +443,7 @@ namespace SafetySetting2.ViewModel
                     // zero-speed line and no contour.
                     case 0:
                         Points = CurveFactory.BuildStoCurve(
-                            123d,
+                            SpeedScaling.Value,
                             TimeToZeroSpeed.Value,
                             TimeAxisMaximum);
                         break;
@@ -816,6 +816,7 @@ namespace SafetySetting2.ViewModel
             ParameterItem item;
             if (Selector != null)
             {
+                Selector.Values.Clear();
                 item = new ParameterItem();
                 item.Name = LocalizationProvider.GetTranslation("SseSelectorItem2");
                 item.Value = 2;
@@ -828,6 +829,7 @@ namespace SafetySetting2.ViewModel
                 item.Name = LocalizationProvider.GetTranslation("SseSelectorItem0");
                 item.Value = 0;
                 Selector.Values.Add(item);
+                SelectSelectorFromParameters();
             }
         }
     }
