@@ -218,10 +218,10 @@ namespace SafetySetting2.ViewModel
         {
             try
             {
-                CurvePoints.Clear();
-                HorizontalPositiveLinePoints.Clear();
+                CurvePoints?.Clear();
+                HorizontalPositiveLinePoints?.Clear();
 
-                HorizontalPositiveLinePoints.Clear();
+                HorizontalPositiveLinePoints?.Clear();
 
                 // The line length falls back to 1 if the axis maximum is zero.
                 Y0Line = CurveFactory.BuildHorizontalLine(0, object.Equals(TimeAxisMaximum, 0d) ? 1 : TimeAxisMaximum, 0);
