@@ -245,7 +245,7 @@ namespace SafetySetting2.ViewModel
 				// The curve is built to the current TimeAxisMaximum, so all three limit values
 				// must already hold their new values when this runs.
 				Points = CurveFactory.BuildStoCurve(SpeedScaling.Value, TimeToZeroSpeed.Value, TimeAxisMaximum);
-				ContourBetweenBarsArea.Clear();
+				ContourBetweenBarsArea?.Clear();
 				ContourBetweenBarsArea = HiStoCurveRectangle();
 				// Bumping the counter tells the view to redraw even when nothing else it watches
 				// has changed. Only the change in value matters, so wrap-around on overflow still
