@@ -76,10 +76,10 @@ namespace PSL2DataViewerModule.Models
                     if (line.StartsWith("Time:")) {
                         // Drops the first six characters ("Time:" plus one more), then splits on
                         // ':'. A clock time with its own colons leaves only the hour in
-                        // TriggerTime.
+                        // TriggerTime, and a line without a colon leaves it null.
                         var tDate = line.Remove(0,6);
                         TriggerDate = tDate.Split(':')[0];
-                        TriggerTime = tDate.Split(':')[1];
+                        TriggerTime = tDate.Split(':').ElementAtOrDefault(1);
                     }
                     if (line != null && line.StartsWith("Time (ms)"))
                     {
