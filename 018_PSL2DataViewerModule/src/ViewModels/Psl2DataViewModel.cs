@@ -1244,7 +1244,7 @@ namespace PSL2DataViewerModule.ViewModels
                     // dropped. Remove(0, 2) strips a two-character prefix, so a cell shorter than
                     // two characters throws here.
                     int faultOrCurrent = Convert.ToInt32(item[doc.plFaultIndex[i]].Remove(0, 2), 16);
-                    // A zero code means no fault is active. The last code is kept as it was, so a
+                    // A zero code means no fault is active. The last code is reset to zero, so a
                     // later return to the same non-zero code is still seen as a change.
                     if (faultOrCurrent != 0)
                     {
@@ -1268,6 +1268,10 @@ namespace PSL2DataViewerModule.ViewModels
                                 faultTime = logTime
                             });
                         }
+                    }
+                    else
+                    {
+                        plcLastFault[i] = 0;
                     }
 
                     // Station faults use the same change-and-difference scheme as the channel
