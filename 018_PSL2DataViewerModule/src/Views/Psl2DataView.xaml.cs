@@ -846,8 +846,8 @@ namespace PSL2DataViewerModule.Views
         /// <summary>
         /// Runs the action on a thread pool thread while a modal wait dialog is shown. The dialog
         /// is closed and disposed through the UI thread in a continuation, so it closes even when
-        /// the action throws. Such an exception is not propagated to the awaiting caller, because
-        /// the continuation task completes normally.
+        /// the action throws. Such an exception is then rethrown by the continuation, so it
+        /// reaches the awaiting caller.
         /// </summary>
         private async Task PerformActionWithWaitMessage(Action longAction)
         {
@@ -872,6 +872,7 @@ namespace PSL2DataViewerModule.Views
                         progressDialogViewModel.CloseCustomWindow();
                         progressDialogViewModel.Dispose();
                     }, System.Windows.Threading.DispatcherPriority.Normal);
+                    t.GetAwaiter().GetResult();
                 }
             );
         }
