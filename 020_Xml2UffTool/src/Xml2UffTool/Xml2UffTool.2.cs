@@ -247,9 +247,17 @@ namespace Xml2UffTool {
     /// <returns><see cref="Xml2UffStatus"/>Result of the operation</returns>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public Xml2UffStatus AddSafetyParamVersion(string sourceXmlPath) {
-      // The stream opened here is handed to the stream overload. An invalid path throws before
-      // that overload runs, so its file-not-found catch does not apply.
-      return AddSafetyParamVersion(File.OpenRead(sourceXmlPath));
+      // The stream opened here is handed to the stream overload. An invalid path is reported
+      // here as FileOpenFailed before that overload runs.
+      Stream srcStream;
+      try {
+        srcStream = File.OpenRead(sourceXmlPath);
+      } catch(FileNotFoundException) {
+        return Xml2UffStatus.FileOpenFailed;
+      } catch(DirectoryNotFoundException) {
+        return Xml2UffStatus.FileOpenFailed;
+      }
+      return AddSafetyParamVersion(srcStream);
     }
 
 
