@@ -117,10 +117,9 @@ namespace Xml2UffTool
                     UffApplTimeLevels uatl = new UffApplTimeLevels();
                     foreach (AppTimelevelsFunction_set func in appTls.Function_set)
                     {
-                        // Entries added on this path always pass 0 as the third value, but the
-                        // entry that starts a new section after an overflow passes
-                        // func.OnlineChangeable instead.
-                        if (uatl.AddTLInfo(func.DataDictID, func.AccessLevel, 0) == eUffSecRetVal.SectionFull)
+                        // Every entry, including the one that starts a new section after an
+                        // overflow, passes func.OnlineChangeable as the third value.
+                        if (uatl.AddTLInfo(func.DataDictID, func.AccessLevel, func.OnlineChangeable) == eUffSecRetVal.SectionFull)
                         {
                             // Application time level sections are added straight to the section
                             // list with no interface wrapper, unlike function access and fault
@@ -256,7 +255,10 @@ namespace Xml2UffTool
             {
                 // Every failure during creation or writing, including a bad path, maps to the one
                 // write-failed status.
-                container.WriteConsolidatedUffFile(File.Create(targetFile));
+                using (var targetStream = File.Create(targetFile))
+                {
+                    container.WriteConsolidatedUffFile(targetStream);
+                }
             }
             catch
             {
@@ -335,11 +337,11 @@ namespace Xml2UffTool
 
                     if (jnObNXKLjc != null)
                     {
-                        File.WriteAllBytes(menuDir + "\\" + "InterfaceData.lib", jnObNXKLjc.ToArray());
+                        File.WriteAllBytes(Path.Combine(menuDir, "InterfaceData.lib"), jnObNXKLjc.ToArray());
                     }
                     // The menu path is recorded even when there is no interface data to write, so
                     // it can name a file that was never produced.
-                    this._menuFilePath = menuDir + "\\" + "InterfaceData.lib";
+                    this._menuFilePath = Path.Combine(menuDir, "InterfaceData.lib");
 
                 }
                 #endregion
@@ -354,9 +356,9 @@ namespace Xml2UffTool
 
                 #endregion ComponentTest
 
-                // The language directory argument is dropped, so the overload below always writes
-                // the language file to the working directory.
-                var ret = GenerateUffFile(targetStream, uffStream, null);
+                // The language directory argument is passed on, so the overload below writes
+                // the language file there, or to the working directory when it is null.
+                var ret = GenerateUffFile(targetStream, uffStream, langDir);
                 StreamUtility.CloseStream(targetStream);
 
                 // If a versatile .UFF file has been created it is closed
