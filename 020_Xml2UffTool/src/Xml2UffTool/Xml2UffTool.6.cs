@@ -99,6 +99,8 @@ namespace Xml2UffTool
 
                     foreach (var inverterTypeGroup in inverterType.inverter_type_group)
                     {
+                        uffSetParameterAttribute = null;
+
                         if (inverterTypeGroup.set_group)
                         {
                             uffSetParameterAttribute = new UffSetParameterAttribute(
@@ -109,9 +111,9 @@ namespace Xml2UffTool
                             uffSetParameterAttribute.AddGroup(inverterTypeGroup.id);
                         }
 
-                        // uffSetParameterAttribute carries over between groups, so a group without
-                        // set_group re-adds the last SetGroup attribute built for an earlier
-                        // group. Before any set_group is seen it stays null and nothing is added.
+                        // uffSetParameterAttribute is reset for each group, so only a group with
+                        // set_group adds a SetGroup attribute here. Without set_group it stays
+                        // null and nothing is added.
                         if (uffSetParameterAttribute != null)
                             parBlock.AddInstruction(uffSetParameterAttribute);
 
@@ -120,9 +122,8 @@ namespace Xml2UffTool
                             AttributeHandle currentAttr;
                             ValueHandle currentValue;
 
-                            // This reassigns uffSetParameterAttribute, so a later group without
-                            // set_group re-adds this status-string attribute instead of a SetGroup
-                            // one.
+                            // This reassigns uffSetParameterAttribute; it is reset at the start of
+                            // the next group, so it is not re-added there.
                             if (inverterTypeGroupParameter.status_string)
                             {
                                 uffSetParameterAttribute = new UffSetParameterAttribute(
@@ -135,8 +136,7 @@ namespace Xml2UffTool
                             }
 
                             // Reassigning here has the same effect as above: the name-replacement
-                            // attribute becomes the one a later group without set_group will
-                            // re-add.
+                            // attribute is not carried into a later group.
                             if (inverterTypeGroupParameter.name_replacement_table)
                             {
                                 uffSetParameterAttribute = new UffSetParameterAttribute(
