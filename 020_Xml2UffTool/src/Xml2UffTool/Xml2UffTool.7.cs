@@ -82,20 +82,20 @@ namespace Xml2UffTool
                             LogMsg("Parameter type: integer", LogLevel.Verbose);
                         }
 
-                        // The casts here run for every parameter, including those whose Item was
-                        // just logged as boolean or is null; only an integer definition passes the
-                        // cast and reaches the null checks on defaultval, minval and maxval.
-                        if (((param_def_integer)par.Item).defaultval != null)
+                        // The casts here run only for parameters whose Item is an integer
+                        // definition; boolean or missing definitions are skipped, and only an
+                        // integer definition reaches the null checks on defaultval, minval and maxval.
+                        if (par.Item is param_def_integer && ((param_def_integer)par.Item).defaultval != null)
                         {
                             storeAttributes(DefaultAttributeValues, grp, par, AttributeType.DefaultValue);
                         }
 
-                        if (((param_def_integer)par.Item).minval != null)
+                        if (par.Item is param_def_integer && ((param_def_integer)par.Item).minval != null)
                         {
                             storeAttributes(MinAttributeValues, grp, par, AttributeType.MinValue);
                         }
 
-                        if (((param_def_integer)par.Item).maxval != null)
+                        if (par.Item is param_def_integer && ((param_def_integer)par.Item).maxval != null)
                         {
                             storeAttributes(MaxAttributeValues, grp, par, AttributeType.MaxValue);
                         }
