@@ -217,9 +217,13 @@ namespace Xml2UffTool
                         // ignored.
                         if (defaultMacros.macro != null && defaultMacros.macro.Length > 0 && defaultMacros.macro[0].parameter != null)
                         {
-                            // The status is not checked here. Whatever sections were collected
-                            // before a failure are still written to the defaults file.
-                            AddDataToUffElement(defaultMacros.macro[0], macroIfSectionChildren, new List<UFFBase>(), true);
+                            // A failed status is returned before anything is written to the
+                            // defaults file.
+                            Xml2UffStatus status = AddDataToUffElement(defaultMacros.macro[0], macroIfSectionChildren, new List<UFFBase>(), true);
+                            if (status != Xml2UffStatus.Success)
+                            {
+                                return status;
+                            }
                         }
 
                         foreach (UFFBase data in macroIfSectionChildren)
@@ -294,42 +298,42 @@ namespace Xml2UffTool
                         lock_with_level = new UffParFlag(FlagAttribute.LVLB, grpId);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.Bad_configuration != null && p.FSO_lock_state.Bad_configuration == fso_protections_FSO_lock_stateBad_configuration.In))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.Bad_configuration != null && p.FSO_lock_state.Bad_configuration == fso_protections_FSO_lock_stateBad_configuration.In))
                     {
                         lock_prot.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.Bad_configuration != null && p.FSO_lock_state.Bad_configuration == fso_protections_FSO_lock_stateBad_configuration.PossibleIn))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.Bad_configuration != null && p.FSO_lock_state.Bad_configuration == fso_protections_FSO_lock_stateBad_configuration.PossibleIn))
                     {
                         unlock_prot.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.User_interface != null && p.FSO_lock_state.User_interface == fso_protections_FSO_lock_stateUser_interface.No))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.User_interface != null && p.FSO_lock_state.User_interface == fso_protections_FSO_lock_stateUser_interface.No))
                     {
                         hide_from_ui.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.User_interface != null && p.FSO_lock_state.User_interface == fso_protections_FSO_lock_stateUser_interface.Yes))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.User_interface != null && p.FSO_lock_state.User_interface == fso_protections_FSO_lock_stateUser_interface.Yes))
                     {
                         show_in_ui.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.User_access != null && p.FSO_lock_state.User_access == fso_protections_FSO_lock_stateUser_access.No))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.User_access != null && p.FSO_lock_state.User_access == fso_protections_FSO_lock_stateUser_access.No))
                     {
                         lock_in_ui.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.User_access != null && p.FSO_lock_state.User_access == fso_protections_FSO_lock_stateUser_access.Yes))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.User_access != null && p.FSO_lock_state.User_access == fso_protections_FSO_lock_stateUser_access.Yes))
                     {
                         unlock_from_ui.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.password_level != null && p.FSO_lock_state.password_level == fso_protections_FSO_lock_statePassword_level.Open))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.password_level != null && p.FSO_lock_state.password_level == fso_protections_FSO_lock_statePassword_level.Open))
                     {
                         unlock_with_level.AddParam(param.Index);
                     }
 
-                    foreach (macro_typeParameter param in param_grps.Where(p => p.FSO_lock_state != null && p.FSO_lock_state.password_level != null && p.FSO_lock_state.password_level == fso_protections_FSO_lock_statePassword_level.Close))
+                    foreach (macro_typeParameter param in param_grps.Where(p => p.Group == grpId && p.FSO_lock_state != null && p.FSO_lock_state.password_level != null && p.FSO_lock_state.password_level == fso_protections_FSO_lock_statePassword_level.Close))
                     {
                         lock_with_level.AddParam(param.Index);
                     }
