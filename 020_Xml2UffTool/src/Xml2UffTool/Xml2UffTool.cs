@@ -215,6 +215,7 @@ namespace Xml2UffTool
 				// unit with no parameters still yields a conditional section holding an empty
 				// store.
 				ifSection.AddParameterStoreSection (parameterStore);
+				_sections.Add (ifSection);
 				// Units with no items are skipped after their section and store are already
 				// created; only the value filling is skipped.
 				if (pu.Items.Length <= 0) {
@@ -250,7 +251,7 @@ namespace Xml2UffTool
 						break;
 					case value_type.real32:
 						parameterStore.AddParFloatValueStore (param.parNo, param.selectorIndex, 
-							GetValueSource (param.value.valueType), 0, (float)Double.Parse (param.value.Value), param.value.format, 0);
+							GetValueSource (param.value.valueType), 0, (float)Double.Parse (param.value.Value, NumberFormatInfo.InvariantInfo), param.value.format, 0);
 						break;
 					default:
 						break;
