@@ -175,10 +175,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
             }
             while (fileSystem.File.Exists(copyPath));
 
-            // The package is copied as text, which assumes an XML file readable by XmlDocument
-            // later on.
-            string content = fileSystem.File.ReadAllText(packagePath);
-            fileSystem.File.WriteAllText(copyPath, content);
+            // The package is copied byte for byte; it is loaded by XmlDocument later on.
+            fileSystem.File.Copy(packagePath, copyPath);
 
             return copyPath;
         }
@@ -211,17 +209,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
                 return false;
             }
 
-            UserTypeDependantFile stepDefinition;
-            // With several packages in one file the user may be asked to choose; with one, its
-            // first step definition is taken without prompting.
-            if (packages.Count() > 1)
-            {
-                stepDefinition = GetStepDefinition(packages.First(), out isNoneAssignedMode);
-            }
-            else
-            {
-                stepDefinition = packages.First().ApplicationConfiguration.StepsDefinitions[0];
-            }
+            // The step definition is taken from the package that holds the edited file; the user
+            // may be asked to choose among several definitions.
+            UserTypeDependantFile stepDefinition = GetStepDefinition(packages.First(package => fileSystem.Path.Combine(directoryFullPath, package.StepsDefinition.Path) == fileBeingEdited), out isNoneAssignedMode);
 
             // A cancelled choice reports no match even though this package holds the edited file,
             // and the caller stops scanning.
