@@ -206,7 +206,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Providers
 	        AddComponent(wizardPage, component.Config, t, level, index);
 	        // Children are added right after their parent and one level deeper, so the page list
 	        // is a flattened, depth-first view of the component tree.
-	        foreach (var childComponent in component.ChildComponents.OrderBy(x => x.Config.Location.Y))
+	        foreach (var childComponent in component.ChildComponents.OrderBy(x => x.Config?.Location.Y))
 	        {
 	            AddComponents(wizardPage, childComponent, childComponent.GetType(), level + 1, index);
 	        }
@@ -247,7 +247,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Providers
             const int level = 0;
 			// Ordering by the vertical position keeps screen order from top to bottom. OrderBy is
 			// stable, so components at the same Y keep the order in which they were stored.
-			foreach (var component in step.ChildComponents.OrderBy(x => x.Config.Location.Y))
+			foreach (var component in step.ChildComponents.OrderBy(x => x.Config?.Location.Y))
 			{
                 // When the component converts to a non-empty table, the table replaces the
                 // component and all of its children. Only otherwise are the component and its
