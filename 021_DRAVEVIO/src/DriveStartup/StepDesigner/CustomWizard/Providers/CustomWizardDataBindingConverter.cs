@@ -43,9 +43,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.CustomWizard.Providers
 					!string.IsNullOrEmpty(vDataBindingModule));
 			}
 
-			// Without ".Parameter." the whole trimmed text is returned as the module, with an
-			// empty binding, and counts as new format.
-			return new System.Tuple<string, string, bool>(vDataBinding, string.Empty, true);
+			// Without ".Parameter." the whole trimmed text is returned as the binding, with an
+			// empty module, and counts as old format.
+			return new System.Tuple<string, string, bool>(string.Empty, vDataBinding, false);
 		}
 		#endregion
 	}
