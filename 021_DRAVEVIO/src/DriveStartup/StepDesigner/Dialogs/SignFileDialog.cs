@@ -103,7 +103,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Dialogs
             // destFileLbl
             // 
             this.destFileLbl.AutoSize = true;
-            this.destFileLbl.Location = new System.Drawing.Point(12, 47);
+            this.destFileLbl.Location = new System.Drawing.Point(12, 78);
             this.destFileLbl.Name = "destFileLbl";
             this.destFileLbl.Size = new System.Drawing.Size(81, 13);
             this.destFileLbl.TabIndex = 7;
@@ -112,7 +112,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Dialogs
             // srcFileLbl
             // 
             this.srcFileLbl.AutoSize = true;
-            this.srcFileLbl.Location = new System.Drawing.Point(12, 78);
+            this.srcFileLbl.Location = new System.Drawing.Point(12, 47);
             this.srcFileLbl.Name = "srcFileLbl";
             this.srcFileLbl.Size = new System.Drawing.Size(79, 13);
             this.srcFileLbl.TabIndex = 8;
