@@ -179,6 +179,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
             // A new project has no file yet, so IsProjectPresent is false and nothing is watched
             // until the first SaveProjectAs.
             CurrentFile = string.Empty;
+            StopNotifiers(_fileWatcher);
             this.FileVersion = _applicationConfigurationProvider?.DefinitionFileDefaultVersion ?? "";
             _navigationService.Clear();
             IsDirty = false;
@@ -312,6 +313,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
         {
             this._loggerManager.LogInformation("Unloading step designer project");
             this.CurrentFile = string.Empty;
+            this.StopNotifiers(this._fileWatcher);
             this._navigationService.Clear();
             this.IsDirty = false;
             this.m_configpkgTranslationService.ClearAllTranslations();
