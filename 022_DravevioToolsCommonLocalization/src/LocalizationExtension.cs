@@ -37,6 +37,9 @@ namespace Dravevio.Tools.Common.Localization
 
             var targetObject = provideValueTarget.TargetObject;
 
+            LocalizationManager.LanguageChangedEvent -= this.HandleLanguageChange;
+            LocalizationManager.LanguageChangedEvent += this.HandleLanguageChange;
+
             return this.TranslateValue(targetObject);
         }
 
