@@ -36,8 +36,11 @@ namespace ExternalApi.Proxies.External
                 {
                 }, (object obj) => false);
                 // The input binding is repointed too, otherwise its shortcut would still run the
-                // add-on's original command; inputBinding must not be null on this path.
-                inputBinding.Command = command;
+                // add-on's original command; an entry without a shortcut has no binding to repoint.
+                if (inputBinding != null)
+                {
+                    inputBinding.Command = command;
+                }
             }
             m_menuBar.Add(moduleName, fullTranslationXPath, command, inputBinding, (Core.Lib.Interface.MenubarCategory)type, commandParameter, automationId);
         }
