@@ -36,15 +36,15 @@ namespace ExternalApi.Proxies.Internal
         public Func<object> Dispose 
         { 
             // Each read of Dispose builds a new delegate; invoking it unsubscribes from the
-            // wrapped view's activity event before handing back that view's own Dispose delegate,
-            // which the caller still has to invoke.
+            // wrapped view's activity event before invoking that view's own Dispose delegate and
+            // returning its result.
             get => () => 
             {
                 if (_externalView != null)
                 {
                     _externalView.ActivityChanged -= OnActivityChanged;
                 }
-                return _externalView?.Dispose;
+                return _externalView?.Dispose?.Invoke();
             }; 
             set => _externalView.Dispose = value; 
         }
