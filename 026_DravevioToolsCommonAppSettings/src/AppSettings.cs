@@ -198,8 +198,8 @@ namespace Dravevio.Tools.Common.AppSettings
         {
             instance.SetItemValue(key, value);
 
-            // A key equal to folderName is saved, but the call is still reported as failed.
-            bool throwException = key == folderName;
+            // A successful save is reported as success for every key, including one equal to folderName.
+            bool throwException = false;
 
             return SaveSettings(instance, throwException);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using Dravevio.Tools.Common.AppSettings;
 using Dravevio.Tools.Common.AppSettings.Messages;
@@ -29,19 +30,26 @@ namespace FirstLayer.Tests
             var received = new ManualResetEventSlim();
             // Delivery may be posted to the context the messager captured, so the test waits for it.
             Action<SaveSettingsFailedMessage> onFailed = m => { error = m.ErrorMessage; received.Set(); };
+            // A folder where the settings file belongs makes the save fail; the file is put back after.
+            AppSettings.Reload();
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), "E3", "Reporting", "settings.xml");
+            string saved = File.ReadAllText(file);
+            File.Delete(file);
+            Directory.CreateDirectory(file);
             Messager.Instance.Subscribe(onFailed);
             try
             {
-                // The folder's own name as a key is saved but reported as failed.
-                Assert.False(AppSettings.SetValue("E3", "x"));
+                Assert.False(AppSettings.SetValue("failed-save", "x"));
                 Assert.True(received.Wait(TimeSpan.FromSeconds(10)));
             }
             finally
             {
                 Messager.Instance.Unsubscribe(onFailed);
+                Directory.Delete(file);
+                File.WriteAllText(file, saved);
             }
 
-            Assert.Equal("Saving the settings failed for E3.", error);
+            Assert.Contains("settings.xml", error);
         }
     }
 }
