@@ -39,9 +39,9 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
                 if (string.Equals(_path, value, StringComparison.Ordinal)) return;
 
                 _path = value;
-                // UploadedPath is notified first so listeners bound to it refresh whenever Path
+                // TranslatedPath is notified first so listeners bound to it refresh whenever Path
                 // changes.
-                OnPropertyChanged("UploadedPath");
+                OnPropertyChanged("TranslatedPath");
                 OnPropertyChanged("Path");
             }
         }
