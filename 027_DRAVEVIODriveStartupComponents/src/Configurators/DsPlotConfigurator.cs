@@ -173,9 +173,10 @@ public class DsPlotConfigurator : XmlWizardComponentConfigurator<DsPlot>
             if (p.Name == nameof(DataItemConfig.DataBinding))
             {
                 // The binding is re-parsed and written in the unified two-digit form, so the saved
-                // text can differ from the text that was read. Parse is expected to throw if the
-                // binding does not parse.
-                xDataItem.SetAttributeValue(p.Name.ToLowerCamelCase(), ParameterAddress.Parse(dataItem.DataBinding).ToUnifiedTwoDigitForm());
+                // text can differ from the text that was read. A binding that does not parse is
+                // written as it was read.
+                ParameterAddress address;
+                xDataItem.SetAttributeValue(p.Name.ToLowerCamelCase(), ParameterAddress.TryParse(dataItem.DataBinding, out address) ? (object)address.ToUnifiedTwoDigitForm() : (object)(dataItem.DataBinding ?? string.Empty));
             }
             else
             {
