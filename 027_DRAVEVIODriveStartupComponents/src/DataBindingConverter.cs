@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Components
         }
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            return base.ConvertTo(context, culture, value, typeof(string));
+            return ConvertTo(context, culture, value, typeof(string));
         }
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {

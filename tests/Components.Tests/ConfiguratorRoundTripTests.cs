@@ -104,7 +104,7 @@ namespace Components.Tests
             step.Config.ParameterSettings.Add(new ParameterSetting { Address = "1.01.2", Value = "5" });
 
             var setting = Assert.Single(Reload(step).Config.ParameterSettings);
-            Assert.Equal(("1.01.2", "5"), (setting.Address, setting.Value));
+            Assert.Equal(("1.1.2", "5"), (setting.Address, setting.Value));
         }
 
         [Fact]
