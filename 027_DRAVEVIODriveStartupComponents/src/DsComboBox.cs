@@ -207,6 +207,10 @@ namespace DRAVEVIO.DriveStartup.Components
         {
             // Both sides are ordered by Name so that the same set of items in a different order
             // counts as unchanged and the list is not rebuilt.
+            if (Config.TranslatedPossibleValues.Value == null)
+            {
+                return;
+            }
             var currentItems = InnerComboBox.Items.OfType<EnumValue>().OrderBy(x => x.Name);
             var possibleValues = Config.TranslatedPossibleValues.Value.OfType<EnumValue>().OrderBy(x => x.Name);
             if (currentItems.SequenceEqual(possibleValues))
@@ -384,7 +388,7 @@ namespace DRAVEVIO.DriveStartup.Components
 
             // An existing custom entry is kept rather than added again, so a repeated language
             // change does not duplicate it.
-            if (_config != null)
+            if (_config != null && InnerComboBox.Items.Contains(_config))
             {
                 return;
             }
