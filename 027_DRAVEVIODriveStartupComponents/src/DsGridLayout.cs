@@ -193,9 +193,9 @@ namespace DRAVEVIO.DriveStartup.Components
 
             if (!string.IsNullOrEmpty(Config.Rows))
             {
-                // Existing rows are counted by splitting on commas, while entries are appended
-                // with a space separator.
-                currentAmountOfRows = Config.Rows.Split(',').Length;
+                // Existing rows are counted by splitting on spaces or commas, while entries are
+                // appended with a space separator.
+                currentAmountOfRows = Config.Rows.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Length;
             }
 
             string rows = Config.Rows;
