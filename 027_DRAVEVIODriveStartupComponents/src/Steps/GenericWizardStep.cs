@@ -201,7 +201,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
         panel.Config.DisplayName = Translator.Translate("#WizardTemplate_NewInfoPanel");
         string toEnable = FetchToEnableDescription(this);
         // With no pending descriptions the text is empty.
-        panel.Config.Text = string.IsNullOrEmpty(toEnable) ? string.Empty : string.Format("#WizardTemplate_ToEnableTextAggregator", Translator.Translate("#WizardTemplate_EditModeOnEnable"), toEnable);
+        panel.Config.Text = string.IsNullOrEmpty(toEnable) ? string.Empty : string.Format(Translator.Translate("#WizardTemplate_ToEnableTextAggregator"), Translator.Translate("#WizardTemplate_EditModeOnEnable"), toEnable);
       }
     }
   }
