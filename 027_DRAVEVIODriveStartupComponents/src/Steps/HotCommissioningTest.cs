@@ -180,7 +180,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
 
         private void ApplyTestValues()
         {
-            if (IsDesignMode)
+            if (IsDesignMode || ConfigurationDownloader == null)
             {
                 return;
             }
@@ -218,7 +218,7 @@ namespace DRAVEVIO.DriveStartup.Components.Steps
 
         private void RestoreOriginalValues()
         {
-            if (IsDesignMode)
+            if (IsDesignMode || ConfigurationDownloader == null)
             {
                 return;
             }
