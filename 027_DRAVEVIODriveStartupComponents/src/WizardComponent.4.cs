@@ -85,11 +85,11 @@ namespace DRAVEVIO.DriveStartup.Components
             }
             set
             {
-                // Values below 1 are rejected; a value of exactly 1 returns without writing, so a
-                // span already stored as, say, 3 stays 3 when 1 is assigned.
+                // Values below 1 are rejected; a value equal to the stored span returns without
+                // writing.
                 if (value < 1)
                     throw new ArgumentException(Resources.ProvideValueGreaterThanZeroForColumnSpan);
-                else if (value == 1)
+                else if (value == Config.ColumnSpan)
                     return;
 
                 Config.ColumnSpan = value;
@@ -288,11 +288,11 @@ namespace DRAVEVIO.DriveStartup.Components
             }
             set
             {
-                // Same rule as ColumnSpan: below 1 throws, and 1 is ignored, so an existing larger
-                // row span is never reset to 1.
+                // Same rule as ColumnSpan: below 1 throws, and a value equal to the stored row
+                // span is ignored.
                 if (value < 1)
                     throw new ArgumentException(Resources.ProvideValueGreaterThanZeroForRowSpan);
-                else if (value == 1)
+                else if (value == Config.RowSpan)
                     return;
 
                 Config.RowSpan = value;
