@@ -187,6 +187,7 @@ namespace DRAVEVIO.DriveStartup.Components
                 childComponent.ExecutePythonMethodsRecursively();
             }
 
+            ExecutePythonMethods();
             UpdateDynamicProperties();
         }
 
