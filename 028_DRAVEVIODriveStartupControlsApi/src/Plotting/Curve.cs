@@ -51,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Add(double x, double y)
 		{
-			// Only the adding and clearing methods take the lock; reads and searches do not.
+			// Only the adding, removing and clearing methods take the lock; reads and searches do not.
 			lock (lockObj)
 			{
 				Points.Add(new CurvePoint(x, y));
@@ -136,7 +136,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void RemoveRange(int index, int count)
 		{
-			Points.RemoveRange(index, count);
+			lock (lockObj)
+			{
+				Points.RemoveRange(index, count);
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
