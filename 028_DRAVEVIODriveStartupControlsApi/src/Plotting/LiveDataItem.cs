@@ -68,7 +68,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
             get
             {
                 // Returns a snapshot, so callers can keep the array while points keep arriving.
-                return m_data.ToArray();
+                lock (s_syncRoot)
+                {
+                    return m_data.ToArray();
+                }
             }
         }
 
