@@ -36,17 +36,19 @@ namespace EDSExporter
                 // 12-hour form.
                 headerData.TimeFormatString = "hh:mmtt";
 
+                FixedManufacturerObjectCount = 0;
+
                 CheckHeaderFields(headerData);
 
                 string templateFile = "";
 
-                // Substring(0, 6) throws when the drive name is shorter than six characters;
-                // CheckHeaderFields only replaces an empty name.
-                if (headerData.Drive.Substring(0, 6) == "HES880")
+                // CheckHeaderFields only replaces an empty name; a short name falls through to the
+                // generic template.
+                if (headerData.Drive.StartsWith("HES880"))
                 {
                     templateFile = "CANOpenHeader_HES880.txt";
                 }
-                else if (((headerData.Drive.Substring(0, 6) == "ACS380") && (string.IsNullOrWhiteSpace(headerData.ProductCode))))
+                else if (((headerData.Drive.StartsWith("ACS380")) && (string.IsNullOrWhiteSpace(headerData.ProductCode))))
                 {
                     templateFile = "CANOpenHeader_ACS380.txt";
                 }
@@ -344,8 +346,8 @@ namespace EDSExporter
 
             foreach (XElement obj in objects)
             {
-                // An empty list writes no SupportedObjects line, but the section header has
-                // already been written by the caller.
+                // An empty non-manufacturer list writes no SupportedObjects line, but the section
+                // header has already been written by the caller.
                 if(count == 0)
                 {
                     sbHeader.AppendFormat("SupportedObjects=%count%").AppendLine();
@@ -362,6 +364,10 @@ namespace EDSExporter
 
             if (bManufacturer)
             {
+                if (count == 0)
+                {
+                    sbHeader.AppendLine("SupportedObjects=%count%");
+                }
                 sbHeader.Replace(@"%count%", @"%@supportedobjectcount@%");
                 sbHeader.AppendLine("%@manufacturerobjects@%");
                 // Overwrites the count each time; only the last ManufacturerObjects list counts.
