@@ -494,7 +494,7 @@ namespace EDSExporter
             {
                 //Convert string to an short for comparison.
                 int major = int.Parse(OptionVersionMajor);
-                int minor = int.Parse(OptionVersionMinor);
+                int minor = string.IsNullOrWhiteSpace(OptionVersionMinor) ? 0 : int.Parse(OptionVersionMinor);
                 int optVer = (256*major) + minor;
                 if (el.Attribute("minAdapterVersion") != null)
                 {
