@@ -73,12 +73,11 @@ namespace EDSExporter
                 }
                 else
                 {
-                    // This list differs from the scaled branch: it checks Unsigned16bitOnly, not
-                    // Signed16bitOnly.
+                    // This list matches the scaled branch.
                     if (fieldType == EDSDataType.SignedInt32 || fieldType == EDSDataType.SignedIntWith16bitSupport
                         || fieldType == EDSDataType.SignedIntNoFloat
                         || fieldType == EDSDataType.SignedIntWith16bitSupportNoFloat
-                        || fieldType == EDSDataType.Unsigned16bitOnly || InternalTypeIsSigned(parameter))
+                        || fieldType == EDSDataType.Signed16bitOnly || InternalTypeIsSigned(parameter))
                     {
                         try
                         {
@@ -127,9 +126,8 @@ namespace EDSExporter
                 }
                 else
                 {
-                    // A direct cast unboxes only a boxed double; any other boxed type throws
-                    // InvalidCastException.
-                    tmpValue = (double)value;
+                    // Any numeric boxed type is converted to double.
+                    tmpValue = Convert.ToDouble(value);
                 }
 
                 int minValue = signed ? Int16.MinValue : UInt16.MinValue;
