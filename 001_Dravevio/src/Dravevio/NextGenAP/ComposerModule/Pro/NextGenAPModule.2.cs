@@ -219,14 +219,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 }
             }
 
-            // The language-change handler and the provider reference are dropped here, so later
-            // language changes no longer rename the navigation item.
-            if (LocalizationProvider != null)
-            {
-                LocalizationProvider.LanguageChanging -= LocalizationProviderLanguageChanging;
-                LocalizationProvider = null;
-            }
-
             var view = _windowDictionary.GetView(driveItem.Channel, driveItem.DriveNode);
             if (view != null)
             {
