@@ -244,14 +244,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 }
             }
 
-            // The language handler is detached and the provider cleared when any one window
-            // closes, not once per drive.
-            if (LocalizationProvider != null)
-            {
-                LocalizationProvider.LanguageChanging -= LocalizationProvider_LanguageChanging;
-                LocalizationProvider = null;
-            }
-
             var view = ViewDictionary.GetView(driveItem.Channel, driveItem.DriveNode);
             if (view != null)
             {
