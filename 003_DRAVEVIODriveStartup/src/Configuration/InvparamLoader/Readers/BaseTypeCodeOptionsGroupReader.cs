@@ -81,7 +81,7 @@ namespace DRAVEVIO.DriveStartup.Configuration.InvparamLoader.Readers
             if (configurationFactory == null)
             {
                 m_loggerManager.DebugLog("BaseTypeCodeOptionsGroupReader | Read | Configuration Factory is null");
-                return null;
+                return new List<ConfigurationOption>();
             }
             //Reading is always done for all 8 INVPARAM groups
             const uint countOfGroups = 8;
