@@ -80,6 +80,25 @@ namespace WizardDrive.Tests
             Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1").DataType);
         }
 
+        [Fact]
+        public void AnExportWhoseParametersSitInAGroupReadsThem()
+        {
+            var file = Path.Combine(folder, "group.dcext");
+            var document = new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram", new XElement("Root", new XElement("Nam", "Group"),
+                Parameter("46", "1 Speed", "int32", "true"), Parameter("7", "5 Version", "string11", "false", Version()))));
+            using (var zip = new ZipFile())
+            {
+                zip.AddEntry(@"XMLs\XLPT\DocumentStructures.xml", document.ToString());
+                zip.Save(file);
+            }
+            var reader = container.Resolve<DriveComposerExportReader>();
+            reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
+
+            reader.Load(file);
+
+            Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
+        }
+
         private static XElement Parameter(string group, string index, string type, string writeable, params object[] more) =>
             new XElement("Root", new XElement("RID", "P"), new XElement("PID", group), new XElement("GID", index),
                 new XElement("NTP", new XAttribute("NM", type)), new XElement("RW", writeable), new XElement("Min", "0"), new XElement("Max", "100"), more);

@@ -59,5 +59,15 @@ namespace WizardDrive.Tests
             Assert.Throws<IOException>(() => reader.Load(Write("other.txt", "Name\tValue\n")));
             Assert.Throws<Exception>(() => reader.Load(Write("nosw.txt", Header + "\n" + Line("P.46.01 ", "rpm", "0", "30000", "1500", "Speed scaling") + "\n")));
         }
+
+        [Fact]
+        public void A_last_line_without_a_line_break_is_read()
+        {
+            var parser = new CSVParser("a\tb\nc\td", '\t');
+
+            Assert.Equal(new[] { "a", "b" }, parser.ReadToEndOfLine());
+            Assert.Equal(new[] { "c", "d" }, parser.ReadToEndOfLine());
+            Assert.Null(parser.ReadToEndOfLine());
+        }
     }
 }
