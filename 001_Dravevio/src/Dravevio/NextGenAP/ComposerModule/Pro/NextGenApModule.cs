@@ -159,7 +159,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 // receives null.
                 _frameworkMessageSender.GetDeviceInfoData(x.Channel, x.Node, DevInfoCode.WriterLockState, ref writingLockState, ref devInfoId);
 
-                Messager.Instance.Publish(new DriveConnectedMessage(x.DriveName, x.Channel, x.Node, version, (uint?)writingLockState, IsBluetoothConnection) { DriveProperties = driveParameterSource.DriveProperties });
+                Messager.Instance.Publish(new DriveConnectedMessage(x.DriveName, x.Channel, x.Node, version, writingLockState == null ? (uint?)null : Convert.ToUInt32(writingLockState), IsBluetoothConnection) { DriveProperties = driveParameterSource.DriveProperties });
                 return;
             }
 
