@@ -261,7 +261,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.APLibraryVersion, ref libraryVersion, ref dataSize);
 
                 var connectedMessage = new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion,
-                    (uint?)libraryVersion, IsTcpIpConnection)
+                    libraryVersion == null ? (uint?)null : Convert.ToUInt32(libraryVersion), IsTcpIpConnection)
                 {
                     DriveProperties = parameterSource.DriveProperties
                 };
