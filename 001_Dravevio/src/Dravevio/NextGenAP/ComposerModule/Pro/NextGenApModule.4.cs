@@ -285,7 +285,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 int dataLength = 0;
                 Server.GetDeviceInfoData(args.Channel, args.Node, DevInfoCode.NGAP_V_DEV, ref deviceVersion, ref dataLength);
                 Messager.Instance.Publish(new DriveConnectedMessage(args.DriveName, args.Channel, args.Node,
-                    apEngineVersion, (uint?)deviceVersion, UsbConnection())
+                    apEngineVersion, deviceVersion == null ? (uint?)null : Convert.ToUInt32(deviceVersion), UsbConnection())
                 {
                     DriveProperties = driveParameterSource.DriveProperties
                 });
