@@ -219,8 +219,8 @@ namespace Dravevio.NextGenAP.App.ViewModels {
 
       int blockCount = 0;
 
-      // The selected state's blocks are added here and again in the loop below if that state is
-      // also in Items, so it may be counted twice.
+      // The selected state's blocks are added here; the loop below skips that state, so it is
+      // counted once.
       if (sequenceHost.SelectedItem is SequenceStateElement selectedState && selectedState.DiagramHost != null) {
         var blocks = selectedState.DiagramHost.GetBlockElements();
 
@@ -230,7 +230,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       // The items are copied to a list before counting so the enumeration works on a snapshot of
       // the states.
       foreach (var sequenceState in sequenceHost.Items.OfType<SequenceStateElement>().ToList()) {
-        if (sequenceState.DiagramHost != null) {
+        if (sequenceState.DiagramHost != null && !ReferenceEquals(sequenceState, sequenceHost.SelectedItem)) {
           var list = sequenceState.DiagramHost.GetBlockElements();
 
           //Count up for each block
