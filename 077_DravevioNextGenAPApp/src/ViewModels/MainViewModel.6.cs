@@ -342,8 +342,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     int totalHorizontalPagesCount = 0;
                     int totalVerticalPagesCount = 0;
 
-                    // always keep the 100% way
-                    if (this.scaleMode == PrintingScale.OriginalSize)
+                    // FitPage scales the diagram to fit, so it always takes one page
+                    if (this.scaleMode == PrintingScale.FitPage)
                     {
                         totalHorizontalPagesCount = 1;
                         totalVerticalPagesCount = 1;
