@@ -58,7 +58,8 @@ namespace DCS880_Assistant.View.Components {
         public void Dispose()
         {
             ((Core.Lib.BaseClass.ParameterViewModel)this.DataContext).PropertyChanged -= ViewModelPropertyChanged;
-            comparedTo.PropertyChanged -= ViewModelPropertyChanged;
+            if (comparedTo != null)
+                comparedTo.PropertyChanged -= ViewModelPropertyChanged;
         }
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] 
