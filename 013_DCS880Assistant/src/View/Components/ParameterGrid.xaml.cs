@@ -17,8 +17,8 @@ namespace DCS880_Assistant.View.Components
 		#region Fields
 
 		/// <summary>
-		/// This default collection instance is shared by every ParameterGrid that never sets
-		/// Parameters.
+		/// Each ParameterGrid sets its own collection in the constructor, so this default instance
+		/// is not shared.
 		/// </summary>
 		public static readonly DependencyProperty ParametersProperty = DependencyProperty.Register(
 			nameof(ParameterGrid.Parameters),
@@ -47,6 +47,7 @@ namespace DCS880_Assistant.View.Components
 
 		public ParameterGrid()
 		{
+			this.SetValue(ParameterGrid.ParametersProperty, new ObservableCollection<Control>());
 			this.InitializeComponent();
 			this.UpdateLanguage();
 		}
