@@ -440,8 +440,8 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             CloseLoadingWindow();
 
-            // Relies on DoWork returning normally, since every path there sets a bool result.
-            bool result = (bool)e.Result;
+            // An exception in DoWork leaves no result, so it counts as false; e.Result would rethrow it.
+            bool result = e.Error == null && (bool)e.Result;
             if (result == false)
             {
                 Assistant.CloseWindow(true);
