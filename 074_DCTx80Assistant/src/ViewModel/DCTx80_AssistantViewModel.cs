@@ -1957,8 +1957,8 @@ namespace DCTx80_Assistant.ViewModel
 
 			// The result is the bool that DoWork stored from TryGetAllData. A false result leads
 			// to Close, which asks about applying changes only if some parameter reports
-			// IsChanged.
-			if ((bool)e.Result == false)
+			// IsChanged. An exception in DoWork counts as false; reading e.Result would rethrow it.
+			if (e.Error != null || (bool)e.Result == false)
 			{
 				Close();
 			}
