@@ -446,18 +446,18 @@ namespace SafetySetting2.ViewModel
             RefreshPlot();
         }
         /// <summary>
-        /// Clears every series list and then rebuilds them. The point lists must already exist
-        /// before the first call, because a null list throws here before the finally block runs.
+        /// Clears every series list and then rebuilds them. A list that does not exist yet, as
+        /// before the first call, is skipped.
         /// </summary>
         protected void RefreshPlot()
         {
             try
             {
-                Points.Clear();
-                ContourPoints.Clear();
-                TripLimitPositivePoints.Clear();
-                LimitPositivePoints.Clear();
-                TimeDelayPoints.Clear();
+                Points?.Clear();
+                ContourPoints?.Clear();
+                TripLimitPositivePoints?.Clear();
+                LimitPositivePoints?.Clear();
+                TimeDelayPoints?.Clear();
 
                 // With no selection or no time values, TimeAxisMaximum is 0. In that case the zero
                 // line is drawn out to 1 so it keeps a nonzero length.
