@@ -780,12 +780,12 @@ namespace SafetySetting2.ViewModel
         {
             try
             {
-                // The old lists are cleared in place before new ones are assigned; this throws if
-                // a list is still null, and the finally block still raises the axis notifications.
-                CurvePositiveV1Points.Clear();
-                CurveNegativeV1Points.Clear();
-                CurvePositiveV2Points.Clear();
-                CurveNegativeV2Points.Clear();
+                // The old lists are cleared in place before new ones are assigned; a list that is
+                // still null is skipped.
+                CurvePositiveV1Points?.Clear();
+                CurveNegativeV1Points?.Clear();
+                CurvePositiveV2Points?.Clear();
+                CurveNegativeV2Points?.Clear();
 
                 // Each setter compares references and every builder returns a new list, so each
                 // assignment always raises PropertyChanged.
