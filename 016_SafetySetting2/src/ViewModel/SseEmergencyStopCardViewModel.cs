@@ -425,9 +425,9 @@ namespace SafetySetting2.ViewModel
         {
             try
             {
-                Points.Clear();
-                ContourPoints.Clear();
-                ZeroSpeedHorizontalLinePoints.Clear();
+                Points?.Clear();
+                ContourPoints?.Clear();
+                ZeroSpeedHorizontalLinePoints?.Clear();
 
                 // With no mode selected the plot stays empty. The finally block still refreshes
                 // the axes.
