@@ -227,8 +227,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
             }
             while (this.fileSystem.File.Exists(copyPath));
 
-            var content = this.fileSystem.File.ReadAllText(packageFile);
-            this.fileSystem.File.WriteAllText(copyPath, content);
+            this.fileSystem.File.Copy(packageFile, copyPath);
             return copyPath;
         }
 
@@ -270,19 +269,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Commands
                 return false;
             }
 
-            UserTypeDependantFile stepDefinition;
-            // With one package or none left, the first step definition is taken without asking;
-            // reaching this point means packages is not empty.
-            if (packages.Count() <= 1)
-            {
-                stepDefinition = (UserTypeDependantFile)packages.First().ApplicationConfiguration.StepsDefinitions[0];
-            }
-            else
-            {
-                // With several packages only the first is offered for selection, even if the match
-                // came from a later one.
-                stepDefinition = GetStepDefinitionFile(packages.First(), out cancelled);
-            }
+            // The step definition is taken from the package that references the edited file.
+            var stepDefinition = GetStepDefinitionFile(packages.First(x => this.fileSystem.Path.Combine(directoryFullPath, x.StepsDefinition.Path) == fileBeingEdited), out cancelled);
 
             if (stepDefinition == null || cancelled)
             {
