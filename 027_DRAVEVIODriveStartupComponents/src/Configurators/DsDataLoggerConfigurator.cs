@@ -34,9 +34,7 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             ParameterAddress parameterAddress;
             foreach (var dataItem in ((DsDataLoggerComponent) component).Config.DataItems)
             {
-                // Items whose binding is not a readable parameter address get no translation; this
-                // is the only place that tolerates such bindings, since saving parses them
-                // strictly.
+                // Items whose binding is not a readable parameter address get no translation.
                 if (!ParameterAddress.TryParse(dataItem.DataBinding, out parameterAddress)) continue;
                 // The display name is the translation key and the text is stored for the current
                 // UI language only; the final false is passed through to AddOrUpdateTranslation
@@ -120,12 +118,12 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             var dataItems = new List<XElement>();
             foreach (var dataItem in config.DataItems)
             {
-                // Every binding is re-parsed strictly and written in the unified two-digit address
-                // form, so any item whose binding does not parse as a parameter address makes the
-                // whole save throw instead of being skipped.
+                // Every binding is re-parsed and written in the unified two-digit address form; a
+                // binding that does not parse as a parameter address is written as it was read.
+                ParameterAddress address;
                 var scopeVariableElt = new XElement(ns + XmlConsts.DataItem,
                     new XAttribute(XmlConsts.DataItemDataBinding.ToLowerCamelCase(),
-                        ParameterAddress.Parse(dataItem.DataBinding).ToUnifiedTwoDigitForm()),
+                        ParameterAddress.TryParse(dataItem.DataBinding, out address) ? address.ToUnifiedTwoDigitForm() : dataItem.DataBinding),
                     new XAttribute(XmlConsts.DataItemDisplayName.ToLowerCamelCase(), dataItem.DisplayName ?? string.Empty),
                     new XAttribute(XmlConsts.DataItemOffsetName.ToLowerCamelCase(), dataItem.Offset),
                     new XAttribute(XmlConsts.DataItemScaleName.ToLowerCamelCase(), dataItem.Scale));
