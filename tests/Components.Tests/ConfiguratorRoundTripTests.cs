@@ -121,6 +121,18 @@ namespace Components.Tests
             Assert.Equal("Speed", Assert.Single(read.DataItems).DisplayName);
         }
 
+        // A data item bound to something that is not a parameter address is saved as it was typed.
+        [Theory]
+        [InlineData(typeof(DsPlot))]
+        [InlineData(typeof(DsDataLoggerComponent))]
+        public void Plot_components_keep_a_data_item_bound_to_a_name(Type type)
+        {
+            var component = (IWizardComponent)Activator.CreateInstance(type);
+            ((PlotBasedComponentConfig)component.Config).DataItems.Add(new DataItemConfig { DataBinding = "Speed", DisplayName = "Speed" });
+
+            Assert.Equal("Speed", Assert.Single(((PlotBasedComponentConfig)Reload(component).Config).DataItems).DataBinding);
+        }
+
         [Fact]
         public void New_date_picker_keeps_its_declared_format()
         {
