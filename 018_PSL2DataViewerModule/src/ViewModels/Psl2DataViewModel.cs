@@ -1291,6 +1291,10 @@ namespace PSL2DataViewerModule.ViewModels
                             });
                         }
                     }
+                    else
+                    {
+                        stationLastFault[i] = 0;
+                    }
 
                     // This third fault word is tracked in bamuLastFault and follows the same
                     // scheme.
@@ -1308,6 +1312,10 @@ namespace PSL2DataViewerModule.ViewModels
                                 faultTime = logTime
                             });
                         }
+                    }
+                    else
+                    {
+                        bamuLastFault[i] = 0;
                     }
 
 
@@ -1367,6 +1375,10 @@ namespace PSL2DataViewerModule.ViewModels
                         });
                     }
                 }
+                else
+                {
+                    buLastFault[0] = 0;
+                }
 
                 int buFaultValue2 = Convert.ToInt32(item[doc.bu2FaultsIndex].Remove(0, 2), 16);
                 if (buFaultValue2 != 0)
@@ -1382,6 +1394,10 @@ namespace PSL2DataViewerModule.ViewModels
                             faultTime = logTime
                         });
                     }
+                }
+                else
+                {
+                    buLastFault[1] = 0;
                 }
 
 
