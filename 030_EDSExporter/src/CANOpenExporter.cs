@@ -172,13 +172,13 @@ namespace EDSExporter
             // With no option version, ACS380 is treated as embedded CANopen and the option and
             // device names change for this exporter instance; later calls to GetOptionName and
             // GetDeviceName return the new values.
-            if ((drive.Substring(0, 6) == "ACS380") && (string.IsNullOrWhiteSpace(optionVersionMajor)))
+            if ((drive.StartsWith("ACS380")) && (string.IsNullOrWhiteSpace(optionVersionMajor)))
             {
                 optionName = "CANopen";
                 deviceName = "ACS380";
                 return drive + " embedded CANopen";
             }
-            if (drive.Substring(0, 6) == "HES880")
+            if (drive.StartsWith("HES880"))
             {
                 deviceName = "HES880";
                 return drive;
