@@ -54,6 +54,16 @@ namespace PSL2DataViewerModule.Tests
             Assert.Empty(document.Items);
         }
 
+        // A time line without the time part still loads; the trigger time is then left unset.
+        [Fact]
+        public void TimeLineWithoutTimePartLoads()
+        {
+            var document = Load("Time: 3", "Time (ms);IA-11", "0;1");
+            Assert.Equal("3", document.TriggerDate);
+            Assert.Null(document.TriggerTime);
+            Assert.Single(document.Items);
+        }
+
         [Theory]
         [InlineData("1,5", 1.5f)]
         [InlineData("-2.25", -2.25f)]
