@@ -47,6 +47,22 @@ namespace EDSExporter.Tests
             Assert.Contains("[4001SubA]\nParameterName=01.10 Mode\nObjectType=0x7\nDataType=0x7\nLowLimit=0\nHighLimit=5\nAccessType=RO\nDefaultValue=\n", eds);
         }
 
+        // A drive name shorter than six characters is described and exported with the generic header.
+        [Fact]
+        public void CanOpenExportTakesAShortDriveName()
+        {
+            var header = new EdsHeaderData { Drive = "ACS", Application = "Speed", FileVersionMajor = "1", FileVersionMinor = "0" };
+            var exporter = new ExporterFactory().GetExporter(ExporterType.CANOpen);
+            Assert.Equal("ACS with FCAN01", exporter.GetDescription(header.Drive, ""));
+            string file = Path.GetTempFileName();
+
+            exporter.Export(file, new List<EDSParameterGroup>(), header);
+
+            string eds = File.ReadAllText(file).Replace("\r", "");
+            File.Delete(file);
+            Assert.Contains("[ManufacturerObjects]\nSupportedObjects=0\n", eds);
+        }
+
         [Theory]
         [InlineData(ExporterType.Undefined, null)]
         [InlineData(ExporterType.SREA50, "SREA50")]
@@ -64,6 +80,14 @@ namespace EDSExporter.Tests
         {
             var p = Param(1, 1, "P", ParameterNativeDataType.None, -1, dataInfo, decimals, null, null, null);
             Assert.Equal(text, EDSParameterFormatter.Format(value, p));
+        }
+
+        // An integer raw value is formatted like a double one.
+        [Fact]
+        public void Format16bitTakesAnIntegerValue()
+        {
+            var p = Param(1, 1, "P", ParameterNativeDataType.None, -1, 1u, 0, null, null, null);
+            Assert.Equal("-300", EDSParameterFormatter.Format16bit(-300, p, true));
         }
 
         [Theory]
