@@ -275,7 +275,20 @@ namespace Xml2UffTool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Xml2UffStatus AddApplicationParam2VarMapping(string sourceXmlPath)
 		{
-			return AddApplicationParam2VarMapping(File.OpenRead(sourceXmlPath));
+			Stream srcStream;
+			try
+			{
+				srcStream = File.OpenRead(sourceXmlPath);
+			}
+			catch (FileNotFoundException)
+			{
+				return Xml2UffStatus.FileOpenFailed;
+			}
+			catch (DirectoryNotFoundException)
+			{
+				return Xml2UffStatus.FileOpenFailed;
+			}
+			return AddApplicationParam2VarMapping(srcStream);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -366,6 +379,21 @@ namespace Xml2UffTool
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Xml2UffStatus AddApplicationInfo(string sourceXmlPath)
-		{ return AddApplicationInfo(File.OpenRead(sourceXmlPath)); }
+		{
+			Stream srcStream;
+			try
+			{
+				srcStream = File.OpenRead(sourceXmlPath);
+			}
+			catch (FileNotFoundException)
+			{
+				return Xml2UffStatus.FileOpenFailed;
+			}
+			catch (DirectoryNotFoundException)
+			{
+				return Xml2UffStatus.FileOpenFailed;
+			}
+			return AddApplicationInfo(srcStream);
+		}
 	}
 }
