@@ -402,8 +402,21 @@ namespace Xml2UffTool
         public Xml2UffStatus AddApplCode(string sourceXmlPath)
         {
             // The file stream is opened here and handed on; File.OpenRead throws
-            // ArgumentNullException for a null path and FileNotFoundException for a missing file.
-            return AddApplCode(File.OpenRead(sourceXmlPath));
+            // ArgumentNullException for a null path, and a missing file gives FileOpenFailed.
+            Stream srcStream;
+            try
+            {
+                srcStream = File.OpenRead(sourceXmlPath);
+            }
+            catch (FileNotFoundException)
+            {
+                return Xml2UffStatus.FileOpenFailed;
+            }
+            catch (DirectoryNotFoundException)
+            {
+                return Xml2UffStatus.FileOpenFailed;
+            }
+            return AddApplCode(srcStream);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
