@@ -15,11 +15,11 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.UiToBi
         {
             // This map must already have been set, normally by the data section mapper. If it is
             // missing, the lookup throws.
-            var properties = this.Properties["IoToIoIndex"] as Dictionary<IoState, uint>;
+            var properties = this.Properties["ioMappings"] as Dictionary<IoState, uint>;
 
             // map of initial diagram.
             (new Mapper<DiagramHostState, ProgramEntities.ProgramSection.ProgramSection>()
-                { Properties = { { "IoToIoIndex", properties } } }).Map(sourceInstance.BaseProgramStateElement.DiagramHostState as DiagramHostState, ref targetInstance);
+                { Properties = { { "ioMappings", properties } } }).Map(sourceInstance.BaseProgramStateElement.DiagramHostState as DiagramHostState, ref targetInstance);
 
             
             // Each sequence step gets its own container, and containers are added in step order
