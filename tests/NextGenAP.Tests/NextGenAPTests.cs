@@ -1,9 +1,12 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Dravevio.NextGenAP.Controls.Io.BlockDefinitionProvider;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.BinaryIO;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities;
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.CommentSection;
+using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.DataSection.DataItems;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ExtraSection;
 using Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.ProgramEntities.ProgramSection;
 using Dravevio.NextGenAP.Controls.Io.StateProvider.Entities;
@@ -90,6 +93,42 @@ public class NextGenAPTests
 
         Assert.Equal(ContainerType.Extra, type);
         Assert.Equal((270u, 60u), (reloaded.BlockContainers[1].CoordX, reloaded.BlockContainers[1].CoordY));
+    }
+
+    [Theory]
+    [InlineData(10d, 10, 0)]
+    [InlineData(0.5d, 5, 1)]
+    [InlineData(0d, 0, 0)]
+    public void ConstantKeepsItsDigitsAndDecimalPlaces(double number, int stored, int places)
+    {
+        var constant = new Constant();
+        constant.ProcessData(new IoState { Value = number.ToString(CultureInfo.CurrentUICulture) });
+
+        Assert.Equal((stored, places), (BitConverter.ToInt32(constant.Value, 0), constant.DisplayFormat >> 8));
+    }
+
+    [Fact]
+    public void BlankCommentKeepsTheNextCommentInPlace()
+    {
+        var blocks = Block(5, 0, 1, (0, (ushort)ConnectionType.Constant, 1u));
+        var block = ReadProgram(new BinaryReader(new MemoryStream(blocks)), new ProgramInfo(), blocks.Length / 4).BlockContainers[0];
+        var bytes = new MemoryStream();
+        var writer = new String32AppendBinaryWriter(bytes);
+        foreach (var text in new[] { " ", "Fill" })
+        {
+            block.InputItems[0].CommentText = text;
+            var comment = new Comment();
+            comment.ProcessData(block, block.InputItems[0]);
+            comment.WriteToFile(writer);
+        }
+        writer.Flush();
+
+        var reader = new BinaryReader(new MemoryStream(bytes.ToArray()));
+        new Comment().Parse(reader);
+        var next = new Comment();
+        next.Parse(reader);
+
+        Assert.Equal("Fill", next.Text);
     }
 
     private static byte[] Definition(params byte[] trailing)
