@@ -26,6 +26,14 @@ namespace DriveStartupApp.Tests
         }
 
         [Fact]
+        public void ProjectPathWithADashStaysTheProjectFile()
+        {
+            var args = new DriveStartupArguments(new[] { "site-a.dsproj", "-step", "Motor" });
+
+            Assert.Equal(("site-a.dsproj", "Motor"), (args.ProjectFile, args.ProjectStepToOpen));
+        }
+
+        [Fact]
         public void LaunchWithUnreadableArgumentsOpensNothingAndShutdownReleasesTheWizard()
         {
             var module = new DriveStartupModule(new UnityContainer());
