@@ -104,7 +104,7 @@ namespace Components.Tests
             step.Config.ParameterSettings.Add(new ParameterSetting { Address = "1.01.2", Value = "5" });
 
             var setting = Assert.Single(Reload(step).Config.ParameterSettings);
-            Assert.Equal(("1.01.2", "5"), (setting.Address, setting.Value));
+            Assert.Equal(("1.1.2", "5"), (setting.Address, setting.Value));
         }
 
         [Fact]
@@ -119,6 +119,18 @@ namespace Components.Tests
             Assert.Equal("speed > 10", Assert.Single(read.StartConditions).Description);
             Assert.Equal("speed < 5", Assert.Single(read.StopConditions).Description);
             Assert.Equal("Speed", Assert.Single(read.DataItems).DisplayName);
+        }
+
+        // A data item bound to something that is not a parameter address is saved as it was typed.
+        [Theory]
+        [InlineData(typeof(DsPlot))]
+        [InlineData(typeof(DsDataLoggerComponent))]
+        public void Plot_components_keep_a_data_item_bound_to_a_name(Type type)
+        {
+            var component = (IWizardComponent)Activator.CreateInstance(type);
+            ((PlotBasedComponentConfig)component.Config).DataItems.Add(new DataItemConfig { DataBinding = "Speed", DisplayName = "Speed" });
+
+            Assert.Equal("Speed", Assert.Single(((PlotBasedComponentConfig)Reload(component).Config).DataItems).DataBinding);
         }
 
         [Fact]

@@ -529,6 +529,10 @@ namespace SafetySetting2.ViewModel
             // Selector names are localized, so the items are rebuilt in the new language; this
             // clears the list, so the selected item must be set again from the scheme.
             FillSelectorValues();
+            if (Selector != null)
+            {
+                UpdateSelectorFromMonitoringMethod();
+            }
         }
 
         /// <inheritdoc />
@@ -776,12 +780,12 @@ namespace SafetySetting2.ViewModel
         {
             try
             {
-                // The old lists are cleared in place before new ones are assigned; this throws if
-                // a list is still null, and the finally block still raises the axis notifications.
-                CurvePositiveV1Points.Clear();
-                CurveNegativeV1Points.Clear();
-                CurvePositiveV2Points.Clear();
-                CurveNegativeV2Points.Clear();
+                // The old lists are cleared in place before new ones are assigned; a list that is
+                // still null is skipped.
+                CurvePositiveV1Points?.Clear();
+                CurveNegativeV1Points?.Clear();
+                CurvePositiveV2Points?.Clear();
+                CurveNegativeV2Points?.Clear();
 
                 // Each setter compares references and every builder returns a new list, so each
                 // assignment always raises PropertyChanged.

@@ -1244,7 +1244,7 @@ namespace PSL2DataViewerModule.ViewModels
                     // dropped. Remove(0, 2) strips a two-character prefix, so a cell shorter than
                     // two characters throws here.
                     int faultOrCurrent = Convert.ToInt32(item[doc.plFaultIndex[i]].Remove(0, 2), 16);
-                    // A zero code means no fault is active. The last code is kept as it was, so a
+                    // A zero code means no fault is active. The last code is reset to zero, so a
                     // later return to the same non-zero code is still seen as a change.
                     if (faultOrCurrent != 0)
                     {
@@ -1269,6 +1269,10 @@ namespace PSL2DataViewerModule.ViewModels
                             });
                         }
                     }
+                    else
+                    {
+                        plcLastFault[i] = 0;
+                    }
 
                     // Station faults use the same change-and-difference scheme as the channel
                     // fault above, with their own last-value array.
@@ -1287,6 +1291,10 @@ namespace PSL2DataViewerModule.ViewModels
                             });
                         }
                     }
+                    else
+                    {
+                        stationLastFault[i] = 0;
+                    }
 
                     // This third fault word is tracked in bamuLastFault and follows the same
                     // scheme.
@@ -1304,6 +1312,10 @@ namespace PSL2DataViewerModule.ViewModels
                                 faultTime = logTime
                             });
                         }
+                    }
+                    else
+                    {
+                        bamuLastFault[i] = 0;
                     }
 
 
@@ -1363,6 +1375,10 @@ namespace PSL2DataViewerModule.ViewModels
                         });
                     }
                 }
+                else
+                {
+                    buLastFault[0] = 0;
+                }
 
                 int buFaultValue2 = Convert.ToInt32(item[doc.bu2FaultsIndex].Remove(0, 2), 16);
                 if (buFaultValue2 != 0)
@@ -1378,6 +1394,10 @@ namespace PSL2DataViewerModule.ViewModels
                             faultTime = logTime
                         });
                     }
+                }
+                else
+                {
+                    buLastFault[1] = 0;
                 }
 
 

@@ -215,6 +215,7 @@ namespace Xml2UffTool
 				// unit with no parameters still yields a conditional section holding an empty
 				// store.
 				ifSection.AddParameterStoreSection (parameterStore);
+				_sections.Add (ifSection);
 				// Units with no items are skipped after their section and store are already
 				// created; only the value filling is skipped.
 				if (pu.Items.Length <= 0) {
@@ -250,7 +251,7 @@ namespace Xml2UffTool
 						break;
 					case value_type.real32:
 						parameterStore.AddParFloatValueStore (param.parNo, param.selectorIndex, 
-							GetValueSource (param.value.valueType), 0, (float)Double.Parse (param.value.Value), param.value.format, 0);
+							GetValueSource (param.value.valueType), 0, (float)Double.Parse (param.value.Value, NumberFormatInfo.InvariantInfo), param.value.format, 0);
 						break;
 					default:
 						break;
@@ -401,8 +402,21 @@ namespace Xml2UffTool
         public Xml2UffStatus AddApplCode(string sourceXmlPath)
         {
             // The file stream is opened here and handed on; File.OpenRead throws
-            // ArgumentNullException for a null path and FileNotFoundException for a missing file.
-            return AddApplCode(File.OpenRead(sourceXmlPath));
+            // ArgumentNullException for a null path, and a missing file gives FileOpenFailed.
+            Stream srcStream;
+            try
+            {
+                srcStream = File.OpenRead(sourceXmlPath);
+            }
+            catch (FileNotFoundException)
+            {
+                return Xml2UffStatus.FileOpenFailed;
+            }
+            catch (DirectoryNotFoundException)
+            {
+                return Xml2UffStatus.FileOpenFailed;
+            }
+            return AddApplCode(srcStream);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

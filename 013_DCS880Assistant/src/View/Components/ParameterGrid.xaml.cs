@@ -17,8 +17,8 @@ namespace DCS880_Assistant.View.Components
 		#region Fields
 
 		/// <summary>
-		/// This default collection instance is shared by every ParameterGrid that never sets
-		/// Parameters.
+		/// Each ParameterGrid sets its own collection in the constructor, so this default instance
+		/// is not shared.
 		/// </summary>
 		public static readonly DependencyProperty ParametersProperty = DependencyProperty.Register(
 			nameof(ParameterGrid.Parameters),
@@ -47,6 +47,7 @@ namespace DCS880_Assistant.View.Components
 
 		public ParameterGrid()
 		{
+			this.SetValue(ParameterGrid.ParametersProperty, new ObservableCollection<Control>());
 			this.InitializeComponent();
 			this.UpdateLanguage();
 		}
@@ -67,8 +68,11 @@ namespace DCS880_Assistant.View.Components
 			{
 				this.ActualValueHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "ActualValue");
 				this.UnitHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Unit");
-				this.MinHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Minimum");
-				this.MaxHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Maximum");
+				if (this.MinHeaderRow != null && this.MaxHeaderRow != null)
+				{
+					this.MinHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Minimum");
+					this.MaxHeaderRow.Text = this.GetLocalizedString(l, "ParameterGrid", "Maximum");
+				}
 			}
 		}
 

@@ -222,14 +222,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                     parameterSource.ConnectionChanged -= OnConnectionChanged;
             }
 
-            // This unhooks and clears the shared localization service on closing any drive window,
-            // so later language changes no longer update the navigation item.
-            if (_localizationService != null)
-            {
-                _localizationService.LanguageChanging -= OnLanguageChanging;
-                _localizationService = null;
-            }
-
             var view = _viewDictionary.GetView(driveItem.Channel, driveItem.Node);
 
             if (view != null)
@@ -269,7 +261,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.APLibraryVersion, ref libraryVersion, ref dataSize);
 
                 var connectedMessage = new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion,
-                    (uint?)libraryVersion, IsTcpIpConnection)
+                    libraryVersion == null ? (uint?)null : Convert.ToUInt32(libraryVersion), IsTcpIpConnection)
                 {
                     DriveProperties = parameterSource.DriveProperties
                 };

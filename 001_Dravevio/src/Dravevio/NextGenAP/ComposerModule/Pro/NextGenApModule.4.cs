@@ -244,14 +244,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 }
             }
 
-            // The language handler is detached and the provider cleared when any one window
-            // closes, not once per drive.
-            if (LocalizationProvider != null)
-            {
-                LocalizationProvider.LanguageChanging -= LocalizationProvider_LanguageChanging;
-                LocalizationProvider = null;
-            }
-
             var view = ViewDictionary.GetView(driveItem.Channel, driveItem.DriveNode);
             if (view != null)
             {
@@ -293,7 +285,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 int dataLength = 0;
                 Server.GetDeviceInfoData(args.Channel, args.Node, DevInfoCode.NGAP_V_DEV, ref deviceVersion, ref dataLength);
                 Messager.Instance.Publish(new DriveConnectedMessage(args.DriveName, args.Channel, args.Node,
-                    apEngineVersion, (uint?)deviceVersion, UsbConnection())
+                    apEngineVersion, deviceVersion == null ? (uint?)null : Convert.ToUInt32(deviceVersion), UsbConnection())
                 {
                     DriveProperties = driveParameterSource.DriveProperties
                 });

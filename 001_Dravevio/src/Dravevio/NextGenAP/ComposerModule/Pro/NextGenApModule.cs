@@ -159,7 +159,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 // receives null.
                 _frameworkMessageSender.GetDeviceInfoData(x.Channel, x.Node, DevInfoCode.WriterLockState, ref writingLockState, ref devInfoId);
 
-                Messager.Instance.Publish(new DriveConnectedMessage(x.DriveName, x.Channel, x.Node, version, (uint?)writingLockState, IsBluetoothConnection) { DriveProperties = driveParameterSource.DriveProperties });
+                Messager.Instance.Publish(new DriveConnectedMessage(x.DriveName, x.Channel, x.Node, version, writingLockState == null ? (uint?)null : Convert.ToUInt32(writingLockState), IsBluetoothConnection) { DriveProperties = driveParameterSource.DriveProperties });
                 return;
             }
 
@@ -551,14 +551,6 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 var driveParameterSource = _paramRepository.Load(driveItem.Channel, driveItem.DriveNode, _frameworkMessageSender);
                 if (driveParameterSource != null)
                     driveParameterSource.ConnectionChanged -= OnConnectionChanged;
-            }
-
-            if (_localizationProvider != null)
-            {
-                // Every window close detaches the language handler and clears the provider, not
-                // just the last window.
-                _localizationProvider.LanguageChanging -= OnLanguageChanging;
-                _localizationProvider = null;
             }
 
             var view = _adaptiveProgramDictionary.GetView(driveItem.Channel, driveItem.DriveNode);
