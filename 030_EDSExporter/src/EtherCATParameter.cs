@@ -79,7 +79,7 @@ namespace EDSExporter
 
         private static string GetDataTypeString(EDSDriveParameter parameter, bool use16Bit)
         {
-            if (use16Bit)
+            if (use16Bit && EDSParameterFormatter.Has16BitSupport(parameter, out _))
             {
                 if (EDSParameterFormatter.IsSigned16Bit(parameter))
                     return "INT";
