@@ -76,6 +76,8 @@ namespace FirmwareManager.Common
                 _isSelectionEnabled = value;
 
                 NotifyPropertyChanged(nameof(IsSelectionEnabled));
+
+                _selectFilePathCommand?.RaiseCanExecuteChanged();
             }
         }
 
