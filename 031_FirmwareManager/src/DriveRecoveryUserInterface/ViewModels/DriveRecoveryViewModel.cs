@@ -590,7 +590,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
         {
             // The data context is cleared before disposal so bindings drop their reference to this
             // view model.
-            rootView.DataContext = null;
+            if (rootView != null) rootView.DataContext = null;
 
             // Disposing view model
             Dispose();
