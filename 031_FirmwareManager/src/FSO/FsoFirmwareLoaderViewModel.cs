@@ -517,7 +517,7 @@ namespace FirmwareManager.FSO
         {
             // A finished event with no payload is ignored entirely, leaving the state in
             // BackupUploadAndRestore.
-            if (e?.Payload == null)
+            if (e?.Payload == null || e.Identifier != this.identifier)
             {
                 return;
             }
