@@ -73,7 +73,7 @@ namespace FirmwareManager.FSO
                       { Encoding.ASCII.GetBytes("MRP-PSA-VWTEST"), FsoModuleType.Fso21 }
                   };
 
-            bytesToExtract = 15;
+            bytesToExtract = mrpTypeMapping.Keys.Max(key => key.Length);
         }
     }
 }
