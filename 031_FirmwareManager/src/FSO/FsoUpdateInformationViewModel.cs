@@ -323,7 +323,7 @@ namespace FirmwareManager.FSO
             FsoUpdateInformationState state = e.Payload.State;
             FsoUpdateInformationTrigger? trigger = e.Payload.Trigger;
             logger.Debug("FsoUpdateInformation State : " + Enum.GetName(typeof(FsoUpdateInformationState), state));
-            logger.Debug("FsoUpdateInformation Trigger: " + Enum.GetName(typeof(FsoUpdateInformationTrigger), trigger) + "\n");
+            logger.Debug("FsoUpdateInformation Trigger: " + (trigger.HasValue ? Enum.GetName(typeof(FsoUpdateInformationTrigger), trigger.Value) : "null") + "\n");
 
             FsoFirmwareState driveMetadataVmNextfsoFirmwareState = FsoFirmwareState.Current;
             // This runs before the connection check, so a package whose version read failed raises
