@@ -393,7 +393,7 @@ namespace FirmwareManager.FSO
                 messageBoxButton = MessageBoxButton.OKCancel;
                 dialogActionsTranslations = new Dictionary<MessageBoxResult, string>
                 {
-                    {MessageBoxResult.OK, Resources.BUTTON_retry },
+                    {MessageBoxResult.OK, Resources.BUTTON_Continue },
                     {MessageBoxResult.Cancel, Resources.BUTTON_Cancel },
                 };
                 detailsKey = Resources.TEXT_NoSafetyBackupWasCreated;
@@ -451,10 +451,13 @@ namespace FirmwareManager.FSO
                 return;
             }
 
-            // The handler is detached before firing a trigger so a later ProgressState change on
-            // the same step cannot fire the trigger twice; StartOperation attaches it again only
-            // when the step is started anew.
-            progressViewModel.PropertyChanged -= new PropertyChangedEventHandler(OnOperationProgressStateChanged);
+            // Once the step has finished or failed, the handler is detached before firing a trigger
+            // so a later ProgressState change on the same step cannot fire the trigger twice;
+            // StartOperation attaches it again only when the step is started anew.
+            if (progressViewModel.ProgressState == Core.Common.ProgressState.Succeeded || progressViewModel.ProgressState == Core.Common.ProgressState.Failed)
+            {
+                progressViewModel.PropertyChanged -= new PropertyChangedEventHandler(OnOperationProgressStateChanged);
+            }
             FireTriggerBasedOnProgressViewModel(progressViewModel);
         }
 
