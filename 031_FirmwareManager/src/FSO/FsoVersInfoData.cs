@@ -123,11 +123,11 @@ namespace FirmwareManager.FSO {
         /// <summary>Returns a hash code for this instance.</summary>
         /// <returns>A hash code for this instance, suitable for use in hashing algorithms and data structures like a hash table.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)] public override int GetHashCode() {
-            // FNV-1a style mixing over the fields. MrpData adds its array reference hash rather
-            // than its contents, so two equal headers with separate arrays can hash differently.
+            // FNV-1a style mixing over the fields. MrpData adds a hash of its byte contents, so two
+            // equal headers with separate arrays hash the same.
             return unchecked((int) ((((((((((((2166136261U * 16777619) ^ (uint) Lansara.GetHashCode()) * 16777619) ^ (uint) SwId.GetHashCode()) * 16777619)
                               ^ (uint) SwVers.GetHashCode()) * 16777619) ^ (uint) FpgaVers.GetHashCode()) * 16777619)
-                          ^ (uint) FpgaType.GetHashCode()) * 16777619) ^ (uint) (MrpData != null ? MrpData.GetHashCode() : 0)));
+                          ^ (uint) FpgaType.GetHashCode()) * 16777619) ^ (uint) (MrpData != null ? MrpData.Aggregate(17, (h, b) => unchecked(h * 31 + b)) : 0)));
         }
 
 		#endregion
