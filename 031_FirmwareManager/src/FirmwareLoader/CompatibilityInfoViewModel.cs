@@ -280,10 +280,11 @@ namespace FirmwareManager.FirmwareLoader
             mTitle = titleXPath;
 
             // The key fields have no setters of their own, so bindings must be told here that the
-            // translated texts changed. AcknowledgementText is not raised here.
+            // translated texts changed.
             NotifyPropertyChanged("Title");
             NotifyPropertyChanged("UploadingButtonText");
             NotifyPropertyChanged("UploadingDescription");
+            NotifyPropertyChanged("AcknowledgementText");
             // Re-evaluates the command because the acknowledgement visibility may have changed.
             StartUploadingCommand.RaiseCanExecuteChanged();
 
