@@ -195,17 +195,21 @@ namespace FirmwareManager.FirmwareLoader
 
         private void FirmwareUploadFinished(IdentifiableEventArgs<UploadingProcessResultDTO> e)
         {
+            var previousState = stateMachine.State;
             PermitStateTransition(e, FirmwareLoaderTrigger.FirmwareUploadFinished);
 
-            // The summary is configured even when the event's identifier does not match or the
-            // trigger was ignored, and a null event reaches e.Payload here after
-            // PermitStateTransition returned early.
+            // The summary is configured only when this event moved the state machine on.
+            if (stateMachine.State == previousState)
+                return;
             summaryViewModel.Configure(e.Payload);
         }
 
         private void LoadingPackageAccepted(IdentifiableEventArgs<FirmwareInfoAndPath> e)
         {
+            var previousState = stateMachine.State;
             PermitStateTransition(e, FirmwareLoaderTrigger.LoadingPackageAccepted);
+            if (stateMachine.State == previousState)
+                return;
 
             //starts uploading process
             uploadingProcessViewModel.InitializeProcess(uiDriveContainer, e.Payload);
