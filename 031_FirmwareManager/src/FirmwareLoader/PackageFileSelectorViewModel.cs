@@ -118,8 +118,8 @@ namespace FirmwareManager.FirmwareLoader
 		}
 
 		/// <summary>
-		/// Async void event handler: an exception escaping past the finally block is not observed
-		/// by any caller.
+		/// Async void event handler: no caller observes an exception, so a package that cannot be
+		/// read is caught here.
 		/// </summary>
 		private async void FileSelectorViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
@@ -153,6 +153,11 @@ namespace FirmwareManager.FirmwareLoader
 							// whitespace check.
 							FileSelectorViewModel.FilePath = string.Empty;
 						}
+					}
+					catch (Exception)
+					{
+						// A package that cannot be read is treated like an invalid one.
+						FileSelectorViewModel.FilePath = string.Empty;
 					}
 					finally
 					{
