@@ -143,7 +143,8 @@ namespace FirmwareManager.FirmwareLoader
 
             if (_driveContainer != null)
             {
-                // Only the PropertyChanged handler is detached here.
+                // Both the connection callback and the PropertyChanged handler are detached here.
+                _driveContainer.Unsubscribe(OnDriveConnectionChanged);
                 _driveContainer.PropertyChanged -= OnDriveContainerPropertyChanged;
                 _driveContainer = null;
             }
