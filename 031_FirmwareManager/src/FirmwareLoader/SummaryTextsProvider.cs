@@ -49,7 +49,6 @@ namespace FirmwareManager.FirmwareLoader
 					resultList.Add(new Sentence(_localizationProvider.GetTranslation("retuen_to_idle_mode_text")));
 					break;
 				case UploadingProcessResult.UploadingSucceeded:
-					resultList.Add(new Sentence(_localizationProvider.GetTranslation("restore_failed_summary_text")));
 					resultList.Add(new Sentence(_localizationProvider.GetTranslation("firmware_updated_successfully_text")));
 					break;
 				case UploadingProcessResult.BackupSucceededUploadingFailed:
