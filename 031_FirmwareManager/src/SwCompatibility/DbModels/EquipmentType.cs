@@ -57,9 +57,9 @@ namespace FirmwareManager.SwCompatibility.DbModels
                 // carry its Guid from the constructor; replacing the key in code changes which row
                 // an update targets.
                 this.Property(it => it.Id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.None).IsRequired();
-                // Group is stored in a column typed as uniqueidentifier and must be set before
-                // saving.
-                this.Property(it => it.Group).HasColumnType("uniqueidentifier").IsRequired();
+                // Group is stored in a column of the enum's underlying integer type and must be set
+                // before saving.
+                this.Property(it => it.Group).IsRequired();
             }
         }
     }
