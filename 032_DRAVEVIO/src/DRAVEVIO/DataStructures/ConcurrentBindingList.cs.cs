@@ -59,16 +59,30 @@ namespace DRAVEVIO.DataStructures
         }
 
         /// <summary>
-        /// Sorts the backing list in place with the default comparer and raises no ListChanged
-        /// event, so bound controls are not told the order changed. Throws if Items is not a
+        /// Sorts the backing list in place with the default comparer and then raises a ListChanged
+        /// reset, so bound controls are told the order changed. Works whether or not Items is a
         /// List&lt;T&gt;, e.g. when the list was built by wrapping an array.
         /// </summary>
         public void Sort()
         {
             lock (lockObject)
             {
-                ((List<T>)this.Items).Sort();
+                if (this.Items is List<T> list)
+                {
+                    list.Sort();
+                }
+                else
+                {
+                    var sorted = this.Items.ToArray();
+                    Array.Sort(sorted);
+                    for (int i = 0; i < sorted.Length; i++)
+                    {
+                        this.Items[i] = sorted[i];
+                    }
+                }
             }
+
+            this.ResetBindings();
         }
 
         protected override object AddNewCore()
