@@ -130,7 +130,7 @@ namespace DRAVEVIO.DataStructures
         }
 
         /// <summary>
-        /// Does not reset states, so vertices left Finished by an earlier call are omitted. A
+        /// Resets every vertex to New first, so states left by earlier calls hide no vertex. A
         /// vertex is added only after all its out-neighbors, so for A→B the list is [B, A]: targets
         /// come before sources. On a cycle it still finishes and returns an order without any
         /// error.
@@ -138,6 +138,10 @@ namespace DRAVEVIO.DataStructures
         public IList<T> SortTopologicaly()
         {
             var values = new List<T>();
+            foreach (var v in this.Vertices)
+            {
+                v.SetPayload(VertexStates.New);
+            }
             foreach (var v in this.Vertices)
             {
                 TopologicalSortVertex(v, values);
