@@ -55,7 +55,7 @@ namespace UffTool.Elements
 
             Data[i++] = u;
 
-            int j = 0;
+            int j = 1;
             for (int k = 0; k < (idx.Length - 1) / 2; k++)
             {
                 hh = idx[j++];
