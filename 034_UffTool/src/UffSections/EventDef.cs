@@ -45,7 +45,7 @@ namespace UffTool.UffSections
             }
             set
             {
-                _data[0] |= (ushort)value;
+                _data[0] = (ushort)((_data[0] & 0xFFF8) | (ushort)value);
             }
         }
 
