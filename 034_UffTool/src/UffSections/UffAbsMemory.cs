@@ -111,14 +111,18 @@ namespace UffTool.UffSections
                 wr.Write(this.Data[i]);
             }
 
+            if (Data.Count % 2 != 0)
+            {
+                wr.Write((ushort)0);
+            }
+
             m.Position = 0;
             BinaryReader br = new BinaryReader(m);
 
             while (m.Position < m.Length)
             {
-                // Reads back 32-bit words, so an odd word count must already be padded: three
-                // words take six bytes, and the read of the last four bytes runs past the end of
-                // the stream.
+                // Reads back 32-bit words, so an odd word count is padded above with a zero word:
+                // three words take eight bytes once padded.
                 tempClientData.Add(br.ReadUInt32());
             }
 
