@@ -163,8 +163,8 @@ namespace UffTool.UffSections
             size = (Events.Count * 2) + 2;
 
             ClientData = new uint[size];
-            ClientData[0] = (uint)(NumberOfEvents);
-            ClientData[1] = (uint)(NumberOfEventsInSection);
+            ClientData[0] = (uint)(NumberOfEventsInSection);
+            ClientData[1] = (uint)(NumberOfEvents);
 
             offSet = 2;
 
