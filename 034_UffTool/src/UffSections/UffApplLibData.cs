@@ -81,7 +81,7 @@ namespace UffTool.UffSections
                 // the displayed text.
                 if (shDataDesc[j] != 0)
                 {
-                    name += Char.ConvertFromUtf32(shDataDesc[j]);
+                    name += (char)shDataDesc[j];
                 }
             }
             Libs_Datas.Add(shDataDesc);
@@ -95,10 +95,11 @@ namespace UffTool.UffSections
                 shDataVer[j] = b.ReadInt16();
                 if (shDataVer[j] != 0)
                 {
-                    name += Char.ConvertFromUtf32(shDataVer[j]);
+                    name += (char)shDataVer[j];
                 }
             }
             Libs_Datas.Add(shDataVer);
+            Total_uff_Library_Count += (shDataDesc.Length + 1) / 2 + (shDataVer.Length + 1) / 2 + 2;
             Libraries.Add(name);
         }
 
@@ -166,6 +167,7 @@ namespace UffTool.UffSections
             Libs_Datas.Add(shVerVector);
             Total_uff_Library_Count += nLibLength;
             Count += 1;
+            Libraries.Add(name + "??????" + version);
             return eUffSecRetVal.Ok;
         }
 
@@ -204,6 +206,7 @@ namespace UffTool.UffSections
                 Libs_Datas.Add(shVerVector);
                 Total_uff_Library_Count += nLibLength;
                 Count += 1;
+                Libraries.Add(current + "??????" + version);
             }
             catch (Exception ex)
             {
@@ -272,7 +275,7 @@ namespace UffTool.UffSections
                 ClientData[iData++] = (uint)shData.Length;
                 for (int i = 0; i < shData.Length; i += 2)
                 {
-                    ClientData[iData] = (uint)shData[i];
+                    ClientData[iData] = (uint)(ushort)shData[i];
                     if (i + 1 < shData.Length)
                     {
                         ClientData[iData] |= (uint)(shData[i + 1] << 16);
