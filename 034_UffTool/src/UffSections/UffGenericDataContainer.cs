@@ -310,9 +310,9 @@ namespace UffTool.UffSections
                 {
                     keytype = (IDataType)rd.ReadUInt16();
                     len = rd.ReadUInt16();
+                    datalen = rd.ReadInt32();
                     // Strips the zero bytes that pad the key to a 4-byte boundary.
                     currKey = System.Text.Encoding.UTF8.GetString(rd.ReadBytes((int)len)).Trim(new char[] { (char)0 });
-                    datalen = rd.ReadInt32();
 
                     switch (keytype)
                     {
