@@ -34,20 +34,20 @@ namespace UffTool.UffSections
         public byte ParameterIndex
         {
             get { return (byte)(mSwitches); }
-            // Setters only OR bits in, so setting a field again keeps the bits of earlier values.
-            set { mSwitches |= value; }
+            // Setters clear the field's bits before OR-ing in the new value.
+            set { mSwitches = (mSwitches & ~0xFFu) | value; }
         }
 
         public byte Group
         {
             get { return (byte)(mSwitches >> 8); }
-            set { mSwitches |= ((uint)value << 8); }
+            set { mSwitches = (mSwitches & ~0xFF00u) | ((uint)value << 8); }
         }
 
         public CompFunc ComparisonFunc
         {
             get { return (CompFunc)(mSwitches >> 16); }
-            set { mSwitches |= ((uint)value << 16); }
+            set { mSwitches = (mSwitches & 0xFFFFu) | ((uint)value << 16); }
         }
         #endregion
 
