@@ -325,11 +325,11 @@ namespace UffTool.UffSections
                     }
                     else
                     {
-                        // For a wider span, the count comes from the highest id alone. For
-                        // example, a highest id of 70 gives 70 / 32 = 2, plus 1 for the remainder,
-                        // so 3 words.
+                        // For a wider span, the count comes from the highest id: id / 32, plus 1
+                        // for a remainder or a lowest id of 0. For example, a highest id of 70
+                        // gives 70 / 32 = 2, plus 1 for the remainder, so 3 words.
                         count = (byte)(maxId / 32u);
-                        if (maxId % 32u != 0u)
+                        if (maxId % 32u != 0u || minId == 0u)
                             count++;
                         result = count;
                     }
