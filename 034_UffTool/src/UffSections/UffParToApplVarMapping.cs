@@ -66,6 +66,7 @@ namespace UffTool.UffSections
             // The words are rebuilt from the entries just read, so ClientData and Mappings match
             // before the base continues.
             setClientData();
+            AREAIND = 4 * Mappings.Count;
 
             base.DeSerialize(reader);
         }
