@@ -240,6 +240,8 @@ namespace UffTool.UffSections
                 DataUInt32.Add(data);
             }
 
+            curInd = ParamData.Count + DataUInt32.Count;
+
             // ClientData is rebuilt from the read lists before the base call.
             ExpandClientData();
                                    
