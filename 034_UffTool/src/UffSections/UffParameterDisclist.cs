@@ -126,6 +126,7 @@ namespace UffTool.UffSections
 				throw new System.IO.InvalidDataException("Parameter disposition list entry count " + num + " exceeds section capacity of 497.");
 			}
 			uint[] array = new uint[num];
+			entryCount = array.Length;
 			for (int i = 0; i < array.Length; i++)
 			{
 				array[i] = reader.ReadUInt32();
