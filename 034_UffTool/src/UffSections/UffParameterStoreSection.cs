@@ -110,9 +110,8 @@ namespace UffTool.UffSections
         public eUffSecRetVal AddData(byte index, byte group, ValueDataType dataType, byte paramSrc,
             uint data, byte unit, byte displayForm)
         {
-            // A parameter takes 2 words (header and data), or 3 when it has a type and so also
-            // carries a format word. This must match GetTotalRequiredLength, or SetBaseData sizes
-            // ClientData wrongly.
+            // A parameter is counted as 2 words (header and data), or 3 when it has a type, since
+            // some types also carry a format word.
             int requiredLength;
             if (dataType == ValueDataType.Undefined)
             {
@@ -244,9 +243,11 @@ namespace UffTool.UffSections
 
             foreach (var p in this.ParameterData)
             {
-                // Any type other than Undefined is counted with a format word, while SetBaseData
-                // writes that word only for the five types in its switch.
-                bool hasFormatInfo = (p.DataHeader.DataType != ValueDataType.Undefined);
+                // Only the five types in SetBaseData's switch are counted with a format word, the
+                // same set SetBaseData writes that word for.
+                ValueDataType t = p.DataHeader.DataType;
+                bool hasFormatInfo = (t == ValueDataType.Int8 || t == ValueDataType.U8 ||
+                    t == ValueDataType.Int16 || t == ValueDataType.U16 || t == ValueDataType.U32);
                 if (!hasFormatInfo)
                 {
                     contentLength += 2;
@@ -354,6 +355,7 @@ namespace UffTool.UffSections
                     dataType, paramSrc, data, unit,
                     displayFormat);
                 this.parameterData.Add(this.parameterDataTemp);
+                this.totalLength += (dataType == ValueDataType.Undefined) ? 2 : 3;
                 dataCount++;
             }
 
