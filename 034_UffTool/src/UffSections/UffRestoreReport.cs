@@ -171,8 +171,9 @@ namespace UffTool.UffSections
         ///<returns>Results: eUffSecRetVal.OK or eUffSecRetVal.SectionFull.</returns>
         public eUffSecRetVal AddData(int data)
         {
-            // Capacity is 497 words including the header word, so at most 496 data values fit.
-            if (497 - bufferSpace < 1)
+            // Capacity is 497 words including the header word, but the header count is a byte,
+            // so at most 255 data values fit.
+            if (497 - bufferSpace < 1 || Header.DataCount >= byte.MaxValue)
             {
                 return eUffSecRetVal.SectionFull;
             }
@@ -194,7 +195,7 @@ namespace UffTool.UffSections
         public eUffSecRetVal AddData(int[] data)
         {
             // The whole array is rejected if it does not fit; nothing is added on SectionFull.
-            if (497 - bufferSpace < data.Length)
+            if (497 - bufferSpace < data.Length || Header.DataCount + data.Length > byte.MaxValue)
             {
                 return eUffSecRetVal.SectionFull;
             }
