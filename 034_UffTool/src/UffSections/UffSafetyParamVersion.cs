@@ -82,6 +82,10 @@ namespace UffTool.UffSections
 			set
 			{
 				_UserName = value;
+				if (value != null)
+				{
+					SetUserName(value);
+				}
 			}
 		}
 
@@ -109,7 +113,7 @@ namespace UffTool.UffSections
 				userNameBytes[i] = reader.ReadByte();
 			}
 			// The name keeps all eight bytes, including any trailing zero padding.
-			UserName = Encoding.ASCII.GetString(userNameBytes);
+			_UserName = Encoding.ASCII.GetString(userNameBytes);
 			// The date is built after all fields are read; BuildNodeInfo needs it and the other
 			// fields to be set.
 			SetDateAndTime(num, num2);
@@ -217,6 +221,9 @@ namespace UffTool.UffSections
 			}
 			int num = 0;
 			string text = p;
+			// Bytes past the name length are cleared, so a shorter name leaves no tail of the
+			// earlier one.
+			Array.Clear(userNameBytes, 0, userNameBytes.Length);
 			for (int i = 0; i < text.Length; i++)
 			{
 				char c = text[i];
@@ -224,10 +231,9 @@ namespace UffTool.UffSections
 				{
 					throw new ArgumentException("String contains unknown characters: " + p);
 				}
-				// Bytes past the name length keep their earlier contents.
 				userNameBytes[num++] = Convert.ToByte(c);
 			}
-			UserName = p;
+			_UserName = p;
 		}
 	}
 }
