@@ -144,6 +144,8 @@ namespace UffTool.UffSections
                 if (b == true)
 		        {
 			        ListOfParameters.Add(l);
+			        if (l > maxParameterId)
+			            maxParameterId = l;
 		        }
 		        l++;
 	        }
