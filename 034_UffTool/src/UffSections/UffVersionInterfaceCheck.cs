@@ -142,9 +142,9 @@ namespace UffTool.UffSections
                 {
                     throw new ArgumentException("Wrong version string format : " + ver);
                 }
-                // A numeric part of 11 or more characters skips the number parsing, leaving Data
+                // A numeric part of 12 or more characters skips the number parsing, leaving Data
                 // and the already assigned VersionId in place without any error.
-                if (parts[sepr].Length < 11)
+                if (parts[sepr].Length < 12)
                 {
                     string s = parts[sepr];
                     int sepr2 = s.Count(b => b == '.');
