@@ -41,7 +41,7 @@ namespace UffTool.ZLib
 				throw new ArgumentException();
 			}
 
-			int length = count;
+			int length = offset + count;
 			int end = offset;
 			int ret = 0;
 			while (end < length)
@@ -61,6 +61,11 @@ namespace UffTool.ZLib
 						OnDataAvailable();
 						ret = inflate(ref _ztream, 0);
 					}
+				}
+				// Z_BUF_ERROR (-5) only means no progress was possible and is not fatal.
+				if (ret < 0 && ret != -5)
+				{
+					throw new InvalidOperationException("inflate failed with code " + ret);
 				}
 				end += (int)_ztream.total_in;
 			}
