@@ -664,17 +664,17 @@ namespace App.Drives.Parameters
         }
 
         /// <summary>
-        /// Combines channel, node, group and index with fixed weights; Equals does not compare
-        /// node, so views equal there can hash differently.
+        /// Combines channel, group and index with fixed weights; node is left out because Equals
+        /// does not compare it.
         /// </summary>
         public override int GetHashCode()
         {
             if (this.GetParameter() != null)
             {
-                return 65536 * this.GetParameter().Channel + 4096 * DriveNode + 256 * Group + Index;
+                return 65536 * this.GetParameter().Channel + 256 * Group + Index;
             }
 
-            return 4096 * DriveNode + 256 * Group + Index;
+            return 256 * Group + Index;
         }
 
         /// <summary>
