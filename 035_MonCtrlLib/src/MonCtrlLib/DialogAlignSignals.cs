@@ -32,7 +32,7 @@ namespace MonCtrlLib
 			this.Text = MonitorControl.Translate("DialogAlignSignals_Title");
 
 			string description = MonitorControl.Translate("DialogAlignSignals_DescriptionContents_Part1") +
-				"DialogAlignSignals_ContentsDescriptionContents_Part2" +
+				MonitorControl.Translate("DialogAlignSignals_ContentsDescriptionContents_Part2") +
 				MonitorControl.Translate("DialogAlignSignals_DescriptionContents_Part3");
 
 			this.buttonSelectPosition1.Text = MonitorControl.Translate("DialogAlignSignals_SelectButtonContents");
@@ -105,30 +105,30 @@ namespace MonCtrlLib
 			}
 			else if(this.MonitorControl.MonitorSettings.SampleInterval % 100000 == 0)
 			{
-				s = o.ToString(@"00:00\.0", System.Globalization.CultureInfo.InvariantCulture);
+				s = o.ToString(@"00:00.0", System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else if(this.MonitorControl.MonitorSettings.SampleInterval % 10000 == 0)
 			{
-				s = o.ToString(@"00:00\.00", System.Globalization.CultureInfo.InvariantCulture);
+				s = o.ToString(@"00:00.00", System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else if(this.MonitorControl.MonitorSettings.SampleInterval % 1000 == 0)
 			{
 				// Example: an interval divisible by 1000 but not by 10000 formats 12.3456 as
 				// "00:12.346".
-				s = o.ToString(@"00:00\.000", System.Globalization.CultureInfo.InvariantCulture);
+				s = o.ToString(@"00:00.000", System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else if(this.MonitorControl.MonitorSettings.SampleInterval % 100 == 0)
 			{
-				s = o.ToString(@"00:00\.0000", System.Globalization.CultureInfo.InvariantCulture);
+				s = o.ToString(@"00:00.0000", System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else if(this.MonitorControl.MonitorSettings.SampleInterval % 10 == 0)
 			{
-				s = o.ToString(@"00:00\.00000", System.Globalization.CultureInfo.InvariantCulture);
+				s = o.ToString(@"00:00.00000", System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else 
 			{
 				// Any interval not divisible by 10 falls through to seven decimals.
-				s = o.ToString(@"00:00\.0000000", System.Globalization.CultureInfo.InvariantCulture);
+				s = o.ToString(@"00:00.0000000", System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			return s;
