@@ -200,10 +200,10 @@ namespace MonCtrlLib
                             if (latestTimeStamp <= 0)
                                 continue;
 
-                            // The first container after a reset anchors lastTick to its own tick,
+                            // The first container after a reset anchors lastTick to the tick before its own,
                             // so no gap is filled for the time before sampling began.
                             if (tickCount == 0)
-                                lastTick = latestTimeStamp / (10 * GetSampleInterval(tickCounter));
+                                lastTick = latestTimeStamp / (10 * GetSampleInterval(tickCounter)) - 1;
                             // The tick number is the timestamp divided by ten intervals' worth of
                             // units. With timestamp 1,000,000 and an interval of 50, the tick is
                             // 2000.
