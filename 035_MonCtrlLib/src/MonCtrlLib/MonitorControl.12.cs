@@ -385,7 +385,7 @@ namespace MonCtrlLib
 								{
 									g.DrawLine(tracePen, previous, current);
 								}
-								else if (sampleGrid[signal, column] != 9.87654321e+09)
+								else if (value != 9.87654321e+09)
 								{
 									g.FillEllipse(traceBrush, new Rectangle(current.X - (int)tracePen.Width / 2, current.Y - (int)tracePen.Width / 2, (int)tracePen.Width, (int)tracePen.Width));
 								}
@@ -409,7 +409,7 @@ namespace MonCtrlLib
 									{
 										try
 										{
-											valueText = (string)ScaleSampleValue(GetSignals()[signal], sampleGrid[signal, column]);
+											valueText = (string)ScaleSampleValue(GetSignals()[signal], value);
 										}
 										catch
 										{
@@ -420,7 +420,7 @@ namespace MonCtrlLib
 									{
 										try
 										{
-											valueText = (string)ScaleAlternateSample(GetChannels()[signal - signalCount], sampleGrid[signal, column]);
+											valueText = (string)ScaleAlternateSample(GetChannels()[signal - signalCount], value);
 										}
 										catch
 										{
