@@ -49,7 +49,7 @@ public partial class MonitorControl : UserControl
 		}
 		// An unchanged height leaves the scroll range alone. The first call only records the
 		// height, because the stored value starts at 0.
-		if (iFvWBjOWIG == GetControlHeightValue(graphBox))
+		if (iFvWBjOWIG == GetControlHeightValue(graphBox) || GetControlHeightValue(graphBox) == 0)
 		{
 			return;
 		}
