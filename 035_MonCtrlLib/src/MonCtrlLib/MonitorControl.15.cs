@@ -64,7 +64,7 @@ namespace MonCtrlLib
                 }
                 else if (GetSampleInterval(tickCounter) % 1000 == 0)
                 {
-                    sVal = nVal.ToString(@"0.001", CultureInfo.InvariantCulture);
+                    sVal = nVal.ToString(@"0.000", CultureInfo.InvariantCulture);
                 }
                 else if (GetSampleInterval(tickCounter) % 100 == 0)
                 {
