@@ -87,7 +87,8 @@ namespace MonCtrlLib
 
         /// <summary>
         /// Resumes when paused, otherwise restarts monitoring; monitorState ends as running on
-        /// every path that gets past the stop confirmation.
+        /// every path that gets past the stop confirmation, unless the server fails to start
+        /// monitoring.
         /// </summary>
         private void CollectMonitorItems()
         {
@@ -171,10 +172,12 @@ namespace MonCtrlLib
                 else
                 {
                     // On failure the error text from the server is shown and the items are
-                    // re-added, yet monitorState is still set to running below.
+                    // re-added, and monitorState stays idle.
                     monitorState = MonitorState.idle;
                     ShowMessage(JoinThree(ConvertValue(FormatItem(17008)), FormatItem(14156), sErr));
                     LoadServerItems();
+                    SetControlCursor(this, GetArrowCursor());
+                    return;
                 }
             }
 
