@@ -132,7 +132,7 @@ namespace MonCtrlLib
                 try
                 {
                     // Keys that do not split at '_' into two numbers are skipped.
-                    deviceNumber = ParseInt(key.Substring(0, key.IndexOf('_')));
+                    deviceNumber = ParseInt(key.Substring("DID".Length, key.IndexOf('_') - "DID".Length));
                     partNumber = ParseInt(key.Substring(key.IndexOf('_') + 1));
                 }
                 catch
@@ -195,6 +195,11 @@ namespace MonCtrlLib
                     cycle = valueUpdateMilliseconds / less_value;
                     if (valueUpdateMilliseconds % less_value != 0)
                         ++cycle;
+                }
+                else if (less_value > valueUpdateMilliseconds && greater_value == 0)
+                {
+                    tmp_cycle = less_index;
+                    cycle = 1;
                 }
                 else if (less_value > valueUpdateMilliseconds && greater_value < valueUpdateMilliseconds)
                 {
