@@ -70,9 +70,9 @@ namespace MonCtrlLib
                     RemoveSignalAt(GetSignals(), i);
                     configurationChanged = true;
 
-                    // The check box states are shifted down one slot from pendingIndex so they
+                    // The check box states are shifted down one slot from the removed index so they
                     // stay aligned with the remaining signals; the last slot keeps its old state.
-                    for (j = pendingIndex; j < channelCheckBoxes.Length - 1; j++)
+                    for (j = i; j < channelCheckBoxes.Length - 1; j++)
                     {
                         channelCheckBoxes[j].Checked = channelCheckBoxes[j + 1].Checked;
                         secondaryCheckBoxes[j].Checked = secondaryCheckBoxes[j + 1].Checked;
