@@ -20,7 +20,7 @@ namespace MonCtrlLib
 			SetControlFont(this.itemList, GetListFont(GetConversionSettings()));
 			TextFormatFlags textFlags = TextFormatFlags.Default;
 			bounds = s.Bounds;
-			bitmap = new Bitmap(bounds.Width, bounds.Height);
+			bitmap = (bounds.Width > 0 && bounds.Height > 0) ? new Bitmap(bounds.Width, bounds.Height) : null;
 			try
 			{
 				StringFormat stringFormat = new StringFormat();
