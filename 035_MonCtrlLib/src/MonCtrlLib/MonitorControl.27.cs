@@ -183,6 +183,8 @@ namespace MonCtrlLib
             }
         }
 
+        private bool editCancelPending;
+
         private void HandleEditKeyPress(object sender, KeyPressEventArgs e)
         {
             // Enter only hides the box. The value is applied by the Leave handler that hiding
@@ -193,7 +195,9 @@ namespace MonCtrlLib
             // text.
             if (e.KeyChar == (char)27)
             {
+                editCancelPending = true;
                 txtValue.Visible = false;
+                editCancelPending = false;
                 RefreshListView();
                 picInfo.Invalidate();
             }
@@ -207,6 +211,8 @@ namespace MonCtrlLib
         {
             double result = 0d;
             txtValue.Visible = false;
+            if (editCancelPending)
+                return;
             // Rows below the signal count are signals. Later rows index the channels after
             // subtracting the signal count, so a row of signalCount + 2 maps to channel 2.
             if (currentIndex < GetSignalCount(GetSignals()))
@@ -239,7 +245,9 @@ namespace MonCtrlLib
                 txtName.Hide();
             if (e.KeyChar == (char)27)
             {
+                editCancelPending = true;
                 txtName.Visible = false;
+                editCancelPending = false;
                 RefreshListView();
                 picInfo.Invalidate();
             }
@@ -253,6 +261,8 @@ namespace MonCtrlLib
         private void HandleSecondEditLeave(object sender, EventArgs e)
         {
             double result = 0d;
+            if (editCancelPending)
+                return;
             if (currentIndex < GetSignalCount(GetSignals()))
             {
                 if (GetSignals()[currentIndex].ParseValue(txtName.Text, out result) != 0)
