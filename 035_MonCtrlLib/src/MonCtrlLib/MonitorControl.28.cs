@@ -59,6 +59,7 @@ namespace MonCtrlLib
 				if (value <= GetChannelMinValue(GetSignals()[currentIndex]))
 				{
 					ShowMessageWithOptions(ConvertValue(FormatItem(18988)), FormatItem(17462), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
 				}
 				else
 				{
@@ -129,6 +130,7 @@ namespace MonCtrlLib
 				if (value >= GetChannelMaxValue(GetSignals()[currentIndex]))
 				{
 					ShowMessageWithOptions(ConvertValue(FormatItem(19102)), ConvertValue(FormatItem(19062)), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
 				}
 				else
 				{
