@@ -207,7 +207,7 @@ namespace MonCtrlLib
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ApplyState(bool searchBack)
         {
-            // Both buttons stay disabled until RefreshPlot returns.
+            // Both buttons stay disabled until RefreshPlot returns or the level is rejected.
             SetControlEnabled(StopButton, false);
             SetControlEnabled(applyButton, false);
 
@@ -219,6 +219,8 @@ namespace MonCtrlLib
             catch
             {
                 ShowMessageWithOptions(ConvertValue(FormatItem(19176)), ConvertValue(FormatItem(770)), System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Error);
+                SetControlEnabled(StopButton, true);
+                SetControlEnabled(applyButton, true);
                 return;
             }
 
