@@ -58,6 +58,8 @@ namespace MonCtrlLib
      ConvertValue(FormatItem(18570)), FormatItem(9048), value6));
     if(value3 != null)
     {
+     SetControlVisible(StatusLabel, true);
+     SetControlVisible(UnitLabel, true);
      SetControlCaption(StatusLabel,
       JoinThree(
        ConvertValue(
