@@ -81,15 +81,12 @@ namespace MonCtrlLib
 
             if (GetMonitorMode() == MonitorMode.FileData)
             {
-                GetSignals().Clear();
-                GetChannels().Clear();
-            }
-
-            if (GetMonitorMode() == MonitorMode.FileData)
-            {
                 // Answering No returns before the mode switch, so the control stays in file mode.
                 if (System.Windows.Forms.DialogResult.No == MessageBox.Show(Language.msg_loss_of_monitor_data, Language.caption_loss_of_monitor_data, MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                     return null;
+
+                GetSignals().Clear();
+                GetChannels().Clear();
 
                 SetMonitorMode(MonitorMode.OnLineData);
                 RaiseMonitorUpdated();
