@@ -54,8 +54,8 @@ namespace MonCtrlLib {
             Drives = OPCServer.GetDrives();
             foreach (var drive in Drives) {
                 // The preselection uses the first signal, which may have no Meaning and so differ
-                // from the address checked above. This throws if the signal list is empty.
-                if (drive.DriveNo != GetSignals()[0].DriveNo) {
+                // from the address checked above. With an empty signal list nothing is preselected.
+                if (GetSignals().Count == 0 || drive.DriveNo != GetSignals()[0].DriveNo) {
                     continue;
                 }
 
