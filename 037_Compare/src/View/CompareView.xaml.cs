@@ -33,11 +33,11 @@ namespace Compare.View
             loc.Initialize(FactoryInstanceContainer.EventAggregator, this);
             InitializeGrid();
 
-            // The Ctrl+A binding is registered per class, so it applies to every CompareView
-            // instance, not only this one.
+            // The Ctrl+A binding is registered on this instance, so it applies only to this
+            // CompareView.
             selectAllCommand = new DelegateCommand<object>(parameter => CompareGrid.SelectAll());
             var ctrlA = new InputBinding(selectAllCommand, new KeyGesture(Key.A, ModifierKeys.Control));
-            CommandManager.RegisterClassInputBinding(typeof(CompareView), ctrlA);
+            InputBindings.Add(ctrlA);
         }
 
         /// <summary>
