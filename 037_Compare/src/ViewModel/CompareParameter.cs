@@ -186,8 +186,9 @@ namespace Compare.ViewModel
             }
             else
             {
-                // Only three tabs stand in for four master fields, so a row without a master has
-                // one column fewer before the slave value.
+                // Four tabs stand in for the four master fields, so a row without a master keeps
+                // the slave value in its column.
+                line += "\t";
                 line += "\t";
                 line += "\t";
                 line += "\t";
