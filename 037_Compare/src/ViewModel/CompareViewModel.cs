@@ -37,6 +37,7 @@ namespace Compare.ViewModel
         private readonly IParameterDataSourceManager parameterDataSourceManager;
         private bool _compareResultEnabled;
         private bool _loadCancelled;
+        private bool _loadFailed;
         private bool _masterLoading;
         private bool _slaveLoading;
         private bool _isInitialized;
@@ -217,6 +218,7 @@ namespace Compare.ViewModel
         public void Clean()
         {
             parameterDataSourceManager.CollectionChanged -= OnActiveDataSourcesCollectionChanged;
+            _isInitialized = false;
 
             if (groups != null)
                 groups.Clear();
@@ -341,8 +343,8 @@ namespace Compare.ViewModel
         }
 
         /// <summary>
-        /// Can be called more than once. The collection-changed handler is attached only the first
-        /// time, while the drive list and the save command are rebuilt on every call.
+        /// Can be called more than once. The collection-changed handler is attached only once until
+        /// Clean detaches it, while the drive list and the save command are rebuilt on every call.
         /// </summary>
         public void Initialize()
         {
@@ -377,7 +379,7 @@ namespace Compare.ViewModel
         /// <summary>
         /// Loads both drives in parallel on two BackgroundWorkers. The compare is built only by
         /// whichever completion handler runs last. Each handler clears its own loading flag and
-        /// returns while the other side is still loading or a load was cancelled.
+        /// returns while the other side is still loading or a load was cancelled or failed.
         /// </summary>
         public void LoadData(IDriveParameterSource master, IDriveParameterSource slave,
             bool showDifference, bool compareAll)
@@ -387,6 +389,7 @@ namespace Compare.ViewModel
             var progress = FactoryInstanceContainer.Localization.GetTranslation("LoadCompareParams");
             FactoryInstanceContainer.ProgressDialog.CreateAndShowDialog(progress, Visibility.Visible, true);
             _loadCancelled = false;
+            _loadFailed = false;
             _masterLoading = true;
             _slaveLoading = true;
 
@@ -401,7 +404,8 @@ namespace Compare.ViewModel
                 // Both completion handlers must clear their own flag before the check. Otherwise
                 // neither of them would ever see both loads finished.
                 _masterLoading = false;
-                if (_masterLoading || _slaveLoading || _loadCancelled)
+                ReportLoadError(p.Error);
+                if (_masterLoading || _slaveLoading || _loadCancelled || _loadFailed)
                     return;
                 logger.Debug("compare group");
                 UpdateGroups(master, slave);
@@ -419,7 +423,8 @@ namespace Compare.ViewModel
             slaveWorker.RunWorkerCompleted += (o, p) =>
             {
                 _slaveLoading = false;
-                if (_masterLoading || _slaveLoading || _loadCancelled)
+                ReportLoadError(p.Error);
+                if (_masterLoading || _slaveLoading || _loadCancelled || _loadFailed)
                     return;
                 logger.Debug("compare group");
                 UpdateGroups(master, slave);
@@ -483,6 +488,16 @@ namespace Compare.ViewModel
                 }
             }
             dispatcher.BeginInvoke(ShowParametersEqualMessage, Array.Empty<object>());
+        }
+
+        private void ReportLoadError(Exception error)
+        {
+            if (error == null || _loadFailed)
+                return;
+            _loadFailed = true;
+            logger.Error("Cannot load compare data:" + error.Message);
+            FactoryInstanceContainer.ProgressDialog.Close();
+            MessageBox.Show(error.Message);
         }
 
         private void ReloadDrives()
@@ -651,10 +666,10 @@ namespace Compare.ViewModel
                 
                 printData.CustomInfo = customData;
 
-                // The title uses the names from the first visible row, so that row must have both
-                // a Master and a Slave.
-                string d1name = parameters.First().Master.Name;
-                string d2name = parameters.First().Slave.Name;
+                // The title uses the names from the first visible row; a missing side gives an
+                // empty name.
+                string d1name = parameters.First().Master?.Name;
+                string d2name = parameters.First().Slave?.Name;
 
                 // fill in print data
                 printData.DriveName = $"{d1name} - {d2name} Compare result";
@@ -716,10 +731,10 @@ namespace Compare.ViewModel
                         row.Measure(new Size(placeholder.ActualWidth, rowHeigth));
                         row.Arrange(new Rect(0, 0, placeholder.ActualWidth, rowHeigth));
                         row.idx.Content = param.Key;
-                        // Every printed row reads both Master and Slave, so each visible row needs
-                        // both sides set.
-                        row.name.Content = param.Master.Name;
-                        row.name2.Content = param.Slave.Name;
+                        // Every printed row reads both Master and Slave; a missing side prints
+                        // empty cells.
+                        row.name.Content = param.Master?.Name;
+                        row.name2.Content = param.Slave?.Name;
                         if (param.IsGroup)
                         {
                             row.idx.HorizontalContentAlignment = HorizontalAlignment.Right;
@@ -732,10 +747,10 @@ namespace Compare.ViewModel
                         }
                         else
                         {
-                            row.value.Content = param.Master.Value;
-                            row.unit.Content = param.Master.Unit;
-                            row.value2.Content = param.Slave.Value;
-                            row.unit2.Content = param.Slave.Max;
+                            row.value.Content = param.Master?.Value;
+                            row.unit.Content = param.Master?.Unit;
+                            row.value2.Content = param.Slave?.Value;
+                            row.unit2.Content = param.Slave?.Unit;
 
                         }
                         stack.Children.Add(row);
