@@ -72,25 +72,33 @@ namespace DRAVEVIO.DriveStartup.Controls
                         return;
                     }
 
-                    ParametersGrid.SuspendLayout();
-
-                    // Sort order is pinned entries first, then online ones, then by parameter
-                    // name.
-                    ParametersView.Clear();
-                    //Need to check again here, as there is a change that control is disposed beween above check and below line.
-                    ParametersView.AddRange(
-                        parametersValues
-                        .OrderByDescending(x => x.IsPinned)
-                        .ThenByDescending(x => x.IsOnline)
-                        .ThenBy(x => x.Parameter)
-                    );
-
-                    if (ParametersGrid.IsDisposed)
+                    Invoke((MethodInvoker)(() =>
                     {
-                        return;
-                    }
+                        if (ParametersGrid.IsDisposed)
+                        {
+                            return;
+                        }
 
-                    ParametersGrid.ResumeLayout();
+                        ParametersGrid.SuspendLayout();
+
+                        // Sort order is pinned entries first, then online ones, then by parameter
+                        // name.
+                        ParametersView.Clear();
+                        //Need to check again here, as there is a change that control is disposed beween above check and below line.
+                        ParametersView.AddRange(
+                            parametersValues
+                            .OrderByDescending(x => x.IsPinned)
+                            .ThenByDescending(x => x.IsOnline)
+                            .ThenBy(x => x.Parameter)
+                        );
+
+                        if (ParametersGrid.IsDisposed)
+                        {
+                            return;
+                        }
+
+                        ParametersGrid.ResumeLayout();
+                    }));
                 }
                 finally
                 {
