@@ -55,8 +55,11 @@ namespace DRAVEVIO.DriveStartup.Controls
             this.panel1.Controls.Add((UserControl)this.actualParametersDialogView);
 
             // Called after the view is added so the title and cancel button are translated once
-            // the dialog is assembled.
-            this.PopulateComponentLanguage();
+            // the dialog is assembled; this overload has no translation service, so the designer
+            // text is kept.
+            if (this.translationManagerService != null) {
+                this.PopulateComponentLanguage();
+            }
         }
 
         /// <summary>Actual parameters dialog constructor.</summary>
@@ -247,8 +250,10 @@ namespace DRAVEVIO.DriveStartup.Controls
             Task.Factory.StartNew(() => {
                                       // The flag is checked and set without synchronization, so
                                       // two tasks started close together can both pass this check;
-                                      // it only filters out calls arriving while a reload is
-                                      // already underway.
+                                      // a call arriving while a reload is underway waits for it
+                                      // to end, unless a newer request cancels this one first.
+                                      SpinWait.SpinUntil(() => !this.IsReloadingParameters ||
+                                                               cancellationToken.IsCancellationRequested);
                                       if (this.IsReloadingParameters) {
                                           return;
                                       }
