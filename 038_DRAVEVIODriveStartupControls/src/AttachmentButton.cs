@@ -139,12 +139,18 @@ namespace DRAVEVIO.DriveStartup.Controls
 
                 string attachmentPath = CopyFile(dlg.FileName);
 
-                // Count before adding: the new key is prefix plus count+1, so one existing
-                // attachment gives suffix 2. A removed middle entry can make this suffix collide
-                // with a surviving key, and Set then overwrites that entry.
+                // Count before adding: the new key starts at prefix plus count+1, so one existing
+                // attachment gives suffix 2. If a removed middle entry left that key still in use,
+                // the suffix moves up until it names no existing entry.
                 var itemsCount = currentStep.Configuration.Count(item => item.Name.StartsWith(keyPrefix)); //najpierw należy pobrać ilość plików, a dopiero później dodać ten, ktory się właśnie doda.
 
-                string newItemKey = keyPrefix + (itemsCount + 1);
+                var suffix = itemsCount + 1;
+                while (currentStep.Configuration.Any(item => item.Name == keyPrefix + suffix))
+                {
+                    suffix++;
+                }
+
+                string newItemKey = keyPrefix + suffix;
                 currentStep.Configuration.Set(newItemKey, attachmentPath);
                 // Runs after the setting is written, so the command sees the new attachment.
                 attachCommand.Execute(projectManagement.CurrentFile);
