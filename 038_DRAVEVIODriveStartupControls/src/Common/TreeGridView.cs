@@ -748,6 +748,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
                 return;
             // A node can be null when the row is beyond the visible rows.
             node = GetNodeAtRow(e.RowIndex);
+            if (node == null)
+                return;
             // Expandable nodes toggle on double-click and are never checked this way; only leaves
             // are checked.
             if (node.IsExpandable)
