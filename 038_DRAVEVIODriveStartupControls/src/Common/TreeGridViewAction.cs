@@ -11,6 +11,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         Expand = 0x1,
         Partial = 0x2,
         Check = 0x10,
-        UnCheck = 0x11,
+        UnCheck = 0x20,
     };
 }
