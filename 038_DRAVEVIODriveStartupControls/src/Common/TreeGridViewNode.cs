@@ -457,10 +457,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         /// </summary>
         internal virtual void SetParent(TreeGridViewNode parent)
         {
-            if (this.check && this.Parent != null)
-            {
-                return;
-            }
             this.Parent = parent;
             TreeGridView grid;
             if (parent == null)
