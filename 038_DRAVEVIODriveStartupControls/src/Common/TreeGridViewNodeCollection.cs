@@ -176,10 +176,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         public virtual TreeGridViewNode this[int index]
         {
             get { return Collection[index]; }
-            // Assigning through the indexer replaces the stored node directly: neither the new nor
-            // the old node goes through OnNodeInserted or OnNodeRemoved, so parent links are not
-            // updated here.
-            set { Collection[index] = value; }
+            // Assigning through the indexer replaces the stored node: the old node goes through
+            // OnNodeRemoved and the new one through OnNodeInserted, so parent links are updated.
+            set
+            {
+                TreeGridViewNode old = Collection[index];
+                Collection[index] = value;
+                OnNodeRemoved(old);
+                OnNodeInserted(index, value);
+            }
         }
 
         /// <summary>
