@@ -8,7 +8,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
     /// <summary>
     /// Define the rendering tools when a tree grid view node is focused.
     /// </summary>
-    [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.InstanceCreationEditor))]
+    [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
     public class TreeGridViewSelectionAppearance
     {
         /// <summary>
