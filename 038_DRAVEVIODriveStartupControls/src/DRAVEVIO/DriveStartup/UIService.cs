@@ -282,6 +282,12 @@ namespace DRAVEVIO.DriveStartup
         {
             // BeginInvoke returns at once, so worker threads are not held up by status updates.
             // The update runs later on the UI thread, where this method is re-entered.
+            if (_shell == null || _shell.MainForm == null)
+            {
+                DRAVEVIO.DriveStartup.Controls.SplashScreen.SetStatus(msg);
+                return;
+            }
+
             if (_shell.MainForm.InvokeRequired)
             {
                 _shell.MainForm.BeginInvoke(new Action(() => ShowStatus(msg)));
