@@ -27,7 +27,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.Converters
 			// The context can be null or not carry a settings view model (for example, when the
 			// grid asks for a nested value); in that case the base descriptors are returned
 			// unchanged and are neither filtered nor sorted.
-			var model = context.Instance as DataLoggerSettingsViewModel;
+			var model = context?.Instance as DataLoggerSettingsViewModel;
 
 			if (model == null)
 				return base.GetProperties(context, value, attributes);
