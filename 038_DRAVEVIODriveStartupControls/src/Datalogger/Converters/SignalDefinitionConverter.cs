@@ -28,10 +28,9 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger.Converters
                 if (context == null || context.PropertyDescriptor == null)
                     return null;
 
-                // GetValue is called with a null component, so this only works for a descriptor
-                // that can return a value without an instance; otherwise the result is whatever
-                // the descriptor gives for null.
-                return context.PropertyDescriptor.GetValue(null);
+                // GetValue is called with the instance being edited, so the property's current
+                // value is returned.
+                return context.PropertyDescriptor.GetValue(context.Instance);
             }
 
             ParameterSignalDefinition result;
@@ -45,7 +44,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger.Converters
             if (context == null || context.PropertyDescriptor == null)
                 return null;
 
-            return context.PropertyDescriptor.GetValue(null);
+            return context.PropertyDescriptor.GetValue(context.Instance);
         }
     }
 }
