@@ -154,12 +154,22 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
         }
 
         /// <summary>
+        /// Rearranges the buttons when the control becomes visible.
+        /// </summary>
+        /// <param name="e">Event arguments</param>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            RearrangeButtonsPosition();
+        }
+
+        /// <summary>
         /// Updates the position of all visible buttons.
         /// </summary>
         private void RearrangeButtonsPosition()
         {
-            // While the control is hidden the layout is left as it is and Width is not changed, so
-            // showing the control later does not rearrange by itself.
+            // While the control is hidden the layout is left as it is and Width is not changed;
+            // OnVisibleChanged rearranges once the control is shown.
             if (!Visible)
                 return;
 
