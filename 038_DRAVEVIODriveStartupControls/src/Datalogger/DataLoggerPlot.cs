@@ -85,9 +85,10 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
         public override void AddDataItem(DataItem dataItem)
         {
             // A signal is identified by its parameter group number and index, not by the item
-            // instance. A second item with the same address is dropped without notice. Two items
-            // with no address both compare as null and also count as duplicates.
-            if (m_dataItems.Any(x => x.ParameterAddress?.GroupNumber == dataItem?.ParameterAddress?.GroupNumber
+            // instance. A second item with the same address is dropped without notice. An item
+            // with no address is never treated as a duplicate.
+            if (dataItem?.ParameterAddress != null
+                && m_dataItems.Any(x => x.ParameterAddress?.GroupNumber == dataItem?.ParameterAddress?.GroupNumber
                                      && x.ParameterAddress?.Index == dataItem?.ParameterAddress?.Index))
             {
                 return;
