@@ -63,7 +63,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
 
             PropertyDescriptor descriptor = m_propertyGrid.SelectedGridItem.PropertyDescriptor;
             string message = string.Format(CultureInfo.InvariantCulture, "{0}{1}{1}{2}",
-              textBox.Text, Environment.NewLine, Translator.Translate("VALUE TOO BIG OR TOO SMALL"));
+              textBox != null ? textBox.Text : string.Empty, Environment.NewLine, Translator.Translate("VALUE TOO BIG OR TOO SMALL"));
             
             // The grid acts on the OK or Cancel result returned here.
             return m_uiService.ShowMessage(message, descriptor.DisplayName, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation);
