@@ -1056,7 +1056,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 Board board = Settings != null ? Settings.Board : null;
                 // The parameter selector is limited to the channel of the chosen board, or
                 // unlimited when none is chosen.
-                _parametersSelector.PredefinedChannel = board != null ? board.Channel : null;
+                if (_parametersSelector != null)
+                {
+                    _parametersSelector.PredefinedChannel = board != null ? board.Channel : null;
+                }
             }
 
             if (e.PropertyName == "Index")
