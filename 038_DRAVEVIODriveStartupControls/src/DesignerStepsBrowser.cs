@@ -627,7 +627,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void OnDragEnter(object sender, DragEventArgs e)
             {
-                e.Effect = DragDropEffects.Move;
+                var data = e.Data.GetData(typeof(HierarchyTreeNode));
+                e.Effect = data != null && data == _draggedNode ? DragDropEffects.Move : DragDropEffects.None;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
