@@ -138,7 +138,11 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         private void helpPictureBox_Click(object sender, EventArgs e)
         {
-            // HelpService has to be assigned before the help icon is visible and clickable.
+            // Clicking the help icon does nothing until HelpService has been assigned.
+            if (HelpService == null)
+            {
+                return;
+            }
             HelpService.DisplayManual(HelpLink, null);
         }
 
