@@ -305,7 +305,10 @@ namespace DRAVEVIO.DriveStartup.Controls
       if (panel.InvokeRequired == false)
       {
         panel.SuspendLayout();
+        var oldPictures = panel.Controls.Cast<Control>().ToArray();
         panel.Controls.Clear();
+        foreach (var oldPicture in oldPictures)
+          oldPicture.Dispose();
         panel.Controls.AddRange(BuildPictures().ToArray());
         panel.ResumeLayout();
       }
