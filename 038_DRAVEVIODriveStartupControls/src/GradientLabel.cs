@@ -445,10 +445,10 @@ namespace DRAVEVIO.DriveStartup.Controls
                 Graphics graphics = Graphics.FromImage(this.bitmap);
                 // The gradient is skipped only when both colours are transparent, which leaves the
                 // bitmap clear so the parent shows through. Despite the Left and Right names, the
-                // vertical mode blends from top to bottom.
+                // vertical orientation blends from top to bottom.
                 if (this.ColorLeft != Color.Transparent || this.ColorRight != Color.Transparent)
                 {
-                    using (LinearGradientBrush brush2 = new LinearGradientBrush(new Rectangle(0, 0, num, height), this.ColorLeft, this.ColorRight, LinearGradientMode.Vertical))
+                    using (LinearGradientBrush brush2 = new LinearGradientBrush(new Rectangle(0, 0, num, height), this.ColorLeft, this.ColorRight, this.Orientation == EOrientation.Vertical ? LinearGradientMode.Vertical : LinearGradientMode.Horizontal))
                     {
                         graphics.FillRectangle(brush2, 0, 0, num, height);
                     }
