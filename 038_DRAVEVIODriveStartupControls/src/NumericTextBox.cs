@@ -125,9 +125,9 @@ InitializeComponent();
             int index = SelectionStart;
             string str = Text;
 
-            // A single selected character is not removed before the insert, so the checked string
-            // still holds it beside the new character.
-            if (SelectionLength > 1)
+            // Any selected text, even a single character, is removed before the insert, so the
+            // checked string matches what the keystroke will produce.
+            if (SelectionLength > 0)
             {
                 // remove the selection that will be replaced
                 str = str.Remove(index, SelectionLength);
