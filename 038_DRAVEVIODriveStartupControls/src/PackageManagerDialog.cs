@@ -580,7 +580,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 				base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, null, null, errorText, cellStyle,
 					advancedBorderStyle, paintParts);
 
-				var foreColor = Selected ? SystemColors.HighlightText : cellStyle.ForeColor;
+				var foreColor = (cellState & DataGridViewElementStates.Selected) != 0 ? SystemColors.HighlightText : cellStyle.ForeColor;
 				// formattedValue is dereferenced without a check; a null here throws during
 				// painting.
 				TextRenderer.DrawText(graphics, formattedValue.ToString(), DataGridView.Font, cellBounds,
