@@ -362,9 +362,12 @@ namespace DRAVEVIO.DriveStartup.Controls
                 this.PackagesToBeRemoved = new List<IPackage>();
             }
 
-            // The package is queued for removal even if it was only pending addition and never
-            // installed. In that case it also stays in PackagesToBeAdded.
-            this.PackagesToBeRemoved.Add(pkg);
+            // A package that was only pending addition is dropped from that queue instead of
+            // being queued for removal.
+            if (this.PackagesToBeAdded == null || !this.PackagesToBeAdded.Remove(pkg))
+            {
+                this.PackagesToBeRemoved.Add(pkg);
+            }
             this.Packages.RemoveAt(index);
 
             this.IsDirty = true;
@@ -445,7 +448,11 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             foreach (IPackage item in similarPackages)
             {
-                this.PackagesToBeRemoved.Add(item);
+                if (this.PackagesToBeAdded == null || !this.PackagesToBeAdded.Remove(item))
+                {
+                    this.PackagesToBeRemoved.Add(item);
+                }
+
                 if (this.Packages != null)
                 {
                     this.Packages.Remove(item);
@@ -577,6 +584,11 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// <param name="isDisposing">Determines whether the object should be disposed or not</param>
         protected virtual void Dispose(bool isDisposing)
         {
+            if (!isDisposing)
+            {
+                return;
+            }
+
             // The lists are cleared as well as released. ProjectPackages and InstalledPackages are
             // the caller's own list instances, so the caller sees them emptied too.
             if (this.Packages != null)
@@ -612,9 +624,8 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         ~PackageManagerViewModel()
         {
-            // The finalizer runs the same clearing as Dispose, but Dispose(true) never suppresses
-            // finalization, so this path can run a second time. It is harmless because each step
-            // checks for null.
+            // The finalizer calls Dispose(false), which leaves the lists alone because the caller
+            // may still hold them.
             this.Dispose(false);
         }
     }
