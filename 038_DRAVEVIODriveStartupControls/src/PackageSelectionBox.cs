@@ -50,9 +50,9 @@ namespace DRAVEVIO.DriveStartup.Controls
         public virtual void InitializeComponentText()
         {
             if (IsDisposed) return;
-            // The format key itself is not translated; the two translated link texts are its
+            // The format key is translated as well; the two translated link texts are its
             // arguments.
-            linkLabel.Text = string.Format("$$Emulator_DeselectLinkLabel$$", Translator.Translate("$$Emulator_LoadSoftwareLinkLabel$$"), Translator.Translate("$$UPDC_UpdateDriveFromSDCard$$"));
+            linkLabel.Text = string.Format(Translator.Translate("$$Emulator_DeselectLinkLabel$$"), Translator.Translate("$$Emulator_LoadSoftwareLinkLabel$$"), Translator.Translate("$$UPDC_UpdateDriveFromSDCard$$"));
             loading.Text = Translator.Translate("$$Emulator_LoadingSoftware$$");
         }
 
