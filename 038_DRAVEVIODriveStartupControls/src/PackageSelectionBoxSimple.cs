@@ -85,7 +85,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 }
             }
 
-            Box.Visible = false;
+            Box.Visible = ListBox.Items.Count == 0;
         }
 
         #endregion
