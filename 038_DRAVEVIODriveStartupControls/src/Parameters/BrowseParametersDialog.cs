@@ -27,6 +27,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         private IParameterPersister _parameterPersister;
         private IParametersProvider _parameterProvider;
         private ParameterBrowserPresenter _parameterBrowserPresenter;
+        private SubscriptionToken _languageChangedSubscriptionToken;
 
         public BrowseParametersDialog(
             ApplicationLanguageChangedEvent applicationLanguageChangedEvent,
@@ -38,7 +39,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             _applicationLanguageChangedEvent = applicationLanguageChangedEvent;
             // The subscription keeps a strong reference and delivers on the UI thread, so the
             // handler runs without further marshalling.
-            _applicationLanguageChangedEvent.Subscribe(arg => LanguageChangedEventHandler(), ThreadOption.UIThread, true);
+            _languageChangedSubscriptionToken = _applicationLanguageChangedEvent.Subscribe(arg => LanguageChangedEventHandler(), ThreadOption.UIThread, true);
         }
 
         /// <summary>
@@ -142,6 +143,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             if (disposing)
             {
                 components?.Dispose();
+                _applicationLanguageChangedEvent.Unsubscribe(_languageChangedSubscriptionToken);
+                if (_groupBrowser != null)
+                {
+                    _groupBrowser.AccessibilityChanged -= RemoteBrowseDialogAccessibilityChanged;
+                }
             }
 
             // The presenter is released even when disposing is false.
