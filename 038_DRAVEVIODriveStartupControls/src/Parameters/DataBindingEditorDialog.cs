@@ -131,11 +131,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         {
             base.OnClosing(e);
 
-            if (selectedDialogButton == DialogResult.None)
+            if (DialogResult != DialogResult.None)
             {
-                // Only the first closing attempt records the button: if CancelBrowsing vetoes the
-                // close, a later attempt keeps the earlier OK or Cancel result instead of whatever
-                // DialogResult holds then.
+                // Each closing attempt that carries a button records it: if CancelBrowsing vetoes the
+                // close, a later attempt without a button keeps the earlier OK or Cancel result, while
+                // a later button press replaces it.
                 selectedDialogButton = DialogResult;
             }
 
