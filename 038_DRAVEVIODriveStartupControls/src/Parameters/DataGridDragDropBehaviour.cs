@@ -60,7 +60,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
         private void MyGridView_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
-            _rowIndex = _gridView.HitTest(e.X, e.Y).RowIndex;
+            _rowIndex = e.RowIndex;
 
             if (_rowIndex != -1)
             {
