@@ -104,7 +104,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         public override void OnBrowsingFinished(IEnumerable<object>? results)
         {
             // Nothing is added when the node has no child collection.
-            if (Nodes is null)
+            if (Nodes is null || results is null)
                 return;
 
             // Items that are not parameters are dropped, and the rest are added in ascending index
