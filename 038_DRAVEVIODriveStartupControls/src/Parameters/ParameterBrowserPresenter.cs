@@ -373,6 +373,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
                 View.Cursor = Cursors.Default;
                 View.OnCanceled();
             }
+
+            lock (_lockObject)
+            {
+                if (!e.Cancelled && m_QueueBrowsingOperations.Any())
+                {
+                    m_Worker.RunWorkerAsync();
+                    StartBrowsingTimer();
+                }
+            }
         }
 
         #endregion
