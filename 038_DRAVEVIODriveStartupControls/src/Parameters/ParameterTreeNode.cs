@@ -11,10 +11,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
     {
         public ParameterTreeNode(IParameter parameter)
         {
-            // parameter is used here before the null check on the next line, so a null argument
-            // fails on this call rather than through CheckNotNull.
-            Text = parameter.ToString("Color.DarkGreen");
+            // parameter is checked before it is used, so a null argument fails through CheckNotNull.
             new { parameter }.CheckNotNull();
+            Text = parameter.ToString();
+            ForeColor = System.Drawing.Color.DarkGreen;
             ImageIndex = 3;
             SelectedImageIndex = 3;
             Parameter = parameter;
