@@ -111,6 +111,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         /// false to release only unmanaged resources. </param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                _applicationLanguageChangedEvent?.Unsubscribe(ChangeTexts);
             if (disposing && components != null)
                 components.Dispose();
             base.Dispose(disposing);
