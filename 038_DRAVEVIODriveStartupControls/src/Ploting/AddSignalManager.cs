@@ -172,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             // Only LiveDataItem entries are compared; other item types on the plot never block an
             // add.
-            return p.ReadOnlyDataItems.OfType<LiveDataItem>().Any(
+            return par.Address != null && p.ReadOnlyDataItems.OfType<LiveDataItem>().Any(
                 item => item.ParameterAddress.UnifiedForm == par.Address.UnifiedForm);
         }
 
