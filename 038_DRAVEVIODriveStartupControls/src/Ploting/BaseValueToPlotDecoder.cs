@@ -56,7 +56,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
             catch (FormatException ex)
             {
-                m_loggerManager.LogError(ex);
+                m_loggerManager?.LogError(ex);
                 result = 0d;
             }
             return result;
@@ -86,7 +86,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             }
             catch (FormatException ex)
             {
-                m_loggerManager.LogError(ex);
+                m_loggerManager?.LogError(ex);
                 return 0d;
             }
         }
