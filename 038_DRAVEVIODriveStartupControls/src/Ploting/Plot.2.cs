@@ -133,8 +133,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 				if (ChartArea.AxisX.ScaleView.IsZoomed)
 				{
 					var max = dataMax;
-					ChartArea.AxisX.ScaleView.Size = double.NaN;
-					ChartArea.AxisX.ScaleView.Position = max;
+					double size = ChartArea.AxisX.ScaleView.Size;
+					ChartArea.AxisX.ScaleView.Position = max - size;
 				}
 				else
 				{
