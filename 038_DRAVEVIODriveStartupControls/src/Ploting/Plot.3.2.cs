@@ -89,13 +89,13 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
     }
     private double GetMaxTime()
     {
-      // DefaultIfEmpty keeps Max from throwing on an empty list, but then the lambda sees a null
-      // item.
-      return this.m_dataItems.DefaultIfEmpty<DataItem>().Max<DataItem>((Func<DataItem, double>) (i => i.Time));
+      // DefaultIfEmpty keeps Max from throwing on an empty list; the null item it then yields
+      // gives NaN, as for an axis without limits.
+      return this.m_dataItems.DefaultIfEmpty<DataItem>().Max<DataItem>((Func<DataItem, double>) (i => i == null ? double.NaN : i.Time));
     }
     private double GetMinTime()
     {
-      return this.m_dataItems.DefaultIfEmpty<DataItem>().Min<DataItem>((Func<DataItem, double>) (i => i.Time));
+      return this.m_dataItems.DefaultIfEmpty<DataItem>().Min<DataItem>((Func<DataItem, double>) (i => i == null ? double.NaN : i.Time));
     }
     private void OnChartAxisViewChanging(object sender, ViewEventArgs c)
     {
