@@ -55,10 +55,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// <returns></returns>
         private double GetMaxValueOfAnElementInView()
         {
-            // Starts at the extremes so any real value replaces them; only series that have points
+            // Starts at zero so an empty view falls back to MaxYValue; only series that have points
             // take part.
-            double maxYValue = double.MinValue;
-            double minYValue = double.MaxValue;
+            double maxYValue = 0;
+            double minYValue = 0;
 
             foreach (DataItem item in m_dataItems.Where(x => x.Series.Points.Any()))
             {
