@@ -198,7 +198,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (m_xAxisLength < 0)
+				if (value < 0)
 				{
 					throw new ArgumentException("XAxisLengthNegative");
 				}
