@@ -106,6 +106,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     break;
                 default:
                     this.View.Clear();
+                    this.View.UnMask();
                     this.loadFailed = true;
                     this.uiService.ShowError(ex.Message);
                     break;
