@@ -250,8 +250,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                         // shorter than i is skipped, which can shift the columns that follow it.
                         string line = ranges.Where(item => i >= 0 && i < item.Data.Count).
                             Select(item => item.Data[i].Y.ToString(CultureInfo.InvariantCulture)).
-                            Aggregate((current, next) => current + next);
-                        writefile.WriteLine("{0}{1}", pos, line);
+                            Aggregate((current, next) => current + " " + next);
+                        writefile.WriteLine("{0} {1}", pos, line);
                     }
                 }
             }
@@ -275,15 +275,21 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
                     foreach (CurvePoint dataPoint in dataItem.Data)
                     {
-                        samples++;
-
-                        if (num1 < dataPoint.X)
+                        while (num1 < dataPoint.X)
                         {
                             double sampleinterval = samples == 0 ? 0 : 1000.0 / samples;
                             writer.WriteLine(string.Format(ResourcesLib.Languages.Translator.Translate(IntervalTexts.IntervalFormat), num1, samples, sampleinterval));
                             num1++;
                             samples = 0;
                         }
+
+                        samples++;
+                    }
+
+                    if (samples > 0)
+                    {
+                        double lastInterval = 1000.0 / samples;
+                        writer.WriteLine(string.Format(ResourcesLib.Languages.Translator.Translate(IntervalTexts.IntervalFormat), num1, samples, lastInterval));
                     }
                 }
             }
@@ -326,7 +332,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 notes.AppendFormat("% {0} {1}{2}", index, displayName.Trim(), Environment.NewLine);
                 index++;
             }
-            notes.AppendLine(ResourcesLib.Languages.Translator.Translate("TxtFilesTooltip_Timestamp_LocalTime") + stamp.ToString("DD/MM/YY hh:mm:ss:fff"));
+            notes.AppendLine(ResourcesLib.Languages.Translator.Translate("TxtFilesTooltip_Timestamp_LocalTime") + stamp.ToString("dd/MM/yy HH:mm:ss:fff"));
             notes.AppendFormat(CultureInfo.InvariantCulture, ResourcesLib.Languages.Translator.Translate("TxtFilesTooltip_Samplerate"), samplingRate, Environment.NewLine);
             // Only the first position label carries the translated prefix. The rest are just " 2",
             // " 3" and so on.
