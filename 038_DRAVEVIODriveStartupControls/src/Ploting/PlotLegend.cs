@@ -56,8 +56,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // DisconnectAll logs through it, so Connect has to run first.
             m_logger = loggerManager;
             m_logger.DebugLog("Plot " + plot.Name + " loaded to Legend");
-            m_connectedPlots.Add(plot);
-            AddDataItems(plot);
+            if (!m_connectedPlots.Contains(plot))
+            {
+                m_connectedPlots.Add(plot);
+                AddDataItems(plot);
+            }
             InitializeComponentText();
             //first we need to be sure that we don't connect to the same plot twice, because then we get ex
             plot.DataItemsCollectionChanged -= DataItemsCollectionChanged;
@@ -188,7 +191,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     {
                         // Plot collection events may come from a worker thread, so every change to
                         // the bound list is marshalled to the GUI thread.
-                        this.InvokeOnGui(() => m_dataItems.Clear());
+                        this.InvokeOnGui(() =>
+                        {
+                            m_dataItems.Clear();
+                            foreach (var plot in m_connectedPlots)
+                            {
+                                AddDataItems(plot);
+                            }
+                        });
                         break;
                     }
                 case NotifyCollectionChangedAction.Add:
@@ -260,6 +270,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 components = null;
             }
 
+            foreach (var plot in m_connectedPlots)
+            {
+                plot.DataItemsCollectionChanged -= DataItemsCollectionChanged;
+            }
             m_connectedPlots.Clear();
             m_dataItems.Clear();
         }
@@ -461,6 +475,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // Restores the notifications turned off in OnDataGridViewCellBeginEdit; if CellEndEdit
             // never fires, the bound list stays silent.
             m_dataItems.RaiseListChangedEvents = true;
+            BeginInvoke(new Action(() => m_dataItems.ResetBindings()));
         }
         private void DeleteDataItemWithIndex(int index)
         {
