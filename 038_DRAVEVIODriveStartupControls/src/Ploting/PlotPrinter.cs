@@ -159,7 +159,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             try
             {
                 printerChart.Chart.SaveImage(commentsStream, ChartImageFormat.Bmp);
-                image = Image.FromStream(commentsStream);
+                commentsStream.Position = 0;
+                using (var streamImage = Image.FromStream(commentsStream))
+                {
+                    image = new Bitmap(streamImage);
+                }
             }
             finally
             {
