@@ -111,6 +111,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             Clear();
             m_cursorArea.CursorEnabled = false;
             MonitoringEnabled = true;
+            timer1.Start();
         }
 
         protected virtual void StartMonitoring(string reason)
