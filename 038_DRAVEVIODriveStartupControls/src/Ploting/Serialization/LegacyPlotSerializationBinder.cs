@@ -88,7 +88,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.Serialization
 
         private bool IsLegacyTypeName(string typeName)
         {
-            return typeName.ToLower().Contains("legacy_type_marker");
+            return typeName.ToLower().Contains("legacy_type_marker")
+                || Array.IndexOf(new[] { "Scaling__1", "ViewPortSettings", "PlotCurveData", "PlotCurvePointList", "LiveCurveData", "XYDouble", "PlotViewData", "ParameterDescription", "ParameterAddress", "PointXYF" }, typeName) >= 0;
         }
     }
 }
