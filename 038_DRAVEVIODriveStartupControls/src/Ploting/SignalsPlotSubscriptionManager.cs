@@ -143,6 +143,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 				return;
 			}
 
+			this.ReleaseSubscribtion();
+
 			if (_items == null)
 			{
 				_items = new List<DataItem>(readOnlyDataItems);
