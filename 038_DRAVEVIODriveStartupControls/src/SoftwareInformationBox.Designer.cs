@@ -54,13 +54,13 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             if (ch.IsEmpty())
             {
-                return Resource.StrNoVersions;
+                return Translator.Translate(Resource.StrNoVersions);
             }
             if (ch.DriveType.IsNullOrEmpty())
             {
-                return Resource.StrNoConnection;
+                return Translator.Translate(Resource.StrNoConnection);
             }
-            return ch.DriveType + Resource.StrRevision + ch.BoardType;
+            return ch.DriveType + Translator.Translate(Resource.StrRevision) + ch.BoardType;
         }
 
         /// <summary> 
