@@ -205,7 +205,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         void ComponentChanged(Object sender, System.ComponentModel.Design.ComponentChangedEventArgs e)
         {
-            if (e.Component == this)
+            if (e.Component == this && e.Member != null)
             {
                 // Matched by display name, so the event fires only for changes reported under the
                 // names "Rows", "Columns" or "Control.Location".
