@@ -39,6 +39,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 	public class DataLoggerDialog : ScalableForm, IDataLoggerDialogView, IMaskControl, IPlotDialogView, IComponentTextInitialization, IDataLoggerModelSource
 	{
 		readonly ApplicationLanguageChangedEvent _applicationLanguageChangedEvent;
+		readonly DriveDefaultLanguageChangedEvent _driveDefaultLanguageChangedEvent;
 		readonly IDataLoggersManager _dataLoggerManager;
 		IDeviceConnectivityService _deviceConnectivityService;
 		readonly IDriveConnectivityService _driveConnectivityService;
@@ -103,6 +104,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			_versionedDsAppDataSettingsStorageProvider = versionedDsAppDataSettingsStorageProvider;
 			_fileSystem = fileSystem;
 			_applicationLanguageChangedEvent = applicationLanguageChangedEvent;
+			_driveDefaultLanguageChangedEvent = driveDefaultLanguageChangedEvent;
 			_deviceConnectivityService = deviceConnectivityService;
 			_parametersSelectorForChannel = parametersSelector;
 			_driveConnectivityService = driveConnectivityService;
@@ -336,6 +338,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
             if (!disposing)
                 return;
+
+            if (_applicationLanguageChangedEvent != null)
+                _applicationLanguageChangedEvent.Unsubscribe(UpdateComponentTextWhenLanguageChanges);
+
+            if (_driveDefaultLanguageChangedEvent != null)
+                _driveDefaultLanguageChangedEvent.Unsubscribe(DriveConnectivityService_DriveDefaultLanguageChanged);
 
             if (_deviceConnectivityService != null)
             {
