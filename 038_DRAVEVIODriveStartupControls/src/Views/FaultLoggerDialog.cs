@@ -167,6 +167,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
                     _statusdGridView.DataMemberChanged -= StatusdGridView_DataMemberChanged;
                 }
 
+                if (_faultLogger != null)
+                    _faultLogger.FaultOccured -= FaultLogger_FaultOccured;
+
                 _applicationLanguageChangedEvent?.Unsubscribe(ChangeTextForNewLanguage);
 
                 if (components != null)
@@ -278,9 +281,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
         private void SaveFaultLog()
         {
-            // DateTime.Now is formatted with the current culture, so the file name depends on the
-            // regional settings.
-            string fileName = string.Format("{0}-{1}-FaultLog.txt", Channel.Name, DateTime.Now);
+            // DateTime.Now is formatted with a fixed pattern, so the file name does not depend on
+            // the regional settings.
+            string fileName = string.Format("{0}-{1:yyyy-MM-dd_HH-mm-ss}-FaultLog.txt", Channel.Name, DateTime.Now);
             _statusdGridView.SaveToTxt(fileName);
         }
 
@@ -289,7 +292,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             // The rows are only evaluated when the All and ToList calls read them, so
             // CreateRowInfo runs once for each call. With an empty log, All returns true and the
             // Faultid column is hidden.
-            IEnumerable<RowInfo> rows = _faultLogger.Select(CreateRowInfo);
+            IEnumerable<RowInfo> rows = _faultLogger != null ? _faultLogger.Select(CreateRowInfo) : Enumerable.Empty<RowInfo>();
             bool noFaultIds = rows.All(row => string.IsNullOrEmpty(row.FaultID));
 
             _rowsList.Clear();
