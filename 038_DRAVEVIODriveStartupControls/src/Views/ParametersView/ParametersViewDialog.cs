@@ -184,9 +184,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
 
         private void backgroundWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            // This runs on a worker thread. It reads Visible, the filter text and the radio state
-            // straight from controls, not from values captured on the UI thread.
-            if (this.Visible)
+            // This runs on a worker thread. Visible, the filter text and the radio state are read
+            // on the UI thread through Invoke.
+            if ((bool)this.Invoke(new Func<bool>(() => this.Visible)))
             {
                 this.LoadDataGridValues();
             }
@@ -213,11 +213,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             // These three events also call RebindDataSource directly through handlers wired
             // elsewhere. The throttled stream adds one more call 100 ms after the last of a burst.
             // A radio switch fires CheckedChanged on both items, and that burst collapses into a
-            // single extra call. Throttle emits on a timer thread, so this call does not start on
-            // the UI thread.
+            // single extra call. Throttle emits on a timer thread, so this call is marshalled back
+            // to the UI thread.
             showCurrentStepParametersCheckedChanged.Merge(showAllParametersCheckedChanged).Merge(visibleChanged).Throttle(TimeSpan.FromMilliseconds(100)).Subscribe(value =>
             {
-                this.RebindDataSource();
+                this.BeginInvokeOnGui(dialog => this.RebindDataSource());
             });
         }
 
@@ -242,6 +242,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
                 this.loggerManager.LogError(e.Error, "Error in loading data from network");
             }
 
+            if (this.navigationService.CurrentStep == null || this.navigationService.CurrentStep.IsDestroyed)
+            {
+                this.showedItems = null;
+            }
+
             if (this.showedItems != null)
             {
                 this.bindingSource.DataSource = new ParametersViewList(this.showedItems);
@@ -263,8 +268,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
         private void RebindDataSource()
         {
             // When there is no live step, the grid is emptied at once without touching the worker.
-            // The completion handler skips a null showedItems, so a load still running cannot
-            // repopulate the grid until a later rebind.
+            // The completion handler drops the rows while no step is live, so a load still
+            // running cannot repopulate the grid until a later rebind.
             if (this.navigationService.CurrentStep == null || this.navigationService.CurrentStep.IsDestroyed)
             {
                 this.showedItems = null;
@@ -305,21 +310,30 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
         private void LoadDataGridValues()
         {
             var showedValues = this.parametersViewDialogDataSource.GetData();
+            string filterText = null;
+            bool currentStepOnly = false;
+            this.Invoke(new Action(() =>
+            {
+                filterText = this.filterToolStripTextBox.Text;
+                currentStepOnly = this.showCurrentStepParametersToolStripMenuItem.Checked;
+            }));
+            var currentStep = this.navigationService.CurrentStep;
 
-            if (!string.IsNullOrEmpty(this.filterToolStripTextBox.Text))
+            if (!string.IsNullOrEmpty(filterText))
             {
                 // The filter is a case-sensitive substring match on the address. An empty filter
                 // skips it and returns every row.
-                showedValues = showedValues.Where(item => item.Address.Contains(this.filterToolStripTextBox.Text));
+                showedValues = showedValues.Where(item => item.Address.Contains(filterText));
             }
 
-            if (this.showCurrentStepParametersToolStripMenuItem.Checked)
+            if (currentStepOnly)
             {
                 // this is called only in context of one device
                 showedValues = showedValues.Where(item =>
+                    (currentStep != null) &&
                     (item.RelatedStepObj != null) &&
-                    (item.RelatedStepObj.Identyfier == this.navigationService.CurrentStep.Identyfier) &&
-                    item.RelatedStepObj.Configuration.Identyfier == this.navigationService.CurrentStep.Configuration.Identyfier);
+                    (item.RelatedStepObj.Identyfier == currentStep.Identyfier) &&
+                    item.RelatedStepObj.Configuration.Identyfier == currentStep.Configuration.Identyfier);
             }
 
             // The result is sorted by address with an alphanumeric comparer and stored in a field.
