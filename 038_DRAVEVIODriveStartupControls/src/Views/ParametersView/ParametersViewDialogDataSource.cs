@@ -375,7 +375,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             // A non-empty board that differs from the drive type is already specific and is kept.
             // A board equal to the drive type, or an empty one, falls through to the address and
             // step lookups.
-            if (!string.Equals(boardSelection, (string)configuration[@"DriveType"].Value) && !string.IsNullOrEmpty(boardSelection))
+            if (!string.Equals(boardSelection, configuration[@"DriveType"] == null ? null : (string)configuration[@"DriveType"].Value) && !string.IsNullOrEmpty(boardSelection))
             {
                 return boardSelection;
             }
