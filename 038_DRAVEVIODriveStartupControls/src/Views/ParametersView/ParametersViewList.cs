@@ -75,6 +75,25 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             get { return true; }
         }
 
+        private bool _isSorted;
+        private PropertyDescriptor _sortProperty;
+        private ListSortDirection _sortDirection = ListSortDirection.Ascending;
+
+        protected override bool IsSortedCore
+        {
+            get { return _isSorted; }
+        }
+
+        protected override PropertyDescriptor SortPropertyCore
+        {
+            get { return _sortProperty; }
+        }
+
+        protected override ListSortDirection SortDirectionCore
+        {
+            get { return _sortDirection; }
+        }
+
         /// <summary>
         /// Performs the list sorting
         /// </summary>
@@ -115,6 +134,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             // last.
             if (direction == ListSortDirection.Descending)
                 items.Reverse();
+
+            _sortProperty = prop;
+            _sortDirection = direction;
+            _isSorted = true;
         }
     }
 }
