@@ -401,6 +401,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
       {
         maskLabel.TextChanged -= OnMaskLayoutChanged;
       }
+      deviceConnectivityService.ConnectionStatusChanged -= OnConnectionStatusChanged;
+      deviceConnectivityService.Disconnecting -= OnDisconnecting;
     }
 
     private void InitializeComponent()
