@@ -716,12 +716,13 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // Only root steps are notified here. The new language is stored first, so steps built
             // later still receive it in InitializeNodesToolTips.
-            if (this.RootSteps == null || this.RootSteps.Count() == 0)
+            var rootSteps = this.GetAllRootSteps();
+            if (rootSteps.Count == 0)
             {
                 return;
             }
 
-            this.RootSteps.ForEach(q =>
+            rootSteps.ForEach(q =>
             {
                 ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)q).OnConfigpkgLanguageChanged((int)args.ConfigpkgLangaugeSourceItem.ConfigpkgLanguageEnum);
             });
@@ -731,15 +732,32 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             this.selectedDriveLanguage = args.DriveLangaugeSourceItem.DriveLanguageEnum;
 
-            if (this.RootSteps == null || this.RootSteps.Count() == 0)
+            var rootSteps = this.GetAllRootSteps();
+            if (rootSteps.Count == 0)
             {
                 return;
             }
 
-            this.RootSteps.ForEach(q =>
+            rootSteps.ForEach(q =>
             {
                 ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)q).OnDriveLanguageChanged((int)args.DriveLangaugeSourceItem.DriveLanguageEnum);
             });
+        }
+
+        private List<DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep> GetAllRootSteps()
+        {
+            var result = new List<DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep>();
+            if (this.steps != null)
+            {
+                this.steps.TraversePreorder(node =>
+                {
+                    if (node.Parent == null && node.Value != null)
+                    {
+                        result.Add(node.Value);
+                    }
+                });
+            }
+            return result;
         }
 
         private void HandleProjectLoaded(DRAVEVIO.DriveStartup.WizardEngine.ProjectInfo project)
