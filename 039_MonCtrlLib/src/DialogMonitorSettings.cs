@@ -272,11 +272,11 @@ namespace MonCtrlLib
         /// </summary>
         private bool SetSettingsFromFile()
         {
-            // The name is appended without a separator, so the text box must already end with a
-            // directory separator for the result to be a file inside the folder.
+            // The name is joined with a directory separator, so the result is a file inside the
+            // folder.
             if (!this.SelectFile_tb.Text.EndsWith(ComposerDeclaration.MonitorSettingsFileName))
             {
-                this.SelectFile_tb.Text = this.SelectFile_tb.Text + ComposerDeclaration.MonitorSettingsFileName;
+                this.SelectFile_tb.Text = Path.Combine(this.SelectFile_tb.Text, ComposerDeclaration.MonitorSettingsFileName);
             }
 
             try
@@ -551,11 +551,11 @@ namespace MonCtrlLib
                 if (this.monitorSettings.StartCondition == StartStopCondition.byTime
                     && this.monitorSettings.StopCondition == StartStopCondition.byTime)
                 {
-                    // Integer division comes first: a 3600 s duration with a 1000 s buffer gives
-                    // 3, not 3.6, before the product with signal count and temporary file size. If
-                    // bufferSeconds is 0 this throws DivideByZeroException, which nothing here
-                    // catches.
-                    neededSpace = this.monitorSettings.MeasurementDurationInSeconds / bufferSeconds * numberOfSignals * this.monitorControl.GetTemporaryFileSizeMB();
+                    // The division uses the untruncated buffer span: a 3600 s duration with a
+                    // 1000 s buffer gives 3.6 before the product with signal count and temporary
+                    // file size. A zero buffer span leaves the estimate at 0.
+                    double bufferSpan = (double)this.monitorControl.DataBufferLength * (double)this.monitorSettings.SampleInterval / 1e6;
+                    neededSpace = bufferSpan > 0 ? this.monitorSettings.MeasurementDurationInSeconds / bufferSpan * numberOfSignals * this.monitorControl.GetTemporaryFileSizeMB() : 0d;
                     info += MonitorControl.GetLangString("") + ((int)neededSpace).ToString() + MonitorControl.GetLangString("");
                 }
 
@@ -636,11 +636,11 @@ namespace MonCtrlLib
             {
                 step = 100;
 
-                // Entry lists nothing below 100. The value is compared as stored (ms × 1000), so
-                // most stored values already pass this check.
-                if (this.monitorSettings.SampleInterval < 100)
+                // Entry lists nothing below 100. The stored value is in ms × 1000, so the limit is
+                // scaled to match.
+                if (this.monitorSettings.SampleInterval < 100 * 1000)
                 {
-                    this.monitorSettings.SampleInterval = 100;
+                    this.monitorSettings.SampleInterval = 100 * 1000;
                 }
             }
 
