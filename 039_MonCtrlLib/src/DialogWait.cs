@@ -160,8 +160,14 @@ namespace MonCtrlLib
             set
             {
                 progressMutex.WaitOne();
-                _progress = value;
-                progressMutex.ReleaseMutex();
+                try
+                {
+                    _progress = value;
+                }
+                finally
+                {
+                    progressMutex.ReleaseMutex();
+                }
             }
         }
 
