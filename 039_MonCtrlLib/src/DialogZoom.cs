@@ -44,8 +44,8 @@ internal class DialogZoom : Form, IDialogZoom {
         this.messageWindowService = messageWindowService;
         InitializeComponent();
 
-        cboXZoom.Items.AddRange(["10%", "20%", "30%", "40%", "50%", "60%", "70%", "80%", "90%", "100%"]);
-        cboYZoom.Items.AddRange(["10%", "20%", "30%", "40%", "50%", "60%", "70%", "80%", "90%", "100%"]);
+        cboXZoom.Items.AddRange(["100%", "200%", "300%", "400%", "500%", "600%", "700%", "800%", "900%", "1000%"]);
+        cboYZoom.Items.AddRange(["100%", "200%", "300%", "400%", "500%", "600%", "700%", "800%", "900%", "1000%"]);
         cboXZoom.SelectedIndex = 0;
         cboYZoom.SelectedIndex = 0;
     }
@@ -98,8 +98,8 @@ internal class DialogZoom : Form, IDialogZoom {
             return;
         }
 
-        cboXZoom.Text = "10%";
-        cboYZoom.Text = "10%";
+        cboXZoom.Text = "100%";
+        cboYZoom.Text = "100%";
         // The scroll position is clamped to below the maximum. When the maximum is zero or less,
         // it is set to 0.
         if (MonitorCtrl.HScrollBar.Value >= MonitorCtrl.HScrollBar.Maximum) {
@@ -153,7 +153,7 @@ internal class DialogZoom : Form, IDialogZoom {
         // and falls back to a factor of 1.
         if (num < 1.0) {
             messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControl.GetLangString("E7TsAUk9WOta7NWILva"), MonitorControl.GetLangString("92vbPlkjy8ePQNCO77V"), new Guid("00000000-0000-0000-0000-000000000000"), System.Windows.MessageBoxButton.OK));
-            cboXZoom.Text = "10%";
+            cboXZoom.Text = "100%";
             num = 1d;
         }
 
@@ -189,7 +189,7 @@ internal class DialogZoom : Form, IDialogZoom {
 
         if (num < 1.0) {
             messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControl.GetLangString("92vbPlkjy8ePQNCPLGb"), MonitorControl.GetLangString("92vbPlkjy8ePQNCO77V"), new Guid("00000000-0000-0000-0000-000000000001"), System.Windows.MessageBoxButton.OK));
-            cboYZoom.Text = "10%";
+            cboYZoom.Text = "100%";
             num = 1d;
         }
 
