@@ -273,8 +273,9 @@ namespace MonCtrlLib
                         }
                     }
 
-                    // If the target exactly equals a level, that level is used with multiplier 1.
-                    if (deltaLevelTimeUpper == currentNumberOfUserSignals && deltaLevelTimeLower < currentNumberOfUserSignals)
+                    // If the target exactly equals a level, or lies below the smallest level, that
+                    // upper level is used with multiplier 1.
+                    if ((deltaLevelTimeUpper == currentNumberOfUserSignals || (deltaLevelTimeLower == 0 && deltaLevelTimeUpper != 0)) && deltaLevelTimeLower < currentNumberOfUserSignals)
                     {
                         levelId = levelTime;
                         periodMultiplier = currentNumberOfUserSignals / deltaLevelTimeUpper;
