@@ -136,7 +136,7 @@ namespace MonCtrlLib
             arrayPI = typeof(Color).GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.DeclaredOnly);
             foreach (var propertyInfo in arrayPI)
             {
-                if (!propertyInfo.ToString().Contains("System.Drawing.Color"))
+                if (propertyInfo.PropertyType == typeof(Color))
                 {
                     _view.ComboColor.Items.Add(propertyInfo.Name);
                 }
