@@ -149,7 +149,11 @@ namespace MonCtrlLib {
         /// </summary>
         /// <returns></returns>
         public long GetFreeDiskSpaceForTemporaryFilesMB() {
-            return GetFreeDiskSpaceMB(this.PathOfTemporaryFiles);
+            string sRoot = Path.GetPathRoot(Path.GetFullPath(this.PathOfTemporaryFiles));
+            if (!sRoot.EndsWith(Path.DirectorySeparatorChar.ToString())) {
+                sRoot += Path.DirectorySeparatorChar;
+            }
+            return GetFreeDiskSpaceMB(sRoot);
         }
 
         /// <summary>
