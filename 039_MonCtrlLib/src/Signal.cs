@@ -463,14 +463,16 @@ namespace MonCtrlLib
             Signal s1 = obj as Signal;
             if (s1 is null)
                 return false;
-            // The equal-fields case returns early; the checks below repeat the field comparison
-            // and add the rule that both sides must have a drive parameter or both lack one.
-            if (this == s1)
+            // The same instance returns early; the checks below compare the fields and add the
+            // rule that both sides must have a drive parameter or both lack one.
+            if (ReferenceEquals(this, s1))
                 return true;
 
             if ((this.ParameterDto is null) != (s1.ParameterDto is null))
                 return false;
             if (!(this.ParameterDto is null) && this.ParameterDto.Channel != s1.ParameterDto.Channel)
+                return false;
+            if (this.DriveNode != s1.DriveNode)
                 return false;
 
             if (this.Group != s1.Group)
