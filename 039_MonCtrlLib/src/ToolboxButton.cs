@@ -53,14 +53,14 @@ namespace MonCtrlLib
 
             Point upperLeft = new Point(2, 2);
             Point upperRight = new Point(Width - 2, 2);
-            Point lowerLeft = new Point(2, Width - 2);
+            Point lowerLeft = new Point(2, Height - 2);
             if (m_isMouseDown)
             {
                 // When pressed, the target moves one pixel to the right and its far edges grow by
                 // one pixel, which gives the pushed-in look.
                 upperLeft = new Point(3, 2);
                 upperRight = new Point(Width - 1, 2);
-                lowerLeft = new Point(3, Width - 1);
+                lowerLeft = new Point(3, Height - 1);
             }
             // DrawImage takes these three points as the upper-left, upper-right and lower-left
             // corners of the target. The picture is stretched to fit them.
