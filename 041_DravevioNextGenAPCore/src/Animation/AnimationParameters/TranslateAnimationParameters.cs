@@ -25,8 +25,8 @@ namespace Dravevio.NextGenAP.Core.Animation.AnimationParameters
             // because the property paths below only resolve when RenderTransform is a
             // TranslateTransform.
             target.RenderTransform = new TranslateTransform(0, 0);
-            // With FillBehavior.Stop, X returns to its base value after the animation ends.
-            var translateX = new DoubleAnimation(From.X, To.X, new Duration(Duration), FillBehavior.Stop);
+            // With FillBehavior.HoldEnd, X keeps its end value after the animation ends.
+            var translateX = new DoubleAnimation(From.X, To.X, new Duration(Duration), FillBehavior.HoldEnd);
             Storyboard.SetTarget(translateX, target);
             // "(0).(1)" refers to the properties passed after it, so the path reads
             // RenderTransform, then its X.
