@@ -87,7 +87,7 @@ namespace Dravevio.NextGenAP.Core.BaseClasses
             // If the element has not been measured yet, it is measured here with unlimited space
             // so Bounds gets a real size. Once it has been measured, the last DesiredSize is
             // reused without remeasuring.
-            if (DesiredSize == Size.Empty)
+            if (DesiredSize.Width == 0 && DesiredSize.Height == 0)
             {
                 Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
             }
