@@ -41,6 +41,8 @@ namespace Dravevio.NextGenAP.Core.BaseClasses
             typeof(SolidColorBrush), typeof(BaseHost), new PropertyMetadata(new SolidColorBrush(Colors.White)));
 
         private CommandBinding deleteCommandBinding;
+        private Window bindingWindow;
+        private readonly List<CommandBinding> movedBindings = new List<CommandBinding>();
 
         ///=====================================
 
@@ -91,6 +93,7 @@ namespace Dravevio.NextGenAP.Core.BaseClasses
         protected BaseHost()
         {
             Loaded += OnHostLoaded;
+            Unloaded += OnHostUnloaded;
             
             // -1 marks no channel or drive node assigned.
             Channel = -1;
@@ -116,6 +119,7 @@ namespace Dravevio.NextGenAP.Core.BaseClasses
                 return;
             }
 
+            bindingWindow = window;
             ///====== Move the command bindings of this control to the parent window ======
             for (var index = element.CommandBindings.Count - 1; index >= 0; index--)
             {
@@ -163,8 +167,25 @@ namespace Dravevio.NextGenAP.Core.BaseClasses
                 // After the move this control keeps none of these bindings, so a later Loaded
                 // finds only what OnLoaded adds again.
                 window.CommandBindings.Add(commandBinding);
+                movedBindings.Add(commandBinding);
                 element.CommandBindings.Remove(commandBinding);
             }
+        }
+
+        ///=====================================
+
+        private void OnHostUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (bindingWindow != null)
+            {
+                foreach (var binding in movedBindings)
+                {
+                    bindingWindow.CommandBindings.Remove(binding);
+                }
+            }
+
+            movedBindings.Clear();
+            bindingWindow = null;
         }
 
         ///=====================================
