@@ -111,6 +111,7 @@ public abstract class BaseDragBehavior<T> : BaseDragBehavior where T : BaseEleme
         // The drag starts asynchronously. This only asks for the data object, and the drag itself
         // begins when DataObjectOfDraggedElementFetchedMessage comes back.
         SendRequestToGetDataObject(mouseEventArgs, _draggingStartingPoint);
+        _isDragging = false;
     }
 
     private void OnDataObjectOfDraggedElementFetched(DataObjectOfDraggedElementFetchedMessage message)
@@ -156,8 +157,8 @@ public abstract class BaseDragBehavior<T> : BaseDragBehavior where T : BaseEleme
         OnDroppedElement();
 
         AssociatedObjectOnDragEnd(message.MouseEventArgs);
-        // The drag state is reset only after the drop, so moves made during DoDragDrop cannot
-        // request a second drag.
+        // The drag state is reset once the request is sent and again after the drop, so moves
+        // made during DoDragDrop cannot request a second drag.
         _isDragging = false;
         message.MouseEventArgs.Handled = true;
 
