@@ -75,11 +75,8 @@ namespace Dravevio.NextGenAP.Core.Factories
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RaiseCanExecuteChanged()
         {
-            // Subscribers are notified only while the command is executable.
-            if (CanExecute(null))
-            {
-                OnCanExecuteChanged();
-            }
+            // Subscribers are notified whether or not the command is executable.
+            OnCanExecuteChanged();
         }
 
         #region Private Methods
@@ -94,7 +91,7 @@ namespace Dravevio.NextGenAP.Core.Factories
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (Completed != null)
+            if (Completed != null && e.Error == null)
             {
                 Completed((TResult) e.Result);
             }
