@@ -64,7 +64,7 @@ namespace Dravevio.NextGenAP.Core.Models
                     collection.Add(fe as T);
                 }
 
-                collection.AddRange(GetAllLogicalChildrenOfType<T>(fe));
+                collection.AddRange(GetAllLogicalChildrenOfType<T>(fe) ?? Enumerable.Empty<T>());
             }
 
             return collection;
@@ -72,7 +72,7 @@ namespace Dravevio.NextGenAP.Core.Models
 
         /// <summary>
         /// Non-FrameworkElement children become null and the recursive call returns null, which
-        /// AddRange cannot accept.
+        /// is treated as an empty result.
         /// </summary>
         public static IEnumerable<T> GetAllVisualChildrenOfType<T>(this FrameworkElement element) where T : class
         {
@@ -101,7 +101,7 @@ namespace Dravevio.NextGenAP.Core.Models
                     collection.Add(fe as T);
                 }
 
-                collection.AddRange(GetAllVisualChildrenOfType<T>(fe));
+                collection.AddRange(GetAllVisualChildrenOfType<T>(fe) ?? Enumerable.Empty<T>());
             }
 
             return collection;
