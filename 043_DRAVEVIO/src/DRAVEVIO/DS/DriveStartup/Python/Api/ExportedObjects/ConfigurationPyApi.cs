@@ -31,7 +31,25 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         /// <summary>
         /// <inheritdoc/>
         /// </summary>
-        public event ConfigurationChangedEventHandler ConfigurationChanged = delegate { };
+        public event ConfigurationChangedEventHandler ConfigurationChanged
+        {
+            add
+            {
+                _configuration.ConfigurationChanged += value;
+                _configurationChanged += value;
+            }
+
+            remove
+            {
+                _configuration.ConfigurationChanged -= value;
+                _configurationChanged -= value;
+            }
+        }
+
+        /// <summary>
+        /// Script handlers currently hooked to the wrapped configuration through this wrapper.
+        /// </summary>
+        private ConfigurationChangedEventHandler _configurationChanged;
 
         /// <summary>
         /// Hands scripts the wrapped instance itself, which stays usable after this wrapper is
@@ -48,10 +66,18 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         /// </summary>
         public void Dispose()
         {
+            // Unhooks script handlers from the wrapped configuration so the wrapper holds no
+            // delegates once disposed.
+            if (_configuration != null && _configurationChanged != null)
+            {
+                // One by one: other subscribers may stand between them in the wrapped list.
+                foreach (ConfigurationChangedEventHandler handler in _configurationChanged.GetInvocationList())
+                {
+                    _configuration.ConfigurationChanged -= handler;
+                }
+            }
             _configuration = null;
-            // Unhooks script handlers so the wrapper holds no delegates once disposed; raising the
-            // event afterwards would throw unless it is checked for null.
-            ConfigurationChanged = null;
+            _configurationChanged = null;
             GC.SuppressFinalize(this);
         }
 
