@@ -56,6 +56,7 @@ namespace Core.Common
         public void AddContent(UIElement content)
         {
             ShowInTaskbar = true;
+            customContent.Children.Add(content);
         }
 
         public void AddCustomButton(Button button)
