@@ -17,7 +17,7 @@ namespace Core.Common
                 return true;
             }
 
-            if (ex is ArgumentNullException)
+            if (ex is ArgumentException)
             {
                 return true;
             }
