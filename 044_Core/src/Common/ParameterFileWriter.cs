@@ -63,10 +63,12 @@ namespace Core.Common
                 writer.WriteLine(sb);
                 sb.Clear();                  
 
-                // The header has eight columns, while each data row has nine fields in a different
-                // order (group, group name, number, name, value, value text, min, max, unit).
+                // The header has nine columns in the same order as each data row's fields
+                // (group, group name, number, name, value, value text, min, max, unit).
                 sb.Append((char)0xFEFF);
-                sb.Append("Name");
+                sb.Append("Group");
+                sb.Append('\t');
+                sb.Append("Group Name");
                 sb.Append('\t');             
                 sb.Append("Param No.");
                 sb.Append('\t');          
@@ -74,13 +76,13 @@ namespace Core.Common
                 sb.Append('\t');             
                 sb.Append("Value");
                 sb.Append('\t');
-                sb.Append("Unit");
+                sb.Append("Value Text");
                 sb.Append('\t');
                 sb.Append("Min");
                 sb.Append('\t');
                 sb.Append("Max");
                 sb.Append('\t');
-                sb.Append("Cyclic Transfer");
+                sb.Append("Unit");
                 writer.WriteLine(sb);
                 sb.Clear();
 
@@ -153,6 +155,7 @@ namespace Core.Common
             }
             catch 
             {
+                throw;
             }
             finally
             {
