@@ -268,6 +268,11 @@ namespace Core.Common
                     // threw.
                     _logOnOffPrivilegeResolver.DenyRelease(this);
 
+                    if (e.Error != null)
+                    {
+                        _logger.Error("Backup/Restore: Restore failed. " + e.Error.Message);
+                    }
+
                     BackupOrRestoreInProgressEvent inProgress = _eventAggregator.GetEvent<BackupOrRestoreInProgressEvent>();
                     var completedEventArgs = new BackupOrRestoreInProgressEventArgs();
                     completedEventArgs.IsInProgress = false;
