@@ -326,7 +326,14 @@ namespace Core.Common
                                              // After a cancel the cancel handler has already
                                              // closed the dialog and deleted the files, so nothing
                                              // is saved.
-                                             if (!_quit)
+                                             if (!_quit && param1.Error != null)
+                                             {
+                                                 progressDialog.CloseCustomWindow();
+                                                 Support.DeleteFiles(_zipStreams);
+                                                 Logger.Instance.Error("Creating the support package failed: " + param1.Error.Message);
+                                                 MessageBox.Show(param1.Error.Message, InstanceContainer.Localization.GetTranslation("Support/Error"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                                             }
+                                             else if (!_quit)
                                              {
                                                  progressDialog.CloseCustomWindow();
 
