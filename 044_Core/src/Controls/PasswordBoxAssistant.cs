@@ -11,7 +11,7 @@ public static class PasswordBoxAssistant
     /// </summary>
     public static readonly DependencyProperty BoundPasswordProperty = DependencyProperty.RegisterAttached(
         "BoundPassword", typeof(string), typeof(PasswordBoxAssistant),
-        new UIPropertyMetadata(PasswordPropertyChanged));
+        new UIPropertyMetadata(null, PasswordPropertyChanged, CoerceBoundPassword));
 
     /// <summary>
     /// Marks a write that came from the box itself, so the property callback does not feed it back.
@@ -30,6 +30,17 @@ public static class PasswordBoxAssistant
         if (dependencyObject == null)
             return;
         dependencyObject.SetValue(BoundPasswordProperty, value);
+    }
+
+    private static object CoerceBoundPassword(DependencyObject dependencyObject, object baseValue)
+    {
+        // Runs on every write, including one equal to the default, so the box is always subscribed.
+        if (dependencyObject is PasswordBox passwordBox)
+        {
+            passwordBox.PasswordChanged -= PasswordChanged;
+            passwordBox.PasswordChanged += PasswordChanged;
+        }
+        return baseValue;
     }
 
     private static bool GetIsUpdatingPassword(DependencyObject dependencyObject)
