@@ -295,7 +295,7 @@ namespace Core.CustomWizard.Models {
 
                 if (Pages != null)
                 {
-                    hash = hash * 23 + Pages.GetHashCode();
+                    hash = hash * 23 + Pages.Count;
                 }
 
                 return hash;
