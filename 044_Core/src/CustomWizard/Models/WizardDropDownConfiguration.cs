@@ -61,7 +61,10 @@ namespace Core.CustomWizard.Models
             // A null list adds nothing to the hash.
             if (this.PossibleValues != null)
             {
-                result = result * 23 + this.PossibleValues.GetHashCode();
+                foreach (var possibleValue in this.PossibleValues)
+                {
+                    result = result * 23 + (possibleValue?.GetHashCode() ?? 0);
+                }
             }
             return result;
         }
@@ -85,9 +88,13 @@ namespace Core.CustomWizard.Models
             {
                 // Each value is cloned before it is added, so the copy holds its own entries and
                 // editing them leaves this instance unchanged.
-                foreach (var possibleValueConfig in PossibleValues)
+                if (PossibleValues != null)
                 {
-                    config.PossibleValues.Add(possibleValueConfig.Clone() as WizardPossibleValue);
+                    config.PossibleValues = new List<WizardPossibleValue>();
+                    foreach (var possibleValueConfig in PossibleValues)
+                    {
+                        config.PossibleValues.Add(possibleValueConfig.Clone() as WizardPossibleValue);
+                    }
                 }
             }
 
