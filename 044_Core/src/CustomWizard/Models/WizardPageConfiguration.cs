@@ -182,9 +182,9 @@ namespace Core.CustomWizard.Models
             if (!string.IsNullOrEmpty(Description)) hash = hash * 23 + Description.GetHashCode();
             hash = hash * 23 + IsEditable.GetHashCode();
             hash = hash * 23 + Position.GetHashCode();
-            // This mixes in the list object's own hash code, not a hash of the components it
-            // holds.
-            if (Components != null) hash = hash * 23 + Components.GetHashCode();
+            // This mixes in a hash of each component it holds, in order, not the list object's
+            // own hash code.
+            if (Components != null) foreach (var component in Components) hash = hash * 23 + (component?.GetHashCode() ?? 0);
             if (PrintingSettings != null) hash = hash * 23 + PrintingSettings.GetHashCode();
 
             return hash;
