@@ -69,7 +69,10 @@ namespace Core.CustomWizard.Models
             if (this.Columns != null)
             {
                 // A null column list adds nothing to the hash.
-                result = result * 23 + this.Columns.GetHashCode();
+                foreach (var column in this.Columns)
+                {
+                    result = result * 23 + (column?.GetHashCode() ?? 0);
+                }
             }
             return result;
         }
@@ -89,8 +92,9 @@ namespace Core.CustomWizard.Models
 
         protected override void CopyProperties(WizardComponentConfiguration configuration)
         {
-            if (configuration is WizardTableConfiguration config)
+            if (configuration is WizardTableConfiguration config && Columns != null)
             {
+                config.Columns = new List<WizardTableColumnConfiguration>();
                 foreach (var column in Columns)
                 {
                     // Each column is cloned so the copy's columns are separate objects, each
