@@ -98,9 +98,12 @@ namespace Core.CustomWizard.Models
 
                 if (PossibleValues != null)
                 {
-                    // Uses the list's reference hash, not its contents, so two equal
-                    // configurations with separate lists can hash differently.
-                    hashCode = (hashCode * 23) + PossibleValues.GetHashCode();
+                    // Combines the values' hashes in order, matching the ordered comparison
+                    // in Equals.
+                    foreach (var item in PossibleValues)
+                    {
+                        hashCode = (hashCode * 23) + (item?.GetHashCode() ?? 0);
+                    }
                 }
 
                 return hashCode;
