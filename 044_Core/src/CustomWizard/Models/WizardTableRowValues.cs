@@ -143,9 +143,11 @@ namespace Core.CustomWizard.Models
 
                 if (Cells != null)
                 {
-                    // Adds the list's reference hash, not its contents, so equal rows with
-                    // separate cell lists can hash differently.
-                    hashCode = (hashCode * 23) + Cells.GetHashCode();
+                    // Combines the hashes of the cells in order, matching Equals.
+                    foreach (var cell in Cells)
+                    {
+                        hashCode = (hashCode * 23) + (cell?.GetHashCode() ?? 0);
+                    }
                 }
 
                 return hashCode;
