@@ -335,7 +335,7 @@ namespace Core.CustomWizard.Providers
             // The button and the text box share the grid built in CreateFileChooser, so the text
             // box is found through the button's parent.
             var grid = (sender as Button)?.Parent as Grid;
-            if (!string.IsNullOrEmpty(grid?.Name))
+            if (string.IsNullOrEmpty(currentpath))
                 return;
 
             var textBox = grid?.Children.OfType<TextBox>().FirstOrDefault();
