@@ -389,16 +389,18 @@ namespace Core.CustomWizard.Providers
                         // Only table header and data rows carry a Tag, holding the identifier of
                         // their table, so only tables get their column header repeated on a
                         // continuation page.
-                        if (printItem.Component.Tag != null)
+                        if (printItem.Component.Tag != null && !printItem.PrintingSettings.PageBreakAfter)
                         {
                             // add header
                             var headerItem = GetHeaderItemForPageBreak(_wizardConfiguration, printItem)?.Component;
+
+                            Measure(headerItem);
 
                             AddContentToGrid(grid, headerItem);
 
                             // The repeated header takes up room on the new page before the moved
                             // row is placed.
-                            freeArea -= headerItem.ActualHeight;
+                            freeArea -= headerItem?.ActualHeight ?? 0;
                         }
                     }
 
@@ -759,7 +761,15 @@ namespace Core.CustomWizard.Providers
                             // right after it.
                             if (component.Type == WizardControlTypes.Table)
                             {
-                                printItems.AddRange(GetPrintingItems(component as WizardTableConfiguration));
+                                var tableItems = GetPrintingItems(component as WizardTableConfiguration);
+
+                                if (component == lastComponent && tableItems.Count > 0)
+                                {
+                                    printItems[printItems.Count - 1].PrintingSettings.PageBreakAfter = false;
+                                    tableItems[tableItems.Count - 1].PrintingSettings.PageBreakAfter = page != lastPage;
+                                }
+
+                                printItems.AddRange(tableItems);
                             }
                         }
                     }
@@ -1160,7 +1170,7 @@ namespace Core.CustomWizard.Providers
 
                 // Each printed cell gets its own identifier so the cells do not share the column's
                 // identifier.
-                columnConfigurationHeader.Identifier = Guid.NewGuid().ToString($"{Resources.Label.Printing_TablePrefix}");
+                columnConfigurationHeader.Identifier = $"{Resources.Label.Printing_TablePrefix}{Guid.NewGuid():N}";
 
                 columnConfigurationHeader.IsEditable = false;
 
@@ -1187,7 +1197,7 @@ namespace Core.CustomWizard.Providers
                 // neither label nor value do have specific printing settings
                 var columnConfigurationHeader = item.Clone() as WizardTableColumnConfiguration;
 
-                columnConfigurationHeader.Identifier = Guid.NewGuid().ToString($"{Resources.Label.Printing_TablePrefix}");
+                columnConfigurationHeader.Identifier = $"{Resources.Label.Printing_TablePrefix}{Guid.NewGuid():N}";
 
                 columnConfigurationHeader.IsEditable = false;
 
