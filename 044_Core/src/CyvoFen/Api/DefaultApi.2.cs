@@ -74,6 +74,10 @@ namespace Core.CyvoFen.Api
         // make the HTTP request
         RestResponse response = (RestResponse) Configuration.ApiClient.CallApi(path_, 
             Method.Post, queryParams, postBody, headerParams, formParams, fileParams, pathParams, contentType);
+
+        if (response == null || !response.IsSuccessful)
+            throw new InvalidOperationException("Error calling SendDataToDIBNewAPI: "
+                + (response == null ? "no response" : (int) response.StatusCode + " " + (response.ErrorMessage ?? response.Content)));
     }
     }
 }
