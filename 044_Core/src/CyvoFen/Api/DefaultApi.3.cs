@@ -167,11 +167,11 @@ namespace Core.CyvoFen.Api
 
             if (localVarStatusCode == 200)
             {
-                // The headers are copied into a dictionary keyed by name, so two headers with the
-                // same name make ToDictionary throw. A header whose value is null is stored as an
+                // The headers are copied into a dictionary keyed by name, so the values of headers
+                // with the same name are joined with ", ". A header whose value is null is stored as an
                 // empty string.
                 return new ApiResponse<FirmwareListResponse>(localVarStatusCode,
-                    localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value?.ToString() ?? ""),
+                    localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value?.ToString() ?? ""))),
                     (FirmwareListResponse) this.Configuration.ApiClient.Deserialize(localVarResponse,
                         typeof(FirmwareListResponse)));
             }
