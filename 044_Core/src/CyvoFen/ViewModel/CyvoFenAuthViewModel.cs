@@ -147,7 +147,7 @@ public TokenClaim ParseToken()
     var userid = claims?.Find(x => x.Type == "userid")?.Value;
     var audience = claims?.Find(x => x.Type == "aud")?.Value;
 
-    var audClaims = claims?.FindAll(x => x.Type == "aud")?.ToArray();
+    var audClaims = claims?.FindAll(x => x.Type == "groups")?.ToArray();
 
     var authorized_party = claims?.Find(x => x.Type == "azp")?.Value;
     var exp = claims?.Find(x => x.Type == "exp")?.Value;
@@ -182,7 +182,7 @@ public TokenClaim ParseToken()
         Subject = sub,
         Organisation_ID = org_id,
         Organisation = org,
-        Groups = string.Concat(aud_vals)
+        Groups = string.Join(",", aud_vals)
     };
 
     authToken = token;
