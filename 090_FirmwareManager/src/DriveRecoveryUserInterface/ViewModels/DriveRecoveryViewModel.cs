@@ -91,7 +91,7 @@ namespace FirmwareManager.DriveRecoveryUserInterface.ViewModels
                 // stops bindings from reading a disposed view model.
                 this.view.Dispose = () =>
                 {
-                    this.view.DataContext = null;
+                    if (this.view != null) this.view.DataContext = null;
                     this.Dispose();
                     return null;
                 };
