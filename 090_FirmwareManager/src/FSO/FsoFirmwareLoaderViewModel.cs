@@ -452,7 +452,7 @@ namespace FirmwareManager.FSO
         {
             // A finished event without a payload is ignored completely, with no transition and no
             // summary.
-            if (args?.Payload == null)
+            if (args?.Payload == null || args.Identifier != this.sharedViewModelIdentifer)
             {
                 return;
             }
