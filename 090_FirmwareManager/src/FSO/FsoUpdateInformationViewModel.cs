@@ -288,7 +288,7 @@ namespace FirmwareManager.FSO
             var state = args.Payload.State;
             var trigger = args.Payload.Trigger;
             logger.Debug("Current state: " + Enum.GetName(typeof(FsoUpdateInformationState), state));
-            logger.Debug("Triggered " + Enum.GetName(typeof(FsoUpdateInformationTrigger), trigger) + " ");
+            logger.Debug("Triggered " + (trigger.HasValue ? Enum.GetName(typeof(FsoUpdateInformationTrigger), trigger.Value) : "null") + " ");
             FsoFirmwareState fsoState = FsoFirmwareState.Current;
             // Runs before the connection check, so an invalid package is reported even while the
             // drive is offline.
