@@ -236,13 +236,23 @@ namespace FirmwareManager.FirmwareLoader
 
         private void OnFirmwareUploadFinished(IdentifiableEventArgs<UploadingProcessResultDTO> args)
         {
+            var previousState = stateMachine.State;
             HandleInnerEventWithFiringTheTrigger(args, FirmwareLoaderTrigger.FirmwareUploadFinished);
+            if (stateMachine.State == previousState)
+            {
+                return;
+            }
             SummaryViewModel.Configure(args.Payload);
         }
 
         private void OnLoadingPackageAccepted(IdentifiableEventArgs<FirmwareInfoAndPath> args)
         {
+            var previousState = stateMachine.State;
             HandleInnerEventWithFiringTheTrigger(args, FirmwareLoaderTrigger.LoadingPackageAccepted);
+            if (stateMachine.State == previousState)
+            {
+                return;
+            }
             UploadingProcessViewModel.InitializeProcess(uiDriveContainer, args.Payload);
         }
 
