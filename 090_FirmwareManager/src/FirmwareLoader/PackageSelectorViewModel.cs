@@ -140,6 +140,7 @@ namespace FirmwareManager.FirmwareLoader
 
             if (uiDriveContainer != null)
             {
+                uiDriveContainer.Unsubscribe(OnConnectionChange);
                 uiDriveContainer.PropertyChanged -= OnUiDriveChanged;
             }
 
