@@ -27,11 +27,13 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         }
 
         /// <summary>
-        /// This event is never raised here and is not linked to the wrapped service's StepChanged,
-        /// so handlers attached through the adapter are not notified. The empty delegate keeps the
-        /// event non-null.
+        /// Handlers are hooked to the wrapped service's StepChanged.
         /// </summary>
-        public event EventHandler StepChanged = delegate { };
+        public event EventHandler StepChanged
+        {
+            add { navigationService.StepChanged += value; }
+            remove { navigationService.StepChanged -= value; }
+        }
 
         public IWizardStep CurrentStep
         {
