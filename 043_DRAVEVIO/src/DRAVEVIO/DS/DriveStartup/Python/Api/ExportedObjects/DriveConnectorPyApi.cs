@@ -50,15 +50,13 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
 
         public IEnumerable<IChannelInfo> Channels => _service.Channels;
         /// <summary>
-        /// These events start with an empty delegate and nothing here subscribes them to the
-        /// service or raises them. Handlers attached to them are never called; to follow the
-        /// service, use the observable properties, which pass through.
+        /// These events hook their handlers to the service's events of the same name.
         /// </summary>
-        public event EventHandler<ChannelStatusChangedEventArgs> ChannelStatusChanged = delegate { };
-        public event EventHandler<EventArgs> ReloadSubscriptionRequest = delegate { };
+        public event EventHandler<ChannelStatusChangedEventArgs> ChannelStatusChanged { add { _service.ChannelStatusChanged += value; } remove { _service.ChannelStatusChanged -= value; } }
+        public event EventHandler<EventArgs> ReloadSubscriptionRequest { add { _service.ReloadSubscriptionRequest += value; } remove { _service.ReloadSubscriptionRequest -= value; } }
         /// <summary>
         /// Passes the service's observable through, so subscribers get the service's notifications
-        /// directly and are not affected by the empty events above.
+        /// directly.
         /// </summary>
         public IObservable<EventPattern<ChannelStatusChangedEventArgs>> ChannelStatusChangedObservable => _service.ChannelStatusChangedObservable;
         public IObservable<EventPattern<EventArgs>> ConnectionStatusChangedObservable => _service.ConnectionStatusChangedObservable;
@@ -78,8 +76,8 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
             return _service.ListDriveLanguagesForChannel(ch);
         }
 
-        public event EventHandler<EventArgs> ConnectionStatusChanged = delegate { };
-        public event EventHandler<EventArgs> Disconnecting = delegate { };
+        public event EventHandler<EventArgs> ConnectionStatusChanged { add { _service.ConnectionStatusChanged += value; } remove { _service.ConnectionStatusChanged -= value; } }
+        public event EventHandler<EventArgs> Disconnecting { add { _service.Disconnecting += value; } remove { _service.Disconnecting -= value; } }
 
         public bool EnableRaisingEvents
         {
@@ -254,9 +252,7 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
         }
 
         /// <summary>
-        /// Triggers the service's own connection-status notification. The ConnectionStatusChanged
-        /// event declared on this class is not raised, so only subscribers of the service or its
-        /// observable see it.
+        /// Triggers the service's own connection-status notification.
         /// </summary>
         public void RaiseOnConnectionStatusChanged()
         {
