@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
@@ -30,6 +31,31 @@ namespace FirstLayer.Tests
 
             graph.AddEdge("address", "package");
             Assert.True(graph.ContainsCycle());
+        }
+
+        // A cycle check before the sort hides no vertex from it.
+        [Fact]
+        public void GraphSortsAfterACycleCheck()
+        {
+            var graph = new Graph<string>();
+            graph.AddEdge("package", "config");
+            Assert.False(graph.ContainsCycle());
+
+            Assert.Equal(new[] { "config", "package" }, graph.SortTopologicaly());
+        }
+
+        // A binding list over an array sorts it and tells bound controls.
+        [Fact]
+        public void BindingListOverAnArraySortsAndResets()
+        {
+            var list = new ConcurrentBindingList<int>(new[] { 3, 1, 2 });
+            var changes = new List<ListChangedType>();
+            list.ListChanged += (s, e) => changes.Add(e.ListChangedType);
+
+            list.Sort();
+
+            Assert.Equal(new[] { 1, 2, 3 }, list);
+            Assert.Equal(ListChangedType.Reset, Assert.Single(changes));
         }
 
         [Fact]
