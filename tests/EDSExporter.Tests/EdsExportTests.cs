@@ -47,6 +47,27 @@ namespace EDSExporter.Tests
             Assert.Contains("[4001SubA]\nParameterName=01.10 Mode\nObjectType=0x7\nDataType=0x7\nLowLimit=0\nHighLimit=5\nAccessType=RO\nDefaultValue=\n", eds);
         }
 
+        // In 16-bit mode a parameter without 16-bit support keeps its 32-bit type, matching its bit size.
+        [Fact]
+        public void EtherCatSixteenBitExportKeepsTheTypeOfA32BitParameter()
+        {
+            var group = new EDSParameterGroup { GroupIndex = 23, Name = "Ramp" };
+            group.AddParameter(Param(23, 12, "Acceleration", ParameterNativeDataType.Int32, -1, 4, 3, 0.0, 1800.0, 20.0));
+            var header = new EdsHeaderData { Drive = "ACS880", Application = "Speed", Option = "FECA-01", OptionVersionMajor = "3",
+                OptionVersionMinor = "16", FileVersionMajor = "1", FileVersionMinor = "0", Use16BitFileName = true };
+            var exporter = new ExporterFactory().GetExporter(ExporterType.EtherCAT);
+            string file = Path.GetTempFileName();
+
+            exporter.Export(file, new List<EDSParameterGroup> { group }, header);
+
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(file);
+            File.Delete(file);
+            var item = doc.SelectSingleNode("//SubItem[Name='23.12 Acceleration']");
+            Assert.Equal("DINT", item["Type"].InnerText);
+            Assert.Equal("32", item["BitSize"].InnerText);
+        }
+
         // A drive name shorter than six characters is described and exported with the generic header.
         [Fact]
         public void CanOpenExportTakesAShortDriveName()
