@@ -56,7 +56,7 @@ namespace Compare.Tests
         {
             var row = Row("3.1", null, new Parameter(7));
             Assert.False(row.IsSameValue);
-            Assert.Equal("\t\t\t" + row.Slave.Value + "\trpm\tSpeed\t3.1", row.GetPrintLine());
+            Assert.Equal("\t\t\t\t" + row.Slave.Value + "\trpm\tSpeed\t3.1", row.GetPrintLine());
         }
     }
 }
