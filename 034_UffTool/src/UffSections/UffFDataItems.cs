@@ -86,10 +86,11 @@ namespace UffTool.UffSections
                 // Entries read from the file are always held in signed form.
                 item.Unsigned = false;
 
-                // Entries are appended to the existing list, and the section byte count used by
-                // Add and AddFaultData is not raised here.
+                // Entries are appended to the existing list.
                 FaultDataItems.Add(item);
             }
+            // The entries read count against the space left for Add and AddFaultData.
+            myUffSectionByteCount = 2 * FaultDataItems.Count;
 
             // Rebuilds the packed words so they match the entries just read.
             ClientDataGenerator();
