@@ -128,5 +128,65 @@ namespace UffTool.Tests
             Assert.Equal(eUffSecRetVal.SectionFull, store.AddData(0, 2, ValueDataType.U32, 1, 0u, 0, 0));
             Assert.Equal(eUffSecRetVal.Ok, store.AddData(0, 2, ValueDataType.Undefined, 1, 0u, 0, 0));
         }
+
+        static byte[] Write(params UFFBase[] sections)
+        {
+            var container = new UffContainer();
+            foreach (var section in sections)
+                container.AddUffSection(section);
+            var stream = new MemoryStream();
+            container.Serialize(stream);
+            return stream.ToArray();
+        }
+
+        [Fact]
+        public void StoreValueWithoutFormatWordLeavesTheNextSectionReadable()
+        {
+            var store = new UffParameterStoreSection(0, 0);
+            store.AddData(1, 20, ValueDataType.E_EXT_FLOAT, 1, 0x3F800000u, 0, 0);
+
+            var (container, _) = Read(Write(store, new UffVersion { Type = eUffVersion.V_PARAMETER, BaseVersionInfo = new[] { 2, 7 } }));
+
+            Assert.Equal(0x3F800000u, Assert.IsType<UffParameterStoreSection>(container.SectionList[0]).ParameterData.Single().Data);
+            Assert.Equal(new[] { 2, 7 }, Assert.IsType<UffVersion>(container.SectionList[1]).BaseVersionInfo);
+        }
+
+        [Fact]
+        public void AbsoluteMemoryWithOddWordCountIsWrittenAndReadBack()
+        {
+            var memory = new UffAbsMemory(1, 0x1000, 3, new System.Collections.Generic.List<ushort> { 0x1111, 0x2222, 0x3333 });
+
+            var (container, _) = Read(Write(memory));
+
+            var read = Assert.IsType<UffAbsMemory>(Assert.Single(container.SectionList));
+            Assert.Equal(3u, read.DataSizeU16);
+            Assert.Equal(new ushort[] { 0x1111, 0x2222, 0x3333 }, read.Data.Take(3));
+        }
+
+        [Fact]
+        public void ScalingWith16BitIndicesKeepsEveryIndex()
+        {
+            var create = new UffParCreate(1);
+            create.AddCScaleGenInt16(5, 3, new ushort[] { 0x1401, 0x1402, 0x1403 });
+
+            var (container, _) = Read(Write(create));
+
+            var scale = Assert.IsType<CScaleGenInt16>(Assert.Single(Assert.IsType<UffParCreate>(Assert.Single(container.SectionList)).CScales));
+            Assert.Equal(new ushort[] { 0x1401, 0x1402, 0x1403 }, scale.ParIdx);
+        }
+
+        [Fact]
+        public void GenericDataReadsBackUnderItsKeys()
+        {
+            var generic = new UffGenericDataContainer();
+            generic.Data.AddU32Element("count", 7u);
+            generic.Data.AddStringElement("name", "drive");
+
+            var (container, _) = Read(Write(generic));
+
+            var data = Assert.IsType<UffGenericDataContainer>(Assert.Single(container.SectionList)).Data;
+            Assert.Equal(7u, data.GetU32Element("count"));
+            Assert.Equal("drive", data.GetStringElement("name"));
+        }
     }
 }
