@@ -68,15 +68,15 @@ namespace MonCtrlLib
                 }
                 else if (GetSampleInterval(tickCounter) % 100 == 0)
                 {
-                    sVal = nVal.ToString(@"0.0001", CultureInfo.InvariantCulture);
+                    sVal = nVal.ToString(@"0.0000", CultureInfo.InvariantCulture);
                 }
                 else if (GetSampleInterval(tickCounter) % 10 == 0)
                 {
-                    sVal = nVal.ToString(@"0.00001", CultureInfo.InvariantCulture);
+                    sVal = nVal.ToString(@"0.00000", CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    sVal = nVal.ToString(@"0.000001", CultureInfo.InvariantCulture);
+                    sVal = nVal.ToString(@"0.000000", CultureInfo.InvariantCulture);
                 }
                 // Negative values get no label. Their grid line has already been drawn above.
                 if (nVal < 0)
