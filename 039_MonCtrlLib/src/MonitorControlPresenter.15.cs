@@ -354,8 +354,8 @@ namespace MonCtrlLib
                                 {
                                     // A timestamp is turned into a frame number by dividing by 10
                                     // times the sample period. For example, period 1000 and
-                                    // timestamp 250000 give frame 25.
-                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(_model.MonitorSettings.SampleInterval));
+                                    // timestamp 250000 give frame 25, so the counter starts at 24.
+                                    frameIndex = lastTimeStamp / (10 * Convert.ToInt32(_model.MonitorSettings.SampleInterval)) - 1;
                                 }
                                 long targetFrame = lastTimeStamp / (10 * Convert.ToInt32(_model.MonitorSettings.SampleInterval));
 
