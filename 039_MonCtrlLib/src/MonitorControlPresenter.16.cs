@@ -68,7 +68,7 @@ namespace MonCtrlLib
                 _model.OldHeight = _view.ChartCtrl.Height;
             }
 
-            if (_model.OldHeight == _view.ChartCtrl.Height) return;
+            if (_model.OldHeight == _view.ChartCtrl.Height || _view.ChartCtrl.Height == 0) return;
 
             // adjust vertical scroll bar properties
             int maximum = _view.ChartCtrl.Height * _view.VScrollBar.Maximum / _model.OldHeight;
