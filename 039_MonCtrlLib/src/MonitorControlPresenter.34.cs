@@ -198,7 +198,9 @@ namespace MonCtrlLib
             // redrawn.
             if (e.KeyChar == (char)27)
             {
+                _hasCorrectedInput = true;
                 _view.TextBoxAlarmLow.Visible = false;
+                _hasCorrectedInput = false;
                 UpdateLegendValues();
                 _view.ChartCtrl.Invalidate();
             }
