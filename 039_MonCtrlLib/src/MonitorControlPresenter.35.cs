@@ -96,7 +96,9 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
+                    _hasCorrectedInput = true;
                     _view.TextBoxAlarmHigh.Visible = false;
+                    _hasCorrectedInput = false;
                     UpdateLegendValues();
                     _view.ChartCtrl.Invalidate();
                     break;
@@ -186,7 +188,9 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
+                    _hasCorrectedInput = true;
                     _view.TextBoxMaxValue.Visible = false;
+                    _hasCorrectedInput = false;
                     UpdateLegendValues();
                     _view.ChartCtrl.Invalidate();
                     break;
@@ -321,7 +325,9 @@ namespace MonCtrlLib
             switch (e.KeyChar)
             {
                 case (char)Keys.Escape:
+                    _hasCorrectedInput = true;
                     _view.TextBoxMinValue.Visible = false;
+                    _hasCorrectedInput = false;
                     UpdateLegendValues();
                     _view.ChartCtrl.Invalidate();
                     break;
