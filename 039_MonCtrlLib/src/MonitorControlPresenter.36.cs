@@ -17,7 +17,7 @@ namespace MonCtrlLib {
 
             // Skips work while the model itself writes the GUI, so programmatic text changes do
             // not trigger validation.
-            if (this._view == null || this._disposed || this._model.IsLocked)
+            if (this._view == null || this._disposed || this._model.IsLocked || this._hasCorrectedInput)
                 return;
 
             // Regions index measured signals first, then calculated signals, so a region at or
