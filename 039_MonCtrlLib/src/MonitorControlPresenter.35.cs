@@ -202,7 +202,8 @@ namespace MonCtrlLib
 
         /// <summary>
         /// This checks and applies a new scale maximum. Regular and arithmetic signals treat a max
-        /// that is not above the min differently. Both repaint the monitor and the scale panel.
+        /// that is not above the min differently. Both repaint the monitor and the scale panel
+        /// unless the max is refused.
         /// </summary>
         public void textBoxMaxValue_Leave(
             object sender,
@@ -227,15 +228,13 @@ namespace MonCtrlLib
                             GetLangString("ErrorMessage"),
                             MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
 
-                    // A parse failure returns before any model change, unlike the min/max conflict
-                    // branch, which falls through.
+                    // A parse failure returns before any model change.
                     return;
                 }
 
                 var minVal = _model.Signals[_model.ActiveSignal].MinValue;
                 // For a regular signal the max must lie strictly above the min. An equal or lower
-                // value shows an error, leaves MaxValue unchanged and still falls through to the
-                // shared tail below.
+                // value shows an error and leaves MaxValue unchanged.
                 if (newMaxVal > minVal)
                 {
                     _model.Signals[_model.ActiveSignal].MaxValue = newMaxVal;
@@ -248,6 +247,7 @@ namespace MonCtrlLib
                             GetLangString("MaxMinWrongInput"),
                             GetLangString("ErrorMessage"),
                             MessageWindowServiceIds.GeneralMessageWindowSid, MessageBoxButton.OK));
+                    return;
                 }
             }
             // Arithmetic Signal
@@ -293,9 +293,6 @@ namespace MonCtrlLib
                 _model.ArithmeticSignals[_model.ActiveSignal - _model.Signals.Count].MaxValue = newMaxVal;
             }
 
-            // This is reached for a regular signal even when the max was refused for being at or
-            // below the min. So in manual scaling the scale array can take a value the signal
-            // itself did not take.
             if (!_model.AutoScale)
             {
                 _model.ActualMax[_model.ActiveSignal] = newMaxVal;
