@@ -32,12 +32,13 @@ namespace MonCtrlLib {
                     return;
                 }
                 // For a measured signal a minimum at or above the maximum is rejected and MinValue
-                // keeps its old value, yet the code below still runs with the rejected number.
+                // keeps its old value.
                 if (minValue >= this._model.Signals[this._model.SelectedSignal].MaxValue)
                 {
                     _logger.Error(GetLangString("MinValueToHigh") ?? "");
                     this._messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(GetLangString("MinValueToHigh"), GetLangString("AdministratorHintText"),
                         MessageWindowServiceIds.GeneralMessageWindowSid));
+                    return;
                 }
                 else
                 {
@@ -73,8 +74,8 @@ namespace MonCtrlLib {
             if (!this._model.AutoScale)
                 this._model.ActualMin[this._model.SelectedSignal] = minValue;
 
-            // Scaling, chart and legend are refreshed only after a parsable entry; unparsable
-            // input returns earlier.
+            // Scaling, chart and legend are refreshed only after an accepted entry; unparsable or
+            // refused input returns earlier.
             this._view.TextBoxMinValue.Modified = false;
             this.UpdateLegendValues();
             this._view.ChartCtrl.Refresh();
