@@ -139,13 +139,15 @@ namespace MonCtrlLib
                 _view.LabelSignalMax.Text = string.Concat(GetLangString("MaxValue"), ": ", maxValue);
                 if (rangeMin != null)
                 {
+                    _view.LabelSignalAlarmLow.Visible = true;
+                    _view.LabelSignalAlarmHigh.Visible = true;
                     _view.LabelSignalAlarmLow.Text = string.Concat(GetLangString("RangeMin"), ": ", rangeMin);
                     _view.LabelSignalAlarmHigh.Text = string.Concat(GetLangString("RangeMax"), ": ", rangeMax);
                 }
                 else
                 {
-                    // The range fields are only hidden here and never made visible again in this
-                    // method. The layout below still places them, so their width stays in the row.
+                    // The layout below still places the hidden range fields, so their width stays
+                    // in the row.
                     _view.LabelSignalAlarmLow.Visible = false;
                     _view.LabelSignalAlarmHigh.Visible = false;
                 }
