@@ -237,14 +237,10 @@ namespace MonCtrlLib
                 return null;
             }
 
-            // Live signals cannot be mixed with file data, so the file signals are cleared before
-            // the user is asked. If the user then answers No, those signals stay cleared and the
-            // mode stays on file data.
+            // Live signals cannot be mixed with file data, so the file signals are cleared once the
+            // user agrees. If the user answers No, the signals and the file-data mode stay.
             if (_model.MonitorMode == MonitorMode.FileData)
             {
-                _model.Signals.Clear();
-                _model.ArithmeticSignals.Clear();
-
                 _messageWindowService.ShowDialog(DialogType.Question, new DialogConfiguration(
                                             MonitorControl.GetLangString("MSG_WARNINGPARAMETER") + " " + GetLangString("IAOARU"),
                                             MonitorControl.GetLangString("TX_NSBLMOUIGBE"),
@@ -256,6 +252,8 @@ namespace MonCtrlLib
                     return null;
                 }
 
+                _model.Signals.Clear();
+                _model.ArithmeticSignals.Clear();
                 _model.MonitorMode = MonitorMode.OnLineData;
                 StopMonitoring();
             }
