@@ -51,9 +51,9 @@ namespace MonCtrlLib
             TextFormatFlags flags = TextFormatFlags.Default;
             Rectangle bounds = e.Bounds;
 
-            // Each cell is painted into a bounds-sized rectangle. A zero width or height makes
-            // Bitmap throw, and this bitmap is never drawn to.
-            using (Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height))
+            // Each cell is painted into a bounds-sized rectangle. A zero width or height gets no
+            // bitmap, and this bitmap is never drawn to.
+            using (Bitmap bitmap = (bounds.Width > 0 && bounds.Height > 0) ? new Bitmap(bounds.Width, bounds.Height) : null)
             using (StringFormat sf = new StringFormat())
             {
                 if (HorizontalAlignment.Left != e.Header.TextAlign)
