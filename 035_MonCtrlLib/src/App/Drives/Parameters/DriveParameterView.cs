@@ -629,7 +629,7 @@ namespace App.Drives.Parameters
             // Throws InvalidCastException for objects of another type.
             DriveParameterView other = (DriveParameterView)obj;
 
-            if (this == other)
+            if (ReferenceEquals(this, other))
             {
                 return true;
             }
