@@ -13,7 +13,7 @@ public class MonitorFileTests
     // The model reads the performance counter when it is made, and the disk-space checks call
     // kernel32: the model, its settings and the wait dialog are answered by a property bag
     // (a property keeps what is set; one never set gives a new object of its class, no exception, or the default).
-    private class Bag : RealProxy
+    internal class Bag : RealProxy
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public Bag(Type type, params (string, object)[] preset) : base(type) { foreach (var (k, v) in preset) values[k] = v; }
