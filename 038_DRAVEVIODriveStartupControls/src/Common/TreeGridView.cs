@@ -735,7 +735,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             if (ExpandOn != TreeGridViewExpandOn.SingleClick)
                 return;
             node = GetNodeAtRow(e.RowIndex);
-            if (node.IsExpandable)
+            if (node != null && node.IsExpandable)
                 node.Toggle();
         }
 
@@ -776,7 +776,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             Rectangle plusMinusBounds;
             // Clicks past column 0 in a full-width folder row are moved to column 0 before the
             // base handler, so selection and glyph tests act on the tree cell.
-            if (e.RowIndex >= 0 && FullRowFolders && e.ColumnIndex > 0 && GetNodeAtRow(e.RowIndex).IsExpandable)
+            if (e.RowIndex >= 0 && FullRowFolders && e.ColumnIndex > 0 && GetNodeAtRow(e.RowIndex)?.IsExpandable == true)
                 e = EventPointAdjustedForTreeGlyphs(e);
 
             base.OnCellMouseDown(e);
@@ -800,7 +800,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected override void OnCellMouseUp(DataGridViewCellMouseEventArgs e)
         {
-            if (e.RowIndex >= 0 && e.ColumnIndex > 0 && FullRowFolders && GetNodeAtRow(e.RowIndex).IsExpandable)
+            if (e.RowIndex >= 0 && e.ColumnIndex > 0 && FullRowFolders && GetNodeAtRow(e.RowIndex)?.IsExpandable == true)
                 e = EventPointAdjustedForTreeGlyphs(e);
 
             base.OnCellMouseUp(e);
@@ -892,7 +892,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
                     var rowIndex = hitTestInfo.RowIndex;
                     var node = GetNodeAtRow(rowIndex);
                     Rows[rowIndex].Selected = true;
-                    if (node.ContextMenuStrip != null)
+                    if (node?.ContextMenuStrip != null)
                         node.ContextMenuStrip.Show(this, e.Location);
                 }
             }
