@@ -52,7 +52,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.Converters
 		{
 			// The instance from the context is preferred. The value is used only when that
 			// instance is not a TriggerSettingsViewModel.
-			TriggerSettingsViewModel model = context.Instance as TriggerSettingsViewModel;
+			TriggerSettingsViewModel model = context?.Instance as TriggerSettingsViewModel;
 
 			if (null == model)
 			{
