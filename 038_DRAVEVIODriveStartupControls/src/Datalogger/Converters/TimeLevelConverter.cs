@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.Converters
         {
             // The same converter can be attached to properties of other objects, so a
             // non-view-model instance falls through to the plain number display.
-            var view = context.Instance as TriggerSettingsViewModel;
+            var view = context?.Instance as TriggerSettingsViewModel;
             int? levelCount = view?.Properties?.AvailableTimeLevels?.Count;
             // An empty or unreachable list of time levels gives zero here, which leaves the raw
             // number shown, not a level.
