@@ -74,10 +74,9 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
 
     public override void AddDataItem(DataItem dataItem)
     {
-      // Items count as duplicates when group number and index both match, and null addresses
-      // compare equal to each other. So an item with no address is skipped if any item already
-      // plotted also has none.
-      if (!m_dataItems.Any(x => x.ParameterAddress?.GroupNumber == dataItem?.ParameterAddress?.GroupNumber
+      // Items count as duplicates when group number and index both match. An item with no
+      // address is never treated as a duplicate.
+      if (dataItem?.ParameterAddress == null || !m_dataItems.Any(x => x.ParameterAddress?.GroupNumber == dataItem?.ParameterAddress?.GroupNumber
                              && dataItem?.ParameterAddress?.Index == x.ParameterAddress?.Index))
       {
         base.AddDataItem(dataItem);
