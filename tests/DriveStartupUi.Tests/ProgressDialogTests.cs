@@ -34,5 +34,17 @@ namespace DriveStartupUi.Tests
                 Assert.Same(fault, Assert.Throws<InvalidOperationException>(() => ui.RunWithProgress(progress => throw fault)));
             }
         }
+
+        [Fact]
+        public void StatusShownBeforeTheMainWindowExistsDoesNotFail()
+        {
+            // At start-up the shell has no main window yet; its status text goes to the splash.
+            var shell = new Shell();
+            using (var ui = new UIService(shell))
+            {
+                ui.ShowStatus("Connecting");
+                Assert.Null(shell.Status);
+            }
+        }
     }
 }
