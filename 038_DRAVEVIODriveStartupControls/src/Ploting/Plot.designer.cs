@@ -254,7 +254,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (m_xAxisLength < 0)
+                if (value < 0)
                     throw new ArgumentException(Texts.XAxisLengthShouldBeGTEQ0);
 
                 m_xAxisLength = value;
