@@ -86,12 +86,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             // With no data items this falls back to a default item, so the selector must tolerate
             // it; the same holds for the minimum below.
-            return m_dataItems.DefaultIfEmpty().Max(i => i.EndingPoint);
+            return m_dataItems.DefaultIfEmpty().Max(i => i == null ? double.NaN : i.EndingPoint);
         }
 
         private double GetMinRangeValue()
         {
-            return m_dataItems.DefaultIfEmpty().Min(i => i.StartingPoint);
+            return m_dataItems.DefaultIfEmpty().Min(i => i == null ? double.NaN : i.StartingPoint);
         }
 
         private void m_chart_AxisViewChanged(object sender, ViewEventArgs e)
