@@ -174,6 +174,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             using (var stream = new System.IO.MemoryStream())
             {
                 Chart.SaveImage(stream, ChartImageFormat.Png);
+                stream.Position = 0;
                 Clipboard.SetImage(Image.FromStream(stream));
             }
         }
