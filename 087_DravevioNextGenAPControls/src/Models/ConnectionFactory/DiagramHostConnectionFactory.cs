@@ -144,11 +144,11 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
                 }
                 // Measure with infinite space so DesiredSize is known before the pivot point is
                 // read.
-                if (connection.OutputElement.DesiredSize == System.Windows.Size.Empty)
+                if (connection.OutputElement.DesiredSize.Width == 0 && connection.OutputElement.DesiredSize.Height == 0)
                 {
                     connection.OutputElement.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
                 }
-                if (connection.InputElement.DesiredSize == System.Windows.Size.Empty)
+                if (connection.InputElement.DesiredSize.Width == 0 && connection.InputElement.DesiredSize.Height == 0)
                 {
                     connection.InputElement.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
                 }
