@@ -21,7 +21,7 @@ namespace Dravevio.NextGenAP.Core.Factories
             Worker.DoWork += (s, e) => e.Result = executeAction((TParameter)e.Argument);
             Worker.RunWorkerCompleted += (s, e) =>
             {
-                Completed?.Invoke((TResult)e.Result);
+                if (e.Error == null) Completed?.Invoke((TResult)e.Result);
                 CommandManager.InvalidateRequerySuggested();
             };
         }
@@ -53,10 +53,7 @@ namespace Dravevio.NextGenAP.Core.Factories
 
         public void RaiseCanExecuteChanged()
         {
-            if (CanExecute(null))
-            {
-                OnCanExecuteChanged();
-            }
+            OnCanExecuteChanged();
         }
     }
 }
