@@ -91,10 +91,10 @@ namespace Core.CyvoFen.Api
             // before using Data.
             if (localVarStatusCode != 200) return new ApiResponse<FirmwareAuthorizationsResponse>(localVarStatusCode, null, null);
             
-            // The headers are copied into a dictionary keyed by name. If the server repeats a
-            // header name, ToDictionary throws ArgumentException.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<FirmwareAuthorizationsResponse>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (FirmwareAuthorizationsResponse) Configuration.ApiClient.Deserialize(localVarResponse, typeof(FirmwareAuthorizationsResponse)));
             
         }
@@ -211,10 +211,10 @@ namespace Core.CyvoFen.Api
             // null headers and null Data, and the caller sees no exception.
             if (localVarStatusCode != 200) return new ApiResponse<FirmwareAuthorizationsResponse>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws here, after the
-            // POST has already taken effect on the server.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<FirmwareAuthorizationsResponse>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (FirmwareAuthorizationsResponse) Configuration.ApiClient.Deserialize(localVarResponse, typeof(FirmwareAuthorizationsResponse)));
             
         }
@@ -298,10 +298,10 @@ namespace Core.CyvoFen.Api
             // status code and null Data, not as an exception.
             if (localVarStatusCode != 200) return new ApiResponse<FirmwareAuthorizationsResponse>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws here, after the
-            // POST has already taken effect on the server.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<FirmwareAuthorizationsResponse>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (FirmwareAuthorizationsResponse) Configuration.ApiClient.Deserialize(localVarResponse, typeof(FirmwareAuthorizationsResponse)));
             
         }
@@ -394,10 +394,10 @@ namespace Core.CyvoFen.Api
             // StatusCode.
             if (localVarStatusCode != 200) return new ApiResponse<byte[]>(localVarStatusCode, null, null);
 
-            // If a header name appears twice, ToDictionary throws, and the downloaded content is
-            // lost with it.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<byte[]>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (byte[]) Configuration.ApiClient.Deserialize(localVarResponse, typeof(byte[])));
             
         }
@@ -467,10 +467,10 @@ namespace Core.CyvoFen.Api
             // StatusCode before treating the result as a firmware image.
             if (localVarStatusCode != 200) return new ApiResponse<byte[]>(localVarStatusCode, null, null);
 
-            // If a header name appears twice, ToDictionary throws, and the downloaded content is
-            // lost with it.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<byte[]>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (byte[]) Configuration.ApiClient.Deserialize(localVarResponse, typeof(byte[])));
             
         }
@@ -570,10 +570,10 @@ namespace Core.CyvoFen.Api
             // same as an empty trail.
             if (localVarStatusCode != 200) return new ApiResponse<string>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws
-            // ArgumentException.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<string>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (string) Configuration.ApiClient.Deserialize(localVarResponse, typeof(string)));
             
         }
@@ -644,10 +644,10 @@ namespace Core.CyvoFen.Api
             // same as an empty trail.
             if (localVarStatusCode != 200) return new ApiResponse<string>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws
-            // ArgumentException.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<string>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (string) Configuration.ApiClient.Deserialize(localVarResponse, typeof(string)));
             
         }
@@ -722,10 +722,10 @@ namespace Core.CyvoFen.Api
             // returns null Data without throwing.
             if (localVarStatusCode != 200) return new ApiResponse<FirmwareResponse>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws
-            // ArgumentException.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<FirmwareResponse>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (FirmwareResponse) Configuration.ApiClient.Deserialize(localVarResponse, typeof(FirmwareResponse)));
             
         }
@@ -815,10 +815,10 @@ namespace Core.CyvoFen.Api
             // returns null Data without throwing.
             if (localVarStatusCode != 200) return new ApiResponse<FirmwareResponse>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws
-            // ArgumentException.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<FirmwareResponse>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (FirmwareResponse) Configuration.ApiClient.Deserialize(localVarResponse, typeof(FirmwareResponse)));
             
         }
@@ -931,10 +931,10 @@ namespace Core.CyvoFen.Api
             // rejected PATCH is visible only through StatusCode.
             if (localVarStatusCode != 200) return new ApiResponse<FirmwareResponse>(localVarStatusCode, null, null);
 
-            // If a header name appears twice in the response, ToDictionary throws here, after the
-            // PATCH has already been applied.
+            // The headers are copied into a dictionary keyed by name; the values of a header name
+            // that appears more than once are joined with ", ".
             return new ApiResponse<FirmwareResponse>(localVarStatusCode, 
-                localVarResponse.Headers.ToDictionary(x => x.Name, x => x.Value.ToString()),
+                localVarResponse.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => String.Join(", ", g.Select(x => x.Value.ToString()))),
                 (FirmwareResponse) Configuration.ApiClient.Deserialize(localVarResponse, typeof(FirmwareResponse)));
             
         }
