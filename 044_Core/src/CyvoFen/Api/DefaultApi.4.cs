@@ -74,9 +74,9 @@ namespace Core.CyvoFen.Api
 
             if (statusCode == 200) // ItsOkResultOfIActionResult: 200 (Success)
             {
-                // Only a 200 carries headers and a body; a header with several values is joined
-                // with no separator, so "a" and "b" become "ab".
-                return new ApiResponse<string>(statusCode, response.Headers.ToDictionary(x => x.Name, x => string.Concat(x.Value)), (string)Configuration.ApiClient.Deserialize(response, typeof(string)));
+                // Only a 200 carries headers and a body; the values of a header name that appears
+                // more than once are joined with ", ".
+                return new ApiResponse<string>(statusCode, response.Headers.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => string.Join(", ", g.Select(x => string.Concat(x.Value)))), (string)Configuration.ApiClient.Deserialize(response, typeof(string)));
             }
             else if (statusCode >= 400 && statusCode <= 499) // StatusCodeResultOfIActionResult: 400 (HTTP status code 400.)
             {
