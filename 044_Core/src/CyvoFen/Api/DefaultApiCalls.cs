@@ -117,7 +117,7 @@ namespace Core.CyvoFen.Api
             int statusCode = (int)response.StatusCode;
             if (statusCode != 200) return new ApiResponse<T>(statusCode, null, default(T));
 
-            return new ApiResponse<T>(statusCode, response.Headers?.ToDictionary(x => x.Name, x => x.Value?.ToString()),
+            return new ApiResponse<T>(statusCode, response.Headers?.GroupBy(x => x.Name).ToDictionary(g => g.Key, g => string.Join(", ", g.Select(x => x.Value?.ToString()))),
                 (T)Configuration.ApiClient.Deserialize(response, typeof(T)));
         }
     }
