@@ -583,8 +583,9 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
 
   [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
   private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
-    // A null result covers both a cancelled worker and a run that produced nothing.
-    if (e == null || e.Result == null) {
+    // A null result covers both a cancelled worker and a run that produced nothing; a worker
+    // that threw is a failure too, and its Result would rethrow.
+    if (e == null || e.Error != null || e.Result == null) {
       logger.Info("Support package creation has failed!");
       OnWorkCompleted();
       return;
