@@ -347,7 +347,10 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // Layout is suspended so that clearing and refilling the panel lays it out only once.
             statusFlowLayoutPanel.SuspendLayout();
+            var oldIcons = statusFlowLayoutPanel.Controls.Cast<Control>().ToArray();
             statusFlowLayoutPanel.Controls.Clear();
+            foreach (var oldIcon in oldIcons)
+                oldIcon.Dispose();
             statusFlowLayoutPanel.Controls.AddRange(ToControlArray().ToArray());
             statusFlowLayoutPanel.ResumeLayout();
         }
