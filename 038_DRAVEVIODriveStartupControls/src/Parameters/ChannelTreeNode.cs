@@ -16,8 +16,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
 
         public override void OnBrowsingFinished(System.Collections.Generic.IEnumerable<object> results)
         {
-            // Returns without adding anything when the node has no child collection.
-            if (Nodes == null)
+            // Returns without adding anything when the node has no child collection or the browse failed.
+            if (Nodes == null || results == null)
             {
                 return;
             }
