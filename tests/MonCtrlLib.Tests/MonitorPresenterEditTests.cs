@@ -32,7 +32,7 @@ public class MonitorPresenterEditTests
             var item = new ListViewItem(new[] { "a", "b" });
             var e = new DrawListViewSubItemEventArgs(graphics, new Rectangle(0, 0, 0, 16), item, item.SubItems[1], 5, 1, new ColumnHeader(), ListViewItemStates.Default);
 
-            presenter.listViewLegend_DrawSubItem(null, e);
+            Assert.Null(Record.Exception(() => presenter.listViewLegend_DrawSubItem(null, e)));
         }
     }
 

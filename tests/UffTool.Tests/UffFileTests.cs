@@ -14,28 +14,20 @@ namespace UffTool.Tests
         // section and a version section, as a tool writes it.
         static byte[] WriteFile()
         {
-            var container = new UffContainer();
             var store = new UffParameterStoreSection(0, 0);
             store.AddData(3, 20, ValueDataType.U16, 1, 1500u, 7, 2);
             store.AddData(4, 20, ValueDataType.Undefined, 1, -5, 0, 0);
-            container.AddUffSection(store);
 
             var ifSection = new UffIfSection(1, 229, CompFunc.EQUAL, 2);
             var flag = new UffParFlag(FlagAttribute.param_set_hd_menu, 20);
             flag.AddParams(new byte[] { 3, 4 });
             ifSection.AddSubSection(flag);
-            container.AddUffSection(ifSection);
 
             var create = new UffParCreate(1);
             create.AddGroup(2, 20, 1, 0);
             create.AddGenInt(0, UffParCreate.GetParIdx(20, 3), 0x11, 8, 0x0203, 1500, 0, 3000);
-            container.AddUffSection(create);
 
-            container.AddUffSection(new UffVersion { Type = eUffVersion.V_PARAMETER, BaseVersionInfo = new[] { 2, 7 } });
-
-            var stream = new MemoryStream();
-            container.Serialize(stream);
-            return stream.ToArray();
+            return Write(store, ifSection, create, new UffVersion { Type = eUffVersion.V_PARAMETER, BaseVersionInfo = new[] { 2, 7 } });
         }
 
         static (UffContainer, bool) Read(byte[] file)
