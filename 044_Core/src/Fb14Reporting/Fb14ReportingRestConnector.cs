@@ -211,8 +211,10 @@ namespace Core.Fb14Reporting
         private async Task<EncodedRestResponse<T>> ExecuteAsync<T>(RestRequest request, CancellationToken token)
         {
             IRestClient restClient = restClientFactory.Create();
-            // With no client from the factory, the null-conditional call gives a null task, and
-            // awaiting a null task throws a NullReferenceException.
+            // With no client from the factory, an empty response is handed back, as for a null
+            // response.
+            if( restClient == null )
+                return restResponseFactory.CreateEmpty<T>();
             RestResponse<T> response = await restClient?.ExecuteAsync<T>( request, token );
             // A null response is swapped for an empty one so callers always get an object to
             // check.
