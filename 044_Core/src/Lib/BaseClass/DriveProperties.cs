@@ -47,11 +47,12 @@ namespace Core.Lib.BaseClass
             if (Kind != ((DriveProperties)obj).Kind) return false;
 
             // Retrieve SystemSoftwareVersion without Index variant version. And ignore Index no matter if the current drives is Index variant or not.
-            var currentDriveSSV   = SystemSoftwareVersion.Substring(0, SystemSoftwareVersion.IndexOf('-'));
+            var currentDriveSSV   = StripIndexVariant(SystemSoftwareVersion);
 
-            // The other side is cut at this object's '-' position, so both versions must have the
-            // '-' at the same place to match. For "ABC12V05-01" the part kept is "ABC12V05".
-            if (currentDriveSSV != ((DriveProperties)obj).SystemSoftwareVersion.Substring(0, SystemSoftwareVersion.IndexOf('-')))
+            // The other side is cut at its own '-' position, and a version without '-' is kept
+            // whole, so only the parts before the '-' must match. For "ABC12V05-01" the part kept
+            // is "ABC12V05".
+            if (currentDriveSSV != StripIndexVariant(((DriveProperties)obj).SystemSoftwareVersion))
             {
                 return false;
             }
@@ -68,6 +69,12 @@ namespace Core.Lib.BaseClass
             }
 
             return true;
+        }
+
+        private static string StripIndexVariant(string version)
+        {
+            var dash = version.IndexOf('-');
+            return dash < 0 ? version : version.Substring(0, dash);
         }
 
         #endregion
