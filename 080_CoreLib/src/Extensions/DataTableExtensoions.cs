@@ -3,6 +3,7 @@ using Core.Lib.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 
@@ -64,10 +65,9 @@ namespace Core.Lib.Extensions
                         {
                             if (pro.PropertyType == typeof(int) || pro.PropertyType == typeof(int?))
                             {
-                                // int and int? properties are filled through an Int16 parse, so
-                                // text outside -32768..32767 or non-numeric text yields null. For
-                                // example, "40000" becomes null.
-                                pro.SetValue(item, row[pro.Name] == DBNull.Value ? null : DriveUserConverter.ConvertToInt16(row[pro.Name]), null);
+                                // int and int? properties are filled through an Int32 parse, so
+                                // text outside the Int32 range or non-numeric text yields null.
+                                pro.SetValue(item, row[pro.Name] == DBNull.Value ? null : ConvertToInt32(row[pro.Name]), null);
                             }
                             else
                             {
@@ -100,6 +100,15 @@ namespace Core.Lib.Extensions
         }
 
 
+
+        /// <summary>
+        /// Parses a cell value as Int32, returning null if it cannot be parsed
+        /// </summary>
+        private static int? ConvertToInt32(object value)
+        {
+            int parsed;
+            return int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed) ? parsed : (int?)null;
+        }
 
         /// <summary>
         /// check if the DataTable contains column with name
