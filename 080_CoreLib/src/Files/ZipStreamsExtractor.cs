@@ -11,8 +11,8 @@ namespace Core.Lib.Files
     {
         public static IEnumerable<ZipStream> Extract(string zipFilePath)
         {
-            // Entries are listed by name only. Each Stream is a fresh MemoryStream that is left
-            // empty, and the opened entry stream is never read from.
+            // Entries are listed by name. Each Stream is a fresh MemoryStream holding a copy
+            // of the entry content, positioned at its start.
             List<ZipStream> result = new List<ZipStream>();
 
             bool zipEntriesExist = false;
@@ -33,11 +33,21 @@ namespace Core.Lib.Files
                     select new ZipStream
                     {
                         FileName = entry.FullName,
-                        Stream = ms
+                        Stream = Fill(s, ms)
                     }).ToList();
             }
 
             return result;
+        }
+
+        private static MemoryStream Fill(Stream source, MemoryStream target)
+        {
+            using (source)
+            {
+                source.CopyTo(target);
+            }
+            target.Position = 0;
+            return target;
         }
     }
 }
