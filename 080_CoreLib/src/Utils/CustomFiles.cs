@@ -34,13 +34,13 @@ namespace Core.Lib.Utils
                     {
                         return true;
                     }
-                    else if (!contains && pathCh != ch)
+                    else if (!contains && pathCh == ch)
                     {
-                        return true;
+                        return false;
                     }
                 }
             }
-            return false;
+            return !contains;
         }
         public static bool CharacterNotAllowed(char ch)
         {
