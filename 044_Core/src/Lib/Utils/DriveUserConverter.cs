@@ -36,11 +36,19 @@ namespace Core.Lib.Utils
         /// <returns>An object with type defined by driveUserDataType, which is provided by the drive.</returns>
         public static object ConvertValue(float valueToConvert, object driveUserDataType)
         {
-            // Anything other than Int16 yields UInt32. The casts truncate the fraction, and
-            // out-of-range values are not checked.
+            // Int16, Single and UInt16 yield the drive's type; anything else yields UInt32. The Int16 and
+            // UInt32 casts truncate the fraction, and their out-of-range values are not checked.
             if (driveUserDataType is Int16)
             {
                 return (Int16)valueToConvert;
+            }
+            else if (driveUserDataType is Single)
+            {
+                return valueToConvert;
+            }
+            else if (driveUserDataType is UInt16)
+            {
+                return Convert.ToUInt16(valueToConvert);
             }
             else
             {
