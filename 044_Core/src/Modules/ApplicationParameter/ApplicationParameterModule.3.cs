@@ -11,7 +11,7 @@ using Unity;
 namespace Core.Modules.ApplicationParameter
 {
     [Module(ModuleName = "ApplicationParameterModule")]
-    public class ApplicationParameterModule : ModuleBase
+    public partial class ApplicationParameterModule : ModuleBase
     {
         /// <summary>
         /// Builds a fresh dialog on every call, so the drive list is read at open time and reflects
