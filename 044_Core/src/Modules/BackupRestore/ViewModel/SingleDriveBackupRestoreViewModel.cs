@@ -321,6 +321,13 @@ namespace Core.Modules.BackupRestore.ViewModel
 
                     progressDialog.CloseCustomWindow();
                     logOnOffPrivilegeResolver.CancelRelease(cancelRequest);
+
+                    if (e.Error != null)
+                    {
+                        string error = e.Error.Message;
+                        Logger?.Warn(error);
+                        MessageWindowService.Show(DialogType.Error, new DialogConfiguration(error, (string) LocalizationProvider.GetTranslation(TranslationStrings.CaptionError), new Guid(TranslationGuids.PopupMessageErrorBackUp)));
+                    }
                 };
 
                 // Cancelling stops both the worker flag and the writer itself, because the writer
@@ -635,9 +642,9 @@ namespace Core.Modules.BackupRestore.ViewModel
 
             if (IsBluetoothDrive)
             {
-                // This assumes the Bluetooth connection has an active drive; when it has none this
-                // line throws.
-                ParameterSource = (IDriveParameterSource) bluetoothConnection.ActiveDrive.GetParameterSource();
+                // When the Bluetooth connection has no active drive the parameter source is left
+                // null.
+                ParameterSource = (IDriveParameterSource) bluetoothConnection.ActiveDrive?.GetParameterSource();
             }
             else
             {
