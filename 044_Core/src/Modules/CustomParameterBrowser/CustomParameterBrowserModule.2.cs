@@ -136,10 +136,11 @@ namespace Core.Modules.CustomParameterBrowser
             CustomParameterNamingWindow namingWindow = new CustomParameterNamingWindow((Window)Helpers.MainWindow);
             namingWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             bool? dialogResult = namingWindow.ShowDialog();
-            // If the dialog is cancelled or closed, no window is activated. The view still stays
-            // in the tracked list, so CanClose will prompt for it too.
+            // If the dialog is cancelled or closed, no window is activated. The view is taken out
+            // of the tracked list and cleaned up without a save prompt.
             if (!dialogResult.HasValue || !dialogResult.Value)
             {
+                DiscardView(customViewModel, customView);
                 return;
             }
 
@@ -156,6 +157,18 @@ namespace Core.Modules.CustomParameterBrowser
             }
             customViewModel.WindowTitle = windowTitle;
             Mu9fJsLGWC.Activate(customViewModel.WindowId, customViewModel.WindowTitle, this.ModuleName, () => customViewModel.SerializedState, () => customView, new Action<Guid>(customViewModel.Dispose), null);
+        }
+
+        private void DiscardView(CustomParameterSetViewModel customViewModel, ParameterBrowserView_V2 customView)
+        {
+            customViewModel.CopyWindow -= new EventHandler<ParameterEventArgs>(OnCopyWindow);
+            HANftmFoUV.Remove(customView);
+            customView.CleanUp();
+            IDisposable disposable = customView.DataContext as IDisposable;
+            if (disposable != null)
+            {
+                disposable.Dispose();
+            }
         }
 
         private void OnFileWindowClosed(Guid windowId)
@@ -230,6 +243,7 @@ namespace Core.Modules.CustomParameterBrowser
             bool? dialogResult = namingWindow.ShowDialog();
             if (!dialogResult.HasValue || !dialogResult.Value)
             {
+                DiscardView(customViewModel, customView);
                 return;
             }
 
