@@ -112,7 +112,7 @@ namespace Core.Modules.CustomParameterBrowser
 
         /// <summary>
         /// The copy is built and filled with parameters before the naming dialog is shown. If the
-        /// dialog is cancelled, the copy stays in the tracking list but is never activated.
+        /// dialog is cancelled, the copy is removed from the tracking list and released.
         /// </summary>
         private void CreateCustomParameterCopyWindow(object sender, ParameterEventArgs e)
         {
@@ -159,6 +159,13 @@ namespace Core.Modules.CustomParameterBrowser
                 newCustomParameterSetViewModel.WindowTitle = newWindowName;
                 //open in a new winow
                 WindowManager.Activate(newCustomParameterSetViewModel.WindowId, newCustomParameterSetViewModel.WindowTitle, ModuleName, () => newCustomParameterSetViewModel.SerializedState, () => newCustomParameterView, newCustomParameterSetViewModel.Dispose);
+            }
+            else
+            {
+                _customParameterBrowser.Remove(newCustomParameterView);
+                newCustomParameterSetViewModel.CopyWindow -= CreateCustomParameterCopyWindow;
+                newCustomParameterView.CleanUp();
+                (newCustomParameterView.DataContext as IDisposable)?.Dispose();
             }
         }
 
