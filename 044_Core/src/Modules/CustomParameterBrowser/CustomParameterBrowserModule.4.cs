@@ -215,9 +215,8 @@ namespace Core.Modules.CustomParameterBrowser
          copyingview.Initialize();
          copyingview.Title = copyingViewModel.WindowTitle;
 
-         // The view is tracked before the naming dialog opens, so if the dialog is cancelled the
-         // view stays in openWindows without being activated and is still asked to save when the
-         // application closes.
+         // The view is tracked before the naming dialog opens; if the dialog is cancelled the
+         // view is removed from openWindows and cleaned up without being activated.
          this.openWindows.Add(copyingview);
 
          // Only ParameterDTO entries are copied; other ParameterBaseDTO kinds are skipped. Each
@@ -263,6 +262,10 @@ namespace Core.Modules.CustomParameterBrowser
          // null end here.
          if (result != true)
          {
+            this.openWindows.Remove(copyingview);
+            copyingViewModel.CopyWindow -= this.OnCopyWindow;
+            copyingview.CleanUp();
+            copyingViewModel.Dispose();
             return;
          }
 
@@ -328,8 +331,8 @@ namespace Core.Modules.CustomParameterBrowser
          customview.Initialize();
          customview.Title = customViewModel.WindowTitle;
 
-         // The view is added before the naming dialog, so a cancelled launch still leaves it in
-         // openWindows; see the note in OnCopyWindow.
+         // The view is added before the naming dialog, so a cancelled launch removes it from
+         // openWindows again; see the note in OnCopyWindow.
          this.openWindows.Add(customview);
 
          customview.Dispose = () =>
@@ -354,6 +357,10 @@ namespace Core.Modules.CustomParameterBrowser
 
          if (result != true)
          {
+            this.openWindows.Remove(customview);
+            customViewModel.CopyWindow -= this.OnCopyWindow;
+            customview.CleanUp();
+            customViewModel.Dispose();
             return;
          }
 
