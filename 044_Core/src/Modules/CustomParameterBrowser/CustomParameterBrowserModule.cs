@@ -162,7 +162,7 @@ namespace Core.Modules.CustomParameterBrowser {
             var customViewModel = CreateCustomViewModel();
             var customview = CreateCustomView(customViewModel);
             // The view is already registered as open before the naming dialog is shown; if the
-            // dialog is cancelled, it stays in the open list without being activated.
+            // dialog is cancelled, it is disposed without being activated.
             customview.Initialize();
 
             // Only ParameterDTO entries are copied; other ParameterBaseDTO types in the event args
@@ -209,6 +209,10 @@ namespace Core.Modules.CustomParameterBrowser {
                                                                 () => customViewModel.SerializedState, () => customview,
                                                                 customViewModel.Dispose, null);
                 }
+            }
+
+            if (wasCustomNameSelected != true) {
+                DisposeCustomView(customview);
             }
         }
 
@@ -335,6 +339,8 @@ namespace Core.Modules.CustomParameterBrowser {
                 YtP0hHS9V9.Activate(customViewModel.WindowId, customViewModel.WindowTitle, ModuleName,
                                          () => customViewModel.SerializedState, () => customview,
                                         customViewModel.Dispose, null);
+            } else {
+                DisposeCustomView(customview);
             }
         }
 
