@@ -150,14 +150,16 @@ namespace Core.Modules.CustomParameterBrowser
 
 			var userResult = lCustomParameteNamingWindow.ShowDialog();
 
-			// A dialog result of null or false cancels naming; the view created above is still in
-			// Custom_View but is never activated.
+			// A dialog result of null or false cancels naming; the view created above is released
+			// and never activated.
 			if (!userResult.HasValue)
 			{
+				ReleaseCancelledView(CustomViewModel, customview);
 				return;
 			}
 			if (!userResult.Value)
 			{
+				ReleaseCancelledView(CustomViewModel, customview);
 				return;
 			}
 
@@ -186,6 +188,15 @@ namespace Core.Modules.CustomParameterBrowser
 			// tied to that window.
 			NewCustomWindowCommand = null;
 			OpenCustomSuperWindowCommand = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void ReleaseCancelledView(CustomParameterSetViewModel viewModel, ParameterBrowserView_V2 view)
+		{
+			viewModel.CopyWindow -= ViewModel_CopyWindow;
+			Custom_View.Remove(view);
+			view.CleanUp();
+			(view.DataContext as IDisposable)?.Dispose();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -233,10 +244,12 @@ namespace Core.Modules.CustomParameterBrowser
 
 			if (!userResult.HasValue)
 			{
+				ReleaseCancelledView(viewModel, customview);
 				return;
 			}
 			if (!userResult.Value)
 			{
+				ReleaseCancelledView(viewModel, customview);
 				return;
 			}
 
