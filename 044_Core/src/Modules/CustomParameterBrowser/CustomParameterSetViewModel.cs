@@ -240,10 +240,9 @@ public partial class CustomParameterSetViewModel : IParameterBrowserDataSource, 
             return;
         }
 
-        // The format has no {3} placeholder, so index is left out of the key. For example, address
-        // A with type T, group 5 and index 1 gives "A, T.5", the same as index 2, and the second
-        // call returns early.
-        string key = string.Format("{0}, {1}.{2}", driveAddress ,type,group,index);
+        // The key is built from address, type, group and index. For example, address A with type T,
+        // group 5 and index 1 gives "A, T.5.1".
+        string key = string.Format("{0}, {1}.{2}.{3}", driveAddress ,type,group,index);
         if (ParameterList.ContainsKey(key))
         {
             return;
