@@ -117,10 +117,11 @@ namespace Core.Modules.CustomParameterBrowser
         }
 
         /// <summary>
-        /// The address is discarded, so OpcAddress stays null whichever constructor is used.
+        /// The address is kept in OpcAddress; with the parameterless constructor it stays null.
         /// </summary>
-        public MissingParameter(string address)
+        public MissingParameter(string address) : this()
         {
+            this.OpcAddress = address;
         }
         #endregion // Constructors
 
