@@ -21,6 +21,8 @@ namespace Core.Modules.CustomParameterBrowser
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     _valueObject = _parameterViewModel.ConvertToValue(value, _parameterViewModel.Parameter);
+                    Parameter.Value = _valueObject;
+                    Parameter.RawValue = _valueObject;
                 }
             }
         }
