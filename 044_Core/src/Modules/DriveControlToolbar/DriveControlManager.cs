@@ -303,7 +303,7 @@ namespace Core.Modules.DriveControlToolbar
 
 		private void DriveService_DriveConnectionFailure(object sender, DriveConnectionFailureEventArgs e)
 		{
-			if (activeDrive != null && activeDrive.IsConnected)
+			if (activeDrive != null)
 			{
 				UpdateControlsByCurrentDriveConfig();
 			}
