@@ -51,10 +51,10 @@ namespace Core.Modules.DriveControlToolbar
             // Throws if the shell has not defined this region by the time the module initializes.
             this.regionManager.Regions[Constants.REGION_DRIVE_CONTROL_TOOLBAR].Add(viewModel.View);
             logger.Info(Constants.VIEW, typeof(DriveControlToolbarModule), Core.Modules.DriveControlToolbar.Properties.Resources.START_LOADING);
-            // This mapping comes after the Resolve above, so a later resolve of
-            // IDriveControlToolbarManager gets a separate singleton, not the view model placed in
+            // This mapping registers the instance resolved above, so a later resolve of
+            // IDriveControlToolbarManager gets the same view model placed in
             // the region.
-            this.unityContainer.RegisterType<IDriveControlToolbarManager, DriveControlToolbarViewModel>(new ContainerControlledLifetimeManager());
+            this.unityContainer.RegisterInstance<IDriveControlToolbarManager>(viewModel, new ContainerControlledLifetimeManager());
         }
     }
 }
