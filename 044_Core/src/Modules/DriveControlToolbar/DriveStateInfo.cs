@@ -144,9 +144,8 @@ namespace Core.Modules.DriveControlToolbar
 
         private void UpdateStatesEventHandler(object sender, DriveItemChangedEventArgs args)
         {
-            // Only running, warning and local-control changes re-evaluate validity here; a fault
-            // change alone does not call UpdateStates. If IsFault flips while every other value
-            // stays the same, IsInValidState keeps its old value until one of those three changes.
+            // Fault, running, warning and local-control changes re-evaluate validity here, so a
+            // change to any one of them alone updates IsInValidState.
             UpdateFault();
             UpdateWarning();
             UpdateLocalControl();
@@ -179,6 +178,8 @@ namespace Core.Modules.DriveControlToolbar
                 if (IsInFault != _activeDrive.IsFault)
                 {
                     IsInFault = _activeDrive.IsFault;
+
+                    UpdateStates();
                 }
             }
         }
