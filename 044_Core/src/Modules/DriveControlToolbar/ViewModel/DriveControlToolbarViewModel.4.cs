@@ -248,8 +248,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                     Thread.Sleep(4000);
                 }
             };
-            StepThread.RunWorkerCompleted += delegate
+            StepThread.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
             {
+                pYLMtLWClO6 = false;
+                if (e.Error != null)
+                {
+                    _logger.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Step test failed: " + e.Error);
+                    MessageBox.Show(e.Error.Message);
+                }
             };
             StepThread.RunWorkerAsync();
         }
