@@ -273,11 +273,12 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             Logger.Info("Active drive was changed");
 
             // The type test is made on the sender, not on the event arguments, so raisers of this
-            // event pass the DriveControlItemChangedEventArgs as the sender. Any other sender is
-            // ignored completely.
-            if (sender is DriveControlItemChangedEventArgs args)
+            // event pass the DriveControlItemChangedEventArgs as the sender. Any other sender,
+            // except this view model itself for the initial refresh, is ignored completely.
+            var args = sender as DriveControlItemChangedEventArgs;
+            if (args != null || ReferenceEquals(sender, this))
             {
-                Logger.Info($"Changed Item: {args.ActiveItem}");
+                Logger.Info($"Changed Item: {args?.ActiveItem}");
 
                 if (ActiveDrive != null)
                 {
