@@ -208,7 +208,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private async void ActualSpeedCaptureDoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+        private void ActualSpeedCaptureDoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // Set the new reference
             if (DriveStepConfiguration.SelectedStep == DriveStepCommandType.Speed)
@@ -216,15 +216,18 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 var parameter = PrepareNewReference(DriveStepConfiguration.StepValue);
                 // Only a speed step writes a new reference before the measurement dialog opens. A
                 // torque step goes straight to the dialog.
-                await ((IDriveParameterSink)ActiveDrive).WriteParameterValueToDrive(parameter, 0);
+                ((IDriveParameterSink)ActiveDrive).WriteParameterValueToDrive(parameter, 0).Wait();
             }
 
-            var driveStepConfigurationCapturingDialog = new DriveStepConfigurationMeasurementDialog(DriveStepConfiguration)
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                DialogTitle = LocalizationProvider.GetString("MakingStepConfigurationLabel")
-            };
+                var driveStepConfigurationCapturingDialog = new DriveStepConfigurationMeasurementDialog(DriveStepConfiguration)
+                {
+                    DialogTitle = LocalizationProvider.GetString("MakingStepConfigurationLabel")
+                };
 
-            driveStepConfigurationCapturingDialog.ShowDialog();
+                driveStepConfigurationCapturingDialog.ShowDialog();
+            });
         }
         #endregion
 
@@ -249,10 +252,10 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         {
             double stepValue = 0;
             double refOrg = 0;
-            // The reference parameter is read at index 0. A value of zero in it is taken as the
-            // older-firmware layout in both branches below.
+            // The reference parameter is read at the drive's basic index. A value of zero in it is
+            // taken as the older-firmware layout in both branches below.
             var par = ((IDeviceDrive)ServiceContainer.DriveCommandService.ActiveDrive).GetParameterSource().GetParameterViewModel(
-                0, (int)CAoPMessage.BasicParameter.BasicSpExtRefFW);
+                ((IUiDrive)ServiceContainer.DriveCommandService.ActiveDrive).DriveProperties.BasicIndex, (int)CAoPMessage.BasicParameter.BasicSpExtRefFW);
 
             if (setting.CompareTo("StepDuration") == 0)
             {
@@ -300,14 +303,14 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                         // value of 0.2 and a 10 % step give 0.2 + 0.1 = 0.3.
                         stepValue = Math.Round(stepConfiguration.StepValue / 100, 3, MidpointRounding.AwayFromZero);
 
-                        // Sums within 0.001 of 0 or at least 0.999 are replaced by fixed values
+                        // Sums at most -0.999 or at least 0.999 are replaced by fixed values
                         // just inside the range: -1 + 0.001 = -0.999, or 1 - 0.001 = 0.999.
-                        if (Math.Abs(refOrg + stepValue) <= 0.001)
+                        if (refOrg + stepValue <= -0.999)
                         {
                             refOrg = -1;
                             stepValue = 0.001;
                         }
-                        else if (Math.Abs(refOrg + stepValue) >= 0.999)
+                        else if (refOrg + stepValue >= 0.999)
                         {
                             refOrg = 1;
                             stepValue = -0.001;
