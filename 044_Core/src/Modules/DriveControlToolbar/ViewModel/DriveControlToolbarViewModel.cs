@@ -444,7 +444,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 			Core.Lib.Interface.IDriveParameter param;
 			try
 			{
-				if (addr.Equals("EIcmEnable", StringComparison.OrdinalIgnoreCase))
+				if (!addr.Equals("EIcmEnable", StringComparison.OrdinalIgnoreCase))
 				{
 					string[] refArr = addr.Split('.');
 					if(refArr.Length >= 3)
