@@ -8,10 +8,11 @@ namespace Core.Modules.DriveNavigation
     public class DriveNavigationDriveItem : NotifyPropertyBase, IDriveNavigationDriveItem
     {
         /// <summary>
-        /// Static, so every item shares one brush, and setting NameBackgroundColor on any item
-        /// changes it for all of them. Only the item whose setter ran raises PropertyChanged.
+        /// Each item starts with the shared default brush, and setting NameBackgroundColor on
+        /// an item changes it for that item only, which raises PropertyChanged.
         /// </summary>
-        private static SolidColorBrush nameBackgroundColor;
+        private static SolidColorBrush defaultNameBackgroundColor;
+        private SolidColorBrush nameBackgroundColor = defaultNameBackgroundColor;
         private object connectionTypeIcon;
         private object icon;
         private string name;
@@ -27,8 +28,8 @@ namespace Core.Modules.DriveNavigation
         public DriveNavigationDriveItem()
         {
             Callback = null;
-            // The static constructor has made a brush by then, but a null assigned later through
-            // the setter would throw here.
+            // The static constructor has made the default brush by then, and a new item always
+            // starts with it.
             if (nameBackgroundColor.CanFreeze)
             {
                 // Frozen brushes are read-only and can be used from any thread. After this call,
@@ -164,7 +165,7 @@ namespace Core.Modules.DriveNavigation
         {
             // Runs once, before the first instance constructor, so the freeze check there sees a
             // brush.
-            nameBackgroundColor = new SolidColorBrush(Colors.White);
+            defaultNameBackgroundColor = new SolidColorBrush(Colors.White);
         }
     }
 }
