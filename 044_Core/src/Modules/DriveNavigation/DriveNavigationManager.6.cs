@@ -210,6 +210,8 @@ namespace Core.Modules.DriveNavigation
 
         public List<IDriveAction> GetStaticDriveActions(IDriveNavigationDrive drive)
         {
+            List<IDriveAction> driveActions = new List<IDriveAction>();
+
             if (drive != null)
             {
                 // The Where filters on the drive action's own DriveName, which is compared with
@@ -219,7 +221,7 @@ namespace Core.Modules.DriveNavigation
 
                 if (query.Any())
                 {
-                    List<IDriveAction> driveActions = query.ToList();
+                    driveActions = query.ToList();
 
                     if (driveActions != null && driveActions.Count > 0)
                     {
@@ -233,14 +235,14 @@ namespace Core.Modules.DriveNavigation
                 }
             }
 
-            // An empty list is always returned, whatever was found.
-            return new List<IDriveAction>();
+            // The actions found for the drive's type are returned; an empty list when none were found.
+            return driveActions;
         }
 
         public void RemoveConnectedDriveItems(string type, List<IDriveNavigationDriveItem> driveItemsToRemove, List<IDriveAction> driveActions, Action<IDriveNavigationDriveItem> removeCallback)
         {
             // When no drive has this type, drive is null and the lookups on drive.Items below
-            // throw.
+            // are skipped.
             IDriveNavigationDrive drive = (from d in ConnectedDrives where d.Type.Equals(type) select d).FirstOrDefault();
 
             System.Windows.Application.Current.RunOnUiThread(
@@ -248,7 +250,7 @@ namespace Core.Modules.DriveNavigation
                 {
                     foreach (IDriveNavigationDriveItem child in driveItemsToRemove)
                     {
-                        if (child != null)
+                        if (child != null && drive != null)
                         {
                             IDriveNavigationDriveItem childInList =
                                 (from y in drive.Items where y.Name == child.Name select y).FirstOrDefault();
@@ -261,11 +263,11 @@ namespace Core.Modules.DriveNavigation
                         }
 
                         // The registered actions are matched against each child's name, so a null
-                        // child makes child.Name throw.
+                        // child matches none of them.
                         foreach (IDriveAction item in driveActions)
                         {
                             RegisteredDriveAction registeredDriveAction =
-                                (from y in _registeredDriveActions where y.DriveItemId == child.Name && y.DriveAction.Equals(item) select y).FirstOrDefault();
+                                (from y in _registeredDriveActions where child != null && y.DriveItemId == child.Name && y.DriveAction.Equals(item) select y).FirstOrDefault();
 
                             if (registeredDriveAction != null)
                                 _registeredDriveActions.Remove(registeredDriveAction);
