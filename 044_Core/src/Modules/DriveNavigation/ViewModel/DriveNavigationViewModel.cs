@@ -139,11 +139,9 @@ namespace Core.Modules.DriveNavigation.ViewModel
                         // When refreshing devices, it can happen that the other devices are enabled
                         // if 2 Bluetooth panelbus can be detected. For example: when the 2 BT antena's are close to each other.
 
-                        foreach (var bluetoothDevice in BluetoothDevices)
+                        foreach (var bluetoothDevice in value)
                         {
-                            // The loop walks the getter, which still returns the previous list,
-                            // because the new value is only stored below; devices in value other
-                            // than the selected one are not touched here.
+                            // The loop walks the newly loaded list, which is only stored below.
                             if (bluetoothDevice.MacAddress != selectedBtDevice.MacAddress)
                             {
                                 bluetoothDevice.IsConnectEnabled = false;
@@ -399,9 +397,8 @@ namespace Core.Modules.DriveNavigation.ViewModel
             if (item == null)
                 return;
 
-            // Drive is not null-checked here; this handler assumes a drive was selected by Load or
-            // a refresh before any item button can be clicked.
-            if (!Drive.IsConnected)
+            // A click while no drive is selected, e.g. after a disconnect, is ignored.
+            if (Drive == null || !Drive.IsConnected)
                 return;
 
             var userAuthEnabledState = Drive.UserAuthenticationFeatureEnabled;
