@@ -38,7 +38,7 @@ namespace Core.Modules.DrivesInstalledBase
             // GetEntryAssembly can return null when there is no managed entry point, which would
             // throw here.
             var asm = Assembly.GetEntryAssembly().GetName();
-            parameters.DriveUserVersion = string.Format("Firmware version: {0} {1}", asm.Name, asm.Version);
+            parameters.DriveUserVersion = string.Format("Application version: {0} {1}", asm.Name, asm.Version);
 
             var args = new PrintingInvokeArgs
             {
