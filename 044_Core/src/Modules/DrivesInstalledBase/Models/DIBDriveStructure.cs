@@ -156,7 +156,7 @@ namespace Core.Modules.DrivesInstalledBase.Models
         protected virtual void Dispose(bool disposing)
         {
             // Repeated calls are no-ops. Once disposed, IsEmpty reports true.
-            if (_disposed)
+            if (_disposed || ReferenceEquals(this, Empty) || ReferenceEquals(this, Canceled))
                 return;
             if (disposing)
             {
