@@ -92,6 +92,7 @@ namespace Core.Modules.DrivesInstalledBase.PreSendingWizard
             // Acceptance is reset on every showing, so a notice confirmed in an earlier run does
             // not carry over.
             GdprViewModel.Accepted = false;
+            UserCanceled = false;
 
             bool result = ShowDialog(owner);
 
