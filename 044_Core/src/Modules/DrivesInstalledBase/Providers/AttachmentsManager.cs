@@ -79,7 +79,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers
                     using (var zip = ZipFile.Read(_offlineSecurityModule.LoadFileFromDisk(offlineReportFilePath)))
                     {
                         // Extract file
-                        var expectedFileName = attachmentPath.TrimStart("DTM_Module\\".ToCharArray());
+                        var expectedFileName = attachmentPath.Substring("DTM_Module\\".Length);
 
                         // The entry name is matched by FileNameMatches, not exact equality, so
                         // "Scripts/a.txt" in the archive matches "Scripts\a.txt" in the record.
