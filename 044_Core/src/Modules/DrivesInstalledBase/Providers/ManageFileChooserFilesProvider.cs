@@ -49,7 +49,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers
                 {
                     if (string.IsNullOrEmpty(fileChooser.Value) || fileChooser.Value.Contains(Resources.VELNONORWebEnv.PRODUCT_IMAGE_ICON))
                         continue;
-                    if (fileSystem.FileInfo.FromFileName(fileChooser.Value).Length < 10485760)
+                    if (!fileSystem.File.Exists(fileChooser.Value) || fileSystem.FileInfo.FromFileName(fileChooser.Value).Length < 10485760)
                     {
                         if (!string.IsNullOrEmpty(fileChooser.Value) && string.IsNullOrEmpty(fileChooser.OldValue))
                         {
