@@ -286,6 +286,9 @@ internal class OfflineReportsProvider : IOfflineReportsProvider, IDisposable
         catch( Exception e )
         {
             _logger.Debug( string.Format( "Error saving offline file report. Exception: {0}", e ) );
+            var message = _localizationProvider.GetTranslation( "Failed to save the offline report" );
+
+            _messageWindowProvider.ShowDialog( message );
         }
     }
 
@@ -337,6 +340,9 @@ internal class OfflineReportsProvider : IOfflineReportsProvider, IDisposable
             catch( Exception e )
             {
                 _logger.Debug( string.Format( "Error updating offline input report. Exception {0}", e ) );
+                var message = _localizationProvider.GetTranslation( "Failed to save the offline report" );
+
+                _messageWindowProvider.ShowDialog( message );
             }
         }
     }
