@@ -59,7 +59,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Dispose()
         {
-            Dispose(_disposed);
+            Dispose(true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -181,14 +181,13 @@ namespace Core.Modules.DrivesInstalledBase.Providers
                 return;
             }
 
-            // Owned helpers are disposed here; the file system and logger references are only
-            // cleared.
+            // The owned message window provider is disposed here; the file system, logger and
+            // folder manager (the container's shared one) references are only cleared.
             if (disposing)
             {
                 _fileSystem = null;
                 _logger = null;
 
-                _folderManager?.Dispose();
                 _folderManager = null;
 
                 _messageWindowProvider?.Dispose();
