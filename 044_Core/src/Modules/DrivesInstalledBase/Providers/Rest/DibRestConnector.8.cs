@@ -54,7 +54,7 @@ internal partial class DibRestConnector : IDibRestConnector, IDisposable
     /// </summary>
     public async Task<EncodedRestResponse<List<Result>>> PostAsync(object data, string resource, CancellationToken token)
     {
-        var request = this.dibRestRequestFactory.CreateRequest(Method.POST, "/api", resource, string.Empty, data);
+        var request = this.dibRestRequestFactory.CreateRequest(Method.Post, "/api", resource, string.Empty, data);
         var response = await this.ExecuteAsync<List<Result>>(request, token);
         return response;
     }
