@@ -311,9 +311,9 @@ namespace Core.Modules.DrivesInstalledBase.Providers.Rest
             {
                 response = await serviceCall();
                 // CanContinueAsync returns defaultResult when the call should be repeated and
-                // default(TResult) otherwise, so passing false as defaultResult makes the loop
-                // stop on every path. With bool, default(TResult) is also false.
-                repeat = await this.CanContinueAsync(response, false, CancellationToken.None);
+                // default(TResult) otherwise, so passing true as defaultResult repeats the call
+                // only on those paths. With bool, default(TResult) is false.
+                repeat = await this.CanContinueAsync(response, true, CancellationToken.None);
             }
             while (repeat);
 
