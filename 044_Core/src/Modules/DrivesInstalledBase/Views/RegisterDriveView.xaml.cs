@@ -58,26 +58,27 @@ namespace Core.Modules.DrivesInstalledBase.Views
                 Rect bounds = VisualTreeHelper.GetDescendantBounds(webControl);
                 System.Windows.Point point = webControl.PointToScreen(bounds.TopLeft);
                 System.Drawing.Point absolutePoint = new System.Drawing.Point((int)point.X, (int)point.Y);
-                var bitmap = new System.Drawing.Bitmap((int)bounds.Width, (int)bounds.Height);
-                var graphics = Graphics.FromImage(bitmap);
-
-                // The copy is in screen coordinates. Anything overlapping the browser, such as
-                // another window, ends up in the picture.
-                graphics.CopyFromScreen(absolutePoint.X, absolutePoint.Y, 0, 0, new System.Drawing.Size((int)bounds.Width, (int)bounds.Height));
-
-                // Save the screenshot to a memory stream
-                using (var memoryStream = new MemoryStream())
+                using (var bitmap = new System.Drawing.Bitmap((int)bounds.Width, (int)bounds.Height))
+                using (var graphics = Graphics.FromImage(bitmap))
                 {
-                    bitmap.Save(memoryStream, ImageFormat.Bmp);
-                    memoryStream.Seek(0, SeekOrigin.Begin);
+                    // The copy is in screen coordinates. Anything overlapping the browser, such as
+                    // another window, ends up in the picture.
+                    graphics.CopyFromScreen(absolutePoint.X, absolutePoint.Y, 0, 0, new System.Drawing.Size((int)bounds.Width, (int)bounds.Height));
 
-                    image = new BitmapImage();
-                    image.BeginInit();
-                    // With OnLoad the pixels are read during EndInit, so the image stays valid
-                    // after the using block disposes the stream.
-                    image.CacheOption = BitmapCacheOption.OnLoad;
-                    image.StreamSource = memoryStream;
-                    image.EndInit();
+                    // Save the screenshot to a memory stream
+                    using (var memoryStream = new MemoryStream())
+                    {
+                        bitmap.Save(memoryStream, ImageFormat.Bmp);
+                        memoryStream.Seek(0, SeekOrigin.Begin);
+
+                        image = new BitmapImage();
+                        image.BeginInit();
+                        // With OnLoad the pixels are read during EndInit, so the image stays valid
+                        // after the using block disposes the stream.
+                        image.CacheOption = BitmapCacheOption.OnLoad;
+                        image.StreamSource = memoryStream;
+                        image.EndInit();
+                    }
                 }
 
                 webControlPicture.Source = image;
