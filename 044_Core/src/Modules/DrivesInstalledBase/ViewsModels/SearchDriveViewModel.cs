@@ -334,7 +334,7 @@ namespace Core.Modules.DrivesInstalledBase.ViewsModels
             }
         }
         /// <summary>
-        /// Parses with en-UK day/month order and shows the result as a short date in the current
+        /// Parses with en-GB day/month order and shows the result as a short date in the current
         /// culture. For example, "03/04/2020" is 3 April and shows as "4/3/2020" under en-US. Text
         /// that does not parse is returned as it came in. A non-string argument makes the cast
         /// throw.
@@ -342,7 +342,7 @@ namespace Core.Modules.DrivesInstalledBase.ViewsModels
         static string GetNormalizedDate(Object date)
         {
             DateTime dt;
-            if (DateTime.TryParse((string)date, CultureInfo.CreateSpecificCulture("en-UK"), DateTimeStyles.None, out dt))
+            if (DateTime.TryParse((string)date, CultureInfo.CreateSpecificCulture("en-GB"), DateTimeStyles.None, out dt))
             {
                 return dt.ToString("d", Thread.CurrentThread.CurrentCulture);
             }
