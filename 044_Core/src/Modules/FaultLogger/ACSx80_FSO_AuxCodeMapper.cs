@@ -278,7 +278,7 @@ namespace Core.Modules.FaultLogger
 						{
 							isCompatible = softwareName.Contains(firmwareName);
 						}
-						else if (isCompatible)
+						if (isCompatible)
 						{
 							isCompatible = driveVersion < compatVersion;
 						}
