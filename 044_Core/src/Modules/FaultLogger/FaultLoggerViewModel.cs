@@ -196,9 +196,8 @@ namespace Core.Modules.FaultLogger
             drive = driveService.AttachedBluetoothDrive;
             ((IAuthenticatedDrive)drive).UserAuthenticationStateChanged += Drive_UserAuthenticationStateChanged;
 
-            // This call on ActiveDrive runs before the null check of ActiveDrive on the next
-            // lines.
-            driveParameterSource = (IDriveParameterSource)bluetoothConnection.ActiveDrive.GetParameterSource();
+            // Without an active Bluetooth drive there is no parameter source.
+            driveParameterSource = (IDriveParameterSource)bluetoothConnection.ActiveDrive?.GetParameterSource();
 
             if (driveParameterSource != null)
             {
@@ -584,18 +583,18 @@ namespace Core.Modules.FaultLogger
 
                 if (updateWorker != null)
                 {
-                    // Disposal blocks until the worker stops, in steps of 200 ms. GetMessages only
-                    // ends early if it reacts to the cancellation, so a long read keeps this loop
-                    // waiting. When it runs on the UI thread, the completed handler's BeginInvoke
-                    // calls are only dispatched after this method returns.
-                    while (updateWorker.IsBusy)
+                    // Off a dispatcher thread, disposal blocks until the worker stops, in steps of
+                    // 200 ms. GetMessages only ends early if it reacts to the cancellation, so a
+                    // long read keeps this loop waiting. On a dispatcher thread it does not wait,
+                    // because the busy flag only clears once that thread dispatches again.
+                    while (updateWorker.IsBusy && Dispatcher.FromThread(Thread.CurrentThread) == null)
                     {
                         updateWorker.CancelAsync();
                         Thread.Sleep(200);
                     }
 
-                    // Handlers are removed only after the worker is idle, so a finishing run can
-                    // no longer call into this disposed instance.
+                    // Handlers are removed here, so a finishing run can no longer call into this
+                    // disposed instance.
                     updateWorker.DoWork -= UpdateWorker_DoWork;
                     updateWorker.RunWorkerCompleted -= UpdateWorkerCompleted;
                     updateWorker.Dispose();
