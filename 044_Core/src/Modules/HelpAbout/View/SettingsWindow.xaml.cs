@@ -51,7 +51,7 @@ namespace Core.Modules.HelpAbout.View
                 this.DriveLanguageLabel.Text     = localization.GetTranslation(this, "DriveLanguageLabel");
                 this.DriveUserLanguageLabel.Text = localization.GetTranslation(this, "DriveUserLanguageLabel");
                 this.DibRegionLabel.Text         = String.Format(localization.GetTranslation(this, "DibRegionLabelText"),
-                    "DibRegionLabelQualification");
+                    localization.GetTranslation(this, "DibRegionLabelQualification"));
             }
 
             // Hidden, not Collapsed, keeps the space of the hidden controls in the grid layout.
@@ -228,7 +228,10 @@ namespace Core.Modules.HelpAbout.View
 
             try
             {
-                this.sharedCommunicationProvider.IsShared = this.ShareCommunication.IsChecked.Value;
+                if (FactoryInstanceContainer.ApplicationMode == DriveUserVersion.Commissioning)
+                {
+                    this.sharedCommunicationProvider.IsShared = this.ShareCommunication.IsChecked.Value;
+                }
 
                 // The temporary folder is written only when shared communication did not change in
                 // this save. A changed shared setting takes precedence.
