@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
@@ -42,6 +43,10 @@ namespace Core.Modules.Monitor
         private readonly IUsageAnalyticsCollector _usageAnalyticsCollector;
         private readonly IWorkSpaceManager _wrksManager;
         private MonitorView _monitorView;
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public MonitorViewModel(IServer opc,
@@ -314,11 +319,20 @@ namespace Core.Modules.Monitor
                         bitmap,
                         new System.Drawing.Rectangle(0, 0, host.Width, host.Height));
 
-                    var bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(
-                        bitmap.GetHbitmap(),
-                        IntPtr.Zero,
-                        new Int32Rect(0, 0, host.Width, host.Height),
-                        BitmapSizeOptions.FromWidthAndHeight(host.Width, host.Height));
+                    IntPtr hBitmap = bitmap.GetHbitmap();
+                    BitmapSource bitmapSource;
+                    try
+                    {
+                        bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(
+                            hBitmap,
+                            IntPtr.Zero,
+                            new Int32Rect(0, 0, host.Width, host.Height),
+                            BitmapSizeOptions.FromWidthAndHeight(host.Width, host.Height));
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                    }
 
                     // UniformToFill keeps the aspect ratio while filling the rectangle, so any
                     // excess is cropped, not distorted.
