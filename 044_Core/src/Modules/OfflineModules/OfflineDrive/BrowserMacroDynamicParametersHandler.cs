@@ -300,9 +300,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         continue;
                     }
 
-                    // A row that is known only to a macro stays in the group but is marked
-                    // invalid. It is valid only when the current source value of this group
-                    // activates it.
+                    // A row is valid only when the current source value of this group activates
+                    // it. A row known only to a macro is marked invalid and stays only while it
+                    // carries map set values; otherwise it is removed, as RemoveInValidRowsforGroup
+                    // does.
                     param.IsValueValid = activeParameters.FirstOrDefault(p => p.Index == param.Index) != null;
 
                     if (param.ParameterMapSetValues != null)
