@@ -150,7 +150,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
 
       // create full macro from source params
-      if (!CreateEmptyMacro(macroName, parameterBrowserSource)) { return true; }
+      if (!CreateEmptyMacro(macroName, parameterBrowserSource)) { return false; }
 
       sourceparams = GetAllSourceParameters(parameterBrowserSource.GroupList);
 
