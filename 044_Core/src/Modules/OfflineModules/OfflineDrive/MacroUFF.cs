@@ -305,9 +305,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     retval.Close();
                 }
                 retval = null;
+                return null;
             }
 
-            // After the outer catch retval is null, so Serialize receives null here.
+            // The outer catch returns null, so Serialize only receives an open stream here.
             container.Serialize(retval);
             return retval;
         }
@@ -380,9 +381,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         catch (Exception e)
                         {
                             Logger.Instance.Error(UiT4jqutQ7c1Incx00.VUO6KNutQ7cd8UH4sgT("#\xFF*hYI%n:\v.2)n@Y2k\a\n#\x1E\x01aq9\x12% {u@") + e.Message);
-                            // A negative or too large factor makes ToUInt32 throw; ToUInt64 is
-                            // then tried and its low 4 bytes used.
-                            uints = BitConverter.GetBytes(Convert.ToUInt64(factor));
+                            // A negative or too large factor makes ToUInt32 throw; ToInt64 (negative)
+                            // or ToUInt64 is then tried and its low 4 bytes used.
+                            uints = factor < 0 ? BitConverter.GetBytes(Convert.ToInt64(factor)) : BitConverter.GetBytes(Convert.ToUInt64(factor));
                         }
                         value = BitConverter.ToUInt32(uints,0);
                     }
