@@ -197,10 +197,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     }
                 }
                 OfflineUserParameterSet param = new OfflineUserParameterSet(name);
-                // Indexes are one-based and taken from the count, so with two sets present the new
-                // one gets 3. After a delete in the middle MacroIndex values are not renumbered,
-                // so a later add can repeat an index that is still in use.
-                param.MacroIndex = _macroLists.Count + 1;
+                // Indexes are one-based; the new set takes the lowest index not held by another
+                // set, since MacroIndex values are not renumbered after a delete.
+                int macroIndex = 1;
+                while (_macroLists.Any(m => m.MacroIndex == macroIndex))
+                    macroIndex++;
+                param.MacroIndex = macroIndex;
                 param.MacroUIIndex = _macroLists.Count + 1;
                 mset = param;
                 // The seed is the last entry of the drive's fixed macro indexes, or -1 if that
@@ -558,8 +560,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// <returns></returns>
         public IUserParameterSet GetParameterSet(string name)
         {
-            // Throws if no set has ever been added, because _macroLists is still null; the
-            // overload taking an index checks for this.
+            // Returns null if no set has ever been added, because _macroLists is still null.
+            if (_macroLists == null)
+                return null;
             foreach (OfflineUserParameterSet pIterator in _macroLists)
             {
                 if (string.Compare(pIterator.Name, name, StringComparison.InvariantCultureIgnoreCase) == 0)
@@ -794,9 +797,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             }
             if (par != null)
             {
-                // Throws if no set exists yet. Set names are compared here exactly, with case,
-                // unlike the other name lookups.
-                foreach (OfflineUserParameterSet set in _macroLists)
+                // With no set yet nothing is searched. Set names are compared here exactly, with
+                // case, unlike the other name lookups.
+                foreach (OfflineUserParameterSet set in _macroLists ?? Enumerable.Empty<OfflineUserParameterSet>())
                 {
                     if (set.Name != macroName)
                         continue;
