@@ -63,9 +63,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         if (lpkLpParam == null) continue;
 
                         // The value goes through double before uint, so "3.0" gives 3 and 2.5
-                        // rounds to even, giving 2. A negative or non-numeric value throws here,
-                        // outside the try block.
-                        valueOfGroup = Convert.ToUInt32(Convert.ToDouble(lpkLpParam.Parameter.Value));
+                        // rounds to even, giving 2. A negative value keeps its 32-bit pattern. A
+                        // non-numeric value throws here, outside the try block.
+                        valueOfGroup = unchecked((uint)Convert.ToInt64(Convert.ToDouble(lpkLpParam.Parameter.Value)));
                         isConditional = true;
                         break;
                     }
@@ -110,9 +110,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                             if (lpkLpParam == null) continue;
 
-                            // Same double-then-uint conversion as above. A negative or non-numeric
-                            // value throws out of the method.
-                            valueOfGroup = Convert.ToUInt32(Convert.ToDouble(lpkLpParam.Parameter.Value));
+                            // Same double-then-uint conversion as above. A non-numeric value
+                            // throws out of the method.
+                            valueOfGroup = unchecked((uint)Convert.ToInt64(Convert.ToDouble(lpkLpParam.Parameter.Value)));
                             isConditional = true;
                             break;
                         }
