@@ -198,6 +198,8 @@ namespace Core.Modules.OfflineModules.OfflineDriveContainer
 
             foreach (var item in targetFiles)
             {
+                try
+                {
                 using (ZipFile zip = ZipFile.Read(item))
                 {
                     ZipEntry desc = null;
@@ -244,6 +246,12 @@ namespace Core.Modules.OfflineModules.OfflineDriveContainer
                                 loaded = false;
                             }
                         }
+                }
+                }
+                catch (Exception ex)
+                {
+                    Logger.Instance.Error("Loading offline descriptor failed: " + ex.Message);
+                    loaded = false;
                 }
 
                 // Loading stops at the first package that fails, so packages listed after it are
