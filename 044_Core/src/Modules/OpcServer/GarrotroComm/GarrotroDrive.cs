@@ -1298,10 +1298,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 }, DispatcherPriority.Normal);
 
                 GarrotroOpcParameterSourceAdapter driveParameterSource = _parameterSource;
-                // If there is no parameter source, this returns after polling has stopped and the
-                // dialog is shown. Neither is undone on this path.
+                // If there is no parameter source, the dialog is closed and polling is started
+                // again before returning.
                 if (driveParameterSource == null)
+                {
+                    ThreadUtil.ExecuteInUiThread(new Action(progressDialog.CloseCustomWindow), DispatcherPriority.Normal);
+                    StartUpdating();
                     return;
+                }
 
                 NotifyParameterSource(driveParameterSource, new ConnectionChangedEventArgs(Name, Channel, DriveNode, true, ConnectionEventType.ParametersNotValid));
 
