@@ -144,8 +144,11 @@ namespace Core.Modules.OpcServer.GarrotroComm {
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IOpcDrive GetDrive(int channel, int drivenode) {
 			// This calls GetDrives, so the first lookup can start communication and drive
-			// discovery, and in offline mode it fails on the null list.
-			return GetDrives().FirstOrDefault(i => i.Channel == channel && i.DriveNode == drivenode);
+			// discovery, and in offline mode it returns no drive.
+			var drives = GetDrives();
+			if (drives == null)
+				return null;
+			return drives.FirstOrDefault(i => i.Channel == channel && i.DriveNode == drivenode);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IList<IOpcDrive> GetCachedDrives() {
