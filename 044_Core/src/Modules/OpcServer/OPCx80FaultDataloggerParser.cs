@@ -78,9 +78,10 @@ namespace Core.Modules.OpcServer
       config = new DataloggerConfiguration { DriveParameterSource = parSource };
       samples = default(DataloggerSampleSets);
       // The header table and sample store are members, so one instance cannot parse two files at
-      // once; the signal list is not cleared here, so a second parse on the same instance appends
-      // to the signals of the first.
+      // once; the signal list is cleared here so a second parse on the same instance starts from
+      // an empty list.
       this.m_headerTable.Clear();
+      this.m_dlogDataHeaderTable.Signals.Clear();
 
       // Trailing bytes beyond a multiple of four are dropped; the buffer is read as native-endian
       // 32-bit words.
@@ -229,8 +230,13 @@ namespace Core.Modules.OpcServer
 
       config.LoggerID = this.m_dlogDataHeaderTable.LoggerID;
       config.TimeLevel = this.m_dlogDataHeaderTable.Timelevel;
-      // Convert.ToUInt16 throws OverflowException for multipliers above 65535, and this lies
-      // outside the try block.
+      // Convert.ToUInt16 throws OverflowException for multipliers above 65535, so such a
+      // multiplier makes the parse fail.
+      if (this.m_dlogDataHeaderTable.Multiplier > ushort.MaxValue)
+      {
+        return false;
+      }
+
       config.Multiplier = Convert.ToUInt16(this.m_dlogDataHeaderTable.Multiplier);
       config.PostTriggerCount = this.m_dlogDataHeaderTable.PostTriggerSampleCount;
 
