@@ -309,7 +309,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             get
             {
-                if (!this.m_cachedUserAuthenticationSharedSecretEncryptionMethod.HasValue || (!this.m_cachedUserAuthenticationSharedSecretEncryptionMethod.Value.IsInitialized () && this.IsConnected))
+                if ((!this.m_cachedUserAuthenticationSharedSecretEncryptionMethod.HasValue || !this.m_cachedUserAuthenticationSharedSecretEncryptionMethod.Value.IsInitialized ()) && this.IsConnected)
                     RefreshUserAuthenticationSharedSecretEncryptionMethod ();
 
                 return this.m_cachedUserAuthenticationSharedSecretEncryptionMethod.GetValueOrDefault ();
