@@ -42,7 +42,7 @@ namespace Core.Modules.OpcServer.Wrapper
 			driveProperties.Address = drive.GetDriveAddress();
 			// Always zero for drives created here.
 			driveProperties.DriveControlProfile = 0u;
-			if (driveProperties.Kind != ManualKind)
+			if (driveProperties.Kind != ManualKind && driveProperties.Kind != Ach180Kind)
 			{
 				driveProperties.ManualIdentifier = "";
 			}
