@@ -110,7 +110,10 @@ namespace Core.Modules.OpcServer.Wrapper
             IOPCItemMgt opcItemMgt = GetGroup(handle);
             // The entry is removed before the server call, so the handle is forgotten even if
             // RemoveGroup throws.
-            _createdGroups.Remove(handle);
+            lock (_groupManagerLock)
+            {
+                _createdGroups.Remove(handle);
+            }
 
             // Unknown handles never reach the server.
             if (opcItemMgt == null)
