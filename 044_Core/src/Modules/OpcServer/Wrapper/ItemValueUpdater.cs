@@ -36,7 +36,7 @@ namespace Core.Modules.OpcServer.Wrapper
         /// Vlákno pro periodické čtení hodnot parametrů
         /// </summary>
         // ReSharper disable InconsistentNaming
-        private readonly Thread _thUpdater;
+        private Thread _thUpdater;
         // ReSharper restore InconsistentNaming
         /// <summary>
         /// Synchronizace odebírání položek
@@ -150,21 +150,27 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 System.Threading.Monitor.Enter(requestSection, ref lockTaken);
 
-                if (_items.ContainsKey(item.OpcAddress))
+                lock (lockDelete)
                 {
-                    // An existing entry is replaced only when a different IDataItem instance is
-                    // given. Adding the same instance again keeps its PolledItem, together with
-                    // whatever state it holds.
-                    if (!ReferenceEquals(item, _items[item.OpcAddress]?.Item))
+                    if (_items.ContainsKey(item.OpcAddress))
+                    {
+                        // An existing entry is replaced only when a different IDataItem instance is
+                        // given. Adding the same instance again keeps its PolledItem, together with
+                        // whatever state it holds.
+                        if (!ReferenceEquals(item, _items[item.OpcAddress]?.Item))
+                            _items[item.OpcAddress] = new PolledItem(item);
+                    }
+                    else
                         _items[item.OpcAddress] = new PolledItem(item);
-                }
-                else
-                    _items[item.OpcAddress] = new PolledItem(item);
 
-                // Adding an address again takes it out of the pending-removal queue. Without this,
-                // a queued Remove issued earlier would delete the newly added item.
-                if (mListRemeberedAddr.Contains(item.OpcAddress))
-                    mListRemeberedAddr.Remove(item.OpcAddress);
+                    // Adding an address again takes it out of the pending-removal queue. Without this,
+                    // a queued Remove issued earlier would delete the newly added item.
+                    lock (mListRemeberedAddr)
+                    {
+                        if (mListRemeberedAddr.Contains(item.OpcAddress))
+                            mListRemeberedAddr.Remove(item.OpcAddress);
+                    }
+                }
             }
             catch (Exception ex)
             {
@@ -206,7 +212,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     System.Threading.Monitor.Exit(lockDelete);
                 }
             else
-                mListRemeberedAddr.Add(item.OpcAddress);
+                lock (mListRemeberedAddr) mListRemeberedAddr.Add(item.OpcAddress);
         }
 
         #endregion Remove()
@@ -237,6 +243,8 @@ namespace Core.Modules.OpcServer.Wrapper
                     System.Threading.Monitor.Exit(lockDelete);
                 }
 
+            lock (lockDelete)
+            lock (mListRemeberedAddr)
             foreach (var item in _items)
             {
                 try
@@ -259,8 +267,9 @@ namespace Core.Modules.OpcServer.Wrapper
         protected internal void SetPolling(int channel, int driveNode, bool isPolled)
         {
             var driveAddress = OpcAddressParser.ToDriveAddress(channel, driveNode);
-            // Iterates _items.Keys without holding requestSection or lockDelete. Setting a value
+            // Iterates _items.Keys while holding lockDelete. Setting a value
             // for an existing key does not change the key set.
+            lock (lockDelete)
             foreach (var opcAddress in _items.Keys)
             {
                 try
@@ -305,9 +314,11 @@ namespace Core.Modules.OpcServer.Wrapper
 
             _log.Debug("ItemValueUpdater : Start() - not running");
             // running is set before the sleep and the thread start, so a second call to Start
-            // returns early. Calling Start again after Stop still finds the same thread object.
+            // returns early. Calling Start again after Stop creates a new thread object.
             running = true;
             Thread.Sleep(start_delays_ms);
+            if ((_thUpdater.ThreadState & (ThreadState.Unstarted | ThreadState.AbortRequested)) != ThreadState.Unstarted)
+                _thUpdater = new Thread(Updater) { Name = @"ValueUpdater", IsBackground = true };
             _thUpdater.Start();
         }
 
@@ -470,9 +481,12 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     var pc = (PolledItemPropertyValues)_server.GetPolledItemPropertyValues(opcAddress);
                     if (pc == null) continue;
-                    if (!_items.ContainsKey(opcAddress)) continue;
-
-                    var item = _items[opcAddress];
+                    PolledItem item;
+                    lock (lockDelete)
+                    {
+                        if (!_items.ContainsKey(opcAddress)) continue;
+                        item = _items[opcAddress];
+                    }
                     // The server refresh is skipped when the property values read from the server
                     // already match the item. It runs only on a real difference.
                     if(pc.AreValuesSame(item.Item)) continue;
@@ -502,6 +516,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                  lock (lockDelete)
                 {
+                    lock (mListRemeberedAddr)
                     if (mListRemeberedAddr.Count > 0)
                     {
                         foreach (var opcAddress in mListRemeberedAddr)
@@ -559,12 +574,12 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 try
                 {
-                    if (!_items.ContainsKey(opcAddress))
-                        continue;
-                    var item = _items[opcAddress];
-
                     lock (lockDelete)
                     {
+                        if (!_items.ContainsKey(opcAddress))
+                            continue;
+                        var item = _items[opcAddress];
+
                         //jestliže je nejaky flag pak se na hodnotu vykyslničí
                         if (useForce && item.IsForceUpdate)
                         {
