@@ -384,8 +384,8 @@ namespace Core.Modules.OpcServer.Wrapper
                     // Items are addressed by id through IOPCItemIO, so no registration is needed;
                     // the zero max-age array asks for fresh values.
                     this.opcGroupItemIO.Read(n, opcAddresses, new int[n], out pValues, out pErrors, out pQualities, out pTimestamps);
-                    // Only the values are converted and their memory released; errors, qualities
-                    // and timestamps are not read.
+                    // Only the values are converted and their memory released here; errors,
+                    // qualities and timestamps are not read, only freed in the finally block.
                     return this.opcComInteropProxy.GetVARIANTs(ref pValues, opcAddresses.Length, true);
                 }
                 catch (System.Threading.ThreadAbortException)
@@ -400,8 +400,11 @@ namespace Core.Modules.OpcServer.Wrapper
                 finally
                 {
                     pValues = IntPtr.Zero;
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pErrors);
                     pErrors = IntPtr.Zero;
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pQualities);
                     pQualities = IntPtr.Zero;
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pTimestamps);
                     pTimestamps = IntPtr.Zero;
                 }
             }
@@ -443,9 +446,8 @@ namespace Core.Modules.OpcServer.Wrapper
                 catch (System.Exception e)
                 {
                     this.logger.Error(@"Failed synchronously writing item value: " + e.Message);
-                    // An exception here still returns 0, the same code as success, so callers
-                    // cannot tell it apart from a good write.
-                    return 0;
+                    // An exception here returns -1, the same code as a server-reported failure.
+                    return -1;
                 }
             }
         }
