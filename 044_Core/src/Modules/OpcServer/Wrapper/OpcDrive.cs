@@ -574,9 +574,9 @@ namespace Core.Modules.OpcServer.Wrapper
                 return;
             }
 
-            // The gate is closed before any server I/O and reopened only at the end of the method.
-            // An exception inside the loop would leave it closed, so later notification flags
-            // would be ignored.
+            // The gate is closed before any server I/O and reopened at the end of the method.
+            // An exception inside the loop reopens it before the exception is passed on, so later
+            // notification flags are still handled.
             SetIsUpdating(false);
 
             var address = GetDriveAddress() + "." + NotificationDataItemName;
@@ -585,6 +585,8 @@ namespace Core.Modules.OpcServer.Wrapper
             // cannot hold this background thread forever.
             var count = 100;
 
+            try
+            {
             while (count > 0)
             {
                 // The drive exposes its notifications as a queue at one address. Each read returns
@@ -607,6 +609,12 @@ namespace Core.Modules.OpcServer.Wrapper
                 }
 
                 count--;
+            }
+            }
+            catch
+            {
+                SetIsUpdating(true);
+                throw;
             }
 
             // The count only reaches 0 when 100 codes were read without finding a 0, so any
