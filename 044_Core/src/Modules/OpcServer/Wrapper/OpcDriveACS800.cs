@@ -51,8 +51,8 @@ namespace Core.Modules.OpcServer.Wrapper
                         // Drops the last two space-separated words. For "X 12 ab", the last space
                         // is at 4, so the first cut keeps "X 1". The next last space is at 1,
                         // which leaves "X".
-                        text = text.Substring(0, text.LastIndexOf(' ') - 1);
-                        text = text.Substring(0, text.LastIndexOf(' '));
+                        text = text.Substring(0, Math.Max(0, text.LastIndexOf(' ') - 1));
+                        text = text.Substring(0, Math.Max(0, text.LastIndexOf(' ')));
 
                         result = text;
                     }
@@ -68,7 +68,7 @@ namespace Core.Modules.OpcServer.Wrapper
         /// </summary>
         public override bool IsFault => this.FaultDataItem.Value != null && (bool)this.FaultDataItem.Value;
 
-        public override bool IsLocal => (bool)((IOpcGroup)this.OpcGroups.GetChild("Run Config")).GetItem("Local Cmd Required").Value;
+        public override bool IsLocal => ((IOpcGroup)this.OpcGroups.GetChild("Run Config")).GetItem("Local Cmd Required").Value is bool local && local;
 
         public override bool IsRunning => this.RunningStatusDataItem.Value != null && (bool)this.RunningStatusDataItem.Value;
 
