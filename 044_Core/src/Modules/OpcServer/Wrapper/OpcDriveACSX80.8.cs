@@ -191,9 +191,9 @@ namespace Core.Modules.OpcServer.Wrapper
                         // is above 2; older loggers always get a null file reference.
                         if (loggerVersion > 2)
                         {
-                            const int startIndex = 9;
-                            // "UnusedEntry" is 11 characters but the number is read from index 9,
-                            // so the ID is the text after the ninth character up to the first
+                            const int startIndex = 11;
+                            // "UnusedEntry" is 11 characters and the number is read from index 11,
+                            // so the ID is the text after the marker word up to the first
                             // colon. A missing colon gives a negative length and throws, which the
                             // catch turns into no file reference.
                             faultLogMessage.FileRef = Convert.ToUInt32(t.Substring(startIndex, t.IndexOf(':') - startIndex));
