@@ -128,6 +128,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 if (value == false)
                 {
+                    onLine = false;
                     var e = Items.GetEnumerator();
                     while (e.MoveNext())
                         e.Current.OnLine = false;
@@ -142,7 +143,9 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     var item = enumerator.Current;
                     item.OnLine = true;
-                    item.Updated += a => TriggerUpdateFor(a);
+                    // Taken off first, so going online again after offline keeps one handler.
+                    item.Updated -= TriggerUpdateFor;
+                    item.Updated += TriggerUpdateFor;
                 }
             }
         }
@@ -171,7 +174,8 @@ namespace Core.Modules.OpcServer.Wrapper
         public void Clear()
         {
             ClearChildren();
-            items = null;
+            items = new List<IDataItem>();
+            itemsLoaded = false;
         }
 
         public void ClearChildren()
