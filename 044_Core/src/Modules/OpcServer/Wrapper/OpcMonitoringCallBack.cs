@@ -265,14 +265,13 @@ namespace Core.Modules.OpcServer.Wrapper
                 // and does not advance valueIndex.
                 if (pErrors[i] >= 0)
                 {
-                    // Values and timestamps are read at valueIndex, which counts only successful
-                    // items, while handles and errors use i; the two match only while no item has
-                    // failed.
-                    if ((pvValues[valueIndex] is double) && (pftTimeStamps[valueIndex].dwHighDateTime >= 0))
+                    // Values and timestamps are read at i, like handles and errors, since all
+                    // arrays are parallel per item.
+                    if ((pvValues[i] is double) && (pftTimeStamps[i].dwHighDateTime >= 0))
                     {
                         samplesContainer.SampleSet[itemIndex].NoData = false;
-                        samplesContainer.SampleSet[itemIndex].Sample = (double)pvValues[valueIndex];
-                        var _tstamp = pftTimeStamps[valueIndex];
+                        samplesContainer.SampleSet[itemIndex].Sample = (double)pvValues[i];
+                        var _tstamp = pftTimeStamps[i];
                         // The low word goes through uint first so that its sign bit does not
                         // spread into the high half when widened; for example low -1 gives
                         // 0xFFFFFFFF rather than all ones.
