@@ -75,9 +75,9 @@ namespace Core.Modules.OpcServer.Wrapper
 
 		public static bool IsParameterAddress(string opcAddress)
 		{
-			// Needs a '.' directly before the prefix, so a bare item name is not matched. Null or
+			// Needs a ':' directly before the prefix, so a bare item name is not matched. Null or
 			// blank input gives false.
-			if (!string.IsNullOrWhiteSpace(opcAddress) && opcAddress.Contains("." + ParameterItemNamePrefix))
+			if (!string.IsNullOrWhiteSpace(opcAddress) && opcAddress.Contains(":" + ParameterItemNamePrefix))
 			{
 				return true;
 			}
