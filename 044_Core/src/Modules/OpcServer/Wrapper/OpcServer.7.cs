@@ -41,12 +41,15 @@ namespace Core.Modules.OpcServer.Wrapper
 
                 // Keeps the text between ": " and the space before the last '['. For "12: Speed
                 // limit [rpm]", start is 4 and end is 15, giving "Speed limit".
-                var start_pos = param_name.IndexOf(':') + 2;
+                var colon_pos = param_name.IndexOf(':');
+                var start_pos = colon_pos < 0 ? 0 : Math.Min(colon_pos + 2, param_name.Length);
                 var end_pos = param_name.LastIndexOf('[') - 1;
                 // With no '[', LastIndexOf gives -1 and end becomes -2, so the name runs to the
                 // end of the string.
                 if (end_pos < 0)
                     end_pos = param_name.Length;
+                if (end_pos < start_pos)
+                    end_pos = start_pos;
 
                 if (start_pos >= 0)
                     param_name = param_name.Substring(start_pos, end_pos - start_pos);
@@ -88,10 +91,15 @@ namespace Core.Modules.OpcServer.Wrapper
                 else
                     path = string.Format("custom.channel[{0}].drive[{1}]:" + ("writefilebs") + "({2})", channel, drivenode, cmd_path);
 
-                this.ItemValueUpdater.Suspend(false);
-
-                // The write runs after background updates resume, but still inside the lock.
-                return WriteValueOnly(path, buffer);
+                // The write runs while background updates are paused, and inside the lock.
+                try
+                {
+                    return WriteValueOnly(path, buffer);
+                }
+                finally
+                {
+                    this.ItemValueUpdater.Suspend(false);
+                }
             }
         }
 
