@@ -64,6 +64,9 @@ namespace OpcRcw.Da
         public short wMinorVersion;
         public short wBuildNumber;
         public string szVendorInfo;
+        public FILETIME ftStartTime;
+        public FILETIME ftCurrentTime;
+        public FILETIME ftLastUpdateTime;
     }
 
     public interface IOPCServer

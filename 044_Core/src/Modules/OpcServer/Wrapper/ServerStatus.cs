@@ -26,10 +26,19 @@ namespace Core.Modules.OpcServer.Wrapper
             VendorInfo = status.szVendorInfo;
             ProductVersion = string.Format(Resources.ServerVersionFormat, status.wMajorVersion, status.wMinorVersion, status.wBuildNumber);
             State = status.dwServerState.ToString();
+            StartTime = FileTimeToDateTime(status.ftStartTime.dwHighDateTime, status.ftStartTime.dwLowDateTime);
+            CurrentTime = FileTimeToDateTime(status.ftCurrentTime.dwHighDateTime, status.ftCurrentTime.dwLowDateTime);
+            LastUpdateTime = FileTimeToDateTime(status.ftLastUpdateTime.dwHighDateTime, status.ftLastUpdateTime.dwLowDateTime);
             // DestroyStructure releases the strings held inside the structure, then FreeCoTaskMem
             // releases the block itself; reversing the order would leak the inner strings.
             Marshal.DestroyStructure(statusPtr, typeof(OPCSERVERSTATUS));
             Marshal.FreeCoTaskMem(statusPtr);
+        }
+
+        private static DateTime FileTimeToDateTime(int high, int low)
+        {
+            long fileTime = ((long)high << 32) | (uint)low;
+            return DateTime.FromFileTime(fileTime);
         }
         /// <summary>
         /// Gets and sets a string specifying the vendor of the OPC server
