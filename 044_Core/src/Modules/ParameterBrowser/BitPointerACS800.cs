@@ -139,8 +139,13 @@ namespace Core.Modules.ParameterBrowser
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber)
         {
-            // Bit 22 is not cleared here, so a value that was a constant still decodes as a
-            // constant when rebuilt from Value.
+            // A value that was a constant is reset first, so bit 22 and its high bits are cleared
+            // and it decodes as a parameter bit pointer when rebuilt from Value.
+            if ((base.Value & 4194304u) != 0)
+            {
+                base.Value = 0u;
+            }
+
             this.GroupIndex = groupIndex;
             this.ParameterIndex = parameterIndex;
             this.BitIndex = bitNumber;
