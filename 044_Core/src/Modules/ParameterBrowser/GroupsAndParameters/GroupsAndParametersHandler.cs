@@ -58,6 +58,11 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
         /// has the information if disable view could be done properly.
         /// </summary>
         double? mViewStateGlobal;
+
+        /// <summary>
+        /// object to guard <see cref="mViewStateGlobal"/>.
+        /// </summary>
+        private readonly object mViewStateSyncLock = new object();
         #endregion
 
 
@@ -189,8 +194,12 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
         /// <param name="cancellationToken">Cancellation token that can be used to cancel the execution of the operation.</param>
         public void ReloadParameters(CancellationToken? cancellationToken = null)
         {
-            mLockWaitCount++;
-            mViewStateGlobal = mViewModel.DisableView() ?? 0;
+            Interlocked.Increment(ref mLockWaitCount);
+            double? disabledViewState = mViewModel.DisableView() ?? 0;
+            lock (mViewStateSyncLock)
+            {
+                mViewStateGlobal = disabledViewState;
+            }
             try
             {
                 // This is the LOCK that syncs the whole activity. A second call waits up to one second for it and is skipped otherwise.
@@ -214,11 +223,15 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
             }
             finally
             {
-                mLockWaitCount--;
-                if (mLockWaitCount == 0)
+                if (Interlocked.Decrement(ref mLockWaitCount) == 0)
                 {
                     mViewModel.InitializeAndRefresh();
-                    mViewModel.EnableView(cancellationToken?.IsCancellationRequested is true ? 0 : mViewStateGlobal);
+                    double? storedViewState;
+                    lock (mViewStateSyncLock)
+                    {
+                        storedViewState = mViewStateGlobal;
+                    }
+                    mViewModel.EnableView(cancellationToken?.IsCancellationRequested is true ? 0 : storedViewState);
                 }
             }
         }
