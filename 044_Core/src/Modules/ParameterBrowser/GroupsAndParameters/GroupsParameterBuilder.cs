@@ -320,7 +320,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
 
             // This uses the same descending order on the low 16 bits as the device-only path, so
             // the rows end up ascending below the group. When a row for this group and index is
-            // already present, the method returns and no later index in the loop is handled.
+            // already present, that index is skipped and the loop goes on with the next one.
             foreach (int parameterIndex in indexes.OrderByDescending(x => x & ushort.MaxValue))
             {
                 if (parameters
@@ -329,7 +329,7 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
                                 p.ParameterViewModel.Index == parameterIndex).Count() > 0)
                 {
                     // item with this index already exists
-                    return;
+                    continue;
                 }
 
                 ParameterViewModel? mainParameterItem =
@@ -349,9 +349,8 @@ namespace Core.Modules.ParameterBrowser.GroupsAndParameters
                     if (invalidParameterItem?.Parameter is null)
                     {
                         // If no user set holds a valid value with a Parameter, no placeholder main
-                        // row can be built. The break then stops the handling of every remaining
-                        // index, not just this one.
-                        break;
+                        // row can be built. Only this index is then skipped.
+                        continue;
                     }
 
                     // The placeholder main row keeps the user-set parameter's description but
