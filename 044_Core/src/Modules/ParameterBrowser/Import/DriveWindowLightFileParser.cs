@@ -520,7 +520,7 @@ namespace Core.Modules.ParameterBrowser.Import
             string target = string.Empty;
             if (pointerParameter != null)
             {
-                target = (string)pointerParameter.Value;
+                target = Convert.ToString(pointerParameter.Value, CultureInfo.InvariantCulture);
             }
 
             int targetGroup = ParameterGroupAndIndexParse(target);
