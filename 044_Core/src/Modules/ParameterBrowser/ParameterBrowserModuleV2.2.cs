@@ -173,7 +173,7 @@ namespace Core.Modules.ParameterBrowser
         {
             if (this.bluetoothDrivesAddedToDriveNavigation)
             {
-                return;
+                this.bluetoothDrivesAddedToDriveNavigation = false;
             }
 
             // The manager is disposed when this block ends, which is only after the polling loop
@@ -346,8 +346,8 @@ namespace Core.Modules.ParameterBrowser
                 ref driveNode,
                 OpenBluetoothDriveParameterSource);
 
-            // ShutDown checks this flag. Once any Bluetooth device has been added, ShutDown
-            // returns before looking at user sets.
+            // ShutDown checks this flag and clears it. Running user sets are still closed on
+            // shutdown.
             this.bluetoothDrivesAddedToDriveNavigation = true;
         }
 
