@@ -330,16 +330,16 @@ namespace Core.Modules.ParameterBrowser
 				{
 					string text = string.Empty;
 					string filePath = fileToOpen.FilePath;
-					text = text + filePath.ToString() + "[!p/]";
+					text = text + "[p/]" + filePath.ToString() + "[!p/]";
 					int num = -1;
 					int num2 = -1;
 					string item = string.Empty;
-					num = text.IndexOf("[p/]") - 1;
+					num = text.IndexOf("[p/]") + "[p/]".Length;
 					if (num < 0)
 					{
 						continue;
 					}
-					num2 = text.IndexOf("[!p/]", num) + "[!p/]".Length;
+					num2 = text.IndexOf("[!p/]", num);
 					if (num2 > 0)
 					{
 						item = text.Substring(num, num2 - num);
