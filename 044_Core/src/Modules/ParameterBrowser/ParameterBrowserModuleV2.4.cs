@@ -376,20 +376,20 @@ namespace Core.Modules.ParameterBrowser
                 {
                     string filePath = string.Empty;
                     // A trailing comma is appended so the search below always has one to find.
-                    // splitStart ends up one before the first comma; when the path has no comma of
-                    // its own that is its last character.
+                    // splitStart is the start of the path whenever the text before the first comma
+                    // is not empty.
                     filePath = filePath + file.FilePath.ToString() + ",";
 
                     int splitStart = 0;
                     int splitEnd = -1;
                     string localFilePath = string.Empty;
 
-                    splitStart = filePath.IndexOf(",") - 1;
+                    splitStart = filePath.IndexOf(",") > 0 ? 0 : -1;
                     if (splitStart >= 0)
                     {
                         // When the folder substring is not found, IndexOf gives -1, so splitEnd
                         // becomes the substring length minus one. Substring can then get a
-                        // negative length and throw, which the catch below logs.
+                        // length past the end and throw, which the catch below logs.
                         splitEnd = filePath.IndexOf(BackupFileOperations.DRIVE_PARAMETERS_FOLDER_SUBSTRING, splitStart);
                         splitEnd += BackupFileOperations.DRIVE_PARAMETERS_FOLDER_SUBSTRING.Length;
                     }
