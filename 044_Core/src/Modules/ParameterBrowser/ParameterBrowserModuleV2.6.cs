@@ -48,6 +48,7 @@ namespace Core.Modules.ParameterBrowser
             ModuleController.NavigationRegion.AddItemToAllDrives(WindowTitle);
             ModuleController.NavigationRegion.AddItemAndRegisterActionToAllDrives(WindowTitle, NavigationAction);
             _oldWindowTitle = WindowTitle;
+            InstanceContainer.Localization.LanguageChanging += ChangeLanguage;
 
             OpenParameterCmd = new DelegateCommand<object>(s => OpenParameter());
             OpenParameterCmd.IsActive = true;
