@@ -99,9 +99,9 @@ namespace Core.Modules.ParameterBrowser
         { 
             // Bits 8-15 hold the group. For example, 0x4000_0A05 gives 10.
             get => (int)(this.Value & 0x0000_FF00) >> 8;
-            // The assignment replaces the whole word, so pointer kind, inversion flag and
-            // parameter index are cleared to zero. Only the low 8 bits of the argument are kept.
-            set => this.Value = (uint)((value << 8) & 0x0000_FF00);
+            // The assignment replaces only bits 8-15 and keeps the other fields. Only the low 8
+            // bits of the argument are kept.
+            set => this.Value = (this.Value & 0xFFFF_00FFU) | (uint)((value << 8) & 0x0000_FF00);
         }
 
         /// <summary>
@@ -114,9 +114,9 @@ namespace Core.Modules.ParameterBrowser
         { 
             // Bits 0-7 hold the parameter index. For example, 0x4000_0A05 gives 5.
             get => (int)this.Value &0x0000_00FF;
-            // This also replaces the whole word, leaving only the parameter index set. Values
+            // This replaces only bits 0-7 and keeps the other fields. Values
             // above 255 wrap, so 260 becomes 4.
-            set => this.Value = (uint)(value&0x0000_00FF);
+            set => this.Value = (this.Value & 0xFFFF_FF00U) | (uint)(value&0x0000_00FF);
         }
 
         /// <summary>
