@@ -79,7 +79,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
                 // Groups are built lazily on first access. An empty list is treated like an
                 // unbuilt one, so it is rebuilt from the OPC tree on every read until groups
                 // appear.
-                if (_groupList is null || _groupList.Count.Equals(0))
+                if ((_groupList is null || _groupList.Count.Equals(0)) && _opcDrive is not null)
                 {
                     // Only children of the product's parameter root group become browser groups,
                     // each wrapped in an adapter that refers back to this source.
@@ -91,7 +91,7 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
                             convertedGroups.Select(a => (IDriveParameterGroup)new OpcParameterGroupAdapterACSX80(a, this)));
                 }
 
-                return _groupList;
+                return _groupList ??= new ObservableCollection<IDriveParameterGroup>();
             }
         }
 
