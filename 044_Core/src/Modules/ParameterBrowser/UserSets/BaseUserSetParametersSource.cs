@@ -408,8 +408,8 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 {
                     SupressReloadMessage(true);
                     // Polling is stopped while defaults are written and resumed afterwards, and
-                    // the call waits for the drive's Reloaded event. If an exception occurs
-                    // between stop and resume, polling is not resumed.
+                    // the call waits for the drive's Reloaded event. Polling is resumed even if
+                    // a write throws.
                     InvokeActionCausingParameterChanged(() =>
                         {
                             VirtualUserSetsManager.UserSetServer.StopPollingItems(virtualDrive.Channel,
@@ -418,12 +418,17 @@ namespace Core.Modules.ParameterBrowser.UserSets
                             // Gives the stop a second to take effect before the first write.
                             Thread.Sleep(1000);
 
-                            foreach (string parameterAddress in sourceParameterAddresses)
-                                VirtualUserSetsManager.UserSetServer.SetParameterToDefault(parameterAddress);
-
-                            VirtualUserSetsManager.UserSetServer.ResumePollingItems(virtualDrive.Channel,
-                                virtualDrive.DriveNode);
-                            Logger.Debug($"Polling resumed for {virtualDrive.Name}");
+                            try
+                            {
+                                foreach (string parameterAddress in sourceParameterAddresses)
+                                    VirtualUserSetsManager.UserSetServer.SetParameterToDefault(parameterAddress);
+                            }
+                            finally
+                            {
+                                VirtualUserSetsManager.UserSetServer.ResumePollingItems(virtualDrive.Channel,
+                                    virtualDrive.DriveNode);
+                                Logger.Debug($"Polling resumed for {virtualDrive.Name}");
+                            }
                         }
                     );
                 }
