@@ -143,7 +143,7 @@ namespace Core.Modules.ParameterBrowser.UserSets
 
             // The flow interactor is optional. Without it construction ends here, and the flows
             // that call it (AskAndSaveAsync, SaveAndDisableAsync, SaveUserSetAsync, EnableUserSet)
-            // then throw. Every flow except EnableUserSet catches the exception and reports it.
+            // then throw. Each of these flows catches the exception and reports it.
             if (flowInteractor == null)
             {
                 return;
@@ -540,8 +540,14 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 this.isOperationActive = true;
                 this.RefreshMenuItemsOnUI();
 
-                return await this.flowInteractor.SaveAndDisableAsync(parent,
-                    this.UserSetViewModel, this.MasterParametersSource);
+                if (await this.flowInteractor.SaveAndDisableAsync(parent,
+                    this.UserSetViewModel, this.MasterParametersSource))
+                {
+                    this.UserSetViewModel = this.EmptyViewModel;
+                    return true;
+                }
+
+                return false;
             }
             catch (Exception ex)
             {
@@ -556,9 +562,8 @@ namespace Core.Modules.ParameterBrowser.UserSets
             finally
             {
                 this.isOperationActive = false;
-                // The model is dropped back to empty even when the save fails or throws. The real
+                // The model is dropped back to empty only when the flow succeeds. The real
                 // model is disposed by the UserSetViewModel setter.
-                this.UserSetViewModel = this.EmptyViewModel;
                 this.RefreshMenuItemsOnUI();
             }
         }
@@ -762,8 +767,8 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 return;
             }
 
-            // This try has no catch, so an exception from the interactor escapes this async void
-            // method once the finally block has run.
+            // An exception from the interactor is logged and reported, so it does not escape this
+            // async void method.
             try
             {
                 this.isOperationActive = true;
@@ -809,6 +814,15 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 {
                     this.UserSetViewModel = userSetViewModel;
                 }
+            }
+            catch (Exception ex)
+            {
+                this.Logger.Error(ex.ToString());
+
+                this.MessageWindowService.ShowDialog(DialogType.Error,
+                    new DialogConfiguration(this.LocalizationProvider.GetTranslation(nameof(Resources.Translation_Error)),
+                        this.LocalizationProvider.GetTranslation(nameof(Resources.CP_ApplicationWindow_InternalError)),
+                        new Guid(IdGuids.CopyFailedMessageBox)), (System.Collections.Generic.IList<TaskResult>)null, parameter as Window);
             }
             finally
             {
