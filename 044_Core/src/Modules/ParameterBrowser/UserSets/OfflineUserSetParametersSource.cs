@@ -113,14 +113,18 @@ namespace Core.Modules.ParameterBrowser.UserSets
                 VirtualUserSetsManager.UserSetServer.StopPollingItems(virtualDrive.Channel, virtualDrive.DriveNode);
                 Logger.Debug($"Stopping polling of {virtualDrive.Name}");
 
-                System.Threading.Thread.Sleep(1000);
-                backupRestore.RunRestore(allFiles, null, targetItems, restoreSelectedItems);
+                try
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    backupRestore.RunRestore(allFiles, null, targetItems, restoreSelectedItems);
+                }
+                finally
+                {
+                    // Polling is resumed for this drive even when RunRestore throws.
+                    VirtualUserSetsManager.UserSetServer.ResumePollingItems(virtualDrive.Channel, virtualDrive.DriveNode);
 
-                // If RunRestore throws, this resume is skipped and polling stays stopped for this
-                // drive.
-                VirtualUserSetsManager.UserSetServer.ResumePollingItems(virtualDrive.Channel, virtualDrive.DriveNode);
-
-                Logger.Debug($"Resuming polling of {virtualDrive.Name}");
+                    Logger.Debug($"Resuming polling of {virtualDrive.Name}");
+                }
             });
         }
 
