@@ -161,9 +161,9 @@ namespace Core.Modules.ParameterBrowser.UserSets.Providers
                 this.TargetParameterSetId = targetUserSetIdentifier;
                 this.ParameterSource = parameterSource;
                 this.IsSyncing = true;
-            }
 
-            this.WriteParametersToDrive();
+                this.WriteParametersToDrive();
+            }
         }
 
         /// <summary>
@@ -450,22 +450,25 @@ namespace Core.Modules.ParameterBrowser.UserSets.Providers
 
         private void CheckResultAndWriteToDrive()
         {
-            // Clean up, the next write registers again if it is still needed
-            this.DisableLocalTimer();
-            this.UserSetViewModel.UserSetViewModel.SourceConnectionChanged -= this.ChangeCopyParametersConnectionChanged;
-            this.ParameterSource.ConnectionChanged -= this.ChangeCopyParametersConnectionChanged;
-
-            // If nothing is pending, or tries are used up, or the copy was canceled, the IsSyncing
-            // flag set by TryEnterWriteToDrive is left set. Later triggers are then refused until
-            // CopyParameters starts a new copy.
-            if (this.ParametersToBeWritten.Count > 0 && !this.IsLastRetry && !this.Cancel)
+            lock (this._SyncLock)
             {
-                if (CopyParametersMode.UserSet == this.TargetCopyMode)
-                {
-                    this.Write(this.TargetParameterSetId);
-                }
+                // Clean up, the next write registers again if it is still needed
+                this.DisableLocalTimer();
+                this.UserSetViewModel.UserSetViewModel.SourceConnectionChanged -= this.ChangeCopyParametersConnectionChanged;
+                this.ParameterSource.ConnectionChanged -= this.ChangeCopyParametersConnectionChanged;
 
-                this.WriteParametersToDrive();
+                // If nothing is pending, or tries are used up, or the copy was canceled, the IsSyncing
+                // flag set by TryEnterWriteToDrive is left set. Later triggers are then refused until
+                // CopyParameters starts a new copy.
+                if (this.ParametersToBeWritten.Count > 0 && !this.IsLastRetry && !this.Cancel)
+                {
+                    if (CopyParametersMode.UserSet == this.TargetCopyMode)
+                    {
+                        this.Write(this.TargetParameterSetId);
+                    }
+
+                    this.WriteParametersToDrive();
+                }
             }
         }
 
