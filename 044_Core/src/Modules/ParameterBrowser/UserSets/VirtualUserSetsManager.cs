@@ -199,7 +199,22 @@ namespace Core.Modules.ParameterBrowser.UserSets
 				return false;
 			}
 
-			// Replaces any earlier set for the same real drive without stopping its drives.
+			// Replaces any earlier set for the same real drive after stopping its drives.
+			if (_virtualNodesRegistry.TryGetValue(realDriveIdentifier, out List<NodesConnection> previousConnections) && previousConnections != null)
+			{
+				var previousVirtualNodes = previousConnections.Select(x => x.Virtual).ToList();
+
+				try
+				{
+					await _virtualDriveInstancesManager.DisableDrivesAsync(previousVirtualNodes);
+					await _virtualDriveInstancesManager.CloseDrivesAsync(previousVirtualNodes);
+				}
+				catch (Exception e)
+				{
+					logger.Error(e.ToString());
+				}
+			}
+
 			_virtualNodesRegistry[realDriveIdentifier] = connectedList;
 
 			return true;
