@@ -130,7 +130,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             foreach (IDriveParameterGroup group in DriveParameterSource.GroupList.ToList())
             {
                 // Stops as soon as the view is closed or unloaded and returns true, the same value
-                // as cancellation. The caller then goes on to DisplayDataForAllGroups.
+                // as cancellation. The caller then skips DisplayDataForAllGroups.
                 if (View == null || !View.IsLoaded)
                 {
                     return true;
@@ -181,7 +181,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             doWorkEventHandler = delegate
             {
                 worker.DoWork -= doWorkEventHandler;
-                if (LoadAllChildItemsRecursive(worker))
+                if (!LoadAllChildItemsRecursive(worker))
                 {
                     DisplayDataForAllGroups();
                 }
@@ -330,12 +330,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             try
             {
-                // The copy happens only when the target already exists, and then overwrites it.
-                // The source is deleted in either case, so a missing target means the source is
-                // removed without a copy.
+                // The copy overwrites the target when it already exists. The source is deleted
+                // only after the copy has succeeded.
                 if (FileSystem.File.Exists(copyToPath))
                 {
                     FileSystem.File.Copy(sourceFilePath, copyToPath, true);
+                }
+                else
+                {
+                    FileSystem.File.Copy(sourceFilePath, copyToPath, false);
                 }
 
                 FileSystem.File.Delete(sourceFilePath);
