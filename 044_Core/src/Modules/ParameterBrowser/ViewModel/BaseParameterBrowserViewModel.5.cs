@@ -209,6 +209,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             if (replaceExisting)
             {
                 tmpFileName = tmpFileName + backupSuffix;
+                FileSystem.File.Copy(orgFileName, tmpFileName, true);
             }
 
             FileInfo fi = new FileInfo(tmpFileName);
@@ -233,8 +234,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         });
 
                         // On cancel or error the temporary copy is copied back over the target,
-                        // but only if that copy exists; on success it is deleted. Nothing in this
-                        // method creates the copy under tmpFileName.
+                        // but only if that copy exists; on success it is deleted. The copy under
+                        // tmpFileName is made before the save starts.
                         saveZipWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate (object o, RunWorkerCompletedEventArgs ar)
                         {
                             if (ar.Cancelled || ar.Error != null)
