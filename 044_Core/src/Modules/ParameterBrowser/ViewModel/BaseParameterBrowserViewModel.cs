@@ -255,13 +255,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             set
             {
-                // A null value does not clear the field: the current source is disposed but still
-                // stored and returned by the getter, and no change notification is raised.
+                // A null value disposes the current source, clears the field and raises a change
+                // notification.
                 if (value == null)
                 {
                     if (this.driveParameterSource != null)
                     {
                         this.driveParameterSource.Dispose();
+                        this.driveParameterSource = null;
+                        this.NotifyPropertyChanged("DriveParameterSource");
                     }
 
                     return;
