@@ -245,9 +245,9 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     if (Grouplist.Contains(tmppar_[i].ParameterViewModel.Group))
                     {
                         // SingleOrDefault throws if two header rows share a group number, and
-                        // yields null if none does; a null row later stops the page loop.
+                        // yields null if none does; then no header row is inserted.
                         BrowserParameterItem j = Parameters.Where(o => (o.IsGroup) && (o.ParameterViewModel.Group == tmppar_[i].ParameterViewModel.Group)).SingleOrDefault();
-                        tmppar_.Insert(i, j);
+                        if (j != null) tmppar_.Insert(i, j);
                         Grouplist.Remove(tmppar_[i].ParameterViewModel.Group);
                     }
                 }
@@ -417,7 +417,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             IDriveParameterSource source = (IDriveParameterSource)m_Server.GetParameterSource(m_Channel, m_Drivenode);
             if (source != null)
             {
+                if (DriveParameterSource != null)
+                {
+                    DriveParameterSource.ConnectionChanged -= DriveParameterSourceConnectionChanged;
+                    DriveParameterSource.Dispose();
+                }
                 DriveParameterSource = source;
+                DriveParameterSource.ConnectionChanged += DriveParameterSourceConnectionChanged;
                 SetUpGroups();
             }
 
@@ -448,10 +454,12 @@ namespace Core.Modules.ParameterBrowser.ViewModel
 
             if (repository != null)
             {
-                // Load's result is used without a null check to attach the handler, so a null
-                // source throws here.
+                // The handler is attached only when Load returns a source.
                 DriveParameterSource = (IDriveParameterSource)repository.Load(m_Channel, m_Drivenode);
-                DriveParameterSource.ConnectionChanged += DriveParameterSourceConnectionChanged;
+                if (DriveParameterSource != null)
+                {
+                    DriveParameterSource.ConnectionChanged += DriveParameterSourceConnectionChanged;
+                }
             }
 
             if (DriveParameterSource != null)
