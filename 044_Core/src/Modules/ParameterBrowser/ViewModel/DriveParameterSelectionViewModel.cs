@@ -239,15 +239,14 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             {
                 this.ClearParameterDataSource();
             }
-            else if (this.selectedDrive != null && !selectableDrives.Contains(this.selectedDrive))
+            else if (this.selectedDrive != null && selectableDrives.Contains(this.selectedDrive))
             {
-                this.ClearParameterDataSource();
+                this.SetParameterDataSource(this.selectedDrive);
             }
             else
             {
-                // Reached when nothing was selected or the selected drive is still available.
-                // Either way selection moves to the first drive, replacing any other current
-                // choice.
+                // Reached when nothing was selected or the selected drive is no longer available.
+                // Either way selection moves to the first drive.
                 this.SetParameterDataSource(selectableDrives[0]);
             }
             FirePropertyChanged(nameof(Drives));
