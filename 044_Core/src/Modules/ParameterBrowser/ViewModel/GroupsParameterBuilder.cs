@@ -190,18 +190,18 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                                             && p.ParameterViewModel.Group == groupIndex
                                             && p.ParameterViewModel.Index == parameterIndex)
                                   .Count() > 0)
-                    return;
+                    continue;
 
                 var parameterModel = groupParameters.FirstOrDefault(p => p.Index == parameterIndex);
                 var userSetParametersModels = mViewModel.UserSetViewModel?.GetUserSetsParameterViewModels(groupIndex, parameterIndex);
                 // The index appears only in user sets and not in the drive's group. The row is
-                // then based on the first valid user-set value, and if there is none, the whole
-                // loop ends.
+                // then based on the first valid user-set value, and if there is none, the index
+                // is skipped.
                 if (parameterModel == null)
                 {
                     var model = userSetParametersModels.FirstOrDefault(x => x.IsValueValid);
                     if (model?.Parameter == null)
-                        return;
+                        continue;
 
                     parameterModel = new InvalidParameterViewModel(model.Parameter);
                 }
