@@ -184,8 +184,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             if (result == true)
             {
                 // An existing file is not written directly; the writer gets a "_tmp" copy beside
-                // it. The original is only replaced when the worker completes, and the copy is
-                // deleted if the user cancels.
+                // it. The original is only replaced when the worker completes without error or
+                // cancel; otherwise the copy is deleted.
                 if (File.Exists(fileName))
                 {
                     replaceExisting = true;
@@ -214,7 +214,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                     worker.WorkerSupportsCancellation = true;
                     worker.DoWork += (s, e) =>
                     {
-                        ParameterWriter.WriteDriveParameters(dataSource.OriginalDataSource, fileName, worker);
+                        ParameterWriter.WriteDriveParameters(dataSource.OriginalDataSource, tmpFileName, worker);
                     };
                     worker.RunWorkerCompleted += (s, e) =>
                     {
@@ -223,7 +223,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         progressDialog.CloseCustomWindow();
                         if (replaceExisting)
                         {
-                            ReplaceOriginalFile(orgFileName, tmpFileName, false);
+                            ReplaceOriginalFile(orgFileName, tmpFileName, e.Cancelled || e.Error != null || worker.CancellationPending);
                         }
                     };
                     progressDialog.CancelProcedure = () =>
@@ -255,7 +255,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         progressDialog.CloseCustomWindow();
                         if (replaceExisting)
                         {
-                            ReplaceOriginalFile(orgFileName, tmpFileName, false);
+                            ReplaceOriginalFile(orgFileName, tmpFileName, e.Cancelled || e.Error != null || worker.CancellationPending);
                         }
                     };
                     progressDialog.CancelProcedure = () =>
@@ -297,7 +297,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                         progressDialog.CloseCustomWindow();
                         if (replaceExisting)
                         {
-                            ReplaceOriginalFile(orgFileName, tmpFileName, false);
+                            ReplaceOriginalFile(orgFileName, tmpFileName, e.Cancelled || e.Error != null || worker.CancellationPending);
                         }
                     };
                     progressDialog.CancelProcedure = () =>
@@ -627,10 +627,13 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             };
             progressDialog.CancelProcedure = () =>
             {
-                // On cancel the groups loaded so far are expanded at once. The completion handler
-                // later expands them a second time and closes the dialog.
+                // On cancel the groups loaded so far are expanded at once only if the worker has
+                // already finished. Otherwise the completion handler expands them and closes the dialog.
                 worker.CancelAsync();
-                ExpandAllGroups();
+                if (!worker.IsBusy)
+                {
+                    ExpandAllGroups();
+                }
             };
 
             worker.RunWorkerAsync();
