@@ -46,7 +46,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
             else if (valueString.StartsWith("@a", true, CultureInfo.InvariantCulture))
             {
-                value = Convert.ToUInt32(valueString.Substring(1), fromBase:2);
+                value = Convert.ToUInt32(valueString.Substring(2), fromBase:2);
                 return value;
             }
             else
