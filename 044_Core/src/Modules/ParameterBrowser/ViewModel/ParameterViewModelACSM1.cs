@@ -45,7 +45,7 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             if (valueString.StartsWith("#h", StringComparison.InvariantCultureIgnoreCase))
                 result = int.Parse(valueString.Substring(2), NumberStyles.HexNumber);
             else if (valueString.StartsWith("#b", StringComparison.InvariantCultureIgnoreCase))
-                result = Convert.ToInt32(valueString.Substring(1), 2);
+                result = Convert.ToInt32(valueString.Substring(2), 2);
             else if (valueString.Equals("True", StringComparison.InvariantCultureIgnoreCase))
             {
                 // The pointer type follows the parameter type, so the same "True" text encodes
