@@ -594,8 +594,8 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             }
 
             pointer = ApplyPointerType(type, pointer);
-            // The BitPointer that is returned is discarded here.
-            paraVm.NewParameterPointer(pointer);
+            // The BitPointer that is returned is written back, and the dependent bindings are refreshed.
+            SetBitPointerValue((BitPointer)paraVm.NewParameterPointer(pointer));
         }
     }
 }
