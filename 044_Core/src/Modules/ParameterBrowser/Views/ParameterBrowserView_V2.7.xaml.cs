@@ -150,15 +150,8 @@ namespace Core.Modules.ParameterBrowser.Views
                 item.IsCheckable = true;
                 item.MinWidth = 160;
                 MenuItem menuItem = item;
-                Binding binding = new Binding();
-                binding.Source = column;
-                binding.Path = new PropertyPath("VisibilityAsBoolean");
-                binding.Mode = BindingMode.OneWay;
-                Binding oposite_binding = binding;
-                // Header is first set from the column header text, then this one-way binding to
-                // VisibilityAsBoolean takes its place.
-                menuItem.SetBinding(System.Windows.Controls.HeaderedItemsControl.HeaderProperty, oposite_binding);
-                // Hidden counts only as Collapsed; a Hidden column still shows as checked.
+                // Header keeps the column header text; the check state is taken from the column's
+                // visibility. Hidden counts only as Collapsed; a Hidden column still shows as checked.
                 if (column.Visibility != Visibility.Collapsed)
                 {
                     menuItem.IsChecked = true;
