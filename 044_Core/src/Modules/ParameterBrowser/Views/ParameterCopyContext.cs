@@ -54,7 +54,8 @@ namespace Core.Modules.ParameterBrowser.Views
 
         public void ClearBrowserCopyItems()
         {
-            // IsCopySrc is not reset on the cleared items.
+            // IsCopySrc is reset on the cleared items.
+            foreach (var item in _browserCopyItems) { item.Parameter.IsCopySrc = false; }
             _browserCopyItems.Clear();
         }
 
