@@ -83,7 +83,14 @@ namespace Core.Modules.StartupSenderService
         private async void TryToSendReportsInfo()
         {
             Task<bool> task = SendReportsIfPossibleAsync();
-            await task;
+            try
+            {
+                await task;
+            }
+            catch (Exception)
+            {
+                return;
+            }
             if (!task.Result)
             {
                 return;
