@@ -50,7 +50,7 @@ namespace Core.Modules.StartupSenderService
                     offlineEmailsStartupSender.CanSend()
                 };
                 // If either CanSend faults, WaitAll throws an AggregateException. The await then
-                // rethrows it inside async void ShowWindow.
+                // rethrows it inside ShowWindow, which catches it.
                 Task.WaitAll(canSendTasks.ToArray());
                 firmwareUpdateReportsCanBeSent = canSendTasks[0].Result;
                 offlineEmailsCanBeSent = canSendTasks[1].Result;
@@ -64,7 +64,18 @@ namespace Core.Modules.StartupSenderService
 
         private async void ShowWindow()
         {
-            if (await InitializeSenderAsync())
+            bool canShow;
+            try
+            {
+                canShow = await InitializeSenderAsync();
+            }
+            catch (Exception)
+            {
+                // Without a usable availability result, no dialog is shown.
+                return;
+            }
+
+            if (canShow)
             {
                 // Subscribe before Show so the close is not missed. The handler unsubscribes
                 // itself, so each dialog sends at most once.
