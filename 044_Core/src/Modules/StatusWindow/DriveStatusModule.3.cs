@@ -77,8 +77,8 @@ namespace Core.Modules.StatusWindow
         }
 
         /// <summary>
-        /// Each selection replaces defaultViewModel, Drive and WindowTitle, so the callbacks below
-        /// act on the most recently selected drive.
+        /// Each selection replaces defaultViewModel, Drive and WindowTitle, so the serialize callbacks
+        /// below act on the most recently selected drive.
         /// </summary>
         private void OnDriveSelected(string driveName, int channel, int driveNode)
         {
@@ -101,13 +101,15 @@ namespace Core.Modules.StatusWindow
             // wording in use when the window was opened even after the language changes.
             WindowTitle = title;
 
+            var viewModel = defaultViewModel;
+
             // The window id is derived from the title, so selecting the same drive in the same
             // language yields the same id.
             windowManager.Activate(GetWindowId(title), localization.GetTranslation("StrAktuellerZustand") + " | " + drive.Name, ModuleName, ActivationSerializeFunc, delegate
             {
                 // return view
                 return view;
-            }, SerializeCallback);
+            }, c => viewModel.ShutDown());
         }
 
         # endregion
