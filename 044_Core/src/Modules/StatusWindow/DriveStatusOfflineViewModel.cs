@@ -19,6 +19,7 @@ namespace Core.Modules.StatusWindow
         // The drive adapter keys of the option and embedded lists (as the online view reads them)
         // and the licence file of the drive's stored files.
         private const string XmlLocalSettingsOptionsPath = "OptionsNames";
+        private const string XmlOptionsStatusPath = "DriveOptionsStatusNames";
         private const string XmlOptionPath = "DriveEmbeddedStatusFilteredNames";
         private const string XmlEmbeddedOptionsPath = "DriveEmbeddedStatusNames";
         private const string XmlLicenseInformationFilename = "LicenseInformation.xml";
@@ -76,7 +77,7 @@ namespace Core.Modules.StatusWindow
             ProductItemsAll = CreateStatusDevices(ReadProductInfoMoreCodes());
             ApplicationItems = CreateStatusDevices(ReadApplicationInfoCodes());
             OptionItems = CreateStatusDevices(ReadCodes(XmlLocalSettingsOptionsPath));
-            OptionItemsAll = CreateStatusDevices(ReadCodes(XmlLocalSettingsOptionsPath));
+            OptionItemsAll = CreateStatusDevices(ReadCodes(XmlOptionsStatusPath));
             EmbeddedItems = CreateStatusDevices(ReadCodes(XmlOptionPath));
             EmbeddedItemsAll = CreateStatusDevices(ReadCodes(XmlEmbeddedOptionsPath));
             // which panels are needed for the cut outs?
