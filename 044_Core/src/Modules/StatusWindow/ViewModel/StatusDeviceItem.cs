@@ -67,8 +67,8 @@ namespace Core.Modules.StatusWindow.ViewModel
             set
             {
                 // Enabling builds a fresh command and disabling sets it to null, so a bound button
-                // has no command while disabled. No PropertyChanged is raised for Command or
-                // IsCommandEnabled, so bindings see the change only when they next read them.
+                // has no command while disabled. PropertyChanged is raised for Command and
+                // IsCommandEnabled so bindings pick up the change.
                 isCommandEnabled = value;
                 if (IsCommandEnabled)
                 {
@@ -78,6 +78,8 @@ namespace Core.Modules.StatusWindow.ViewModel
                 {
                     Command = null;
                 }
+                OnPropertyChanged(nameof(Command));
+                OnPropertyChanged(nameof(IsCommandEnabled));
             }
         }
          
