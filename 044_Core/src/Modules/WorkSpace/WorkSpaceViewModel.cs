@@ -187,8 +187,8 @@ namespace Core.Modules.WorkSpace
 
 			_winManager.StandardMdiMode = ((LayoutRoot) _workspaceModel.Layout).LayoutMode;
 
-			// One delegate is shared by reference across all StartUp calls, so each module may
-			// replace it; the value passed to Activate is whatever the latest StartUp left in it.
+			// The delegate is reset before each module's StartUp, so each module may replace it;
+			// the value passed to Activate is whatever that module's StartUp left in it.
 			Func<string> windowState = () => string.Empty;
 			Logger.Instance.Debug("-------Workspace has " + ((LayoutRoot) _workspaceModel.Layout).Modules.Count.ToString(CultureInfo.InvariantCulture));
 
@@ -205,6 +205,7 @@ namespace Core.Modules.WorkSpace
 						continue;
 					}
 
+					windowState = () => string.Empty;
 					IView view = modulebase.StartUp(module.SerializedState, ref windowState);
 					if (view != null)
 					{
