@@ -44,9 +44,13 @@ namespace Core.Radius.RadiusConfig
                 return false;
             }
 
-            // The cast throws InvalidCastException for a drive that does not implement
-            // IAuthenticatedDrive. It is not a soft type check.
-            var authenticatedDrive = (IAuthenticatedDrive)drive;
+            // A drive that does not implement IAuthenticatedDrive is logged and rejected.
+            var authenticatedDrive = drive as IAuthenticatedDrive;
+            if (authenticatedDrive == null)
+            {
+                _logger.Warn("Radius configuration request sent for BaseDrive object that doesn't implement IAuthenticatedDrive");
+                return false;
+            }
 
             // The flags are compared with != true, so a null value (unknown) is rejected the same
             // as false.
