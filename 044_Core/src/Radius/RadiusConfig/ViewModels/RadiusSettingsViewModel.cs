@@ -499,6 +499,20 @@ namespace Core.Radius.RadiusConfig.ViewModels
             if (authenticationServers.Count <= 0)
             {
                 logger.Debug("No authentication servers selected.");
+
+                var appliedDialog = new DialogConfiguration(
+                    string.Format(
+                        CultureInfo.InvariantCulture,
+                        localization.GetTranslation("#Translate 2122 /RadiusSettingsView/No servers selected title/ No authentication server(s) selected."),
+                        ""),
+                    string.Format(
+                        CultureInfo.InvariantCulture,
+                        localization.GetTranslation("#Translate 2121 /RadiusSettingsView/No servers selected message/ The changes can only be applied after at least one authentication server has been chosen!"),
+                        ""),
+                    new Guid("29B9AC8E-C24E-47C0-ADC2-ECA1BFD2C39F"),
+                    MessageBoxButton.OK);
+
+                messageWindowService.ShowDialog(DialogType.Information, appliedDialog);
                 return;
             }
 
@@ -596,19 +610,7 @@ namespace Core.Radius.RadiusConfig.ViewModels
                 return;
             }
 
-            var appliedDialog = new DialogConfiguration(
-                string.Format(
-                    CultureInfo.InvariantCulture,
-                    localization.GetTranslation("#Translate 2122 /RadiusSettingsView/No servers selected title/ No authentication server(s) selected."),
-                    ""),
-                string.Format(
-                    CultureInfo.InvariantCulture,
-                    localization.GetTranslation("#Translate 2121 /RadiusSettingsView/No servers selected message/ The changes can only be applied after at least one authentication server has been chosen!"),
-                    ""),
-                new Guid("29B9AC8E-C24E-47C0-ADC2-ECA1BFD2C39F"),
-                MessageBoxButton.OK);
-
-            messageWindowService.ShowDialog(DialogType.Information, appliedDialog);
+            windowService.Close(parameter as IDisplayable, true);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
