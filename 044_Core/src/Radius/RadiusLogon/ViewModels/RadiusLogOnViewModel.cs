@@ -490,10 +490,10 @@ namespace Core.Radius.RadiusLogon.ViewModels
         this.LogOnErrorDescription = null;
         this.userAuthenticated?.Invoke(this, new UserCredentialsInputViewClosedEventArgs(authenticationDataResponse));
         this.View?.Close();
+        return;
       }
 
-      // This switch also runs after a successful log on, so a response that is authenticated and
-      // still carries an error code also sets an error text and resets the password and focus.
+      // This switch only runs for a response that is not authenticated.
       switch (authenticationDataResponse.OperationErrorCode)
       {
         case AuthenticationOperationErrorCode.AuthenticationAborted:
