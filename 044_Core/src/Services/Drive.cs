@@ -691,9 +691,12 @@ namespace Core.Services
             // IsConnected, FaultCode or IsUserAuthenticated see the new value.
             IsConnected = e.IsConnected;
 
-            // DriveConnectionFailure is raised on every connection change, including reconnects,
-            // and it carries no details.
-            DriveConnectionFailure?.Invoke(this, new DriveConnectionFailureEventArgs());
+            // DriveConnectionFailure is raised only when the connection is lost, and it carries
+            // no details.
+            if (!e.IsConnected)
+            {
+                DriveConnectionFailure?.Invoke(this, new DriveConnectionFailureEventArgs());
+            }
 
             // RaisedItem.Undefined tells DriveInfoChanged listeners that the change is not tied to one
             // item, so they should refresh everything that depends on the connection.
