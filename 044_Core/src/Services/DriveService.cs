@@ -39,6 +39,7 @@ namespace Core.Services
         private readonly IDriveCache _driveCache;
         private readonly IEventAggregator _eventAggregator;   
         private readonly ITLSVersionCheck _tlsVersionCheck;
+        private static readonly ILog Log = LogManager.GetLogger(typeof(DriveService));
 
         //Bluetooth events
         private Action<object, BluetoothDeviceAuthenticationEndsEventArgs> _authenticationEndedEvent;
@@ -676,7 +677,14 @@ namespace Core.Services
                 // A new scan is only started when nothing is connected. Any status not listed here
                 // is ignored.
                 case BluetoothConnectionStatus.NotConnected:
-                    await _bluetoothConnection.Scan();
+                    try
+                    {
+                        await _bluetoothConnection.Scan();
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("Bluetooth scan failed.", ex);
+                    }
                     break;
             }
         }
