@@ -486,7 +486,7 @@ namespace Core
 
             if (mergedDictionaries.Count > 0)
             {
-                for (int index = 0; index < mergedDictionaries.Count; index++)
+                for (int index = mergedDictionaries.Count - 1; index >= 0; index--)
                 {
                     ResourceDictionary resourceDictionary = mergedDictionaries[index];
 
@@ -497,7 +497,7 @@ namespace Core
                         mergedDictionaries.RemoveAt(index);
                     }
 
-                    if (resourceDictionary.Source != null &&
+                    else if (resourceDictionary.Source != null &&
                         resourceDictionary.Source.ToString().Contains(secondContains))
                     {
                         mergedDictionaries.RemoveAt(index);
