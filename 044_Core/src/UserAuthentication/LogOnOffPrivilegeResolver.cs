@@ -369,9 +369,12 @@ namespace Core.UserAuthentication
                 return null;
             EventedRequest eventedCancelRequest = new EventedRequest(_logger);
             eventedCancelRequest.Initialize(driveIds, owner, cancelOperation);
-            // _cancelRequests is changed here without _denyingLockObject, while the execute
-            // methods read it under that lock.
-            _cancelRequests.Add(eventedCancelRequest);
+            // _cancelRequests is changed here under _denyingLockObject, the same lock the execute
+            // methods read it under.
+            lock (_denyingLockObject)
+            {
+                _cancelRequests.Add(eventedCancelRequest);
+            }
             return eventedCancelRequest;
         }
 
@@ -393,7 +396,10 @@ namespace Core.UserAuthentication
             // is recreated and then pruned by the next call.
             privilegeReferenceItemData.RemoveCancelOperation(request.Operation);
             RemovePrivilegeReferenceItemDataIfEmpty(request.Owner, privilegeReferenceItemData);
-            return _cancelRequests.Remove(request);
+            lock (_denyingLockObject)
+            {
+                return _cancelRequests.Remove(request);
+            }
         }
 
         /// <summary>
@@ -442,17 +448,20 @@ namespace Core.UserAuthentication
                 {
                     RemoveCancelRequest(request);
                     // This also removes the executed operation from every owner's entry, not just
-                    // the request owner's. It reads the dictionary without _cancelLockObject, so
-                    // it relies on no concurrent writers while the callback runs.
-                    foreach (LogOnOffPrivilegeReferenceItemData item in _privilegeReleases.Values)
+                    // the request owner's. It reads the dictionary under _cancelLockObject, so
+                    // concurrent writers wait while the callback runs.
+                    lock (_cancelLockObject)
                     {
-                        item.RemoveCancelOperation(request.Operation);
-                    }
-                    // The keys are copied first because RemovePrivilegeReferenceItemDataIfEmpty
-                    // removes entries from the dictionary being iterated.
-                    foreach (object owner in new List<object>(_privilegeReleases.Keys))
-                    {
-                        RemovePrivilegeReferenceItemDataIfEmpty(owner, _privilegeReleases[owner]);
+                        foreach (LogOnOffPrivilegeReferenceItemData item in _privilegeReleases.Values)
+                        {
+                            item.RemoveCancelOperation(request.Operation);
+                        }
+                        // The keys are copied first because RemovePrivilegeReferenceItemDataIfEmpty
+                        // removes entries from the dictionary being iterated.
+                        foreach (object owner in new List<object>(_privilegeReleases.Keys))
+                        {
+                            RemovePrivilegeReferenceItemDataIfEmpty(owner, _privilegeReleases[owner]);
+                        }
                     }
                 }
                 if (executionFinishedCallback != null)
