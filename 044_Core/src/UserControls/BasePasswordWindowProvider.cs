@@ -33,14 +33,14 @@ namespace Core.UserControls {
         }
 
         /// <summary>
-        /// Empty, null or whitespace-only input counts as valid; Error is cleared first so a stale
+        /// Empty or null input counts as valid; Error is cleared first so a stale
         /// message never survives a passing check.
         /// </summary>
         protected virtual bool ValidatePassword(string password)
         {
             Error = string.Empty;
 
-            if (string.IsNullOrWhiteSpace(password))
+            if (string.IsNullOrEmpty(password))
             {
                 return true;
             }
