@@ -203,6 +203,7 @@ public abstract class BaseWindowProvider<TWindow> : IBaseWindowProvider, INotify
     private TWindow PrepareWindow(Window owner)
     {
         TWindow win = CreateWindow();
+        DialogResult = false;
         win.ShowInTaskbar = false;
         win.DataContext = this;
         win.Closing += OnWindowClosing;
