@@ -126,10 +126,12 @@ namespace Core.UserControls
             // stays after the input changes.
             Error = string.Empty;
 
-            // When validation of the edited value fails, the method returns before the match
-            // checks and before OK is re-evaluated.
-            if (!ValidatePassword(obj))
+            // When validation of the edited value or of the new password fails, OK is re-evaluated
+            // and the method returns before the match checks.
+            if (!ValidatePassword(obj) ||
+                (!string.IsNullOrEmpty(NewPassword) && !ValidatePassword(NewPassword)))
             {
+                OkCommand?.RaiseCanExecuteChanged();
                 return;
             }
 
