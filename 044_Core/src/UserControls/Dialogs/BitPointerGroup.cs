@@ -139,11 +139,11 @@ namespace Core.UserControls.Dialogs
                     }
                     
                     // add filtered parameter to the local parameterlist
-                    if (addParameter == true)
+                    if ((addParameter == true)
+                        && (ParameterList.FirstOrDefault(p => p.Index == driveparameter.Index) == null))
                     {
-                        // Unlike LoadParameters, nothing is checked for duplicates here. Calling
-                        // this method twice on the same group adds every matching parameter a
-                        // second time.
+                        // As in LoadParameters, a parameter whose Index is already in the list is
+                        // not added again, so repeated calls add only parameters that arrived later.
                         ParameterList.Add(new BitPointerParameter(driveparameter.Parameter, source_dev));
                     }
                 }
