@@ -299,6 +299,7 @@ namespace Core.UserControls.Dialogs
                 // flag.
                 this.visible = value;
                 this.OnPropertyChanged(Res.Visible);
+                this.OnPropertyChanged("BitListVisibility");
             }
         }
 
