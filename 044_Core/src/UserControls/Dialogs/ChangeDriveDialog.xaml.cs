@@ -37,7 +37,7 @@ namespace Core.UserControls.Dialogs
 
                 // A new list drops the current selection if that drive is no longer in it, so the
                 // ListView never keeps a drive that cannot be chosen.
-                if (SelectedDrive != null && !selectableDrives.Contains(selectedDrive))
+                if (SelectedDrive != null && (selectableDrives == null || !selectableDrives.Contains(selectedDrive)))
                 {
                     SelectedDrive = null;
                 }
