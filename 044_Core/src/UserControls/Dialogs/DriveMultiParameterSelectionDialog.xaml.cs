@@ -513,9 +513,9 @@ namespace Core.UserControls.Dialogs
 
         private void SelectedParametersList_OnDrop(object sender, DragEventArgs e)
         {
-            if (e.Data.GetDataPresent(typeof(List<ParameterBaseDTO>).FullName))
+            if (e.Data.GetDataPresent(typeof(List<ParameterDTO>).FullName))
             {
-                List<ParameterBaseDTO> parameterDTOs = e.Data.GetData(typeof(List<ParameterBaseDTO>).FullName) as List<ParameterBaseDTO>;
+                List<ParameterDTO> parameterDTOs = e.Data.GetData(typeof(List<ParameterDTO>).FullName) as List<ParameterDTO>;
 
                 if (DataContext is DriveParameterSelectionViewModel pevm && DriveList.SelectedItem is IUiDrive driveUi && parameterDTOs != null)
                 {
