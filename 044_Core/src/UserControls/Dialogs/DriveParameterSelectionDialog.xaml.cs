@@ -54,9 +54,9 @@ namespace Core.UserControls.Dialogs
                 group = ((int)parameterAddress & 0xFF0000) >> 16;
                 index = ((int)parameterAddress & 0xFF00) >> 8;
 
-                // A list pick supplies the name directly. A typed address has to be looked up in
-                // the drive's parameter source.
-                if (selectedParameter != null)
+                // A list pick at the same group and index supplies the name directly. Any other
+                // address has to be looked up in the drive's parameter source.
+                if (selectedParameter != null && selectedParameter.Group == group && selectedParameter.Index == index)
                 {
                     name = selectedParameter.Name;
                 }
@@ -127,6 +127,10 @@ namespace Core.UserControls.Dialogs
         {
             InitializeComponent();
 
+            this.allowedParameterTypes = allowed_parameter_types;
+            this.filterWriteProtected = filter_write_protected;
+            this.nativeType = native_type;
+
             // Abschnitt, für die Auswahl eines vorliegenden Antriebs ausblenden.
             if (drive != null)
             {
@@ -151,9 +155,8 @@ namespace Core.UserControls.Dialogs
                 }
             }
 
-            this.allowedParameterTypes = allowed_parameter_types;
-            this.filterWriteProtected = filter_write_protected;
-            this.nativeType = native_type;  
+            if (drive == null && viewmodel != null)
+                this.DataContext = viewmodel;
 
             this.UpdateTexts();
         }
@@ -171,6 +174,9 @@ namespace Core.UserControls.Dialogs
                     // parameters.
                     vm.SetParameterDataSource(driveToUse);
                     this.selectedDrive = driveToUse;
+                    this.addressValid = false;
+                    this.parameterAddress = 0;
+                    this.selectedParameter = null;
                 }
             }   
         }
@@ -361,7 +367,12 @@ namespace Core.UserControls.Dialogs
             var bitValue = box.SelectedItem as PointerEditorViewModel.BitValue;
 
             if (bitValue != null)
+            {
                 selectedBit = bitValue.BitNumber;
+
+                if (this.BitSelectionVisible && selectedParameter != null)
+                    txtParAddr.Text = selectedParameter.Group.ToString() + "." + selectedParameter.Index.ToString() + "." + selectedBit.ToString();
+            }
         }
         private bool ValidateParameterAddress(string[] Spar)
         {
