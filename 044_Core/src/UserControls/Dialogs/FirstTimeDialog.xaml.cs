@@ -51,7 +51,9 @@ namespace Core.UserControls.Dialogs
         private void FillInSerialPorts()
         {
             // Clears items left from an earlier call; ItemsSource cannot be set while the Items
-            // collection still holds entries.
+            // collection still holds entries. A source set by an earlier call is detached first,
+            // since Items cannot be cleared while ItemsSource is in use.
+            this.port.ItemsSource = null;
             this.port.Items.Clear();
 
             List<PortNumber> ports = new List<PortNumber>();
