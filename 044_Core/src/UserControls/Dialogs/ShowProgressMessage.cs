@@ -22,14 +22,18 @@ namespace Core.UserControls.Dialogs
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Close()
 		{
-			// Stops the worker dispatcher; throws if called before the window exists.
+			// Stops the worker dispatcher; does nothing if the window never appears.
+			if (!WaitForWindow())
+			{
+				return;
+			}
 			_window.Dispatcher.InvokeShutdown();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool IsCancelled()
 		{
-			return _window.Cancelled;
+			return _window != null && _window.Cancelled;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
