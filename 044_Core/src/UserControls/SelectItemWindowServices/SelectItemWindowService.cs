@@ -44,15 +44,22 @@ internal class SelectItemWindowService : ISelectItemWindowService
         // Filled in by the configure callback; if that callback never runs, this stays null and
         // the result is SelectableItem.Empty.
         ISelectItemViewModel? model = null;
+        var closeRequested = false;
 
         _windowService.ShowDialog<SelectItemWindow, ISelectItemViewModel>(viewModel =>
         {
             model = viewModel;
 
+            if (viewModel is not null)
+                viewModel.CloseRequired += (_, _) => closeRequested = true;
+
             ConfigureViewModel(viewModel, items, captionXPath);
         }, parent);
 
-        // A missing view model or no selection both yield SelectableItem.Empty, never null.
+        // A missing view model, a window closed without Ok or Cancel, or no selection all yield
+        // SelectableItem.Empty, never null.
+        if (!closeRequested) return SelectableItem.Empty;
+
         return model?.Selected ?? SelectableItem.Empty;
     }
 
