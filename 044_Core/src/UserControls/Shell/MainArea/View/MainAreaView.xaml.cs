@@ -138,7 +138,7 @@ namespace Core.UserControls.Shell.MainArea.View
 
         private double GetMonitorHeight()
         {
-            return this.ActualHeight;
+            return this._1st_vertical_content_grid.RowDefinitions[2].ActualHeight;
         }
 
         /// <summary>
