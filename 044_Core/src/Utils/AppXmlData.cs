@@ -177,7 +177,7 @@ namespace Core.Utils
 
                 {"LINT",typeof(Int32) },
 
-                {"LREAL",typeof(UInt16) },
+                {"LREAL",typeof(double) },
 
                 {"LTIME",typeof(UInt32) },
 
@@ -185,7 +185,7 @@ namespace Core.Utils
 
                 {"REAL",typeof(float) },
 
-                {"SINT",typeof(double) },
+                {"SINT",typeof(sbyte) },
 
                 {"TIME",typeof(DateTime) },
 
