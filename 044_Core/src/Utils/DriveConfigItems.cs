@@ -98,10 +98,10 @@ namespace Core.Utils {
                                     driveMatch = dr;
                             }
                         }
-                        // A drive with neither software nor variant replaces any choice made in
-                        // this branch, including the single variant-less pick above.
+                        // A drive with neither software nor variant is used only when no
+                        // variant-less software match was found above.
                         foreach (var d in drives) {
-                            if (d.Software == null && d.Variant == null) {
+                            if (cnt == 0 && d.Software == null && d.Variant == null) {
                                 driveMatch = d;
                                 break;
                             }
