@@ -36,9 +36,8 @@ public class DriveFirmwareManual
         foreach (var file in docsFiles)
         {
             var searchStr = file.Name.ToUpper().Replace(".PDF", string.Empty);
-            // The search string is the input and each file name is the pattern, so a file name
-            // that is a prefix or part of the search string also matches.
-            if (!Regex.IsMatch(search, searchStr)) continue;
+            // Only a file whose whole name equals the search string matches.
+            if (!string.Equals(search, searchStr + ".PDF", StringComparison.Ordinal)) continue;
             move.Add(file);
         }
 
@@ -74,10 +73,11 @@ public class DriveFirmwareManual
         var lowestDiference = 9999;
         foreach (var file in docRet.OrderBy(x => x.Name))
         {
-            // File names must carry the version number at the same position as DriveVersion, or
-            // Convert throws.
+            // File names must carry the version number at the same position as DriveVersion;
+            // other files are skipped.
+            if (file.Name.Length < 8) continue;
             var fileVesrionStr = file.Name.Substring(4, 4).ToUpper().Replace("V", string.Empty);
-            var currentVersion = Convert.ToInt32(fileVesrionStr);
+            if (!int.TryParse(fileVesrionStr, out var currentVersion)) continue;
             var diference = searchNumber - currentVersion;
             if (diference < 0) diference = diference * -1;
             // Ties do not skip, so among equally near versions the last file in name order wins.
