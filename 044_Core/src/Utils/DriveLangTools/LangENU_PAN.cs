@@ -362,7 +362,7 @@ namespace Core.Utils.DriveLangTools
                     WriteUInt16(header.UntypedCount, ref stream);
                     WriteUInt16(header.UntypedGroupEntrySize, ref stream);
 
-                    header.Field1C = (ushort)(header.HeaderLength + (CountUntypedItems() * 6));
+                    header.Field1C = (ushort)(header.HeaderLength + (CountUntypedItems() * header.UntypedGroupEntrySize));
                     header.TypedCount = (ushort)CountTypedItems();
                     WriteUInt16(header.Field1C, ref stream);
                     WriteUInt16(header.TypedCount, ref stream);
