@@ -17,6 +17,10 @@ namespace Core.Utils
                 {
                     // GetCultureInfo is called only to validate the saved name; it throws for an
                     // unknown or null name, and that sends us to the fallback.
+                    if (string.IsNullOrEmpty(Properties.Settings.Default.DriveDefaultLanguage))
+                    {
+                        throw new CultureNotFoundException();
+                    }
                     CultureInfo.GetCultureInfo(Properties.Settings.Default.DriveDefaultLanguage);
                     return Properties.Settings.Default.DriveDefaultLanguage;
                 }
