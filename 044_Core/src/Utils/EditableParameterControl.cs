@@ -247,9 +247,9 @@ public static class EditableParameterControl
         ValueListItem selectedItem = null;
         try
         {
-            // The match is made on the name against the current value's text, not on the numeric
-            // value. When no name matches, the raw value is shown as free text instead.
-            selectedItem = driveParameter.Parameter.ValueNames.FirstOrDefault(p => p.Name == driveParameter.Parameter.Value.ToString());
+            // The match is made on the entry's value text against the current value's text.
+            // When no entry matches, the raw value is shown as free text instead.
+            selectedItem = driveParameter.Parameter.ValueNames.FirstOrDefault(p => p.Value.ToString() == driveParameter.Parameter.Value.ToString());
         }
         catch (Exception ex)
         {
