@@ -22,6 +22,7 @@ namespace Core.Utils
                     string errorString;
                     ((OpcRcw.Da.IOPCServer)server).GetErrorString(0, 0, out errorString);
                     OpcCom.Interop.ReleaseServer(server);
+                    server = null;
                     return true;
                 }
                 catch (Exception)
@@ -30,9 +31,11 @@ namespace Core.Utils
                 }
                 finally
                 {
-                    // Runs after the successful path too, so the server is released a second time
-                    // there.
-                    OpcCom.Interop.ReleaseServer(server);
+                    // Runs after the successful path too, where the server was already released.
+                    if (server != null)
+                    {
+                        OpcCom.Interop.ReleaseServer(server);
+                    }
                 }
             }
             catch (Exception)
@@ -114,7 +117,7 @@ namespace Core.Utils
 
             var startInfo = new ProcessStartInfo
             {
-                Arguments = string.Concat(new string[] { regsvr, " ", Resources.silentFlag, " ", Environment.CurrentDirectory, Resources.pathSeparator, fileName, " ", Resources.returnFlag }),
+                Arguments = string.Concat(new string[] { regsvr, " ", Resources.silentFlag, " \"", Environment.CurrentDirectory, Resources.pathSeparator, fileName, "\" ", Resources.returnFlag }),
                 UseShellExecute = true,
                 WorkingDirectory = Environment.SystemDirectory,
                 FileName = Resources.cmdExe
