@@ -38,7 +38,7 @@ namespace Core.Utils {
             int firstGroupLength = (binary.Length) % 4;
             if (firstGroupLength != 0)
                 addZeroCount = 4 - firstGroupLength;
-            retString.Append("0".Substring(0, addZeroCount));
+            retString.Append("000".Substring(0, addZeroCount));
             retString.Append(binary);
             // Spaces are inserted from the right every four characters. For example, 8 digits give
             // (8-3)/4 = 1 space, and 4 digits give none.
@@ -61,7 +61,7 @@ namespace Core.Utils {
             int firstGroupLength = (hex.Length) % 4;
             if (firstGroupLength != 0)
                 addZeroCount = 4 - firstGroupLength;
-            retString.Append("0".Substring(0, addZeroCount));
+            retString.Append("000".Substring(0, addZeroCount));
             retString.Append(hex);
             int groupCount = (retString.Length - 3) / 4;
             for (int i = 0; i < groupCount; i++) {
