@@ -142,7 +142,7 @@ namespace Core.Utils.Scripting
             // replace known variables by their values
             foreach (KeyValuePair<string, double> kvp in variables)
             {
-                s = s.Replace(kvp.Key, kvp.Value.ToString());
+                s = s.Replace(kvp.Key, kvp.Value.ToString(CultureInfo.InvariantCulture));
             }
             s = HandleCompressString(s);
             // calculate the innermost brackets one by one
@@ -165,6 +165,10 @@ namespace Core.Utils.Scripting
                 // on the next pass.
                 value = db.ToString().Replace(',', '.');
                 s = s.Insert(start, value);
+            }
+            if (b == 0)
+            {
+                return false;
             }
             if (var == null)
             {
@@ -506,6 +510,7 @@ namespace Core.Utils.Scripting
                         DriveParameter driveParameter = pvm.Parameter as DriveParameter;
                         if (driveParameter == null)
                         {
+                            valid = true;
                             return b;
                         }
                         if (a == "#val:")
