@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using System.Runtime.CompilerServices;
 
 namespace Core.Utils
@@ -82,7 +83,8 @@ namespace Core.Utils
 				}
 				bool atTop = e.Delta > 0 && scrollViewer.VerticalOffset == 0.0;
 				bool atBottom = e.Delta <= 0 && scrollViewer.VerticalOffset >= scrollViewer.ExtentHeight - scrollViewer.ViewportHeight;
-				if (atTop || atBottom)
+				UIElement parentElement = (scrollViewer.Parent ?? VisualTreeHelper.GetParent(scrollViewer)) as UIElement;
+				if ((atTop || atBottom) && parentElement != null)
 				{
 					e.Handled = true;
 					MouseWheelEventArgs bubbleEventArgs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta)
@@ -90,7 +92,7 @@ namespace Core.Utils
 						RoutedEvent = UIElement.MouseWheelEvent,
 						Source = sender
 					};
-					((UIElement)((FrameworkElement)sender).Parent).RaiseEvent(bubbleEventArgs);
+					parentElement.RaiseEvent(bubbleEventArgs);
 				}
 			}
 			catch
