@@ -51,9 +51,9 @@ namespace Core.Utils
                 result = decimal.Parse(tlsValue.ToString(), CultureInfo.InvariantCulture);
             }
 
-            // A missing value or one below 2048 counts as too weak; an unparsable value leaves
-            // result at 0 and also fails.
-            if (tlsValue == null || result < 2048)
+            // A missing value or one below 1 (strong crypto not enabled) counts as too weak; an
+            // unparsable value leaves result at 0 and also fails.
+            if (tlsValue == null || result < 1)
             {
                 // The flag suppresses the dialog so the warning appears once per caller-held flag,
                 // but the check still returns false.
@@ -87,6 +87,8 @@ namespace Core.Utils
                 if (DriveService.GetDriveConnectionType(drives[i]) == DriveConnectionType.Https && !IsWindosTLSVersionValid(isHttpsErrorMessageShown))
                 {
                     isHttpsErrorMessageShown = true;
+                    drives.RemoveAt(i);
+                    i--;
                 }
             }
         }
