@@ -218,6 +218,11 @@ namespace Core.Utils.UsageAnalytics
                 Sequence = properties.TryGetValue(Constants.ApplicationInfo, out string dllVersion) ? dllVersion : string.Empty
             };
 
+            foreach (var property in properties)
+            {
+                pageViewTelemetry.Properties[property.Key] = property.Value;
+            }
+
             TelemetClient.TrackPageView(pageViewTelemetry);
         }
 
