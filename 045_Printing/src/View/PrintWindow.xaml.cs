@@ -97,7 +97,14 @@ namespace Printing.View
                 // loading ends.
                 ThreadUtil.ExecuteInUiThread(() =>
                 {
-                    printDialogVm.LoadPrintData();
+                    try
+                    {
+                        printDialogVm.LoadPrintData();
+                    }
+                    finally
+                    {
+                        printDialogVm.IsDataLoaded = true;
+                    }
                 }, DispatcherPriority.Normal);
 
                 // safeguard counts 200 ms sleeps, so the limit of 180000 lets the worker wait
@@ -108,8 +115,8 @@ namespace Printing.View
                 backgroundWorker.DoWork += delegate (object s, DoWorkEventArgs args)
                 {
                     // Polls a flag set elsewhere by the view model; the worker thread only waits
-                    // here and does no loading itself, so LoadPrintData must eventually set
-                    // IsDataLoaded to true.
+                    // here and does no loading itself; IsDataLoaded becomes true once LoadPrintData
+                    // returns or throws.
                     while (!printDialogVm.IsDataLoaded)
                     {
                         Thread.Sleep(200);
