@@ -41,11 +41,11 @@ namespace Printing.ViewModel
 
         public static readonly DependencyProperty PreviewScaleXProp =
             DependencyProperty.Register("PreviewScaleX", typeof(double),
-                typeof(double));
+                typeof(PrintDialogVm));
 
         public static readonly DependencyProperty PreviewScaleYProp =
             DependencyProperty.Register("PreviewScaleY", typeof(double),
-                typeof(double));
+                typeof(PrintDialogVm));
 
         public static readonly DependencyProperty PrinterNameProperty =
             DependencyProperty.Register("PrinterName", typeof(string), typeof(PrintDialogVm),
@@ -280,6 +280,8 @@ namespace Printing.ViewModel
             bool? bPrint = printDialog?.ShowDialog();
             if (bPrint == null || bPrint == false)
                 return;
+
+            PagePrintableArea = new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight);
 
             PrinterName = printDialog.PrintQueue.Name;
         }
