@@ -32,11 +32,20 @@ namespace DRAVEVIO.DS.ActiveDirectory.Client
 			// Empty login or password is refused up front, because an empty password can bind
 			// anonymously instead of failing.
 			if (string.IsNullOrEmpty(login) || string.IsNullOrEmpty(password)) return false;
-			DirectoryEntry entry = new DirectoryEntry($"{ADConfig.LdapPrefix}{fqdn}", login, password);
-			// Reading NativeObject forces the bind, so the credentials are only checked here; a
-			// bad password throws rather than returning false.
-			object nativeObject = entry.NativeObject;
-			return nativeObject != null;
+			using (DirectoryEntry entry = new DirectoryEntry($"{ADConfig.LdapPrefix}{fqdn}", login, password))
+			{
+				// Reading NativeObject forces the bind, so the credentials are only checked here; a
+				// bad password throws and is reported as false.
+				try
+				{
+					object nativeObject = entry.NativeObject;
+					return nativeObject != null;
+				}
+				catch (DirectoryServicesCOMException)
+				{
+					return false;
+				}
+			}
 		}
 
 		/// <summary>
@@ -49,22 +58,26 @@ namespace DRAVEVIO.DS.ActiveDirectory.Client
 
 			if (email == null) throw new ArgumentNullException($"{nameof(email)}");
 
-			foreach (Domain domain in Forest.GetForest(new DirectoryContext(DirectoryContextType.Forest, this.configuration.ActiveDirectoryForestUri)).Domains)
+			using (var forest = Forest.GetForest(new DirectoryContext(DirectoryContextType.Forest, this.configuration.ActiveDirectoryForestUri)))
+			foreach (Domain domain in forest.Domains)
 			{
-				var searcher = new DirectorySearcher(new DirectoryEntry($"{ADConfig.LdapPrefix}{domain.Name}"))
+				using (var searchRoot = new DirectoryEntry($"{ADConfig.LdapPrefix}{domain.Name}"))
+				using (var searcher = new DirectorySearcher(searchRoot)
 				{
 					Asynchronous = false,
 					CacheResults = false,
 					SearchScope = SearchScope.Subtree,
 					Filter = string.Format(ADConfig.UserEmailFilter, EscapeLdapFilterValue(email))
-				};
+				})
+				{
 				searcher.PropertiesToLoad.Add("givenName");
 				searcher.PropertiesToLoad.Add("sn");
 				searcher.PropertiesToLoad.Add("mail");
 				searcher.PropertiesToLoad.Add("userAccountControl");
 				searcher.PropertiesToLoad.Add("userPrincipalName");
 
-				var searchResults = searcher.FindAll();
+				using (var searchResults = searcher.FindAll())
+				{
 				if (searchResults != null && searchResults.Count != 0)
 				{
 					foreach (SearchResult searchResult in searchResults)
@@ -88,6 +101,8 @@ namespace DRAVEVIO.DS.ActiveDirectory.Client
 							Domain = domain.Name
 						};
 					}
+				}
+				}
 				}
 			}
 			// Null is returned only after every domain in the forest has been searched without a
