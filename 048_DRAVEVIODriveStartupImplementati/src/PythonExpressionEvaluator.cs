@@ -588,6 +588,7 @@ namespace DRAVEVIO.DriveStartup.Implementation
 
                 // Semicolons become line breaks, so "a = 1; b = 2" is compiled as two lines. A
                 // semicolon inside a string literal is split as well.
+                bool fromScriptsPath = statement.EndsWith($";{Environment.NewLine}");
                 statement = statement.Replace(";", Environment.NewLine);
 
                 // This check runs on the text after the semicolon replacement, so a multi-part
@@ -601,7 +602,7 @@ namespace DRAVEVIO.DriveStartup.Implementation
 
                 ScriptSource compiledSource;
 
-                if (statement.EndsWith($";{Environment.NewLine}"))
+                if (fromScriptsPath)
                 {
                     compiledSource = CreateScriptSourceFromScriptsPath(statement.Trim());
                 }
