@@ -123,7 +123,7 @@ namespace LocalizationEditor.DriveTextFileHandling
             var shortRecordCount = BitConverter.ToUInt32(driveTextFile, 38) / 8;
             ushort shortRecordOffset = BitConverter.ToUInt16(driveTextFile, 34);
             var recordCount = BitConverter.ToUInt32(driveTextFile, 46) / 12;
-            var currentRecordOffset = BitConverter.ToUInt16(driveTextFile, 42);
+            int currentRecordOffset = BitConverter.ToUInt16(driveTextFile, 42);
             var dataAreaOffset = BitConverter.ToUInt32(driveTextFile, 50);
 
             // An out-of-range table is logged and skipped rather than rejected, so the rest of the
