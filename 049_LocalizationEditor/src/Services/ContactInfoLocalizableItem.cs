@@ -11,7 +11,7 @@ namespace LocalizationEditor.Services
         /// <summary>
         /// Texts has no setter, so this list can only be changed in place, never replaced.
         /// </summary>
-        public List<Translation> Texts { get; }
+        public List<Translation> Texts { get; } = new List<Translation>();
 
         public bool IsEnabled { get; set; }
 
