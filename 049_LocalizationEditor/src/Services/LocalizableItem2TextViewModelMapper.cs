@@ -117,7 +117,7 @@ namespace LocalizationEditor.Services
             string eventItemHeader = item.MainName.Original;
 
             // Localize main name.
-            TextItemType mainNameItemType = GetItemType(0, item.Names.Count < 1);
+            TextItemType mainNameItemType = GetItemType(0, item.Names == null || item.Names.Count < 1);
             // The main name is code row 0. It becomes a warning when there are no further names,
             // otherwise a fault, and further names then continue from counter 1.
             textViewModels.Add(new TextViewModel(item.MainName.Id, mainNameItemType, this.GetCodeText(0, mainNameItemType), item.MainName.Original, item.MainName.Translated, eventItemHeader));
@@ -139,10 +139,10 @@ namespace LocalizationEditor.Services
             while (true)
             {
                 // This must be reset on every pass, because it is the only exit from the loop. The
-                // loop ends at the first counter where neither list has an entry left.
+                // loop ends at the first counter after 0 where neither list has an entry left.
                 bool localized = false;
                 // Check if we have something to localize for the name.
-                if (counter > 0 && (counter - 1) < item.Names.Count)
+                if (counter > 0 && item.Names != null && (counter - 1) < item.Names.Count)
                 {
                     Translation nameTranslation = item.Names[counter - 1];
                     // Counter is at least 1 here, so the singleton flag has no effect on the type.
@@ -153,7 +153,7 @@ namespace LocalizationEditor.Services
                 }
 
                 // Check if we have something to localize for the description.
-                if (counter < item.Descriptions.Count)
+                if (item.Descriptions != null && counter < item.Descriptions.Count)
                 {
                     Translation descriptionTranslation = item.Descriptions[counter];
                     // Descriptions use Count <= 1 as the singleton test. A lone description at
@@ -165,7 +165,7 @@ namespace LocalizationEditor.Services
                 }
 
                 // No point in continuing if there is nothing more to localize.
-                if (!localized)
+                if (!localized && counter > 0)
                     break;
                 counter++;
             }
