@@ -71,9 +71,9 @@ namespace LocalizationEditor.Services
                     result.Add(localizableItem);
                 }
 
-                // An item parser that read nothing means the input is exhausted; leaving here
-                // keeps the loop finite.
-                if (oldIndex == index)
+                // An item parser that read nothing at the end of the input ends the loop here,
+                // which keeps it finite.
+                if (oldIndex == index && index >= fileContent.Length)
                     break;
             }
 
@@ -360,7 +360,7 @@ namespace LocalizationEditor.Services
                 // like end of input.
                 if (oldPosition == index)
                     return null;
-            } while (string.IsNullOrEmpty(result) || result.Length == 1);
+            } while (string.IsNullOrEmpty(result) || (result.Length == 1 && char.IsControl(result[0])));
 
             return result;
         }
