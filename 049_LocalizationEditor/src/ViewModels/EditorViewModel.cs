@@ -311,6 +311,8 @@ public class EditorViewModel : BaseViewModel, IDriveViewModel
         if (this._messageWindowProvider.ShowDialog(window, messageText, caption, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
         {
             this.Apply(window);
+
+            return !this._hasChanges;
         }
 
         return true;
