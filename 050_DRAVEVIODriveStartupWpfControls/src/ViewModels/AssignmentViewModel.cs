@@ -70,7 +70,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
         /// <summary>
         /// Update flag setter.
         /// </summary>
-        public GoOnlineShowResultDialogFlag GoOnlineShowResultDialogFlag { get; set; }
+        public GoOnlineShowResultDialogFlag GoOnlineShowResultDialogFlag { get => _goOnlineShowResultDialogFlag; set => _goOnlineShowResultDialogFlag = value; }
 
         /// <summary>
         /// IDataErrorInfo indexer: only SelectedItem is validated, so the binding shows the
