@@ -129,10 +129,10 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
                 return null;
             }
 
-            // Once more than one common field report is present, only further common field reports
+            // Once a common field report is present, only further common field reports
             // are accepted.
             var commonFieldReportsCounter = LineupItems.Count(x => x.Package.IsCommonFieldReport);
-            if (commonFieldReportsCounter > 1 && !lineupItemViewModel.Package.IsCommonFieldReport)
+            if (commonFieldReportsCounter > 0 && !lineupItemViewModel.Package.IsCommonFieldReport)
             {
                 return Translator.Translate("StringCommon_field_report_exist");
             }
@@ -181,7 +181,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
 
         private static string GenerateIdentyfier(IEnumerable<LineupItemViewModel> lineupList, object item)
         {
-            if (((LineupItemViewModel)item).Package.SoftwarePackages.Any())
+            if (((LineupItemViewModel)item).Package.SoftwarePackages?.Any() == true)
             {
                 // Only the first software package decides the board type, even when the package
                 // holds several.
@@ -197,7 +197,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
                 // For example, with two existing packages of board type "PMC4", count is 2,
                 // additional is 3, and the result is "S43". The first package of that board type
                 // gets the "M" prefix, as in "M41".
-                var count = lineupList.SelectMany(x => x.Package.SoftwarePackages).Select(p => p.Info.BoardType).Count(y => y == boardType);
+                var count = lineupList.Where(x => x.Package.SoftwarePackages != null).SelectMany(x => x.Package.SoftwarePackages).Select(p => p.Info.BoardType).Count(y => y == boardType);
                 var additional = count + 1;
                 var identyfier = GetIdentyfierFromBoardType(boardType) + additional;
                 return count == 0 ? "M" + identyfier : "S" + identyfier;
@@ -230,7 +230,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
 
         private bool CanBePrimary(LineupItemViewModel item)
         {
-            return CanBeMaster(item) && item.Package.SoftwarePackages.Length > 0;
+            return CanBeMaster(item) && item.Package.SoftwarePackages?.Length > 0;
         }
 
         private bool CanMoveDown(object parameter)
