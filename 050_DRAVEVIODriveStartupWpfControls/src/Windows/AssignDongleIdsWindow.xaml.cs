@@ -89,6 +89,11 @@ namespace DRAVEVIO.DriveStartup.WpfControls.Windows
             // Only rows with a chosen channel are kept. The key is that channel's DongleId and the
             // value is the row's Software. Two rows picking the same channel would share a key,
             // and ToDictionary throws on a duplicate key.
+            if (!result)
+            {
+                return new Dictionary<string, string>();
+            }
+
             return Model.Items.Where(item => item.SelectedItem != null).ToDictionary(item => ((IChannelInfo)item.SelectedItem).DongleId, item => item.Software);
         }
 
