@@ -106,7 +106,7 @@ namespace DRAVEVIO.DriveStartup.Excel.Xlsx
                continue;
             }
             // For a shared string the cell value is an index into the table; other cells give
-            // their own inner text.
+            // the text of their value, or their own inner text when they have no value.
             if (cell.DataType != null && cell.DataType == CellValues.SharedString)
             {
                var sharedStringIndex = Int32.Parse(cell.CellValue.InnerText);
@@ -118,7 +118,7 @@ namespace DRAVEVIO.DriveStartup.Excel.Xlsx
             }
             else
             {
-               rowData.Add(cell.InnerText);
+               rowData.Add(cell.CellValue != null ? cell.CellValue.InnerText : cell.InnerText);
             }
          }
          return rowData;
