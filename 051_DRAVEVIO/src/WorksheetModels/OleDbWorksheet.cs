@@ -20,6 +20,8 @@ namespace WorksheetModels
 
         private string name;
 
+        private readonly string tableName;
+
         internal OleDbWorksheet(string tableName, OleDbConnection connection)
         {
             Match match = TableNamePattern.Match(tableName);
@@ -31,6 +33,7 @@ namespace WorksheetModels
             {
                 Name = tableName;
             }
+            this.tableName = tableName;
             this.connection = connection;
             // Subscribing lets the cached table be freed when the shared connection is disposed.
             // Both release paths unsubscribe so the handler runs at most once.
@@ -87,7 +90,7 @@ namespace WorksheetModels
         {
             // Square brackets quote the name as an identifier, and any ']' inside it is doubled.
             // For example, "a]b" becomes "[a]]b]".
-            string text = string.Concat("[", Name.Replace("]", "]]"), "]");
+            string text = string.Concat("[", tableName.Replace("]", "]]"), "]");
             using (OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter("SELECT * FROM " + text, connection))
             {
                 // The query runs only on first access. Later reads reuse this table until it is
