@@ -127,19 +127,24 @@ namespace ParameterConverter.Common
         {
             Dictionary<string, Object> lcResultDictionary = new Dictionary<string, Object>();
             SQLiteDataReader lcSQLiteDataReader = null;
+            SQLiteConnection lcConn = null;
             try
             {
-                SQLiteConnection lcConn = new SQLiteConnection(ConnectionString);
+                lcConn = new SQLiteConnection(ConnectionString);
                 lcConn.Open();
                 SQLiteCommand lcCommand = lcConn.CreateCommand();
 
                 // string.Format with no arguments still parses braces, so SQL containing { or }
                 // throws here and the method returns null.
                 lcCommand.CommandText = string.Format(_SQL);
-                lcSQLiteDataReader = lcCommand.ExecuteReader();
+                lcSQLiteDataReader = lcCommand.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch
             {
+                if (lcConn != null)
+                {
+                    lcConn.Dispose();
+                }
                 return null;
             }
 
