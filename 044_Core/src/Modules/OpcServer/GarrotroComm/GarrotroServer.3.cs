@@ -272,7 +272,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         public IDriveParameterSource GetParameterSource(int channel, int drivenode)
         {
-            var drive = this.GetDrives().FirstOrDefault(current => current.Channel == channel && current.DriveNumber == drivenode);
+            var drive = this.GetDrives()?.FirstOrDefault(current => current.Channel == channel && current.DriveNumber == drivenode);
             if (drive == null)
                 return null;
             return drive.ParameterSource;
