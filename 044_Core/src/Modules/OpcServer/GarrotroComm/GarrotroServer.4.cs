@@ -15,7 +15,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 		public ParameterViewModel GetParameterViewModel(string driveAddress, int group, int index)
 		{
 			// If several drives share the address, the first one in the GetDrives order is used.
-			IOpcDrive drive = this.GetDrives().FirstOrDefault(d => d.DriveAddress == driveAddress);
+			IOpcDrive drive = this.GetDrives()?.FirstOrDefault(d => d.DriveAddress == driveAddress);
 
 			if (drive == null)
 			{
