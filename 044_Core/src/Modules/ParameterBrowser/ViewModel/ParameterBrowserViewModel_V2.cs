@@ -40,13 +40,15 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             get { return dataSource; }
             set
             {
-                // Passing null disposes the current source instead of replacing it.
+                // Passing null disposes the current source and clears it.
                 if (value == null)
                 {
                     // clean-up memory
                     if (dataSource != null)
                     {
                         dataSource.Dispose();
+                        dataSource = null;
+                        FirePropertyChanged("DataSource");
                     }
                     return;
                 }                
