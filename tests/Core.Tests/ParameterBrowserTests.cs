@@ -130,6 +130,36 @@ namespace Core.Tests
             Assert.Empty(selection.SelectedParameters);
         }
 
+        [Fact]
+        public void ParameterSelectionKeepsTheChosenDriveWhenAnAuthenticationChanges()
+        {
+            var sources = new[] { Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n"), Load("Par:Speed ref;<ParameterPrefix>.10.2;0;60;0;1500;\n") };
+            EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs> changed = null;
+            IDeviceDrive Drive(int node) => Fake<IDeviceDrive>.Of((n, a) =>
+            {
+                if (n == "add_UserAuthenticationStateChanged") changed += (EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs>)a[0];
+                if (n == "remove_UserAuthenticationStateChanged") changed -= (EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs>)a[0];
+                return n == "get_Name" ? "Drive " + node : n == "get_DriveNode" ? node : n == "get_IsUserAuthenticated" ? true
+                    : n == "GetParameterSource" ? sources[node - 2] : (object)null;
+            });
+            var drives = new[] { Drive(2), Drive(3) };
+            container.RegisterInstance(Fake<IServer>.Of((n, a) =>
+                n == "GetDrives" ? drives.ToList() : n == "GetParameterSource" ? sources[(int)a[1] - 2] : null));
+            container.RegisterInstance<IEventAggregator>(new EventAggregator());
+            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
+            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
+            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
+            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
+            var selection = new DriveParameterSelectionViewModel(container.Resolve<IDriveService>(), container.Resolve<IServer>());
+
+            // The user picks the second drive; then a drive's login state changes.
+            selection.SetParameterDataSource(selection.Drives[1]);
+            changed(drives[0], new Core.Lib.Events.UserAuthenticationStateChangedEventArgs(null, default));
+
+            Assert.Same(sources[1], selection.DriveParameterSource);
+        }
+
         [Theory]
         [InlineData("Par:Hex;<ParameterPrefix>.10.1;0;0xa0;0;1000;", 160.0)]
         [InlineData("Par:Text;<ParameterPrefix>.10.1;0;abc;0;1;", "abc")]
