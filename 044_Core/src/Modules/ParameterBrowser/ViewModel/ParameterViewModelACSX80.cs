@@ -54,14 +54,11 @@ namespace Core.Modules.ParameterBrowser.ViewModel
                 }
                 if (valueString.StartsWith("16#", true, CultureInfo.InvariantCulture))
                 {
-                    // Substring(2) keeps the "#", which Convert.ToUInt32 with base 16 does not
-                    // accept, so this branch throws and the outer catch returns null.
-                    return Convert.ToUInt32(valueString.Substring(2), 16);
+                    return Convert.ToUInt32(valueString.Substring(3), 16);
                 }
                 else if (valueString.StartsWith("2#", true, CultureInfo.InvariantCulture))
                 {
-                    // Substring(1) keeps "#", so this call throws as well and ends in null.
-                    return Convert.ToUInt32(valueString.Substring(1), 2);
+                    return Convert.ToUInt32(valueString.Substring(2), 2);
                 }
                 else if (valueString.Equals("TRUE", StringComparison.InvariantCultureIgnoreCase))
                 {
