@@ -99,6 +99,22 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void BinaryTextOfEachDriveTypeIsWrittenAsItsNumber()
+        {
+            var source = Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n");
+            var parameter = source.GetParameterViewModel(10, 2);
+
+            parameter.Value = "#b101";
+            Assert.Equal(5.0, parameter.ValueAsObject);
+
+            // ParameterReader's view models of an ACS800 and an ACSX80 file's parameter.
+            new ParameterViewModelACS800(parameter.Parameter).Value = "@a110";
+            Assert.Equal(6.0, parameter.ValueAsObject);
+            new FileParameterViewModelACSX80(parameter.Parameter).Value = "2#111";
+            Assert.Equal(7u, parameter.ValueAsObject);
+        }
+
+        [Fact]
         public void ParameterSelectionListsTheAuthenticatedDrivesAndTheFirstOnesGroups()
         {
             // The shipped demo drives cannot be listed under Mono (the drive service wraps each in
