@@ -158,9 +158,10 @@ public partial class ParameterBrowserModuleV2 : BaseModuleWithWindowActivator, I
 
 	public override void ShutDown()
 	{
-		// Once a Bluetooth drive was added, shutdown skips closing virtual user sets entirely.
+		// The flag is cleared; running virtual user sets are still closed after a Bluetooth drive
+		// was added.
 		if (hasBlueToothAdded)
-			return;
+			hasBlueToothAdded = false;
 
 		var virtualUserSetsManager = Container.Resolve<IVirtualUserSetsManager>();
 
@@ -190,7 +191,7 @@ public partial class ParameterBrowserModuleV2 : BaseModuleWithWindowActivator, I
 		finally
 		{
 			// The manager is disposed even when no user set was running or no progress provider
-			// exists; only the early Bluetooth return skips resolving and disposing it.
+			// exists.
 			if (virtualUserSetsManager != null)
 				virtualUserSetsManager.Dispose();
 		}
