@@ -700,32 +700,13 @@ namespace Core.Modules.ParameterBrowser
                 // remaining files are still processed.
                 try
                 {
-                    // Concatenating with the empty string turns a null FilePath into "", so the
-                    // IndexOf calls below never see null.
+                    // Concatenating with the empty string turns a null FilePath into "", which is
+                    // skipped below.
                     var text = string.Empty + file.FilePath;
 
-                    var filepath = string.Empty;
-
-                    // Searches for the offline scheme and steps back one character, so the
-                    // extracted path starts just before the scheme. A scheme at index 0 gives -1
-                    // and a missing scheme gives -2; both are skipped. Example: a scheme found at
-                    // index 5 makes the path start at index 4.
-                    int idx1 = text.IndexOf(OfflineDriveProtocol.OfflineDriveScheme + "://") - 1;
-
-                    if (idx1 < 0)
-                    {
-                        continue;
-                    }
-
-                    // Points just past the first ".osp" at or after idx1. Example: idx1 = 4 and
-                    // ".osp" found at 20 give idx2 = 24, so Substring(4, 20) takes everything up
-                    // to and including the extension.
-                    int idx2 = text.IndexOf(".osp", idx1) + ".osp".Length;
-
-                    if (idx2 > 0)
-                    {
-                        filepath = text.Substring(idx1, idx2 - idx1);
-                    }
+                    // The argument parser hands over the path of an existing file, so the whole
+                    // argument is the path, whether it is an offline drive package or not.
+                    var filepath = text;
 
                     if (string.IsNullOrEmpty(filepath))
                     {
