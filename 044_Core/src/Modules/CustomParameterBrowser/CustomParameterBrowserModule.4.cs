@@ -105,7 +105,7 @@ namespace Core.Modules.CustomParameterBrowser
 
          // Activate gets closures rather than values, so the state saved later reflects the
          // window's edits at save time.
-         this.WindowManagerController.Activate(customViewModel.WindowId, customViewModel.WindowTitle, this.ModuleName, () => customViewModel.SerializedState, () => customViewModel.View, this.OnCustomWindowDisposed);
+         this.WindowManagerController.Activate(customViewModel.WindowId, customViewModel.WindowTitle, this.ModuleName, () => customViewModel.SerializedState, () => customViewModel.View, customViewModel.Dispose);
       }
 
       /// <summary>
@@ -292,13 +292,13 @@ namespace Core.Modules.CustomParameterBrowser
          copyingViewModel.WindowTitle = nameofwindow;
          copyingview.Title = nameofwindow;
 
-         // The last argument is the view model's Dispose, unlike OpenCustomParameterWindow, which
-         // passes OnCustomWindowDisposed.
+         // The last argument is the view model's Dispose, as in OpenCustomParameterWindow, since
+         // the view's Dispose delegate does not dispose it.
          this.WindowManagerController.Activate(copyingViewModel.WindowId, copyingViewModel.WindowTitle, this.ModuleName, () => copyingViewModel.SerializedState, () => copyingview, copyingViewModel.Dispose);
       }
 
       /// <summary>
-      /// Called when an opened custom window is disposed.
+      /// No longer used: windows opened from a file close through the view model's Dispose.
       /// </summary>
       /// <param name="sender">The sender.</param>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
