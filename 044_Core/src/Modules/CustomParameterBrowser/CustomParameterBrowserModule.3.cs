@@ -189,8 +189,8 @@ namespace Core.Modules.CustomParameterBrowser
             OpenAddCustomParameterDialog();
         }
         /// <summary>
-        /// The view is created and tracked before the user names it. A cancelled dialog leaves it
-        /// in the tracking list without ever opening a window.
+        /// The view is created and tracked before the user names it. A cancelled dialog removes it
+        /// from the tracking list and releases it without ever opening a window.
         /// </summary>
         private void OpenAddCustomParameterDialog()
         {
@@ -222,6 +222,13 @@ namespace Core.Modules.CustomParameterBrowser
                 
                 customViewModel.WindowTitle = customNameConstant;
                 WindowManager.Activate(customViewModel.WindowId, customViewModel.WindowTitle, ModuleName, () => customViewModel.SerializedState, () => customview, customViewModel.Dispose);
+            }
+            else
+            {
+                _customParameterBrowser.Remove(customview);
+                customViewModel.CopyWindow -= CreateCustomParameterCopyWindow;
+                customview.CleanUp();
+                (customview.DataContext as IDisposable)?.Dispose();
             }
 
         }
