@@ -594,10 +594,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public Dictionary<string, ParameterViewModel> GetParameterSetMapValues(int group, int index)
         {
             var dict = new Dictionary<string, ParameterViewModel>();
-            // Throws if no set exists yet. The dictionary is keyed by set name, so two sets with
-            // the same name would throw on Add. Only the first matching parameter in each set is
-            // taken.
-            _macroLists.ForEach(set =>
+            // With no set yet the map stays empty. The dictionary is keyed by set name, so two
+            // sets with the same name would throw on Add. Only the first matching parameter in
+            // each set is taken.
+            _macroLists?.ForEach(set =>
             {
                 var g = set.GetGroup(group);
                 if (g == null || g.ParameterList == null)
