@@ -214,7 +214,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                             if (pklpParameter == null) continue;
 
-                            valueOfGroup = Convert.ToUInt32(Convert.ToDouble(pklpParameter.Parameter.Value));
+                            valueOfGroup = unchecked((uint)Convert.ToInt64(Convert.ToDouble(pklpParameter.Parameter.Value)));
                             if (valueOfGroup != expectedValue) continue;
 
                             // A second condition is checked only when a condition parameter is
