@@ -126,10 +126,11 @@ namespace Core.Lib.Utils
                             }
                         }
 
-                        // Use the default drive if one is available.
+                        // Use the default drive if one is available and no software match without
+                        // a variant was found above.
                         foreach (var driveEntry in filteredDrives)
                         {
-                            if ((driveEntry.Software == null) && (driveEntry.Variant == null))
+                            if ((variantCount == 0) && (driveEntry.Software == null) && (driveEntry.Variant == null))
                             {
                                 selectedDrive = driveEntry;
                                 break;
