@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,6 +12,7 @@ using Core.Modules.ParameterBrowser.Import;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Services;
+using Core.UserControls.Dialogs;
 using Core.Utils;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -174,6 +176,20 @@ namespace Core.Tests
             changed(drives[0], new Core.Lib.Events.UserAuthenticationStateChangedEventArgs(null, default));
 
             Assert.Same(sources[1], selection.DriveParameterSource);
+        }
+
+        [Fact]
+        public void AGroupExpandedAgainInTheFilteredSelectionListsEachParameterOnce()
+        {
+            // DriveParameterSelectionDialog.Expander_Expanded loads the group on every expand.
+            var source = Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n");
+            var group = new BitPointerGroup(source.GroupList[0], source);
+            var types = new List<DriveParameterType> { source.GetParameterViewModel(10, 2).Parameter.Type };
+
+            group.LoadAndFilterParameters(types);
+            group.LoadAndFilterParameters(types);
+
+            Assert.Equal(new[] { 2 }, group.ParameterList.Select(p => p.Index));
         }
 
         [Theory]
