@@ -32,7 +32,7 @@ namespace Core.Modules.DrivesInstalledBase.Providers
         private bool disposedValue;
         public void Dispose()
         {
-            Dispose(disposedValue);
+            Dispose(true);
         }
 
         public List<ZipManageFile> PrepareFiles(OfflineReport report)
