@@ -87,11 +87,21 @@ namespace Core.Modules.StartupSenderService
 
         /// <summary>
         /// Async void because Initialize cannot await it; module initialization goes on while the
-        /// check runs, and an exception thrown here is not seen by the caller.
+        /// check runs. A failed check shows no prompt.
         /// </summary>
         private async void SendReportsThatAreNotSentOnPreviousPcshutdownOccurences()
         {
-            if (await CheckIfSendingConfigurationFilesAreIsPossible())
+            bool canSend;
+            try
+            {
+                canSend = await CheckIfSendingConfigurationFilesAreIsPossible();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+
+            if (canSend)
             {
                 // When the user has ticked "don't show me again", the prompt is skipped and
                 // nothing is sent automatically.
