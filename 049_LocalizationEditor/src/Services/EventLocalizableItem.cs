@@ -7,11 +7,11 @@ namespace LocalizationEditor.Services
         #region Properties
 
         /// <summary>
-        /// These lists are not set by the base constructor and stay null until assigned.
+        /// These lists start empty; the mapping file parser fills them in place.
         /// </summary>
-        public List<Translation> Descriptions { get; set; }
+        public List<Translation> Descriptions { get; set; } = new List<Translation>();
 
-        public List<Translation> Names { get; set; }
+        public List<Translation> Names { get; set; } = new List<Translation>();
 
         #endregion
     }
