@@ -8,7 +8,7 @@ namespace LocalizationEditor.Services
         #region Public Properties
 
         public uint MaxLength { get; set; }
-	    public List<Translation> Texts { get; set; }
+	    public List<Translation> Texts { get; set; } = new List<Translation>();
 
 	    #endregion
 	}
