@@ -121,7 +121,7 @@ namespace LocalizationEditor.DriveTextFileHandling
             // The table sizes are stored in bytes: short records take 8 bytes each and full
             // records take 12, so a size of 96 means 12 short records or 8 full ones.
             var shortRecordCount = BitConverter.ToUInt32(driveTextFile, 38) / 8;
-            ushort shortRecordOffset = BitConverter.ToUInt16(driveTextFile, 34);
+            int shortRecordOffset = BitConverter.ToUInt16(driveTextFile, 34);
             var recordCount = BitConverter.ToUInt32(driveTextFile, 46) / 12;
             int currentRecordOffset = BitConverter.ToUInt16(driveTextFile, 42);
             var dataAreaOffset = BitConverter.ToUInt32(driveTextFile, 50);
