@@ -39,6 +39,20 @@ namespace LocalizationEditor.Tests
             Assert.Equal("", read.GetItem(0x01000009UL));
         }
 
+        // So many long-id texts that their record table runs past 64 KiB.
+        [Fact]
+        public void TextsOfARecordTablePast64KiBAreReadBack()
+        {
+            var texts = new CustomTextContainer();
+            for (ulong i = 0; i < 6000; i++)
+                texts.AddOrReplaceText(0x0200000100000000UL + i, "Text " + i);
+
+            var (read, _) = reader.ReadDriveTextFile(new DriveTextFileGenerator(NoLogger.Create()).GenerateTextFileContent(texts));
+
+            Assert.Equal(6000, read.Count);
+            Assert.Equal("Text 5999", read.GetItem(0x0200000100000000UL + 5999));
+        }
+
         // A file that is missing, too short or of another format is refused without a container.
         [Theory]
         [InlineData(-1)]
