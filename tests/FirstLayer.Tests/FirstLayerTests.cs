@@ -91,6 +91,29 @@ namespace FirstLayer.Tests
             File.Delete(path);
         }
 
+        // A cell that Excel computed from a formula reads as its value.
+        [Fact]
+        public void WorksheetReadsTheValueOfAFormulaCell()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");
+            using (var document = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
+            {
+                var workbookPart = document.AddWorkbookPart();
+                workbookPart.Workbook = new Workbook(new Sheets());
+                var sheetPart = workbookPart.AddNewPart<WorksheetPart>();
+                sheetPart.Worksheet = new Worksheet(new SheetData(
+                    new Row(new Cell { CellReference = "A1", CellValue = new CellValue("1500") },
+                            new Cell(new CellFormula("A1*2"), new CellValue("3000")) { CellReference = "B1" }) { RowIndex = 1 }));
+                workbookPart.Workbook.Sheets.Append(new Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = 1, Name = "Parameters" });
+            }
+
+            using (var workbook = new XLSXProvider().ReadFile(path))
+            {
+                Assert.Equal("3000", workbook.Worksheets.Single()[0, 1]);
+            }
+            File.Delete(path);
+        }
+
         public class Source { public int Number; }
 
         public class Target { public string Text; }
