@@ -131,12 +131,7 @@ namespace Core.Tests
                 n == "GetDrives" ? drives.ToList() : n == "GetParameterSource" && (int)a[1] == 2 ? source : null));
             // CoreBootstrapperExtension's drive services (the TLS check and certificate manager only
             // answer dialogs; the active drive service names the WPF-typed InstanceContainer).
-            container.RegisterInstance<IEventAggregator>(new EventAggregator());
-            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
-            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
-            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
-            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
+            RegisterDriveServices();
 
             // What the monitor's add signal and the browser's Add parameter resolve (Unity's own
             // build looks at its dialog methods, which name WPF types that Mono lacks).
@@ -146,6 +141,16 @@ namespace Core.Tests
             Assert.Same(source, selection.DriveParameterSource);
             Assert.Equal(new[] { 10 }, selection.GroupList.Select(g => g.Index));
             Assert.Empty(selection.SelectedParameters);
+        }
+
+        private void RegisterDriveServices()
+        {
+            container.RegisterInstance<IEventAggregator>(new EventAggregator());
+            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
+            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
+            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
+            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
         }
 
         [Fact]
@@ -163,12 +168,7 @@ namespace Core.Tests
             var drives = new[] { Drive(2), Drive(3) };
             container.RegisterInstance(Fake<IServer>.Of((n, a) =>
                 n == "GetDrives" ? drives.ToList() : n == "GetParameterSource" ? sources[(int)a[1] - 2] : null));
-            container.RegisterInstance<IEventAggregator>(new EventAggregator());
-            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
-            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
-            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
-            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
+            RegisterDriveServices();
             var selection = new DriveParameterSelectionViewModel(container.Resolve<IDriveService>(), container.Resolve<IServer>());
 
             // The user picks the second drive; then a drive's login state changes.
