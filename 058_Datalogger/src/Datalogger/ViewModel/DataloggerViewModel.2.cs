@@ -113,9 +113,8 @@ namespace Datalogger.ViewModel
             this.DetachFromDrive();
             this.Channel = channel;
             this.Node = node;
-            // Throws if there is no active drive, since the result is dereferenced below without a
-            // check.
-            this.DriveParameterSource = (IDriveParameterSource)this.bluetoothConnection.ActiveDrive.GetParameterSource();
+            // Without an active Bluetooth drive there is no parameter source.
+            this.DriveParameterSource = (IDriveParameterSource)this.bluetoothConnection.ActiveDrive?.GetParameterSource();
             DataloggerView dataloggerView = this.View as DataloggerView;
             if (this.View != null)
             {
@@ -137,8 +136,12 @@ namespace Datalogger.ViewModel
                 };
             }
 
-            this.DriveParameterSource.ConnectionChanged += this.ChangeConnectionStatus;
-            ((IAuthenticatedDriveParameterSource)this.DriveParameterSource).UserAuthenticationStateChanged += new EventHandler<UserAuthenticationStateChangedEventArgs>(this.ChangeUserMode);
+            if (this.DriveParameterSource != null)
+            {
+                this.DriveParameterSource.ConnectionChanged += this.ChangeConnectionStatus;
+                ((IAuthenticatedDriveParameterSource)this.DriveParameterSource).UserAuthenticationStateChanged += new EventHandler<UserAuthenticationStateChangedEventArgs>(this.ChangeUserMode);
+            }
+
             // The view is active only while a drive is connected wirelessly.
             this.View.IsActive = this.bluetoothConnection.ActiveDrive != null;
         }
