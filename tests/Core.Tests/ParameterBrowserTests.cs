@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,6 +12,7 @@ using Core.Modules.ParameterBrowser.Import;
 using Core.Modules.ParameterBrowser.ParameterSourceAdapters;
 using Core.Modules.ParameterBrowser.ViewModel;
 using Core.Services;
+using Core.UserControls.Dialogs;
 using Core.Utils;
 using Core.Utils.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -99,6 +101,22 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void BinaryTextOfEachDriveTypeIsWrittenAsItsNumber()
+        {
+            var source = Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n");
+            var parameter = source.GetParameterViewModel(10, 2);
+
+            parameter.Value = "#b101";
+            Assert.Equal(5.0, parameter.ValueAsObject);
+
+            // ParameterReader's view models of an ACS800 and an ACSX80 file's parameter.
+            new ParameterViewModelACS800(parameter.Parameter).Value = "@a110";
+            Assert.Equal(6.0, parameter.ValueAsObject);
+            new FileParameterViewModelACSX80(parameter.Parameter).Value = "2#111";
+            Assert.Equal(7u, parameter.ValueAsObject);
+        }
+
+        [Fact]
         public void ParameterSelectionListsTheAuthenticatedDrivesAndTheFirstOnesGroups()
         {
             // The shipped demo drives cannot be listed under Mono (the drive service wraps each in
@@ -113,12 +131,7 @@ namespace Core.Tests
                 n == "GetDrives" ? drives.ToList() : n == "GetParameterSource" && (int)a[1] == 2 ? source : null));
             // CoreBootstrapperExtension's drive services (the TLS check and certificate manager only
             // answer dialogs; the active drive service names the WPF-typed InstanceContainer).
-            container.RegisterInstance<IEventAggregator>(new EventAggregator());
-            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
-            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
-            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
-            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
+            RegisterDriveServices();
 
             // What the monitor's add signal and the browser's Add parameter resolve (Unity's own
             // build looks at its dialog methods, which name WPF types that Mono lacks).
@@ -128,6 +141,55 @@ namespace Core.Tests
             Assert.Same(source, selection.DriveParameterSource);
             Assert.Equal(new[] { 10 }, selection.GroupList.Select(g => g.Index));
             Assert.Empty(selection.SelectedParameters);
+        }
+
+        private void RegisterDriveServices()
+        {
+            container.RegisterInstance<IEventAggregator>(new EventAggregator());
+            container.RegisterInstance(Fake<ITLSVersionCheck>.Of((n, a) => null));
+            container.RegisterInstance(Fake<ICertificateManager>.Of((n, a) => null));
+            container.RegisterInstance(Fake<IActiveDriveService>.Of((n, a) => null));
+            container.RegisterType<IDriveService, DriveService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBluetoothConnection, BluetoothConnection>(new ContainerControlledLifetimeManager());
+        }
+
+        [Fact]
+        public void ParameterSelectionKeepsTheChosenDriveWhenAnAuthenticationChanges()
+        {
+            var sources = new[] { Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n"), Load("Par:Speed ref;<ParameterPrefix>.10.2;0;60;0;1500;\n") };
+            EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs> changed = null;
+            IDeviceDrive Drive(int node) => Fake<IDeviceDrive>.Of((n, a) =>
+            {
+                if (n == "add_UserAuthenticationStateChanged") changed += (EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs>)a[0];
+                if (n == "remove_UserAuthenticationStateChanged") changed -= (EventHandler<Core.Lib.Events.UserAuthenticationStateChangedEventArgs>)a[0];
+                return n == "get_Name" ? "Drive " + node : n == "get_DriveNode" ? node : n == "get_IsUserAuthenticated" ? true
+                    : n == "GetParameterSource" ? sources[node - 2] : (object)null;
+            });
+            var drives = new[] { Drive(2), Drive(3) };
+            container.RegisterInstance(Fake<IServer>.Of((n, a) =>
+                n == "GetDrives" ? drives.ToList() : n == "GetParameterSource" ? sources[(int)a[1] - 2] : null));
+            RegisterDriveServices();
+            var selection = new DriveParameterSelectionViewModel(container.Resolve<IDriveService>(), container.Resolve<IServer>());
+
+            // The user picks the second drive; then a drive's login state changes.
+            selection.SetParameterDataSource(selection.Drives[1]);
+            changed(drives[0], new Core.Lib.Events.UserAuthenticationStateChangedEventArgs(null, default));
+
+            Assert.Same(sources[1], selection.DriveParameterSource);
+        }
+
+        [Fact]
+        public void AGroupExpandedAgainInTheFilteredSelectionListsEachParameterOnce()
+        {
+            // DriveParameterSelectionDialog.Expander_Expanded loads the group on every expand.
+            var source = Load("Par:Speed ref;<ParameterPrefix>.10.2;0;120;0;1500;\n");
+            var group = new BitPointerGroup(source.GroupList[0], source);
+            var types = new List<DriveParameterType> { source.GetParameterViewModel(10, 2).Parameter.Type };
+
+            group.LoadAndFilterParameters(types);
+            group.LoadAndFilterParameters(types);
+
+            Assert.Equal(new[] { 2 }, group.ParameterList.Select(p => p.Index));
         }
 
         [Theory]

@@ -112,7 +112,7 @@ namespace Core.Modules.CustomParameterBrowser
 
         /// <summary>
         /// The copy is built and filled with parameters before the naming dialog is shown. If the
-        /// dialog is cancelled, the copy stays in the tracking list but is never activated.
+        /// dialog is cancelled, the copy is removed from the tracking list and released.
         /// </summary>
         private void CreateCustomParameterCopyWindow(object sender, ParameterEventArgs e)
         {
@@ -160,6 +160,13 @@ namespace Core.Modules.CustomParameterBrowser
                 //open in a new winow
                 WindowManager.Activate(newCustomParameterSetViewModel.WindowId, newCustomParameterSetViewModel.WindowTitle, ModuleName, () => newCustomParameterSetViewModel.SerializedState, () => newCustomParameterView, newCustomParameterSetViewModel.Dispose);
             }
+            else
+            {
+                _customParameterBrowser.Remove(newCustomParameterView);
+                newCustomParameterSetViewModel.CopyWindow -= CreateCustomParameterCopyWindow;
+                newCustomParameterView.CleanUp();
+                (newCustomParameterView.DataContext as IDisposable)?.Dispose();
+            }
         }
 
 
@@ -182,8 +189,8 @@ namespace Core.Modules.CustomParameterBrowser
             OpenAddCustomParameterDialog();
         }
         /// <summary>
-        /// The view is created and tracked before the user names it. A cancelled dialog leaves it
-        /// in the tracking list without ever opening a window.
+        /// The view is created and tracked before the user names it. A cancelled dialog removes it
+        /// from the tracking list and releases it without ever opening a window.
         /// </summary>
         private void OpenAddCustomParameterDialog()
         {
@@ -215,6 +222,13 @@ namespace Core.Modules.CustomParameterBrowser
                 
                 customViewModel.WindowTitle = customNameConstant;
                 WindowManager.Activate(customViewModel.WindowId, customViewModel.WindowTitle, ModuleName, () => customViewModel.SerializedState, () => customview, customViewModel.Dispose);
+            }
+            else
+            {
+                _customParameterBrowser.Remove(customview);
+                customViewModel.CopyWindow -= CreateCustomParameterCopyWindow;
+                customview.CleanUp();
+                (customview.DataContext as IDisposable)?.Dispose();
             }
 
         }

@@ -105,7 +105,7 @@ namespace Core.Modules.CustomParameterBrowser
 
          // Activate gets closures rather than values, so the state saved later reflects the
          // window's edits at save time.
-         this.WindowManagerController.Activate(customViewModel.WindowId, customViewModel.WindowTitle, this.ModuleName, () => customViewModel.SerializedState, () => customViewModel.View, this.OnCustomWindowDisposed);
+         this.WindowManagerController.Activate(customViewModel.WindowId, customViewModel.WindowTitle, this.ModuleName, () => customViewModel.SerializedState, () => customViewModel.View, customViewModel.Dispose);
       }
 
       /// <summary>
@@ -215,9 +215,8 @@ namespace Core.Modules.CustomParameterBrowser
          copyingview.Initialize();
          copyingview.Title = copyingViewModel.WindowTitle;
 
-         // The view is tracked before the naming dialog opens, so if the dialog is cancelled the
-         // view stays in openWindows without being activated and is still asked to save when the
-         // application closes.
+         // The view is tracked before the naming dialog opens; if the dialog is cancelled the
+         // view is removed from openWindows and cleaned up without being activated.
          this.openWindows.Add(copyingview);
 
          // Only ParameterDTO entries are copied; other ParameterBaseDTO kinds are skipped. Each
@@ -263,6 +262,10 @@ namespace Core.Modules.CustomParameterBrowser
          // null end here.
          if (result != true)
          {
+            this.openWindows.Remove(copyingview);
+            copyingViewModel.CopyWindow -= this.OnCopyWindow;
+            copyingview.CleanUp();
+            copyingViewModel.Dispose();
             return;
          }
 
@@ -289,13 +292,13 @@ namespace Core.Modules.CustomParameterBrowser
          copyingViewModel.WindowTitle = nameofwindow;
          copyingview.Title = nameofwindow;
 
-         // The last argument is the view model's Dispose, unlike OpenCustomParameterWindow, which
-         // passes OnCustomWindowDisposed.
+         // The last argument is the view model's Dispose, as in OpenCustomParameterWindow, since
+         // the view's Dispose delegate does not dispose it.
          this.WindowManagerController.Activate(copyingViewModel.WindowId, copyingViewModel.WindowTitle, this.ModuleName, () => copyingViewModel.SerializedState, () => copyingview, copyingViewModel.Dispose);
       }
 
       /// <summary>
-      /// Called when an opened custom window is disposed.
+      /// No longer used: windows opened from a file close through the view model's Dispose.
       /// </summary>
       /// <param name="sender">The sender.</param>
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -328,8 +331,8 @@ namespace Core.Modules.CustomParameterBrowser
          customview.Initialize();
          customview.Title = customViewModel.WindowTitle;
 
-         // The view is added before the naming dialog, so a cancelled launch still leaves it in
-         // openWindows; see the note in OnCopyWindow.
+         // The view is added before the naming dialog, so a cancelled launch removes it from
+         // openWindows again; see the note in OnCopyWindow.
          this.openWindows.Add(customview);
 
          customview.Dispose = () =>
@@ -354,6 +357,10 @@ namespace Core.Modules.CustomParameterBrowser
 
          if (result != true)
          {
+            this.openWindows.Remove(customview);
+            customViewModel.CopyWindow -= this.OnCopyWindow;
+            customview.CleanUp();
+            customViewModel.Dispose();
             return;
          }
 
