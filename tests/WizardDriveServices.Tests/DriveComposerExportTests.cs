@@ -63,18 +63,8 @@ namespace WizardDrive.Tests
         [Fact]
         public void AnExportOfTwoParametersReadsBoth()
         {
-            var file = Path.Combine(folder, "drive.dcext");
-            var document = new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram",
-                Parameter("46", "1 Speed", "int32", "true"), Parameter("7", "5 Version", "string11", "false", Version())));
-            using (var zip = new ZipFile())
-            {
-                zip.AddEntry(@"XMLs\XLPT\DocumentStructures.xml", document.ToString());
-                zip.Save(file);
-            }
-            var reader = container.Resolve<DriveComposerExportReader>();
-            reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
-
-            reader.Load(file);
+            var reader = Load("drive.dcext", new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram",
+                Parameter("46", "1 Speed", "int32", "true"), Parameter("7", "5 Version", "string11", "false", Version()))));
 
             Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
             Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1").DataType);
@@ -83,9 +73,16 @@ namespace WizardDrive.Tests
         [Fact]
         public void AnExportWhoseParametersSitInAGroupReadsThem()
         {
-            var file = Path.Combine(folder, "group.dcext");
-            var document = new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram", new XElement("Root", new XElement("Nam", "Group"),
-                Parameter("46", "1 Speed", "int32", "true"), Parameter("7", "5 Version", "string11", "false", Version()))));
+            var reader = Load("group.dcext", new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram", new XElement("Root", new XElement("Nam", "Group"),
+                Parameter("46", "1 Speed", "int32", "true"), Parameter("7", "5 Version", "string11", "false", Version())))));
+
+            Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
+        }
+
+        // Writes the document as a .dcext's document structure and loads it through the reader the modules register.
+        private DriveComposerExportReader Load(string name, XElement document)
+        {
+            var file = Path.Combine(folder, name);
             using (var zip = new ZipFile())
             {
                 zip.AddEntry(@"XMLs\XLPT\DocumentStructures.xml", document.ToString());
@@ -93,10 +90,8 @@ namespace WizardDrive.Tests
             }
             var reader = container.Resolve<DriveComposerExportReader>();
             reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
-
             reader.Load(file);
-
-            Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
+            return reader;
         }
 
         private static XElement Parameter(string group, string index, string type, string writeable, params object[] more) =>
