@@ -568,6 +568,8 @@ namespace ParameterConverter.View
                     if (GlobalProperties.Wizard)
                     {
                         confirm = new WizardConfirm();
+                        btnNext.Content = UILocalization(NextLocalization);
+                        btnBack.Content = UILocalization(BackLocalization);
                         ContentGrid.Children.Clear();
                         ContentGrid.Children.Add(confirm);
                         ExpanderConfirm.IsExpanded = true;
@@ -1033,6 +1035,7 @@ namespace ParameterConverter.View
             if (e.Error != null)
             {
                 MessageBox.Show(e.Error.Message);
+                SetContent(1);
             }
             else if (!e.Cancelled)
             {
