@@ -115,9 +115,10 @@ namespace ParameterConverter.View
         /// </summary>
         private void Restore880_Click(object sender, RoutedEventArgs e)
         {
-            // Finds the row by the text in its parameter cell plus the current group.
-            // GetElementFromCellTemplate throws ArgumentOutOfRangeException when nothing is
-            // selected (SelectedIndex -1), and this line is outside the try block.
+            // Finds the row by the text in its parameter cell plus the current group. With
+            // nothing selected (SelectedIndex -1) there is no row, so nothing is restored.
+            if (lstParView.SelectedIndex < 0)
+                return;
             var groupInfo = ((TextBlock)ListViewHelper.GetElementFromCellTemplate(lstParView, 0, lstParView.SelectedIndex, "TxtGroupInfo")).Text;
             // Also needs CurrentGroupId to be set to the group that GetParameterData last showed.
             WizardParameterInfo result = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == groupInfo && x.GroupId == CurrentGroupId1);
@@ -152,7 +153,9 @@ namespace ParameterConverter.View
         /// </summary>
         private void RestoreDefault_Click(object sender, RoutedEventArgs e)
         {
-            // Same row lookup as the 880 restore, with the same failure when no row is selected.
+            // Same row lookup as the 880 restore.
+            if (lstParView.SelectedIndex < 0)
+                return;
             var groupInfo = ((TextBlock)ListViewHelper.GetElementFromCellTemplate(lstParView, 0, lstParView.SelectedIndex, "TxtGroupInfo")).Text;
             WizardParameterInfo result = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == groupInfo && x.GroupId == CurrentGroupId1);
             if (result != null)
@@ -187,6 +190,8 @@ namespace ParameterConverter.View
         /// </summary>
         private void Restore800_Click(object sender, RoutedEventArgs e)
         {
+            if (lstParView.SelectedIndex < 0)
+                return;
             var groupInfo = ((TextBlock)ListViewHelper.GetElementFromCellTemplate(lstParView, 0, lstParView.SelectedIndex, "TxtGroupInfo")).Text;
             WizardParameterInfo wizardParInfo = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == groupInfo && x.GroupId == CurrentGroupId1);
             if(wizardParInfo != null)
@@ -227,10 +232,11 @@ namespace ParameterConverter.View
             try
             {
                 // Copies the chosen list entry's numeric value into the hidden text box of the
-                // selected row, which keeps the edited value in TxtValueEdit for list parameters
-                // too.
+                // row holding the combo box, which keeps the edited value in TxtValueEdit for list
+                // parameters too.
                 ValueListItem combo = (ValueListItem)(sender as ComboBox).SelectedItem;
-                ((TextBox)ListViewHelper.GetElementFromCellTemplate(lstParView, 2, lstParView.SelectedIndex, "TxtValueEdit")).Text = combo.Value.ToString();
+                int rowIndex = lstParView.ItemContainerGenerator.IndexFromContainer(ItemsControl.ContainerFromElement(lstParView, (DependencyObject)sender));
+                ((TextBox)ListViewHelper.GetElementFromCellTemplate(lstParView, 2, rowIndex, "TxtValueEdit")).Text = combo.Value.ToString();
             }
             catch
             {
