@@ -141,11 +141,12 @@ namespace ParameterConverter.View
                         Wpi.GroupName = ((Model.WizardParameterInfo)items[i]).GroupName;
                         // The value list comes from the WizardParameterData entry with the same
                         // destination index. If that entry is missing, or its ValueList is null,
-                        // this line throws.
-                        Wpi.ValueList = new List<Core.Lib.BaseClass.ValueListItem>(GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == Wpi.GroupIndexDestinationDrive).ValueList);
-                        // The list was just built with new, so this test is always true and IsList
-                        // is always set.
-                        if (Wpi.ValueList != null)
+                        // the row gets no value list.
+                        Model.WizardParameterInfo wpd = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == Wpi.GroupIndexDestinationDrive);
+                        Wpi.ValueList = (wpd != null && wpd.ValueList != null) ? new List<Core.Lib.BaseClass.ValueListItem>(wpd.ValueList) : null;
+                        // IsList is set only when the matching entry is a list parameter and has a
+                        // value list.
+                        if (Wpi.ValueList != null && wpd.IsList)
                         {
                             Wpi.IsList = true;
                             // SourceDriveParameterValue must parse as an unsigned integer, for
@@ -287,7 +288,8 @@ namespace ParameterConverter.View
             try
             {
                 ValueListItem valueList = (ValueListItem)((ComboBox)sender).SelectedItem;
-                TextBox selectedText = (TextBox)ListViewHelper.GetElementFromCellTemplate(lstParView, 2, lstParView.SelectedIndex, "TxtValueEdit");
+                int rowIndex = lstParView.Items.IndexOf(((ComboBox)sender).DataContext);
+                TextBox selectedText = (TextBox)ListViewHelper.GetElementFromCellTemplate(lstParView, 2, rowIndex, "TxtValueEdit");
                 // Copies the chosen item's numeric Value into the row's hidden text box. A null
                 // selection, such as one cleared by a restore, throws here and is logged.
                 selectedText.Text = valueList.Value.ToString();
