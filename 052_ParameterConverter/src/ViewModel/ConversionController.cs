@@ -674,6 +674,10 @@ namespace ParameterConverter.ViewModel
             Thread.Sleep(1);
 
             sourcePropertyCollector(worker, e, lstExemptFrmWiz, lstExemptFrmNullRef, currentState, ref IsValueCalculated, ref cValueStr);
+            if (e != null && e.Cancel)
+            {
+                return;
+            }
 
             // Progress jumps to at least 50 after the parameter pass. The postfix ++ assigns the
             // old value back, so a value at or above 50 stays unchanged.
@@ -740,12 +744,14 @@ namespace ParameterConverter.ViewModel
                     else
                     {
                         List<ZipStream> sourceOut = new List<ZipStream>();
-                        FileStream fs = File.Open(string.Format(CultureInfo.InvariantCulture, "{0}\\temp.dcparams", outputParameterPath), FileMode.Open);
-                        ZipStream zipStream = new ZipStream();
-                        zipStream.FileName = "parameters.dcparams";
-                        zipStream.Stream = fs;
-                        sourceOut.Add(zipStream);
-                        compressStream.Compress(GlobalProperties.OutputFileName, sourceOut);
+                        using (FileStream fs = File.Open(string.Format(CultureInfo.InvariantCulture, "{0}\\temp.dcparams", outputParameterPath), FileMode.Open))
+                        {
+                            ZipStream zipStream = new ZipStream();
+                            zipStream.FileName = "parameters.dcparams";
+                            zipStream.Stream = fs;
+                            sourceOut.Add(zipStream);
+                            compressStream.Compress(GlobalProperties.OutputFileName, sourceOut);
+                        }
                     }
                 }
                 catch
@@ -1392,9 +1398,9 @@ namespace ParameterConverter.ViewModel
 
                 if (worker.CancellationPending == true)
                 {
-                    // Cancellation is only flagged here and the loop keeps running, so the output
-                    // is still written.
+                    // Cancellation stops the loop here, so no output is written.
                     e.Cancel = true;
+                    return;
                 }
 
                 if (state.CurrentProgress < 90)
