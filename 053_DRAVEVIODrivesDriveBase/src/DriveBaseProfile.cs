@@ -26,10 +26,11 @@ namespace DRAVEVIO.Drives.DriveBase
             CreateMap<BELVIVAN.Data.DriveBasic, Drive>();
 
             // Drive-to-Drive
-            CreateMap<Drive, BELVIVAN.Data.Drive>();
+            CreateMap<Drive, BELVIVAN.Data.Drive>()
+                .ForMember(dest => dest.RegStatusValue, opt => opt.MapFrom(src => src.RegStatus))
+                .ForMember(dest => dest.NextPMKits, opt => opt.MapFrom(src => src.NextServicePMKits));
             // Storage names differ here: RegStatusValue fills RegStatus and NextPMKits fills
-            // NextServicePMKits. The opposite map has no such renames, so these two members are
-            // matched by name only, if at all, when mapping back.
+            // NextServicePMKits. The opposite map above mirrors these renames.
             CreateMap<BELVIVAN.Data.Drive, Drive>()
                 .ForMember(dest => dest.RegStatus, opt => opt.MapFrom(src => src.RegStatusValue))
                 .ForMember(dest => dest.NextServicePMKits, opt => opt.MapFrom(src => src.NextPMKits));
@@ -131,7 +132,7 @@ namespace DRAVEVIO.Drives.DriveBase
 
             #region DB -> DC
 
-            CreateMap<DS.MaterialCodeInstalled, MaterialCodeInstalled>();
+            CreateMap<DS.MaterialCodeInstalled, MaterialCodeInstalled>().ForMember(dest => dest.LongLifeFan, opt => opt.MapFrom(src => string.Equals(src.DurabilityExceptionDescription, "9 year long life fan", StringComparison.InvariantCultureIgnoreCase)));
             // LongLifeFan is not stored directly; it is encoded as a fixed description plus a
             // nine-year durability exception. Example: true gives "9 year long life fan" and 9,
             // false gives an empty string and null years. Keep this text identical to the one
