@@ -942,7 +942,7 @@ namespace DRAVEVIO.Drives.DriveBase
 
 						if (userProfile != null)
 						{
-							userProfileTemp = _mapper.Map<DIBuserProfile, DRAVEVIO.BELVIVAN.ServiceLayer.UserProfile>(DIBuser);
+							userProfileTemp = _mapper.Map<DIBuserProfile, DRAVEVIO.BELVIVAN.ServiceLayer.UserProfile>(userProfile);
 						}
 						//If a user profile is not available
 						else
@@ -1001,6 +1001,7 @@ namespace DRAVEVIO.Drives.DriveBase
 									{
 										BELVIVAN.Data.Result locationResult;
 										BELVIVAN.Data.Room room = new BELVIVAN.Data.Room();
+										room.Name = regData.Room.Name;
 										existingRoom = registrationTools.createRoom(existingBuilding, room, registrationData.Site.ID, userProfileTemp, out locationResult);
 									}
 									registrationData.Drives.FirstOrDefault().RoomID = existingRoom.ID;
@@ -1034,6 +1035,7 @@ namespace DRAVEVIO.Drives.DriveBase
 								{
 									BELVIVAN.Data.Result locationResult;
 									BELVIVAN.Data.Room room = new BELVIVAN.Data.Room();
+									room.Name = regData.Room.Name;
 									existingRoom = registrationTools.createRoom(existingBuilding, room, regData.Site.ID, userProfileTemp, out locationResult);
 								}
 								registrationData.Drives.FirstOrDefault().RoomID = existingRoom.ID;
