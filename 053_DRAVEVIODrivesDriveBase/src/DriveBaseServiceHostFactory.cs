@@ -14,7 +14,7 @@ namespace DRAVEVIO.Drives.DriveBase
     public class DriveBaseServiceHostFactory : ServiceHostFactory
     {
         /// <summary>
-        /// Holds the last values passed to CreateServiceHost so a faulted host can be rebuilt; one
+        /// Holds the last values passed to CreateServiceHost; one
         /// factory instance serves all hosts it creates.
         /// </summary>
         private Type _incomingServiceType;
@@ -30,8 +30,11 @@ namespace DRAVEVIO.Drives.DriveBase
             ((ICommunicationObject)sender).Abort();
             // The faulted host is aborted first so its endpoints are released before a replacement
             // opens on the same addresses.
-            ServiceHost ssvf = new ServiceHost(_incomingServiceType,
-              _incomingBaseAddresses);
+            ServiceHost faultedHost = (ServiceHost)sender;
+            Uri[] faultedBaseAddresses = new Uri[faultedHost.BaseAddresses.Count];
+            faultedHost.BaseAddresses.CopyTo(faultedBaseAddresses, 0);
+            ServiceHost ssvf = new ServiceHost(faultedHost.Description.ServiceType,
+              faultedBaseAddresses);
             // Re-subscribes so the new host is also replaced if it faults.
             ssvf.Faulted += OnServiceHostFaulted;
             //wait a bit to allow the system to reset itself.
