@@ -162,7 +162,7 @@ namespace DRAVEVIO.Drives.DriveBase.UserUtils
             }
             catch (Exception)
             {
-                return false;
+                return true;
             }
         }
 
@@ -213,7 +213,7 @@ namespace DRAVEVIO.Drives.DriveBase.UserUtils
             }
             catch (Exception)
             {
-                return false;
+                return true;
             }            
         }
 
@@ -272,16 +272,16 @@ namespace DRAVEVIO.Drives.DriveBase.UserUtils
             {
                 DIBuserProfile dIBuserProfile = new DIBuserProfile();
 
-                dIBuserProfile.CertifiedStartup = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBcertifiedStartup")).Value;
-                dIBuserProfile.CompanyID = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBcompanyID")).Value;
-                dIBuserProfile.Country = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBcountry")).Value;
-                dIBuserProfile.DownloadPuzzleOrders = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBdownloadPuzzleOrders")).Value;
-                dIBuserProfile.DownloadPuzzleSW = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBdownloadPuzzleSW")).Value;
-                dIBuserProfile.Email = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBemail")).Value;
-                dIBuserProfile.UserDisplayName = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBuserDisplayName")).Value;
-                dIBuserProfile.UserRole = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBuserRole")).Value;
-                dIBuserProfile.UserType = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBuserType")).Value;
-                dIBuserProfile.VerificationKey = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBverificationKey")).Value;
+                dIBuserProfile.CertifiedStartup = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBcertifiedStartup"))?.Value;
+                dIBuserProfile.CompanyID = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBcompanyID"))?.Value;
+                dIBuserProfile.Country = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBcountry"))?.Value;
+                dIBuserProfile.DownloadPuzzleOrders = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBdownloadPuzzleOrders"))?.Value;
+                dIBuserProfile.DownloadPuzzleSW = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBdownloadPuzzleSW"))?.Value;
+                dIBuserProfile.Email = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBemail"))?.Value;
+                dIBuserProfile.UserDisplayName = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBuserDisplayName"))?.Value;
+                dIBuserProfile.UserRole = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBuserRole"))?.Value;
+                dIBuserProfile.UserType = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBuserType"))?.Value;
+                dIBuserProfile.VerificationKey = userClaims.Claims.FirstOrDefault(c => c.Type.Equals("http://fi.dravevio.com/belvivan/claims/IBverificationKey"))?.Value;
 
                 dIBuserProfile.BlockStatus = GetUserBlockStatus(dIBuserProfile.Email);
 
