@@ -87,7 +87,7 @@ namespace DRAVEVIO.Drives.DriveBase.Validation
             using (var md5 = MD5.Create())
             {
                 string md5Checksum = BitConverter.ToString(md5.ComputeHash(file.Bytes)).Replace("-", string.Empty);
-                if (file.Md5Checksum.Equals(md5Checksum))
+                if (file.Md5Checksum.Equals(md5Checksum, StringComparison.OrdinalIgnoreCase))
                 {
                     return true;
                 }
