@@ -74,9 +74,9 @@ namespace DRAVEVIO.DriveStartup
             string[] configurationItems = items._FindValueOfKey(ConfigurationConstants.DetectedBoardsConfigurationItemName).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string item in configurationItems)
             {
-                string[] keyValue = item.Split(new char[] { '=' });
+                string[] keyValue = item.Split(new char[] { ':' }, 2);
                 // Add throws on a repeated board type. Indexing [1] throws when a segment has no
-                // '='.
+                // ':'.
                 configData.Add(keyValue[0], keyValue[1]);
             }
             return configData;
@@ -151,11 +151,11 @@ namespace DRAVEVIO.DriveStartup
                 {
                     return idpos;
                 }
-                // A match on the last character leaves nothing after it to parse.
-                if (idpos != identyfier.Length - 1)
+                // A match at the end, with no separator and digits after it, leaves nothing to parse.
+                if (idpos + ConfigurationConstants.BoardIdPrefix.Length + 1 < identyfier.Length)
                 {
                     int result;
-                    if (int.TryParse(identyfier.Substring(idpos + 1), out result))
+                    if (int.TryParse(identyfier.Substring(idpos + ConfigurationConstants.BoardIdPrefix.Length + 1), out result))
                     {
                         // Negative values are rejected because -1 is the failure result.
                         if (result >= 0)
