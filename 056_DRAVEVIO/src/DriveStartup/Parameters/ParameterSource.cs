@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Parameters
 		/// <summary>
 		///  Source can remove a parameter.
 		///  </summary>
-		Remove = 0x3,
+		Remove = 0x8,
 		/// <summary>
 		///  Source can accept the changes.
 		///  </summary>
