@@ -20,9 +20,9 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.ComponentFactory
         {
             base.Load(builder);
             // The configurator is built from a "componentType" named parameter, so callers must
-            // resolve with a NamedParameter of that name holding a Type. SingleInstance caches the
-            // first result for all later resolves, whatever type is passed.
-            builder.Register<Steps.IWizardComponentConfigurator>((c, p) => c.Resolve<Steps.IWizardComponentConfiguratorProvider>().GetConfigurator(p.Named<System.Type>("componentType"))).SingleInstance();
+            // resolve with a NamedParameter of that name holding a Type. Each resolve asks the
+            // provider for the configurator of the type passed.
+            builder.Register<Steps.IWizardComponentConfigurator>((c, p) => c.Resolve<Steps.IWizardComponentConfiguratorProvider>().GetConfigurator(p.Named<System.Type>("componentType"))).InstancePerDependency();
             builder.RegisterType<WizardCompnentConfiguratorResolver>().SingleInstance();
             builder.RegisterType<ControlFactoryProvider>().As<IControlFactoryProvider>().SingleInstance();
             // Registered both as itself and as its interface; SingleInstance makes both resolve to
