@@ -158,10 +158,11 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         private string GetPhysicalManualPath(string fileName)
         {
             // Rooted names are used as given. Relative names are resolved against
-            // FileUtils.GetDocumentationPath, not against DocumentationDirectory.
+            // DocumentationDirectory when set, otherwise against FileUtils.GetDocumentationPath.
             if (!fileSystem.Path.IsPathRooted(fileName))
             {
-                fileName = fileSystem.Path.Combine(FileUtils.GetDocumentationPath(null), fileName);
+                var baseDirectory = DocumentationDirectory.IsNullOrEmpty() ? FileUtils.GetDocumentationPath(null) : DocumentationDirectory;
+                fileName = fileSystem.Path.Combine(baseDirectory, fileName);
                 fileName = fileSystem.Path.GetFullPath(fileName);
             }
 
