@@ -51,10 +51,10 @@ namespace DRAVEVIO.WizardEngine.Steps
 
       var mapping = ConfigurationHelper.GetMapping(items);
 
-      // Matching is substring-based in both directions, so a channel name such as "N/A" or a short
-      // key can hit several entries and make Single() throw.
+      // Matching is exact against the key or the address, so Single() throws only when several
+      // entries share that key or address.
       var address = mapping.Addresses
-        .Where(q => channelName.Contains(q.Key) || channelName.Contains(q.Value))
+        .Where(q => channelName == q.Key || channelName == q.Value)
         .Select(v => v.Value)
         .DefaultIfEmpty(null)
         .Single();
