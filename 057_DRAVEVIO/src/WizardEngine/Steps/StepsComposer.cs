@@ -18,6 +18,8 @@ namespace DRAVEVIO.WizardEngine.Steps
     public StepsComposer(int cfrPackagesAmount = 0)
     {
       Content = new List<IWizardStep>();
+      Begining = Enumerable.Empty<IWizardStep>();
+      End = Enumerable.Empty<IWizardStep>();
       _hasMultipleDevices = cfrPackagesAmount > 1;
     }
 
