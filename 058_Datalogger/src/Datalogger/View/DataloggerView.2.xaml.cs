@@ -84,6 +84,8 @@ namespace Datalogger.View
             this.TriggerIndex.ItemsSource = this.triggerList;
 
             // Show the first trigger
+            if (this.triggerList.Count == 0)
+                return;
             triggerNr = this.triggerList[0].Index;
             // Settings are reloaded because the shared instance now holds the last configuration
             // read in the loop, not the first trigger's.
