@@ -128,7 +128,7 @@ namespace Datalogger.View
             if (param == null)
                 strVal = scale.ToString();
             else if (hystType == TriggerType.DoubleWord)
-                strVal = "127.0" + Convert.ToUInt32(scale).ToString("0.0##");
+                strVal = "0x" + Convert.ToUInt32(scale).ToString("X");
             else if (hystType == TriggerType.Int || hystType == TriggerType.Double)
                 strVal = scale.ToString(CultureInfo.CurrentCulture);
 
@@ -272,9 +272,9 @@ namespace Datalogger.View
             }
 
             text = TriggerSignal.Text;
-            // The signal text must start with "channel.parameter" followed by a space; anything
-            // before the first space is split on dots.
-            texts = text.Substring(0, text.IndexOf(' ')).Split('.');
+            // The signal text must start with "channel.parameter", optionally followed by a space;
+            // anything before the first space (or the whole text) is split on dots.
+            texts = (text.IndexOf(' ') < 0 ? text : text.Substring(0, text.IndexOf(' '))).Split('.');
             newParameter = 0;
 
             if (texts.Length >= 2)
