@@ -124,7 +124,7 @@ namespace Datalogger.View
                             timeLevel = properties.TimeLevels[(int)settings.TimeLevelIndex].ToString(CultureInfo.InvariantCulture);
                         }
                     }
-                    else if (properties.TimeLevels.Count > 0)
+                    else if (settings.TimeLevelIndex < properties.TimeLevels.Count)
                     {
                         timeLevel = properties.TimeLevels[(int)settings.TimeLevelIndex].ToString(CultureInfo.InvariantCulture);
                     }
