@@ -317,11 +317,12 @@ namespace Datalogger.View
                 else
                 {
                     // Off the UI thread the comparison runs later on the dispatcher, after
-                    // _isActive has already been set below. The check then sees the new value and
-                    // returns, so no event is raised from this path.
+                    // _isActive has already been set below. The check therefore uses the value
+                    // stored before this assignment.
+                    bool previousIsActive = _isActive;
                     Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        if (_isActive == value)
+                        if (previousIsActive == value)
                         {
                             return;
                         }
@@ -498,11 +499,11 @@ namespace Datalogger.View
             selectionViewModel.BitSelectionVisibility = false;
 
             // Each entry has the form "<fwCompVersion>.<index> <name>", built further down, for
-            // example "3.1042 Speed". The text before the last space is split on '.' to recover 3
+            // example "3.1042 Speed". The text before the first space is split on '.' to recover 3
             // and 1042. Entries without a space, or with non-numeric parts, throw here.
             foreach ( string loItem in SignalsList.Items)
             {
-                string[] filterStr = loItem.Substring(0,loItem.LastIndexOf(' ')).Split('.');
+                string[] filterStr = loItem.Substring(0,loItem.IndexOf(' ')).Split('.');
                 Int32 fwCompVersion = 0;
                 Int32 index = 0;
 
