@@ -143,7 +143,10 @@ namespace Datalogger.ViewModel
             }
 
             // The view is active only while a drive is connected wirelessly.
-            this.View.IsActive = this.bluetoothConnection.ActiveDrive != null;
+            if (this.View != null)
+            {
+                this.View.IsActive = this.bluetoothConnection.ActiveDrive != null;
+            }
         }
 
         /// <summary>
@@ -181,7 +184,10 @@ namespace Datalogger.ViewModel
             ((IAuthenticatedDriveParameterSource)this.DriveParameterSource).UserAuthenticationStateChanged += new EventHandler<UserAuthenticationStateChangedEventArgs>(this.ChangeUserMode);
             // Active state reflects the server's connection at attach time; later changes arrive
             // through ChangeConnectionStatus.
-            this.View.IsActive = this.server.DriveConnected(Channel, Node);            
+            if (this.View != null)
+            {
+                this.View.IsActive = this.server.DriveConnected(Channel, Node);
+            }
         }
 
         /// <summary>
@@ -650,14 +656,15 @@ namespace Datalogger.ViewModel
 
         private void CreateView(int channel, int node)
         {
-            // Views built from saved state are resolved from the container and start active with
-            // an empty dispose callback.
+            // Views built from saved state are resolved from the container and then attached to
+            // the saved channel and node.
             this.view = this.unityContainer.Resolve<DataloggerView>();
             this.View.IsActive = true;
             this.View.ModuleName = "MODULE_NAME";
             this.View.ReconnectDataSource = () => this.ReconnectDataSource();
             this.View.Dispose = () => null;
             this.View.DataContext = this;
+            this.AttachToDrive(channel, node);
         }
 
         private void ChangeConnectionStatus(object sender, ConnectionChangedEventArgs e)
