@@ -12,11 +12,10 @@ namespace COMportFinder
         /// <param name="path">is a final path address of the computer.</param>
         public static ManagementScope ConnectionScope(string machineName, ConnectionOptions options, string path)
         {
-            // The scope always targets root\CIMV2 on the local machine, whose name comes from
-            // Environment.MachineName.
+            // The scope targets the given namespace path on the given machine.
             ManagementScope connectScope = new ManagementScope
             {
-                Path = new ManagementPath(@"\\" + System.Environment.MachineName + @"\root\CIMV2"),
+                Path = new ManagementPath(@"\\" + machineName + path),
                 Options = options
             };
 
