@@ -219,11 +219,11 @@ namespace EthernetScannerTool
         internal static string GetShortDateTimeString(string datestring)
         {
             string getShortDateTimeString = null;
-            // Returns null when the text does not parse in the current UI culture, which leaves
+            // Returns null when the text does not parse in the invariant culture, which leaves
             // the expiration date blank in the info text.
-            if (DateTime.TryParse(datestring, Thread.CurrentThread.CurrentUICulture, DateTimeStyles.NoCurrentDateDefault, out var dateForConversion))
+            if (DateTime.TryParse(datestring, CultureInfo.InvariantCulture, DateTimeStyles.NoCurrentDateDefault, out var dateForConversion))
             {
-                dateForConversion = DateTime.Parse(datestring, Thread.CurrentThread.CurrentUICulture);
+                dateForConversion = DateTime.Parse(datestring, CultureInfo.InvariantCulture);
 
                 getShortDateTimeString = dateForConversion.ToShortDateString();
             }
@@ -328,8 +328,8 @@ namespace EthernetScannerTool
                         continue;
                     }
 
-                    // ExpiryDate is stored with the invariant culture and later parsed with the UI
-                    // culture by GetShortDateTimeString.
+                    // ExpiryDate is stored with the invariant culture and later parsed with the
+                    // invariant culture by GetShortDateTimeString.
                     var certificate = new Certificate
                     {
                         IssuedBy = CertificateManager.GetFormattedString(x509Certificate2.Issuer),
