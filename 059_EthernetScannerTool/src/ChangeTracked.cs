@@ -50,7 +50,7 @@ namespace EthernetScannerTool
         /// <summary>
         ///     Gets a value indicating whether IsModified.
         /// </summary>
-        public bool IsModified => !OriginalValue?.Equals(CurrentValue) ?? false;
+        public bool IsModified => !System.Collections.Generic.EqualityComparer<T>.Default.Equals(OriginalValue, CurrentValue);
 
         /// <summary>
         ///     Gets or sets a value indicating whether IsValid.
