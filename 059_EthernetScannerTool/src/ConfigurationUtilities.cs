@@ -54,18 +54,22 @@ namespace EthernetScannerTool
         public static string CheckRanges(string text, uint min, uint max)
         {
             string temp_value = string.Empty;
-            int value = 0;
+            long value = 0;
             try
             {
                 // Null or non-numeric text leaves value at 0 and is judged as 0. With min 0 the
                 // text comes back unchanged; with min 1 it is replaced by "1".
-                value = Convert.ToInt32(text);
+                value = Convert.ToInt64(text);
+            }
+            catch (OverflowException)
+            {
+                value = text.TrimStart().StartsWith("-", StringComparison.Ordinal) ? long.MinValue : long.MaxValue;
             }
             catch
             {
             }
 
-            // The int is widened to long before it is compared with the uint limits, so "-5" with
+            // The long value is compared with the uint limits, so "-5" with
             // min 0 is caught and becomes "0".
             if (value < min || value > max)
             {
