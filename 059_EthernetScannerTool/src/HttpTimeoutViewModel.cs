@@ -477,7 +477,7 @@ namespace EthernetScannerTool
 
             // Absolute range is 1 to 1800000 ms; the comparison with the master session bound
             // below can further lower the upper limit.
-            var validatorResult = ValidateTimeoutValue(value, 1, 1, 1800000, true);
+            var validatorResult = ValidateTimeoutValue(value, 1, 1, 1800000, false);
             // When the master session value is blank, maxValue is null and the result depends on
             // how the comparer treats a null bound.
             if (!integerValueComparer.IsLessOrEqual(value, maxValue))
@@ -485,6 +485,7 @@ namespace EthernetScannerTool
                 validatorResult.IsInRange = false;
             }
 
+            validatorMessage.ValidationMessage(validatorResult, 1, int.TryParse(maxValue, out var bound) && bound < 1800000 ? bound : 1800000, false);
             return validatorResult;
         }
 
@@ -499,12 +500,13 @@ namespace EthernetScannerTool
                 ? MasterSessionTimeoutLocal.Trim() + stringToAppendToGetMsFromSeconds
                 : null;
 
-            var validatorResult = ValidateTimeoutValue(value, 1, 1, 1800000, true);
+            var validatorResult = ValidateTimeoutValue(value, 1, 1, 1800000, false);
             if (!integerValueComparer.IsLessOrEqual(value, maxValue))
             {
                 validatorResult.IsInRange = false;
             }
 
+            validatorMessage.ValidationMessage(validatorResult, 1, int.TryParse(maxValue, out var bound) && bound < 1800000 ? bound : 1800000, false);
             return validatorResult;
         }
 
@@ -520,7 +522,7 @@ namespace EthernetScannerTool
                 masterTimeoutValidatorResult.IsInRange && masterTimeoutValidatorResult.IsCorrectFormat;
 
             // Each sub-timeout still shows its own message through
-            // ValidateCommonFixedTimeoutValue, because that call always requests it.
+            // ValidateCommonFixedTimeoutValue, which always shows one.
             var connectValidatorResult = ValidateCommonFixedTimeoutValue(ConnectTimeoutFixed);
             IsConnectTimeoutFixedValid =
                 connectValidatorResult.IsInRange && connectValidatorResult.IsCorrectFormat;
