@@ -344,7 +344,7 @@ namespace EthernetScannerTool
             base.OnClosed(e);
         }
 
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32.dll", SetLastError = true)]
         private static extern uint QueryDosDevice(string lpDeviceName, IntPtr lpTargetPath, uint ucchMax);
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace EthernetScannerTool
                             continue;
                         }
 
-                        Marshal.ThrowExceptionForHR(Marshal.GetLastWin32Error());
+                        Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
                     }
                     finally
                     {
@@ -508,11 +508,14 @@ namespace EthernetScannerTool
         }
 
         /// <summary>
-        /// Any key press, not only Delete, removes the selected ports.
+        /// Pressing Delete removes the selected ports.
         /// </summary>
         private void BlockedPortsListBox_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            RemoveSelectedPorts();
+            if (e.Key == Key.Delete)
+            {
+                RemoveSelectedPorts();
+            }
         }
 
         /// <summary>
@@ -1281,7 +1284,7 @@ namespace EthernetScannerTool
             {
                 // Setting IsChecked to the value it already has raises no Checked or Unchecked
                 // event, so HandleAutoMode is then called directly to reset the panels and
-                // buttons. It always passes false in that case, even when auto mode is checked.
+                // buttons. It passes the current checkbox state in that case.
                 var tmpFlag = CheckBoxAutoMode.IsChecked;
                 if (originalSection == Constants.str_LocalSegment)
                 {
@@ -1294,7 +1297,7 @@ namespace EthernetScannerTool
 
                 if (tmpFlag == CheckBoxAutoMode.IsChecked)
                 {
-                    HandleAutoMode(false);
+                    HandleAutoMode(CheckBoxAutoMode.IsChecked == true);
                 }
             }
             currentSegment = originalSection;
@@ -1606,6 +1609,7 @@ namespace EthernetScannerTool
                     var range = new TextRange(Editor.Document.ContentStart, Editor.Document.ContentEnd);
                     try
                     {
+                        restoreFileMemoryStream.Position = 0;
                         range.Load(restoreFileMemoryStream, System.Windows.DataFormats.Text);
                     }
                     catch (Exception)
