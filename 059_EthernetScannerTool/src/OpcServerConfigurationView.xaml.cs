@@ -426,6 +426,9 @@ namespace EthernetScannerTool
             var textBox = sender as TextBox;
             if (textBox == null) return;
 
+            // The check runs after the pasted text has been inserted into the box.
+            this.Dispatcher.BeginInvoke(new Action(() =>
+            {
             switch (textBox.Name)
             {
                 case "TextBoxFenaLocalLowPrio":
@@ -498,6 +501,7 @@ namespace EthernetScannerTool
                     this.EnableSaveConfig();
                     break;
             }
+            }));
         }
 
         /// <summary>
