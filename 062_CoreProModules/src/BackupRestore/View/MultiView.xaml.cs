@@ -242,6 +242,7 @@ namespace CorePro.Modules.BackupRestore.View
             if (match)
             {
                 MessageBox.Show(_localizationProvider.GetTranslation("DataCatcherDriveError") + Environment.NewLine + _localizationProvider.GetTranslation("RemoveFromLeftDrives"));
+                return;
             }
 
             NetworkBackupViewModel.BackupNetwork(txtBackupDir.Text);
