@@ -337,9 +337,9 @@ namespace CorePro.Modules.BackupRestore.View
             }
 
             // With startup args active, the backup file controls were disabled in the constructor,
-            // and the backup runs with an empty path instead of asking the user. Unlike the
-            // constructor, this line does not check Args for null first.
-            if (Core.Services.GlobalInfo.Args.ABStartUpArgs.IsActive)
+            // and the backup runs with an empty path instead of asking the user. As in the
+            // constructor, this line checks Args for null first.
+            if ((Core.Services.GlobalInfo.Args != null) && Core.Services.GlobalInfo.Args.ABStartUpArgs.IsActive)
             {
                 if (this.SingleDriveBackupRestoreProViewModel() != null)
                 {
@@ -464,11 +464,10 @@ namespace CorePro.Modules.BackupRestore.View
             openFileDialog.DefaultExt = ".tar";
             openFileDialog.Multiselect = false;
 
-            // Args is used without a null check here, unlike in the constructor.
-            var startUpArgs = Core.Services.GlobalInfo.Args.ABStartUpArgs;
-
-            if (startUpArgs.IsActive)
+            // Args is checked for null here, as in the constructor.
+            if ((Core.Services.GlobalInfo.Args != null) && Core.Services.GlobalInfo.Args.ABStartUpArgs.IsActive)
             {
+                var startUpArgs = Core.Services.GlobalInfo.Args.ABStartUpArgs;
                 var initialDirectory = (string)startUpArgs.ParameterFileOpenLocation;
 
                 // A missing or nonexistent directory is ignored, and the dialog opens at its
