@@ -423,8 +423,9 @@ namespace CorePro.Modules.BackupRestore.ViewModel
         }
 
         /// <summary>
-        /// Runs on the UI thread. On cancellation it only does the finally cleanup; otherwise it
-        /// lists the failed drives or shows the success message.
+        /// Runs on the UI thread. On cancellation it only does the finally cleanup; on a worker
+        /// error it shows that error; otherwise it lists the failed drives or shows the success
+        /// message.
         /// </summary>
         private void Backup_Completed(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -432,6 +433,11 @@ namespace CorePro.Modules.BackupRestore.ViewModel
             {
                 if (_disposed || e.Cancelled)
                 {
+                    return;
+                }
+                if (e.Error != null)
+                {
+                    ShowErrorDialog(e.Error.Message);
                     return;
                 }
                 if (e.Result is List<IDriveParameterSource>)
@@ -493,12 +499,13 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                     return;
                 }
                 var tasksRecordingDrives = new List<IDriveParameterSource>();
+                var drives = SelectedDrives.ToList();
                 var i = 0;
                 // Cancellation is checked before each drive. A drive that has started is only
                 // interrupted through the cancel handling inside BackupParametersToZip.
-                while (!_backgroundWorker.CancellationPending && i < SelectedDrives.Count)
+                while (!_backgroundWorker.CancellationPending && i < drives.Count)
                 {
-                    var d = SelectedDrives[i];
+                    var d = drives[i];
                     var address = new OpcAddress(d.DriveProperties.Address);
                     var driveName = d.DriveProperties.Name;
                     // Whitespace runs in the name become one underscore each, e.g. "Drive  A 1"
@@ -536,7 +543,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                         _fileSystem.File.Delete(fileName);
                     }
                     // Progress text is marshalled to the UI thread as 1-based "drive i of n".
-                    Application.Current.Dispatcher.BeginInvoke(HandlerParameterUpdateStarted, new object[] { i + 1, SelectedDrives.Count });
+                    Application.Current.Dispatcher.BeginInvoke(HandlerParameterUpdateStarted, new object[] { i + 1, drives.Count });
 
                     var state = ParameterWriter.BackupParametersToZip(_server, d, fileName, _backgroundWorker, HandlerParameterWriterTransferStatus, false);
                     if (state == ProgressState.Failed || state == ProgressState.Canceled)
