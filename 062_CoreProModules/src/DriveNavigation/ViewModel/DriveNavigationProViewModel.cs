@@ -668,6 +668,7 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
                 // Without this reset a failed start would leave Refresh and Disconnect disabled,
                 // because no completion event would arrive to clear the flag.
                 isRefreshing = false;
+                CloseProgressDialog();
                 logger.Error(exception.ToString());
             }
             finally
