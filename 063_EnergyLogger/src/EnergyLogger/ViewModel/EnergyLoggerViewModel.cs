@@ -537,19 +537,9 @@ namespace EnergyLogger.ViewModel
                                 lai.StartDate = null;
                             }
 
-                            text = reader.ReadLine();
-                            if (text == null)
-                            {
-                                continue;
-                            }
-                            if (paramTextID[0] == "-" || paramTextID[1] == "-")
-                            {
-                                lai.StartDate = null;
-                            }
-                            else
-                            {
-                                lai.StartDate = Convert.ToUInt32(paramTextID[0]) * 256 + Convert.ToUInt32(paramTextID[1]);
-                            }
+                            // The third line of an amplitude logger belongs to it as well; it
+                            // is skipped so that it is not read as another parameter line.
+                            reader.ReadLine();
                         }
                         else if (ctype == LoadAnalyzerItem.ConfigType.LoadAnalyserConfig)
                         {
