@@ -37,8 +37,8 @@ namespace Dravevio.GraphHost.Controls
         }
 
         /// <summary>
-        /// Runs the refresh on a background worker while a progress dialog is shown, and closes the
-        /// dialog once the worker completes.
+        /// Queues the refresh on the UI thread from a background worker while a progress dialog is
+        /// shown, and closes the dialog once the worker completes.
         /// </summary>
         private void GraphHostCanvas_Loaded(object sender, RoutedEventArgs e)
         {
@@ -47,8 +47,13 @@ namespace Dravevio.GraphHost.Controls
 
             bgworker.DoWork += new DoWorkEventHandler((d,v)=>
             {
-                UpdateControlBindings();
-                UpdateConnectionVisuals();
+                ThreadUtil.ExecuteInUiThread(
+                    delegate
+                    {
+                        UpdateControlBindings();
+                        UpdateConnectionVisuals();
+                    },
+                    DispatcherPriority.Normal);
             });
 
             bgworker.RunWorkerCompleted += new RunWorkerCompletedEventHandler((d, w) =>
@@ -119,8 +124,11 @@ namespace Dravevio.GraphHost.Controls
             var selectedConnectors = new List<GraphHostConnector>();
             // The lambda is declared as null first so it can call itself recursively.
             Action<GraphHostControl> recursiveHighlight = null;
+            var visitedControls = new HashSet<GraphHostControl>();
             recursiveHighlight = (root) =>
             {
+                if (!visitedControls.Add(root))
+                    return;
                 // Only the selected input pins are followed, so unselected inputs of a root
                 // control stay unhighlighted.
                 foreach (var pin in root.SelectedInputPins)
@@ -136,8 +144,8 @@ namespace Dravevio.GraphHost.Controls
                         // recurse through the associated control
                         var subcontrol = ext.Control1;
                         // The walk continues through Control1 only; Control2 just has its pin
-                        // marked and is not walked further. A cycle through Control1 would recurse
-                        // without end, because visited controls are not tracked.
+                        // marked and is not walked further. Each control is walked at most once,
+                        // so a cycle through Control1 ends.
                         if (subcontrol != null)
                         {
                             if (ext.Pin1 != null)
@@ -222,8 +230,7 @@ namespace Dravevio.GraphHost.Controls
 
         /// <summary>
         /// Builds a new snapshot on every access, so changes to the collection do not affect the
-        /// canvas. Children are read on the UI thread because this getter is also called from the
-        /// background worker. Any failure yields an empty or partial list.
+        /// canvas. Children are read on the UI thread. Any failure yields an empty or partial list.
         /// </summary>
         public ObservableCollection<GraphHostControl> ContainedControls
         {
