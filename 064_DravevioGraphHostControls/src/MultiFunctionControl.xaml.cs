@@ -194,6 +194,16 @@ namespace Dravevio.GraphHost.Controls
 
       if (obj != null)
       {
+        ObservableCollection<ControlFunction> oldList = e.OldValue as ObservableCollection<ControlFunction>;
+        if (oldList != null)
+        {
+          oldList.CollectionChanged -= obj.ControlFunctionList_CollectionChanged;
+        }
+        ObservableCollection<ControlFunction> newList = e.NewValue as ObservableCollection<ControlFunction>;
+        if (newList != null && obj.IsLoaded)
+        {
+          newList.CollectionChanged += obj.ControlFunctionList_CollectionChanged;
+        }
         obj.UpdateInternalConnections(true);
       }
     }
@@ -292,8 +302,9 @@ namespace Dravevio.GraphHost.Controls
 
     private void MultiFunctionControl_Loaded(object sender, RoutedEventArgs e)
     {
-      // Subscribes only to the list present at load time; a list assigned later is handled by
-      // ControlFunctionListChanged, but its own edits are not observed.
+      // Subscribes to the list present at load time; a list assigned later is subscribed by
+      // ControlFunctionListChanged.
+      ControlFunctionList.CollectionChanged -= ControlFunctionList_CollectionChanged;
       ControlFunctionList.CollectionChanged += ControlFunctionList_CollectionChanged;
       UpdateInternalConnections(true);
     }
