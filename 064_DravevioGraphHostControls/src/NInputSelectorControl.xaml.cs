@@ -185,7 +185,7 @@ namespace Dravevio.GraphHost.Controls
       //
       // Retrieve spacing between each input pin.
       //
-      double pinSpace = totalPinSpan / (numberOfInputPins - 1F);
+      double pinSpace = numberOfInputPins > 1 ? totalPinSpan / (numberOfInputPins - 1F) : 0D;
 
       // Process pins along left-hand edge.
       for (int pinIndex = 0; pinIndex < numberOfInputPins; pinIndex++)
