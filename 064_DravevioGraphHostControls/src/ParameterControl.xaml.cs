@@ -32,6 +32,7 @@ namespace Dravevio.GraphHost.Controls
 
         public ParameterControl()
         {
+            this.SetValue(PredefinedValuesProperty, new ObservableCollection<object>());
             InitializeComponent();
             this._nameBox = this.nameBox;
             this._valueBox = this.valueBox;
