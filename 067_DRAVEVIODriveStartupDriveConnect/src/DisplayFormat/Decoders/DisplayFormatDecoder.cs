@@ -68,7 +68,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Decoders
         /// <summary>
         /// Gets the packed boolean hex format.
         /// </summary>
-        protected virtual string PackedBooleanHexFormat => "{1}";
+        protected virtual string PackedBooleanHexFormat => "{0:X}";
 
         #endregion
 
@@ -322,11 +322,11 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Decoders
         {
             var valueAsBits32 = ConvertToUInt32(value);
             var stringBuilder = new StringBuilder();
-            var stringFormats = new[] { "{0}", "{0}", "{0}", "{0}" };
+            var stringFormats = new[] { "{0:X2}", "{0:X2}", "{0:X2}", "{0:X2}" };
             string delimiter = string.Empty;
             for (int i = 0, j = 24; j >= 0; i++, j -= 8)
             {
-                // The four bytes are emitted high to low as decimal numbers.
+                // The four bytes are emitted high to low as two-digit hexadecimal numbers.
                 var byteAsBits = (valueAsBits32 >> j) & 0xFF;
                 stringBuilder.Append(string.Format(stringFormats[i], byteAsBits));
                 if (j > 1)
@@ -910,7 +910,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Decoders
             this.RegisterConverter(DisplayFormatEnum.Decimals_08, this.DecodeIntegerDecimals8);
             this.RegisterConverter(DisplayFormatEnum.Decimals_09, this.DecodeIntegerDecimals9);
             this.RegisterConverter(DisplayFormatEnum.Decimals_10, this.DecodeIntegerDecimals10);
-            this.RegisterConverter(DisplayFormatEnum.Binary_7, this.DecodeIntegerDecimals0);
+            this.RegisterConverter(DisplayFormatEnum.Binary_7, this.DecodeBinary7);
             this.RegisterConverter(DisplayFormatEnum.Binary_16, this.DecodePackedBooleanBin);
             this.RegisterConverter(DisplayFormatEnum.Hex_16, this.DecodePackedBooleanHex);
             this.RegisterConverter(DisplayFormatEnum.Binary_addr, this.DecodePackedBooleanBin);
