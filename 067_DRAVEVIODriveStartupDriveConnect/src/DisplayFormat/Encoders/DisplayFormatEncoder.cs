@@ -170,7 +170,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             value = value.Trim();
 
-            Regex expression = new Regex(@"^(\d+){1}\.(\d+){1}$");
+            Regex expression = new Regex(@"^(?<parameter>\d+)\.(?<index>\d+)$");
             Match match = expression.Match(value);
 
             if (match != null && match.Success)
@@ -194,7 +194,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             value = value.Trim();
 
-            Regex expression = new Regex(@"^(\d+){1}(\[(\d){1}\]){0,1}$");
+            Regex expression = new Regex(@"^(?<parameter>\d+)\.(?<index>\d+)(\[(?<datatype>\d+)\]){0,1}$");
             Match match = expression.Match(value);
 
             if (match != null && match.Success)
@@ -244,7 +244,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
         {
             value = value.Trim();
 
-            Regex expression = new Regex(@"^(\d+){1}\.(\d+){1}$");
+            Regex expression = new Regex(@"^(?<parameter>\d+)\.(?<index>\d+)$");
             Match match = expression.Match(value);
 
             if (match != null && match.Success)
@@ -278,7 +278,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             value = value.Trim();
 
-            Regex expression = new Regex(@"^(\d+){1}\.(\d+){1}$");
+            Regex expression = new Regex(@"^(?<parameter>\d+)\.(?<index>\d+)\.(?<bitindex>\d+)$");
             Match match = expression.Match(value);
 
             if (match != null && match.Success)
@@ -350,9 +350,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             // Specials
             RegisterDeConverter(DisplayFormatEnum.BASETYPE_PACKEDBOOLEAN_HEX, EncodePackedBooleanHex);
-            // Both the binary bool mask format and the hex packed-boolean format are decoded as
-            // hex here.
-            RegisterDeConverter(DisplayFormatEnum.BASETYPE_BOOLBITMASK_BIN, EncodePackedBooleanHex);
+            // The binary bool mask format is decoded as binary, the hex packed-boolean format as
+            // hex.
+            RegisterDeConverter(DisplayFormatEnum.BASETYPE_BOOLBITMASK_BIN, EncodePackedBooleanBin);
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             value = value.Trim();
 
-            Regex expression = new Regex(@"^(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)$");
+            Regex expression = new Regex(@"^(0x){0,1}(?<value1>\d{1,3})\s*-(0x){0,1}(?<value2>\d{1,3})\s*-(0x){0,1}(?<value3>\d{1,3})\s*-(0x){0,1}(?<value4>\d{1,3})\s*$");
             Match match = expression.Match(value);
             if (match != null && match.Success)
             {
@@ -388,7 +388,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             value = value.Trim();
 
-            Regex expression = new Regex(@"^(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)$");
+            Regex expression = new Regex(@"^(0x){0,1}(?<value1>[0-9a-f]{2})\s*-(0x){0,1}(?<value2>[0-9a-f]{2})\s*-(0x){0,1}(?<value3>[0-9a-f]{2})\s*-(0x){0,1}(?<value4>[0-9a-f]{2})\s*$");
             Match match = expression.Match(value);
             if (match != null && match.Success)
             {
@@ -587,13 +587,13 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
 
             value = value.Trim();
 
-            Regex expression = new Regex(@"(?<value>\d+)\s*d");
+            Regex expression = new Regex(@"^((?<days>\d+)\s*d\w*)?[\s,.]*((?<hours>\d+)\s*h\w*)?[\s,.]*((?<minutes>\d+)\s*m\w*)?$");
             Match match = expression.Match(value);
             if (match != null && match.Success)
             {
-                result += Convert.ToUInt32(match.Groups["minutes"].Value);
-                result += Convert.ToUInt32(match.Groups["hours"].Value) * 60;
-                result += Convert.ToUInt32(match.Groups["days"].Value) * 60 * 24;
+                result += match.Groups["minutes"].Success ? Convert.ToUInt32(match.Groups["minutes"].Value) : 0;
+                result += match.Groups["hours"].Success ? Convert.ToUInt32(match.Groups["hours"].Value) * 60 : 0;
+                result += match.Groups["days"].Success ? Convert.ToUInt32(match.Groups["days"].Value) * 60 * 24 : 0;
             }
 
             return result;
@@ -607,7 +607,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Encoders
         protected object EncodeVersionType(string value, Type type, DisplayFormatEnum displayFormat)
         {
             uint result = 0x00000000;
-            Regex expression = new Regex(@"^(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)-(0x){0,1}([0-9a-f]{2}\s*)$");
+            Regex expression = new Regex(@"^(?<value1>\d+)\s*[.-]\s*(?<value2>\d+)\s*[.-]\s*(?<value3>\d+)\s*[.-]\s*(?<value4>\d+)$");
 
             value = value.Trim();
 
