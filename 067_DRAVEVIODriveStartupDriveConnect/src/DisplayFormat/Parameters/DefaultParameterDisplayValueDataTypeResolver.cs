@@ -15,8 +15,8 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Parameters
         /// </summary>
         public ParameterDisplayFormat ResolveType(DriveStartup.DriveConnectivity.Api.DisplayFormat.DisplayUnit parameterDisplayUnit) => ResolveType(parameterDisplayUnit.DataType);
         /// <summary>
-        /// Maps a CLR data type to how the value is shown. Every numeric type, including bool,
-        /// float and double, maps to Integer; only string maps to Text.
+        /// Maps a CLR data type to how the value is shown. Integral types, including bool,
+        /// map to Integer; float and double map to Double; only string maps to Text.
         /// </summary>
         public ParameterDisplayFormat ResolveType(Type type)
         {
@@ -37,12 +37,12 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Parameters
 
             if (type == typeof(float))
             {
-                return ParameterDisplayFormat.Integer;
+                return ParameterDisplayFormat.Double;
             }
 
             if (type == typeof(double))
             {
-                return ParameterDisplayFormat.Integer;
+                return ParameterDisplayFormat.Double;
             }
 
             if (type == typeof(ushort))
