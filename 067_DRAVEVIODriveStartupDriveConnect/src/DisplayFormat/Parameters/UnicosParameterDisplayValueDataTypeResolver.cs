@@ -31,14 +31,14 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat.Parameters
                 case DisplayFormatEnum.MultiSelect:
                     return ParameterDisplayFormat.Integer;
 
-                // The double-word codes map to Double and the word codes to Boolean.
+                // The double-word codes map to Double and the word codes to Integer.
                 case DisplayFormatEnum.HBinDoubleWord:
                 case DisplayFormatEnum.HDecDoubleWordSigned:
                     return ParameterDisplayFormat.Double;
 
                 case DisplayFormatEnum.HBinWord:
                 case DisplayFormatEnum.HDecWordSigned:
-                    return ParameterDisplayFormat.Boolean;
+                    return ParameterDisplayFormat.Integer;
 
                 // These codes have no view here and always throw.
                 case DisplayFormatEnum.BinaryCode:
