@@ -31,10 +31,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.DisplayFormat
             mapping.Add(DisplayFormatEnum.Int, Resources.Resources.DisplayFormatEnum_Int);
             mapping.Add(DisplayFormatEnum.Int16, Resources.Resources.DisplayFormatEnum_Int16);
             mapping.Add(DisplayFormatEnum.Int32, Resources.Resources.DisplayFormatEnum_Int32);
-            mapping.Add(DisplayFormatEnum.Int64, Resources.Resources.DisplayFormatEnum_Int16);
+            mapping.Add(DisplayFormatEnum.Int64, Resources.Resources.DisplayFormatEnum_Int64);
             mapping.Add(DisplayFormatEnum.UInt, Resources.Resources.DisplayFormatEnum_UInt);
             mapping.Add(DisplayFormatEnum.UInt16, Resources.Resources.DisplayFormatEnum_UInt16);
-            mapping.Add(DisplayFormatEnum.UInt32, Resources.Resources.DisplayFormatEnum_UInt16);
+            mapping.Add(DisplayFormatEnum.UInt32, Resources.Resources.DisplayFormatEnum_UInt32);
             mapping.Add(DisplayFormatEnum.UInt64, Resources.Resources.DisplayFormatEnum_UInt64);
             mapping.Add(DisplayFormatEnum.Decimal, Resources.Resources.DisplayFormatEnum_Decimal);
             mapping.Add(DisplayFormatEnum.Double, Resources.Resources.DisplayFormatEnum_Double);

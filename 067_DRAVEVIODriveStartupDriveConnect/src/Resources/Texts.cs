@@ -10,8 +10,10 @@ namespace DRAVEVIO.DriveStartup.Resources
         public const string DisplayFormatEnum_Int = "Integer";
         public const string DisplayFormatEnum_Int16 = "16-bit integer";
         public const string DisplayFormatEnum_Int32 = "32-bit integer";
+        public const string DisplayFormatEnum_Int64 = "64-bit integer";
         public const string DisplayFormatEnum_UInt = "Unsigned integer";
         public const string DisplayFormatEnum_UInt16 = "16-bit unsigned integer";
+        public const string DisplayFormatEnum_UInt32 = "32-bit unsigned integer";
         public const string DisplayFormatEnum_UInt64 = "64-bit unsigned integer";
         public const string DisplayFormatEnum_Decimal = "Decimal";
         public const string DisplayFormatEnum_Double = "Double";
