@@ -195,7 +195,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Drive.DataLoggers
 
             // Polling follows the running state just read: it starts when running, stops
             // otherwise.
-            if (Status.Running && !IsPolling())
+            if (Status.Running)
             {
                 StartPolling();
             }
