@@ -23,9 +23,8 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Drive.DataLoggers
                 return null;
             }
 
-            // An id equal to NumberOfDataloggers passes this check, so ids run from zero up to and
-            // including the count.
-            if (id > drive.Properties.NumberOfDataloggers)
+            // Ids run from zero up to the count minus one, the same slots the reader visits.
+            if (id >= drive.Properties.NumberOfDataloggers)
             {
                 return null;
             }
