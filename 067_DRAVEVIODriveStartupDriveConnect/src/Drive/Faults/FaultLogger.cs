@@ -62,7 +62,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Drive.Faults
                     return null;
                 }
 
-                return mList[mList.Count - 1];
+                return mList[0];
             }
         }
 
@@ -99,16 +99,20 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Drive.Faults
             // i know this wont retrive the 'fast' faults maybe 'a lot faster' than the actaul opperation
             // but it is better because before there was a dead lock
             //you could use this solution as is and adapt the ui for this use case in your hmi
-            if (mHasOpenDownloads)
+            // Set before any provider call, so a call that arrives while this download is
+            // running returns at the early check below.
+            lock (mList)
             {
-                return;
+                if (mHasOpenDownloads)
+                {
+                    return;
+                }
+
+                mHasOpenDownloads = true;
             }
 
             try
             {
-                // Set before any provider call, so a call that arrives while this download is
-                // running returns at the early check above.
-                mHasOpenDownloads = true;
                 var faultsAndEvents = new List<IFaultInfo>();
                 IFaultInfo mostRecentFault = null, mostRecentEvent = null;
                 // The channel is used only for the log text, and a missing provider or channel
@@ -168,7 +172,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Drive.Faults
             {
                 // Reset in finally so that an exception from a provider or the logger does not
                 // block every later download.
-                mHasOpenDownloads = false;
+                lock (mList)
+                {
+                    mHasOpenDownloads = false;
+                }
             }
 
             // Reached only when entries were added; the empty-result return inside the try skips
