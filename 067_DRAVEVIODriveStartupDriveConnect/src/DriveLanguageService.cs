@@ -226,16 +226,17 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             // Remove Unavaible Language Sources during load
             RemoveUnavaiableDriveLanguageSource();
 
-            // The default must be set before the check below; SetDriveDefaultLanguage only accepts
-            // a language already present in the sources and otherwise just logs and leaves the old
-            // default.
-            SetDriveDefaultLanguage(driveComposerDriveDefaultLanguage);
-
             // Add the DriveDefaultLanguage as a source if it is not available in the driveLanguageSources
             if (!GetAvailableDriveLanguagesFromSources().Any(e => { return e.DriveLanguageEnum == DriveLanguageMapper.ToEnum(driveComposerDriveDefaultLanguage); }))
             {
-                AddLangaugeSource(new LanguageSettingsDriveLanguagesSource(GetDriveDefaultLanguage().DriveLanguage));
+                var cultureInfo = LanguageHelper.GetCultureInfoById(driveComposerDriveDefaultLanguage);
+                AddLangaugeSource(new LanguageSettingsDriveLanguagesSource(new DriveLanguage(DriveLanguageMapper.ToEnum(driveComposerDriveDefaultLanguage), cultureInfo.Name, cultureInfo.NativeName, false, driveComposerDriveDefaultLanguage)));
             }
+
+            // The default is set after the check above; SetDriveDefaultLanguage only accepts
+            // a language already present in the sources and otherwise just logs and leaves the old
+            // default.
+            SetDriveDefaultLanguage(driveComposerDriveDefaultLanguage);
         }
 
         public bool RemoveLangaugeSource(IDriveLanguageSource driveLanguageSource)
@@ -253,7 +254,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
                 }
 
                 // The DriveDefaultLanguage is no longer available, add it back as a language source
-                if (!GetAvailableDriveLanguagesFromSources().Any(q => q.DriveLanguageEnum == driveDefaultLanguage.DriveLanguageEnum))
+                if (driveDefaultLanguage != null && !GetAvailableDriveLanguagesFromSources().Any(q => q.DriveLanguageEnum == driveDefaultLanguage.DriveLanguageEnum))
                 {
                     // Re-adding goes through AddLangaugeSource, which clears the cache and
                     // publishes its own change event, so one removal can raise two source-changed
