@@ -56,9 +56,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             {
                 throw new ArgumentException(address + Properties.UiStrings.InvalidAddress, address);
             }
-            // Checks the address as given, not its unified form, so a valid address in another
-            // notation may not match.
-            return triggerParametersAddresses.Contains(address);
+            // Checks the unified form of the address, so a valid address in another notation
+            // matches.
+            ParameterAddress.TryParse(address, out var parameterAddress);
+            return triggerParametersAddresses.Contains(parameterAddress.UnifiedForm);
         }
         public DriveParameters()
         {
