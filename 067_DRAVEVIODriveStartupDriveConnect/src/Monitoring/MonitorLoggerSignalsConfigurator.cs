@@ -252,7 +252,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Monitoring
                 }
             }
             // Under the available parameter
-            else if (timeLevelAbove > milisecondPeriod && timeLevelBellow < milisecondPeriod)
+            else if (timeLevelAbove > milisecondPeriod && timeLevelBellow < milisecondPeriod && timeLevelBellow != 0)
             {
                 // With levels [1000, 5000] and period 3000, the lower level 1000 is chosen with
                 // multiplier 3.
