@@ -46,14 +46,14 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
         public IEnumerable<IDriveLanguageSourceItem> GetDriveLanguageItems()
         {
             // A null cache routes through the device query; once set, the cached sequence is
-            // returned as is.
+            // read through the same path so an empty list still gets the English fallback.
             if (m_driveLanguagesCache == null)
             {
                 return GetDriveLanguagesFromDevice(Channel);
             }
             else
             {
-                return m_driveLanguagesCache;
+                return GetDriveLanguagesFromDevice(Channel);
             }
         }
 
