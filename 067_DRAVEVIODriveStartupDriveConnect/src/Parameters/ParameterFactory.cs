@@ -110,9 +110,15 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
                 parameter = CreateParameterInstance(attributes.Description);
             }
 
-            // Parameter.Empty is a returned instance that is not null, so a description that fails
-            // to parse gets past this check. Only a missing or non-Parameter default parameter
-            // stops here.
+            // Parameter.Empty is returned for a description that fails to parse, and may be the
+            // default parameter; a new empty parameter takes its place, so the properties below
+            // are not written into the shared instance.
+            if (parameter == Parameter.Empty)
+            {
+                parameter = new Parameter(0, 0, string.Empty);
+            }
+
+            // Only a missing or non-Parameter default parameter stops here.
             if (parameter == null)
             {
                 return null;
@@ -167,10 +173,11 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
             }
 
             // A channel already set on the parameter is kept. Otherwise the default parameter's
-            // channel takes precedence over the calling channel, even when that channel is null.
+            // channel takes precedence over the calling channel, even when that channel is null;
+            // the shared Parameter.Empty carries no channel, so the calling channel is used then.
             if (parameter.Channel == null)
             {
-                if (defaultParameter != null)
+                if (defaultParameter != null && defaultParameter != Parameter.Empty)
                 {
                     parameter.Channel = defaultParameter.Channel;
                 }
@@ -256,10 +263,13 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
         public IParameter FromName(string fullName, DriveLanguageEnum driveLanguage, string languageId)
         {
             // CreateParameterInstance returns Parameter.Empty when the text does not match. The
-            // language settings are then assigned to that shared instance.
+            // language settings are then not assigned to that shared instance.
             Parameter parameter = CreateParameterInstance(fullName);
-            parameter.DriveLanguage = driveLanguage;
-            parameter.LanguageId = languageId;
+            if (parameter != Parameter.Empty)
+            {
+                parameter.DriveLanguage = driveLanguage;
+                parameter.LanguageId = languageId;
+            }
             return parameter;
         }
 
@@ -284,7 +294,10 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
             // When a channel is given, its board identifier is prefixed to the name, so the parsed
             // address points at that board. With a null channel, the name is parsed as it stands.
             Parameter parameter = channel != null ? CreateParameterInstance(channel.ToBoardIdentifier() + fullName) : CreateParameterInstance(fullName);
-            parameter.Channel = channel;
+            if (parameter != Parameter.Empty)
+            {
+                parameter.Channel = channel;
+            }
             return parameter;
         }
 
@@ -338,7 +351,7 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Parameters
                 // the part behind the first colon holds the name followed by the unit in brackets
                 string temp = str.Substring(str.IndexOf(':') + 1);
                 int lastBracket = temp.LastIndexOf('[');
-                int unitStart = temp.IndexOf('[', 0, lastBracket);
+                int unitStart = temp.IndexOf('[', 0, lastBracket + 1);
                 name = temp.Substring(0, unitStart).Trim();
                 unitStart++;
                 unit = temp.Substring(unitStart, temp.LastIndexOf(']') - unitStart).Trim();
