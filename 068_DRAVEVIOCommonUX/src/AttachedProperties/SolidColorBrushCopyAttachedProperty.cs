@@ -18,7 +18,7 @@ namespace DRAVEVIO.CommonUX.AttachedProperties
 
         public static void SetSourceBrush(DependencyObject d, SolidColorBrush value)
         {
-            d.SetValue(SolidColorBrush.ColorProperty, value.Color);
+            d.SetValue(SourceBrushProperty, value);
         }
 
         /// <summary>
@@ -29,6 +29,10 @@ namespace DRAVEVIO.CommonUX.AttachedProperties
             if (sender is SolidColorBrush receiver)
             {
                 SolidColorBrush source = (SolidColorBrush)args.NewValue;
+                if (source == null)
+                {
+                    return;
+                }
 
                 // Opacity in 0..1 maps to alpha 0..255. For example, 0.4 gives 102, and 0.5 gives
                 // 127.5, which rounds to even as 128.
