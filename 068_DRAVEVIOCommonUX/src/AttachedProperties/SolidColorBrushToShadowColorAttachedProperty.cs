@@ -19,7 +19,7 @@ namespace DRAVEVIO.CommonUX.AttachedProperties
 
         public static void SetSourceBrush(DependencyObject d, SolidColorBrush value)
         {
-            d.SetValue(SolidColorBrush.ColorProperty, value.Color);
+            d.SetValue(SourceBrushProperty, value);
         }
 
         private static void CallBackWhenPropertyIsChanged(object sender, DependencyPropertyChangedEventArgs args)
