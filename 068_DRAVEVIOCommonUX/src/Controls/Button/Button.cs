@@ -97,7 +97,7 @@ namespace DRAVEVIO.CommonUX.Controls.Button
 
         /// <summary>
         /// Constructor() hooks Loaded and the static Themes.ThemeChanged event. The descriptor hook
-        /// runs only on later IsLoading changes, so the initial false needs no handler.
+        /// is dropped on Unloaded; each Loaded restores it and applies the current IsLoading.
         /// </summary>
         public Button()
         {
@@ -106,6 +106,13 @@ namespace DRAVEVIO.CommonUX.Controls.Button
             DependencyPropertyDescriptor dependencyPropertyDescriptor =
                 DependencyPropertyDescriptor.FromProperty(IsLoadingProperty, typeof(Controls.Button.Button));
             dependencyPropertyDescriptor?.AddValueChanged(this, IsLoadingChanged);
+            Loaded += (s, e) =>
+            {
+                dependencyPropertyDescriptor?.RemoveValueChanged(this, IsLoadingChanged);
+                dependencyPropertyDescriptor?.AddValueChanged(this, IsLoadingChanged);
+                IsLoadingChanged(this, EventArgs.Empty);
+            };
+            Unloaded += (s, e) => dependencyPropertyDescriptor?.RemoveValueChanged(this, IsLoadingChanged);
         }
 
         private void IsLoadingChanged(object sender, EventArgs e)
