@@ -10,12 +10,13 @@ namespace DRAVEVIO.CommonUX.Controls.Button
     {
         /// <summary>
         /// Callers must implement IButton, because InitializeButtonProperties casts to it. Both
-        /// hooks can fire repeatedly, reapplying every time.
+        /// hooks can fire repeatedly, reapplying each time; the theme hook skips unloaded buttons.
         /// </summary>
         public static void Constructor(this ButtonBase button)
         {
             button.Loaded += (sender, args) => {InitializeButtonProperties(button);};
-            Themes.ThemeChanged += (sender, args) =>{InitializeButtonProperties(button);};
+            var weakButton = new WeakReference<ButtonBase>(button);
+            Themes.ThemeChanged += (sender, args) =>{if (weakButton.TryGetTarget(out ButtonBase target) && target.IsLoaded) InitializeButtonProperties(target);};
         }
         
         
