@@ -92,6 +92,13 @@ namespace DRAVEVIO.CommonUX.Controls.Button
             DependencyPropertyDescriptor dependencyPropertyDescriptor =
                 DependencyPropertyDescriptor.FromProperty(IsLoadingProperty, typeof(RepeatButton));
             dependencyPropertyDescriptor?.AddValueChanged(this, IsLoadingChanged);
+            Loaded += (s, e) =>
+            {
+                dependencyPropertyDescriptor?.RemoveValueChanged(this, IsLoadingChanged);
+                dependencyPropertyDescriptor?.AddValueChanged(this, IsLoadingChanged);
+                IsLoadingChanged(this, EventArgs.Empty);
+            };
+            Unloaded += (s, e) => dependencyPropertyDescriptor?.RemoveValueChanged(this, IsLoadingChanged);
         }
 
         private void IsLoadingChanged(object sender, EventArgs e)
