@@ -420,13 +420,16 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
         {
             get { return (System.Collections.ObjectModel.ObservableCollection<DataGridFooterItem>)GetValue(FooterDataProperty); }
             // WPF bindings and XAML attributes call SetValue directly and skip this setter. So
-            // this clearing runs only when code assigns the CLR property. It needs the template to
-            // be applied, because the footer part is looked up here.
+            // this clearing runs only when code assigns the CLR property. Before the template is
+            // applied there is no footer part, so only the value is stored.
             set
             {
                 // Clear the footer
                 var footer = GetTemplateChild("Footer") as System.Windows.Controls.DataGrid;
-                footer.Columns.Clear();
+                if (footer != null)
+                {
+                    footer.Columns.Clear();
+                }
                 // FooterDataInternal is reset here and is coerced again from the new FooterData
                 // once SetValue below raises the change callback.
                 FooterDataInternal = null;
@@ -437,12 +440,15 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
                 // The footer's current ItemsSource is emptied only when it is an
                 // ObservableCollection of footer items, so the refresh below removes the old row's
                 // values.
-                var footerCollection = footer.ItemsSource as System.Collections.ObjectModel.ObservableCollection<DataGridFooterItem>;
+                var footerCollection = footer != null ? footer.ItemsSource as System.Collections.ObjectModel.ObservableCollection<DataGridFooterItem> : null;
                 if (footerCollection != null)
                 {
                     footerCollection.Clear();
                 }
-                footer.Items.Refresh();
+                if (footer != null)
+                {
+                    footer.Items.Refresh();
+                }
 
                 // The footer is cleared before the new value is stored. The next LayoutUpdated
                 // pass then rebuilds the columns for the new data.
@@ -540,7 +546,10 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
                     var itemCollection = this.ItemsSource as IPagingCollectionView;
                     // SelectAllStatus is tri-state. Only false clears the selection; true and null
                     // (indeterminate) both select all.
-                    itemCollection.SelectAll(SelectAllStatus != false);
+                    if (itemCollection != null)
+                    {
+                        itemCollection.SelectAll(SelectAllStatus != false);
+                    }
                 },
                 CanExecuteMethod = o =>
                 {
@@ -575,7 +584,7 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
             int displayIndex = e.Column.DisplayIndex;
             var footer = GetTemplateChild("Footer") as System.Windows.Controls.DataGrid;
             if (footer != null && footer.Columns != null && footer.Columns.Count > 0 &&
-                footer.Columns.Count > columnIndex)
+                footer.Columns.Count == Columns.Count)
             {
                 footer.Columns[columnIndex].DisplayIndex = displayIndex;
             }
@@ -768,7 +777,7 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
                     {
                         for (int i = 0; i < _columnWidths.Count; i++)
                         {
-                            // Items that are neither text nor content get no footer column.
+                            // Items that are neither text nor content get an empty footer column.
                             if (this.FooterData[i] is DataGridFooterItemText)
                             {
                                 // The row item is the FooterData collection, so "[i].Value"
@@ -788,6 +797,14 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
                                     Alignment = _columnAlignments[i],
                                     Width = _columnWidths[i],
                                     Binding = new System.Windows.Data.Binding(String.Format("[{0}].Value", i)),
+                                });
+                            }
+                            else
+                            {
+                                footer.Columns.Add(new DataGridTextColumn()
+                                {
+                                    Alignment = _columnAlignments[i],
+                                    Width = _columnWidths[i],
                                 });
                             }
                         }
