@@ -63,23 +63,27 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
         #endregion
 
         /// <summary>
-        /// FromProperty can return null, hence the conditional call. The handler fires only on
-        /// later changes, not for the initial visibility.
+        /// The handler fires only on later changes, not for the initial visibility.
         /// </summary>
         public DataGridColumn()
         {
-            DependencyPropertyDescriptor dependencyPropertyDescriptor =
-                DependencyPropertyDescriptor.FromProperty(VisibilityProperty, typeof(DataGridColumn));
-            dependencyPropertyDescriptor?.AddValueChanged(this, VisibilityChangedHandler);
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == VisibilityProperty)
+                VisibilityChangedHandler(this, EventArgs.Empty);
         }
 
         /// <summary>
-        /// The cast requires that this library's DataGrid owns the column when its visibility
-        /// changes. Incrementing the counter gives bindings on it a changed value to react to.
+        /// The cast requires that an owner, if any, is this library's DataGrid. Incrementing the
+        /// counter gives bindings on it a changed value to react to.
         /// </summary>
         private void VisibilityChangedHandler(object sender, EventArgs e)
         {
-            ((DataGrid) DataGridOwner).RefreshCounter++;
+            if (DataGridOwner != null)
+                ((DataGrid) DataGridOwner).RefreshCounter++;
         }
         
         /// <summary>
