@@ -31,7 +31,7 @@ namespace DRAVEVIO.CommonUX.Controls.Header
 
         public HeaderSize HeaderSize
         {
-            get => (HeaderSize) GetValue(HeaderSizeProperty);
+            get => ((HeaderSize?) GetValue(HeaderSizeProperty)).GetValueOrDefault();
             set => SetValue(HeaderSizeProperty, value);
         }
 
