@@ -505,7 +505,10 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
                 });
             }
             
-            ((PaginationButton) buttonPanel.Children[buttonPanel.Children.Count-1]).Margin = new Thickness(0);
+            if (buttonPanel.Children.Count > 0)
+            {
+                ((PaginationButton) buttonPanel.Children[buttonPanel.Children.Count-1]).Margin = new Thickness(0);
+            }
 
             // Page buttons move the view directly, so the prev/next commands are told to re-query
             // their enabled state after each rebuild.
