@@ -45,7 +45,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
         /// </summary>
         public string AddNewValuePrefix
         {
-            get { return GetValue(AddNewValuePrefixProperty).ToString(); }
+            get { return GetValue(AddNewValuePrefixProperty)?.ToString(); }
             set { SetValue(AddNewValuePrefixProperty, value); }
         }
 
@@ -104,7 +104,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
         /// </summary>
         public string Label
         {
-            get { return GetValue(LabelProperty).ToString(); }
+            get { return GetValue(LabelProperty)?.ToString(); }
             set { SetValue(LabelProperty, value); }
         }
 
@@ -113,7 +113,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
         /// </summary>
         public string Placeholder
         {
-            get { return GetValue(PlaceholderProperty).ToString(); }
+            get { return GetValue(PlaceholderProperty)?.ToString(); }
             set { SetValue(PlaceholderProperty, value); }
         }
 
@@ -122,7 +122,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
         /// </summary>
         public string Description
         {
-            get { return GetValue(DescriptionProperty).ToString(); }
+            get { return GetValue(DescriptionProperty)?.ToString(); }
             set { SetValue(DescriptionProperty, value); }
         }
 
@@ -723,10 +723,13 @@ namespace DRAVEVIO.CommonUX.Controls.Select
                             {
                                 if (Items != null)
                                 {
-                                    // The index is taken from a list that leaves out entries
-                                    // already in SelectedTags. With Items A, B, C and B already
-                                    // tagged, the list is [A, C], so SelectedIndex 1 adds C.
-                                    selectedItems.Add(Items.Cast<object>().Where(i => !selectedItems.Contains(i)).ToList()[SelectedIndex]);
+                                    // The index refers to Items. An entry already in
+                                    // SelectedTags is not added a second time.
+                                    var highlighted = Items[SelectedIndex];
+                                    if (!selectedItems.Contains(highlighted))
+                                    {
+                                        selectedItems.Add(highlighted);
+                                    }
                                     ShowClearButton = IsClearButtonEnabled;
                                 }
                             }
