@@ -54,9 +54,9 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 
 		public string Label
 		{
-			// GetValue returns null when no value was set, so this ToString throws for an unset
-			// Label; the same holds for Placeholder, Description and AddNewValuePrefix.
-			get { return GetValue(LabelProperty).ToString(); }
+			// GetValue returns null when no value was set, so an unset Label reads as null; the
+			// same holds for Placeholder, Description and AddNewValuePrefix.
+			get { return (string)GetValue(LabelProperty); }
 			set { SetValue(LabelProperty, value); }
 		}
 
@@ -65,7 +65,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 
 		public string Placeholder
 		{
-			get { return GetValue(PlaceholderProperty).ToString(); }
+			get { return (string)GetValue(PlaceholderProperty); }
 			set { SetValue(PlaceholderProperty, value); }
 		}
 
@@ -74,7 +74,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 
 		public string Description
 		{
-			get { return GetValue(DescriptionProperty).ToString(); }
+			get { return (string)GetValue(DescriptionProperty); }
 			set { SetValue(DescriptionProperty, value); }
 		}
 
@@ -149,7 +149,7 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 
 		public string AddNewValuePrefix
 		{
-			get { return GetValue(AddNewValuePrefixProperty).ToString(); }
+			get { return (string)GetValue(AddNewValuePrefixProperty); }
 			set { SetValue(AddNewValuePrefixProperty, value); }
 		}
 
@@ -314,6 +314,11 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 					base.OnPreviewKeyDown(e);
 					break;
 				default:
+					if (IsNonTextKey(e.Key))
+					{
+						base.OnPreviewKeyDown(e);
+						break;
+					}
 					IsDropDownOpen = true;
 					// The first printable key after a selection change clears the selection, so
 					// that typing begins a new search instead of editing the chosen entry.
@@ -449,24 +454,28 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 			base.OnSelectionChanged(e);
 		}
 
+		private bool _filterCleared;
 		private void ClearFilter()
 		{
 			currentFilter = string.Empty;
+			_filterCleared = true;
 			RefreshFilter();
+			_filterCleared = false;
 		}
 
 		private bool FilterItem(object value)
 		{
+			string text = _filterCleared ? string.Empty : Text;
 			if (FilterFunc != null)
 			{
-				return FilterFunc(value, Text);
+				return FilterFunc(value, text);
 			}
 			else
 			{
 				string string_value = value as string;
-				// Case-insensitive substring match on the live Text; items that are not strings
-				// always pass.
-				return string_value == null || string_value.ToLower().Contains(Text.ToLower());
+				// Case-insensitive substring match on the live Text, or on nothing while the filter
+				// is cleared; items that are not strings always pass.
+				return string_value == null || string_value.ToLower().Contains(text.ToLower());
 			}
 		}
 
@@ -514,6 +523,14 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 		{
 			SelectFunctionButtonClicked = true;
 			IsDropDownOpen = !IsDropDownOpen;
+		}
+
+		private static bool IsNonTextKey(Key key)
+		{
+			return (key >= Key.F1 && key <= Key.F24) || (key >= Key.LeftShift && key <= Key.RightAlt)
+				|| key == Key.System || key == Key.Home || key == Key.End || key == Key.Left || key == Key.Right
+				|| key == Key.PageUp || key == Key.PageDown || key == Key.Insert || key == Key.CapsLock
+				|| key == Key.LWin || key == Key.RWin || key == Key.Apps;
 		}
 	}
 }
