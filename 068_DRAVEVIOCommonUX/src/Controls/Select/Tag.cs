@@ -11,11 +11,15 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 	public class Tag : Control
 	{
 		[HideFromDocumentation]
-		public static DependencyProperty CloseTagCommandProperty = DependencyProperty.Register("CloseTagCommand", typeof(RoutedCommand), typeof(Tag), new FrameworkPropertyMetadata(default(ICommand), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+		public static DependencyProperty CloseTagCommandProperty = DependencyProperty.Register("CloseTagCommand", typeof(ICommand), typeof(Tag), new FrameworkPropertyMetadata(default(ICommand), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
 		/// <summary>
-		/// Plain CLR property, so it neither reads nor writes CloseTagCommandProperty.
+		/// CLR wrapper that reads and writes CloseTagCommandProperty.
 		/// </summary>
-		public ICommand CloseTagCommand { get; set; }
+		public ICommand CloseTagCommand
+		{
+			get { return (ICommand)GetValue(CloseTagCommandProperty); }
+			set { SetValue(CloseTagCommandProperty, value); }
+		}
 	}
 }
