@@ -16,6 +16,10 @@ namespace DRAVEVIO.CommonUX.Converters
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var dataGrid = values[0] as DataGrid;
+            if (dataGrid == null)
+            {
+                return DependencyProperty.UnsetValue;
+            }
             double totalWidth = 0;
 
             foreach (var column in dataGrid.Columns)
