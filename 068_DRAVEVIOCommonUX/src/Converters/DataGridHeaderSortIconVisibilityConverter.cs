@@ -83,9 +83,9 @@ namespace DRAVEVIO.CommonUX.Converters
       var targetedAlignment = (DataGridColumnAlignment)parameter;
 
       // 4th value is column's initial sort direction
-      var preSortingExists = ((System.Nullable<ListSortDirection>)values[3]).HasValue;
+      var preSortingExists = values[3] is ListSortDirection;
 
-      // values[3] is unboxed directly, so null reads as no initial sort. With no initial sort
+      // values[3] is type-checked, so null or any other type reads as no initial sort. With no initial sort
       // direction, both indicators stay hidden.
       if (!preSortingExists)
       {
