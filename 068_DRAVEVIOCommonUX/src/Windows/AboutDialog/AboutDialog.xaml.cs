@@ -83,6 +83,8 @@ namespace DRAVEVIO.CommonUX.Windows.AboutDialog
     /// </summary>
     public AboutDialog()
     {
+      SetCurrentValue(TabContentsProperty, new ObservableCollection<Tuple<string, object>>());
+
       InitializeComponent();
 
       DataContext = this;
