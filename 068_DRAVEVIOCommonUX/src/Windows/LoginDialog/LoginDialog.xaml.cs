@@ -35,7 +35,7 @@ namespace DRAVEVIO.CommonUX.Windows.LoginDialog
             DependencyProperty.Register("ForgotButtonText", typeof(string), typeof(LoginDialog));
 
         public static readonly DependencyProperty MyPropertyProperty =
-            DependencyProperty.Register("MyProperty", typeof(string), typeof(LoginDialog));
+            DependencyProperty.Register("CancelButtonText", typeof(string), typeof(LoginDialog));
 
         public static readonly DependencyProperty LogInButtonTextProperty =
             DependencyProperty.Register("LogInButtonText", typeof(string), typeof(LoginDialog));
@@ -205,14 +205,14 @@ namespace DRAVEVIO.CommonUX.Windows.LoginDialog
             {
                 validation = CredentialValidator.Invoke(this.usernameTextBox.Text, this.passwordTextBox.Password);
             }
-            if (validation.Item1)
+            if (validation != null && validation.Item1)
             {
                 this.DialogResult = true;
                 Close();
             }
             else
             {
-                ErrorMessage = validation.Item2;
+                ErrorMessage = validation?.Item2;
 
 
                 // After a rejection, login stays disabled for 800 ms, so repeated Enter presses
