@@ -316,9 +316,10 @@ namespace DRAVEVIO.ParameterComparer.Controls
         {
             get
             {
-                // The result is the first index plus the number of displayed rows: first row 5
-                // with 20 displayed gives 25.
-                return FirstDisplayedScrollingRowIndex + _sourceGrid.Rows.GetRowCount(DataGridViewElementStates.Displayed);
+                // The result is the first index plus the number of fully displayed rows, minus one:
+                // first row 5 with 20 fully displayed gives 24. With no full row shown it is the
+                // first index, so the range never ends before it starts.
+                return FirstDisplayedScrollingRowIndex + Math.Max(_sourceGrid.DisplayedRowCount(false) - 1, 0);
             }
         }
         /// <summary>
