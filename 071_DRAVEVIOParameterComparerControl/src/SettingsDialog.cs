@@ -181,9 +181,8 @@ namespace DRAVEVIO.ParameterComparer.Controls
       // check.
       if (this.DialogResult == DialogResult.OK && this.ValidateSettingsClosing != null)
       {
-        // The delegate may hold several handlers, but invoking it returns only the last handler's
-        // result, so earlier handlers cannot block closing by returning false.
-        var cancel = !this.ValidateSettingsClosing();
+        // Every handler is invoked, and any handler returning false blocks closing.
+        var cancel = this.ValidateSettingsClosing.GetInvocationList().Cast<Func<bool>>().Count(v => !v()) > 0;
         if (cancel)
         {
           e.Cancel = cancel;
