@@ -129,9 +129,9 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
                 using (var docxFile = new Ionic.Zip.ZipFile(reportFilePath))
                 {
                     XDocument xDoc;
-                    // Only word/document.xml is read and rewritten; relationships stored in other
-                    // package parts are left as they are.
-                    var docXmlEntry = docxFile["word/document.xml"];
+                    // Only the main document's relationships part is read and rewritten;
+                    // relationships stored in other package parts are left as they are.
+                    var docXmlEntry = docxFile["word/_rels/document.xml.rels"];
                     if (docXmlEntry == null)
                     {
                         m_loggerManager.LogWarning(Constants.FailedToOpenTheResultantReport);
@@ -148,7 +148,7 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
                     });
 
                     // update entry
-                    docxFile.UpdateEntry("word/document.xml", xDoc.ToString(SaveOptions.DisableFormatting));
+                    docxFile.UpdateEntry("word/_rels/document.xml.rels", xDoc.ToString(SaveOptions.DisableFormatting));
                     // The entry has already been serialized into a string, so the tree can be
                     // released before the archive is saved.
                     xDoc = null;
