@@ -286,8 +286,8 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
       /// Turns visible components into report elements, ordered by their vertical position so the
       /// report follows the on-screen order. Consecutive leaf elements that share the same parent
       /// element name are wrapped together in one element of that name. The run ends when the
-      /// parent name changes or a group element comes between. For example, leaves with parents A,
-      /// A, B yield &lt;A&gt;two items&lt;/A&gt;&lt;B&gt;one item&lt;/B&gt;.
+      /// parent name changes or a group element or flattened children come between. For example,
+      /// leaves with parents A, A, B yield &lt;A&gt;two items&lt;/A&gt;&lt;B&gt;one item&lt;/B&gt;.
       /// </summary>
       private List<XElement> CreateComponentTags(IEnumerable<IWizardComponent> components, Project project, XElement parent)
       {
@@ -312,7 +312,14 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
             // flattened into the current level.
             if (reportElement == null)
             {
-               result.AddRange(CreateComponentTags(component.ChildComponents, project, parent));
+               List<XElement> flattened = CreateComponentTags(component.ChildComponents, project, parent);
+               if (flattened.Count > 0 && group.Count > 0)
+               {
+                  result.Add(new XElement(groupName, group));
+                  group.Clear();
+               }
+
+               result.AddRange(flattened);
                continue;
             }
 
