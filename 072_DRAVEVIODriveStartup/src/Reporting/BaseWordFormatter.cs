@@ -237,17 +237,17 @@ namespace DRAVEVIO.DriveStartup.Reporting
             // is never substituted.
             if (!string.IsNullOrEmpty(dataLoggerBinary))
             {
-                fs = fs.Replace(LanguageKeys.DATA_LOGGER_BINARIES, dataLoggerBinary);
+                fs = fs.Replace(LanguageKeys.DATA_LOGGER_BINARIES, System.Security.SecurityElement.Escape(dataLoggerBinary));
             }
 
             if (!string.IsNullOrEmpty(signature))
             {
-                fs = fs.Replace(LanguageKeys.SIGNATURE_FOOTER, signature);
+                fs = fs.Replace(LanguageKeys.SIGNATURE_FOOTER, System.Security.SecurityElement.Escape(signature));
             }
 
             if (!string.IsNullOrEmpty(comment))
             {
-                fs = fs.Replace(LanguageKeys.COMMENT, comment);
+                fs = fs.Replace(LanguageKeys.COMMENT, System.Security.SecurityElement.Escape(comment));
             }
 
             return fs;
