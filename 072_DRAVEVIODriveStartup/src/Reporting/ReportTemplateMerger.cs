@@ -114,9 +114,9 @@ namespace DRAVEVIO.DriveStartup.Reporting
             if (reportMergerModelList.Count == 0)
                 return mainTemplateMergerModel.TemplateFilePath;
             string str1 = this.Merge(mainTemplateMergerModel, (IEnumerable<ReportMergerModel>)reportMergerModelList);
-            // An empty result, or text identical to the file as read, means nothing was merged, so
-            // no temporary file is written.
-            if (string.IsNullOrWhiteSpace(str1) || str1 == content1)
+            // An empty result, the template path (a failed merge), or text identical to the file
+            // as read, means nothing was merged, so no temporary file is written.
+            if (string.IsNullOrWhiteSpace(str1) || str1 == content1 || str1 == mainTemplateMergerModel.TemplateFilePath)
                 return mainTemplateMergerModel.TemplateFilePath;
             try
             {
