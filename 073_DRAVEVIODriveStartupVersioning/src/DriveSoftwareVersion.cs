@@ -32,7 +32,7 @@ namespace DRAVEVIO.DriveStartup.Versioning
                 throw new ArgumentException(string.Format("Can't compare different types", other));
             }
 
-            return otherDriveSoftVersion.version.CompareTo(this.version);
+            return this.version.CompareTo(otherDriveSoftVersion.version);
         }
 
         public override string ToString()
