@@ -24,6 +24,8 @@ namespace DRAVEVIO.DriveStartup.Versioning
         {
             string version = null;
             var dsoFile = new OleDocumentPropertiesClass();
+            try
+            {
 
             // The file is opened read-only when there is no write access, so protected files can
             // still be read.
@@ -42,6 +44,11 @@ namespace DRAVEVIO.DriveStartup.Versioning
 
             // An empty string means the spreadsheet has no such property.
             return string.Empty;
+            }
+            finally
+            {
+                dsoFile.Close(false);
+            }
         }
     }
 }

@@ -35,5 +35,10 @@ namespace DSOFile
                 throw new FileNotFoundException("File not found.", fileName);
             }
         }
+
+        public void Close(bool saveBeforeClose)
+        {
+            CustomProperties.Clear();
+        }
     }
 }
