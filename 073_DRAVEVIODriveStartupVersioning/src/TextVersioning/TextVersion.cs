@@ -36,7 +36,7 @@ namespace TextVersioning
             }
 
             // The stored object must be a string, or these casts throw InvalidCastException.
-            return ((string)otherVersion.version).CompareTo((string)this.version);
+            return ((string)this.version).CompareTo((string)otherVersion.version);
         }
 
         public override string ToString()
