@@ -63,7 +63,7 @@ namespace DCTx80_Assistant.View
                 {
                     // PropertyChanged pushes every keystroke to the source, so the numeric rule
                     // checks each edit instead of waiting for focus loss.
-                    Binding binding = new Binding("ParameterViewModel")
+                    Binding binding = new Binding("NewValue")
                     {
                         Source = viewModel.ParameterViewModelLegCycleTime.Parameter,
                         Mode = BindingMode.TwoWay,
