@@ -964,7 +964,7 @@ namespace DCTx80_Assistant.ViewModel
 
 			// Returns false, with addressSplit null, when there is no dot or the address is too
 			// short to hold the index part.
-			int lastIndexOfDot = dataItem.OpcAddress.LastIndexOf(".", System.StringComparison.CurrentCulture);
+			int lastIndexOfDot = dataItem.OpcAddress.IndexOf(".", System.StringComparison.CurrentCulture);
 
 			if (lastIndexOfDot < 0)
 			{
@@ -976,9 +976,9 @@ namespace DCTx80_Assistant.ViewModel
 				return false;
 			}
 
-			// The part after the last dot, skipping the offset used here, is split on '.'.
+			// The part after the first dot, which ends the device prefix, is split on '.'.
 			// OnNewValue reads element 0 as the group and element 1 as the index.
-			string indexPartOfOpcAddress = dataItem.OpcAddress.Substring(lastIndexOfDot + 4);
+			string indexPartOfOpcAddress = dataItem.OpcAddress.Substring(lastIndexOfDot + 1);
 
 			addressSplit = indexPartOfOpcAddress.Split('.');
 
