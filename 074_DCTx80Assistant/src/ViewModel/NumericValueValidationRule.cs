@@ -71,9 +71,9 @@ namespace DCTx80_Assistant.ViewModel
             {
                 Logger.Instance.Error("Error in Validation");
             }
-            // Without a view model or parameter, a logged error is followed by returning null
-            // rather than a result.
-            return null;
+            // Without a view model or parameter, a logged error is followed by accepting the
+            // numeric value without a bounds check.
+            return new ValidationResult(true, null);
         }
         #endregion
     }
