@@ -96,8 +96,16 @@ namespace MacroModule
         private static void ExecuteCut(object sender, ExecutedRoutedEventArgs e)
         {
             string selectedText = ((MacroEditorRichTextBox)sender).Selection.Text;
+            try
+            {
+                Clipboard.SetText(selectedText);
+            }
+            catch (System.Runtime.InteropServices.ExternalException)
+            {
+                e.Handled = true;
+                return;
+            }
             ((MacroEditorRichTextBox)sender).Selection.Text = string.Empty;
-            Clipboard.SetText(selectedText);
             e.Handled = true;
         }
 
@@ -120,6 +128,7 @@ namespace MacroModule
         {
             // Strip all formatting first so a word that stops being a keyword loses its blue bold,
             // and any formatting that got in by other means is dropped.
+            TextChanged -= OnTextChanged;
             new TextRange(Document.ContentStart, Document.ContentEnd).ClearAllProperties();
             TextPointer pointer = Document.ContentStart;
             while (pointer.CompareTo(Document.ContentEnd) < 0)
