@@ -140,6 +140,8 @@ namespace DRAVEVIO.DS.MoR.Client
     public string GetFileName(RestResponse response)
     {
       var val = response?.Headers.FirstOrDefault(x => x.Name.Equals("Content-Disposition", StringComparison.Ordinal))?.Value;
+      if (val == null)
+        return null;
 
       try
       {
