@@ -44,7 +44,7 @@ namespace GroupedScrollViewerAdorners
             // redraw.
             if (!GroupHeaderAdorner.IsControlVisible(this.adornedControl))
                 return;
-            // If every group has zero items this total is zero, so each segment width becomes NaN.
+            // If every group has zero items this total is zero, so each segment is given zero width.
             double totalItems = ((GroupedScrollViewer)this.adornedControl).HorizontalBarGroupDescriptions.Sum<GroupDescription>(x => GroupHeaderAdorner.GetItemsCount(x));
             int margin = 18;
             // The 18-unit margin is taken off both sides, e.g. a 400-wide control leaves 364 for
@@ -64,7 +64,7 @@ namespace GroupedScrollViewerAdorners
                 {
                     GroupDescription current = enumerator.Current;
                     // Example: 30 of 120 items with width 364 gives a segment 91 wide.
-                    double segmentWidth = GroupHeaderAdorner.GetItemsCount(current) / totalItems * width;
+                    double segmentWidth = totalItems > 0.0 ? GroupHeaderAdorner.GetItemsCount(current) / totalItems * width : 0.0;
                     // The offset is the running right edge of the current segment, so each label
                     // is placed relative to where its segment ends.
                     offset += segmentWidth;
