@@ -229,10 +229,10 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             switch (m)
             {
-                case var value when IsCorrectDevice(value.Channel, value.DriveNode) && value.Pins != null && WorkMode == ApWorkMode.Engineering:
+                case var value when IsCorrectDevice(value.Channel, value.DriveNode) && value.Pins != null && WorkMode == ApWorkMode.Engineering && ActiveSequenceState != null:
                     {
-                        // ActiveSequenceState must be non-null here, because the guard checks only
-                        // the device, the pins and the work mode.
+                        // The guard checks the device, the pins, the work mode and that
+                        // ActiveSequenceState is set.
                         var blockElements = ActiveSequenceState.DiagramHost.GetBlockElements().ToList();
                         var blockIds = value.BlockIds;
 
