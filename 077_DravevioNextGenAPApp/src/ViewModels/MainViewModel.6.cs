@@ -451,6 +451,15 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             Grid printableGrid = new Grid();
 
+            // A Grid built for an earlier page still holds the visual, and a visual stands in one
+            // Grid only, so a later page paints it through a brush of its measured size.
+            if (VisualTreeHelper.GetParent(sequenceShowOrEdit) is Grid)
+            {
+                Size size = sequenceShowOrEdit.DesiredSize;
+                printableGrid.Children.Add(new Border { Width = size.Width, Height = size.Height, Background = new VisualBrush(sequenceShowOrEdit) { Viewbox = new Rect(size), ViewboxUnits = BrushMappingMode.Absolute } });
+                return printableGrid;
+            }
+
             printableGrid.Children.Add(sequenceShowOrEdit);
             return printableGrid;
         }
