@@ -94,9 +94,11 @@ namespace DRAVEVIO.DriveStartup.ViewManager
                         // This cast relies on ViewArea values lining up numerically with
                         // DockingManager's State values.
                         _dockingManager.AddContentWithState(content, (State)settings.DockState);
-                        // This runs right after docking, which flips the view's auto-hide state
-                        // each time the view has to be re-docked.
-                        _dockingManager.ToggleContentAutoHide(content);
+                        // This runs right after docking, only for views configured to auto-hide.
+                        if (settings.AutoHide)
+                        {
+                            _dockingManager.ToggleContentAutoHide(content);
+                        }
                     }
 
                     // Bring in front the view
