@@ -255,12 +255,13 @@ namespace DRAVEVIO.DriveStartup.ViewManager
 
             imageList = new ImageList();
 
-            // Throttle raises only the last opening within a 150 ms burst. Rx delivers it on a
-            // scheduler thread, not the UI thread.
+            // Throttle raises only the last opening within a 150 ms burst. Rx raises it on a
+            // scheduler thread, and ObserveOn delivers it back on the UI thread.
             Observable.FromEventPattern<DockingManager.ContentHandler, EventArgs>(
                     handler => dockingManager.ContentAutoHideOpening += handler,
                     handler => dockingManager.ContentAutoHideOpening -= handler)
                 .Throttle(TimeSpan.FromMilliseconds(150))
+                .ObserveOn(synchronizationContext)
                 .Subscribe(OnContentAutoHideOpening);
 
             // Titles and menu texts follow every language change.
