@@ -99,10 +99,10 @@ namespace Core.Lib.BaseClass
                     return null;
                 }
 
-                // Matches a single digit followed by "_digit_digit" and then "#" or the end of the
-                // string; for "12_7_3#s21" the match is "2_7_3#", giving channel 2. Only one digit
-                // is captured, so a multi-digit port number yields just its last digit.
-                var regex = new Regex(@"(?<PortAddress>\d)_\d_\d(#|$)", RegexOptions.Compiled | RegexOptions.ExplicitCapture);
+                // Matches one or more digits followed by "_digit_digit" and then "#" or the end of the
+                // string; for "12_7_3#s21" the match is "12_7_3#", giving channel 12. All digits of
+                // the port number are captured.
+                var regex = new Regex(@"(?<PortAddress>\d+)_\d_\d(#|$)", RegexOptions.Compiled | RegexOptions.ExplicitCapture);
                 var match = regex.Match(this.Address);
                 if (!match.Success)
                 {
@@ -115,7 +115,7 @@ namespace Core.Lib.BaseClass
                     return null;
                 }
 
-                // Cannot fail for a single-digit capture, but keeps the null result on any
+                // Fails only for a number too large for int, and keeps the null result on any
                 // unexpected text.
                 if (!int.TryParse(result, out var channelAsInt))
                 {
