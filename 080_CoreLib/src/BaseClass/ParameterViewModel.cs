@@ -805,7 +805,7 @@ namespace Core.Lib.BaseClass
             catch (Exception ex)
             {
                 Logger.Instance.Debug("PVM.txtValue error: " + ex.Message);
-                dblValue = 0;
+                throw;
             }
 
             return dblValue;
