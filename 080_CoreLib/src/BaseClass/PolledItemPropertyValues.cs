@@ -65,10 +65,10 @@ namespace Core.Lib.BaseClass
             }
 
             // Limits are compared only when the item reports one; a snapshot with a null Min here
-            // throws on Equals.
+            // counts as changed.
             if (dataItem.ValueMin != null)
             {
-                if (!Min.Equals(dataItem.ValueMin))
+                if (!Equals(Min, dataItem.ValueMin))
                 {
                     return false;
                 }
@@ -76,7 +76,7 @@ namespace Core.Lib.BaseClass
 
             if (dataItem.ValueMax != null)
             {
-                if (!Max.Equals(dataItem.ValueMax))
+                if (!Equals(Max, dataItem.ValueMax))
                 {
                     return false;
                 }
