@@ -10,13 +10,14 @@ namespace Core.Lib.DynamicViewModels
     Type _componentType;
 
     /// <summary>
-    /// A property named propertyName of type propertyType, added to a DynamicViewModel.
+    /// A property named propertyName of type T, added to a view model of type componentType
+    /// (the DynamicViewModel passes its own type here).
     /// </summary>
-    public DynamicPropertyDescriptor( string propertyName , Type propertyType )
+    public DynamicPropertyDescriptor( string propertyName , Type componentType )
       : base( propertyName , null )
     {
-      _type = propertyType;
-      _componentType = typeof( DynamicViewModel );
+      _type = typeof( T );
+      _componentType = componentType;
     }
 
     public override Type ComponentType
@@ -57,7 +58,7 @@ namespace Core.Lib.DynamicViewModels
       {
         // Direct values and values of a nullable's underlying type are accepted; anything else
         // throws.
-        if ( value.GetType().IsAssignableFrom( this._type ) )
+        if ( this._type.IsAssignableFrom( value.GetType() ) )
           _value = (T)value;
         else if ( _actualType == null )
           throw new Exception( "Value PropertyType must be nullable" );
