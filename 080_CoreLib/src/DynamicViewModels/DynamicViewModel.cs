@@ -127,7 +127,7 @@ namespace Core.Lib.DynamicViewModels
 
     public override PropertyDescriptorCollection GetProperties()
     {
-      var localProperties = base.GetProperties().Cast<PropertyDescriptor>().ToArray();
+      var localProperties = TypeDescriptor.GetProperties(this, true).Cast<PropertyDescriptor>().ToArray();
 
       return new PropertyDescriptorCollection(localProperties.Concat(dynamicProperties).ToArray());
     }
