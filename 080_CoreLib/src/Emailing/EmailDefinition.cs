@@ -94,14 +94,28 @@ namespace Core.Lib.Emailing
             var hashCode = -1313241356;
             var bitShiftStep = -1521134295;
 
-            hashCode = hashCode * bitShiftStep + EqualityComparer<List<string>>.Default.GetHashCode(Attachments);
+            hashCode = hashCode * bitShiftStep + GetListHashCode(Attachments);
             hashCode = hashCode * bitShiftStep + EqualityComparer<string>.Default.GetHashCode(Body);
-            hashCode = hashCode * bitShiftStep + EqualityComparer<List<string>>.Default.GetHashCode(Recipients);
-            hashCode = hashCode * bitShiftStep + EqualityComparer<List<string>>.Default.GetHashCode(RecipientsBCC);
-            hashCode = hashCode * bitShiftStep + EqualityComparer<List<string>>.Default.GetHashCode(RecipientsCC);
+            hashCode = hashCode * bitShiftStep + GetListHashCode(Recipients);
+            hashCode = hashCode * bitShiftStep + GetListHashCode(RecipientsBCC);
+            hashCode = hashCode * bitShiftStep + GetListHashCode(RecipientsCC);
             hashCode = hashCode * bitShiftStep + EqualityComparer<string>.Default.GetHashCode(Subject);
 
             return hashCode;
+        }
+
+        private static int GetListHashCode(List<string> list)
+        {
+            if (list == null)
+            {
+                return 0;
+            }
+            var hash = 17;
+            foreach (var item in list)
+            {
+                hash = hash * 31 + EqualityComparer<string>.Default.GetHashCode(item);
+            }
+            return hash;
         }
     }
 }
