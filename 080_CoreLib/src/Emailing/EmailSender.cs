@@ -224,8 +224,14 @@ namespace Core.Lib.Emailing
             // MapiMessage is a reference type.
             mapiMessage.FileCount = 0;
 
-            // With no attachments or more than twenty, no file array is built and the mail goes
-            // out with FileCount 0, so the files are dropped without an error.
+            // More than twenty attachments fail the send; with none, no file array is built and
+            // the mail goes out with FileCount 0.
+            if (_attachments is { Count: > 20 })
+            {
+                _lastError = 9;
+                throw new SmtpException("Email sent failed" + GetLastError());
+            }
+
             if ((_attachments == null) || (_attachments.Count <= 0) || (_attachments.Count > 20))
             {
                 return IntPtr.Zero;
@@ -238,9 +244,9 @@ namespace Core.Lib.Emailing
             // is written into each copy.
             var fileDesc = new MapiFileDesc { Position = -1 };
 
-            // The address is taken as a 32-bit integer, so the stepping only holds while the block
-            // lies below the 32-bit address range.
-            var num1 = intPtr.ToInt32();
+            // The address is taken as a 64-bit integer, so the stepping holds wherever the block
+            // lies.
+            var num1 = intPtr.ToInt64();
 
             foreach (var attachment in _attachments)
             {
@@ -278,7 +284,7 @@ namespace Core.Lib.Emailing
             {
                 var size = Marshal.SizeOf(typeof(MapiRecipDesc));
                 var intPtr = Marshal.AllocHGlobal(_recipients.Count * size);
-                var num = intPtr.ToInt32();
+                var num = intPtr.ToInt64();
 
                 foreach (var recipient in _recipients)
                 {
@@ -304,13 +310,13 @@ namespace Core.Lib.Emailing
         private void CleanUp(ref MapiMessage mapiMessage)
         {
             var cb2 = Marshal.SizeOf(typeof(MapiRecipDesc));
-            var num1 = 0;
+            long num1 = 0;
 
             // Each marshalled structure is destroyed before the block is freed so the strings
             // StructureToPtr allocated are released too; freeing the block alone would leak them.
             if (mapiMessage.Recips != IntPtr.Zero)
             {
-                num1 = mapiMessage.Recips.ToInt32();
+                num1 = mapiMessage.Recips.ToInt64();
                 var i = 0;
 
                 while (i < mapiMessage.RecipCount)
@@ -326,7 +332,7 @@ namespace Core.Lib.Emailing
             if (mapiMessage.Files != IntPtr.Zero)
             {
                 var cb = Marshal.SizeOf(typeof(MapiFileDesc));
-                num1 = mapiMessage.Files.ToInt32();
+                num1 = mapiMessage.Files.ToInt64();
                 var i = 0;
 
                 while (i < mapiMessage.FileCount)
@@ -365,13 +371,18 @@ namespace Core.Lib.Emailing
             mapiMessage.NoteText = email.Body;
             // The recipient and file arrays are built only after the lists are filled from the
             // email, because they are copied from the lists at this point.
-            mapiMessage.Recips = CreateRecipientsArray(mapiMessage);
-            mapiMessage.Files = CreateAttachmentsArray(mapiMessage);
-            _lastError = NativeMethods.MAPISendMail(new IntPtr(0), new IntPtr(0), mapiMessage, showDialog, 0);
-
-            // Runs before the error check, so unmanaged memory is released even when the send
-            // fails. An exception thrown before this line skips it.
-            CleanUp(ref mapiMessage);
+            try
+            {
+                mapiMessage.Recips = CreateRecipientsArray(mapiMessage);
+                mapiMessage.Files = CreateAttachmentsArray(mapiMessage);
+                _lastError = NativeMethods.MAPISendMail(new IntPtr(0), new IntPtr(0), mapiMessage, showDialog, 0);
+            }
+            finally
+            {
+                // Runs before the error check, so unmanaged memory is released even when the send
+                // fails. It also runs when an exception is thrown above.
+                CleanUp(ref mapiMessage);
+            }
 
             // 0 is success and 1 is user abort; anything higher raises an SmtpException carrying
             // the readable text, e.g. code 14 gives "Email sent failedUnknown recipient [14]".
