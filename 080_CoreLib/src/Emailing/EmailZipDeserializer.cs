@@ -141,7 +141,8 @@ namespace Core.Lib.Emailing
     private EmailDefinition LoadEmailDefinition(string directoryPath)
     {
       // Find the email definition file
-      var emailDefinitionXmlFilePath = _fileSystem.Directory.GetFiles(directoryPath).SingleOrDefault();
+      var definitionDirectoryFiles = _fileSystem.Directory.GetFiles(directoryPath);
+      var emailDefinitionXmlFilePath = definitionDirectoryFiles.Length == 1 ? definitionDirectoryFiles[0] : null;
 
       if (emailDefinitionXmlFilePath is null)
       {
