@@ -87,7 +87,7 @@ namespace Core.Lib.Extensions
                 {
                     // GetProperty returns null when no property matches, which makes the next line
                     // throw.
-                    var property = typeof(T).GetProperty(argumentName);
+                    var property = typeof(T).GetProperty(argumentName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
 
                     // Value-type properties can never be null, so such a constructor is rejected
                     // outright.
