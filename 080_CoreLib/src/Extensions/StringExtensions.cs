@@ -171,9 +171,9 @@ namespace Core.Lib.Extensions
                 throw new ArgumentNullException("value");
             }
 
-            // The invariant culture's decimal separator is '.', so this replacement leaves the
-            // text unchanged and commas are still read as group separators.
-            valueStringMomaDot = value.Trim().Replace(".", CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator);
+            // A comma is taken as the decimal separator and turned into the invariant culture's
+            // one.
+            valueStringMomaDot = value.Trim().Replace(",", CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator);
 
             try
             {
