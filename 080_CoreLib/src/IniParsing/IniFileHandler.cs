@@ -212,6 +212,8 @@ public partial class IniFileHandler : IIniFileHandler
     /// <param name="filename">file path, if null, last loaded file is used </param>
     public bool SaveWithUnicodeEncoding(string filename = null)
     {
+        if (_ini == null) return false;
+
         // A given filename is used and kept as LoadedFile; without one, the last loaded file is
         // required.
         if (string.IsNullOrEmpty(filename))
