@@ -407,9 +407,9 @@ namespace Core.Lib.Localization
                 return false;
             }
 
-            // Only the part before the first '-' is compared, e.g. "he-IL" is checked as "he". The
-            // comparison is case-sensitive.
-            var language = culture.Split('-')[0];
+            // Only the part before the first '-' or '_' is compared, e.g. "he-IL" or "he_il" is
+            // checked as "he". The comparison is case-sensitive.
+            var language = culture.Split('-', '_')[0];
             if (language == "ar")
             {
                 return true;
