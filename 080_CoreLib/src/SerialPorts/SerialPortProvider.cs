@@ -32,14 +32,14 @@ namespace Core.Lib.SerialPorts
     {
       // Port names are sorted so the returned list has a stable order for display.
       var portNames = SerialPort.GetPortNames().OrderBy( x => x ).ToArray();
-      using ( ManagementObjectSearcher searcher = new ManagementObjectSearcher( "select DeviceID, Description from Win32_PortConnector" ) )
+      using ( ManagementObjectSearcher searcher = new ManagementObjectSearcher( "select DeviceID, Description from Win32_SerialPort" ) )
       {
         var ports = searcher.Get().Cast<ManagementBaseObject>().ToList();
 
         var result = new List<ComPort>();
         foreach ( var portName in portNames )
         {
-          // A port with no matching Win32_PortConnector entry still appears, just with an empty
+          // A port with no matching Win32_SerialPort entry still appears, just with an empty
           // description.
           var correspondingManagementObject = ports.FirstOrDefault( x => x["DeviceID"].ToString() == portName );
           result.Add( new ComPort( portName , correspondingManagementObject == null ? "" : correspondingManagementObject["Description"].ToString() ) );
