@@ -92,7 +92,7 @@ namespace Core.Lib.Utils
         public bool IsDriveSupported(string driveFamily)
         {
             // Exact, case-sensitive match against the loaded family names.
-            return this.driveConfigItems != null && this.driveConfigItems.GetAllDriveFamily().Contains(driveFamily);
+            return this.driveConfigItems != null && this.driveConfigItems.GetAllDriveFamily()?.Contains(driveFamily) == true;
         }
 
         public bool ItemExist(DriveProperties driveProp, uint? version, string itemType)
@@ -134,10 +134,10 @@ namespace Core.Lib.Utils
                 // before decompressing.
                 byte[] src = new byte[buffer1.Length - 4];
                 Array.Copy((Array) buffer1, 4, (Array) src, 0, src.Length);
-                byte[] gzip = DriveAdapterContainer.Decompress(src);
                 MemoryStream memoryStream = null;
                 try
                 {
+                    byte[] gzip = DriveAdapterContainer.Decompress(src);
                     memoryStream = new MemoryStream(gzip);
                     // Replaces the empty container only if deserialization succeeds. Any exception
                     // falls to the catch and keeps the empty one.
