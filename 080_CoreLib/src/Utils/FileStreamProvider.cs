@@ -70,14 +70,18 @@ namespace Core.Lib.Utils
 
 			try
 			{
+				// The whole source is read from its start before the target is opened.
+				var memoryStream = new MemoryStream();
+				if (stream.CanSeek)
+				{
+					stream.Position = 0L;
+				}
+				stream.CopyTo(memoryStream);
+				var array = memoryStream.ToArray();
+
 				// FileMode.Create truncates an existing file before the write.
 				using (var fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
 				{
-					var array = new byte[stream.Length];
-					// Reads from the current position in one call and ignores the returned count,
-					// so the stream is expected to be at the start.
-					stream.Read(array, 0, (int)stream.Length);
-
 					fileStream.Write(array, 0, array.Length);
 					// The passed-in stream is closed here, so the caller loses it after saving.
 					stream.Close();
