@@ -142,10 +142,10 @@ namespace Core.Lib.Utils
                 var filepath = this.fileSystem.Directory.GetFiles(path).FirstOrDefault();
                 if (!string.IsNullOrEmpty(filepath))
                 {
-                    // GetFiles returns paths that already include the folder, so this combine
-                    // returns filepath as it is when path is rooted. The order of GetFiles is not
+                    // GetFiles returns paths that already include the folder, so filepath is
+                    // returned as it is. The order of GetFiles is not
                     // guaranteed, so "first" is whichever entry the file system lists first.
-                    return this.fileSystem.Path.Combine(path, filepath);
+                    return filepath;
                 }
             }
             catch (Exception ex)
