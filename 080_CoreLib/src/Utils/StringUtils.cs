@@ -355,8 +355,8 @@ namespace Core.Lib.Utils
 
             if (text.Contains("0x"))
             {
-                // This uses the current culture with default integer styles.
-                return (ushort)short.Parse(text);
+                // The "0x" prefix is removed and the rest is read as hex digits.
+                return ushort.Parse(text.Replace("0x", string.Empty), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             }
 
             return ushort.Parse(text);
@@ -382,8 +382,8 @@ namespace Core.Lib.Utils
 
             if (text.Contains("0x"))
             {
-                // This uses the current culture with default integer styles.
-                return (uint)int.Parse(text);
+                // The "0x" prefix is removed and the rest is read as hex digits.
+                return uint.Parse(text.Replace("0x", string.Empty), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             }
 
             return uint.Parse(text);
