@@ -74,9 +74,15 @@ internal class UiDriveContainer : IUiDriveContainer, IDisposable, INotifyPropert
     /// <inheritdoc/>
     public void AttachToDrive(int channel, int node)
     {
-        // Detaching first also clears both stored handler lists, so subscribers registered before
-        // this call are not carried over to the new drive; they must subscribe again.
+        // Detaching first also clears both stored handler lists, so they are copied beforehand and
+        // restored afterwards; subscribers registered before this call carry over to the new drive.
+        var connectionHandlers = new List<EventHandler<ConnectionChangedEventArgs>>(this.onConnectionChanged);
+        var authenticationHandlers = new List<EventHandler<UserAuthenticationStateChangedEventArgs>>(this.onUserAuthenticationChanged);
         this.DetachDrive();
+        this.onConnectionChanged.Clear();
+        this.onConnectionChanged.AddRange(connectionHandlers);
+        this.onUserAuthenticationChanged.Clear();
+        this.onUserAuthenticationChanged.AddRange(authenticationHandlers);
 
         // The cast yields null when the service returns null; the service call is not shown to do
         // anything else, so only null is handled here.
