@@ -62,7 +62,7 @@ namespace Core.Lib.VirtualDrive
             string sPlatform;
             if (!iniFileHandler.Load(fileSystem.Path.Combine(
                 ApplicationFoldersProvider.Instance.PublicDocumentsDriveWare,
-                @"\Setting\PCV_CommonSetting.ini")))
+                @"Setting\PCV_CommonSetting.ini")))
             {
                 // If the settings file cannot be loaded, the drive counts as not switched on, so
                 // an installed drive is still offered.
