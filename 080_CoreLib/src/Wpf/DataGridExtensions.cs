@@ -56,9 +56,18 @@ public static class DataGridExtensions
 			return null;
 		}
 
-		// The presenter lookup assumes the row's template has been applied; an unloaded row gives
-		// a null presenter.
+		// The presenter lookup needs the row's template to be applied; an unloaded row gives
+		// a null presenter until it is.
 		var presenter = WpfTreeStructureExplorer.GetVisualChild<DataGridCellsPresenter>(row);
+		if (presenter == null)
+		{
+			row.ApplyTemplate();
+			presenter = WpfTreeStructureExplorer.GetVisualChild<DataGridCellsPresenter>(row);
+			if (presenter == null)
+			{
+				return null;
+			}
+		}
 		var cell = presenter.ItemContainerGenerator.ContainerFromIndex(column) as DataGridCell;
 		if (cell == null)
 		{
