@@ -194,7 +194,7 @@ namespace Core.Lib.Wpf
                 }
 
                 // ReSharper disable once MergeIntoPattern
-                if (parent.GetType().BaseType == typeof(Window))
+                if (parent is Window)
                 {
                     break;
                 }
