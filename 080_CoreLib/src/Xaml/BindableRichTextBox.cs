@@ -15,7 +15,7 @@ namespace Core.Lib.Xaml
 
         /// <summary>
         /// provides Document editor property </summary>
-        public static readonly DependencyProperty DocumentProperty = DependencyProperty.Register("Document", typeof(FlowDocument), typeof(BindableRichTextBox), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnDocumentChanged)));
+        public static readonly DependencyProperty DocumentProperty = DependencyProperty.Register("BindableDocument", typeof(FlowDocument), typeof(BindableRichTextBox), new FrameworkPropertyMetadata(null, new PropertyChangedCallback(OnDocumentChanged)));
         #endregion
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Core.Lib.Xaml
         public static void OnDocumentChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
             // The callback is registered only on this type, so the check only guards the cast; the
-            // property is registered as "Document" and sits beside the base Document property
+            // property is registered as "BindableDocument" and sits beside the base Document property
             // rather than replacing it.
             if (obj is RichTextBox rtb)
             {
