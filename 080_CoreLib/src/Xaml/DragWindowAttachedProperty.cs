@@ -12,7 +12,7 @@ public sealed class DragWindowAttachedProperty
 	/// ドラッグ移動可能かを設定または取得します。
 	/// </summary>
 	public static readonly DependencyProperty CanDragProperty =
-		DependencyProperty.RegisterAttached(nameof(GetCanDrag), typeof(bool), typeof(DragWindowAttachedProperty), new PropertyMetadata(false, PropertyChanged));
+		DependencyProperty.RegisterAttached("CanDrag", typeof(bool), typeof(DragWindowAttachedProperty), new PropertyMetadata(false, PropertyChanged));
 
 	private DragWindowAttachedProperty()
 	{
