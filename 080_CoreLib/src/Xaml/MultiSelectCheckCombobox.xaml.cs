@@ -38,9 +38,8 @@ namespace Core.Lib.Xaml
                 return;
             }
             var selectedList = new List<string>();
-            // Works only when ItemsSource is a reference-typed generic sequence; a plain
-            // non-generic list gives null here and the loop below then throws.
-            var collection = ItemsSource as System.Collections.Generic.IEnumerable<object>;
+            // Any ItemsSource sequence is walked, generic or not.
+            System.Collections.IEnumerable collection = ItemsSource;
             foreach (var item in collection)
             {
                 // Items that do not implement IMultiSelectComboBoxItem are skipped, as are
