@@ -12,8 +12,8 @@ namespace Core.Lib.Xaml
     {
         /// <summary>
         /// The callback runs on every value change of the attached property, including a later
-        /// change of the command, so each change adds another SelectionChanged handler to the same
-        /// selector.
+        /// change of the command; the SelectionChanged handler is detached before it is attached,
+        /// so the selector holds it only once.
         /// </summary>
         public static readonly DependencyProperty CommandProperty = DependencyProperty.RegisterAttached("Command", typeof(ICommand), typeof(SelectionChangedBehaviour), new PropertyMetadata((PropertyChangedCallback)PropertyChangedCallback));
 
@@ -32,6 +32,7 @@ namespace Core.Lib.Xaml
             if (depObj is Selector selector) {
                 // Only Selector-derived controls are hooked; on any other element the property is
                 // stored but never executes.
+                selector.SelectionChanged -= s_Selector_OnSelectionChanged;
                 selector.SelectionChanged += s_Selector_OnSelectionChanged;
             }
         }
