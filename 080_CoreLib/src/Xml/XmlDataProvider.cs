@@ -8,6 +8,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Security;
+using System.Collections.Concurrent;
 using Core.Lib.Interface;
 using System.IO;
 
@@ -40,6 +41,10 @@ namespace Core.Lib.Xml
         /// XmlWriterのFactoryInterface
         /// </summary>
         private IXmlWriterProvider _XmlWriterProvider;
+        /// <summary>
+        /// 追加型付きシリアライザのキャッシュ
+        /// </summary>
+        private static readonly ConcurrentDictionary<string, System.Xml.Serialization.XmlSerializer> _SerializerCache = new ConcurrentDictionary<string, System.Xml.Serialization.XmlSerializer>();
 
         #endregion
 
@@ -445,7 +450,7 @@ namespace Core.Lib.Xml
         }
 
         /// <summary>
-        /// Builds a fresh serializer on every call; null entries in extTypes are dropped, and an
+        /// Returns a serializer, reusing a cached one for each combination of extra types; null entries in extTypes are dropped, and an
         /// empty result falls back to the single-type constructor. Passing a null extTypes array
         /// itself makes the Where call throw, which callers inside try blocks log and turn into an
         /// empty result.
@@ -459,7 +464,8 @@ namespace Core.Lib.Xml
                 return new System.Xml.Serialization.XmlSerializer(t);
             }
 
-            return new System.Xml.Serialization.XmlSerializer(t, validExtraTypes);
+            string key = t.AssemblyQualifiedName + "|" + string.Join("|", validExtraTypes.Select(x => x.AssemblyQualifiedName));
+            return _SerializerCache.GetOrAdd(key, _ => new System.Xml.Serialization.XmlSerializer(t, validExtraTypes));
         }
         #endregion
     }
