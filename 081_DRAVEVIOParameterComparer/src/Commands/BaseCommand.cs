@@ -9,7 +9,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
         protected Workspace Workspace { get; private set; }
 
         /// <summary>
-        /// Returns true when the caller may go on, and false only when the user picks Cancel. If
+        /// Returns true when the caller may go on, and false when the user picks Cancel or the save fails. If
         /// nothing is pending, no prompt is shown.
         /// </summary>
         protected bool EnsureSavedChanges()
@@ -28,9 +28,13 @@ namespace DRAVEVIO.ParameterComparer.Commands
             switch (dialogResult)
             {
                 case DialogResult.Yes:
-                    // Even if the save fails and an error is shown, the method still returns true
-                    // and the caller goes on.
+                    // If the save fails, an error is shown and the method returns false so the
+                    // caller does not go on.
                     SaveChanges();
+                    if (Workspace.Commands.GetCommand<SaveChangesCommand>().CanExecute)
+                    {
+                        return false;
+                    }
                     break;
                 case DialogResult.No:
                     break;
@@ -60,8 +64,8 @@ namespace DRAVEVIO.ParameterComparer.Commands
             }
             catch (Exception exc)
             {
-                // The failure is logged and shown to the user, not rethrown, so callers cannot
-                // tell it apart from a successful save.
+                // The failure is logged and shown to the user, not rethrown; callers tell it apart
+                // from a successful save by Save still being enabled.
                 m_loggerManager.LogInformation("Save changes failed");
                 m_loggerManager.LogInformation(exc.StackTrace ?? "");
                 MessageBox.Show(exc.Message,
