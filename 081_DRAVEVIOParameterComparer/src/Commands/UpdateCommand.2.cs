@@ -41,7 +41,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
                     var sourceProperty = (PropertyDescriptor)ColumnIndexAttributeHelper.GetPropertyDescriptorByColumnIndex(source, cell.ColumnIndex);
                     // The target property is found by the source property's name, so both sides
                     // must expose it under the same name.
-                    var property = TypeDescriptor.GetProperties(target)[sourceProperty.Name];
+                    var property = sourceProperty == null ? null : TypeDescriptor.GetProperties(target)[sourceProperty.Name];
                     if (sourceProperty == null || property == null || property.IsReadOnly)
                     {
                         continue;
