@@ -37,8 +37,8 @@ namespace DRAVEVIO.ParameterComparer
         {
             // Must exist before any selection handler can run.
             this.updaterPadlock = new Padlock();
-            // Starts as an empty delegate, so the field is never null when it is attached to or
-            // removed from ReferenceGrid.KeyDown.
+            // Starts as an empty delegate, so the field is never null when ReferenceGrid.KeyDown
+            // is forwarded to it.
             this.TargetKeyDown = delegate { };
             this.InitializeComponent();
             // These handlers are attached once for the life of the control, not in AttachEvents,
@@ -200,7 +200,7 @@ namespace DRAVEVIO.ParameterComparer
             this.SourceGrid.CellValueNeeded += (this.DataGridView_CellValueNeeded);
             this.ReferenceGrid.SelectionChanged += (this.referenceGrid_SelectionChanged);
             this.ReferenceGrid.CellValueNeeded += (this.DataGridView_CellValueNeededForDestination);
-            this.ReferenceGrid.KeyDown += (this.TargetKeyDown);
+            this.ReferenceGrid.KeyDown += (this.ReferenceGrid_KeyDown);
         }
 
         protected override void RemoveEvents()
@@ -210,7 +210,12 @@ namespace DRAVEVIO.ParameterComparer
             this.SourceGrid.CellValueNeeded -= (this.DataGridView_CellValueNeeded);
             this.ReferenceGrid.SelectionChanged -= (this.referenceGrid_SelectionChanged);
             this.ReferenceGrid.CellValueNeeded -= (this.DataGridView_CellValueNeededForDestination);
-            this.ReferenceGrid.KeyDown -= (this.TargetKeyDown);
+            this.ReferenceGrid.KeyDown -= (this.ReferenceGrid_KeyDown);
+        }
+
+        private void ReferenceGrid_KeyDown(object sender, KeyEventArgs e)
+        {
+            this.TargetKeyDown(sender, e);
         }
 
         /// <summary>
@@ -288,11 +293,11 @@ namespace DRAVEVIO.ParameterComparer
                 array = ((Array)(gridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value));
                 dialog = new SubComparisonResultsDialog();
                 ComparisonResult rowObject = this._comparisonResults[e.RowIndex];
-                // When the row has no per-column sub-results, the raw array elements are listed
+                // When the row has no sub-result for this column, the raw array elements are listed
                 // with the row's mismatch type. Otherwise the column's nested results are used
                 // when present, and its raw elements with the column's mismatch type when they are
                 // not.
-                if (rowObject.SubComparisions.Count == 0)
+                if (rowObject.SubComparisions.Count <= e.ColumnIndex)
                 {
                     results = this.GetArrayElements(array, rowObject.MismatchType);
                 }
