@@ -89,6 +89,8 @@ namespace DRAVEVIO.ParameterComparer
         {
             this.components = new Container();
             this.AutoScaleMode = AutoScaleMode.None;
+            this.ReferenceGrid.RowPostPaint += new DataGridViewRowPostPaintEventHandler(this.MainComparisionResultTable_RowPostPaint);
+            this.ReferenceGrid.CellPainting += new DataGridViewCellPaintingEventHandler(this.MainComparisionResultTable_CellPainting);
         }
         #endregion
 
