@@ -246,6 +246,11 @@ namespace DRAVEVIO.ParameterComparer
 			{
 				IParameterSource sourceParamSource = GetParameterSourceByTypeName(startupParameters.SourceDataSourceType);
 				IParameterSource targetParamSource = GetParameterSourceByTypeName(startupParameters.TargetDataSourceType);
+				if (sourceParamSource == null || targetParamSource == null)
+				{
+					moduleLoggerManager.LogInformation("No registered parameter source matches: {0}, {1}", startupParameters.SourceDataSourceType, startupParameters.TargetDataSourceType);
+					return action;
+				}
 
 				// Sources are loaded here, when the form is first shown, and only the compare and
 				// filter are deferred to the returned action.
