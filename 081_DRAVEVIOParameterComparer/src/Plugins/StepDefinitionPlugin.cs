@@ -95,6 +95,18 @@ namespace DRAVEVIO.ParameterComparer.Plugins
             {
                 menuExtensionSite.RemoveExtension(_menuItem);
             }
+
+            var settingsSite = _pcHost.UIExtensionSites.OfType<ISettingsExtensionSite>().SingleOrDefault();
+            if (settingsSite != null)
+            {
+                settingsSite.SettingsModified -= settingsSite_SettingsModified;
+                settingsSite.Shown -= settingsSite_Shown;
+                settingsSite.ValidateSettingsEvent -= settingsSite_ValidateSettings;
+                if (_settingsControl != null)
+                {
+                    settingsSite.RemoveExtension(_settingsControl);
+                }
+            }
         }
         #endregion
 
