@@ -19,8 +19,8 @@ namespace Dravevio.DriveUser.GraphHost
 {
     /// <summary>
     /// Caches one view model per drive name or package path so a closed window can be reopened
-    /// without downloading and unpacking again. The cache dictionary is touched from the UI thread
-    /// and from the timer thread without a lock.
+    /// without downloading and unpacking again. The timer pass is handed to the UI thread, so the
+    /// cache dictionary is not changed from the timer thread.
     /// </summary>
     public class GraphHostManager : IDisposable
     {
@@ -60,8 +60,8 @@ namespace Dravevio.DriveUser.GraphHost
             if (windowItem == null)
                 return;
 
-            // Only the most recently activated window is remembered, so CloseWindow and the title
-            // update act on that one alone.
+            // Only the most recently activated window is remembered, so the title update acts on
+            // that one alone.
             winGuid = windowItem.WindowGuid;
 
             var windowTitle = InstanceContainer.Localization.GetTranslation("/GraphicalHost/WindowTitle");
@@ -124,6 +124,8 @@ namespace Dravevio.DriveUser.GraphHost
             bool isSourceDrive = state.SourceFrom == Window.GraphHostWindowState.SourceType.Drive;
 
             GraphHostWindowCacheItem item = GetWindowItem(state.DriveName, state.DriveChannel, state.DriveNode, isSourceDrive, state.WindowId);
+            if (item == null)
+                return null;
 
             // Navigates back to the page that was selected when the state was saved.
             item.ViewModel.NavigationCommand.Execute(state.SelectedItemId);
@@ -143,6 +145,12 @@ namespace Dravevio.DriveUser.GraphHost
         /// </summary>
         private void ClearCache(object sender, System.Timers.ElapsedEventArgs e)
         {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            if (dispatcher != null && !dispatcher.CheckAccess())
+            {
+                dispatcher.BeginInvoke(new Action(() => ClearCache(sender, e)));
+                return;
+            }
             Logger.Instance.Info($"Running GraphHost Window cache clearing pass.");
             var now = DateTime.Now;
             // Iterates over a copy so entries can be removed during the loop.
@@ -168,11 +176,14 @@ namespace Dravevio.DriveUser.GraphHost
 
         private void DriveUserAuthenticationStateChangedHandler(object sender, UserAuthenticationStateChangedEventArgs e)
         {
-            // Only a logout closes the window, and the handler unsubscribes itself first.
+            // Only a logout closes that drive's windows, and the handler unsubscribes itself first.
             if (!e.IsUserAuthenticated)
             {
                 ((IAuthenticatedDrive)e.Drive).UserAuthenticationStateChanged -= DriveUserAuthenticationStateChangedHandler;
-                CloseWindow();
+                foreach (var item in windowsCache.Values.Where(i => i.ViewModel.SourceFrom == Window.GraphHostWindowState.SourceType.Drive && i.Channel == e.Drive.Channel && i.Node == e.Drive.DriveNode).ToList())
+                {
+                    windowManager.CloseWindow(item.WindowGuid);
+                }
             }
         }
 
