@@ -288,7 +288,7 @@ namespace Dravevio.DriveUser.GraphHost.Window.ViewModels
                 }
 
                 template.LblDriveName.Text = DriveName;
-                template.LblGraphName.Text = selectedItem.ItemDescription;
+                template.LblGraphName.Text = selectedItem?.ItemDescription;
                 template.LblDateOfPrint.Content = DateTime.Now.ToString();
 
                 try
