@@ -35,7 +35,7 @@ namespace DRAVEVIO.DriveStartup.Forms
       if (saveFileDialog == null)
       {
         saveFileDialog = new SaveFileDialog();
-        saveFileDialog.DefaultExt = "*.txt";
+        saveFileDialog.DefaultExt = "txt";
         saveFileDialog.Filter = Translator.Translate("*.txt");
       }
 
@@ -69,7 +69,7 @@ namespace DRAVEVIO.DriveStartup.Forms
 
           // Rows come from DataSource as a sequence; one line per item follows the header line,
           // each field followed by a tab, so every line ends with a trailing tab.
-          foreach (object item in this.DataSource as IEnumerable)
+          foreach (object item in (ListBindingHelper.GetList(this.DataSource, this.DataMember) as IEnumerable) ?? new object[0])
           {
             // Properties are read per item here, so rows of mixed types each write their own
             // columns; the generic overload reads them once from T instead.
