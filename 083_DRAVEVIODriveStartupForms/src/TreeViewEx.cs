@@ -75,12 +75,22 @@ namespace DRAVEVIO.DriveStartup.Forms
                     {
                         TreeNode node = value[i];
 
-                        selectedNodes.Add(node);
+                        if (enableMultiSelection)
+                            SelectNode(node);
+                        else
+                            selectedNodes.Add(node);
                     }
 
                     // With multi-selection off, only the first given node is kept.
                     while (!enableMultiSelection && selectedNodes.Count > 1)
                         selectedNodes.RemoveAt(1);
+
+                    if (!enableMultiSelection && selectedNodes.Count > 0)
+                    {
+                        allowSelect = true;
+                        RestoreSelectedNode();
+                        selectedNodes.Clear();
+                    }
                 }
             }
         }
@@ -205,7 +215,7 @@ namespace DRAVEVIO.DriveStartup.Forms
                 // Each selected node goes through OnBeforeNodeRemove, which removes it unless a
                 // BeforeNodeRemove listener set Cancel. The list is cleared afterwards even for
                 // vetoed nodes.
-                foreach (TreeNode node in selectedNodes)
+                foreach (TreeNode node in SelectedNodes)
                     OnBeforeNodeRemove(new TreeViewCancelEventArgs(node, false, TreeViewAction.Unknown));
 
                 ClearSelection();
@@ -246,6 +256,7 @@ namespace DRAVEVIO.DriveStartup.Forms
 
         protected override void OnGotFocus(EventArgs e)
         {
+            base.OnGotFocus(e);
             foreach (TreeNode node in selectedNodes)
             {
                 node.ForeColor = SystemColors.HighlightText;
@@ -417,7 +428,7 @@ namespace DRAVEVIO.DriveStartup.Forms
         public void UpdateSelection()
         {
             TreeNodeCollection nodes = Nodes;
-            ClearSelection();
+            selectedNodes.Clear();
             foreach (TreeNode node in nodes)
                 CollectHighlightedNodes(node);
         }
@@ -429,7 +440,7 @@ namespace DRAVEVIO.DriveStartup.Forms
 
         /// <summary>
         /// Depth-first search in tree order. The list is used as a stack whose end is the top, so
-        /// children are inserted at the front in order to be visited first-to-last. Matches either
+        /// children are pushed in reverse order in order to be visited first-to-last. Matches either
         /// Text or FullPath; with onlyLeafs set, a matching node that has children is skipped and
         /// the search goes on.
         /// </summary>
@@ -457,10 +468,10 @@ namespace DRAVEVIO.DriveStartup.Forms
                         return rootnode;
                 }
 
-                i = 0;
+                i = list.Count;
                 foreach (TreeNode node in rootnode.Nodes)
                 {
-                    list.Insert(i++, node);
+                    list.Insert(i, node);
                 }
             }
             return null;
