@@ -24,6 +24,7 @@ namespace DRAVEVIO.DriveStartup.Forms
             set
             {
                 text = value;
+                RenderText();
             }
         }
 
