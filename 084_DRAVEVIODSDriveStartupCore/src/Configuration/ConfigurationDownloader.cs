@@ -123,9 +123,9 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Configuration
                 return false;
             }
 
-            // The owner is cast to the component interface, so an item with no owner makes this
-            // line throw. The writable check above already lets such items through.
-            var isVisible = ((DE)a.Owner).Visible;
+            // The owner is cast to the component interface. An item with no owner counts as
+            // visible, as the writable check above already lets such items through.
+            var isVisible = a.Owner == null || ((DE)a.Owner).Visible;
             if (!isVisible)
             {
                 return false;
