@@ -456,8 +456,11 @@ namespace DRAVEVIO.DS.DriveStartup.Core
             {
                 // Disposing stops further callbacks from being scheduled, but a callback already
                 // running finishes.
-                this.timer.Dispose();
-                this.timer = null;
+                if (this.timer != null)
+                {
+                    this.timer.Dispose();
+                    this.timer = null;
+                }
             }
         }
 
