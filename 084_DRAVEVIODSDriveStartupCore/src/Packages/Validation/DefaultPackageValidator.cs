@@ -76,8 +76,9 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages.Validation
             // before any version is read from it.
             this.CheckApplicationConfigurationFilesExistance(package.ApplicationConfiguration);
             // The results are appended to the shared list, which the constructor creates once.
-            // Entries from earlier calls on the same instance stay in it and count toward the
-            // check below.
+            // Entries from earlier calls on the same instance are cleared first, so only this
+            // package counts toward the check below.
+            this.VersionIncompatibilities.Clear();
             this.VersionIncompatibilities.AddRange(CheckConfigurationFilesVersion(package.ApplicationConfiguration.StepsDefinitions));
 
             // The version loop skips files without a required version, so this is the only place
