@@ -158,6 +158,12 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Settings
                 // - Installation or upgrade that has locked the file
                 // - Storage drive has gone offline
             }
+            catch (InvalidOperationException e)
+            {
+                // The settings file content could not be read as settings, so defaults are used.
+                _loggerManager.LogError(e);
+                settings = new ApplicationSettings();
+            }
             return settings;
         }
     }
