@@ -165,7 +165,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
             // hosted. Their components are detached from their old parent below, but they are
             // re-added only if the control is still active (see the condition on
             // containerOfNewComponents).
-            foreach (var activeControl in activeControls.Union(alreadyAddedControls))
+            foreach (var activeControl in activeControls.Union(alreadyAddedControls).ToList())
             {
                 IWizardComponent correspondingComponent = FindCorrespondingComponent(currentlyAvailableComponentContainer, activeControl);
                 if (correspondingComponent != null)
