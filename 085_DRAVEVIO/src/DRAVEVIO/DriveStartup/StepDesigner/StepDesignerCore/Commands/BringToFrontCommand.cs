@@ -28,8 +28,11 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands
             if (!IsAnyComponentSelected)
                 return;
             var selectedComponents = SelectionService.GetSelectedComponents();
-            foreach (Control ctl in selectedComponents)
+            foreach (object component in selectedComponents)
             {
+                var ctl = component as Control;
+                if (ctl == null || ctl.Parent == null)
+                    continue;
                 var parent = ctl.Parent;
                 var controlCollection = parent.Controls;
                 // Index 0 in a Windows Forms control collection is the topmost control in z-order.
