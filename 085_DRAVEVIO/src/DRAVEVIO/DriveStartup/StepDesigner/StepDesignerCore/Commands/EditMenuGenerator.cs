@@ -36,14 +36,14 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands
         {
             var menuCommandService = c;
             var commandId = cmdId;
-            // FindCommand returns null when the service has no handler for the id, and reading
-            // Enabled below would then throw.
+            // FindCommand returns null when the service has no handler for the id, and the item
+            // is then disabled.
             var command = menuCommandService.FindCommand(commandId);
 
             // The click routes through GlobalInvoke with the captured id rather than the found
             // command instance.
             var item = menu.Items.Add(text, image, (s, e) => menuCommandService.GlobalInvoke(commandId));
-            item.Enabled = command.Enabled;
+            item.Enabled = command != null && command.Enabled;
         }
 
         /// <summary>
