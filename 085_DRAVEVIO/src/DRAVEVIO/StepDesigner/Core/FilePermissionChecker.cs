@@ -28,12 +28,21 @@ namespace DRAVEVIO.StepDesigner.Core
             FileSystemAccessRule[] rules;
             try
             {
-                // Rules come from both explicit and inherited entries, resolved to account names,
-                // so each entry is a FileSystemAccessRule.
+                // Rules come from both explicit and inherited entries, resolved to security
+                // identifiers, so each entry is a FileSystemAccessRule.
                 rules =
                     (from object rule in
-                        this._fileSystem.File.GetAccessControl(fileName).GetAccessRules(true, true, typeof(NTAccount))
+                        this._fileSystem.File.GetAccessControl(fileName).GetAccessRules(true, true, typeof(SecurityIdentifier))
                     select (FileSystemAccessRule) rule).ToArray();
+                using (var identity = WindowsIdentity.GetCurrent())
+                {
+                    var principal = new WindowsPrincipal(identity);
+                    rules = rules.Where(rule =>
+                    {
+                        var sid = (SecurityIdentifier) rule.IdentityReference;
+                        return sid.Equals(identity.User) || principal.IsInRole(sid);
+                    }).ToArray();
+                }
             }
             catch
             {
