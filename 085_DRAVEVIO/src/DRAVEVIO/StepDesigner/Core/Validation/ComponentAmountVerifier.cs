@@ -110,9 +110,9 @@ namespace DRAVEVIO.StepDesigner.Core.Validation
             var newUsage = currentUsage.Item2 + 1;
             if (newUsage > currentUsage.Item1)
             {
-              // The format string has no placeholders, so the arguments do not appear in the
-              // message.
-              var message = string.Format("tStepDesignerAlreadyExceeded", ((IWizardComponent)step).DisplayName, currentUsage.Item1, currentComponentType.Name);
+              // The translated format string receives the step name, the limit and the type
+              // name.
+              var message = string.Format(Translator.Translate("tStepDesignerAlreadyExceeded"), ((IWizardComponent)step).DisplayName, currentUsage.Item1, currentComponentType.Name);
               _uiService.Invoke().ShowWarning(message, Translator.Translate("tErrorConfigureNoConfigValid"));
               return false;
             }
