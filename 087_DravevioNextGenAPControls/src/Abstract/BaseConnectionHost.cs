@@ -228,12 +228,12 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             // while enumerating a live query over it would throw.
             var removables = this.Connections.Where(x => x.OutputElement.Equals(element) || x.InputElement.Equals(element))
                 .ToList();
-            var itemCount = removables.Count;
+            var itemCount = this.Items.Count;
             removables.ToList().ForEach(x => this.Items.Remove(x));
 
             //Only recalculate connections when some connections were removed. Otherwise recalculation overrides
             //other tasks positionings and it does a full connection recalculation whenever an element gets deleted.
-            if (itemCount != removables.Count && removables.Count != 0)
+            if (itemCount != this.Items.Count && removables.Count != 0)
             {
                 // Only the element passed in is notified; the elements at the other ends of the
                 // removed connections receive no event here.
