@@ -403,7 +403,11 @@ namespace Dravevio.NextGenAP.Controls.Abstract
             if (labelBindingElement == null)
                 return;
 
-            foreach (SequenceStateElement item in SequenceHostHelper.Resolve().GetHost().Items.OfType<SequenceStateElement>())
+            var sequenceHost = SequenceHostHelper.Resolve().GetHost();
+            if (sequenceHost == null)
+                return;
+
+            foreach (SequenceStateElement item in sequenceHost.Items.OfType<SequenceStateElement>())
             {
                 foreach (BaseBlockIoElement input in item.DiagramHost.GetAllInputs())
                 {
