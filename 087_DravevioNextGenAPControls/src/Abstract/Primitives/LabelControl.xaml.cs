@@ -16,10 +16,10 @@ namespace Dravevio.NextGenAP.Controls.Abstract.Primitives
             DependencyProperty.Register(nameof(LabelContent), typeof(string), typeof(LabelControl), new PropertyMetadata(string.Empty));
 
         public static DependencyProperty DisplayNameProperty =
-            DependencyProperty.Register("DisplayName", typeof(string), typeof(LabelControl), new PropertyMetadata(string.Empty));
+            DependencyProperty.Register(nameof(LabelDisplayName), typeof(string), typeof(LabelControl), new PropertyMetadata(string.Empty));
 
         public static DependencyProperty ShortNameProperty =
-            DependencyProperty.Register("ShortName", typeof(string), typeof(LabelControl), new PropertyMetadata(string.Empty));
+            DependencyProperty.Register(nameof(LabelShortName), typeof(string), typeof(LabelControl), new PropertyMetadata(string.Empty));
 
         /// <summary>
         /// Protected because only the display and edit variants are meant to be created.
