@@ -66,7 +66,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors.DragAndDrop
 
             // Listeners are told of the size change only after the new input count has been
             // applied.
-            Messager.Instance.Publish(new BlockSizeChangedMessage(block, (DiagramHost)(object)AssociatedObject));
+            Messager.Instance.Publish(new BlockSizeChangedMessage(block, block.GetParent<DiagramHost>()));
         }
         #endregion
     }
