@@ -81,7 +81,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
       }
 
       // make sure to close value inverter lists; otherwise we have graphical issues
-      var diagramHost = blockElement.GetParent<DiagramHost>();
+      var diagramHost = blockElement?.GetParent<DiagramHost>() ?? _labeledElement.GetParent<DiagramHost>();
       diagramHost?.CloseAllValueInverterLists();
     }
 
@@ -140,7 +140,8 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
 
           Panel.SetZIndex(additionalOutput, 2);
           Panel.SetZIndex(additionalOutput.DiagramOutputPlaceholder, 2);
-          Panel.SetZIndex(additionalOutput.DiagramOutputPlaceholder.IoElement, 2);
+          if (additionalOutput.DiagramOutputPlaceholder.IoElement != null)
+            Panel.SetZIndex(additionalOutput.DiagramOutputPlaceholder.IoElement, 2);
         }
       }
 
@@ -192,7 +193,7 @@ namespace Dravevio.NextGenAP.Controls.Behaviors
         {
           // Additional outputs are compared through their diagram output placeholder, because that
           // element, not the block output, is the labeled element that opens.
-          if (output.DiagramOutputPlaceholder.IoElement.Equals(_labeledElement))
+          if (output?.DiagramOutputPlaceholder.IoElement == null || output.DiagramOutputPlaceholder.IoElement.Equals(_labeledElement))
             continue;
 
           ((LabeledElement) output.DiagramOutputPlaceholder.IoElement).IsEditMode = false;
