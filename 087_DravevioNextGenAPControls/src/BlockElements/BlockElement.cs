@@ -65,10 +65,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 		private static void OnExecutionIdChanged(object d, DependencyPropertyChangedEventArgs e)
 		{
-			// The handler reads ExecutionId after the new value is already stored, so this
-			// compares the value with itself and raises the error on every change, including the
-			// change away from the default 0.
-			if (((BlockElement)d).ExecutionId >= (uint)e.NewValue)
+			// ExecutionId already holds the new value when this runs, so the previous value is
+			// taken from the event args.
+			if ((uint)e.OldValue >= (uint)e.NewValue)
 				ErrorHandler.ThrowProgrammerError("Block cannot be executed before dependent blocks are...");
 		}
 
