@@ -64,12 +64,12 @@ namespace Dravevio.NextGenAP.Controls.Converters
             double val;
 
             // Either separator is accepted by first normalizing it to the binding culture's own
-            // separator. TryParse itself still uses the current culture.
+            // separator. TryParse then uses the binding culture as well.
             if (culture.NumberFormat.NumberDecimalSeparator == ".")
             {
                 if (value != null)
                 {
-                    if (double.TryParse(value.ToString().Replace(",", "."), out val))
+                    if (double.TryParse(value.ToString().Replace(",", "."), NumberStyles.Float | NumberStyles.AllowThousands, culture, out val))
                     {
                         return val;
                     }
@@ -79,7 +79,7 @@ namespace Dravevio.NextGenAP.Controls.Converters
             {
                 if (value != null)
                 {
-                    if (double.TryParse(value.ToString().Replace(".", ","), out val))
+                    if (double.TryParse(value.ToString().Replace(".", ","), NumberStyles.Float | NumberStyles.AllowThousands, culture, out val))
                     {
                         return val;
                     }
