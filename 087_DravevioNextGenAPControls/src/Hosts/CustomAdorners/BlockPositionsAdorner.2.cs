@@ -35,6 +35,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
         {
             AdornedElement.RemoveHandler(DropEvent, (DragEventHandler)DropOnAdorner);
             AdornedElement.RemoveHandler(DragOverEvent, (DragEventHandler)DragOverAdorner);
+            AdornedElement.AddHandler(DropEvent, (DragEventHandler)DropOnAdorner);
+            AdornedElement.AddHandler(DragOverEvent, (DragEventHandler)DragOverAdorner);
         }
 
         private void DragOverAdorner(object sender, DragEventArgs e)
