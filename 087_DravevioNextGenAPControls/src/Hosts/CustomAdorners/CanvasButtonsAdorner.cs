@@ -88,7 +88,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             System.Windows.Media.Brush brush3 = this.FindResource("PhaseStartSelectedBackgroundColor") as System.Windows.Media.Brush;
             System.Windows.Media.Geometry geometry = System.Windows.Media.Geometry.Parse("F1 M 37,3L 7,3L 7,13L 14,21.5237L 11.9503,30L 20,30L 20,61L 24,61L 24,30L 32,30L 29.9529,22.0999L 37,13L 37,3 Z M 29,5L 32,5L 32,11L 29,11L 29,5 Z M 18,5L 25,5L 25,11L 18,11L 18,5 Z M 12,6L 15,6L 15,11L 12,11L 12,6 Z M 12.3822,14L 16.4715,9.2729L 26.6421,9.2729L 31.5071,14L 12.3822,14 Z");
             System.Windows.Media.Geometry geometry2 = System.Windows.Media.Geometry.Parse("M19.099973487854,9L19.099973487854,29.599999809265137 6,28.5 6,10z");
-            System.Windows.Media.Geometry geometry3 = System.Windows.Media.Geometry.Parse("F1 M 37,3L 7,3L 7,13L 14,21.5237L 11.9503,30L 20,30L 20,61L 24,61L 24,30L 32,30L 29.9529,22.0999L 37,13L 37,3 Z M 29,5L 32,5L 32,11L 29,11L 29,5 Z M 18,5L 25,5L 25,11L 18,11L 18,5 Z M 12,6L 15,6L 15,11L 12,11L 12,6 Z M 12.3822,14L 16.4715,9.2729L 26.6421,9.2729L 31.5071,14L 12.3822,14 Z");
+            System.Windows.Media.Geometry geometry3 = System.Windows.Media.Geometry.Parse("");
             System.Windows.Controls.ScrollViewer parent = FrameworkElementExtensions.GetParent<System.Windows.Controls.ScrollViewer>(this._host);
             if (parent == null)
             {
