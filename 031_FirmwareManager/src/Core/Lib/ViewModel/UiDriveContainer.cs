@@ -76,8 +76,15 @@ namespace Core.Lib.ViewModel
         public void AttachToDrive(int channel, int node)
         {
             // Any previous drive is unhooked first so its handlers stop firing before the new
-            // drive is looked up.
+            // drive is looked up. Detaching clears the handler lists, so they are kept and put
+            // back for the new drive.
+            var connectionChangedEventHandlers = new List<EventHandler<ConnectionChangedEventArgs>>(_connectionChangedEventHandlers);
+            var userAuthenticationChangedEventHandlers = new List<EventHandler<UserAuthenticationStateChangedEventArgs>>(_userAuthenticationChangedEventHandlers);
             DetachDrive();
+            _connectionChangedEventHandlers.Clear();
+            _connectionChangedEventHandlers.AddRange(connectionChangedEventHandlers);
+            _userAuthenticationChangedEventHandlers.Clear();
+            _userAuthenticationChangedEventHandlers.AddRange(userAuthenticationChangedEventHandlers);
             Drive = _driveService.GetDrive(channel, node);
             // When the service returns null, Drive stays null. Later subscriptions are then only
             // stored until a drive is attached.
