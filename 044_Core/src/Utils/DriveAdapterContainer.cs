@@ -164,12 +164,12 @@ namespace Core.Utils
 			// are not used further.
 			byte[] array3 = new byte[array.Length - 4];
 			Array.Copy(array, 4, array3, 0, array3.Length);
-			byte[] buffer = DriveAdapterContainer.DataCompression(array3);
 			MemoryStream input = null;
-			// Any deserialization failure is swallowed, leaving the empty item set created above,
-			// so lookups return empty rather than throwing.
+			// Any decompression or deserialization failure is swallowed, leaving the empty item
+			// set created above, so lookups return empty rather than throwing.
 			try
 			{
+				byte[] buffer = DriveAdapterContainer.DataCompression(array3);
 				input = new MemoryStream(buffer);
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(DriveConfigItems));
 				this.driveConfigItems = (DriveConfigItems)xmlSerializer.Deserialize(XmlReader.Create(input));
