@@ -1,10 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
+using Core.Lib.BaseClass;
 using Core.Lib.Converters;
+using Core.Lib.DynamicViewModels;
+using Core.Lib.Events;
+using Core.Lib.Extensions;
 using Core.Lib.Files;
 using Core.Lib.Files.Zip;
 using Core.Lib.IniParsing;
+using Core.Lib.Interface;
+using Core.Lib.Utils;
+using Core.Lib.ViewModel;
+using Tests.Shared;
 using Xunit;
 
 namespace CoreLib.Tests
@@ -87,6 +96,103 @@ namespace CoreLib.Tests
             File.WriteAllText(Path.Combine(dir, "log-1.zip"), "");
             Assert.Equal(Path.Combine(dir, "log-2.zip"), generator.GetNextAvailableFileName(dir, "log", "zip", 1));
             Assert.Equal(string.Empty, generator.GetNextAvailableFileName(Path.Combine(dir, "missing"), "log", "zip", 1));
+        }
+
+        [Fact]
+        public void SavedStreamIsWrittenWholeFromItsStart()
+        {
+            var path = Path.Combine(dir, "saved.bin");
+            var stream = new MemoryStream();
+            stream.Write(new byte[] { 1, 2, 3, 4 }, 0, 4);
+
+            // Left at its end, as after writing into it.
+            new FileStreamProvider(null).Save(stream, path);
+
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, File.ReadAllBytes(path));
+        }
+
+        [Fact]
+        public void NumbersInTextAreReadWithCommaDecimalsAndHexPrefixes()
+        {
+            Assert.Equal(3.5, "3,5".ConvertToDouble());
+            Assert.Equal((ushort)0x1F, StringUtils.ParseUnsignedInteger16("0x1F"));
+            Assert.Equal(0x1Fu, StringUtils.ParseUnsignedInteger32("0x1F"));
+        }
+
+        [Fact]
+        public void ChannelIsTheWholePortNumberOfTheAddress()
+        {
+            Assert.Equal(12, new DriveProperties { Address = "12_1_2#s21" }.Channel);
+        }
+
+        [Fact]
+        public void UnreadableParameterValueIsRefusedRatherThanReadAsZero()
+        {
+            var before = Logger.Instance;
+            Logger.Instance = Fake<ICustomLogger>.Of((name, args) => null);
+            try
+            {
+                Assert.ThrowsAny<FormatException>(() => new TestParameterViewModel().ConvertToValue("12a", null));
+            }
+            finally
+            {
+                Logger.Instance = before;
+            }
+        }
+
+        [Fact]
+        public void LimitReportedAfterTheSnapshotCountsAsAChange()
+        {
+            var item = Fake<IDataItem>.Of((name, args) => name == "get_Value" ? (object)1 : null);
+            var snapshot = new PolledItemPropertyValues(item);
+            var withLimits = Fake<IDataItem>.Of((name, args) => name == "get_Value" || name == "get_ValueMin" || name == "get_ValueMax" ? (object)1 : null);
+
+            Assert.False(snapshot.AreValuesSame(withLimits));
+        }
+
+        [Fact]
+        public void DynamicFieldsTakeTheirValuesBesideTheDeclaredProperties()
+        {
+            var viewModel = new DynamicViewModel();
+
+            Assert.True(viewModel.AddProperty<object>("Choice"));
+            viewModel.SetPropertyValue<object>("Choice", "A");
+            Assert.Equal("A", viewModel.GetPropertyValue<object>("Choice"));
+
+            Assert.True(viewModel.IsPropertyExists(nameof(DynamicViewModel.IsValid)));
+            Assert.False(viewModel.AddProperty<bool>(nameof(DynamicViewModel.IsValid)));
+        }
+
+        [Fact]
+        public void SubscribersFollowTheContainerToTheNextDrive()
+        {
+            var added = new List<(int Node, object Handler)>();
+            IUiDrive DriveAt(int node) => Fake<IUiDrive>.Of((name, args) =>
+            {
+                if (name == "add_ConnectionChanged")
+                {
+                    added.Add((node, args[0]));
+                }
+
+                return null;
+            });
+            var drives = new Dictionary<int, IUiDrive> { [1] = DriveAt(1), [2] = DriveAt(2) };
+            var service = Fake<IDriveService>.Of((name, args) => name == "GetDrive" ? drives[(int)args[1]] : null);
+            var container = new UiDriveContainer(Fake<ICustomLogger>.Of((name, args) => null), service);
+            EventHandler<ConnectionChangedEventArgs> handler = (sender, e) => { };
+
+            container.Subscribe(handler);
+            container.AttachToDrive(0, 1);
+            container.AttachToDrive(0, 2);
+
+            Assert.Contains((2, (object)handler), added);
+        }
+
+        private sealed class TestParameterViewModel : ParameterViewModel
+        {
+            public override BitPointer NewParameterPointer() => null;
+
+            public override BitPointer NewParameterPointer(uint value) => null;
         }
 
         [Theory]
