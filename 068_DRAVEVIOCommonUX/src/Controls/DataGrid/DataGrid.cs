@@ -563,7 +563,10 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
                 ExecuteMethod = o =>
                 {
                     var itemCollection = this.ItemsSource as IPagingCollectionView;
-                    SelectAllStatus = itemCollection.SelectStatus();
+                    if (itemCollection != null)
+                    {
+                        SelectAllStatus = itemCollection.SelectStatus();
+                    }
                 },
                 CanExecuteMethod = o =>
                 {
