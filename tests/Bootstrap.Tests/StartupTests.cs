@@ -55,5 +55,17 @@ namespace Bootstrap.Tests
 
             Assert.Equal("kept", File.ReadAllText(provider.SettingsFilePath));
         }
+
+        [Fact]
+        public void SettingsFileCutShortBySaveGivesDefaultSettings()
+        {
+            var (provider, _) = Provider();
+            File.WriteAllText(provider.SettingsFilePath, "<?xml version=\"1.0\"?>\n<ApplicationSettings><Install");
+
+            var settings = provider.GetSettings();
+
+            Assert.NotNull(settings);
+            Assert.Empty(settings.InstalledPackages);
+        }
     }
 }
