@@ -72,9 +72,9 @@ namespace Dravevio.NextGenAP.App.Extensions
             double offset = 0;
             foreach (GroupDescription group in viewer.HorizontalBarGroupDescriptions)
             {
-                // Proportional width, e.g. 3 of 12 items over 364 gives 91; a zero total makes
-                // this division non-finite.
-                double groupWidth = group.ItemsCount / totalItems * width;
+                // Proportional width, e.g. 3 of 12 items over 364 gives 91; a zero total gives
+                // every group zero width.
+                double groupWidth = totalItems > 0 ? group.ItemsCount / totalItems * width : 0;
                 // Offset is advanced before the push, so it marks the right edge of the current
                 // group and the label is placed back from it.
                 offset += groupWidth;
