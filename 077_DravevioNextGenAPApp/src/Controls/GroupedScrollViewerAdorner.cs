@@ -41,8 +41,8 @@ internal partial class GroupedScrollViewerAdorner : Adorner
     }
 
     /// <summary>
-    /// Draws nothing while hidden. If every group has zero items the total is zero and widths
-    /// become NaN.
+    /// Draws nothing while hidden. If every group has zero items the total is zero and every
+    /// width is zero.
     /// </summary>
     protected override void OnRender(DrawingContext c)
     {
@@ -70,7 +70,7 @@ internal partial class GroupedScrollViewerAdorner : Adorner
 
                 // Each group gets width in proportion to its items; for example 30 of 120 items
                 // across 400 pixels gives 100.
-                itemWidth = (group.ItemsCount / totalItemCount) * width;
+                itemWidth = totalItemCount > 0 ? (group.ItemsCount / totalItemCount) * width : 0;
                 // posX is advanced first, so the origin sits at the group's right edge and text is
                 // drawn back from it.
                 posX += itemWidth;
