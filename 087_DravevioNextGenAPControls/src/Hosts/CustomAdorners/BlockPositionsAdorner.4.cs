@@ -17,6 +17,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
         {
             AdornedElement.RemoveHandler(DropEvent, dropHandler);
             AdornedElement.RemoveHandler(DragOverEvent, dragOverHandler);
+            AdornedElement.AddHandler(DropEvent, dropHandler);
+            AdornedElement.AddHandler(DragOverEvent, dragOverHandler);
         }
 
         private void Adorner_DragOver(object sender, DragEventArgs e)
