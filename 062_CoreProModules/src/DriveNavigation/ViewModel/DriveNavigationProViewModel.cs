@@ -737,6 +737,7 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
             catch (Exception exception)
             {
                 isRefreshing = false;
+                CloseProgressDialog();
                 logger.Error(exception.ToString());
             }
             finally
