@@ -100,7 +100,7 @@ namespace Datalogger.View
                     {
                         singal.Type = 1;
                         singal.Id = 0;
-                        var dataSet = item.Substring(0, item.LastIndexOf(' ')).Split('.');
+                        var dataSet = item.Substring(0, item.IndexOf(' ')).Split('.');
                         uint DriveId = 0;
                         uint ParameterId = 0;
                         DriveId = Convert.ToUInt32(dataSet[0]);
