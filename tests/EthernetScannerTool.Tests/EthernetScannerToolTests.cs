@@ -29,4 +29,16 @@ public class EthernetScannerToolTests
     {
         Assert.Equal(expected, new ValueComparer<int>().IsLessOrEqual(left, right));
     }
+
+    // A value tracked from no value: an edit counts as a pending change, and resetting drops it.
+    [Fact]
+    public void AnEditToATrackerWithNoOriginalValueIsDetected()
+    {
+        var tracked = new ChangeTracked<string>(null);
+        tracked.SetCurrentValue("5", "5");
+        Assert.True(tracked.IsModified);
+
+        tracked.Reset();
+        Assert.False(tracked.IsModified);
+    }
 }
