@@ -671,7 +671,7 @@ namespace Datalogger.ViewModel
         {
             // Only drive connection events change the view state; the first test is already
             // implied by the second.
-            if ((e.EventType != ConnectionEventType.BluetoothConnection) && (e.EventType == ConnectionEventType.ConnectedStatusChanged))
+            if ((e.EventType != ConnectionEventType.BluetoothConnection) && (e.EventType == ConnectionEventType.ConnectedStatusChanged) && (this.View != null))
             {
                 this.View.IsActive = e.IsConnected;
             }
