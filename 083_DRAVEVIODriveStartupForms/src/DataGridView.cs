@@ -97,7 +97,7 @@ namespace DRAVEVIO.DriveStartup.Forms
           sw.WriteLine(Path.GetFileNameWithoutExtension(SaveFileDialogUsedToSave().FileName));
 
           // Each item is cast to T, so the data source must hold only T or its subtypes.
-          foreach (T item in this.DataSource as IEnumerable)
+          foreach (T item in (ListBindingHelper.GetList(this.DataSource, this.DataMember) as IEnumerable) ?? new object[0])
           {
             this.GetPropertyDescriptorValues(item, sw, properties);
           }
