@@ -35,11 +35,11 @@ namespace DRAVEVIO.ParameterComparer.Commands
         /// <summary>
         /// Ensures the changes made in the table are saved
         /// </summary>
-        /// <returns>True if the action could be continued, and false if the changes were canceled</returns>
+        /// <returns>True if the action could be continued, and false if the changes were canceled or could not be saved</returns>
         /// <remarks>
         /// If there is nothing to save, true is returned.
         /// Otherwise, the method asks the user whether the changes should be saved. If the answer is
-        /// yes, the SaveChanges method is invoked, and true is returned.
+        /// yes, the SaveChanges method is invoked, and true is returned unless the save fails.
         /// If the answer is no, true is also returned.
         /// If the changes are cancelled, false is returned.
         /// </remarks>
@@ -51,12 +51,17 @@ namespace DRAVEVIO.ParameterComparer.Commands
                 return true;
 
             DialogResult h = MessageBox.Show(GetString(5736), GetString(2938), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-            // Only Cancel stops the caller; choosing No discards nothing here but still lets the
-            // action continue.
+            // Cancel stops the caller, and so does a failed save; choosing No discards nothing
+            // here but still lets the action continue.
             if (h == DialogResult.Cancel)
                 return false;
             if (h == DialogResult.Yes)
+            {
                 SaveChanges();
+                // A failed save leaves Save enabled.
+                if (Workspace.Commands.GetCommand<SaveChangesCommand>().CanExecute)
+                    return false;
+            }
             return true;
         }
 
