@@ -76,6 +76,53 @@ namespace WizardDrive.Tests
             }
         }
 
+        [Fact]
+        public void Footer_text_from_the_report_definition_keeps_its_ampersand()
+        {
+            Write("data.xml", "<Report><Drive>pump</Drive></Report>");
+            Write("project.xml", "<Project/>");
+            Write("transform.xslt",
+                "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform' xmlns:w='" + W + "'>" +
+                "<xsl:template match='/'><w:document><w:body><w:p/></w:body></w:document></xsl:template>" +
+                "</xsl:stylesheet>");
+            Write("styles", "<w:styles xmlns:w='" + W + "'/>");
+            Write("numbering", "<w:numbering xmlns:w='" + W + "'/>");
+            Write("footer1.xml", "<w:ftr xmlns:w='" + W + "'><w:p><w:r><w:t>signatureFooter</w:t></w:r></w:p></w:ftr>");
+            Write("footer2.xml", "<w:ftr xmlns:w='" + W + "'><w:p><w:r><w:t>dataLoggerBinaries</w:t></w:r></w:p></w:ftr>");
+            Write("definition.xml", "<Report><LeftFooter text='Smith &amp; Sons &lt;QA&gt;' /></Report>");
+            File.WriteAllBytes(Path.Combine(fileUtils.GetTempPath(), "logo.png"), new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(Path.Combine(fileUtils.GetTempPath(), "image.bmp"), new byte[] { 4, 5, 6 });
+            string output = Path.Combine(dir, "report.docx");
+            var definition = new ReportDefinition(Path.Combine(dir, "definition.xml"), "pkg", logger, new NoSchemaCheck());
+
+            using (var formatter = new WordFormatter(null, null, null, definition, fileUtils, Path.Combine(dir, "transform.xslt"), null, logger))
+            {
+                formatter.Format(new FormatterInputData
+                {
+                    XmlTemplateFile = Path.Combine(dir, "data.xml"),
+                    ProjFilePath = Path.Combine(dir, "project.xml"),
+                    OutputFile = output,
+                    Hyperlinks = new List<string>(),
+                    PlotDirectory = Path.Combine(dir, "plots"),
+                    DataLoggersDirectory = Path.Combine(dir, "loggers")
+                });
+            }
+
+            using (var document = WordprocessingDocument.Open(output, false))
+            {
+                var footers = document.MainDocumentPart.FooterParts.Select(f => f.Footer.InnerText).ToList();
+                Assert.Contains("Smith & Sons <QA>", footers);
+            }
+        }
+
+        private sealed class NoSchemaCheck : ISchemaUtils
+        {
+            public void Validate(string fileToValidation, string schemaDir) { }
+            public void ValidateAgainstSchemaString(string fileToValidation, string schema) { }
+            public void ValidateAgainstSchemaString(Stream fileToValidation, string schema) { }
+            public void ValidateContentAgainstSchemaString(string content, string schema, bool shouldValidateWarnings = true) { }
+        }
+
         [Theory]
         [InlineData(@"C:\Projects\Pump 1\plot.bmp", "C__Projects_Pump_1_plot_bmp")]
         [InlineData("ok_name", "ok_name")]
