@@ -45,5 +45,22 @@ namespace DriveStartupApp.Tests
                 File.Delete(merged);
             }
         }
+
+        [Fact]
+        public void MainTemplateWithoutTheSampleRootIsKeptAsItIs()
+        {
+            string main = Path.Combine(dir, "Plain.xml");
+            string extra = Path.Combine(dir, "Extra.xml");
+            File.WriteAllText(main, "<OtherRoot />");
+            File.WriteAllText(extra, "<SampleRoot><Files><File Name=\"extra.docx\" /></Files></SampleRoot>");
+            using (var container = new ProjectRoundTripTests.Wizard().Build())
+            {
+                string merged = container.Resolve<IReportTemplateMerger>().MergeFiles(
+                    new ReportMergerModel(main, "main", null), new[] { new ReportMergerModel(extra, "extra", null) });
+
+                Assert.Equal(main, merged);
+                Assert.Equal("<OtherRoot />", File.ReadAllText(merged));
+            }
+        }
     }
 }
