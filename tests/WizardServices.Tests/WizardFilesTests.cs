@@ -130,5 +130,13 @@ namespace WizardServices.Tests
         {
             Assert.Equal(expected, DRAVEVIO.DriveStartup.Versioning.Version.FromString(a).CompareTo(DRAVEVIO.DriveStartup.Versioning.Version.FromString(b)));
         }
+
+        [Theory]
+        [InlineData("A200", "A100", 1)]
+        [InlineData("rel 1", "rel 2", -1)]
+        public void DriveSoftwareAndTextVersionsCompareInTheirOrder(string a, string b, int expected)
+        {
+            Assert.Equal(expected, Math.Sign(DRAVEVIO.DriveStartup.Versioning.Version.FromString(a).CompareTo(DRAVEVIO.DriveStartup.Versioning.Version.FromString(b))));
+        }
     }
 }
