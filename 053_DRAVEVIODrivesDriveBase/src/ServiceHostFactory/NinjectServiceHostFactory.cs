@@ -44,15 +44,14 @@ namespace DRAVEVIO.Drives.DriveBase.ServiceHostFactory
     public class NinjectServiceHostFactory : System.ServiceModel.Activation.ServiceHostFactory
     {
         /// <summary>
-        /// Last service type and base addresses passed to CreateServiceHost; the fault handler
-        /// reuses them, so only the most recently created host can be rebuilt.
+        /// Last service type and base addresses passed to CreateServiceHost.
         /// </summary>
         private Type _incomingServiceType;
         private Uri[] _incomingBaseAddresses;
         private readonly IKernel kernel;
 
         /// <summary>
-        /// Replaces a faulted host: the old one is aborted, a new one is built from the saved type
+        /// Replaces a faulted host: the old one is aborted, a new one is built from its service type
         /// and addresses, and it is hooked to this handler again so later faults restart it too.
         /// </summary>
         void OnServiceHostFaulted(object sender, EventArgs e)
@@ -60,7 +59,10 @@ namespace DRAVEVIO.Drives.DriveBase.ServiceHostFactory
             ((ICommunicationObject)sender).Abort();
 
             // The faulted host cannot be reopened, so a new instance is needed.
-            var host = new NinjectServiceHost(kernel, _incomingServiceType, _incomingBaseAddresses);
+            var faultedHost = (ServiceHost)sender;
+            var faultedBaseAddresses = new Uri[faultedHost.BaseAddresses.Count];
+            faultedHost.BaseAddresses.CopyTo(faultedBaseAddresses, 0);
+            var host = new NinjectServiceHost(kernel, faultedHost.Description.ServiceType, faultedBaseAddresses);
             // Without re-subscribing, only the first fault would trigger a restart.
             host.Faulted += this.OnServiceHostFaulted;
 
@@ -211,11 +213,10 @@ namespace DRAVEVIO.Drives.DriveBase.ServiceHostFactory
 
         /// <summary>
         /// Called by WCF activation for each service; besides building the host it records its
-        /// arguments for the fault restart.
+        /// arguments.
         /// </summary>
         protected override ServiceHost CreateServiceHost(Type serviceType, Uri[] baseAddresses)
         {
-            //save type so we can restart if we get faulted
             this._incomingServiceType = serviceType;
             // Overwritten on every call, so with several services only the last one's values
             // remain.
