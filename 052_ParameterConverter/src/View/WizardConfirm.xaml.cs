@@ -171,7 +171,9 @@ namespace ParameterConverter.View
         {
 
             // The parameter id is read from the TxtGroupInfo cell in column 0 of the selected row.
-            // With no row selected, SelectedIndex is -1.
+            // With no row selected, SelectedIndex is -1 and nothing is restored.
+            if (lstParView.SelectedIndex < 0)
+                return;
             string groupInfo = ((TextBlock)ListViewHelper.GetElementFromCellTemplate(lstParView, 0, lstParView.SelectedIndex, "TxtGroupInfo")).Text;
             Model.WizardParameterInfo tempWpi = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == groupInfo);
             if (tempWpi != null)
@@ -210,6 +212,8 @@ namespace ParameterConverter.View
         {
             // The same lookup as the Restore 880 handler: the id comes from column 0 of the
             // selected row.
+            if (lstParView.SelectedIndex < 0)
+                return;
             string groupInfo = ((TextBlock)ListViewHelper.GetElementFromCellTemplate(lstParView, 0, lstParView.SelectedIndex, "TxtGroupInfo")).Text;
             Model.WizardParameterInfo tempWpi = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == groupInfo);
             
@@ -246,6 +250,8 @@ namespace ParameterConverter.View
         /// </summary>
         private void Restore800_Click(object sender, RoutedEventArgs e)
         {
+            if (lstParView.SelectedIndex < 0)
+                return;
             string groupInfo = ((TextBlock)ListViewHelper.GetElementFromCellTemplate(lstParView, 0, lstParView.SelectedIndex, "TxtGroupInfo")).Text;
             Model.WizardParameterInfo tempWpi = GlobalProperties.WizardParameterData.Find(x => x.GroupIndexDestinationDrive == groupInfo);
             
