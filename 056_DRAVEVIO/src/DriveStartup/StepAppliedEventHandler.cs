@@ -76,10 +76,10 @@ namespace DRAVEVIO.DriveStartup
 
             string fileFullName = null;
 
-            // Matches an address whose key or value occurs inside the channel name, so this needs
-            // a non-null channel name. A name set to "N/A" usually matches nothing. Two matching
-            // addresses make Single throw.
-            fileFullName = mapping.Addresses.Where(q => channelName.Contains(q.Key) || channelName.Contains(q.Value))
+            // Matches an address whose key or value equals the channel name. A name set to "N/A"
+            // usually matches nothing. Single throws only when several entries share that key or
+            // address.
+            fileFullName = mapping.Addresses.Where(q => channelName == q.Key || channelName == q.Value)
                 .Select(v => v.Value)
                 .DefaultIfEmpty()
                 .Single();
