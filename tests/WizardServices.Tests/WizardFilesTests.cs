@@ -3,10 +3,13 @@ using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
 using System.Xml.Schema;
+using DRAVEVIO.DriveStartup;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Versioning;
 using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using DRAVEVIO.WizardEngine.Api;
+using DRAVEVIO.WizardEngine.Api.Configuration;
 using DRAVEVIO.WizardEngine.Api.SelectionLists;
 using DRAVEVIO.WizardEngine.SelectionLists;
 using DRAVEVIO.WizardEngine.Steps.XmlParsing;
@@ -110,6 +113,30 @@ namespace WizardServices.Tests
             Assert.Equal("B", opened.PackageVersion);
             Assert.Equal("Line 4", opened.GetConfigurationItems("projName").Single().Value);
             Assert.True(opened.Packages[0].GetConfigurationItem("projName").Downloaded);
+        }
+
+        /// <summary>A package's configuration as the project keeps it (its items only).</summary>
+        private sealed class PackageConfiguration : ConfigurationBase
+        {
+            public PackageConfiguration(IDSLoggerManager logger) : base(new ConfigurationItemFactory(), logger) { }
+            public override void UpdateConfiguration(params string[] optionNames) { }
+            public override void UpdateStepConfiguration() { }
+            protected override void InitializeOwner(ConfigurationItem item) { }
+        }
+
+        [Fact]
+        public void DetectedBoardsAreReadBackAndAPackagesPositionComesFromItsIdentifier()
+        {
+            var configuration = new PackageConfiguration(logger);
+
+            // The second store reads back the detected-boards item that the first one wrote.
+            configuration.StoreConfigurationOpcAddress("ZCU", 64, 2);
+            configuration.StoreConfigurationOpcAddress("BCU", 64, 3);
+
+            var addresses = ConfigurationHelper.GetMapping(configuration).Addresses;
+            Assert.Equal(new[] { "BCU=64/3", "ZCU=64/2" }, addresses.Select(a => a.Key + "=" + a.Value).OrderBy(a => a));
+            // The third package of one version (count 2) is at position 2.
+            Assert.Equal(2, ConfigurationHelper.GetPositionFromIdentyfier(ConfigurationHelper.BuildIdentyfier("1.0", 2)));
         }
 
         [Fact]
