@@ -93,7 +93,8 @@ namespace Dravevio.DriveUser.GraphHost
         }
 
         /// <summary>
-        /// Returns null when the state cannot be deserialized, so the window is not restored.
+        /// Returns null when the state cannot be deserialized or its window cannot be rebuilt, so
+        /// the window is not restored.
         /// </summary>
         public override IView StartUp(string serializedState, ref Func<string> serialize)
         {
@@ -110,6 +111,10 @@ namespace Dravevio.DriveUser.GraphHost
             if (state != null)
             {
                 GraphHostWindowViewModel viewModel = graphHostManager.GetViewFromSerializedData(state);
+                if (viewModel == null)
+                {
+                    return null;
+                }
 
                 serialize = () => { return viewModel.SerializedState; };
 
