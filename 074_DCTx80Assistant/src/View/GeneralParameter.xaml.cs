@@ -29,7 +29,7 @@ namespace DCTx80_Assistant.View
             this.DataContext = viewModel;
 
             var binding =
-                new Binding("Parameter")
+                new Binding("NewValue")
                 {
                     Source = viewModel.Parameter,
                     Mode = BindingMode.TwoWay,
