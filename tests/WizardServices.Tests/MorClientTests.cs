@@ -4,6 +4,7 @@ using System.Threading;
 using DRAVEVIO.DS.DataAccess.Api.WebServices;
 using DRAVEVIO.DS.MoR.Client;
 using DRAVEVIO.DS.MoR.Client.MessageInspectors;
+using RestSharp;
 using Xunit;
 
 namespace WizardServices.Tests
@@ -26,6 +27,15 @@ namespace WizardServices.Tests
         {
             var proxy = new MorRestProxyClient("", "token-1", "client", new WebServiceStatusCodeTranslator());
             Assert.Throws<InvalidOperationException>(() => proxy.DownloadRestResource("http://localhost/file", CancellationToken.None));
+        }
+
+        [Fact]
+        public void ADownloadWithoutContentDispositionHasNoFileName()
+        {
+            var proxy = new MorRestProxyClient("user@example.com", "token-1", "client", new WebServiceStatusCodeTranslator());
+            var response = new RestResponse { Headers = new[] { new HeaderParameter("Content-Type", "application/zip") } };
+
+            Assert.Null(proxy.GetFileName(response));
         }
     }
 }
