@@ -18,6 +18,8 @@ using Core.Lib.Interface;
 using Core.Utils;
 using Unity;
 using Unity.Lifetime;
+using System.ComponentModel.Design;
+using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
 using Xunit;
 
 namespace StepDesigner.Tests
@@ -62,6 +64,34 @@ namespace StepDesigner.Tests
             var pasted = Assert.IsType<DsLabel>(step.ChildComponents.Last());
             Assert.NotEqual(label.Identyfier, pasted.Identyfier);
             Assert.Same(pasted.Control, surface.SelectionService.PrimarySelection);
+        }
+
+        [Fact]
+        public void TheEditMenuOfAStepsSurfaceIsBuiltWithTheCommandTheDesignerLacksDisabled()
+        {
+            // The designer's own container, built as the clipboard test above builds it.
+            var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance<IDSLoggerManager>(log);
+            builder.RegisterModule(new StepDesignerServicesModule(log));
+            builder.RegisterInstance(new DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox()).As<DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox>().As<System.Drawing.Design.IToolboxService>();
+            var unity = new UnityContainer();
+            unity.RegisterType<IDriveLanguages, DriveLanguages>(new ContainerControlledLifetimeManager());
+            builder.RegisterInstance<IUnityContainer>(unity);
+            builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
+            var container = IoC.Container = builder.Build();
+            var step = new GenericWizardStep();
+            container.Resolve<INavigationServiceManager>().Register(step);
+            container.Resolve<INavigationService>().MoveTo(step);
+            var surface = (StepDesignerDesignSurface)container.Resolve<ICacheingDesignSurfaceManager>().GetDesignSurface(step);
+            var menuService = (IMenuCommandService)surface.DesignerHost.GetService(typeof(IMenuCommandService));
+
+            // The designer registers no View Code command, so its item is built disabled.
+            var menu = new ContextMenuStrip();
+            new EditMenuGenerator().CreateForMenuService(menu, menuService);
+            Assert.Equal(6, menu.Items.Count);
+            Assert.Equal("View Code", menu.Items[5].Text);
+            Assert.False(menu.Items[5].Enabled);
         }
     }
 }
