@@ -239,7 +239,7 @@ namespace Dravevio.GraphHost.Controls
                 var ret = new ObservableCollection<GraphHostControl>();
                 try
                 {
-                    ThreadUtil.ExecuteInUiThread(
+                    ThreadUtil.ExecuteInUiThreadSynchronous(
                         delegate
                         {
                             foreach (var item in this.Children.OfType<GraphHostControl>().ToArray())
@@ -266,7 +266,7 @@ namespace Dravevio.GraphHost.Controls
                 var ret = new ObservableCollection<GraphHostConnector>();
                 try
                 {
-                    ThreadUtil.ExecuteInUiThread(
+                    ThreadUtil.ExecuteInUiThreadSynchronous(
                     delegate
                     {
 
