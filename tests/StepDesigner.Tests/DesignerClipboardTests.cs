@@ -26,10 +26,10 @@ namespace StepDesigner.Tests
 {
     public class DesignerClipboardTests
     {
-        [Fact]
-        public void AComponentOnAStepsSurfaceIsCopiedAndPasted()
+        /// <summary>The designer's own container, built as its module builds it, moved to a new step.</summary>
+        internal static IContainer DesignerOnANewStep(out GenericWizardStep step)
         {
-            // The designer's own container, built as its module builds it.
+            // Built as the designer's module builds it.
             var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
             var builder = new ContainerBuilder();
             builder.RegisterInstance<IDSLoggerManager>(log);
@@ -43,9 +43,16 @@ namespace StepDesigner.Tests
             // The designer's UI service, which the shell form serves (not built here).
             builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
             var container = IoC.Container = builder.Build();
-            var step = new GenericWizardStep();
+            step = new GenericWizardStep();
             container.Resolve<INavigationServiceManager>().Register(step);
             container.Resolve<INavigationService>().MoveTo(step);
+            return container;
+        }
+
+        [Fact]
+        public void AComponentOnAStepsSurfaceIsCopiedAndPasted()
+        {
+            var container = DesignerOnANewStep(out var step);
             // A label on the step, built as the designer's builders build it, and shown on the step's surface.
             var label = Assert.IsType<DsLabel>(container.Resolve<IComponentBuilderFactory>().GetBuilder(typeof(DRAVEVIO.DriveStartup.Forms.Label)).Construct());
             step.ChildComponents.Add(label);
@@ -69,20 +76,7 @@ namespace StepDesigner.Tests
         [Fact]
         public void TheEditMenuOfAStepsSurfaceIsBuiltWithTheCommandTheDesignerLacksDisabled()
         {
-            // The designer's own container, built as the clipboard test above builds it.
-            var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
-            var builder = new ContainerBuilder();
-            builder.RegisterInstance<IDSLoggerManager>(log);
-            builder.RegisterModule(new StepDesignerServicesModule(log));
-            builder.RegisterInstance(new DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox()).As<DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox>().As<System.Drawing.Design.IToolboxService>();
-            var unity = new UnityContainer();
-            unity.RegisterType<IDriveLanguages, DriveLanguages>(new ContainerControlledLifetimeManager());
-            builder.RegisterInstance<IUnityContainer>(unity);
-            builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
-            var container = IoC.Container = builder.Build();
-            var step = new GenericWizardStep();
-            container.Resolve<INavigationServiceManager>().Register(step);
-            container.Resolve<INavigationService>().MoveTo(step);
+            var container = DesignerOnANewStep(out var step);
             var surface = (StepDesignerDesignSurface)container.Resolve<ICacheingDesignSurfaceManager>().GetDesignSurface(step);
             var menuService = (IMenuCommandService)surface.DesignerHost.GetService(typeof(IMenuCommandService));
 

@@ -27,20 +27,7 @@ namespace StepDesigner.Tests
         [InlineData(typeof(DRAVEVIO.DriveStartup.Controls.BitStatusControls.BitsEditor), typeof(DsBitsEditor))]
         public void AToolboxTypeDroppedOnAStepsSurfaceBecomesAComponentOfTheStepWithItsNamedControl(System.Type toolboxType, System.Type componentType)
         {
-            // The designer's own container, built as the clipboard test builds it.
-            var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
-            var builder = new ContainerBuilder();
-            builder.RegisterInstance<IDSLoggerManager>(log);
-            builder.RegisterModule(new StepDesignerServicesModule(log));
-            builder.RegisterInstance(new DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox()).As<DRAVEVIO.DriveStartup.StepDesigner.Toolbox.Toolbox>().As<System.Drawing.Design.IToolboxService>();
-            var unity = new UnityContainer();
-            unity.RegisterType<IDriveLanguages, DriveLanguages>(new ContainerControlledLifetimeManager());
-            builder.RegisterInstance<IUnityContainer>(unity);
-            builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
-            var container = IoC.Container = builder.Build();
-            var step = new GenericWizardStep();
-            container.Resolve<INavigationServiceManager>().Register(step);
-            container.Resolve<INavigationService>().MoveTo(step);
+            var container = DesignerClipboardTests.DesignerOnANewStep(out var step);
             var surface = (StepDesignerDesignSurface)container.Resolve<ICacheingDesignSurfaceManager>().GetDesignSurface(step);
 
             // A toolbox drop: .NET's designer host creates the toolbox type through the surface's CreateInstance

@@ -38,33 +38,10 @@ namespace WizardDrive.Tests
         [Fact]
         public void Writes_the_transformed_data_and_the_footers_into_a_word_document()
         {
-            Write("data.xml", "<Report><Drive>ACS-880 pump</Drive></Report>");
-            Write("project.xml", "<Project/>");
-            Write("transform.xslt",
-                "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform' xmlns:w='" + W + "'>" +
+            string output = Format("<Report><Drive>ACS-880 pump</Drive></Report>",
                 "<xsl:param name='signatureFooter'/>" +
-                "<xsl:template match='/'><w:document><w:body><w:p><w:r><w:t><xsl:value-of select='/Report/Drive'/></w:t></w:r></w:p></w:body></w:document></xsl:template>" +
-                "</xsl:stylesheet>");
-            Write("styles", "<w:styles xmlns:w='" + W + "'/>");
-            Write("numbering", "<w:numbering xmlns:w='" + W + "'/>");
-            Write("footer1.xml", "<w:ftr xmlns:w='" + W + "'><w:p><w:r><w:t>signatureFooter</w:t></w:r></w:p></w:ftr>");
-            Write("footer2.xml", "<w:ftr xmlns:w='" + W + "'><w:p><w:r><w:t>dataLoggerBinaries</w:t></w:r></w:p></w:ftr>");
-            File.WriteAllBytes(Path.Combine(fileUtils.GetTempPath(), "logo.png"), new byte[] { 1, 2, 3 });
-            File.WriteAllBytes(Path.Combine(fileUtils.GetTempPath(), "image.bmp"), new byte[] { 4, 5, 6 });
-            string output = Path.Combine(dir, "report.docx");
-
-            using (var formatter = new WordFormatter(null, null, null, null, fileUtils, Path.Combine(dir, "transform.xslt"), null, logger))
-            {
-                formatter.Format(new FormatterInputData
-                {
-                    XmlTemplateFile = Path.Combine(dir, "data.xml"),
-                    ProjFilePath = Path.Combine(dir, "project.xml"),
-                    OutputFile = output,
-                    Hyperlinks = new List<string>(),
-                    PlotDirectory = Path.Combine(dir, "plots"),
-                    DataLoggersDirectory = Path.Combine(dir, "loggers")
-                });
-            }
+                "<xsl:template match='/'><w:document><w:body><w:p><w:r><w:t><xsl:value-of select='/Report/Drive'/></w:t></w:r></w:p></w:body></w:document></xsl:template>",
+                null);
 
             using (var document = WordprocessingDocument.Open(output, false))
             {
@@ -79,21 +56,36 @@ namespace WizardDrive.Tests
         [Fact]
         public void Footer_text_from_the_report_definition_keeps_its_ampersand()
         {
-            Write("data.xml", "<Report><Drive>pump</Drive></Report>");
+            Write("definition.xml", "<Report><LeftFooter text='Smith &amp; Sons &lt;QA&gt;' /></Report>");
+            var definition = new ReportDefinition(Path.Combine(dir, "definition.xml"), "pkg", logger, new NoSchemaCheck());
+            string output = Format("<Report><Drive>pump</Drive></Report>",
+                "<xsl:template match='/'><w:document><w:body><w:p/></w:body></w:document></xsl:template>",
+                definition);
+
+            using (var document = WordprocessingDocument.Open(output, false))
+            {
+                var footers = document.MainDocumentPart.FooterParts.Select(f => f.Footer.InnerText).ToList();
+                Assert.Contains("Smith & Sons <QA>", footers);
+            }
+        }
+
+        /// <summary>Formats a report of the given data through a transform with the given body, beside the
+        /// styles, numbering, footers and images that the formatter reads, and returns the written file.</summary>
+        private string Format(string data, string transformBody, ReportDefinition definition)
+        {
+            Write("data.xml", data);
             Write("project.xml", "<Project/>");
             Write("transform.xslt",
                 "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform' xmlns:w='" + W + "'>" +
-                "<xsl:template match='/'><w:document><w:body><w:p/></w:body></w:document></xsl:template>" +
+                transformBody +
                 "</xsl:stylesheet>");
             Write("styles", "<w:styles xmlns:w='" + W + "'/>");
             Write("numbering", "<w:numbering xmlns:w='" + W + "'/>");
             Write("footer1.xml", "<w:ftr xmlns:w='" + W + "'><w:p><w:r><w:t>signatureFooter</w:t></w:r></w:p></w:ftr>");
             Write("footer2.xml", "<w:ftr xmlns:w='" + W + "'><w:p><w:r><w:t>dataLoggerBinaries</w:t></w:r></w:p></w:ftr>");
-            Write("definition.xml", "<Report><LeftFooter text='Smith &amp; Sons &lt;QA&gt;' /></Report>");
             File.WriteAllBytes(Path.Combine(fileUtils.GetTempPath(), "logo.png"), new byte[] { 1, 2, 3 });
             File.WriteAllBytes(Path.Combine(fileUtils.GetTempPath(), "image.bmp"), new byte[] { 4, 5, 6 });
             string output = Path.Combine(dir, "report.docx");
-            var definition = new ReportDefinition(Path.Combine(dir, "definition.xml"), "pkg", logger, new NoSchemaCheck());
 
             using (var formatter = new WordFormatter(null, null, null, definition, fileUtils, Path.Combine(dir, "transform.xslt"), null, logger))
             {
@@ -108,11 +100,7 @@ namespace WizardDrive.Tests
                 });
             }
 
-            using (var document = WordprocessingDocument.Open(output, false))
-            {
-                var footers = document.MainDocumentPart.FooterParts.Select(f => f.Footer.InnerText).ToList();
-                Assert.Contains("Smith & Sons <QA>", footers);
-            }
+            return output;
         }
 
         private sealed class NoSchemaCheck : ISchemaUtils
