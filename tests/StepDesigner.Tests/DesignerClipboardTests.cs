@@ -18,16 +18,18 @@ using Core.Lib.Interface;
 using Core.Utils;
 using Unity;
 using Unity.Lifetime;
+using System.ComponentModel.Design;
+using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
 using Xunit;
 
 namespace StepDesigner.Tests
 {
     public class DesignerClipboardTests
     {
-        [Fact]
-        public void AComponentOnAStepsSurfaceIsCopiedAndPasted()
+        /// <summary>The designer's own container, built as its module builds it, moved to a new step.</summary>
+        internal static IContainer DesignerOnANewStep(out GenericWizardStep step)
         {
-            // The designer's own container, built as its module builds it.
+            // Built as the designer's module builds it.
             var log = new DSLoggerManager(Path.GetTempPath(), "StepDesigner.Tests", new FileSystem());
             var builder = new ContainerBuilder();
             builder.RegisterInstance<IDSLoggerManager>(log);
@@ -41,9 +43,16 @@ namespace StepDesigner.Tests
             // The designer's UI service, which the shell form serves (not built here).
             builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
             var container = IoC.Container = builder.Build();
-            var step = new GenericWizardStep();
+            step = new GenericWizardStep();
             container.Resolve<INavigationServiceManager>().Register(step);
             container.Resolve<INavigationService>().MoveTo(step);
+            return container;
+        }
+
+        [Fact]
+        public void AComponentOnAStepsSurfaceIsCopiedAndPasted()
+        {
+            var container = DesignerOnANewStep(out var step);
             // A label on the step, built as the designer's builders build it, and shown on the step's surface.
             var label = Assert.IsType<DsLabel>(container.Resolve<IComponentBuilderFactory>().GetBuilder(typeof(DRAVEVIO.DriveStartup.Forms.Label)).Construct());
             step.ChildComponents.Add(label);
@@ -62,6 +71,21 @@ namespace StepDesigner.Tests
             var pasted = Assert.IsType<DsLabel>(step.ChildComponents.Last());
             Assert.NotEqual(label.Identyfier, pasted.Identyfier);
             Assert.Same(pasted.Control, surface.SelectionService.PrimarySelection);
+        }
+
+        [Fact]
+        public void TheEditMenuOfAStepsSurfaceIsBuiltWithTheCommandTheDesignerLacksDisabled()
+        {
+            var container = DesignerOnANewStep(out var step);
+            var surface = (StepDesignerDesignSurface)container.Resolve<ICacheingDesignSurfaceManager>().GetDesignSurface(step);
+            var menuService = (IMenuCommandService)surface.DesignerHost.GetService(typeof(IMenuCommandService));
+
+            // The designer registers no View Code command, so its item is built disabled.
+            var menu = new ContextMenuStrip();
+            new EditMenuGenerator().CreateForMenuService(menu, menuService);
+            Assert.Equal(6, menu.Items.Count);
+            Assert.Equal("View Code", menu.Items[5].Text);
+            Assert.False(menu.Items[5].Enabled);
         }
     }
 }
