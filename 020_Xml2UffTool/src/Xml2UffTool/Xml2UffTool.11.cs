@@ -582,6 +582,25 @@ namespace Xml2UffTool
             return File.Open(path, mode, access);
         }
 
+        /// <summary>
+        /// Opens a source XML file for reading; null when the file or its folder is missing.
+        /// </summary>
+        internal static Stream OpenSourceXml(string sourceXmlPath)
+        {
+            try
+            {
+                return File.OpenRead(sourceXmlPath);
+            }
+            catch (FileNotFoundException)
+            {
+                return null;
+            }
+            catch (DirectoryNotFoundException)
+            {
+                return null;
+            }
+        }
+
         internal static void ResetLocalization(ParameterMacroGenerator.LocalizationProvider provider, string path)
         {
             provider.Reset(path);

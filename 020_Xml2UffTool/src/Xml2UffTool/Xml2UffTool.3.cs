@@ -275,20 +275,8 @@ namespace Xml2UffTool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Xml2UffStatus AddApplicationParam2VarMapping(string sourceXmlPath)
 		{
-			Stream srcStream;
-			try
-			{
-				srcStream = File.OpenRead(sourceXmlPath);
-			}
-			catch (FileNotFoundException)
-			{
-				return Xml2UffStatus.FileOpenFailed;
-			}
-			catch (DirectoryNotFoundException)
-			{
-				return Xml2UffStatus.FileOpenFailed;
-			}
-			return AddApplicationParam2VarMapping(srcStream);
+			Stream srcStream = OpenSourceXml(sourceXmlPath);
+			return srcStream == null ? Xml2UffStatus.FileOpenFailed : AddApplicationParam2VarMapping(srcStream);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -380,20 +368,8 @@ namespace Xml2UffTool
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Xml2UffStatus AddApplicationInfo(string sourceXmlPath)
 		{
-			Stream srcStream;
-			try
-			{
-				srcStream = File.OpenRead(sourceXmlPath);
-			}
-			catch (FileNotFoundException)
-			{
-				return Xml2UffStatus.FileOpenFailed;
-			}
-			catch (DirectoryNotFoundException)
-			{
-				return Xml2UffStatus.FileOpenFailed;
-			}
-			return AddApplicationInfo(srcStream);
+			Stream srcStream = OpenSourceXml(sourceXmlPath);
+			return srcStream == null ? Xml2UffStatus.FileOpenFailed : AddApplicationInfo(srcStream);
 		}
 	}
 }

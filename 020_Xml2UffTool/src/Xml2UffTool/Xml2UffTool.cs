@@ -403,20 +403,8 @@ namespace Xml2UffTool
         {
             // The file stream is opened here and handed on; File.OpenRead throws
             // ArgumentNullException for a null path, and a missing file gives FileOpenFailed.
-            Stream srcStream;
-            try
-            {
-                srcStream = File.OpenRead(sourceXmlPath);
-            }
-            catch (FileNotFoundException)
-            {
-                return Xml2UffStatus.FileOpenFailed;
-            }
-            catch (DirectoryNotFoundException)
-            {
-                return Xml2UffStatus.FileOpenFailed;
-            }
-            return AddApplCode(srcStream);
+            Stream srcStream = OpenSourceXml(sourceXmlPath);
+            return srcStream == null ? Xml2UffStatus.FileOpenFailed : AddApplCode(srcStream);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
