@@ -36,11 +36,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 
             drawingContext.PushTransform(new TranslateTransform(buttonPosition.X, buttonPosition.Y));
 
-            drawingContext.DrawGeometry(foregroundColor, new Pen(borderColor, 1), borderPart);
-
             drawingContext.DrawGeometry(bgColor, new Pen(bgColor, 1), outerRect);
 
-            drawingContext.DrawGeometry(bgColor, new Pen(bgColor, 1), fullsize);
+            drawingContext.DrawGeometry(foregroundColor, new Pen(borderColor, 1), borderPart);
+
+            drawingContext.DrawGeometry(foregroundColor, new Pen(foregroundColor, 1), fullsize);
 
             drawingContext.Pop();
         }
