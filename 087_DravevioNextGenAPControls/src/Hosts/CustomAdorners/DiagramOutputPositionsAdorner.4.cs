@@ -178,7 +178,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
                 {
                     // Only the exact StateTransitionDiagramOutput type supplies its own figure;
                     // subclasses fall through to the placeholder figure.
-                    if (toDrawIoElement.GetType() == typeof(StateTransitionDiagramOutput))
+                    if (toDrawIoElement?.GetType() == typeof(StateTransitionDiagramOutput))
                     {
                         var stateTransitionDiagramOutput = toDrawIoElement as StateTransitionDiagramOutput;
                         stateTransitionDiagramOutput?.DrawDiagramOutputElement(ref rectangle);
