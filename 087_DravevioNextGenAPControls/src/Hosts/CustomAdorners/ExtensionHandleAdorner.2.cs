@@ -117,7 +117,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             else
             {
                 // Aufwärts: je Input eine Zeile entfernen
-                for (int index = extensionHandle.NextAdditiveInputInOnlyInputGroup; index >= 0; index--)
+                for (int index = extensionHandle.NextAdditiveInputInOnlyInputGroup - 1; index >= 0; index--)
                 {
                     double previousY = currentY - 45d;
                     inputCount--;
