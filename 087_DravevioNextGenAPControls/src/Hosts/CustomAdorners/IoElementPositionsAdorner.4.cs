@@ -278,6 +278,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
                 // Data that is not an IoElementDropInfo clears the dragged element, so later
                 // DragOver and ArrangeOverride calls do nothing.
                 _draggedElement = null;
+                ClearAdorner();
                 return;
             }
 
