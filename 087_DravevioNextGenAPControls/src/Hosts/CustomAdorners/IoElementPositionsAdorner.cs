@@ -261,7 +261,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
         private void OnDrop(object sender, DragEventArgs e)
         {
             // Despite its name, this handler arms painting when an I/O element drop info arrives.
-            // Any other payload clears the dragged element, but painting stays enabled.
+            // Any other payload clears the dragged element, so OnRender paints nothing.
             if (e.Data.GetData(typeof(BaseElementDropInfo)) is IoElementDropInfo dropInfo)
             {
                 if (!(dropInfo.Element is BaseBlockIoElement ioElement))
@@ -324,7 +324,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
 
         protected override void OnRender(DrawingContext drawingContext)
         {
-            if (!_canPaintOverAllPositions)
+            if (!_canPaintOverAllPositions || _draggedElement == null)
             {
                 return;
             }
