@@ -115,7 +115,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void OnRender(DrawingContext drawingContext)
     {
-        if (!this.IsActive)
+        if (!this.IsActive || this._sourceState == null)
         {
             return;
         }
