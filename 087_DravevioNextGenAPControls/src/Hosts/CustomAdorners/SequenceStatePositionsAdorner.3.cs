@@ -63,6 +63,14 @@ public partial class SequenceStatePositionsAdorner : AccessableAdorner
         if (dropInfo.Element is SequenceStateElement element)
         {
             _draggedElement = element;
+
+            // A state that already belongs to a sequence host is being moved, not added, so the
+            // highlight is not switched on for it.
+            if (element.GetParent<SequenceHost>() is null)
+            {
+                IsActive = true;
+                InvalidateVisual();
+            }
         }
     }
 
@@ -80,15 +88,14 @@ public partial class SequenceStatePositionsAdorner : AccessableAdorner
             return;
         }
 
-        // A state that already belongs to a sequence host is being moved, not added, so the
-        // highlight is not switched on for it.
+        // A state that already belongs to a sequence host is being moved, not added, so no
+        // highlight was switched on for it.
         if (element.GetParent<SequenceHost>() is not null)
         {
             return;
         }
 
-        IsActive = true;
-        InvalidateVisual();
+        ClearAdorner();
     }
 
     private void Host_Dragleave(object sender, DragEventArgs e)
