@@ -45,8 +45,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 double scrollViewerWidth = scrollViewerParent.ActualWidth;
                 double scrollViewerHeight = scrollViewerParent.ActualHeight;
 
-                double width = Math.Max((double) GetValue(WidthProperty), scrollViewerWidth);
-                double height = Math.Max((double) GetValue(HeightProperty), scrollViewerHeight);
+                double width = double.IsNaN((double) GetValue(WidthProperty)) ? scrollViewerWidth : Math.Max((double) GetValue(WidthProperty), scrollViewerWidth);
+                double height = double.IsNaN((double) GetValue(HeightProperty)) ? scrollViewerHeight : Math.Max((double) GetValue(HeightProperty), scrollViewerHeight);
 
                 // calculate additional size depending on the scrolling direction
                 switch (THNygXvjLu)
