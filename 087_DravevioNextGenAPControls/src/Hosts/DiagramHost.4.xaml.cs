@@ -85,8 +85,14 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 				return;
 			}
 
-			// A non-block element passes as null here.
-			MoveOtherBlocksAndStandAloneInputsOrDownIfNeeded(SizeChangedElement as BlockElement);
+			// Only block elements move the elements below them.
+			var changedBlock = SizeChangedElement as BlockElement;
+			if (changedBlock == null)
+			{
+				return;
+			}
+
+			MoveOtherBlocksAndStandAloneInputsOrDownIfNeeded(changedBlock);
 		}
 
 		/// <summary>
