@@ -157,9 +157,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
         private BaseConnectionElement SwitchConnection(BlockIoPlaceholder oldPlaceholder, BlockIoPlaceholder newPlaceholder)
         {
-            // Every connection on the new placeholder is removed before linking, so a dropped
-            // input ends up with just this one connection.
-            RemoveConnections(newPlaceholder);
+            // Every connection on the input placeholder is removed before linking, so the input
+            // ends up with just this one connection.
+            if (newPlaceholder.Type == BlockIoPlaceholderType.Input)
+                RemoveConnections(newPlaceholder);
+            else if (oldPlaceholder.Type == BlockIoPlaceholderType.Input)
+                RemoveConnections(oldPlaceholder);
             // If the pair is still linked after the removal, nothing is added and null is
             // returned.
             if (!HasConnection(oldPlaceholder, newPlaceholder))
