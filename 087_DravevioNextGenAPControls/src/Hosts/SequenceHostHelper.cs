@@ -26,12 +26,15 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         public static SequenceHostHelper Resolve()
         {
             var thread = Thread.CurrentThread;
-            if (dictionary.ContainsKey(thread))
-                return dictionary[thread];
+            lock (dictionary)
+            {
+                if (dictionary.ContainsKey(thread))
+                    return dictionary[thread];
 
-            var resolver = new SequenceHostHelper();
-            dictionary.Add(thread, resolver);
-            return resolver;
+                var resolver = new SequenceHostHelper();
+                dictionary.Add(thread, resolver);
+                return resolver;
+            }
         }
 
         private SequenceHostHelper()
