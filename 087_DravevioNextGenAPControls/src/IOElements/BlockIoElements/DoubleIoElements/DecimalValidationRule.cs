@@ -105,6 +105,11 @@ namespace Dravevio.NextGenAP.Controls.IOElements.BlockIoElements.DoubleIoElement
                     return new System.Windows.Controls.ValidationResult(false, "Only three decimal places are allowed.");
                 }
 
+                if (!secondpart.TrimEnd().All(digit => digit >= '0' && digit <= '9'))
+                {
+                    return new System.Windows.Controls.ValidationResult(false, Dravevio.NextGenAP.Localization.Localization.GetString("STR_VALIDATION_TEXTBOX_ONLY_NUMBERS"));
+                }
+
                 // The integer part must fit an int; an empty part, as in ",5", fails here.
                 if (!int.TryParse(firstpart, NumberStyles.Float, CultureInfo.CurrentCulture, out int number))
                 {
