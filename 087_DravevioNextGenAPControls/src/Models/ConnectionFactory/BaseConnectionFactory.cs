@@ -155,6 +155,13 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
                 return;
             }
 
+            if (mergedPointsToPreviousSiblings.Count == 0)
+            {
+                connection.Path.AllPoints = points;
+                connection.Path.PathPoints = points;
+                return;
+            }
+
             //Sibling with most merged points
             var maxCount = mergedPointsToPreviousSiblings.Max(x => x.Value.Count);
             // The sibling whose shared trunk is longest wins. When two siblings tie, the first one
@@ -562,10 +569,11 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
 
                 AddToCrossingPoints(connection, crossingPoint, BaseConnectionElement.CrossingStatus.Horizontal);
 
-                // The crossing point is inserted right after the segment start so it splits the
-                // segment in place. A point that is already present is not inserted again.
+                // The crossing point is inserted between the segment start and end, ordered by
+                // distance from the start, so it splits the segment in place. A point that is
+                // already present is not inserted again.
                 if (!connection.Path.AllPoints.Contains(crossingPoint))
-                    connection.Path.AllPoints.Insert(connection.Path.AllPoints.IndexOf(currentPoint) + 1, crossingPoint);
+                    connection.Path.AllPoints.Insert(GetCrossingInsertIndex(connection.Path.AllPoints, currentPoint, nextPoint, crossingPoint), crossingPoint);
                 return;
             }
 
@@ -588,8 +596,17 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory
             AddToCrossingPoints(connection, crossingPoint, BaseConnectionElement.CrossingStatus.Vertical);
 
             if (!connection.Path.AllPoints.Contains(crossingPoint))
-                connection.Path.AllPoints.Insert(connection.Path.AllPoints.IndexOf(currentPoint) + 1, crossingPoint);
+                connection.Path.AllPoints.Insert(GetCrossingInsertIndex(connection.Path.AllPoints, currentPoint, nextPoint, crossingPoint), crossingPoint);
 
+        }
+
+        private static int GetCrossingInsertIndex(List<Point> pathPoints, Point currentPoint, Point nextPoint, Point crossingPoint)
+        {
+            var index = pathPoints.IndexOf(currentPoint) + 1;
+            var distance = (crossingPoint - currentPoint).Length;
+            while (index < pathPoints.Count && pathPoints[index] != nextPoint && (pathPoints[index] - currentPoint).Length < distance)
+                index++;
+            return index;
         }
 
         /// <summary>
