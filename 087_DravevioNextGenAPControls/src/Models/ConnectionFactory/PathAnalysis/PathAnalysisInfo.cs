@@ -14,10 +14,10 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory.PathAnalysis
 
         /// <summary>
         /// Weight grows with both the obstacle count and the bounding-box area; for 2 obstacles, dx
-        /// 10, dy 5 it is 3*10*5 = 150. The +1 keeps obstacle-free links ranked by area, yet a
-        /// purely horizontal or vertical link always weighs 0.
+        /// 10, dy 5 it is 3*10*5 = 150. The +1 keeps obstacle-free links ranked by area, and a
+        /// distance below 1 counts as 1, so a purely horizontal or vertical link does not weigh 0.
         /// </summary>
-        public double Weight { get { return (BlocksOnPossibleWayCount + 1) * XDistance * YDistance; } }
+        public double Weight { get { return (BlocksOnPossibleWayCount + 1) * Math.Max(XDistance, 1) * Math.Max(YDistance, 1); } }
 
         public double StraightLineLength { get { return new Vector(EndPoint.X - StartPoint.X, EndPoint.Y - StartPoint.Y).Length; } }
         public double XDistance { get { return Math.Abs(EndPoint.X - StartPoint.X); } }
