@@ -33,11 +33,12 @@ namespace Dravevio.NextGenAP.Controls.Models.ConnectionFactory.Utils
         }
 
         /// <summary>
-        /// The sum stays the same when X and Y are swapped, so (1,2) and (2,1) share a hash.
+        /// Matching points may differ on either axis and matches chain across any coordinate,
+        /// so every point shares one hash.
         /// </summary>
         public int GetHashCode(Point obj)
         {
-            return obj.X.GetHashCode() + obj.Y.GetHashCode();
+            return 0;
         }
     }
 }
