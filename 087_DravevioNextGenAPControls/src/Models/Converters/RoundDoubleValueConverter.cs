@@ -14,7 +14,7 @@ namespace Dravevio.NextGenAP.Controls.Models.Converters
 
             for (var i = 0; i < 50; i++)
             {
-                formatter.Insert(0, (i == 0) ? "" : "0");
+                formatter.Insert(0, (i == 0) ? "" : "#");
                 formatter.Insert(formatter.Length, "0");
             }
 
