@@ -33,7 +33,7 @@ namespace Dravevio.NextGenAP.Controls.Models.Converters
             Brush onlineBrush = OnlineModeBrush ?? (host == null ? new SolidColorBrush(Colors.White) : host.OnlineModeBackgroundBrush);
 
             bool editTabCanBeUsed = WorkModeConverterHelper.EditTabCanBeUsed(workMode);
-            ApWorkMode desiredWorkMode = (ApWorkMode)workMode;
+            ApWorkMode? desiredWorkMode = workMode as ApWorkMode?;
             bool isDisabled = desiredWorkMode == ApWorkMode.Auto
                 || desiredWorkMode == ApWorkMode.Manual;
 
