@@ -63,12 +63,12 @@ namespace DRAVEVIO.DriveStartup.Conditions
         {
             get
             {
-                // A null or empty description is replaced on first read and cached, so later
-                // changes to Expression do not refresh it; assigning null or empty restores the
+                // A null or empty description is replaced on each read by the default built from
+                // the current Expression; assigning null or empty restores the
                 // lazy default.
                 if (string.IsNullOrEmpty(_description))
                 {
-                    _description = BuildDefaultDescription(Expression);                    
+                    return BuildDefaultDescription(Expression);
                 }
                 return _description;
             }
@@ -110,9 +110,9 @@ namespace DRAVEVIO.DriveStartup.Conditions
             // afterwards so the clone keeps the same text.
             var clone = new PythonCodeCondition(Expression);
 
-            // Reading Description here may fill the source's default first, and the clone then
-            // holds that default as an explicit value.
-            clone.Description = Description;
+            // The stored description is copied, so a default stays a default built from the
+            // clone's own Expression.
+            clone.Description = _description;
             clone.Comment = Comment;
 
             return clone;
