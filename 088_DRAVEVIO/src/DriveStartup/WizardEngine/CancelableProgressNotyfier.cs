@@ -9,9 +9,9 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
     public class CancelableProgressNotyfier : ProgressNotyfier, ICancelable, IDisposable
     {
         /// <summary>
-        /// Nothing shown ever assigns this field, so it stays null unless set elsewhere.
+        /// Created with the instance; cleared to null by Dispose.
         /// </summary>
-        private CancellationTokenSource _TokenSource;
+        private CancellationTokenSource _TokenSource = new CancellationTokenSource();
 
         /// <summary>
         /// Cancels the specified operation.
