@@ -17,8 +17,11 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
         public override void ResetValue()
         {
             // Empties the list in place rather than replacing it, so holders of the same list see
-            // it cleared; throws if Value is null.
-            Value.Clear();
+            // it cleared; does nothing if Value is null.
+            if (Value != null)
+            {
+                Value.Clear();
+            }
         }
 
         /// <summary>
