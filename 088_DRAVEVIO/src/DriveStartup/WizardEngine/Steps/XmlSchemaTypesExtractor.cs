@@ -119,7 +119,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
 						Name = attribute.Name,
 						Type = attribute.AttributeSchemaType.Datatype.ValueType.UnderlyingSystemType,
 						PropertyUsage = (PropertyUsageEnum)attribute.Use,
-						IsScript = (attribute.SchemaTypeName.Name == "xs:string")
+						IsScript = (attribute.SchemaTypeName.Name == "string" && attribute.SchemaTypeName.Namespace == XmlSchema.Namespace)
 					})));
 			// The walk below adds collection properties through this field, so it must point at
 			// the current type's dictionary before the walk starts. The field is shared instance
