@@ -29,6 +29,7 @@ namespace DRAVEVIO.WizardEngine.Api.CommonBoardStructure
             };
             if (this.Cabinet != null) cloneObj.Cabinet = (CbsBoardSettingValue)this.Cabinet.Clone();
             if (this.Board != null) cloneObj.Board = (CbsBoardSettingValue)this.Board.Clone();
+            if (this.Setting != null) cloneObj.Setting = (CbsBoardSettingValue)this.Setting.Clone();
             if (this.Version != null) cloneObj.Version = (CbsBoardSettingValue)this.Version.Clone();
             if (this.FileSetting != null) cloneObj.FileSetting = (CbsBoardSettingFileValue)this.FileSetting.Clone();
             // String.Clone returns the same instance, so this keeps the same string reference.
