@@ -117,7 +117,7 @@ namespace Dravevio.NextGenAP.Core.UndoRedo
 
             // Without an ItemsSource the restored elements go straight into Items; with an
             // ObservableCollection of SequenceStateElement they go into that collection instead.
-            // Any other ItemsSource type gets neither, yet connections are still added below.
+            // Any other ItemsSource type gets neither; connections are added below only without an ItemsSource.
             if (host.ItemsSource == null)
             {
                 host.Items.Clear();
@@ -155,7 +155,8 @@ namespace Dravevio.NextGenAP.Core.UndoRedo
             }
 
             // Resolve all connections
-            connections.ForEach(x => host.Items.Add(x));
+            if (host.ItemsSource == null)
+                connections.ForEach(x => host.Items.Add(x));
 
             SequenceHost.UpdateParentStateForStOutputs(host.GetSequenceStates().ToList());
         }
