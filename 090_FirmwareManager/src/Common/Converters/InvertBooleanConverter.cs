@@ -30,9 +30,8 @@ namespace FirmwareManager.Common.Converters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The value goes back unchanged, not inverted again, so two-way bindings do not
-            // round-trip.
-            return value;
+            // A boolean value is inverted again, so two-way bindings round-trip.
+            return value is bool ? !(bool)value : value;
         }
     }
 }
