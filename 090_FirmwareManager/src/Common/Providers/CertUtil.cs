@@ -19,8 +19,9 @@ namespace FirmwareManager.Common.Providers
             }
             catch (CryptographicException e)
             {
-                // Rethrows the inner exception so callers see the underlying cause; this throws
-                // null if the inner exception is absent.
+                // Rethrows the inner exception so callers see the underlying cause; the original
+                // exception is rethrown if the inner exception is absent.
+                if (e.InnerException == null) throw;
                 throw e.InnerException;
             }
         }
@@ -35,6 +36,7 @@ namespace FirmwareManager.Common.Providers
             }
             catch (CryptographicException e)
             {
+                if (e.InnerException == null) throw;
                 throw e.InnerException;
             }
         }
@@ -47,6 +49,7 @@ namespace FirmwareManager.Common.Providers
             }
             catch (CryptographicException e)
             {
+                if (e.InnerException == null) throw;
                 throw e.InnerException;
             }
         }
