@@ -155,6 +155,11 @@ namespace FirmwareManager.FSO
                 fsoUpdateModel = null;
             }
 
+            if (messageWindowService != null)
+            {
+                messageWindowService.Closed -= OnFsoPackageIsInvalidClosed;
+            }
+
             if (uiDriveContainer != null)
             {
                 uiDriveContainer.Unsubscribe(OnConnectionChange);
