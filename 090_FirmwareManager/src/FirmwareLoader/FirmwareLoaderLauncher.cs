@@ -370,9 +370,9 @@ namespace FirmwareManager.FirmwareLoader
                 ComPort comPort = firmwareViewModel.GetComPort();
                 FirmwareLoaderState state = firmwareViewModel.State;
 
-                // comPort.Name is read before the IsNullOrInvalid check, so a null port would
-                // throw here.
-                logger.Debug("Closing firmware loader for serial port " + comPort.Name + ".");
+                // comPort.Name is read before the IsNullOrInvalid check, so a null port is
+                // logged with an empty name.
+                logger.Debug("Closing firmware loader for serial port " + comPort?.Name + ".");
                 windowActivator.CloseWindow<FirmwareLoaderViewModel>(firmwareViewModel);
 
                 if (ComPort.IsNullOrInvalid(comPort))
@@ -591,11 +591,10 @@ namespace FirmwareManager.FirmwareLoader
                     return;
                 }
 
-                // The query runs on the thread pool and is not awaited, so connectedDrives is
-                // usually still null when InitializeFirmwareViewModel receives it on the next
-                // lines. The cloud view model, the package selector and SubscribeToDriveEvent all
-                // get whatever value the variable holds at that moment.
-                Task.Run(() => { connectedDrives = driveService.GetAllConnectedDrives(); });
+                // The query completes before InitializeFirmwareViewModel receives the list, so the
+                // cloud view model, the package selector and SubscribeToDriveEvent all get the
+                // same connected drives.
+                connectedDrives = driveService.GetAllConnectedDrives();
 
                 FirmwareLoaderViewModel firmwareViewModel = firmwareLoaderViewModel;
                 DrivefirmwarePopUp firmwarePopUp = new DrivefirmwarePopUp();
