@@ -385,7 +385,10 @@ namespace FirmwareManager.FirmwareLoader
                         driveFirmwareloaderViewModel.CurrentFirmwareVersion = split[0] + " (" + split[1];
                     }
                 }
-                driveFirmwareloaderViewModel.CurrentLoadingPackageVersion = driveListUpdate.DriveProperties.LoadingPackageVersion;
+                if (driveListUpdate.DriveProperties != null)
+                {
+                    driveFirmwareloaderViewModel.CurrentLoadingPackageVersion = driveListUpdate.DriveProperties.LoadingPackageVersion;
+                }
 
                 driveFirmwareloaderViewModel.UpdateStatusAvailable = driveFirmwareloaderViewModel.UpdateAvailableText;
                 driveFirmwareloaderViewModel.UpdateStatusAvailableImage = "Images\\SupportDetails.png";
@@ -489,9 +492,9 @@ namespace FirmwareManager.FirmwareLoader
         /// <param name="e"></param>
         private void OnProgressbarChangedOnWorkflowsDetails(object sender, PropertyChangedEventArgs e)
         {
-            // Reacts only to a change notification named "DriveViewModel" raised by the uploading
+            // Reacts only to a change of the progress visibility raised by the uploading
             // process view model. It then copies its progress visibility.
-            if (e != null && e.PropertyName == nameof(DriveViewModel))
+            if (e != null && e.PropertyName == nameof(DriveUploadingProcessViewModel.ProcedureProgressVisible))
             {
                 var driveFirmwareloaderViewModel = DriveViewModel as DriveFirmwareLoaderViewModel;
                 if (driveFirmwareloaderViewModel != null)
