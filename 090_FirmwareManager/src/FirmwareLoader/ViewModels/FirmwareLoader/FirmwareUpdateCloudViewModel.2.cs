@@ -74,7 +74,7 @@ public partial class FirmwareUpdateCloudViewModel : BaseViewModel, IFirmwareUpda
                     driveFirmwareVM = DriveViewModel as DriveFirmwareLoaderViewModel;
                 }
 
-                IUiDrive selectedDrive = this.DriveService.GetAllConnectedDrives().FirstOrDefault<IUiDrive>(d => d.Equals(driveFirmwareVM.SelectedDrive));
+                IUiDrive selectedDrive = this.DriveService.GetAllConnectedDrives().FirstOrDefault<IUiDrive>(d => driveFirmwareVM != null && d.Equals(driveFirmwareVM.SelectedDrive));
                 // A drive that is missing or disconnected shows the same no-update message as an
                 // empty cloud list, and the cloud is not queried.
                 if (selectedDrive == null || !selectedDrive.IsConnected)
@@ -105,7 +105,7 @@ public partial class FirmwareUpdateCloudViewModel : BaseViewModel, IFirmwareUpda
                             }
 
                             string firmwareStatus = string.Empty;
-                            if (driveFirmwareVM != null && string.Equals(driveFirmwareVM.SelectedDriveVersion.Substring(driveFirmwareVM.SelectedDriveVersion.IndexOf('v')), firmwareResponse.Size.ToString()))
+                            if (driveFirmwareVM != null && string.Equals(driveFirmwareVM.SelectedDriveVersion.Substring(driveFirmwareVM.SelectedDriveVersion.IndexOf('v')), firmwareResponse.Version._String))
                             {
                                 firmwareStatus = "Installed";
                             }
@@ -133,7 +133,7 @@ public partial class FirmwareUpdateCloudViewModel : BaseViewModel, IFirmwareUpda
                         // model, on the first list entry with the drive's serial number, and on
                         // the selected list item.
                         if (driveFirmwareVM != null && CloudFirmwareDetails.Count == 1
-                            && string.Equals(driveFirmwareVM.SelectedDriveVersion.Substring(driveFirmwareVM.SelectedDriveVersion.IndexOf('v')), CloudFirmwareDetails[0].FirmwareSize))
+                            && string.Equals(driveFirmwareVM.SelectedDriveVersion.Substring(driveFirmwareVM.SelectedDriveVersion.IndexOf('v')), CloudFirmwareDetails[0].FirmwareVersion))
                         {
                             driveFirmwareVM.CloudFirmwareVersion = driveFirmwareVM.DriveFirmwareVersion;
                             driveFirmwareVM.UpdateStatus = "UpToDate";
