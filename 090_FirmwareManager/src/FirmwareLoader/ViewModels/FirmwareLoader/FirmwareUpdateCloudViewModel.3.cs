@@ -93,7 +93,7 @@ namespace FirmwareManager.FirmwareLoader.ViewModels.FirmwareLoader
 				Logger.WriteLog("Dump");
 				using (var securedRecordFile = Assembly.Load("FirmwareManager").GetManifestResourceStream(resourceNamespace + "." + (string.IsNullOrEmpty(resourceFolder) ? "" : resourceFolder + ".") + fileName))
 				using (var biredr = new BinaryReader(securedRecordFile))
-				using (var securedRecordFile_temp = new FileStream(savedFilePath + "\\" + fileName, FileMode.OpenOrCreate))
+				using (var securedRecordFile_temp = new FileStream(savedFilePath + "\\" + fileName, FileMode.Create))
 				using (var writer = new BinaryWriter(securedRecordFile_temp))
 				{
 					writer.Write(biredr.ReadBytes((int)securedRecordFile.Length));
