@@ -186,10 +186,10 @@ namespace FirmwareManager.FirmwareLoader.ViewModels.FirmwareLoader
                     if (!string.IsNullOrEmpty(drive2.DeviceInfo.MachineBuild))
                     {
                         // Splitting with an empty separator array splits on whitespace; the first
-                        // token is the build sent to the service and the second is read too, so a
-                        // single-token build throws here and is caught below.
+                        // token is the build sent to the service and the second is read when
+                        // present, else left empty.
                         text = drive2.DeviceInfo.MachineBuild.Split(new char[0])[0];
-                        text2 = drive2.DeviceInfo.MachineBuild.Split(new char[0])[1];
+                        text2 = drive2.DeviceInfo.MachineBuild.Split(new char[0]).ElementAtOrDefault(1) ?? string.Empty;
                     }
 
                     CompatibilityFirmware compatibilityFirmware = this.Api.DownloadFirmwareWithCompatibilities(text, null, true);
