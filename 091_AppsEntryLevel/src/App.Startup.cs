@@ -187,7 +187,7 @@ namespace Apps.EntryLevel
         /// </summary>
         private static string AttachException(string exception, string message)
         {
-            var fileName = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "exception.log" + message;
+            var fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "exception.log");
             FileStream stream = default;
 
             stream = new FileStream(fileName, FileMode.Create);
