@@ -167,7 +167,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // returned.
             if (!HasConnection(oldPlaceholder, newPlaceholder))
             {
-                return (BaseConnectionElement)AddConnection(oldPlaceholder, newPlaceholder);
+                return CreateConnection(oldPlaceholder, newPlaceholder);
             }
             return null;
         }
