@@ -119,7 +119,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             }
 
             // Dragging upwards: remove inputs that lie below the dragging point
-            for (int i = _onAdornedElement.ExtensionHandle.NextAdditiveInputInOnlyInputGroup; i >= 0; i--)
+            for (int i = _onAdornedElement.ExtensionHandle.NextAdditiveInputInOnlyInputGroup - 1; i >= 0; i--)
             {
                 var nextHeight = currentHeight - 45d;
                 currentCount--;
