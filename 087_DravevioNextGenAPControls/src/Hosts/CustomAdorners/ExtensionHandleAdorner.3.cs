@@ -97,11 +97,11 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             }
             else
             {
-                // Walks down from the next additive input index to zero, one 45-unit row per step.
+                // Walks down from the last added input index to zero, one 45-unit row per step.
                 // The lowest row whose bottom edge is still at or below the pointer sets the
-                // count. Each step lowers the placeholder count by one, so the count can drop
-                // below the current visible inputs before it is clamped.
-                for (int inputIndex = this.Element.ExtensionHandle.NextAdditiveInputInOnlyInputGroup; inputIndex >= 0; inputIndex--)
+                // count. Each step lowers the placeholder count by one, so at most the added
+                // inputs are removed.
+                for (int inputIndex = this.Element.ExtensionHandle.NextAdditiveInputInOnlyInputGroup - 1; inputIndex >= 0; inputIndex--)
                 {
                     double previousPosY = currentPosY - 45;
                     placeholderCount--;
