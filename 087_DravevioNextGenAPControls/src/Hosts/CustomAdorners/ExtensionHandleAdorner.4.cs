@@ -102,8 +102,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
         return;
       }
       // The handle is dragged upwards, remove inputs of the additive group
-      int removePosition = this.blockElement.ExtensionHandle.NextAdditiveInputInOnlyInputGroup;
-      // The loop runs NextAdditiveInputInOnlyInputGroup + 1 times, so at most that many inputs can
+      int removePosition = this.blockElement.ExtensionHandle.NextAdditiveInputInOnlyInputGroup - 1;
+      // The loop runs NextAdditiveInputInOnlyInputGroup times, so at most the added inputs can
       // be removed; the result is then clamped by GetNewInputCount.
       while (removePosition >= 0)
       {
