@@ -223,6 +223,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners {
 
             if (dropInfo == null) {
                 DraggedElement = null;
+                ClearAdorner();
                 return;
             }
 
