@@ -257,6 +257,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts.CustomAdorners
             if (dropInfo == null)
             {
                 this.draggedElement = null;
+                this.ClearAdorner();
                 return;
             }
 
