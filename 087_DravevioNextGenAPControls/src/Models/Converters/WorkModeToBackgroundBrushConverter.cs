@@ -29,8 +29,7 @@ namespace Dravevio.NextGenAP.Controls.Models.Converters
             Brush disabledBrush = DisabledBrush ?? host?.DisabledBrush;
 
             bool editTabCanBeUsed = WorkModeConverterHelper.EditTabCanBeUsed(value);
-            // Unboxing throws if the bound value is not an ApWorkMode.
-            ApWorkMode workMode = (ApWorkMode)value;
+            ApWorkMode? workMode = value as ApWorkMode?;
             bool isDisabled = workMode == ApWorkMode.Manual || workMode == ApWorkMode.Auto;
 
             Brush brush;
