@@ -51,8 +51,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors.Conditions
             // and write the same expression back to the condition.
             _textEditorControlEx.TextChanged += (c, e) => _pythonCondition.Expression = _textEditorControlEx.Text;
             _textEditorControlEx.Text = _pythonCondition.Expression;
-            _descriptionTextbox.TextChanged += (c, e) => _pythonCondition.Description = _descriptionTextbox.Text;
             _descriptionTextbox.Text = _pythonCondition.Description;
+            _descriptionTextbox.TextChanged += (c, e) => _pythonCondition.Description = _descriptionTextbox.Text;
             // Here the text is loaded before the handler is attached, so loading the comment never
             // writes back to the condition.
             _commentTextbox.Text = _pythonCondition.Comment;
