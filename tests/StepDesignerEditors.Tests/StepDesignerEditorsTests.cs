@@ -16,6 +16,7 @@ using DRAVEVIO.DriveStartup.StepDesigner.Controls.Controls;
 using DRAVEVIO.Model.Parameters;
 using DRAVEVIO.DriveStartup.StepDesigner.Controls;
 using DRAVEVIO.DriveStartup.StepDesigner.Editors;
+using DRAVEVIO.DriveStartup.StepDesigner.Editors.Conditions;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.StepDesigner.Core;
 using DRAVEVIO.StepDesigner.Core.Projects;
@@ -43,6 +44,17 @@ namespace StepDesignerEditors.Tests
             Assert.Same(conditions, editor.EditValue(new Context(), dialogs, conditions));
             Assert.IsType<PythonCodeCondition>(Assert.Single(conditions));
             Assert.Same(conditions, changed);
+        }
+
+        [Fact]
+        public void A_python_condition_whose_code_is_edited_in_its_editor_is_saved_as_its_new_code_alone()
+        {
+            var condition = new PythonCodeCondition("2 == 2");
+            var editor = new PythonCodeConditionEditor(condition, null);
+
+            editor.Controls.Find("_textEditorControlEx", true).Single().Text = "drive.ready";
+
+            Assert.Equal("drive.ready", new PythonCodeConditionSerializer().Serialize(condition));
         }
 
         [Fact]
