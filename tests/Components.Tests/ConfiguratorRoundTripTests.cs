@@ -57,6 +57,14 @@ namespace Components.Tests
         }
 
         [Fact]
+        public void Combo_box_reads_possible_values_given_as_an_expression()
+        {
+            var box = (DsComboBox)Load(typeof(DsComboBox), "<Component possibleValues=\"drive.enum_values\" />");
+
+            Assert.Equal("drive.enum_values", box.Config.PossibleValues.Expression);
+        }
+
+        [Fact]
         public void Cfr_table_keeps_its_columns_and_wizard_columns()
         {
             var table = new DsCfrTable();
