@@ -166,6 +166,11 @@ namespace FirmwareManager.FSO
             eventAggregator.GetEvent<FsoUpdateInformationStateChangedEvent>().Unsubscribe(OnStateChanged);
             this.driveContainer?.Unsubscribe(OnConnectionChanged);
 
+            if (messageWindowService != null)
+            {
+                messageWindowService.Closed -= MessageWindowClosed;
+            }
+
             if (localizationProvider != null)
             {
                 localizationProvider.LanguageChanging -= ReloadText;
