@@ -1,169 +1,263 @@
-using ActiproSoftware.Windows.Input;
+using System;
 using Core.Lib.Interface;
-using Core.UserControls;
 using SafetySetting2.Interfaces;
 using SafetySetting2.View;
-using System;
+using ActiproSoftware.Windows.Input;
+using Core.UserControls;
 using System.Globalization;
+using System.Reflection;
 
 namespace SafetySetting2.ViewModel.Factories
 {
-    internal class WelcomeWindowProvider : BaseWindowProvider<WelcomeWindow>, IWelcomeWindowProvider
+    #region WelcomeWindowProvider
+    /// <summary>
+    /// Class holds the welcome window and its viewmodel.
+    /// </summary>
+    class WelcomeWindowProvider : BaseWindowProvider<WelcomeWindow>, IWelcomeWindowProvider
     {
-        private string _Error;
-        private int _MaxLength;
-        private string _NewPassword;
-        private string _OldPassword;
-        private string _RepeatedNewPassword;
-        private DelegateCommand<object> _SaveCommand;
+        #region InterfaceMembers
+        #endregion InterfaceMembers
 
+        #region OwnMembers
+
+        private string error;
+        private int maxLength;
+        private string newPassword;
+        private string oldPassword;
+        private string repeatedNewPassword;
+        private DelegateCommand<object> saveCommand;
+
+        /// <summary>
+        /// Gets or sets a error.
+        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public string Error
         {
-            get => _Error;
+            get => this.error;
             set
             {
-                // Ordinal comparison skips SetField and the notification when the value is
-                // unchanged.
-                if (string.Equals(_Error, value, StringComparison.Ordinal) == true) return;
-                SetField(ref _Error, value, nameof(Error));
-                OnPropertyChanged(nameof(Error));
+                // Setting the same text again is ignored, so no PropertyChanged is raised. This
+                // keeps Evaluate, which sets Error, from raising redundant notifications.
+                if (string.Equals(this.error, value, StringComparison.Ordinal))
+                {
+                    return;
+                }
+                this.SetField(ref this.error, value);
+                this.OnPropertyChanged(nameof(this.Error));
             }
+
         }
 
+        /// <summary>
+        /// Gets or sets a max. length of password.
+        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public int MaxLength
         {
-            get => _MaxLength;
+            get => this.maxLength;
             set
             {
-                if (_MaxLength == value) return;
-                SetField(ref _MaxLength, value, nameof(MaxLength));
-                OnPropertyChanged(nameof(MaxLength));
+                if (this.maxLength == value)
+                {
+                    return;
+                }
+                this.SetField(ref this.maxLength, value);
+                this.OnPropertyChanged(nameof(this.MaxLength));
             }
         }
 
+        /// <summary>
+        /// Gets or sets a new password.
+        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public string NewPassword
         {
-            get => _NewPassword;
+            get => this.newPassword;
             set
             {
-                if (string.Equals(_NewPassword, value, StringComparison.Ordinal) == true) return;
-                SetField(ref _NewPassword, value, nameof(NewPassword));
-                // Validation runs after the field is stored, because it reads the current property
-                // values.
-                ValidateParameters();
-                OnPropertyChanged(nameof(NewPassword));
+                if (string.Equals(this.newPassword, value, StringComparison.Ordinal))
+                {
+                    return;
+                }
+                // The field is assigned before Evaluate runs, because Evaluate reads the property.
+                // Error is therefore already updated by the time NewPassword change listeners run.
+                this.SetField(ref this.newPassword, value);
+                this.Evaluate();
+                this.OnPropertyChanged(nameof(this.NewPassword));
             }
         }
 
+        /// <summary>
+        /// Gets or sets a old password.
+        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public string OldPassword
         {
-            get => _OldPassword;
+            get => this.oldPassword;
             set
             {
-                if (string.Equals(_OldPassword, value, StringComparison.Ordinal) == true) return;
-                SetField(ref _OldPassword, value, nameof(OldPassword));
-                ValidateParameters();
-                OnPropertyChanged(nameof(OldPassword));
+                if (string.Equals(this.oldPassword, value, StringComparison.Ordinal))
+                {
+                    return;
+                }
+                this.SetField(ref this.oldPassword, value);
+                this.Evaluate();
+                this.OnPropertyChanged(nameof(this.OldPassword));
             }
         }
 
+
+        /// <summary>
+        /// Gets or sets a repeated new password.
+        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public string RepeatedNewPassword
         {
-            get => _RepeatedNewPassword;
+            get => this.repeatedNewPassword;
             set
             {
-                if (string.Equals(_RepeatedNewPassword, value, StringComparison.Ordinal) == true) return;
-                SetField(ref _RepeatedNewPassword, value, nameof(RepeatedNewPassword));
-                ValidateParameters();
-                OnPropertyChanged(nameof(RepeatedNewPassword));
+                if (!String.Equals(this.repeatedNewPassword, value, StringComparison.Ordinal))
+                {
+                    this.SetField(ref this.repeatedNewPassword, value);
+                    this.Evaluate();
+                    this.OnPropertyChanged(nameof(this.RepeatedNewPassword));
+                }
             }
         }
 
+        /// <summary>
+        /// Gets a command to save.
+        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public DelegateCommand<object> SaveCommand
         {
-            get => _SaveCommand;
+            get => this.saveCommand;
             private set
             {
-                if (ReferenceEquals(_SaveCommand, value) == true) return;
-                _SaveCommand = value;
-                OnPropertyChanged(nameof(SaveCommand));
+                if (this.saveCommand == value)
+                {
+                    return;
+                }
+                this.saveCommand = value;
+                this.OnPropertyChanged(nameof(this.SaveCommand));
             }
         }
 
+        /// <summary>
+        /// Opens window.
+        /// </summary>
+        /// <param name="owner">Owner window.</param>
+        /// <returns>Opened window.</returns>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public override System.Windows.Window Show(System.Windows.Window owner)
         {
-            Reset();
+            // Each new showing starts from the reset state, with the old password prefilled and
+            // both new fields empty.
+            this.Reset();
             return base.Show(owner);
         }
 
+        /// <summary>
+        /// Opens window as dialog.
+        /// </summary>
+        /// <param name="owner">Owner window.</param>
+		/// <returns>Result.</returns>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public override bool ShowDialog(System.Windows.Window owner)
         {
-            Reset();
+            this.Reset();
             return base.ShowDialog(owner);
         }
-
+        /// <summary>
+        /// Do onceshow.
+        /// </summary>
+        /// <param name="owner"></param>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         public override void ShowOnce(System.Windows.Window owner)
         {
-            // A window already shown through ShowOnce keeps what the user typed. Only a fresh
-            // showing starts from the defaults.
-            if (IsShownOnceVisible == false) Reset();
+            // Reset is skipped while the window opened by ShowOnce is already visible, so input
+            // the user has typed is not wiped when ShowOnce is called again.
+            if (!this.IsShownOnceVisible)
+            {
+                this.Reset();
+            }
             base.ShowOnce(owner);
         }
+        #endregion OwnMemebers
 
-        protected override WelcomeWindow CreateWindow() => new WelcomeWindow(eventAggregator);
+        #region Events
+        #endregion Events
 
+        #region ConstructionDestruction
+        #endregion ConstructionDestruction
+
+        #region Creating
         /// <summary>
-        /// All three fields are checked for emptiness here, because ValidateParameters does not
-        /// flag empty input. With all three empty, Error stays empty.
+        /// Creates a window instance.
         /// </summary>
-        private bool CanExecuteSaveCommand(object parameter)
+        /// <returns>Window instance.</returns>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
+        protected override WelcomeWindow CreateWindow()
         {
-            if (string.IsNullOrEmpty(OldPassword) == true) return false;
-            if (string.IsNullOrEmpty(NewPassword) == true) return false;
-            if (string.IsNullOrEmpty(RepeatedNewPassword) == true) return false;
-            return string.IsNullOrEmpty(Error);
+            return new WelcomeWindow(eventAggregator);
         }
 
         /// <summary>
-        /// The command parameter is expected to be the WelcomeWindow. Closing it with true reports
-        /// a successful save to the caller.
+        /// Save is allowed only when all three passwords are non-empty and Error is empty. A null
+        /// field and an empty field are treated the same way.
         /// </summary>
-        private void ExecuteSaveCommand(object parameter) => base.CloseWindow(parameter as WelcomeWindow, true);
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
+        private bool CheckCanSaveExecute(object a) => !string.IsNullOrEmpty(this.OldPassword) &&
+                                                !string.IsNullOrEmpty(this.NewPassword) &&
+                                                !string.IsNullOrEmpty(this.RepeatedNewPassword) &&
+                                                string.IsNullOrEmpty(this.Error);
 
-        /// <summary>
-        /// Writes the backing fields directly, so no validation runs and no change notification is
-        /// raised. The old password starts as "0000" and the new fields start empty.
-        /// </summary>
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
+        private void SaveExecute(object a) => this.CloseWindow(a as WelcomeWindow, true);
+
+
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
         private void Reset()
         {
-            _OldPassword = "0000";
-            _NewPassword = string.Empty;
-            _RepeatedNewPassword = string.Empty;
-            _MaxLength = 8;
-            _Error = string.Empty;
+            // Reset writes the backing fields directly, so no PropertyChanged is raised and
+            // Evaluate does not run. Error is cleared here rather than recomputed, and a window
+            // that stays open keeps showing the values it bound last.
+            this.newPassword = string.Empty;
+            this.repeatedNewPassword = string.Empty;
+            this.maxLength = 8;
+            // The old password field starts out prefilled, so CheckCanSaveExecute only needs the
+            // new password and its repetition to be entered before Save can be enabled.
+            this.oldPassword = "admin";
+            this.error = string.Empty;
         }
+        #endregion Creating
 
-        private void ValidateParameters()
+        #region Internal
+        [Obfuscation(Exclude = true, ApplyToMembers = true)]
+        void Evaluate()
         {
-            // Mismatch is checked before sameness with the old password, so a mismatched pair
-            // always reports the mismatch first. Both comparisons are case-sensitive.
-            if (string.Compare(NewPassword, RepeatedNewPassword, false, CultureInfo.InvariantCulture) != 0)
+            // The repetition check runs first, so a mismatch always wins over the same-as-old
+            // rule. Both comparisons are case sensitive, so "Abc" and "abc" count as different
+            // passwords.
+            if (string.Compare(this.NewPassword, this.RepeatedNewPassword, false, CultureInfo.InvariantCulture) != 0)
             {
-                Error = (string)localizationProvider.GetTranslation(TranslationId.Error_PasswordsNotMatch);
+                this.Error = this.localizationProvider.GetTranslation(StringTable.NotAgreedPasswords);
             }
-            else if (string.Compare(NewPassword, OldPassword, false, CultureInfo.InvariantCulture) == 0)
+            else if (string.Compare(this.NewPassword, this.OldPassword, false, CultureInfo.InvariantCulture) != 0)
             {
-                Error = (string)localizationProvider.GetTranslation(TranslationId.Error_NewPasswordsIsSameWithOldPassword);
+                this.Error = string.Empty;
             }
             else
             {
-                // An empty Error is what CanExecuteSaveCommand requires, besides all three fields
-                // being non-empty.
-                Error = string.Empty;
+                this.Error = this.localizationProvider.GetTranslation(StringTable.NewPasswordDifferentFromOld);
             }
-            // Runs after Error is set, so the save button re-evaluates against the new message.
-            // While SaveCommand is null nothing is raised.
-            SaveCommand?.RaiseCanExecuteChanged();
+
+            // The command checks CanExecute only when this event is raised. Evaluate raises it
+            // after every password change so the Save button follows the new Error. The null check
+            // covers calls made before SaveCommand is set.
+            this.SaveCommand?.RaiseCanExecuteChanged();
         }
+        #endregion Internal
     }
+    #endregion WelcomeWindowProvider
 }
