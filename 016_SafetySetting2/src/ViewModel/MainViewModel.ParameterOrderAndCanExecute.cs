@@ -25,13 +25,13 @@ namespace SafetySetting2.ViewModel
             this._dispatcherProxy.Invoke(() => UpdateWindowTitle(loadFromFile, filePath));
         }
 
-        internal bool CanCloseView() => !QUoEqJnDdI;
+        internal bool CanCloseView() => !_isUiBlockingOperationOngoing;
 
         protected virtual void Dispose(bool disposing)
         {
             // Repeated Dispose calls return here; finalizer calls (disposing false) release
             // nothing, because every field touched below is a managed object.
-            if (EQDE6JTv1g)
+            if (_disposed)
                 return;
 
             if (!disposing)

@@ -14,8 +14,8 @@ namespace SafetySetting2.ViewModel
             string toolTip = null;
             // The first non-blank title is cached, so later calls without a file fall back to it
             // instead of a file-based title.
-            eOQtkgZIit = string.IsNullOrWhiteSpace(eOQtkgZIit) ? (string)_windowManager.ActiveWindowTitle : eOQtkgZIit;
-            string text = eOQtkgZIit;
+            _originalWindowTitle = string.IsNullOrWhiteSpace(_originalWindowTitle) ? (string)_windowManager.ActiveWindowTitle : _originalWindowTitle;
+            string text = _originalWindowTitle;
             if (loadFromFile && filePath != null)
             {
                 text = Path.GetFileName(filePath) + " - " + _currentUiDrive?.Name;

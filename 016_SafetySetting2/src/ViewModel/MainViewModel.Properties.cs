@@ -27,17 +27,17 @@ namespace SafetySetting2.ViewModel
         public string ChangePasswordTooltip
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => B9jtIx4or1;
+            get => _changePasswordTooltip;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 // Tooltips are compared ordinally, so a change only in case or culture still
                 // raises PropertyChanged, and null equals only null.
-                if (string.Equals(B9jtIx4or1, value, StringComparison.Ordinal))
+                if (string.Equals(_changePasswordTooltip, value, StringComparison.Ordinal))
                     return;
 
-                B9jtIx4or1 = value;
+                _changePasswordTooltip = value;
 
                 RaisePropertyChanged(nameof(ChangePasswordTooltip));
             }
@@ -154,15 +154,15 @@ namespace SafetySetting2.ViewModel
         public bool IsGridViewSwitchEnabled
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => hwxtnEmWal;
+            get => _isGridViewSwitchEnabled;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (hwxtnEmWal == value)
+                if (_isGridViewSwitchEnabled == value)
                     return;
 
-                hwxtnEmWal = value;
+                _isGridViewSwitchEnabled = value;
 
                 RaisePropertyChanged(nameof(IsGridViewSwitchEnabled));
             }
@@ -193,15 +193,15 @@ namespace SafetySetting2.ViewModel
         public bool IsTilesViewSwitchEnabled
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => qibtyo574j;
+            get => _isTilesViewSwitchEnabled;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (qibtyo574j == value)
+                if (_isTilesViewSwitchEnabled == value)
                     return;
 
-                qibtyo574j = value;
+                _isTilesViewSwitchEnabled = value;
 
                 RaisePropertyChanged(nameof(IsTilesViewSwitchEnabled));
             }
@@ -277,15 +277,15 @@ namespace SafetySetting2.ViewModel
         public bool ParametersInReadOnlyMode
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => eq1tT8NXW1;
+            get => _parametersInReadOnlyMode;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
-                if (eq1tT8NXW1 == value)
+                if (_parametersInReadOnlyMode == value)
                     return;
 
-                eq1tT8NXW1 = value;
+                _parametersInReadOnlyMode = value;
 
                 RaisePropertyChanged(nameof(ParametersInReadOnlyMode));
             }
@@ -414,15 +414,15 @@ namespace SafetySetting2.ViewModel
         public int SafetyFileVersion
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => KJftRESviI;
+            get => _safetyFileVersion;
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                if (KJftRESviI == value)
+                if (_safetyFileVersion == value)
                     return;
 
-                KJftRESviI = value;
+                _safetyFileVersion = value;
 
                 RaisePropertyChanged(nameof(SafetyFileVersion));
             }

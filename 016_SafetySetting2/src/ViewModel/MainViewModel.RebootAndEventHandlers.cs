@@ -232,9 +232,9 @@ namespace SafetySetting2.ViewModel
 
         private void ViewTypeChanged_OnPropertyChanged(object owner, PropertyChangedEventArgs e)
         {
-            // AyftoskY9N guards against re-entry. SelectVisibleParameters and RefreshTitlesView
+            // _isRefreshingTiles guards against re-entry. SelectVisibleParameters and RefreshTitlesView
             // can raise the same property changes again, and the flag stops that from recursing.
-            if (ParametersInReadOnlyMode || AyftoskY9N)
+            if (ParametersInReadOnlyMode || _isRefreshingTiles)
             {
                 return;
             }
@@ -245,13 +245,13 @@ namespace SafetySetting2.ViewModel
             SyncParameters();
             try
             {
-                AyftoskY9N = true;
+                _isRefreshingTiles = true;
                 SelectVisibleParameters();
                 tiles?.ToList().ForEach(t => t.RefreshTitlesView());
             }
             finally
             {
-                AyftoskY9N = false;
+                _isRefreshingTiles = false;
             }
         }
 

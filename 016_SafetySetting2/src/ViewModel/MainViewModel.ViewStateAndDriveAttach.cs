@@ -36,14 +36,14 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return ssTE7bLP8E;
+				return _isApplySettingsToDriveCommandEnabled;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (value != ssTE7bLP8E)
+				if (value != _isApplySettingsToDriveCommandEnabled)
 				{
-					ssTE7bLP8E = value;
+					_isApplySettingsToDriveCommandEnabled = value;
 					RaisePropertyChanged("IsApplySettingsToDriveCommandEnabled");
 					ApplySettingsToDriveCommand?.RaiseCanExecuteChanged();
 				}
@@ -55,14 +55,14 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return lUSELdMbX5;
+				return _isReadSettingsFromDriveCommandEnabled;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (value != lUSELdMbX5)
+				if (value != _isReadSettingsFromDriveCommandEnabled)
 				{
-					lUSELdMbX5 = value;
+					_isReadSettingsFromDriveCommandEnabled = value;
 					RaisePropertyChanged("IsReadSettingsFromDriveCommandEnabled");
 					ReadSettingsFromDriveCommand?.RaiseCanExecuteChanged();
 				}
@@ -74,14 +74,14 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return zxFEVKr06R;
+				return _isPrintReportCommandEnabled;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (value != zxFEVKr06R)
+				if (value != _isPrintReportCommandEnabled)
 				{
-					zxFEVKr06R = value;
+					_isPrintReportCommandEnabled = value;
 					RaisePropertyChanged("IsPrintReportCommandEnabled");
 					PrintReportCommand?.RaiseCanExecuteChanged();
 				}
@@ -93,14 +93,14 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return Ug5E0vgbpZ;
+				return _isRebootFsoCommandEnabled;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (value != Ug5E0vgbpZ)
+				if (value != _isRebootFsoCommandEnabled)
 				{
-					Ug5E0vgbpZ = value;
+					_isRebootFsoCommandEnabled = value;
 					RaisePropertyChanged("IsRebootFsoCommandEnabled");
 					RebootFsoCommand?.RaiseCanExecuteChanged();
 				}
@@ -112,14 +112,14 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return TKoEGnZDou;
+				return _isChangePasswordCommandEnabled;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (value != TKoEGnZDou)
+				if (value != _isChangePasswordCommandEnabled)
 				{
-					TKoEGnZDou = value;
+					_isChangePasswordCommandEnabled = value;
 					RaisePropertyChanged("IsChangePasswordCommandEnabled");
 					ChangePasswordCommand?.RaiseCanExecuteChanged();
 				}
@@ -200,14 +200,14 @@ namespace SafetySetting2.ViewModel
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return QUoEqJnDdI;
+				return _isUiBlockingOperationOngoing;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				if (value != QUoEqJnDdI)
+				if (value != _isUiBlockingOperationOngoing)
 				{
-					QUoEqJnDdI = value;
+					_isUiBlockingOperationOngoing = value;
 					RaisePropertyChanged("IsUiBlockingOperationOngoing");
 					ReadSettingsFromDriveCommand?.RaiseCanExecuteChanged();
 					ApplySettingsToDriveCommand?.RaiseCanExecuteChanged();
@@ -225,7 +225,7 @@ namespace SafetySetting2.ViewModel
 		{
 			// Once this flag is set, further attach requests are ignored and the previous drive
 			// subscriptions stay in place.
-			if (EQDE6JTv1g)
+			if (_disposed)
 			{
 				return;
 			}
@@ -297,7 +297,7 @@ namespace SafetySetting2.ViewModel
 		{
 			// Re-entrancy guard: refreshing the tiles can raise grid change notifications again,
 			// which return here and stop.
-			if (AyftoskY9N)
+			if (_isRefreshingTiles)
 			{
 				return;
 			}
@@ -306,7 +306,7 @@ namespace SafetySetting2.ViewModel
 			SyncParameters();
 			try
 			{
-				AyftoskY9N = true;
+				_isRefreshingTiles = true;
 				if (tiles != null)
 				{
 					// Iterates over a snapshot copy of the tiles.
@@ -318,7 +318,7 @@ namespace SafetySetting2.ViewModel
 			}
 			finally
 			{
-				AyftoskY9N = false;
+				_isRefreshingTiles = false;
 			}
 		}
 

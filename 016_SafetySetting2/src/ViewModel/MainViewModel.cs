@@ -99,9 +99,9 @@ namespace SafetySetting2.ViewModel
         private string _serialNumber;
         private int _viewTypeSelector;
         private ObservableCollection<SafetyParameter> _parametersView = new ObservableCollection<SafetyParameter>();
-        private bool EQDE6JTv1g, ssTE7bLP8E, lUSELdMbX5, Ug5E0vgbpZ, TKoEGnZDou, zxFEVKr06R, QUoEqJnDdI, AyftoskY9N, qibtyo574j, hwxtnEmWal, eq1tT8NXW1;
-        private int KJftRESviI;
-        private string eOQtkgZIit, B9jtIx4or1 = string.Empty;
+        private bool _disposed, _isApplySettingsToDriveCommandEnabled, _isReadSettingsFromDriveCommandEnabled, _isRebootFsoCommandEnabled, _isChangePasswordCommandEnabled, _isPrintReportCommandEnabled, _isUiBlockingOperationOngoing, _isRefreshingTiles, _isTilesViewSwitchEnabled, _isGridViewSwitchEnabled, _parametersInReadOnlyMode;
+        private int _safetyFileVersion;
+        private string _originalWindowTitle, _changePasswordTooltip = string.Empty;
 
         #endregion
 
