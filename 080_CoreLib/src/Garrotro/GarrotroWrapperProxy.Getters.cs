@@ -15,12 +15,12 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public string GetBitPointerValueName(int iChannel, int iDrive, uint group, uint parameter, uint value)
         {
-            return YFdZKUQFOA.GetBitPointerValueName(iChannel, iDrive, group, parameter, value);
+            return garrotroWrapper.GetBitPointerValueName(iChannel, iDrive, group, parameter, value);
         }
 
         public string GetBitPointerValueName(int mapid, uint group, uint parameter, uint value)
         {
-            return YFdZKUQFOA.GetBitPointerValueName(mapid, group, parameter, value);
+            return garrotroWrapper.GetBitPointerValueName(mapid, group, parameter, value);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetBytesReceived(int iChannel, int iDrive, out uint bytesReceived)
         {
-            return YFdZKUQFOA.GetBytesReceived(iChannel, iDrive, out bytesReceived);
+            return garrotroWrapper.GetBytesReceived(iChannel, iDrive, out bytesReceived);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetBytesSent(int iChannel, int iDrive, out uint bytesWritten, bool resetCounter)
         {
-            return YFdZKUQFOA.GetBytesSent(iChannel, iDrive, out bytesWritten, resetCounter);
+            return garrotroWrapper.GetBytesSent(iChannel, iDrive, out bytesWritten, resetCounter);
         }
 
         /// <summary>
@@ -46,42 +46,42 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public uint GetCmdRefActualReference(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetCmdRefActualReference(iChannel, iDrive);
+            return garrotroWrapper.GetCmdRefActualReference(iChannel, iDrive);
         }
 
         public uint GetCmdRefActualReferenceMax(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetCmdRefActualReferenceMax(iChannel, iDrive);
+            return garrotroWrapper.GetCmdRefActualReferenceMax(iChannel, iDrive);
         }
 
         public uint GetCmdRefActualReferenceMin(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetCmdRefActualReferenceMin(iChannel, iDrive);
+            return garrotroWrapper.GetCmdRefActualReferenceMin(iChannel, iDrive);
         }
 
         public ushort GetCmdRefActualReferenceScale(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetCmdRefActualReferenceScale(iChannel, iDrive);
+            return garrotroWrapper.GetCmdRefActualReferenceScale(iChannel, iDrive);
         }
 
         public ushort GetCmdRefActualReferenceUnit(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetCmdRefActualReferenceUnit(iChannel, iDrive);
+            return garrotroWrapper.GetCmdRefActualReferenceUnit(iChannel, iDrive);
         }
 
         public uint GetCmdRefStatus(int iChannel, int iDrive, int iStatusword)
         {
-            return YFdZKUQFOA.GetCmdRefStatus(iChannel, iDrive, iStatusword);
+            return garrotroWrapper.GetCmdRefStatus(iChannel, iDrive, iStatusword);
         }
 
         public uint GetCommand(int iChannel, int iDrive, int iCommand)
         {
-            return YFdZKUQFOA.GetCommand(iChannel, iDrive, iCommand);
+            return garrotroWrapper.GetCommand(iChannel, iDrive, iCommand);
         }
 
         public string GetDefaultTextItem(int iChannel, int iDrive, uint id)
         {
-            return YFdZKUQFOA.GetDefaultTextItem(iChannel, iDrive, id);
+            return garrotroWrapper.GetDefaultTextItem(iChannel, iDrive, id);
         }
 
         /// <summary>
@@ -97,50 +97,50 @@ namespace Core.Lib.Garrotro
             // DeviceInfo in step. Every other member here calls straight through without it, so
             // the lock only orders GetDeviceInfo calls against other code that takes the same lock
             // object.
-            lock (nbbZUDfiXT)
+            lock (wrapperLock)
             {
-                return YFdZKUQFOA.GetDeviceInfo(iChannel, iDrive, deviceInfoStructurePosition, pDeviceInfo);
+                return garrotroWrapper.GetDeviceInfo(iChannel, iDrive, deviceInfoStructurePosition, pDeviceInfo);
             }
         }
 
         public string GetFaultDataName(int mapid, uint DataID_0, uint DataID_1)
         {
-            return YFdZKUQFOA.GetFaultDataName(mapid, DataID_0, DataID_1);
+            return garrotroWrapper.GetFaultDataName(mapid, DataID_0, DataID_1);
         }
 
         public string GetFaultDataName(int iChannel, int iDrive, uint DataID_0, uint DataID_1)
         {
-            return YFdZKUQFOA.GetFaultDataName(iChannel, iDrive, DataID_0, DataID_1);
+            return garrotroWrapper.GetFaultDataName(iChannel, iDrive, DataID_0, DataID_1);
         }
 
         public string GetFaultHandlerID(int mapid, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetFaultHandlerID(mapid, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetFaultHandlerID(mapid, ID_0, ID_1, ID_2);
         }
 
         public string GetFaultHandlerID(int iChannel, int iDrive, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetFaultHandlerID(iChannel, iDrive, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetFaultHandlerID(iChannel, iDrive, ID_0, ID_1, ID_2);
         }
 
         public string GetFaultText(int iChannel, int iDrive, uint FaultID_0, uint FaultID_1)
         {
-            return YFdZKUQFOA.GetFaultText(iChannel, iDrive, FaultID_0, FaultID_1);
+            return garrotroWrapper.GetFaultText(iChannel, iDrive, FaultID_0, FaultID_1);
         }
 
         public string GetFaultText(int mapid, uint FaultID_0, uint FaultID_1)
         {
-            return YFdZKUQFOA.GetFaultText(mapid, FaultID_0, FaultID_1);
+            return garrotroWrapper.GetFaultText(mapid, FaultID_0, FaultID_1);
         }
 
         public string GetGeneralPurposeText(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetGeneralPurposeText(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetGeneralPurposeText(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetGeneralPurposeText(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetGeneralPurposeText(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetGeneralPurposeText(mapid, ID_0, ID_1);
         }
 
         /// <summary>
@@ -150,21 +150,21 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetHeartBeatInfo(int iChannel, int iDrive, ref byte info)
         {
-            return YFdZKUQFOA.GetHeartBeatInfo(iChannel, iDrive, ref info);
+            return garrotroWrapper.GetHeartBeatInfo(iChannel, iDrive, ref info);
         }
 
         public int GetHWaddress(int iChannel, int iDrive, ref uint address)
         {
-            return YFdZKUQFOA.GetHWaddress(iChannel, iDrive, ref address);
+            return garrotroWrapper.GetHWaddress(iChannel, iDrive, ref address);
         }
 
         public string GetIcon(int mapid, uint Icon_ID0, uint Icon_ID1)
         {
-            return YFdZKUQFOA.GetIcon(mapid, Icon_ID0, Icon_ID1);
+            return garrotroWrapper.GetIcon(mapid, Icon_ID0, Icon_ID1);
         }
         public string GetIcon(int iChannel, int iDrive, uint Icon_ID0, uint Icon_ID1)
         {
-            return YFdZKUQFOA.GetIcon(iChannel, iDrive, Icon_ID0, Icon_ID1);
+            return garrotroWrapper.GetIcon(iChannel, iDrive, Icon_ID0, Icon_ID1);
         }
 
         /// <summary>
@@ -173,32 +173,32 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetInitialPartitionData(int iChannel, int iDrive, out string initialPartitionName, out uint partitionStart, out uint partitionLength)
         {
-            return YFdZKUQFOA.GetInitialPartitionData(iChannel, iDrive, out initialPartitionName, out partitionStart, out partitionLength);
+            return garrotroWrapper.GetInitialPartitionData(iChannel, iDrive, out initialPartitionName, out partitionStart, out partitionLength);
         }
 
         public int GetInitialPartitions(int iChannel, int iDrive, out ushort initialPartitionCount)
         {
-            return YFdZKUQFOA.GetInitialPartitions(iChannel, iDrive, out initialPartitionCount);
+            return garrotroWrapper.GetInitialPartitions(iChannel, iDrive, out initialPartitionCount);
         }
 
         public string GetIOChannelName(int mapid, uint IoGroupID_0, uint IoChannelID_0, uint IoChannelID_1)
         {
-            return YFdZKUQFOA.GetIOChannelName(mapid, IoGroupID_0, IoChannelID_0, IoChannelID_1);
+            return garrotroWrapper.GetIOChannelName(mapid, IoGroupID_0, IoChannelID_0, IoChannelID_1);
         }
 
         public string GetIOChannelName(int iChannel, int iDrive, uint IoGroupID_0, uint IoChannelID_0, uint IoChannelID_1)
         {
-            return YFdZKUQFOA.GetIOChannelName(iChannel, iDrive, IoGroupID_0, IoChannelID_0, IoChannelID_1);
+            return garrotroWrapper.GetIOChannelName(iChannel, iDrive, IoGroupID_0, IoChannelID_0, IoChannelID_1);
         }
 
         public string GetIOGroupName(int iChannel, int iDrive, uint IoGroupID_0, uint IoGroupID_1)
         {
-            return YFdZKUQFOA.GetIOGroupName(iChannel, iDrive, IoGroupID_0, IoGroupID_1);
+            return garrotroWrapper.GetIOGroupName(iChannel, iDrive, IoGroupID_0, IoGroupID_1);
         }
 
         public string GetIOGroupName(int mapid, uint IoGroupID_0, uint IoGroupID_1)
         {
-            return YFdZKUQFOA.GetIOGroupName(mapid, IoGroupID_0, IoGroupID_1);
+            return garrotroWrapper.GetIOGroupName(mapid, IoGroupID_0, IoGroupID_1);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public bool GetLanguageName(int langCode, ref string languageName)
         {
-            return YFdZKUQFOA.GetLanguageName(langCode, ref languageName);
+            return garrotroWrapper.GetLanguageName(langCode, ref languageName);
         }
 
         /// <summary>
@@ -216,52 +216,52 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetLanguageParsingInfo(int iChannel, int iDrive, ref byte[] buffer)
         {
-            return YFdZKUQFOA.GetLanguageParsingInfo(iChannel, iDrive, ref buffer);
+            return garrotroWrapper.GetLanguageParsingInfo(iChannel, iDrive, ref buffer);
         }
 
         public int GetMaxSpeed(int iChannel, int iDrive, ref uint speed)
         {
-            return YFdZKUQFOA.GetMaxSpeed(iChannel, iDrive, ref speed);
+            return garrotroWrapper.GetMaxSpeed(iChannel, iDrive, ref speed);
         }
 
         public string GetMessageText(int iChannel, int iDrive, uint MessageID_0, uint MessageID_1)
         {
-            return YFdZKUQFOA.GetMessageText(iChannel, iDrive, MessageID_0, MessageID_1);
+            return garrotroWrapper.GetMessageText(iChannel, iDrive, MessageID_0, MessageID_1);
         }
 
         public string GetMessageText(int mapid, uint MessageID_0, uint MessageID_1)
         {
-            return YFdZKUQFOA.GetMessageText(mapid, MessageID_0, MessageID_1);
+            return garrotroWrapper.GetMessageText(mapid, MessageID_0, MessageID_1);
         }
 
         public int GetNodeId(int iChannel, int iDrive, ref byte id)
         {
-            return YFdZKUQFOA.GetNodeId(iChannel, iDrive, ref id);
+            return garrotroWrapper.GetNodeId(iChannel, iDrive, ref id);
         }
 
         public int GetNodeStatus(int iChannel, int iDrive, ref byte status)
         {
-            return YFdZKUQFOA.GetNodeStatus(iChannel, iDrive, ref status);
+            return garrotroWrapper.GetNodeStatus(iChannel, iDrive, ref status);
         }
 
         public string GetNoticeText(int iChannel, int iDrive, uint NoticeID_0, uint NoticeID_1)
         {
-            return YFdZKUQFOA.GetNoticeText(iChannel, iDrive, NoticeID_0, NoticeID_1);
+            return garrotroWrapper.GetNoticeText(iChannel, iDrive, NoticeID_0, NoticeID_1);
         }
 
         public string GetNoticeText(int mapid, uint NoticeID_0, uint NoticeID_1)
         {
-            return YFdZKUQFOA.GetNoticeText(mapid, NoticeID_0, NoticeID_1);
+            return garrotroWrapper.GetNoticeText(mapid, NoticeID_0, NoticeID_1);
         }
 
         public int GetNumberOfAuxFaultItems(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetNumberOfAuxFaultItems(iChannel, iDrive);
+            return garrotroWrapper.GetNumberOfAuxFaultItems(iChannel, iDrive);
         }
 
         public int GetNumberOfBasicFaultItems(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetNumberOfBasicFaultItems(iChannel, iDrive);
+            return garrotroWrapper.GetNumberOfBasicFaultItems(iChannel, iDrive);
         }
 
         /// <summary>
@@ -270,82 +270,82 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetNumberOfChannels()
         {
-            return YFdZKUQFOA.GetNumberOfChannels();
+            return garrotroWrapper.GetNumberOfChannels();
         }
 
         public uint GetNumberOfDeviceInfoStructures(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetNumberOfDeviceInfoStructures(iChannel, iDrive);
+            return garrotroWrapper.GetNumberOfDeviceInfoStructures(iChannel, iDrive);
         }
 
         public int GetNumberOfEventLoggers(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetNumberOfEventLoggers(iChannel, iDrive);
+            return garrotroWrapper.GetNumberOfEventLoggers(iChannel, iDrive);
         }
 
         public int GetNumberOfSupportedLanguages(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetNumberOfSupportedLanguages(iChannel, iDrive);
+            return garrotroWrapper.GetNumberOfSupportedLanguages(iChannel, iDrive);
         }
 
         public string GetPanelGUIcode(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetPanelGUIcode(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetPanelGUIcode(mapid, ID_0, ID_1);
         }
 
         public string GetPanelGUIcode(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetPanelGUIcode(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetPanelGUIcode(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetPanelGUIcodeLayout(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetPanelGUIcodeLayout(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetPanelGUIcodeLayout(mapid, ID_0, ID_1);
         }
 
         public string GetPanelGUIcodeLayout(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetPanelGUIcodeLayout(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetPanelGUIcodeLayout(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetPanelLabel(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetPanelLabel(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetPanelLabel(mapid, ID_0, ID_1);
         }
 
         public string GetPanelLabel(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetPanelLabel(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetPanelLabel(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetParamerEditHint(int mapid, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetParamerEditHint(mapid, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetParamerEditHint(mapid, ID_0, ID_1, ID_2);
         }
 
         public string GetParamerEditHint(int iChannel, int iDrive, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetParamerEditHint(iChannel, iDrive, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetParamerEditHint(iChannel, iDrive, ID_0, ID_1, ID_2);
         }
 
         public string GetParameterBitName(int iChannel, int iDrive, uint group, uint parameter, uint bit)
         {
-            return YFdZKUQFOA.GetParameterBitName(iChannel, iDrive, group, parameter, bit);
+            return garrotroWrapper.GetParameterBitName(iChannel, iDrive, group, parameter, bit);
         }
 
         public string GetParameterBitName(int mapid, uint group, uint parameter, uint bit)
         {
-            return YFdZKUQFOA.GetParameterBitName(mapid, group, parameter, bit);
+            return garrotroWrapper.GetParameterBitName(mapid, group, parameter, bit);
         }
 
         public string GetParameterBitValueName(int iChannel, int iDrive, uint group, uint parameter, uint bitValueName)
         {
-            return YFdZKUQFOA.GetParameterBitValueName(iChannel, iDrive, group, parameter, bitValueName);
+            return garrotroWrapper.GetParameterBitValueName(iChannel, iDrive, group, parameter, bitValueName);
         }
 
         public string GetParameterBitValueName(int mapid, uint group, uint parameter, uint bitValueName)
         {
-            return YFdZKUQFOA.GetParameterBitValueName(mapid, group, parameter, bitValueName);
+            return garrotroWrapper.GetParameterBitValueName(mapid, group, parameter, bitValueName);
         }
 
         /// <summary>
@@ -356,67 +356,67 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public void GetParameterEnumValues(int mapid, uint group, uint parameter, ref List<uint> list)
         {
-            YFdZKUQFOA.GetParameterEnumValues(mapid, group, parameter, ref list);
+            garrotroWrapper.GetParameterEnumValues(mapid, group, parameter, ref list);
         }
 
         public string GetParameterGroupName(int iChannel, int iDrive, uint group)
         {
-            return YFdZKUQFOA.GetParameterGroupName(iChannel, iDrive, group);
+            return garrotroWrapper.GetParameterGroupName(iChannel, iDrive, group);
         }
 
         public string GetParameterGroupName(int mapid, uint group)
         {
-            return YFdZKUQFOA.GetParameterGroupName(mapid, group);
+            return garrotroWrapper.GetParameterGroupName(mapid, group);
         }
 
         public string GetParameterHidingLevelName(int mapid, uint LevelID_0, uint LevelID_1)
         {
-            return YFdZKUQFOA.GetParameterHidingLevelName(mapid, LevelID_0, LevelID_1);
+            return garrotroWrapper.GetParameterHidingLevelName(mapid, LevelID_0, LevelID_1);
         }
 
         public string GetParameterHidingLevelName(int iChannel, int iDrive, uint LevelID_0, uint LevelID_1)
         {
-            return YFdZKUQFOA.GetParameterHidingLevelName(iChannel, iDrive, LevelID_0, LevelID_1);
+            return garrotroWrapper.GetParameterHidingLevelName(iChannel, iDrive, LevelID_0, LevelID_1);
         }
 
         public string GetParameterInfoHeader(int mapid, uint ParInfoID_0, uint ParInfoID_1)
         {
-            return YFdZKUQFOA.GetParameterInfoHeader(mapid, ParInfoID_0, ParInfoID_1);
+            return garrotroWrapper.GetParameterInfoHeader(mapid, ParInfoID_0, ParInfoID_1);
         }
 
         public string GetParameterInfoHeader(int iChannel, int iDrive, uint ParInfoID_0, uint ParInfoID_1)
         {
-            return YFdZKUQFOA.GetParameterInfoHeader(iChannel, iDrive, ParInfoID_0, ParInfoID_1);
+            return garrotroWrapper.GetParameterInfoHeader(iChannel, iDrive, ParInfoID_0, ParInfoID_1);
         }
 
         public string GetParameterLogicalGrpName(int mapid, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetParameterLogicalGrpName(mapid, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetParameterLogicalGrpName(mapid, ID_0, ID_1, ID_2);
         }
 
         public string GetParameterLogicalGrpName(int iChannel, int iDrive, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetParameterLogicalGrpName(iChannel, iDrive, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetParameterLogicalGrpName(iChannel, iDrive, ID_0, ID_1, ID_2);
         }
 
         public string GetParameterName(int mapid, uint group, uint parameter)
         {
-            return YFdZKUQFOA.GetParameterName(mapid, group, parameter);
+            return garrotroWrapper.GetParameterName(mapid, group, parameter);
         }
 
         public string GetParameterName(int iChannel, int iDrive, uint group, uint parameter)
         {
-            return YFdZKUQFOA.GetParameterName(iChannel, iDrive, group, parameter);
+            return garrotroWrapper.GetParameterName(iChannel, iDrive, group, parameter);
         }
 
         public string GetParameterValueName(int iChannel, int iDrive, uint group, uint parameter, uint value)
         {
-            return YFdZKUQFOA.GetParameterValueName(iChannel, iDrive, group, parameter, value);
+            return garrotroWrapper.GetParameterValueName(iChannel, iDrive, group, parameter, value);
         }
 
         public string GetParameterValueName(int mapid, uint group, uint parameter, uint value)
         {
-            return YFdZKUQFOA.GetParameterValueName(mapid, group, parameter, value);
+            return garrotroWrapper.GetParameterValueName(mapid, group, parameter, value);
         }
 
         /// <summary>
@@ -426,12 +426,12 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetRadiusServerCommTimeout(int driveChannel, int driveNode, ref ushort timeoutMs)
         {
-            return YFdZKUQFOA.GetRadiusServerCommTimeout(driveChannel, driveNode, ref timeoutMs);
+            return garrotroWrapper.GetRadiusServerCommTimeout(driveChannel, driveNode, ref timeoutMs);
         }
 
         public int GetRadiusServerCommTryCount(int driveChannel, int driveNode, ref ushort commTryCount)
         {
-            return YFdZKUQFOA.GetRadiusServerCommTryCount(driveChannel, driveNode, ref commTryCount);
+            return garrotroWrapper.GetRadiusServerCommTryCount(driveChannel, driveNode, ref commTryCount);
         }
 
         /// <summary>
@@ -440,47 +440,47 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetRadiusServerIPv4(int driveChannel, int driveNode, ref uint ipv4)
         {
-            return YFdZKUQFOA.GetRadiusServerIPv4(driveChannel, driveNode, ref ipv4);
+            return garrotroWrapper.GetRadiusServerIPv4(driveChannel, driveNode, ref ipv4);
         }
 
         public int GetRadiusServerPort(int driveChannel, int driveNode, ref ushort port)
         {
-            return YFdZKUQFOA.GetRadiusServerPort(driveChannel, driveNode, ref port);
+            return garrotroWrapper.GetRadiusServerPort(driveChannel, driveNode, ref port);
         }
 
         public string GetRestoreActivityDetailName(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetRestoreActivityDetailName(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetRestoreActivityDetailName(mapid, ID_0, ID_1);
         }
 
         public string GetRestoreActivityDetailName(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetRestoreActivityDetailName(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetRestoreActivityDetailName(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetRestoreActivityOutcomeName(int iChannel, int iDrive, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetRestoreActivityOutcomeName(iChannel, iDrive, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetRestoreActivityOutcomeName(iChannel, iDrive, ID_0, ID_1, ID_2);
         }
 
         public string GetRestoreActivityOutcomeName(int mapid, uint ID_0, uint ID_1, uint ID_2)
         {
-            return YFdZKUQFOA.GetRestoreActivityOutcomeName(mapid, ID_0, ID_1, ID_2);
+            return garrotroWrapper.GetRestoreActivityOutcomeName(mapid, ID_0, ID_1, ID_2);
         }
 
         public string GetShortFaultName(int iChannel, int iDrive, uint FaultID_0, uint FaultID_1)
         {
-            return YFdZKUQFOA.GetShortFaultName(iChannel, iDrive, FaultID_0, FaultID_1);
+            return garrotroWrapper.GetShortFaultName(iChannel, iDrive, FaultID_0, FaultID_1);
         }
 
         public string GetShortFaultName(int mapid, uint FaultID_0, uint FaultID_1)
         {
-            return YFdZKUQFOA.GetShortFaultName(mapid, FaultID_0, FaultID_1);
+            return garrotroWrapper.GetShortFaultName(mapid, FaultID_0, FaultID_1);
         }
 
         public int GetSlotCount(int iChannel, int iDrive, out ushort slotCount)
         {
-            return YFdZKUQFOA.GetSlotCount(iChannel, iDrive, out slotCount);
+            return garrotroWrapper.GetSlotCount(iChannel, iDrive, out slotCount);
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetSlotInfo(int iChannel, int iDrive, ushort slot, out uint natSize_smallestErasable, out uint natSize_quickWritabe, out uint natSize_safelyErasable, out uint natSize_totalSize, out uint natSize_OTP, out uint otpStartAddr, out uint natAddr_PartitionTableAddr, out uint natAddr_PartitionTableSize, out string deviceName)
         {
-            return YFdZKUQFOA.GetSlotInfo(iChannel, iDrive, slot, out natSize_smallestErasable, out natSize_quickWritabe, out natSize_safelyErasable, out natSize_totalSize, out natSize_OTP, out otpStartAddr, out natAddr_PartitionTableAddr, out natAddr_PartitionTableSize, out deviceName);
+            return garrotroWrapper.GetSlotInfo(iChannel, iDrive, slot, out natSize_smallestErasable, out natSize_quickWritabe, out natSize_safelyErasable, out natSize_totalSize, out natSize_OTP, out otpStartAddr, out natAddr_PartitionTableAddr, out natAddr_PartitionTableSize, out deviceName);
         }
 
         /// <summary>
@@ -500,17 +500,17 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public uint GetSupportedLanguage(int iChannel, int iDrive, int i)
         {
-            return YFdZKUQFOA.GetSupportedLanguage(iChannel, iDrive, i);
+            return garrotroWrapper.GetSupportedLanguage(iChannel, iDrive, i);
         }
 
         public string GetTextFile(int iChannel, int iDrive, uint File_ID)
         {
-            return YFdZKUQFOA.GetTextFile(iChannel, iDrive, File_ID);
+            return garrotroWrapper.GetTextFile(iChannel, iDrive, File_ID);
         }
 
         public string GetTextFile(int mapid, uint File_ID)
         {
-            return YFdZKUQFOA.GetTextFile(mapid, File_ID);
+            return garrotroWrapper.GetTextFile(mapid, File_ID);
         }
     }
 }

@@ -18,24 +18,24 @@ namespace Core.Lib.Garrotro
     internal partial class GarrotroWrapperProxy : IGarrotroWrapperProxy, IDisposable
     {
         /// <summary>
-        /// This lock object is meant to guard reads and writes of YFdZKUQFOA when the provider
+        /// This lock object is meant to guard reads and writes of garrotroWrapper when the provider
         /// swaps it on another thread.
         /// </summary>
-        private readonly object nbbZUDfiXT = new object();
+        private readonly object wrapperLock = new object();
 
         // GarrotroProvider
-        private readonly IGarrotroWrapperProvider b0sZoCScl4;
+        private readonly IGarrotroWrapperProvider wrapperProvider;
         /// <summary>
         /// Marks that Dispose has already run, so a second Dispose call can be told apart from the
         /// first.
         /// </summary>
-        private bool cUDZ6rWp1v;
+        private bool disposed;
         /// <summary>
         /// Every forwarding method reads this field at the moment of the call and never caches it.
         /// Replacing it therefore redirects the next call, while a call already running finishes on
         /// the instance it started with.
         /// </summary>
-        private GarrotroWrapper YFdZKUQFOA;
+        private GarrotroWrapper garrotroWrapper;
 
         /// <summary>
         /// You have to assign IGarrotroWrapperProvider on constructor.
@@ -44,15 +44,15 @@ namespace Core.Lib.Garrotro
         public GarrotroWrapperProxy(IGarrotroWrapperProvider garrotroWrapperProvider)
         {
             // A null provider is accepted. In that case no wrapper is fetched and no event is
-            // hooked, so YFdZKUQFOA stays null and every forwarding method below throws
+            // hooked, so garrotroWrapper stays null and every forwarding method below throws
             // NullReferenceException until a wrapper is assigned.
-            b0sZoCScl4 = garrotroWrapperProvider;
+            wrapperProvider = garrotroWrapperProvider;
             if (garrotroWrapperProvider != null)
             {
                 // The cast throws InvalidCastException if the provider holds anything other than a
                 // GarrotroWrapper, so construction fails instead of leaving a wrong-typed port
                 // behind.
-                YFdZKUQFOA = (GarrotroWrapper) garrotroWrapperProvider.GarrotroWrapper; // get STC Wrapper
+                garrotroWrapper = (GarrotroWrapper) garrotroWrapperProvider.GarrotroWrapper; // get STC Wrapper
                 // The subscription lets the provider report each newly provided wrapper to this
                 // proxy. The handler keeps a reference back to this instance from the provider for
                 // as long as the subscription stays in place.
@@ -82,37 +82,37 @@ namespace Core.Lib.Garrotro
             ushort[] data, ref ushort RespInputCount, ref ushort[] RespInputs, ref ushort RespOutputCount,
             ref ushort[] RespOutputs)
         {
-            return YFdZKUQFOA.AdaptiveProgBlockConnections(iChannel, iDrive, type, blockID, datasize, data,
+            return garrotroWrapper.AdaptiveProgBlockConnections(iChannel, iDrive, type, blockID, datasize, data,
                 ref RespInputCount, ref RespInputs, ref RespOutputCount, ref RespOutputs);
         }
 
         public int AdaptiveProgBlockOperation(int iChannel, int iDrive, ushort type, uint blockID, ushort position,
             ref uint respBlockID, ref uint respBlockIndex)
         {
-            return YFdZKUQFOA.AdaptiveProgBlockOperation(iChannel, iDrive, type, blockID, position,
+            return garrotroWrapper.AdaptiveProgBlockOperation(iChannel, iDrive, type, blockID, position,
                 ref respBlockID, ref respBlockIndex);
         }
 
         public int AdaptiveProgManagement(int iChannel, int iDrive, ushort command, ushort datasize, ushort[] data,
             ref ushort respCommand, ref ushort[] RespData)
         {
-            return YFdZKUQFOA.AdaptiveProgManagement(iChannel, iDrive, command, datasize, data, ref respCommand,
+            return garrotroWrapper.AdaptiveProgManagement(iChannel, iDrive, command, datasize, data, ref respCommand,
                 ref RespData);
         }
 
         public int BrowseChannels()
         {
-            return YFdZKUQFOA.BrowseChannels();
+            return garrotroWrapper.BrowseChannels();
         }
 
         public int ChangeLanguage(int iChannel, int iDrive, uint langCode)
         {
-            return YFdZKUQFOA.ChangeLanguage(iChannel, iDrive, langCode);
+            return garrotroWrapper.ChangeLanguage(iChannel, iDrive, langCode);
         }
 
         public int Channel_BrowseDrives(int iChannel)
         {
-            return YFdZKUQFOA.Channel_BrowseDrives(iChannel);
+            return garrotroWrapper.Channel_BrowseDrives(iChannel);
         }
 
         /// <summary>
@@ -121,22 +121,22 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int Channel_DestroyDriveList(int iChannel)
         {
-            return YFdZKUQFOA.Channel_DestroyDriveList(iChannel);
+            return garrotroWrapper.Channel_DestroyDriveList(iChannel);
         }
 
         public string Channel_GetName(int iChannel)
         {
-            return YFdZKUQFOA.Channel_GetName(iChannel);
+            return garrotroWrapper.Channel_GetName(iChannel);
         }
 
         public int Channel_GetNumberOfDrives(int iChannel)
         {
-            return YFdZKUQFOA.Channel_GetNumberOfDrives(iChannel);
+            return garrotroWrapper.Channel_GetNumberOfDrives(iChannel);
         }
 
         public string Channel_GetPortAddress(int iChannel)
         {
-            return YFdZKUQFOA.Channel_GetPortAddress(iChannel);
+            return garrotroWrapper.Channel_GetPortAddress(iChannel);
         }
 
         public GarrotroPortType Channel_GetPortType(int iChannel)
@@ -144,17 +144,17 @@ namespace Core.Lib.Garrotro
             // The wrapper returns a raw numeric port type, and this cast maps it onto
             // GarrotroPortType. A value with no matching enum member still casts without error and
             // comes back as an unnamed enum value.
-            return (GarrotroPortType) YFdZKUQFOA.Channel_GetPortType(iChannel);
+            return (GarrotroPortType) garrotroWrapper.Channel_GetPortType(iChannel);
         }
 
         public string Channel_GetPortTypeName(int iChannel)
         {
-            return YFdZKUQFOA.Channel_GetPortTypeName(iChannel);
+            return garrotroWrapper.Channel_GetPortTypeName(iChannel);
         }
 
         public bool Channel_IsDynamic(int iChannel)
         {
-            return YFdZKUQFOA.Channel_IsDynamic(iChannel);
+            return garrotroWrapper.Channel_IsDynamic(iChannel);
         }
 
         /// <summary>
@@ -164,13 +164,13 @@ namespace Core.Lib.Garrotro
         public int Channel_ReceiveGenericMessage(int iChannel, int nodeID, ref bool bLastFrame, ushort serviceCounter,
             ref uint nextSeqNumber, ref byte[] buffer)
         {
-            return YFdZKUQFOA.Channel_ReceiveGenericMessage(iChannel, nodeID, ref bLastFrame, serviceCounter,
+            return garrotroWrapper.Channel_ReceiveGenericMessage(iChannel, nodeID, ref bLastFrame, serviceCounter,
                 ref nextSeqNumber, ref buffer);
         }
 
         public int Channel_ReceiveMultiFrameMessage(int iChannel, int nodeID, ushort serviceCounter, ref byte[] buffer)
         {
-            return YFdZKUQFOA.Channel_ReceiveMultiFrameMessage(iChannel, nodeID, serviceCounter, ref buffer);
+            return garrotroWrapper.Channel_ReceiveMultiFrameMessage(iChannel, nodeID, serviceCounter, ref buffer);
         }
 
         /// <summary>
@@ -180,18 +180,18 @@ namespace Core.Lib.Garrotro
         public int Channel_SendGenericMessage(int iChannel, int nodeID, int messageID, bool bLastFrame,
             ref ushort serviceCounter, int messageLen, byte[] message)
         {
-            return YFdZKUQFOA.Channel_SendGenericMessage(iChannel, nodeID, messageID, bLastFrame,
+            return garrotroWrapper.Channel_SendGenericMessage(iChannel, nodeID, messageID, bLastFrame,
                 ref serviceCounter, messageLen, message);
         }
 
         public int ClearNotificationMessage(int iChannel, int iDrive, uint notification)
         {
-            return YFdZKUQFOA.ClearNotificationMessage(iChannel, iDrive, notification);
+            return garrotroWrapper.ClearNotificationMessage(iChannel, iDrive, notification);
         }
 
         public int CloseCommunication(int iChannel)
         {
-            return YFdZKUQFOA.CloseCommunication(iChannel);
+            return garrotroWrapper.CloseCommunication(iChannel);
         }
 
         /// <summary>
@@ -200,12 +200,12 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public void ConvertDateToTicks(DRIVE_TIME_STRUCT driveTime)
         {
-            YFdZKUQFOA.ConvertDateToTicks(driveTime);
+            garrotroWrapper.ConvertDateToTicks(driveTime);
         }
 
         public void ConvertTicksToDate(DRIVE_TIME_STRUCT driveTime)
         {
-            YFdZKUQFOA.ConvertTicksToDate(driveTime);
+            garrotroWrapper.ConvertTicksToDate(driveTime);
         }
 
         public void CreateNewChannel(GarrotroPortType portType, string portTypeName, string portAddress)
@@ -213,35 +213,35 @@ namespace Core.Lib.Garrotro
             // This is the reverse of Channel_GetPortType. The enum is cast to uint for the
             // wrapper, so GarrotroPortType values must stay in step with the wrapper's numeric port
             // types.
-            YFdZKUQFOA.CreateNewChannel((uint) portType, portTypeName, portAddress);
+            garrotroWrapper.CreateNewChannel((uint) portType, portTypeName, portAddress);
         }
 
         public int CreatePartition(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.CreatePartition(iChannel, iDrive);
+            return garrotroWrapper.CreatePartition(iChannel, iDrive);
         }
 
         public int CreatePartitionProperty(int iChannel, int iDrive, uint propertyValue, ushort propertyID)
         {
-            return YFdZKUQFOA.CreatePartitionProperty(iChannel, iDrive, propertyValue,
+            return garrotroWrapper.CreatePartitionProperty(iChannel, iDrive, propertyValue,
                 propertyID);
         }
 
         public int DataLoggerActiveFunctionConfig(int iChannel, int iDrive, ushort functionID, ushort function,
             uint interval, ushort multiplier, ushort signalType, uint signalID, uint dataFormat, ushort[] ent)
         {
-            return YFdZKUQFOA.DataLoggerActiveFunctionConfig(iChannel, iDrive, functionID,
+            return garrotroWrapper.DataLoggerActiveFunctionConfig(iChannel, iDrive, functionID,
                 function, interval, multiplier, signalType, signalID, dataFormat, ent);
         }
 
         public int DCP_ChannelOpen(int iChannel, int iDrive, bool bOpen, uint profile)
         {
-            return YFdZKUQFOA.DCP_ChannelOpen(iChannel, iDrive, bOpen, profile);
+            return garrotroWrapper.DCP_ChannelOpen(iChannel, iDrive, bOpen, profile);
         }
 
         public void DestroyAllOffLineTexts()
         {
-            YFdZKUQFOA.DestroyAllOffLineTexts();
+            garrotroWrapper.DestroyAllOffLineTexts();
         }
 
         /// <summary>
@@ -250,12 +250,12 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public void DestroyChannels()
         {
-            YFdZKUQFOA.DestroyChannels();
+            garrotroWrapper.DestroyChannels();
         }
 
         public void DestroyOffLineTexts(int garrotroID)
         {
-            YFdZKUQFOA.DestroyOffLineTexts(garrotroID);
+            garrotroWrapper.DestroyOffLineTexts(garrotroID);
         }
 
         /// <summary>
@@ -264,14 +264,14 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int DirList(int iChannel, int iDrive, ushort attributes, string pathName, ref DirListItem[] dirList)
         {
-            return YFdZKUQFOA.DirList(iChannel, iDrive, attributes, pathName, ref dirList);
+            return garrotroWrapper.DirList(iChannel, iDrive, attributes, pathName, ref dirList);
         }
 
         #region IGarrotro
 
         public int Drive_BrowseGroups(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.Drive_BrowseGroups(iChannel, iDrive);
+            return garrotroWrapper.Drive_BrowseGroups(iChannel, iDrive);
         }
 
         /// <summary>
@@ -280,56 +280,56 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int Drive_DestroyGroupList(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.Drive_DestroyGroupList(iChannel, iDrive);
+            return garrotroWrapper.Drive_DestroyGroupList(iChannel, iDrive);
         }
 
         public string Drive_GetName(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.Drive_GetName(iChannel, iDrive);
+            return garrotroWrapper.Drive_GetName(iChannel, iDrive);
         }
 
         public int Drive_GetNumberOfGroups(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.Drive_GetNumberOfGroups(iChannel, iDrive);
+            return garrotroWrapper.Drive_GetNumberOfGroups(iChannel, iDrive);
         }
 
         public int ErasePartition(int iChannel, int iDrive, string partitionName)
         {
-            return YFdZKUQFOA.ErasePartition(iChannel, iDrive, partitionName);
+            return garrotroWrapper.ErasePartition(iChannel, iDrive, partitionName);
         }
 
         public EventLoggerDataItem EventLogger_GetEventDataItem(int iChannel, int iDrive, int iLogger, int index)
         {
-            return YFdZKUQFOA.EventLogger_GetEventDataItem(iChannel,
+            return garrotroWrapper.EventLogger_GetEventDataItem(iChannel,
                 iDrive, iLogger, index);
         }
 
         public EventLoggerInterfaceItem EventLogger_GetEventInterfaceItem(int iChannel, int iDrive, int iLogger,
             int index)
         {
-            return YFdZKUQFOA.EventLogger_GetEventInterfaceItem(
+            return garrotroWrapper.EventLogger_GetEventInterfaceItem(
                 iChannel, iDrive, iLogger, index);
         }
 
         public uint EventLogger_GetLatestIndex(int iChannel, int iDrive, int iLogger)
         {
-            return YFdZKUQFOA.EventLogger_GetLatestIndex(iChannel, iDrive, iLogger);
+            return garrotroWrapper.EventLogger_GetLatestIndex(iChannel, iDrive, iLogger);
         }
 
         public uint EventLogger_GetNumberOfEventDataItems(int iChannel, int iDrive, int iLogger)
         {
-            return YFdZKUQFOA.EventLogger_GetNumberOfEventDataItems(iChannel, iDrive, iLogger);
+            return garrotroWrapper.EventLogger_GetNumberOfEventDataItems(iChannel, iDrive, iLogger);
         }
 
         public uint EventLogger_GetNumberOfEventInterfaceItems(int iChannel, int iDrive, int iLogger)
         {
-            return YFdZKUQFOA.EventLogger_GetNumberOfEventInterfaceItems(iChannel, iDrive,
+            return garrotroWrapper.EventLogger_GetNumberOfEventInterfaceItems(iChannel, iDrive,
                 iLogger);
         }
 
         public uint EventLogger_GetNumberOfEventsInLogger(int iChannel, int iDrive, int iLogger)
         {
-            return YFdZKUQFOA.EventLogger_GetNumberOfEventsInLogger(iChannel, iDrive, iLogger);
+            return garrotroWrapper.EventLogger_GetNumberOfEventsInLogger(iChannel, iDrive, iLogger);
         }
         
         /// <summary>
@@ -339,56 +339,56 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int EventLogger_ReadBasicEventData(int iChannel, int iDrive, int iLogger, uint latestIndex, uint offset, int size)
         {
-            return YFdZKUQFOA.EventLogger_ReadBasicEventData(iChannel, iDrive, iLogger,
+            return garrotroWrapper.EventLogger_ReadBasicEventData(iChannel, iDrive, iLogger,
                 latestIndex, offset, size);
         }
 
         public int EventLogger_ReadEventInterfaceItems(int iChannel, int iDrive, int iLogger)
         {
-            return YFdZKUQFOA.EventLogger_ReadEventInterfaceItems(iChannel, iDrive, iLogger);
+            return garrotroWrapper.EventLogger_ReadEventInterfaceItems(iChannel, iDrive, iLogger);
         }
 
         public int EventLogger_ReadEventNumberAndLatestIndex(int iChannel, int iDrive, int iLogger)
         {
-            return YFdZKUQFOA.EventLogger_ReadEventNumberAndLatestIndex(iChannel, iDrive,
+            return garrotroWrapper.EventLogger_ReadEventNumberAndLatestIndex(iChannel, iDrive,
                 iLogger);
         }
 
         public FaultLoggerDataItem FaultLogger_GetFaultDataItem(int iChannel, int iDrive, int index)
         {
-            return YFdZKUQFOA.FaultLogger_GetFaultDataItem(iChannel,
+            return garrotroWrapper.FaultLogger_GetFaultDataItem(iChannel,
                 iDrive, index);
         }
 
         public FaultLoggerInterfaceItem FaultLogger_GetFaultInterfaceItem(int iChannel, int iDrive, int index)
         {
-            return YFdZKUQFOA.FaultLogger_GetFaultInterfaceItem(
+            return garrotroWrapper.FaultLogger_GetFaultInterfaceItem(
                 iChannel, iDrive, index);
         }
 
         public uint FaultLogger_GetLatestIndex(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.FaultLogger_GetLatestIndex(iChannel, iDrive);
+            return garrotroWrapper.FaultLogger_GetLatestIndex(iChannel, iDrive);
         }
 
         public string FaultLogger_GetNameOfFaultId(int iChannel, int iDrive, uint faultId)
         {
-            return YFdZKUQFOA.FaultLogger_GetNameOfFaultId(iChannel, iDrive, faultId);
+            return garrotroWrapper.FaultLogger_GetNameOfFaultId(iChannel, iDrive, faultId);
         }
 
         public uint FaultLogger_GetNumberOfFaultDataItems(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.FaultLogger_GetNumberOfFaultDataItems(iChannel, iDrive);
+            return garrotroWrapper.FaultLogger_GetNumberOfFaultDataItems(iChannel, iDrive);
         }
 
         public uint FaultLogger_GetNumberOfFaultInterfaceItems(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.FaultLogger_GetNumberOfFaultInterfaceItems(iChannel, iDrive);
+            return garrotroWrapper.FaultLogger_GetNumberOfFaultInterfaceItems(iChannel, iDrive);
         }
 
         public uint FaultLogger_GetNumberOfFaultsInLogger(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.FaultLogger_GetNumberOfFaultsInLogger(iChannel, iDrive);
+            return garrotroWrapper.FaultLogger_GetNumberOfFaultsInLogger(iChannel, iDrive);
         }
         
         /// <summary>
@@ -397,18 +397,18 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int FaultLogger_ReadBasicFaultData(int iChannel, int iDrive, uint latestIndex, uint offset, int size)
         {
-            return YFdZKUQFOA.FaultLogger_ReadBasicFaultData(iChannel, iDrive, latestIndex,
+            return garrotroWrapper.FaultLogger_ReadBasicFaultData(iChannel, iDrive, latestIndex,
                 offset, size);
         }
 
         public int FaultLogger_ReadFaultInterfaceItems(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.FaultLogger_ReadFaultInterfaceItems(iChannel, iDrive);
+            return garrotroWrapper.FaultLogger_ReadFaultInterfaceItems(iChannel, iDrive);
         }
 
         public int FaultLogger_ReadFaultNumberAndLatestIndex(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.FaultLogger_ReadFaultNumberAndLatestIndex(iChannel, iDrive);
+            return garrotroWrapper.FaultLogger_ReadFaultNumberAndLatestIndex(iChannel, iDrive);
         }
 
         /// <summary>
@@ -419,13 +419,13 @@ namespace Core.Lib.Garrotro
         public int FaultLogger_ReadFullFaultData(int iChannel, int iDrive, ushort latestIndex, ushort offset,
             short size)
         {
-            return YFdZKUQFOA.FaultLogger_ReadFullFaultData(iChannel, iDrive, latestIndex,
+            return garrotroWrapper.FaultLogger_ReadFullFaultData(iChannel, iDrive, latestIndex,
                 offset, size);
         }
 
         public uint GetAdaptiveProgramEngineInterfaceVersion(int iChannel, int iDrive)
         {
-            return YFdZKUQFOA.GetAdaptiveProgramEngineInterfaceVersion(iChannel, iDrive);
+            return garrotroWrapper.GetAdaptiveProgramEngineInterfaceVersion(iChannel, iDrive);
         }
 
         /// <summary>
@@ -434,105 +434,105 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public string GetAlarmText(int mapid, uint AlarmID_0, uint AlarmID_1)
         {
-            return YFdZKUQFOA.GetAlarmText(mapid, AlarmID_0, AlarmID_1);
+            return garrotroWrapper.GetAlarmText(mapid, AlarmID_0, AlarmID_1);
         }
 
         public string GetAlarmText(int iChannel, int iDrive, uint AlarmID_0, uint AlarmID_1)
         {
-            return YFdZKUQFOA.GetAlarmText(iChannel, iDrive, AlarmID_0, AlarmID_1);
+            return garrotroWrapper.GetAlarmText(iChannel, iDrive, AlarmID_0, AlarmID_1);
         }
 
         public string GetAnimation(int iChannel, int iDrive, uint Animation_ID_0, uint Animation_ID_1)
         {
-            return YFdZKUQFOA.GetAnimation(iChannel, iDrive, Animation_ID_0, Animation_ID_1);
+            return garrotroWrapper.GetAnimation(iChannel, iDrive, Animation_ID_0, Animation_ID_1);
         }
 
         public string GetAnimation(int mapid, uint Animation_ID_0, uint Animation_ID_1)
         {
-            return YFdZKUQFOA.GetAnimation(mapid, Animation_ID_0, Animation_ID_1);
+            return garrotroWrapper.GetAnimation(mapid, Animation_ID_0, Animation_ID_1);
         }
 
         public string GetAssistantAnimation(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetAssistantAnimation(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetAssistantAnimation(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetAssistantAnimation(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetAssistantAnimation(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetAssistantAnimation(mapid, ID_0, ID_1);
         }
 
         public string GetAssistantChoicedialogChoice(int mapid, uint ChoiceID_0, uint ChoiceID_1)
         {
-            return YFdZKUQFOA.GetAssistantChoicedialogChoice(mapid, ChoiceID_0, ChoiceID_1);
+            return garrotroWrapper.GetAssistantChoicedialogChoice(mapid, ChoiceID_0, ChoiceID_1);
         }
 
         public string GetAssistantChoicedialogChoice(int iChannel, int iDrive, uint ChoiceID_0, uint ChoiceID_1)
         {
-            return YFdZKUQFOA.GetAssistantChoicedialogChoice(iChannel, iDrive, ChoiceID_0,
+            return garrotroWrapper.GetAssistantChoicedialogChoice(iChannel, iDrive, ChoiceID_0,
                 ChoiceID_1);
         }
 
         public string GetAssistantChoicedialogPrompt(int iChannel, int iDrive, uint PromptID_0, uint PromptID_1)
         {
-            return YFdZKUQFOA.GetAssistantChoicedialogPrompt(iChannel, iDrive, PromptID_0,
+            return garrotroWrapper.GetAssistantChoicedialogPrompt(iChannel, iDrive, PromptID_0,
                 PromptID_1);
         }
 
         public string GetAssistantChoicedialogPrompt(int mapid, uint PromptID_0, uint PromptID_1)
         {
-            return YFdZKUQFOA.GetAssistantChoicedialogPrompt(mapid, PromptID_0, PromptID_1);
+            return garrotroWrapper.GetAssistantChoicedialogPrompt(mapid, PromptID_0, PromptID_1);
         }
 
         public string GetAssistantCode(int mapid, uint ScriptID_0, uint ScriptID_1)
         {
-            return YFdZKUQFOA.GetAssistantCode(mapid, ScriptID_0, ScriptID_1);
+            return garrotroWrapper.GetAssistantCode(mapid, ScriptID_0, ScriptID_1);
         }
 
         public string GetAssistantCode(int iChannel, int iDrive, uint ScriptID_0, uint ScriptID_1)
         {
-            return YFdZKUQFOA.GetAssistantCode(iChannel, iDrive, ScriptID_0, ScriptID_1);
+            return garrotroWrapper.GetAssistantCode(iChannel, iDrive, ScriptID_0, ScriptID_1);
         }
 
         public string GetAssistantFileNameText(int mapid, uint FileID_0, uint FileID_1)
         {
-            return YFdZKUQFOA.GetAssistantFileNameText(mapid, FileID_0, FileID_1);
+            return garrotroWrapper.GetAssistantFileNameText(mapid, FileID_0, FileID_1);
         }
 
         public string GetAssistantFileNameText(int iChannel, int iDrive, uint FileID_0, uint FileID_1)
         {
-            return YFdZKUQFOA.GetAssistantFileNameText(iChannel, iDrive, FileID_0, FileID_1);
+            return garrotroWrapper.GetAssistantFileNameText(iChannel, iDrive, FileID_0, FileID_1);
         }
 
         public string GetAssistantIcon(int iChannel, int iDrive, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetAssistantIcon(iChannel, iDrive, ID_0, ID_1);
+            return garrotroWrapper.GetAssistantIcon(iChannel, iDrive, ID_0, ID_1);
         }
 
         public string GetAssistantIcon(int mapid, uint ID_0, uint ID_1)
         {
-            return YFdZKUQFOA.GetAssistantIcon(mapid, ID_0, ID_1);
+            return garrotroWrapper.GetAssistantIcon(mapid, ID_0, ID_1);
         }
 
         public string GetAssistantMessage(int iChannel, int iDrive, uint MsgID_0, uint MsgID_1)
         {
-            return YFdZKUQFOA.GetAssistantMessage(iChannel, iDrive, MsgID_0, MsgID_1);
+            return garrotroWrapper.GetAssistantMessage(iChannel, iDrive, MsgID_0, MsgID_1);
         }
 
         public string GetAssistantMessage(int mapid, uint MsgID_0, uint MsgID_1)
         {
-            return YFdZKUQFOA.GetAssistantMessage(mapid, MsgID_0, MsgID_1);
+            return garrotroWrapper.GetAssistantMessage(mapid, MsgID_0, MsgID_1);
         }
 
         public string GetAssistantMessageHeader(int iChannel, int iDrive, uint HeaderID_0, uint HeaderID_1)
         {
-            return YFdZKUQFOA.GetAssistantMessageHeader(iChannel, iDrive, HeaderID_0,
+            return garrotroWrapper.GetAssistantMessageHeader(iChannel, iDrive, HeaderID_0,
                 HeaderID_1);
         }
 
         public string GetAssistantMessageHeader(int mapid, uint HeaderID_0, uint HeaderID_1)
         {
-            return YFdZKUQFOA.GetAssistantMessageHeader(mapid, HeaderID_0, HeaderID_1);
+            return garrotroWrapper.GetAssistantMessageHeader(mapid, HeaderID_0, HeaderID_1);
         }
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetAuthenticationDataProcessState(int driveChannel, int driveNode, ref ushort processState)
         {
-            return YFdZKUQFOA.GetAuthenticationDataProcessState(driveChannel, driveNode, ref processState);
+            return garrotroWrapper.GetAuthenticationDataProcessState(driveChannel, driveNode, ref processState);
         }
 
         /// <summary>
@@ -549,7 +549,7 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public int GetAuthenticationDataProcessTimeout(int driveChannel, int driveNode, ref uint timeoutMs)
         {
-            return YFdZKUQFOA.GetAuthenticationDataProcessTimeout(driveChannel, driveNode, ref timeoutMs);
+            return garrotroWrapper.GetAuthenticationDataProcessTimeout(driveChannel, driveNode, ref timeoutMs);
         }
 
         /// <summary>
@@ -558,22 +558,22 @@ namespace Core.Lib.Garrotro
         /// </summary>
         public uint GetAuxFaultCode(int iChannel, int iDrive, int index)
         {
-            return YFdZKUQFOA.GetAuxFaultCode(iChannel, iDrive, index);
+            return garrotroWrapper.GetAuxFaultCode(iChannel, iDrive, index);
         }
 
         public uint GetAuxFaultCodeTextID(int iChannel, int iDrive, int index)
         {
-            return YFdZKUQFOA.GetAuxFaultCodeTextID(iChannel, iDrive, index);
+            return garrotroWrapper.GetAuxFaultCodeTextID(iChannel, iDrive, index);
         }
 
         public uint GetBasicFaultCode(int iChannel, int iDrive, int index)
         {
-            return YFdZKUQFOA.GetBasicFaultCode(iChannel, iDrive, index);
+            return garrotroWrapper.GetBasicFaultCode(iChannel, iDrive, index);
         }
 
         public uint GetBasicFaultCodeTextID(int iChannel, int iDrive, int index)
         {
-            return YFdZKUQFOA.GetBasicFaultCodeTextID(iChannel, iDrive, index);
+            return garrotroWrapper.GetBasicFaultCodeTextID(iChannel, iDrive, index);
         }
         #endregion
     }
