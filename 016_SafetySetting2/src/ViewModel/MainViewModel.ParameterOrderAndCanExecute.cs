@@ -160,25 +160,25 @@ namespace SafetySetting2.ViewModel
             // List.Sort is unstable, so members of one group keep no particular order, but all
             // members of a group end up adjacent.
             Parameters.Sort((SafetyParameter a, SafetyParameter b) => a.Group.CompareTo(b.Group));
-            var list = new List<int>();
-            var text = string.Empty;
+            var groups = new List<int>();
+            var groupName = string.Empty;
             SafetyParameter safetyParameter = null;
             for (int i = 0; i < Parameters.Count; i++)
             {
                 safetyParameter = Parameters[i];
-                if (list.Contains(safetyParameter.Group))
+                if (groups.Contains(safetyParameter.Group))
                 {
                     continue;
                 }
 
-                list.Add(safetyParameter.Group);
-                text = (string)_parameterPropertiesReader.GetGroupName(safetyParameter.Target, safetyParameter.Group);
+                groups.Add(safetyParameter.Group);
+                groupName = _parameterPropertiesReader.GetGroupName(safetyParameter.Target, safetyParameter.Group);
                 // Only FSO-target groups are registered with the sanity checker; other targets
                 // still get header rows. Add throws if two FSO parameters somehow produce the same
                 // group twice, which the list check prevents.
                 if (safetyParameter.Target == SafetyParameterTarget.FSO)
                 {
-                    _checker.GroupsAndNames.Add(safetyParameter.Group, text);
+                    _checker.GroupsAndNames.Add(safetyParameter.Group, groupName);
                 }
 
                 // Insertion at i shifts the current parameter to i+1; the loop then reaches it
@@ -190,43 +190,43 @@ namespace SafetySetting2.ViewModel
                 {
                     Index = safetyParameter.Group,
                     IsGroup = true,
-                    Name = text,
+                    Name = groupName,
                     Target = safetyParameter.Target,
                     ValueType = SafetyParameterType.UInt16
                 });
             }
 
-            list.Sort();
+            groups.Sort();
             // Group 200 is always moved to the front, even if absent; if no parameter has group
             // 200 the loop below simply adds nothing for it. Example: groups {5, 200, 12} become
             // 200, 5, 12.
-            list.Remove(200);
-            list.Insert(0, 200);
+            groups.Remove(200);
+            groups.Insert(0, 200);
             // The snapshot is needed because Parameters is cleared and refilled from it; iterating
             // Parameters itself would see an empty list.
-            var list2 = new List<SafetyParameter>(Parameters);
-            List<SafetyParameter> list3 = new List<SafetyParameter>();
+            var snapshot = new List<SafetyParameter>(Parameters);
+            List<SafetyParameter> groupMembers = new List<SafetyParameter>();
             Parameters.Clear();
-            foreach (int item in list)
+            foreach (int groupId in groups)
             {
-                foreach (SafetyParameter item2 in list2)
+                foreach (SafetyParameter parameter in snapshot)
                 {
-                    if (item2.Group != item)
+                    if (parameter.Group != groupId)
                     {
                         continue;
                     }
 
-                    list3.Add(item2);
+                    groupMembers.Add(parameter);
                 }
 
                 // Within one group the rows, including the header, are ordered by Id ascending.
-                list3.Sort((SafetyParameter a, SafetyParameter b) => a.Index.CompareTo(b.Index));
-                foreach (SafetyParameter item3 in list3)
+                groupMembers.Sort((SafetyParameter a, SafetyParameter b) => a.Index.CompareTo(b.Index));
+                foreach (SafetyParameter member in groupMembers)
                 {
-                    Parameters.Add(item3);
+                    Parameters.Add(member);
                 }
 
-                list3.Clear();
+                groupMembers.Clear();
             }
         }
 

@@ -14,7 +14,7 @@ namespace SafetySetting2.ViewModel
             string toolTip = null;
             // The first non-blank title is cached, so later calls without a file fall back to it
             // instead of a file-based title.
-            _originalWindowTitle = string.IsNullOrWhiteSpace(_originalWindowTitle) ? (string)_windowManager.ActiveWindowTitle : _originalWindowTitle;
+            _originalWindowTitle = string.IsNullOrWhiteSpace(_originalWindowTitle) ? _windowManager.ActiveWindowTitle : _originalWindowTitle;
             string text = _originalWindowTitle;
             if (loadFromFile && filePath != null)
             {

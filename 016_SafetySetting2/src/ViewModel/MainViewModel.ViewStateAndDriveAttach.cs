@@ -361,9 +361,9 @@ namespace SafetySetting2.ViewModel
 				{
 					return;
 				}
-				var (flag, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
+				var (success, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
 				// On a failed read the current parameters are left untouched.
-				if (!flag)
+				if (!success)
 				{
 					return;
 				}
@@ -403,9 +403,9 @@ namespace SafetySetting2.ViewModel
 		// Reads the drive's safety view; on success its list becomes Parameters.
 		private System.Threading.Tasks.Task<bool> ReadSettingsFromDriveAsync(object owner) => System.Threading.Tasks.Task.Run(() =>
 		{
-			var (flag, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
-			if (flag) Parameters = list;
-			return flag;
+			var (success, list) = _safetyConfigurationReader.ReadSafetyView(Channel, Node);
+			if (success) Parameters = list;
+			return success;
 		});
 
 		// Brings the safety LED in line with the parameters.
