@@ -55,8 +55,8 @@ namespace Core.Lib.Converters
                 return name;
             }
 
-            int num = text.IndexOf(oldBoardOrUnit, StringComparison.OrdinalIgnoreCase);
-            if (num == -1)
+            int prefixIndex = text.IndexOf(oldBoardOrUnit, StringComparison.OrdinalIgnoreCase);
+            if (prefixIndex == -1)
             {
                 return name;
             }
@@ -69,16 +69,16 @@ namespace Core.Lib.Converters
                 return $"{text[0]}{newBoardOrUnit}{text[text.Length - 2]}{text[text.Length - 1]}";
             }
 
-            string text2 = text.Substring(dashIndex + 1);
+            string suffix = text.Substring(dashIndex + 1);
 
             // A prefix at the start is replaced outright. Otherwise one leading character is kept,
             // so "XCU-1234" becomes "XCB-1234".
-            if (num == 0)
+            if (prefixIndex == 0)
             {
-                return newBoardOrUnit + text2;
+                return newBoardOrUnit + suffix;
             }
 
-            return $"{text[0]}{newBoardOrUnit}{text2}";
+            return $"{text[0]}{newBoardOrUnit}{suffix}";
         }
 
         private static E DecodeFamily<E>(string name) where E : Enum
@@ -115,13 +115,13 @@ namespace Core.Lib.Converters
 
             // The number is taken after the last dash, so "CB-12" gives 12. A missing, empty or
             // non-numeric suffix gives 0.
-            int num = text.LastIndexOf('-');
-            if (num == -1 || num == text.Length - 1)
+            int dashIndex = text.LastIndexOf('-');
+            if (dashIndex == -1 || dashIndex == text.Length - 1)
             {
                 return 0;
             }
 
-            if (int.TryParse(text.Substring(num + 1), out var result))
+            if (int.TryParse(text.Substring(dashIndex + 1), out var result))
             {
                 return result;
             }

@@ -246,7 +246,7 @@ namespace Core.Lib.Emailing
 
             // The address is taken as a 64-bit integer, so the stepping holds wherever the block
             // lies.
-            var num1 = intPtr.ToInt64();
+            var address = intPtr.ToInt64();
 
             foreach (var attachment in _attachments)
             {
@@ -256,9 +256,9 @@ namespace Core.Lib.Emailing
 
                 // false because the block from AllocHGlobal holds no earlier structure whose
                 // fields would need freeing first.
-                Marshal.StructureToPtr(fileDesc, new IntPtr(num1), false);
+                Marshal.StructureToPtr(fileDesc, new IntPtr(address), false);
 
-                num1 += size;
+                address += size;
             }
 
             // FileCount must match the number of descriptors written, since CleanUp destroys
@@ -284,12 +284,12 @@ namespace Core.Lib.Emailing
             {
                 var size = Marshal.SizeOf(typeof(MapiRecipDesc));
                 var intPtr = Marshal.AllocHGlobal(_recipients.Count * size);
-                var num = intPtr.ToInt64();
+                var address = intPtr.ToInt64();
 
                 foreach (var recipient in _recipients)
                 {
-                    Marshal.StructureToPtr(recipient, new IntPtr(num), false);
-                    num += size;
+                    Marshal.StructureToPtr(recipient, new IntPtr(address), false);
+                    address += size;
                 }
 
                 mapiMessage.RecipCount = _recipients.Count;
@@ -309,20 +309,20 @@ namespace Core.Lib.Emailing
         /// <param name="mapiMessage">The mapi message.</param>
         private void CleanUp(ref MapiMessage mapiMessage)
         {
-            var cb2 = Marshal.SizeOf(typeof(MapiRecipDesc));
-            long num1 = 0;
+            var recipientSize = Marshal.SizeOf(typeof(MapiRecipDesc));
+            long address = 0;
 
             // Each marshalled structure is destroyed before the block is freed so the strings
             // StructureToPtr allocated are released too; freeing the block alone would leak them.
             if (mapiMessage.Recips != IntPtr.Zero)
             {
-                num1 = mapiMessage.Recips.ToInt64();
+                address = mapiMessage.Recips.ToInt64();
                 var i = 0;
 
                 while (i < mapiMessage.RecipCount)
                 {
-                    Marshal.DestroyStructure(new IntPtr(num1), typeof(MapiRecipDesc));
-                    num1 += cb2;
+                    Marshal.DestroyStructure(new IntPtr(address), typeof(MapiRecipDesc));
+                    address += recipientSize;
                     i++;
                 }
 
@@ -331,14 +331,14 @@ namespace Core.Lib.Emailing
 
             if (mapiMessage.Files != IntPtr.Zero)
             {
-                var cb = Marshal.SizeOf(typeof(MapiFileDesc));
-                num1 = mapiMessage.Files.ToInt64();
+                var fileSize = Marshal.SizeOf(typeof(MapiFileDesc));
+                address = mapiMessage.Files.ToInt64();
                 var i = 0;
 
                 while (i < mapiMessage.FileCount)
                 {
-                    Marshal.DestroyStructure(new IntPtr(num1), typeof(MapiFileDesc));
-                    num1 += cb;
+                    Marshal.DestroyStructure(new IntPtr(address), typeof(MapiFileDesc));
+                    address += fileSize;
                     i++;
                 }
 

@@ -17,19 +17,19 @@ namespace Core.Lib.Utils
         /// </summary>
         public void AddItem(DriveItem item)
         {
-            int num;
+            int newLength;
             if (this.items == null)
             {
                 this.items = new DriveItem[1];
-                num = this.items.Length;
+                newLength = this.items.Length;
             }
             else
             {
-                num = this.items.Length + 1;
+                newLength = this.items.Length + 1;
             }
-            DriveItem[] driveItemArray = new DriveItem[num];
-            this.items.CopyTo((Array) driveItemArray, 0);
-            driveItemArray[num - 1] = item;
+            DriveItem[] driveItemArray = new DriveItem[newLength];
+            this.items.CopyTo(driveItemArray, 0);
+            driveItemArray[newLength - 1] = item;
             this.items = driveItemArray;
         }
     }

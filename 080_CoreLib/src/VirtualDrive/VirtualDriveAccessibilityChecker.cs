@@ -86,7 +86,7 @@ namespace Core.Lib.VirtualDrive
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected internal bool IsInstalledVirtualDrive()
         {
-            bool flag;
+            bool isInstalled;
             // If no launcher factory is registered, the drive is treated as not installed without
             // resolving anything.
             if (UnityContainerExtensions.IsRegistered<IVirtualDriveLauncherFactory>(this.unityContainer))
@@ -112,9 +112,9 @@ namespace Core.Lib.VirtualDrive
                     // Any failure while resolving or creating is logged and reported as not
                     // installed, so IsAccessible returns false instead of throwing.
                     this.logger.Error(string.Concat("HEXOHHHBMDFLLLKBAABJJMOMJBJFKNOAH61: ", exception.ToString()));
-                    flag = false;
+                    isInstalled = false;
                 }
-                return flag;
+                return isInstalled;
             }
             return false;
         }
