@@ -118,7 +118,7 @@ namespace Core.Lib.BaseClass
 		/// </summary>
 		protected void UpdateDriveNavigationItemName(string translationXpath, ref string oldName)
 		{
-			var translation = (string)LocalizationProvider.GetTranslation(translationXpath);
+			var translation = LocalizationProvider.GetTranslation(translationXpath);
 
 			if(string.IsNullOrEmpty(translation))
 			{
