@@ -83,7 +83,7 @@ namespace SafetySetting2
         /// <inheritdoc />
         public override void Initialize()
         {
-            this.driveName = (string)languageService.GetTranslation(Resources.StringResources.DriveWindowTitle);
+            this.driveName = languageService.GetTranslation(Resources.StringResources.DriveWindowTitle);
             this.driveNavigationRegisterService.AddItemAndRegisterActionToAllDrives(
                 driveName,
                 ActivateWindow);
@@ -306,8 +306,8 @@ namespace SafetySetting2
 
             // The old name must still be held in driveName here, because ChangeLanguage looks the
             // item up by it; driveName is updated only afterwards.
-            this.driveNavigationRegisterService.ChangeLanguage(this.driveName, (string)languageService.GetTranslation(Resources.StringResources.DriveWindowTitle));
-            this.driveName = (string)languageService.GetTranslation(Resources.StringResources.DriveWindowTitle);
+            this.driveNavigationRegisterService.ChangeLanguage(this.driveName, languageService.GetTranslation(Resources.StringResources.DriveWindowTitle));
+            this.driveName = languageService.GetTranslation(Resources.StringResources.DriveWindowTitle);
             this.windowManager.UpdateLayout();
         }
 
@@ -372,7 +372,7 @@ namespace SafetySetting2
                     return Title + Resources.StringResources.WindowTitleSeparator + Drive;
                 }
 
-                return (string)localizationProvider.GetTranslation(Title) + Resources.StringResources.WindowTitleSeparator + Drive;
+                return localizationProvider.GetTranslation(Title) + Resources.StringResources.WindowTitleSeparator + Drive;
             }
         }
 

@@ -190,7 +190,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsApplySettingsToDriveCommandEnabled)
             {
-                ApplySettingsTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
+                ApplySettingsTooltip = _localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -203,7 +203,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsChangePasswordCommandEnabled)
             {
-                ChangePasswordTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
+                ChangePasswordTooltip = _localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -264,7 +264,7 @@ namespace SafetySetting2.ViewModel
             // password are disabled.
             if (!IsPrintReportCommandEnabled && !IsChangePasswordCommandEnabled)
             {
-                PrintTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
+                PrintTooltip = _localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -275,7 +275,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsReadSettingsFromDriveCommandEnabled)
             {
-                ReadSettingsTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
+                ReadSettingsTooltip = _localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -286,7 +286,7 @@ namespace SafetySetting2.ViewModel
         {
             if (!IsRebootFsoCommandEnabled)
             {
-                RebootTooltip = (string)_localizationProvider.GetTranslation("NotAccessible");
+                RebootTooltip = _localizationProvider.GetTranslation("NotAccessible");
                 return;
             }
 
@@ -299,7 +299,7 @@ namespace SafetySetting2.ViewModel
             // explains that there are no settings to save.
             if (!CanConfigure)
             {
-                SaveSettingsTooltip = (string)_localizationProvider.GetTranslation("FileContainsNoSettings");
+                SaveSettingsTooltip = _localizationProvider.GetTranslation("FileContainsNoSettings");
                 return;
             }
 

@@ -256,7 +256,7 @@ namespace SafetySetting2.View.Controls
         {
             // A missing provider, a null translation or a blank translation all fall back to
             // StringConstants.ProposedValue.
-            string defaultValueString = (string)_localization?.GetTranslation(StringConstants.SetToDefaultValue);
+            string defaultValueString = _localization?.GetTranslation(StringConstants.SetToDefaultValue);
 
             if (string.IsNullOrWhiteSpace(defaultValueString))
                 defaultValueString = StringConstants.ProposedValue;
