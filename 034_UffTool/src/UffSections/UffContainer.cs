@@ -65,19 +65,19 @@ namespace UffTool.UffSections
         {
             var e = new BinaryReader(str);
             uint lansara32 = e.ReadUInt32();
-            uint num = e.ReadUInt32();
+            uint reservedWord = e.ReadUInt32();
             // The second word of the file must be zero, otherwise the stream is rejected before
             // the header is read.
-            if (num != 0U)
+            if (reservedWord != 0U)
             {
                 throw new Exception(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(11504));
             }
-            int num2 = e.ReadInt32();
-            Header = new UffHeaderSection { HdrSectionSize = num2 };
+            int headerSize = e.ReadInt32();
+            Header = new UffHeaderSection { HdrSectionSize = headerSize };
             Header.DeSerialize(e);
-            int num3 = (int)Header.SectionCountInFile;
+            int sectionCount = (int)Header.SectionCountInFile;
             lansaraError = lansara32 != Header.Lansara;
-            Sections = ReadSections(num3, e, ref lansaraError, false);
+            Sections = ReadSections(sectionCount, e, ref lansaraError, false);
             return Sections;
         }
 
@@ -89,18 +89,18 @@ namespace UffTool.UffSections
         public List<UFFBase> DeSerialize(Stream str, bool noUncompress = false)
         {
             var b = new BinaryReader(str);
-            uint num = b.ReadUInt32();
-            uint num2 = b.ReadUInt32();
-            if (num2 != 0U)
+            uint lansara32 = b.ReadUInt32();
+            uint reservedWord = b.ReadUInt32();
+            if (reservedWord != 0U)
             {
                 throw new Exception(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(11560));
             }
-            int num3 = b.ReadInt32();
-            Header = new UffHeaderSection { HdrSectionSize = num3 };
+            int headerSize = b.ReadInt32();
+            Header = new UffHeaderSection { HdrSectionSize = headerSize };
             Header.DeSerialize(b);
-            int num4 = (int)Header.SectionCountInFile;
-            bool lansaraError = num != Header.Lansara;
-            Sections = ReadSections(num4, b, ref lansaraError, noUncompress);
+            int sectionCount = (int)Header.SectionCountInFile;
+            bool lansaraError = lansara32 != Header.Lansara;
+            Sections = ReadSections(sectionCount, b, ref lansaraError, noUncompress);
             return Sections;
         }
 
@@ -316,12 +316,12 @@ namespace UffTool.UffSections
         {
             // The count starts at 1 for the header itself. Each section adds its SectionCount,
             // which can exceed 1 when a section contains nested ones.
-            uint num = 1U;
+            uint sectionCount = 1U;
             foreach (UFFBase section in Sections)
             {
-                num += section.SectionCount;
+                sectionCount += section.SectionCount;
             }
-            var header = new UffHeaderSection(num);
+            var header = new UffHeaderSection(sectionCount);
             var w = new BinaryWriter(str);
             // The header goes out before every section, matching the order DeSerialize expects.
             header.Serialize(w);

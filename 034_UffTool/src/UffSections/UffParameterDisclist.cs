@@ -118,22 +118,22 @@ namespace UffTool.UffSections
 			GroupIndex = reader.ReadByte();
 			Type = (eEntryType)reader.ReadByte();
 			UffSource = reader.ReadByte();
-			uint num = reader.ReadUInt32();
+			uint count = reader.ReadUInt32();
 			// The count is checked before allocating, so a corrupt count cannot request a huge
 			// array.
-			if (num > 497)
+			if (count > 497)
 			{
-				throw new System.IO.InvalidDataException("Parameter disposition list entry count " + num + " exceeds section capacity of 497.");
+				throw new System.IO.InvalidDataException("Parameter disposition list entry count " + count + " exceeds section capacity of 497.");
 			}
-			uint[] array = new uint[num];
-			entryCount = array.Length;
-			for (int i = 0; i < array.Length; i++)
+			uint[] values = new uint[count];
+			entryCount = values.Length;
+			for (int i = 0; i < values.Length; i++)
 			{
-				array[i] = reader.ReadUInt32();
+				values[i] = reader.ReadUInt32();
 			}
 			// Process must run before PreProcess, which rebuilds ClientData from the queues that
 			// Process fills.
-			Process(array, Type);
+			Process(values, Type);
 			// After reading, ClientData is rebuilt so the base class sees the header and values
 			// just read.
 			PreProcess();
@@ -339,16 +339,16 @@ namespace UffTool.UffSections
 			}
 			// Space left under the 497-entry limit; an array that does not fit entirely is
 			// rejected and nothing is added.
-			int num = 497 - entryCount;
-			int num4 = data.Length;
-			if (num < num4)
+			int freeEntries = 497 - entryCount;
+			int count = data.Length;
+			if (freeEntries < count)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
-			entryCount += num4;
-			foreach (uint num5 in data)
+			entryCount += count;
+			foreach (uint value in data)
 			{
-				DataUInt32.Enqueue(num5);
+				DataUInt32.Enqueue(value);
 			}
 			return Types.eUffSecRetVal.Ok;
 		}
@@ -360,9 +360,9 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataUInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
+			int freeEntries = 497 - entryCount;
 			// With no room left the single value is refused and the count stays unchanged.
-			if (num < 1)
+			if (freeEntries < 1)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
@@ -378,16 +378,16 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
-			int num2 = data.Length;
-			if (num < num2)
+			int freeEntries = 497 - entryCount;
+			int count = data.Length;
+			if (freeEntries < count)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
-			entryCount += num2;
-			foreach (int num4 in data)
+			entryCount += count;
+			foreach (int value in data)
 			{
-				DataInt32.Enqueue(num4);
+				DataInt32.Enqueue(value);
 			}
 			return Types.eUffSecRetVal.Ok;
 		}
@@ -399,8 +399,8 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
-			if (num < 1)
+			int freeEntries = 497 - entryCount;
+			if (freeEntries < 1)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
@@ -416,19 +416,19 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataUInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
-			int num4 = data.Length;
-			if (num < num4)
+			int freeEntries = 497 - entryCount;
+			int count = data.Length;
+			if (freeEntries < count)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
-			entryCount += num4;
-			foreach (ushort num6 in data)
+			entryCount += count;
+			foreach (ushort value in data)
 			{
 				// Puts the value in the upper half to match how uint16 data is read back; 3
 				// becomes 0x00030000.
-				uint num5 = (uint)num6 << 16;
-				DataUInt32.Enqueue(num5);
+				uint shifted = (uint)value << 16;
+				DataUInt32.Enqueue(shifted);
 			}
 			return Types.eUffSecRetVal.Ok;
 		}
@@ -440,14 +440,14 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataUInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
-			if (num < 1)
+			int freeEntries = 497 - entryCount;
+			if (freeEntries < 1)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
 			entryCount++;
-			uint num2 = (uint)data << 16;
-			DataUInt32.Enqueue(num2);
+			uint shifted = (uint)data << 16;
+			DataUInt32.Enqueue(shifted);
 			return Types.eUffSecRetVal.Ok;
 		}
 
@@ -458,19 +458,19 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
-			int num3 = data.Length;
-			if (num < num3)
+			int freeEntries = 497 - entryCount;
+			int count = data.Length;
+			if (freeEntries < count)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
-			entryCount += num3;
-			foreach (short num5 in data)
+			entryCount += count;
+			foreach (short value in data)
 			{
 				// Shifting left by 16 places a negative short's sign in bit 31; -1 becomes
 				// 0xFFFF0000.
-				int num4 = num5 << 16;
-				DataInt32.Enqueue(num4);
+				int shifted = value << 16;
+				DataInt32.Enqueue(shifted);
 			}
 			return Types.eUffSecRetVal.Ok;
 		}
@@ -482,14 +482,14 @@ namespace UffTool.UffSections
 			{
 				throw new Exception("DataInt32 not unitialized");
 			}
-			int num = 497 - entryCount;
-			if (num < 1)
+			int freeEntries = 497 - entryCount;
+			if (freeEntries < 1)
 			{
 				return Types.eUffSecRetVal.SectionFull;
 			}
 			entryCount++;
-			int num2 = data << 16;
-			DataInt32.Enqueue(num2);
+			int shifted = data << 16;
+			DataInt32.Enqueue(shifted);
 			return Types.eUffSecRetVal.Ok;
 		}
 	}
