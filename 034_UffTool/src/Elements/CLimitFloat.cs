@@ -60,24 +60,24 @@ namespace UffTool.Elements
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected virtual void FillData()
 		{
-			int num = 0;
-			uint num2 = (uint)Type;
-			num2 |= (uint)Size << 16;
-			Data[num++] = num2;
-			num2 = 0u;
-			num2 |= (uint)ParAmount << 16;
-			Data[num++] = num2;
-			Data[num++] = Min;
-			Data[num++] = Max;
+			int index = 0;
+			uint word = (uint)Type;
+			word |= (uint)Size << 16;
+			Data[index++] = word;
+			word = 0u;
+			word |= (uint)ParAmount << 16;
+			Data[index++] = word;
+			Data[index++] = Min;
+			Data[index++] = Max;
 			// The padded table must have an even length so each pair packs into one word, first
 			// index in the low half.
-			ushort[] array = Make16BitTblEven(ParIdx);
-			int num3 = 0;
-			for (int i = 0; i < array.Length / 2; i++)
+			ushort[] paddedIndexes = Make16BitTblEven(ParIdx);
+			int tableIndex = 0;
+			for (int i = 0; i < paddedIndexes.Length / 2; i++)
 			{
-				uint num4 = array[num3++];
-				num4 |= (uint)array[num3++] << 16;
-				Data[num++] = num4;
+				uint pair = paddedIndexes[tableIndex++];
+				pair |= (uint)paddedIndexes[tableIndex++] << 16;
+				Data[index++] = pair;
 			}
 			SetInfo();
 		}

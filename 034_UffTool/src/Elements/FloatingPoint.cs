@@ -89,30 +89,30 @@ namespace UffTool.Elements
             // Rebuilds the raw word block from the parsed fields, two 16-bit values packed per
             // word where the file stores them as halves, low half first. Twelve words are written,
             // so Data must hold at least 12 entries, which needs Size of 24 or more.
-            int num = 0;
-            uint num2 = (uint)Type;
+            int index = 0;
+            uint word = (uint)Type;
             // Type sits in the low 16 bits and Size in the high 16 bits, matching the packing of
             // the ParIdx word below.
-            num2 |= (uint)Size << 16;
-            Data[num++] = num2;
-            num2 = IntVarMemCr;
-            num2 |= (uint)ParIdx << 16;
-            Data[num++] = num2;
+            word |= (uint)Size << 16;
+            Data[index++] = word;
+            word = IntVarMemCr;
+            word |= (uint)ParIdx << 16;
+            Data[index++] = word;
             // The raw flags word is stored as read; the Flags bit array is only a view built from
             // it during parsing.
-            Data[num++] = flags;
-            Data[num++] = VarOffset;
-            num2 = DispTypeUnit;
+            Data[index++] = flags;
+            Data[index++] = VarOffset;
+            word = DispTypeUnit;
             // Only DispTypeUnit fills this word, so the 16-bit field skipped during parsing comes
             // back as zero.
-            Data[num++] = num2;
-            Data[num++] = Default;
-            Data[num++] = Min;
-            Data[num++] = Max;
-            Data[num++] = Int2ExtMul32;
-            Data[num++] = Ext2IntMul32;
-            Data[num++] = Int2ExtMul16;
-            Data[num] = Ext2IntMul16;
+            Data[index++] = word;
+            Data[index++] = Default;
+            Data[index++] = Min;
+            Data[index++] = Max;
+            Data[index++] = Int2ExtMul32;
+            Data[index++] = Ext2IntMul32;
+            Data[index++] = Int2ExtMul16;
+            Data[index] = Ext2IntMul16;
             MyInfo = GetMyFields();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -84,20 +84,20 @@ namespace UffTool.Elements
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected void FillData()
 		{
-			int num = 0;
+			int index = 0;
 			// The first word holds Type in the low half and Size in the high half.
-			uint num2 = (uint)Type;
-			num2 |= (uint)Size << 16;
-			Data[num++] = num2;
-			num2 = IntVarMemCr;
-			num2 |= (uint)ParIdx << 16;
-			Data[num++] = num2;
-			Data[num++] = flags;
-			Data[num++] = VarOffset;
-			// There is no post-increment here, so num is still 4 when it is handed to
+			uint word = (uint)Type;
+			word |= (uint)Size << 16;
+			Data[index++] = word;
+			word = IntVarMemCr;
+			word |= (uint)ParIdx << 16;
+			Data[index++] = word;
+			Data[index++] = flags;
+			Data[index++] = VarOffset;
+			// There is no post-increment here, so index is still 4 when it is handed to
 			// GetFirst5Fields.
-			Data[num] = Default;
-			MyInfo = GetFirst5Fields(ref num, Data);
+			Data[index] = Default;
+			MyInfo = GetFirst5Fields(ref index, Data);
 		}
 
 		public override string NodeName

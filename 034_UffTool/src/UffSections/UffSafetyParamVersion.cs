@@ -100,13 +100,13 @@ namespace UffTool.UffSections
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void DeSerialize(BinaryReader reader)
 		{
-			int num = 0;
-			int num2 = 0;
+			int dayCount = 0;
+			int secondsOfDay = 0;
 			// Field order is fixed by the file layout: template version, day count, seconds of
 			// day, version, eight name bytes.
 			TemplateVersion = reader.ReadInt32();
-			num = reader.ReadInt32();
-			num2 = reader.ReadInt32();
+			dayCount = reader.ReadInt32();
+			secondsOfDay = reader.ReadInt32();
 			Version = reader.ReadInt32();
 			for (int i = 0; i < 8; i++)
 			{
@@ -116,7 +116,7 @@ namespace UffTool.UffSections
 			_UserName = Encoding.ASCII.GetString(userNameBytes);
 			// The date is built after all fields are read; BuildNodeInfo needs it and the other
 			// fields to be set.
-			SetDateAndTime(num, num2);
+			SetDateAndTime(dayCount, secondsOfDay);
 			BuildNodeInfo();
 			BuildClientData();
 			base.DeSerialize(reader);
@@ -150,11 +150,11 @@ namespace UffTool.UffSections
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void SetDateAndTime(int num, int num2)
+		private void SetDateAndTime(int dayCount, int secondsOfDay)
 		{
 			DateTime value = new DateTime(1979, 12, 31);
-			DateTime dateTime = value.AddDays((double)num);
-			DateAndTime = dateTime.AddSeconds((double)num2);
+			DateTime dateTime = value.AddDays(dayCount);
+			DateAndTime = dateTime.AddSeconds(secondsOfDay);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -172,16 +172,16 @@ namespace UffTool.UffSections
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void BuildClientData()
 		{
-			int num = default(int);
+			int dayCount = default(int);
 			DateTime date = DateAndTime;
 			// Day count is from 1979-12-31, matching SetDateAndTime; only the date part counts, so
 			// 1980-01-02 14:30:05 gives 2 days.
 			TimeSpan timeSpan = new DateTime(date.Year, DateAndTime.Month, DateAndTime.Day) - new DateTime(1979, 12, 31);
-			num = timeSpan.Days;
+			dayCount = timeSpan.Days;
 			DateTime dateTime = DateAndTime;
 			// Seconds since midnight, 0 to 86399; 14:30:05 gives 14*3600+30*60+5 = 52205.
 			// Sub-second parts are dropped.
-			int num2 = dateTime.Hour * 3600 + DateAndTime.Minute * 60 + DateAndTime.Second;
+			int secondsOfDay = dateTime.Hour * 3600 + DateAndTime.Minute * 60 + DateAndTime.Second;
 			uint[] nameWords = new uint[2];
 			// Name bytes are packed little-endian, byte 0 lowest, four per word, so the word order
 			// matches the bytes read in DeSerialize.
@@ -200,9 +200,9 @@ namespace UffTool.UffSections
 			// as their two's-complement pattern.
 			byte[] property_byte = BitConverter.GetBytes(TemplateVersion);
 			ClientData[0] = BitConverter.ToUInt32(property_byte, 0);
-			property_byte = BitConverter.GetBytes(num);
+			property_byte = BitConverter.GetBytes(dayCount);
 			ClientData[1] = BitConverter.ToUInt32(property_byte, 0);
-			property_byte = BitConverter.GetBytes(num2);
+			property_byte = BitConverter.GetBytes(secondsOfDay);
 			ClientData[2] = BitConverter.ToUInt32(property_byte, 0);
 			property_byte = BitConverter.GetBytes(Version);
 			ClientData[3] = BitConverter.ToUInt32(property_byte, 0);
@@ -219,7 +219,7 @@ namespace UffTool.UffSections
 			{
 				return;
 			}
-			int num = 0;
+			int byteIndex = 0;
 			string text = p;
 			// Bytes past the name length are cleared, so a shorter name leaves no tail of the
 			// earlier one.
@@ -231,7 +231,7 @@ namespace UffTool.UffSections
 				{
 					throw new ArgumentException("String contains unknown characters: " + p);
 				}
-				userNameBytes[num++] = Convert.ToByte(c);
+				userNameBytes[byteIndex++] = Convert.ToByte(c);
 			}
 			_UserName = p;
 		}
