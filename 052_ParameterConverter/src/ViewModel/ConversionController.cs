@@ -911,7 +911,7 @@ namespace ParameterConverter.ViewModel
         /// </summary>
         public static bool HasPermutation(string group, string index)
         {
-            bool flag = false;
+            bool hasPermutation = false;
             int ReferenceID = 0;
             bool isReferred = false;
             _RuleScript = string.Empty;
@@ -921,7 +921,7 @@ namespace ParameterConverter.ViewModel
             DataTable table = DTGroupInfo; int xi = Convert.ToInt16(group); int yi = Convert.ToInt16(index);
             try
             {
-                parameterConvertRow = (DataRow)table.AsEnumerable().
+                parameterConvertRow = table.AsEnumerable().
                     Where
                     (r => r.Field<int>("NewGroupId") == xi && r.Field<int>("NewIndexId") == yi).SingleOrDefault();
             }
@@ -937,15 +937,15 @@ namespace ParameterConverter.ViewModel
             switch (GlobalProperties.WizardType)
             {
                 case STR_AUTOMATIC:
-                    GetParameterData(ref flag, ref isReferred, parameterConvertRow);
+                    GetParameterData(ref hasPermutation, ref isReferred, parameterConvertRow);
                     // This check compares the target position with the globals that
                     // GetParameterData just set, so once a row was found it always holds; with no
                     // row, stale globals from the previous parameter can still match.
                     if ((FormatParameter(group: xi.ToString(CultureInfo.InvariantCulture), index: yi.ToString(CultureInfo.InvariantCulture)) == FormatParameter(group: GlobalProperties.NewGroupId, index: GlobalProperties.NewIndexId)))
                     {
-                        flag = true;
+                        hasPermutation = true;
                     }
-                    if ((flag) && isReferred)
+                    if ((hasPermutation) && isReferred)
                         GetReferedparameter(Id, ReferenceID);
 
                     break;
@@ -959,7 +959,7 @@ namespace ParameterConverter.ViewModel
                         // once.
                         if (GlobalProperties.ParameterDataSession.Count(x => x.GroupIndexDestinationDrive == FormatParameter(group, index)) > 0)
                         {
-                            GetParameterData(ref flag, ref isReferred, parameterConvertRow);
+                            GetParameterData(ref hasPermutation, ref isReferred, parameterConvertRow);
                             var parameterData = GlobalProperties.ParameterDataSession.Find(x => x.GroupIndexDestinationDrive == FormatParameter(group, index));
                             if (parameterData != null)
                             {
@@ -992,7 +992,7 @@ namespace ParameterConverter.ViewModel
                                 }
                             }
 
-                            if (flag)
+                            if (hasPermutation)
                             {
                                 GlobalProperties.ParameterDataSession.RemoveAll(x => x.GroupIndexDestinationDrive == FormatParameter(group, index));
                             }
@@ -1004,7 +1004,7 @@ namespace ParameterConverter.ViewModel
                     }
                     break;
             }
-            return flag;
+            return hasPermutation;
         }
 
         public static void SetLogInformation(string currentStatus, string currentGroupIndex800, string currentParameterName800,
@@ -1223,7 +1223,7 @@ namespace ParameterConverter.ViewModel
             referrenceParams = refParams != null ? refParams.Split(',') : null;
         }
 
-        private static void GetParameterData(ref bool flag, ref bool isReferred, DataRow parameterConvertRow)
+        private static void GetParameterData(ref bool rowFound, ref bool isReferred, DataRow parameterConvertRow)
         {
             if (parameterConvertRow != null)
             {
@@ -1264,7 +1264,7 @@ namespace ParameterConverter.ViewModel
                     _RuleScript = string.Empty;
                 }
 
-                flag = true;
+                rowFound = true;
             }
         }
 
