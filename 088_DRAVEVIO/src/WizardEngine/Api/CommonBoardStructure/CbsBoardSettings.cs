@@ -1,153 +1,94 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+
 using System.Xml.Serialization;
 
 namespace DRAVEVIO.WizardEngine.Api.CommonBoardStructure
 {
-	/// <summary>
-	/// Common board structure list version cabinet type class.
-	/// </summary>
-	public class CbsVersionListCabinetType : ICloneable
-	{
-		private string m_id;
-		private List<CbsVersionListCabinet> m_cabinets;
-		private string m_name;
-
-		/// <summary>
-		/// Gets or sets the id.
-		/// </summary>
-		public virtual string Id
-		{
-			get { return m_id; }
-			set { m_id = value; }
-		}
-
-		/// <summary>
-		/// Gets or sets the cabinets.
-		/// </summary>
-		[XmlArrayItem("Cabinet")]
-		[XmlArray("Cabinets")]
-		public virtual List<CbsVersionListCabinet> Cabinets
-		{
-			get { return m_cabinets; }
-			set { m_cabinets = value; }
-		}
-
-		/// <summary>
-		/// Gets or sets the name.
-		/// </summary>
-		public virtual string Name
-		{
-			get { return m_name; }
-			set { m_name = value; }
-		}
-
-		/// <summary>
-		/// Initializes a new instance of the <see cref="CbsVersionListCabinetType"/> class.
-		/// </summary>
-		public CbsVersionListCabinetType()
-		{
-			// Starts every field non-null so that Clone can add straight into the new instance's
-			// Cabinets list and an object built by XmlSerializer has a list even when the XML has
-			// no Cabinets element.
-			Id = string.Empty;
-			Cabinets = new List<CbsVersionListCabinet>();
-			Name = string.Empty;
-		}
+    /// <summary>
+    /// Board settings.
+    /// </summary>
+    public class CbsBoardSettings : ICloneable
+    {
+        #region Property
 
         /// <summary>
-		/// Clones this instance.
-		/// </summary>
-		public virtual object Clone()
-		{
-			// Id and Name are strings, so copying the references is enough. Only the cabinet list
-			// needs element-by-element copying.
-			var result = new CbsVersionListCabinetType();
-			result.Id = Id;
-			// Each cabinet is cloned, so editing the copy's cabinets leaves the original alone. A
-			// null Cabinets list or a null entry in it throws here.
-			result.Cabinets.AddRange(Cabinets.Select(x => (CbsVersionListCabinet)x.Clone()));
-			result.Name = Name;
-			return result;
-		}
-	}
-
-	/// <summary>
-	/// Common board structure list version class.
-	/// </summary>
-	public class CbsVersionListVersion : ICloneable
-	{
-		private string m_id;
-		private bool m_defaultVersion;
-		private string m_value;
-		private bool m_visible;
-
-		/// <summary>
-		/// Gets or sets the id.
-		/// </summary>
-		public virtual string Id
-		{
-			get { return m_id; }
-			set { m_id = value; }
-		}
-
-		/// <summary>
-		/// Gets or sets a value indicating whether this 
-		/// <see cref="CbsVersionListVersion"/> is default version.
-		/// </summary>
-		/// <value><c>true</c> if default version; otherwise, <c>false</c>.</value>
-		public virtual bool DefaultVersion
-		{
-			get { return m_defaultVersion; }
-			set { m_defaultVersion = value; }
-		}
-
-		/// <summary>
-		/// Gets or sets the value.
-		/// </summary>
-		public virtual string Value
-		{
-			get { return m_value; }
-			set { m_value = value; }
-		}
-
-		/// <summary>
-		/// Gets or sets a value indicating whether this 
-		/// <see cref="CbsVersionListVersion"/> is visible.
-		/// </summary>
-		public virtual bool Visible
-		{
-			get { return m_visible; }
-			set { m_visible = value; }
-		}
-
-		/// <summary>
-		/// Initializes a new instance of the <see cref="CbsVersionListVersion"/> class.
-		/// </summary>
-		public CbsVersionListVersion()
-		{
-			Id = string.Empty;
-			// New versions start hidden and not marked as the default until the caller or the XML
-			// sets these flags.
-			DefaultVersion = false;
-			Value = string.Empty;
-			Visible = false;
-		}
+        /// Gets or sets the ID.
+        /// </summary>
+        /// <value>The ID.</value>
+        public virtual string Id { get; set; }
 
         /// <summary>
-		/// Clones this instance.
-		/// </summary>
-		public virtual object Clone()
-		{
-			// Every field is a string or a bool, so copying the fields gives a fully independent
-			// copy.
-			var result = new CbsVersionListVersion();
-			result.Id = Id;
-			result.DefaultVersion = DefaultVersion;
-			result.Value = Value;
-			result.Visible = Visible;
-			return result;
-		}
-	}
+        /// Gets or sets the name.
+        /// </summary>
+        /// <value>The name.</value>
+        public virtual string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the items.
+        /// </summary>
+        /// <value>The items.</value>
+        [XmlArray("Items")]
+        [XmlArrayItem("Item")]
+        public virtual List<CbsBoardSettingItem> Items { get; set; }
+
+        #endregion
+
+        #region Constructor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CbsBoardSettings"/> class.
+        /// </summary>
+        public CbsBoardSettings()
+        {
+            // Items starts as an empty list so Clone can call AddRange on a new instance and
+            // callers never meet a null list.
+            this.Items = new List<CbsBoardSettingItem>();
+        }
+
+        #endregion
+
+        #region ICloneable Members
+
+        /// <summary>
+        /// Creates a new object that is a copy of the current instance.
+        /// </summary>
+        /// <returns>
+        /// A new object that is a copy of this instance.
+        /// </returns>
+        public virtual object Clone()
+        {
+            // The new instance already holds an empty Items list from its constructor, so items
+            // are appended rather than assigned.
+            CbsBoardSettings list = new CbsBoardSettings();
+            list.Id = this.Id;
+            list.Name = this.Name;
+            // Each item is cloned so the copy shares no items with the source; a null entry in
+            // Items would throw here.
+            list.Items.AddRange(Items.Select(x => (CbsBoardSettingItem)x.Clone() ));
+
+            return list;
+        }
+
+        #endregion
+
+        #region Static Fields
+
+        /// <summary>
+        /// Empty.
+        /// </summary>
+        public static readonly CbsBoardSettings Empty;
+
+        /// <summary>
+        /// Initializes the <see cref="CbsBoardSettings"/> class.
+        /// </summary>
+        static CbsBoardSettings()
+        {
+            // Empty is one shared instance whose Items list can still be changed, and any change
+            // shows up for every caller using Empty.
+            Empty = new CbsBoardSettings();
+        }
+        #endregion
+    }
 }
