@@ -9,9 +9,9 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
     /// </summary>
     public partial class PropertyDescriptorProxy
     {
-        private readonly string TCSVk32Lna;
+        private readonly string m_name;
 
-        private readonly PropertyDescriptor bioVswuoFS;
+        private readonly PropertyDescriptor m_sourceDescr;
 
         public PropertyDescriptorProxy(string name, PropertyDescriptor sourceDescr)
             : this(name, sourceDescr, sourceDescr.Attributes.Cast<Attribute>().ToArray())
@@ -21,8 +21,8 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         public PropertyDescriptorProxy(string name, PropertyDescriptor sourceDescr, Attribute[] attributes)
             : base(name, attributes)
         {
-            TCSVk32Lna = name;
-            bioVswuoFS = sourceDescr;
+            m_name = name;
+            m_sourceDescr = sourceDescr;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
             // Returns the name given to the constructor, which may differ from the source
             // descriptor's name; reflection in SetValue still uses the source name.
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return TCSVk32Lna; }
+            get { return m_name; }
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         {
             // Every member that takes a component passes it through GetTarget first, so the source
             // descriptor sees the redirected object, not the wizard itself.
-            return bioVswuoFS.CanResetValue(this.GetTarget(component));
+            return m_sourceDescr.CanResetValue(this.GetTarget(component));
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override object GetValue(object component)
         {
-            return bioVswuoFS.GetValue(this.GetTarget(component));
+            return m_sourceDescr.GetValue(this.GetTarget(component));
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void ResetValue(object component)
         {
-            bioVswuoFS.ResetValue(this.GetTarget(component));
+            m_sourceDescr.ResetValue(this.GetTarget(component));
         }
 
         /// <summary>
@@ -80,9 +80,9 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         {
             // A writable source descriptor is used as it is; only a read-only one falls through to
             // reflection below.
-            if (!bioVswuoFS.IsReadOnly)
+            if (!m_sourceDescr.IsReadOnly)
             {
-                bioVswuoFS.SetValue(this.GetTarget(component), value);
+                m_sourceDescr.SetValue(this.GetTarget(component), value);
                 return;
             }
 
@@ -90,7 +90,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
             // descriptor reports it read-only. GetProperty returns null when ComponentType has no
             // public property of that name, so this line then throws NullReferenceException. If
             // the property has no public setter, the reflection call throws instead.
-            bioVswuoFS.ComponentType.GetProperty(bioVswuoFS.Name).SetValue(this.GetTarget(component), value, null);
+            m_sourceDescr.ComponentType.GetProperty(m_sourceDescr.Name).SetValue(this.GetTarget(component), value, null);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool ShouldSerializeValue(object component)
         {
-            return bioVswuoFS.ShouldSerializeValue(this.GetTarget(component));
+            return m_sourceDescr.ShouldSerializeValue(this.GetTarget(component));
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
             // Reports the source descriptor's component type, which GetTarget also passes as the
             // type used to choose the target.
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return bioVswuoFS.ComponentType; }
+            get { return m_sourceDescr.ComponentType; }
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
         public override Type PropertyType
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            get { return bioVswuoFS.PropertyType; }
+            get { return m_sourceDescr.PropertyType; }
         }
 
         #endregion
