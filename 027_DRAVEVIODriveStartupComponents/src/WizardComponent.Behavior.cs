@@ -289,7 +289,7 @@ namespace DRAVEVIO.DriveStartup.Components
             {
                 // The flag is set for the whole loading sequence and cleared in finally, so it
                 // does not stay set if any step throws.
-                this.wZAKp2PZJa = true;
+                this._isDisplayingOrLoading = true;
                 // The order matters: the control must exist before it is initialized, and bindings
                 // and the configuration item are applied to the initialized control.
                 CreateControlInternal();
@@ -299,7 +299,7 @@ namespace DRAVEVIO.DriveStartup.Components
             }
             finally
             {
-                this.wZAKp2PZJa = false;
+                this._isDisplayingOrLoading = false;
             }
         }
 

@@ -82,7 +82,7 @@ namespace DRAVEVIO.DriveStartup.Components
         public virtual void Display()
         {
             // This flag is true only while Display runs.
-            wZAKp2PZJa = true;
+            _isDisplayingOrLoading = true;
 
             CreateControlInternal();
             RunOnDisplayActions();
@@ -109,7 +109,7 @@ namespace DRAVEVIO.DriveStartup.Components
             RefreshTranslatedTexts();
             Control.Show();
 
-            wZAKp2PZJa = false;
+            _isDisplayingOrLoading = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

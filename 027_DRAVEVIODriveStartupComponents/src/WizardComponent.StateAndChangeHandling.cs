@@ -86,13 +86,13 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         private bool IsConfigured => Configuration != null;
 
-        private bool phyeXG71uo;
+        private bool _isDisplayed;
 
         /// <summary>
         ///     Set while the component is displayed or loaded, so that the value set meanwhile raises no
         ///     <see cref="ValueChanged" />.
         /// </summary>
-        private bool wZAKp2PZJa;
+        private bool _isDisplayingOrLoading;
 
         /// <summary>
         ///     Indicator if currently bound to a drive.
@@ -105,8 +105,8 @@ namespace DRAVEVIO.DriveStartup.Components
         [Browsable(false)]
         public virtual bool IsDisplayed
         {
-            get => phyeXG71uo;
-            private set => phyeXG71uo = value;
+            get => _isDisplayed;
+            private set => _isDisplayed = value;
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace DRAVEVIO.DriveStartup.Components
             }
 
             // Actions above still run when this flag is set; only the public event is suppressed.
-            if (wZAKp2PZJa)
+            if (_isDisplayingOrLoading)
             {
                 return;
             }
