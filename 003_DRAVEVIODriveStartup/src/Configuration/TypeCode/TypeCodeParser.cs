@@ -92,12 +92,12 @@ namespace DRAVEVIO.DriveStartup.Configuration.TypeCode
             // Start index of the option part, which begins with the '+' itself. For "ABC+X1" the
             // '+' is at 3, so this is 3 and 3 characters remain; without a '+' it equals the
             // length and nothing remains.
-            int num = GetPlusSymbolPosition(typeCode) + 1;
-            int num2 = typeCode.Length - num;
-            _logger.DebugLog(string.Format("There is no fields specified in IECTypeCode block. Decoding starts from: ({0} index).", num - 1) + string.Format("Fields count to decode: {0}", num2));
-            if (num2 != 0)
+            int optionsStart = GetPlusSymbolPosition(typeCode) + 1;
+            int optionsLength = typeCode.Length - optionsStart;
+            _logger.DebugLog(string.Format("There is no fields specified in IECTypeCode block. Decoding starts from: ({0} index).", optionsStart - 1) + string.Format("Fields count to decode: {0}", optionsLength));
+            if (optionsLength != 0)
             {
-                return typeCode.Substring(num, num2);
+                return typeCode.Substring(optionsStart, optionsLength);
             }
 
             _logger.DebugLog(LangResourceCommon.NoPlusSymbolInTypeCode);

@@ -172,11 +172,11 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
 
 		public int GetColumnCount()
 		{
-			var num = 0;
+			var count = 0;
 			// With no rows the count is 0 even if columns are defined.
 			if (this.GetRowCount() <= 0 || this.table.Columns == null)
 			{
-				return num;
+				return count;
 			}
 
 			foreach (DataColumn col in this.table.Columns)
@@ -185,9 +185,9 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
 				{
 					continue;
 				}
-				num++;
+				count++;
 			}
-			return num;
+			return count;
 		}
 
 		public int GetRowCount()
