@@ -72,27 +72,27 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters
                 return new EnumValue();
             }
 
-            int num = text.IndexOf("=");
+            int separatorIndex = text.IndexOf("=");
 
             // Without "=" the whole untrimmed text serves as both value and name.
-            if (num == -1)
+            if (separatorIndex == -1)
             {
                 return new EnumValue(text);
             }
 
             // A leading "=" has no value, so the whole entry is dropped and an empty entry is
             // returned rather than one with only a name.
-            if (num == 0)
+            if (separatorIndex == 0)
             {
                 return new EnumValue();
             }
 
             // Text before the first "=" is the raw value and the rest is the name, both trimmed;
             // further "=" signs stay in the name. "4 = Fast = x" gives value "4", name "Fast = x".
-            string str = text.Substring(0, num).Trim();
-            text = text.Substring(num + "=".Length).Trim();
+            string rawValue = text.Substring(0, separatorIndex).Trim();
+            text = text.Substring(separatorIndex + "=".Length).Trim();
 
-            return new EnumValue(str, text);
+            return new EnumValue(rawValue, text);
         }
 
         public virtual object Clone()
