@@ -1165,20 +1165,20 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int ReadDisplayFormatValue(OpcAddress address)
         {
-            int num;
+            int displayFormat;
             try
             {
                 // The display format is read from the address with "_DataInternalFormatRaw"
                 // appended. If the item is missing or not numeric, format 0 is used.
                 object obj = ReadValue((OpcAddress)address.Suffix("_DataInternalFormatRaw"));
                 if (obj == null) { return 0; }
-                num = Convert.ToInt32(obj);
+                displayFormat = Convert.ToInt32(obj);
             }
             catch (Exception)
             {
-                num = 0;
+                displayFormat = 0;
             }
-            return num;
+            return displayFormat;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(
