@@ -69,11 +69,10 @@ namespace DRAVEVIO.DriveStartup.Services
                 stepParameterItem = new StepParameterItem(parameter2, v);
             else
                 stepParameterItem = new StepParameterItem(address, component.DisplayName, v);
-            StepParameterItem stepParameterItem2 = stepParameterItem;
             // RawAddress is parsed from the unmapped binding, so it can differ from the mapped
             // address the entry was resolved with.
-            stepParameterItem2.RawAddress = ParameterAddress.Parse(component.DataBinding);
-            return stepParameterItem2;
+            stepParameterItem.RawAddress = ParameterAddress.Parse(component.DataBinding);
+            return stepParameterItem;
         }
 	}
 }

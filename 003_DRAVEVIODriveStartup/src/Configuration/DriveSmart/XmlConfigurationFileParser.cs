@@ -80,16 +80,16 @@ namespace DRAVEVIO.DriveStartup.Configuration.DriveSmart
             _configurationChanges.AddRange(_typeCodeDecoder.Decode(xmlNode.FirstChild.InnerText));
             // Localized parameters (those with a Value child) are resolved through the options
             // provider; the other lists below are taken as plain values.
-            XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//ds:ParameterList/ds:Parameter[ds:Value]", _xmlNamespaceManager);
-            ProcessDriveSmartParameters(xmlNodeList);
+            XmlNodeList localizedParameters = xmlDocument.SelectNodes("//ds:ParameterList/ds:Parameter[ds:Value]", _xmlNamespaceManager);
+            ProcessDriveSmartParameters(localizedParameters);
             // Excludes parameters that have a Value child, so no parameter is imported by both
             // passes.
-            XmlNodeList xmlNodeList2 = xmlDocument.SelectNodes("//ds:ParameterList/ds:Parameter[not(ds:Value)][ds:IntegerValue or ds:RealValue or ds:StringValue]", _xmlNamespaceManager);
-            ProcessDriveSmartNonLocalizationParameters(xmlNodeList2);
-            XmlNodeList xmlNodeList3 = xmlDocument.SelectNodes("//ds:ParameterDownload/ds:Parameter[ds:Value]", _xmlNamespaceManager);
-            ProcessDriveSmartNonLocalizationParameters(xmlNodeList3);
-            XmlNodeList xmlNodeList4 = xmlDocument.SelectNodes("//ds:ScalarFunctionsList/ds:ScalarFunction[ds:Parameters/ds:Parameter[ds:Value]]", _xmlNamespaceManager);
-            ProcessDriveSmartNonLocalizationParameters(xmlNodeList4);
+            XmlNodeList nonLocalizedParameters = xmlDocument.SelectNodes("//ds:ParameterList/ds:Parameter[not(ds:Value)][ds:IntegerValue or ds:RealValue or ds:StringValue]", _xmlNamespaceManager);
+            ProcessDriveSmartNonLocalizationParameters(nonLocalizedParameters);
+            XmlNodeList downloadParameters = xmlDocument.SelectNodes("//ds:ParameterDownload/ds:Parameter[ds:Value]", _xmlNamespaceManager);
+            ProcessDriveSmartNonLocalizationParameters(downloadParameters);
+            XmlNodeList scalarFunctions = xmlDocument.SelectNodes("//ds:ScalarFunctionsList/ds:ScalarFunction[ds:Parameters/ds:Parameter[ds:Value]]", _xmlNamespaceManager);
+            ProcessDriveSmartNonLocalizationParameters(scalarFunctions);
             // The caller gets the live list, not a copy, so the next ParseFile call empties what
             // an earlier caller holds.
             return (IEnumerable<ConfigurationItem>)_configurationChanges;
@@ -212,12 +212,12 @@ namespace DRAVEVIO.DriveStartup.Configuration.DriveSmart
                         continue;
                     }
 
-                    string innerText2 = xmlNode.InnerText;
-                    string innerText = driveSmartParameter.Attributes["Name"].InnerText;
+                    string value = xmlNode.InnerText;
+                    string name = driveSmartParameter.Attributes["Name"].InnerText;
                     XmlAttribute xmlAttribute = driveSmartParameter.Attributes["Unit"];
                     // Unit stays null when the attribute is absent.
                     string unitSymbol = ((xmlAttribute != null) ? xmlAttribute.InnerText : null);
-                    AddConfigurationChange(innerText, innerText2, unitSymbol);
+                    AddConfigurationChange(name, value, unitSymbol);
                 }
                 catch (Exception ex)
                 {
