@@ -24,9 +24,9 @@ namespace DRAVEVIO.DriveStartup.Utils.Extensions.DirectoryInfoBaseExtensions
             // Files are listed before anything is created, because a source tree with no files at
             // all is skipped entirely. In that case even empty subfolders are not reproduced and
             // the destination folder is not created.
-            FileInfoBase[] array2 = (FileInfoBase[])DirectoryInfoBaseExtensions.GetFiles(sourceDirectory, DirectoryInfoBaseExtensions.GetString(4286), System.IO.SearchOption.AllDirectories);
+            FileInfoBase[] files = (FileInfoBase[])DirectoryInfoBaseExtensions.GetFiles(sourceDirectory, DirectoryInfoBaseExtensions.GetString(4286), System.IO.SearchOption.AllDirectories);
 
-            if (array2.Length == 0)
+            if (files.Length == 0)
             {
                 return;
             }
@@ -52,11 +52,9 @@ namespace DRAVEVIO.DriveStartup.Utils.Extensions.DirectoryInfoBaseExtensions
                 DirectoryInfoBaseExtensions.CreateDirectory(DirectoryInfoBaseExtensions.GetDirectory(fileSystem), path);
             }
 
-            FileInfoBase[] fileArray = array2;
-
-            for (int i = 0; i < fileArray.Length; i++)
+            for (int i = 0; i < files.Length; i++)
             {
-                FileInfoBase file = fileArray[i];
+                FileInfoBase file = files[i];
                 string destinationLocation = (string)DirectoryInfoBaseExtensions.Replace(DirectoryInfoBaseExtensions.GetFullName(file), DirectoryInfoBaseExtensions.GetFullName(sourceDirectory), destinationPath);
 
                 FileInfoBase destinationFile = (FileInfoBase)DirectoryInfoBaseExtensions.FromFileName(DirectoryInfoBaseExtensions.GetFileInfoFactory(fileSystem), destinationLocation);
