@@ -37,7 +37,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
             try
             {
                 if (mainTemplateMergerModel == null)
-                    return (string)null;
+                    return null;
                 // With no additional templates there is nothing to merge, so the main path is
                 // returned unchanged.
                 if (string.IsNullOrWhiteSpace(mainTemplateMergerModel.TemplateFilePath) || additionalTemplatesMergerModels == null || additionalTemplatesMergerModels.Count<ReportMergerModel>() == 0)
@@ -91,32 +91,32 @@ namespace DRAVEVIO.DriveStartup.Reporting
           IEnumerable<ReportMergerModel> additionalTemplatesMergerModels)
         {
             if (mainTemplateMergerModel == null)
-                return (string)null;
+                return null;
             if (string.IsNullOrWhiteSpace(mainTemplateMergerModel.TemplateFilePath) || additionalTemplatesMergerModels == null || additionalTemplatesMergerModels.Count<ReportMergerModel>() == 0)
                 return mainTemplateMergerModel.TemplateFilePath;
-            string content1 = this.readFileSafe(mainTemplateMergerModel.TemplateFilePath);
-            if (string.IsNullOrWhiteSpace(content1))
+            string mainContent = this.readFileSafe(mainTemplateMergerModel.TemplateFilePath);
+            if (string.IsNullOrWhiteSpace(mainContent))
                 return mainTemplateMergerModel.TemplateFilePath;
-            mainTemplateMergerModel.Content = content1;
+            mainTemplateMergerModel.Content = mainContent;
             // Only templates whose file could be read and is not blank reach the merge. Their
             // Content is overwritten with the file text.
             List<ReportMergerModel> reportMergerModelList = new List<ReportMergerModel>();
             foreach (ReportMergerModel additionalTemplatesMergerModel in additionalTemplatesMergerModels)
             {
                 string templateFilePath = additionalTemplatesMergerModel.TemplateFilePath;
-                string content2 = this.readFileSafe(templateFilePath);
-                if (!string.IsNullOrWhiteSpace(content2))
+                string additionalContent = this.readFileSafe(templateFilePath);
+                if (!string.IsNullOrWhiteSpace(additionalContent))
                 {
-                    additionalTemplatesMergerModel.Content = content2;
+                    additionalTemplatesMergerModel.Content = additionalContent;
                     reportMergerModelList.Add(additionalTemplatesMergerModel);
                 }
             }
             if (reportMergerModelList.Count == 0)
                 return mainTemplateMergerModel.TemplateFilePath;
-            string str1 = this.Merge(mainTemplateMergerModel, (IEnumerable<ReportMergerModel>)reportMergerModelList);
+            string mergedContent = this.Merge(mainTemplateMergerModel, (IEnumerable<ReportMergerModel>)reportMergerModelList);
             // An empty result, the template path (a failed merge), or text identical to the file
             // as read, means nothing was merged, so no temporary file is written.
-            if (string.IsNullOrWhiteSpace(str1) || str1 == content1 || str1 == mainTemplateMergerModel.TemplateFilePath)
+            if (string.IsNullOrWhiteSpace(mergedContent) || mergedContent == mainContent || mergedContent == mainTemplateMergerModel.TemplateFilePath)
                 return mainTemplateMergerModel.TemplateFilePath;
             try
             {
@@ -124,7 +124,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
                 // The temporary file keeps the main template's file name, so a merge of another
                 // template with the same name writes to the same path.
                 string newFilePath = this.fileSystem.Path.Combine(tempPath, this.fileSystem.Path.GetFileName(mainTemplateMergerModel.TemplateFilePath));
-                this.fileSystem.File.WriteAllText(newFilePath, str1, Encoding.UTF8);
+                this.fileSystem.File.WriteAllText(newFilePath, mergedContent, Encoding.UTF8);
                 return newFilePath;
             }
             catch
@@ -199,12 +199,12 @@ namespace DRAVEVIO.DriveStartup.Reporting
           string configId,
           Action<XElement, XElement> specificMergeOperation)
         {
-            XElement inputDoc1 = inputDoc.Element((XName)tagName);
-            if (inputDoc1 == null)
+            XElement inputTagElement = inputDoc.Element((XName)tagName);
+            if (inputTagElement == null)
                 return;
             // Input elements are tagged with the configuration they came from before being moved.
             // Elements that already carry a non-blank tag keep it.
-            inputDoc1.Descendants(this.mergeAssemblyAttributes).Where<XElement>((Func<XElement, bool>)(q =>
+            inputTagElement.Descendants(this.mergeAssemblyAttributes).Where<XElement>((Func<XElement, bool>)(q =>
             {
                 XAttribute source = q.Attribute((XName)"ToBeMerge");
                 return source == null || string.IsNullOrWhiteSpace(source.Value);
@@ -214,7 +214,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
             {
                 // With no matching section in the output, the whole input section is added at
                 // once, so its children need no further deduplication.
-                outputDoc.Add((object)inputDoc1);
+                outputDoc.Add((object)inputTagElement);
             }
             else
             {
@@ -222,7 +222,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
                 // section is dropped.
                 if (specificMergeOperation == null)
                     return;
-                specificMergeOperation(outputElement, inputDoc1);
+                specificMergeOperation(outputElement, inputTagElement);
             }
         }
     }

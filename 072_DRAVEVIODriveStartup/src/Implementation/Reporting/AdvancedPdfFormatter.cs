@@ -75,9 +75,9 @@ namespace DRAVEVIO.DriveStartup.Implementation.Reporting
                 // second attempt also fails, the error is shown to the user rather than thrown.
                 if (!result)
                 {
-                    using (WordInteropExporter wordInteropExporter2 = new WordInteropExporter(m_loggerManager))
+                    using (WordInteropExporter retryExporter = new WordInteropExporter(m_loggerManager))
                     {
-                        result = wordInteropExporter2.ExportAs(wordDocumentFilePath, pdfOutputPath, WdExportFormat.wdExportFormatPDF);
+                        result = retryExporter.ExportAs(wordDocumentFilePath, pdfOutputPath, WdExportFormat.wdExportFormatPDF);
                     }
                 }
                 if (!result)
