@@ -34,17 +34,17 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.Faults
         {
             // A full date and time string is tried first; a time-only string falls through to the
             // TimeSpan branch.
-            if (DateTime.TryParse(message, out var dateTime1))
+            if (DateTime.TryParse(message, out var parsedDateTime))
             {
-                return dateTime1;
+                return parsedDateTime;
             }
 
             // A bare duration is placed on DateTime.MinValue, so "01:30:00" becomes 0001-01-01
             // 01:30:00.
-            if (TimeSpan.TryParse(message, out var dateTime2))
+            if (TimeSpan.TryParse(message, out var duration))
             {
                 var dateTime = DateTime.MinValue;
-                return dateTime.Add(dateTime2);
+                return dateTime.Add(duration);
             }
 
             // Text that is neither a date nor a time span maps to OldestDate rather than throwing.
