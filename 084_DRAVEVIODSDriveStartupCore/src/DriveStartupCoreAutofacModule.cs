@@ -40,15 +40,15 @@ namespace DRAVEVIO.DS.DriveStartup.Core
     public class DriveStartupCoreAutofacModule : Module
     {
         /// <summary>
-        /// The mode is compared with Equals against this cast value.
+        /// The mode is compared with Equals against this value.
         /// </summary>
-        private const DriveStartupMode ErrorSuppressingMode = (DriveStartupMode)1;
+        private const DriveStartupMode ErrorSuppressingMode = DriveStartupMode.Production;
 
         /// <summary>
         /// This value is assigned as-is to SuppressedErrorTypes when the error-suppressing mode is
         /// active.
         /// </summary>
-        private const DownloadError SuppressedDownloadErrors = (DownloadError)81;
+        private const DownloadError SuppressedDownloadErrors = DownloadError.VeryficationFailed | DownloadError.ChannelNotFound | DownloadError.OutOfRange;
 
         /// <summary>
         /// Order matters only where a service is registered more than once, because the last
