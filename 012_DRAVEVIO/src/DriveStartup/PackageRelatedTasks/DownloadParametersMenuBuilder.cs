@@ -80,7 +80,7 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
         /// </summary>
         public void Unconfigure()
         {
-            // Fixed Defect ID VCDRIVES-195: disconnect an active online on Application Selection pop window will getting an exception
+            // Unsubscribed first: otherwise disconnecting an active online connection on the Application Selection pop-up window throws an exception
             _deviceConnectivityService.ConnectionStatusChanged -= DeviceConnectionStatusChanged;
 
             // InvokeOnGui is used here, while the other paths use BeginInvokeOnGui. ResetFilter on
