@@ -88,9 +88,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages
                 {
                     continue;
                 }
-                // CS : CR001 - Code Analysis Issue - FXCOP
-                // Justification:
-                // Need to catch the exception and log it.
+                // Every exception is caught on purpose: it needs to be logged.
                 catch (Exception ex)
                 {
                     _logger.LogError(ex);
