@@ -956,21 +956,21 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
         private Tuple<string, string> ParametersLogMessages(string useFullSerialNumber, string serialNumber,
             string productName, string runningNumber)
         {
-            StringBuilder stringBuilder1 = new StringBuilder();
-            StringBuilder stringBuilder2 = new StringBuilder();
+            StringBuilder defaultLanguageMessage = new StringBuilder();
+            StringBuilder translatedMessage = new StringBuilder();
 
             if (useFullSerialNumber == Translator.Translate(21516))
             {
-                stringBuilder1.AppendFormat(Translator.ToDefaultLanguage(21526), serialNumber);
-                stringBuilder2.AppendFormat(Translator.Translate(21526), serialNumber);
+                defaultLanguageMessage.AppendFormat(Translator.ToDefaultLanguage(21526), serialNumber);
+                translatedMessage.AppendFormat(Translator.Translate(21526), serialNumber);
             }
             else
             {
-                stringBuilder1.AppendFormat(Translator.ToDefaultLanguage(21578), productName, runningNumber);
-                stringBuilder2.AppendFormat(Translator.Translate(21578), productName, runningNumber);
+                defaultLanguageMessage.AppendFormat(Translator.ToDefaultLanguage(21578), productName, runningNumber);
+                translatedMessage.AppendFormat(Translator.Translate(21578), productName, runningNumber);
             }
 
-            return new Tuple<string, string>(stringBuilder1.ToString(), stringBuilder2.ToString());
+            return new Tuple<string, string>(defaultLanguageMessage.ToString(), translatedMessage.ToString());
         }
 
         /// <summary>
