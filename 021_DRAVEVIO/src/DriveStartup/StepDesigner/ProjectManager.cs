@@ -390,9 +390,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner
                     }
 
                     var provider = new DriveLanguageTranslationsProvider((DRAVEVIO.DriveStartup.Parameters.IParameterSource)this.m_parametersSourceFactory.Get(KnownParameterSourceKeys.CustomParameters));
-                    foreach (var localStep2 in localSteps)
+                    foreach (var localStep in localSteps)
                     {
-                        AddJustForwardCommand(localStep2, provider);
+                        AddJustForwardCommand(localStep, provider);
                     }
                 });
 
