@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
             {
                 m_wordApp = CreateInstance();
                 m_applicationEvents4 = m_wordApp;
-                m_applicationEvents4.Quit += OnApell_4_Quit;
+                m_applicationEvents4.Quit += OnWordApplicationQuit;
             }
             catch (Exception ex)
             {
@@ -38,7 +38,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
         {
             if (m_applicationEvents4 != null)
             {
-                m_applicationEvents4.Quit -= OnApell_4_Quit;
+                m_applicationEvents4.Quit -= OnWordApplicationQuit;
                 m_applicationEvents4 = null;
             }
         }

@@ -105,7 +105,7 @@ namespace DRAVEVIO.DriveStartup.Reporting
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void OnApell_4_Quit()
+        private void OnWordApplicationQuit()
         {
             m_loggerManager.LogInformation("Word App is Quit");
             // When the word processor quits on its own, events are detached and the held
