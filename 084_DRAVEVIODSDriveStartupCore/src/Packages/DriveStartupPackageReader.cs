@@ -88,7 +88,7 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages
                 {
                     continue;
                 }
-                // Every exception is caught on purpose: it needs to be logged.
+                // Need to catch the exception and log it.
                 catch (Exception ex)
                 {
                     _logger.LogError(ex);
