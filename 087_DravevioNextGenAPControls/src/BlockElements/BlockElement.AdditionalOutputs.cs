@@ -93,9 +93,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
                 // it sits left of the block edge. A 30-wide label gives x = -30.
                 var x            = (-2d * this.VisibleInputPlaceholders[index: i].MeasureTextBlockSize()
                                                                               .Width / 3d) - 10d;
-                // Inputs are stacked 45 units apart, starting 2 below OAFJdCZdcO. For example,
-                // with OAFJdCZdcO at 0 and i = 1, y is 47.
-                var y            = this.OAFJdCZdcO + 2d + (45d * i);
+                // Inputs are stacked 45 units apart, starting 2 below _titleHeight. For example,
+                // with _titleHeight at 0 and i = 1, y is 47.
+                var y            = this._titleHeight + 2d + (45d * i);
                 // The remainder of y divided by 15 is added to y, not subtracted, so it does not
                 // snap y to a 15-unit grid. For y = 47 the remainder is 2, and the final y is 47 +
                 // 2 + 2 = 51.
@@ -285,7 +285,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         public void StopTrackConnectionsChanged()
             {
             // While this flag is false, connection-change handling is suspended.
-            this.nq8JT4UfFw = false;
+            this._isTrackingConnectionsChanged = false;
             }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartTrackConnectionsChanged()
             {
-            this.nq8JT4UfFw = true;
+            this._isTrackingConnectionsChanged = true;
             }
 
         /// <summary>

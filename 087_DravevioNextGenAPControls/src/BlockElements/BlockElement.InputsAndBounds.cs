@@ -191,7 +191,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			// The placeholders and this element switch before the base class does, so the whole
 			// block changes mode together.
-			this.dVuJYxpGr4.IsPrintMode = printModeValue;
+			this._extendDecorator.IsPrintMode = printModeValue;
 
 			base.SetPrintMode(printModeValue);
 		}
@@ -223,9 +223,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
 			return new Rect(
 				this.X - leftOffset,
-				this.Y - this.dVuJYxpGr4.TopOffset,
+				this.Y - this._extendDecorator.TopOffset,
 				this.BoundaryRect.Width + leftOffset + rightOffset,
-				this.BoundaryRect.Height + this.dVuJYxpGr4.TopOffset);
+				this.BoundaryRect.Height + this._extendDecorator.TopOffset);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

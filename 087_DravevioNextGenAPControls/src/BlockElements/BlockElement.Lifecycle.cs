@@ -91,7 +91,7 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             SetHeaderText();
 
             //based on the amount of shown io elements
-            heightOffset = (45 * VisibleInputPlaceholders.Count) + OAFJdCZdcO + 2;
+            heightOffset = (45 * VisibleInputPlaceholders.Count) + _titleHeight + 2;
 
             // Extra room for the extension handle. Example with 3 visible inputs and the
             // constructor value 22: 45*3+22+2 = 159, or 171 when extendable.
@@ -149,9 +149,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
         public BlockElement()
         {
-            // These fields are set before ResizeElement, because ExtendBlock reads OAFJdCZdcO.
-            nq8JT4UfFw = true;
-            OAFJdCZdcO = 22;
+            // These fields are set before ResizeElement, because ExtendBlock reads _titleHeight.
+            _isTrackingConnectionsChanged = true;
+            _titleHeight = 22;
 
             ResizeElement();
 
@@ -161,22 +161,22 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             _additionalOutputs = new List<BaseIoElement>();
 
             ExtensionHandle = new ExtensionHandle();
-            dVuJYxpGr4 = new ExtendDecorator();
-            dVuJYxpGr4.SetBinding(ExtendDecorator.DecoratorStyleProperty, new Binding(nameof(IStyleableElement.ExtendDecoratorStyle)) { Source = this });
-            dVuJYxpGr4.SetBinding(IsSelectedProperty, new Binding(nameof(IsSelected)) { Source = this });
+            _extendDecorator = new ExtendDecorator();
+            _extendDecorator.SetBinding(ExtendDecorator.DecoratorStyleProperty, new Binding(nameof(IStyleableElement.ExtendDecoratorStyle)) { Source = this });
+            _extendDecorator.SetBinding(IsSelectedProperty, new Binding(nameof(IsSelected)) { Source = this });
 
             DisplayName = GetDefaultDisplayName();
 
             //Need local scope because events are weak referenced
-            mmxJaddH8X = (s, e) => OnDiagramOutputCollectionChanged();
-            Th7J0aZBMx = (s, e) => OnDiagramOutputCollectionChanged();
-            eMOJgJ2WYL = (s, e) => UpdateBlock();
+            _diagramOutputSetHandler = (s, e) => OnDiagramOutputCollectionChanged();
+            _diagramOutputClearedHandler = (s, e) => OnDiagramOutputCollectionChanged();
+            _connectionsChangedHandler = (s, e) => UpdateBlock();
 
             // Added here so the handlers work before the first Loaded; OnLoaded adds them again
             // after unloading.
-            AddHandler(BlockIoPlaceholder.DiagramOutputSetEvent, mmxJaddH8X);
-            AddHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, Th7J0aZBMx);
-            AddHandler(ConnectionsChangedEvent, eMOJgJ2WYL);
+            AddHandler(BlockIoPlaceholder.DiagramOutputSetEvent, _diagramOutputSetHandler);
+            AddHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, _diagramOutputClearedHandler);
+            AddHandler(ConnectionsChangedEvent, _connectionsChangedHandler);
         }
 
         #endregion Constructor
@@ -185,9 +185,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
         protected override void OnUnloaded()
         {
-            RemoveHandler(BlockIoPlaceholder.DiagramOutputSetEvent, mmxJaddH8X);
-            RemoveHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, Th7J0aZBMx);
-            RemoveHandler(ConnectionsChangedEvent, eMOJgJ2WYL);
+            RemoveHandler(BlockIoPlaceholder.DiagramOutputSetEvent, _diagramOutputSetHandler);
+            RemoveHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, _diagramOutputClearedHandler);
+            RemoveHandler(ConnectionsChangedEvent, _connectionsChangedHandler);
         }
         #endregion Unload
 
@@ -195,12 +195,12 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
         public void AddDiagramOutputClearedEventHandler()
         {
-            AddHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, Th7J0aZBMx);
+            AddHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, _diagramOutputClearedHandler);
         }
 
         public void RemoveDiagramOutputClearedEventHandler()
         {
-            RemoveHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, Th7J0aZBMx);
+            RemoveHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, _diagramOutputClearedHandler);
         }
 
         #endregion
@@ -212,13 +212,13 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             // WPF ignores removing a handler that is not registered. Removing first keeps a block
             // that is loaded again, or loaded right after construction, from getting each handler
             // twice.
-            RemoveHandler(BlockIoPlaceholder.DiagramOutputSetEvent, mmxJaddH8X);
-            RemoveHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, Th7J0aZBMx);
-            RemoveHandler(ConnectionsChangedEvent, eMOJgJ2WYL);
+            RemoveHandler(BlockIoPlaceholder.DiagramOutputSetEvent, _diagramOutputSetHandler);
+            RemoveHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, _diagramOutputClearedHandler);
+            RemoveHandler(ConnectionsChangedEvent, _connectionsChangedHandler);
 
-            AddHandler(BlockIoPlaceholder.DiagramOutputSetEvent, mmxJaddH8X);
-            AddHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, Th7J0aZBMx);
-            AddHandler(ConnectionsChangedEvent, eMOJgJ2WYL);
+            AddHandler(BlockIoPlaceholder.DiagramOutputSetEvent, _diagramOutputSetHandler);
+            AddHandler(BlockIoPlaceholder.DiagramOutputClearedEvent, _diagramOutputClearedHandler);
+            AddHandler(ConnectionsChangedEvent, _connectionsChangedHandler);
 
             InvalidateMeasure();
             InvalidateVisual();

@@ -19,17 +19,17 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
         }
 
         /// <summary>Whether the block has been initialized (set in the constructor).</summary>
-        private bool nq8JT4UfFw;
+        private bool _isTrackingConnectionsChanged;
 
         /// <summary>Height of the title band at the top of the block.</summary>
-        private double OAFJdCZdcO;
+        private double _titleHeight;
 
         /// <summary>The marker above the block that shows it has additional outputs.</summary>
-        private ExtendDecorator dVuJYxpGr4;
+        private ExtendDecorator _extendDecorator;
 
-        private RoutedEventHandler mmxJaddH8X;
-        private RoutedEventHandler Th7J0aZBMx;
-        private RoutedEventHandler eMOJgJ2WYL;
+        private RoutedEventHandler _diagramOutputSetHandler;
+        private RoutedEventHandler _diagramOutputClearedHandler;
+        private RoutedEventHandler _connectionsChangedHandler;
 
         /// <summary>Style of the additional-output marker.</summary>
         public Style ExtendDecoratorStyle { get; set; }

@@ -33,9 +33,9 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             // the segments in path order.
             for (int i = VisibleInputPlaceholders.Count - 1; i >= 0; i--)
             {
-                // Handle rows are 45 units apart, counted from OAFJdCZdcO plus 2; with OAFJdCZdcO
+                // Handle rows are 45 units apart, counted from _titleHeight plus 2; with _titleHeight
                 // = 0 and i = 1 this gives 47 before snapping.
-                double y = OAFJdCZdcO + 2 + 45d * i;
+                double y = _titleHeight + 2 + 45d * i;
                 // The remainder against 15 is added rather than subtracted, so y is pushed further
                 // down by its own offset from the 15-unit grid; 47 becomes 49, then 51 after the
                 // extra 2.

@@ -31,8 +31,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             if (ExtensionCount > 0)
             {
-                Children.Add(dVuJYxpGr4);
-                dVuJYxpGr4.Measure(constraint);
+                Children.Add(_extendDecorator);
+                _extendDecorator.Measure(constraint);
             }
 
             //Measure OutputPlaceholders
@@ -91,10 +91,10 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
             {
                 // Places the thumb at the right edge, sitting entirely above the block by using a
                 // negative Y equal to its own height.
-                dVuJYxpGr4.Arrange(
-                new Rect(DefaultSize.Width - dVuJYxpGr4.DesiredSize.Width, -dVuJYxpGr4.DesiredSize.Height,
-                    dVuJYxpGr4.DesiredSize.Width,
-                    dVuJYxpGr4.DesiredSize.Height));
+                _extendDecorator.Arrange(
+                new Rect(DefaultSize.Width - _extendDecorator.DesiredSize.Width, -_extendDecorator.DesiredSize.Height,
+                    _extendDecorator.DesiredSize.Width,
+                    _extendDecorator.DesiredSize.Height));
             }
             return arrangeBounds;
         }
@@ -230,11 +230,11 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 
             // Vertically centres the title text in the header band, but never higher than 1 unit
             // from the top.
-            var titleOffset = Math.Max(OAFJdCZdcO / 2.0 - _formattedText.Height / 2.0, 1);
+            var titleOffset = Math.Max(_titleHeight / 2.0 - _formattedText.Height / 2.0, 1);
             var titlePosition = new Point(1, titleOffset);
 
             //Drawing of the header at the top of the block.
-            drawingContext.DrawRectangle(borderColor, null, new Rect(1, 1, DefaultSize.Width - 2, OAFJdCZdcO + 1));
+            drawingContext.DrawRectangle(borderColor, null, new Rect(1, 1, DefaultSize.Width - 2, _titleHeight + 1));
 
             //Write block title.
             drawingContext.DrawText(_formattedText, titlePosition);

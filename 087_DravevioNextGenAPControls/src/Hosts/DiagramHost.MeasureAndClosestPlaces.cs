@@ -40,7 +40,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
             // After an auto-scroll message the page is sized from the viewport instead of the
             // content. It is never smaller than the parent ScrollViewer or the element's own Width
             // and Height, so there is always room to scroll into.
-            if (DuKy06wWJ0)
+            if (_isAutoScrollPending)
             {
                 double scrollViewerWidth = scrollViewerParent.ActualWidth;
                 double scrollViewerHeight = scrollViewerParent.ActualHeight;
@@ -49,7 +49,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 double height = double.IsNaN((double) GetValue(HeightProperty)) ? scrollViewerHeight : Math.Max((double) GetValue(HeightProperty), scrollViewerHeight);
 
                 // calculate additional size depending on the scrolling direction
-                switch (THNygXvjLu)
+                switch (_autoScrollDirection)
                 {
                     // Each message grows the page 30 units in the scrolling direction only.
                     // Example: with a 800-wide viewport and scrolling right, the page becomes 830
@@ -65,7 +65,7 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                 // Clearing the flag here means the widened size applies to one measure pass only.
                 // The next measure returns to sizing by content unless another auto-scroll message
                 // arrives.
-                DuKy06wWJ0 = false;
+                _isAutoScrollPending = false;
                 return new Size(width, height);
             }
 
@@ -113,8 +113,8 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
             // The direction must be stored before InvalidateMeasure, because the next measure pass
             // reads it.
-            DuKy06wWJ0 = true;
-            THNygXvjLu = obj.Direction;
+            _isAutoScrollPending = true;
+            _autoScrollDirection = obj.Direction;
             InvalidateMeasure();
         }
 

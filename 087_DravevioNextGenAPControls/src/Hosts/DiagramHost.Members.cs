@@ -13,10 +13,10 @@ namespace Dravevio.NextGenAP.Controls.Hosts
     public partial class DiagramHost
     {
         /// <summary>Whether an auto-scroll request is pending for the next measure pass.</summary>
-        private bool DuKy06wWJ0;
+        private bool _isAutoScrollPending;
 
         /// <summary>The direction of the pending auto-scroll.</summary>
-        private AutoScrollMessage.ScrollingDirection THNygXvjLu;
+        private AutoScrollMessage.ScrollingDirection _autoScrollDirection;
 
         public DiagramHost()
         {
