@@ -240,8 +240,8 @@ namespace Dravevio.NextGenAP.App.ViewModels
             {
                 // The read result and the file size are stored only when the read succeeds. On
                 // failure the fields keep their earlier values.
-                this.k5ng6j8YoH = blockImporter.ParseBlockFile(blockFilePath);
-                this.xAIgiKOxQV = blockImporter.BlockLibraryVersion;
+                this._blockFileBytes = blockImporter.ParseBlockFile(blockFilePath);
+                this._blockLibraryVersion = blockImporter.BlockLibraryVersion;
             }
             catch (Exception ex)
             {

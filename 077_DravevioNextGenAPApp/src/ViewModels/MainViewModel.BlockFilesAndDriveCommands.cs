@@ -42,7 +42,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         {
             // The stored header is cleared first so that a failed or non-simulation import does
             // not leave the header of an earlier archive behind.
-            r1tgEIm6Gs = null;
+            _loadedProgramMetadata = null;
 try
 {
     using (ZipFile zipFile = ZipFile.Read(path))
@@ -68,30 +68,30 @@ try
                 // When the connected drive reports an operator code, only its first four
                 // characters are compared with the archive's code; the serial number is compared
                 // only when no operator code is present.
-                if (!String.IsNullOrEmpty(RZqg0bWhUY.DriveInfo.OperatorCode))
+                if (!String.IsNullOrEmpty(_driveProgramMetadata.DriveInfo.OperatorCode))
                 {
-                    if (!HasSamePrefix(RZqg0bWhUY.DriveInfo.OperatorCode, loadedHeader.DriveInfo.OperatorCode))
+                    if (!HasSamePrefix(_driveProgramMetadata.DriveInfo.OperatorCode, loadedHeader.DriveInfo.OperatorCode))
                     {
                         driveMismatch = true;
                     }
                 }
-                else if (RZqg0bWhUY.DriveInfo.RobotSerialNumber != loadedHeader.DriveInfo.RobotSerialNumber)
+                else if (_driveProgramMetadata.DriveInfo.RobotSerialNumber != loadedHeader.DriveInfo.RobotSerialNumber)
                 {
                     driveMismatch = true;
                 }
                 // This check runs apart from the drive match above, so a matching serial number
                 // with a different controller type sets the controller flag while the drive can
                 // still count as matching.
-                if (RZqg0bWhUY.DriveInfo.RobotSerialNumber == loadedHeader.DriveInfo.RobotSerialNumber && RZqg0bWhUY.DriveInfo.ControllerType != loadedHeader.DriveInfo.ControllerType)
+                if (_driveProgramMetadata.DriveInfo.RobotSerialNumber == loadedHeader.DriveInfo.RobotSerialNumber && _driveProgramMetadata.DriveInfo.ControllerType != loadedHeader.DriveInfo.ControllerType)
                 {
-                    aT2gnYVh1v = true;
+                    _isControllerMismatch = true;
                 }
             }
             else
             {
                 // In simulation the archive header is kept instead of being checked against a
                 // connected drive.
-                r1tgEIm6Gs = loadedHeader;
+                _loadedProgramMetadata = loadedHeader;
             }
         }
         using (MemoryStream blockStream = new MemoryStream())
@@ -143,7 +143,7 @@ try
                     // Outside simulation only the checksum is taken from the block file; blocks,
                     // inputs, outputs and states stay unset in the result.
                     blockDefinitionFileBlockFactory.ParseBlockFile(blockStream.ToArray());
-                    xAIgiKOxQV = blockDefinitionFileBlockFactory.BlockLibraryVersion;
+                    _blockLibraryVersion = blockDefinitionFileBlockFactory.BlockLibraryVersion;
                 }
                 else
                 {
@@ -153,8 +153,8 @@ try
     // the one from the drive settings, so the blocks are interpreted to match the imported
     // program.
     blockDefinitionFileBlockFactory.ApEngineVersion = programBinaryParser.ProgramInfo.EngineVersion;
-    k5ng6j8YoH = blockDefinitionFileBlockFactory.ParseBlockFile(blockStream.ToArray());
-    xAIgiKOxQV = blockDefinitionFileBlockFactory.BlockLibraryVersion;
+    _blockFileBytes = blockDefinitionFileBlockFactory.ParseBlockFile(blockStream.ToArray());
+    _blockLibraryVersion = blockDefinitionFileBlockFactory.BlockLibraryVersion;
 }
 catch (Exception exception2)
 {
@@ -177,7 +177,7 @@ catch (Exception exception2)
                 blockFileAndProgramFileImportResult.ChecksumProgram = blockDefinitionFileBlockFactory.BlockLibraryVersion;
                 blockFileAndProgramFileImportResult.Version = blockDefinitionFileBlockFactory.BlockLibraryVersion;
                 blockFileAndProgramFileImportResult.IsDriveMatching = !driveMismatch;
-                blockFileAndProgramFileImportResult.IsControllerMatching = !aT2gnYVh1v;
+                blockFileAndProgramFileImportResult.IsControllerMatching = !_isControllerMismatch;
                 return blockFileAndProgramFileImportResult;
             }
         }
@@ -216,8 +216,8 @@ catch (Exception exception3)
             blockDefinitionFileBlockFactory.ApEngineVersion = DriveSettings.EngineVersion;
             try
             {
-                k5ng6j8YoH = blockDefinitionFileBlockFactory.ParseBlockFile(data);
-                xAIgiKOxQV = blockDefinitionFileBlockFactory.BlockLibraryVersion;
+                _blockFileBytes = blockDefinitionFileBlockFactory.ParseBlockFile(data);
+                _blockLibraryVersion = blockDefinitionFileBlockFactory.BlockLibraryVersion;
             }
             catch (Exception exception)
             {
@@ -252,7 +252,7 @@ catch (Exception exception3)
             var systemOutputs = blockDefinitionFileBlockFactory.GetOutputs(Application.Current.Dispatcher);
             var states = blockDefinitionFileBlockFactory.GetStates(Application.Current.Dispatcher);
             var stateTransitionOutputs = blockDefinitionFileBlockFactory.GetStateTransitions(Application.Current.Dispatcher);
-            DRSgQHjhPa = blockDefinitionFileBlockFactory.AvailableDriveMemorySize;
+            _availableDriveMemorySize = blockDefinitionFileBlockFactory.AvailableDriveMemorySize;
             internalMaxBlockCount = blockDefinitionFileBlockFactory.BlockLimit;
 
             var blockFileImportResult = new BlockFileImportResult

@@ -69,7 +69,7 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       DriveSettings = new DriveSettings();
       DriveSettings.IsDefault = true;
 
-      RZqg0bWhUY = new ProgramMetadata();
+      _driveProgramMetadata = new ProgramMetadata();
 
       // The lists are filled with empty sequences so the views start with empty content before any
       // drive is read.

@@ -148,7 +148,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         private void OnHandleButtonPendantStartButtonMessage()
         {
             // Start only restores execution if it was allowed when Stop was last pressed.
-            // N3dgpcMNEs holds that state.
+            // _wasSequenceHostEnabled holds that state.
             if (this.SequenceHost?.ActiveSequenceState == null)
             {
                 return;
@@ -159,7 +159,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            if (this.N3dgpcMNEs)
+            if (this._wasSequenceHostEnabled)
             {
                 this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled = true;
             }
@@ -180,7 +180,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The current AllowExecution value is saved before it is cleared, so a later Start can
             // restore it.
-            this.N3dgpcMNEs = this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled;
+            this._wasSequenceHostEnabled = this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled;
 
             this.SequenceHost.ActiveSequenceState.SequenceHost.IsEnabled = false;
         }
@@ -532,14 +532,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
         public DelegateCommand UndoCommand
         {
-            get { return this.e8cgjXw9QN; }
-            set { this.e8cgjXw9QN = value; }
+            get { return this._undoCommand; }
+            set { this._undoCommand = value; }
         }
 
         public DelegateCommand RedoCommand
         {
-            get { return this.xPBgGnWmdH; }
-            set { this.xPBgGnWmdH = value; }
+            get { return this._redoCommand; }
+            set { this._redoCommand = value; }
         }
 
         public SequenceHost SequenceHost

@@ -56,7 +56,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                     ExecuteStateChangedCommands();
                     // The local follow-up only runs when this flag is set; the mode itself is
                     // switched regardless.
-                    if (N3dgpcMNEs)
+                    if (_wasSequenceHostEnabled)
                     {
                         StopBackgroundWorkerForValueUpdates();
                     }
@@ -112,14 +112,14 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             // The image is generated before the size check because the final size is only known
             // after WriteToBinaryArray has run.
-            var generator = new ProgramBinaryGenerator(DRSgQHjhPa);
+            var generator = new ProgramBinaryGenerator(_availableDriveMemorySize);
             var data = generator.WriteToBinaryArray(SequenceHost);
 
             // Example: with a limit of 4096 and a generated size of 4200 the write is refused, and
             // both numbers are shown to the user. A size equal to the limit is accepted.
-            if (generator.SizeInBytes > DRSgQHjhPa)
+            if (generator.SizeInBytes > _availableDriveMemorySize)
             {
-                MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramTooLarge"], DRSgQHjhPa, generator.SizeInBytes), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(string.Format(Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ProgramTooLarge"], _availableDriveMemorySize, generator.SizeInBytes), Dravevio.Tools.Common.Localization.LocalizationManager.Instance["ErrorOccurredHeader"], MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 

@@ -131,12 +131,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
 			SequenceHost.Channel = c.Channel;
 			SequenceHost.DriveNode = c.DriveNode;
 
-            this.RZqg0bWhUY.BlockLibVersion = c.BlockLibVersion.GetValueOrDefault().ToString(CultureInfo.CurrentCulture);
+            this._driveProgramMetadata.BlockLibVersion = c.BlockLibVersion.GetValueOrDefault().ToString(CultureInfo.CurrentCulture);
             // The library number is always written as "1" here, whatever the drive reports.
-            this.RZqg0bWhUY.BlockLibNumber = 1.ToString(CultureInfo.CurrentCulture);
-            this.RZqg0bWhUY.BuildTime = c.BuildTime;
-            this.RZqg0bWhUY.ProgramVersion = c.ProgramVersion.ToString(CultureInfo.CurrentCulture);
-            this.RZqg0bWhUY.DriveType = c.DriveType;
+            this._driveProgramMetadata.BlockLibNumber = 1.ToString(CultureInfo.CurrentCulture);
+            this._driveProgramMetadata.BuildTime = c.BuildTime;
+            this._driveProgramMetadata.ProgramVersion = c.ProgramVersion.ToString(CultureInfo.CurrentCulture);
+            this._driveProgramMetadata.DriveType = c.DriveType;
 
 			if (this.DriveSettings.IsSimulation)
 			{

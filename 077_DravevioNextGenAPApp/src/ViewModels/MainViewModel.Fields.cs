@@ -12,20 +12,20 @@ namespace Dravevio.NextGenAP.App.ViewModels
     // The fields the view model's pieces set and read, typed from their use.
     public partial class MainViewModel
     {
-        private ProgramMetadata RZqg0bWhUY;
-        private ProgramMetadata r1tgEIm6Gs;
-        private SequenceStateElement HSdghmRn20;
+        private ProgramMetadata _driveProgramMetadata;
+        private ProgramMetadata _loadedProgramMetadata;
+        private SequenceStateElement _activeSequenceState;
         private FlowDocument nqXgmlc7LU;
         private string FSKg5WujUq;
         private string NY0gS6BdiX;
         private bool BJUg1bA5WK;
-        private bool N3dgpcMNEs;
-        private bool aT2gnYVh1v;
-        private uint DRSgQHjhPa;
-        private uint xAIgiKOxQV;
-        private uint uHwgFk3Npc;
-        private byte[] k5ng6j8YoH;
-        private DelegateCommand e8cgjXw9QN;
-        private DelegateCommand xPBgGnWmdH;
+        private bool _wasSequenceHostEnabled;
+        private bool _isControllerMismatch;
+        private uint _availableDriveMemorySize;
+        private uint _blockLibraryVersion;
+        private uint _programEngineVersion;
+        private byte[] _blockFileBytes;
+        private DelegateCommand _undoCommand;
+        private DelegateCommand _redoCommand;
     }
 }

@@ -74,7 +74,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             // Kept so that an offline save writes the same version the program was loaded with.
-            uHwgFk3Npc = parser.ProgramInfo.EngineVersion;
+            _programEngineVersion = parser.ProgramInfo.EngineVersion;
 
             // The mapper resolves references in the containers against the blocks, I/O, states,
             // parameters and cam programs registered here, so these must be added before any
@@ -195,18 +195,18 @@ namespace Dravevio.NextGenAP.App.ViewModels
             }
 
             var zipFile = new ZipFile();
-            zipFile.AddEntry(blocksFilePath, k5ng6j8YoH);
+            zipFile.AddEntry(blocksFilePath, _blockFileBytes);
 
             ProgramBinaryGenerator generator;
             if (DriveSettings.IsOffline)
             {
                 // Offline, the device id and program version come from stored fields, the version
                 // being the one captured at load; online, the connected drive's values are used.
-                generator = new ProgramBinaryGenerator(DRSgQHjhPa);
+                generator = new ProgramBinaryGenerator(_availableDriveMemorySize);
             }
             else
             {
-                generator = new ProgramBinaryGenerator(DRSgQHjhPa);
+                generator = new ProgramBinaryGenerator(_availableDriveMemorySize);
             }
 
             try
@@ -220,12 +220,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 return;
             }
 
-            ProgramMetadata metadata = r1tgEIm6Gs ?? RZqg0bWhUY;
+            ProgramMetadata metadata = _loadedProgramMetadata ?? _driveProgramMetadata;
             // While connected online, the drive's metadata always takes precedence over the other
             // metadata.
             if (DriveSettings.IsConnected && !DriveSettings.IsOffline)
             {
-                metadata = RZqg0bWhUY;
+                metadata = _driveProgramMetadata;
             }
 
             string metadataJson = metadata.ToJson();

@@ -77,7 +77,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         public SequenceStateElement ActiveSequenceState
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return HSdghmRn20; }
+            get { return _activeSequenceState; }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
@@ -89,9 +89,9 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 // Reassigns and pushes to the host only when the state actually differs. The
                 // output-list message and highlighting below still run when the same state is set
                 // again.
-                if (HSdghmRn20 == null || !HSdghmRn20.Equals(value))
+                if (_activeSequenceState == null || !_activeSequenceState.Equals(value))
                 {
-                    HSdghmRn20 = value;
+                    _activeSequenceState = value;
                     // Connect Diagram
                     if (SequenceHost != null)
                         SequenceHost.ActiveSequenceState = value;
@@ -99,12 +99,12 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
                 Dravevio.Tools.Common.Messaging.Messager.Instance.Publish(new DiagramOutputListChangedMessage());
 
-                if (HSdghmRn20 == null)
+                if (_activeSequenceState == null)
                     return;
 
                 // Opens the expander that matches the active state: the base program for the base
                 // state, the sequence program for any other state.
-                if (!HSdghmRn20.Equals(BaseState))
+                if (!_activeSequenceState.Equals(BaseState))
                     SequenceProgramExpanderIsExpanded = true;
                 else
                     BaseProgramExpanderIsExpanded = true;
