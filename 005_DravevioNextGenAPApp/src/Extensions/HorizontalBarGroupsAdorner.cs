@@ -13,12 +13,12 @@ namespace Dravevio.NextGenAP.App.Extensions
 {
     internal partial class HorizontalBarGroupsAdorner : Adorner
     {
-        private readonly UIElement Vb05nRUoET;
+        private readonly UIElement _viewer;
 
         /// <summary>The viewer is redrawn when it is shown or its groups change.</summary>
         private HorizontalBarGroupsAdorner(UIElement viewer) : base(viewer)
         {
-            Vb05nRUoET = viewer;
+            _viewer = viewer;
             IsHitTestVisible = false;
             viewer.IsVisibleChanged += OnTargetVisibilityChanged;
             ((GroupedScrollViewer)viewer).HorizontalBarGroupDescriptions.CollectionChanged += OnGroupsChanged;
@@ -48,7 +48,7 @@ namespace Dravevio.NextGenAP.App.Extensions
         /// </summary>
         protected override void OnRender(DrawingContext drawingContext)
         {
-            var viewer = (GroupedScrollViewer)Vb05nRUoET;
+            var viewer = (GroupedScrollViewer)_viewer;
             if (!viewer.IsVisible)
             {
                 return;
