@@ -56,7 +56,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
         }
 
         /// <summary>
-        /// Enabled in Offline mode under the same g5SFN7yv7v, y2rFD0wuUo and driveAccessibility checks as
+        /// Enabled in Offline mode under the same CanExecuteDriveCommand, IsWorkModeActive and driveAccessibility checks as
         /// Save Program As, but without the blockCountExceeded condition.
         /// </summary>
         private bool CanExecuteGenerateAlternateFormat()

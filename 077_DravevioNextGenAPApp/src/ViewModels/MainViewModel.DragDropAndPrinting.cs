@@ -491,7 +491,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
                 }
             };
 
-            // Scale changes in the settings control are copied into FjfgW4QRY3, which GetVisuals
+            // Scale changes in the settings control are copied into scaleMode, which GetVisuals
             // reads for each page.
             this.PrintSettings.ScaleChangedAction = this.PrintSettingsControlOnScaleChangedAction;
 
@@ -499,7 +499,7 @@ namespace Dravevio.NextGenAP.App.ViewModels
 
             this.printSettingsControl.DataContext = this.PrintSettings;
 
-            // FjfgW4QRY3 starts with the settings' scale, so a print without any scale change
+            // scaleMode starts with the settings' scale, so a print without any scale change
             // still uses the shown value.
             this.scaleMode = this.PrintSettings.SelectedScale;
 
