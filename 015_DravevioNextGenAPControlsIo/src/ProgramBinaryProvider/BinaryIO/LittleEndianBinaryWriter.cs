@@ -12,13 +12,13 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.BinaryIO
 
         public override void Write(uint value)
         {
-            var b = (uint)BinaryHelper.InvertBytes((uint)value);
+            var b = BinaryHelper.InvertBytes(value);
             base.Write(b);
         }
 
         public override void Write(ushort value)
         {
-            var b = (ushort)BinaryHelper.InvertBytes(value);
+            var b = BinaryHelper.InvertBytes(value);
             base.Write(b);
         }
 
