@@ -326,7 +326,7 @@ namespace Dravevio.GraphHost.Controls
             (sender as ParameterControl).UpdateInternalVisuals();
         }
 
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void ValueOnBottomButton_Click(object sender, RoutedEventArgs e)
         {
             ControlOrientation = ControlOrientations.ValueOnBottom;
         }
