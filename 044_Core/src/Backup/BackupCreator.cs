@@ -746,7 +746,7 @@ namespace Core.Backup
             // Read all information from the drive and construct FilePair, serialize it to the file:
             server.StopPollingItems();
 
-            bool flag = false;
+            bool backupSucceeded = false;
             byte retryCount = 3;
 
             // Up to 3 attempts. A DriveNotAvailableException ends the loop at once without
@@ -755,7 +755,7 @@ namespace Core.Backup
             {
                 try
                 {
-                    flag = this.process.RunBackup(adr.Channel, adr.Node, BackupServiceSet.Set3, true, out error, worker);
+                    backupSucceeded = this.process.RunBackup(adr.Channel, adr.Node, BackupServiceSet.Set3, true, out error, worker);
                 }
                 catch (Core.Lib.BaseClass.DriveNotAvailableException ex)
                 {
@@ -779,7 +779,7 @@ namespace Core.Backup
                 }
 
                 // Backup was successful:
-                if (flag)
+                if (backupSucceeded)
                 {
                     this.logger.Info("Backup operation successful, wrote files files to a container."
                         + ((i > 0) ? string.Format(" Operation executes (re-trys) count: {0}", i + 1) : string.Empty));
@@ -807,7 +807,7 @@ namespace Core.Backup
                     + ((i + 1) < retryCount ? string.Format( " Restart operation had executed # {0} times of attempts.", i + 1 ) : string.Format( " No more trys. Restart operation has executed # {0} times of attempts.", i + 1 )));
             }
 
-            if (flag)
+            if (backupSucceeded)
             {
                 state = ProgressState.Succeeded;
                 this.logger.Info("Backup operation was successful, all device files we read from the drive to a stream.");

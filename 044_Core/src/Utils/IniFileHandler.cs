@@ -81,31 +81,31 @@ namespace Core.Utils
 				if (fileStream != null)
 				{
 					streamReader = new StreamReader(fileStream);
-					string text = string.Empty;
+					string sectionName = string.Empty;
 					while (!streamReader.EndOfStream)
 					{
-						string text3 = streamReader.ReadLine();
-						if (text3.StartsWith(GetString(2054)) && text3.EndsWith(GetString(2060)))
+						string line = streamReader.ReadLine();
+						if (line.StartsWith(GetString(2054)) && line.EndsWith(GetString(2060)))
 						{
 							// The whole header line is stored as the section name of the lines
 							// after it. FindItem matches only when that line equals the wrapped
 							// section name exactly.
-							text = text3;
+							sectionName = line;
 							this.iniFileData.Add(new IniFileHandler.KeyNamePair
 							{
 								IsSectionName = true,
-								Value = text3
+								Value = line
 							});
 						}
-						else if (text3.StartsWith(GetString(4526)))
+						else if (line.StartsWith(GetString(4526)))
 						{
 							// Entries read before any header get an empty section name, so
 							// FindItem never finds them. FindItems can still match them by key.
 							this.iniFileData.Add(new IniFileHandler.KeyNamePair
 							{
 								IsComment = true,
-								SectionName = text,
-								Value = text3
+								SectionName = sectionName,
+								Value = line
 							});
 						}
 						else
@@ -113,17 +113,17 @@ namespace Core.Utils
 							// Only lines that split into exactly two parts on '=' are kept. Lines
 							// with no '=' or with more than one are dropped, so they are missing
 							// from the file after the next write.
-							string[] array = text3.Split(new char[]
+							string[] keyAndValue = line.Split(new char[]
 							{
 								'='
 							});
-							if (array.Length == 2)
+							if (keyAndValue.Length == 2)
 							{
 								this.iniFileData.Add(new IniFileHandler.KeyNamePair
 								{
-									SectionName = text,
-									KeyName = array[0],
-									Value = array[1]
+									SectionName = sectionName,
+									KeyName = keyAndValue[0],
+									Value = keyAndValue[1]
 								});
 							}
 						}

@@ -44,13 +44,13 @@ namespace Core.Modules.OpcServer.Wrapper
 				}
 				// Only the first signalCount entries of the signal table are written; extra
 				// entries are dropped and missing ones leave their slots empty.
-				for (int num6 = 0; num6 < signalCount; num6++)
+				for (int signalIndex = 0; signalIndex < signalCount; signalIndex++)
 				{
-					if (num6 >= dlConf.SignalTable.Count)
+					if (signalIndex >= dlConf.SignalTable.Count)
 					{
 						continue;
 					}
-					DataLoggerSignal signal = dlConf.SignalTable[num6];
+					DataLoggerSignal signal = dlConf.SignalTable[signalIndex];
 					if (signal.Type == 1U)
 					{
 						// Type 1 splits the id into high and low bytes, e.g. 0x0203 (515) gives
@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.Wrapper
 						// the clearing loop.
 						continue;
 					}
-					this.server.WriteValueOnly(text + "{ci=" + num6.ToString("D"), value);
+					this.server.WriteValueOnly(text + "{ci=" + signalIndex.ToString("D"), value);
 				}
 			}
 			catch (Exception ex)
@@ -94,58 +94,58 @@ namespace Core.Modules.OpcServer.Wrapper
 		/// <returns>Information whether the settings are successfully applied.</returns>
 		public int WriteTriggerSettings(ushort triggerID, ref TriggerSettings settings)
 		{
-			int num = 0;
+			int result = 0;
 			string root = string.Format("{0}.{1}", this.Channel, this.DriveNode);
-			string text = root + string.Format(".trigger{0}.preTrigger", triggerID);
-			string text2 = root + string.Format(".trigger{0}.direction", triggerID);
-			string text3 = root + string.Format(".trigger{0}.levelData{{dsi={1}}}", triggerID, 0);
-			string text4 = root + string.Format(".trigger{0}.tolerance{{dsi={1}}}", triggerID, 0);
-			string text5 = root + string.Format(".trigger{0}.triggerSignalAddress{{dsi={1}}}", triggerID, 0);
-			string text6 = root + string.Format(".trigger{0}.lessThan", triggerID);
-			string text7 = root + string.Format(".trigger{0}.equalTo", triggerID);
-			string text8 = root + string.Format(".trigger{0}.greaterThan", triggerID);
-			string text9 = root + string.Format(".trigger{0}.functionCode", triggerID);
-			this.server.WriteValueOnly(text9, (uint)settings.Type);
-			this.server.WriteValueOnly(text, settings.PreTrigger);
-			this.server.WriteValueOnly(text2, settings.Direction);
-			bool[] array = new bool[3];
+			string preTriggerAddress = root + string.Format(".trigger{0}.preTrigger", triggerID);
+			string directionAddress = root + string.Format(".trigger{0}.direction", triggerID);
+			string levelAddress = root + string.Format(".trigger{0}.levelData{{dsi={1}}}", triggerID, 0);
+			string toleranceAddress = root + string.Format(".trigger{0}.tolerance{{dsi={1}}}", triggerID, 0);
+			string triggerSignalAddress = root + string.Format(".trigger{0}.triggerSignalAddress{{dsi={1}}}", triggerID, 0);
+			string lessThanAddress = root + string.Format(".trigger{0}.lessThan", triggerID);
+			string equalToAddress = root + string.Format(".trigger{0}.equalTo", triggerID);
+			string greaterThanAddress = root + string.Format(".trigger{0}.greaterThan", triggerID);
+			string functionCodeAddress = root + string.Format(".trigger{0}.functionCode", triggerID);
+			this.server.WriteValueOnly(functionCodeAddress, (uint)settings.Type);
+			this.server.WriteValueOnly(preTriggerAddress, settings.PreTrigger);
+			this.server.WriteValueOnly(directionAddress, settings.Direction);
+			bool[] conditionFlags = new bool[3];
 			// Condition indexes lessThan, equalTo and greaterThan. A value above 2 throws, because
 			// this method has no catch.
-			array[(int)settings.Condition] = true;
+			conditionFlags[(int)settings.Condition] = true;
 			TriggerType triggerType = settings.Type;
 			// Signal address, level and tolerance are only written for level and edge triggers.
 			// Other function codes only get the comparison flags.
 			if (triggerType == TriggerType.AboveLevel || triggerType == TriggerType.BelowLevel || triggerType == TriggerType.EqualToLevel || triggerType == TriggerType.RisingEdge || triggerType == TriggerType.FallingEdge)
 			{
-				string text10;
+				string signalValue;
 				if (settings.VariableType != 1U)
 				{
-					text10 = "";
+					signalValue = "";
 				}
 				else
 				{
-					uint num2 = settings.Variable / 256U;
-					uint num3 = settings.Variable & 255U;
-					text10 = string.Format("{{h={0}, l={1}}}", num2, num3);
+					uint variableHigh = settings.Variable / 256U;
+					uint variableLow = settings.Variable & 255U;
+					signalValue = string.Format("{{h={0}, l={1}}}", variableHigh, variableLow);
 				}
 				// If the signal address write fails, level and tolerance are skipped. The flag
 				// writes below still run, and the result is -1 whatever they return.
-				if (this.server.WriteValueOnly(text5, text10) != 0)
+				if (this.server.WriteValueOnly(triggerSignalAddress, signalValue) != 0)
 				{
-					num = -1;
+					result = -1;
 				}
 				else
 				{
-					// Only the tolerance write result is added to num; the level write result is
+					// Only the tolerance write result is added to result; the level write result is
 					// not checked.
-					this.server.WriteValueOnly(text3, settings.Level);
-					num += this.server.WriteValueOnly(text4, settings.Hysteresis);
+					this.server.WriteValueOnly(levelAddress, settings.Level);
+					result += this.server.WriteValueOnly(toleranceAddress, settings.Hysteresis);
 				}
 			}
-			num += this.server.WriteValueOnly(text6, array[0]);
-			num += this.server.WriteValueOnly(text7, array[1]);
-			num += this.server.WriteValueOnly(text8, array[2]);
-			if (num == 0)
+			result += this.server.WriteValueOnly(lessThanAddress, conditionFlags[0]);
+			result += this.server.WriteValueOnly(equalToAddress, conditionFlags[1]);
+			result += this.server.WriteValueOnly(greaterThanAddress, conditionFlags[2]);
+			if (result == 0)
 			{
 				return 0;
 			}

@@ -21,10 +21,10 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				// StatusWord is ushort?, so a null status makes (flag & mask) null, the == 0 test
+				// StatusWord is ushort?, so a null status makes (statusWord & mask) null, the == 0 test
 				// false, and every flag property like this one return true.
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 2U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 2U) == 0U);
 			}
 		}
 
@@ -47,12 +47,12 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
+				ushort? statusWord = _dataItem.StatusWord;
 				// Continuously changing is true if either bit 4096 or bit 8192 is set.
-				if (!((flag & 4096U) == 0U))
+				if (!((statusWord & 4096U) == 0U))
 					return true;
-				flag = _dataItem.StatusWord;
-				return !((flag & 8192U) == 0U);
+				statusWord = _dataItem.StatusWord;
+				return !((statusWord & 8192U) == 0U);
 			}
 		}
 
@@ -82,8 +82,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 1U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 1U) == 0U);
 			}
 		}
 
@@ -91,8 +91,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 4U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 4U) == 0U);
 			}
 		}
 
@@ -100,10 +100,10 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
+				ushort? statusWord = _dataItem.StatusWord;
 				// Mask 24 tests two bits (8 and 16), and either one being set marks the parameter
 				// as locked.
-				return !((flag & 24U) == 0U);
+				return !((statusWord & 24U) == 0U);
 			}
 		}
 
@@ -111,8 +111,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 512U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 512U) == 0U);
 			}
 		}
 
@@ -120,8 +120,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 16384U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 16384U) == 0U);
 			}
 		}
 
@@ -129,8 +129,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 2048U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 2048U) == 0U);
 			}
 		}
 
@@ -152,8 +152,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 32768U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 32768U) == 0U);
 			}
 		}
 
@@ -210,8 +210,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 						if (driveParameterType == DriveParameterType.BitPointer || driveParameterType == DriveParameterType.ParameterPointer
 							|| driveParameterType == DriveParameterType.Bin16 || driveParameterType == DriveParameterType.Binary)
 							return ACSX80DisplayFormat.GetType(DisplayFormat);
-						ushort? flag = _dataItem.StatusWord;
-						if ((flag & 4U) == 0U)
+						ushort? statusWord = _dataItem.StatusWord;
+						if ((statusWord & 4U) == 0U)
 							return ACSX80DisplayFormat.GetType(DisplayFormat);
 						return DriveParameterType.TextList;
 					default:
@@ -257,8 +257,8 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			get
 			{
-				ushort? flag = _dataItem.StatusWord;
-				return !((flag & 64U) == 0U);
+				ushort? statusWord = _dataItem.StatusWord;
+				return !((statusWord & 64U) == 0U);
 			}
 		}
 
