@@ -54,7 +54,7 @@ namespace Core.UserControls
             }
         }
 
-        // Eventhandler wg. RSM-36492.
+        // Eventhandler.
         public event EventHandler Closed; 
 
         /// <summary>
@@ -223,7 +223,6 @@ namespace Core.UserControls
                 ProgressBarVisibility = progressBarVisibility,
                 DisableCloseButton = true
             };
-            // #LinkID: RSM-36492
             _progressDialog.Closed += EventHandlerForClosed;
         }
         /// <summary>
@@ -253,7 +252,6 @@ namespace Core.UserControls
                     _progressDialog.CloseCustomWindow();
                     _progressDialog.CancelProcedure = null;
 
-                    // #LinkID: RSM-36492
                     _progressDialog.Closed -= EventHandlerForClosed;
                     _progressDialog.Dispose();
                     _progressDialog = null;
@@ -310,7 +308,6 @@ namespace Core.UserControls
 
         #endregion
         #region Methods
-        // #LinkID: RSM-36492
         private void EventHandlerForClosed(object sender, EventArgs e)
         {
             // Copies the delegate first so a handler removed on another thread between check and
