@@ -19,8 +19,8 @@ namespace Core.Modules.OpcServer.Wrapper
             uint language = 3u;
             ((IOpcServer)server).WriteValueOnly(address, language);
 
-            OUmgZ8sJdUL0PU4LkUqf(OpcGroups);
-            QF0YaJsJA4DROHfrQVp3(this, Au9eFbsfOJfR4AXwT8Dm(J26G3Vsfui9BxyJNihys()));
+            ClearGroupChildren(OpcGroups);
+            SetDriveLanguage(this, GetDefaultLanguage(GetDriveLanguages()));
 
             // The parameter source may not exist yet; the rebuilt groups then reach no browser
             // until the next refresh.
@@ -45,8 +45,8 @@ namespace Core.Modules.OpcServer.Wrapper
 
             if (GetStatusWordItem() != null)
             {
-                ABDiR9sJ0cCEFfSy0Or0(GetStatusWordItem(), false);
-                fN6aKusJGCwjToosW4yk(GetStatusWordItem(), true);
+                SetItemCached(GetStatusWordItem(), false);
+                SetItemForceUpdate(GetStatusWordItem(), true);
                 ItemsToUpdate.Add(GetStatusWordItem());
             }
 
@@ -74,8 +74,8 @@ namespace Core.Modules.OpcServer.Wrapper
 
             if (ActualReferenceDataItem != null)
             {
-                ABDiR9sJ0cCEFfSy0Or0(ActualReferenceDataItem, false);
-                AEPu3xsJ33sDOM4rRxpU(ActualReferenceDataItem, true);
+                SetItemCached(ActualReferenceDataItem, false);
+                SetItemPollingCheckProperties(ActualReferenceDataItem, true);
                 ItemsToUpdate.Add(ActualReferenceDataItem);
             }
 
@@ -100,19 +100,19 @@ namespace Core.Modules.OpcServer.Wrapper
 
         // Item settings and group steps the refresh and the update list take, as the protector's
         // call helpers of the other pieces do.
-        private static void OUmgZ8sJdUL0PU4LkUqf(OpcGroupRoot groups) => groups.ClearChildren();
+        private static void ClearGroupChildren(OpcGroupRoot groups) => groups.ClearChildren();
 
-        private static void QF0YaJsJA4DROHfrQVp3(OpcDrive drive, string language) => drive.SetLanguage(language);
+        private static void SetDriveLanguage(OpcDrive drive, string language) => drive.SetLanguage(language);
 
-        private static string Au9eFbsfOJfR4AXwT8Dm(IDriveLanguages languages) => languages.DefaultLanguage;
+        private static string GetDefaultLanguage(IDriveLanguages languages) => languages.DefaultLanguage;
 
-        private static IDriveLanguages J26G3Vsfui9BxyJNihys() => Core.Utils.InstanceContainer.DriveLanguages;
+        private static IDriveLanguages GetDriveLanguages() => Core.Utils.InstanceContainer.DriveLanguages;
 
-        private static void ABDiR9sJ0cCEFfSy0Or0(IDataItem item, bool cached) => item.IsCached = cached;
+        private static void SetItemCached(IDataItem item, bool cached) => item.IsCached = cached;
 
-        private static void fN6aKusJGCwjToosW4yk(IDataItem item, bool forceUpdate) => item.IsForceUpdate = forceUpdate;
+        private static void SetItemForceUpdate(IDataItem item, bool forceUpdate) => item.IsForceUpdate = forceUpdate;
 
-        private static void AEPu3xsJ33sDOM4rRxpU(IDataItem item, bool checkProperties) => item.PollingCheckProperties = checkProperties;
+        private static void SetItemPollingCheckProperties(IDataItem item, bool checkProperties) => item.PollingCheckProperties = checkProperties;
 
         private IDriveParameterGroup CreateParameterGroup(IOpcGroup group)
         {
