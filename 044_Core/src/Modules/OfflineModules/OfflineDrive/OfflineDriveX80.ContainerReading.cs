@@ -83,19 +83,19 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 uint num2 = 0u;
                 foreach (OfflineDriveParameterGroupViewModelX80 groupEntry in this._parameterGroups)
                 {
-                    foreach (sDaubQs6N1ZOnCwStM parameterRef in this._hwOptionsX80SignalIndexes)
+                    foreach (DynamicSourceParameter parameterRef in this._hwOptionsX80SignalIndexes)
                     {
                         // Only parameters of the group being visited are processed, so language
                         // files are parsed once per matching parameter of that group.
-                        if (parameterRef.BtQ4aWRtIkF.Group == groupEntry.Group)
+                        if (parameterRef.Address.Group == groupEntry.Group)
                         {
                             foreach (GarrotroCommWrapper.ConditionalParameter current in langGrp)
                             {
                                 // A condition value is overwritten only when the group has a
                                 // value; otherwise the value already collected stays.
-                                if (current.Group == parameterRef.BtQ4aWRtIkF.Group)
+                                if (current.Group == parameterRef.Address.Group)
                                 {
-                                    if (current.Index == parameterRef.BtQ4aWRtIkF.Index)
+                                    if (current.Index == parameterRef.Address.Index)
                                     {
                                         if (groupEntry.UniqueInstance.HasValue)
                                         {
@@ -425,15 +425,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     LanguageFile languageFile = languageFiles.Items[j];
                     // One entry is added per language file, carrying its link, link type, module
                     // and variant settings and category.
-                    yRBjhffXJb29DDSB4a item = default(yRBjhffXJb29DDSB4a);
-                    item.j3N4amHjbxY = this.ParseLinkAddress(languageFile.link);
-                    item.uMi4aXtWaTT = languageFile.link;
-                    item.pfM4atBIywe = this.ParseBlockMode(languageFile.linktype);
-                    item.Ehv4aSwPAgV = this.ParseGroupIndex(languageFile.modulePar);
-                    item.olj4ayQDtmK = this.ParseGroupIndex(languageFile.variantPar);
-                    item.Seb4aYCaUY0 = text;
-                    item.Ea74aaLrrd0 = languageFile.variantRange;
-                    item.mD84auaUppk = languageFile.moduleValue;
+                    LanguageFileEntry item = default(LanguageFileEntry);
+                    item.LinkAddress = this.ParseLinkAddress(languageFile.link);
+                    item.Link = languageFile.link;
+                    item.LinkType = this.ParseBlockMode(languageFile.linktype);
+                    item.ModuleParameter = this.ParseGroupIndex(languageFile.modulePar);
+                    item.VariantParameter = this.ParseGroupIndex(languageFile.variantPar);
+                    item.Category = text;
+                    item.VariantRange = languageFile.variantRange;
+                    item.ModuleValue = languageFile.moduleValue;
                     _indexedGroups.Add(item);
                 }
             }

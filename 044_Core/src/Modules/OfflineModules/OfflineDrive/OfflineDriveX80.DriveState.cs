@@ -19,25 +19,25 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         public event EventHandler<ConnectionChangedEventArgs> ConnectionChanged
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            add { GmwAqsrWr7 += value; }
+            add { connectionChangedHandlers += value; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            remove { GmwAqsrWr7 -= value; }
+            remove { connectionChangedHandlers -= value; }
         }
 
         public event EventHandler<DriveNotificationEventArgs> Notification
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            add { zjRAVh8ats += value; }
+            add { notificationHandlers += value; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            remove { zjRAVh8ats -= value; }
+            remove { notificationHandlers -= value; }
         }
 
         public event EventHandler<UserAuthenticationStateChangedEventArgs> UserAuthenticationStateChanged
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            add { p7CAoYdvhU += value; }
+            add { userAuthenticationStateChangedHandlers += value; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            remove { p7CAoYdvhU -= value; }
+            remove { userAuthenticationStateChangedHandlers -= value; }
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 						_authenticationState = value;
 						
 						// Fire events.
-						var handler = p7CAoYdvhU;
+						var handler = userAuthenticationStateChangedHandlers;
 						if (handler != null)
 						{
 							handler(this, new UserAuthenticationStateChangedEventArgs(this, _authenticationState));

@@ -14,7 +14,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
     public partial class OfflineDriveX80 : IOpcDrive, IBaseDrive, IRadiusAuthenticatedDrive, IAuthenticatedDrive
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool wIW93jRMDb(sDaubQs6N1ZOnCwStM source, ref double? uniqueInstanceNumber, IUserParameterSet userParameterSet = null)
+        private bool wIW93jRMDb(DynamicSourceParameter source, ref double? uniqueInstanceNumber, IUserParameterSet userParameterSet = null)
         {
             hg state = new hg();
             state.macro = userParameterSet;
@@ -23,8 +23,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             if (driveParameterSource == null)
                 return false;
 
-            state.g = source.BtQ4aWRtIkF.Group;
-            state.i = source.BtQ4aWRtIkF.Index;
+            state.g = source.Address.Group;
+            state.i = source.Address.Index;
             IDriveParameterGroup group = null;
             state.par = null;
 
@@ -39,7 +39,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                 // For an option source, the parameter is matched with a different predicate than
                 // for other source types.
-                if (source.Type == (M2EFn4mY3Qt6JcPBlW)4)
+                if (source.Type == (SourceParameterKind)4)
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.amc);
                 else
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.amb);
@@ -56,7 +56,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 if (group == null)
                     return false;
 
-                if (source.Type == (M2EFn4mY3Qt6JcPBlW)4)
+                if (source.Type == (SourceParameterKind)4)
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.alz);
                 else
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.aly);
@@ -69,19 +69,19 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             // The value read from the source parameter selects which parameter set is loaded at
             // line 89. The caller also gets it back through uniqueInstanceNumber.
-            double value = pcdw09UcnF9NwEmQ8Tpk(ggj8EMUgudXaQeT59Mff(state.par));
+            double value = ConvertToDouble(ValueOfViewModel(state.par));
             // uniqueInstanceNumber is set before any later work. A caller that gets false from
             // line 291 has still had it updated.
             uniqueInstanceNumber = value;
             bool isOptionSource = false;
             state.optModPrePar = default(GrpIndex);
-            if (source.Type == (M2EFn4mY3Qt6JcPBlW)4)
+            if (source.Type == (SourceParameterKind)4)
             {
                 isOptionSource = true;
-                if (((qZj3P1iD8XNEqsrAFZ)source.FgW4a4pknM2).Type == (rDG1gQSugWVhdkWaoW)1)
+                if (((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1)
                 {
-                    string preferredParameterName = ((qZj3P1iD8XNEqsrAFZ)source.FgW4a4pknM2).MbR4yUZ2EDO;
-                    if (!rC78uLUxx4ZvoLKeCEuu(preferredParameterName))
+                    string preferredParameterName = ((SourceParameterDependency)source.PreDependency).Text;
+                    if (!IsNullOrEmptyText(preferredParameterName))
                     {
                         state.optModPrePar = ParseGroupIndex(preferredParameterName);
                         // A group of 0 or less means the preferred name did not resolve. In that
@@ -93,7 +93,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             // replaces the source value for choosing the parameter set.
                             // uniqueInstanceNumber keeps the source value.
                             if (preferredParameter != null)
-                                value = pcdw09UcnF9NwEmQ8Tpk(ggj8EMUgudXaQeT59Mff(preferredParameter));
+                                value = ConvertToDouble(ValueOfViewModel(preferredParameter));
                         }
                     }
                 }
@@ -111,22 +111,22 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                 foreach (OfflineDriveParameterViewModelX80 candidate in setEntry.DynamicParameters)
                 {
-                    int candidateIndex = YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(candidate));
+                    int candidateIndex = IndexOfParameter(ParameterOf(candidate));
                     // Only for an option source whose option is of type 1 do the source parameter
                     // and the preferred parameter escape exclusion. In every other case, each
                     // index found in a matching loaded set is dropped.
-                    if (source.Type == (M2EFn4mY3Qt6JcPBlW)4 && ((qZj3P1iD8XNEqsrAFZ)source.FgW4a4pknM2).Type == (rDG1gQSugWVhdkWaoW)1)
+                    if (source.Type == (SourceParameterKind)4 && ((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1)
                     {
-                        var candidateGroup = aJ5fDlUgfwbgL6PUf2oL(LE9nUfUc1gmbIaMUeK8n(candidate));
-                        if (candidateGroup == source.BtQ4aWRtIkF.Group)
+                        var candidateGroup = GroupOfParameter(ParameterOf(candidate));
+                        if (candidateGroup == source.Address.Group)
                         {
-                            if (candidateIndex == source.BtQ4aWRtIkF.Index)
+                            if (candidateIndex == source.Address.Index)
                                 continue;
                             // The int index is widened to long and masked with its upper 16 bits.
                             // For example, 0x00120003 masks to 0x00120000, so a loaded entry is
                             // also kept when its index with the low half cleared equals the source
                             // index.
-                            if ((candidateIndex & 4294901760L) == source.BtQ4aWRtIkF.Index)
+                            if ((candidateIndex & 4294901760L) == source.Address.Index)
                                 continue;
                         }
 
@@ -151,17 +151,17 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             IEnumerator<ParameterViewModel> enumerator = group.ParameterList.GetEnumerator();
             try
             {
-                while (IlS8k3UcU3iAT35JITdw(enumerator))
+                while (MoveNextOf(enumerator))
                 {
                     ParameterViewModel parameter = enumerator.Current;
-                    if (!excludedIndexes.Contains(YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(parameter))))
+                    if (!excludedIndexes.Contains(IndexOfParameter(ParameterOf(parameter))))
                         state.updateGrp.Add(parameter);
                 }
             }
             finally
             {
                 if (enumerator != null)
-                    A3MSIlUcBa5wTl7kaiir(enumerator);
+                    DisposeOf(enumerator);
             }
 
             if (state.macro != null)
@@ -169,23 +169,23 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 hh macroState = new hh();
                 macroState.ame = state;
                 // The macro group is located through the source parameter found above.
-                macroState.macrogroup = (IDriveParameterGroup)A8mCemUghPjKyyf5NRCe(macroState.ame.macro, VvHAxbUcTyJCGaAihgEr(macroState.ame.par));
+                macroState.macrogroup = (IDriveParameterGroup)GroupOfSet(macroState.ame.macro, GroupOfViewModel(macroState.ame.par));
                 if (macroState.macrogroup != null && macroState.macrogroup.ParameterList != null)
                 {
                     List<int> macroIndexes = new List<int>();
                     enumerator = macroState.macrogroup.ParameterList.GetEnumerator();
                     try
                     {
-                        while (IlS8k3UcU3iAT35JITdw(enumerator))
+                        while (MoveNextOf(enumerator))
                         {
                             ParameterViewModel macroParameter = enumerator.Current;
-                            macroIndexes.Add(YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(macroParameter)));
+                            macroIndexes.Add(IndexOfParameter(ParameterOf(macroParameter)));
                         }
                     }
                     finally
                     {
                         if (enumerator != null)
-                            A3MSIlUcBa5wTl7kaiir(enumerator);
+                            DisposeOf(enumerator);
                     }
 
                     macroIndexes.ForEach(macroState.amf);
@@ -197,43 +197,43 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 {
                     foreach (OfflineDriveParameterViewModelX80 setParameter in parameterSet)
                     {
-                        DriveParameter driveParameter = new DriveParameter((IDriveParameter)LE9nUfUc1gmbIaMUeK8n(setParameter), false);
+                        DriveParameter driveParameter = new DriveParameter((IDriveParameter)ParameterOf(setParameter), false);
                         // The value list is rebuilt only when both the list and its Values are
                         // present. Otherwise the new parameter keeps whatever its constructor gave
                         // it.
-                        if (l4PFohUgd67sWmTOERZ8(LE9nUfUc1gmbIaMUeK8n(setParameter)) != null && ((ParameterList)l4PFohUgd67sWmTOERZ8(LE9nUfUc1gmbIaMUeK8n(setParameter))).Values != null)
-                            laIJmCUggSuWjA7FVNkk(driveParameter, new ParameterList((ValueListItem[])vGPldLUgcLIn4627UulR(((ParameterList)l4PFohUgd67sWmTOERZ8(LE9nUfUc1gmbIaMUeK8n(setParameter))).Values)));
+                        if (ParameterListOf(ParameterOf(setParameter)) != null && ((ParameterList)ParameterListOf(ParameterOf(setParameter))).Values != null)
+                            SetParameterListOf(driveParameter, new ParameterList((ValueListItem[])ToValueListArray(((ParameterList)ParameterListOf(ParameterOf(setParameter))).Values)));
 
-                        if (((IDriveParameter)LE9nUfUc1gmbIaMUeK8n(setParameter)).BitNames != null)
-                            driveParameter.BitNames = new List<string>(((IDriveParameter)LE9nUfUc1gmbIaMUeK8n(setParameter)).BitNames);
+                        if (((IDriveParameter)ParameterOf(setParameter)).BitNames != null)
+                            driveParameter.BitNames = new List<string>(((IDriveParameter)ParameterOf(setParameter)).BitNames);
 
                         OfflineDriveParameterViewModelX80 viewModel = new OfflineDriveParameterViewModelX80((IDriveParameter)driveParameter, true);
-                        uA1rpqUxE9Cq2RFxvgQh(viewModel, driveParameterSource);
+                        SetParentParameterSourceOf(viewModel, driveParameterSource);
                         // Every added parameter carries the same instance number, which ties it to
                         // the selected source value.
                         viewModel.UniqueInstanceNumber = uniqueInstanceNumber;
-                        YdKdVkUge4sFhlBfQdQ4(LE9nUfUc1gmbIaMUeK8n(viewModel), bpcKMXUgKRBCOSJZnyix(lMdBjxUgrZCi7Nikspcm(LE9nUfUc1gmbIaMUeK8n(viewModel))));
-                        e7gWK2UgQYcYJdRsee05(macroState.ame.macro, VvHAxbUcTyJCGaAihgEr(macroState.ame.par), viewModel);
+                        SetParameterValueOf(ParameterOf(viewModel), CopyOfValue(DefaultValueOf(ParameterOf(viewModel))));
+                        AddParameterToSet(macroState.ame.macro, GroupOfViewModel(macroState.ame.par), viewModel);
                     }
                 }
-                else if (source.Type == (M2EFn4mY3Qt6JcPBlW)4 && macroState.macrogroup != null && macroState.macrogroup.ParameterList != null)
+                else if (source.Type == (SourceParameterKind)4 && macroState.macrogroup != null && macroState.macrogroup.ParameterList != null)
                 {
                     enumerator = macroState.macrogroup.ParameterList.GetEnumerator();
                     try
                     {
-                        while (IlS8k3UcU3iAT35JITdw(enumerator))
+                        while (MoveNextOf(enumerator))
                         {
                             ParameterViewModel macroParameter = enumerator.Current;
-                            U6WRkXUgandeDF547RKs(macroParameter, false);
+                            SetIsDummyOf(macroParameter, false);
                             macroParameter.UniqueInstanceNumber = uniqueInstanceNumber;
-                            YdKdVkUge4sFhlBfQdQ4(LE9nUfUc1gmbIaMUeK8n(macroParameter), bpcKMXUgKRBCOSJZnyix(lMdBjxUgrZCi7Nikspcm(LE9nUfUc1gmbIaMUeK8n(macroParameter))));
-                            e7gWK2UgQYcYJdRsee05(macroState.ame.macro, VvHAxbUcTyJCGaAihgEr(macroState.ame.par), macroParameter);
+                            SetParameterValueOf(ParameterOf(macroParameter), CopyOfValue(DefaultValueOf(ParameterOf(macroParameter))));
+                            AddParameterToSet(macroState.ame.macro, GroupOfViewModel(macroState.ame.par), macroParameter);
                         }
                     }
                     finally
                     {
                         if (enumerator != null)
-                            A3MSIlUcBa5wTl7kaiir(enumerator);
+                            DisposeOf(enumerator);
                     }
                 }
             }
@@ -246,16 +246,16 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         // The source parameter may already be in updateGrp, because the exclusion
                         // pass kept it for type-1 options. It is skipped here so it is not added a
                         // second time.
-                        if (source.Type == (M2EFn4mY3Qt6JcPBlW)4 && ((qZj3P1iD8XNEqsrAFZ)source.FgW4a4pknM2).Type == (rDG1gQSugWVhdkWaoW)1 && aJ5fDlUgfwbgL6PUf2oL(LE9nUfUc1gmbIaMUeK8n(setParameter)) == source.BtQ4aWRtIkF.Group && YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(setParameter)) == source.BtQ4aWRtIkF.Index)
+                        if (source.Type == (SourceParameterKind)4 && ((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1 && GroupOfParameter(ParameterOf(setParameter)) == source.Address.Group && IndexOfParameter(ParameterOf(setParameter)) == source.Address.Index)
                         {
                             bool alreadyAdded = false;
                             enumerator = state.updateGrp.GetEnumerator();
                             try
                             {
-                                while (IlS8k3UcU3iAT35JITdw(enumerator))
+                                while (MoveNextOf(enumerator))
                                 {
                                     ParameterViewModel added = enumerator.Current;
-                                    if (aJ5fDlUgfwbgL6PUf2oL(LE9nUfUc1gmbIaMUeK8n(added)) == source.BtQ4aWRtIkF.Group && YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(added)) == source.BtQ4aWRtIkF.Index)
+                                    if (GroupOfParameter(ParameterOf(added)) == source.Address.Group && IndexOfParameter(ParameterOf(added)) == source.Address.Index)
                                     {
                                         alreadyAdded = true;
                                         break;
@@ -265,44 +265,44 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             finally
                             {
                                 if (enumerator != null)
-                                    A3MSIlUcBa5wTl7kaiir(enumerator);
+                                    DisposeOf(enumerator);
                             }
 
                             if (alreadyAdded)
                                 continue;
                         }
 
-                        U6WRkXUgandeDF547RKs(setParameter, false);
+                        SetIsDummyOf(setParameter, false);
                         setParameter.UniqueInstanceNumber = uniqueInstanceNumber;
                         // Entries from the parameter set are appended after the kept parameters of
                         // the group.
                         state.updateGrp.Add(setParameter);
                     }
                 }
-                else if (source.Type == (M2EFn4mY3Qt6JcPBlW)4)
+                else if (source.Type == (SourceParameterKind)4)
                 {
-                    VFLiFiUgMOWgnIfJJc3U(state.updateGrp);
+                    ClearViewModelList(state.updateGrp);
                     enumerator = group.ParameterList.GetEnumerator();
                     try
                     {
-                        while (IlS8k3UcU3iAT35JITdw(enumerator))
+                        while (MoveNextOf(enumerator))
                         {
                             ParameterViewModel parameter = enumerator.Current;
-                            U6WRkXUgandeDF547RKs(parameter, false);
+                            SetIsDummyOf(parameter, false);
                             parameter.UniqueInstanceNumber = uniqueInstanceNumber;
-                            YdKdVkUge4sFhlBfQdQ4(LE9nUfUc1gmbIaMUeK8n(parameter), bpcKMXUgKRBCOSJZnyix(lMdBjxUgrZCi7Nikspcm(LE9nUfUc1gmbIaMUeK8n(parameter))));
+                            SetParameterValueOf(ParameterOf(parameter), CopyOfValue(DefaultValueOf(ParameterOf(parameter))));
                             // This uses the same duplicate check as line 208, applied to the
                             // group's own parameters when there is no parameter set.
-                            if (source.Type == (M2EFn4mY3Qt6JcPBlW)4 && ((qZj3P1iD8XNEqsrAFZ)source.FgW4a4pknM2).Type == (rDG1gQSugWVhdkWaoW)1)
+                            if (source.Type == (SourceParameterKind)4 && ((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1)
                             {
                                 bool alreadyAdded = false;
                                 IEnumerator<ParameterViewModel> addedEnumerator = state.updateGrp.GetEnumerator();
                                 try
                                 {
-                                    while (IlS8k3UcU3iAT35JITdw(addedEnumerator))
+                                    while (MoveNextOf(addedEnumerator))
                                     {
                                         ParameterViewModel added = addedEnumerator.Current;
-                                        if (aJ5fDlUgfwbgL6PUf2oL(LE9nUfUc1gmbIaMUeK8n(added)) == source.BtQ4aWRtIkF.Group && YUm65uUcAUfPt6FneWKJ(LE9nUfUc1gmbIaMUeK8n(added)) == source.BtQ4aWRtIkF.Index)
+                                        if (GroupOfParameter(ParameterOf(added)) == source.Address.Group && IndexOfParameter(ParameterOf(added)) == source.Address.Index)
                                         {
                                             alreadyAdded = true;
                                             break;
@@ -312,7 +312,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 finally
                                 {
                                     if (addedEnumerator != null)
-                                        A3MSIlUcBa5wTl7kaiir(addedEnumerator);
+                                        DisposeOf(addedEnumerator);
                                 }
 
                                 if (alreadyAdded)
@@ -325,13 +325,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     finally
                     {
                         if (enumerator != null)
-                            A3MSIlUcBa5wTl7kaiir(enumerator);
+                            DisposeOf(enumerator);
                     }
                 }
 
                 // This runs only after updateGrp is complete. updateGrp then replaces the group's
                 // parameter list.
-                OcCi35UgLITjP82F2o0W(group);
+                ClearGroupParameterList(group);
                 LINQExtensions.AddRange<ParameterViewModel>(group.ParameterList, state.updateGrp);
             }
 

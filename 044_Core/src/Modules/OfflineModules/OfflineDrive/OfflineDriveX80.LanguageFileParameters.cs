@@ -21,7 +21,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         /// values or removing the temp folder throws, but exceptions from the rule scan or language
         /// parsing propagate.
         /// </summary>
-        private bool ReadParameterFromLanguageFile(IUserParameterSet userSet = null, sDaubQs6N1ZOnCwStM rule = null)
+        private bool ReadParameterFromLanguageFile(IUserParameterSet userSet = null, DynamicSourceParameter rule = null)
         {
             bool bRes;
 
@@ -31,34 +31,34 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             uint valueOfGroup = 0;
             bool isConditional = false;
 
-            foreach (sDaubQs6N1ZOnCwStM op in _hwOptionsX80SignalIndexes)
+            foreach (DynamicSourceParameter op in _hwOptionsX80SignalIndexes)
             {
                 if (rule == null)
                 {
-                    if (op.Type != M2EFn4mY3Qt6JcPBlW.First &&
-                        op.Type != M2EFn4mY3Qt6JcPBlW.Second &&
-                        op.Type != M2EFn4mY3Qt6JcPBlW.Third) continue;
+                    if (op.Type != SourceParameterKind.First &&
+                        op.Type != SourceParameterKind.Second &&
+                        op.Type != SourceParameterKind.Third) continue;
 
                     isConditional = false;
                     foreach (OfflineDriveParameterGroupViewModelX80 groupIndex in _parameterGroups)
                     {
-                        if (groupIndex.Group != op.BtQ4aWRtIkF.Group) continue;
+                        if (groupIndex.Group != op.Address.Group) continue;
 
                         IDriveParameterGroup lpkParamGrp;
                         if (userSet != null)
                         {
                             List<IDriveParameterGroup> groupList = userSet.GetAllGroups();
-                            lpkParamGrp = groupList.FirstOrDefault(x => x.Index == op.BtQ4aWRtIkF.Group);
+                            lpkParamGrp = groupList.FirstOrDefault(x => x.Index == op.Address.Group);
                         }
                         else
                         {
-                            lpkParamGrp = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == op.BtQ4aWRtIkF.Group);
+                            lpkParamGrp = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == op.Address.Group);
                         }
 
                         if (lpkParamGrp == null) continue;
 
                         ParameterViewModel lpkLpParam =
-                            lpkParamGrp.ParameterList.FirstOrDefault(x => x.Parameter.Index == op.BtQ4aWRtIkF.Index);
+                            lpkParamGrp.ParameterList.FirstOrDefault(x => x.Parameter.Index == op.Address.Index);
 
                         if (lpkLpParam == null) continue;
 
@@ -74,14 +74,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     // are collected. The value read is the one from the first matching group
                     // entry.
                     if (isConditional)
-                        conditionalParameters.Add(new ConditionalParameter(op.BtQ4aWRtIkF.Group,
-                            op.BtQ4aWRtIkF.Index, valueOfGroup));
+                        conditionalParameters.Add(new ConditionalParameter(op.Address.Group,
+                            op.Address.Index, valueOfGroup));
                 }
                 else
                 {
-                    if (rule.Type == M2EFn4mY3Qt6JcPBlW.First ||
-                        rule.Type == M2EFn4mY3Qt6JcPBlW.Second ||
-                        rule.Type == M2EFn4mY3Qt6JcPBlW.Third)
+                    if (rule.Type == SourceParameterKind.First ||
+                        rule.Type == SourceParameterKind.Second ||
+                        rule.Type == SourceParameterKind.Third)
                     {
                         // The outer rules are used only as a type filter here. All group and index
                         // lookups below use the passed rule, not op.
@@ -90,23 +90,23 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         isConditional = false;
                         foreach (OfflineDriveParameterGroupViewModelX80 groupIndex in _parameterGroups)
                         {
-                            if (groupIndex.Group != rule.BtQ4aWRtIkF.Group) continue;
+                            if (groupIndex.Group != rule.Address.Group) continue;
 
                             IDriveParameterGroup lpkParamGrp;
                             if (userSet != null)
                             {
                                 List<IDriveParameterGroup> groupList = userSet.GetAllGroups();
-                                lpkParamGrp = groupList.FirstOrDefault(x => x.Index == rule.BtQ4aWRtIkF.Group);
+                                lpkParamGrp = groupList.FirstOrDefault(x => x.Index == rule.Address.Group);
                             }
                             else
                             {
-                                lpkParamGrp = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == rule.BtQ4aWRtIkF.Group);
+                                lpkParamGrp = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == rule.Address.Group);
                             }
 
                             if (lpkParamGrp == null) continue;
 
                             ParameterViewModel lpkLpParam =
-                                lpkParamGrp.ParameterList.FirstOrDefault(x => x.Parameter.Index == rule.BtQ4aWRtIkF.Index);
+                                lpkParamGrp.ParameterList.FirstOrDefault(x => x.Parameter.Index == rule.Address.Index);
 
                             if (lpkLpParam == null) continue;
 
@@ -126,15 +126,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                         // For an inherited value, the Value is a ';'-separated list of group/index
                         // references, each turned into a conditional parameter.
-                        if (rule.FgW4a4pknM2.Type == rDG1gQSugWVhdkWaoW.First)
+                        if (rule.PreDependency.Type == DependencyKind.First)
                         {
-                            List<GrpIndex> l1 = OfflineDriveX80Helper.ParseParamList(rule.FgW4a4pknM2.MbR4yUZ2EDO, ';');
+                            List<GrpIndex> l1 = OfflineDriveX80Helper.ParseParamList(rule.PreDependency.Text, ';');
                             cparams1 = GetConditionalParameters(l1, userSet);
                         }
 
-                        if (rule.eQW4aKoi9OW.Type == rDG1gQSugWVhdkWaoW.First)
+                        if (rule.PostDependency.Type == DependencyKind.First)
                         {
-                            List<GrpIndex> l2 = OfflineDriveX80Helper.ParseParamList(rule.eQW4aKoi9OW.MbR4yUZ2EDO, ';');
+                            List<GrpIndex> l2 = OfflineDriveX80Helper.ParseParamList(rule.PostDependency.Text, ';');
                             cparams2 = GetConditionalParameters(l2, userSet);
                         }
 
@@ -147,7 +147,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 conditionalParameters.Add(c);
                         }
 
-                        conditionalParameters.Add(new ConditionalParameter(rule.BtQ4aWRtIkF.Group, rule.BtQ4aWRtIkF.Index,
+                        conditionalParameters.Add(new ConditionalParameter(rule.Address.Group, rule.Address.Index,
                             valueOfGroup));
 
                         if (cparams2 != null)
@@ -161,24 +161,24 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         break;
                     }
 
-                    if (rule.Type == M2EFn4mY3Qt6JcPBlW.Fourth && op.Type == rule.Type)
+                    if (rule.Type == SourceParameterKind.Fourth && op.Type == rule.Type)
                     {
-                        foreach (yRBjhffXJb29DDSB4a optMod in _indexedGroups)
+                        foreach (LanguageFileEntry optMod in _indexedGroups)
                         {
                             // Entries without a name or with a group below 1 cannot be matched to
                             // a drive parameter.
-                            if (string.IsNullOrEmpty(optMod.Seb4aYCaUY0)) continue;
-                            if (optMod.Ehv4aSwPAgV.Group < 1) continue;
+                            if (string.IsNullOrEmpty(optMod.Category)) continue;
+                            if (optMod.ModuleParameter.Group < 1) continue;
 
-                            int ruleGroup = rule.BtQ4aWRtIkF.Group;
-                            int ruleIndex = rule.BtQ4aWRtIkF.Index;
+                            int ruleGroup = rule.Address.Group;
+                            int ruleIndex = rule.Address.Index;
 
                             // An inherited first value redirects the match to the referenced
                             // parameter. It is used only when both its group and index are
                             // positive; otherwise the rule's own parameter is kept.
-                            if (rule.FgW4a4pknM2.Type == rDG1gQSugWVhdkWaoW.First)
+                            if (rule.PreDependency.Type == DependencyKind.First)
                             {
-                                string inheritedParam = rule?.FgW4a4pknM2.MbR4yUZ2EDO;
+                                string inheritedParam = rule?.PreDependency.Text;
                                 if (!string.IsNullOrEmpty(inheritedParam))
                                 {
                                     GrpIndex inherited = ParseGroupIndex(inheritedParam);
@@ -190,26 +190,26 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                                 }
                             }
 
-                            if (optMod.Ehv4aSwPAgV.Group != ruleGroup) continue;
-                            if (optMod.Ehv4aSwPAgV.Index != ruleIndex) continue;
+                            if (optMod.ModuleParameter.Group != ruleGroup) continue;
+                            if (optMod.ModuleParameter.Index != ruleIndex) continue;
 
                             // The optional entry applies only when the live parameter value equals
                             // this expected value.
-                            uint expectedValue = Convert.ToUInt32(optMod.mD84auaUppk);
+                            uint expectedValue = Convert.ToUInt32(optMod.ModuleValue);
 
                             IDriveParameterGroup pkgroup;
                             if (userSet != null)
                             {
-                                pkgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Index == optMod.Ehv4aSwPAgV.Group);
+                                pkgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Index == optMod.ModuleParameter.Group);
                             }
                             else
                             {
-                                pkgroup = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == optMod.Ehv4aSwPAgV.Group);
+                                pkgroup = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == optMod.ModuleParameter.Group);
                             }
 
                             if (pkgroup == null) continue;
 
-                            int parIndex = optMod.Ehv4aSwPAgV.Index;
+                            int parIndex = optMod.ModuleParameter.Index;
                             ParameterViewModel pklpParameter = pkgroup.ParameterList.FirstOrDefault(x => x.Parameter.Index == parIndex);
 
                             if (pklpParameter == null) continue;
@@ -219,40 +219,40 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                             // A second condition is checked only when a condition parameter is
                             // set. An entry with group 0 and index 0 has no extra condition.
-                            if (optMod.olj4ayQDtmK.Group > 0 || optMod.olj4ayQDtmK.Index > 0)
+                            if (optMod.VariantParameter.Group > 0 || optMod.VariantParameter.Index > 0)
                             {
                                 IDriveParameterGroup valgroup;
                                 if (userSet != null)
                                 {
-                                    valgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Index == optMod.olj4ayQDtmK.Group);
+                                    valgroup = userSet.GetAllGroups().FirstOrDefault(x => x.Index == optMod.VariantParameter.Group);
                                 }
                                 else
                                 {
-                                    valgroup = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == optMod.olj4ayQDtmK.Group);
+                                    valgroup = driveParameterSource.GroupList.FirstOrDefault(x => x.Index == optMod.VariantParameter.Group);
                                 }
 
                                 if (valgroup == null) continue;
 
                                 ParameterViewModel valParam = valgroup.ParameterList.FirstOrDefault(
-                                    x => x.Parameter.Index == optMod.olj4ayQDtmK.Index);
+                                    x => x.Parameter.Index == optMod.VariantParameter.Index);
 
                                 if (valParam == null) continue;
 
                                 string strCondParamValue = valParam.Parameter.Value.ToString();
 
-                                if (!checkValidValueParam(strCondParamValue, (string)optMod.Ea74aaLrrd0)) continue;
+                                if (!checkValidValueParam(strCondParamValue, (string)optMod.VariantRange)) continue;
                             }
 
                             // Each optional key is recorded once. The list is passed to SetFilesToLocalXML as
                             // ignoreddsParamsList, and its group marks parameters that get their
                             // enumerations rebuilt below.
-                            if (ignoreddsParamsList.Contains((string)optMod.uMi4aXtWaTT)) continue;
+                            if (ignoreddsParamsList.Contains((string)optMod.Link)) continue;
 
-                            ignoreddsParamsList.Add((string)optMod.uMi4aXtWaTT);
+                            ignoreddsParamsList.Add((string)optMod.Link);
 
-                            if (optMod.Ehv4aSwPAgV.Group <= 0) continue;
+                            if (optMod.ModuleParameter.Group <= 0) continue;
 
-                            conditionalGroups.Add(optMod.Ehv4aSwPAgV.Group);
+                            conditionalGroups.Add(optMod.ModuleParameter.Group);
                         }
                     }
                 }
@@ -304,7 +304,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         {
                             // Enumerations are rebuilt only for dependent rules, and only for
                             // groups collected from optional entries above.
-                            if (rule.Type == M2EFn4mY3Qt6JcPBlW.Fourth)
+                            if (rule.Type == SourceParameterKind.Fourth)
                             {
                                 if (pk is OfflineDriveParameterViewModelX80 offlineDriveParam)
                                 {
@@ -352,7 +352,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         #endregion
 
                         #region Normal 
-                        //For the rest, we read the mD84auaUppk
+                        //For the rest, we read the ModuleValue
                         string value2 = phlWrapper.GetParameterValueString(ihIdentification, igFieldId, lLSLParameterId);
 
                         // An empty string from the language files keeps the value the parameter

@@ -48,16 +48,16 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             int SelectedLanguageLCID = CultureInfo.GetCultureInfo("en-US").LCID;
             int compareValue = 0;
 
-            foreach (yRBjhffXJb29DDSB4a info in _indexedGroups)
+            foreach (LanguageFileEntry info in _indexedGroups)
             {
-                if (info.Seb4aYCaUY0 == "DRAVEVIO")
+                if (info.Category == "DRAVEVIO")
                 {
-                    compareValue = ParseLinkAddress(info.uMi4aXtWaTT);
+                    compareValue = ParseLinkAddress(info.Link);
                     // A file name that yields no LCID (0) counts as language-neutral and is always
                     // kept.
                     if ((compareValue == 0) || compareValue == SelectedLanguageLCID)
                     {
-                        RequiredFiles.Add(info.uMi4aXtWaTT);
+                        RequiredFiles.Add(info.Link);
                     }
                 }
             }
@@ -221,13 +221,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
         private List<ConditionalParameter> LoadQuickPasswordList()
         {
             List<ConditionalParameter> returnValue = new List<ConditionalParameter>();
-            foreach (sDaubQs6N1ZOnCwStM passwordInfo in _hwOptionsX80SignalIndexes)
+            foreach (DynamicSourceParameter passwordInfo in _hwOptionsX80SignalIndexes)
             {
                 // The entry is skipped when Type is 0 or -1, or when the referenced object's type
                 // is 0.
-                if (passwordInfo.Type != 0 && passwordInfo.Type != (M2EFn4mY3Qt6JcPBlW)(-1) && (int)passwordInfo.FgW4a4pknM2.Type != 0) // not String (G or P)
+                if (passwordInfo.Type != 0 && passwordInfo.Type != (SourceParameterKind)(-1) && (int)passwordInfo.PreDependency.Type != 0) // not String (G or P)
                 {
-                    returnValue.Add(new ConditionalParameter(passwordInfo.BtQ4aWRtIkF.Group, passwordInfo.BtQ4aWRtIkF.Index, 0));
+                    returnValue.Add(new ConditionalParameter(passwordInfo.Address.Group, passwordInfo.Address.Index, 0));
                 }
             }
             return returnValue;
@@ -241,10 +241,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             int ParameterIndex = -1;
             uint value = 0;
             object retObj = null;
-            foreach (sDaubQs6N1ZOnCwStM passwordInfo in _hwOptionsX80SignalIndexes)
+            foreach (DynamicSourceParameter passwordInfo in _hwOptionsX80SignalIndexes)
             {
-                ParameterGroup = passwordInfo.BtQ4aWRtIkF.Group;
-                ParameterIndex = passwordInfo.BtQ4aWRtIkF.Index;
+                ParameterGroup = passwordInfo.Address.Group;
+                ParameterIndex = passwordInfo.Address.Index;
                 try
                 {
                     foreach (OfflineGroup_x80 grp in _driveparams.Groups)

@@ -169,7 +169,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             else
                 pvm.FamilyName = op.Family_name;
             // A missing restore type is stored as -1.
-            pvm.RestoreType = string.IsNullOrEmpty(op.Restore_type) ? -1 : Rhj9iA4d5S(op.Restore_type);
+            pvm.RestoreType = string.IsNullOrEmpty(op.Restore_type) ? -1 : ParseRestoreType(op.Restore_type);
             // NoBackup is true only when No_backup equals "NO_BACKUP_VALUE" exactly.
             pvm.NoBackUp = !string.IsNullOrEmpty(op.No_backup) && op.No_backup == "NO_BACKUP_VALUE";
             pvm.AlwaysCopy = op.AlwaysCopy;

@@ -148,8 +148,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			{
 				// The value is multiplied by 10 to the power of the display format, so "12.34"
 				// with format 2 becomes 1234.
-				num *= xvZbi7UgtFdnMPda2TV6(10.0, parameter.DisplayFormat);
-				result = (uint)zoR0BMUgssKyAhrPKoa2(num);
+				num *= PowerOf(10.0, parameter.DisplayFormat);
+				result = (uint)RoundOf(num);
 			}
 			return result;
 		}
@@ -166,13 +166,13 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		private bool GetParameterValue(Core.Lib.Interface.IDriveParameter parameter, ref double? value)
 		{
 			bool result = false;
-			foreach (sDaubQs6N1ZOnCwStM item in _hwOptionsX80SignalIndexes)
+			foreach (DynamicSourceParameter item in _hwOptionsX80SignalIndexes)
 			{
-				if (item.BtQ4aWRtIkF.Group != aJ5fDlUgfwbgL6PUf2oL(parameter))
+				if (item.Address.Group != GroupOfParameter(parameter))
 				{
 					continue;
 				}
-				if (item.BtQ4aWRtIkF.Index != YUm65uUcAUfPt6FneWKJ(parameter))
+				if (item.Address.Index != IndexOfParameter(parameter))
 				{
 					continue;
 				}
@@ -182,7 +182,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 				OfflineDriveParameterSourceX80 parameterSource = driveParameterSource as OfflineDriveParameterSourceX80;
 				if (parameterSource != null)
 				{
-					userParameterSet = (Core.Lib.Interface.IUserParameterSet)jjgPDWUgVvBdLNnGsyo2(parameterSource, HX5iUEUgDqDTuA25oOLs(parameter));
+					userParameterSet = (Core.Lib.Interface.IUserParameterSet)ParameterSetOfSource(parameterSource, ParameterSetIndexOf(parameter));
 				}
 				result = ReadValue(item, ref value, userParameterSet);
 				// The search stops at the first item whose read succeeds; if no group and index
@@ -197,9 +197,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal void updateFieldBusLang()
 		{
-			foreach (sDaubQs6N1ZOnCwStM item in _hwOptionsX80SignalIndexes)
+			foreach (DynamicSourceParameter item in _hwOptionsX80SignalIndexes)
 			{
-				if (item.Type == M2EFn4mY3Qt6JcPBlW.Fourth)
+				if (item.Type == SourceParameterKind.Fourth)
 				{
 					ReadParameterFromLanguageFile(null, item);
 				}
@@ -220,11 +220,11 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			// The translations are loaded before the null checks below, so they are initialized
 			// even when the macro parameter is not found.
 			langENU_PAN.PopulateItemsFromLangFile(macroTranslations);
-			if (val == null || LE9nUfUc1gmbIaMUeK8n(val) == null)
+			if (val == null || ParameterOf(val) == null)
 			{
 				return;
 			}
-			IDriveParameter driveParameter = (IDriveParameter)LE9nUfUc1gmbIaMUeK8n(val);
+			IDriveParameter driveParameter = (IDriveParameter)ParameterOf(val);
 			string text = default(string);
 			foreach (ValueListItem valueName in driveParameter.ValueNames)
 			{
@@ -244,12 +244,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 			}
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private bool ReadValue(OfflineDriveX80.sDaubQs6N1ZOnCwStM item, ref double? value, Core.Lib.Interface.IUserParameterSet userParameterSet = null)
+		private bool ReadValue(OfflineDriveX80.DynamicSourceParameter item, ref double? value, Core.Lib.Interface.IUserParameterSet userParameterSet = null)
 		{
 			bool result = false;
 			switch (item.Type)
 			{
-			case M2EFn4mY3Qt6JcPBlW.First:
+			case SourceParameterKind.First:
 				result = RunScriptLine(item);
 				// The second read step runs only when the first one succeeds.
 				if (result)
@@ -257,8 +257,8 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 					result = ReadParameterFromLanguageFile(userParameterSet, item);
 				}
 				break;
-			case M2EFn4mY3Qt6JcPBlW.Second:
-			case M2EFn4mY3Qt6JcPBlW.Fourth:
+			case SourceParameterKind.Second:
+			case SourceParameterKind.Fourth:
 				result = wIW93jRMDb(item, ref value, userParameterSet);
 				break;
 			}

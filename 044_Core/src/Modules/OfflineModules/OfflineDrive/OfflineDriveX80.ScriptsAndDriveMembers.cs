@@ -21,22 +21,22 @@ namespace Core.Modules.OfflineModules.OfflineDrive
     {
         #region Private Functions
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool RunScriptLine(sDaubQs6N1ZOnCwStM dynamicContainer)
+        private bool RunScriptLine(DynamicSourceParameter dynamicContainer)
         {
             bool returnValue = true;
-            var script = dynamicContainer.xCx4aeDqEbl;
+            var script = dynamicContainer.Handling;
 
             switch (script.Type)
             {
                 // Function entries run nothing and count as success.
-                case beWUv0hrKWHUwZ2YbM.First:
+                case HandlingKind.First:
                     break;
 
-                case beWUv0hrKWHUwZ2YbM.Second:
-                    returnValue = RunScript(script.te24yzgMVEi);
+                case HandlingKind.Second:
+                    returnValue = RunScript(script.Line);
                     break;
-                case beWUv0hrKWHUwZ2YbM.Third:
-                    returnValue = RunProperty(script.te24yzgMVEi);
+                case HandlingKind.Third:
+                    returnValue = RunProperty(script.Line);
                     break;
                 default:
                     // Unknown script types are only logged and still count as success.
@@ -46,7 +46,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             // This is raised for every script type, including Function and unknown ones, after the
             // line has been handled.
-            cIMAbJjcbC?.Invoke(null, null);
+            driveItemChangedHandlers?.Invoke(null, null);
             return returnValue;
         }
 
@@ -332,10 +332,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             {
                 // Only the first handler matching the parameter's group and index is processed,
                 // because of the break below.
-                foreach (sDaubQs6N1ZOnCwStM dynamicContainer in _hwOptionsX80SignalIndexes)
+                foreach (DynamicSourceParameter dynamicContainer in _hwOptionsX80SignalIndexes)
                 {
-                    if (dynamicContainer.BtQ4aWRtIkF.Group == par.Group &&
-                        dynamicContainer.BtQ4aWRtIkF.Index == par.Index)
+                    if (dynamicContainer.Address.Group == par.Group &&
+                        dynamicContainer.Address.Index == par.Index)
                     {
                         result = true;
                         // A parameters-not-valid event is raised before processing and a parameters-changed event after it.
@@ -469,12 +469,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             {
                 // Subscriptions are forwarded to the backing delegate field, so raising it reaches
                 // every handler added here.
-                cIMAbJjcbC += value;
+                driveItemChangedHandlers += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                cIMAbJjcbC -= value;
+                driveItemChangedHandlers -= value;
             }
         }
 

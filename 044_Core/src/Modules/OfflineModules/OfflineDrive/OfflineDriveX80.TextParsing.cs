@@ -29,15 +29,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             return result;
         }
 
-        private BSwsTsJ2CUUOTvfXsL ParseBlockMode(string text)
+        private LanguageFileLinkType ParseBlockMode(string text)
         {
             if (string.IsNullOrEmpty(text))
-                return BSwsTsJ2CUUOTvfXsL.Unknown;
+                return LanguageFileLinkType.Unknown;
             if (text == VZPKsGUxclMfyfM7N4AY(63700))
-                return BSwsTsJ2CUUOTvfXsL.First;
+                return LanguageFileLinkType.First;
             if (text == VZPKsGUxclMfyfM7N4AY(63720))
-                return BSwsTsJ2CUUOTvfXsL.Second;
-            return BSwsTsJ2CUUOTvfXsL.Unknown;
+                return LanguageFileLinkType.Second;
+            return LanguageFileLinkType.Unknown;
         }
 
         private void ParseStringEntries(string text)
@@ -158,39 +158,39 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             for (int i = 0; i < parameters.Length; i++)
             {
                 SourceParameter parameter = parameters[i];
-                sDaubQs6N1ZOnCwStM entry = new sDaubQs6N1ZOnCwStM();
-                entry.BtQ4aWRtIkF.Group = parameter.group;
-                entry.BtQ4aWRtIkF.Index = parameter.index;
+                DynamicSourceParameter entry = new DynamicSourceParameter();
+                entry.Address.Group = parameter.group;
+                entry.Address.Index = parameter.index;
 
                 string type = parameter.type;
                 // Any type text that does not match goes to Unknown instead of raising an error.
                 if (type == VZPKsGUxclMfyfM7N4AY(63730))
-                    entry.Type = M2EFn4mY3Qt6JcPBlW.First;
+                    entry.Type = SourceParameterKind.First;
                 else if (type == VZPKsGUxclMfyfM7N4AY(63752))
-                    entry.Type = M2EFn4mY3Qt6JcPBlW.Second;
+                    entry.Type = SourceParameterKind.Second;
                 else if (type == VZPKsGUxclMfyfM7N4AY(63786))
-                    entry.Type = M2EFn4mY3Qt6JcPBlW.Third;
+                    entry.Type = SourceParameterKind.Third;
                 else if (type == VZPKsGUxclMfyfM7N4AY(63822))
-                    entry.Type = M2EFn4mY3Qt6JcPBlW.Fourth;
+                    entry.Type = SourceParameterKind.Fourth;
                 else if (type == VZPKsGUxclMfyfM7N4AY(63840))
-                    entry.Type = M2EFn4mY3Qt6JcPBlW.Fifth;
+                    entry.Type = SourceParameterKind.Fifth;
                 else
-                    entry.Type = M2EFn4mY3Qt6JcPBlW.Unknown;
+                    entry.Type = SourceParameterKind.Unknown;
 
-                entry.FgW4a4pknM2 = new qZj3P1iD8XNEqsrAFZ()
+                entry.PreDependency = new SourceParameterDependency()
                 {
-                    Type = ParseDependencyType((string)O4gK5wUgBYhTtws95GFY(parameter.PreDependency)),
-                    MbR4yUZ2EDO = YGqBJ2Ug8V2NoBnEvBSY(parameter.PreDependency)
+                    Type = ParseDependencyType((string)RuleOfDependency(parameter.PreDependency)),
+                    Text = DataOfDependency(parameter.PreDependency)
                 };
-                entry.eQW4aKoi9OW = new qZj3P1iD8XNEqsrAFZ()
+                entry.PostDependency = new SourceParameterDependency()
                 {
-                    Type = ParseDependencyType((string)O4gK5wUgBYhTtws95GFY(parameter.PostDependency)),
-                    MbR4yUZ2EDO = YGqBJ2Ug8V2NoBnEvBSY(parameter.PostDependency)
+                    Type = ParseDependencyType((string)RuleOfDependency(parameter.PostDependency)),
+                    Text = DataOfDependency(parameter.PostDependency)
                 };
-                entry.xCx4aeDqEbl = new iT2qpAc9V9AaN107kt()
+                entry.Handling = new SourceParameterHandling()
                 {
-                    Type = ParseHandlingType((string)PKkhoeUg7eU5yePVYXCD(parameter.HandlingData)),
-                    te24yzgMVEi = qqy9scUgvZScRexdWXLx(parameter.HandlingData)
+                    Type = ParseHandlingType((string)TypeOfHandling(parameter.HandlingData)),
+                    Line = DataOfHandling(parameter.HandlingData)
                 };
 
                 // Each parameter is stored only once. Contains decides which entries count as
@@ -200,25 +200,25 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             }
         }
 
-        private beWUv0hrKWHUwZ2YbM ParseHandlingType(string text)
+        private HandlingKind ParseHandlingType(string text)
         {
             // Null or unmatched text falls through to Unknown.
             if (text == VZPKsGUxclMfyfM7N4AY(63876))
-                return beWUv0hrKWHUwZ2YbM.Third;
+                return HandlingKind.Third;
             if (text == VZPKsGUxclMfyfM7N4AY(63888))
-                return beWUv0hrKWHUwZ2YbM.Second;
+                return HandlingKind.Second;
             if (text == VZPKsGUxclMfyfM7N4AY(63912))
-                return beWUv0hrKWHUwZ2YbM.First;
-            return beWUv0hrKWHUwZ2YbM.Unknown;
+                return HandlingKind.First;
+            return HandlingKind.Unknown;
         }
 
-        private rDG1gQSugWVhdkWaoW ParseDependencyType(string text)
+        private DependencyKind ParseDependencyType(string text)
         {
             if (text == VZPKsGUxclMfyfM7N4AY(63928))
-                return rDG1gQSugWVhdkWaoW.First;
+                return DependencyKind.First;
             if (text == VZPKsGUxclMfyfM7N4AY(63976))
-                return rDG1gQSugWVhdkWaoW.Second;
-            return rDG1gQSugWVhdkWaoW.Unknown;
+                return DependencyKind.Second;
+            return DependencyKind.Unknown;
         }
     }
 }

@@ -11,12 +11,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
     public partial class OfflineDriveX80 : IOpcDrive, IBaseDrive, IRadiusAuthenticatedDrive, IAuthenticatedDrive
     {
         readonly List<OfflineDriveParameterGroupViewModelX80> _parameterGroups;
-        readonly List<sDaubQs6N1ZOnCwStM> _hwOptionsX80SignalIndexes;
+        readonly List<DynamicSourceParameter> _hwOptionsX80SignalIndexes;
         readonly List<GrpIndex> _offlineDriveParameterDescriptionIndex;
         readonly List<GrpIndex> _offlineDriveParameterValueIndex;
         readonly List<BlockGrpIndex> _blockGroupList;
         readonly List<string> _monitoringSignalList;
-        readonly List<yRBjhffXJb29DDSB4a> _indexedGroups;
+        readonly List<LanguageFileEntry> _indexedGroups;
 
         AuthenticationState _authenticationState = AuthenticationState.Uninitialized;
 
@@ -43,12 +43,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             #region Initialize Attarbutes
 
             this._parameterGroups = new List<OfflineDriveParameterGroupViewModelX80>();
-            this._hwOptionsX80SignalIndexes = new List<sDaubQs6N1ZOnCwStM>();
+            this._hwOptionsX80SignalIndexes = new List<DynamicSourceParameter>();
             this._offlineDriveParameterDescriptionIndex = new List<GrpIndex>();
             this._offlineDriveParameterValueIndex = new List<GrpIndex>();
             this._blockGroupList = new List<BlockGrpIndex>();
             this._monitoringSignalList = new List<string>();
-            this._indexedGroups = new List<yRBjhffXJb29DDSB4a>();
+            this._indexedGroups = new List<LanguageFileEntry>();
 
             #endregion
 
@@ -301,17 +301,17 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             {
                 foreach (var v in this._indexedGroups)
                 {
-                    if (String.Equals(v.Seb4aYCaUY0, "ParValue") && v.Ehv4aSwPAgV.Group >= 1)
+                    if (String.Equals(v.Category, "ParValue") && v.ModuleParameter.Group >= 1)
                     {
-                        var par = driveParameterSource.GroupList.FirstOrDefault(groupDescription => groupDescription.Index == v.Ehv4aSwPAgV.Group);
+                        var par = driveParameterSource.GroupList.FirstOrDefault(groupDescription => groupDescription.Index == v.ModuleParameter.Group);
 
                         if (par != null)
                         {
-                            var val = new OfflineDriveParameterGroupViewModelX80 { Group = v.Ehv4aSwPAgV.Group };
+                            var val = new OfflineDriveParameterGroupViewModelX80 { Group = v.ModuleParameter.Group };
                             double temp;
                             // A value that does not parse as a number leaves UniqueInstance null rather
                             // than zero.
-                            if (double.TryParse(v.mD84auaUppk, out temp))
+                            if (double.TryParse(v.ModuleValue, out temp))
                             {
                                 val.UniqueInstance = temp;
                             }
@@ -322,18 +322,18 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                             // A block group reference is attached only when an index store is
                             // given.
-                            if (!String.IsNullOrEmpty(v.Ea74aaLrrd0))
+                            if (!String.IsNullOrEmpty(v.VariantRange))
                             {
-                                val.ScriptIdentifier = new BlockGroupRef { Index = v.j3N4amHjbxY, Store = v.Ea74aaLrrd0 };
+                                val.ScriptIdentifier = new BlockGroupRef { Index = v.LinkAddress, Store = v.VariantRange };
                             }
 
                             foreach (var el in par.ParameterList)
                             {
                                 // Skips the parameter located at the entry's own group and index
                                 // address, so that entry is not listed as a member of its group.
-                                if (v.Ehv4aSwPAgV.Group == el.Group)
+                                if (v.ModuleParameter.Group == el.Group)
                                 {
-                                    if (v.Ehv4aSwPAgV.Index == el.Index)
+                                    if (v.ModuleParameter.Index == el.Index)
                                     {
                                         continue;
                                     }
