@@ -39,7 +39,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                 // For an option source, the parameter is matched with a different predicate than
                 // for other source types.
-                if (source.Type == (SourceParameterKind)4)
+                if (source.Type == SourceParameterKind.Fourth)
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.amc);
                 else
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.amb);
@@ -56,7 +56,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 if (group == null)
                     return false;
 
-                if (source.Type == (SourceParameterKind)4)
+                if (source.Type == SourceParameterKind.Fourth)
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.alz);
                 else
                     state.par = group.ParameterList.FirstOrDefault<ParameterViewModel>(state.aly);
@@ -75,12 +75,12 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             uniqueInstanceNumber = value;
             bool isOptionSource = false;
             state.optModPrePar = default(GrpIndex);
-            if (source.Type == (SourceParameterKind)4)
+            if (source.Type == SourceParameterKind.Fourth)
             {
                 isOptionSource = true;
-                if (((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1)
+                if (source.PreDependency.Type == DependencyKind.First)
                 {
-                    string preferredParameterName = ((SourceParameterDependency)source.PreDependency).Text;
+                    string preferredParameterName = source.PreDependency.Text;
                     if (!IsNullOrEmptyText(preferredParameterName))
                     {
                         state.optModPrePar = ParseGroupIndex(preferredParameterName);
@@ -115,7 +115,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                     // Only for an option source whose option is of type 1 do the source parameter
                     // and the preferred parameter escape exclusion. In every other case, each
                     // index found in a matching loaded set is dropped.
-                    if (source.Type == (SourceParameterKind)4 && ((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1)
+                    if (source.Type == SourceParameterKind.Fourth && source.PreDependency.Type == DependencyKind.First)
                     {
                         var candidateGroup = GroupOfParameter(ParameterOf(candidate));
                         if (candidateGroup == source.Address.Group)
@@ -216,7 +216,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         AddParameterToSet(macroState.ame.macro, GroupOfViewModel(macroState.ame.par), viewModel);
                     }
                 }
-                else if (source.Type == (SourceParameterKind)4 && macroState.macrogroup != null && macroState.macrogroup.ParameterList != null)
+                else if (source.Type == SourceParameterKind.Fourth && macroState.macrogroup != null && macroState.macrogroup.ParameterList != null)
                 {
                     enumerator = macroState.macrogroup.ParameterList.GetEnumerator();
                     try
@@ -246,7 +246,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         // The source parameter may already be in updateGrp, because the exclusion
                         // pass kept it for type-1 options. It is skipped here so it is not added a
                         // second time.
-                        if (source.Type == (SourceParameterKind)4 && ((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1 && GroupOfParameter(ParameterOf(setParameter)) == source.Address.Group && IndexOfParameter(ParameterOf(setParameter)) == source.Address.Index)
+                        if (source.Type == SourceParameterKind.Fourth && source.PreDependency.Type == DependencyKind.First && GroupOfParameter(ParameterOf(setParameter)) == source.Address.Group && IndexOfParameter(ParameterOf(setParameter)) == source.Address.Index)
                         {
                             bool alreadyAdded = false;
                             enumerator = state.updateGrp.GetEnumerator();
@@ -279,7 +279,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                         state.updateGrp.Add(setParameter);
                     }
                 }
-                else if (source.Type == (SourceParameterKind)4)
+                else if (source.Type == SourceParameterKind.Fourth)
                 {
                     ClearViewModelList(state.updateGrp);
                     enumerator = group.ParameterList.GetEnumerator();
@@ -293,7 +293,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             SetParameterValueOf(ParameterOf(parameter), CopyOfValue(DefaultValueOf(ParameterOf(parameter))));
                             // This uses the same duplicate check as line 208, applied to the
                             // group's own parameters when there is no parameter set.
-                            if (source.Type == (SourceParameterKind)4 && ((SourceParameterDependency)source.PreDependency).Type == (DependencyKind)1)
+                            if (source.Type == SourceParameterKind.Fourth && source.PreDependency.Type == DependencyKind.First)
                             {
                                 bool alreadyAdded = false;
                                 IEnumerator<ParameterViewModel> addedEnumerator = state.updateGrp.GetEnumerator();

@@ -240,15 +240,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                                 string strCondParamValue = valParam.Parameter.Value.ToString();
 
-                                if (!checkValidValueParam(strCondParamValue, (string)optMod.VariantRange)) continue;
+                                if (!checkValidValueParam(strCondParamValue, optMod.VariantRange)) continue;
                             }
 
                             // Each optional key is recorded once. The list is passed to SetFilesToLocalXML as
                             // ignoreddsParamsList, and its group marks parameters that get their
                             // enumerations rebuilt below.
-                            if (ignoreddsParamsList.Contains((string)optMod.Link)) continue;
+                            if (ignoreddsParamsList.Contains(optMod.Link)) continue;
 
-                            ignoreddsParamsList.Add((string)optMod.Link);
+                            ignoreddsParamsList.Add(optMod.Link);
 
                             if (optMod.ModuleParameter.Group <= 0) continue;
 

@@ -179,17 +179,17 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                 entry.PreDependency = new SourceParameterDependency()
                 {
-                    Type = ParseDependencyType((string)RuleOfDependency(parameter.PreDependency)),
+                    Type = ParseDependencyType(RuleOfDependency(parameter.PreDependency)),
                     Text = DataOfDependency(parameter.PreDependency)
                 };
                 entry.PostDependency = new SourceParameterDependency()
                 {
-                    Type = ParseDependencyType((string)RuleOfDependency(parameter.PostDependency)),
+                    Type = ParseDependencyType(RuleOfDependency(parameter.PostDependency)),
                     Text = DataOfDependency(parameter.PostDependency)
                 };
                 entry.Handling = new SourceParameterHandling()
                 {
-                    Type = ParseHandlingType((string)TypeOfHandling(parameter.HandlingData)),
+                    Type = ParseHandlingType(TypeOfHandling(parameter.HandlingData)),
                     Line = DataOfHandling(parameter.HandlingData)
                 };
 
