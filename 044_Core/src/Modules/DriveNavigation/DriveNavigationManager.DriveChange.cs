@@ -155,10 +155,10 @@ namespace Core.Modules.DriveNavigation
 
             try
             {
-                // bV2ZaxJn2t is a round-robin index into a snapshot of the list. The list can
+                // roundRobinDriveIndex is a round-robin index into a snapshot of the list. The list can
                 // shrink between calls, so the index may be past the end here.
-                channel = driveListSafe.ElementAt(bV2ZaxJn2t).Channel;
-                driveNode = driveListSafe.ElementAt(bV2ZaxJn2t).DriveNode;
+                channel = driveListSafe.ElementAt(roundRobinDriveIndex).Channel;
+                driveNode = driveListSafe.ElementAt(roundRobinDriveIndex).DriveNode;
             }
             catch (System.Exception ex)
             {
@@ -168,16 +168,16 @@ namespace Core.Modules.DriveNavigation
                     // Resets the index only when it has run past the end of the list, so the next
                     // call starts again at the first drive. No status request is made on this
                     // call.
-                    if (bV2ZaxJn2t >= driveListSafe.Count)
+                    if (roundRobinDriveIndex >= driveListSafe.Count)
                     {
-                        bV2ZaxJn2t = 0;
+                        roundRobinDriveIndex = 0;
                     }
                 }
                 else if (ex.GetType().Equals(typeof(System.ArgumentNullException)))
                 {
-                    if (bV2ZaxJn2t >= driveListSafe.Count)
+                    if (roundRobinDriveIndex >= driveListSafe.Count)
                     {
-                        bV2ZaxJn2t = 0;
+                        roundRobinDriveIndex = 0;
                     }
                 }
                 return;
@@ -191,10 +191,10 @@ namespace Core.Modules.DriveNavigation
             if (activeDrive.Channel == channel && activeDrive.DriveNode == driveNode)
             {
                 activeDrive.PollActiveReference(true);
-                bV2ZaxJn2t++;
-                if (bV2ZaxJn2t >= driveListSafe.Count)
+                roundRobinDriveIndex++;
+                if (roundRobinDriveIndex >= driveListSafe.Count)
                 {
-                    bV2ZaxJn2t = 0;
+                    roundRobinDriveIndex = 0;
                 }
                 return;
             }
@@ -216,7 +216,7 @@ namespace Core.Modules.DriveNavigation
 
             // Wraps backwards, so for index 0 the previous entry is the last one. With three
             // drives and index 0, previousIndex is 2.
-            var previousIndex = bV2ZaxJn2t != 0 ? bV2ZaxJn2t - 1 : driveListSafe.Count - 1;
+            var previousIndex = roundRobinDriveIndex != 0 ? roundRobinDriveIndex - 1 : driveListSafe.Count - 1;
             channel = driveListSafe.ElementAt(previousIndex).Channel;
             driveNode = driveListSafe.ElementAt(previousIndex).DriveNode;
             previousDeviceDrive = driveService.GetOpcDrive(channel, driveNode);
@@ -233,10 +233,10 @@ namespace Core.Modules.DriveNavigation
 
             // Moves to the next drive and wraps to 0 past the end. With two drives the index goes
             // 0, 1, 0.
-            bV2ZaxJn2t++;
-            if (bV2ZaxJn2t >= driveListSafe.Count)
+            roundRobinDriveIndex++;
+            if (roundRobinDriveIndex >= driveListSafe.Count)
             {
-                bV2ZaxJn2t = 0;
+                roundRobinDriveIndex = 0;
             }
         }
         #endregion

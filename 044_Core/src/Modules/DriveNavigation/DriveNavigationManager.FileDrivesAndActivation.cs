@@ -442,7 +442,7 @@ namespace Core.Modules.DriveNavigation
             this.IsDrivesLoaded = true;
 
             // Reset counter.
-            this.bV2ZaxJn2t = 0;
+            this.roundRobinDriveIndex = 0;
 
             this.currentLoadDrivesThread = new Thread(new ParameterizedThreadStart(_DequeuingThreadEntryFunction));
             // A background thread so it does not keep the process alive on exit.

@@ -16,7 +16,7 @@ namespace Core.Modules.DriveNavigation
         private const string FUNCTION_SHORT_NAME_IO_DRIVE_NAVIGATION = nameof(DriveNavigationManager);
 
         /// <summary>Round-robin index of the drive whose status is requested next.</summary>
-        private int bV2ZaxJn2t;
+        private int roundRobinDriveIndex;
 
         /// <summary>The re-browse callback registered by RegisterReBrowseNetwork.</summary>
         private Action vHpZOfRvRS;

@@ -21,7 +21,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
     public partial class DriveControlToolbarViewModel : ViewModelBase<DriveControlToolbarView>, IDisposable, IDriveControlToolbarManager
     {
         // Step test running; a second step click while set cancels it.
-        private bool pYLMtLWClO6;
+        private bool isStepTestRunning;
 
         // Button states kept by SaveButtonStates for RestoreButtonStates.
         private Visibility T7lMtPCPgKK, ALyMt39iDD7, OisMtwheEDi, vC9MtypSrOZ, MdyMtcwjjd4, f2uMtU1rIfM, IlBMt4FnfUw, rk6MtTXZWdl;
@@ -201,9 +201,9 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
             // A second call while a step test is marked running only clears the flag and returns,
             // so the step button acts as a toggle between starting and cancelling the test.
-            if (pYLMtLWClO6)
+            if (isStepTestRunning)
             {
-                pYLMtLWClO6 = false;
+                isStepTestRunning = false;
                 return;
             }
 
@@ -229,7 +229,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
 
             // The flag is set before the worker starts, so a second click while the test runs
             // cancels it.
-            pYLMtLWClO6 = true;
+            isStepTestRunning = true;
             _dispatcher.Invoke(new Action(delegate ()
             {
             }));
@@ -250,7 +250,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             };
             StepThread.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
             {
-                pYLMtLWClO6 = false;
+                isStepTestRunning = false;
                 if (e.Error != null)
                 {
                     _logger.Error("{0}: {1}", typeof(DriveControlToolbarViewModel), "Step test failed: " + e.Error);

@@ -246,7 +246,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 configTemp = false;
                 STEPTEMP = false;
             }
-            else if (pYLMtLWClO6)
+            else if (isStepTestRunning)
             {
                 configTemp = false;
             }

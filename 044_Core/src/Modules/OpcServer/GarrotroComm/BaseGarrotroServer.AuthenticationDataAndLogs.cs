@@ -59,7 +59,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             {
                 // The status is requested before it is read, so the value returned comes after a
                 // fresh request rather than only from the last stored state.
-                this.MdFMnLu4IiW.ReadStatusAndReference(authParameter.Channel, authParameter.Node);
+                this.providedGarrotroWrapper.ReadStatusAndReference(authParameter.Channel, authParameter.Node);
                 return this.GetCmdRefStatus(authParameter.Channel, authParameter.Node);
             }
 
@@ -85,7 +85,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 // Starts at ushort.MaxValue and is returned only when the call gives zero, so the
                 // start value never reaches the caller.
                 ushort featureVersion = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureVersion(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationFeatureVersion(
                     authParameter.Channel,
                     authParameter.Node,
                     ref featureVersion);
@@ -103,7 +103,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_FEATURE_ENABLED)
             {
                 ushort authEnabledState = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationFeatureEnabled(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationFeatureEnabled(
                     authParameter.Channel,
                     authParameter.Node,
                     ref authEnabledState);
@@ -119,7 +119,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_ENABLED)
             {
                 ushort authState = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationState(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationState(
                     authParameter.Channel,
                     authParameter.Node,
                     ref authState);
@@ -137,7 +137,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 // Starts at zero rather than ushort.MaxValue, but it is still returned only on
                 // success.
                 ushort encryptionMethod = 0;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationLogOnDataEncryptionMethod(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationLogOnDataEncryptionMethod(
                     authParameter.Channel,
                     authParameter.Node,
                     ref encryptionMethod);
@@ -158,7 +158,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_USER_ACCESS_LEVEL)
             {
                 ushort userAccessLevel = 0;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationUserAccessLevel(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationUserAccessLevel(
                     authParameter.Channel,
                     authParameter.Node,
                     ref userAccessLevel);
@@ -174,7 +174,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_OPERATION_ERROR)
             {
                 ushort operationErrorCode = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationOperationErrorCode(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationOperationErrorCode(
                     authParameter.Channel,
                     authParameter.Node,
                     ref operationErrorCode);
@@ -190,7 +190,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_SHARED_SECRET_ENCRYPTION_METHOD)
             {
                 ushort encryptionMethod = 0;
-                var result = this.MdFMnLu4IiW.GetUserAuthenticationSharedSecretEncryptionMethod(
+                var result = this.providedGarrotroWrapper.GetUserAuthenticationSharedSecretEncryptionMethod(
                     authParameter.Channel,
                     authParameter.Node,
                     ref encryptionMethod);
@@ -206,13 +206,13 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DIRECTORY_SERVER_IP)
             {
                 uint directoryServerIp = 0;
-                return this.MdFMnLu4IiW.GetRadiusServerIPv4(authParameter.Channel, authParameter.Node, ref directoryServerIp) == 0 ? (object)directoryServerIp : null;
+                return this.providedGarrotroWrapper.GetRadiusServerIPv4(authParameter.Channel, authParameter.Node, ref directoryServerIp) == 0 ? (object)directoryServerIp : null;
             }
 
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_STATE)
             {
                 ushort dataProcessState = ushort.MaxValue;
-                var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessState(
+                var result = this.providedGarrotroWrapper.GetAuthenticationDataProcessState(
                     authParameter.Channel,
                     authParameter.Node,
                     ref dataProcessState);
@@ -228,7 +228,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.USER_AUTHENTICATION_DP_TIMEOUT)
             {
                 uint dataProcessTimeout = 0;
-                var result = this.MdFMnLu4IiW.GetAuthenticationDataProcessTimeout(
+                var result = this.providedGarrotroWrapper.GetAuthenticationDataProcessTimeout(
                     authParameter.Channel,
                     authParameter.Node,
                     ref dataProcessTimeout);
@@ -246,7 +246,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 // The IPv4 address comes back as a single uint and is passed on unchanged as a
                 // number.
                 uint radiusServerIP = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerIPv4(
+                var result = this.providedGarrotroWrapper.GetRadiusServerIPv4(
                     authParameter.Channel,
                     authParameter.Node,
                     ref radiusServerIP);
@@ -262,7 +262,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.RADIUS_SERVER_PORT)
             {
                 ushort radiusServerPort = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerPort(
+                var result = this.providedGarrotroWrapper.GetRadiusServerPort(
                     authParameter.Channel,
                     authParameter.Node,
                     ref radiusServerPort);
@@ -278,7 +278,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.RADIUS_SERVER_COMM_TIMEOUT)
             {
                 ushort radiusCommTimeout = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerCommTimeout(
+                var result = this.providedGarrotroWrapper.GetRadiusServerCommTimeout(
                     authParameter.Channel,
                     authParameter.Node,
                     ref radiusCommTimeout);
@@ -294,7 +294,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             if (authParameter.ItemName == OpcTag.RADIUS_SERVER_COMM_TRY_COUNT)
             {
                 ushort radiusCommTryCount = 0;
-                var result = this.MdFMnLu4IiW.GetRadiusServerCommTryCount(
+                var result = this.providedGarrotroWrapper.GetRadiusServerCommTryCount(
                     authParameter.Channel,
                     authParameter.Node,
                     ref radiusCommTryCount);
@@ -325,7 +325,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             var deviceIndex = 0;
             // Each index from 0 up to this count is read as its own event logger; its entries are
             // appended to one flat list in index order.
-            var number = this.MdFMnLu4IiW.GetNumberOfEventLoggers(garrotroInterfaceId, garrotroDeviceId);
+            var number = this.providedGarrotroWrapper.GetNumberOfEventLoggers(garrotroInterfaceId, garrotroDeviceId);
 
             // Runs at least once even when the logger count is zero or negative, so index 0 is
             // always queried before the count is checked.
@@ -333,19 +333,19 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             {
                 // A logger whose header read fails is skipped without logging, and the loop moves
                 // on to the next index.
-                if (this.MdFMnLu4IiW.EventLogger_ReadEventNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
+                if (this.providedGarrotroWrapper.EventLogger_ReadEventNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
                 {
                     bool getInterfaceItemsSuccess = false;
                     bool readDataSucess = false;
 
-                    if (MdFMnLu4IiW.EventLogger_ReadEventInterfaceItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
+                    if (providedGarrotroWrapper.EventLogger_ReadEventInterfaceItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex) == 0)
                     {
                         getInterfaceItemsSuccess = true;
                     }
 
                     // Runs even when reading the interface items failed, so both reads are always
                     // issued before either result is checked.
-                    if (MdFMnLu4IiW.EventLogger_ReadBasicEventData(garrotroInterfaceId, garrotroDeviceId, deviceIndex, 0, 0, 0) == 0)
+                    if (providedGarrotroWrapper.EventLogger_ReadBasicEventData(garrotroInterfaceId, garrotroDeviceId, deviceIndex, 0, 0, 0) == 0)
                     {
                         readDataSucess = true;
                     }
@@ -356,12 +356,12 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                         {
                             // The item count is fetched again on every pass of the loop, so the
                             // bound follows whatever the wrapper reports at each step.
-                            for (int datItemsIndex = 0; datItemsIndex < MdFMnLu4IiW.EventLogger_GetNumberOfEventDataItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex); datItemsIndex++)
+                            for (int datItemsIndex = 0; datItemsIndex < providedGarrotroWrapper.EventLogger_GetNumberOfEventDataItems(garrotroInterfaceId, garrotroDeviceId, deviceIndex); datItemsIndex++)
                             {
                                 // Interface item and data item share the same index and are paired
                                 // one to one into a single entry.
-                                var interfaceItem = MdFMnLu4IiW.EventLogger_GetEventInterfaceItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
-                                var dataItem = MdFMnLu4IiW.EventLogger_GetEventDataItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
+                                var interfaceItem = providedGarrotroWrapper.EventLogger_GetEventInterfaceItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
+                                var dataItem = providedGarrotroWrapper.EventLogger_GetEventDataItem(garrotroInterfaceId, garrotroDeviceId, deviceIndex, datItemsIndex);
                                 eventsContentList.Add(new EventLoggerItem(interfaceItem, dataItem));
                             }
                         }
@@ -388,19 +388,19 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
             // A non-zero result leaves the list empty, so a failed read and a log with no entries
             // look the same to the caller.
-            if (this.MdFMnLu4IiW.FaultLogger_ReadFaultNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId) == 0)
+            if (this.providedGarrotroWrapper.FaultLogger_ReadFaultNumberAndLatestIndex(garrotroInterfaceId, garrotroDeviceId) == 0)
             {
                 bool getInterfaceItemsSuccess = false;
                 bool readDataSucess = false;
 
-                if (MdFMnLu4IiW.FaultLogger_ReadFaultInterfaceItems(garrotroInterfaceId, garrotroDeviceId) == 0)
+                if (providedGarrotroWrapper.FaultLogger_ReadFaultInterfaceItems(garrotroInterfaceId, garrotroDeviceId) == 0)
                 {
                     getInterfaceItemsSuccess = true;
                 }
 
                 // Runs even when reading the interface items failed; entries are added only when
                 // both reads return zero.
-                if (MdFMnLu4IiW.FaultLogger_ReadFullFaultData(garrotroInterfaceId, garrotroDeviceId, 0, 0, 0) == 0)
+                if (providedGarrotroWrapper.FaultLogger_ReadFullFaultData(garrotroInterfaceId, garrotroDeviceId, 0, 0, 0) == 0)
                 {
                     readDataSucess = true;
                 }
@@ -411,10 +411,10 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                     {
                         // The item count is fetched again on every pass, as in the event logger
                         // loop.
-                        for (int datItemsIndex = 0; datItemsIndex < MdFMnLu4IiW.FaultLogger_GetNumberOfFaultDataItems(garrotroInterfaceId, garrotroDeviceId); datItemsIndex++)
+                        for (int datItemsIndex = 0; datItemsIndex < providedGarrotroWrapper.FaultLogger_GetNumberOfFaultDataItems(garrotroInterfaceId, garrotroDeviceId); datItemsIndex++)
                         {
-                            var interfaceItem = MdFMnLu4IiW.FaultLogger_GetFaultInterfaceItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
-                            var dataItem = MdFMnLu4IiW.FaultLogger_GetFaultDataItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
+                            var interfaceItem = providedGarrotroWrapper.FaultLogger_GetFaultInterfaceItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
+                            var dataItem = providedGarrotroWrapper.FaultLogger_GetFaultDataItem(garrotroInterfaceId, garrotroDeviceId, datItemsIndex);
                             faultList.Add(new FaultLoggerItem(interfaceItem, dataItem));
                         }
                     }
@@ -448,7 +448,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 return null;
             }
 
-            var apiReturn = this.MdFMnLu4IiW.Param_ReadValue(
+            var apiReturn = this.providedGarrotroWrapper.Param_ReadValue(
                 parameterAddress.Channel,
                 parameterAddress.Node,
                 opcParameterIdCorb8Value,
@@ -461,7 +461,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 return null;
             }
 
-            var parameterDataFormatCorb8Value = this.MdFMnLu4IiW.Param_GetDisplayFormat(
+            var parameterDataFormatCorb8Value = this.providedGarrotroWrapper.Param_GetDisplayFormat(
                 parameterAddress.Channel,
                 parameterAddress.Node,
                 opcParameterIdCorb8Value,
@@ -470,7 +470,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             // The data format code is cast to ParameterNativeDataType, and that type decides how
             // the raw value is converted.
             return Core.Lib.Extensions.ExtensionMethods.ConvertValue(
-                this.MdFMnLu4IiW.Param_GetValue(
+                this.providedGarrotroWrapper.Param_GetValue(
                     parameterAddress.Channel,
                     parameterAddress.Node,
                     opcParameterIdCorb8Value,
@@ -490,8 +490,8 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
         /// </summary>
         private bool TryGetParameterIds(Wrapper.OpcParameterAddress address, out int groupIndex, out int parameterIndex)
         {
-            groupIndex = this.MdFMnLu4IiW.Group_Exists(address.Channel, address.Node, address.GroupIndex);
-            parameterIndex = groupIndex == -1 ? -1 : this.MdFMnLu4IiW.Param_Exists(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
+            groupIndex = this.providedGarrotroWrapper.Group_Exists(address.Channel, address.Node, address.GroupIndex);
+            parameterIndex = groupIndex == -1 ? -1 : this.providedGarrotroWrapper.Param_Exists(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
             return groupIndex != -1 && parameterIndex != -1;
         }
 
@@ -509,17 +509,17 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
             {
                 // The command reference must be read first; the getters below return the values
                 // from that read.
-                if (this.MdFMnLu4IiW.ReadCommandReference(referenceAddress.Channel, referenceAddress.Node) != 0)
+                if (this.providedGarrotroWrapper.ReadCommandReference(referenceAddress.Channel, referenceAddress.Node) != 0)
                 {
                     return false;
                 }
 
-                var referenceValue = this.MdFMnLu4IiW.GetCommandReferenceValue(referenceAddress.Channel, referenceAddress.Node);
-                var referenceMinValue = this.MdFMnLu4IiW.GetCommandReferenceMinValue(referenceAddress.Channel, referenceAddress.Node);
-                var referenceMaxValue = this.MdFMnLu4IiW.GetCommandReferenceMaxValue(referenceAddress.Channel, referenceAddress.Node);
-                var unitId = this.MdFMnLu4IiW.GetCommandReferenceUnitId(referenceAddress.Channel, referenceAddress.Node);
-                var scaling = this.MdFMnLu4IiW.GetCommandReferenceScaling(referenceAddress.Channel, referenceAddress.Node);
-                var unitText = this.MdFMnLu4IiW.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
+                var referenceValue = this.providedGarrotroWrapper.GetCommandReferenceValue(referenceAddress.Channel, referenceAddress.Node);
+                var referenceMinValue = this.providedGarrotroWrapper.GetCommandReferenceMinValue(referenceAddress.Channel, referenceAddress.Node);
+                var referenceMaxValue = this.providedGarrotroWrapper.GetCommandReferenceMaxValue(referenceAddress.Channel, referenceAddress.Node);
+                var unitId = this.providedGarrotroWrapper.GetCommandReferenceUnitId(referenceAddress.Channel, referenceAddress.Node);
+                var scaling = this.providedGarrotroWrapper.GetCommandReferenceScaling(referenceAddress.Channel, referenceAddress.Node);
+                var unitText = this.providedGarrotroWrapper.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
                 dataItem.UpdateValue(referenceValue);
                 dataItem.ValueMin = referenceMinValue;
@@ -539,7 +539,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
                 // The result of this call is ignored, so the item is filled even when the read
                 // fails, and any field the call leaves untouched stays at zero.
-                this.MdFMnLu4IiW.ReadActiveReference(
+                this.providedGarrotroWrapper.ReadActiveReference(
                     referenceAddress.Channel,
                     referenceAddress.Node,
                     ref referenceValue,
@@ -550,7 +550,7 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
 
                 // The unit id from the reference read is resolved to display text for the data
                 // item.
-                var unitText = this.MdFMnLu4IiW.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
+                var unitText = this.providedGarrotroWrapper.GetUnitName(referenceAddress.Channel, referenceAddress.Node, unitId);
 
                 dataItem.UpdateValue(referenceValue);
                 dataItem.ValueMin = referenceMinValue;

@@ -27,20 +27,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A negative handle means no list is available and nothing was opened, so no cleanup
             // is needed here.
-            num = MdFMnLu4IiW.HandleOfValueNameAndValueList(address.Channel, address.Node, address.GroupIndex);
+            num = providedGarrotroWrapper.HandleOfValueNameAndValueList(address.Channel, address.Node, address.GroupIndex);
 
             if (num < 0)
             {
                 return false;
             }
 
-            int count = MdFMnLu4IiW.ErrorForValueNameAndValueList(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
+            int count = providedGarrotroWrapper.ErrorForValueNameAndValueList(address.Channel, address.Node, address.GroupIndex, address.ParameterIndex);
 
             // The handle from the first call is already open, so it is removed before failing to
             // keep it from staying allocated.
             if (count < 0)
             {
-                MdFMnLu4IiW.RemoveAddressForServerHandle(address.Channel, address.Node, num);
+                providedGarrotroWrapper.RemoveAddressForServerHandle(address.Channel, address.Node, num);
 
                 return false;
             }
@@ -66,7 +66,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Any nonzero result from reading the list counts as failure.
-            if (MdFMnLu4IiW.ReadValueNameAndValueList(addr.Channel, addr.Node, serverHandle, numberOfValues) != 0)
+            if (providedGarrotroWrapper.ReadValueNameAndValueList(addr.Channel, addr.Node, serverHandle, numberOfValues) != 0)
             {
                 return null;
             }
@@ -87,12 +87,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // with _dwErrorCode 5 gives 0x02010005.
             _dwErrorCode += num << 16;
 
-            return MdFMnLu4IiW.ReadFromAddress(serverHandle, iA, _dwErrorCode);
+            return providedGarrotroWrapper.ReadFromAddress(serverHandle, iA, _dwErrorCode);
         }
 
         private string ReadFromAdrBySymbol(int serverHandle, int iA, uint index)
         {
-            return MdFMnLu4IiW.ReadFromAddressBySymbol(serverHandle, iA, index);
+            return providedGarrotroWrapper.ReadFromAddressBySymbol(serverHandle, iA, index);
         }
 
         private void ReadFrmAdrByValueNameTAG(DataItem dataItem, int serverHandle, int iA, int iB, int valueNamesCount)
@@ -107,7 +107,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 dataItem.ValueNames = new List<ValueListItem>();
             }
 
-            dwRes = MdFMnLu4IiW.Param_GetNumberOfValueNames(serverHandle, iA, iB, valueNamesCount);
+            dwRes = providedGarrotroWrapper.Param_GetNumberOfValueNames(serverHandle, iA, iB, valueNamesCount);
 
             // With zero or a negative count, no read is made and ValueNames stays as it was,
             // possibly empty.
@@ -116,7 +116,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 valueIndices = new uint[dwRes];
                 valueNames = new string[dwRes];
 
-                MdFMnLu4IiW.Param_GetValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
+                providedGarrotroWrapper.Param_GetValueNames(serverHandle, iA, iB, valueNamesCount, dwRes, valueIndices, valueNames);
 
                 // Names and indices are paired by position, so the read must fill both arrays in
                 // the same order.
@@ -148,7 +148,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // returns false.
                 manualResetEvent.Reset();
 
-                int serverHandle = MdFMnLu4IiW.GetServerHandle();
+                int serverHandle = providedGarrotroWrapper.GetServerHandle();
 
                 if (serverHandle == -1)
                 {
@@ -161,7 +161,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                     int num;
 
-                    num = MdFMnLu4IiW.CloseServerHandle(serverHandle);
+                    num = providedGarrotroWrapper.CloseServerHandle(serverHandle);
                     Logger.Debug("" + num);
 
                     if (num != 0)
@@ -170,7 +170,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         // the second try decides the result.
                         Thread.Sleep(1000);
 
-                        num = MdFMnLu4IiW.CloseServerHandle(serverHandle);
+                        num = providedGarrotroWrapper.CloseServerHandle(serverHandle);
                         Logger.Debug("" + num);
                     }
 
@@ -210,10 +210,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             uint message = 0U;
 
-            MdFMnLu4IiW.ReadNotificationMessage(serverHandle, parameterAddress, ref message);
+            providedGarrotroWrapper.ReadNotificationMessage(serverHandle, parameterAddress, ref message);
             // Each read message is acknowledged at once, so a second call for the same address may
             // not return it again.
-            MdFMnLu4IiW.AcknowledgeNotificationMessage(serverHandle, parameterAddress, message);
+            providedGarrotroWrapper.AcknowledgeNotificationMessage(serverHandle, parameterAddress, message);
 
             return message;
         }
@@ -237,11 +237,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             {
                 // Values are refreshed before reading so DE, exponent and MV come from the same
                 // refresh.
-                MdFMnLu4IiW.RefreshDeviceValues(opcAddress.Channel, opcAddress.Node);
+                providedGarrotroWrapper.RefreshDeviceValues(opcAddress.Channel, opcAddress.Node);
 
-                int de = (int)MdFMnLu4IiW.ReadDeValue(opcAddress.Channel, opcAddress.Node);
-                int exp = (int)MdFMnLu4IiW.ReadExponent(opcAddress.Channel, opcAddress.Node);
-                int mv = (int)MdFMnLu4IiW.ReadMvValue(opcAddress.Channel, opcAddress.Node);
+                int de = (int)providedGarrotroWrapper.ReadDeValue(opcAddress.Channel, opcAddress.Node);
+                int exp = (int)providedGarrotroWrapper.ReadExponent(opcAddress.Channel, opcAddress.Node);
+                int mv = (int)providedGarrotroWrapper.ReadMvValue(opcAddress.Channel, opcAddress.Node);
 
                 var values = new PolledItemPropertyValues();
                 values.Value = de;
@@ -257,7 +257,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 ushort decDeviceMask = 0, log10MaskX10 = 0;
 
                 // The two masks are read but not carried into the result.
-                MdFMnLu4IiW.ReadActiveReference(opcAddress.Channel, opcAddress.Node, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
+                providedGarrotroWrapper.ReadActiveReference(opcAddress.Channel, opcAddress.Node, ref dE, ref mV, ref exponent, ref decDeviceMask, ref log10MaskX10);
 
                 var values = new PolledItemPropertyValues();
                 values.Value = (int)dE;

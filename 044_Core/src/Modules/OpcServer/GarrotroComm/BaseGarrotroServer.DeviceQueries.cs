@@ -27,12 +27,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var res = new ushort[1];
             res[0] = (ushort) code;
 
-            if (MdFMnLu4IiW.ReadDeviceInfo(channel, node, 1, res) != 0)
+            if (providedGarrotroWrapper.ReadDeviceInfo(channel, node, 1, res) != 0)
             {
                 return;
             }
 
-            if (MdFMnLu4IiW.GetDeviceInfo(channel, node, 0, driveInfo) != 0)
+            if (providedGarrotroWrapper.GetDeviceInfo(channel, node, 0, driveInfo) != 0)
             {
                 return;
             }
@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // On a failed read the default DateTime (DateTime.MinValue) is returned. The DateTime
             // constructor throws if the drive reports an out-of-range field, such as month 0.
-            var readTimeRes = MdFMnLu4IiW.GetTime(channel, driveNode, deviceTimeStruct);
+            var readTimeRes = providedGarrotroWrapper.GetTime(channel, driveNode, deviceTimeStruct);
             
             if (readTimeRes != 0)
             {
@@ -93,7 +93,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Zero is returned both when the read fails and when the drive reports source 0, so
             // callers can't tell them apart.
-            if (MdFMnLu4IiW.ReadTimeSource(channel, driveNode, ref timeSource) != 0)
+            if (providedGarrotroWrapper.ReadTimeSource(channel, driveNode, ref timeSource) != 0)
                 timeSource = 0;
 
             return timeSource;
@@ -112,19 +112,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // An empty list on connection failure leaves the cache empty, so the next call tries
             // again.
-            if (MdFMnLu4IiW.GetNumberOfChannels() <= 0)
+            if (providedGarrotroWrapper.GetNumberOfChannels() <= 0)
                 return new List<IDeviceDrive>();
 
-            for (var channel = 0; channel < MdFMnLu4IiW.GetNumberOfChannels(); channel++)
+            for (var channel = 0; channel < providedGarrotroWrapper.GetNumberOfChannels(); channel++)
             {
-                if (MdFMnLu4IiW.Channel_BrowseDrives(channel) != 0)
+                if (providedGarrotroWrapper.Channel_BrowseDrives(channel) != 0)
                 {
                     Logger.Warn("Browse drives failed");
                 }
 
                 // driveLanguages is cleared for every channel, so it holds per-channel state only.
                 driveLanguages.Clear();
-                var num = MdFMnLu4IiW.Channel_GetNumberOfDrives(channel);
+                var num = providedGarrotroWrapper.Channel_GetNumberOfDrives(channel);
                 
                 Logger.Debug($"Found {num} drive(s) on channel {channel}");
 
@@ -167,14 +167,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                             // parameter, so groups must be browsed first. Failures in these steps
                             // are logged and the drive stays in the list.
                             OpenCommandChannel(channel, drive);
-                            var requestConnectionRes = MdFMnLu4IiW.RequestConnection(channel, drive, ConnectingRequestorTypeId.PcTool.Value(), 0u);
+                            var requestConnectionRes = providedGarrotroWrapper.RequestConnection(channel, drive, ConnectingRequestorTypeId.PcTool.Value(), 0u);
                             if(requestConnectionRes != 0)
                             {
                                 Logger.Warn("PcTool request connection failed: " + requestConnectionRes);
                             }
 
                             ad.StartUpdating();
-                            if(MdFMnLu4IiW.Drive_BrowseGroups(channel, drive) != 0)
+                            if(providedGarrotroWrapper.Drive_BrowseGroups(channel, drive) != 0)
                                 Logger.Error("GarrotroServer: Failed to browse groups on drive {0}-{1}");
                             ad.UpdateParameterSysLockedStatus();
                         }
@@ -198,7 +198,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // event instruction, 36 fault text, 32 fault instruction.
             const uint contents = 44u;
 
-            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
+            return providedGarrotroWrapper.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -206,7 +206,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 35u;
 
-            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
+            return providedGarrotroWrapper.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -217,15 +217,15 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var num2 = 0;
             // If reading active faults and warnings fails, faults alone are tried; if both fail
             // the list is empty.
-            num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.WarningBasicDataList);
-            if (num2 != 0) num2 = MdFMnLu4IiW.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.FaultBasicDataList);
+            num2 = providedGarrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.WarningBasicDataList);
+            if (num2 != 0) num2 = providedGarrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.FaultBasicDataList);
 
             if (num2 == 0)
             {
-                num = MdFMnLu4IiW.GetNumberOfBasicFaultItems(channel, driveNode);
+                num = providedGarrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
                 for (var index = 0; index < num; index++)
                 {
-                    list.Add((int)MdFMnLu4IiW.GetBasicFaultCode(channel, driveNode, index));
+                    list.Add((int)providedGarrotroWrapper.GetBasicFaultCode(channel, driveNode, index));
                 }
             }
             return list;
@@ -236,7 +236,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 36u;
 
-            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
+            return providedGarrotroWrapper.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,21 +244,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             const uint contents = 32u;
 
-            return MdFMnLu4IiW.GetMessageText(channel, driveNode, (uint)baseCode, contents);
+            return providedGarrotroWrapper.GetMessageText(channel, driveNode, (uint)baseCode, contents);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IList<GarrotroGroup> GetGroups(int channel, int driveNode)
         {
             var list = new List<GarrotroGroup>();
-            for (var index = 0; index < MdFMnLu4IiW.Drive_GetNumberOfGroups(channel, driveNode); index++)
+            for (var index = 0; index < providedGarrotroWrapper.Drive_GetNumberOfGroups(channel, driveNode); index++)
             {
                 // Groups with bit 1 of their status word set are skipped. The group keeps its
                 // position in the drive's list as well as its own index.
-                if (((ushort)((int)MdFMnLu4IiW.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
+                if (((ushort)((int)providedGarrotroWrapper.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
                 {
-                    var num = MdFMnLu4IiW.Group_GetIndex(channel, driveNode, index);
-                    var name = MdFMnLu4IiW.Group_GetName(channel, driveNode, index);
+                    var num = providedGarrotroWrapper.Group_GetIndex(channel, driveNode, index);
+                    var name = providedGarrotroWrapper.Group_GetName(channel, driveNode, index);
                     var item = new GarrotroGroup(this, Logger, channel, driveNode, name, num, index);
                     list.Add(item);
                 }
@@ -275,11 +275,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The return codes of the slot calls are not checked; an unread slot count of 0 gives
             // ChipsetTypeNoneFound.
-            MdFMnLu4IiW.GetSlotCount(channel, drive, out num);
+            providedGarrotroWrapper.GetSlotCount(channel, drive, out num);
 
             for (ushort slotCount = 0; slotCount < num; slotCount++)
             {
-                MdFMnLu4IiW.GetSlotInfo(channel, drive, slotCount, out num2, out num3, out num4, out num5, out num6, out num7, out num8, out num9, out chipsetTypeText);
+                providedGarrotroWrapper.GetSlotInfo(channel, drive, slotCount, out num2, out num3, out num4, out num5, out num6, out num7, out num8, out num9, out chipsetTypeText);
 
                 // The slot info variable is reused across slots.
                 if (string.IsNullOrEmpty(chipsetTypeText))
@@ -319,26 +319,26 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IList<IDataItem> GetParameterItems(int channel, int drive, int groupIndex)
         {
             var list = new List<IDataItem>();
-            if (MdFMnLu4IiW.Group_BrowseParameters(channel, drive, groupIndex) != 0)
+            if (providedGarrotroWrapper.Group_BrowseParameters(channel, drive, groupIndex) != 0)
             {
                 Logger.Debug(string.Format(Strings.Get(153124), channel, drive, groupIndex));
                 return list;
             }
 
-            var num = MdFMnLu4IiW.Group_GetNumberOfParams(channel, drive, groupIndex);
+            var num = providedGarrotroWrapper.Group_GetNumberOfParams(channel, drive, groupIndex);
 
             for (var paramIndex = 0; paramIndex < num; paramIndex++)
             {
                 var readingSuccess = true;
                 // A failed interface read skips the value-read check, so only one failure is
                 // logged per parameter. The reading status alone decides whether the item is made.
-                if (MdFMnLu4IiW.Param_InterfaceReadingFailed(channel, drive, groupIndex, paramIndex))
+                if (providedGarrotroWrapper.Param_InterfaceReadingFailed(channel, drive, groupIndex, paramIndex))
                 {
                     readingSuccess = false;
                     Logger.Debug(Strings.Get(153240) + channel + Strings.Get(153326) + drive + Strings.Get(153326) + groupIndex + Strings.Get(9526) + paramIndex);
                 }
 
-                if (readingSuccess && MdFMnLu4IiW.Param_ValueReadingFailed(channel, drive, groupIndex, paramIndex))
+                if (readingSuccess && providedGarrotroWrapper.Param_ValueReadingFailed(channel, drive, groupIndex, paramIndex))
                 {
                     readingSuccess = false;
                     Logger.Debug(string.Format(Strings.Get(153334), new object[]
@@ -348,7 +348,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     }));
                 }
 
-                var readingStatus = MdFMnLu4IiW.Param_GetReadingStatus(channel, drive, groupIndex, paramIndex);
+                var readingStatus = providedGarrotroWrapper.Param_GetReadingStatus(channel, drive, groupIndex, paramIndex);
                 // Only reading status 1 makes an item; any other status is logged with its value
                 // and the parameter is left out.
                 if (readingStatus == 1U)
@@ -405,13 +405,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, uint key)
         {
-            return MdFMnLu4IiW.GetTextItem(channel, node, key);
+            return providedGarrotroWrapper.GetTextItem(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetText(int channel, int node, ulong key)
         {
-            return MdFMnLu4IiW.GetTextItem(channel, node, key);
+            return providedGarrotroWrapper.GetTextItem(channel, node, key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,7 +428,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // status means connected, and a failed status read counts as not connected.
             for(;;)
             {
-                if(MdFMnLu4IiW.GetNodeStatus(channel, node, ref b) != 0)
+                if(providedGarrotroWrapper.GetNodeStatus(channel, node, ref b) != 0)
                 {
                     break;
                 }
@@ -457,14 +457,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 var paramIndexes = new ushort[] { 1004 };
 
                 var drivInfo = new DeviceInfo();
-                if(MdFMnLu4IiW.ReadDeviceInfo(channel, node, 1, paramIndexes) == 0)
+                if(providedGarrotroWrapper.ReadDeviceInfo(channel, node, 1, paramIndexes) == 0)
                 {
-                    var infoAmount = MdFMnLu4IiW.GetNumberOfDeviceInfoStructures(channel, node);
+                    var infoAmount = providedGarrotroWrapper.GetNumberOfDeviceInfoStructures(channel, node);
 
                     // Collect and search the flag
                     if(infoAmount > 0)
                     {
-                        MdFMnLu4IiW.GetDeviceInfo(channel, node, 0, drivInfo);
+                        providedGarrotroWrapper.GetDeviceInfo(channel, node, 0, drivInfo);
 
                         // Only an info block of type 29 carries the lock parameter address; any
                         // other type leaves the result null.
@@ -548,7 +548,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 bytePass = Encoding.ASCII.GetBytes(password);
             }
 
-            return MdFMnLu4IiW.SafetyManagement_LogIn(channel, driveNode, bytePass) == 0;
+            return providedGarrotroWrapper.SafetyManagement_LogIn(channel, driveNode, bytePass) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -564,24 +564,24 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Info code 106 gives the command channel number to select.
             resIds[0] = 106;
 
-            if (MdFMnLu4IiW.ReadDeviceInfo(channel, drive, 1, resIds) != 0)
+            if (providedGarrotroWrapper.ReadDeviceInfo(channel, drive, 1, resIds) != 0)
                 return false;
 
             // A missing info block or missing information is not an error: true is returned
             // without selecting a channel. Only failed reads or a failed selection return false.
-            if (MdFMnLu4IiW.GetNumberOfDeviceInfoStructures(channel, drive) <= 0u)
+            if (providedGarrotroWrapper.GetNumberOfDeviceInfoStructures(channel, drive) <= 0u)
                 return true;
 
             var di = new DeviceInfo();
 
-            MdFMnLu4IiW.GetDeviceInfo(channel, drive, 0, di);
+            providedGarrotroWrapper.GetDeviceInfo(channel, drive, 0, di);
 
             if (!di.InformationAvailable)
                 return true;
 
             var num = di.GetDataAsUInt32();
 
-            return MdFMnLu4IiW.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
+            return providedGarrotroWrapper.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -591,9 +591,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
             uint? result = null;
             // A disconnected drive or a failed read gives null, not 0, so a null result can't be
             // taken for a real command word of 0.
-            if (IsConnected(channel, drive) && MdFMnLu4IiW.ReadCommand(channel, drive, 1) == 0)
+            if (IsConnected(channel, drive) && providedGarrotroWrapper.ReadCommand(channel, drive, 1) == 0)
             {
-                result = MdFMnLu4IiW.GetCommand(channel, drive, 0);
+                result = providedGarrotroWrapper.GetCommand(channel, drive, 0);
             }
 
             return result;
@@ -604,9 +604,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public uint? ReadDriveStatusWord(int channel, int drive)
         {
             uint? result = null;
-            if (IsConnected(channel, drive) && MdFMnLu4IiW.ReadStatusAndReference(channel, drive) == 0)
+            if (IsConnected(channel, drive) && providedGarrotroWrapper.ReadStatusAndReference(channel, drive) == 0)
             {
-                result = MdFMnLu4IiW.GetCmdRefStatus(channel, drive, 0);
+                result = providedGarrotroWrapper.GetCmdRefStatus(channel, drive, 0);
             }
 
             return result;

@@ -33,7 +33,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 _ = drive.FaultCode;
             }
             // The wrapper's result is returned unchanged.
-            return this.MdFMnLu4IiW.DriveFaultReset(channel,
+            return this.providedGarrotroWrapper.DriveFaultReset(channel,
                                                     driveNode);
         }
 
@@ -41,7 +41,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                              int nodeAddress)
         {
             // The reset is requested with the flag set to true and a zero final argument.
-            uint num = this.MdFMnLu4IiW.CommDriveReset(driveAddress,
+            uint num = this.providedGarrotroWrapper.CommDriveReset(driveAddress,
                                                        nodeAddress,
                                                        true,
                                                        0U);
@@ -91,7 +91,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 driveNotificationEventArgs.Node = nodeAddress;
                 // The parameter list is fetched again for each notification, so each event carries
                 // the current list.
-                driveNotificationEventArgs.DriveName = (string)this.MdFMnLu4IiW.GetParameterList(driveAddress,
+                driveNotificationEventArgs.DriveName = (string)this.providedGarrotroWrapper.GetParameterList(driveAddress,
                                                                                              nodeAddress);
                 this.Notification?.Invoke(this, driveNotificationEventArgs);
             }
@@ -105,7 +105,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             uint max = 0U;
             ushort scale = 0;
             ushort unit = 0;
-            this.MdFMnLu4IiW.ReadActiveReference(driveAddress,
+            this.providedGarrotroWrapper.ReadActiveReference(driveAddress,
                                                  nodeAddress,
                                                  ref reference,
                                                  ref min,
@@ -129,7 +129,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         private void ReadDriveTime(ref DRIVE_TIME_STRUCT time)
         {
-            this.MdFMnLu4IiW.GetController(ref time);
+            this.providedGarrotroWrapper.GetController(ref time);
         }
 
         private void StopWrapper()
@@ -176,7 +176,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     this.ItemValueUpdater?.Stop();
                     Thread.Sleep(1000);
                 }
-                this.MdFMnLu4IiW.Stop();
+                this.providedGarrotroWrapper.Stop();
                 // The connected drives are cleared two seconds after the wrapper is stopped.
                 Thread.Sleep(2000);
                 this.ClearConnectedDrives();
@@ -199,7 +199,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The parameter list is cast to string and passed to Init as the module info text. The
             // value from eDI_MODULE_INFO_TEXT is used only for the emptiness check.
-            string moduleInfoText = (string)this.MdFMnLu4IiW.GetParameterList(driveAddress,
+            string moduleInfoText = (string)this.providedGarrotroWrapper.GetParameterList(driveAddress,
                                                                               nodeAddress);
             this.GetDeviceInfoData(driveAddress,
                                    nodeAddress,
@@ -239,7 +239,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                             int nodeAddress)
         {
             // The unsigned count is cast to int without a range check.
-            return (int)this.MdFMnLu4IiW.GetActiveParameterCount(driveAddress,
+            return (int)this.providedGarrotroWrapper.GetActiveParameterCount(driveAddress,
                                                                  nodeAddress);
         }
 
@@ -248,11 +248,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                         int channelAddress,
                                         int parameterAddress)
         {
-            int parameterNumber = this.MdFMnLu4IiW.Param_GetIndex(driveAddress,
+            int parameterNumber = this.providedGarrotroWrapper.Param_GetIndex(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            int channelNumber = this.MdFMnLu4IiW.Group_GetIndex(driveAddress,
+            int channelNumber = this.providedGarrotroWrapper.Group_GetIndex(driveAddress,
                                                                         nodeAddress,
                                                                         channelAddress);
             // The item name joins drive, node, channel number and parameter number, not the
@@ -266,7 +266,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             DataItem newDataItem = new DataItem();
             newDataItem.Server = this;
-            newDataItem.Index = (int)this.MdFMnLu4IiW.Param_GetIndex(driveAddress,
+            newDataItem.Index = (int)this.providedGarrotroWrapper.Param_GetIndex(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
@@ -281,19 +281,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             dataItem.OpcAddress = OpcParameterAddress.CreateString(driveAddress, nodeAddress, channelAddress, parameterAddress);
-            dataItem.Name = this.MdFMnLu4IiW.Param_GetName(driveAddress,
+            dataItem.Name = this.providedGarrotroWrapper.Param_GetName(driveAddress,
                                                                     nodeAddress,
                                                                     channelAddress,
                                                                     parameterAddress);
-            dataItem.DataType = (ParameterNativeDataType)this.MdFMnLu4IiW.Param_GetDataType(driveAddress,
+            dataItem.DataType = (ParameterNativeDataType)this.providedGarrotroWrapper.Param_GetDataType(driveAddress,
                                                                                                            nodeAddress,
                                                                                                            channelAddress,
                                                                                                            parameterAddress);
-            dataItem.AccessRights = this.MdFMnLu4IiW.Param_GetDatainfo(driveAddress,
+            dataItem.AccessRights = this.providedGarrotroWrapper.Param_GetDatainfo(driveAddress,
                                                                                   nodeAddress,
                                                                                   channelAddress,
                                                                                   parameterAddress);
-            dataItem.StatusWord = this.MdFMnLu4IiW.Param_GetStatusWord(driveAddress,
+            dataItem.StatusWord = this.providedGarrotroWrapper.Param_GetStatusWord(driveAddress,
                                                                                 nodeAddress,
                                                                                 channelAddress,
                                                                                 parameterAddress);
@@ -317,7 +317,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // returns 0. Otherwise DiscreteListValues keeps whatever it held before.
             if (statusWord.HasValue
                 && (statusWord.Value & 0x04) != 0
-                && this.MdFMnLu4IiW.Param_ReadDiscreteList(driveAddress,
+                && this.providedGarrotroWrapper.Param_ReadDiscreteList(driveAddress,
                                                          nodeAddress,
                                                          channelAddress,
                                                          parameterAddress) == 0)
@@ -334,13 +334,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // replaced, not merged.
                 dataItem.DiscreteListValues = list;
 
-                int count = this.MdFMnLu4IiW.Param_GetLengthOfDiscreteList(driveAddress,
+                int count = this.providedGarrotroWrapper.Param_GetLengthOfDiscreteList(driveAddress,
                                                                       nodeAddress,
                                                                       channelAddress,
                                                                       parameterAddress);
                 for (int index = 0; index < count; index++)
                 {
-                    var discreteValue = this.MdFMnLu4IiW.Param_GetDiscreteListItem(driveAddress,
+                    var discreteValue = this.providedGarrotroWrapper.Param_GetDiscreteListItem(driveAddress,
                                                                                   nodeAddress,
                                                                                   channelAddress,
                                                                                   parameterAddress,
@@ -370,11 +370,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 }
             }
 
-            uint defaultValue = this.MdFMnLu4IiW.Param_GetDefaultValue(driveAddress,
+            uint defaultValue = this.providedGarrotroWrapper.Param_GetDefaultValue(driveAddress,
                                                                            nodeAddress,
                                                                            channelAddress,
                                                                            parameterAddress);
-            dataItem.DisplayFormat = this.MdFMnLu4IiW.Param_GetDisplayFormat(driveAddress,
+            dataItem.DisplayFormat = this.providedGarrotroWrapper.Param_GetDisplayFormat(driveAddress,
                                                                         nodeAddress,
                                                                         channelAddress,
                                                                         parameterAddress);
@@ -391,15 +391,15 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                                                         dataItem.DataType);
             }
 
-            dataItem.Unit = (string)this.MdFMnLu4IiW.Param_GetUnitName(driveAddress,
+            dataItem.Unit = (string)this.providedGarrotroWrapper.Param_GetUnitName(driveAddress,
                                                                                 nodeAddress,
                                                                                 channelAddress,
                                                                                 parameterAddress);
-            dataItem.DataInfo = this.MdFMnLu4IiW.Param_GetDatainfo(driveAddress,
+            dataItem.DataInfo = this.providedGarrotroWrapper.Param_GetDatainfo(driveAddress,
                                                                             nodeAddress,
                                                                             channelAddress,
                                                                             parameterAddress);
-            dataItem.Value = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetValue(driveAddress,
+            dataItem.Value = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.providedGarrotroWrapper.Param_GetValue(driveAddress,
                                                                                                       nodeAddress,
                                                                                                       channelAddress,
                                                                                                       parameterAddress),
@@ -420,12 +420,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 return dataItem;
             }
 
-            dataItem.ValueMin = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMinimum(driveAddress,
+            dataItem.ValueMin = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.providedGarrotroWrapper.Param_GetMinimum(driveAddress,
                                                                                                        nodeAddress,
                                                                                                        channelAddress,
                                                                                                        parameterAddress),
                                                            dataItem.DataType);
-            dataItem.ValueMax = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMaximum(driveAddress,
+            dataItem.ValueMax = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.providedGarrotroWrapper.Param_GetMaximum(driveAddress,
                                                                                                        nodeAddress,
                                                                                                        channelAddress,
                                                                                                        parameterAddress),
@@ -454,7 +454,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // untouched, the info reports 0.
             HeartBeatInfo heartBeatInfo = new HeartBeatInfo();
             byte heartBeat = 0;
-            this.MdFMnLu4IiW.GetHeartBeatInfo(driveAddress,
+            this.providedGarrotroWrapper.GetHeartBeatInfo(driveAddress,
                                               nodeAddress,
                                               ref heartBeat);
             heartBeatInfo.Word = heartBeat;

@@ -165,7 +165,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     continue;
                 }
 
-                string unitText = MdFMnLu4IiW.GetUnitName(channel, node, (uint)(param.formatUnit % 256));
+                string unitText = providedGarrotroWrapper.GetUnitName(channel, node, (uint)(param.formatUnit % 256));
                 double paramData = param.data;
                 string valueText = paramData.ToString();
                 int scale = param.formatUnit / 256;
@@ -224,14 +224,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             GC.SuppressFinalize(this);
 
-            if (MdFMnLu4IiW != null)
+            if (providedGarrotroWrapper != null)
             {
-                // ItemValueUpdater is stopped only while MdFMnLu4IiW is still set.
+                // ItemValueUpdater is stopped only while providedGarrotroWrapper is still set.
                 if (ItemValueUpdater != null)
                     ItemValueUpdater.Stop();
 
-                MdFMnLu4IiW.Dispose();
-                MdFMnLu4IiW = null;
+                providedGarrotroWrapper.Dispose();
+                providedGarrotroWrapper = null;
             }
 
             if (manualResetEvent != null)
@@ -257,7 +257,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Passed by ref for the call to fill in; its returned value is not used.
             ushort passwordAge = 0xFFFF;
             // Only a return code of 0 counts as success.
-            return MdFMnLu4IiW.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
+            return providedGarrotroWrapper.SendUserAuthenticationLogOnData(channel, driveNode, data, ref passwordAge) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

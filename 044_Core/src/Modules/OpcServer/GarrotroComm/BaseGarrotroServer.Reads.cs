@@ -24,7 +24,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var temp_buffer = new byte[1048576];
 
             // The status code from the gateway is passed back unchanged even when data was copied.
-            var statusCode = MdFMnLu4IiW.ReadFile(channel, drivenode, drive, filepath, ref temp_buffer);
+            var statusCode = providedGarrotroWrapper.ReadFile(channel, drivenode, drive, filepath, ref temp_buffer);
 
             // A null buffer after the call means no data came back. The caller gets a null buffer
             // and -1 whatever status the read returned.
@@ -35,7 +35,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             uint number_of_bytes = 0;
-            MdFMnLu4IiW.GetBytesReceived(channel, drivenode, out number_of_bytes);
+            providedGarrotroWrapper.GetBytesReceived(channel, drivenode, out number_of_bytes);
             buffer = new byte[number_of_bytes];
 
             // Only the first GetBytesReceived bytes are kept, capped by the 1 MiB scratch length.
@@ -65,7 +65,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The salt keeps whatever the gateway left in data. It is the empty array if the
             // gateway did not replace it. A non-zero return code is only logged.
-            returnCode = this.MdFMnLu4IiW.ReadUserAuthenticationLogOnDataEncryptionSalt(channel, driveNode, ref data);
+            returnCode = this.providedGarrotroWrapper.ReadUserAuthenticationLogOnDataEncryptionSalt(channel, driveNode, ref data);
             if (returnCode != 0)
             {
                 Logger.Warn("IGarrotroServer->ReadMessageFromFX - Return Code : " + returnCode);
@@ -82,7 +82,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Same pattern as the log-on salt: the result is returned even when the return code is
             // non-zero.
-            returnCode = this.MdFMnLu4IiW.ReadUserAuthenticationSharedSecretEncryptionSalt(channel, driveNode, ref data);
+            returnCode = this.providedGarrotroWrapper.ReadUserAuthenticationSharedSecretEncryptionSalt(channel, driveNode, ref data);
             if (returnCode != 0)
             {
                 Logger.Warn("IGarrotroServer->ReadMessageFromFX - Return Code : " + returnCode);
@@ -207,7 +207,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ReBrowseGroups(int channel, int driveNode)
         {
-            this.MdFMnLu4IiW.ReBrowseGroups(channel, driveNode);
+            this.providedGarrotroWrapper.ReBrowseGroups(channel, driveNode);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -254,14 +254,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // -1 means the drive or parameter is unknown. The item is then left unchanged and
             // NotifyRefreshed is not raised.
-            var driveIndex = this.MdFMnLu4IiW.Group_Exists(iChannel, iDrive, opcPrefix.GroupIndex);
+            var driveIndex = this.providedGarrotroWrapper.Group_Exists(iChannel, iDrive, opcPrefix.GroupIndex);
 
             if (driveIndex == -1)
             {
                 return;
             }
 
-            var parameterIndex = this.MdFMnLu4IiW.Param_Exists(iChannel, iDrive, opcPrefix.GroupIndex, opcPrefix.ParameterIndex);
+            var parameterIndex = this.providedGarrotroWrapper.Param_Exists(iChannel, iDrive, opcPrefix.GroupIndex, opcPrefix.ParameterIndex);
 
             if (parameterIndex == -1)
             {
@@ -272,21 +272,21 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Failures of the refresh and attribute reads are only logged. The values below are
             // still read and may be stale.
-            if (this.MdFMnLu4IiW.Param_ReadValue(iChannel, iDrive, driveIndex, parameterIndex) != 0)
+            if (this.providedGarrotroWrapper.Param_ReadValue(iChannel, iDrive, driveIndex, parameterIndex) != 0)
             {
                 Logger.Warn("Failed to refresh the parameter.");
             }
 
-            if (this.MdFMnLu4IiW.Param_ReadInterfaces(iChannel, iDrive, driveIndex, parameterIndex, attributes) != 0)
+            if (this.providedGarrotroWrapper.Param_ReadInterfaces(iChannel, iDrive, driveIndex, parameterIndex, attributes) != 0)
             {
                 Logger.Warn("Failed to read the parameter attributes.");
             }
 
-            uint defaultValue = this.MdFMnLu4IiW.Param_GetDefaultValue(iChannel, iDrive, driveIndex, parameterIndex);
+            uint defaultValue = this.providedGarrotroWrapper.Param_GetDefaultValue(iChannel, iDrive, driveIndex, parameterIndex);
 
             // NativeDT must be set before the conversions below, because min, max, value and
             // non-string defaults are converted with it.
-            dataItem.DataType = (ParameterNativeDataType)this.MdFMnLu4IiW.Param_GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.DataType = (ParameterNativeDataType)this.providedGarrotroWrapper.Param_GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
 
             // Message and text items take their default as a string whatever the native type is.
             if (dataItem.DataType == ParameterNativeDataType.UTF8)
@@ -298,20 +298,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 dataItem.DefaultValue = Core.Lib.Extensions.ExtensionMethods.ConvertValue(defaultValue, dataItem.DataType);
             }
 
-            dataItem.ValueMin = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMinimum(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
-            dataItem.ValueMax = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetMaximum(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
+            dataItem.ValueMin = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.providedGarrotroWrapper.Param_GetMinimum(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
+            dataItem.ValueMax = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.providedGarrotroWrapper.Param_GetMaximum(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
 
-            string val = (string)this.MdFMnLu4IiW.Param_GetValueName(iChannel, iDrive, driveIndex, parameterIndex, this.MdFMnLu4IiW.Param_GetValue(iChannel, iDrive, driveIndex, parameterIndex));
+            string val = (string)this.providedGarrotroWrapper.Param_GetValueName(iChannel, iDrive, driveIndex, parameterIndex, this.providedGarrotroWrapper.Param_GetValue(iChannel, iDrive, driveIndex, parameterIndex));
             dataItem.DirectValue = val;
 
-            dataItem.DisplayFormat = this.MdFMnLu4IiW.Param_GetDisplayFormat(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.DisplayFormat = this.providedGarrotroWrapper.Param_GetDisplayFormat(iChannel, iDrive, driveIndex, parameterIndex);
 
-            var value = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.MdFMnLu4IiW.Param_GetValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
+            var value = Core.Lib.Extensions.ExtensionMethods.ConvertValue(this.providedGarrotroWrapper.Param_GetValue(iChannel, iDrive, driveIndex, parameterIndex), dataItem.DataType);
             dataItem.Value = value;
 
-            dataItem.DataType = (ParameterNativeDataType)this.MdFMnLu4IiW.Param_GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.DataType = (ParameterNativeDataType)this.providedGarrotroWrapper.Param_GetDataType(iChannel, iDrive, driveIndex, parameterIndex);
 
-            dataItem.StatusWord = this.MdFMnLu4IiW.Param_GetStatusWord(iChannel, iDrive, driveIndex, parameterIndex);
+            dataItem.StatusWord = this.providedGarrotroWrapper.Param_GetStatusWord(iChannel, iDrive, driveIndex, parameterIndex);
             // Bit 0 of the status word marks the parameter as read-only. For example, 0x0003 gives
             // read-only and 0x0002 gives writable.
             dataItem.AccessRights = (dataItem.StatusWord & 1) != 0 ? 1 : 3;
@@ -323,7 +323,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ResetFSOModule(int channel, int driveNode)
         {
-            return MdFMnLu4IiW.SafetyManagement_ResetModule(channel, driveNode) == 0;
+            return providedGarrotroWrapper.SafetyManagement_ResetModule(channel, driveNode) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -334,7 +334,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool SendAuthenticationDataProcessCommand(int channel, int driveNode, ushort command) {
-            return this.MdFMnLu4IiW.SendAuthenticationDataProcessCommand(channel, driveNode, command) == 0;
+            return this.providedGarrotroWrapper.SendAuthenticationDataProcessCommand(channel, driveNode, command) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -350,7 +350,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // code only when the send call returns 0.
             var pReturnCode = (ushort)65535u;
 
-            if (this.MdFMnLu4IiW.SendUserAuthenticationSharedSecretData(channel, driveNode, sharedSecret, ref pReturnCode) == 0) {
+            if (this.providedGarrotroWrapper.SendUserAuthenticationSharedSecretData(channel, driveNode, sharedSecret, ref pReturnCode) == 0) {
                 return (AuthenticationOperationErrorCode)pReturnCode;
             }
 
@@ -374,7 +374,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // The name goes out as UTF-8 bytes with no terminator added. A null name throws here.
             var value = Encoding.UTF8.GetBytes(name);
             // The return code is passed on to the caller as is. A non-zero code is also logged.
-            var operationStatus = this.MdFMnLu4IiW.WriteMessageSendLocal(iChannel, iDrive, 207, value);
+            var operationStatus = this.providedGarrotroWrapper.WriteMessageSendLocal(iChannel, iDrive, 207, value);
             if (operationStatus != 0)
             {
                 Logger.Error($"WriteMessageSend Returned: {operationStatus}");

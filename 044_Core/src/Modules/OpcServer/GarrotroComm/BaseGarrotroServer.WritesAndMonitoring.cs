@@ -43,7 +43,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 millsecond = datetime.Millisecond
             };
 
-            int rc = MdFMnLu4IiW.SetTime(channel, driveNode, driveTime);
+            int rc = providedGarrotroWrapper.SetTime(channel, driveNode, driveTime);
             // Any nonzero code is logged as a failure; the caller is not told, since the method
             // returns nothing.
             if (rc != 0)
@@ -70,20 +70,20 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // The group is resolved to an element index first and the parameter to an index within
             // it; both are needed by WriteParamDefVal, and -1 from either stops the reset.
-            int rc = MdFMnLu4IiW.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
+            int rc = providedGarrotroWrapper.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
             if (rc == -1)
             {
                 return false;
             }
 
-            int rc2 = MdFMnLu4IiW.Param_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex, opcParameterAddress.ParameterIndex);
+            int rc2 = providedGarrotroWrapper.Param_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex, opcParameterAddress.ParameterIndex);
             if (rc2 == -1)
             {
                 return false;
             }
 
             // Only -1 counts as failure here; any other return is taken as success.
-            return !(MdFMnLu4IiW.Param_RestoreParamDefault(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2) == -1);
+            return !(providedGarrotroWrapper.Param_RestoreParamDefault(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2) == -1);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A nonzero code is only logged; the caller cannot tell that the reference was not
             // applied.
-            int rc = MdFMnLu4IiW.WriteReference(channel, drive, reference);
+            int rc = providedGarrotroWrapper.WriteReference(channel, drive, reference);
             if (rc != 0)
             {
                 Logger.Error("Setting reference for Channel: " + channel + ", drive: " + drive + " is failed with error code: " + rc + ".");
@@ -139,10 +139,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // connection is closed, so no per-drive disconnect runs on a closed connection.
             foreach (GarrotroDrive current in connectedDrives)
             {
-                MdFMnLu4IiW.CloseCommunication(current.Channel);
+                providedGarrotroWrapper.CloseCommunication(current.Channel);
             }
             ItemValueUpdater.Stop();
-            MdFMnLu4IiW.Disconnect();
+            providedGarrotroWrapper.Disconnect();
         }
 
         /// <summary>
@@ -210,30 +210,30 @@ namespace Core.Modules.OpcServer.GarrotroComm
         {
             // The element index of the group must be resolved before any parameter lookup; -1
             // means the group is unknown for this channel and node, and null is returned.
-            int elementIndex = MdFMnLu4IiW.Group_Exists(channel, node, group);
+            int elementIndex = providedGarrotroWrapper.Group_Exists(channel, node, group);
             if (elementIndex == -1)
             {
                 return null;
             }
 
-            int parameterIndex = MdFMnLu4IiW.Param_Exists(channel, node, group, parameter);
+            int parameterIndex = providedGarrotroWrapper.Param_Exists(channel, node, group, parameter);
             if (parameterIndex == -1)
             {
                 // The return value is ignored; success is judged only by the repeated
                 // QueryParameter below.
-                MdFMnLu4IiW.ReadElementParameters(channel, node, elementIndex);
+                providedGarrotroWrapper.ReadElementParameters(channel, node, elementIndex);
             }
 
             // The query is repeated after the element read so that a parameter missing from the
             // first lookup gets a second chance; null is returned only if it is still unknown
             // after the read.
-            parameterIndex = MdFMnLu4IiW.Param_Exists(channel, node, group, parameter);
+            parameterIndex = providedGarrotroWrapper.Param_Exists(channel, node, group, parameter);
             if (parameterIndex == -1)
             {
                 return null;
             }
 
-            string name = (string)MdFMnLu4IiW.Param_GetName(channel, node, elementIndex, parameterIndex);
+            string name = (string)providedGarrotroWrapper.Param_GetName(channel, node, elementIndex, parameterIndex);
 
             ParameterDTO parameterDTO = new ParameterDTO();
             parameterDTO.Channel = channel;
@@ -261,13 +261,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public void UploadAndParseLanguageFiles(int channel, int drive)
         {
             uint driveLanguageCode = 0u;
-            MdFMnLu4IiW.ReadSupportedLanguages(channel, drive);
+            providedGarrotroWrapper.ReadSupportedLanguages(channel, drive);
 
             // The list length is queried again on every pass, after WriteDriveLanguagesList has
             // filled the list for this channel and drive.
-            for (int i = 0; i < MdFMnLu4IiW.GetNumberOfSupportedLanguages(channel, drive); i++)
+            for (int i = 0; i < providedGarrotroWrapper.GetNumberOfSupportedLanguages(channel, drive); i++)
             {
-                uint languageCode = MdFMnLu4IiW.GetSupportedLanguage(channel, drive, i);
+                uint languageCode = providedGarrotroWrapper.GetSupportedLanguage(channel, drive, i);
                 try
                 {
                     // The cast keeps the bit pattern, so a code above int.MaxValue becomes
@@ -299,11 +299,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // parse; the drive then gets the fixed fallback code.
             if (driveLanguageCode == 0u)
             {
-                MdFMnLu4IiW.ChangeLanguage(channel, drive, 1033u);
+                providedGarrotroWrapper.ChangeLanguage(channel, drive, 1033u);
             }
             else
             {
-                MdFMnLu4IiW.ChangeLanguage(channel, drive, driveLanguageCode);
+                providedGarrotroWrapper.ChangeLanguage(channel, drive, driveLanguageCode);
             }
         }
 
@@ -317,7 +317,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             int version = 0;
             // The negotiated version comes back through the ref argument, and the call's return
             // value is ignored; version stays 0 if the handshake does not set it.
-            MdFMnLu4IiW.VersionHandshake(channel, drive, id, askedVersion, out version);
+            providedGarrotroWrapper.VersionHandshake(channel, drive, id, askedVersion, out version);
             return version;
         }
 
@@ -338,7 +338,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             }
 
             // Zero is success; any other code is logged and reported as false.
-            uint rc = MdFMnLu4IiW.WriteCommand(channel, drive, command);
+            uint rc = providedGarrotroWrapper.WriteCommand(channel, drive, command);
             if (rc == 0u)
             {
                 return true;
@@ -352,7 +352,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public int WriteFile(int channel, int drivenode, int filetype, string drive, string filepath, byte[] buffer)
         {
             // The last argument is always false for writes made through this method.
-            return MdFMnLu4IiW.WriteFile(channel, drivenode, filetype, drive, filepath, buffer, false);
+            return providedGarrotroWrapper.WriteFile(channel, drivenode, filetype, drive, filepath, buffer, false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -382,13 +382,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // conversion failure surfaces before anything is sent to the drive.
             uint value2 = Convert.ToUInt32(value);
 
-            int rc = MdFMnLu4IiW.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
+            int rc = providedGarrotroWrapper.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
             if (rc == -1)
             {
                 return ParameterWriteResult.Failed;
             }
 
-            int rc2 = MdFMnLu4IiW.Param_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex, opcParameterAddress.ParameterIndex);
+            int rc2 = providedGarrotroWrapper.Param_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex, opcParameterAddress.ParameterIndex);
             if (rc2 == -1)
             {
                 return ParameterWriteResult.Failed;
@@ -396,13 +396,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Writing, then updating, then reading back must happen in this order; a nonzero code
             // from either the write or the update fails the write and leaves actualValue null.
-            if (MdFMnLu4IiW.Param_WriteValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2) != 0)
+            if (providedGarrotroWrapper.Param_WriteValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2) != 0)
             {
                 Logger.Warn(string.Format("Writing value: {0}|{1}|{2}|{3}|{4}", opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2));
                 return ParameterWriteResult.Failed;
             }
 
-            if (MdFMnLu4IiW.Param_ReadValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2) != 0)
+            if (providedGarrotroWrapper.Param_ReadValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2) != 0)
             {
                 Logger.Warn(string.Format("Updating parameter: {0}|{1}|{2}|{3} failed", opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2));
                 return ParameterWriteResult.Failed;
@@ -410,7 +410,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // actualValue is read from the drive after the update, so it reflects what the drive
             // accepted rather than the requested value.
-            actualValue = MdFMnLu4IiW.Param_GetValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2);
+            actualValue = providedGarrotroWrapper.Param_GetValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2);
             return ParameterWriteResult.Success;
         }
 

@@ -57,7 +57,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         /// <summary>
         ///     The communication library's wrapper itself, for the calls its proxy does not forward
         /// </summary>
-        private GarrotroWrapper MdFMnLu4IiW;
+        private GarrotroWrapper providedGarrotroWrapper;
 
         /// <summary>
         ///     The wrapper, its proxy and the channel originator come from the container; the
@@ -68,7 +68,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             : base(unityContainer, logger)
         {
             this.logger = logger;
-            MdFMnLu4IiW = garrotroWrapperProvider.GarrotroWrapper;
+            providedGarrotroWrapper = garrotroWrapperProvider.GarrotroWrapper;
             garrotroWrapper = garrotroWrapperProxy;
             GarrotroChannelOriginator = garrotroChannelOriginator;
             InitializeChannel(garrotroChannelOriginator, garrotroWrapperProxy);
@@ -304,18 +304,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // A nonzero result on the first read is taken as the command channel being closed. The
             // read is retried once, and only if opening the channel succeeds; either way the
             // getters below still run and return whatever the wrapper holds.
-            if (MdFMnLu4IiW.ReadReference(channel, driveNode) != 0 && OpenCommandChannel(channel, driveNode))
+            if (providedGarrotroWrapper.ReadReference(channel, driveNode) != 0 && OpenCommandChannel(channel, driveNode))
             {
-                MdFMnLu4IiW.ReadReference(channel, driveNode);
+                providedGarrotroWrapper.ReadReference(channel, driveNode);
             }
             // The reference, limits, decimals and scale are read from the wrapper's state after
             // ReadReference. They are returned even when both read attempts failed.
-            uint reference2 = MdFMnLu4IiW.GetReference(channel, driveNode);
-            var max = (int) MdFMnLu4IiW.GetActiveReferenceMax(channel, driveNode);
-            var min = (int) MdFMnLu4IiW.GetActiveReferenceMin(channel, driveNode);
-            var decimals = MdFMnLu4IiW.GetActiveReferenceDecimals(channel, driveNode);
-            var scale = MdFMnLu4IiW.GetActiveReferenceScale(channel, driveNode);
-            var activeReferenceFormatString = (string) MdFMnLu4IiW.GetReferenceString(channel, driveNode, decimals);
+            uint reference2 = providedGarrotroWrapper.GetReference(channel, driveNode);
+            var max = (int) providedGarrotroWrapper.GetActiveReferenceMax(channel, driveNode);
+            var min = (int) providedGarrotroWrapper.GetActiveReferenceMin(channel, driveNode);
+            var decimals = providedGarrotroWrapper.GetActiveReferenceDecimals(channel, driveNode);
+            var scale = providedGarrotroWrapper.GetActiveReferenceScale(channel, driveNode);
+            var activeReferenceFormatString = (string) providedGarrotroWrapper.GetReferenceString(channel, driveNode, decimals);
             return new GarrotroReferenceValues((int) reference2, min, max, scale, activeReferenceFormatString);
         }
 
@@ -437,7 +437,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         public IDeviceDrive GetBluetoothDrive(int channel, int driveNode, string fullName)
         {
             var command = 0;
-            var baudRate = MdFMnLu4IiW.GetBaudRate(channel);
+            var baudRate = providedGarrotroWrapper.GetBaudRate(channel);
             Logger.Info("Starting connection on channel " + baudRate);
             UploadAndParseLanguageFiles(channel, driveNode);
 
@@ -467,7 +467,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // and does not undo the registration or stop initialization.
             RegisterDrive(drive2);
             OpenCommandChannel(channel, driveNode);
-            command = MdFMnLu4IiW.RequestConnection(channel, driveNode, ConnectingRequestorTypeId.PcTool.Value(), 0U);
+            command = providedGarrotroWrapper.RequestConnection(channel, driveNode, ConnectingRequestorTypeId.PcTool.Value(), 0U);
             if (command != 0)
             {
                 Logger.Warn("Garrotro.Connect returned [state] " + command);
@@ -476,7 +476,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             drive2.StartUpdating();
             // The command channel is opened a second time here, and this result is checked only
             // for logging, after Connect and Initialize.
-            if (MdFMnLu4IiW.OpenCommandChannel(channel, driveNode) != 0)
+            if (providedGarrotroWrapper.OpenCommandChannel(channel, driveNode) != 0)
             {
                 Logger.Error("Opening of command channel was not successful.");
             }
@@ -647,7 +647,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // which the second and fourth are refused, three values are read and the map holds 0,
             // -1, 1, -1, 2.
             var readValues = new uint[index];
-            var ret = MdFMnLu4IiW.ReadParamValues(channel, drive, index, parameterIndexesToRead.ToArray(), readValues);
+            var ret = providedGarrotroWrapper.ReadParamValues(channel, drive, index, parameterIndexesToRead.ToArray(), readValues);
 
             // Positions that were refused get 0 in values. A caller cannot tell a refused read
             // from a real zero except by the warning in the log.
@@ -670,7 +670,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetDefaultText(int channel, int node, uint key)
         {
-            var defaultText = (string) MdFMnLu4IiW.GetDefaultTextItem(channel, node, key);
+            var defaultText = (string) providedGarrotroWrapper.GetDefaultTextItem(channel, node, key);
             return defaultText;
         }
     }

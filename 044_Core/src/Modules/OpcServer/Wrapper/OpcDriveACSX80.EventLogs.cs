@@ -187,7 +187,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // Checked before each entry, so an interrupt keeps the entries already read;
                     // entry 0 is read before the loop and is never skipped.
-                    if (gEYMDd8NywT)
+                    if (isReadLogCanceled)
                     {
                         break;
                     }
@@ -231,7 +231,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // The interrupt flag is cleared only after both logs are read, so a stop request
             // raised during ReadFaultLog still cuts the event loop short and does not carry over
             // into the next call.
-            gEYMDd8NywT = false;
+            isReadLogCanceled = false;
             return log;
         }
     }

@@ -360,7 +360,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     // The loop checks before each read, so the scan stops as soon as a stop
                     // request or disconnect is seen; entries already collected are still returned.
-                    if (gEYMDd8NywT || !IsConnected)
+                    if (isReadLogCanceled || !IsConnected)
                     {
                         Logger.Debug("endTaskReceived or IsDisconnect");
                         break;

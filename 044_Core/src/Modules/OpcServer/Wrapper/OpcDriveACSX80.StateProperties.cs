@@ -17,7 +17,7 @@ namespace Core.Modules.OpcServer.Wrapper
         private IDataItem vLeMDgwCDXq, VLTMDNCuwmV, AWQMDlvNYl5, FA0MDmiMI1k, GEVMD6CNNe8, wy5MDaJsXl6, GKjMDOGuCMM;
         private DataItem PInMDrdUu7Z;
         private String iIgMDZ8PuNW = String.Empty;
-        private bool gEYMDd8NywT;
+        private bool isReadLogCanceled;
 
         /// <summary>Übergibt, ob der Umrichter eine Warnung meldet.</summary>
         public override bool IsWarning
@@ -352,7 +352,7 @@ namespace Core.Modules.OpcServer.Wrapper
         public static explicit operator OpcGroup(OpcDriveACSX80 opcDrive) => opcDrive.OpcGroups;
 
         /// <summary>Bricht das Auslesen der Fehler- und Ereignisdaten ab.</summary>
-        public void CancelReadFaultAndEventLog() => gEYMDd8NywT = true;
+        public void CancelReadFaultAndEventLog() => isReadLogCanceled = true;
 
         /// <summary>Löst den Befehl für den "Auslauf bis Stillstand" aus.</summary>
         public override void CoastStop() => base.CoastStop();
