@@ -24,10 +24,10 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
         private bool isStepTestRunning;
 
         // Button states kept by SaveButtonStates for RestoreButtonStates.
-        private Visibility T7lMtPCPgKK, ALyMt39iDD7, OisMtwheEDi, vC9MtypSrOZ, MdyMtcwjjd4, f2uMtU1rIfM, IlBMt4FnfUw, rk6MtTXZWdl;
-        private Style zULMtkMca6K;
-        private UserControl xUZMt5UvUGk, zEhMtBIpwKw, yO9Mtsyx1QJ, dKjMtuwWOmg;
-        private Binding t3rMt1Am1pn;
+        private Visibility savedLocalControlVisibility, savedResetFaultVisibility, savedStartVisibility, savedStopVisibility, savedCoastStopVisibility, savedSetReferenceVisibility, savedStepConfVisibility, savedStepVisibility;
+        private Style savedLocalControlStyle;
+        private UserControl savedResetFaultContent, savedStartContent, savedStopContent, savedCoastStopContent;
+        private Binding savedSetReferenceContentBinding;
 
         /// <summary>
         /// Refreshes the commands and then rebinds each toolbar command through _dispatcher, so the
@@ -63,23 +63,23 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             if (base.View == null)
                 return;
 
-            base.View.btnLocalControl.Visibility = T7lMtPCPgKK;
-            base.View.btnLocalControl.Style = zULMtkMca6K;
-            base.View.btnResetFault.Visibility = ALyMt39iDD7;
-            base.View.btnResetFault.Content = xUZMt5UvUGk;
-            base.View.StartButton.Visibility = OisMtwheEDi;
-            base.View.StartButton.Content = zEhMtBIpwKw;
-            base.View.StopButton.Visibility = vC9MtypSrOZ;
-            base.View.StopButton.Content = yO9Mtsyx1QJ;
-            base.View.CoastStopButton.Visibility = MdyMtcwjjd4;
-            base.View.CoastStopButton.Content = dKjMtuwWOmg;
-            base.View.btnSetReference.Visibility = f2uMtU1rIfM;
+            base.View.btnLocalControl.Visibility = savedLocalControlVisibility;
+            base.View.btnLocalControl.Style = savedLocalControlStyle;
+            base.View.btnResetFault.Visibility = savedResetFaultVisibility;
+            base.View.btnResetFault.Content = savedResetFaultContent;
+            base.View.StartButton.Visibility = savedStartVisibility;
+            base.View.StartButton.Content = savedStartContent;
+            base.View.StopButton.Visibility = savedStopVisibility;
+            base.View.StopButton.Content = savedStopContent;
+            base.View.CoastStopButton.Visibility = savedCoastStopVisibility;
+            base.View.CoastStopButton.Content = savedCoastStopContent;
+            base.View.btnSetReference.Visibility = savedSetReferenceVisibility;
             // The reference button's content is restored as a binding rather than as a value, so
             // it keeps following its source after the restore.
-            if (t3rMt1Am1pn != null)
-                base.View.btnSetReference.SetBinding(ContentControl.ContentProperty, t3rMt1Am1pn);
-            base.View.btnStepConf.Visibility = IlBMt4FnfUw;
-            base.View.btnStep.Visibility = rk6MtTXZWdl;
+            if (savedSetReferenceContentBinding != null)
+                base.View.btnSetReference.SetBinding(ContentControl.ContentProperty, savedSetReferenceContentBinding);
+            base.View.btnStepConf.Visibility = savedStepConfVisibility;
+            base.View.btnStep.Visibility = savedStepVisibility;
         }
 
         /// <summary>
@@ -91,22 +91,22 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
             if (base.View == null)
                 return;
 
-            T7lMtPCPgKK = base.View.btnLocalControl.Visibility;
-            zULMtkMca6K = (Style)base.View.btnLocalControl.Style;
-            ALyMt39iDD7 = base.View.btnResetFault.Visibility;
-            xUZMt5UvUGk = base.View.btnResetFault.Content as UserControl;
-            OisMtwheEDi = base.View.StartButton.Visibility;
-            zEhMtBIpwKw = base.View.StartButton.Content as UserControl;
-            vC9MtypSrOZ = base.View.StopButton.Visibility;
-            yO9Mtsyx1QJ = base.View.StopButton.Content as UserControl;
-            MdyMtcwjjd4 = base.View.CoastStopButton.Visibility;
-            dKjMtuwWOmg = base.View.CoastStopButton.Content as UserControl;
-            f2uMtU1rIfM = base.View.btnSetReference.Visibility;
+            savedLocalControlVisibility = base.View.btnLocalControl.Visibility;
+            savedLocalControlStyle = (Style)base.View.btnLocalControl.Style;
+            savedResetFaultVisibility = base.View.btnResetFault.Visibility;
+            savedResetFaultContent = base.View.btnResetFault.Content as UserControl;
+            savedStartVisibility = base.View.StartButton.Visibility;
+            savedStartContent = base.View.StartButton.Content as UserControl;
+            savedStopVisibility = base.View.StopButton.Visibility;
+            savedStopContent = base.View.StopButton.Content as UserControl;
+            savedCoastStopVisibility = base.View.CoastStopButton.Visibility;
+            savedCoastStopContent = base.View.CoastStopButton.Content as UserControl;
+            savedSetReferenceVisibility = base.View.btnSetReference.Visibility;
             // The cast throws an InvalidCastException if the content binding is a MultiBinding or
             // a PriorityBinding rather than a plain Binding.
-            t3rMt1Am1pn = (Binding)BindingOperations.GetBindingBase(base.View.btnSetReference, ContentControl.ContentProperty);
-            IlBMt4FnfUw = base.View.btnStepConf.Visibility;
-            rk6MtTXZWdl = base.View.btnStep.Visibility;
+            savedSetReferenceContentBinding = (Binding)BindingOperations.GetBindingBase(base.View.btnSetReference, ContentControl.ContentProperty);
+            savedStepConfVisibility = base.View.btnStepConf.Visibility;
+            savedStepVisibility = base.View.btnStep.Visibility;
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Core.Modules.OpcServer.Wrapper
         // Items created when first asked for, the product family and the cancel request of the
         // fault and event log reading.
         private IDataItem vLeMDgwCDXq, VLTMDNCuwmV, AWQMDlvNYl5, FA0MDmiMI1k, GEVMD6CNNe8, wy5MDaJsXl6, GKjMDOGuCMM;
-        private DataItem PInMDrdUu7Z;
+        private DataItem connectionDataItem;
         private String iIgMDZ8PuNW = String.Empty;
         private bool isReadLogCanceled;
 
@@ -261,7 +261,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 DataItem NewDataItem;
 
                 // Ist bereits ein Datenobjekt bekannt, dann dieses liefern.
-                if (PInMDrdUu7Z != null) return PInMDrdUu7Z;
+                if (connectionDataItem != null) return connectionDataItem;
                 else
                 {
                     // Andernfalls die verwendete Adresse bestimmen und lesend auf die besagte Adresse zugreifen.
@@ -282,7 +282,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
                     // Anschließend wird mit der Überwachung des Datenobjektes begonnen.
                     NewDataItem.Updated += ConnectionDataItemUpdated;
-                    return PInMDrdUu7Z = NewDataItem;
+                    return connectionDataItem = NewDataItem;
                 }
             }
         }
