@@ -92,7 +92,7 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 return;
 
             savedLocalControlVisibility = base.View.btnLocalControl.Visibility;
-            savedLocalControlStyle = (Style)base.View.btnLocalControl.Style;
+            savedLocalControlStyle = base.View.btnLocalControl.Style;
             savedResetFaultVisibility = base.View.btnResetFault.Visibility;
             savedResetFaultContent = base.View.btnResetFault.Content as UserControl;
             savedStartVisibility = base.View.StartButton.Visibility;

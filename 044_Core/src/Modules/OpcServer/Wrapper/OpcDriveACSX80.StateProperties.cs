@@ -52,7 +52,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 else
                 {
                     // Andernfalls ein neues Datenobjekt erstellen und zurückgeben.
-                    Address = (String)GetDriveAddress() + CharTable.CE000C4FF;
+                    Address = GetDriveAddress() + CharTable.CE000C4FF;
                     // The same constant serves as the address suffix and as the item name. The
                     // item is created once and reused on later calls.
                     vLeMDgwCDXq = CreateDataItem(Address, CharTable.CE000C4FF);
@@ -68,7 +68,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 try
                 {
-                    String Address = (String)GetDriveAddress() + CharTable.CE000BC7E;
+                    String Address = GetDriveAddress() + CharTable.CE000BC7E;
                     // Any read or conversion failure, including a missing address, yields 0, so 0
                     // cannot be told apart from an empty logger.
                     return Convert.ToUInt32(server.ReadValue(Address));
@@ -88,7 +88,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 try
                 {
-                    String Address = (String)GetDriveAddress() + CharTable.CE000BCDC;
+                    String Address = GetDriveAddress() + CharTable.CE000BCDC;
                     return Convert.ToUInt32(server.ReadValue(Address));
                 }
                 catch
@@ -180,7 +180,7 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             get
             {
-                String Address = (String)GetDriveAddress() + CharTable.CE000C53B;
+                String Address = GetDriveAddress() + CharTable.CE000C53B;
                 object Unit;
 
                 // A read failure or a null result both come back as an empty string, never null.
@@ -204,7 +204,7 @@ namespace Core.Modules.OpcServer.Wrapper
             {
                 try
                 {
-                    String Address = (String)GetDriveAddress() + CharTable.CE000C613;
+                    String Address = GetDriveAddress() + CharTable.CE000C613;
                     return Convert.ToUInt32(server.ReadValue(Address));
                 }
                 catch
@@ -225,7 +225,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 if (VLTMDNCuwmV != null) return VLTMDNCuwmV;
                 else
                 {
-                    Address = (String)GetDriveAddress() + CharTable.CE000C42A;
+                    Address = GetDriveAddress() + CharTable.CE000C42A;
                     // This is created lazily and cached; the constant is both the address suffix
                     // and the item name.
                     return VLTMDNCuwmV = CreateDataItem(Address, CharTable.CE000C42A);
@@ -245,7 +245,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 else
                 {
                     // Andernfalls anlegen und liefern.
-                    Address = (String)GetDriveAddress() + CharTable.CE00043EC;
+                    Address = GetDriveAddress() + CharTable.CE00043EC;
                     return AWQMDlvNYl5 = CreateDataItem(Address, CharTable.CE00043EC);
                 }
             }
@@ -265,7 +265,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 else
                 {
                     // Andernfalls die verwendete Adresse bestimmen und lesend auf die besagte Adresse zugreifen.
-                    Address = (String)GetDriveAddress() + CharTable.CE0004446;
+                    Address = GetDriveAddress() + CharTable.CE0004446;
 
                     // Versucht lesend auf die Adresse zuzugreifen.
                     FeedbackData = server.ReadValue(Address);
@@ -313,7 +313,7 @@ namespace Core.Modules.OpcServer.Wrapper
             if (wy5MDaJsXl6 != null) return wy5MDaJsXl6;
             else
             {
-                Address = (String)GetDriveAddress() + CharTable.CE000C42E;
+                Address = GetDriveAddress() + CharTable.CE000C42E;
                 return wy5MDaJsXl6 = CreateDataItem(Address, CharTable.CE000C42E);
             }
         }
@@ -328,7 +328,7 @@ namespace Core.Modules.OpcServer.Wrapper
             else
             {
                 // Andernfalls ein neues Datenobjekt erstellen und zurückgeben.
-                Address = (String)GetDriveAddress() + CharTable.CE000BFB6;
+                Address = GetDriveAddress() + CharTable.CE000BFB6;
                 return GKjMDOGuCMM = CreateDataItem(Address, CharTable.CE000BFB6);
             }
         }
@@ -341,7 +341,7 @@ namespace Core.Modules.OpcServer.Wrapper
             if (statusBitFieldItem != null) return statusBitFieldItem;
             else
             {
-                Address = (String)GetDriveAddress() + CharTable.CE00090C0;
+                Address = GetDriveAddress() + CharTable.CE00090C0;
                 return statusBitFieldItem = CreateDataItem(Address, CharTable.CE00090C0);
             }
         }
