@@ -1,4 +1,4 @@
-// Left out of the build: methods moved out of the built piece, another version's code that nothing calls (names this version lacks) (another version's file reader: the entry points use piece 8's loadFile)
+// Left out of the build: methods moved out of the built piece, another version's code that nothing calls (names this version lacks) (another version's file reader: the entry points use FileReading's loadFile)
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
