@@ -445,7 +445,7 @@ namespace MonCtrlLib
         void ComboActiveSignal_KeyPress(object sender, KeyPressEventArgs e);
         void BtnSave_Click(object sender, EventArgs e);
         void ToolboxButtonSaveAs_Click(object sender, EventArgs e);
-        // Called by the view's event wrappers (MonitorControl.2.cs).
+        // Called by the view's event wrappers (MonitorControl.ToolboxControlsAndWrappers.cs).
         void OnStartAcquisitionSelected(object sender, MouseEventArgs e);
         void OnSearchForwards(object sender, EventArgs e);
         void OnSearchBackwards(object sender, EventArgs e);
