@@ -57,12 +57,12 @@ namespace DRAVEVIO.DriveStartup.Controls
         }
 
         /// <summary>
-        /// Does nothing when the Hcdmy8rLwd flag is set; otherwise every channel of _driveConnector gets
+        /// Does nothing when the _isTogglingSelection flag is set; otherwise every channel of _driveConnector gets
         /// its offline values updated before the grid is refreshed.
         /// </summary>
         private void UpdateOfflineItemsValues(CancellationToken cancellationToken)
         {
-            if (Hcdmy8rLwd)
+            if (_isTogglingSelection)
             {
                 return;
             }

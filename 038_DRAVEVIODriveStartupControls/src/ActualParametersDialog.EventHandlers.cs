@@ -98,8 +98,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 Cursor.Current = Cursors.WaitCursor;
 
-                FcbmkbdFGf.Enabled = false;
-                UC9mO1Ya96.Enabled = false;
+                addParametersToolStripMenuItem.Enabled = false;
+                addParametersToolStripButton.Enabled = false;
 
                 var alreadyAddedParameters = new List<IParameter>();
                 var existingItems = _parameterItems.ToArray();
@@ -153,8 +153,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 // In the finally block, so the buttons and cursor are restored even if adding
                 // throws.
-                FcbmkbdFGf.Enabled = true;
-                UC9mO1Ya96.Enabled = true;
+                addParametersToolStripMenuItem.Enabled = true;
+                addParametersToolStripButton.Enabled = true;
 
                 Cursor.Current = Cursors.Default;
             }
@@ -207,7 +207,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         private void OnDeleteSelectedParameters(object sender, CancelEventArgs e)
         {
             setDisplayFormatToolStripMenuItem.Enabled = dataGridViewParameters.SelectedRows.Count == 1;
-            fl8m3OGylk.Enabled = GetSelectedItems().Any();
+            removeToolStripMenuItem.Enabled = GetSelectedItems().Any();
         }
 
         /// <summary>

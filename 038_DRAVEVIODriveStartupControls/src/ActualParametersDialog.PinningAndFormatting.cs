@@ -48,8 +48,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             {
                 // Both buttons stay disabled while rows are unpinned; the finally block re-enables
                 // them even if Unpin throws.
-                GTkmZ0UWGg.Enabled = false;
-                dcGmeIrvKQ.Enabled = false;
+                unpinSelectedToolStripMenuItem.Enabled = false;
+                unpinSelectedToolStripButton.Enabled = false;
                 // The items are snapshotted before any unpinning, so each selected row's index
                 // keeps pointing at the same item while entries are removed. This relies on grid
                 // rows having the same order as the collection.
@@ -63,8 +63,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             finally
             {
-                GTkmZ0UWGg.Enabled = true;
-                dcGmeIrvKQ.Enabled = true;
+                unpinSelectedToolStripMenuItem.Enabled = true;
+                unpinSelectedToolStripButton.Enabled = true;
             }
         }
 
@@ -72,8 +72,8 @@ namespace DRAVEVIO.DriveStartup.Controls
         {
             try
             {
-                FUPmFJivyu.Enabled = false;
-                BB6mHHe3pN.Enabled = false;
+                unpinAllToolStripMenuItem.Enabled = false;
+                unpinAllToolStripButton.Enabled = false;
                 foreach (BaseParameterItem parameter in _parameterItems.ToArray())
                 {
                     Unpin(parameter);
@@ -82,8 +82,8 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             finally
             {
-                FUPmFJivyu.Enabled = true;
-                BB6mHHe3pN.Enabled = true;
+                unpinAllToolStripMenuItem.Enabled = true;
+                unpinAllToolStripButton.Enabled = true;
             }
         }
 

@@ -125,7 +125,7 @@ namespace DRAVEVIO.DriveStartup.Controls
     private void Read(List<IChannelInfo> channels)
     {
       // While a select or deselect pass is running, channel reads are skipped rather than queued.
-      if (Hcdmy8rLwd)
+      if (_isTogglingSelection)
       {
         return;
       }
@@ -230,15 +230,15 @@ namespace DRAVEVIO.DriveStartup.Controls
     {
       try
       {
-        Y86mT2shG6.Enabled = false;
-        B4MmSHR7Fq.Enabled = false;
+        unpinToolStripMenuItem.Enabled = false;
+        unpinToolStripButton.Enabled = false;
 
         ToggleSelect(false);
       }
       finally
       {
-        Y86mT2shG6.Enabled = true;
-        B4MmSHR7Fq.Enabled = true;
+        unpinToolStripMenuItem.Enabled = true;
+        unpinToolStripButton.Enabled = true;
       }
     }
 
@@ -248,13 +248,13 @@ namespace DRAVEVIO.DriveStartup.Controls
     /// </summary>
     private void ToggleSelect(bool select)
     {
-      if (Hcdmy8rLwd)
+      if (_isTogglingSelection)
       {
         return;
       }
       try
       {
-        Hcdmy8rLwd = true;
+        _isTogglingSelection = true;
         Cursor.Current = Cursors.WaitCursor;
         RefreshParameters();
 
@@ -279,7 +279,7 @@ namespace DRAVEVIO.DriveStartup.Controls
       {
         // The flag and cursor are reset in finally, so an exception during the pass cannot leave
         // the dialog locked or the cursor showing busy.
-        Hcdmy8rLwd = false;
+        _isTogglingSelection = false;
         Cursor.Current = Cursors.Default;
       }
     }
@@ -288,15 +288,15 @@ namespace DRAVEVIO.DriveStartup.Controls
     {
       try
       {
-        uPUmXA7WT8.Enabled = false;
-        hWvm7XhIq0.Enabled = false;
+        pinToolStripMenuItem.Enabled = false;
+        pinToolStripButton.Enabled = false;
 
         ToggleSelect(true);
       }
       finally
       {
-        uPUmXA7WT8.Enabled = true;
-        hWvm7XhIq0.Enabled = true;
+        pinToolStripMenuItem.Enabled = true;
+        pinToolStripButton.Enabled = true;
       }
     }
 

@@ -56,7 +56,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         private IConfiguration _configuration;
         private IWizardStep _currentStep;
         private bool _disposing;
-        private bool Hcdmy8rLwd;
+        private bool _isTogglingSelection;
         private IActualParametersListener _listener;
         private SubscriptionToken _sourceParametersResetSubscriptionToken;
         private SubscriptionToken _dongleIdSetSubscriptionToken;
@@ -96,8 +96,8 @@ namespace DRAVEVIO.DriveStartup.Controls
         private ToolStripMenuItem editToolStripMenuItem;
         // The menu item and button pairs that the add, select, deselect and unpin handlers of the
         // pieces disable while they run, and the remove item that the context menu's opening enables.
-        private System.Windows.Forms.ToolStripItem FcbmkbdFGf, UC9mO1Ya96, fl8m3OGylk, Y86mT2shG6, B4MmSHR7Fq,
-            uPUmXA7WT8, hWvm7XhIq0, GTkmZ0UWGg, dcGmeIrvKQ, FUPmFJivyu, BB6mHHe3pN;
+        private System.Windows.Forms.ToolStripItem addParametersToolStripMenuItem, addParametersToolStripButton, removeToolStripMenuItem, unpinToolStripMenuItem, unpinToolStripButton,
+            pinToolStripMenuItem, pinToolStripButton, unpinSelectedToolStripMenuItem, unpinSelectedToolStripButton, unpinAllToolStripMenuItem, unpinAllToolStripButton;
 
         public ActualParametersDialog(IDriveConnectivityService driveConnector,
             INavigationService navigationService,
@@ -259,17 +259,17 @@ namespace DRAVEVIO.DriveStartup.Controls
             favoriteParametersToolStripMenuItem.Text = "Favorite Parameters";
             toolStripButtonAllParameters.Text = "All Parameters";
             toolStripButtonAllParameters.ToolTipText = "All Parameters";
-            FcbmkbdFGf.Text = "Add parameters";
-            UC9mO1Ya96.Text = "Add parameters";
-            uPUmXA7WT8.Text = "Pin";
-            hWvm7XhIq0.Text = "Pin";
-            Y86mT2shG6.Text = "Unpin";
-            B4MmSHR7Fq.Text = "Unpin";
-            GTkmZ0UWGg.Text = "Unpin selected";
-            dcGmeIrvKQ.Text = "Unpin selected";
-            FUPmFJivyu.Text = "Unpin all";
-            BB6mHHe3pN.Text = "Unpin all";
-            fl8m3OGylk.Text = "Remove";
+            addParametersToolStripMenuItem.Text = "Add parameters";
+            addParametersToolStripButton.Text = "Add parameters";
+            pinToolStripMenuItem.Text = "Pin";
+            pinToolStripButton.Text = "Pin";
+            unpinToolStripMenuItem.Text = "Unpin";
+            unpinToolStripButton.Text = "Unpin";
+            unpinSelectedToolStripMenuItem.Text = "Unpin selected";
+            unpinSelectedToolStripButton.Text = "Unpin selected";
+            unpinAllToolStripMenuItem.Text = "Unpin all";
+            unpinAllToolStripButton.Text = "Unpin all";
+            removeToolStripMenuItem.Text = "Remove";
             toolStripDropDownButtonAccess.Text = "Access";
             toolStripButtonOpenInDriveComposer.Text = "Open in Drive Composer";
 
@@ -372,42 +372,42 @@ namespace DRAVEVIO.DriveStartup.Controls
             toolStripButtonOpenInDriveComposer = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
             toolStripSeparator7 = new System.Windows.Forms.ToolStripSeparator();
             toolStripButtonAllParameters = new System.Windows.Forms.ToolStripButton();
-            FcbmkbdFGf = new ToolStripMenuItem();
-            UC9mO1Ya96 = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
-            uPUmXA7WT8 = new ToolStripMenuItem();
-            hWvm7XhIq0 = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
-            Y86mT2shG6 = new ToolStripMenuItem();
-            B4MmSHR7Fq = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
-            GTkmZ0UWGg = new ToolStripMenuItem();
-            dcGmeIrvKQ = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
-            FUPmFJivyu = new ToolStripMenuItem();
-            BB6mHHe3pN = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
-            fl8m3OGylk = new ToolStripMenuItem();
+            addParametersToolStripMenuItem = new ToolStripMenuItem();
+            addParametersToolStripButton = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            pinToolStripMenuItem = new ToolStripMenuItem();
+            pinToolStripButton = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            unpinToolStripMenuItem = new ToolStripMenuItem();
+            unpinToolStripButton = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            unpinSelectedToolStripMenuItem = new ToolStripMenuItem();
+            unpinSelectedToolStripButton = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            unpinAllToolStripMenuItem = new ToolStripMenuItem();
+            unpinAllToolStripButton = new DRAVEVIO.DriveStartup.Forms.ToolStripButton();
+            removeToolStripMenuItem = new ToolStripMenuItem();
 
             contextMenuStripParameters.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 createInputReferenceToolStripMenuItem, groupByCategoryToolStripMenuItem, toolStripSeparator1,
                 changedValuesToolStripMenuItem, showBitmappedBitNamesToolStripMenuItem, toolStripSeparator2,
                 readonlyToolStripMenuItem, editToolStripMenuItem, setDisplayFormatToolStripMenuItem, toolStripSeparator5,
-                favoriteParametersToolStripMenuItem, FcbmkbdFGf, uPUmXA7WT8, Y86mT2shG6, GTkmZ0UWGg, FUPmFJivyu, fl8m3OGylk });
+                favoriteParametersToolStripMenuItem, addParametersToolStripMenuItem, pinToolStripMenuItem, unpinToolStripMenuItem, unpinSelectedToolStripMenuItem, unpinAllToolStripMenuItem, removeToolStripMenuItem });
             toolStripParameters.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 toolStripButtonCreateInputReference, toolStripButtonGroupByCategory, toolStripSeparator3,
                 toolStripButtonChangedValues, toolStripButtonShowBitmappedBitNames, toolStripSeparator4,
                 toolStripButtonReadonly, toolStripDropDownButtonAccess, toolStripSeparator6,
                 toolStripButtonOpenInDriveComposer, toolStripSeparator7, toolStripButtonAllParameters,
-                UC9mO1Ya96, hWvm7XhIq0, B4MmSHR7Fq, dcGmeIrvKQ, BB6mHHe3pN });
+                addParametersToolStripButton, pinToolStripButton, unpinToolStripButton, unpinSelectedToolStripButton, unpinAllToolStripButton });
             contextMenuStripParameters.Opening += OnDeleteSelectedParameters;
             setDisplayFormatToolStripMenuItem.Click += OnDisplayFormatClick;
-            fl8m3OGylk.Click += _removeToolStripMenuItem_Click;
-            FcbmkbdFGf.Click += OnActualParameterClick;
-            UC9mO1Ya96.Click += OnActualParameterClick;
-            uPUmXA7WT8.Click += select_Click;
-            hWvm7XhIq0.Click += select_Click;
-            Y86mT2shG6.Click += deselect_Click;
-            B4MmSHR7Fq.Click += deselect_Click;
-            GTkmZ0UWGg.Click += unpinSelectedItems_Click;
-            dcGmeIrvKQ.Click += unpinSelectedItems_Click;
-            FUPmFJivyu.Click += UnpinAllActualParameters_Click;
-            BB6mHHe3pN.Click += UnpinAllActualParameters_Click;
+            removeToolStripMenuItem.Click += _removeToolStripMenuItem_Click;
+            addParametersToolStripMenuItem.Click += OnActualParameterClick;
+            addParametersToolStripButton.Click += OnActualParameterClick;
+            pinToolStripMenuItem.Click += select_Click;
+            pinToolStripButton.Click += select_Click;
+            unpinToolStripMenuItem.Click += deselect_Click;
+            unpinToolStripButton.Click += deselect_Click;
+            unpinSelectedToolStripMenuItem.Click += unpinSelectedItems_Click;
+            unpinSelectedToolStripButton.Click += unpinSelectedItems_Click;
+            unpinAllToolStripMenuItem.Click += UnpinAllActualParameters_Click;
+            unpinAllToolStripButton.Click += UnpinAllActualParameters_Click;
             dataGridViewParameters.AllowUserToAddRows = false;
             dataGridViewParameters.AllowUserToDeleteRows = false;
             dataGridViewParameters.ReadOnly = true;
