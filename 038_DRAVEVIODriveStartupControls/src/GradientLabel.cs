@@ -461,22 +461,22 @@ namespace DRAVEVIO.DriveStartup.Controls
                     // and height.
                     graphics.TranslateTransform(0f, (float)height);
                     graphics.RotateTransform(270f);
-                    float num4 = this.CalculateVerticalY(graphics);
-                    float num5 = this.CalculateVerticalX(graphics);
+                    float verticalY = this.CalculateVerticalY(graphics);
+                    float verticalX = this.CalculateVerticalX(graphics);
                     graphics.SmoothingMode = SmoothingMode.HighQuality;
                     using (SolidBrush brush = new SolidBrush(this.ForeColor))
                     {
-                        graphics.DrawString(this.text, this.Font, brush, num5, num4);
+                        graphics.DrawString(this.text, this.Font, brush, verticalX, verticalY);
                     }
                 }
                 else
                 {
-                    float num3 = this.CalculateHorizontalX(graphics);
-                    float num2 = this.CalculateHorizontalY(graphics);
+                    float horizontalX = this.CalculateHorizontalX(graphics);
+                    float horizontalY = this.CalculateHorizontalY(graphics);
                     graphics.SmoothingMode = SmoothingMode.HighQuality;
                     using (SolidBrush brush = new SolidBrush(this.ForeColor))
                     {
-                        graphics.DrawString(this.text, this.Font, brush, num3, num2);
+                        graphics.DrawString(this.text, this.Font, brush, horizontalX, horizontalY);
                     }
                 }
                 graphics.Dispose();

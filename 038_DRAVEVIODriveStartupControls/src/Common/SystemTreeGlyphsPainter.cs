@@ -81,25 +81,25 @@ internal class SystemTreeGlyphsPainter : TreeGlyphsPainter
     [MethodImpl(MethodImplOptions.NoInlining)]
     static SystemTreeGlyphsPainter()
     {
-        VisualStyleRenderer value;
+        VisualStyleRenderer expandedRenderer;
         if (VisualStyleRenderer.IsSupported)
         {
-            value = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Opened);
+            expandedRenderer = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Opened);
         }
         else
         {
-            value = null;
+            expandedRenderer = null;
         }
-        ExpandedGlyphRenderer = value;
-        VisualStyleRenderer value2;
+        ExpandedGlyphRenderer = expandedRenderer;
+        VisualStyleRenderer collapsedRenderer;
         if (VisualStyleRenderer.IsSupported)
         {
-            value2 = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Closed);
+            collapsedRenderer = new VisualStyleRenderer(VisualStyleElement.TreeView.Glyph.Closed);
         }
         else
         {
-            value2 = null;
+            collapsedRenderer = null;
         }
-        CollapsedGlyphRenderer = value2;
+        CollapsedGlyphRenderer = collapsedRenderer;
     }
 }

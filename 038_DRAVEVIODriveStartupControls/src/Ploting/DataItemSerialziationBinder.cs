@@ -9,14 +9,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         public override Type BindToType(string assemblyName, string typeName)
         {
             Regex regex = new Regex(GetResourceString(32266));
-            string text = regex.Replace(typeName, GetResourceString(32462));
-            string text2 = regex.Replace(assemblyName, GetResourceString(32462));
+            string mappedTypeName = regex.Replace(typeName, GetResourceString(32462));
+            string mappedAssemblyName = regex.Replace(assemblyName, GetResourceString(32462));
             if (typeName == GetResourceString(32504) || typeName == GetResourceString(32770))
             {
-                text = GetResourceString(32602);
-                text2 = GetResourceString(32708);
+                mappedTypeName = GetResourceString(32602);
+                mappedAssemblyName = GetResourceString(32708);
             }
-            return Type.GetType(string.Format(GetResourceString(32854), text, text2));
+            return Type.GetType(string.Format(GetResourceString(32854), mappedTypeName, mappedAssemblyName));
         }
 
         public DataItemSerialziationBinder()

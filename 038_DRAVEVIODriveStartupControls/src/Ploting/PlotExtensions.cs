@@ -267,19 +267,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 {
                     writer.WriteLine(dataItem.DisplayName);
 
-                    // num1 is the current whole X unit, starting at 1. When a point's X passes it,
+                    // currentUnit is the current whole X unit, starting at 1. When a point's X passes it,
                     // the number of samples counted so far is written with 1000 / samples as the
                     // interval, and the counter restarts.
-                    long num1 = 1;
+                    long currentUnit = 1;
                     long samples = 0;
 
                     foreach (CurvePoint dataPoint in dataItem.Data)
                     {
-                        while (num1 < dataPoint.X)
+                        while (currentUnit < dataPoint.X)
                         {
                             double sampleinterval = samples == 0 ? 0 : 1000.0 / samples;
-                            writer.WriteLine(string.Format(ResourcesLib.Languages.Translator.Translate(IntervalTexts.IntervalFormat), num1, samples, sampleinterval));
-                            num1++;
+                            writer.WriteLine(string.Format(ResourcesLib.Languages.Translator.Translate(IntervalTexts.IntervalFormat), currentUnit, samples, sampleinterval));
+                            currentUnit++;
                             samples = 0;
                         }
 
@@ -289,7 +289,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                     if (samples > 0)
                     {
                         double lastInterval = 1000.0 / samples;
-                        writer.WriteLine(string.Format(ResourcesLib.Languages.Translator.Translate(IntervalTexts.IntervalFormat), num1, samples, lastInterval));
+                        writer.WriteLine(string.Format(ResourcesLib.Languages.Translator.Translate(IntervalTexts.IntervalFormat), currentUnit, samples, lastInterval));
                     }
                 }
             }
