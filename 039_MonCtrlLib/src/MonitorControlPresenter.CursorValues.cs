@@ -39,8 +39,8 @@ namespace MonCtrlLib
                 return;
             }
 
-            double value1 = 0d;
-            double value2 = 0d;
+            double firstCursorValue = 0d;
+            double secondCursorValue = 0d;
             string text;
 
             // The loop is bounded by the label panel, the signal count and the data rows together,
@@ -51,8 +51,8 @@ namespace MonCtrlLib
                  && i <= _model.DisplayBuffer.GetUpperBound(0);
                  i++)
             {
-                value1 = NoValue;
-                value2 = NoValue;
+                firstCursorValue = NoValue;
+                secondCursorValue = NoValue;
                 double samplesPerPixel = GetSamplesPerPixel();
 
                 // Offset counts samples back from the newest one: pixels right of the cursor times
@@ -70,25 +70,25 @@ namespace MonCtrlLib
                 // so far, or when the wrapped index falls outside the data row.
                 if (index >= 0 && index <= _model.DisplayBuffer.GetUpperBound(1) && _model.SampleCount >= offset1)
                 {
-                    value1 = _model.DisplayBuffer[i, index];
+                    firstCursorValue = _model.DisplayBuffer[i, index];
                     // Gap and empty markers are skipped by stepping to older samples, stopping at
                     // index 0 without wrapping past the start of the row.
-                    while ((value1 == NoValue || value1 == GapValue) && index > 0)
+                    while ((firstCursorValue == NoValue || firstCursorValue == GapValue) && index > 0)
                     {
                         index--;
-                        value1 = _model.DisplayBuffer[i, index];
+                        firstCursorValue = _model.DisplayBuffer[i, index];
                     }
 
                     // If the search ends on a gap at index 0, it is shown as no value rather than
                     // the marker number.
-                    if (value1 == GapValue)
+                    if (firstCursorValue == GapValue)
                     {
-                        value1 = NoValue;
+                        firstCursorValue = NoValue;
                     }
                 }
                 else
                 {
-                    value1 = NoValue;
+                    firstCursorValue = NoValue;
                 }
 
                 int offset2 = (int)(samplesPerPixel * (_view.ChartCtrl.Width - GetSecondCursor() - _model.PlotOffset));
@@ -100,34 +100,34 @@ namespace MonCtrlLib
 
                 if (index >= 0 && index <= _model.DisplayBuffer.GetUpperBound(1) && _model.SampleCount >= offset2)
                 {
-                    value2 = _model.DisplayBuffer[i, index];
-                    while ((value2 == NoValue || value2 == GapValue) && index > 0)
+                    secondCursorValue = _model.DisplayBuffer[i, index];
+                    while ((secondCursorValue == NoValue || secondCursorValue == GapValue) && index > 0)
                     {
                         index--;
-                        value2 = _model.DisplayBuffer[i, index];
+                        secondCursorValue = _model.DisplayBuffer[i, index];
                     }
 
-                    if (value2 == GapValue)
+                    if (secondCursorValue == GapValue)
                     {
-                        value2 = NoValue;
+                        secondCursorValue = NoValue;
                     }
                 }
                 else
                 {
-                    value2 = NoValue;
+                    secondCursorValue = NoValue;
                 }
 
                 // value at the first cursor
                 text = "";
                 // A negative first cursor position means the first cursor is not shown, so its
                 // value, the difference and the time stay blank.
-                if (GetFirstCursor() >= 0 && value1 != NoValue)
+                if (GetFirstCursor() >= 0 && firstCursorValue != NoValue)
                 {
                     // Indexes below Signals.Count are measured signals; the rest map to arithmetic
                     // signals starting at 0.
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].GetValueAsString(value1)
-                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(value1);
+                        ? _model.Signals[i].GetValueAsString(firstCursorValue)
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(firstCursorValue);
                 }
 
                 _model.Cursor1Labels[i].Text = text;
@@ -135,24 +135,24 @@ namespace MonCtrlLib
                 // value at the second cursor
                 text = "";
                 // The second cursor value is shown without checking the first cursor's position.
-                if (value2 != NoValue)
+                if (secondCursorValue != NoValue)
                 {
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].GetValueAsString(value2)
-                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(value2);
+                        ? _model.Signals[i].GetValueAsString(secondCursorValue)
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(secondCursorValue);
                 }
 
                 _model.Cursor2Labels[i].Text = text;
 
                 // difference between the cursors
                 text = "";
-                if (GetFirstCursor() >= 0 && value1 != NoValue && value2 != NoValue)
+                if (GetFirstCursor() >= 0 && firstCursorValue != NoValue && secondCursorValue != NoValue)
                 {
                     // The difference is formatted with the signal's own format, so it carries the
                     // same unit and precision as the values.
                     text = i < _model.Signals.Count
-                        ? _model.Signals[i].GetValueAsString(value2 - value1)
-                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(value2 - value1);
+                        ? _model.Signals[i].GetValueAsString(secondCursorValue - firstCursorValue)
+                        : _model.ArithmeticSignals[i - _model.Signals.Count].GetValueAsString(secondCursorValue - firstCursorValue);
                 }
 
                 _model.DeltaLabels[i].Text = text;

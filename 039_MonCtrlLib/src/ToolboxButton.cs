@@ -82,8 +82,8 @@ namespace MonCtrlLib
                             // For example, pure red (255, 0, 0) gives 76. FromArgb with three
                             // values makes the pixel opaque, so any transparency in the picture is
                             // dropped in the grey copy.
-                            int num2 = (int)((double)pixel.R * 0.3 + (double)pixel.G * 0.59 + (double)pixel.B * 0.11);
-                            bitmap.SetPixel(x, y, Color.FromArgb(num2, num2, num2));
+                            int grey = (int)(pixel.R * 0.3 + pixel.G * 0.59 + pixel.B * 0.11);
+                            bitmap.SetPixel(x, y, Color.FromArgb(grey, grey, grey));
                         }
                     }
                 }
