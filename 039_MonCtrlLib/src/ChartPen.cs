@@ -51,11 +51,11 @@ namespace MonCtrlLib
 			}
 			// Equality compares only colour, dash style and width, matching the hash code below,
 			// so two instances wrapping different Pen objects can still be equal.
-			if (!other.Color.Equals((object)this.Color))
+			if (!other.Color.Equals(this.Color))
 			{
 				return false;
 			}
-			if (!other.DashStyle.Equals((object)this.DashStyle))
+			if (!other.DashStyle.Equals(this.DashStyle))
 			{
 				return false;
 			}

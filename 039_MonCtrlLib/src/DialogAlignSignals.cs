@@ -32,7 +32,7 @@ namespace MonCtrlLib
       MonitorCtrl = monitorControl;
 
       this.FormBorderStyle = FormBorderStyle.FixedDialog;
-      this.Text = (string) MonitorControl.GetLangString("STR_ALIGN_SIGNAL" + "_TITLE");
+      this.Text = MonitorControl.GetLangString("STR_ALIGN_SIGNAL" + "_TITLE");
 
       // This is built from two localized parts so that each part starts on its own line in the
       // fixed-size label.

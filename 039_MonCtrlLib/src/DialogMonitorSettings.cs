@@ -516,7 +516,7 @@ namespace MonCtrlLib
             // DataBufferLength samples at SampleInterval (stored as ms × 1000) give the buffer
             // span in seconds. For example, 100000 samples at 10 ms (10000) give 100000 × 10000 /
             // 1e6 = 1000 s. The cast truncates toward zero.
-            int bufferSeconds = (int)((double)this.monitorControl.DataBufferLength * (double)this.monitorSettings.SampleInterval / 1e6);
+            int bufferSeconds = (int)((double)this.monitorControl.DataBufferLength * this.monitorSettings.SampleInterval / 1e6);
 
             long freeSpace = this.monitorSettings.GetFreeDiskSpaceForTemporaryFilesMB();
             string info = MonitorControl.GetLangString("") + freeSpace.ToString() + MonitorControl.GetLangString("");
@@ -554,7 +554,7 @@ namespace MonCtrlLib
                     // The division uses the untruncated buffer span: a 3600 s duration with a
                     // 1000 s buffer gives 3.6 before the product with signal count and temporary
                     // file size. A zero buffer span leaves the estimate at 0.
-                    double bufferSpan = (double)this.monitorControl.DataBufferLength * (double)this.monitorSettings.SampleInterval / 1e6;
+                    double bufferSpan = (double)this.monitorControl.DataBufferLength * this.monitorSettings.SampleInterval / 1e6;
                     neededSpace = bufferSpan > 0 ? this.monitorSettings.MeasurementDurationInSeconds / bufferSpan * numberOfSignals * this.monitorControl.GetTemporaryFileSizeMB() : 0d;
                     info += MonitorControl.GetLangString("") + ((int)neededSpace).ToString() + MonitorControl.GetLangString("");
                 }

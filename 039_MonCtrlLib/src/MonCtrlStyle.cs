@@ -592,8 +592,8 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
     this.LegendTextColor = clone.LegendTextColor;
     // Fonts are taken by reference and are not copied, so this style and the source share the same
     // Font object.
-    this.LegendTextFont = (Font) clone.LegendTextFont;
-    this.LegendTitleFont = (Font) clone.LegendTitleFont;
+    this.LegendTextFont = clone.LegendTextFont;
+    this.LegendTitleFont = clone.LegendTitleFont;
     this.ChartBackGroundColor = clone.ChartBackGroundColor;
     // Pens are never shared with the source style: each is rebuilt through the ChartPen copy
     // constructor. When the source pen is null, a default pen is copied instead, so these pen
@@ -618,7 +618,7 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
       DashStyle = DashStyle.Dot,
       Width = 2f
     }, this.m_messageWindowService);
-    this.TimeScaleFont = (Font) clone.TimeScaleFont;
+    this.TimeScaleFont = clone.TimeScaleFont;
     this.TimeScaleBackgroundColor = clone.TimeScaleBackgroundColor;
     this.TimeScaleTextColor = clone.TimeScaleTextColor;
     // When the source has no time scale pen, only the colour is set on the default; width and dash
@@ -630,7 +630,7 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
     // The setter clamps the value to the range 1 to 120, so an out-of-range value in the source
     // arrives here clamped.
     this.TimeScaleLength = clone.TimeScaleLength;
-    this.YScaleFont = (Font) clone.YScaleFont;
+    this.YScaleFont = clone.YScaleFont;
     this.YScaleBackgroundColor = clone.YScaleBackgroundColor;
     this.CursorControlBackgroundColor = clone.CursorControlBackgroundColor;
     this.CursorControlRectColor = clone.CursorControlRectColor;
@@ -649,7 +649,7 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
     this.CursorActiveHandleColor = clone.CursorActiveHandleColor;
     this.MeasuringValueMarkColor = clone.MeasuringValueMarkColor;
     this.MeasuringValueTextColor = clone.MeasuringValueTextColor;
-    this.MeasuringValueTextFont = (Font) clone.MeasuringValueTextFont;
+    this.MeasuringValueTextFont = clone.MeasuringValueTextFont;
     // Default when the source has no trigger pen: red, dashed, width 2.
     this.TriggerPen = new ChartPen(clone.TriggerPen ?? new ChartPen(this.m_messageWindowService)
     {

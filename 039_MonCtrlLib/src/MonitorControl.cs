@@ -114,12 +114,12 @@ namespace MonCtrlLib
         /// The presenter stores the server untyped. The cast throws InvalidCastException if
         /// something other than an IServer was assigned through the presenter.
         /// </summary>
-        public IServer OPCServer { get => (IServer) monitorControlPresenter.OPCServer; set => monitorControlPresenter.OPCServer = value; }
+        public IServer OPCServer { get => monitorControlPresenter.OPCServer; set => monitorControlPresenter.OPCServer = value; }
         /// <summary>
         /// The presenter stores the dialog untyped. The hard cast throws if another type was
         /// assigned, and yields null when nothing was assigned.
         /// </summary>
-        public LaunchSelectionDialog LaunchDialog { get => (LaunchSelectionDialog) monitorControlPresenter.LaunchDialog; set => monitorControlPresenter.LaunchDialog = value; }
+        public LaunchSelectionDialog LaunchDialog { get => monitorControlPresenter.LaunchDialog; set => monitorControlPresenter.LaunchDialog = value; }
 
         /// <summary>
         /// This is the only presenter-backed member that tolerates a missing presenter. The getter
@@ -272,14 +272,14 @@ namespace MonCtrlLib
         public IDeviceDrive DriveOfSignals
         {
             // This hard cast throws if the presenter holds a drive that is not an IDeviceDrive.
-            get => (IDeviceDrive)monitorControlPresenter.DriveOfSignals;
+            get => monitorControlPresenter.DriveOfSignals;
             set => monitorControlPresenter.DriveOfSignals = value;
         }
         /// <summary>
         /// This hard cast throws if the presenter's settings object does not implement
         /// IMonitorSetting.
         /// </summary>
-        public IMonitorSetting MonitorSettings { get => (IMonitorSetting)monitorControlPresenter.MonitorSettings; set => monitorControlPresenter.MonitorSettings = value; }
+        public IMonitorSetting MonitorSettings { get => monitorControlPresenter.MonitorSettings; set => monitorControlPresenter.MonitorSettings = value; }
         public bool AbortSearching
         {
             get => monitorControlPresenter.AbortSearching;

@@ -253,7 +253,7 @@ namespace MonCtrlLib
 
         public Core.Lib.Interface.IDeviceDrive DriveOfSignals
         {
-            get => (Core.Lib.Interface.IDeviceDrive) _model.DriveOfSignals;
+            get => _model.DriveOfSignals;
             set => this._model.DriveOfSignals = value;
         }
 

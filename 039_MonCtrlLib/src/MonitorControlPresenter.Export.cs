@@ -184,7 +184,7 @@ namespace MonCtrlLib
                             finally
                             {
                                 if (saveFileDialog != null)
-                                    ((IDisposable)saveFileDialog).Dispose();
+                                    saveFileDialog.Dispose();
                             }
                             if (deleteSourceFile)
                             {
@@ -202,7 +202,7 @@ namespace MonCtrlLib
                     finally
                     {
                         if (dialogExportGraph != null)
-                            ((IDisposable)dialogExportGraph).Dispose();
+                            dialogExportGraph.Dispose();
                     }
                 }
             }

@@ -70,7 +70,7 @@ namespace MonCtrlLib
             // the time calculations below.
             _model.MonitorSettings.SampleInterval = (int)_model.DataLoggerData.sampleInterval_us;
 
-            if (((DataloggerConfiguration)_model.DataLoggerData.conf).SignalDTOTable.Count == 0)
+            if (_model.DataLoggerData.conf.SignalDTOTable.Count == 0)
             {
                 _model.DataLoggerData = null;
                 _model.DlogDataRead_running = false;
@@ -79,9 +79,9 @@ namespace MonCtrlLib
                 return false;
             }
 
-            foreach (ParameterDTO parameter in ((DataloggerConfiguration)_model.DataLoggerData.conf).SignalDTOTable)
+            foreach (ParameterDTO parameter in _model.DataLoggerData.conf.SignalDTOTable)
             {
-                AddParameter(parameter, false, (IDriveParameterSource)_model.DataLoggerData.conf.DriveParameterSource);
+                AddParameter(parameter, false, _model.DataLoggerData.conf.DriveParameterSource);
             }
 
             // Colors start at index 1; each signal is shown (its CheckBoxShowSignal entry, indexed
@@ -145,7 +145,7 @@ namespace MonCtrlLib
 
                 // Samples times SampleTime, minus the trigger offset, divided by 1e6. For example,
                 // 1000 samples at 500 with an offset of 100 gives (500000 - 50000) / 1e6 = 0.45.
-                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * (long)_model.DataLoggerData.sampleInterval_us;
+                double measurementEnd = dataloggerSampleSets.SampleSet[0].Samples.Length * _model.DataLoggerData.sampleInterval_us;
                 double triggerOffset = GetPreTriggerSampleCount() * _model.DataLoggerData.sampleInterval_us;
 
                 _model.MeasurementTime = (measurementEnd - triggerOffset) / 1000000.0;

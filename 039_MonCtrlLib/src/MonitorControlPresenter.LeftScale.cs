@@ -100,7 +100,7 @@ namespace MonCtrlLib
                         Point p = new Point(scale.Width, j * scale.Height / (MonCtrlStyle.HorizontalGridLines + 1));
                         // Labels are spaced evenly down the height. For example, a height of 200
                         // with VertScaleLeftStep 3 gives positions 0, 50, 100, 150 and 200.
-                        double position = (double)(j * scale.Height) / (double)(MonCtrlStyle.HorizontalGridLines + 1);
+                        double position = (double)(j * scale.Height) / (MonCtrlStyle.HorizontalGridLines + 1);
                         double value = GetValueAtPosition(_model.CurrentRightPanel, position);
                         string text;
                         if (_model.CurrentRightPanel < _model.Signals.Count)

@@ -206,7 +206,7 @@ namespace MonCtrlLib
 
             // Scheduled status is built only while idle, stopped, and not under manual control;
             // every other state clears the status display instead.
-            if ((int)_model.MonitorMode == 0 &&
+            if (_model.MonitorMode == MonCtrlLib.MonitorMode.OnLineData &&
                 _model.MonitorState == MonCtrlLib.MonitorState.stopped &&
                 _model.MonitorSettings.StartCondition != StartStopCondition.byHand)
             {

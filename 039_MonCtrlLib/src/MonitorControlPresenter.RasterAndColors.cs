@@ -11,7 +11,7 @@ namespace MonCtrlLib
 		public double[] ActualMin
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (double[])this._model.ActualMin; }
+			get { return this._model.ActualMin; }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { this._model.ActualMin = value; }
@@ -20,7 +20,7 @@ namespace MonCtrlLib
 		public double[] ActualMax
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			get { return (double[])this._model.ActualMax; }
+			get { return this._model.ActualMax; }
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set { this._model.ActualMax = value; }

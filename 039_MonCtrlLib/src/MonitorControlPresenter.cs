@@ -199,13 +199,13 @@ namespace MonCtrlLib
 
         public IServer OPCServer
         {
-            get => (IServer)_model.OPCServer;
+            get => _model.OPCServer;
             set => _model.OPCServer = value;
         }
 
         public LaunchSelectionDialog LaunchDialog
         {
-            get => (LaunchSelectionDialog)_model.LaunchDialog;
+            get => _model.LaunchDialog;
             set => _model.LaunchDialog = value;
         }
 

@@ -88,7 +88,7 @@ namespace MonCtrlLib
                 // Convert.ToInt64 with base 2 accepts up to 64 digits, read as two's complement,
                 // so a 64-digit value with a leading 1 gives a negative number. An invalid digit
                 // or a longer string throws, and that becomes (-1, 0).
-                return (0, (double)Convert.ToInt64(e, 2));
+                return (0, Convert.ToInt64(e, 2));
             }
             catch
             {
@@ -138,7 +138,7 @@ namespace MonCtrlLib
                 !long.TryParse(e, System.Globalization.NumberStyles.HexNumber,
                     System.Globalization.CultureInfo.InvariantCulture, out i))
                 return ParseDecimal(e);
-            return (0, (double)i);
+            return (0, i);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
