@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
             // A group with one item fails, while a group with zero or several items passes.
             if (group.Items.Count != 1)
             {
-                return (ValidationResult)ValidationResult.ValidResult;
+                return ValidationResult.ValidResult;
             }
             else
             {

@@ -204,7 +204,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
                 // Without a Configuration no version check is made and any channel passes; with
                 // one, the channel version must equal the configured string exactly (ordinal,
                 // case-sensitive).
-                if (Configuration != null && ((IChannelInfo)SelectedItem).SoftwareVersion != (string)Configuration["SW630-ParametersImport.SWver.ParamEdit6.40DRAVEVIO"].Value)
+                if (Configuration != null && ((IChannelInfo)SelectedItem).SoftwareVersion != Configuration["SW630-ParametersImport.SWver.ParamEdit6.40DRAVEVIO"].Value)
                 {
                     return  (string)(SharedStrings.ASSOCIATING_CHANNEL_SOFTWARE_NOT_FOUND_MSG);
                 }
