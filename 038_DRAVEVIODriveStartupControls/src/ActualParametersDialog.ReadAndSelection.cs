@@ -172,7 +172,7 @@ namespace DRAVEVIO.DriveStartup.Controls
       }
 
       var item = (ParameterItem)dataGridViewParameters.SelectedRows[0].DataBoundItem;
-      var address = (ParameterAddress)item.Address;
+      var address = item.Address;
       try
       {
         if (item.DriveValue != null)
@@ -183,7 +183,7 @@ namespace DRAVEVIO.DriveStartup.Controls
           if (OpcAddress.TryParse(item.Address.ToString(), out oAddress))
           {
             OnSelectedParameterChanged(
-              new ReadWriteEventArgs((FormattedValue)item.DriveValue, address, oAddress, item.DriveValue.ToString()));
+              new ReadWriteEventArgs(item.DriveValue, address, oAddress, item.DriveValue.ToString()));
           }
         }
       }
@@ -330,9 +330,9 @@ namespace DRAVEVIO.DriveStartup.Controls
       }
 
       item.IsPinned = true;
-      if (_parameterItemDictionary.ContainsKey((ParameterAddress)item.Address) == false)
+      if (_parameterItemDictionary.ContainsKey(item.Address) == false)
       {
-        _parameterItemDictionary.Add((ParameterAddress)item.Address, item);
+        _parameterItemDictionary.Add(item.Address, item);
       }
     }
 

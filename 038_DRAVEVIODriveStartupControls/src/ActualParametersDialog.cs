@@ -142,7 +142,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // The current step is taken once here, and later step events are expected to update
             // it.
-            _currentStep = (IWizardStep) _navigationService.CurrentStep;
+            _currentStep = _navigationService.CurrentStep;
 
             _driveConnector.Disconnecting += OnDriveDisconnecting;
             _navigationService.StepChanged += NavigationService_SelectedItemChanged;

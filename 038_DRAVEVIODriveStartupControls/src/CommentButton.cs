@@ -71,7 +71,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
 		private void OnStepChanged(object sender, EventArgs args)
 		{
-			IWizardStep currentStep = (IWizardStep)_navigationService.CurrentStep;
+			IWizardStep currentStep = _navigationService.CurrentStep;
 			// A null step, a disabled step or one that cannot be applied all disable the button,
 			// so OnClick can assume a current step.
 			this.Enabled = currentStep != null
@@ -85,13 +85,13 @@ namespace DRAVEVIO.DriveStartup.Controls
 			{
 				dialog.StartPosition = FormStartPosition.CenterParent;
 
-				IWizardComponent element = (IWizardComponent)_navigationService.CurrentStep;
+				IWizardComponent element = _navigationService.CurrentStep;
 				// The key is the step identifier plus the shared comment suffix, so each step
 				// keeps its own comment in its own configuration.
 				string key = element.Identyfier + M.DataStorageKeys.ElementComment;
 				DRAVEVIO.DriveStartup.WizardEngine.Configuration.IConfiguration config = element.Configuration;
 				if (config.Contains(key))
-					dialog.Comment = (string)(config[key].Value);
+					dialog.Comment = config[key].Value;
 
 				// Cancelling leaves the stored comment and the project's dirty flag untouched.
 				if (dialog.ShowDialog() == DialogResult.OK)

@@ -108,7 +108,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             DisplayName = driveLanguageSourceItem.DisplayName;
             // The cast throws InvalidCastException if the source's language does not implement
             // IDriveLanguage.
-            DriveLangauge = ((IDriveLanguage)(driveLanguageSourceItem.DriveLanguage));
+            DriveLangauge = driveLanguageSourceItem.DriveLanguage;
             DriveLanguageEnum = driveLanguageSourceItem.DriveLanguageEnum;
             // The combo box reads the source item's flag, not this copy, when choosing its
             // default.

@@ -30,7 +30,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
     private void ButtonClick(object sender, EventArgs e)
     {
-      this.Apply((object) this, e);
+      this.Apply(this, e);
     }
 
     public virtual Control Editor
@@ -51,7 +51,7 @@ namespace DRAVEVIO.DriveStartup.Controls
     /// <summary>
     /// The empty default handler lets Apply be raised without a null check.
     /// </summary>
-    public virtual event EventHandler Apply = (EventHandler) ((sender, e) => { });
+    public virtual event EventHandler Apply = (sender, e) => { };
 
     public virtual void InitializeComponentText()
     {

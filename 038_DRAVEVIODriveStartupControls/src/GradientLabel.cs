@@ -459,7 +459,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                     // text read bottom-to-top. In this frame, local X runs up the control and
                     // local Y runs right across it, which is why the vertical helpers swap width
                     // and height.
-                    graphics.TranslateTransform(0f, (float)height);
+                    graphics.TranslateTransform(0f, height);
                     graphics.RotateTransform(270f);
                     float verticalY = this.CalculateVerticalY(graphics);
                     float verticalX = this.CalculateVerticalX(graphics);

@@ -74,7 +74,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 			{
 				// Each version is cast to string and joined with ", "; three packages give e.g.
 				// "1.0, 1.1, 2.0".
-				versionsLabel.Text = string.Join(", ", package.SoftwarePackages.Select(sp => (string)sp.Version));
+				versionsLabel.Text = string.Join(", ", package.SoftwarePackages.Select(sp => sp.Version));
 				packageCountLabel.Text = package.SoftwarePackages.Length.ToString();
 			}
 

@@ -448,7 +448,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // Exceptions thrown by the operation are caught by BackgroundWorker and handed over
             // here instead of being rethrown; the caller learns of them only through Error after
             // ShowDialog returns.
-            this.Error = (Exception)e.Error;
+            this.Error = e.Error;
             // Closing ends the modal loop, so ShowDialog returns to the caller only after the
             // worker has finished.
             this.Close();

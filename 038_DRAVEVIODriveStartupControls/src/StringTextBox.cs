@@ -29,7 +29,7 @@ namespace DRAVEVIO.DriveStartup.Controls
         public virtual string Tooltip
         {
             set { toolTip1.SetToolTip(this, value); }
-            get { return (string)toolTip1.GetToolTip(this); }
+            get { return toolTip1.GetToolTip(this); }
         }
 
         public virtual string Value

@@ -110,7 +110,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             // cast throws otherwise.
             if (this.currentStep != null)
             {
-                ((IDisposable)this.currentStep).Dispose();
+                this.currentStep.Dispose();
                 this.currentStep = null;
             }
 
@@ -237,8 +237,8 @@ namespace DRAVEVIO.DriveStartup.Controls
         public virtual void UpdateNodeTranslatedTexts(DRAVEVIO.DataStructures.TreeNode<DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep> stepNode)
         {
             var node = (DRAVEVIO.DriveStartup.Controls.Steps.StepTreeNode)stepNode.Tag;
-            node.Text = ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(stepNode.Value)).TranslatedDisplayName;
-            node.ToolTipText = ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(stepNode.Value)).TranslatedDescription;
+            node.Text = stepNode.Value.TranslatedDisplayName;
+            node.ToolTipText = stepNode.Value.TranslatedDescription;
         }
 
         public virtual void UpdateNodeVisibility(DRAVEVIO.DataStructures.TreeNode<DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep> stepNode)
@@ -247,12 +247,12 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // The Removed flag makes detaching and reattaching happen once per visibility change.
             // Repeated calls with the same Visible value leave the tree untouched.
-            if (!((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(stepNode.Value)).Visible && !node.Removed)
+            if (!stepNode.Value.Visible && !node.Removed)
             {
                 node.Remove();
                 node.Removed = true;
             }
-            else if (((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(stepNode.Value)).Visible && node.Removed)
+            else if (stepNode.Value.Visible && node.Removed)
             {
                 // A step with no parent in the step tree goes back among the tree view's root
                 // nodes. Otherwise it goes under its parent's tree node, found through the
@@ -302,7 +302,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // Enabled steps use the tree view's font and disabled steps use the italic copy.
             // DrawDefault then lets the tree view draw the text with these settings.
-            e.Node.NodeFont = ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)node.Step).Enabled ? this.EnabldeStepFont : this.DisabledStepFont;
+            e.Node.NodeFont = node.Step.Enabled ? this.EnabldeStepFont : this.DisabledStepFont;
             e.Node.ForeColor = this.setlectNodeStyle(node);
             e.DrawDefault = true;
         }
@@ -320,7 +320,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
         private void RefreshNode(DRAVEVIO.DataStructures.TreeNode<DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep> stepNode)
         {
-            ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)stepNode.Value).Refresh();
+            stepNode.Value.Refresh();
             this.UpdateNodeVisibility(stepNode);
         }
 
@@ -416,7 +416,7 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             // After clearing, the empty step is published rather than null, so listeners always
             // receive a step.
-            this.OnStepChanged((DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep)this.emptyWizardStepInstance);
+            this.OnStepChanged(this.emptyWizardStepInstance);
         }
 
         private void InitializeNodesToolTips(System.Windows.Forms.TreeNodeCollection nodes, DRAVEVIO.DataStructures.TreeNode<DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep> subStep, DRAVEVIO.DriveStartup.Services.Api.Events.DongleIdSetEvent dongleIdSetEvent, DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService driveConnectivityService)
@@ -425,14 +425,14 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             // The step is brought to the selected configpkg and drive languages before its tree
             // node is created. It is told only when its language differs.
-            if (((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(subStep.Value)).CurrentConfigpkgLanguageEnum != (int)this.selectedConfigpkgLanguageEnum)
+            if (subStep.Value.CurrentConfigpkgLanguageEnum != (int)this.selectedConfigpkgLanguageEnum)
             {
-                ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(subStep.Value)).OnConfigpkgLanguageChanged((int)this.selectedConfigpkgLanguageEnum);
+                subStep.Value.OnConfigpkgLanguageChanged((int)this.selectedConfigpkgLanguageEnum);
             }
 
-            if (((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(subStep.Value)).CurrentDriveLanguageEnum != (int)this.selectedDriveLanguage)
+            if (subStep.Value.CurrentDriveLanguageEnum != (int)this.selectedDriveLanguage)
             {
-                ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)(subStep.Value)).OnDriveLanguageChanged((int)this.selectedDriveLanguage);
+                subStep.Value.OnDriveLanguageChanged((int)this.selectedDriveLanguage);
             }
 
             // The most specific node type wins. A step that is both an IDriveStep and an
@@ -724,7 +724,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             rootSteps.ForEach(q =>
             {
-                ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)q).OnConfigpkgLanguageChanged((int)args.ConfigpkgLangaugeSourceItem.ConfigpkgLanguageEnum);
+                q.OnConfigpkgLanguageChanged((int)args.ConfigpkgLangaugeSourceItem.ConfigpkgLanguageEnum);
             });
         }
 
@@ -740,7 +740,7 @@ namespace DRAVEVIO.DriveStartup.Controls
 
             rootSteps.ForEach(q =>
             {
-                ((DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)q).OnDriveLanguageChanged((int)args.DriveLangaugeSourceItem.DriveLanguageEnum);
+                q.OnDriveLanguageChanged((int)args.DriveLangaugeSourceItem.DriveLanguageEnum);
             });
         }
 
@@ -787,7 +787,7 @@ namespace DRAVEVIO.DriveStartup.Controls
                 var tn = e.Node as DRAVEVIO.DriveStartup.Controls.Steps.StepTreeNode;
                 // A node that is not a StepTreeNode leaves no current step. Exceptions are logged
                 // so that selection handling never throws into the tree view.
-                this.currentStep = tn != null ? (DRAVEVIO.DriveStartup.WizardEngine.Steps.IWizardStep)tn.Step : null;
+                this.currentStep = tn != null ? tn.Step : null;
                 this.OnStepChanged(this.currentStep);
             }
             catch (Exception exception)

@@ -179,7 +179,7 @@ namespace DRAVEVIO.DriveStartup.Controls.BitStatusControls
                 for (var i = 0; i < BitCount; i++)
                 {
                     // This assumes a checkbox exists for every bit below BitCount.
-                    var checkBox = (CheckBox)this[i];
+                    var checkBox = this[i];
                     _editorToolTip.SetToolTip(checkBox, value);
                 }
 
@@ -379,7 +379,7 @@ namespace DRAVEVIO.DriveStartup.Controls.BitStatusControls
         {
             for (var bitNumber = 0; bitNumber < BitCount; bitNumber++)
             {
-                var checkBox = (CheckBox)this[bitNumber];
+                var checkBox = this[bitNumber];
                 var isBitSet = ValueOfBit(_value, bitNumber);
 
                 // Changing Checked raises CheckedChanged, which rewrites the same bit in _value

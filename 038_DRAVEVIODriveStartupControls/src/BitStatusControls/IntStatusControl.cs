@@ -177,7 +177,7 @@ namespace DRAVEVIO.DriveStartup.Controls.BitStatusControls
         {
             for (int bitNumber = 0; bitNumber < BitCount; ++bitNumber)
             {
-                ((BitStatusControl)this[bitNumber]).BitValue = GetBit(_value, bitNumber) != 0;
+                this[bitNumber].BitValue = GetBit(_value, bitNumber) != 0;
             }
         }
 

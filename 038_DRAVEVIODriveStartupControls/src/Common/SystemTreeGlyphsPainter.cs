@@ -17,7 +17,7 @@ internal class SystemTreeGlyphsPainter : TreeGlyphsPainter
     [MethodImpl(MethodImplOptions.NoInlining)]
     protected override void DrawPlusMinus(Rectangle rect)
     {
-        TreeGridViewNode node = (TreeGridViewNode)Node;
+        TreeGridViewNode node = Node;
         // Every state other than Collapsed gets the expanded glyph.
         if (node.State != ExpandedState.Collapsed)
         {
@@ -34,17 +34,17 @@ internal class SystemTreeGlyphsPainter : TreeGlyphsPainter
     {
         // Marker size is two thirds of the indent, rounded to nearest; an indent of 20 gives 13.33
         // + 0.5, truncated to 13.
-        return (int)((double)((TreeGridView)Grid).Indent / 1.5 + 0.5);
+        return (int)(Grid.Indent / 1.5 + 0.5);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void DrawPlusMinusGlyph(Rectangle rect, bool expanded)
     {
-        float centerY = (float)rect.Y + (float)rect.Height / 2f + 0.5f;
-        float centerX = (float)rect.X + (float)rect.Width / 2f + 0.5f;
+        float centerY = rect.Y + rect.Height / 2f + 0.5f;
+        float centerX = rect.X + rect.Width / 2f + 0.5f;
         Pen pen = new Pen(Color.Black, 1.5f);
         // The box is inset 1.5 and shrunk by 2, so a 13x13 rect gives an 11x11 box.
-        RectangleF box = new RectangleF((float)rect.X + 1.5f, (float)rect.Y + 1.5f, (float)rect.Width - 2f, (float)rect.Height - 2f);
+        RectangleF box = new RectangleF(rect.X + 1.5f, rect.Y + 1.5f, rect.Width - 2f, rect.Height - 2f);
         Graphics.FillRectangle(Brushes.WhiteSmoke, box);
         Graphics.DrawRectangles(pen, new RectangleF[1] { box });
         Graphics.DrawLine(pen, box.X + 1.5f, centerY, box.Right - 1.5f, centerY);

@@ -67,7 +67,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             {
                 // Only nodes below the first level connect upward; a first-level node has no line
                 // above it.
-                if (!((TreeGridViewNode)Node.Parent).IsRoot)
+                if (!Node.Parent.IsRoot)
                 {
                     DrawVerticalUpLine(plmPen, treeRect);
                 }
@@ -92,7 +92,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             // Each pass moves one level up and one indent left, drawing a full-height line
             // wherever an ancestor still has siblings below it, so the branch continues past this
             // row.
-            TreeGridViewNode tnode = (TreeGridViewNode)Node.Parent;
+            TreeGridViewNode tnode = Node.Parent;
             Point center = treeRect.Center();
             int x = center.X - Grid.Indent;
 
@@ -100,14 +100,14 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             {
                 // Stops before the column of children of the root when root lines are hidden,
                 // matching the early return in PaintLines for level-1 nodes.
-                if (((TreeGridViewNode)tnode.Parent).IsRoot && !Grid.ShowRootLines)
+                if (tnode.Parent.IsRoot && !Grid.ShowRootLines)
                     break;
 
                 if (tnode.HasChildren && !tnode.IsLastSibling)
                 {
                     Graphics.DrawLine(p, x, Bounds.Top, x, Bounds.Bottom);
                 }
-                tnode = (TreeGridViewNode)tnode.Parent;
+                tnode = tnode.Parent;
                 x -= Grid.Indent;
             }
         }

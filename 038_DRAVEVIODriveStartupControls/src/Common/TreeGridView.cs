@@ -286,7 +286,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             set { _indentLeaves = value; }
         }
 
-        public virtual TreeGridViewNodeCollection Nodes => (TreeGridViewNodeCollection)RootNode.Nodes;
+        public virtual TreeGridViewNodeCollection Nodes => RootNode.Nodes;
 
         public virtual IGridViewCellPainter Painter
         {
@@ -918,7 +918,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         private static int ExpandNodesWithoutLastLevel(TreeGridViewNode node)
         {
             var count = 0;
-            using (var en = ((TreeGridViewNodeCollection)node.Nodes).GetEnumerator())
+            using (var en = node.Nodes.GetEnumerator())
                 while (en.MoveNext())
                     count += ExpandNodesWithoutLastLevel(en.Current);
 
@@ -926,7 +926,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             // level hidden.
             if (count > 0)
                 node.Expand();
-            return ((TreeGridViewNodeCollection)node.Nodes).Count;
+            return node.Nodes.Count;
         }
 
         /// <summary>
@@ -948,7 +948,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
                     // When the subtree does not contain the row, it returns null with row reduced
                     // by the subtree's visible count, and the search continues with the next
                     // sibling.
-                    var n = GetNodeAtRow(ref row, (TreeGridViewNodeCollection)child.Nodes);
+                    var n = GetNodeAtRow(ref row, child.Nodes);
                     if (n != null)
                         return n;
                     continue;
@@ -989,7 +989,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             {
                 var num = 0;
                 if (nd.State == ExpandedState.Expanded)
-                    num = GetVisibleRowCount((TreeGridViewNodeCollection)nd.Nodes);
+                    num = GetVisibleRowCount(nd.Nodes);
                 else if (nd.State == ExpandedState.Partial)
                     num = nd.CheckedNodes.Count();
                 count += num;
@@ -1010,11 +1010,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             // The chain of ancestors is collected up to the hidden root and then reversed so the
             // walk runs from the top down.
             var branch = new List<TreeGridViewNode>();
-            var parent = (TreeGridViewNode)node.Parent;
+            var parent = node.Parent;
             while (parent != null)
             {
                 branch.Add(parent);
-                parent = (TreeGridViewNode)parent.Parent;
+                parent = parent.Parent;
             }
 
             branch.Reverse();
@@ -1035,10 +1035,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
                 var last = i == branch.Count - 1 ? node : branch[i + 1];
                 // Siblings before the next node on the path add their own row plus any visible
                 // rows beneath them.
-                row += ((TreeGridViewNodeCollection)prev.Nodes)
+                row += prev.Nodes
                     .TakeWhile(nd => nd != last)
                     .Sum(nd => nd.State != ExpandedState.Collapsed
-                        ? 1 + GetVisibleRowCount((TreeGridViewNodeCollection)nd.Nodes)
+                        ? 1 + GetVisibleRowCount(nd.Nodes)
                         : 1);
             }
 
@@ -1052,11 +1052,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
         private static bool IsNodeVisible(TreeGridViewNode node)
         {
             var branch = new List<TreeGridViewNode>();
-            var parent = (TreeGridViewNode)node.Parent;
+            var parent = node.Parent;
             while (parent != null)
             {
                 branch.Add(parent);
-                parent = (TreeGridViewNode)parent.Parent;
+                parent = parent.Parent;
             }
 
             // The last entry after collecting is the hidden root node, whose state does not affect

@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
 
       public virtual TreeGridViewNode Node
       {
-        get { return (TreeGridViewNode)this.PaintEventArgs.Node; }
+        get { return this.PaintEventArgs.Node; }
       }
 
       public virtual Graphics Graphics
@@ -80,7 +80,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
 
       public virtual TreeGridViewSelectionAppearance SelectionStyle
       {
-        get { return (TreeGridViewSelectionAppearance)this.Grid.SelectionAppearance; }
+        get { return this.Grid.SelectionAppearance; }
       }
 
       public virtual bool UseCustomSelectionStyle { get { return this.IsSelected && this.SelectionStyle != null; } }
@@ -232,7 +232,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
       protected virtual void PaintContent()
       {
         Rectangle rect = this.ContentBounds;
-        Image image = (Image)this.Node.Image;
+        Image image = this.Node.Image;
 
         // The node image is vertically centred, and the content starts right after it. For
         // example, a 16 px image moves the content 16 px right.

@@ -274,7 +274,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             {
                 // Only nodes that have been through IndentNode hold their own grid. Otherwise the
                 // grid comes from the nearest ancestor, and a detached node has none.
-                return this.grid ?? (this.Parent == null ? null : (TreeGridView)this.Parent.Grid);
+                return this.grid ?? (this.Parent == null ? null : this.Parent.Grid);
             }
             private set
             {
@@ -465,7 +465,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
             }
             else
             {
-                grid = (TreeGridView)parent.Grid;
+                grid = parent.Grid;
             }
             IndentNode(this, grid);
         }

@@ -23,7 +23,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Converters
             // Non-binary text throws FormatException.
             if (value.DisplayUnit.DisplayFormat == DisplayFormatEnum.PackedBooleanBin)
             {
-                intValue = Convert.ToInt32((string) value.Value, 2);
+                intValue = Convert.ToInt32(value.Value, 2);
                 return intValue.ToString();
             }
 
@@ -33,19 +33,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Converters
                 uintValue = 0;
                 // A failed hex parse falls through and returns the text unchanged rather than
                 // throwing.
-                if (HexConverter.TryParseFromHex((string) value.Value, out uintValue))
+                if (HexConverter.TryParseFromHex(value.Value, out uintValue))
                 {
                     return uintValue.ToString();
                 }
             }
 
             // Null or empty text yields an empty string, so callers never receive null.
-            if (string.IsNullOrEmpty((string) value.Value))
+            if (string.IsNullOrEmpty(value.Value))
             {
                 return string.Empty;
             }
 
-            return (string) value.Value;
+            return value.Value;
         }
     }
 }

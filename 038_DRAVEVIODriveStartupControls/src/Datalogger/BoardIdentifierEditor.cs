@@ -26,7 +26,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             // Without a provider, a service or an active device connection the list stays empty.
             if (dcProvider != null && dcProvider.DriveConnectivityService != null && ((IDeviceConnectivityService)dcProvider.DriveConnectivityService).IsConnectedToDevice)
             {
-                foreach (IChannelInfo channel in ((IDriveConnectivityService)dcProvider.DriveConnectivityService).Channels)
+                foreach (IChannelInfo channel in dcProvider.DriveConnectivityService.Channels)
                 {
                     // Channels of any other board platform are never offered.
                     if (channel.BoardPlatform != BoardPlatformType.BCU)

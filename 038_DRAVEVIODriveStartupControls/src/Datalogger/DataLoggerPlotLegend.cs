@@ -180,7 +180,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger {
                 }
 
                 if (m_viewModel != null) {
-                    ((IDisposable)m_viewModel).Dispose();
+                    m_viewModel.Dispose();
                     m_viewModel = null;
                 }
             }

@@ -54,7 +54,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
         {
             // A missing selection or an unparsable item keeps the previous value unchanged.
             if (list.SelectedItem is EnumValue enumValue
-                && uint.TryParse((string)enumValue.Value, out var val))
+                && uint.TryParse(enumValue.Value, out var val))
             {
                 // Returns a uint index into AvailableTimeLevels, not the time level's display
                 // text.

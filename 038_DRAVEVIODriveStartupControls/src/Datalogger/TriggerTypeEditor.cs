@@ -22,7 +22,7 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             base.ListInitialization(context, provider, value, list);
 
             //Only the trigger types supported by the drive are shown. Without them all trigger types are listed.
-            List<TriggerType> triggerTypes = ((TriggerPropertiesModel)((context?.Instance as TriggerSettingsViewModel)?.Properties))?.AvailableTriggers;
+            List<TriggerType> triggerTypes = ((context?.Instance as TriggerSettingsViewModel)?.Properties)?.AvailableTriggers;
             // A null anywhere in the chain (no context, another instance type, no properties)
             // falls back to every TriggerType.
             if (triggerTypes == null)

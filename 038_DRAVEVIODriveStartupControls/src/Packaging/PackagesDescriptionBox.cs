@@ -35,7 +35,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Packaging
 
                 foreach (var p in _package)
                 {
-                    string v = (string)string.Join(Translator.Translate("PackageBoxCommonSep"), p.SoftwarePackages.Select(sp => (string) sp.Version).ToArray());
+                    string v = string.Join(Translator.Translate("PackageBoxCommonSep"), p.SoftwarePackages.Select(sp => sp.Version).ToArray());
                     packagesTableLayoutPanel.Controls.Add(new Label { Text = p.SoftwarePackages.Count().ToString() }, 0, c);
                     packagesTableLayoutPanel.Controls.Add(AddLabel(p.DriveType), 1, c);
                     packagesTableLayoutPanel.Controls.Add(AddLabel(v), 2, c);

@@ -284,7 +284,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         {
             // A row can be both a group and a parameter only if the node types overlap, so both
             // checks are kept independent; the node is repainted after either notification.
-            TreeGridViewNode node = (TreeGridViewNode)this.dataGrid.GetNodeAtRow(e.RowIndex);
+            TreeGridViewNode node = this.dataGrid.GetNodeAtRow(e.RowIndex);
             if (node is ParameterDataParameterTreeNode)
             {
                 this.OnParameterDoubleClicked(new ParameterEventArgs((node as ParameterDataParameterTreeNode).Parameter));
@@ -301,7 +301,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             TreeGridViewNode treeGridViewNode;
             foreach (System.Windows.Forms.DataGridViewRow selectedRow in this.dataGrid.SelectedRows)
             {
-                treeGridViewNode = (TreeGridViewNode)this.dataGrid.GetNodeAtRow(selectedRow.Index);
+                treeGridViewNode = this.dataGrid.GetNodeAtRow(selectedRow.Index);
                 if (treeGridViewNode is FolderChannelTreeNode)
                 {
                     this.Presenter.OnChannelSelected(new NodeEventArgs((FolderChannelTreeNode)treeGridViewNode));
@@ -316,7 +316,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
             // is at most one.
             if (this.dataGrid.SelectedRows.Count > 0)
             {
-                treeGridViewNode = (TreeGridViewNode)this.dataGrid.GetNodeAtRow(this.dataGrid.SelectedRows[0].Index);
+                treeGridViewNode = this.dataGrid.GetNodeAtRow(this.dataGrid.SelectedRows[0].Index);
                 if (treeGridViewNode is ParameterDataParameterTreeNode)
                 {
                     this.OnParameterSelected(new ParameterEventArgs(((ParameterDataParameterTreeNode)treeGridViewNode).Parameter));

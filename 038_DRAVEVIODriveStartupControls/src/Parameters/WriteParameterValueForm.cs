@@ -97,7 +97,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Parameters
         {
             // The cast assumes RelativeAddress holds a string; any other runtime type throws here
             // and the form is never built.
-            string address = (string)parameter.Address.RelativeAddress;
+            string address = parameter.Address.RelativeAddress;
             Text = string.Format(
                 "{0} {1}", nameof(ResourceString.FRM_WRITE_PARAMETER_VALUE).Translate(), address);
             nfLabelParameterDefaultValue.Text = address;

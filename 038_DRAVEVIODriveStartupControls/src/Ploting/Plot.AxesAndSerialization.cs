@@ -214,7 +214,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 		/// <param name="e">Event's argument.</param>
 		protected virtual void ChartPostPaint(object sender, ChartPaintEventArgs e)
 		{
-			var g = (ChartGraphics)e.ChartGraphics;
+			var g = e.ChartGraphics;
 			m_cursorArea.Invalidate(g);
 		}
 

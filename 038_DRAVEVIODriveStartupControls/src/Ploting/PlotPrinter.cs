@@ -36,7 +36,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         {
             this.loggerManager = loggerManager;
             this.printerChartFactory = printerChartFactory;
-            printerChart = (PrinterChart.PrinterChart)this.printerChartFactory.Create();
+            printerChart = this.printerChartFactory.Create();
 
             LegendFont = PlotDefinitons.LegendFont;
             CommentsFont = PlotDefinitons.CommentsFont;
@@ -60,7 +60,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             // used again.
             if (printerChart == null)
             {
-                printerChart = (PrinterChart.PrinterChart)printerChartFactory.Create();
+                printerChart = printerChartFactory.Create();
             }
 
             printerChartFactory.Update(printerChart, PlotWidth, PlotHeight, silent);

@@ -73,7 +73,7 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
         /// </summary>
         public virtual void Clear()
         {
-            ((Control.ControlCollection)this.stepSplitContainer.Panel2.Controls).Clear();
+            this.stepSplitContainer.Panel2.Controls.Clear();
             // Clearing also removes the error banner, so the next DisplayError adds it again.
             this.titleLabel.Text = string.Empty;
         }
@@ -87,9 +87,9 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
         {
             // The error banner is added once and reused; later calls only replace its title and
             // text, so repeated errors never stack extra panels.
-            if (!((Control.ControlCollection)this.stepSplitContainer.Panel2.Controls).Contains(errorInformationPanel))
+            if (!this.stepSplitContainer.Panel2.Controls.Contains(errorInformationPanel))
             {
-                ((Control.ControlCollection)this.stepSplitContainer.Panel2.Controls).Add(errorInformationPanel);
+                this.stepSplitContainer.Panel2.Controls.Add(errorInformationPanel);
                 // Sending the banner to the back makes it dock first, so it takes the top 50
                 // pixels and the step control fills the remaining space below it.
                 errorInformationPanel.SendToBack();
@@ -118,24 +118,24 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
             if (this.IsDisposed)
                 return;
 
-            ((Control)this.PreviousButton).Text = Translator.Translate("Button_Previous.Text");
-            ((Control)this.CancelButton).Text = Translator.Translate("Button_Cancel.Text");
-            ((Control)this.RedoButton).Text = Translator.Translate("Button_Undo.Text");
-            ((Control)this.NextButton).Text = Translator.Translate("Button_Next.Text");
-            ((Control)this.ApplyButton).Text = Translator.Translate("Button_Apply.Text");
-            ((Control)this.HelpButton).Text = Translator.Translate("Button_Help.Text");
+            this.PreviousButton.Text = Translator.Translate("Button_Previous.Text");
+            this.CancelButton.Text = Translator.Translate("Button_Cancel.Text");
+            this.RedoButton.Text = Translator.Translate("Button_Undo.Text");
+            this.NextButton.Text = Translator.Translate("Button_Next.Text");
+            this.ApplyButton.Text = Translator.Translate("Button_Apply.Text");
+            this.HelpButton.Text = Translator.Translate("Button_Help.Text");
             // These calls replace the designer's placeholder tooltips with translated text.
-            this.toolTip1.SetToolTip((System.Windows.Forms.Control)this.bpAttachment, (string)Translator.Translate("ToolTipAttachment.Text"));
-            this.toolTip1.SetToolTip((System.Windows.Forms.Control)this.HelpButton, (string)Translator.Translate("ToolTipHelpButton.Text"));
-            this.toolTip1.SetToolTip((System.Windows.Forms.Control)this.ApplyButton, (string)Translator.Translate("ToolTipApplyButton.Text"));
+            this.toolTip1.SetToolTip(this.bpAttachment, Translator.Translate("ToolTipAttachment.Text"));
+            this.toolTip1.SetToolTip(this.HelpButton, Translator.Translate("ToolTipHelpButton.Text"));
+            this.toolTip1.SetToolTip(this.ApplyButton, Translator.Translate("ToolTipApplyButton.Text"));
         }
 
         private void SetStep(IWizardStep step)
         {
-            ((Control)this.stepSplitContainer).SuspendLayout();
+            this.stepSplitContainer.SuspendLayout();
             // Panel2 is not cleared here; callers use Clear first if a previous step control
             // should be removed.
-            var control = (Control)step.Control;
+            var control = step.Control;
             // A step without a control still updates the title, and any controls already in Panel2
             // stay in place.
             if (control != null)
@@ -146,7 +146,7 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
                 // never sees a half-arranged page; every path through this method makes it visible
                 // again.
                 this.stepSplitContainer.Panel2.Visible = false;
-                ((Control.ControlCollection)this.stepSplitContainer.Panel2.Controls).Add(control);
+                this.stepSplitContainer.Panel2.Controls.Add(control);
             }
 
             this.titleLabel.Text = step.TranslatedDisplayName;
@@ -160,7 +160,7 @@ namespace DRAVEVIO.DriveStartup.Controls.StepContainer
             }
 
             this.stepSplitContainer.Panel2.Visible = true;
-            ((Control)this.stepSplitContainer).ResumeLayout();
+            this.stepSplitContainer.ResumeLayout();
         }
 
         /// <summary>

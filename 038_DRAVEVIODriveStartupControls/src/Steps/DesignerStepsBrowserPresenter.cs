@@ -56,7 +56,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
 		{
 			// A null result is ignored, so nothing is registered or selected. With no step
 			// selected the factory receives null as the parent.
-			var newStep = (IWizardStep)_context.Resolve<IWizardStepFactory>().CreateStep(_selectedStep);
+			var newStep = _context.Resolve<IWizardStepFactory>().CreateStep(_selectedStep);
 			if (newStep != null)
 			{
 				// Registering raises OnStepRegistered, which adds the tree node; SelectStep has to

@@ -190,7 +190,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
 
       // A dongle id assigned by the project takes precedence. If it is set but no channel has that
       // dongle, the result is null and the board-address lookup is not tried.
-      string projectAssignedDongleId = (string)Step.Configuration.GetIfExists(Constants.DriveConnectionSettingsKeys.Id);
+      string projectAssignedDongleId = Step.Configuration.GetIfExists(Constants.DriveConnectionSettingsKeys.Id);
 
       if (!string.IsNullOrEmpty(projectAssignedDongleId))
         node = _driveConnectivityService.Channels.FirstOrDefault(x => x.DongleId == projectAssignedDongleId);
@@ -217,7 +217,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
         // The step's BoardType is turned into an address through the mapping. Without a BoardType,
         // the first mapped address is used.
         if (stepConfig != null && !string.IsNullOrWhiteSpace(stepConfig.BoardType))
-          boardIdText = (string)mapping.Change(stepConfig.BoardType);
+          boardIdText = mapping.Change(stepConfig.BoardType);
         else if (mapping.Addresses.Any())
           boardIdText = mapping.Addresses.First().Value;
 

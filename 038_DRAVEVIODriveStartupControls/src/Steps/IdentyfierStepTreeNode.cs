@@ -13,7 +13,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps
         {
             // A missing identifier entry or null value falls back to empty, which leaves the base
             // node text unchanged.
-            var id = (string)Step.Configuration[StepConstants.IDENTIFIER]?.Value ?? string.Empty;
+            var id = Step.Configuration[StepConstants.IDENTIFIER]?.Value ?? string.Empty;
 
             if (!string.IsNullOrEmpty(id))
             {

@@ -99,7 +99,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			_loggerManager = loggerManager;
 			_dataLoggerManager = dataLoggersManager;
 			Model = new DataLoggerViewModel(driveConnectivityService, parametersSelector, uiService, dataLoggerViewModelConverter, dataLoggersManager, boardProspector, dataLoggerChangedEvent, _loggerManager, true, true);
-			((IDataLoggerViewModel)Model).PropertiesChanged += ViewModelPropertiesChanged;
+			Model.PropertiesChanged += ViewModelPropertiesChanged;
 			_uiService = uiService;
 			_versionedDsAppDataSettingsStorageProvider = versionedDsAppDataSettingsStorageProvider;
 			_fileSystem = fileSystem;
@@ -113,7 +113,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			// Initialize must come after that call.
 			PgDataLoggerConfiguration.OverrideUIService(uiService);
 			PgDataLoggerConfiguration.PropertySort = PropertySort.NoSort;
-            PgDataLoggerConfiguration.SelectedObject = ((IDataLoggerViewModel)Model).Settings;
+            PgDataLoggerConfiguration.SelectedObject = Model.Settings;
 			LegDataLoggerData.LoggerManager = _loggerManager;
 			GrDataLogger.Initialize(_uiService, _fileSystem, memoryInterruptManager, memoryUtils, deviceConnectivityService, plotSerializationManager, Model, loggerManager);
 			CbBoards.FlatStyle = FlatStyle.Standard;
@@ -373,8 +373,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             // half-disposed view.
             if (Model != null)
             {
-                ((IDataLoggerViewModel)Model).PropertiesChanged -= ViewModelPropertiesChanged;
-                ((IDisposable)Model).Dispose();
+                Model.PropertiesChanged -= ViewModelPropertiesChanged;
+                Model.Dispose();
             }
 
             this.Model = null;
@@ -393,7 +393,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 		{
 			if (IsDisposed) return;
 			var item = CbBoards.SelectedItem as BoardComboBoxItem;
-			((IDataLoggerSettingsViewModel)Model.Settings).Board = item?.Board;
+			Model.Settings.Board = item?.Board;
 			EnsureDataLoggers();
 		}
 
@@ -521,7 +521,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 			CbDataLoggers.Items.Add(DataLoggerComboBoxItem.Empty);
 			// A null model, settings or board passes a null drive to the manager. Only data
 			// loggers are counted.
-			var count = _dataLoggerManager.GetDataloggersCount(((IDataLoggerSettingsViewModel)Model?.Settings)?.Board?.Drive, DataloggerType.DataLogger);
+			var count = _dataLoggerManager.GetDataloggersCount((Model?.Settings)?.Board?.Drive, DataloggerType.DataLogger);
 			for (var i = 0; i < count; i++)
 			{
 				// Combo position i+1 holds logger index i, after the Empty entry. The name lookup
@@ -559,7 +559,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 		void LoadData()
 		{
 			var item = CbDataLoggers.SelectedItem as DataLoggerComboBoxItem;
-			((IDataLoggerSettingsViewModel)Model.Settings).Index = item == null || item == DataLoggerComboBoxItem.Empty ? ushort.MaxValue : item.Index;
+			Model.Settings.Index = item == null || item == DataLoggerComboBoxItem.Empty ? ushort.MaxValue : item.Index;
 			Model.ConfigureViewModel();
 			// The same skip rules as in LoadDataAsync: no load when synchronized or when the plot
 			// is busy.

@@ -323,7 +323,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             // The editor must exist before the first filtering. The constructor creates it before
             // any logger can be assigned.
             uint mask = (uint)_filterEditor.Filter;
-            var a = (int)row.FaultType & (int)mask;
+            var a = row.FaultType & (int)mask;
 
             return (a != 0);
         }

@@ -89,7 +89,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
       }
       if (uiService != null)
       {
-        ((IDisposable)uiService).Dispose();
+        uiService.Dispose();
         uiService = null;
       }
     }

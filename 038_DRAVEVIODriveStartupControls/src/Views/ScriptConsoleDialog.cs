@@ -74,7 +74,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             {
                 // The cast throws InvalidCastException if CurrentStep is not an IWizardStep; the
                 // catch below reports it as an evaluation error.
-                var wizardStep = (IWizardStep)_mNavigationService.CurrentStep;
+                var wizardStep = _mNavigationService.CurrentStep;
 
                 if (wizardStep != null)
                 {
@@ -157,7 +157,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
         /// </summary>
         public void OnChangeStep()
         {
-            var currentStep = (IWizardStep)_mNavigationService.CurrentStep;
+            var currentStep = _mNavigationService.CurrentStep;
             _textBoxEvaluator = currentStep?.ExpressionEvalutor;
         }
 

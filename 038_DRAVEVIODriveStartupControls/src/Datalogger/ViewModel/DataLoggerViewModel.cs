@@ -203,7 +203,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -456,7 +456,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -531,7 +531,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             }
             finally
             {
-                ((IDisposable)dataloggerManager).Dispose();
+                dataloggerManager.Dispose();
             }
 
             if (Settings.Board == null)
@@ -575,8 +575,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 // calls DataloggerManagerPropertyChanged.
                 if (_dataloggerManager != null && _dataloggerManager.Status != null)
                 {
-                    ((INotifyPropertyChanged)_dataloggerManager).PropertyChanged -= DataloggerManagerPropertyChanged;
-                    ((IDisposable)_dataloggerManager).Dispose();
+                    _dataloggerManager.PropertyChanged -= DataloggerManagerPropertyChanged;
+                    _dataloggerManager.Dispose();
                 }
 
                 ushort identifier = _dataloggersManager.FindIdentifierByIndex(Settings.Board != null ? Settings.Board.Drive : null, Settings.Index, false);
@@ -590,7 +590,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                     return false;
                 }
 
-                ((INotifyPropertyChanged)_dataloggerManager).PropertyChanged += DataloggerManagerPropertyChanged;
+                _dataloggerManager.PropertyChanged += DataloggerManagerPropertyChanged;
                 _viewModelConverter.CopyDataLoggerToModel(_dataloggerManager, this);
                 RefreshPlotData();
 
@@ -701,7 +701,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
             if (_dataloggerManager != null)
             {
-                ((INotifyPropertyChanged)_dataloggerManager).PropertyChanged -= DataloggerManagerPropertyChanged;
+                _dataloggerManager.PropertyChanged -= DataloggerManagerPropertyChanged;
             }
 
             if (_driveConnectivityService != null)
@@ -1122,7 +1122,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             {
                 if (dataloggerManager != null)
                 {
-                    ((IDisposable)dataloggerManager).Dispose();
+                    dataloggerManager.Dispose();
                 }
             }
         }

@@ -386,7 +386,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             // count. For example, 100 - 60 = 40. Sets of different lengths all start from this
             // same offset. A post-trigger count larger than the buffer gives a negative result, so
             // the curve then starts after zero.
-            return (int)(sampleSets.Max(x => x.Samples?.Length ?? 0) - (long)datalogger.Configuration.PostTriggerCount);
+            return (int)(sampleSets.Max(x => x.Samples?.Length ?? 0) - datalogger.Configuration.PostTriggerCount);
         }
 
         private static bool CopyTriggerConfigToViewModel(IDataLoggerTriggerConfig config, ITriggerSettingsViewModel settings)
@@ -411,7 +411,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             target.TimeLevel = source.TimeLevel;
             var variabledef = source.VariableDefinition;
             // A trigger with no variable definition writes 0 to the drive.
-            target.Variable = (variabledef != null) ? ((ParameterSignalDefinition)variabledef).ToDriveFormat() : 0;
+            target.Variable = (variabledef != null) ? variabledef.ToDriveFormat() : 0;
             target.VariableType = (uint)source.VariableType;
             target.LoggerID = loggerId;
             // The trigger multiplier is always written as 1, whatever the logger configuration
@@ -626,7 +626,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
             private static double TotalTimeForBufferSized60PercetsFor16bitsMeasurements(IDataLoggerManager datalogger)
         {
-            return datalogger.Properties.Value.BufferSize * datalogger.Configuration.Multiplier / 4.0 / (datalogger.Configuration.SignalTable.Count * (long)datalogger.Properties.Value.TimeLevels[(int)datalogger.Configuration.TimeLevel]) / 1000000.0;
+            return datalogger.Properties.Value.BufferSize * datalogger.Configuration.Multiplier / 4.0 / (datalogger.Configuration.SignalTable.Count * datalogger.Properties.Value.TimeLevels[(int)datalogger.Configuration.TimeLevel]) / 1000000.0;
         }
 
             /// <summary>

@@ -110,7 +110,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.PrinterChart
 
                     // Points are cloned because a DataPoint can belong to only one series, so
                     // adding the originals would move them off the on-screen plot.
-                    dataItem.Series.Points.ForEach(p => copySeries.Points.Add((DataPoint)p.Clone()));
+                    dataItem.Series.Points.ForEach(p => copySeries.Points.Add(p.Clone()));
 
                     chart.Chart.Series.Add(copySeries);
                     chart.LegendItems.Add(new Tuple<string, Color>(

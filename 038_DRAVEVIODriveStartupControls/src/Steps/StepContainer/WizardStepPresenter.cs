@@ -597,7 +597,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
             // Disconnected.
             this.commandRepository.GetCommand(CommandIds.ApplyStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && this.AreStepBoardsConnected();
             // Next is never enabled in Commissioning mode, whatever the step state.
-            this.commandRepository.GetCommand(CommandIds.NextStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && !(((IWizardContext)step.Context).Resolve<DriveStartupMode>() == DriveStartupMode.Commissioning);
+            this.commandRepository.GetCommand(CommandIds.NextStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && !(step.Context.Resolve<DriveStartupMode>() == DriveStartupMode.Commissioning);
             this.commandRepository.GetCommand(CommandIds.CancelStepCommandId).CanExecute = step.CanCancel && !step.IsReadOnly && step.Enabled;
         }
 

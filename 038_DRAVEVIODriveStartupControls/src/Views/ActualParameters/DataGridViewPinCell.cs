@@ -11,7 +11,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
         /// The owning grid's parent must implement IActualParametersDialogView, or this cast throws
         /// on first use.
         /// </summary>
-        private IActualParametersDialogView view => (IActualParametersDialogView)((DataGridView)DataGridView).Parent;
+        private IActualParametersDialogView view => (IActualParametersDialogView)DataGridView.Parent;
 
         protected override void OnClick(DataGridViewCellEventArgs e)
         {
@@ -34,7 +34,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
                     view.Pin(parameterItem);
                 }
 
-                ((DataGridView)DataGridView).InvalidateCell(e.ColumnIndex, e.RowIndex);
+                DataGridView.InvalidateCell(e.ColumnIndex, e.RowIndex);
             }
         }
 
@@ -44,12 +44,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
         /// </summary>
         protected override void OnMouseEnter(int rowIndex)
         {
-            ((DataGridView)DataGridView).InvalidateCell(ColumnIndex, rowIndex);
+            DataGridView.InvalidateCell(ColumnIndex, rowIndex);
         }
 
         protected override void OnMouseLeave(int rowIndex)
         {
-            ((DataGridView)DataGridView).InvalidateCell(ColumnIndex, rowIndex);
+            DataGridView.InvalidateCell(ColumnIndex, rowIndex);
         }
 
         protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value,
@@ -63,7 +63,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ActualParameters
 
             // The cursor is converted to grid client coordinates so it can be compared with
             // cellBounds, which are in the same space.
-            cursor = ((DataGridView)DataGridView).PointToClient(Cursor.Position);
+            cursor = DataGridView.PointToClient(Cursor.Position);
 
             if (!cellBounds.Contains(cursor))
             {

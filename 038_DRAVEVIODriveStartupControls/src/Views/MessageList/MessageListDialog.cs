@@ -397,7 +397,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.MessageList
             // one bit with the selected filter. For example, if the filter holds two message type
             // flags, a row of either type gives a non-zero AND and stays visible, while a row of
             // any other type is hidden.
-            var i = (int)this.messageFilterEditor.Filter;
+            var i = this.messageFilterEditor.Filter;
             return (rowInfo.Type & (MessageType)i) != 0;
         }
 
@@ -576,7 +576,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.MessageList
 
             // The row's related step must implement IWizardStep, otherwise the cast throws
             // InvalidCastException.
-            relatedStep = (IWizardStep)this.dataSource[cellEventArgs.RowIndex].RelatedStep;
+            relatedStep = this.dataSource[cellEventArgs.RowIndex].RelatedStep;
 
             return true;
         }

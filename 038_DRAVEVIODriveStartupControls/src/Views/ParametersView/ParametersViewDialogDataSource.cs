@@ -153,11 +153,11 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             // neither is set.
             if (!string.IsNullOrEmpty(parameterDescription.Unit))
             {
-                value = string.Format(Strings.EnumerationBuildFormat, (string)configurationItem.Value, parameterDescription.Unit);
+                value = string.Format(Strings.EnumerationBuildFormat, configurationItem.Value, parameterDescription.Unit);
             }
             else if (string.IsNullOrEmpty(configurationItem.ValueMeaning))
             {
-                value = (string)configurationItem.Value;
+                value = configurationItem.Value;
             }
             else
             {
@@ -186,7 +186,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             // only when non-blank; otherwise the value built above stands.
             if (boundComponent != null && boundComponent.ConfigurationItem != null)
             {
-                var itemValue = boundComponent.TranslatedValueMeaningBuilder((string)configurationItem.Value);
+                var itemValue = boundComponent.TranslatedValueMeaningBuilder(configurationItem.Value);
 
                 if (!string.IsNullOrWhiteSpace(itemValue))
                 {
@@ -363,7 +363,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
         private string GetDrivePVM(IConfiguration node, ConfigurationItem item)
         {
             var driveTypeItem = node["DriveType"];
-            var boardValue = (driveTypeItem == null ? null : (string)driveTypeItem.Value) ?? string.Empty;
+            var boardValue = (driveTypeItem == null ? null : driveTypeItem.Value) ?? string.Empty;
 
             return GetDrivePVM(node, item, boardValue);
         }
@@ -375,7 +375,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views.ParametersView
             // A non-empty board that differs from the drive type is already specific and is kept.
             // A board equal to the drive type, or an empty one, falls through to the address and
             // step lookups.
-            if (!string.Equals(boardSelection, configuration[@"DriveType"] == null ? null : (string)configuration[@"DriveType"].Value) && !string.IsNullOrEmpty(boardSelection))
+            if (!string.Equals(boardSelection, configuration[@"DriveType"] == null ? null : configuration[@"DriveType"].Value) && !string.IsNullOrEmpty(boardSelection))
             {
                 return boardSelection;
             }
