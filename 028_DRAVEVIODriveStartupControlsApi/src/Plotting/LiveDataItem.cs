@@ -120,26 +120,24 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string FetchDriveLanguageSignalTranslation()
         {
-            string text;
+            string bitSuffix;
             // A negative Bit means the signal is the whole parameter, so no bit suffix is added;
             // Bit 3 gives ".3".
             if (Bit < 0)
             {
-                text = string.Empty;
+                bitSuffix = string.Empty;
             }
             else
             {
-                string str = $".{Bit}";
-                text = str;
+                bitSuffix = $".{Bit}";
             }
-            string text2 = text;
             IParameterSourceItem parameterSourceItem = DriveLanguageTranslationsProvider?.GetParameterItem(DataBinding, (DriveLanguageEnum)CurrentDriveLanguageEnum);
             // Gives an empty name when there is no provider, no binding match or no parameter, so
             // the caller can tell that no drive translation exists.
             if (parameterSourceItem?.Parameter != null)
             {
                 // Comma-separated board, parameter name and bit suffix, for example "B,Speed,.3".
-                return $"{parameterSourceItem.Parameter.Address.BoardIdentyfier},{parameterSourceItem.Name},{text2}";
+                return $"{parameterSourceItem.Parameter.Address.BoardIdentyfier},{parameterSourceItem.Name},{bitSuffix}";
             }
             return string.Empty;
         }
