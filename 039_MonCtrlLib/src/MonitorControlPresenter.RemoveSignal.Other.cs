@@ -15,7 +15,7 @@ namespace MonCtrlLib
         /// Removes the selected signal after two prompts, then rebuilds arithmetic signals, plots,
         /// legend and saved defaults.
         /// </summary>
-        private void Y3ZWrT1Xn2(object c, EventArgs e)
+        private void RemoveSelectedSignal(object c, EventArgs e)
         {
             if (_view == null || _disposed || (_model.MonitorState == MonitorState.running))
             {
