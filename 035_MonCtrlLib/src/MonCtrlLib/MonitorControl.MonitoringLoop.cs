@@ -67,7 +67,7 @@ namespace MonCtrlLib
 
                         if (monitorState == MonitorState.running || monitorState == MonitorState.paused)
                         {
-                            PBcGiNfYSOWrapper(samples);
+                            FillSamplesAndApplyOperations(samples);
                         }
                     }
 
@@ -154,7 +154,7 @@ namespace MonCtrlLib
 
                     if (monitorState == MonitorState.running || monitorState == MonitorState.paused)
                     {
-                        PBcGiNfYSOWrapper(samples);
+                        FillSamplesAndApplyOperations(samples);
                     }
                 }
             }
@@ -220,7 +220,7 @@ namespace MonCtrlLib
                                 lastTick++;
                                 if (monitorState == MonitorState.running || monitorState == MonitorState.paused)
                                 {
-                                    PBcGiNfYSOWrapper(samples);
+                                    FillSamplesAndApplyOperations(samples);
                                     tickCount++;
                                 }
                             }
@@ -247,7 +247,7 @@ namespace MonCtrlLib
                             // empty sets also go on so the cadence holds.
                             if ((monitorState == MonitorState.running || monitorState == MonitorState.paused) && (hasData || tickCount > 0))
                             {
-                                PBcGiNfYSOWrapper(samples);
+                                FillSamplesAndApplyOperations(samples);
                                 tickCount++;
                             }
                         }
@@ -272,7 +272,7 @@ namespace MonCtrlLib
         }
 
         //-------------------------------------------------------------------------------------------
-        private void PBcGiNfYSOWrapper(double[] samples)
+        private void FillSamplesAndApplyOperations(double[] samples)
         {
             // Fill runs before the operations, so the operations see the completed set.
             FillSamples(samples, GetSignalCount(GetSignals()), false);
