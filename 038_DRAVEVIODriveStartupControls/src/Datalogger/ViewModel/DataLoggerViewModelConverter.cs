@@ -521,7 +521,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             PlotMetadata result = new PlotMetadata()
             {
                 FormatVersion = FormatVersion,
-                SerializationContent = (SerializationContent)255,
+                SerializationContent = SerializationContent.All,
                 Stamp = DateTime.Now,
                 Comments = string.Empty,
                 ItemNames = itemNames.ToArray(),
