@@ -140,24 +140,24 @@ internal class DialogZoom : Form, IDialogZoom {
             return;
         }
 
-        string text = cboXZoom.Text.TrimEnd('%');
-        double num;
+        string zoomText = cboXZoom.Text.TrimEnd('%');
+        double zoomFactor;
         try {
             // Text that cannot be parsed leaves the current factor unchanged.
-            num = text.ConvertToDouble() / 100.0;
+            zoomFactor = zoomText.ConvertToDouble() / 100.0;
         } catch {
             return;
         }
 
         // The box text is divided by 100, so "250%" becomes 2.5. Any factor below 1 shows a notice
         // and falls back to a factor of 1.
-        if (num < 1.0) {
+        if (zoomFactor < 1.0) {
             messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControl.GetLangString("E7TsAUk9WOta7NWILva"), MonitorControl.GetLangString("92vbPlkjy8ePQNCO77V"), new Guid("00000000-0000-0000-0000-000000000000"), System.Windows.MessageBoxButton.OK));
             cboXZoom.Text = "100%";
-            num = 1d;
+            zoomFactor = 1d;
         }
 
-        zoomFactorX = num;
+        zoomFactorX = zoomFactor;
         if (zoomFactorX >= 1000.0) {
             cboXZoom.BackColor = Color.Red;
         } else {
@@ -179,28 +179,28 @@ internal class DialogZoom : Form, IDialogZoom {
             return;
         }
 
-        string text = cboYZoom.Text.TrimEnd('%');
-        double num;
+        string zoomText = cboYZoom.Text.TrimEnd('%');
+        double zoomFactor;
         try {
-            num = text.ConvertToDouble() / 100.0;
+            zoomFactor = zoomText.ConvertToDouble() / 100.0;
         } catch {
             return;
         }
 
-        if (num < 1.0) {
+        if (zoomFactor < 1.0) {
             messageWindowService.ShowDialog(DialogType.Information, new DialogConfiguration(MonitorControl.GetLangString("92vbPlkjy8ePQNCPLGb"), MonitorControl.GetLangString("92vbPlkjy8ePQNCO77V"), new Guid("00000000-0000-0000-0000-000000000001"), System.Windows.MessageBoxButton.OK));
             cboYZoom.Text = "100%";
-            num = 1d;
+            zoomFactor = 1d;
         }
 
         // Vertical zoom is capped at a factor of 10. Any larger entry is stored as 10 and the box
         // turns red to show the cap is in force.
-        if (num > 10.0) {
+        if (zoomFactor > 10.0) {
             cboYZoom.BackColor = Color.Red;
             zoomFactorY = 10d;
         } else {
             cboYZoom.BackColor = Color.White;
-            zoomFactorY = num;
+            zoomFactorY = zoomFactor;
         }
 
         // The scroll range grows with the zoom factor. For example, a factor of 2.5 on a chart 200

@@ -33,16 +33,16 @@ namespace MonCtrlLib
                 {
                     wrt.Write(Resources.MAGIC_FILE_HIDDENDATAHANDLING_COMP);
                 }
-                int num = 0;
+                int sampleCount = 0;
                 // Sample count written per signal. A negative AdditionalTriggerSkipIndex shortens
                 // it: 1000 samples with skip index -200 give 800. It is clamped at zero so
                 // a large negative skip never writes a negative count.
-                num = ((_model.AdditionalTriggerSkipIndex < 0) ? (GetMeasurementIndex() + _model.AdditionalTriggerSkipIndex) : GetMeasurementIndex());
-                if (num < 0)
+                sampleCount = ((_model.AdditionalTriggerSkipIndex < 0) ? (GetMeasurementIndex() + _model.AdditionalTriggerSkipIndex) : GetMeasurementIndex());
+                if (sampleCount < 0)
                 {
-                    num = 0;
+                    sampleCount = 0;
                 }
-                wrt.Write(num);
+                wrt.Write(sampleCount);
                 wrt.Write(_model.StartTime.ToBinary());
                 wrt.Write(_model.Signals.Count);
                 wrt.Write(_model.ArithmeticSignals.Count);
@@ -113,8 +113,8 @@ namespace MonCtrlLib
                 for (int n = 0; n < _model.Signals.Count; n++)
                 {
                     // o is the output position for this signal's samples. Only values at o >= 0
-                    // are written, and every source stops once o reaches num, so each signal holds
-                    // exactly num doubles and a reader can step through fixed-size blocks.
+                    // are written, and every source stops once o reaches sampleCount, so each signal holds
+                    // exactly sampleCount doubles and a reader can step through fixed-size blocks.
                     int o = 0;
                     // Only signals inside the displayed range get the skip adjustment. A negative
                     // skip starts o below zero so that many leading samples are read and dropped;
@@ -137,7 +137,7 @@ namespace MonCtrlLib
                     {
                         using (BinaryReader binaryReader = new BinaryReader(new FileStream(GenerateTxtFileName(_model.FileName, q, n), FileMode.Open, FileAccess.Read)))
                         {
-                            for (int r = 0; r < DataBufferLength && o < num; r++)
+                            for (int r = 0; r < DataBufferLength && o < sampleCount; r++)
                             {
                                 if (o >= 0)
                                 {
@@ -155,7 +155,7 @@ namespace MonCtrlLib
                     // this signal are copied; the second half once the in-memory buffer and
                     // padding are written. With 4 signals, signal index 1 reports 25 then 50.
                     GetProgressWindow().Progress = 50 * (n + 1) / _model.Signals.Count;
-                    for (int s = 0; s < _model.IndexCurrentDataBatch && o < num; s++, o++)
+                    for (int s = 0; s < _model.IndexCurrentDataBatch && o < sampleCount; s++, o++)
                     {
                         if (o >= 0)
                         {
@@ -163,7 +163,7 @@ namespace MonCtrlLib
                         }
                     }
                     GetMeasurementIndex();
-                    for (; o < num; o++)
+                    for (; o < sampleCount; o++)
                     {
                         wrt.Write(9.87654321e+09);
                     }

@@ -102,51 +102,51 @@ namespace MonCtrlLib
                         // with VertScaleLeftStep 3 gives positions 0, 50, 100, 150 and 200.
                         double position = (double)(j * scale.Height) / (MonCtrlStyle.HorizontalGridLines + 1);
                         double value = GetValueAtPosition(_model.CurrentRightPanel, position);
-                        string text;
+                        string label;
                         if (_model.CurrentRightPanel < _model.Signals.Count)
                         {
                             try
                             {
-                                text = _model.Signals[_model.CurrentRightPanel].GetValueAsString(value);
+                                label = _model.Signals[_model.CurrentRightPanel].GetValueAsString(value);
                             }
                             catch
                             {
-                                text = "";
+                                label = "";
                             }
                         }
                         else
                         {
                             try
                             {
-                                text = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueAsString(value);
+                                label = _model.ArithmeticSignals[_model.CurrentRightPanel - _model.Signals.Count].GetValueAsString(value);
                             }
                             catch
                             {
-                                text = "";
+                                label = "";
                             }
                         }
 
-                        bool flag = false;
+                        bool alreadyListed = false;
                         foreach (string item in list)
                         {
-                            if (item == text)
+                            if (item == label)
                             {
-                                flag = true;
+                                alreadyListed = true;
                             }
                         }
-                        if (!flag)
+                        if (!alreadyListed)
                         {
-                            list.Add(text);
-                            SizeF sizeF = e.Graphics.MeasureString(text, MonCtrlStyle.YScaleFont);
+                            list.Add(label);
+                            SizeF sizeF = e.Graphics.MeasureString(label, MonCtrlStyle.YScaleFont);
                             // The last label sits on the bottom edge, so it is lifted by the font
                             // height plus 3 px to keep it inside the control.
                             if (j == steps)
                             {
-                                e.Graphics.DrawString(text, MonCtrlStyle.YScaleFont, dataBrush, p.X - sizeF.Width - 3f, p.Y - MonCtrlStyle.YScaleFont.Height - 3);
+                                e.Graphics.DrawString(label, MonCtrlStyle.YScaleFont, dataBrush, p.X - sizeF.Width - 3f, p.Y - MonCtrlStyle.YScaleFont.Height - 3);
                             }
                             else
                             {
-                                e.Graphics.DrawString(text, MonCtrlStyle.YScaleFont, dataBrush, p.X - sizeF.Width - 3f, p.Y);
+                                e.Graphics.DrawString(label, MonCtrlStyle.YScaleFont, dataBrush, p.X - sizeF.Width - 3f, p.Y);
                             }
                             // Each label needs its text width plus 10 px. scaleWidth starts at 30,
                             // so the scale is never asked to be narrower than that.
