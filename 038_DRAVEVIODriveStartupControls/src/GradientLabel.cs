@@ -330,20 +330,20 @@ namespace DRAVEVIO.DriveStartup.Controls
         private float CalculateHorizontalX(Graphics gr)
         {
             Size size;
-            float num = 0f;
+            float x = 0f;
             if (this.textAlign == ContentAlignment.BottomCenter || this.textAlign == ContentAlignment.MiddleCenter || this.textAlign == ContentAlignment.TopCenter)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = (size.Width - sizeF.Width) / 2f;
+                x = (size.Width - sizeF.Width) / 2f;
             }
             if (this.textAlign == ContentAlignment.BottomRight || this.textAlign == ContentAlignment.MiddleRight || this.textAlign == ContentAlignment.TopRight)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = size.Width - sizeF.Width;
+                x = size.Width - sizeF.Width;
             }
-            return num;
+            return x;
         }
 
         /// <summary>
@@ -353,20 +353,20 @@ namespace DRAVEVIO.DriveStartup.Controls
         private float CalculateHorizontalY(Graphics gr)
         {
             Size size;
-            float num = 0f;
+            float y = 0f;
             if (this.textAlign == ContentAlignment.MiddleCenter || this.textAlign == ContentAlignment.MiddleLeft || this.textAlign == ContentAlignment.MiddleRight)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = (size.Height - sizeF.Height) / 2f;
+                y = (size.Height - sizeF.Height) / 2f;
             }
             if (this.textAlign == ContentAlignment.BottomCenter || this.textAlign == ContentAlignment.BottomLeft || this.textAlign == ContentAlignment.BottomRight)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = size.Height - sizeF.Height;
+                y = size.Height - sizeF.Height;
             }
-            return num;
+            return y;
         }
 
         /// <summary>
@@ -376,20 +376,20 @@ namespace DRAVEVIO.DriveStartup.Controls
         private float CalculateVerticalY(Graphics gr)
         {
             Size size;
-            float num = 0f;
+            float y = 0f;
             if (this.textAlign == ContentAlignment.BottomCenter || this.textAlign == ContentAlignment.MiddleCenter || this.textAlign == ContentAlignment.TopCenter)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = (size.Width - sizeF.Height) / 2f;
+                y = (size.Width - sizeF.Height) / 2f;
             }
             if (this.textAlign == ContentAlignment.BottomRight || this.textAlign == ContentAlignment.MiddleRight || this.textAlign == ContentAlignment.TopRight)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = size.Width - sizeF.Height;
+                y = size.Width - sizeF.Height;
             }
-            return num;
+            return y;
         }
 
         /// <summary>
@@ -401,20 +401,20 @@ namespace DRAVEVIO.DriveStartup.Controls
         private float CalculateVerticalX(Graphics gr)
         {
             Size size;
-            float num = 0f;
+            float x = 0f;
             if (this.textAlign == ContentAlignment.MiddleCenter || this.textAlign == ContentAlignment.MiddleLeft || this.textAlign == ContentAlignment.MiddleRight)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = (size.Height - sizeF.Width) / 2f;
+                x = (size.Height - sizeF.Width) / 2f;
             }
             if (this.textAlign == ContentAlignment.TopCenter || this.textAlign == ContentAlignment.TopLeft || this.textAlign == ContentAlignment.TopRight)
             {
                 SizeF sizeF = gr.MeasureString(this.text, this.Font);
                 size = this.Size;
-                num = size.Height - sizeF.Width;
+                x = size.Height - sizeF.Width;
             }
-            return num;
+            return x;
         }
 
         /// <summary>
@@ -425,11 +425,11 @@ namespace DRAVEVIO.DriveStartup.Controls
         /// </summary>
         private void EmptyBitmap(bool force)
         {
-            int num = 1;
+            int width = 1;
             int height = 1;
             if (this.Width != 0)
             {
-                num = this.Width;
+                width = this.Width;
             }
             if (this.Height != 0)
             {
@@ -441,16 +441,16 @@ namespace DRAVEVIO.DriveStartup.Controls
                 {
                     this.bitmap.Dispose();
                 }
-                this.bitmap = new Bitmap(num, height);
+                this.bitmap = new Bitmap(width, height);
                 Graphics graphics = Graphics.FromImage(this.bitmap);
                 // The gradient is skipped only when both colours are transparent, which leaves the
                 // bitmap clear so the parent shows through. Despite the Left and Right names, the
                 // vertical orientation blends from top to bottom.
                 if (this.ColorLeft != Color.Transparent || this.ColorRight != Color.Transparent)
                 {
-                    using (LinearGradientBrush brush2 = new LinearGradientBrush(new Rectangle(0, 0, num, height), this.ColorLeft, this.ColorRight, this.Orientation == EOrientation.Vertical ? LinearGradientMode.Vertical : LinearGradientMode.Horizontal))
+                    using (LinearGradientBrush brush2 = new LinearGradientBrush(new Rectangle(0, 0, width, height), this.ColorLeft, this.ColorRight, this.Orientation == EOrientation.Vertical ? LinearGradientMode.Vertical : LinearGradientMode.Horizontal))
                     {
-                        graphics.FillRectangle(brush2, 0, 0, num, height);
+                        graphics.FillRectangle(brush2, 0, 0, width, height);
                     }
                 }
                 if (this.Orientation == EOrientation.Vertical)

@@ -987,12 +987,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Common
                 return count;
             foreach (var nd in nodes)
             {
-                var num = 0;
+                var nodeRowCount = 0;
                 if (nd.State == ExpandedState.Expanded)
-                    num = GetVisibleRowCount(nd.Nodes);
+                    nodeRowCount = GetVisibleRowCount(nd.Nodes);
                 else if (nd.State == ExpandedState.Partial)
-                    num = nd.CheckedNodes.Count();
-                count += num;
+                    nodeRowCount = nd.CheckedNodes.Count();
+                count += nodeRowCount;
             }
 
             return count;

@@ -339,13 +339,13 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
             {
                 return;
             }
-            int num = -1;
+            int currentColumnIndex = -1;
             DataGridViewColumn column = dataGridView.Columns[nameof(DataItem.Current)];
             if (column != null)
             {
-                num = column.Index;
+                currentColumnIndex = column.Index;
             }
-            if (e.ColumnIndex != num)
+            if (e.ColumnIndex != currentColumnIndex)
             {
                 return;
             }

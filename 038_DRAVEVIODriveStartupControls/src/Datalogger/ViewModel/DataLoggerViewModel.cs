@@ -624,8 +624,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 // meaning no logger.
                 if (Settings.Board != null && Settings.Index == UInt16.MaxValue)
                 {
-                    int num = Count();
-                    Settings.Index = (ushort)(num == 0 ? 0xffff : num - 1);
+                    int loggerCount = Count();
+                    Settings.Index = (ushort)(loggerCount == 0 ? 0xffff : loggerCount - 1);
                 }
 
                 UpdateStatus();
@@ -659,8 +659,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
                 if (Settings.Board != null && Settings.Index == UInt16.MaxValue)
                 {
-                    int num = Count();
-                    Settings.Index = (ushort)(num == 0 ? 0xffff : num - 1);
+                    int loggerCount = Count();
+                    Settings.Index = (ushort)(loggerCount == 0 ? 0xffff : loggerCount - 1);
                 }
 
                 UpdateStatus();
@@ -771,10 +771,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            int num = Count();
+            int loggerCount = Count();
 
             // assign matching dataloger index
-            Settings.Index = (ushort)(num == 0 ? 0xffff : num - 1);
+            Settings.Index = (ushort)(loggerCount == 0 ? 0xffff : loggerCount - 1);
 
             // refresh plot
             RefreshPlotData();

@@ -555,8 +555,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
         {
             // The timer runs only while connected and while the step has at least one ReadWrite
             // component bound to a valid parameter. Otherwise nothing is polled.
-            var flag = this.deviceConnector.IsConnectedToDevice && this.readableComponents.FirstOrDefault() != null;
-            this.timer.Enabled = flag;
+            this.timer.Enabled = this.deviceConnector.IsConnectedToDevice && this.readableComponents.FirstOrDefault() != null;
         }
 
         /// <summary>Subscribe to the step events.</summary>
