@@ -27,18 +27,16 @@ namespace DRAVEVIO.DriveStartup.WpfControls.Controls
 					// command.
 					command = ((ISelectLineupCommonViewModel)base.DataContext).SelectedLineup.RemovePackageCommand;
 				}
-				ICommand command2 = command;
-				if (command2 == null)
+				if (command == null)
 				{
 					return;
 				}
 				// The sender is passed as the command parameter to both CanExecute and Execute.
-				bool flag = command2.CanExecute(sender);
-				if (!flag)
+				if (!command.CanExecute(sender))
 				{
 					return;
 				}
-				command2.Execute(sender);
+				command.Execute(sender);
 			}
 		}
 
@@ -53,8 +51,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.Controls
 				{
 					return;
 				}
-				bool flag = command.CanExecute(sender);
-				if (!flag)
+				if (!command.CanExecute(sender))
 				{
 					return;
 				}

@@ -62,10 +62,10 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
 			{
 				return 1;
 			}
-			int num = string.Compare(this.Name, other.Name);
-			if (num != 0)
+			int nameComparison = string.Compare(this.Name, other.Name);
+			if (nameComparison != 0)
 			{
-				return num;
+				return nameComparison;
 			}
 			return string.Compare(this.Path, other.Path);
 		}
