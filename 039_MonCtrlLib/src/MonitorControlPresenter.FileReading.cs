@@ -59,16 +59,15 @@ namespace MonCtrlLib
 					signal.Index = reader.ReadInt32();
 					signal.FaceName = reader.ReadString();
 					signal.DisplayFormat = (DisplayFormat)reader.ReadInt32();
-					Signal signal2 = signal;
 					Color Col = convert(reader.ReadString());
-					signal2.SignalPen.Color = Col;
-					signal2.SignalPen.DashStyle = (DashStyle)reader.ReadInt32();
-					signal2.SignalPen.Width = (float)reader.ReadDouble();
-					signal2.MinValue = reader.ReadDouble();
-					signal2.MaxValue = reader.ReadDouble();
-					signal2.Offset = reader.ReadDouble();
-					signal2.Scale = reader.ReadDouble();
-					signal2.Unit = reader.ReadString();
+					signal.SignalPen.Color = Col;
+					signal.SignalPen.DashStyle = (DashStyle)reader.ReadInt32();
+					signal.SignalPen.Width = (float)reader.ReadDouble();
+					signal.MinValue = reader.ReadDouble();
+					signal.MaxValue = reader.ReadDouble();
+					signal.Offset = reader.ReadDouble();
+					signal.Scale = reader.ReadDouble();
+					signal.Unit = reader.ReadString();
 					// Bit names exist only in the Composer6 formats. A count of zero or less reads
 					// nothing more and leaves the signal's bit names as they were.
 					if (s == "MPR_Composer6_V2" || s == "MPR_Composer6_V1")
