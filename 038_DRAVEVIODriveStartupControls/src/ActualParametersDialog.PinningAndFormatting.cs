@@ -189,10 +189,10 @@ namespace DRAVEVIO.DriveStartup.Controls
             }
             cell.Style.ForeColor = Color.Black;
 
-            DataGridViewCell cell2 = sender[nameof(BaseParameterItem.DisplayValue), index];
+            DataGridViewCell valueCell = sender[nameof(BaseParameterItem.DisplayValue), index];
             // The selection colour is copied from the value cell, so a selected row highlights the
             // priority cell in the same colour.
-            cell.Style.SelectionBackColor = cell2.Style.SelectionBackColor;
+            cell.Style.SelectionBackColor = valueCell.Style.SelectionBackColor;
         }
 
         #endregion

@@ -448,9 +448,9 @@ namespace DRAVEVIO.DriveStartup.Controls
                 // vertical orientation blends from top to bottom.
                 if (this.ColorLeft != Color.Transparent || this.ColorRight != Color.Transparent)
                 {
-                    using (LinearGradientBrush brush2 = new LinearGradientBrush(new Rectangle(0, 0, width, height), this.ColorLeft, this.ColorRight, this.Orientation == EOrientation.Vertical ? LinearGradientMode.Vertical : LinearGradientMode.Horizontal))
+                    using (LinearGradientBrush gradientBrush = new LinearGradientBrush(new Rectangle(0, 0, width, height), this.ColorLeft, this.ColorRight, this.Orientation == EOrientation.Vertical ? LinearGradientMode.Vertical : LinearGradientMode.Horizontal))
                     {
-                        graphics.FillRectangle(brush2, 0, 0, width, height);
+                        graphics.FillRectangle(gradientBrush, 0, 0, width, height);
                     }
                 }
                 if (this.Orientation == EOrientation.Vertical)
