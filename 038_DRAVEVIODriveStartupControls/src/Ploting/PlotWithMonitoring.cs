@@ -1,187 +1,294 @@
-using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
-using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
-using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
-using DRAVEVIO.DriveStartup.Services.Api;
-using DRAVEVIO.DriveStartup.Utils;
-using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
-using Core.Lib.Extensions;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
+using System.Collections.Specialized;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
+using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.DriveStartup.Utils;
+using Core.Lib;
+using DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel;
 using System.Windows.Forms.DataVisualization.Charting;
+using DRAVEVIO.DriveStartup.Utils.Extensions.FormsExtensions;
+using Core.Lib.Extensions;
+using Cursor = System.Windows.Forms.Cursor;
 
 namespace DRAVEVIO.DriveStartup.Controls.Ploting
 {
     public partial class PlotWithMonitoring : Plot, IPlotWithMonitoringView, IPlotView
     {
+        #region Events
         public virtual event EventHandler<MonitoringEventArgs> MonitoringStarted;
 
         public virtual event EventHandler<MonitoringEventArgs> MonitoringStoped;
+        #endregion
+
+        public PlotWithMonitoring()
+        {
+            InitializeComponent();
+            m_startConditions = new List<IMonitoringCondition>();
+            m_stopConditions = new List<IMonitoringCondition>();
+            m_timer = new Timer();
+            m_timer.Tick += OnTimerTick;
+        }
+
+        #region IPlotWithMonitoringView Members
 
         public virtual bool ControlerEnabled
         {
-            get { return PlotConroler.Enabled; }
-            set { PlotConroler.Enabled = value; }
+            get { return m_plotConroler.Enabled; }
+            set { m_plotConroler.Enabled = value; }
         }
 
         public virtual bool DisplayControler
         {
-            get { return PlotConroler.Visible; }
-            set { PlotConroler.Visible = value; }
+            get { return m_plotConroler.Visible; }
+            set { m_plotConroler.Visible = value; }
         }
 
         public virtual bool FakeMonitoringPause { get; set; }
 
-        public virtual bool IsMonitoringStarted
-        {
-            get { return m_isMonitoringStarted; }
-        }
+        public virtual bool IsMonitoringStarted { get; private set; }
 
-        public virtual bool IsPaused
-        {
-            get { return PlotConroler.IsPaused; }
-        }
+        public virtual bool IsPaused => m_plotConroler.IsPaused;
 
         public virtual bool MonitoringEnabled
         {
             get { return m_monitoringEnabled; }
+            // The timer runs in both states; when enabled it waits for start conditions, and when
+            // disabled ResetMonitoring stops it again straight away.
             set
             {
-                // Setting the same value again returns early, so the control is never registered
-                // twice with the memory interrupt manager.
-                if (value == m_monitoringEnabled)
-                    return;
-
                 m_monitoringEnabled = value;
-                // Starting the timer only arms monitoring. Recording actually begins on a later
-                // tick, once a start condition holds or at once when there are none. Disabling
-                // also passes through here, but StopMonitoring stops the timer again.
-                timer1.Start();
-
+                m_timer.Start();
                 if (value)
                 {
-                    // When memory runs low, the manager calls ClearPlotDataFromOutside, which
-                    // stops recording.
-                    m_memoryInterruptManager.Register(this, ClearPlotDataFromOutside);
+                    // The memory callback may arrive off the UI thread, so the reset is marshalled
+                    // through Invoke.
+                    m_memoryInterruptManager.Register(this, () => Invoke(new MethodInvoker(() => ResetMonitoring(string.Empty))));
                 }
                 else
                 {
-                    StopMonitoring(string.Empty);
+                    ResetMonitoring(string.Empty);
                     m_memoryInterruptManager.Unregister(this);
                 }
             }
         }
-
         public virtual bool StartButtonEnabled
         {
-            get { return PlotConroler.StartButtonEnabled; }
-            set { PlotConroler.StartButtonEnabled = value; }
+            get { return m_plotConroler.StartButtonEnabled; }
+            set { m_plotConroler.StartButtonEnabled = value; }
         }
 
         public virtual bool StartButtonVisible
         {
-            get { return PlotConroler.StartButtonVisible; }
-            set { PlotConroler.StartButtonVisible = value; }
+            get { return m_plotConroler.StartButtonVisible; }
+            set { m_plotConroler.StartButtonVisible = value; }
         }
 
-        public virtual ICollection<IMonitoringCondition> StartConditions
-        {
-            get { return m_startConditions; }
-        }
+        public virtual ICollection<IMonitoringCondition> StartConditions => m_startConditions;
 
-        public virtual ICollection<IMonitoringCondition> StopConditions
-        {
-            get { return m_stopConditions; }
-        }
+        public virtual ICollection<IMonitoringCondition> StopConditions => m_stopConditions;
 
-        string IPlotView.Name
-        {
-            get { return Name; }
-        }
+        string IPlotView.Name => Name;
+        #endregion
 
+        #region Methods
         /// <summary>
-        /// Re-enabling monitoring registers with the memory manager and arms the timer. Cursors
-        /// stay off while recording.
+        /// Clears the chart and re-arms monitoring, so recording starts again on the next tick that
+        /// meets a start condition or at once when there are none.
         /// </summary>
         public virtual void ResetMonitoring()
         {
             Clear();
             m_cursorArea.CursorEnabled = false;
             MonitoringEnabled = true;
-            timer1.Start();
         }
+        #endregion
 
+        #region Protected Methods
+        /// <summary>
+        /// When recording is running and not paused, the view follows the newest sample; otherwise
+        /// the user's scroll position and size are kept. Example: XAxisLength 10000 ms gives 10 s;
+        /// with data up to 25 s and no zoom, the view scrolls to 15 s and shows 15 to 25 s.
+        /// </summary>
+        protected override void AdjustXAxisToFixedSize(double dataMin, double dataMax)
+        {
+            if (double.IsNaN(dataMin) || double.IsNaN(dataMax))
+            {
+                return;
+            }
+
+            var done = false;
+            var xAxisLength = MathEx.MilisecondsToSeconds(XAxisLength);
+            if (xAxisLength > 0d)
+            {
+                var size = xAxisLength;
+                var min = ChartExtensions.TrimValueToPlotLimits(dataMin);
+                var max = ChartExtensions.TrimValueToPlotLimits(dataMax);
+                // While the data still fits in one fixed-size window, the base class lays out the
+                // axis instead.
+                if (max > xAxisLength)
+                {
+                    SetXAxisDefaultLabelStyleFormat();
+                    var axisX = ChartArea.AxisX;
+                    double position;
+                    if (IsMonitoringStarted && !IsPaused)
+                    {
+                        // A zoomed view keeps its zoom width and stays pinned to the newest sample
+                        // rather than snapping back to the configured length.
+                        if (axisX.ScaleView.IsZoomed)
+                        {
+                            position = max - axisX.ScaleView.Size;
+                            size = axisX.ScaleView.Size;
+                        }
+                        else
+                        {
+                            position = max - xAxisLength;
+                        }
+                    }
+                    else
+                    {
+                        position = axisX.ScaleView.Position;
+                        size = axisX.ScaleView.Size;
+                    }
+                    // Minimum and Maximum are set before the view size and scroll, so the scroll
+                    // position falls inside the new axis range.
+                    axisX.Minimum = min;
+                    axisX.Maximum = max;
+                    axisX.ScaleView.Size = size;
+                    axisX.ScaleView.Scroll(position);
+                    done = true;
+                }
+            }
+
+            if (!done)
+            {
+                base.AdjustXAxisToFixedSize(dataMin, dataMax);
+            }
+        }
+        /// <summary>
+        /// The timer is released even when disposing is false so its Tick handler cannot fire on a
+        /// disposed control.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (m_timer != null)
+            {
+                m_timer.Tick -= OnTimerTick;
+                m_timer.Dispose();
+                m_timer = null;
+            }
+
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+        /// <summary>
+        /// Double-click handling is blocked while the view is following live data.
+        /// </summary>
+        protected override void OnChartMouseDoubleClick(MouseEventArgs e)
+        {
+            if (IsMonitoringStarted && !IsPaused)
+            {
+                return;
+            }
+            base.OnChartMouseDoubleClick(e);
+        }
+        /// <summary>
+        /// Start is offered only when there is at least one signal and nothing is being recorded.
+        /// </summary>
+        protected override void OnDataItemsCollectionChanged(NotifyCollectionChangedEventArgs e)
+        {
+            StartButtonEnabled = (m_dataItems.Count > 0) && !IsMonitoringStarted;
+            base.OnDataItemsCollectionChanged(e);
+        }
         protected virtual void StartMonitoring(string reason)
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
+                Cursor.Current = Cursors.WaitCursor;
+                Chart.DefaultArea().AxisX.ScaleView.ZoomReset();
+                Chart.DefaultArea().AxisY.ScaleView.ZoomReset();
 
-                ChartExtensions.DefaultArea(Chart).AxisX.ScaleView.ZoomReset();
-                ChartExtensions.DefaultArea(Chart).AxisY.ScaleView.ZoomReset();
-
-                m_isMonitoringStarted = true;
-
+                IsMonitoringStarted = true;
                 addCursorToolStripMenuItem.Enabled = false;
                 removeCursorStripMenuItem.Enabled = false;
 
                 LogDataItems(ReadOnlyDataItems);
-
-                OnMonitoringStarted(reason);
-
+                MonitoringStartedEventHandler(reason);
                 LoggerManager.LogInformation("Plotting started.");
 
-                // If the subscription manager is not plotting after the start, monitoring is
-                // disabled straight away, which stops the timer and raises MonitoringStoped.
+                // If the subscription manager is not plotting after the start event, monitoring is
+                // switched off at once, which also raises the stopped event.
                 if (!m_plotSubscriptionManager.IsPlotting)
-                    MonitoringEnabled = false;
-            }
-            finally { System.Windows.Forms.Cursor.Current = Cursors.Default; }
-        }
-
-        private void StopMonitoring(string reason)
-        {
-            timer1.Stop();
-
-            if (m_isMonitoringStarted)
-            {
-                m_isMonitoringStarted = false;
-
-                addCursorToolStripMenuItem.Enabled = true;
-                removeCursorStripMenuItem.Enabled = true;
-
-                // Flushing is locked on m_syncRoot because timer1_Tick also flushes under the same
-                // lock.
-                lock (m_syncRoot)
                 {
-                    m_dataItems.FlushItemsData();
+                    MonitoringEnabled = false;
                 }
-                AdjustAxises();
-
-                OnMonitoringStoped(reason);
             }
+            finally
+            {
+                Cursor.Current = Cursors.Default;
+            }
+        }
+        /// <summary>
+        /// Pinning the controller on also shows the legend and recentres the controller; pinning it
+        /// off hides both.
+        /// </summary>
+        protected override void SwitchPlotControler()
+        {
+            if (DisplayControler)
+            {
+                Chart.DefaultLegend().Enabled = false;
+                DisplayControler = false;
+                btnControlSwitch.Image = Properties.Resources.PinOff;
+                return;
+            }
+            Chart.DefaultLegend().Enabled = true;
+            DisplayControler = true;
+            btnControlSwitch.Image = Properties.Resources.PinOn;
 
-            LoggerManager.LogInformation("Plotting stopped.");
+            UpdatePlotControlerLocation();
+        }
+        protected override void UpdatePlotControlerLocation()
+        {
+            if (IsDisposed)
+                return;
+            if (m_plotConroler == null)
+                return;
+            if (m_plotConroler.IsDisposed)
+                return;
+            // Centres the controller horizontally, 4 pixels above the bottom edge.
+            var x = Width / 2 - m_plotConroler.Width / 2;
+            m_plotConroler.Location = new Point(x, Height - m_plotConroler.Height - 4);
+        }
+        #endregion
+
+        #region Private Methods
+        private void LogDataItems(IList<DataItem> items)
+        {
+            var dataItemsNames = items.Select(x => x.DisplayName);
+            var value = string.Join(WIN32TraceContants.COMMA, dataItemsNames);
+            LoggerManager.LogInformation(LoggingConstants.DURING_PLOT_SIGNALS_USED, value);
         }
 
-        private void OnMonitoringStarted(string reason)
+        private void MonitoringStartedEventHandler(string reason)
         {
-            MonitoringStarted?.Raise(this, new MonitoringEventArgs(reason, FakeMonitoringPause));
+            // The FakeMonitoringPause flag is sent with both the started and stopped events.
+            MonitoringStarted.Raise(this, new MonitoringEventArgs(reason, FakeMonitoringPause));
         }
 
-        private void OnMonitoringStoped(string reason)
+        private void MonitoringStopedEventHandler(string reason)
         {
-            MonitoringStoped?.Raise(this, new MonitoringEventArgs(reason, FakeMonitoringPause));
+            MonitoringStoped.Raise(this, new MonitoringEventArgs(reason, FakeMonitoringPause));
         }
 
         private void PauseMonitoring()
         {
-            // Pausing only stops the timer, so no conditions are checked and no data is flushed
-            // until resume. Cursors may be used meanwhile.
-            timer1.Stop();
+            m_timer.Stop();
             addCursorToolStripMenuItem.Enabled = true;
             removeCursorStripMenuItem.Enabled = true;
             LoggerManager.LogInformation("Plotting paused.");
@@ -189,104 +296,120 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
 
         private void ResumeMonitoring()
         {
-            timer1.Start();
+            m_timer.Start();
             m_cursorArea.CursorEnabled = false;
             addCursorToolStripMenuItem.Enabled = false;
             removeCursorStripMenuItem.Enabled = false;
             LoggerManager.LogInformation("Plotting resumed.");
         }
 
-        private void ClearPlotDataFromOutside()
+        private void OnCommentsClick(object sender, EventArgs e)
         {
-            // The memory manager's callback may arrive off the UI thread. Invoke runs the stop on
-            // the GUI thread and blocks until it finishes.
-            this.Invoke((MethodInvoker)delegate () 
+            CommentsDialog.Comments = Comments;
+            if (CommentsDialog.ShowDialog() != DialogResult.OK)
             {
-                ClearPlotDataFromOutsideInternal();
+                return;
             }
-            );
+            var comments = CommentsDialog.Comments;
+            if (Comments != comments)
+            {
+                Comments = comments;
+                OnCommentsChanged(EventArgs.Empty);
+            }
         }
 
-        private void ClearPlotDataFromOutsideInternal()
+        /// <summary>
+        /// IsPaused has already been toggled by the controller when this runs, so "not paused"
+        /// means the user has just resumed.
+        /// </summary>
+        private void OnFakeMonitoringPauseClick(object sender, EventArgs e)
         {
-            StopMonitoring(string.Empty);
+            FakeMonitoringPause = false;
+            if (!IsPaused)
+            {
+                ResumeMonitoring();
+            }
+            else
+            {
+                PauseMonitoring();
+            }
         }
 
-        private void OnStart(object sender, EventArgs eventArgs)
+        private void OnStartButtonClick(object sender, EventArgs e)
         {
             try
             {
-                System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
+                Cursor.Current = Cursors.WaitCursor;
                 FakeMonitoringPause = false;
 
-                // Validation runs only on a fresh start. Pressing start while paused just resumes
-                // without checking signals again.
+                // Subscriptions are checked only on a fresh start; resuming from pause keeps the
+                // current signal set.
                 if (!IsPaused)
                 {
-                    var invalidDataItens = m_plotSubscriptionManager.GetNotValidDataItems(m_dataItems);
-                    if (invalidDataItens.Count > 0)
+                    var notValidDataItems = m_plotSubscriptionManager.GetNotValidDataItems(m_dataItems);
+                    if (notValidDataItems.Count > 0)
                     {
-                        var tagsString = invalidDataItens.Select(item => "\n" + item.TranslatedDisplayName).Concat("");
-                        string message = string.Format(Translator.Translate("IDS_MSG_PLOT_SIGNAL_NOT_VALID"), tagsString);
+                        var signalsList = notValidDataItems.Select(x => "- " + x.TranslatedDisplayName).Concat(WIN32TraceContants.RN);
+                        var message = string.Format(Translator.Translate(MessageConstants.PLOTTING_FAILED_TO_SUBSCRIBE_TO_SIGNALS), signalsList);
+
                         LoggerManager.LogInformation(message);
-                        // The wait cursor is reset while the dialog is open. Cancel leaves
-                        // recording unstarted and the invalid items in place.
-                        System.Windows.Forms.Cursor.Current = Cursors.Default;
-                        if (m_uiService.ShowMessage(message, Translator.Translate("IDS_MSG_TITLE_PLOT_SIGNAL_NOT_VALID"), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel)
+                        // The wait cursor is dropped while the dialog is open; Cancel leaves the
+                        // signal list unchanged and does not start.
+                        Cursor.Current = Cursors.Default;
+
+                        var result = m_uiService.ShowMessage(message,
+                            Translator.Translate(MessageConstants.PLOTTING_FAILED_TO_SUBSCRIBE_TO_SIGNALS_TITLE),
+                            MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
+
+                        if (result == DialogResult.Cancel)
+                        {
                             return;
-                        System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
-                        RemoveInvalidDataItems(invalidDataItens);
+                        }
+                        Cursor.Current = Cursors.WaitCursor;
+                        // OK drops the signals that could not be subscribed and records with the
+                        // rest.
+                        RemoveInvalidDataItems(notValidDataItems);
                     }
                 }
 
-                // If every item was removed as invalid, or none existed, there is nothing to
-                // record.
-                if (m_dataItems.Count <= 0)
-                    return;
-
-                if (IsPaused)
+                // If every signal was removed, nothing is started.
+                if (m_dataItems.Count > 0)
                 {
-                    ResumeMonitoring();
-                    return;
+                    if (IsPaused)
+                    {
+                        ResumeMonitoring();
+                        return;
+                    }
+                    RefreshTranslatedTexts();
+                    ResetMonitoring();
                 }
-
-                RefreshTranslatedTexts();
-                ResetMonitoring();
             }
-            finally { System.Windows.Forms.Cursor.Current = Cursors.Default; }
+            finally
+            {
+                Cursor.Current = Cursors.Default;
+            }
         }
 
-        private void OnPause(object sender, EventArgs eventArgs)
-        {
-            FakeMonitoringPause = false;
-            // PlotConroler.IsPaused already holds the state after the click, so true means the
-            // user has just paused.
-            if (IsPaused)
-                PauseMonitoring();
-            else
-                ResumeMonitoring();
-        }
-
-        private void OnStop(object sender, EventArgs eventArgs)
+        private void OnStopButtonClick(object sender, EventArgs e)
         {
             FakeMonitoringPause = false;
             MonitoringEnabled = false;
         }
 
         /// <summary>
-        /// Each tick either checks the stop conditions while recording or the start conditions
-        /// while idle. Only the first condition that holds acts, and its Description becomes the
-        /// reason. With no start conditions, recording starts on the first tick.
+        /// Stop conditions are checked only while recording and start conditions only while idle;
+        /// the first condition that evaluates true wins and its description becomes the reason
+        /// reported in the event.
         /// </summary>
-        private void timer1_Tick(object sender, EventArgs eventArgs)
+        private void OnTimerTick(object sender, EventArgs e)
         {
-            if (m_isMonitoringStarted)
+            if (IsMonitoringStarted)
             {
                 foreach (var condition in m_stopConditions)
                 {
                     if (condition.Evaluate())
                     {
-                        StopMonitoring(condition.Description);
+                        ResetMonitoring(condition.Description);
                         break;
                     }
                 }
@@ -297,8 +420,6 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 {
                     if (condition.Evaluate())
                     {
-                        // The previous data is cleared so a condition-triggered recording starts
-                        // from an empty plot.
                         Clear();
                         StartMonitoring(condition.Description);
                         break;
@@ -306,188 +427,92 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 }
             }
             else
+            {
                 StartMonitoring(string.Empty);
-
+            }
+            // Flushing under m_syncRoot keeps this flush from overlapping the final flush done
+            // when recording is reset.
             lock (m_syncRoot)
             {
-                // This also covers a stop that happened earlier in this same tick, so no flush
-                // follows a stop.
-                if (!m_isMonitoringStarted)
+                if (!IsMonitoringStarted)
+                {
                     return;
-
-                // While a memory interrupt is in progress, no more data is flushed into the plot.
+                }
+                // While a memory interrupt is in progress, no more data is flushed into the chart.
                 if (m_memoryInterruptManager.Interrupting)
+                {
                     return;
-
-                // The threshold is only ever raised to this plot's estimate, never lowered.
+                }
+                // Raises the memory threshold to cover an estimate for 60 units of the current
+                // signals; the threshold is only ever raised here, never lowered.
                 m_memoryInterruptManager.SetMinAvailableMemoryInMBIfLower(PlotExtensions.EstimatePlotSizeInMemoryInMB(m_dataItems, 60));
                 m_dataItems.FlushItemsData();
                 HasAnyData = CheckIfHasAnyData();
-
-                // Axis changes must run on the GUI thread, because this handler does chart work
-                // under the data lock.
                 this.InvokeOnGui(AdjustAxises);
             }
         }
-
-        protected override void OnChartMouseDoubleClick(MouseEventArgs e)
+        /// <summary>
+        /// The timer is stopped first so no tick can restart recording during the reset. The
+        /// stopped event is raised only when a recording was actually running, but the reset is
+        /// logged every time.
+        /// </summary>
+        private void ResetMonitoring(string reason)
         {
-            // Double-click handling, such as cursor placement, is only allowed while recording is
-            // stopped or paused.
-            if (!IsMonitoringStarted || IsPaused)
-                base.OnChartMouseDoubleClick(e);
+            m_timer.Stop();
+            if (IsMonitoringStarted)
+            {
+                IsMonitoringStarted = false;
+                addCursorToolStripMenuItem.Enabled = true;
+                removeCursorStripMenuItem.Enabled = true;
+                lock (m_syncRoot)
+                {
+                    // A final flush puts the last buffered samples into the chart before the axes
+                    // are adjusted and listeners are told.
+                    m_dataItems.FlushItemsData();
+                }
+                AdjustAxises();
+                MonitoringStopedEventHandler(reason);
+            }
+            LoggerManager.LogInformation(MessageConstants.PLOTTING_RESETED);
         }
+        #endregion
 
-        protected override void OnDataItemsCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        #region Component Designer generated code
+        private void InitializeComponent()
         {
-            // Start is available only when there is something to record and recording is not
-            // already running.
-            StartButtonEnabled = m_dataItems.Count > 0 && !IsMonitoringStarted;
-            base.OnDataItemsCollectionChanged(e);
-        }
-
-        void LogDataItems(IList<DataItem> itens)
-        {
-            var displayNames = itens.Select(x => x.DisplayName);
-            var names = string.Join(",", displayNames);
-            LoggerManager.LogInformation("Invalid signals found:{0}", names);
-        }
-
-        protected override void UpdatePlotControlerLocation()
-        {
-            if (IsDisposed || PlotConroler == null || PlotConroler.IsDisposed)
-                return;
-
-            // Centres the controller horizontally, 4 px above the bottom edge. For example, a
-            // width of 400 and a controller 130 wide give x = 135.
-            int x = Width / 2 - PlotConroler.Width / 2;
-            PlotConroler.Location = new Point(x, Height - PlotConroler.Height - 4);
-        }
-
-        void InitComponents()
-        {
-            PlotConroler = new PlotConroler();
+            m_plotConroler = new PlotConroler();
             SuspendLayout();
-            PlotConroler.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            PlotConroler.BackColor = Color.White;
-            PlotConroler.Location = new Point(181, 289);
-            PlotConroler.Name = "PlotConroler";
-            PlotConroler.Size = new Size(130, 23);
-            PlotConroler.StartButtonEnabled = true;
-            PlotConroler.StartButtonVisible = true;
-            PlotConroler.TabIndex = 8;
-            this.PlotConroler.StopClick += OnStop;
-            this.PlotConroler.CommentsClick += PlotConroler_CommentsClick;
-            this.PlotConroler.PauseClick += OnPause;
-            this.PlotConroler.StartClick += OnStart;
-            Controls.Add(PlotConroler);
-            Name = "PlotWithMonitoring";
-            Controls.SetChildIndex(PlotConroler, 0);
+            // 
+            // m_plotConroler
+            // 
+            m_plotConroler.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            m_plotConroler.BackColor = Color.White;
+            m_plotConroler.Location = new Point(181, 289);
+            m_plotConroler.Name = "m_plotConroler";
+            m_plotConroler.Size = new Size(130, 23);
+            m_plotConroler.StartButtonEnabled = true;
+            m_plotConroler.StartButtonVisible = true;
+            m_plotConroler.TabIndex = 8;
+            m_plotConroler.StopClick += OnStopButtonClick;
+            m_plotConroler.CommentsClick += OnCommentsClick;
+            m_plotConroler.PauseClick += OnFakeMonitoringPauseClick;
+            m_plotConroler.StartClick += OnStartButtonClick;
+            // 
+            // PlotWithMonitoring
+            // 
+            Controls.Add(m_plotConroler);
+            Name = WIN32TraceContants.WINTRACE_SERVICE;
+            Controls.SetChildIndex(m_plotConroler, 0);
             ResumeLayout(false);
         }
+        #endregion
 
-        private void PlotConroler_CommentsClick(object sender, EventArgs e)
-        {
-            CommentsDialog.Comments = Comments;
-            if (CommentsDialog.ShowDialog() != DialogResult.OK)
-                return;
-            var comments = CommentsDialog.Comments;
-            // CommentsChanged is raised only when the text actually changed.
-            if (Comments != comments)
-            {
-                Comments = comments;
-                OnCommentsChanged(EventArgs.Empty);
-            }
-        }
-
-        protected override void SwitchPlotControler()
-        {
-            if (DisplayControler)
-            {
-                ChartExtensions.DefaultLegend(Chart).Enabled = false;
-                DisplayControler = false;
-                btnControlSwitch.Image = Properties.Resources.PinOff;
-            }
-            else
-            {
-                ChartExtensions.DefaultLegend(Chart).Enabled = true;
-                DisplayControler = true;
-                btnControlSwitch.Image = Properties.Resources.PinOn;
-                UpdatePlotControlerLocation();
-            }
-        }
-
-        /// <summary>
-        /// Once the data runs past the fixed window, the window follows the newest data. For
-        /// example, XAxisLength 10000 ms gives a 10 s window, and data up to 25 s scrolls to 15,
-        /// showing 15 to 25. Data that still fits in the window is left to the base class.
-        /// </summary>
-        protected override void AdjustXAxisToFixedSize(double dataMin, double dataMax)
-        {
-            if (double.IsNaN(dataMin) || double.IsNaN(dataMax))
-                return;
-
-            bool adjusted = false;
-            double interval = MathEx.MilisecondsToSeconds(XAxisLength);
-            if (interval > 0d)
-            {
-                double scroll, size = interval;
-                double min = dataMin.TrimValueToPlotLimits();
-                double max = dataMax.TrimValueToPlotLimits();
-
-                if (max > interval)
-                {
-                    SetXAxisDefaultLabelStyleFormat();
-
-                    var Axis = ChartArea.AxisX;
-                    if (IsMonitoringStarted && !IsPaused)
-                    {
-                        // A user zoom is kept while recording, and only its position follows the
-                        // newest value.
-                        if (Axis.ScaleView.IsZoomed)
-                        {
-                            scroll = max - Axis.ScaleView.Size;
-                            size = Axis.ScaleView.Size;
-                        }
-                        else
-                        {
-                            scroll = max - interval;
-                        }
-                    }
-                    else
-                    {
-                        // While paused or stopped, the user's current view is kept as it is.
-                        scroll = Axis.ScaleView.Position;
-                        size = Axis.ScaleView.Size;
-                    }
-
-                    Axis.Minimum = min;
-                    Axis.Maximum = max;
-                    Axis.ScaleView.Size = size;
-                    Axis.ScaleView.Scroll(scroll);
-                    adjusted = true;
-                }
-            }
-
-            if (!adjusted)
-                base.AdjustXAxisToFixedSize(dataMin, dataMax);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            // The Tick handler is detached before disposal so no tick reaches a half-disposed
-            // control. This runs on both the disposing and finalizer paths.
-            if (timer1 != null)
-            {
-                timer1.Tick -= timer1_Tick;
-                timer1.Dispose();
-                timer1 = null;
-            }
-            if (disposing)
-            {
-                components?.Dispose();
-            }
-            base.Dispose(disposing);
-        }
+        #region Variables
+        private PlotConroler m_plotConroler;
+        private bool m_monitoringEnabled;
+        private Timer m_timer;
+        private List<IMonitoringCondition> m_startConditions;
+        private List<IMonitoringCondition> m_stopConditions;
+        #endregion
     }
 }

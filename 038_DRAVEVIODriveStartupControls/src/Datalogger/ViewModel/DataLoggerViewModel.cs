@@ -203,7 +203,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -456,7 +456,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), (ParameterAddress)parameter.Address)
+            var signal = new LiveDataItem(parameter.ToString(BindingConstants.ParameterDisplayFormat), parameter.Address)
             {
                 DataBinding = parameter.Address.ToOpcFormat(parameter.Channel).GetFullAddress()
             };
@@ -531,7 +531,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             }
             finally
             {
-                ((IDisposable)dataloggerManager).Dispose();
+                dataloggerManager.Dispose();
             }
 
             if (Settings.Board == null)
@@ -575,8 +575,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 // calls DataloggerManagerPropertyChanged.
                 if (_dataloggerManager != null && _dataloggerManager.Status != null)
                 {
-                    ((INotifyPropertyChanged)_dataloggerManager).PropertyChanged -= DataloggerManagerPropertyChanged;
-                    ((IDisposable)_dataloggerManager).Dispose();
+                    _dataloggerManager.PropertyChanged -= DataloggerManagerPropertyChanged;
+                    _dataloggerManager.Dispose();
                 }
 
                 ushort identifier = _dataloggersManager.FindIdentifierByIndex(Settings.Board != null ? Settings.Board.Drive : null, Settings.Index, false);
@@ -590,7 +590,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                     return false;
                 }
 
-                ((INotifyPropertyChanged)_dataloggerManager).PropertyChanged += DataloggerManagerPropertyChanged;
+                _dataloggerManager.PropertyChanged += DataloggerManagerPropertyChanged;
                 _viewModelConverter.CopyDataLoggerToModel(_dataloggerManager, this);
                 RefreshPlotData();
 
@@ -624,8 +624,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 // meaning no logger.
                 if (Settings.Board != null && Settings.Index == UInt16.MaxValue)
                 {
-                    int num = Count();
-                    Settings.Index = (ushort)(num == 0 ? 0xffff : num - 1);
+                    int loggerCount = Count();
+                    Settings.Index = (ushort)(loggerCount == 0 ? 0xffff : loggerCount - 1);
                 }
 
                 UpdateStatus();
@@ -659,8 +659,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
                 if (Settings.Board != null && Settings.Index == UInt16.MaxValue)
                 {
-                    int num = Count();
-                    Settings.Index = (ushort)(num == 0 ? 0xffff : num - 1);
+                    int loggerCount = Count();
+                    Settings.Index = (ushort)(loggerCount == 0 ? 0xffff : loggerCount - 1);
                 }
 
                 UpdateStatus();
@@ -701,7 +701,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
 
             if (_dataloggerManager != null)
             {
-                ((INotifyPropertyChanged)_dataloggerManager).PropertyChanged -= DataloggerManagerPropertyChanged;
+                _dataloggerManager.PropertyChanged -= DataloggerManagerPropertyChanged;
             }
 
             if (_driveConnectivityService != null)
@@ -771,10 +771,10 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
                 return;
             }
 
-            int num = Count();
+            int loggerCount = Count();
 
             // assign matching dataloger index
-            Settings.Index = (ushort)(num == 0 ? 0xffff : num - 1);
+            Settings.Index = (ushort)(loggerCount == 0 ? 0xffff : loggerCount - 1);
 
             // refresh plot
             RefreshPlotData();
@@ -1122,7 +1122,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Datalogger.ViewModel
             {
                 if (dataloggerManager != null)
                 {
-                    ((IDisposable)dataloggerManager).Dispose();
+                    dataloggerManager.Dispose();
                 }
             }
         }

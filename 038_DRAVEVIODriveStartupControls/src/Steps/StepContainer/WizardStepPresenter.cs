@@ -555,8 +555,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
         {
             // The timer runs only while connected and while the step has at least one ReadWrite
             // component bound to a valid parameter. Otherwise nothing is polled.
-            var flag = this.deviceConnector.IsConnectedToDevice && this.readableComponents.FirstOrDefault() != null;
-            this.timer.Enabled = flag;
+            this.timer.Enabled = this.deviceConnector.IsConnectedToDevice && this.readableComponents.FirstOrDefault() != null;
         }
 
         /// <summary>Subscribe to the step events.</summary>
@@ -597,7 +596,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
             // Disconnected.
             this.commandRepository.GetCommand(CommandIds.ApplyStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && this.AreStepBoardsConnected();
             // Next is never enabled in Commissioning mode, whatever the step state.
-            this.commandRepository.GetCommand(CommandIds.NextStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && !(((IWizardContext)step.Context).Resolve<DriveStartupMode>() == DriveStartupMode.Commissioning);
+            this.commandRepository.GetCommand(CommandIds.NextStepCommandId).CanExecute = step.CanApply && !step.IsReadOnly && step.Enabled && !(step.Context.Resolve<DriveStartupMode>() == DriveStartupMode.Commissioning);
             this.commandRepository.GetCommand(CommandIds.CancelStepCommandId).CanExecute = step.CanCancel && !step.IsReadOnly && step.Enabled;
         }
 
