@@ -30,11 +30,11 @@ namespace Printing {
                 public System.Collections.Generic.List<System.Windows.Media.Visual> GetVisuals(System.Windows.Size printableArea, string templateFile, string customData) {
                         // Height of each row label in device-independent units; also the divisor
                         // for rows per page.
-                        int num = 30;
+                        int rowHeight = 30;
                         System.Collections.Generic.List<Visual> list = new System.Collections.Generic.List<Visual>();
-                        int num2 = Rows.Count;
+                        int remainingRows = Rows.Count;
 			Queue<Datarow> queue = new Queue<Datarow>(Rows);
-			while (num2 > 0) {
+			while (remainingRows > 0) {
                                 // The template is reloaded for every page, because one visual tree
                                 // can belong to only one page.
                                 using (FileStream fileStream = new System.IO.FileStream(templateFile, System.IO.FileMode.Open, System.IO.FileAccess.Read)) {
@@ -50,12 +50,12 @@ namespace Printing {
                                 // A region 300 high holds 300 / 30 = 10 rows. At least one row per
                                 // page keeps the loop moving when the region is shorter than a
                                 // row.
-                                int num3 = Math.Max(1, (int)(contentControl.ActualHeight / (double)num));
+                                int rowsPerPage = Math.Max(1, (int)(contentControl.ActualHeight / (double)rowHeight));
                                 StackPanel stackPanel = new StackPanel();
                                 stackPanel.Width = contentControl.Width;
                                 stackPanel.Height = contentControl.Height;
                                 stackPanel.Orientation = System.Windows.Controls.Orientation.Vertical;
-                                for (int i = 0; i < num3; i++) {
+                                for (int i = 0; i < rowsPerPage; i++) {
 					if (queue.Count == 0) break;
 					Datarow datarow = queue.Dequeue();
 					// A null row ends this page early; the rows after it stay queued for later
@@ -63,14 +63,14 @@ namespace Printing {
 					if (datarow == null) { break; }
                                         Label element = new System.Windows.Controls.Label() {
                                                 Width = contentControl.ActualWidth - 5.0,
-						Height = num,
+						Height = rowHeight,
 						Content = datarow.Id.ToString() + (": " + datarow.Description)
 					};
                                         stackPanel.Children.Add(element);
 				}
 				contentControl.Content = stackPanel;
 				// The loop ends once the queue is empty.
-				num2 =queue.Count;
+				remainingRows =queue.Count;
                                 list.Add(item);
                                 }
 			}
