@@ -8,17 +8,17 @@ namespace Datalogger
   // navigation entry's current name), written from their use in DataloggerModule.cs.
   public partial class DataloggerModule
   {
-    private readonly IEventAggregator XKKtOE7Ss;
-    private readonly IDriveService ET3OWs68E;
-    private string le12qXlkU;
+    private readonly IEventAggregator _eventAggregator;
+    private readonly IDriveService _driveService;
+    private string _navigationItemName;
 
     public DataloggerModule(IUnityContainer container, ILocalizationProvider localizationProvider,
       IDriveNavigationRegisterCallback driveNavigationRegisterCallback, IWindowActivator windowActivator,
       IIconService iconService, IEventAggregator eventAggregator, IDriveService driveService)
       : base(container, localizationProvider, driveNavigationRegisterCallback, windowActivator, iconService, "DataloggerModule")
     {
-      XKKtOE7Ss = eventAggregator;
-      ET3OWs68E = driveService;
+      _eventAggregator = eventAggregator;
+      _driveService = driveService;
     }
   }
 }

@@ -26,8 +26,8 @@ namespace Datalogger
     public override void Initialize()
     {
       base.Initialize();
-      XKKtOE7Ss.GetEvent<BluetoothDeviceAddedEvent>().Subscribe(new Action<DriveNotificationEventArgs>(OnBluetoothDeviceAdded));
-      base.AddDriveNavigationItem((string) GetString(424), ref le12qXlkU, new Action<string, int, int>(OpenWindow));
+      _eventAggregator.GetEvent<BluetoothDeviceAddedEvent>().Subscribe(new Action<DriveNotificationEventArgs>(OnBluetoothDeviceAdded));
+      base.AddDriveNavigationItem((string) GetString(424), ref _navigationItemName, new Action<string, int, int>(OpenWindow));
     }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -58,7 +58,7 @@ namespace Datalogger
       }
       // When no drive matches the saved channel and node, nothing opens; StartUp returns null in
       // both cases, and the window comes from OpenWindow instead.
-      IUiDrive drive = (IUiDrive) ET3OWs68E.GetDrive(state.Channel, state.DriveNode);
+      IUiDrive drive = (IUiDrive) _driveService.GetDrive(state.Channel, state.DriveNode);
       if (drive != null)
       {
         OpenWindow(drive.Name, drive.Channel, drive.DriveNode);
@@ -70,7 +70,7 @@ namespace Datalogger
     protected override void OnLanguageChanging(object sender, LanguageChangedEventArgs e)
     {
       base.OnLanguageChanging(sender, e);
-      base.UpdateDriveNavigationItemName((string) GetString(424), ref le12qXlkU);
+      base.UpdateDriveNavigationItemName((string) GetString(424), ref _navigationItemName);
     }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -98,7 +98,7 @@ namespace Datalogger
       }
       driveNavigationRegisterCallback.AddItemToBluetoothDrive((string) GetString(424), itemName, new Action<string, int, int, bool>(OpenBluetoothDriveWindow));
       // Keeps the last translated name, so a later language change renames this entry too.
-      le12qXlkU = itemName;
+      _navigationItemName = itemName;
     }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
