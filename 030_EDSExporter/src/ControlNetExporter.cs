@@ -51,7 +51,7 @@ namespace EDSExporter
             headerBuilder.Replace("%@totalparametercount@%", totalParametercount);
             headerBuilder2.Replace("%@totalparametercount@%", totalParametercount);
 
-            //SW-41017: Update the Firmware name in the drive after import to device library. New Format "DC_880_3.11.0"
+            //Update the Firmware name in the drive after import to device library. New Format "DC_880_3.11.0"
             string devicetype = "";
             if(headerData.Drive.Length >= 2)
                 devicetype = headerData.Drive.Substring(0, 2);
