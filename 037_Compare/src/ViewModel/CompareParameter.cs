@@ -89,20 +89,20 @@ namespace Compare.ViewModel
                 {
                     try
                     {
-                        double masterValue = Convert.ToDouble(((IDriveParameter)Master.Parameter).RawValue);
-                        double slaveValue = Convert.ToDouble(((IDriveParameter)Slave.Parameter).RawValue);
+                        double masterValue = Convert.ToDouble(Master.Parameter.RawValue);
+                        double slaveValue = Convert.ToDouble(Slave.Parameter.RawValue);
 
                         // Both sides round to the master's display decimals, so the comparison
                         // uses what is shown: with 1 decimal, 2.04 and 1.96 both become 2.0 and
                         // count as equal.
-                        masterValue = Math.Round(masterValue, ((IDriveParameter)Master.Parameter).DisplayDecimals);
-                        slaveValue = Math.Round(slaveValue, ((IDriveParameter)Master.Parameter).DisplayDecimals);
+                        masterValue = Math.Round(masterValue, Master.Parameter.DisplayDecimals);
+                        slaveValue = Math.Round(slaveValue, Master.Parameter.DisplayDecimals);
 
                         retVal = (masterValue == slaveValue);
                     }
                     catch
                     {
-                        retVal = (string)Master.Value == (string)Slave.Value;
+                        retVal = Master.Value == Slave.Value;
                     }
                 }
 
