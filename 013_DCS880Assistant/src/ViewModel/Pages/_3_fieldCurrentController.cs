@@ -59,8 +59,7 @@ namespace DCS880_Assistant.ViewModel.Pages
         {
             get
             {
-                var condition = ConditionPasses;
-                return condition;
+                return ConditionPasses;
             }
         }
 
