@@ -93,8 +93,7 @@ namespace FirmwareManager.FSO
             var bytesPerSecondRatio = bytesWritten / 113;
             // The division throws when totalSeconds is zero, but callers only pass values of 1 or
             // more.
-            var ratio = (int)(scale * bytesPerSecondRatio / totalSeconds);
-            return ratio;
+            return (int)(scale * bytesPerSecondRatio / totalSeconds);
         }
 
         private void StartUploadProgress(string fileName, int ratio, long bytesWritten, CancellationToken token)
