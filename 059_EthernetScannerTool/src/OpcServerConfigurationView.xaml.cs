@@ -150,8 +150,7 @@ namespace EthernetScannerTool
                         if (subKey == "InprocServer32")
                         {
                             var localServerKey = key.OpenSubKey("InprocServer32");
-                            var value = localServerKey.GetValue("") as string;
-                            return value;
+                            return localServerKey.GetValue("") as string;
                         }
                     }
                 }
