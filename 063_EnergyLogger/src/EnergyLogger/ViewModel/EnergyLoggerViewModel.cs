@@ -70,8 +70,7 @@ namespace EnergyLogger.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var result = _iDriveChannel;
-                return result;
+                return _iDriveChannel;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
@@ -85,8 +84,7 @@ namespace EnergyLogger.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var result = _iDrive;
-                return result;
+                return _iDrive;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
@@ -115,8 +113,7 @@ namespace EnergyLogger.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var result = _ModuleName;
-                return result;
+                return _ModuleName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -130,8 +127,7 @@ namespace EnergyLogger.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var result = _iDriveNode;
-                return result;
+                return _iDriveNode;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
@@ -165,8 +161,7 @@ namespace EnergyLogger.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var result = _odataContextChild;
-                return result;
+                return _odataContextChild;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -180,8 +175,7 @@ namespace EnergyLogger.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                var result = _iParameterSource;
-                return result;
+                return _iParameterSource;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
@@ -212,8 +206,7 @@ namespace EnergyLogger.ViewModel
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<LoadAnalyzerItem> GetLoggerDatas()
         {
-            var result = f_LoggerDatas;
-            return result;
+            return f_LoggerDatas;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
