@@ -133,8 +133,7 @@ namespace FirmwareManager.FirmwareUpload
             // Share of the bar left for the upload itself. Example: 6 other steps × 2 = 12, so
             // part = 0.88 and an upload at 50 % adds 44.
             double part = (100 - this.NumberOfStepsExceptUploading * stepOffset) / 100.0;
-            int progress = (int)(uploadProgress * part);
-            return progress;
+            return (int)(uploadProgress * part);
         }
 
         protected internal WorkHandlerResult Reconnect()
