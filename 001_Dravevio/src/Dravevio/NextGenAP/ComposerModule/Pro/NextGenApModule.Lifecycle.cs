@@ -183,7 +183,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         /// <returns>Returns the protection status of the application</returns>
         private ApProgramProtectionStatus GetApProgramProtectionStatus(int channel, int node)
         {
-            var drive = (IDeviceDrive)_server.GetDrive(channel, node);
+            var drive = _server.GetDrive(channel, node);
 
             // A drive that cannot be found is reported as unprotected.
             if (drive == null) return ApProgramProtectionStatus.NotEnabled;
@@ -212,7 +212,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             // view is removed, so events for the closed window stop reaching this module.
             if (Repository != null)
             {
-                var parameterSource = (IDriveParameterSource)Repository.Load(driveItem.Channel, driveItem.DriveNode, _server);
+                var parameterSource = Repository.Load(driveItem.Channel, driveItem.DriveNode, _server);
                 if (parameterSource != null)
                 {
                     parameterSource.ConnectionChanged -= OnDeviceConnectionChanged;
@@ -227,7 +227,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             if (_server != null)
             {
-                var drive = (IDeviceDrive)_server.GetDrive(driveItem.Channel, driveItem.DriveNode);
+                var drive = _server.GetDrive(driveItem.Channel, driveItem.DriveNode);
                 if (drive != null)
                 {
                     drive.Notification -= HandleDriveNotification;
@@ -257,14 +257,14 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             {
                 // Assumes the repository returns a parameter source for a connected drive; a null
                 // here would throw.
-                var parameterSource = (IDriveParameterSource)Repository.Load(e.Channel, e.Node, _server);
+                var parameterSource = Repository.Load(e.Channel, e.Node, _server);
                 var apEngineVersion = parameterSource.DriveProperties.APEngineVersion;
                 object profileRevision = null;
                 var dataLength = 0;
                 // The block library version is passed on as a nullable unsigned value, so a missing
                 // reading arrives as null rather than 0.
                 _server.GetDeviceInfoData(e.Channel, e.Node, DevInfoCode.AP_FUNCTION_BLOCK_LIB_VERSION, out profileRevision, out dataLength);
-                Messager.Instance.Publish(new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion, profileRevision == null ? (uint?)null : Convert.ToUInt32(profileRevision), IsBluetooth)
+                Messager.Instance.Publish(new DriveConnectedMessage(e.DriveName, e.Channel, e.Node, apEngineVersion, profileRevision == null ? null : Convert.ToUInt32(profileRevision), IsBluetooth)
                 {
                     DriveProperties = parameterSource.DriveProperties
                 });
@@ -524,7 +524,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 ShowWindow(driveName, channel, node);
             }
 
-            var parameterSource = (IDriveParameterSource)Repository.Load(channel, node, _server);
+            var parameterSource = Repository.Load(channel, node, _server);
             Messager.Instance.Publish(new DriveConnectedMessage(driveName, channel, node, (uint)apEngineVersion, (uint)profileRevision, IsBluetooth)
             {
                 DriveProperties = parameterSource.DriveProperties
@@ -660,7 +660,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             ShowWindow(driveName, channel, node);
 
-            var parameterSource = (IDriveParameterSource)Repository.Load(channel, node, _server);
+            var parameterSource = Repository.Load(channel, node, _server);
             Messager.Instance.Publish(new DriveConnectedMessage(driveName, channel, node, (uint)apEngineVersion, (uint)profileRevision, IsBluetooth)
             {
                 DriveProperties = parameterSource.DriveProperties
@@ -677,13 +677,13 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         {
             if (isNewView)
             {
-                var parameterSource = (IDriveParameterSource)Repository.Load(channel, driveNode, _server);
+                var parameterSource = Repository.Load(channel, driveNode, _server);
                 // Removing before adding keeps a single subscription if the view is built again
                 // for the same drive.
                 parameterSource.ConnectionChanged -= OnDeviceConnectionChanged;
                 parameterSource.ConnectionChanged += OnDeviceConnectionChanged;
 
-                var drive = (IDeviceDrive)_server.GetDrive(channel, driveNode);
+                var drive = _server.GetDrive(channel, driveNode);
                 drive.Notification -= HandleDriveNotification;
                 drive.Notification += HandleDriveNotification;
 
@@ -786,7 +786,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
             try
             {
                 // With no server, no drive or no accessibility service, nothing is published.
-                var drive = (IDeviceDrive)_server?.GetDrive(channel, node);
+                var drive = _server?.GetDrive(channel, node);
                 if (drive == null)
                     return;
                 if (_driveAccessibilityService == null)
@@ -978,7 +978,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         /// <returns>AdaptiveProgram</returns>
         private AdaptiveProgram GetAdaptiveProgram(int channel, int node)
         {
-            var drive = (IDeviceDrive)_server.GetDrive(channel, node);
+            var drive = _server.GetDrive(channel, node);
             if (drive == null) return null;
             return drive.GetAdaptiveProgram();
         }
@@ -1086,7 +1086,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
         {
             var dialog = Unity.UnityContainerExtensions.Resolve<DriveParameterSelectionViewModel>(_unityContainer);
             if (dialog == null) return;
-            var uiDrive = (IUiDrive)_driveService.GetDrive(message.Channel, message.DriveNode);
+            var uiDrive = _driveService.GetDrive(message.Channel, message.DriveNode);
             List<global::Core.Lib.BaseClass.DriveParameterType> selectedParameterTypes = null;
             int? selectedParameterAddress = null;
 
@@ -1132,7 +1132,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            var drive = (IDeviceDrive)_server.GetDrive(message.Channel, message.DriveNode);
+            var drive = _server.GetDrive(message.Channel, message.DriveNode);
             if (drive == null || drive.GetParameterSource() == null)
             {
                 Logger.Instance.Error($"{nameof(NextGenApModule)}: OnSingleParameterSelectionWindowRequest drive not found");
@@ -1140,7 +1140,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
                 return;
             }
 
-            var parameterVM = (ParameterViewModel)drive.GetParameterSource().GetParameterViewModel(selectedParameter.Group, selectedParameter.Index);
+            var parameterVM = drive.GetParameterSource().GetParameterViewModel(selectedParameter.Group, selectedParameter.Index);
 
             if (parameterVM == null || parameterVM.Parameter == null)
             {
@@ -1150,7 +1150,7 @@ namespace Dravevio.NextGenAP.ComposerModule.Pro
 
             // The type reported back comes from the drive's parameter, not from the selection
             // dialog.
-            var selectedParameterType = ((IDriveParameter)parameterVM.Parameter).Type;
+            var selectedParameterType = parameterVM.Parameter.Type;
 
             Messager.Instance.Publish(new DriveParameterSelectedMessage(message.Channel, message.DriveNode, selectedParameter, selectedParameterAddress, selectedParameterType));
         }
