@@ -203,7 +203,7 @@ namespace Apps.ProLevel
         {
             try
             {
-                SendException(e?.Exception as Exception, false);
+                SendException(e?.Exception, false);
             }
             catch
             {
