@@ -130,12 +130,12 @@ namespace DCS880_Assistant
             DriveSelectionDialog dialog = new DriveSelectionDialog(container);
 
             // A cancelled or failed dialog yields null, which every caller treats as "do nothing".
-            if (!dialog.CreateCustomWindow((System.Windows.UIElement)null, true, true))
+            if (!dialog.CreateCustomWindow(null, true, true))
             {
                 return null;
             }
 
-            return (IUiDrive)dialog.SelectedDrive;
+            return dialog.SelectedDrive;
 
         }
 
@@ -144,7 +144,7 @@ namespace DCS880_Assistant
             string title = FactoryInstanceContainer.Localization.GetTranslation(Resources.Strings.TipBase);
             // The view is captured in a closure, so the frame receives this dashboard instance
             // through the factory.
-            ViewFrame.Activate(GetWindowID(ModuleName, d), title, ModuleName, (Func<string>)(() => SerializedState), (Func<IView>)(() => view), (Action<Guid>)(g => dataport_DataChanged(g)), (string)null);
+            ViewFrame.Activate(GetWindowID(ModuleName, d), title, ModuleName, () => SerializedState, () => view, g => dataport_DataChanged(g), (string)null);
         }
     }
 }

@@ -113,7 +113,7 @@ namespace DCS880_Assistant
 
             // An unquoted command that has no whitespace yields one token, and then reading
             // tokens[1] throws, which the caller catches.
-            var tokens = combined.Split((char[])null, 2);
+            var tokens = combined.Split(null, 2);
             path = tokens[0];
             arguments = tokens[1];
         }

@@ -19,7 +19,7 @@ namespace DCS880_Assistant.Converters
             if (FactoryInstanceContainer.Localization == null)
                 return "-";
 
-            LocalizationProvider local = (LocalizationProvider)FactoryInstanceContainer.Localization;
+            LocalizationProvider local = FactoryInstanceContainer.Localization;
 
             if (local == null)
                 return "-";
@@ -118,13 +118,13 @@ namespace DCS880_Assistant.Converters
             //linked parameter only live in a single parameter index. so we can just use the first parameter
             //for the naming
             if (param.MeaningOverride != null)
-                paramName = (string)param.MeaningOverride;
+                paramName = param.MeaningOverride;
             else
             {
                 ParameterViewModel paramVm = param.AttachedParameters.FirstOrDefault();
 
                 if (paramVm != null)
-                    paramName = (string)string.Format(Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("converters", "link_par_name"),
+                    paramName = string.Format(Core.Lib.Utils.FactoryInstanceContainer.Localization.Translate("converters", "link_par_name"),
                         paramVm.Group, paramVm.Index, paramVm.Name,
                         (param.AttachedParameters.Count() > 1) ? "+" : "");
                 else

@@ -29,7 +29,7 @@ namespace DCS880_Assistant.Converters
                 return string.Empty;
             }
 
-            name = (string)i.SourceParameter.Value;
+            name = i.SourceParameter.Value;
 
             if (string.IsNullOrWhiteSpace(name))
             {

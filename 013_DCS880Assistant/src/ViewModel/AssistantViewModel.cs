@@ -297,7 +297,7 @@ namespace DCS880_Assistant.ViewModel
                 {
                     var nextIndex = Array.FindIndex(ActiveCommissioningSteps, currentPageIndex, s => s == StepEnableState.Enabled);
 
-                    return nextIndex == -1 ? (int?)null : nextIndex + 1;
+                    return nextIndex == -1 ? null : nextIndex + 1;
                 }
 
                 return null;
@@ -506,7 +506,7 @@ namespace DCS880_Assistant.ViewModel
             InstantiateView(pageIndex, page =>
             {
                 // The localization keys are numbered from 1, so page index 0 uses the key "Page1".
-                var localizedPageTitle = Core.Lib.Utils.FactoryInstanceContainer.Localization.GetTranslation("DCS880_Assistant:WindowTitles:Page" + (pageIndex + 1)) as string;
+                var localizedPageTitle = Core.Lib.Utils.FactoryInstanceContainer.Localization.GetTranslation("DCS880_Assistant:WindowTitles:Page" + (pageIndex + 1));
 
                 this.UnityContainer.Resolve<IWindowManager>().Activate(DCS880_AssistantModule.GetWindowID(ModuleName, Drive), localizedPageTitle, ModuleName, () => "", () => page, HandleDisposeRequest);
             });

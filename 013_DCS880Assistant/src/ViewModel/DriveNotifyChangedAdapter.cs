@@ -130,7 +130,7 @@ namespace DCS880_Assistant.ViewModel
         /// </summary>
         public void GetAuxCodes()
         {
-            _drFaultMessages = ((FaultLogger)_drive.GetFaultLogger()).GetMessages();
+            _drFaultMessages = _drive.GetFaultLogger().GetMessages();
         }
 
         #region -- private functions --

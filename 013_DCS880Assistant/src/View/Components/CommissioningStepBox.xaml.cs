@@ -121,7 +121,7 @@ namespace DCS880_Assistant.View.Components
 
         public void UpdateLanguage()
         {
-            LocalizationProvider localization = (LocalizationProvider)FactoryInstanceContainer.Localization;
+            LocalizationProvider localization = FactoryInstanceContainer.Localization;
             if (localization != null)
                 Title.Text = localization.Translate("COMMISSIONING", "SAFETY", "DIALOG", "NAVIGATION");
         }

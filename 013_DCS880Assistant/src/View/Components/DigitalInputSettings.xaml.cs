@@ -124,7 +124,7 @@ namespace DCS880_Assistant.View.Components
                 paramName = p.Name;
                 // Column 3 is the star column holding the label, so its ActualWidth is the room
                 // left after the Auto columns.
-                var maxWidth = ((ColumnDefinition)((Grid)Content).ColumnDefinitions[3]).ActualWidth;
+                var maxWidth = ((Grid)Content).ColumnDefinitions[3].ActualWidth;
 
                 usageString = $"Parameter {attachedParameter.Item1}.{attachedParameter.Item2}: {paramName}"
                     + (AttachedParameters.Count() > 1 ? "+" : "");

@@ -35,7 +35,7 @@ namespace DCS880_Assistant.View.Components
             IValueConverter statusConverter;
             // The value list comes from a clone of the source parameter, so inserting the extra
             // entry below leaves the original parameter's list unchanged.
-            valueList = ((ParameterViewModel)SubdialogViewModel.Clone((ParameterViewModel)parameter.SourceParameter)).ValueList;
+            valueList = SubdialogViewModel.Clone(parameter.SourceParameter).ValueList;
 
             // find the value above the highest value in current bit value list
             foreach (ValueListItem item in valueList)
@@ -88,7 +88,7 @@ namespace DCS880_Assistant.View.Components
 
             // Shows the current pointer value as text after ItemsSource is bound, so the box
             // starts on the live setting rather than on an item.
-            this.SourceParameter.Text = ((ParameterViewModel)((IOParameter)this.DataContext).SourceParameter).Value;
+            this.SourceParameter.Text = ((IOParameter)this.DataContext).SourceParameter.Value;
         }
 
         private void ShowHelp(object sender, System.Windows.RoutedEventArgs args)
@@ -106,12 +106,12 @@ namespace DCS880_Assistant.View.Components
             if (SourceParameter.SelectedIndex != 0)
                 return;
 
-            ParameterViewModel originalParameter = (ParameterViewModel)((IOParameter)this.DataContext).SourceParameter;
+            ParameterViewModel originalParameter = ((IOParameter)this.DataContext).SourceParameter;
             // The editor works on a clone, so cancelling leaves the original parameter untouched.
-            ParameterViewModel selectedPointer = (ParameterViewModel)SubdialogViewModel.Clone(originalParameter);
+            ParameterViewModel selectedPointer = SubdialogViewModel.Clone(originalParameter);
 
             PointerEditorViewModel dialog = new PointerEditorViewModel(selectedPointer);
-            dialog.ShowBitPointerEditorDialog((Window)Helpers.MainWindow);
+            dialog.ShowBitPointerEditorDialog(Helpers.MainWindow);
 
             object ptr = selectedPointer.ValueAsObject;
             // The editor's result is written back from the clone to the original parameter.

@@ -54,7 +54,7 @@ namespace DCS880_Assistant.View.Components
             Brush fg;
             // Compares the two values as strings with ordinal equality, so "1" and "1.0" count as
             // different and colour red.
-            if ((string)((ParameterViewModel)DataContext).Value != (string)_comparedToParameterRef.Value)
+            if (((ParameterViewModel)DataContext).Value != _comparedToParameterRef.Value)
             {
                 fg = _errorColor;
             }

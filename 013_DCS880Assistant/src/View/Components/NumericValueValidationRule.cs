@@ -42,7 +42,7 @@ namespace DCS880_Assistant.View.Components
             }
 
             var deviceMin = 0.0;
-            if (!double.TryParse(_viewModel.Min as string, NumberStyles.Any, CultureInfo.CurrentCulture,
+            if (!double.TryParse(_viewModel.Min, NumberStyles.Any, CultureInfo.CurrentCulture,
                     out deviceMin))
             {
                 // If Min does not parse, the value is accepted with no range check at all; Max is
@@ -54,7 +54,7 @@ namespace DCS880_Assistant.View.Components
             if (entryValueDouble < deviceMin) { return new ValidationResult(false, null); }
 
             var deviceMax = 0.0;
-            if (!double.TryParse(_viewModel.Max as string, NumberStyles.Any, CultureInfo.CurrentCulture,
+            if (!double.TryParse(_viewModel.Max, NumberStyles.Any, CultureInfo.CurrentCulture,
                     out deviceMax))
             {
                 // Reached only after the min check has passed, so a value with an unparseable Max

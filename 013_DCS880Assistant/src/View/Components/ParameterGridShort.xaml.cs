@@ -71,7 +71,7 @@ namespace DCS880_Assistant.View.Components
         /// </summary>
         public void UpdateLanguage()
         {
-            LocalizationProvider l = Core.Lib.Utils.FactoryInstanceContainer.Localization as LocalizationProvider;
+            LocalizationProvider l = Core.Lib.Utils.FactoryInstanceContainer.Localization;
             // If the localization object is not a LocalizationProvider, the header captions stay
             // empty.
             if (l != null)

@@ -133,9 +133,9 @@ namespace DCS880_Assistant.View.Pages
         /// <param name="e">Arguments associated with the event.</param>
         private void StartButton_Click(object _, RoutedEventArgs e)
         {
-            (this.viewModel.Assistant as ViewModel.AssistantViewModel)
+            this.viewModel.Assistant
                 .EnableAllCommissioningSteps();
-            (this.viewModel.Assistant as ViewModel.AssistantViewModel).GotoPage(1);
+            this.viewModel.Assistant.GotoPage(1);
         }
     }
 }

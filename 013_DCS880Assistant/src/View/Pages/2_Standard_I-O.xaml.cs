@@ -92,8 +92,8 @@ namespace DCS880_Assistant.View.Pages
 
             // Assumes StandardAnalogOutputs holds at least two entries whose StatusParameter is a
             // ParameterViewModel; otherwise construction throws.
-            ParameterViewModel ao1Value = (ParameterViewModel)MV.StandardAnalogOutputs[0].StatusParameter;
-            ParameterViewModel ao2Value = (ParameterViewModel)MV.StandardAnalogOutputs[1].StatusParameter;
+            ParameterViewModel ao1Value = MV.StandardAnalogOutputs[0].StatusParameter;
+            ParameterViewModel ao2Value = MV.StandardAnalogOutputs[1].StatusParameter;
             ao1Value.PropertyChanged += Parameter_PropertyChanged;
             ao2Value.PropertyChanged += Parameter_PropertyChanged;
 
@@ -108,8 +108,8 @@ namespace DCS880_Assistant.View.Pages
 
         private void UpdateAnalogOutputValues()
         {
-            ParameterViewModel ao1Value = (ParameterViewModel)MV.StandardAnalogOutputs[0].StatusParameter;
-            ParameterViewModel ao2Value = (ParameterViewModel)MV.StandardAnalogOutputs[1].StatusParameter;
+            ParameterViewModel ao1Value = MV.StandardAnalogOutputs[0].StatusParameter;
+            ParameterViewModel ao2Value = MV.StandardAnalogOutputs[1].StatusParameter;
             AO1Value.Text = string.Format(Localize("2_IO.AO_Actual_Real_Unit"), ao1Value.Value, ao1Value.Unit);
             AO2Value.Text = string.Format(Localize("2_IO.AO_Actual_Real_Unit"), ao2Value.Value, ao2Value.Unit);
         }

@@ -140,7 +140,7 @@ namespace DCS880_Assistant.View.Pages {
             // Progress is shown only when StartAutotuning reports that autotuning started.
             // Otherwise the bar is left untouched.
             if (viewModel.StartAutotuning()) {
-                ParameterViewModel progressParameter = viewModel.AutotuningProgressParameter as ParameterViewModel;
+                ParameterViewModel progressParameter = viewModel.AutotuningProgressParameter;
                 // If the progress parameter is not a ParameterViewModel, there is no value to
                 // bind, so the bar runs indeterminate until AutotuningFinished resets it.
                 if (progressParameter == null) {

@@ -101,7 +101,7 @@ namespace DCS880_Assistant.View.Pages
             int autotuningModeSetting = -6;
             uint? currentFilterTime = 0;
 
-            drive = (IUiDrive)viewModel.Assistant.Drive;
+            drive = viewModel.Assistant.Drive;
             ps = viewModel.Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
             autotuningModeSetting = -6;
 
@@ -109,7 +109,7 @@ namespace DCS880_Assistant.View.Pages
             object filterTimeValue = filterTimeParameter != null ? filterTimeParameter.Value : null;
             // A missing parameter or value gives null, which GetValueOrDefault below compares as
             // 0.
-            currentFilterTime = filterTimeValue != null ? DriveUserConverter.ConvertToUInt32(filterTimeValue) : (uint?)null;
+            currentFilterTime = filterTimeValue != null ? DriveUserConverter.ConvertToUInt32(filterTimeValue) : null;
 
             // The checks do not stop at the first match. If several pairs share a time, the
             // highest index wins.
@@ -150,7 +150,7 @@ namespace DCS880_Assistant.View.Pages
 
             // WPF raises ValueChanged only when the value differs, and that handler writes the
             // filter times of this position back to the drive.
-            AutotuningSlider.Value = (double)autotuningModeSetting;
+            AutotuningSlider.Value = autotuningModeSetting;
         }
 
         private void SetFilterTimeParametersForAutotuningMode(double setpoint_numeric)
@@ -171,7 +171,7 @@ namespace DCS880_Assistant.View.Pages
             time2 = viewModel.Assistant.Config.Parameters.SpeedController.FilterValuePairs[setpoint].SpeedErrorFilterTime2;
             time8 = viewModel.Assistant.Config.Parameters.SpeedController.FilterValuePairs[setpoint].MotorSpeedFilterTime;
 
-            drive = (IUiDrive)viewModel.Assistant.Drive;
+            drive = viewModel.Assistant.Drive;
             ps = viewModel.Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
             // FiltersParameters entries 0, 1 and 2 receive time1, time2 and time8 in that order.
             // The order of FiltersParameters must match this mapping.

@@ -94,7 +94,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 // StepStatus is offset by one because slot 0 belongs to this overview step
                 // (StepNumber 0); page i maps to step i + 1, so Pages[7] writes StepStatus[8].
                 CommissioningStepBox.StepStatus[i + 1] = Pages[i].Enabled ? CommissioningStepBox.StepState.Enabled : CommissioningStepBox.StepState.Disabled;
-                ((AssistantViewModel) Assistant).ActiveCommissioningSteps[i] = Pages[i].Enabled ? StepEnableState.Enabled : StepEnableState.Disabled;
+                Assistant.ActiveCommissioningSteps[i] = Pages[i].Enabled ? StepEnableState.Enabled : StepEnableState.Disabled;
              }
             // Copied to a local so a handler removed between the null check and the call cannot
             // cause a null invocation.
@@ -105,7 +105,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 eh(this, new EventArgs());
             }
 
-            ((AssistantViewModel) Assistant).RecheckNavigationCommandsState();
+            Assistant.RecheckNavigationCommandsState();
         }
     }
 }

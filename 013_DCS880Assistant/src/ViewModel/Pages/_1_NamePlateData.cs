@@ -42,7 +42,7 @@ namespace DCS880_Assistant.ViewModel.Pages
 		}
 		public void ResetConfiguration()
 		{
-			IUiDrive iDrive = Assistant.Drive as IUiDrive;
+			IUiDrive iDrive = Assistant.Drive;
 			IDriveParameterSource parameterSource;
 			parameterSource = Assistant.Server.GetParameterSource(iDrive.Channel, iDrive.DriveNode);
 			// The reset is triggered by setting parameter 96.15 to 1. If that parameter is
@@ -97,9 +97,9 @@ namespace DCS880_Assistant.ViewModel.Pages
 				e.Result = false;
 				return;
 			}
-			IUiDrive iDrive = Assistant.Drive as IUiDrive;
+			IUiDrive iDrive = Assistant.Drive;
 			IDriveParameterSource parameterSource = Assistant.Server.GetParameterSource(iDrive.Channel, iDrive.DriveNode);
-			Dispatcher dispatcher = (Dispatcher)((Application)Application.Current).Dispatcher;
+			Dispatcher dispatcher = Application.Current.Dispatcher;
 			// Set to true first. Any failure in the loops below overwrites it with false.
 			e.Result = true;
 			foreach (DCS880Parameter item in namePlateData.GeneralParameters)

@@ -306,7 +306,7 @@ namespace DCS880_Assistant.ViewModel.Pages
             {
                 // A nonzero diagnostics value means tuning failed, so the fault check is skipped.
                 // The value is read as a string and parsed.
-                if (Convert.ToInt32((string)DiagnosticsParameter.Value) > 0)
+                if (Convert.ToInt32(DiagnosticsParameter.Value) > 0)
                 {
                     // Subscribers are told about failure before the modal dialog blocks.
                     AutotuningFinished?.Invoke(this, new BoolEventArgs(false));

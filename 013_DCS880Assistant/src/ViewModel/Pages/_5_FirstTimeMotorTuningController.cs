@@ -103,7 +103,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                 }
 
                 IUiDrive iDrive = Assistant.Drive;
-                IDriveParameterSource iParameterSource = (IDriveParameterSource)Assistant.Server.GetParameterSource((int)iDrive.Channel, iDrive.DriveNode);
+                IDriveParameterSource iParameterSource = Assistant.Server.GetParameterSource(iDrive.Channel, iDrive.DriveNode);
                 /* Use Dispatcher because this process runs in a different task thread */
                 Dispatcher dispatcher = Application.Current.Dispatcher;
                 // Result is set to true before any drive read, so only an explicit false from a

@@ -658,7 +658,7 @@ namespace DCS880_Assistant.ViewModel.Pages
                     {
                         // A positive diagnostics value is treated as failure before the fault
                         // state is looked at.
-                        if (Convert.ToInt32((string)this.DiagnosticsParameter.Value) > 0)
+                        if (Convert.ToInt32(this.DiagnosticsParameter.Value) > 0)
                         {
                             this.AutotuningFinished?.Invoke(this, new BoolEventArgs(false));
                             this.AutotuningFailed();
@@ -754,7 +754,7 @@ namespace DCS880_Assistant.ViewModel.Pages
             Thread.Sleep((int)(1000 * this.WaitAfterAutotuningFinish));
             Application.Current.Dispatcher.BeginInvoke(new System.Action(() =>
             {
-                        if (Convert.ToInt32((string)this.DiagnosticsParameter.Value) > 0)
+                        if (Convert.ToInt32(this.DiagnosticsParameter.Value) > 0)
                         {
                             this.AutotuningFinished?.Invoke(this, new BoolEventArgs(false));
                             this.AutotuningFailed();

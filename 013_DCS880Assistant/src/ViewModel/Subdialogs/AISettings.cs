@@ -89,7 +89,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                 // Editable parameters are cloned and wrapped in a CachedDriveParameter, so edits
                 // stay in the cache until ApplyAnalogInputSettings writes them. Read-only view
                 // models are used as loaded and are never written back.
-                viewModel = (ParameterViewModel)Clone(viewModel);
+                viewModel = Clone(viewModel);
                 viewModel.Parameter = new CachedDriveParameter(viewModel.Parameter);
             }
 
@@ -208,7 +208,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                 if (option == null)
                     return;
 
-                vm = (ParameterViewModel)option.Parameter;
+                vm = option.Parameter;
             }
 
             parameter = vm.Parameter as CachedDriveParameter;
@@ -233,7 +233,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
         {
             ConfigurationParameterControl control = (ConfigurationParameterControl)sender;
             ConfigurationParameter config = (ConfigurationParameter)control.DataContext;
-            CachedDriveParameter parameter = (CachedDriveParameter)((ParameterViewModel)config.Parameter).Parameter;
+            CachedDriveParameter parameter = (CachedDriveParameter)config.Parameter.Parameter;
 
             // React only when the selection actually changed the cached value and the option
             // declares dependent parameters. Otherwise there is nothing to refresh and no message
@@ -304,7 +304,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                         continue;
                     }
 
-                    vm = (ParameterViewModel)config.Parameter;
+                    vm = config.Parameter;
                 }
 
                 parameter = vm.Parameter as CachedDriveParameter;

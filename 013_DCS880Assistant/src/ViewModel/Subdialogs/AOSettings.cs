@@ -276,9 +276,9 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
                 // Each parameter is cloned and wrapped in a CachedDriveParameter, so edits stay
                 // local until ApplySettings writes them.
-                parameter = (ParameterViewModel)Clone(parameter);
+                parameter = Clone(parameter);
 
-                ((ParameterViewModel)parameter).Parameter = new CachedDriveParameter(((ParameterViewModel)parameter).Parameter);
+                parameter.Parameter = new CachedDriveParameter(parameter.Parameter);
 
                 var list = parameter.ValueList;
 
@@ -301,14 +301,14 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                 }
                 var visibleList = new FilteredValueList(list, par.VisibleSelectionListItems);
 
-                var control = new ConfigurationParameterControl(new ConfigurationParameter((ParameterViewModel)parameter, visibleList,
+                var control = new ConfigurationParameterControl(new ConfigurationParameter(parameter, visibleList,
                     par.AllowArbitraryValues, par.HasDependentParameters), Language.strMissing);
                 control.Compact(true);
 
                 // Only the group 13 index 12 source opens the pointer editor when its drop-down
                 // closes.
                 if (par.Group == 13 && par.Index == 12)
-                    ((ComboBox)control.ValueComboBox).DropDownClosed += ComboBoxGenericParameter1;
+                    control.ValueComboBox.DropDownClosed += ComboBoxGenericParameter1;
 
                 control.ValueSelected += ListParameterValueSelectedEventHandler;
                 AO1Source.Add(control);
@@ -322,11 +322,11 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                 if (parameter == null)
                     throw new Exception(string.Format(Language.strCannotLoadParameter, par.Group, par.Index));
 
-                parameter = (ParameterViewModel)Clone(parameter);
+                parameter = Clone(parameter);
 
-                ((ParameterViewModel)parameter).Parameter = new CachedDriveParameter(((ParameterViewModel)parameter).Parameter);
+                parameter.Parameter = new CachedDriveParameter(parameter.Parameter);
 
-                var control = new GeneralParameter((ParameterViewModel)parameter, Language.strMissing);
+                var control = new GeneralParameter(parameter, Language.strMissing);
                 control.ShowLimits = false;
                 AO1Misc.Add(control);
             }
@@ -350,9 +350,9 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
                 if (parameter == null)
                     throw new Exception(string.Format(Language.strCannotLoadParameter, par.Group, par.Index));
-                parameter = (ParameterViewModel)Clone(parameter);
+                parameter = Clone(parameter);
 
-                ((ParameterViewModel)parameter).Parameter = new CachedDriveParameter(((ParameterViewModel)parameter).Parameter);
+                parameter.Parameter = new CachedDriveParameter(parameter.Parameter);
                 var list = parameter.ValueList;
 
                 // Handle a potentially missing "Not Selected", which must be an unique value
@@ -366,12 +366,12 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
                 var visibleList = new FilteredValueList(list, par.VisibleSelectionListItems);
 
-                var control = new ConfigurationParameterControl(new ConfigurationParameter((ParameterViewModel)parameter, visibleList,
+                var control = new ConfigurationParameterControl(new ConfigurationParameter(parameter, visibleList,
                     par.AllowArbitraryValues, par.HasDependentParameters), Language.strMissing);
                 control.Compact(true);
 
                 control.ValueSelected += ListParameterValueSelectedEventHandler;
-                ((ComboBox)control.ValueComboBox).DropDownClosed += ComboBoxGenericParameter2;
+                control.ValueComboBox.DropDownClosed += ComboBoxGenericParameter2;
                 AO2Source.Add(control);
             }
 
@@ -382,10 +382,10 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                 if (parameter == null)
                     throw new Exception(string.Format(Language.strCannotLoadParameter, par.Group, par.Index));
 
-                parameter = (ParameterViewModel)Clone(parameter);
+                parameter = Clone(parameter);
 
-                ((ParameterViewModel)parameter).Parameter = new CachedDriveParameter(((ParameterViewModel)parameter).Parameter);
-                var control = new GeneralParameter((ParameterViewModel)parameter, Language.strMissing);
+                parameter.Parameter = new CachedDriveParameter(parameter.Parameter);
+                var control = new GeneralParameter(parameter, Language.strMissing);
                 control.ShowLimits = false;
                 AO2Misc.Add(control);
             }
@@ -415,7 +415,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
             if (vm == null)
             {
-                vm = (ParameterViewModel)((ConfigurationParameter)control.DataContext).Parameter;
+                vm = ((ConfigurationParameter)control.DataContext).Parameter;
             }
 
             var cachedParameter = vm.Parameter as CachedDriveParameter;
@@ -449,10 +449,10 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
             // Reads the first AO1 source control, which assumes the configured group 13 index 12
             // parameter is the first entry in AO1Source.
-            var parameterViewModel = (ParameterViewModel)((ConfigurationParameter)AO1Source[0].DataContext).Parameter;
+            var parameterViewModel = ((ConfigurationParameter)AO1Source[0].DataContext).Parameter;
             // The pointer editor works on a clone, so the edited value reaches the combo box only
             // through the Text assignment below.
-            var editedParameter = (ParameterViewModel)Clone(parameterViewModel);
+            var editedParameter = Clone(parameterViewModel);
 
             new PointerEditorViewModel(editedParameter).ShowBitPointerEditorDialog(Helpers.MainWindow);
 
@@ -489,8 +489,8 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
             // Uses the AO2 source control whose combo box raised the event.
             var sourceControl = AO2Source.OfType<ConfigurationParameterControl>().First(c => ReferenceEquals(c.ValueComboBox, tag));
-            var parameterViewModel = (ParameterViewModel)((ConfigurationParameter)sourceControl.DataContext).Parameter;
-            var editedParameter = (ParameterViewModel)Clone(parameterViewModel);
+            var parameterViewModel = ((ConfigurationParameter)sourceControl.DataContext).Parameter;
+            var editedParameter = Clone(parameterViewModel);
 
             new PointerEditorViewModel(editedParameter).ShowBitPointerEditorDialog(Helpers.MainWindow);
 
@@ -525,7 +525,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
             // Ignores selections that leave the cached value unchanged, and parameters not marked
             // as having dependents.
-            if (!((CachedDriveParameter)((ParameterViewModel)configurationParameter.Parameter).Parameter).IsChanged)
+            if (!((CachedDriveParameter)configurationParameter.Parameter.Parameter).IsChanged)
                 return;
 
             if (!configurationParameter.HasDependentParameters)
@@ -563,7 +563,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
             {
                 var vm = control.DataContext as ParameterViewModel;
                 if (vm == null)
-                    vm = (ParameterViewModel)((ConfigurationParameter)control.DataContext).Parameter;
+                    vm = ((ConfigurationParameter)control.DataContext).Parameter;
 
                 var cachedParameter = vm.Parameter as CachedDriveParameter;
                 // Writes only cached parameters with pending changes. Unchanged and uncached

@@ -72,7 +72,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 				throw new Exception(nameof(sourceParameters.DigitalInputOutputFunctions));
 
 			var drive = Assistant.Drive;
-			var source = (IDriveParameterSource)Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
+			var source = Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
 
 			// The loop index becomes the row number shown for each input or output, counted
 			// separately within each group from zero.
@@ -113,7 +113,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 				// The function selections are edited on a clone whose parameter is wrapped in a
 				// CachedDriveParameter, so edits stay local until SaveChanges applies them;
 				// SaveChanges casts back to CachedDriveParameter and fails on any other type.
-				var modifiedViewModel = (ParameterViewModel)Clone(viewModel);
+				var modifiedViewModel = Clone(viewModel);
 				modifiedViewModel.Parameter = new CachedDriveParameter(modifiedViewModel.Parameter);
 
 				// Only the selection list items named in the configuration are offered, not the
@@ -133,7 +133,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 		private void SaveChanges()
 		{
 			var drive = Assistant.Drive;
-			var source = (IDriveParameterSource)Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
+			var source = Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
 
 			foreach (var item in RelayOutputs)
 			{
