@@ -510,15 +510,15 @@ namespace PSL2DataViewerModule.Services
             {
                 // The BAMU channel gets no uc or debug series, so uc and debug hold one entry
                 // fewer than ia, ib and ic.
-                ia.Add(new LineSeries() { Color = OxyColors.Red, StrokeThickness = 1, Title = doc.Headers[doc.chFirstIndex[(int)doc.BAMUChnl - 1]] });
-                ib.Add(new LineSeries() { Color = OxyColors.Green, StrokeThickness = 1, Title = doc.Headers[doc.chFirstIndex[(int)doc.BAMUChnl - 1] + 1] });
-                ic.Add(new LineSeries() { Color = OxyColors.Blue, StrokeThickness = 1, Title = doc.Headers[doc.chFirstIndex[(int)doc.BAMUChnl - 1] + 2] });
+                ia.Add(new LineSeries() { Color = OxyColors.Red, StrokeThickness = 1, Title = doc.Headers[doc.chFirstIndex[doc.BAMUChnl - 1]] });
+                ib.Add(new LineSeries() { Color = OxyColors.Green, StrokeThickness = 1, Title = doc.Headers[doc.chFirstIndex[doc.BAMUChnl - 1] + 1] });
+                ic.Add(new LineSeries() { Color = OxyColors.Blue, StrokeThickness = 1, Title = doc.Headers[doc.chFirstIndex[doc.BAMUChnl - 1] + 2] });
                 foreach (string[] item in doc.Items)
                 {
                     float time = ParseFloat(item[0]);
-                    float v1 = ParseFloat(item[doc.chFirstIndex[(int)doc.BAMUChnl - 1]]);
-                    float v2 = ParseFloat(item[doc.chFirstIndex[(int)doc.BAMUChnl - 1] + 1]);
-                    float v3 = ParseFloat(item[doc.chFirstIndex[(int)doc.BAMUChnl - 1] + 2]);
+                    float v1 = ParseFloat(item[doc.chFirstIndex[doc.BAMUChnl - 1]]);
+                    float v2 = ParseFloat(item[doc.chFirstIndex[doc.BAMUChnl - 1] + 1]);
+                    float v3 = ParseFloat(item[doc.chFirstIndex[doc.BAMUChnl - 1] + 2]);
                     // Writing to index numberOfModules - 1 hits the series just added only when
                     // exactly one channel was skipped above.
                     ia[numberOfModules - 1].Points.Add(new DataPoint(time, v1));
