@@ -92,7 +92,7 @@ namespace EDSExporter
             // by dividing by 4096, which gives 8.
             if (parameter.EDSDataType == -1)
                 dataType = parameter.NativeDataType;
-            else if (parameter.EDSDataType == (int)0x8000)
+            else if (parameter.EDSDataType == 0x8000)
                 dataType = (ParameterNativeDataType)(parameter.EDSDataType / 4096);
             else
                 dataType = (ParameterNativeDataType)parameter.EDSDataType;
@@ -116,7 +116,7 @@ namespace EDSExporter
 
             if (parameter.EDSDataType == -1)
                 dataType = parameter.NativeDataType;
-            else if (parameter.EDSDataType == (int)0x8000)
+            else if (parameter.EDSDataType == 0x8000)
                 dataType = (ParameterNativeDataType)(parameter.EDSDataType / 4096);
             else
                 dataType = (ParameterNativeDataType)parameter.EDSDataType;
