@@ -186,12 +186,12 @@ namespace FirmwareManager.Common
         /// </summary>
         private void UpdateLocalizedTexts()
         {
-            ContactDravevioSupport = (string)localizationProvider.GetTranslation(@"//EmailOnFailure/Contact/@Text");
-            EmailSendingButtonText = (string)localizationProvider.GetTranslation(@"//EmailOnFailure/EmailButton/@CommonText");
-            PrivacyNoticeHyperlinkText = (string) localizationProvider.GetTranslation(@"//EmailOnFailure/PrivacyNotice/Hyperlink/@Text");
-            Header = (string)localizationProvider.GetTranslation(headerXpath);
-            ProcedureFailedShort = (string)localizationProvider.GetTranslation(procedureFailedShortXpath);
-            ProcedureFailedLong = (string)localizationProvider.GetTranslation(procedureFailedLongXpath);
+            ContactDravevioSupport = localizationProvider.GetTranslation(@"//EmailOnFailure/Contact/@Text");
+            EmailSendingButtonText = localizationProvider.GetTranslation(@"//EmailOnFailure/EmailButton/@CommonText");
+            PrivacyNoticeHyperlinkText = localizationProvider.GetTranslation(@"//EmailOnFailure/PrivacyNotice/Hyperlink/@Text");
+            Header = localizationProvider.GetTranslation(headerXpath);
+            ProcedureFailedShort = localizationProvider.GetTranslation(procedureFailedShortXpath);
+            ProcedureFailedLong = localizationProvider.GetTranslation(procedureFailedLongXpath);
         }
     }
 }

@@ -142,7 +142,7 @@ namespace FirmwareManager.Common
 					// to IDisposable, so any value assigned must implement it or Dispose throws.
 					if (DeterminateProgressViewModel != null)
 					{
-						((IDisposable)DeterminateProgressViewModel).Dispose();
+						DeterminateProgressViewModel.Dispose();
 						// Clearing the property raises a change notification, so bound views drop
 						// the disposed progress display.
 						DeterminateProgressViewModel = null;

@@ -32,7 +32,7 @@ namespace FirmwareManager.FSO
                 try
                 {
                     value = Marshal.SecureStringToGlobalAllocUnicode(_password);
-                    return (string)Marshal.PtrToStringUni(value);
+                    return Marshal.PtrToStringUni(value);
                 }
                 finally
                 {
@@ -53,7 +53,7 @@ namespace FirmwareManager.FSO
 
                 // The value is copied one character at a time, because SecureString has no way to
                 // take a whole string.
-                var chars = (char[])value.ToCharArray();
+                var chars = value.ToCharArray();
                 for (var i = 0; i < chars.Length; i++)
                 {
                     var cc = chars[i];

@@ -107,7 +107,7 @@ namespace FirmwareManager.FSO
             // operationProgress.
             _fsoFirmwareUploaderProgressUpdater.CurrentProgress = _fsoFirmwareUploaderProgressUpdater.CurrentProgress + 1;
 
-            message = (string)_localizationProvider.GetTranslation("AuthorizationForModule");
+            message = _localizationProvider.GetTranslation("AuthorizationForModule");
 
             _fsoFirmwareUploaderProgressUpdater.UpdateProgressMessage(message);
 
@@ -123,7 +123,7 @@ namespace FirmwareManager.FSO
 
             _logger.Error("FSO uploading: Authorization is failed at the module.");
 
-            message = (string)_localizationProvider.GetTranslation("AuthorizationFailed");
+            message = _localizationProvider.GetTranslation("AuthorizationFailed");
 
             return ReturnFailedState(message);
         }
@@ -150,14 +150,14 @@ namespace FirmwareManager.FSO
             if (!_drive.IsConnected)
             {
                 _logger.Error("FSO uploading: The drive " + _drive.Name + " is not connected.");
-                message = string.Format((string)_localizationProvider.GetTranslation("DriveNotConnected"), _drive.Name);
+                message = string.Format(_localizationProvider.GetTranslation("DriveNotConnected"), _drive.Name);
                 return ReturnFailedState(message);
             }
 
             if (!_drive.IsUserAuthenticated)
             {
                 _logger.Error("FSO uploading: The drive " + _drive.Name + " does not have permission to upload.");
-                message = string.Format((string)_localizationProvider.GetTranslation("InsufficientPermission"), _drive.Name);
+                message = string.Format(_localizationProvider.GetTranslation("InsufficientPermission"), _drive.Name);
                 return ReturnFailedState(message);
             }
 
@@ -166,7 +166,7 @@ namespace FirmwareManager.FSO
             if (_drive.IsRunning)
             {
                 _logger.Error("FSO uploading: The drive " + _drive.Name + " is running.");
-                message = string.Format((string)_localizationProvider.GetTranslation("DriveNotRunning"), _drive.Name);
+                message = string.Format(_localizationProvider.GetTranslation("DriveNotRunning"), _drive.Name);
                 return ReturnFailedState(message);
             }
 
@@ -188,7 +188,7 @@ namespace FirmwareManager.FSO
             // consumed by the wait after a successful reset.
             _fsoFirmwareUploaderProgressUpdater.CurrentProgress = _fsoFirmwareUploaderProgressUpdater.CurrentProgress + 1;
 
-            message = (string)_localizationProvider.GetTranslation("ResetModule");
+            message = _localizationProvider.GetTranslation("ResetModule");
 
             _fsoFirmwareUploaderProgressUpdater.UpdateProgressMessage(message);
 
@@ -196,7 +196,7 @@ namespace FirmwareManager.FSO
             {
                 _logger.Error("All attempts to initialize module are failed.");
 
-                message = (string)_localizationProvider.GetTranslation("FsoResetFailed");
+                message = _localizationProvider.GetTranslation("FsoResetFailed");
 
                 return ReturnFailedState(message);
             }
@@ -228,7 +228,7 @@ namespace FirmwareManager.FSO
 
                 if (_server != null)
                 {
-                    _driveParameterSource = (IDriveParameterSource)_server.GetParameterSource(Channel, Node);
+                    _driveParameterSource = _server.GetParameterSource(Channel, Node);
 
                     if (_driveParameterSource != null)
                     {
@@ -263,7 +263,7 @@ namespace FirmwareManager.FSO
 
             // The reader advances the progress itself, by operationProgress over the estimated
             // time, so this step adds nothing further. The result is stored without a null check.
-            _fsoWorkHandlerContext.ModuleFsoDynDatContent = (byte[])_fsoFileReader.Read(
+            _fsoWorkHandlerContext.ModuleFsoDynDatContent = _fsoFileReader.Read(
                 Channel,
                 Node,
                 FsoDynDatFileName,
@@ -280,7 +280,7 @@ namespace FirmwareManager.FSO
         /// <inheritdoc/>
         public WorkHandlerResult ReadFsoDynFileFromFsoPackage(int operationProgress)
         {
-            var message = (string)_localizationProvider.GetTranslation("ReadingModuleData");
+            var message = _localizationProvider.GetTranslation("ReadingModuleData");
 
             Stream stream = null;
 
@@ -294,7 +294,7 @@ namespace FirmwareManager.FSO
             // error exit below.
             while (true)
             {
-                stream = (Stream)_fsoPackageReader.GetContent(FsoDynDatFileName);
+                stream = _fsoPackageReader.GetContent(FsoDynDatFileName);
 
                 if (stream == null)
                 {
@@ -322,7 +322,7 @@ namespace FirmwareManager.FSO
                 return ProgressState.Succeeded;
             }
 
-            message = string.Format((string)_localizationProvider.GetTranslation("ReadPackageFileError"), FsoDynDatFileName);
+            message = string.Format(_localizationProvider.GetTranslation("ReadPackageFileError"), FsoDynDatFileName);
 
             // Unlike ReturnFailedState, this does not finish the progress bar; the caller decides
             // what to show.
@@ -333,7 +333,7 @@ namespace FirmwareManager.FSO
         {
             _logger.Debug("Entered read FSO messages step...");
 
-            var message = (string)_localizationProvider.GetTranslation("ReadingModuleData");
+            var message = _localizationProvider.GetTranslation("ReadingModuleData");
 
             _fsoFirmwareUploaderProgressUpdater.UpdateProgressMessage(message);
 
@@ -352,7 +352,7 @@ namespace FirmwareManager.FSO
         {
             var message = "";
 
-            message = (string)_localizationProvider.GetTranslation("RebootingDrive");
+            message = _localizationProvider.GetTranslation("RebootingDrive");
 
             _fsoFirmwareUploaderProgressUpdater.UpdateProgressMessage(message);
 
@@ -360,7 +360,7 @@ namespace FirmwareManager.FSO
             {
                 _logger.Error("FSO uploading: Drive reboot failed.");
 
-                message = (string)_localizationProvider.GetTranslation("DriveRebootFailed");
+                message = _localizationProvider.GetTranslation("DriveRebootFailed");
 
                 return ReturnFailedState(message);
             }
@@ -392,7 +392,7 @@ namespace FirmwareManager.FSO
             _fsoFirmwareUploaderProgressUpdater.CurrentProgress =
                     _fsoFirmwareUploaderProgressUpdater.CurrentProgress + 1;
 
-            message = (string)_localizationProvider.GetTranslation("ReadingLastFsoError");
+            message = _localizationProvider.GetTranslation("ReadingLastFsoError");
 
             _fsoFirmwareUploaderProgressUpdater.UpdateProgressMessage(message);
 
@@ -448,24 +448,24 @@ namespace FirmwareManager.FSO
             // set for the terminated result.
             while (true)
             {
-                stream = (Stream)_fsoPackageReader.GetContent(fsoFileName);
+                stream = _fsoPackageReader.GetContent(fsoFileName);
 
                 if (stream == null)
                 {
                     _logger.Error($"Failed to get {fsoFileName} from Fso package!");
-                    message = string.Format((string)_localizationProvider.GetTranslation("ReadPackageFileError"), fsoFileName);
+                    message = string.Format(_localizationProvider.GetTranslation("ReadPackageFileError"), fsoFileName);
                     break;
                 }
                 else if (stream == Stream.Null)
                 {
                     _logger.Error($"Failed to get {fsoFileName} from Fso package!");
-                    message = string.Format((string)_localizationProvider.GetTranslation("ReadPackageFileError"), fsoFileName);
+                    message = string.Format(_localizationProvider.GetTranslation("ReadPackageFileError"), fsoFileName);
                     break;
                 }
                 else if (stream.Length == 0)
                 {
                     _logger.Error($"Failed to get {fsoFileName} from Fso package!");
-                    message = string.Format((string)_localizationProvider.GetTranslation("ReadPackageFileError"), fsoFileName);
+                    message = string.Format(_localizationProvider.GetTranslation("ReadPackageFileError"), fsoFileName);
                     break;
                 }
 
@@ -475,7 +475,7 @@ namespace FirmwareManager.FSO
                 {
                     _logger.Error($"Failed to write {fsoFileName} to Fso module!");
 
-                    message = (string)(string.Format((string)_localizationProvider.GetTranslation("UploadFileFailed"), fsoFileName));
+                    message = string.Format(_localizationProvider.GetTranslation("UploadFileFailed"), fsoFileName);
 
                     break;
                 }

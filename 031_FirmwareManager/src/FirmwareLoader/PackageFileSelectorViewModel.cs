@@ -139,7 +139,7 @@ namespace FirmwareManager.FirmwareLoader
 						{
 							// The file is read through the progress provider so the UI stays
 							// responsive; the cancellation token is not passed to the reader.
-							LpPackageInfo info = await _ActionWithProgressProvider.ShowProgress<LpPackageInfo>((token) => reader.ReadPackageInfo(filePath), (string)_localizationProvider.GetTranslation("PackageSelectionProgress"), (string)_localizationProvider.GetTranslation("PackageSelectionProgressTitle"), false, false, false, false);
+							LpPackageInfo info = await _ActionWithProgressProvider.ShowProgress<LpPackageInfo>((token) => reader.ReadPackageInfo(filePath), _localizationProvider.GetTranslation("PackageSelectionProgress"), _localizationProvider.GetTranslation("PackageSelectionProgressTitle"), false, false, false, false);
 
 							if (LpPackageInfo.IsValid(info))
 								packageInfo = new FirmwareInfoAndPath(info, filePath);
@@ -182,13 +182,13 @@ namespace FirmwareManager.FirmwareLoader
 		/// </summary>
 		private void UpdateTranslations()
 		{
-			PackageSelectionTitle = (string)_localizationProvider.GetTranslation("SelectPackageFileTitle") ?? string.Empty;
-			PackageSelectionDescription = (string)_localizationProvider.GetTranslation("SelectPackageFileDescription") ?? string.Empty;
+			PackageSelectionTitle = _localizationProvider.GetTranslation("SelectPackageFileTitle") ?? string.Empty;
+			PackageSelectionDescription = _localizationProvider.GetTranslation("SelectPackageFileDescription") ?? string.Empty;
 		}
 
 		private string ShowFileDialogToOpenSelectedFile()
 		{
-			return (string)_openFileDialogService.Show(true, false, "Lp Package Files | *.Lpk");
+			return _openFileDialogService.Show(true, false, "Lp Package Files | *.Lpk");
 		}
 	}
 }

@@ -351,7 +351,7 @@ namespace FirmwareManager.FirmwareLoader
                 _firmwareInfo = firmwareInfo;
                 // The port and node are stored now because IsSameDrive uses them to find the drive
                 // again after it restarts.
-                DriveComPort = (ComPort)_serialPortProvider.GetSerialPort(_drive.Drive);
+                DriveComPort = _serialPortProvider.GetSerialPort(_drive.Drive);
                 DriveNode = _drive.Drive.DriveNode;
                 _driveFirmwareName = (_drive.Drive.GetDeviceInfo(DevInfoCode.SERIAL)?.ValueString) ?? string.Empty;
                 _driveFirmwareVersion = (_drive.Drive.DriveProperties?.SystemSoftwareVersion) ?? string.Empty;
@@ -457,7 +457,7 @@ namespace FirmwareManager.FirmwareLoader
                 var restoreProgressViewModel = ParametersRestoreViewModel.DeterminateProgressViewModel;
                 if (restoreProgressViewModel != null)
                 {
-                    ((IDisposable)restoreProgressViewModel).Dispose();
+                    restoreProgressViewModel.Dispose();
                 }
 
                 ParametersRestoreViewModel.DeterminateProgressViewModel = _determinateProgressViewModelProvider.GetRestoreBackupProgressViewModel(_drive?.Drive, ParametersBackupPathManager.Path, 2u);
@@ -571,17 +571,17 @@ namespace FirmwareManager.FirmwareLoader
 
             if (ParametersBackupViewModel != null)
             {
-                ((IDisposable)ParametersBackupViewModel).Dispose();
+                ParametersBackupViewModel.Dispose();
             }
 
             if (FirmwareUploadViewModel != null)
             {
-                ((IDisposable)FirmwareUploadViewModel).Dispose();
+                FirmwareUploadViewModel.Dispose();
             }
 
             if (ParametersRestoreViewModel != null)
             {
-                ((IDisposable)ParametersRestoreViewModel).Dispose();
+                ParametersRestoreViewModel.Dispose();
             }
         }
 
@@ -741,19 +741,19 @@ namespace FirmwareManager.FirmwareLoader
             var backupProgressViewModel = ParametersBackupViewModel.DeterminateProgressViewModel;
             if (backupProgressViewModel != null)
             {
-                ((IDisposable)backupProgressViewModel).Dispose();
+                backupProgressViewModel.Dispose();
             }
 
             var uploadProgressViewModel = FirmwareUploadViewModel.DeterminateProgressViewModel;
             if (uploadProgressViewModel != null)
             {
-                ((IDisposable)uploadProgressViewModel).Dispose();
+                uploadProgressViewModel.Dispose();
             }
 
             var restoreProgressViewModel = ParametersRestoreViewModel.DeterminateProgressViewModel;
             if (restoreProgressViewModel != null)
             {
-                ((IDisposable)restoreProgressViewModel).Dispose();
+                restoreProgressViewModel.Dispose();
             }
 
             ParametersBackupViewModel.DeterminateProgressViewModel = _determinateProgressViewModelProvider.GetBackupProgressViewModel(drive, ParametersBackupPathManager, 1u);
@@ -931,7 +931,7 @@ namespace FirmwareManager.FirmwareLoader
             {
                 return false;
             }
-            var phDriveSerialPort = (ComPort)_serialPortProvider.GetSerialPort(e);
+            var phDriveSerialPort = _serialPortProvider.GetSerialPort(e);
             return DriveComPort.Equals(phDriveSerialPort);
         }
 
