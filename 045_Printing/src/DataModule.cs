@@ -50,7 +50,7 @@ namespace Printing {
                                 // A region 300 high holds 300 / 30 = 10 rows. At least one row per
                                 // page keeps the loop moving when the region is shorter than a
                                 // row.
-                                int rowsPerPage = Math.Max(1, (int)(contentControl.ActualHeight / (double)rowHeight));
+                                int rowsPerPage = Math.Max(1, (int)(contentControl.ActualHeight / rowHeight));
                                 StackPanel stackPanel = new StackPanel();
                                 stackPanel.Width = contentControl.Width;
                                 stackPanel.Height = contentControl.Height;

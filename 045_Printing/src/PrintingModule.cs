@@ -36,7 +36,7 @@ namespace Printing
             bool isBusy = false;
             if (this.viewModel != null)
             {
-                this.viewModel.LaunchPrint((PrintingInvokeArgs)args);
+                this.viewModel.LaunchPrint(args);
                 isBusy = true;
             }
             return isBusy;

@@ -30,7 +30,7 @@ namespace Printing.View
                 cmbPrinters.Items.Add(s);
             }
             // The default queue is disposed once its name has been read.
-            using (PrintQueue printQueue = LocalPrintServer.GetDefaultPrintQueue() as PrintQueue)
+            using (PrintQueue printQueue = LocalPrintServer.GetDefaultPrintQueue())
             {
                 string defaultPrinterName = String.Empty;
                 for (int i = 0; i < cmbPrinters.Items.Count; i++)
