@@ -63,24 +63,24 @@ namespace LocalizationEditor.DriveTextFileHandling
             // The buffer is sized exactly, so the writes below must add up to fileLen.
             using (var memoryStream = new MemoryStream(ret))
             {
-                memoryStream.Write((ushort)43953);
+                memoryStream.Write(43953);
                 memoryStream.Write(fileLen);
-                memoryStream.Write((ushort)5);
+                memoryStream.Write(5);
                 memoryStream.Write(3u);
                 memoryStream.Write(0u);
-                memoryStream.Write((ushort)0);
+                memoryStream.Write(0);
                 memoryStream.Write(0u);
                 memoryStream.Write(bit32TypeTablePtr);
                 memoryStream.Write((ushort)bit32TypeEntries.Count);
-                memoryStream.Write((ushort)0x08);
+                memoryStream.Write(0x08);
                 memoryStream.Write(bit64TypeTablePtr);
                 memoryStream.Write((ushort)bit64TypeEntries.Count);
-                memoryStream.Write((ushort)0x08);
+                memoryStream.Write(0x08);
                 memoryStream.Write(bit32ItemTablePtr);
-                memoryStream.Write((ushort)0x08);
+                memoryStream.Write(0x08);
                 memoryStream.Write(bit32ItemTableLen);
                 memoryStream.Write(bit64ItemTablePtr);
-                memoryStream.Write((ushort)12);
+                memoryStream.Write(12);
                 memoryStream.Write(bit64ItemTableLen);
                 memoryStream.Write(dataAreaPtr);
                 memoryStream.Write(dataAreaLen);

@@ -145,21 +145,21 @@ namespace LocalizationEditor.DriveTextFileHandling
                 // The ID bytes are reversed before conversion, so IDs are read big-endian while
                 // the offsets are read in the platform's byte order.
                 var currentIndex = BitConverter.ToUInt32(
-                    driveTextFile.Skip((int)shortRecordOffset).Take(4).Reverse().ToArray(), 0
+                    driveTextFile.Skip(shortRecordOffset).Take(4).Reverse().ToArray(), 0
                     );
                 var currentValue = BitConverter.ToUInt32(driveTextFile, shortRecordOffset + 4);
                 shortRecordOffset += 8;
-                offsetMap[(UInt64)currentIndex] = currentValue;
+                offsetMap[currentIndex] = currentValue;
             }
 
             // Full records are read after short ones, so a duplicate ID keeps the full record's
             // offset.
             for (int i = 0; i < recordCount; i++)
             {
-                var currentIndex = (UInt64)BitConverter.ToUInt64(
-                    driveTextFile.Skip((int)currentRecordOffset).Take(8).Reverse().ToArray(), 0
+                var currentIndex = BitConverter.ToUInt64(
+                    driveTextFile.Skip(currentRecordOffset).Take(8).Reverse().ToArray(), 0
                     );
-                var currentValue = BitConverter.ToUInt32(driveTextFile, (int)currentRecordOffset + 8);
+                var currentValue = BitConverter.ToUInt32(driveTextFile, currentRecordOffset + 8);
                 currentRecordOffset += 12;
                 offsetMap[currentIndex] = currentValue;
             }

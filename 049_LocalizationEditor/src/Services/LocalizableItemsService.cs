@@ -500,7 +500,7 @@ public class LocalizableItemsService : ILocalizableItemsService, IDisposable
         try
         {
             // get the custom texts file contents to resolve the translated strings
-            var items = (byte[])this.driveProvider.GetFileContent(this.channel, this.node, FileNames.CustomTextsFileName);
+            var items = this.driveProvider.GetFileContent(this.channel, this.node, FileNames.CustomTextsFileName);
             var result = this.driveTextFileReader.ReadDriveTextFile(items);
 
             // Only a format error falls back to an empty container. Any other validity level

@@ -102,7 +102,7 @@ namespace LocalizationEditor.Services
 
             // Empty fields are dropped before counting, so a blank field between commas moves
             // every later value one position to the left.
-            List<string> parts = line.Split(',').Select(tag => (string)tag.Trim()).Where(tag => !string.IsNullOrEmpty(tag)).ToList();
+            List<string> parts = line.Split(',').Select(tag => tag.Trim()).Where(tag => !string.IsNullOrEmpty(tag)).ToList();
             if (parts == null)
                 return null;
 
@@ -138,7 +138,7 @@ namespace LocalizationEditor.Services
             if (!line.StartsWith(MeddlerFileConfiguration.SimpleEditPrefix))
                 return null;
 
-            List<string> parts = line.Split(',').Select(tag => (string)tag.Trim()).Where(tag => !string.IsNullOrEmpty(tag)).ToList();
+            List<string> parts = line.Split(',').Select(tag => tag.Trim()).Where(tag => !string.IsNullOrEmpty(tag)).ToList();
             if (parts == null)
                 return null;
 
