@@ -212,8 +212,8 @@ namespace BitEditWindow
                 }
             }
 
-            strValue = (string)loc.GetTranslation("Value");
-            strHex = (string)loc.GetTranslation("Hex");
+            strValue = loc.GetTranslation("Value");
+            strHex = loc.GetTranslation("Hex");
 
             ValHex.Content = string.Format(CultureInfo.CurrentCulture, "{0} {1} {2}", strValue, strHex, sv);
             SelectionValue = sv;

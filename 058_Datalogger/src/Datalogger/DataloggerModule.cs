@@ -38,7 +38,7 @@ namespace Datalogger
       DataloggerState state = new DataloggerState();
       state.Channel = channel;
       state.DriveNode = driveNode;
-      return (string) ClassSerializer.Serialize(state);
+      return ClassSerializer.Serialize(state);
     }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -58,7 +58,7 @@ namespace Datalogger
       }
       // When no drive matches the saved channel and node, nothing opens; StartUp returns null in
       // both cases, and the window comes from OpenWindow instead.
-      IUiDrive drive = (IUiDrive) _driveService.GetDrive(state.Channel, state.DriveNode);
+      IUiDrive drive = _driveService.GetDrive(state.Channel, state.DriveNode);
       if (drive != null)
       {
         OpenWindow(drive.Name, drive.Channel, drive.DriveNode);

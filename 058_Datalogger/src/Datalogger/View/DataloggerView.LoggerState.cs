@@ -102,7 +102,7 @@ namespace Datalogger.View
             }
             else
             {
-                TimeLevel = (uint)dLogConf.Multiplier * dLogConf.BytesPerSample * dLogProps.TimeLevels[(int)dLogConf.TimeLevel];
+                TimeLevel = dLogConf.Multiplier * dLogConf.BytesPerSample * dLogProps.TimeLevels[(int)dLogConf.TimeLevel];
             }
         }
 

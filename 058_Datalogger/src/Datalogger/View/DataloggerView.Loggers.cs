@@ -110,7 +110,7 @@ namespace Datalogger.View
             // read runs with no visible progress.
             if (TimeLevel > 1000000)
             {
-                pd = new ProgressDialog(false, (ILocalizationProvider)loc);
+                pd = new ProgressDialog(false, loc);
                 pd.DialogTitle = loc.GetTranslation((string)DataloggerModule.GetString(1086));
                 pd.DisableCloseButton = true;
                 pd.CancelButtonVisibility = Visibility.Visible;
@@ -185,7 +185,7 @@ namespace Datalogger.View
             // held yet.
             if (reload || lvm.loggerConfContainer == null)
             {
-                pd = new ProgressDialog(false, (ILocalizationProvider)loc);
+                pd = new ProgressDialog(false, loc);
                 pd.DialogTitle = loc.GetTranslation((string)DataloggerModule.GetString(1142));
                 pd.DisableCloseButton = true;
                 pd.CancelButtonVisibility = Visibility.Visible;
@@ -254,7 +254,7 @@ namespace Datalogger.View
                         _dictChannel.Add(selectionTemplate.command, selectionTemplate);
                         // intervalMultiplier ends up showing the multiplier of the last data logger
                         // listed.
-                        intervalMultiplier.Value = (int)configuration.Multiplier;
+                        intervalMultiplier.Value = configuration.Multiplier;
                     }
                 }
             }

@@ -24,7 +24,7 @@ namespace Datalogger.View
         {
             // The TimeSpan constructor takes 100-ns ticks, so TimeLevel 500000 gives 0.5
             // s, plus one fixed second, 1.5 s in all.
-            Thread.Sleep(new TimeSpan((long)(TimeLevel * 10u)) + new TimeSpan(0, 0, 1));
+            Thread.Sleep(new TimeSpan(TimeLevel * 10u) + new TimeSpan(0, 0, 1));
         }
 
         private void DlTriggerProgress_DoWork(object sender, DoWorkEventArgs e)

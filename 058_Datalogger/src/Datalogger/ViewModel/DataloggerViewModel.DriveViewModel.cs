@@ -160,7 +160,7 @@ namespace Datalogger.ViewModel
             this.Channel = channel;
             this.Node = node;
             // The cast fails if the repository returns something that is not a parameter source.
-            this.DriveParameterSource = (IDriveParameterSource)this.repository.Load(this.Channel, this.Node);
+            this.DriveParameterSource = this.repository.Load(this.Channel, this.Node);
             DataloggerView dataloggerView = this.View as DataloggerView;
             if (this.View != null)
             {
@@ -216,7 +216,7 @@ namespace Datalogger.ViewModel
         /// </summary>
         public void DataloggerProperties(IBluetoothConnection bluetoothConnection)
         {
-            IDeviceDrive device = bluetoothConnection != null ? (IDeviceDrive)bluetoothConnection.ActiveDrive : null;
+            IDeviceDrive device = bluetoothConnection != null ? bluetoothConnection.ActiveDrive : null;
             if (device != null)
             {
                 uint loggers = device.Properties.NumberOfDataloggers;
@@ -224,7 +224,7 @@ namespace Datalogger.ViewModel
                 // The container is sized by the drive's reported logger count and filled by index
                 // 0 to count - 1.
                 this.loggerConfContainer = new DataloggerConfContainer(loggers);
-                this.dataLogger = (DataLogger)device.GetDataLogger();
+                this.dataLogger = device.GetDataLogger();
                 if (this.dataLogger == null)
                 {
                     return;
@@ -249,7 +249,7 @@ namespace Datalogger.ViewModel
                             int sgcNr = (int)signal.Id / 256;
                             int index = (int)signal.Id & 255;
 
-                            param = (ParameterDTO)bluetoothConnection.TestParameter(Channel, Node, sgcNr, index);                                
+                            param = bluetoothConnection.TestParameter(Channel, Node, sgcNr, index);                                
                         }
 
                         // A signal whose parameter cannot be resolved is dropped, so
@@ -278,7 +278,7 @@ namespace Datalogger.ViewModel
         /// </summary>
         public void DataloggerProperties(IServer server)
         {
-            IDeviceDrive device = (IDeviceDrive)server.GetDrive(this.Channel, this.Node);
+            IDeviceDrive device = server.GetDrive(this.Channel, this.Node);
             DataloggerProperties properties;
             uint loggers;
             ushort idx;
@@ -288,7 +288,7 @@ namespace Datalogger.ViewModel
                 loggers = device.Properties.NumberOfDataloggers;
 
                 loggerConfContainer = new DataloggerConfContainer(loggers);
-                dataLogger = (DataLogger)device.GetDataLogger();
+                dataLogger = device.GetDataLogger();
                 if (this.dataLogger == null)
                 {
                     return;
@@ -312,7 +312,7 @@ namespace Datalogger.ViewModel
                         int sgcNr = (int)signal.Id / 256;
                         int index = (int)signal.Id & 255;
 
-                        param = (ParameterDTO)server.TestParameter(this.Channel, this.Node, sgcNr, index);
+                        param = server.TestParameter(this.Channel, this.Node, sgcNr, index);
 
                         if (param == null)
                         {
@@ -427,7 +427,7 @@ namespace Datalogger.ViewModel
             // the logger id from the stored configuration.
             this.loggerConfContainer.getConfiguration(dataloggerID, ref diceLoggerProp, ref config);
 
-            measuremnts = (string)Core.Lib.Utils.FactoryInstanceContainer.Localization.GetTranslation("DataLogger_ShowDataloggerMeasurementCount");
+            measuremnts = Core.Lib.Utils.FactoryInstanceContainer.Localization.GetTranslation("DataLogger_ShowDataloggerMeasurementCount");
 
             Core.Lib.Utils.FactoryInstanceContainer.ProgressDialog.CreateAndShowDialog(measuremnts, System.Windows.Visibility.Hidden, true);
 
@@ -461,11 +461,11 @@ namespace Datalogger.ViewModel
 
                 if (this.IsBluetoothDrive)
                 {
-                    param = (ParameterDTO)this.bluetoothConnection.TestParameter(Channel, Node, sgcNr, index1);
+                    param = this.bluetoothConnection.TestParameter(Channel, Node, sgcNr, index1);
                 }
                 else
                 {
-                    param = (ParameterDTO)server.TestParameter(Channel, Node, sgcNr, index1);
+                    param = server.TestParameter(Channel, Node, sgcNr, index1);
                 }
               
                 if (param == null)
@@ -486,7 +486,7 @@ namespace Datalogger.ViewModel
             // levels {1, 10, 100} gives 100 before the multiplier.
             for (int index = 0; index < diceLoggerProp.TimeLevels.Count; index++)
             {
-                if (index == (long)config.TimeLevel)
+                if (index == config.TimeLevel)
                 {
                     timeLevel = diceLoggerProp.TimeLevels[index];
                     break;
@@ -505,7 +505,7 @@ namespace Datalogger.ViewModel
                 timeLevel = uint.MaxValue;
             }
 
-            ((IMonitorModuleInstance)Core.Utils.InstanceContainer.MonitorModuleInstance).ShowDataloggerData(timeLevel, ref config, ref sampleSets, startTime);
+            Core.Utils.InstanceContainer.MonitorModuleInstance.ShowDataloggerData(timeLevel, ref config, ref sampleSets, startTime);
         }
 
         /// <summary>
@@ -534,10 +534,10 @@ namespace Datalogger.ViewModel
             TriggerProperties properties;
             TriggerSettings settings;
 
-            IDeviceDrive device = bluetoothConnection != null ? (IDeviceDrive)bluetoothConnection.ActiveDrive : null;
+            IDeviceDrive device = bluetoothConnection != null ? bluetoothConnection.ActiveDrive : null;
             if (device != null)
             {
-                this.dataLogger = (DataLogger)device.GetDataLogger();
+                this.dataLogger = device.GetDataLogger();
                 if (this.dataLogger == null)
                 {
                     return;
@@ -563,13 +563,13 @@ namespace Datalogger.ViewModel
 
         public void TriggerProperties(IServer server)
         {
-            IDeviceDrive device = (IDeviceDrive)server.GetDrive(this.Channel, this.Node);
+            IDeviceDrive device = server.GetDrive(this.Channel, this.Node);
             TriggerProperties properties;
             TriggerSettings settings;
 
             if (device != null)
             {
-                dataLogger = (DataLogger)device.GetDataLogger();
+                dataLogger = device.GetDataLogger();
                 if (this.dataLogger == null)
                 {
                     return;
