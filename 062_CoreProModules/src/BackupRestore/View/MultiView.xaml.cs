@@ -231,7 +231,7 @@ namespace CorePro.Modules.BackupRestore.View
             bool match = false;
             foreach (var s in NetworkBackupViewModel.SelectedDrives)
             {
-                string drivename = (string)s.DriveProperties.Name;
+                string drivename = s.DriveProperties.Name;
                 Regex r = new Regex(@"^(DC_|PT_)");
                 if (r.IsMatch(drivename))
                 {

@@ -274,8 +274,8 @@ namespace CorePro.Modules.BackupRestore.View
             // list is cleared here; the view model's advanced list is not touched at this point.
             this.RightListBox.Items.Clear();
             this.AdvancedRestorePanel.Visibility = System.Windows.Visibility.Visible;
-            string loadingText = (string)Core.Utils.InstanceContainer.Localization.GetTranslation("LoadDrive");
-            IProgressWindow progressDialog = (IProgressWindow)Core.Lib.Utils.FactoryInstanceContainer.ProgressDialog;
+            string loadingText = Core.Utils.InstanceContainer.Localization.GetTranslation("LoadDrive");
+            IProgressWindow progressDialog = Core.Lib.Utils.FactoryInstanceContainer.ProgressDialog;
             // The progress dialog is opened and closed around a synchronous load on the UI thread.
             // If LoadLeftListBoxData throws, Close is never reached.
             progressDialog.CreateAndShowDialog(loadingText, System.Windows.Visibility.Visible, false);
@@ -468,7 +468,7 @@ namespace CorePro.Modules.BackupRestore.View
             if ((Core.Services.GlobalInfo.Args != null) && Core.Services.GlobalInfo.Args.ABStartUpArgs.IsActive)
             {
                 var startUpArgs = Core.Services.GlobalInfo.Args.ABStartUpArgs;
-                var initialDirectory = (string)startUpArgs.ParameterFileOpenLocation;
+                var initialDirectory = startUpArgs.ParameterFileOpenLocation;
 
                 // A missing or nonexistent directory is ignored, and the dialog opens at its
                 // default location.
@@ -526,7 +526,7 @@ namespace CorePro.Modules.BackupRestore.View
             // Called from Loaded and whenever the language changes, so the labels follow the
             // current language. Button tooltips set here are replaced by the accessibility
             // descriptions in RefreshButtonsAvailability when that runs afterwards.
-            this.txtItemSelectionInfo.Text = (string)Core.Utils.InstanceContainer.Localization.GetTranslation("LegacyBackupRestoreProRestoreFilePickingInfo");
+            this.txtItemSelectionInfo.Text = Core.Utils.InstanceContainer.Localization.GetTranslation("LegacyBackupRestoreProRestoreFilePickingInfo");
         }
 
         /// <summary>

@@ -822,7 +822,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                 return;
             }
 
-            var drive = (IBaseDrive)e.Drive;
+            var drive = e.Drive;
             _logger.Debug(string.Concat("Change in the user authentication state. DriveChannel=", drive.Channel.ToString(), ", DriveNode=", drive.DriveNode.ToString(), ", UserAuthenticationState=", e.UserAuthenticationState.ToString()));
             _dispatcherProxy.Invoke(() => Initialize());
         }
