@@ -61,7 +61,7 @@ namespace EnergyLogger.View
                 canvas1.EnableDraw = false;
                 canvas2.EnableDraw = false;
                 string progressValue = (string)((LocalizationProvider)FactoryInstanceContainer.Localization).GetTranslation(GetResourceString(278));
-                ((IProgressWindow)FactoryInstanceContainer.ProgressDialog).CreateAndShowDialog(progressValue, Visibility.Hidden, false);
+                FactoryInstanceContainer.ProgressDialog.CreateAndShowDialog(progressValue, Visibility.Hidden, false);
                 // Reload for the current Channel and Node must come before GetLoggerDatas, or the
                 // charts show the data of the previous selection.
                 viewModel.UpdateData(Channel, Node);
@@ -124,7 +124,7 @@ namespace EnergyLogger.View
                         }
                     }
                 }
-                ((IProgressWindow)FactoryInstanceContainer.ProgressDialog).Close();
+                FactoryInstanceContainer.ProgressDialog.Close();
             }
         }
 

@@ -221,12 +221,12 @@ namespace EnergyLogger.ViewModel
             DetachDrive();
             Channel = channel;
             Node = driveNode;
-            Drive = (IBaseDrive)f_server.GetDrive(Channel, Node);
+            Drive = f_server.GetDrive(Channel, Node);
             if (Drive != null)
             {
                 ((IAuthenticatedDrive)Drive).UserAuthenticationStateChanged += DriveUserAuthenticationStateChanged;
             }
-            ParameterSource = (IDriveParameterSource)f_server.GetParameterSource(Channel, Node);
+            ParameterSource = f_server.GetParameterSource(Channel, Node);
             // DataContext is set last, after Drive and ParameterSource are assigned.
             View.DataContext = this;
         }
@@ -244,7 +244,7 @@ namespace EnergyLogger.ViewModel
             // Unsubscribes from the previous source first, so ConnectionChanged is never handled
             // twice.
             DetachDataSource();
-            ParameterSource = (IDriveParameterSource)f_repository.Load(channel, driveNode);
+            ParameterSource = f_repository.Load(channel, driveNode);
             if (ParameterSource == null)
             {
                 return;
@@ -286,15 +286,15 @@ namespace EnergyLogger.ViewModel
                         // channel and i & 0xff gives the index. For example, 786 splits into
                         // channel 3 and index 18. If the value cannot be read or converted, it is
                         // recorded as -1. Otherwise it is rounded to two decimals.
-                        dDriveValueLimit = Convert.ToDouble(((ParameterViewModel)ParameterSource.GetParameterViewModel(i / 256, i & 0xff)).Parameter.Value);
+                        dDriveValueLimit = Convert.ToDouble(ParameterSource.GetParameterViewModel(i / 256, i & 0xff).Parameter.Value);
                         dDriveValueLimit = Math.Round(dDriveValueLimit, 2);
                     }
                     catch
                     {
                         dDriveValueLimit = -1;
                     }
-                    t = ((ParameterViewModel)ParameterSource.GetParameterViewModel(i / 256, i & 0xff))?.Parameter.Name;
-                    u = ((ParameterViewModel)ParameterSource.GetParameterViewModel(i / 256, i & 0xff))?.Parameter.Unit;
+                    t = ParameterSource.GetParameterViewModel(i / 256, i & 0xff)?.Parameter.Name;
+                    u = ParameterSource.GetParameterViewModel(i / 256, i & 0xff)?.Parameter.Unit;
                     // IDs are numbered from 1 within each item, in the order of its parameter
                     // list.
                     lai.ParData.Add(new DataValue() { Name = t, Unit = u, Value = dDriveValueLimit, ID = ii });
@@ -324,7 +324,7 @@ namespace EnergyLogger.ViewModel
                             int k = 0;
                             int t2 = 0;
                             CalcIndexes(_Culture, ref k, ref t2);
-                            pvm = (ParameterViewModel)ParameterSource.GetParameterViewModel(k, t2);
+                            pvm = ParameterSource.GetParameterViewModel(k, t2);
                             lai.UnitDescription = pvm.Parameter.Name + " : ";
                             j++;
                         }
@@ -339,12 +339,12 @@ namespace EnergyLogger.ViewModel
                             int k = 0;
                             int o = 0;
                             CalcIndexes(_CultureAsUsed, ref k, ref o);
-                            pvm = (ParameterViewModel)ParameterSource.GetParameterViewModel(k, o);
-                            lai.UnitDescription = (string)pvm.Value;
+                            pvm = ParameterSource.GetParameterViewModel(k, o);
+                            lai.UnitDescription = pvm.Value;
                             k = 0;
                             o = 0;
                             CalcIndexes(_Culture_de_DE, ref k, ref o);
-                            pvm = (ParameterViewModel)ParameterSource.GetParameterViewModel(k, o);
+                            pvm = ParameterSource.GetParameterViewModel(k, o);
                             lai.UnitDescription = lai.UnitDescription + GetLocalizedString(680) + pvm.Parameter.Value?.ToString() + GetLocalizedString(688);
                             j++;
                         }
@@ -390,7 +390,7 @@ namespace EnergyLogger.ViewModel
             if (!e.IsUserAuthenticated)
             {
                 f_EventAggregator.GetEvent<DriveViewModelCloseRequestedEvent>()
-                    .Publish(new DriveViewModelCloseRequestedEventArgs(GetType(), (IBaseDrive)e.Drive));
+                    .Publish(new DriveViewModelCloseRequestedEventArgs(GetType(), e.Drive));
             }
         }
 
@@ -608,7 +608,7 @@ namespace EnergyLogger.ViewModel
             {
                 driveName = ParameterSource.DriveProperties.Name;
                 driveType = ParameterSource.DriveProperties.ProductFamily;
-                driveModel = ((IBaseDrive)f_server.GetDrive(Channel, Node)).GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
+                driveModel = f_server.GetDrive(Channel, Node).GetDeviceInfo(DevInfoCode.PRD_TYPE).ValueString;
             }
             catch
             {
