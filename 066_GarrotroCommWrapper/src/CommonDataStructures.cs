@@ -182,7 +182,7 @@ namespace GarrotroCommWrapper
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
             return;
         }
 
@@ -292,7 +292,7 @@ namespace GarrotroCommWrapper
 				    result = new string(ptr, 0, (int)this.m_dataLen);
 				    // The temporary buffer is handed back to Module1.uo once the string has been
 				    // built from it.
-				    Module1.uo((void*)ptr);
+				    Module1.uo(ptr);
 				    return result;
 		    }
 		    return result;
@@ -305,7 +305,7 @@ namespace GarrotroCommWrapper
 	    public void Dispose()
 	    {
 		    this.Dispose(true);
-		    GC.SuppressFinalize((object)this);
+		    GC.SuppressFinalize(this);
 		    return;
 	    }
     }
@@ -574,7 +574,7 @@ namespace GarrotroCommWrapper
 			    // Copying stops after four bytes, or earlier if the array is shorter than four.
 			    while ((uint)k < 4)
 			    {
-				    this.date[k] = *(byte*)(k + date);
+				    this.date[k] = *(k + date);
 				    k++;
 				    if (k >= this.date.Length)
 				    {
@@ -587,7 +587,7 @@ namespace GarrotroCommWrapper
 		    {
 			    while ((uint)j < 4)
 			    {
-				    this.time[j] = *(byte*)(j + time);
+				    this.time[j] = *(j + time);
 				    j++;
 				    if (j >= this.time.Length)
 				    {
@@ -600,7 +600,7 @@ namespace GarrotroCommWrapper
 		    {
 			    while ((uint)i < 4)
 			    {
-				    this.size[i] = *(byte*)(i + size);
+				    this.size[i] = *(i + size);
 				    i++;
 				    if (i >= this.size.Length)
 				    {
