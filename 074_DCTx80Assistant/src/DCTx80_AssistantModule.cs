@@ -20,7 +20,7 @@ namespace DCTx80_Assistant
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void AttachToDrive(int channel, int drivenode)
         {
-            ParameterSource = (IDriveParameterSource)ParameterRepository.Load(channel, drivenode);
+            ParameterSource = ParameterRepository.Load(channel, drivenode);
             if (ParameterSource != null)
             {
                 ParameterSource.ConnectionChanged += OnConnectionChanged;
@@ -32,7 +32,7 @@ namespace DCTx80_Assistant
         {
             // The parameter source is loaded again for this channel and node rather than read from
             // the field, which holds whichever drive was attached last.
-            ParameterSource = (IDriveParameterSource)ParameterRepository.Load(channel, drivenode);
+            ParameterSource = ParameterRepository.Load(channel, drivenode);
             if (ParameterSource != null)
             {
                 ParameterSource.ConnectionChanged -= OnConnectionChanged;
@@ -43,7 +43,7 @@ namespace DCTx80_Assistant
         public override void Initialize()
         {
             base.Initialize();
-            var menubarTitle1 = (string)FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT");
+            var menubarTitle1 = FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT");
             // The title is kept so that a later language change can find this menu entry under the
             // text it was created with.
             GeneratedMenubarTitle = menubarTitle1;
@@ -54,7 +54,7 @@ namespace DCTx80_Assistant
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnWindowClosed(Guid windowGuid)
         {
-            var drive1 = (DriveItem)Drives.GetDriveItem(windowGuid);
+            var drive1 = Drives.GetDriveItem(windowGuid);
             if (drive1 == null)
             {
                 Logger.Instance.Error(this.ModuleName + "H");
@@ -69,7 +69,7 @@ namespace DCTx80_Assistant
         private void OnConnectionChanged(object sender, ConnectionChangedEventArgs e)
         {
             // Connection events for drives without an open assistant window are ignored.
-            var view1 = (IView)Drives.GetView(e.Channel, e.Node);
+            var view1 = Drives.GetView(e.Channel, e.Node);
             if (view1 == null)
             {
                 return;
@@ -98,11 +98,11 @@ namespace DCTx80_Assistant
             var windowGuid1 = default(Guid);
 
             view1 = Unity.UnityContainerExtensions.Resolve<AssistantView>(this.Container);
-            view1.ModuleName = (string)this.ModuleName;
+            view1.ModuleName = this.ModuleName;
             view1.IsActive = true;
             assistantVM1 = Unity.UnityContainerExtensions.Resolve<DCTx80_AssistantViewModel>(this.Container);
             assistantVM1.View = view1;
-            assistantVM1.ModuleName =(string) this.ModuleName;
+            assistantVM1.ModuleName = this.ModuleName;
             assistantVM1.Channel = driveChannel;
             assistantVM1.DriveNode = drivenode;
             // When the view model fails to initialize, nothing is registered in Drives and null is
@@ -113,7 +113,7 @@ namespace DCTx80_Assistant
             }
             // The window id is derived from the module name plus the drive address, giving one id
             // per drive for this module.
-            windowGuid1 = FactoryInstanceContainer.WindowHelper.GetWindowId((string)this.ModuleName + assistantVM1.DriveAddress);
+            windowGuid1 = FactoryInstanceContainer.WindowHelper.GetWindowId(this.ModuleName + assistantVM1.DriveAddress);
             view1.DataContext = assistantVM1;
             // The view must be registered before returning, because ActivateView looks up the
             // DriveItem by channel and node to get the window id.
@@ -126,7 +126,7 @@ namespace DCTx80_Assistant
         {
             var translation1 = default(string);
 
-            translation1 = (string)FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT");
+            translation1 = FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT");
             // ChangeLanguage is given the old title to find the existing menu entry, so
             // GeneratedMenubarTitle must be updated only after this call; swapping the order would
             // leave the entry unrenamed.
@@ -157,23 +157,23 @@ namespace DCTx80_Assistant
         {
             IView view1;
             IUiDrive drive1;
-            drive1 = (IUiDrive)DriveService.GetDrive(channel, drivenode);
+            drive1 = DriveService.GetDrive(channel, drivenode);
             if (drive1 == null)
             {
                 Logger.Instance.Error(string.Format(this.ModuleName + "drive doesn't exist.", channel, drivenode));
-                DCTx80_AssistantViewModel.ShowMessageBox(string.Format((string)InstanceContainer.Localization.GetTranslation("NO_DRIVE"), channel, drivenode));
+                DCTx80_AssistantViewModel.ShowMessageBox(string.Format(InstanceContainer.Localization.GetTranslation("NO_DRIVE"), channel, drivenode));
                 return;
             }
             // No window is opened for a drive that exists but is not connected. The user gets a
             // message instead.
             if (!drive1.IsConnected)
             {
-                DCTx80_AssistantViewModel.ShowMessageBox((string)FactoryInstanceContainer.Localization.GetTranslation("DRIVE_NOT_CONNECTED"));
+                DCTx80_AssistantViewModel.ShowMessageBox(FactoryInstanceContainer.Localization.GetTranslation("DRIVE_NOT_CONNECTED"));
                 return;
             }
             // An already open window for this drive is brought forward instead of creating a
             // second one.
-            view1 = (IView)Drives.GetView(channel, drivenode);
+            view1 = Drives.GetView(channel, drivenode);
             if (view1 != null)
             {
                 ActivateView(view1, channel, drivenode);
@@ -200,17 +200,17 @@ namespace DCTx80_Assistant
 
             if (view != null)
             {
-                drive1 = (DriveItem)Drives.GetDriveItem(i, o);
+                drive1 = Drives.GetDriveItem(i, o);
                 if (drive1 == null)
                 {
                     Logger.Instance.Error(this.ModuleName + "PMGtZ8mLZzPUNMBeoJa");
                 }
                 else
                 {
-                    s1 = (string)FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT") + string.Concat(new string[] { " ", i.ToString(), ".", o.ToString(), "" });
+                    s1 = FactoryInstanceContainer.Localization.GetTranslation("DCTX80_ASSISTANT") + string.Concat(new string[] { " ", i.ToString(), ".", o.ToString(), "" });
                     // The view and state are passed as delegates, so the window manager reads them
                     // when it needs them. OnWindowClosed is invoked with this window's id.
-                    WindowManager.Activate(drive1.WindowGuid, s1, (string)this.ModuleName, () => (string)this.SerializedState, () => view, OnWindowClosed, (string)null);
+                    WindowManager.Activate(drive1.WindowGuid, s1, this.ModuleName, () => this.SerializedState, () => view, OnWindowClosed, (string)null);
                 }
             }
             else

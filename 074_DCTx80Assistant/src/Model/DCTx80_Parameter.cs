@@ -34,8 +34,8 @@ namespace DCTx80_Assistant.Model
                 return;
             }
 
-            originalValue = (string)viewModel.ParameterViewModel.Value;
-            NewValue = (string)viewModel.ParameterViewModel.Value;
+            originalValue = viewModel.ParameterViewModel.Value;
+            NewValue = viewModel.ParameterViewModel.Value;
             newValueAsObject = viewModel.ParameterViewModel.ValueAsObject;
             // Any NewValue change, including the one made by RefreshValue after ApplyChanges,
             // makes the assistant re-evaluate its commands.
@@ -129,9 +129,9 @@ namespace DCTx80_Assistant.Model
         public void RefreshValue()
         {
             // After the write the stored value becomes the new original, so IsChanged turns false.
-            originalValue = (string)viewModel.ParameterViewModel.Value;
+            originalValue = viewModel.ParameterViewModel.Value;
 
-            NewValue = (string)viewModel.ParameterViewModel.Value;
+            NewValue = viewModel.ParameterViewModel.Value;
 
             // Set last because the NewValue setter also writes this field.
             newValueAsObject = viewModel.ParameterViewModel.ValueAsObject;

@@ -25,7 +25,7 @@ namespace DCTx80_Assistant.View
         {
             // The cast assumes the factory's localization object is a LocalizationProvider; any
             // other type throws InvalidCastException here.
-            var localization = (LocalizationProvider)FactoryInstanceContainer.Localization;
+            var localization = FactoryInstanceContainer.Localization;
 
             this.GeneralParameterGroupBox.Header = localization.GetTranslation("UserControls.GeneralSettings.GeneralParameterGroupBox.Content");
             // The unit, min and max headers sit in columns 3 to 5 of a grid whose widths match the

@@ -88,7 +88,7 @@ namespace DCTx80_Assistant.View
             {
                 if (sender is ComboBox)
                 {
-                    (viewModel.ParameterViewModelLegControlMode.AssistantViewModel as DCTx80_AssistantViewModel)
+                    viewModel.ParameterViewModelLegControlMode.AssistantViewModel
                                 .UpdateCycleTimeDisabling(viewModel);
                 }
                 // Return here so the error is logged only when the view model or its assistant is

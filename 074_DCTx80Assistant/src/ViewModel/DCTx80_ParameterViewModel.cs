@@ -24,7 +24,7 @@ namespace DCTx80_Assistant.ViewModel
             // a null Parameter.
             Parameter = new DCTx80_Assistant.Model.DCTx80_Parameter(this);
 
-            DataItem = (IDataItem)AssistantViewModel.CreateDataItem(ParameterViewModel);
+            DataItem = AssistantViewModel.CreateDataItem(ParameterViewModel);
             // This subscription keeps the wrapper reachable from the parameter view model;
             // DisposeParameter must be called to release it.
             ParameterViewModel.PropertyChanged += ParameterViewModel_PropertyChanged;
