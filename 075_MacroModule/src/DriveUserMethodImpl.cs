@@ -39,7 +39,7 @@ namespace MacroModule
             // The cast throws if the repository returns an object that is not an
             // IDriveParameterSource; a null result is kept and makes the cached reads and writes
             // fail softly.
-            usedDrive = (IDriveParameterSource)motionmanagerRepository.Load(Channel, DriveNode);
+            usedDrive = motionmanagerRepository.Load(Channel, DriveNode);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace MacroModule
         {
             // The new drive is loaded before any field changes, so a failed lookup returns 1 and
             // leaves channel, node and drive as they were.
-            IDriveParameterSource tempDrive = (IDriveParameterSource)motionmanagerRepository.Load(channel, drivenode);
+            IDriveParameterSource tempDrive = motionmanagerRepository.Load(channel, drivenode);
             if (tempDrive == null)
             {
                 return 1;

@@ -142,7 +142,7 @@ namespace MacroModule
 			if (res.HasValue && ((bool)res))
 			{
 				// The stream is disposed in finally so the file is released even if Load throws.
-				var fileStream = (FileStream)File.Open(dialog.FileName, FileMode.Open, FileAccess.Read);
+				var fileStream = File.Open(dialog.FileName, FileMode.Open, FileAccess.Read);
 
 				var macroData = new TextRange(macroEditor.Document.ContentStart, macroEditor.Document.ContentEnd);
 
@@ -175,7 +175,7 @@ namespace MacroModule
 			var macroData = new TextRange(macroEditor.Document.ContentStart, macroEditor.Document.ContentEnd);
 
 			// File.Create overwrites an existing file.
-			using (FileStream fileStream = (FileStream)File.Create(fileName))
+			using (FileStream fileStream = File.Create(fileName))
 			{
 				macroData.Save(fileStream, DataFormats.Text);
 			}
@@ -376,7 +376,7 @@ namespace MacroModule
 		{
 			_ = Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate
 			{
-				var ubt = (TextBlock)statusText;
+				var ubt = statusText;
 				ubt.Text = text;
 			});
 		}
@@ -400,7 +400,7 @@ namespace MacroModule
 					var value2 = (EventHandler<ContentActiveEventArgs>)Delegate.Combine(a, value);
 					eventHandler2 = System.Threading.Interlocked.CompareExchange(ref m_activityChanged, value2, a);
 				}
-				while ((object)eventHandler2 != (object)a);
+				while (eventHandler2 != (object)a);
 			}
 			remove
 			{
@@ -414,7 +414,7 @@ namespace MacroModule
 					var value2 = (EventHandler<ContentActiveEventArgs>)Delegate.Remove(a, value);
 					eventHandler2 = System.Threading.Interlocked.CompareExchange(ref m_activityChanged, value2, a);
 				}
-				while ((object)eventHandler2 != (object)a);
+				while (eventHandler2 != (object)a);
 			}
 		}
 

@@ -63,8 +63,8 @@ namespace MacroModule.View
 
         object IView.DataContext
         {
-            get => ((FrameworkElement)this).DataContext;
-            set => ((FrameworkElement)this).DataContext = value;
+            get => this.DataContext;
+            set => this.DataContext = value;
         }
     }
 }
