@@ -734,7 +734,7 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
 
                 // True when at least one main column's width or alignment differs from the cached
                 // value.
-                bool flag = false;
+                bool layoutChanged = false;
                 for (int i = 0; i < Columns.Count; i++)
                 {
                     // Columns are expected to be this library's DataGridColumn, which carries
@@ -742,17 +742,17 @@ namespace DRAVEVIO.CommonUX.Controls.DataGrid
                     var column = Columns[i] as DataGridColumn;
                     if (_columnAlignments[i] != column.Alignment)
                     {
-                        flag = true;
+                        layoutChanged = true;
                         _columnAlignments[i] = column.Alignment;
                     }
                     if (_columnWidths[i] != column.ActualWidth)
                     {
-                        flag = true;
+                        layoutChanged = true;
                         _columnWidths[i] = column.ActualWidth;
                     }
                 }
 
-                if (flag)
+                if (layoutChanged)
                 {
                     var scrollViewer = GetTemplateChild("DG_ScrollViewer") as ScrollViewer;
                     if (scrollViewer != null)
