@@ -32,10 +32,10 @@ namespace DCS880_Assistant.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var text = default(string);
-            var text2 = default(FormattedText);
-            var text3 = default(FormattedText);
-            var text4 = default(string);
-            var text5 = default(string);
+            var measuredText = default(FormattedText);
+            var dotsText = default(FormattedText);
+            var remainder = default(string);
+            var shortened = default(string);
 
             if (value == null)
             {
@@ -43,22 +43,22 @@ namespace DCS880_Assistant.Converters
             }
 
             text = value.ToString();
-            text2 = new FormattedText(text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
-            text3 = new FormattedText("...", CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
-            text4 = new string(text.ToArray());
+            measuredText = new FormattedText(text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
+            dotsText = new FormattedText("...", CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
+            remainder = new string(text.ToArray());
 
             // The remainder is measured without the dots and compared with the width minus the
             // dots' width. The zero-width check ends the loop once every character is gone, so it
             // cannot run forever when even "..." does not fit. In that case the result is just
             // "...".
-            while (text2.Width > _width - text3.Width && text2.Width > 0.0)
+            while (measuredText.Width > _width - dotsText.Width && measuredText.Width > 0.0)
             {
                 // Drops only the last character per pass, so the cost grows with the number of
                 // characters removed.
-                text5 = new string(text4.Take(text4.Length - 1).ToArray());
-                text = string.Format("{0}...", text5);
-                text2 = new FormattedText(text5, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
-                text4 = text5;
+                shortened = new string(remainder.Take(remainder.Length - 1).ToArray());
+                text = string.Format("{0}...", shortened);
+                measuredText = new FormattedText(shortened, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, Core.Lib.Extensions.ExtensionMethods.GetPixelsPerDip());
+                remainder = shortened;
             }
 
             return text;
