@@ -871,22 +871,22 @@ namespace FirmwareManager.FirmwareLoader
 
         private void ShowDialogWindow(string titleTextKeyName, string infoTextKeyName, string okButtonText, List<TaskResult> results, EventHandler closedHandler)
         {
-            var text = _drive?.Drive?.Name ?? _drive?.Drive?.DriveAddress;
-            if (text == null)
+            var driveName = _drive?.Drive?.Name ?? _drive?.Drive?.DriveAddress;
+            if (driveName == null)
             {
-                text = string.Empty;
+                driveName = string.Empty;
             }
-            string str = text;
-            var text2 = _firmwareInfo?.PackageInfo?.FirmwareVersionText;
-            if (text2 == null)
+            string driveNameText = driveName;
+            var firmwareVersion = _firmwareInfo?.PackageInfo?.FirmwareVersionText;
+            if (firmwareVersion == null)
             {
-                text2 = string.Empty;
+                firmwareVersion = string.Empty;
             }
-            string str2 = text2;
+            string firmwareVersionText = firmwareVersion;
             // The translated info text takes {0} as the firmware package version and {1} as the
             // drive name, or the drive address when there is no name. Both fall back to an empty
             // string.
-            var dialogConfiguration = new DialogConfiguration(string.Format(_localizationProvider.GetTranslation(infoTextKeyName), str2, str), _localizationProvider.GetTranslation(titleTextKeyName), Guid.Empty, MessageBoxButton.OK, new Dictionary<MessageBoxResult, string>
+            var dialogConfiguration = new DialogConfiguration(string.Format(_localizationProvider.GetTranslation(infoTextKeyName), firmwareVersionText, driveNameText), _localizationProvider.GetTranslation(titleTextKeyName), Guid.Empty, MessageBoxButton.OK, new Dictionary<MessageBoxResult, string>
             {
                 {
                     MessageBoxResult.OK,
