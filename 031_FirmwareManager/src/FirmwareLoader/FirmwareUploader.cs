@@ -26,11 +26,10 @@ namespace FirmwareManager.FirmwareLoader
             System.Globalization.CultureInfo culture)
         {
             BackupCreationDecision decision;
-            object obj;
 
-            if ((obj = value) is BackupCreationDecision)
+            if (value is BackupCreationDecision)
             {
-                decision = (BackupCreationDecision)obj;
+                decision = (BackupCreationDecision)value;
                 
             } else {
 
@@ -65,11 +64,10 @@ namespace FirmwareManager.FirmwareLoader
             System.Globalization.CultureInfo culture)
         {
             BackupCreationDecision decision;
-            object obj;
 
-            if ((obj = value) is BackupCreationDecision)
+            if (value is BackupCreationDecision)
             {
-                decision = (BackupCreationDecision)obj;
+                decision = (BackupCreationDecision)value;
 
             } else
             {
