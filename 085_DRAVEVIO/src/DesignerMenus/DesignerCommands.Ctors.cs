@@ -49,7 +49,7 @@ namespace EmptyCommands
     }
 }
 
-namespace EmptyCommands2
+namespace SelectAllCommands
 {
     internal partial class NoOpCommand
     {

@@ -55,7 +55,7 @@ namespace DesignerMenus
                 new PasteCommands.PasteCommand(selectionService, clipboardHandler, host, wizardEngineUIService, dsLoggerManager),
                 new DeleteCommands.DeleteCommand(selectionService, clipboardHandler, host, wizardEngineUIService, dsLoggerManager),
                 new CutCommands.CutCommand(selectionService, clipboardHandler, host, wizardEngineUIService, dsLoggerManager),
-                new EmptyCommands2.NoOpCommand(selectionService, dsLoggerManager),
+                new SelectAllCommands.NoOpCommand(selectionService, dsLoggerManager),
                 new DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands.BringToFrontCommand(selectionService, designerEngine, dsLoggerManager),
                 new EmptyCommands.NoOpCommand(StandardCommands.SendToBack, dsLoggerManager),
                 new EmptyCommands.NoOpCommand(StandardCommands.DocumentOutline, dsLoggerManager),

@@ -1,6 +1,6 @@
 using DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Commands;
 
-namespace EmptyCommands2
+namespace SelectAllCommands
 {
     internal partial class NoOpCommand : AbstractCommand
     {
