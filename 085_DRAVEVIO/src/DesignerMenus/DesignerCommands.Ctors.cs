@@ -75,14 +75,14 @@ namespace DesignerMenus
 {
     partial class DesignerMenuService
     {
-        private AbstractCommand[] cqg5mYngMF;
+        private AbstractCommand[] commands;
 
-        private readonly IDSLoggerManager EpK5fh26ON;
+        private readonly IDSLoggerManager loggerManager;
 
         public DesignerMenuService(System.IServiceProvider services, IClipboardHandler clipboardHandler, IDesignerHost host, DesignerEngine designerEngine, IUIService wizardEngineUIService, IDSLoggerManager dsLoggerManager)
             : base(services)
         {
-            EpK5fh26ON = dsLoggerManager;
+            loggerManager = dsLoggerManager;
             InitializeCommands(services, clipboardHandler, host, designerEngine, wizardEngineUIService, dsLoggerManager);
         }
     }

@@ -49,7 +49,7 @@ namespace DesignerMenus
             // Standard designer commands that should do nothing here are still registered as no-op
             // commands, so their IDs are taken and the base service has nothing of its own to run
             // for them.
-            cqg5mYngMF = new AbstractCommand[]
+            commands = new AbstractCommand[]
             {
                 new CopyCommands.CopyCommand(selectionService, clipboardHandler, host, wizardEngineUIService, dsLoggerManager),
                 new PasteCommands.PasteCommand(selectionService, clipboardHandler, host, wizardEngineUIService, dsLoggerManager),
@@ -64,11 +64,11 @@ namespace DesignerMenus
             };
             // Each command is refreshed before it is registered, so its state is current by the
             // time it is added to the service.
-            cqg5mYngMF.ForEach(command => command.Refresh());
+            commands.ForEach(command => command.Refresh());
             // Registration goes through AddCommand, so a command whose ID is already present is
             // skipped rather than duplicated.
-            cqg5mYngMF.ForEach(RegisterCommand);
-            EpK5fh26ON.DebugLog(Resx.UnregisteredMenuCommandService);
+            commands.ForEach(RegisterCommand);
+            loggerManager.DebugLog(Resx.UnregisteredMenuCommandService);
         }
 
         private bool IsCommandRegistered(MenuCommand command)
