@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VertexStates = LheOcChnJ0lZsJ23gD.SlcAMMIPhJ61EdFaos;
 
 namespace DRAVEVIO.DataStructures
 {

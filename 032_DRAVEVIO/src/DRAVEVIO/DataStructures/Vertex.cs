@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LheOcChnJ0lZsJ23gD;
 
 namespace DRAVEVIO.DataStructures
 {
@@ -10,7 +9,7 @@ namespace DRAVEVIO.DataStructures
         /// appear twice.
         /// </summary>
         private List<Vertex<T>> outNeighbors;
-        private SlcAMMIPhJ61EdFaos payload;
+        private VertexStates payload;
 
         internal Vertex(T value)
         {
@@ -30,12 +29,12 @@ namespace DRAVEVIO.DataStructures
             outNeighbors.Add(vertex);
         }
 
-        internal SlcAMMIPhJ61EdFaos GetPayload()
+        internal VertexStates GetPayload()
         {
             return payload;
         }
 
-        internal void SetPayload(SlcAMMIPhJ61EdFaos value)
+        internal void SetPayload(VertexStates value)
         {
             payload = value;
         }
