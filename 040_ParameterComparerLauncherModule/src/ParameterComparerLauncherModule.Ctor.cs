@@ -5,7 +5,7 @@ namespace ParameterComparerLauncherModule
     public partial class ParameterComparerLauncherModule
     {
         // The launcher (IParameterComparerLauncher), created in Initialize.
-        private object WrBK6O1it;
+        private object launcher;
 
         public ParameterComparerLauncherModule(IUnityContainer container)
             : base(container, "ParameterComparerLauncherModule")

@@ -29,15 +29,15 @@ namespace ParameterComparerLauncherModule
         {
             // Clearing the field after disposal makes a second call, from either ShutDown or
             // Dispose, a no-op, so the launcher is disposed at most once.
-            if (WrBK6O1it != null)
+            if (launcher != null)
             {
                 // The IsDisposed check skips a launcher that was already disposed elsewhere; the
                 // field is still cleared.
-                if (!IsLauncherDisposed(WrBK6O1it))
+                if (!IsLauncherDisposed(launcher))
                 {
-                    DisposeObject(WrBK6O1it);
+                    DisposeObject(launcher);
                 }
-                WrBK6O1it = null;
+                launcher = null;
             }
         }
 
@@ -47,8 +47,8 @@ namespace ParameterComparerLauncherModule
             // The hosted comparer and its launcher go into the shell's container, where the step
             // designer and the comparer itself resolve the launcher.
             Container.RegisterType<IParameterComparerModule, ParameterComparerModule>(new ContainerControlledLifetimeManager());
-            WrBK6O1it = Container.Resolve<ParameterComparerLauncher>();
-            Container.RegisterInstance((IParameterComparerLauncher)WrBK6O1it);
+            launcher = Container.Resolve<ParameterComparerLauncher>();
+            Container.RegisterInstance((IParameterComparerLauncher)launcher);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -56,13 +56,13 @@ namespace ParameterComparerLauncherModule
         {
             // Same release sequence as Dispose, so the host may call ShutDown, Dispose, or both in
             // either order.
-            if (WrBK6O1it != null)
+            if (launcher != null)
             {
-                if (!IsLauncherDisposed(WrBK6O1it))
+                if (!IsLauncherDisposed(launcher))
                 {
-                    DisposeObject(WrBK6O1it);
+                    DisposeObject(launcher);
                 }
-                WrBK6O1it = null;
+                launcher = null;
             }
         }
 
