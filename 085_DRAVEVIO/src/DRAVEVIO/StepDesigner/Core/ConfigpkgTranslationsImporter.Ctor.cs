@@ -9,12 +9,12 @@ namespace DRAVEVIO.StepDesigner.Core
     public partial class ConfigpkgTranslationsImporter
     {
         /// <summary>Parses the ids of the rows read back.</summary>
-        private readonly ITranslationIdProvider l9UpA7Om0;
+        private readonly ITranslationIdProvider translationIdProvider;
 
         public ConfigpkgTranslationsImporter(ITranslationIdProvider translationIdProvider, IProcessStarterFactory processStarterFactory, IFileSystem fileSystem, IDSLoggerManager loggerManager)
             : base(processStarterFactory, fileSystem, loggerManager)
         {
-            l9UpA7Om0 = translationIdProvider;
+            this.translationIdProvider = translationIdProvider;
         }
     }
 }

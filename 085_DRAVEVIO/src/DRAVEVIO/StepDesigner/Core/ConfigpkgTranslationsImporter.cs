@@ -79,13 +79,13 @@ namespace DRAVEVIO.StepDesigner.Core
                                     continue;
                                 }
 
-                                var record = new ImportConfigpkgTranslationsGridItem(l9UpA7Om0, translationId, value.Comment, val.ToString());
+                                var record = new ImportConfigpkgTranslationsGridItem(translationIdProvider, translationId, value.Comment, val.ToString());
                                 result.Add(record);
                             }
                         }
                         else
                         {
-                            var record = new ImportConfigpkgTranslationsGridItem(l9UpA7Om0, value.Name, value.Comment, val.ToString());
+                            var record = new ImportConfigpkgTranslationsGridItem(translationIdProvider, value.Name, value.Comment, val.ToString());
                             result.Add(record);
                         }
                     }
