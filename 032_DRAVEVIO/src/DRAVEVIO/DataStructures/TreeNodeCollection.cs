@@ -70,10 +70,10 @@ namespace DRAVEVIO.DataStructures
         /// </summary>
         public bool Remove(TreeNode<T> item)
         {
-            bool flag = nodes.Remove(item);
-            if (flag)
+            bool removed = nodes.Remove(item);
+            if (removed)
                 item.Dispose();
-            return flag;
+            return removed;
         }
 
         public IEnumerator<TreeNode<T>> GetEnumerator()
