@@ -140,14 +140,14 @@ namespace DRAVEVIO.ParameterComparer
             if (this._comparisonResults != null && this._comparisonResults.Count() > 0)
             {
                 // Counts rows from the end through the selected row. With 10 rows and row 4
-                // selected, num is 6, and the reversed sequence skipped by 6 yields rows 3, 2, 1
+                // selected, rowsToSkip is 6, and the reversed sequence skipped by 6 yields rows 3, 2, 1
                 // and 0, nearest first.
-                int num = (this._comparisonResults.Count() - this.SourceGrid.SelectedCells[0].RowIndex);
-                // num reaches the count only when row 0 is selected, and then there is nothing
+                int rowsToSkip = (this._comparisonResults.Count() - this.SourceGrid.SelectedCells[0].RowIndex);
+                // rowsToSkip reaches the count only when row 0 is selected, and then there is nothing
                 // before it to search.
-                if (num < this._comparisonResults.Count())
+                if (rowsToSkip < this._comparisonResults.Count())
                 {
-                    IEnumerable<ComparisonResult> source = from x in Enumerable.Reverse(this._comparisonResults).Skip(num)
+                    IEnumerable<ComparisonResult> source = from x in Enumerable.Reverse(this._comparisonResults).Skip(rowsToSkip)
                         where x.MismatchType == MismatchType.Property
                         select x;
                     ComparisonResult lastDiff = this.GetFirstDifference(source);
@@ -166,10 +166,10 @@ namespace DRAVEVIO.ParameterComparer
             {
                 // Searching starts at the row after the selection. With row 4 selected, rows 5
                 // onward are checked, and nothing happens when the last row is selected.
-                int num = this.SourceGrid.SelectedCells[0].RowIndex + 1;
-                if (num < this._comparisonResults.Count())
+                int rowsToSkip = this.SourceGrid.SelectedCells[0].RowIndex + 1;
+                if (rowsToSkip < this._comparisonResults.Count())
                 {
-                    IEnumerable<ComparisonResult> source = from x in this._comparisonResults.Skip(num)
+                    IEnumerable<ComparisonResult> source = from x in this._comparisonResults.Skip(rowsToSkip)
                         where x.MismatchType == MismatchType.Property
                         select x;
                     ComparisonResult lastDiff = this.GetFirstDifference(source);
