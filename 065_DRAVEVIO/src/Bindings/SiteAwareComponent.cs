@@ -19,7 +19,7 @@ namespace Bindings
 
     protected SiteAwareComponent(Component component)
     {
-      this.component = (object) component;
+      this.component = component;
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ namespace Bindings
       do
       {
         eventHandler2 = eventHandler1;
-        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Combine((Delegate) eventHandler2, (Delegate) value);
+        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Combine(eventHandler2, value);
         eventHandler1 = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, eventHandler3, eventHandler2);
       }
       while (eventHandler1 != eventHandler2);
@@ -49,7 +49,7 @@ namespace Bindings
       do
       {
         eventHandler2 = eventHandler1;
-        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Remove((Delegate) eventHandler2, (Delegate) value);
+        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Remove(eventHandler2, value);
         eventHandler1 = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, eventHandler3, eventHandler2);
       }
       while (eventHandler1 != eventHandler2);
@@ -68,8 +68,8 @@ namespace Bindings
 
     protected virtual void OnSiteChanged(object sender, SiteChangedEventArgs e) => EventsExtensions.Raise<SiteChangedEventArgs>(this.siteChanged, sender, e);
 
-    internal static object GetSite(object c) => (object) ((Component) c).Site;
+    internal static object GetSite(object c) => ((Component) c).Site;
 
-    internal static object GetSiteName(object c) => (object) ((ISite) c).Name;
+    internal static object GetSiteName(object c) => ((ISite) c).Name;
   }
 }

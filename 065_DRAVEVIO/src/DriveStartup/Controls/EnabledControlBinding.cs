@@ -15,15 +15,15 @@ namespace DriveStartup.Controls
     public EnabledControlBinding(Control control)
       : base(control)
     {
-      this.control = (object) control;
+      this.control = control;
       // The click handler is attached once here and never detached, so the control keeps this
       // binding alive.
-      EnabledControlBinding.AddClickHandler((object) control, (object) new EventHandler(this.OnControlClick));
+      EnabledControlBinding.AddClickHandler(control, new EventHandler(this.OnControlClick));
     }
 
     public override void SetEnabled(bool value) => EnabledControlBinding.SetControlEnabled(this.control, value);
 
-    private void OnControlClick(object sender, EventArgs e) => EnabledControlBinding.RaiseSiteChanged((object) this);
+    private void OnControlClick(object sender, EventArgs e) => EnabledControlBinding.RaiseSiteChanged(this);
 
     internal static void AddClickHandler(object c, object e) => ((Control) c).Click += (EventHandler) e;
 

@@ -21,18 +21,18 @@ namespace DriveStartup.Converters
       {
         // The context doubles as a service provider; outside a designer host no extender list
         // service exists and the dropdown stays empty.
-        IExtenderListService service = CommandSourceConverter.GetService2((object) c, CommandSourceConverter.GetTypeFromHandle(typeof (IExtenderListService).TypeHandle)) as IExtenderListService;
+        IExtenderListService service = CommandSourceConverter.GetService2(c, CommandSourceConverter.GetTypeFromHandle(typeof (IExtenderListService).TypeHandle)) as IExtenderListService;
         if (service != null)
         {
-          CommandExtender commandExtender = Enumerable.FirstOrDefault<CommandExtender>(Enumerable.OfType<CommandExtender>((IEnumerable) CommandSourceConverter.GetExtenderProviders2((object) service)));
+          CommandExtender commandExtender = Enumerable.FirstOrDefault<CommandExtender>(Enumerable.OfType<CommandExtender>((IEnumerable) CommandSourceConverter.GetExtenderProviders2(service)));
           // Only the first CommandExtender is consulted, and it must have a command source type
           // set before any names are offered.
-          if (commandExtender != null && CommandSourceConverter.TypesDiffer(CommandSourceConverter.GetCommandSource((object) commandExtender), (Type) null))
-            return new TypeConverter.StandardValuesCollection((ICollection) Enumerable.ToArray<string>(Enumerable.Select<FieldInfo, string>((IEnumerable<FieldInfo>) CommandSourceConverter.GetCommandSource((object) commandExtender).GetFields(), (Func<FieldInfo, string>) (f => f.Name))));
+          if (commandExtender != null && CommandSourceConverter.TypesDiffer(CommandSourceConverter.GetCommandSource(commandExtender), null))
+            return new TypeConverter.StandardValuesCollection(Enumerable.ToArray<string>(Enumerable.Select<FieldInfo, string>(CommandSourceConverter.GetCommandSource(commandExtender).GetFields(), f => f.Name)));
         }
       }
       // An empty list is returned rather than null so the grid can still show an empty dropdown.
-      return new TypeConverter.StandardValuesCollection((ICollection) new string[0]);
+      return new TypeConverter.StandardValuesCollection(new string[0]);
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ namespace DriveStartup.Converters
 
     internal static object GetService2(object c, Type e) => ((IServiceProvider) c).GetService(e);
 
-    internal static object GetExtenderProviders2(object c) => (object) ((IExtenderListService) c).GetExtenderProviders();
+    internal static object GetExtenderProviders2(object c) => ((IExtenderListService) c).GetExtenderProviders();
 
     internal static Type GetCommandSource(object c) => ((CommandExtender) c).CommandSource;
 

@@ -19,8 +19,8 @@ namespace DriveStartup.Events
     {
       SiteChangedEventArgs args = new SiteChangedEventArgs();
       // Sets the site of the shared instance to null explicitly.
-      SiteChangedEventArgs.SetSite((object) args, (object) null);
-      SiteChangedEventArgs.Empty = (object) args;
+      SiteChangedEventArgs.SetSite(args, null);
+      SiteChangedEventArgs.Empty = args;
     }
 
     internal static void SetSite(object c, object e) => ((SiteChangedEventArgs) c).SetSite(e);

@@ -19,9 +19,9 @@ namespace DRAVEVIO.DriveStartup.Commands
       // resources.
       this._header = new CodeStatement[]
       {
-        (CodeStatement) new CodeCommentStatement(string.Empty),
-        (CodeStatement) new CodeCommentStatement((string) CommandExtenderSerializer.GetResourceString(566)),
-        (CodeStatement) new CodeCommentStatement(string.Empty),
+        new CodeCommentStatement(string.Empty),
+        new CodeCommentStatement((string) CommandExtenderSerializer.GetResourceString(566)),
+        new CodeCommentStatement(string.Empty),
       };
     }
 
@@ -34,26 +34,26 @@ namespace DRAVEVIO.DriveStartup.Commands
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override object Serialize(IDesignerSerializationManager manager, object value)
     {
-      CodeDomSerializer baseComponentSerializer1 = this.GetBaseComponentSerializer(manager);
+      CodeDomSerializer baseComponentSerializer = this.GetBaseComponentSerializer(manager);
       // With no component serializer available, nothing is written for the extender.
-      if (baseComponentSerializer1 == null)
-        return (object) null;
-      CodeStatementCollection statementCollection = (CodeStatementCollection) baseComponentSerializer1.Serialize(manager, value);
+      if (baseComponentSerializer == null)
+        return null;
+      CodeStatementCollection statementCollection = (CodeStatementCollection) baseComponentSerializer.Serialize(manager, value);
       CommandExtender commandExtender = (CommandExtender) value;
-      CodeExpression codeExpression = (CodeExpression) this.SerializeToExpression(manager, value);
+      CodeExpression codeExpression = this.SerializeToExpression(manager, value);
       // Bindings with a null or empty label are skipped, so they leave no designer code and are
       // not restored on reload.
-      foreach (CommandBinding binding in commandExtender.Bindings.Where<CommandBinding>(b => !string.IsNullOrEmpty((string) b.GetLabel())))
+      foreach (CommandBinding binding in commandExtender.Bindings.Where<CommandBinding>(b => !string.IsNullOrEmpty(b.GetLabel())))
       {
         // Each binding becomes one call on the extender: the target control as a field of this
         // form, and the label as a static field of the command source type.
-        statementCollection.Add((CodeExpression) new CodeMethodInvokeExpression(codeExpression, (string) CommandExtenderSerializer.GetResourceString(510), new CodeExpression[2]
+        statementCollection.Add(new CodeMethodInvokeExpression(codeExpression, (string) CommandExtenderSerializer.GetResourceString(510), new CodeExpression[2]
         {
-          (CodeExpression) new CodeFieldReferenceExpression((CodeExpression) new CodeThisReferenceExpression(), (string) ((SiteAwareComponent) binding.GetTarget()).GetSiteName()),
-          (CodeExpression) new CodeFieldReferenceExpression((CodeExpression) new CodeTypeReferenceExpression(commandExtender.CommandSource), (string) binding.GetLabel())
+          new CodeFieldReferenceExpression(new CodeThisReferenceExpression(), binding.GetTarget().GetSiteName()),
+          new CodeFieldReferenceExpression(new CodeTypeReferenceExpression(commandExtender.CommandSource), binding.GetLabel())
         }));
       }
-      return (object) statementCollection;
+      return statementCollection;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -64,7 +64,7 @@ namespace DRAVEVIO.DriveStartup.Commands
       CommandExtender extender = (CommandExtender) this.GetBaseComponentSerializer(manager).Deserialize(manager, codeObject);
       CodeStatementCollection statementCollection = codeObject as CodeStatementCollection;
       if (statementCollection == null)
-        return (object) extender;
+        return extender;
       foreach (CodeStatement statement in statementCollection)
       {
         CodeExpressionStatement expressionStatement = statement as CodeExpressionStatement;
@@ -87,7 +87,7 @@ namespace DRAVEVIO.DriveStartup.Commands
         if (objectToExtend != null)
           extender.SetCommandId(objectToExtend, fieldReferenceExpression.FieldName);
       }
-      return (object) extender;
+      return extender;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
