@@ -28,15 +28,15 @@ namespace Bindings
     /// </summary>
     public void AddSiteChangedHandler(EventHandler<SiteChangedEventArgs> value)
     {
-      EventHandler<SiteChangedEventArgs> eventHandler1 = this.siteChanged;
-      EventHandler<SiteChangedEventArgs> eventHandler2;
+      EventHandler<SiteChangedEventArgs> current = this.siteChanged;
+      EventHandler<SiteChangedEventArgs> expected;
       do
       {
-        eventHandler2 = eventHandler1;
-        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Combine(eventHandler2, value);
-        eventHandler1 = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, eventHandler3, eventHandler2);
+        expected = current;
+        EventHandler<SiteChangedEventArgs> updated = (EventHandler<SiteChangedEventArgs>) Delegate.Combine(expected, value);
+        current = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, updated, expected);
       }
-      while (eventHandler1 != eventHandler2);
+      while (current != expected);
     }
 
     /// <summary>
@@ -44,15 +44,15 @@ namespace Bindings
     /// </summary>
     public void RemoveSiteChangedHandler(EventHandler<SiteChangedEventArgs> value)
     {
-      EventHandler<SiteChangedEventArgs> eventHandler1 = this.siteChanged;
-      EventHandler<SiteChangedEventArgs> eventHandler2;
+      EventHandler<SiteChangedEventArgs> current = this.siteChanged;
+      EventHandler<SiteChangedEventArgs> expected;
       do
       {
-        eventHandler2 = eventHandler1;
-        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Remove(eventHandler2, value);
-        eventHandler1 = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, eventHandler3, eventHandler2);
+        expected = current;
+        EventHandler<SiteChangedEventArgs> updated = (EventHandler<SiteChangedEventArgs>) Delegate.Remove(expected, value);
+        current = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, updated, expected);
       }
-      while (eventHandler1 != eventHandler2);
+      while (current != expected);
     }
 
     /// <summary>
