@@ -170,7 +170,7 @@ namespace ExternalApi.Proxies.External
 		/// <summary>
 		/// Gets a Vlaue of the parameter as a object.
 		/// </summary>
-		public object ValueAsObject => (object)this.parameterViewModel.ValueAsObject;
+		public object ValueAsObject => this.parameterViewModel.ValueAsObject;
 
 
 		/// <summary>
