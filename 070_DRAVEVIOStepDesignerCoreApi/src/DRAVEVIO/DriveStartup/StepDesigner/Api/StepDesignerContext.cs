@@ -72,7 +72,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Api
         if (this.parameterSource == value)
           return;
         this.parameterSource = value;
-        this.PropertyChanged((object) this, new PropertyChangedEventArgs(nameof (ParameterSource)));
+        this.PropertyChanged(this, new PropertyChangedEventArgs(nameof (ParameterSource)));
       }
     }
 
@@ -89,7 +89,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Api
         if (this.parameterSourceType == value)
           return;
         this.parameterSourceType = value;
-        this.PropertyChanged((object) this, new PropertyChangedEventArgs(nameof (ParameterSourceType)));
+        this.PropertyChanged(this, new PropertyChangedEventArgs(nameof (ParameterSourceType)));
       }
     }
 

@@ -194,7 +194,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
         // Without a linked step, the raw parsed step id is shown instead.
         if (this.step == null)
           return this.StepID;
-        return (string) this.step.DisplayName;
+        return this.step.DisplayName;
       }
     }
 
@@ -208,9 +208,9 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
         // The linked component takes precedence over the step; with neither linked, the component
         // id is shown unless it is blank, else the step id.
         if (this.Component != null)
-          return string.Format("{0} ({1})", (object) this.Component.DisplayName, (object) this.ComponentID);
+          return string.Format("{0} ({1})", this.Component.DisplayName, this.ComponentID);
         if (this.Step != null)
-          return string.Format("{0} ({1})", (object) this.Step.DisplayName, (object) this.StepID);
+          return string.Format("{0} ({1})", this.Step.DisplayName, this.StepID);
         return string.IsNullOrWhiteSpace(this.ComponentID) ? this.StepID : this.ComponentID;
       }
     }
