@@ -35,7 +35,7 @@ namespace DRAVEVIO.ParameterComparer.Controls
             {
                 this.items = value;
                 // Channel names go in one per item, keeping the same order as Items.
-                object[] array = Enumerable.ToArray<string>(Enumerable.Select<UpdateGroupItem, string>(this.items, x => (string)(object)x.Channel));
+                object[] array = Enumerable.ToArray<string>(Enumerable.Select<UpdateGroupItem, string>(this.items, x => x.Channel));
                 this.channelComboBox.Items.Clear();
                 this.channelComboBox.Items.AddRange(array);
                 // Setting the index fires SelectedIndexChanged, which loads the first channel's
