@@ -41,7 +41,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 			{
 				// The hash is built from the same two fields as Equals, e.g. language 3 with ID
 				// "Title" hashes "3_Title", so equal entries always hash alike.
-				return string.Format("{0}_{1}", (object) obj.LanguageEnum, (object) obj.TranslationId).GetHashCode();
+				return string.Format("{0}_{1}", obj.LanguageEnum, obj.TranslationId).GetHashCode();
 			}
 		}
 
