@@ -32,14 +32,14 @@ namespace DRAVEVIO.StepDesigner.Core
                     throw new IOException(
                         string.Format(
                             "Failed to open step definitions because file is in read-only mode, file name \"{0}\"",
-                            (object) fileName));
+                            fileName));
                 }
                 else if (!_filePermissionChecker.HasWritePermissions(fileName) ||
                          !_filePermissionChecker.HasAclPermisssions(fileName))
                 {
                     throw new UnauthorizedAccessException(
                         string.Format("Failed to open step definitions because of insufficent file access, file name \"{0}\"",
-                            (object) fileName));
+                            fileName));
                 }
 
                 return true;
