@@ -75,12 +75,12 @@ namespace ExternalApi.Proxies.External
 		/// <summary>
 		/// Gets a default value of the ParameterViewModel class.
 		/// </summary>
-		public string Default => (string)this.parameterViewModel.Default;
+		public string Default => this.parameterViewModel.Default;
 
 		/// <summary>
 		/// Gets a Group of the parameter, this is used for deciding which console the parameter will be displayed on.
 		/// </summary>
-		public int Group => (int)this.parameterViewModel.Group;
+		public int Group => this.parameterViewModel.Group;
 
 		/// <summary>
 		/// Gets a Index of the parameter.
@@ -125,17 +125,17 @@ namespace ExternalApi.Proxies.External
 		/// <summary>
 		/// Gets a Max of the parameter.
 		/// </summary>
-		public string Max => (string)this.parameterViewModel.Max;
+		public string Max => this.parameterViewModel.Max;
 
 		/// <summary>
 		/// Gets a Min of the parameter.
 		/// </summary>
-		public string Min => (string)this.parameterViewModel.Min;
+		public string Min => this.parameterViewModel.Min;
 
 		/// <summary>
 		/// Gets a Name of the parameter.
 		/// </summary>
-		public string Name => (string)this.parameterViewModel.Name;
+		public string Name => this.parameterViewModel.Name;
 
 		/// <summary>
 		/// Gets a value indicating whether the ParameterViewModel class is no compare.
@@ -155,7 +155,7 @@ namespace ExternalApi.Proxies.External
 		/// <summary>
 		/// Gets a Unit of the parameter.
 		/// </summary>
-		public string Unit => (string)this.parameterViewModel.Unit;
+		public string Unit => this.parameterViewModel.Unit;
 
 		/// <summary>
 		/// Gets a value indicating whether the parameter uses the custom display format for the instance of ParameterViewModel class.
@@ -165,7 +165,7 @@ namespace ExternalApi.Proxies.External
 		/// <summary>
 		/// Gets a Vlaue of the parameter.
 		/// </summary>
-		public string Value => (string)this.parameterViewModel.Value;
+		public string Value => this.parameterViewModel.Value;
 
 		/// <summary>
 		/// Gets a Vlaue of the parameter as a object.
