@@ -30,34 +30,34 @@ namespace ExternalApi.Proxies.External
         {
             add
             {
-                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> eventHandler = this.connectionChanged;
-                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> x;
+                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> current = this.connectionChanged;
+                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> value2 = (EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>)Delegate.Combine(x, value);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> updated = (EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>)Delegate.Combine(expected, value);
                     // Lock-free subscribe: the new list is stored only if the field still holds
                     // the list it was built from. If another thread changed it meanwhile,
                     // CompareExchange returns the newer list and the loop rebuilds from that, so
                     // no concurrent add or remove is lost.
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>>(ref this.connectionChanged, value2, x);
+                    current = Interlocked.CompareExchange<EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>>(ref this.connectionChanged, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
             remove
             {
-                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> eventHandler = this.connectionChanged;
-                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> x;
+                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> current = this.connectionChanged;
+                EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
+                    expected = current;
                     // Delegate.Remove takes off the last matching occurrence only, so a handler
                     // added twice must be removed twice. Removing a handler that was never added
                     // leaves the list unchanged and the loop ends after one pass.
-                    EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> value2 = (EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>)Delegate.Remove(x, value);
-                    eventHandler = Interlocked.CompareExchange<EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>>(ref this.connectionChanged, value2, x);
+                    EventHandler<ExternalApi.Events.ConnectionChangedEventArgs> updated = (EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<EventHandler<ExternalApi.Events.ConnectionChangedEventArgs>>(ref this.connectionChanged, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
         }
 
@@ -69,27 +69,27 @@ namespace ExternalApi.Proxies.External
         {
             add
             {
-                var eventHandler = driveConnectionFailure;
-                EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> x;
+                var current = driveConnectionFailure;
+                EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> value2 = (EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs>)Delegate.Combine(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveConnectionFailure, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> updated = (EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs>)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref driveConnectionFailure, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
             remove
             {
-                var eventHandler = driveConnectionFailure;
-                EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> x;
+                var current = driveConnectionFailure;
+                EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> value2 = (EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs>)Delegate.Remove(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveConnectionFailure, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs> updated = (EventHandler<ExternalApi.Events.DriveConnectionFailureEventArgs>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref driveConnectionFailure, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
         }
 
@@ -100,27 +100,27 @@ namespace ExternalApi.Proxies.External
         {
             add
             {
-                var eventHandler = driveControlBlock;
-                EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> x;
+                var current = driveControlBlock;
+                EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> value2 = (EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs>)Delegate.Combine(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveControlBlock, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> updated = (EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs>)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref driveControlBlock, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
             remove
             {
-                var eventHandler = driveControlBlock;
-                EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> x;
+                var current = driveControlBlock;
+                EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> value2 = (EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs>)Delegate.Remove(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveControlBlock, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs> updated = (EventHandler<ExternalApi.Events.ActiveDriveControlBlockEventArgs>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref driveControlBlock, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
         }
 
@@ -131,27 +131,27 @@ namespace ExternalApi.Proxies.External
         {
             add
             {
-                var eventHandler = driveInfoChanged;
-                EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> x;
+                var current = driveInfoChanged;
+                EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> value2 = (EventHandler<ExternalApi.Events.DriveItemChangedEventArgs>)Delegate.Combine(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveInfoChanged, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> updated = (EventHandler<ExternalApi.Events.DriveItemChangedEventArgs>)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref driveInfoChanged, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
             remove
             {
-                var eventHandler = driveInfoChanged;
-                EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> x;
+                var current = driveInfoChanged;
+                EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> value2 = (EventHandler<ExternalApi.Events.DriveItemChangedEventArgs>)Delegate.Remove(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveInfoChanged, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.DriveItemChangedEventArgs> updated = (EventHandler<ExternalApi.Events.DriveItemChangedEventArgs>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref driveInfoChanged, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
         }
 
@@ -162,27 +162,27 @@ namespace ExternalApi.Proxies.External
         {
             add
             {
-                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> eventHandler = driveNotification;
-                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> x;
+                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> current = driveNotification;
+                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.DriveNotificationEventArgs> value2 = (EventHandler<ExternalApi.Events.DriveNotificationEventArgs>)Delegate.Combine(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveNotification, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.DriveNotificationEventArgs> updated = (EventHandler<ExternalApi.Events.DriveNotificationEventArgs>)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref driveNotification, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
             remove
             {
-                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> eventHandler = driveNotification;
-                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> x;
+                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> current = driveNotification;
+                EventHandler<ExternalApi.Events.DriveNotificationEventArgs> expected;
                 do
                 {
-                    x = eventHandler;
-                    EventHandler<ExternalApi.Events.DriveNotificationEventArgs> value2 = (EventHandler<ExternalApi.Events.DriveNotificationEventArgs>)Delegate.Remove(x, value);
-                    eventHandler = Interlocked.CompareExchange(ref driveNotification, value2, x);
+                    expected = current;
+                    EventHandler<ExternalApi.Events.DriveNotificationEventArgs> updated = (EventHandler<ExternalApi.Events.DriveNotificationEventArgs>)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref driveNotification, updated, expected);
                 }
-                while (eventHandler != x);
+                while (current != expected);
             }
         }
 
