@@ -298,7 +298,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
 			// menuItems is lazy. ToArray builds the items the menu uses, and Any below re-runs the
 			// Select only to test for emptiness.
-			var menuItems = translations.Select(q => new MenuItem((string)q.TranslationId, (s, e) => AddTranslationEntry(q, languageId)));
+			var menuItems = translations.Select(q => new MenuItem(q.TranslationId, (s, e) => AddTranslationEntry(q, languageId)));
 			DropDownMenu = new ContextMenu(menuItems.ToArray());
 
 			if (!menuItems.Any())

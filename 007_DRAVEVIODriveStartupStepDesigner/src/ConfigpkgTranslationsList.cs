@@ -34,7 +34,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
                 // Values compare by their ToString text, so numbers sort as text: "10" comes
                 // before "9".
-                return ((string)xval.ToString()).CompareTo((string)yval.ToString());
+                return xval.ToString().CompareTo(yval.ToString());
             });
 
             // Descending is the ascending result reversed, so the order of tied entries is

@@ -360,7 +360,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             }
 
             this.selectedLanguageEnum = cbItem.ConfigpkgLanguageEnum;
-            this.selectedLanguageId = (string)cbItem.LanguageId;
+            this.selectedLanguageId = cbItem.LanguageId;
 
             this.UpdateTimeStamps();
         }

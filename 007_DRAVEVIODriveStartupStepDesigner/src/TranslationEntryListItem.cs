@@ -51,8 +51,8 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             // This cast throws InvalidCastException if the owner is not a DriveStartup wizard
             // component.
             ParentComponent = (DRAVEVIO.DriveStartup.WizardEngine.Api.IWizardComponent)translationEntry.OwnerComponent;
-            TranslationId = (string)translationEntry.TranslationId;
-            Value = (string)translationEntry.Value;
+            TranslationId = translationEntry.TranslationId;
+            Value = translationEntry.Value;
             TranslationTimestamp = translationEntry.TranslationTimestamp;
         }
 
