@@ -70,7 +70,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Clipboard
 
         void IClipboardHandler.Copy()
         {
-            var text = (string) this._txtCode.ActiveTextAreaControl.SelectionManager.SelectedText;
+            var text = this._txtCode.ActiveTextAreaControl.SelectionManager.SelectedText;
 
             this.SetClipboardText(text);
 
