@@ -258,12 +258,12 @@ namespace DRAVEVIO.DS.DataAccess.WebServices.CommonFieldReport
             m_cfrConfiguration.UpdateConfiguration(evaluator);
 
             string request = string.Empty;
-            var result2 = TryCreateRequest(() => m_cfrRequestFactory.CreateInstalledBaseRequestBySerialNo(driveSerialNo), out request, "ERROR_CONSTANTS_CFR_IB_RESPONSE".Translate());
+            var result = TryCreateRequest(() => m_cfrRequestFactory.CreateInstalledBaseRequestBySerialNo(driveSerialNo), out request, "ERROR_CONSTANTS_CFR_IB_RESPONSE".Translate());
 
-            if (result2 != CfrWebserviceResponse.Empty)
+            if (result != CfrWebserviceResponse.Empty)
             {
                 m_loggerManager.LogError("ERROR_CONSTANTS_CFR_IB_RETRIEVAL");
-                return result2;
+                return result;
             }
 
             IMorInstalledBaseWebServiceXmlProxy proxy = null;
