@@ -588,13 +588,13 @@ namespace DRAVEVIO.ParameterComparer
                     this.SourceGrid.Rows[item.Index].Selected = true;
                 }
 
-                foreach (DataGridViewCell item2 in this.ReferenceGrid.SelectedCells)
+                foreach (DataGridViewCell cell in this.ReferenceGrid.SelectedCells)
                 {
                     // The two grids can have different column counts, so cells beyond SourceGrid's
                     // columns are not mirrored.
-                    if (item2.ColumnIndex < this.SourceGrid.ColumnCount)
+                    if (cell.ColumnIndex < this.SourceGrid.ColumnCount)
                     {
-                        this.SourceGrid[item2.ColumnIndex, item2.RowIndex].Selected = true;
+                        this.SourceGrid[cell.ColumnIndex, cell.RowIndex].Selected = true;
                     }
                 }
             }
@@ -620,12 +620,12 @@ namespace DRAVEVIO.ParameterComparer
                     this.ReferenceGrid.Rows[item.Index].Selected = true;
                 }
 
-                foreach (DataGridViewCell item2 in this.SourceGrid.SelectedCells)
+                foreach (DataGridViewCell cell in this.SourceGrid.SelectedCells)
                 {
                     // Cells beyond ReferenceGrid's columns are not mirrored.
-                    if (item2.ColumnIndex < this.ReferenceGrid.ColumnCount)
+                    if (cell.ColumnIndex < this.ReferenceGrid.ColumnCount)
                     {
-                        this.ReferenceGrid[item2.ColumnIndex, item2.RowIndex].Selected = true;
+                        this.ReferenceGrid[cell.ColumnIndex, cell.RowIndex].Selected = true;
                     }
                 }
             }
