@@ -19,10 +19,10 @@ namespace DRAVEVIO.StepDesigner.Core.Components.Creation
 
 		public IComponentBuilder GetBuilder(Type controlType)
 		{
-			Type type = FindComponentType(controlType);
+			Type componentType = FindComponentType(controlType);
 			// The builder is closed over the found component type, not over the control type.
-			Type type2 = typeof(ComponentBuilder<>).MakeGenericType(type);
-			return (IComponentBuilder)_context.Resolve(type2);
+			Type builderType = typeof(ComponentBuilder<>).MakeGenericType(componentType);
+			return (IComponentBuilder)_context.Resolve(builderType);
 		}
 
 		private Type FindComponentType(Type controlType)
