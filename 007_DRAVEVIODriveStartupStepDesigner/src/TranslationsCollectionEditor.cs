@@ -143,8 +143,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
             string linkNumber = m_componentId;
             // A new entry's identifier is "SetValue_DisplayText_" followed by the component id, so
             // a component id of "42" gives "SetValue_DisplayText_42".
-            ITranslationEntry t = new TranslationEntry("SetValue_DisplayText_" + linkNumber, linkNumber, string.Empty, false, DateTime.Now);
-            return t;
+            return new TranslationEntry("SetValue_DisplayText_" + linkNumber, linkNumber, string.Empty, false, DateTime.Now);
         }
 
         protected override void DestroyInstance(object instance)
