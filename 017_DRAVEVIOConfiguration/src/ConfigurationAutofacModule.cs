@@ -65,8 +65,7 @@ namespace DRAVEVIO.Configuration
                                 (c, p) =>
                                 {
                                     var provider = c.Resolve<IBoardParametersConfigurationProvider>();
-                                    var parameters = provider?.BoardParameters;
-                                    return parameters;
+                                    return provider?.BoardParameters;
                                 }),
                             new CurrentScopeLifetime(),
                             InstanceSharing.None,
