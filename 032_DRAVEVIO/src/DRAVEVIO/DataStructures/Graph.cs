@@ -27,8 +27,7 @@ namespace DRAVEVIO.DataStructures
 
         public bool ContainsVertex(T value)
         {
-            var vertex = this.vertices.ContainsKey(value);
-            return vertex;
+            return this.vertices.ContainsKey(value);
         }
 
         public bool ContainsEdge(T source, T target)
