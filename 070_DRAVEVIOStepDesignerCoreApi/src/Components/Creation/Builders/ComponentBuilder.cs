@@ -41,8 +41,7 @@ namespace DRAVEVIO.StepDesigner.Core.Api.Components.Creation.Builders
         protected IEnumerable<IWizardComponent> GetAllComponents()
         {
             // Includes the current step itself along with all nested children.
-            IEnumerable<IWizardComponent> descendantsList = new IWizardComponent[] { _navigationService.CurrentStep }.Descendants(comp => comp.ChildComponents);
-            return descendantsList;
+            return new IWizardComponent[] { _navigationService.CurrentStep }.Descendants(comp => comp.ChildComponents);
         }
 
         private T CreateInstance()
