@@ -153,8 +153,7 @@ namespace DRAVEVIO.ParameterComparer
 			IEnumerable<IParameterSource> parameterSources = container.Resolve<IEnumerable<IParameterSource>>();
 			// Matching uses the short type name, without namespace; the first match wins, and null
 			// comes back when none matches.
-			IParameterSource parameterSource = parameterSources.FirstOrDefault(src => src.GetType().Name == sourceTypeName);
-			return parameterSource;
+			return parameterSources.FirstOrDefault(src => src.GetType().Name == sourceTypeName);
 		}
 
 		private ComparerArguments CreateStartupParameters(string[] args)
