@@ -259,8 +259,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore
         {
             // The indexer throws KeyNotFoundException for an unknown step; callers check
             // ContainsKey first.
-            var designSurface = cachedSurfaces[step];
-            return designSurface;
+            return cachedSurfaces[step];
         }
 
         /// <summary>
