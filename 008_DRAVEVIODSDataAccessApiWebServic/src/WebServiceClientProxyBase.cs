@@ -70,8 +70,7 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices
             }
             if (disposing)
             {
-                object obj = this._syncDisposeObject;
-                lock (obj)
+                lock (this._syncDisposeObject)
                 {
                     try
                     {
@@ -102,8 +101,7 @@ namespace DRAVEVIO.DS.DataAccess.Api.WebServices
             {
                 return;
             }
-            object obj = this._syncDisposeObject;
-            lock (obj)
+            lock (this._syncDisposeObject)
             {
                 if (this._channel == null)
                 {
