@@ -90,8 +90,8 @@ namespace WorksheetModels
         {
             // Square brackets quote the name as an identifier, and any ']' inside it is doubled.
             // For example, "a]b" becomes "[a]]b]".
-            string text = string.Concat("[", tableName.Replace("]", "]]"), "]");
-            using (OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter("SELECT * FROM " + text, connection))
+            string quotedTableName = string.Concat("[", tableName.Replace("]", "]]"), "]");
+            using (OleDbDataAdapter oleDbDataAdapter = new OleDbDataAdapter("SELECT * FROM " + quotedTableName, connection))
             {
                 // The query runs only on first access. Later reads reuse this table until it is
                 // released.
