@@ -35,9 +35,9 @@ namespace DRAVEVIO.ParameterComparer.Controls
             {
                 this.items = value;
                 // Channel names go in one per item, keeping the same order as Items.
-                object[] array = Enumerable.ToArray<string>(Enumerable.Select<UpdateGroupItem, string>(this.items, x => x.Channel));
+                object[] channelNames = Enumerable.ToArray<string>(Enumerable.Select<UpdateGroupItem, string>(this.items, x => x.Channel));
                 this.channelComboBox.Items.Clear();
-                this.channelComboBox.Items.AddRange(array);
+                this.channelComboBox.Items.AddRange(channelNames);
                 // Setting the index fires SelectedIndexChanged, which loads the first channel's
                 // groups into the grid.
                 this.channelComboBox.SelectedIndex = this.channelComboBox.Items.Count > 0 ? 0 : -1;
