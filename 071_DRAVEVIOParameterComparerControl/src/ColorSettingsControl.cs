@@ -49,13 +49,12 @@ namespace DRAVEVIO.ParameterComparer.Controls
 				if (value == null)
 					return;
 				items.Clear();
-				var array = value;
-				for (var i = 0; i < array.Length; i++)
+				for (var i = 0; i < value.Length; i++)
 				{
-					var item = array[i];
+					var item = value[i];
 					// Each entry is copied, so grid edits never reach the caller's array. The cast
 					// fails on a null element after Clear has run, leaving the list partly filled.
-					items.Add((ColorDefinition) ((ColorDefinition) item).Clone());
+					items.Add((ColorDefinition) item.Clone());
 				}
 			}
 		}
