@@ -228,10 +228,9 @@ namespace DRAVEVIO.ParameterComparer
             for (int i = 0; i < array.Length; i++)
             {
                 Type type = array.GetType().GetElementType();
-                var obj = new ComparisonResult(type);
-                obj.MismatchType = mismatchType;
+                ComparisonResult detailsObject = new ComparisonResult(type);
+                detailsObject.MismatchType = mismatchType;
 
-                ComparisonResult detailsObject = obj;
                 if (MismatchType.OnlyReference == mismatchType)
                 {
                     detailsObject.Target = (array.GetValue(i));
