@@ -632,8 +632,8 @@ namespace DRAVEVIO.Drives.DriveBase
 				}
 				else
 				{
-					var faultResult2 = new Result() { MessageCode = "1", Description = "Company type parameter missing" };
-					throw new FaultException<Result>(faultResult2, new FaultReason("Company list fetching failed"), new FaultCode("Sender"));
+					var faultResult = new Result() { MessageCode = "1", Description = "Company type parameter missing" };
+					throw new FaultException<Result>(faultResult, new FaultReason("Company list fetching failed"), new FaultCode("Sender"));
 				}
 
 				if (DBserviceProviders != null && DBserviceProviders.Count > 0)
