@@ -21,10 +21,10 @@ namespace DriveStartup.Converters
       {
         // The context doubles as a service provider; outside a designer host no extender list
         // service exists and the dropdown stays empty.
-        IExtenderListService service = CommandSourceConverter.GetService2(c, CommandSourceConverter.GetTypeFromHandle(typeof (IExtenderListService).TypeHandle)) as IExtenderListService;
+        IExtenderListService service = CommandSourceConverter.GetService(c, CommandSourceConverter.GetTypeFromHandle(typeof (IExtenderListService).TypeHandle)) as IExtenderListService;
         if (service != null)
         {
-          CommandExtender commandExtender = Enumerable.FirstOrDefault<CommandExtender>(Enumerable.OfType<CommandExtender>((IEnumerable) CommandSourceConverter.GetExtenderProviders2(service)));
+          CommandExtender commandExtender = Enumerable.FirstOrDefault<CommandExtender>(Enumerable.OfType<CommandExtender>((IEnumerable) CommandSourceConverter.GetExtenderProviders(service)));
           // Only the first CommandExtender is consulted, and it must have a command source type
           // set before any names are offered.
           if (commandExtender != null && CommandSourceConverter.TypesDiffer(CommandSourceConverter.GetCommandSource(commandExtender), null))
@@ -44,9 +44,9 @@ namespace DriveStartup.Converters
 
     internal static Type GetTypeFromHandle(RuntimeTypeHandle c) => Type.GetTypeFromHandle(c);
 
-    internal static object GetService2(object c, Type e) => ((IServiceProvider) c).GetService(e);
+    internal static object GetService(object c, Type e) => ((IServiceProvider) c).GetService(e);
 
-    internal static object GetExtenderProviders2(object c) => ((IExtenderListService) c).GetExtenderProviders();
+    internal static object GetExtenderProviders(object c) => ((IExtenderListService) c).GetExtenderProviders();
 
     internal static Type GetCommandSource(object c) => ((CommandExtender) c).CommandSource;
 
