@@ -46,8 +46,8 @@ namespace Dravevio.Tools.Common.Localization.Models
 
         protected void UpdateValue(object value)
         {
-            var flop = new UpdateContext();
-            flop.value = value;
+            var context = new UpdateContext();
+            context.value = value;
 
             // Nothing is written until ProvideValue has captured a target; a target captured as
             // null also makes this a no-op.
@@ -56,34 +56,34 @@ namespace Dravevio.Tools.Common.Localization.Models
 
             if (TargetProperty is DependencyProperty)
             {
-                flop.obj = TargetObject as DependencyObject;
-                flop.prop = TargetProperty as DependencyProperty;
+                context.target = TargetObject as DependencyObject;
+                context.prop = TargetProperty as DependencyProperty;
 
-                Action writeback = flop.Apply;
+                Action writeback = context.Apply;
 
                 // CheckAccess is true only on the thread that owns the object, so off that thread
                 // the write is marshalled with a synchronous Dispatcher.Invoke and UpdateValue
                 // returns only after the value is set.
-                if (flop.obj.CheckAccess())
+                if (context.target.CheckAccess())
                     writeback();
                 else
-                    flop.obj.Dispatcher.Invoke(writeback);
+                    context.target.Dispatcher.Invoke(writeback);
             }
             else
             {
-                (TargetProperty as PropertyInfo).SetValue(TargetObject, flop.value, null);
+                (TargetProperty as PropertyInfo).SetValue(TargetObject, context.value, null);
             }
         }
 
         private sealed class UpdateContext
         {
             public object value;
-            public DependencyObject obj;
+            public DependencyObject target;
             public DependencyProperty prop;
 
             internal void Apply()
             {
-                obj.SetValue(prop, value);
+                target.SetValue(prop, value);
             }
         }
     }
