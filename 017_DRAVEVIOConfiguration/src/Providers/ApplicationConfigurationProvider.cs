@@ -63,10 +63,10 @@ namespace DRAVEVIO.Configuration.Providers
             ApplicationParametersCollection parameters = applicationSection.Parameters;
 
             // definition file extension section
-            EncryptedSupportedExtensions = _configurationResolver.ResolveSemicolonValues((string)parameters[ConfigurationParameters.DefinitionFileEncryptedExtensions].Value);
+            EncryptedSupportedExtensions = _configurationResolver.ResolveSemicolonValues(parameters[ConfigurationParameters.DefinitionFileEncryptedExtensions].Value);
             // Unlike the parameters read below with "?.", the encrypted extension parameters are
             // read without a null check and must be present.
-            EncryptedOutputExtension = (string)parameters[ConfigurationParameters.DefinitionFileEncryptedOutputExtension].Value;
+            EncryptedOutputExtension = parameters[ConfigurationParameters.DefinitionFileEncryptedOutputExtension].Value;
 
             ReportGeneratorTemplate = parameters[ConfigurationParameters.ReportGeneratorTemplate]?.Value;
             ReportGeneratorTransformation = parameters[ConfigurationParameters.ReportGeneratorTransformation]?.Value;
@@ -80,7 +80,7 @@ namespace DRAVEVIO.Configuration.Providers
             DefinitionFileDefaultVersion = definitionFileDefaultVersion?.Value;
 
             // diagnostic report section
-            string createReportWithLocalTemplateValue = (string)parameters[ConfigurationParameters.DiagnosticReportUseLocalTemplate]?.Value ?? string.Empty;
+            string createReportWithLocalTemplateValue = parameters[ConfigurationParameters.DiagnosticReportUseLocalTemplate]?.Value ?? string.Empty;
             bool usedefaultTemplate;
             // An explicit boolean setting wins; an empty or unparsable value means the local
             // template is used only when both the template and the transformation are configured.

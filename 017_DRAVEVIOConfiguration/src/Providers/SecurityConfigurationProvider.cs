@@ -36,7 +36,7 @@ namespace DRAVEVIO.Configuration.Providers
         secConfFile.Sections["security"]
         as Sections.Security.SecuritySection;
 
-      ActiveDirectoryForestUri = (string)config.Parameters["ActiveDirectoryForestUri"].Value;
+      ActiveDirectoryForestUri = config.Parameters["ActiveDirectoryForestUri"].Value;
     }
   }
 }
