@@ -80,10 +80,10 @@ namespace StepDesignerLauncherModule
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected internal static string GetModuleNameAndVersion()
 		{
-			string item = (string)FormatVersion(GetAssemblyVersion(GetAssemblyName(GetExecutingAssembly())), 4);
+			string version = (string)FormatVersion(GetAssemblyVersion(GetAssemblyName(GetExecutingAssembly())), 4);
 			// The localized prefix is joined directly to the version with no separator, so any
 			// spacing must be part of the resource string.
-			return (string)ConcatStrings(GetLocalizedValue(360), item);
+			return (string)ConcatStrings(GetLocalizedValue(360), version);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
