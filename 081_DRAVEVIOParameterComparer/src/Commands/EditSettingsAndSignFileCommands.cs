@@ -29,8 +29,8 @@ namespace DRAVEVIO.ParameterComparer.Commands {
     /// <summary>
     /// Signs a user-chosen steps definition file in place with the configured private key.
     /// </summary>
-    public class SingFileCommand : DRAVEVIO.DriveStartup.Commands.Command {
-        public SingFileCommand(IParameterComparerHost formSite, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+    public class SignFileCommand : DRAVEVIO.DriveStartup.Commands.Command {
+        public SignFileCommand(IParameterComparerHost formSite, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
             : base(ParameterComparerCommands.SignFile, loggerManager) {
             FormSite = formSite;
         }

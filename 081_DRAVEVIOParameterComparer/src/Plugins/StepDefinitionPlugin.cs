@@ -66,7 +66,7 @@ namespace DRAVEVIO.ParameterComparer.Plugins
                 // Binding happens only when a menu site exists; otherwise the items stay unbound,
                 // and UnBind in Dispose runs on them anyway.
                 releaseToolStripMenuItem.BindTo(_pcHost.Commands.GetCommand<MakeReleaseCommand>());
-                exportToolStripMenuItem.BindTo(_pcHost.Commands.GetCommand<SingFileCommand>());
+                exportToolStripMenuItem.BindTo(_pcHost.Commands.GetCommand<SignFileCommand>());
             }
 
             var settingsSite = _pcHost.UIExtensionSites.OfType<ISettingsExtensionSite>().SingleOrDefault();
