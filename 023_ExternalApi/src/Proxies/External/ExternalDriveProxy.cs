@@ -234,7 +234,7 @@ namespace ExternalApi.Proxies.External
 
         public bool IsWarning => _internalDrive.IsWarning;
 
-        public string Name => (string)_internalDrive.Name;
+        public string Name => _internalDrive.Name;
 
         public string ProductFamily => (string)_internalDrive.ProductFamily;
 
