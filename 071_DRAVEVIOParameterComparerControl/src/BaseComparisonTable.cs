@@ -238,7 +238,7 @@ namespace DRAVEVIO.ParameterComparer.Controls
         /// </summary>
         public string SourceStatus
         {
-            get { return (string)_sourceStatusLabel.Text; }
+            get { return _sourceStatusLabel.Text; }
             set { _sourceStatusLabel.Text = value; }
         }
 
@@ -247,7 +247,7 @@ namespace DRAVEVIO.ParameterComparer.Controls
         /// </summary>
         public string ReferenceStatus
         {
-            get { return (string)_referenceStatusLabel.Text; }
+            get { return _referenceStatusLabel.Text; }
             set { _referenceStatusLabel.Text = value; }
         }
 
