@@ -42,7 +42,7 @@ namespace DRAVEVIO.ParameterComparer.Commands {
             if (selector.Display() != DialogResult.OK) {
                 return;
             }
-            string url = (string)selector.Url;
+            string url = selector.Url;
             try {
                 // A missing key file offers the settings dialog; settings are saved and signing
                 // continues only if the user answers Yes and confirms with OK, otherwise nothing

@@ -46,7 +46,7 @@ namespace DRAVEVIO.ParameterComparer.Commands
         {
             // An empty string matches every row, because every string starts with the empty
             // string; only null is refused.
-            string filter = (string)parameters.Value;
+            string filter = parameters.Value;
 
             if (filter == null)
             {
