@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VertexStates = LheOcChnJ0lZsJ23gD.SlcAMMIPhJ61EdFaos;
 
 namespace DRAVEVIO.DataStructures
 {
@@ -28,8 +27,7 @@ namespace DRAVEVIO.DataStructures
 
         public bool ContainsVertex(T value)
         {
-            var vertex = this.vertices.ContainsKey(value);
-            return vertex;
+            return this.vertices.ContainsKey(value);
         }
 
         public bool ContainsEdge(T source, T target)

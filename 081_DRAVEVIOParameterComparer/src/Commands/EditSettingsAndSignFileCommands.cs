@@ -29,8 +29,8 @@ namespace DRAVEVIO.ParameterComparer.Commands {
     /// <summary>
     /// Signs a user-chosen steps definition file in place with the configured private key.
     /// </summary>
-    public class SingFileCommand : DRAVEVIO.DriveStartup.Commands.Command {
-        public SingFileCommand(IParameterComparerHost formSite, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
+    public class SignFileCommand : DRAVEVIO.DriveStartup.Commands.Command {
+        public SignFileCommand(IParameterComparerHost formSite, DRAVEVIO.DriveStartup.Utils.IDSLoggerManager loggerManager)
             : base(ParameterComparerCommands.SignFile, loggerManager) {
             FormSite = formSite;
         }
@@ -42,7 +42,7 @@ namespace DRAVEVIO.ParameterComparer.Commands {
             if (selector.Display() != DialogResult.OK) {
                 return;
             }
-            string url = (string)selector.Url;
+            string url = selector.Url;
             try {
                 // A missing key file offers the settings dialog; settings are saved and signing
                 // continues only if the user answers Yes and confirms with OK, otherwise nothing
