@@ -41,7 +41,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 			{
 				// The hash is built from the same two fields as Equals, e.g. language 3 with ID
 				// "Title" hashes "3_Title", so equal entries always hash alike.
-				return string.Format("{0}_{1}", (object) obj.LanguageEnum, (object) obj.TranslationId).GetHashCode();
+				return string.Format("{0}_{1}", obj.LanguageEnum, obj.TranslationId).GetHashCode();
 			}
 		}
 
@@ -298,7 +298,7 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Editors
 
 			// menuItems is lazy. ToArray builds the items the menu uses, and Any below re-runs the
 			// Select only to test for emptiness.
-			var menuItems = translations.Select(q => new MenuItem((string)q.TranslationId, (s, e) => AddTranslationEntry(q, languageId)));
+			var menuItems = translations.Select(q => new MenuItem(q.TranslationId, (s, e) => AddTranslationEntry(q, languageId)));
 			DropDownMenu = new ContextMenu(menuItems.ToArray());
 
 			if (!menuItems.Any())

@@ -140,14 +140,14 @@ namespace DRAVEVIO.ParameterComparer
             if (this._comparisonResults != null && this._comparisonResults.Count() > 0)
             {
                 // Counts rows from the end through the selected row. With 10 rows and row 4
-                // selected, num is 6, and the reversed sequence skipped by 6 yields rows 3, 2, 1
+                // selected, rowsToSkip is 6, and the reversed sequence skipped by 6 yields rows 3, 2, 1
                 // and 0, nearest first.
-                int num = (this._comparisonResults.Count() - this.SourceGrid.SelectedCells[0].RowIndex);
-                // num reaches the count only when row 0 is selected, and then there is nothing
+                int rowsToSkip = (this._comparisonResults.Count() - this.SourceGrid.SelectedCells[0].RowIndex);
+                // rowsToSkip reaches the count only when row 0 is selected, and then there is nothing
                 // before it to search.
-                if (num < this._comparisonResults.Count())
+                if (rowsToSkip < this._comparisonResults.Count())
                 {
-                    IEnumerable<ComparisonResult> source = from x in Enumerable.Reverse(this._comparisonResults).Skip(num)
+                    IEnumerable<ComparisonResult> source = from x in Enumerable.Reverse(this._comparisonResults).Skip(rowsToSkip)
                         where x.MismatchType == MismatchType.Property
                         select x;
                     ComparisonResult lastDiff = this.GetFirstDifference(source);
@@ -166,10 +166,10 @@ namespace DRAVEVIO.ParameterComparer
             {
                 // Searching starts at the row after the selection. With row 4 selected, rows 5
                 // onward are checked, and nothing happens when the last row is selected.
-                int num = this.SourceGrid.SelectedCells[0].RowIndex + 1;
-                if (num < this._comparisonResults.Count())
+                int rowsToSkip = this.SourceGrid.SelectedCells[0].RowIndex + 1;
+                if (rowsToSkip < this._comparisonResults.Count())
                 {
-                    IEnumerable<ComparisonResult> source = from x in this._comparisonResults.Skip(num)
+                    IEnumerable<ComparisonResult> source = from x in this._comparisonResults.Skip(rowsToSkip)
                         where x.MismatchType == MismatchType.Property
                         select x;
                     ComparisonResult lastDiff = this.GetFirstDifference(source);
@@ -228,10 +228,9 @@ namespace DRAVEVIO.ParameterComparer
             for (int i = 0; i < array.Length; i++)
             {
                 Type type = array.GetType().GetElementType();
-                var obj = new ComparisonResult(type);
-                obj.MismatchType = mismatchType;
+                ComparisonResult detailsObject = new ComparisonResult(type);
+                detailsObject.MismatchType = mismatchType;
 
-                ComparisonResult detailsObject = obj;
                 if (MismatchType.OnlyReference == mismatchType)
                 {
                     detailsObject.Target = (array.GetValue(i));
@@ -588,13 +587,13 @@ namespace DRAVEVIO.ParameterComparer
                     this.SourceGrid.Rows[item.Index].Selected = true;
                 }
 
-                foreach (DataGridViewCell item2 in this.ReferenceGrid.SelectedCells)
+                foreach (DataGridViewCell cell in this.ReferenceGrid.SelectedCells)
                 {
                     // The two grids can have different column counts, so cells beyond SourceGrid's
                     // columns are not mirrored.
-                    if (item2.ColumnIndex < this.SourceGrid.ColumnCount)
+                    if (cell.ColumnIndex < this.SourceGrid.ColumnCount)
                     {
-                        this.SourceGrid[item2.ColumnIndex, item2.RowIndex].Selected = true;
+                        this.SourceGrid[cell.ColumnIndex, cell.RowIndex].Selected = true;
                     }
                 }
             }
@@ -620,12 +619,12 @@ namespace DRAVEVIO.ParameterComparer
                     this.ReferenceGrid.Rows[item.Index].Selected = true;
                 }
 
-                foreach (DataGridViewCell item2 in this.SourceGrid.SelectedCells)
+                foreach (DataGridViewCell cell in this.SourceGrid.SelectedCells)
                 {
                     // Cells beyond ReferenceGrid's columns are not mirrored.
-                    if (item2.ColumnIndex < this.ReferenceGrid.ColumnCount)
+                    if (cell.ColumnIndex < this.ReferenceGrid.ColumnCount)
                     {
-                        this.ReferenceGrid[item2.ColumnIndex, item2.RowIndex].Selected = true;
+                        this.ReferenceGrid[cell.ColumnIndex, cell.RowIndex].Selected = true;
                     }
                 }
             }

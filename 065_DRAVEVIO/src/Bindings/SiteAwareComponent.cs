@@ -19,7 +19,7 @@ namespace Bindings
 
     protected SiteAwareComponent(Component component)
     {
-      this.component = (object) component;
+      this.component = component;
     }
 
     /// <summary>
@@ -28,15 +28,15 @@ namespace Bindings
     /// </summary>
     public void AddSiteChangedHandler(EventHandler<SiteChangedEventArgs> value)
     {
-      EventHandler<SiteChangedEventArgs> eventHandler1 = this.siteChanged;
-      EventHandler<SiteChangedEventArgs> eventHandler2;
+      EventHandler<SiteChangedEventArgs> current = this.siteChanged;
+      EventHandler<SiteChangedEventArgs> expected;
       do
       {
-        eventHandler2 = eventHandler1;
-        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Combine((Delegate) eventHandler2, (Delegate) value);
-        eventHandler1 = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, eventHandler3, eventHandler2);
+        expected = current;
+        EventHandler<SiteChangedEventArgs> updated = (EventHandler<SiteChangedEventArgs>) Delegate.Combine(expected, value);
+        current = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, updated, expected);
       }
-      while (eventHandler1 != eventHandler2);
+      while (current != expected);
     }
 
     /// <summary>
@@ -44,15 +44,15 @@ namespace Bindings
     /// </summary>
     public void RemoveSiteChangedHandler(EventHandler<SiteChangedEventArgs> value)
     {
-      EventHandler<SiteChangedEventArgs> eventHandler1 = this.siteChanged;
-      EventHandler<SiteChangedEventArgs> eventHandler2;
+      EventHandler<SiteChangedEventArgs> current = this.siteChanged;
+      EventHandler<SiteChangedEventArgs> expected;
       do
       {
-        eventHandler2 = eventHandler1;
-        EventHandler<SiteChangedEventArgs> eventHandler3 = (EventHandler<SiteChangedEventArgs>) Delegate.Remove((Delegate) eventHandler2, (Delegate) value);
-        eventHandler1 = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, eventHandler3, eventHandler2);
+        expected = current;
+        EventHandler<SiteChangedEventArgs> updated = (EventHandler<SiteChangedEventArgs>) Delegate.Remove(expected, value);
+        current = Interlocked.CompareExchange<EventHandler<SiteChangedEventArgs>>(ref this.siteChanged, updated, expected);
       }
-      while (eventHandler1 != eventHandler2);
+      while (current != expected);
     }
 
     /// <summary>
@@ -68,8 +68,8 @@ namespace Bindings
 
     protected virtual void OnSiteChanged(object sender, SiteChangedEventArgs e) => EventsExtensions.Raise<SiteChangedEventArgs>(this.siteChanged, sender, e);
 
-    internal static object GetSite(object c) => (object) ((Component) c).Site;
+    internal static object GetSite(object c) => ((Component) c).Site;
 
-    internal static object GetSiteName(object c) => (object) ((ISite) c).Name;
+    internal static object GetSiteName(object c) => ((ISite) c).Name;
   }
 }

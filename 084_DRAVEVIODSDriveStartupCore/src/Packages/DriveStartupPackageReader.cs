@@ -88,8 +88,6 @@ namespace DRAVEVIO.DS.DriveStartup.Core.Packages
                 {
                     continue;
                 }
-                // CS : CR001 - Code Analysis Issue - FXCOP
-                // Justification:
                 // Need to catch the exception and log it.
                 catch (Exception ex)
                 {
