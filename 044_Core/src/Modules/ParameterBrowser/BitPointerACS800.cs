@@ -34,11 +34,11 @@ namespace Core.Modules.ParameterBrowser
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
-            string text = string.Empty;
+            string result = string.Empty;
             if (base.PointerType == BitPointerType.ConstantType)
             {
                 // The low 16 bits are shown signed, so 0xFFFF prints as B-1.
-                text = string.Format("B{0}", (short)(base.Value & 0xFFFF));
+                result = string.Format("B{0}", (short)(base.Value & 0xFFFF));
             }
             else
             {
@@ -46,17 +46,17 @@ namespace Core.Modules.ParameterBrowser
                 // TRUE/G1.P5.B0.
                 if ((base.Value & 0x800000) != 0)
                 {
-                    text = "TRUE";
+                    result = "TRUE";
                 }
                 else
                 {
-                    text = "FALSE";
+                    result = "FALSE";
                 }
 
-                text += string.Format("/G{0}.P{1}.B{2}", GroupIndex, ParameterIndex, BitIndex);
+                result += string.Format("/G{0}.P{1}.B{2}", GroupIndex, ParameterIndex, BitIndex);
             }
 
-            return text;
+            return result;
         }
 
         public override bool BooleanValue
@@ -97,9 +97,9 @@ namespace Core.Modules.ParameterBrowser
             set
             {
                 // Only five bits are kept, so bit 32 wraps to 0 and 33 to 1.
-                uint num = (uint)(value << 16) & 0x1F0000u;
-                uint num2 = base.Value & 0xFFE0FFFFu;
-                base.Value = (num2 | num);
+                uint bitField = (uint)(value << 16) & 0x1F0000u;
+                uint otherBits = base.Value & 0xFFE0FFFFu;
+                base.Value = (otherBits | bitField);
             }
         }
 
@@ -114,9 +114,9 @@ namespace Core.Modules.ParameterBrowser
             set
             {
                 // Values over 255 are truncated to their low byte; 256 stores as group 0.
-                uint num = (uint)(value << 8) & 0xFF00u;
-                uint num2 = base.Value & 0xFFFF00FFu;
-                base.Value = (num2 | num);
+                uint groupField = (uint)(value << 8) & 0xFF00u;
+                uint otherBits = base.Value & 0xFFFF00FFu;
+                base.Value = (otherBits | groupField);
             }
         }
 
@@ -130,9 +130,9 @@ namespace Core.Modules.ParameterBrowser
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                uint num = (uint)(value & 0xFF);
-                uint num2 = base.Value & 0xFFFFFF00u;
-                base.Value = (num2 | num);
+                uint parameterField = (uint)(value & 0xFF);
+                uint otherBits = base.Value & 0xFFFFFF00u;
+                base.Value = (otherBits | parameterField);
             }
         }
 

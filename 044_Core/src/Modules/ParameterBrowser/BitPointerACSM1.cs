@@ -18,8 +18,8 @@ namespace Core.Modules.ParameterBrowser
         public BitPointerACSM1(uint value)
         {
             base.Value = value;
-            uint num = (value & 0xC0000000) >> 30;
-            switch (num)
+            uint tag = (value & 0xC0000000) >> 30;
+            switch (tag)
             {
                 case 1u:
                     base.PointerType = BitPointerType.ParameterPointer;
@@ -75,11 +75,11 @@ namespace Core.Modules.ParameterBrowser
             set
             {
                 // The bit field is eight bits wide here, so bit numbers up to 255 survive.
-                uint value2 = (uint)(value << 16) & 16711680u;
-                uint num2 = base.Value & 4278255615u;
+                uint bitField = (uint)(value << 16) & 16711680u;
+                uint otherBits = base.Value & 4278255615u;
                 // The tag bits are kept, so this setter alone does not make a constant into a
                 // pointer.
-                this.Value = (num2 | value2);
+                this.Value = (otherBits | bitField);
             }
         }
 
@@ -93,9 +93,9 @@ namespace Core.Modules.ParameterBrowser
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                uint value2 = (uint)(value << 8) & 65280u;
-                uint num2 = base.Value & 4294902015u;
-                this.Value = (num2 | value2);
+                uint groupField = (uint)(value << 8) & 65280u;
+                uint otherBits = base.Value & 4294902015u;
+                this.Value = (otherBits | groupField);
             }
         }
 
@@ -109,22 +109,22 @@ namespace Core.Modules.ParameterBrowser
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                uint value2 = (uint)(value & 255);
-                uint num2 = base.Value & 4294967040u;
-                this.Value = (num2 | value2);
+                uint parameterField = (uint)(value & 255);
+                uint otherBits = base.Value & 4294967040u;
+                this.Value = (otherBits | parameterField);
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber)
         {
-            uint num;
-            num = (uint)(parameterIndex & 255);
-            uint num2 = (uint)(groupIndex << 8) & 65280u;
-            uint num3 = (uint)(bitNumber << 16) & 16711680u;
+            uint parameterField;
+            parameterField = (uint)(parameterIndex & 255);
+            uint groupField = (uint)(groupIndex << 8) & 65280u;
+            uint bitField = (uint)(bitNumber << 16) & 16711680u;
             // 0x40000000 sets tag 01 so the word decodes as a parameter pointer; e.g. group 2,
             // parameter 3, bit 4 gives 0x40040203.
-            this.Value = (1073741824u | num | num2 | num3);
+            this.Value = (1073741824u | parameterField | groupField | bitField);
             base.PointerType = BitPointerType.ParameterPointer;
         }
 

@@ -114,12 +114,12 @@ namespace Core.Modules.ParameterBrowser
 
         public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber)
         {
-            uint num = (uint)((long)groupIndex << 8 & 65280L);
-            uint num2 = (uint)((long)parameterIndex & 255L);
-            uint num3 = (uint)((long)bitNumber << 16 & 16711680L);
+            uint groupField = (uint)((long)groupIndex << 8 & 65280L);
+            uint parameterField = (uint)((long)parameterIndex & 255L);
+            uint bitField = (uint)((long)bitNumber << 16 & 16711680L);
             // 0x40000000 puts kind 2 (ParameterBoolean) in bits 29-31. The invert flag is always
             // cleared here.
-            this.Value = ((1073741824u | num) | num2) | num3;
+            this.Value = ((1073741824u | groupField) | parameterField) | bitField;
             this.PointerType = BitPointerType.BitPointer;
         }
 
@@ -172,33 +172,33 @@ namespace Core.Modules.ParameterBrowser
         {
             // The top three bits select the kind. Kinds 6 and 7 match no branch, so PointerType
             // keeps its earlier value.
-            uint num = (value & 3758096384u) >> 29;
-            if (num == 0u)
+            uint kind = (value & 3758096384u) >> 29;
+            if (kind == 0u)
             {
                 this.PointerType = BitPointerType.Undefined;
                 return;
             }
-            if (num == 1u)
+            if (kind == 1u)
             {
                 this.PointerType = BitPointerType.ConstantType;
                 return;
             }
-            if (num == 2u)
+            if (kind == 2u)
             {
                 this.PointerType = BitPointerType.BitPointer;
                 return;
             }
-            if (num == 3u)
+            if (kind == 3u)
             {
                 this.PointerType = BitPointerType.ParameterPointer;
                 return;
             }
-            if (num == 4u)
+            if (kind == 4u)
             {
                 this.PointerType = BitPointerType.ApplicationPointer;
                 return;
             }
-            if (num == 5u)
+            if (kind == 5u)
             {
                 this.PointerType = BitPointerType.AdaptiveProgramPointer;
             }

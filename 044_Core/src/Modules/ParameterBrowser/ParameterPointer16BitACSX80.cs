@@ -69,10 +69,10 @@ namespace Core.Modules.ParameterBrowser
 
         public override void SetBitPointerValue(int groupIndex, int parameterIndex, int bitNumber)
         {
-            uint num = (uint)((long)groupIndex << 8 & 65280L);
-            uint num2 = (uint)((long)parameterIndex & 255L);
+            uint groupField = (uint)((long)groupIndex << 8 & 65280L);
+            uint parameterField = (uint)((long)parameterIndex & 255L);
             // bitNumber is ignored because this format points at a whole parameter.
-            this.Value = (num | num2);
+            this.Value = (groupField | parameterField);
         }
 
         public override void SetParameterBooleanValue(bool booleanValue)

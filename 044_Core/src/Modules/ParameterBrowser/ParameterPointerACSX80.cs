@@ -194,31 +194,31 @@ namespace Core.Modules.ParameterBrowser
         /// </returns>
         public override string ToString()
         {
-            string text;
+            string result;
 
             switch (this.PointerType)
             {
                 case BitPointerType.BitPointer:
                     // Rendered with a leading space. For example, 0x4000_0A05 becomes " 10.5".
-                    text = string.Format(" {0}.{1}", this.GroupIndex, this.ParameterIndex);
+                    result = string.Format(" {0}.{1}", this.GroupIndex, this.ParameterIndex);
                     break;
 
                 case BitPointerType.ApplicationPointer:
-                    text = Core.Utils.TranslationHelper.ApplicationPtr();
+                    result = Core.Utils.TranslationHelper.ApplicationPtr();
                     break;
 
                 case BitPointerType.AdaptiveProgramPointer:
-                    text = Core.Utils.TranslationHelper.AdaptivePtr();
+                    result = Core.Utils.TranslationHelper.AdaptivePtr();
                     break;
 
                 // Not-defined, parameter and constant pointers, and kinds with no assigned type,
                 // render as an empty string.
                 default:
-                    text = string.Empty;
+                    result = string.Empty;
                     break;
             }
 
-            return text;
+            return result;
         }
     }
 }

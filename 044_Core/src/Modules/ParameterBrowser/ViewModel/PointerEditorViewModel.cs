@@ -345,16 +345,16 @@ namespace Core.Modules.ParameterBrowser.ViewModel
             // Picks one width only, with 32 bit taking priority over 16 bit and 16 bit over float.
             // If none of the low five bits is set, the result is an empty string.
             string result = "";
-            int num = (int)datainfo;
-            if ((num & 1) != 0 || (num >> 1 & 1) != 0)
+            int dataBits = (int)datainfo;
+            if ((dataBits & 1) != 0 || (dataBits >> 1 & 1) != 0)
             {
                 result = "32 bit";
             }
-            else if ((num >> 2 & 1) != 0 || (num >> 3 & 1) != 0)
+            else if ((dataBits >> 2 & 1) != 0 || (dataBits >> 3 & 1) != 0)
             {
                 result = "16 bit";
             }
-            else if ((num >> 4 & 1) != 0)
+            else if ((dataBits >> 4 & 1) != 0)
             {
                 result = "Float";
             }
@@ -402,60 +402,60 @@ namespace Core.Modules.ParameterBrowser.ViewModel
         {
             // The low byte holds the parameter index and the second byte holds the group index.
             // For example, 0x0A05 looks up parameter 5 in group 10.
-            uint num = parvalue & 0xFF;
-            uint num2 = (parvalue & 0xFF00) >> 8;
-            List<string> list = new List<string>();
-            bool flag = false;
+            uint parameterIndex = parvalue & 0xFF;
+            uint groupIndex = (parvalue & 0xFF00) >> 8;
+            List<string> supportedTypes = new List<string>();
+            bool found = false;
             // A zero group or parameter index never matches, so the list comes back empty. The
             // list is also empty when no group or parameter matches.
-            if (num2 != 0 && num != 0)
+            if (groupIndex != 0 && parameterIndex != 0)
             {
-                foreach (BitPointerGroup item in GroupList)
+                foreach (BitPointerGroup group in GroupList)
                 {
-                    if (item.Index != num2)
+                    if (group.Index != groupIndex)
                     {
                         continue;
                     }
 
                     // The group's parameters have to be loaded before ParameterList is searched.
-                    item.LoadParameters();
-                    foreach (BitPointerParameter item2 in item.ParameterList)
+                    group.LoadParameters();
+                    foreach (BitPointerParameter parameter in group.ParameterList)
                     {
-                        if (item2.Index != num)
+                        if (parameter.Index != parameterIndex)
                         {
                             continue;
                         }
 
-                        uint dataInfo = item2.DataInfo;
+                        uint dataInfo = parameter.DataInfo;
                         if ((dataInfo & 1) != 0 || (dataInfo >> 1 & 1) != 0)
                         {
-                            list.Add("32 bit");
+                            supportedTypes.Add("32 bit");
                         }
 
                         if ((dataInfo >> 2 & 1) != 0 || (dataInfo >> 3 & 1) != 0)
                         {
-                            list.Add("16 bit");
+                            supportedTypes.Add("16 bit");
                         }
 
                         if ((dataInfo >> 4 & 1) != 0)
                         {
-                            list.Add("Float");
+                            supportedTypes.Add("Float");
                         }
 
                         // Only the first matching parameter counts, and this flag stops the outer
                         // group loop as well.
-                        flag = true;
+                        found = true;
                         break;
                     }
 
-                    if (flag)
+                    if (found)
                     {
                         break;
                     }
                 }
             }
 
-            return list;
+            return supportedTypes;
         }
 
         /// <summary>
