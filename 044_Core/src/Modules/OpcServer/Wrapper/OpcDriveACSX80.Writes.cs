@@ -20,7 +20,7 @@ namespace Core.Modules.OpcServer.Wrapper
 		/// <returns>Information whether the configuration is successfully applied.</returns>
 		public int WriteDataLoggerConfiguration(ushort loggerID, ref DataloggerConfiguration dlConf)
 		{
-			string text = string.Empty;
+			string loggerAddress = string.Empty;
 			string value = string.Empty;
 			try
 			{
@@ -29,18 +29,18 @@ namespace Core.Modules.OpcServer.Wrapper
 				string countAddress = string.Format("{0}.{1}.dataLogger{2}.numberOfSignals", this.Channel, this.DriveNode, loggerID);
 				// The slot count comes from the drive, not from dlConf, and limits both loops.
 				int signalCount = (int)this.server.ReadValue(countAddress);
-				text = string.Format("{0}.{1}.dataLogger{2}", this.Channel, this.DriveNode, loggerID);
-				this.server.WriteValueOnly(text + ".targetFile", dlConf.TargetFile);
-				this.server.WriteValueOnly(text + ".maxNumbOfSamples", dlConf.NumberOfSampleSets);
-				this.server.WriteValueOnly(text + ".samplingInterval", dlConf.TimeLevel);
-				this.server.WriteValueOnly(text + ".trigger", dlConf.Trigger);
-				text += ".signalAddr";
+				loggerAddress = string.Format("{0}.{1}.dataLogger{2}", this.Channel, this.DriveNode, loggerID);
+				this.server.WriteValueOnly(loggerAddress + ".targetFile", dlConf.TargetFile);
+				this.server.WriteValueOnly(loggerAddress + ".maxNumbOfSamples", dlConf.NumberOfSampleSets);
+				this.server.WriteValueOnly(loggerAddress + ".samplingInterval", dlConf.TimeLevel);
+				this.server.WriteValueOnly(loggerAddress + ".trigger", dlConf.Trigger);
+				loggerAddress += ".signalAddr";
 				// Clears slots from signalCount down to 0 inclusive, one more than the count, so
 				// every slot the drive reports is emptied before new addresses are written.
 				for (int i = signalCount; i >= 0; i--)
 				{
 					value = "";
-					this.server.WriteValueOnly(text + "{ci=" + i.ToString("D"), value);
+					this.server.WriteValueOnly(loggerAddress + "{ci=" + i.ToString("D"), value);
 				}
 				// Only the first signalCount entries of the signal table are written; extra
 				// entries are dropped and missing ones leave their slots empty.
@@ -55,17 +55,17 @@ namespace Core.Modules.OpcServer.Wrapper
 					{
 						// Type 1 splits the id into high and low bytes, e.g. 0x0203 (515) gives
 						// h=2, l=3. Bits above 16 end up in h.
-						uint value2 = signal.Id / 256U;
-						uint value3 = signal.Id & 255U;
-						value = "{h=" + value2.ToString() + ", l=" + value3.ToString();
+						uint highByte = signal.Id / 256U;
+						uint lowByte = signal.Id & 255U;
+						value = "{h=" + highByte.ToString() + ", l=" + lowByte.ToString();
 					}
 					else if (signal.Type == 2U)
 					{
 						// Type 2 splits off the top 8 bits as the group and keeps the lower 24
 						// bits, e.g. 0x05000010 gives g=5, l=16.
-						uint value4 = signal.Id >> 24;
-						uint value5 = signal.Id & 16777215U;
-						value = "{g=" + value4.ToString() + ", l=" + value5.ToString();
+						uint groupPart = signal.Id >> 24;
+						uint lowPart = signal.Id & 16777215U;
+						value = "{g=" + groupPart.ToString() + ", l=" + lowPart.ToString();
 					}
 					else
 					{
@@ -73,7 +73,7 @@ namespace Core.Modules.OpcServer.Wrapper
 						// the clearing loop.
 						continue;
 					}
-					this.server.WriteValueOnly(text + "{ci=" + signalIndex.ToString("D"), value);
+					this.server.WriteValueOnly(loggerAddress + "{ci=" + signalIndex.ToString("D"), value);
 				}
 			}
 			catch (Exception ex)
@@ -167,29 +167,29 @@ namespace Core.Modules.OpcServer.Wrapper
 				string key = (string)item.OpcAddress;
 				if (OpcParameterAddress.IsParameterAddress(item.OpcAddress))
 				{
-					double num = 0.0;
-					uint num2;
-					long num3;
+					double doubleValue = 0.0;
+					uint unsignedValue;
+					long signedValue;
 					// Status bit 4 marks unsigned integer parameters. The value is sent as a
 					// double through its signed 32-bit form, so 4294967295 is sent as -1.0.
 					if ((item.StatusWord & 4U) != 0U)
 					{
 						try
 						{
-							num2 = Convert.ToUInt32(value);
+							unsignedValue = Convert.ToUInt32(value);
 						}
 						catch
 						{
-							num2 = (uint)value;
+							unsignedValue = (uint)value;
 						}
-						num3 = (long)((int)num2);
-						num = (double)num3;
+						signedValue = (long)((int)unsignedValue);
+						doubleValue = (double)signedValue;
 					}
 					else
 					{
 						try
 						{
-							num = Convert.ToDouble(value);
+							doubleValue = Convert.ToDouble(value);
 						}
 						catch (Exception ex)
 						{
@@ -204,17 +204,17 @@ namespace Core.Modules.OpcServer.Wrapper
 							return ParameterWriteResult.Failed;
 						}
 					}
-					if (!this.serverOpc.WriteValue(key, num, OPC_COM_VARENUM.VT_R8))
+					if (!this.serverOpc.WriteValue(key, doubleValue, OPC_COM_VARENUM.VT_R8))
 					{
 						actualValue = null;
 						result = ParameterWriteResult.Failed;
 					}
 					else
 					{
-						object obj;
+						object readBackValue;
 						// The value is read back after writing, so actualValue is what the drive
 						// holds, which may differ from the requested value.
-						if (!this.serverOpc.ReadValue(key, out obj, OPC_COM_VARENUM.VT_R8))
+						if (!this.serverOpc.ReadValue(key, out readBackValue, OPC_COM_VARENUM.VT_R8))
 						{
 							actualValue = null;
 							result = ParameterWriteResult.Failed;
@@ -225,21 +225,21 @@ namespace Core.Modules.OpcServer.Wrapper
 							{
 								try
 								{
-									num3 = Convert.ToInt64(obj);
+									signedValue = Convert.ToInt64(readBackValue);
 								}
 								catch (Exception ex2)
 								{
 									this.Logger.Error("(DCP) Error converting read value: " + ex2.Message);
-									num3 = 0L;
+									signedValue = 0L;
 								}
 								// Converts the read-back value back to uint, so -1.0 from the
 								// drive becomes 4294967295 again. A failed conversion gives 0.
-								num2 = (uint)num3;
-								actualValue = num2;
+								unsignedValue = (uint)signedValue;
+								actualValue = unsignedValue;
 							}
 							else
 							{
-								actualValue = obj;
+								actualValue = readBackValue;
 							}
 							result = ParameterWriteResult.Success;
 						}
@@ -328,16 +328,16 @@ namespace Core.Modules.OpcServer.Wrapper
 			{
 				return 1;
 			}
-			string text = first.ToString();
-			string text2 = second.ToString();
+			string firstText = first.ToString();
+			string secondText = second.ToString();
 			try
 			{
-				DateTime dateTime = DateTime.ParseExact(text, "dd.MM.yyyy HH:mm:ss", null);
-				DateTime dateTime2 = DateTime.ParseExact(text2, "dd.MM.yyyy HH:mm:ss", null);
+				DateTime firstDate = DateTime.ParseExact(firstText, "dd.MM.yyyy HH:mm:ss", null);
+				DateTime secondDate = DateTime.ParseExact(secondText, "dd.MM.yyyy HH:mm:ss", null);
 				// The arguments are compared in reverse order, so later dates come first. If
 				// either string fails to parse, both are compared as plain strings in ascending
 				// order.
-				return dateTime2.CompareTo(dateTime);
+				return secondDate.CompareTo(firstDate);
 			}
 			catch
 			{
