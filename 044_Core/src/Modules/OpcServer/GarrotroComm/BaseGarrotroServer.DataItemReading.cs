@@ -18,7 +18,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // for a real handle or count.
             serverHandle = -1;
             numberOfValues = -1;
-            int num;
+            int handle;
 
             if (address == null)
             {
@@ -27,9 +27,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // A negative handle means no list is available and nothing was opened, so no cleanup
             // is needed here.
-            num = providedGarrotroWrapper.HandleOfValueNameAndValueList(address.Channel, address.Node, address.GroupIndex);
+            handle = providedGarrotroWrapper.HandleOfValueNameAndValueList(address.Channel, address.Node, address.GroupIndex);
 
-            if (num < 0)
+            if (handle < 0)
             {
                 return false;
             }
@@ -40,12 +40,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // keep it from staying allocated.
             if (count < 0)
             {
-                providedGarrotroWrapper.RemoveAddressForServerHandle(address.Channel, address.Node, num);
+                providedGarrotroWrapper.RemoveAddressForServerHandle(address.Channel, address.Node, handle);
 
                 return false;
             }
 
-            serverHandle = num;
+            serverHandle = handle;
             numberOfValues = count;
 
             return true;
@@ -76,16 +76,16 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
         private string ReadFromAdr(int serverHandle, int iA, int iB, uint _dwErrorCode)
         {
-            uint num = 0U;
+            uint swappedIndex = 0U;
 
             // Swaps the two low bytes of iB, so 0x1234 becomes 0x3412; bits above the low 16 of iB
             // are dropped.
-            num += (uint)((iB & 65280) >> 8);
-            num += (uint)((iB & 255) << 8);
+            swappedIndex += (uint)((iB & 65280) >> 8);
+            swappedIndex += (uint)((iB & 255) << 8);
 
             // The swapped value goes into the upper 16 bits of the code passed on, so iB 0x0102
             // with _dwErrorCode 5 gives 0x02010005.
-            _dwErrorCode += num << 16;
+            _dwErrorCode += swappedIndex << 16;
 
             return providedGarrotroWrapper.ReadFromAddress(serverHandle, iA, _dwErrorCode);
         }
@@ -159,22 +159,22 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 {
                     Logger.Debug("" + serverHandle);
 
-                    int num;
+                    int closeResult;
 
-                    num = providedGarrotroWrapper.CloseServerHandle(serverHandle);
-                    Logger.Debug("" + num);
+                    closeResult = providedGarrotroWrapper.CloseServerHandle(serverHandle);
+                    Logger.Debug("" + closeResult);
 
-                    if (num != 0)
+                    if (closeResult != 0)
                     {
                         // One retry only, a second after the first nonzero result; the outcome of
                         // the second try decides the result.
                         Thread.Sleep(1000);
 
-                        num = providedGarrotroWrapper.CloseServerHandle(serverHandle);
-                        Logger.Debug("" + num);
+                        closeResult = providedGarrotroWrapper.CloseServerHandle(serverHandle);
+                        Logger.Debug("" + closeResult);
                     }
 
-                    if (num == 0)
+                    if (closeResult == 0)
                     {
                         Logger.Debug("");
                     }
@@ -183,7 +183,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                         Logger.Warn("");
                     }
 
-                    result = num == 0;
+                    result = closeResult == 0;
                 }
             }
             finally

@@ -55,14 +55,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // reader.
             var uskey = ((ulong)driveInfo.Type << 24) + 0x53;
 
-            var text = GetText(channel, node, uskey);
+            var infoText = GetText(channel, node, uskey);
 
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(infoText))
             {
                 return;
             }
 
-            value = text;
+            value = infoText;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -124,11 +124,11 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                 // driveLanguages is cleared for every channel, so it holds per-channel state only.
                 driveLanguages.Clear();
-                var num = providedGarrotroWrapper.Channel_GetNumberOfDrives(channel);
+                var driveCount = providedGarrotroWrapper.Channel_GetNumberOfDrives(channel);
                 
-                Logger.Debug($"Found {num} drive(s) on channel {channel}");
+                Logger.Debug($"Found {driveCount} drive(s) on channel {channel}");
 
-                for (var drive = 0; drive < num; drive++)
+                for (var drive = 0; drive < driveCount; drive++)
                 {
                     // Language files are uploaded before the drive object is made, for every
                     // browsed drive, including those the limitation below rejects.
@@ -212,23 +212,23 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<int> GetFaultCode(int channel, int driveNode)
         {
-            var num = 0;
-            var list = new List<int>();
-            var num2 = 0;
+            var faultCount = 0;
+            var faultCodes = new List<int>();
+            var readResult = 0;
             // If reading active faults and warnings fails, faults alone are tried; if both fail
             // the list is empty.
-            num2 = providedGarrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.WarningBasicDataList);
-            if (num2 != 0) num2 = providedGarrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.FaultBasicDataList);
+            readResult = providedGarrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.WarningBasicDataList);
+            if (readResult != 0) readResult = providedGarrotroWrapper.ReadFaultsAndWarnings(channel, driveNode, (int)FaultDataType.FaultBasicDataList);
 
-            if (num2 == 0)
+            if (readResult == 0)
             {
-                num = providedGarrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
-                for (var index = 0; index < num; index++)
+                faultCount = providedGarrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
+                for (var index = 0; index < faultCount; index++)
                 {
-                    list.Add((int)providedGarrotroWrapper.GetBasicFaultCode(channel, driveNode, index));
+                    faultCodes.Add((int)providedGarrotroWrapper.GetBasicFaultCode(channel, driveNode, index));
                 }
             }
-            return list;
+            return faultCodes;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -250,36 +250,36 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IList<GarrotroGroup> GetGroups(int channel, int driveNode)
         {
-            var list = new List<GarrotroGroup>();
+            var groups = new List<GarrotroGroup>();
             for (var index = 0; index < providedGarrotroWrapper.Drive_GetNumberOfGroups(channel, driveNode); index++)
             {
                 // Groups with bit 1 of their status word set are skipped. The group keeps its
                 // position in the drive's list as well as its own index.
                 if (((ushort)((int)providedGarrotroWrapper.Group_GetStatusWord(channel, driveNode, index) >> 1) & 1) != 1)
                 {
-                    var num = providedGarrotroWrapper.Group_GetIndex(channel, driveNode, index);
+                    var groupIndex = providedGarrotroWrapper.Group_GetIndex(channel, driveNode, index);
                     var name = providedGarrotroWrapper.Group_GetName(channel, driveNode, index);
-                    var item = new GarrotroGroup(this, Logger, channel, driveNode, name, num, index);
-                    list.Add(item);
+                    var group = new GarrotroGroup(this, Logger, channel, driveNode, name, groupIndex, index);
+                    groups.Add(group);
                 }
             }
-            return list;
+            return groups;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Core.Lib.Interface.MemoryChipsetType GetMemoryChipsetType(int channel, int drive)
         {
-            ushort num = 0;
+            ushort slotCount = 0;
             uint num2 = 0, num3 = 0, num4 = 0, num5 = 0, num6 = 0, num7 = 0, num8 = 0, num9 = 0;
             string chipsetTypeText = null;
 
             // The return codes of the slot calls are not checked; an unread slot count of 0 gives
             // ChipsetTypeNoneFound.
-            providedGarrotroWrapper.GetSlotCount(channel, drive, out num);
+            providedGarrotroWrapper.GetSlotCount(channel, drive, out slotCount);
 
-            for (ushort slotCount = 0; slotCount < num; slotCount++)
+            for (ushort slotIndex = 0; slotIndex < slotCount; slotIndex++)
             {
-                providedGarrotroWrapper.GetSlotInfo(channel, drive, slotCount, out num2, out num3, out num4, out num5, out num6, out num7, out num8, out num9, out chipsetTypeText);
+                providedGarrotroWrapper.GetSlotInfo(channel, drive, slotIndex, out num2, out num3, out num4, out num5, out num6, out num7, out num8, out num9, out chipsetTypeText);
 
                 // The slot info variable is reused across slots.
                 if (string.IsNullOrEmpty(chipsetTypeText))
@@ -318,16 +318,16 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IList<IDataItem> GetParameterItems(int channel, int drive, int groupIndex)
         {
-            var list = new List<IDataItem>();
+            var parameterItems = new List<IDataItem>();
             if (providedGarrotroWrapper.Group_BrowseParameters(channel, drive, groupIndex) != 0)
             {
                 Logger.Debug(string.Format(Strings.Get(153124), channel, drive, groupIndex));
-                return list;
+                return parameterItems;
             }
 
-            var num = providedGarrotroWrapper.Group_GetNumberOfParams(channel, drive, groupIndex);
+            var parameterCount = providedGarrotroWrapper.Group_GetNumberOfParams(channel, drive, groupIndex);
 
-            for (var paramIndex = 0; paramIndex < num; paramIndex++)
+            for (var paramIndex = 0; paramIndex < parameterCount; paramIndex++)
             {
                 var readingSuccess = true;
                 // A failed interface read skips the value-read check, so only one failure is
@@ -356,7 +356,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     var item = CreateDataItem(channel, drive, groupIndex, paramIndex);
                     if (item != null)
                     {
-                        list.Add(item);
+                        parameterItems.Add(item);
                     }
                     else
                     {
@@ -376,7 +376,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     }));
                 }
             }
-            return list;
+            return parameterItems;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -579,9 +579,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
             if (!di.InformationAvailable)
                 return true;
 
-            var num = di.GetDataAsUInt32();
+            var commandChannel = di.GetDataAsUInt32();
 
-            return providedGarrotroWrapper.Drive_SelectCommandChannel(channel, drive, true, num) == 0;
+            return providedGarrotroWrapper.Drive_SelectCommandChannel(channel, drive, true, commandChannel) == 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

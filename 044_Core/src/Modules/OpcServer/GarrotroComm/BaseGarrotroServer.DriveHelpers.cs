@@ -41,12 +41,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                              int nodeAddress)
         {
             // The reset is requested with the flag set to true and a zero final argument.
-            uint num = this.providedGarrotroWrapper.CommDriveReset(driveAddress,
+            uint resetResult = this.providedGarrotroWrapper.CommDriveReset(driveAddress,
                                                        nodeAddress,
                                                        true,
                                                        0U);
             // Only a return code of 0 counts as a successful communication reset.
-            return num == 0U;
+            return resetResult == 0U;
         }
 
         private void ProcessDriveErrors(int driveAddress,
@@ -67,19 +67,19 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 Thread.Sleep(10);
             }
 
-            uint num = this.ReadNotificationMessage(driveAddress,
+            uint notificationCode = this.ReadNotificationMessage(driveAddress,
                                         nodeAddress);
-            if (num != 0U)
+            if (notificationCode != 0U)
             {
                 // Code 50851 is reported as 50867. The Contains check keeps each code once in the
                 // list.
-                if (num == 50851U)
+                if (notificationCode == 50851U)
                 {
-                    num = 50867U;
+                    notificationCode = 50867U;
                 }
-                if (driveErrors.Contains(num) == false)
+                if (driveErrors.Contains(notificationCode) == false)
                 {
-                    driveErrors.Add(num);
+                    driveErrors.Add(notificationCode);
                 }
             }
 
@@ -212,13 +212,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                                    out object moduleIdsData,
                                    out responseLen);
 
-            string text = moduleInfoData == null ? null : moduleInfoData.ToString();
+            string infoText = moduleInfoData == null ? null : moduleInfoData.ToString();
             // The drive is built only when the module info text or the module ids are non-empty.
             // If both are null or empty, the method returns null.
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(infoText))
             {
-                string text2 = moduleIdsData == null ? null : moduleIdsData.ToString();
-                if (string.IsNullOrEmpty(text2))
+                string moduleIdsText = moduleIdsData == null ? null : moduleIdsData.ToString();
+                if (string.IsNullOrEmpty(moduleIdsText))
                 {
                     return null;
                 }
@@ -329,10 +329,10 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     dataItem.ValueNames = new List<ValueListItem>();
                 }
 
-                List<ValueListItem> list = new List<ValueListItem>();
+                List<ValueListItem> discreteValues = new List<ValueListItem>();
                 // A new list is assigned before it is filled, so any earlier discrete values are
                 // replaced, not merged.
-                dataItem.DiscreteListValues = list;
+                dataItem.DiscreteListValues = discreteValues;
 
                 int count = this.providedGarrotroWrapper.Param_GetLengthOfDiscreteList(driveAddress,
                                                                       nodeAddress,
@@ -351,22 +351,22 @@ namespace Core.Modules.OpcServer.GarrotroComm
                     // text. Equals compares the boxed values, so a match also needs the same
                     // runtime type.
                     ValueListItem valueName = dataItem.ValueNames.FirstOrDefault(item => Equals(item.Value, discreteValue));
-                    string text = string.Empty;
+                    string displayText = string.Empty;
                     if (valueName != null)
                     {
-                        text = valueName.Name;
+                        displayText = valueName.Name;
                     }
                     // An empty or missing name falls back to the converted numeric text, so every
                     // list entry has non-empty text as long as the conversion yields some.
-                    if (text.Length == 0)
+                    if (displayText.Length == 0)
                     {
-                        text = valueText;
+                        displayText = valueText;
                     }
 
                     ValueListItem valueListItem = new ValueListItem();
-                    valueListItem.Name = text;
+                    valueListItem.Name = displayText;
                     valueListItem.Value = discreteValue;
-                    list.Add(valueListItem);
+                    discreteValues.Add(valueListItem);
                 }
             }
 

@@ -280,9 +280,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
                     // CultureInfo throws ArgumentException (CultureNotFoundException derives from
                     // it) for a code it does not know; the catch below handles that.
-                    string text = new CultureInfo(lcid).Name;
-                    driveLanguages.Add(text);
-                    if (string.Equals(text, driveLanguages.DefaultLanguage))
+                    string cultureName = new CultureInfo(lcid).Name;
+                    driveLanguages.Add(cultureName);
+                    if (string.Equals(cultureName, driveLanguages.DefaultLanguage))
                     {
                         driveLanguageCode = languageCode;
                     }
@@ -380,7 +380,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             OpcParameterAddress opcParameterAddress = new OpcParameterAddress((string)item.OpcAddress);
             // The value is converted with the item's decoder before the address is resolved, so a
             // conversion failure surfaces before anything is sent to the drive.
-            uint value2 = Convert.ToUInt32(value);
+            uint rawValue = Convert.ToUInt32(value);
 
             int rc = providedGarrotroWrapper.Group_Exists(opcParameterAddress.Channel, opcParameterAddress.Node, opcParameterAddress.GroupIndex);
             if (rc == -1)
@@ -396,9 +396,9 @@ namespace Core.Modules.OpcServer.GarrotroComm
 
             // Writing, then updating, then reading back must happen in this order; a nonzero code
             // from either the write or the update fails the write and leaves actualValue null.
-            if (providedGarrotroWrapper.Param_WriteValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2) != 0)
+            if (providedGarrotroWrapper.Param_WriteValue(opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, rawValue) != 0)
             {
-                Logger.Warn(string.Format("Writing value: {0}|{1}|{2}|{3}|{4}", opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, value2));
+                Logger.Warn(string.Format("Writing value: {0}|{1}|{2}|{3}|{4}", opcParameterAddress.Channel, opcParameterAddress.Node, rc, rc2, rawValue));
                 return ParameterWriteResult.Failed;
             }
 

@@ -340,8 +340,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<int> GetAlarmCode(int channel, int driveNode)
         {
-            var num = 0;
-            var list = new List<int>();
+            var faultCount = 0;
+            var alarmCodes = new List<int>();
             var localReadFaultsAndWarnings = 0;
             // The parameter fault series is tried first. Only when it fails is the plain fault
             // series read as a fallback.
@@ -358,14 +358,14 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // alarms or a failed read.
             if (localReadFaultsAndWarnings == 0)
             {
-                num = garrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
-                for (var i = 0; i < num; i++)
+                faultCount = garrotroWrapper.GetNumberOfBasicFaultItems(channel, driveNode);
+                for (var i = 0; i < faultCount; i++)
                 {
-                    list.Add((int) garrotroWrapper.GetBasicFaultCode(channel, driveNode, i));
+                    alarmCodes.Add((int) garrotroWrapper.GetBasicFaultCode(channel, driveNode, i));
                 }
             }
 
-            return list;
+            return alarmCodes;
         }
 
         /// <summary>
@@ -524,18 +524,18 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 // This takes the same lock as other readers of the cache, so that Reference, Min,
                 // Max and Scale come from one consistent snapshot. When the cache is null, the
                 // default GarrotroReferenceValues is returned.
-                object obj = locker;
+                object lockObject = locker;
                 bool lockTaken = false;
                 try
                 {
-                    System.Threading.Monitor.Enter(obj, ref lockTaken);
+                    System.Threading.Monitor.Enter(lockObject, ref lockTaken);
                     empty = new GarrotroReferenceValues((int) cachedGarrotroReferenceValues.Reference, (int) cachedGarrotroReferenceValues.Min,
                         (int) cachedGarrotroReferenceValues.Max, (int) cachedGarrotroReferenceValues.Scale, string.Empty);
                 }
                 finally
                 {
                     if (lockTaken)
-                        System.Threading.Monitor.Exit(obj);
+                        System.Threading.Monitor.Exit(lockObject);
                 }
             }
 
@@ -625,12 +625,12 @@ namespace Core.Modules.OpcServer.GarrotroComm
             var parameterIndexesToReadIndexes = new int[size];
             for (var index3 = 0; index3 < size; index3++)
             {
-                var num = groupIndexes[index3];
-                var nativeAddress = OpcParameterAddress.CreateString(channel, drive, num);
+                var groupIndex = groupIndexes[index3];
+                var nativeAddress = OpcParameterAddress.CreateString(channel, drive, groupIndex);
                 if (IsAllowedToRead(nativeAddress))
                 {
                     parameterIndexesToReadIndexes[index3] = parameterIndexesToRead.Count();
-                    parameterIndexesToRead.Add(num);
+                    parameterIndexesToRead.Add(groupIndex);
                 }
                 else
                 {
@@ -653,8 +653,8 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // from a real zero except by the warning in the log.
             for (var index2 = 0; index2 < parameterIndexesToReadIndexes.Length; index2++)
             {
-                var num2 = parameterIndexesToReadIndexes[index2];
-                values[index2] = num2 >= 0 ? readValues[num2] : 0U;
+                var readIndex = parameterIndexesToReadIndexes[index2];
+                values[index2] = readIndex >= 0 ? readValues[readIndex] : 0U;
             }
 
             return ret;
