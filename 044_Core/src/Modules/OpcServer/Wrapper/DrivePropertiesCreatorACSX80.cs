@@ -75,22 +75,22 @@ namespace Core.Modules.OpcServer.Wrapper
 				return string.Empty;
 			}
 			string manualKey = systemSoftwareVersion.Substring(0, 4);
-			int num = systemSoftwareVersion.IndexOf('v');
-			if (num < 0)
+			int versionMarkIndex = systemSoftwareVersion.IndexOf('v');
+			if (versionMarkIndex < 0)
 			{
 				return manualKey;
 			}
-			string text = systemSoftwareVersion.Substring(num + 1).Trim();
-			if (string.IsNullOrWhiteSpace(text))
+			string versionText = systemSoftwareVersion.Substring(versionMarkIndex + 1).Trim();
+			if (string.IsNullOrWhiteSpace(versionText))
 			{
 				return manualKey;
 			}
-			string[] array = text.Split('.');
-			if (array.Length < 2)
+			string[] versionParts = versionText.Split('.');
+			if (versionParts.Length < 2)
 			{
 				return manualKey;
 			}
-			return manualKey + array[0] + array[1] + "xx";
+			return manualKey + versionParts[0] + versionParts[1] + "xx";
 		}
 
 		/// <summary>
@@ -108,22 +108,22 @@ namespace Core.Modules.OpcServer.Wrapper
 				return string.Empty;
 			}
 			string manualKey = "ACH180";
-			int num = systemSoftwareVersion.IndexOf('v');
-			if (num < 0)
+			int versionMarkIndex = systemSoftwareVersion.IndexOf('v');
+			if (versionMarkIndex < 0)
 			{
 				return manualKey;
 			}
-			string text = systemSoftwareVersion.Substring(num + 1).Trim();
-			if (string.IsNullOrWhiteSpace(text))
+			string versionText = systemSoftwareVersion.Substring(versionMarkIndex + 1).Trim();
+			if (string.IsNullOrWhiteSpace(versionText))
 			{
 				return manualKey;
 			}
-			string[] array = text.Split('.');
-			if (array.Length < 2)
+			string[] versionParts = versionText.Split('.');
+			if (versionParts.Length < 2)
 			{
 				return manualKey;
 			}
-			return manualKey + array[0] + array[1] + "xx";
+			return manualKey + versionParts[0] + versionParts[1] + "xx";
 		}
 	}
 }

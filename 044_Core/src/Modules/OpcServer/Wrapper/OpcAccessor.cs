@@ -600,17 +600,17 @@ namespace Core.Modules.OpcServer.Wrapper
             var itemstates = new ItemState[opcItemStates.Length];
             for (int i = 0; i < opcItemStates.Length; i++)
             {
-                var obj = opcItemStates[i];
-                if (obj.vDataValue == null)
+                var opcItemState = opcItemStates[i];
+                if (opcItemState.vDataValue == null)
                 {
                     continue;
                 }
                 itemstates[i] = new ItemState()
                 {
-                    ClientHandle = obj.hClient,
-                    TimeStamp = OpcTimestampToDateTime(obj.ftTimeStamp),
-                    Quality = obj.wQuality,
-                    Value = obj.vDataValue,
+                    ClientHandle = opcItemState.hClient,
+                    TimeStamp = OpcTimestampToDateTime(opcItemState.ftTimeStamp),
+                    Quality = opcItemState.wQuality,
+                    Value = opcItemState.vDataValue,
                 };
             }
             return itemstates;

@@ -718,12 +718,12 @@ namespace Core.Modules.OpcServer.Wrapper
                 {
                     if (InstanceContainer.MonitorModuleInstance.IsMonitorRunning)
                     {
-                        var text = localizationProvider?.GetTranslation("ReloadParameters");
+                        var reloadMessage = localizationProvider?.GetTranslation("ReloadParameters");
 
                         IMonitorModuleInstance monitorModuleInstance = InstanceContainer.MonitorModuleInstance;
                         monitorModuleInstance.StopMonitor();
 
-                        MessageBox.Show(text, "", MessageBoxButton.OK);
+                        MessageBox.Show(reloadMessage, "", MessageBoxButton.OK);
                     }
 
                     progressDialog = new ProgressDialog(false, localizationProvider)

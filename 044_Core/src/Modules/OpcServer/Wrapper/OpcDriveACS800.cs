@@ -44,17 +44,17 @@ namespace Core.Modules.OpcServer.Wrapper
                 if (this.IsFault)
                 {
                     string address = string.Format("{0}.{1}.FaultCode", Channel, DriveNode);
-                    string text = server.ReadValue(address) as string;
+                    string faultCode = server.ReadValue(address) as string;
 
-                    if (text != null)
+                    if (faultCode != null)
                     {
                         // Drops the last two space-separated words. For "X 12 ab", the last space
                         // is at 4, so the first cut keeps "X 1". The next last space is at 1,
                         // which leaves "X".
-                        text = text.Substring(0, Math.Max(0, text.LastIndexOf(' ') - 1));
-                        text = text.Substring(0, Math.Max(0, text.LastIndexOf(' ')));
+                        faultCode = faultCode.Substring(0, Math.Max(0, faultCode.LastIndexOf(' ') - 1));
+                        faultCode = faultCode.Substring(0, Math.Max(0, faultCode.LastIndexOf(' ')));
 
-                        result = text;
+                        result = faultCode;
                     }
                 }
 
@@ -119,10 +119,10 @@ namespace Core.Modules.OpcServer.Wrapper
 
         public override void CoastStop()
         {
-            string text = string.Format(DEV_SINGLE + ".{0}.{1}.10.12", Channel, DriveNode);
+            string coastStopAddress = string.Format(DEV_SINGLE + ".{0}.{1}.10.12", Channel, DriveNode);
             // The write result is discarded, so a failed coast-stop write is not reported to the
             // caller.
-            _ = server.WriteValueOnly(text, true);
+            _ = server.WriteValueOnly(coastStopAddress, true);
         }
 
         public override DevInfo GetDeviceInfo(DevInfoCode code)

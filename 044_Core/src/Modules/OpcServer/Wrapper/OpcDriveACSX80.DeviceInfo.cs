@@ -27,7 +27,7 @@ namespace Core.Modules.OpcServer.Wrapper
             return new DevInfo(driveName, driveName, 34, DevInfoCode.PRD_NAME);
          }
 
-         string text = string.Empty;
+         string displayText = string.Empty;
          object value;
          int format;
 
@@ -45,7 +45,7 @@ namespace Core.Modules.OpcServer.Wrapper
                case ACSX80DisplayFormatEnum.Date:
                case ACSX80DisplayFormatEnum.TimeOfDay:
                case ACSX80DisplayFormatEnum.Version:
-                  text = value as string;
+                  displayText = value as string;
                   break;
                default:
                   ParameterViewModelACSX80 viewModel = new ParameterViewModelACSX80((IDriveParameter)null);
@@ -53,13 +53,13 @@ namespace Core.Modules.OpcServer.Wrapper
                   {
                      // If conversion throws FormatException, a string value is still shown as it
                      // is. Any other value leaves the text empty.
-                     text = viewModel.ConvertToString(value, parameterType, format);
+                     displayText = viewModel.ConvertToString(value, parameterType, format);
                   }
                   catch (FormatException)
                   {
                      if (value is string)
                      {
-                        text = value as string;
+                        displayText = value as string;
                      }
                   }
                   break;
@@ -68,7 +68,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
          // The raw value and format are always returned, even when the text is empty or the value
          // is null.
-         return new DevInfo(value, text, format, code);
+         return new DevInfo(value, displayText, format, code);
       }
 
       [MethodImpl(MethodImplOptions.NoInlining)]

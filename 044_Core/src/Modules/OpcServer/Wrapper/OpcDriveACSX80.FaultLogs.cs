@@ -39,7 +39,7 @@ namespace Core.Modules.OpcServer.Wrapper
             // bits.
             var loggerVersion = (UInt32)Convert.ToInt64(objectArray[0]);
             UInt32 faultWord = Convert.ToUInt16(objectArray[2]);
-            var text = objectArray[3] as String;
+            var messageText = objectArray[3] as String;
             UInt32 eventCode = Convert.ToUInt16(objectArray[4]);
             var faultDate = objectArray[8] as String;
 
@@ -98,7 +98,7 @@ namespace Core.Modules.OpcServer.Wrapper
 
             faultLogMessage.AuxCode = ASCX80DisplayConverter.FormatToString(eventCode, eventWord, false);
             faultLogMessage.Fault = ASCX80DisplayConverter.FormatToString(faultWord, auxiliaryWord, false);
-            faultLogMessage.Text = text;
+            faultLogMessage.Text = messageText;
             faultLogMessage.FileRef = null;
 
             return faultLogMessage;
@@ -237,7 +237,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 var indexOfColon = reference.IndexOf(':');
                 // A reference with no colon gives IndexOf -1. The whole string becomes the text,
                 // and Substring(0, -1) then throws.
-                var text = reference.Substring(indexOfColon + 1);
+                var referenceText = reference.Substring(indexOfColon + 1);
                 // The part before the colon is split on spaces. The second token, if it is
                 // numeric, is added to the text in parentheses; for example "Evt 42:Overtemp"
                 // gives "Overtemp (42)".
@@ -248,7 +248,7 @@ namespace Core.Modules.OpcServer.Wrapper
                     try
                     {
                         var eventNumber = Convert.ToUInt32(eventNumberSubstring[1]);
-                        text = text + string.Format(" ({0})", eventNumber);
+                        referenceText = referenceText + string.Format(" ({0})", eventNumber);
                     }
                     catch (FormatException)
                     {
@@ -260,7 +260,7 @@ namespace Core.Modules.OpcServer.Wrapper
                 if (i > 0)
                     result = result + Environment.NewLine;
 
-                result = result + text;
+                result = result + referenceText;
             }
 
             return result;

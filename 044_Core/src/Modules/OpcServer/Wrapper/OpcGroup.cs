@@ -157,13 +157,13 @@ namespace Core.Modules.OpcServer.Wrapper
         {
             get
             {
-                var list = new List<IOpcGroup>();
+                var path = new List<IOpcGroup>();
                 // The list starts with this group and ends at the root, so it runs from leaf to
                 // root.
                 for (IOpcGroup parent = this; parent != null; parent = parent.Parent)
-                    list.Add(parent);
+                    path.Add(parent);
 
-                return list;
+                return path;
             }
         }
 
