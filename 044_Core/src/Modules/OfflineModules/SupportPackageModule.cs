@@ -240,7 +240,7 @@ namespace Core.Modules.OfflineModules
             }
             // The title is built from the zip file name without its extension, taken from the
             // mapping key.
-            string str1 = this.GetFilePath(key) + " - " + InstanceContainer.Localization.GetTranslation("FaultLog_FaultLog_DataOfflineInfo");
+            string windowTitle = this.GetFilePath(key) + " - " + InstanceContainer.Localization.GetTranslation("FaultLog_FaultLog_DataOfflineInfo");
 
             // The fault log viewer also receives the parameter backup path of the same package.
             faultloggerOfflineViewModel.Initialize(drivePath, this.fileSystem.Path.Combine(drivePath, SupportParameterFileName));
@@ -259,7 +259,7 @@ namespace Core.Modules.OfflineModules
             // Dispose is replaced with a no-op delegate before the window is handed to the window
             // manager.
             view.Dispose = () => null;
-            this.windowManager.Activate(this.GetWindowId(filePath), str1, key, this.ModuleName, () => faultloggerOfflineViewModel.SerializedState, () => view, new Action<Guid>(this.InnerSetView), this.modifiedColor);
+            this.windowManager.Activate(this.GetWindowId(filePath), windowTitle, key, this.ModuleName, () => faultloggerOfflineViewModel.SerializedState, () => view, new Action<Guid>(this.InnerSetView), this.modifiedColor);
         }
 
         private void AddParameterDrive(string drivePath)
@@ -279,18 +279,18 @@ namespace Core.Modules.OfflineModules
             IView view = parameterBrowserViewModel.View;
             view.ReconnectDataSource = () => parameterBrowserViewModel.Reload();
 
-            string str2;
+            string key;
             var test_result = this.driveToPathMapping.FirstOrDefault((KeyValuePair<string, string> x) => x.Value == drivePath);
             if (test_result.Equals(default(KeyValuePair<string, string>)))
             {
-                str2 = string.Empty;
+                key = string.Empty;
             }
             else
             {
-                str2 = test_result.Key;
+                key = test_result.Key;
             }
-            string str3 = this.GetFilePath(str2) + " - " + InstanceContainer.Localization.GetTranslation("DriveProperty_DriveProperty_Title");
-            this.windowManager.Activate(this.GetWindowId(fileName), str3, str2, this.ModuleName, () => parameterBrowserViewModel.SerializedState, () => view, new Action<Guid>(this.InnerSetView), this.modifiedColor);
+            string windowTitle = this.GetFilePath(key) + " - " + InstanceContainer.Localization.GetTranslation("DriveProperty_DriveProperty_Title");
+            this.windowManager.Activate(this.GetWindowId(fileName), windowTitle, key, this.ModuleName, () => parameterBrowserViewModel.SerializedState, () => view, new Action<Guid>(this.InnerSetView), this.modifiedColor);
 
             parameterBrowserViewModel.IsDownloadToDriveButtonVisible = true;
             parameterBrowserViewModel.IsViewInvisible = false;

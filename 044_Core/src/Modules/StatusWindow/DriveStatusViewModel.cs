@@ -72,14 +72,14 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
     {
       if (this.driveSource == null)
         return string.Empty;
-      string str1 = this.driveSource.Name;
+      string driveName = this.driveSource.Name;
       // Keeps only the text before the first double quote and also drops the character just before
       // it, so "Pump 1 "x"" becomes "Pump 1". A quote at index 0 leaves the name unchanged,
       // because the length check needs at least 1.
-      int length = str1.IndexOf("\"");
+      int length = driveName.IndexOf("\"");
       if (length >= 1)
-        str1 = str1.Substring(0, length - 1);
-      return str1;
+        driveName = driveName.Substring(0, length - 1);
+      return driveName;
     }
     set
     {
@@ -176,8 +176,8 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
       this.driveSource.RegisterUpdateCall(this.GetType().ToString());
       // The view counts as active when any paired Bluetooth device is connected, not only the
       // attached one. The channel and node arguments are not used on this path.
-      bool flag = this.blDriveConnection.BluetoothDevices.FirstOrDefault<IBluetoothDrive>((Func<IBluetoothDrive, bool>) (d => d.IsConnected)) != null;
-      this.View.IsActive = flag;
+      bool anyDeviceConnected = this.blDriveConnection.BluetoothDevices.FirstOrDefault<IBluetoothDrive>((Func<IBluetoothDrive, bool>) (d => d.IsConnected)) != null;
+      this.View.IsActive = anyDeviceConnected;
       this.UpdateUserUnlockState();
       this.DisplayProductInfo();
     }
@@ -231,27 +231,27 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
 
   public void SetDriveName(string newDriveName)
   {
-    string str1 = this.LocalizationProvider.GetTranslation("DriveNameChangedContent");
-    string str2 = this.LocalizationProvider.GetTranslation("DriveNameChangedTitle");
+    string messageContent = this.LocalizationProvider.GetTranslation("DriveNameChangedContent");
+    string messageTitle = this.LocalizationProvider.GetTranslation("DriveNameChangedTitle");
     // A null name passes through as null and is reported as HasOnlyEmptySpaces, not as an
     // exception.
     string driveName = newDriveName?.Trim();
     switch (DriveStatusViewModel.IsDriveNameValid(driveName))
     {
       case DriveStatusViewModel.DriveNameValidity.HasInvalidChars:
-        str2 = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsTitle");
+        messageTitle = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsTitle");
         // The error text ends with the forbidden characters joined as "/, (, )". Aggregate works
         // here only because URLCheckInvalidChars is never empty.
-        str1 = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsContent") + DriveStatusViewModel.URLCheckInvalidChars.Select<char, string>((Func<char, string>) (x => x.ToString())).Aggregate<string>((Func<string, string, string>) ((i, j) => i + ", " + j));
-        this.messageWindow.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(str1, str2, new Guid("c94b24c1-ed96-4c2c-8c2c-f6a105b29a0a"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
+        messageContent = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsContent") + DriveStatusViewModel.URLCheckInvalidChars.Select<char, string>((Func<char, string>) (x => x.ToString())).Aggregate<string>((Func<string, string, string>) ((i, j) => i + ", " + j));
+        this.messageWindow.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(messageContent, messageTitle, new Guid("c94b24c1-ed96-4c2c-8c2c-f6a105b29a0a"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
         break;
       case DriveStatusViewModel.DriveNameValidity.HasOnlyEmptySpaces:
-        str2 = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsTitle");
-        str1 = this.LocalizationProvider.GetTranslation("DriveNameCompleteInvalidCharsContent") ?? "";
-        this.messageWindow.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(str1, str2, new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
+        messageTitle = this.LocalizationProvider.GetTranslation("DriveNameHasInvalidCharsTitle");
+        messageContent = this.LocalizationProvider.GetTranslation("DriveNameCompleteInvalidCharsContent") ?? "";
+        this.messageWindow.ShowDialog(DialogType.CriticalInfo, new DialogConfiguration(messageContent, messageTitle, new Guid("00000000-0000-0000-0000-000000000001"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
         break;
       default:
-        this.messageWindow.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(str1, str2, new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
+        this.messageWindow.ShowDialog(DialogType.GeneralInfo, new DialogConfiguration(messageContent, messageTitle, new Guid("00000000-0000-0000-0000-000000000002"), MessageBoxButton.OK), (IList<TaskResult>) null, (Window) null);
         // The success dialog is shown before the rename. The setter does nothing when the drive is
         // not connected, so the dialog can appear even though the name is left unchanged.
         this.ActiveDriveName = driveName;
@@ -279,10 +279,10 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
     }
     else
     {
-      string str = newDriveName.Trim();
+      string trimmedName = newDriveName.Trim();
       // Names that are empty after trimming are reported as HasOnlyEmptySpaces. All other names
       // are rejected only if they contain '/', '(' or ')'.
-      driveNameValidity = string.IsNullOrEmpty(str) ? DriveStatusViewModel.DriveNameValidity.HasOnlyEmptySpaces : (str.IndexOfAny(DriveStatusViewModel.URLCheckInvalidChars) == -1 ? DriveStatusViewModel.DriveNameValidity.HasValidChars : DriveStatusViewModel.DriveNameValidity.HasInvalidChars);
+      driveNameValidity = string.IsNullOrEmpty(trimmedName) ? DriveStatusViewModel.DriveNameValidity.HasOnlyEmptySpaces : (trimmedName.IndexOfAny(DriveStatusViewModel.URLCheckInvalidChars) == -1 ? DriveStatusViewModel.DriveNameValidity.HasValidChars : DriveStatusViewModel.DriveNameValidity.HasInvalidChars);
     }
     return driveNameValidity;
   }
@@ -291,11 +291,11 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
   {
     // A missing or non-numeric value, or a value outside the uint range, yields the default code,
     // which then matches no product item.
-    string str = this.DriveAdapterContainer.FindItem(this.DriveProperties, new uint?(), "FB10001");
-    if (string.IsNullOrEmpty(str))
+    string servicePackText = this.DriveAdapterContainer.FindItem(this.DriveProperties, new uint?(), "FB10001");
+    if (string.IsNullOrEmpty(servicePackText))
       return default (Core.Lib.BaseClass.DevInfoCode);
     uint result;
-    if (uint.TryParse(str, out result))
+    if (uint.TryParse(servicePackText, out result))
       return (Core.Lib.BaseClass.DevInfoCode) result;
     return default (Core.Lib.BaseClass.DevInfoCode);
   }
