@@ -17,20 +17,20 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private System.Collections.Generic.List<Core.Lib.BaseClass.ValueListItem> GetSelectionValueList(Core.Modules.OfflineModules.ParVeldadexXMLclasses.OfflineParameter_x80 parameter, Core.Modules.OfflineModules.ParVeldadexXMLclasses.selection_list[] selectionLists, out double? selectedValue, ref Core.Lib.BaseClass.DriveParameterType parameterType)
 		{
-			string text = parameter.Value_name_list_handle;
+			string listHandle = parameter.Value_name_list_handle;
 			selectedValue = null;
 			parameterType = Core.Lib.BaseClass.DriveParameterType.TextList;
-			List<ValueListItem> list = new List<ValueListItem>();
+			List<ValueListItem> valueList = new List<ValueListItem>();
 			// With no handle or no matching list, an empty list is returned, selectedValue stays
 			// null and the type stays ValueList.
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(listHandle))
 			{
 				selection_list selection_list = null;
 				// The first selection list with a matching handle is used; later duplicates are
 				// ignored.
 				foreach (selection_list selection_list2 in selectionLists)
 				{
-					if (selection_list2.list_handle == text)
+					if (selection_list2.list_handle == listHandle)
 					{
 						selection_list = selection_list2;
 						break;
@@ -43,14 +43,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 					{
 						result = 0;
 					}
-					bool flag = false;
+					bool typeDecided = false;
 					// A numeric display format on the selection list fixes the parameter type from
 					// the parameter's own format, and the row-based type detection below is
 					// skipped.
 					if (!string.IsNullOrEmpty(selection_list.display_format) && uint.TryParse(selection_list.display_format, out var result2))
 					{
 						parameterType = OfflineDriveX80.OfflineDriveX80Helper.GetParameterType(parameter.DisplayFormat);
-						flag = true;
+						typeDecided = true;
 					}
 					foreach (selection_list_row current in selection_list.selection_list_rows)
 					{
@@ -75,26 +75,26 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 							}
 							// Only the first row that is processed decides between parameter list,
 							// bit list and plain value list.
-							if (!flag)
+							if (!typeDecided)
 							{
 								if (!string.IsNullOrEmpty(current.par_handle))
 								{
 									parameterType = Core.Lib.BaseClass.DriveParameterType.ParameterPointer;
-									flag = true;
+									typeDecided = true;
 								}
 								else if (!string.IsNullOrEmpty(current.bit_handle))
 								{
 									parameterType = Core.Lib.BaseClass.DriveParameterType.BitPointer;
-									flag = true;
+									typeDecided = true;
 								}
 								else
 								{
 									parameterType = Core.Lib.BaseClass.DriveParameterType.TextList;
-									flag = true;
+									typeDecided = true;
 								}
 							}
 							valueListItem.Name = btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(63514);
-							list.Add(valueListItem);
+							valueList.Add(valueListItem);
 						}
 						catch (System.Exception ex)
 						{
@@ -103,7 +103,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 					}
 				}
 			}
-			return list;
+			return valueList;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private Core.Lib.Interface.ParameterNativeDataType GetNativeDataType(uint typeFlags)
@@ -141,15 +141,15 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 		private uint GetScaledValue(Core.Modules.OfflineModules.ParVeldadexXMLclasses.OfflineParameter_x80 parameter)
 		{
 			uint result = 0u;
-			double num = ConvertValue(parameter.Value, 0, Core.Lib.Interface.ParameterNativeDataType.None);
+			double scaledValue = ConvertValue(parameter.Value, 0, Core.Lib.Interface.ParameterNativeDataType.None);
 			// Only display formats 1 through 9 are scaled; zero, negative or larger formats leave
 			// the result at 0.
 			if (parameter.DisplayFormat > 0 && parameter.DisplayFormat < 10)
 			{
 				// The value is multiplied by 10 to the power of the display format, so "12.34"
 				// with format 2 becomes 1234.
-				num *= PowerOf(10.0, parameter.DisplayFormat);
-				result = (uint)RoundOf(num);
+				scaledValue *= PowerOf(10.0, parameter.DisplayFormat);
+				result = (uint)RoundOf(scaledValue);
 			}
 			return result;
 		}
@@ -225,21 +225,21 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 				return;
 			}
 			IDriveParameter driveParameter = (IDriveParameter)ParameterOf(val);
-			string text = default(string);
+			string translatedName = default(string);
 			foreach (ValueListItem valueName in driveParameter.ValueNames)
 			{
 				// The lookup key packs index into bits 56-63, group into bits 48-55 and a constant
 				// 1 into bits 32-47 of the high word. For group 96, index 5 the high word is
 				// 0x05600001, giving 0x0560000100000000 before the value is added.
-				ulong num = (ulong)(((ulong)(macro_active_index << 24) + (ulong)(macro_if_group << 16) + 1uL) << 32);
+				ulong languageKey = (ulong)(((ulong)(macro_active_index << 24) + (ulong)(macro_if_group << 16) + 1uL) << 32);
 				// The value list entry is shifted into bits 24-31 of the low word, so value 3 adds
 				// 0x03000000 to the key.
-				num += (ulong)(valueName.Value << 24);
-				text = (string)langENU_PAN.GetLangItem(num);
+				languageKey += (ulong)(valueName.Value << 24);
+				translatedName = (string)langENU_PAN.GetLangItem(languageKey);
 				// An empty or missing translation keeps the existing name instead of blanking it.
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(translatedName))
 				{
-					valueName.Name = text;
+					valueName.Name = translatedName;
 				}
 			}
 		}
