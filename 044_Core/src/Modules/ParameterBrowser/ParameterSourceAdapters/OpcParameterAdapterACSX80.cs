@@ -309,9 +309,9 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 		{
 			if (string.IsNullOrEmpty(v))
 				return string.Empty;
-			int num = v.IndexOf(':');
-			if (num > 0)
-				return v.Substring(0, num);
+			int colonIndex = v.IndexOf(':');
+			if (colonIndex > 0)
+				return v.Substring(0, colonIndex);
 			return string.Empty;
 		}
 
@@ -325,10 +325,10 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 			if (string.IsNullOrEmpty(v))
 				return -1;
 			string id = GetParameterId(v);
-			int num = id.IndexOf('.');
-			if (num <= 0)
+			int dotIndex = id.IndexOf('.');
+			if (dotIndex <= 0)
 				return -1;
-			if (!int.TryParse(id.Substring(0, num), out var result))
+			if (!int.TryParse(id.Substring(0, dotIndex), out var result))
 				return -1;
 			return result;
 		}
@@ -341,10 +341,10 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
 			if (string.IsNullOrEmpty(v))
 				return -1;
 			string id = GetParameterId(v);
-			int num = id.IndexOf('.');
-			if (num <= 0)
+			int dotIndex = id.IndexOf('.');
+			if (dotIndex <= 0)
 				return -1;
-			if (!int.TryParse(id.Substring(num + 1), out var result))
+			if (!int.TryParse(id.Substring(dotIndex + 1), out var result))
 				return -1;
 			return result;
 		}

@@ -46,10 +46,10 @@ namespace Core.Modules.ParameterBrowser.ParameterSourceAdapters
         {
             // Returns the text after the first colon, trimmed, so "12: Speed" gives "Speed". With
             // no colon, or a colon at position 0, the whole name is returned unchanged.
-            int num = a.IndexOf(':');
-            if (num > 0)
+            int colonIndex = a.IndexOf(':');
+            if (colonIndex > 0)
             {
-                return a.Substring(num + 1).Trim();
+                return a.Substring(colonIndex + 1).Trim();
             }
             return a;
         }
