@@ -106,7 +106,7 @@ namespace UffTool.UffSections
             // matching the bit layout written by SetBaseData.
             ElemCountTotal = reader.ReadUInt16();
             ClientId = reader.ReadUInt16();
-            for (int num = 0; num < ElemCountTotal; num++)
+            for (int elementIndex = 0; elementIndex < ElemCountTotal; elementIndex++)
             {
                 PreDefElem item = new PreDefElem();
                 item.ElementType = (eElementType)reader.ReadUInt16();
@@ -241,16 +241,16 @@ namespace UffTool.UffSections
         public static List<string> GetSizeAllocMacros(List<PreDefElem> elements, int totalListElementCount)
         {
             List<string> sizeDefs = new List<string>();
-            int num = 0;
+            int parListSize = 0;
             foreach (eElementType type in (from b in elements select b.ElementType).Distinct<eElementType>())
             {
                 IEnumerable<PreDefElem> source = from b in elements
                                                  where b.ElementType.Equals(type)
                                                  select b;
-                // num2 is the element count summed over all entries of this type; num3 is the
+                // elemsSum is the element count summed over all entries of this type; elemDataSum is the
                 // summed ElemData.
-                int num2 = source.Sum<PreDefElem>(b => b.Elems);
-                int num3 = source.Sum<PreDefElem>(b => b.ElemData);
+                int elemsSum = source.Sum<PreDefElem>(b => b.Elems);
+                int elemDataSum = source.Sum<PreDefElem>(b => b.ElemData);
                 switch (type)
                 {
                     case eElementType.List16:
@@ -259,10 +259,10 @@ namespace UffTool.UffSections
                         {
                             // For list types SIZE is the sum of Elems times ElemData. For example,
                             // entries (Elems 2, ElemData 3) and (Elems 1, ElemData 4) give 10.
-                            int num5 = source.Sum<PreDefElem>(b => b.Elems * b.ElemData);
+                            int listSize = source.Sum<PreDefElem>(b => b.Elems * b.ElemData);
                             // List types use the enum name itself as TYPE; the other branches use
                             // Extensions.GetTypeName.
-                            sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", type.ToString().ToUpper()).Replace("ELEMS", num2.ToString()).Replace("SIZE", num5.ToString()));
+                            sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", type.ToString().ToUpper()).Replace("ELEMS", elemsSum.ToString()).Replace("SIZE", listSize.ToString()));
                             continue;
                         }
                     case eElementType.VirtualReal:
@@ -282,25 +282,25 @@ namespace UffTool.UffSections
                     case eElementType.StringId:
                     case eElementType.StringPtr:
                         {
-                            int num7 = source.Sum<PreDefElem>(b => b.Elems * b.ElemData);
-                            sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", Extensions.GetTypeName(type).ToUpper()).Replace("ELEMS", num2.ToString()).Replace("SIZE", num7.ToString()));
+                            int size = source.Sum<PreDefElem>(b => b.Elems * b.ElemData);
+                            sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", Extensions.GetTypeName(type).ToUpper()).Replace("ELEMS", elemsSum.ToString()).Replace("SIZE", size.ToString()));
                             continue;
                         }
                     case eElementType.Group:
                         {
                             // Group SIZE uses the summed ElemData, while the Elems times ElemData
                             // product goes into the parameter-list total emitted after the loop.
-                            num += source.Sum<PreDefElem>(b => b.Elems * b.ElemData);
-                            sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", Extensions.GetTypeName(type).ToUpper()).Replace("ELEMS", num2.ToString()).Replace("SIZE", num3.ToString()));
+                            parListSize += source.Sum<PreDefElem>(b => b.Elems * b.ElemData);
+                            sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", Extensions.GetTypeName(type).ToUpper()).Replace("ELEMS", elemsSum.ToString()).Replace("SIZE", elemDataSum.ToString()));
                             continue;
                         }
                 }
-                sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", Extensions.GetTypeName(type).ToUpper()).Replace("ELEMS", num2.ToString()).Replace("SIZE", num3.ToString()));
+                sizeDefs.Add(Resources.SizeAllocMacroDefList.Replace("TYPE", Extensions.GetTypeName(type).ToUpper()).Replace("ELEMS", elemsSum.ToString()).Replace("SIZE", elemDataSum.ToString()));
             }
             // The extra totals lines are written only when their value is above zero.
-            if (num > 0)
+            if (parListSize > 0)
             {
-                sizeDefs.Add(Resources.ParListSize.Replace("VALUE", num.ToString()));
+                sizeDefs.Add(Resources.ParListSize.Replace("VALUE", parListSize.ToString()));
             }
             if (totalListElementCount > 0)
             {

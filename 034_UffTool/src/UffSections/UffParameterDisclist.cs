@@ -209,21 +209,21 @@ namespace UffTool.UffSections
 		string ExtendedNodeInfo()
 		{
 			// Lists one value per line in the representation that matches the entry type.
-			string text = "";
+			string nodeInfo = "";
 			switch (Type)
 			{
 			case eEntryType.Type_uint16:
-				text = DataUInt16.Aggregate(text, (value, item) => value + item + Environment.NewLine);
-				return text;
+				nodeInfo = DataUInt16.Aggregate(nodeInfo, (value, item) => value + item + Environment.NewLine);
+				return nodeInfo;
 			case eEntryType.Type_int16:
-				text = DataInt16.Aggregate(text, (value, item) => value + item + Environment.NewLine);
-				return text;
+				nodeInfo = DataInt16.Aggregate(nodeInfo, (value, item) => value + item + Environment.NewLine);
+				return nodeInfo;
 			case eEntryType.Type_int32:
-				text = DataInt32.Aggregate(text, (value, item) => value + item + Environment.NewLine);
-				return text;
+				nodeInfo = DataInt32.Aggregate(nodeInfo, (value, item) => value + item + Environment.NewLine);
+				return nodeInfo;
 			case eEntryType.Type_uint32:
-				text = DataUInt32.Aggregate(text, (value, item) => value + item + Environment.NewLine);
-				return text;
+				nodeInfo = DataUInt32.Aggregate(nodeInfo, (value, item) => value + item + Environment.NewLine);
+				return nodeInfo;
 			// Types outside the four known ones are shown as a message rather than an error.
 			default:
 				return "Unknown data type: " + Type;

@@ -220,13 +220,13 @@ namespace UffTool.UffSections
 				return;
 			}
 			int byteIndex = 0;
-			string text = p;
+			string userName = p;
 			// Bytes past the name length are cleared, so a shorter name leaves no tail of the
 			// earlier one.
 			Array.Clear(userNameBytes, 0, userNameBytes.Length);
-			for (int i = 0; i < text.Length; i++)
+			for (int i = 0; i < userName.Length; i++)
 			{
-				char c = text[i];
+				char c = userName[i];
 				if (c > '\u0080')
 				{
 					throw new ArgumentException("String contains unknown characters: " + p);

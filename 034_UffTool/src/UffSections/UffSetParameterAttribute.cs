@@ -203,25 +203,25 @@ namespace UffTool.UffSections
 
         private string GetParametersText()
         {
-            string str = "";
-            int num = 0;
+            string parametersText = "";
+            int lastBreakLength = 0;
             foreach (ushort current in this.ListOfParameters)
             {
-                str = str + current + Strings.ParameterSeparator;
+                parametersText = parametersText + current + Strings.ParameterSeparator;
                 // A line break is inserted once more than 21 characters have been added since the
                 // last break.
-                if ((str.Length - num) > 0x15)
+                if ((parametersText.Length - lastBreakLength) > 0x15)
                 {
-                    num = str.Length;
-                    str = str + Environment.NewLine;
+                    lastBreakLength = parametersText.Length;
+                    parametersText = parametersText + Environment.NewLine;
                 }
             }
             // This drops everything from the last comma on, removing the trailing separator. An
             // empty list returns "" unchanged.
-            int lastSeparator = str.LastIndexOf(',');
+            int lastSeparator = parametersText.LastIndexOf(',');
             if (lastSeparator < 0)
-                return str;
-            return str.Remove(lastSeparator);
+                return parametersText;
+            return parametersText.Remove(lastSeparator);
         }
 
         public override void Serialize(BinaryWriter writer)
