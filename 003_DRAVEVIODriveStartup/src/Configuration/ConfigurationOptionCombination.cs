@@ -99,16 +99,16 @@ namespace DRAVEVIO.DriveStartup.Configuration
 
         private void LogSuccessConfigurationMatch(string message, IEnumerable<ConfigurationItem> matchedConfigItems, string configurationPath, ConfigurationOptionValue configurationOptionValue)
         {
-            string str = $"Match: {configurationPath} {Identyfier} [{matchedConfigItems.Select(c => c.Name + ':' + c.Value).Concat(", ")}]";
-            str = str + " => " + configurationOptionValue?.ToString();
-            m_loggerManager.LogImportantInfo(message + str);
+            string matchText = $"Match: {configurationPath} {Identyfier} [{matchedConfigItems.Select(c => c.Name + ':' + c.Value).Concat(", ")}]";
+            matchText = matchText + " => " + configurationOptionValue?.ToString();
+            m_loggerManager.LogImportantInfo(message + matchText);
         }
 
         private void LogFailConfigurationMatch(IEnumerable<ConfigurationItem> matchedConfigItems)
         {
             string configFilePath = (string.IsNullOrEmpty(Origin)? "" : Origin + "\\");
-            string str = matchedConfigItems.Select(c => c.Name + ':' + c.Value).Concat(", ");
-            m_loggerManager.LogImportantInfo("No match for configuration file: " + configFilePath + " for option " + Identyfier +  " with values: " + str);
+            string itemsText = matchedConfigItems.Select(c => c.Name + ':' + c.Value).Concat(", ");
+            m_loggerManager.LogImportantInfo("No match for configuration file: " + configFilePath + " for option " + Identyfier +  " with values: " + itemsText);
         }
 
         private bool TryExactMatch(string[] values, out ConfigurationOptionValue configurationOptionValue)

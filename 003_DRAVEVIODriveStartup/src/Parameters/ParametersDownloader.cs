@@ -179,9 +179,9 @@ namespace DRAVEVIO.DriveStartup.Parameters
                 {
                     // Numeric types are compared as doubles with a tolerance instead of as text,
                     // so a written "5" and a bound "5.0" count as equal.
-                    var num1 = StringUtils.ParseDouble(value1);
-                    var num2 = StringUtils.ParseDouble(value2);
-                    return ValueUtils.CompareWithTolerance(num1, num2);
+                    var number1 = StringUtils.ParseDouble(value1);
+                    var number2 = StringUtils.ParseDouble(value2);
+                    return ValueUtils.CompareWithTolerance(number1, number2);
                 }
 
                 var convertedvalue1 = StringUtils.ChangeType(value1, type, cultureInfo);

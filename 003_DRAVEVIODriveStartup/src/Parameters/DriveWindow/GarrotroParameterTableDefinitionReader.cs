@@ -816,7 +816,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
                     if (semantics.Element("long_text").Element("text_loc") == null)
                         return result;
 
-                    var text = semantics
+                    var textLoc = semantics
                                .Element("long_text")
                                .Descendants("text_loc")
                                .FirstOrDefault(t => string.Equals(t.Attribute("id").Value, language))
@@ -824,9 +824,9 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
                                .Element("long_text")
                                .Descendants("text_loc")
                                .FirstOrDefault(t => string.Equals(t.Attribute("id").Value, "lc1033"));
-                    if (text != null && !string.IsNullOrWhiteSpace(text.Value))
+                    if (textLoc != null && !string.IsNullOrWhiteSpace(textLoc.Value))
                     {
-                        result = text.Value;
+                        result = textLoc.Value;
                     }
                 }
             }

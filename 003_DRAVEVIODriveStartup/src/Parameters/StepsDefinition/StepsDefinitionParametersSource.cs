@@ -162,11 +162,11 @@ namespace DRAVEVIO.DriveStartup.Parameters.StepsDefinition
 		{
 			// The url may list several files separated by ';', and each one is loaded in order. A
 			// duplicate path makes the dictionary Add throw, and the error is logged and rethrown.
-			var list = url.Split(new char[] { ';' });
+			var files = url.Split(new char[] { ';' });
 
-			for (int i = 0; i < list.Length; i++)
+			for (int i = 0; i < files.Length; i++)
 			{
-				var file = list[i];
+				var file = files[i];
 				try
 				{
 					XmlDocument doc = LoadFile(file, loadingStrategy);

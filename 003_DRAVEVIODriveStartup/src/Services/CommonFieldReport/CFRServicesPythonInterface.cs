@@ -201,7 +201,7 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string CreateAndOpenCFRIntermediateFile()
         {
-            string text = string.Empty;
+            string intermediateFileContent = string.Empty;
 
             if (m_navigationService.CurrentStep == null)
             {
@@ -214,12 +214,12 @@ namespace DRAVEVIO.DriveStartup.Services.CommonFieldReport
                     m_selectionListContainersManager.GetSelectionLists(
                         ((IWizardComponent) m_navigationService.CurrentStep)?.Configuration);
 
-                text = (string) m_configurationFactory.Create(
+                intermediateFileContent = (string) m_configurationFactory.Create(
                     (IConfiguration) ((IWizardComponent) m_navigationService.CurrentStep)?.Configuration,
                     selectionLists);
 
-                m_fileService.SaveTemporaryFileAndOpen(text, ".xml");
-                return text;
+                m_fileService.SaveTemporaryFileAndOpen(intermediateFileContent, ".xml");
+                return intermediateFileContent;
             }
             catch (Exception exception)
             {

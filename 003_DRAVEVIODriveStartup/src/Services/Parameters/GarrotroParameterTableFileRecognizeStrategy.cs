@@ -38,18 +38,18 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 			try
 			{
 				XDocument xDocument = XDocument.Load(filePath);
-				int num = 1 & ((xDocument.Root.Element(Tags.CategoriesElement) != null) ? 1 : 0);
-				IEnumerable<XElement> enumerable = ReadParameterTables(xDocument.Root.Element(Tags.ParameterTableDefinitionsElement).Descendants(Tags.ParameterTableDefinitionTag));
-				int num2 = num & ((enumerable != null) ? 1 : 0);
-				IEnumerable<XElement> enumerable3 = xDocument.Root.Element(Tags.ParameterTagTable).Descendants(Tags.ParameterTag);
-				int num4 = num2 & ((enumerable3 != null) ? 1 : 0);
-				IEnumerable<XElement> enumerable4 = xDocument.Root.Element(Tags.ParameterConfigurationTable).Descendants(Tags.ParamConfigurationTag);
-				int num5 = num4 & ((enumerable4 != null) ? 1 : 0);
-				IEnumerable<XElement> enumerable5 = xDocument.Root.Element(Tags.ValidationsTable).Descendants(Tags.ValidationTag);
+				int hasCategories = 1 & ((xDocument.Root.Element(Tags.CategoriesElement) != null) ? 1 : 0);
+				IEnumerable<XElement> parameterTables = ReadParameterTables(xDocument.Root.Element(Tags.ParameterTableDefinitionsElement).Descendants(Tags.ParameterTableDefinitionTag));
+				int hasParameterTables = hasCategories & ((parameterTables != null) ? 1 : 0);
+				IEnumerable<XElement> parameterTags = xDocument.Root.Element(Tags.ParameterTagTable).Descendants(Tags.ParameterTag);
+				int hasParameterTags = hasParameterTables & ((parameterTags != null) ? 1 : 0);
+				IEnumerable<XElement> paramConfigurations = xDocument.Root.Element(Tags.ParameterConfigurationTable).Descendants(Tags.ParamConfigurationTag);
+				int hasParamConfigurations = hasParameterTags & ((paramConfigurations != null) ? 1 : 0);
+				IEnumerable<XElement> validations = xDocument.Root.Element(Tags.ValidationsTable).Descendants(Tags.ValidationTag);
 				// Descendants never returns null, so a missing section element fails the check
 				// only by throwing, which the catch turns into false. Recognition also needs a
 				// first sub-table with a header, a friendly name and a parent friendly name.
-				return (num5 & ((enumerable5 != null) ? 1 : 0) & (ReadFriendlyNamesOrders(enumerable.FirstOrDefault()) ? 1 : 0)) != 0;
+				return (hasParamConfigurations & ((validations != null) ? 1 : 0) & (ReadFriendlyNamesOrders(parameterTables.FirstOrDefault()) ? 1 : 0)) != 0;
 			}
 			catch (Exception)
 			{
@@ -94,14 +94,14 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters
 
 		private bool ReadFriendlyNamesOrders(XElement firstElement)
 		{
-			string text = string.Empty;
+			string locationDisplayOrder = string.Empty;
 			try
 			{
 				_ = firstElement.Element(Tags.ParameterTableHeaderElement).Value;
-				text = ReadLocationDisplayOrder(firstElement);
+				locationDisplayOrder = ReadLocationDisplayOrder(firstElement);
 				// The formatted text is thrown away. The call matters only because a missing
 				// element or a bad format throws here and makes the file unrecognised.
-				string.Format(Resources.Resources.FriendlyNamesOrder, firstElement.Element(Tags.ParentFriendlyNameElement).Value, firstElement.Element(Tags.FriendlyNameElement).Value, text);
+				string.Format(Resources.Resources.FriendlyNamesOrder, firstElement.Element(Tags.ParentFriendlyNameElement).Value, firstElement.Element(Tags.FriendlyNameElement).Value, locationDisplayOrder);
 			}
 			catch (Exception)
 			{
