@@ -75,11 +75,11 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive
                 string arg = string.Format("(?'{0}'([a-zA-Z0-9_]*[ ]*[\\/%]{{0,1}}[a-zA-Z0-9]*[ ]{{0,1}}[\\(]{{0,1}}[a-zA-Z0-9]+[\\)]{{0,1}})|([c0-9]+\\.[0-9]+))", Groups.Name);
                 // Lazy letters for the name, then an optional "=" and a unit with no spaces or
                 // percent sign.
-                string text = string.Format("(?'{0}'[a-zA-Z]+?)(=?(?'{1}'[^\\s%]+))?", Groups.Name, Groups.Unit);
+                string nameAndUnitPattern = string.Format("(?'{0}'[a-zA-Z]+?)(=?(?'{1}'[^\\s%]+))?", Groups.Name, Groups.Unit);
                 // Board, group and index, then optionally a space and a name, with or without a
                 // unit. The trailing "$" makes the whole tail optional, so a bare address also
                 // matches.
-                return string.Format("{0}( ({1}|{2})?)?$", BuildFcsParameterUnitAddress(), text, arg);
+                return string.Format("{0}( ({1}|{2})?)?$", BuildFcsParameterUnitAddress(), nameAndUnitPattern, arg);
             }
 
             static string BuildGroupNumber()

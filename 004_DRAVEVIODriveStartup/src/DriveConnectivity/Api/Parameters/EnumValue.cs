@@ -18,9 +18,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters
         public EnumValue()
         {
             // Comment stays null here while the other three start empty.
-            string str = this.Meaning = string.Empty;
-            this.Name = str;
-            this.Value = str;
+            string empty = this.Meaning = string.Empty;
+            this.Name = empty;
+            this.Value = empty;
         }
 
         public EnumValue(string value) : this(value, value)
