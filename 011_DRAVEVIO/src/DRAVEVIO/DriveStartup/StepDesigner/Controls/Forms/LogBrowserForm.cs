@@ -108,10 +108,10 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.Controls.Forms
           // next AddStatus starts a new worker.
           do
           {
-            string text = (string)_logData.Dequeue();
+            string message = (string)_logData.Dequeue();
             this.BeginInvokeOnGui(() =>
             {
-              logTxtBox.AppendText(text);
+              logTxtBox.AppendText(message);
             });
           }
           while (_logData.Count > 0);
