@@ -411,20 +411,20 @@ namespace DRAVEVIO.DriveStartup
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void SetTitleBar(string projectName, string packageVersion = null)
         {
-            string text = projectName;
+            string title = projectName;
 
             if (String.IsNullOrEmpty(packageVersion) is false)
             {
                 // The package part is added only when the version text is non-empty, wrapped in
                 // the resource prefix and suffix.
-                text += Resource.STR_Package_Prefix + packageVersion + Resource.STR_Package_Suffix;
+                title += Resource.STR_Package_Prefix + packageVersion + Resource.STR_Package_Suffix;
             }
 
-            text = text + " - " + DRAVEVIO.DriveStartup.Utils.Branding.ProductName;
+            title = title + " - " + DRAVEVIO.DriveStartup.Utils.Branding.ProductName;
 
             // BeginInvoke queues the title change on the GUI thread, so this method can be called
             // from other threads and returns before the title has changed.
-            FormsExtensions.BeginInvokeOnGui(this, () => this.Text = text);
+            FormsExtensions.BeginInvokeOnGui(this, () => this.Text = title);
         }
 
         /// <summary>

@@ -54,18 +54,18 @@ namespace DRAVEVIO.DriveStartup.Commands
 
             // A non-string parameter throws InvalidCastException here; null and empty both lead to
             // the dialog.
-            string text = (string)parameter;
-            if (string.IsNullOrEmpty(text))
+            string filePath = (string)parameter;
+            if (string.IsNullOrEmpty(filePath))
             {
                 // Cancelling the dialog ends the command without saving and without an error.
                 if (saveProjectDlg.ShowDialog() != DialogResult.OK)
                 {
                     return;
                 }
-                text = saveProjectDlg.FileName;
+                filePath = saveProjectDlg.FileName;
             }
 
-            m_projectFileLoader.SaveProjectToFile(text);
+            m_projectFileLoader.SaveProjectToFile(filePath);
         }
 
         /// <summary>

@@ -226,7 +226,7 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
 
         private IList<IChannelInfo> GetConnectedChannels()
         {
-            var list = new List<IChannelInfo>();
+            var connectedChannels = new List<IChannelInfo>();
             var configurations = _configurationManager.GetAll();
 
             foreach (var configuration in configurations)
@@ -243,12 +243,12 @@ namespace DRAVEVIO.DriveStartup.PackageRelatedTasks
                         x.NodeNumber == opcId.NodeNumber);
                     if (channel != null)
                     {
-                        list.Add(channel);
+                        connectedChannels.Add(channel);
                     }
                 }
             }
 
-            return list;
+            return connectedChannels;
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
             {
                 var formattedValue = (FormattedValue) args.Value;
 
-                string str = string.Empty;
+                string mappedAddress = string.Empty;
 
                 if (configuration.Contains("ChannelsMapping") && !string.IsNullOrWhiteSpace(configuration["ChannelsMapping"].Value))
                 {
@@ -132,17 +132,17 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
                     // becomes the address prefix. With duplicate values, the first key in
                     // enumeration order wins.
                     if (addresses.ContainsValue(((DriveAddress) args.Address).BoardIdentyfier))
-                        str = addresses.Where(q => string.Equals(q.Value, ((DriveAddress) args.Address).BoardIdentyfier)).Select(q => q.Key).FirstOrDefault();
+                        mappedAddress = addresses.Where(q => string.Equals(q.Value, ((DriveAddress) args.Address).BoardIdentyfier)).Select(q => q.Key).FirstOrDefault();
                 }
 
                 // The drive is not listed in this configuration's mapping, so nothing is updated.
-                if (string.IsNullOrWhiteSpace(str)) return;
+                if (string.IsNullOrWhiteSpace(mappedAddress)) return;
 
                 // Rebuild the written parameter's address under the mapped key, in unified form,
                 // so it matches the configuration's item keys.
-                str = new ParameterAddress(((ParameterAddress) args.Address).GroupNumber, ((ParameterAddress) args.Address).Index, str).UnifiedForm;
+                mappedAddress = new ParameterAddress(((ParameterAddress) args.Address).GroupNumber, ((ParameterAddress) args.Address).Index, mappedAddress).UnifiedForm;
 
-                ConfigurationItem configurationItem = FindConfigurationItem(configuration, str);
+                ConfigurationItem configurationItem = FindConfigurationItem(configuration, mappedAddress);
                 // Only items that already exist are updated. A write never creates a new
                 // configuration item.
                 if (configurationItem == null) return;
@@ -151,7 +151,7 @@ namespace DRAVEVIO.DS.DriveStartup.AppStartupTasks
                 var owner = configurationItem.Owner;
                 // Set may return a different item instance, so the owner read above is written
                 // back onto the returned item. Otherwise the write would lose the item's owner.
-                configurationItem = configuration.Set(str, formattedValue.Value, ConfigurationItemValueType.Default);
+                configurationItem = configuration.Set(mappedAddress, formattedValue.Value, ConfigurationItemValueType.Default);
                 configurationItem.ValueMeaning = args.ValueMeaning;
                 configurationItem.Downloaded = true;
                 configurationItem.Status = ConfigurationItemStatus.Downloaded;
