@@ -37,15 +37,15 @@ namespace SafetySetting2.Managers
 
         public static string VersionAsString(this int version)
         {
-            string str = string.Empty;
+            string versionText = string.Empty;
             var number = (byte[])version.VersionAsDigits();
             for (var index = number.Length - 1; index >= 0; index--)
             {
-                str = str + number[index].ToString();
+                versionText = versionText + number[index].ToString();
                 if (index > 0)
-                    str = str + ".";
+                    versionText = versionText + ".";
             }
-            return str;
+            return versionText;
         }
     }
 }

@@ -292,17 +292,17 @@ namespace SafetySetting2.Models
 
                 // Returns null when the text does not parse as the current ValueType, for example
                 // "70000" for Int16 or "abc" for any type.
-                var obj = ArrangeRawToValue(value);
+                var parsedValue = ArrangeRawToValue(value);
 
                 // On a failed parse the previous text is restored, so Value and ValueAsObject stay
                 // in step.
-                if (obj == null)
+                if (parsedValue == null)
                 {
                     this.value = buf;
                     return;
                 }
 
-                ValueAsObject = obj;
+                ValueAsObject = parsedValue;
             }
         }
 

@@ -157,8 +157,8 @@ namespace SafetySetting2.View
 
                 // The current value is matched by display name. If no name matches, the combo box
                 // opens with nothing selected.
-                var item1 = driveParmeter.ValueNameList.FirstOrDefault(p => p.Name == driveParmeter.Value);
-                if (item1 != null) cb1.SelectedItem = item1;
+                var currentItem = driveParmeter.ValueNameList.FirstOrDefault(p => p.Name == driveParmeter.Value);
+                if (currentItem != null) cb1.SelectedItem = currentItem;
             }
             // The handler is attached only after the initial selection is made, so showing the
             // current value does not write it back or raise SelectioUpdated.

@@ -128,8 +128,8 @@ namespace SafetySetting2.ViewModel
         {
             get
             {
-                var list = new List<double> {LimitPositive.Value, LimitNegative.Value};
-                return 2 * list.Max();
+                var limits = new List<double> {LimitPositive.Value, LimitNegative.Value};
+                return 2 * limits.Max();
             }
         }
 
@@ -137,8 +137,8 @@ namespace SafetySetting2.ViewModel
         {
             get
             {
-                var list = new List<double> {LimitPositive.Value, LimitNegative.Value};
-                return 2 * list.Min();
+                var limits = new List<double> {LimitPositive.Value, LimitNegative.Value};
+                return 2 * limits.Min();
             }
         }
 

@@ -279,23 +279,23 @@ namespace SafetySetting2.View.Controls {
         private void UpdateTooltipText() {
             string max;
             string min;
-            object obj = null;
+            object translatedLabel = null;
             // Until OnApplyTemplate has found a container, localization is null and the fallback
             // labels below are used. Bounds set earlier keep the untranslated text until a bound
             // or Decimals changes again.
             if ((this.localization != null)) {
-                obj = this.localization.GetTranslation("min.txt");
+                translatedLabel = this.localization.GetTranslation("min.txt");
             }
-            min = ((string)(obj));
+            min = ((string)(translatedLabel));
             // A missing or empty translation falls back to the fixed label.
             if (string.IsNullOrEmpty(min)) {
                 min = "min.: ";
             }
-            obj = null;
+            translatedLabel = null;
             if ((this.localization != null)) {
-                obj = this.localization.GetTranslation("max.txt");
+                translatedLabel = this.localization.GetTranslation("max.txt");
             }
-            max = ((string)(obj));
+            max = ((string)(translatedLabel));
             if (string.IsNullOrEmpty(max)) {
                 max = "max.: ";
             }

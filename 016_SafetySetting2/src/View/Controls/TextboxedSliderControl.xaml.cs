@@ -97,25 +97,25 @@ namespace SafetySetting2.View.Controls
 
         private static void MaximumChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var obj = sender as TextboxedSliderControl;
+            var control = sender as TextboxedSliderControl;
 
-            if(obj == null)
+            if(control == null)
                 return;
 
             // The label is rebuilt from the property's current value whenever Maximum changes, so
             // MaximumLabel should not be set on its own; the next change to Maximum overwrites it.
-            obj.MaximumLabel = GetLabelOfRange(obj.Maximum);
+            control.MaximumLabel = GetLabelOfRange(control.Maximum);
         }
 
         private static void MinimumChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var obj = sender as TextboxedSliderControl;
+            var control = sender as TextboxedSliderControl;
 
-            if(obj == null)
+            if(control == null)
                 return;
 
             // Same rule as for Maximum: MinimumLabel always follows Minimum.
-            obj.MinimumLabel = GetLabelOfRange(obj.Minimum);
+            control.MinimumLabel = GetLabelOfRange(control.Minimum);
         }
 
         private void IntInputField_SizeChanged(object sender, SizeChangedEventArgs e)
