@@ -81,12 +81,12 @@ namespace EnergyLogger.View
                                 {
                                     i += 1;
 
-                                    foreach (DataValue item4 in item.ParData)
+                                    foreach (DataValue dataValue in item.ParData)
                                     {
                                         // Negative values are drawn as zero bars, e.g. -3.5
                                         // becomes 0.0 while 12.0 stays 12.0.
-                                        double item5 = item4.Value >= 0 ? item4.Value : 0.0d;
-                                        canvas1.BarData.Add(item5);
+                                        double barValue = dataValue.Value >= 0 ? dataValue.Value : 0.0d;
+                                        canvas1.BarData.Add(barValue);
                                     }
                                     // Set after the list is complete, then InvalidateVisual
                                     // requests a redraw with the new values.
@@ -106,10 +106,10 @@ namespace EnergyLogger.View
                                 {
                                     i += 1;
 
-                                    foreach (DataValue item4 in item.ParData)
+                                    foreach (DataValue dataValue in item.ParData)
                                     {
-                                        double item5 = item4.Value >= 0 ? item4.Value : 0.0d;
-                                        canvas2.BarData.Add(item5);
+                                        double barValue = dataValue.Value >= 0 ? dataValue.Value : 0.0d;
+                                        canvas2.BarData.Add(barValue);
                                     }
                                     canvas2.EnableDraw = true;
                                     canvas2.InvalidateVisual();
