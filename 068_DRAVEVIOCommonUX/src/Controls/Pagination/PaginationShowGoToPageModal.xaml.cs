@@ -160,9 +160,9 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
             }
             else if (e.Key == Key.Return)
             {
-                int num = ParseNumber(TextBox.Text);
+                int page = ParseNumber(TextBox.Text);
 
-                if (num != -1)
+                if (page != -1)
                 {
                     closingWithoutSelection = false;
                     Close();
@@ -172,26 +172,26 @@ namespace DRAVEVIO.CommonUX.Controls.Pagination
             {
                 // Arrow keys accept the current page as a start value and clamp at 1 and MaxPage,
                 // e.g. Up on page 20 of 20 stays 20.
-                int num = ParseNumber(TextBox.Text, true);
-                if (num != -1)
+                int page = ParseNumber(TextBox.Text, true);
+                if (page != -1)
                 {
-                    if (num > 1)
+                    if (page > 1)
                     {
-                        --num;
+                        --page;
                     }
-                    NewPage = num;
+                    NewPage = page;
                 }
             }
             else if (e.Key == Key.Up)
             {
-                int num = ParseNumber(TextBox.Text, true);
-                if (num != -1)
+                int page = ParseNumber(TextBox.Text, true);
+                if (page != -1)
                 {
-                    if (num < MaxPage)
+                    if (page < MaxPage)
                     {
-                        ++num;
+                        ++page;
                     }
-                    NewPage = num;
+                    NewPage = page;
                 }
             }
         }

@@ -899,8 +899,8 @@ namespace DRAVEVIO.CommonUX.Controls.Select
             {
                 return FilterFunc(value, Text);
             }
-            var str = value as string;
-            return str == null || str.ToLower().Contains(Text.ToLower());
+            var itemText = value as string;
+            return itemText == null || itemText.ToLower().Contains(Text.ToLower());
         }
         #endregion
     }

@@ -465,17 +465,17 @@ namespace DRAVEVIO.CommonUX.Controls.Select
 
 		private bool FilterItem(object value)
 		{
-			string text = _filterCleared ? string.Empty : Text;
+			string filterText = _filterCleared ? string.Empty : Text;
 			if (FilterFunc != null)
 			{
-				return FilterFunc(value, text);
+				return FilterFunc(value, filterText);
 			}
 			else
 			{
 				string string_value = value as string;
 				// Case-insensitive substring match on the live Text, or on nothing while the filter
 				// is cleared; items that are not strings always pass.
-				return string_value == null || string_value.ToLower().Contains(text.ToLower());
+				return string_value == null || string_value.ToLower().Contains(filterText.ToLower());
 			}
 		}
 
