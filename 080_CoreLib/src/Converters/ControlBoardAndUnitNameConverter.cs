@@ -43,19 +43,19 @@ namespace Core.Lib.Converters
         /// </summary>
         private static string ConvertDeviceName(string name, int maxLength, string oldBoardOrUnit, string newBoardOrUnit)
         {
-            string text = name?.Trim();
+            string trimmedName = name?.Trim();
 
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(trimmedName))
             {
                 return name;
             }
 
-            if (text.Length != maxLength)
+            if (trimmedName.Length != maxLength)
             {
                 return name;
             }
 
-            int prefixIndex = text.IndexOf(oldBoardOrUnit, StringComparison.OrdinalIgnoreCase);
+            int prefixIndex = trimmedName.IndexOf(oldBoardOrUnit, StringComparison.OrdinalIgnoreCase);
             if (prefixIndex == -1)
             {
                 return name;
@@ -63,13 +63,13 @@ namespace Core.Lib.Converters
 
             // With no usable suffix after the last dash, the result is the first character, the
             // new prefix and the last two characters.
-            int dashIndex = text.LastIndexOf('-');
-            if (dashIndex == -1 || dashIndex == text.Length - 1)
+            int dashIndex = trimmedName.LastIndexOf('-');
+            if (dashIndex == -1 || dashIndex == trimmedName.Length - 1)
             {
-                return $"{text[0]}{newBoardOrUnit}{text[text.Length - 2]}{text[text.Length - 1]}";
+                return $"{trimmedName[0]}{newBoardOrUnit}{trimmedName[trimmedName.Length - 2]}{trimmedName[trimmedName.Length - 1]}";
             }
 
-            string suffix = text.Substring(dashIndex + 1);
+            string suffix = trimmedName.Substring(dashIndex + 1);
 
             // A prefix at the start is replaced outright. Otherwise one leading character is kept,
             // so "XCU-1234" becomes "XCB-1234".
@@ -78,14 +78,14 @@ namespace Core.Lib.Converters
                 return newBoardOrUnit + suffix;
             }
 
-            return $"{text[0]}{newBoardOrUnit}{suffix}";
+            return $"{trimmedName[0]}{newBoardOrUnit}{suffix}";
         }
 
         private static E DecodeFamily<E>(string name) where E : Enum
         {
-            string text = name?.Trim();
+            string trimmedName = name?.Trim();
 
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(trimmedName))
             {
                 return default;
             }
@@ -95,7 +95,7 @@ namespace Core.Lib.Converters
             // enum order.
             foreach (E item in Enum.GetValues(typeof(E)).Cast<E>())
             {
-                if (!object.Equals(item, default(E)) && text.IndexOf(item.ToString(), StringComparison.OrdinalIgnoreCase) != -1)
+                if (!object.Equals(item, default(E)) && trimmedName.IndexOf(item.ToString(), StringComparison.OrdinalIgnoreCase) != -1)
                 {
                     return item;
                 }
@@ -106,22 +106,22 @@ namespace Core.Lib.Converters
 
         private static int DecodeVersionNumber(string name)
         {
-            string text = name?.Trim();
+            string trimmedName = name?.Trim();
 
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(trimmedName))
             {
                 return 0;
             }
 
             // The number is taken after the last dash, so "CB-12" gives 12. A missing, empty or
             // non-numeric suffix gives 0.
-            int dashIndex = text.LastIndexOf('-');
-            if (dashIndex == -1 || dashIndex == text.Length - 1)
+            int dashIndex = trimmedName.LastIndexOf('-');
+            if (dashIndex == -1 || dashIndex == trimmedName.Length - 1)
             {
                 return 0;
             }
 
-            if (int.TryParse(text.Substring(dashIndex + 1), out var result))
+            if (int.TryParse(trimmedName.Substring(dashIndex + 1), out var result))
             {
                 return result;
             }

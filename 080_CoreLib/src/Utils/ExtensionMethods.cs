@@ -195,15 +195,15 @@ namespace Core.Lib.Utils
         public static string FormatToHex(this ushort value)
         {
             // X4 pads to four uppercase digits, so 255 becomes "0x00FF".
-            string str = string.Format("0x{0:X4}", value);
-            return str;
+            string hex = string.Format("0x{0:X4}", value);
+            return hex;
         }
 
         public static string FormatToHex(this int value)
         {
             // Negative values show their two's-complement bits, so -1 becomes "0xFFFFFFFF".
-            string str = string.Format("0x{0:X8}", value);
-            return str;
+            string hex = string.Format("0x{0:X8}", value);
+            return hex;
         }
         
         /// <summary>

@@ -77,12 +77,12 @@ namespace Core.Lib.Utils
 					stream.Position = 0L;
 				}
 				stream.CopyTo(memoryStream);
-				var array = memoryStream.ToArray();
+				var bytes = memoryStream.ToArray();
 
 				// FileMode.Create truncates an existing file before the write.
 				using (var fileStream = new FileStream(path, FileMode.Create, FileAccess.Write))
 				{
-					fileStream.Write(array, 0, array.Length);
+					fileStream.Write(bytes, 0, bytes.Length);
 					// The passed-in stream is closed here, so the caller loses it after saving.
 					stream.Close();
 				}

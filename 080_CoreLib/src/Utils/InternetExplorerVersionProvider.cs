@@ -82,13 +82,13 @@ namespace Core.Lib.Utils
         {
             // A value stored as anything other than a string becomes null here and is treated as
             // absent.
-            string text = this.registryReader.GetValue(RegistryHive.LocalMachine, "Software\\Microsoft\\Internet Explorer", valueName) as string;
-            if (!string.IsNullOrEmpty(text))
+            string versionText = this.registryReader.GetValue(RegistryHive.LocalMachine, "Software\\Microsoft\\Internet Explorer", valueName) as string;
+            if (!string.IsNullOrEmpty(versionText))
             {
-                text = this.RemoveTrailingSuffix(text);
+                versionText = this.RemoveTrailingSuffix(versionText);
                 // Version.TryParse needs two to four numeric parts, so any leftover text makes
                 // this fail and fall through to Empty.
-                if (Version.TryParse(text, out Version version))
+                if (Version.TryParse(versionText, out Version version))
                 {
                     return version;
                 }

@@ -83,21 +83,21 @@ namespace Core.Lib.Wpf
                 return Enumerable.Empty<TChild>().ToList();
             }
 
-            var list = new List<TChild>();
+            var children = new List<TChild>();
             for (var index = 0; index < VisualTreeHelper.GetChildrenCount(parent); index++)
             {
                 var child = VisualTreeHelper.GetChild(parent, index);
                 if (child is TChild)
                 {
-                    list.Add(child as TChild);
+                    children.Add(child as TChild);
                 }
 
                 // Descends into every child, matched or not, so matches nested inside other
                 // matches are also returned.
-                list.AddRange(GetAllChildrenOfType<TChild>(child));
+                children.AddRange(GetAllChildrenOfType<TChild>(child));
             }
 
-            return list;
+            return children;
         }
 
         /// <summary>

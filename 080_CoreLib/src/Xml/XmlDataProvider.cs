@@ -403,21 +403,21 @@ namespace Core.Lib.Xml
                 return string.Empty;
             }
 
-            string str;
+            string unescapedText;
             try
             {
                 // Wraps the text in an element built from the start and end tag resources, then
                 // parses it so that Text holds the unescaped content. Input that itself holds
                 // markup or a bare < will not parse, and it is logged with an empty result.
                 SecurityElement securityElement = SecurityElement.FromString(string.Concat(Resources.Strings.TextEscape_XmlElementStart, escaped, Resources.Strings.TextEscape_XmlElementEnd)) as SecurityElement;
-                str = ((securityElement == null) ? string.Empty : securityElement.Text);
+                unescapedText = ((securityElement == null) ? string.Empty : securityElement.Text);
             }
             catch (Exception ex)
             {
                 this._Logger.Error(ex.ToString());
-                str = string.Empty;
+                unescapedText = string.Empty;
             }
-            return str;
+            return unescapedText;
         }
         #endregion
 
