@@ -657,13 +657,13 @@ namespace Dravevio.NextGenAP.Controls.Hosts
         /// </summary>
         public List<BlockElement> GetBlocksFromAllStates()
         {
-            var list = new List<BlockElement>();
+            var allBlocks = new List<BlockElement>();
             if (this.BaseProgramSequenceState != null && this.BaseProgramSequenceState.DiagramHost != null)
             {
                 var blocks = this.BaseProgramSequenceState.DiagramHost.GetBlockElements().ToList();
                 if (blocks.Any())
                 {
-                    list.AddRange(blocks);
+                    allBlocks.AddRange(blocks);
                 }
             }
             foreach (var state in Items.OfType<SequenceStateElement>().OrderBy(s => s.Order))
@@ -673,12 +673,12 @@ namespace Dravevio.NextGenAP.Controls.Hosts
                     var c = state.DiagramHost.GetBlockElements().ToList();
                     if (c.Any())
                     {
-                        list.AddRange(c);
+                        allBlocks.AddRange(c);
                     }
                 }
             }
 
-            return list;
+            return allBlocks;
         }
 
         public void RestoreConnections()

@@ -674,10 +674,10 @@ namespace Dravevio.NextGenAP.Controls.SequenceElements
                 }
 
                 // This state is left out, so the loops below touch only the states that remain.
-                var list = SequenceHost.GetSequenceStates().Where(i => !i.Equals(this)).ToList();
+                var otherStates = SequenceHost.GetSequenceStates().Where(i => !i.Equals(this)).ToList();
 
                 // Delete the state transition outputs of the remaining states which lead to the deleted state.
-                foreach (SequenceStateElement state in list)
+                foreach (SequenceStateElement state in otherStates)
                 {
                     var connections = new List<BaseConnectionElement>();
                     foreach (var diagramOutputElement in state.DiagramHost.GetAllDiagramOutputElements())
@@ -719,13 +719,13 @@ namespace Dravevio.NextGenAP.Controls.SequenceElements
                 SequenceHost.Items.Remove(this);
 
                 // Decrease the order numbers of the states which are right of the deleted state.
-                foreach (SequenceStateElement state in list.Where(i => i.Order > Order))
+                foreach (SequenceStateElement state in otherStates.Where(i => i.Order > Order))
                 {
                     state.Order = state.Order - 1;
                     state.InvalidateVisual();
                 }
 
-                foreach (SequenceStateElement state in list)
+                foreach (SequenceStateElement state in otherStates)
                 {
                     // With X and Y set to -1, ValidatePositionsOfStates lays out every remaining
                     // state again from its new order.

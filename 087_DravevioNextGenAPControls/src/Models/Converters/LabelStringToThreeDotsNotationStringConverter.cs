@@ -11,11 +11,11 @@ namespace Dravevio.NextGenAP.Controls.Models.Converters
         {
             if (value == null) return string.Empty;
 
-            string str = value.ToString();
+            string label = value.ToString();
 
-            if (str.Length > 15) str = string.Format("{0}...", new string(str.Take(15).ToArray()));
+            if (label.Length > 15) label = string.Format("{0}...", new string(label.Take(15).ToArray()));
 
-            return str;
+            return label;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -23,22 +23,22 @@ namespace Dravevio.NextGenAP.Controls.Models.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string str = string.Empty;
+            string displayText = string.Empty;
 
             if (value == null) return string.Empty;
 
-            str = value.ToString();
+            displayText = value.ToString();
 
-            var oneDigitWidth = new FormattedText(str, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, ExtensionMethods.GetPixelsPerDip());
+            var oneDigitWidth = new FormattedText(displayText, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, ExtensionMethods.GetPixelsPerDip());
             var threeDotsWidth = new FormattedText("...", CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, ExtensionMethods.GetPixelsPerDip());
-            var temp = new string(str.ToArray());
+            var temp = new string(displayText.ToArray());
             while (oneDigitWidth.Width > (_maxWidth - threeDotsWidth.Width) && oneDigitWidth.Width > 0.0)
             {
                 temp = new string(temp.Take(temp.Length - 1).ToArray());
-                str = string.Format("{0}...", temp);
+                displayText = string.Format("{0}...", temp);
                 oneDigitWidth = new FormattedText(temp, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, _typeface, _fontSize, Brushes.Black, ExtensionMethods.GetPixelsPerDip());
             }
-            return str;
+            return displayText;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -18,11 +18,11 @@ namespace Dravevio.NextGenAP.Controls.Models.Converters
         {
             if (value == null) return string.Empty;
 
-            string str = value.ToString();
+            string displayText = value.ToString();
 
-            if (str.Length > _maxLength) str = string.Format("{0}...", new string(str.Take(_maxLength).ToArray()));
+            if (displayText.Length > _maxLength) displayText = string.Format("{0}...", new string(displayText.Take(_maxLength).ToArray()));
 
-            return str;
+            return displayText;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
