@@ -223,26 +223,26 @@ namespace MonCtrlLib
     [MethodImpl(MethodImplOptions.NoInlining)]
     private string FormatSeconds(double c)
     {
-      string str;
+      string formatted;
       // The interval decides the decimal places: each further power of ten that divides it adds
       // one digit, up to six. For example, 250000 is divisible by 10000 but not by 100000, so two
       // decimals are shown. An interval of zero passes the first test and shows whole seconds.
       if (MonitorCtrl.MonitorSettings.SampleInterval % 1000000 == 0)
-        str = c.ToString("0,. s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,. s", System.Globalization.CultureInfo.InvariantCulture);
       else if (MonitorCtrl.MonitorSettings.SampleInterval % 100000 == 0)
-        str = c.ToString("0,.0 s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,.0 s", System.Globalization.CultureInfo.InvariantCulture);
       else if (MonitorCtrl.MonitorSettings.SampleInterval % 10000 == 0)
-        str = c.ToString("0,.00 s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,.00 s", System.Globalization.CultureInfo.InvariantCulture);
       else if (MonitorCtrl.MonitorSettings.SampleInterval % 1000 == 0)
-        str = c.ToString("0,.000 s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,.000 s", System.Globalization.CultureInfo.InvariantCulture);
       else if (MonitorCtrl.MonitorSettings.SampleInterval % 100 == 0)
-        str = c.ToString("0,.0000 s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,.0000 s", System.Globalization.CultureInfo.InvariantCulture);
       else if (MonitorCtrl.MonitorSettings.SampleInterval % 10 == 0)
-        str = c.ToString("0,.00000 s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,.00000 s", System.Globalization.CultureInfo.InvariantCulture);
       else
-        str = c.ToString("0,.000000 s", System.Globalization.CultureInfo.InvariantCulture);
+        formatted = c.ToString("0,.000000 s", System.Globalization.CultureInfo.InvariantCulture);
 
-      return str;
+      return formatted;
     }
 
     #region IDialogAlignSignals Members

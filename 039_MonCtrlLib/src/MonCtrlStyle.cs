@@ -510,11 +510,11 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
     // if that Equals compares contents.
     if (!cloneValueMonCtrlStyle.AlarmedSignalPen.Equals(this.AlarmedSignalPen))
       return false;
-    int num = this.VerticalGridLines;
-    if (!num.Equals(cloneValueMonCtrlStyle.VerticalGridLines))
+    int ownValue = this.VerticalGridLines;
+    if (!ownValue.Equals(cloneValueMonCtrlStyle.VerticalGridLines))
       return false;
-    num = this.HorizontalGridLines;
-    if (!num.Equals(cloneValueMonCtrlStyle.HorizontalGridLines))
+    ownValue = this.HorizontalGridLines;
+    if (!ownValue.Equals(cloneValueMonCtrlStyle.HorizontalGridLines))
       return false;
     if (!cloneValueMonCtrlStyle.VerticalGridPen.Equals(this.VerticalGridPen))
       return false;
@@ -530,8 +530,8 @@ internal partial class MonCtrlStyle : GlobalizedTypeDescriptor, IMonCtrlStyle
       return false;
     if (!cloneValueMonCtrlStyle.TimeScaleLinePen.Equals(this.TimeScaleLinePen))
       return false;
-    num = this.TimeScaleLength;
-    if (!num.Equals(cloneValueMonCtrlStyle.TimeScaleLength))
+    ownValue = this.TimeScaleLength;
+    if (!ownValue.Equals(cloneValueMonCtrlStyle.TimeScaleLength))
       return false;
     if (!cloneValueMonCtrlStyle.YScaleFont.Equals(this.YScaleFont))
       return false;
