@@ -55,10 +55,10 @@ namespace Dravevio.NextGenAP.Core.Models
             }
 
             var collection = new List<T>();
-            var list = LogicalTreeHelper.GetChildren(element).OfType<UIElement>().ToList();
-            for (var i = 0; i < list.Count; i++)
+            var children = LogicalTreeHelper.GetChildren(element).OfType<UIElement>().ToList();
+            for (var i = 0; i < children.Count; i++)
             {
-                var fe = list[i] as FrameworkElement;
+                var fe = children[i] as FrameworkElement;
                 if (fe is T)
                 {
                     collection.Add(fe as T);
@@ -83,19 +83,19 @@ namespace Dravevio.NextGenAP.Core.Models
 
             var collection = new List<T>();
             var childrenCount = VisualTreeHelper.GetChildrenCount(element);
-            var list = new List<UIElement>();
+            var children = new List<UIElement>();
             for (var i = 0; i < childrenCount; i++)
             {
-                var obj = VisualTreeHelper.GetChild(element, i);
-                if (obj is UIElement)
+                var child = VisualTreeHelper.GetChild(element, i);
+                if (child is UIElement)
                 {
-                    list.Add(obj as UIElement);
+                    children.Add(child as UIElement);
                 }
             }
 
-            for (var j = 0; j < list.Count; j++)
+            for (var j = 0; j < children.Count; j++)
             {
-                var fe = list[j] as FrameworkElement;
+                var fe = children[j] as FrameworkElement;
                 if (fe is T)
                 {
                     collection.Add(fe as T);
