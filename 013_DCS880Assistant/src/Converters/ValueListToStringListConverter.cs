@@ -12,7 +12,7 @@ namespace DCS880_Assistant.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var mode = ValueSubstitutionMode.None;
-            var list = value as List<ValueListItem>;
+            var valueList = value as List<ValueListItem>;
 
             // A parameter that is missing or of another type falls back to None.
             if (parameter is ValueSubstitutionMode)
@@ -20,14 +20,14 @@ namespace DCS880_Assistant.Converters
                 mode = (ValueSubstitutionMode)parameter;
             }
 
-            if (list == null)
+            if (valueList == null)
             {
                 return null;
             }
 
             // Builds a new list on each call, in the same order as the input. A value that is not
             // exactly a List<ValueListItem> gives null.
-            return list.Select(x => ValueToText(x, mode)).ToList();
+            return valueList.Select(x => ValueToText(x, mode)).ToList();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

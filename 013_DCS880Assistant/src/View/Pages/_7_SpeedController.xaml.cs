@@ -54,14 +54,14 @@ namespace DCS880_Assistant.View.Pages
         /// </summary>
         private string L(params string[] path)
         {
-            var str = new System.Collections.Generic.List<string>
+            var keyPath = new System.Collections.Generic.List<string>
             {
                 "DCS880-Page-View",
                 this.GetType().GUID.ToString(),
                 "ViewElements"
             };
-            str.AddRange(path);
-            return FactoryInstanceContainer.Localization.Translate(str.ToArray());
+            keyPath.AddRange(path);
+            return FactoryInstanceContainer.Localization.Translate(keyPath.ToArray());
         }
 
         #region Speed Controller Methods

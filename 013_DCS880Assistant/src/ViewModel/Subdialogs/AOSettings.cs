@@ -280,7 +280,7 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
 
                 parameter.Parameter = new CachedDriveParameter(parameter.Parameter);
 
-                var list = parameter.ValueList;
+                var valueList = parameter.ValueList;
 
                 // Handle a potentially missing "Not Selected", which must be an unique value
                 if (par.Group == 13 && par.Index == 12)
@@ -290,16 +290,16 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                     // give 8. On an empty list the value is 0. The loop uses >= so an entry equal
                     // to the running maximum still pushes it up.
                     uint maxValue = 0;
-                    foreach (var item in list)
+                    foreach (var item in valueList)
                     {
                         if (item.Value >= maxValue)
                             maxValue = item.Value + 1;
                     }
                     // Inserted at index 0, so the drop-down handler treats SelectedIndex 0 as this
                     // entry.
-                    list.Insert(0, new ValueListItem() { Name = Language.strNotSelected, Value = maxValue });
+                    valueList.Insert(0, new ValueListItem() { Name = Language.strNotSelected, Value = maxValue });
                 }
-                var visibleList = new FilteredValueList(list, par.VisibleSelectionListItems);
+                var visibleList = new FilteredValueList(valueList, par.VisibleSelectionListItems);
 
                 var control = new ConfigurationParameterControl(new ConfigurationParameter(parameter, visibleList,
                     par.AllowArbitraryValues, par.HasDependentParameters), Language.strMissing);
@@ -353,18 +353,18 @@ namespace DCS880_Assistant.ViewModel.Subdialogs
                 parameter = Clone(parameter);
 
                 parameter.Parameter = new CachedDriveParameter(parameter.Parameter);
-                var list = parameter.ValueList;
+                var valueList = parameter.ValueList;
 
                 // Handle a potentially missing "Not Selected", which must be an unique value
                 uint maxValue = 0;
-                foreach (var item in list)
+                foreach (var item in valueList)
                 {
                     if (item.Value >= maxValue)
                         maxValue = item.Value + 1;
                 }
-                list.Insert(0, new ValueListItem() { Name = Language.strNotSelected, Value = maxValue });
+                valueList.Insert(0, new ValueListItem() { Name = Language.strNotSelected, Value = maxValue });
 
-                var visibleList = new FilteredValueList(list, par.VisibleSelectionListItems);
+                var visibleList = new FilteredValueList(valueList, par.VisibleSelectionListItems);
 
                 var control = new ConfigurationParameterControl(new ConfigurationParameter(parameter, visibleList,
                     par.AllowArbitraryValues, par.HasDependentParameters), Language.strMissing);
