@@ -123,21 +123,21 @@ InitializeComponent();
             // The keystroke is not yet in Text, so the candidate text is built by hand from the
             // caret position and the current selection.
             int index = SelectionStart;
-            string str = Text;
+            string candidateText = Text;
 
             // Any selected text, even a single character, is removed before the insert, so the
             // checked string matches what the keystroke will produce.
             if (SelectionLength > 0)
             {
                 // remove the selection that will be replaced
-                str = str.Remove(index, SelectionLength);
+                candidateText = candidateText.Remove(index, SelectionLength);
             }
 
             // insert the character and check that the entire thing will be a valid numeric
-            str = str.Insert(index, e.KeyChar.ToString());
+            candidateText = candidateText.Insert(index, e.KeyChar.ToString());
 
             // if the result is not valid, don't let this keystroke through
-            if (!str.IsNumber()) {
+            if (!candidateText.IsNumber()) {
                 // Marking the key handled stops the character from reaching the text.
                 e.Handled = true;
             }

@@ -301,14 +301,14 @@ namespace DRAVEVIO.DriveStartup.Controls.DataLogger
             // the tooltip would flicker or restart its timer.
             if (child == toolTippedButton) return;// Returns if already tooltip shown.
 
-            string str = _toolTip.GetToolTip(child);// Gets the tooltip string
+            string toolTipText = _toolTip.GetToolTip(child);// Gets the tooltip string
             // Buttons without tooltip text are skipped, and the previous tooltip stays visible
             // until the mouse leaves all buttons.
-            if (string.IsNullOrEmpty(str)) return;
+            if (string.IsNullOrEmpty(toolTipText)) return;
 
             // Anchored horizontally at the button centre and vertically at one and a half button
             // heights. For a 28 x 23 button that is (14, 34), just below the button.
-            _toolTip.Show(str, child, child.Width / 2, (int)(child.Height * 1.5));
+            _toolTip.Show(toolTipText, child, child.Width / 2, (int)(child.Height * 1.5));
             toolTippedButton = child;// Sets the button has a tooltip.
         }   
 
