@@ -304,8 +304,8 @@ namespace EDSExporter
             {
                 foreach (var param in group.Parameters)
                 {
-                    var str = DeviceNetParameter.Export(param, group.GroupIndex, objectIndex);
-                    result.Append(str);
+                    var parameterEntry = DeviceNetParameter.Export(param, group.GroupIndex, objectIndex);
+                    result.Append(parameterEntry);
                     objectIndex++;
                 }
             }
