@@ -259,7 +259,7 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
 
         private bool CanRemovePackage(object parameter)
         {
-            var str = string.Empty;
+            var parameterText = string.Empty;
             switch (parameter)
             {
                 case null:
@@ -268,14 +268,14 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels
                 }
                 default:
                 {
-                    str = parameter.ToString();
+                    parameterText = parameter.ToString();
                     break;
                 }
             }
 
             // WPF passes its disconnected-item sentinel when the row container has been detached,
             // and its ToString gives "{DisconnectedItem}". Removal is blocked in that case.
-            return !string.Equals(str, "{DisconnectedItem}") && SelectedItem is not null;
+            return !string.Equals(parameterText, "{DisconnectedItem}") && SelectedItem is not null;
         }
 
         private void MoveDown(object parameter)

@@ -56,10 +56,10 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
             // Only non-master rows whose template has both a non-blank path and a non-blank config
             // id are returned; rows with no selected template drop out because both values are
             // null.
-            var list = this.ReportsPerPackage == null ? null : (from report in this.ReportsPerPackage
+            var mergerModels = this.ReportsPerPackage == null ? null : (from report in this.ReportsPerPackage
                         where report != null && !report.IsMaster
                         select new ReportMergerModel(report.SelectedTemplate?.Path, report.SelectedTemplate?.ConfigId, null)).Where(x => !string.IsNullOrWhiteSpace(x.TemplateFilePath)).Where(x => !string.IsNullOrWhiteSpace(x.ConfigId));
-            return list ?? Enumerable.Empty<ReportMergerModel>();
+            return mergerModels ?? Enumerable.Empty<ReportMergerModel>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -67,10 +67,10 @@ namespace DRAVEVIO.DriveStartup.WpfControls.ViewModels.ReportCustomizer
         {
             // This check uses IsNullOrEmpty, so a whitespace-only path is still returned here,
             // unlike the merger-model query above.
-            var list = this.ReportsPerPackage == null ? null : (from report in this.ReportsPerPackage
+            var reportPaths = this.ReportsPerPackage == null ? null : (from report in this.ReportsPerPackage
                         where report != null && !report.IsMaster
                         select report.SelectedTemplate?.Path).Where(x => !string.IsNullOrEmpty(x));
-            return list ?? Enumerable.Empty<string>();
+            return reportPaths ?? Enumerable.Empty<string>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
