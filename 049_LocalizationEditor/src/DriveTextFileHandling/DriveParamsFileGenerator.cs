@@ -59,7 +59,7 @@ namespace LocalizationEditor.DriveTextFileHandling
 
         private void WriteParamsOffsetTable(MemoryStream stream, ParamsContainer paramsContainer)
         {
-            uint num = 0u;
+            uint paramOffset = 0u;
             SortedDictionary<uint, uint> items = paramsContainer.Items;
 
             foreach (KeyValuePair<uint, uint> item in items)
@@ -68,10 +68,10 @@ namespace LocalizationEditor.DriveTextFileHandling
                 // BitConverter's.
                 byte[] reversedKey = ((IEnumerable<byte>)BitConverter.GetBytes(item.Key)).Reverse().ToArray();
                 stream.Write(BitConverter.ToUInt32(reversedKey, 0));
-                stream.Write(num);
+                stream.Write(paramOffset);
 
                 // Each offset grows by 2 plus the value, so values 5 then 7 give offsets 0 and 7.
-                num += 2u + item.Value;
+                paramOffset += 2u + item.Value;
             }
         }
     }

@@ -98,15 +98,15 @@ namespace LocalizationEditor.Services
         /// </summary>
         private void UpdateFileInDrive(int channel, int node)
         {
-            string str;
+            string itemAddress;
             if (!(_server.GetDrive(channel, node) is OpcDriveACSX80 drive))
             {
                 return;
             }
 
-            str = string.Format(Telegram.Drive_ActiveFileItem, channel, node);
+            itemAddress = string.Format(Telegram.Drive_ActiveFileItem, channel, node);
             // Writes 1 as a VT_UI2 value to the drive's active-file item.
-            if (!drive.WriteValueInFormat(str, 1, OPC_COM_VARENUM.VT_UI2))
+            if (!drive.WriteValueInFormat(itemAddress, 1, OPC_COM_VARENUM.VT_UI2))
                 _logger.Warn(string.Format(Telegram.Drive_ActivateFileSetupError, channel, node));
         }
         #endregion
