@@ -1170,9 +1170,9 @@ namespace DRAVEVIO.DriveStartup.DriveConnectivity
             {
                 // The display format is read from the address with "_DataInternalFormatRaw"
                 // appended. If the item is missing or not numeric, format 0 is used.
-                object obj = ReadValue((OpcAddress)address.Suffix("_DataInternalFormatRaw"));
-                if (obj == null) { return 0; }
-                displayFormat = Convert.ToInt32(obj);
+                object rawFormat = ReadValue((OpcAddress)address.Suffix("_DataInternalFormatRaw"));
+                if (rawFormat == null) { return 0; }
+                displayFormat = Convert.ToInt32(rawFormat);
             }
             catch (Exception)
             {
