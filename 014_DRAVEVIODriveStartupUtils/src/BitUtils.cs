@@ -56,11 +56,11 @@ namespace DRAVEVIO.DriveStartup.Utils
             if (bitArray.Length > 32)
                 throw new ArgumentException("argument is too big");
 
-            var array = new int[1];
+            var result = new int[1];
             // Bit 0 of the array becomes the least significant bit, so bits {1,0,1} give 5.
-            bitArray.CopyTo(array, 0);
+            bitArray.CopyTo(result, 0);
 
-            return array[0];
+            return result[0];
         }
     }
 }
