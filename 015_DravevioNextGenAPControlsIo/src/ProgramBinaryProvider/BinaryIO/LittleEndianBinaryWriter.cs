@@ -33,8 +33,8 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.BinaryIO
                 bytes.Add(0);
             }
 
-            var array = bytes.ToArray();
-            var orderedArray = BinaryHelper.Invert32Blocks(array);
+            var paddedBytes = bytes.ToArray();
+            var orderedArray = BinaryHelper.Invert32Blocks(paddedBytes);
             Write(orderedArray);
         }
 
