@@ -48,14 +48,14 @@ namespace DRAVEVIO.DataStructures
         /// </summary>
         public T[] GetArray()
         {
-            var array = Enumerable.Empty<T>().ToArray();
+            var snapshot = Enumerable.Empty<T>().ToArray();
 
             lock (lockObject)
             {
-                array = this.Items.ToArray();
+                snapshot = this.Items.ToArray();
             }
 
-            return array;
+            return snapshot;
         }
 
         /// <summary>
