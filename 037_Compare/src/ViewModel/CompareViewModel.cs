@@ -296,7 +296,7 @@ namespace Compare.ViewModel
             master, IDriveParameterSource slave)
         {
             logger.Debug("Export compare result");
-            var list = new List<string>();
+            var exportLines = new List<string>();
 
             var drive_1 = "";
             var drive_1_model = "";
@@ -317,10 +317,10 @@ namespace Compare.ViewModel
                     drive_2 = slave.DriveProperties.Address.Trim();
             }
 
-            list.Add(DateTime.Now.ToLocalTime().ToString());
-            list.Add("Drive 1: " + drive_1 + "," + drive_1_model);
-            list.Add("Drive 2: " + drive_2 + "," + drive_2_model);
-            list.Add("Parameter compare");
+            exportLines.Add(DateTime.Now.ToLocalTime().ToString());
+            exportLines.Add("Drive 1: " + drive_1 + "," + drive_1_model);
+            exportLines.Add("Drive 2: " + drive_2 + "," + drive_2_model);
+            exportLines.Add("Parameter compare");
 
             var column_number = "Number";
             var column_name = "Name";
@@ -328,7 +328,7 @@ namespace Compare.ViewModel
             var column_value = "Value";
             // The header mirrors the columns around the middle: drive 1 number, name, value, unit,
             // then drive 2 unit, value, name, number.
-            list.Add(column_number + "," + column_name + "," + column_value + "," + column_unit + "," + column_unit + "," + column_value + "," + column_name + "," + column_number);
+            exportLines.Add(column_number + "," + column_name + "," + column_value + "," + column_unit + "," + column_unit + "," + column_value + "," + column_name + "," + column_number);
             logger.Debug("Export header created");
 
             var param = Parameters.Where(p => p.IsVisible).OrderBy(p => p.GroupIndex).ThenBy(p => p.Index);
@@ -339,7 +339,7 @@ namespace Compare.ViewModel
 
             var writer = new CompareFileWriter();
             logger.Debug("Write compare file");
-            writer.WriteToFile(filename, list, param);
+            writer.WriteToFile(filename, exportLines, param);
         }
 
         /// <summary>
