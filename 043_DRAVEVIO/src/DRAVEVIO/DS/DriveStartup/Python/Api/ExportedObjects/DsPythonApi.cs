@@ -224,12 +224,12 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects
             var container = selectionListContainersManager.Get(stepId);
             if (!container.Contains(selectionListId))
                 return string.Empty;
-            var list = container[selectionListId];
-            if (list?.Items == null || list.Items.Count == 0)
+            var selectionList = container[selectionListId];
+            if (selectionList?.Items == null || selectionList.Items.Count == 0)
                 return string.Empty;
             // Matching on Name is exact and case-sensitive, and the first match wins when names
             // repeat. An item with a blank Id is treated as not found.
-            var e = list.Items.Where(x => x.Name == value).FirstOrDefault();
+            var e = selectionList.Items.Where(x => x.Name == value).FirstOrDefault();
             if (e != null && !string.IsNullOrWhiteSpace(e.Id))
                 return e.Id;
             return string.Empty;
