@@ -286,13 +286,13 @@ namespace CorePro.Modules.BackupRestore.View
             // Copy the selection first. RightListBox shows SelectedDrives, so removing drives
             // changes SelectedItems, and enumerating it directly would hit a collection that is
             // modified mid-loop.
-            var list = new ArrayList();
+            var selection = new ArrayList();
             foreach (var item in RightListBox.SelectedItems)
             {
-                list.Add(item);
+                selection.Add(item);
             }
 
-            foreach (var itemToRemove in list)
+            foreach (var itemToRemove in selection)
             {
                 // Items that are not IDriveParameterSource reach RemoveSelectedDrive as null.
                 NetworkBackupViewModel.RemoveSelectedDrive(itemToRemove as IDriveParameterSource);
