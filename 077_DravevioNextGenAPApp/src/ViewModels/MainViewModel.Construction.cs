@@ -231,10 +231,10 @@ namespace Dravevio.NextGenAP.App.ViewModels {
       // the states.
       foreach (var sequenceState in sequenceHost.Items.OfType<SequenceStateElement>().ToList()) {
         if (sequenceState.DiagramHost != null && !ReferenceEquals(sequenceState, sequenceHost.SelectedItem)) {
-          var list = sequenceState.DiagramHost.GetBlockElements();
+          var blocks = sequenceState.DiagramHost.GetBlockElements();
 
           //Count up for each block
-          blockCount += list.Count();
+          blockCount += blocks.Count();
         }
       }
 
