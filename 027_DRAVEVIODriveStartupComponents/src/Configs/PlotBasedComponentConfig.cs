@@ -78,15 +78,15 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
                 return false;
             }
 
-            object list = property.GetValue(this);
-            if (list == null)
+            object propertyValue = property.GetValue(this);
+            if (propertyValue == null)
             {
                 return false;
             }
 
             // Reference comparison decides whether the property found by name is the data item
             // list itself.
-            if (list == (object)DataItems)
+            if (propertyValue == (object)DataItems)
             {
                 DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.ParameterAddress address = null;
                 string translatedName = null;

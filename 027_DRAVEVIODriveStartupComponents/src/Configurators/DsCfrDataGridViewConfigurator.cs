@@ -191,12 +191,12 @@ namespace DRAVEVIO.DriveStartup.Components.Configurators
             {
                 return null;
             }
-            string text = null;
+            string typeName = null;
             // When the Type attribute is present, it becomes the constructor value and the inner
             // text becomes Name.
-            if (c.GetAttributeValue("Type", out text))
+            if (c.GetAttributeValue("Type", out typeName))
             {
-                return new EnumValue(text) { Name = c.InnerText};
+                return new EnumValue(typeName) { Name = c.InnerText};
 
             }
             // Without a Type attribute, the inner text is passed as the constructor value and Name
