@@ -70,12 +70,12 @@ namespace DRAVEVIO.DriveStartup.StepDesigner.StepDesignerCore.Clipboard
 
         void IClipboardHandler.Copy()
         {
-            var text = this._txtCode.ActiveTextAreaControl.SelectionManager.SelectedText;
+            var selectedText = this._txtCode.ActiveTextAreaControl.SelectionManager.SelectedText;
 
-            this.SetClipboardText(text);
+            this.SetClipboardText(selectedText);
 
             if (LoggerManager != null)
-                LoggerManager.DebugLog("CopyCode:Copying text: {0}", text);
+                LoggerManager.DebugLog("CopyCode:Copying selectedText: {0}", selectedText);
         }
 
         void IClipboardHandler.Cut()
