@@ -852,12 +852,12 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
             // configpkg translation matching both the id and the language takes priority.
             if (CurrentConfigpkgLanguageEnum != 1)
             {
-                var text = ConfigpkgTranslations.Where(q =>
+                var configpkgText = ConfigpkgTranslations.Where(q =>
                     String.Equals(q.TranslationId, propertyName) &&
                     q.LanguageEnum == CurrentConfigpkgLanguageEnum).Select(q => q.Value).FirstOrDefault();
-                if (!String.IsNullOrWhiteSpace(text))
+                if (!String.IsNullOrWhiteSpace(configpkgText))
                 {
-                    return text;
+                    return configpkgText;
                 }
             }
 
