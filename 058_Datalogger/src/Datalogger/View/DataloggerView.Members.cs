@@ -113,8 +113,8 @@ namespace Datalogger.View
         // The logger type's caption in the logger list: its translation, else its name.
         private string TranslateLoggerType(DataloggerType type)
         {
-            string text = loc?.GetTranslation(type.ToString());
-            return string.IsNullOrEmpty(text) ? type.ToString() : text;
+            string translation = loc?.GetTranslation(type.ToString());
+            return string.IsNullOrEmpty(translation) ? type.ToString() : translation;
         }
 
         // The workers hand the reads to the UI thread: the view model shows dialogs and the list is a control.
