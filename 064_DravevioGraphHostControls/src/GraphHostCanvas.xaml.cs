@@ -68,8 +68,8 @@ namespace Dravevio.GraphHost.Controls
                     DispatcherPriority.Normal);
             });
 
-            var text = FactoryInstanceContainer.Localization.GetTranslation("GraphicalHost/Loading");
-            FactoryInstanceContainer.ProgressDialog.CreateAndShowDialog(text, Visibility.Hidden, false);
+            var loadingText = FactoryInstanceContainer.Localization.GetTranslation("GraphicalHost/Loading");
+            FactoryInstanceContainer.ProgressDialog.CreateAndShowDialog(loadingText, Visibility.Hidden, false);
             bgworker.RunWorkerAsync();
         }
 
