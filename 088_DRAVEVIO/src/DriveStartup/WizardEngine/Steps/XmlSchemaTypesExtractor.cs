@@ -210,15 +210,15 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Steps
 			// attribute that lowercases to the same key.
 			if (xmlSchemaElement.Name == CollectionElementName)
 			{
-				string text = CollectionSuffix;
+				string suffix = CollectionSuffix;
 				Dictionary<string, PropertyDescription> dictionary = this.typeProperties;
 				PropertyDescription propertyDescription = new PropertyDescription
 				{
-					Name = xmlSchemaElement.Name + text
+					Name = xmlSchemaElement.Name + suffix
 				};
 				propertyDescription.IsCollection = true;
 				propertyDescription.Type = typeof(IList);
-				dictionary.Add((xmlSchemaElement.Name + text).ToLower(), propertyDescription);
+				dictionary.Add((xmlSchemaElement.Name + suffix).ToLower(), propertyDescription);
 			}
 			// Every element that is visited is logged, including ones that do not match.
 			this.module_PerfLogger.LogInformation(xmlSchemaElement.Name);
