@@ -126,19 +126,19 @@ namespace DCS880_Assistant.ViewModel.Pages
 					}, Array.Empty<object>());
 				}
 			}
-			foreach (DCS880Parameter item2 in namePlateData.MotorNameplateData)
+			foreach (DCS880Parameter nameplateParameter in namePlateData.MotorNameplateData)
 			{
-				ParameterViewModel param2 = LoadParameter(parameterSource, item2);
-				if (param2 == null)
+				ParameterViewModel nameplateViewModel = LoadParameter(parameterSource, nameplateParameter);
+				if (nameplateViewModel == null)
 				{
-					Logger.Instance.Error(string.Format("LoadParameter returned null for Group {0}, Index {1} in Worker_DoWork", item2.Group, item2.Index));
+					Logger.Instance.Error(string.Format("LoadParameter returned null for Group {0}, Index {1} in Worker_DoWork", nameplateParameter.Group, nameplateParameter.Index));
 					e.Result = false;
 					return;
 				}
 				{
 					dispatcher.BeginInvoke((Action)delegate
 					{
-						MotorNameplateData.Add(new GeneralParameter(param2, StepNumber.ToString()));
+						MotorNameplateData.Add(new GeneralParameter(nameplateViewModel, StepNumber.ToString()));
 					}, Array.Empty<object>());
 				}
 			}
@@ -158,19 +158,19 @@ namespace DCS880_Assistant.ViewModel.Pages
 					}, Array.Empty<object>());
 				}
 			}
-			foreach (DCS880Parameter item3 in namePlateData.SupplyData)
+			foreach (DCS880Parameter supplyParameter in namePlateData.SupplyData)
 			{
-				ParameterViewModel param4 = LoadParameter(parameterSource, item3);
-				if (param4 == null)
+				ParameterViewModel supplyViewModel = LoadParameter(parameterSource, supplyParameter);
+				if (supplyViewModel == null)
 				{
-					Logger.Instance.Error(string.Format("LoadParameter returned null for Group {0}, Index {1} in Worker_DoWork", item3.Group, item3.Index));
+					Logger.Instance.Error(string.Format("LoadParameter returned null for Group {0}, Index {1} in Worker_DoWork", supplyParameter.Group, supplyParameter.Index));
 					e.Result = false;
 					return;
 				}
 				{
 					dispatcher.BeginInvoke((Action)delegate
 					{
-						SupplyData.Add(new GeneralParameter(param4, StepNumber.ToString()));
+						SupplyData.Add(new GeneralParameter(supplyViewModel, StepNumber.ToString()));
 					}, Array.Empty<object>());
 				}
 			}
