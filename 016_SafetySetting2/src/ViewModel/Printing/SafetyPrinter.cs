@@ -497,11 +497,11 @@ namespace SafetySetting2.ViewModel.Printing
                             for (var pageIdx = 0; pageIdx < printContainer.Wizard.Pages.Count; pageIdx++)
                             {
                                 wizardItem = null;
-                                foreach (var item2 in printContainer.Wizard.Pages[pageIdx].WizardItems)
+                                foreach (var pageItem in printContainer.Wizard.Pages[pageIdx].WizardItems)
                                 {
-                                    if (wizardPart == item2.ItemID)
+                                    if (wizardPart == pageItem.ItemID)
                                     {
-                                        wizardItem = item2;
+                                        wizardItem = pageItem;
                                         break;
                                     }
                                 }
