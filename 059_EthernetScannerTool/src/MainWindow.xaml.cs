@@ -1387,14 +1387,14 @@ namespace EthernetScannerTool
                 {
                     for (var i = 0; i < strArray.Length; i++)
                     {
-                        if (uint.TryParse(strArray[i], out var num))
+                        if (uint.TryParse(strArray[i], out var octet))
                         {
                             switch (i)
                             {
-                                case 0: IpText1.Text = num.ToString(); break;
-                                case 1: IpText2.Text = num.ToString(); break;
-                                case 2: IpText3.Text = num.ToString(); break;
-                                case 3: IpText4.Text = num.ToString(); break;
+                                case 0: IpText1.Text = octet.ToString(); break;
+                                case 1: IpText2.Text = octet.ToString(); break;
+                                case 2: IpText3.Text = octet.ToString(); break;
+                                case 3: IpText4.Text = octet.ToString(); break;
                             }
                         }
                     }
@@ -1434,9 +1434,9 @@ namespace EthernetScannerTool
                 // digit, parsing stops and the list is left as it was before this call.
                 if (i + 1 == disablePortsProtocol.Length)
                 {
-                    if (int.TryParse(disablePortsProtocol.Substring(i, 1), out var num))
+                    if (int.TryParse(disablePortsProtocol.Substring(i, 1), out var port))
                     {
-                        blockedPorts.Add(num);
+                        blockedPorts.Add(port);
                         break;
                     }
 
@@ -1466,9 +1466,9 @@ namespace EthernetScannerTool
                 }
                 else
                 {
-                    if (int.TryParse(disablePortsProtocol.Substring(i, 1), out var num))
+                    if (int.TryParse(disablePortsProtocol.Substring(i, 1), out var port))
                     {
-                        blockedPorts.Add(num);
+                        blockedPorts.Add(port);
                     }
                     else
                     {
