@@ -150,9 +150,9 @@ namespace Compare.ViewModel
             }
 
             // hide all groups that do not have any parameter visible
-            var enumerable = Parameters.Where(p => p.IsGroup);
+            var groupParameters = Parameters.Where(p => p.IsGroup);
             logger.Debug("Update group visibility");
-            foreach (var group in enumerable)
+            foreach (var group in groupParameters)
             {
                 if (Parameters.Where(p => p.GroupIndex == group.GroupIndex && p.IsGroup == false && p.IsVisible).Count() <= 0)
                     group.IsVisible = false;
