@@ -20,7 +20,7 @@ namespace MonCtrlLib.Properties
         internal static Bitmap AutoScaleOff => null;
         // The chart's drag cursor (a .cur file's bytes), absent like the images.
         internal static byte[] cursor_pan => null;
-        // The monitor file's first field, by edition: the two newest headers piece 8's reader takes
+        // The monitor file's first field, by edition: the two newest headers that MonitorControlPresenter.FileReading takes
         // (the ones after which it reads the bit names the writer writes), in the reader's order.
         internal static string MAGIC_FILE_HIDDENDATAHANDLING => "MPR_Composer6_V1";
         internal static string MAGIC_FILE_HIDDENDATAHANDLING_COMP => "MPR_Composer6_V2";
