@@ -26,7 +26,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.UiToBi
             dataSectionMapper.Map(sourceInstance, ref dataSection);
             // The I/O address table comes back through the data section mapper's Properties, which
             // makes data before program a required order.
-            var ioMappings = dataSectionMapper.Properties["ioMappings"] as Dictionary<IoState, uint>;
+            var ioMappings = dataSectionMapper.Properties["DataByAddressDirectory"] as Dictionary<IoState, uint>;
 
             var programSectionMapper = new Mapper<DiagramHostState, ProgramSection>();
             programSectionMapper.Properties.Add("networkMappings", this.Properties["networkMappings"]);
