@@ -26,7 +26,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.UiToBi
             dataSectionMapper.Map(sourceInstance, ref dataSection);
             // The data section mapper leaves the I/O address table in its own Properties, so the
             // data section must be mapped before the program section that reads it.
-            var ioMappings = dataSectionMapper.Properties["ioMappings"] as Dictionary<IoState, uint>;
+            var ioMappings = dataSectionMapper.Properties["IoToIoIndex"] as Dictionary<IoState, uint>;
 
             var programSectionMapper = new Mapper<SequenceHostState, ProgramSection>();
             programSectionMapper.Properties.Add("networkMappings", this.Properties["networkMappings"]);
