@@ -32,7 +32,7 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.UiToBi
 
             // The io-to-index map from the last Map call is handed on through Properties so that
             // the program section mapper can read it.
-            var properties = mapper.Properties["IoToIoIndex"] as Dictionary<IoState, uint>;
+            var properties = mapper.Properties["DataByAddressDirectory"] as Dictionary<IoState, uint>;
             this.Properties.Add("IoToIoIndex", properties);
         }
         private uint AmmendDataSectionIndexer (ProgramEntities.DataSection.DataSection b)
