@@ -213,7 +213,7 @@ namespace Dravevio.NextGenAP.Controls.Io.BlockDefinitionProvider
 				for (ushort i = 0; i < ListCount; i++)
 				{
 					// List types without a case here (Variables, Comments, Parameters, or unknown
-					// values) use up only their two-byte tag. Nothing of their body is read.
+					// values) are skipped whole: their count, their size, and that many bytes.
 					BlockDefinitionParser.ListType t = (BlockDefinitionParser.ListType)r.ReadUInt16();
 					switch (t)
 					{
@@ -248,6 +248,13 @@ namespace Dravevio.NextGenAP.Controls.Io.BlockDefinitionProvider
 						case BlockDefinitionParser.ListType.BlockGroups:
 							BlockGroups.ListType = t;
 							BlockGroups.Parse(r);
+							break;
+						default:
+							r.ReadUInt16();
+							for (uint size = r.ReadUInt32(); size > 0; size--)
+							{
+								r.ReadByte();
+							}
 							break;
 					}
 				}
