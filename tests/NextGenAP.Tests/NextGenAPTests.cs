@@ -156,6 +156,23 @@ public class NextGenAPTests
         Assert.Equal((2u, "Logic", 42u), (parser.Version, group.TextData, group.IDdata.Single()));
     }
 
+    [Fact]
+    public void ListWithoutParserIsSkippedWhole()
+    {
+        var plain = Definition();
+        var ms = new MemoryStream();
+        var w = new BinaryWriter(ms);
+        w.Write(plain, 0, 8);
+        w.Write((ushort)2);
+        w.Write((ushort)BlockDefinitionParser.ListType.Comments);
+        w.Write((ushort)1); w.Write(4u); w.Write(0x01020304u);
+        w.Write(plain, 10, plain.Length - 10);
+        var parser = new BlockDefinitionParser();
+        parser.ReadStream(new MemoryStream(ms.ToArray()));
+
+        Assert.Equal("Logic", parser.BlockGroups.Items.Single().TextData);
+    }
+
     [Theory]
     [InlineData(3, true)]
     [InlineData(4, false)]
