@@ -22,14 +22,15 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.UiToBi
 
             var dataSectionMapper = new Mapper<DiagramHostState, DataSection>();
             DataSection dataSection = (DataSection)targetInstance.DataSection;
-            dataSectionMapper.Properties.Add("networkMappings", this.Properties["networkMappings"]);
+            this.Properties.TryGetValue("networkMappings", out object networkMappings);
+            dataSectionMapper.Properties.Add("networkMappings", networkMappings);
             dataSectionMapper.Map(sourceInstance, ref dataSection);
             // The I/O address table comes back through the data section mapper's Properties, which
             // makes data before program a required order.
             var ioMappings = dataSectionMapper.Properties["DataByAddressDirectory"] as Dictionary<IoState, uint>;
 
             var programSectionMapper = new Mapper<DiagramHostState, ProgramSection>();
-            programSectionMapper.Properties.Add("networkMappings", this.Properties["networkMappings"]);
+            programSectionMapper.Properties.Add("networkMappings", networkMappings);
             programSectionMapper.Properties.Add("ioMappings", ioMappings);
 
             ProgramSection programSection = (ProgramSection)targetInstance.ProgramSection;

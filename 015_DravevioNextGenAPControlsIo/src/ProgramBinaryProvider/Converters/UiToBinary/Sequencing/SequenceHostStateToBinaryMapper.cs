@@ -22,14 +22,15 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider.Converters.UiToBi
 
             var dataSectionMapper = new Mapper<SequenceHostState, DataSection>();
             DataSection dataSection = (DataSection)targetInstance.DataSection;
-            dataSectionMapper.Properties.Add("networkMappings", this.Properties["networkMappings"]);
+            this.Properties.TryGetValue("networkMappings", out object networkMappings);
+            dataSectionMapper.Properties.Add("networkMappings", networkMappings);
             dataSectionMapper.Map(sourceInstance, ref dataSection);
             // The data section mapper leaves the I/O address table in its own Properties, so the
             // data section must be mapped before the program section that reads it.
             var ioMappings = dataSectionMapper.Properties["IoToIoIndex"] as Dictionary<IoState, uint>;
 
             var programSectionMapper = new Mapper<SequenceHostState, ProgramSection>();
-            programSectionMapper.Properties.Add("networkMappings", this.Properties["networkMappings"]);
+            programSectionMapper.Properties.Add("networkMappings", networkMappings);
             // The program section receives the same network mappings as the data section plus the
             // I/O table built from it.
             programSectionMapper.Properties.Add("ioMappings", ioMappings);
