@@ -32,6 +32,11 @@ namespace Dravevio.NextGenAP.Controls.Io.ProgramBinaryProvider
         public ProgramBinaryGenerator(uint availableMemorySize)
             : base(availableMemorySize)
         {
+            ProgramInfo = new ProgramInfo();
+            ProgramSection = new ProgramSection();
+            DataSection = new DataSection();
+            CommentSection = new CommentSection();
+            ExtraSection = new ExtraSection();
         }
         #endregion
         #region private variables
