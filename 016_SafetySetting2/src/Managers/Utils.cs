@@ -187,8 +187,8 @@ namespace SafetySetting2.Managers
                         entry[1] = System.Convert.ToByte(iter.Group);
                         entry[2] = System.Convert.ToByte(iter.Index);
 
-                        if (iter.ValueType == Models.SafetyParameterType.Real32)
-                        {//Real32
+                        if (iter.ValueType != Models.SafetyParameterType.Real32)
+                        {//Integer
 
                             byte[] binary = new byte[8];
                             // The value is unboxed as int. A boxed float or double throws
@@ -292,12 +292,12 @@ namespace SafetySetting2.Managers
                         case 0x01:
                             p.Target = Models.SafetyParameterTarget.Common;
                             p.IsGroup = false;
-                            p.ValueType = Models.SafetyParameterType.Real32;
+                            p.ValueType = Models.SafetyParameterType.Enumerated;
                             break;
                         case 0x02:
                             p.Target = Models.SafetyParameterTarget.Common;
                             p.IsGroup = false;
-                            p.ValueType = Models.SafetyParameterType.Enumerated;
+                            p.ValueType = Models.SafetyParameterType.Real32;
                             break;
                         case 0x03:
                             p.Target = Models.SafetyParameterTarget.FSO;
@@ -306,12 +306,12 @@ namespace SafetySetting2.Managers
                         case 0x04:
                             p.Target = Models.SafetyParameterTarget.FSO;
                             p.IsGroup = false;
-                            p.ValueType = Models.SafetyParameterType.Real32;
+                            p.ValueType = Models.SafetyParameterType.Enumerated;
                             break;
                         case 0x05:
                             p.Target = Models.SafetyParameterTarget.FSO;
                             p.IsGroup = false;
-                            p.ValueType = Models.SafetyParameterType.Enumerated;
+                            p.ValueType = Models.SafetyParameterType.Real32;
                             break;
                     }
                     p.Group = row[1];
@@ -319,7 +319,7 @@ namespace SafetySetting2.Managers
 
                     if (p.IsGroup is false)
                     {
-                        if (p.ValueType == Models.SafetyParameterType.Real32)
+                        if (p.ValueType != Models.SafetyParameterType.Real32)
                         {
                             // Reads row bytes 7..10, the four value bytes the writer placed after
                             // the 4-byte header at offset 3.
