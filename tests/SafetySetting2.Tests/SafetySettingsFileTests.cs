@@ -65,6 +65,22 @@ public class SafetySettingsFileTests
         Assert.Equal(1u, loaded[1].ValueAsObject);
     }
 
+    // The safety view the module writes to the drive reads back with each row's type.
+    [Fact]
+    public void SafetyViewRowsReadBackWithTheirTypes()
+    {
+        var ack = new SafetyParameter { Group = 10, Index = 2, ValueType = SafetyParameterType.Enumerated, ValueAsObject = 1 };
+        var limit = new SafetyParameter { Target = SafetyParameterTarget.FSO, Group = 200, Index = 22, ValueType = SafetyParameterType.Real32, Value = "1.5" };
+        var stream = new MemoryStream();
+        SafetySetting2.Managers.Utils.CreateSafetyViewFile(new List<SafetyParameter> { ack, limit }, stream);
+
+        var read = new List<SafetyParameter>();
+        Assert.True(SafetySetting2.Managers.Utils.ParseSafetyViewFile(read, stream.ToArray()));
+
+        Assert.Equal((SafetyParameterType.Enumerated, (object)1), (read[0].ValueType, read[0].ValueAsObject));
+        Assert.Equal((SafetyParameterTarget.FSO, SafetyParameterType.Real32, "1.5"), (read[1].Target, read[1].ValueType, read[1].Value));
+    }
+
     [Fact]
     public void TruncatedFileIsRefused()
     {
