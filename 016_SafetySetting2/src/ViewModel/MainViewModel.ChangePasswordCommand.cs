@@ -22,7 +22,7 @@ namespace SafetySetting2.ViewModel
                 string oldPassword = this._changePasswordWindowProvider.OldPassword;
                 string newPassword = this._changePasswordWindowProvider.NewPassword;
 
-                await this.ChangePasswordAsync(oldPassword, newPassword);
+                await this.ModifyPasswordAsync(oldPassword, newPassword);
             }
         }
 
