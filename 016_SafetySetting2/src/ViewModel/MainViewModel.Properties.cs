@@ -507,11 +507,10 @@ namespace SafetySetting2.ViewModel
                 if (tiles == value)
                     return;
 
-                // SetFilters runs while the backing field still holds the previous collection, so
-                // it acts on the old tiles rather than on the incoming value, which is stored
-                // afterwards without being filtered here.
-                SetFilters();
+                // SetFilters runs once the backing field holds the incoming collection, so the
+                // new tiles are filtered.
                 tiles = value;
+                SetFilters();
 
                 // The subscription works on the collection just stored, before PropertyChanged fires, so
                 // bound views receive a collection that is already subscribed.
