@@ -28,12 +28,12 @@ namespace SafetySetting2.ViewModel.Printing
         }
 
         /// <summary>
-        /// The template names and the offline flag are handed to the selector as given, so the
-        /// order of the list is the order the selector receives.
+        /// The template names are handed to the selector as given, so the order of the list is the
+        /// order the selector receives; it offers the file selection when printing offline or asked to.
         /// </summary>
         public ISafetyPrintWizardSelector Create(List<string> templateNames, bool printOffline, bool fileSelect = false)
         {
-            return new SafetyPrintWizardSelector(templateNames, mUsageAnalyticsCollector, mLocalizationProvider, printOffline);
+            return new SafetyPrintWizardSelector(templateNames, mUsageAnalyticsCollector, mLocalizationProvider, printOffline || fileSelect);
         }
     }
 }
