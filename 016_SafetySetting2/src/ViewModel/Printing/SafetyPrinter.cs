@@ -462,7 +462,8 @@ namespace SafetySetting2.ViewModel.Printing
 
                             if (signatureControl != null)
                             {
-                                leftHeigth -= signatureControl.Height;
+                                signatureControl.Measure(new Size(vc.Width, double.PositiveInfinity));
+                                leftHeigth -= signatureControl.DesiredSize.Height;
                                 vc.Children.Add(signatureControl);
                             }
                         }
@@ -482,7 +483,8 @@ namespace SafetySetting2.ViewModel.Printing
 
                             if (lines != null)
                             {
-                                leftHeigth -= lines.Height;
+                                lines.Measure(new Size(vc.Width, double.PositiveInfinity));
+                                leftHeigth -= lines.DesiredSize.Height;
                                 vc.Children.Add(lines);
                             }
                         }
@@ -561,7 +563,8 @@ namespace SafetySetting2.ViewModel.Printing
 
                                         if (sp != null)
                                         {
-                                            leftHeigth -= sp.Height;
+                                            sp.Measure(new Size(vc.Width, double.PositiveInfinity));
+                                            leftHeigth -= sp.DesiredSize.Height;
                                             vc.Children.Add(sp);
                                         }
 
@@ -603,7 +606,8 @@ namespace SafetySetting2.ViewModel.Printing
 
                                         if (sp != null)
                                         {
-                                            leftHeigth -= sp.Height;
+                                            sp.Measure(new Size(vc.Width, double.PositiveInfinity));
+                                            leftHeigth -= sp.DesiredSize.Height;
                                             vc.Children.Add(sp);
                                         }
 
@@ -640,7 +644,8 @@ namespace SafetySetting2.ViewModel.Printing
 
                                         if (sp != null)
                                         {
-                                            leftHeigth -= sp.Height;
+                                            sp.Measure(new Size(vc.Width, double.PositiveInfinity));
+                                            leftHeigth -= sp.DesiredSize.Height;
                                             vc.Children.Add(sp);
                                         }
 
