@@ -1,6 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using DRAVEVIO.DriveStartup.Controls.Api.Plotting;
 using DRAVEVIO.DriveStartup.Controls.Ploting;
+using DRAVEVIO.DriveStartup.Controls.Ploting.Serialization;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.DisplayFormat;
 using DRAVEVIO.DriveStartup.WizardEngine;
 using Tests.Shared;
@@ -37,6 +43,33 @@ namespace DriveStartupUi.Tests
             new PlotDialogPresenter(view, Fake<IUIService>.Of((name, args) => null)).Load();
 
             Assert.False(masked);
+        }
+
+        [Fact]
+        public void PlotFileOfTheOlderBinaryFormStillLoads()
+        {
+            var metadata = new PlotMetadata { FormatVersion = new Version(1, 0), Comments = "Start-up run" };
+#pragma warning disable 618
+            metadata.CustomProperties = new Dictionary<string, object> { { "Drive", "Demo drive 1" } };
+#pragma warning restore 618
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, metadata);
+            new BinaryFormatter().Serialize(stream, new List<DataItem>());
+            stream.Position = 0;
+
+            var result = new LegacyPlotSerialization(new LegacyPlotSerializationBinder()).DeserializePlot(stream);
+
+            Assert.Equal("Demo drive 1", result.MetaData.CustomPropertiesAsString["Drive"]);
+        }
+
+        [Fact]
+        public void PlotFileHoldingAnotherTypeIsRefused()
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, new StringBuilder("Start-up run"));
+            stream.Position = 0;
+
+            Assert.Throws<SerializationException>(() => new LegacyPlotSerialization(new LegacyPlotSerializationBinder()).DeserializePlot(stream));
         }
     }
 }

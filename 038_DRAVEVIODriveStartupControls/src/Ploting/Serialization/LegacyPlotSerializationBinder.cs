@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 
@@ -9,8 +10,24 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.Serialization
     /// </summary>
     public class LegacyPlotSerializationBinder : SerializationBinder
     {
+        /// <summary>
+        /// The types other than the legacy ones that a plot's metadata and items are made of; a file naming any other type is refused.
+        /// </summary>
+        private static readonly Type[] PlotTypes =
+        {
+            typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.PlotMetadata), typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.SerializationContent),
+            typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.VieportSettings), typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.DataItem),
+            typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.LiveDataItem), typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.Curve),
+            typeof(DRAVEVIO.DriveStartup.Controls.Api.Plotting.CurvePoint), typeof(DRAVEVIO.DriveStartup.Controls.Api.Common.DisplayFormat),
+            typeof(DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters.ParameterAddress), typeof(DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.OpcAddress),
+            typeof(DRAVEVIO.DriveStartup.DriveConnectivity.Api.Drive.OpcBoardIdentyfier), typeof(DRAVEVIO.WizardEngine.Api.ITranslationEntry),
+            typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), EqualityComparer<string>.Default.GetType().GetGenericTypeDefinition(),
+            typeof(Version), typeof(System.Drawing.Color), typeof(string), typeof(object)
+        };
+
         public override Type BindToType(string assemblyName, string typeName)
         {
+            // A null type would leave the binding to the formatter, which loads any type the file names.
             return Type.GetType(typeName, name =>
             {
                 Assembly result = null;
@@ -33,7 +50,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.Serialization
 
                     if (!IsLegacyTypeName(name))
                     {
-                        return Type.GetType(name);
+                        return Array.Find(PlotTypes, type => type.FullName == name);
                     }
 
                     switch (name)
@@ -83,7 +100,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting.Serialization
                     }
 
                     return result;
-                });
+                }) ?? throw new SerializationException(string.Format("The type {0} is not part of a plot.", typeName));
         }
 
         private bool IsLegacyTypeName(string typeName)
