@@ -397,11 +397,15 @@ namespace Core.Modules.DriveNavigation.ViewModel
             if (item == null)
                 return;
 
+            // The checks below are made on the drive the clicked item belongs to, which may be
+            // another listed drive than the selected one.
+            var drive = item.Parent as DriveNavigationDrive;
+
             // A click while no drive is selected, e.g. after a disconnect, is ignored.
-            if (Drive == null || !Drive.IsConnected)
+            if (Drive == null || drive == null || !drive.IsConnected)
                 return;
 
-            var userAuthEnabledState = Drive.UserAuthenticationFeatureEnabled;
+            var userAuthEnabledState = drive.UserAuthenticationFeatureEnabled;
 
             // A null value or an uninitialized state means the authentication feature state could
             // not be read from the drive, so the drive is reported as not operational instead of
@@ -415,18 +419,13 @@ namespace Core.Modules.DriveNavigation.ViewModel
             // The log-on UI may authenticate the user, so IsUserAuthenticated is read again
             // afterwards rather than cached; if the user cancels or fails, the second check stops
             // the activation.
-            if (!Drive.IsUserAuthenticated)
+            if (!drive.IsUserAuthenticated)
             {
-                driveNavigationViewModelAux.UserAuthenticationLogOnUIProcessAuthenticate(Drive.Channel, Drive.DriveNode);
+                driveNavigationViewModelAux.UserAuthenticationLogOnUIProcessAuthenticate(drive.Channel, drive.DriveNode);
             }
 
-            if (!Drive.IsUserAuthenticated)
+            if (!drive.IsUserAuthenticated)
                 return;
-
-            // The drive to activate is taken from the clicked item's parent, not from Drive, so a
-            // click on an item of another listed drive activates that drive once the selected
-            // drive's user is authenticated.
-            var drive = item.Parent as DriveNavigationDrive;
 
             if (drive != null)
             {
