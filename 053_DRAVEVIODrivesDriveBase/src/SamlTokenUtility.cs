@@ -21,7 +21,8 @@ namespace DRAVEVIO.Drives.DriveBase
             {
                 CertificateValidationMode = X509CertificateValidationMode.None,
                 RevocationMode = X509RevocationMode.NoCheck,
-                AudienceRestriction = { AudienceMode = System.IdentityModel.Selectors.AudienceUriMode.Never },
+                // The caller passes its relying party's scope here, the audience a token issued for this service names.
+                AudienceRestriction = { AudienceMode = System.IdentityModel.Selectors.AudienceUriMode.Always, AllowedAudienceUris = { new Uri(issuer) } },
                 CertificateValidator = new MyX509CertificateValidator(certificateThumbprint)
             };
             var nameRegistry = new ConfigurationBasedIssuerNameRegistry();
