@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -19,7 +20,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Encryption
             //compute hash from the bytes of text
             byte[] result = md5.ComputeHash(Encoding.ASCII.GetBytes(expression));
 
-            return Encoding.Default.GetString(result);
+            return BitConverter.ToString(result).Replace("-", string.Empty);
         }
 
         /// <summary>
