@@ -42,6 +42,12 @@ namespace WizardDrive.Tests
         }
 
         [Fact]
+        public void The_cache_key_holds_every_byte_of_the_texts_md5_hash()
+        {
+            Assert.Equal("0CC175B9C0F1B6A831C399E269772661", new EncryptionService().CalculateMd5Hash("a"));
+        }
+
+        [Fact]
         public void A_statement_sets_a_variable_that_expressions_then_read()
         {
             using (var evaluator = Evaluator())
