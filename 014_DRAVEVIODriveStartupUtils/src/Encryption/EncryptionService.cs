@@ -18,7 +18,7 @@ namespace DRAVEVIO.DriveStartup.Utils.Encryption
         {
             MD5 md5 = MD5.Create();
             //compute hash from the bytes of text
-            byte[] result = md5.ComputeHash(Encoding.ASCII.GetBytes(expression));
+            byte[] result = md5.ComputeHash(Encoding.UTF8.GetBytes(expression));
 
             return BitConverter.ToString(result).Replace("-", string.Empty);
         }
