@@ -48,6 +48,16 @@ namespace WizardDrive.Tests
         }
 
         [Fact]
+        public void Texts_that_differ_only_in_a_non_ascii_letter_are_cached_apart()
+        {
+            using (var evaluator = Evaluator())
+            {
+                Assert.Equal("\u00e4", evaluator.Eval<string>("u'\u00e4'"));
+                Assert.Equal("\u00f6", evaluator.Eval<string>("u'\u00f6'"));
+            }
+        }
+
+        [Fact]
         public void A_statement_sets_a_variable_that_expressions_then_read()
         {
             using (var evaluator = Evaluator())
