@@ -24,11 +24,11 @@ namespace DRAVEVIO.DriveStartup.Commands
                 case WizardStepState.None:
                     return;
                 
-                case WizardStepState.Completed:
+                case WizardStepState.Uncompleted:
                     workspace.UIService.ShowStatus(GenerateWarningString(messageLogger));
                     return;
 
-                case WizardStepState.Uncompleted:
+                case WizardStepState.Completed:
                     workspace.UIService.ShowStatus(Translator.Translate(TranslatorKeyDictionary.READY));
                     return;
 
