@@ -1,7 +1,13 @@
 using System.Collections.Generic;
 using DRAVEVIO.DriveStartup;
+using DRAVEVIO.DriveStartup.Commands;
+using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.DriveStartup.WizardEngine;
+using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.Model;
+using DRAVEVIO.WizardEngine.MessageLoggers;
 using DriveStartupLauncherModule;
+using Tests.Shared;
 using Unity;
 using Xunit;
 
@@ -23,6 +29,21 @@ namespace DriveStartupApp.Tests
             Assert.Equal(expected, args.UserMode);
             Assert.False(args.StepDefinitionFileValidation);
             Assert.False(args.IsNewProjectPathSpecified);
+        }
+
+        [Fact]
+        public void AStepSavedUncompletedShowsItsWarningAndACompletedOneShowsReady()
+        {
+            string status = null;
+            var workspace = new Workspace(null, Fake<IUIService>.Of((n, a) => { if (n == "ShowStatus") status = (string)a[0]; return null; }));
+            var messages = new StepMessageLogger();
+            messages.AddWarning("Download the step");
+
+            new SaveStepCommandHelper().SetStatus(workspace, Fake<IWizardStep>.Of((n, a) => n == "get_State" ? (object)WizardStepState.Uncompleted : null), messages);
+            Assert.Equal(string.Format(Translator.Translate("READYWITHERRORS"), Translator.Translate("WARNING"), "Download the step"), status);
+
+            new SaveStepCommandHelper().SetStatus(workspace, Fake<IWizardStep>.Of((n, a) => n == "get_State" ? (object)WizardStepState.Completed : null), messages);
+            Assert.Equal(Translator.Translate("READY"), status);
         }
 
         [Fact]
