@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -17,9 +18,9 @@ namespace DRAVEVIO.DriveStartup.Utils.Encryption
         {
             MD5 md5 = MD5.Create();
             //compute hash from the bytes of text
-            byte[] result = md5.ComputeHash(Encoding.ASCII.GetBytes(expression));
+            byte[] result = md5.ComputeHash(Encoding.UTF8.GetBytes(expression));
 
-            return Encoding.Default.GetString(result);
+            return BitConverter.ToString(result).Replace("-", string.Empty);
         }
 
         /// <summary>
