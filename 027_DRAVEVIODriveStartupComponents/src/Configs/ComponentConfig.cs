@@ -12,6 +12,8 @@ using DRAVEVIO.DriveStartup.Controls;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api;
 using DRAVEVIO.DriveStartup.DriveConnectivity.Api.Parameters;
 using DRAVEVIO.DriveStartup.ResourcesLib.Languages;
+using DRAVEVIO.DriveStartup.Services.Api;
+using DRAVEVIO.DriveStartup.Services.Api.ConfigpkgLangauge;
 using DRAVEVIO.DriveStartup.Utils;
 using DRAVEVIO.DriveStartup.Utils.Extensions;
 using DRAVEVIO.DriveStartup.WizardEngine;
@@ -135,10 +137,9 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
 
         protected List<string> m_propertiesIncludedInTranslation;
         /// <summary>
-        /// This field is never assigned in this class, so it keeps its default value. The culture
-        /// lookup in UpdateTranslatedText depends on it.
+        /// Set with the package language. The culture lookup in UpdateTranslatedText depends on it.
         /// </summary>
-        private readonly int m_currentConfigpkgLcid;
+        private int m_currentConfigpkgLcid;
         private readonly int m_currentDriveLcid;
         private string m_DefaultValue;
         private string m_description;
@@ -1321,12 +1322,13 @@ namespace DRAVEVIO.DriveStartup.Components.Configs
         }
 
         /// <summary>
-        /// Only stores the value. No translated-text change notifications are raised, so views must
-        /// refresh themselves.
+        /// Only stores the value and its culture's LCID. No translated-text change notifications are
+        /// raised, so views must refresh themselves.
         /// </summary>
         public virtual void OnConfigpkgLanguageChanged(int languageEnum)
         {
             m_currentConfigpkgLanguageEnum = languageEnum;
+            m_currentConfigpkgLcid = ((ConfigpkgLanguageEnum) languageEnum).ToCultureInfo(false)?.LCID ?? 0;
         }
 
         /// <summary>
