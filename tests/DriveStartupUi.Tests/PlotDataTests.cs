@@ -21,6 +21,20 @@ namespace DriveStartupUi.Tests
             Assert.Equal(0d, new CommonValueToPlotDecoder().Decode(value));
         }
 
+        // The plot cursor takes the point whose x is nearest to it.
+        [Theory]
+        [InlineData(1.2, 0)]
+        [InlineData(1.8, 1)]
+        [InlineData(3.0, 1)]
+        public void CursorFindsTheClosestPoint(double x, int index)
+        {
+            var curve = new Curve();
+            curve.Add(1, 10);
+            curve.Add(2, 20);
+
+            Assert.Equal(index, curve.FindClosest(x));
+        }
+
         [Fact]
         public void PlotDialogIsUnmaskedWhenItsDataFailToLoad()
         {

@@ -101,6 +101,9 @@ namespace DRAVEVIO.DriveStartup.Controls.Api.Plotting
 			// A value past the last X clamps to the last point.
 			if (index == Points.Count)
 				index = Points.Count - 1;
+			// Between two points, the lower one is taken when it is nearer.
+			else if (index > 0 && xValue - Points[index - 1].X < Points[index].X - xValue)
+				index--;
 			return index;
 		}
 
