@@ -440,11 +440,15 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
                 index = 0;
             }
 
-            // The result is the first sample whose X is not less than x, clamped to the last
-            // index, so it may be the sample just right of the cursor rather than the nearest one.
+            // This finds the first sample whose X is not less than x, clamped to the last index;
+            // the sample left of it is taken instead when it is nearer.
             while(index < curve.Count - 1 && x > curve[index].X)
             {
                 index++;
+            }
+            if(index > 0 && x - curve[index - 1].X < curve[index].X - x)
+            {
+                index--;
             }
 
             return index;
