@@ -366,8 +366,8 @@ namespace DRAVEVIO.DriveStartup.Components
         /// </summary>
         protected virtual void OnVisibleChanged(EventArgs e)
         {
-            // The helper runs only for components that are not required, on any visibility change.
-            if (!ValueRequired)
+            // The helper runs only on a transition to hidden, before listeners are notified.
+            if (!Visible)
             {
                 ApplyControlMode();
             }

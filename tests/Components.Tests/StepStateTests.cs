@@ -1,3 +1,4 @@
+using DRAVEVIO.DriveStartup.Components;
 using DRAVEVIO.DriveStartup.Components.Steps;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using Xunit;
@@ -24,6 +25,20 @@ namespace Components.Tests
             a.State = first;
 
             Assert.Equal(parentState, parent.State);
+        }
+
+        // In the designer, hiding a required field puts back its configured value, as disabling it does.
+        [Fact]
+        public void HiddenRequiredFieldTakesItsConfiguredValueInTheDesigner()
+        {
+            var comments = new DsComments { IsDesignMode = true, ValueRequired = true };
+            comments.Config.DefaultValue = "Checked";
+            comments.InitializeComponentForStepLoading();
+            comments.Value = "Edited";
+
+            comments.Visible = false;
+
+            Assert.Equal("Checked", comments.Value);
         }
     }
 }
