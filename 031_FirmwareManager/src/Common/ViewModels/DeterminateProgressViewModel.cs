@@ -36,6 +36,7 @@ namespace FirmwareManager.Common.ViewModels
         private ProgressState progressState;
         private string progressText;
         private bool p_WaitAndDispose = true;
+        private volatile bool workRunning;
         protected internal const string estimatedTimeStringXPath = "/FirmwareManager/Views/ProcessBar/EstimatedTime";
         #endregion
 
@@ -270,6 +271,7 @@ namespace FirmwareManager.Common.ViewModels
             // thread. BackgroundWorker raises ProgressChanged and RunWorkerCompleted on the
             // context it was started from, so the handlers below can set bound properties
             // directly.
+            workRunning = true;
             dispatcherProxy.BeginInvoke(() => backgroundWorker.RunWorkerAsync());
         }
         #endregion
@@ -329,11 +331,21 @@ namespace FirmwareManager.Common.ViewModels
                 if (backgroundWorker != null)
                 {
                     // CancelAsync is only a request. The loop polls every 200 ms until DoWork has
-                    // returned, and the handlers are detached only after that.
-                    while (backgroundWorker.IsBusy)
+                    // returned, and the handlers are detached only after that. IsBusy alone is
+                    // cleared only by the completion posted to the UI thread, which this loop holds
+                    // when Dispose runs there.
+                    while (backgroundWorker.IsBusy && workRunning)
                     {
                         backgroundWorker.CancelAsync();
                         Thread.Sleep(200);
+                    }
+
+                    // A completion still pending finds no handler once detached below, so its
+                    // unlock and state reset are done here.
+                    if (backgroundWorker.IsBusy)
+                    {
+                        eventAggregator?.GetEvent<LockRefreshAndDisconnectEvent>().Publish(false);
+                        systemStateManager.SetDefaultState();
                     }
 
                     backgroundWorker.DoWork -= DoWorkEventHandler;
@@ -352,19 +364,27 @@ namespace FirmwareManager.Common.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void DoWorkEventHandler(object sender, DoWorkEventArgs e)
         {
-            if (e == null)
+            try
             {
-                return;
-            }
-            // Cancellation is checked once, before the handler starts. After that the handler has
-            // to check CancellationPending on the worker it was given.
-            if (backgroundWorker.CancellationPending == true)
-            {
-                e.Result = ProgressState.Canceled;
-                return;
-            }
+                if (e == null)
+                {
+                    return;
+                }
+                // Cancellation is checked once, before the handler starts. After that the handler has
+                // to check CancellationPending on the worker it was given.
+                if (backgroundWorker.CancellationPending == true)
+                {
+                    e.Result = ProgressState.Canceled;
+                    return;
+                }
 
-            e.Result = WorkHandler.DoWork();
+                e.Result = WorkHandler.DoWork();
+            }
+            finally
+            {
+                // Dispose waits on this rather than on IsBusy.
+                workRunning = false;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
