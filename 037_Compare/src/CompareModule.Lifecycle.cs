@@ -90,8 +90,8 @@ namespace Compare
                 MainView.IsActive = true;
                 MainView.DataContext = CompareViewModel;
 
-                // LoadCompare hands back the MainView just built, and OnWindowReady runs after the
-                // window is shown.
+                // LoadCompare hands back the MainView just built; OnWindowReady is the window's
+                // dispose delegate, which the window manager runs when the window closes.
                 WindowManager.Activate(windowId, windowtitle, ModuleName, () => string.Empty, LoadCompare, OnWindowReady);
             }
             else

@@ -106,9 +106,8 @@ namespace Compare
                     {
                         m_eventLogger.Debug(ModuleName + "::OnWindowActivated()");
 
-                        // The activation callback runs each time the window becomes active, so
-                        // earlier comparison results are dropped and the view is cleared before
-                        // new data arrives.
+                        // The window's dispose delegate: the window manager runs it when the
+                        // window closes, and it drops the comparison results and clears the view.
                         if (viewModel.Parameters != null)
                         {
                             viewModel.Parameters.Clear();
