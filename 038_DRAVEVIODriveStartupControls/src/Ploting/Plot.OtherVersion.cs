@@ -330,7 +330,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// <remarks>Clears first manually created axis.</remarks>
         public void AppendSecondYAxis()
         {
-            if (this.ChartArea.AxisY2 == null)
+            if (this.ChartArea.AxisY2 != null)
             {
                 this.ChartArea.AxisY.Title = this.YAxisUnit1;
                 this.ChartArea.AxisY2.Title = this.YAxisUnit2;
@@ -344,7 +344,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Ploting
         /// <remarks>Clears first and second manually created axis.</remarks>
         public void AppendThirdYAxis()
         {
-            if (this.ChartArea.AxisY2 == null)
+            if (this.ChartArea.AxisY2 != null)
             {
                 this.ChartArea.AxisY.Title = this.YAxisUnit1;
                 this.ChartArea.AxisY2.Title = this.YAxisUnit2;
