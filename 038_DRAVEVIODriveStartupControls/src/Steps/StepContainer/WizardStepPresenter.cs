@@ -238,7 +238,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
         /// <param name="e">The event argument.</param>
         private void HandleCanApplyChanged(object sender, EventArgs e)
         {
-            this.commandRepository.GetCommand(CommandIds.ApplyStepCommandId).CanExecute = this.CurrentStep.CanApply;
+            this.commandRepository.GetCommand(CommandIds.ApplyStepCommandId).CanExecute = this.CurrentStep.CanApply && !this.CurrentStep.IsReadOnly && this.CurrentStep.Enabled && this.AreStepBoardsConnected();
         }
 
         /// <summary>Handles the CanCancel state of the current step changed.</summary>
