@@ -246,7 +246,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Steps.StepContainer
         /// <param name="e">The event argument.</param>
         private void HandleCanCancelChanged(object sender, EventArgs e)
         {
-            this.commandRepository.GetCommand(CommandIds.CancelStepCommandId).CanExecute = this.CurrentStep.CanCancel;
+            this.commandRepository.GetCommand(CommandIds.CancelStepCommandId).CanExecute = this.CurrentStep.CanCancel && !this.CurrentStep.IsReadOnly && this.CurrentStep.Enabled;
         }
 
         /// <summary>Handles a connection status changed.</summary>
