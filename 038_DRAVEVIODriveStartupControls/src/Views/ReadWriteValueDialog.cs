@@ -751,8 +751,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
         private void ValueBox_KeyDown(object sender, KeyEventArgs e)
         {
-            // Pressing Enter in the value box writes immediately, whatever AcceptButton is.
-            if (e.KeyCode == Keys.Return)
+            // Pressing Enter in the value box writes immediately while Write is enabled, whatever AcceptButton is.
+            if (e.KeyCode == Keys.Return && WriteEnabled)
             {
                 Write(this, e);
             }
