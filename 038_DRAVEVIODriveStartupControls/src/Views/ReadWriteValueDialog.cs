@@ -784,19 +784,21 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
         }
 
         /// <summary>
-        /// ValueWritten is raised after WriteValue returns, whether or not the write succeeded.
+        /// ValueWritten is raised after WriteValue returns, when the value was written.
         /// </summary>
         private void Write(object sender, EventArgs e)
         {
-            WriteValue();
-            RaiseValueWritten(e);
+            if (WriteValue())
+            {
+                RaiseValueWritten(e);
+            }
         }
 
         /// <summary>
         /// Connection, channel and write failures show an error and stop. Any other exception
-        /// leaves written false and continues to the re-read, ending in a warning.
+        /// leaves written false and continues to the re-read, ending in a warning. Returns written.
         /// </summary>
-        private void WriteValue()
+        private bool WriteValue()
         {
             IChannelInfo channel = GetSelectedChannel();
             ClearErrorIcon();
@@ -810,7 +812,7 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
 
                 if (parameterAddress == null)
                 {
-                    return;
+                    return false;
                 }
 
                 opcAddress = parameterAddress.ToOpcParameterFormat(channel);
@@ -838,19 +840,19 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
             {
                 loggerManager.LogError(ex);
                 SetErrorIcon(string.Format(Translator.Translate("msg_Connection_Lost_Disconnect"), ex.ChannelType));
-                return;
+                return false;
             }
             catch (ChannelNotFoundException ex)
             {
                 loggerManager.LogError(ex);
                 SetErrorIcon(string.Format(Translator.Translate("msg_Channel_Found_Unavailable"), ex.ChannelType));
-                return;
+                return false;
             }
             catch (WriteFailedException ex)
             {
                 loggerManager.LogInformation(ex.EnglishMessage);
                 SetErrorIcon(ex.Message);
-                return;
+                return false;
             }
             catch (Exception ex)
             {
@@ -885,6 +887,8 @@ namespace DRAVEVIO.DriveStartup.Controls.Views
                 loggerManager.LogError(ex);
                 SetErrorIcon(ex.Message);
             }
+
+            return written;
         }
 
         private void InitializeComponent()
