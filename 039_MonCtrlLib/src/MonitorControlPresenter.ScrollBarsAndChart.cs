@@ -121,7 +121,7 @@ namespace MonCtrlLib
                 }
 
                 _model.LeftDownLocation = e.Location;
-                _model.LeftDragLocation = _model.NoLocation;
+                _model.LeftDragLocation = e.Location;
                 _model.RightDownLocation = _model.NoLocation;
             }
 
