@@ -253,13 +253,13 @@ namespace MonCtrlLib
 						new DialogConfiguration(message, "", new Guid("5b1a6c3e-0000-4000-8000-000000000001"),
 							MessageBoxButton.OK, null, null, ContentDisplayMethod.Text, null, null, null));
 					// The cached signals are removed after a failed start so that none remain from
-					// the attempt.
+					// the attempt; the monitor stays idle.
 					DelCachedSignal();
+					_view.Cursor = Cursors.Default;
+					return;
 				}
 			}
 
-			// This also runs after a failed start, which sets the state to running and resets the
-			// cursor.
 			_model.StartTime = DateTime.Now;
 			_model.MonitorState = MonitorState.running;
 			_view.Cursor = Cursors.Default;
