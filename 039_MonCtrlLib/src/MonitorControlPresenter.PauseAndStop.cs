@@ -207,17 +207,16 @@ namespace MonCtrlLib
                     ISignal signal1 = null;
                     ISignal signal2 = null;
 
-                    // Parents are matched by reference against the rebuilt list. A parent whose
-                    // signal was recreated with the same name no longer matches, so its arithmetic
-                    // signal is dropped.
+                    // Parents are matched by value (Signal.Equals) against the rebuilt list, so a
+                    // parent recreated for the same parameter still matches and is rebound.
                     for (int j = 0; j < _model.Signals.Count; j++)
                     {
-                        if (arithmeticSignal.SignalA == _model.Signals[j])
+                        if (Equals(arithmeticSignal.SignalA, _model.Signals[j]))
                         {
                             signal1 = _model.Signals[j];
                         }
 
-                        if (arithmeticSignal.SignalB == _model.Signals[j])
+                        if (Equals(arithmeticSignal.SignalB, _model.Signals[j]))
                         {
                             signal2 = _model.Signals[j];
                         }
