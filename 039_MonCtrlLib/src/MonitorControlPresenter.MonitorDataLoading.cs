@@ -259,11 +259,14 @@ namespace MonCtrlLib
                                 Name = header.ReadString()
                             };
 
+                            // A parent among the file signals left out at the limit stays unset.
                             var signalIndex = header.ReadInt32();  // First signal index
-                            arithmSig.SignalA = _model.Signals[signalIndex + offset];
+                            if (signalIndex < nbSigsToLoad)
+                                arithmSig.SignalA = _model.Signals[signalIndex + offset];
 
                             signalIndex = header.ReadInt32(); // Second signal index
-                            arithmSig.SignalB = _model.Signals[signalIndex + offset];
+                            if (signalIndex < nbSigsToLoad)
+                                arithmSig.SignalB = _model.Signals[signalIndex + offset];
 
                             var ArithmeticOpString = header.ReadString();
 
@@ -294,7 +297,9 @@ namespace MonCtrlLib
                             arithmSig.YMax = header.ReadDouble();
                             arithmSig.YMin = header.ReadDouble();
 
-                            _model.ArithmeticSignals.Add(arithmSig);
+                            // Read but not added when a parent was not loaded.
+                            if (arithmSig.SignalA != null && arithmSig.SignalB != null)
+                                _model.ArithmeticSignals.Add(arithmSig);
                         }
 
                         // Integer division counts only the full buffers. Example: 2500 samples
