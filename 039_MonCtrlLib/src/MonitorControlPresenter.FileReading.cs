@@ -308,6 +308,8 @@ namespace MonCtrlLib
 			{
 				_logger.Error(GetLangString("File Format Error") ?? string.Empty);
 				_messageWindowService.ShowDialog(DialogType.Error, new Core.Lib.UserControls.MessageWindowServices.DialogConfiguration(GetLangString("File Format Error"), GetLangString("Error"), new Guid("{8F27D4B0-1E6C-4A93-B5D8-62C0E7A94F15}")));
+				// Nothing was read: the file is not loaded, and the signals on the monitor stay.
+				return false;
 			}
 
 			if (_model.ReadingException != null)
