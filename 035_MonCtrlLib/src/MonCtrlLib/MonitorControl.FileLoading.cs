@@ -41,8 +41,9 @@ namespace MonCtrlLib
                 SetMonitorMode(MonitorMode.FileData);
             }
 
-            // A load state of 1 or 2 that the reader sets produces its own error message; these
-            // are not exclusive of the exception report below.
+            // A load state of 1 or 2 that the reader sets produces its own error message; state 1
+            // is not exclusive of the exception report below, state 2 (a header the reader does
+            // not know, nothing read) fails the load.
             if (loadState == 1)
             {
                 ShowMessageWithOptions(ConvertValue(FormatItem(14018)), ConvertValue(FormatItem(770)), MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -51,6 +52,7 @@ namespace MonCtrlLib
             if (loadState == 2)
             {
                 ShowMessageWithOptions(ConvertValue(FormatItem(13772)), ConvertValue(FormatItem(770)), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return false;
             }
 
             // A captured reader exception is shown together with the path, and then the signals,
