@@ -13,9 +13,9 @@ namespace DRAVEVIO.DS.DriveStartup.Python.Api
     [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.NoInlining )]
     protected override void Load( ContainerBuilder builder )
     {
-      // UIServiceProxy and DriveConnectorPyApi are both registered under the name
-      // "DsCtrl_maintenance", so scripts see both objects behind one name.
-      builder.RegisterAsScriptVariable<UIServiceProxy>( "DsCtrl_maintenance" );
+      // Each object needs a name of its own: the evaluator binds the variables by name, so a
+      // later one of the same name would hide the earlier one from the scripts.
+      builder.RegisterAsScriptVariable<UIServiceProxy>( "DsUi_maintenance" );
       builder.RegisterAsScriptVariable<DriveConnectorPyApi>( "DsCtrl_maintenance" );
       builder.RegisterAsScriptVariable<NavigationServicePyApi>( "DsCtrl" );
       builder.RegisterAsScriptVariable<ConfigpkgLanguageServicePyApi>( "ConfigPkgTools" );
