@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO.Abstractions;
+using System.Linq;
 using DRAVEVIO.DriveStartup.WizardEngine.Configuration;
 using Autofac;
 using DRAVEVIO.DriveStartup.Implementation;
@@ -12,6 +13,7 @@ using DRAVEVIO.DriveStartup.WizardEngine.MessageLoggers;
 using DRAVEVIO.DriveStartup.WizardEngine.Steps;
 using DRAVEVIO.DS.DriveStartup.Python.Api;
 using DRAVEVIO.DS.DriveStartup.Python.Api.ExportedObjects;
+using Tests.Shared;
 using Xunit;
 
 namespace WizardDrive.Tests
@@ -44,6 +46,29 @@ namespace WizardDrive.Tests
                 // Without a step the message goes to the navigator's current step (none here).
                 evaluator.Eval("DsMsg.AddWarning('Brake not checked')");
                 Assert.True(evaluator.Eval<bool>("DsMsg.ContainsWarnings"));
+            }
+        }
+
+        [Fact]
+        public void Every_object_of_the_Python_API_module_is_reachable_by_its_script_variable()
+        {
+            // The module as the wizard's bootstrapper registers it; "ds" is one made as above, needing only its logger.
+            var builder = new ContainerBuilder();
+            builder.RegisterModule(new DriveStartupPythonApiAutofacModule());
+            builder.RegisterInstance(new DsPythonApi(null, null, null, null, new FileSystem(), null, null, null, null, null, null, null, null, null, null, null, null, new QuietLogger()));
+            builder.RegisterType<WizardMessageLogger>().As<IWizardMessageLogger>().SingleInstance();
+            builder.RegisterInstance<INavigationService>(new NoStepNavigator());
+            builder.RegisterInstance(Fake<IUIService>.Of((name, args) => null));
+            builder.RegisterInstance(Fake<DRAVEVIO.DriveStartup.Services.Api.Drive.IDriveConnectivityService>.Of((name, args) => null));
+            builder.RegisterInstance(Fake<DRAVEVIO.DriveStartup.Services.Api.IConfigpkgLanguageService>.Of((name, args) => null));
+            using (var container = builder.Build())
+            {
+                var variables = container.Resolve<IEnumerable<ScriptVariable>>().ToList();
+                using (var evaluator = new PythonExpressionEvaluator(variables, new EncryptionService(), new QuietLogger()))
+                {
+                    foreach (var variable in variables)
+                        Assert.Same(variable.Instance, evaluator.Eval<object>(variable.Name));
+                }
             }
         }
 
