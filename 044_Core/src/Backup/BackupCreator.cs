@@ -1081,9 +1081,8 @@ namespace Core.Backup
 
                                     break;
                                 case ValueDataType.E_EXT_FLOAT:
-                                    // This encodes the 8-byte double and keeps its low 4 bytes,
-                                    // not a 4-byte single.
-                                    temp = BitConverter.GetBytes(Convert.ToDouble(ulpDriveParam.Value));
+                                    // The word holds the value's single-precision float bits.
+                                    temp = BitConverter.GetBytes(Convert.ToSingle(ulpDriveParam.Value));
                                     data.Data = BitConverter.ToUInt32(temp, 0);
                                     break;
                                 case ValueDataType.U32:
@@ -1193,7 +1192,7 @@ namespace Core.Backup
                                     break;
                                 case ValueDataType.E_EXT_FLOAT:
                                     {
-                                        byte[] temp = BitConverter.GetBytes(Convert.ToDouble(parameter.Value));
+                                        byte[] temp = BitConverter.GetBytes(Convert.ToSingle(parameter.Value));
                                         data.Data = BitConverter.ToUInt32(temp, 0);
                                     }
 
