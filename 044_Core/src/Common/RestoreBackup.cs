@@ -483,6 +483,9 @@ namespace Core.Common
                 _logOnOffPrivilegeResolver.DenyAssign(this);
 
                 worker.RunWorkerAsync();
+                // The method returns while the worker runs, so the restore having started is the
+                // success reported here; its progress dialog and report show how it ends.
+                retval = 0;
             }
             else
             {
