@@ -50,6 +50,11 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
   private IActionWithProgressProvider actionWithProgressProvider;
   private IActiveDriveService activeDriveService;
   private BackgroundWorker worker;
+  /// <summary>
+  /// Set when a run is started and cleared on the worker's thread once Worker_DoWork has returned.
+  /// IsBusy clears only in the completion that the worker posts to the UI thread.
+  /// </summary>
+  private volatile bool doWorkRunning;
   private string targetFilePath;
   private int channel;
   private IDibRestConnector dibRestConnector;
@@ -236,9 +241,10 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
 
     if (disposing) {
       if (worker != null) {
-        // Blocks the calling thread in 200 ms steps until the worker stops. The handlers are
-        // detached only after that, so a running DoWork is never cut off mid-way.
-        while (worker.IsBusy) {
+        // Blocks the calling thread in 200 ms steps until DoWork has returned: on the UI thread the
+        // posted completion that clears IsBusy cannot run meanwhile. The handlers are detached
+        // only after that, so a running DoWork is never cut off mid-way.
+        while (worker.IsBusy && doWorkRunning) {
           worker.CancelAsync();
           Thread.Sleep(200);
         }
@@ -530,6 +536,7 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
 
     worker = new BackgroundWorker { WorkerSupportsCancellation = true };
     worker.DoWork += Worker_DoWork;
+    worker.DoWork += (s, e) => doWorkRunning = false;
     worker.RunWorkerCompleted += Worker_RunWorkerCompleted;
   }
 
@@ -718,6 +725,7 @@ internal class SupportPackageCreator : ISupportPackageCreator, IDisposable
   private void StartCreation() {
     CreateBackgroundWorker();
     CreateProgressWindow();
+    doWorkRunning = true;
     // RunWorkerAsync is queued on the dispatcher, so the worker starts after the current call
     // returns and the progress window exists.
     dispatcherProxy.BeginInvoke(new Action(RunWorker));
