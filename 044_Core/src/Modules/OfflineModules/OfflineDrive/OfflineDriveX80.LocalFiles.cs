@@ -69,6 +69,9 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
             //Create List to all files from the req file and also selected language file
             string[] allFiles = new string[RequiredFiles.Count];
+            // Each required file takes one slot, the first that it is copied to, even when its path
+            // holds the folders of several status groups.
+            bool[] copied = new bool[RequiredFiles.Count];
             string FilesName = string.Empty;
             int filescount = 0;
 
@@ -78,7 +81,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                 FilesName = @"\" + s1 + @"\";
                 for (int i = 0; i < RequiredFiles.Count; i++)
                 {
-                    if (RequiredFiles[i].Contains(FilesName))
+                    if (!copied[i] && RequiredFiles[i].Contains(FilesName))
                     {
                         if (ParseLinkAddress(RequiredFiles[i]) != 0)  // if its language file
                         {
@@ -86,6 +89,7 @@ namespace Core.Modules.OfflineModules.OfflineDrive
                             // group's non-language files; the wrapper receives them in this order,
                             // grouped per entry of _monitoringSignalList.
                             allFiles[filescount] = RequiredFiles[i];
+                            copied[i] = true;
                             filescount++;
                         }
                     }
@@ -95,13 +99,14 @@ namespace Core.Modules.OfflineModules.OfflineDrive
 
                 for (int i = 0; i < RequiredFiles.Count; i++)
                 {
-                    if (RequiredFiles[i].Contains(FilesName))
+                    if (!copied[i] && RequiredFiles[i].Contains(FilesName))
                     {
                         // Files whose path contains the group folder followed by "_0" are left out
                         // of the copy list.
                         if ((ParseLinkAddress(RequiredFiles[i]) == 0) && (!RequiredFiles[i].Contains(FilesName + @"_0")))
                         {
                             allFiles[filescount] = RequiredFiles[i];
+                            copied[i] = true;
                             filescount++;
                         }
                     }
@@ -111,11 +116,10 @@ namespace Core.Modules.OfflineModules.OfflineDrive
             // for every file in req file, separate out the non language first files within req files
             for (int i = 0; i < RequiredFiles.Count; i++)
             {
-                if (RequiredFiles[i].Contains(@"\" + @"_" + @"\"))
+                if (!copied[i] && RequiredFiles[i].Contains(@"\" + @"_" + @"\"))
                 {
-                    // allFiles is sized to RequiredFiles.Count, but a file that matches several
-                    // status groups, or a group and the "\_\" folder, is copied more than once, so
-                    // the slots can run out; copying stops at the first file that has no slot.
+                    // allFiles is sized to RequiredFiles.Count and a file that a status group
+                    // already copied is skipped, so every file has a slot.
                     if (filescount >= allFiles.Length) // prevent indexoutof range error
                     {
                         ret = false;
