@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -56,6 +58,65 @@ namespace Core.Tests
             // SaveOfflineDrive reads the package's backup (the first entry named after the family) as backup items.
             var backup = (MemoryStream)typeof(OfflineDriveX80).GetMethod("GetBackupContainer", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(drive, null);
             Assert.NotNull(new BackupDataConverter(null).Decode(backup.ToArray()));
+        }
+
+        /// <summary>
+        /// The drive's language files are taken out of its package (SetFilesToLocalXML) grouped by status group: a file
+        /// whose path holds the folders of two status groups is taken once.
+        /// </summary>
+        [Fact]
+        public void AFileInTheFoldersOfTwoStatusGroupsIsTakenOutOnce()
+        {
+            Assert.Equal(new[] { "Texts.xml" }, TakeOut(new[] { "Status", "Drive" }, @"Texts\Status\Drive\Texts.xml"));
+        }
+
+        /// <summary>
+        /// A file in a status group's folder and in the "_" folder takes one place, so the "_" folder's next file is taken too.
+        /// </summary>
+        [Fact]
+        public void AFileInAStatusGroupAndTheFirstFilesFolderLeavesRoomForTheNext()
+        {
+            Assert.Equal(new[] { "Texts.xml", "Units.xml" }, TakeOut(new[] { "Status" }, @"Texts\Status\_\Texts.xml", @"Texts\_\Units.xml"));
+        }
+
+        /// <summary>
+        /// The names of the files that the drive of the shipped descriptor takes out of a package holding the given
+        /// files, with the given status groups and no language file entries of its own.
+        /// </summary>
+        static string[] TakeOut(string[] statusGroups, params string[] files)
+        {
+            Logger.Instance = new CustomLoggerLog4Net();
+            var item = ShippedDescriptor();
+            var drive = new OfflineDriveX80(item, "DCS880__DCS8 v1.0__#$%.1");
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            var groups = (List<string>)typeof(OfflineDriveX80).GetField("_monitoringSignalList", flags).GetValue(drive);
+            groups.Clear();
+            groups.AddRange(statusGroups);
+            ((IList)typeof(OfflineDriveX80).GetField("_indexedGroups", flags).GetValue(drive)).Clear();
+
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            item.FileRef = folder + ".zip";
+            try
+            {
+                using (var zip = new ZipFile())
+                {
+                    foreach (var file in files)
+                        zip.AddEntry(file.Substring(file.LastIndexOf('\\') + 1), "<Texts />");
+                    zip.Save(item.FileRef);
+                }
+                var setFiles = typeof(OfflineDriveX80).GetMethod("SetFilesToLocalXML", flags);
+                var args = new object[] { Activator.CreateInstance(setFiles.GetParameters()[0].ParameterType.GetElementType()),
+                    folder + Path.DirectorySeparatorChar, files.ToList(), null };
+                setFiles.Invoke(drive, args);
+
+                return ((List<string>)args[3]).Select(f => f.Substring(f.LastIndexOf('\\') + 1)).ToArray();
+            }
+            finally
+            {
+                File.Delete(item.FileRef);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
         }
 
         static OfflineDriveItemRef ShippedDescriptor()
