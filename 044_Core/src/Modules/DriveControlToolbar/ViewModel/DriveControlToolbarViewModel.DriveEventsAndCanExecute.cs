@@ -36,13 +36,12 @@ namespace Core.Modules.DriveControlToolbar.ViewModel
                 return;
             }
 
-            // When the block state equals the connection state (blocked while connected, or
-            // unblocked while disconnected) the event is treated as inconsistent: it is logged and
-            // the buttons are re-enabled instead of following the flag.
-            if (args.BlockControl != IsConnected)
+            // A block reported while the drive is not connected is treated as inconsistent: it is
+            // logged, and the buttons are still disabled as the block asks.
+            if (args.BlockControl && !IsConnected)
             {
                 this._logger.Error("ControlBlockSignal' switcher");
-                this.EnableButtons(true);
+                this.EnableButtons(false);
                 return;
             }
 
