@@ -57,11 +57,17 @@ namespace Core.Lib.Extensions
             /// </summary>
             internal static void Validate(T validatedObject)
             {
-                Init();
+                List<ItemInfo> items;
 
-                // Iterates over a copy so the list is not enumerated while another call may be
-                // adding to it.
-                foreach (var item in Items.ToList())
+                // Builds and copies the checks under one lock, so no call reads or adds to the list
+                // while another is adding to it.
+                lock (Items)
+                {
+                    Init();
+                    items = Items.ToList();
+                }
+
+                foreach (var item in items)
                 {
                     // Each compiled delegate returns true when its property is null; the first
                     // such property is named in the exception.
