@@ -188,6 +188,70 @@ namespace CoreLib.Tests
             Assert.Contains((2, (object)handler), added);
         }
 
+        [Fact]
+        public void CallsThatStartTogetherAllCheckEveryProperty()
+        {
+            // Each closed Checked<TTag> type has its own cache, so each line races to build one.
+            StartTogetherAndCheck<int>();
+            StartTogetherAndCheck<long>();
+            StartTogetherAndCheck<byte>();
+            StartTogetherAndCheck<char>();
+            StartTogetherAndCheck<bool>();
+            StartTogetherAndCheck<double>();
+        }
+
+        private static void StartTogetherAndCheck<TTag>()
+        {
+            var start = new System.Threading.Barrier(8);
+            var thrown = new System.Collections.Concurrent.ConcurrentBag<Exception>();
+            var workers = new System.Threading.Thread[8];
+            for (var i = 0; i < workers.Length; i++)
+            {
+                workers[i] = new System.Threading.Thread(() =>
+                {
+                    start.SignalAndWait();
+                    try
+                    {
+                        new Checked<TTag>("a", "b", "c", "d", "e", "f", "g", "h", "i", "j", "k", null).CheckNotNull();
+                    }
+                    catch (Exception e)
+                    {
+                        thrown.Add(e);
+                    }
+                });
+                workers[i].Start();
+            }
+
+            foreach (var worker in workers)
+            {
+                worker.Join();
+            }
+
+            Assert.Equal(8, thrown.Count);
+            Assert.All(thrown, e => Assert.Equal("l", Assert.IsType<ArgumentNullException>(e).ParamName));
+        }
+
+        private sealed class Checked<TTag>
+        {
+            public Checked(string a, string b, string c, string d, string e, string f, string g, string h, string i, string j, string k, string l)
+            {
+                (A, B, C, D, E, F, G, H, I, J, K, L) = (a, b, c, d, e, f, g, h, i, j, k, l);
+            }
+
+            public string A { get; }
+            public string B { get; }
+            public string C { get; }
+            public string D { get; }
+            public string E { get; }
+            public string F { get; }
+            public string G { get; }
+            public string H { get; }
+            public string I { get; }
+            public string J { get; }
+            public string K { get; }
+            public string L { get; }
+        }
+
         private sealed class TestParameterViewModel : ParameterViewModel
         {
             public override BitPointer NewParameterPointer() => null;
