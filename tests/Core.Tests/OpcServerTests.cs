@@ -52,5 +52,19 @@ namespace Core.Tests
             Assert.Equal(new IDataItem[] { item }, polled);
             Assert.Equal(1, updates);
         }
+
+        [Fact]
+        public void ATriggerThatSupportsOnlyTheDeviceFaultOffersAFaultTrigger()
+        {
+            // The drive answers each trigger item: no datalogger kinds, no time levels, and only the device fault supported.
+            var server = Fake<IOpcServer>.Of((n, a) => n != "ReadValues" ? null
+                : ((string[])a[0])[0].EndsWith(".DTYPE") ? new object[] { new int[0] }
+                : ((string[])a[0])[0].EndsWith(".DLTYP") ? new object[0]
+                : new object[] { ((string[])a[0])[0].EndsWith(".TriggerDeviceFault") });
+            var props = new TriggerProperties();
+
+            Assert.Equal(1, new OpcDriveACSX80(null, server, "Drive", null, null, null, null, null, null, null).ReadTriggerProperties(0, ref props));
+            Assert.Equal(TriggerType.Fault, Assert.Single(props.TriggerTypes));
+        }
     }
 }
