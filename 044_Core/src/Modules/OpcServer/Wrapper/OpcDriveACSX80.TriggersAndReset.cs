@@ -43,13 +43,13 @@ namespace Core.Modules.OpcServer.Wrapper
                 TriggerType.External_2,
                 TriggerType.Event,
                 TriggerType.External_1,
+                TriggerType.Fault,
                 TriggerType.UserFired,
                 TriggerType.Fault,
                 TriggerType.Fault,
                 TriggerType.Warning,
                 TriggerType.UserFired,
                 TriggerType.Limit,
-                TriggerType.Fault,
                 TriggerType.Fault,
                 TriggerType.Event
             };
