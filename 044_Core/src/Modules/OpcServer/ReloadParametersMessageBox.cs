@@ -13,12 +13,12 @@ namespace Core.Modules.OpcServer
         /// Show the messagebox
         /// </summary>
         /// <param name="title">message box title</param>
-        /// <returns>true once the message box has been shown</returns>
+        /// <returns>true when the operator chooses to restart now</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Show(string title)
         {
-            // Returns true only after the dialog has closed. The operator's restart-now or
-            // restart-later choice is not read, so it does not change the result.
+            // Returns true only when the operator chooses restart now; restart later or closing
+            // the dialog gives false.
             string tit;
             string msg;
             int w;
@@ -67,8 +67,7 @@ namespace Core.Modules.OpcServer
                 torvimexMessageBox.ShowButtons = Core.Lib.Interface.DialogEnums.ButtonShowType.Both;
                 torvimexMessageBox.DialogCanResizeWithGrip = true;
                 torvimexMessageBox.DialogWidth = w;
-                torvimexMessageBox.ShowDialog();
-                reload = true;
+                reload = torvimexMessageBox.ShowDialog();
             });
 
             return reload;
