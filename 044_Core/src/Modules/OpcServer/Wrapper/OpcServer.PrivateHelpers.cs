@@ -137,16 +137,16 @@ namespace Core.Modules.OpcServer.Wrapper
             lock (_opcItemsRegisterLock)
             {
                 var drive = GetDrive(item);
-                // The drive is looked up before the permission check, and the warning reads its
-                // fields, so a null from GetDrive throws here.
-                if (IsAllowedToRead(item))
+                // The drive is looked up before the permission check; a null from GetDrive is
+                // refused like a denied read and gets the fallback below.
+                if (drive != null && IsAllowedToRead(item))
                 {
                     result = drive.ReadEnumValue(item);
                 }
                 else
                 {
                     Logger.Warn(string.Format("ReadRequest::드라이브가 유효하지 않습니다 {0} {1}",
-                        drive.Channel, drive.DriveNode));
+                        drive?.Channel, drive?.DriveNode));
                     // A refused read returns UInt32.MinValue, which is 0, not null, so callers
                     // cannot tell it from a real zero by type alone.
                     result = UInt32.MinValue;
