@@ -99,9 +99,9 @@ namespace Core.Modules.OpcServer.Wrapper
                 return false;
             }
 
-            // Index may equal neither Count nor more, so a drive cannot be appended at the end;
-            // with an empty list every index is rejected.
-            if ((index < 0) || (index >= _drives.Count))
+            // Index may equal Count, so a drive removed from the end of the list, or the only
+            // one, can be put back at its place; a larger index is rejected.
+            if ((index < 0) || (index > _drives.Count))
             {
                 Logger.Warn("AddDrive::드라이브 인덱스가 범위를 벗어났습니다: " + index.ToString());
                 return false;
