@@ -213,6 +213,12 @@ namespace Core.Tests
         }
 
         [Fact]
+        public void AnAcsX80BitPointerHoldingTheConstantTrueShowsIt()
+        {
+            Assert.Equal("C.True", new Core.Modules.ParameterBrowser.BitPointerACSX80(0x20000001u).ToString());
+        }
+
+        [Fact]
         public void ValueListAndLimitsAreRead()
         {
             var parameter = Read(Header + "Par:Mode;<ParameterPrefix>.10.3;0;1;0;2;Off\tOn\tAuto;;1\nEndOfDataChain\n")
