@@ -180,7 +180,7 @@ namespace Core.Modules.ParameterBrowser
             }
             if (kind == 1u)
             {
-                this.PointerType = BitPointerType.ConstantType;
+                this.PointerType = BitPointerType.BooleanType;
                 return;
             }
             if (kind == 2u)
