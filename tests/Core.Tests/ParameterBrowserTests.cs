@@ -198,6 +198,7 @@ namespace Core.Tests
         [InlineData("Par:Short;<ParameterPrefix>.10.1;0;1;0;1", null)]
         [InlineData("Par:BadNumber;<ParameterPrefix>.10.1;x;1;0;1;", null)]
         [InlineData("NoColon;<ParameterPrefix>.10.1;0;5;0;9;", 5.0)]
+        [InlineData("Par:NoPrefix;10.1;0;5;0;9;", null)]
         public void FileRowsFollowTheParseRules(string row, object value)
         {
             var group = Read(Header + row + "\nEndOfDataChain\n").ParameterGroupList[0];
