@@ -161,8 +161,8 @@ namespace Core.Modules.ParameterBrowser.Import
                     driveParameter.IsLocked = true;
                     driveParameter.IsSignal = false;
                     driveParameter.ValueNames = new List<ValueListItem>();
+                    return true;
                 }
-                return true;
             }
             return false;
         }
