@@ -211,7 +211,7 @@ namespace Core.Modules.ParameterBrowser.Views
 
             TextBlock tbTitle = new TextBlock()
             {
-                Text = driveInfoPage?.Name.ToString(),
+                Text = drive.DriveProperties.Name,
                 FontSize = 36,
                 Width = document.DocumentPaginator.PageSize.Width,
                 Height = 50
