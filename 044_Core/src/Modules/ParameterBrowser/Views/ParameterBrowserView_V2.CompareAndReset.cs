@@ -33,15 +33,15 @@ namespace Core.Modules.ParameterBrowser.Views
             }
 
             string searchText = string.Empty;
-            if (ParameterSearchComboBox.SelectedItem != null)
+            if (ParameterSearchComboBox.Text != null)
             {
-                // The search text is forwarded only when the selected entry equals this one
-                // localized entry; any other selection leaves the filter text empty.
-                if (ParameterSearchComboBox.SelectedItem.Equals(loc.GetTranslation(this, "137617")))
+                // The box's text (typed or picked from the history) is forwarded as the search
+                // text unless it equals this one localized entry.
+                if (!ParameterSearchComboBox.Text.Equals(loc.GetTranslation(this, "137617")))
                 {
-                    if (ParameterSearchComboBox.SelectedItem.ToString().Length > 0)
+                    if (ParameterSearchComboBox.Text.Length > 0)
                     {
-                        searchText = (string)ParameterSearchComboBox.SelectedItem;
+                        searchText = ParameterSearchComboBox.Text;
                     }
                 }
             }
