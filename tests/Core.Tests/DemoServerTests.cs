@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Core.Lib;
 using Core.Lib.BaseClass;
+using Core.Lib.Events;
 using Core.Lib.Interface;
 using Core.Modules.OpcServer.Wrapper;
 using Core.Safety;
@@ -116,6 +118,26 @@ namespace Core.Tests
             // Each has its own place in the tree, and with no drive the items are hidden.
             Assert.Equal(ids.Length, ids.Select(icons.GetModulePosition).Distinct().Count());
             Assert.False(icons.IsModuleVisible(null, "FaultLoggerModule"));
+        }
+
+        /// <summary>Core's drive over a device that drops and comes back reports the return as a connect.</summary>
+        [Fact]
+        public void CoreDriveReportsAReconnectAsAConnect()
+        {
+            EventHandler<ConnectionChangedEventArgs> device = null;
+            var drive = new Core.Services.Drive(Fake<IDeviceDrive>.Of((name, args) =>
+            {
+                if (name == "add_ConnectionChanged") device = (EventHandler<ConnectionChangedEventArgs>)args[0];
+                return null;
+            }));
+            var raised = new List<ConnectionChangedEventArgs>();
+            drive.ConnectionChanged += (s, e) => raised.Add(e);
+
+            device(null, new ConnectionChangedEventArgs("d", 0, 1, false, ConnectionEventType.ConnectedStatusChanged));
+            device(null, new ConnectionChangedEventArgs("d", 0, 1, true, ConnectionEventType.ConnectedStatusChanged));
+
+            Assert.Equal(new[] { ConnectionEventType.Disconnected, ConnectionEventType.CommonConnect }, raised.Select(e => e.EventType).ToArray());
+            Assert.True(raised[1].IsConnected);
         }
 
         [Fact]
