@@ -48,6 +48,15 @@ namespace Core.Tests
             Assert.Equal(" ", result);
         }
 
+        [Fact]
+        public void UsageAnalyticsRecordsANameUnderItsOwnKey()
+        {
+            var entry = Assert.Single(new Core.Utils.UsageAnalytics.ApplicationInsightPropertiesFactory().GetNameProperty("Print"));
+
+            Assert.Equal("Print", entry.Value);
+            Assert.NotEqual("FontSize", entry.Key);
+        }
+
         private sealed class ScriptedParameter : ParameterViewModel
         {
             public ScriptedParameter(IDriveParameter parameter) : base(parameter) { }
