@@ -315,9 +315,9 @@ public class DriveStatusViewModel : DriveStatusBaseViewModel, IDriveViewModel, I
 
   protected internal void OnServicePackStatusEvent(ServicePackStatusEventArgs args)
   {
-    // Events for other drives and events with status NotRequired add no row. driveSource must
-    // not be null here, because it is dereferenced before args.Channel is compared.
-    if (args == null || this.driveSource.Channel != args.Channel || this.driveSource.DriveNode != args.Node || args.Status == ServicePackStatus.NotRequired)
+    // Events for other drives and events with status NotRequired add no row, nor does an event
+    // that arrives while no drive is attached (after DetachDrive or Dispose).
+    if (args == null || this.driveSource == null || this.driveSource.Channel != args.Channel || this.driveSource.DriveNode != args.Node || args.Status == ServicePackStatus.NotRequired)
       return;
     // Only one service pack item may exist in ProductItems. A second status event for the same
     // drive returns here, so the row is not added twice.
