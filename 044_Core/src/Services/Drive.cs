@@ -702,10 +702,9 @@ namespace Core.Services
             // item, so they should refresh everything that depends on the connection.
             DriveInfoChanged?.Invoke(this, new DriveItemChangedEventArgs(RaisedItem.Undefined));
 
-            // Always reports ConnectionEventType.Disconnected, even when e.IsConnected is true.
-            // Listeners that need the real state must read the IsConnected argument rather than
-            // the event type.
-            ConnectionChanged?.Invoke(this, new ConnectionChangedEventArgs(Name, Channel, DriveNode, IsConnected, ConnectionEventType.Disconnected));
+            // Reports ConnectionEventType.CommonConnect when the drive is connected and
+            // ConnectionEventType.Disconnected when it is not.
+            ConnectionChanged?.Invoke(this, new ConnectionChangedEventArgs(Name, Channel, DriveNode, IsConnected, IsConnected ? ConnectionEventType.CommonConnect : ConnectionEventType.Disconnected));
         }
 
         private void ChangeLocalControl(bool local)
