@@ -78,6 +78,7 @@ namespace Core.UserControls.Dialogs
         private readonly string _offlineDialogTitleContentKey = "OfflineVirtualDrivesTitleContentKey";
         private readonly string _offlineDialogMessageContentKey = "OfflineVirtualDrivesNotInstalledContentKey";
         private bool _isBluetoothInitialized;
+        private int _bluetoothPoll;
         private readonly IApplicationFoldersProvider _applicationFoldersProvider;
         private readonly ICoreSettings _coreSettings;
         private readonly IIniFileHandler _dacEthIniHandler;
@@ -559,8 +560,8 @@ namespace Core.UserControls.Dialogs
 
         /// <summary>
         /// Returns whether Bluetooth is on right now. When it is off and Bluetooth has not been
-        /// initialised yet, a background poll starts. The poll waits for Bluetooth to come on and
-        /// then initialises it.
+        /// initialised yet, a background poll starts in place of any earlier one. The poll waits
+        /// for Bluetooth to come on and then initialises it.
         /// </summary>
         public bool CheckBluetoothConnectivityStatus(bool bluetoothEnabled)
         {
@@ -570,27 +571,28 @@ namespace Core.UserControls.Dialogs
             // _isBluetoothConnectionOn.
             this.NotifyPropertyChanged(nameof(this.AreBluetoothDevicesLoaded));
 
-            // Once Bluetooth is initialised, no further poll is started. This stops repeated calls
-            // from stacking up background loops.
+            // Once Bluetooth is initialised, no further poll is started, and a new poll ends the
+            // earlier one. This stops repeated calls from stacking up background loops.
             if (isOn || this._isBluetoothInitialized)
             {
                 return isOn;
             }
 
+            int poll = System.Threading.Interlocked.Increment(ref this._bluetoothPoll);
             Task.Run(async () =>
             {
                 // The loop rechecks every 2000 ms and ends as soon as the Bluetooth setting is
-                // switched off. It is fire-and-forget: the caller gets isOn immediately, and
-                // exceptions inside the task are not observed.
-                while (Settings.Default.BluetoothConnection
+                // switched off or a later call starts a new poll. It is fire-and-forget: the
+                // caller gets isOn immediately, and exceptions inside the task are not observed.
+                while (poll == this._bluetoothPoll && Settings.Default.BluetoothConnection
                     && !BluetoothDeviceUtil.CheckBluetoothConnectivityStatusAndShowWarning(this._notificationBoxViewModel, this.BluetoothNotOnMessage, bluetoothEnabled))
                 {
                     await Task.Delay(2000);
                 }
 
-                // The setting is checked again because the loop also exits when the setting is
-                // turned off. In that case Bluetooth must not be initialised.
-                if (Settings.Default.BluetoothConnection)
+                // Both are checked again because the loop also exits when a new poll starts or the
+                // setting is turned off. In that case this poll must not initialise Bluetooth.
+                if (poll == this._bluetoothPoll && Settings.Default.BluetoothConnection)
                 {
                     await this.InitializeBluetoothAsync();
                 }
