@@ -22,11 +22,12 @@ namespace Core.UserControls
             dialog.DialogHeight = height;
             dialog.DialogWidth = width;
             dialog.DialogCanResizeWithGrip = false;
+            dialog.DialogTitle = title;
 
             dialog.ShowButtons = ButtonShowType.None;
 
-            // The title argument is never applied to the dialog; no buttons are shown, so the
-            // result comes only from how the content closes the window.
+            // No buttons are shown, so the result comes only from how the content closes the
+            // window.
             var result = dialog.CreateCustomWindow(null);
 
             return result;
@@ -42,9 +43,9 @@ namespace Core.UserControls
             dialog.DialogHeight = height;
             dialog.DialogWidth = width;
             dialog.DialogCanResizeWithGrip = false;
+            dialog.DialogTitle = title;
 
-            // Both buttons are shown with caller-supplied captions; the title argument is not
-            // applied here either.
+            // Both buttons are shown with caller-supplied captions.
             dialog.ShowButtons = ButtonShowType.Both;
             dialog.DialogOkButtonText = OkButtonTitle;
             dialog.DialogCancelButtonText = CancelButtonTitle;
