@@ -41,8 +41,7 @@ namespace Core.Utils.UsageAnalytics {
 
         public IDictionary<string, string> GetNameProperty(string propertyName)
         {
-            // Stores the name under the font size key, not a name key.
-            return new Dictionary<string, string> { { Constants.FontSize, propertyName } };
+            return new Dictionary<string, string> { { Constants.Name, propertyName } };
         }
 
         #region PrivateMethods
