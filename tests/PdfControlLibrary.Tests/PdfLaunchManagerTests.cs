@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using Microsoft.Win32;
 using PdfControlLibrary;
 using Unity;
 using Xunit;
@@ -35,5 +37,28 @@ public class PdfLaunchManagerTests
         Assert.Equal("dispose", viewers[0].Calls[4]);
         Assert.Equal(new[] { "load manual.pdf", "page 1" }, viewers[1].Calls);
         Assert.True(manager.HasInstalledAdobeReader);
+    }
+
+    [Fact]
+    public void FindsTheReaderOfTheHighestVersionTheRegistryNames()
+    {
+        // The per-user key (under Mono a folder of files) keeps the versions 7 and 8 of removed readers.
+        const string readerKey = @"Software\Adobe\Acrobat Reader";
+        if (Registry.CurrentUser.OpenSubKey(readerKey) != null) return; // a real reader's settings stay untouched
+        var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        File.WriteAllText(Path.Combine(dir, "AcroRd32.exe"), "");
+        using (var key = Registry.CurrentUser.CreateSubKey(readerKey))
+            foreach (var version in new[] { "7.0", "8.0", "9.0" })
+                key.CreateSubKey(version + @"\InstallPath").SetValue("", version == "9.0" ? dir : dir + version);
+        try
+        {
+            var manager = new PdfLaunchManager(null, new UnityContainer(), null);
+            Assert.True(((PdfLaunchRunAcrobatStrategy)manager.GetStrategyByEnum(PdfLaunchStrategyEnum.RunAcrobat)).HasInstalledAdobeReader);
+        }
+        finally
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(readerKey);
+            Directory.Delete(dir, true);
+        }
     }
 }
