@@ -239,8 +239,11 @@ namespace PdfControlLibrary
                 double subKeyVersion = 0;
                 if (StringUtils.TryParseDouble(subKey, out subKeyVersion))
                 {
-                    maxVersion = (int)Math.Max(maxVersion, subKeyVersion);
-                    strMaxVersion = subKey;
+                    if (subKeyVersion > maxVersion)
+                    {
+                        maxVersion = (int)subKeyVersion;
+                        strMaxVersion = subKey;
+                    }
                 }
                 else if (string.Equals("DC", subKey))
                 {
