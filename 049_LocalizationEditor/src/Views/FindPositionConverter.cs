@@ -27,11 +27,10 @@ public class FindPositionConverter : IMultiValueConverter
 			// counts every element, zero-based.
 			if (group.Equals(values[0]))
 			{
-				// A matching group yields its Name rather than a number, so callers receive either
-				// type.
-				if (group is CollectionViewGroup grp)
+				// A matching group yields its position too, like any other item.
+				if (group is CollectionViewGroup)
 				{
-					return grp.Name;
+					return index;
 				}
 				return index;
 			}
