@@ -115,8 +115,8 @@ namespace ParameterConverter.View
             if (_CurSortCol != null)
             {
                 AdornerLayer.GetAdornerLayer(_CurSortCol).Remove(_CurAdorner);
-                lstData.Items.SortDescriptions.Clear();
             }
+            lstData.Items.SortDescriptions.Clear();
             ListSortDirection newDir = ListSortDirection.Ascending;
             // Clicking the same column again toggles the direction. Clicking a new column starts
             // ascending.
