@@ -170,7 +170,7 @@ namespace DRAVEVIO.Drives.DriveBase
 	                    {
 		                    userProfile = new UserProfile();
 		                    userProfile.UserRole = "BU";
-							userProfile.CompanyID = ResolveUserCompany(regData.Registerer.Email, regData.Registerer.CompanyName, regData.Registerer.Name);
+							userProfile.CompanyID = ResolveUserCompany(regData.Registerer.Email, regData.Registerer.CompanyName, registrationData.Registerer.Country);
 		                    userProfile.Email = regData.Registerer.Email;
 		                    userProfile.UserDisplayName = regData.Registerer.Name;
 	                    }
