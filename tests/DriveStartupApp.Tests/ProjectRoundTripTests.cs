@@ -224,6 +224,47 @@ namespace DriveStartupApp.Tests
         }
 
         /// <summary>
+        /// A project of the shipped package and a second one (version 2.0, step "Ramps"): each package's step keeps its
+        /// translations, after the project is created and after it is saved and opened again.
+        /// </summary>
+        [Fact]
+        public void EveryPackageOfATwoPackageProjectKeepsItsTranslations()
+        {
+            string shippedDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Repo", "Packages", "Commissioning");
+            string pkgDir = Path.Combine(dir, "Ramps");
+            Directory.CreateDirectory(pkgDir);
+            File.WriteAllText(Path.Combine(pkgDir, "Commissioning.dspack"), File.ReadAllText(Path.Combine(shippedDir, "Commissioning.dspack")).Replace("version=\"1.0\">", "version=\"2.0\">"));
+            File.WriteAllText(Path.Combine(pkgDir, "Steps.xml"), File.ReadAllText(Path.Combine(shippedDir, "Steps.xml")).Replace("\"SpeedLimits\"", "\"Ramps\""));
+            string file = Path.Combine(dir, "Line6.dsproj");
+            SynchronizationContext.SetSynchronizationContext(null);
+            Func<IContainer, bool> hasFirst = c => c.Resolve<DRAVEVIO.DriveStartup.Services.Api.IConfigpkgTranslationService>().FetchAllTranslations().Any(t => t.OwnerComponent.ParentStep.Identyfier == "SpeedLimits");
+            using (var container = new Wizard().Build())
+            {
+                var packages = container.Resolve<IPackageManagementService>();
+                packages.AddPackage(Path.Combine(shippedDir, "Commissioning.dspack"));
+                packages.AddPackage(Path.Combine(pkgDir, "Commissioning.dspack"));
+                var info = new DriveStartupProjectInfo { Name = "Line6", Location = Path.Combine(dir, "New.dsproj") };
+                foreach (DriveStartupPackage p in packages.GetPackagesForCurrentMode().OrderBy(p => p.Version))
+                    info.PackagesInformations.Add(new PackageInformation { PackageVersion = p.Version, StepsDefinitionVersion = p.StepsDefinition.Version, Package = p, IsPrimary = p.Version == "1.0" });
+                container.Resolve<IProjectManagementService>().CreateNewProject(info);
+
+                Assert.Equal(new[] { "SpeedLimits", "Ramps" }, container.Resolve<WizardStepsConfigurator>().RootSteps.Select(s => s.Identyfier).ToArray());
+                Assert.True(hasFirst(container), "made");
+                container.Resolve<IProjectFileLoader>().SaveProjectToFile(file);
+            }
+
+            using (var container = new Wizard().Build())
+            {
+                container.Resolve<IPackageManagementService>().AddPackage(Path.Combine(shippedDir, "Commissioning.dspack"));
+                container.Resolve<IPackageManagementService>().AddPackage(Path.Combine(pkgDir, "Commissioning.dspack"));
+                Assert.NotNull(container.Resolve<IProjectFileLoader>().LoadFile(file, null));
+
+                Assert.Equal(2, container.Resolve<WizardStepsConfigurator>().RootSteps.Count());
+                Assert.True(hasFirst(container), "reopened");
+            }
+        }
+
+        /// <summary>
         /// A package beside the shipped one whose step holds a signals plot and a CFR table: creating a project from it
         /// configures both from their XML and connects the plot to the wizard's services.
         /// </summary>
