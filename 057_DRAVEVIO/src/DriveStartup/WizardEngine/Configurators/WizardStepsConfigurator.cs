@@ -79,6 +79,8 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Configurators
             // The composer is given how many packages are common field reports before any package
             // is aggregated.
             var steps = new StepsComposer(packageInfo.Count(item => item.Package.IsCommonFieldReport));
+            // Translations are cleared once, so every package's configpkg translations stay registered.
+            m_configpkgTranslationService.ClearAllTranslations();
 
             for (int packageIndex = 0; packageIndex < packageInfo.Count; packageIndex++)
             {
@@ -127,10 +129,6 @@ namespace DRAVEVIO.DriveStartup.WizardEngine.Configurators
 
                 // Only the top-level steps of this package are handed to the composer.
                 steps.Aggregate(substeps);
-
-                // Translations are cleared on every pass, so after the loop only the last
-                // package's configpkg translations remain registered.
-                m_configpkgTranslationService.ClearAllTranslations();
 
                 foreach (var step in substeps)
                 {
