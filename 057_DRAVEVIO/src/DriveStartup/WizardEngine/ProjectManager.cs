@@ -849,6 +849,9 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
 
                 projectInfo.PackagesInformations.ForEach(information => information.Package = currentPackages.First(pck => pck.Version == information.PackageVersion));
 
+                // Translations are cleared once, before the top-level steps of every package add theirs.
+                this.m_configpkgTranslationService.ClearAllTranslations();
+
                 for (int i = 0; i < project.Packages.Length; i += 1)
                 {
                     PackageInfo pi;
@@ -887,10 +890,6 @@ namespace DRAVEVIO.DriveStartup.WizardEngine
                     SetPackageInfoConfigurationItems(stepsDefinitionGroupId, pi);
 
                     RestoreStepsState(stepsDefinitionGroupId, pi);
-
-                    // Translations are cleared for each package before the top-level steps of that
-                    // package add theirs.
-                    this.m_configpkgTranslationService.ClearAllTranslations();
 
                     var scope = ComponentScopeManager.Get(stepsDefinitionGroupId);
 
