@@ -136,7 +136,7 @@ namespace CorePro.Modules.BackupRestore.ViewModel
                     new DialogConfiguration(
                         message: msg,
                         caption: LocalizationProvider.GetTranslation("5622"),
-                        automationId: new Guid("8000"),
+                        automationId: default, // "8000" is no Guid
                         buttonLayout: System.Windows.MessageBoxButton.OK));
             }
 
