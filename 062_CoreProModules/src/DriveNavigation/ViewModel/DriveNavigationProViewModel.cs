@@ -489,7 +489,7 @@ namespace CorePro.Modules.DriveNavigation.ViewModel
                 // again.
                 device.IsConnected = false;
                 device.PinCode = string.Empty;
-                device.ConnectedStatus = Resources.Wisdom.BluetoothConnected;
+                device.ConnectedStatus = localizationProvider.GetTranslation("Disconnected");
             }
             else
             {
