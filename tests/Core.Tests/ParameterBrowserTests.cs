@@ -198,6 +198,7 @@ namespace Core.Tests
         [InlineData("Par:Short;<ParameterPrefix>.10.1;0;1;0;1", null)]
         [InlineData("Par:BadNumber;<ParameterPrefix>.10.1;x;1;0;1;", null)]
         [InlineData("NoColon;<ParameterPrefix>.10.1;0;5;0;9;", 5.0)]
+        [InlineData("Par:NoPrefix;10.1;0;5;0;9;", null)]
         public void FileRowsFollowTheParseRules(string row, object value)
         {
             var group = Read(Header + row + "\nEndOfDataChain\n").ParameterGroupList[0];
@@ -210,6 +211,12 @@ namespace Core.Tests
             var parameter = Assert.Single(group.ParameterList).Parameter;
             Assert.Equal(value, parameter.Value);
             Assert.Equal(row.StartsWith("Par:") ? row.Substring(4, row.IndexOf(';') - 4) : "", parameter.Name);
+        }
+
+        [Fact]
+        public void AnAcsX80BitPointerHoldingTheConstantTrueShowsIt()
+        {
+            Assert.Equal("C.True", new Core.Modules.ParameterBrowser.BitPointerACSX80(0x20000001u).ToString());
         }
 
         [Fact]

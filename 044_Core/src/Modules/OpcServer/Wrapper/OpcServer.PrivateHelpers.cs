@@ -99,9 +99,9 @@ namespace Core.Modules.OpcServer.Wrapper
                 return false;
             }
 
-            // Index may equal neither Count nor more, so a drive cannot be appended at the end;
-            // with an empty list every index is rejected.
-            if ((index < 0) || (index >= _drives.Count))
+            // Index may equal Count, so a drive removed from the end of the list, or the only
+            // one, can be put back at its place; a larger index is rejected.
+            if ((index < 0) || (index > _drives.Count))
             {
                 Logger.Warn("AddDrive::드라이브 인덱스가 범위를 벗어났습니다: " + index.ToString());
                 return false;
@@ -137,16 +137,16 @@ namespace Core.Modules.OpcServer.Wrapper
             lock (_opcItemsRegisterLock)
             {
                 var drive = GetDrive(item);
-                // The drive is looked up before the permission check, and the warning reads its
-                // fields, so a null from GetDrive throws here.
-                if (IsAllowedToRead(item))
+                // The drive is looked up before the permission check; a null from GetDrive is
+                // refused like a denied read and gets the fallback below.
+                if (drive != null && IsAllowedToRead(item))
                 {
                     result = drive.ReadEnumValue(item);
                 }
                 else
                 {
                     Logger.Warn(string.Format("ReadRequest::드라이브가 유효하지 않습니다 {0} {1}",
-                        drive.Channel, drive.DriveNode));
+                        drive?.Channel, drive?.DriveNode));
                     // A refused read returns UInt32.MinValue, which is 0, not null, so callers
                     // cannot tell it from a real zero by type alone.
                     result = UInt32.MinValue;
