@@ -95,8 +95,8 @@ namespace ParameterConverter.View
             if (_CurSortCol != null)
             {
                 AdornerLayer.GetAdornerLayer(_CurSortCol).Remove(_CurAdorner);
-                lstParView.Items.SortDescriptions.Clear();
             }
+            lstParView.Items.SortDescriptions.Clear();
 
             ListSortDirection newDir = ListSortDirection.Ascending;
             // Clicking the same header while it is ascending flips it to descending. Any other
