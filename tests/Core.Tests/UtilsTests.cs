@@ -54,7 +54,7 @@ namespace Core.Tests
             var entry = Assert.Single(new Core.Utils.UsageAnalytics.ApplicationInsightPropertiesFactory().GetNameProperty("Print"));
 
             Assert.Equal("Print", entry.Value);
-            Assert.NotEqual("FontSize", entry.Key);
+            Assert.Equal("Name", entry.Key);
         }
 
         private sealed class ScriptedParameter : ParameterViewModel
