@@ -53,6 +53,10 @@ namespace EnergyLogger.View
 			if (!EnableDraw)
 				return;
 
+			// clean() drops the pens when the view is unloaded; they are made again when it is shown again.
+			barPen ??= new Pen(Brushes.Black, 2);
+			lineGridPen ??= new Pen(Brushes.DarkGray, 1);
+
 			// barFactory must run first because drawGrid and drawBars read the numBinFactor and
 			// barWidth it sets.
 			barFactory();
