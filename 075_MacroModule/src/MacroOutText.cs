@@ -71,9 +71,6 @@ internal class MacroOutText : INotifyPropertyChanged
         // Save reads the TextBox itself, not MacroOutputText, so it writes whatever the panel
         // shows right now.
         var sb = new System.Text.StringBuilder(_textBox.Text);
-        // Every double quote is doubled before writing, so the file differs from the panel: a"b is
-        // saved as a""b.
-        sb.Replace("\"","\"\"");
 
         using StreamWriter wr = File.CreateText(fileName);
         wr.Write(sb.ToString());
