@@ -151,10 +151,9 @@ namespace Dravevio.NextGenAP.Controls.Hosts
 
                         hasToSaveState = true;
 
-                        // IsSubclassOf is false for StateTransitionDiagramOutput itself, so only
-                        // derived types set the flag that triggers the refresh of the parent host
-                        // below.
-                        if (dioe.GetType().IsSubclassOf(typeof(StateTransitionDiagramOutput)))
+                        // A deleted state transition output sets the flag that triggers the
+                        // refresh of the parent host below.
+                        if (dioe is StateTransitionDiagramOutput)
                         {
                             hasStateTransitionIoElements = true;
                         }
