@@ -61,9 +61,8 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 				}
 
                 // With several groups, whole groups are removed from the last added one backwards.
-                // The group cursor only stops when the removed count matches group sizes exactly;
-                // a difference that ends partway through a group lets the loop run down to index
-                // 0.
+                // A group that keeps some of its inputs still counts as added, so the cursor stays
+                // after it.
                 if (ExtensionHandle.AdditiveInputGroups.Count > 1)
                 {
 					int remainingInputsToRemove = countDifference;
@@ -71,6 +70,11 @@ namespace Dravevio.NextGenAP.Controls.BlockElements
 					for (int indexToRemoveExtension = ExtensionHandle.NextAdditiveInputGroup - 1; indexToRemoveExtension >= 0; indexToRemoveExtension--)
                     {
 						remainingInputsToRemove -= ExtensionHandle.AdditiveInputGroups[indexToRemoveExtension].Inputs.Count;
+
+						if (remainingInputsToRemove < 0)
+						{
+							break;
+						}
 
 						ExtensionHandle.NextAdditiveInputGroup--;
 
