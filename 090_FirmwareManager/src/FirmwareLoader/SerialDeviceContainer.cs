@@ -71,8 +71,8 @@ internal class SerialDeviceContainer : DeviceContainer, ISerialDeviceContainer
         {
             // The finally block makes sure listeners are notified and IsConnected is cleared even
             // if resetting the defaults throws.
-            OnDeviceChanged();
             IsConnected = false;
+            OnDeviceChanged();
         }
     }
 }
