@@ -129,6 +129,7 @@ namespace FirmwareManager.FSO
             }
 
             this.fsoUpdateMenuCommand = new DelegateCommand<object>(this.OnFsoUpdateMenu) { IsActive = true };
+            this.menuBar.Add(moduleName, "/FirmwareManager/FsoFirmwareLoaderMenuItem", this.fsoUpdateMenuCommand, null, MenubarCategory.Tools, null, "8D7BA1FA-02A1-4FC4-BFA6-D17ABD17F65D");
         }
 
         protected virtual void Dispose(bool disposing)
