@@ -207,7 +207,6 @@ public partial class OpcServer : ServerBase, IOpcServer
         if (_opcMonitoringCallback != null)
         {
             _opcMonitoringCallback.Dispose();
-            _opcMonitoringCallback = null;
         }
 
         if (_bluetoothConnection is IDisposable connection)
