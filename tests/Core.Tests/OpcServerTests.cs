@@ -66,5 +66,24 @@ namespace Core.Tests
             Assert.Equal(1, new OpcDriveACSX80(null, server, "Drive", null, null, null, null, null, null, null).ReadTriggerProperties(0, ref props));
             Assert.Equal(TriggerType.Fault, Assert.Single(props.TriggerTypes));
         }
+
+        [Fact]
+        public void DisposingTheServerRemovesTheMonitoringGroup()
+        {
+            var deleted = new List<int>();
+            var groups = Fake<IGroupManager>.Of((n, a) =>
+            {
+                if (n == "CreateGroup" && a.Length == 4) return Fake<OpcRcw.Da.IOPCItemMgt>.Of((m, b) => null);
+                if (n == "DeleteGroup") deleted.Add((int)a[0]);
+                return null;
+            });
+            var server = new OpcServer(null, Fake<ICustomLogger>.Of((n, a) => null), null, Fake<ICommonGroupContainer>.Of((n, a) => null), groups,
+                Fake<IItemAttributeReader>.Of((n, a) => null), null, null, null, Fake<IOpcDriveFactory>.Of((n, a) => null), null, null);
+            server.InitMonitoringBuffers(1);
+
+            server.Dispose();
+
+            Assert.Single(deleted);
+        }
     }
 }
