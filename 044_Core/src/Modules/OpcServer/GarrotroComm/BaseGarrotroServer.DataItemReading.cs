@@ -68,6 +68,7 @@ namespace Core.Modules.OpcServer.GarrotroComm
             // Any nonzero result from reading the list counts as failure.
             if (providedGarrotroWrapper.ReadValueNameAndValueList(addr.Channel, addr.Node, serverHandle, numberOfValues) != 0)
             {
+                providedGarrotroWrapper.RemoveAddressForServerHandle(addr.Channel, addr.Node, serverHandle);
                 return null;
             }
 
