@@ -537,16 +537,18 @@ using OpcAddress = Core.Modules.OpcServer.Wrapper.OpcAddresses.OpcAddress;
                 ushort scaling = 0;
                 ushort unitId = 0;
 
-                // The result of this call is ignored, so the item is filled even when the read
-                // fails, and any field the call leaves untouched stays at zero.
-                this.providedGarrotroWrapper.ReadActiveReference(
+                // A nonzero result means the read failed; the data item is then left unchanged.
+                if (this.providedGarrotroWrapper.ReadActiveReference(
                     referenceAddress.Channel,
                     referenceAddress.Node,
                     ref referenceValue,
                     ref referenceMaxValue,
                     ref referenceMinValue,
                     ref scaling,
-                    ref unitId);
+                    ref unitId) != 0)
+                {
+                    return false;
+                }
 
                 // The unit id from the reference read is resolved to display text for the data
                 // item.
