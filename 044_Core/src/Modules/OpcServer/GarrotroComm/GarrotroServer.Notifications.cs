@@ -52,8 +52,6 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 result = true;
             }
 
-            // The return value of ReadActiveReference is not checked, so if the read fails the
-            // item gets the zero defaults declared above.
             if (opcAddress.Parameter.Equals("13302"))
             {
                 uint parameterCount = 0U;
@@ -62,8 +60,13 @@ namespace Core.Modules.OpcServer.GarrotroComm
                 ushort activeReference = 0;
                 ushort referenceSource = 0;
 
-                vjnyWttHDh.ReadActiveReference(opcAddress.Channel, opcAddress.DriveNode, ref parameterCount,
-                    ref driveClass, ref driveType, ref activeReference, ref referenceSource);
+                // A non-zero return means the active reference could not be read, so the item
+                // keeps its old fields and the caller is told it is not readable.
+                if (vjnyWttHDh.ReadActiveReference(opcAddress.Channel, opcAddress.DriveNode, ref parameterCount,
+                    ref driveClass, ref driveType, ref activeReference, ref referenceSource) != 0)
+                {
+                    return false;
+                }
 
                 string referenceName = vjnyWttHDh.GetReferenceName(opcAddress.Channel, opcAddress.DriveNode, referenceSource);
 
