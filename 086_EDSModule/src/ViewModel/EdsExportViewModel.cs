@@ -374,15 +374,15 @@ namespace EDSModule.ViewModel
                 Action<CancellationToken> exportAction = cancellationToken =>
                 {
                     this.IsExportOngoing = true;
-                    // Convert loads every group's parameters, so the drive is read here, under the
-                    // progress display, rather than before the save dialog.
-                    List<EDSParameterGroup> edsList = this.Convert();
-                    // Only the file name without its directory goes into the header, while the
-                    // full path is passed to Export.
-                    edsHeader.FileName = Path.GetFileName(this.saveFileDialogProxy.FileName);
-
                     try
                     {
+                        // Convert loads every group's parameters, so the drive is read here, under the
+                        // progress display, rather than before the save dialog.
+                        List<EDSParameterGroup> edsList = this.Convert();
+                        // Only the file name without its directory goes into the header, while the
+                        // full path is passed to Export.
+                        edsHeader.FileName = Path.GetFileName(this.saveFileDialogProxy.FileName);
+
                         // The product code is read at export time, and reading it may show a
                         // dialog for an unsupported software version.
                         edsHeader.ProductCode = this.GetProductCode(this.selectedExportType.ExportType);
