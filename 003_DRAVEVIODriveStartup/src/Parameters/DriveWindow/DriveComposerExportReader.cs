@@ -129,7 +129,7 @@ namespace DRAVEVIO.DriveStartup.Parameters.DriveWindow
             // The group name must match the Nam of at most one Root element, because
             // SingleOrDefault throws on two matches. The method is an iterator, so these errors
             // show up only when the result is enumerated, not when the method is called.
-            var groupElement = groupDescendants.SingleOrDefault(e => (string)e.Element("Nam").Value == groupName).Descendants("GP");
+            var groupElement = groupDescendants.SingleOrDefault(e => (string)e.Element("Nam").Value == groupName)?.Descendants("GP") ?? Enumerable.Empty<XElement>();
             //Add in the part of parameters in the group.
             foreach (var gp in groupElement)
             {
