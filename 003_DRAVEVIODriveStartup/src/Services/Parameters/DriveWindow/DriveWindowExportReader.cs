@@ -171,16 +171,16 @@ namespace DRAVEVIO.DriveStartup.Services.Parameters.DriveWindow
 
 		/// <summary>
 		/// Builds fresh parameter objects on each enumeration instead of using the cache. The group
-		/// lookup throws if more than one item has this name; if none does, Descendants is called
-		/// on null. Needs Load to have run first.
+		/// lookup throws if more than one item has this name; if none does, the group has no
+		/// parameters. Needs Load to have run first.
 		/// </summary>
 		public IEnumerable<IParameter> ReadGroupParameters(string groupName)
 		{
 			IEnumerable<XElement> driveEntries = ( getXmlData().
 				Descendants("item").
 				Where(e => e.Element("File").Value == groupName).
-				SingleOrDefault().
-				Descendants("Entry") );
+				SingleOrDefault()?.
+				Descendants("Entry") ?? Enumerable.Empty<XElement>() );
 			foreach ( var e in driveEntries )
 			{
 				IParameter param = CreateParameter(e , BoardName);
