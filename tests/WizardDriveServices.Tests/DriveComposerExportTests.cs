@@ -79,6 +79,15 @@ namespace WizardDrive.Tests
             Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
         }
 
+        [Fact]
+        public void AGroupThatTheExportLacksHasNoParameters()
+        {
+            var reader = Load("groups.dcext", new XElement("Document", new XElement("xLPT"), new XElement("DriveProgram",
+                Parameter("7", "5 Version", "string11", "false", Version()), new XElement("ApplicationStructure", new XElement("Root", new XElement("Nam", "Group"))))));
+
+            Assert.Empty(reader.ReadGroupParameters("Other"));
+        }
+
         // Writes the document as a .dcext's document structure and loads it through the reader the modules register.
         private DriveComposerExportReader Load(string name, XElement document)
         {
@@ -113,6 +122,20 @@ namespace WizardDrive.Tests
 
             Assert.Equal(new[] { "DCSDEMO.46.1", "DCSDEMO.7.5" }, reader.ListParameters().Select(p => p.Address.UnifiedForm).OrderBy(a => a));
             Assert.Equal(typeof(int), reader.GetParameter("DCSDEMO.46.1").DataType);
+        }
+
+        [Fact]
+        public void ADriveWindowGroupThatTheExportLacksHasNoParameters()
+        {
+            var file = Path.Combine(folder, "groups.dwx");
+            new XElement("DriveWindow", new XElement("Zip", new XElement("Store",
+                new XElement("item", new XElement("File", "DRAVEVIOApplication.d2p"), Entry("P.7.5 Version", "TEXT", "false", "", Version())),
+                new XElement("item", new XElement("File", "GlobalApplication.d2p"))))).Save(file);
+            var reader = container.Resolve<DriveWindowExportReader>();
+            reader.SoftwareInfoProvider = container.Resolve<ISoftwareInfoProvider>();
+            reader.Load(file);
+
+            Assert.Empty(reader.ReadGroupParameters("Other"));
         }
 
         private static XElement Entry(string name, string type, string access, string value, params object[] more) =>
