@@ -175,9 +175,9 @@ namespace DCS880_Assistant.View.Pages
             ps = viewModel.Assistant.Server.GetParameterSource(drive.Channel, drive.DriveNode);
             // FiltersParameters entries 0, 1 and 2 receive time1, time2 and time8 in that order.
             // The order of FiltersParameters must match this mapping.
-            _GetParameterViewModel(ps, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[0].Group, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[0].Index).ValueAsObject = time1;
-            _GetParameterViewModel(ps, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[1].Group, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[1].Index).ValueAsObject = time2;
-            _GetParameterViewModel(ps, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[2].Group, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[2].Index).ValueAsObject = time8;
+            _GetParameterViewModel(ps, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[0].Group, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[0].Index)?.ValueAsObject = time1;
+            _GetParameterViewModel(ps, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[1].Group, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[1].Index)?.ValueAsObject = time2;
+            _GetParameterViewModel(ps, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[2].Group, viewModel.Assistant.Config.Parameters.SpeedController.FiltersParameters[2].Index)?.ValueAsObject = time8;
         }
         #endregion
 
