@@ -41,7 +41,7 @@ namespace Core.Utils.UsageAnalytics {
 
         public IDictionary<string, string> GetNameProperty(string propertyName)
         {
-            return new Dictionary<string, string> { { Constants.Name, propertyName } };
+            return new Dictionary<string, string> { { UsageAnalyticsConstants.Name, propertyName } };
         }
 
         #region PrivateMethods

@@ -10,7 +10,6 @@ namespace Core.Utils.UsageAnalytics
         public const string Count = "Count";
         public const string ErrorMessage = "ErrorMessage";
         public const string FontSize = "FontSize";
-        public const string Name = "Name";
 
         /// <summary>Key and format (width, height) of the screen resolution.</summary>
         public const string ScreenResolution = "{0}x{1}";
